@@ -46,7 +46,8 @@ using OMS.Models.Shared.Base;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Models.Shared.Payment;
-using HandlingUnitListItemModel = OMS.Models.Shared.HandlingUnit.HandlingUnitListItemModel;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using HandlingUnitListItemModel = OMS.Domain.Models.Pallet.PalletListModel;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList
 {
@@ -235,65 +236,25 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             if (!CanAssignPallet())
                 return;
             List<ShipOrderScheduleListItemModel> orders = GetApplicableShipOrderModels();
-            List<HandlingUnitListItemModel> handlingUnits = await LoadSelectedHandlingUnitsAsync(orders);
-
-            // A handling unit starts preselected when some order already lists it in PalletIds and
-            // that order is either to be palletized or had its first pallet delivered.
-            Dictionary<long, bool> preSelectedStates = handlingUnits.ToDictionary(x => x.Id, x => orders.Any(y => y.PalletIds != null && y.PalletIds.Contains(x.Id) && (y.ShouldBePalletized || y.FirstPalletDelivered)));
-            Pallet pallet = new Pallet(Core.Base.Services.DependencyService.GetObjectById<ISettingsProvider>()!.Settings)
+            // The assign-pallet dialog reads the warehouse, the order ids and the order summaries
+            // from these ViewParams when it opens; on save it assigns every pallet chosen in it to
+            // every one of the orders and closes with a true result.
+            ViewParams["Warehouse"] = orders.FirstOrDefault()?.WarehouseId;
+            ViewParams["Ids"] = (IList<long>) orders.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            ViewParams["ShipOrders"] = (IList<ShipOrderShortModel>) orders.Select(x => new ShipOrderShortModel
             {
-                Status = BusinessObjectStatus.Create,
-                OrderId = orders.FirstOrDefault()?.Id,
-                OrderType = BusinessObjectType.ShipOrder,
-                OrderItems = orders.Select(x => new PalletItem
-                {
-                    OrderId = x.Id,
-                    ScheduleDate = x.ShippingScheduleDate.HasValue ? x.ShippingScheduleDate : x.ShipOrderDatetime,
-                    DateShipped = x.ShipDateTime,
-                    PreSelected = false,
-                    Name = x.ShipOrder?.Name,
-                    CustomerDisplayName = x.CustomerDisplayName,
-                    CustomerId = x.Customer?.Id
-                }).ToList(),
-                HandlingUnits = handlingUnits.Select(x => new PalletHandlingUnit
-                {
-                    Id = x.Id,
-                    OrderId = x.OrderId,
-                    IsBulk = x.IsBulk,
-                    RefNo = x.RefNo,
-                    PreSelected = preSelectedStates?[x.Id] ?? false
-                }).ToList()
-            };
-            // The selection type is reset to its default after the initializer, so this value
-            // overrides anything the Pallet constructor set from settings.
-            pallet.MultiSelectionType = default;
-            ViewParams["Data"] = pallet;
-            ViewParams["Title"] = Resources.Dictionary.EditPallet;
-            PalletEditorTabDialogControl palletEditorTabDialogControl = DependencyLocatorBase.DependencyContainer.Resolve<PalletEditorTabDialogControl>();
-            bool isSetted = await palletEditorTabDialogControl.ShowDialog();
-            // The result is read only when the dialog returns true and its active tab is the
-            // pallet editor. Another tab being active means nothing is assigned.
-            if (isSetted && ((PalletEditorTabsViewModel)((DialogViewModel)((DialogControl)palletEditorTabDialogControl).DataContext).ChildContentViewModel).SelectedTabViewModel is PalletEditorViewModel palletEditorViewModel)
-            {
-                var palletView = palletEditorViewModel.View as PalletEditView;
-                var unpackedGrid = palletView?.FindName("UnpackedHandlingUnitGrid") as ExTableView;
-
-                object outputResult;
-                if (unpackedGrid != null)
-                {
-                    // When the unpacked grid exists, all its rows are selected and the first
-                    // selected record is used. Without the grid, the view model's first handling
-                    // unit is used instead.
-                    unpackedGrid.SelectAll();
-                    outputResult = unpackedGrid.GetSelectedRecords().ToList().First();
-                }
-                else
-                {
-                    outputResult = palletEditorViewModel.HandlingUnits.ToList().First();
-                }
-
-                await AssignPalletAsync(orders, (HandlingUnitListItemModel)outputResult);
-            }
+                Id = x.Id,
+                ShipOrder = x.ShipOrder,
+                SourceOrder = x.SourceOrder,
+                CustomerName = x.CustomerDisplayName,
+                WarehouseId = x.WarehouseId.GetValueOrDefault(),
+                WarehouseName = x.WarehouseName
+            }).ToList();
+            DialogResult dialogResult = _navigationExplorer.ShowAssignPalletDialog();
+            // Only a dialog closed with a true result has assigned pallets, and only then is the
+            // list reloaded.
+            if (dialogResult is not null && dialogResult.HasOutputResult<bool>() && dialogResult.GetOutputResult<bool>())
+                await RefreshData();
         }
 
         private void OpenSearchOrder()
@@ -314,21 +275,24 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         private async Task GeneratePalletAsync()
         {
             List<ShipOrderScheduleListItemModel> shipOrderModels = GetApplicableShipOrderModels();
-            // The generation preview is loaded first, and the user confirms it in
-            // GeneratePalletDialog before anything is assigned.
-            PalletGenerateDetailDto dataModel = await new PalletService()
+            // The pallet is generated first in the pallet dialog, which reads the selected orders'
+            // numbers from ViewParams; only a dialog that hands back the new pallet goes on to the
+            // bulk assignment.
+            ViewParams["ShipOrderNumbers"] = (IList<NameDto>) shipOrderModels.Where(x => x.Id is not null).Select(x => new NameDto { Id = x.Id, Name = x.ShipOrder?.Name }).ToList();
+            ViewParams["InputParameter"] = true;
+            ViewParams["IsOutboundHandlingUnitContext"] = true;
+            DialogResult generateResult;
+            try
             {
-                ControlId = Dictionary.GeneratingPallets,
-                Data = new
-                {
-                    Orders = shipOrderModels
-                        .Select(x => new NameDtoBase { Id = x.Id, Name = x.ShipOrder, CustomerDisplayName = x.CustomerDisplayName })
-                        .ToList()
-                }
-            }.LoadData();
-            ViewParams["DataModel"] = dataModel;
-            DialogControl<bool> confirmeDialogControl = new DialogControl<bool>(typeof(GeneratePalletDialog));
-            if (!await confirmeDialogControl.ShowDialog())
+                generateResult = _navigationExplorer.ShowGeneratePalletDialog();
+            }
+            finally
+            {
+                // Reset in finally so a later dialog reading the same ViewParams does not inherit
+                // the outbound context.
+                ViewParams["IsOutboundHandlingUnitContext"] = false;
+            }
+            if (generateResult?.OutputResult is not PalletDto)
                 return;
             long? warehouseId = shipOrderModels.FirstOrDefault()?.WarehouseId;
             // Customer ids are deduplicated here, so several orders for one customer pass that

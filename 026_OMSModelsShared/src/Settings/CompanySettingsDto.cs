@@ -897,6 +897,10 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Print Weight Information")]
     public bool PrintWeightInformation { get; set; }
 
+    // Read by the invoice bulk payments screen (a customer with credit goes straight to payment), not declared in the first commit.
+    [Description("Use Payment Credit Hold")]
+    public bool UsePaymentCreditHold { get; set; }
+
     // Read by the production line flow details: whether the secondary inputs (the secondary
     // description) are shown.
     [Description("Show Secondary Input Fields")]

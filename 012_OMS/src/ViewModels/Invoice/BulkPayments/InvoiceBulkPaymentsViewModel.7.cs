@@ -24,6 +24,7 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Models.Order;
 using OMS.Domain.Models.Payment;
 using OMS.Models.Shared.JournalEntry;
+using MoreLinq.Extensions;
 
 namespace OMS.ViewModels.Invoice.BulkPayments
 {
@@ -34,13 +35,13 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         public async Task<bool> SetModelCustomer(long? id)
         {
             // id must have a value; a null id throws here.
-            var customer = await this.apiClient.GetCustomerShort(id.Value);
+            var customer = await _customerService.LoadById(id.Value);
             return await SetModelCustomer(customer);
         }
 
-        public override async Task<bool> SetModelTruckingTarget(long id)
+        public async Task<bool> SetModelTruckingTarget(long id)
         {
-            var customer = await this.apiClient.GetCustomerShort(id);
+            var customer = await _customerService.LoadById(id);
             return await this.SetModelCustomerTruckingTarget(customer);
         }
 
@@ -50,7 +51,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         {
             // Any pending payment is dealt with before the customer is replaced.
             await AskForPayment();
-            var company = await this.apiClient.GetCompanySettings();
+            var company = await _companySettingsProvider.Get();
             var result = await this.SetModelCustomerCore(customer);
             if (company.UsePaymentCreditHold == true)
             {
@@ -76,7 +77,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                     return result;
                 }
             }
-            await Refresh();
+            await RefreshData();
             return result;
         }
 
@@ -84,18 +85,18 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         {
             this.IsBusy = true;
 
-            if (SelectableList != null)
+            if (Items != null)
             {
                 // Refresh runs before reading the selection so the applied credits are matched
                 // against the current page of invoices.
-                await Refresh();
+                await RefreshData();
 
-                var items = SelectableList.Where(c => c.Selected).ToList();
+                var items = Items.Where(c => c.Selected).ToList();
 
                 var availableCreditAmount = new CustomerAvailableCreditAmountDto
                 {
-                    Customer = this.Customer,
-                    Date = TransactionDate,
+                    Customer = this.SelectedCustomer,
+                    Date = PaymentPanel?.PaymentViewModel?.PaymentDate,
                     Amount = this.Payment ?? 0
                 };
 
@@ -170,9 +171,9 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
             // The customer is only recorded as the original one after it passes the hold check. If
             // that check fails, the earlier value stays.
-            this.tempOriginalCustomer = this.Customer;
+            this._savedCustomer = this.SelectedCustomer;
 
-            await Refresh();
+            await RefreshData();
 
             return true;
         }
@@ -185,7 +186,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         {
             // The inner lookup is against the same list and always finds x itself, so the filter
             // yields no rows and the sum is the default.
-            get => SelectableList?.Where(x => x.Selected && SelectableList.FirstOrDefault(c => c.Id == x.Id && c.Type == x.Type) == null).Select(y => y.NumberOfChecks ?? 0).DefaultIfEmpty()?.Sum();
+            get => Items?.Where(x => x.Selected && Items.FirstOrDefault(c => c.Id == x.Id && c.Type == x.Type) == null).Select(y => y.NumberOfChecks ?? 0).DefaultIfEmpty()?.Sum();
         }
 
         public decimal? Payment
@@ -200,6 +201,12 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         }
 
         public decimal? AmountDue { get; private set; }
+
+        private bool hasInvalidPayment;
+        private bool isInfoButtonsVisible;
+        private bool isCustomerHasSingleCreditCard;
+        private bool isJournalEntryPayment;
+        private decimal? WriteOffAmountTotalBackingField;
 
         public bool HasInvalidPayment
         {
@@ -474,7 +481,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             if (!isInitialization)
             {
                 await RaiseProcessPaymentConvertedCommand();
-                UpdateTotals();
+                UpdateTotal();
             }
 
             this.IsBusy = false;
@@ -559,7 +566,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         public new async void SelectRange(object parameter, bool select)
         {
             // All rows are cleared first, so only the given range remains selected.
-            SelectableList.ForEach(x => x.SetSelection(false));
+            Items.ForEach(x => x.SetSelection(false));
             var splits = ((string)parameter).Split('.');
 
             int startIndex = int.Parse(splits[0]);
@@ -567,9 +574,9 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
             for (var index = startIndex; index <= endIndex; index++)
             {
-                SelectableList[index].SetSelection(select);
+                Items[index].SetSelection(select);
             }
-            SelectAllItems = false;
+            _selectAll = false;
             // The returned task is not awaited, so the range selection returns before payment
             // recalculation finishes.
             RaiseProcessPaymentConvertedCommand();
@@ -596,7 +603,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         /// <summary>
         /// Always reports success without selecting anything.
         /// </summary>
-        public override bool SelectParentById(long id)
+        public bool SelectParentById(long id)
         {
             return true;
         }
@@ -607,7 +614,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         public void CheckboxListToggleItem(object parameter, bool value)
         {
-            if (SelectableList == null)
+            if (Items == null)
             {
                 return;
             }
@@ -620,7 +627,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                 return;
             }
 
-            var item = SelectableList.OfType<InvoiceBulkPaymentsItemViewModel>().FirstOrDefault(it => it.Id == id);
+            var item = Items.OfType<InvoiceBulkPaymentsItemViewModel>().FirstOrDefault(it => it.Id == id);
             item?.SetSelection(value);
             // Toggling a row clears its payment and discount, so amounts typed earlier are lost.
             item?.SetPayment(0, 0);
@@ -628,7 +635,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         public void CheckboxListSetAll(bool value)
         {
-            ForEach(x =>
+            Items.ForEach(x =>
             {
                 x.SetSelection(value);
                 x.SetPayment(0, 0);

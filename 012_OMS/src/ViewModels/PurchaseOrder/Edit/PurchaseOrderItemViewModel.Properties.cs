@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq.Expressions;
 
@@ -9,6 +10,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
     /// </summary>
     public partial class PurchaseOrderItemViewModel
     {
+        /// <summary>
+        /// The price-agreement statuses of the line; a line that has any is left out of repricing.
+        /// </summary>
+        public IList<string> AllPAgremenetStatuses { get; set; } = new List<string>();
+
         /// <summary>
         /// Writes the value to the model property of the same name and raises the change. The
         /// callback runs only when the value actually changed; the result tells whether it did.

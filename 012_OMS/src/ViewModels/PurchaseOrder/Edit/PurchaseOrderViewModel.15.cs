@@ -370,8 +370,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     break;
 
                 case ItemField.Warehouse:
-                    var warehouseDto = WarehouseManager.Create().GetItemById(long.Parse(x.ParameterValue));
-                    value = warehouseDto != null ? new NameDescriptionDto { Name = warehouseDto.Name, Description = warehouseDto.Description } : null;
+                    // The warehouse is looked up among the warehouses the order's warehouse
+                    // search has loaded; a warehouse not loaded yet counts as unknown.
+                    var warehouseId = long.Parse(x.ParameterValue);
+                    var warehouseDto = Warehouses?.FirstOrDefault(w => w.Id == warehouseId);
+                    value = warehouseDto != null ? new NameDescriptionDto { Name = warehouseDto.Name, Description = warehouseDto.Address } : null;
                     break;
             }
 
@@ -482,21 +485,20 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             await RefreshInternal();
             var resultModel = UserSettingsManager.GetModel(Id) ?? new UserSettingsModel();
 
-            var purchaseOrderItem = PurchaseOrderManager.Create().GetItemById(Id.Value);
-            var purchaseOrderItemViewModel = new PurchaseOrderItemViewModel(App.MainViewModel, purchaseOrderItem, PurchaseOrderManager.Create(), PurchaseOrderManager.Create());
+            // The new line is built the way the order's other new lines are: resolved from the
+            // container with this order as its parent; the order's grid shows it once it is in
+            // OrderItems.
+            var purchaseOrderItemViewModel = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderItemViewModel>();
+            purchaseOrderItemViewModel.ParentViewModel = this;
+            await purchaseOrderItemViewModel.Initialize();
             fillEmptyFieldsFromDefaultValues(purchaseOrderItemViewModel);
-            var purchaseOrderControlPanel = App.MainViewModel.CurrentDetailedOrderPanel.GetControlForOrder(purchaseOrderItemViewModel);
-            purchaseOrderControlPanel.ViewModel = purchaseOrderItemViewModel;
             var purchaseOrderItemPreparationResult = await purchaseOrderItemViewModel.PrepareForAddingToPurchaseOrder(viewModel.ItemDataModel, resultModel, true);
             
-            // If preparation fails, an error popup is shown as a modal dialog over the main view
-            // and nothing is added or saved.
+            // If preparation fails, its error is shown in a modal message and nothing is added or
+            // saved.
             if (purchaseOrderItemPreparationResult.Success == false)
             {
-                var popup = new OMS.View.Core.View.Base.Popup.Edit.Common.ErrorPopup(purchaseOrderItemPreparationResult.Error.Message, true);
-                popup.ShowInTaskbar = false;
-                popup.Owner = App.MainViewModel.CurrentMainView;
-                popup.ShowDialog();
+                _messageDialog.Show(purchaseOrderItemPreparationResult.Error.Message, MessageType.Error);
                 return;
             }
             
@@ -519,7 +521,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // Auto-save runs even when no line was added, provided the order has an id.
             if (AutoSave && Id != null)
             {
-                Save();
+                await Save(null);
                 RaisePropertyChanged(nameof(CanGroupItems));
             }
         } // CreateNewItemFromModelRemote
@@ -710,6 +712,22 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// settings that apply.
         /// </summary>
         public AskItemConflictItemViewModel AskItemConflictItemViewModel { get; set; } = new AskItemConflictItemViewModel();
+
+        /// <summary>
+        /// The value-grade columns of the order, one cell dictionary each: its "Id" and the cells
+        /// named after <see cref="ValueGradeItemShortModel"/>'s members.
+        /// </summary>
+        public IList<IDictionary<string, object>> ValueGradeColumns { get; set; } = new List<IDictionary<string, object>>();
+
+        /// <summary>
+        /// Whether the grades shown are the current ones.
+        /// </summary>
+        public bool IsCurrent { get; set; }
+
+        /// <summary>
+        /// The grade type the grades shown belong to.
+        /// </summary>
+        public long? GradeTypeId { get; set; }
 
         /// <summary>
         /// The line field each default setting's parameter option names: the option is the field's

@@ -1740,6 +1740,15 @@ namespace OMS.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The item was added to the purchase order. Set the line's dates to schedule its receipt.
+        /// </summary>
+        public static string m_newPurchaseOrderItemScheduleTip {
+            get {
+                return ResourceManager.GetString("m_newPurchaseOrderItemScheduleTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to At least one line must have a reason.
         /// </summary>
         public static string m_AtLeastOneReasonRequired {

@@ -16,6 +16,24 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public IList<string> AllPAgremenetStatuses { get; set; } = new List<string>();
 
         /// <summary>
+        /// Puts the item on this new line before the line is added to the order, with the quantity
+        /// remembered for the order; the result tells whether it succeeded or what stopped it.
+        /// </summary>
+        public async System.Threading.Tasks.Task<PurchaseOrderItemPreparationResult> PrepareForAddingToPurchaseOrder(
+            OMS.Models.Shared.Item.SellingItem.SellingItemModel item, UserSettingsModel settings, bool openPoRequests)
+        {
+            try
+            {
+                await SetItemAsync(item, openPoRequests: openPoRequests, qty: settings?.Qty);
+                return new PurchaseOrderItemPreparationResult { Success = true };
+            }
+            catch (Exception e)
+            {
+                return new PurchaseOrderItemPreparationResult { Success = false, Error = e };
+            }
+        }
+
+        /// <summary>
         /// Writes the value to the model property of the same name and raises the change. The
         /// callback runs only when the value actually changed; the result tells whether it did.
         /// </summary>

@@ -313,7 +313,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         #endregion IOrderItemsViewModel For Cut/Paste
 
-        private void fillEmptyFieldsFromDefaultValues(PurchaseOrderItemViewModel viewModel)
+        private async Task fillEmptyFieldsFromDefaultValues(PurchaseOrderItemViewModel viewModel)
         {
             // AddNewItemWithTheFirstSetting applies only the default rules flagged for the module
             // the order was added from, and only when the current user has application rules
@@ -327,7 +327,10 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     x.UseOnlyWhenCreatingNewCustomerOrder && _securityManager.CurrentUser.IsApplicationRuleUsed ||
                     PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.OpenOrders && x.UseOnlyWhenCreatingNewOpenOrder && _securityManager.CurrentUser.IsApplicationRuleUsed).ToList();
                 
-                toAdd.ForEach(x => processDefaultConflictSettingItem(viewModel, x));
+                foreach (var x in toAdd)
+                {
+                    await processDefaultConflictSettingItem(viewModel, x);
+                }
             }
             else
             {
@@ -339,8 +342,10 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     var items = PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.SaleOrder
                         ? Settings.SaleOrderItemDefaultConflictSettings
                         : Settings.BriefOpenOderItemDefaultConflictSettings;
-                    items?.Where(x => x.FilterViewModelIds.All(y => AskItemConflictItemViewModel.FilterViewModelIds.Contains(y))).ToList()
-                        .ForEach(x => processDefaultConflictSettingItem(viewModel, x));
+                    foreach (var x in items?.Where(x => x.FilterViewModelIds.All(y => AskItemConflictItemViewModel.FilterViewModelIds.Contains(y))).ToList() ?? new List<DefaultConflictSettingItemDto>())
+                    {
+                        await processDefaultConflictSettingItem(viewModel, x);
+                    }
                 }
                 else if (OpenItemInPurchaseOrderConflictSetting == OpenItemInPurchaseOrderConflict.UseTheSameItemInPo)
                 {
@@ -351,7 +356,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             return;
         }
 
-        private void processDefaultConflictSettingItem(PurchaseOrderItemViewModel viewModel, DefaultConflictSettingItemDto x)
+        private async Task processDefaultConflictSettingItem(PurchaseOrderItemViewModel viewModel, DefaultConflictSettingItemDto x)
         {
             // The item field is looked up from the parameter option. If no entry matches, the
             // default pair is used and its key is what gets set by name below.
@@ -365,7 +370,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     // Origin model and warehouse values are stored as ids. They are turned into
                     // name/description objects, or null when the id is unknown. long.Parse throws
                     // on a value that is not a number, and this happens outside the try below.
-                    var originModelDto = OriginModelManager.Create().GetItemById(long.Parse(x.ParameterValue));
+                    var originModelDto = await _itemService.GetItemById(long.Parse(x.ParameterValue));
                     value = originModelDto != null ? new NameDescriptionDto { Name = originModelDto.Name, Description = originModelDto.Description } : null;
                     break;
 
@@ -440,9 +445,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         #endregion
         #region Custom Dictionaries
-        public BaseItemService GetItemService(string column)
+        public ICustomDictionaryOrderSelectorViewModel GetItemService(string column)
         {
-            return this.GetItemService(column, DisplayCustomDictionaryItem.PurchaseOrder);
+            // The order's custom dictionaries are loaded for BusinessObjectType.PurchaseOrder; the
+            // column names the dictionary.
+            return CustomDictionaries?.FirstOrDefault(x => x.CustomDictionaryName == column);
         }
         #endregion
         #region Validation
@@ -478,7 +485,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         #region New Item Process
 
-        public async Task CreateNewItemFromModelRemote(IBaseOpenOrder viewModel, bool useRemembered, bool useDefaults = false, VendorItemShortModel vendorItem = null, bool refresh = false)
+        public async Task CreateNewItemFromModelRemote(IBaseOpenOrder viewModel, bool useRemembered, bool useDefaults = false, VendorItemsListInfoViewModel vendorItem = null, bool refresh = false)
         {
             // The order is refreshed before the item is read, so the new line is built from the
             // server's current state. Id must be set, because Id.Value is read next.
@@ -491,7 +498,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             var purchaseOrderItemViewModel = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderItemViewModel>();
             purchaseOrderItemViewModel.ParentViewModel = this;
             await purchaseOrderItemViewModel.Initialize();
-            fillEmptyFieldsFromDefaultValues(purchaseOrderItemViewModel);
+            await fillEmptyFieldsFromDefaultValues(purchaseOrderItemViewModel);
             var purchaseOrderItemPreparationResult = await purchaseOrderItemViewModel.PrepareForAddingToPurchaseOrder(viewModel.ItemDataModel, resultModel, true);
             
             // If preparation fails, its error is shown in a modal message and nothing is added or
@@ -507,7 +514,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // raised because the item count changed.
             if (purchaseOrderItemViewModel.SelectedItem.Id != null)
             {
-                (viewModel as BaseItemViewModel).UpdateNewPoRequestsQty();
+                viewModel.UpdateNewPoRequestsQty();
                 OrderItems.Add(purchaseOrderItemViewModel);
                 this.PrepareMainBarForReprice();
                 RaisePropertyChanged(nameof(EnablePurchaseOrderItemsMovingUpAndDown));
@@ -526,14 +533,14 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         } // CreateNewItemFromModelRemote
 
-        private void FillWithDefaultValue(PurchaseOrderModel model)
+        private async Task FillWithDefaultValue(PurchaseOrderModel model)
         {
 
             // Each new order gets its own collections built from the default expenses and
             // attributes, so edits do not affect the shared defaults.
             model.PurchaseOrderExpenses = new ObservableCollection<PurchaseOrderExpenseModel>(defPOExpensesCollection);
             model.PopAttributes = new ObservableCollection<PurchaseOrderPoAttributeItemShortModel>(
-                PurchaseOrderPOAttributeManager.Create().GetDefaultAttributes(DefaultSearchObject));
+                await _purchaseOrderService.GetDefaultPoAttributes(DefaultSearchObject));
         }
 
         #region ForReportDesigner
@@ -614,7 +621,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         
         public async Task<List<MetalCertifiedWidgetImageListItemViewModel>> GetAvailableMetalCertificateItems(long itemId)
         {
-            return (await PurchaseOrderManager.Create().GetAvailableMetalCertificateItems(itemId)).Select(x => new MetalCertifiedWidgetImageListItemViewModel(x.ToShortMetalCertificateModel())).ToList();
+            return (await _purchaseOrderService.GetAvailableMetalCertificateItems(itemId)).Select(x => new MetalCertifiedWidgetImageListItemViewModel(x.ToShortMetalCertificateModel())).ToList();
         }
         
         #endregion
@@ -735,6 +742,122 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// </summary>
         private static readonly IDictionary<ItemField, IList<string>> SubOrderItemFieldMap =
             Enum.GetValues<ItemField>().ToDictionary(x => x, x => (IList<string>)new List<string> { x.ToString() });
+
+        /// <summary>
+        /// Lines can be moved up and down once the order has more than one line with an item.
+        /// </summary>
+        public bool EnablePurchaseOrderItemsMovingUpAndDown =>
+            OrderItems.Count(x => !(x is PurchaseOrderGroupItemViewModel) && x.SelectedItem?.Id != null) > 1;
+
+        /// <summary>
+        /// The focused line can move up when a line stands above it.
+        /// </summary>
+        public bool EnableOpenItemMoveUpBtn
+        {
+            get
+            {
+                var focused = OrderItems.FirstOrDefault(x => x.IsFocused);
+                return EnablePurchaseOrderItemsMovingUpAndDown && focused != null && OrderItems.IndexOf(focused) > 0;
+            }
+        }
+
+        /// <summary>
+        /// The focused line can move down when a line with an item stands below it.
+        /// </summary>
+        public bool EnableOpenItemMoveDownBtn
+        {
+            get
+            {
+                var focused = OrderItems.FirstOrDefault(x => x.IsFocused);
+                return EnablePurchaseOrderItemsMovingUpAndDown && focused != null &&
+                       OrderItems.Skip(OrderItems.IndexOf(focused) + 1).Any(x => x.SelectedItem?.Id != null);
+            }
+        }
+
+        private bool _autoSave;
+
+        /// <summary>
+        /// The order is saved as soon as a line is added from another screen.
+        /// </summary>
+        public bool AutoSave
+        {
+            get => _autoSave;
+            set => SetProperty(ref _autoSave, value);
+        }
+
+        /// <summary>
+        /// Lines can be grouped on a saved order with more than one line with an item.
+        /// </summary>
+        public bool CanGroupItems => Id != null && EnablePurchaseOrderItemsMovingUpAndDown;
+
+        private bool _canRepriceItems;
+        private bool _isCurrentReprice;
+
+        /// <summary>
+        /// The main bar offers repricing while lines stand that can be repriced.
+        /// </summary>
+        public bool CanRepriceItems
+        {
+            get => _canRepriceItems;
+            private set => SetProperty(ref _canRepriceItems, value);
+        }
+
+        /// <summary>
+        /// The main bar's repricing acts on the current line rather than the whole order.
+        /// </summary>
+        public bool IsCurrentReprice
+        {
+            get => _isCurrentReprice;
+            private set => SetProperty(ref _isCurrentReprice, value);
+        }
+
+        /// <summary>
+        /// Sets the main bar's repricing button after the lines changed.
+        /// </summary>
+        private void PrepareMainBarForReprice()
+        {
+            CanRepriceItems = GetAllItemsForRePricing().Any();
+        }
+
+        /// <summary>
+        /// Points the main bar's repricing at the current line (or back at the order).
+        /// </summary>
+        private void PrepareMainBarForCurrentReprice(bool isCurrent)
+        {
+            IsCurrentReprice = isCurrent && CanRepriceItems;
+        }
+
+        /// <summary>
+        /// The expenses a new order starts with: the expense lines this order holds.
+        /// </summary>
+        private IEnumerable<PurchaseOrderExpenseModel> defPOExpensesCollection =>
+            Expenses?.Where(x => !x.IsEmptyItem).Select(x => x.Model) ?? Enumerable.Empty<PurchaseOrderExpenseModel>();
+
+        /// <summary>
+        /// What the default PO attributes are looked up by: this order.
+        /// </summary>
+        private IdModel DefaultSearchObject => new IdModel { Id = Id };
+
+        /// <summary>
+        /// The quick filters over the order's lines; each is on or off.
+        /// </summary>
+        public List<OrderQuickFilterItem> OrderModelQuickFilterItems { get; set; } = new List<OrderQuickFilterItem>();
+
+        private CustomItemListModel _selectedCustomItemList = new CustomItemListModel();
+
+        /// <summary>
+        /// The custom item list the lines are filtered by.
+        /// </summary>
+        public CustomItemListModel SelectedCustomItemList
+        {
+            get => _selectedCustomItemList;
+            set => SetProperty(ref _selectedCustomItemList, value ?? new CustomItemListModel());
+        }
+
+        /// <summary>
+        /// Tells the user, once, how new lines are added from other screens.
+        /// </summary>
+        private CreateNewPurchaseOrderItemTipManager CreateNewPurchaseOrderItemTipManager => new CreateNewPurchaseOrderItemTipManager(_messageDialog);
 
         #endregion
 

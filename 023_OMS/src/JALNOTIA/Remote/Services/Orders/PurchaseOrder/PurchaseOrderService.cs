@@ -497,6 +497,24 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 			result?.RelatedSaleOrders ?? new List<Domain.Models.PurchaseOrders.RelatedSaleOrderDetailedPanelList.RelatedSaleOrderModel>());
 	}
 
+	/// <summary>
+	/// The metal certificates on file that a line of the item can be allocated to.
+	/// </summary>
+	public async Task<IList<Models.Shared.PurchaseOrder.MetalCertificateItemDto>> GetAvailableMetalCertificateItems(long itemId)
+	{
+		return await _httpClient.Post<Models.Shared.Base.IdModel, IList<Models.Shared.PurchaseOrder.MetalCertificateItemDto>>(nameof(GetAvailableMetalCertificateItems), new Models.Shared.Base.IdModel() {Id = itemId})
+		       ?? new List<Models.Shared.PurchaseOrder.MetalCertificateItemDto>();
+	}
+
+	/// <summary>
+	/// The PO attributes a new order starts with.
+	/// </summary>
+	public async Task<IList<Models.Shared.PurchaseOrder.PurchaseOrderPoAttributeItemShortModel>> GetDefaultPoAttributes(Models.Shared.Base.IdModel model)
+	{
+		return await _httpClient.Post<Models.Shared.Base.IdModel, IList<Models.Shared.PurchaseOrder.PurchaseOrderPoAttributeItemShortModel>>(nameof(GetDefaultPoAttributes), model)
+		       ?? new List<Models.Shared.PurchaseOrder.PurchaseOrderPoAttributeItemShortModel>();
+	}
+
 	public async Task<long?> CopyPurchaseOrderDto(long? purchaseOrderId)
 	{
 		return await _httpClient.Post<Models.Shared.Base.IdModel,long?>(nameof(CopyPurchaseOrderDto), new Models.Shared.Base.IdModel(){Id = purchaseOrderId});

@@ -1749,6 +1749,15 @@ namespace OMS.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The payment entered is not saved. Do you want to save it before the customer changes?.
+        /// </summary>
+        public static string m_saveEnteredPaymentBeforeChangingCustomer {
+            get {
+                return ResourceManager.GetString("m_saveEnteredPaymentBeforeChangingCustomer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to At least one line must have a reason.
         /// </summary>
         public static string m_AtLeastOneReasonRequired {

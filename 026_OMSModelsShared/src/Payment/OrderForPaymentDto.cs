@@ -62,5 +62,15 @@ public class OrderForPaymentDto : BaseDto
 
     public Guid? UniqueId { get; set; }
 
+    /// <summary>
+    /// The payments already linked to the order, the discount taken on it and the number of checks
+    /// it was paid with.
+    /// </summary>
+    public IList<RelatedPaymentDto> RelatedPayments { get; set; }
+
+    public decimal? DiscountAmount { get; set; }
+
+    public decimal? NumberOfChecks { get; set; }
+
     public override string ToString() => Number;
 }

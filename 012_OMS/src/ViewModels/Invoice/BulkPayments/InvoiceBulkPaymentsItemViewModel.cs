@@ -207,6 +207,24 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
 		public BusinessObjectType Type => Model.Type;
 
+		public IList<RelatedPaymentDto> RelatedPayments => Model.RelatedPayments;
+
+		public decimal? DiscountAmount { get => Model.DiscountAmount; set => SetProperty(() => DiscountAmount, () => Model.DiscountAmount, Model, value); }
+
+		public decimal? NumberOfChecks => Model.NumberOfChecks;
+
+		/// <summary>
+		/// Sets the amounts the server applied to the order: its balances and discount first, then
+		/// the payment and credit as the two-amount overload does.
+		/// </summary>
+		public void SetPayment(decimal? paymentAmount, decimal? discountAmount, decimal? creditAmount, decimal openBalance, decimal paidAmount)
+		{
+			OpenBalance = openBalance;
+			PaidAmount = paidAmount;
+			DiscountAmount = discountAmount;
+			SetPayment(paymentAmount, creditAmount);
+		}
+
 		public void SetPayment(decimal? paymentAmount, decimal? creditAmount)
 		{
 			decimal num;

@@ -426,7 +426,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
         }
         else
         {
-            RecalculatePayments();
+            RecalculatePayments(false);
         }
 
         RaiseCanExecuteChanged();

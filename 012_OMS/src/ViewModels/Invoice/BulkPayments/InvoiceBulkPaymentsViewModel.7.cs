@@ -103,7 +103,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                 // The server decides how the payment amount and the customer's credit are spread
                 // across orders; each result entry carries the invoice id, the amounts applied and
                 // whether credit was used.
-                var result = await this.apiClient.ApplyCreditsToOrders(availableCreditAmount);
+                var result = await _paymentService.ApplyCreditsToOrders(availableCreditAmount);
 
                 foreach (var credit in result)
                 {
@@ -140,9 +140,9 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                     // credit is added to the item's prior credit only when no related payment was
                     // found (otherwise creditAmount stays zero).
                     invoiceListItemViewModel?.SetPayment(credit.Invoice.Payment + (payment?.Amount ?? 0), credit.Invoice.Discount, credit.Invoice.Credit + creditAmount, currentOpenBalanceAmount, paidAmount);
-                    // notifyParent is false so that changing many rows does not re-enter
-                    // SelectionChanged and recalculate totals once per row.
-                    invoiceListItemViewModel?.SetSelection(credit.IsApplayedCredit, notifyParent: false);
+                    // SetSelection does not notify the parent, so changing many rows does not
+                    // re-enter SelectionChanged and recalculate totals once per row.
+                    invoiceListItemViewModel?.SetSelection(credit.IsApplayedCredit);
                 }
             }
 
@@ -398,13 +398,14 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         public async Task<bool> GetCustomerCreditCardInfo()
         {
-            var dialog = this.Dialogs.ShowWaitDialog(PaymentsResources.InitializingAccount);
+            // The screen's busy indicator stands for the wait while the account is initialized.
+            this.IsBusy = true;
             var result = await GetCustomerCreditCardInfoCore();
-            await dialog.CloseAsync();
+            this.IsBusy = false;
 
-            // A null result from the main lookup falls back to the suspendable source. The wait
-            // dialog is already closed at that point.
-            return result == null ? await GetCustomerCreditCardInfoFromSuspendable() : result;
+            // A null result from the main lookup falls back to the suspendable source. The busy
+            // indicator is already off at that point.
+            return result == null ? await GetCustomerCreditCardInfoFromSuspendable() : result.Value;
         }
 
         public async Task<bool> InitForProcessPayment(IPaymentInitializationData data)
@@ -651,7 +652,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         #region Event handlers
 
-        private async void InvoiceBulkPaymentsViewModel_SelectableListChanged(object sender, DataEventArgs<IList<InvoiceBulkPaymentsItemViewModel>> e)
+        private async void InvoiceBulkPaymentsViewModel_SelectableListChanged(object sender, OMS.Core.Base.Events.GenericEventArgs<IList<InvoiceBulkPaymentsItemViewModel>> e)
         {
             // Item keys are reassigned whenever the list is replaced so that lookups by key match
             // the new rows.
@@ -668,8 +669,311 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         public void RecalculatePayments()
         {
-            // true is passed through to RecalculatePaymentsCore.
-            RecalculatePaymentsCore(true);
+            // true is passed through to the recalculation as skipItemCredits.
+            RecalculatePayments(true);
+        }
+
+        #endregion
+
+        #region Read by this piece, not declared in the first commit
+
+        private decimal creditAmount;
+        private decimal balanceAmount;
+        private bool isInitialization;
+        private decimal _balanceAmount;
+        private OrderType _orderType;
+        private readonly List<CustomerOtherLocationModel> customerOtherLocations = new List<CustomerOtherLocationModel>();
+        private readonly Dictionary<(long?, BusinessObjectType), InvoiceBulkPaymentsItemViewModel> _itemsByKey =
+            new Dictionary<(long?, BusinessObjectType), InvoiceBulkPaymentsItemViewModel>();
+
+        /// <summary>
+        /// Whose orders are paid: a customer's (also when unset), a vendor's or a trucking target's.
+        /// </summary>
+        public OrderType OrderType
+        {
+            get => _orderType;
+            set
+            {
+                _orderType = value;
+                RaisePropertyChanged(nameof(OrderType));
+                RaisePropertyChanged(nameof(IsCustomer));
+                RaisePropertyChanged(nameof(IsVendor));
+                RaisePropertyChanged(nameof(IsTruckingTarget));
+            }
+        }
+
+        /// <summary>
+        /// The balance the payment is taken against, set when the payment is initialized.
+        /// </summary>
+        public decimal BalanceAmount
+        {
+            get => _balanceAmount;
+            private set
+            {
+                _balanceAmount = value;
+                RaisePropertyChanged(nameof(BalanceAmount));
+            }
+        }
+
+        /// <summary>
+        /// The customer's locations a tender can be taken at; the default one comes first in use.
+        /// </summary>
+        public IList<CustomerOtherLocationModel> OtherLocations => customerOtherLocations;
+
+        /// <summary>
+        /// The payment's own warehouse as a store location, or null when none is chosen.
+        /// </summary>
+        public StoreLocationDto? WarehouseLocation
+        {
+            get
+            {
+                var warehouse = PaymentPanel?.PaymentViewModel?.Warehouse;
+                return warehouse?.Id != null ? new StoreLocationDto(warehouse.Id.Value, warehouse.Name) : (StoreLocationDto?)null;
+            }
+        }
+
+        /// <summary>
+        /// The description each tender's store location is shown with: the cash tender's location.
+        /// </summary>
+        private string defaultStoreLocationText => CreatePayment()?.Cash.StoreLocation?.Name;
+
+        /// <summary>
+        /// The tenders of the payment panel, one of each kind, or null before the panel is set up.
+        /// </summary>
+        private InvoiceBulkPaymentTenders CreatePayment()
+        {
+            var payment = PaymentPanel?.PaymentViewModel;
+            return payment == null ? null : new InvoiceBulkPaymentTenders(payment);
+        }
+
+        /// <summary>
+        /// Takes the amount entered as the payment as cash, the other tenders cleared; a null or zero
+        /// amount clears them all.
+        /// </summary>
+        private void PaymentChanged(decimal? value)
+        {
+            var payment = PaymentPanel?.PaymentViewModel;
+            if (payment == null)
+            {
+                return;
+            }
+
+            // Clearing touches only the tenders that stand; a cash tender is created only for an
+            // amount to take.
+            payment.Checks.ForEach(x => x.Amount = 0);
+            payment.Cards.ForEach(x => x.Amount = 0);
+            payment.Cash.ForEach(x => x.Amount = 0);
+            if (value.GetValueOrDefault() != 0)
+            {
+                CreatePayment().Cash.Amount = value.Value;
+            }
+
+            payment.UpdateTotal(false);
+            RaisePropertyChanged(nameof(Payment));
+        }
+
+        /// <summary>
+        /// Selects the customer as a trucking target whose orders are paid.
+        /// </summary>
+        private async Task<bool> SetModelCustomerTruckingTarget(CustomerShortDto customer)
+        {
+            OrderType = OrderType.TruckingTarget;
+            return await SetModelCustomerCore(customer);
+        }
+
+        /// <summary>
+        /// Before the customer changes, offers to save the payment entered and not saved yet.
+        /// </summary>
+        private async Task AskForPayment()
+        {
+            if (PaymentId.HasValue || Payment.GetValueOrDefault() == 0 || !CanSavePayment())
+            {
+                return;
+            }
+
+            if (_messageDialog.Show(Resources.Dictionary.m_saveEnteredPaymentBeforeChangingCustomer, MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+            {
+                await SavePayment();
+            }
+        }
+
+        /// <summary>
+        /// The customer's credit that can be applied to the payment.
+        /// </summary>
+        private decimal CheckCredit()
+        {
+            return AvailableCredits;
+        }
+
+        /// <summary>
+        /// Takes the balance from the open orders of the current page: the selected ones, or all of
+        /// them when none is selected or allItems is set.
+        /// </summary>
+        private Task UpdateBalanceWithCurrentPage(bool allItems)
+        {
+            var items = Items?.ToList() ?? new List<InvoiceBulkPaymentsItemViewModel>();
+            var selected = items.Where(x => x.Selected).ToList();
+            balanceAmount = (allItems || !selected.Any() ? items : selected).Sum(x => x.OpenBalance);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Sets the balance the payment is taken against and initializes the payment panel.
+        /// </summary>
+        private async Task InitPaymentData(IPaymentInitializationData data)
+        {
+            isInitialization = true;
+            try
+            {
+                BalanceAmount = data?.BalanceAmount ?? 0;
+                await InitPayment();
+            }
+            finally
+            {
+                isInitialization = false;
+            }
+        }
+
+        /// <summary>
+        /// After credits were applied, takes them off the credit panel and refreshes the totals and
+        /// the commands.
+        /// </summary>
+        private void RaiseAppliedCreditCommand()
+        {
+            CheckApplyedCredit();
+            UpdateTotal();
+            RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// Recalculates the payments over the selected orders after the selection or the amounts
+        /// changed.
+        /// </summary>
+        private Task RaiseProcessPaymentConvertedCommand()
+        {
+            RecalculatePayments(false);
+            RaiseCanExecuteChanged();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Makes the customer the selected one and loads its locations; false when it was not taken.
+        /// </summary>
+        private async Task<bool> SetCustomerProperties(CustomerShortDto customer)
+        {
+            await OnSavedCustomerChanged(customer);
+            if (SelectedCustomer?.Id != customer?.Id)
+            {
+                return false;
+            }
+
+            await LoadCustomerOtherLocations();
+            return true;
+        }
+
+        /// <summary>
+        /// A customer on hold is refused, as the point of sale refuses it.
+        /// </summary>
+        private async Task<bool> CheckCustomerOnHold()
+        {
+            var customer = SelectedCustomer;
+            if (customer?.Id == null)
+            {
+                return true;
+            }
+
+            var customerHoldOnInfo = await _customerService.GetSaleOrderHoldOnStatusAsync(customer.Id.Value, 0);
+            if (customerHoldOnInfo?.IsOnHold == true)
+            {
+                _messageDialog.Show(string.Format(Resources.Dictionary.m_OnHoldCannotBeOperatedUntill, customer.Name, customerHoldOnInfo.FormattedHoldOnDate), MessageType.Warning);
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Loads the customer's credit cards for the payment; null when there is no customer.
+        /// </summary>
+        private async Task<bool?> GetCustomerCreditCardInfoCore()
+        {
+            if (SelectedCustomer?.Id == null)
+            {
+                return null;
+            }
+
+            var cards = await _customerService.SearchCreditCards(new OMS.Models.Shared.Filter.CustomerCreditCardFilter
+            {
+                CustomerId = SelectedCustomer.Id,
+                IsForPayment = true,
+                WarehouseId = GetWarehouseId()
+            });
+            IsCustomerHasSingleCreditCard = cards?.Count == 1;
+            return cards?.Any() == true;
+        }
+
+        /// <summary>
+        /// Reads the cards the payment panel already holds.
+        /// </summary>
+        private Task<bool> GetCustomerCreditCardInfoFromSuspendable()
+        {
+            var cards = PaymentPanel?.PaymentViewModel?.Cards;
+            IsCustomerHasSingleCreditCard = cards?.Count == 1;
+            return Task.FromResult(cards?.Any() == true);
+        }
+
+        /// <summary>
+        /// The company's locations, each a location the customer's tenders can be taken at; the
+        /// default warehouse is the default location.
+        /// </summary>
+        private async Task<IList<CustomerOtherLocationModel>> LoadCustomerOtherLocationModels()
+        {
+            var settings = await _companySettingsProvider.Get();
+            var warehouses = await _warehouseService.Search(new OMS.Domain.Models.Filter.SearchFilterModel().GetNameFilter(), !settings.ShowWarehouseTypeStoreInStoreDropdown);
+            return (warehouses ?? new List<WarehouseDto>())
+                .Where(x => x.Id.HasValue)
+                .Select(x => new CustomerOtherLocationModel { Id = x.Id, Name = x.Name, Default = x.IsDefault, CustomerId = SelectedCustomer?.Id })
+                .ToList();
+        }
+
+        private async Task LoadCustomerOtherLocations()
+        {
+            var locations = await LoadCustomerOtherLocationModels();
+            customerOtherLocations.Clear();
+            customerOtherLocations.AddRange(locations);
+        }
+
+        /// <summary>
+        /// Reloads the cached locations when the changes name their service; true when it did.
+        /// </summary>
+        private async Task<bool> TrySyncCacheData<TEntity, TFilter, TModel, TChanges>(string serviceClientName, IList<TModel> cache, AggregateClosure changes)
+            where TModel : TEntity
+        {
+            if (changes == null || !changes.Contains(serviceClientName))
+            {
+                return false;
+            }
+
+            var locations = await LoadCustomerOtherLocationModels();
+            cache.Clear();
+            foreach (var location in locations.OfType<TModel>())
+            {
+                cache.Add(location);
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Keys the rows by id and type, so a row can be found by its key.
+        /// </summary>
+        private void AssignItemKeys()
+        {
+            _itemsByKey.Clear();
+            foreach (var item in Items ?? Enumerable.Empty<InvoiceBulkPaymentsItemViewModel>())
+            {
+                _itemsByKey[(item.Id, item.Type)] = item;
+            }
         }
 
         #endregion

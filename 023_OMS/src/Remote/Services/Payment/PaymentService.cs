@@ -91,6 +91,16 @@ namespace OMS.Remote.Services.Payment
             return _paymentMapper.MapCheck(result);
         }
 
+        /// <summary>
+        /// Has the server spread the payment amount and the customer's credit over the customer's
+        /// open orders; one entry per order it applied to.
+        /// </summary>
+        public async Task<IList<AppliedCreditToOrderDto>> ApplyCreditsToOrders(CustomerAvailableCreditAmountDto model)
+        {
+            return await _httpClient.Post<CustomerAvailableCreditAmountDto, IList<AppliedCreditToOrderDto>>("ApplyCreditsToOrders", model)
+                   ?? new List<AppliedCreditToOrderDto>();
+        }
+
         public async Task<bool> MarkAsReceived(long id)
         {
             return await _httpClient.Post<IdModel, bool>("MarkAsReceived", new IdModel(id));

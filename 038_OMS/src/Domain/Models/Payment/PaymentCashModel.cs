@@ -17,6 +17,19 @@ namespace OMS.Domain.Models.Payment
         public long? DepositToChartOfAccountId { get; set; }
         public long? DepositVendorId { get; set; }
         public long? DepositId { get; set; }
+
+        /// <summary>
+        /// The tip taken with the cash, and what it was for.
+        /// </summary>
+        public decimal? CashTipAmount { get; set; }
+        public string CashTipDescription { get; set; }
+        public string Description { get; set; }
+
+        /// <summary>
+        /// The store location the tender was taken at, and its description as shown.
+        /// </summary>
+        public StoreLocationDto? StoreLocation { get; set; }
+        public string StoreLocationDescription { get; set; }
         #endregion
     }
 }

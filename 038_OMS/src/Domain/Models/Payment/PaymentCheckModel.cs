@@ -20,6 +20,12 @@ namespace OMS.Domain.Models.Payment
         public long? DepositVendorId { get; set; }
         public string Description { get; set; }
         public string ContactName { get; set; }
+
+        /// <summary>
+        /// The store location the tender was taken at, and its description as shown.
+        /// </summary>
+        public StoreLocationDto? StoreLocation { get; set; }
+        public string StoreLocationDescription { get; set; }
         public OMS.Domain.Models.Media.MediaDataModel Image { get; set; }
         #endregion
 

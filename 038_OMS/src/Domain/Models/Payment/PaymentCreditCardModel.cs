@@ -22,6 +22,18 @@ namespace OMS.Domain.Models.Payment
         public string Memo { get; set; }
         public long? DepositToChartOfAccountId { get; set; }
         public long? DepositVendorId { get; set; }
+
+        /// <summary>
+        /// The card's security code as entered, and the tender's description.
+        /// </summary>
+        public string SecurityCode { get; set; }
+        public string Description { get; set; }
+
+        /// <summary>
+        /// The store location the tender was taken at, and its description as shown.
+        /// </summary>
+        public StoreLocationDto? StoreLocation { get; set; }
+        public string StoreLocationDescription { get; set; }
         #endregion
 
         #region Merchant charge details

@@ -61,4 +61,7 @@ public enum ContainerLoadOrderStatus
     [Description("Priced Out")]
     [Name("Priced Out")]
     PricedOut = 14,
+    [Description("Putaway Done")]
+    [Name("Putaway Done")]
+    PutawayDone = 15,
 }

@@ -86,6 +86,9 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public long? ExpenseTemplateId { get; set; }
         public bool Trackable { get; set; }
+        public bool IsMaterial { get; set; }
+        public string MaterialTypeCode { get; set; }
+        public bool IsUomConversion { get; set; }
         public bool LotNumberedItem { get; set; }
 
         public bool LotNumberedExpirationDateItem { get; set; }

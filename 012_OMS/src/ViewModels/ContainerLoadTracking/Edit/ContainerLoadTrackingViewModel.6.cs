@@ -4,9 +4,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.PurchaseOrders;
+using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.Domain.Models.User;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ContainerLoadOrder;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
@@ -27,6 +29,127 @@ public partial class ContainerLoadTrackingViewModel
 			ContainerLoadTrackingModel, ContainerLoadTrackingItemModel>(Context.FormType);
 		Context.ListValidators.Add(new ContainerLoadTrackingValidatorList(Context.FormType));
 	}
+
+	private bool _applyPoItemsForOverFilled;
+	private bool _canHaveExtraMaterial;
+	private bool _inSelectPoItemOperation;
+	private bool _showItemProductSizeInformer;
+	private bool _showContainerSizeApprovedInformer;
+	private bool _showGeneralContainerSizeApprovedInformer;
+	private bool _containerSizeCategoryApproved;
+	private bool _viewDoubleItems = true;
+	private bool _viewDoubleItemsExpenses = true;
+	private BaseChildControl? _currentOpenWindow;
+	private ContainerLoadOrderStatus? _behaviorBeforeSave;
+	private bool _keepDownloadHistory;
+	private bool _orderWindowCannotCloseByEsc;
+
+	/// <summary>
+	/// Set once the purchase order rows are applied to an over-filled load.
+	/// </summary>
+	public bool ApplyPoItemsForOverFilled
+	{
+		get => _applyPoItemsForOverFilled;
+		set => SetProperty(ref _applyPoItemsForOverFilled, value);
+	}
+
+	/// <summary>
+	/// Whether the load may carry more material than its purchase orders hold.
+	/// </summary>
+	public bool CanHaveExtraMaterial
+	{
+		get => _canHaveExtraMaterial;
+		set => SetProperty(ref _canHaveExtraMaterial, value);
+	}
+
+	/// <summary>
+	/// True while a SKU assignment dialog is open.
+	/// </summary>
+	public bool InSelectPoItemOperation
+	{
+		get => _inSelectPoItemOperation;
+		set => SetProperty(ref _inSelectPoItemOperation, value);
+	}
+
+	public bool ShowItemProductSizeInformer
+	{
+		get => _showItemProductSizeInformer;
+		set => SetProperty(ref _showItemProductSizeInformer, value);
+	}
+
+	public bool ShowContainerSizeApprovedInformer
+	{
+		get => _showContainerSizeApprovedInformer;
+		set => SetProperty(ref _showContainerSizeApprovedInformer, value);
+	}
+
+	public bool ShowGeneralContainerSizeApprovedInformer
+	{
+		get => _showGeneralContainerSizeApprovedInformer;
+		set => SetProperty(ref _showGeneralContainerSizeApprovedInformer, value);
+	}
+
+	public bool ContainerSizeCategoryApproved
+	{
+		get => _containerSizeCategoryApproved;
+		set => SetProperty(ref _containerSizeCategoryApproved, value);
+	}
+
+	/// <summary>
+	/// Whether the item grid shows its double-item columns.
+	/// </summary>
+	public bool ViewDoubleItems
+	{
+		get => _viewDoubleItems;
+		set => SetProperty(ref _viewDoubleItems, value);
+	}
+
+	/// <summary>
+	/// Whether the expense grid shows its double-item columns.
+	/// </summary>
+	public bool ViewDoubleItemsExpenses
+	{
+		get => _viewDoubleItemsExpenses;
+		set => SetProperty(ref _viewDoubleItemsExpenses, value);
+	}
+
+	/// <summary>
+	/// The status the load moves to with the next save, chosen just before saving.
+	/// </summary>
+	public ContainerLoadOrderStatus? BehaviorBeforeSave
+	{
+		get => _behaviorBeforeSave;
+		set => SetProperty(ref _behaviorBeforeSave, value);
+	}
+
+	/// <summary>
+	/// Whether the screen keeps a history of downloaded documents.
+	/// </summary>
+	public bool KeepDownloadHistory
+	{
+		get => _keepDownloadHistory;
+		set => SetProperty(ref _keepDownloadHistory, value);
+	}
+
+	/// <summary>
+	/// The child window this screen has opened, if any.
+	/// </summary>
+	public BaseChildControl? CurrentOpenWindow
+	{
+		get => _currentOpenWindow;
+		set => SetProperty(ref _currentOpenWindow, value);
+	}
+
+	/// <summary>
+	/// The open child window can be closed unless it is the order window that Esc may not close.
+	/// </summary>
+	public bool CanCloseCurrentOpenedWindow => CurrentOpenWindow != null && !_orderWindowCannotCloseByEsc;
+
+	/// <summary>
+	/// Position of the selected row in the item grid; null when no row is selected.
+	/// </summary>
+	public int? SelectedContainerLoadTrackingIndex =>
+		SelectedItem == null || Items == null ? null : Items.IndexOf(SelectedItem);
 
 	public string PurchaseOrderTitle { get; set; } = nameof(Model.PurchaseOrderFullTitle);
 	public string PoItemsSku { get; set; } = nameof(PoItemsSku);
@@ -113,6 +236,38 @@ public partial class ContainerLoadTrackingViewModel
 		XpfUtil.CloseModalWindow();
 	}
 
+	/// <summary>
+	/// Appends the given number of blank expense rows, in one batch, after the filled ones.
+	/// </summary>
+	private void AppendEmptyRowsExpense(int count)
+	{
+		var rows = new List<ContainerLoadTrackingExpenseViewModel>();
+		for (var i = 0; i < count; i++)
+		{
+			rows.Add(AddNewEmptyExpense(false));
+		}
+
+		Expenses.AddRange(rows);
+	}
+
+	/// <summary>
+	/// Appends the given number of blank item rows, in one batch, after the filled ones.
+	/// </summary>
+	private void AppendEmptyRows(int count)
+	{
+		var rows = new List<ContainerLoadTrackingItemViewModel>();
+		for (var i = 0; i < count; i++)
+		{
+			var row = DependencyContainer.Resolve<ContainerLoadTrackingItemViewModel>();
+			row.ParentViewModel = this;
+			row.IsEmptyItem = true;
+			_ = row.Initialize();
+			rows.Add(row);
+		}
+
+		Items.AddRange(rows);
+	}
+
 	public void ClearPreviousContainersNumbers()
 	{
 		if (Model != null)
@@ -125,16 +280,20 @@ public partial class ContainerLoadTrackingViewModel
 
 	public async Task AddContainerLoadTrackingExpenseFromPo(
 		IList<
-				PurchaseOrderLineExpenseModel>?
+				PurchaseOrderExpenseModel>?
 			lineExpenses)
 	{
 		var expensesViewModels = new List<ContainerLoadTrackingExpenseViewModel>();
 
 		foreach (var model in lineExpenses)
 		{
-			var viewModel = new ContainerLoadTrackingExpenseViewModel();
-			viewModel.Model.ExpenseType = model.ExpenseType;
-			viewModel.Model.Amount = model.Amount;
+			var viewModel = DependencyContainer.Resolve<ContainerLoadTrackingExpenseViewModel>();
+			viewModel.ParentViewModel = this;
+			viewModel.Model = new ContainerLoadTrackingExpenseModel
+			{
+				ChartOfAccount = model.ChartOfAccount,
+				Amount = model.Amount
+			};
 			expensesViewModels.Add(viewModel);
 		}
 
@@ -142,15 +301,19 @@ public partial class ContainerLoadTrackingViewModel
 	}
 
 	public async Task AddContainerLoadTrackingExpenseFromPo(
-		IList<PurchaseOrderLineExpenseViewModel>? lineExpenses)
+		IList<PurchaseOrderExpenseViewModel>? lineExpenses)
 	{
 		var expensesViewModels = new List<ContainerLoadTrackingExpenseViewModel>();
 
 		foreach (var viewLineExpense in lineExpenses)
 		{
-			var viewModel = new ContainerLoadTrackingExpenseViewModel();
-			viewModel.Model.ExpenseType = viewLineExpense.Model.ExpenseType;
-			viewModel.Model.Amount = viewLineExpense.Model.Amount;
+			var viewModel = DependencyContainer.Resolve<ContainerLoadTrackingExpenseViewModel>();
+			viewModel.ParentViewModel = this;
+			viewModel.Model = new ContainerLoadTrackingExpenseModel
+			{
+				ChartOfAccount = viewLineExpense.Model.ChartOfAccount,
+				Amount = viewLineExpense.Model.Amount
+			};
 			expensesViewModels.Add(viewModel);
 		}
 
@@ -171,37 +334,35 @@ public partial class ContainerLoadTrackingViewModel
 			var existExpenses = Expenses.Where(x => !x.IsEmptyItem).ToList();
 			var ids = existExpenses.Any()
 				? existExpenses
-					.Where(x => x.Model.ExpenseType != null).Select(x => x.Model.ExpenseType!.Id)
+					.Where(x => x.Model.ChartOfAccount != null).Select(x => x.Model.ChartOfAccount!.Id)
 					.ToList()
-				: new List<long>();
+				: new List<long?>();
 
-			var converter = new ContainerLoadTrackingListSelectorItemConverter();
-			var unionIds = lineExpenses.Where(x => x.Model.ExpenseType != null)
-				.Select(x => x.Model.ExpenseType!.Id).ToList();
+			var unionIds = lineExpenses.Where(x => x.Model.ChartOfAccount != null)
+				.Select(x => x.Model.ChartOfAccount!.Id).ToList();
 			// `deletedIds` and `newIds` are deferred queries. They are evaluated against `ids` and
 			// `unionIds`, which are not changed after they are built here.
 			var deletedIds = ids.Where(x => !unionIds.Contains(x));
 
 			var deleted = existExpenses
 				.Where(x =>
-					x.Model.ExpenseType is not null &&
-					deletedIds.Contains(x.Model.ExpenseType.Id)).ToList();
+					x.Model.ChartOfAccount is not null &&
+					deletedIds.Contains(x.Model.ChartOfAccount.Id)).ToList();
 			Expenses.RemoveRange(deleted);
 
 			var newIds = unionIds.Where(x => !ids.Contains(x));
 			var added = lineExpenses.Where(x =>
-				converter.ConvertBack(x.Model.ExpenseType) is not null &&
-				newIds.Contains(converter.ConvertBack(x.Model.ExpenseType)!.Id));
+				x.Model.ChartOfAccount is not null &&
+				newIds.Contains(x.Model.ChartOfAccount.Id));
 			Expenses.AddRange(added);
 			// Five blank rows are appended after the merge so the grid keeps editable trailing
 			// rows.
 			AppendEmptyRowsExpense(5);
 
-			UpdateInverseTotalExpensesAmount();
-			UpdateInverseTotalExpensesItemPct();
+			UpdateTotal();
 			// The property is assigned to itself, presumably so its setter runs again after the
 			// totals above are recalculated.
-			Model.TotalExpensesAmount = Model.TotalExpensesAmount;
+			TotalExpenses = TotalExpenses;
 		});
 	}
 
@@ -221,7 +382,7 @@ public partial class ContainerLoadTrackingViewModel
 						field.CustomFieldId, new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
 					.Rows;
 
-				if (resultRows.IsExists())
+				if (resultRows.Any())
 				{
 					// `First` throws when the fetched value list does not contain the purchase
 					// order's value id.
@@ -238,19 +399,19 @@ public partial class ContainerLoadTrackingViewModel
 			// A company or warehouse value is added only when the first pass did not already
 			// produce one. In that case the first fetched row is used as the value, not the
 			// purchase order's own value.
-			if (!results.IsExists(x => x.CustomFieldValue?.Code == CustomFieldIds.CompanyCode))
+			if (!results.Any(x => x.CustomFieldValue?.Code == CustomFieldIds.CompanyCode))
 			{
 				var purchaseOrderCompanyResults =
 					purchaseOrderModel.CustomFieldsValues.Where(x =>
 						x.CustomField!.Code == CustomFieldIds.CompanyCode);
-				if (purchaseOrderCompanyResults.IsExists())
+				if (purchaseOrderCompanyResults.Any())
 				{
 					var resultRows =
 						(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
 							purchaseOrderCompanyResults.First().CustomFieldId,
 							new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
 						.Rows;
-					if (resultRows.IsExists())
+					if (resultRows.Any())
 					{
 						var customFieldValue =
 							resultRows.First(x => x.Id == resultRows.First().Id);
@@ -263,19 +424,19 @@ public partial class ContainerLoadTrackingViewModel
 				}
 			}
 
-			if (!results.IsExists(x => x.CustomFieldValue?.Code == CustomFieldIds.WarehouseCode))
+			if (!results.Any(x => x.CustomFieldValue?.Code == CustomFieldIds.WarehouseCode))
 			{
 				var purchaseOrderCompanyResults =
 					purchaseOrderModel.CustomFieldsValues.Where(x =>
 						x.CustomField!.Code == CustomFieldIds.WarehouseCode);
-				if (purchaseOrderCompanyResults.IsExists())
+				if (purchaseOrderCompanyResults.Any())
 				{
 					var resultRows =
 						(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
 							purchaseOrderCompanyResults.First().CustomFieldId,
 							new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
 						.Rows;
-					if (resultRows.IsExists())
+					if (resultRows.Any())
 					{
 						var customFieldValue =
 							resultRows.First(x => x.Id == resultRows.First().Id);
@@ -310,7 +471,7 @@ public partial class ContainerLoadTrackingViewModel
 			if (!ApplyPoItemsForOverFilled && CanHaveExtraMaterial)
 			{
 				/////// Overfilled
-				itemModel.Qty = itemModel.RemainQty;
+				itemModel.CltQty = itemModel.RemainingQty;
 			}
 
 			if (itemModel.CustomValuesEntities != null &&
@@ -364,7 +525,7 @@ public partial class ContainerLoadTrackingViewModel
 			{
 				var caption = orderSelector.ContainerCaption!.Name;
 				var capsOrders = captionOrders.Where(x => x.ColumnName == caption).ToList();
-				if (capsOrders.GroupBy(x => x.ColumnName).IsExists())
+				if (capsOrders.GroupBy(x => x.ColumnName).Any())
 				{
 					var orderSelectors =
 						ItemsCustomDictionaryCaptions.SelectMany(x => x.CustomDictionaryValues);
@@ -404,7 +565,7 @@ public partial class ContainerLoadTrackingViewModel
 			{
 				var caption = orderSelector.ContainerCaption!.Name;
 				var capsOrders = fieldsCaptionOrders.Where(x => x.ColumnName == caption).ToList();
-				if (capsOrders.GroupBy(x => x.ColumnName).IsExists())
+				if (capsOrders.GroupBy(x => x.ColumnName).Any())
 				{
 					var orderSelectors =
 						ItemsCustomFieldCaptions.SelectMany(x => x.CustomFieldValues).ToList();
@@ -501,7 +662,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		// Purchase orders that are not yet among the assigned items are fetched and appended.
 		// Existing assignments are kept. Nothing is fetched when no items were added.
-		if (addedItems.IsExists())
+		if (addedItems.Any())
 		{
 			var unionIds = Model.PurchaseOrderIds.ToList();
 			var currentIds = assignedPoItems.Select(x => x.Id).ToList();
@@ -536,7 +697,7 @@ public partial class ContainerLoadTrackingViewModel
 		if (ApprovedContainerSizeCategory == default &&
 			GeneralContainerSizeCategory == default)
 		{
-			Context.InformerBar.ShowError(Context.Localization.CannotApproveOrDisaproveSelectedData);
+			_messageDialog.Show(Resources.Dictionary.CannotApproveOrDisaproveSelectedData, MessageType.Error);
 		}
 		else
 		{
@@ -561,7 +722,7 @@ public partial class ContainerLoadTrackingViewModel
 		if (ApprovedContainerSizeCategory == null ||
 			GeneralContainerSizeCategory == null)
 		{
-			Context.InformerBar.ShowError(Context.Localization.CannotApproveOrDisaproveSelectedData);
+			_messageDialog.Show(Resources.Dictionary.CannotApproveOrDisaproveSelectedData, MessageType.Error);
 		}
 		else
 		{
@@ -613,7 +774,7 @@ public partial class ContainerLoadTrackingViewModel
 
 				var resultItems = view.GetResult()?.OfType<ContainerLoadTrackingItemModel>().ToList();
 
-				if (resultItems.IsExists())
+				if (resultItems != null && resultItems.Any())
 				{
 					foreach (var item in Model!.PoItems!.ToList())
 					{
@@ -680,16 +841,13 @@ public partial class ContainerLoadTrackingViewModel
 				Context.PlayValidSaveSound();
 			}
 
-			var result = await UrlProvider.Instance.GetApiContainerLoadTracking()
-							 .IsCanDeleteByContainerLoadId(Model.Id);
-
-			CanDelete = result.CanDelete;
+			Model.CanDelete = await _containerLoadOrderService.IsCanDeleteByContainerLoadId(Model.Id!.Value);
 			if (saver.CloseOnSave)
 			{
 				CloseCommand.Execute(false);
 			}
 
-			IsDirty = false;
+			Changed = false;
 			return true;
 		}
 
@@ -779,7 +937,7 @@ public partial class ContainerLoadTrackingViewModel
 		// A purchase order has to be selected before any other pre-save step runs.
 		if (Model.PurchaseOrderFullTitle.IsNullOrEmpty())
 		{
-			Context.InformerBar.ShowError(Context.Localization.SelectPurchaseOrderError);
+			_messageDialog.Show(Resources.Dictionary.SelectPurchaseOrderError, MessageType.Error);
 			return false;
 		}
 
@@ -789,12 +947,12 @@ public partial class ContainerLoadTrackingViewModel
 
 		if (CreateTitleSelector.ThereAreDuplicatedTrackingNumbers(this))
 		{
-			Context.InformerBar.ShowError(Context.Localization.CannotSave_SameTrackingNumbers);
+			_messageDialog.Show(Resources.Dictionary.CannotSave_SameTrackingNumbers, MessageType.Error);
 			return false;
 		}
 
 		// fill Po item with 0, apply when overfilled
-		if (Items.Where(x => !x.IsEmptyItem).GroupBy(x => x.RemainQty)
+		if (Items.Where(x => !x.IsEmptyItem).GroupBy(x => x.RemainingQty)
 				.ToList().Count > 1 && CanHaveExtraMaterial && !ApplyPoItemsForOverFilled)
 		{
 			ApplyPoItemsForOverFilled = true;
@@ -837,7 +995,7 @@ public partial class ContainerLoadTrackingViewModel
 		// `DivideBySelectedBatches(true)` runs inside `IsExists`. If it reports a split on any
 		// row, the save stops so the user can review the refreshed summary first.
 		if (Items.Where(x => !x.IsEmptyItem && x.HasItemWithBatches && CanUseBatchControl)
-				.ToList().IsExists(x => x.DivideBySelectedBatches(true)))
+				.ToList().Any(x => x.DivideBySelectedBatches(true)))
 		{
 			RefreshItemSummary(Items.Where(x => !x.IsEmptyItem)
 				.FirstOrDefault(x => x.HasItemWithBatches)!);
@@ -851,15 +1009,14 @@ public partial class ContainerLoadTrackingViewModel
 				{
 					IsUomConversion: true,
 					Qty: < 0
-				}).ToList().IsExists(x => x.PurchaseItemStatus != PurchaseItemStatus.Pending))
+				}).ToList().Any(x => x.PurchaseItemStatus != PurchaseItemStatus.Pending))
 		{
-			Context.InformerBar.ShowError(
-				Context.Localization.CannotSave_EditUomConversion);
+			_messageDialog.Show(Resources.Dictionary.CannotSave_EditUomConversion, MessageType.Error);
 			return false;
 		}
 
-		if (Items.Where(x => !x.IsEmptyItem).IsExists(x =>
-			x.CustomFields.IsExists(y => y.Code == "CW_PRODUCT_BLOCK_GROUP")))
+		if (Items.Where(x => !x.IsEmptyItem).Any(x =>
+			x.CustomFields.Any(y => y.Code == "CW_PRODUCT_BLOCK_GROUP")))
 		{
 			var sex = Items.Where(x => !x.IsEmptyItem).Select(x =>
 				x.CustomFields.Where(y => y.Code == "CW_PRODUCT_BLOCK_GROUP")).Distinct()
@@ -869,7 +1026,7 @@ public partial class ContainerLoadTrackingViewModel
 			// under null, so it counts as one more distinct value.
 			if (sex.GroupBy(x => x.FirstOrDefault()?.NameTitle).Count() > 1)
 			{
-				Context.InformerBar.ShowError(Context.Localization.SelectedDifferentSex);
+				_messageDialog.Show(Resources.Dictionary.SelectedDifferentSex, MessageType.Error);
 				return false;
 			}
 		}
@@ -892,7 +1049,7 @@ public partial class ContainerLoadTrackingViewModel
 		// A material item that is not sand, with both cost prices at zero, triggers the continue
 		// question. Whatever the user answers becomes the save result, and the weight check below
 		// is then skipped.
-		if (hasItemDifferentFromSand.IsExists(x => x.CostPrice == 0 && x.CostPriceReceiving == 0))
+		if (hasItemDifferentFromSand.Any(x => x.CostPrice == 0 && x.CostPriceReceiving == 0))
 		{
 			return await ShowCountinueQuestion();
 		}
@@ -909,7 +1066,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		// Weight is checked only for material items that are not sand and have no UOM conversion.
 		// A zero weight triggers the continue question.
-		if (hasItemDifferentFromSandAndUom.IsExists(x => x.Weight == 0))
+		if (hasItemDifferentFromSandAndUom.Any(x => x.Weight == 0))
 		{
 			return await ShowCountinueQuestion();
 		}
@@ -921,8 +1078,8 @@ public partial class ContainerLoadTrackingViewModel
 	{
 		// When no row has a positive quantity, or no purchase order items are linked, there is
 		// nothing to check and the method returns true.
-		if (Items.Where(x => !x.IsEmptyItem).ToList().Any(x => x.Qty > 0)
-			&& poItems.IsExists())
+		if (Items.Where(x => !x.IsEmptyItem).ToList().Any(x => x.CltQty > 0)
+			&& poItems != null && poItems.Any())
 		{
 			var poIds = poItems.Select(x => x.PurchaseOrderId).ToList();
 			var existPurchaseOrders = (await new ApiPurchaseOrder(UrlProvider.Instance.ApiClient)
@@ -931,7 +1088,7 @@ public partial class ContainerLoadTrackingViewModel
 			var converter = new PurchaseOrderConverter();
 			var purchaseOrders = existPurchaseOrders.Select(converter.ConvertBack)
 				.Where(x => x != null).ToList();
-			var itemCodes = Items.Where(x => !x.IsEmptyItem && x.Qty > 0)
+			var itemCodes = Items.Where(x => !x.IsEmptyItem && x.CltQty > 0)
 				.Select(x => x.ItemCode).ToList();
 
 			var bBinItems = purchaseOrders
@@ -947,12 +1104,12 @@ public partial class ContainerLoadTrackingViewModel
 
 			return await Task.Factory.StartNew(() =>
 			{
-				if (bBinItems.IsExists() && bBinItemsEnough)
+				if (bBinItems.Any() && bBinItemsEnough)
 				{
 					return true;
 				}
 
-				Context.InformerBar.ShowWarning(Context.Localization.SomeItemsShouldBeLocatedInTheBin, 7);
+				_messageDialog.Show(Resources.Dictionary.SomeItemsShouldBeLocatedInTheBin, MessageType.Warning);
 				return false;
 			});
 		}
@@ -989,7 +1146,7 @@ public partial class ContainerLoadTrackingViewModel
 				switch (e.ErrorResult.ErrorCode)
 				{
 					default:
-						Context.InformerBar.ShowError(e.Message);
+						_messageDialog.Show(e.Message, MessageType.Error);
 						break;
 				}
 			}
@@ -1069,7 +1226,7 @@ public partial class ContainerLoadTrackingViewModel
 
 	private async Task SetLotInfo()
 	{
-		if (Items.Where(x => !x.IsEmptyItem).IsExists(x =>
+		if (Items.Where(x => !x.IsEmptyItem).Any(x =>
 			!x.IsEmptyItem && x.SelectedItem!.AdditionalInfo is
 			{
 				IsMaterial: true,
@@ -1097,7 +1254,7 @@ public partial class ContainerLoadTrackingViewModel
 
 	private async Task GetWarehouseBinAssignDictionaryData()
 	{
-		if (Items.Where(x => !x.IsEmptyItem).IsExists(x =>
+		if (Items.Where(x => !x.IsEmptyItem).Any(x =>
 			!x.IsEmptyItem && x.SelectedItem?.AdditionalInfo is
 			{
 				IsMaterial: true,
@@ -1120,13 +1277,13 @@ public partial class ContainerLoadTrackingViewModel
 		// arrived can.
 		if (!IsCollectedCommand.CanExecuteCommand() && IsPutawayDoneCommand.CanExecuteCommand())
 		{
-			BehaviorBeforeSave = ContainerLoadTrackingStatus.PutawayDone;
-			Model.CenterStatus = ContainerLoadTrackingStatusId.PutawayDone.ToString();
+			BehaviorBeforeSave = ContainerLoadOrderStatus.PutawayDone;
+			Model.CenterStatus = ContainerLoadOrderStatus.PutawayDone.ToString();
 		}
 		else if (!IsPutawayDoneCommand.CanExecuteCommand() && IsArrivedCommand.CanExecuteCommand())
 		{
-			BehaviorBeforeSave = ContainerLoadTrackingStatus.Arrived;
-			Model.CenterStatus = ContainerLoadTrackingStatusId.Arrived.ToString();
+			BehaviorBeforeSave = ContainerLoadOrderStatus.Arrived;
+			Model.CenterStatus = ContainerLoadOrderStatus.Arrived.ToString();
 		}
 	}
 
@@ -1142,12 +1299,12 @@ public partial class ContainerLoadTrackingViewModel
 
 	public bool ContainerSkuItemValidation(ContainerLoadTrackingItemModel item)
 	{
-		var colorRication = item.Qty;
+		var colorRication = item.CltQty;
 		// A zero quantity is reset to 1, the edit model is reloaded, and false is returned.
 		if (colorRication == 0)
 		{
-			Context.InformerBar.ShowError("Qty cannot be zero");
-			item.Qty = 1;
+			_messageDialog.Show("Qty cannot be zero", MessageType.Error);
+			item.CltQty = 1;
 			ReloadEditModel(
 				EditViewModelActionContext.PostProcessAfterGetModel,
 				new GetModelParam());

@@ -89,6 +89,12 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public bool AutoReceive { get; set; }
 
         public IList<ContainerLoadTrackingItemModel> Items { get; set; }
+        public string PurchaseOrderFullTitle { get; set; }
+        public string ContainerShortTitle { get; set; }
+        public string CenterStatus { get; set; }
+        public IList<long> PurchaseOrderIds { get; set; }
+        public long? ShippingContainerSizeCategoryId { get; set; }
+        public IList<ContainerLoadTrackingPurchaseOrderItemModel> PoItems { get; set; }
         public IList<ContainerLoadTrackingExpenseModel> Expenses { get; set; }
         public ObservableCollection<OrderNoteModel> Notes { get; set; }
         public IList<CustomDictionaryOrderValueModel> CustomDictionaries { get; set; }

@@ -133,6 +133,11 @@ public class ContainerLoadOrderService : ISearchService<ContainerLoadTrackingLis
         return await _httpClient.Post<IdModel, bool>("Delete", new IdModel { Id = id });
     }
 
+    public async Task<bool> IsCanDeleteByContainerLoadId(long id)
+    {
+        return await _httpClient.Post<IdModel, bool>("IsCanDeleteByContainerLoadId", new IdModel { Id = id });
+    }
+
     public async Task<ContainerLoadTrackingModel> Load(long id)
     {
         var result = await _httpClient.Get<object, ContainerLoadOrderDto>("Load", new { Id = id });

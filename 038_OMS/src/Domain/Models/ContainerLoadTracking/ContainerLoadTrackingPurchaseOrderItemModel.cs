@@ -1,0 +1,12 @@
+using OMS.Models.Shared.Base;
+
+namespace OMS.Domain.Models.ContainerLoadTracking
+{
+    /// <summary>
+    /// A purchase order assigned to a container load.
+    /// </summary>
+    public class ContainerLoadTrackingPurchaseOrderItemModel : IdModel
+    {
+        public long PurchaseOrderId { get; set; }
+    }
+}

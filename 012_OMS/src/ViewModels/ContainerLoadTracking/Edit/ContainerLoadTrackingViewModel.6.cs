@@ -226,7 +226,10 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			return;
 		}
-		CurrentOpenWindow?.DXTabItem.ClosePage(false);
+		if (CurrentOpenWindow != null)
+		{
+			NavigationManager.CloseWindow(CurrentOpenWindow);
+		}
 		CurrentOpenWindow = default(BaseChildControl?);
 		if (_orderPersistence != null)
 		{
@@ -668,12 +671,7 @@ public partial class ContainerLoadTrackingViewModel
 			var currentIds = assignedPoItems.Select(x => x.Id).ToList();
 			var newIds = unionIds.Where(x => !currentIds.Contains(x));
 
-			var apiContainerLoadPurchaseOrder =
-				UrlProvider.Instance.GetApiContainerLoadPurchaseOrder();
-			var newPoItems = (await apiContainerLoadPurchaseOrder.GetListById(
-					newIds!,
-					new ContainerLoadPurchaseOrderListParam { Limit = FilterStatic.LimitList })
-				).Rows;
+			var newPoItems = await _containerLoadOrderService.LoadPurchaseOrders(newIds.ToList());
 			assignedPoItems.AddRange(newPoItems);
 		}
 
@@ -1049,7 +1047,7 @@ public partial class ContainerLoadTrackingViewModel
 		// A material item that is not sand, with both cost prices at zero, triggers the continue
 		// question. Whatever the user answers becomes the save result, and the weight check below
 		// is then skipped.
-		if (hasItemDifferentFromSand.Any(x => x.CostPrice == 0 && x.CostPriceReceiving == 0))
+		if (hasItemDifferentFromSand.Any(x => x.Model.ItemCost == 0 && x.TotalItem == 0))
 		{
 			return await ShowCountinueQuestion();
 		}
@@ -1066,12 +1064,21 @@ public partial class ContainerLoadTrackingViewModel
 
 		// Weight is checked only for material items that are not sand and have no UOM conversion.
 		// A zero weight triggers the continue question.
-		if (hasItemDifferentFromSandAndUom.Any(x => x.Weight == 0))
+		if (hasItemDifferentFromSandAndUom.Any(x => x.Model.ItemWeight == 0))
 		{
 			return await ShowCountinueQuestion();
 		}
 
 		return true;
+	}
+
+	/// <summary>
+	/// Asks whether to go on with the save; true when the user answers Yes.
+	/// </summary>
+	private Task<bool> ShowCountinueQuestion()
+	{
+		return Task.FromResult(_messageDialog.Show(Resources.Dictionary.confirmContinue, MessageType.Confirmation,
+			System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes);
 	}
 
 	private async Task<bool> PurchaseOrderHaveBinItems(IList<ContainerLoadTrackingPurchaseOrderItemModel>? poItems)

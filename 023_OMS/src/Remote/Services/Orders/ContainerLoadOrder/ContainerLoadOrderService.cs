@@ -160,6 +160,15 @@ public class ContainerLoadOrderService : ISearchService<ContainerLoadTrackingLis
     }
 
     /// <summary>
+    /// The purchase orders with the given ids as they are assigned to a container load.
+    /// </summary>
+    public async Task<IList<ContainerLoadTrackingPurchaseOrderItemModel>> LoadPurchaseOrders(IList<long> ids)
+    {
+        var result = await _httpClient.PostList<IdsModel, ContainerLoadTrackingPurchaseOrderItemModel>("LoadPurchaseOrders", new IdsModel { Ids = ids });
+        return result.List.ToList();
+    }
+
+    /// <summary>
     /// Receives several orders at once and returns the item receipts that come back.
     /// </summary>
     public async Task<IList<ItemReceiptDto>> Receive(IList<long> ids)

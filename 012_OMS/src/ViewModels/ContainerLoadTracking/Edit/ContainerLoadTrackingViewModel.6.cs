@@ -1089,18 +1089,14 @@ public partial class ContainerLoadTrackingViewModel
 			&& poItems != null && poItems.Any())
 		{
 			var poIds = poItems.Select(x => x.PurchaseOrderId).ToList();
-			var existPurchaseOrders = (await new ApiPurchaseOrder(UrlProvider.Instance.ApiClient)
-				.GetListById(poIds, new PurchaseOrderListParam { Limit = FilterStatic.LimitList })
-				).Rows;
-			var converter = new PurchaseOrderConverter();
-			var purchaseOrders = existPurchaseOrders.Select(converter.ConvertBack)
+			var purchaseOrders = (await _purchaseOrderService.GetListById(poIds))
 				.Where(x => x != null).ToList();
 			var itemCodes = Items.Where(x => !x.IsEmptyItem && x.CltQty > 0)
-				.Select(x => x.ItemCode).ToList();
+				.Select(x => x.SelectedItem?.Code).ToList();
 
 			var bBinItems = purchaseOrders
-				.Select(x => x?.PurchaseOrderItems?.Where(c => !c.IsEmptyItem && c.Qty > 0)
-					.Select(c => c.ItemCode).ToList() ?? new List<string>()).SelectMany(x => x)
+				.Select(x => x?.OrderItems?.Where(c => c.Item != null && c.Qty > 0)
+					.Select(c => c.Item.Code).ToList() ?? new List<string>()).SelectMany(x => x)
 				.Where(x => itemCodes.Contains(x)).ToList();
 
 			// At least two matching item codes must be found across the linked purchase orders,
@@ -1241,8 +1237,6 @@ public partial class ContainerLoadTrackingViewModel
 				LotNumberedItem: true
 			}))
 		{
-			var apiSetup = new ApiSetup(UrlProvider.Instance.ApiClient);
-
 			foreach (var item in Items.Where(x => !x.IsEmptyItem).Where(x =>
 						 !x.IsEmptyItem && x.SelectedItem!.AdditionalInfo is
 						 {
@@ -1254,7 +1248,7 @@ public partial class ContainerLoadTrackingViewModel
 				// `??=` keeps a lot id that is already on the row, so the default-lot call runs
 				// only for rows that have none yet.
 				item.Model.CustomItemLotId ??=
-					(await apiSetup.GetIdAndPersistDefaultItemLot(item.SelectedItem?.Id)).Id;
+					(await _itemService.GetIdAndPersistDefaultItemLot(item.SelectedItem?.Id)).Id;
 			}
 		}
 	}

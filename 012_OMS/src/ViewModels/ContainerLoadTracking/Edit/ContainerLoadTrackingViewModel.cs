@@ -72,6 +72,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
     private readonly DialogHelper _dialogHelper;
     private readonly ContainerLoadTrackingInitManager _containerLoadTrackingInitManager;
     private readonly PurchaseOrderItemService _purchaseOrderItemService;
+    private readonly PurchaseOrderService _purchaseOrderService;
     private readonly IUpdateOrderItemRowNumberHelper _updateOrderItemRowNumberHelper;
     private readonly ITransactionNavigationHelper _transactionNavigationHelper;
     private readonly BillMapper _billMapper;
@@ -187,6 +188,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         DialogHelper dialogHelper,
         ContainerLoadTrackingInitManager containerLoadTrackingInitManager,
         PurchaseOrderItemService purchaseOrderItemService,
+        PurchaseOrderService purchaseOrderService,
         IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper,
         ITransactionNavigationHelper transactionNavigationHelper,
         BillMapper billMapper,
@@ -212,6 +214,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         _dialogHelper = dialogHelper;
         _containerLoadTrackingInitManager = containerLoadTrackingInitManager;
         _purchaseOrderItemService = purchaseOrderItemService;
+        _purchaseOrderService = purchaseOrderService;
         _updateOrderItemRowNumberHelper = updateOrderItemRowNumberHelper;
         _transactionNavigationHelper = transactionNavigationHelper;
         _billMapper = billMapper;

@@ -250,6 +250,14 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
+        /// The item's default lot, which the server creates and stores when the item has none yet.
+        /// </summary>
+        public async Task<IdModel> GetIdAndPersistDefaultItemLot(long? itemId)
+        {
+            return await _httpClient.Post<IdModel, IdModel>("GetIdAndPersistDefaultItemLot", new IdModel { Id = itemId });
+        }
+
+        /// <summary>
         /// Full item save. All related collections go in one contract and the server validates them
         /// before saving; the result reports the validation outcome.
         /// </summary>

@@ -62,6 +62,7 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public CartonCBMRuleDto CartonCBMRule { get; set; }
         public decimal UsedQty { get; set; }
         public decimal? CltQty { get; set; }
+        public long? CustomItemLotId { get; set; }
         public NameDto Bill { get; set; }
         public bool CanDelete { get; set; }
         public bool CanModify { get; set; }

@@ -151,6 +151,16 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	}
 
 	/// <summary>
+	/// The orders with the given ids, each mapped as Get maps one.
+	/// </summary>
+	public async Task<IList<PurchaseOrderModel>> GetListById(IList<long> ids)
+	{
+		var result = await _httpClient.PostList<Models.Shared.Base.IdsModel, Models.Shared.PurchaseOrder.PurchaseOrderDto>(nameof(GetListById), new Models.Shared.Base.IdsModel { Ids = ids });
+
+		return result.List.Select(MapModel).ToList();
+	}
+
+	/// <summary>
 	/// The vendor id may be null. The server builds a new, unsaved order from the given orders, and
 	/// the result goes through the same mapping as Get.
 	/// </summary>

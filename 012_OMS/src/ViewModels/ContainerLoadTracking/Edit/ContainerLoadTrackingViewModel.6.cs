@@ -836,7 +836,7 @@ public partial class ContainerLoadTrackingViewModel
 
 			if (saver.ActivateNumerator)
 			{
-				Context.PlayValidSaveSound();
+				_soundManager.PlayPosBeepSound();
 			}
 
 			Model.CanDelete = await _containerLoadOrderService.IsCanDeleteByContainerLoadId(Model.Id!.Value);
@@ -1306,9 +1306,7 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			_messageDialog.Show("Qty cannot be zero", MessageType.Error);
 			item.CltQty = 1;
-			ReloadEditModel(
-				EditViewModelActionContext.PostProcessAfterGetModel,
-				new GetModelParam());
+			_ = RefreshData();
 			return false;
 		}
 		return true;

@@ -73,6 +73,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
     private readonly ContainerLoadTrackingInitManager _containerLoadTrackingInitManager;
     private readonly PurchaseOrderItemService _purchaseOrderItemService;
     private readonly PurchaseOrderService _purchaseOrderService;
+    private readonly OMS.Managers.Sound.SoundManager _soundManager;
     private readonly IUpdateOrderItemRowNumberHelper _updateOrderItemRowNumberHelper;
     private readonly ITransactionNavigationHelper _transactionNavigationHelper;
     private readonly BillMapper _billMapper;
@@ -189,6 +190,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         ContainerLoadTrackingInitManager containerLoadTrackingInitManager,
         PurchaseOrderItemService purchaseOrderItemService,
         PurchaseOrderService purchaseOrderService,
+        OMS.Managers.Sound.SoundManager soundManager,
         IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper,
         ITransactionNavigationHelper transactionNavigationHelper,
         BillMapper billMapper,
@@ -215,6 +217,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         _containerLoadTrackingInitManager = containerLoadTrackingInitManager;
         _purchaseOrderItemService = purchaseOrderItemService;
         _purchaseOrderService = purchaseOrderService;
+        _soundManager = soundManager;
         _updateOrderItemRowNumberHelper = updateOrderItemRowNumberHelper;
         _transactionNavigationHelper = transactionNavigationHelper;
         _billMapper = billMapper;

@@ -11,6 +11,7 @@ namespace OMS.Models.Shared.Dictionaries.CustomField
     {
         public List<NameDto> EntityTypes { get; set; }
         public int Index { get; set; }
+        public string Code { get; set; }
         public bool IsInactive { get; set; }
         public long? ECommerceChannelId { get; set; }
         public CustomFieldRequirementBasedOf RequirementBasedOf { get; set; }

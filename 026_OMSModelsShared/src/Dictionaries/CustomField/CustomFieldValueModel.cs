@@ -17,6 +17,8 @@ namespace OMS.Models.Shared.Dictionaries.CustomField
         public Guid? CustomFieldRelationId { get; set; }
         public bool IsRequired { get; set; }
         public string Value { get; set; }
+        public string Code { get; set; }
+        public long? CustomFieldId { get; set; }
         public int Index { get; set; }
         public CustomFieldType Type { get; set; }
 

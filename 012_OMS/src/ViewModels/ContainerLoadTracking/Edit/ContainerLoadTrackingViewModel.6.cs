@@ -375,15 +375,13 @@ public partial class ContainerLoadTrackingViewModel
 		var results = new List<CustomValuesEntityModel>();
 		// When the purchase order has no custom field values, `CustomValuesEntities` is set to an
 		// empty list, which clears any values taken over earlier.
-		if (purchaseOrderModel.CustomFieldsValues != null &&
-			purchaseOrderModel.CustomFieldsValues.Any())
+		if (purchaseOrderModel.CustomFields != null &&
+			purchaseOrderModel.CustomFields.Any())
 		{
-			foreach (var field in purchaseOrderModel.CustomFieldsValues)
+			foreach (var field in purchaseOrderModel.CustomFields)
 			{
 				var resultRows =
-					(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
-						field.CustomFieldId, new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
-					.Rows;
+					await _customFieldService.LoadValues(field.CustomFieldId);
 
 				if (resultRows.Any())
 				{
@@ -405,15 +403,12 @@ public partial class ContainerLoadTrackingViewModel
 			if (!results.Any(x => x.CustomFieldValue?.Code == CustomFieldIds.CompanyCode))
 			{
 				var purchaseOrderCompanyResults =
-					purchaseOrderModel.CustomFieldsValues.Where(x =>
+					purchaseOrderModel.CustomFields.Where(x =>
 						x.CustomField!.Code == CustomFieldIds.CompanyCode);
 				if (purchaseOrderCompanyResults.Any())
 				{
 					var resultRows =
-						(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
-							purchaseOrderCompanyResults.First().CustomFieldId,
-							new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
-						.Rows;
+						await _customFieldService.LoadValues(purchaseOrderCompanyResults.First().CustomFieldId);
 					if (resultRows.Any())
 					{
 						var customFieldValue =
@@ -430,15 +425,12 @@ public partial class ContainerLoadTrackingViewModel
 			if (!results.Any(x => x.CustomFieldValue?.Code == CustomFieldIds.WarehouseCode))
 			{
 				var purchaseOrderCompanyResults =
-					purchaseOrderModel.CustomFieldsValues.Where(x =>
+					purchaseOrderModel.CustomFields.Where(x =>
 						x.CustomField!.Code == CustomFieldIds.WarehouseCode);
 				if (purchaseOrderCompanyResults.Any())
 				{
 					var resultRows =
-						(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
-							purchaseOrderCompanyResults.First().CustomFieldId,
-							new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
-						.Rows;
+						await _customFieldService.LoadValues(purchaseOrderCompanyResults.First().CustomFieldId);
 					if (resultRows.Any())
 					{
 						var customFieldValue =
@@ -456,6 +448,29 @@ public partial class ContainerLoadTrackingViewModel
 		Model.CustomValuesEntities = results;
 
 		InitializeCustomFieldValues();
+	}
+
+	/// <summary>
+	/// Puts the taken-over custom field values on the load's own custom fields and builds their
+	/// selectors again, so the screen shows them.
+	/// </summary>
+	private void InitializeCustomFieldValues()
+	{
+		if (Model.CustomFields == null)
+		{
+			return;
+		}
+
+		foreach (var entry in Model.CustomValuesEntities ?? new List<CustomValuesEntityModel>())
+		{
+			var field = Model.CustomFields.FirstOrDefault(x => x.Id == entry.CustomField?.Id);
+			if (field != null)
+			{
+				field.Value = entry.CustomFieldValue?.Name;
+			}
+		}
+
+		_ = InitCustomFields();
 	}
 
 	public async Task ConvertBackItemsFromPo(IList<ContainerLoadTrackingItemViewModel> items)

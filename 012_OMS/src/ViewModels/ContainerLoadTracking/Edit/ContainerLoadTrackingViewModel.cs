@@ -74,6 +74,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
     private readonly PurchaseOrderItemService _purchaseOrderItemService;
     private readonly PurchaseOrderService _purchaseOrderService;
     private readonly OMS.Managers.Sound.SoundManager _soundManager;
+    private readonly CustomFieldService _customFieldService;
     private readonly IUpdateOrderItemRowNumberHelper _updateOrderItemRowNumberHelper;
     private readonly ITransactionNavigationHelper _transactionNavigationHelper;
     private readonly BillMapper _billMapper;
@@ -191,6 +192,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         PurchaseOrderItemService purchaseOrderItemService,
         PurchaseOrderService purchaseOrderService,
         OMS.Managers.Sound.SoundManager soundManager,
+        CustomFieldService customFieldService,
         IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper,
         ITransactionNavigationHelper transactionNavigationHelper,
         BillMapper billMapper,
@@ -218,6 +220,7 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         _purchaseOrderItemService = purchaseOrderItemService;
         _purchaseOrderService = purchaseOrderService;
         _soundManager = soundManager;
+        _customFieldService = customFieldService;
         _updateOrderItemRowNumberHelper = updateOrderItemRowNumberHelper;
         _transactionNavigationHelper = transactionNavigationHelper;
         _billMapper = billMapper;

@@ -79,6 +79,15 @@ namespace OMS.Remote.Services.Dictionaries
         }
 
         /// <summary>
+        /// The values that can be chosen for the given custom field.
+        /// </summary>
+        public async Task<IList<CustomFieldValueModel>> LoadValues(long? customFieldId)
+        {
+            var response = await _httpClient.GetList<object, CustomFieldValueModel>("LoadValues", new { customFieldId });
+            return response.List;
+        }
+
+        /// <summary>
         /// Fetches everything through Search by using Skip 0 and Take int.MaxValue. No other filter
         /// fields are set, so their defaults apply, and the result is limited only by what the
         /// server returns.

@@ -63,6 +63,7 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public decimal UsedQty { get; set; }
         public decimal? CltQty { get; set; }
         public long? CustomItemLotId { get; set; }
+        public IList<CustomValuesEntityModel> CustomValuesEntities { get; set; }
         public NameDto Bill { get; set; }
         public bool CanDelete { get; set; }
         public bool CanModify { get; set; }

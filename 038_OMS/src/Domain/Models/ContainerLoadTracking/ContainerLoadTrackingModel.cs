@@ -95,6 +95,7 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public IList<long> PurchaseOrderIds { get; set; }
         public long? ShippingContainerSizeCategoryId { get; set; }
         public IList<ContainerLoadTrackingPurchaseOrderItemModel> PoItems { get; set; }
+        public IList<CustomValuesEntityModel> CustomValuesEntities { get; set; }
         public IList<ContainerLoadTrackingExpenseModel> Expenses { get; set; }
         public ObservableCollection<OrderNoteModel> Notes { get; set; }
         public IList<CustomDictionaryOrderValueModel> CustomDictionaries { get; set; }

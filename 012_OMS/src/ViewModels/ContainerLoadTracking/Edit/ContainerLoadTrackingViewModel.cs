@@ -72,6 +72,9 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
     private readonly DialogHelper _dialogHelper;
     private readonly ContainerLoadTrackingInitManager _containerLoadTrackingInitManager;
     private readonly PurchaseOrderItemService _purchaseOrderItemService;
+    private readonly PurchaseOrderService _purchaseOrderService;
+    private readonly OMS.Managers.Sound.SoundManager _soundManager;
+    private readonly CustomFieldService _customFieldService;
     private readonly IUpdateOrderItemRowNumberHelper _updateOrderItemRowNumberHelper;
     private readonly ITransactionNavigationHelper _transactionNavigationHelper;
     private readonly BillMapper _billMapper;
@@ -187,6 +190,9 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         DialogHelper dialogHelper,
         ContainerLoadTrackingInitManager containerLoadTrackingInitManager,
         PurchaseOrderItemService purchaseOrderItemService,
+        PurchaseOrderService purchaseOrderService,
+        OMS.Managers.Sound.SoundManager soundManager,
+        CustomFieldService customFieldService,
         IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper,
         ITransactionNavigationHelper transactionNavigationHelper,
         BillMapper billMapper,
@@ -212,6 +218,9 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         _dialogHelper = dialogHelper;
         _containerLoadTrackingInitManager = containerLoadTrackingInitManager;
         _purchaseOrderItemService = purchaseOrderItemService;
+        _purchaseOrderService = purchaseOrderService;
+        _soundManager = soundManager;
+        _customFieldService = customFieldService;
         _updateOrderItemRowNumberHelper = updateOrderItemRowNumberHelper;
         _transactionNavigationHelper = transactionNavigationHelper;
         _billMapper = billMapper;

@@ -133,6 +133,11 @@ public class ContainerLoadOrderService : ISearchService<ContainerLoadTrackingLis
         return await _httpClient.Post<IdModel, bool>("Delete", new IdModel { Id = id });
     }
 
+    public async Task<bool> IsCanDeleteByContainerLoadId(long id)
+    {
+        return await _httpClient.Post<IdModel, bool>("IsCanDeleteByContainerLoadId", new IdModel { Id = id });
+    }
+
     public async Task<ContainerLoadTrackingModel> Load(long id)
     {
         var result = await _httpClient.Get<object, ContainerLoadOrderDto>("Load", new { Id = id });
@@ -152,6 +157,15 @@ public class ContainerLoadOrderService : ISearchService<ContainerLoadTrackingLis
     {
         var models = await _httpClient.GetList<object, ContainerLoadWithQtyDto>("SearchForLink", new { PurchaseOrderId = purchaseOrderId, PurchaseOrderItemId = purchaseOrderItemId });
         return models.List.ToList();
+    }
+
+    /// <summary>
+    /// The purchase orders with the given ids as they are assigned to a container load.
+    /// </summary>
+    public async Task<IList<ContainerLoadTrackingPurchaseOrderItemModel>> LoadPurchaseOrders(IList<long> ids)
+    {
+        var result = await _httpClient.PostList<IdsModel, ContainerLoadTrackingPurchaseOrderItemModel>("LoadPurchaseOrders", new IdsModel { Ids = ids });
+        return result.List.ToList();
     }
 
     /// <summary>

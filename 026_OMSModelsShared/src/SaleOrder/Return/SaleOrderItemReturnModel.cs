@@ -29,4 +29,11 @@ public class SaleOrderItemReturnModel : BaseDto, ITargetOrderDescription
     public decimal? Amount { get; set; }
     public SaleOrderItemStatus Status { get; set; }
     public IList<OrderDescriptionDto> Descriptions { get; set; }
+    public decimal NumberOfItems { get; set; }
+    public decimal ReturnableQty { get; set; }
+    public long? UomId { get; set; }
+    public long? ItemDisplayedUomId { get; set; }
+    public decimal? ServiceFee { get; set; }
+    public decimal? ShippingFee { get; set; }
+    public decimal? DeliveryFee { get; set; }
 }

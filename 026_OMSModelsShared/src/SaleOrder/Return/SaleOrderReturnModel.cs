@@ -24,4 +24,5 @@ public class SaleOrderReturnModel : BaseDto
     public IList<PaymentType> PaymentTypes { get; set; }
     public DateTime? SalesOrderDate { get; set; }
     public IList<SaleOrderItemReturnModel> Items { get; set; }
+    public decimal? DiscountRate { get; set; }
 }

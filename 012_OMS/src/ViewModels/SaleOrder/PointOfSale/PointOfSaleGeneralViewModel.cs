@@ -26,6 +26,7 @@ using OMS.Models.Shared.GiftCards;
 using OMS.Models.Shared.Item.GlobalItem;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.Return;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
@@ -1244,15 +1245,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task<bool> ReturnOrder(PointOfSaleListItemViewModel order)
     {
-        var result = ShowReturnDialog();
-        if (result == null || result.ReturnValue == null)
-            return true;
-
-        var returnDialogResult = (result.ReturnValue as List<object>)?.OfType<ReturnDialogResultModel>().FirstOrDefault();
+        var originalOrder = await _saleOrderService.LoadSaleOrderReturnModel(order.Model.Id.GetValueOrDefault());
+        var returnDialogResult = await ShowReturnDialog(originalOrder);
         if (returnDialogResult == null)
             return true;
 
-        var originalOrder = await _saleOrderService.ReturnInit(order.Model.Id);
         PointOfSale.PosParentViewModel = this;
         object response = null;
         bool isPre = false;
@@ -1314,21 +1311,16 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         {
             DelayedActions.Add((300, async obj =>
                                      {
-                                         if (obj is SaleOrderDiscountType saleOrderDiscountType)
-                                             await PointOfSale.Set_DiscountType_WithConfirmation(saleOrderDiscountType);
+                                         if (obj is decimal discountRate)
+                                             await PointOfSale.Set_DiscountRate_WithConfirmation(discountRate);
                                          await PointOfSale.AddShippingAndDeliveryFee(saleOrderItemReturnModel.ShippingFee.GetValueOrDefault(), saleOrderItemReturnModel.DeliveryFee.GetValueOrDefault());
                                          PointOfSale.PreAuthorized = PointOfSale.Model?.PreAuthorized ;
-                                     }, originalOrder.DiscountType));
+                                     }, originalOrder.DiscountRate));
         }
 
         foreach (var item in items.Where(x => x.NumberOfItems > 0))
         {            
-            await PointOfSale.AddOrderItem(new NameSkuBarcodeDto
-                                           {
-                                               Id = item.Item.Id,
-                                               UomId = item.UomId,
-                                               LinkedToItemId = item.Id
-                                           },
+            await PointOfSale.AddOrderItem(item.Item, item.Id,
                 item.ItemDisplayedUomId == PointOfSale.UnitOfMeasureId ? item.ReturnableQty : item.NumberOfItems);
         }
 
@@ -1346,7 +1338,8 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
                 await PointOfSale.ChargeWithCashManager();
                 break;
             case SaleOrderReturnType.SplitReturn:
-                _navigationExplorer.ShowSaleOrderDialogForEdit(null, ViewParams);
+                ViewParams[ViewParam.Id] = order.Model.Id;
+                _navigationExplorer.ShowSaleOrderDialog();
                 break;
         }
 
@@ -1389,6 +1382,23 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
             PointOfSale.Model.ExpectedDeparture = expectedDeparture;
         }
         return true;
+    }
+
+    /// <summary>
+    /// Actions run once the screen has settled after a return was loaded, each after its delay in
+    /// milliseconds, with its state.
+    /// </summary>
+    private DelayedActionList DelayedActions { get; } = new();
+
+    /// <summary>
+    /// Opens the return dialog over the lines of the order; null when it was cancelled or nothing
+    /// is to be returned.
+    /// </summary>
+    private async Task<ReturnDialogResultModel> ShowReturnDialog(SaleOrderReturnModel returnModel)
+    {
+        ViewParams[ViewParam.InputModel] = returnModel;
+        var output = await new DialogControl<object>(typeof(PosReturnOrderDialog)).ShowDialog<object>(null, Resources.Dictionary.t_ReturnOrder);
+        return output as ReturnDialogResultModel;
     }
 
     public async Task OpenOrder(long orderId, bool skipMessage = false)

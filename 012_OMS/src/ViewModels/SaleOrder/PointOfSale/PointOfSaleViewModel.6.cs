@@ -176,6 +176,117 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     public Task ChargeWithAutoCash() => OpenAcceptPaymentDialogInternal(PaymentType.Cash);
 
     /// <summary>
+    /// Takes the payment by credit card, as a manager's return or the credit card line of a split
+    /// return does.
+    /// </summary>
+    public Task ChargeWithCreditCard(bool withSplit = false) => OpenAcceptPaymentDialogInternal(PaymentType.CreditCard);
+
+    /// <summary>
+    /// Takes the payment in cash, as a manager's return does.
+    /// </summary>
+    public Task ChargeWithCashManager() => OpenAcceptPaymentDialogInternal(PaymentType.Cash);
+
+    /// <summary>
+    /// Takes the cash line of a split return in the accept-payment dialog, preset to cash.
+    /// </summary>
+    public Task Charge_CASH(long amount) => OpenAcceptPaymentDialogInternal(PaymentType.Cash);
+
+    /// <summary>
+    /// Takes the gift card line of a split return in the accept-payment dialog, preset to gift card.
+    /// </summary>
+    public Task ChargeWithGiftCard(long giftCardId, long amount) => OpenAcceptPaymentDialogInternal(PaymentType.GiftCard);
+
+    /// <summary>
+    /// Takes the payment of a Refrag return: the cashier picks the tender in the accept-payment
+    /// dialog.
+    /// </summary>
+    public Task ChargeWithRefrag(string transactionId, decimal remainingPoints) => OpenAcceptPaymentDialogInternal(null);
+
+    /// <summary>
+    /// The amount pre-authorized on the card for this order.
+    /// </summary>
+    public decimal? PreAuthorized { get; set; }
+
+    /// <summary>
+    /// The unit of measure quantities are entered in; a returned line shown in it is added with its
+    /// returnable quantity, any other with its number of items.
+    /// </summary>
+    public long? UnitOfMeasureId { get; set; }
+
+    /// <summary>
+    /// Changes the pre-authorized amount of the order, then pays back the return the way chosen.
+    /// </summary>
+    public async Task ChangePreAuth(decimal amount, SaleOrderReturnType returnType, long? serviceFeeItemId)
+    {
+        PreAuthorized = amount;
+        Model.PreAuthorized = amount;
+        await PayBackReturn(returnType);
+    }
+
+    /// <summary>
+    /// Changes the post-authorization of the order: what was pre-authorized less the order total
+    /// stays authorized, then the return is paid back the way chosen.
+    /// </summary>
+    public async Task ChangePostAuth(decimal preAuthorized, decimal total, SaleOrderReturnType returnType, long? serviceFeeItemId)
+    {
+        PreAuthorized = Math.Max(preAuthorized - total, 0);
+        Model.PreAuthorized = PreAuthorized;
+        await PayBackReturn(returnType);
+    }
+
+    private async Task PayBackReturn(SaleOrderReturnType returnType)
+    {
+        switch (returnType)
+        {
+            case SaleOrderReturnType.ManagerCreditCard:
+                await ChargeWithCreditCard();
+                break;
+            case SaleOrderReturnType.ManagerCash:
+                await ChargeWithCashManager();
+                break;
+            default:
+                await UpdatePaymentSectionValues();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Adds an item of a returned order as a new line linked to the original order's line.
+    /// </summary>
+    public async Task AddOrderItem(SellingItemModel item, long? linkedToItemId, decimal qty)
+    {
+        var count = OrderItems.Count;
+        await AddItem(item, null, qty, skipRateAndQtyPopupPos: true, forceNewItem: true, skipFocusLogic: true);
+        if (OrderItems.Count > count)
+        {
+            OrderItems.Last(x => !x.IsEmptyItem).Model.LinkedToItemId = linkedToItemId;
+        }
+    }
+
+    /// <summary>
+    /// After the lines of a returned order were added: the order is a return while any line is
+    /// linked to an original line, and its totals are worked out again.
+    /// </summary>
+    public async Task UpdateReturnedQty()
+    {
+        if (OrderItems.Any(x => x.Model.LinkedToItemId != null))
+        {
+            IsReturn = true;
+        }
+
+        await UpdatePaymentSectionValues();
+    }
+
+    /// <summary>
+    /// Puts the shipping and delivery fees of a returned order on this order's shipping fee.
+    /// </summary>
+    public async Task AddShippingAndDeliveryFee(decimal shippingFee, decimal deliveryFee)
+    {
+        ShippingFee = shippingFee + deliveryFee;
+        await UpdatePaymentSectionValues();
+    }
+
+    /// <summary>
     /// Applies an order discount rate to the lines that have no discount of their own, the same
     /// lines the order discount dialog works on. With withConfirmation the user is asked first.
     /// </summary>

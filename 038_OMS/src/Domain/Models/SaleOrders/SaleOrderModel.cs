@@ -227,6 +227,10 @@ namespace OMS.Domain.Models.SaleOrders
         /// </summary>
         [EmailShortcut(EmailShortcutType.OrderTotalWithCurrency, "${0:N2}")]
         public decimal Total { get; set; }
+
+        public decimal? PreAuthorized { get; set; }
+
+        public DateTime? ExpectedDeparture { get; set; }
         
         [EmailShortcut(EmailShortcutType.OrderCustomerPONumber)]
         public string CustomerPO { get; set; }

@@ -49,6 +49,7 @@ public class PointOfSaleModule : IIocModule
         container.Register<PointOfSaleCustomerNotFoundDialogViewModel>();
         container.Register<PointOfSaleShipTransferOrderDialogViewModel>();
         container.Register<PointOfSaleReceiveTransferOrderDialogViewModel>();
+        container.Register<PointOfSaleReturnOrderDialogViewModel>();
         container.Register<PointOfSaleCustomerTaxIdWarningDialogViewModel>();
         container.Register<OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog.PointOfSaleCustomerEditDialogViewModel>();
         container.Register<PointOfSaleBulkSendSelectionDialogViewModel>();

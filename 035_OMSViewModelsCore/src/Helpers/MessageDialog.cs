@@ -318,14 +318,13 @@ namespace OMS.ViewModels.Core.Helpers
         /// Shows the view as a dialog over the main window with the view model as its data context.
         /// The answer is the view model's when it gives one, else the window's dialog result.
         /// </summary>
-        public bool? OpenDialog<TView>(object viewModel) where TView : Window, new()
+        public bool? OpenDialog<TView>(object viewModel) where TView : new()
         {
-            var view = new TView
-            {
-                DataContext = viewModel,
-                Owner = Application.Current.MainWindow,
-                WindowStartupLocation = WindowStartupLocation.CenterOwner
-            };
+            // Cast rather than constrained to Window, so loading this class does not load WPF.
+            var view = (Window)(object)new TView();
+            view.DataContext = viewModel;
+            view.Owner = Application.Current.MainWindow;
+            view.WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
             var shown = view.ShowDialog();
 

@@ -178,5 +178,7 @@ public class RemoteServiceTests : IDisposable
         public int PosPrinterCharacterSet => 0;
         public bool AutoLogin => false;
         public ApplicationMode AppMode => default;
+        public OMS.Domain.Enums.ClientTier ClientTier => default;
+        public bool EvmeTo => false;
     }
 }

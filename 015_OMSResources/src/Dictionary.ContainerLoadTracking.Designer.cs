@@ -22,6 +22,12 @@ namespace OMS.Resources {
             }
         }
 
+        public static string ContainerLoadInOverfilled {
+            get {
+                return ResourceManager.GetString("ContainerLoadInOverfilled", resourceCulture);
+            }
+        }
+
         public static string SelectPurchaseOrderError {
             get {
                 return ResourceManager.GetString("SelectPurchaseOrderError", resourceCulture);

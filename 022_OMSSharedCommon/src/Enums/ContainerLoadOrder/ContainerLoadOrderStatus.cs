@@ -64,4 +64,7 @@ public enum ContainerLoadOrderStatus
     [Description("Putaway Done")]
     [Name("Putaway Done")]
     PutawayDone = 15,
+    [Description("Collected")]
+    [Name("Collected")]
+    Collected = 16,
 }

@@ -78,6 +78,8 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Confirmed = 24,
         [Description("Fulfilled")]
         Fulfilled = 25,
+        [Description("Pending")]
+        Pending = 26,
         Complete = Completed,
     }
 }

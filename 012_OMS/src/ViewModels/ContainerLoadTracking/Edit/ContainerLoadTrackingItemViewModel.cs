@@ -102,6 +102,36 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         
         public decimal? PoQty => Model.PoQty;
         public decimal? RemainingQty => Model.RemainingQty;
+
+        /// <summary>
+        /// Quantity of the purchase order rows this row leaves unfilled: the remaining quantity less
+        /// the CLT quantity, never below zero.
+        /// </summary>
+        public decimal NotFillQty => Math.Max((Model.RemainingQty ?? 0) - (Model.CltQty ?? 0), 0);
+
+        private decimal _overFilledQty;
+
+        /// <summary>
+        /// Quantity marked as over-filled when the purchase order rows are applied to an over-filled load.
+        /// </summary>
+        public decimal OverFilledQty { get => _overFilledQty; set => SetProperty(ref _overFilledQty, value); }
+
+        /// <summary>
+        /// Whether the row's item is tracked in lots (batches).
+        /// </summary>
+        public bool HasItemWithBatches => SelectedItem?.AdditionalInfo?.LotNumberedItem == true;
+
+        /// <summary>
+        /// Status of the purchase order row this row comes from.
+        /// </summary>
+        public OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderItemStatus PurchaseItemStatus => Model.PurchaseItemStatus;
+
+        /// <summary>
+        /// The row's custom field values.
+        /// </summary>
+        public IList<OMS.Models.Shared.Dictionaries.CustomField.CustomFieldValueModel> CustomFields =>
+            Model.CustomValuesEntities?.Where(x => x.CustomFieldValue != null).Select(x => x.CustomFieldValue).ToList()
+            ?? new List<OMS.Models.Shared.Dictionaries.CustomField.CustomFieldValueModel>();
         public bool CanModify
         {
             get => Model.CanModify;

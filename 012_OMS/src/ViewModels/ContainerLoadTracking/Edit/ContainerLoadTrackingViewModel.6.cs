@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using MireDex.Client.Commands;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.ViewModels.PurchaseOrder.Edit;
@@ -9,6 +10,8 @@ using OMS.Domain.Models.User;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ContainerLoadOrder;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
@@ -23,13 +26,6 @@ public partial class ContainerLoadTrackingViewModel
 : EditWithCustomDataViewModel<ContainerLoadTrackingModel>, IOrderViewModel, IHandleEscOrder,
     IAskAndQuickSaveViewModel<ContainerLoadTrackingModel>
 {
-	public ContainerLoadTrackingViewModel()
-	{
-		Context.BaseValidator = new ContainerLoadTrackingBaseValidator<
-			ContainerLoadTrackingModel, ContainerLoadTrackingItemModel>(Context.FormType);
-		Context.ListValidators.Add(new ContainerLoadTrackingValidatorList(Context.FormType));
-	}
-
 	private bool _applyPoItemsForOverFilled;
 	private bool _canHaveExtraMaterial;
 	private bool _inSelectPoItemOperation;
@@ -154,12 +150,46 @@ public partial class ContainerLoadTrackingViewModel
 	public string PurchaseOrderTitle { get; set; } = nameof(Model.PurchaseOrderFullTitle);
 	public string PoItemsSku { get; set; } = nameof(PoItemsSku);
 
+	private string? _approvedContainerSizeCategory;
+	private string? _generalContainerSizeCategory;
+
+	/// <summary>
+	/// The container size category (its dictionary value id) approved for this load.
+	/// </summary>
+	public string? ApprovedContainerSizeCategory
+	{
+		get => _approvedContainerSizeCategory;
+		set => SetProperty(ref _approvedContainerSizeCategory, value);
+	}
+
+	/// <summary>
+	/// The general container size category (its dictionary value id) of this load.
+	/// </summary>
+	public string? GeneralContainerSizeCategory
+	{
+		get => _generalContainerSizeCategory;
+		set => SetProperty(ref _generalContainerSizeCategory, value);
+	}
+
+	/// <summary>
+	/// The type code of the load's warehouse.
+	/// </summary>
+	public string? WarehouseTypeCode => Warehouse?.Type.ToString();
+
+	/// <summary>
+	/// Set when this screen runs as a closable child; it then keeps its child-window subscription
+	/// when it is destroyed.
+	/// </summary>
+	public bool IsClosable { get; set; }
+
 	#region Public methods
 
-	protected override Task<bool> EditModelAction(
-		EditViewModelStatusDto<ContainerLoadTrackingModel> modelStatus)
+	/// <summary>
+	/// Posts the edited load through the screen's save, with the status chosen before saving.
+	/// </summary>
+	protected Task<bool> EditModelAction(BaseChildControl? window)
 	{
-		return Context.Executor.PostWithOrderStatusControl(modelStatus);
+		return SaveInternal(window!, BehaviorBeforeSave);
 	}
 
 	public void SelectAllRows(bool value)
@@ -226,17 +256,16 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			return;
 		}
-		if (CurrentOpenWindow != null)
+		var openWindow = CurrentOpenWindow;
+		if (openWindow != null)
 		{
-			NavigationManager.CloseWindow(CurrentOpenWindow);
+			NavigationManager.CloseWindow(openWindow);
 		}
 		CurrentOpenWindow = default(BaseChildControl?);
-		if (_orderPersistence != null)
+		if (openWindow != null)
 		{
-			_orderPersistence.ChildClosed -= ChildClosed;
+			openWindow.Unloaded -= ChildClosed;
 		}
-
-		XpfUtil.CloseModalWindow();
 	}
 
 	/// <summary>
@@ -650,9 +679,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		if (ApplyPoItemsForOverFilled && CanHaveExtraMaterial)
 		{
-			using var context = new ReportContext();
-			var view = new ContainerLoadInOverfilled(context, this);
-			view.ShowDialog();
+			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Information);
 			// The loop walks rows in their current order and stops at the first row with no
 			// unfilled quantity. Rows after that point are not marked as over-filled, even if they
 			// still have an unfilled amount.
@@ -670,7 +697,7 @@ public partial class ContainerLoadTrackingViewModel
 		if (Items.Where(x => !x.IsEmptyItem).ToList().Any(x =>
 			x.Model.CustomValuesEntities!.Where(y =>
 				y.CustomField!.Code == CustomFieldIds.ProductSizeCode).ToList().Any(y =>
-				!y.CustomFieldValue!.Name.IsNullOrEmptyOrAllWhiteSpace())))
+				!string.IsNullOrWhiteSpace(y.CustomFieldValue!.Name))))
 		{
 			ShowItemProductSizeInformer = true;
 		}
@@ -821,15 +848,42 @@ public partial class ContainerLoadTrackingViewModel
 
 	#endregion Behaviors
 
-	private async void ChildClosed(object? sender, EventArgs e)
+	private void ChildClosed(object? sender, EventArgs e)
 	{
 		CurrentOpenWindow = default(BaseChildControl?);
-		XpfUtil.CloseModalWindow();
+		// The child that raised this is closed through the navigation manager, which closes the
+		// window hosting it.
+		if (sender is BaseChildControl child)
+		{
+			child.Unloaded -= ChildClosed;
+			NavigationManager.CloseWindow(child);
+		}
 	}
 
 	#region Save  methods
 
-	protected override async Task<bool> SaveAction(Saver saver)
+	/// <summary>
+	/// Raised when a save run through a saver has finished without success.
+	/// </summary>
+	public event EventHandler? SavingFinished;
+
+	/// <summary>
+	/// Saves through the screen's save; the window is left open when skipClose is set. Validation
+	/// messages come back in the result.
+	/// </summary>
+	private async Task<(bool IsValid, string? Errors)> Save(Saver saver, bool skipClose)
+	{
+		var validation = await ValidateValues();
+		if (!validation.IsValid)
+		{
+			return (false, validation.Message);
+		}
+
+		var saved = await SaveInternal(null!, BehaviorBeforeSave, skipClose);
+		return (saved, null);
+	}
+
+	private async Task<bool> SaveAction(Saver saver)
 	{
 		// Previous container numbers are cleared before every save attempt, including attempts
 		// that fail validation.
@@ -847,7 +901,8 @@ public partial class ContainerLoadTrackingViewModel
 		// container may no longer be deletable.
 		if (saveResult.IsValid)
 		{
-			Item?.CallRefreshAction();
+			// Lists showing this load reload it.
+			Messenger.Send(EventMessageTypes.ContainerLoadOrderChanged, Model.Id);
 
 			if (saver.ActivateNumerator)
 			{
@@ -866,10 +921,10 @@ public partial class ContainerLoadTrackingViewModel
 
 		// The failed save result is raised only on the failure path. Validator errors show in a
 		// dialog when present.
-		Context.RaiseValidSaveResult(saveResult.IsValid);
+		saver.RaiseSavingFinished(this);
 		if (saveResult.Errors != null)
 		{
-			await WindowViewModelUtils.ShowValidatorErrorDialog(saveResult.Errors);
+			_messageDialog.Show(saveResult.Errors, MessageType.Warning);
 		}
 
 		return false;
@@ -877,7 +932,10 @@ public partial class ContainerLoadTrackingViewModel
 
 	public void UserControlAttached()
 	{
-		((IUserControl)CurrentOpenWindow).AfterSave += ChildClosed;
+		if (CurrentOpenWindow != null)
+		{
+			CurrentOpenWindow.Unloaded += ChildClosed;
+		}
 	}
 
 	protected override void DestroyInternal()
@@ -891,26 +949,31 @@ public partial class ContainerLoadTrackingViewModel
 			return;
 		}
 
-		if (_orderPersistence != null)
+		if (CurrentOpenWindow != null)
 		{
-			_orderPersistence.ChildClosed -= ChildClosed;
+			CurrentOpenWindow.Unloaded -= ChildClosed;
 		}
 	}
+
+	/// <summary>
+	/// Told when the edited load has been posted, so its owner can take the new model in.
+	/// </summary>
+	public Action<ContainerLoadTrackingViewModel>? IncomingWhenEditModelChanged { get; set; }
 
 	public bool CanCommitSave(string reason)
 	{
 		switch (reason)
 		{
-			case nameof(EditModel):
-				return CanHandleInnerPostAction(EditModel,
+			case nameof(EditModelAction):
+				return CanHandleInnerPostAction(EditModelAction,
 					IncomingWhenEditModelChanged);
 			default:
 				return false;
 		}
 
 		static bool CanHandleInnerPostAction(
-			Func<EditViewModelStatusDto<ContainerLoadTrackingModel>, Task<bool>> post,
-			IncomingEditModelChanged<ContainerLoadTrackingModel> saved)
+			Func<BaseChildControl?, Task<bool>> post,
+			Action<ContainerLoadTrackingViewModel>? saved)
 		{
 			// Commit is allowed only for the `EditModel` reason, and only when both the post
 			// delegate and the incoming-change handler are set.
@@ -922,7 +985,7 @@ public partial class ContainerLoadTrackingViewModel
 	{
 		switch (reason)
 		{
-			case nameof(EditModel):
+			case nameof(EditModelAction):
 				IncomingWhenEditModelChanged?.Invoke(this);
 				break;
 			default:
@@ -934,7 +997,7 @@ public partial class ContainerLoadTrackingViewModel
 	{
 		switch (reason)
 		{
-			case nameof(EditModel):
+			case nameof(EditModelAction):
 				break;
 			default:
 				break;
@@ -970,9 +1033,7 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			ApplyPoItemsForOverFilled = true;
 
-			using var context = new ReportContext();
-			var view = new ContainerLoadInOverfilled(context, this);
-			view.ShowDialog();
+			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Information);
 			return false;
 		}
 
@@ -1018,11 +1079,8 @@ public partial class ContainerLoadTrackingViewModel
 		// This rejects the save when a non-empty row holds a UOM-converted status with a negative
 		// quantity, unless the row is still pending.
 		if (Items.Where(x => !x.IsEmptyItem &&
-			x.Model.PurchaseItemStatusId is BaseUomItemModel
-				{
-					IsUomConversion: true,
-					Qty: < 0
-				}).ToList().Any(x => x.PurchaseItemStatus != PurchaseItemStatus.Pending))
+			x.SelectedItem?.AdditionalInfo is { IsUomConversion: true } &&
+			x.CltQty < 0).ToList().Any(x => x.PurchaseItemStatus != OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderItemStatus.Pending))
 		{
 			_messageDialog.Show(Resources.Dictionary.CannotSave_EditUomConversion, MessageType.Error);
 			return false;
@@ -1037,7 +1095,7 @@ public partial class ContainerLoadTrackingViewModel
 			// Rows are grouped by the first block-group field title. The save is rejected when
 			// non-empty rows carry more than one distinct title. A row without the field groups
 			// under null, so it counts as one more distinct value.
-			if (sex.GroupBy(x => x.FirstOrDefault()?.NameTitle).Count() > 1)
+			if (sex.GroupBy(x => x.FirstOrDefault()?.Name).Count() > 1)
 			{
 				_messageDialog.Show(Resources.Dictionary.SelectedDifferentSex, MessageType.Error);
 				return false;
@@ -1135,6 +1193,10 @@ public partial class ContainerLoadTrackingViewModel
 		return true;
 	}
 
+	private readonly CycleGuardian _enterForwardCycleGuardian = new();
+	private CancellationScope? _ctSearching;
+	private readonly CancellationScope _ctSaving = new();
+
 	public async Task CommitOrderAction()
 	{
 		// The guardian covers the search cancellation and the save together. Any running search is
@@ -1159,9 +1221,9 @@ public partial class ContainerLoadTrackingViewModel
 				};
 				await SaveAction(saver);
 			}
-			catch (BaseErrorException e)
+			catch (Flurl.Http.FlurlHttpException e)
 			{
-				switch (e.ErrorResult.ErrorCode)
+				switch (e.StatusCode)
 				{
 					default:
 						_messageDialog.Show(e.Message, MessageType.Error);
@@ -1171,17 +1233,38 @@ public partial class ContainerLoadTrackingViewModel
 		}
 	}
 
+	/// <summary>
+	/// Closes this screen through its close-order flow, which asks to save unsaved changes first.
+	/// </summary>
+	public SimpleAsyncDelegateCommand TryCloseOrderCommand => GetAsyncCommand(() => TryCloseOrderCommand, CloseOwnOrderWindow);
+
+	private async Task CloseOwnOrderWindow()
+	{
+		if (NavigationManager.FindMdiChildByViewModel(this)?.Content is IBaseChildControl window)
+		{
+			await CloseOrder(window, false);
+		}
+	}
+
+	/// <summary>
+	/// Esc on an open child list closes the order only when its close command can run.
+	/// </summary>
+	private bool CanTryCloseOrder(bool fromEscape)
+	{
+		return fromEscape && CanExecuteTryCloseOrder();
+	}
+
 	public bool CanExecuteTryCloseOrder()
 	{
-		return TryCloseOrderCommand != default(HorizontalBarItemViewModel) &&
-			   TryCloseOrderCommand.CanExecuteCommand();
+		return TryCloseOrderCommand != null &&
+			   TryCloseOrderCommand.CanExecute();
 	}
 
 	public Task TryCloseOrder()
 	{
 		if (CanExecuteTryCloseOrder())
 		{
-			TryCloseOrderCommand.ExecuteCommand();
+			TryCloseOrderCommand.Execute();
 			return Task.CompletedTask;
 		}
 
@@ -1196,7 +1279,7 @@ public partial class ContainerLoadTrackingViewModel
 			// When the open child window is the checklist dictionary list, closing on cancel is
 			// left to the close-order check.
 			if ((string)CurrentOpenWindow?.Tag! ==
-				nameof(CustomDictionaryListItemWithCheckViewModel))
+				nameof(OMS.ViewModels.Dictionary.CustomDictionary.CustomDictionaryListViewModel))
 			{
 				return CanTryCloseOrder(true);
 			}
@@ -1287,16 +1370,40 @@ public partial class ContainerLoadTrackingViewModel
 		}
 	}
 
+	/// <summary>
+	/// Saves the load as arrived; open while it is booked, departed, in transit or at the port.
+	/// </summary>
+	public AsyncDelegateCommand<BaseChildControl> IsArrivedCommand =>
+		GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => IsArrivedCommand,
+			SaveArrived, _ => Status is ContainerLoadOrderStatus.Booked or ContainerLoadOrderStatus.Departed
+				or ContainerLoadOrderStatus.InTransit or ContainerLoadOrderStatus.ArrivedAtPort);
+
+	/// <summary>
+	/// Saves the load as put away; open once it has arrived or been received.
+	/// </summary>
+	public AsyncDelegateCommand<BaseChildControl> IsPutawayDoneCommand =>
+		GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => IsPutawayDoneCommand,
+			window => SaveInternal(window, ContainerLoadOrderStatus.PutawayDone),
+			_ => Status is ContainerLoadOrderStatus.Arrived or ContainerLoadOrderStatus.Received);
+
+	/// <summary>
+	/// Saves the load as collected; open once it is put away.
+	/// </summary>
+	public AsyncDelegateCommand<BaseChildControl> IsCollectedCommand =>
+		GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => IsCollectedCommand,
+			window => SaveInternal(window, ContainerLoadOrderStatus.Collected),
+			_ => Status == ContainerLoadOrderStatus.PutawayDone);
+
 	private void SetBehaviorOrder()
 	{
 		// Put-away done takes priority. Arrived applies only when put-away done cannot run and
 		// arrived can.
-		if (!IsCollectedCommand.CanExecuteCommand() && IsPutawayDoneCommand.CanExecuteCommand())
+		if (!IsCollectedCommand.CanExecute() && IsPutawayDoneCommand.CanExecute())
 		{
 			BehaviorBeforeSave = ContainerLoadOrderStatus.PutawayDone;
 			Model.CenterStatus = ContainerLoadOrderStatus.PutawayDone.ToString();
 		}
-		else if (!IsPutawayDoneCommand.CanExecuteCommand() && IsArrivedCommand.CanExecuteCommand())
+		else if (!IsPutawayDoneCommand.CanExecute() && IsArrivedCommand.CanExecute())
 		{
 			BehaviorBeforeSave = ContainerLoadOrderStatus.Arrived;
 			Model.CenterStatus = ContainerLoadOrderStatus.Arrived.ToString();
@@ -1332,5 +1439,125 @@ public partial class ContainerLoadTrackingViewModel
 	}
 
 	#endregion Set Data
+}
+
+/// <summary>
+/// Codes of the custom fields the container load screen looks for; the server owns the values.
+/// </summary>
+public static class CustomFieldIds
+{
+	public const string CompanyCode = nameof(CompanyCode);
+	public const string WarehouseCode = nameof(WarehouseCode);
+	public const string ProductSizeCode = nameof(ProductSizeCode);
+}
+
+/// <summary>
+/// Codes of the material types; the server owns the values.
+/// </summary>
+public static class MaterialTypeId
+{
+	public const string SandCode = nameof(SandCode);
+}
+
+/// <summary>
+/// Codes of the warehouse types; the server owns the values.
+/// </summary>
+public static class WarehouseTypeId
+{
+	public const string BinLocationCode = nameof(BinLocationCode);
+}
+
+/// <summary>
+/// Reads a category selector value (the dictionary value id as text) back into its selection.
+/// </summary>
+public class ItemCategoryOrderSelectorConverter
+{
+	public ItemCategoryOrderSelection? ConvertBack(string? value)
+	{
+		return long.TryParse(value, out var id)
+			? new ItemCategoryOrderSelection { CustomDictionaryValueId = id }
+			: null;
+	}
+}
+
+/// <summary>
+/// A selected category: the custom dictionary value it points at.
+/// </summary>
+public class ItemCategoryOrderSelection
+{
+	public long? CustomDictionaryValueId { get; set; }
+}
+
+/// <summary>
+/// How a save runs: whether it beeps, is approved, closes the window and asks first.
+/// </summary>
+public class Saver
+{
+	public bool ActivateNumerator { get; set; }
+	public bool ApproveSave { get; set; }
+	public bool CloseOnSave { get; set; }
+	public bool ShowConfirm { get; set; }
+
+	/// <summary>
+	/// Raised when a save run with this saver has finished.
+	/// </summary>
+	public event EventHandler? SavingFinished;
+
+	public void RaiseSavingFinished(object sender)
+	{
+		SavingFinished?.Invoke(sender, EventArgs.Empty);
+	}
+}
+
+/// <summary>
+/// Marks a run of the enter-forward cycle; the scope Start returns ends it when disposed.
+/// </summary>
+public sealed class CycleGuardian
+{
+	public bool IsRunning { get; private set; }
+
+	public IDisposable Start()
+	{
+		IsRunning = true;
+		return new Scope(this);
+	}
+
+	private sealed class Scope(CycleGuardian owner) : IDisposable
+	{
+		public void Dispose() => owner.IsRunning = false;
+	}
+}
+
+/// <summary>
+/// Cancellation of a running operation: Cancel stops it, ResetAwait stops it, waits for it to end
+/// and starts a fresh token.
+/// </summary>
+public sealed class CancellationScope
+{
+	private System.Threading.CancellationTokenSource _source = new();
+
+	public System.Threading.CancellationToken Token => _source.Token;
+
+	public Task Running { get; set; } = Task.CompletedTask;
+
+	public async Task Cancel()
+	{
+		_source.Cancel();
+		try
+		{
+			await Running;
+		}
+		catch (OperationCanceledException)
+		{
+			// The cancelled run has ended; that is what was asked for.
+		}
+	}
+
+	public async Task ResetAwait()
+	{
+		await Cancel();
+		_source.Dispose();
+		_source = new System.Threading.CancellationTokenSource();
+	}
 }
 #nullable disable

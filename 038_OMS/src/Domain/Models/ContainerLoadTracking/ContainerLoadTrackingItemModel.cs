@@ -62,6 +62,10 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public CartonCBMRuleDto CartonCBMRule { get; set; }
         public decimal UsedQty { get; set; }
         public decimal? CltQty { get; set; }
+        /// <summary>
+        /// Status of the purchase order row this load row comes from.
+        /// </summary>
+        public OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderItemStatus PurchaseItemStatus { get; set; }
         public long? CustomItemLotId { get; set; }
         public IList<CustomValuesEntityModel> CustomValuesEntities { get; set; }
         public NameDto Bill { get; set; }

@@ -742,6 +742,9 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Automatically allocate from the same lot")]
     public bool AutomaticallyAllocateFromTheSameLot { get; set; }
 
+    [Description("Use batch control")]
+    public bool UseBatchControl { get; set; }
+
     /// <summary>
     /// The count and the period type below make one span, e.g. a count of 3 with a month-like type.
     /// Both are nullable and are independent of AutomaticallyAllocateFromTheSameLot, so readers

@@ -122,6 +122,29 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public bool HasItemWithBatches => SelectedItem?.AdditionalInfo?.LotNumberedItem == true;
 
         /// <summary>
+        /// Lots chosen for this row, each with the quantity taken from it.
+        /// </summary>
+        public IList<KeyValuePair<long, decimal>> SelectedBatches { get; set; } = new List<KeyValuePair<long, decimal>>();
+
+        /// <summary>
+        /// Whether the row is to be divided over its selected lots, which it is when more than one
+        /// lot is chosen. With onlyCheck the row is left as it is.
+        /// </summary>
+        public bool DivideBySelectedBatches(bool onlyCheck)
+        {
+            var divide = SelectedBatches.Count > 1;
+            if (!divide || onlyCheck)
+            {
+                return divide;
+            }
+
+            // Dividing keeps the first lot on this row; the quantity of the other lots leaves it.
+            Model.CustomItemLotId = SelectedBatches[0].Key;
+            CltQty = SelectedBatches[0].Value;
+            return true;
+        }
+
+        /// <summary>
         /// Status of the purchase order row this row comes from.
         /// </summary>
         public OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderItemStatus PurchaseItemStatus => Model.PurchaseItemStatus;

@@ -150,6 +150,11 @@ public partial class ContainerLoadTrackingViewModel
 	public string PurchaseOrderTitle { get; set; } = nameof(Model.PurchaseOrderFullTitle);
 	public string PoItemsSku { get; set; } = nameof(PoItemsSku);
 
+	/// <summary>
+	/// The purchase order tab of the selected row: the purchase order rows it is filled from.
+	/// </summary>
+	public ContainerLoadTrackingPurchaseOrderTabViewModel SelectedItempPurchaseOrderTab { get; } = new();
+
 	private string? _approvedContainerSizeCategory;
 	private string? _generalContainerSizeCategory;
 
@@ -661,8 +666,8 @@ public partial class ContainerLoadTrackingViewModel
 				var poItemQtys = new List<ContainerLoadTrackingPurchaseOrderItemViewModel>();
 				foreach (var pair in itemModel.PoItemQtys)
 				{
-					var apiContainerLoadPurchaseOrder = UrlProvider.Instance.GetApiContainerLoadPurchaseOrder();
-					var model = await apiContainerLoadPurchaseOrder.Get(pair.Key);
+					var model = (await _containerLoadOrderService.LoadPurchaseOrders(new List<long> { pair.Key }))
+						.FirstOrDefault();
 					if (model != null)
 					{
 						poItemQtys.Add(new ContainerLoadTrackingPurchaseOrderItemViewModel(
@@ -1041,7 +1046,8 @@ public partial class ContainerLoadTrackingViewModel
 		// false result from it does not block the save.
 		if (!await PurchaseOrderHaveBinItems(Model.PoItems) && WarehouseTypeCode == WarehouseTypeId.BinLocationCode)
 		{
-			Context.ApplyOrderProgressStage(OrderProgressStage.EditInputBeforeSave());
+			// The screen goes back to editing its input before the save.
+			IsEdit = true;
 			return false;
 		}
 
@@ -1056,12 +1062,11 @@ public partial class ContainerLoadTrackingViewModel
 			{
 				var selectedField = entry.CustomField;
 				var selectedFieldValue = entry.CustomFieldValue;
-				if (FormBuilders.AvailableFields.Any(x => x.Id == selectedField!.Id))
+				if (CustomFields.Any(x => x.Model?.CustomFieldId == selectedField!.Id))
 				{
-					var selectorField = FormBuilders.AvailableFields.FirstOrDefault(x =>
-						x.Id == selectedField!.Id)!;
-					await selectorField.EditSelectedOrderItemCommand(
-						selectedFieldValue);
+					var selectorField = CustomFields.FirstOrDefault(x =>
+						x.Model?.CustomFieldId == selectedField!.Id)!;
+					selectorField.Value = selectedFieldValue?.Value!;
 				}
 			}
 		}
@@ -1143,6 +1148,48 @@ public partial class ContainerLoadTrackingViewModel
 		}
 
 		return true;
+	}
+
+	/// <summary>
+	/// Builds titles of the load and checks its tracking numbers.
+	/// </summary>
+	private static class CreateTitleSelector
+	{
+		/// <summary>
+		/// The load's short title: its container number, else its shipment container, else its number.
+		/// </summary>
+		public static Task<string?> ContainerShortTitle(ContainerLoadTrackingViewModel viewModel)
+		{
+			var model = viewModel.Model;
+			var title = !string.IsNullOrWhiteSpace(model?.ContainerNumber)
+				? model!.ContainerNumber.Trim()
+				: !string.IsNullOrWhiteSpace(model?.ShipmentContainer?.Name)
+					? model!.ShipmentContainer.Name.Trim()
+					: model?.Number?.Trim();
+			return Task.FromResult(title);
+		}
+
+		/// <summary>
+		/// True when the container number and the previous container numbers (separated by commas or
+		/// semicolons) hold the same number twice, ignoring case.
+		/// </summary>
+		public static bool ThereAreDuplicatedTrackingNumbers(ContainerLoadTrackingViewModel viewModel)
+		{
+			var model = viewModel.Model;
+			if (model == null)
+			{
+				return false;
+			}
+
+			var numbers = (model.PreviousContainersNumbers ?? string.Empty)
+				.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
+				.Append(model.ContainerNumber ?? string.Empty)
+				.Select(x => x.Trim())
+				.Where(x => x.Length > 0)
+				.ToList();
+
+			return numbers.Count != numbers.Distinct(StringComparer.OrdinalIgnoreCase).Count();
+		}
 	}
 
 	/// <summary>
@@ -1293,26 +1340,48 @@ public partial class ContainerLoadTrackingViewModel
 
 	#region Set Data
 
-	public override void SetOrderInitialData(SalesOrderOpenParam salesOrderOpenParam)
+	/// <summary>
+	/// The form type the screen was opened with.
+	/// </summary>
+	public string? FormType { get; set; }
+
+	/// <summary>
+	/// Whether the screen may update the name of a linked vendor.
+	/// </summary>
+	public bool CanUpdateLinkedVendorName { get; set; } = true;
+
+	/// <summary>
+	/// Which warehouses the warehouse selector offers.
+	/// </summary>
+	public GetAvailableWarehouseListParam? WarehouseSelectorFilter { get; set; }
+
+	/// <summary>
+	/// Whether the load is saved as soon as it is opened.
+	/// </summary>
+	public bool ImmediatelySaved { get; set; }
+
+	/// <summary>
+	/// Whether the screen runs in an order window of its own.
+	/// </summary>
+	public bool IsOrderWindow { get; set; }
+
+	public void SetOrderInitialData(SalesOrderOpenParam salesOrderOpenParam)
 	{
-		_orderPersistence.CanUpdateLinkedVendorName = false;
-		_orderPersistence.WarehouseSelectorFilter = new GetAvailableWarehouseListParam
+		CanUpdateLinkedVendorName = false;
+		WarehouseSelectorFilter = new GetAvailableWarehouseListParam
 		{
 			OnlyEditors = true,
-			AccessBaseFunctionIds = new List<BaseFunctionId>
+			AccessBaseFunctionIds = new List<UserRoles>
 			{
-				BaseFunctionId.ContainerLoadTrackingAdditionalAccess
+				UserRoles.ContainerLoadTrackingPermission_Edit
 			}
 		};
 		FormType = salesOrderOpenParam.Type;
-		Context.IsReadOnly = salesOrderOpenParam.IsReadOnly;
+		IsEdit = !salesOrderOpenParam.IsReadOnly;
 		KeepDownloadHistory = false;
-		if (Item != null)
-		{
-			Item.ImmediatelySaved = salesOrderOpenParam.ImmadiatelySave;
-		}
+		ImmediatelySaved = salesOrderOpenParam.ImmadiatelySave;
 
-		Context.IsOrderWindow = salesOrderOpenParam.IsOrderWindow;
+		IsOrderWindow = salesOrderOpenParam.IsOrderWindow;
 
 		// The modal CRM view hides the double-item columns for both items and expenses.
 		if (salesOrderOpenParam.WindowActionType ==
@@ -1322,7 +1391,8 @@ public partial class ContainerLoadTrackingViewModel
 			ViewDoubleItemsExpenses = false;
 		}
 
-		Context.Executor.ExcecuteWithoutChecks(this);
+		// The load is read again with the settings above.
+		_ = RefreshData();
 	}
 
 	private async Task SetLotInfo()
@@ -1366,7 +1436,7 @@ public partial class ContainerLoadTrackingViewModel
 
 			Model.WarehouseBinAssigns = result is null
 				? new List<BaseItemLotWarehouseBinAssignModel>()
-				: await GetWarehouseBinAssign.GetOrCreateWarehouseBinAssigns(result, Model.ShippingContainerSizeCategory!.Id, Model.IgnoreShippingContainerSizeInBin, null, Model.ScaleContainer!.Id);
+				: await _containerLoadOrderService.GetOrCreateWarehouseBinAssigns(result, Model.ShippingContainerSizeCategory!.Id, Model.IgnoreShippingContainerSizeInBin, null, Model.ScaleContainer!.Id);
 		}
 	}
 
@@ -1393,6 +1463,20 @@ public partial class ContainerLoadTrackingViewModel
 		GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => IsCollectedCommand,
 			window => SaveInternal(window, ContainerLoadOrderStatus.Collected),
 			_ => Status == ContainerLoadOrderStatus.PutawayDone);
+
+	/// <summary>
+	/// Whether the company divides rows over their selected lots (batch control).
+	/// </summary>
+	public bool CanUseBatchControl => _companySettingsProvider.GetCached()?.UseBatchControl == true;
+
+	/// <summary>
+	/// Selects the given row and recalculates the load's totals.
+	/// </summary>
+	private void RefreshItemSummary(ContainerLoadTrackingItemViewModel item)
+	{
+		SelectedItem = item;
+		UpdateTotal();
+	}
 
 	private void SetBehaviorOrder()
 	{
@@ -1559,5 +1643,61 @@ public sealed class CancellationScope
 		_source.Dispose();
 		_source = new System.Threading.CancellationTokenSource();
 	}
+}
+
+/// <summary>
+/// What an order screen is opened with.
+/// </summary>
+public class SalesOrderOpenParam
+{
+	public string? Type { get; set; }
+	public bool IsReadOnly { get; set; }
+	public bool ImmadiatelySave { get; set; }
+	public bool IsOrderWindow { get; set; }
+	public string? WindowActionType { get; set; }
+}
+
+/// <summary>
+/// Which warehouses a warehouse selector offers: those the user edits, with the given permissions.
+/// </summary>
+public class GetAvailableWarehouseListParam
+{
+	public bool OnlyEditors { get; set; }
+	public IList<UserRoles> AccessBaseFunctionIds { get; set; } = new List<UserRoles>();
+}
+
+/// <summary>
+/// How a window was opened.
+/// </summary>
+public enum WindowActionType
+{
+	CrmOrderViewModalOpenAction
+}
+
+/// <summary>
+/// Reads a purchase order row assigned to a container load back into the purchase order row itself.
+/// </summary>
+public class ContainerLoadPurchaseOrderItemConverter
+{
+	public OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto? ConvertBack(ContainerLoadTrackingPurchaseOrderItemModel? model)
+	{
+		return model?.PurchaseOrderItem;
+	}
+}
+
+/// <summary>
+/// A purchase order row shown on the purchase order tab of a container load row.
+/// </summary>
+public class ContainerLoadTrackingPurchaseOrderItemViewModel(OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto model)
+{
+	public OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto Model { get; } = model;
+}
+
+/// <summary>
+/// The purchase order tab of a container load row.
+/// </summary>
+public class ContainerLoadTrackingPurchaseOrderTabViewModel
+{
+	public OMS.Utils.ObservableRangeCollection<ContainerLoadTrackingPurchaseOrderItemViewModel> PoItems { get; } = new();
 }
 #nullable disable

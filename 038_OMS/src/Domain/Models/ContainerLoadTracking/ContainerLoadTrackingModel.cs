@@ -94,6 +94,22 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public string CenterStatus { get; set; }
         public IList<long> PurchaseOrderIds { get; set; }
         public long? ShippingContainerSizeCategoryId { get; set; }
+        /// <summary>
+        /// The shipping container size category of the load.
+        /// </summary>
+        public NameDto ShippingContainerSizeCategory { get; set; }
+        /// <summary>
+        /// Whether bins are assigned without regard to the shipping container size.
+        /// </summary>
+        public bool IgnoreShippingContainerSizeInBin { get; set; }
+        /// <summary>
+        /// The scale container the load is weighed in.
+        /// </summary>
+        public NameDto ScaleContainer { get; set; }
+        /// <summary>
+        /// The warehouse bins the load's lots are put in.
+        /// </summary>
+        public IList<BaseItemLotWarehouseBinAssignModel> WarehouseBinAssigns { get; set; }
         public IList<ContainerLoadTrackingPurchaseOrderItemModel> PoItems { get; set; }
         public IList<CustomValuesEntityModel> CustomValuesEntities { get; set; }
         public IList<ContainerLoadTrackingExpenseModel> Expenses { get; set; }

@@ -8,5 +8,10 @@ namespace OMS.Domain.Models.ContainerLoadTracking
     public class ContainerLoadTrackingPurchaseOrderItemModel : IdModel
     {
         public long PurchaseOrderId { get; set; }
+
+        /// <summary>
+        /// The purchase order row assigned to the load.
+        /// </summary>
+        public OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto PurchaseOrderItem { get; set; }
     }
 }

@@ -169,6 +169,24 @@ public class ContainerLoadOrderService : ISearchService<ContainerLoadTrackingLis
     }
 
     /// <summary>
+    /// The bin assignments of the given purchase order rows' lots, created on the server where none exist yet.
+    /// </summary>
+    public async Task<IList<BaseItemLotWarehouseBinAssignModel>> GetOrCreateWarehouseBinAssigns(
+        IList<OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto> purchaseOrderItems, long? shippingContainerSizeCategoryId,
+        bool ignoreShippingContainerSizeInBin, long? warehouseBinId, long? scaleContainerId)
+    {
+        var result = await _httpClient.PostList<object, BaseItemLotWarehouseBinAssignModel>("GetOrCreateWarehouseBinAssigns", new
+        {
+            PurchaseOrderItems = purchaseOrderItems,
+            ShippingContainerSizeCategoryId = shippingContainerSizeCategoryId,
+            IgnoreShippingContainerSizeInBin = ignoreShippingContainerSizeInBin,
+            WarehouseBinId = warehouseBinId,
+            ScaleContainerId = scaleContainerId
+        });
+        return result.List.ToList();
+    }
+
+    /// <summary>
     /// Receives several orders at once and returns the item receipts that come back.
     /// </summary>
     public async Task<IList<ItemReceiptDto>> Receive(IList<long> ids)

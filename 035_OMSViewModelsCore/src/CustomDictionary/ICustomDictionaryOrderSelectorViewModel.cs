@@ -30,5 +30,10 @@ namespace OMS.ViewModels.Core.CustomDictionary
         void SetValue(CustomDictionaryItemDto value);
 
         ValidationResult Validate();
+
+        /// <summary>
+        /// Takes the value of the given dictionary value into the selector.
+        /// </summary>
+        System.Threading.Tasks.Task EditSelectedCustomDictionaryOrderItemCommand(CustomDictionaryOrderValueModel value);
     }
 }

@@ -17,5 +17,10 @@ namespace OMS.ViewModels.Core.CustomDictionary
         string Value { get; set; }
 
         ValidationResult Validate();
+
+        /// <summary>
+        /// Takes the given value into the selector.
+        /// </summary>
+        System.Threading.Tasks.Task EditSelectedOrderItemCommand(CustomFieldValueModel value);
     }
 }

@@ -8,5 +8,6 @@ namespace OMS.Models.Shared.Dictionaries.CustomDictionary
     public class AvailableCustomDictionaryDto : NameIndexDto
     {
         public bool IsRequired { get; set; }
+        public string Code { get; set; }
     }
 }

@@ -7,5 +7,11 @@ namespace OMS.Models.Shared.Dictionaries.CustomDictionary
     {
         public AvailableCustomDictionaryDto Dictionary { get; set; }
         public CustomDictionaryItemDto Value { get; set; }
+
+        /// <summary>
+        /// The dictionary under the name the order screens read it by.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public AvailableCustomDictionaryDto CustomDictionaryType { get => Dictionary; set => Dictionary = value; }
     }
 }

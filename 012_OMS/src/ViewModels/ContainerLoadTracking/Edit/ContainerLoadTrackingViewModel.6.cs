@@ -507,11 +507,60 @@ public partial class ContainerLoadTrackingViewModel
 		_ = InitCustomFields();
 	}
 
+	/// <summary>
+	/// Makes sure the load has its item list.
+	/// </summary>
+	private void InitializeContainerLoadItems()
+	{
+		Items ??= new OMS.Utils.ObservableRangeCollection<ContainerLoadTrackingItemViewModel>();
+	}
+
+	/// <summary>
+	/// The item custom field columns of the load, each with the custom field selectors of its field.
+	/// </summary>
+	public IList<ItemCustomFieldCaption> ItemsCustomFieldCaptions =>
+		(CustomOrderData?.ItemsCustomFields ?? new List<OMS.Models.Shared.Base.NameIndexDto>())
+		.Select(column => new ItemCustomFieldCaption(column,
+			(CustomFields ?? new System.Collections.ObjectModel.ObservableCollection<ICustomFieldOrderSelectorViewModel>())
+			.Where(x => x.Model?.CustomFieldId == column.Id).ToList()))
+		.ToList();
+
+	/// <summary>
+	/// The item custom dictionary columns of the load, each with the dictionary selectors of its dictionary.
+	/// </summary>
+	public IList<ItemCustomDictionaryCaption> ItemsCustomDictionaryCaptions =>
+		(CustomOrderData?.ItemsCustomDictionaries ?? new List<OMS.Models.Shared.Base.NameIndexDto>())
+		.Select(column => new ItemCustomDictionaryCaption(column,
+			(CustomDictionaries ?? new System.Collections.ObjectModel.ObservableCollection<ICustomDictionaryOrderSelectorViewModel>())
+			.Where(x => x.Model?.Dictionary?.Id == column.Id).ToList()))
+		.ToList();
+
+	/// <summary>
+	/// The column orders of the item form: dictionary columns and field columns by name and code.
+	/// </summary>
+	public ItemFormBuilderCaptionOrders FormBuilders => new(
+		ItemsCustomDictionaryCaptions.SelectMany(caption => caption.CustomDictionaryValues
+			.Select(x => new ItemFormBuilderCaptionOrder(caption.Name, x.Model?.CustomDictionaryType?.Code))).ToList(),
+		ItemsCustomFieldCaptions.SelectMany(caption => caption.CustomFieldValues
+			.Select(x => new ItemFormBuilderCaptionOrder(caption.Name, x.Model?.CustomField?.Code))).ToList());
+
+	/// <summary>
+	/// The selectors of the item form, one container of dictionary selectors and one of field selectors,
+	/// each selector under its column caption.
+	/// </summary>
+	public IList<IList<ItemFormBuilderSelector>?> ItemsFormBuilderSelectors => new List<IList<ItemFormBuilderSelector>?>
+	{
+		ItemsCustomDictionaryCaptions.SelectMany(caption => caption.CustomDictionaryValues
+			.Select(x => new ItemFormBuilderSelector(caption.Column, x, null))).ToList(),
+		ItemsCustomFieldCaptions.SelectMany(caption => caption.CustomFieldValues
+			.Select(x => new ItemFormBuilderSelector(caption.Column, null, x))).ToList()
+	};
+
 	public async Task ConvertBackItemsFromPo(IList<ContainerLoadTrackingItemViewModel> items)
 	{
 		InitializeContainerLoadItems();
 
-		var availableCategories = CustomItemCategoryOrderSelector.Items;
+		var availableCategories = CustomOrderData?.ItemsCustomDictionaries;
 
 		var addedItems = new List<ContainerLoadTrackingItemViewModel>();
 
@@ -536,11 +585,11 @@ public partial class ContainerLoadTrackingViewModel
 				{
 					var selectedField = entry.CustomField;
 					var selectedFieldValue = entry.CustomFieldValue;
-					if (availableCustomFields.Any(x => x.Id == selectedField!.Id))
+					if (availableCustomFields.Any(x => x.Model?.CustomFieldId == selectedField!.Id))
 					{
 						var selectorField = ItemsCustomFieldCaptions.SelectMany(x =>
 												x.CustomFieldValues).ToList()
-											.FirstOrDefault(x => x.Id == selectedField!.Id)!;
+											.FirstOrDefault(x => x.Model?.CustomFieldId == selectedField!.Id)!;
 						await selectorField.EditSelectedOrderItemCommand(
 							selectedFieldValue);
 					}
@@ -564,8 +613,8 @@ public partial class ContainerLoadTrackingViewModel
 					{
 						var selectorDictionary = ItemsCustomDictionaryCaptions.Where(x =>
 								x.CustomDictionaryValues.Any()).Select(x =>
-								x.CustomDictionaryValues.First().Model.CustomDictionaryType)
-							.ToList().FirstOrDefault(x => x!.Id == selectedDictionary!.Id)!;
+								x.CustomDictionaryValues.First())
+							.ToList().FirstOrDefault(x => x.Model.CustomDictionaryType!.Id == selectedDictionary!.Id)!;
 						await selectorDictionary.EditSelectedCustomDictionaryOrderItemCommand(selectedDictionaryValue);
 					}
 				}
@@ -1700,4 +1749,65 @@ public class ContainerLoadTrackingPurchaseOrderTabViewModel
 {
 	public OMS.Utils.ObservableRangeCollection<ContainerLoadTrackingPurchaseOrderItemViewModel> PoItems { get; } = new();
 }
+
+/// <summary>
+/// An item custom field column with the selectors of its field.
+/// </summary>
+public class ItemCustomFieldCaption(OMS.Models.Shared.Base.NameIndexDto column, IList<ICustomFieldOrderSelectorViewModel> customFieldValues)
+{
+	public OMS.Models.Shared.Base.NameIndexDto Column { get; } = column;
+	public string? Name => Column.Name;
+	public IList<ICustomFieldOrderSelectorViewModel> CustomFieldValues { get; } = customFieldValues;
+}
+
+/// <summary>
+/// An item custom dictionary column with the selectors of its dictionary.
+/// </summary>
+public class ItemCustomDictionaryCaption(OMS.Models.Shared.Base.NameIndexDto column, IList<ICustomDictionaryOrderSelectorViewModel> customDictionaryValues)
+{
+	public OMS.Models.Shared.Base.NameIndexDto Column { get; } = column;
+	public string? Name => Column.Name;
+	public IList<ICustomDictionaryOrderSelectorViewModel> CustomDictionaryValues { get; } = customDictionaryValues;
+}
+
+/// <summary>
+/// A column of the item form: its caption and the code of its dictionary or field.
+/// </summary>
+public record ItemFormBuilderCaptionOrder(string? ColumnName, string? ColumnCode);
+
+/// <summary>
+/// The column orders of the item form.
+/// </summary>
+public record ItemFormBuilderCaptionOrders(List<ItemFormBuilderCaptionOrder> ItemCaptionOrders, List<ItemFormBuilderCaptionOrder> FieldsCaptionOrders);
+
+/// <summary>
+/// A selector of the item form under its column caption: a dictionary selector or a field selector.
+/// </summary>
+public class ItemFormBuilderSelector(
+	OMS.Models.Shared.Base.NameIndexDto containerCaption,
+	ICustomDictionaryOrderSelectorViewModel? dictionarySelector,
+	ICustomFieldOrderSelectorViewModel? fieldSelector)
+{
+	public OMS.Models.Shared.Base.NameIndexDto? ContainerCaption { get; } = containerCaption;
+
+	public ItemFormBuilderSelectorModel Model { get; } = new(
+		dictionarySelector?.Model?.CustomDictionaryType, fieldSelector?.Model?.CustomField);
+
+	public Task EditSelectedCustomDictionaryOrderItemCommand(OMS.Models.Shared.Dictionaries.CustomDictionary.CustomDictionaryOrderValueModel value)
+	{
+		return dictionarySelector?.EditSelectedCustomDictionaryOrderItemCommand(value) ?? Task.CompletedTask;
+	}
+
+	public Task EditSelectedOrderItemCommand(OMS.Models.Shared.Dictionaries.CustomField.CustomFieldValueModel value)
+	{
+		return fieldSelector?.EditSelectedOrderItemCommand(value) ?? Task.CompletedTask;
+	}
+}
+
+/// <summary>
+/// What a selector of the item form edits: its dictionary or its field.
+/// </summary>
+public record ItemFormBuilderSelectorModel(
+	OMS.Models.Shared.Dictionaries.CustomDictionary.AvailableCustomDictionaryDto? CustomDictionaryType,
+	OMS.Models.Shared.Dictionaries.CustomField.CustomFieldListItemDto? CustomField);
 #nullable disable

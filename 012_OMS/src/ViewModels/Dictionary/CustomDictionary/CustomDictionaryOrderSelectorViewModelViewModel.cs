@@ -57,6 +57,12 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
             // a value is picked.
             Validate(() => Value);
         }
+
+        public System.Threading.Tasks.Task EditSelectedCustomDictionaryOrderItemCommand(CustomDictionaryOrderValueModel value)
+        {
+            SetValue(value?.Value);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
         
         /// <summary>
         /// A missing model or dictionary counts as not required, so the required rule on Value

@@ -38,4 +38,10 @@ public class CustomFieldOrderSelectorViewModelViewModel : EditViewModel<CustomFi
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsRequired))]
     public string Value { get => Model.Value; set => SetProperty(() => Value, () => Model.Value, Model, value); }
+
+    public System.Threading.Tasks.Task EditSelectedOrderItemCommand(CustomFieldValueModel value)
+    {
+        Value = value?.Value;
+        return System.Threading.Tasks.Task.CompletedTask;
+    }
 }

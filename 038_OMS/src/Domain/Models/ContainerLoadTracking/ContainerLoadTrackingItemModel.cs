@@ -8,6 +8,8 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Bill;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
 using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.LandedCost;
@@ -68,6 +70,14 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderItemStatus PurchaseItemStatus { get; set; }
         public long? CustomItemLotId { get; set; }
         public IList<CustomValuesEntityModel> CustomValuesEntities { get; set; }
+        /// <summary>
+        /// The row's custom dictionary values.
+        /// </summary>
+        public IList<CustomDictionaryOrderValueModel> CustomDictionaryInstances { get; set; }
+        /// <summary>
+        /// The custom field values of the row's product.
+        /// </summary>
+        public IList<CustomFieldValueModel> ProductCustomFieldValues { get; set; }
         public NameDto Bill { get; set; }
         public bool CanDelete { get; set; }
         public bool CanModify { get; set; }

@@ -889,12 +889,11 @@ public partial class ContainerLoadTrackingViewModel
 		else if (value == "def_No")
 		{
 			InSelectPoItemOperation = true;
-			using var context = new ReportContext()
+			// The purchase order rows are assigned to the load's items in the link panel.
+			LinkPurchaseOrderItemsToContainerLoadOrder.Show(new DetailedPanels.LinkPurchaseOrderItemsToContainerLoadOrderInputModel
 			{
-				FormType = FormType
-			};
-			var view = new AssignItemSkuDialog(context, this);
-			view.ShowDialog();
+				Warehouse = Warehouse
+			});
 			InSelectPoItemOperation = false;
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using MireDex.Client.Commands;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.ViewModels.PurchaseOrder.Edit;
@@ -9,6 +10,8 @@ using OMS.Domain.Models.User;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ContainerLoadOrder;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
@@ -23,13 +26,6 @@ public partial class ContainerLoadTrackingViewModel
 : EditWithCustomDataViewModel<ContainerLoadTrackingModel>, IOrderViewModel, IHandleEscOrder,
     IAskAndQuickSaveViewModel<ContainerLoadTrackingModel>
 {
-	public ContainerLoadTrackingViewModel()
-	{
-		Context.BaseValidator = new ContainerLoadTrackingBaseValidator<
-			ContainerLoadTrackingModel, ContainerLoadTrackingItemModel>(Context.FormType);
-		Context.ListValidators.Add(new ContainerLoadTrackingValidatorList(Context.FormType));
-	}
-
 	private bool _applyPoItemsForOverFilled;
 	private bool _canHaveExtraMaterial;
 	private bool _inSelectPoItemOperation;
@@ -154,12 +150,51 @@ public partial class ContainerLoadTrackingViewModel
 	public string PurchaseOrderTitle { get; set; } = nameof(Model.PurchaseOrderFullTitle);
 	public string PoItemsSku { get; set; } = nameof(PoItemsSku);
 
+	/// <summary>
+	/// The purchase order tab of the selected row: the purchase order rows it is filled from.
+	/// </summary>
+	public ContainerLoadTrackingPurchaseOrderTabViewModel SelectedItempPurchaseOrderTab { get; } = new();
+
+	private string? _approvedContainerSizeCategory;
+	private string? _generalContainerSizeCategory;
+
+	/// <summary>
+	/// The container size category (its dictionary value id) approved for this load.
+	/// </summary>
+	public string? ApprovedContainerSizeCategory
+	{
+		get => _approvedContainerSizeCategory;
+		set => SetProperty(ref _approvedContainerSizeCategory, value);
+	}
+
+	/// <summary>
+	/// The general container size category (its dictionary value id) of this load.
+	/// </summary>
+	public string? GeneralContainerSizeCategory
+	{
+		get => _generalContainerSizeCategory;
+		set => SetProperty(ref _generalContainerSizeCategory, value);
+	}
+
+	/// <summary>
+	/// The type code of the load's warehouse.
+	/// </summary>
+	public string? WarehouseTypeCode => Warehouse?.Type.ToString();
+
+	/// <summary>
+	/// Set when this screen runs as a closable child; it then keeps its child-window subscription
+	/// when it is destroyed.
+	/// </summary>
+	public bool IsClosable { get; set; }
+
 	#region Public methods
 
-	protected override Task<bool> EditModelAction(
-		EditViewModelStatusDto<ContainerLoadTrackingModel> modelStatus)
+	/// <summary>
+	/// Posts the edited load through the screen's save, with the status chosen before saving.
+	/// </summary>
+	protected Task<bool> EditModelAction(BaseChildControl? window)
 	{
-		return Context.Executor.PostWithOrderStatusControl(modelStatus);
+		return SaveInternal(window!, BehaviorBeforeSave);
 	}
 
 	public void SelectAllRows(bool value)
@@ -226,17 +261,16 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			return;
 		}
-		if (CurrentOpenWindow != null)
+		var openWindow = CurrentOpenWindow;
+		if (openWindow != null)
 		{
-			NavigationManager.CloseWindow(CurrentOpenWindow);
+			NavigationManager.CloseWindow(openWindow);
 		}
 		CurrentOpenWindow = default(BaseChildControl?);
-		if (_orderPersistence != null)
+		if (openWindow != null)
 		{
-			_orderPersistence.ChildClosed -= ChildClosed;
+			openWindow.Unloaded -= ChildClosed;
 		}
-
-		XpfUtil.CloseModalWindow();
 	}
 
 	/// <summary>
@@ -473,11 +507,60 @@ public partial class ContainerLoadTrackingViewModel
 		_ = InitCustomFields();
 	}
 
+	/// <summary>
+	/// Makes sure the load has its item list.
+	/// </summary>
+	private void InitializeContainerLoadItems()
+	{
+		Items ??= new OMS.Utils.ObservableRangeCollection<ContainerLoadTrackingItemViewModel>();
+	}
+
+	/// <summary>
+	/// The item custom field columns of the load, each with the custom field selectors of its field.
+	/// </summary>
+	public IList<ItemCustomFieldCaption> ItemsCustomFieldCaptions =>
+		(CustomOrderData?.ItemsCustomFields ?? new List<OMS.Models.Shared.Base.NameIndexDto>())
+		.Select(column => new ItemCustomFieldCaption(column,
+			(CustomFields ?? new System.Collections.ObjectModel.ObservableCollection<ICustomFieldOrderSelectorViewModel>())
+			.Where(x => x.Model?.CustomFieldId == column.Id).ToList()))
+		.ToList();
+
+	/// <summary>
+	/// The item custom dictionary columns of the load, each with the dictionary selectors of its dictionary.
+	/// </summary>
+	public IList<ItemCustomDictionaryCaption> ItemsCustomDictionaryCaptions =>
+		(CustomOrderData?.ItemsCustomDictionaries ?? new List<OMS.Models.Shared.Base.NameIndexDto>())
+		.Select(column => new ItemCustomDictionaryCaption(column,
+			(CustomDictionaries ?? new System.Collections.ObjectModel.ObservableCollection<ICustomDictionaryOrderSelectorViewModel>())
+			.Where(x => x.Model?.Dictionary?.Id == column.Id).ToList()))
+		.ToList();
+
+	/// <summary>
+	/// The column orders of the item form: dictionary columns and field columns by name and code.
+	/// </summary>
+	public ItemFormBuilderCaptionOrders FormBuilders => new(
+		ItemsCustomDictionaryCaptions.SelectMany(caption => caption.CustomDictionaryValues
+			.Select(x => new ItemFormBuilderCaptionOrder(caption.Name, x.Model?.CustomDictionaryType?.Code))).ToList(),
+		ItemsCustomFieldCaptions.SelectMany(caption => caption.CustomFieldValues
+			.Select(x => new ItemFormBuilderCaptionOrder(caption.Name, x.Model?.CustomField?.Code))).ToList());
+
+	/// <summary>
+	/// The selectors of the item form, one container of dictionary selectors and one of field selectors,
+	/// each selector under its column caption.
+	/// </summary>
+	public IList<IList<ItemFormBuilderSelector>?> ItemsFormBuilderSelectors => new List<IList<ItemFormBuilderSelector>?>
+	{
+		ItemsCustomDictionaryCaptions.SelectMany(caption => caption.CustomDictionaryValues
+			.Select(x => new ItemFormBuilderSelector(caption.Column, x, null))).ToList(),
+		ItemsCustomFieldCaptions.SelectMany(caption => caption.CustomFieldValues
+			.Select(x => new ItemFormBuilderSelector(caption.Column, null, x))).ToList()
+	};
+
 	public async Task ConvertBackItemsFromPo(IList<ContainerLoadTrackingItemViewModel> items)
 	{
 		InitializeContainerLoadItems();
 
-		var availableCategories = CustomItemCategoryOrderSelector.Items;
+		var availableCategories = CustomOrderData?.ItemsCustomDictionaries;
 
 		var addedItems = new List<ContainerLoadTrackingItemViewModel>();
 
@@ -502,11 +585,11 @@ public partial class ContainerLoadTrackingViewModel
 				{
 					var selectedField = entry.CustomField;
 					var selectedFieldValue = entry.CustomFieldValue;
-					if (availableCustomFields.Any(x => x.Id == selectedField!.Id))
+					if (availableCustomFields.Any(x => x.Model?.CustomFieldId == selectedField!.Id))
 					{
 						var selectorField = ItemsCustomFieldCaptions.SelectMany(x =>
 												x.CustomFieldValues).ToList()
-											.FirstOrDefault(x => x.Id == selectedField!.Id)!;
+											.FirstOrDefault(x => x.Model?.CustomFieldId == selectedField!.Id)!;
 						await selectorField.EditSelectedOrderItemCommand(
 							selectedFieldValue);
 					}
@@ -530,8 +613,8 @@ public partial class ContainerLoadTrackingViewModel
 					{
 						var selectorDictionary = ItemsCustomDictionaryCaptions.Where(x =>
 								x.CustomDictionaryValues.Any()).Select(x =>
-								x.CustomDictionaryValues.First().Model.CustomDictionaryType)
-							.ToList().FirstOrDefault(x => x!.Id == selectedDictionary!.Id)!;
+								x.CustomDictionaryValues.First())
+							.ToList().FirstOrDefault(x => x.Model.CustomDictionaryType!.Id == selectedDictionary!.Id)!;
 						await selectorDictionary.EditSelectedCustomDictionaryOrderItemCommand(selectedDictionaryValue);
 					}
 				}
@@ -632,8 +715,8 @@ public partial class ContainerLoadTrackingViewModel
 				var poItemQtys = new List<ContainerLoadTrackingPurchaseOrderItemViewModel>();
 				foreach (var pair in itemModel.PoItemQtys)
 				{
-					var apiContainerLoadPurchaseOrder = UrlProvider.Instance.GetApiContainerLoadPurchaseOrder();
-					var model = await apiContainerLoadPurchaseOrder.Get(pair.Key);
+					var model = (await _containerLoadOrderService.LoadPurchaseOrders(new List<long> { pair.Key }))
+						.FirstOrDefault();
 					if (model != null)
 					{
 						poItemQtys.Add(new ContainerLoadTrackingPurchaseOrderItemViewModel(
@@ -650,9 +733,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		if (ApplyPoItemsForOverFilled && CanHaveExtraMaterial)
 		{
-			using var context = new ReportContext();
-			var view = new ContainerLoadInOverfilled(context, this);
-			view.ShowDialog();
+			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Information);
 			// The loop walks rows in their current order and stops at the first row with no
 			// unfilled quantity. Rows after that point are not marked as over-filled, even if they
 			// still have an unfilled amount.
@@ -670,7 +751,7 @@ public partial class ContainerLoadTrackingViewModel
 		if (Items.Where(x => !x.IsEmptyItem).ToList().Any(x =>
 			x.Model.CustomValuesEntities!.Where(y =>
 				y.CustomField!.Code == CustomFieldIds.ProductSizeCode).ToList().Any(y =>
-				!y.CustomFieldValue!.Name.IsNullOrEmptyOrAllWhiteSpace())))
+				!string.IsNullOrWhiteSpace(y.CustomFieldValue!.Name))))
 		{
 			ShowItemProductSizeInformer = true;
 		}
@@ -808,12 +889,11 @@ public partial class ContainerLoadTrackingViewModel
 		else if (value == "def_No")
 		{
 			InSelectPoItemOperation = true;
-			using var context = new ReportContext()
+			// The purchase order rows are assigned to the load's items in the link panel.
+			LinkPurchaseOrderItemsToContainerLoadOrder.Show(new DetailedPanels.LinkPurchaseOrderItemsToContainerLoadOrderInputModel
 			{
-				FormType = FormType
-			};
-			var view = new AssignItemSkuDialog(context, this);
-			view.ShowDialog();
+				Warehouse = Warehouse
+			});
 			InSelectPoItemOperation = false;
 		}
 	}
@@ -821,15 +901,42 @@ public partial class ContainerLoadTrackingViewModel
 
 	#endregion Behaviors
 
-	private async void ChildClosed(object? sender, EventArgs e)
+	private void ChildClosed(object? sender, EventArgs e)
 	{
 		CurrentOpenWindow = default(BaseChildControl?);
-		XpfUtil.CloseModalWindow();
+		// The child that raised this is closed through the navigation manager, which closes the
+		// window hosting it.
+		if (sender is BaseChildControl child)
+		{
+			child.Unloaded -= ChildClosed;
+			NavigationManager.CloseWindow(child);
+		}
 	}
 
 	#region Save  methods
 
-	protected override async Task<bool> SaveAction(Saver saver)
+	/// <summary>
+	/// Raised when a save run through a saver has finished without success.
+	/// </summary>
+	public event EventHandler? SavingFinished;
+
+	/// <summary>
+	/// Saves through the screen's save; the window is left open when skipClose is set. Validation
+	/// messages come back in the result.
+	/// </summary>
+	private async Task<(bool IsValid, string? Errors)> Save(Saver saver, bool skipClose)
+	{
+		var validation = await ValidateValues();
+		if (!validation.IsValid)
+		{
+			return (false, validation.Message);
+		}
+
+		var saved = await SaveInternal(null!, BehaviorBeforeSave, skipClose);
+		return (saved, null);
+	}
+
+	private async Task<bool> SaveAction(Saver saver)
 	{
 		// Previous container numbers are cleared before every save attempt, including attempts
 		// that fail validation.
@@ -847,7 +954,8 @@ public partial class ContainerLoadTrackingViewModel
 		// container may no longer be deletable.
 		if (saveResult.IsValid)
 		{
-			Item?.CallRefreshAction();
+			// Lists showing this load reload it.
+			Messenger.Send(EventMessageTypes.ContainerLoadOrderChanged, Model.Id);
 
 			if (saver.ActivateNumerator)
 			{
@@ -866,10 +974,10 @@ public partial class ContainerLoadTrackingViewModel
 
 		// The failed save result is raised only on the failure path. Validator errors show in a
 		// dialog when present.
-		Context.RaiseValidSaveResult(saveResult.IsValid);
+		saver.RaiseSavingFinished(this);
 		if (saveResult.Errors != null)
 		{
-			await WindowViewModelUtils.ShowValidatorErrorDialog(saveResult.Errors);
+			_messageDialog.Show(saveResult.Errors, MessageType.Warning);
 		}
 
 		return false;
@@ -877,7 +985,10 @@ public partial class ContainerLoadTrackingViewModel
 
 	public void UserControlAttached()
 	{
-		((IUserControl)CurrentOpenWindow).AfterSave += ChildClosed;
+		if (CurrentOpenWindow != null)
+		{
+			CurrentOpenWindow.Unloaded += ChildClosed;
+		}
 	}
 
 	protected override void DestroyInternal()
@@ -891,26 +1002,31 @@ public partial class ContainerLoadTrackingViewModel
 			return;
 		}
 
-		if (_orderPersistence != null)
+		if (CurrentOpenWindow != null)
 		{
-			_orderPersistence.ChildClosed -= ChildClosed;
+			CurrentOpenWindow.Unloaded -= ChildClosed;
 		}
 	}
+
+	/// <summary>
+	/// Told when the edited load has been posted, so its owner can take the new model in.
+	/// </summary>
+	public Action<ContainerLoadTrackingViewModel>? IncomingWhenEditModelChanged { get; set; }
 
 	public bool CanCommitSave(string reason)
 	{
 		switch (reason)
 		{
-			case nameof(EditModel):
-				return CanHandleInnerPostAction(EditModel,
+			case nameof(EditModelAction):
+				return CanHandleInnerPostAction(EditModelAction,
 					IncomingWhenEditModelChanged);
 			default:
 				return false;
 		}
 
 		static bool CanHandleInnerPostAction(
-			Func<EditViewModelStatusDto<ContainerLoadTrackingModel>, Task<bool>> post,
-			IncomingEditModelChanged<ContainerLoadTrackingModel> saved)
+			Func<BaseChildControl?, Task<bool>> post,
+			Action<ContainerLoadTrackingViewModel>? saved)
 		{
 			// Commit is allowed only for the `EditModel` reason, and only when both the post
 			// delegate and the incoming-change handler are set.
@@ -922,7 +1038,7 @@ public partial class ContainerLoadTrackingViewModel
 	{
 		switch (reason)
 		{
-			case nameof(EditModel):
+			case nameof(EditModelAction):
 				IncomingWhenEditModelChanged?.Invoke(this);
 				break;
 			default:
@@ -934,7 +1050,7 @@ public partial class ContainerLoadTrackingViewModel
 	{
 		switch (reason)
 		{
-			case nameof(EditModel):
+			case nameof(EditModelAction):
 				break;
 			default:
 				break;
@@ -970,9 +1086,7 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			ApplyPoItemsForOverFilled = true;
 
-			using var context = new ReportContext();
-			var view = new ContainerLoadInOverfilled(context, this);
-			view.ShowDialog();
+			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Information);
 			return false;
 		}
 
@@ -980,7 +1094,8 @@ public partial class ContainerLoadTrackingViewModel
 		// false result from it does not block the save.
 		if (!await PurchaseOrderHaveBinItems(Model.PoItems) && WarehouseTypeCode == WarehouseTypeId.BinLocationCode)
 		{
-			Context.ApplyOrderProgressStage(OrderProgressStage.EditInputBeforeSave());
+			// The screen goes back to editing its input before the save.
+			IsEdit = true;
 			return false;
 		}
 
@@ -995,12 +1110,11 @@ public partial class ContainerLoadTrackingViewModel
 			{
 				var selectedField = entry.CustomField;
 				var selectedFieldValue = entry.CustomFieldValue;
-				if (FormBuilders.AvailableFields.Any(x => x.Id == selectedField!.Id))
+				if (CustomFields.Any(x => x.Model?.CustomFieldId == selectedField!.Id))
 				{
-					var selectorField = FormBuilders.AvailableFields.FirstOrDefault(x =>
-						x.Id == selectedField!.Id)!;
-					await selectorField.EditSelectedOrderItemCommand(
-						selectedFieldValue);
+					var selectorField = CustomFields.FirstOrDefault(x =>
+						x.Model?.CustomFieldId == selectedField!.Id)!;
+					selectorField.Value = selectedFieldValue?.Value!;
 				}
 			}
 		}
@@ -1018,11 +1132,8 @@ public partial class ContainerLoadTrackingViewModel
 		// This rejects the save when a non-empty row holds a UOM-converted status with a negative
 		// quantity, unless the row is still pending.
 		if (Items.Where(x => !x.IsEmptyItem &&
-			x.Model.PurchaseItemStatusId is BaseUomItemModel
-				{
-					IsUomConversion: true,
-					Qty: < 0
-				}).ToList().Any(x => x.PurchaseItemStatus != PurchaseItemStatus.Pending))
+			x.SelectedItem?.AdditionalInfo is { IsUomConversion: true } &&
+			x.CltQty < 0).ToList().Any(x => x.PurchaseItemStatus != OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderItemStatus.Pending))
 		{
 			_messageDialog.Show(Resources.Dictionary.CannotSave_EditUomConversion, MessageType.Error);
 			return false;
@@ -1037,7 +1148,7 @@ public partial class ContainerLoadTrackingViewModel
 			// Rows are grouped by the first block-group field title. The save is rejected when
 			// non-empty rows carry more than one distinct title. A row without the field groups
 			// under null, so it counts as one more distinct value.
-			if (sex.GroupBy(x => x.FirstOrDefault()?.NameTitle).Count() > 1)
+			if (sex.GroupBy(x => x.FirstOrDefault()?.Name).Count() > 1)
 			{
 				_messageDialog.Show(Resources.Dictionary.SelectedDifferentSex, MessageType.Error);
 				return false;
@@ -1088,6 +1199,48 @@ public partial class ContainerLoadTrackingViewModel
 	}
 
 	/// <summary>
+	/// Builds titles of the load and checks its tracking numbers.
+	/// </summary>
+	private static class CreateTitleSelector
+	{
+		/// <summary>
+		/// The load's short title: its container number, else its shipment container, else its number.
+		/// </summary>
+		public static Task<string?> ContainerShortTitle(ContainerLoadTrackingViewModel viewModel)
+		{
+			var model = viewModel.Model;
+			var title = !string.IsNullOrWhiteSpace(model?.ContainerNumber)
+				? model!.ContainerNumber.Trim()
+				: !string.IsNullOrWhiteSpace(model?.ShipmentContainer?.Name)
+					? model!.ShipmentContainer.Name.Trim()
+					: model?.Number?.Trim();
+			return Task.FromResult(title);
+		}
+
+		/// <summary>
+		/// True when the container number and the previous container numbers (separated by commas or
+		/// semicolons) hold the same number twice, ignoring case.
+		/// </summary>
+		public static bool ThereAreDuplicatedTrackingNumbers(ContainerLoadTrackingViewModel viewModel)
+		{
+			var model = viewModel.Model;
+			if (model == null)
+			{
+				return false;
+			}
+
+			var numbers = (model.PreviousContainersNumbers ?? string.Empty)
+				.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
+				.Append(model.ContainerNumber ?? string.Empty)
+				.Select(x => x.Trim())
+				.Where(x => x.Length > 0)
+				.ToList();
+
+			return numbers.Count != numbers.Distinct(StringComparer.OrdinalIgnoreCase).Count();
+		}
+	}
+
+	/// <summary>
 	/// Asks whether to go on with the save; true when the user answers Yes.
 	/// </summary>
 	private Task<bool> ShowCountinueQuestion()
@@ -1135,6 +1288,10 @@ public partial class ContainerLoadTrackingViewModel
 		return true;
 	}
 
+	private readonly CycleGuardian _enterForwardCycleGuardian = new();
+	private CancellationScope? _ctSearching;
+	private readonly CancellationScope _ctSaving = new();
+
 	public async Task CommitOrderAction()
 	{
 		// The guardian covers the search cancellation and the save together. Any running search is
@@ -1159,9 +1316,9 @@ public partial class ContainerLoadTrackingViewModel
 				};
 				await SaveAction(saver);
 			}
-			catch (BaseErrorException e)
+			catch (Flurl.Http.FlurlHttpException e)
 			{
-				switch (e.ErrorResult.ErrorCode)
+				switch (e.StatusCode)
 				{
 					default:
 						_messageDialog.Show(e.Message, MessageType.Error);
@@ -1171,17 +1328,38 @@ public partial class ContainerLoadTrackingViewModel
 		}
 	}
 
+	/// <summary>
+	/// Closes this screen through its close-order flow, which asks to save unsaved changes first.
+	/// </summary>
+	public SimpleAsyncDelegateCommand TryCloseOrderCommand => GetAsyncCommand(() => TryCloseOrderCommand, CloseOwnOrderWindow);
+
+	private async Task CloseOwnOrderWindow()
+	{
+		if (NavigationManager.FindMdiChildByViewModel(this)?.Content is IBaseChildControl window)
+		{
+			await CloseOrder(window, false);
+		}
+	}
+
+	/// <summary>
+	/// Esc on an open child list closes the order only when its close command can run.
+	/// </summary>
+	private bool CanTryCloseOrder(bool fromEscape)
+	{
+		return fromEscape && CanExecuteTryCloseOrder();
+	}
+
 	public bool CanExecuteTryCloseOrder()
 	{
-		return TryCloseOrderCommand != default(HorizontalBarItemViewModel) &&
-			   TryCloseOrderCommand.CanExecuteCommand();
+		return TryCloseOrderCommand != null &&
+			   TryCloseOrderCommand.CanExecute();
 	}
 
 	public Task TryCloseOrder()
 	{
 		if (CanExecuteTryCloseOrder())
 		{
-			TryCloseOrderCommand.ExecuteCommand();
+			TryCloseOrderCommand.Execute();
 			return Task.CompletedTask;
 		}
 
@@ -1196,7 +1374,7 @@ public partial class ContainerLoadTrackingViewModel
 			// When the open child window is the checklist dictionary list, closing on cancel is
 			// left to the close-order check.
 			if ((string)CurrentOpenWindow?.Tag! ==
-				nameof(CustomDictionaryListItemWithCheckViewModel))
+				nameof(OMS.ViewModels.Dictionary.CustomDictionary.CustomDictionaryListViewModel))
 			{
 				return CanTryCloseOrder(true);
 			}
@@ -1210,26 +1388,48 @@ public partial class ContainerLoadTrackingViewModel
 
 	#region Set Data
 
-	public override void SetOrderInitialData(SalesOrderOpenParam salesOrderOpenParam)
+	/// <summary>
+	/// The form type the screen was opened with.
+	/// </summary>
+	public string? FormType { get; set; }
+
+	/// <summary>
+	/// Whether the screen may update the name of a linked vendor.
+	/// </summary>
+	public bool CanUpdateLinkedVendorName { get; set; } = true;
+
+	/// <summary>
+	/// Which warehouses the warehouse selector offers.
+	/// </summary>
+	public GetAvailableWarehouseListParam? WarehouseSelectorFilter { get; set; }
+
+	/// <summary>
+	/// Whether the load is saved as soon as it is opened.
+	/// </summary>
+	public bool ImmediatelySaved { get; set; }
+
+	/// <summary>
+	/// Whether the screen runs in an order window of its own.
+	/// </summary>
+	public bool IsOrderWindow { get; set; }
+
+	public void SetOrderInitialData(SalesOrderOpenParam salesOrderOpenParam)
 	{
-		_orderPersistence.CanUpdateLinkedVendorName = false;
-		_orderPersistence.WarehouseSelectorFilter = new GetAvailableWarehouseListParam
+		CanUpdateLinkedVendorName = false;
+		WarehouseSelectorFilter = new GetAvailableWarehouseListParam
 		{
 			OnlyEditors = true,
-			AccessBaseFunctionIds = new List<BaseFunctionId>
+			AccessBaseFunctionIds = new List<UserRoles>
 			{
-				BaseFunctionId.ContainerLoadTrackingAdditionalAccess
+				UserRoles.ContainerLoadTrackingPermission_Edit
 			}
 		};
 		FormType = salesOrderOpenParam.Type;
-		Context.IsReadOnly = salesOrderOpenParam.IsReadOnly;
+		IsEdit = !salesOrderOpenParam.IsReadOnly;
 		KeepDownloadHistory = false;
-		if (Item != null)
-		{
-			Item.ImmediatelySaved = salesOrderOpenParam.ImmadiatelySave;
-		}
+		ImmediatelySaved = salesOrderOpenParam.ImmadiatelySave;
 
-		Context.IsOrderWindow = salesOrderOpenParam.IsOrderWindow;
+		IsOrderWindow = salesOrderOpenParam.IsOrderWindow;
 
 		// The modal CRM view hides the double-item columns for both items and expenses.
 		if (salesOrderOpenParam.WindowActionType ==
@@ -1239,7 +1439,8 @@ public partial class ContainerLoadTrackingViewModel
 			ViewDoubleItemsExpenses = false;
 		}
 
-		Context.Executor.ExcecuteWithoutChecks(this);
+		// The load is read again with the settings above.
+		_ = RefreshData();
 	}
 
 	private async Task SetLotInfo()
@@ -1283,20 +1484,58 @@ public partial class ContainerLoadTrackingViewModel
 
 			Model.WarehouseBinAssigns = result is null
 				? new List<BaseItemLotWarehouseBinAssignModel>()
-				: await GetWarehouseBinAssign.GetOrCreateWarehouseBinAssigns(result, Model.ShippingContainerSizeCategory!.Id, Model.IgnoreShippingContainerSizeInBin, null, Model.ScaleContainer!.Id);
+				: await _containerLoadOrderService.GetOrCreateWarehouseBinAssigns(result, Model.ShippingContainerSizeCategory!.Id, Model.IgnoreShippingContainerSizeInBin, null, Model.ScaleContainer!.Id);
 		}
+	}
+
+	/// <summary>
+	/// Saves the load as arrived; open while it is booked, departed, in transit or at the port.
+	/// </summary>
+	public AsyncDelegateCommand<BaseChildControl> IsArrivedCommand =>
+		GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => IsArrivedCommand,
+			SaveArrived, _ => Status is ContainerLoadOrderStatus.Booked or ContainerLoadOrderStatus.Departed
+				or ContainerLoadOrderStatus.InTransit or ContainerLoadOrderStatus.ArrivedAtPort);
+
+	/// <summary>
+	/// Saves the load as put away; open once it has arrived or been received.
+	/// </summary>
+	public AsyncDelegateCommand<BaseChildControl> IsPutawayDoneCommand =>
+		GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => IsPutawayDoneCommand,
+			window => SaveInternal(window, ContainerLoadOrderStatus.PutawayDone),
+			_ => Status is ContainerLoadOrderStatus.Arrived or ContainerLoadOrderStatus.Received);
+
+	/// <summary>
+	/// Saves the load as collected; open once it is put away.
+	/// </summary>
+	public AsyncDelegateCommand<BaseChildControl> IsCollectedCommand =>
+		GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => IsCollectedCommand,
+			window => SaveInternal(window, ContainerLoadOrderStatus.Collected),
+			_ => Status == ContainerLoadOrderStatus.PutawayDone);
+
+	/// <summary>
+	/// Whether the company divides rows over their selected lots (batch control).
+	/// </summary>
+	public bool CanUseBatchControl => _companySettingsProvider.GetCached()?.UseBatchControl == true;
+
+	/// <summary>
+	/// Selects the given row and recalculates the load's totals.
+	/// </summary>
+	private void RefreshItemSummary(ContainerLoadTrackingItemViewModel item)
+	{
+		SelectedItem = item;
+		UpdateTotal();
 	}
 
 	private void SetBehaviorOrder()
 	{
 		// Put-away done takes priority. Arrived applies only when put-away done cannot run and
 		// arrived can.
-		if (!IsCollectedCommand.CanExecuteCommand() && IsPutawayDoneCommand.CanExecuteCommand())
+		if (!IsCollectedCommand.CanExecute() && IsPutawayDoneCommand.CanExecute())
 		{
 			BehaviorBeforeSave = ContainerLoadOrderStatus.PutawayDone;
 			Model.CenterStatus = ContainerLoadOrderStatus.PutawayDone.ToString();
 		}
-		else if (!IsPutawayDoneCommand.CanExecuteCommand() && IsArrivedCommand.CanExecuteCommand())
+		else if (!IsPutawayDoneCommand.CanExecute() && IsArrivedCommand.CanExecute())
 		{
 			BehaviorBeforeSave = ContainerLoadOrderStatus.Arrived;
 			Model.CenterStatus = ContainerLoadOrderStatus.Arrived.ToString();
@@ -1333,4 +1572,241 @@ public partial class ContainerLoadTrackingViewModel
 
 	#endregion Set Data
 }
+
+/// <summary>
+/// Codes of the custom fields the container load screen looks for; the server owns the values.
+/// </summary>
+public static class CustomFieldIds
+{
+	public const string CompanyCode = nameof(CompanyCode);
+	public const string WarehouseCode = nameof(WarehouseCode);
+	public const string ProductSizeCode = nameof(ProductSizeCode);
+}
+
+/// <summary>
+/// Codes of the material types; the server owns the values.
+/// </summary>
+public static class MaterialTypeId
+{
+	public const string SandCode = nameof(SandCode);
+}
+
+/// <summary>
+/// Codes of the warehouse types; the server owns the values.
+/// </summary>
+public static class WarehouseTypeId
+{
+	public const string BinLocationCode = nameof(BinLocationCode);
+}
+
+/// <summary>
+/// Reads a category selector value (the dictionary value id as text) back into its selection.
+/// </summary>
+public class ItemCategoryOrderSelectorConverter
+{
+	public ItemCategoryOrderSelection? ConvertBack(string? value)
+	{
+		return long.TryParse(value, out var id)
+			? new ItemCategoryOrderSelection { CustomDictionaryValueId = id }
+			: null;
+	}
+}
+
+/// <summary>
+/// A selected category: the custom dictionary value it points at.
+/// </summary>
+public class ItemCategoryOrderSelection
+{
+	public long? CustomDictionaryValueId { get; set; }
+}
+
+/// <summary>
+/// How a save runs: whether it beeps, is approved, closes the window and asks first.
+/// </summary>
+public class Saver
+{
+	public bool ActivateNumerator { get; set; }
+	public bool ApproveSave { get; set; }
+	public bool CloseOnSave { get; set; }
+	public bool ShowConfirm { get; set; }
+
+	/// <summary>
+	/// Raised when a save run with this saver has finished.
+	/// </summary>
+	public event EventHandler? SavingFinished;
+
+	public void RaiseSavingFinished(object sender)
+	{
+		SavingFinished?.Invoke(sender, EventArgs.Empty);
+	}
+}
+
+/// <summary>
+/// Marks a run of the enter-forward cycle; the scope Start returns ends it when disposed.
+/// </summary>
+public sealed class CycleGuardian
+{
+	public bool IsRunning { get; private set; }
+
+	public IDisposable Start()
+	{
+		IsRunning = true;
+		return new Scope(this);
+	}
+
+	private sealed class Scope(CycleGuardian owner) : IDisposable
+	{
+		public void Dispose() => owner.IsRunning = false;
+	}
+}
+
+/// <summary>
+/// Cancellation of a running operation: Cancel stops it, ResetAwait stops it, waits for it to end
+/// and starts a fresh token.
+/// </summary>
+public sealed class CancellationScope
+{
+	private System.Threading.CancellationTokenSource _source = new();
+
+	public System.Threading.CancellationToken Token => _source.Token;
+
+	public Task Running { get; set; } = Task.CompletedTask;
+
+	public async Task Cancel()
+	{
+		_source.Cancel();
+		try
+		{
+			await Running;
+		}
+		catch (OperationCanceledException)
+		{
+			// The cancelled run has ended; that is what was asked for.
+		}
+	}
+
+	public async Task ResetAwait()
+	{
+		await Cancel();
+		_source.Dispose();
+		_source = new System.Threading.CancellationTokenSource();
+	}
+}
+
+/// <summary>
+/// What an order screen is opened with.
+/// </summary>
+public class SalesOrderOpenParam
+{
+	public string? Type { get; set; }
+	public bool IsReadOnly { get; set; }
+	public bool ImmadiatelySave { get; set; }
+	public bool IsOrderWindow { get; set; }
+	public string? WindowActionType { get; set; }
+}
+
+/// <summary>
+/// Which warehouses a warehouse selector offers: those the user edits, with the given permissions.
+/// </summary>
+public class GetAvailableWarehouseListParam
+{
+	public bool OnlyEditors { get; set; }
+	public IList<UserRoles> AccessBaseFunctionIds { get; set; } = new List<UserRoles>();
+}
+
+/// <summary>
+/// How a window was opened.
+/// </summary>
+public enum WindowActionType
+{
+	CrmOrderViewModalOpenAction
+}
+
+/// <summary>
+/// Reads a purchase order row assigned to a container load back into the purchase order row itself.
+/// </summary>
+public class ContainerLoadPurchaseOrderItemConverter
+{
+	public OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto? ConvertBack(ContainerLoadTrackingPurchaseOrderItemModel? model)
+	{
+		return model?.PurchaseOrderItem;
+	}
+}
+
+/// <summary>
+/// A purchase order row shown on the purchase order tab of a container load row.
+/// </summary>
+public class ContainerLoadTrackingPurchaseOrderItemViewModel(OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto model)
+{
+	public OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto Model { get; } = model;
+}
+
+/// <summary>
+/// The purchase order tab of a container load row.
+/// </summary>
+public class ContainerLoadTrackingPurchaseOrderTabViewModel
+{
+	public OMS.Utils.ObservableRangeCollection<ContainerLoadTrackingPurchaseOrderItemViewModel> PoItems { get; } = new();
+}
+
+/// <summary>
+/// An item custom field column with the selectors of its field.
+/// </summary>
+public class ItemCustomFieldCaption(OMS.Models.Shared.Base.NameIndexDto column, IList<ICustomFieldOrderSelectorViewModel> customFieldValues)
+{
+	public OMS.Models.Shared.Base.NameIndexDto Column { get; } = column;
+	public string? Name => Column.Name;
+	public IList<ICustomFieldOrderSelectorViewModel> CustomFieldValues { get; } = customFieldValues;
+}
+
+/// <summary>
+/// An item custom dictionary column with the selectors of its dictionary.
+/// </summary>
+public class ItemCustomDictionaryCaption(OMS.Models.Shared.Base.NameIndexDto column, IList<ICustomDictionaryOrderSelectorViewModel> customDictionaryValues)
+{
+	public OMS.Models.Shared.Base.NameIndexDto Column { get; } = column;
+	public string? Name => Column.Name;
+	public IList<ICustomDictionaryOrderSelectorViewModel> CustomDictionaryValues { get; } = customDictionaryValues;
+}
+
+/// <summary>
+/// A column of the item form: its caption and the code of its dictionary or field.
+/// </summary>
+public record ItemFormBuilderCaptionOrder(string? ColumnName, string? ColumnCode);
+
+/// <summary>
+/// The column orders of the item form.
+/// </summary>
+public record ItemFormBuilderCaptionOrders(List<ItemFormBuilderCaptionOrder> ItemCaptionOrders, List<ItemFormBuilderCaptionOrder> FieldsCaptionOrders);
+
+/// <summary>
+/// A selector of the item form under its column caption: a dictionary selector or a field selector.
+/// </summary>
+public class ItemFormBuilderSelector(
+	OMS.Models.Shared.Base.NameIndexDto containerCaption,
+	ICustomDictionaryOrderSelectorViewModel? dictionarySelector,
+	ICustomFieldOrderSelectorViewModel? fieldSelector)
+{
+	public OMS.Models.Shared.Base.NameIndexDto? ContainerCaption { get; } = containerCaption;
+
+	public ItemFormBuilderSelectorModel Model { get; } = new(
+		dictionarySelector?.Model?.CustomDictionaryType, fieldSelector?.Model?.CustomField);
+
+	public Task EditSelectedCustomDictionaryOrderItemCommand(OMS.Models.Shared.Dictionaries.CustomDictionary.CustomDictionaryOrderValueModel value)
+	{
+		return dictionarySelector?.EditSelectedCustomDictionaryOrderItemCommand(value) ?? Task.CompletedTask;
+	}
+
+	public Task EditSelectedOrderItemCommand(OMS.Models.Shared.Dictionaries.CustomField.CustomFieldValueModel value)
+	{
+		return fieldSelector?.EditSelectedOrderItemCommand(value) ?? Task.CompletedTask;
+	}
+}
+
+/// <summary>
+/// What a selector of the item form edits: its dictionary or its field.
+/// </summary>
+public record ItemFormBuilderSelectorModel(
+	OMS.Models.Shared.Dictionaries.CustomDictionary.AvailableCustomDictionaryDto? CustomDictionaryType,
+	OMS.Models.Shared.Dictionaries.CustomField.CustomFieldListItemDto? CustomField);
 #nullable disable

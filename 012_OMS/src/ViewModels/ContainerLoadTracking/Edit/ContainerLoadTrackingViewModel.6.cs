@@ -10,6 +10,7 @@ using OMS.Domain.Models.User;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ContainerLoadOrder;
+using OMS.UserControls.ContainerLoadTracking;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core;
 using OMS.View.Core.UserControls.Base;

@@ -2661,7 +2661,7 @@ namespace OMS.Navigation
             var dialogSettings = new View.Core.Models.OpenDialogSettings
             {
                 Title = $"{Resources.Dictionary.BulkSaveCustomerItems}",
-                DataContext = DependencyLocatorBase.Initialize<BulkSaveCustomerItemsUploadViewModel>()
+                DataContext = DependencyLocator.BulkSaveCustomerItemsUploadDialog
             };
 
             return NavigationManager.ShowDialogContainer<BulkSaveControl>(dialogSettings);
@@ -2676,7 +2676,7 @@ namespace OMS.Navigation
             var dialogSettings = new View.Core.Models.OpenDialogSettings
             {
                 Title = $"{Resources.Dictionary.BulkSaveCustomerContacts}",
-                DataContext = DependencyLocatorBase.Initialize<BulkSaveCustomerContactsUploadViewModel>()
+                DataContext = DependencyLocator.BulkSaveCustomerContactsUploadDialog
             };
 
             return NavigationManager.ShowDialogContainer<BulkSaveControl>(dialogSettings);

@@ -367,7 +367,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             NumberGenerationSettings = numberGenerationSettings
                 .Select(x =>
                 {
-                    var res = DependencyLocatorBase.Resolve<NumberGenerationSettingViewModel>();
+                    var res = DependencyLocator.Resolve<NumberGenerationSettingViewModel>();
                     res.Model = x;
                     res.ParentViewModel = this;
                     res.Initialize().Forget();
@@ -651,7 +651,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             await LoadSalesTaxSettings();
 
             ViewParams["InputParameter"] = Model.Id;
-            LinkedItems = DependencyLocatorBase.Resolve<CustomerLinkedItemsListViewModel>();
+            LinkedItems = DependencyLocator.LinkedCustomerItems;
             LinkedItems.ParentViewModel = this;
             RaisePropertiesChanged();
         }

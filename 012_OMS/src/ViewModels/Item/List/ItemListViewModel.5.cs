@@ -242,19 +242,19 @@ namespace OMS.ViewModels.Item.List
             var priceA = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             priceA.Map("Price Level A", true,
                 () => (_formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.PriceLevelA?.DisplayOnUi ?? false) && ShowPriceColumns(),
-                () => DependencyLocatorBase.Resolve<OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel>().NameA);
+                () => DependencyLocator.PriceLevels.NameA);
             columns.Add(priceA);
             
             var priceB = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             priceB.Map("Price Level B", true,
                 () => (_formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.PriceLevelB?.DisplayOnUi ?? false) && ShowPriceColumns(),
-                () => DependencyLocatorBase.Resolve<OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel>().NameB);
+                () => DependencyLocator.PriceLevels.NameB);
             columns.Add(priceB);
             
             var priceC = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             priceC.Map("Price Level C", true,
                 () => (_formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.PriceLevelC?.DisplayOnUi ?? false) && ShowPriceColumns(),
-                () => DependencyLocatorBase.Resolve<OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel>().NameC);
+                () => DependencyLocator.PriceLevels.NameC);
             columns.Add(priceC);
             
             var piecesPerUnit = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();

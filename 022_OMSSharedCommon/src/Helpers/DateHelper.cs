@@ -1,10 +1,12 @@
 using System;
+using OMS.Shared.Common.Enums.Dashboard;
 
 namespace OMS.Shared.Common.Helpers;
 
 /// <summary>
-/// Start dates of the dashboard's preset periods, counted from a business date. A week starts on
-/// Sunday and a quarter in January, April, July or October, as in <see cref="ReportDateHelper"/>.
+/// Start dates of the dashboard's preset periods, counted from a business date, through
+/// <see cref="ReportDateHelper.GetDateFrom"/> (a week starts on Sunday, a quarter in January,
+/// April, July or October).
 /// </summary>
 public static class DateHelper
 {
@@ -16,24 +18,17 @@ public static class DateHelper
 
     public static DateTime GetMonthToDateStartDate(DateTime businessDate) => GetCurrentMonthStartDate(businessDate);
 
-    public static DateTime GetCurrentMonthStartDate(DateTime businessDate) => new DateTime(businessDate.Year, businessDate.Month, 1);
+    public static DateTime GetCurrentMonthStartDate(DateTime businessDate) => ReportDateHelper.GetDateFrom(DashboardDateType.Month, businessDate);
 
     public static DateTime GetPreviousMonthStartDate(DateTime businessDate) => GetCurrentMonthStartDate(businessDate).AddMonths(-1);
 
-    /// <summary>
-    /// For example, 15 August gives 1 July.
-    /// </summary>
-    public static DateTime GetQuarterStartDate(DateTime businessDate) => new DateTime(businessDate.Year, (businessDate.Month - 1) / 3 * 3 + 1, 1);
+    public static DateTime GetQuarterStartDate(DateTime businessDate) => ReportDateHelper.GetDateFrom(DashboardDateType.Quarter, businessDate);
 
     public static DateTime GetPreviousQuarterStartDate(DateTime businessDate) => GetQuarterStartDate(businessDate).AddMonths(-3);
 
     public static DateTime GetYearToDateStartDate(DateTime businessDate) => GetCurrentYearStartDate(businessDate);
 
-    public static DateTime GetCurrentYearStartDate(DateTime businessDate) => new DateTime(businessDate.Year, 1, 1);
+    public static DateTime GetCurrentYearStartDate(DateTime businessDate) => ReportDateHelper.GetDateFrom(DashboardDateType.Year, businessDate);
 
-    /// <summary>
-    /// The Sunday on or before the date. For example, a Wednesday gives the Sunday three days
-    /// before.
-    /// </summary>
-    public static DateTime GetCurrentWeekStartDate(DateTime businessDate) => businessDate.Date.AddDays(-(int)businessDate.DayOfWeek);
+    public static DateTime GetCurrentWeekStartDate(DateTime businessDate) => ReportDateHelper.GetDateFrom(DashboardDateType.Week, businessDate);
 }

@@ -44,4 +44,34 @@ public class BillItemExcelInfo
 
     public bool Error { get; set; }
     public string ErrorReason { get; set; }
+
+    /// <summary>
+    /// The row as a line of the bulk bill save; a missing bill date is today, a missing due date the
+    /// bill date.
+    /// </summary>
+    public Bill.BulkCreateBillsModel ToBulkCreateBillsModel() => new()
+    {
+        Vendor = Vendor,
+        VendorId = VendorId,
+        BillNumber = BillNumber,
+        BillId = BillId,
+        PaymentTerm = PaymentTerm,
+        PaymentTermId = PaymentTermId,
+        BillDate = BillDate ?? DateTime.Today,
+        DueDate = DueDate ?? BillDate ?? DateTime.Today,
+        Warehouse = Warehouse,
+        WarehouseId = WarehouseId,
+        ItemName = ItemName,
+        ItemId = ItemId,
+        ItemUnitOfMeasureId = ItemUnitOfMeasureId,
+        ItemQty = ItemQty,
+        ItemLocation = ItemLocation,
+        ItemLocationId = ItemLocationId,
+        ItemCost = ItemCost,
+        Account = Account,
+        AccountId = AccountId,
+        ExpenseAmount = ExpenseAmount,
+        QbId = QbId,
+        QbSyncToken = QbSyncToken
+    };
 }

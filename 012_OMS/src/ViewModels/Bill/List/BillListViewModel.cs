@@ -627,31 +627,7 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
             _navigationExplorer.ShowImportMessageDialog();
         }
 
-        var bills = parsed.Result.Where(x => !x.Error).Select(x => new BulkCreateBillsModel
-        {
-            Vendor = x.Vendor,
-            VendorId = x.VendorId,
-            BillNumber = x.BillNumber,
-            BillId = x.BillId,
-            PaymentTerm = x.PaymentTerm,
-            PaymentTermId = x.PaymentTermId,
-            BillDate = x.BillDate ?? DateTime.Today,
-            DueDate = x.DueDate ?? x.BillDate ?? DateTime.Today,
-            Warehouse = x.Warehouse,
-            WarehouseId = x.WarehouseId,
-            ItemName = x.ItemName,
-            ItemId = x.ItemId,
-            ItemUnitOfMeasureId = x.ItemUnitOfMeasureId,
-            ItemQty = x.ItemQty,
-            ItemLocation = x.ItemLocation,
-            ItemLocationId = x.ItemLocationId,
-            ItemCost = x.ItemCost,
-            Account = x.Account,
-            AccountId = x.AccountId,
-            ExpenseAmount = x.ExpenseAmount,
-            QbId = x.QbId,
-            QbSyncToken = x.QbSyncToken
-        }).ToList();
+        var bills = parsed.Result.Where(x => !x.Error).Select(x => x.ToBulkCreateBillsModel()).ToList();
 
         if (bills.Count == 0)
         {

@@ -519,9 +519,8 @@ namespace OMS.ViewModels.Bill.List
         }
 
         /// <summary>
-        /// The import runs in stages: the server parses the file, bill items are parsed from the
-        /// returned content, the user confirms, the import is sent, then the status is read. Either
-        /// parse stage with errors stops the import before anything is sent.
+        /// The chosen file is parsed against the bill columns; rows with errors are reported, and
+        /// the rest go to the bulk bill save dialog, after which the list is refreshed.
         /// </summary>
         private async Task ImportBills()
         {
@@ -546,31 +545,7 @@ namespace OMS.ViewModels.Bill.List
                 _navigationExplorer.ShowImportMessageDialog();
             }
 
-            var bills = parsed.Result.Where(x => !x.Error).Select(x => new OMS.Models.Shared.Bill.BulkCreateBillsModel
-            {
-                Vendor = x.Vendor,
-                VendorId = x.VendorId,
-                BillNumber = x.BillNumber,
-                BillId = x.BillId,
-                PaymentTerm = x.PaymentTerm,
-                PaymentTermId = x.PaymentTermId,
-                BillDate = x.BillDate ?? DateTime.Today,
-                DueDate = x.DueDate ?? x.BillDate ?? DateTime.Today,
-                Warehouse = x.Warehouse,
-                WarehouseId = x.WarehouseId,
-                ItemName = x.ItemName,
-                ItemId = x.ItemId,
-                ItemUnitOfMeasureId = x.ItemUnitOfMeasureId,
-                ItemQty = x.ItemQty,
-                ItemLocation = x.ItemLocation,
-                ItemLocationId = x.ItemLocationId,
-                ItemCost = x.ItemCost,
-                Account = x.Account,
-                AccountId = x.AccountId,
-                ExpenseAmount = x.ExpenseAmount,
-                QbId = x.QbId,
-                QbSyncToken = x.QbSyncToken
-            }).ToList();
+            var bills = parsed.Result.Where(x => !x.Error).Select(x => x.ToBulkCreateBillsModel()).ToList();
 
             if (bills.Count == 0)
             {

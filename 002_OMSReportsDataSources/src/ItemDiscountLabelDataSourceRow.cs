@@ -55,7 +55,6 @@ namespace OMS.Reports.DataSources
         [HighlightedMember]
         public decimal ProposeItemAmount { get; set; }
 
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// Whether the labelled item is damaged stock.
         /// </summary>

@@ -4,7 +4,7 @@ namespace Oms.Desktop;
 
 /// <summary>
 /// Size check for product photos served by Google Merchant image links, which the callers expect
-/// at a preserved 1600 or 2560 px. Written from its caller, MarketplaceImageCache.FetchAsync.
+/// at a preserved 1600 or 2560 px. Its caller is MarketplaceImageCache.FetchAsync.
 /// </summary>
 internal static class GoogleImages
 {

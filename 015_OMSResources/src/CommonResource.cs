@@ -1,4 +1,4 @@
-// Resource class for the common texts that the item receipt's e-mail reads; not in the first commit.
+// Resource class for the common texts that the item receipt's e-mail reads.
 namespace OMS.Resources {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     public class CommonResource {

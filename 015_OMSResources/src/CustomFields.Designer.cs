@@ -1,4 +1,4 @@
-// Resource class for the custom-field list's messages that CustomFieldListViewModel reads; not in the first commit.
+// Resource class for the custom-field list's messages that CustomFieldListViewModel reads.
 namespace OMS.Resources {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     public class CustomFields {

@@ -1,4 +1,4 @@
-// Texts the container load tracking screen reads; not in the first commit (texts in Dictionary.resx,
+// Texts the container load tracking screen reads (texts in Dictionary.resx,
 // worded from the key names).
 namespace OMS.Resources {
 

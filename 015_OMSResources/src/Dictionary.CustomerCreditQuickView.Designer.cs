@@ -1,4 +1,4 @@
-// Messages the customer credit quick view reads; not in the first commit (texts in Dictionary.resx).
+// Messages the customer credit quick view reads (texts in Dictionary.resx).
 namespace OMS.Resources {
     
     public partial class Dictionary {

@@ -1,4 +1,4 @@
-// Texts the customer edit screen reads; not in the first commit (texts in Dictionary.resx).
+// Texts the customer edit screen reads (texts in Dictionary.resx).
 namespace OMS.Resources {
     
     public partial class Dictionary {

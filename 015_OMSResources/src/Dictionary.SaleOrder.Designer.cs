@@ -1,4 +1,4 @@
-// Texts the sale-order and quote-request screens read; not in the first commit (texts in Dictionary.resx).
+// Texts the sale-order and quote-request screens read (texts in Dictionary.resx).
 namespace OMS.Resources {
     
     public partial class Dictionary {

@@ -1,4 +1,4 @@
-// Texts the ship-order editor and the shipping schedule read; not in the first commit (texts in
+// Texts the ship-order editor and the shipping schedule read (texts in
 // Dictionary.resx, worded from the key names).
 namespace OMS.Resources {
 

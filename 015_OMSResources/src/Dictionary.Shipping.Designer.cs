@@ -1,4 +1,4 @@
-// Texts the shipping and warehouse screens read; not in the first commit (texts in Dictionary.resx,
+// Texts the shipping and warehouse screens read (texts in Dictionary.resx,
 // worded from the key names).
 namespace OMS.Resources {
 

@@ -1,7 +1,7 @@
 namespace OMS
 {
-    // Read by the code, not declared in the first commit: the shell's texts as the main view's
-    // settings notifications read them, kept in CommonResource.
+    // The shell's texts as the main view's settings notifications read them, kept in
+    // CommonResource.
     public static class Language
     {
         public static string Shell_SyncSettingsError => OMS.Resources.CommonResource.SyncSettingsError;

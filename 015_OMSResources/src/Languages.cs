@@ -1,7 +1,7 @@
 namespace OMS
 {
-    // Read by the code, not declared in the first commit: the texts of the back office as the
-    // quick item receipt reads them (Languages.BackOffice.Global), kept in CommonResource.
+    // The texts of the back office as the quick item receipt reads them
+    // (Languages.BackOffice.Global), kept in CommonResource.
     public static class Languages
     {
         public static class BackOffice

@@ -1,4 +1,4 @@
-// Resource class for the production screens' titles that ScheduleNavigationExplorer reads; not in the first commit.
+// Resource class for the production screens' titles that ScheduleNavigationExplorer reads.
 namespace OMS.Resources {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     public class ProductionResources {

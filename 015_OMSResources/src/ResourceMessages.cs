@@ -1,8 +1,7 @@
 namespace OMS.Resources;
 
 /// <summary>
-/// Messages of the pick order quick view's label printing; not in the first commit (texts worded from
-/// the key names).
+/// Messages of the pick order quick view's label printing (texts worded from the key names).
 /// </summary>
 public static class ResourceMessages
 {
@@ -12,8 +11,8 @@ public static class ResourceMessages
 }
 
 /// <summary>
-/// Captions of the pick order quick view's label printing questions; not in the first commit (texts
-/// worded from the key names).
+/// Captions of the pick order quick view's label printing questions (texts worded from the key
+/// names).
 /// </summary>
 public static class Prompts
 {
@@ -34,8 +33,7 @@ public class ResourceKeyLanguageHandlerProvider
 }
 
 /// <summary>
-/// Texts of the order restrictions and locks; not in the first commit (texts worded from the key
-/// names).
+/// Texts of the order restrictions and locks (texts worded from the key names).
 /// </summary>
 public static class Restrictions
 {

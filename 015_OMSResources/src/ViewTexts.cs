@@ -1,7 +1,7 @@
 namespace OMS.Resources
 {
-    // Read by the code, not declared in the first commit: view and dialog texts as the receipt's
-    // convert-to-draft panel reads them, kept in CommonResource.
+    // View and dialog texts as the receipt's convert-to-draft panel reads them, kept in
+    // CommonResource.
     public static class ViewTexts
     {
         public static string WarningTitle => CommonResource.WarningTitle;

@@ -74,7 +74,6 @@ namespace xCore.xGateway
         QA_US_WEST_2 = 29,
         QA_US_EAST_2 = 30,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         xAdminHost = 31,
         xPatchHost = 32,
     }

@@ -40,7 +40,6 @@ namespace OMS.Shared.Common
             _hasLocalChanges = true;
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The company the shipment's orders belong to.
         /// </summary>

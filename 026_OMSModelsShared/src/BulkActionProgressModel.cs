@@ -54,7 +54,6 @@ namespace OMS.Models.Shared
         /// </summary>
         public bool IsCancelActionFileRequestSent => Canceled || Status == BulkBackgroundActionStatus.ForceExit;
 
-        // Read by the QB items upload, not declared in the first commit.
         /// <summary>
         /// The form (command) the entry belongs to.
         /// </summary>

@@ -23,7 +23,6 @@ namespace OMS.Models.Shared
 
         public long SourceId { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The ship order line the object is connected to, when it is connected to one.
         /// </summary>
@@ -65,7 +64,6 @@ namespace OMS.Models.Shared
 
         /// <summary>
         /// How the linked purchase order line is tied to this order, and the quantity linked.
-        /// Read by the purchase order editor's cut and paste, not declared in the first commit.
         /// </summary>
         public IList<OMS.Shared.Common.Enums.PurchaseOrder.ConnectedObjectLabel> ConnectedObjectLabels { get; set; }
         public decimal? LinkToOrderQty { get; set; }

@@ -1,8 +1,7 @@
 namespace OMS.Models.Shared;
 
 /// <summary>
-/// The printers one print event of a user goes to. Read by the code, not declared in the first
-/// commit.
+/// The printers one print event of a user goes to.
 /// </summary>
 public class PrintActionDto
 {

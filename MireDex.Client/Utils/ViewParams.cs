@@ -21,7 +21,6 @@ namespace MireDex.Client.Utils
 
         public string Title { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Whether the view these parameters belong to is shown as a dialog.
         /// </summary>
@@ -92,7 +91,6 @@ namespace MireDex.Client.Utils
 
         public bool WindowCloseAfterNavigate => Get<bool>(WindowCloseAfterNavigateKey);
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Copies each parameter onto the target's writable property of the same name when its
         /// value fits the property's type; other parameters and properties are left as they are.

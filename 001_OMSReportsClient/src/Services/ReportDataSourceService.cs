@@ -202,8 +202,7 @@ public class ReportDataSourceService :
 
     /// <summary>
     /// The profit and loss of a purchase order as an Excel file, with its rows grouped as asked
-    /// (itemDetail gives one row per item). Read by the purchase order cost screens, not declared
-    /// in the first commit.
+    /// (itemDetail gives one row per item).
     /// </summary>
     public async Task<Stream> BuildPurchaseOrderProfitAndLossExcelReport(PurchaseOrderProfitAndLossFilter filter, PurchaseOrderGroupBy groupBy, bool itemDetail)
     {

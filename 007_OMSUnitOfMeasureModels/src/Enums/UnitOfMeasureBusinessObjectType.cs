@@ -46,7 +46,6 @@ namespace OMS.UnitOfMeasure.Models.Enums
         AssemblyOrderDecreaseFromApr,
         AssemblyProductionRequest,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Item = 24,
         None = 28,
         SaleOrderItem = 43,

@@ -25,7 +25,6 @@ public enum UnitOfMeasureType
     [Description("Time (minute, hour, day, etc.)")]
     Time = 6,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Fee")]
     Fee = 7
 }

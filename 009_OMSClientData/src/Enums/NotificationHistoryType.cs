@@ -93,7 +93,6 @@ public enum NotificationHistoryType
 
 	#endregion
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Description("Ship Order Status Changed")]
 	StatusChange = 155,
 

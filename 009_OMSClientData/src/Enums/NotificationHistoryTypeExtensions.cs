@@ -2,9 +2,6 @@ using OMS.Models.Shared.Enums.ItemReceipt;
 
 namespace OMS.Client.Data.Enums;
 
-/// <summary>
-/// Read by the code, not declared in the first commit.
-/// </summary>
 public static class NotificationHistoryTypeExtensions
 {
     /// <summary>

@@ -15,7 +15,6 @@ using OMS.ViewModels.Core.Locators;
 
 namespace OMS.Helpers
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Dialogs opened by the kind of result they give back.
     /// </summary>

@@ -2,7 +2,6 @@ using OMS.Shared.Common.Enums;
 
 namespace OMS
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The permission codes that name a rule rather than a screen.
     /// </summary>

@@ -2,7 +2,6 @@ using OMS.Models.Shared.Settings;
 
 namespace OMS
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Device settings shared by the whole program.
     /// </summary>

@@ -1,6 +1,5 @@
 namespace OMS.Navigation
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// What NavigationExplorer.ShowMessageBoxDialog shows.
     /// </summary>

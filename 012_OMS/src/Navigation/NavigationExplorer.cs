@@ -450,7 +450,6 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<PointOfSaleAllocationManagement>(dialogSettings);
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Shows the lines of the given sale orders with their availability, in the order-lines
         /// panel the sale-order list uses, in a dialog.
@@ -1381,9 +1380,8 @@ namespace OMS.Navigation
         }
 
         /// <summary>
-        /// Read by the item list, not declared in the first commit: creates purchase order requests
-        /// for the items the caller put under the "ItemsData" view parameter (when any) and opens the
-        /// purchase order requests, where they are worked on.
+        /// Creates purchase order requests for the items the caller put under the "ItemsData" view
+        /// parameter (when any) and opens the purchase order requests, where they are worked on.
         /// </summary>
         public async Task ShowCreatePurchaseOrderRequest()
         {
@@ -3419,7 +3417,6 @@ namespace OMS.Navigation
             }
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Opens the document of the given type and id in its editor.
         /// </summary>

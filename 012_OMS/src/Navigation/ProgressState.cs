@@ -1,4 +1,3 @@
-// Written from the shipping schedule's bulk runs (re-sync, delete); not in the first commit.
 using System;
 using System.Threading;
 

@@ -8,8 +8,8 @@ using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.Navigation
 {
-    // Read by the code, not declared in the first commit: navigation to a view of a region by a
-    // description of the view (as the open purchase order list opens the item receipt).
+    // Navigation to a view of a region by a description of the view (as the open purchase order
+    // list opens the item receipt).
 
     /// <summary>
     /// The regions of the main window views are shown in.

@@ -6,7 +6,7 @@ namespace OMS.ViewModels
 {
     /// <summary>
     /// Company settings the production screens read synchronously, from the company settings
-    /// already loaded (null before they are). Read by the code, not declared in the first commit.
+    /// already loaded (null before they are).
     /// </summary>
     public class OMSSettings
     {

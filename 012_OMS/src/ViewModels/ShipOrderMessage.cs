@@ -4,8 +4,7 @@ using OMS.Models.Shared.ShipOrder;
 namespace OMS.ViewModels
 {
     /// <summary>
-    /// The notification texts of ship orders, with the arguments each order fills them with. Read by
-    /// the code, not declared in the first commit.
+    /// The notification texts of ship orders, with the arguments each order fills them with.
     /// </summary>
     public static class ShipOrderMessage
     {

@@ -3,7 +3,6 @@ using OMS.ViewModels.Core.Base;
 
 namespace OMS.ViewModels
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Shows the view model's busy indicator while it is held and hides it when disposed.
     /// </summary>

@@ -1,4 +1,4 @@
-// Resource class for the item receipt's forced-cost message that ItemReceiptViewModel reads; not in the first commit.
+// Resource class for the item receipt's forced-cost message that ItemReceiptViewModel reads.
 namespace OMS.Resources.Properties {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     public class Resources {

@@ -166,7 +166,6 @@ public class ECommerceSendToPickPackageDto : IEquatable<ECommerceSendToPickPacka
         return hashCode.ToHashCode();
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The ship orders the package belongs to (its ship order, when it has one).
     /// </summary>

@@ -18,7 +18,6 @@ namespace OMS.ECommerce.Models.EcommerceShippingSchedule
         [Name("Attention")]
         Attention,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Purchased")]
         Purchased = 5,
         [Name("Ready to Ship")]

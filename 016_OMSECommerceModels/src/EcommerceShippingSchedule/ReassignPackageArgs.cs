@@ -4,8 +4,7 @@ namespace OMS.ECommerce.Models.EcommerceShippingSchedule;
 
 /// <summary>
 /// Reassigns the packages of sale orders: to the package given, or by the packaging rules when
-/// SplitByRules is set (then the package may be null). Read by the code, not declared in the
-/// first commit.
+/// SplitByRules is set (then the package may be null).
 /// </summary>
 public class ReassignPackageArgs
 {

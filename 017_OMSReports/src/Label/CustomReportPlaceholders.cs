@@ -1,6 +1,6 @@
 // The built-in layouts of the custom pallet labels, in their two sizes (57 x 99 mm and 100 x 149 mm),
-// which the report designer opens when no saved template exists. The first commit does not hold them;
-// the layout is the report designer's art, so each stands here as a blank placeholder (no bands).
+// which the report designer opens when no saved template exists. The layout is the report
+// designer's art, so each stands here as a blank placeholder (no bands).
 namespace OMS.Reports;
 
 public class CustomReport57x99 : DevExpress.XtraReports.UI.XtraReport

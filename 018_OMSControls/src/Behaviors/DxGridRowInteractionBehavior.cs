@@ -112,7 +112,7 @@ public class DxGridRowInteractionBehavior : Behavior<GridControl>
 		// they are treated as off-row.
 		Boolean onRow = hitInfo.HitTest == TableViewHitTest.Row && hitInfo.RowHandle >= 0;
 
-		// The click landed outside a row's data area, so we first commit the editor opened on it.
+		// The click landed outside a row's data area, so we commit the editor opened on it first.
 		if (! onRow) {
 			CommitOpenEditor();
 		}
@@ -135,7 +135,7 @@ public class DxGridRowInteractionBehavior : Behavior<GridControl>
 			return;
 		}
 
-		// The user intends to move off any open editor, so we first commit it.
+		// The user intends to move off any open editor, so we commit it first.
 		CommitOpenEditor();
 
 		// The focused row updates just after this event, so we report it once the move is applied.

@@ -15,7 +15,6 @@ public enum AutoOpenItemType
 	ContactName,
 	CustomerPo,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	Approve = 9,
 	None = 10,
 	Representatives = 11,

@@ -1,4 +1,3 @@
-// Written from its caller (the ship order quick view's master-case pallet generation); not in the first commit.
 using System;
 using System.Threading.Tasks;
 using System.Windows;

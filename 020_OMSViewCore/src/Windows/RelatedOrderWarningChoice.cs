@@ -9,7 +9,6 @@ namespace OMS.View.Core.Windows
     /// </summary>
     public enum RelatedOrderWarningChoice { Cancel, CloseOurOrder, ContinueAnyway,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         CloseOurs = 3,
         Proceed = 4,
         ReopenAsBackorder = 5,

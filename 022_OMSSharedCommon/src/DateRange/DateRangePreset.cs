@@ -41,7 +41,6 @@ namespace OMS.Shared.Common.DateRange
         [Description("Tomorrow")]
         Tomorrow = 12,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("All Time")]
         AllTime = 13,
     }

@@ -16,7 +16,6 @@ public enum AccountLockFlags
     [Name("Shipping")]
     [Description("Shipping")]
     Shipping = 2,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Item Back Order")]
     [Description("Item Back Order")]
     ItemBackOrder = 4,

@@ -20,7 +20,6 @@ public enum AccountLockScopeType
     [Name("All related accounts")]
     [Description("All related accounts")]
     AllRelated,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("All")]
     [Description("All")]
     All = 3,

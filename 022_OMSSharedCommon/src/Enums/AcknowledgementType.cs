@@ -14,7 +14,6 @@ public enum AcknowledgementType
     [Description("Not Require Acknowledgement")]
     NotRequired,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("By Default")]
     ByDefault = 3,
     [Description("By Request")]

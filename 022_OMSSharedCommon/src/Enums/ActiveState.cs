@@ -14,7 +14,6 @@ public enum ActiveState
     [Description("View All")]
     All,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Both")]
     Both = 7,
     [Description("No")]

@@ -16,7 +16,6 @@ public enum AddressType
     [Description("Third Party Shipping Address")]
     ThirdPartyShippingAddress,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("None")]
     None = 6,
     [Description("Shipping")]

@@ -58,7 +58,6 @@ public enum AllocationType
     [Description("Create Bill")]
     CreateBill = 101,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Bill Of Material")]
     BillOfMaterial = 126,
     [Description("Drop Ship")]

@@ -49,7 +49,6 @@ public enum AssemblyAction
     Process,
     Void,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Quick Sale")]
     [StatusColor("Black")]
     QuickSale = 15,

@@ -36,7 +36,6 @@ public enum BulkBackgroundActionStatus
     [Name("Same action already running")]
     SameActionAlreadyRunning = 6,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Already Run")]
     AlreadyRun = 8,
     [Name("Already Running")]
@@ -78,7 +77,6 @@ public enum BulkBackgroundActionStatus
     [Name("Running Elsewhere")]
     RunningElsewhere = 37,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Loading")]
     Loading = 38,
     [Name("Force Exit")]

@@ -127,7 +127,6 @@ public enum BulkBackgroundActionType
     [Name("Bulk Delete Customer Credits")]
     BulkDeleteCustomerCredits,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Archive Item Bulk Save")]
     [Name("Archive Item Bulk Save")]
     ArchiveItemBulkSave = 26,

@@ -10,7 +10,6 @@ public enum BusinessObjectState
     IsDropShip,
     BackOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     New = 4,
     Quote = 5,
     SalesOrder = 6,

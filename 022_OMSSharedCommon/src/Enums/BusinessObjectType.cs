@@ -488,7 +488,6 @@ namespace OMS.Shared.Common.Enums
         OrderDescription,
         OrderNote,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         AccountReceivable = 185,
         AddUOM = 188,
         AdjustmentIncreaseNote = 191,
@@ -1140,7 +1139,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Quoting")]
         Quoting = 839,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         SalesSlip = 840,
         PaymentReceived = 841,
         MixedOrderDto = 851,

@@ -15,7 +15,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Remove")]
         Remove = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("None")]
         None = 2,
         [Description("Remove Alt Sales Rep")]

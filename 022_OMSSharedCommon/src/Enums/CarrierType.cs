@@ -30,7 +30,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Economy And Delivery")]
         EconomyAndDelivery = 10,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Integrated With Dhl")]
         IntegratedWithDhl = 11,
         [Description("Integrated With Endicia Usps")]

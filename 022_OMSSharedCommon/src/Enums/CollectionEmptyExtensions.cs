@@ -4,8 +4,8 @@ using System.Linq;
 namespace OMS.Shared.Common.Enums
 {
     /// <summary>
-    /// Written from its callers (LocationTagsController, SaleOrdersListViewModel, PaymentViewModel,
-    /// BillBulkPaymentsViewModel, PointOfSaleGeneralViewModel), which all reach it through this namespace.
+    /// Its callers (LocationTagsController, SaleOrdersListViewModel, PaymentViewModel,
+    /// BillBulkPaymentsViewModel, PointOfSaleGeneralViewModel) all reach it through this namespace.
     /// </summary>
     public static class CollectionEmptyExtensions
     {

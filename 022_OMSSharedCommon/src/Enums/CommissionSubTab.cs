@@ -13,6 +13,5 @@ public enum CommissionSubTab
     [Description("Approved")]
     Approved = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ToApprove = InReview,
 }

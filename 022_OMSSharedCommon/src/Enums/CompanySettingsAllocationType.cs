@@ -18,7 +18,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Use In Stock Qty & Backorder")]
         UseInStockAndBackOrder = 4,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Auto")]
         Auto = 5,
         [Description("Back Order")]

@@ -26,7 +26,6 @@ public enum ContractLockChangedField
     [Description("Discount")]
     Discount,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Qty")]
     Qty = 5,
 }

@@ -14,7 +14,6 @@ public enum CustomerBalanceDetailRowType
     ParentOtherHeader,
     CustomerTotal,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     DocumentHeader = 4,
     Document = 5,
     Detail = 6,

@@ -24,7 +24,6 @@ public enum CustomerBalanceRowType
     /// <summary>Canonical <c>Total for {Group Name}</c> footer for a non-parent group.</summary>
     GroupTotal = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Branch = 5,
     Customer = 6,
     Root = 7,

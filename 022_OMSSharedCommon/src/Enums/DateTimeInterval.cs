@@ -16,7 +16,6 @@ public enum DateTimeInterval
     [Name("Monthly")]
     Monthly = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Months")]
     Months = 3,
 }

@@ -16,7 +16,6 @@ public enum DefaultShipButtonAction
     [Description("In Transit")]
     InTransit = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Leave Pack")]
     LeavePack = 4,
     [Description("None")]

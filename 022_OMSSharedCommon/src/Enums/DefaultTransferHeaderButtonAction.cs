@@ -19,7 +19,6 @@ public enum DefaultTransferHeaderButtonAction
     [Description("Transfer & Receive")]
     TransferAndReceive = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Add Lines")]
     AddLines = 4,
     [Description("None")]

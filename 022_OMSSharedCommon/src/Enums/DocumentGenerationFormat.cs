@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums
 {
     /// <summary>
-    /// The format a document (a label, a report) is generated in before it is printed. Read by the
-    /// code, not declared in the first commit.
+    /// The format a document (a label, a report) is generated in before it is printed.
     /// </summary>
     public enum DocumentGenerationFormat
     {

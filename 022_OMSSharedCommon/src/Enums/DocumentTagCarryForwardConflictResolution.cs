@@ -4,8 +4,7 @@ using System.ComponentModel;
 namespace OMS.Shared.Common.Enums;
 
 /// <summary>
-/// Read by the document-tag editor, not declared in the first commit: how a carry-forward target
-/// whose tag name clashes with an existing tag is settled.
+/// How a carry-forward target whose tag name clashes with an existing tag is settled.
 /// </summary>
 public enum DocumentTagCarryForwardConflictResolution
 {

@@ -16,7 +16,6 @@ public enum DocumentTagGroupMode
     [Name("Flag")]
     Flag = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Permanent")]
     [Name("Permanent")]
     Permanent = 2,

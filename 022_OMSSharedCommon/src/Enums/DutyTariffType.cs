@@ -16,7 +16,6 @@ public enum DutyTariffType
     [Description("Duty")]
     Duty = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Tax")]
     Tax = 3,
     [Description("Orders")]

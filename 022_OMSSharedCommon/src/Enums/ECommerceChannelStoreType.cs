@@ -21,7 +21,6 @@ public enum ECommerceChannelStoreType
     Wayfair,
     DoItBest,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Homedepot = HomeDepot,
     Overstock = OverStock,
     Woocommerce = WooCommerce,

@@ -15,7 +15,6 @@ public enum EntitySyncStatus
     [Description("Deleted in QB")]
     DeletedInQB=3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Broken")]
     Broken = 5,
     [Description("Broken Sync Due To Error")]

@@ -41,7 +41,6 @@ namespace OMS.Shared.Common.Enums
         TaxSettingOrderLevel = 31,
         TaxSettingItemLevel = 32,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         VersionableMeasurements = 33,
         ShipSaleOrderItem = 34,
         ItemBulkUpdatePrice = 35,

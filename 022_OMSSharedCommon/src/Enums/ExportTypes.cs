@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums
 {
     /// <summary>
-    /// The file format an export is made in. Read by the purchase order list's barcode export, not
-    /// declared in the first commit.
+    /// The file format an export is made in.
     /// </summary>
     public enum ExportTypes
     {

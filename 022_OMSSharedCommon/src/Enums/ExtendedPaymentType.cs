@@ -34,7 +34,6 @@ namespace OMS.Shared.Common.Enums
         PO,
         Visa,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         CreditCard,
     }
 }

@@ -8,8 +8,7 @@ namespace OMS.Shared.Common.Enums
         Folder = 0,
         Trash = 1,
 
-        // Read by the code, not declared in the first commit: an own (not trash) folder and the
-        // local tree's top folder are ordinary folders here.
+        // An own (not trash) folder and the local tree's top folder are ordinary folders here.
         Own = Folder,
         Local = Folder
     }

@@ -4,7 +4,7 @@ namespace OMS.Shared.Common.Enums;
 
 /// <summary>
 /// How grouped order items are shown; the company setting GroupItemOnOrder holds the member name.
-/// Written from its callers (the invoice quick view), so it holds only the member they read.
+/// It holds only the member its callers (the invoice quick view) read.
 /// </summary>
 public enum GroupExpandType
 {

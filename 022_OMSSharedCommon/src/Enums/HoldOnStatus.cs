@@ -13,7 +13,6 @@ namespace OMS.Shared.Common.Enums
         OnHold,
         [Description("Ovveriden")]
         Ovveriden,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Hold On")]
         HoldOn = 3,
         [Description("Active")]

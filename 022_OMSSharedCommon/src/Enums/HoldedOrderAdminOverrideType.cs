@@ -11,7 +11,6 @@ namespace OMS.Shared.Common.Enums
         OnlyShipOrder,
         SaleAndShipOrders,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Cashier = 4,
         Payment = 6,
         SaleOrder = 8,

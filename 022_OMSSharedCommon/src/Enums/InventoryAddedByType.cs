@@ -37,7 +37,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Pick Order")]
         PickOrder = 102,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Return")]
         Return = 103,
         [Description("Container Load")]

@@ -12,7 +12,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Avg Cost")]
         AvgCost,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Item Cost")]
         ItemCost = 2,
     }

@@ -21,7 +21,6 @@ namespace OMS.Shared.Common.Enums
         [Description("In Stock")]
         InStock,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Total")]
         Total = 4,
         [Description("Available")]

@@ -35,7 +35,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Pick Order")]
         PickOrder = 102,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("ASN")]
         ASN = 103,
         [Description("Assembly Material")]

@@ -15,7 +15,6 @@ public enum InventoryLocationType
     [Name("Pick")][Description("Pick")]
     Pick = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Standart")]
     Standart = 3,
     [Name("Scrapped")][Description("Scrapped")]

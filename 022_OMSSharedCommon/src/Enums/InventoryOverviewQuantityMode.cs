@@ -12,6 +12,5 @@ public enum InventoryOverviewQuantityMode
     OfferedOnly,
     SuggestedQty,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ActualQty = 6,
 }

@@ -1,7 +1,7 @@
 namespace OMS.Shared.Common.Enums
 {
     /// <summary>
-    /// The least a user must be allowed to do with an item for it to be found (read by the point-of-sale screen, not declared in the first commit).
+    /// The least a user must be allowed to do with an item for it to be found.
     /// </summary>
     public enum ItemActionType
     {

@@ -37,7 +37,6 @@ namespace OMS.Shared.Common.Enums
         [Name("Offer Catalog")]
         FromOfferCatalog = 8,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         OfferCatalog = 9,
         Pricing = 10,
     }

@@ -29,7 +29,6 @@ namespace OMS.Shared.Common.Enums
         [Description("With Amount & Date")]
         WithAmountAndDate = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Default")]
         Default = 4,
         [Description("Maximum")]

@@ -20,7 +20,6 @@ public enum LandedCostSplitModeType
     Tariff,
     [Description("Duty")]
     Duty,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("By Cbm")]
     ByCbm = 6,
     [Description("By Duty")]

@@ -9,7 +9,7 @@ namespace OMS.Shared.Common.Enums
         /// </summary>
         List,Scheduler,
 
-        // Read by the code, not declared in the first commit: other names of the views above.
+        // Other names of the views above.
         Grid = List,
         Calendar = Scheduler,
     }

@@ -14,7 +14,6 @@ namespace OMS.Shared.Common.Enums
         Confirmation = Question,
         INFORMATION = Info,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Exclamation = 12,
         Alert = 13,
         Confirm = 14,

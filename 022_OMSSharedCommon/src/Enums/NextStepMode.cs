@@ -20,7 +20,6 @@ public enum NextStepMode
     [Description("Required")]
     Required = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Auto Advance")]
     [Description("Auto Advance")]
     AutoAdvance = 3,

@@ -47,7 +47,6 @@ public enum NoteReferenceType
     OrderItemWarning,
     ShipViaWarning,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     DetailAdded = 17,
     Header = 20,
     Mailroom = 25,

@@ -8,7 +8,6 @@ namespace OMS.Shared.Common.Enums
         Ascending = 0,
         Descending = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Asc = 2,
         Desc = 3,
         DESC = Desc,

@@ -33,7 +33,6 @@ namespace OMS.Shared.Common.Enums
 
         [Description("Request Full Payment")]
         RequestFullPayment = 32,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("BCA")]
         BCA = 64,
         [Description("Credit Hold")]

@@ -24,7 +24,6 @@ public enum OrderItemGroupMode
     GroupAssemblyBom,
     HideChildItems,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Hide In Receipt")]
     HideInReceipt = 9,
     [Description("Header Only")]

@@ -17,7 +17,7 @@ public enum OrderListViewItemsBulkAction
     [Description("Decrease")]
     Decrease,
 
-    // Read by the code, not declared in the first commit: other names of the actions above.
+    // Other names of the actions above.
     UseInStock = AutoAllocate,
     PurchaseOrderRequest = CreateNewPO,
     UseStockAndReservePo = AutoAllocateReservePO,

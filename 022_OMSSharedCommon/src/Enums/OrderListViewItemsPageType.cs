@@ -28,7 +28,7 @@ public enum OrderListViewItemsPageType
     [Description("Transfer Order Edit")]
     TransferOrderEdit,
 
-    // Read by the code, not declared in the first commit: other names of the pages above.
+    // Other names of the pages above.
     SaleOrderEditForm = SaleOrder,
     PickOrderEditForm = PickOrder,
     InventoryCountOrderEditForm = InventoryCountOrder,
@@ -40,7 +40,6 @@ public enum OrderListViewItemsPageType
     ShipOrderListViewItems = ShipOrderScheduled,
     ShipOrders = ShipOrderScheduled,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Transfer")]
     Transfer = 11,
     [Description("Sale Order List")]

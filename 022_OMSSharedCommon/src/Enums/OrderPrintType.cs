@@ -4,7 +4,7 @@ namespace OMS.Shared.Common.Enums
 {
     /// <summary>
     /// How the documents of a pick and generate label run are printed. Unset (0) leaves the choice
-    /// to the print dialog. Read by the code, not declared in the first commit.
+    /// to the print dialog.
     /// </summary>
     public enum OrderPrintType
     {

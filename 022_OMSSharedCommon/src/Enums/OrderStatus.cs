@@ -39,7 +39,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Required Mapping Bill Of Lading")]
         RequiredMappingBillOfLading = 14,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Approved")]
         Approved = 15,
         [Description("Prepared")]

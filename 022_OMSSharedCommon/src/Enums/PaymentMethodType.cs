@@ -39,7 +39,6 @@ public enum PaymentMethodType
     [Description("JCB")]
     Jcb = 8,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Credit Card")]
     CreditCard = 9,
     [Description("Gift Card")]

@@ -38,7 +38,6 @@ namespace OMS.Shared.Common.Enums
         CreditCards,
         Po,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Card")]
         Card = 16,
         [Description("ACC")]

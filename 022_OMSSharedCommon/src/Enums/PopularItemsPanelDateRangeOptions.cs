@@ -24,7 +24,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Last Year")]
         LastYear,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Undefined")]
         Undefined = 5,
     }

@@ -95,7 +95,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Price Level Z")]
         PriceLevelZ = 26,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("A")]
         A = 27,
         [Description("B")]

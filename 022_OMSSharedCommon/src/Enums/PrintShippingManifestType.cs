@@ -12,7 +12,6 @@ namespace OMS.Shared.Common.Enums
         [Name("Print with Items")]
         PrintWithItems = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("None")]
         None = 2,
     }

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums
 {
     /// <summary>
-    /// Whose hold rules come first when an order could be held for several reasons. Read by the
-    /// purchase order editor, not declared in the first commit.
+    /// Whose hold rules come first when an order could be held for several reasons.
     /// </summary>
     public enum PriorityHoldTypeKind
     {

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums
 {
     /// <summary>
-    /// The kind of production a flow of a production line does. Read by the code, not declared in
-    /// the first commit.
+    /// The kind of production a flow of a production line does.
     /// </summary>
     public enum ProductionFlowType
     {

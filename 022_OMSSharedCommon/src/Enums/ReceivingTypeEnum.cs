@@ -2,7 +2,6 @@ using OMS.Shared.Common.Attributes;
 
 namespace OMS.Shared.Common.Enums
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// How the goods of a pallet were received; None asks for any.
     /// </summary>

@@ -30,7 +30,6 @@ namespace OMS.Shared.Common.Enums
         Jcb,
         DinersClub,
         JCB,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Customer Credit")]
         CustomerCredit = 12,
         [Description("COD")]

@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 namespace OMS.Shared.Common.Enums
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The kind of document made from container loads.
     /// </summary>

@@ -9,7 +9,6 @@ namespace OMS.Shared.Common.Enums
         Success,
         Failed,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Deleted = 3
     }
 }

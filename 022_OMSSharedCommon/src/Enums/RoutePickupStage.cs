@@ -34,7 +34,6 @@ namespace OMS.Shared.Common.Enums
         Received,
         ForScheduling,        
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("NA")]
         [Name("NA")]
         NA = 7,

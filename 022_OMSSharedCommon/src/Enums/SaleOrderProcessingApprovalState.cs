@@ -21,7 +21,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Credit Approved")]
         Approved = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Requested")]
         Requested = 4,
         NONE = None,

@@ -28,7 +28,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Customer PO missing")]
         CustomerPoMissing = 5,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("On Print Order Money Result")]
         OnPrintOrderMoneyResult = 6,
         DEPOSIT = Deposit,

@@ -11,7 +11,6 @@ namespace OMS.Shared.Common.Enums
         GroupedChannel,
         Wholesale,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         ChannelItem = 5,
         ChannelOrderType = 6,
         ChannelCustomer = 7

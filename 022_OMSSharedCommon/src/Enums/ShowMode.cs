@@ -2,7 +2,6 @@ namespace OMS.Shared.Common.Enums
 {
     /// <summary>
     /// How the outcome of an operation is shown to the user: in a dialog or as a notification.
-    /// Read by the code, not declared in the first commit.
     /// </summary>
     public enum ShowMode
     {

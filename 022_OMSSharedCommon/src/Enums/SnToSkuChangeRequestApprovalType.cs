@@ -2,8 +2,7 @@ namespace OMS.Shared.Common.Enums
 {
     /// <summary>
     /// How the company handles requests to change a serial-numbered item into a SKU: no restriction,
-    /// not allowed in the system, or not requestable. Read by the code, not declared in the first
-    /// commit.
+    /// not allowed in the system, or not requestable.
     /// </summary>
     public enum SnToSkuChangeRequestApprovalType
     {

@@ -24,7 +24,6 @@ namespace OMS.Shared.Common.Enums
         [Name("10 times")]
         [Description("10 times")]
         TenTimes = 10,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Unknown")]
         [Description("Unknown")]
         Unknown = 11,

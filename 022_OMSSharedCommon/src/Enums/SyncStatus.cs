@@ -21,7 +21,6 @@ namespace OMS.Shared.Common.Enums
         [StatusColor("#F57C00")]
         Pending,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Failed = 4,
         Synced = 5,
         Unsynced = 6,

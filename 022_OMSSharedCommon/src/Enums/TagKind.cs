@@ -19,7 +19,6 @@ namespace OMS.Shared.Common.Enums
         RoutePickup,
         Step,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Route Pickup Stage")]
         RoutePickupStage = 4,
     }

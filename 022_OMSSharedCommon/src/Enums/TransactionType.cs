@@ -28,7 +28,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Allocated for WO")]
         AllocatedForWO,
         RawMaterialAssetsDecrease,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         InventoryIn = 1005,
         [Description("Credit")]
         Credit = 1006,

@@ -18,7 +18,6 @@ namespace OMS.Shared.Common.Enums
         // Read by the code under another name: the program's own (internal) users.
         OMS = InternalUsers,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("All")]
         All = 3,
     }

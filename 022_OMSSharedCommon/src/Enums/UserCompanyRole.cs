@@ -22,7 +22,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Driver")]
         Driver = 1 << 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Active Picker")]
         ActivePicker = 8,
         [Description("Sales Representative")]

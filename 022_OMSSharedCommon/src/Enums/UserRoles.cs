@@ -2268,7 +2268,6 @@ public enum UserRoles : long
     [Description("Can Edit Main NoteOn Lead Page")]
     CanEditMainNoteOnLeadPage = 1000120009,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Access AR Aging Summary Report")]
     AccessARAgingSummaryReport = 1000120010,
     [Description("Access Daily Payment Summary Report")]

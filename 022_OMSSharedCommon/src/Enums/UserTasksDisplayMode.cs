@@ -9,7 +9,6 @@ public enum UserTasksDisplayMode
     Box = 2,
     Scheduler = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Filter = 4,
     Schedule = 5,
     Groups = 6

@@ -19,7 +19,6 @@ public enum UserType
     Service = 100,
     System,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Employee = 105,
     Client = 106,
     [Description("Bill Payment")]

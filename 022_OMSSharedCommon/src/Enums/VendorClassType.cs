@@ -16,7 +16,6 @@ namespace OMS.Shared.Common.Enums
         [Name("Class C")]
         ClassC,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Consignment = 4,
         Factory = 5,
         Regular = 6,

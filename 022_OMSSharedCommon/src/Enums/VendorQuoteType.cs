@@ -17,7 +17,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Rate Quote")]
         RateQuote,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("AO")]
         AO = 2,
         [Description("RO")]

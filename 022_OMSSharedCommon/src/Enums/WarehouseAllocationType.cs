@@ -15,7 +15,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Sales")]
         Sales,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("All")]
         [Description("All")]
         All = 2,

@@ -15,7 +15,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Outside")]
         Outside,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Warehouse Type Regular")]
         WarehouseTypeRegular = 2,
     }

@@ -18,7 +18,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Between")]
         Between,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("One")]
         One = 3,
         [Description("All")]

@@ -9,7 +9,6 @@ namespace OMS.Shared.Common.Enums
         AttachedFile,
         QuickBookCredentials,
         Thanks,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         QuickBooksDesktopPreferences = 4,
     }
 }

@@ -84,8 +84,7 @@ namespace OMS.Shared.Common.Extensions
         }
 
         /// <summary>
-        /// The date and time in a form usable in a file name, e.g. "20240131_154501". Read by the
-        /// purchase order list's report export, not declared in the first commit.
+        /// The date and time in a form usable in a file name, e.g. "20240131_154501".
         /// </summary>
         public static string ToDateTimeFileNameString(this DateTime date)
         {

@@ -7,7 +7,6 @@ namespace OMS.Shared.Common.Extensions
 {
     public static class EnumerableExtensions
     {
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The values of the collection without its nulls.
         /// </summary>

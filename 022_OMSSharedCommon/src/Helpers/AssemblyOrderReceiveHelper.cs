@@ -40,7 +40,6 @@ public static class AssemblyOrderReceiveHelper
         return groupId == null && status == ProductionStartItemStatus;
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// True for an order that is ready to production, by its status or its bucket: receiving its
     /// goods starts its production.

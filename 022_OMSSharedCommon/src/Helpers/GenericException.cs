@@ -3,8 +3,7 @@ using System;
 namespace OMS.Shared.Common.Helpers
 {
     /// <summary>
-    /// An error a process stops on, with a message for the user and details for the log (read by
-    /// the point-of-sale screen, not declared in the first commit).
+    /// An error a process stops on, with a message for the user and details for the log.
     /// </summary>
     public class GenericException : Exception
     {

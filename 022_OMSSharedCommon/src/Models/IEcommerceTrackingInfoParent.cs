@@ -7,7 +7,6 @@ public interface IEcommerceTrackingInfoParent
 {
     void Close();
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The tracking info changed (a shipment was cancelled).
     /// </summary>

@@ -70,7 +70,6 @@ public enum ModuleType
     [Description("Landed cost on WorkOrders")]
     LandedCostOnWorkOrders,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Item Markups Report")]
     ItemMarkupsReport = 36,
     [Description("Purchasing")]

@@ -1,8 +1,7 @@
 namespace OMS.Remote;
 
 /// <summary>
-/// A prepared server request that is sent when Execute is called. Read by the purchase order
-/// list's override, not declared in the first commit.
+/// A prepared server request that is sent when Execute is called.
 /// </summary>
 public class ServerCall<T>
 {

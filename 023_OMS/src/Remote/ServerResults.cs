@@ -1,7 +1,6 @@
 namespace OMS.Remote;
 
-// Read by the purchase order editor, not declared in the first commit: server answers that carry
-// one value.
+// Server answers that carry one value.
 
 /// <summary>
 /// A server answer carrying an entity.

@@ -146,7 +146,6 @@ namespace OMS.Models.Shared.Bill
         [JsonIgnore]
         public string AttentionNeededReasonDescription { get; set; }
         public AttentionNeededReasonDto AttentionNeededReason { get; set; }
-        // Read by the bill quick view (line attention entries), not declared in the first commit.
         public DateTime? AttentionNeededCreatedDate { get; set; }
         public string AttentionNeededUserName { get; set; }
         

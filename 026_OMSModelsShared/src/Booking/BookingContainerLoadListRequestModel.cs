@@ -3,7 +3,6 @@ using OMS.Shared.Common.Enums;
 
 namespace OMS.Models.Booking
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Asks for the documents of the given container loads (house bills of lading): which kind of
     /// document, and for sale orders whether one is made per drop ship.

@@ -63,7 +63,6 @@ namespace OMS.Models.Shared.Customer
         public long? EffectiveOrderingChannelId { get; set; }
         public long? OrderingEcommerceChannelId { get; set; }
 
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// Whether the customer's sale orders may carry lines at a zero rate.
         /// </summary>

@@ -2,7 +2,7 @@ namespace OMS.Models.Shared.Customer
 {
     /// <summary>
     /// How shipping is charged to a customer: whether a flat fee is added to the shipping cost,
-    /// and that fee (read by the point-of-sale screen, not declared in the first commit).
+    /// and that fee.
     /// </summary>
     public class CustomerShippingDto
     {

@@ -74,11 +74,9 @@ namespace OMS.Models.Shared.Customer
         /// </summary>
         public IList<CustomerContactCardShortDto> SendingEmails { get; set; }
 
-        // Read by the ship order quick view, not declared in the first commit.
         public string FullCode { get; set; }
         public int? RestrictionDaysAfterOrderDate { get; set; }
 
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// The e-mail template types the customer's documents may be sent with.
         /// </summary>

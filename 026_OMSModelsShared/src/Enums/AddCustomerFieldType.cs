@@ -34,7 +34,6 @@ public enum AddCustomerFieldType
     /// </summary>
     [Description("Lead")] Lead = 19,
     [Description("Sales Rep")] SalesRep,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Work Email")] WorkEmail = 21,
     [Description("Tags")] Tags = 22,
     [Description("Sales Representative")] SalesRepresentative = 23,

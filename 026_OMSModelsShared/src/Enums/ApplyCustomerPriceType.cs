@@ -12,7 +12,6 @@ public enum ApplyCustomerPriceType
     /// </summary>
     LastCustomerPrice = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ByMargin = 4,
     ByMarkup = 5,
     LastPurchasePrice = 6,

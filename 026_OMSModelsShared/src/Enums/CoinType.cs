@@ -42,7 +42,6 @@ public enum CoinType
     Coin5Cents = Nickels,
     Coin1Cents = Pennies,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("BGN 0.1")] BGN_0_1 = 12,
     [Description("BGN 0.2")] BGN_0_2 = 13,
     [Description("BGN 0.5")] BGN_0_5 = 14,

@@ -34,7 +34,6 @@ public enum CustomerCreditCostSourceType
     [Description("Manual Entry")]
     ManualEntry,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Invoice Inventory")]
     InvoiceInventory = 9,
     [Description("Invoice Non Trackable")]

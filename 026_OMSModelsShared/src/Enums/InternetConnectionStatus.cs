@@ -13,7 +13,6 @@ public enum InternetConnectionStatus
     Undefined,
     NoInternetConnection,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     DatabaseOffline = 7,
     NoConnection = 8,
     NoInternet = 9,

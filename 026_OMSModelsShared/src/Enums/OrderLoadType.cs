@@ -16,7 +16,6 @@ public enum OrderLoadType
     All,
     Normal,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ForEdit = 11,
     AllReturn = 12,
     Print = 13,

@@ -8,7 +8,6 @@ public enum ProfitAndLossCostType
     EstimatedCost,
     ActualCost,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Estimated = 3,
     Processed = 4,
     Actual = ActualCost,

@@ -61,7 +61,6 @@ public enum ReportTypes
     /// </summary>
     [Description("Box Label")] BoxLabel,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Bill = 35,
     BillOfLading = 36,
     CaseBarcode = 39,

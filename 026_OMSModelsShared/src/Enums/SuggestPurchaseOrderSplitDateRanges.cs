@@ -14,6 +14,5 @@ public enum SuggestPurchaseOrderSplitDateRanges
     Days30,
     Days45,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Weeks = 6,
 }

@@ -162,7 +162,6 @@ public class ItemQbInfo : IUnitOfMeasured, ICustomColumnsInfoModel
     public string Category => CategoryNames;
     public string ItemClass => ItemClassNames;
 
-    // Read by the QB upload panel, not declared in the first commit.
     public OMS.Shared.Common.Enums.Dictionaries.CategoryRelationshipType CategoryRelationshipType { get; set; }
 
     /// <summary>

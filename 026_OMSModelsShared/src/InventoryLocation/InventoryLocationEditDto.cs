@@ -40,7 +40,6 @@ namespace OMS.Models.Shared.InventoryLocation
 
         public bool IsInactive { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The location's row in a location list.
         /// </summary>

@@ -11,7 +11,6 @@ namespace OMS.Models.Shared.InventoryLocation
         Movement = 3,
         CustomerReturn = 4,
         Adjustment = 5,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         PurchasePrimary = 6,
         ScanLogHistory = 7,
         UseInOrders = 8,

@@ -13,7 +13,6 @@ namespace OMS.Models.Shared.Invoice
         [Description("Create Invoice Per SO number")]
         PerSoNumber,
 
-        // Read by the code, not declared in the first commit
         /// <summary>One invoice for each sale order of the selection.</summary>
         Single = PerSoNumber,
         /// <summary>The selection combined into one invoice per customer.</summary>

@@ -3,8 +3,7 @@ using OMS.Models.Shared.Warehouse;
 namespace OMS.Models.Shared.Item
 {
     /// <summary>
-    /// Asks for the sales of an item, to a customer or to customers of a type (read by the
-    /// point-of-sale screen, not declared in the first commit).
+    /// Asks for the sales of an item, to a customer or to customers of a type.
     /// </summary>
     public class ItemSaleHistoryFilter
     {
@@ -16,8 +15,7 @@ namespace OMS.Models.Shared.Item
     }
 
     /// <summary>
-    /// One sale of an item: the store front it was sold from, its rate and quantity (read by the
-    /// point-of-sale screen, not declared in the first commit).
+    /// One sale of an item: the store front it was sold from, its rate and quantity.
     /// </summary>
     public class ItemSaleHistoryDto
     {
@@ -29,8 +27,7 @@ namespace OMS.Models.Shared.Item
     }
 
     /// <summary>
-    /// Asks for the shelf labels of an item in a unit of measure (read by the point-of-sale
-    /// screen, not declared in the first commit).
+    /// Asks for the shelf labels of an item in a unit of measure.
     /// </summary>
     public class ShelfLabelDataSourceRequest
     {

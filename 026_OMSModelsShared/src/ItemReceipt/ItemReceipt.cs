@@ -306,7 +306,6 @@ public class UpdateScanLogStatusContract
     public bool OverrideItemDescription { get; set; }
     public bool SkipUnitOfMeasure { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Whether the logs' post dates are updated with the status.
     /// </summary>

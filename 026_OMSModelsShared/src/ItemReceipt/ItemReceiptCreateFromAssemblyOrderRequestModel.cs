@@ -1,6 +1,5 @@
 namespace OMS.Models.Shared.ItemReceipt
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The request to create the receipts of the goods an assembly order produces.
     /// </summary>

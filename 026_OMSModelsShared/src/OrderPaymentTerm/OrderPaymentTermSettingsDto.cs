@@ -46,9 +46,6 @@ namespace OMS.Models.Shared.OrderPaymentTerm
         /// </summary>
         public IList<OrderPaymentTermSettingItemDto> Items { get; set; }
 
-        // Read by the purchase order editor's payment term popup, not declared in the first
-        // commit.
-
         /// <summary>
         /// The fee schedule as text, e.g. "NET 10%".
         /// </summary>

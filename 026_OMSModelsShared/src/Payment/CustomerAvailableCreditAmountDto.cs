@@ -6,7 +6,7 @@ namespace OMS.Models.Shared.Payment;
 
 /// <summary>
 /// The payment amount and the customer's credit to spread over the customer's open orders, as of
-/// the payment date. Read by the code, not declared in the first commit.
+/// the payment date.
 /// </summary>
 public class CustomerAvailableCreditAmountDto
 {

@@ -30,14 +30,14 @@ public class PerformerDto : NameDto
 }
 
 /// <summary>
-/// A performer that can work on a work order. Read by the code, not declared in the first commit.
+/// A performer that can work on a work order.
 /// </summary>
 public class WorkOrderPerformerDto : PerformerDto
 {
 }
 
 /// <summary>
-/// A performer recommended for a work order. Read by the code, not declared in the first commit.
+/// A performer recommended for a work order.
 /// </summary>
 public class RecommendedPerformerDto : PerformerDto
 {

@@ -18,7 +18,6 @@ public class CreatePurchaseOrderRequestDto
     /// </summary>
     public IList<SuggestQtySplitDatesModel> SplitDates { get; set; }
 
-    // Read by the purchase order's request suggestions, not declared in the first commit.
     public long? PurchaseOrderRequestId { get; set; }
     public string ContractCode { get; set; }
     public decimal RequestQty { get; set; }

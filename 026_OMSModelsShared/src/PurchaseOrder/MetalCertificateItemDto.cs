@@ -3,8 +3,7 @@ using OMS.Models.Shared.Base;
 namespace OMS.Models.Shared.PurchaseOrder;
 
 /// <summary>
-/// A metal certificate on file that an item's line can be allocated to. Read by the code, not
-/// declared in the first commit.
+/// A metal certificate on file that an item's line can be allocated to.
 /// </summary>
 public class MetalCertificateItemDto : IdModel
 {

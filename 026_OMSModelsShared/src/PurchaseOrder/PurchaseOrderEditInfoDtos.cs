@@ -1,7 +1,5 @@
 namespace OMS.Models.Shared.PurchaseOrder;
 
-// Read by the purchase order editor when it loads an order, not declared in the first commit.
-
 /// <summary>
 /// An amount charged on an order.
 /// </summary>

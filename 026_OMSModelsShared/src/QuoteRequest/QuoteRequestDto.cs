@@ -62,7 +62,6 @@ namespace OMS.Models.Shared.QuoteRequest {
 
         public NameDto Bill { get; set; }
 
-        // Read by the edit panel, not declared in the first commit.
         public OMS.Shared.Common.Enums.QuoteRequest.QuoteRequestMode Mode { get; set; }
 
         public OMS.Shared.Common.Enums.QuoteRequest.QuoteRequestStatus Status { get; set; }

@@ -20,7 +20,6 @@ namespace OMS.Models.Shared.Reports
         Size,
         Color,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         BrandDictionary = 14,
         DepartmentOnly = 15,
         HeaderItemClass = 16,

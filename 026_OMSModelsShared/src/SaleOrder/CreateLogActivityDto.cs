@@ -4,8 +4,7 @@ namespace OMS.Models.Shared.SaleOrder
 {
     /// <summary>
     /// One entry of an order's activity log: what was done (LogActivityActionType) to which
-    /// object (BusinessObjectId) of which order (read by the point-of-sale screen, not declared in
-    /// the first commit).
+    /// object (BusinessObjectId) of which order.
     /// </summary>
     public class CreateLogActivityDto
     {

@@ -20,7 +20,6 @@ namespace OMS.Models.Shared.SaleOrder
     {
         public long? SaleOrderId { get; set; }
 
-        // Read by the point-of-sale special orders, not declared in the first commit.
         /// <summary>
         /// The ship-order item the line shipped under, once it has shipped.
         /// </summary>

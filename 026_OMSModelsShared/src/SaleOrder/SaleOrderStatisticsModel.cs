@@ -24,9 +24,8 @@ public class SaleOrderStatisticsModel
     public IList<ShortSaleOrderInfoDto> ShippedSaleOrdersFromApp { get; set; } = new List<ShortSaleOrderInfoDto>();
     public IList<ShortSaleOrderInfoDto> POLinkedSaleOrders { get; set; } = new List<ShortSaleOrderInfoDto>();
 
-    // Read by the code, not declared in the first commit: orders waiting for fulfilment approval,
-    // approved for production, back ordered, and those whose invoice (or QuickBooks invoice, also
-    // from e-commerce) failed.
+    // Orders waiting for fulfilment approval, approved for production, back ordered, and those
+    // whose invoice (or QuickBooks invoice, also from e-commerce) failed.
     public IList<ShortSaleOrderInfoDto> PendingFulfillmentSaleOrders { get; set; } = new List<ShortSaleOrderInfoDto>();
     public IList<ShortSaleOrderInfoDto> ApprovedForProductionSaleOrders { get; set; } = new List<ShortSaleOrderInfoDto>();
     public IList<ShortSaleOrderInfoDto> BackOrderedSaleOrders { get; set; } = new List<ShortSaleOrderInfoDto>();

@@ -17,7 +17,6 @@ public class ScanExceptionDto : Base.NameDto, IContainsCustomDictionary, IIdMode
 	{
 	}
 
-	// Read by the code, not declared in the first commit.
 	/// <summary>
 	/// A log that records an exception with the given text.
 	/// </summary>
@@ -170,7 +169,6 @@ public class ScanExceptionDto : Base.NameDto, IContainsCustomDictionary, IIdMode
 	public string SerialNumber { get; set; }
 	public DateTime? ExpirationDate { get; set; }
 
-	// Read by the code, not declared in the first commit.
 	/// <summary>
 	/// The id of the scan exception (the log's Id).
 	/// </summary>

@@ -356,7 +356,6 @@ namespace OMS.Models.Shared.Settings
         [Description("Maximum items generated from one Item Master Setting at once")]
         public int ItemGenerationMaxItems { get; set; }
 
-        // Read by the point of sale, not declared in the first commit.
         [Description("Auto Setup Show Choose Register")]
         public bool? AutoSetupShowChooseRegister { get; set; }
 
@@ -424,8 +423,6 @@ namespace OMS.Models.Shared.Settings
         /// The company's date format (e.g. "MM/dd/yyyy") for dates written into reports and exports.
         /// </summary>
         public string DefaultDatePattern { get; set; }
-
-        // Read by the purchase order editor, not declared in the first commit.
 
         /// <summary>
         /// Whose hold rules come first when an order could be held for several reasons.

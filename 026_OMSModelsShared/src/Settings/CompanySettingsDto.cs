@@ -795,15 +795,13 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Use Expenses for Customer Flow Orders")]
     public bool UseExpensesForCustomerFlowOrders { get; set; }
 
-    // Read by the item selector (OMS.Measurements), not declared in the first commit.
     [Description("Has Requirements")]
     public bool HasRequirements { get; set; }
 
-    // Read by the item editor (default carrier and service of new items), not declared in the first commit.
+    // Read by the item editor: the default carrier and service of new items.
     [Description("Preferred Carrier")]
     public PreferredCarrierSelectorDto PreferredCarrierSelector { get; set; }
 
-    // Read by the schedule pick items panel, not declared in the first commit.
     [Description("Use Categories")]
     public bool UseCategories { get; set; }
 
@@ -828,7 +826,7 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Newtonsoft.Json.JsonIgnore]
     public IDictionary<string, object> GeneralSettings => Newtonsoft.Json.Linq.JObject.FromObject(this).ToObject<Dictionary<string, object>>();
 
-    // Read by the invoice quick view (tax and discount columns, group rows), not declared in the first commit.
+    // Read by the invoice quick view: its tax and discount columns and its group rows.
     [Description("Show Tax On Transactions")]
     public bool ShowTaxOnTransactions { get; set; }
 
@@ -842,11 +840,9 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Group Item On Order")]
     public string GroupItemOnOrder { get; set; }
 
-    // Read by the item receipt quick view, not declared in the first commit.
     [Description("Show Area")]
     public bool ShowArea { get; set; }
 
-    // Read by the company settings screen (loading of its lookups), not declared in the first commit.
     [Description("Default Bank Account Alias Name")]
     public string DefaultBankAccountAliasName { get; set; }
 
@@ -868,23 +864,20 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Sale Module Order Email Sender User")]
     public long? SaleModuleOrderEmailSenderUserId { get; set; }
 
-    // Read by the container load quick view (default of the print-currency choice), not declared in the first commit.
+    // Read by the container load quick view: the default of its print-currency choice.
     [Description("Print Currency")]
     public bool PrintCurrency { get; set; }
 
-    // Read by the open purchase order list of the receiving screen, not declared in the first commit.
     [Description("Item Receipt Settings")]
     public ItemReceiptSettingsDto ItemReceiptSettings { get; set; }
 
-    // Read by the point-of-sale add-item dialog (markup of an item without a profit rate), not declared in the first commit.
+    // Read by the point-of-sale add-item dialog: the markup of an item without a profit rate.
     [Description("Default Markup")]
     public decimal? DefaultMarkUp { get; set; }
 
-    // Read by the e-commerce tracking info, not declared in the first commit.
     [Description("Print Packing Slip With Label By Default")]
     public bool PrintPackingSlipWithLabelByDefault { get; set; }
 
-    // Read by the e-commerce shipping schedule's send to pick, not declared in the first commit.
     [Description("Auto Picking and Packing on Pick & Generate Label")]
     public bool PickAndGenerateLabelAutoPickingAndPacking { get; set; }
 
@@ -894,7 +887,6 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("How to Print on Pick & Generate Label")]
     public OrderPrintType PickAndGenerateLabelHowPrint { get; set; }
 
-    // Read by the pick order editor's save checks, not declared in the first commit.
     [Description("Skip Allocated Quantity Validation On Pick Order")]
     public bool SkipAllocatedQuantityValidationOnPickOrder { get; set; }
 
@@ -904,7 +896,7 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Print Weight Information")]
     public bool PrintWeightInformation { get; set; }
 
-    // Read by the invoice bulk payments screen (a customer with credit goes straight to payment), not declared in the first commit.
+    // Read by the invoice bulk payments screen: a customer with credit goes straight to payment.
     [Description("Use Payment Credit Hold")]
     public bool UsePaymentCreditHold { get; set; }
 
@@ -927,7 +919,6 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Work Order Dictionaries")]
     public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryDto> CompanyDictionaryForWorkOrder { get; set; }
 
-    // Read by the pick order editor's picking checks (view items), not declared in the first commit.
     [Description("Pick Order. Hide panel on whole order Increase except if picked 0 qty")]
     public bool PickOrderHidePanelWholeOrderIncreaseExceptIfPickedZeroQty { get; set; }
 
@@ -955,43 +946,37 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Pick Order. Disable direct picking for pick orders with new items")]
     public bool PickOrderDisableDirectPickingForPickOrderWithNewItems { get; set; }
 
-    // Read by the purchase order editor (defaults of new lines added from sale and open orders), not declared in the first commit.
+    // Read by the purchase order editor: the defaults of new lines added from sale and open orders.
     [Description("Sale Order Item Default Conflict Settings")]
     public IList<DefaultConflictSettingItemDto> SaleOrderItemDefaultConflictSettings { get; set; }
 
     [Description("Open Order Item Default Conflict Settings")]
     public IList<DefaultConflictSettingItemDto> BriefOpenOderItemDefaultConflictSettings { get; set; }
 
-    // Read by the barcode lookup dialog, not declared in the first commit.
     [Description("Item Description From Barcode Lookup")]
     public ItemBcDescriptionToDescriptionType ItemBcDescriptionToDescriptionType { get; set; }
 
     [Description("Item Title From Barcode Lookup")]
     public ItemBcTitleToNameType ItemBcTitleToNameType { get; set; }
 
-    // Read by the e-mail template editor, not declared in the first commit.
     [Description("Enable Sending Email / SMS")]
     public bool EnableSendingEmailSms { get; set; }
 
-    // Read by the archive item editor, not declared in the first commit.
     [Description("Allow Zero Selling Price")]
     public bool AllowZeroSellingPrice { get; set; }
 
     [Description("Default Item Image")]
     public OMS.Models.Shared.Storage.FileModel DefaultImage { get; set; }
 
-    // Read by the bulk price update, not declared in the first commit.
     [Description("Show Customer Display Name")]
     public bool? ShowCustomerDisplayName { get; set; }
 
     /// <summary>
     /// The package item that case labels are packed in by default; none when no default is set.
-    /// Read by the code, not declared in the first commit.
     /// </summary>
     [Description("Default Package Item")]
     public OMS.Models.Shared.Item.Packaging.PackageItemDto DefaultPackageItem { get; set; }
 
-    // Read by the QB items upload, not declared in the first commit.
     /// <summary>
     /// Ids of the custom dictionaries whose values an items upload carries through to the items.
     /// </summary>
@@ -1000,8 +985,7 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
 /// <summary>
 /// The receiving settings of the company: whether users may switch the open purchase order list
-/// to all orders, and whether a purchase order with an invoice can be received. Read by the code,
-/// not declared in the first commit.
+/// to all orders, and whether a purchase order with an invoice can be received.
 /// </summary>
 public class ItemReceiptSettingsDto
 {

@@ -2,7 +2,7 @@ namespace OMS.Models.Shared.Settings;
 
 /// <summary>
 /// The user's own set-up: country and language, the side the main menu stands on and the user they
-/// administer. Read by the code, not declared in the first commit.
+/// administer.
 /// </summary>
 public class UserSettingsDto
 {

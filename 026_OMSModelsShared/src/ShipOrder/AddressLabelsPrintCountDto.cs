@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace OMS.Models.Shared.ShipOrder
 {
-    // Written from its caller (the ship order quick view's outbound address labels); not in the first commit.
     // How many address labels of the given ship orders were printed already, and for which orders.
     public class AddressLabelsPrintCountDto
     {

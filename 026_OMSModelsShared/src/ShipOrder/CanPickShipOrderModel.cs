@@ -23,7 +23,6 @@ namespace OMS.Models.Shared.ShipOrder
 
         public IList<ShipOrderCanPickBlockingReason> BlockingReasons { get; set; } = new List<ShipOrderCanPickBlockingReason>();
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Names of the users whose allocation locks block the pick (with the AllocationLockUsers
         /// reason).

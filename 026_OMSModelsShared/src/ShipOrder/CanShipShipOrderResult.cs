@@ -11,7 +11,6 @@ public class CanShipShipOrderResult : NameDto
 {
     public bool VendorPickupOrder { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The ship order the result is for: the result's Id.
     /// </summary>

@@ -16,7 +16,6 @@ public class CancelShipmentResult
     
     public List<CancelShipmentResultCarrierTrackingNumbers> ErrorTrackingNumbers { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The ship orders whose shipments were cancelled.
     /// </summary>
@@ -71,7 +70,7 @@ public class CancelShipmentResult
 
 /// <summary>
 /// Outcome of cancelling one tracking number of a carrier: an entry per ship order with its message
-/// and numbers. Read by the code, not declared in the first commit.
+/// and numbers.
 /// </summary>
 public class CarrierCancelShipmentResult
 {
@@ -81,7 +80,7 @@ public class CarrierCancelShipmentResult
 }
 
 /// <summary>
-/// Tracking numbers grouped by their carrier. Read by the code, not declared in the first commit.
+/// Tracking numbers grouped by their carrier.
 /// </summary>
 public class CancelShipmentCarrierGroups
 {

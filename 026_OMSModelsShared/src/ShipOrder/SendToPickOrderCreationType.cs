@@ -13,7 +13,6 @@ public enum SendToPickOrderCreationType
     [Description("Create Pick order for each Ship Order")]
     ForEachShipOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Multi Order To Pick Order")]
     MultiOrderToPickOrder = 3,
     [Description("Customer")]

@@ -372,7 +372,6 @@ namespace OMS.Models.Shared.ShipOrder
 
         public long? SaleOrderItemId { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The objects the line is linked to (the pallet build lines it is packed on).
         /// </summary>

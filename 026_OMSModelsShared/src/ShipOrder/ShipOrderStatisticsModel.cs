@@ -20,8 +20,7 @@ public class ShipOrderStatisticsModel
 
     public IList<ShipOrderShortInfoDto> Shipped { get; set; }
 
-    // Read by the code, not declared in the first commit: new (open) ship orders and those ready to
-    // ship.
+    // New (open) ship orders and those ready to ship.
     public IList<ShipOrderShortInfoDto> NewShipOrders { get; set; } = new List<ShipOrderShortInfoDto>();
 
     public IList<ShipOrderShortInfoDto> ReadyToShipOrders { get; set; } = new List<ShipOrderShortInfoDto>();

@@ -3,8 +3,7 @@ using OMS.Shared.Common.Enums;
 namespace OMS.Models.Shared.Site;
 
 /// <summary>
-/// A site of the company (the warehouse a user works in) with its address and order rules. Read
-/// by the purchase order editor, not declared in the first commit.
+/// A site of the company (the warehouse a user works in) with its address and order rules.
 /// </summary>
 public class SiteDto
 {

@@ -13,7 +13,7 @@ public class FileShortModel : BaseDto
     public StorageSourceType SourceType { get; set; }
     public AttachmentDocumentType AttachmentType { get; set; }
 
-    // Read by the e-mail log view, not declared in the first commit: where the file is stored.
+    // Where the file is stored.
     public string Name { get; set; }
     public string RelativeUrl { get; set; }
     public string PrivateUri { get; set; }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace OMS.Models.Shared.TransferOrder
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// What packing a transfer order sends: the order, its ship sorting, the pack action it was
     /// started under, the partner's sale order it stands for and the ship orders with the lines
@@ -22,7 +21,6 @@ namespace OMS.Models.Shared.TransferOrder
         public List<ShipOrderDto> ShipOrders { get; set; }
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The answer to starting the pack action of a transfer order: the action log it is kept under.
     /// </summary>

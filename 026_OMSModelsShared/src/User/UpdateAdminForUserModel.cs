@@ -1,8 +1,7 @@
 namespace OMS.Models.Shared.User;
 
 /// <summary>
-/// Sets the user another user administers; a null AdminForUserId clears it. Read by the code, not
-/// declared in the first commit.
+/// Sets the user another user administers; a null AdminForUserId clears it.
 /// </summary>
 public class UpdateAdminForUserModel
 {

@@ -71,7 +71,6 @@ public class UserDto : NameDto, IContainsWarehouse, IUserRole
     public bool SupportTwoFactorAuth { get; set; }
     public TwoFactorSecurityMethod DefaultTwoFactorSecurityMethod { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The user who shares ownership of the orders this user creates, if any.
     /// </summary>

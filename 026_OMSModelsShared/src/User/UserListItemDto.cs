@@ -13,7 +13,6 @@ public class UserListItemDto : NameDto
 
     public bool IsAbsent { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The list row of a full user record (the warehouse flattened to its name); null gives null.
     /// </summary>

@@ -153,7 +153,6 @@ public class VendorDto : BaseDto
 
     public string FulfillmentColorValue { get; set; }
 
-    // Read by the point-of-sale add-item dialog, not declared in the first commit.
     /// <summary>
     /// The factory vendor this vendor is linked to (a manufacturer that is not a factory itself).
     /// </summary>

@@ -164,7 +164,6 @@ namespace OMS.Models.Shared.Warehouse
 
         public PointOfSaleProcessingActionType DefaultActionTypeOnPointOfSale { get; set; }
 
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// Where and how the store hands pickup orders over.
         /// </summary>

@@ -1,8 +1,7 @@
 namespace OMS.Models.Shared.Warehouse
 {
     /// <summary>
-    /// Where a store hands pickup orders over, and what the customer is told about it (read by
-    /// the point-of-sale screen, not declared in the first commit).
+    /// Where a store hands pickup orders over, and what the customer is told about it.
     /// </summary>
     public class WarehousePickupLocalization
     {

@@ -36,8 +36,6 @@ public class WarehouseTransferItemDto
     /// </summary>
     public List<SuggestStockDateRequestItemModel> SplitDates { get; set; }
 
-    // Read by the purchase order's suggestion handlers, not declared in the first commit.
-
     /// <summary>
     /// The quantity suggested for purchase.
     /// </summary>

@@ -3,9 +3,6 @@ using OMS.UnitOfMeasure.Models;
 
 namespace OMS.Models.Shared.Warehouse;
 
-// Read by the purchase order's suggestion handlers (WarehouseTransferItemDto), not declared in
-// the first commit.
-
 /// <summary>
 /// A part of a suggested quantity packed in one carton type.
 /// </summary>

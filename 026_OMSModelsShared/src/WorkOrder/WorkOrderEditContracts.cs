@@ -4,7 +4,7 @@ namespace OMS.Models.Shared.WorkOrder;
 
 /// <summary>
 /// Asks the server for a new work order of a type, optionally copied from a production line
-/// request. Read by the code, not declared in the first commit.
+/// request.
 /// </summary>
 public class WorkOrderGetForAddModel
 {
@@ -14,7 +14,7 @@ public class WorkOrderGetForAddModel
 }
 
 /// <summary>
-/// Reopens a work order into the given status. Read by the code, not declared in the first commit.
+/// Reopens a work order into the given status.
 /// </summary>
 public class ReOpenWorkOrderModel
 {
@@ -26,7 +26,6 @@ public class ReOpenWorkOrderModel
 /// <summary>
 /// A change of a work order ticket: its status, when one is given, and what was produced on it
 /// (lot, pallet and SSCC codes, bag, case and half-case quantities, pallets, weight and dates).
-/// Read by the code, not declared in the first commit.
 /// </summary>
 public class ChangeWorkOrderTicketStatusIn
 {

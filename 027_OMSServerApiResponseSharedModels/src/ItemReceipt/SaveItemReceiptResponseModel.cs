@@ -21,7 +21,6 @@ namespace OMS.Server.ApiResponse.Shared.Models.ItemReceipt {
     public IList<long>? DamageReplacementPoIds { get; set; }
     public bool RequiresReceiveDateConfirmation { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// How a save ended.
     /// </summary>

@@ -472,8 +472,7 @@ public class ShipOrderScheduleListItemModel: IdModel, IBaseListItemModel, IRequi
 
     #region Bulk actions
 
-    // Read by the code, not declared in the first commit: what the shipping schedule's bulk
-    // actions read of a row.
+    // What the shipping schedule's bulk actions read of a row.
 
     /// <summary>
     /// The customer PO the row's order ships against.

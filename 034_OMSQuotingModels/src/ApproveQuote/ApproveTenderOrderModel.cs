@@ -24,7 +24,6 @@ namespace OMS.Quoting.Models.ApproveQuote
         [Description("Create Awaiting Confirmation PO")]
         CreateAwaitingConfirmationPO,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Approved By Comparison")]
         ApprovedByComparison = 5,
         AwaitingConfirmation = CreateAwaitingConfirmationPO,

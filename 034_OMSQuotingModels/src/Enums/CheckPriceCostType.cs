@@ -10,7 +10,6 @@ namespace OMS.Quoting.Models.Enums
         RateQuote = 2,
         AvailableQuote = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         OrderAvailable = 4,
         RegularComparisonOrder = 5,
         Create = 6,

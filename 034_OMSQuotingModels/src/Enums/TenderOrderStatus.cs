@@ -31,7 +31,6 @@ namespace OMS.Quoting.Models.Enums
         [StatusColor("#757575")]
         Draft = 5,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Completed = 6,
         PurchaseOrderGenerated = 7,
         [Description("Preorder")]

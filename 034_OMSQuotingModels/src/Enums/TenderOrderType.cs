@@ -15,7 +15,6 @@ namespace OMS.Quoting.Models.Enums
         [Name("Rate Quote")]
         RateQuote = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("None")]
         [Name("None")]
         None = 2,

@@ -14,7 +14,6 @@ namespace OMS.Quoting.Models.Enums
         [Description("Item Available")]
         ItemAvailable,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Quoted")]
         Quoted = 3,
     }

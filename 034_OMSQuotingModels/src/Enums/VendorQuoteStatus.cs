@@ -33,7 +33,6 @@ namespace OMS.Quoting.Models.Enums
         [StatusColor("#757575")]
         Draft = 5,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("None")]
         None = 6,
         [Description("Accepted")]

@@ -93,7 +93,6 @@ namespace OMS.ViewModels.Core.Base
 
         public MireDex.Client.Commands.SimpleAsyncDelegateCommand RefreshCommand => GetAsyncCommand(() => RefreshCommand, RefreshData);
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// For a command whose execute is a lambda over the window it runs from (the command
         /// parameter) and whose can-execute method takes that window: a lambda's parameter type

@@ -37,7 +37,6 @@ public partial class DetailedPanelViewModel : ValidationViewModel, IDetailedPane
 
     #region Properties
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The screen or panel that holds this panel, for panels that do not declare a typed one.
     /// </summary>

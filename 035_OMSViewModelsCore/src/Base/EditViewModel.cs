@@ -49,7 +49,6 @@ public class EditViewModel : ValidationViewModel
     /// <summary>
     /// Saving is blocked while any unhandled or validation error exists.
     /// </summary>
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Saves the screen's model (SaveModelAsync) and tells whether it was saved; unlike Save, the
     /// window stays open.

@@ -1,6 +1,5 @@
 namespace OMS.ViewModels.Core.Base
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// What the user chose to do with an entity in a dialog: nothing, update it with the choice, or
     /// the dialog's own second action (skip).

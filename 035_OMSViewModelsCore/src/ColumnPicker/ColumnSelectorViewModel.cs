@@ -243,7 +243,6 @@ namespace OMS.ViewModels.Core.ColumnPicker
         protected string TableKey { get; set; }
 
 		private ObservableRangeCollection<ColumnSelectorItemViewModel> _columns;
-		// Read by the code, not declared in the first commit.
 		/// <summary>
 		/// The columns currently shown.
 		/// </summary>

@@ -6,7 +6,6 @@ public enum CardMerchantReadinessStatus
     NotSetUpHere,
     NeedsReentry,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     HalfCovered = 3,
     NotCompatible = 4,
     Partial = 5,

@@ -3,8 +3,6 @@ using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.Core.Helpers
 {
-    // Read by the code, not declared in the first commit.
-
     /// <summary>
     /// The answer to a confirmation.
     /// </summary>

@@ -153,7 +153,6 @@ namespace OMS.ViewModels.Core.Helpers
 
         public MessageBoxResult ShowWarningDialog(string message) => ShowWarning(message);
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Shows a titled message with the buttons of the dialog type; true when the user answers
         /// OK or Yes.

@@ -1,6 +1,5 @@
 namespace OMS.ViewModels.Core.Helpers
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The buttons of a message.
     /// </summary>

@@ -1,8 +1,7 @@
 namespace OMS.ViewModels.Core.Managers
 {
     /// <summary>
-    /// The forms whose form builder settings can be asked for. Read by the purchase order editor,
-    /// not declared in the first commit.
+    /// The forms whose form builder settings can be asked for.
     /// </summary>
     public enum FormBuilderSettingsType
     {

@@ -16,14 +16,12 @@ namespace OMS.ViewModels.Core.Managers
         Task<IFormBuilderSettingsViewModel> GetFormBuildersAsync();
 
         /// <summary>
-        /// The form builder settings of one form. Read by the purchase order editor, not declared
-        /// in the first commit.
+        /// The form builder settings of one form.
         /// </summary>
         Task<object> GetBuildSetting(FormBuilderSettingsType type);
 
         /// <summary>
-        /// Read by the scan window, not declared in the first commit: stores the loaded form
-        /// builder settings on the server.
+        /// Stores the loaded form builder settings on the server.
         /// </summary>
         void SaveSettings();
     }

@@ -116,7 +116,6 @@ public class NavigationManager
     /// suitable for persistence. Each entry stores the assembly-qualified UserControl type name,
     /// entity ID (from EditViewModel) and the current tab title.
     /// </summary>
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The view models of the open tabs and dialogs (their controls' DataContexts).
     /// </summary>
@@ -686,7 +685,6 @@ public class NavigationManager
         return await control.ShowDialog(param, title, message, usePosStyle, usePosNoteStyle, subMessage);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Shows the control in a window of its own, which the caller waits for, and returns its
     /// result.

@@ -37,8 +37,7 @@ public class BaseOrderReportParam<TModel, TOrderItemModel>
     public bool SortItems { get; set; }
     public SendEmailExtModel Ext { get; set; }
     /// <summary>
-    /// Set by the bill quick view, not declared in the first commit: the report is made for the
-    /// e-mail view rather than for printing.
+    /// The report is made for the e-mail view rather than for printing.
     /// </summary>
     public bool ForEmailView { get; set; }
 

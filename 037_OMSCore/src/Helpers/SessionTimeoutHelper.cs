@@ -1,4 +1,3 @@
-// Written from its caller (the ship order quick view's note save); no file of the first commit declares it.
 using System.Threading.Tasks;
 using System.Windows;
 using MireDex.Common.IoC;

@@ -24,7 +24,7 @@ namespace OMS.Core.Managers
 
         /// <summary>
         /// The company's default shipping address from its settings; its fields are empty when the
-        /// settings hold none. Read by the purchase order editor, not declared in the first commit.
+        /// settings hold none.
         /// </summary>
         public async Task<OrderAddressDto> GetDefaultShippingAddressAsync()
         {

@@ -197,7 +197,6 @@ public class LabelPrintProvider
         await PrintHelperEx.PrintReportAsync(report, null, selectedPrinter);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Prints the label of a received item: one label, plus the extra labels asked for.
     /// </summary>

@@ -340,7 +340,7 @@ namespace OMS.Core.Providers
     }
 
     /// <summary>
-    /// Whether a label printed, and why not. Read by the code, not declared in the first commit.
+    /// Whether a label printed, and why not.
     /// </summary>
     public class LabelPrintResult
     {

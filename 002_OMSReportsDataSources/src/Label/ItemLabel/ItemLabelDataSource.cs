@@ -53,7 +53,6 @@ public class ItemLabelDataSource
     [HighlightedMember]
     public string? Note { get; set; }
 
-    // Read by the point-of-sale screen, not declared in the first commit.
     /// <summary>
     /// Whether the labelled item is damaged stock.
     /// </summary>

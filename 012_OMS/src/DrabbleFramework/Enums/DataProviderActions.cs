@@ -12,7 +12,6 @@ namespace OMS.DrabbleFramework.Enums
         GiveFeedback = 1 << 1,
         DoDragDrop_Done = 1 << 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         All = 8,
     }
 }

@@ -2,7 +2,6 @@ using OMS.Models.Shared.Dictionaries.Pallet;
 
 namespace OMS.Helpers.CartonLabelPrint
 {
-    // Written from its caller (the ship order quick view's pallet finalize step); not in the first commit.
     // One pallet made from a ship order, handed to the caller's save step.
     public class PalletFinalizeGroup
     {

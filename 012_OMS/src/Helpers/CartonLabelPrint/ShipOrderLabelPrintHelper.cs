@@ -470,8 +470,6 @@ namespace OMS.Helpers.CartonLabelPrint
             return await PrintCartonByPalletLabels(window, models, labelsCount);
         }
 
-        // Written from the ship order quick view's master-case outbound labels (not in the first commit).
-
         /// <summary>
         /// Master cases per pallet, from the local printer settings; empty when labels are not split.
         /// </summary>

@@ -125,8 +125,6 @@ public class BillPrintService : BaseOrderReportService<BillModel, BillItemModel,
         return true;
     }
 
-    // Called by the bill quick view under the names below, not declared in the first commit.
-
     /// <summary>
     /// Prints the bill of the parameter with no owner window; false when the parameter holds no
     /// bill.

@@ -216,7 +216,6 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
         return true;
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Prints the load as the report parameter holds it: with Preview it opens in the print
     /// preview, otherwise (or with quickPrint) it goes to the load printer.

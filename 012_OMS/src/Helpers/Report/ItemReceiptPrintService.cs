@@ -502,8 +502,7 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         }
     }
 
-    // Read by the code, not declared in the first commit: the receipt's label reports as print queue
-    // jobs.
+    // The receipt's label reports as print queue jobs.
 
     /// <summary>
     /// The key of the receipt's item barcode labels.
@@ -575,7 +574,6 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         });
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// E-mails the report of the given receipt (EmailReport with the receipt as the model).
     /// </summary>
@@ -587,7 +585,7 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         return EmailReport(param);
     }
 
-    #region Print run (read by the code, not declared in the first commit)
+    #region Print run
 
     /// <summary>
     /// Whether the receipts of the run are printed with their item barcode labels.
@@ -648,7 +646,6 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
 
     #region Excel
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Writes the receipts of the default search to the stream as an Excel list, with their lines
     /// when showItems is set.

@@ -820,7 +820,7 @@ public class ShipOrderPrintService :
         return reports;
     }
 
-    // Written from the ship order quick view's outbound address labels: the label data comes
+    // The ship order quick view's outbound address labels: the label data comes
     // from the report service, the size from the local printer settings.
     public Task<AddressLabelsPrintCountDto> LoadAddresLabelsPrintCount(IList<long> shipOrderIds)
         => _shipOrderReportService.LoadAddressLabelsPrintCount(shipOrderIds);

@@ -938,7 +938,6 @@ namespace OMS.ViewModels.ContainerLoadTracking
       else _sendNotificationManager.Error(Dictionary.m_AccessDenied);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The sale order the server builds from the selected loads (null when it builds none).
     /// </summary>

@@ -29,7 +29,6 @@ namespace OMS.ViewModels.Core
         public const string MESSAGE_CUSTOMER_SAVE_SUCCESSFULLY = "The customer was saved successfully.";
         public const string MESSAGE_NEW_CUSTOMER_SAVED_SUCCESSFULLY = "The new customer was saved successfully.";
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The view-parameter keys under which a window gets its input parameter and its input
         /// model, and the input parameter that opens an editor in edit mode.

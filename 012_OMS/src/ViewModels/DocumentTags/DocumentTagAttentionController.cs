@@ -381,8 +381,8 @@ public class DocumentTagAttentionController
     }
 
     /// <summary>
-    /// Read by the bill quick view, not declared in the first commit: the ids of the documents the
-    /// assign-tag dialog input in the shared view parameters names, or null when there is none.
+    /// The ids of the documents the assign-tag dialog input in the shared view parameters names,
+    /// or null when there is none.
     /// </summary>
     public IList<long> TryGetEffectiveExpandedLineKeys()
     {

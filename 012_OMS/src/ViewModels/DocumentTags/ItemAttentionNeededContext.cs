@@ -1,4 +1,3 @@
-// Written from the ship order editor's line attention flags; not in the first commit.
 using System.Collections.Generic;
 using OMS.Models.Shared.Dictionaries.Reason;
 using OMS.Shared.Common.Enums;

@@ -1,4 +1,3 @@
-// Written from the ship order editor's line attention flags; not in the first commit.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

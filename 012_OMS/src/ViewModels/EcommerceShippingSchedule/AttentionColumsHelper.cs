@@ -4,8 +4,7 @@ using OMS.ECommerce.Models.EcommerceShippingSchedule;
 namespace OMS.ViewModels.EcommerceShippingSchedule
 {
     /// <summary>
-    /// The columns the schedule's Excel exports carry. Read by the code, not declared in the first
-    /// commit.
+    /// The columns the schedule's Excel exports carry.
     /// </summary>
     public static class AttentionColumsHelper
     {

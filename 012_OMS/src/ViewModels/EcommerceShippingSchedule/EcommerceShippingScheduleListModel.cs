@@ -5,7 +5,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 {
     /// <summary>
     /// The titles of the schedule's exported lists: the schedule with the bucket shown, and the
-    /// attention bucket. Read by the code, not declared in the first commit.
+    /// attention bucket.
     /// </summary>
     public class EcommerceShippingScheduleListModel
     {

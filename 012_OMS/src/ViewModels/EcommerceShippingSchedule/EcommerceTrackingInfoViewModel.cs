@@ -105,7 +105,6 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         public List<long> ShipOrderIds { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The outcome of the last shipment cancelled from the tracking info.
         /// </summary>

@@ -1,8 +1,7 @@
 namespace OMS.ViewModels.EcommerceShippingSchedule
 {
     /// <summary>
-    /// What happened to the items the schedule tells the other views about. Read by the code, not
-    /// declared in the first commit.
+    /// What happened to the items the schedule tells the other views about.
     /// </summary>
     public enum ItemStatus
     {

@@ -3,7 +3,6 @@ using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.EcommerceShippingSchedule
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The outcome of a shipment action: the carrier, whether it succeeded, its message and the
     /// tracking numbers it concerned.

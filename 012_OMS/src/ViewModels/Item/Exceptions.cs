@@ -1,8 +1,8 @@
 namespace OMS.ViewModels.Item
 {
     /// <summary>
-    /// Messages the item views raise or show when an action is refused. Written from its callers
-    /// (ItemBarcodeEditViewModel); the access-denied text is the program's existing one.
+    /// Messages the item views raise or show when an action is refused. Read by
+    /// ItemBarcodeEditViewModel; the access-denied text is the program's existing one.
     /// </summary>
     public static class Exceptions
     {

@@ -66,7 +66,6 @@ namespace OMS.ViewModels.ItemReceipt
 
 		#region DelegateCommand methods
 
-		// Read by the code, not declared in the first commit.
 		private int _totalProcessCount;
 		private int _processedCount;
 

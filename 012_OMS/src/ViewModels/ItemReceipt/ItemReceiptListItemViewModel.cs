@@ -70,7 +70,6 @@ namespace OMS.ViewModels.ItemReceipt
 		public DateTime? ReceiptReturnDate => Model.ReceiptReturnDate;
 		public ItemReceiptStatus Status => Model.Status;
 
-		// Read by the code, not declared in the first commit.
 		public OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptType Type => Model.Type;
 
 		public string WarehouseName => Model.WarehouseName;

@@ -501,7 +501,6 @@ namespace OMS.ViewModels.ItemReceipt
             return Items.Any(x => x.Selected);
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Whether the signed-in user holds the permission.
         /// </summary>

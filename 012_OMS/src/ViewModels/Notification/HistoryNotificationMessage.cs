@@ -1,8 +1,7 @@
 namespace OMS.ViewModels.Notification;
 
 /// <summary>
-/// The title and text of a notification: the text is the pattern filled with the arguments. Read
-/// by the code, not declared in the first commit.
+/// The title and text of a notification: the text is the pattern filled with the arguments.
 /// </summary>
 public class HistoryNotificationMessage
 {

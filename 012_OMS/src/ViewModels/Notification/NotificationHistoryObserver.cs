@@ -14,8 +14,7 @@ namespace OMS.ViewModels.Notification;
 
 /// <summary>
 /// Shows the notifications of the main view's checks and records each one in the local
-/// notification history. The notifications shown in this run are kept for all observers. Read by
-/// the code, not declared in the first commit.
+/// notification history. The notifications shown in this run are kept for all observers.
 /// </summary>
 public class NotificationHistoryObserver
 {

@@ -1,8 +1,7 @@
 namespace OMS.ViewModels.ShipOrders;
 
 /// <summary>
-/// How the documents of a bulk ship order print come out. Read by the code, not declared in the
-/// first commit.
+/// How the documents of a bulk ship order print come out.
 /// </summary>
 public class ShipOrderBulkPrintSettings
 {

@@ -895,7 +895,6 @@ public class ShipOrderPrintManager
         PrintHelperEx.PrintReport(reportMerge, window, selectedPrinter);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Prints the labels of the ship orders on the LTL label printer, with the order's packing
     /// slip on the label unless the settings give the packing slip zero copies.

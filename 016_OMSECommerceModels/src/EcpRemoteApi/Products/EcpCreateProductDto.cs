@@ -1,8 +1,8 @@
 namespace OMS.ECommerce.Models.EcpRemoteApi.Products;
 
 /// <summary>
-/// One listing of a batch sent to a channel (EcpListingsInfoModel.Listings). Written from its
-/// caller, which only carries it and reads no member of it.
+/// One listing of a batch sent to a channel (EcpListingsInfoModel.Listings). Its
+/// caller only carries it and reads no member of it.
 /// </summary>
 public class EcpCreateProductDto
 {

@@ -1,4 +1,4 @@
-// Label layouts that ReportTypeInitializer names and the first commit does not hold. The layout is
+// Label layouts that ReportTypeInitializer names. The layout is
 // the report designer's art: each stands here as a blank placeholder (no bands), so the label
 // prints empty until its layout is drawn.
 namespace OMS.Reports.Label.ItemLabel;

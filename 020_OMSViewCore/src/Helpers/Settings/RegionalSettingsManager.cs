@@ -5,7 +5,7 @@ namespace OMS.View.Core.Helpers.Settings;
 
 /// <summary>
 /// The regional settings the program runs with: the language of its texts follows the settings'
-/// language code. Read by the code, not declared in the first commit.
+/// language code.
 /// </summary>
 public class RegionalSettingsManager
 {

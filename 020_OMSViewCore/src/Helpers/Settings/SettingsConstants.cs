@@ -1,8 +1,7 @@
 namespace OMS.View.Core.Helpers.Settings;
 
 /// <summary>
-/// Keys of the values the program keeps on this machine (UiSettingStorage's local data). Read by
-/// the code, not declared in the first commit.
+/// Keys of the values the program keeps on this machine (UiSettingStorage's local data).
 /// </summary>
 public static class SettingsConstants
 {

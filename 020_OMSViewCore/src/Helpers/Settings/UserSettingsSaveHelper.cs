@@ -11,7 +11,7 @@ namespace OMS.View.Core.Helpers.Settings;
 /// <summary>
 /// Saves the user's set-up (country, language, menu side) on this machine, in isolated storage as
 /// one JSON document keyed by user: the signed-in user's own entry, or the machine default that
-/// users without an entry start from. Read by the code, not declared in the first commit.
+/// users without an entry start from.
 /// </summary>
 public class UserSettingsSaveHelper
 {

@@ -49,7 +49,6 @@ namespace OMS.View.Core.UserControls.Base
             }
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>What the view's left panel hands its view model (such as a number entered there).</summary>
         public object LeftPanelCustomDataContext { get; set; }
 

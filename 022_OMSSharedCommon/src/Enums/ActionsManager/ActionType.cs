@@ -56,7 +56,6 @@ public enum ActionType
     [Description("Unvoid Item")]
     UnvoidItem,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Apply Discount")]
     ApplyDiscount = 21,
     [Description("Cancel")]

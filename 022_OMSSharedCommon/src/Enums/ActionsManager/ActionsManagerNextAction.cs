@@ -25,7 +25,6 @@ public enum ActionsManagerNextAction
     SaveOrderAndRefreshAndCreatePo,
     SaveOrderAndSplit,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     CloseManager = 18,
     ForClosedTransactionDelete = 19,
     ForStockWithActionManagerDelete = 20,
@@ -67,7 +66,6 @@ public enum ActionsManagerNextAction
     CreateDraftPO = 56,
     RefreshSaleOrderAfterEdit = 57,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Pick = 58,
     MarkPickOrderItemsNotReserved = 59,
     RePickShipOrderItems = 60,

@@ -9,7 +9,6 @@ public enum ActionsManagerNextActionOutput
     Print,
     Email,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     EmailTo = 3,
     Nothing = 4,
     ToEmail = 5,

@@ -12,7 +12,6 @@ public enum TransferOrderRequestDeleteActionType
     [Description("Unreserve from Sale order")]    
     UnreserveSaleOrderItemQty,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Default")]
     Default = 2,
     [Description("Unreserve Sale Orders")]

@@ -16,7 +16,6 @@ namespace OMS.Shared.Common.Enums.ArchiveItem
         [Description("Has no Regular item")]
         HasNoRegularItem,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("With Linked")]
         WithLinked = 2,
         [Description("Without Linked")]

@@ -49,7 +49,6 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
         [StatusColor("#F44336")] // red
         Void = 9,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Cancelled = 10,
         PartiallyShippedOut = 11,
         PoRequestCreated = 12,

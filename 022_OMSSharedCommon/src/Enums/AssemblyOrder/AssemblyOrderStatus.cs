@@ -47,7 +47,6 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
         [StatusColor("#F44336")] // red
         Void = 8,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Allocated = 9,
         [Description("Completed")]
         Completed = 10,

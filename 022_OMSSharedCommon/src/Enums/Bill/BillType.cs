@@ -35,7 +35,6 @@ namespace OMS.Shared.Common.Enums.Bill
         [StatusColor("#757575")] // gray
         Proforma = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         ApprovedBill = 4,
         Bill = 5,
         ReversingApproveBill = 26,

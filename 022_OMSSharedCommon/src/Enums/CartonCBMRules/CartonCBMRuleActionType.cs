@@ -15,7 +15,6 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         [Description("Convert")]
         Convert,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Create For Non Quote")]
         CreateForNonQuote = 4,
         [Description("Apply Rules")]

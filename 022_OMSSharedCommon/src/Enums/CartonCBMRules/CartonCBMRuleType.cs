@@ -19,7 +19,6 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         [Description("Transfer CBM Rule")]
         TransferCarton,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Net Weight")]
         NetWeight = 5,
         [Description("Piece Count")]

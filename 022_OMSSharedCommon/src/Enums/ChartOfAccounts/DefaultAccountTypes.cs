@@ -69,7 +69,6 @@ namespace OMS.Shared.Common.Enums.ChartOfAccounts
         [Description("Retail Sales")]
         RetailSales,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Cash")]
         Cash = 30,
         [Description("Receivable")]

@@ -14,7 +14,6 @@ public enum CommissionBase
     [Description("Sales")]
     Sales = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Gross Margin")]
     GrossMargin = 2,
     [Description("Value")]

@@ -13,7 +13,6 @@ namespace OMS.Shared.Common.Enums.CommissionRules
         [Description("Value")]
         Dollar = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Gross Margin Percent")]
         GrossMarginPercent = 2,
         [Description("Fixed")]

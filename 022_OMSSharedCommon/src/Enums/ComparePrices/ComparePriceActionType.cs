@@ -24,7 +24,6 @@ namespace OMS.Shared.Common.Enums.ComparePrices
         [Name("Hide Qty")]
         HideQty,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Pre Reject")]
         [Name("Pre Reject")]
         PreReject = 4,

@@ -43,7 +43,6 @@ namespace OMS.Shared.Common.Enums.ComparePrices
         [Name("UpdateDate")]
         UpdateDate,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Selected Index")]
         SelectedIndex = 9,
         NotShow = None,

@@ -16,6 +16,5 @@ public enum ContainerAllocationRangeFailureReason
     StartOutsideTotalBoxes = RangeOutOfBounds,
     QtyMustBePositive = InvalidQty,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     EndNotAvailable = 5,
 }

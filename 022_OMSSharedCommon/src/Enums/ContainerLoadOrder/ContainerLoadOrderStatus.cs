@@ -36,7 +36,6 @@ public enum ContainerLoadOrderStatus
     [CanBeSelected(false)]
     Received = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Closed")]
     Closed = 5,
     [Description("In Transit")]

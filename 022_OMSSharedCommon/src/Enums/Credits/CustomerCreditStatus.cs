@@ -24,7 +24,6 @@ public enum CustomerCreditStatus
     [Description("Approved")]
     Approved = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Deleting")]
     Deleting = 2,
     [Description("Posted")]

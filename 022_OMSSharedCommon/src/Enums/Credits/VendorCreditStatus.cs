@@ -23,7 +23,6 @@ public enum VendorCreditStatus
     Draft,
     Pushed,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Unpaid")]
     Unpaid = 4,
     [Description("In Progress")]

@@ -16,7 +16,6 @@ public enum CompanyType
     [Description("Wholesale")]
     Wholesale = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Supplier")]
     Supplier = 5,
     [Description("Customer")]

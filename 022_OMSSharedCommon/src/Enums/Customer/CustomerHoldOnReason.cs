@@ -30,7 +30,6 @@ public enum CustomerHoldOnReason
     /// </summary>
     ManualHold = 1 << 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     CreditLimitCrossed = 64,
     CreditLimitReached = 256,
     PaymentsOverdue = 32768,

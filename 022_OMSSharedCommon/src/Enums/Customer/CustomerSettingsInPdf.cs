@@ -17,7 +17,6 @@ public enum CustomerSettingsInPdf
     [Description("Don't use Customer Main Settings")]
     DontUseCustomerMainSettings = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Use Company Info In Pdf")]
     UseCompanyInfoInPdf = 3,
     [Description("Use Customer Info In Pdf")]

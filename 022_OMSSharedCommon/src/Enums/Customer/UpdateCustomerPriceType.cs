@@ -9,7 +9,6 @@ public enum UpdateCustomerPriceType
     UpdateCorresponding = 1,
     UpdateAllWithoutCustom = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     UpdatePriceNotOverride = 3,
     UpdatePriceOverride = 4,
 }

@@ -28,7 +28,6 @@ public enum DashboardBlockType
     [Description("A/R Aging Summary")]
     ArAgingSummary = 6,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Total Revenue Cost")]
     TotalRevenueCost = 11,
 

@@ -97,7 +97,6 @@ public enum DashboardDateRangeType
     [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year)]
     ThisYearLastYear = 18,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("MTD VS Previous Year")]
     [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year, true)]
     MtdVsPrevYear = 19,

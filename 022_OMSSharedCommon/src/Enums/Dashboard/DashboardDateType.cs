@@ -23,7 +23,6 @@ public enum DashboardDateType
     [Description("Year")]
     Year = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Yearly")]
     Yearly = 5,
 

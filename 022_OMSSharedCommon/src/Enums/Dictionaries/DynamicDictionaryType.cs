@@ -70,7 +70,6 @@ public enum DynamicDictionaryType
     [Description("Location Tag")]
     LocationTag = 19,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Measurement Of Area")]
     MeasurementOfArea = 20,
 

@@ -15,7 +15,6 @@ public enum ShipmentPortType
     [Description("Import Port")]
     [Name("Import Port")]
     ImportPort = 1,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Export")]
     Export = 2,
     [Description("Import")]

@@ -14,7 +14,6 @@ public enum TaxCodeType
     NonTaxable = 1,
     Regular,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Default Tax Code")]
     DefaultTaxCode = 3,
     [Description("Product And Service")]

@@ -14,7 +14,6 @@ public enum TaxLevel
     [Description("Item")]
     Item = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("On Total")]
     OnTotal = 2,
     [Description("Level 1")]

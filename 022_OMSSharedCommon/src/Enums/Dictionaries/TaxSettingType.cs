@@ -8,6 +8,5 @@ public enum TaxSettingType
     ItemLevel = 0,
     OrderLevel = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     TaxSetting = 2,
 }

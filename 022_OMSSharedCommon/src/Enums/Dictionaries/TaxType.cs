@@ -13,7 +13,6 @@ public enum TaxType
     [Description("Calculated")]
     Calculated = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Fixed")]
     Fixed = 2,
     [Description("Tax")]

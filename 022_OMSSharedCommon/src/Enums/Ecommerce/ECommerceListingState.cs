@@ -20,7 +20,6 @@ public enum ECommerceListingState
     [StatusColor("#4CAF50")]
     Publish = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Published")]
     Published = 3,
 }

@@ -27,7 +27,6 @@ public enum EmailTemplateActionType
     [Name("Finished Scanning")]
     FinishingScanning,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Create")]
     Create = 9,
     [Name("Purchase Order Create Update")]

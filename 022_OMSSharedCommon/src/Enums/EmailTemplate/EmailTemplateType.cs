@@ -18,7 +18,6 @@ public enum EmailTemplateType
     [Name("Popup")]
     Popup,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Html")]
     [Name("Html")]
     Html = 3,

@@ -15,7 +15,6 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         EachAllocation,
         Unknown,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Custom = 108,
         Package = 118,
         Undefined = 121,

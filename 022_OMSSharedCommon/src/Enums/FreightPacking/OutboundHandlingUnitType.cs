@@ -12,7 +12,6 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         [Description("Master Case")]
         MasterCase,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Car Factory Wagon")]
         CarFactoryWagon = 2,
         [Description("Undefined")]

@@ -58,7 +58,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		[Description("Find Item tasks")]
 		NextRunFindItemTasks,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Already On Open Count")]
 		AlreadyOnOpenCount = 15,
 		[Description("Eligible")]
@@ -107,7 +106,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		[Description("Locations")]
 		Locations,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Location")]
 		Location = 3,
 		Unassigned = None,
@@ -128,7 +126,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		[Description("Full Count Target Period")]
 		FullCoveragePeriod,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Fit To Period")]
 		FitToPeriod = 3,
 		[Description("Not Configured")]

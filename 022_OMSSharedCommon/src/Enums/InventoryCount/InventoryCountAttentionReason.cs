@@ -83,7 +83,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Every location this rule was configured to check has become inactive or is no longer in this warehouse")]
         ZeroStockSearchScopeUnavailable = 10,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Unspecified")]
         [Description("Unspecified")]
         Unspecified = 11,

@@ -32,7 +32,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Name("Dismissed")]
         [Description("Deliberately excluded, with a reason recorded")]
         Dismissed = 4,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Unspecified")]
         [Description("Unspecified")]
         Unspecified = 5,

@@ -28,7 +28,6 @@ public enum InventoryCountBucket
     [StatusColor("#4CAF50")]
     Completed = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Damaged")]
     Damaged = 3,
     [Description("Inventory Adjust")]

@@ -32,7 +32,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [StatusColor("#757575")]
         NotFound = 4,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Done = 7,
         Error = 8,
         Skipped = 9,

@@ -23,7 +23,6 @@ public enum InventoryCountOccurrenceProgress
     [Description("This day's count has been finished.")]
     Completed = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Pending")]
     Pending = 3,
     [Description("Preparing Count")]

@@ -36,7 +36,6 @@ public enum InventoryCountPreparationScope
     [Description("Prepare a number of upcoming counting days, shown by date before they are reserved.")]
     SeveralUpcomingCounts = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Today = TodaysCount,
     NextCount = NextScheduledCount,
     Upcoming = SeveralUpcomingCounts,

@@ -29,7 +29,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Paused")]
         Paused = 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Disabled")]
         Disabled = 3,
         [Description("Running")]

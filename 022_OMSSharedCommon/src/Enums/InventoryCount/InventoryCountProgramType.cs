@@ -27,7 +27,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Scheduled Rule Count")]
         ScheduledRuleCount = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Scheduled Rules")]
         ScheduledRules = 5,
 

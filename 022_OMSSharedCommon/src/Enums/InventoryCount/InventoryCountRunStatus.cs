@@ -50,7 +50,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [StatusColor("#F57C00")]
         Interrupted = 6,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         NotRun = 7,
         Skipped = 8,
         Succeeded = Completed,

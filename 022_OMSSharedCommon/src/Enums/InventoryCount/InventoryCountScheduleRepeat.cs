@@ -39,7 +39,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("This program has no schedule and will not run on its own.")]
         Never = 4,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Daily")]
         Daily = 5,
         [Description("Every Active Days")]

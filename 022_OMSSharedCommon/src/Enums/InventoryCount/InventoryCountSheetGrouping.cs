@@ -16,7 +16,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("One combined sheet")]
         Combined = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("By Location")]
         ByLocation = 2,
         [Description("One Picking Ticket Per Sheet")]

@@ -44,7 +44,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Default Item Location")]
         DefaultItemLocation = 7,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("By Location")]
         ByLocation = 8,
         [Description("By Lot Serial")]

@@ -31,7 +31,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Stock on hand is below zero, which is always an error worth counting")]
         Negative = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Not Located")]
         [Description("Not Located")]
         NotLocated = 4

@@ -23,7 +23,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Separate sheet")]
         Separate = 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Ask Counter")]
         AskCounter = 3,
         [Description("Suggest Without Proposing")]

@@ -23,7 +23,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Leave the item off the count entirely.")]
         DoNotInclude = 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Flag For Attention")]
         FlagForAttention = 4,
         [Description("Queue Find Item")]

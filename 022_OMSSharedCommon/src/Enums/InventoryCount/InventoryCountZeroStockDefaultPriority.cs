@@ -27,7 +27,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("The order used before Check Stock was offered. Kept so an existing rule counts where it always counted.")]
         PickThenReceive = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Default")]
         Default = 2,
         [Description("Prefer Low Stock")]

@@ -30,7 +30,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Name("Decide at count time")]
         DecideAtCount = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Count In Placed Location")]
         CountInPlacedLocation = 7,
         [Name("Exclude")]

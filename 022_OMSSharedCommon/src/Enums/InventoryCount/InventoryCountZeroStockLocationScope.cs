@@ -37,7 +37,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("The employee searches anywhere in this warehouse that can be counted.")]
         AllEligibleLocations = 4,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Active Zero Stock Locations Only")]
         ActiveZeroStockLocationsOnly = 5,
         [Description("Allow Settings And Configuration")]

@@ -23,7 +23,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Find Item tasks get their own count order, apart from the ordinary rows.")]
         SeparateSearchSheet = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("After Stocked Rows")]
         AfterStockedRows = 2,
         [Description("Known Locations")]

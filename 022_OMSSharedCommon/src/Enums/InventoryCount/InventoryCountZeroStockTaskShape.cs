@@ -23,7 +23,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("One row per item per location, each confirmed empty separately.")]
         LinePerLocation = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Product Per Location")]
         ProductPerLocation = 2,
         OneTask = OneSearchTask,

@@ -8,7 +8,6 @@ public enum DeleteConsignmentMode
 	UndoConsignment = 0,
 	DeleteConsignment = 1,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	DeleteConsignments = 2,
 	UndoConsignments = 3,
 }

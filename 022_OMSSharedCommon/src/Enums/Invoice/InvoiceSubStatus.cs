@@ -20,7 +20,6 @@ public enum InvoiceSubStatus
 	[StatusColor("#9C27B0")]
 	AdvanceBilling = 2,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Description("Bill Order")]
 	BillOrder = 3,
 	[Description("Invoice")]

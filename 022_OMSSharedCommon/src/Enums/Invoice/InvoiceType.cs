@@ -33,7 +33,6 @@ public enum InvoiceType
 	[Description("Paid")]
 	Paid = 4,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Description("Closed")]
 	Closed = 5,
 	[Description("Voided")]

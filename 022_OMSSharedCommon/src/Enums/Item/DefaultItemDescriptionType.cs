@@ -15,7 +15,6 @@ public enum DefaultItemDescriptionType
 	[Name("SECONDARY")]
 	[Description("DESCRIPTION")]
 	Secondary = 1,
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Name("COMMON")]
 	[Description("COMMON")]
 	Common = 2,

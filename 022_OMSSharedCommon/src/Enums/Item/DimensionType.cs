@@ -13,7 +13,6 @@ public enum DimensionType
 	[Description("Text")]
 	Text = 1,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Description("Drop Down")]
 	DropDown = 2,
 }

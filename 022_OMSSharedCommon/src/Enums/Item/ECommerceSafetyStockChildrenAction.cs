@@ -27,7 +27,7 @@ public enum ECommerceSafetyStockChildrenAction
 	[Description("Disable And Clear")]
 	DisableAndClear = 3,
 
-	// Read by the code, not declared in the first commit: other names of the actions above.
+	// Other names of the actions above.
 	Applied = EnableAndApply,
 	Removed = DisableAndClear,
 	Retained = DisableAndKeep,

@@ -8,7 +8,6 @@ namespace OMS.Shared.Common.Enums.Item
         /// </summary>
         ByLocationInTheRequest,
         ByAllItemLocations,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         None = 2,
     }
 }

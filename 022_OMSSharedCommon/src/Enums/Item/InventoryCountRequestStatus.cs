@@ -13,7 +13,6 @@ public enum InventoryCountRequestStatus
 	[Description("Closed")]
 	Closed = 1,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Description("Complete")]
 	Complete = 2,
 }

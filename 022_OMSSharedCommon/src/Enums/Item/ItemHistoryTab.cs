@@ -8,7 +8,6 @@ public enum ItemHistoryTab
 	InvoiceRate = 0,
 	VendorCost = 1,
 	WithoutTabs = 2,
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	Purchase = 3,
 	Sale = 4,
 }

@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 namespace OMS.Shared.Common.Enums.Item
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Whether an item stands alone or is a master item whose child items are received in its
     /// place.

@@ -7,6 +7,5 @@ public enum ItemStockPanelTab
 	/// </summary>
 	InStock = 0,
 	IncomingPo = 1,
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	Overview = 2,
 }

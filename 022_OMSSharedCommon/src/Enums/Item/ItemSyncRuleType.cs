@@ -22,7 +22,6 @@ public enum ItemSyncRuleType
 	[Description("Inventory")]
 	InventoryItem = 4,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Description("Budget Only")]
 	BudgetOnly = 5,
 	[Description("Config")]

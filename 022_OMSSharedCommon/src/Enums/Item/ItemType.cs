@@ -49,7 +49,6 @@ namespace OMS.Shared.Common.Enums.Item
         KitBundle = 10,
         Manufacture = 11,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Discount = 120,
         GroupHeaderItem = 137,
         Inventory = 145,

@@ -11,8 +11,8 @@ namespace OMS.Shared.Common.Enums.Item
         SeparateGroupsForEachLineItem = 2,
         SeparateGroupsForSameQty = 3,
 
-        // Read by the code, not declared in the first commit: other names of the modes above
-        // (the code sets the Multiply, PerItem, CreateGroup and Grouped flags in this order).
+        // Other names of the modes above (the code sets the Multiply, PerItem, CreateGroup
+        // and Grouped flags in this order).
         Multiply = LineItemQtyMultiplication,
         PerItem = CreateSeparateTaskGroupsPerQty,
         CreateGroup = SeparateGroupsForEachLineItem,

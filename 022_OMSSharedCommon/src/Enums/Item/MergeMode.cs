@@ -23,7 +23,6 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Not Merge item")]
         NotMerge = 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Default")]
         Default = 3,
     }

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.Item
 {
     /// <summary>
-    /// The kind of goods a point-of-sale item is, for the shipping rules that depend on it (read
-    /// by the point-of-sale screen, not declared in the first commit).
+    /// The kind of goods a point-of-sale item is, for the shipping rules that depend on it.
     /// </summary>
     public enum PointOfSaleItemType
     {

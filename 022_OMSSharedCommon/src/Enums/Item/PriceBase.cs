@@ -19,7 +19,6 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("List Cost")]
         ListCost = 3,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Item Cost")]
         ItemCost = 5,
         [Description("None")]

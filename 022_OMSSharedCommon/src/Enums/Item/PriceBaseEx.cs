@@ -32,7 +32,6 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Overwrite Price")]
         OverwritePrice = 7,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Last")]
         Last = 8,
     }

@@ -13,7 +13,6 @@ namespace OMS.Shared.Common.Enums.Item
         [Name("Deduct/Add")]
         AddOrDeduct = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Edited = 2,
         OnRemainingQty = 3,
     }

@@ -8,7 +8,6 @@ namespace OMS.Shared.Common.Enums.Item
         Individual = 0,
         CrossGroups = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         OrderByOrder = 2,
     }
 }

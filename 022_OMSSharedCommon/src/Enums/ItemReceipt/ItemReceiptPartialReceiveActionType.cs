@@ -32,7 +32,6 @@ public enum ItemReceiptPartialReceiveActionType
     [Description("Close PO")]
     ClosePO = 6,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     KeepPOOpen = KeepPoOpen,
     [Description("Do Nothing")]
     DoNothing = 7,

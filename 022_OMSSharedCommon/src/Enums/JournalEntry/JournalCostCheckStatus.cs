@@ -34,7 +34,6 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Description("Dedup")]
 		Dedup,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Expense Amount Mismatch")]
 		ExpenseAmountMismatch = 7,
 		[Description("No Journal Entry")]

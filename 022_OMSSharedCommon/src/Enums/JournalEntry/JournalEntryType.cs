@@ -21,7 +21,6 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Description("Link Expense")]
 		LinkExpense = 3,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		Cogs = COGS,
 		[Name("Landed Cost")]
 		[Description("Landed Cost")]

@@ -15,7 +15,6 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		VendorToCustomer = 3,
 		[Description("Vendor to Vendor")]
 		VendorToVendor = 4,
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Regular")]
 		Regular = 5,
 		[Description("Checking")]

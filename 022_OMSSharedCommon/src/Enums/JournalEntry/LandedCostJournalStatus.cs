@@ -31,7 +31,6 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Description("Does Not Belong")]
 		DoesNotBelong,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[StatusColor("#757575")]
 		[Description("Not Syncable")]
 		NotSyncable = 8,

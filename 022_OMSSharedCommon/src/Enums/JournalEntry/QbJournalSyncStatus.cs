@@ -27,7 +27,6 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Description("Needs Resync")]
 		NeedsResync,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("In Sync")]
 		InSync = 7,
 		[Description("Not In Sync")]

@@ -11,6 +11,5 @@ public enum CaseLabelPrintType
     RegularPrint = 0,
     BlindPrint = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Single = 2,
 }

@@ -21,7 +21,6 @@ namespace OMS.Shared.Common.Enums.Measurements
         [Description("Manual Style")]
         ManualStyle = 5,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Dimension")]
         Dimension = 6,
         [Description("Variation")]

@@ -24,7 +24,6 @@ public enum SwingType
     [Description("Right Out Swing")]
     RightOutSwing = 7,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Non Swing")]
     NonSwing = 8,
     [Description("Swing In")]

@@ -18,7 +18,6 @@ public enum MovementType
     [Description("Movement")]
     Movement,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Replenishment")]
     Replenishment = 3,
 }

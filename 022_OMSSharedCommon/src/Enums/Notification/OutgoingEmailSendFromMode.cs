@@ -19,7 +19,6 @@ public enum OutgoingEmailSendFromMode
     TempStore,
     Server,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     CompanyDefault = 6,
     ImapSmtpSettings = 7,
     SpecificUser = 9,

@@ -119,7 +119,6 @@ namespace OMS.Shared.Common.Enums.Notification
         [Description("Conversation Mentioned")]
         ConversationMentioned = 240,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("User Note")]
         UserNote = 241,
 

@@ -19,7 +19,6 @@ public enum WarehouseNotificationEvent
     [Description("Item Receipt Damaged Goods")]
     ItemReceiptDamagedGoods = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Customer Payment Credit Card")]
     CustomerPaymentCreditCard = 6,
     [Description("Ship Order Was Shipped")]

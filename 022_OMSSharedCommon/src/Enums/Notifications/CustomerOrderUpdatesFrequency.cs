@@ -14,7 +14,6 @@ public enum CustomerOrderUpdatesFrequency
     [Description("Instant")]
     Instant = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Disabled")]
     Disabled = 3,
     [Description("Never")]

@@ -11,7 +11,6 @@ public enum CustomerOrderUpdatesRecipientType
     InternalUser = 3,
     ExternalEmail = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     AssignedSalesRep = 5,
     UserSelectList = 6,
 }

@@ -24,7 +24,6 @@ public enum TagNotificationChannel
     [Description("SMS")]
     Sms = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Popup")]
     Popup = 4,
 }

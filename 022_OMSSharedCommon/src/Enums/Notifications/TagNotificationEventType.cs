@@ -16,7 +16,6 @@ public enum TagNotificationEventType
     [Description("Tag Assigned")]
     TagAssigned = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("On Tag Assigned")]
     OnTagAssigned = 2,
 }

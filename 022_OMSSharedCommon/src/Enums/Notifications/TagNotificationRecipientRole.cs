@@ -34,7 +34,6 @@ public enum TagNotificationRecipientRole
     [Description("Task Assigned To")]
     TaskAssignedTo = 1 << 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Creator")]
     Creator = 32,
     [Description("Assignee")]

@@ -22,7 +22,6 @@ namespace OMS.Shared.Common.Enums.Pallet
         [StatusColor("#2196F3")]
         Shipment,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         MixedPallet = 5,
         SinglePallet = 7,
         PromisedPallet = 8,

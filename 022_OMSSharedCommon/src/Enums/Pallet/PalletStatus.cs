@@ -16,7 +16,6 @@ namespace OMS.Shared.Common.Enums.Pallet
         [Name("Received")]
         Received,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Active = 4,
         [Name("Not Confirmed")]
         NotConfirmed = 5,

@@ -14,7 +14,6 @@ namespace OMS.Shared.Common.Enums.Payment
         /// The journal entry option
         /// </summary>
         JournalEntry = 1,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         BillBulkPayment = 2,
     }
 }

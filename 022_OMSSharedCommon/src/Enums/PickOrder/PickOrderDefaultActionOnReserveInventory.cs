@@ -20,7 +20,6 @@ public enum PickOrderDefaultActionOnReserveInventory
     [Description("Adjustment")]
     CreateAdjustment = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Print Labels")]
     PrintLabels = 6,
     [Description("Reserve All By Auto Assign")]

@@ -17,7 +17,6 @@ namespace OMS.Shared.Common.Enums.PickOrder
         [Description("Other")]
         Other = 1 << 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         SubstitutionNeeded = Substitute,
     }
 }

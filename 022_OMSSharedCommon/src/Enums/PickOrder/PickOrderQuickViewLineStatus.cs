@@ -18,7 +18,6 @@ public enum PickOrderQuickViewLineStatus
 	[Name("Line Attn")]
 	LineAttention,
 
-	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Name("Attention Needed")]
 	AttentionNeeded = 5,
 	[Name("Not Available")]

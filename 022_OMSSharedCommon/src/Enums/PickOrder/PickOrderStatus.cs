@@ -19,7 +19,6 @@ namespace OMS.Shared.Common.Enums.PickOrder
         Closed,
         None,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Dispatched")]
         Dispatched = 4,
         [Description("Draft")]

@@ -34,7 +34,6 @@ namespace OMS.Shared.Common.Enums.PickOrder
         [StatusColor("#757575")]
         UnreserveAndCheckStock,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Back Order")]
         BackOrder = 8,
         [Description("Cancel Order Line")]

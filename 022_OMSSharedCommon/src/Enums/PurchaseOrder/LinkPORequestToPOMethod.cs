@@ -14,7 +14,6 @@ public enum LinkPORequestToPOMethod
     [Description("Reserve unallocated qty from PO")]
     ReserveUnallocatedQty = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Link Requests And Update Quantity")]
     LinkRequestsAndUpdateQuantity = 3,
     [Description("Only Link Requests")]

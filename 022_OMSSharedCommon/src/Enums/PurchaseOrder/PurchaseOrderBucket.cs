@@ -31,7 +31,6 @@ public enum PurchaseOrderBucket
     PendingVendorConfirmation = 7,
     [Description("Attention")]
     Attention = 8,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("New")]
     New = 9,
     [Description("Awaiting Acceptance Approval")]

@@ -51,7 +51,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Cancelled,
         Deleted,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Back Order")]
         BackOrder = 13,
         [Description("Canceled")]

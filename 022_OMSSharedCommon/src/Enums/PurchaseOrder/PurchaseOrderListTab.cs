@@ -12,7 +12,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         DropShip,
         Closed,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         AllPurchaseOrders = 5,
         Received = 6,
         PartiallyReceived = 7,

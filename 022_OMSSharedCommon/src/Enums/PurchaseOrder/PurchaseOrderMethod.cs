@@ -11,7 +11,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         NonDropShip = 0,
         [Description("Dropship")]
         DropShip = 1,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Buy Action")]
         BuyAction = 2,
         [Description("Regular")]

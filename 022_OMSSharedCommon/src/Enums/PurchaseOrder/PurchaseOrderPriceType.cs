@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace OMS.Shared.Common.Enums.PurchaseOrder
 {
     /// <summary>
-    /// Which price a new purchase order's lines take (written from its callers: the purchase
+    /// Which price a new purchase order's lines take (the purchase
     /// order request list creates orders at list price).
     /// </summary>
     public enum PurchaseOrderPriceType

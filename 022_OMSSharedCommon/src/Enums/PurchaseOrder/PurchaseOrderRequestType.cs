@@ -22,7 +22,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         BackOrder = 6,
         [Description("Auto replenishment")]
         AutoReplenishment = 7,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Production")]
         Production = 8,
         [Description("Replenishment")]

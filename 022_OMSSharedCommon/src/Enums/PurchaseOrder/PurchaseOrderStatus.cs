@@ -51,7 +51,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         [Attributes.StatusColor("#757575")]
         DropshipOnHold = 10,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Assigned = 16,
         ConfirmedByVendor = 26,
         InProduction = 36,

@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace OMS.Shared.Common.Enums.PurchaseOrder
 {
     /// <summary>
-    /// Kind of purchase order an action creates (written from its callers: the purchase order
+    /// Kind of purchase order an action creates (the purchase order
     /// request list creates plain purchase orders).
     /// </summary>
     public enum PurchaseOrderType

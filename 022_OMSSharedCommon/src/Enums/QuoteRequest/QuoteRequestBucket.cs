@@ -21,7 +21,6 @@ namespace OMS.Shared.Common.Enums.QuoteRequest
         [Description("Re-schedule")]
         ReSchedule = 2,
         None = -2,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("New")]
         New = 3,
         [Description("Partially Closed")]

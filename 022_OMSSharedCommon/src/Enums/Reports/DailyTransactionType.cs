@@ -82,7 +82,6 @@ namespace OMS.Shared.Common.Enums.Reports
         [Description("Landed Cost Asset"), Order(6)]
         LandedCostAsset = 26,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Total")]
         Total = 27,
         [Description("Order")]

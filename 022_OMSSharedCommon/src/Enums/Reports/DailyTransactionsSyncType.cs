@@ -9,7 +9,6 @@ namespace OMS.Shared.Common.Enums.Reports
         SalesReceipt = 1,
         Invoice = 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         AllTransactions = 3,
         Invoices = Invoice
     }

@@ -14,7 +14,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         UseInStock = 2,
         [Description("Create adjustments")]
         CreateAdjustments = 1,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         ResolveInventoryNotProcessed = CreateAdjustments,
         ReserveInventory = UseInStock,
     }

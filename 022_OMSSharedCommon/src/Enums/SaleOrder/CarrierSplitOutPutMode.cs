@@ -14,7 +14,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         SplitShipOrders = 1,
         [Attributes.Name("Split Sale Orders"), Description("Split Sale Orders")]
         SplitSaleOrders = 2,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Attributes.Name("Split Carrier Content"), Description("Split Carrier Content")]
         SplitCarrierContent = 3,
         [Attributes.Name("Carrier Content Accross Multiple Packages"), Description("Carrier Content Accross Multiple Packages")]

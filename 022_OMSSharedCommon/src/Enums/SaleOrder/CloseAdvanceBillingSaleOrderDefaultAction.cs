@@ -12,7 +12,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Close SO & Leave not shipped Qty on Invoice")]
         NotVoidNotShippedQtyOnInvoice = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Bill")]
         Bill = 2,
     }

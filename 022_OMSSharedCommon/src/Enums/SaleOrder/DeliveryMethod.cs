@@ -1,7 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// How a sale order reaches the customer (read by the point-of-sale screen, not declared in the first commit).
+    /// How a sale order reaches the customer.
     /// </summary>
     public enum DeliveryMethod
     {

@@ -1,7 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// Whether a sale order is picked up or delivered (read by the point-of-sale screen, not declared in the first commit).
+    /// Whether a sale order is picked up or delivered.
     /// </summary>
     public enum DeliveryType
     {

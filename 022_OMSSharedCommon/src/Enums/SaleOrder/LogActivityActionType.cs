@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// What was done to an order cart, as recorded in its activity log (read by the point-of-sale
-    /// screen, not declared in the first commit).
+    /// What was done to an order cart, as recorded in its activity log.
     /// </summary>
     public enum LogActivityActionType
     {

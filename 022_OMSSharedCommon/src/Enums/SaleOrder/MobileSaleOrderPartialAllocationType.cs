@@ -19,7 +19,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Use In Stock Qty & Create New PO Request")]
         AllocateAvailableAndCreateNewPO = 4,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Auto")]
         Auto = 5,
         [Description("Back Order")]

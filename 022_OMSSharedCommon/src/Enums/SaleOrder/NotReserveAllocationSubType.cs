@@ -25,7 +25,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.StatusColor("#757575")]
         CheckStock,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         FutureAllocation = 13,
         MemoOut = 15,
         Preview = 28,

@@ -12,7 +12,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         TransfersToShip,
         IncomingTransfers,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         All = 5,
         Delivery = 6,
         Pickup = 7,

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// The kind of order the point of sale is taking (read by the point-of-sale screen, not
-    /// declared in the first commit).
+    /// The kind of order the point of sale is taking.
     /// </summary>
     public enum PointOfSaleOrderType
     {

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// An action the point-of-sale payment panel offers with a payment (read by the
-    /// point-of-sale screen, not declared in the first commit).
+    /// An action the point-of-sale payment panel offers with a payment.
     /// </summary>
     public enum PointOfSalePaymentActionType
     {

@@ -18,7 +18,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.Name("Dropship"), Description("DropShip")]
         DropShip = 8,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         PickUp = Pickup,
         [Attributes.Name("Shipped"), Description("Shipped")]
         Shipped = 9,

@@ -29,7 +29,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.StatusColor("#F57C00")]
         PartiallyReadyToShip = 5,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Invoice")]
         Invoice = 6,
         [Description("Order")]

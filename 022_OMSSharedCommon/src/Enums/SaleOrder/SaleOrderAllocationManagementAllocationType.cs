@@ -59,7 +59,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         ReserveFromExistingProductionLineRequest,
         [Description("Use in Stock & Reserve from existing Production Line Request")]
         UseInStockAndReserveFromExistingProductionLineRequest,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Skip Reserve")]
         SkipReserve = 25,
         [Description("Full")]
@@ -71,7 +70,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Update Warehouse")]
         UpdateWarehouse = 29,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Add Info Existing PO No In Stock")]
         AddInfoExistingPONoInStock = 30,
         AddIntoExistingPo = AddIntoExistingPO,

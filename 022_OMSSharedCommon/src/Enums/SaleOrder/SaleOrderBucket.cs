@@ -31,7 +31,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         ReadyToPack = 9,
         Others = 10,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Ordered")]
         Ordered = 11,
         [Description("Actual")]
@@ -51,7 +50,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Low Priority")]
         LowPriority = 19,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("To Be Completed")]
         ToBeCompleted = 20,
         [Description("Quoted")]

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// The screen an order's cart belongs to (read by the point-of-sale screen, not declared in
-    /// the first commit).
+    /// The screen an order's cart belongs to.
     /// </summary>
     public enum SaleOrderCartType
     {

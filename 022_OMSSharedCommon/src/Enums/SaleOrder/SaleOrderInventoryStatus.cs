@@ -29,7 +29,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.Order(4)]
         EcommerceAttention = 4,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Partial")]
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(5)]

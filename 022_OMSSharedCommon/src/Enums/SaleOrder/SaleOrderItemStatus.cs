@@ -220,7 +220,6 @@ public enum SaleOrderItemStatus
     TransferToDropShip = 42,
     ToBeOrdered = 43,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ArchivingPO = 1002,
     ArchivingPOForVoidPending = 1003,
     CancellationProcessed = 1004,

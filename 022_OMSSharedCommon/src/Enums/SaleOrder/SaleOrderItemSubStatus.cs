@@ -32,7 +32,6 @@ public enum SaleOrderItemSubStatus
     [StatusColor("#F57C00")]
     PartialReadyToShip = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Shipped")]
     Shipped = 6,
     [Description("Undefined")]

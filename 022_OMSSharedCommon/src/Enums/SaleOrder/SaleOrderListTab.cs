@@ -10,7 +10,6 @@ public enum SaleOrderListTab
     Open = 2,
     Closed = 3,
     Request = 4,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Quotes = 5,
     DraftSO = 6,
     Estimate = 7,

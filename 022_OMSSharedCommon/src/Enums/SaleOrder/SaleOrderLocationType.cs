@@ -1,7 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// Where a sale order was taken (read by the point-of-sale screen, not declared in the first commit).
+    /// Where a sale order was taken.
     /// </summary>
     public enum SaleOrderLocationType
     {

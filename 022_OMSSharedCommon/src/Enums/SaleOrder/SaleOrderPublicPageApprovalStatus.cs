@@ -20,7 +20,6 @@ public enum SaleOrderPublicPageApprovalStatus
     [StatusColor("#757575")]
     Approved = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Declined")]
     [StatusColor("#757575")]
     Declined = 3,

@@ -40,7 +40,6 @@ public enum SaleOrderQuotingStatus
     [StatusColor("#2196F3")]
     VendorQuotesReceived = 6,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Open")]
     [StatusColor("#757575")]
     Open = 7,

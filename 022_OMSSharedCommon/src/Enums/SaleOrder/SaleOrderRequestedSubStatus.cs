@@ -12,7 +12,6 @@ public enum SaleOrderRequestedSubStatus
     [Description("Request")]
     Request = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("None")]
     None = 2,
     [Description("Pricing Requested")]

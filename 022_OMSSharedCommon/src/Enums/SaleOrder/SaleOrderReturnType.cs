@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.SaleOrder
 {
     /// <summary>
-    /// How the point of sale pays back a returned order (read by the point-of-sale screen, not
-    /// declared in the first commit).
+    /// How the point of sale pays back a returned order.
     /// </summary>
     public enum SaleOrderReturnType
     {

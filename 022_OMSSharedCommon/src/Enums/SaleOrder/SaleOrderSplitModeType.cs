@@ -10,6 +10,5 @@ public enum SaleOrderSplitModeType
     SplitByAvailability = 2,
     SplitByCarrier = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     LinkedNonSplit = 4,
 }

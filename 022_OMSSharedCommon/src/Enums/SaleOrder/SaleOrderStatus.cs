@@ -82,7 +82,6 @@ public enum SaleOrderStatus
     HoldOn,
     NotConfirmed,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     AvlForPicking = 31,
     Booked = 32,
     PartiallyBooked = 33,

@@ -26,7 +26,6 @@ public enum SaleOrderType
     PointOfSaleOrder,
     Proposal,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Credit = 7,
     Quote = 17,
     Sale = 18,

@@ -16,7 +16,6 @@ public enum SplitShippingSaleActionType
     [Name("Transfer to {0}")]
     [Description("Transfer to {0}")]
     TransferToSaleOrderStore = 1,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Allocation Warehouse")]
     [Description("Allocation Warehouse")]
     AllocationWarehouse = 2,

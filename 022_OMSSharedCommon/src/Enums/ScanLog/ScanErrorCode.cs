@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 namespace OMS.Shared.Common.Enums.ScanLog
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Why a scan became an exception; the description is the text of its log.
     /// </summary>

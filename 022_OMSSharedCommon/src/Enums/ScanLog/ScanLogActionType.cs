@@ -16,7 +16,6 @@ public enum ScanLogActionType
     [Description("Add to Order")]
     AddToOrder = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Inventory Count")]
     InventoryCount = 2,
     [Description("Item")]

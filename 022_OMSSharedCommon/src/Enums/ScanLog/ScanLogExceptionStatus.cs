@@ -27,7 +27,6 @@ public enum ScanLogExceptionStatus
     [StatusColor("#F44336")]
     [Description("Stuck")]
     Stuck = 3,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Completed")]
     [Description("Completed")]
     Completed = 4,

@@ -10,7 +10,6 @@ public enum ScriptType
     [Name("Item Variations")]
     ItemVariations = 0,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Item Variation Description")]
     ItemVariationDescription = 1,
 }

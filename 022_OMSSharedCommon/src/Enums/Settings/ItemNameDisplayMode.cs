@@ -25,7 +25,6 @@ public enum ItemNameDisplayMode
     ItemSKU,
     MillNumber,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Hide = 13,
 
     [Description("Name")]

@@ -41,7 +41,6 @@ public enum ThemeColorMode
     [Description("Light Graphite")]
     LightGraphite = 10,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Light")]
     Light = 11,
 }

@@ -44,7 +44,6 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         [Order(4)]
         InPicking = 6,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Not Picked")]
         NotPicked = 7,
         [Description("All")]

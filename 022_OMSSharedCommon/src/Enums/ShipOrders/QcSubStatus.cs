@@ -27,7 +27,6 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         [StatusColor("#4CAF50")]
         [Order(3)]
         Verified = 3,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Checking = InChecking,
     }
 }

@@ -9,7 +9,6 @@ public enum SendTrackingNumberMode
 
     AfterApprovePickOrder = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     BeforePickOrder = 2,
     AfterPickOrder = 3,
 }

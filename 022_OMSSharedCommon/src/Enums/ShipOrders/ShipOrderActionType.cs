@@ -10,7 +10,6 @@ public enum ShipOrderActionType
     Schedule = 2,
     UnSchedule = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ShipOnly = 4,
     ScheduleToTransit = 5,
     ManyOrdersShipping = 6,

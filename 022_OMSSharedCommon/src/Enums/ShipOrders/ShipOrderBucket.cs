@@ -34,7 +34,6 @@ public enum ShipOrderBucket
     [Description("Picked Up")]
     PickedUp = 7,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Ready To Ship Final")]
     ReadyToShipFinal = 8,
     [Description("Partial Picked")]

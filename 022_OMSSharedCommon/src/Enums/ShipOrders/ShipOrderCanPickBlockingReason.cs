@@ -38,7 +38,6 @@ public enum ShipOrderCanPickBlockingReason
     [Description("Out of Stock")]
     OutOfStock = 7,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Orders don't have correct status")]
     OrdersDontHaveCorrectStatus = 8,
 

@@ -32,7 +32,6 @@ public enum ShipOrderItemPackageDeliveryStatus
     [StatusColor("#F44336")]
     ReturnedToSender = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Pre Transit")]
     [StatusColor("#2196F3")]
     PreTransit = 6,

@@ -38,7 +38,6 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         Created,
         Ready,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Backordered = 9,
         Removed = 20,
         ToBePrepared = 22,

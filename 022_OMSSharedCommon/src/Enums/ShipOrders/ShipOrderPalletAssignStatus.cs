@@ -24,7 +24,6 @@ public enum ShipOrderPalletAssignStatus
     [StatusColor("#4CAF50")]
     Assigned = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("No Pallets")]
     NoPallets = 4,
 }

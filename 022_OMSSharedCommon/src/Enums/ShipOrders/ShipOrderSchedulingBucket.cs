@@ -49,7 +49,6 @@ public enum ShipOrderSchedulingBucket
     Today,
     Tomorrow,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Next")]
     Next = 14,
     [Description("All Active")]

@@ -49,7 +49,6 @@ public enum ShipOrderStatus
     [StatusColor("#4CAF50")]
     PickedUp = 8,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Canceled = 9,
     [Description("Avl For Picking")]
     AvlForPicking = 10,

@@ -19,7 +19,6 @@ public enum ShipOrderType
     [Description("Delivery")]
     Delivery = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Customer Pick Up")]
     CustomerPickUp = 4,
     [Description("Send")]

@@ -25,7 +25,6 @@ public enum ShippingRouteStatus
     [StatusColor("#4CAF50")]
     Closed = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Started")]
     Started = 4,
 }

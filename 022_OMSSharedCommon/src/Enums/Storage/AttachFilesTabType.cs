@@ -21,7 +21,6 @@ public enum AttachFilesTabType
     [Name("From Email")]
     FromEmail = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Attached Files")]
     AttachedFiles = 3,
 

@@ -35,7 +35,6 @@ public enum AttachmentDocumentType
     [Description("Spec Sheet")]
     SpecSheet = 8,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Proof Of Delivery")]
     ProofOfDelivery = 15,
     [Description("Receiving Document")]

@@ -45,7 +45,6 @@ public enum StorageSourceType
     UserTask = 36,
     Lead = 37,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     MedicalHistoryDocument = 51,
     Clinic = 52,
     ItemDelivery = 53,
@@ -71,7 +70,6 @@ public enum StorageSourceType
     CustomerInfo = 73,
     CustomerPanel = 74,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Default = 75,
     ProformaSupplier = 76,
     InvoicePaymentTransaction = CustomerPayment,

@@ -33,7 +33,6 @@ public enum TransferOrderItemStatus
     [Description("Received")]
     Received = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("New")]
     New = 6,
     [Description("Item In Advance")]

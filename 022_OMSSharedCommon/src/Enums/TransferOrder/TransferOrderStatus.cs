@@ -50,7 +50,6 @@ public enum TransferOrderStatus
     [Description("Partially Received")]
     PartiallyInReceived = 6,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Pending")]
     Pending = 7,
     [Description("Released")]

@@ -16,7 +16,6 @@ public enum TransferOrderSubStatus
     [Description("Check Stock")]
     CheckStock = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Partially Allocated")]
     PartiallyAllocated = 2,
 }

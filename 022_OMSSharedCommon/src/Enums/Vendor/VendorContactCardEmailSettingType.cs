@@ -11,7 +11,6 @@ public enum VendorContactCardEmailSettingType
 
     Confirmation = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     QuoteRate = 3,
 
     AvailableOrder = 4

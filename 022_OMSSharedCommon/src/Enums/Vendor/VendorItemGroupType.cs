@@ -19,7 +19,6 @@ public enum VendorItemGroupType
     [Description("Bronze")]
     Bronze = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Preferred Vendor")]
     PreferredVendor = 4,
     [Description("Most Recent Cost")]

@@ -17,7 +17,6 @@ public enum VendorSettingsInPdf
     [Description("Don't use Vendor Main Settings")]
     DontUseVendorMainSettings = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Default Company Setting")]
     DefaultCompanySetting = 3,
 

@@ -32,7 +32,6 @@ public enum VendorTransactionType
     [Description("Journal Entries")]
     JournalEntry,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Bill")]
     Bill = 8,
     [Description("Credit")]

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.WorkOrder;
 
 /// <summary>
-/// The kind of label a work order's tickets print. Read by the code, not declared in the first
-/// commit.
+/// The kind of label a work order's tickets print.
 /// </summary>
 public enum ProductionLabelType
 {

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Enums.WorkOrder;
 
 /// <summary>
-/// The status a reopened work order goes back to. Read by the code, not declared in the first
-/// commit.
+/// The status a reopened work order goes back to.
 /// </summary>
 public enum ReOpenWorkOrderStatus
 {

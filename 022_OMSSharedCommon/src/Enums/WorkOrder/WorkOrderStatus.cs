@@ -27,7 +27,6 @@ public enum WorkOrderStatus
     [StatusColor("#4CAF50")]
     Closed = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("New")]
     New = 4,
     [Description("In Progress")]

@@ -18,7 +18,6 @@ public enum WorkOrderTicketLogType
     [Description("Started log")]
     StartedLog = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Initial qty log")]
     InitialQty = 4
 }

@@ -20,7 +20,7 @@ public enum WorkOrderTicketStatus
     [StatusColor("#4CAF50")]
     Completed = 2,
 
-    // Read by the code, not declared in the first commit: other names of Scheduled and InProduction.
+    // Other names of Scheduled and InProduction.
     NotStarted = Scheduled,
     InProgress = InProduction,
 }

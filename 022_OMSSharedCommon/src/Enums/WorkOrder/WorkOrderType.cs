@@ -13,7 +13,6 @@ public enum WorkOrderType
     [Description("Autoflow")]
     Autoflow = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Work Order")]
     WorkOrder = 3,
     [Description("Production")]

@@ -9,7 +9,6 @@ public enum WorkOrderUnreserveActionType
 
     ReduceProductionQuantity = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ReduceAllocationBySaleOrder = 2,
     None = 3,
 }

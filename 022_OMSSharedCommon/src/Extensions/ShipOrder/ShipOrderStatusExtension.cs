@@ -46,7 +46,7 @@ namespace OMS.Shared.Common.Extensions.ShipOrder
         }
 
         /// <summary>
-        /// Written from its caller (the ship order quick view): an order that is finished,
+        /// Read by the ship order quick view: an order that is finished,
         /// voided or cancelled takes no more work.
         /// </summary>
         public static bool IsClosed(this ShipOrderStatus status)

@@ -8,6 +8,5 @@ public enum EmailBodyView
     Rich = 0,
     FallbackPreview = 1,
     Plain = 2,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Preview = 3,
 }

@@ -1,14 +1,13 @@
 namespace OMS.Shared.Common.Managers.Barcode;
 
 /// <summary>
-/// The barcode manager the item views receive from the container. Written from its callers: the
+/// The barcode manager the item views receive from the container. The
 /// item barcode editor only receives and holds it. The lookup members other views call (GetAsync,
 /// Lookup, ReadFromCamera, LaunchPhotoReader, ReadProductOrReturn, GetItemImageByBarcode) work
 /// through the barcode lookup service and its result models, which are not in the repository.
 /// </summary>
 public class BarcodeManager
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The product image the outside barcode lookup finds for the item. The lookup service is
     /// outside the repository and finds no product (see the CoreScanner stand-in), so no image is
@@ -39,7 +38,6 @@ public class BarcodeManager
         return System.Threading.Tasks.Task.FromResult<Models.ProductLookupResult>(null);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Takes a snapshot of a barcode with the scanner module's camera. The scanner module is
     /// outside the repository (the CoreScanner stand-in opens no camera), so no snapshot is taken
@@ -50,7 +48,6 @@ public class BarcodeManager
         return System.Threading.Tasks.Task.FromResult<System.IO.MemoryStream>(null);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Reads the barcode in the stored snapshot and looks it up (a product: ProductItemResult).
     /// The lookup service is outside the repository and finds no product (see the CoreScanner
@@ -61,7 +58,6 @@ public class BarcodeManager
         return System.Threading.Tasks.Task.FromResult<object>(null);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Looks the barcode up (with externalLookup, also in the outside lookup service). The lookup
     /// service is outside the repository and finds no product (see the CoreScanner stand-in), so

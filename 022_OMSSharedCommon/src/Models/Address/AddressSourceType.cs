@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Models.Address
 {
     /// <summary>
-    /// Where an order address was taken from. Read by the purchase order editor, not declared in
-    /// the first commit.
+    /// Where an order address was taken from.
     /// </summary>
     public enum AddressSourceType
     {

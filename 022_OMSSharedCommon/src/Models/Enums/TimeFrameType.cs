@@ -20,7 +20,6 @@ public enum TimeFrameType
     ExactTime,
     FromModel,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Deadline = 7,
     NoLaterThan = 9,
     NotSpecified = 10,

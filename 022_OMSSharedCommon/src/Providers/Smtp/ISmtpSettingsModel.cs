@@ -47,7 +47,6 @@ public enum SmtpAuthorizationMode
     [Name("Microsoft 365")]
     Microsoft365,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Graph = Microsoft365,
     Disable = None,
 }

@@ -135,7 +135,6 @@ public class FileStorageService
         return await _httpClient.PostMultipartAsync<FileModel, long?>("SaveFile", file.FileInfo, "fileInfo", file.File);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Stores the file and returns its stored model; a model without content uploads nothing and
     /// gives an empty list.
@@ -165,8 +164,8 @@ public class FileStorageService
     }
 
     /// <summary>
-    /// Read by the scan window, not declared in the first commit: stores the bytes (a camera
-    /// snapshot) as a file and returns its stored model; null when nothing was stored.
+    /// Stores the bytes (a camera snapshot) as a file and returns its stored model; null
+    /// when nothing was stored.
     /// </summary>
     public async Task<FileModel?> InsertStreamInBlobStorage(FileSteamItemModel model)
     {

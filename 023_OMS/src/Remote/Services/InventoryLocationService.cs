@@ -89,7 +89,6 @@ public class InventoryLocationService : ISearchService<InventoryLocationListDto,
         return await _httpClient.Post<InventoryLocationEditDto, InventoryLocationEditDto>("Save", model);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The location as its editor shows it (Get); null without an id.
     /// </summary>

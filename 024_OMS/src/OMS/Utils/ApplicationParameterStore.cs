@@ -3,8 +3,7 @@ using System.Configuration;
 namespace OMS.Utils;
 
 /// <summary>
-/// Read by the item list's barcode export, not declared in the first commit: parameters of the
-/// application read from its configuration (App.config appSettings).
+/// Parameters of the application read from its configuration (App.config appSettings).
 /// </summary>
 public static class ApplicationParameterStore
 {

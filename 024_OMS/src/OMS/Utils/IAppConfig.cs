@@ -42,7 +42,6 @@ public interface IAppConfig
     /// </summary>
     bool EvmeTo { get; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// True when the client ignores the user's own set-up (regional settings, menu side) and keeps
     /// its defaults; false unless the configuration says otherwise.

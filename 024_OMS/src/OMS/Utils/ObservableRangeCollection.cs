@@ -353,8 +353,6 @@ public class ObservableRangeCollection<T> : ObservableCollection<T>
         ProcessRange(collection, ProcessRangeAction.Insert, index);
     }
 
-    // Read by the code, not declared in the first commit.
-
     /// <summary>
     /// The number of items (Count).
     /// </summary>

@@ -112,7 +112,6 @@ namespace OMS.Utils
         public const string ContainsReturn = "ContainsReturn";
         public const string FullReturn = "FullReturn";
 
-        // Read by the code, not declared in the first commit.
         public const string Tab = "Tab";
 
 	}

@@ -24,7 +24,6 @@ public enum CloseCashRegisterStatus
     [StatusColor("#4CAF50")]
     Completed = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Filled")]
     [StatusColor("#F57C00")]
     Filled = 3,

@@ -33,7 +33,6 @@ namespace OMS.Models.Shared.Dictionaries.Category
         public bool DoNotShowOnCommissionReport { get; set; }
         public int? WeightPriority { get; set; }
 
-        // Read by the QB items upload, not declared in the first commit.
         public OMS.Shared.Common.Enums.Dictionaries.CategoryRelationshipType CategoryRelationshipType { get; set; }
         /// <summary>
         /// JSON array with questions

@@ -1,6 +1,5 @@
 namespace OMS.Models.Shared.Dictionaries.CheckBoxList
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// An option of a list to choose from: its text, the value it stands for and whether it is
     /// chosen.

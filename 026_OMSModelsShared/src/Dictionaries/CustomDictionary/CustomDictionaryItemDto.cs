@@ -20,7 +20,6 @@ namespace OMS.Models.Shared.Dictionaries.CustomDictionary
         public int? Index { get; set; }
         public bool Inactive { get; set; }
 
-        // Read by the QB items upload, not declared in the first commit.
         /// <summary>
         /// The value given for the dictionary, as typed in an imported sheet.
         /// </summary>

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace OMS.Models.Shared.Dictionaries.CustomDictionary
 {
     /// <summary>
-    /// A custom dictionary with the values it offers (or, on an item, the value chosen). Read by
-    /// the QB items upload, not declared in the first commit.
+    /// A custom dictionary with the values it offers (or, on an item, the value chosen).
     /// </summary>
     public class CustomDictionaryValueDto : CustomDictionaryItemDto
     {

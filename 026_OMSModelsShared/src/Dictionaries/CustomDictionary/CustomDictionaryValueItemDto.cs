@@ -3,8 +3,7 @@ using OMS.Models.Shared.Base;
 namespace OMS.Models.Shared.Dictionaries.CustomDictionary
 {
     /// <summary>
-    /// One value of a custom dictionary. Read by the QB items upload, not declared in the first
-    /// commit.
+    /// One value of a custom dictionary.
     /// </summary>
     public class CustomDictionaryValueItemDto : NameDto
     {

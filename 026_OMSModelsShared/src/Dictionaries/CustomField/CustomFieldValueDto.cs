@@ -4,7 +4,7 @@ namespace OMS.Models.Shared.Dictionaries.CustomField
 {
     /// <summary>
     /// A custom field with its available values; a field that has a value of its own (HasValue)
-    /// carries it in Value instead. Read by the QB items upload, not declared in the first commit.
+    /// carries it in Value instead.
     /// </summary>
     public class CustomFieldValueDto : CustomFieldValueModel
     {

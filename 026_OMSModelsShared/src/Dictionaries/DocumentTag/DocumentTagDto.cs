@@ -68,15 +68,14 @@ namespace OMS.Models.Shared.Dictionaries.DocumentTag
         public RoutePickupStage? RoutePickupStage { get; set; }
 
         /// <summary>
-        /// Read by the document-tag editor, not declared in the first commit: how each carry-forward
-        /// conflict the server reported is settled, by target document type; sent with the save.
+        /// How each carry-forward conflict the server reported is settled, by target document type;
+        /// sent with the save.
         /// </summary>
         public IDictionary<BusinessObjectType, DocumentTagCarryForwardConflictResolution> CarryForwardConflictResolutions { get; set; }
 
         /// <summary>
-        /// Read by the bill quick view, not declared in the first commit: the colour a document with
-        /// this tag is highlighted with in lists, which is the tag colour when HighlightInList is set
-        /// and none otherwise.
+        /// The colour a document with this tag is highlighted with in lists, which is the tag colour
+        /// when HighlightInList is set and none otherwise.
         /// </summary>
         [Newtonsoft.Json.JsonIgnore]
         public string HighlightColor => HighlightInList ? Color : null;

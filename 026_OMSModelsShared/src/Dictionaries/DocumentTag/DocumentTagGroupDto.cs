@@ -20,8 +20,7 @@ namespace OMS.Models.Shared.Dictionaries.DocumentTag
         public bool IsSeeded { get; set; }
 
         /// <summary>
-        /// Read by the document-tag editor, not declared in the first commit: the colour a new tag
-        /// of the group starts with.
+        /// The colour a new tag of the group starts with.
         /// </summary>
         public string Color { get; set; }
     }

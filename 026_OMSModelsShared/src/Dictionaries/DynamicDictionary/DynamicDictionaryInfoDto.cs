@@ -12,7 +12,7 @@ namespace OMS.Models.Shared.Dictionaries.DynamicDictionary
 
         public bool HasItems { get; set; }
 
-        // Read by the QB items upload, not declared in the first commit: set for categories.
+        // Set for categories.
         public CategoryRelationshipType CategoryRelationshipType { get; set; }
 
         /// <summary>

@@ -11,7 +11,6 @@ public enum CreateTaskMode
 
     AskUser = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Always = 4,
 
     Never = 5,

@@ -34,7 +34,6 @@ public class PalletListDto : NameDto, ITargetNotes
 
   public string Barcode { get; set; }
 
-  // Read by the code, not declared in the first commit.
   /// <summary>
   /// The pallet's number as its barcode carries it.
   /// </summary>
@@ -84,7 +83,6 @@ public class PalletListDto : NameDto, ITargetNotes
   [JsonIgnore]
   public long? PackageItemId { get; set; }
 
-  // Read by the code, not declared in the first commit.
   /// <summary>
   /// Whether the pallet is deleted.
   /// </summary>

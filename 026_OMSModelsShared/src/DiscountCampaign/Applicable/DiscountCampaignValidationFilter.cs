@@ -5,7 +5,7 @@ namespace OMS.Models.Shared.DiscountCampaign.Applicable
     /// <summary>
     /// Asks whether a discount campaign applies to a customer's order: the customer, the campaign,
     /// the order lines it is judged against, whether the order rules are checked, and whether the
-    /// customer is anonymous (read by the point-of-sale screen, not declared in the first commit).
+    /// customer is anonymous.
     /// </summary>
     public class DiscountCampaignValidationFilter
     {

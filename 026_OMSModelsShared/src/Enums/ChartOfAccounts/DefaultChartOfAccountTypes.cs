@@ -21,7 +21,6 @@ public enum DefaultChartOfAccountTypes
     [Description("Write Off")] WriteOff,
     [Description("Accounts Payable")] AccountsPayable,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Inventory Service")]
     InventoryService = 10,
     [Description("Other Costs Of Sales")]

@@ -30,7 +30,6 @@ public enum CustomerInfoType
     [Description("SKYPE ID")] SkypeId,
     [Description("OTHER 2")] Other2,
     [Description("OTHER 3")] Other3,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("MOBILE PHONE")] MobilePhone = 20,
     [Description("MAIN EMAIL")] MainEmail = 21,
     [Description("PHONE")] Phone = 22,

@@ -14,7 +14,6 @@ public enum CustomerTransactionTabs
     [Description("Payments")] Payments,
     [Description("Credits")] Credits,
     [Description("Open")] Open,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     CustomerCredits = Credits,
     Payment = Payments,
     [Description("Transactions")] Transactions = 7,

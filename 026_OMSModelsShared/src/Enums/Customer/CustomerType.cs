@@ -11,7 +11,6 @@ public enum CustomerType
     [Name("Vendor")] Vendor,
     [Name("ECP")] Ecp,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Point Of Sale")] PointOfSale = 3,
     [Name("On Sale")] OnSale = 4,
 

@@ -20,7 +20,6 @@ public enum SearchCustomerTransactionType
     [Description("Journal Entries")] JournalEntry,
     [Description("Deposit")] Deposit,
     [Description("Credit Card Credit")] CreditCardCredit,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Invoice = Invoices,
     CustomerCredit = Credits,
     [Description("Cash Payment")] CashPayment = 10,

@@ -9,6 +9,5 @@ public enum ConsignmentSalesFilterType
     NoConsignment,
     Consignment,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     NotConsignment = 2,
 }

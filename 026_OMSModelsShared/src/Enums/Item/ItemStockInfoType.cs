@@ -12,7 +12,6 @@ public enum ItemStockInfoType
     [Description("Allocated")] Allocated,
     [Description("Incoming PO")] IncomingPo,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Packing")]
     Packing = 4,
     [Description("Shelf")]

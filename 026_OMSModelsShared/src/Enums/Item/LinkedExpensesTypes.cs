@@ -11,7 +11,6 @@ public enum LinkedExpensesTypes
     SalesOrder,
     PurchaseOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Item = 5,
     OrderExpenses = 6,
     PayableToHerSide = 7,

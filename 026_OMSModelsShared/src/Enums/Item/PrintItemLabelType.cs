@@ -16,7 +16,6 @@ public enum PrintItemLabelType
     /// </summary>
     [Description("Print Marker Label With Price")] PrintMarkerLabelWithPrice,
     [Description("Print Marker Label Without Price")] PrintMarkerLabelWithoutPrice,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Item Barcode")] ItemBarcode = 6,
     [Description("Item Barcode Big Left Indent")] ItemBarcodeBigLeftIndent = 7,
     [Description("Item Discount")]

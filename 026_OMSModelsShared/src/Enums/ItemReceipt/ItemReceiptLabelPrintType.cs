@@ -16,7 +16,6 @@ public enum ItemReceiptLabelPrintType
     /// SHO in the caption corresponds to ShipOrder in the member name.
     /// </summary>
     [Description("SHO Case Label")] ShipOrderCaseLabel,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Case")] Case = 6,
     [Description("Generic Case")] GenericCase = 7,
     [Description("Ship Order Case")]

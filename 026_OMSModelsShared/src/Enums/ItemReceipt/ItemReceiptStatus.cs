@@ -27,7 +27,6 @@ public enum ItemReceiptStatus
     [StatusColor("#2196F3")]
     Received,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Open = 11,
     [Description("Closed")]
     Closed = 12,

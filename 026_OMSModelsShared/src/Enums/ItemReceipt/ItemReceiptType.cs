@@ -15,7 +15,6 @@ public enum ItemReceiptType
     [StatusColor("#2196F3")]
     Return,
     Regular,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Items")]
     Items = 3,
     [Description("Purchase Order")]

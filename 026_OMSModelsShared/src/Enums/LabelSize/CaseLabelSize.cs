@@ -26,7 +26,6 @@ public enum CaseLabelSize
     [Description("4.00\" x 3.00\"")]
     Size40X30 = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Four Inches Merged")]
     FourInchesMerged = 5,
     [Description("Small")]

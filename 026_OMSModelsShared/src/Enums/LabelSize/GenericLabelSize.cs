@@ -19,7 +19,6 @@ public enum GenericLabelSize
     [Description("4.00\" x 3.00\"")]
     Size40X30 = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     General = 4,
     LP3 = 5,
     [Description("3.00\" x 2.00\"")]

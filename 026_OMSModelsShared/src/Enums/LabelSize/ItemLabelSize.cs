@@ -78,7 +78,6 @@ public enum ItemLabelSize
     [Description("4.00\" x 2.00\"")]
     Size40x20 = 20,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     M = 23,
     _50By20MM = 37,
     [Description("Custom")]

@@ -13,7 +13,6 @@ public enum PalletAddressLabelSize
     [Description("4.00\" x 3.00\"")]
     Size40X30 = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("100 x 149 mm")]
     MM_100x149 = 2,
 

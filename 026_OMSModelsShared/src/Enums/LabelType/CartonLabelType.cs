@@ -16,7 +16,6 @@ public enum CartonLabelType
     [Description("SSCC Label")]
     Sscc = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Ssccii")]
     Ssccii = 3,
 }

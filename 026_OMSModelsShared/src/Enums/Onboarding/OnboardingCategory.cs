@@ -16,7 +16,6 @@ public enum OnboardingCategory
     [Description("Customers")]
     Customers = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Case")]
     Case = 5,
     [Description("Order Import")]

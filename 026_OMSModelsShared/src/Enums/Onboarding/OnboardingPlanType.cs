@@ -162,7 +162,6 @@ public enum OnboardingPlanType
     [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
     CustomersSalesRepresentative,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Connected Channels")]
     [OnboardingPlanValueType(OnboardingValueType.Count)]
     CheckConnectedChannels = 33,

@@ -23,7 +23,6 @@ public enum OnboardingValueType
 
     IncorrectCount,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Amount = 5,
     Bool = 6,
     Progress = 8,

@@ -32,7 +32,6 @@ public enum CreditCardTypes
     [Description("Credit Card")]
     CreditCard = 7,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Gift")]
     Gift = 12,
     [Description("N A")]

@@ -12,7 +12,6 @@ public enum ProductionLineTicketLabelType
     [Description("Label with Logo")]
     LabelWithLogo = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Case Content")]
     CaseContent = 2,
 }

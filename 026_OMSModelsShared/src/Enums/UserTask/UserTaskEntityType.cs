@@ -45,7 +45,7 @@ public enum UserTaskEntityType
     VendorCredits = 15,
     [Description("Container Load Orders")]
     ContainerLoadOrders = 16,
-    // Read by the code, not declared in the first commit: another name of an existing member.
+    // Another name of an existing member.
     ShipOrder = ShippingOrders,
     ShippingOrder = ShippingOrders,
     Bill = Bills,
@@ -56,7 +56,6 @@ public enum UserTaskEntityType
     [Description("All Completed Tasks")]
     Completed = 1001,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Business Transaction")]
     BusinessTransaction = 1002,
     [Description("Business Transaction Internal")]

@@ -14,7 +14,6 @@ public enum UserTaskNotificationEventType
     [Description("Mentioned In Note")] Mentioned = 4,
     [Description("Note Replied")] NoteReplied = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Assigned = 6,
     DueDateReminder = 7,
     Overdue = 8,

@@ -22,7 +22,6 @@ public enum UserTaskStatus
     [StatusColor("#4CAF50")]
     Completed = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Active = 3,
     Null = 8,
     Open = 9,

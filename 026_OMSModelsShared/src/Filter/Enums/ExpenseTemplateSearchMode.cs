@@ -11,6 +11,5 @@ public enum ExpenseTemplateSearchMode
     LinkedToItem = 1,
     Both = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     OnlyExactTemplates = 3
 }

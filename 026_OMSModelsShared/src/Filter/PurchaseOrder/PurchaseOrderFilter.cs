@@ -60,14 +60,12 @@ namespace OMS.Models.Shared.Filter.PurchaseOrder
         public IList<long> AttentionNeededReasonIds { get; set; }
 
         /// <summary>
-        /// The file format of an export made with this filter. Read by the purchase order list's
-        /// barcode export, not declared in the first commit.
+        /// The file format of an export made with this filter.
         /// </summary>
         public ExportTypes ExportType { get; set; }
 
         /// <summary>
         /// A copy of the filter, so an export can change it without touching the list's filter.
-        /// Read by the purchase order list's barcode export, not declared in the first commit.
         /// </summary>
         public PurchaseOrderFilter Copy() => (PurchaseOrderFilter)MemberwiseClone();
         public bool AttentionNeededOnly { get; set; }

@@ -50,7 +50,6 @@ public class InventoryCountOrderDto : BaseDto
     public string CompanyNameSettings { get; set; }
     public IList<UserListItemDto> Users { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The creator's co-owner, when the creator's user record names one.
     /// </summary>

@@ -15,7 +15,6 @@ namespace OMS.Models.Shared.Item.Filters
         /// </summary>
         Excel,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Csv = 2,
         Pdf = PDF,
         Xls = 3,

@@ -1,8 +1,8 @@
 namespace OMS.Models.Shared.Item.Filters;
 
 /// <summary>
-/// Read by the item list's export, not declared in the first commit: the form of the item list
-/// report. A detailed report holds the chosen rows only; a simple one everything the filter finds.
+/// The form of the item list report. A detailed report holds the chosen rows only; a simple one
+/// everything the filter finds.
 /// </summary>
 public enum ReportFormat
 {

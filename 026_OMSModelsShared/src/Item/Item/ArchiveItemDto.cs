@@ -76,8 +76,7 @@ public class ArchiveItemDto : BaseUidDto, ICategoryUIdRelation, IBrandUIdRelatio
     public long? ImageId { get; set; }
     public string? ExternalImageLink { get; set; }
 
-    // Read by the archive item editor, not declared in the first commit: the department and the
-    // accounts as flat fields (name, type, code), and the item's flags.
+    // The department and the accounts as flat fields (name, type, code), and the item's flags.
     public string? DepartmentName { get; set; }
     public string? IncomeChartOfAccountName { get; set; }
     public int? IncomeChartOfAccountType { get; set; }

@@ -36,7 +36,6 @@ public class ItemLocationsInfoDto
 
     public decimal Available { get; set; }
 
-    // Read by the point-of-sale item inventory, not declared in the first commit.
     /// <summary>
     /// What the stock of the location cost when first purchased.
     /// </summary>

@@ -39,6 +39,5 @@ public class ItemSetShortDto : NameDto
 
     public long? JamDimensionId { get; set; }
 
-    // Read by the item selector (OMS.Measurements), not declared in the first commit.
     public IList<NameDto> ItemConfigurations { get; set; }
 }

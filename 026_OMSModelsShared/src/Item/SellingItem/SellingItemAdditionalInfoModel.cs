@@ -20,7 +20,6 @@ namespace OMS.Models.Shared.Item.SellingItem
 {
     public class SellingItemAdditionalInfoModel : BaseDto, IUomSellingItemAdditionalInfo, IContainsDefaultLocation, ICategoryRelation, IBrandRelation, IItemClassRelation, ICasedUnitOfMeasureOrderItem, IContainsCustomDictionary, IContainsCustomFields
     {
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// Whether the item is an e-commerce coupon, and the bonus it carries with its bonus type;
         /// lines of one item merge only when these agree.
@@ -36,7 +35,6 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public ItemType ItemType { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Whether the item is a master item whose child items are received in its place.
         /// </summary>
@@ -53,7 +51,6 @@ namespace OMS.Models.Shared.Item.SellingItem
         public decimal SalesPriceC { get; set; }
         public decimal? SalesPriceCustom { get; set; }
 
-        // Read by the point-of-sale add-item dialog, not declared in the first commit.
         /// <summary>
         /// The item's sale price in cordobas and in pounds.
         /// </summary>

@@ -44,7 +44,6 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public string InternalNote { get; set; }
 
-        // Read by the point-of-sale special orders, not declared in the first commit.
         /// <summary>
         /// The customers the item is sold to.
         /// </summary>
@@ -251,7 +250,6 @@ namespace OMS.Models.Shared.Item.SellingItem
             }
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The item's number (its Name).
         /// </summary>
@@ -274,7 +272,6 @@ namespace OMS.Models.Shared.Item.SellingItem
         /// </summary>
         public long? ScanExceptionId { get; set; }
 
-        // Read by the point-of-sale add-item dialog, not declared in the first commit.
         /// <summary>
         /// The item's minimum order quantity; the add-item dialog starts from it.
         /// </summary>
@@ -352,8 +349,7 @@ namespace OMS.Models.Shared.Item.SellingItem
                    (!string.IsNullOrEmpty(this.Barcode) && this.Barcode.Equals(search, StringComparison.InvariantCultureIgnoreCase));
         }
 
-        // Read by the purchase order's "create from requested items" command, not declared in the
-        // first commit: what was asked for the item when it was requested for purchase.
+        // What was asked for the item when it was requested for purchase.
 
         /// <summary>
         /// The chosen configuration options of the item, as text.

@@ -1,8 +1,7 @@
 namespace OMS.Models.Shared.Item.SellingItem
 {
     /// <summary>
-    /// A customer an item is sold to (read by the point-of-sale special orders, not declared in
-    /// the first commit).
+    /// A customer an item is sold to.
     /// </summary>
     public class SellingItemSellerDto
     {

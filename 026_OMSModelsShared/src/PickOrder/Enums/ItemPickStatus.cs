@@ -43,7 +43,6 @@ public enum ItemPickStatus
     [Description("Picked (Not in Full)")]
     PickedNotInFull = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     NotPicked = NotReadyToPick,
     [Description("Not Started")]
     NotStarted = 6,

@@ -31,7 +31,6 @@ public enum PickOrderSubStatus
     [Description("In Checking")]
     InChecking = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Verified")]
     Verified = 5,
     [Description("Delivered")]

@@ -45,7 +45,6 @@ public enum PickOrderTabType
     AwaitingVerification = 5,
     Draft,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Completed")]
     Completed = 7,
     [Description("New With PO Assigned")]

@@ -1,8 +1,7 @@
 namespace OMS.Models.Shared.PurchaseOrder.Motion;
 
-// Read by the purchase order editor's save, not declared in the first commit: the quantities the
-// server reports per item matrix (an item's size/colour combination) while it moves quantities
-// between orders after a save.
+// The quantities the server reports per item matrix (an item's size/colour combination) while it
+// moves quantities between orders after a save.
 
 /// <summary>
 /// The quantity of one item matrix; a negative amount means the matrix is short.

@@ -1,8 +1,7 @@
 namespace OMS.Models.Shared.PurchaseOrder.ProfitAndLoss;
 
 /// <summary>
-/// How a purchase order profit and loss export groups its rows. Read by the purchase order cost
-/// screens, not declared in the first commit.
+/// How a purchase order profit and loss export groups its rows.
 /// </summary>
 public enum PurchaseOrderGroupBy
 {

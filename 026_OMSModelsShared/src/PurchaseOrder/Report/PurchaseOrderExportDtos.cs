@@ -1,7 +1,5 @@
 namespace OMS.Models.Shared.PurchaseOrder.Report;
 
-// Read by the purchase order list's exports, not declared in the first commit.
-
 /// <summary>
 /// An export the server built as text in the requested format.
 /// </summary>

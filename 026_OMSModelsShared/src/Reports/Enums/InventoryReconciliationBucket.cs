@@ -23,7 +23,6 @@ public enum InventoryReconciliationBucket
     [Description("Timing")]
     Timing,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Qb Transaction")]
     QbTransaction = 5,
     [Description("Valuation Gap")]

@@ -39,7 +39,6 @@ public enum ReserveItemAction
     [Description("Leave Check Stock for left Qty")]
     LeaveCheckStockForLeftQty,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Create New Sale Order And PO Request For Item")]
     CreateNewSaleOrderAndPORequestForItem = 13,
     [Description("Create New Sale Order For Item")]

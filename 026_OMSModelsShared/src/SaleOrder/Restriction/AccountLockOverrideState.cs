@@ -20,6 +20,5 @@ public enum AccountLockOverrideState
      Description("Fully Overridden")]
     FullyOverridden,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     None = 3,
 }

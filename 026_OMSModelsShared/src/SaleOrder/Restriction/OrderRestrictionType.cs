@@ -56,7 +56,6 @@ public enum OrderRestrictionType
     AccountPastDue,
     OpenLockOverride,
     PastDueShippingLock,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Order Locked For Cbd"), Description("Order Locked For Cbd")]
     OrderLockedForCbd = 14,
     [Name("Canceled"), Description("Canceled")]

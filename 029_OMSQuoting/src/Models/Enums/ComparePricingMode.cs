@@ -8,6 +8,5 @@ public enum ComparePricingMode
     Old,
     New,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Set = 2,
 }

@@ -8,6 +8,5 @@ public enum QuotingPageType
     QuoteRequest,
     Quote,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Quotes = 2,
 }

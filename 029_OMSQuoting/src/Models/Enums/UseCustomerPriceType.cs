@@ -10,6 +10,5 @@ public enum UseCustomerPriceType
     ApplyMarkup,
     LastCustomerPrice,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     ApplyMarkupByPriceLevel = 4,
 }

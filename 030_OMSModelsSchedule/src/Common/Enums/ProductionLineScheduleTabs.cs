@@ -7,7 +7,6 @@ namespace OMS.Models.Schedule.Common.Enums
         Production,
         Closed,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         History = 4,
         Schedule = 5,
     }

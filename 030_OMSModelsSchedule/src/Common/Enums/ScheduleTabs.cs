@@ -9,7 +9,6 @@ namespace OMS.Models.Schedule.Common.Enums
 		Scheduled = 1,
 		InProcess = 2,
 		Completed = 3,
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		Workcenters = 4,
 		Tab1 = Unscheduled,
 		Tab2 = Scheduled,

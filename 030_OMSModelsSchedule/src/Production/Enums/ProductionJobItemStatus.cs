@@ -24,7 +24,6 @@ namespace OMS.Models.Schedule.Production.Enums
         [Description("Received")]
         Received,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Closed")]
         Closed = 4
     }

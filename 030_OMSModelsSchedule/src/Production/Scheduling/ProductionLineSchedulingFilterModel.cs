@@ -4,7 +4,7 @@ namespace OMS.Models.Schedule.Production.Scheduling;
 
 /// <summary>
 /// The days of the production line schedule asked for: from and to (inclusive), after skipping the
-/// first days already shown. Read by the code, not declared in the first commit.
+/// first days already shown.
 /// </summary>
 public class ProductionLineSchedulingFilterModel
 {

@@ -23,7 +23,6 @@ namespace OMS.Measurements.ViewModels.Enums
         [Description("Select Dimensions")]
         SelectDimensions,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Default")]
         Default = 4,
         [Description("Item No Configuration")]

@@ -7,7 +7,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         JournalEntry,
         ProfitAndLoss,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Items = 4,
         PickUpsAndDelivery = 5,
     }

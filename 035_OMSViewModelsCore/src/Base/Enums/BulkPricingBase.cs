@@ -20,7 +20,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         [Description("Landed Cost")]
         LandedCost,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Case Price")]
         CasePrice = 6,
         Msrp = MSRP,

@@ -20,7 +20,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         [Description("Deduct %")]
         DeductPercent,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Add Percent To Current")]
         AddPercentToCurrent = 6,
         [Description("Cost Plus Landed Cost Markup")]

@@ -10,7 +10,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Step,
         Charm,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         CharmPriceEnding = 4,
         RoundToStep = 5,
         TwoDecimalPlaces = 6,

@@ -5,7 +5,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         BrandsOverview,
         LeadsCenter,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Brands = BrandsOverview,
     }
 }

@@ -5,7 +5,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Order,
         OrderItems,
         JournalEntry,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Items = OrderItems,
     }
 }

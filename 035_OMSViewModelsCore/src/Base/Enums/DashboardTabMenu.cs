@@ -12,7 +12,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Quickbooks,
         ECommerce,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Ecommerce = ECommerce,
         None = 9,
         Pos = 10,

@@ -7,7 +7,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         JournalEntry,
         Cost,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Details = 4,
         Items = 5,
     }

@@ -17,7 +17,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         InTransit,
         SalesInsight,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         InSlt = 14,
         InventoryTransactionHistory = 15,
         ItemDraftPo = 16,

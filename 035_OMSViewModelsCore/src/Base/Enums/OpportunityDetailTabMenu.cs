@@ -4,7 +4,6 @@ namespace OMS.ViewModels.Core.Base.Enums
     {
         Requests,
         RelatedDocuments,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         General = 2,
     }
 }

@@ -20,7 +20,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         JournalEntry,
         OrderPaymentTerms,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Delivery = 14,
         Info = 15,
         Items = 16,

@@ -7,7 +7,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Categories,
         Items,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Cart = 4,
         Category = 5,
         EmptyListNotification = 6,

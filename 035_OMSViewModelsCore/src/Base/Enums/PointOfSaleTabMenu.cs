@@ -18,7 +18,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Dashboard,
         LoadOpenOrders,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         GiftCardSearchTab = 12,
         ItemSoldQtyTab = 13,
         LoadDraftsTab = 14,

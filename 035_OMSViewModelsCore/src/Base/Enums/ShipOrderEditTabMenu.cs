@@ -5,7 +5,7 @@ namespace OMS.ViewModels.Core.Base.Enums
         Order,
         OrderItems,
 
-        // Read by the code, not declared in the first commit: other names of the tabs above.
+        // Other names of the tabs above.
         Common = Order,
         Items = OrderItems,
     }

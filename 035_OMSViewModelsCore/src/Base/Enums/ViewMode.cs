@@ -9,7 +9,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         InnerOrderEdit,
         DetailedPanel,
         Page,
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Edit = 4,
         Modal = 5,
         ListView = 6,

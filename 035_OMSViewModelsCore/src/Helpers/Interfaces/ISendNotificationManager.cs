@@ -24,7 +24,6 @@ public interface ISendNotificationManager
     /// </summary>
     SendNotificationType NotificationType { get; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// What the notifications are sent for.
     /// </summary>
@@ -32,7 +31,6 @@ public interface ISendNotificationManager
 
     Task<bool> ShowDialogAsync(IList<string> emails, DateTime startDate, DateTime endDate, long? customerId);
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Re-syncs the shipment status of the sale orders to their e-commerce channel and tells the
     /// outcome in a notice.
@@ -54,7 +52,7 @@ public enum SendNotificationType
 
 /// <summary>
 /// What notifications are sent for: whether the users viewing an order are told to each other.
-/// Off until the program turns it on. Read by the code, not declared in the first commit.
+/// Off until the program turns it on.
 /// </summary>
 public class SendNotificationSettings
 {

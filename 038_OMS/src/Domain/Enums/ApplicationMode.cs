@@ -8,7 +8,6 @@ public enum ApplicationMode
     Default,
     PointOfSale,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Quoting = 2,
     QuickBooks = 3,
     Single = 4,

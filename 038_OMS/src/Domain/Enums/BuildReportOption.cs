@@ -19,7 +19,6 @@ public enum BuildReportOption
     [Name("All Buckets, including Proforma ")]
     AllBucketsIncludingProforma,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Regular")]
     Regular = 7,
     Template = 8,

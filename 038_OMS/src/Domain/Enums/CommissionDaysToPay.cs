@@ -17,7 +17,6 @@ public enum CommissionDaysToPay
     [Description("81 - 90 Days")] From81To90 = 6,
     [Description("90> Days")] MoreThan90 = 7,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Active")]
     Active = 8,
     LessThan = LessThan30,

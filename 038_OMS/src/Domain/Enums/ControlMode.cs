@@ -7,7 +7,6 @@ public enum ControlMode
 {
     Default,
     Touch,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Edit = 2,
     Add = 3,
     View = 4,

@@ -8,7 +8,6 @@ public enum ControlState
     Full = 0,
     Minimum = 10,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Style = 14,
     Window = 15,
     Compact = 16,

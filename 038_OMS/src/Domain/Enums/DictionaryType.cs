@@ -27,7 +27,6 @@ public enum DictionaryType
     [Description("Currencies")] Currencies, 
     [Description("Document Tags")] DocumentTags,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Currency")]
     Currency = 17,
     [Description("None")]

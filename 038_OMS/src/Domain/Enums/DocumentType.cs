@@ -16,7 +16,6 @@ public enum DocumentType
     [Description("PO Request Link")]
     PORequest,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Item Receipt Link")]
     ItemReceipt = 4
 }

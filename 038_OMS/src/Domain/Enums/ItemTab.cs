@@ -20,7 +20,6 @@ public enum ItemTab
     Customers = 11,
     Warehouses = 14,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Grouping = 15,
     ItemCustomers = 16,
     Pricing = 17,

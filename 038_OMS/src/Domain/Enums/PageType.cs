@@ -34,7 +34,6 @@ public enum PageType
     PickOrder,
     CalendarEvent,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     BillManagement = 31,
     ShipOrder = 71,
     QuoteRequest = 72,
@@ -80,7 +79,6 @@ public enum PageType
     ProductionPurchaseNewPO_LC_PI = 112,
     ReceivableInvoicePaymentTransaction = 113,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     SaleQuote = Quote,
     Production = ProductionWorkOrder,
     SubWorkOrder = 114,

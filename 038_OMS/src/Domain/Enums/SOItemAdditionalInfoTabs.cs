@@ -11,7 +11,6 @@ public enum SOItemAdditionalInfoTabs
     BillOfMaterial,
     Expenses,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Substitute = SubstitutedItems,
     Related = RelatedItems,
     Invoices = InvoiceItems,

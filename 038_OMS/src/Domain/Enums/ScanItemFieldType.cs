@@ -14,7 +14,6 @@ public enum ScanItemFieldType
     SerialNumber,
     ExpirationDate,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     CasePack = 8,
     Pallet = 9,
     QtyCasePack = 10,

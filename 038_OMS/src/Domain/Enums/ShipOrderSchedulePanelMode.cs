@@ -8,6 +8,5 @@ public enum ShipOrderSchedulePanelMode
     Full,
     PickItem,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Edit = 2,
 }

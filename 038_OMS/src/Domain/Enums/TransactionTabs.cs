@@ -25,7 +25,6 @@ public enum TransactionTabs
     [Description("Bills")]
     Bills = 1 << 6,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("BILL AND PROFIT LOSS")]
     BillAndProfitLoss = 1 << 7,
     [Description("DELIVERY TOTALS")]

@@ -4,8 +4,7 @@ namespace OMS.Domain.Models;
 
 /// <summary>
 /// The outcome of one server action of the actions manager (create, update, transfer): whether it
-/// succeeded, its message, and for a create the new object's id and time. Read by the purchase
-/// order editor, not declared in the first commit.
+/// succeeded, its message, and for a create the new object's id and time.
 /// </summary>
 public class ActionsManagerLogModel
 {

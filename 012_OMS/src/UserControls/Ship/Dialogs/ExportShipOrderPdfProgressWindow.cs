@@ -1,4 +1,3 @@
-// Written from the shipping schedule's PDF exports (grouped by zone, awaiting POs); not in the first commit.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,7 @@ using OMS.Domain.Models.AssemblyOrder;
 namespace OMS.ViewModels.AssemblyOrder.Edit;
 
 /// <summary>
-/// The line a group's footer row stands on. Read by the code, not declared in the first commit.
+/// The line a group's footer row stands on.
 /// </summary>
 public static class AssemblyOrderFooter
 {

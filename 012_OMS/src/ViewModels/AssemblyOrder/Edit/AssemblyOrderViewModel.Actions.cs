@@ -18,8 +18,8 @@ using OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment;
 namespace OMS.ViewModels.AssemblyOrder.Edit;
 
 /// <summary>
-/// Order status, warehouse and the order/item actions (close, void, delete) of the assembly order, written from
-/// their callers: the commands open the actions manager panel, whose result is applied in
+/// Order status, warehouse and the order/item actions (close, void, delete) of the assembly order:
+/// the commands open the actions manager panel, whose result is applied in
 /// AssemblyOrderActionsManagerPanelViewModelOnSaved.
 /// </summary>
 public partial class AssemblyOrderViewModel

@@ -2,7 +2,6 @@ namespace OMS.ViewModels.AssemblyOrder.Edit;
 
 /// <summary>
 /// The business steps a save of an assembly order may skip (a notes-only change skips them all).
-/// Read by the code, not declared in the first commit.
 /// </summary>
 public class BusinessLogicParams
 {

@@ -1,8 +1,7 @@
 namespace OMS.ViewModels.AssemblyOrder.Edit;
 
 /// <summary>
-/// The rate, cost and costed quantity a line passes to the line it references. Read by the code,
-/// not declared in the first commit.
+/// The rate, cost and costed quantity a line passes to the line it references.
 /// </summary>
 public class SetRateViewModel
 {

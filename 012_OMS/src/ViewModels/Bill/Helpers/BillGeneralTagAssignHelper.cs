@@ -30,8 +30,8 @@ public class BillGeneralTagAssignHelper
         _messenger = messenger;
     }
 
-    // Called by the bill quick view, not declared in the first commit: the assign flow of the bill
-    // list (AssignTagToIds) as one call, and the messages sent after it.
+    // The assign flow of the bill list (AssignTagToIds) as one call, and the messages sent after
+    // it.
 
     /// <summary>
     /// Opens the assign-tag dialog for the bills the getter names and applies what the user chose:

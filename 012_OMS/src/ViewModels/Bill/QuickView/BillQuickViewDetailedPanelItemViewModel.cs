@@ -115,8 +115,6 @@ namespace OMS.ViewModels.Bill.QuickView
             set => _childItems = value;
         }
 
-        // Read and set by the quick view panel, not declared in the first commit.
-
         /// <summary>
         /// Currency of the bill, for the amounts of this row.
         /// </summary>

@@ -75,7 +75,6 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView {
         
         public bool HasAttentionNeeded => AttentionNeededReason != null;
 
-        // Read by the quick view's attention dialog, not declared in the first commit.
         public string AttentionNeededReasonName => AttentionNeededReason?.Name;
 
         public string AttentionNeededReasonDescription => AttentionNeededReason?.Description;

@@ -88,8 +88,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
         private bool _suppressAttentionNeededReasonAssign;
         private bool _enableSltTags;
 
-        // Read by the code, not declared in the first commit: the constructor, which the panel's
-        // services and its tag and attention-needed strip need.
+        // The constructor, which the panel's services and its tag and attention-needed strip
+        // need.
         public ContainerLoadTrackingQuickViewPanelViewModel(
             OMS.ViewModels.Core.Validation.IValidationManager validationManager,
             MireDex.Client.Utils.ViewParams viewParams,

@@ -28,7 +28,6 @@ namespace OMS.ViewModels.CrmInventoryOverview.Enums
         Failed,
         Unknown,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Unconfirmed = 5,
     }
 }

@@ -1,4 +1,3 @@
-// Written from the ship order editor's past-due check and shipping overrides; not in the first commit.
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,5 +1,3 @@
-// Written from the ship order editor's shipping override (the approval application it opens); not
-// in the first commit.
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Customer;

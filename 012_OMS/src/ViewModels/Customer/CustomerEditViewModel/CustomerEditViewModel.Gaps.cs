@@ -1,4 +1,4 @@
-// Members the other pieces of CustomerEditViewModel call that no piece declares; written from their callers.
+// Members the other pieces of CustomerEditViewModel call.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Members CustomerEditViewModel.7.cs calls (parent customer info, delete flow) that no piece declares; written from their callers.
+// Members CustomerEditViewModel.7.cs calls (parent customer info, delete flow).
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;

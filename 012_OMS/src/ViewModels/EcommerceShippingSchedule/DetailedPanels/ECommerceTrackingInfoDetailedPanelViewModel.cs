@@ -32,7 +32,6 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
             ClosePanel();
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The screen that opened the panel hears of the change through Saved.
         /// </summary>

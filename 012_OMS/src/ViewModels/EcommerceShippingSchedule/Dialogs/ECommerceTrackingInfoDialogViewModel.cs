@@ -44,7 +44,6 @@ public class ECommerceTrackingInfoDialogViewModel : EditViewModel, IEcommerceTra
         NavigationManager.FindOwnerDialogByViewModel(this).DialogContainer.SetResult(null);
     }
         
-    // Read by the code, not declared in the first commit.
     public void RaiseTrackingInfoChanged()
     {
         RaisePropertyChanged(() => EcommerceTrackingInfo);

@@ -7,8 +7,6 @@ using OMS.ViewModels.Payments.SaleOrderPayments;
 
 namespace OMS.ViewModels.Invoice.BulkPayments
 {
-    // Read by InvoiceBulkPaymentsViewModel.7, not declared in the first commit.
-
     /// <summary>
     /// Whose orders a bulk payment pays.
     /// </summary>

@@ -675,8 +675,6 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         #endregion
 
-        #region Read by this piece, not declared in the first commit
-
         private decimal creditAmount;
         private decimal balanceAmount;
         private bool isInitialization;
@@ -975,7 +973,5 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                 _itemsByKey[(item.Id, item.Type)] = item;
             }
         }
-
-        #endregion
     }
 }

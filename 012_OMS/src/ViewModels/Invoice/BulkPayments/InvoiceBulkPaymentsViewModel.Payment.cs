@@ -12,7 +12,7 @@ using System.Windows;
 namespace OMS.ViewModels.Invoice.BulkPayments
 {
     /// <summary>
-    /// Save, edit, delete and open members of the invoice bulk payment screen, written from their
+    /// Save, edit, delete and open members of the invoice bulk payment screen, for their
     /// callers (the Save/Update/QuickSave, Edit, Delete, Open and ShowInvoiceQuickView commands,
     /// the close prompt and the customer change on a saved payment), in the form of the bill bulk
     /// payment screen.

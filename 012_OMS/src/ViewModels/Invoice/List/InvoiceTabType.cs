@@ -34,7 +34,6 @@ namespace OMS.ViewModels.Invoice.List
 		[StatusColor("#9C27B0")]
 		Consignments = 4,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Overdue")]
 		Overdue = 5,
 	}

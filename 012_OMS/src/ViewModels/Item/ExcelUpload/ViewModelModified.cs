@@ -4,7 +4,6 @@ namespace OMS.ViewModels.Item.ExcelUpload;
 
 /// <summary>
 /// Published when a screen that changed data closes, so screens showing that data can reload.
-/// Read by the QB items upload, not declared in the first commit.
 /// </summary>
 public class ViewModelModified
 {

@@ -5,9 +5,8 @@ using OMS.Utils.Helpers.Excel;
 namespace OMS.ViewModels.Item.List;
 
 /// <summary>
-/// Read by the item list's upload commands, not declared in the first commit: asks for a file of
-/// one upload type (the upload dialog), parses it and hands the rows to the import; its
-/// ExecutionResult tells whether the rows were imported.
+/// Asks for a file of one upload type (the upload dialog), parses it and hands the rows to the
+/// import; its ExecutionResult tells whether the rows were imported.
 /// </summary>
 public class ItemFileImporter<TInfo> where TInfo : class, new()
 {

@@ -3,7 +3,6 @@ using System.Linq;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Picks the receipt lines box labels are printed for: the selected lines that hold an item,
     /// or every line that holds an item when none is selected.

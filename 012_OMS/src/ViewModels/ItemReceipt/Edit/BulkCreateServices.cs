@@ -13,8 +13,8 @@ using OMS.Shared.Common.Enums;
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
     // The services the item receipt's bulk create resolves from the container to turn the barcodes
-    // scanned onto lines without an item into items. Read by the code, not declared in the first
-    // commit; they work through the item and dimension services of OMS.Remote.
+    // scanned onto lines without an item into items. They work through the item and dimension
+    // services of OMS.Remote.
 
     /// <summary>
     /// Finds items of the item master.

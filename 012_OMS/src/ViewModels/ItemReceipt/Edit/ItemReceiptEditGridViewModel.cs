@@ -7,8 +7,6 @@ using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit.
-
     /// <summary>
     /// The item receipt's grid of lines as the line editing sees it: setting an item on a line
     /// either keeps the line as it is or, for a master item with child items, turns it into a group

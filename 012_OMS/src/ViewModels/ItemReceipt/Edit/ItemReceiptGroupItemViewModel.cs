@@ -105,7 +105,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         public override decimal? ReturnQty => Model.Qty;
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The child lines of the master item this group stands for (null for other groups).
         /// </summary>
@@ -224,7 +223,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             ChangeItemsVisibility(IsItemsHidden);
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Asks whether the given line joins this group; on yes the line becomes a sub item of the
         /// group, placed before its footer, and the group's quantities and totals are updated.

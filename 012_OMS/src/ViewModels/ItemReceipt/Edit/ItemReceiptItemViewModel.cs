@@ -102,7 +102,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		public bool CheckLotsAfterChangeQty;
 		public bool CanChangeItem { get; set; } = true;
 
-		// Read by the code, not declared in the first commit.
 		/// <summary>
 		/// A line built from a copied model (the receipt's paste), with its services taken from the
 		/// application container; the receipt maps it or adds it as it is.
@@ -578,7 +577,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 		public bool CostIsNotChanged => OriginalItemCost == null || OriginalItemCost == ItemCost;
 
-		// Read by the code, not declared in the first commit.
 		/// <summary>
 		/// The unit cost the line is received at (its ItemCost); setting it recalculates the amount.
 		/// </summary>
@@ -697,7 +695,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			set => SetProperty(() => HasChannels, ref _hasChannels, value);
 		}
 
-		// Read by the code, not declared in the first commit.
 		/// <summary>
 		/// The marker wizard result that refers to this line: the wizard is reopened for a line by
 		/// the line's unique identifier.
@@ -1333,7 +1330,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			return true;
 		}
 
-		// Read by the code, not declared in the first commit.
 		/// <summary>
 		/// After a scanned item is set on the line, the nearest line above with the same item and
 		/// no received quantity yet takes the scanned quantity, so the scan receives that line.

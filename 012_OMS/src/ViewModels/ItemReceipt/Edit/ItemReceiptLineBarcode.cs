@@ -4,8 +4,6 @@ using OMS.Models.Shared.Item.SellingItem;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit.
-
     /// <summary>
     /// A barcode scanned onto an item receipt line whose item is not known yet.
     /// </summary>

@@ -4,8 +4,7 @@ using OMS.ViewModels.Core.Report;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit: the receipt's label reports and the print
-    // queue they go through.
+    // The receipt's label reports and the print queue they go through.
 
     /// <summary>
     /// What a queued report is made into.

@@ -174,7 +174,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
         
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Loads the image with the given id from the file storage into ImageStream; no id shows
         /// no image.

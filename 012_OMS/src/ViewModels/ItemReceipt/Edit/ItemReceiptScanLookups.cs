@@ -13,8 +13,8 @@ using OMS.Remote.Services.Item;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit: the lookups of a scanned code on the
-    // item receipt (item by UPC, pallet by number or serial, location by name or serial).
+    // The lookups of a scanned code on the item receipt (item by UPC, pallet by number or
+    // serial, location by name or serial).
 
     /// <summary>
     /// Scanned codes as the receipt reads them.

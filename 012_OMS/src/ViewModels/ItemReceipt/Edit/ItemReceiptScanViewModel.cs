@@ -416,7 +416,6 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
 
     public bool ItemValid => !IsException;
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Raised with the receipt when a scan was saved as processed (not as an exception).
     /// </summary>

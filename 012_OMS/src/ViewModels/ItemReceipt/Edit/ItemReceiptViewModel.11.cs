@@ -137,7 +137,6 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Ite
         return true;
     }
     
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Re-applies the line filters (such as hiding zero lines) once the lines are shown.
     /// </summary>

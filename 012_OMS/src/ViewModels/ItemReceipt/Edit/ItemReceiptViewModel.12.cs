@@ -43,7 +43,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder,
             IAskAndQuickSaveViewModel<ItemReceiptModel>, IContainsMarkerDetailedPanel
     {
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The input of the scan window, which it reads from ViewParams under this name.
         /// </summary>

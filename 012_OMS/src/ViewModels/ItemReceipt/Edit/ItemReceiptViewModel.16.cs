@@ -183,7 +183,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             return originalScanLogs.Sum(x => x.ScannedQty);
         }
 
-      // Read by the code, not declared in the first commit.
       /// <summary>
       /// Whether the receipt is received on consignment.
       /// </summary>

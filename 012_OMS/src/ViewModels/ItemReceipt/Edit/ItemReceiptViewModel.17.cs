@@ -117,7 +117,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The lines' grid filter: placeholder lines and lines without an item always show; with
         /// search text only lines whose item name or description holds it show, with the
@@ -268,7 +267,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Brings the receipt in line with its vendor: terms, consignment, the transaction panel
         /// and, on a new receipt, the line costs and the number; then the price history of the

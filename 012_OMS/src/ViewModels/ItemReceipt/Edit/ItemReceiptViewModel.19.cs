@@ -319,7 +319,6 @@ public partial class ItemReceiptViewModel :
         return true;
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The partial-receive panel stored its decisions on the receipt's model; the receipt is
     /// saved with them.

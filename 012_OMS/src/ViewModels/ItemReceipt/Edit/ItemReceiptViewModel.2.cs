@@ -25,7 +25,6 @@ using OMS.Shared.Common;
 
 namespace OMS.ViewModels.ItemReceipt.Edit {
     public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<OMS.Domain.Models.ItemReceipt.ItemReceiptModel>, IContainsMarkerDetailedPanel {
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The id of the saved receipt, taken before the box label dialog opens; the quantity
         /// upload is sent for it.

@@ -253,7 +253,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         #endregion
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Prints the receipt's labels of the given type. Right after a save the receipt is
         /// printed as saved; otherwise unsaved changes are asked about first.

@@ -96,7 +96,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             PrintOrderAllocationInfo(groups.EventData).Forget();
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Prints the allocation report of the given groups.
         /// </summary>

@@ -79,8 +79,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         IAskAndQuickSaveViewModel<ItemReceiptModel>,
         IContainsMarkerDetailedPanel
     {
-        // Read by the code, not declared in the first commit: the report parameters of the label
-        // reports, the print queue they go through, and the delete of lines and of the receipt.
+        // The report parameters of the label reports, the print queue they go through, and the
+        // delete of lines and of the receipt.
 
         /// <summary>
         /// The receipt's report parameters, with the label reports it can print and how they are

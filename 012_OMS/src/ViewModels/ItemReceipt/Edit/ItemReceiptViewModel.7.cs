@@ -69,7 +69,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
     {
         public AttachFilesListViewModel AttachFilesList { get; set; }
 
-        // Read by the code, not declared in the first commit.
         private readonly OrderReplenishmentService _orderReplenishmentService = DependencyContainer.Resolve<OrderReplenishmentService>();
 
         /// <summary>

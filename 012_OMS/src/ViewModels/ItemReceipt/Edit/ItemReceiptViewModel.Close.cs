@@ -10,12 +10,11 @@ using OMS.ViewModels.Core.Base.Interfaces.Order;
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
     /// <summary>
-    /// Closing and the save-before-close prompt of the item receipt, written from their callers
+    /// Closing and the save-before-close prompt of the item receipt, for their callers
     /// (IHandleEscOrder, IAskAndQuickSaveViewModel, AskAndQuickSave, AskAndClose, the report and box-label actions).
     /// </summary>
     public partial class ItemReceiptViewModel
     {
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Closes the window that shows the receipt.
         /// </summary>

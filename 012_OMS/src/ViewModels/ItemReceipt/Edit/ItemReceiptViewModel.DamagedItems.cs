@@ -9,8 +9,7 @@ using OMS.ViewModels.DamagedItem.Params;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit: the damaged goods of a receipt line and
-    // the grid of lines the line editing works on.
+    // The damaged goods of a receipt line and the grid of lines the line editing works on.
     public partial class ItemReceiptViewModel
     {
         private ItemReceiptEditGridViewModel _editGridViewModel;

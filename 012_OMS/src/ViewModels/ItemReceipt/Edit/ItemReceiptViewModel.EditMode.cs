@@ -4,8 +4,7 @@ using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit: the receipt as its convert-to-draft panel
-    // reads it.
+    // The receipt as its convert-to-draft panel reads it.
     public partial class ItemReceiptViewModel : IItemReceiptEditViewModel
     {
         /// <summary>

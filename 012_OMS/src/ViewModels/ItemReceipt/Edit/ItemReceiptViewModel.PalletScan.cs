@@ -2,7 +2,7 @@ using OMS.Models.Shared.Enums.ItemReceipt;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit: what the receipt's pallet scan reads.
+    // What the receipt's pallet scan reads.
     public partial class ItemReceiptViewModel
     {
         private string _scan;

@@ -10,7 +10,7 @@ using OMS.Models.Shared.Vendor;
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
     /// <summary>
-    /// Reload, totals and pass-through members of the item receipt, written from their callers
+    /// Reload, totals and pass-through members of the item receipt, for their callers
     /// (the save, scan and checklist paths, the item rows, the blank-line and group-line inserts,
     /// and the AddNewVendor and ShowAllocation commands).
     /// </summary>

@@ -7,7 +7,6 @@ using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Prints the allocation of an order's items.
     /// </summary>

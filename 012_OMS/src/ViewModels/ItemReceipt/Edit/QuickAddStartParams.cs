@@ -1,6 +1,5 @@
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// What the item receipt does when it opens, handed in through ViewParams under these names.
     /// </summary>

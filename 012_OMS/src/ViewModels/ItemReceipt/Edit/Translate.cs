@@ -2,8 +2,8 @@ using OMS.Resources;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit: the texts the receipt's pallet scan reads
-    // (Translate, and the same through Loc.Translate), kept in CommonResource.
+    // The texts the receipt's pallet scan reads (Translate, and the same through Loc.Translate),
+    // kept in CommonResource.
     public class Translate
     {
         public static string Item_does_not_exist_on_the_page => CommonResource.Item_does_not_exist_on_the_page;

@@ -1,6 +1,5 @@
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Keys of the ViewParams the receipt scan hands the scan log views it opens.
     /// </summary>

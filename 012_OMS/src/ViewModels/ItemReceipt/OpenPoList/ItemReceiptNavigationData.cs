@@ -3,7 +3,6 @@ using OMS.Domain.Models.ItemReceipt;
 
 namespace OMS.ViewModels.ItemReceipt.OpenPoList
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// What the open purchase order list hands the item receipt it opens: the start-up options of
     /// the receipt (it reads them as its ItemReceiptParamModel) and where it was opened from.

@@ -104,7 +104,6 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
     
     public bool CanReceiveWithInvoiceFromPurchaseOrder { get; set; }
 
-    // Read by the code, not declared in the first commit.
     private OpenPurchaseOrderFilterPanelViewModel _filterPanel;
 
     /// <summary>

@@ -7,7 +7,6 @@ using OMS.Remote.Services.Dictionaries;
 
 namespace OMS.ViewModels.ItemReceipt.OpenPoList
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The filter panel of the open purchase order list: it edits the list's filter and offers the
     /// warehouses to filter by.

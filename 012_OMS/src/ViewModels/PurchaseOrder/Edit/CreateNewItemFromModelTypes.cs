@@ -8,8 +8,6 @@ using OMS.ViewModels.Core.Helpers;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
-    // Read by PurchaseOrderViewModel.15, not declared in the first commit.
-
     /// <summary>
     /// A screen line of an open order that a purchase order line can be created from: the item it
     /// holds, and the new-PO-request quantity it keeps up to date.

@@ -3,8 +3,7 @@ using OMS.Domain.Models.PurchaseOrders;
 namespace OMS.ViewModels.PurchaseOrder.Edit;
 
 /// <summary>
-/// An estimate file of the purchase order as the editor holds it. Read by the purchase order
-/// editor's save, not declared in the first commit.
+/// An estimate file of the purchase order as the editor holds it.
 /// </summary>
 public class EstimateFileViewModel
 {

@@ -1,7 +1,7 @@
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
     /// <summary>
-    /// One grade of the order's value-grade columns as the grade list shows it, written from
+    /// One grade of the order's value-grade columns as the grade list shows it, made by
     /// <see cref="PurchaseOrderViewModel.GetGradesDataSource"/>.
     /// </summary>
     public class ItemPurchaseOrderGradeViewModel

@@ -7,7 +7,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 {
     /// <summary>
     /// The values of a model's readable public properties taken when an edit starts, so the
-    /// caller can ask afterwards whether named fields changed. Written from its callers in
+    /// caller can ask afterwards whether named fields changed. Used in
     /// PurchaseOrderItemViewModel (<c>using (var oldValue = Model.EditModel())</c> ...
     /// <c>Model.IsEditFlag(oldValue, names)</c>).
     /// </summary>

@@ -4,7 +4,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 {
     /// <summary>
     /// A block with an opening and a closing action, so a <c>using</c> around a setter or handler
-    /// runs the closing action on every way out, early returns included. Written from its callers
+    /// runs the closing action on every way out, early returns included. Used
     /// in PurchaseOrderItemViewModel: BeforeAction runs as soon as the initializer gives it (the
     /// scope opens), and its result is handed to AfterAction on dispose; AfterActionVoid also runs
     /// on dispose.

@@ -5,8 +5,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit;
 
 /// <summary>
 /// Keeps the server work a save started (its motion id, under a topic such as quantities moved to
-/// purchase orders) and, once the server reports it processed, what it moved. Read by the purchase
-/// order editor's save, not declared in the first commit.
+/// purchase orders) and, once the server reports it processed, what it moved.
 /// </summary>
 public static class PollServerManager
 {

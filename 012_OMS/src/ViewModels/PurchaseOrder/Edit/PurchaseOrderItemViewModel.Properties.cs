@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
     /// <summary>
-    /// The setter helper the line's model-backed properties call, written from its callers
+    /// The setter helper the line's model-backed properties call, for its callers
     /// (Qty, Amount, QtyCasePack, CasePack, CasePerPallet, NumberOfPallets) and the field-need flags set on load.
     /// </summary>
     public partial class PurchaseOrderItemViewModel
@@ -79,9 +79,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             RaisePropertyChanged(() => Qty);
             UpdateAmount();
         }
-
-        // Read by the purchase order's "create from requested items" and "create from draft
-        // orders" commands, not declared in the first commit.
 
         /// <summary>
         /// The line was built for a new order, not loaded with a saved one.

@@ -2103,8 +2103,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         #endregion
 
-        #region Read by the purchase order editor's cut and paste, not declared in the first commit
-
         /// <summary>
         /// The orders this line is connected to, kept on the model.
         /// </summary>
@@ -2154,7 +2152,5 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public decimal? ShortedQty => Model?.ReceivedQty.HasValue == true && Qty.HasValue
             ? Qty - Model.ReceivedQty.Value - Model.CancelledQty.GetValueOrDefault()
             : null;
-
-        #endregion
     }
 }

@@ -665,8 +665,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         
         #endregion
 
-        #region Read by this piece, not declared in the first commit
-
         /// <summary>
         /// The placeholder description put first on a line that has none.
         /// </summary>
@@ -858,8 +856,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// Tells the user, once, how new lines are added from other screens.
         /// </summary>
         private CreateNewPurchaseOrderItemTipManager CreateNewPurchaseOrderItemTipManager => new CreateNewPurchaseOrderItemTipManager(_messageDialog);
-
-        #endregion
 
         #endregion
     }

@@ -25,7 +25,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit;
 /// <summary>
 /// What the editor reads while it loads a saved order (InitBySinglePurchaseOrderCommand): the site
 /// and hold settings, the addresses and contacts, the payment term popup and the detail panels.
-/// Read by that command, not declared in the first commit.
 /// </summary>
 public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<PurchaseOrderModel, PurchaseOrderItemShortModel, PurchaseOrderItemViewModel>, IAddVendorItemsViewModel
 {

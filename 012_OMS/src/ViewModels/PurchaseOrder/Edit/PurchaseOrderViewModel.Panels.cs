@@ -10,7 +10,7 @@ using OMS.ViewModels.Item;
 namespace OMS.ViewModels.PurchaseOrder.Edit;
 
 /// <summary>
-/// The allocation and item-stock panels of the purchase order, written from their commands
+/// The allocation and item-stock panels of the purchase order, for their commands
 /// (ShowAllocationCommand, ViewItemStockCommand, ViewIncomingPoCommand), and the new-vendor form
 /// (AddNewVendorCommand), and the order's PDF print flags set from the company settings.
 /// </summary>

@@ -29,7 +29,6 @@ public enum ARAgingRowType
     /// </summary>
     GroupTotal = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Parent = 5,
     ParentTotal = 6,
     ChildOnly = 7,

@@ -29,7 +29,6 @@ public enum MismatchState
     /// </summary>
     MissingTransaction = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     /// <summary>
     /// The header's difference is explained by its documents' missing transactions.
     /// </summary>

@@ -608,7 +608,7 @@ namespace OMS.ViewModels.Settings.Notifications
         public void CommitUserRows()
         {
             // Rebuilt from the rows alone. Rows with no channel on are dropped, and saved channels
-            // for users not in the user list are lost on the first commit.
+            // for users not in the user list are lost the first time the rows are committed.
             WorkingRule.UserChannels = UserRows
                 .Where(x => x.Popup || x.Email || x.Sms)
                 .Select(x => new WorkflowEventUserChannelDto

@@ -1025,7 +1025,6 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             PopulateInlineAssignmentSelections();
         }
 
-        // Written from the callers: members this panel reads that no file declared.
         private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
 
         private ShipOrderModel _stateForRestore;

@@ -16,7 +16,7 @@ using OMS.ViewModels.Core.Validation;
 namespace OMS.ViewModels.TransactionPanel.DetailedPanels
 {
     /// <summary>
-    /// Panel with the change log of one record. Written from its callers: they show it with the
+    /// Panel with the change log of one record. Its callers show it with the
     /// record's Id (or BusinessObjectUId) and BusinessObjectType, and some fill the create and
     /// update fields from the loaded record. The log is read from the service of that record type.
     /// </summary>

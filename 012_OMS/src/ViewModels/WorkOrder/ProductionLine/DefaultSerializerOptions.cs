@@ -4,8 +4,7 @@ using System.Text.Json.Serialization;
 namespace OMS.ViewModels.WorkOrder.ProductionLine;
 
 /// <summary>
-/// The System.Text.Json options the work order editor copies its grids' data with. Read by the
-/// code, not declared in the first commit.
+/// The System.Text.Json options the work order editor copies its grids' data with.
 /// </summary>
 public static class DefaultSerializerOptions
 {

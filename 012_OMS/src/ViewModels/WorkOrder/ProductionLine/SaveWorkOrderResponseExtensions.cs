@@ -6,9 +6,6 @@ using OMS.Utils.Helpers;
 
 namespace OMS.ViewModels.WorkOrder.ProductionLine;
 
-/// <summary>
-/// Read by the code, not declared in the first commit.
-/// </summary>
 public static class SaveWorkOrderResponseExtensions
 {
     /// <summary>

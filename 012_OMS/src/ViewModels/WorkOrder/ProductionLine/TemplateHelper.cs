@@ -3,8 +3,7 @@ using OMS.Models.Shared.Base;
 namespace OMS.ViewModels.WorkOrder.ProductionLine;
 
 /// <summary>
-/// What the work order editor shows for templates. Read by the code, not declared in the first
-/// commit.
+/// What the work order editor shows for templates.
 /// </summary>
 public static class TemplateHelper
 {

@@ -2345,8 +2345,6 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         set => base.Id = value;
     }
 
-    // Read by the code, not declared in the first commit.
-
     /// <summary>
     /// Raised with true when the network comes back and false when it drops.
     /// </summary>

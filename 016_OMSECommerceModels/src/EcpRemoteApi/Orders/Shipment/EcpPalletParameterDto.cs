@@ -1,8 +1,8 @@
 namespace OMS.ECommerce.Models.EcpRemoteApi.Orders.Shipment
 {
     /// <summary>
-    /// Optional pallet of a shipment notice (EcpShipmentOrderParameterDto.Pallets). Written from its
-    /// caller, which only carries it and reads no member of it.
+    /// Optional pallet of a shipment notice (EcpShipmentOrderParameterDto.Pallets). Its
+    /// caller only carries it and reads no member of it.
     /// </summary>
     public class EcpPalletParameterDto
     {

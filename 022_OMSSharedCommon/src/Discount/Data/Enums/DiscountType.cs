@@ -15,10 +15,9 @@ namespace OMS.Shared.Common.Discount.Data.Enums
 
         [Description("Val.")]
         Value = 1,
-        // Read by the code, not declared in the first commit: another name of Value (an amount, not a percentage).
+        // Another name of Value (an amount, not a percentage).
         Amount = Value,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Fixed")]
         Fixed = 4,
         [Description("Markup")]

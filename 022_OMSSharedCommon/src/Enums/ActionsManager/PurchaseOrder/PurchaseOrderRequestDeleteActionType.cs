@@ -15,7 +15,6 @@ public enum PurchaseOrderRequestDeleteActionType
     [Description("Delete qty from SO")]
     DeleteQtyFromSO,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Delete Request")]
     DeleteRequest = 3,
     [Description("Un Reserve Sale And Delete Request")]

@@ -21,7 +21,6 @@ public enum BrandOpportunityStatus
 
     [Description("Expired/Closed")]
     ExpiredClosed = 4,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("New")]
     New = 5,
 }

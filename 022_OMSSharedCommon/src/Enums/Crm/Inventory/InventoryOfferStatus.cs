@@ -31,6 +31,5 @@ public enum InventoryOfferStatus
     [CanBeSelected(true)]
     Closed = 4,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     All = 5,
 }

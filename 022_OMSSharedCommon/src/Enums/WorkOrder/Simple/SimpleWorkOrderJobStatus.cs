@@ -20,7 +20,6 @@ public enum SimpleWorkOrderJobStatus
     [Description("Completed")]
     Completed = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     InProgress = InProcess,
     [Description("Closed")]
     Closed = 3,

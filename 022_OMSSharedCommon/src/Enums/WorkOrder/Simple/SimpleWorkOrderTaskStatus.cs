@@ -22,7 +22,6 @@ public enum SimpleWorkOrderTaskStatus
     [StatusColor("#4CAF50")]
     [Description("Completed")]
     Completed = 2,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("None")]
     None = 3,
     InProgress = InProcess,

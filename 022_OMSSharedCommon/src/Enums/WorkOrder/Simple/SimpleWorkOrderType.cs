@@ -9,6 +9,5 @@ public enum SimpleWorkOrderType
 
     Template = 1,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     WorkOrder = 2,
 }

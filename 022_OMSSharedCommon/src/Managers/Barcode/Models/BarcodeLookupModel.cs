@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Managers.Barcode.Models;
 
 /// <summary>
-/// Read by the scan window, not declared in the first commit: what the barcode lookup reads (the
-/// stored snapshot) and what it looks for.
+/// What the barcode lookup reads (the stored snapshot) and what it looks for.
 /// </summary>
 public class BarcodeLookupModel
 {

@@ -1,7 +1,7 @@
 namespace OMS.Shared.Common.Managers.Barcode.Models;
 
 /// <summary>
-/// Read by the scan window, not declared in the first commit: what a barcode lookup looks for.
+/// What a barcode lookup looks for.
 /// </summary>
 public enum BarcodeScanType
 {

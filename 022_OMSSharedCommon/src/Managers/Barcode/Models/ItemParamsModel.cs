@@ -1,6 +1,5 @@
 namespace OMS.Shared.Common.Managers.Barcode.Models;
 
-// Read by the code, not declared in the first commit.
 /// <summary>
 /// The item a barcode lookup is made for.
 /// </summary>

@@ -1,6 +1,5 @@
 namespace OMS.Shared.Common.Managers.Barcode.Models;
 
-// Read by the code, not declared in the first commit.
 /// <summary>
 /// What a barcode lookup finds for a barcode: the product's title and description and its images,
 /// each an image address and its caption.

@@ -1,8 +1,7 @@
 namespace OMS.Shared.Common.Managers.Barcode.Models;
 
 /// <summary>
-/// Read by the scan window, not declared in the first commit: the inventory location a looked-up
-/// product was matched to.
+/// The inventory location a looked-up product was matched to.
 /// </summary>
 public class ProductItemLocation
 {

@@ -1,8 +1,8 @@
 namespace OMS.Shared.Common.Managers.Barcode.Models;
 
 /// <summary>
-/// The product the barcode lookup dialog returns for an item. Written from its caller, the item
-/// barcode editor, which copies the non-empty fields into the item; Image is the URL of the
+/// The product the barcode lookup dialog returns for an item. Its caller, the item
+/// barcode editor, copies the non-empty fields into the item; Image is the URL of the
 /// product picture.
 /// </summary>
 public class ProductItemResult
@@ -22,7 +22,6 @@ public class ProductItemResult
 
     public string Image { get; set; }
 
-    // Read by the scan window, not declared in the first commit.
     /// <summary>
     /// The UPC the lookup read; InputText is the raw text decoded from the barcode.
     /// </summary>

@@ -2,7 +2,7 @@ namespace OMS.Shared.Common.Managers.Barcode.Models;
 
 /// <summary>
 /// What a barcode read found: a tracking number or a product barcode (ProductItem holds one of
-/// the two). Read by the code, not declared in the first commit.
+/// the two).
 /// </summary>
 public class ProductLookupResult
 {

@@ -124,7 +124,6 @@ namespace OMS.Remote.Services.Dictionaries
             return response.List;
         }
 
-        // Read by the QB items upload, not declared in the first commit.
         /// <summary>
         /// Every custom dictionary with the values it offers.
         /// </summary>

@@ -92,7 +92,6 @@ namespace OMS.Remote.Services.Dictionaries
         /// fields are set, so their defaults apply, and the result is limited only by what the
         /// server returns.
         /// </summary>
-        // Read by the QB items upload, not declared in the first commit.
         /// <summary>
         /// Every custom field with the values it offers.
         /// </summary>

@@ -21,7 +21,6 @@ namespace OMS.Remote.Services.Dictionaries
             _httpClient.SetRootSegments("Dictionaries", "DocumentTag");
         }
 
-        // Read by the code, not declared in the first commit.
         private static OMS.Models.Shared.DocumentTag.AssignDocumentTagModel _pendingAssignment;
 
         /// <summary>

@@ -58,7 +58,6 @@ public class DynamicDictionaryService : ISearchService<DynamicDictionaryDto, Nam
 			.Get<object, DynamicDictionaryDto>("GetByType", new { Type = type });
 	}
 
-	// Read by the QB items upload, not declared in the first commit.
 	/// <summary>
 	/// The entries of the given type (brands, categories, item classes) by id, name and
 	/// description.

@@ -38,7 +38,6 @@ namespace OMS.Remote.Services.Dictionaries
             return response.List.ToList();
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The same search from its criteria: name, packing types, item and location (null: any).
         /// </summary>

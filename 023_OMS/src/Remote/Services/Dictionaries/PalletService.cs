@@ -52,7 +52,6 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 	/// Maps every search result into a display model; paging follows the filter's own Skip and
 	/// Take.
 	/// </summary>
-	// Read by the code, not declared in the first commit.
 	/// <summary>
 	/// The pallets the filter finds (SearchModels).
 	/// </summary>
@@ -61,7 +60,6 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 		return SearchModels(filter);
 	}
 
-	// Read by the code, not declared in the first commit.
 	/// <summary>
 	/// The pallets the given items are assigned to, of the given receiving type (None: any);
 	/// includeOpenPallets asks for the open pallets too.

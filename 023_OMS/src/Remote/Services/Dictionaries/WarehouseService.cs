@@ -353,7 +353,6 @@ public class WarehouseService : ISearchService<WarehouseDto, NameFilter>, ISearc
         return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveTagNotificationSettings", model);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The warehouses the ship orders ship from.
     /// </summary>

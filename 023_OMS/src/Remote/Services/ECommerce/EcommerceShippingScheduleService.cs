@@ -138,7 +138,6 @@ namespace OMS.Remote.Services.ECommerce
         public async Task<CancelShipmentResult> BulkCancelShipmentsByShipOrders(IList<long> shipOrderIds) =>
             await _httpClient.Post<IdsModel, CancelShipmentResult>(nameof(BulkCancelShipmentsByShipOrders), new IdsModel { Ids = shipOrderIds });
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Cancels the carrier's shipment with the tracking number for each ship order; each ship
         /// order gives an entry with its message: the server's error, or that it was cancelled.
@@ -203,7 +202,6 @@ namespace OMS.Remote.Services.ECommerce
         public async Task<IList<FedExInternationalDataSourceRow>> LoadInternationalShipmentDataSource(IList<long> shipOrderIds) =>
             (await _httpClient.PostList<IdsModel, FedExInternationalDataSourceRow>(nameof(LoadInternationalShipmentDataSource), new IdsModel { Ids = shipOrderIds })).List.ToList();
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Clears the total weight assigned to the ship orders; true when the server cleared it.
         /// </summary>

@@ -237,8 +237,7 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
-        /// Read by the item list's export, not declared in the first commit: the report form the
-        /// list exports in (simple unless a caller sets a detailed one).
+        /// The report form the list exports in (simple unless a caller sets a detailed one).
         /// </summary>
         public ReportFormat CurrentReportFormat { get; set; } = ReportFormat.Simple;
 
@@ -330,8 +329,8 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
-        /// Read by the scan window, not declared in the first commit: creates the serial numbers of
-        /// the scanned rows (or assigns the existing ones) and returns their ids in the rows' order.
+        /// Creates the serial numbers of the scanned rows (or assigns the existing ones) and returns
+        /// their ids in the rows' order.
         /// </summary>
         public async Task<IList<long>> CreateOrAssignSerialNumbers(IList<ScanItemModel> models)
             => (await _httpClient.PostList<IList<ScanItemModel>, long>(nameof(CreateOrAssignSerialNumbers), models)).List;
@@ -564,7 +563,6 @@ namespace OMS.Remote.Services.Item
             return result.List.ToList();
         }
 
-        // Read by the QB items upload, not declared in the first commit.
         /// <summary>
         /// Creates the items and returns one progress entry per item, with the id it was created
         /// under (ModelId).
@@ -1273,7 +1271,7 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
-        /// Saved configurations of an item set (read by the item selector, not declared in the first commit).
+        /// Saved configurations of an item set.
         /// </summary>
         public async Task<IList<NameDto>> GetItemConfigurations(long itemSetId)
         {
@@ -1442,7 +1440,6 @@ namespace OMS.Remote.Services.Item
             return result.List.ToList();
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Makes the stored file an image of the item, at the given position among its images
         /// (0: the main image).
@@ -1618,7 +1615,6 @@ namespace OMS.Remote.Services.Item
             return list;
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The additional info of one item for purchasing from the vendor into the warehouse;
         /// null without an item.

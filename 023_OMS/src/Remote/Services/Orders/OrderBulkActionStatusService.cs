@@ -54,7 +54,6 @@ public class OrderBulkActionStatusService
         return (result?.IsSuccess == true, result?.ErrorMessage);
     }
 
-    // Read by the QB items upload, not declared in the first commit.
     /// <summary>
     /// Keeps the entries on this client, so the form that follows can read them by their action.
     /// </summary>

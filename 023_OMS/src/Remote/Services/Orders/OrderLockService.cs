@@ -33,7 +33,7 @@ public class OrderLockService
         return await _httpClient.Post<LockOrderRequest, OrderLockResult>("ApplyOrderLock", request, false);
     }
 
-    // Read by the code, not declared in the first commit: the shipping schedule's transfer locks.
+    // The shipping schedule's transfer locks.
     /// <summary>
     /// True when shipping is locked for the tenant (company).
     /// </summary>

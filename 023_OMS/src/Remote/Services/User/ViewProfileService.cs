@@ -6,7 +6,7 @@ namespace OMS.Remote.Services.User;
 /// <summary>
 /// Client for the server's "ViewProfile" API: the current user's regional settings. The settings
 /// are kept after the first load; an update changes the kept settings, and the server gets them
-/// when they are sent on. Read by the code, not declared in the first commit.
+/// when they are sent on.
 /// </summary>
 public class ViewProfileService
 {

@@ -199,7 +199,6 @@ namespace OMS.Utils.Helpers
 
         public Task<bool> ShowYesNoMessage(string message) => Question(null, message);
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Asks the yes/no question (under the caption, when given); true for yes. The box is shown
         /// with the options given (for example as a service notification, on top of everything).

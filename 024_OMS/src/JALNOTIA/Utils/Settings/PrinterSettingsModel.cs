@@ -118,16 +118,15 @@ namespace OMS.Utils.Settings
         public string PalletAddressLabelPrinter { get; set; }
         public PalletAddressLabelSize? PalletAddressLabelSize { get; set; }
         public bool PalletAddressLabelVerticalAlignment { get; set; }
-        // Read by the ship order label printing, not declared in the first commit: master cases per
-        // pallet when outbound address labels are split into pallets (empty: no split).
+        // Master cases per pallet when outbound address labels are split into pallets (empty: no
+        // split).
         public int? MasterCasePrintPauseSize { get; set; }
         public string LocationLabelPrinter { get; set; }
         public LocationLabelSize? LocationLabelSize { get; set; }
         public string BoxLabelPrinter { get; set; }
         public BoxLabelSize? BoxLabelSize { get; set; }
-        // Read by the device settings, not declared in the first commit: the serial port of the
-        // cash drawer chosen on this station, whether it matches the company's cash-drawer port,
-        // and whether this machine is a print station.
+        // The serial port of the cash drawer chosen on this station, whether it matches the
+        // company's cash-drawer port, and whether this machine is a print station.
         public string SelectedCashDrawerPortName { get; set; }
         [JsonIgnore]
         public bool IsValidPrinterPort { get; set; }
@@ -142,7 +141,6 @@ namespace OMS.Utils.Settings
             return JsonConvert.DeserializeObject<PrinterSettingsModel>(JsonConvert.SerializeObject(this));
         }
 
-        // Read by the point-of-sale special orders, not declared in the first commit.
         /// <summary>
         /// Whether sale order reports are printed when orders ship, on which printer, and whether
         /// on both sides and in colour.

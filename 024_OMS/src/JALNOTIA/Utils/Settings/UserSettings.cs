@@ -63,8 +63,7 @@ namespace OMS.Utils.Settings
 
         /// <summary>
         /// Purchase orders made from requests take the requests' promised date as their delivery
-        /// date instead of the request date. Read by the purchase order requests list, not
-        /// declared in the first commit.
+        /// date instead of the request date.
         /// </summary>
         public bool UsePromisedDateForPurchaseOrder
         {

@@ -3,8 +3,7 @@ using System;
 namespace OMS.Utils.Events;
 
 /// <summary>
-/// A messenger payload carrying one value, fixed at construction. Read by the code, not declared in
-/// the first commit.
+/// A messenger payload carrying one value, fixed at construction.
 /// </summary>
 public class EventMessageArgs<T> : EventArgs
 {

@@ -49,7 +49,6 @@ public class RequestException : Exception
     /// </summary>
     public object? ExceptionInfo { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The known error the server answered with, read from its error keys; None when it named
     /// none of them.

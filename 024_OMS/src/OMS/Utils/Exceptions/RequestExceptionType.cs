@@ -13,7 +13,6 @@ public enum RequestExceptionType
     SocketException,
     BadRequest,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     LockedByExternal = 7,
     Connection = ConnectionFailed,
     ApplicationException = 8,

@@ -2,7 +2,6 @@ using System;
 
 namespace OMS.Utils.Extensions
 {
-    // Read by the code, not declared in the first commit.
     public static class DateTimeOffsetExtensions
     {
         /// <summary>

@@ -1,8 +1,7 @@
 namespace OMS.Utils.Helpers;
 
 /// <summary>
-/// Keys of the application resources the views read. Read by the code, not declared in the first
-/// commit.
+/// Keys of the application resources the views read.
 /// </summary>
 public static class ResourcesNamesHelper
 {

@@ -21,7 +21,6 @@ public class DevicePrinterSettings
 
     public string LabelSize { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// How many transfer-order carton labels are printed; null when none is set.
     /// </summary>

@@ -35,7 +35,6 @@ public class PrinterSettingManager
 
     public PrinterSettingsModel Settings => _settings;
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The printer item labels go to, or null when none is set.
     /// </summary>

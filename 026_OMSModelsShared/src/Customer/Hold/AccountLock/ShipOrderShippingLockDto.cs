@@ -105,8 +105,7 @@ namespace OMS.Models.Shared.Customer.Hold.AccountLock
         /// </summary>
         public string RefreshedPastDueMessage { get; set; }
 
-        // Read by the ship order quick view's banner, not declared in the first commit: the text
-        // the banner shows, whether it is an error, and the override the server offers.
+        // The text the banner shows, whether it is an error, and the override the server offers.
         public string BannerText { get; set; }
 
         public bool IsError { get; set; }

@@ -2,7 +2,6 @@ using System;
 
 namespace OMS.Models.Shared.Customer.Hold.AccountLock
 {
-    // Written from its caller (the ship order quick view's shipping-lock banner); not in the first commit.
     // Asks the server for the shipping state of a ship order's customer.
     public class ShipOrderShippingLockRequestModel
     {

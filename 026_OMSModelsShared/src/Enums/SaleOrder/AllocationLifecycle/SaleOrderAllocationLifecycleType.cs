@@ -53,7 +53,6 @@ public enum SaleOrderAllocationLifecycleType
     [Name("BO")]
     [Description("Backorder")]
     Backorder,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Unknown")]
     [Description("Unknown")]
     Unknown = 10,

@@ -17,6 +17,5 @@ public enum SaleOrderAllocationStatusPointStatus
     [StatusColor("#4CAF50")]
     Completed = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Complete = Completed
 }

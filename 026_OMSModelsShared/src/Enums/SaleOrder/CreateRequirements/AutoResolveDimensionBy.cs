@@ -9,6 +9,5 @@ public enum AutoResolveDimensionBy
     Width,
     Jamb,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     NotResolved = 4
 }

@@ -1,6 +1,5 @@
 namespace OMS.Models.Shared.Item.Item.Params;
 
-// Read by the code, not declared in the first commit.
 /// <summary>
 /// Links a stored file to an item as its image.
 /// </summary>

@@ -50,7 +50,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("Invoice Entry Page")]
         InvoiceEntryPage = 11,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("By Customer")]
         ByCustomer = 12,
         [Description("Check")]

@@ -16,7 +16,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("Terminal")]
         Terminal = 2,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Sale")]
         Sale = 3
     }

@@ -69,7 +69,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [StatusColor("#F44336")]
         Failed = 100,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Refunded = Refund,
         Voided = Void,
         Nothing = None,

@@ -28,7 +28,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("First Data Val2")]
         FirstdataVal2 = 5,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("General Settings")]
         GeneralSettings = 9,
 

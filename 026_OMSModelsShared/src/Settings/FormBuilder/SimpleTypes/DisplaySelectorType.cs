@@ -26,7 +26,6 @@ public enum DisplaySelectorType
     ItemEdit,
     ItemList,
     ItemUpload,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Item = 19,
     Checkbox = 20,
     ItemPackageRule = 21,

@@ -10,7 +10,6 @@ public enum ECommerceShippingSortType
     [Description("Fastest")] Fastest,
     [Description("Cheapest")] Cheapest,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Price = 3,
     [Description("Min Cost")]
     MinCost = 4,

@@ -31,7 +31,6 @@ public enum OrderPrintDialogTypes
     [Description("Generic Pallet Label")] GenericPalletLabel,
     [Description("Address Pallet Label")] AddressPalletLabel,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Estimate = 28,
     ReturnReceipt = 69,
     [Description("Print Pick Order")] PickOrder = 70,

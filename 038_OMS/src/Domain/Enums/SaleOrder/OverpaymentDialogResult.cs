@@ -12,7 +12,6 @@ public enum OverpaymentDialogResult
     ApplyToInvoices = 4,
     OpenPosPaymentDialog = 5,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Account = 6,
     Cash = 7,
     CashBack = 8,

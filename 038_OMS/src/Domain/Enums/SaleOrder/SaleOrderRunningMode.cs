@@ -10,6 +10,5 @@ public enum SaleOrderRunningMode
     QuotingFirst,
     AllocationAndQuoting,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Standard = 4,
 }

@@ -10,7 +10,6 @@ public enum SaveSaleOrderNextAction
     Refresh,
     RefreshAndOpenComparison,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Close = 4,
     KeepOpen = 5,
     None = 6,

@@ -7,7 +7,6 @@ public enum UomSelectorMode
 {
     None,
     AddNew,
-    // Read by the code, not declared in the first commit: values continue after the highest.
     GeneralMode = 2,
     CustomUnitOfMeasureMode = 3,
 }

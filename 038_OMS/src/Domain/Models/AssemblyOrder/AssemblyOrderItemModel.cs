@@ -68,8 +68,8 @@ namespace OMS.Domain.Models.AssemblyOrder
 
         public string SourceNumber { get; set; }
 
-        // Read by the code, not declared in the first commit: a line that references another line
-        // of the order passes its rate, cost and costed quantity to it, per unit of that line.
+        // A line that references another line of the order passes its rate, cost and costed
+        // quantity to it, per unit of that line.
         public long? ReferenceItemId { get; set; }
         public decimal? OriginalRate { get; set; }
         public decimal? CostedRate { get; set; }

@@ -34,7 +34,6 @@ public class AssemblyOrderModel : IdModel, IBaseOrderModel<AssemblyOrderItemMode
 
 	public AssemblyOrderBucket Bucket { get; set; }
 
-	// Read by the code, not declared in the first commit.
 	/// <summary>
 	/// The order's bucket (Bucket).
 	/// </summary>

@@ -10,7 +10,6 @@ namespace OMS.Domain.Models.Bill
 
         General,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         AssignTag = 2,
         RemoveTag = 5,
         DocumentTag = 6,

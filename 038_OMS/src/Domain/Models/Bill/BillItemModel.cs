@@ -124,7 +124,6 @@ namespace OMS.Domain.Models.Bill
         public NameDescriptionDto DynamicDictionaryArea { get; set; }
         public NameDescriptionDto DynamicDictionaryClass { get; set; }
         public AttentionNeededReasonDto AttentionNeededReason { get; set; }
-        // Read by the bill quick view (line attention entries), not declared in the first commit.
         public DateTime? AttentionNeededCreatedDate { get; set; }
         public string AttentionNeededUserName { get; set; }
 

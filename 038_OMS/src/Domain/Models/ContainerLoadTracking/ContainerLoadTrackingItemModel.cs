@@ -32,7 +32,6 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public int Index { get; set; }
         public SellingItemModel Item { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The line's item as its item selector holds it.
         /// </summary>
@@ -101,7 +100,7 @@ namespace OMS.Domain.Models.ContainerLoadTracking
     }
 
     /// <summary>
-    /// An item as an item selector holds it. Read by the code, not declared in the first commit.
+    /// An item as an item selector holds it.
     /// </summary>
     public class SelectedSellingItem
     {

@@ -75,7 +75,6 @@ namespace OMS.Domain.Models.ContainerLoadTracking
 
         /// <summary>
         /// The container numbers the load had before its last change, cleared before each save.
-        /// Read by the container load editor, not declared in the first commit.
         /// </summary>
         public string PreviousContainersNumbers { get; set; }
         

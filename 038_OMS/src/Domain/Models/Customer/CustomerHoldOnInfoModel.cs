@@ -16,7 +16,6 @@ namespace OMS.Domain.Models.Customer
         public bool AccountPastDue { get; set; }
         public int PastDueLeftDays { get; set; }
 
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// Whether any hold reason applies to the customer.
         /// </summary>

@@ -1,4 +1,4 @@
-// Outcome an edit panel hands back with its parameter model; read by CustomerAchAccountEditPanelViewModel, not in the first commit.
+// Outcome an edit panel hands back with its parameter model.
 namespace OMS.Domain.Models.Customer
 {
     public enum EditPanelState

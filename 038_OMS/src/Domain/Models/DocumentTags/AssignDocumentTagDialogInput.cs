@@ -122,14 +122,13 @@ namespace OMS.Domain.Models.DocumentTags
         public System.DateTime? RequestedPickupDate { get; set; }
 
         /// <summary>
-        /// Read by the bill quick view, not declared in the first commit: the colour of what was
-        /// applied, the chosen tag's colour, or the label's when the dialog chose a label only.
+        /// The colour of what was applied, the chosen tag's colour, or the label's when the
+        /// dialog chose a label only.
         /// </summary>
         public string TagColor => Tag?.Color ?? LabelColor;
 
         /// <summary>
-        /// Read by the container load list, not declared in the first commit: the dialog was
-        /// confirmed with a tag.
+        /// The dialog was confirmed with a tag.
         /// </summary>
         public bool Succeeded => Tag != null;
     }

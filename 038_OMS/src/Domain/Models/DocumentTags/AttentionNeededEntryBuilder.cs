@@ -214,8 +214,7 @@ namespace OMS.Domain.Models.DocumentTags
         public int? LineNumber { get; init; }
         public string ItemName { get; init; }
 
-        // Read by the quick views under the names below, not declared in the first commit: the
-        // first three are other names of the members above.
+        // The first three are other names of the members above.
         public long? ItemLineId { get => BillItemId; init => BillItemId = value ?? 0; }
         public string AttentionNeededReasonName { get => ReasonName; init => ReasonName = value; }
         public string AttentionNeededReasonDescription { get => ReasonDescription; init => ReasonDescription = value; }
@@ -227,15 +226,13 @@ namespace OMS.Domain.Models.DocumentTags
         public DateTime? AttentionNeededCreatedDate { get; init; }
         public string AttentionNeededUserName { get; init; }
 
-        // Read by the bill quick view under the names below, not declared in the first commit: other
-        // names of the members above.
+        // Other names of the members above.
         public long? Id { get => BillItemId; init => BillItemId = value ?? 0; }
         public string Name { get => ItemName; init => ItemName = value; }
         public DateTime? CreatedDate { get => AttentionNeededCreatedDate; init => AttentionNeededCreatedDate = value; }
         public string UserName { get => AttentionNeededUserName; init => AttentionNeededUserName = value; }
 
-        // Read by the container load tracking quick view under the names below, not declared in the
-        // first commit: the first four are other names of the members above.
+        // The first four are other names of the members above.
         public long? LineId { get => BillItemId; init => BillItemId = value ?? 0; }
         public string ItemLabel { get => ItemName; init => ItemName = value; }
         public string Reason { get => ReasonName; init => ReasonName = value; }

@@ -1,7 +1,7 @@
 namespace OMS.Domain.Models.Filter
 {
     /// <summary>
-    /// Narrows an item lookup to one customer and warehouse. Written from its callers.
+    /// Narrows an item lookup to one customer and warehouse.
     /// </summary>
     public class CustomerFilterModel
     {

@@ -14,14 +14,12 @@ namespace OMS.Domain.Models.Filter
         public string Search { get; set; }
 
         /// <summary>
-        /// Gets or sets the id of a stored selection the search is made for (read by the code,
-        /// not declared in the first commit)
+        /// Gets or sets the id of a stored selection the search is made for
         /// </summary>
         public long? SearchId { get; set; }
 
         /// <summary>
-        /// The department the search is limited to, when set (read by the code, not declared in
-        /// the first commit)
+        /// The department the search is limited to, when set
         /// </summary>
         public long? DepartmentId { get; set; }
 

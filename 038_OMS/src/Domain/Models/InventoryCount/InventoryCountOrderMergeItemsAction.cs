@@ -21,7 +21,6 @@ namespace OMS.Domain.Models.InventoryCount
         [Name("Merge and use qty from the last row")]
         UseLastRowQty,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         FirstCounted = 3,
         LastCounted = 4,
         SumCounted = 5,

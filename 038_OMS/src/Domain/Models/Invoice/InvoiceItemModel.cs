@@ -172,7 +172,6 @@ public class InvoiceItemModel : IdModel, IDiscountableItem, IOrderNoteSource, IO
 	public DateTime? AttentionNeededCreatedDate { get; set; }
 	public string AttentionNeededUserName { get; set; }
 
-	// Read by the invoice quick view (line issue information), not declared in the first commit.
 	// A line sent without a timeline has an empty one.
 	public OrderTimeLineModel OrderTimeLine { get; set; } = new();
 }

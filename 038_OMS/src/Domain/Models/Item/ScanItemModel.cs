@@ -27,14 +27,12 @@ namespace OMS.Domain.Models.Item
         public long? ItemId { get; set; }
 
         /// <summary>
-        /// Read by the scan window, not declared in the first commit: the purchase order line a
-        /// camera lookup matched the scan to.
+        /// The purchase order line a camera lookup matched the scan to.
         /// </summary>
         public long? PoDetailId { get; set; }
 
         /// <summary>
-        /// Read by the scan window, not declared in the first commit: the serial number record
-        /// created or assigned for the scanned serial number.
+        /// The serial number record created or assigned for the scanned serial number.
         /// </summary>
         public long? SerialNumberId { get; set; }
 

@@ -280,7 +280,6 @@ public class ItemReceiptItemModel : IdModel, IOrderNoteSource, IOrderDescription
     [JsonIgnore]
     public IList<long> LinkedScanLogIds { get; set; }
 
-    // Read by the code, not declared in the first commit.
     public long? PalletId { get; set; }
 
     public long? InventoryLocationId { get; set; }

@@ -57,7 +57,6 @@ public class ItemReceiptListItemModel: IdModel, IBrandRelation, ICategoryRelatio
     public string DeliveryDateString { get; set; }
     public CostChangeIndicator CostChangeIndicator { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Whether the document is a receipt, a return or another kind of receipt.
     /// </summary>

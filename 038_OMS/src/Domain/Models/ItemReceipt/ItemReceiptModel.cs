@@ -84,7 +84,6 @@ public class ItemReceiptModel : IdModel, IOrderNoteSource, IBrandRelation, ICate
     
     public WarehouseDto Warehouse { get; set; }
 
-    // Read by the code, not declared in the first commit.
     public long? AreaId { get; set; }
 
     public OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryDto Area { get; set; }

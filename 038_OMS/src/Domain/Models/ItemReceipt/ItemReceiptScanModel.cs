@@ -12,7 +12,6 @@ public class ItemReceiptScanModel
 {
 	public ItemReceiptListItemModel ItemReceipt { get; set; }
 
-	// Read by the code, not declared in the first commit.
 	/// <summary>
 	/// The id of the receipt being scanned into.
 	/// </summary>

@@ -77,7 +77,6 @@ namespace OMS.Domain.Models.Note
 
         public NoteReferenceType NoteReferenceType { get; set; }
 
-        // Read by the order note quick edit dialog, not declared in the first commit.
         public DescriptionType DescriptionType { get; set; }
 
         public NoteType NoteType { get; set; }
@@ -92,7 +91,6 @@ namespace OMS.Domain.Models.Note
 
         public string CreatedByName { get; set; }
 
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// The descriptions of the order line the note belongs to, when the note is edited together
         /// with them.

@@ -5,8 +5,8 @@ namespace OMS.Domain.Models.OrderTimeline;
 
 /// <summary>
 /// Timeline of one order line as the server sends it: the results (issues) found along the line's
-/// way and the shipping expectation that applies when a result carries none. Written from its
-/// callers (the invoice quick view), so it holds only the members they read.
+/// way and the shipping expectation that applies when a result carries none. It holds
+/// only the members its callers (the invoice quick view) read.
 /// </summary>
 public class OrderTimeLineModel
 {

@@ -1,8 +1,8 @@
 namespace OMS.Domain.Models.OrderTimeline;
 
 /// <summary>
-/// Shipping expectation attached to an order timeline result. Written from its callers (the invoice
-/// quick view), which read no member of it.
+/// Shipping expectation attached to an order timeline result. Its callers (the invoice
+/// quick view) read no member of it.
 /// </summary>
 public class ShippingExpectationSignDto
 {

@@ -28,7 +28,6 @@ namespace OMS.Domain.Models.Pallet
         public ObservableCollection<OrderNoteModel> Notes { get; set; }
         public string Barcode { get; set; }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Whether the pallet is deleted.
         /// </summary>

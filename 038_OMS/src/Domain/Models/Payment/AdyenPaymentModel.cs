@@ -1,8 +1,7 @@
 namespace OMS.Domain.Models.Payment
 {
     /// <summary>
-    /// An Adyen payment being taken for an order: the shopper reference it is taken for (read by
-    /// the point-of-sale screen, not declared in the first commit).
+    /// An Adyen payment being taken for an order: the shopper reference it is taken for.
     /// </summary>
     public class AdyenPaymentModel
     {

@@ -2,7 +2,7 @@ namespace OMS.Domain.Models.Payment
 {
     /// <summary>
     /// A PayPal payment request of an order: whether the buyer approved it and whether it is to be
-    /// authorized only (read by the point-of-sale screen, not declared in the first commit).
+    /// authorized only.
     /// </summary>
     public class PayPalRequestModel
     {

@@ -1,8 +1,7 @@
 namespace OMS.Domain.Models.Payment
 {
     /// <summary>
-    /// Where a payment tender was taken: the location's id and name. Read by the code, not declared
-    /// in the first commit.
+    /// Where a payment tender was taken: the location's id and name.
     /// </summary>
     public struct StoreLocationDto
     {

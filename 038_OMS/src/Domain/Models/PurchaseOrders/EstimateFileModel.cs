@@ -3,8 +3,7 @@ using OMS.Models.Shared.Base;
 namespace OMS.Domain.Models.PurchaseOrders;
 
 /// <summary>
-/// An estimate file kept with a purchase order: its stored file and name. Read by the purchase
-/// order editor, not declared in the first commit.
+/// An estimate file kept with a purchase order: its stored file and name.
 /// </summary>
 public class EstimateFileModel : IdModel
 {

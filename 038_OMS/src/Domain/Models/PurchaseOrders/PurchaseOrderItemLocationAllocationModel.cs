@@ -1,8 +1,7 @@
 namespace OMS.Domain.Models.PurchaseOrders;
 
 /// <summary>
-/// A part of a purchase order line's quantity put at one inventory location. Read by the purchase
-/// order's "create from draft orders" command, not declared in the first commit.
+/// A part of a purchase order line's quantity put at one inventory location.
 /// </summary>
 public class PurchaseOrderItemLocationAllocationModel
 {

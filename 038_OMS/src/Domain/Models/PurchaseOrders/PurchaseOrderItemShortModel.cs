@@ -96,13 +96,11 @@ public class PurchaseOrderItemShortModel : IdModel, IOrderNoteSource, ICloneable
     public PurchaseOrderItemLinkToCltModel LinkToClt { get; set; }
 
     /// <summary>
-    /// The lines of the group this line heads. Read by the purchase order editor when it loads an
-    /// order, not declared in the first commit.
+    /// The lines of the group this line heads.
     /// </summary>
     public IList<PurchaseOrderItemShortModel> PurchaseOrderItemGroupItems { get; set; } = new List<PurchaseOrderItemShortModel>();
 
-    // Read by the purchase order's "create from draft orders" command, not declared in the first
-    // commit: what is left to order of the request the line came from.
+    // What is left to order of the request the line came from.
 
     /// <summary>
     /// The chosen configuration options of the item, as text.
@@ -158,8 +156,6 @@ public class PurchaseOrderItemShortModel : IdModel, IOrderNoteSource, ICloneable
     public AttentionNeededReasonDto AttentionNeededReason { get; set; }
     public DateTime? AttentionNeededCreatedDate { get; set; }
     public string AttentionNeededUserName { get; set; }
-
-    // Read by the purchase order editor's cut and paste, not declared in the first commit.
 
     /// <summary>
     /// The line a pasted line was copied from.

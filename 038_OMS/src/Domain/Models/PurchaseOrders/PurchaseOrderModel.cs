@@ -165,8 +165,7 @@ public class PurchaseOrderModel : IdModel, ICloneable, IEmailWithChecklist, IEma
     public IList<PurchaseOrderExpenseModel>? PurchaseOrderExpenses { get; set; }
 
     /// <summary>
-    /// The attributes set on the order. Read by the purchase order editor, not declared in the
-    /// first commit.
+    /// The attributes set on the order.
     /// </summary>
     public ObservableCollection<OMS.Models.Shared.PurchaseOrder.PurchaseOrderPoAttributeItemShortModel> PopAttributes { get; set; }
 
@@ -302,8 +301,6 @@ public class PurchaseOrderModel : IdModel, ICloneable, IEmailWithChecklist, IEma
 
     #endregion
 
-    #region Read by the purchase order editor, not declared in the first commit
-
     /// <summary>
     /// The estimate files kept with the order.
     /// </summary>
@@ -351,8 +348,6 @@ public class PurchaseOrderModel : IdModel, ICloneable, IEmailWithChecklist, IEma
     /// </summary>
     public long? ReceiveOrderId { get; set; }
 
-    #endregion
-    
     public object Clone()
     {
         // Deep copy, so an edited clone shares no nested objects or lists with the original; use

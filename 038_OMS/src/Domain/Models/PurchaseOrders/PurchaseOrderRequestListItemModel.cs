@@ -31,8 +31,7 @@ public class PurchaseOrderRequestListItemModel : BaseDto
     public DateTime? PODate { get; set; }
 
     /// <summary>
-    /// The date the requested goods were promised for. Read by the purchase order requests list,
-    /// not declared in the first commit.
+    /// The date the requested goods were promised for.
     /// </summary>
     public DateTime? PromisedDate { get; set; }
 

@@ -3,8 +3,7 @@ using OMS.Shared.Common.Models.Address;
 namespace OMS.Domain.Models.PurchaseOrders;
 
 /// <summary>
-/// The ship-to address chosen among a customer's addresses for a drop-ship purchase order. Read by
-/// the purchase order editor, not declared in the first commit.
+/// The ship-to address chosen among a customer's addresses for a drop-ship purchase order.
 /// </summary>
 public class SellToCustomerShipToOptionsModel
 {

@@ -37,7 +37,6 @@ namespace OMS.Domain.Models.SaleOrders
 	/// </summary>
 	public class SaleOrderItemModel: SaleOrderItemBaseModel, ICloneable, IOrderNoteSource, IOrderDescriptionSource, IBaseOrderItemModel, IBaseOrderItemModel<SaleOrderItemModel>, INotifyPropertyChanged, IBaseOrderItemCustomData, IBrandRelation
 	{
-        // Read by the point-of-sale screen, not declared in the first commit.
         /// <summary>
         /// The open transaction the line is kept under on the server while its order is open.
         /// </summary>

@@ -87,7 +87,6 @@ namespace OMS.Domain.Models.SaleOrders
 
         public SaleOrderShortDto BasedOnOrder { get; set; }
 
-        // Read by the point-of-sale screen, not declared in the first commit.
         public DateTimeOffset? PickupFrom { get; set; }
         public DateTimeOffset? PickupTo { get; set; }
         public long? WarehouseId { get; set; }

@@ -3,8 +3,7 @@ namespace OMS.Domain.Models.SaleOrders
     /// <summary>
     /// One line of an open point-of-sale order, kept by the server as an open transaction until
     /// the order is saved: the line, its order, customer and store, and the transaction it is
-    /// kept under once it has one (read by the point-of-sale screen, not declared in the first
-    /// commit).
+    /// kept under once it has one.
     /// </summary>
     public class SaleOrderOpenTransactionModel
     {

@@ -24,7 +24,6 @@ public class ScanExceptionModel
     private long? _itemId;
     private SellingItemModel _item;
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The key under which a scan exception records what its barcode was searched as (for example
     /// the ids of the pallets it matched).

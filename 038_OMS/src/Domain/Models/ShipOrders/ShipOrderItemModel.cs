@@ -238,7 +238,6 @@ namespace OMS.Domain.Models.ShipOrders
 		public DateTime? AttentionNeededCreatedDate { get; set; }
 		public string AttentionNeededUserName { get; set; }
 
-		// Read by the code, not declared in the first commit.
 		/// <summary>
 		/// The objects the line is linked to for the action at hand (the pallet build lines it is
 		/// packed on).
@@ -279,7 +278,6 @@ namespace OMS.Domain.Models.ShipOrders
 			return DisplayName;
 		}
 
-		// Read by the ship order quick view, not declared in the first commit.
 		public decimal? TotalQty { get; set; }
 		public bool IsUnitItem { get; set; }
 	}

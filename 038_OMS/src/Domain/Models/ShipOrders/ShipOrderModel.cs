@@ -524,7 +524,6 @@ namespace OMS.Domain.Models.ShipOrders
 		public PalletShipmentModel? PalletShipment { get; set; }
 		#endregion
 
-		// Read by the ship order quick view, not declared in the first commit.
 		public string? ShippingWhomAttn { get; set; }
 		public NameDto? Contact { get; set; }
 		public bool HideCancelledSOLine { get; set; }

@@ -1,8 +1,7 @@
 namespace OMS.Domain.Models.Storage
 {
     /// <summary>
-    /// Read by the scan window, not declared in the first commit: the bytes of a file to store
-    /// (a camera snapshot), with the name it is stored under.
+    /// The bytes of a file to store (a camera snapshot), with the name it is stored under.
     /// </summary>
     public class FileSteamItemModel
     {

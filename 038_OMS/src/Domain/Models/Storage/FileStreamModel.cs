@@ -20,7 +20,6 @@ namespace OMS.Domain.Models.Storage
 
 		#endregion
 
-		// Read by the code, not declared in the first commit.
 		/// <summary>
 		/// The file's content (the File stream).
 		/// </summary>

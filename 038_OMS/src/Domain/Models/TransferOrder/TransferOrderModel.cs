@@ -98,7 +98,6 @@ public class TransferOrderModel : IdModel, IOrderNoteSource, IBaseOrderModel<Tra
 
 	public bool IsDeleted { get; set; }
 
-	// Read by the code, not declared in the first commit.
 	/// <summary>
 	/// The ship sorting the order is packed under.
 	/// </summary>

@@ -64,7 +64,7 @@ public class CurrentUserModel : IdModel, INotifyPropertyChanged
 
     /// <summary>
     /// The user has the default application rules (the default conflict settings of new purchase
-    /// order lines) turned on. Read by the purchase order editor, not declared in the first commit.
+    /// order lines) turned on.
     /// </summary>
     public bool IsApplicationRuleUsed { get; set; }
 

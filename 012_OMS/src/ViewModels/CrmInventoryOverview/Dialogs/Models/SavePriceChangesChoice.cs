@@ -10,7 +10,6 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs.Models
         SheetOnly,
         SheetAndRegularPriceA,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Cancel = 3,
     }
 }

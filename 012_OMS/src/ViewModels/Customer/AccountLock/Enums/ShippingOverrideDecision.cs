@@ -12,7 +12,6 @@ namespace OMS.ViewModels.Customer.AccountLock.Enums
 		Save = 1,
 		Ship = 2,
 
-		// Read by the code, not declared in the first commit: values continue after the highest.
 		/// <summary>
 		/// The override was refused: the order stays blocked.
 		/// </summary>

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 namespace OMS.ViewModels.Invoice.BulkPayments.Dialogs;
 
 /// <summary>
-/// The Export command of the upload payments dialog, written from its caller (ExportCommand) in
+/// The Export command of the upload payments dialog, for its caller (ExportCommand), in
 /// the form of the list screens' Excel export.
 /// </summary>
 public partial class InvoiceBulkPaymentUploadPaymentsDialogViewModel

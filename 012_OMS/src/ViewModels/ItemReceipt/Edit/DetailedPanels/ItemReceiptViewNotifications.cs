@@ -1,7 +1,7 @@
 namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
 {
-    // Read by the code, not declared in the first commit: the views a receipt panel tells about the
-    // receipt's changes, which the panel finds in its ViewParams.
+    // The views a receipt panel tells about the receipt's changes, which the panel finds in its
+    // ViewParams.
 
     /// <summary>
     /// ViewParams keys of the views to tell about a change: the view showing the receipt, and the

@@ -4,8 +4,6 @@ using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.ItemReceipt.Edit.Managers
 {
-    // Read by the code, not declared in the first commit.
-
     /// <summary>
     /// Gives a new document its number.
     /// </summary>

@@ -75,7 +75,6 @@ public class ItemReceiptInitManager(
     private readonly ViewParams _viewParams = viewParams;
     private bool _autoFillReceiveQty;
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The label reports the receipt can print, by key; filled by InitAvailableReports.
     /// </summary>

@@ -92,7 +92,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
             _responseActionsProvider.AddAction<SaveItemReceiptResponseModel>(saveItemReceiptResponseAction);
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Deletes the receipt shown in the window, tells the other screens and closes the window;
         /// false when the window shows no saved receipt or the server refuses.

@@ -2,7 +2,6 @@ using OMS.Domain.Enums;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// A document the item receipt e-mails: which document, its kind, its file (empty: the report
     /// is made when the e-mail is prepared), the sending user and the subject.

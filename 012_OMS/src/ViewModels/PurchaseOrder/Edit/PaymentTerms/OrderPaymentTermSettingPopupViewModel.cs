@@ -5,8 +5,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.PaymentTerms;
 
 /// <summary>
 /// The payment term settings of an order shown in a popup when the order's charge does not fit its
-/// payment term: the fee schedule, the payment limits and the ship-to they apply to. Read by the
-/// purchase order editor when it loads an order, not declared in the first commit.
+/// payment term: the fee schedule, the payment limits and the ship-to they apply to.
 /// </summary>
 public class OrderPaymentTermSettingPopupViewModel : NotificationObject
 {

@@ -3,8 +3,7 @@ using OMS.Models.Shared.PurchaseOrder.ProfitAndLoss;
 namespace OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderCostInfo;
 
 /// <summary>
-/// Choices of the purchase order cost screens kept for the user's session. Read by those screens'
-/// exports, not declared in the first commit.
+/// Choices of the purchase order cost screens kept for the user's session.
 /// </summary>
 public static class Session
 {

@@ -17,7 +17,6 @@ public enum ApplyCostScope
     [Description("Update all documents")]
     AllDocuments = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Selected records")]
     Selected = 3,
 

@@ -1,4 +1,3 @@
-// Written from the ship order editor's save; not in the first commit.
 using System.Threading.Tasks;
 using OMS.Core.Providers;
 using OMS.ViewModels.Core.Locators;

@@ -1,4 +1,3 @@
-// Written from the ship order editor's save; not in the first commit.
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.Domain.Models.ShipOrders;

@@ -1,4 +1,3 @@
-// Written from the shipping schedule's Excel exports; not in the first commit.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,3 @@
-// Written from the shipping schedule's bulk actions (merge, labels, un-reserve, invoices, shipped
-// notices, confirmations); not in the first commit.
 using System;
 using System.Collections.Generic;
 using System.Configuration;

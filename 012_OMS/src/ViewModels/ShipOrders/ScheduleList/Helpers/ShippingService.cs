@@ -1,4 +1,3 @@
-// Written from the shipping schedule's pick order splits and re-syncs; not in the first commit.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using OMS.Models.Shared.Base;

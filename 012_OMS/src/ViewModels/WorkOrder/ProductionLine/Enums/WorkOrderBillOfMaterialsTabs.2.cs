@@ -19,7 +19,6 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
         ServiceItems,
         AssemblyItems,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         All = 6,
     }
 }

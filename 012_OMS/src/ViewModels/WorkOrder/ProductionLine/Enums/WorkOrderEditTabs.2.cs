@@ -13,7 +13,6 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
         BillOfMaterials,
         Notes,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         Information = Info,
         ProductionFlow = 5,
     }

@@ -83,7 +83,6 @@ public class AssemblyOrderService : ISearchService<AssemblyOrderListItemDto, Ass
                                              cancellationToken: filter.GetCounterCancellationToken()?.Token ?? default);
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The assembly order with the given id (Get with the normal load).
     /// </summary>

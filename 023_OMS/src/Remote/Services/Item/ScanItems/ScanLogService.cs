@@ -247,8 +247,8 @@ public class ScanLogService: ISearchService<ScanLogDto, ScanItemsFilterModel>,
     }
 
     /// <summary>
-    /// Read by the scan window, not declared in the first commit: records the action taken on the
-    /// saved scan logs for the order (the action log of the logs).
+    /// Records the action taken on the saved scan logs for the order (the action log of the
+    /// logs).
     /// </summary>
     public async Task<bool> Log(IList<long> scanLogIds, ScanLogActionType actionType, BusinessObjectType orderType, long orderId)
     {

@@ -431,8 +431,7 @@ namespace OMS.Remote.Services.Orders.Bill
             return result;
         }
 
-        // Called by the bill quick view under the names below, not declared in the first commit:
-        // other forms of Get, QuickSave and SaveBillNotes.
+        // Other forms of Get, QuickSave and SaveBillNotes.
 
         /// <summary>
         /// Loads the bill the quick view shows; without an id there is no bill to load.

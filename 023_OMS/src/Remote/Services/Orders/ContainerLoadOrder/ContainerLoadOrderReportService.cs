@@ -98,7 +98,6 @@ public class ContainerLoadOrderReportService
         });
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The Excel list of the loads the filter finds, with the given columns, and their lines when
     /// showItems is set (CreateListExcelReport).

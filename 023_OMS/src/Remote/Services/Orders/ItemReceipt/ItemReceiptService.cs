@@ -200,7 +200,6 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         /// Saves only the id, payment term, reference number and addresses; other fields of the
         /// receipt are not sent.
         /// </summary>
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Saves the receipt with its own lines as a draft. Response is the server's answer, its
         /// State telling whether the save succeeded.
@@ -351,7 +350,6 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
             return await _httpClient.Post<ReasonModel, bool>("Delete", new ReasonModel { Id = id, Reason = reason });
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// Converts the receipt to a draft; the response carries the draft as the server now holds
         /// it, or no data when the conversion failed.

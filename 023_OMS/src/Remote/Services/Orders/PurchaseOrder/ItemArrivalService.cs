@@ -4,8 +4,7 @@ namespace OMS.Remote.Services.Orders.PurchaseOrder;
 
 /// <summary>
 /// Client for the server's item arrival API: records that the goods of purchase orders arrived
-/// (are shipped to the warehouse). Read by the purchase order list's bulk ship, not declared in
-/// the first commit.
+/// (are shipped to the warehouse).
 /// </summary>
 public class ItemArrivalService
 {

@@ -229,8 +229,7 @@ public class PurchaseOrderRequestService
     }
 
     /// <summary>
-    /// Deletes the given purchase requests. Read by the purchase order requests list, not
-    /// declared in the first commit.
+    /// Deletes the given purchase requests.
     /// </summary>
     public async Task<bool> DeletePurchaseOrderRequest(IList<long?> ids)
     {

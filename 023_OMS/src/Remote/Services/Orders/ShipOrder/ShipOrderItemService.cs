@@ -66,7 +66,6 @@ public class ShipOrderItemService: ISearchService<ShipOrderItemListDto, ShipOrde
         return id;
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The objects connected to the given ship order lines for the action.
     /// </summary>

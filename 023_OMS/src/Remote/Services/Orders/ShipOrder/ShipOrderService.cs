@@ -157,7 +157,6 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response.List.Select(MapEditModel).ToList();
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// The ship orders of the given transfer orders whose carton labels are to be printed.
         /// </summary>
@@ -794,7 +793,6 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response;
         }
 
-        // Read by the code, not declared in the first commit.
         /// <summary>
         /// True when none of the sale orders' ship orders is shipped or transferred yet.
         /// </summary>

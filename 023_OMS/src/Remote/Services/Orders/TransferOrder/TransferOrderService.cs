@@ -357,7 +357,6 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
         return result;
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Starts the pack action of the transfer order; the answer names the action log it is kept under.
     /// </summary>

@@ -176,7 +176,6 @@ public enum EventMessageTypes
     ConnectionChanged,
     UserTaskUpdatedNotificationReceived,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     AssignUserTaskFromModel = 182,
     CompanySettingsValueChanged = 206,
     ConnectionStatusChanged = 207,
@@ -234,7 +233,6 @@ public enum EventMessageTypes
     ReportCheckerItemFetched = ReportCheckerGeneratedNewReport,
     ReportCheckerCompareDayByDayItemFetched = ReportCheckerGeneratedNewDayByDayReport,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     AddedNewModel = 387,
     EntityAddOrEdited = 388,
     NewRecord = 389,
@@ -414,7 +412,6 @@ public enum EventMessageTypes
     SALE_ORDER_ITEMS_REFRESH = 559,
     SALE_ORDER_PAYMENT_GRID_REFRESH = 560,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     RefreshOrderItemGridAfterSOUpdate = 561,
     RefreshAllocationGridAfterSaleOrderUpdate = 562,
     InvoiceChanged = 563,
@@ -447,7 +444,6 @@ public enum EventMessageTypes
     NotificationMessagePublished = 585,
     Shortcut = 586,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     RefreshLineAttentionEditorMessage = 587,
     RefreshRowErrorAndAttentionMessage = 588,
     HaveOpenSaleOrderChanged = 589,

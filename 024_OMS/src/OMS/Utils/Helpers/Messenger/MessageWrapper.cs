@@ -1,8 +1,7 @@
 namespace OMS.Utils.Helpers.Messenger;
 
 /// <summary>
-/// Carries one value as a messenger payload (e.g. the kind of order that changed). Read by the
-/// purchase order editor, not declared in the first commit.
+/// Carries one value as a messenger payload (e.g. the kind of order that changed).
 /// </summary>
 public class MessageWrapper<T>
 {

@@ -71,7 +71,6 @@ public class Messenger : IDisposable
     /// </summary>
     public void Send(EventMessageTypes type) => Send<object>(type, null);
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// Sends the message to the handlers registered for the type (Send).
     /// </summary>

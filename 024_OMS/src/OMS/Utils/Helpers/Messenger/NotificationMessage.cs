@@ -24,7 +24,6 @@ public class NotificationMessage
 
     public string Text { get; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// How serious the notification is, and the level its heading is shown with.
     /// </summary>

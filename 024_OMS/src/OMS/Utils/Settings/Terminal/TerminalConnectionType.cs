@@ -8,7 +8,6 @@ public enum TerminalConnectionType
     IP,
     COM,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Com = COM,
     Ip = IP,
     ComDevice = 2

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 
 namespace OMS.Core.Base.Security;
 
-// Read by the code, not declared in the first commit: per-line data restrictions as the container
-// load quick view checks them before printing.
+// Per-line data restrictions as the container load quick view checks them before printing.
 
 /// <summary>
 /// The security members whose access strategies the screens ask for.

@@ -52,7 +52,6 @@ public class SecurityManager
 
     #endregion
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The access strategy of a security member. This version grants access by roles and keeps no
     /// data restrictions, so every member is unrestricted (level 0).
@@ -99,7 +98,6 @@ public class SecurityManager
     /// </summary>
     public SalesRepresentativeDto CurrentSalesRep { get; set; }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The id of the signed-in user; null when nobody is signed in.
     /// </summary>
@@ -270,8 +268,7 @@ public class SecurityManager
 
     /// <summary>
     /// The site of the signed-in user: the warehouse the user works in. The client keeps only that
-    /// warehouse's id, so the site's name and address stay empty. Read by the purchase order
-    /// editor, not declared in the first commit.
+    /// warehouse's id, so the site's name and address stay empty.
     /// </summary>
     public Task<SiteDto> GetCurrentSiteDto()
     {

@@ -9,7 +9,6 @@ public enum DailyTransactionReportMode
     POS = 1,
     Ecommerce = 2,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Pos = POS,
     Ecp = 3,
     CashRegister = 4,

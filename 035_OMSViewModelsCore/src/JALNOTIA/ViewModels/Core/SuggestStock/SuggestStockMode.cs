@@ -9,7 +9,6 @@ public enum SuggestStockMode
     PurchaseOrder,
     TransferOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Vendor = 3,
     SingleProduct = 4,
     SuggestPurchaseOrder = 5,

@@ -1,8 +1,7 @@
 namespace OMS.ViewModels.Core.Validation;
 
 /// <summary>
-/// The validation messages a view model has at one moment, in rule order. Read by the purchase
-/// order's processing checks, not declared in the first commit.
+/// The validation messages a view model has at one moment, in rule order.
 /// </summary>
 public class ValidationMessageList
 {

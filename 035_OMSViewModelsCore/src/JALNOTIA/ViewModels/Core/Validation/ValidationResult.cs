@@ -16,7 +16,7 @@ public enum ValidationResult
     HasErrors = Fail,
     HasError = Fail,
 
-    // Read by the code, not declared in the first commit: other names of Successful.
+    // Other names of Successful.
     NoError = Successful,
     NoErrors = Successful,
     Succeeded = Successful,
@@ -25,7 +25,6 @@ public enum ValidationResult
     NoIssue = Successful,
     None = 3,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Failed = 4,
     ManualValidationFail = 5,
     HavingErrors = 6,

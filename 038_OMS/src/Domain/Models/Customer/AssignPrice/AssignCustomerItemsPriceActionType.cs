@@ -10,7 +10,6 @@ namespace OMS.Domain.Models.Customer.AssignPrice
 
         AssignCustomPrice,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         AssignCustomSellingPrice = 3,
         AssignBasedPrice = AssignPriceLevel,
     }

@@ -4,7 +4,7 @@ namespace OMS.Domain.Models.Item.InventoryAdjustment
 {
     /// <summary>
     /// What the server needs to predict an adjustment line's values for a new quantity, without
-    /// saving anything. Written from its callers.
+    /// saving anything.
     /// </summary>
     public class PredictedItemQueryModel
     {

@@ -3,8 +3,7 @@ using OMS.Models.Shared.WorkOrder;
 namespace OMS.Domain.Models.Schedule.Production
 {
     /// <summary>
-    /// A scheduling line to schedule for a work order over its production flows. Read by the code,
-    /// not declared in the first commit.
+    /// A scheduling line to schedule for a work order over its production flows.
     /// </summary>
     public class ProcessWorkOrderScheduleItemsModel
     {

@@ -49,8 +49,8 @@ namespace OMS.Domain.Models.Vendor.ContactCard
         public NameModel Group { get; set; }
         public long? OwnerId { get; set; }
 
-        // Read by the purchase order editor, not declared in the first commit: the contact's
-        // address, from which the order's billing and shipping addresses are built.
+        // The contact's address, from which the order's billing and shipping addresses are
+        // built.
 
         /// <summary>
         /// The contact's name (ContactName).

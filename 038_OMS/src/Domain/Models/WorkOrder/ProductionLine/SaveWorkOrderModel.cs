@@ -4,8 +4,7 @@ namespace OMS.Domain.Models.WorkOrder.ProductionLine
 {
     /// <summary>
     /// A work order to save: the order (of the given type), the production line request it was
-    /// made from and the tickets deleted from it. Read by the code, not declared in the first
-    /// commit.
+    /// made from and the tickets deleted from it.
     /// </summary>
     public class SaveWorkOrderModel
     {

@@ -68,8 +68,6 @@ namespace OMS.Domain.Models.WorkOrder.ProductionLine
 
 		public bool SkipTransferRequestCreationForAvailableItems { get; set; }
 
-		// Read by the work order editor, not declared in the first commit.
-
 		/// <summary>
 		/// The id the work order has in an outside system, when it came from one.
 		/// </summary>
@@ -112,8 +110,7 @@ namespace OMS.Domain.Models.WorkOrder.ProductionLine
 	}
 
 	/// <summary>
-	/// A dictionary item a work order uses, with the dictionary it comes from. Read by the code, not
-	/// declared in the first commit.
+	/// A dictionary item a work order uses, with the dictionary it comes from.
 	/// </summary>
 	public class WorkOrderDynamicDictionaryItemModel
 	{

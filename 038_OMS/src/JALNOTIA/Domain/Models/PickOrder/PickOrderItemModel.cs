@@ -200,8 +200,7 @@ namespace OMS.Domain.Models.PickOrder
         public IList<NameDto> Vendors { get; set; } = new List<NameDto>();
 
         /// <summary>
-        /// The locations whose stock of this line is not picked yet. Read by the pick order
-        /// editor's picking checks, not declared in the first commit.
+        /// The locations whose stock of this line is not picked yet.
         /// </summary>
         public IList<InventoryLocationQtyDto> NotPickedLocations { get; set; }
     }

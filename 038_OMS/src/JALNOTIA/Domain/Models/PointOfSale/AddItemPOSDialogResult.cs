@@ -22,7 +22,6 @@ namespace OMS.Domain.Models.PointOfSale
 
         public bool ShowDescriptionAndTag { get; set; }
 
-        // Read by the point-of-sale line's add-item dialog, not declared in the first commit.
         /// <summary>
         /// The unit of measure chosen in the dialog.
         /// </summary>

@@ -9,7 +9,6 @@ namespace OMS.Schedule.Common.Models.Enums
 
         ItemMarkerWizard,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         ByItemSingle = 2,
         SaleOrderWizards = 3,
         Default = 4,

@@ -11,7 +11,6 @@ namespace OMS.Schedule.Common.Models.Enums
         MarkerChart,
         TwoDimensionList,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         DimensionGroupPanel = 5,
         ItemListPanel = 6,
         Items = ItemList,

@@ -22,7 +22,6 @@ namespace OMS.Schedule.Common.Models.Enums
         [Description("Pick Items")]
         PickItems,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Schedule Items")]
         ScheduleItems = 5,
     }

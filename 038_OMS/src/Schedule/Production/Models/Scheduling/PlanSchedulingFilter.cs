@@ -4,7 +4,7 @@ namespace OMS.Schedule.Production.Models.Scheduling
 {
     /// <summary>
     /// What the production scheduling panel sends: the scheduling infos it plans for and the plan
-    /// of each day it schedules. Read by the code, not declared in the first commit.
+    /// of each day it schedules.
     /// </summary>
     public class PlanSchedulingFilter
     {

@@ -13,8 +13,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
 {
     /// <summary>
     /// The knife-production plans of the production line on the day the scheduling panel checks,
-    /// shown before the panel's lines are scheduled. Read by the code, not declared in the first
-    /// commit.
+    /// shown before the panel's lines are scheduled.
     /// </summary>
     public class ProductionLineCheckAvailabilityByProductionPanelViewModel : EditViewModel<List<ProductionLinePlanModel>>
     {

@@ -5,7 +5,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
 {
     /// <summary>
     /// Performers of a queue are the same when they have the same id (performers without an id are
-    /// the same only as one instance). Read by the code, not declared in the first commit.
+    /// the same only as one instance).
     /// </summary>
     public class QueuePerformerEqualityComparer : IEqualityComparer<PerformerDto>
     {

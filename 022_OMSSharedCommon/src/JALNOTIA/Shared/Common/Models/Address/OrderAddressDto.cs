@@ -16,8 +16,7 @@ namespace OMS.Shared.Common.Models.Address
         }
 
         /// <summary>
-        /// A copy of the given address, its source and flags included. Read by the purchase order
-        /// editor, not declared in the first commit.
+        /// A copy of the given address, its source and flags included.
         /// </summary>
         public OrderAddressDto(OrderAddressDto source)
         {
@@ -60,8 +59,7 @@ namespace OMS.Shared.Common.Models.Address
             ShippingTemplateId = source.ShippingTemplateId;
         }
 
-        // Read by the purchase order editor, not declared in the first commit: where the address
-        // comes from and how the order uses it.
+        // Where the address comes from and how the order uses it.
 
         public string Email { get; set; }
 

@@ -737,7 +737,6 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
             new IdModelWithChild { Id = customerId, ChildIds = itemIds });
     }
 
-    // Read by the code, not declared in the first commit.
     /// <summary>
     /// The sale orders the server builds from the given container loads (one per drop ship when
     /// the request asks for it).

@@ -17,7 +17,6 @@ public enum AssemblyOrderCloseActionType
     [Description("Close AO & Create APR for remaining Qty & Reserve raw material")]
     UnreserveAndProcessRequest,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Assemble")]
     Assemble = 4,
     [Description("Close Short")]

@@ -17,7 +17,6 @@ public enum AssemblyOrderDeleteActionType
     [Description("Delete AO & Create APR for remaining Qty & Reserve raw material")]
     UnreserveAndProcessRequest,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Bring Then Delete")]
     BringThenDelete = 4,
     [Description("Force Delete")]

@@ -19,7 +19,6 @@ public enum AssemblyOrderItemChangeQtyActionType
     [Description("Unlink qty from related PO")]
     UnlinkFromPurchaseOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Bring Back")]
     BringBack = 5,
     [Description("Change Manual")]

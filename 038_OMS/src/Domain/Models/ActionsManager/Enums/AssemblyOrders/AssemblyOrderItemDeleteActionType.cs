@@ -14,7 +14,6 @@ public enum AssemblyOrderItemDeleteActionType
     [Description("Unreserve item qty from Linked SO")]
     UnreserveFromSaleOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Bring Then Delete")]
     BringThenDelete = 3,
     [Description("Delete")]

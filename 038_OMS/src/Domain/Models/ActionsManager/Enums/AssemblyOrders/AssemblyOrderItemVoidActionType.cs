@@ -12,7 +12,6 @@ public enum AssemblyOrderItemVoidActionType
     [Description("Unreserve item qty from Linked SO")]
     UnreserveFromSaleOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Bring Then Void")]
     BringThenVoid = 2,
     [Description("Void")]

@@ -17,7 +17,6 @@ public enum AssemblyOrderVoidActionType
     [Description("Void AO & Create APR for remaining Qty & Reserve raw material")]
     UnreserveAndProcessRequest,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Bring Void")]
     BringVoid = 4,
     [Description("Force Void")]

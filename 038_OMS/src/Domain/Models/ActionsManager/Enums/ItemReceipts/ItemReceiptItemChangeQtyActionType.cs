@@ -17,7 +17,6 @@ public enum ItemReceiptItemChangeQtyActionType
     [Description("Void decreased Qty from AO")]
     DecreaseQtyAndVoidFromAssemblyOrder,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Change Bring Off Item")]
     ChangeBringOffItem = 4,
     [Description("Change Correct")]

@@ -28,7 +28,6 @@ namespace OMS.Domain.Models.ActionsManager.Enums.PurchaseOrders
         [Description("Create PO Draft for left qty if the are needed")]
         CreatePoDraft,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Delete Order Request")]
         DeleteOrderRequest = 5,
         [Description("Unreserve Sale Order Item")]

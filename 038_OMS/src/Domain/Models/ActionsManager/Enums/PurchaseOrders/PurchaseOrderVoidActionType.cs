@@ -23,7 +23,6 @@ namespace OMS.Domain.Models.ActionsManager.Enums.PurchaseOrders
         [Description("Create PO Draft for left qty if the are needed")]
         CreatePoDraft,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Void Po")]
         VoidPo = 5,
         [Description("Void Po And Delete Order Request")]

@@ -20,7 +20,6 @@ namespace OMS.Domain.Models.ActionsManager.Enums.SaleOrders
         [Description("Keep Transfer Order& Unallocate Qty")]
         KeepTransferOrderAndUnallocateQty = 1,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Convert To Draft")]
         ConvertToDraft = 2,
         [Description("Convert To Draft And Remove Qty")]

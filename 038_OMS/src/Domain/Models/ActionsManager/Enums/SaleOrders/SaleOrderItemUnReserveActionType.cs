@@ -11,7 +11,6 @@ namespace OMS.Domain.Models.ActionsManager.Enums.SaleOrders
         [Description("Unreserve from Sale order")]
         UnreserveFromSaleOrder,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Un Reserve And Leave Open")]
         UnReserveAndLeaveOpen = 1,
     }

@@ -17,7 +17,6 @@ namespace OMS.Domain.Models.ActionsManager.Enums.TransferOrder
         [Description("Delete TO item & Unreserve SO item")]
         UnreserveSaleOrderItem,
 
-        // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Unreserve Linked Sale Order Items")]
         UnreserveLinkedSaleOrderItems = 3,
         [Description("Unreserve Linked Sale Order Items And Unreceive Related Invoices")]

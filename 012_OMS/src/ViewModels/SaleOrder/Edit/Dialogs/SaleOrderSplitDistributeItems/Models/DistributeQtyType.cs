@@ -9,6 +9,5 @@ public enum DistributeQtyType
     BasedOnValue,
     Equal,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
     Percent = BasedOnPercent,
 }

@@ -338,6 +338,12 @@ namespace OMS.Resources {
             }
         }
         
+        public static string l_excelFilesType {
+            get {
+                return ResourceManager.GetString("l_excelFilesType", resourceCulture);
+            }
+        }
+        
         public static string l_expenseTemplateStatement {
             get {
                 return ResourceManager.GetString("l_expenseTemplateStatement", resourceCulture);

@@ -66,5 +66,12 @@ namespace OMS.Models.Shared
         public long? ModelId { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>
+        /// The lines the action could not process, with their field errors.
+        /// </summary>
+        public IList<BulkActionErrorModel> Errors { get; set; }
+
+        public bool HasErrors => Errors?.Count > 0;
     }
 }

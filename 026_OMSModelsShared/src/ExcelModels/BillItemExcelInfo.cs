@@ -6,6 +6,12 @@ namespace OMS.Models.Shared.ExcelModels;
 /// </summary>
 public class BillItemExcelInfo
 {
+    /// <summary>
+    /// The row's key in an import: the server's report sheet carries it, a row read from the user's
+    /// file has none until one is given.
+    /// </summary>
+    public Guid Id { get; set; }
+
     public string Vendor { get; set; }
     public long? VendorId { get; set; }
 
@@ -46,32 +52,7 @@ public class BillItemExcelInfo
     public string ErrorReason { get; set; }
 
     /// <summary>
-    /// The row as a line of the bulk bill save; a missing bill date is today, a missing due date the
-    /// bill date.
+    /// The row's outcome as the import reports it (for a row in error, why).
     /// </summary>
-    public Bill.BulkCreateBillsModel ToBulkCreateBillsModel() => new()
-    {
-        Vendor = Vendor,
-        VendorId = VendorId,
-        BillNumber = BillNumber,
-        BillId = BillId,
-        PaymentTerm = PaymentTerm,
-        PaymentTermId = PaymentTermId,
-        BillDate = BillDate ?? DateTime.Today,
-        DueDate = DueDate ?? BillDate ?? DateTime.Today,
-        Warehouse = Warehouse,
-        WarehouseId = WarehouseId,
-        ItemName = ItemName,
-        ItemId = ItemId,
-        ItemUnitOfMeasureId = ItemUnitOfMeasureId,
-        ItemQty = ItemQty,
-        ItemLocation = ItemLocation,
-        ItemLocationId = ItemLocationId,
-        ItemCost = ItemCost,
-        Account = Account,
-        AccountId = AccountId,
-        ExpenseAmount = ExpenseAmount,
-        QbId = QbId,
-        QbSyncToken = QbSyncToken
-    };
+    public string Status { get; set; }
 }

@@ -29,6 +29,8 @@ namespace OMS.ViewModels.Core.ColumnPicker
 
         private readonly AsyncReaderWriterLock _locker = new AsyncReaderWriterLock();
 
+		private bool _isFiltered;
+
 		public FastSmartWeakEvent<EventHandler<EventArgs>> ColumnsChanged { get; } = new FastSmartWeakEvent<EventHandler<EventArgs>>();
 
 
@@ -43,6 +45,20 @@ namespace OMS.ViewModels.Core.ColumnPicker
 		}
 
 		public SimpleAsyncDelegateCommand ResetColumnOrderCommand => GetAsyncCommand(() => ResetColumnOrderCommand, ResetColumnOrderAsync, CanResetColumnOrder);
+
+		/// <summary>
+		/// Whether the grid's rows are filtered: FilterCommand turns the filter on or off, ClearFilters
+		/// turns it off.
+		/// </summary>
+		public bool IsFiltered
+		{
+			get => _isFiltered;
+			private set => SetProperty(() => IsFiltered, ref _isFiltered, value);
+		}
+
+		public DelegateCommand ClearFilters => GetCommand(() => ClearFilters, () => IsFiltered = false);
+
+		public DelegateCommand FilterCommand => GetCommand<bool>(() => FilterCommand, value => IsFiltered = value);
 
 		/// <summary>
 		/// Setup columns in container. Collection order = default order.

@@ -17,6 +17,7 @@ using OMS.Models.Shared.Storage;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Orders.Bill;
 using OMS.Remote.Services.Orders.ShipOrder;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Shared.Common;
@@ -134,6 +135,41 @@ public class RemoteServiceTests : IDisposable
         Assert.Equal("logo.png", (string)JObject.Parse(info.Content)["OriginalFileName"]);
         var file = parts.Single(p => p.Headers.ContentDisposition.Name == "File");
         Assert.Equal("file-bytes", await file.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Bill_import_uploads_the_file_to_parse_then_sends_the_chosen_row_ids_under_the_result_id()
+    {
+        _http.RespondWith("{\"Model\":{\"Errors\":[],\"FileStreamContent\":\"AQI=\"}}")
+            .RespondWith("{\"List\":[{\"Errors\":[{\"BillItemId\":5,\"FieldErrors\":[\"Vendor is required\"]}]}]}");
+        var path = Path.Combine(Path.GetTempPath(), $"bills-{Guid.NewGuid():N}.xlsx");
+        await File.WriteAllTextAsync(path, "bill-rows");
+        var service = new BillService(null!, null!, Client(), null!, null!);
+        var ids = new List<Guid> { Guid.NewGuid(), Guid.NewGuid() };
+        var resultId = Guid.NewGuid();
+
+        try
+        {
+            var parsed = await service.ParseExcelToImportBills(path);
+            var progress = await service.ImportBills(ids, path, resultId);
+
+            Assert.False(parsed.HasErrors());
+            Assert.Equal(new byte[] { 1, 2 }, parsed.FileStreamContent);
+            Assert.Equal(2, _http.CallLog.Count);
+            Assert.Equal($"{BaseUrl}/Bill/ParseExcelToImportBills", _http.CallLog[0].Request.Url.ToString());
+            var parts = ((CapturedMultipartContent)_http.CallLog[0].HttpRequestMessage.Content).Parts.ToList();
+            Assert.Equal(path, (string)JObject.Parse(((CapturedJsonContent)parts.Single(p => p.Headers.ContentDisposition.Name == "model")).Content)["FileName"]);
+            Assert.Single(parts, p => p.Headers.ContentDisposition.Name == "File");
+            Assert.Equal($"{BaseUrl}/Bill/ImportBills", _http.CallLog[1].Request.Url.ToString());
+            var body = JObject.Parse(_http.CallLog[1].RequestBody);
+            Assert.Equal(ids, body["Ids"].Select(x => (Guid)x));
+            Assert.Equal(resultId, (Guid)body["ResultId"]);
+            Assert.Equal(5, Assert.Single(Assert.Single(progress).Errors).BillItemId);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
     }
 
     [Fact]

@@ -482,6 +482,29 @@ namespace OMS.Helpers.Excel
             return model;
         }
 
+        public async Task<OMS.Models.Shared.ExcelModels.BillFileParseResult> ParseBillFile(Stream stream)
+        {
+            var settings = await _companySettingsProvider.Get();
+            // The bill columns with their error columns, and the row's Id and Status that a report
+            // sheet of the server carries.
+            var columns = ExcelTypeHelper.GetPropertyTypes(ExcelUploadObjectType.Bill, settings).ToList();
+            columns.Add(new ExcelPropertyType("Id", nameof(OMS.Models.Shared.ExcelModels.BillItemExcelInfo.Id), typeof(Guid)));
+            columns.Add(new ExcelPropertyType("Status", nameof(OMS.Models.Shared.ExcelModels.BillItemExcelInfo.Status)));
+
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            var rows = this.ParseFile<OMS.Models.Shared.ExcelModels.BillItemExcelInfo>(stream, columns, ExcelUploadObjectType.Bill, out var errors);
+            return new OMS.Models.Shared.ExcelModels.BillFileParseResult { Records = rows, Errors = errors };
+        }
+
+        public async Task<IList<OMS.Models.Shared.ExcelModels.BillItemExcelInfo>> ParseBillItemsInfo(byte[] content)
+        {
+            using var stream = new MemoryStream(content);
+            var result = await ParseBillFile(stream);
+            return result.Records
+                .Concat(result.Errors.Select(x => new OMS.Models.Shared.ExcelModels.BillItemExcelInfo { Error = true, Status = x }))
+                .ToList();
+        }
+
         public async Task SaveToFileAndOpen(Stream stream, string fileName)
         {
             await using (var fileStream = new FileStream(fileName, FileMode.Create))

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq.Expressions;
 using System.Windows;
 using MireDex.Client.Commands;
@@ -608,40 +609,48 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
 
     private async Task ImportBills()
     {
-        // The chosen file is parsed against the bill columns; a cancelled or failed upload stops
-        // here.
-        var parsed = await _excelHelper.UploadFile<BillItemExcelInfo>(ExcelUploadObjectType.Bill);
-        if (parsed?.Result == null)
-            return;
-
-        // Rows the parser flagged are reported first; the rest still go to the bulk save.
-        if (parsed.Result.Any(x => x.Error))
+        var file = _dialogHelper.ShowOpenFileDialog(Dictionary.l_excelFilesType);
+        var saveFile = true;
+        // Files are processed one by one; the first parse error or empty file stops the loop, and
+        // later files are skipped.
+        foreach (var path in file)
         {
-            ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
+            this.Wait(true);
+            // The stream stays open until the method returns, because a using declaration inside
+            // the loop lasts to the end of each iteration.
+            await using var stream = new FileStream(path, FileMode.Open, FileAccess.Read);
+            var result = await _excelHelper.ParseBillFile(stream);
+
+            if (result.HaveError)
             {
-                Type = ExcelUploadObjectType.Bill,
-                ErrorMessage = Dictionary.m_BillsImportWarningMessage,
-                BaseErrorMessage = Dictionary.m_BaseBillsImportWarningMessage,
-                ImportResult = parsed.Result
+                this.Wait(false);
+                _messageDialog.ShowError(Dictionary.l_excel_commonImportErrorMessage);
+                break;
+            }
+
+            var billsToImport = result.Records;
+            var importModel = new BillXlsImportInputModel
+            {
+                Bills = billsToImport.Where(x => x is { Error: false }).FillEmptyIds().MapToBillXlsItemModel(_billMapper).ToList(),
+                FileName = path
             };
-            _navigationExplorer.ShowImportMessageDialog();
+            if (importModel.Bills.Count == 0)
+            {
+                this.Wait(false);
+                _messageDialog.ShowError(Dictionary.l_noDataToImport);
+                break;
+            }
+
+            var importResult = await _orderBulkActionStatusService.ProccessOrderBulkAction(importModel, importModel.GetImportType(), CancellationToken.None);
+
+            this.Wait(false);
+            // Only the last processed file decides whether the list refreshes; an early break
+            // leaves the previous value, which starts as true.
+            saveFile = importResult.Result;
         }
 
-        var bills = parsed.Result.Where(x => !x.Error).Select(x => x.ToBulkCreateBillsModel()).ToList();
-
-        if (bills.Count == 0)
-        {
-            _messageDialog.Show(Dictionary.l_noDataToImport, MessageType.Error);
-            return;
-        }
-
-        // The bulk save dialog reads the rows and its action id from ViewParams and creates the
-        // bills with a progress bar.
-        ViewParams["InputModel"] = bills;
-        ViewParams["InputParameter"] = Guid.NewGuid();
-        _navigationExplorer.ShowBulkSaveBillsDialog();
-
-        Search();
+        if (saveFile)
+            Search();
     }
 
     private bool CanAcceptPayment()

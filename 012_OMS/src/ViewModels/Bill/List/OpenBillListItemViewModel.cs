@@ -115,6 +115,13 @@ namespace OMS.ViewModels.Bill.List
         public decimal? SuggestPurchaseOrderDepositAmount => Model.SuggestPurchaseOrderDepositAmount;
 
         /// <summary>
+        /// False once an import reported errors for this row; the row's field errors are in Error.
+        /// </summary>
+        public new bool IsValid { get; set; } = true;
+
+        public new ErrorsContext Error { get; set; }
+
+        /// <summary>
         /// Write-off is whatever the payment plus credit leave unpaid, never negative. Example:
         /// balance 500, payment 300, credit 50 gives 150; payment 600 gives 0.
         /// </summary>

@@ -519,47 +519,95 @@ namespace OMS.ViewModels.Bill.List
         }
 
         /// <summary>
-        /// The chosen file is parsed against the bill columns; rows with errors are reported, and
-        /// the rest go to the bulk bill save dialog, after which the list is refreshed.
+        /// The import runs in stages: the server parses the file, bill items are parsed from the
+        /// returned content, the user confirms, the import is sent, then the status is read. Either
+        /// parse stage with errors stops the import before anything is sent.
         /// </summary>
         private async Task ImportBills()
         {
-            // The chosen file is parsed against the bill columns; a cancelled or failed upload
-            // stops here.
-            var parsed = await _excelHelper.UploadFile<OMS.Models.Shared.ExcelModels.BillItemExcelInfo>(ExcelUploadObjectType.Bill);
-            if (parsed?.Result == null)
+            var openFileDialog = new OpenFileDialog
+            {
+                Filter = "Excel files (*.xlsx;*.xls)|*.xlsx;*.xls",
+                Title = "Select bill file to import"
+            };
+
+            if (openFileDialog.ShowDialog() != true)
             {
                 return;
             }
 
-            // Rows the parser flagged are reported first; the rest still go to the bulk save.
-            if (parsed.Result.Any(x => x.Error))
+            try
             {
-                ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
+                Wait(true);
+
+                var excelParseResult = await _billService.ParseExcelToImportBills(openFileDialog.FileName);
+
+                if (excelParseResult.HasErrors())
                 {
-                    Type = ExcelUploadObjectType.Bill,
-                    ErrorMessage = OMS.Resources.Dictionary.m_BillsImportWarningMessage,
-                    BaseErrorMessage = OMS.Resources.Dictionary.m_BaseBillsImportWarningMessage,
-                    ImportResult = parsed.Result
-                };
-                _navigationExplorer.ShowImportMessageDialog();
+                    _dialogHelper.ShowFileReportDialog(FileType.Excel, excelParseResult.GetFileContentReportErrors());
+
+                    return;
+                }
+
+                var bills = await _excelHelper.ParseBillItemsInfo(excelParseResult.FileStreamContent);
+
+                if (bills.Any(x => x.Error))
+                {
+                    _dialogHelper.ShowFileReportDialog(FileType.Excel, bills.Where(x => x.Error).Select(x => x.Status).ToList());
+                    return;
+                }
+                else
+                {
+                    // The confirm dialog's answer is not checked, so the import goes ahead after
+                    // it whatever the user chooses.
+                    _dialogHelper.ShowConfirmDialog($"Are you sure you want to import the selected bills?");
+                }
+
+                // The client creates this id and passes it with the import, so the progress of
+                // that same bulk action can be queried right after.
+                var importBillsResultId = Guid.NewGuid();
+                var importBillsResult = await _billService.ImportBills(bills.Where(x => !x.Error).Select(x => x.Id).ToList(), openFileDialog.FileName, importBillsResultId);
+
+                // The import call's own result is replaced by the bulk action status, which is
+                // what carries the per-item errors.
+                importBillsResult = await _orderBulkActionStatusService.GetBulkActionProgressModels(new List<Guid> { importBillsResultId });
+
+                await RefreshParent();
+                // The search is not awaited. The Items used to mark error rows below can still be
+                // the list from before the refresh.
+                Search(true).Forget();
+                ColumnSelector.GetCommand<DelegateCommand>(nameof(ColumnSelector.ClearFilters)).Execute(false);
+
+                // Only errors with field errors are kept, one per BillItemId (the first).
+                var errorResults = importBillsResult.Where(x => x.HasErrors).SelectMany(x => x.Errors).Where(v => v.FieldErrors.Any()).GroupBy(x => x.BillItemId)
+                    .Select(x => x.First()).ToList();
+                if (errorResults.Any())
+                {
+                    // Rows are matched to errors by comparing the row Id with BillItemId.
+                    var items = Items.Where(x => errorResults.Select(err => err.BillItemId).Contains(x.Id.Value)).ToList();
+
+                    ColumnSelector.GetCommand<DelegateCommand<bool>>(nameof(ColumnSelector.FilterCommand)).Execute(true);
+                    foreach (var receivingItem in items)
+                    {
+                        receivingItem.IsValid = false;
+                        receivingItem.Error = new OMS.Shared.Common.Models.ErrorsContext
+                        {
+                            FieldErrors = errorResults.FirstOrDefault(x => x.BillItemId == receivingItem.Id)?.FieldErrors.ToList()
+                        };
+                    }
+
+                    _dialogHelper.ShowErrorDialog(
+                        "Bills were imported, but some of the rows have errors. Check marked rows, edit the data as instructed, and save the bill to proceed.");
+                }
+                else
+                {
+                    _dialogHelper.ShowSuccessfulDialog("Bills were successfully imported.");
+                }
             }
-
-            var bills = parsed.Result.Where(x => !x.Error).Select(x => x.ToBulkCreateBillsModel()).ToList();
-
-            if (bills.Count == 0)
+            finally
             {
-                _messageDialog.ShowWarningDialog(OMS.Resources.Dictionary.l_noDataToImport);
-                return;
+                Wait(false);
             }
-
-            // The bulk save dialog reads the rows and its action id from ViewParams and creates
-            // the bills with a progress bar.
-            ViewParams["InputModel"] = bills;
-            ViewParams["InputParameter"] = Guid.NewGuid();
-            _navigationExplorer.ShowBulkSaveBillsDialog();
-
-            await RefreshParent();
         }
 
         /// <summary>

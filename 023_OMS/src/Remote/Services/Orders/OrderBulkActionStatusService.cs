@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using OMS.Core.Base;
 using OMS.Models.Shared;
+using OMS.Shared.Common.Enums;
 
 namespace OMS.Remote.Services.Orders;
 
@@ -75,6 +76,15 @@ public class OrderBulkActionStatusService
         {
             return _orderBulkActionStatuses.Where(x => x.ActionIdentifier == identifier).ToList();
         }
+    }
+
+    /// <summary>
+    /// Runs a bulk action of the given type over the model on the server; the answer's Result tells
+    /// whether it went through.
+    /// </summary>
+    public async Task<ActionResult<bool>> ProccessOrderBulkAction<TModel>(TModel model, BulkBackgroundActionType type, CancellationToken cancellationToken)
+    {
+        return await _httpClient.Post<object, ActionResult<bool>>(nameof(ProccessOrderBulkAction), new { Type = type, Model = model }, false, cancellationToken);
     }
 
     public async Task<IList<BulkActionProgressModel>> CancelAction(Guid identifier)

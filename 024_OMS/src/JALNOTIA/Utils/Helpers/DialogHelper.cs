@@ -167,6 +167,12 @@ namespace OMS.Utils.Helpers
         public void ShowException(Exception exception) => Error(exception.Message);
 
         /// <summary>
+        /// Lists the errors found in a file of the given kind, one a line.
+        /// </summary>
+        public void ShowFileReportDialog(OMS.Shared.Common.Enums.FileType fileType, IList<string> errors) =>
+            Message(string.Join(Environment.NewLine, errors ?? new List<string>()), $"{fileType} file errors", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+
+        /// <summary>
         /// Tells the user how a server action ended: an information message on success, the
         /// server's error message otherwise.
         /// </summary>

@@ -377,6 +377,26 @@ namespace OMS.Remote.Services.Orders.Bill
             return response.List.ToList();
         }
 
+        /// <summary>
+        /// Sends the import file to the server, which reads it and answers with its errors and the file
+        /// as it reports it.
+        /// </summary>
+        public async Task<ImportBillsParseResult> ParseExcelToImportBills(string fileName)
+        {
+            await using var file = File.OpenRead(fileName);
+            return await _httpClient.PostMultipartAsync<object, ImportBillsParseResult>(nameof(ParseExcelToImportBills), new { FileName = fileName }, "model", file);
+        }
+
+        /// <summary>
+        /// Imports the rows of the file with the given ids as one bulk action under resultId, whose
+        /// progress can be read by that id.
+        /// </summary>
+        public async Task<IList<BulkActionProgressModel>> ImportBills(List<Guid> ids, string fileName, Guid resultId)
+        {
+            var result = await _httpClient.PostList<object, BulkActionProgressModel>(nameof(ImportBills), new { Ids = ids, FileName = fileName, ResultId = resultId });
+            return result.List;
+        }
+
         public async Task<IList<ConnectedObjectDto>> LoadConnectedObjects(long id)
         {
             // One id is wrapped in a list because the endpoint takes many ids.

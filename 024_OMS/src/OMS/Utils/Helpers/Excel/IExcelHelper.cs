@@ -1,6 +1,7 @@
 using System.IO;
 using OMS.Domain.Models;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.Item.Filters;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers.Interfaces;
@@ -103,4 +104,16 @@ public interface IExcelHelper : IExcelBaseHelper
     /// </summary>
     Task<ExcelParseModel<T>> ParseExcelFile<T>(ExcelDocumentModel document, Func<T, IList<string>> validate, string valueSeparator = ",")
         where T : class, new();
+
+    /// <summary>
+    /// Reads the bill rows of a bill import file (its rows may carry their Id, Error and Status); the
+    /// lines that cannot be read come back as errors.
+    /// </summary>
+    Task<BillFileParseResult> ParseBillFile(Stream stream);
+
+    /// <summary>
+    /// The bill rows of the file content the server sent back; a line that cannot be read is a row in
+    /// error with the reason as its status.
+    /// </summary>
+    Task<IList<BillItemExcelInfo>> ParseBillItemsInfo(byte[] content);
 }

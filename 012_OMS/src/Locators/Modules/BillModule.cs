@@ -1,6 +1,11 @@
 using MireDex.Common.IoC;
+using OMS.Models.Shared.Bill.ProfitAndLoss;
+using OMS.Models.Shared.Bill.RelatedDocuments;
 using OMS.Remote.Mappers;
+using OMS.Remote.Services.Interfaces;
 using OMS.Remote.Services.Orders.Bill;
+using OMS.Reports.Client.Services;
+using OMS.Reports.Client.Services.Interfaces;
 using SimpleInjector;
 
 namespace OMS.Locators.Modules
@@ -14,11 +19,19 @@ namespace OMS.Locators.Modules
     {
         public void Register(Container container)
         {
-            // All of these are concrete registrations under the container's default lifestyle. A
-            // consumer has to ask for the concrete type, because no interface is mapped here.
+            // All of these are registrations under the container's default lifestyle.
             container.Register<BillMapper>();
             container.Register<BillService>();
             container.Register<BillReportService>();
+            // The bill screen's panels ask for the search interface of their rows, which the bill
+            // service or the report data source service implements.
+            container.Register<ISearchService<BillInventorySourcedCustomerSaleDto, BillInventorySourcedCustomerSaleFilter>, BillService>();
+            container.Register<ISearchService<BillInventorySourcedCustomerSaleItemGroupDto, BillInventorySourcedCustomerSaleFilter>, BillService>();
+            container.Register<ISearchService<BillInventorySourcedCustomerSaleItemRowDto, BillInventorySourcedCustomerSaleFilter>, BillService>();
+            container.Register<ISearchService<BillItemVendorReturnDto, BillItemVendorReturnFilter>, BillService>();
+            container.Register<ISearchService<BillProfitAndLossSummaryDto, BillProfitAndLossFilter>, ReportDataSourceService>();
+            container.Register<ISearchService<BillProfitAndLossDetailDto, BillProfitAndLossFilter>, ReportDataSourceService>();
+            container.Register<IBillProfitAndLossTotalsService, ReportDataSourceService>();
             container.Register<ViewModels.Bill.Edit.BillViewModel>();
             container.Register<ViewModels.Bill.List.BillsViewModel>();
             container.Register<ViewModels.Bill.Edit.BillItemViewModel>();

@@ -1,6 +1,5 @@
 using MireDex.Common.IoC;
 using SimpleInjector;
-using OMS.CashRegister.Managers.Commands;
 using OMS.CashRegister.Services;
 using OMS.Remote.Services;
 using OMS.ViewModels.CashRegister;
@@ -10,22 +9,16 @@ using OMS.ViewModels.Managers.CashRegister;
 namespace OMS.Locators.Modules
 {
     /// <summary>
-    /// Registers the cash register service, its mapper, its command and the register-closing view
-    /// models.
+    /// Registers the cash register service behind its interface, the cash register manager and the
+    /// pay-out and register-closing view models.
     /// </summary>
     public class CashRegisterIocModule : IIocModule
     {
         public void Register(Container container)
         {
-            // The service is registered both behind its interface and as its own concrete type.
-            // These are two separate registrations, so asking for the interface and asking for the
-            // class are handled separately.
+            // The service is registered here behind its interface; the cash register part's own
+            // module registers it, its mapper and its command as themselves.
             container.Register<ICashRegisterService, CashRegisterService>();
-            container.Register<CashRegisterService>();
-            // The Type overload does the same work as the generic form used elsewhere in this
-            // module.
-            container.Register(typeof(OMS.CashRegister.Mappers.CashRegisterMapper));
-            container.Register(typeof(CheckCashRegisterAccountCommand));
             container.Register<CashRegisterManager>();
             container.Register<PayOutsViewModel>();
             container.Register<EndOfRegisterDayViewModel>();

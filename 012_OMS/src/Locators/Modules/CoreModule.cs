@@ -77,6 +77,10 @@ namespace OMS.Locators.Modules
 
             // Helpers
             container.Register<IUpdateOrderItemRowNumberHelper, Helpers.UpdateOrderItemRowNumberHelper>();
+            container.Register<Utils.Helpers.Excel.IExcelHelper, Helpers.Excel.ExcelHelper>();
+            container.Register<IGetDownloadFilePathByUrlHelper, Helpers.GetDownloadFilePathByUrlHelper>();
+            container.Register<ViewModels.Managers.Calculator.ICalculatorManager, ViewModels.Managers.Calculator.CalculatorManager>();
+            container.Register<OMS.ViewModels.Core.Warehouse.Helpers.INotificationSenderBlockHelperTextBuilder, OMS.ViewModels.Core.Warehouse.Helpers.NotificationSenderBlockHelperTextBuilder>();
 
             // Transient registrations like this give every consumer a new instance. Any state the
             // type holds is not shared between screens.
@@ -123,11 +127,15 @@ namespace OMS.Locators.Modules
             // resolve gives a new transient instance, so the two are never the same object.
             container.Register<INavigationExplorer, Navigation.NavigationExplorer>();
             container.Register<Navigation.NavigationExplorer>();
+            container.Register<IDialogNavigationExplorer, Navigation.DialogNavigationExplorer>();
             container.Register<ITransactionNavigationHelper, Navigation.TransactionNavigationHelper>();
             container.Register<Remote.Services.IEmailService, Remote.Services.EmailService>();
             container.Register<Navigation.TabSessionRestoreManager>();
 
             container.Register<ISendEmailManager, Helpers.SendEmailManager>();
+            container.Register<ISendEmailSenderResolutionHelper, SendEmailSenderResolutionHelper>();
+            container.Register<OMS.Managers.Email.OutlookDraft.IOutlookDraftHandoffGateway, OMS.Managers.Email.OutlookDraft.OutlookDraftHandoffGateway>();
+            container.Register<OMS.Managers.Email.OutlookDraft.IProtocolLauncher, OMS.Managers.Email.OutlookDraft.ShellProtocolLauncher>();
 
             container.Register<Controls.Helpers.HotKeys.HotKeysService>();
             container.Register<Navigation.Listener.Navigation.INavigationListener, Navigation.Listener.Navigation.NavigationListener>();
@@ -168,6 +176,7 @@ namespace OMS.Locators.Modules
             container.Register<Shared.Common.Managers.CartonsCase.Interfaces.ICartonCaseManager, Shared.Common.Managers.CartonsCase.CartonCaseManager>();
             container.Register<Shared.Common.Managers.ContainerAllocation.Interfaces.IContainerAllocationCalculator, Shared.Common.Managers.ContainerAllocation.ContainerAllocationCalculator>();
             container.Register<Shared.Common.Managers.ContainerAllocation.Interfaces.IContainerAllocationValidator, Shared.Common.Managers.ContainerAllocation.ContainerAllocationValidator>();
+            container.Register<Shared.Common.Managers.Weight.Interfaces.IWeightManager, Shared.Common.Managers.Weight.WeightManager>();
 
             // Box label resolvers, data sources and adapters are all transient. Each box label
             // screen gets a new set.

@@ -2,8 +2,11 @@ using MireDex.Common.IoC;
 using OMS.Core.Managers.ActionManagerInitializers;
 using OMS.Core.Managers.ActionManagerInitializers.Interfaces;
 using OMS.Helpers.Report;
+using OMS.Models.Shared.PurchaseOrder.ProfitAndLoss;
 using OMS.Remote.Mappers.PurchaseOrder;
+using OMS.Remote.Services.Interfaces;
 using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Reports.Client.Services;
 using OMS.ViewModels.ItemReceipt.OpenPoList;
 using OMS.ViewModels.PurchaseOrder;
 using OMS.ViewModels.PurchaseOrder.Edit;
@@ -35,6 +38,8 @@ public class PurchaseOrderIocModule : IIocModule
         container.Register<PurchaseOrderService>();
         container.Register<IMapper<EstimateFileViewModel, OMS.Domain.Models.PurchaseOrders.EstimateFileModel>, EstimateFileMapper>();
         container.Register<PurchaseOrderReportService>();
+        container.Register<ISearchService<PurchaseOrderProfitAndLossSummaryDto, PurchaseOrderProfitAndLossFilter>, ReportDataSourceService>();
+        container.Register<ISearchService<PurchaseOrderProfitAndLossDetailDto, PurchaseOrderProfitAndLossFilter>, ReportDataSourceService>();
         container.Register<PurchaseOrderRequestService>();
         container.Register<PurchaseOrderItemService>();
         container.Register<ItemArrivalService>();
@@ -66,7 +71,7 @@ public class PurchaseOrderIocModule : IIocModule
         container.Register<PurchaseOrderInitManager>();
         container.Register<PurchaseOrderUtilsManager>();
 
-        // Only the action manager initializer goes through an interface, matching the item receipt
+        // The action manager initializer goes through an interface, matching the item receipt
         // module; consumers must ask for IPurchaseOrderActionManagerInitializer.
         container.Register<IPurchaseOrderActionManagerInitializer, PurchaseOrderActionManagerInitializer>();
     }

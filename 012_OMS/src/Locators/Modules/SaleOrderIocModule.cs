@@ -28,6 +28,7 @@ using OMS.ViewModels.Orders;
 using OMS.ViewModels.QuoteRequest.DetailedPanels;
 using OMS.ViewModels.QuoteRequest.List;
 using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration;
+using OMS.ViewModels.SaleOrder.ContractLock.Helpers;
 using OMS.ViewModels.SaleOrder.Dialogs;
 using OMS.ViewModels.SaleOrder.Edit.CustomerLastSold;
 using OMS.ViewModels.SaleOrder.Edit.Dialogs;
@@ -165,6 +166,9 @@ namespace OMS.Locators.Modules
             // same interface would make SimpleInjector throw.
             container.Register<ISaleOrderAllocationTypeManager, SaleOrderAllocationTypeManager>();
             container.Register<ISaleOrderProfitAndLossManager, SaleOrderProfitAndLossManager>();
+            container.Register<IContractLockBalanceHelper, ContractLockBalanceHelper>();
+            container.Register<IContractLockChangesHelper, ContractLockChangesHelper>();
+            container.Register<IContractLockGrantsHelper, ContractLockGrantsHelper>();
         }
     }
 }

@@ -26,6 +26,7 @@ namespace OMS.Locators.Modules
             // Resolved fresh per request, so any cached company settings must live outside this
             // instance.
             container.Register<CompanySettingsProvider>();
+            container.Register<OMS.Utils.ISettingsService, OMS.Remote.Services.SettingsService>();
             container.Register<JournalBasedInventorySettingsDriver>();
             container.Register<OMS.Remote.IGoogleAuthorizationService, OMS.Remote.GoogleAuthorizationService>();
             container.Register<OMS.Remote.IMicrosoftAuthorizationService, OMS.Remote.MicrosoftAuthorizationService>();

@@ -17,14 +17,16 @@ namespace OMS.Tests.Program;
 /// as the locators' properties make, or a call of a generic method of the code that hands its type argument on
 /// to one) and from each registration, the constructor chain is walked as SimpleInjector walks it: an interface
 /// or abstract class needs a registration, a class that is built one public constructor, and nothing hands in a
-/// string, number or other value. A module registers each type once.
+/// string, number or other value. A module registers each type once. As SimpleInjector refuses a lifestyle
+/// mismatch, no singleton's constructor takes a scoped or transient instance (a concrete class that no module
+/// registers is transient); a scoped one may take a transient one, which SimpleInjector 5 accepts.
 /// </summary>
 public class ContainerChainTests
 {
-    private readonly Dictionary<Type, Type> _registered = new(); // service → the class built for it; null for a factory
+    private readonly Dictionary<Type, (Type Build, Lifestyle Lifestyle)> _registered = new(); // service → the class built for it (null for a factory)
     private readonly List<(string Caller, string Callee, ImmutableArray<Type> Arguments)> _calls = new(); // generic calls
     private readonly HashSet<(string Method, int Index)> _resolvers = new(); // the methods that resolve their type argument at Index
-    private readonly HashSet<Type> _built = new();
+    private readonly HashSet<(Type, Lifestyle)> _built = new();
     private readonly HashSet<Type> _building = new();
     private readonly List<string> _faults = new();
 
@@ -56,7 +58,7 @@ public class ContainerChainTests
         }
 
         var asked = _calls.SelectMany(c => c.Arguments.Where((a, i) => a is { ContainsGenericParameters: false } && _resolvers.Contains((c.Callee, i))));
-        foreach (var type in asked.Concat(_registered.Values.Where(t => t is { IsGenericTypeDefinition: false })).ToList())
+        foreach (var type in asked.Concat(_registered.Keys.Where(t => t is { IsGenericTypeDefinition: false })).ToList())
         {
             Walk(type, "");
         }
@@ -107,24 +109,25 @@ public class ContainerChainTests
         }
     }
 
-    private void Walk(Type type, string chain)
+    /// <summary>Walks the constructor chain of the type resolved and returns its lifestyle.</summary>
+    private Lifestyle Walk(Type type, string chain)
     {
         chain += (chain.Length == 0 ? "" : " → ") + Name(type);
         if (type.FullName == "SimpleInjector.Container")
         {
-            return; // SimpleInjector hands in itself
+            return Lifestyle.Singleton; // SimpleInjector hands in itself
         }
 
-        var build = type;
+        var (build, lifestyle) = (type, Lifestyle.Transient);
         if (_registered.TryGetValue(type, out var registered)
             || type.IsConstructedGenericType && _registered.TryGetValue(type.GetGenericTypeDefinition(), out registered))
         {
-            build = registered is { IsGenericTypeDefinition: true } ? registered.MakeGenericType(type.GenericTypeArguments) : registered;
+            (build, lifestyle) = registered.Build is { IsGenericTypeDefinition: true } ? (registered.Build.MakeGenericType(type.GenericTypeArguments), registered.Lifestyle) : registered;
         }
         else if (type.IsInterface || type.IsAbstract)
         {
             _faults.Add(chain + ": no module registers it");
-            return;
+            return Lifestyle.Singleton;
         }
 
         if (build != null && _building.Contains(build))
@@ -132,16 +135,16 @@ public class ContainerChainTests
             _faults.Add(chain + ": its constructor asks for it again");
         }
 
-        if (build == null || !_built.Add(build))
+        if (build == null || !_built.Add((build, lifestyle)))
         {
-            return;
+            return lifestyle;
         }
 
         var constructors = build.GetConstructors();
         if (constructors.Length != 1)
         {
             _faults.Add($"{chain}: {Name(build)} has {constructors.Length} public constructors");
-            return;
+            return lifestyle;
         }
 
         _building.Add(build);
@@ -151,27 +154,37 @@ public class ContainerChainTests
             {
                 _faults.Add($"{chain}: nothing hands in its {Name(parameter.ParameterType)} {parameter.Name}");
             }
-            else
+            else if (Walk(parameter.ParameterType, chain) is var dependency && lifestyle == Lifestyle.Singleton && dependency != lifestyle)
             {
-                Walk(parameter.ParameterType, chain);
+                _faults.Add($"{chain}: the singleton {Name(build)} takes the {dependency.ToString().ToLowerInvariant()} {Name(parameter.ParameterType)}");
             }
         }
 
         _building.Remove(build);
+        return lifestyle;
     }
 
     /// <summary>
     /// The Register* calls of a module's Register method: a generic one (Register&lt;TService, TImplementation&gt;(),
-    /// Register&lt;T&gt;(Func&lt;T&gt;) ...) by its type arguments, Register(typeof(...)) by the types loaded before it.
+    /// Register&lt;T&gt;(Func&lt;T&gt;) ...) by its type arguments, Register(typeof(...)) by the types loaded before it;
+    /// its lifestyle by RegisterSingleton or the Lifestyle field handed in, else transient.
     /// </summary>
     private void ReadRegistrations(string module, byte[] il, MetadataReader reader, Types types)
     {
         var typeofs = new List<Type>();
+        var lifestyle = Lifestyle.Transient;
         foreach (var (code, token) in Instructions(il))
         {
             if (code == OpCodes.Ldtoken)
             {
                 typeofs.Add(types.FromHandle(reader, MetadataTokens.EntityHandle(token)));
+            }
+
+            if (code == OpCodes.Ldsfld && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MemberReference } field
+                && reader.GetMemberReference((MemberReferenceHandle)field) is var reference
+                && types.FromHandle(reader, reference.Parent)?.FullName == "SimpleInjector.Lifestyle")
+            {
+                lifestyle = Enum.Parse<Lifestyle>(reader.GetString(reference.Name));
             }
 
             if (code != OpCodes.Call && code != OpCodes.Callvirt)
@@ -187,12 +200,13 @@ public class ContainerChainTests
             {
                 var registration = generic ? spec.DecodeSignature(types, null).ToList() : typeofs;
                 var factory = signature.ParameterTypes.Any(p => p?.FullName == "System.Func`1");
-                if (!_registered.TryAdd(registration[0], factory ? null : registration[^1]))
+                if (!_registered.TryAdd(registration[0], (factory ? null : registration[^1], name == "RegisterSingleton" ? Lifestyle.Singleton : lifestyle)))
                 {
                     _faults.Add($"{Name(registration[0])} is registered twice (again in {module})");
                 }
 
                 typeofs = new List<Type>();
+                lifestyle = Lifestyle.Transient;
             }
         }
     }
@@ -250,6 +264,9 @@ public class ContainerChainTests
             }
         }
     }
+
+    /// <summary>SimpleInjector's lifestyles.</summary>
+    private enum Lifestyle { Transient, Scoped, Singleton }
 
     private static string Name(Type type) => type.IsConstructedGenericType
         ? $"{type.Name[..type.Name.IndexOf('`')]}<{string.Join(", ", type.GenericTypeArguments.Select(Name))}>"

@@ -71,6 +71,7 @@ namespace OMS.Locators.Modules
 
             // Settings
             container.RegisterSingleton<PrinterSettingManager>();
+            container.RegisterSingleton<OMS.View.Core.Helpers.Settings.UiSettingStorage>();
 
             // I/O
             container.RegisterSingleton<IDispatchInvoker, Helpers.DispatchInvoker>();

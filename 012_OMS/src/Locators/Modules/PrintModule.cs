@@ -1,9 +1,12 @@
 using MireDex.Common.IoC;
+using OMS.Core.Base;
 using OMS.Core.Providers;
 using OMS.Core.Providers.BoxLabel;
 using OMS.Core.ReportDesigner;
 using OMS.Reports.ReportDesigner;
+using OMS.Remote.Services;
 using OMS.Remote.Services.Print;
+using OMS.Remote.Services.Reports;
 using OMS.ViewModels.Managers;
 using OMS.ViewModels.Managers.Print;
 using OMS.ViewModels.ShipOrders;
@@ -42,5 +45,10 @@ public class PrintModule : IIocModule
         container.RegisterSingleton<XtraReportCacheProvider>();
         container.RegisterSingleton<IClearableXtraReportCacheProvider>(() => container.GetInstance<XtraReportCacheProvider>());
         container.RegisterSingleton<IReportSettingsCacheManager, ReportSettingsCacheManager>();
+        // What the singleton cache manager takes is singleton too: each server service sets its own root
+        // segments on the transient HttpApiClient it is handed, so each is built with a client of its own.
+        container.RegisterSingleton<ReportTypeInitializer>();
+        container.RegisterSingleton(() => new CustomReportService(container.GetInstance<HttpApiClient>()));
+        container.RegisterSingleton(() => new FileStorageService(container.GetInstance<HttpApiClient>()));
     }
 }

@@ -65,10 +65,10 @@ namespace OMS.ViewModels
         }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ValidationEnabled))]
-        public TimeSpan? From => _from;
+        public TimeSpan? From { get => _from; set => _from = value; }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ValidationEnabled))]
-        public TimeSpan? To => _to;
+        public TimeSpan? To { get => _to; set => _to = value; }
 
         #endregion
 

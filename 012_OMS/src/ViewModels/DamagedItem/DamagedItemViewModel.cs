@@ -38,7 +38,7 @@ public class DamagedItemViewModel : ValidationViewModel
     #endregion
 
     #region Props
-    public DamagedItemItemViewModel SelectedItem => _selectedItem;
+    public DamagedItemItemViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
 
     private bool _isView;
     public bool IsView

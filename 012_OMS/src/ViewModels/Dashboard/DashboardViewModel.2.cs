@@ -277,15 +277,15 @@ namespace OMS.ViewModels.Dashboard
 
         public DateRange SalesRepDateRange => _salesRepDateRange;
 
-        public bool ViewAll => _viewAll;
+        public bool ViewAll { get => _viewAll; set { _viewAll = value; RaisePropertyChanged(nameof(ViewAll)); } }
 
-        public bool ShowCost => _showCost;
+        public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(nameof(ShowCost)); } }
 
-        public bool HideExcludeItems => _hideExcludeItems;
+        public bool HideExcludeItems { get => _hideExcludeItems; set { _hideExcludeItems = value; RaisePropertyChanged(nameof(HideExcludeItems)); } }
 
-        public bool IncludeProformaInvoices => _includeProformaInvoices;
+        public bool IncludeProformaInvoices { get => _includeProformaInvoices; set { _includeProformaInvoices = value; RaisePropertyChanged(nameof(IncludeProformaInvoices)); } }
 
-        public bool ExcludeInReviewInvoices => _excludeInReviewInvoices;
+        public bool ExcludeInReviewInvoices { get => _excludeInReviewInvoices; set { _excludeInReviewInvoices = value; RaisePropertyChanged(nameof(ExcludeInReviewInvoices)); } }
 
         public bool AdvancedSearch => _advancedSearch;
 
@@ -293,7 +293,7 @@ namespace OMS.ViewModels.Dashboard
 
         public ObservableCollection<WarehouseDto> FilterWarehouses { get => _filterWarehouses; set { _filterWarehouses = value; RaisePropertyChanged(nameof(FilterWarehouses)); } }
 
-        public WarehouseDto SelectedFilterWarehouse => _selectedFilterWarehouse;
+        public WarehouseDto SelectedFilterWarehouse { get => _selectedFilterWarehouse; set { _selectedFilterWarehouse = value; RaisePropertyChanged(nameof(SelectedFilterWarehouse)); } }
 
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(nameof(Customers)); } }
 
@@ -303,7 +303,7 @@ namespace OMS.ViewModels.Dashboard
 
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set { _customerTypes = value; RaisePropertyChanged(nameof(CustomerTypes)); } }
 
-        public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
+        public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set { _selectedCustomerTypes = value; RaisePropertyChanged(nameof(SelectedCustomerTypes)); } }
 
         public bool WithNoCustomerTypes => _withNoCustomerTypes;
 

@@ -118,7 +118,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     public ObservableRangeCollection<WarehouseDto> SelectedWarehouses
     {
         get => _selectedWarehouses;
-        private set
+        set
         {
             _selectedWarehouses = value;
             RaisePropertyChanged(nameof(SelectedWarehouses));

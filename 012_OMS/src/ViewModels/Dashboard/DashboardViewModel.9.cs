@@ -106,7 +106,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     public ObservableRangeCollection<SalesRepresentativeDto> SelectedSalesReps
     {
         get => _selectedSalesReps;
-        private set
+        set
         {
             _selectedSalesReps = value;
             RaisePropertyChanged(nameof(SelectedSalesReps));
@@ -126,7 +126,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     public ObservableRangeCollection<SalesRepresentativeDto> SelectedAltSalesReps
     {
         get => _selectedAltSalesReps;
-        private set
+        set
         {
             _selectedAltSalesReps = value;
             RaisePropertyChanged(nameof(SelectedAltSalesReps));

@@ -126,7 +126,7 @@ namespace OMS.ViewModels.Item
         [ActionRule(Order = 3, Action = nameof(ValidateParentType),
             ValidateNullValue = false,
             ErrorMessageCode = "v_parentType")]
-        public OMS.Models.Shared.Item.Item.ParentItemDto SelectedParentItem => _selectedParentItem;
+        public OMS.Models.Shared.Item.Item.ParentItemDto SelectedParentItem { get => _selectedParentItem; set => SetProperty(() => SelectedParentItem, ref _selectedParentItem, value); }
 
         private void UpdateSyncRules()
         {

@@ -388,9 +388,9 @@ namespace OMS.ViewModels.Item
             set => _serviceTypes = value;
         }
 
-        public CarrierDto Carrier => _carrier;
+        public CarrierDto Carrier { get => _carrier; set => _carrier = value; }
 
-        public ECommerceServiceTypeDto ServiceType => _serviceType;
+        public ECommerceServiceTypeDto ServiceType { get => _serviceType; set => _serviceType = value; }
 
         public ObservableRangeCollection<NameDto> PackageTypes
         {

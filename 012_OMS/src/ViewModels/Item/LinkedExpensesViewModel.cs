@@ -66,6 +66,7 @@ namespace OMS.ViewModels.Item {
 
 		public string Search {
 			get { return _search; }
+			set { _search = value; RaisePropertyChanged(() => Search); }
 		}
 
 		public DelegateCommand SaveCommand {

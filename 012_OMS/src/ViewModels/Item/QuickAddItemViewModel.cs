@@ -321,7 +321,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
         set { _priceWarehouses = value; RaisePropertyChanged(() => PriceWarehouses); }
     }
 
-    public NameDto Warehouse => _warehouse;
+    public NameDto Warehouse { get => _warehouse; set { _warehouse = value; RaisePropertyChanged(() => Warehouse); } }
 
     public NameDto InventoryWarehouse => _inventoryWarehouse;
 

@@ -101,7 +101,7 @@ namespace OMS.ViewModels.ItemShippingOrder
 
         public DateRange DateRange => _dateRange;
 
-        public NumberModel ItemShippingInfo => _itemShippingInfo;
+        public NumberModel ItemShippingInfo { get => _itemShippingInfo; set { _itemShippingInfo = value; RaisePropertyChanged(() => ItemShippingInfo); } }
 
         public ObservableRangeCollection<NumberModel> ItemShippingInfos
         {
@@ -113,7 +113,7 @@ namespace OMS.ViewModels.ItemShippingOrder
             }
         }
 
-        public Models.Shared.Customer.CustomerShortDto Customer => _customer;
+        public Models.Shared.Customer.CustomerShortDto Customer { get => _customer; set { _customer = value; RaisePropertyChanged(() => Customer); } }
 
         public ObservableRangeCollection<Models.Shared.Customer.CustomerShortDto> Customers
         {
@@ -125,7 +125,7 @@ namespace OMS.ViewModels.ItemShippingOrder
             }
         }
 
-        public Models.Shared.Vendor.VendorListDto Vendor => _vendor;
+        public Models.Shared.Vendor.VendorListDto Vendor { get => _vendor; set { _vendor = value; RaisePropertyChanged(() => Vendor); } }
 
         public ObservableRangeCollection<Models.Shared.Vendor.VendorListDto> Vendors
         {

@@ -420,7 +420,7 @@ namespace OMS.ViewModels.LandedCost
 
         public ObservableRangeCollection<LandedCostAddFromOrderItemViewModel> AddLandedCostFromItems { get => _addLandedCostFromItems; set { _addLandedCostFromItems = value; RaisePropertyChanged(() => AddLandedCostFromItems); } }
 
-        public LandedCostAddFromOrderItemViewModel SelectedAddLandedCostFromItem => _selectedAddLandedCostFromItem;
+        public LandedCostAddFromOrderItemViewModel SelectedAddLandedCostFromItem { get => _selectedAddLandedCostFromItem; set { _selectedAddLandedCostFromItem = value; RaisePropertyChanged(() => SelectedAddLandedCostFromItem); } }
         public LandedCostAddFromOrderItemViewModel CheckedFromOrderItem { get => _checkedFromOrderItem; set { _checkedFromOrderItem = value; RaisePropertyChanged(() => CheckedFromOrderItem); } }
 
         public bool HasMemo { get => _hasMemo; set { _hasMemo = value; RaisePropertyChanged(() => HasMemo); } }

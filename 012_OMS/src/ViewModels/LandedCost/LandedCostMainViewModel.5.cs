@@ -332,7 +332,7 @@ public partial class LandedCostMainViewModel : BaseViewModel
 
     public ObservableRangeCollection<LandedCostAddToOrderItemBaseViewModel> LandedCostOrderItems { get => _landedCostOrderItems; set { _landedCostOrderItems = value; RaisePropertyChanged(() => LandedCostOrderItems); } }
 
-    public LandedCostAddToOrderItemBaseViewModel SelectedLandedCostOrderItem => _selectedLandedCostOrderItem;
+    public LandedCostAddToOrderItemBaseViewModel SelectedLandedCostOrderItem { get => _selectedLandedCostOrderItem; set { _selectedLandedCostOrderItem = value; RaisePropertyChanged(() => SelectedLandedCostOrderItem); } }
     
     public bool SelectAllLandedCostOrderItems => _selectAllLandedCostOrderItems;
     

@@ -174,7 +174,7 @@ namespace OMS.ViewModels.LandedCost
         /// <summary>
         /// Selected Split Mode
         /// </summary>
-        public LandedCostSplitModeType SelectedSplitModeType => this._selectedSplitModeType;
+        public LandedCostSplitModeType SelectedSplitModeType { get => this._selectedSplitModeType; set { this._selectedSplitModeType = value; RaisePropertyChanged(() => SelectedSplitModeType); } }
         
         /// <summary>
         /// Split Mode Types

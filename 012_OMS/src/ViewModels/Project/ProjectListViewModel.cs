@@ -57,7 +57,7 @@ public class ProjectListViewModel : ListViewModel<ProjectListDto, ProjectFilter,
     /// </summary>
     public override bool AutoLoadOnInit => false;
 
-    public WorkspaceListDto SelectedWorkspace => _selectedWorkspace;
+    public WorkspaceListDto SelectedWorkspace { get => _selectedWorkspace; set { _selectedWorkspace = value; RaisePropertyChanged(nameof(SelectedWorkspace)); } }
     public ObservableRangeCollection<WorkspaceListDto> Workspaces { get => _workspaces; set { _workspaces = value; RaisePropertyChanged(nameof(Workspaces)); } }
 
     protected override void InitViewParamsInternal()

@@ -86,7 +86,7 @@ public partial class ItemNotReservedQtyViewModel : BaseReportViewModel<ItemNotRe
 
     public ObservableRangeCollection<CustomerShortDto> Customers { get; private set; }
 
-    public CustomerShortDto SelectedCustomer { get; private set; }
+    public CustomerShortDto SelectedCustomer { get; set; }
 
     public ObservableRangeCollection<WarehouseDto> Warehouses { get; private set; }
 
@@ -94,9 +94,9 @@ public partial class ItemNotReservedQtyViewModel : BaseReportViewModel<ItemNotRe
 
     public bool SelectAll => _selectAll;
 
-    public string Upc { get; private set; }
+    public string Upc { get; set; }
     
-    public string Description { get; private set; }
+    public string Description { get; set; }
 
     public decimal TotalSales { get; private set; }
 

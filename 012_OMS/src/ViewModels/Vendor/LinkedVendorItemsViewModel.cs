@@ -164,7 +164,7 @@ namespace OMS.ViewModels.Vendor
             private set => SetPropertyValue(ref _departments, value);
         }
 
-        public NameDto SelectedDepartment => _selectedDepartment;
+        public NameDto SelectedDepartment { get => _selectedDepartment; set { _selectedDepartment = value; RaisePropertyChanged(() => SelectedDepartment); } }
 
         public override string NoItemsMessage => Dictionary.l_itemsNotFound;
 

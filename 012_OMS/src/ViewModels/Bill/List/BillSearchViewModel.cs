@@ -188,7 +188,7 @@ namespace OMS.ViewModels.Bill.List
 
         public DateRange BillDateRange => _billDateRange;
 
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set => _selectedVendor = value; }
 
         public WarehouseDto SelectedWarehouse => _selectedWarehouse;
         public long? UnitOfMeasureId { get; set; }

@@ -354,7 +354,7 @@ namespace OMS.ViewModels.Bill.List
         /// <summary>
         /// Gets or sets выбранный клиент.
         /// </summary>
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
 
         /// <summary>
         /// Gets список складов.
@@ -364,7 +364,7 @@ namespace OMS.ViewModels.Bill.List
         /// <summary>
         /// Gets or sets выбранный склад.
         /// </summary>
-        public WarehouseDto SelectedWarehouse => _selectedWarehouse;
+        public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
 
         /// <summary>
         /// Gets or sets телефон клиента.

@@ -209,7 +209,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems => _replaceOnSyncItems;
 
-        public SellingItemModel SelectedReplaceOnSyncItem => _selectedReplaceOnSyncItem;
+        public SellingItemModel SelectedReplaceOnSyncItem { get => _selectedReplaceOnSyncItem; set => _selectedReplaceOnSyncItem = value; }
 
         public IList<ItemSyncRuleType> SyncRules => _syncRules;
 
@@ -243,7 +243,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
 
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set => _selectedVendor = value; }
 
         public bool IsPreferredVendor => Model?.VendorPreferred == true;
 

@@ -231,6 +231,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedModel;
             }
+            set => SetProperty(() => SelectedModel, ref _selectedModel, value);
         }
 
         protected Guid ActionIdentifier { get; set; }

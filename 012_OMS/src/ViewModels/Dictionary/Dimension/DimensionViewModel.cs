@@ -174,7 +174,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         }
     }
 
-    public DimensionItemViewModel SelectedValue => _selectedValue;
+    public DimensionItemViewModel SelectedValue { get => _selectedValue; set { _selectedValue = value; RaisePropertyChanged(() => SelectedValue); } }
 
     #endregion
 

@@ -276,6 +276,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public bool AllowNextStep
         {
             get { return _allowNextStep; }
+            set { _allowNextStep = value; RaisePropertyChanged(() => AllowNextStep); }
         }
 
         public NextStepMode NextStepMode

@@ -59,7 +59,7 @@ namespace OMS.ViewModels.Dictionary.Driver
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 2)]
         public string Name => Model.Name;
-        public UserModel User => _user;
+        public UserModel User { get => _user; set => _user = value; }
 
         public bool IsInactive => Model.IsInactive;
         public ObservableRangeCollection<UserModel> Users => _users;

@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         public string Name => _name;
         public string Description => _description;
         public DutyTariffType? Type => _type;
-		public ChartOfAccountShortInfoDto ChartOfAccount => _chartOfAccount;
+		public ChartOfAccountShortInfoDto ChartOfAccount { get => _chartOfAccount; set => _chartOfAccount = value; }
 
         #endregion
 

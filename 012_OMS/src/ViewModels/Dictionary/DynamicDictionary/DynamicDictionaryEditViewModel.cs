@@ -110,9 +110,9 @@ public class DynamicDictionaryEditViewModel(
     public DynamicDictionaryType Type => Model.DictionaryType;
 
     /// <summary>
-    /// Gets property SelectedItem.
+    /// Gets or sets property SelectedItem.
     /// </summary>
-    public DynamicDictionaryItemViewModel SelectedItem => _selectedItem;
+    public DynamicDictionaryItemViewModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
 
     /// <summary>
     /// Gets property Items.

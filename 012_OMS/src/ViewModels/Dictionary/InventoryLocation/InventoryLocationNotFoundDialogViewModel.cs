@@ -36,7 +36,7 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
 
         public DelegateCommand CreateCommand => GetCommand(() => CreateCommand, Create);
 
-        public string SearchQuery => _searchQuery;
+        public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); } }
 
         /// <summary>
         /// Without "WarehouseId" the filter stays null and the search is not limited to a

@@ -167,7 +167,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             }
         }
 
-        public LocationMovementListItemViewModel SelectedItem => _selectedItem;
+        public LocationMovementListItemViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
 
         public LocationMovementFilter Filter
         {

@@ -33,7 +33,7 @@ public class NetColorSelectorEditViewModel : EditViewModel<ColorSelectorDto>
     public decimal? ToValue => Model.ToValue;
 
     [RequiredRule(Order = 0)]
-    public ColorModel SelectedColor => _selectedColor;
+    public ColorModel SelectedColor { get => _selectedColor; set => _selectedColor = value; }
 
 
     private List<ColorModel> _availableColors;

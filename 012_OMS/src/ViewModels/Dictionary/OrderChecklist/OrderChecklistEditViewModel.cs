@@ -87,7 +87,7 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 	public List<NameDescriptionDto> Categories => _categories;
 	public List<NameDescriptionDto> SelectedCategories => Model.Categories;
 
-	public OrderChecklistEditItemViewModel SelectedItem => _selectedItem;
+	public OrderChecklistEditItemViewModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
 
 	public ObservableRangeCollection<OrderChecklistEditItemViewModel> Items => _dictionaryItems;
 

@@ -101,7 +101,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
         private WarehouseDto _selectedWarehouse;
 
-        public WarehouseDto SelectedWarehouse => _selectedWarehouse;
+        public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
 
         private readonly InventoryLocationService _inventoryLocationService;
         private ObservableRangeCollection<InventoryLocationListDto> _locations;
@@ -118,7 +118,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
         private InventoryLocationListDto _selectedLocation;
 
-        public InventoryLocationListDto SelectedLocation => _selectedLocation;
+        public InventoryLocationListDto SelectedLocation { get => _selectedLocation; set { _selectedLocation = value; RaisePropertyChanged(() => SelectedLocation); } }
 
         private PalletStatus _status;
 

@@ -170,7 +170,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         }
         public bool IsInactive => Model.IsInactive;
 
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
 
         public ObservableRangeCollection<VendorListDto> Vendors
         {
@@ -202,9 +202,9 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
                 RaisePropertyChanged(() => Accounts);
             }
         }
-        public ChartOfAccountShortInfoDto ChartOfAccount => _account;
+        public ChartOfAccountShortInfoDto ChartOfAccount { get => _account; set { _account = value; RaisePropertyChanged(() => ChartOfAccount); } }
 
-        public UserModel SelectedUser => _selectedUser;
+        public UserModel SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
 
         public int? Priority => Model.Priority;
 

@@ -64,10 +64,10 @@ public class TermsAndConditionsSettingListViewModel :
     }
 
     /// <summary>
-    /// Both filter values are read-only here; ClearFilter resets the backing fields directly and
+    /// EntityType is read-only here; ClearFilter resets the backing fields directly and
     /// raises change notifications itself.
     /// </summary>
-    public NameDto SelectedCompanyInfo => _selectedCompanyInfo;
+    public NameDto SelectedCompanyInfo { get => _selectedCompanyInfo; set { _selectedCompanyInfo = value; RaisePropertyChanged(() => SelectedCompanyInfo); } }
     public BusinessObjectType? EntityType => _entityType;
 
     /// <summary>

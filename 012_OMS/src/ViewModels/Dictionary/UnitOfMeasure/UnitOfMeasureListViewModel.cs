@@ -51,7 +51,7 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
     /// <summary>
     /// Выбранный тип.
     /// </summary>
-    public UnitOfMeasureTypeDto? SelectedType => _selectedType;
+    public UnitOfMeasureTypeDto? SelectedType { get => _selectedType; set => _selectedType = value; }
 
     public List<UnitOfMeasureTypeDto>? Types => _types;
 

@@ -113,6 +113,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public UnitOfMeasureTypeDto Type
         {
             get { return _type; }
+            set { Set(ref _type, value); }
         }
 
         public List<UnitOfMeasureTypeDto> Types
@@ -137,6 +138,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public UnitOfMeasureDto DefaultUnitOfMeasure
         {
             get { return _defaultUnitOfMeasure; }
+            set { Set(ref _defaultUnitOfMeasure, value); }
         }
 
         public ObservableCollection<UnitOfMeasureSetMeasureViewModel> Measures

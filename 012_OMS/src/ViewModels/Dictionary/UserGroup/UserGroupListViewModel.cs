@@ -44,7 +44,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
 
         public string Name => _name;
 
-        public UserDto SelectedUser => _selectedUser;
+        public UserDto SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
 
         public ObservableRangeCollection<UserDto> Users => _users;
 

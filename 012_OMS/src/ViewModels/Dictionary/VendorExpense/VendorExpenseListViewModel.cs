@@ -66,13 +66,9 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
         public AsyncDelegateCommand<SearchFilterModel> SearchAccountByNameCommand =>
             GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchAccountByNameCommand, SearchAccountByName);
 
-        /// <summary>
-        /// Name and ChartOfAccount are read-only here; only ClearFilter changes their backing
-        /// fields.
-        /// </summary>
-        public string Name => _name;
+        public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 
-        public ChartOfAccountShortInfoDto ChartOfAccount => _chartOfAccount;
+        public ChartOfAccountShortInfoDto ChartOfAccount { get => _chartOfAccount; set { _chartOfAccount = value; RaisePropertyChanged(() => ChartOfAccount); } }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
         {

@@ -68,7 +68,7 @@ namespace OMS.ViewModels.InventoryCount.Attention
 
 		public NameDto LocationToAssign { get => _locationToAssign; set => _locationToAssign = value; }
 
-		public string DismissReason => _dismissReason;
+		public string DismissReason { get => _dismissReason; set => _dismissReason = value; }
 
 		public InventoryCountAttentionSummaryDto Summary { get => _summary; set => _summary = value; }
 

@@ -341,7 +341,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
         public InventoryLocationListDto Location => _location;
 
-        public FreightPackingDto Pallet => _pallet;
+        public FreightPackingDto Pallet { get => _pallet; set => _pallet = value; }
 
         public ObservableRangeCollection<InventoryLocationListDto> Locations
         {

@@ -220,6 +220,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _selectedSplitCarrier;
             }
+            set { SetProperty(() => SelectedSplitCarrier, ref _selectedSplitCarrier, value); }
         }
 
         public ObservableRangeCollection<CarrierDto> SplitCarriers

@@ -74,24 +74,28 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public decimal? SafetyStock
     {
         get => _safetyStock;
+        set => SetProperty(() => SafetyStock, ref _safetyStock, value);
     }
 
     private bool _applySafetyStock;
     public bool ApplySafetyStock
     {
         get => _applySafetyStock;
+        set => SetProperty(() => ApplySafetyStock, ref _applySafetyStock, value);
     }
 
     private decimal? _listCost;
     public decimal? ListCost
     {
         get => _listCost;
+        set => SetProperty(() => ListCost, ref _listCost, value);
     }
 
     private bool _applyListCost;
     public bool ApplyListCost
     {
         get => _applyListCost;
+        set => SetProperty(() => ApplyListCost, ref _applyListCost, value);
     }
 
     private ObservableRangeCollection<TaxCodeDto> _taxCodes;
@@ -109,12 +113,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public TaxCodeDto SelectedTaxCode
     {
         get => _selectedTaxCode;
+        set => SetProperty(() => SelectedTaxCode, ref _selectedTaxCode, value);
     }
 
     private bool _applyTaxCode;
     public bool ApplyTaxCode
     {
         get => _applyTaxCode;
+        set => SetProperty(() => ApplyTaxCode, ref _applyTaxCode, value);
     }
 
     private bool? _overrideVendorMarkup;
@@ -122,12 +128,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public bool? OverrideVendorMarkup
     {
         get => _overrideVendorMarkup;
+        set => SetProperty(() => OverrideVendorMarkup, ref _overrideVendorMarkup, value);
     }
 
     private bool _applyOverrideVendorMarkup;
     public bool ApplyOverrideVendorMarkup
     {
         get => _applyOverrideVendorMarkup;
+        set => SetProperty(() => ApplyOverrideVendorMarkup, ref _applyOverrideVendorMarkup, value);
     }
 
     private bool? _useListCostPercent;
@@ -135,12 +143,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public bool? UseListCostPercent
     {
         get => _useListCostPercent;
+        set => SetProperty(() => UseListCostPercent, ref _useListCostPercent, value);
     }
 
     private bool _applyUseListCostPercent;
     public bool ApplyUseListCostPercent
     {
         get => _applyUseListCostPercent;
+        set => SetProperty(() => ApplyUseListCostPercent, ref _applyUseListCostPercent, value);
     }
 
     private bool? _purchaseInSoUom;
@@ -148,12 +158,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public bool? PurchaseInSoUom
     {
         get => _purchaseInSoUom;
+        set => SetProperty(() => PurchaseInSoUom, ref _purchaseInSoUom, value);
     }
 
     private bool _applyPurchaseInSoUom;
     public bool ApplyPurchaseInSoUom
     {
         get => _applyPurchaseInSoUom;
+        set => SetProperty(() => ApplyPurchaseInSoUom, ref _applyPurchaseInSoUom, value);
     }
 
     /// <summary>
@@ -165,18 +177,21 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public DiscountType? DiscountType
     {
         get => _discountType;
+        set => SetProperty(() => DiscountType, ref _discountType, value);
     }
 
     private decimal? _discountPrice;
     public decimal? DiscountPrice
     {
         get => _discountPrice;
+        set => SetProperty(() => DiscountPrice, ref _discountPrice, value);
     }
 
     private bool _applyDiscount;
     public bool ApplyDiscount
     {
         get => _applyDiscount;
+        set => SetProperty(() => ApplyDiscount, ref _applyDiscount, value);
     }
 
     private DateTime? _discountPriceFrom;
@@ -184,6 +199,7 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public DateTime? DiscountPriceFrom
     {
         get => _discountPriceFrom;
+        set => SetProperty(() => DiscountPriceFrom, ref _discountPriceFrom, value);
     }
 
     private DateTime? _discountPriceTo;
@@ -200,12 +216,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public DateTime? DiscountPriceTo
     {
         get => _discountPriceTo;
+        set => SetProperty(() => DiscountPriceTo, ref _discountPriceTo, value);
     }
 
     private bool _applyDiscountPriceDateRange;
     public bool ApplyDiscountPriceDateRange
     {
         get => _applyDiscountPriceDateRange;
+        set => SetProperty(() => ApplyDiscountPriceDateRange, ref _applyDiscountPriceDateRange, value);
     }
 
     private bool? _orderable;
@@ -213,12 +231,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public bool? Orderable
     {
         get => _orderable;
+        set => SetProperty(() => Orderable, ref _orderable, value);
     }
 
     private bool _applyOrderable;
     public bool ApplyOrderable
     {
         get => _applyOrderable;
+        set => SetProperty(() => ApplyOrderable, ref _applyOrderable, value);
     }
 
     private bool? _requireCustomerAcknowledgment;
@@ -226,12 +246,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public bool? RequireCustomerAcknowledgment
     {
         get => _requireCustomerAcknowledgment;
+        set => SetProperty(() => RequireCustomerAcknowledgment, ref _requireCustomerAcknowledgment, value);
     }
 
     private bool _applyRequireCustomerAcknowledgment;
     public bool ApplyRequireCustomerAcknowledgment
     {
         get => _applyRequireCustomerAcknowledgment;
+        set => SetProperty(() => ApplyRequireCustomerAcknowledgment, ref _applyRequireCustomerAcknowledgment, value);
     }
 
     private ObservableRangeCollection<SellingItemModel> _replaceOnSyncItems;
@@ -245,12 +267,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public SellingItemModel SelectedReplaceOnSyncItem
     {
         get => _selectedReplaceOnSyncItem;
+        set => SetProperty(() => SelectedReplaceOnSyncItem, ref _selectedReplaceOnSyncItem, value);
     }
 
     private bool _applyReplaceOnSync;
     public bool ApplyReplaceOnSync
     {
         get => _applyReplaceOnSync;
+        set => SetProperty(() => ApplyReplaceOnSync, ref _applyReplaceOnSync, value);
     }
 
     private ObservableRangeCollection<DutyListItemDto> _duties;
@@ -268,12 +292,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public DutyListItemDto? SelectedDuty
     {
         get => _selectedDuty;
+        set => SetProperty(() => SelectedDuty, ref _selectedDuty, value);
     }
 
     private bool _applyDuty;
     public bool ApplyDuty
     {
         get => _applyDuty;
+        set => SetProperty(() => ApplyDuty, ref _applyDuty, value);
     }
 
     private ObservableRangeCollection<DutyListItemDto> _tariffs;
@@ -287,18 +313,21 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public DutyListItemDto? SelectedTariff
     {
         get => _selectedTariff;
+        set => SetProperty(() => SelectedTariff, ref _selectedTariff, value);
     }
 
     private bool _applyTariff;
     public bool ApplyTariff
     {
         get => _applyTariff;
+        set => SetProperty(() => ApplyTariff, ref _applyTariff, value);
     }
 
     private bool _applyInternalNote;
     public bool ApplyInternalNote
     {
         get => _applyInternalNote;
+        set => SetProperty(() => ApplyInternalNote, ref _applyInternalNote, value);
     }
 
     /// <summary>
@@ -309,12 +338,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public string? InternalNote
     {
         get => _internalNote;
+        set => SetProperty(() => InternalNote, ref _internalNote, value);
     }
 
     private bool _applyLotNumberedItem;
     public bool ApplyLotNumberedItem
     {
         get => _applyLotNumberedItem;
+        set => SetProperty(() => ApplyLotNumberedItem, ref _applyLotNumberedItem, value);
     }
 
     private bool? _lotNumberedItem;
@@ -322,12 +353,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public bool? LotNumberedItem
     {
         get => _lotNumberedItem;
+        set => SetProperty(() => LotNumberedItem, ref _lotNumberedItem, value);
     }
 
     private bool _applyLotNumberedExpirationDateItem;
     public bool ApplyLotNumberedExpirationDateItem
     {
         get => _applyLotNumberedExpirationDateItem;
+        set => SetProperty(() => ApplyLotNumberedExpirationDateItem, ref _applyLotNumberedExpirationDateItem, value);
     }
 
     private bool? _lotNumberedExpirationDateItem;
@@ -338,6 +371,7 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public bool? LotNumberedExpirationDateItem
     {
         get => _lotNumberedExpirationDateItem;
+        set => SetProperty(() => LotNumberedExpirationDateItem, ref _lotNumberedExpirationDateItem, value);
     }
     #endregion
 

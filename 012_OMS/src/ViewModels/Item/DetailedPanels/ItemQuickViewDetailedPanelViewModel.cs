@@ -406,9 +406,9 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     [RequiredRule(IsDisableValidationProperty = nameof(NeedPriceUom))]
     public UnitOfMeasureDto SelectedPriceUom { get => Model?.SalesPriceUnitOfMeasure; set => SetProperty(() => SelectedPriceUom, () => Model.SalesPriceUnitOfMeasure, Model, value); }
 
-    public WarehouseDto Warehouse => _warehouse;
+    public WarehouseDto Warehouse { get => _warehouse; set => SetProperty(() => Warehouse, ref _warehouse, value); }
 
-    public WarehouseDto InventoryWarehouse => _inventoryWarehouse;
+    public WarehouseDto InventoryWarehouse { get => _inventoryWarehouse; set => SetProperty(() => InventoryWarehouse, ref _inventoryWarehouse, value); }
 
     public ObservableRangeCollection<WarehouseDto> PriceWarehouses => _priceWarehouses;
 
@@ -445,7 +445,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     public decimal Last30DaysSold => _last30DaysSold;
 
-    public UnitOfMeasureDto SelectedInventoryUnitOfMeasure => _selectedInventoryUnitOfMeasure;
+    public UnitOfMeasureDto SelectedInventoryUnitOfMeasure { get => _selectedInventoryUnitOfMeasure; set => SetProperty(() => SelectedInventoryUnitOfMeasure, ref _selectedInventoryUnitOfMeasure, value); }
 
     public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
 
@@ -460,7 +460,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     [ActionRule(Order = 0, Action = nameof(ValidateCircleDependencies), ValidateNullValue = false, ErrorMessageCode = "v_circleDependencies")]
     [ActionRule(Order = 1, Action = nameof(ValidateMaxLevel), ValidateNullValue = false, ErrorMessageCode = "v_maxInheritanceLevel")]
     [ActionRule(Order = 3, Action = nameof(ValidateParentType), ValidateNullValue = false, ErrorMessageCode = "v_parentType")]
-    public ParentItemDto SelectedParentItem => _selectedParentItem;
+    public ParentItemDto SelectedParentItem { get => _selectedParentItem; set => SetProperty(() => SelectedParentItem, ref _selectedParentItem, value); }
 
     public string UnitOfMeasureAbbreviation =>
         Model?.UnitOfMeasureSet?.DefaultAbbreviation;

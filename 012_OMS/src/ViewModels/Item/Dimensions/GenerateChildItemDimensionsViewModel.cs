@@ -90,9 +90,9 @@ public class GenerateChildItemDimensionsViewModel : BaseViewModel
         set => _items = value;
     }
     
-    public GenerateChildItemDimensionsItemViewModel SelectedItem => _selectedItem;
+    public GenerateChildItemDimensionsItemViewModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
     
-    public bool UpdateItemDescription => _updateItemDescription;
+    public bool UpdateItemDescription { get => _updateItemDescription; set => _updateItemDescription = value; }
     
     public IList<DimensionDto> Dimensions { get; set; }
     

@@ -119,14 +119,14 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
         public ObservableRangeCollection<ShipmentPortDto> ExportPorts => _exportPorts;
         public WarehouseDto DefaultWarehouse => _defaultWarehouse;
-        public WarehouseDto SelectedWarehouse => _selectedWarehouse;
+        public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
         public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
         public string PickOrderNumber => _pickOrderNumber;
         public int? ChangeQtyFrom => _changeQtyFrom;
         public int? ChangeQtyTo => _changeQtyTo;
         public ObservableRangeCollection<InventoryLocationListDto> Locations => _locations;
-        public InventoryLocationListDto SelectedDefaultLocation => _selectedDefaultLocation;
-        public InventoryLocationListDto SelectedStockLocation => _selectedStockLocation;
+        public InventoryLocationListDto SelectedDefaultLocation { get => _selectedDefaultLocation; set { _selectedDefaultLocation = value; RaisePropertyChanged(() => SelectedDefaultLocation); } }
+        public InventoryLocationListDto SelectedStockLocation { get => _selectedStockLocation; set { _selectedStockLocation = value; RaisePropertyChanged(() => SelectedStockLocation); } }
         public DateRange.DateRange LastPickDateRange => _lastPickDateRange;
         public DateRange.DateRange LastAdjustedDateRange => _lastAdjustedDateRange;
         public bool IsNeverAdjusted => _isNeverAdjusted;

@@ -90,11 +90,11 @@ namespace OMS.ViewModels.Item.Labels
         public List<long> RequestedItemIds { get; set; }
 
         public List<PrintItemLabelType> PrintItemLabelTypeList => _printItemLabelTypeList;
-        public PrintItemLabelType? SelectedPrintItemLabelType => _selectedPrintItemLabelType;
+        public PrintItemLabelType? SelectedPrintItemLabelType { get => _selectedPrintItemLabelType; set => SetProperty(() => SelectedPrintItemLabelType, ref _selectedPrintItemLabelType, value); }
         public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
-        public WarehouseDto? SelectedWarehouse => _selectedWarehouse;
+        public WarehouseDto? SelectedWarehouse { get => _selectedWarehouse; set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value); }
 
-        public int? LabelsCount => _labelsCount;
+        public int? LabelsCount { get => _labelsCount; set => SetProperty(() => LabelsCount, ref _labelsCount, value); }
         public bool AllowAddingNoteForItemBarcodeLabel { get; set; }
         /// <summary>
         /// The note column appears only for barcode label types, and only when the company setting

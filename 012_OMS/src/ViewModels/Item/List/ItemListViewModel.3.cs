@@ -718,7 +718,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Department selected from filter
         /// </summary>
-        public NameDto SelectedDepartmentFilter => _selectedDepartmentFilter;
+        public NameDto SelectedDepartmentFilter { get => _selectedDepartmentFilter; set => SetProperty(() => SelectedDepartmentFilter, ref _selectedDepartmentFilter, value); }
 
         /// <summary>
         /// Customer types

@@ -107,9 +107,9 @@ public class ItemLocationSearchListViewModel : ListViewModel<ItemLocationSearchD
         }
     }
 
-    public WarehouseDto SelectedWarehouse => _selectedWarehouse;
+    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
 
-    public InventoryLocationListDto SelectedLocation => _selectedLocation;
+    public InventoryLocationListDto SelectedLocation { get => _selectedLocation; set { _selectedLocation = value; RaisePropertyChanged(() => SelectedLocation); } }
     public ObservableRangeCollection<InventoryLocationListDto> Locations
     {
         get => _locations;

@@ -336,7 +336,7 @@ namespace OMS.ViewModels.Item.List
 
         public bool ShowDynamicDictionary { get; set; }
 
-        public NameDto SelectedDepartmentFilter => _selectedDepartmentFilter;
+        public NameDto SelectedDepartmentFilter { get => _selectedDepartmentFilter; set { _selectedDepartmentFilter = value; RaisePropertyChanged(() => SelectedDepartmentFilter); } }
 
         public bool WithNoDepartment => _withNoDepartment;
 
@@ -572,8 +572,7 @@ namespace OMS.ViewModels.Item.List
             SelectedItemTypes = new List<ItemType> { ItemType.Inventory };
             SelectedItemClasses = new ObservableCollection<NameDescriptionDto>();
             SelectedDynamicDictionaries = new ObservableCollection<DynamicDictionaryItemDto>();
-            // Fields with only a getter are written directly and raised by hand, because they have
-            // no setter that would notify.
+            // These backing fields are written directly and raised by hand.
             _selectedDepartmentFilter = null;
             RaisePropertyChanged(nameof(SelectedDepartmentFilter));
             _withNoDepartment = false;

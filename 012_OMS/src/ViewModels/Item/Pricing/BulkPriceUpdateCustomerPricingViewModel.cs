@@ -116,34 +116,34 @@ namespace OMS.ViewModels.Item.Pricing
 
 		public ObservableRangeCollection<AssignItemPricesCustomerViewModel> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
 
-		public AssignCustomerItemsPriceActionType AssignCustomerItemsPriceActionType => _assignCustomerItemsPriceActionType;
+		public AssignCustomerItemsPriceActionType AssignCustomerItemsPriceActionType { get => _assignCustomerItemsPriceActionType; set => SetProperty(() => AssignCustomerItemsPriceActionType, ref _assignCustomerItemsPriceActionType, value); }
 
-		public bool SaveAsFixedCustomPrice => _saveAsFixedCustomPrice;
+		public bool SaveAsFixedCustomPrice { get => _saveAsFixedCustomPrice; set => SetProperty(() => SaveAsFixedCustomPrice, ref _saveAsFixedCustomPrice, value); }
 
-		public bool AddDiscountBasedPrice => _addDiscountBasedPrice;
-		public bool AddDiscountCustomPrice => _addDiscountCustomPrice;
+		public bool AddDiscountBasedPrice { get => _addDiscountBasedPrice; set => SetProperty(() => AddDiscountBasedPrice, ref _addDiscountBasedPrice, value); }
+		public bool AddDiscountCustomPrice { get => _addDiscountCustomPrice; set => SetProperty(() => AddDiscountCustomPrice, ref _addDiscountCustomPrice, value); }
 
 		[RequiredRule(IsEnableValidationProperty = nameof(AddDiscountBasedPrice))]
-		public decimal? DiscountBasedPrice => _discountBasedPrice;
+		public decimal? DiscountBasedPrice { get => _discountBasedPrice; set => SetProperty(() => DiscountBasedPrice, ref _discountBasedPrice, value); }
 
 		[RequiredRule(IsEnableValidationProperty = nameof(AddDiscountCustomPrice))]
-		public decimal? DiscountCustomPrice => _discountCustomPrice;
+		public decimal? DiscountCustomPrice { get => _discountCustomPrice; set => SetProperty(() => DiscountCustomPrice, ref _discountCustomPrice, value); }
 
-		public DiscountType DiscountTypeBasedPrice => _discountTypeBasedPrice;
-		public DiscountType DiscountTypeCustomPrice => _discountTypeCustomPrice;
+		public DiscountType DiscountTypeBasedPrice { get => _discountTypeBasedPrice; set => SetProperty(() => DiscountTypeBasedPrice, ref _discountTypeBasedPrice, value); }
+		public DiscountType DiscountTypeCustomPrice { get => _discountTypeCustomPrice; set => SetProperty(() => DiscountTypeCustomPrice, ref _discountTypeCustomPrice, value); }
 
 		public ObservableCollection<PriceLevelDto> PriceLevels { get => _priceLevels; set => SetProperty(() => PriceLevels, ref _priceLevels, value); }
 		public PriceLevelDto SelectedPriceLevel { get => _selectedPriceLevel; set => SetProperty(() => SelectedPriceLevel, ref _selectedPriceLevel, value); }
 
-		public PriceBaseEx? SelectedPriceBaseCustomPrice => _selectedPriceBaseCustomPrice;
+		public PriceBaseEx? SelectedPriceBaseCustomPrice { get => _selectedPriceBaseCustomPrice; set => SetProperty(() => SelectedPriceBaseCustomPrice, ref _selectedPriceBaseCustomPrice, value); }
 
-		public decimal? PercentCustomPrice => _percentCustomPrice;
+		public decimal? PercentCustomPrice { get => _percentCustomPrice; set => SetProperty(() => PercentCustomPrice, ref _percentCustomPrice, value); }
 
-		public DiscountType MarginTypeCustomPrice => _marginTypeCustomPrice;
-		public bool RoundupCustomPrice => _roundupCustomPrice;
+		public DiscountType MarginTypeCustomPrice { get => _marginTypeCustomPrice; set => SetProperty(() => MarginTypeCustomPrice, ref _marginTypeCustomPrice, value); }
+		public bool RoundupCustomPrice { get => _roundupCustomPrice; set => SetProperty(() => RoundupCustomPrice, ref _roundupCustomPrice, value); }
 
 		[RequiredRule(IsEnableValidationProperty = nameof(RoundupCustomPrice))]
-		public RoundupOption? RoundupOptionCustomPrice => _roundupOptionCustomPrice;
+		public RoundupOption? RoundupOptionCustomPrice { get => _roundupOptionCustomPrice; set => SetProperty(() => RoundupOptionCustomPrice, ref _roundupOptionCustomPrice, value); }
 
 		/// <summary>
 		/// The custom-price fields are validated only while the custom-price action is selected.

@@ -195,7 +195,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         }
     }
 
-    public CustomerShortDto SelectedCustomer => _selectedCustomer;
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
 
     public ObservableRangeCollection<VendorListDto> Vendors
     {
@@ -207,7 +207,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         }
     }
 
-    public VendorListDto SelectedVendor => _selectedVendor;
+    public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
 
     public string Barcode => _barcode;
 
@@ -252,7 +252,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         }
     }
 
-    public NameDto SelectedDepartment => _selectedDepartment;
+    public NameDto SelectedDepartment { get => _selectedDepartment; set { _selectedDepartment = value; RaisePropertyChanged(() => SelectedDepartment); } }
 
     public ObservableCollection<BrandDto> Brands => _brands;
 
@@ -270,7 +270,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
 
     public ObservableRangeCollection<ECommerceChannelListItemDto> SelectedECommerceChannels => _selectedECommerceChannels;
 
-    public WarehouseDto SelectedWarehouse => _selectedWarehouse;
+    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
 
     public ObservableRangeCollection<WarehouseDto> Warehouses
     {
@@ -402,7 +402,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
 
     public WarehouseDto DefaultWarehouse => _defaultWarehouse;
 
-    public NameDescriptionDto SelectedItemSet => _selectedItemSet;
+    public NameDescriptionDto SelectedItemSet { get => _selectedItemSet; set { _selectedItemSet = value; RaisePropertyChanged(() => SelectedItemSet); } }
 
     public ObservableRangeCollection<NameDescriptionDto> ItemSets
     {

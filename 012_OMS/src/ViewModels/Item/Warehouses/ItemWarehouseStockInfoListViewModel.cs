@@ -45,13 +45,13 @@ public class ItemWarehouseStockInfoListViewModel : ListViewModel<ItemWarehouseOu
     
     public bool ShowOutSideQty => _showOutSideQty;
     
-    public SellingItemModel SelectedSellingItem => _selectedSellingItem;
+    public SellingItemModel SelectedSellingItem { get => _selectedSellingItem; set { _selectedSellingItem = value; RaisePropertyChanged(() => SelectedSellingItem); } }
 
     public ObservableRangeCollection<SellingItemModel> SellingItems => _sellingItems;
     
     public ObservableRangeCollection<NameDto> Warehouses => _warehouses;
     
-    public NameDto Warehouse => _warehouse;
+    public NameDto Warehouse { get => _warehouse; set { _warehouse = value; RaisePropertyChanged(() => Warehouse); } }
 
     /// <summary>
     /// Paged lookup for the warehouse picker. Returns whether the page had rows, so the picker can

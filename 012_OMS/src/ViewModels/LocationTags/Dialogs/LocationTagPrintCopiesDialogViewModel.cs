@@ -65,11 +65,11 @@ public class LocationTagPrintCopiesDialogViewModel : EditViewModel
     /// </summary>
     public decimal Boxes => _inputModel?.Boxes ?? 0m;
 
-    public bool PrintBoxLabel => _printBoxLabel;
+    public bool PrintBoxLabel { get => _printBoxLabel; set { _printBoxLabel = value; RaisePropertyChanged(() => PrintBoxLabel); } }
 
-    public bool PrintPalletLabel => _printPalletLabel;
+    public bool PrintPalletLabel { get => _printPalletLabel; set { _printPalletLabel = value; RaisePropertyChanged(() => PrintPalletLabel); } }
 
-    public int CopiesPerCase => _copiesPerCase;
+    public int CopiesPerCase { get => _copiesPerCase; set { _copiesPerCase = value; RaisePropertyChanged(() => CopiesPerCase); } }
 
     public decimal LabelsPerType => LocationTagLabelMath.LabelCount(Boxes);
 

@@ -108,8 +108,8 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
     public int SelectedTabIndex => _selectedTabIndex;
     public bool IsMoveTabSelected => SelectedTabIndex == 1;
 
-    public decimal Adjustment => _adjustment;
-    public decimal NewZoneQty => _newZoneQty;
+    public decimal Adjustment { get => _adjustment; set { _adjustment = value; RaisePropertyChanged(() => Adjustment); } }
+    public decimal NewZoneQty { get => _newZoneQty; set { _newZoneQty = value; RaisePropertyChanged(() => NewZoneQty); } }
     /// <summary>
     /// In a new zone the picked tag may already be on the order, so its existing boxes are the
     /// base; e.g. 4 existing plus 6 new gives 10. An existing zone applies the signed delta, e.g.
@@ -118,11 +118,11 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
     public decimal AdjustedZoneQty => IsNewZone ? PickedTagExistingBoxes + NewZoneQty : CurrentBoxes + Adjustment;
     public decimal AdjustedOrderTotal => IsNewZone ? CurrentOrderTotal + NewZoneQty : CurrentOrderTotal + Adjustment;
 
-    public decimal MoveQty => _moveQty;
-    public LocationTagMoveDestinationOption SelectedMoveDestination => _selectedMoveDestination;
+    public decimal MoveQty { get => _moveQty; set { _moveQty = value; RaisePropertyChanged(() => MoveQty); } }
+    public LocationTagMoveDestinationOption SelectedMoveDestination { get => _selectedMoveDestination; set { _selectedMoveDestination = value; RaisePropertyChanged(() => SelectedMoveDestination); } }
     public LocationTagRelationDto MoveToRow => _moveToRow;
     public DynamicDictionaryItemDto MoveToNewTag => _moveToNewTag;
-    public DynamicDictionaryItemDto SelectedNewTag => _selectedNewTag;
+    public DynamicDictionaryItemDto SelectedNewTag { get => _selectedNewTag; set { _selectedNewTag = value; RaisePropertyChanged(() => SelectedNewTag); } }
     public bool PickedTagIsAlreadyOnOrder => _pickedTagExistingRow != null;
     public decimal PickedTagExistingBoxes => _pickedTagExistingRow?.Qty ?? decimal.Zero;
     /// <summary>
@@ -142,7 +142,7 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
     /// </summary>
     public decimal MoveOrderTotal => CurrentOrderTotal;
 
-    public string Note => _note;
+    public string Note { get => _note; set { _note = value; RaisePropertyChanged(() => Note); } }
     public bool IsPrintExpanded => _isPrintExpanded;
     public IList<DynamicDictionaryItemDto> TagSuggestions => _tagSuggestions;
 

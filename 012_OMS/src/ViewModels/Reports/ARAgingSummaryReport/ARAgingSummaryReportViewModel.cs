@@ -195,8 +195,8 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
         public string CustomerName { get => _customerName; set { _customerName = value; RaisePropertyChanged(() => CustomerName); } }
         public bool OnlyOpenBalance { get => _onlyOpenBalance; set { _onlyOpenBalance = value; RaisePropertyChanged(() => OnlyOpenBalance); } }
         public bool ExcludeInReviewInvoicesFromPaymentTransactions { get => _excludeInReviewInvoicesFromPaymentTransactions; set { _excludeInReviewInvoicesFromPaymentTransactions = value; RaisePropertyChanged(() => ExcludeInReviewInvoicesFromPaymentTransactions); } }
-        public bool IncludeProformaInvoices => _includeProformaInvoices;
-        public bool IncludeInReviewInvoices => _includeInReviewInvoices;
+        public bool IncludeProformaInvoices { get => _includeProformaInvoices; set { _includeProformaInvoices = value; RaisePropertyChanged(() => IncludeProformaInvoices); } }
+        public bool IncludeInReviewInvoices { get => _includeInReviewInvoices; set { _includeInReviewInvoices = value; RaisePropertyChanged(() => IncludeInReviewInvoices); } }
         public bool ExcludeInActiveCustomers { get => _excludeInActiveCustomers; set { _excludeInActiveCustomers = value; RaisePropertyChanged(() => ExcludeInActiveCustomers); } }
         public bool ShowCurrent { get => _showCurrent; set { _showCurrent = value; RaisePropertyChanged(() => ShowCurrent); } }
         public bool ShowBalance31 { get => _showBalance31; set { _showBalance31 = value; RaisePropertyChanged(() => ShowBalance31); } }
@@ -235,8 +235,8 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
 
         public bool ShowOnlyPastDue { get => _showOnlyPastDue; set { _showOnlyPastDue = value; RaisePropertyChanged(() => ShowOnlyPastDue); } }
         public bool ShowOnlyCreditBalances { get => _showOnlyCreditBalances; set { _showOnlyCreditBalances = value; RaisePropertyChanged(() => ShowOnlyCreditBalances); } }
-        public bool ShowOverThreshold => _showOverThreshold;
-        public decimal OverThresholdAmount => _overThresholdAmount;
+        public bool ShowOverThreshold { get => _showOverThreshold; set { _showOverThreshold = value; RaisePropertyChanged(() => ShowOverThreshold); } }
+        public decimal OverThresholdAmount { get => _overThresholdAmount; set { _overThresholdAmount = value; RaisePropertyChanged(() => OverThresholdAmount); } }
 
         // Re-queries the data with the entered threshold amount while the Over Threshold filter is on.
         public SimpleAsyncDelegateCommand ApplyThresholdCommand => GetAsyncCommand(() => ApplyThresholdCommand, async () =>
@@ -398,7 +398,7 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
             OnlyOpenBalance = true;
             ExcludeInReviewInvoicesFromPaymentTransactions = false;
             // The first pair of assignments is overwritten right away by the company defaults
-            // below. The two properties have no setters, so notifications are raised by hand.
+            // below, and the notifications are raised by hand.
             _includeProformaInvoices = false;
             _includeInReviewInvoices = false;
             _includeProformaInvoices = _includeProformaInvoicesDefault;

@@ -70,15 +70,15 @@ public class DailyPaymentSummaryReportViewModel : BaseSalesRepReportViewModel<Pa
 
     public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
 
-    public ObservableRangeCollection<WarehouseDto> SelectedWarehouses => _selectedWarehouses;
+    public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set { _selectedWarehouses = value; RaisePropertyChanged(nameof(SelectedWarehouses)); } }
 
     public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
 
-    public CustomerShortDto SelectedCustomer => _selectedCustomer;
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(nameof(SelectedCustomer)); } }
 
     public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
 
-    public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
+    public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set { _selectedCustomerTypes = value; RaisePropertyChanged(nameof(SelectedCustomerTypes)); } }
     
     public decimal Total => _total;
     

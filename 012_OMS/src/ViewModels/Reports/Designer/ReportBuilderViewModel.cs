@@ -83,11 +83,11 @@ namespace OMS.ViewModels.Reports.Designer
 
         #region Properties
 
-        public ReportTypes SelectedReportType => _selectedReportType;
+        public ReportTypes SelectedReportType { get => _selectedReportType; set => SetProperty(ref _selectedReportType, value); }
 
         public IEnumerable ReportSubTypes => _reportTypeInitializer.LoadReportSubTypes(SelectedReportType);
 
-        public object SelectedReportSubType => _selectedReportSubType;
+        public object SelectedReportSubType { get => _selectedReportSubType; set => SetProperty(ref _selectedReportSubType, value); }
 
         public bool HasSubTypes
         {

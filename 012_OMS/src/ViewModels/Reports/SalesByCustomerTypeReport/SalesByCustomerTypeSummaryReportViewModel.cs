@@ -77,9 +77,9 @@ namespace OMS.ViewModels.Reports.SalesByCustomerTypeReport
         public ObservableRangeCollection<WarehouseDto> Warehouses { get; private set; }
         public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get; set; }
 
-        public bool ExcludeInReview { get; private set; }
-        public bool IncludeProforma { get; private set; }
-        public bool HideExcludeItems { get; private set; }
+        public bool ExcludeInReview { get; set; }
+        public bool IncludeProforma { get; set; }
+        public bool HideExcludeItems { get; set; }
 
         public decimal TotalSales { get; private set; }
         public decimal TotalCredits { get; private set; }

@@ -81,7 +81,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             || this.List == CycleCountPreviewList.UnitNeverCounted;
         public bool ShowRowCountColumn => this.IsUnitList;
         public bool IsAttentionList => this.List == CycleCountPreviewList.Attention;
-        public string Search => this._search;
+        public string Search { get => this._search; set => this._search = value; }
         public long RowsCount { get => this._rowsCount; set => this._rowsCount = value; }
         public string RowsShown => this._statusText.Describe(
             this.IsLoadingRows, this._hasLoaded, this.LoadError, this.Rows.Count, this.RowsCount, this.Search);

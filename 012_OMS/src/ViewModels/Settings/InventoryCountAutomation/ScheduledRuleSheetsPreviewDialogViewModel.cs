@@ -43,7 +43,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
 		public ObservableRangeCollection<ScheduledRuleCountSheetPreviewDto> Sheets { get; }
 
-		public ScheduledRuleCountSheetPreviewDto SelectedSheet => _selectedSheet;
+		public ScheduledRuleCountSheetPreviewDto SelectedSheet { get => _selectedSheet; set { _selectedSheet = value; RaisePropertyChanged(nameof(SelectedSheet)); } }
 
 		/// <summary>
 		/// With no sheet selected, the header asks the user to pick one.

@@ -177,7 +177,7 @@ namespace OMS.ViewModels.Vendor.List
 
 		public ObservableRangeCollection<NameDto> VendorTypes => _vendorTypes;
 
-		public override VendorListItemViewModel SelectedModel => _selectedModel;
+		public override VendorListItemViewModel SelectedModel { get => _selectedModel; set { _selectedModel = value; RaisePropertyChanged(() => SelectedModel); } }
 
 		public string Name => _name;
 
@@ -185,7 +185,7 @@ namespace OMS.ViewModels.Vendor.List
 
 		public string Email => _email;
 
-		public NameDto VendorType => _vendorType;
+		public NameDto VendorType { get => _vendorType; set { _vendorType = value; RaisePropertyChanged(() => VendorType); } }
 
 		public string Phone => _phone;
 
@@ -199,7 +199,7 @@ namespace OMS.ViewModels.Vendor.List
 
 		public List<KeyValuePair<string, ActiveState>> ActiveStates { get; set; }
 
-		public KeyValuePair<string, ActiveState> SelectedActiveState => _selectedActiveState;
+		public KeyValuePair<string, ActiveState> SelectedActiveState { get => _selectedActiveState; set { _selectedActiveState = value; RaisePropertyChanged(() => SelectedActiveState); } }
 
 		/// <summary>
 		/// Page size used for each load; ActionAfterLoad relies on it through Filter.Take.

@@ -42,7 +42,7 @@ public class PalletNotFoundDialogViewModel : ListViewModel<PalletListDto, Pallet
 
 	#region Bindable properties
 
-	public string SearchQuery => _searchQuery;
+	public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); } }
 
 	#endregion
 

@@ -194,7 +194,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
             set { _actions = value; RaisePropertyChanged(() => Actions); }
         }
 
-        public InventoryCountOrderMergeItemsAction SelectedAction => _selectedAction;
+        public InventoryCountOrderMergeItemsAction SelectedAction { get => _selectedAction; set { _selectedAction = value; RaisePropertyChanged(() => SelectedAction); } }
 
         #endregion Public Properties
 

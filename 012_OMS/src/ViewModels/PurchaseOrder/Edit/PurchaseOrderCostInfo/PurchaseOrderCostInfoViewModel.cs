@@ -49,11 +49,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderCostInfo
                 RaisePropertyChanged(() => SummaryRadioButtonIsChecked);
             }
         }
-        /// <summary>
-        /// Has no setter here and the backing field is never set in this class, so from this class
-        /// it stays false.
-        /// </summary>
-        public bool ItemDetailRadioButtonIsChecked => _itemDetailRadioButtonIsChecked;
+        public bool ItemDetailRadioButtonIsChecked { get => _itemDetailRadioButtonIsChecked; set { _itemDetailRadioButtonIsChecked = value; RaisePropertyChanged(() => ItemDetailRadioButtonIsChecked); } }
         
         
         protected override async Task<bool> InitializeInternal()

@@ -164,7 +164,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
             }
         }
 
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
 
         public DateRange PoDateRange => _poDateRange;
 

@@ -93,15 +93,15 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
 
         private bool _selectAll;
 
-        public BusinessObjectType? DocumentType => _documentType;
+        public BusinessObjectType? DocumentType { get => _documentType; set { _documentType = value; RaisePropertyChanged(nameof(DocumentType)); } }
 
         private BusinessObjectType? _documentType;
 
-        public string Number => _number;
+        public string Number { get => _number; set { _number = value; RaisePropertyChanged(nameof(Number)); } }
 
         private string _number;
 
-        public bool IncludeOk => _includeOk;
+        public bool IncludeOk { get => _includeOk; set { _includeOk = value; RaisePropertyChanged(nameof(IncludeOk)); } }
 
         private bool _includeOk;
 

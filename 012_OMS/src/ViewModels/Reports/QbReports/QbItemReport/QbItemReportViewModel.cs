@@ -74,11 +74,11 @@ public partial class QbItemReportViewModel : ListViewModel<QbItemReportListDto, 
 
     public bool SelectAll => _selectAll;
 
-    public ItemType? ItemType => _itemType;
+    public ItemType? ItemType { get => _itemType; set { _itemType = value; RaisePropertyChanged(() => ItemType); } }
 
-    public bool ViewNotSynced => _viewNotSynced;
+    public bool ViewNotSynced { get => _viewNotSynced; set { _viewNotSynced = value; RaisePropertyChanged(() => ViewNotSynced); } }
     
-    public bool ShowNeedReSync => _showNeedReSync;
+    public bool ShowNeedReSync { get => _showNeedReSync; set { _showNeedReSync = value; RaisePropertyChanged(() => ShowNeedReSync); } }
     /// <summary>
     /// Auto-load is off, so the list stays empty until a search runs with the filter set here.
     /// </summary>

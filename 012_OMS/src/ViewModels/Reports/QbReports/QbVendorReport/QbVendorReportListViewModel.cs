@@ -96,11 +96,11 @@ public partial class QbVendorReportListViewModel : ListViewModel<QbVendorListDto
 
    public bool SelectAll => _selectAll;
 
-   public bool ViewNotSynced => _viewNotSynced;
+   public bool ViewNotSynced { get => _viewNotSynced; set { _viewNotSynced = value; RaisePropertyChanged(() => ViewNotSynced); } }
 
-   public bool ShowNeedReSync => _showNeedReSync;
+   public bool ShowNeedReSync { get => _showNeedReSync; set { _showNeedReSync = value; RaisePropertyChanged(() => ShowNeedReSync); } }
 
-   public VendorListDto? SelectedVendor => _selectedVendor;
+   public VendorListDto? SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
 
    public ObservableRangeCollection<VendorListDto>? Vendors => _vendors;
 

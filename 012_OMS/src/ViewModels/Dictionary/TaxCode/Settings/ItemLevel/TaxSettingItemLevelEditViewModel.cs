@@ -168,7 +168,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
             set { _taxCodes = value; RaisePropertyChanged(() => TaxCodes); }
         }
 
-        public TaxCodeDto SelectedTaxCode => _selectedTaxCode;
+        public TaxCodeDto SelectedTaxCode { get => _selectedTaxCode; set { _selectedTaxCode = value; RaisePropertyChanged(() => SelectedTaxCode); } }
 
         public ObservableRangeCollection<TaxItemDto> TaxItems
         {
@@ -176,7 +176,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
             set { _taxItems = value; RaisePropertyChanged(() => TaxItems); }
         }
 
-        public TaxItemDto SelectedTaxItem => _selectedTaxItem;
+        public TaxItemDto SelectedTaxItem { get => _selectedTaxItem; set { _selectedTaxItem = value; RaisePropertyChanged(() => SelectedTaxItem); } }
 
         public List<WarehouseDto> Warehouses
         {

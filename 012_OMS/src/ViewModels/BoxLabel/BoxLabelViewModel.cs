@@ -93,9 +93,9 @@ namespace OMS.ViewModels.BoxLabel
         #endregion
 
         #region --------------------------------------------- Properties ---------------------------------------------
-        public string BulkReference => _bulkReference;
+        public string BulkReference { get => _bulkReference; set => _bulkReference = value; }
 
-        public decimal? BulkDefaultQtyPerBox => _bulkDefaultQtyPerBox;
+        public decimal? BulkDefaultQtyPerBox { get => _bulkDefaultQtyPerBox; set => _bulkDefaultQtyPerBox = value; }
 
         public string PrintStatus
         {

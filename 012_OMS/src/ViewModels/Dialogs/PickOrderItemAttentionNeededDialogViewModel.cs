@@ -28,10 +28,10 @@ namespace OMS.ViewModels.Dialogs
 
         public DelegateCommand ApplyCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => ApplyCommand, Apply, CanApply);
         public DelegateCommand CloseDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CloseDialogCommand, CloseDialog);
-        public bool IsDamaged => _isDamaged;
-        public bool IsSubstitute => _isSubstitute;
-        public bool IsOther => _isOther;
-        public string Message => _message;
+        public bool IsDamaged { get => _isDamaged; set { _isDamaged = value; RaisePropertyChanged(() => IsDamaged); } }
+        public bool IsSubstitute { get => _isSubstitute; set { _isSubstitute = value; RaisePropertyChanged(() => IsSubstitute); } }
+        public bool IsOther { get => _isOther; set { _isOther = value; RaisePropertyChanged(() => IsOther); } }
+        public string Message { get => _message; set { _message = value; RaisePropertyChanged(() => Message); } }
 
         private bool CanApply(BaseDialogContent dialog)
         {

@@ -39,12 +39,12 @@ public class AllocatePackageViewModel : ValidationViewModel
     public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog, CanSaveDialog);
     
     public ObservableRangeCollection<PackageItemDto> PackagingTypes { get => _packagingTypes; private set => _packagingTypes = value; }
-    public PackageItemDto SelectedPackageType => _selectedPackageType;
+    public PackageItemDto SelectedPackageType { get => _selectedPackageType; set => _selectedPackageType = value; }
 
     [RequiredRule]
-    public int? PackagesCount => _packagesCount;
-    public decimal? WeightLb => _weightLb;
-    public decimal? WeightOz => _weightOz;
+    public int? PackagesCount { get => _packagesCount; set => _packagesCount = value; }
+    public decimal? WeightLb { get => _weightLb; set => _weightLb = value; }
+    public decimal? WeightOz { get => _weightOz; set => _weightOz = value; }
     
     public AllocatePackageViewModel(IValidationManager validationManager, NavigationManager navigationManager, Messenger messenger, 
         ViewParams viewParams, ItemService itemService) : base(validationManager, navigationManager, messenger, viewParams)

@@ -95,7 +95,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public IList<NameDto> ServiceTypeOptions => _serviceTypeOptions;
 
         private NameDto _selectedServiceTypeOption;
-        public NameDto SelectedServiceTypeOption => _selectedServiceTypeOption;
+        public NameDto SelectedServiceTypeOption { get => _selectedServiceTypeOption; set => SetProperty(() => SelectedServiceTypeOption, ref _selectedServiceTypeOption, value); }
 
         public OMS.Models.Shared.Warehouse.WarehouseDto SelectedFromAddress => Model?.FromAddress;
 
@@ -104,7 +104,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public bool DisableValidation { get; set; }
         
         [RequiredRule("Ship Date Missing", IsDisableValidationProperty = nameof(DisableValidation))]
-        public DateTime? ShipDate => _shipDate;
+        public DateTime? ShipDate { get => _shipDate; set => SetProperty(() => ShipDate, ref _shipDate, value); }
 
         private readonly CompanySettingsProvider _companySettingsProvider;
         private readonly ECommerceServiceTypeService _eCommerceServiceTypeService;

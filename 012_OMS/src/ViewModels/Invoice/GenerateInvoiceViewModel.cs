@@ -30,7 +30,7 @@ namespace OMS.ViewModels.Invoice
 		}
 
 		public DelegateCommand SaveCommand => GetCommand<BaseChildControl>(() => SaveCommand, Save);
-		public GenerateInvoiceCreationType CreationType => _creationType;
+		public GenerateInvoiceCreationType CreationType { get => _creationType; set { _creationType = value; RaisePropertyChanged(() => CreationType); } }
 
 		/// <summary>
 		/// The choice is handed back through the shared view params under "InputParameter" before

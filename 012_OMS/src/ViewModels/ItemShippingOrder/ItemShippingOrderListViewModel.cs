@@ -99,9 +99,9 @@ namespace OMS.ViewModels.ItemShippingOrder
             set => SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value);
         }
 
-        public DateRange DateRange => _dateRange;
+        public DateRange DateRange { get => _dateRange; set { _dateRange = value; RaisePropertyChanged(() => DateRange); } }
 
-        public NumberModel ItemShippingInfo => _itemShippingInfo;
+        public NumberModel ItemShippingInfo { get => _itemShippingInfo; set { _itemShippingInfo = value; RaisePropertyChanged(() => ItemShippingInfo); } }
 
         public ObservableRangeCollection<NumberModel> ItemShippingInfos
         {
@@ -113,7 +113,7 @@ namespace OMS.ViewModels.ItemShippingOrder
             }
         }
 
-        public Models.Shared.Customer.CustomerShortDto Customer => _customer;
+        public Models.Shared.Customer.CustomerShortDto Customer { get => _customer; set { _customer = value; RaisePropertyChanged(() => Customer); } }
 
         public ObservableRangeCollection<Models.Shared.Customer.CustomerShortDto> Customers
         {
@@ -125,7 +125,7 @@ namespace OMS.ViewModels.ItemShippingOrder
             }
         }
 
-        public Models.Shared.Vendor.VendorListDto Vendor => _vendor;
+        public Models.Shared.Vendor.VendorListDto Vendor { get => _vendor; set { _vendor = value; RaisePropertyChanged(() => Vendor); } }
 
         public ObservableRangeCollection<Models.Shared.Vendor.VendorListDto> Vendors
         {
@@ -159,9 +159,9 @@ namespace OMS.ViewModels.ItemShippingOrder
             }
         }
 
-        public ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> SelectedBrands => _selectedBrands;
+        public ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
 
-        public ObservableCollection<Models.Shared.Base.NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public ObservableCollection<Models.Shared.Base.NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
 
         public bool UseBrands { get; set; }
 

@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Packing
         public FreightPackingDto SelectedFreightPacking
         {
             get => _selectedFreightPacking;
-            private set => _selectedFreightPacking = value;
+            set => _selectedFreightPacking = value;
         }
  
         public ObservableRangeCollection<FreightPackingDto> FreightPackings
@@ -79,11 +79,11 @@ namespace OMS.ViewModels.Packing
             private set => _itemsForAssign = value;
         }
 
-        public IBaseOrderItemViewModel ItemForAssign => _itemForAssign;
+        public IBaseOrderItemViewModel ItemForAssign { get => _itemForAssign; set => _itemForAssign = value; }
 
-        public int? CaseFrom => _caseFrom;
+        public int? CaseFrom { get => _caseFrom; set => _caseFrom = value; }
 
-        public int? CaseTo => _caseTo;
+        public int? CaseTo { get => _caseTo; set => _caseTo = value; }
 
         public IList<PackingItemViewModel> Items
         {

@@ -145,6 +145,7 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
     public ItemListModel SelectedItem
     {
         get { return _selectedItem; }
+        set { _selectedItem = value; }
     }
 
     public bool ShowItemSelectionOnItemDetails { get; set; }

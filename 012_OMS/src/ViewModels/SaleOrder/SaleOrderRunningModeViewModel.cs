@@ -34,6 +34,7 @@ public class SaleOrderRunningModeViewModel : BaseViewModel
         {
             return _saleOrderRunningMode;
         }
+        set { _saleOrderRunningMode = value; RaisePropertyChanged(() => SaleOrderRunningMode); }
     }
 
     private void Select(BaseChildControl window)

@@ -27,6 +27,6 @@ public class CloseCashRegisterCheckViewModel : EditViewModel<CloseCashRegisterCh
     public string CheckNumber => Model.CheckNumber;
     public decimal Amount => Model.Amount;
     public bool IsNotFound { get => Model.IsNotFound; set => Model.IsNotFound = value; }
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 }

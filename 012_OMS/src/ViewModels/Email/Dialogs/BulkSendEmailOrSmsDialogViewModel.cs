@@ -75,12 +75,12 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
     private object CloseBehavior => true;
     public ObservableRangeCollection<BulkSendEmailOrSmsDialogItemViewModel> Customers { get => _items; private set => _items = value; }
     public ObservableRangeCollection<EmailShortcutDto> Shortcuts { get => _shortcuts; private set => _shortcuts = value; }
-    public DateTime? ScheduleDate => _scheduleDate;
+    public DateTime? ScheduleDate { get => _scheduleDate; set => _scheduleDate = value; }
     
     // Template properties
     public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; private set => _emailTemplates = value; }
 
-    public EmailTemplateDto SelectedTemplate { get => _selectedTemplate; private set => _selectedTemplate = value; }
+    public EmailTemplateDto SelectedTemplate { get => _selectedTemplate; set => _selectedTemplate = value; }
 
     /// <summary>
     /// Subject is required for email only; the SMS flag switches the required rule off, while the
@@ -88,13 +88,13 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
     /// </summary>
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsSms))]
     [StringLengthRule(256, Order = 1)]
-    public string Subject => _subject;
+    public string Subject { get => _subject; set => _subject = value; }
 
     /// <summary>
     /// The 170-character limit applies only when sending SMS; emails have no body length rule here.
     /// </summary>
     [StringLengthRule(170, Order = 0, IsEnableValidationProperty = nameof(IsSms), ErrorMessageCode = "v_tooManyCharactersForSms")]
-    public string MessageText => _messageText;
+    public string MessageText { get => _messageText; set => _messageText = value; }
 
     protected override void InitViewParamsInternal()
     {

@@ -48,7 +48,7 @@ public class AttentionItemReceiptUserViewModel : BaseViewModel
 
     //Properties
 
-    public UserListItemModel SelectedUser => _selectedUser;
+    public UserListItemModel SelectedUser { get => _selectedUser; set => _selectedUser = value; }
 
     public ObservableRangeCollection<UserListItemModel> Users
     {

@@ -111,7 +111,7 @@ public class OrderCurrencyViewModel<TModel> : DetailedPanelViewModel
     public CurrencyDto Currency
     {
         get => _currency;
-        private set
+        set
         {
             _currency = value;
             RaisePropertyChanged(() => ToCurrencyButtonName);

@@ -87,9 +87,9 @@ namespace OMS.ViewModels.Packing.CreateTaskDialog
         /// Makes a missing user show as a validation error as well as disabling Apply.
         /// </summary>
         [RequiredRule]
-        public UserListItemModel SelectedUser => _selectedUser;
+        public UserListItemModel SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
 
-        public string Description => _description;
+        public string Description { get => _description; set { _description = value; RaisePropertyChanged(() => Description); } }
 
         public ObservableRangeCollection<UserListItemModel> Users { get => _users; set { _users = value; RaisePropertyChanged(() => Users); } }
 

@@ -95,7 +95,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
     private set;
   }
 
-  public SaleOrderAllocationManagementItemViewModel SelectedItem { get; private set; }
+  public SaleOrderAllocationManagementItemViewModel SelectedItem { get; set; }
 
   private IList<SaleOrderItemModel> _resolvedItems;
 

@@ -48,9 +48,9 @@ public class ContractLockApplyViewModel : EditViewModel<ContractLockApplyResult>
 
     public decimal LockedTotal => _lockedTotal;
 
-    public string? Reason => _reason;
+    public string? Reason { get => _reason; set { _reason = value; RaisePropertyChanged(() => Reason); } }
 
-    public bool InheritOnInvoices => _inheritOnInvoices;
+    public bool InheritOnInvoices { get => _inheritOnInvoices; set { _inheritOnInvoices = value; RaisePropertyChanged(() => InheritOnInvoices); } }
 
     protected override void InitViewParamsInternal()
     {

@@ -42,7 +42,7 @@ public class ContractLockRemoveViewModel : EditViewModel<ContractLockRemoveResul
 
     public decimal LockedTotal => _lockedTotal;
 
-    public string? Reason => _reason;
+    public string? Reason { get => _reason; set => _reason = value; }
 
     public string? ValidationMessage
     {

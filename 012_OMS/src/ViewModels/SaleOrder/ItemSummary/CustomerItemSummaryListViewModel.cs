@@ -117,15 +117,15 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
 
         public SimpleAsyncDelegateCommand SaveOneItemCommand => GetAsyncCommand(() => SaveOneItemCommand, SaveOneItemAsync);
 
-        public string ItemName => _itemName;
+        public string ItemName { get => _itemName; set => _itemName = value; }
 
-        public decimal? AvgAmountFrom => _avgAmountFrom;
+        public decimal? AvgAmountFrom { get => _avgAmountFrom; set => _avgAmountFrom = value; }
 
-        public decimal? AvgAmountTo => _avgAmountTo;
+        public decimal? AvgAmountTo { get => _avgAmountTo; set => _avgAmountTo = value; }
 
-        public string ShipTo => _shipTo;
+        public string ShipTo { get => _shipTo; set => _shipTo = value; }
 
-        public bool IncludeSO => _includeSO;
+        public bool IncludeSO { get => _includeSO; set => _includeSO = value; }
 
         public long? CustomerId { get; set; }
 
@@ -170,7 +170,7 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
         protected override async Task ClearFilter()
         {
             // Backing fields are cleared directly and changes are raised by hand, because the
-            // properties have no setters.
+            // setters raise nothing.
             ListFilterDateRange?.Clear();
 
             _avgAmountFrom = null;

@@ -81,10 +81,10 @@ namespace OMS.ViewModels.SaleOrder.Lots
         }
 
         /// <summary>
-        /// Validation requires an item; it is only set during initialization from CurrentItemId.
+        /// Validation requires an item; initialization sets it from CurrentItemId.
         /// </summary>
         [RequiredRule]
-        public SellingItemModel SelectedItem => _selectedItem;
+        public SellingItemModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
 
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
@@ -93,10 +93,10 @@ namespace OMS.ViewModels.SaleOrder.Lots
         }
 
         /// <summary>
-        /// Validation requires a customer; it is only set during initialization from CustomerId.
+        /// Validation requires a customer; initialization sets it from CustomerId.
         /// </summary>
         [RequiredRule]
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => _selectedCustomer = value; }
 
         public WarehouseDto SelectedWarehouse => _selectedWarehouse;
 

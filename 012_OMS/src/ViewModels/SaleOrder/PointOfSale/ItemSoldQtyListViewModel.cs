@@ -172,6 +172,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public SellingItemModel SelectedItem
         {
             get => _selectedItem;
+            set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); }
         }
 
         public ObservableCollection<ItemSoldQtyItemViewModel> SelectedItems
@@ -189,16 +190,19 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public WarehouseDto SelectedWarehouse
         {
             get => _selectedWarehouse;
+            set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); }
         }
 
         public VendorListDto SelectedVendor
         {
             get => _selectedVendor;
+            set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); }
         }
 
         public DateRange DateRange
         {
             get => _dateRange;
+            set { _dateRange = value; RaisePropertyChanged(() => DateRange); }
         }
 
         public ItemSoldQtyListAdvancedFilterPanelViewModel ItemSoldQtyListAdvancedFilterPanel { get; set; }

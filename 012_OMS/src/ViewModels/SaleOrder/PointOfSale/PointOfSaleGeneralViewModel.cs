@@ -426,7 +426,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     public NameDescriptionDto SelectedCategory
     {
         get => _selectedCategory;
-        private set => _selectedCategory = value;
+        set => _selectedCategory = value;
     }
 
     public ObservableCollection<GlobalItemDto> CategoryItemsList => _categoryItemsList;

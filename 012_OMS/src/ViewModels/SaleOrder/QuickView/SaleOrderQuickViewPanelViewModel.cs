@@ -470,7 +470,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public string? WeightUnitOfMeasureAbbreviation => _weightUnitOfMeasureAbbreviation;
 
         [RequiredRule("“Ship Date” field is required", IsEnableValidationProperty = nameof(HasShipOrderDate))]
-        public DateTime? ShipOrderDate => _shipOrderDate;
+        public DateTime? ShipOrderDate { get => _shipOrderDate; set { _shipOrderDate = value; RaisePropertyChanged(() => ShipOrderDate); } }
 
         public bool HasShipOrderDate => _hasShipOrderDate;
 

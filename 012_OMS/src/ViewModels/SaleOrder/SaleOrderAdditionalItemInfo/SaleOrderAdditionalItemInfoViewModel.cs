@@ -88,12 +88,12 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		GetAsyncCommand(() => SmartSuggestItemsCommand, SmartSuggestItems);
 
 	public ObservableCollection<ItemSubstitutedItemDisplayDto> SubstitutedItems { get; private set; }
-	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get; private set; }
+	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get; set; }
 	public ObservableCollection<ItemRelatedItemDisplayModel> RelatedItems { get; private set; }
 	public ObservableCollection<ItemInvoiceDto> InvoiceItems { get; private set; }
 	public ObservableCollection<BillOfMaterialItemInfoDto> BillOfMaterials { get; private set; }
 
-	public ItemRelatedItemDisplayModel SelectedRelatedItem { get; private set; }
+	public ItemRelatedItemDisplayModel SelectedRelatedItem { get; set; }
 
 	public IList<long?> RelatedItemIds { get; private set; }
 	public long? SubstitutedItemId { get; private set; }

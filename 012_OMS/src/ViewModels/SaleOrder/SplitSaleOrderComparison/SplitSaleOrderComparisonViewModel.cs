@@ -124,7 +124,7 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
             }
         }
 
-        public NameDto ShippingZone => _shippingZone;
+        public NameDto ShippingZone { get => _shippingZone; set { _shippingZone = value; RaisePropertyChanged(nameof(ShippingZone)); } }
 
         public ObservableRangeCollection<NameDto> Zones
         {
@@ -136,7 +136,7 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
             }
         }
 
-        public CustomerTypeDto CustomerType => _customerType;
+        public CustomerTypeDto CustomerType { get => _customerType; set { _customerType = value; RaisePropertyChanged(nameof(CustomerType)); } }
 
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes
         {
@@ -148,11 +148,11 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
             }
         }
 
-        public string ItemsSearch => _itemsSearch;
-        public bool ShowItemsWithEmptyQty => _showItemsWithEmptyQty;
-        public bool OpenNewSaleOrders => _openNewSaleOrders;
-        public bool ProcessDraftSaleOrdersAutomatically => _processDraftSaleOrdersAutomatically;
-        public bool UsePriceFromCustomerLevel => _usePriceFromCustomerLevel;
+        public string ItemsSearch { get => _itemsSearch; set { _itemsSearch = value; RaisePropertyChanged(nameof(ItemsSearch)); } }
+        public bool ShowItemsWithEmptyQty { get => _showItemsWithEmptyQty; set { _showItemsWithEmptyQty = value; RaisePropertyChanged(nameof(ShowItemsWithEmptyQty)); } }
+        public bool OpenNewSaleOrders { get => _openNewSaleOrders; set { _openNewSaleOrders = value; RaisePropertyChanged(nameof(OpenNewSaleOrders)); } }
+        public bool ProcessDraftSaleOrdersAutomatically { get => _processDraftSaleOrdersAutomatically; set { _processDraftSaleOrdersAutomatically = value; RaisePropertyChanged(nameof(ProcessDraftSaleOrdersAutomatically)); } }
+        public bool UsePriceFromCustomerLevel { get => _usePriceFromCustomerLevel; set { _usePriceFromCustomerLevel = value; RaisePropertyChanged(nameof(UsePriceFromCustomerLevel)); } }
         public bool HasUom { get; private set; }
         public bool NotProcessedSaleOrder { get; private set; }
 

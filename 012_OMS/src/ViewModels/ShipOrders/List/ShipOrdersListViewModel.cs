@@ -361,21 +361,25 @@ namespace OMS.ViewModels.ShipOrders.List
         public WarehouseDto SelectedWarehouse
         {
             get { return _selectedWarehouse; }
+            set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); }
         }
 
         public bool PaymentReceived
         {
             get { return _paymentReceived; }
+            set { _paymentReceived = value; RaisePropertyChanged(() => PaymentReceived); }
         }
 
         public bool AttentionNeeded
         {
             get { return _attentionNeeded; }
+            set { _attentionNeeded = value; RaisePropertyChanged(() => AttentionNeeded); }
         }
 
         public string Barcode
         {
             get { return _barcode; }
+            set { _barcode = value; RaisePropertyChanged(() => Barcode); }
         }
 
         public string SalesOrderNumber
@@ -391,16 +395,19 @@ namespace OMS.ViewModels.ShipOrders.List
         public string ShippingOrderNumber
         {
             get { return _shippingOrderNumber; }
+            set { _shippingOrderNumber = value; RaisePropertyChanged(() => ShippingOrderNumber); }
         }
 
         public DateTime? SaleOrderDate
         {
             get { return _saleOrderDate; }
+            set { _saleOrderDate = value; RaisePropertyChanged(() => SaleOrderDate); }
         }
 
         public DateTime? ShipmentDate
         {
             get { return _shipmentDate; }
+            set { _shipmentDate = value; RaisePropertyChanged(() => ShipmentDate); }
         }
 
         public string CustomerName
@@ -414,11 +421,13 @@ namespace OMS.ViewModels.ShipOrders.List
         public decimal? SalesOrderAmount
         {
             get { return _salesOrderAmount; }
+            set { _salesOrderAmount = value; RaisePropertyChanged(() => SalesOrderAmount); }
         }
 
         public NameDto SelectedShippingMethod
         {
             get { return _selectedShippingMethod; }
+            set { _selectedShippingMethod = value; RaisePropertyChanged(() => SelectedShippingMethod); }
         }
 
         public ObservableRangeCollection<NameDto> ShippingMethods
@@ -434,6 +443,7 @@ namespace OMS.ViewModels.ShipOrders.List
         public string ShipTo
         {
             get { return _shipTo; }
+            set { _shipTo = value; RaisePropertyChanged(() => ShipTo); }
         }
 
         public ShipOrderBucket? SelectedStatus
@@ -469,11 +479,13 @@ namespace OMS.ViewModels.ShipOrders.List
         public CustomerShortDto SelectedCustomer
         {
             get { return _selectedCustomer; }
+            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); }
         }
 
         public string CustomerPhone
         {
             get { return _customerPhone; }
+            set { _customerPhone = value; RaisePropertyChanged(() => CustomerPhone); }
         }
 
         public ShipOrderCounters Counters
@@ -509,11 +521,13 @@ namespace OMS.ViewModels.ShipOrders.List
         public bool AttentionNeededOnly
         {
             get { return _attentionNeededOnly; }
+            set { _attentionNeededOnly = value; RaisePropertyChanged(() => AttentionNeededOnly); }
         }
 
         public bool NoAttentionNeededOnly
         {
             get { return _noAttentionNeededOnly; }
+            set { _noAttentionNeededOnly = value; RaisePropertyChanged(() => NoAttentionNeededOnly); }
         }
 
         public override string NoItemsMessage
@@ -542,11 +556,13 @@ namespace OMS.ViewModels.ShipOrders.List
         public List<BrandDto> SelectedBrands
         {
             get => _selectedBrands;
+            set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); }
         }
 
         public List<NameDescriptionDto> SelectedCategories
         {
             get => _selectedCategories;
+            set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); }
         }
 
         public ObservableRangeCollection<PaymentTermDto> PaymentTerms
@@ -557,6 +573,7 @@ namespace OMS.ViewModels.ShipOrders.List
         public List<PaymentTermDto> SelectedPaymentTerms
         {
             get => _selectedPaymentTerms;
+            set { _selectedPaymentTerms = value; RaisePropertyChanged(() => SelectedPaymentTerms); }
         }
 
         public bool UseBrands { get; set; }
@@ -568,6 +585,7 @@ namespace OMS.ViewModels.ShipOrders.List
         public KeyValuePair<string, object> SelectedPickedStatus
         {
             get => _selectedPickedStatus;
+            set { _selectedPickedStatus = value; RaisePropertyChanged(() => SelectedPickedStatus); }
         }
 
         public long? LinkedSaleOrderId { get; set; }

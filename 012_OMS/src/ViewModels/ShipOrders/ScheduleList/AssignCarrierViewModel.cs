@@ -53,7 +53,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             }
         }
 
-        public CarrierDto SelectedCarrier => _selectedCarrier;
+        public CarrierDto SelectedCarrier { get => _selectedCarrier; set { _selectedCarrier = value; RaisePropertyChanged(() => SelectedCarrier); } }
 
         /// <summary>
         /// Stays null if "Ids" was not passed, and Save then throws on ToList().

@@ -52,7 +52,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// <summary>
         /// Several users can be selected, but only the first one with an Id is saved.
         /// </summary>
-        public List<UserListItemDto> PickUsers => _pickUsers;
+        public List<UserListItemDto> PickUsers { get => _pickUsers; set => _pickUsers = value; }
 
         public IList<long> InputModel { get; set; }
 

@@ -209,7 +209,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
 	public bool WithNoCarriers { get => _withNoCarriers; set { _withNoCarriers = value; RaisePropertyChanged(() => WithNoCarriers); } }
 
-	public ObservableRangeCollection<CarrierDto> SelectedCarriers => _selectedCarriers;
+	public ObservableRangeCollection<CarrierDto> SelectedCarriers { get => _selectedCarriers; set { _selectedCarriers = value; RaisePropertyChanged(() => SelectedCarriers); } }
 
 	public ObservableRangeCollection<DynamicDictionaryItemDto> ScacCodes { get => _scacCodes; set { _scacCodes = value; RaisePropertyChanged(() => ScacCodes); } }
 

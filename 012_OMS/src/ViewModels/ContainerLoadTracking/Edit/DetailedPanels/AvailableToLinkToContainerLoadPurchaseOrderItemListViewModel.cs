@@ -83,23 +83,23 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit.DetailedPanels
 
         public bool SelectAll => _selectAll;
 
-        public WarehouseDto SelectedWarehouse => _selectedWarehouse;
+        public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set => SetProperty(ref _selectedWarehouse, value); }
 
         public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(ref _warehouses, value); }
 
         public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set => SetProperty(ref _searchItemViewModel, value); }
 
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set => SetProperty(ref _selectedVendor, value); }
 
         public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => SetProperty(ref _vendors, value); }
 
-        public string PurchaseOrderNumber => _purchaseOrderNumber;
+        public string PurchaseOrderNumber { get => _purchaseOrderNumber; set => SetProperty(ref _purchaseOrderNumber, value); }
 
-        public string SourceNumber => _sourceNumber;
+        public string SourceNumber { get => _sourceNumber; set => SetProperty(ref _sourceNumber, value); }
 
-        public string ReferenceNumber => _referenceNumber;
+        public string ReferenceNumber { get => _referenceNumber; set => SetProperty(ref _referenceNumber, value); }
 
-        public bool ViewAll => _viewAll;
+        public bool ViewAll { get => _viewAll; set => SetProperty(ref _viewAll, value); }
 
         public void SetSourceNumber(string sourceNumber)
         {

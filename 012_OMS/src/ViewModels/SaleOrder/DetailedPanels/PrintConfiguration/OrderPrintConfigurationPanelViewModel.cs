@@ -81,7 +81,7 @@ namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
         public OrderPrintConfigurationItemViewModel SelectedItem
         {
             get => _selectedItem;
-            private set => SetProperty(ref _selectedItem, value);
+            set => SetProperty(ref _selectedItem, value);
         }
 
         public SaleOrderViewModel ParentViewModel

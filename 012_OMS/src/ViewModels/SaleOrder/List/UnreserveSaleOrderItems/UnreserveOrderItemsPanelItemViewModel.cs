@@ -97,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
         [LessThanOrEqualsNumericRule(OppositeProperty = nameof(Ordered), Order = 0)]
         [NotNegativeRule(Order = 1)]
         [RequiredRule(Order = 2, IsEnableValidationProperty = nameof(Selected))]
-        public decimal? UnreservedQty => _unreservedQty;
+        public decimal? UnreservedQty { get => _unreservedQty; set => _unreservedQty = value; }
 
         [RequiredRule(Order = 0)]
         public UnreserveOrderItemActionType Action { get => _action; set => _action = value; }

@@ -89,7 +89,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         public ObservableRangeCollection<SaleOrderItemStatus> FilterStatuses => _filterStatuses;
 
-        public ObservableRangeCollection<SaleOrderItemStatus> SelectedStatuses => _selectedStatuses;
+        public ObservableRangeCollection<SaleOrderItemStatus> SelectedStatuses { get => _selectedStatuses; set => _selectedStatuses = value; }
 
         public ObservableRangeCollection<SellingItemModel> FilterItems { get => _filterItems; set => SetProperty(() => FilterItems, ref _filterItems, value); }
 
@@ -97,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         #region Selected items
 
-        public SellingItemModel SelectedFilterItem => _selectedFilterItem;
+        public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set => _selectedFilterItem = value; }
 
         #endregion
 

@@ -30,7 +30,7 @@ public class PointOfSaleBulkSendSelectionDialogViewModel : BaseViewModel
         get => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog);
     }
 
-    public BulkSendType? SelectedType => _selectedType;
+    public BulkSendType? SelectedType { get => _selectedType; set { _selectedType = value; RaisePropertyChanged(() => SelectedType); } }
 
     private void CancelDialog(BaseDialogContent dialog)
     {

@@ -44,7 +44,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
         public virtual DelegateCommand AddCustomerCommand { get; }
         public virtual DelegateCommand AddItemToOrderCommand { get; }
-        public string SearchQuery => _searchQuery;
+        public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); } }
         public bool ShowOpenBalance => _showOpenBalance;
         /// <summary>
         /// The empty-list message is built from the phone filter value, although the search itself

@@ -73,7 +73,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public DiscountCampaignShortModel SelectedAvailableCampaign
         {
             get => _selectedAvailableCampaign;
-            private set => _selectedAvailableCampaign = value;
+            set => _selectedAvailableCampaign = value;
         }
 
         public ObservableRangeCollection<DiscountCampaignShortModel> AvailableCampaigns

@@ -43,7 +43,7 @@ public class PointOfSaleItemNotFoundSearchArchiveDialogViewModel : ListViewModel
     
     public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
     public AsyncDelegateCommand<BaseDialogContent> AddMiscCommand => GetAsyncCommand(() => AddMiscCommand, AddMiscAsync, CanAddMisc);
-    public string SearchQuery => _searchQuery;
+    public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); } }
     public override string NoItemsMessage => string.Format(Resources.Dictionary.m_systemCouldNotFindItem, Filter.Name);
 
     protected override void InitViewParamsInternal()

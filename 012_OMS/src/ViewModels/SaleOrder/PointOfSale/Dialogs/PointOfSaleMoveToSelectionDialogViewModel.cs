@@ -60,7 +60,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
         #region Properties
 
-        public MoveType? SelectedType => _selectedType;
+        public MoveType? SelectedType { get => _selectedType; set { _selectedType = value; RaisePropertyChanged(() => SelectedType); } }
 
         #endregion
 

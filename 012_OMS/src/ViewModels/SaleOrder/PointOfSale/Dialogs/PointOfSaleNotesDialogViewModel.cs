@@ -80,7 +80,7 @@ public class PointOfSaleNotesDialogViewModel : EditViewModel, IHaveTagsViewModel
         _saleOrderItemService = saleOrderItemService;
     }
 
-    public string NewTagText => _newTagText;
+    public string NewTagText { get => _newTagText; set { _newTagText = value; RaisePropertyChanged(nameof(NewTagText)); } }
     public OrderNoteModel OrderNote { get => _orderNote; set { _orderNote = value; RaisePropertyChanged(nameof(OrderNote)); } }
     public OrderDescriptionModel Description { get => _description; set { _description = value; RaisePropertyChanged(nameof(Description)); } }
     public OrderDescriptionModel SecondaryDescription { get => _secondaryDescription; set { _secondaryDescription = value; RaisePropertyChanged(nameof(SecondaryDescription)); } }

@@ -48,7 +48,7 @@ public class PointOfSaleOverwriteSalesRepDialogViewModel : EditViewModel
     /// the dialog can then be saved with no representative chosen.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(NotNeedSalesRep))]
-    public SalesRepresentativeDto SalesRep => _salesRep;
+    public SalesRepresentativeDto SalesRep { get => _salesRep; set { _salesRep = value; RaisePropertyChanged(nameof(SalesRep)); } }
 
     public bool NotNeedSalesRep => _notNeedSalesRep;
 

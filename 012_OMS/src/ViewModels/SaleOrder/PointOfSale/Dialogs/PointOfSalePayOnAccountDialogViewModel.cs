@@ -493,7 +493,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public DateTime? PaymentDate
         {
             get => _paymentDate;
-            private set => _paymentDate = value;
+            set => _paymentDate = value;
         }
 
         public ObservableCollection<PosPaymentTypeModel> PaymentTypesList

@@ -61,7 +61,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public int LabelsCount
         {
             get => _labelsCount;
-            private set => _labelsCount = value;
+            set => _labelsCount = value;
         }
 
         /// <summary>

@@ -383,6 +383,7 @@ public class PointOfSaleReturnOrderDialogViewModel : EditViewModel<SaleOrderRetu
         {
             return _selectedModel;
         }
+        set { _selectedModel = value; RaisePropertyChanged(() => SelectedModel); }
     }
 
     public ObservableCollection<PointOfSaleReturnOrderDialogItemViewModel> Items

@@ -145,7 +145,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
     public ObservableRangeCollection<SellingItemModel> ScanItems => _scanItems;
     public string TransferOrderNumber => Model.Number;
     public DateTime? RequestDate => Model.RequestDate;
-    public PointOfSaleShipTransferOrderDialogItemViewModel SelectedModel => _selectedModel;
+    public PointOfSaleShipTransferOrderDialogItemViewModel SelectedModel { get => _selectedModel; set { _selectedModel = value; RaisePropertyChanged(() => SelectedModel); } }
     public ObservableCollection<PointOfSaleShipTransferOrderDialogItemViewModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
     public bool SelectAll => _selectAll;

@@ -17,8 +17,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 public class PointOfSaleUpdateDatesAfterConvertToDraftDialogViewModel : EditViewModel
 {
     /// <summary>
-    /// The mode starts at None and has no setter, so the save command stays disabled until
-    /// something changes this backing field.
+    /// The mode starts at None, so the save command stays disabled until another mode is picked.
     /// </summary>
     private PointOfSaleUpdateDatesMode _pointOfSaleUpdateDatesMode = PointOfSaleUpdateDatesMode.None;
 
@@ -34,7 +33,7 @@ public class PointOfSaleUpdateDatesAfterConvertToDraftDialogViewModel : EditView
     [CommandPattern(CommandPattern.Default, ExecuteMethodName = nameof(SaveDialog), CanExecuteMethodName = nameof(CanSaveDialog))]
     public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand);
 
-    public PointOfSaleUpdateDatesMode PointOfSaleUpdateDatesMode => _pointOfSaleUpdateDatesMode;
+    public PointOfSaleUpdateDatesMode PointOfSaleUpdateDatesMode { get => _pointOfSaleUpdateDatesMode; set { _pointOfSaleUpdateDatesMode = value; RaisePropertyChanged(() => PointOfSaleUpdateDatesMode); } }
 
     private void CancelDialog(BaseDialogContent dialog)
     {

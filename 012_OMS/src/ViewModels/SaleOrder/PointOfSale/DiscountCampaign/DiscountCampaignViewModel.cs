@@ -202,11 +202,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         public bool SelectedAllCustomers => _selectedAllCustomers;
 
         [RequiredRule]
-        public string CompanyName => _companyName;
+        public string CompanyName { get => _companyName; set { _companyName = value; RaisePropertyChanged(() => CompanyName, false, true); } }
 
-        public bool CouponBase => _couponBase;
+        public bool CouponBase { get => _couponBase; set { _couponBase = value; RaisePropertyChanged(() => CouponBase, false, true); } }
 
-        public bool OneTimeUse => _oneTimeUse;
+        public bool OneTimeUse { get => _oneTimeUse; set { _oneTimeUse = value; RaisePropertyChanged(() => OneTimeUse, false, true); } }
 
         /// <summary>
         /// Setting the flag re-runs CouponNumber validation so the server uniqueness rule picks up
@@ -240,28 +240,28 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
             }
         }
 
-        public DateTime? CampaignPeriodFrom => _campaignPeriodFrom;
+        public DateTime? CampaignPeriodFrom { get => _campaignPeriodFrom; set { _campaignPeriodFrom = value; RaisePropertyChanged(() => CampaignPeriodFrom, false, true); } }
 
-        public DateTime? CampaignPeriodTo => _campaignPeriodTo;
+        public DateTime? CampaignPeriodTo { get => _campaignPeriodTo; set { _campaignPeriodTo = value; RaisePropertyChanged(() => CampaignPeriodTo, false, true); } }
 
         public DiscountType DiscountType => _discountType;
 
         [RequiredRule]
-        public decimal? DiscountValue => _discountValue;
+        public decimal? DiscountValue { get => _discountValue; set { _discountValue = value; RaisePropertyChanged(() => DiscountValue, false, true); } }
 
-        public decimal? MinOrderTotal => _minOrderTotal;
+        public decimal? MinOrderTotal { get => _minOrderTotal; set { _minOrderTotal = value; RaisePropertyChanged(() => MinOrderTotal, false, true); } }
 
-        public decimal? MaxOrderTotal => _maxOrderTotal;
+        public decimal? MaxOrderTotal { get => _maxOrderTotal; set { _maxOrderTotal = value; RaisePropertyChanged(() => MaxOrderTotal, false, true); } }
 
-        public decimal? MinOrderQty => _minOrderQty;
+        public decimal? MinOrderQty { get => _minOrderQty; set { _minOrderQty = value; RaisePropertyChanged(() => MinOrderQty, false, true); } }
 
-        public decimal? MaxOrderQty => _maxOrderQty;
+        public decimal? MaxOrderQty { get => _maxOrderQty; set { _maxOrderQty = value; RaisePropertyChanged(() => MaxOrderQty, false, true); } }
 
-        public decimal? EveryItemWithDiscountCount => _everyItemWithDiscountCount;
+        public decimal? EveryItemWithDiscountCount { get => _everyItemWithDiscountCount; set { _everyItemWithDiscountCount = value; RaisePropertyChanged(() => EveryItemWithDiscountCount, false, true); } }
 
-        public bool IsInActive => _isInActive;
+        public bool IsInActive { get => _isInActive; set { _isInActive = value; RaisePropertyChanged(() => IsInActive, false, true); } }
 
-        public bool CampaignValidOnlyForSelectedCustomers => _campaignValidOnlyForSelectedCustomers;
+        public bool CampaignValidOnlyForSelectedCustomers { get => _campaignValidOnlyForSelectedCustomers; set { _campaignValidOnlyForSelectedCustomers = value; RaisePropertyChanged(() => CampaignValidOnlyForSelectedCustomers, false, true); } }
 
         public ObservableCollection<BrandDto> Brands => _brands;
 
@@ -287,7 +287,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
 
         public List<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
 
-        public bool Exclude => _exclude;
+        public bool Exclude { get => _exclude; set { _exclude = value; RaisePropertyChanged(() => Exclude, false, true); } }
 
         public void SelectionChanged()
         {

@@ -152,6 +152,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
         public decimal? Amount
         {
             get => _amount;
+            set => _amount = value;
         }
 
         public ObservableRangeCollection<GiftCardTransactionDto> Transactions

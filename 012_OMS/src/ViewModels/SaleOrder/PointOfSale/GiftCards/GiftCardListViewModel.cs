@@ -23,7 +23,7 @@ public class GiftCardListViewModel : ListViewModel<GiftCardListDto, NameFilter, 
     {
     }
 
-    public string Number => _number;
+    public string Number { get => _number; set { _number = value; RaisePropertyChanged(() => Number); } }
 
     /// <summary>
     /// The number search box is mapped onto the generic NameFilter.Name, so the service receives
@@ -47,8 +47,8 @@ public class GiftCardListViewModel : ListViewModel<GiftCardListDto, NameFilter, 
     }
 
     /// <summary>
-    /// Clearing the field must raise the change itself, since Number has no setter that would
-    /// notify the view.
+    /// Clearing the field must raise the change itself, since the field is written directly and
+    /// not through the setter.
     /// </summary>
     protected override async Task ClearFilter()
     {

@@ -73,9 +73,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             }
         }
 
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
 
-        public string Number => _number;
+        public string Number { get => _number; set { _number = value; RaisePropertyChanged(() => Number); } }
 
         public bool ShowCustomerDisplayName { get; set; }
 

@@ -119,7 +119,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         /// holds the actual comparison.
         /// </summary>
         [ActionRule(Action = nameof(ValidateExpirationDate), ErrorMessage = "The Expired Date must be equal or greatest than Creating Voucher Date", IsEnableValidationProperty = "IsExpirationDateChanged")]
-        public DateTime? ExpirationDate { get => _expirationDate; }
+        public DateTime? ExpirationDate { get => _expirationDate; set { _expirationDate = value; RaisePropertyChanged(() => ExpirationDate); } }
 
         public VoucherTransactionDto SelectedTransaction { get => _selectedTransaction; }
 
@@ -166,7 +166,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             return !Id.HasValue;
         }
 
-        public decimal? Amount { get => _amount; }
+        public decimal? Amount { get => _amount; set { _amount = value; RaisePropertyChanged(() => Amount); } }
 
         public ObservableRangeCollection<VoucherTransactionDto> Transactions { get => _transactions; }
 

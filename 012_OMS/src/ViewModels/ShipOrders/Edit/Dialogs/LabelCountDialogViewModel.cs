@@ -41,7 +41,7 @@ namespace OMS.ViewModels.ShipOrders.Edit.Dialogs
         }
 
         public string LabelText => _labelText;
-        public int? Count => _count;
+        public int? Count { get => _count; set { _count = value; RaisePropertyChanged(() => Count); } }
 
         protected override bool CanSave(BaseChildControl window)
         {

@@ -38,7 +38,7 @@ public class SaleOrderSplitDistributeItemsCompanyValueViewModel : ValidationView
     private decimal? _value;
 
     [ActionRule(Action = "ValidateValue", ErrorMessage = "Sum of percents should be equal to 100")]
-    public decimal? Value => _value;
+    public decimal? Value { get => _value; set => _value = value; }
     
     /// <summary>
     /// A row with no value passes. In percent mode a filled row passes only if all rows together

@@ -514,33 +514,33 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(IsUniqueProperty = "IsCustomerNameUnique", ErrorMessage = "Name is not unique.", Order = 1)]
     [StringLengthRule(255, Order = 2)]
-    public string CustomerName => _customerName;
+    public string CustomerName { get => _customerName; set => _customerName = value; }
     [StringLengthRule(25, Order = 0)]
-    public string FirstName => _firstName;
+    public string FirstName { get => _firstName; set => _firstName = value; }
     
     [StringLengthRule(5, Order = 0)]
-    public string MiddleName => _middleName;
+    public string MiddleName { get => _middleName; set => _middleName = value; }
     
     [StringLengthRule(25, Order = 0)]
-    public string LastName => _lastName;
+    public string LastName { get => _lastName; set => _lastName = value; }
     
     public bool IsCustomerNameUnique { get => _isCustomerNameUnique; set => _isCustomerNameUnique = value; }
 
     
     [RequiredRule(Order = 0)]
     [StringLengthRule(255, Order = 1)]
-    public string CompanyName => _companyName;
+    public string CompanyName { get => _companyName; set => _companyName = value; }
     
     #region Phone
-    public string MainPhone => _mainPhone;
+    public string MainPhone { get => _mainPhone; set => _mainPhone = value; }
     public bool IsEmptyMainPhone => _isEmptyMainPhone;
     #endregion
     #region Email
-    public string MainEmail => _mainEmail;
+    public string MainEmail { get => _mainEmail; set => _mainEmail = value; }
     public bool IsEmptyMainEmail => _isEmptyMainEmail;
     #endregion
     #region Phone
-    public string MobilePhone => _mobilePhone;
+    public string MobilePhone { get => _mobilePhone; set => _mobilePhone = value; }
     public bool IsEmptyMobilePhone => _isEmptyMobilePhone;
     #endregion
     #endregion

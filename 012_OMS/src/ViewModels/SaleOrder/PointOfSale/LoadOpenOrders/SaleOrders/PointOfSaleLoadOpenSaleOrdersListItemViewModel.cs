@@ -126,7 +126,7 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
     }
     public SaleOrderType SaleOrderType => Model.SaleOrderType;
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetSelection(value); }
 
     public long RowsCount => Model.RowsCount;
     public bool IsAvailableOrder => _isAvailableOrder;
@@ -156,8 +156,8 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
     #region Public Methods
 
     /// <summary>
-    /// The selection changes only through this method so the notification is raised with the flags
-    /// this list expects. The Selected property itself has no setter.
+    /// The selection changes only through this method (the Selected setter calls it too) so the
+    /// notification is raised with the flags this list expects.
     /// </summary>
     public void SetSelection(bool value)
     {

@@ -241,7 +241,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         }
         public bool SelectAll => _selectAll;
         public override string NoItemsMessage => Resources.Dictionary.l_ordersNotFound;
-        public string Number => _number;
+        public string Number { get => _number; set { _number = value; RaisePropertyChanged(() => Number); } }
         public SetFocusModel IsNumberFieldFocused { get => _isNumberFieldFocused; set => SetProperty(() => IsNumberFieldFocused, ref _isNumberFieldFocused, value); }
 
         public bool ShowNotSendEmail

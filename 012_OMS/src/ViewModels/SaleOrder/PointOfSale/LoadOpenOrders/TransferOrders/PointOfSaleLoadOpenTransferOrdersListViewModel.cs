@@ -183,7 +183,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     
     public bool IsIncomingTransfers { get; set; }
 
-    public string Number => _number;
+    public string Number { get => _number; set => this.SetProperty(() => Number, () => _number, this, value); }
 
     #region GetTransferOrderStatuses_Property
     /// <summary>
@@ -340,8 +340,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     protected override async Task ClearFilter()
     {
         _number = null;
-        // The raise is made by hand because the field is written directly and Number has no
-        // setter.
+        // The raise is made by hand because the field is written directly.
         this.RaisePropertyChanged(nameof(Number));
         
         OrderDateRange = new DateRange();

@@ -141,6 +141,7 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
     public ObservableCollection<NameDescriptionDto?>? SelectedCategories
     {
         get => _selectedCategories;
+        set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); }
     }
 
     public ShipOrderSchedulePanelMode Mode

@@ -99,7 +99,7 @@ namespace OMS.ViewModels.ItemShippingOrder
             set => SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value);
         }
 
-        public DateRange DateRange => _dateRange;
+        public DateRange DateRange { get => _dateRange; set { _dateRange = value; RaisePropertyChanged(() => DateRange); } }
 
         public NumberModel ItemShippingInfo { get => _itemShippingInfo; set { _itemShippingInfo = value; RaisePropertyChanged(() => ItemShippingInfo); } }
 
@@ -159,9 +159,9 @@ namespace OMS.ViewModels.ItemShippingOrder
             }
         }
 
-        public ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> SelectedBrands => _selectedBrands;
+        public ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
 
-        public ObservableCollection<Models.Shared.Base.NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public ObservableCollection<Models.Shared.Base.NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
 
         public bool UseBrands { get; set; }
 

@@ -49,6 +49,7 @@ public class AmountCalculatorDialogViewModel : EditViewModel
     public string Expression
     {
         get => _expression;
+        set => SetProperty(() => Expression, ref _expression, value);
     }
 
     public bool ExpressionValid

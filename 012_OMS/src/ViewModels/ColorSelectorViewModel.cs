@@ -20,7 +20,7 @@ namespace OMS.ViewModels
         /// <summary>
         /// Initial value comes from "InputParameter"; it stays null when none is given.
         /// </summary>
-        public string Color => _color;
+        public string Color { get => _color; set => SetProperty(() => Color, ref _color, value); }
 
         protected override void InitViewParamsInternal()
         {

@@ -142,6 +142,8 @@ namespace OMS.ViewModels
             {
                 return _amount;
             }
+
+            set { _amount = value; RaisePropertyChanged(() => Amount); }
         }
 
         public bool DiscountTaxable

@@ -100,6 +100,7 @@ namespace OMS.ViewModels
             {
                 return _subject;
             }
+            set { SetProperty(() => Subject, ref _subject, value); }
         }
 
         public string EmailText
@@ -108,6 +109,7 @@ namespace OMS.ViewModels
             {
                 return _emailText;
             }
+            set { _emailText = value; }
         }
 
         public ObservableRangeCollection<EmailTemplateDto> EmailTemplates

@@ -229,13 +229,13 @@ namespace OMS.ViewModels
         /// </summary>
         [RequiredRule(Order = 0)]
         [EmailListRule(Order = 2, IsDisableValidationProperty = nameof(IsSms))]
-        public string ContactCardTo => _contactCardTo;
+        public string ContactCardTo { get => _contactCardTo; set => SetProperty(() => ContactCardTo, ref _contactCardTo, value); }
 
         [EmailListRule(Order = 2, IsDisableValidationProperty = nameof(IsSms))]
-        public string ContactCardCC => _contactCardCc;
+        public string ContactCardCC { get => _contactCardCc; set => SetProperty(() => ContactCardCC, ref _contactCardCc, value); }
 
         [EmailListRule(Order = 2, IsDisableValidationProperty = nameof(IsSms))]
-        public string ContactCardBCC => _contactCardBcc;
+        public string ContactCardBCC { get => _contactCardBcc; set => SetProperty(() => ContactCardBCC, ref _contactCardBcc, value); }
 
         public ObservableCollection<IContactCardShortModel> SelectedContactCardTo { get => _selectedContactCardTo; set => _selectedContactCardTo = value; }
 
@@ -246,7 +246,7 @@ namespace OMS.ViewModels
         [RequiredRule(Order = 0)]
         [StringLengthRule(256, Order = 1)]
         [OMS.Attributes.EmailRule(Order = 2, IsDisableValidationProperty = nameof(IsSms))]
-        public string From => _from;
+        public string From { get => _from; set => SetProperty(() => From, ref _from, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsSms))]
         [StringLengthRule(256, Order = 1)]
@@ -265,7 +265,7 @@ namespace OMS.ViewModels
 
         public bool HideEmailTemplate { get => _hideEmailTemplate; set => _hideEmailTemplate = value; }
 
-        public DateTime? ScheduleDate => _scheduleDate;
+        public DateTime? ScheduleDate { get => _scheduleDate; set => _scheduleDate = value; }
 
         public string EmailEditorUrl => _emailEditorUrl;
 

@@ -96,7 +96,7 @@ namespace OMS.ViewModels
 
         [RequiredRule]
         [StringLengthRule(6, 6, ErrorMessage = "Code must be 6 symbols long")]
-        public string AuthCode => _authCode;
+        public string AuthCode { get => _authCode; set => SetProperty(() => AuthCode, ref _authCode, value); }
 
         public bool CodeInvalid => _codeInvalid;
         

@@ -129,16 +129,16 @@ namespace OMS.ViewModels.Crm
         public string BrandName { get => _brandName; set => SetProperty(() => BrandName, ref _brandName, value); }
         public CrmBrandOverviewInfoDto OverviewInfo { get => _overviewInfo; set => SetProperty(() => OverviewInfo, ref _overviewInfo, value); }
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
-        public CustomerTypeDto SelectedCustomerType => _selectedCustomerType;
+        public CustomerTypeDto SelectedCustomerType { get => _selectedCustomerType; set => SetProperty(() => SelectedCustomerType, ref _selectedCustomerType, value); }
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); }
         public DateRange PurchaseDate => _purchaseDate;
-        public bool HavePurchased => _havePurchased;
-        public bool HaveNotPurchased => _haveNotPurchased;
-        public bool ShowEmailSent => _showEmailSent;
-        public bool ShowEmailNotSent => _showEmailNotSent;
-        public bool ShowRequested => _showRequested;
-        public bool ShowNotRequested => _showNotRequested;
+        public bool HavePurchased { get => _havePurchased; set => SetProperty(() => HavePurchased, ref _havePurchased, value); }
+        public bool HaveNotPurchased { get => _haveNotPurchased; set => SetProperty(() => HaveNotPurchased, ref _haveNotPurchased, value); }
+        public bool ShowEmailSent { get => _showEmailSent; set => SetProperty(() => ShowEmailSent, ref _showEmailSent, value); }
+        public bool ShowEmailNotSent { get => _showEmailNotSent; set => SetProperty(() => ShowEmailNotSent, ref _showEmailNotSent, value); }
+        public bool ShowRequested { get => _showRequested; set => SetProperty(() => ShowRequested, ref _showRequested, value); }
+        public bool ShowNotRequested { get => _showNotRequested; set => SetProperty(() => ShowNotRequested, ref _showNotRequested, value); }
         /// <summary>
         /// SelectAll becomes true only when every row is selected. On an empty list All returns
         /// true. Commands are re-queried because their CanExecute depends on the selection.
@@ -157,7 +157,7 @@ namespace OMS.ViewModels.Crm
             ClearFilter();
         }
         
-        public bool ShowOpenOrders => _showOpenOrders;
+        public bool ShowOpenOrders { get => _showOpenOrders; set => SetProperty(() => ShowOpenOrders, ref _showOpenOrders, value); }
         
         /// <summary>
         /// Base parameters are applied first, then the screen state is copied over them. A null

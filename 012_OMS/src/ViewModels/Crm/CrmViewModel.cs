@@ -125,9 +125,9 @@ public class CrmViewModel : BaseViewModel
   /// </summary>
   public ObservableCollection<NameDto> Departments => _departments;
 
-  public bool OnlyInStock => _onlyInStock;
+  public bool OnlyInStock { get => _onlyInStock; set => SetProperty(() => OnlyInStock, ref _onlyInStock, value); }
 
-  public bool IncludingIncomingPo => _includingIncomingPo;
+  public bool IncludingIncomingPo { get => _includingIncomingPo; set => SetProperty(() => IncludingIncomingPo, ref _includingIncomingPo, value); }
 
 
   public bool ShowCutOfDateSelectedAll => _showCutOfDateSelectedAll;
@@ -139,13 +139,13 @@ public class CrmViewModel : BaseViewModel
   public bool CanShowCutOfDateRange => CutOfDateRange is not null && !CutOfDateRange.IsEmpty;
   public DateRange CutOfDateRange => _cutOfDateRange;
 
-  public string Description => _description;
+  public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
 
   public ObservableCollection<BrandDto> SelectedBrands => _selectedBrands;
 
   public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
 
-  public NameDto SelectedDepartment => _selectedDepartment;
+  public NameDto SelectedDepartment { get => _selectedDepartment; set => SetProperty(() => SelectedDepartment, ref _selectedDepartment, value); }
 
   #endregion
 

@@ -57,7 +57,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
         /// </summary>
         [RequiredRule]
         [NotNegativeRule("This filed can't be negative")]
-        public decimal? Percent => _percent;
+        public decimal? Percent { get => _percent; set => SetProperty(() => Percent, ref _percent, value); }
 
         protected override async Task<bool> InitializeInternal()
         {

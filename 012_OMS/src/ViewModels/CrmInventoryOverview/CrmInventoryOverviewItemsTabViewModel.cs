@@ -263,20 +263,20 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         // CanExecute is raised here.
         this.RaiseCanExecuteChanged();
     }
-    public string ItemName => _itemName;
-    public string ItemDescription => _itemDescription;
-    public string MPNumber => _mpNumber;
-    public string UPC => _upc;
-    public decimal? CasePackFrom => _casePackFrom;
-    public decimal? CasePackTo => _casePackTo;
-    public decimal? AvailableQtyFrom => _availableQtyFrom;
-    public decimal? AvailableQtyTo => _availableQtyTo;
-    public decimal? InStockFrom => _inStockFrom;
-    public decimal? InStockTo => _inStockTo;
-    public decimal? UnitPriceFrom => _unitPriceFrom;
-    public decimal? UnitPriceTo => _unitPriceTo;
-    public decimal? CasePriceFrom => _casePriceFrom;
-    public decimal? CasePriceTo => _casePriceTo;
+    public string ItemName { get => _itemName; set { _itemName = value; RaisePropertyChanged(() => ItemName); } }
+    public string ItemDescription { get => _itemDescription; set { _itemDescription = value; RaisePropertyChanged(() => ItemDescription); } }
+    public string MPNumber { get => _mpNumber; set { _mpNumber = value; RaisePropertyChanged(() => MPNumber); } }
+    public string UPC { get => _upc; set { _upc = value; RaisePropertyChanged(() => UPC); } }
+    public decimal? CasePackFrom { get => _casePackFrom; set { _casePackFrom = value; RaisePropertyChanged(() => CasePackFrom); } }
+    public decimal? CasePackTo { get => _casePackTo; set { _casePackTo = value; RaisePropertyChanged(() => CasePackTo); } }
+    public decimal? AvailableQtyFrom { get => _availableQtyFrom; set { _availableQtyFrom = value; RaisePropertyChanged(() => AvailableQtyFrom); } }
+    public decimal? AvailableQtyTo { get => _availableQtyTo; set { _availableQtyTo = value; RaisePropertyChanged(() => AvailableQtyTo); } }
+    public decimal? InStockFrom { get => _inStockFrom; set { _inStockFrom = value; RaisePropertyChanged(() => InStockFrom); } }
+    public decimal? InStockTo { get => _inStockTo; set { _inStockTo = value; RaisePropertyChanged(() => InStockTo); } }
+    public decimal? UnitPriceFrom { get => _unitPriceFrom; set { _unitPriceFrom = value; RaisePropertyChanged(() => UnitPriceFrom); } }
+    public decimal? UnitPriceTo { get => _unitPriceTo; set { _unitPriceTo = value; RaisePropertyChanged(() => UnitPriceTo); } }
+    public decimal? CasePriceFrom { get => _casePriceFrom; set { _casePriceFrom = value; RaisePropertyChanged(() => CasePriceFrom); } }
+    public decimal? CasePriceTo { get => _casePriceTo; set { _casePriceTo = value; RaisePropertyChanged(() => CasePriceTo); } }
     public DateRange DateCreatedRange => _dateCreatedRange;
     public DateRange ExpirationDateRange => _expirationDateRange;
     public DateRange ReceivedDateRange => _receivedDateRange;
@@ -290,8 +290,8 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             RaisePropertyChanged(() => Customers);
         }
     }
-    public CustomerShortDto SoldToCustomer => _soldToCustomer;
-    public string SoldInOrder => _soldInOrder;
+    public CustomerShortDto SoldToCustomer { get => _soldToCustomer; set { _soldToCustomer = value; RaisePropertyChanged(() => SoldToCustomer); } }
+    public string SoldInOrder { get => _soldInOrder; set { _soldInOrder = value; RaisePropertyChanged(() => SoldInOrder); } }
     public decimal? LimitInStockQty
     {
         get => _limitInStockQty;
@@ -301,7 +301,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             RaisePropertyChanged(() => LimitInStockQty);
         }
     }
-    public bool OnlyWithImage => _onlyWithImage;
+    public bool OnlyWithImage { get => _onlyWithImage; set { _onlyWithImage = value; RaisePropertyChanged(() => OnlyWithImage); } }
 
     public ObservableCollection<NameDto> Brands
     {
@@ -633,8 +633,8 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
     protected override async Task ClearFilter()
     {
-        // The backing fields are reset directly, without setters, and one RaisePropertiesChanged
-        // call then updates all bindings at once.
+        // The backing fields are reset directly, and one RaisePropertiesChanged call then updates
+        // all bindings at once.
         _selectedCategoriesFilter = new ObservableCollection<NameDto>();
         _selectedBrandsFilter = new ObservableCollection<NameDto>();
         _selectedIncomingPos = new ObservableCollection<IncomingPoOptionDto>();

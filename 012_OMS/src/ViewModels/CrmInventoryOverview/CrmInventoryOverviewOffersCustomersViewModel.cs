@@ -144,7 +144,7 @@ public partial class CrmInventoryOverviewOffersCustomersViewModel : ListViewMode
         }
     }
 
-    public CustomerTypeDto SelectedCustomerType => _selectedCustomerType;
+    public CustomerTypeDto SelectedCustomerType { get => _selectedCustomerType; set { _selectedCustomerType = value; RaisePropertyChanged(() => SelectedCustomerType); } }
 
     public ObservableRangeCollection<CustomerShortDto> Customers
     {
@@ -156,21 +156,21 @@ public partial class CrmInventoryOverviewOffersCustomersViewModel : ListViewMode
         }
     }
 
-    public CustomerShortDto SelectedCustomer => _selectedCustomer;
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
 
     public DateRange PurchaseDate => _purchaseDate;
 
-    public bool HavePurchased => _havePurchased;
+    public bool HavePurchased { get => _havePurchased; set { _havePurchased = value; RaisePropertyChanged(() => HavePurchased); } }
 
-    public bool HaveNotPurchased => _haveNotPurchased;
+    public bool HaveNotPurchased { get => _haveNotPurchased; set { _haveNotPurchased = value; RaisePropertyChanged(() => HaveNotPurchased); } }
 
-    public bool ShowEmailSent => _showEmailSent;
+    public bool ShowEmailSent { get => _showEmailSent; set { _showEmailSent = value; RaisePropertyChanged(() => ShowEmailSent); } }
 
-    public bool ShowEmailNotSent => _showEmailNotSent;
+    public bool ShowEmailNotSent { get => _showEmailNotSent; set { _showEmailNotSent = value; RaisePropertyChanged(() => ShowEmailNotSent); } }
 
-    public bool ShowRequested => _showRequested;
+    public bool ShowRequested { get => _showRequested; set { _showRequested = value; RaisePropertyChanged(() => ShowRequested); } }
 
-    public bool ShowNotRequested => _showNotRequested;
+    public bool ShowNotRequested { get => _showNotRequested; set { _showNotRequested = value; RaisePropertyChanged(() => ShowNotRequested); } }
 
     public bool ShowOpenOrders => _showOpenOrders;
     #endregion

@@ -92,10 +92,10 @@ namespace OMS.ViewModels.CrmInventoryOverview
         public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; }
         public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; }
         public ObservableCollection<NameDto> SelectedDepartments { get => _selectedDepartments; }
-        public string Description { get => _description; }
+        public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
         public ObservableCollection<NameDto> SelectedSalesReps { get => _selectedSalesReps; }
-        public bool OnlyInStock { get => _onlyInStock; }
-        public bool IncludingIncomingPo { get => _includingIncomingPo; }
+        public bool OnlyInStock { get => _onlyInStock; set => SetProperty(() => OnlyInStock, ref _onlyInStock, value); }
+        public bool IncludingIncomingPo { get => _includingIncomingPo; set => SetProperty(() => IncludingIncomingPo, ref _includingIncomingPo, value); }
         public bool ShowCutOfDateSelectedAll { get => _showCutOfDateSelectedAll; }
         public bool ShowCutOfDateToday { get => _showCutOfDateToday; }
         public bool ShowCutOfDateTomorrow { get => _showCutOfDateTomorrow; }

@@ -143,7 +143,7 @@ public class CrmInventoryOverviewOpportunitiesTabViewModel : ListViewModel<CRMIn
     {
         get { return _selectedCategories; }
     }
-    public string Description {get{ return _description;}}
+    public string Description {get{ return _description;} set { SetProperty(ref _description, value); } }
     public ObservableCollection<NameDto> SelectedDepartments
     {
         get { return _selectedDepartments; }
@@ -153,13 +153,13 @@ public class CrmInventoryOverviewOpportunitiesTabViewModel : ListViewModel<CRMIn
         get { return _selectedSalesReps; }
     }
     
-    public bool OfferStatusSent {get{return _offerStatusSent;}}
-    public bool OfferStatusResponded {get{return _offerStatusResponded;}}
-    public bool OfferStatusOrdered {get{return _offerStatusOrdered;}}
-    public bool OfferStatusClosed {get{return _offerStatusClosed;}}
+    public bool OfferStatusSent {get{return _offerStatusSent;} set { SetProperty(ref _offerStatusSent, value); } }
+    public bool OfferStatusResponded {get{return _offerStatusResponded;} set { SetProperty(ref _offerStatusResponded, value); } }
+    public bool OfferStatusOrdered {get{return _offerStatusOrdered;} set { SetProperty(ref _offerStatusOrdered, value); } }
+    public bool OfferStatusClosed {get{return _offerStatusClosed;} set { SetProperty(ref _offerStatusClosed, value); } }
     
     public ObservableRangeCollection<CustomerShortDto> Customers { get{return _customers;} set { SetProperty(ref _customers, value); } }
-    public CustomerShortDto SelectedCustomer { get{return _selectedCustomer;} }
+    public CustomerShortDto SelectedCustomer { get{return _selectedCustomer;} set { SetProperty(ref _selectedCustomer, value); } }
 
     #endregion
 

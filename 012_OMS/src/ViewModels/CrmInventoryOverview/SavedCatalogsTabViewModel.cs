@@ -134,11 +134,11 @@ namespace OMS.ViewModels.CrmInventoryOverview
 
 
         // ---- Name filter ----
-        public string Name => _name;
+        public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 
 
         // ---- Include archived toggle ----
-        public bool IncludeArchived => _includeArchived;
+        public bool IncludeArchived { get => _includeArchived; set { _includeArchived = value; RaisePropertyChanged(() => IncludeArchived); } }
 
 
         // ---- Create date range ----

@@ -78,10 +78,7 @@ namespace OMS.ViewModels.Dialogs
             }
         }
 
-        /// <summary>
-        /// Read-only with no setter, so Notes stays at its initial null unless set elsewhere.
-        /// </summary>
-        public string Notes => _notes;
+        public string Notes { get => _notes; set { _notes = value; RaisePropertyChanged(() => Notes); } }
 
         public BusinessObjectType TargetBusinessObjectType { get; set; }
 

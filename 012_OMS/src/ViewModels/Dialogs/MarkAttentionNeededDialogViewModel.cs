@@ -75,7 +75,7 @@ namespace OMS.ViewModels.Dialogs
             }
         }
 
-        public string Description => _description;
+        public string Description { get => _description; set { _description = value; RaisePropertyChanged(() => Description); } }
 
         /// <summary>
         /// Identifies the item being flagged; passed to the service as the Order of the contract.

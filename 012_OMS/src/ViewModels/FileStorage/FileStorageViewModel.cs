@@ -86,7 +86,7 @@ namespace OMS.ViewModels.FileStorage
         public FoldersDetailedViewModel FoldersDetailedViewModel { get; set; }
 
         public ObservableRangeCollection<ITreeFoldersViewModel> Folders { get => _folders; set => _folders = value; }
-        public ITreeFoldersViewModel SelectedFolder => _selectedFolder;
+        public ITreeFoldersViewModel SelectedFolder { get => _selectedFolder; set => _selectedFolder = value; }
         public bool SelectAll => _selectAll;
         public string EditName { get => _editName; set => _editName = value; }
         public bool IsEdit { get => _isEdit; set => _isEdit = value; }

@@ -76,6 +76,7 @@ namespace OMS.ViewModels.FundTransfer
             {
                 return _fromChartOfAccount;
             }
+            set { SetProperty(() => FromChartOfAccount, ref _fromChartOfAccount, value); }
         }
 
         [RequiredRule(Order = 0)]
@@ -85,6 +86,7 @@ namespace OMS.ViewModels.FundTransfer
             {
                 return _toChartOfAccount;
             }
+            set { SetProperty(() => ToChartOfAccount, ref _toChartOfAccount, value); }
         }
 
         /// <summary>

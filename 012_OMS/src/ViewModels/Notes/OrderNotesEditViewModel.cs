@@ -202,6 +202,7 @@ namespace OMS.ViewModels.Notes
 		public string NewTagText
 		{
 			get { return this._newTagText; }
+			set { this._newTagText = value; }
 		}
 
 		public bool IsNewNoteFocused
@@ -573,8 +574,7 @@ namespace OMS.ViewModels.Notes
 			vm.Model.Text = this.NewTagText;
 			this.Tags.Add(vm);
 
-			// Clears the input directly, because NewTagText has no setter, and raises the change
-			// notification by hand.
+			// Clears the input directly and raises the change notification by hand.
 			this._newTagText = null;
 			this.RaisePropertyChanged("NewTagText", false, true);
 			this.IsNewTagFocused = true;

@@ -83,11 +83,10 @@ namespace OMS.ViewModels.Orders
             GetAsyncCommand<SearchFilterModel>(() => SearchReasonsByNameCommand, SearchReasonsByName);
 
         /// <summary>
-        /// The text is required unless TextNotRequired is true. The value is set only from the view
-        /// parameters.
+        /// The text is required unless TextNotRequired is true.
         /// </summary>
         [RequiredRule(IsDisableValidationProperty = nameof(TextNotRequired))]
-        public string Text => _text;
+        public string Text { get => _text; set => SetProperty(() => Text, ref _text, value); }
 
         /// <summary>
         /// The character rule runs before the length rule, and an empty value passes the length
@@ -95,7 +94,7 @@ namespace OMS.ViewModels.Orders
         /// </summary>
         [AlphanumericWithSpaceAndDashRule(Order = 0)]
         [StringLengthRule(0, 255, Order = 1)]
-        public string ConfirmationNumber => _confirmationNumber;
+        public string ConfirmationNumber { get => _confirmationNumber; set => SetProperty(() => ConfirmationNumber, ref _confirmationNumber, value); }
 
         public string Label => _label;
 
@@ -109,7 +108,7 @@ namespace OMS.ViewModels.Orders
         public bool CanReject => _canReject;
 
         [RequiredRule(IsDisableValidationProperty = nameof(ExpectedDateNotRequired))]
-        public DateTime? ExpectedDate => _expectedDate;
+        public DateTime? ExpectedDate { get => _expectedDate; set => SetProperty(() => ExpectedDate, ref _expectedDate, value); }
 
         public bool ExpectedDateNotRequired => _expectedDateNotRequired;
 
@@ -119,7 +118,7 @@ namespace OMS.ViewModels.Orders
             set => SetProperty(ref _attachmentFiles, value);
         }
 
-        public NameDescriptionDto SelectedReason => _selectedReason;
+        public NameDescriptionDto SelectedReason { get => _selectedReason; set => SetProperty(ref _selectedReason, value); }
 
         public ObservableRangeCollection<NameDescriptionDto> Reasons
         {

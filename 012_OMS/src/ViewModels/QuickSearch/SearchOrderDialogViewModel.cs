@@ -40,9 +40,9 @@ namespace OMS.ViewModels.QuickSearch
         /// </summary>
         public AsyncDelegateCommand<BaseChildControl> SearchCommand => GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => SearchCommand, SearchAsync, CanSearch);
 
-        public string OrderNumber => _orderNumber;
+        public string OrderNumber { get => _orderNumber; set => SetProperty(ref _orderNumber, value); }
 
-        public string Barcode => _barcode;
+        public string Barcode { get => _barcode; set => SetProperty(ref _barcode, value); }
 
         public BusinessObjectType OrderType => _orderType;
 

@@ -35,7 +35,7 @@ public class AddItemOptionsDialogViewModel : EditViewModel
     public List<AddItemOptionModel> Options => _options;
 
     private AddItemOptionModel _selectedOption;
-    public AddItemOptionModel SelectedOption => _selectedOption;
+    public AddItemOptionModel SelectedOption { get => _selectedOption; set => SetProperty(() => SelectedOption, ref _selectedOption, value); }
 
     private string _question;
     public string Question => _question;

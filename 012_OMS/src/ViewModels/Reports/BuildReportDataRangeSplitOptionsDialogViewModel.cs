@@ -55,6 +55,7 @@ namespace OMS.ViewModels.Reports
             {
                 return _selectedOption;
             }
+            set { SetProperty(() => SelectedOption, ref _selectedOption, value); }
         }
 
 

@@ -56,6 +56,7 @@ namespace OMS.ViewModels.Reports
             {
                 return _selectedOption;
             }
+            set { SetProperty(() => SelectedOption, ref _selectedOption, value); }
         }
 
 

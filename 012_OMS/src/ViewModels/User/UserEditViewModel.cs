@@ -281,6 +281,7 @@ namespace OMS.ViewModels.User
         {
             get
             { return _confirmPassword; }
+            set { SetProperty(() => ConfirmPassword, ref _confirmPassword, value); }
         }
 
         /// <summary>

@@ -67,12 +67,12 @@ namespace OMS.ViewModels.UserTask
         protected CompleteTaskTransitionInputModel InputModel { get; private set; }
 
         public List<DocumentTagDto> CandidateTags => _candidateTags;
-        public DocumentTagDto SelectedNextTag => _selectedNextTag;
-        public bool CreateTask => _createTask;
+        public DocumentTagDto SelectedNextTag { get => _selectedNextTag; set => SetProperty(() => SelectedNextTag, ref _selectedNextTag, value); }
+        public bool CreateTask { get => _createTask; set => SetProperty(() => CreateTask, ref _createTask, value); }
         public ObservableRangeCollection<UserModel> AssigneeUsers => _assigneeUsers;
-        public UserModel SelectedAssignee => _selectedAssignee;
-        public DateTime? DueDate => _dueDate;
-        public string Notes => _notes;
+        public UserModel SelectedAssignee { get => _selectedAssignee; set => SetProperty(() => SelectedAssignee, ref _selectedAssignee, value); }
+        public DateTime? DueDate { get => _dueDate; set => SetProperty(() => DueDate, ref _dueDate, value); }
+        public string Notes { get => _notes; set => SetProperty(() => Notes, ref _notes, value); }
 
         public bool IsTerminalSelected => SelectedNextTag?.IsTerminal ?? false;
 

@@ -448,7 +448,7 @@ namespace OMS.ViewModels.UserTask
             }
         }
 
-        public SearchOrderListDto SelectedEntity => _entity;
+        public SearchOrderListDto SelectedEntity { get => _entity; set { _entity = value; RaisePropertyChanged(nameof(SelectedEntity)); } }
 
         public bool EditfromList { get; set; }
 

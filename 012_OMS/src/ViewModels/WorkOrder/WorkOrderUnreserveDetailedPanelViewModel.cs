@@ -49,9 +49,9 @@ public class WorkOrderUnreserveDetailedPanelViewModel : DetailedPanelViewModel<l
     }
 
 
-    public string Reason => _reason;
+    public string Reason { get => _reason; set => SetProperty(() => Reason, ref _reason, value); }
 
-    public WorkOrderUnreserveActionType SelectedAction => _selectedAction;
+    public WorkOrderUnreserveActionType SelectedAction { get => _selectedAction; set => SetProperty(() => SelectedAction, ref _selectedAction, value); }
 
     public IList<WorkOrderUnreserveSaleOrderViewModel> SaleOrders => _saleOrders;
     public decimal OrderedQty => _orderedQty;

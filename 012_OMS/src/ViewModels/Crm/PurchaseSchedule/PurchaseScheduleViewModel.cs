@@ -81,7 +81,7 @@ public partial class PurchaseScheduleViewModel : ListViewModel<PurchaseScheduleI
 	}
 
 	private ObservableRangeCollection<VendorListDto> _vendors;
-	public VendorListDto SelectedVendor => _selectedVendor;
+	public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(nameof(SelectedVendor)); } }
 
 	private VendorListDto _selectedVendor;
 
@@ -154,8 +154,8 @@ public partial class PurchaseScheduleViewModel : ListViewModel<PurchaseScheduleI
 
 	protected override async Task ClearFilter()
 	{
-		// The backing fields are replaced directly, with a change notice for each, because these
-		// properties have no setters. A range of two nulls clears both bounds.
+		// The backing fields are replaced directly, with a change notice for each. A range of two
+		// nulls clears both bounds.
 		_poArrivalDateRange = new(null, null);
 		RaisePropertyChanged(nameof(PoArrivalDateRange));
 

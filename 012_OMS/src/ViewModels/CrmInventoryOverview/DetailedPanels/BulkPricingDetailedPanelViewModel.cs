@@ -166,7 +166,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public BulkPricingBase SelectedBase { get; private set; } = BulkPricingBase.Cost;
 
-        public decimal? Percent { get; private set; }
+        public decimal? Percent { get; set; }
 
         public string PercentText { get; private set; } = string.Empty;
 
@@ -178,11 +178,11 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public BulkPricingDirection Direction { get; private set; } = BulkPricingDirection.Up;
 
-        public bool UpdateCost { get; private set; }
+        public bool UpdateCost { get; set; }
 
-        public bool UpdateMsrp { get; private set; }
+        public bool UpdateMsrp { get; set; }
 
-        public bool UpdatePriceRate { get; private set; }
+        public bool UpdatePriceRate { get; set; }
 
         public List<BulkPricingMethodGroupViewModel> MethodGroups { get; private set; }
 

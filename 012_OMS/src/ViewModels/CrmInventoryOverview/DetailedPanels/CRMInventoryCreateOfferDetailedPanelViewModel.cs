@@ -99,7 +99,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         public IList<CRMInventoryCreateOfferInventoryItemViewModel> InventoryItems { get; private set; }
 
         [RequiredRule(Order = 0)]
-        public string OfferName { get; private set; }
+        public string OfferName { get; set; }
 
         public ObservableRangeCollection<AttachFileViewModel> AttachmentFiles { get; private set; }
 

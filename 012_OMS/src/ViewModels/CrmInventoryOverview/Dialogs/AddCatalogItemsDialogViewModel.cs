@@ -45,7 +45,7 @@ public class AddCatalogItemsDialogViewModel : BaseViewModel
 
     public DelegateCommand CancelCommand => this.GetCommand(() => this.CancelCommand, (BaseDialogContent dialog) => this.Cancel(dialog));
 
-    public string NameSearch => _nameSearch;
+    public string NameSearch { get => _nameSearch; set => this.SetProperty(ref _nameSearch, value); }
 
     public ObservableCollection<AddCatalogItemPickRowViewModel> Rows
     {

@@ -54,8 +54,8 @@ public class CreateOfferCatalogDialogViewModel : EditViewModel
     private bool _isNameErrorVisible;
 
     /// <summary>
-    /// Starts as true and has no setter here, so missing rates fall back to the current price
-    /// unless the rule decides otherwise.
+    /// Starts as true, so missing rates fall back to the current price unless the rule decides
+    /// otherwise.
     /// </summary>
     private bool _useCurrentPriceForMissingRates = true;
 
@@ -83,13 +83,13 @@ public class CreateOfferCatalogDialogViewModel : EditViewModel
             () => CancelCommand, Cancel);
 
     [RequiredRule]
-    public string CatalogName => _catalogName;
+    public string CatalogName { get => _catalogName; set => SetProperty(() => CatalogName, ref _catalogName, value); }
 
-    public long? BrandId => _brandId;
+    public long? BrandId { get => _brandId; set { _brandId = value; RaisePropertyChanged(() => BrandId); } }
 
     public IList<NameDto> Brands => _brands;
 
-    public string Notes => _notes;
+    public string Notes { get => _notes; set { _notes = value; RaisePropertyChanged(() => Notes); } }
 
     public int ItemCount => _itemCount;
 
@@ -117,7 +117,7 @@ public class CreateOfferCatalogDialogViewModel : EditViewModel
         set { _isNameErrorVisible = value; RaisePropertyChanged(() => IsNameErrorVisible); }
     }
 
-    public bool UseCurrentPriceForMissingRates => _useCurrentPriceForMissingRates;
+    public bool UseCurrentPriceForMissingRates { get => _useCurrentPriceForMissingRates; set { _useCurrentPriceForMissingRates = value; RaisePropertyChanged(() => UseCurrentPriceForMissingRates); } }
 
     public string RateSummaryText
     {

@@ -66,9 +66,9 @@ public class DuplicateOfferCatalogDialogViewModel : EditViewModel
     public string BrandDisplay => _brandDisplay;
 
     [RequiredRule]
-    public string NewName => _newName;
+    public string NewName { get => _newName; set => SetProperty(() => NewName, ref _newName, value); }
 
-    public string Notes => _notes;
+    public string Notes { get => _notes; set { _notes = value; RaisePropertyChanged(() => Notes); } }
 
     public string ErrorMessage
     {

@@ -80,11 +80,11 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
 
     public ExportEmailConfiguratorItemViewModel SelectedModel => _selectedModel;
     
-    public int? PictureHorizontalSizeInEmail => _pictureHorizontalSizeInEmail;
-    public int? PictureVerticalSizeInEmail => _pictureVerticalSizeInEmail;
-    public bool AttachmentOnly => _attachmentOnly;
-    public bool PictureInBodyOfTheEmailOnly => _pictureInBodyOfTheEmailOnly;
-    public bool AttachmentsAndPicturesInBodyOfTheEmail => _attachmentsAndPicturesInBodyOfTheEmail;
+    public int? PictureHorizontalSizeInEmail { get => _pictureHorizontalSizeInEmail; set => SetProperty(() => PictureHorizontalSizeInEmail, ref _pictureHorizontalSizeInEmail, value); }
+    public int? PictureVerticalSizeInEmail { get => _pictureVerticalSizeInEmail; set => SetProperty(() => PictureVerticalSizeInEmail, ref _pictureVerticalSizeInEmail, value); }
+    public bool AttachmentOnly { get => _attachmentOnly; set => SetProperty(() => AttachmentOnly, ref _attachmentOnly, value); }
+    public bool PictureInBodyOfTheEmailOnly { get => _pictureInBodyOfTheEmailOnly; set => SetProperty(() => PictureInBodyOfTheEmailOnly, ref _pictureInBodyOfTheEmailOnly, value); }
+    public bool AttachmentsAndPicturesInBodyOfTheEmail { get => _attachmentsAndPicturesInBodyOfTheEmail; set => SetProperty(() => AttachmentsAndPicturesInBodyOfTheEmail, ref _attachmentsAndPicturesInBodyOfTheEmail, value); }
     public bool OriginalSize { get => _originalSize; set => SetProperty(() => OriginalSize, ref _originalSize, value); }
     public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 

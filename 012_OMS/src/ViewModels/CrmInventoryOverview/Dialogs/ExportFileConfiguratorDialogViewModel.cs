@@ -87,7 +87,7 @@ public class ExportFileConfiguratorDialogViewModel : BaseViewModel, ISelectableP
 
     public ExportFileConfiguratorItemViewModel SelectedModel => _selectedModel;
 
-    public int? ItemsPerPage => _itemsPerPage;
+    public int? ItemsPerPage { get => _itemsPerPage; set => SetProperty(() => ItemsPerPage, ref _itemsPerPage, value); }
 
     public ExportFileConfiguratorDialogInputModel InputModel { get; set; }
 

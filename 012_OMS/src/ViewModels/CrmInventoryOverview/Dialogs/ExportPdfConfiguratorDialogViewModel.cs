@@ -47,11 +47,11 @@ public class ExportPdfConfiguratorDialogViewModel : EditViewModel
     /// Apply disabled through CanSaveDialog.
     /// </summary>
     [RequiredRule]
-    public ReportItemsPicturesPerPage? ItemsPerPage => _itemsPerPage;
+    public ReportItemsPicturesPerPage? ItemsPerPage { get => _itemsPerPage; set => SetProperty(() => ItemsPerPage, ref _itemsPerPage, value); }
 
-    public ReportItemsSortBy SortBy => _sortBy;
+    public ReportItemsSortBy SortBy { get => _sortBy; set => SetProperty(() => SortBy, ref _sortBy, value); }
 
-    public bool IsDescending => _isDescending;
+    public bool IsDescending { get => _isDescending; set => SetProperty(() => IsDescending, ref _isDescending, value); }
 
     #endregion
 

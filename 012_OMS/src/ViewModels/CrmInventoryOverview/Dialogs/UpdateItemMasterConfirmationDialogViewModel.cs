@@ -38,8 +38,8 @@ public class UpdateItemMasterConfirmationDialogViewModel : BaseViewModel
     public DelegateCommand CancelCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelCommand, Cancel);
 
     public ObservableCollection<UpdateItemMasterRowViewModel> Rows => _rows;
-    public bool RateSelected => _rateSelected;
-    public bool MsrpSelected => _msrpSelected;
+    public bool RateSelected { get => _rateSelected; set => SetProperty(() => RateSelected, ref _rateSelected, value); }
+    public bool MsrpSelected { get => _msrpSelected; set => SetProperty(() => MsrpSelected, ref _msrpSelected, value); }
     public string? Summary => _summary;
 
     /// <summary>

@@ -151,7 +151,7 @@ namespace OMS.ViewModels.Customer.AccountLock
         /// Email is validated only while no signed-in user is being reused.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedCredentials))]
-        public string Email => _email;
+        public string Email { get => _email; set => SetProperty(() => Email, ref _email, value); }
 
         /// <summary>
         /// The password always has to be between 6 and 32 characters long, even for a signed-in
@@ -159,7 +159,7 @@ namespace OMS.ViewModels.Customer.AccountLock
         /// </summary>
         [RequiredRule(Order = 0)]
         [StringLengthRule(6, 32, Order = 1)]
-        public string Password => _password;
+        public string Password { get => _password; set => SetProperty(() => Password, ref _password, value); }
 
         public bool HiddenReason { get; set; }
 

@@ -107,7 +107,7 @@ namespace OMS.ViewModels.Customer.AccountLock
         /// through HasAuthorizingUser.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(HasAuthorizingUser))]
-        public string? Email => _email;
+        public string? Email { get => _email; set => SetProperty(() => Email, ref _email, value); }
 
         /// <summary>
         /// Password carries no disable property, so it stays required even when an authorizing user
@@ -115,7 +115,7 @@ namespace OMS.ViewModels.Customer.AccountLock
         /// </summary>
         [RequiredRule(Order = 0)]
         [StringLengthRule(6, 32, Order = 1)]
-        public string? Password => _password;
+        public string? Password { get => _password; set => SetProperty(() => Password, ref _password, value); }
 
         public string? Reason => Model.Reason;
 

@@ -38,10 +38,6 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         private readonly SecurityManager                               _securityManager;
         private readonly CommandExecutionManager                       _commandExecutionManager;
 
-        /// <summary>
-        /// Email and password have getters only, so their values reach these fields through other
-        /// means than the properties.
-        /// </summary>
         private string                                                 _email;
         private string                                                 _password;
         private BusinessObjectType?                                    _orderType;
@@ -270,14 +266,14 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         /// Email is required only when no LoggedUser is set.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedCredentials))]
-        public string                                                  Email                      => _email;
+        public string                                                  Email                      { get => _email; set => SetProperty(() => Email, ref _email, value); }
 
         /// <summary>
         /// Password is always required, 6 to 32 characters, even when LoggedUser is set.
         /// </summary>
         [RequiredRule(Order = 0)]
         [StringLengthRule(6, 32, Order = 1)]
-        public string                                                  Password                   => _password;
+        public string                                                  Password                   { get => _password; set => SetProperty(() => Password, ref _password, value); }
         public bool                                                    HiddenReason               { get; set; }
         public bool                                                    HiddenMessage              { get; set; }
 

@@ -75,7 +75,7 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 		}
 	}
 
-	public string? Reason => _reason;
+	public string? Reason { get => _reason; set => SetProperty(() => Reason, ref _reason, value); }
 
 	public string? ValidationMessage
 	{

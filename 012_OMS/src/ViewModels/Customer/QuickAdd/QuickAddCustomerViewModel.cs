@@ -180,10 +180,10 @@ namespace OMS.ViewModels.Customer.QuickAdd
         }
 
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
-        public CustomerTypeDto SelectedCustomerType => _selectedCustomerType;
+        public CustomerTypeDto SelectedCustomerType { get => _selectedCustomerType; set => SetProperty(() => SelectedCustomerType, ref _selectedCustomerType, value); }
 
         public ObservableRangeCollection<SalesRepresentativeDto> SalesReps { get => _salesReps; set => SetProperty(() => SalesReps, ref _salesReps, value); }
-        public SalesRepresentativeDto SelectedSalesRep => _selectedSalesRep;
+        public SalesRepresentativeDto SelectedSalesRep { get => _selectedSalesRep; set => SetProperty(() => SelectedSalesRep, ref _selectedSalesRep, value); }
         public bool AutoPrefillAddressByZipCode { get; set; }
 
         #endregion

@@ -54,11 +54,11 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
             BusinessObjectType.WorkExecution
         };
 
-        public string Name => _name;
+        public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 
-        public string Description => _description;
+        public string Description { get => _description; set { _description = value; RaisePropertyChanged(() => Description); } }
 
-        public BusinessObjectType BusinessObjectType => _businessObjectType;
+        public BusinessObjectType BusinessObjectType { get => _businessObjectType; set { _businessObjectType = value; RaisePropertyChanged(() => BusinessObjectType); } }
 
         protected override Task<bool> InitializeInternal()
         {
@@ -102,8 +102,8 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
 
         protected override async Task ClearFilter()
         {
-            // Fields are reset directly because the properties are read-only, so change
-            // notifications are raised by hand before reloading.
+            // Fields are reset directly, so change notifications are raised by hand before
+            // reloading.
             _name = default;
             _description = default;
             _businessObjectType = BusinessObjectType.None;

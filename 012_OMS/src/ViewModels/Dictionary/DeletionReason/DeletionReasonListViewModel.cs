@@ -63,16 +63,18 @@ public class DeletionReasonListViewModel : ListViewModel<DeletionReasonListItemD
     public string Name
     {
         get { return _name; }
+        set { _name = value; RaisePropertyChanged(() => Name); }
     }
 
     public string Description
     {
         get { return _description; }
+        set { _description = value; RaisePropertyChanged(() => Description); }
     }
 
     private BusinessObjectType _businessObjectType = BusinessObjectType.Undefined;
 
-    public BusinessObjectType BusinessObjectType => _businessObjectType;
+    public BusinessObjectType BusinessObjectType { get => _businessObjectType; set { _businessObjectType = value; RaisePropertyChanged(() => BusinessObjectType); } }
 
     #endregion [ Properties ]
 
@@ -112,8 +114,7 @@ public class DeletionReasonListViewModel : ListViewModel<DeletionReasonListItemD
     }
     protected override async Task ClearFilter()
     {
-        // Backing fields are reset directly because the properties have no setters; change
-        // notifications are raised explicitly below.
+        // Backing fields are reset directly; change notifications are raised explicitly below.
         _name = null;
         _description = null;
         _businessObjectType = BusinessObjectType.Undefined;

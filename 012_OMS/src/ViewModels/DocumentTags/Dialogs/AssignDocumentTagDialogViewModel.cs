@@ -90,7 +90,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
 
     private string _searchTerm;
 
-    public string SearchTerm => _searchTerm;
+    public string SearchTerm { get => _searchTerm; set => SetProperty(() => SearchTerm, ref _searchTerm, value); }
 
     /// <summary>
     /// Matching is a case-insensitive substring test on the name, and a null name counts as empty.
@@ -121,7 +121,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
         $"Complete {LinkedTasksCount} linked task{(LinkedTasksCount == 1 ? string.Empty : "s")}";
 
     private bool _completeLinkedTasks;
-    public bool CompleteLinkedTasks => _completeLinkedTasks;
+    public bool CompleteLinkedTasks { get => _completeLinkedTasks; set => SetProperty(() => CompleteLinkedTasks, ref _completeLinkedTasks, value); }
 
     public bool ShowEmptyState => SelectedTag == null && !ClearTag;
     public bool ShowTagDetail => SelectedTag != null && !ClearTag;
@@ -130,7 +130,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
 
     private DateTime? _requestedPickupDate;
 
-    public DateTime? RequestedPickupDate => _requestedPickupDate;
+    public DateTime? RequestedPickupDate { get => _requestedPickupDate; set => SetProperty(() => RequestedPickupDate, ref _requestedPickupDate, value); }
 
     /// <summary>
     /// The date field appears only for trips, jobs and orders, and only when the selected tag is a

@@ -41,15 +41,11 @@ namespace OMS.ViewModels.Invoice.Dialogs
 
         private DateTime? _invoiceDate;
 
-        /// <summary>
-        /// Read-only to callers. The setter-less property is only assigned through its backing
-        /// field.
-        /// </summary>
-        public DateTime? InvoiceDate => _invoiceDate;
+        public DateTime? InvoiceDate { get => _invoiceDate; set => SetProperty(() => InvoiceDate, ref _invoiceDate, value); }
 
         private bool _changeShipOrderDate;
 
-        public bool ChangeShipOrderDate => _changeShipOrderDate;
+        public bool ChangeShipOrderDate { get => _changeShipOrderDate; set => SetProperty(() => ChangeShipOrderDate, ref _changeShipOrderDate, value); }
 
         #endregion
 

@@ -58,6 +58,7 @@ public partial class ECommerceSyncSettingsViewModel : ListViewModel<ECommerceSyn
     public override ECommerceSyncSettingsItemViewModel SelectedModel
     {
         get => _selectedModel;
+        set => SetProperty(() => SelectedModel, ref _selectedModel, value);
     }
 
     private bool _selectAll;

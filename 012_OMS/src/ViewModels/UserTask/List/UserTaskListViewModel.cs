@@ -320,6 +320,7 @@ namespace OMS.ViewModels.UserTask.List
             {
                 return _globalSearch;
             }
+            set { _globalSearch = value; RaisePropertyChanged(() => GlobalSearch); }
         }
         public string ItemNumberFilter
         {
@@ -327,6 +328,7 @@ namespace OMS.ViewModels.UserTask.List
             {
                 return _itemNumberFilter;
             }
+            set { _itemNumberFilter = value; RaisePropertyChanged(() => ItemNumberFilter); }
         }
         public string ItemNameFilter
         {
@@ -334,6 +336,7 @@ namespace OMS.ViewModels.UserTask.List
             {
                 return _itemNameFilter;
             }
+            set { _itemNameFilter = value; RaisePropertyChanged(() => ItemNameFilter); }
         }
         public string ItemDescriptionFilter
         {
@@ -341,6 +344,7 @@ namespace OMS.ViewModels.UserTask.List
             {
                 return _itemDescriptionFilter;
             }
+            set { _itemDescriptionFilter = value; RaisePropertyChanged(() => ItemDescriptionFilter); }
         }
         public Shared.Common.DateRange.DateRange DueDateRange
         {

@@ -197,7 +197,7 @@ namespace OMS.Schedule.Production.ViewModels.NewProduction
 
         public DateRange DateRange => _dateRange;
 
-        public CustomerShortDto Customer => _customer;
+        public CustomerShortDto Customer { get => _customer; set { _customer = value; RaisePropertyChanged(() => Customer); } }
 
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
@@ -219,15 +219,15 @@ namespace OMS.Schedule.Production.ViewModels.NewProduction
             }
         }
 
-        public SellingItemModel SelectedSearchItem => _selectedSearchItem;
+        public SellingItemModel SelectedSearchItem { get => _selectedSearchItem; set { _selectedSearchItem = value; RaisePropertyChanged(() => SelectedSearchItem); } }
 
-        public string CustomerPO => _customerPo;
+        public string CustomerPO { get => _customerPo; set { _customerPo = value; RaisePropertyChanged(() => CustomerPO); } }
 
-        public string BatchNumber => _batchNumber;
+        public string BatchNumber { get => _batchNumber; set { _batchNumber = value; RaisePropertyChanged(() => BatchNumber); } }
 
-        public string OrderNumber => _orderNumber;
+        public string OrderNumber { get => _orderNumber; set { _orderNumber = value; RaisePropertyChanged(() => OrderNumber); } }
 
-        public NameDescriptionDto SelectedItemSet => _selectedItemSet;
+        public NameDescriptionDto SelectedItemSet { get => _selectedItemSet; set { _selectedItemSet = value; RaisePropertyChanged(() => SelectedItemSet); } }
 
         public ObservableRangeCollection<NameDescriptionDto> ItemSets
         {
@@ -239,7 +239,7 @@ namespace OMS.Schedule.Production.ViewModels.NewProduction
             }
         }
 
-        public MarkerShortDto SelectedMarker => _selectedMarker;
+        public MarkerShortDto SelectedMarker { get => _selectedMarker; set { _selectedMarker = value; RaisePropertyChanged(() => SelectedMarker); } }
 
         public ObservableRangeCollection<MarkerShortDto> Markers
         {

@@ -90,11 +90,11 @@ public partial class CustomerLastSoldListItemViewModel : EditViewModel<CustomerL
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(NotSelected))]
     [NumericMinValueRule(MinValue = 0.001, ErrorMessage = "The quantity should be greater than zero", Order = 1)]
-    public decimal? QtyToOrder => _qtyToOrder;
+    public decimal? QtyToOrder { get => _qtyToOrder; set => SetProperty(() => QtyToOrder, ref _qtyToOrder, value); }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotSelected))]
     [NotNegativeRule(Order = 1)]
-    public decimal? Rate => _rate;
+    public decimal? Rate { get => _rate; set => SetProperty(() => Rate, ref _rate, value); }
 
     public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates => _priceLevelRates;
     public PriceLevelRateViewModel SelectedPriceLevelRate => _selectedPriceLevelRate;

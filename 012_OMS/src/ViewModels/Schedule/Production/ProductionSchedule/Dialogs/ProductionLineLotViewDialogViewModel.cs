@@ -27,7 +27,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs
         /// </summary>
         public DelegateCommand SaveCommand => GetCommand<DelegateCommand, BaseChildControl>(() => SaveCommand, Save, CanSave);
 
-        public string LotNumber => _lotNumber;
+        public string LotNumber { get => _lotNumber; set => SetProperty(() => LotNumber, ref _lotNumber, value); }
 
         private void Save(BaseChildControl window)
         {

@@ -126,7 +126,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
             }
         }
 
-        public SchedulingLineInfoViewModel SelectedItem => _selectedItem;
+        public SchedulingLineInfoViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
 
         public List<ProductionLineSchedulingPanelTabViewModel> Tabs
         {

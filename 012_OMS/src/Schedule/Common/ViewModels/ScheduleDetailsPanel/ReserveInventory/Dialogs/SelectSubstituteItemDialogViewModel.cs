@@ -52,10 +52,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory.D
             }
         }
 
-        /// <summary>
-        /// Read-only here, so the selection shown in the view is only what this property reports.
-        /// </summary>
-        public ItemSubstitutedBillOfMaterialDto SelectedItem => _selectedItem;
+        public ItemSubstitutedBillOfMaterialDto SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(nameof(SelectedItem)); } }
 
         public IList<ItemSubstitutedBillOfMaterialDto> Items
         {

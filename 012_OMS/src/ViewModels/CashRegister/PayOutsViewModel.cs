@@ -56,7 +56,6 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
     private ObservableRangeCollection<CashRegisterDto> _cashRegisters;
     private ObservableRangeCollection<ChartOfAccountShortInfoDto> _chartOfAccounts;
     private ObservableRangeCollection<CustomerWithTypeShortInfoModel> _vendorsAndCustomers;
-    private CustomerWithTypeShortInfoModel? _selectedVendorOrCustomer;
     private decimal _balance;
     private string? _suppliersPanelName;
 
@@ -112,7 +111,15 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
     }
 
     [RequiredRule]
-    public CustomerWithTypeShortInfoModel? SelectedVendorOrCustomer => _selectedVendorOrCustomer;
+    public CustomerWithTypeShortInfoModel? SelectedVendorOrCustomer
+    {
+        get => Model.Customer;
+        set
+        {
+            Model.Customer = value;
+            RaisePropertyChanged(() => SelectedVendorOrCustomer);
+        }
+    }
 
     [RequiredRule]
     public CashRegisterDto? CashRegister

@@ -97,6 +97,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
             set
             {
                 Model.Name = value;
+                ValidateName(value);
             }
         }
 
@@ -138,7 +139,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public UnitOfMeasureDto DefaultUnitOfMeasure
         {
             get { return _defaultUnitOfMeasure; }
-            set { Set(ref _defaultUnitOfMeasure, value); }
+            set { if (Set(ref _defaultUnitOfMeasure, value)) UpdateOrders(); }
         }
 
         public ObservableCollection<UnitOfMeasureSetMeasureViewModel> Measures

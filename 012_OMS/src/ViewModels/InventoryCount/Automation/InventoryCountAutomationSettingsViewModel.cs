@@ -219,7 +219,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     public ObservableCollection<InventoryCountProgramSummaryViewModel> ProgramSummaries { get; }
     public ObservableCollection<InventoryCountSheetRuleViewModel> Rules { get; }
 
-    public NameDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
+    public NameDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); LoadSelectedWarehouse().Forget(); } }
 
     public WarehouseInventoryCountAutomationSettingsDto Settings
     {

@@ -92,9 +92,9 @@ namespace OMS.ViewModels.Item.Labels
         public List<PrintItemLabelType> PrintItemLabelTypeList => _printItemLabelTypeList;
         public PrintItemLabelType? SelectedPrintItemLabelType { get => _selectedPrintItemLabelType; set => SetProperty(() => SelectedPrintItemLabelType, ref _selectedPrintItemLabelType, value); }
         public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
-        public WarehouseDto? SelectedWarehouse { get => _selectedWarehouse; set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value); }
+        public WarehouseDto? SelectedWarehouse { get => _selectedWarehouse; set { if (SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value)) UpdateItemsRates().Forget(); } }
 
-        public int? LabelsCount { get => _labelsCount; set => SetProperty(() => LabelsCount, ref _labelsCount, value); }
+        public int? LabelsCount { get => _labelsCount; set { if (SetProperty(() => LabelsCount, ref _labelsCount, value)) UpdateLabelsCount(); } }
         public bool AllowAddingNoteForItemBarcodeLabel { get; set; }
         /// <summary>
         /// The note column appears only for barcode label types, and only when the company setting

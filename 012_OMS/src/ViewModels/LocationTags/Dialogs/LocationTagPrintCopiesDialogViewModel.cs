@@ -65,11 +65,11 @@ public class LocationTagPrintCopiesDialogViewModel : EditViewModel
     /// </summary>
     public decimal Boxes => _inputModel?.Boxes ?? 0m;
 
-    public bool PrintBoxLabel { get => _printBoxLabel; set { _printBoxLabel = value; RaisePropertyChanged(() => PrintBoxLabel); } }
+    public bool PrintBoxLabel { get => _printBoxLabel; set { _printBoxLabel = value; RaisePropertyChanged(() => PrintBoxLabel); RaisePreview(); } }
 
-    public bool PrintPalletLabel { get => _printPalletLabel; set { _printPalletLabel = value; RaisePropertyChanged(() => PrintPalletLabel); } }
+    public bool PrintPalletLabel { get => _printPalletLabel; set { _printPalletLabel = value; RaisePropertyChanged(() => PrintPalletLabel); RaisePreview(); } }
 
-    public int CopiesPerCase { get => _copiesPerCase; set { _copiesPerCase = value; RaisePropertyChanged(() => CopiesPerCase); } }
+    public int CopiesPerCase { get => _copiesPerCase; set { _copiesPerCase = value; RaisePropertyChanged(() => CopiesPerCase); RaisePreview(); } }
 
     public decimal LabelsPerType => LocationTagLabelMath.LabelCount(Boxes);
 

@@ -118,8 +118,8 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
     public decimal AdjustedZoneQty => IsNewZone ? PickedTagExistingBoxes + NewZoneQty : CurrentBoxes + Adjustment;
     public decimal AdjustedOrderTotal => IsNewZone ? CurrentOrderTotal + NewZoneQty : CurrentOrderTotal + Adjustment;
 
-    public decimal MoveQty { get => _moveQty; set { _moveQty = value; RaisePropertyChanged(() => MoveQty); } }
-    public LocationTagMoveDestinationOption SelectedMoveDestination { get => _selectedMoveDestination; set { _selectedMoveDestination = value; RaisePropertyChanged(() => SelectedMoveDestination); } }
+    public decimal MoveQty { get => _moveQty; set { _moveQty = value; RaisePropertyChanged(() => MoveQty); RaiseMovePreview(); } }
+    public LocationTagMoveDestinationOption SelectedMoveDestination { get => _selectedMoveDestination; set { _selectedMoveDestination = value; _moveToRow = value?.ExistingRow; _moveToNewTag = value?.NewTag; RaisePropertyChanged(() => SelectedMoveDestination); RaiseMovePreview(); } }
     public LocationTagRelationDto MoveToRow => _moveToRow;
     public DynamicDictionaryItemDto MoveToNewTag => _moveToNewTag;
     public DynamicDictionaryItemDto SelectedNewTag { get => _selectedNewTag; set { _selectedNewTag = value; RaisePropertyChanged(() => SelectedNewTag); } }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using Nest;
 using OMS.Domain.Models.Filter;
@@ -431,7 +432,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public bool GiftCardActive { get => _giftCardActive; set => SetProperty(() => GiftCardActive, ref _giftCardActive, value); }
 
-    public string SearchGiftCardQuery { get => _searchGiftCardQuery; set => SetProperty(() => SearchGiftCardQuery, ref _searchGiftCardQuery, value); }
+    public string SearchGiftCardQuery { get => _searchGiftCardQuery; set { if (SetProperty(() => SearchGiftCardQuery, ref _searchGiftCardQuery, value)) HandleEnterGiftCardNumberAsync(value).Forget(); } }
 
     public string VoucherNumber { get => _voucherNumber; set => SetProperty(() => VoucherNumber, ref _voucherNumber, value); }
 
@@ -453,7 +454,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public WarehouseDto VoucherWarehouse { get => _voucherWarehouse; set => SetProperty(() => VoucherWarehouse, ref _voucherWarehouse, value); }
 
-    public string SearchVoucherQuery => _searchVoucherQuery;
+    public string SearchVoucherQuery { get => _searchVoucherQuery; set { if (SetProperty(() => SearchVoucherQuery, ref _searchVoucherQuery, value)) HandleEnterVoucherNumberAsync(value).Forget(); } }
 
     public bool ScanCardFocused { get => _scanCardFocused; set => SetProperty(() => ScanCardFocused, ref _scanCardFocused, value); }
 

@@ -65,7 +65,7 @@ public partial class ReportCheckerViewModel : EditViewModel
     public DateRange DateRange => _dateRange;
 
     public List<ReportCheckerTabViewModel> ReportTabs => _reportTabs;
-    public ReportCheckerTabViewModel SelectedReportTab { get => _selectedReportTab; set => _selectedReportTab = value; }
+    public ReportCheckerTabViewModel SelectedReportTab { get => _selectedReportTab; set => TabSelectionChanged(value); }
 
     #endregion
 

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;
@@ -84,7 +85,7 @@ namespace OMS.ViewModels.SaleOrder.Lots
         /// Validation requires an item; initialization sets it from CurrentItemId.
         /// </summary>
         [RequiredRule]
-        public SellingItemModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
+        public SellingItemModel SelectedItem { get => _selectedItem; set { _selectedItem = value; LoadHistory().Forget(); } }
 
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
@@ -96,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.Lots
         /// Validation requires a customer; initialization sets it from CustomerId.
         /// </summary>
         [RequiredRule]
-        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => _selectedCustomer = value; }
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; LoadHistory().Forget(); } }
 
         public WarehouseDto SelectedWarehouse => _selectedWarehouse;
 

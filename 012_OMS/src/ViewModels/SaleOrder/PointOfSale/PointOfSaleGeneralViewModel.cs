@@ -426,7 +426,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     public NameDescriptionDto SelectedCategory
     {
         get => _selectedCategory;
-        set => _selectedCategory = value;
+        set
+        {
+            _selectedCategory = value;
+            LoadCategoryItems().Forget();
+        }
     }
 
     public ObservableCollection<GlobalItemDto> CategoryItemsList => _categoryItemsList;

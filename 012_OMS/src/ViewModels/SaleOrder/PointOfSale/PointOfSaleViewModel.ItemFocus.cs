@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using OMS.Controls.Helpers;
 using OMS.Core.Managers;
@@ -10,7 +11,15 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
     {
         #region Property
 
-        public string SearchQuery => _searchQuery;
+        public string SearchQuery
+        {
+            get => _searchQuery;
+            set
+            {
+                if (SetProperty(() => SearchQuery, ref _searchQuery, value))
+                    SearchItem(value).Forget();
+            }
+        }
 
         #endregion
         

@@ -73,7 +73,16 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
             }
         }
 
-        public string SearchQuery => _searchQuery;
+        public string SearchQuery
+        {
+            get => _searchQuery;
+            set
+            {
+                _searchQuery = value;
+                RaisePropertyChanged(() => SearchQuery);
+                SearchItem(value);
+            }
+        }
 
         public string NotFoundBarcode
         {
@@ -97,7 +106,16 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
 
         public bool SearchQueryFocused { get => _searchQueryFocused; set { _searchQueryFocused = value; RaisePropertyChanged(() => SearchQueryFocused); } }
 
-        public SellingItemModel SelectedItem => _selectedItem;
+        public SellingItemModel SelectedItem
+        {
+            get => _selectedItem;
+            set
+            {
+                _selectedItem = value;
+                RaisePropertyChanged(() => SelectedItem);
+                SetItem(value);
+            }
+        }
 
         public bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
 

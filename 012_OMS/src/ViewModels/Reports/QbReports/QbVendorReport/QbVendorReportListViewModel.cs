@@ -216,9 +216,11 @@ public partial class QbVendorReportListViewModel : ListViewModel<QbVendorListDto
    {
       var vendors = await _vendorService!.SearchVendors(
          VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), ActiveState.All));
-      // The new collection replaces the field but no property change is raised here.
       if (filter.Skip == 0)
+      {
          _vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+         RaisePropertyChanged(() => Vendors);
+      }
       else
          Vendors.AddRange(vendors);
       return vendors.Any();

@@ -250,6 +250,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public string ScanItemQuery
 		{
 			get => _scanItemQuery;
+			set
+			{
+				if (SetProperty(() => ScanItemQuery, ref _scanItemQuery, value))
+					SearchItem(value).Forget();
+			}
 		}
 
 		public bool NotShipped

@@ -85,7 +85,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public string CouponNumber
         {
             get => _couponNumber;
-            private set => _couponNumber = value;
+            set
+            {
+                _couponNumber = value;
+                SearchCoupon(value);
+            }
         }
 
         public DiscountCampaignShortModel SelectedCoupon

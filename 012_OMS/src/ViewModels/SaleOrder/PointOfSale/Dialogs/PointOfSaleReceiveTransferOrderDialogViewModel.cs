@@ -1,4 +1,5 @@
 using System.Windows.Data;
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 
@@ -79,7 +80,7 @@ public partial class PointOfSaleReceiveTransferOrderDialogViewModel : EditViewMo
 	public PointOfSaleReceiveTransferOrderDialogItemViewModel? SelectedModel => _selectedModel;
 	public ObservableCollection<PointOfSaleReceiveTransferOrderDialogItemViewModel> Items => _items;
 	public bool SelectAll => _selectAll;
-	public string? SearchQuery => _searchQuery;
+	public string? SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); SearchItem(value).Forget(); } }
 	public bool NotReceived => _notReceived;
 	public bool IsScanItemTextFieldFocused => _isScanItemTextFieldFocused;
 	public ICollectionView OrderItemsView => _orderItemsView;

@@ -39,6 +39,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using System.Collections;
@@ -149,7 +150,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
     public ObservableCollection<PointOfSaleShipTransferOrderDialogItemViewModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
     public bool SelectAll => _selectAll;
-    public string ScanItemQuery => _scanItemQuery;
+    public string ScanItemQuery { get => _scanItemQuery; set { _scanItemQuery = value; RaisePropertyChanged(() => ScanItemQuery); SearchItem(value).Forget(); } }
     public string SearchQuery => _searchQuery;
     public bool NotShipped { get => _notShipped; set { _notShipped = value; RaisePropertyChanged(() => NotShipped); } }
     public bool IsScanItemTextFieldFocused { get => _isScanItemTextFieldFocused; set { _isScanItemTextFieldFocused = value; RaisePropertyChanged(() => IsScanItemTextFieldFocused); } }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;
@@ -112,13 +113,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
         
         public ObservableRangeCollection<ItemClassDto> ItemClasses => _itemClasses;
         
-        public ItemClassDto SelectedItemClass { get => _selectedItemClass; set => SetProperty(() => SelectedItemClass, ref _selectedItemClass, value); }
+        public ItemClassDto SelectedItemClass { get => _selectedItemClass; set { if (SetProperty(() => SelectedItemClass, ref _selectedItemClass, value)) LoadCategoryItems().Forget(); } }
         
         public bool IsEmptyItemClassesList => _isEmptyItemClassesList;
         
         public ObservableCollection<CategoryDto> CategoriesList => _categoriesList;
         
-        public CategoryDto SelectedCategory { get => _selectedCategory; set => SetProperty(() => SelectedCategory, ref _selectedCategory, value); }
+        public CategoryDto SelectedCategory { get => _selectedCategory; set { if (SetProperty(() => SelectedCategory, ref _selectedCategory, value)) LoadCategoryItems().Forget(); } }
 
         public decimal SubTotalAmount { get => _subTotalAmount; set => SetProperty(() => SubTotalAmount, ref _subTotalAmount, value); }
 
@@ -138,7 +139,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
         
         public ObservableCollection<PointOfSaleKioskCartItemViewModel> CartItemsList { get => _cartItemsList; set => SetProperty(() => CartItemsList, ref _cartItemsList, value); }
 
-        public string SearchQuery => _searchQuery;
+        public string SearchQuery { get => _searchQuery; set { if (SetProperty(() => SearchQuery, ref _searchQuery, value)) SearchItem(value).Forget(); } }
 
         public bool CanOpenVirtualKeyboard { get; set; }
 

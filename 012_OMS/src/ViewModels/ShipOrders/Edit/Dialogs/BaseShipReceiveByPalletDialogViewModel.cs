@@ -115,7 +115,16 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
         }
     }
 
-    public PalletListDto SelectedPallet => _selectedPallet;
+    public PalletListDto SelectedPallet
+    {
+        get => _selectedPallet;
+        set
+        {
+            _selectedPallet = value;
+            RaisePropertyChanged(() => SelectedPallet);
+            AddPallet(value);
+        }
+    }
 
     public SetFocusModel SearchFieldFocusModel
     {
@@ -137,7 +146,16 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
         }
     }
 
-    public string SearchQuery => _searchQuery;
+    public string SearchQuery
+    {
+        get => _searchQuery;
+        set
+        {
+            _searchQuery = value;
+            RaisePropertyChanged(() => SearchQuery);
+            SearchPalletByBarcodeAsync(value).Forget();
+        }
+    }
     public string AutoCompleteSearchString => _autoCompleteSearchString;
 
     /// <summary>

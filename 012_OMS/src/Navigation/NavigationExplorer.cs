@@ -2328,7 +2328,8 @@ namespace OMS.Navigation
         {
             var dialogSettings = new View.Core.Models.OpenDialogSettings
             {
-                Title = title
+                Title = title,
+                DataContext = DependencyLocator.AcknowledgementEdit
             };
             return NavigationManager.ShowDialogContainer<Controls.Acknowledgement.AcknowledgementEditControl>(
                 dialogSettings);
@@ -3657,7 +3658,8 @@ namespace OMS.Navigation
         {
             return NavigationManager.ShowDialogContainer<BulkSplitPickOrderDialogControl>(new View.Core.Models.OpenDialogSettings
             {
-                Title = "Bulk Split"
+                Title = "Bulk Split",
+                DataContext = DependencyLocatorBase.Initialize<ViewModels.PickOrder.Dialogs.BulkSplitPickOrderDialogViewModel>()
             });
         }
 

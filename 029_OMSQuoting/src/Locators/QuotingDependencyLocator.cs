@@ -7,6 +7,7 @@ using OMS.Quoting.ViewModels.QuotingManagement.CustomerQuotingManagement;
 using OMS.Quoting.ViewModels.QuotingManagement.VendorQuotingManagement;
 using OMS.Quoting.ViewModels.QuoteReject;
 using OMS.Quoting.ViewModels.QuoteRejectReason;
+using OMS.Quoting.ViewModels.QuoteRejectReason.List;
 using OMS.Quoting.ViewModels.RequestedItems;
 using OMS.Quoting.ViewModels.RequestForQuote;
 using OMS.Quoting.ViewModels.TenderOrder;
@@ -40,5 +41,6 @@ namespace OMS.Quoting.Locators
         public static QuoteRejectReasonEditViewModel QuoteRejectReason => Initialize<QuoteRejectReasonEditViewModel>();
         public static QuoteRejectViewModel QuoteReject => Initialize<QuoteRejectViewModel>();
         public static ApplyCustomerPriceViewModel ApplyCustomerPrice => Initialize<ApplyCustomerPriceViewModel>();
+        public static QuoteRejectReasonListViewModel QuoteRejectReasonList => Initialize<QuoteRejectReasonListViewModel>();
     }
 }

@@ -4,6 +4,7 @@ using System.Windows;
 using OMS.Managers.DevicePayment.Models;
 using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.View.Core.Controls.Dialog;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.Managers.DevicePayment.Dialog
 {
@@ -12,6 +13,7 @@ namespace OMS.Managers.DevicePayment.Dialog
 		public DevicePaymentDialogContent()
 		{
 			InitializeComponent();
+			DataContext = DependencyLocatorBase.Initialize<DevicePaymentDialogViewModel>();
 		}
 
 		/// <summary>

@@ -116,7 +116,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     ObservableCollection<NameDescriptionDto> _categoriesList;
     NameDescriptionDto _selectedCategory;
-    ObservableCollection<GlobalItemDto> _categoryItemsList;
+    ObservableCollection<GlobalItemDto> _categoryItemsList = new();
     private bool _isCategoriesLoading;
     private bool _isOffline;
     private bool _canViewOfflineOrders;
@@ -880,6 +880,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
                 }
             }
 
+            CategoryItemsList.Clear();
             CategoryItemsList.AddRange(items);
         }
         finally

@@ -142,13 +142,13 @@ namespace OMS.ViewModels.SaleOrder
         public ComparePricingViewModel ComparePricing
         {
             get => _comparePricing;
-            private set => _comparePricing = value;
+            private set { _comparePricing = value; RaisePropertyChanged(() => ComparePricing); }
         }
 
         public SplitSaleOrderComparisonViewModel SplitSaleOrderComparison
         {
             get => _splitSaleOrderComparison;
-            private set => _splitSaleOrderComparison = value;
+            private set { _splitSaleOrderComparison = value; RaisePropertyChanged(() => SplitSaleOrderComparison); }
         }
 
         public DelegateCommand OpenTasksListCommand => SaleOrder?.OpenTasksListCommand;

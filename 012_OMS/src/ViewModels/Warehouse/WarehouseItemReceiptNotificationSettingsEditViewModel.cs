@@ -117,7 +117,7 @@ namespace OMS.ViewModels.Warehouse
         public string? ItemReceiptCreatedSenderHelperText
         {
             get => _itemReceiptCreatedSenderHelperText;
-            private set => _itemReceiptCreatedSenderHelperText = value;
+            private set => SetProperty(() => ItemReceiptCreatedSenderHelperText, ref _itemReceiptCreatedSenderHelperText, value);
         }
 
         public NotificationSenderBlockModel? ItemReceiptApprovedSender
@@ -132,7 +132,7 @@ namespace OMS.ViewModels.Warehouse
         public string? ItemReceiptApprovedSenderHelperText
         {
             get => _itemReceiptApprovedSenderHelperText;
-            private set => _itemReceiptApprovedSenderHelperText = value;
+            private set => SetProperty(() => ItemReceiptApprovedSenderHelperText, ref _itemReceiptApprovedSenderHelperText, value);
         }
 
         public NotificationSenderBlockModel? ItemReceiptDamagedGoodsSender
@@ -147,7 +147,7 @@ namespace OMS.ViewModels.Warehouse
         public string? ItemReceiptDamagedGoodsSenderHelperText
         {
             get => _itemReceiptDamagedGoodsSenderHelperText;
-            private set => _itemReceiptDamagedGoodsSenderHelperText = value;
+            private set => SetProperty(() => ItemReceiptDamagedGoodsSenderHelperText, ref _itemReceiptDamagedGoodsSenderHelperText, value);
         }
 
         #region Properties

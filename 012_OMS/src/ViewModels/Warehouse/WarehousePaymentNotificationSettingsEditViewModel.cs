@@ -84,11 +84,11 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     public SimpleAsyncDelegateCommand EditPayByLinkSenderInOutgoingEmailsCommand =>
         GetAsyncCommand(() => EditPayByLinkSenderInOutgoingEmailsCommand, EditPayByLinkSenderInOutgoingEmails);
 
-    public ObservableCollection<AvailableSenderMailboxDto>? AvailableMailboxes { get => _availableMailboxes; set => _availableMailboxes = value!; }
+    public ObservableCollection<AvailableSenderMailboxDto>? AvailableMailboxes { get => _availableMailboxes; set => SetProperty(() => AvailableMailboxes, ref _availableMailboxes, value!); }
 
-    public NotificationSenderBlockModel? PayByLinkSender { get => _payByLinkSender; set => _payByLinkSender = value; }
+    public NotificationSenderBlockModel? PayByLinkSender { get => _payByLinkSender; set => SetProperty(() => PayByLinkSender, ref _payByLinkSender, value); }
 
-    public string? PayByLinkSenderHelperText { get => _payByLinkSenderHelperText; set => _payByLinkSenderHelperText = value; }
+    public string? PayByLinkSenderHelperText { get => _payByLinkSenderHelperText; set => SetProperty(() => PayByLinkSenderHelperText, ref _payByLinkSenderHelperText, value); }
 
     /// <summary>
     /// Held through a weak reference so this child does not keep the parent editor alive. The
@@ -258,7 +258,8 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
         RaiseCanExecuteChanged();
         // Helper text depends only on the send-from mode, the sender user and the BCC emails.
         // Other property changes only refresh command state and skip the company settings lookup.
-        if (e.PropertyName != nameof(NotificationSenderBlockModel.SendFromMode)
+        if (e.PropertyName != null
+            && e.PropertyName != nameof(NotificationSenderBlockModel.SendFromMode)
             && e.PropertyName != nameof(NotificationSenderBlockModel.SendFromUserId)
             && e.PropertyName != nameof(NotificationSenderBlockModel.BccEmails))
             return;

@@ -34,7 +34,13 @@ namespace OMS.UserControls.CrmInventoryOverview.Dialogs
         /// closing subtracts exactly this amount.
         /// </summary>
         private double _appliedQuickViewWidth;
-        private readonly DialogWorkArea _workArea;
+        private readonly DialogWorkArea _workArea = new DialogWorkArea();
+
+        public IncludeIncomingPosWindow()
+        {
+            InitializeComponent();
+            SetBinding(IsQuickViewOpenProperty, nameof(IsQuickViewOpen));
+        }
 
         public static readonly DependencyProperty IsQuickViewOpenProperty =
             DependencyProperty.Register(

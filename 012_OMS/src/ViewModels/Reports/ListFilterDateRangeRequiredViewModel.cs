@@ -68,7 +68,7 @@ public class ListFilterDateRangeRequiredViewModel : ValidationViewModel
     public DateRange DateRange
     {
         get => _dateRange;
-        set => _dateRange = value;
+        set => SetProperty(() => DateRange, ref _dateRange, value);
     }
     
     public bool NeedRefresh { get; set; }
@@ -126,7 +126,6 @@ public class ListFilterDateRangeRequiredViewModel : ValidationViewModel
 
     public void Clear()
     {
-        // No property-change notification is raised here, unlike in SetRange.
         DateRange = new DateRange(null, null);
     }
 

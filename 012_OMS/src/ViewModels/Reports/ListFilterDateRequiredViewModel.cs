@@ -44,8 +44,7 @@ public class ListFilterDateRequiredViewModel : ValidationViewModel
     public DateTime? SelectedDate
     {
         get => _selectedDate;
-        // Setting the date raises no change notification.
-        set => _selectedDate = value;
+        set => SetProperty(() => SelectedDate, ref _selectedDate, value);
     }
 
     public void Clear()

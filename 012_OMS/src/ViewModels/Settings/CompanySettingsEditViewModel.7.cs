@@ -648,6 +648,12 @@ namespace OMS.ViewModels.Settings
             return items.Any();
         }
 
+        protected override async Task<bool> InitializeInternal()
+        {
+            await base.InitializeInternal();
+            return await _companySettingsInitManager.Init(this);
+        }
+
         /// <summary>
         /// Loads each lookup with the id or name stored in the model, so that every combo box can
         /// show the saved selection before the user searches. The calls are awaited one after

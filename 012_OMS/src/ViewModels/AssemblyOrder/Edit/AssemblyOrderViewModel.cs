@@ -1,6 +1,7 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
+using Microsoft.VisualStudio.Threading;
 using OMS.ViewModels.Core.Locators;
 using OMS.Controls.NoteOrder;
 using OMS.Domain.Models;
@@ -444,6 +445,17 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
         orderSubItemViewModel.ParentViewModel = this;
         await orderSubItemViewModel.Initialize();
         return orderSubItemViewModel;
+    }
+
+    protected override AssemblyOrderItemViewModel AddNewEmptyOrderItemInternal(bool needAdd)
+    {
+        var data = DependencyLocatorBase.DependencyContainer.Resolve<AssemblyOrderItemViewModel>();
+        data.ParentViewModel = this;
+        data.Initialize().Forget();
+
+        if (needAdd) OrderItems.Add(data);
+
+        return data;
     }
 
     /// <summary>

@@ -76,7 +76,13 @@ public class AssemblyOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
     public AssemblyOrderActionManagerInputModel CurrentActionModel
     {
         get => _currentActionModel;
-        set => SetValue(ref _currentActionModel, value);
+        set
+        {
+            SetValue(ref _currentActionModel, value);
+            // Reloads the linked documents and choices for the new action without being awaited,
+            // as the purchase order panel does.
+            _ = InitCurrentModel();
+        }
     }
 
     /// <summary>
@@ -87,7 +93,7 @@ public class AssemblyOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
     public string Reason
     {
         get => Model.Reason;
-        set => Model.Reason = value;
+        set => SetProperty(() => Reason, () => Model.Reason, Model, value);
     }
 
     public List<KeyValuePair<int, string>> Actions

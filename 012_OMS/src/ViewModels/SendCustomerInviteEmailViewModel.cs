@@ -88,7 +88,7 @@ namespace OMS.ViewModels
             }
             set
             {
-                _from = value;
+                SetProperty(() => From, ref _from, value);
             }
         }
 
@@ -157,7 +157,7 @@ namespace OMS.ViewModels
             }
             set
             {
-                _selectedRoleGroup = value;
+                SetProperty(() => SelectedRoleGroup, ref _selectedRoleGroup, value);
             }
         }
 

@@ -250,14 +250,14 @@ namespace OMS.ViewModels
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsSms))]
         [StringLengthRule(256, Order = 1)]
-        public string Subject { get => _subject; set => _subject = value; }
+        public string Subject { get => _subject; set => SetProperty(() => Subject, ref _subject, value); }
 
         /// <summary>
         /// The 170-character limit applies only when IsSms is true; e-mail bodies have no length
         /// rule here.
         /// </summary>
         [StringLengthRule(170, Order = 0, IsEnableValidationProperty = nameof(IsSms), ErrorMessageCode = nameof(Resources.Dictionary.v_tooManyCharactersForSms))]
-        public string EmailText { get => _emailText; set => _emailText = value; }
+        public string EmailText { get => _emailText; set => SetProperty(() => EmailText, ref _emailText, value); }
 
         public ObservableDictionary<string, string> AttachmentFiles => _attachmentFiles;
 
@@ -275,7 +275,7 @@ namespace OMS.ViewModels
 
         public virtual EmailTemplateDto SelectedEmailTemplate { get => _selectedEmailTemplate; set => _selectedEmailTemplate = value; }
 
-        public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => _emailTemplates = value; }
+        public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
         /// <summary>
         /// Maps a page to its business object type for sending and settings lookups. Any page not
@@ -675,6 +675,50 @@ namespace OMS.ViewModels
                 _navigationExplorer.CloseWindow(window, new OMS.View.Core.Models.CloseParameter() { Result = true });
 
             return result;
+        }
+
+        protected override void InitViewParamsInternal()
+        {
+            _isSms = ViewParams.Get<bool>("IsSms");
+        }
+
+        /// <summary>
+        /// Takes the model its opener put under "SendEmailModel" and its files, the sender address,
+        /// then the contacts and template of its vendor or customer, the shortcuts and the sender
+        /// options, and last the effective BCC, which needs both.
+        /// </summary>
+        protected override async Task<bool> InitializeInternal()
+        {
+            Model = ViewParams.Get<SendEmailModel>("SendEmailModel");
+            await base.InitializeInternal();
+
+            _attachmentFiles = new ObservableDictionary<string, string>();
+            foreach (var path in Model.FilePaths ?? Array.Empty<string>())
+            {
+                _attachmentFiles.Add(path, Path.GetFileName(path));
+            }
+
+            var smtpSettings = await _userService.LoadSmtpSettings();
+            From = smtpSettings.SmtpUsername;
+
+            if (Model.VendorId.HasValue)
+            {
+                await InitEmail(Model.VendorId, UserType.Vendor);
+            }
+            else if (Model.CustomerId.HasValue)
+            {
+                await InitEmail(Model.CustomerId, UserType.Customer);
+            }
+            else
+            {
+                await InitEmail(null, UserType.Internal);
+            }
+
+            await LoadEmailShortcuts();
+            await InitOutgoingSenderOptions();
+            PrefillEffectiveBcc();
+
+            return true;
         }
 
         /// <summary>

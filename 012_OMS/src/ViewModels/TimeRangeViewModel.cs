@@ -65,10 +65,10 @@ namespace OMS.ViewModels
         }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ValidationEnabled))]
-        public TimeSpan? From { get => _from; set => _from = value; }
+        public TimeSpan? From { get => _from; set => SetProperty(() => From, ref _from, value); }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ValidationEnabled))]
-        public TimeSpan? To { get => _to; set => _to = value; }
+        public TimeSpan? To { get => _to; set => SetProperty(() => To, ref _to, value); }
 
         #endregion
 

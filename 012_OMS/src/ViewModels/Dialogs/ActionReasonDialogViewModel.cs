@@ -42,7 +42,7 @@ public class ActionReasonDialogViewModel : ValidationViewModel
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(EnableReasonRequiredValidation))]
     [StringLengthRule(nameof(ReasonMaxLength), Order = 1, IsEnableValidationProperty = nameof(EnableReasonLengthValidation))]
-    public string Reason { get => _reason; set => _reason = value; }
+    public string Reason { get => _reason; set => SetProperty(() => Reason, ref _reason, value); }
     public bool EnableReasonRequiredValidation { get; set; }
     public int? ReasonMaxLength { get; set; }
     public bool EnableReasonLengthValidation => ReasonMaxLength.HasValue;

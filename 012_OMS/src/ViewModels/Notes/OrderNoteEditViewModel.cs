@@ -61,7 +61,7 @@ namespace OMS.ViewModels.Notes
         public string Text
         {
             get => Model.Text;
-            set => Model.Text = value;
+            set => SetProperty(() => Text, () => Model.Text, Model, value);
         }
         public bool ToAll
         {

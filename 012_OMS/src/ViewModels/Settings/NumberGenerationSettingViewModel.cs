@@ -74,7 +74,7 @@ public class NumberGenerationSettingViewModel : EditViewModel<NumberGenerationSe
 
     [RequiredRule(IsEnableValidationProperty = nameof(EnablePrefixRequireValidation), Order = 0, RuleGroup = "Order Number Settings Tab")]
     [StringLengthRule(3, IsDisableValidationProperty = nameof(DisableStringLengthValidation), Order = 1, RuleGroup = "Order Number Settings Tab")]
-    public string Prefix { get => Model.Prefix; set => Model.Prefix = value; }
+    public string Prefix { get => Model.Prefix; set => SetProperty(() => Prefix, () => Model.Prefix, Model, value); }
 
     public string LastNumberErrorMessage => string.Format(Dictionary.v_mustBeGreaterThanValue, SavedLastNumber);
     public bool DisableRequiredValidation { get; set; }

@@ -24,7 +24,7 @@ public class PhoneNumbersItemViewModel : ValidationViewModel
     public string Number
     {
         get => _number;
-        set => _number = value;
+        set => SetProperty(() => Number, ref _number, value);
     }
 
     /// <summary>
@@ -36,5 +36,14 @@ public class PhoneNumbersItemViewModel : ValidationViewModel
     {
         get => _parentViewModel?.Target;
         set => _parentViewModel = new WeakReferenceEx<PhoneNumbersDialogViewModel>(value);
+    }
+
+    /// <summary>
+    /// The dialog's save reads each row's errors, so a row's change re-queries the dialog's commands too.
+    /// </summary>
+    public override void RaiseCanExecuteChanged()
+    {
+        base.RaiseCanExecuteChanged();
+        ParentViewModel?.RaiseCanExecuteChanged();
     }
 }

@@ -240,7 +240,7 @@ namespace OMS.ViewModels.User
         public string Name
         {
             get { return Model.Name; }
-            set { Model.Name = value; }
+            set { SetProperty(() => Name, () => Model.Name, Model, value); }
         }
 
         [RequiredRule(Order = 0)]
@@ -250,6 +250,7 @@ namespace OMS.ViewModels.User
         public string Email
         {
             get { return Model.Email; }
+            set { SetProperty(() => Email, () => Model.Email, Model, value); }
         }
 
         /// <summary>
@@ -260,6 +261,7 @@ namespace OMS.ViewModels.User
         public string Password
         {
             get { return Model.Password; }
+            set { SetProperty(() => Password, () => Model.Password, Model, value); }
         }
 
         public string Phone

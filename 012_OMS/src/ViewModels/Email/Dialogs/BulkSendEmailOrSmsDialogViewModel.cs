@@ -78,9 +78,9 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
     public DateTime? ScheduleDate { get => _scheduleDate; set => _scheduleDate = value; }
     
     // Template properties
-    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; private set => _emailTemplates = value; }
+    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; private set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
-    public EmailTemplateDto SelectedTemplate { get => _selectedTemplate; set => _selectedTemplate = value; }
+    public EmailTemplateDto SelectedTemplate { get => _selectedTemplate; set => SetProperty(() => SelectedTemplate, ref _selectedTemplate, value); }
 
     /// <summary>
     /// Subject is required for email only; the SMS flag switches the required rule off, while the
@@ -88,13 +88,13 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
     /// </summary>
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsSms))]
     [StringLengthRule(256, Order = 1)]
-    public string Subject { get => _subject; set => _subject = value; }
+    public string Subject { get => _subject; set => SetProperty(() => Subject, ref _subject, value); }
 
     /// <summary>
     /// The 170-character limit applies only when sending SMS; emails have no body length rule here.
     /// </summary>
     [StringLengthRule(170, Order = 0, IsEnableValidationProperty = nameof(IsSms), ErrorMessageCode = "v_tooManyCharactersForSms")]
-    public string MessageText { get => _messageText; set => _messageText = value; }
+    public string MessageText { get => _messageText; set => SetProperty(() => MessageText, ref _messageText, value); }
 
     protected override void InitViewParamsInternal()
     {

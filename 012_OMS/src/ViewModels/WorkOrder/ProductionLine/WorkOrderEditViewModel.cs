@@ -407,7 +407,20 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
     public WorkOrderScanLogsDetailedPanelViewModel ScanLogsPanel { get; private set; }
 
-    public WorkOrderTemplateListItemDto Template => Model.Template;
+    /// <summary>
+    /// A picked template is applied onto the order (RefreshByTemplate), without being awaited.
+    /// </summary>
+    public WorkOrderTemplateListItemDto Template
+    {
+        get => Model.Template;
+        set
+        {
+            if (SetProperty(() => Template, () => Model.Template, Model, value))
+            {
+                RefreshByTemplate().Forget();
+            }
+        }
+    }
 
     public ObservableRangeCollection<WorkOrderTemplateListItemDto> Templates
     {
@@ -467,8 +480,21 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         }
     }
 
+    /// <summary>
+    /// A picked item has its details and units loaded (LoadSelectedItemDetailsAsync), without being awaited.
+    /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(IsTemplate))]
-    public SellingItemModel SelectedItem => Model.Item;
+    public SellingItemModel SelectedItem
+    {
+        get => Model.Item;
+        set
+        {
+            if (SetProperty(() => SelectedItem, () => Model.Item, Model, value))
+            {
+                LoadSelectedItemDetailsAsync(value).Forget();
+            }
+        }
+    }
 
     public string ItemImageUrl => _itemImageUrl;
 

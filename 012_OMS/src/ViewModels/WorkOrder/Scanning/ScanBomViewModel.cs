@@ -131,7 +131,18 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
     public string LotNumber { get => Model.LotNumber; set => SetProperty(() => LotNumber, () => Model.LotNumber, Model, value); }
 
     [RequiredRule(Order = 0)]
-    public WorkOrderListItemDto SelectedWorkOrder { get => Model.WorkOrder; set => SetProperty(() => SelectedWorkOrder, () => Model.WorkOrder, Model, value); }
+    public WorkOrderListItemDto SelectedWorkOrder
+    {
+        get => Model.WorkOrder;
+        set
+        {
+            // A picked order is loaded in full: its warehouse scopes the item search and the prints use it.
+            if (SetProperty(() => SelectedWorkOrder, () => Model.WorkOrder, Model, value))
+            {
+                LoadWorkOrderAsync().Forget();
+            }
+        }
+    }
 
     public string ItemErrorMessage { get => _itemErrorMessage; set => SetProperty(() => ItemErrorMessage, ref _itemErrorMessage, value); }
 

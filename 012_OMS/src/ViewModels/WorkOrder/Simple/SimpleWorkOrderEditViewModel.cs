@@ -61,7 +61,7 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
     public string Name
     {
         get => Model.Name;
-        set => Model.Name = value;
+        set => SetProperty(() => Name, () => Model.Name, Model, value);
     }
 
     public bool IsTemplate => Type == SimpleWorkOrderType.Template;
@@ -71,27 +71,40 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
     public SimpleWorkOrderJobViewModel SelectedJob
     {
         get => _selectedJob;
-        set => _selectedJob = value;
+        set => SetProperty(() => SelectedJob, ref _selectedJob, value);
     }
 
     public ObservableRangeCollection<SimpleWorkOrderJobViewModel> Jobs
     {
         get => _jobs;
-        set => _jobs = value;
+        set => SetProperty(() => Jobs, ref _jobs, value);
     }
 
-    public NameDescriptionDto Template => Model.Template;
+    /// <summary>
+    /// A picked template becomes the work order's jobs and tasks (RefreshByTemplate), without being awaited.
+    /// </summary>
+    public NameDescriptionDto Template
+    {
+        get => Model.Template;
+        set
+        {
+            if (SetProperty(() => Template, () => Model.Template, Model, value))
+            {
+                RefreshByTemplate().Forget();
+            }
+        }
+    }
 
     public ObservableRangeCollection<NameDescriptionDto> WorkOrderTemplates
     {
         get => _workOrderTemplates;
-        set => _workOrderTemplates = value;
+        set => SetProperty(() => WorkOrderTemplates, ref _workOrderTemplates, value);
     }
 
     public ObservableRangeCollection<SimpleWorkOrderItemViewModel> Items
     {
         get => _items;
-        set => _items = value;
+        set => SetProperty(() => Items, ref _items, value);
     }
 
     public bool SaveAsTemplate

@@ -138,6 +138,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         public override async Task SetItem(ItemSetItemDto value, bool setDefaultValue, bool isDisabled)
         {
             await base.SetItem(value, setDefaultValue, isDisabled);
+            // A row that takes an item takes the panel's custom fields, each with no value yet.
+            InitCustomDictionaries();
         }
 
         public IList<CustomDictionaryOrderValueModel> GetCustomDictionaries()

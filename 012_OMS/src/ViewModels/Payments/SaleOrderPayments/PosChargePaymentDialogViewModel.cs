@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using JALNOTIA.Managers.DevicePayment;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.MerchantPayments;
@@ -9,6 +12,8 @@ using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.Remote.Services.Payment;
 using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Settings;
+using OMS.Utils.Settings.Terminal;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
@@ -20,17 +25,21 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
     /// Charge dialog of a merchant payment: reads the prepared MerchantPaymentInitModel from the
     /// view params (InputParameter), charges it through the merchant and closes with a
     /// ChargePaymentResultModel holding the merchant's answer; cancel closes with null.
+    /// A card charge with a terminal picked (the device settings' terminals, the default one
+    /// picked) goes to that terminal through DevicePaymentService.Pay instead of the server.
     /// </summary>
     public class PosChargePaymentDialogViewModel : ValidationViewModel
     {
         private readonly MerchantPaymentService _merchantPaymentService;
+        private readonly PrinterSettingManager _printerSettingManager;
         private MerchantPaymentInitModel _initModel;
 
         public PosChargePaymentDialogViewModel(IValidationManager validationManager, NavigationManager navigationManager, Messenger messenger, ViewParams viewParams,
-            MerchantPaymentService merchantPaymentService)
+            MerchantPaymentService merchantPaymentService, PrinterSettingManager printerSettingManager)
             : base(validationManager, navigationManager, messenger, viewParams)
         {
             _merchantPaymentService = merchantPaymentService;
+            _printerSettingManager = printerSettingManager;
         }
 
         public AsyncDelegateCommand<BaseDialogContent> ChargeCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => ChargeCommand, Charge);
@@ -40,9 +49,15 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
         public string OrderNumber => _initModel?.OrderNumber;
 
+        public IList<TerminalSetting> Terminals { get; private set; }
+
+        public TerminalSetting SelectedTerminal { get; set; }
+
         public void Init()
         {
             _initModel = ViewParams[ViewParams.InputParameter] as MerchantPaymentInitModel;
+            Terminals = _printerSettingManager.Settings.Terminals?.ToList();
+            SelectedTerminal = Terminals?.FirstOrDefault(x => x.Default);
             RaisePropertiesChanged();
         }
 
@@ -73,7 +88,8 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 MerchantPaymentType = _initModel.MerchantPaymentType,
             };
 
-            // Checks go through the ACH sale, everything else is a card payment by the customer.
+            // Checks go through the ACH sale, everything else is a card payment by the customer:
+            // on the picked terminal, or on the server with none picked.
             var isCheck = _initModel.MerchantPaymentType is MerchantPaymentType.Check or MerchantPaymentType.AchCheck;
 
             MerchantOperationResult result;
@@ -82,7 +98,9 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 result = isCheck
                     ? await _merchantPaymentService.SaleAch(saveModel)
-                    : await _merchantPaymentService.PayByCustomer(saveModel);
+                    : SelectedTerminal != null
+                        ? await DevicePaymentService.Pay<CustomerCreditCardDto>(saveModel, SelectedTerminal)
+                        : await _merchantPaymentService.PayByCustomer(saveModel);
             }
             finally
             {

@@ -105,11 +105,11 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
 
     private static string ZoneSingularFallback => Resources.Dictionary.l_locationTagZoneSingularDefault;
 
-    public int SelectedTabIndex => _selectedTabIndex;
+    public int SelectedTabIndex { get => _selectedTabIndex; set => SetProperty(() => SelectedTabIndex, ref _selectedTabIndex, value); }
     public bool IsMoveTabSelected => SelectedTabIndex == 1;
 
-    public decimal Adjustment { get => _adjustment; set { _adjustment = value; RaisePropertyChanged(() => Adjustment); } }
-    public decimal NewZoneQty { get => _newZoneQty; set { _newZoneQty = value; RaisePropertyChanged(() => NewZoneQty); } }
+    public decimal Adjustment { get => _adjustment; set => SetProperty(() => Adjustment, ref _adjustment, value); }
+    public decimal NewZoneQty { get => _newZoneQty; set => SetProperty(() => NewZoneQty, ref _newZoneQty, value); }
     /// <summary>
     /// In a new zone the picked tag may already be on the order, so its existing boxes are the
     /// base; e.g. 4 existing plus 6 new gives 10. An existing zone applies the signed delta, e.g.
@@ -118,11 +118,11 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
     public decimal AdjustedZoneQty => IsNewZone ? PickedTagExistingBoxes + NewZoneQty : CurrentBoxes + Adjustment;
     public decimal AdjustedOrderTotal => IsNewZone ? CurrentOrderTotal + NewZoneQty : CurrentOrderTotal + Adjustment;
 
-    public decimal MoveQty { get => _moveQty; set { _moveQty = value; RaisePropertyChanged(() => MoveQty); RaiseMovePreview(); } }
-    public LocationTagMoveDestinationOption SelectedMoveDestination { get => _selectedMoveDestination; set { _selectedMoveDestination = value; _moveToRow = value?.ExistingRow; _moveToNewTag = value?.NewTag; RaisePropertyChanged(() => SelectedMoveDestination); RaiseMovePreview(); } }
+    public decimal MoveQty { get => _moveQty; set { SetProperty(() => MoveQty, ref _moveQty, value); RaiseMovePreview(); } }
+    public LocationTagMoveDestinationOption SelectedMoveDestination { get => _selectedMoveDestination; set { _moveToRow = value?.ExistingRow; _moveToNewTag = value?.NewTag; SetProperty(() => SelectedMoveDestination, ref _selectedMoveDestination, value); RaiseMovePreview(); } }
     public LocationTagRelationDto MoveToRow => _moveToRow;
     public DynamicDictionaryItemDto MoveToNewTag => _moveToNewTag;
-    public DynamicDictionaryItemDto SelectedNewTag { get => _selectedNewTag; set { _selectedNewTag = value; RaisePropertyChanged(() => SelectedNewTag); } }
+    public DynamicDictionaryItemDto SelectedNewTag { get => _selectedNewTag; set => SetProperty(() => SelectedNewTag, ref _selectedNewTag, value); }
     public bool PickedTagIsAlreadyOnOrder => _pickedTagExistingRow != null;
     public decimal PickedTagExistingBoxes => _pickedTagExistingRow?.Qty ?? decimal.Zero;
     /// <summary>
@@ -142,7 +142,7 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
     /// </summary>
     public decimal MoveOrderTotal => CurrentOrderTotal;
 
-    public string Note { get => _note; set { _note = value; RaisePropertyChanged(() => Note); } }
+    public string Note { get => _note; set => SetProperty(() => Note, ref _note, value); }
     public bool IsPrintExpanded => _isPrintExpanded;
     public IList<DynamicDictionaryItemDto> TagSuggestions => _tagSuggestions;
 

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.LandedCost;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Bill.LandedCost;
 using OMS.Models.Shared.LandedCost;
 using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Core.Base;
@@ -45,18 +46,31 @@ namespace OMS.ViewModels.LandedCost {
         /// </summary>
         private async void LandedCostAddVendorCreditDetailedPanelViewModel_Saved(object sender, EventArgs e) {
             await RefreshSourcePart();
+            InitVendorCredits();
         }
 
         private async void LandedCostAddSaleDetailedPanelViewModel_Saved(object sender, EventArgs e) {
             await RefreshSourcePart();
+            InitSaleOrders();
         }
 
         private async void LandedCostAddInvoiceDetailedPanelViewModel_Saved(object sender, EventArgs e) {
             await RefreshSourcePart();
+            InitPurchaseOrderInvoices();
         }
 
         private async void LandedCostAddBillDetailedPanelViewModel_Saved(object sender, EventArgs e) {
             await RefreshSourcePart();
+
+            if (ViewParams.HasValue<IList<LandedCostBillOrderListItemDto>>("OutputParameter")) {
+                var billIds = ViewParams.Get<IList<LandedCostBillOrderListItemDto>>("OutputParameter")
+                    .Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList();
+
+                if (billIds.Count > 0) {
+                    var bills = await _landedCostService.LoadLandedCostBillOrders(billIds).ShowLoading(Wait);
+                    AddNewSourceOrders(InitSourceOrders(bills));
+                }
+            }
         }
 
 

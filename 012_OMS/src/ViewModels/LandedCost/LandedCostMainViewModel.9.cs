@@ -38,6 +38,13 @@ namespace OMS.ViewModels.LandedCost
 
         #region Init
 
+        protected override async Task<bool> InitializeInternal()
+        {
+            await base.InitializeInternal();
+
+            return await TryPreInit();
+        }
+
         /// <summary>
         /// Reads the input documents (bills, vendor credits, sales, invoices) from the view
         /// parameters; the rest of the set-up starts from them.

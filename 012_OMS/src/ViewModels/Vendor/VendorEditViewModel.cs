@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using OMS.Attributes;
 using OMS.Core.Base.Events;
 using OMS.Core.Managers;
@@ -38,6 +39,7 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Settings;
@@ -188,8 +190,8 @@ namespace OMS.ViewModels.Vendor
             get => Model.DisplayName;
             set
             {
-                Model.DisplayName = value;
-                RaisePropertyChanged(() => DisplayName);
+                if (SetProperty(() => DisplayName, () => Model.DisplayName, Model, value))
+                    ValidateDisplayNameUnique().Forget();
             }
         }
 
@@ -211,66 +213,42 @@ namespace OMS.ViewModels.Vendor
         public string BillingAddressCountry
         {
             get => Model.BillingAddressCountry;
-            set
-            {
-                Model.BillingAddressCountry = value;
-                RaisePropertyChanged(() => BillingAddressCountry);
-            }
+            set => SetProperty(() => BillingAddressCountry, () => Model.BillingAddressCountry, Model, value);
         }
 
         [StringLengthRule(21, null, Order = 1, RuleGroup = "General Tab")]
         public string BillingAddressState
         {
             get => Model.BillingAddressState;
-            set
-            {
-                Model.BillingAddressState = value;
-                RaisePropertyChanged(() => BillingAddressState);
-            }
+            set => SetProperty(() => BillingAddressState, () => Model.BillingAddressState, Model, value);
         }
 
         [StringLengthRule(31, null, Order = 1, RuleGroup = "General Tab")]
         public string BillingAddressCity
         {
             get => Model.BillingAddressCity;
-            set
-            {
-                Model.BillingAddressCity = value;
-                RaisePropertyChanged(() => BillingAddressCity);
-            }
+            set => SetProperty(() => BillingAddressCity, () => Model.BillingAddressCity, Model, value);
         }
 
         [StringLengthRule(41, null, Order = 0, RuleGroup = "General Tab")]
         public string BillingAddressStreet
         {
             get => Model.BillingAddressStreet;
-            set
-            {
-                Model.BillingAddressStreet = value;
-                RaisePropertyChanged(() => BillingAddressStreet);
-            }
+            set => SetProperty(() => BillingAddressStreet, () => Model.BillingAddressStreet, Model, value);
         }
 
         [StringLengthRule(41, null, Order = 0, RuleGroup = "General Tab")]
         public string BillingAddressStreet2
         {
             get => Model.BillingAddressStreet2;
-            set
-            {
-                Model.BillingAddressStreet2 = value;
-                RaisePropertyChanged(() => BillingAddressStreet2);
-            }
+            set => SetProperty(() => BillingAddressStreet2, () => Model.BillingAddressStreet2, Model, value);
         }
 
         [StringLengthRule(41, null, Order = 0, RuleGroup = "General Tab")]
         public string BillingAddressStreet3
         {
             get => Model.BillingAddressStreet3;
-            set
-            {
-                Model.BillingAddressStreet3 = value;
-                RaisePropertyChanged(() => BillingAddressStreet3);
-            }
+            set => SetProperty(() => BillingAddressStreet3, () => Model.BillingAddressStreet3, Model, value);
         }
 
         [StringLengthRule(13, null, Order = 1, RuleGroup = "General Tab")]
@@ -279,8 +257,8 @@ namespace OMS.ViewModels.Vendor
             get => Model.BillingAddressZip;
             set
             {
-                Model.BillingAddressZip = value;
-                RaisePropertyChanged(() => BillingAddressZip);
+                if (SetProperty(() => BillingAddressZip, () => Model.BillingAddressZip, Model, value))
+                    LoadBillingAddress().Forget();
             }
         }
 
@@ -313,66 +291,42 @@ namespace OMS.ViewModels.Vendor
         public string ShippingAddressCountry
         {
             get => Model.ShippingAddressCountry;
-            set
-            {
-                Model.ShippingAddressCountry = value;
-                RaisePropertyChanged(() => ShippingAddressCountry);
-            }
+            set => SetProperty(() => ShippingAddressCountry, () => Model.ShippingAddressCountry, Model, value);
         }
 
         [StringLengthRule(21, null, Order = 1, RuleGroup = "General Tab")]
         public string ShippingAddressState
         {
             get => Model.ShippingAddressState;
-            set
-            {
-                Model.ShippingAddressState = value;
-                RaisePropertyChanged(() => ShippingAddressState);
-            }
+            set => SetProperty(() => ShippingAddressState, () => Model.ShippingAddressState, Model, value);
         }
 
         [StringLengthRule(31, null, Order = 1, RuleGroup = "General Tab")]
         public string ShippingAddressCity
         {
             get => Model.ShippingAddressCity;
-            set
-            {
-                Model.ShippingAddressCity = value;
-                RaisePropertyChanged(() => ShippingAddressCity);
-            }
+            set => SetProperty(() => ShippingAddressCity, () => Model.ShippingAddressCity, Model, value);
         }
 
         [StringLengthRule(41, null, Order = 0, RuleGroup = "General Tab")]
         public string ShippingAddressStreet
         {
             get => Model.ShippingAddressStreet;
-            set
-            {
-                Model.ShippingAddressStreet = value;
-                RaisePropertyChanged(() => ShippingAddressStreet);
-            }
+            set => SetProperty(() => ShippingAddressStreet, () => Model.ShippingAddressStreet, Model, value);
         }
 
         [StringLengthRule(41, null, Order = 0, RuleGroup = "General Tab")]
         public string ShippingAddressStreet2
         {
             get => Model.ShippingAddressStreet2;
-            set
-            {
-                Model.ShippingAddressStreet2 = value;
-                RaisePropertyChanged(() => ShippingAddressStreet2);
-            }
+            set => SetProperty(() => ShippingAddressStreet2, () => Model.ShippingAddressStreet2, Model, value);
         }
 
         [StringLengthRule(41, null, Order = 0, RuleGroup = "General Tab")]
         public string ShippingAddressStreet3
         {
             get => Model.ShippingAddressStreet3;
-            set
-            {
-                Model.ShippingAddressStreet3 = value;
-                RaisePropertyChanged(() => ShippingAddressStreet3);
-            }
+            set => SetProperty(() => ShippingAddressStreet3, () => Model.ShippingAddressStreet3, Model, value);
         }
 
         [StringLengthRule(13, null, Order = 1, RuleGroup = "General Tab")]
@@ -381,8 +335,8 @@ namespace OMS.ViewModels.Vendor
             get => Model.ShippingAddressZip;
             set
             {
-                Model.ShippingAddressZip = value;
-                RaisePropertyChanged(() => ShippingAddressZip);
+                if (SetProperty(() => ShippingAddressZip, () => Model.ShippingAddressZip, Model, value))
+                    LoadShippingAddress().Forget();
             }
         }
 
@@ -483,11 +437,7 @@ namespace OMS.ViewModels.Vendor
         public WarehouseDto SelectedWarehouse
         {
             get => Model.Warehouse;
-            set
-            {
-                Model.Warehouse = value;
-                RaisePropertyChanged(() => SelectedWarehouse);
-            }
+            set => SetProperty(() => SelectedWarehouse, () => Model.Warehouse, Model, value);
         }
 
         public ObservableRangeCollection<WarehouseDto> Warehouses
@@ -689,6 +639,40 @@ namespace OMS.ViewModels.Vendor
             }
         }
             
+        protected override async Task<bool> InitializeInternal()
+        {
+            await base.InitializeInternal();
+            IsEmailUnique = true;
+            IsDisplayNameUnique = true;
+            IsAccountNumberUnique = true;
+
+            var settings = await _companySettingsProvider.Get();
+            _autoPrefillAddressByZipCode = settings.AutoPrefillAddressByZipCode;
+            CheckPercentHeader(settings);
+
+            if (Id.HasValue)
+            {
+                Model = await _vendorService.Get(Id.Value);
+            }
+
+            NumberGenerationSettings = (Model.NumberGenerationSettings ?? new List<NumberGenerationSettingDto>())
+                .Select(x =>
+                {
+                    var res = DependencyLocatorBase.Resolve<NumberGenerationSettingViewModel>();
+                    res.Model = x;
+                    res.ParentViewModel = this;
+                    res.Initialize().Forget();
+                    res.DisableValidation = !OverrideNumberGenerationSettings;
+                    return res;
+                })
+                .ToList();
+            RaisePropertyChanged(() => NumberGenerationSettings);
+
+            await LoadCompanyDataSettings();
+
+            return true;
+        }
+
         /// <summary>
         /// An incoming ShowVendorModel takes priority and supplies Id. It is written back under the
         /// same key. Without one, Id comes from a plain "Id" parameter and may be null for a new

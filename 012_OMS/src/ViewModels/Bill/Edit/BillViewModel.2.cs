@@ -247,7 +247,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// </summary>
         public bool UsePallets { get; set; }
 
-        public string SearchQuery { get => _searchQuery; set => SetProperty(ref _searchQuery, value); }
+        public string SearchQuery { get => _searchQuery; set { SetProperty(ref _searchQuery, value); RefreshView(); } }
 
         public bool SelectAll => _selectAll;
 

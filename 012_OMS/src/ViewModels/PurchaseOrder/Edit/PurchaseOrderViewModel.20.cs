@@ -31,6 +31,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         IHandleEscOrder,
         IAskAndQuickSaveViewModel<Domain.Models.PurchaseOrders.PurchaseOrderModel>
     {
+        protected override async Task<bool> InitializeInternal()
+        {
+            var result = await base.InitializeInternal();
+            return await Init() && result;
+        }
+
         /// <summary>
         /// Always returns true once every awaited step completes.
         /// </summary>

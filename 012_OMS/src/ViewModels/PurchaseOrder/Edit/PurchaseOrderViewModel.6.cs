@@ -214,6 +214,16 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             return orderGroupSubItem;
         }
 
+        protected override PurchaseOrderItemViewModel AddNewEmptyOrderItemInternal(bool needAdd)
+        {
+            var data = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderItemViewModel>();
+            InitializeEmptyItem(data);
+
+            if (needAdd) OrderItems.Add(data);
+
+            return data;
+        }
+
         /// <summary>
         /// The backing field is set directly and the property change is raised by hand afterwards.
         /// </summary>

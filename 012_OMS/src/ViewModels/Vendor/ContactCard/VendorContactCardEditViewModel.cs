@@ -62,7 +62,7 @@ public class VendorContactCardEditViewModel : EditViewModel<VendorContactCardMod
 	public ObservableCollection<VendorContactGroupModel> SelectedGroups { get => _selectedGroups; set => SetProperty(ref _selectedGroups, value); }
 
 	[RequiredRule(Order = 0), StringLengthRule(100, Order = 1)]
-	public string ContactName { get => Model.ContactName; set => Model.ContactName = value; }
+	public string ContactName { get => Model.ContactName; set => SetProperty(() => ContactName, () => Model.ContactName, Model, value); }
 
 	[StringLengthRule(100)]
 	public string Title => Model.Title;

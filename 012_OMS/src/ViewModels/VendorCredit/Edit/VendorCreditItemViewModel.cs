@@ -156,7 +156,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedShowItemLocation))]
     [ActionRule(Order = 1, Action = "ValidateLocation", ErrorMessage = "Not enough on selected location", ValidateNullValue = true)]
-    public virtual InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set => Model.InventoryLocation = value; }
+    public virtual InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set => SetProperty(() => SelectedLocation, () => Model.InventoryLocation, Model, value); }
 
     public bool HasLinkedExpenses { get => _hasLinkedExpenses; set { _hasLinkedExpenses = value; RaisePropertyChanged(() => HasLinkedExpenses); } }
 
@@ -183,7 +183,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public SellingItemModel SelectedItem { get => Model.Item; set { Model.Item = value; RaisePropertyChanged(() => SelectedItem); } }
 
     [RequiredRule(Order = 0)]
-    public virtual decimal? ItemCost { get => Model.ItemCost; set => Model.ItemCost = value; }
+    public virtual decimal? ItemCost { get => Model.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
 
     public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
@@ -285,7 +285,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased ?? false;
 
     [RequiredRule(Order = 0)]
-    public virtual decimal? Amount { get => Model.Amount; set => Model.Amount = value; }
+    public virtual decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
     public bool DisableValidation { get; set; }
 

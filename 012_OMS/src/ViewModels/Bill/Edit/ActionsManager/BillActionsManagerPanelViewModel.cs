@@ -67,7 +67,7 @@ public class BillActionsManagerPanelViewModel : DetailedPanelViewModel<BillActio
     public ActionType ActionType { get => Model.ActionType; set => Model.ActionType = value; }
 
     [StringLengthRule(5000, null, Order = 1)]
-    public string Reason { get => Model.Reason; set => Model.Reason = value; }
+    public string Reason { get => Model.Reason; set => SetProperty(() => Reason, () => Model.Reason, Model, value); }
 
     public string WarningMessage { get => Model.WarningMessage; set => Model.WarningMessage = value; }
 

@@ -94,7 +94,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
     public string Reason
     {
         get => Model.Reason;
-        set => Model.Reason = value;
+        set => SetProperty(() => Reason, () => Model.Reason, Model, value);
     }
 
     public string ChooseActionMessageTitle

@@ -81,7 +81,7 @@ namespace OMS.ViewModels.Vendor.ContactCard.AssignGroup
         public VendorContactGroupModel SelectedGroup
         {
             get => _selectedGroup;
-            set => _selectedGroup = value;
+            set => SetProperty(() => SelectedGroup, ref _selectedGroup, value);
         }
 
         #endregion Props

@@ -42,7 +42,7 @@ public class AllocatePackageViewModel : ValidationViewModel
     public PackageItemDto SelectedPackageType { get => _selectedPackageType; set => _selectedPackageType = value; }
 
     [RequiredRule]
-    public int? PackagesCount { get => _packagesCount; set => _packagesCount = value; }
+    public int? PackagesCount { get => _packagesCount; set => SetProperty(() => PackagesCount, ref _packagesCount, value); }
     public decimal? WeightLb { get => _weightLb; set => _weightLb = value; }
     public decimal? WeightOz { get => _weightOz; set => _weightOz = value; }
     

@@ -52,7 +52,7 @@ namespace OMS.ViewModels.Packing.CaseAllocation
         public decimal? Qty
         {
             get => Model.Qty;
-            set => Model.Qty = value;
+            set => SetProperty(() => Qty, () => Model.Qty, Model, value);
         }
 
         public int? CaseIndex => Model.CaseIndex;

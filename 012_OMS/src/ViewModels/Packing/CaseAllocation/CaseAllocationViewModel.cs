@@ -130,7 +130,7 @@ namespace OMS.ViewModels.Packing.CaseAllocation
         public decimal? Qty
         {
             get => _qty;
-            set => _qty = value;
+            set => SetProperty(() => Qty, ref _qty, value);
         }
 
         /// <summary>

@@ -165,7 +165,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         public string SearchQuery
         {
             get => _searchQuery;
-            set => _searchQuery = value;
+            set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); RefreshView(); }
         }
         
         /// <summary>

@@ -91,15 +91,15 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
         /// below zero.
         /// </summary>
         [NotNegativeRule]
-        public decimal? Weight { get => Model.Weight; set => Model.Weight = value; }
+        public decimal? Weight { get => Model.Weight; set => SetProperty(() => Weight, () => Model.Weight, Model, value); }
         [NotNegativeRule]
-        public decimal? Width { get => Model.Width; set => Model.Width = value; }
+        public decimal? Width { get => Model.Width; set => SetProperty(() => Width, () => Model.Width, Model, value); }
 
         [NotNegativeRule]
-        public decimal? Height { get => Model.Height; set => Model.Height = value; }
+        public decimal? Height { get => Model.Height; set => SetProperty(() => Height, () => Model.Height, Model, value); }
 
         [NotNegativeRule]
-        public decimal? Length { get => Model.Length; set => Model.Length = value; }
+        public decimal? Length { get => Model.Length; set => SetProperty(() => Length, () => Model.Length, Model, value); }
 
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Events;
 using OMS.Domain.Models.ShipOrders;
 using OMS.Models.Shared.Base;
@@ -302,6 +303,24 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 
 		var orderChecklists = await _orderChecklistService.Search(filter);
 		Model.OrderChecklist = orderChecklists.FirstOrDefault();
+	}
+
+	protected override async Task<bool> InitializeInternal()
+	{
+		await base.InitializeInternal();
+		await ScanItemsDetailedPanelViewModel.Initialize();
+		await LandedCostInfoDetailedPanelViewModel.Initialize();
+		await TrackingInfoPanel.Initialize();
+		await CustomerQuickViewDetailedPanel.Initialize();
+		await ItemQuickViewDetailedPanel.Initialize();
+		await InitColumnPicker();
+		await InitExpensesColumnPicker();
+		await _shipOrderInitManager.Init(this, Id);
+		InitLocationTags().Forget();
+		await LoadShippingLockBannerAsync();
+		LoadPastDueDetails().Forget();
+
+		return true;
 	}
 
 	protected override async Task RefreshDataInternal(bool externalRefresh = false)

@@ -669,6 +669,41 @@ namespace OMS.ViewModels.ShipOrders.List
             return await ColumnSelector.Init(columns, "ShipOrders", ViewMode != ViewMode.QuickView);
         }
 
+        protected override async Task<bool> InitializeInternal()
+        {
+            var settings = await _companySettingsProvider.Get();
+            UseBrands = settings.CustomerUseBrands;
+            RaisePropertyChanged(() => UseBrands);
+            UseCategories = settings.CustomerUseCategories;
+            RaisePropertyChanged(() => UseCategories);
+            ShowCustomerDisplayName = settings.ShowCustomerDisplayNameOnOrders;
+            InitPickedStatuses();
+
+            await base.InitializeInternal();
+
+            if (UseBrands)
+            {
+                _brands = new ObservableCollection<BrandDto>(await _brandService.GetAll());
+                RaisePropertyChanged(() => Brands);
+            }
+
+            if (UseCategories)
+            {
+                _categories = new ObservableCollection<NameDescriptionDto>(await _categoryService.GetAllShort(false));
+                RaisePropertyChanged(() => Categories);
+            }
+
+            _paymentTerms = new ObservableRangeCollection<PaymentTermDto>(await _paymentTermService.GetAll());
+            RaisePropertyChanged(() => PaymentTerms);
+            await LoadShipOrderTags();
+            await LoadAttentionNeededReasons();
+            RefreshTagCounters().Forget();
+            RefreshAttentionNeededReasonCounters().Forget();
+            PropertyChangedEventManager.AddHandler(_userSettings, UserSettings_PropertyChanged, string.Empty);
+
+            return true;
+        }
+
         protected override void InitViewParamsInternal()
         {
             // With no SelectedTab parameter, the list opens on the New bucket.
@@ -1221,8 +1256,11 @@ namespace OMS.ViewModels.ShipOrders.List
             }
 
             // The items must be placed in ViewParams before navigating, because the landed cost
-            // screen reads InputModel.
-            ViewParams[ViewParamsDefaultKeys.InputModel] = await _shipOrderItemService.GetItemsShortInfo(selected.Id!.Value, ItemTypeSet.SalesInvoice);
+            // screen reads InputParameter.
+            ViewParams["InputParameter"] = new OMS.Models.Shared.LandedCost.LandedCostInputParameter
+            {
+                Entities = (await _shipOrderItemService.GetItemsShortInfo(selected.Id!.Value, ItemTypeSet.SalesInvoice)).ToList()
+            };
             _navigationExplorer.ShowLandedCost();
         }
 

@@ -61,7 +61,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// reference lists and subscriptions. Returns true once every step has finished; any
         /// awaited call that throws stops the rest of the setup.
         /// </summary>
-        public async Task<bool> Initialize()
+        protected override async Task<bool> InitializeInternal()
         {
             await _pickOrderQuickViewDetailedPanel.Initialize();
             await TrackingInfoPanel.Initialize();
@@ -223,6 +223,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // The shared items panel is switched to its ship-order mode, because it lists ship
             // order items on this screen.
             SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.ShipOrderListViewItems;
+
+            await base.InitializeInternal();
 
             // Brands, categories and labels are loaded only when the matching company setting is
             // on. Otherwise these collections stay as they were, which may be null.

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -58,7 +59,7 @@ public class BulkIncreasePickOrderItemsPanelViewModel: DetailedPanelViewModel<Bu
 
     protected bool SupportNegativeInventory { get; set; }
     public ObservableCollection<BulkIncreasePickOrderItemsPanelItemViewModel> Items { get => _items; set => _items = value; }
-    public string SearchQuery { get => _searchQuery; set => _searchQuery = value; }
+    public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); RefreshView().Forget(); } }
     public ICollectionView OrderItemsView { get => _orderItemsView; set => _orderItemsView = value; }
 
     /// <summary>

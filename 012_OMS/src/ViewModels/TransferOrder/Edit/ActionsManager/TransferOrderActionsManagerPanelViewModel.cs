@@ -94,7 +94,7 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
     public string Reason
     {
         get => Model.Reason;
-        set => Model.Reason = value;
+        set => SetProperty(() => Reason, () => Model.Reason, Model, value);
     }
     
     public List<KeyValuePair<int, string>> Actions

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System.Collections.ObjectModel;
 using MireDex.Client;
 using MireDex.Client.Commands;
@@ -92,8 +93,8 @@ public partial class TransferOrderPalletReassignmentRowViewModel : ValidationVie
         get => _selectedPallet;
         set
         {
-            _selectedPallet = value;
-            RaisePropertyChanged(() => SelectedPallet);
+            SetProperty(() => SelectedPallet, ref _selectedPallet, value);
+            LoadPalletQtyInfo(value?.Id).Forget();
         }
     }
 
@@ -109,7 +110,7 @@ public partial class TransferOrderPalletReassignmentRowViewModel : ValidationVie
     [RequiredRule(Order = 0)]
     [NotZeroQtyRule(Order = 1)]
     [NotNegativeRule(Order = 2)]
-    public decimal? Qty { get => _qty; set => _qty = value; }
+    public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
 
     #endregion
 

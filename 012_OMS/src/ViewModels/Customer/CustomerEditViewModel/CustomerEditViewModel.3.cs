@@ -156,10 +156,10 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     [ServerUniqueRule(IsUniqueProperty = nameof(IsCustomerNameUnique), RuleGroup = "General Tab", Order = 1, ErrorMessage = "Name is not unique.")]
     [StringLengthRule(41, RuleGroup = "General Tab", Order = 2)]
     [RequiredRule(RuleGroup = "General Tab", Order = 0)]
-    public string CustomerName { get => _customerName; set => _customerName = value; }
+    public string CustomerName { get => _customerName; set => SetProperty(() => CustomerName, ref _customerName, value); }
 
     [StringLengthRule(25, RuleGroup = "General Tab")]
-    public string FirstName { get => _firstName; set => _firstName = value; }
+    public string FirstName { get => _firstName; set => SetProperty(() => FirstName, ref _firstName, value); }
 
     public bool RequiredCustomerPhone { get; set; }
 
@@ -168,13 +168,13 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     public bool IsShippingAddressValid { get; set; }
 
     [StringLengthRule(5, RuleGroup = "General Tab")]
-    public string MiddleName { get => _middleName; set => _middleName = value; }
+    public string MiddleName { get => _middleName; set => SetProperty(() => MiddleName, ref _middleName, value); }
 
     [StringLengthRule(25, RuleGroup = "General Tab")]
-    public string LastName { get => _lastName; set => _lastName = value; }
+    public string LastName { get => _lastName; set => SetProperty(() => LastName, ref _lastName, value); }
 
     [StringLengthRule(255, RuleGroup = "General Tab")]
-    public string JobTitle { get => _jobTitle; set => _jobTitle = value; }
+    public string JobTitle { get => _jobTitle; set => SetProperty(() => JobTitle, ref _jobTitle, value); }
 
     /// <summary>
     /// Unlike the other rules, RequiredRule here has no RuleGroup, so it is not grouped under
@@ -182,7 +182,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// </summary>
     [RequiredRule(Order = 0)]
     [StringLengthRule(41, RuleGroup = "General Tab", Order = 1)]
-    public string CompanyName { get => _companyName; set => _companyName = value; }
+    public string CompanyName { get => _companyName; set => SetProperty(() => CompanyName, ref _companyName, value); }
 
     public bool IsCustomerNameUnique { get => _isCustomerNameUnique; set => _isCustomerNameUnique = value; }
 
@@ -196,7 +196,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
 
     public AddressItemViewModel ThirdPartyShippingAddress { get => _thirdPartyShippingAddress; set => _thirdPartyShippingAddress = value; }
 
-    public AddressItemViewModel SelectedAddress { get => _selectedAddress; set => _selectedAddress = value; }
+    public AddressItemViewModel SelectedAddress { get => _selectedAddress; set => SetProperty(() => SelectedAddress, ref _selectedAddress, value); }
 
     public ObservableRangeCollection<AddressItemViewModel> ShippingAddresses { get => _shippingAddresses; set => _shippingAddresses = value; }
 

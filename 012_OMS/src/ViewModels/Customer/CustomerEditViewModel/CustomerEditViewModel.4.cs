@@ -299,6 +299,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         private void LostFocusCustomer()
         {
+            // The edited name is checked for uniqueness again, so a name the server refused can be
+            // corrected.
+            ValidateCustomerNameUnique();
+
             // The company name is filled from the customer name only when it is blank and the name
             // differs from the loaded value.
             if (string.IsNullOrEmpty(CompanyName) && !string.IsNullOrEmpty(CustomerName) && Model.CustomerName != CustomerName)

@@ -502,7 +502,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// rule on.
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = "IsInternal", RuleGroup = "General Tab")]
-        public WarehouseDto SelectedWarehouse { get => Model.Warehouse; set => Model.Warehouse = value; }
+        public WarehouseDto SelectedWarehouse { get => Model.Warehouse; set => SetProperty(() => SelectedWarehouse, () => Model.Warehouse, Model, value); }
 
         #endregion
 

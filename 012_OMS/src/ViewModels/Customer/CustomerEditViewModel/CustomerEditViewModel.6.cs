@@ -285,8 +285,17 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             AutoPrefillAddressByZipCode = _settings.AutoPrefillAddressByZipCode;
             ExcludeWarehouseTypeStores = !_settings.ShowWarehouseTypeStoreInStoreDropdown;
 
+            // The quick-add wizard hands its steps under "InputParameter", which Init overwrites
+            // with the loaded Id, so they are read before RefreshData and applied after it.
+            var quickSteps = ViewParams.Get<IReadOnlyCollection<OMS.Domain.Models.Customer.QuickSave.QuickAddCustomerStepModel>>("InputParameter");
+
             // RefreshData must finish before any step below that reads Model or Model.Id.
             await RefreshData(Id);
+
+            if (!Id.HasValue && quickSteps != null)
+            {
+                InitFromQuickSteps(quickSteps);
+            }
 
             await LoadAccountLockSummary();
             await LoadIgnorePastDueInfo();
@@ -503,6 +512,26 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         private async Task<bool> QuickSave(BaseChildControl window)
         {
             return await SaveInternal(window, true);
+        }
+
+        /// <summary>
+        /// Loads the customer of Id, or a new customer's defaults when Id is null, then its names
+        /// and addresses, then runs the shared loading step.
+        /// </summary>
+        protected override async Task RefreshDataInternal(bool externalRefresh = false)
+        {
+            if (Id.HasValue)
+            {
+                Model = await _customerService.GetCustomerFullInfo(Id.Value);
+            }
+            else
+            {
+                await InitNewCustomer(null);
+            }
+
+            _selectedParentCustomer = Model.ParentCustomer;
+            await LoadAddressDetails();
+            await Init();
         }
 
         /// <summary>

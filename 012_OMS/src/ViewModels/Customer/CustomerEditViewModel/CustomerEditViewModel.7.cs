@@ -497,8 +497,13 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// </summary>
     private async Task SetParentCustomer(ParentCustomerModel value)
     {
+        // The field is set first: the rules, the credit figure and the tax sharing read it.
+        SetProperty(() => SelectedParentCustomer, ref _selectedParentCustomer, value);
+
         if (value != null)
         {
+            await LoadParentCustomerInfo(value.Id);
+
             ParentCustomerInfo = await GetParentCustomerInfoAsync(value.Id);
 
             AvailableParentDiscounts = ParentCustomerInfo.AvailableDiscounts;

@@ -181,7 +181,14 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             }
             else
             {
-                NavigationManager.CloseWindow(window, new CloseParameter { Result = true });
+                // The opener reads what it asked for: the new ACH account or card, otherwise the
+                // saved customer.
+                NavigationManager.CloseWindow(window, new CloseParameter
+                {
+                    Result = _returnAchAccount ? (object)_newAchAccount
+                        : _returnCreditCard ? (object)(_newCreditCard == null ? null : DependencyContainer.Resolve<OMS.Remote.Mappers.Customer.CustomerMapper>().Map(_newCreditCard))
+                        : result.Customer
+                });
             }
 
             return true;

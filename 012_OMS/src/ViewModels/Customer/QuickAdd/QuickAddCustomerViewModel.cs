@@ -291,14 +291,14 @@ namespace OMS.ViewModels.Customer.QuickAdd
 
             steps.Add(new QuickAddCustomerStepModel
             {
-                Type = AddCustomerFieldType.DiscountType,
+                Type = AddCustomerFieldType.DiscountPriceType,
                 DiscountPriceType = DiscountPriceType
             });
 
             steps.Add(new QuickAddCustomerStepModel
             {
 
-                Type = AddCustomerFieldType.SalesRep,
+                Type = AddCustomerFieldType.SalesRepresentative,
                 SalesRepresentative = SelectedSalesRep
             });
 
@@ -309,6 +309,8 @@ namespace OMS.ViewModels.Customer.QuickAdd
                 CustomerType = SelectedCustomerType
             });
 
+            // The editor opens the customer of "Id"; null opens a new one.
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = steps;
             ViewParams["OrderType"] = _companyType;
 

@@ -105,29 +105,29 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         [StringLengthRule(100, Order = 1)]
         [ServerUniqueRule(IsUniqueProperty = nameof(IsAddressNameUnique), ErrorMessageProperty = nameof(NameIsNotUnique))]
-        public string Name { get => Model?.Name; set => Model.Name = value; }
+        public string Name { get => Model?.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
         [StringLengthRule(31, Order = 1)]
-        public string Country { get => Model?.Country; set => Model.Country = value; }
+        public string Country { get => Model?.Country; set => SetProperty(() => Country, () => Model.Country, Model, value); }
 
         [StringLengthRule(21, Order = 1)]
-        public string State { get => Model?.State; set => Model.State = value; }
+        public string State { get => Model?.State; set => SetProperty(() => State, () => Model.State, Model, value); }
 
         [StringLengthRule(31, Order = 1)]
-        public string City { get => Model?.City; set => Model.City = value; }
+        public string City { get => Model?.City; set => SetProperty(() => City, () => Model.City, Model, value); }
 
         [StringLengthRule(41, Order = 1)]
-        public string Address { get => Model?.Address; set => Model.Address = value; }
+        public string Address { get => Model?.Address; set => SetProperty(() => Address, () => Model.Address, Model, value); }
 
         [StringLengthRule(41, Order = 1)]
-        public string Address2 { get => Model?.Address2; set => Model.Address2 = value; }
+        public string Address2 { get => Model?.Address2; set => SetProperty(() => Address2, () => Model.Address2, Model, value); }
 
         [StringLengthRule(41, Order = 1)]
-        public string Address3 { get => Model?.Address3; set => Model.Address3 = value; }
+        public string Address3 { get => Model?.Address3; set => SetProperty(() => Address3, () => Model.Address3, Model, value); }
 
         [StringLengthRule(13, Order = 1)]
         [ZipCodeRule(Order = 0)]
-        public string Zip { get => Model?.Zip; set => Model.Zip = value; }
+        public string Zip { get => Model?.Zip; set { SetProperty(() => Zip, () => Model.Zip, Model, value); SetZipCode().Forget(); } }
 
         /// <summary>
         /// Geocode prefill runs only when Zip has no validation errors, but the zone is always
@@ -162,7 +162,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         public ContactCardSelectionViewModel ContactCardSelection { get; private set; }
         public ContactCardItemViewModel SelectedContactCard { get => _selectedContactCard; set => SetProperty(() => SelectedContactCard, ref _selectedContactCard, value); }
         public IList<ContactCardItemViewModel> ContactCards { get => _contactCards; set => _contactCards = value; }
-        public NameDto Zone { get => Model?.Zone; set => Model.Zone = value; }
+        public NameDto Zone { get => Model?.Zone; set => SetProperty(() => Zone, () => Model.Zone, Model, value); }
 
         public void RefreshContactCards()
         {

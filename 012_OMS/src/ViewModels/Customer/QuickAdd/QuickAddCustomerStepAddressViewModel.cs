@@ -167,7 +167,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
         public string Phone2 { get => Model.Phone2; }
 
         [StringLengthRule(13, Order = 2)]
-        public string Zip { get => Model.Zip; set => SetProperty(() => Zip, () => Model.Zip, Model, value); }
+        public string Zip { get => Model.Zip; set { SetProperty(() => Zip, () => Model.Zip, Model, value); LoadAddress().Forget(); } }
 
         [StringLengthRule(31, Order = 2)]
         public string Country { get => Model.Country; set => SetProperty(() => Country, () => Model.Country, Model, value); }

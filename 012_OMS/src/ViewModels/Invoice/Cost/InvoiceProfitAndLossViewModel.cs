@@ -153,7 +153,7 @@ namespace OMS.ViewModels.Invoice.Cost
 
         public bool CanShowChannels { get => _canShowChannels; set => _canShowChannels = value; }
 
-        public string SearchQuery { get => _searchQuery; set => _searchQuery = value; }
+        public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); RefreshView().Forget(); } }
 
         public ICollectionView OrderItemsView { get => _orderItemsView; set => _orderItemsView = value; }
 

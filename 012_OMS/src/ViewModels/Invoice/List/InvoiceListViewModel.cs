@@ -925,8 +925,24 @@ namespace OMS.ViewModels.Invoice.List
             Search().Forget();
         }
 
+        /// <summary>
+        /// The list's initialization, as the sale order list starts its own.
+        /// </summary>
+        protected override Task<bool> InitializeInternal() => Init();
+
         async private Task<bool> Init()
         {
+            CanLoad = true;
+
+            // The filter is reset before the base initialization awaits anything, so a filter that
+            // the invoices screen sets on this list meanwhile is kept.
+            Filter = new InvoiceFilter();
+
+            // Company settings must be loaded before the column picker runs, because its tax
+            // visibility checks read _settings. Approve, SupportTax and the email dialog also read
+            // _settings and assume Init has run. The base initialization runs the column picker.
+            _settings = await _companySettingsProvider.Get();
+
             await base.InitializeInternal();
 
             AttachEvents();
@@ -936,15 +952,6 @@ namespace OMS.ViewModels.Invoice.List
             Messenger.Register<InvoiceModel>(EventMessageTypes.UpdateInvoice, AddedNewModel, this);
             Messenger.Register<long>(EventMessageTypes.UpdateInvoiceDeleted, InvoiceDeleted, this);
             Messenger.Register<long?>(EventMessageTypes.Payment, PaymentUpdated, this);
-
-            CanLoad = true;
-
-            Filter = new InvoiceFilter();
-
-            // Company settings must be loaded before the column picker runs, because its tax
-            // visibility checks read _settings. Approve, SupportTax and the email dialog also read
-            // _settings and assume Init has run.
-            _settings = await _companySettingsProvider.Get();
 
             await InvoiceQuickViewDetailedPanel.Initialize();
             await ItemReceiptQuickViewDetailedPanel.Initialize();

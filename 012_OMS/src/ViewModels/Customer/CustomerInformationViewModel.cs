@@ -81,7 +81,7 @@ public class CustomerInformationViewModel : EditViewModel<CustomerInformationMod
     }
 
     [StringLengthRule(21, IsDisableValidationProperty = nameof(IsNotPhoneType))]
-    public string Value { get => Model.Value; set => Model.Value = value; }
+    public string Value { get => Model.Value; set => SetProperty(() => Value, () => Model.Value, Model, value); }
 
     public bool IsPhoneNumberUnique => _isPhoneNumberUnique;
 

@@ -66,7 +66,7 @@ namespace OMS.ViewModels.Invoice
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(Selected))]
         [LessThanOrEqualsNumericRule(Order = 1, OppositeProperty = nameof(NeedQty))]
         [NotNegativeRule(Order = 2)]
-        public decimal? SellingQty { get => Model.SellingQty; set => Model.SellingQty = value; }
+        public decimal? SellingQty { get => Model.SellingQty; set => SetProperty(() => SellingQty, () => Model.SellingQty, Model, value); }
         
         public decimal NeedQty => Model.NeedQty;
 
@@ -91,7 +91,7 @@ namespace OMS.ViewModels.Invoice
             RaisePropertyChanged(() => Selected);
 
             // Validation runs before the value is cleared, so deselecting drops the required error
-            // first. The SellingQty setter itself raises no notification.
+            // first.
             Validate(() => SellingQty);
             if (!Selected)
             {

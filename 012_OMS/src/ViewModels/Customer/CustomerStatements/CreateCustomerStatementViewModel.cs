@@ -61,14 +61,14 @@ public class CreateCustomerStatementViewModel : EditViewModel<CreateCustomerStat
     public DelegateCommand RemoveCustomerCommand => GetCommand<DelegateCommand, CreateCustomerStatementCustomerViewModel>(() => RemoveCustomerCommand, RemoveCustomer);
 
     [RequiredRule]
-    public DateTime? StatementDate { get => Model.StatementDate; set => Model.StatementDate = value; }
+    public DateTime? StatementDate { get => Model.StatementDate; set => SetProperty(() => StatementDate, () => Model.StatementDate, Model, value); }
 
     [RequiredRule]
-    public DateTime? StatementPeriodFrom { get => Model.StatementPeriodFrom; set => Model.StatementPeriodFrom = value; }
+    public DateTime? StatementPeriodFrom { get => Model.StatementPeriodFrom; set => SetProperty(() => StatementPeriodFrom, () => Model.StatementPeriodFrom, Model, value); }
 
     [RequiredRule]
     [ActionRule(Action = nameof(ValidateStatementPeriodTo), ErrorMessageProperty = nameof(StatementPeriodToErrorMessage))]
-    public DateTime? StatementPeriodTo { get => Model.StatementPeriodTo; set => Model.StatementPeriodTo = value; }
+    public DateTime? StatementPeriodTo { get => Model.StatementPeriodTo; set => SetProperty(() => StatementPeriodTo, () => Model.StatementPeriodTo, Model, value); }
 
     /// <summary>
     /// Shown when ValidateStatementPeriodTo fails, including when either date is missing.

@@ -394,6 +394,11 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             if (Model.ShareParentCustomerPaymentSettings) {
                 Model.PaymentSettings.Id = null;
             }
+
+            // The banner shows the customer's account lock; the parent may be changed only with
+            // the permission.
+            await LoadCustomerAccountLockAsync((long)param);
+            await LoadCanUpdateParentCustomer();
         }
 
         private async Task LoadCustomerAccountLockAsync(long customerId)

@@ -79,7 +79,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
 
         [RequiredRule(Order = 0)]
         [StringLengthRule(100, Order = 0)]
-        public string ContactName { get => Model.ContactName; set => Model.ContactName = value; }
+        public string ContactName { get => Model.ContactName; set => SetProperty(() => ContactName, () => Model.ContactName, Model, value); }
 
         [StringLengthRule(100, Order = 0)]
         public string Title => Model.Title;

@@ -113,7 +113,7 @@ public class CustomerCreditApplyViewModel : DetailedPanelViewModel<CustomerInvoi
     public decimal TotalApplied
     {
         get => _totalApplied;
-        set => _totalApplied = value;
+        set => SetProperty(() => TotalApplied, ref _totalApplied, value);
     }
 
     /// <summary>

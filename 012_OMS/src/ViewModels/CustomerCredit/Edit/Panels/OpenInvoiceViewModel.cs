@@ -69,7 +69,7 @@ public class OpenInvoiceViewModel : EditViewModel<OpenInvoiceInfoModel>, ISelect
     public decimal? AmountApplied
     {
         get => Model.AmountApplied;
-        set => Model.AmountApplied = value;
+        set => SetProperty(() => AmountApplied, () => Model.AmountApplied, Model, value);
     }
     
     #endregion

@@ -71,7 +71,7 @@ namespace OMS.ViewModels.Invoice.Edit.ActionsManager
         public ActionType ActionType { get => Model.ActionType; set => Model.ActionType = value; }
 
         [StringLengthRule(5000, Order = 1)]
-        public string Reason { get => Model.Reason; set => Model.Reason = value; }
+        public string Reason { get => Model.Reason; set => SetProperty(() => Reason, () => Model.Reason, Model, value); }
 
         public string WarningMessage { get => Model.WarningMessage; set => Model.WarningMessage = value; }
 

@@ -934,8 +934,9 @@ namespace OMS.ViewModels.Invoice.List
         {
             CanLoad = true;
 
-            // The filter is reset before the base initialization awaits anything, so a filter that
-            // the invoices screen sets on this list meanwhile is kept.
+            // The filter is reset here, before the first await, and not after the base
+            // initialization, so the filter that the invoices screen sets on this list right after
+            // creating it is kept (the company settings normally come from the cache).
             Filter = new InvoiceFilter();
 
             // Company settings must be loaded before the column picker runs, because its tax

@@ -925,8 +925,25 @@ namespace OMS.ViewModels.Invoice.List
             Search().Forget();
         }
 
+        /// <summary>
+        /// The list's initialization, as the sale order list starts its own.
+        /// </summary>
+        protected override Task<bool> InitializeInternal() => Init();
+
         async private Task<bool> Init()
         {
+            CanLoad = true;
+
+            // The filter is reset here, before the first await, and not after the base
+            // initialization, so the filter that the invoices screen sets on this list right after
+            // creating it is kept (the company settings normally come from the cache).
+            Filter = new InvoiceFilter();
+
+            // Company settings must be loaded before the column picker runs, because its tax
+            // visibility checks read _settings. Approve, SupportTax and the email dialog also read
+            // _settings and assume Init has run. The base initialization runs the column picker.
+            _settings = await _companySettingsProvider.Get();
+
             await base.InitializeInternal();
 
             AttachEvents();
@@ -936,15 +953,6 @@ namespace OMS.ViewModels.Invoice.List
             Messenger.Register<InvoiceModel>(EventMessageTypes.UpdateInvoice, AddedNewModel, this);
             Messenger.Register<long>(EventMessageTypes.UpdateInvoiceDeleted, InvoiceDeleted, this);
             Messenger.Register<long?>(EventMessageTypes.Payment, PaymentUpdated, this);
-
-            CanLoad = true;
-
-            Filter = new InvoiceFilter();
-
-            // Company settings must be loaded before the column picker runs, because its tax
-            // visibility checks read _settings. Approve, SupportTax and the email dialog also read
-            // _settings and assume Init has run.
-            _settings = await _companySettingsProvider.Get();
 
             await InvoiceQuickViewDetailedPanel.Initialize();
             await ItemReceiptQuickViewDetailedPanel.Initialize();

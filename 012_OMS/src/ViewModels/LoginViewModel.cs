@@ -118,13 +118,13 @@ namespace OMS.ViewModels
         public AsyncDelegateCommand<Window> MicrosoftSignInCommand =>
             GetAsyncCommand<AsyncDelegateCommand<Window>, Window>(() => MicrosoftSignInCommand, SignInWithMicrosoft, CanSignInExternal);
 
-        public bool ShowError { get => _showError; set => _showError = value; }
+        public bool ShowError { get => _showError; set => SetProperty(() => ShowError, ref _showError, value); }
         [RequiredRule]
-        public string Email { get => Model.Email; set => Model.Email = value; }
+        public string Email { get => Model.Email; set => SetProperty(() => Email, () => Model.Email, Model, value); }
 
         [RequiredRule]
         [StringLengthRule(6, 32)]
-        public string Password { get => Model.Password; set => Model.Password = value; }
+        public string Password { get => Model.Password; set => SetProperty(() => Password, () => Model.Password, Model, value); }
 
         public bool IsLastVersion { get => _isLastVersion; set => _isLastVersion = value; }
         public string LastVersionUri { get => _lastVersionUri; set => _lastVersionUri = value; }

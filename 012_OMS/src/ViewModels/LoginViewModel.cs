@@ -258,10 +258,12 @@ namespace OMS.ViewModels
                 _hubManager.StartPermissionHub().Forget();
             }
 
-            // This window is closed before the main dialog is shown. For quick login it is null,
-            // which reaches this call unchecked.
-            window.Close();
+            // This window is closed before the main dialog is shown (quick login has none). From
+            // here the program stays up without a window and ends when the main window closes.
+            Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            window?.Close();
             _explorer.ShowMainWindowDialog();
+            Application.Current.Shutdown();
 
             return true;
         }

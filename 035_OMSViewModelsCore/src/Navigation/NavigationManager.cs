@@ -651,9 +651,9 @@ public class NavigationManager
         {
             await control.ExecuteInitializeComponent(mdi);
 
-            // The content shown afterwards is the element named "rootPanel" inside the current
-            // content, not the control itself.
-            var panel = ((FrameworkElement)mdi.Content).FindChild("rootPanel");
+            // The loading panel gives way to the delayed view itself, the tab's content as it is
+            // for a view that is not delayed (closing and finding the tab read it as the view).
+            var panel = (FrameworkElement)control;
             mdi.Content = panel;
             (control as IBaseWindowEvents)?.AfterInit?.Raise(panel, EventArgs.Empty);
             GetDataContext<IBaseViewModel>(mdi)?.TitleChanged.Add(NavigationManager_TitleChanged);

@@ -59,7 +59,11 @@ namespace MireDex.Client.Utils
         /// </summary>
         public T Get<T>(string key) => TryGetValue(key, out var value) && value is T result ? result : default;
 
-        public T GetParameter<T>(string key) => Get<T>(key);
+        /// <summary>
+        /// The parameter under the name, null when it is missing: its callers test it against null
+        /// and then read it from this[key] as the type they name.
+        /// </summary>
+        public object GetParameter<T>(string key) => this[key];
 
         public bool HasValue(string key) => TryGetValue(key, out var value) && value != null;
 

@@ -411,13 +411,12 @@ namespace OMS.Navigation
         }
 
         /// <summary>
-        /// The point-of-sale tab opens maximized only in Desktop mode. In any other mode it uses
-        /// the default size.
+        /// The point-of-sale tab opens in the size its user last left it: ShowMdi takes no maximize
+        /// flag (its second parameter says whether the tab may be closed).
         /// </summary>
         public void ShowNewPointOfSale()
         {
-            var maximized = _appConfig.AppMode == ApplicationMode.Default;
-            NavigationManager.ShowMdi<NewPointOfSaleWindow>("Point of Sale", maximized);
+            NavigationManager.ShowMdi<NewPointOfSaleWindow>("Point of Sale");
         }
 
         public View.Core.Models.DialogResult ShowSaleOrderDialog()

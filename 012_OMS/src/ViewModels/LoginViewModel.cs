@@ -118,13 +118,13 @@ namespace OMS.ViewModels
         public AsyncDelegateCommand<Window> MicrosoftSignInCommand =>
             GetAsyncCommand<AsyncDelegateCommand<Window>, Window>(() => MicrosoftSignInCommand, SignInWithMicrosoft, CanSignInExternal);
 
-        public bool ShowError { get => _showError; set => _showError = value; }
+        public bool ShowError { get => _showError; set => SetProperty(() => ShowError, ref _showError, value); }
         [RequiredRule]
-        public string Email { get => Model.Email; set => Model.Email = value; }
+        public string Email { get => Model.Email; set => SetProperty(() => Email, () => Model.Email, Model, value); }
 
         [RequiredRule]
         [StringLengthRule(6, 32)]
-        public string Password { get => Model.Password; set => Model.Password = value; }
+        public string Password { get => Model.Password; set => SetProperty(() => Password, () => Model.Password, Model, value); }
 
         public bool IsLastVersion { get => _isLastVersion; set => _isLastVersion = value; }
         public string LastVersionUri { get => _lastVersionUri; set => _lastVersionUri = value; }
@@ -258,10 +258,12 @@ namespace OMS.ViewModels
                 _hubManager.StartPermissionHub().Forget();
             }
 
-            // This window is closed before the main dialog is shown. For quick login it is null,
-            // which reaches this call unchecked.
-            window.Close();
+            // This window is closed before the main dialog is shown (quick login has none). From
+            // here the program stays up without a window and ends when the main window closes.
+            Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            window?.Close();
             _explorer.ShowMainWindowDialog();
+            Application.Current.Shutdown();
 
             return true;
         }

@@ -1710,8 +1710,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     ViewParams["SaleOrderId"] = ParentViewModel.Id;
                 }
 
-                // The dialog behaves differently when a store front has been placed in the shared
-                // view parameters, either here or earlier.
+                // The dialog behaves differently when the line has a store front: Select then
+                // closes the dialog with the picked sale.
+                ViewParams["StoreFront"] = storeFront;
                 var isWarehousePosSelected = ViewParams["StoreFront"] != null;
 
                 var dialog = new DialogControl<SalesHistoryViewModel>(typeof(PosSalesHistoryDialog), new DialogButton[]
@@ -1729,6 +1730,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 dialog.Model.CompanySettingsAllowZeroPriceLevel = _securityManager.CurrentUser.Roles.Contains(UserRoles.SaleOrder_AllowZeroPriceLevel)
                     || ParentViewModel.SelectedCustomer?.AdditionalInfo?.SaleOrderAllowZeroRate == true
                     || ParentViewModel.CompanySettingsAllowConfigLowPrices;
+                dialog.Model.SalesHistory = data;
 
                 var result = await dialog.ShowDialog();
 

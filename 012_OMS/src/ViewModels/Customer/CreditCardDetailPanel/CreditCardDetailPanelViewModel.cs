@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
 
         #region Properties
 
-        public CreditCardTypes? CreditCardType { get => Model?.CreditCardType; set => Model.CreditCardType = value.GetValueOrDefault(); }
+        public CreditCardTypes? CreditCardType { get => Model?.CreditCardType; set => SetProperty(() => CreditCardType, () => Model.CreditCardType, Model, value.GetValueOrDefault()); }
 
         public IList<string> Months { get => _months; set => SetProperty(() => Months, ref _months, value); }
 
@@ -107,7 +107,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         /// <value>The CVV.</value>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
         [StringLengthRule(3, 4, Order = 1, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
-        public string Cvv => Model?.Cvv;
+        public string Cvv { get => Model?.Cvv; set => SetProperty(() => Cvv, () => Model.Cvv, Model, value); }
         /// <summary>
         /// Masked CVV shown in place of the real value, filled only when the card opened read-only.
         /// </summary>

@@ -78,7 +78,7 @@ namespace OMS.ViewModels.SaleOrder.Lots
         public ObservableRangeCollection<SellingItemModel> Items
         {
             get => _items;
-            set => _items = value;
+            set => SetProperty(() => Items, ref _items, value);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace OMS.ViewModels.SaleOrder.Lots
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
             get => _customers;
-            set => _customers = value;
+            set => SetProperty(() => Customers, ref _customers, value);
         }
 
         /// <summary>
@@ -104,12 +104,12 @@ namespace OMS.ViewModels.SaleOrder.Lots
         public ObservableRangeCollection<LotSoldHistoryItemDto> CurrentOrderHistory
         {
             get => _currentOrderHistory;
-            set => _currentOrderHistory = value;
+            set => SetProperty(() => CurrentOrderHistory, ref _currentOrderHistory, value);
         }
         public ObservableRangeCollection<LotSoldHistoryItemDto> OtherHistory
         {
             get => _otherHistory;
-            set => _otherHistory = value;
+            set => SetProperty(() => OtherHistory, ref _otherHistory, value);
         }
 
         public DelegateCommand OpenLinkedDocumentCommand => GetCommand<DelegateCommand, LotSoldHistoryItemDto>

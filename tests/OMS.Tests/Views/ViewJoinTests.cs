@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -10,16 +11,24 @@ namespace OMS.Tests.Views;
 /// Each view that takes its view model from DependencyLocator is joined to it: the locator property stands,
 /// each plain binding names a public property of the data context it reads (the view model, or the property a
 /// nested element or view takes with DataContext="{Binding Property}"), and each command that the view model's
-/// own class declares is bound in the view or in a view nested in it. The types are read from the built
-/// assemblies' metadata, since loading the view models needs WPF.
+/// own class declares is bound in the view or in a view nested in it. Where a command binding hands its command
+/// an element by name or an ancestor by type, that element or ancestor is of the type the command takes. The types
+/// are read from the built assemblies' metadata, since loading the view models needs WPF.
 /// </summary>
 public class ViewJoinTests
 {
     private static readonly string[] Templates = ["DataTemplate", "ControlTemplate", "HierarchicalDataTemplate", "ItemsPanelTemplate", "Style"];
 
+    private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
+
+    private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
+        .Select(field => (OpCode)field.GetValue(null)!).GroupBy(code => code.Value).ToDictionary(group => group.Key, group => group.First());
+
     private readonly HashSet<string> _failures = [];
     private readonly HashSet<string> _checked = [];
     private readonly Dictionary<string, string> _viewFiles = [];
+    private readonly Dictionary<Module, Dictionary<int, MethodBase>> _methodsByToken = [];
+    private MetadataLoadContext _context = null!;
 
     [Fact]
     public void Locator_views_bind_members_that_stand_and_every_command_of_their_view_model()
@@ -38,6 +47,7 @@ public class ViewJoinTests
         var binaries = Directory.GetFiles(AppContext.BaseDirectory, "*.dll").Concat(Directory.GetFiles(RuntimeEnvironment.GetRuntimeDirectory(), "*.dll"))
             .GroupBy(Path.GetFileName).Select(group => group.First());
         using var context = new MetadataLoadContext(new PathAssemblyResolver(binaries));
+        _context = context;
         var locator = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.Locators.DependencyLocator", true)!;
 
         // A view model's commands may be bound across the views that take it (a tab and a dialog over one editor),
@@ -114,6 +124,8 @@ public class ViewJoinTests
             PathType(file, context, attribute.Value, viewModel, bound);
         }
 
+        CheckCommandParameter(file, element, context);
+
         foreach (var child in element.Elements())
         {
             var name = child.Name.LocalName;
@@ -181,6 +193,198 @@ public class ViewJoinTests
         }
 
         return type;
+    }
+
+    /// <summary>
+    /// Where the element's command binding hands an element by name ({Binding ElementName=X}) or an ancestor by type
+    /// ({Binding RelativeSource={RelativeSource AncestorType=T}}), that element's or ancestor's type is assignable to
+    /// the parameter type of the command. Types that are not read here (WPF's own, the stand-ins mapped by schema)
+    /// are not checked.
+    /// </summary>
+    private void CheckCommandParameter(string file, XElement element, Type? context)
+    {
+        var command = (string?)element.Attribute("Command");
+        var parameter = (string?)element.Attribute("CommandParameter");
+        var path = Regex.Match(command ?? "", @"^\{Binding\s+(?:Path=)?([\w.]+)\s*\}$");
+        if (context == null || parameter == null || !path.Success)
+        {
+            return;
+        }
+
+        PropertyInfo? property = null;
+        var type = context;
+        foreach (var step in path.Groups[1].Value.Split('.'))
+        {
+            property = type == null ? null : Property(type, step);
+            if (property == null)
+            {
+                return;
+            }
+
+            type = TryGet(() => property.PropertyType);
+        }
+
+        var parameterType = CommandParameterType(property!);
+        var handed = HandedType(file, element, parameter);
+        if (parameterType != null && handed != null && IsAssignable(parameterType, handed) == false)
+        {
+            _failures.Add($"{file}: {command} takes a {parameterType.Name}, but CommandParameter=\"{parameter}\" hands it a {handed.Name}");
+        }
+    }
+
+    /// <summary>
+    /// Whether the handed type is the parameter type or derives from it; null where that rests on types not read here.
+    /// WPF's own types are not here, so the walk up the handed type's classes ends at the first of them: no WPF class
+    /// derives from a class of the parts, but it may implement an interface that is asked for.
+    /// </summary>
+    private static bool? IsAssignable(Type parameterType, Type handed)
+    {
+        for (var type = handed; type != null;)
+        {
+            if (type.Equals(parameterType) || parameterType.FullName == "System.Object")
+            {
+                return true;
+            }
+
+            if (parameterType.IsInterface && TryGet(() => type.GetInterfaces()) is { } interfaces)
+            {
+                return interfaces.Contains(parameterType);
+            }
+
+            var current = type;
+            try
+            {
+                type = current.BaseType;
+            }
+            catch (FileNotFoundException)
+            {
+                return parameterType.IsInterface ? null : false;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// The parameter type of the command a property holds: the type argument of a DelegateCommand&lt;T&gt; or
+    /// AsyncDelegateCommand&lt;T&gt;, or, for a property declared as the plain DelegateCommand, the parameter of the
+    /// method that its getter hands to the command; null for a command without a parameter.
+    /// </summary>
+    private Type? CommandParameterType(PropertyInfo property)
+    {
+        for (var type = TryGet(() => property.PropertyType); type != null; type = TryGet(() => type.BaseType))
+        {
+            if (type.IsGenericType && type.Namespace == "MireDex.Client.Commands")
+            {
+                return type.GetGenericArguments()[0];
+            }
+        }
+
+        var getter = property.GetMethod;
+        var il = getter == null ? null : TryGet(() => getter.GetMethodBody()?.GetILAsByteArray());
+        if (il == null)
+        {
+            return null;
+        }
+
+        var methods = MethodsByToken(getter!.Module);
+        var handler = FunctionTokens(il).Select(token => methods.GetValueOrDefault(token)).FirstOrDefault(method => method != null);
+        var parameters = handler == null ? null : TryGet(() => handler.GetParameters());
+        return parameters?.Length == 1 ? TryGet(() => parameters[0].ParameterType) : null;
+    }
+
+    /// <summary>
+    /// The type of the element that a CommandParameter binding hands over: the named element of the view (the view's
+    /// own class for its root) or the ancestor type named; null where it is another binding or a type not read here.
+    /// </summary>
+    private Type? HandedType(string file, XElement element, string parameter)
+    {
+        var byName = Regex.Match(parameter, @"^\{Binding ElementName=(\w+)\}$");
+        if (byName.Success)
+        {
+            var named = element.Document!.Root!.DescendantsAndSelf()
+                .FirstOrDefault(e => ((string?)e.Attribute(Xaml + "Name") ?? (string?)e.Attribute("Name")) == byName.Groups[1].Value);
+            if (named?.Attribute(Xaml + "Class") is { } viewClass)
+            {
+                return ClrType(file, "clr-namespace:" + viewClass.Value[..viewClass.Value.LastIndexOf('.')], viewClass.Value[(viewClass.Value.LastIndexOf('.') + 1)..]);
+            }
+
+            return named == null ? null : ClrType(file, named.Name.NamespaceName, named.Name.LocalName);
+        }
+
+        var byAncestor = Regex.Match(parameter, @"^\{Binding RelativeSource=\{RelativeSource AncestorType=(?:\{x:Type )?(?:(\w+):)?(\w+)\}+$");
+        if (byAncestor.Success)
+        {
+            var xmlNamespace = byAncestor.Groups[1].Success ? element.GetNamespaceOfPrefix(byAncestor.Groups[1].Value) : element.GetDefaultNamespace();
+            return xmlNamespace == null ? null : ClrType(file, xmlNamespace.NamespaceName, byAncestor.Groups[2].Value);
+        }
+
+        return null;
+    }
+
+    /// <summary>
+    /// The type a XAML element name stands for under a clr-namespace mapping (without an assembly, the assembly of
+    /// the view's part); null for the schema namespaces of WPF and the stand-ins.
+    /// </summary>
+    private Type? ClrType(string file, string xmlNamespace, string name)
+    {
+        var clr = Regex.Match(xmlNamespace, "^clr-namespace:([^;]+)(?:;assembly=(.+))?$");
+        if (!clr.Success)
+        {
+            return null;
+        }
+
+        // A part's project is named after its assembly; the WPF build's temporary project beside it is not the part's.
+        var assemblyName = clr.Groups[2].Success
+            ? clr.Groups[2].Value
+            : Path.GetFileNameWithoutExtension(Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), file.Split('/', '\\')[0]), "*.csproj")
+                .Single(project => !project.Contains("_wpftmp")));
+        var assembly = TryGet(() => _context.LoadFromAssemblyName(assemblyName));
+        return assembly == null ? null : TryGet(() => assembly.GetType(clr.Groups[1].Value + "." + name));
+    }
+
+    /// <summary>
+    /// The methods and constructors that a module defines, by metadata token, for the ldftn tokens of its IL.
+    /// </summary>
+    private Dictionary<int, MethodBase> MethodsByToken(Module module)
+    {
+        if (!_methodsByToken.TryGetValue(module, out var methods))
+        {
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
+            methods = (TryGet(() => module.GetTypes()) ?? [])
+                .SelectMany(type => (TryGet(() => type.GetMethods(all)) ?? []).Cast<MethodBase>().Concat(TryGet(() => type.GetConstructors(all)) ?? []))
+                .GroupBy(method => method.MetadataToken).ToDictionary(group => group.Key, group => group.First());
+            _methodsByToken[module] = methods;
+        }
+
+        return methods;
+    }
+
+    /// <summary>
+    /// The tokens of the methods that an IL body loads as delegates (ldftn, ldvirtftn), in order.
+    /// </summary>
+    private static IEnumerable<int> FunctionTokens(byte[] il)
+    {
+        for (var offset = 0; offset < il.Length;)
+        {
+            var value = il[offset] == 0xFE ? unchecked((short)(0xFE00 | il[offset + 1])) : il[offset];
+            var code = OpCodesByValue[value];
+            offset += code.Size;
+            if (code == OpCodes.Ldftn || code == OpCodes.Ldvirtftn)
+            {
+                yield return BitConverter.ToInt32(il, offset);
+            }
+
+            offset += code.OperandType switch
+            {
+                OperandType.InlineNone => 0,
+                OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
+                OperandType.InlineVar => 2,
+                OperandType.InlineI8 or OperandType.InlineR => 8,
+                OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, offset),
+                _ => 4,
+            };
+        }
     }
 
     private static PropertyInfo? Property(Type type, string name)

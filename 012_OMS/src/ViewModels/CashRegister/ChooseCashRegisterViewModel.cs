@@ -112,11 +112,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
     public CashRegisterDto SelectedRegister
     {
         get => _selectedRegister;
-        set
-        {
-            _selectedRegister = value;
-            RaisePropertyChanged(() => SelectedRegister);
-        }
+        set => SetProperty(() => SelectedRegister, ref _selectedRegister, value);
     }
 
     public ObservableRangeCollection<CashRegisterDto> Registers

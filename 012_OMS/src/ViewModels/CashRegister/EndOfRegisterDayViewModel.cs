@@ -74,7 +74,7 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
     }
 
     [ViewModels.Core.Attributes.RequiredRule(Order = 0)]
-    public ChartOfAccountShortInfoDto SelectedAccount { get => _selectedAccount; set { _selectedAccount = value; RaisePropertyChanged(() => SelectedAccount); } }
+    public ChartOfAccountShortInfoDto SelectedAccount { get => _selectedAccount; set => SetProperty(() => SelectedAccount, ref _selectedAccount, value); }
 
     /// <summary>
     /// Without the close-all permission, only a register whose HardwareId matches this computer
@@ -82,7 +82,7 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
     /// </summary>
     [ActionRule(Action = nameof(ValidateCashRegister), ErrorMessage = "Only Register from current computer could be selected")]
     [ViewModels.Core.Attributes.RequiredRule(Order = 0)]
-    public CashRegisterDto SelectedCashRegister { get => _selectedCashRegister; set { _selectedCashRegister = value; RaisePropertyChanged(() => SelectedCashRegister); } }
+    public CashRegisterDto SelectedCashRegister { get => _selectedCashRegister; set => SetProperty(() => SelectedCashRegister, ref _selectedCashRegister, value); }
 
     public DateTime? StartDate
     {

@@ -114,33 +114,21 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
     public CustomerWithTypeShortInfoModel? SelectedVendorOrCustomer
     {
         get => Model.Customer;
-        set
-        {
-            Model.Customer = value;
-            RaisePropertyChanged(() => SelectedVendorOrCustomer);
-        }
+        set => SetProperty(() => SelectedVendorOrCustomer, () => Model.Customer, Model, value);
     }
 
     [RequiredRule]
     public CashRegisterDto? CashRegister
     {
         get => Model.CashRegister;
-        set
-        {
-            Model.CashRegister = value;
-            RaisePropertyChanged(() => CashRegister);
-        }
+        set => SetProperty(() => CashRegister, () => Model.CashRegister, Model, value);
     }
 
     [RequiredRule]
     public ChartOfAccountShortInfoDto? ChartOfAccount
     {
         get => Model.ChartOfAccount;
-        set
-        {
-            Model.ChartOfAccount = value;
-            RaisePropertyChanged(() => ChartOfAccount);
-        }
+        set => SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value);
     }
 
     public string? SuppliersPanelName
@@ -165,10 +153,10 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
 
     [RequiredRule]
     [NumericMinValueRule(MinValue = 0.01, Order = 1)]
-    public decimal? Amount => Model.Amount;
+    public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
     [RequiredRule]
-    public string Reason => Model.Reason;
+    public string Reason { get => Model.Reason; set => SetProperty(() => Reason, () => Model.Reason, Model, value); }
 
     public async Task Cancel()
     {

@@ -74,7 +74,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     /// Deposit is valid only when the counted total equals the cash left plus the deposit.
     /// </summary>
     [ActionRule(Action = nameof(CheckCalculatedForMistake), ErrorMessage = "Not equal to total Counted")]
-    public decimal? Deposit { get => Model.Deposit; set => Model.Deposit = value; }
+    public decimal? Deposit { get => Model.Deposit; set => SetProperty(() => Deposit, () => Model.Deposit, Model, value); }
     public bool NoNeedValidateChartOfAccounts { get => _noNeedValidateChartOfAccounts; set => _noNeedValidateChartOfAccounts = value; }
 
     #region Buttons
@@ -114,7 +114,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     #region Register
 
     [RequiredRule(Order = 0)]
-    public decimal? OpeningBalance { get => Model.OpeningBalance; set => Model.OpeningBalance = value; }
+    public decimal? OpeningBalance { get => Model.OpeningBalance; set => SetProperty(() => OpeningBalance, () => Model.OpeningBalance, Model, value); }
     public decimal? CheckCount { get => Model.CheckCount; set => Model.CheckCount = value; }
     public decimal? CheckAmount { get => Model.CheckAmount; set => Model.CheckAmount = value; }
     public decimal? CashAmount { get => Model.CashAmount; set => Model.CashAmount = value; }

@@ -109,7 +109,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
         public long? Id { get; set; }
 
         public GiftCardTransactionDto SelectedTransaction => _selectedTransaction;
-        public bool IsNumberUnique { get => _isNumberUnique; set => _isNumberUnique = value; }
+        public bool IsNumberUnique { get => _isNumberUnique; set { _isNumberUnique = value; Validate(() => Number); RaiseCanExecuteChanged(); } }
         public bool Active { get => _active; set => _active = value; }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
         public string Number
         {
             get => _number;
-            set => _number = value;
+            set { if (SetProperty(() => Number, ref _number, value)) _ = ValidateNumberUnique(); }
         }
 
         public decimal Balance
@@ -152,7 +152,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
         public decimal? Amount
         {
             get => _amount;
-            set => _amount = value;
+            set => SetProperty(() => Amount, ref _amount, value);
         }
 
         public ObservableRangeCollection<GiftCardTransactionDto> Transactions

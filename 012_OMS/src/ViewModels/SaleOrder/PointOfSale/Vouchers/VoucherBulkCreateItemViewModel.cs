@@ -53,13 +53,13 @@ public class VoucherBulkCreateItemViewModel : ValidationViewModel
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNumberUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(100, Order = 2)]
-    public string Number { get => _number; set => _number = value; }
-    public bool IsNumberUnique { get => _isNumberUnique; set => _isNumberUnique = value; }
+    public string Number { get => _number; set { if (SetProperty(() => Number, ref _number, value)) SetNumber(value); } }
+    public bool IsNumberUnique { get => _isNumberUnique; set { _isNumberUnique = value; Validate(() => Number); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     public decimal? Amount { get => _amount; set => _amount = value; }
 
     [ActionRule(Action = nameof(ValidateExpirationDate), ErrorMessage = "The Expired Date must be equal or greatest than Creating Voucher Date")]
-    public DateTime? ExpirationDate { get => _expirationDate; set => _expirationDate = value; }
+    public DateTime? ExpirationDate { get => _expirationDate; set => SetProperty(() => ExpirationDate, ref _expirationDate, value); }
     public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set => _selectedWarehouse = value; }
     public SetFocusModel ScanNumberFocusModel { get => _scanNumberFocusModel; set => SetProperty(() => ScanNumberFocusModel, ref _scanNumberFocusModel, value); }
 

@@ -90,7 +90,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         #region Публичные свойства
 
         [LessThanOrEqualsNumericRule(OppositeProperty = nameof(MaxQty))]
-        public int? Qty { get => _qty; set { _qty = value; RaisePropertyChanged(() => Qty); ReInitItems(); } }
+        public int? Qty { get => _qty; set { SetProperty(() => Qty, ref _qty, value); ReInitItems(); } }
 
         public decimal? Amount
         {

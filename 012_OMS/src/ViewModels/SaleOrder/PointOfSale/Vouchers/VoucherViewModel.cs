@@ -119,11 +119,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         /// holds the actual comparison.
         /// </summary>
         [ActionRule(Action = nameof(ValidateExpirationDate), ErrorMessage = "The Expired Date must be equal or greatest than Creating Voucher Date", IsEnableValidationProperty = "IsExpirationDateChanged")]
-        public DateTime? ExpirationDate { get => _expirationDate; set { _expirationDate = value; RaisePropertyChanged(() => ExpirationDate); } }
+        public DateTime? ExpirationDate { get => _expirationDate; set => SetProperty(() => ExpirationDate, ref _expirationDate, value); }
 
         public VoucherTransactionDto SelectedTransaction { get => _selectedTransaction; }
 
-        public bool IsNumberUnique { get => _isNumberUnique; set { _isNumberUnique = value; RaisePropertyChanged(() => IsNumberUnique); } }
+        public bool IsNumberUnique { get => _isNumberUnique; set { _isNumberUnique = value; RaisePropertyChanged(() => IsNumberUnique); Validate(() => Number); RaiseCanExecuteChanged(); } }
 
         /// <summary>
         /// True when an existing voucher is opened outside search mode, where the amount is already
@@ -144,7 +144,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNumberUnique), ErrorMessage = "Number is not unique.")]
         [StringLengthRule(100, Order = 2)]
-        public string Number { get => _number; set { _number = value; RaisePropertyChanged(() => Number); } }
+        public string Number { get => _number; set { if (SetProperty(() => Number, ref _number, value)) ValidateNumberUnique(); } }
 
         public decimal? Balance { get => _balance; set { _balance = value; RaisePropertyChanged(() => Balance); } }
 

@@ -160,11 +160,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
         public WarehouseDto SelectedWarehouse
         {
             get => _selectedWarehouse;
-            set
-            {
-                _selectedWarehouse = value;
-                RaisePropertyChanged(() => SelectedWarehouse);
-            }
+            set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value);
         }
 
         /// <inheritdoc />

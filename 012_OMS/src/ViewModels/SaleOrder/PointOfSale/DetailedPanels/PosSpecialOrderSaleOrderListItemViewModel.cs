@@ -186,7 +186,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public bool IsNotValidQtyToAllocate { get; set; }
 
 		[ActionRule(Action = nameof(ValidateQtyToAllocate), ErrorMessageProperty = nameof(QtyToAllocateErrorMessage))]
-		public decimal? QtyToAllocate { get => _qtyToAllocate; set => _qtyToAllocate = value; }
+		public decimal? QtyToAllocate { get => _qtyToAllocate; set => SetProperty(() => QtyToAllocate, ref _qtyToAllocate, value); }
 
 		public ObservableRangeCollection<NameDto> Pallets
 		{

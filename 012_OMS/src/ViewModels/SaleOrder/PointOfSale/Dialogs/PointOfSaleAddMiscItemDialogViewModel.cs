@@ -41,7 +41,7 @@ public class PointOfSaleAddMiscItemDialogViewModel : EditViewModel<AddMiscItemDi
     /// The rule marks the rate as mandatory for validation, although it is nullable on the model.
     /// </summary>
     [RequiredRule]
-    public decimal? Rate => Model.Rate;
+    public decimal? Rate { get => Model.Rate; set => SetProperty(() => Rate, () => Model.Rate, Model, value); }
 
     public string Barcode => Model.Barcode;
 

@@ -45,7 +45,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         }
 
         [RequiredRule]
-        public string TaxId { get => _taxId; set => _taxId = value; }
+        public string TaxId { get => _taxId; set => SetProperty(() => TaxId, ref _taxId, value); }
 
         protected override void InitViewParamsInternal()
         {

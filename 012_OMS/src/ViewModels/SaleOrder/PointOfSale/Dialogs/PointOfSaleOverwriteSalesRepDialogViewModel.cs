@@ -48,7 +48,7 @@ public class PointOfSaleOverwriteSalesRepDialogViewModel : EditViewModel
     /// the dialog can then be saved with no representative chosen.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(NotNeedSalesRep))]
-    public SalesRepresentativeDto SalesRep { get => _salesRep; set { _salesRep = value; RaisePropertyChanged(nameof(SalesRep)); } }
+    public SalesRepresentativeDto SalesRep { get => _salesRep; set => SetProperty(() => SalesRep, ref _salesRep, value); }
 
     public bool NotNeedSalesRep => _notNeedSalesRep;
 

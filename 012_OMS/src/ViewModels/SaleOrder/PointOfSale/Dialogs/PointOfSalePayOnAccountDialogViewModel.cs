@@ -493,7 +493,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public DateTime? PaymentDate
         {
             get => _paymentDate;
-            set => _paymentDate = value;
+            set => SetProperty(() => PaymentDate, ref _paymentDate, value);
         }
 
         public ObservableCollection<PosPaymentTypeModel> PaymentTypesList

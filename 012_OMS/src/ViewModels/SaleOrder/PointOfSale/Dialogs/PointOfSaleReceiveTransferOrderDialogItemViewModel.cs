@@ -68,7 +68,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public InventoryLocationDto SelectedLocation
         {
             get => _selectedLocation;
-            set => _selectedLocation = value;
+            set => SetProperty(() => SelectedLocation, ref _selectedLocation, value);
         }
 
         public string Name => Model.Item?.Name;
@@ -149,7 +149,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public decimal? ReceiveQty
         {
             get => _receiveQty;
-            set => _receiveQty = value;
+            set => SetProperty(() => ReceiveQty, ref _receiveQty, value);
         }
 
         public string ReceiveQtyErrorMessage { get; set; }

@@ -154,11 +154,7 @@ public class PointOfSaleReturnOrderDialogItemViewModel :
         {
             return Model.ReturnQty;
         }
-        set
-        {
-            Model.ReturnQty = value;
-            RaisePropertyChanged(() => ReturnQty);
-        }
+        set => SetProperty(() => ReturnQty, () => Model.ReturnQty, Model, value);
     }
 
     public bool CanVoid
@@ -182,11 +178,7 @@ public class PointOfSaleReturnOrderDialogItemViewModel :
         {
             return Model.VoidQty;
         }
-        set
-        {
-            Model.VoidQty = value;
-            RaisePropertyChanged(() => VoidQty);
-        }
+        set => SetProperty(() => VoidQty, () => Model.VoidQty, Model, value);
     }
 
     public decimal AvailableQty

@@ -208,6 +208,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             {
                 _notShipped = value;
                 RaisePropertyChanged(() => NotShipped);
+                _ = RefreshView();
             }
         }
 
@@ -264,6 +265,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             {
                 _selectedLabels = value;
                 RaisePropertyChanged(() => SelectedLabels);
+                _ = RefreshView();
             }
         }
 

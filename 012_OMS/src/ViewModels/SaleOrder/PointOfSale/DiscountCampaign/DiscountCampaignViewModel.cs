@@ -202,7 +202,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         public bool SelectedAllCustomers => _selectedAllCustomers;
 
         [RequiredRule]
-        public string CompanyName { get => _companyName; set { _companyName = value; RaisePropertyChanged(() => CompanyName, false, true); } }
+        public string CompanyName { get => _companyName; set => SetProperty(() => CompanyName, ref _companyName, value); }
 
         public bool CouponBase { get => _couponBase; set { _couponBase = value; RaisePropertyChanged(() => CouponBase, false, true); } }
 
@@ -233,11 +233,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         public string CouponNumber
         {
             get => _couponNumber;
-            set
-            {
-                _couponNumber = value;
-                RaisePropertyChanged(() => CouponNumber, false, true);
-            }
+            set => SetProperty(() => CouponNumber, ref _couponNumber, value);
         }
 
         public DateTime? CampaignPeriodFrom { get => _campaignPeriodFrom; set { _campaignPeriodFrom = value; RaisePropertyChanged(() => CampaignPeriodFrom, false, true); } }
@@ -247,7 +243,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         public DiscountType DiscountType => _discountType;
 
         [RequiredRule]
-        public decimal? DiscountValue { get => _discountValue; set { _discountValue = value; RaisePropertyChanged(() => DiscountValue, false, true); } }
+        public decimal? DiscountValue { get => _discountValue; set => SetProperty(() => DiscountValue, ref _discountValue, value); }
 
         public decimal? MinOrderTotal { get => _minOrderTotal; set { _minOrderTotal = value; RaisePropertyChanged(() => MinOrderTotal, false, true); } }
 

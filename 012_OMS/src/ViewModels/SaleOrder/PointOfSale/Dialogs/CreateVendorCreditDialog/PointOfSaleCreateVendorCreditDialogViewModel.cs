@@ -83,7 +83,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
     }
 
     [RequiredRule]
-    public OMS.Models.Shared.Vendor.VendorListDto Vendor => Model.Vendor;
+    public OMS.Models.Shared.Vendor.VendorListDto Vendor { get => Model.Vendor; set => SetProperty(() => Vendor, () => Model.Vendor, Model, value); }
 
     public ObservableRangeCollection<OMS.Models.Shared.Base.NameDto> Warehouses
     {

@@ -84,7 +84,7 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
     public decimal? Rate
     {
         get => _rate;
-        set => _rate = value;
+        set => SetProperty(() => Rate, ref _rate, value);
     }
 
     public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates

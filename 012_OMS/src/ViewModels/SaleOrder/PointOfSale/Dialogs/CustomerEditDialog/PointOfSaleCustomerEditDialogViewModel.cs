@@ -514,22 +514,22 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(IsUniqueProperty = "IsCustomerNameUnique", ErrorMessage = "Name is not unique.", Order = 1)]
     [StringLengthRule(255, Order = 2)]
-    public string CustomerName { get => _customerName; set => _customerName = value; }
+    public string CustomerName { get => _customerName; set => SetProperty(() => CustomerName, ref _customerName, value); }
     [StringLengthRule(25, Order = 0)]
-    public string FirstName { get => _firstName; set => _firstName = value; }
+    public string FirstName { get => _firstName; set => SetProperty(() => FirstName, ref _firstName, value); }
     
     [StringLengthRule(5, Order = 0)]
-    public string MiddleName { get => _middleName; set => _middleName = value; }
+    public string MiddleName { get => _middleName; set => SetProperty(() => MiddleName, ref _middleName, value); }
     
     [StringLengthRule(25, Order = 0)]
-    public string LastName { get => _lastName; set => _lastName = value; }
+    public string LastName { get => _lastName; set => SetProperty(() => LastName, ref _lastName, value); }
     
     public bool IsCustomerNameUnique { get => _isCustomerNameUnique; set => _isCustomerNameUnique = value; }
 
     
     [RequiredRule(Order = 0)]
     [StringLengthRule(255, Order = 1)]
-    public string CompanyName { get => _companyName; set => _companyName = value; }
+    public string CompanyName { get => _companyName; set => SetProperty(() => CompanyName, ref _companyName, value); }
     
     #region Phone
     public string MainPhone { get => _mainPhone; set => _mainPhone = value; }

@@ -385,6 +385,8 @@ namespace OMS.ViewModels.SaleOrder
             {
                 InvoiceQuickViewDetailedPanel.Initialize().Forget();
             }
+
+            TryInitSaleOrderCostViewModel();
         }
 
         protected void PostInitMeasurements()

@@ -359,7 +359,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
     public decimal ActualTotalCost => ActualCost.GetValueOrDefault() + LinkExpense + CommissionPerPiece;
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsView))] 
-    public decimal? SalePrice { get => Model.SalePrice; set => Model.SalePrice = value; }
+    public decimal? SalePrice { get => Model.SalePrice; set => SetProperty(() => SalePrice, () => Model.SalePrice, Model, value); }
 
     public decimal? DiscountAmount { get => Model.DiscountAmount; set => Model.DiscountAmount = value; }
 

@@ -355,6 +355,20 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             Id = ViewParams.Get<long?>("Id");
         }
 
+        /// <summary>
+        /// As on the invoice cost screen: the column picker is set up before the first refresh, and
+        /// Items is created before it because RefreshDataInternal reads Items.Count.
+        /// </summary>
+        protected override async Task<bool> InitializeInternal()
+        {
+            await base.InitializeInternal();
+            await InitColumnPicker();
+            Items = new ObservableRangeCollection<SaleOrderProfitAndLossItemViewModel>();
+            await RefreshData();
+
+            return true;
+        }
+
         public DelegateCommand ClearFilterCommand
         {
             get { return GetCommand(() => ClearFilterCommand, () => SearchQuery = null); }

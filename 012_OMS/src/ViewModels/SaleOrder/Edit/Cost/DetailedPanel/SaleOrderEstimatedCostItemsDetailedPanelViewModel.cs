@@ -53,7 +53,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel
         public decimal? EstimatedCost
         {
             get => Model.EstimatedCost;
-            set => Model.EstimatedCost = value;
+            set => SetProperty(() => EstimatedCost, () => Model.EstimatedCost, Model, value);
         }
 
         public decimal? EstimatedExpenseAmount

@@ -81,9 +81,9 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
         public DelegateCommand OpenCommand => GetCommand(() => OpenCommand, Open, CanOpen);
 
         public SaleOrderActionManagerInputModel
-            CurrentActionModel { get => _currentActionModel; set => _currentActionModel = value; }
+            CurrentActionModel { get => _currentActionModel; set { _currentActionModel = value; _ = InitCurrentModel(); } }
 
-        [StringLengthRule(5000, Order = 1)] public string Reason { get => Model?.Reason; set { if (Model != null) Model.Reason = value; } }
+        [StringLengthRule(5000, Order = 1)] public string Reason { get => Model?.Reason; set => SetProperty(() => Reason, () => Model.Reason, Model, value); }
 
         public List<KeyValuePair<int, string>> Actions { get => Model?.Actions ?? []; set { if (Model != null) Model.Actions = value; } }
 

@@ -82,7 +82,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
         /// The reason is limited to 5000 characters by validation.
         /// </summary>
         [StringLengthRule(5000, Order = 1)]
-        public string Reason { get => _reason; set { _reason = value; RaisePropertyChanged(() => Reason); } }
+        public string Reason { get => _reason; set => SetProperty(() => Reason, ref _reason, value); }
 
         public ObservableRangeCollection<ConnectedObjectDto> ConnectedObjects { get; set; }
 

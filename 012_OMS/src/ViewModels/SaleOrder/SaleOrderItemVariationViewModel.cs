@@ -145,7 +145,7 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
     public ItemListModel SelectedItem
     {
         get { return _selectedItem; }
-        set { _selectedItem = value; }
+        set => SetProperty(() => SelectedItem, ref _selectedItem, value);
     }
 
     public bool ShowItemSelectionOnItemDetails { get; set; }

@@ -114,11 +114,7 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
         public ReserveItemAction? ReserveItemAction
         {
             get => _reserveItemAction;
-            set
-            {
-                _reserveItemAction = value;
-                RaisePropertyChanged(() => ReserveItemAction, true);
-            }
+            set => SetProperty(() => ReserveItemAction, ref _reserveItemAction, value, false, true);
         }
 
         public ObservableRangeCollection<ReserveItemAction> ReserveItemActions
@@ -213,20 +209,20 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
         /// </summary>
         [LessThanOrEqualsNumericRule(OppositeProperty = nameof(Ordered), Order = 0)]
         [NotNegativeRule(Order = 1)]
-        public decimal? ReservePoQty { get => _reservePoQty; set { _reservePoQty = value; RaisePropertyChanged(() => ReservePoQty); } }
+        public decimal? ReservePoQty { get => _reservePoQty; set => SetProperty(() => ReservePoQty, ref _reservePoQty, value); }
 
         /// <summary>
         /// Only for Allocate
         /// </summary>
         [LessThanOrEqualsNumericRule(OppositeProperty = nameof(Ordered), Order = 0, IsDisableValidationProperty = nameof(CanCreateNegativeInventory))]
         [NotNegativeRule(Order = 1)]
-        public decimal? AllocateQty { get => _allocateQty; set { _allocateQty = value; RaisePropertyChanged(() => AllocateQty); } }
+        public decimal? AllocateQty { get => _allocateQty; set => SetProperty(() => AllocateQty, ref _allocateQty, value); }
 
         /// <summary>
         /// Only for Adjustment
         /// </summary>
         [NotNegativeRule(Order = 0)]
-        public decimal? AdjustmentQty { get => _adjustmentQty; set { _adjustmentQty = value; RaisePropertyChanged(() => AdjustmentQty); } }
+        public decimal? AdjustmentQty { get => _adjustmentQty; set => SetProperty(() => AdjustmentQty, ref _adjustmentQty, value); }
 
         public decimal? AdjustmentCost { get => _adjustmentCost; set { _adjustmentCost = value; RaisePropertyChanged(() => AdjustmentCost); } }
 
@@ -273,7 +269,7 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
         [ActionRule(Action = nameof(ValidateLocation), ValidateNullValue = true, ErrorMessageCode = nameof(CoreResources.v_RequiredMessage))]
         [ActionRule(Action = nameof(ValidateStorageLocation), Order = 1, ValidateNullValue = true,
             ErrorMessage = "You cannot create adjustment for a storage location.")]
-        public InventoryLocationDto SelectedLocation { get => _selectedLocation; set { _selectedLocation = value; RaisePropertyChanged(() => SelectedLocation); } }
+        public InventoryLocationDto SelectedLocation { get => _selectedLocation; set => SetProperty(() => SelectedLocation, ref _selectedLocation, value); }
 
         public string GroupDescription => Model.GroupDescription;
 

@@ -144,7 +144,7 @@ private bool _showService;
 
         public bool OpenFromPickOrder { get => _openFromPickOrder; set => _openFromPickOrder = value; }
 
-        public string SearchQuery { get => _searchQuery; set => _searchQuery = value; }
+        public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); RefreshView(); } }
 
         public ICollectionView OrderItemsView { get => _orderItemsView; set => _orderItemsView = value; }
 

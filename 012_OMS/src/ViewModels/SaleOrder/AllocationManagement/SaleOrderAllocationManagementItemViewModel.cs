@@ -431,18 +431,18 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
         public bool DisableAdjustmentValidation => CanCreateAdjustment ? AdjustmentQty == null : true;
 
         [NumericMinValueRule(Order = 3, MinValue = 0.001, ErrorMessage = "Value should be more than 0.")]
-        public decimal? AdjustmentQty { get => _adjustmentQty; set { _adjustmentQty = value; RaisePropertyChanged(() => AdjustmentQty); } }
+        public decimal? AdjustmentQty { get => _adjustmentQty; set => SetProperty(() => AdjustmentQty, ref _adjustmentQty, value); }
 
         [RequiredRule(IsDisableValidationProperty = "DisableAdjustmentValidation")]
-        public decimal? AdjustmentCost { get => _adjustmentCost; set { _adjustmentCost = value; RaisePropertyChanged(() => AdjustmentCost); } }
+        public decimal? AdjustmentCost { get => _adjustmentCost; set => SetProperty(() => AdjustmentCost, ref _adjustmentCost, value); }
 
         public bool IsAdjustmentAvgCost => _isAdjustmentAvgCost;
 
         [RequiredRule(IsDisableValidationProperty = "DisableAdjustmentValidation")]
-        public InventoryLocationDto SelectedAdjustmentLocation { get => _selectedAdjustmentLocation; set { _selectedAdjustmentLocation = value; RaisePropertyChanged(() => SelectedAdjustmentLocation); } }
+        public InventoryLocationDto SelectedAdjustmentLocation { get => _selectedAdjustmentLocation; set => SetProperty(() => SelectedAdjustmentLocation, ref _selectedAdjustmentLocation, value); }
 
         [RequiredRule(IsDisableValidationProperty = "DisableAdjustmentValidation")]
-        public SyncAdjustmentQBType? SelectedSyncAdjustmentQBType { get => _selectedSyncAdjustmentQBType; set { _selectedSyncAdjustmentQBType = value; RaisePropertyChanged(() => SelectedSyncAdjustmentQBType); } }
+        public SyncAdjustmentQBType? SelectedSyncAdjustmentQBType { get => _selectedSyncAdjustmentQBType; set => SetProperty(() => SelectedSyncAdjustmentQBType, ref _selectedSyncAdjustmentQBType, value); }
 
         public ObservableRangeCollection<InventoryLocationDto> Locations => _locations;
 

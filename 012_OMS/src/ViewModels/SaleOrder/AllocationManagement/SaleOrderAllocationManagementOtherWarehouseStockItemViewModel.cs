@@ -47,7 +47,7 @@ public class SaleOrderAllocationManagementOtherWarehouseStockItemViewModel : Edi
     /// Validation caps the reservation at this row's stock, e.g. Qty 8 rejects a ReservedQty of 10.
     /// </summary>
     [LessThanOrEqualsNumericRule(OppositeProperty = "Qty")]
-    public decimal? ReservedQty { get => _reservedQty; set => _reservedQty = value; }
+    public decimal? ReservedQty { get => _reservedQty; set => SetProperty(() => ReservedQty, ref _reservedQty, value); }
 
     public string Store { get => Model.WarehouseName; }
 

@@ -58,7 +58,7 @@ public class SaleOrderAllocationManagementProductionLineRequestItemViewModel : E
     public decimal? ReservedQty
     {
         get => Model.ReservedQty;
-        set => Model.ReservedQty = value;
+        set => SetProperty(() => ReservedQty, () => Model.ReservedQty, Model, value);
     }
 
     public void ClearReservation()

@@ -66,7 +66,7 @@ public class SaleOrderAllocationManagementPurchaseOrderItemViewModel : EditViewM
     /// The reservation may not exceed the ordered quantity on this purchase order.
     /// </summary>
     [LessThanOrEqualsNumericRule(OppositeProperty = "Qty")]
-    public decimal? ReservedQty { get => Model.ReservedQty; set => Model.ReservedQty = value; }
+    public decimal? ReservedQty { get => Model.ReservedQty; set => SetProperty(() => ReservedQty, () => Model.ReservedQty, Model, value); }
 
     public string Store { get => Model.Store; }
 

@@ -68,7 +68,7 @@ public class CustomerItemSummaryListItemViewModel : EditViewModel<SalesByItemSum
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(Selected))]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "The quantity should be greater than zero")]
-    public decimal? QtyToOrder { get => Model.QtyToOrder; set { Model.QtyToOrder = value; RaisePropertyChanged(() => QtyToOrder); } }
+    public decimal? QtyToOrder { get => Model.QtyToOrder; set => SetProperty(() => QtyToOrder, () => Model.QtyToOrder, Model, value); }
 
     public void SetSelection(bool value)
     {

@@ -404,10 +404,10 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public ObservableRangeCollection<NameDto>? Zones { get => _zones; set { _zones = value; RaisePropertyChanged(() => Zones); } }
 
         [ActionRule(Action = nameof(ValidateShippingZone), ErrorMessage = "“Shipping Zone” field is required", ValidateNullValue = true)]
-        public NameDto? ShippingZone { get => Model?.ShippingZone; set { Model.ShippingZone = value; RaisePropertyChanged(() => ShippingZone); } }
+        public NameDto? ShippingZone { get => Model?.ShippingZone; set => SetProperty(() => ShippingZone, () => Model.ShippingZone, Model, value); }
 
         [RequiredRule("“Truck Type” field is required", IsDisableValidationProperty = nameof(NotRequireTruckType))]
-        public NameDto? TruckType { get => Model?.TruckType; set { Model.TruckType = value; RaisePropertyChanged(() => TruckType); } }
+        public NameDto? TruckType { get => Model?.TruckType; set => SetProperty(() => TruckType, () => Model.TruckType, Model, value); }
 
         public ObservableRangeCollection<NameDto>? TruckTypes { get => _truckTypes; set { _truckTypes = value; RaisePropertyChanged(() => TruckTypes); } }
 
@@ -419,7 +419,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         [RequiredRule("“Shipment Date” field is required", IsDisableValidationProperty = nameof(NotRequireShippingDate))]
         [ActionRule(Action = nameof(ValidateShippingOrderDate), ErrorMessage = "Shipping Date must be equal or greater than Sales Order Date")]
-        public OrderDateModel? ShipmentDate { get => Model?.ShipmentDate; set { Model.ShipmentDate = value; RaisePropertyChanged(() => ShipmentDate); } }
+        public OrderDateModel? ShipmentDate { get => Model?.ShipmentDate; set => SetProperty(() => ShipmentDate, () => Model.ShipmentDate, Model, value); }
 
         [RequiredRule("“Invoice Date” field is required", IsEnableValidationProperty = nameof(IsPos))]
         public DateTime? POSInvoiceDate => Model?.POSInvoiceDate;
@@ -470,7 +470,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public string? WeightUnitOfMeasureAbbreviation => _weightUnitOfMeasureAbbreviation;
 
         [RequiredRule("“Ship Date” field is required", IsEnableValidationProperty = nameof(HasShipOrderDate))]
-        public DateTime? ShipOrderDate { get => _shipOrderDate; set { _shipOrderDate = value; RaisePropertyChanged(() => ShipOrderDate); } }
+        public DateTime? ShipOrderDate { get => _shipOrderDate; set => SetProperty(() => ShipOrderDate, ref _shipOrderDate, value); }
 
         public bool HasShipOrderDate => _hasShipOrderDate;
 

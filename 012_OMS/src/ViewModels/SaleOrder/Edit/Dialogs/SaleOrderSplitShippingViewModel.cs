@@ -126,8 +126,7 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
         get => Model.SplitShippingSaleActionType;
         set
         {
-            Model.SplitShippingSaleActionType = value;
-            RaisePropertyChanged(() => SelectedSplitShippingSaleActionType);
+            SetProperty(() => SelectedSplitShippingSaleActionType, () => Model.SplitShippingSaleActionType, Model, value);
             // The warning text depends on both the action and the warehouse, so both setters raise
             // it.
             RaisePropertyChanged(() => ActionWarningMessage);
@@ -148,8 +147,7 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
         get => Model.AllocationWarehouse;
         set
         {
-            Model.AllocationWarehouse = value;
-            RaisePropertyChanged(() => SelectedAllocationWarehouse);
+            SetProperty(() => SelectedAllocationWarehouse, () => Model.AllocationWarehouse, Model, value);
             RaisePropertyChanged(() => ActionWarningMessage);
         }
     }

@@ -97,10 +97,10 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
         [LessThanOrEqualsNumericRule(OppositeProperty = nameof(Ordered), Order = 0)]
         [NotNegativeRule(Order = 1)]
         [RequiredRule(Order = 2, IsEnableValidationProperty = nameof(Selected))]
-        public decimal? UnreservedQty { get => _unreservedQty; set => _unreservedQty = value; }
+        public decimal? UnreservedQty { get => _unreservedQty; set { if (SetProperty(() => UnreservedQty, ref _unreservedQty, value)) ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         [RequiredRule(Order = 0)]
-        public UnreserveOrderItemActionType Action { get => _action; set => _action = value; }
+        public UnreserveOrderItemActionType Action { get => _action; set { if (SetProperty(() => Action, ref _action, value)) ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         #endregion
 

@@ -41,11 +41,11 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-        public SaleOrderItemViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
+        public SaleOrderItemViewModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [ActionRule(Order = 1, Action = nameof(ValidateQtySum), ErrorMessage = "Sum of QTY should be equal to Expense Qty", IsDisableValidationProperty = nameof(IsEmpty))]
-        public decimal? Qty { get => _qty; set { _qty = value; RaisePropertyChanged(() => Qty); } }
+        public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
 
         /// <summary>
         /// A row with neither a line nor a quantity counts as blank, and its validation is switched

@@ -128,7 +128,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem), RuleGroup = "Items Tab")]
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]
-        public decimal? ActualCost { get => Model.ActualCost; set => Model.ActualCost = value; }
+        public decimal? ActualCost { get => Model.ActualCost; set => SetProperty(() => ActualCost, () => Model.ActualCost, Model, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem), RuleGroup = "Items Tab")]
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]

@@ -38,7 +38,7 @@ public class SaleOrderSplitDistributeItemsCompanyValueViewModel : ValidationView
     private decimal? _value;
 
     [ActionRule(Action = "ValidateValue", ErrorMessage = "Sum of percents should be equal to 100")]
-    public decimal? Value { get => _value; set => _value = value; }
+    public decimal? Value { get => _value; set { if (SetProperty(() => Value, ref _value, value)) ParentViewModel?.ValidateItems(); } }
     
     /// <summary>
     /// A row with no value passes. In percent mode a filled row passes only if all rows together

@@ -1101,6 +1101,14 @@ namespace OMS.ViewModels.InventoryAdjustment
             }
         }
 
+        /// <summary>
+        /// The base order screen asks each screen for its own blank row type.
+        /// </summary>
+        protected override InventoryAdjustmentItemViewModel AddNewEmptyOrderItemInternal(bool needAdd)
+        {
+            return AddNewEmptyItem(needAdd);
+        }
+
         private InventoryAdjustmentItemViewModel AddNewEmptyItem(bool addToCollection = true)
         {
             var item = DependencyLocatorBase.DependencyContainer.Resolve<InventoryAdjustmentItemViewModel>();

@@ -416,21 +416,21 @@ namespace OMS.ViewModels.Item
         public decimal? Length
         {
             get => _length;
-            set => _length = value;
+            set => SetProperty(() => Length, ref _length, value);
         }
 
         [NotNegativeRule(Order = 0, ErrorMessageCode = "v_notNegativeValue")]
         public decimal? Width
         {
             get => _width;
-            set => _width = value;
+            set => SetProperty(() => Width, ref _width, value);
         }
 
         [NotNegativeRule(Order = 0, ErrorMessageCode = "v_notNegativeValue")]
         public decimal? Height
         {
             get => _height;
-            set => _height = value;
+            set => SetProperty(() => Height, ref _height, value);
         }
 
         /// <summary>
@@ -455,14 +455,14 @@ namespace OMS.ViewModels.Item
         public override decimal? WeightLb
         {
             get => _weightLb;
-            set => _weightLb = value;
+            set => SetProperty(() => WeightLb, ref _weightLb, value);
         }
 
         [NotNegativeRule(Order = 0, ErrorMessageCode = "v_notNegativeValue")]
         public override decimal? WeightOz
         {
             get => _weightOz;
-            set => _weightOz = value;
+            set => SetProperty(() => WeightOz, ref _weightOz, value);
         }
 
         public bool AlwaysPerItem

@@ -822,7 +822,11 @@ namespace OMS.ViewModels.Item
             // whether this is a new item. It is not recomputed after the first save.
             _isNew = !Id.HasValue;
 
-            return await base.InitializeInternal();
+            var result = await base.InitializeInternal();
+            // The shared panels, the tabs (the item editor first, which sets Id) and the attached
+            // files are built by the init manager, as RefreshDataInternal rebuilds them.
+            await _itemInitManager.Init(this);
+            return result;
         }
 
         protected override async Task RefreshDataInternal(bool externalRefresh = false)

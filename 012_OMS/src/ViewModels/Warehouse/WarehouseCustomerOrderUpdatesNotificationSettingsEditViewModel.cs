@@ -154,7 +154,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
     public string NewCustomerOrderUpdatesExternalEmail
     {
         get => _newCustomerOrderUpdatesExternalEmail;
-        set => _newCustomerOrderUpdatesExternalEmail = value;
+        set => SetProperty(() => NewCustomerOrderUpdatesExternalEmail, ref _newCustomerOrderUpdatesExternalEmail, value);
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         [Description("Outbound")]
         Outbound = 10,
         [Description("Purchasing")]
-        Purchasing = 11,
+        Purchasing = Purchase,
         [Description("Sales")]
         Sales = 12,
         [Description("Selling")]

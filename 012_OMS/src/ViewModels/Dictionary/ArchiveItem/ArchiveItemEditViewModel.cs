@@ -276,7 +276,15 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(255, Order = 2)]
-        public override string Name { get => Model?.Name; set => Model.Name = value; }
+        public override string Name
+        {
+            get => Model?.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                _ = ValidateNameUnique();
+            }
+        }
 
         public override string Description { get => Model?.Description; set => Model.Description = value; }
 
@@ -630,6 +638,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             }
 
             _isNameUnique = await _archiveItemService.IsNameUnique(Id, Name);
+            Validate(() => Name);
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
     public ChartOfAccountTypeDto SelectedAccountType
     {
         get => _selectedAccountType;
-        set => _selectedAccountType = value;
+        set => SetProperty(() => SelectedAccountType, ref _selectedAccountType, value);
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ public class AddCustomDictionaryValueViewModel : EditViewModel
     public string Name
     {
         get => _name;
-        set => _name = value;
+        set => SetProperty(() => Name, ref _name, value);
     }
 
     public string Description => _description;

@@ -48,7 +48,11 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
     public string Name
     {
         get => Model.Name;
-        set => Model.Name = value;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
     }
     
     public bool IsNameUnique
@@ -109,6 +113,7 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
         
         // Id is null while adding, so the server check then compares against every existing name.
         IsNameUnique = await _service.NameUnique(Id, Name);
+        Validate(() => Name);
     }
     
     private async Task<bool> SearchCustomerTypes(Domain.Models.Filter.SearchFilterModel filter)

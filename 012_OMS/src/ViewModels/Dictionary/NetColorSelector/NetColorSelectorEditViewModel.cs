@@ -33,7 +33,7 @@ public class NetColorSelectorEditViewModel : EditViewModel<ColorSelectorDto>
     public decimal? ToValue => Model.ToValue;
 
     [RequiredRule(Order = 0)]
-    public ColorModel SelectedColor { get => _selectedColor; set => _selectedColor = value; }
+    public ColorModel SelectedColor { get => _selectedColor; set => SetProperty(() => SelectedColor, ref _selectedColor, value); }
 
 
     private List<ColorModel> _availableColors;

@@ -69,7 +69,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEditTemplate))]
 	public OrderPaymentTermModel OrderTerm
-	{ get => _orderTerm; set => _orderTerm = value; }
+	{ get => _orderTerm; set => SetProperty(() => OrderTerm, ref _orderTerm, value); }
 
 	[RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEditTemplate))]
 	[ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]

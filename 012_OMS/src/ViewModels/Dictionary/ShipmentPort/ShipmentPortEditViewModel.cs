@@ -62,7 +62,7 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
     public string Description
     {
         get => Model.Description;
-        set => Model.Description = value;
+        set => SetProperty(() => Description, () => Model.Description, Model, value);
     }
 
     public ShipmentPortType Type

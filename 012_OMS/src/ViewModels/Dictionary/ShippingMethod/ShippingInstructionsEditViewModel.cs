@@ -59,7 +59,7 @@ public class ShippingInstructionsEditViewModel : EditViewModel<ShippingTypeDto>
     public string Description
     {
         get => Model.Description;
-        set => Model.Description = value;
+        set => SetProperty(() => Description, () => Model.Description, Model, value);
     }
 
     protected override void InitViewParamsInternal()

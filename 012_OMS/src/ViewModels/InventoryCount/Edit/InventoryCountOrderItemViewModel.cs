@@ -186,7 +186,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     public decimal? ExpectedQty { get => Model.ExpectedQty; set { Model.ExpectedQty = value; RaisePropertyChanged(() => ExpectedQty); } }
     
     [NotNegativeRule]
-    public decimal? CountedQty { get => Model.CountedQty; set { Model.CountedQty = value; RaisePropertyChanged(() => CountedQty); } }
+    public decimal? CountedQty { get => Model.CountedQty; set { Model.CountedQty = value; RaisePropertyChanged(() => CountedQty); UpdateDifferenceQty(); RefreshLocationRequirement(); } }
 
     public bool CountingFinished { get => Model.CountingFinished; set => SetProperty(() => CountingFinished, () => Model.CountingFinished, Model, value); }
 

@@ -204,7 +204,13 @@ namespace OMS.ViewModels.Item.CartonCBMRules
         public UnitOfMeasureDto CaseUnitOfMeasure
         {
             get => Model.CaseUnitOfMeasure;
-            set => SetProperty(() => CaseUnitOfMeasure, () => Model.CaseUnitOfMeasure, Model, value);
+            set
+            {
+                // A rule that takes a case unit is compared with the other cased rules of its
+                // type, so it starts from the first rule's size and weight.
+                if (SetProperty(() => CaseUnitOfMeasure, () => Model.CaseUnitOfMeasure, Model, value))
+                    FillSizeAndWeight();
+            }
         }
 
         public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures
@@ -222,7 +228,7 @@ namespace OMS.ViewModels.Item.CartonCBMRules
         public decimal? QtyInCaseUom
         {
             get => Model.QtyInCaseUom;
-            set => Model.QtyInCaseUom = value;
+            set => SetProperty(() => QtyInCaseUom, () => Model.QtyInCaseUom, Model, value);
         }
 
         /// <summary>
@@ -232,7 +238,7 @@ namespace OMS.ViewModels.Item.CartonCBMRules
         public decimal? EditQtyInBaseUom
         {
             get => _editQtyInBaseUom;
-            set => _editQtyInBaseUom = value;
+            set => SetProperty(() => EditQtyInBaseUom, ref _editQtyInBaseUom, value);
         }
 
         public decimal? QtyInBaseUom
@@ -249,7 +255,7 @@ namespace OMS.ViewModels.Item.CartonCBMRules
         public bool CaseQtyEditing
         {
             get => _caseQtyEditing;
-            set => _caseQtyEditing = value;
+            set => SetProperty(() => CaseQtyEditing, ref _caseQtyEditing, value);
         }
 
         public bool IsCaseItem => Model.IsCaseItem;

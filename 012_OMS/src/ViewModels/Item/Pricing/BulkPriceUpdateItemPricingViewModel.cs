@@ -99,13 +99,13 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
     /// a level whose discount is switched off.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(AddDiscountA))]
-    public decimal? DiscountA { get => _discountA; set => _discountA = value; }
+    public decimal? DiscountA { get => _discountA; set => SetProperty(() => DiscountA, ref _discountA, value); }
     private decimal? _discountB;
     [RequiredRule(IsEnableValidationProperty = nameof(AddDiscountB))]
-    public decimal? DiscountB { get => _discountB; set => _discountB = value; }
+    public decimal? DiscountB { get => _discountB; set => SetProperty(() => DiscountB, ref _discountB, value); }
     private decimal? _discountC;
     [RequiredRule(IsEnableValidationProperty = nameof(AddDiscountC))]
-    public decimal? DiscountC { get => _discountC; set => _discountC = value; }
+    public decimal? DiscountC { get => _discountC; set => SetProperty(() => DiscountC, ref _discountC, value); }
 
     private DiscountType _discountTypeA;
     public DiscountType DiscountTypeA { get => _discountTypeA; set => _discountTypeA = value; }
@@ -129,13 +129,13 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
     /// Required only while the matching Roundup flag is on.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(RoundupA))]
-    public RoundupOption? RoundupOptionA { get => _roundupOptionA; set => _roundupOptionA = value; }
+    public RoundupOption? RoundupOptionA { get => _roundupOptionA; set => SetProperty(() => RoundupOptionA, ref _roundupOptionA, value); }
     private RoundupOption? _roundupOptionB;
     [RequiredRule(IsEnableValidationProperty = nameof(RoundupB))]
-    public RoundupOption? RoundupOptionB { get => _roundupOptionB; set => _roundupOptionB = value; }
+    public RoundupOption? RoundupOptionB { get => _roundupOptionB; set => SetProperty(() => RoundupOptionB, ref _roundupOptionB, value); }
     private RoundupOption? _roundupOptionC;
     [RequiredRule(IsEnableValidationProperty = nameof(RoundupC))]
-    public RoundupOption? RoundupOptionC { get => _roundupOptionC; set => _roundupOptionC = value; }
+    public RoundupOption? RoundupOptionC { get => _roundupOptionC; set => SetProperty(() => RoundupOptionC, ref _roundupOptionC, value); }
 
     public bool IsMarkupMode { get; set; }
 
@@ -145,7 +145,7 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
     /// date range check has to reject when a discount is set.
     /// </summary>
     [ActionRule(Action = nameof(ValidateDiscountDateRange), ValidateNullValue = true, ErrorMessageCode = nameof(OMS.Resources.Dictionary.v_RequiredMessage))]
-    public DateRange? DiscountDateRange { get => _discountDateRange; set => _discountDateRange = value; }
+    public DateRange? DiscountDateRange { get => _discountDateRange; set => SetProperty(() => DiscountDateRange, ref _discountDateRange, value); }
 
     private BulkPriceUpdateFilter? _filter;
     #endregion

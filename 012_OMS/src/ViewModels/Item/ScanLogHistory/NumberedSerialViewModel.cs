@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public string SerialNumber
         {
             get => _serialNumber;
-            set => _serialNumber = value;
+            set => SetProperty(() => SerialNumber, ref _serialNumber, value);
         }
         
 

@@ -136,7 +136,12 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
     public NameDto SelectedPoNumber
     {
         get => _selectedPoNumber;
-        set => _selectedPoNumber = value;
+        // Picking a PO rebuilds the receipt from it.
+        set
+        {
+            _selectedPoNumber = value;
+            _ = InitReceiptByPoAsync();
+        }
     }
 
     public ObservableRangeCollection<AssemblyOrderListItemDto> AssemblyOrders
@@ -181,7 +186,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
     public DateTime? ReceiveDate
     {
         get => Model.ReceiptReturnDate;
-        set => Model.ReceiptReturnDate = value;
+        set => SetProperty(() => ReceiveDate, () => Model.ReceiptReturnDate, Model, value);
     }
 
     protected override async Task<bool> InitializeInternal()

@@ -142,10 +142,10 @@ public class ItemShippingOrderItemViewModel(
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
     [NotNegativeRule(Order = 1)]
-    public virtual decimal? ShippedQty { get => Model.ShippedQty; set => Model.ShippedQty = value; }
+    public virtual decimal? ShippedQty { get => Model.ShippedQty; set => SetProperty(() => ShippedQty, () => Model.ShippedQty, Model, value); }
 
     [NotNegativeRule(Order = 1)]
-    public virtual decimal? ItemCost { get => Model.ItemCost; set => Model.ItemCost = value; }
+    public virtual decimal? ItemCost { get => Model.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
 
     public decimal? TotalCost { get => Model.TotalCost; set => Model.TotalCost = value; }
 
@@ -159,7 +159,7 @@ public class ItemShippingOrderItemViewModel(
     public PriceLevelType PriceLevelType => Model.PriceLevelType;
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotNeedUnitOfMeasure))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto UnitOfMeasure { get => Model.UnitOfMeasure; set => Model.UnitOfMeasure = value; }
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto UnitOfMeasure { get => Model.UnitOfMeasure; set => SetProperty(() => UnitOfMeasure, () => Model.UnitOfMeasure, Model, value); }
 
     public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates { get => _priceLevelRates; set => _priceLevelRates = value; }
 

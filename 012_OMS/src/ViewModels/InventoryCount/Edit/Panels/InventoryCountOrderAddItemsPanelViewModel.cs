@@ -109,7 +109,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
         public InventoryLocationListDto Location { get => _location; set => _location = value; }
 
         [ListRequiredRule]
-        public List<InventoryLocationListDto> FilterLocations { get => _filterLocations; set => _filterLocations = value; }
+        public List<InventoryLocationListDto> FilterLocations { get => _filterLocations; set => SetProperty(() => FilterLocations, ref _filterLocations, value); }
 
         public List<FreightPackingDto> FilterPallets => _filterPallets;
 

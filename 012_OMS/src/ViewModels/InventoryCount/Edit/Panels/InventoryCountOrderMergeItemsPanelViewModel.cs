@@ -185,7 +185,8 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
         public string SearchQuery
         {
             get { return _searchQuery; }
-            set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); }
+            // A new query filters the rows again, as the inventory adjustment's item query does.
+            set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); RefreshView(); }
         }
 
         public ObservableCollection<InventoryCountOrderMergeItemsAction> Actions

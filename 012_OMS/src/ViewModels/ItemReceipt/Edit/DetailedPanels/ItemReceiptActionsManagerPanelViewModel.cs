@@ -84,14 +84,20 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         public ItemReceiptActionManagerInputModel CurrentActionModel
         {
             get => _currentActionModel;
-            set => _currentActionModel = value;
+            // Setting this reloads the connected objects and options for the new input, so Save
+            // moves on to the next input by assigning it.
+            set
+            {
+                _currentActionModel = value;
+                _ = InitCurrentModel();
+            }
         }
 
         [StringLengthRule(5000, null, Order = 1)]
         public string Reason
         {
             get => Model.Reason;
-            set => Model.Reason = value;
+            set => SetProperty(() => Reason, () => Model.Reason, Model, value);
         }
 
         public List<KeyValuePair<int, string>> Actions

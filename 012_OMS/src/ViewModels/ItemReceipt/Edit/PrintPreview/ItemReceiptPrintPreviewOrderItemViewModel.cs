@@ -56,7 +56,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 		
 		/// <summary>Кол-во</summary>
 		[NotNegativeRule]
-		public int? ReceiptCount { get => Model.ReceiptCount; set => Model.ReceiptCount = value; }
+		public int? ReceiptCount { get => Model.ReceiptCount; set => SetProperty(() => ReceiptCount, () => Model.ReceiptCount, Model, value); }
 		
 		/// <summary>Примечание</summary>
 		public string? Note => Model.Note;

@@ -53,7 +53,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 		
 		/// <summary>Кол-во</summary>
 		[NotNegativeRule]
-		public int? PrintCount { get => Model.PrintCount; set => Model.PrintCount = value.GetValueOrDefault(); }
+		public int? PrintCount { get => Model.PrintCount; set => SetProperty(() => PrintCount, () => Model.PrintCount, Model, value.GetValueOrDefault()); }
 		
 		public bool PrintLabel { get => Model.PrintLabel; set => Model.PrintLabel = value; }
 

@@ -129,12 +129,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehous
         [NotNegativeRule(IsDisableValidationProperty = nameof(QtyCanBeZero))]
         [NumericMinValueRule(MinValue = 0, ErrorMessage = "Value should be more than 0.")]
         [ActionRule(Action = nameof(ValidateQty), ErrorMessage = "Sum of Qty should be less or equal to the Sale Order Qty")]
-        public decimal? Qty { get => Model.Qty; set => Model.Qty = value; }
+        public decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
         
         public bool LocationRequired => Qty != null;
         
         [RequiredRule(IsEnableValidationProperty = nameof(LocationRequired))]
-        public Models.Shared.InventoryLocation.InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set => Model.InventoryLocation = value; }
+        public Models.Shared.InventoryLocation.InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set => SetProperty(() => SelectedLocation, () => Model.InventoryLocation, Model, value); }
 
         public ObservableCollection<Models.Shared.InventoryLocation.InventoryLocationDto> Locations
         {

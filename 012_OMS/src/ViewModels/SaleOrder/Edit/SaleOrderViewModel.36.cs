@@ -362,7 +362,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                 if (SelectedCustomer?.Id != null)
                 {
-                    LoadAccountLockBarAsync().Forget();
+                    LoadHoldDetailAsync().Forget();
                     LoadContractLockState().Forget();
                 }
 

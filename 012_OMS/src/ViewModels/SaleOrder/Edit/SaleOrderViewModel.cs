@@ -421,7 +421,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// Public entry point so other components can ask for the account lock banner to be
         /// reloaded. It goes through the same generation guard as an internal load.
         /// </summary>
-        public Task RefreshAccountLockBar() => LoadAccountLockBarAsync();
+        public Task RefreshAccountLockBar() => LoadHoldDetailAsync();
 
         /// <summary>
         /// The payment term settings of the order, kept on the model.

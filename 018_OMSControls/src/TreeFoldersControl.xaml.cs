@@ -23,7 +23,8 @@ public partial class TreeFoldersControl : UserControl
         nameof(Items), typeof(IList<ITreeFoldersViewModel>), typeof(TreeFoldersControl));
 
     public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(
-        nameof(SelectedItem), typeof(ITreeFoldersViewModel), typeof(TreeFoldersControl));
+        nameof(SelectedItem), typeof(ITreeFoldersViewModel), typeof(TreeFoldersControl),
+        new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
     #endregion Dependency Properties
     #region Properties
@@ -41,6 +42,14 @@ public partial class TreeFoldersControl : UserControl
     }
 
     #endregion Properties
+
+    /// <summary>
+    /// The folder picked in the tree is handed back through SelectedItem.
+    /// </summary>
+    private void TreeView_OnSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+    {
+        SelectedItem = e.NewValue as ITreeFoldersViewModel;
+    }
 
     /// <summary>
     /// Marking the double-click as handled stops it from bubbling to parent elements, for example

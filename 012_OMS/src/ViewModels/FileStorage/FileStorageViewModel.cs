@@ -86,12 +86,21 @@ namespace OMS.ViewModels.FileStorage
         public FoldersDetailedViewModel FoldersDetailedViewModel { get; set; }
 
         public ObservableRangeCollection<ITreeFoldersViewModel> Folders { get => _folders; set => _folders = value; }
-        public ITreeFoldersViewModel SelectedFolder { get => _selectedFolder; set => _selectedFolder = value; }
+        public ITreeFoldersViewModel SelectedFolder
+        {
+            get => _selectedFolder;
+            set
+            {
+                // A pick in the folder tree loads that folder's files.
+                if (SetProperty(() => SelectedFolder, ref _selectedFolder, value))
+                    InitFiles().Forget();
+            }
+        }
         public bool SelectAll => _selectAll;
-        public string EditName { get => _editName; set => _editName = value; }
+        public string EditName { get => _editName; set => SetProperty(() => EditName, ref _editName, value); }
         public bool IsEdit { get => _isEdit; set => _isEdit = value; }
 
-        public ObservableCollection<AttachFileViewModel> AttachFiles { get => _attachFiles; set => _attachFiles = value; }
+        public ObservableCollection<AttachFileViewModel> AttachFiles { get => _attachFiles; set => SetProperty(() => AttachFiles, ref _attachFiles, value); }
 
         public async Task AttachFile(string fileName,
             AttachmentDocumentType attachmentDocumentType = AttachmentDocumentType.Unknown)

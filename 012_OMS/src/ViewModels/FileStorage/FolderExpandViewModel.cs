@@ -100,7 +100,7 @@ public class FolderExpandViewModel : BaseViewModel, ITreeFoldersViewModel
     public ObservableRangeCollection<ITreeFoldersViewModel> SubFolders
     {
         get => _subFolders;
-        set => _subFolders = value;
+        set => SetProperty(() => SubFolders, ref _subFolders, value);
     }
 
     public FolderModel Model { get; set; }

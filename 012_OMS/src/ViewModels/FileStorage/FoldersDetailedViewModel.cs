@@ -43,7 +43,7 @@ namespace OMS.ViewModels.FileStorage
         public ObservableRangeCollection<ITreeFoldersViewModel> Folders
         {
             get => _folders;
-            set => _folders = value;
+            set => SetProperty(() => Folders, ref _folders, value);
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace OMS.ViewModels.FileStorage
         public ITreeFoldersViewModel SelectedFolder
         {
             get => _selectedFolder;
-            set => _selectedFolder = value;
+            set => SetProperty(() => SelectedFolder, ref _selectedFolder, value);
         }
         #endregion
 

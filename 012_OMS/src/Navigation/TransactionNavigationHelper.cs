@@ -212,6 +212,8 @@ namespace OMS.Navigation
 
                     break;
                 case BusinessObjectType.TenderOrder:
+                // A row of the customer quoting management list is a customer tender order.
+                case BusinessObjectType.CustomerTenderOrderManagement:
                     if (_securityManager?.CurrentUser?.Roles.Contains(UserRoles.SalesOrderPermission) == true)
                     {
                         // model.Id.Value is read without first checking HasValue. A tender order
@@ -232,7 +234,28 @@ namespace OMS.Navigation
                     }
 
                     break;
+                // A request row of the vendor quoting management list opens in the quote request
+                // editor under its own type, which loads the vendor quotes of that request.
+                case BusinessObjectType.VendorRequestForQuoteManagement:
+                    if (_securityManager?.CurrentUser?.Roles.Contains(UserRoles.SalesOrderPermission) == true)
+                    {
+                        _viewParams["InputParameter"] = new TenderOrderNavigationModel
+                        {
+                            TenderOrderId = model.Id.Value,
+                            BusinessObjectType = BusinessObjectType.VendorRequestForQuoteManagement
+                        };
+
+                        _quotingNavigationExplorer.ShowQuoteRequestEdit(Quoting.Resources.Dictionary.t_QuoteRequest);
+                    }
+                    else
+                    {
+                        _sendNotificationManager.Error(Resources.Dictionary.m_AccessDenied);
+                    }
+
+                    break;
                 case BusinessObjectType.Quote:
+                // A quote row of the vendor quoting management list is a vendor quote.
+                case BusinessObjectType.VendorQuoteManagement:
                     if (_securityManager?.CurrentUser?.Roles.Contains(UserRoles.SalesOrderPermission) == true)
                     {
                         _viewParams["Id"] = model.Id;

@@ -172,6 +172,7 @@ public class VendorQuotingManagementListViewModel : ListViewModel<VendorQuotingM
         SelectedTab = VendorManagementQuotingTabType.Requests;
         SelectedRequestSubTab = TenderOrderStatus.None;
         SelectedQuoteSubTab = VendorQuoteStatus.None;
+        DeliveryDateRange = new DateRange();
 
         // Weak event subscription, so the settings object does not keep this view model alive; it
         // is removed again in DestroyInternal.
@@ -250,7 +251,7 @@ public class VendorQuotingManagementListViewModel : ListViewModel<VendorQuotingM
     {
         SelectedVendor = null;
         SelectedCustomer = null;
-        DeliveryDateRange = null;
+        DeliveryDateRange = new DateRange();
         return Task.CompletedTask;
     }
 

@@ -127,11 +127,7 @@ namespace OMS.ViewModels
                 return _percent;
             }
 
-            set
-            {
-                _percent = value;
-                RaisePropertyChanged(() => Percent);
-            }
+            set => SetProperty(() => Percent, ref _percent, value);
         }
 
         [RequiredRule(Order = 0)]
@@ -143,7 +139,7 @@ namespace OMS.ViewModels
                 return _amount;
             }
 
-            set { _amount = value; RaisePropertyChanged(() => Amount); }
+            set => SetProperty(() => Amount, ref _amount, value);
         }
 
         public bool DiscountTaxable

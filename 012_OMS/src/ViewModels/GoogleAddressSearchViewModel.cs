@@ -132,11 +132,7 @@ namespace OMS.ViewModels
                 return _searchQuery;
             }
 
-            set
-            {
-                _searchQuery = value;
-                RaisePropertyChanged(() => SearchQuery);
-            }
+            set => SetProperty(() => SearchQuery, ref _searchQuery, value);
         }
 
         public ObservableRangeCollection<PlaceListItem> Places

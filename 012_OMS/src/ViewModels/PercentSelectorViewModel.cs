@@ -34,11 +34,7 @@ namespace OMS.ViewModels
         public decimal? Percent
         {
             get => _percent;
-            set
-            {
-                _percent = value;
-                RaisePropertyChanged(() => Percent);
-            }
+            set => SetProperty(() => Percent, ref _percent, value);
         }
 
         public PercentSelectorViewModel(IValidationManager validationManager, ViewParams viewParams,

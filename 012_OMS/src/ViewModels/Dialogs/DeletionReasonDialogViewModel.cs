@@ -71,11 +71,7 @@ namespace OMS.ViewModels.Dialogs
         public DeletionReasonListItemDto SelectedReason
         {
             get => _selectedReason;
-            set
-            {
-                _selectedReason = value;
-                RaisePropertyChanged(() => SelectedReason);
-            }
+            set => SetProperty(() => SelectedReason, ref _selectedReason, value);
         }
 
         public string Notes { get => _notes; set { _notes = value; RaisePropertyChanged(() => Notes); } }

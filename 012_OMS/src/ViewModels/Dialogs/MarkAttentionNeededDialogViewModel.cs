@@ -68,11 +68,7 @@ namespace OMS.ViewModels.Dialogs
         public AttentionNeededReasonListItemDto SelectedReason
         {
             get => _selectedReason;
-            set
-            {
-                _selectedReason = value;
-                RaisePropertyChanged(() => SelectedReason);
-            }
+            set => SetProperty(() => SelectedReason, ref _selectedReason, value);
         }
 
         public string Description { get => _description; set { _description = value; RaisePropertyChanged(() => Description); } }

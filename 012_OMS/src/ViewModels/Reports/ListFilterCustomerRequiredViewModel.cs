@@ -19,6 +19,7 @@ namespace OMS.ViewModels.Reports;
 public class ListFilterCustomerRequiredViewModel : ValidationViewModel
 {
     private WeakReferenceEx<IListViewModel> _parentViewModel;
+    private CustomerShortDto _selectedCustomer;
 
     public ListFilterCustomerRequiredViewModel(
         IValidationManager validationManager,
@@ -41,7 +42,11 @@ public class ListFilterCustomerRequiredViewModel : ValidationViewModel
     }
 
     [RequiredRule(IsDisableValidationProperty = nameof(DisableCustomerValidation))]
-    public CustomerShortDto SelectedCustomer { get; private set; }
+    public CustomerShortDto SelectedCustomer
+    {
+        get => _selectedCustomer;
+        private set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value);
+    }
 
     public void Clear()
     {

@@ -244,7 +244,7 @@ namespace OMS.ViewModels.Settings {
         /// shipping.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerIfItemShippingWasSaved))]
-        public EmailTemplateDto NotifyCustomerIfItemShippingWasSavedEmailTemplate { get => Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate; set { Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate = value; RaisePropertyChanged(() => NotifyCustomerIfItemShippingWasSavedEmailTemplate); } }
+        public EmailTemplateDto NotifyCustomerIfItemShippingWasSavedEmailTemplate { get => Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate; set => SetProperty(() => NotifyCustomerIfItemShippingWasSavedEmailTemplate, () => Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate, Model, value); }
 
 
 

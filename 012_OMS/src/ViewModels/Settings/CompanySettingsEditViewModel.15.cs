@@ -52,13 +52,13 @@ namespace OMS.ViewModels.Settings
         public bool PickOrderHidePanelOnReserveOrPartialPick => Model.PickOrderHidePanelOnReserveOrPartialPick;
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOderDefaultActionOnTheUnReserve))]
-        public UnreserveOrderItemActionType PickOderDefaultActionOnTheUnReserve { get => Model.PickOderDefaultActionOnTheUnReserve; set { Model.PickOderDefaultActionOnTheUnReserve = value; RaisePropertyChanged(() => PickOderDefaultActionOnTheUnReserve); } }
+        public UnreserveOrderItemActionType PickOderDefaultActionOnTheUnReserve { get => Model.PickOderDefaultActionOnTheUnReserve; set => SetProperty(() => PickOderDefaultActionOnTheUnReserve, () => Model.PickOderDefaultActionOnTheUnReserve, Model, value); }
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOrderDefaultActionOnReserveInventory))]
-        public PickOrderDefaultActionOnReserveInventory PickOrderDefaultActionOnReserveInventory { get => Model.PickOrderDefaultActionOnReserveInventory; set { Model.PickOrderDefaultActionOnReserveInventory = value; RaisePropertyChanged(() => PickOrderDefaultActionOnReserveInventory); } }
+        public PickOrderDefaultActionOnReserveInventory PickOrderDefaultActionOnReserveInventory { get => Model.PickOrderDefaultActionOnReserveInventory; set => SetProperty(() => PickOrderDefaultActionOnReserveInventory, () => Model.PickOrderDefaultActionOnReserveInventory, Model, value); }
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOrderDefaultActionOnReserveInventoryForPartialPick))]
-        public ReserveItemAction PickOrderDefaultActionOnReserveInventoryForPartialPick { get => Model.PickOrderDefaultActionOnReserveInventoryForPartialPick; set { Model.PickOrderDefaultActionOnReserveInventoryForPartialPick = value; RaisePropertyChanged(() => PickOrderDefaultActionOnReserveInventoryForPartialPick); } }
+        public ReserveItemAction PickOrderDefaultActionOnReserveInventoryForPartialPick { get => Model.PickOrderDefaultActionOnReserveInventoryForPartialPick; set => SetProperty(() => PickOrderDefaultActionOnReserveInventoryForPartialPick, () => Model.PickOrderDefaultActionOnReserveInventoryForPartialPick, Model, value); }
         public bool PickOrderAutomaticallyAllocateFromIncomingPOIfStockIsNotAvailable => Model.PickOrderAutomaticallyAllocateFromIncomingPOIfStockIsNotAvailable;
         public bool PickOrderUpdateShipQtyBasedOnAvailableStock => Model.PickOrderUpdateShipQtyBasedOnAvailableStock;
 

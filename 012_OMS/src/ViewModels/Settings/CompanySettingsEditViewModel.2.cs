@@ -173,19 +173,19 @@ namespace OMS.ViewModels.Settings
         public string ShippingAddressName => Model.ShippingAddressName;
 
         [StringLengthRule(256)]
-        public string ShippingAddress { get => Model.ShippingAddress; set { Model.ShippingAddress = value; RaisePropertyChanged(() => ShippingAddress); } }
+        public string ShippingAddress { get => Model.ShippingAddress; set => SetProperty(() => ShippingAddress, () => Model.ShippingAddress, Model, value); }
 
         [StringLengthRule(256)]
-        public string ShippingAddressCity { get => Model.ShippingAddressCity; set { Model.ShippingAddressCity = value; RaisePropertyChanged(() => ShippingAddressCity); } }
+        public string ShippingAddressCity { get => Model.ShippingAddressCity; set => SetProperty(() => ShippingAddressCity, () => Model.ShippingAddressCity, Model, value); }
 
         [StringLengthRule(256)]
-        public string ShippingAddressState { get => Model.ShippingAddressState; set { Model.ShippingAddressState = value; RaisePropertyChanged(() => ShippingAddressState); } }
+        public string ShippingAddressState { get => Model.ShippingAddressState; set => SetProperty(() => ShippingAddressState, () => Model.ShippingAddressState, Model, value); }
 
         [StringLengthRule(256)]
-        public string ShippingAddressCountry { get => Model.ShippingAddressCountry; set { Model.ShippingAddressCountry = value; RaisePropertyChanged(() => ShippingAddressCountry); } }
+        public string ShippingAddressCountry { get => Model.ShippingAddressCountry; set => SetProperty(() => ShippingAddressCountry, () => Model.ShippingAddressCountry, Model, value); }
 
         [StringLengthRule(256)]
-        public string ShippingAddressZipCode { get => Model.ShippingAddressZipCode; set { Model.ShippingAddressZipCode = value; RaisePropertyChanged(() => ShippingAddressZipCode); } }
+        public string ShippingAddressZipCode { get => Model.ShippingAddressZipCode; set => SetProperty(() => ShippingAddressZipCode, () => Model.ShippingAddressZipCode, Model, value); }
 
         /// <summary>
         /// The Twilio values carry no length or format rule, so any string, including null or an

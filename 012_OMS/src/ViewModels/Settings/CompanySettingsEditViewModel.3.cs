@@ -319,7 +319,7 @@ namespace OMS.ViewModels.Settings
         /// the flag property would break this link, since the rule refers to it through nameof.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(AutoApproveDropshipInvoices))]
-        public EmailTemplateDto AutoApproveDropshipInvoicesEmailTemplate { get => Model.AutoApproveDropshipInvoicesEmailTemplate; set { Model.AutoApproveDropshipInvoicesEmailTemplate = value; RaisePropertyChanged(() => AutoApproveDropshipInvoicesEmailTemplate); } }
+        public EmailTemplateDto AutoApproveDropshipInvoicesEmailTemplate { get => Model.AutoApproveDropshipInvoicesEmailTemplate; set => SetProperty(() => AutoApproveDropshipInvoicesEmailTemplate, () => Model.AutoApproveDropshipInvoicesEmailTemplate, Model, value); }
 
         /// <summary>
         /// This list holds the choices for AutoApproveDropshipInvoicesEmailTemplate. The selected

@@ -388,7 +388,7 @@ namespace OMS.ViewModels.Settings
         /// shared required code instead of a custom text.
         /// </summary>
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePartialAllocationTypeOnMobile))]
-        public MobileSaleOrderPartialAllocationType SelectedMobileSaleOrderPartialAllocationType { get => Model.MobileSaleOrderPartialAllocationType; set { Model.MobileSaleOrderPartialAllocationType = value; RaisePropertyChanged(() => SelectedMobileSaleOrderPartialAllocationType); } }
+        public MobileSaleOrderPartialAllocationType SelectedMobileSaleOrderPartialAllocationType { get => Model.MobileSaleOrderPartialAllocationType; set => SetProperty(() => SelectedMobileSaleOrderPartialAllocationType, () => Model.MobileSaleOrderPartialAllocationType, Model, value); }
 
         public bool InsertHeaderLineOnSaleOrder => Model.InsertHeaderLineOnSaleOrder;
 
@@ -435,7 +435,7 @@ namespace OMS.ViewModels.Settings
         public bool DontReserveItemAutomatically => Model.DontReserveItemAutomatically;
 
         [ActionRule(Action = nameof(ValidateCompanyDefaultNotReserveType), ErrorMessage = "Default not reserve type is required.")]
-        public NotReserveAllocationSubType CompanyDefaultNotReserveType { get => Model.DefaultNotReserveType; set { Model.DefaultNotReserveType = value; RaisePropertyChanged(() => CompanyDefaultNotReserveType); } }
+        public NotReserveAllocationSubType CompanyDefaultNotReserveType { get => Model.DefaultNotReserveType; set => SetProperty(() => CompanyDefaultNotReserveType, () => Model.DefaultNotReserveType, Model, value); }
 
         /// <summary>
         /// A default not-reserve type is required only when automatic reservation is switched off.

@@ -94,7 +94,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     public bool NotifyCustomerAfterPayingByLink => Model.NotifyCustomerAfterPayingByLink;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerAfterPayingByLink))]
-    public EmailTemplateDto NotifyCustomerAfterPayingByLinkEmailTemplate { get => Model.NotifyCustomerAfterPayingByLinkEmailTemplate; set { Model.NotifyCustomerAfterPayingByLinkEmailTemplate = value; RaisePropertyChanged(() => NotifyCustomerAfterPayingByLinkEmailTemplate); } }
+    public EmailTemplateDto NotifyCustomerAfterPayingByLinkEmailTemplate { get => Model.NotifyCustomerAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifyCustomerAfterPayingByLinkEmailTemplate, () => Model.NotifyCustomerAfterPayingByLinkEmailTemplate, Model, value); }
 
 
     public bool NotifySalesRepAfterPayingByLink => Model.NotifySalesRepAfterPayingByLink;
@@ -114,7 +114,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
-    public EmailTemplateDto NotifySalesRepAfterPayingByLinkEmailTemplate { get => Model.NotifySalesRepAfterPayingByLinkEmailTemplate; set { Model.NotifySalesRepAfterPayingByLinkEmailTemplate = value; RaisePropertyChanged(() => NotifySalesRepAfterPayingByLinkEmailTemplate); } }
+    public EmailTemplateDto NotifySalesRepAfterPayingByLinkEmailTemplate { get => Model.NotifySalesRepAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifySalesRepAfterPayingByLinkEmailTemplate, () => Model.NotifySalesRepAfterPayingByLinkEmailTemplate, Model, value); }
 
 
     public bool NotifyUserAfterPayingByLink => Model.NotifyUserAfterPayingByLink;
@@ -125,12 +125,12 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// NotifyUserAfterPayingByLink is true.
     /// </summary>
     [ActionRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink), Action = nameof(ValidateNotifyUserAfterPayingByLinkUser), ErrorMessageCode = nameof(OMS.Resources.Dictionary.v_RequiredMessage))]
-    public List<UserDto> NotifyUserAfterPayingByLinkUser { get => Model.NotifyUserAfterPayingByLinkUser; set { Model.NotifyUserAfterPayingByLinkUser = value; RaisePropertyChanged(() => NotifyUserAfterPayingByLinkUser); } }
+    public List<UserDto> NotifyUserAfterPayingByLinkUser { get => Model.NotifyUserAfterPayingByLinkUser; set => SetProperty(() => NotifyUserAfterPayingByLinkUser, () => Model.NotifyUserAfterPayingByLinkUser, Model, value); }
 
 
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink))]
-    public EmailTemplateDto NotifyUserAfterPayingByLinkEmailTemplate { get => Model.NotifyUserAfterPayingByLinkEmailTemplate; set { Model.NotifyUserAfterPayingByLinkEmailTemplate = value; RaisePropertyChanged(() => NotifyUserAfterPayingByLinkEmailTemplate); } }
+    public EmailTemplateDto NotifyUserAfterPayingByLinkEmailTemplate { get => Model.NotifyUserAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifyUserAfterPayingByLinkEmailTemplate, () => Model.NotifyUserAfterPayingByLinkEmailTemplate, Model, value); }
 
 
     public bool NotifyIfExpectedDateIsEmptyTwoDaysInOpenPO => Model.NotifyIfExpectedDateIsEmptyTwoDaysInOpenPO;
@@ -152,7 +152,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 
 
     [RequiredRule(IsEnableValidationProperty = nameof(AutoEmailUserWithPaymentReceipt))]
-    public EmailTemplateDto AutoEmailUserWithPaymentReceiptEmailTemplate { get => Model.AutoEmailUserWithPaymentReceiptEmailTemplate; set { Model.AutoEmailUserWithPaymentReceiptEmailTemplate = value; RaisePropertyChanged(() => AutoEmailUserWithPaymentReceiptEmailTemplate); } }
+    public EmailTemplateDto AutoEmailUserWithPaymentReceiptEmailTemplate { get => Model.AutoEmailUserWithPaymentReceiptEmailTemplate; set => SetProperty(() => AutoEmailUserWithPaymentReceiptEmailTemplate, () => Model.AutoEmailUserWithPaymentReceiptEmailTemplate, Model, value); }
 
 
     public List<CustomDayOfWeek> ReminderWorkingDays => Model.ReminderWorkingDays;

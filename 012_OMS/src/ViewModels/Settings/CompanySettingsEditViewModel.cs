@@ -1290,11 +1290,7 @@ namespace OMS.ViewModels.Settings
         public SellingItemModel SelectedCreditCardFeeItem
         {
             get => _selectedCreditCardFeeItem;
-            set
-            {
-                _selectedCreditCardFeeItem = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => SelectedCreditCardFeeItem, ref _selectedCreditCardFeeItem, value);
         }
 
         public ObservableRangeCollection<SellingItemModel> CreditCardFeeItems
@@ -1424,11 +1420,7 @@ namespace OMS.ViewModels.Settings
         public string NewCustomerOrderUpdatesExternalEmail
         {
             get => _newCustomerOrderUpdatesExternalEmail;
-            set
-            {
-                _newCustomerOrderUpdatesExternalEmail = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => NewCustomerOrderUpdatesExternalEmail, ref _newCustomerOrderUpdatesExternalEmail, value);
         }
 
         #endregion
@@ -1465,11 +1457,7 @@ namespace OMS.ViewModels.Settings
         public UserDto UserToNotifyReadyToShip
         {
             get => _userToNotifyReadyToShip;
-            set
-            {
-                _userToNotifyReadyToShip = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => UserToNotifyReadyToShip, ref _userToNotifyReadyToShip, value);
         }
 
         public ObservableRangeCollection<UserDto> Users
@@ -1490,11 +1478,7 @@ namespace OMS.ViewModels.Settings
         public UserDto UserToNotifyItemReceiptWithDamagedGoodsUser
         {
             get => _userToNotifyItemReceiptWithDamagedGoodsUser;
-            set
-            {
-                _userToNotifyItemReceiptWithDamagedGoodsUser = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => UserToNotifyItemReceiptWithDamagedGoodsUser, ref _userToNotifyItemReceiptWithDamagedGoodsUser, value);
         }
 
         #endregion
@@ -1697,11 +1681,7 @@ namespace OMS.ViewModels.Settings
         public EmailTemplateDto NotifyCustomerWhenSaleOrderIsShippedEmailTemplate
         {
             get => _notifyCustomerWhenSaleOrderIsShippedEmailTemplate;
-            set
-            {
-                _notifyCustomerWhenSaleOrderIsShippedEmailTemplate = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => NotifyCustomerWhenSaleOrderIsShippedEmailTemplate, ref _notifyCustomerWhenSaleOrderIsShippedEmailTemplate, value);
         }
 
         #endregion
@@ -1780,11 +1760,7 @@ namespace OMS.ViewModels.Settings
         public UserDto UserToNotifyPoRequestCreated
         {
             get => _userToNotifyPoRequestCreated;
-            set
-            {
-                _userToNotifyPoRequestCreated = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => UserToNotifyPoRequestCreated, ref _userToNotifyPoRequestCreated, value);
         }
 
         #endregion

@@ -180,11 +180,7 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         public DateTime? NewDate
         {
             get => _newDate;
-            set
-            {
-                _newDate = value;
-                RaisePropertyChanged(() => NewDate);
-            }
+            set => SetProperty(() => NewDate, ref _newDate, value);
         }
 
         [RequiredRule]

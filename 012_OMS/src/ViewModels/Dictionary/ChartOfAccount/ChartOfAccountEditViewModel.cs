@@ -132,7 +132,7 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
     public DefaultChartOfAccountTypes? SelectedActionType
     {
         get { return _defaultForType; }
-        set { _defaultForType = value; }
+        set => SetProperty(() => SelectedActionType, ref _defaultForType, value);
     }
 
     public bool IsActionRuleRequired

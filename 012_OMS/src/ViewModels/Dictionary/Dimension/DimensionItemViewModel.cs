@@ -115,11 +115,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
         public UnitOfMeasureDto SelectedUnitOfMeasure
         {
             get => Model.UnitOfMeasure;
-            set
-            {
-                Model.UnitOfMeasure = value;
-                RaisePropertyChanged(() => SelectedUnitOfMeasure);
-            }
+            set => SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value);
         }
 
         public string Name => Model.Name;

@@ -301,9 +301,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         public void SetWarehouseTo(WarehouseDto warehouse)
         {
-            Model.WarehouseTo = warehouse;
-            Validate(() => WarehouseTo);
-            RaisePropertyChanged(() => WarehouseTo);
+            SetProperty(() => WarehouseTo, () => Model.WarehouseTo, Model, warehouse);
         }
 
         public void LoadTotalUnits()
@@ -410,11 +408,9 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         private async Task<UomMovementLineItem> SetUnitOfMeasure(UnitOfMeasureDto value)
         {
             var oldMeasure = Model.UnitOfMeasure;
-            Model.UnitOfMeasure = value;
+            SetProperty(() => UnitOfMeasure, () => Model.UnitOfMeasure, Model, value);
             Model.UnitOfMeasureId = value?.Id;
-            RaisePropertyChanged(() => UnitOfMeasure);
             RaisePropertyChanged(() => IsUomBasedCase);
-            Validate(() => UnitOfMeasure);
 
             var result = await ConvertUomAsync(oldMeasure, value);
             await SetQtyToLocation();

@@ -39,7 +39,7 @@ namespace OMS.ViewModels.Dictionary.PackageUnit
             get => Model.Name;
             set
             {
-                Model.Name = value;
+                SetProperty(() => Name, () => Model.Name, Model, value);
                 ValidateName(value);
             }
         }

@@ -235,8 +235,7 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
     /// </summary>
     private async Task SetType(FreightPackingType? type)
     {
-        base.Model.Type = type;
-        RaisePropertyChanged(() => Type);
+        SetProperty(() => Type, () => Model.Type, Model, type);
         await ValidateNameUniqueAsync();
         Validate(() => Name);
         RaiseCanExecuteChanged();

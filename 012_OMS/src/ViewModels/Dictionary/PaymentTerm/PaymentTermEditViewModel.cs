@@ -40,11 +40,7 @@ namespace OMS.ViewModels.Dictionary.PaymentTerm
         public string Name
         {
             get => Model.Name;
-            set
-            {
-                Model.Name = value;
-                RaisePropertyChanged(() => Name);
-            }
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
         }
 
         public bool IsDrivenDate
@@ -61,11 +57,7 @@ namespace OMS.ViewModels.Dictionary.PaymentTerm
         public int? Days
         {
             get => Model.Days;
-            set
-            {
-                Model.Days = value;
-                RaisePropertyChanged(() => Days);
-            }
+            set => SetProperty(() => Days, () => Model.Days, Model, value);
         }
 
         public int? GrasePeriodInDays
@@ -97,11 +89,7 @@ namespace OMS.ViewModels.Dictionary.PaymentTerm
         public decimal? Discount
         {
             get => Model.Discount;
-            set
-            {
-                Model.Discount = value;
-                RaisePropertyChanged(() => Discount);
-            }
+            set => SetProperty(() => Discount, () => Model.Discount, Model, value);
         }
 
         public bool ValidateRequiredDiscount => DiscountDays.HasValue;

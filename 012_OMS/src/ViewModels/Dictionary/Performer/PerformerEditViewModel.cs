@@ -66,11 +66,7 @@ namespace OMS.ViewModels.Dictionary.Performer
         public PerformerType SelectedPerformerType
         {
             get => Model.Type;
-            set
-            {
-                Model.Type = value;
-                RaisePropertyChanged(() => SelectedPerformerType);
-            }
+            set => SetProperty(() => SelectedPerformerType, () => Model.Type, Model, value);
         }
 
         /// <summary>
@@ -83,11 +79,7 @@ namespace OMS.ViewModels.Dictionary.Performer
         public string Name
         {
             get => Model.Name;
-            set
-            {
-                Model.Name = value;
-                RaisePropertyChanged(() => Name);
-            }
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
         }
 
         [RequiredRule(Order = 0)]
@@ -95,11 +87,7 @@ namespace OMS.ViewModels.Dictionary.Performer
         public decimal? Capacity
         {
             get => Model.Capacity;
-            set
-            {
-                Model.Capacity = value;
-                RaisePropertyChanged(() => Capacity);
-            }
+            set => SetProperty(() => Capacity, () => Model.Capacity, Model, value);
         }
 
         public ObservableRangeCollection<DynamicDictionaryItemDto> MachineTypes

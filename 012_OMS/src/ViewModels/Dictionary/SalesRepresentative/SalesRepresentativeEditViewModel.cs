@@ -162,11 +162,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         public string Name
         {
             get => Model.SalesRepInitial;
-            set
-            {
-                Model.SalesRepInitial = value;
-                RaisePropertyChanged(() => Name);
-            }
+            set => SetProperty(() => Name, () => Model.SalesRepInitial, Model, value);
         }
         public bool IsInactive => Model.IsInactive;
 

@@ -53,7 +53,7 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
         get => Model.Name;
         set
         {
-            Model.Name = value;
+            SetProperty(() => Name, () => Model.Name, Model, value);
             ValidateNameUnique();
         }
     }

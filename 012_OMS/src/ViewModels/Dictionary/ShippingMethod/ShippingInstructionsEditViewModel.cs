@@ -48,7 +48,7 @@ public class ShippingInstructionsEditViewModel : EditViewModel<ShippingTypeDto>
         get => Model.Name;
         set
         {
-            Model.Name = value;
+            SetProperty(() => Name, () => Model.Name, Model, value);
             // Fire-and-forget check; IsNameUnique may still hold the previous result when
             // validation runs.
             ValidateNameUnique();

@@ -51,7 +51,7 @@ public class TagEditViewModel : EditViewModel<NameDto>
         get => Model.Name;
         set
         {
-            Model.Name = value;
+            SetProperty(() => Name, () => Model.Name, Model, value);
             // The uniqueness check is started on every change and not awaited, so the setter
             // returns before IsNameUnique is updated.
             ValidateNameUnique();

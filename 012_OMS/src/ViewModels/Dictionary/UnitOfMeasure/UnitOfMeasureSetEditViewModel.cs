@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
             get { return Model.Name; }
             set
             {
-                Model.Name = value;
+                SetProperty(() => Name, () => Model.Name, Model, value);
                 ValidateName(value);
             }
         }
@@ -114,7 +114,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public UnitOfMeasureTypeDto Type
         {
             get { return _type; }
-            set { Set(ref _type, value); }
+            set { SetProperty(() => Type, ref _type, value); }
         }
 
         public List<UnitOfMeasureTypeDto> Types
@@ -139,7 +139,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public UnitOfMeasureDto DefaultUnitOfMeasure
         {
             get { return _defaultUnitOfMeasure; }
-            set { if (Set(ref _defaultUnitOfMeasure, value)) UpdateOrders(); }
+            set { if (SetProperty(() => DefaultUnitOfMeasure, ref _defaultUnitOfMeasure, value)) UpdateOrders(); }
         }
 
         public ObservableCollection<UnitOfMeasureSetMeasureViewModel> Measures

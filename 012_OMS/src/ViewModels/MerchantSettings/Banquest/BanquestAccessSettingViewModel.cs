@@ -107,11 +107,7 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
             {
                 return Model.Name;
             }
-            set
-            {
-                Model.Name = value;
-                RaisePropertyChanged(() => Name);
-            }
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
         }
 
         [RequiredRule(Order = 0)]
@@ -121,11 +117,7 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
             {
                 return Model.ApiPin;
             }
-            set
-            {
-                Model.ApiPin = value;
-                RaisePropertyChanged(() => ApiPin);
-            }
+            set => SetProperty(() => ApiPin, () => Model.ApiPin, Model, value);
         }
 
         [RequiredRule(Order = 0)]
@@ -135,11 +127,7 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
             {
                 return Model.ApiSourceKey;
             }
-            set
-            {
-                Model.ApiSourceKey = value;
-                RaisePropertyChanged(() => ApiSourceKey);
-            }
+            set => SetProperty(() => ApiSourceKey, () => Model.ApiSourceKey, Model, value);
         }
 
         [RequiredRule(Order = 0)]
@@ -149,11 +137,7 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
             {
                 return Model.BaseUrl;
             }
-            set
-            {
-                Model.BaseUrl = value;
-                RaisePropertyChanged(() => BaseUrl);
-            }
+            set => SetProperty(() => BaseUrl, () => Model.BaseUrl, Model, value);
         }
 
         /// <summary>

@@ -78,11 +78,7 @@ namespace OMS.ViewModels.MerchantSettings.StoreSettings
         public NameDto Warehouse
         {
             get => Model.Warehouse;
-            set
-            {
-                Model.Warehouse = value;
-                RaisePropertyChanged(() => Warehouse);
-            }
+            set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value);
         }
 
         public ObservableCollection<NameDto> Warehouses
@@ -101,8 +97,7 @@ namespace OMS.ViewModels.MerchantSettings.StoreSettings
             get => Model.ProviderType;
             set
             {
-                Model.ProviderType = value;
-                RaisePropertyChanged(() => ProviderType);
+                SetProperty(() => ProviderType, () => Model.ProviderType, Model, value);
                 // Changing the provider clears the chosen setting and reloads the settings list
                 // for the new provider.
                 UpdateAccessSettings();
@@ -123,11 +118,7 @@ namespace OMS.ViewModels.MerchantSettings.StoreSettings
         public MerchantAccessSettingShortModel Settings
         {
             get => Model.Settings;
-            set
-            {
-                Model.Settings = value;
-                RaisePropertyChanged(() => Settings);
-            }
+            set => SetProperty(() => Settings, () => Model.Settings, Model, value);
         }
 
         public IList<MerchantAccessSettingShortModel> AccessSettings

@@ -67,44 +67,28 @@ namespace OMS.ViewModels.MerchantSettings.USAePay
         public string Name
         {
             get => Model.Name;
-            set
-            {
-                Model.Name = value;
-                RaisePropertyChanged(() => Name);
-            }
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
         }
 
         [RequiredRule(Order = 0)]
         public string Key
         {
             get => Model.ApiKey;
-            set
-            {
-                Model.ApiKey = value;
-                RaisePropertyChanged(() => Key);
-            }
+            set => SetProperty(() => Key, () => Model.ApiKey, Model, value);
         }
 
         [RequiredRule(Order = 0)]
         public string Pin
         {
             get => Model.ApiPin;
-            set
-            {
-                Model.ApiPin = value;
-                RaisePropertyChanged(() => Pin);
-            }
+            set => SetProperty(() => Pin, () => Model.ApiPin, Model, value);
         }
 
         [RequiredRule(Order = 0)]
         public string BaseUrl
         {
             get => Model.BaseUrl;
-            set
-            {
-                Model.BaseUrl = value;
-                RaisePropertyChanged(() => BaseUrl);
-            }
+            set => SetProperty(() => BaseUrl, () => Model.BaseUrl, Model, value);
         }
 
         public bool Default

@@ -46,11 +46,7 @@ public class MerchantOnlineTransactionFilterViewModel : ValidationViewModel
     public MerchantAccessSettingShortModel SelectedAccessSetting
     {
         get => _selectedAccessSetting;
-        set
-        {
-            _selectedAccessSetting = value;
-            RaisePropertyChanged(() => SelectedAccessSetting);
-        }
+        set => SetProperty(() => SelectedAccessSetting, ref _selectedAccessSetting, value);
     }
 
     public IList<MerchantAccessSettingShortModel> AccessSettings { get => _accessSettings; set => SetProperty(() => AccessSettings, ref _accessSettings, value); }

@@ -60,11 +60,7 @@ public class MerchantOnlineTransactionReportItemViewModel : EditViewModel<Mercha
     public CustomerShortDto Customer
     {
         get => Model.Customer;
-        set
-        {
-            Model.Customer = value;
-            RaisePropertyChanged(() => Customer);
-        }
+        set => SetProperty(() => Customer, () => Model.Customer, Model, value);
     }
 
     public string RefNum => Model.RefNum;

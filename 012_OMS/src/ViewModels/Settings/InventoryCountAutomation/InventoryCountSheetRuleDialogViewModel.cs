@@ -279,14 +279,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         public string Name
         {
             get => _model?.Name;
-            set
-            {
-                if (_model != null && _model.Name != value)
-                {
-                    _model.Name = value;
-                    RaisePropertyChanged(() => Name);
-                }
-            }
+            set => SetProperty(() => Name, () => _model.Name, _model, value);
         }
 
         [RequiredRule(Order = 0)]
@@ -499,11 +492,8 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             set
             {
                 // A null value clears the day. Setting the same day again does nothing.
-                if (_model == null || _model.RunDayOfWeek == value?.Id) return;
-
-                _model.RunDayOfWeek = (int?)value?.Id;
-                RaisePropertyChanged(() => DayOfWeek);
-                RaiseScheduleShape();
+                if (SetProperty(() => DayOfWeek, () => _model.RunDayOfWeek, _model, (int?)value?.Id))
+                    RaiseScheduleShape();
             }
         }
 
@@ -526,10 +516,8 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             get => _model?.RunTime;
             set
             {
-                if (_model != null && _model.RunTime != value)
+                if (SetProperty(() => RunTime, () => _model.RunTime, _model, value))
                 {
-                    _model.RunTime = value;
-                    RaisePropertyChanged(() => RunTime);
                     RaisePropertyChanged(() => ScheduleSummary);
                 }
             }
@@ -554,10 +542,8 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             get => _model?.RunDayOfMonth;
             set
             {
-                if (_model != null && _model.RunDayOfMonth != value)
+                if (SetProperty(() => RunDayOfMonth, () => _model.RunDayOfMonth, _model, value))
                 {
-                    _model.RunDayOfMonth = value;
-                    RaisePropertyChanged(() => RunDayOfMonth);
                     RaisePropertyChanged(() => ScheduleSummary);
                 }
             }

@@ -138,11 +138,7 @@ public class ReportNotificationSettingItemViewModel : EditViewModel<ReportNotifi
     public string CCEmails
     {
         get => Model.CCEmails;
-        set
-        {
-            Model.CCEmails = value;
-            RaisePropertyChanged(() => CCEmails);
-        }
+        set => SetProperty(() => CCEmails, () => Model.CCEmails, Model, value);
     }
 
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)

@@ -127,11 +127,7 @@ public class AssignItemToPalletDialogViewModel : EditViewModel
     public decimal? Qty
     {
         get => _qty;
-        set
-        {
-            _qty = value;
-            RaisePropertyChanged(() => Qty);
-        }
+        set => SetProperty(() => Qty, ref _qty, value);
     }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(EnableСasesQtyValidation))]
@@ -142,11 +138,7 @@ public class AssignItemToPalletDialogViewModel : EditViewModel
     public decimal? CasesQty
     {
         get => _casesQty;
-        set
-        {
-            _casesQty = value;
-            RaisePropertyChanged(() => CasesQty);
-        }
+        set => SetProperty(() => CasesQty, ref _casesQty, value);
     }
 
     public bool IsReadOnly

@@ -305,6 +305,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
                     }
                 }
             }
+            SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, dto);
             return true;
         }
         private async Task AddNewStore()

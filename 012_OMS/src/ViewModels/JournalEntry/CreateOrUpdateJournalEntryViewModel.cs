@@ -132,11 +132,7 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
     public DateTime? JournalDate
     {
         get => Model.JournalDate;
-        set
-        {
-            Model.JournalDate = value;
-            RaisePropertyChanged(() => JournalDate);
-        }
+        set => SetProperty(() => JournalDate, () => Model.JournalDate, Model, value);
     }
 
     public ObservableRangeCollection<NameDto> EntitiesFrom
@@ -160,10 +156,7 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
         set
         {
             if (value != null)
-            {
-                Model.EntityFrom = value;
-                OnPropertyChanged(() => SelectedEntityFrom);
-            }
+                SetProperty(() => SelectedEntityFrom, () => Model.EntityFrom, Model, value);
         }
     }
 
@@ -184,10 +177,7 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
         set
         {
             if (value != null)
-            {
-                Model.EntityTo = value;
-                OnPropertyChanged(() => SelectedEntityTo);
-            }
+                SetProperty(() => SelectedEntityTo, () => Model.EntityTo, Model, value);
         }
     }
 
@@ -199,33 +189,21 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
     public decimal? Amount
     {
         get => Model.Amount;
-        set
-        {
-            Model.Amount = value;
-            RaisePropertyChanged(() => Amount);
-        }
+        set => SetProperty(() => Amount, () => Model.Amount, Model, value);
     }
 
     [StringLengthRule(500)]
     public string Memo
     {
         get => Model.Memo;
-        set
-        {
-            Model.Memo = value;
-            RaisePropertyChanged(() => Memo);
-        }
+        set => SetProperty(() => Memo, () => Model.Memo, Model, value);
     }
 
     [StringLengthRule(11)]
     public string Number
     {
         get => Model.Number;
-        set
-        {
-            Model.Number = value;
-            RaisePropertyChanged(() => Number);
-        }
+        set => SetProperty(() => Number, () => Model.Number, Model, value);
     }
 
     public string FooterNote

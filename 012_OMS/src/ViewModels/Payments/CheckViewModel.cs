@@ -214,22 +214,14 @@ namespace OMS.ViewModels.Payments
         public KeyValuePair<string, RefundType> SelectedType
         {
             get { return _selectedType; }
-            set
-            {
-                _selectedType = value;
-                RaisePropertyChanged(() => SelectedType);
-            }
+            set => SetProperty(() => SelectedType, ref _selectedType, value);
         }
 
         [StringLengthRule(11)]
         public string Number
         {
             get { return Model.Number; }
-            set
-            {
-                Model.Number = value;
-                RaisePropertyChanged(() => Number);
-            }
+            set => SetProperty(() => Number, () => Model.Number, Model, value);
         }
 
         public string OwnerName
@@ -246,11 +238,7 @@ namespace OMS.ViewModels.Payments
         public DateTime? CheckDate
         {
             get { return Model.CheckDate; }
-            set
-            {
-                Model.CheckDate = value;
-                RaisePropertyChanged(() => CheckDate);
-            }
+            set => SetProperty(() => CheckDate, () => Model.CheckDate, Model, value);
         }
 
         public DateTime? DueDate
@@ -296,11 +284,7 @@ namespace OMS.ViewModels.Payments
         public CustomerCreditListItemModel SelectedCustomerCredit
         {
             get { return Model.CustomerCredit; }
-            set
-            {
-                Model.CustomerCredit = value;
-                RaisePropertyChanged(() => SelectedCustomerCredit);
-            }
+            set => SetProperty(() => SelectedCustomerCredit, () => Model.CustomerCredit, Model, value);
         }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> BankAccounts
@@ -317,11 +301,7 @@ namespace OMS.ViewModels.Payments
         public ChartOfAccountShortInfoDto SelectedBankAccount
         {
             get { return Model.BankAccount; }
-            set
-            {
-                Model.BankAccount = value;
-                RaisePropertyChanged(() => SelectedBankAccount);
-            }
+            set => SetProperty(() => SelectedBankAccount, () => Model.BankAccount, Model, value);
         }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
@@ -338,11 +318,7 @@ namespace OMS.ViewModels.Payments
         public ChartOfAccountShortInfoDto SelectedChartOfAccount
         {
             get { return Model.ChartOfAccount; }
-            set
-            {
-                Model.ChartOfAccount = value;
-                RaisePropertyChanged(() => SelectedChartOfAccount);
-            }
+            set => SetProperty(() => SelectedChartOfAccount, () => Model.ChartOfAccount, Model, value);
         }
 
         /// <summary>
@@ -368,11 +344,7 @@ namespace OMS.ViewModels.Payments
         public decimal? Amount
         {
             get { return Model.Amount; }
-            set
-            {
-                Model.Amount = value;
-                RaisePropertyChanged(() => Amount);
-            }
+            set => SetProperty(() => Amount, () => Model.Amount, Model, value);
         }
 
         public string Memo
@@ -435,11 +407,7 @@ namespace OMS.ViewModels.Payments
         public WarehouseDto SelectedWarehouse
         {
             get => Model.Warehouse;
-            set
-            {
-                Model.Warehouse = value;
-                RaisePropertyChanged(() => SelectedWarehouse);
-            }
+            set => SetProperty(() => SelectedWarehouse, () => Model.Warehouse, Model, value);
         }
 
         /// <summary>

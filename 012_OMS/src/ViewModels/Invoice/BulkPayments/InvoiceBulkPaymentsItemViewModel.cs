@@ -330,8 +330,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		/// </summary>
 		public void SetWriteOffAmount(decimal? writeOffAmount, bool updateTotal = false)
 		{
-			Model.WriteOffAmount = writeOffAmount;
-			RaisePropertyChanged(() => WriteOffAmount);
+			SetProperty(() => WriteOffAmount, () => Model.WriteOffAmount, Model, writeOffAmount);
 			if (updateTotal)
 			{
 				(ParentViewModel as OMS.ViewModels.Core.Payments.Interfaces.IEditableWriteOffViewModel)?.UpdateTotalWriteOff();

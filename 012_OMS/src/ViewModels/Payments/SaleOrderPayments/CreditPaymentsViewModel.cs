@@ -208,11 +208,7 @@ public class CreditPaymentsViewModel : ValidationViewModel, ICreditPaymentsViewM
     public ChartOfAccountShortInfoDto VendorBankChartOfAccount
     {
         get => _vendorBankChartOfAccount;
-        set
-        {
-            _vendorBankChartOfAccount = value;
-            RaisePropertyChanged(() => VendorBankChartOfAccount);
-        }
+        set => SetProperty(() => VendorBankChartOfAccount, ref _vendorBankChartOfAccount, value);
     }
 
     public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorBankChartOfAccounts

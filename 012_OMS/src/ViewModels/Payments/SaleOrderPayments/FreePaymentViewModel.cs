@@ -74,7 +74,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public decimal AppliedAmount
         {
             get { return Model.AppliedAmount; }
-            set { Model.AppliedAmount = value; RaisePropertyChanged(() => AppliedAmount); }
+            set => SetProperty(() => AppliedAmount, () => Model.AppliedAmount, Model, value);
         }
 
         public string ReferenceNumber

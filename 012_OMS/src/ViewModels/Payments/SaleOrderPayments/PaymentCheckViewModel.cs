@@ -52,7 +52,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public string CheckNumber
         {
             get { return Model.CheckNumber; }
-            set { Model.CheckNumber = value; RaisePropertyChanged(() => CheckNumber); }
+            set => SetProperty(() => CheckNumber, () => Model.CheckNumber, Model, value);
         }
 
         public string AddedByUserName

@@ -106,7 +106,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public CreditCardTypes CardType
         {
             get { return Model.CardType; }
-            set { Model.CardType = value; RaisePropertyChanged(() => CardType); }
+            set => SetProperty(() => CardType, () => Model.CardType, Model, value);
         }
 
         public ChartOfAccountShortInfoDto VendorCreditCardChartOfAccount

@@ -72,7 +72,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public decimal Amount
         {
             get { return Model.Amount; }
-            set { Model.Amount = value; RaisePropertyChanged(() => Amount); }
+            set => SetProperty(() => Amount, () => Model.Amount, Model, value);
         }
 
         /// <summary>

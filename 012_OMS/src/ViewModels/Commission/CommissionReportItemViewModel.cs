@@ -110,7 +110,7 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
     public bool HasComplexCommission => Model.ComplexCommission.IsNotEmpty();
 
     [RequiredRule]
-    public decimal? Commission { get => Model.OverrideCommission; set { Model.OverrideCommission = value; RaisePropertyChanged(() => Commission); } }
+    public decimal? Commission { get => Model.OverrideCommission; set => SetProperty(() => Commission, () => Model.OverrideCommission, Model, value); }
 
     public decimal? Cogs { get => _cogs; set { _cogs = value; RaisePropertyChanged(() => Cogs); } }
 

@@ -71,10 +71,10 @@ namespace OMS.ViewModels.Commission
         public IList<CommissionPenaltyRuleDto> PenaltyRules { get => Model.PenaltyRules; set { Model.PenaltyRules = value; RaisePropertyChanged(() => PenaltyRules); } }
 
         [RequiredRule]
-        public CommissionType? CommissionType { get => _commissionType; set { _commissionType = value; RaisePropertyChanged(() => CommissionType); } }
+        public CommissionType? CommissionType { get => _commissionType; set => SetProperty(() => CommissionType, ref _commissionType, value); }
 
         [RequiredRule]
-        public decimal? Value { get => _value; set { _value = value; RaisePropertyChanged(() => Value); } }
+        public decimal? Value { get => _value; set => SetProperty(() => Value, ref _value, value); }
 
         /// <summary>
         /// Base is only required when the type is not Percent; with no type chosen the rule stays
@@ -82,7 +82,7 @@ namespace OMS.ViewModels.Commission
         /// </summary>
         public bool DisableCommissionBaseValidation => CommissionType == Shared.Common.Enums.CommissionRules.CommissionType.Percent;
         [RequiredRule(IsDisableValidationProperty = nameof(DisableCommissionBaseValidation))]
-        public CommissionBase? CommissionBase { get => _commissionBase; set { _commissionBase = value; RaisePropertyChanged(() => CommissionBase); } }
+        public CommissionBase? CommissionBase { get => _commissionBase; set => SetProperty(() => CommissionBase, ref _commissionBase, value); }
 
         /// <summary>
         /// The range is optional, but once either bound is set both become required.
@@ -92,13 +92,13 @@ namespace OMS.ViewModels.Commission
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(StartProfitPercentValidationEnabled))]
         [NumericMinValueRule(Order = 1, MinValue = 0)]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(UpToProfitPercent))]
-        public decimal? StartProfitPercent { get => _startProfitPercent; set { _startProfitPercent = value; RaisePropertyChanged(() => StartProfitPercent); } }
+        public decimal? StartProfitPercent { get => _startProfitPercent; set => SetProperty(() => StartProfitPercent, ref _startProfitPercent, value); }
 
         public bool UpToProfitPercentValidationEnabled => StartProfitPercent != null;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(UpToProfitPercentValidationEnabled))]
         [NumericMaxValueRule(Order = 1, MaxValue = 100)]
-        public decimal? UpToProfitPercent { get => _upToProfitPercent; set { _upToProfitPercent = value; RaisePropertyChanged(() => UpToProfitPercent); } }
+        public decimal? UpToProfitPercent { get => _upToProfitPercent; set => SetProperty(() => UpToProfitPercent, ref _upToProfitPercent, value); }
 
         public bool ExcludeMainSalesRepWithAltSalesRep { get => _excludeMainSalesRepWithAltSalesRep; set { _excludeMainSalesRepWithAltSalesRep = value; RaisePropertyChanged(() => ExcludeMainSalesRepWithAltSalesRep); } }
 

@@ -62,17 +62,17 @@ namespace OMS.ViewModels.Commission.DetailedPanels
         /// </summary>
         [NotNegativeRule(Order = 2)]
         [ActionRule(Action = nameof(CheckOverdueDays), ErrorMessage = "Overdue Days From must be less or equal then Overdue Days To")]
-        public int? OverdueDaysFrom { get => _overdueDaysFrom; set { _overdueDaysFrom = value; RaisePropertyChanged(() => OverdueDaysFrom); } }
+        public int? OverdueDaysFrom { get => _overdueDaysFrom; set => SetProperty(() => OverdueDaysFrom, ref _overdueDaysFrom, value); }
 
         [NotNegativeRule(Order = 2)]
         [ActionRule(Action = nameof(CheckOverdueDays), ErrorMessage = "Overdue Days To must be great or equal then Overdue Days From")]
-        public int? OverdueDaysTo { get => _overdueDaysTo; set { _overdueDaysTo = value; RaisePropertyChanged(() => OverdueDaysTo); } }
+        public int? OverdueDaysTo { get => _overdueDaysTo; set => SetProperty(() => OverdueDaysTo, ref _overdueDaysTo, value); }
 
         /// <summary>
         /// Value is required only on non-empty rows, so blank filler rows raise no error.
         /// </summary>
         [RequiredRule(Order = 1, IsDisableValidationProperty = nameof(IsEmpty))]
-        public decimal? Value { get => _value; set { _value = value; RaisePropertyChanged(() => Value); } }
+        public decimal? Value { get => _value; set => SetProperty(() => Value, ref _value, value); }
 
         public long? Id { get => _id; set { _id = value; RaisePropertyChanged(() => Id); } }
         long? IIdModel.Id { get => _id; set => _id = value; }

@@ -125,22 +125,14 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
     public decimal? Commission
     {
         get => _commission;
-        set
-        {
-            _commission = value;
-            RaisePropertyChanged(() => Commission);
-        }
+        set => SetProperty(() => Commission, ref _commission, value);
     }
 
     [RequiredRule(IsDisableValidationProperty = nameof(DisableOverrideCommissionValidation))]
     public CommissionBase? CommissionBaseProp
     {
         get => _commissionBase;
-        set
-        {
-            _commissionBase = value;
-            RaisePropertyChanged(() => CommissionBaseProp);
-        }
+        set => SetProperty(() => CommissionBaseProp, ref _commissionBase, value);
     }
 
     public bool ShowComplexCommissionPanel

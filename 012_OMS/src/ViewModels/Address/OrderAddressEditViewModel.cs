@@ -203,7 +203,7 @@ namespace OMS.ViewModels.Address
         public ObservableRangeCollection<ContactCardItemViewModel> ContactCards { get => _contactCards; set { _contactCards = value; RaisePropertyChanged(() => ContactCards); } }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(RequiredContactCard))]
-        public ContactCardItemViewModel SelectedContactCard { get => _selectedContactCard; set { _selectedContactCard = value; RaisePropertyChanged(() => SelectedContactCard); } }
+        public ContactCardItemViewModel SelectedContactCard { get => _selectedContactCard; set => SetProperty(() => SelectedContactCard, ref _selectedContactCard, value); }
         public ContactCardSelectionViewModel ContactCardSelection { get; private set; }
 
 
@@ -295,7 +295,7 @@ namespace OMS.ViewModels.Address
         public ObservableRangeCollection<NameDto> Zones { get => _zones; set { _zones = value; RaisePropertyChanged(() => Zones); } }
         public bool SaveAsDefault => Model.SaveAsDefault;
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToZone")]
-        public NameDto SelectedZone { get => _selectedZone; set { _selectedZone = value; RaisePropertyChanged(() => SelectedZone); } }
+        public NameDto SelectedZone { get => _selectedZone; set => SetProperty(() => SelectedZone, ref _selectedZone, value); }
         public bool DisplayContactDetails => _displayContactDetails;
         public bool RequiredContactCard => _requiredContactCard;
         public bool ShareContactCardsBetweenCustomers { get; private set; }

@@ -114,11 +114,7 @@ namespace OMS.ViewModels.Customer
         public DateTime? PaymentDate
         {
             get => _paymentDate;
-            private set
-            {
-                _paymentDate = value;
-                RaisePropertyChanged(() => PaymentDate);
-            }
+            private set => SetProperty(() => PaymentDate, ref _paymentDate, value);
         }
         public bool SimulatePaymentEdit { get; set; }
 

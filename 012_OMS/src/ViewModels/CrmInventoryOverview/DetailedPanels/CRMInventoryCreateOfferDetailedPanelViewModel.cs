@@ -54,6 +54,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private readonly MessageDialog _messageDialog;
         private readonly FileStorageService _fileStorageService;
         private readonly NavigationExplorer _navigationExplorer;
+        private string _offerName;
         /// <summary>
         /// This is the byte limit used for a single attached file and for the total of all
         /// attachments at save time.
@@ -99,7 +100,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         public IList<CRMInventoryCreateOfferInventoryItemViewModel> InventoryItems { get; private set; }
 
         [RequiredRule(Order = 0)]
-        public string OfferName { get; set; }
+        public string OfferName { get => _offerName; set => SetProperty(() => OfferName, ref _offerName, value); }
 
         public ObservableRangeCollection<AttachFileViewModel> AttachmentFiles { get; private set; }
 

@@ -113,11 +113,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 			{
 				return _selectedRoleGroup;
 			}
-			set
-			{
-				_selectedRoleGroup = value;
-				RaisePropertyChanged(() => SelectedRoleGroup);
-			}
+			set => SetProperty(() => SelectedRoleGroup, ref _selectedRoleGroup, value);
 		}
 
 		/// <summary>

@@ -591,9 +591,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
         /// SelectedParentCustomer; name uniqueness is scoped by the parent, so it is checked again.
         /// </summary>
         private async Task SetParentCustomer(ParentCustomerModel value) {
-            _selectedParentCustomer = value;
-            Validate(() => SelectedParentCustomer);
-            RaisePropertyChanged(() => SelectedParentCustomer);
+            SetProperty(() => SelectedParentCustomer, ref _selectedParentCustomer, value);
             await ValidateCustomerNameUnique();
         }
 

@@ -493,7 +493,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             {
                 // The customer setter loads the customer's details, addresses, sales rep, tax and
                 // quick view, so the previous customer's values do not stay.
-                SelectedCustomer = value;
+                await SelectCustomer(value);
                 ItemQuickViewDetailedPanel.IsVisiblePanel = false;
             }
 

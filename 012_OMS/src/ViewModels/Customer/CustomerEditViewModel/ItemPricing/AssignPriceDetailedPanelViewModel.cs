@@ -105,11 +105,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
         public decimal? AssignCustomSellingPrice
         {
             get => Model.AssignCustomSellingPrice;
-            set
-            {
-                Model.AssignCustomSellingPrice = value;
-                RaisePropertyChanged(() => AssignCustomSellingPrice);
-            }
+            set => SetProperty(() => AssignCustomSellingPrice, () => Model.AssignCustomSellingPrice, Model, value);
         }
 
         public DiscountType AssignCustomerPriceType
@@ -136,11 +132,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
         public decimal? DiscountValue
         {
             get => Model.DiscountValue;
-            set
-            {
-                Model.DiscountValue = value;
-                RaisePropertyChanged(() => DiscountValue);
-            }
+            set => SetProperty(() => DiscountValue, () => Model.DiscountValue, Model, value);
         }
 
         public PriceLevelType DiscountPriceLevelType

@@ -74,11 +74,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts.AssignGroup
         public CustomerContactGroupModel SelectedGroup
         {
             get => _selectedGroup;
-            set
-            {
-                _selectedGroup = value;
-                RaisePropertyChanged(() => SelectedGroup);
-            }
+            set => SetProperty(() => SelectedGroup, ref _selectedGroup, value);
         }
 
         /// <summary>

@@ -1099,8 +1099,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     private async Task SetParentCustomer(ParentCustomerModel value)
     {
         // The field is set before validating, because both checks read SelectedParentCustomer.
-        _selectedParentCustomer = value;
-        Validate(() => SelectedParentCustomer);
+        SetProperty(() => SelectedParentCustomer, ref _selectedParentCustomer, value);
         await ValidateCustomerNameUnique();
     }
 

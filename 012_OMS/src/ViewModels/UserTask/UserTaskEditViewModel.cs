@@ -307,12 +307,8 @@ namespace OMS.ViewModels.UserTask
             get => Model.Customer;
             set
             {
-                if (Model.Customer == value) return;
-
-                Model.Customer = value;
-
-                ReloadItemSource();
-                RaisePropertyChanged();
+                if (SetProperty(() => Customer, () => Model.Customer, Model, value))
+                    ReloadItemSource();
             }
         }
 
@@ -320,13 +316,7 @@ namespace OMS.ViewModels.UserTask
         public UserTaskTypeDto Type
         {
             get => Model.Type;
-            set
-            {
-                if (Equals(Model.Type, value)) return;
-
-                Model.Type = value;
-                RaisePropertyChanged();
-            }
+            set => SetProperty(() => Type, () => Model.Type, Model, value);
         }
 
         public bool EnableCustomerValidation { get; set; }
@@ -335,14 +325,7 @@ namespace OMS.ViewModels.UserTask
         public string Name
         {
             get => Model.Name;
-            set
-            {
-                if (Model.Name == value) return;
-
-                Model.Name = value;
-
-                RaisePropertyChanged();
-            }
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
         }
 
         public UserTaskStatus Status

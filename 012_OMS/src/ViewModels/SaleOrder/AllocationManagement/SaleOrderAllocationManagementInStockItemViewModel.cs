@@ -58,11 +58,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                 return this.Model.ReservedQty;
             }
 
-            set
-            {
-                this.Model.ReservedQty = value;
-                this.RaisePropertyChanged(() => ReservedQty);
-            }
+            set => SetProperty(() => ReservedQty, () => Model.ReservedQty, Model, value);
         }
 
         public string CaseNumber => this.Model.CaseNumber;

@@ -68,8 +68,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 applyItemValues = needChange.Value;
             }
 
-            Model.Item = value;
-            RaisePropertyChanged(() => SelectedItemShortModel);
+            SetProperty(() => SelectedItemShortModel, () => Model.Item, Model, value);
 
             if (IsEmptyItem && value != null)
             {

@@ -85,7 +85,7 @@ namespace OMS.ViewModels.SaleOrder.Lots
         /// Validation requires an item; initialization sets it from CurrentItemId.
         /// </summary>
         [RequiredRule]
-        public SellingItemModel SelectedItem { get => _selectedItem; set { _selectedItem = value; LoadHistory().Forget(); } }
+        public SellingItemModel SelectedItem { get => _selectedItem; set { SetProperty(() => SelectedItem, ref _selectedItem, value); LoadHistory().Forget(); } }
 
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
@@ -97,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.Lots
         /// Validation requires a customer; initialization sets it from CustomerId.
         /// </summary>
         [RequiredRule]
-        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; LoadHistory().Forget(); } }
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); LoadHistory().Forget(); } }
 
         public WarehouseDto SelectedWarehouse => _selectedWarehouse;
 

@@ -441,7 +441,9 @@ public partial class InventoryAdjustmentItemViewModel :
     bool doNotUpdateQty = false)
   {
     InventoryAdjustmentItemViewModel itemViewModel = this;
-    UomInventoryAdjustmentModel inventoryAdjustmentModel = await itemViewModel.UpdateItemInfoAsync(value, itemViewModel.SelectedUnitOfMeasure, doNotUpdateQty);
+    UnitOfMeasureDto oldMeasure = _selectedUnitOfMeasure;
+    SetProperty(() => SelectedUnitOfMeasure, ref _selectedUnitOfMeasure, value);
+    UomInventoryAdjustmentModel inventoryAdjustmentModel = await itemViewModel.UpdateItemInfoAsync(oldMeasure, itemViewModel.SelectedUnitOfMeasure, doNotUpdateQty);
     itemViewModel.ParentViewModel.RevalidateItems(new InventoryAdjustmentItemViewModel[1]
     {
       itemViewModel

@@ -119,11 +119,7 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
     public override UnitOfMeasureSetShortDto SelectedUnitOfMeasureSet
     {
         get => Model.UnitOfMeasureSet;
-        set
-        {
-            Model.UnitOfMeasureSet = value;
-            RaisePropertyChanged(() => SelectedUnitOfMeasureSet);
-        }
+        set => SetProperty(() => SelectedUnitOfMeasureSet, () => Model.UnitOfMeasureSet, Model, value);
     }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NeedPriceUom))]

@@ -441,14 +441,7 @@ namespace OMS.ViewModels.Item
         public override decimal? TotalCBM
         {
             get => _totalCBM;
-            set
-            {
-                if (_totalCBM != value)
-                {
-                    _totalCBM = value;
-                    OnPropertyChanged(nameof(TotalCBM));
-                }
-            }
+            set => SetProperty(() => TotalCBM, ref _totalCBM, value);
         }
 
         [NotNegativeRule(Order = 0, ErrorMessageCode = "v_notNegativeValue")]

@@ -236,7 +236,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     [RequiredRule(IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode))]
     public TaxCodeDto SelectedTaxCode {
         get => Model.TaxCode;
-        set { Model.TaxCode = value; RaisePropertyChanged(() => SelectedTaxCode); }
+        set => SetProperty(() => SelectedTaxCode, () => Model.TaxCode, Model, value);
     }
 
     public ObservableRangeCollection<TaxCodeDto> TaxCodes {

@@ -267,11 +267,7 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
     public decimal? OrderQty
     {
         get => _orderQty;
-        set
-        {
-            _orderQty = value;
-            RaisePropertyChanged(nameof(OrderQty), false, true);
-        }
+        set => SetProperty(() => OrderQty, ref _orderQty, value);
     }
 
     public bool PoReq
@@ -486,7 +482,7 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
     /// </summary>
     private void SetRate(decimal? value, bool skipPriceLevel, bool skipNotify)
     {
-        _rate = value;
+        SetProperty(() => Rate, ref _rate, value);
 
         if (!skipPriceLevel)
         {

@@ -199,11 +199,7 @@ namespace OMS.ViewModels.Vendor
             {
                 return _selectedLinkedItemVendorModel;
             }
-            set
-            {
-                _selectedLinkedItemVendorModel = value;
-                RaisePropertyChanged(() => SelectedLinkedItemVendorModel);
-            }
+            set => SetProperty(() => SelectedLinkedItemVendorModel, ref _selectedLinkedItemVendorModel, value);
         }
 
         public VendorItemGroupModel SelectedVendorItemGroup

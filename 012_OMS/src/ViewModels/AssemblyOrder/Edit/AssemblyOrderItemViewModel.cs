@@ -107,11 +107,7 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     public virtual decimal? Ordered
     {
         get => Model.Qty;
-        set
-        {
-            Model.Qty = value;
-            RaisePropertyChanged(() => Ordered);
-        }
+        set => SetProperty(() => Ordered, () => Model.Qty, Model, value);
     }
         
     public decimal? OriginalQty { get; set; }

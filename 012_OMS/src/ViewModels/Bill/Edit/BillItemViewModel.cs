@@ -203,11 +203,11 @@ namespace OMS.ViewModels.Bill.Edit
             RuleGroup = "Items Tab")]
         [ActionRule(Order = 1, Action = nameof(ValidateSalesTaxItem), ValidateNullValue = true,
             ErrorMessage = "Sales tax item cannot be added to the order and synced to QB", RuleGroup = "Items Tab")]
-        public SellingItemModel SelectedItem { get => Model.Item; set { Model.Item = value; RaisePropertyChanged(() => SelectedItem); } }
+        public SellingItemModel SelectedItem { get => Model.Item; set => SetProperty(() => SelectedItem, () => Model.Item, Model, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedShowItemLocation),
             RuleGroup = "Items Tab")]
-        public InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set { Model.InventoryLocation = value; RaisePropertyChanged(() => SelectedLocation); } }
+        public InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set => SetProperty(() => SelectedLocation, () => Model.InventoryLocation, Model, value); }
 
         public string SelectedLocationName => IsHeader ? null : SelectedLocation?.Name;
 
@@ -241,12 +241,12 @@ namespace OMS.ViewModels.Bill.Edit
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]
-        public virtual decimal? Qty { get => Model.Qty; set { Model.Qty = value; RaisePropertyChanged(() => Qty); } }
+        public virtual decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
 
         public decimal ReturnedQty => Model.ReturnedQty;
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public virtual decimal? ItemCost { get => Model.ActualCost; set { Model.ActualCost = value; RaisePropertyChanged(() => ItemCost); } }
+        public virtual decimal? ItemCost { get => Model.ActualCost; set => SetProperty(() => ItemCost, () => Model.ActualCost, Model, value); }
 
         public decimal? InitialItemCost { get; set; }
 
@@ -259,7 +259,7 @@ namespace OMS.ViewModels.Bill.Edit
         public bool CostIsNotChanged => OriginalCost == null || OriginalCost == ItemCost;
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public decimal? Amount { get => Model.Amount; set { Model.Amount = value; RaisePropertyChanged(() => Amount); } }
+        public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
         public long? ItemReceiptItemId => Model.ItemReceiptItemId;
 

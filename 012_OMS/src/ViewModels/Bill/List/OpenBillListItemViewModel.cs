@@ -174,7 +174,7 @@ namespace OMS.ViewModels.Bill.List
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedCreditAmount))]
         [NumericMinValueRule(Order = 1, MinValue = .001d, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(NotNeedCreditAmount))]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(OpenBalance), IsDisableValidationProperty = nameof(NotNeedPayment))]
-        public decimal? CreditAmount { get => _creditAmount; set { _creditAmount = value; RaisePropertyChanged(() => CreditAmount); } }
+        public decimal? CreditAmount { get => _creditAmount; set => SetProperty(() => CreditAmount, ref _creditAmount, value); }
         decimal? IOpenBillListItemViewModel.CreditAmount { get => _creditAmount; set { _creditAmount = value; RaisePropertyChanged(() => CreditAmount); } }
 
         public string BillNumber => Model.BillNumber;

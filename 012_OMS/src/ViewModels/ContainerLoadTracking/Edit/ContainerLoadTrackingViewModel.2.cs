@@ -328,7 +328,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public Models.Shared.Warehouse.WarehouseDto Warehouse
         {
             get { return Model.Warehouse; }
-            set { Model.Warehouse = value; RaisePropertyChanged(() => Warehouse); }
+            set { SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); }
         }
 
         public ObservableCollection<Domain.Models.Note.OrderNoteModel> Notes

@@ -1785,8 +1785,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
             if (Model == null)
                 return;
 
-            Model.Warehouse = value;
-            RaisePropertyChanged(() => Warehouse);
+            SetProperty(() => Warehouse, () => Model.Warehouse, Model, value);
             AddItemsCommand.RaiseCanExecuteChanged();
             ScanItemsHistoryCommand.RaiseCanExecuteChanged();
             OpenScanItemsCommand.RaiseCanExecuteChanged();

@@ -177,7 +177,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     /// The location is required only once LocationNotRequiredYet is false.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(LocationNotRequiredYet))]
-    public InventoryLocationQtyDto Location { get => Model.Location; set { Model.Location = value; RaisePropertyChanged(() => Location); } }
+    public InventoryLocationQtyDto Location { get => Model.Location; set => SetProperty(() => Location, () => Model.Location, Model, value); }
 
     public FreightPackingDto Pallet => Model.Pallet;
 
@@ -186,7 +186,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     public decimal? ExpectedQty { get => Model.ExpectedQty; set { Model.ExpectedQty = value; RaisePropertyChanged(() => ExpectedQty); } }
     
     [NotNegativeRule]
-    public decimal? CountedQty { get => Model.CountedQty; set { Model.CountedQty = value; RaisePropertyChanged(() => CountedQty); UpdateDifferenceQty(); RefreshLocationRequirement(); } }
+    public decimal? CountedQty { get => Model.CountedQty; set { SetProperty(() => CountedQty, () => Model.CountedQty, Model, value); UpdateDifferenceQty(); RefreshLocationRequirement(); } }
 
     public bool CountingFinished { get => Model.CountingFinished; set => SetProperty(() => CountingFinished, () => Model.CountingFinished, Model, value); }
 

@@ -111,7 +111,7 @@ namespace OMS.ViewModels.Item.ItemVendor
             // The event fires on every set, including null and the same value.
             set
             {
-                _selectedVendor = value;
+                SetProperty(() => SelectedVendor, ref _selectedVendor, value);
                 OnSelectedVendorChanged(value);
             }
         }

@@ -387,11 +387,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
     public string SearchItemQuery
     {
         get => _searchItemQuery;
-        set
-        {
-            _searchItemQuery = value;
-            RaisePropertyChanged(() => SearchItemQuery);
-        }
+        set => SetProperty(() => SearchItemQuery, ref _searchItemQuery, value);
     }
 
     public string SearchPalletQuery
@@ -454,8 +450,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
     /// </summary>
     private void SetItemReceipt(ItemReceiptListItemModel value, bool load)
     {
-        Model.ItemReceipt = value;
-        RaisePropertyChanged(() => SelectedItemReceipt);
+        SetProperty(() => SelectedItemReceipt, () => Model.ItemReceipt, Model, value);
 
         if (value == null)
         {

@@ -83,7 +83,7 @@ public class LandedCostAddFromOrderItemViewModel : EditViewModel<LandedCostAddFr
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(Selected))]
     [LessThanOrEqualsNumericRule(Order = 1, IsEnableValidationProperty = nameof(Selected), OppositeProperty = nameof(UnallocatedAmount), ErrorMessage = "Amt. to Allocate shouldn’t be greater than ${0:N2}")]
-    public decimal? AmountToAllocate { get => Model.AmountToAllocate; set { Model.AmountToAllocate = value; RaisePropertyChanged(() => AmountToAllocate); } }
+    public decimal? AmountToAllocate { get => Model.AmountToAllocate; set => SetProperty(() => AmountToAllocate, () => Model.AmountToAllocate, Model, value); }
 
     public bool CanAllocateAmount { get => _canAllocateAmount; set { _canAllocateAmount = value; RaisePropertyChanged(() => CanAllocateAmount); } }
 

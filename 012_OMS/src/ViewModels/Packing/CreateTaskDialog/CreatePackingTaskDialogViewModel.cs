@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Packing.CreateTaskDialog
         /// Makes a missing user show as a validation error as well as disabling Apply.
         /// </summary>
         [RequiredRule]
-        public UserListItemModel SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
+        public UserListItemModel SelectedUser { get => _selectedUser; set => SetProperty(() => SelectedUser, ref _selectedUser, value); }
 
         public string Description { get => _description; set { _description = value; RaisePropertyChanged(() => Description); } }
 

@@ -267,7 +267,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         /// Marks the order date as required for validation; the date is kept on Model.
         /// </summary>
         [RequiredRule]
-        public DateTime? Date { get => Model.Date; set { Model.Date = value; RaisePropertyChanged(() => Date); } }
+        public DateTime? Date { get => Model.Date; set => SetProperty(() => Date, () => Model.Date, Model, value); }
         
         public DateTime? ShipDate => Model.ShipDate;
         

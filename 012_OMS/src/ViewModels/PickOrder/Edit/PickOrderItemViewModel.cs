@@ -352,11 +352,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	public InventoryLocationDto InventoryLocation
 	{
 		get => Model.InventoryLocation;
-		set
-		{
-			Model.InventoryLocation = value;
-			RaisePropertyChanged(() => InventoryLocation);
-		}
+		set => SetProperty(() => InventoryLocation, () => Model.InventoryLocation, Model, value);
 	}
 	public bool InventoryLocationIsValid { get; set; }
 
@@ -418,11 +414,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	public decimal? PickedQty
 	{
 		get => Model?.PickedQty;
-		set
-		{
-			Model.PickedQty = value;
-			RaisePropertyChanged(() => PickedQty);
-		}
+		set => SetProperty(() => PickedQty, () => Model.PickedQty, Model, value);
 	}
 
 	public ItemPickStatus PickStatus
@@ -673,7 +665,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 			Model.ItemSku = value.SKUNumber;
 		}
 
-		Model.SellingItem = value ?? new SellingItemModel();
+		SetProperty(() => SelectedItem, () => Model.SellingItem, Model, value ?? new SellingItemModel());
 
 		Model.Descriptions = new List<OrderDescriptionModel>();
 		Model.Notes = new ObservableCollection<OrderNoteModel>();

@@ -367,9 +367,9 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         get => Model.Vendor;
         set
         {
-            // The vendor change is handled by SetVendor. Its task is discarded, so the setter
-            // returns before SetVendor finishes.
-            _ = SetVendor(value);
+            // The vendor change is handled by SelectedVendorChangedAction. Its task is discarded, so
+            // the setter returns before it finishes.
+            _ = SelectedVendorChangedAction(value);
         }
     }
     #endregion

@@ -142,11 +142,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
         public DynamicDictionaryItemDto? ScacCode 
         {
             get => _scacCode;
-            set
-            {
-                _scacCode = value;
-                RaisePropertyChanged();
-            }
+            set => SetProperty(() => ScacCode, ref _scacCode, value);
         }
 
         public bool ScacCodeIsRequired
@@ -163,11 +159,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
         public string TrackingNumber
         {
             get => _trackingNumber;
-            set 
-            {
-                _trackingNumber = value;
-                RaisePropertyChanged();
-            }
+            set => SetProperty(() => TrackingNumber, ref _trackingNumber, value);
         }
 
         public string PickupNumber
@@ -236,11 +228,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
         public VendorListDto? SelectedVendor
         {
             get => _selectedVendor;
-            set
-            {
-                _selectedVendor = value;
-                RaisePropertyChanged();
-            }
+            set => SetProperty(() => SelectedVendor, ref _selectedVendor, value);
         }
         protected ShipOrderLtlPalletsInfoModel InputModel { get; set; }
 

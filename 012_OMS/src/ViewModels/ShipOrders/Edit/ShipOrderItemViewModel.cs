@@ -219,7 +219,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     [NumericMaxValueRule(Order = 1, MaxValueProperty = nameof(QtyDisplay), 
         IsDisableValidationProperty = nameof(CanIncreaseMoreThanOrderQty), RuleGroup = "Items Tab")]
     [NotNegativeRule(Order = 2, IsDisableValidationProperty = nameof(IsItemReturn), RuleGroup = "Items Tab")]
-    public decimal? Qty { get => Model.ShippedQty; set { Model.ShippedQty = value ?? 0; RaisePropertyChanged(() => Qty); } }
+    public decimal? Qty { get => Model.ShippedQty; set => SetProperty(() => Qty, () => Model.ShippedQty, Model, value ?? 0); }
 
     public bool IsItemReturn => Model.Qty < 0;
 

@@ -40,7 +40,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 	public ObservableRangeCollection<DynamicDictionaryItemDto> SCACNumbers { get => _scacNumbers; set => SetProperty(() => SCACNumbers, ref _scacNumbers, value); }
 
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsDisableScacCodeValidation), RuleGroup = "Info Tab")]
-	public DynamicDictionaryItemDto ScacCode { get => Model.ScacCode; set { Model.ScacCode = value; RaisePropertyChanged(() => ScacCode); } }
+	public DynamicDictionaryItemDto ScacCode { get => Model.ScacCode; set => SetProperty(() => ScacCode, () => Model.ScacCode, Model, value); }
 
 	public bool IsDisableScacCodeValidation => _isDisableScacCodeValidation;
 	public bool ScacCodeIsRequired => _scacCodeIsRequired;
@@ -116,7 +116,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 
 	[ActionRule(Action = nameof(ValidateShippingZone), ErrorMessage = "“Shipping Zone” field is required",
 		RuleGroup = "Info Tab", ValidateNullValue = true)]
-	public NameDto ShippingZone { get => Model.ShippingZone; set { Model.ShippingZone = value; RaisePropertyChanged(() => ShippingZone); } }
+	public NameDto ShippingZone { get => Model.ShippingZone; set => SetProperty(() => ShippingZone, () => Model.ShippingZone, Model, value); }
 
 	public bool HoldOrder => Model.HoldOrder;
 

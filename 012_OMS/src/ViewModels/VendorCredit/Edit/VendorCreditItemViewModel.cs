@@ -180,7 +180,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set { _locations = value; RaisePropertyChanged(() => Locations); } }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableValidation))]
-    public SellingItemModel SelectedItem { get => Model.Item; set { Model.Item = value; RaisePropertyChanged(() => SelectedItem); } }
+    public SellingItemModel SelectedItem { get => Model.Item; set => SetProperty(() => SelectedItem, () => Model.Item, Model, value); }
 
     [RequiredRule(Order = 0)]
     public virtual decimal? ItemCost { get => Model.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
@@ -216,7 +216,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
        IsEnableValidationProperty = nameof(BillQtyValidationEnabled),
        ErrorMessage = "The Return QTY couldn`t be more than {0:#,0.##}")]
     [NotNegativeRule(Order = 2)]
-    public virtual decimal? Qty { get => Model.Qty; set { Model.Qty = value; RaisePropertyChanged(() => Qty); } }
+    public virtual decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
 
     public virtual decimal? QtyCasePack
     {
@@ -294,7 +294,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public bool CanChangeItemCost { get => _canChangeItemCost; set { _canChangeItemCost = value; RaisePropertyChanged(() => CanChangeItemCost); } }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotNeedUnitOfMeasure))]
-    public UnitOfMeasureDto SelectedUnitOfMeasure { get => Model.UnitOfMeasure; set { Model.UnitOfMeasure = value; RaisePropertyChanged(() => SelectedUnitOfMeasure); } }
+    public UnitOfMeasureDto SelectedUnitOfMeasure { get => Model.UnitOfMeasure; set => SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value); }
 
     public CustomerShortDto Customer { get => Model.Customer; set { Model.Customer = value; RaisePropertyChanged(() => Customer); } }
 

@@ -535,11 +535,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     public decimal? DisplayQty
     {
         get => _displayQty;
-        set
-        {
-            _displayQty = value;
-            RaisePropertyChanged(() => DisplayQty);
-        }
+        set => SetProperty(() => DisplayQty, ref _displayQty, value);
     }
 
     public decimal? Qty => Model.Qty;
@@ -2392,8 +2388,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     private async Task SetUnitOfMeasure(UnitOfMeasureDto value)
     {
         var oldMeasure = Model.DisplayUnitOfMeasure;
-        Model.DisplayUnitOfMeasure = value;
-        RaisePropertyChanged(() => DisplayUnitOfMeasure);
+        SetProperty(() => DisplayUnitOfMeasure, () => Model.DisplayUnitOfMeasure, Model, value);
 
         await UpdateByUnitOfMeasure(oldMeasure, value);
     }

@@ -110,13 +110,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             // Qty writes straight through to the model, so the value is kept nowhere else in this
             // view model.
             get => Model.Qty;
-            set
-            {
-                Model.Qty = value;
-                // Raised by hand because the value lives on the model rather than in a field that
-                // SetField could track.
-                RaisePropertyChanged(nameof(Qty));
-            }
+            set => SetProperty(() => Qty, () => Model.Qty, Model, value);
         }
 
         /// <summary>

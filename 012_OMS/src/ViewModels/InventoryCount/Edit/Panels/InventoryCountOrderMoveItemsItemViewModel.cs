@@ -62,7 +62,7 @@ public class InventoryCountOrderMoveItemsItemViewModel : ValidationViewModel, IS
     public NameDto Pallet { get { return Model.Pallet; } }
 
     [NotNegativeRule(ErrorMessageCode = "v_countedIsNegative")]
-    public decimal? Counted { get { return _counted; } set { _counted = value; RaisePropertyChanged(() => Counted); } }
+    public decimal? Counted { get { return _counted; } set => SetProperty(() => Counted, ref _counted, value); }
 
     public decimal? Expected { get { return Model.ExpectedQty; } }
     public ObservableCollection<InventoryCountOrderMoveItemsFromGroupViewModel> GroupsFrom { get { return _groupsFrom; } set { _groupsFrom = value; RaisePropertyChanged(() => GroupsFrom); } }

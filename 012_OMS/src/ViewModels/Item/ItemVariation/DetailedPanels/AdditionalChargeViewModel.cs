@@ -47,11 +47,7 @@ namespace OMS.ViewModels.Item.ItemVariation.DetailedPanels
         public decimal? Cost
         {
             get => _cost;
-            set
-            {
-                _cost = value;
-                RaisePropertyChanged(() => Cost);
-            }
+            set => SetProperty(() => Cost, ref _cost, value);
         }
 
         public AdditionalChargeViewModel(IValidationManager validationManager, NavigationManager navigationManager, Messenger messenger, ViewParams viewParams) : base(validationManager, navigationManager, messenger, viewParams)

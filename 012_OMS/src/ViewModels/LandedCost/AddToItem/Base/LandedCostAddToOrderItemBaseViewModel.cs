@@ -74,10 +74,10 @@ public class LandedCostAddToOrderItemBaseViewModel : EditViewModel<LandedCostAdd
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEnabledValidation))]
     [NotNegativeRule(Order = 1, IsEnableValidationProperty = nameof(IsEnabledValidation))]
-    public decimal? Percent { get => Model.Percent; set { Model.Percent = value; RaisePropertyChanged(() => Percent); } }
+    public decimal? Percent { get => Model.Percent; set => SetProperty(() => Percent, () => Model.Percent, Model, value); }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEnabledValidation))]
-    public virtual decimal? LandedCost { get => Model.LandedCost; set { Model.LandedCost = value; RaisePropertyChanged(() => LandedCost); } }
+    public virtual decimal? LandedCost { get => Model.LandedCost; set => SetProperty(() => LandedCost, () => Model.LandedCost, Model, value); }
 
     public decimal? DiscountRate => Model.DiscountRate;
 

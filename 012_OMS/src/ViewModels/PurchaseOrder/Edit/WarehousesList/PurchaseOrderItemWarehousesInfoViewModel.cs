@@ -83,7 +83,7 @@ public class PurchaseOrderItemWarehousesInfoViewModel : EditViewModel<PurchaseOr
 	public bool IsDefault { get; set; }
 
 	[RequiredRule]
-	public decimal? Qty { get => Model.Qty; set { Model.Qty = value; RaisePropertyChanged(() => Qty); } }
+	public decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
 
 	public decimal? QtyPerCarton { get => _qtyPerCarton; set { _qtyPerCarton = value; RaisePropertyChanged(() => QtyPerCarton); } }
 
@@ -98,11 +98,7 @@ public class PurchaseOrderItemWarehousesInfoViewModel : EditViewModel<PurchaseOr
 	public NameDto? Warehouse
 	{
 		get => Model.Warehouse;
-		set
-		{
-			Model.Warehouse = value;
-			RaisePropertyChanged(() => Warehouse);
-		}
+		set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value);
 	}
 	public ObservableRangeCollection<NameDto> Warehouses
 	{

@@ -144,11 +144,7 @@ public class SplitShipOrderListByItemsDetailedPanelItemViewModel : EditViewModel
     public decimal? SplitQty
     {
         get => _splitQty;
-        set
-        {
-            _splitQty = value;
-            RaisePropertyChanged(() => SplitQty);
-        }
+        set => SetProperty(() => SplitQty, ref _splitQty, value);
     }
 
     /// <summary>
@@ -160,11 +156,7 @@ public class SplitShipOrderListByItemsDetailedPanelItemViewModel : EditViewModel
     public decimal? SplitWeight
     {
         get => _splitWeight;
-        set
-        {
-            _splitWeight = value;
-            RaisePropertyChanged(() => SplitWeight);
-        }
+        set => SetProperty(() => SplitWeight, ref _splitWeight, value);
     }
 
     public decimal? PickedQty => Model.PickedQty;

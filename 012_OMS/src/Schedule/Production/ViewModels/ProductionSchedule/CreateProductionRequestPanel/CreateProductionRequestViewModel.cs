@@ -200,8 +200,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
 		public void SetQty(decimal? qty)
 		{
-			Model.Qty = qty;
-			RaisePropertyChanged(() => Qty);
+			SetProperty(() => Qty, () => Model.Qty, Model, qty);
 			// Entering a quantity may move the row out of its empty state.
 			TrySetNotEmpty();
 		}
@@ -439,9 +438,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 		/// </summary>
 		public async Task SetItemAsync(SellingItemModel item, bool setDefaultValue)
 		{
-			Model.Item = item;
 			Model.Description = item?.Description;
-			RaisePropertyChanged(() => SelectedItem);
+			SetProperty(() => SelectedItem, () => Model.Item, Model, item);
 			RaisePropertyChanged(() => Description);
 
 			InitActions();

@@ -134,7 +134,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         public decimal? Qty { get => _qty; set { _qty = value; RaisePropertyChanged(() => Qty); } }
 
         [RequiredRule]
-        public NameDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
+        public NameDto SelectedWarehouse { get => _selectedWarehouse; set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value); }
 
         /// <summary>
         /// True only when both totals are known and the sum is strictly greater. Example: Qty 100

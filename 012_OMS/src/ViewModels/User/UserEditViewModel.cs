@@ -295,6 +295,7 @@ namespace OMS.ViewModels.User
         public UserType? Type
         {
             get { return Model.Type; }
+            set { SetProperty(() => Type, () => Model.Type, Model, value); }
         }
 
         public bool IsShortEdit => _isShortEdit;

@@ -214,7 +214,8 @@ public class ContainerChainTests
     private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields()
         .Select(f => (OpCode)f.GetValue(null)).DistinctBy(c => c.Value).ToDictionary(c => c.Value);
 
-    private static IEnumerable<(OpCode Code, int Token)> Instructions(byte[] il)
+    /// <summary>The instructions of an IL body, each with its 4-byte operand (a token where it names one).</summary>
+    internal static IEnumerable<(OpCode Code, int Token)> Instructions(byte[] il)
     {
         for (var i = 0; i < il.Length;)
         {

@@ -15,9 +15,6 @@ namespace OMS.Tests.Views;
 /// </summary>
 public class RuledPropertyTests
 {
-    private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields()
-        .Select(field => (OpCode)field.GetValue(null)!).ToDictionary(code => code.Value);
-
     [Fact]
     public void Every_ruled_property_sets_its_value_through_SetProperty()
     {
@@ -118,32 +115,8 @@ public class RuledPropertyTests
     /// <summary>
     /// The method tokens (of call, callvirt and the other method opcodes) in the method's IL, in order.
     /// </summary>
-    private static IEnumerable<int> MethodTokens(PEReader pe, MethodDefinition method)
-    {
-        if (method.RelativeVirtualAddress == 0)
-        {
-            yield break;
-        }
-
-        var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes()!;
-        for (var i = 0; i < il.Length;)
-        {
-            var code = il[i] == 0xFE ? OpCodesByValue[(short)(0xFE00 | il[i + 1])] : OpCodesByValue[il[i]];
-            i += code.Size;
-            if (code.OperandType == OperandType.InlineMethod)
-            {
-                yield return BitConverter.ToInt32(il, i);
-            }
-
-            i += code.OperandType switch
-            {
-                OperandType.InlineNone => 0,
-                OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
-                OperandType.InlineVar => 2,
-                OperandType.InlineI8 or OperandType.InlineR => 8,
-                OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
-                _ => 4,
-            };
-        }
-    }
+    private static IEnumerable<int> MethodTokens(PEReader pe, MethodDefinition method) => method.RelativeVirtualAddress == 0
+        ? []
+        : OMS.Tests.Program.ContainerChainTests.Instructions(pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes()!)
+            .Where(instruction => instruction.Code.OperandType == OperandType.InlineMethod).Select(instruction => instruction.Token);
 }

@@ -21,9 +21,6 @@ public class ViewJoinTests
 
     private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
-    private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
-        .Select(field => (OpCode)field.GetValue(null)!).GroupBy(code => code.Value).ToDictionary(group => group.Key, group => group.First());
-
     private readonly HashSet<string> _failures = [];
     private readonly HashSet<string> _checked = [];
     private readonly Dictionary<string, string> _viewFiles = [];
@@ -363,29 +360,8 @@ public class ViewJoinTests
     /// <summary>
     /// The tokens of the methods that an IL body loads as delegates (ldftn, ldvirtftn), in order.
     /// </summary>
-    private static IEnumerable<int> FunctionTokens(byte[] il)
-    {
-        for (var offset = 0; offset < il.Length;)
-        {
-            var value = il[offset] == 0xFE ? unchecked((short)(0xFE00 | il[offset + 1])) : il[offset];
-            var code = OpCodesByValue[value];
-            offset += code.Size;
-            if (code == OpCodes.Ldftn || code == OpCodes.Ldvirtftn)
-            {
-                yield return BitConverter.ToInt32(il, offset);
-            }
-
-            offset += code.OperandType switch
-            {
-                OperandType.InlineNone => 0,
-                OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
-                OperandType.InlineVar => 2,
-                OperandType.InlineI8 or OperandType.InlineR => 8,
-                OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, offset),
-                _ => 4,
-            };
-        }
-    }
+    private static IEnumerable<int> FunctionTokens(byte[] il) => OMS.Tests.Program.ContainerChainTests.Instructions(il)
+        .Where(instruction => instruction.Code == OpCodes.Ldftn || instruction.Code == OpCodes.Ldvirtftn).Select(instruction => instruction.Token);
 
     private static PropertyInfo? Property(Type type, string name)
     {

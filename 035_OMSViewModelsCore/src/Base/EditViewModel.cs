@@ -171,14 +171,19 @@ public class EditViewModel<T>(IValidationManager validationManager,
     }
 
     /// <summary>
-    /// Screens save their model first and then call this: it closes the window with the model as
+    /// Stores the model (SaveModelAsync) and, once it is stored, closes the window with the model as
     /// its result.
     /// </summary>
-    protected override Task<bool> Save(BaseChildControl? window)
+    protected override async Task<bool> Save(BaseChildControl? window)
     {
+        if (!await SaveModelAsync(window))
+        {
+            return false;
+        }
+
         NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = Model });
 
-        return Task.FromResult(true);
+        return true;
     }
 
     #region Infrastructure

@@ -31,7 +31,7 @@ internal static class LicenseManager
                 {
                     if (remaining <= 2)
                     {
-                        MessageBox.Show(owner, $"The OMS key will expire in {Math.Ceiling(remaining)} day(s). Contact {Contact} to renew.", "OMS key expiry warning", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        Show(owner, $"The OMS key will expire in {Math.Ceiling(remaining)} day(s). Contact {Contact} to renew.", "OMS key expiry warning", MessageBoxButton.OK, MessageBoxImage.Warning);
                     }
                     return true;
                 }
@@ -46,7 +46,7 @@ internal static class LicenseManager
             }
             if (!string.Equals(entered.Trim(), TestKey, StringComparison.OrdinalIgnoreCase))
             {
-                MessageBox.Show(owner, "Invalid key. Contact the developer for a test key.", "OMS activation", MessageBoxButton.OK, MessageBoxImage.Error);
+                Show(owner, "Invalid key. Contact the developer for a test key.", "OMS activation", MessageBoxButton.OK, MessageBoxImage.Error);
                 continue;
             }
             Directory.CreateDirectory(Path.GetDirectoryName(PathName)!);
@@ -60,6 +60,15 @@ internal static class LicenseManager
     {
         try { return File.Exists(PathName) ? JsonSerializer.Deserialize<LicenseState>(File.ReadAllText(PathName)) : null; }
         catch { return null; }
+    }
+
+    /// <summary>
+    /// WPF's owner overload refuses a null window, so a message without an owner is shown on its own.
+    /// </summary>
+    private static void Show(Window owner, string text, string caption, MessageBoxButton button, MessageBoxImage image)
+    {
+        if (owner is null) MessageBox.Show(text, caption, button, image);
+        else MessageBox.Show(owner, text, caption, button, image);
     }
 
     private static string? AskKey(Window owner, string message)

@@ -256,6 +256,9 @@ public partial class MarketplaceWindow
         };
         Closed += (_, _) =>
         {
+            // A portal closed with its ✕ is only hidden while this window is loaded; with this
+            // window gone, every portal closes for real.
+            foreach (var portal in System.Windows.Application.Current.Windows.OfType<PortalWindow>().ToList()) portal.ClosePermanently();
             sidebarHideTimer.Stop();
             inboxSyncDebounce.Stop();
             inboxWatcher?.Dispose();

@@ -34,9 +34,8 @@ public partial class MarketplaceWindow : Window
         trackedSuborders = OrdersTab.Visibility == Visibility.Visible && Account is not null
             ? store.Suborders(Account.Id)
             : new Dictionary<string, SuborderState>();
-        // A document is kept only if its file still exists and its current length equals the size
-        // stored for page 1. A replaced or truncated file therefore drops every page of that
-        // document, not just the changed ones.
+        // A document is kept only while its file still exists; a missing file drops every page of
+        // that document.
         var savedOutputSource = (Account is null ? Array.Empty<LabelPage>() : store.Labels(Account.Id).ToArray())
             .GroupBy(p => p.DocumentId, StringComparer.Ordinal)
             .Where(g => File.Exists(g.First().FilePath))
@@ -59,12 +58,16 @@ public partial class MarketplaceWindow : Window
             : store.LabelOutputs(Account.Id, savedOutputSource);
         SaveLabelIndex();
         var thumbnails = new Dictionary<string, BitmapImage>(StringComparer.OrdinalIgnoreCase);
+        // After an account change the rows take the print ticks kept for that account.
+        var savedIncluded = accountChanged && nextAccountId is not null && workspaceSessionSelections.TryGetValue(nextAccountId, out var savedSelection) ? savedSelection.IncludedPages : null;
         pages = savedOutputSource.Select(p => new PageRow
         {
             Source = p,
             OrderId = p.OrderId, Sku = p.Sku, Courier = p.Courier,
             Output = outputs.TryGetValue(Key(p), out var state) ? state : null,
-            Include = !previousRows.TryGetValue(Key(p), out var previousRow) || previousRow.Include,
+            Include = savedIncluded is not null
+                ? !savedIncluded.TryGetValue(Key(p), out var included) || included
+                : !previousRows.TryGetValue(Key(p), out var previousRow) || previousRow.Include,
             ProductImagePath = productImagePaths.GetValueOrDefault(p.Sku, ""),
             ProductImage = LoadProductThumbnail(productImagePaths.GetValueOrDefault(p.Sku, ""))
         }).ToList();

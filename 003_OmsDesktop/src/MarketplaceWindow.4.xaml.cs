@@ -341,7 +341,7 @@ public partial class MarketplaceWindow
                 if (string.IsNullOrWhiteSpace(courier)) courier = LabelMetadataDetector.Courier(text);
                 string orderId = label.OrderId;
                 if (detectOrderId && string.IsNullOrWhiteSpace(orderId)) orderId = LabelMetadataDetector.OrderId(marketplace ?? Marketplace.Amazon, text);
-                // For Amazon.in, the barcode pair's line ID is used only when the text gave no
+                // For Amazon.in, the barcode pair's order ID is used only when the text gave no
                 // order ID.
                 if (marketplace == Marketplace.Amazon && string.IsNullOrWhiteSpace(orderId) && AmazonDocumentPairs(label.FilePath).TryGetValue(label.Page, out var pair))
                     orderId = pair.OrderId;

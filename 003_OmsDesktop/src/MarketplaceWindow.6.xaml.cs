@@ -313,6 +313,8 @@ public partial class MarketplaceWindow : Window
             // Any stored sort other than SKU or Courier falls back to Default.
             SortBox.SelectedItem = p.Sort is "SKU" or "Courier" ? p.Sort : "Default";
             RefreshPrinters(); ActualSizeBox.IsChecked = p.ActualSize;
+            // The preset's printer is taken when it is still installed; otherwise the default stays.
+            if (PrinterBox.Items.Contains(p.Printer)) PrinterBox.SelectedItem = p.Printer;
             // This reverses the layout mapping in ReadPreset by going from Rows back to the index.
             LayoutBox.SelectedIndex = p.LabelsPerSheet > 1 ? p.Rows - 1 : 0;
             GapBox.Text = p.GapMm.ToString(CultureInfo.InvariantCulture);

@@ -71,7 +71,6 @@ static class MeeshoLabelBatchRunner
             // rows rather than batches.
             failed(ids,reason); deferred+=ids.Length;progress($"{loaded} / {total_} labels loaded"+Progress(deferred,retrying));}
         }
-        // With no rows, the queue starts empty and the run reports "Downloaded" with zero batches.
         return new(total_,loaded,rows.Count,pages,batches,rows.Count-errors.Count-deferred,errors);
         static string Progress(int deferred, int retrying)
         {

@@ -216,7 +216,7 @@ internal sealed class MeeshoWorkflow
             _progress("Meesho accepted the order(s). Waiting for the exact Sub-order IDs to appear in Ready to Ship…");
             await Task.Delay(500,token);
         }
-        // allowRetry is false because acceptance has already happened by this point.
+        // canSplit is false: the suborders are already accepted, so no split download is tried.
         throw new LabelDownloadException(
             "Accepted suborders are not yet available in Meesho Ready to Ship. They remain accepted. Use Retry labels only after the portal updates.",
             canSplit:false);
@@ -529,7 +529,7 @@ internal sealed class MeeshoWorkflow
         {
             case MeeshoAcceptanceOutcome.Cancelled:
                 _progress("Acceptance confirmation closed. No further action was taken.");return false;
-            // Any outcome other than Confirmed or Cancelled throws, so acceptance is never
+            // Any outcome other than Accepted or Cancelled throws, so acceptance is never
             // repeated blindly.
             case not MeeshoAcceptanceOutcome.Accepted:
                 throw new InvalidOperationException("Acceptance result is uncertain. Check Pending / Ready to Ship manually. Do not repeat acceptance without checking.");

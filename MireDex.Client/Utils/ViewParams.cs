@@ -27,14 +27,14 @@ namespace MireDex.Client.Utils
         public bool IsDialog { get; set; }
 
         /// <summary>
-        /// The signed-in user's token, as a screen hands it on under "JwtToken"; null when none was
-        /// set.
-        /// </summary>
-        /// <summary>
         /// Whether the view parameter under the key is true; a missing one is not.
         /// </summary>
         public bool True(string key) => this[key] is true;
 
+        /// <summary>
+        /// The signed-in user's token, as a screen hands it on under "JwtToken"; null when none was
+        /// set.
+        /// </summary>
         public string JwtToken
         {
             get => this["JwtToken"] as string;

@@ -478,7 +478,8 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
 
     /// <summary>
     /// Stores the rate and marks the price level it equals, Custom when it equals none;
-    /// skipPriceLevel keeps the marked level and skipNotify raises no change notification.
+    /// skipPriceLevel keeps the marked level and skipNotify skips the view refresh of the rate
+    /// and price level that otherwise follows.
     /// </summary>
     private void SetRate(decimal? value, bool skipPriceLevel, bool skipNotify)
     {

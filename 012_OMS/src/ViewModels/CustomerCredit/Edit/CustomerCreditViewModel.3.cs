@@ -491,8 +491,8 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         {
             if (CustomerId != value?.Id)
             {
-                // The customer setter loads the customer's details, addresses, sales rep, tax and
-                // quick view, so the previous customer's values do not stay.
+                // SelectCustomer loads the customer's details, addresses, sales rep, tax and quick
+                // view, so the previous customer's values do not stay.
                 await SelectCustomer(value);
                 ItemQuickViewDetailedPanel.IsVisiblePanel = false;
             }

@@ -106,8 +106,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         public SimpleAsyncDelegateCommand ToggleCategorySortCommand => GetAsyncCommand(() => ToggleCategorySortCommand, ToggleCategorySort, () => !_isLoadingCategorySort);
         
         /// <summary>
-        /// Clearing the filter only resets the query text. The setter raises no change
-        /// notification, so anything showing or filtering on it has to be refreshed separately.
+        /// Clearing the filter resets the query text, whose setter refreshes the view.
         /// </summary>
         public DelegateCommand ClearFilterCommand => GetCommand(() => ClearFilterCommand, () => { SearchQuery = null; });
         

@@ -230,7 +230,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 // The setter cannot await, so the item change runs in the background; code that
                 // needs completion should call SetItem directly.
-                SetItemAsync(value, false, false).Forget();
+                SetItem(value, false, false).Forget();
             }
         }
 

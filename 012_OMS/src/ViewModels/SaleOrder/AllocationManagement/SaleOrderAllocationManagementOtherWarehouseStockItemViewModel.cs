@@ -54,9 +54,6 @@ public class SaleOrderAllocationManagementOtherWarehouseStockItemViewModel : Edi
     public void ClearReservation()
     {
         ReservedQty = null;
-        // The setter raises no change notification, so the view is told here that the value was
-        // cleared.
-        RaisePropertyChanged(() => ReservedQty);
     }
 
     /// <summary>

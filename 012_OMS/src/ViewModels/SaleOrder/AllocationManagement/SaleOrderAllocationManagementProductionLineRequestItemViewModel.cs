@@ -64,9 +64,6 @@ public class SaleOrderAllocationManagementProductionLineRequestItemViewModel : E
     public void ClearReservation()
     {
         ReservedQty = null;
-        // The setter raises no change notification, so the view is told here that the value was
-        // cleared.
-        RaisePropertyChanged(() => ReservedQty);
     }
 
     /// <summary>

@@ -125,9 +125,9 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             IsInitialized = false;
             await _saleOrderInitManager.Init(this, Model.Id, null, false);
 
-            // Location tags and the hold detail (account and order lock bars) load fire-and-forget. The refresh does not
-            // wait for them, so Wait(false) can run before they finish, and their failures are not
-            // seen here.
+            // Location tags and the hold detail (account and order lock bars) load fire-and-forget.
+            // The refresh does not wait for them, so Wait(false) can run before they finish, and
+            // their failures are not seen here.
             InitLocationTags().Forget();
             LoadHoldDetailAsync().Forget();
             // Prices are compared only while the comparison panel is shown.

@@ -228,7 +228,7 @@ namespace OMS.ViewModels.Core.Base
                 Filter!.Skip = concat ? count : 0;
                 Filter.Take = Take;
 
-                if (ViewMode == ViewMode.Page || ViewMode == ViewMode.DetailedPanel)
+                if (ViewMode == ViewMode.Default || ViewMode == ViewMode.Page || ViewMode == ViewMode.DetailedPanel)
                 {
                     ApplySearchParams();
                     // Counters are recounted only on a fresh first page, not on each appended

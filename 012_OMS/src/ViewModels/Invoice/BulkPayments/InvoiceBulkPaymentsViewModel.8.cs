@@ -48,7 +48,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         /// Prepares the screen for either an existing payment (PaymentId set) or a new one, and
         /// returns the result of AllowChartOfAccountSelection.
         /// </summary>
-        public async Task<bool> Initialize()
+        protected override async Task<bool> InitializeInternal()
         {
             await InvoiceQuickViewDetailedPanel.Initialize();
             await SaleOrderQuickViewDetailedPanel.Initialize();
@@ -113,9 +113,10 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             ShowCustomerDisplayName = orderCompanySettings.ShowCustomerDisplayNameOnOrders;
             RaisePropertyChanged(() => ShowCustomerDisplayName);
 
-            // Loading the transaction documents comes after the customer, date and
+            // The list and the transaction documents load after the customer, date and
             // ExcludeDraftSaleOrders are set, so _firstlySelectedItemIds are picked within those
             // values.
+            await base.InitializeInternal();
             await ReloadTransactionDocuments(_firstlySelectedItemIds);
 
             // For a new payment SourceId is null when the attachments panel is initialized.

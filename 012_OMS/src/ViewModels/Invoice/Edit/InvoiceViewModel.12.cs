@@ -130,9 +130,9 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         ShowItemAmountOnWebAndPdf = companySettings.ShowInvoiceItemAmountTotalOnWebAndPdf;
         ViewDiscountAsHorizontalLine = companySettings.ViewDiscountAsHorizontalLine;
 
-        // The cast throws if "InputParameter" holds something other than a List<long>. A null
-        // entry leaves InvoiceIds null, and then only Id or InputModel can select the Details tab.
-        InvoiceIds = (List<long>)ViewParams["InputParameter"];
+        // "InputParameter" is shared: anything but a List<long> there (another screen's id) leaves
+        // InvoiceIds null, and then only Id or InputModel can select the Details tab.
+        InvoiceIds = ViewParams.Get<List<long>>("InputParameter");
         if (Id.HasValue || InputModel != null || InvoiceIds != null)
         {
             // Writes the backing field and raises the change by hand, so only bindings hear about

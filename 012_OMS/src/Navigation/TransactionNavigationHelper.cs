@@ -353,6 +353,7 @@ namespace OMS.Navigation
                     }
 
                     break;
+                case BusinessObjectType.PurchaseOrders:
                 case BusinessObjectType.PurchaseOrder:
                     {
                         var roleAvailable = UserRoles.PurchaseOrderPermission_View;
@@ -389,6 +390,7 @@ namespace OMS.Navigation
 
                         break;
                     }
+                case BusinessObjectType.Customer:
                 case BusinessObjectType.ManageCustomer:
                     {
                         var roleAvailable = model.Id.HasValue ? UserRoles.ManageCustomerPermission_Edit : UserRoles.ManageCustomerPermission_Create;
@@ -545,6 +547,7 @@ namespace OMS.Navigation
                     _viewParams["Id"] = model.Id;
                     _navigationExplorer.ShowEmailTemplateEdit();
                     break;
+                case BusinessObjectType.Payee:
                 case BusinessObjectType.Vendor:
                     {
                         var roleAvailable = model.Id.HasValue ? UserRoles.VendorPermission_Edit : UserRoles.VendorPermission_Create;

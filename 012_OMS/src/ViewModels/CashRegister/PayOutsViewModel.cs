@@ -121,7 +121,11 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
     public CashRegisterDto? CashRegister
     {
         get => Model.CashRegister;
-        set => SetProperty(() => CashRegister, () => Model.CashRegister, Model, value);
+        set
+        {
+            SetProperty(() => CashRegister, () => Model.CashRegister, Model, value);
+            _ = UpdateBalanceAsync(value?.Id);
+        }
     }
 
     [RequiredRule]

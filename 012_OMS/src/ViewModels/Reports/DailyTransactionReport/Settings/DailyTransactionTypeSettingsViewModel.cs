@@ -252,6 +252,8 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
                 {
                     var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<DailyTransactionTypeSettingsWarehouseViewModel>();
                     viewModel.Warehouse = x;
+                    viewModel.Id = x.Id;
+                    viewModel.Default = x.IsDefault;
                     viewModel.ParentViewModel = this;
                     return viewModel;
                 })

@@ -124,7 +124,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
         public string Number
         {
             get => _number;
-            set { if (SetProperty(() => Number, ref _number, value)) _ = ValidateNumberUnique(); }
+            set { if (SetProperty(() => Number, ref _number, value)) _ = ItemSearchHelper.CheckScanValue(value, out _) ? SearchByNumber(value) : ValidateNumberUnique(); }
         }
 
         public decimal Balance
@@ -181,6 +181,29 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
             Id = ViewParams.Get<long?>("Id");
             SearchMode = ViewParams.Get<bool>("SearchMode");
             ExistingNumbers = ViewParams.Get<List<string>>("ExistingNumbers");
+        }
+
+        /// <summary>
+        /// A card opened by its Id shows its number, balance, store, state and transactions.
+        /// </summary>
+        protected override async Task<bool> InitializeInternal()
+        {
+            if (Id != null)
+            {
+                var card = await _giftCardService.Get(Id);
+                _offlineId = card?.OfflineId;
+                Number = card?.Number;
+                Balance = card?.Amount ?? default;
+                SelectedWarehouse = card?.Warehouse;
+                Active = card?.Active ?? false;
+                CanDelete = card?.CanDelete ?? false;
+                if (card?.Transactions?.Count > 0)
+                {
+                    Transactions.AddRange(card.Transactions);
+                }
+            }
+
+            return await base.InitializeInternal();
         }
 
         /// <summary>

@@ -128,6 +128,10 @@ namespace OMS.ViewModels.Vendor
         /// </summary>
         private VendorSaveModel Register()
         {
+            // The picked PDF header goes back to the vendor: a company record by its Id, a fixed
+            // entry (no Id) by its mode; with nothing picked the stored mode stays.
+            VendorEdit.Model.CompanyInfoSettingId = VendorEdit.SelectedMainSetting?.Id;
+            VendorEdit.Model.UseVendorMainSettingsInPdf = VendorEdit.SelectedMainSetting?.VendorSettingsInPdf ?? VendorEdit.Model.UseVendorMainSettingsInPdf;
             return new VendorSaveModel
             {
                 Vendor = VendorEdit.Model,

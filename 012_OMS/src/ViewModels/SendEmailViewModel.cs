@@ -685,7 +685,7 @@ namespace OMS.ViewModels
         /// <summary>
         /// Takes the model its opener put under "SendEmailModel" and its files, the sender address,
         /// then the contacts and template of its vendor or customer, the shortcuts and the sender
-        /// options, and last the effective BCC, which needs both.
+        /// options, the effective BCC, which needs both, and last the To, CC and BCC text they make.
         /// </summary>
         protected override async Task<bool> InitializeInternal()
         {
@@ -717,6 +717,10 @@ namespace OMS.ViewModels
             await LoadEmailShortcuts();
             await InitOutgoingSenderOptions();
             PrefillEffectiveBcc();
+            // The picked contacts fill the address fields that the send reads.
+            ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
+            ContactCardCC = string.Join("; ", SelectedContactCardCC.Select(x => x.Email));
+            ContactCardBCC = string.Join("; ", SelectedContactCardBCC.Select(x => x.Email));
 
             return true;
         }

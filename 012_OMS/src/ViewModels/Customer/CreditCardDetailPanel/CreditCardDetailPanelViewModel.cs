@@ -180,7 +180,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
             }
             else if (CreditCardType == null || CreditCardType.Value == CreditCardTypes.None)
             {
-                Model = new CustomerCreditCardModel();
+                Model = new CustomerCreditCardModel { CustomerId = _customerCreditCardParamModel.CustomerId };
                 CreditCardType = CreditCardTypes.None;
                 CanDeleteCreditCard = false;
                 // The parameter gets its own empty model, separate from the one now bound to the
@@ -233,6 +233,9 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
             {
                 LogManager.GetCurrentClassLogger().Info("OMS.ViewModels.CustomerCreditCard.Save: save done");
                 _sendNotificationManager.Info(Resources.Dictionary.m_SaveCreditCardDone);
+                // The stored card keeps its new Id, so the customer's save does not send it again
+                // as new.
+                Model.Id = result.Result.Id;
                 _customerCreditCardParamModel?.UpdateAction?.Invoke(Model);
                 ClosePanel();
             }

@@ -1,6 +1,9 @@
 // Stand-in for DevExpress WPF (not served by any registry): maps the DevExpress XAML namespaces to the
-// stand-in types of this assembly.
+// stand-in types of this assembly, whose templates are in this assembly's Themes/Generic.xaml.
+using System.Windows;
 using System.Windows.Markup;
+
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
 
 [assembly: XmlnsDefinition("http://schemas.devexpress.com/winfx/2008/xaml/grid", "DevExpress.Xpf.Grid")]
 [assembly: XmlnsDefinition("http://schemas.devexpress.com/winfx/2008/xaml/editors", "DevExpress.Xpf.Editors")]

@@ -1,9 +1,13 @@
 // Stand-in for DevExpress WPF docking (DevExpress.Xpf.Docking), written from the callers in this repository:
 // a dock manager holding document panels in groups, with a controller that adds, activates and closes them.
+// It draws its layout (Themes/Generic.xaml): the manager its LayoutRoot, a layout group its items side by side,
+// a document group a tab for each document panel (the Caption as header, the active item selected, a close
+// button that closes through the DockController), a layout panel its content. Float groups are not drawn.
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Layout.Core;
@@ -79,16 +83,26 @@ namespace DevExpress.Xpf.Docking
         public MDIState MDIState { get; set; }
     }
 
-    /// <summary>A group of layout items.</summary>
+    /// <summary>A group of layout items, drawn side by side.</summary>
     [ContentProperty(nameof(Items))]
     public class LayoutGroup : BaseLayoutItem
     {
+        static LayoutGroup()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(LayoutGroup), new FrameworkPropertyMetadata(typeof(LayoutGroup)));
+        }
+
         public ObservableCollection<BaseLayoutItem> Items { get; } = new();
     }
 
-    /// <summary>A group of document panels (tabs or MDI windows); a pinned panel stays at the front.</summary>
+    /// <summary>A group of document panels, drawn as tabs; a pinned panel stays at the front.</summary>
     public class DocumentGroup : LayoutGroup
     {
+        static DocumentGroup()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(DocumentGroup), new FrameworkPropertyMetadata(typeof(DocumentGroup)));
+        }
+
         public static readonly DependencyProperty PinnedProperty = DependencyProperty.RegisterAttached(
             "Pinned", typeof(bool), typeof(DocumentGroup), new PropertyMetadata(false));
 
@@ -165,17 +179,37 @@ namespace DevExpress.Xpf.Docking
         }
     }
 
-    /// <summary>Holds the layout (LayoutRoot), the active item and the panels closed so far.</summary>
+    /// <summary>Holds and draws the layout (LayoutRoot), the active item and the panels closed so far.</summary>
     public class DockLayoutManager : Control
     {
+        /// <summary>Name of the button of a document tab that closes its panel (the button's Tag).</summary>
+        public const string CloseButtonPartName = "PART_CloseButton";
+
+        public static readonly DependencyProperty ActiveDockItemProperty = DependencyProperty.Register(
+            nameof(ActiveDockItem), typeof(BaseLayoutItem), typeof(DockLayoutManager),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        static DockLayoutManager()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(DockLayoutManager), new FrameworkPropertyMetadata(typeof(DockLayoutManager)));
+        }
+
         public DockLayoutManager()
         {
             DockController = new DockController(this);
+            AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(OnCloseButtonClick));
         }
 
         public LayoutGroup LayoutRoot { get; set; } = new LayoutGroup();
         public DockController DockController { get; }
-        public BaseLayoutItem ActiveDockItem { get; set; }
+
+        /// <summary>The active item; the document group's selected tab.</summary>
+        public BaseLayoutItem ActiveDockItem
+        {
+            get => (BaseLayoutItem)GetValue(ActiveDockItemProperty);
+            set => SetValue(ActiveDockItemProperty, value);
+        }
+
         public ClosedPanelCollection ClosedPanels { get; } = new();
         public ObservableCollection<FloatGroup> FloatGroups { get; } = new();
 
@@ -199,6 +233,15 @@ namespace DevExpress.Xpf.Docking
             Walk(LayoutRoot);
             foreach (var floatGroup in FloatGroups) Walk(floatGroup);
             return result.ToArray();
+        }
+
+        private void OnCloseButtonClick(object sender, RoutedEventArgs e)
+        {
+            if (e.OriginalSource is FrameworkElement { Name: CloseButtonPartName, Tag: BaseLayoutItem item })
+            {
+                e.Handled = true;
+                DockController.Close(item);
+            }
         }
 
         protected internal virtual void OnDockItemClosing(ItemCancelEventArgs e) => DockItemClosing?.Invoke(this, e);

@@ -1,5 +1,6 @@
 // Stand-in for DevExpress WPF grid (DevExpress.Xpf.Grid): the grid control and its views, written from the callers
-// in this repository. Rows are the items of ItemsSource in their order; a row handle is the row's index.
+// in this repository. Rows are the items of ItemsSource in their order; a row handle is the row's index. The grid
+// draws its view (a TableView unless another is set), which draws the rows (Views.cs).
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows;
@@ -26,10 +27,10 @@ namespace DevExpress.Xpf.Grid
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public static readonly DependencyProperty SelectedItemsProperty = DependencyProperty.Register(
-            nameof(SelectedItems), typeof(IList), typeof(DataControlBase), new PropertyMetadata(null));
+            nameof(SelectedItems), typeof(IList), typeof(DataControlBase), new PropertyMetadata(null, OnSelectionSettingChanged));
 
         public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register(
-            nameof(SelectionMode), typeof(MultiSelectMode), typeof(DataControlBase), new PropertyMetadata(MultiSelectMode.None));
+            nameof(SelectionMode), typeof(MultiSelectMode), typeof(DataControlBase), new PropertyMetadata(MultiSelectMode.None, OnSelectionSettingChanged));
 
         /// <summary>Raised after SelectedItem changes, with the old and the new item.</summary>
         public event SelectedItemChangedEventHandler SelectedItemChanged;
@@ -144,7 +145,13 @@ namespace DevExpress.Xpf.Grid
         private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (DataControlBase)d;
+            (control as GridControl)?.View?.ShowSelection();
             control.SelectedItemChanged?.Invoke(control, new SelectedItemChangedEventArgs(e.OldValue, e.NewValue));
+        }
+
+        private static void OnSelectionSettingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            (d as GridControl)?.View?.ShowRows();
         }
     }
 
@@ -156,17 +163,23 @@ namespace DevExpress.Xpf.Grid
         MultipleRow
     }
 
-    /// <summary>The grid: rows from ItemsSource shown through a view with columns.</summary>
+    /// <summary>The grid: rows from ItemsSource shown through a view (a TableView unless another is set) with columns.</summary>
     [ContentProperty(nameof(Columns))]
     public class GridControl : DataControlBase
     {
         public static readonly DependencyProperty ViewProperty = DependencyProperty.Register(
             nameof(View), typeof(DataViewBase), typeof(GridControl), new PropertyMetadata(null, OnViewChanged));
 
+        static GridControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(GridControl), new FrameworkPropertyMetadata(typeof(GridControl)));
+        }
+
         public GridControl()
         {
             Columns = new GridColumnCollection();
             Columns.CollectionChanged += OnColumnsChanged;
+            View = new TableView();
         }
 
         public GridColumnCollection Columns { get; }
@@ -185,21 +198,32 @@ namespace DevExpress.Xpf.Grid
         /// </summary>
         public bool CollapseMasterRow(int rowHandle) => GetRow(rowHandle) != null;
 
+        protected override void OnItemsSourceChanged(object oldValue, object newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            View?.ShowRows();
+        }
+
         private void OnColumnsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.NewItems == null) return;
-            foreach (GridColumn column in e.NewItems)
+            foreach (GridColumn column in e.NewItems ?? Array.Empty<GridColumn>())
             {
                 if (column.VisibleIndex < 0)
                     column.VisibleIndex = Columns.IndexOf(column);
             }
+            View?.ShowColumns();
         }
 
         private static void OnViewChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var grid = (GridControl)d;
             if (e.OldValue is DataViewBase oldView) oldView.DataControl = null;
-            if (e.NewValue is DataViewBase newView) newView.DataControl = grid;
+            if (e.NewValue is DataViewBase newView)
+            {
+                newView.DataControl = grid;
+                newView.ShowColumns();
+                newView.ShowRows();
+            }
         }
     }
 }

@@ -1,22 +1,43 @@
 // Stand-in for DevExpress WPF grid (DevExpress.Xpf.Grid): grid views, hit information and grid commands, written
-// from the callers in this repository.
+// from the callers in this repository. A view draws its grid's rows as a WPF DataGrid (Themes/Generic.xaml) in
+// ItemsSource order, not sortable: the grid's columns in VisibleIndex order (FieldName or Binding, Header, ReadOnly,
+// CellTemplate given the cell's EditGridCellData), or columns generated from the rows where the grid declares none;
+// a header is a GridColumnHeaderBase whose DataContext is its column. The selected row is the grid's SelectedItem
+// and the focused row, both ways; the grid's SelectedItems list follows the rows the user selects, several at
+// once where the grid has a SelectionMode or a SelectedItems list. A cell of a property without a public setter
+// takes no input.
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using DevExpress.Xpf.Core.Native;
 
 namespace DevExpress.Xpf.Grid
 {
-    /// <summary>The view of a data control: focused row, editing, hit tests.</summary>
+    /// <summary>The view of a data control: draws its rows; focused row, editing, hit tests.</summary>
     public abstract class DataViewBase : Control
     {
+        /// <summary>Name of the DataGrid of the view's template that draws the rows.</summary>
+        public const string RowsPartName = "PART_DataGrid";
+
         public static readonly DependencyProperty FocusedRowHandleProperty = DependencyProperty.Register(
-            nameof(FocusedRowHandle), typeof(int), typeof(DataViewBase), new PropertyMetadata(DataControlBase.InvalidRowHandle));
+            nameof(FocusedRowHandle), typeof(int), typeof(DataViewBase), new PropertyMetadata(DataControlBase.InvalidRowHandle, OnFocusedRowHandleChanged));
 
         public static readonly DependencyProperty AllowEditingProperty = DependencyProperty.Register(
-            nameof(AllowEditing), typeof(bool), typeof(DataViewBase), new PropertyMetadata(true));
+            nameof(AllowEditing), typeof(bool), typeof(DataViewBase), new PropertyMetadata(true, (d, e) => ((DataViewBase)d).ShowRows()));
+
+        private DataGrid _rows;
+        private bool _showing;
+
+        static DataViewBase()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(DataViewBase), new FrameworkPropertyMetadata(typeof(DataViewBase)));
+        }
 
         public static readonly DependencyProperty NavigationStyleProperty = DependencyProperty.Register(
             nameof(NavigationStyle), typeof(GridViewNavigationStyle), typeof(DataViewBase), new PropertyMetadata(GridViewNavigationStyle.Cell));
@@ -75,16 +96,19 @@ namespace DevExpress.Xpf.Grid
         public void ShowEditor()
         {
             IsEditing = AllowEditing;
+            if (IsEditing) _rows?.BeginEdit();
         }
 
         public void HideEditor()
         {
             IsEditing = false;
+            _rows?.CancelEdit();
         }
 
         public void CloseEditor()
         {
             IsEditing = false;
+            _rows?.CommitEdit(DataGridEditingUnit.Row, true);
         }
 
         public void PostEditor()
@@ -94,7 +118,7 @@ namespace DevExpress.Xpf.Grid
         public bool CommitEditing()
         {
             IsEditing = false;
-            return true;
+            return _rows?.CommitEdit(DataGridEditingUnit.Row, true) ?? true;
         }
 
         public void MoveNextRow()
@@ -121,10 +145,163 @@ namespace DevExpress.Xpf.Grid
 
         public void ScrollIntoView(int rowHandle)
         {
+            ScrollIntoView(DataControl?.GetRow(rowHandle));
         }
 
         public void ScrollIntoView(object row)
         {
+            if (row != null) _rows?.ScrollIntoView(row);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (_rows != null)
+            {
+                _rows.SelectionChanged -= OnRowsSelectionChanged;
+                _rows.BeginningEdit -= OnRowsBeginningEdit;
+            }
+            _rows = GetTemplateChild(RowsPartName) as DataGrid;
+            if (_rows == null) return;
+            _rows.SelectionChanged += OnRowsSelectionChanged;
+            _rows.BeginningEdit += OnRowsBeginningEdit;
+            ShowColumns();
+            ShowRows();
+        }
+
+        /// <summary>Shows the grid's columns, or columns generated from the rows where the grid declares none.</summary>
+        internal void ShowColumns()
+        {
+            if (_rows == null || Grid == null) return;
+            var columns = Grid.Columns.OrderBy(x => x.VisibleIndex).ToList();
+            if (columns.Count == 0)
+            {
+                _rows.AutoGenerateColumns = true;
+                return;
+            }
+            _rows.AutoGenerateColumns = false;
+            _rows.Columns.Clear();
+            foreach (var column in columns)
+                _rows.Columns.Add(CreateColumn(column));
+        }
+
+        /// <summary>Shows the rows of ItemsSource and the grid's selection among them.</summary>
+        internal void ShowRows()
+        {
+            if (_rows == null || DataControl == null) return;
+            _showing = true;
+            _rows.IsReadOnly = !AllowEditing;
+            _rows.SelectionMode = DataControl.SelectionMode != MultiSelectMode.None || DataControl.SelectedItems != null
+                ? DataGridSelectionMode.Extended
+                : DataGridSelectionMode.Single;
+            _rows.ItemsSource = DataControl.ItemsSource as IEnumerable;
+            SelectRows();
+            _showing = false;
+        }
+
+        /// <summary>Selects the grid's SelectedItem and the rows of its SelectedItems list.</summary>
+        internal void ShowSelection()
+        {
+            if (_rows == null || DataControl == null || _showing) return;
+            _showing = true;
+            SelectRows();
+            _showing = false;
+        }
+
+        private void SelectRows()
+        {
+            if (_rows.SelectionMode == DataGridSelectionMode.Single)
+            {
+                _rows.SelectedItem = DataControl.SelectedItem;
+            }
+            else
+            {
+                _rows.UnselectAll();
+                var selected = DataControl.SelectedItems;
+                foreach (var row in DataControl.Rows().Where(x => Equals(x, DataControl.SelectedItem) || selected?.Contains(x) == true))
+                    _rows.SelectedItems.Add(row);
+            }
+            SetCurrentValue(FocusedRowHandleProperty, DataControl.FindRow(DataControl.SelectedItem));
+        }
+
+        /// <summary>The user's selection becomes the grid's SelectedItem, its SelectedItems and the focused row.</summary>
+        private void OnRowsSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (_showing || !ReferenceEquals(e.OriginalSource, _rows) || DataControl == null) return;
+            _showing = true;
+            if (DataControl.SelectedItems is { IsReadOnly: false } list)
+            {
+                foreach (var row in e.RemovedItems.Cast<object>().Where(x => _rows.Items.Contains(x)))
+                    list.Remove(row);
+                foreach (var row in e.AddedItems.Cast<object>().Where(x => !list.Contains(x)))
+                    list.Add(row);
+            }
+            // A row that left ItemsSource leaves the grid's SelectedItem to the code that removed it.
+            if (_rows.SelectedItem != null || DataControl.FindRow(DataControl.SelectedItem) >= 0)
+                DataControl.SetCurrentValue(DataControlBase.SelectedItemProperty, _rows.SelectedItem);
+            SetCurrentValue(FocusedRowHandleProperty, DataControl.FindRow(_rows.SelectedItem));
+            _showing = false;
+        }
+
+        /// <summary>
+        /// A cell whose property has no public setter takes no input, nor does a row of an ItemsSource that is not a
+        /// list or an editable view (the DataGrid cannot edit it).
+        /// </summary>
+        private void OnRowsBeginningEdit(object sender, DataGridBeginningEditEventArgs e)
+        {
+            if (DataControl?.ItemsSource is not (IList or System.ComponentModel.IEditableCollectionView)
+                || e.Column is DataGridBoundColumn { Binding: Binding { Path.Path: var path } } && !PropertyPaths.CanWrite(e.Row.Item, path))
+                e.Cancel = true;
+        }
+
+        private static void OnFocusedRowHandleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var view = (DataViewBase)d;
+            if (!view._showing && view.DataControl?.GetRow((int)e.NewValue) is { } row)
+                view.DataControl.SetCurrentValue(DataControlBase.SelectedItemProperty, row);
+        }
+
+        private static DataGridColumn CreateColumn(GridColumn column)
+        {
+            var header = new GridColumnHeaderBase { DataContext = column, ContentTemplate = column.HeaderTemplate };
+            header.SetBinding(ContentControl.ContentProperty, new Binding(nameof(BaseColumn.Header)) { Source = column, TargetNullValue = column.FieldName });
+            DataGridColumn result = column.CellTemplate != null
+                ? new DataGridTemplateColumn { CellTemplate = CellTemplate(column) }
+                : new DataGridTextColumn { Binding = column.Binding ?? (string.IsNullOrEmpty(column.FieldName) ? null : new Binding(column.FieldName)) };
+            result.Header = header;
+            result.IsReadOnly = column.ReadOnly || column.AllowEditing == DevExpress.Utils.DefaultBoolean.False;
+            BindingOperations.SetBinding(result, DataGridColumn.VisibilityProperty,
+                new Binding(nameof(BaseColumn.Visible)) { Source = column, Converter = new BooleanToVisibilityConverter() });
+            return result;
+        }
+
+        /// <summary>The column's CellTemplate over the cell's EditGridCellData (its row, column and value).</summary>
+        private static DataTemplate CellTemplate(GridColumn column)
+        {
+            var presenter = new FrameworkElementFactory(typeof(ContentPresenter));
+            presenter.SetValue(ContentPresenter.ContentTemplateProperty, column.CellTemplate);
+            presenter.SetBinding(ContentPresenter.ContentProperty, new Binding { Converter = new CellDataConverter(column) });
+            return new DataTemplate { VisualTree = presenter };
+        }
+
+        private sealed class CellDataConverter : IValueConverter
+        {
+            private readonly GridColumn _column;
+
+            public CellDataConverter(GridColumn column)
+            {
+                _column = column;
+            }
+
+            public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => new EditGridCellData
+            {
+                Row = value,
+                Column = _column,
+                RowData = new RowData { Row = value },
+                Value = PropertyPaths.Read(value, _column.FieldName)
+            };
+
+            public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => Binding.DoNothing;
         }
     }
 

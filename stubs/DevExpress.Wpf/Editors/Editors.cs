@@ -1,5 +1,8 @@
 // Stand-in for DevExpress WPF editors (DevExpress.Xpf.Editors), written from the callers in this repository.
 // An editor is a Control holding an EditValue; EditValueChanging can cancel a change, EditValueChanged reports it.
+// Every editor here (text, spin, button, popup, look-up and combo box editors) draws a text box, its PART_Editor
+// (Themes/Generic.xaml), that shows and takes its Text as the user types; Text and EditValue follow each other
+// (an empty text is a null value). Focus given to the editor goes to its text box.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -138,12 +141,20 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>An editor whose value is typed as text.</summary>
+    /// <summary>An editor whose value is typed as text, in a text box.</summary>
     public abstract class TextEditBase : BaseEdit
     {
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
             nameof(Text), typeof(string), typeof(TextEditBase),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnTextChanged));
+
+        private bool _showingValue;
+        private bool _takingText;
+
+        static TextEditBase()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(TextEditBase), new FrameworkPropertyMetadata(typeof(TextEditBase)));
+        }
 
         public static readonly DependencyProperty SelectAllOnMouseUpProperty = DependencyProperty.Register(
             nameof(SelectAllOnMouseUp), typeof(bool), typeof(TextEditBase), new PropertyMetadata(false));
@@ -207,6 +218,34 @@ namespace DevExpress.Xpf.Editors
         public void Select(int start, int length)
         {
             (EditCore as TextBox)?.Select(start, length);
+        }
+
+        protected override void OnGotFocus(RoutedEventArgs e)
+        {
+            base.OnGotFocus(e);
+            if (ReferenceEquals(e.OriginalSource, this))
+                EditCore?.Focus();
+        }
+
+        /// <summary>The value shows as its text, in the culture the editor's bindings convert with.</summary>
+        protected override void OnEditValueChanged(object oldValue, object newValue)
+        {
+            base.OnEditValueChanged(oldValue, newValue);
+            if (_takingText) return;
+            _showingValue = true;
+            SetCurrentValue(TextProperty, Convert.ToString(newValue, Language.GetSpecificCulture()));
+            _showingValue = false;
+        }
+
+        /// <summary>The typed text becomes the value (null when empty) unless it already shows the value.</summary>
+        private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var edit = (TextEditBase)d;
+            var text = (string)e.NewValue;
+            if (edit._showingValue || Convert.ToString(edit.EditValue, edit.Language.GetSpecificCulture()) == (text ?? "")) return;
+            edit._takingText = true;
+            edit.SetCurrentValue(EditValueProperty, string.IsNullOrEmpty(text) ? null : text);
+            edit._takingText = false;
         }
     }
 

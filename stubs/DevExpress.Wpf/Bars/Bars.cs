@@ -1,6 +1,10 @@
-// Stand-in for DevExpress WPF bars (DevExpress.Xpf.Bars), written from the callers in this repository.
+// Stand-in for DevExpress WPF bars (DevExpress.Xpf.Bars), written from the callers in this repository. A tool bar
+// draws its items in a row that wraps, each a button showing the item's Content and running its Command with its
+// CommandParameter; a click raises the item's ItemClick.
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
 
@@ -102,9 +106,35 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
-    /// <summary>A tool bar holding bar items.</summary>
+    /// <summary>A tool bar holding bar items, each drawn as a button.</summary>
     [ContentProperty(nameof(Items))]
     public class ToolBarControl : ItemsControl
     {
+        public ToolBarControl()
+        {
+            ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(WrapPanel)));
+            AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(OnButtonClick));
+        }
+
+        protected override bool IsItemItsOwnContainerOverride(object item) => item is UIElement;
+
+        protected override DependencyObject GetContainerForItemOverride() => new Button();
+
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            if (element is not Button button || item is not BarItem barItem) return;
+            button.SetBinding(ContentControl.ContentProperty, new Binding(nameof(BarItem.Content)) { Source = barItem });
+            button.SetBinding(ButtonBase.CommandProperty, new Binding(nameof(BarItem.Command)) { Source = barItem });
+            button.SetBinding(ButtonBase.CommandParameterProperty, new Binding(nameof(BarItem.CommandParameter)) { Source = barItem });
+            button.SetBinding(VisibilityProperty, new Binding(nameof(BarItem.IsVisible)) { Source = barItem, Converter = new BooleanToVisibilityConverter() });
+        }
+
+        /// <summary>A click on an item's button raises the item's ItemClick; the button runs the command.</summary>
+        private void OnButtonClick(object sender, RoutedEventArgs e)
+        {
+            if (e.OriginalSource is Button button && ItemContainerGenerator.ItemFromContainer(button) is BarItem item)
+                item.RaiseEvent(new ItemClickEventArgs(item));
+        }
     }
 }

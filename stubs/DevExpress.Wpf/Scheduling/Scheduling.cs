@@ -1,14 +1,23 @@
 // Stand-in for DevExpress WPF scheduler (DevExpress.Xpf.Scheduling, not served by any registry), written from its
-// caller (OMS ship-order scheduler view). The control draws nothing: it holds its views, its appointment items and
-// the selected ones. A hit test finds an appointment (an element whose DataContext is an AppointmentItem) or a day
-// header (an element whose DataContext is the day's DateTimeRange) under the point.
+// callers (OMS ship-order schedule and user task calendar views). The control holds its views, its appointment items
+// (made from its DataSource's AppointmentsSource through the AppointmentMappings' Start, End and Subject) and the
+// selected ones. Whatever the view, it draws a list of its appointments by day (Themes/Generic.xaml): a header for
+// each day, a TextBlock named xSelectAll whose DataContext is the day's DateTimeRange, over that day's appointments
+// in start order, each its start time and subject; the appointments the user selects in the list are its
+// SelectedAppointments, both ways. A hit test finds an appointment (an element whose DataContext is an
+// AppointmentItem) or a day header (an element whose DataContext is the day's DateTimeRange) under the point.
+using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
 using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Core.Native;
 
 namespace DevExpress.Xpf.Scheduling
 {
@@ -23,6 +32,32 @@ namespace DevExpress.Xpf.Scheduling
     {
         public DateTime Start { get; set; }
         public DateTime End { get; set; }
+        public string Subject { get; set; }
+    }
+
+    /// <summary>The names of the properties of a source object that give an appointment's start, end and subject.</summary>
+    public class AppointmentMappings
+    {
+        public string Start { get; set; }
+        public string End { get; set; }
+        public string Subject { get; set; }
+    }
+
+    /// <summary>Where the scheduler's appointments come from: the objects of AppointmentsSource, read through AppointmentMappings.</summary>
+    public class DataSource : Freezable
+    {
+        public static readonly DependencyProperty AppointmentsSourceProperty = DependencyProperty.Register(
+            nameof(AppointmentsSource), typeof(IEnumerable), typeof(DataSource), new PropertyMetadata(null));
+
+        public IEnumerable AppointmentsSource
+        {
+            get => (IEnumerable)GetValue(AppointmentsSourceProperty);
+            set => SetValue(AppointmentsSourceProperty, value);
+        }
+
+        public AppointmentMappings AppointmentMappings { get; set; } = new AppointmentMappings();
+
+        protected override Freezable CreateInstanceCore() => new DataSource();
     }
 
     /// <summary>A span of time from Start to End.</summary>
@@ -84,16 +119,44 @@ namespace DevExpress.Xpf.Scheduling
         public SchedulerItemViewModel ViewModel { get; }
     }
 
-    /// <summary>The scheduler: its views (the first one is active until another is chosen), its appointments and the selected ones.</summary>
+    /// <summary>
+    /// The scheduler: its views (the first one is active until another is chosen), its appointments, listed by day, and
+    /// the selected ones.
+    /// </summary>
     [ContentProperty(nameof(Views))]
     public class SchedulerControl : Control
     {
+        /// <summary>Name of the ListBox of the template that lists the appointments.</summary>
+        public const string AppointmentsPartName = "PART_Appointments";
+
         public static readonly DependencyProperty ActiveViewProperty = DependencyProperty.Register(
             nameof(ActiveView), typeof(ViewBase), typeof(SchedulerControl), new PropertyMetadata(null, OnActiveViewChanged));
+
+        public static readonly DependencyProperty DataSourceProperty = DependencyProperty.Register(
+            nameof(DataSource), typeof(DataSource), typeof(SchedulerControl), new PropertyMetadata(null, OnDataSourceChanged));
+
+        private readonly ListCollectionView _appointmentsByDay;
+        private ListBox _list;
+        private bool _selecting;
+
+        static SchedulerControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(SchedulerControl), new FrameworkPropertyMetadata(typeof(SchedulerControl)));
+        }
 
         public SchedulerControl()
         {
             Views.CollectionChanged += OnViewsChanged;
+            _appointmentsByDay = new ListCollectionView(AppointmentItems);
+            _appointmentsByDay.GroupDescriptions.Add(new DayGroupDescription());
+            _appointmentsByDay.SortDescriptions.Add(new SortDescription(nameof(AppointmentItem.Start), ListSortDirection.Ascending));
+            SelectedAppointments.CollectionChanged += (s, e) => SelectInList();
+        }
+
+        public DataSource DataSource
+        {
+            get => (DataSource)GetValue(DataSourceProperty);
+            set => SetValue(DataSourceProperty, value);
         }
 
         public ObservableCollection<ViewBase> Views { get; } = new ObservableCollection<ViewBase>();
@@ -126,6 +189,77 @@ namespace DevExpress.Xpf.Scheduling
                 }
             }
             return null;
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (_list != null) _list.SelectionChanged -= OnListSelectionChanged;
+            _list = GetTemplateChild(AppointmentsPartName) as ListBox;
+            if (_list == null) return;
+            _list.ItemsSource = _appointmentsByDay;
+            _list.SelectionChanged += OnListSelectionChanged;
+            SelectInList();
+        }
+
+        /// <summary>The appointments selected in the list are the SelectedAppointments.</summary>
+        private void OnListSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (_selecting || !ReferenceEquals(e.OriginalSource, _list)) return;
+            _selecting = true;
+            foreach (AppointmentItem item in e.RemovedItems)
+                SelectedAppointments.Remove(item);
+            foreach (AppointmentItem item in e.AddedItems)
+                if (!SelectedAppointments.Contains(item)) SelectedAppointments.Add(item);
+            _selecting = false;
+        }
+
+        private void SelectInList()
+        {
+            if (_selecting || _list == null) return;
+            _selecting = true;
+            _list.UnselectAll();
+            foreach (var item in SelectedAppointments.Where(AppointmentItems.Contains))
+                _list.SelectedItems.Add(item);
+            _selecting = false;
+        }
+
+        /// <summary>The appointments are made anew from the data source's objects; the selection is cleared.</summary>
+        private void LoadAppointments()
+        {
+            SelectedAppointments.Clear();
+            AppointmentItems.Clear();
+            var mappings = DataSource?.AppointmentMappings;
+            foreach (var source in DataSource?.AppointmentsSource ?? Array.Empty<object>())
+            {
+                AppointmentItems.Add(new AppointmentItem
+                {
+                    SourceObject = source,
+                    Start = PropertyPaths.Read(source, mappings?.Start) as DateTime? ?? default,
+                    End = PropertyPaths.Read(source, mappings?.End) as DateTime? ?? default,
+                    Subject = Convert.ToString(PropertyPaths.Read(source, mappings?.Subject), CultureInfo.CurrentCulture)
+                });
+            }
+        }
+
+        private static void OnDataSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var scheduler = (SchedulerControl)d;
+            if (e.OldValue is DataSource oldSource) oldSource.Changed -= scheduler.OnDataSourceContentChanged;
+            if (e.NewValue is DataSource newSource) newSource.Changed += scheduler.OnDataSourceContentChanged;
+            scheduler.LoadAppointments();
+        }
+
+        private void OnDataSourceContentChanged(object sender, EventArgs e) => LoadAppointments();
+
+        /// <summary>Groups appointments by the day they start on; the group's name is that day's range.</summary>
+        private sealed class DayGroupDescription : GroupDescription
+        {
+            public override object GroupNameFromItem(object item, int level, CultureInfo culture)
+            {
+                var start = ((AppointmentItem)item).Start.Date;
+                return new DateTimeRange(start, start.AddDays(1));
+            }
         }
 
         private void OnViewsChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -174,7 +174,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		public ItemWarehouseInfoDetailedViewModel ItemWarehouseInfoDetailedViewModel { get => _itemWarehouseInfoDetailedViewModel; set => SetProperty(() => ItemWarehouseInfoDetailedViewModel, ref _itemWarehouseInfoDetailedViewModel, value); }
 		public SetFocusModel ItemFocusModel { get => _itemFocusModel; set => SetProperty(() => ItemFocusModel, ref _itemFocusModel, value); }
 
-		public SellingItemModel SelectedSearchItem { get => _selectedSearchItem; set => SetProperty(() => SelectedSearchItem, ref _selectedSearchItem, value); }
+		public SellingItemModel SelectedSearchItem { get => _selectedSearchItem; set { if (SetProperty(() => SelectedSearchItem, ref _selectedSearchItem, value)) SetSelectedItem(value).Forget(); } }
 
 		/// <summary>
 		/// If no split shipping display name is configured, the text is just "Save &amp; ".

@@ -111,7 +111,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     #endregion
 
     private ApplicationMode _applicationMode;
-    private PointOfSaleTabMenu _selectedTab;
+    private PointOfSaleTabMenu _selectedTab = PointOfSaleTabMenu.PointOfSaleTab;
     private string _currentVersion;
 
     ObservableCollection<NameDescriptionDto> _categoriesList;
@@ -352,7 +352,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     public PointOfSaleTabMenu SelectedTab
     {
         get => _selectedTab;
-        set => _selectedTab = value;
+        set => SetProperty(() => SelectedTab, ref _selectedTab, value);
     }
 
     public ApplicationMode ApplicationMode => _applicationMode;

@@ -3,6 +3,8 @@ using System.Windows.Input;
 using OMS.Domain.Enums;
 using OMS.View.Core.UserControls.Base;
 using OMS.Shared.Common.Attributes;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.SaleOrder.PointOfSale;
 using Button = System.Windows.Controls.Button;
 using Key = System.Windows.Input.Key;
 using SizeChangedEventArgs = System.Windows.SizeChangedEventArgs;
@@ -20,7 +22,30 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale
         {
             InitializeComponent();
             SizeChanged += OnSizeChanged;
+            if (DataContext is PointOfSaleGeneralViewModel viewModel)
+            {
+                viewModel.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(viewModel.SelectedTab)) ShowSelectedTab(viewModel.SelectedTab); };
+                ShowSelectedTab(viewModel.SelectedTab);
+            }
         }
+
+        /// <summary>
+        /// Shows the tab that the Tabs menu selected and hides the others; the point of sale's start
+        /// selects its order items, and the orders list serves the orders, drafts and hold tabs.
+        /// </summary>
+        private void ShowSelectedTab(PointOfSaleTabMenu tab)
+        {
+            PosTab.Visibility = Shown(tab is PointOfSaleTabMenu.PointOfSaleTab or PointOfSaleTabMenu.OrderItems);
+            OrdersTab.Visibility = Shown(tab is PointOfSaleTabMenu.OrdersTab or PointOfSaleTabMenu.LoadDraftsTab or PointOfSaleTabMenu.LoadHoldTab);
+            OfflineOrdersTab.Visibility = Shown(tab == PointOfSaleTabMenu.OfflineOrdersTab);
+            OpenOrdersTab.Visibility = Shown(tab == PointOfSaleTabMenu.LoadOpenOrdersTab);
+            SoldQtyTab.Visibility = Shown(tab == PointOfSaleTabMenu.ItemSoldQtyTab);
+            SalesByItemDetailTab.Visibility = Shown(tab == PointOfSaleTabMenu.SalesByItemDetailTab);
+            GiftCardsTab.Visibility = Shown(tab == PointOfSaleTabMenu.GiftCardSearchTab);
+            VouchersTab.Visibility = Shown(tab == PointOfSaleTabMenu.VoucherSearchTab);
+        }
+
+        private static Visibility Shown(bool shown) => shown ? Visibility.Visible : Visibility.Collapsed;
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {

@@ -60,10 +60,10 @@ namespace MireDex.Client.Utils
         public T Get<T>(string key) => TryGetValue(key, out var value) && value is T result ? result : default;
 
         /// <summary>
-        /// The parameter under the name, null when it is missing: its callers test it against null
-        /// and then read it from this[key] as the type they name.
+        /// The parameter under the name when it is a T (an enum counts as its underlying type), else
+        /// null: its callers test it against null and then read it from this[key] as the type they name.
         /// </summary>
-        public object GetParameter<T>(string key) => this[key];
+        public object GetParameter<T>(string key) => this[key] is { } value && (value is T || value is Enum && Enum.GetUnderlyingType(value.GetType()) == (Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T))) ? value : null;
 
         public bool HasValue(string key) => TryGetValue(key, out var value) && value != null;
 

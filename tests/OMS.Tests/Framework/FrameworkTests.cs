@@ -1,5 +1,6 @@
 using MireDex.Client.Attributes;
 using MireDex.Client.Commands;
+using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using OMS.ViewModels.Core.Base;
 using Xunit;
@@ -102,6 +103,20 @@ namespace OMS.Tests.Framework
             await saving;
             Assert.False(viewModel.SaveCommand.IsExecuting);
             Assert.True(viewModel.PrintCommand.CanExecute(null));
+        }
+
+        /// <summary>
+        /// The point of sale reads "ViewMode" as an int: another screen's true under that name
+        /// answers null, an enum answers for its underlying type.
+        /// </summary>
+        [Fact]
+        public void GetParameter_answers_only_a_value_of_the_asked_type()
+        {
+            var viewParams = new ViewParams { ["ViewMode"] = true, ["Day"] = DayOfWeek.Friday };
+
+            Assert.Null(viewParams.GetParameter<int>("ViewMode"));
+            Assert.Equal(DayOfWeek.Friday, viewParams.GetParameter<int>("Day"));
+            Assert.Null(viewParams.GetParameter<long?>("Day"));
         }
     }
 }

@@ -66,14 +66,14 @@ public class UnlockViewModel(
     public bool ShowError
     {
         get => _showError;
-        private set => _showError = value;
+        private set => SetProperty(() => ShowError, ref _showError, value);
     }
 
 	public string? Email => Model.Email;
 
 	[RequiredRule]
 	[StringLengthRule(6, 32)]
-	public string? Password => Model.Password;
+	public string? Password { get => Model.Password; set => SetProperty(() => Password, () => Model.Password, Model, value); }
 
     public bool IsLastVersion
     {

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using DevExpress.Xpf.Core;
+using JALNOTIA.Managers.DevicePayment;
 using MireDex.Client.Utils;
 using OMS.Controls;
 using OMS.Domain;
@@ -11,6 +12,7 @@ using OMS.Domain.Models.MerchantPayments;
 using OMS.Domain.Models.Payment;
 using OMS.Managers;
 using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.CreditCard;
 using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.Remote;
@@ -148,8 +150,9 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         private Task<bool> AddCreditCardWithMerchantPaymentDialog(BaseDialogContent dialog) => ChargeCreditCardWithMerchant(dialog, true);
 
         /// <summary>
-        /// Charges the card through the charge dialog and, once the charge is approved, adds the
-        /// card part with the merchant result, as the cheque variant does. The order is saved
+        /// Charges the card through the charge dialog (with the charge popup off, on the terminal
+        /// picked for it, without the dialog) and, once the charge is approved, adds the card part
+        /// with the merchant result, as the cheque variant does. The order is saved
         /// first so the payment can be tied to it.
         /// </summary>
         private async Task<bool> ChargeCreditCardWithMerchant(BaseDialogContent baseDialog, bool inDialog)
@@ -173,9 +176,9 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
                 ViewParams[ViewParams.InputParameter] = inputModel;
 
-                var result = await new DialogControl<object>(typeof(PosChargePaymentDialog)).ShowDialog<object>(null, Dictionary.t_ChargePayment);
-
-                var merchantTransactionInfo = (result as ChargePaymentResultModel)?.MerchantOperationResult;
+                var merchantTransactionInfo = DoNotShowChargePaymentPopup
+                    ? await DevicePaymentService.Pay<CustomerCreditCardDto>(PosChargePaymentDialogViewModel.CreateSaveModel(inputModel), Terminal)
+                    : (await new DialogControl<object>(typeof(PosChargePaymentDialog)).ShowDialog<object>(null, Dictionary.t_ChargePayment) as ChargePaymentResultModel)?.MerchantOperationResult;
                 if (merchantTransactionInfo == null)
                 {
                     baseDialog?.DialogContainer.SetResult(false);

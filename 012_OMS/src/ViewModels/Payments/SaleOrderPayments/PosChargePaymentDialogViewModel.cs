@@ -68,25 +68,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 return false;
             }
 
-            var saveModel = new MerchantPaymentSaveModel
-            {
-                CustomerId = _initModel.CustomerId,
-                Customer = _initModel.Customer,
-                WarehouseId = _initModel.WarehouseId,
-                Amount = _initModel.Amount ?? 0,
-                Memo = _initModel.Memo,
-                Email = _initModel.Email,
-                CreditCard = _initModel.CreditCardId != null ? new CustomerCreditCardDto { Id = _initModel.CreditCardId } : null,
-                OrderInfo = _initModel.OrderId != null ? new NameDto(_initModel.OrderId, _initModel.OrderNumber, _initModel.BusinessObjectType) : null,
-                OrderInfos = _initModel.OrdersInfos,
-                SaleOrderInternalUniqueId = _initModel.SaleOrderInternalUniqueId,
-                AutomaticallyApplyPaymentFromAccountToOpenInvoices = _initModel.AutomaticallyApplyPaymentFromAccountToOpenInvoices,
-                CreditCardFeePercent = _initModel.CreditCardFeePercent,
-                CreditCardFeeAmount = _initModel.CreditCardFeeAmount,
-                DepositToChartOfAccountId = _initModel.DepositToChartOfAccountId,
-                DepositVendorId = _initModel.DepositVendorId,
-                MerchantPaymentType = _initModel.MerchantPaymentType,
-            };
+            var saveModel = CreateSaveModel(_initModel);
 
             // Checks go through the ACH sale, everything else is a card payment by the customer:
             // on the picked terminal, or on the server with none picked.
@@ -117,6 +99,30 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
             return true;
         }
+
+        /// <summary>
+        /// The merchant's save model for a prepared payment: the charge here, and a card charge that
+        /// the payment panel runs on its terminal without this dialog, send it.
+        /// </summary>
+        public static MerchantPaymentSaveModel CreateSaveModel(MerchantPaymentInitModel initModel) => new()
+        {
+            CustomerId = initModel.CustomerId,
+            Customer = initModel.Customer,
+            WarehouseId = initModel.WarehouseId,
+            Amount = initModel.Amount ?? 0,
+            Memo = initModel.Memo,
+            Email = initModel.Email,
+            CreditCard = initModel.CreditCardId != null ? new CustomerCreditCardDto { Id = initModel.CreditCardId } : null,
+            OrderInfo = initModel.OrderId != null ? new NameDto(initModel.OrderId, initModel.OrderNumber, initModel.BusinessObjectType) : null,
+            OrderInfos = initModel.OrdersInfos,
+            SaleOrderInternalUniqueId = initModel.SaleOrderInternalUniqueId,
+            AutomaticallyApplyPaymentFromAccountToOpenInvoices = initModel.AutomaticallyApplyPaymentFromAccountToOpenInvoices,
+            CreditCardFeePercent = initModel.CreditCardFeePercent,
+            CreditCardFeeAmount = initModel.CreditCardFeeAmount,
+            DepositToChartOfAccountId = initModel.DepositToChartOfAccountId,
+            DepositVendorId = initModel.DepositVendorId,
+            MerchantPaymentType = initModel.MerchantPaymentType,
+        };
 
         private void CancelDialog(BaseDialogContent dialog)
         {

@@ -620,10 +620,12 @@ namespace OMS.View.Core.Controls
 
                 if (property != null)
                 {
-                    // Requires the property type to be a concrete IList with a public
-                    // parameterless constructor; an interface type or abstract type makes
-                    // CreateInstance throw, and a non-IList result leaves selectedItems null.
-                    selectedItems = Activator.CreateInstance(property.PropertyType) as IList;
+                    // A concrete list type is built as it is; a list interface (IList<T>) is
+                    // built as a List<T>. A non-IList result leaves selectedItems null.
+                    var listType = property.PropertyType.IsInterface && property.PropertyType.IsGenericType
+                        ? typeof(List<>).MakeGenericType(property.PropertyType.GetGenericArguments())
+                        : property.PropertyType;
+                    selectedItems = Activator.CreateInstance(listType) as IList;
                 }
             }
 

@@ -36,11 +36,11 @@ namespace OMS.ViewModels
             }
         }
 
-        public int? Days => _days;
+        public int? Days { get => _days; set => SetProperty(ref _days, value); }
 
-        public int? Hours => _hours;
+        public int? Hours { get => _hours; set => SetProperty(ref _hours, value); }
 
-        public int? Minutes => _minutes;
+        public int? Minutes { get => _minutes; set => SetProperty(ref _minutes, value); }
 
         /// <summary>
         /// Returns null only when all three parts are null; each part that is set is added on top

@@ -48,12 +48,12 @@ namespace OMS.ViewModels
         public bool IsRequired => _isRequired;
 
         [RequiredRule(IsEnableValidationProperty = nameof(IsRequired))]
-        public int? Hours => _hours;
+        public int? Hours { get => _hours; set => SetProperty(() => Hours, ref _hours, value); }
 
         [RequiredRule(IsEnableValidationProperty = nameof(IsRequired))]
-        public int? Minutes => _minutes;
+        public int? Minutes { get => _minutes; set => SetProperty(() => Minutes, ref _minutes, value); }
 
-        public bool IsAm => _isAm;
+        public bool IsAm { get => _isAm; set => SetProperty(() => IsAm, ref _isAm, value); }
 
         public bool UseAm => _useAm;
 

@@ -333,8 +333,8 @@ namespace OMS.ViewModels.Settings
         public bool CreateInvoiceWhenSHOIsInTransit => Model.CreateInvoiceWhenSHOIsInTransit;
 
         /// <summary>
-        /// The cut-off time is a separate TimeViewModel held in a field, not a Model value. Any
-        /// change to it must be copied back to Model by other code before saving.
+        /// The cut-off time is a separate TimeViewModel held in a field, not a Model value; the save
+        /// copies it back to Model (MapSaveModelTimes).
         /// </summary>
 
         /// <summary>

@@ -504,7 +504,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     }
 
     /// <summary>
-    /// Copies the notification, user-task and outgoing-email rows into Model, saves the changed
+    /// Copies the notification, user-task and outgoing-email rows and the times into Model, saves the changed
     /// price levels and then the settings themselves. False when a step is rejected.
     /// </summary>
     private async Task<bool> SaveInternal() {
@@ -513,6 +513,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             MapSaveModelNotifications();
             MapSaveModelUserTaskNotifications();
             ApplyOutgoingEmailSettings();
+            MapSaveModelTimes();
             if (!await SavePriceLevels()) {
                 return false;
             }
@@ -520,6 +521,23 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
         } finally {
             Wait(false);
         }
+    }
+
+    /// <summary>
+    /// Copies the times and periods edited through their time view models into Model; a time
+    /// without both hours and minutes is stored as null.
+    /// </summary>
+    private void MapSaveModelTimes() {
+        Model.DailyReminderAlertsAt = DailyReminderAlertsAt?.AsDateTime();
+        Model.RemindersWorkingHoursFrom = RemindersWorkingHoursFrom?.AsSeconds();
+        Model.RemindersWorkingHoursTo = RemindersWorkingHoursTo?.AsSeconds();
+        Model.ReminderPeriod = ReminderPeriod?.AsSeconds();
+        Model.TaskDuePeriod = TaskDuePeriod?.AsSeconds();
+        Model.InvoiceCutOffTime = InvoiceCutOffTime?.AsSeconds();
+        Model.ShippingScheduleTimeOfEndDay = ShippingScheduleTimeOfEndDay?.AsSeconds();
+        Model.SaleOrderRequestedShipDatePrefillForTomorrowOnProcessAfterTimeValue = SaleOrderRequestedShipDatePrefillForTomorrowOnProcessAfterTimeValue?.AsSeconds();
+        Model.ScheduleRouteForTomorrowTime = ScheduleRouteForTomorrowTime?.AsSeconds();
+        Model.BulkPurchasingDateFilterTimeOfEndDay = BulkPurchasingDateFilterTimeOfEndDay?.AsSeconds();
     }
 
     /// <summary>

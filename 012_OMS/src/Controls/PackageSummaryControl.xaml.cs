@@ -14,6 +14,22 @@ public partial class PackageSummaryControl : UserControl
         InitializeComponent();
     }
 
+    /// <summary>
+    /// A zero count of pallets or cases is hidden unless its DisplayWhenZero flag is on; cases
+    /// show only while DisplayCases and ShowCases are both on.
+    /// </summary>
+    protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+    {
+        base.OnPropertyChanged(e);
+        if (e.Property.OwnerType != typeof(PackageSummaryControl) || PalletsPanel == null)
+        {
+            return;
+        }
+
+        PalletsPanel.Visibility = Pallets != 0 || DisplayPalletsWhenZero ? Visibility.Visible : Visibility.Collapsed;
+        CasesPanel.Visibility = DisplayCases && ShowCases && (Cases != 0 || DisplayCasesWhenZero) ? Visibility.Visible : Visibility.Collapsed;
+    }
+
     public string PalletsLabel
     {
         get => (string) GetValue(PalletsLabelProperty);

@@ -86,7 +86,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
         public CustomDictionaryItemDto Value => Model.Value;
         CustomDictionaryItemDto ICustomDictionaryOrderSelectorViewModel.Value { get => Model.Value; set => SetValue(value); }
 
-        public ObservableRangeCollection<CustomDictionaryItemDto> Values { get => _values; set => _values = value; }
+        public ObservableRangeCollection<CustomDictionaryItemDto> Values { get => _values; set { _values = value; RaisePropertyChanged(() => Values); } }
         
         #endregion
         

@@ -74,7 +74,15 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
         [ServerUniqueRule(Order = 1, IsUniqueProperty = "IsNameUnique",
             ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, null, Order = 2)]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         private async void ValidateNameUnique()
         {
@@ -84,6 +92,8 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
             {
                 _isNameUnique = true;
                 RaisePropertyChanged(() => IsNameUnique);
+                Validate(() => Name);
+                RaiseCanExecuteChanged();
                 return;
             }
 
@@ -91,6 +101,8 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
             // reply can overwrite a later one.
             _isNameUnique = await _userTaskTypeService.NameUnique(Id, Name);
             RaisePropertyChanged(() => IsNameUnique);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private async void Delete(BaseChildControl window)
@@ -114,6 +126,28 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
         protected override void InitViewParamsInternal()
         {
             Id = ViewParams.Get<long?>("Id");
+        }
+
+        protected override async Task<bool> InitializeInternal()
+        {
+            if (Id.HasValue)
+                Model = await _userTaskTypeService.Get(Id.Value);
+
+            await base.InitializeInternal();
+            ValidateNameUnique();
+
+            return true;
+        }
+
+        /// <summary>
+        /// Stores the task type, copies its new id onto the model and tells the task type list.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Model.Id = (await _userTaskTypeService.Save(Model)).Id;
+            Messenger.Send(EventMessageTypes.EntityAddOrEdited, true);
+
+            return true;
         }
     }
 }

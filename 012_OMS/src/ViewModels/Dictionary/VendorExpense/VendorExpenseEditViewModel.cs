@@ -64,13 +64,25 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, null, Order = 2)]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         /// <summary>
         /// An expense can't be saved without a linked chart-of-accounts entry.
         /// </summary>
         [RequiredRule(Order = 0)]
-        public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
+        public ChartOfAccountShortInfoDto ChartOfAccount
+        {
+            get => Model.ChartOfAccount;
+            set => SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value);
+        }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
         {
@@ -100,7 +112,21 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
                 Model = new VendorExpenseDto();
             }
 
-            return await base.InitializeInternal();
+            await base.InitializeInternal();
+            ValidateNameUnique();
+
+            return true;
+        }
+
+        /// <summary>
+        /// Stores the expense, copies its new id onto the model and tells the expense list.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Model.Id = (await _vendorExpenseService.SaveAsync(Model)).Id;
+            Messenger.Send(EventMessageTypes.CreatedVendorExpense, Model);
+
+            return true;
         }
 
         /// <summary>
@@ -128,7 +154,7 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
 
         /// <summary>
         /// An empty name is counted as unique and left to the required rule. The Id is passed so
-        /// the record being edited doesn't clash with its own name.
+        /// the record being edited doesn't clash with its own name. The answer re-validates the name.
         /// </summary>
         private async void ValidateNameUnique()
         {
@@ -140,6 +166,9 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
             {
                 IsNameUnique = await _vendorExpenseService.NameUniqueAsync(Id, Name);
             }
+
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
     }
 }

@@ -58,10 +58,22 @@ public class VendorItemGroupEditViewModel : EditViewModel<VendorItemGroupModel>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(100, null, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
 
     [RequiredRule(Order = 0)]
-    public VendorItemGroupType? Type => Model.Type;
+    public VendorItemGroupType? Type
+    {
+        get => Model.Type;
+        set => SetProperty(() => Type, () => Model.Type, Model, value);
+    }
 
     #endregion Properties
 
@@ -84,12 +96,26 @@ public class VendorItemGroupEditViewModel : EditViewModel<VendorItemGroupModel>
             Model = new VendorItemGroupModel();
         }
 
-        return await base.InitializeInternal();
+        await base.InitializeInternal();
+        ValidateNameUnique();
+
+        return true;
+    }
+
+    /// <summary>
+    /// Stores the group, copies its new id onto the model and tells the group list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Id = (await _vendorItemGroupService.Save(Model)).Id;
+        Messenger.Send(EventMessageTypes.CreatedVendorItemGroup, Model);
+
+        return true;
     }
 
     /// <summary>
     /// An empty name is counted as unique so that only the required rule reports it. This is async
-    /// void, so server errors are not observed by a caller.
+    /// void, so server errors are not observed by a caller. The answer re-validates the name.
     /// </summary>
     private async void ValidateNameUnique()
     {
@@ -101,6 +127,9 @@ public class VendorItemGroupEditViewModel : EditViewModel<VendorItemGroupModel>
         {
             IsNameUnique = await _vendorItemGroupService.NameUnique(Id, Name);
         }
+
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     #endregion Methods

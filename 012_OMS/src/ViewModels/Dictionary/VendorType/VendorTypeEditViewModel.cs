@@ -32,7 +32,15 @@ namespace OMS.ViewModels.Dictionary.VendorType
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique),
 			ErrorMessage = "Name is not unique.")]
 		[StringLengthRule(50, Order = 2)]
-		public string Name => Model.Name;
+		public string Name
+		{
+			get => Model.Name;
+			set
+			{
+				SetProperty(() => Name, () => Model.Name, Model, value);
+				ValidateNameUnique();
+			}
+		}
 
 		public VendorClassType ClassType => Model.ClassType;
 
@@ -51,9 +59,31 @@ namespace OMS.ViewModels.Dictionary.VendorType
 			}
 		}
 
+		protected override async Task<bool> InitializeInternal()
+		{
+			if (Id.HasValue)
+				Model = await _service.Get(Id.Value);
+
+			await base.InitializeInternal();
+			ValidateNameUnique();
+
+			return true;
+		}
+
+		/// <summary>
+		/// Stores the vendor type, copies its new id onto the model and tells the vendor type list.
+		/// </summary>
+		protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+		{
+			Model.Id = await _service.Save(Model);
+			Messenger.Send(EventMessageTypes.CreatedVendorType, Model);
+
+			return true;
+		}
+
 		/// <summary>
 		/// An empty name counts as unique so that only the required rule reports it; the current Id
-		/// is passed to the server.
+		/// is passed to the server. The answer re-validates the name.
 		/// </summary>
 		private async void ValidateNameUnique()
 		{
@@ -65,6 +95,9 @@ namespace OMS.ViewModels.Dictionary.VendorType
 			{
 				IsNameUnique = await _service.NameUnique(Id, Name);
 			}
+
+			Validate(() => Name);
+			RaiseCanExecuteChanged();
 		}
 	}
 }

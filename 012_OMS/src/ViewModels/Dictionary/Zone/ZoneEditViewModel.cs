@@ -39,7 +39,15 @@ namespace OMS.ViewModels.Dictionary.Zone
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique),
 			ErrorMessage = "Name is not unique.")]
 		[StringLengthRule(255, Order = 2)]
-		public string Name => Model.Name;
+		public string Name
+		{
+			get => Model.Name;
+			set
+			{
+				SetProperty(() => Name, () => Model.Name, Model, value);
+				ValidateNameUnique();
+			}
+		}
 
 		/// <summary>
 		/// True as soon as either zip bound has text, so a half-filled range fails validation while
@@ -49,11 +57,19 @@ namespace OMS.ViewModels.Dictionary.Zone
 		                           !string.IsNullOrEmpty(ZipCodeTo);
 
 		[RequiredRule(IsEnableValidationProperty = nameof(ZipRequired))]
-		public string ZipCodeFrom => Model.ZipCodeFrom;
+		public string ZipCodeFrom
+		{
+			get => Model.ZipCodeFrom;
+			set => SetProperty(() => ZipCodeFrom, () => Model.ZipCodeFrom, Model, value);
+		}
 
 		[RequiredRule(IsEnableValidationProperty = nameof(ZipRequired))]
 		[MoreThanOrEqualsNumericRule(OppositeProperty = nameof(ZipCodeFrom))]
-		public string ZipCodeTo => Model.ZipCodeTo;
+		public string ZipCodeTo
+		{
+			get => Model.ZipCodeTo;
+			set => SetProperty(() => ZipCodeTo, () => Model.ZipCodeTo, Model, value);
+		}
 
 		public bool Inactive => Model.Inactive;
 
@@ -68,9 +84,31 @@ namespace OMS.ViewModels.Dictionary.Zone
 			}
 		}
 
+		protected override async Task<bool> InitializeInternal()
+		{
+			if (Id.HasValue)
+				Model = await _zoneService.Get(Id.Value);
+
+			await base.InitializeInternal();
+			ValidateNameUnique();
+
+			return true;
+		}
+
+		/// <summary>
+		/// Stores the zone and copies its new id onto the model, which the window closes with.
+		/// </summary>
+		protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+		{
+			Model.Id = (await _zoneService.Save(Model)).Id;
+
+			return true;
+		}
+
 		/// <summary>
 		/// An empty name counts as unique so that only the required rule reports it. The flag is
-		/// set after the await completes, so it can lag behind the latest typed name.
+		/// set after the await completes, so it can lag behind the latest typed name; it then
+		/// re-validates the name.
 		/// </summary>
 		private async void ValidateNameUnique()
 		{
@@ -82,6 +120,9 @@ namespace OMS.ViewModels.Dictionary.Zone
 			{
 				IsNameUnique = await _zoneService.NameUnique(Model.Id, Name);
 			}
+
+			Validate(() => Name);
+			RaiseCanExecuteChanged();
 		}
 	}
 }

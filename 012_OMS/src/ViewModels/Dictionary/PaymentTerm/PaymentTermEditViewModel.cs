@@ -6,6 +6,7 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using OMS.View.Core.UserControls.Base;
 using MireDex.Client.Utils;
 using System.Collections.Generic;
 
@@ -105,6 +106,25 @@ namespace OMS.ViewModels.Dictionary.PaymentTerm
         protected override void InitViewParamsInternal()
         {
             Id = ViewParams.Get<long?>(nameof(Id));
+        }
+
+        protected override async Task<bool> InitializeInternal()
+        {
+            if (Id.HasValue)
+                Model = await _service.Get(Id.Value);
+
+            return await base.InitializeInternal();
+        }
+
+        /// <summary>
+        /// Stores the term, copies its new id onto the model and tells the payment term list.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Model.Id = (await _service.Save(Model)).Id;
+            Messenger.Send(EventMessageTypes.AddedNewModel, Model);
+
+            return true;
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using OMS.View.Core.UserControls.Base;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Filter;
@@ -139,6 +140,16 @@ namespace OMS.ViewModels.Dictionary.Performer
 
             // Started without awaiting; IsNameUnique is updated later, when the server replies.
             ValidateNameUnique();
+            return true;
+        }
+
+        /// <summary>
+        /// Stores the performer and copies its new id onto the model, which the window closes with.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Model.Id = (await _performerService.Save(Model)).Id;
+
             return true;
         }
 

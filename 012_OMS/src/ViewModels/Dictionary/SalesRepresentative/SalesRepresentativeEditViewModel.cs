@@ -343,6 +343,18 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
             return await base.Save(window);
         }
 
+        /// <summary>
+        /// Stores the sales rep, copies its new id onto the model and tells the lists and the
+        /// customer editor that opened it.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Model.Id = (await _salesRepresentativeService.Save(Model)).Id;
+            Messenger.Send(EventMessageTypes.SalesRepresentativeAdded, Model);
+
+            return true;
+        }
+
         #endregion
 
         #region Public methods

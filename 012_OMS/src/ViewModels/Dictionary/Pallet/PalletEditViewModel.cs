@@ -20,6 +20,7 @@ using OMS.Shared.Common.Enums.Pallet;
 using OMS.Shared.Common.Managers.OutboundHandlingUnit;
 using OMS.Shared.Common.Models;
 using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
@@ -126,7 +127,11 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
     public SSetFocusModel NameFocusModel { get; private set; }
 
     [RequiredRule(Order = 0)]
-    public WarehouseDto Warehouse => base.Model.Warehouse;
+    public WarehouseDto Warehouse
+    {
+        get => base.Model.Warehouse;
+        set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value);
+    }
 
     public bool IsGenerateFromShipOrder { get; private set; }
 
@@ -141,7 +146,11 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
     public PalletStatus Status => base.Model.Status;
 
     [RequiredRule(Order = 0)]
-    public InventoryLocationListDto InventoryLocation => base.Model.InventoryLocation;
+    public InventoryLocationListDto InventoryLocation
+    {
+        get => base.Model.InventoryLocation;
+        set => SetProperty(() => InventoryLocation, () => Model.InventoryLocation, Model, value);
+    }
 
     public string ShipOrderNumbers { get; private set; }
 
@@ -156,7 +165,12 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = "IsNameUnique", ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, null, Order = 2)]
-    public string Name => base.Model.Name;
+    public string Name
+    {
+        get => base.Model.Name;
+        // Like Type, the setter cannot await, so SetName runs fire-and-forget.
+        set => SetName(value).Forget();
+    }
 
     [RequiredRule(Order = 0)]
     public FreightPackingType? Type
@@ -193,6 +207,30 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         // Read without a HasValue check, so a missing key falls back to whatever Get returns for
         // bool.
         _isOutboundHandlingUnitContext = ViewParams.Get<bool>(OutboundHandlingUnitContextKey);
+    }
+
+    protected override async Task<bool> InitializeInternal()
+    {
+        if (Id.HasValue)
+            Model = await _palletService.GetAsync(Id.Value);
+
+        await base.InitializeInternal();
+        await ValidateNameUniqueAsync();
+
+        return true;
+    }
+
+    /// <summary>
+    /// Stores the unit (the saved DTO, with its id and barcode, replaces Model), assigns it to the
+    /// ship orders named in ShipOrderNumbers and tells the pallet list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model = await _palletService.SaveAsync(Model);
+        await AssignPallets(Model);
+        Messenger.Send(EventMessageTypes.PalletAdded, Model);
+
+        return true;
     }
 
     /// <summary>
@@ -236,6 +274,17 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
     private async Task SetType(FreightPackingType? type)
     {
         SetProperty(() => Type, () => Model.Type, Model, type);
+        await ValidateNameUniqueAsync();
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
+    }
+
+    /// <summary>
+    /// Stores the typed name, then re-checks it against the server.
+    /// </summary>
+    private async Task SetName(string name)
+    {
+        SetProperty(() => Name, () => Model.Name, Model, name);
         await ValidateNameUniqueAsync();
         Validate(() => Name);
         RaiseCanExecuteChanged();

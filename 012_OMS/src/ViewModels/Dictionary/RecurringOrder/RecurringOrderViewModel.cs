@@ -124,17 +124,29 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
         /// the opposite rule.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsVendor))]
-        public CustomerShortDto Customer => Model.Customer;
+        public CustomerShortDto Customer
+        {
+            get => Model.Customer;
+            set => SetProperty(() => Customer, () => Model.Customer, Model, value);
+        }
 
         public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsVendor))]
-        public VendorListDto Vendor => Model.Vendor;
+        public VendorListDto Vendor
+        {
+            get => Model.Vendor;
+            set => SetProperty(() => Vendor, () => Model.Vendor, Model, value);
+        }
 
         public bool IsVendor => Model.BaseOrderType.IsVendorFlow();
 
         [RequiredRule]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
+        }
 
         public RecurringOrderFrequency Frequency => Model.Frequency;
 
@@ -156,7 +168,11 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
         public int MonthDay => Model.MonthDay;
 
         [RequiredRule]
-        public DateTime? StartDate => Model.StartDate;
+        public DateTime? StartDate
+        {
+            get => Model.StartDate;
+            set => SetProperty(() => StartDate, () => Model.StartDate, Model, value);
+        }
 
         public DateTime? StopDate => Model.StopDate;
 
@@ -343,6 +359,19 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
             {
                 Wait(false);
             }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Puts the ticked weekday and the time of day on the model, stores it and copies its new
+        /// id onto the model, which the window closes with.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(OMS.View.Core.UserControls.Base.BaseChildControl window)
+        {
+            Model.DaysOfWeek = ((IRecurringOrderScheduleData)this).SelectedDaysOfWeek.ToList();
+            Model.TimeOfDay = ((IRecurringOrderScheduleData)this).TimeOfDay;
+            Model.Id = await _recurringOrderService.Save(Model);
 
             return true;
         }

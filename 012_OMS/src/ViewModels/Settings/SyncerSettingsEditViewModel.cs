@@ -73,6 +73,14 @@ namespace OMS.ViewModels.Settings
             return result;
         }
 
+        /// <summary>
+        /// Stores the settings; the window closes only when the server reports them saved.
+        /// </summary>
+        protected override Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            return _service.Save(Model);
+        }
+
         #endregion
        
         #region Properties
@@ -84,70 +92,158 @@ namespace OMS.ViewModels.Settings
         /// these properties the rule only marks them as required.
         /// </summary>
         [RequiredRule]
-        public string AppName => Model.AppName;
+        public string AppName
+        {
+            get => Model.AppName;
+            set => SetProperty(() => AppName, () => Model.AppName, Model, value);
+        }
 
         [RequiredRule]
-        public string ServerTimeZone => Model.ServerTimeZone;
+        public string ServerTimeZone
+        {
+            get => Model.ServerTimeZone;
+            set => SetProperty(() => ServerTimeZone, () => Model.ServerTimeZone, Model, value);
+        }
 
         [RequiredRule]
-        public bool InitialSync => Model.InitialSync;
+        public bool InitialSync
+        {
+            get => Model.InitialSync;
+            set => SetProperty(() => InitialSync, () => Model.InitialSync, Model, value);
+        }
 
         [RequiredRule]
-        public bool QbAccessGranted => Model.QbAccessGranted;
+        public bool QbAccessGranted
+        {
+            get => Model.QbAccessGranted;
+            set => SetProperty(() => QbAccessGranted, () => Model.QbAccessGranted, Model, value);
+        }
 
         [RequiredRule]
-        public bool QbToRemoteOnly => Model.QbToRemoteOnly;
+        public bool QbToRemoteOnly
+        {
+            get => Model.QbToRemoteOnly;
+            set => SetProperty(() => QbToRemoteOnly, () => Model.QbToRemoteOnly, Model, value);
+        }
 
         [RequiredRule]
-        public bool SkipDatesCheck => Model.SkipDatesCheck;
+        public bool SkipDatesCheck
+        {
+            get => Model.SkipDatesCheck;
+            set => SetProperty(() => SkipDatesCheck, () => Model.SkipDatesCheck, Model, value);
+        }
 
         [RequiredRule]
-        public bool ForceQbToRemote => Model.ForceQbToRemote;
+        public bool ForceQbToRemote
+        {
+            get => Model.ForceQbToRemote;
+            set => SetProperty(() => ForceQbToRemote, () => Model.ForceQbToRemote, Model, value);
+        }
 
         [RequiredRule]
-        public bool ForceRemoteToQb => Model.ForceRemoteToQb;
+        public bool ForceRemoteToQb
+        {
+            get => Model.ForceRemoteToQb;
+            set => SetProperty(() => ForceRemoteToQb, () => Model.ForceRemoteToQb, Model, value);
+        }
 
         [RequiredRule]
-        public bool SupportMultiCustomerShipTo => Model.SupportMultiCustomerShipTo;
+        public bool SupportMultiCustomerShipTo
+        {
+            get => Model.SupportMultiCustomerShipTo;
+            set => SetProperty(() => SupportMultiCustomerShipTo, () => Model.SupportMultiCustomerShipTo, Model, value);
+        }
 
         [RequiredRule]
-        public bool CustomerForceQbToRemote => Model.CustomerForceQbToRemote;
+        public bool CustomerForceQbToRemote
+        {
+            get => Model.CustomerForceQbToRemote;
+            set => SetProperty(() => CustomerForceQbToRemote, () => Model.CustomerForceQbToRemote, Model, value);
+        }
 
         [RequiredRule]
-        public bool RemoteToQbOnly => Model.RemoteToQbOnly;
+        public bool RemoteToQbOnly
+        {
+            get => Model.RemoteToQbOnly;
+            set => SetProperty(() => RemoteToQbOnly, () => Model.RemoteToQbOnly, Model, value);
+        }
 
         [RequiredRule]
-        public bool MatchCustomerByName => Model.MatchCustomerByName;
+        public bool MatchCustomerByName
+        {
+            get => Model.MatchCustomerByName;
+            set => SetProperty(() => MatchCustomerByName, () => Model.MatchCustomerByName, Model, value);
+        }
 
         [RequiredRule]
-        public bool MatchVendorByName => Model.MatchVendorByName;
+        public bool MatchVendorByName
+        {
+            get => Model.MatchVendorByName;
+            set => SetProperty(() => MatchVendorByName, () => Model.MatchVendorByName, Model, value);
+        }
 
         [RequiredRule]
-        public bool MatchItemByName => Model.MatchItemByName;
+        public bool MatchItemByName
+        {
+            get => Model.MatchItemByName;
+            set => SetProperty(() => MatchItemByName, () => Model.MatchItemByName, Model, value);
+        }
 
         [RequiredRule]
-        public bool MatchOMSCustomerByName => Model.MatchOMSCustomerByName;
+        public bool MatchOMSCustomerByName
+        {
+            get => Model.MatchOMSCustomerByName;
+            set => SetProperty(() => MatchOMSCustomerByName, () => Model.MatchOMSCustomerByName, Model, value);
+        }
 
         [RequiredRule]
-        public bool MatchOMSVendorByName => Model.MatchOMSVendorByName;
+        public bool MatchOMSVendorByName
+        {
+            get => Model.MatchOMSVendorByName;
+            set => SetProperty(() => MatchOMSVendorByName, () => Model.MatchOMSVendorByName, Model, value);
+        }
 
         [RequiredRule]
-        public bool MatchOMSItemByName => Model.MatchOMSItemByName;
+        public bool MatchOMSItemByName
+        {
+            get => Model.MatchOMSItemByName;
+            set => SetProperty(() => MatchOMSItemByName, () => Model.MatchOMSItemByName, Model, value);
+        }
 
         [RequiredRule]
-        public bool SyncByReplaceSyncItemId => Model.SyncByReplaceSyncItemId;
+        public bool SyncByReplaceSyncItemId
+        {
+            get => Model.SyncByReplaceSyncItemId;
+            set => SetProperty(() => SyncByReplaceSyncItemId, () => Model.SyncByReplaceSyncItemId, Model, value);
+        }
 
         [RequiredRule]
-        public bool SyncTypeAddOnly => Model.SyncTypeAddOnly;
+        public bool SyncTypeAddOnly
+        {
+            get => Model.SyncTypeAddOnly;
+            set => SetProperty(() => SyncTypeAddOnly, () => Model.SyncTypeAddOnly, Model, value);
+        }
 
         [RequiredRule]
-        public bool CustomerQbToRemoteOnly => Model.CustomerQbToRemoteOnly;
+        public bool CustomerQbToRemoteOnly
+        {
+            get => Model.CustomerQbToRemoteOnly;
+            set => SetProperty(() => CustomerQbToRemoteOnly, () => Model.CustomerQbToRemoteOnly, Model, value);
+        }
 
         [RequiredRule]
-        public bool VendorRemoteToQbOnly => Model.VendorRemoteToQbOnly;
+        public bool VendorRemoteToQbOnly
+        {
+            get => Model.VendorRemoteToQbOnly;
+            set => SetProperty(() => VendorRemoteToQbOnly, () => Model.VendorRemoteToQbOnly, Model, value);
+        }
 
         [RequiredRule]
-        public bool SyncByOrderDate => Model.SyncByOrderDate;
+        public bool SyncByOrderDate
+        {
+            get => Model.SyncByOrderDate;
+            set => SetProperty(() => SyncByOrderDate, () => Model.SyncByOrderDate, Model, value);
+        }
 
         /// <summary>
         /// These dates have no RequiredRule, so null values are allowed to reach the view.
@@ -217,7 +313,11 @@ namespace OMS.ViewModels.Settings
         public SyncerPriorityType PriorityTypeSelected => Model.PriorityType;
         
         [RequiredRule]
-        public bool QBSyncBlockAfterReconcile => Model.QBSyncBlockAfterReconcile;
+        public bool QBSyncBlockAfterReconcile
+        {
+            get => Model.QBSyncBlockAfterReconcile;
+            set => SetProperty(() => QBSyncBlockAfterReconcile, () => Model.QBSyncBlockAfterReconcile, Model, value);
+        }
 
         #endregion
 

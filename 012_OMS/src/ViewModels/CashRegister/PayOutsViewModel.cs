@@ -285,6 +285,14 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
         return await base.InitializeInternal();
     }
 
+    /// <summary>
+    /// Stores the pay-out; base.Save closes the window only when the server reports it saved.
+    /// </summary>
+    protected override Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        return _cashRegisterService.SavePayout(Model);
+    }
+
     protected override async Task<bool> Save(BaseChildControl window)
     {
         // Receipt handling starts only after the save succeeds and the window closes; otherwise

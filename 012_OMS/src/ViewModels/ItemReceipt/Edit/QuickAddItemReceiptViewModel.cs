@@ -165,7 +165,11 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
     public List<BrandDto> SelectedBrands => _selectedBrands;
 
     [RequiredRule(Order = 0)]
-    public VendorListDto Vendor => Model.Vendor;
+    public VendorListDto Vendor
+    {
+        get => Model.Vendor;
+        set => SetProperty(() => Vendor, () => Model.Vendor, Model, value);
+    }
 
     public ObservableRangeCollection<VendorListDto> Vendors
     {
@@ -174,7 +178,11 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
     }
 
     [RequiredRule(Order = 0)]
-    public WarehouseDto Warehouse => Model.Warehouse;
+    public WarehouseDto Warehouse
+    {
+        get => Model.Warehouse;
+        set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value);
+    }
 
     public ObservableRangeCollection<WarehouseDto> Warehouses
     {
@@ -222,15 +230,22 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
 
         return true;
     }
+
+    /// <summary>
+    /// Save stores the receipt as a draft and closes the dialog with it (SaveDraftAsync).
+    /// </summary>
+    protected override Task<bool> Save(BaseChildControl window) => SaveDraftAsync(window);
+
     private async Task<bool> SaveDraftAsync(BaseChildControl window)
     {
         var response = await _itemReceiptService.Save(Model);
 
         if (response.Response.State == SaveItemReceiptResponseModel.SaveItemReceiptResponseState.Success)
         {
-            // DialogResult is set before Close, so the caller sees a successful result.
-            window.Window.DialogResult = true;
-            window.Window.Close();
+            // The stored receipt's id goes onto the model, and the dialog closes with the model as
+            // its result, which the opener looks up by number.
+            Model.Id = response.Model?.Id ?? Model.Id;
+            NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = Model });
 
             return true;
         }

@@ -1446,7 +1446,12 @@ namespace OMS.ViewModels.VendorCredit.Edit
         }
 
         /// <summary>
-        /// Full save. The landed-cost check runs before the draft save because it sets
+        /// Save runs the full save (SaveInternal), which stores the credit and closes the window.
+        /// </summary>
+        protected override Task<bool> Save(BaseChildControl window) => SaveInternal(window);
+
+        /// <summary>
+        /// Full save. The landed-cost check runs before the save because it sets
         /// NeedToUnlinkAllLandedCost on the model that is about to be saved. The landed-cost screen
         /// opens only after the save, when Model.Id is known.
         /// </summary>
@@ -1470,8 +1475,8 @@ namespace OMS.ViewModels.VendorCredit.Edit
             }
 
             // The tag prompt needs the save to finish first; isNewOrder was captured beforehand
-            // because the save fills Model.Id.
-            await SaveDraftInternal();
+            // because the save fills Model.Id. This is the full save, not a draft.
+            await SaveDraftInternal(false);
             await ShowAssignTagDialogOnFirstSave(isNewOrder);
 
             if (allocateUnlinkedAmount)
@@ -1916,12 +1921,13 @@ namespace OMS.ViewModels.VendorCredit.Edit
         }
 
         /// <summary>
-        /// Saves without closing the screen and without the full-save landed-cost checks. The
+        /// Saves without closing the screen and without the full-save landed-cost checks, as a
+        /// draft unless draft is false (the full save of SaveInternal). The
         /// clipboard line is cleared before the save, so a line copied before saving cannot be
         /// pasted afterwards. The currency panel is torn down after saving, so ShowCurrency has to
         /// create it again before it is used.
         /// </summary>
-        protected async Task<bool> SaveDraftInternal()
+        protected async Task<bool> SaveDraftInternal(bool draft = true)
         {
 
             var notEmptyItems = OrderItems.Where(x => !x.IsEmptyItem && !(x is VendorCreditGroupFooterItemViewModel)).ToList();
@@ -1938,7 +1944,9 @@ namespace OMS.ViewModels.VendorCredit.Edit
             }
 
             _savedItem = null;
-            var result = await _vendorCreditService.SaveDraft(Model, items, savedExpences, LinkItemDescriptionToVendor, CreatedFromBill);
+            var result = draft
+                ? await _vendorCreditService.SaveDraft(Model, items, savedExpences, LinkItemDescriptionToVendor, CreatedFromBill)
+                : await _vendorCreditService.Save(Model, items, savedExpences, LinkItemDescriptionToVendor, CreatedFromBill);
 
             Changed = false;
 

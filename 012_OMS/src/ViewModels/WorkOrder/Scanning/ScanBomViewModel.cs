@@ -428,6 +428,11 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
         return true;
     }
 
+    /// <summary>
+    /// Save stores the scan and closes the window (SaveAndProcessAsync).
+    /// </summary>
+    protected override Task<bool> Save(BaseChildControl window) => SaveAndProcessAsync(window);
+
     private async Task<bool> SaveAndProcessAsync(BaseChildControl window)
     {
         await SaveInternalAsync();

@@ -26,6 +26,12 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Ite
     , IAskAndQuickSaveViewModel<ItemReceiptModel>
     , IContainsMarkerDetailedPanel
 {
+    protected override async Task<bool> InitializeInternal()
+    {
+        var result = await base.InitializeInternal();
+        return await InitInternal() && result;
+    }
+
     /// <summary>
     /// Runs the opening setup in a fixed order and always returns true. A failure in any awaited
     /// step surfaces as an exception, not as false.

@@ -265,9 +265,6 @@ namespace OMS.ViewModels.Item
         protected override async Task<bool> InitializeInternal()
         {
             await base.InitializeInternal();
-            // The company settings are read by the price levels, the price warehouse search and a
-            // new item's settings, as in InitializeAsync.
-            _settings = await _companySettingsProvider.Get();
             await _itemEditInitManager.Init(this);
             // The item's own settings (size, weight, carrier, work order) come once the model is
             // loaded; the save sends them back with their id.

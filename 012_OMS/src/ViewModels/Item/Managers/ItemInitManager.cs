@@ -137,9 +137,9 @@ namespace OMS.ViewModels.Item.Managers
 
             ApplyViewParams(vm, itemEdit);
 
-            // Assigned before Initialize so the parent already exposes the editor while it loads.
+            // Assigned before InitializeAsync so the parent already exposes the editor while it loads.
             vm.ItemEdit = itemEdit;
-            await itemEdit.Initialize();
+            await itemEdit.InitializeAsync();
             // The editor's Id is read back after loading; a null Id marks the item as new.
             vm.Id = itemEdit.Id;
             vm.IsNew = vm.Id == null;

@@ -704,7 +704,7 @@ public partial class InventoryAdjustmentItemViewModel :
       this.SelectedSyncAdjustmentQBType = new SyncAdjustmentQBType?(SyncAdjustmentQBType.OnRemainingQty);
     this.SelectedLocation = this.SelectedItem?.DefaultLocation;
     this.TotalQtyInStock = this.SelectedItem?.TotalQtyInStock;
-    this.SelectedUnitOfMeasure = value?.UnitOfMeasure;
+    this.SetUnitOfMeasureWithoutCalculation(value?.UnitOfMeasure);
     this.InventoryUnitOfMeasureId = value?.InventoryUnitOfMeasure?.Id;
     this.CanUseUnitsOfMeasure = ((BaseDto) value?.UnitOfMeasure) != null;
     ((NotificationObject) this).RaisePropertyChanged<bool>((Expression<Func<bool>>) (() => this.CanUseUnitsOfMeasure));

@@ -10,6 +10,7 @@ using OMS.Remote.Services;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.AttachFiles;
@@ -213,7 +214,7 @@ namespace OMS.ViewModels.Vendor
             await ReloadAfterSave(savedVendor);
             ViewParams["IsModified"] = true;
             if(!skipClose)
-                _navigationExplorer.CloseWindow(window);
+                _navigationExplorer.CloseWindow(window, new CloseParameter { Result = savedVendor });
             return true;
         }
 

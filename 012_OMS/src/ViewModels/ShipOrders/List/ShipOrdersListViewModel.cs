@@ -947,6 +947,11 @@ namespace OMS.ViewModels.ShipOrders.List
             _navigationExplorer.ShowUserTaskEdit();
         }
 
+        protected override void ShowEditDialog()
+        {
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ShipOrder, SelectedModel.Id).Forget();
+        }
+
         /// <summary>
         /// Any change to user settings re-raises ViewAll and reloads the data.
         /// </summary>

@@ -11,6 +11,7 @@ using OMS.View.Core.UserControls.Base;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows.Controls;
 
 namespace OMS.ViewModels.Dictionary.AttentionNeededReason
@@ -60,11 +61,17 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
         public string Name
         {
             get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
         }
         [StringLengthRule(1000, Order = 0)]
         public string Description
         {
             get => Model.Description;
+            set => SetProperty(() => Description, () => Model.Description, Model, value);
         }
 
         public BusinessObjectType BusinessObjectType
@@ -86,6 +93,31 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
             Id = ViewParams.Get<long?>("Id");
         }
 
+        protected override async Task<bool> InitializeInternal()
+        {
+            await base.InitializeInternal();
+
+            if (Id.HasValue)
+            {
+                Model = await _attentionNeededReasonService.Get(Id.Value);
+                ValidateNameUnique();
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Stores the reason, takes the stored id onto the model (the openers read it) and tells the
+        /// reason list.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Model.Id = (await _attentionNeededReasonService.Save(Model)).Id;
+            Messenger.Send(EventMessageTypes.AttentionNeededReasonEditCreateEvent, Model);
+
+            return true;
+        }
+
         private async void ValidateNameUnique()
         {
             // An empty name is treated as unique so only the required rule reports it, and no
@@ -96,9 +128,11 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
                 return;
             }
 
-            // Async void: the result is stored when the call returns, so validation may read the
-            // old value until then, and an exception here cannot be awaited by a caller.
+            // Async void: the name is validated again once the answer comes, and an exception
+            // here cannot be awaited by a caller.
             _isNameUnique = await _attentionNeededReasonService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         #endregion

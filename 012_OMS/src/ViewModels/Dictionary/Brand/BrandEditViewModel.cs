@@ -75,12 +75,18 @@ namespace OMS.ViewModels.Dictionary.Brand
         public string Name
         {
             get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUniqueAsync().Forget();
+            }
         }
 
         [StringLengthRule(1000, Order = 0)]
         public string Description
         {
             get => Model.Description;
+            set => SetProperty(() => Description, () => Model.Description, Model, value);
         }
 
         public int? Priority
@@ -117,6 +123,30 @@ namespace OMS.ViewModels.Dictionary.Brand
         protected override void InitViewParamsInternal()
         {
             Id = ViewParams.Get<long?>("Id");
+        }
+
+        protected override async Task<bool> InitializeInternal()
+        {
+            await base.InitializeInternal();
+
+            if (Id.HasValue)
+            {
+                Model = await _brandService.Get(Id.Value);
+                await ValidateNameUniqueAsync();
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Stores the brand, takes the stored id onto the model and tells the brand list.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Model.Id = (await _brandService.Save(Model)).Id;
+            Messenger.Send(EventMessageTypes.BrandAdded, Model);
+
+            return true;
         }
 
         private void ImageIdChanged(object sender, long? e)
@@ -160,6 +190,8 @@ namespace OMS.ViewModels.Dictionary.Brand
 
             // Id is passed so an existing brand is not reported as clashing with its own name.
             _isNameUnique = await _brandService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private void AddQuestion()

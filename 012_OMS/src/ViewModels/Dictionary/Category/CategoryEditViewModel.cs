@@ -62,11 +62,19 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = $"{nameof(Name)} is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUniqueAsync().Forget();
+        }
+    }
 
 
     [StringLengthRule(1000, Order = 0)]
-    public string Description => Model.Description;
+    public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
     public bool DoNotShowOnPointOfSale => Model.DoNotShowOnPointOfSale;
 
@@ -88,7 +96,7 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
     [NotNegativeRule(Order = 0)]
     [NotZeroQtyRule(Order = 1)]
     [LessThanOrEqualsNumericRule(OppositeProperty = nameof(MinMarginPercentMaxValue), SkipOnOppositePropertyNull = true, Order = 2)]
-    public decimal? MinMarginPercent => Model.MinMarginPercent;
+    public decimal? MinMarginPercent { get => Model.MinMarginPercent; set => SetProperty(() => MinMarginPercent, () => Model.MinMarginPercent, Model, value); }
 
     /// <summary>
     /// The maximum must be at least the minimum, so a 10 minimum with a 5 maximum fails validation.
@@ -96,7 +104,7 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
     [NotNegativeRule(Order = 0)]
     [NotZeroQtyRule(Order = 1)]
     [MoreThanOrEqualsNumericRule(OppositeProperty = nameof(MinMarginPercent), Order = 2)]
-    public decimal? MaxMarginPercent => Model.MaxMarginPercent;
+    public decimal? MaxMarginPercent { get => Model.MaxMarginPercent; set => SetProperty(() => MaxMarginPercent, () => Model.MaxMarginPercent, Model, value); }
 
     public bool ShowInKiosk => Model.ShowInKiosk;
 
@@ -112,6 +120,30 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
     protected override void InitViewParamsInternal()
     {
         Id = ViewParams.Get<long?>(nameof(Id));
+    }
+
+    protected override async Task<bool> InitializeInternal()
+    {
+        await base.InitializeInternal();
+
+        if (Id.HasValue)
+        {
+            Model = await _categoryService.Get(Id.Value);
+            await ValidateNameUniqueAsync();
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Stores the category, takes the stored id onto the model and tells the category list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Id = (await _categoryService.Save(Model)).Id;
+        Messenger.Send(EventMessageTypes.AddedNewModel, Model);
+
+        return true;
     }
 
     private void ImageIdChanged(object sender, long? e)
@@ -138,6 +170,8 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
         else
         {
             IsNameUnique = await _categoryService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
     }
 

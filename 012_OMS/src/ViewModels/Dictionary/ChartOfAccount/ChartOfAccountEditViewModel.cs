@@ -93,6 +93,11 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
     public string Name
     {
         get { return Model.Name; }
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique().Forget();
+        }
     }
 
     public bool IsDefaultForCash
@@ -123,6 +128,11 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
     public string AccountId
     {
         get { return Model.AccountId; }
+        set
+        {
+            SetProperty(() => AccountId, () => Model.AccountId, Model, value);
+            ValidateAccountIdUnique().Forget();
+        }
     }
 
     /// <summary>
@@ -233,6 +243,19 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
 
         await _syncEntityManager.LoadStatus(this);
         Wait(false);
+
+        return true;
+    }
+
+    /// <summary>
+    /// Stores the account with the type and default-for choices of the form, and takes the stored
+    /// id onto the model.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.AccountTypeId = SelectedAccountType.Id.Value;
+        Model.DefaultForType = (int?)SelectedActionType;
+        Model.Id = await _service.Save(Model);
 
         return true;
     }

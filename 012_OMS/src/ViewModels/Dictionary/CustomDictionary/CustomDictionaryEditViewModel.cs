@@ -102,6 +102,11 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 			{
 				return Model.Name;
 			}
+			set
+			{
+				SetProperty( () => Name, () => Model.Name, Model, value );
+				ValidateNameUnique();
+			}
 		}
 
 
@@ -191,6 +196,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 			InitDefaultSettings();
 			
 			Model = await _customDictionaryService.LoadParent( Id, NewItemName );
+			ValidateNameUnique();
 
 			DictionaryItems = new ObservableRangeCollection< CustomDictionaryItemViewModel >();
 
@@ -469,6 +475,19 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 		}
 
 		/// <summary>
+		/// Stores the list with the values and settings that Save put on the model, and tells the
+		/// list screen.
+		/// </summary>
+		protected override async Task< bool > SaveModelAsync( BaseChildControl window )
+		{
+			if( !await _customDictionaryService.Save( Model, Model.Items, Model.Settings, false ) ) return false;
+
+			Messenger.Send( EventMessageTypes.CustomDictionaryUpdated, true );
+
+			return true;
+		}
+
+		/// <summary>
 		/// Save is disabled until the rows exist, which happens only after InitializeInternal has
 		/// loaded the model.
 		/// </summary>
@@ -522,6 +541,8 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 			}
 
 			IsNameUnique = await _customDictionaryService.NameUnique( Id, Name );
+			Validate( () => Name );
+			RaiseCanExecuteChanged();
 		}
 
 		/// <summary>

@@ -56,7 +56,15 @@ public class CustomFieldEditViewModel : EditViewModel<CustomFieldDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
     public int? Index => Model.Index;
     public CustomFieldType Type => Model.Type;
     public bool IsInactive => Model.IsInactive;
@@ -83,6 +91,12 @@ public class CustomFieldEditViewModel : EditViewModel<CustomFieldDto>
     protected override async Task<bool> InitializeInternal()
     {
         var b = await base.InitializeInternal();
+
+        if (Id.HasValue)
+        {
+            Model = await _customFieldService.Get(Id.Value);
+            ValidateNameUnique();
+        }
 
         InitDefaultSettings();
         foreach (var settingDto in Model.Settings)
@@ -244,10 +258,28 @@ public class CustomFieldEditViewModel : EditViewModel<CustomFieldDto>
             return;
         }
         IsNameUnique = await _customFieldService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     protected override async Task<bool> Save(BaseChildControl window)
     {
         return await base.Save(window);
+    }
+
+    /// <summary>
+    /// Stores the field with its selected settings, as the custom dictionary editor does, and
+    /// tells the field list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        if (!await _customFieldService.Save(Model, Settings.Where(x => x.Selected).Select(x => x.Model).ToList(), false))
+        {
+            return false;
+        }
+
+        Messenger.Send(EventMessageTypes.AddOrDeleteField, true);
+
+        return true;
     }
 }

@@ -54,7 +54,15 @@ public class DamageTypeEditViewModel : EditViewModel<NameDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
 
     #endregion
 
@@ -72,6 +80,12 @@ public class DamageTypeEditViewModel : EditViewModel<NameDto>
     {
         var wasInitialized = await base.InitializeInternal();
 
+        if (this.Id.HasValue)
+        {
+            Model = await _damageTypeService.Get(this.Id.Value);
+            ValidateNameUnique();
+        }
+
         return wasInitialized;
     }
     
@@ -80,6 +94,17 @@ public class DamageTypeEditViewModel : EditViewModel<NameDto>
         // The base result is ignored, so this always reports success even when the base save
         // fails.
         await base.Save(window);
+        return true;
+    }
+
+    /// <summary>
+    /// Stores the damage type, takes the stored id onto the model and tells the damage type list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Id = await _damageTypeService.Save(Model);
+        Messenger.Send(EventMessageTypes.NewDamageTypeCreated, Model);
+
         return true;
     }
 
@@ -94,6 +119,8 @@ public class DamageTypeEditViewModel : EditViewModel<NameDto>
 
         // Id is passed so an existing damage type is not flagged as a duplicate of itself.
         _isNameUnique = await _damageTypeService.NameUnique(this.Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     #endregion

@@ -61,10 +61,18 @@ public class DeletionReasonEditViewModel : EditViewModel<DeletionReasonDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
 
     [StringLengthRule(1000, Order = 0)]
-    public string Description => Model.Description;
+    public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
     public BusinessObjectType BusinessObjectType => Model.BusinessObjectType;
 
@@ -82,6 +90,13 @@ public class DeletionReasonEditViewModel : EditViewModel<DeletionReasonDto>
     protected override async Task<bool> InitializeInternal()
     {
         var wasInitialized = await base.InitializeInternal();
+
+        if (Id.HasValue)
+        {
+            Model = await _deletionReasonService.Get(Id.Value);
+            ValidateNameUnique();
+        }
+
         return wasInitialized;
     }
 
@@ -89,6 +104,17 @@ public class DeletionReasonEditViewModel : EditViewModel<DeletionReasonDto>
     {
         var isSaved = await base.Save(window);
         return isSaved;
+    }
+
+    /// <summary>
+    /// Stores the deletion reason, takes the stored id onto the model and tells the reason list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Id = (await _deletionReasonService.Save(Model)).Id;
+        Messenger.Send(EventMessageTypes.DeletionReasonDto_Saved, Model);
+
+        return true;
     }
 
     private async void ValidateNameUnique()
@@ -103,6 +129,8 @@ public class DeletionReasonEditViewModel : EditViewModel<DeletionReasonDto>
 
         // Passing Id excludes this record from the duplicate check when editing.
         _isNameUnique = await _deletionReasonService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     #endregion

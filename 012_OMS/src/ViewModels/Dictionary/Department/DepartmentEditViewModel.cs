@@ -59,10 +59,18 @@ public class DepartmentEditViewModel : EditViewModel<DepartmentDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUniqueAsync().Forget();
+        }
+    }
 
     [StringLengthRule(255)]
-    public string Description => Model.Description;
+    public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
     public int? Priority => Model.Priority;
 
@@ -84,7 +92,15 @@ public class DepartmentEditViewModel : EditViewModel<DepartmentDto>
 
     protected override async Task<bool> InitializeInternal()
     {
-        return await base.InitializeInternal();
+        var result = await base.InitializeInternal();
+
+        if (Id.HasValue)
+        {
+            Model = await _departmentService.Get(Id.Value);
+            await ValidateNameUniqueAsync();
+        }
+
+        return result;
     }
 
     protected override void Cancel(BaseChildControl window)
@@ -99,6 +115,17 @@ public class DepartmentEditViewModel : EditViewModel<DepartmentDto>
     {
         var depSaved = await base.Save(window);
         return depSaved;
+    }
+
+    /// <summary>
+    /// Stores the department, takes the stored id onto the model and tells the department list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Id = (await _departmentService.Save(Model)).Id;
+        Messenger.Send(EventMessageTypes.DepartmentDto_Saved, Model);
+
+        return true;
     }
 
     private void ImageIdChanged(object sender, long? e)
@@ -119,6 +146,8 @@ public class DepartmentEditViewModel : EditViewModel<DepartmentDto>
         // The current Id is passed so the department's own saved name does not count as a
         // duplicate.
         _isNameUnique = await _departmentService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     #endregion [ Methods ]

@@ -98,7 +98,15 @@ public class DynamicDictionaryEditViewModel(
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, null, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
 
 
 
@@ -107,7 +115,15 @@ public class DynamicDictionaryEditViewModel(
     /// </summary>
     [ActionRule(Action = nameof(ValidateType), Order = 0, ErrorMessageCode = "v_RequiredMessage")]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsTypeUnique), ErrorMessage = "Type is not unique.")]
-    public DynamicDictionaryType Type => Model.DictionaryType;
+    public DynamicDictionaryType Type
+    {
+        get => Model.DictionaryType;
+        set
+        {
+            SetProperty(() => Type, () => Model.DictionaryType, Model, value);
+            ValidateTypeUnique();
+        }
+    }
 
     /// <summary>
     /// Gets or sets property SelectedItem.
@@ -210,6 +226,26 @@ public class DynamicDictionaryEditViewModel(
         // selection list.
         _dimensions = [.. dimensions.Select(x => new NameDto { Id = x.Id, Name = x.Name })];
 
+        if (_id.HasValue)
+        {
+            Model = await _dynamicDictionaryService.Get(_id.Value);
+            ValidateNameUnique();
+            ValidateTypeUnique();
+        }
+
+        // One row per stored value, then the blank row that takes a new one.
+        _dictionaryItems = new ObservableRangeCollection<DynamicDictionaryItemViewModel>();
+        foreach (var item in Model.Items ?? [])
+        {
+            var row = DependencyLocatorBase.Resolve<DynamicDictionaryItemViewModel>();
+            row.Model = item;
+            row.Initialize();
+            row.ParentViewModel = this;
+            _dictionaryItems.Add(row);
+        }
+
+        CreateEmptyItem(true);
+
         return true;
     }
 
@@ -232,6 +268,19 @@ public class DynamicDictionaryEditViewModel(
         EditWindow = window;
 
         return await base.Save(window);
+    }
+
+    /// <summary>
+    /// Stores the dictionary with its filled rows (the blank rows are left out), takes the stored
+    /// id onto the model and tells the dictionary list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Items = Items.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+        Model.Id = (await _dynamicDictionaryService.Save(Model)).Id;
+        Messenger.Send(EventMessageTypes.AddOrDeleteDictionary, true);
+
+        return true;
     }
 
     private async void Delete(BaseChildControl window)
@@ -263,6 +312,9 @@ public class DynamicDictionaryEditViewModel(
         {
             _isNameUnique = await _dynamicDictionaryService.NameUnique(Model.Id, Name);
         }
+
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     private async void ValidateTypeUnique()
@@ -277,6 +329,9 @@ public class DynamicDictionaryEditViewModel(
         {
             _isTypeUnique = await _dynamicDictionaryService.TypeUnique(Model.Id, Type);
         }
+
+        Validate(() => Type);
+        RaiseCanExecuteChanged();
     }
 
     private async void DeleteItem()

@@ -71,7 +71,15 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 3)]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         public ObservableRangeCollection<NameDto> Warehouses
         {
@@ -88,7 +96,7 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         public int? Index => Model.Index;
 
         [RequiredRule]
-        public NameDto Warehouse => Model.Warehouse;
+        public NameDto Warehouse { get => Model.Warehouse; set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); }
 
         public bool IsDefaultPalletLocation => Model.IsDefaultPalletLocation;
 
@@ -122,13 +130,19 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         }
 
         /// <summary>
-        /// For a new location (Id is null) the warehouse is prefilled from the list's selection
-        /// before the form is shown.
+        /// An existing location is loaded by its Id; for a new location (Id is null) the warehouse
+        /// is prefilled from the list's selection before the form is shown.
         /// </summary>
         protected override async Task<bool> InitializeInternal()
         {
             var initializeResult = await base.InitializeInternal()
                 .ConfigureAwait(false);
+            if (initializeResult && Id.HasValue)
+            {
+                Model = await _inventoryLocationService.Get(Id.Value);
+                ValidateNameUnique();
+            }
+
             if (initializeResult && Id is null)
             {
                 // _initWarehouseId.Value throws when no "InputParameter" was passed, so opening a
@@ -153,15 +167,13 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         /// </summary>
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            var serverError = await ExecuteServerValidation(window)
-                .ConfigureAwait(false);
+            var serverError = await ExecuteServerValidation(window);
             if (serverError)
             {
                 return false;
             }
 
-            if (await base.Save(window)
-                    .ConfigureAwait(false))
+            if (await base.Save(window))
             {
                 // Id is copied onto the model after the base save so listeners of AddedNewModel
                 // receive the stored identity.
@@ -175,9 +187,15 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         }
 
         /// <summary>
-        /// An empty name counts as unique so that only the required rule reports it; otherwise the
-        /// server is asked for uniqueness within the selected warehouse.
+        /// Stores the location; the stored id becomes Id, which Save copies onto the model.
         /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            Id = (await _inventoryLocationService.Save(Model)).Id;
+
+            return true;
+        }
+
         /// <summary>
         /// Asks the server for name uniqueness and reports true when the name is taken, so the save
         /// stops; an empty name is left to the required rule.
@@ -194,6 +212,10 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
             return !IsNameUnique;
         }
 
+        /// <summary>
+        /// An empty name counts as unique so that only the required rule reports it; otherwise the
+        /// server is asked for uniqueness within the selected warehouse.
+        /// </summary>
         private async void ValidateNameUnique()
         {
             if (string.IsNullOrEmpty(Name))
@@ -205,6 +227,8 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
             // Warehouse.Id.Value throws if no warehouse is selected yet; the result arrives
             // asynchronously and updates the rule's flag when it returns.
             IsNameUnique = await _inventoryLocationService.NameUnique(Id, Warehouse.Id.Value, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         /// <summary>

@@ -377,6 +377,21 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
         return result;
     }
 
+    /// <summary>
+    /// Stores the order with the actions Save put on it, and tells the assembly order list.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        if (!await _assemblyOrderService.Save(Model, Model.Actions))
+        {
+            return false;
+        }
+
+        Messenger.Send(EventMessageTypes.AssemblyOrdersUpdate, Model);
+
+        return true;
+    }
+
     protected override void InitViewParamsInternal()
     {
         Id = ViewParams.Get<long?>("Id");

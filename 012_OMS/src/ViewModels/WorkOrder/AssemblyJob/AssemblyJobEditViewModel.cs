@@ -73,7 +73,15 @@ public class AssemblyJobEditViewModel : EditViewModel<AssemblyJobDto>
 
     [RequiredRule]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            _ = ValidateNameUnique();
+        }
+    }
 
     public string Description => Model.Description;
 
@@ -187,7 +195,20 @@ public class AssemblyJobEditViewModel : EditViewModel<AssemblyJobDto>
         // The template's own Id is sent so that, when editing, its current name is not counted as
         // a duplicate.
         IsNameUnique = await _assemblyJobService.IsTemplateNameUnique(Model.Id, Name);
+        Validate(() => Name);
         RaiseCanExecuteChanged();
+    }
+
+    /// <summary>
+    /// Stores the template with the tasks of the list and takes the stored id onto the model, which
+    /// the dialog hands back to its opener.
+    /// </summary>
+    protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Tasks = Tasks.ToList();
+        Model.Id = await _assemblyJobService.Save(Model);
+
+        return true;
     }
 
     private async Task<bool> SaveDialog(BaseDialogContent dialog)

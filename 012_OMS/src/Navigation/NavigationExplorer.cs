@@ -2211,7 +2211,16 @@ namespace OMS.Navigation
                 Title = "End Of Register Day"
             };
 
-            NavigationManager.ShowDialogContainer<EndOfRegisterDayControl>(dialogSettings);
+            // The day it closes with goes on to the register closing, which reads it as its
+            // "InputParameter" and opens it as a new, editable closing.
+            var result = NavigationManager.ShowDialogContainer<EndOfRegisterDayControl>(dialogSettings);
+            if (result?.Result == true && result.GetOutputResult<OMS.CashRegister.Domain.Models.EndOfRegisterDayModel>() is { } day)
+            {
+                _viewParams["Id"] = null;
+                _viewParams["ViewMode"] = false;
+                _viewParams["InputParameter"] = day;
+                ShowCloseCashRegisterDialog(null);
+            }
         }
 
         /// <summary>

@@ -155,6 +155,18 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
         return StartDate != null && base.CanSave(window);
     }
 
+    /// <summary>
+    /// Puts the chosen register and account on the model, which the window closes with and the
+    /// opener hands on to the register closing.
+    /// </summary>
+    protected override Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        Model.Id = SelectedCashRegister.Id;
+        Model.ChartOfAccount = SelectedAccount;
+
+        return Task.FromResult(true);
+    }
+
     private async Task TryUpdateStartDate()
     {
         // A start date already set is never overwritten; the register's open date fills it only

@@ -10,6 +10,7 @@ using System;
 using System.Threading.Tasks;
 using OMS.Models.Shared.Deposit;
 using OMS.Remote.Services.Customer;
+using OMS.Remote.Mappers;
 using OMS.Shared.Common.DateRange;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
@@ -25,6 +26,7 @@ namespace OMS.ViewModels.Deposit
 
         private readonly DepositService _depositService;
         private readonly CustomerService _customerService;
+        private readonly DepositMapper _depositMapper;
 
         /// <summary>
         /// MessageDialog Dependency is used to show a message box to the user.
@@ -61,11 +63,12 @@ namespace OMS.ViewModels.Deposit
             ViewParams viewParams,
             NavigationManager navigationManager,
             Messenger messenger,
-            MessageDialog messageDialog) : base(validationManager, viewParams, navigationManager, messenger)
+            MessageDialog messageDialog, DepositMapper depositMapper) : base(validationManager, viewParams, navigationManager, messenger)
         {
             _messageDialog = messageDialog;
             _depositService = depositService;
             _customerService= customerService;   
+            _depositMapper = depositMapper;
         }
 
         /// <summary>
@@ -103,6 +106,14 @@ namespace OMS.ViewModels.Deposit
             }  
 
             return result;
+        }
+
+        /// <summary>
+        /// Stores the deposit through its edit model, as the service takes it.
+        /// </summary>
+        protected override Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            return _depositService.Save(_depositMapper.MapModel(Model));
         }
 
         /// <summary>

@@ -596,6 +596,21 @@ namespace OMS.ViewModels.Payments
             return SaveInternal(window);
         }
 
+        /// <summary>
+        /// Stores the check (the refund types that do not go through CreateWithSplit); a refusal
+        /// is shown and keeps the window open.
+        /// </summary>
+        protected override async Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            var result = await _paymentService.SaveCheck(Model);
+            if (!result.IsSuccess)
+            {
+                _messageDialog.Show(result.ExternalMessage, MessageType.Error);
+            }
+
+            return result.IsSuccess;
+        }
+
         private Task<bool> SaveRegularRefund(BaseChildControl window)
         {
             return SaveInternal(window, true);

@@ -363,8 +363,8 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     /// <summary>
     /// Steps run in a fixed order. The batch number is checked or reserved, then the record is
     /// added or modified, and the list is told to reload. The report is printed before the status
-    /// is updated. The closing is archived if it has no transactions. Last, the batch sequence is
-    /// released if the window was not confirmed.
+    /// is updated. The closing is archived if it has no transactions. Last, the window is closed
+    /// with the model, and the batch sequence is released if the window was not confirmed.
     /// </summary>
     protected async Task<bool> Save(BaseChildControl window, CloseCashRegisterStatus status)
     {
@@ -432,6 +432,8 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
                 }
             }
         }
+        // The base save closes the window with the model, which confirms the dialog.
+        await base.Save(window);
         bool result;
         // Anything other than an explicit true, including null, counts as not confirmed. The
         // reserved batch number is then cancelled, even though the record itself was already
@@ -444,6 +446,14 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
         else
             result = true;
         return result;
+    }
+
+    /// <summary>
+    /// The plain Save stores the closing as counted.
+    /// </summary>
+    protected override Task<bool> Save(BaseChildControl window)
+    {
+        return SaveCounted(window);
     }
 
     private async Task<bool> SaveCounted(BaseChildControl window)

@@ -355,6 +355,10 @@ namespace OMS.ViewModels.Settings.Device
 
             PrintersList = _manager.GetWindowsPrinters();
 
+            // The settings stored on this computer, with their terminals.
+            Model = _manager.Settings;
+            await InitTerminalCollections();
+
             var settings = await _companySettingsProvider.Get();
            
             // The leading default entry, with a null size and null text, is the "no size" choice.
@@ -423,6 +427,16 @@ namespace OMS.ViewModels.Settings.Device
             Model.Terminals = _settingsViewCom.Select(x => x.Model).Concat(_settingsViewIp.Select(x => x.Model)).ToList();
 
             return await base.Save(window);
+        }
+
+        /// <summary>
+        /// Stores the settings on this computer through the printer setting manager.
+        /// </summary>
+        protected override Task<bool> SaveModelAsync(BaseChildControl window)
+        {
+            _manager.Save(Model);
+
+            return Task.FromResult(true);
         }
 
         /// <summary>

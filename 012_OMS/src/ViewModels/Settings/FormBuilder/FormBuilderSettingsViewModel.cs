@@ -457,6 +457,14 @@ public class
     }
 
     /// <summary>
+    /// Stores the settings on the server, as the form builder settings manager does.
+    /// </summary>
+    protected override Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        return _settingsService.SaveFormBuilderSettings(Model);
+    }
+
+    /// <summary>
     /// The subscription is added here and removed in DestroyInternal; the two calls must stay
     /// paired. If the removal is lost, the hub keeps calling reloads on a screen that has already
     /// been destroyed.

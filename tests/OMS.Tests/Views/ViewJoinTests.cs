@@ -31,8 +31,7 @@ public class ViewJoinTests
     public void Locator_views_bind_members_that_stand_and_every_command_of_their_view_model()
     {
         var root = MainMenuTests.RepositoryRoot();
-        var views = Directory.GetDirectories(root, "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories));
-        foreach (var file in views)
+        foreach (var file in XamlFiles(root))
         {
             var name = Regex.Match(File.ReadAllText(file), "x:Class=\"([^\"]+)\"");
             if (name.Success)
@@ -41,9 +40,7 @@ public class ViewJoinTests
             }
         }
 
-        var binaries = Directory.GetFiles(AppContext.BaseDirectory, "*.dll").Concat(Directory.GetFiles(RuntimeEnvironment.GetRuntimeDirectory(), "*.dll"))
-            .GroupBy(Path.GetFileName).Select(group => group.First());
-        using var context = new MetadataLoadContext(new PathAssemblyResolver(binaries));
+        using var context = MetadataContext();
         _context = context;
         var locator = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.Locators.DependencyLocator", true)!;
 
@@ -331,11 +328,7 @@ public class ViewJoinTests
             return null;
         }
 
-        // A part's project is named after its assembly; the WPF build's temporary project beside it is not the part's.
-        var assemblyName = clr.Groups[2].Success
-            ? clr.Groups[2].Value
-            : Path.GetFileNameWithoutExtension(Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), file.Split('/', '\\')[0]), "*.csproj")
-                .Single(project => !project.Contains("_wpftmp")));
+        var assemblyName = clr.Groups[2].Success ? clr.Groups[2].Value : PartAssembly(Path.Combine(MainMenuTests.RepositoryRoot(), file.Split('/', '\\')[0]));
         var assembly = TryGet(() => _context.LoadFromAssemblyName(assemblyName));
         return assembly == null ? null : TryGet(() => assembly.GetType(clr.Groups[1].Value + "." + name));
     }
@@ -380,6 +373,18 @@ public class ViewJoinTests
 
         return null;
     }
+
+    /// <summary>The XAML files of the parts.</summary>
+    internal static IEnumerable<string> XamlFiles(string root) =>
+        Directory.GetDirectories(root, "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories));
+
+    /// <summary>A part's project is named after its assembly; the WPF build's temporary project beside it is not the part's.</summary>
+    internal static string PartAssembly(string part) =>
+        Path.GetFileNameWithoutExtension(Directory.GetFiles(part, "*.csproj").Single(project => !project.Contains("_wpftmp")));
+
+    /// <summary>A context that reads the built assemblies and the runtime's.</summary>
+    internal static MetadataLoadContext MetadataContext() => new(new PathAssemblyResolver(Directory.GetFiles(AppContext.BaseDirectory, "*.dll")
+        .Concat(Directory.GetFiles(RuntimeEnvironment.GetRuntimeDirectory(), "*.dll")).GroupBy(Path.GetFileName).Select(group => group.First())));
 
     private string? ViewFile(XElement element)
     {

@@ -1,0 +1,107 @@
+using System.Resources;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// Each StaticResource key that a XAML file of the parts uses is defined in that file, in a dictionary it merges, or in
+/// the dictionaries of its program's App.xaml; each dictionary and pack resource that the XAML or the code names
+/// (/Assembly;component/…, pack://application:,,,/…) is built into the assembly it names. What is built is read from
+/// each assembly's .g.resources, "assembly;path" in lower case, a page under its .xaml name.
+/// </summary>
+public class XamlResourceTests
+{
+    private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
+
+    private readonly HashSet<string> _built = [];
+    private readonly Dictionary<string, string> _files = [];
+
+    [Fact]
+    public void Views_find_their_static_resources_and_every_resource_they_or_the_code_name_is_built()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var assemblies = Directory.GetDirectories(root, "0*").ToDictionary(Path.GetFileName, ViewJoinTests.PartAssembly);
+        using var context = ViewJoinTests.MetadataContext();
+        foreach (var assembly in assemblies.Values.Where(a => File.Exists(Path.Combine(AppContext.BaseDirectory, a + ".dll"))))
+        {
+            using var stream = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, assembly + ".dll")).GetManifestResourceStream(assembly + ".g.resources");
+            for (var entry = stream == null ? null : new ResourceReader(stream).GetEnumerator(); entry?.MoveNext() == true;)
+            {
+                _built.Add($"{assembly};{entry.Key}".ToLowerInvariant().Replace(".baml", ".xaml"));
+            }
+        }
+
+        // A file's place in its assembly: its path in the part, or in the part's src folder; App.xaml is not a page.
+        var programs = new Dictionary<string, string>();
+        foreach (var file in ViewJoinTests.XamlFiles(root))
+        {
+            var path = Path.GetRelativePath(root, file).Replace('\\', '/').Split('/', 2);
+            var places = new[] { path[1], path[1][4..] }.Select(p => $"{assemblies[path[0]]};{p}".ToLowerInvariant());
+            var key = Path.GetFileName(file) == "App.xaml" ? places.Last() : places.FirstOrDefault(_built.Contains);
+            if (key != null)
+            {
+                _files[key] = file;
+            }
+
+            if (Path.GetFileName(file) == "App.xaml")
+            {
+                programs[path[0]] = key!;
+            }
+        }
+
+        var failures = new List<string>();
+        foreach (var (key, file) in _files)
+        {
+            var part = Path.GetRelativePath(root, file).Split('/', '\\')[0];
+            var document = XDocument.Load(file);
+            var named = document.Descendants().SelectMany(e => e.Attributes())
+                .Where(a => (a.Name == "Source" && a.Parent!.Name.LocalName == "ResourceDictionary") || a.Value.Contains(";component/") || a.Value.StartsWith("pack://"));
+            failures.AddRange(named.Where(a => !_built.Contains(Resolve(a.Value, key))).Select(a => $"{file}: {a.Value} is not built"));
+
+            var defined = Keys(key, []).Concat(Keys(programs.GetValueOrDefault(part, programs["012_OMS"]), [])).ToHashSet();
+            var used = document.Descendants().SelectMany(e => e.Attributes()
+                .SelectMany(a => Regex.Matches(a.Value, @"\{StaticResource\s+(?:ResourceKey=)?([^{}\s,]+)\s*\}").Select(m => m.Groups[1].Value))
+                .Append(e.Name.LocalName == "StaticResource" ? (string?)e.Attribute("ResourceKey") ?? "" : ""));
+            failures.AddRange(used.Where(k => k.Length > 0 && !defined.Contains(k)).Distinct().Select(k => $"{file}: StaticResource {k} is defined nowhere it can be found"));
+        }
+
+        foreach (var (part, assembly) in assemblies)
+        {
+            foreach (var code in Directory.GetFiles(Path.Combine(root, part, "src"), "*.cs", SearchOption.AllDirectories))
+            {
+                var uris = Regex.Matches(File.ReadAllText(code), @"""((?:pack://application:,,,)?/[\w.]+;component/[^""]*|pack://application:,,,/[^""]*)""");
+                failures.AddRange(uris.Select(u => (Uri: u.Groups[1].Value, Place: Resolve(u.Groups[1].Value, assembly + ";")))
+                    .Where(u => u.Place.EndsWith('/') ? !_built.Any(b => b.StartsWith(u.Place)) : !_built.Contains(u.Place))
+                    .Select(u => $"{code}: {u.Uri} is not built"));
+            }
+        }
+
+        Assert.NotEmpty(_files);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>The place a URI names, as seen from the XAML file at the given place ("assembly;path").</summary>
+    private static string Resolve(string uri, string from)
+    {
+        var absolute = Regex.Match(uri, "^(?:pack://application:,,,)?/(?:([\\w.]+);component/)?(.*)$");
+        var assembly = absolute.Groups[1].Success ? absolute.Groups[1].Value : from[..from.IndexOf(';')];
+        var path = absolute.Success ? absolute.Groups[2].Value : Path.GetFullPath(Path.Combine("/" + Path.GetDirectoryName(from[(from.IndexOf(';') + 1)..]), uri))[1..];
+        return $"{assembly};{path}".ToLowerInvariant();
+    }
+
+    /// <summary>The keys that the file at the place defines, with those of the dictionaries it merges.</summary>
+    private IEnumerable<string> Keys(string place, HashSet<string> seen)
+    {
+        if (!seen.Add(place) || !_files.TryGetValue(place, out var file))
+        {
+            return [];
+        }
+
+        var document = XDocument.Load(file);
+        var merged = document.Descendants().Where(e => e.Name.LocalName == "ResourceDictionary").Select(e => (string?)e.Attribute("Source")).OfType<string>();
+        return document.Descendants().Select(e => (string?)e.Attribute(Xaml + "Key")).OfType<string>()
+            .Concat(merged.SelectMany(source => Keys(Resolve(source, place), seen)));
+    }
+}

@@ -24,7 +24,7 @@ public class TimeUpDownControl : Control
 
     #region Dependency Properties
     public static readonly DependencyProperty IsAMProperty = DependencyProperty.Register(nameof(IsAM), typeof(bool),
-        typeof(TimeUpDownControl), new UIPropertyMetadata(null));
+        typeof(TimeUpDownControl), new UIPropertyMetadata(false));
 
     public static readonly DependencyProperty IsPmDefaultProperty = DependencyProperty.Register(nameof(IsPmDefault),
         typeof(bool),

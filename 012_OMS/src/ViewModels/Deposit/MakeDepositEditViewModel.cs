@@ -113,7 +113,7 @@ namespace OMS.ViewModels.Deposit
             get => _selectedChartOfAccount;
             set
             {
-                if (SetProperty(ref _selectedChartOfAccount, value))
+                if (SetProperty(() => SelectedChartOfAccount, ref _selectedChartOfAccount, value))
                 {
                     ValidateProperty(value);
                 }

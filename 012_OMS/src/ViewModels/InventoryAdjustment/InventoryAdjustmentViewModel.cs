@@ -251,7 +251,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         public string Memo
         {
             get => _memo;
-            set => SetProperty(ref _memo, value);
+            set => SetProperty(() => Memo, ref _memo, value);
         }
 
 
@@ -260,7 +260,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         public ChartOfAccountShortInfoDto SelectedAccount
         {
             get => _selectedAccount;
-            set => SetProperty(ref _selectedAccount, value);
+            set => SetProperty(() => SelectedAccount, ref _selectedAccount, value);
         }
 
         private WarehouseDto _warehouse;
@@ -269,7 +269,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         public WarehouseDto Warehouse
         {
             get => _warehouse;
-            set => SetProperty(ref _warehouse, value);
+            set => SetProperty(() => Warehouse, ref _warehouse, value);
         }
 
         private ObservableRangeCollection<WarehouseDto> _warehouses;
@@ -289,7 +289,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         public DateTime? AdjustmentDate
         {
             get => _adjustmentDate;
-            set => SetProperty(ref _adjustmentDate, value);
+            set => SetProperty(() => AdjustmentDate, ref _adjustmentDate, value);
         }
 
         private ObservableRangeCollection<Domain.Models.InventoryAdjustment.InventoryAdjustmentShortModel> _inventoryAdjustmentsSearch;

@@ -78,7 +78,7 @@ public class AssignItemPackageRuleViewModel : ValidationViewModel
     public PackageItemDto PackageItem
     {
         get => _packageItem;
-        set => SetProperty(ref _packageItem, value);
+        set => SetProperty(() => PackageItem, ref _packageItem, value);
     }
 
     public string CommonInfo => PackageItem?.CommonInfo;
@@ -87,7 +87,7 @@ public class AssignItemPackageRuleViewModel : ValidationViewModel
     public PackageUnitDto PackageUnit
     {
         get => _packageUnit;
-        set => SetProperty(ref _packageUnit, value);
+        set => SetProperty(() => PackageUnit, ref _packageUnit, value);
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ public class AssignItemPackageRuleViewModel : ValidationViewModel
     public decimal? Weight
     {
         get => _weight;
-        set => SetProperty(ref _weight, value);
+        set => SetProperty(() => Weight, ref _weight, value);
     }
 
     public IList<long> ItemIds { get; set; }

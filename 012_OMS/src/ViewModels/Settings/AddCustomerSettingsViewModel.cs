@@ -119,7 +119,7 @@ public class AddCustomerSettingsViewModel : EditViewModel<AddCustomerSettingsDto
     /// while zero is still accepted.
     /// </summary>
     [RequiredRule]
-    public decimal? CustomerCreditLimit { get => _customerCreditLimit; set => SetProperty(ref _customerCreditLimit, value); }
+    public decimal? CustomerCreditLimit { get => _customerCreditLimit; set => SetProperty(() => CustomerCreditLimit, ref _customerCreditLimit, value); }
     public AcknowledgementType AcknowledgementType { get => _acknowledgementType; set => SetProperty(ref _acknowledgementType, value); }
     public bool UseCustomerAddressOnPo { get => _useCustomerAddressOnPo; set => SetProperty(ref _useCustomerAddressOnPo, value); }
     public bool HideCustomerNameOnShipTo { get => _hideCustomerNameOnShipTo; set => SetProperty(ref _hideCustomerNameOnShipTo, value); }

@@ -279,7 +279,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// The address text is checked as an e-mail list and grouped with the Info Tab rules.
         /// </summary>
         [EmailListRule(RuleGroup = "Info Tab")]
-        public string VendorEmail { get => _vendorMail; set => SetProperty(ref _vendorMail, value); }
+        public string VendorEmail { get => _vendorMail; set => SetProperty(() => VendorEmail, ref _vendorMail, value); }
 
         public bool ShowJournalEntryTab { get; set; }
 

@@ -145,13 +145,13 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public CommissionType? CommissionType
     {
         get => _commissionType;
-        set => SetProperty(ref _commissionType, value);
+        set => SetProperty(() => CommissionType, ref _commissionType, value);
     }
     [RequiredRule]
     public decimal? Value
     {
         get => _value;
-        set => SetProperty(ref _value, value);
+        set => SetProperty(() => Value, ref _value, value);
     }
     /// <summary>
     /// With a percent commission type the base is not required; for any other type the
@@ -163,7 +163,7 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public CommissionBase? CommissionBase
     {
         get => _commissionBase;
-        set => SetProperty(ref _commissionBase, value);
+        set => SetProperty(() => CommissionBase, ref _commissionBase, value);
     }
     /// <summary>
     /// Start and end of the profit range are each required only when the other is set: both empty
@@ -181,7 +181,7 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public decimal? StartProfitPercent
     {
         get => _startProfitPercent;
-        set => SetProperty(ref _startProfitPercent, value);
+        set => SetProperty(() => StartProfitPercent, ref _startProfitPercent, value);
     }
     public bool UpToProfitPercentValidationEnabled => StartProfitPercent.HasValue;
 
@@ -190,7 +190,7 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public decimal? UpToProfitPercent
     {
         get => _upToProfitPercent;
-        set => SetProperty(ref _upToProfitPercent, value);
+        set => SetProperty(() => UpToProfitPercent, ref _upToProfitPercent, value);
     }
     public bool ExcludeMainSalesRepWithAltSalesRep
     {

@@ -292,7 +292,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
                 // wiped.
                 if (_model == null || _model.Dimension == value) return;
 
-                _model.Dimension = value;
+                SetProperty(() => Dimension, () => _model.Dimension, _model, value);
                 // Value ids belong to the previous dimension and would mean something else under
                 // the new one.
                 _model.Values = new List<NameDto>();
@@ -411,7 +411,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
                 // locations belong to one warehouse, so changing the warehouse clears locations already chosen
                 if (_model.WarehouseId == value?.Id) return;
 
-                _model.WarehouseId = value?.Id;
+                SetProperty(() => Warehouse, () => _model.WarehouseId, _model, value?.Id);
                 // Only dimensions whose values are locations are cleared. Category, brand and
                 // similar values do not depend on the warehouse.
                 if (_sheetRuleValueScope.SelectsLocations(_model.Dimension))

@@ -34,7 +34,7 @@ namespace OMS.ViewModels.Settings.Notifications
         /// reports.
         /// </summary>
         [RequiredRule]
-		public UserDto SelectedUser { get => _selectedUser; set => SetProperty(ref _selectedUser, value); }
+		public UserDto SelectedUser { get => _selectedUser; set => SetProperty(() => SelectedUser, ref _selectedUser, value); }
 
 		/// <summary>
 		/// IsValid is true only when there are no field errors and no unhandled errors.

@@ -80,7 +80,7 @@ public class GiftCardBulkCreateItemViewModel : ValidationViewModel
     public decimal? Amount
     {
         get => _amount;
-        set => SetProperty(ref _amount, value);
+        set => SetProperty(() => Amount, ref _amount, value);
     }
 
     public WarehouseDto SelectedWarehouse
@@ -105,7 +105,7 @@ public class GiftCardBulkCreateItemViewModel : ValidationViewModel
     {
         // Stores the value before the check, so a later, slower check can overwrite the result of
         // a newer one.
-        SetProperty(ref _number, value, nameof(Number));
+        SetProperty(() => Number, ref _number, value);
 
         await ValidateNumberUnique();
         

@@ -97,7 +97,7 @@ public class GiftCardBulkCreateViewModel : ValidationViewModel
         get => _qty;
         set
         {
-            if (SetProperty(ref _qty, value, nameof(Qty)))
+            if (SetProperty(() => Qty, ref _qty, value))
             {
                 // Runs only when the value actually changed.
                 ReInitItems();

@@ -90,7 +90,7 @@ public class ContainerChainTests
                     ReadRegistrations(typeName, il, reader, types);
                 }
 
-                foreach (var (_, token) in Instructions(il).Where(i => i.Code == OpCodes.Call || i.Code == OpCodes.Callvirt))
+                foreach (var (_, token, _) in Instructions(il).Where(i => i.Code == OpCodes.Call || i.Code == OpCodes.Callvirt))
                 {
                     if (MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodSpecification } handle)
                     {
@@ -173,7 +173,7 @@ public class ContainerChainTests
     {
         var typeofs = new List<Type>();
         var lifestyle = Lifestyle.Transient;
-        foreach (var (code, token) in Instructions(il))
+        foreach (var (code, token, _) in Instructions(il))
         {
             if (code == OpCodes.Ldtoken)
             {
@@ -214,8 +214,11 @@ public class ContainerChainTests
     private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields()
         .Select(f => (OpCode)f.GetValue(null)).DistinctBy(c => c.Value).ToDictionary(c => c.Value);
 
-    /// <summary>The instructions of an IL body, each with its 4-byte operand (a token where it names one).</summary>
-    internal static IEnumerable<(OpCode Code, int Token)> Instructions(byte[] il)
+    /// <summary>
+    /// The instructions of an IL body, each with its 1- or 4-byte operand (a token where it names one, a branch's
+    /// distance) and the offset where the next instruction starts.
+    /// </summary>
+    internal static IEnumerable<(OpCode Code, int Token, int End)> Instructions(byte[] il)
     {
         for (var i = 0; i < il.Length;)
         {
@@ -230,7 +233,7 @@ public class ContainerChainTests
                 OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
                 _ => 4,
             };
-            yield return (code, size == 4 ? BitConverter.ToInt32(il, i) : 0);
+            yield return (code, size == 4 ? BitConverter.ToInt32(il, i) : size == 1 ? (sbyte)il[i] : 0, i + size);
             i += size;
         }
     }

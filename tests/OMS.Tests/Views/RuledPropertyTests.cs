@@ -2,22 +2,29 @@ using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using System.Reflection.PortableExecutable;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace OMS.Tests.Views;
 
 /// <summary>
 /// Each property of OMS.dll that carries a validation rule ([RequiredRule], [StringLengthRule] and the other
-/// …Rule attributes) sets its value through SetProperty, or through a method of its own class that calls
-/// SetProperty: SetProperty re-validates the property and raises CanExecuteChanged, a plain setter does
-/// neither, so a command that checks the errors never comes on. Read from OMS.dll's metadata and the setters'
-/// IL, since loading the view models needs WPF.
+/// …Rule attributes) sets its value through a SetProperty on this object whose first expression names the property
+/// (the forms that ValidationViewModel overrides), or through a method of its class that it calls on this and that
+/// does: that SetProperty re-validates the property and raises CanExecuteChanged; a plain setter or
+/// SetProperty(ref field, value) does neither, so a command that checks the errors never comes on. A ruled property
+/// without a setter is not one that a view writes through Model.… instead. Read from OMS.dll's metadata and the
+/// setters' IL, and from the views as ViewJoinTests reads them, since loading the view models needs WPF.
 /// </summary>
 public class RuledPropertyTests
 {
+    private static readonly object This = new();
+
     [Fact]
     public void Every_ruled_property_sets_its_value_through_SetProperty()
     {
+        var views = new ViewJoinTests();
+        views.ReadViews().Dispose();
         using var pe = new PEReader(File.OpenRead(Path.Combine(AppContext.BaseDirectory, "OMS.dll")));
         var reader = pe.GetMetadataReader();
         var plain = new List<string>();
@@ -26,16 +33,17 @@ public class RuledPropertyTests
             var type = reader.GetTypeDefinition(typeHandle);
             foreach (var property in type.GetProperties().Select(reader.GetPropertyDefinition))
             {
-                var setter = property.GetAccessors().Setter;
-                if (!setter.IsNil && property.GetCustomAttributes().Any(a => AttributeName(reader, a).EndsWith("RuleAttribute"))
-                    && !CallsSetProperty(pe, reader, setter, typeHandle, []))
+                var (name, setter) = (reader.GetString(property.Name), property.GetAccessors().Setter);
+                if (property.GetCustomAttributes().Any(a => AttributeName(reader, a).EndsWith("RuleAttribute"))
+                    && (setter.IsNil ? views.Bindings.Contains($"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}:Model.{name}")
+                        : !Validates(pe, reader, setter, [This], typeHandle, "get_" + name, [])))
                 {
-                    plain.Add($"{reader.GetString(type.Name)}.{reader.GetString(property.Name)}");
+                    plain.Add($"{reader.GetString(type.Name)}.{name}");
                 }
             }
         }
 
-        Assert.Empty(plain);
+        Assert.False(plain.Count > 0, string.Join(Environment.NewLine, plain));
     }
 
     private static string AttributeName(MetadataReader reader, CustomAttributeHandle handle)
@@ -52,46 +60,123 @@ public class RuledPropertyTests
     }
 
     /// <summary>
-    /// Whether the method calls SetProperty, or a method of its class or of a base class in OMS.dll (an override
-    /// included: the call is matched by name) which does, however deep; an async method's body stands in its
-    /// state machine, a nested class named after the method.
+    /// Whether the method calls SetProperty on this with a first expression that names the getter's property on
+    /// this, or calls on this a method of its class or of a base class in OMS.dll (an override included: the call is
+    /// matched by name) which does, however deep; an async method's body stands in its state machine, a nested class
+    /// named after the method, which holds this in its field &lt;&gt;4__this. The IL's stack is followed, each value
+    /// being this, the getter that an expression (or its ldtoken) names, or null for any other.
     /// </summary>
-    private static bool CallsSetProperty(PEReader pe, MetadataReader reader, MethodDefinitionHandle method, TypeDefinitionHandle own,
-        HashSet<MethodDefinitionHandle> seen)
+    private static bool Validates(PEReader pe, MetadataReader reader, MethodDefinitionHandle method, List<object?> arguments, TypeDefinitionHandle own,
+        string getter, HashSet<MethodDefinitionHandle> seen)
     {
-        if (!seen.Add(method))
+        var definition = reader.GetMethodDefinition(method);
+        if (!seen.Add(method) || definition.RelativeVirtualAddress == 0)
         {
             return false;
         }
 
-        foreach (var token in MethodTokens(pe, reader.GetMethodDefinition(method)))
+        var (stack, states, start, jumped) = (new List<object?>(), new Dictionary<int, List<object?>>(), 0, false);
+        var slots = arguments.Select((argument, index) => ($"arg{index}", argument)).ToDictionary();
+        foreach (var (code, token, end) in OMS.Tests.Program.ContainerChainTests.Instructions(pe.GetMethodBody(definition.RelativeVirtualAddress).GetILBytes()!))
         {
-            var callee = MetadataTokens.EntityHandle(token);
-            if (callee.Kind == HandleKind.MethodSpecification)
+            if (jumped)
             {
-                callee = reader.GetMethodSpecification((MethodSpecificationHandle)callee).Method;
+                stack = states.TryGetValue(start, out var state) ? [.. state] : [];
             }
 
-            var name = reader.GetString(callee.Kind == HandleKind.MethodDefinition
-                ? reader.GetMethodDefinition((MethodDefinitionHandle)callee).Name
-                : reader.GetMemberReference((MemberReferenceHandle)callee).Name);
-            if (name == "SetProperty")
+            var (owner, name, hasThis, pops, pushes) = code.FlowControl == FlowControl.Call ? Callee(reader, token, code)
+                : ("", "", false, Count(code.StackBehaviourPop.ToString()), Count(code.StackBehaviourPush.ToString()));
+            var taken = Math.Min(pops, stack.Count);
+            var values = Enumerable.Repeat<object?>(null, pops - taken).Concat(stack.GetRange(stack.Count - taken, taken)).Append(null).ToList();
+            stack.RemoveRange(stack.Count - taken, taken);
+            var slot = Regex.Match(code.Name!, @"^(ld|st)(loc|arg)\.(\d|s)$");
+            var key = slot.Groups[2].Value + (char.IsDigit(code.Name![^1]) ? code.Name[^1] - '0' : token & 0xFF);
+            if (slot.Groups[1].Value == "st")
+            {
+                slots[key] = values[0];
+            }
+
+            var handle = code == OpCodes.Ldtoken || code == OpCodes.Ldfld ? MetadataTokens.EntityHandle(token) : default;
+            var value = slot.Success ? slots.GetValueOrDefault(key)
+                : code == OpCodes.Ldtoken && handle.Kind == HandleKind.MethodDefinition ? reader.GetString(reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name)
+                : code == OpCodes.Ldtoken && handle.Kind == HandleKind.MemberReference ? reader.GetString(reader.GetMemberReference((MemberReferenceHandle)handle).Name)
+                : code == OpCodes.Ldfld && values[0] == This && handle.Kind == HandleKind.FieldDefinition
+                    && reader.GetString(reader.GetFieldDefinition((FieldDefinitionHandle)handle).Name) == "<>4__this" ? This
+                : code == OpCodes.Dup || code == OpCodes.Castclass ? values[0]
+                : owner is "Expression" or "MethodBase" ? (name == "Property" ? (values[0] == This ? values[1] : null)
+                    : name is "Constant" or "Convert" or "Lambda" or "GetMethodFromHandle" ? values[0] : null)
+                : null;
+            stack.AddRange(Enumerable.Repeat(value, pushes));
+
+            if (hasThis && values[0] == This && code != OpCodes.Newobj
+                && (name == "SetProperty" && Equals(values[1], getter)
+                    || ClassChain(reader, own).SelectMany(type => reader.GetTypeDefinition(type).GetMethods()
+                            .Where(candidate => reader.GetString(reader.GetMethodDefinition(candidate).Name) == name)
+                            .Concat(reader.GetTypeDefinition(type).GetNestedTypes().Select(reader.GetTypeDefinition)
+                                .Where(nested => reader.GetString(nested.Name).StartsWith($"<{name}>"))
+                                .SelectMany(nested => nested.GetMethods())))
+                        .Any(body => Validates(pe, reader, body, values, own, getter, seen))))
             {
                 return true;
             }
 
-            if (ClassChain(reader, own).SelectMany(type => reader.GetTypeDefinition(type).GetMethods()
-                        .Where(candidate => reader.GetString(reader.GetMethodDefinition(candidate).Name) == name)
-                        .Concat(reader.GetTypeDefinition(type).GetNestedTypes().Select(reader.GetTypeDefinition)
-                            .Where(nested => reader.GetString(nested.Name).StartsWith($"<{name}>"))
-                            .SelectMany(nested => nested.GetMethods())))
-                    .Any(body => CallsSetProperty(pe, reader, body, own, seen)))
+            if (code.OperandType is OperandType.InlineBrTarget or OperandType.ShortInlineBrTarget)
             {
-                return true;
+                states.TryAdd(end + token, [.. stack]);
             }
+
+            (start, jumped) = (end, code.FlowControl is FlowControl.Branch or FlowControl.Return or FlowControl.Throw);
         }
 
         return false;
+    }
+
+    /// <summary>The values an opcode pops or pushes, by the name of its stack behaviour (Popi_popi pops two).</summary>
+    private static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
+
+    /// <summary>A called method's type (where another assembly defines it), name, whether it takes this, and the values it pops and pushes.</summary>
+    private static (string Owner, string Name, bool HasThis, int Pops, int Pushes) Callee(MetadataReader reader, int token, OpCode code)
+    {
+        var handle = MetadataTokens.EntityHandle(token);
+        if (handle.Kind == HandleKind.MethodSpecification)
+        {
+            handle = reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
+        }
+
+        var (owner, name, signature) = ("", "", default(BlobHandle));
+        if (handle.Kind == HandleKind.MethodDefinition)
+        {
+            var definition = reader.GetMethodDefinition((MethodDefinitionHandle)handle);
+            (name, signature) = (reader.GetString(definition.Name), definition.Signature);
+        }
+        else if (handle.Kind == HandleKind.MemberReference)
+        {
+            var reference = reader.GetMemberReference((MemberReferenceHandle)handle);
+            (name, signature) = (reader.GetString(reference.Name), reference.Signature);
+            owner = reference.Parent.Kind == HandleKind.TypeReference ? reader.GetString(reader.GetTypeReference((TypeReferenceHandle)reference.Parent).Name) : "";
+        }
+        else
+        {
+            return ("", "", false, 0, 0);
+        }
+
+        var blob = reader.GetBlobReader(signature);
+        var header = blob.ReadSignatureHeader();
+        if (header.IsGeneric)
+        {
+            blob.ReadCompressedInteger();
+        }
+
+        var parameters = blob.ReadCompressedInteger();
+        var returns = blob.ReadSignatureTypeCode();
+        while (returns is SignatureTypeCode.RequiredModifier or SignatureTypeCode.OptionalModifier)
+        {
+            blob.ReadTypeHandle();
+            returns = blob.ReadSignatureTypeCode();
+        }
+
+        var newObject = code == OpCodes.Newobj;
+        return (owner, name, header.IsInstance, parameters + (header.IsInstance && !newObject ? 1 : 0), newObject || returns != SignatureTypeCode.Void ? 1 : 0);
     }
 
     /// <summary>The class and its base classes that OMS.dll itself defines.</summary>
@@ -111,12 +196,4 @@ public class RuledPropertyTests
             }
         }
     }
-
-    /// <summary>
-    /// The method tokens (of call, callvirt and the other method opcodes) in the method's IL, in order.
-    /// </summary>
-    private static IEnumerable<int> MethodTokens(PEReader pe, MethodDefinition method) => method.RelativeVirtualAddress == 0
-        ? []
-        : OMS.Tests.Program.ContainerChainTests.Instructions(pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes()!)
-            .Where(instruction => instruction.Code.OperandType == OperandType.InlineMethod).Select(instruction => instruction.Token);
 }

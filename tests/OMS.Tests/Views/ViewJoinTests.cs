@@ -22,13 +22,34 @@ public class ViewJoinTests
     private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
     private readonly HashSet<string> _failures = [];
+    private readonly Dictionary<Type, (string File, HashSet<string> Bound)> _boundByViewModel = [];
     private readonly HashSet<string> _checked = [];
     private readonly Dictionary<string, string> _viewFiles = [];
     private readonly Dictionary<Module, Dictionary<int, MethodBase>> _methodsByToken = [];
     private MetadataLoadContext _context = null!;
 
+    /// <summary>Each plain binding's path on the data context it reads, as "Namespace.Type:Path".</summary>
+    internal HashSet<string> Bindings { get; } = [];
+
     [Fact]
     public void Locator_views_bind_members_that_stand_and_every_command_of_their_view_model()
+    {
+        using var context = ReadViews();
+        foreach (var (viewModel, (file, bound)) in _boundByViewModel)
+        {
+            var commands = viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.Name.EndsWith("Command"));
+            _failures.UnionWith(commands.Where(command => !bound.Contains(command.Name)).Select(command => $"{file}: {viewModel.Name}.{command.Name} is bound nowhere"));
+        }
+
+        Assert.NotEmpty(_boundByViewModel);
+        Assert.False(_failures.Count > 0, string.Join(Environment.NewLine, _failures));
+    }
+
+    /// <summary>
+    /// Reads each view that takes its view model from DependencyLocator, and the views nested in it, into the failures,
+    /// the members bound on each view model and the bindings; their types read until the context returned is disposed.
+    /// </summary>
+    internal MetadataLoadContext ReadViews()
     {
         var root = MainMenuTests.RepositoryRoot();
         var views = Directory.GetDirectories(root, "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories));
@@ -43,13 +64,12 @@ public class ViewJoinTests
 
         var binaries = Directory.GetFiles(AppContext.BaseDirectory, "*.dll").Concat(Directory.GetFiles(RuntimeEnvironment.GetRuntimeDirectory(), "*.dll"))
             .GroupBy(Path.GetFileName).Select(group => group.First());
-        using var context = new MetadataLoadContext(new PathAssemblyResolver(binaries));
+        var context = new MetadataLoadContext(new PathAssemblyResolver(binaries));
         _context = context;
         var locator = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.Locators.DependencyLocator", true)!;
 
         // A view model's commands may be bound across the views that take it (a tab and a dialog over one editor),
         // or run by a handler of the view's code-behind.
-        var boundByViewModel = new Dictionary<Type, (string File, HashSet<string> Bound)>();
         foreach (var file in _viewFiles.Values)
         {
             var view = XDocument.Load(Path.Combine(root, file)).Root!;
@@ -67,9 +87,9 @@ public class ViewJoinTests
             }
 
             var viewModel = property.PropertyType;
-            if (!boundByViewModel.TryGetValue(viewModel, out var entry))
+            if (!_boundByViewModel.TryGetValue(viewModel, out var entry))
             {
-                boundByViewModel[viewModel] = entry = (file, []);
+                _boundByViewModel[viewModel] = entry = (file, []);
             }
 
             CheckElement(file, view, viewModel, viewModel, entry.Bound, true);
@@ -80,14 +100,7 @@ public class ViewJoinTests
             }
         }
 
-        foreach (var (viewModel, (file, bound)) in boundByViewModel)
-        {
-            var commands = viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.Name.EndsWith("Command"));
-            _failures.UnionWith(commands.Where(command => !bound.Contains(command.Name)).Select(command => $"{file}: {viewModel.Name}.{command.Name} is bound nowhere"));
-        }
-
-        Assert.NotEmpty(boundByViewModel);
-        Assert.False(_failures.Count > 0, string.Join(Environment.NewLine, _failures));
+        return context;
     }
 
     private void CheckView(string file, Type context, Type viewModel, HashSet<string> bound)
@@ -170,6 +183,8 @@ public class ViewJoinTests
         {
             bound.Add(path.Split('.', '[')[0]);
         }
+
+        Bindings.Add($"{context.FullName}:{path}");
 
         var type = context;
         foreach (var step in path.Split('[', '/')[0].TrimEnd('.').Split('.'))

@@ -33,7 +33,7 @@ public class AddContactGroupViewModel : EditViewModel<NameModel>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
     #endregion
 
     #region Constructors

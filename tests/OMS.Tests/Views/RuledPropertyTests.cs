@@ -60,11 +60,12 @@ public class RuledPropertyTests
     }
 
     /// <summary>
-    /// Whether the method calls SetProperty on this with a first expression that names the getter's property on
-    /// this, or calls on this a method of its class or of a base class in OMS.dll (an override included: the call is
-    /// matched by name) which does, however deep; an async method's body stands in its state machine, a nested class
-    /// named after the method, which holds this in its field &lt;&gt;4__this. The IL's stack is followed, each value
-    /// being this, the getter that an expression (or its ldtoken) names, or null for any other.
+    /// Whether the method, run with the argument values given (this first), calls SetProperty on this with a first
+    /// expression that names the getter's property on this, or calls on this a method of its class or of a base class
+    /// in OMS.dll (an override included: the call is matched by name) which does, however deep; an async method's body
+    /// stands in its state machine, a nested class named after the method, which holds this in its field
+    /// &lt;&gt;4__this. The IL's stack, arguments and locals are followed, each value being this, the getter that an
+    /// expression or ldtoken names, or null for any other.
     /// </summary>
     private static bool Validates(PEReader pe, MetadataReader reader, MethodDefinitionHandle method, List<object?> arguments, TypeDefinitionHandle own,
         string getter, HashSet<MethodDefinitionHandle> seen)

@@ -273,15 +273,15 @@ namespace OMS.ViewModels.Address
         public bool ValidateZipCode => !String.IsNullOrWhiteSpace(Zip);
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToZip")]
         [ZipCodeRule(Order = 1, IsEnableValidationProperty = nameof(ValidateZipCode))]
-        public string Zip => Model.Zip;
+        public string Zip { get => Model.Zip; set => SetProperty(() => Zip, () => Model.Zip, Model, value); }
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToCountry")]
         [StringLengthRule(31, null)]
         public string Country { get => Model.Country; set => SetProperty(() => Country, () => Model.Country, Model, value); }
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToPhone")]
-        public string Phone => Model.Phone;
+        public string Phone { get => Model.Phone; set => SetProperty(() => Phone, () => Model.Phone, Model, value); }
         public string Phone2 => Model.Phone2;
         [StringLengthRule(200, null)]
-        public string Notes => Model.Notes;
+        public string Notes { get => Model.Notes; set => SetProperty(() => Notes, () => Model.Notes, Model, value); }
         public AddressClassificationType ClassificationType => Model.ClassificationType;
 
         public string NameLabel => _nameLabel;

@@ -67,6 +67,7 @@ namespace OMS.ViewModels.FundTransfer
         public DateTime? TransferDate
         {
             get { return Model.TransferDate; }
+            set { SetProperty(() => TransferDate, () => Model.TransferDate, Model, value); }
         }
 
         [RequiredRule(Order = 0)]
@@ -98,12 +99,14 @@ namespace OMS.ViewModels.FundTransfer
         public decimal? Amount
         {
             get { return Model.Amount; }
+            set { SetProperty(() => Amount, () => Model.Amount, Model, value); }
         }
 
         [StringLengthRule(255)]
         public string Memo
         {
             get { return Model.Memo; }
+            set { SetProperty(() => Memo, () => Model.Memo, Model, value); }
         }
 
         public decimal? FromAccountBalance

@@ -191,7 +191,7 @@ namespace OMS.ViewModels.Item
         public DefaultItemDescriptionType DefaultDescriptionType => Model.DefaultDescriptionType;
 
         [StringLengthRule(1000, null, Order = 0)]
-        public string InternalNote => Model.InternalNote;
+        public string InternalNote { get => Model.InternalNote; set => SetProperty(() => InternalNote, () => Model.InternalNote, Model, value); }
 
         public string Keywords => Model.Keywords;
 
@@ -204,7 +204,7 @@ namespace OMS.ViewModels.Item
         }
 
         [NotNegativeRule(Order = 0)]
-        public decimal? ReFillStockQty => Model.ReFillStockQty;
+        public decimal? ReFillStockQty { get => Model.ReFillStockQty; set => SetProperty(() => ReFillStockQty, () => Model.ReFillStockQty, Model, value); }
 
         public SafetyStockPoRequestScope? SafetyStockPoRequestScope => Model.SafetyStockPoRequestScope;
 
@@ -213,7 +213,7 @@ namespace OMS.ViewModels.Item
         /// an item.
         /// </summary>
         [NotNegativeRule(Order = 0, IsDisableValidationProperty = nameof(IsNotNew))]
-        public decimal? OnHand => Model.OnHand;
+        public decimal? OnHand { get => Model.OnHand; set => SetProperty(() => OnHand, () => Model.OnHand, Model, value); }
 
         public decimal? ItemCost { get => Model.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
         public decimal? LandedCost => Model.LandedCost;
@@ -287,20 +287,20 @@ namespace OMS.ViewModels.Item
         /// an error.
         /// </summary>
         [ActionRule(Order = 0, Action = nameof(ValidateDiscountPriceFrom), ValidateNullValue = true, ErrorMessage = "Should be filled with both dates")]
-        public DateTime? DiscountPriceFrom => Model.DiscountPriceFrom;
+        public DateTime? DiscountPriceFrom { get => Model.DiscountPriceFrom; set => SetProperty(() => DiscountPriceFrom, () => Model.DiscountPriceFrom, Model, value); }
 
         /// <summary>
         /// Runs after the both-dates check and requires the start date to come before the end date.
         /// </summary>
         [ActionRule(Order = 0, Action = nameof(ValidateDiscountPriceTo), ValidateNullValue = true, ErrorMessage = "Should be filled with both dates")]
         [DateRangeRule(Order = 1, ErrorMessage = "Sales price - date starting must be a date before Sales price-date finished", StartDate = "DiscountPriceFrom", EndDate = "DiscountPriceTo")]
-        public DateTime? DiscountPriceTo => Model.DiscountPriceTo;
+        public DateTime? DiscountPriceTo { get => Model.DiscountPriceTo; set => SetProperty(() => DiscountPriceTo, () => Model.DiscountPriceTo, Model, value); }
         /// <summary>
         /// The non-negative check is enabled only when the discount type is Amount.
         /// </summary>
         [NotNegativeRule(Order = 0, IsEnableValidationProperty = nameof(NotNeedDiscountValidation))]
         [CheckFillingRangeRequiredRule(Order = 1, ErrorMessage = "Field is required.", StartDate = "DiscountPriceFrom", EndDate = "DiscountPriceTo", Discount = "DiscountPrice")]
-        public decimal? DiscountPrice => Model.DiscountPrice;
+        public decimal? DiscountPrice { get => Model.DiscountPrice; set => SetProperty(() => DiscountPrice, () => Model.DiscountPrice, Model, value); }
         public bool NotNeedDiscountValidation => DiscountType == DiscountType.Amount;
         public DiscountType DiscountType => Model.DiscountPriceType;
 

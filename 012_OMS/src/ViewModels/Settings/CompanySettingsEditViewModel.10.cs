@@ -40,7 +40,7 @@ namespace OMS.ViewModels.Settings {
         /// enabled. When the flag is off, a null template passes.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(LeadNotifyEmailIfSalesRepAssigned))]
-        public EmailTemplateDto LeadAssignedEmailTemplate => Model.LeadAssignedEmailTemplate;
+        public EmailTemplateDto LeadAssignedEmailTemplate { get => Model.LeadAssignedEmailTemplate; set => SetProperty(() => LeadAssignedEmailTemplate, () => Model.LeadAssignedEmailTemplate, Model, value); }
 
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace OMS.ViewModels.Settings {
         /// enabled.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(LeadNotifySmsIfSalesRepAssigned))]
-        public EmailTemplateDto LeadAssignedSmsTemplate => Model.LeadAssignedSmsTemplate;
+        public EmailTemplateDto LeadAssignedSmsTemplate { get => Model.LeadAssignedSmsTemplate; set => SetProperty(() => LeadAssignedSmsTemplate, () => Model.LeadAssignedSmsTemplate, Model, value); }
 
         /// <summary>
         /// The template lists below are returned as held fields. Bindings keep the same collection
@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Settings {
         /// The reminder e-mail template becomes mandatory only when reminders are sent by e-mail.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(ReminderNotifyUserByEmail))]
-        public EmailTemplateDto ReminderEmailTemplate => Model.ReminderEmailTemplate;
+        public EmailTemplateDto ReminderEmailTemplate { get => Model.ReminderEmailTemplate; set => SetProperty(() => ReminderEmailTemplate, () => Model.ReminderEmailTemplate, Model, value); }
 
         public bool ReminderNotifyUserBySms => Model.ReminderNotifyUserBySms;
 
@@ -71,7 +71,7 @@ namespace OMS.ViewModels.Settings {
         /// The reminder SMS template becomes mandatory only when reminders are sent by SMS.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(ReminderNotifyUserBySms))]
-        public EmailTemplateDto ReminderSmsTemplate => Model.ReminderSmsTemplate;
+        public EmailTemplateDto ReminderSmsTemplate { get => Model.ReminderSmsTemplate; set => SetProperty(() => ReminderSmsTemplate, () => Model.ReminderSmsTemplate, Model, value); }
 
         public bool NotifyItemReceiptWithDamagedGoods => Model.NotifyItemReceiptWithDamagedGoods;
 
@@ -98,76 +98,76 @@ namespace OMS.ViewModels.Settings {
 
         /// <summary>
         /// Each auto-CC and auto-BCC field below carries the same e-mail-list rule, so every
-        /// address entered must pass that rule. These properties only read from Model.
+        /// address entered must pass that rule. These properties read and set Model.
         /// </summary>
         [EmailListRule]
-        public string SaleOrderAutoCcEmail => Model.SaleOrderAutoCcEmail;
+        public string SaleOrderAutoCcEmail { get => Model.SaleOrderAutoCcEmail; set => SetProperty(() => SaleOrderAutoCcEmail, () => Model.SaleOrderAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string ShipOrderAutoCcEmail => Model.ShipOrderAutoCcEmail;
+        public string ShipOrderAutoCcEmail { get => Model.ShipOrderAutoCcEmail; set => SetProperty(() => ShipOrderAutoCcEmail, () => Model.ShipOrderAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string PickOrderAutoCcEmail => Model.PickOrderAutoCcEmail;
+        public string PickOrderAutoCcEmail { get => Model.PickOrderAutoCcEmail; set => SetProperty(() => PickOrderAutoCcEmail, () => Model.PickOrderAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string InvoiceAutoCcEmail => Model.InvoiceAutoCcEmail;
+        public string InvoiceAutoCcEmail { get => Model.InvoiceAutoCcEmail; set => SetProperty(() => InvoiceAutoCcEmail, () => Model.InvoiceAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string CustomerCreditAutoCcEmail => Model.CustomerCreditAutoCcEmail;
+        public string CustomerCreditAutoCcEmail { get => Model.CustomerCreditAutoCcEmail; set => SetProperty(() => CustomerCreditAutoCcEmail, () => Model.CustomerCreditAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string TransferOrderAutoCcEmail => Model.TransferOrderAutoCcEmail;
+        public string TransferOrderAutoCcEmail { get => Model.TransferOrderAutoCcEmail; set => SetProperty(() => TransferOrderAutoCcEmail, () => Model.TransferOrderAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string PurchaseOrderAutoCcEmail => Model.PurchaseOrderAutoCcEmail;
+        public string PurchaseOrderAutoCcEmail { get => Model.PurchaseOrderAutoCcEmail; set => SetProperty(() => PurchaseOrderAutoCcEmail, () => Model.PurchaseOrderAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string ShipmentLoadTrackingAutoCcEmail => Model.ShipmentLoadTrackingAutoCcEmail;
+        public string ShipmentLoadTrackingAutoCcEmail { get => Model.ShipmentLoadTrackingAutoCcEmail; set => SetProperty(() => ShipmentLoadTrackingAutoCcEmail, () => Model.ShipmentLoadTrackingAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string ItemReceiptAutoCcEmail => Model.ItemReceiptAutoCcEmail;
+        public string ItemReceiptAutoCcEmail { get => Model.ItemReceiptAutoCcEmail; set => SetProperty(() => ItemReceiptAutoCcEmail, () => Model.ItemReceiptAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string BillAutoCcEmail => Model.BillAutoCcEmail;
+        public string BillAutoCcEmail { get => Model.BillAutoCcEmail; set => SetProperty(() => BillAutoCcEmail, () => Model.BillAutoCcEmail, Model, value); }
 
         [EmailListRule]
-        public string VendorCreditAutoCcEmail => Model.VendorCreditAutoCcEmail;
+        public string VendorCreditAutoCcEmail { get => Model.VendorCreditAutoCcEmail; set => SetProperty(() => VendorCreditAutoCcEmail, () => Model.VendorCreditAutoCcEmail, Model, value); }
         
         /// <summary>
         /// BCC counterparts of the CC fields above, validated the same way.
         /// </summary>
         [EmailListRule]
-        public string SaleOrderAutoBccEmail => Model.SaleOrderAutoBccEmail;
+        public string SaleOrderAutoBccEmail { get => Model.SaleOrderAutoBccEmail; set => SetProperty(() => SaleOrderAutoBccEmail, () => Model.SaleOrderAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string ShipOrderAutoBccEmail => Model.ShipOrderAutoBccEmail;
+        public string ShipOrderAutoBccEmail { get => Model.ShipOrderAutoBccEmail; set => SetProperty(() => ShipOrderAutoBccEmail, () => Model.ShipOrderAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string PickOrderAutoBccEmail => Model.PickOrderAutoBccEmail;
+        public string PickOrderAutoBccEmail { get => Model.PickOrderAutoBccEmail; set => SetProperty(() => PickOrderAutoBccEmail, () => Model.PickOrderAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string InvoiceAutoBccEmail => Model.InvoiceAutoBccEmail;
+        public string InvoiceAutoBccEmail { get => Model.InvoiceAutoBccEmail; set => SetProperty(() => InvoiceAutoBccEmail, () => Model.InvoiceAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string CustomerCreditAutoBccEmail => Model.CustomerCreditAutoBccEmail;
+        public string CustomerCreditAutoBccEmail { get => Model.CustomerCreditAutoBccEmail; set => SetProperty(() => CustomerCreditAutoBccEmail, () => Model.CustomerCreditAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string TransferOrderAutoBccEmail => Model.TransferOrderAutoBccEmail;
+        public string TransferOrderAutoBccEmail { get => Model.TransferOrderAutoBccEmail; set => SetProperty(() => TransferOrderAutoBccEmail, () => Model.TransferOrderAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string PurchaseOrderAutoBccEmail => Model.PurchaseOrderAutoBccEmail;
+        public string PurchaseOrderAutoBccEmail { get => Model.PurchaseOrderAutoBccEmail; set => SetProperty(() => PurchaseOrderAutoBccEmail, () => Model.PurchaseOrderAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string ShipmentLoadTrackingAutoBccEmail => Model.ShipmentLoadTrackingAutoBccEmail;
+        public string ShipmentLoadTrackingAutoBccEmail { get => Model.ShipmentLoadTrackingAutoBccEmail; set => SetProperty(() => ShipmentLoadTrackingAutoBccEmail, () => Model.ShipmentLoadTrackingAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string ItemReceiptAutoBccEmail => Model.ItemReceiptAutoBccEmail;
+        public string ItemReceiptAutoBccEmail { get => Model.ItemReceiptAutoBccEmail; set => SetProperty(() => ItemReceiptAutoBccEmail, () => Model.ItemReceiptAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string BillAutoBccEmail => Model.BillAutoBccEmail;
+        public string BillAutoBccEmail { get => Model.BillAutoBccEmail; set => SetProperty(() => BillAutoBccEmail, () => Model.BillAutoBccEmail, Model, value); }
 
         [EmailListRule]
-        public string VendorCreditAutoBccEmail => Model.VendorCreditAutoBccEmail;
+        public string VendorCreditAutoBccEmail { get => Model.VendorCreditAutoBccEmail; set => SetProperty(() => VendorCreditAutoBccEmail, () => Model.VendorCreditAutoBccEmail, Model, value); }
 
         /// <summary>
         /// This inverse exists because the rule below can only name a property that switches

@@ -162,16 +162,16 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto ItemSizeUnitOfMeasure => Model.ItemSizeUnitOfMeasure;
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto ItemSizeUnitOfMeasure { get => Model.ItemSizeUnitOfMeasure; set => SetProperty(() => ItemSizeUnitOfMeasure, () => Model.ItemSizeUnitOfMeasure, Model, value); }
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto PurchaseSizeUnitOfMeasure => Model.PurchaseSizeUnitOfMeasure;
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto PurchaseSizeUnitOfMeasure { get => Model.PurchaseSizeUnitOfMeasure; set => SetProperty(() => PurchaseSizeUnitOfMeasure, () => Model.PurchaseSizeUnitOfMeasure, Model, value); }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto SellingSizeUnitOfMeasure => Model.SellingSizeUnitOfMeasure;
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto SellingSizeUnitOfMeasure { get => Model.SellingSizeUnitOfMeasure; set => SetProperty(() => SellingSizeUnitOfMeasure, () => Model.SellingSizeUnitOfMeasure, Model, value); }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto MeterSizeUnitOfMeasure => Model.MeterSizeUnitOfMeasure;
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto MeterSizeUnitOfMeasure { get => Model.MeterSizeUnitOfMeasure; set => SetProperty(() => MeterSizeUnitOfMeasure, () => Model.MeterSizeUnitOfMeasure, Model, value); }
 
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]

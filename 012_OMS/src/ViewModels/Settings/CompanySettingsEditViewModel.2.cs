@@ -97,7 +97,8 @@ namespace OMS.ViewModels.Settings
 
         /// <summary>
         /// Most properties below are read-only pass-throughs to Model. Assigning them from a
-        /// binding fails, so edits have to reach Model by some other path.
+        /// binding fails, so edits have to reach Model by some other path; the ruled ones set Model
+        /// through SetProperty.
         /// </summary>
         public bool ContactCardRequiredOnSaleOrderAddressPopup => Model.ContactCardRequiredOnSaleOrderAddressPopup;
         public bool ContactCardRequiredOnInvoiceAddressPopup => Model.ContactCardRequiredOnInvoiceAddressPopup;
@@ -143,31 +144,31 @@ namespace OMS.ViewModels.Settings
         /// character limit on each field.
         /// </summary>
         [StringLengthRule(256)]
-        public string CompanyName => Model.CompanyName;
+        public string CompanyName { get => Model.CompanyName; set => SetProperty(() => CompanyName, () => Model.CompanyName, Model, value); }
 
         [EmailRule]
-        public string Email => Model.Email;
+        public string Email { get => Model.Email; set => SetProperty(() => Email, () => Model.Email, Model, value); }
 
         [StringLengthRule(256)]
-        public string Phone => Model.Phone;
+        public string Phone { get => Model.Phone; set => SetProperty(() => Phone, () => Model.Phone, Model, value); }
 
         [StringLengthRule(256)]
-        public string Fax => Model.Fax;
+        public string Fax { get => Model.Fax; set => SetProperty(() => Fax, () => Model.Fax, Model, value); }
 
         [StringLengthRule(256)]
-        public string BillingAddress => Model.BillingAddress;
+        public string BillingAddress { get => Model.BillingAddress; set => SetProperty(() => BillingAddress, () => Model.BillingAddress, Model, value); }
 
         [StringLengthRule(256)]
-        public string BillingAddressCity => Model.BillingAddressCity;
+        public string BillingAddressCity { get => Model.BillingAddressCity; set => SetProperty(() => BillingAddressCity, () => Model.BillingAddressCity, Model, value); }
 
         [StringLengthRule(256)]
-        public string BillingAddressState => Model.BillingAddressState;
+        public string BillingAddressState { get => Model.BillingAddressState; set => SetProperty(() => BillingAddressState, () => Model.BillingAddressState, Model, value); }
 
         [StringLengthRule(256)]
-        public string BillingAddressCountry => Model.BillingAddressCountry;
+        public string BillingAddressCountry { get => Model.BillingAddressCountry; set => SetProperty(() => BillingAddressCountry, () => Model.BillingAddressCountry, Model, value); }
 
         [StringLengthRule(256)]
-        public string BillingAddressZipCode => Model.BillingAddressZipCode;
+        public string BillingAddressZipCode { get => Model.BillingAddressZipCode; set => SetProperty(() => BillingAddressZipCode, () => Model.BillingAddressZipCode, Model, value); }
 
         [StringLengthRule(256)]
         public string ShippingAddressName => Model.ShippingAddressName;
@@ -200,7 +201,7 @@ namespace OMS.ViewModels.Settings
         public string TwilioNumberFrom => Model.TwilioNumberFrom;
 
         [StringLengthRule(256)]
-        public string Website => Model.Website;
+        public string Website { get => Model.Website; set => SetProperty(() => Website, () => Model.Website, Model, value); }
 
         /// <summary>
         /// Must be alphanumeric as well as within the 256-character limit, so punctuation makes the
@@ -230,10 +231,10 @@ namespace OMS.ViewModels.Settings
         public bool UseCustomerMainSettingsInPdf => Model.UseCustomerMainSettingsInPdf;
 
         [StringLengthRule(256)]
-        public string CustomerCompanyName => Model.CustomerCompanyName;
+        public string CustomerCompanyName { get => Model.CustomerCompanyName; set => SetProperty(() => CustomerCompanyName, () => Model.CustomerCompanyName, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerSlogan => Model.CustomerSlogan;
+        public string CustomerSlogan { get => Model.CustomerSlogan; set => SetProperty(() => CustomerSlogan, () => Model.CustomerSlogan, Model, value); }
 
         /// <summary>
         /// Backed by a field, not Model, so the selected shipping method object lives on the view
@@ -241,19 +242,19 @@ namespace OMS.ViewModels.Settings
         /// </summary>
 
         [StringLengthRule(256)]
-        public string CustomerPhone => Model.CustomerPhone;
+        public string CustomerPhone { get => Model.CustomerPhone; set => SetProperty(() => CustomerPhone, () => Model.CustomerPhone, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerFax => Model.CustomerFax;
+        public string CustomerFax { get => Model.CustomerFax; set => SetProperty(() => CustomerFax, () => Model.CustomerFax, Model, value); }
 
         /// <summary>
         /// Has no length rule, unlike the other customer contact fields.
         /// </summary>
         [EmailRule]
-        public string CustomerEmail => Model.CustomerEmail;
+        public string CustomerEmail { get => Model.CustomerEmail; set => SetProperty(() => CustomerEmail, () => Model.CustomerEmail, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerBillingAddress => Model.CustomerBillingAddress;
+        public string CustomerBillingAddress { get => Model.CustomerBillingAddress; set => SetProperty(() => CustomerBillingAddress, () => Model.CustomerBillingAddress, Model, value); }
 
         [StringLengthRule(256)]
         public string CustomerBillingAddressCity => Model.CustomerBillingAddressCity;
@@ -268,7 +269,7 @@ namespace OMS.ViewModels.Settings
         public string CustomerBillingAddressZipCode => Model.CustomerBillingAddressZipCode;
 
         [StringLengthRule(256)]
-        public string CustomerShippingAddress => Model.CustomerShippingAddress;
+        public string CustomerShippingAddress { get => Model.CustomerShippingAddress; set => SetProperty(() => CustomerShippingAddress, () => Model.CustomerShippingAddress, Model, value); }
 
         [StringLengthRule(256)]
         public string CustomerShippingAddressCity => Model.CustomerShippingAddressCity;
@@ -290,55 +291,55 @@ namespace OMS.ViewModels.Settings
         public bool UseVendorMainSettingsInPdf => Model.UseVendorMainSettingsInPdf;
 
         [StringLengthRule(256)]
-        public string VendorCompanyName => Model.VendorCompanyName;
+        public string VendorCompanyName { get => Model.VendorCompanyName; set => SetProperty(() => VendorCompanyName, () => Model.VendorCompanyName, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorSlogan => Model.VendorSlogan;
+        public string VendorSlogan { get => Model.VendorSlogan; set => SetProperty(() => VendorSlogan, () => Model.VendorSlogan, Model, value); }
 
         /// <summary>
         /// Backed by a field, like the customer selection above.
         /// </summary>
 
         [StringLengthRule(256)]
-        public string VendorPhone => Model.VendorPhone;
+        public string VendorPhone { get => Model.VendorPhone; set => SetProperty(() => VendorPhone, () => Model.VendorPhone, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorFax => Model.VendorFax;
+        public string VendorFax { get => Model.VendorFax; set => SetProperty(() => VendorFax, () => Model.VendorFax, Model, value); }
 
         /// <summary>
         /// Has the email rule only, like CustomerEmail, and no length rule.
         /// </summary>
         [EmailRule]
-        public string VendorEmail => Model.VendorEmail;
+        public string VendorEmail { get => Model.VendorEmail; set => SetProperty(() => VendorEmail, () => Model.VendorEmail, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorBillingAddress => Model.VendorBillingAddress;
+        public string VendorBillingAddress { get => Model.VendorBillingAddress; set => SetProperty(() => VendorBillingAddress, () => Model.VendorBillingAddress, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorBillingAddressCity => Model.VendorBillingAddressCity;
+        public string VendorBillingAddressCity { get => Model.VendorBillingAddressCity; set => SetProperty(() => VendorBillingAddressCity, () => Model.VendorBillingAddressCity, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorBillingAddressState => Model.VendorBillingAddressState;
+        public string VendorBillingAddressState { get => Model.VendorBillingAddressState; set => SetProperty(() => VendorBillingAddressState, () => Model.VendorBillingAddressState, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorBillingAddressCountry => Model.VendorBillingAddressCountry;
+        public string VendorBillingAddressCountry { get => Model.VendorBillingAddressCountry; set => SetProperty(() => VendorBillingAddressCountry, () => Model.VendorBillingAddressCountry, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorBillingAddressZipCode => Model.VendorBillingAddressZipCode;
+        public string VendorBillingAddressZipCode { get => Model.VendorBillingAddressZipCode; set => SetProperty(() => VendorBillingAddressZipCode, () => Model.VendorBillingAddressZipCode, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorShippingAddress => Model.VendorShippingAddress;
+        public string VendorShippingAddress { get => Model.VendorShippingAddress; set => SetProperty(() => VendorShippingAddress, () => Model.VendorShippingAddress, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorShippingAddressCity => Model.VendorShippingAddressCity;
+        public string VendorShippingAddressCity { get => Model.VendorShippingAddressCity; set => SetProperty(() => VendorShippingAddressCity, () => Model.VendorShippingAddressCity, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorShippingAddressState => Model.VendorShippingAddressState;
+        public string VendorShippingAddressState { get => Model.VendorShippingAddressState; set => SetProperty(() => VendorShippingAddressState, () => Model.VendorShippingAddressState, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorShippingAddressCountry => Model.VendorShippingAddressCountry;
+        public string VendorShippingAddressCountry { get => Model.VendorShippingAddressCountry; set => SetProperty(() => VendorShippingAddressCountry, () => Model.VendorShippingAddressCountry, Model, value); }
 
         [StringLengthRule(256)]
-        public string VendorShippingAddressZipCode => Model.VendorShippingAddressZipCode;
+        public string VendorShippingAddressZipCode { get => Model.VendorShippingAddressZipCode; set => SetProperty(() => VendorShippingAddressZipCode, () => Model.VendorShippingAddressZipCode, Model, value); }
     }
 }

@@ -37,7 +37,7 @@ namespace OMS.ViewModels.Settings
         /// The port has no range rule here, and a null port is let through.
         /// </summary>
         [StringLengthRule(256)]
-        public string SmtpServer => Model.SmtpServer;
+        public string SmtpServer { get => Model.SmtpServer; set => SetProperty(() => SmtpServer, () => Model.SmtpServer, Model, value); }
 
         /// <summary>
         /// A nullable port lets the form leave it empty. No rule checks that the value is a valid
@@ -46,13 +46,13 @@ namespace OMS.ViewModels.Settings
         public int? SmtpPort => Model.SmtpPort;
 
         [StringLengthRule(256)]
-        public string SmtpUsername => Model.SmtpUsername;
+        public string SmtpUsername { get => Model.SmtpUsername; set => SetProperty(() => SmtpUsername, () => Model.SmtpUsername, Model, value); }
 
         /// <summary>
         /// For import emails
         /// </summary>
         [StringLengthRule(256)]
-        public string ImapServer => Model.ImapServer;
+        public string ImapServer { get => Model.ImapServer; set => SetProperty(() => ImapServer, () => Model.ImapServer, Model, value); }
 
         /// <summary>
         /// For import emails
@@ -619,7 +619,7 @@ namespace OMS.ViewModels.Settings
         /// Bank Account (Has used only for cash register)
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(SupportCashRegister))]
-        public ChartOfAccountShortInfoDto DefaultBankChartOfAccount => Model.DefaultBankChartOfAccount;
+        public ChartOfAccountShortInfoDto DefaultBankChartOfAccount { get => Model.DefaultBankChartOfAccount; set => SetProperty(() => DefaultBankChartOfAccount, () => Model.DefaultBankChartOfAccount, Model, value); }
 
         /// <summary>
         /// Address

@@ -386,13 +386,13 @@ namespace OMS.ViewModels.Settings
         /// by this rule.
         /// </summary>
         [StringLengthRule(50)]
-        public string SaleOrderPdfTitle => Model.SaleOrderPdfTitle;
+        public string SaleOrderPdfTitle { get => Model.SaleOrderPdfTitle; set => SetProperty(() => SaleOrderPdfTitle, () => Model.SaleOrderPdfTitle, Model, value); }
 
         /// <summary>
         /// Same 50-character limit as the regular sale order title.
         /// </summary>
         [StringLengthRule(50)]
-        public string ProcessedSaleOrderPdfTitle => Model.ProcessedSaleOrderPdfTitle;
+        public string ProcessedSaleOrderPdfTitle { get => Model.ProcessedSaleOrderPdfTitle; set => SetProperty(() => ProcessedSaleOrderPdfTitle, () => Model.ProcessedSaleOrderPdfTitle, Model, value); }
 
         public string ReceiptSpecialInstructions => Model.ReceiptSpecialInstructions;
 
@@ -483,7 +483,7 @@ namespace OMS.ViewModels.Settings
         /// the rule off otherwise, so a null value is allowed when items are never made inactive.
         /// </summary>
         [RequiredRule(IsDisableValidationProperty = "NotMakeItemInactive")]
-        public int? MakeItemInactiveDays=> Model.MakeItemInactiveDays;
+        public int? MakeItemInactiveDays { get => Model.MakeItemInactiveDays; set => SetProperty(() => MakeItemInactiveDays, () => Model.MakeItemInactiveDays, Model, value); }
         
         public bool SyncSalesRepWithOrders => Model.SyncSalesRepWithOrders;
         
@@ -577,7 +577,7 @@ namespace OMS.ViewModels.Settings
         /// link without a compile error.
         /// </summary>
         [RequiredRule(IsDisableValidationProperty = "BulkSoPurchasingShowReschedulePopupAfterChangeQty")]
-        public int? BulkSoPurchasingReScheduleDayPeriod => Model.BulkSoPurchasingReScheduleDayPeriod;
+        public int? BulkSoPurchasingReScheduleDayPeriod { get => Model.BulkSoPurchasingReScheduleDayPeriod; set => SetProperty(() => BulkSoPurchasingReScheduleDayPeriod, () => Model.BulkSoPurchasingReScheduleDayPeriod, Model, value); }
 
         #endregion
 

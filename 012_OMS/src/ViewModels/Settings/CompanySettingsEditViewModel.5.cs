@@ -29,7 +29,7 @@ namespace OMS.ViewModels.Settings
         /// the action and never flagged, so only a filled-in value has to pass.
         /// </summary>
         [ActionRule(Order = 0, Action = nameof(ValidateLimitInStockQty), ValidateNullValue = false, ErrorMessageCode = "ValueShouldBeGreaterThanZero")]
-        public decimal? LimitInStockQty => Model.LimitInStockQty;
+        public decimal? LimitInStockQty { get => Model.LimitInStockQty; set => SetProperty(() => LimitInStockQty, () => Model.LimitInStockQty, Model, value); }
 
         public bool CustomerCreditShowBackToVendor => Model.CustomerCreditShowBackToVendor;
 
@@ -263,7 +263,7 @@ namespace OMS.ViewModels.Settings
         /// off, a null level is accepted.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(SyncItemCostBetweenSystems))]
-        public SyncBetweenSystemsPriceLevelType? SyncItemCostPriceLevel => Model.SyncItemCostPriceLevel;
+        public SyncBetweenSystemsPriceLevelType? SyncItemCostPriceLevel { get => Model.SyncItemCostPriceLevel; set => SetProperty(() => SyncItemCostPriceLevel, () => Model.SyncItemCostPriceLevel, Model, value); }
 
         public bool SellerPriceIsAuthoritativeForSystemToSystemOrders => Model.SellerPriceIsAuthoritativeForSystemToSystemOrders;
 
@@ -275,7 +275,7 @@ namespace OMS.ViewModels.Settings
         /// passes, 150 fails with "Percent should be in the range of 0 to 100."
         /// </summary>
         [NumericRangeRule(MinValue = 0d, MaxValue = 100d, ErrorMessagePattern = "Percent should be in the range of {0} to {1}.")]
-        public decimal? UpdateAutomaticallyCostByActualItemPriceInSaleOrderMargin => Model.UpdateAutomaticallyCostByActualItemPriceInSaleOrderMargin;
+        public decimal? UpdateAutomaticallyCostByActualItemPriceInSaleOrderMargin { get => Model.UpdateAutomaticallyCostByActualItemPriceInSaleOrderMargin; set => SetProperty(() => UpdateAutomaticallyCostByActualItemPriceInSaleOrderMargin, () => Model.UpdateAutomaticallyCostByActualItemPriceInSaleOrderMargin, Model, value); }
 
         public bool SyncItemsWithoutUom => Model.SyncItemsWithoutUom;
 
@@ -317,7 +317,7 @@ namespace OMS.ViewModels.Settings
         /// count of 3 with the switch on needs a type; a count of 3 with the switch off does not.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(AutomaticallyAllocateFromTheSameLotPeriodCountRequired))]
-        public CompanySettingLotAllocationPeriodType? AutomaticallyAllocateFromTheSameLotPeriodType => Model.AutomaticallyAllocateFromTheSameLotPeriodType;
+        public CompanySettingLotAllocationPeriodType? AutomaticallyAllocateFromTheSameLotPeriodType { get => Model.AutomaticallyAllocateFromTheSameLotPeriodType; set => SetProperty(() => AutomaticallyAllocateFromTheSameLotPeriodType, () => Model.AutomaticallyAllocateFromTheSameLotPeriodType, Model, value); }
 
         public bool DontAutomaticallyAllocateFromStorageLocation => Model.DontAutomaticallyAllocateFromStorageLocation;
 

@@ -44,7 +44,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// null.
     /// </summary>
     [RequiredRule(Order = 0)]
-    public int? DefaultEmailsPerIterationOnBulkEmails => Model.DefaultEmailsPerIterationOnBulkEmails;
+    public int? DefaultEmailsPerIterationOnBulkEmails { get => Model.DefaultEmailsPerIterationOnBulkEmails; set => SetProperty(() => DefaultEmailsPerIterationOnBulkEmails, () => Model.DefaultEmailsPerIterationOnBulkEmails, Model, value); }
 
     public bool NotifyReadyToShip => Model.NotifyReadyToShip;
 
@@ -105,7 +105,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
-    public string NotifySalesRepAfterPayingByLinkContactCardTo => Model.NotifySalesRepAfterPayingByLinkContactCardTo;
+    public string NotifySalesRepAfterPayingByLinkContactCardTo { get => Model.NotifySalesRepAfterPayingByLinkContactCardTo; set => SetProperty(() => NotifySalesRepAfterPayingByLinkContactCardTo, () => Model.NotifySalesRepAfterPayingByLinkContactCardTo, Model, value); }
 
     /// <summary>
     /// Holds the contact cards picked for the sales rep;
@@ -143,7 +143,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(AutoEmailUserWithPaymentReceipt))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(AutoEmailUserWithPaymentReceipt))]
-    public string AutoEmailUserWithPaymentReceiptContactCardTo => Model.AutoEmailUserWithPaymentReceiptContactCardTo;
+    public string AutoEmailUserWithPaymentReceiptContactCardTo { get => Model.AutoEmailUserWithPaymentReceiptContactCardTo; set => SetProperty(() => AutoEmailUserWithPaymentReceiptContactCardTo, () => Model.AutoEmailUserWithPaymentReceiptContactCardTo, Model, value); }
 
     /// <summary>
     /// Picked contact cards for the payment receipt; validation applies to the string property
@@ -191,7 +191,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// Required only while email notification for projects is switched on.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(ProjectNotifyUserByEmail))]
-    public EmailTemplateDto ProjectEmailTemplate => Model.ProjectEmailTemplate;
+    public EmailTemplateDto ProjectEmailTemplate { get => Model.ProjectEmailTemplate; set => SetProperty(() => ProjectEmailTemplate, () => Model.ProjectEmailTemplate, Model, value); }
 
     public bool ProjectNotifyUserBySms => Model.ProjectNotifyUserBySms;
 
@@ -200,7 +200,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// notification is on.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(ProjectNotifyUserBySms))]
-    public EmailTemplateDto ProjectSmsTemplate => Model.ProjectSmsTemplate;
+    public EmailTemplateDto ProjectSmsTemplate { get => Model.ProjectSmsTemplate; set => SetProperty(() => ProjectSmsTemplate, () => Model.ProjectSmsTemplate, Model, value); }
 
     public AsyncDelegateCommand<SearchFilterModel> SearchProjectEmailTemplatesCommand => GetAsyncCommand(() => SearchProjectEmailTemplatesCommand, SearchProjectEmailTemplates);
 

@@ -271,7 +271,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseJournalBasedInventorySync",
                     ErrorMessage = "Asset Journals From Date must be set.")]
-        public DateTime? LandedCostAssetJournalStartDate => Model.LandedCostAssetJournalStartDate;
+        public DateTime? LandedCostAssetJournalStartDate { get => Model.LandedCostAssetJournalStartDate; set => SetProperty(() => LandedCostAssetJournalStartDate, () => Model.LandedCostAssetJournalStartDate, Model, value); }
 
         [ActionRule(Action = "ValidateLandedCostAssetAccountRequired",
                     ValidateNullValue = true,
@@ -429,7 +429,7 @@ namespace OMS.ViewModels.Settings
 
         [ActionRule(Action = "ValidateVendorInventorySync",
                     ErrorMessage = "Cannot enable vendor inventory sync when Bill Total transaction type has an item configured")]
-        public bool RestrictVendorInventoryItemsSync => Model.RestrictVendorInventoryItemsSync;
+        public bool RestrictVendorInventoryItemsSync { get => Model.RestrictVendorInventoryItemsSync; set => SetProperty(() => RestrictVendorInventoryItemsSync, () => Model.RestrictVendorInventoryItemsSync, Model, value); }
         public DateTime? RestrictVendorInventoryItemsSyncStartDate => Model.RestrictVendorInventoryItemsSyncStartDate;
         public SellingItemModel SelectedVendorReplaceOnSyncItem { get => _selectedVendorReplaceOnSyncItem; set => SetProperty(() => SelectedVendorReplaceOnSyncItem, ref _selectedVendorReplaceOnSyncItem, value); }
         public SellingItemModel SelectedVendorNonTrackableReplaceOnSyncItem { get => _selectedVendorNonTrackableReplaceOnSyncItem; set => SetProperty(() => SelectedVendorNonTrackableReplaceOnSyncItem, ref _selectedVendorNonTrackableReplaceOnSyncItem, value); }

@@ -417,6 +417,7 @@ namespace OMS.ViewModels.User
         public string OutboundEmail
         {
             get { return Model.OutboundEmail; }
+            set { SetProperty(() => OutboundEmail, () => Model.OutboundEmail, Model, value); }
         }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NoNeedSmtpSettings))]

@@ -202,12 +202,12 @@ namespace OMS.ViewModels.Vendor
         /// </summary>
         [RequiredRule(Order = 0, RuleGroup = "General Tab", IsDisableValidationProperty = nameof(IsShortEdit))]
         [StringLengthRule(255, null, Order = 1, RuleGroup = "General Tab")]
-        public string CompanyName => Model.CompanyName;
+        public string CompanyName { get => Model.CompanyName; set => SetProperty(() => CompanyName, () => Model.CompanyName, Model, value); }
 
         [AlphanumericRule(Order = 0, RuleGroup = "General Tab")]
         [ServerUniqueRule(Order = 1, RuleGroup = "General Tab", IsUniqueProperty = nameof(IsAccountNumberUnique), ErrorMessage = "Account Number is not unique.")]
         [StringLengthRule(255, null, Order = 2, RuleGroup = "General Tab")]
-        public string AccountNumber => Model.AccountNumber;
+        public string AccountNumber { get => Model.AccountNumber; set => SetProperty(() => AccountNumber, () => Model.AccountNumber, Model, value); }
         
         [StringLengthRule(31, null, Order = 0, RuleGroup = "General Tab")]
         public string BillingAddressCountry
@@ -378,28 +378,28 @@ namespace OMS.ViewModels.Vendor
 
         [EmailRule(Order = 0, RuleGroup = "General Tab")]
         [StringLengthRule(255, null, Order = 1, RuleGroup = "General Tab")]
-        public string Email => Model.Email;
+        public string Email { get => Model.Email; set => SetProperty(() => Email, () => Model.Email, Model, value); }
 
         [EmailListRule(Order = 0, RuleGroup = "General Tab")]
-        public string CCEmails => Model.CCEmails;
+        public string CCEmails { get => Model.CCEmails; set => SetProperty(() => CCEmails, () => Model.CCEmails, Model, value); }
 
         [StringLengthRule(21, null, Order = 0, RuleGroup = "General Tab")]
-        public string WorkPhone => Model.WorkPhone;
+        public string WorkPhone { get => Model.WorkPhone; set => SetProperty(() => WorkPhone, () => Model.WorkPhone, Model, value); }
 
         [StringLengthRule(21, null, Order = 0, RuleGroup = "General Tab")]
-        public string MobilePhone => Model.MobilePhone;
+        public string MobilePhone { get => Model.MobilePhone; set => SetProperty(() => MobilePhone, () => Model.MobilePhone, Model, value); }
 
         [StringLengthRule(255, null, Order = 0, RuleGroup = "General Tab")]
-        public string Website => Model.Website;
+        public string Website { get => Model.Website; set => SetProperty(() => Website, () => Model.Website, Model, value); }
 
         [StringLengthRule(255, null, Order = 0, RuleGroup = "General Tab")]
-        public string FirstName => Model.FirstName;
+        public string FirstName { get => Model.FirstName; set => SetProperty(() => FirstName, () => Model.FirstName, Model, value); }
 
         [StringLengthRule(255, null, Order = 0, RuleGroup = "General Tab")]
-        public string MiddleName => Model.MiddleName;
+        public string MiddleName { get => Model.MiddleName; set => SetProperty(() => MiddleName, () => Model.MiddleName, Model, value); }
 
         [StringLengthRule(255, null, Order = 0, RuleGroup = "General Tab")]
-        public string LastName => Model.LastName;
+        public string LastName { get => Model.LastName; set => SetProperty(() => LastName, () => Model.LastName, Model, value); }
 
         public IList<VendorRateMarginModel> RateMargins => Model.RateMargins;
 

@@ -71,10 +71,10 @@ public class OrderNotificationSettingsViewModel : EditViewModel<OrderNotificatio
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(SendEmail))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(SendEmail))]
-    public string EmailTo => Model.EmailTo;
+    public string EmailTo { get => Model.EmailTo; set => SetProperty(() => EmailTo, () => Model.EmailTo, Model, value); }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(SendEmail))]
-    public EmailTemplateDto EmailTemplate => Model.EmailTemplate;
+    public EmailTemplateDto EmailTemplate { get => Model.EmailTemplate; set => SetProperty(() => EmailTemplate, () => Model.EmailTemplate, Model, value); }
 
     public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 

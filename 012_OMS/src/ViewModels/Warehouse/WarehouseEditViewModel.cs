@@ -95,11 +95,11 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	public AsyncDelegateCommand<SearchFilterModel> SearchDefaultWorkorderTransferToWarehouseCommand => GetAsyncCommand(() => SearchDefaultWorkorderTransferToWarehouseCommand, SearchDefaultWorkorderTransferToWarehouse);
 	public long? ImageId => Model.ImageId;
 	[RequiredRule]
-	public string Name => Model.Name;
+	public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 	public string CompanyName => Model.CompanyName;
 	public CompanySettingsDto Settings => _settings;
 	[EmailRule]
-	public string Email => Model.Email;
+	public string Email { get => Model.Email; set => SetProperty(() => Email, () => Model.Email, Model, value); }
 	public UserListItemDto User => Model.User;
 	public string BillingAddressCountry => Model.BillingAddressCountry;
 	public string BillingAddressState => Model.BillingAddressState;
@@ -108,9 +108,9 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	public string BillingAddressZipCode => Model.BillingAddressZipCode;
 	public int? AutoLogoutInterval => Model.AutoLogoutInterval;
 	[StringLengthRule(50)]
-	public string Phone => Model.Phone;
+	public string Phone { get => Model.Phone; set => SetProperty(() => Phone, () => Model.Phone, Model, value); }
 	[StringLengthRule(100)]
-	public string Website => Model.Website;
+	public string Website { get => Model.Website; set => SetProperty(() => Website, () => Model.Website, Model, value); }
 	public int? Order => Model.Order;	
 	public ObservableRangeCollection<TaxItemDto> TaxItems { get => _taxItems; set => SetProperty(() => TaxItems, ref _taxItems, value); }
 	public string MirrorScreenCompanyName => Model.MirrorScreenCompanyName;
@@ -154,7 +154,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	/// The pallet number prefix is limited to 3 characters.
 	/// </summary>
 	[StringLengthRule(3)]
-	public string PalletNumberPrefix => Model.PalletNumberPrefix;
+	public string PalletNumberPrefix { get => Model.PalletNumberPrefix; set => SetProperty(() => PalletNumberPrefix, () => Model.PalletNumberPrefix, Model, value); }
 	public bool IsInactive => Model.IsInactive;
 	/// <summary>
 	/// The uid is required, at most 2 characters, and unique on the server. Uniqueness is read from
@@ -163,7 +163,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	[RequiredRule]
 	[ServerUniqueRule(IsUniqueProperty = nameof(IsWarehouseUidUnique), ErrorMessage = "Store uid is not unique", Order = 1)]
 	[StringLengthRule(2, ErrorMessage = "Max field length is 2 characters")]
-	public string WarehouseUid => Model.WarehouseUid;
+	public string WarehouseUid { get => Model.WarehouseUid; set => SetProperty(() => WarehouseUid, () => Model.WarehouseUid, Model, value); }
 	public bool FocusCustomerByDefaultOnPOS => Model.FocusCustomerByDefaultOnPOS;
 	public bool FocusItemSearchByDefaultOnPOS => Model.FocusItemSearchByDefaultOnPOS;
 	public bool ForceRequestDelivery => Model.ForceRequestDelivery;

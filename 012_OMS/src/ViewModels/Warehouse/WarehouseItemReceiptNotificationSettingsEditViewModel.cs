@@ -187,7 +187,7 @@ namespace OMS.ViewModels.Warehouse
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptCreatedValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptCreatedValidation))]
-        public string ItemReceiptCreatedContactCardTo => Model.ItemReceiptCreatedContactCardTo;
+        public string ItemReceiptCreatedContactCardTo { get => Model.ItemReceiptCreatedContactCardTo; set => SetProperty(() => ItemReceiptCreatedContactCardTo, () => Model.ItemReceiptCreatedContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> ItemReceiptCreatedEmailTemplates
         {
@@ -214,7 +214,7 @@ namespace OMS.ViewModels.Warehouse
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptApprovedValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptApprovedValidation))]
-        public string ItemReceiptApprovedContactCardTo => Model.ItemReceiptApprovedContactCardTo;
+        public string ItemReceiptApprovedContactCardTo { get => Model.ItemReceiptApprovedContactCardTo; set => SetProperty(() => ItemReceiptApprovedContactCardTo, () => Model.ItemReceiptApprovedContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> ItemReceiptApprovedEmailTemplates
         {
@@ -241,7 +241,7 @@ namespace OMS.ViewModels.Warehouse
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptDamagedGoodsValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptDamagedGoodsValidation))]
-        public string ItemReceiptDamagedGoodsContactCardTo => Model.ItemReceiptDamagedGoodsContactCardTo;
+        public string ItemReceiptDamagedGoodsContactCardTo { get => Model.ItemReceiptDamagedGoodsContactCardTo; set => SetProperty(() => ItemReceiptDamagedGoodsContactCardTo, () => Model.ItemReceiptDamagedGoodsContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> ItemReceiptDamagedGoodsEmailTemplates
         {

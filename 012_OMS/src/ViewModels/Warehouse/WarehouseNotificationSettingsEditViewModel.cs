@@ -134,7 +134,7 @@ namespace OMS.ViewModels.Warehouse
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderCreatedValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderCreatedValidation))]
-        public string TransferOrderCreatedContactCardTo => Model.TransferOrderCreatedContactCardTo;
+        public string TransferOrderCreatedContactCardTo { get => Model.TransferOrderCreatedContactCardTo; set => SetProperty(() => TransferOrderCreatedContactCardTo, () => Model.TransferOrderCreatedContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> TransferOrderCreatedEmailTemplates { get => _transferOrderCreatedEmailTemplates; set => SetProperty(() => TransferOrderCreatedEmailTemplates, ref _transferOrderCreatedEmailTemplates, value); }
 
@@ -161,7 +161,7 @@ namespace OMS.ViewModels.Warehouse
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderProcessedValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderProcessedValidation))]
-        public string TransferOrderProcessedContactCardTo => Model.TransferOrderProcessedContactCardTo;
+        public string TransferOrderProcessedContactCardTo { get => Model.TransferOrderProcessedContactCardTo; set => SetProperty(() => TransferOrderProcessedContactCardTo, () => Model.TransferOrderProcessedContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> TransferOrderProcessedEmailTemplates { get => _transferOrderProcessedEmailTemplates; set => SetProperty(() => TransferOrderProcessedEmailTemplates, ref _transferOrderProcessedEmailTemplates, value); }
 
@@ -184,7 +184,7 @@ namespace OMS.ViewModels.Warehouse
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderShippedValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderShippedValidation))]
-        public string TransferOrderShippedContactCardTo => Model.TransferOrderShippedContactCardTo;
+        public string TransferOrderShippedContactCardTo { get => Model.TransferOrderShippedContactCardTo; set => SetProperty(() => TransferOrderShippedContactCardTo, () => Model.TransferOrderShippedContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> TransferOrderShippedEmailTemplates { get => _transferOrderShippedEmailTemplates; set => SetProperty(() => TransferOrderShippedEmailTemplates, ref _transferOrderShippedEmailTemplates, value); }
 

@@ -108,7 +108,7 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     /// Required only while customer notification is switched on.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerAfterPayingByLink))]
-    public EmailTemplateDto? NotifyCustomerAfterPayingByLinkEmailTemplate => Model.NotifyCustomerAfterPayingByLinkEmailTemplate;
+    public EmailTemplateDto? NotifyCustomerAfterPayingByLinkEmailTemplate { get => Model.NotifyCustomerAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifyCustomerAfterPayingByLinkEmailTemplate, () => Model.NotifyCustomerAfterPayingByLinkEmailTemplate, Model, value); }
     public ObservableRangeCollection<EmailTemplateDto> NotifyCustomerAfterPayingByLinkEmailTemplates { get => _notifyCustomerAfterPayingByLinkEmailTemplates; set => _notifyCustomerAfterPayingByLinkEmailTemplates = value; }
 
     public bool NotifySalesRepAfterPayingByLink => Model.NotifySalesRepAfterPayingByLink;
@@ -119,13 +119,13 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
-    public string? NotifySalesRepAfterPayingByLinkContactCardTo => Model.NotifySalesRepAfterPayingByLinkContactCardTo;
+    public string? NotifySalesRepAfterPayingByLinkContactCardTo { get => Model.NotifySalesRepAfterPayingByLinkContactCardTo; set => SetProperty(() => NotifySalesRepAfterPayingByLinkContactCardTo, () => Model.NotifySalesRepAfterPayingByLinkContactCardTo, Model, value); }
 
     public ObservableCollection<IContactCardShortModel> SelectedNotifySalesRepAfterPayingByLinkContactCardTo { get => _selectedNotifySalesRepAfterPayingByLinkContactCardTo; set => _selectedNotifySalesRepAfterPayingByLinkContactCardTo = value; }
     public ObservableCollection<IContactCardShortModel> NotifySalesRepAfterPayingByLinkContactCards { get => _notifySalesRepAfterPayingByLinkContactCards; set => _notifySalesRepAfterPayingByLinkContactCards = value; }
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
-    public EmailTemplateDto? NotifySalesRepAfterPayingByLinkEmailTemplate => Model.NotifySalesRepAfterPayingByLinkEmailTemplate;
+    public EmailTemplateDto? NotifySalesRepAfterPayingByLinkEmailTemplate { get => Model.NotifySalesRepAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifySalesRepAfterPayingByLinkEmailTemplate, () => Model.NotifySalesRepAfterPayingByLinkEmailTemplate, Model, value); }
     public ObservableRangeCollection<EmailTemplateDto> NotifySalesRepAfterPayingByLinkEmailTemplates { get => _notifySalesRepAfterPayingByLinkEmailTemplates; set => _notifySalesRepAfterPayingByLinkEmailTemplates = value; }
 
     public bool NotifyUserAfterPayingByLink => Model.NotifyUserAfterPayingByLink;
@@ -136,13 +136,13 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink))]
-    public string? NotifyUserAfterPayingByLinkContactCardTo => Model.NotifyUserAfterPayingByLinkContactCardTo;
+    public string? NotifyUserAfterPayingByLinkContactCardTo { get => Model.NotifyUserAfterPayingByLinkContactCardTo; set => SetProperty(() => NotifyUserAfterPayingByLinkContactCardTo, () => Model.NotifyUserAfterPayingByLinkContactCardTo, Model, value); }
 
     public ObservableCollection<IContactCardShortModel> SelectedNotifyUserAfterPayingByLinkContactCardTo { get => _selectedNotifyUserAfterPayingByLinkContactCardTo; set => _selectedNotifyUserAfterPayingByLinkContactCardTo = value; }
     public ObservableCollection<IContactCardShortModel> NotifyUserAfterPayingByLinkContactCards { get => _notifyUserAfterPayingByLinkContactCards; set => _notifyUserAfterPayingByLinkContactCards = value; }
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink))]
-    public EmailTemplateDto? NotifyUserAfterPayingByLinkEmailTemplate => Model.NotifyUserAfterPayingByLinkEmailTemplate;
+    public EmailTemplateDto? NotifyUserAfterPayingByLinkEmailTemplate { get => Model.NotifyUserAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifyUserAfterPayingByLinkEmailTemplate, () => Model.NotifyUserAfterPayingByLinkEmailTemplate, Model, value); }
     public ObservableRangeCollection<EmailTemplateDto> NotifyUserAfterPayingByLinkEmailTemplates { get => _notifyUserAfterPayingByLinkEmailTemplates; set => _notifyUserAfterPayingByLinkEmailTemplates = value; }
 
     /// <summary>

@@ -159,7 +159,7 @@ namespace OMS.ViewModels.Warehouse {
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailPickOrderWasSavedAsDraftValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailPickOrderWasSavedAsDraftValidation))]
-        public string PickOrderWasSavedAsDraftContactCardTo => Model.PickOrderWasSavedAsDraftContactCardTo;
+        public string PickOrderWasSavedAsDraftContactCardTo { get => Model.PickOrderWasSavedAsDraftContactCardTo; set => SetProperty(() => PickOrderWasSavedAsDraftContactCardTo, () => Model.PickOrderWasSavedAsDraftContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> PickOrderWasSavedAsDraftEmailTemplates { get => _pickOrderWasSavedAsDraftEmailTemplates; set => _pickOrderWasSavedAsDraftEmailTemplates = value; }
 
@@ -182,7 +182,7 @@ namespace OMS.ViewModels.Warehouse {
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailPickOrderPickedValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailPickOrderPickedValidation))]
-        public string PickOrderPickedContactCardTo => Model.PickOrderPickedContactCardTo;
+        public string PickOrderPickedContactCardTo { get => Model.PickOrderPickedContactCardTo; set => SetProperty(() => PickOrderPickedContactCardTo, () => Model.PickOrderPickedContactCardTo, Model, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> PickOrderPickedEmailTemplates { get => _pickOrderPickedEmailTemplates; set => _pickOrderPickedEmailTemplates = value; }
 

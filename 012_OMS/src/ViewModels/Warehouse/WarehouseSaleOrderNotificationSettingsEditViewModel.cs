@@ -147,7 +147,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderCreatedValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderCreatedValidation))]
-    public string SaleOrderCreatedContactCardTo => Model.SaleOrderCreatedContactCardTo;
+    public string SaleOrderCreatedContactCardTo { get => Model.SaleOrderCreatedContactCardTo; set => SetProperty(() => SaleOrderCreatedContactCardTo, () => Model.SaleOrderCreatedContactCardTo, Model, value); }
 
     public ObservableRangeCollection<EmailTemplateDto> SaleOrderCreatedEmailTemplates { get => _saleOrderCreatedEmailTemplates; set => SetProperty(() => SaleOrderCreatedEmailTemplates, ref _saleOrderCreatedEmailTemplates, value); }
 
@@ -170,7 +170,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderProcessedValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderProcessedValidation))]
-    public string SaleOrderProcessedContactCardTo => Model.SaleOrderProcessedContactCardTo;
+    public string SaleOrderProcessedContactCardTo { get => Model.SaleOrderProcessedContactCardTo; set => SetProperty(() => SaleOrderProcessedContactCardTo, () => Model.SaleOrderProcessedContactCardTo, Model, value); }
 
     public ObservableRangeCollection<EmailTemplateDto> SaleOrderProcessedEmailTemplates { get => _saleOrderProcessedEmailTemplates; set => SetProperty(() => SaleOrderProcessedEmailTemplates, ref _saleOrderProcessedEmailTemplates, value); }
 
@@ -193,7 +193,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderOnHoldValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderOnHoldValidation))]
-    public string SaleOrderOnHoldContactCardTo => Model.SaleOrderOnHoldContactCardTo;
+    public string SaleOrderOnHoldContactCardTo { get => Model.SaleOrderOnHoldContactCardTo; set => SetProperty(() => SaleOrderOnHoldContactCardTo, () => Model.SaleOrderOnHoldContactCardTo, Model, value); }
 
     public bool NotifyUserIfSoWasApprovedToProcess => Model.NotifySaleOrderApprovedToProcess;
 
@@ -207,7 +207,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderApprovedToProcessValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderApprovedToProcessValidation))]
-    public string SaleOrderApprovedToProcessContactCardTo => Model.SaleOrderApprovedToProcessContactCardTo;
+    public string SaleOrderApprovedToProcessContactCardTo { get => Model.SaleOrderApprovedToProcessContactCardTo; set => SetProperty(() => SaleOrderApprovedToProcessContactCardTo, () => Model.SaleOrderApprovedToProcessContactCardTo, Model, value); }
 
     public bool NotifySaleOrderReadyToShip => Model.NotifySaleOrderReadyToShip;
 
@@ -227,7 +227,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderReadyToShipValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderReadyToShipValidation))]
-    public string SaleOrderReadyToShipContactCardTo => Model.SaleOrderReadyToShipContactCardTo;
+    public string SaleOrderReadyToShipContactCardTo { get => Model.SaleOrderReadyToShipContactCardTo; set => SetProperty(() => SaleOrderReadyToShipContactCardTo, () => Model.SaleOrderReadyToShipContactCardTo, Model, value); }
 
     public bool NotifySOPartiallyReadyToShip => Model.NotifySOPartiallyReadyToShip;
     public bool NotifyEmailSOPartiallyReadyToShip => Model.NotifyEmailSOPartiallyReadyToShip;
@@ -239,7 +239,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailUserSaleOrderPartiallyReadyToShipValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailUserSaleOrderPartiallyReadyToShipValidation))]
-    public string SaleOrderPartiallyReadyToShipEmail => Model.SaleOrderPartiallyReadyToShipEmail;
+    public string SaleOrderPartiallyReadyToShipEmail { get => Model.SaleOrderPartiallyReadyToShipEmail; set => SetProperty(() => SaleOrderPartiallyReadyToShipEmail, () => Model.SaleOrderPartiallyReadyToShipEmail, Model, value); }
 
     public EmailTemplateDto SOPartiallyReadyToShipTemplate => Model.SOPartiallyReadyToShipTemplate;
 
@@ -260,7 +260,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderPartiallyReadyToShipValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderPartiallyReadyToShipValidation))]
-    public string CustomerSOPartiallyReadyToShipEmail => Model.CustomerSOPartiallyReadyToShipEmail;
+    public string CustomerSOPartiallyReadyToShipEmail { get => Model.CustomerSOPartiallyReadyToShipEmail; set => SetProperty(() => CustomerSOPartiallyReadyToShipEmail, () => Model.CustomerSOPartiallyReadyToShipEmail, Model, value); }
 
     public bool NotifyCustomerSOReadyToShip => Model.NotifyCustomerSOReadyToShip;
 
@@ -272,7 +272,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailCustomerSOReadyToShipValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailCustomerSOReadyToShipValidation))]
-    public string CustomerSOReadyToShipEmail => Model.CustomerSOReadyToShipEmail;
+    public string CustomerSOReadyToShipEmail { get => Model.CustomerSOReadyToShipEmail; set => SetProperty(() => CustomerSOReadyToShipEmail, () => Model.CustomerSOReadyToShipEmail, Model, value); }
 
     public ObservableCollection<IContactCardShortModel> CustomerSaleOrderReadyToShipContactCards { get => _customerSaleOrderReadyToShipContactCards; set => SetProperty(() => CustomerSaleOrderReadyToShipContactCards, ref _customerSaleOrderReadyToShipContactCards, value); }
     public ObservableCollection<IContactCardShortModel> SelectedCustomerSaleOrderReadyToShipContactCardTo { get => _selectedCustomerSaleOrderReadyToShipContactCardTo; set => SetProperty(() => SelectedCustomerSaleOrderReadyToShipContactCardTo, ref _selectedCustomerSaleOrderReadyToShipContactCardTo, value); }
@@ -286,7 +286,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderShippedValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderShippedValidation))]
-    public string SaleOrderShippedContactCardTo => Model.SaleOrderShippedContactCardTo;
+    public string SaleOrderShippedContactCardTo { get => Model.SaleOrderShippedContactCardTo; set => SetProperty(() => SaleOrderShippedContactCardTo, () => Model.SaleOrderShippedContactCardTo, Model, value); }
 
     public bool NotifySaleOrderPoQtyWasChanged => Model.NotifySaleOrderPoQtyWasChanged;
 
@@ -300,7 +300,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderPoQtyWasChangedValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderPoQtyWasChangedValidation))]
-    public string SaleOrderPoQtyWasChangedContactCardTo => Model.SaleOrderPoQtyWasChangedContactCardTo;
+    public string SaleOrderPoQtyWasChangedContactCardTo { get => Model.SaleOrderPoQtyWasChangedContactCardTo; set => SetProperty(() => SaleOrderPoQtyWasChangedContactCardTo, () => Model.SaleOrderPoQtyWasChangedContactCardTo, Model, value); }
 
     public OrderNotificationSettingsViewModel NotifyCustomerContactsIfSoWasShippedFromApp { get; private set; }
 

@@ -113,7 +113,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailValidation))]
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailValidation))]
-    public string? ShipOrderShippedContactCardTo => Model.ShipOrderShippedContactCardTo;
+    public string? ShipOrderShippedContactCardTo { get => Model.ShipOrderShippedContactCardTo; set => SetProperty(() => ShipOrderShippedContactCardTo, () => Model.ShipOrderShippedContactCardTo, Model, value); }
 
     public bool NotifyShipOrderShippedIncludeInvoice => Model.NotifyShipOrderShippedIncludeInvoice;
 

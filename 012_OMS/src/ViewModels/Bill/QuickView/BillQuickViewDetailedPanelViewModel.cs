@@ -249,7 +249,7 @@ namespace OMS.ViewModels.Bill.QuickView
         }
 
         [StringLengthRuleAttribute(20)]
-        public string ReferenceNumber => Model?.ReferenceNumber;
+        public string ReferenceNumber { get => Model?.ReferenceNumber; set => SetProperty(() => ReferenceNumber, () => Model.ReferenceNumber, Model, value); }
 
         public OrderAddressDto OrderBillingAddress => Model?.OrderBillingAddress;
 

@@ -221,6 +221,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public string Number
         {
             get { return Model.Number; }
+            set { SetProperty(() => Number, () => Model.Number, Model, value); }
         }
 
         public DateTime? EstimateDepartureDate
@@ -237,12 +238,14 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public DateTime? ScheduledDeliveryDate
         {
             get { return Model.ScheduledDeliveryDate; }
+            set { SetProperty(() => ScheduledDeliveryDate, () => Model.ScheduledDeliveryDate, Model, value); }
         }
 
         [ActionRule(Action = nameof(ValidateArrivedDate), ErrorMessage = "Est. Arrive Date must be equal or greater than Departed Date")]
         public DateTime? VesselArriveDate
         {
             get { return Model.VesselArriveDate; }
+            set { SetProperty(() => VesselArriveDate, () => Model.VesselArriveDate, Model, value); }
         }
 
         public ObservableRangeCollection<VendorListDto> Vendors

@@ -293,7 +293,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
 
         [ActionRule(ErrorMessage = "Sched. Delivery Date must be equal or greater than Est. Arrive Date", Action = nameof(ValidateDeliveryDate))]
         [ActionRule(ErrorMessage = "Sched. Delivery Date must be equal or greater than Departed Date", Action = nameof(ValidateDeliveryDateByDepartedDate))]
-        public DateTime? ScheduledDeliveryDate => Model.ScheduledDeliveryDate;
+        public DateTime? ScheduledDeliveryDate { get => Model.ScheduledDeliveryDate; set => SetProperty(() => ScheduledDeliveryDate, () => Model.ScheduledDeliveryDate, Model, value); }
 
         public ShipmentPortDto ExportPort => Model.ShipmentExportPort;
 

@@ -205,24 +205,24 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(IsUniqueProperty = nameof(IsCustomerNameUnique), ErrorMessage = "Name is not unique.", Order = 1)]
         [StringLengthRule(41, null, Order = 2)]
-        public string CustomerName => Model?.CustomerName;
+        public string CustomerName { get => Model?.CustomerName; set => SetProperty(() => CustomerName, () => Model.CustomerName, Model, value); }
 
         public bool IsCustomerNameUnique { get => _isCustomerNameUnique; set { _isCustomerNameUnique = value; RaisePropertyChanged(() => IsCustomerNameUnique); } }
         
         [RequiredRule(Order = 0)]
         [StringLengthRule(41, null, Order = 1)]
-        public string CompanyName => Model?.CompanyName;
+        public string CompanyName { get => Model?.CompanyName; set => SetProperty(() => CompanyName, () => Model.CompanyName, Model, value); }
         
         public string JobTitle => Model?.JobTitle;
         
         [StringLengthRule(25, null, Order = 0)]
-        public string FirstName => Model?.FirstName;
+        public string FirstName { get => Model?.FirstName; set => SetProperty(() => FirstName, () => Model.FirstName, Model, value); }
         
         [StringLengthRule(5, null, Order = 0)]
-        public string MiddleName => Model?.MiddleName;
+        public string MiddleName { get => Model?.MiddleName; set => SetProperty(() => MiddleName, () => Model.MiddleName, Model, value); }
         
         [StringLengthRule(25, null, Order = 0)]
-        public string LastName => Model?.LastName;
+        public string LastName { get => Model?.LastName; set => SetProperty(() => LastName, () => Model.LastName, Model, value); }
       
         public ObservableRangeCollection<NameModel> PriceLevels => _priceLevels;
       

@@ -97,7 +97,7 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
 
     [RequiredRule]
     [ServerUniqueRule(IsUniqueProperty = nameof(IsNumberUnique), Order = 1, ErrorMessage = "Number is not unique")]
-    public string Number => Model?.Number;
+    public string Number { get => Model?.Number; set => SetProperty(() => Number, () => Model.Number, Model, value); }
     public DateTime? DepositDate => Model?.DepositDate;
     public string TitleNumber { get; set; }
     public bool IsDeleted => Model?.IsDeleted ?? false;

@@ -49,11 +49,19 @@ namespace OMS.ViewModels.Dictionary.ApprovalReason
         [RequiredRule]
         [ServerUniqueRule(ErrorMessage = "Name is not unique.", IsUniqueProperty = "IsNameUnique")]
         [StringLengthRule(50)]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
+        }
 
         [RequiredRule]
         [StringLengthRule(1000)]
-        public string Description => Model.Description;
+        public string Description
+        {
+            get => Model.Description;
+            set => SetProperty(() => Description, () => Model.Description, Model, value);
+        }
 
         public bool UseWithSaleOrder => Model.UseWithSaleOrder;
 

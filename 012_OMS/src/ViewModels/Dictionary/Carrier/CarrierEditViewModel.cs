@@ -37,7 +37,7 @@ using Filter = OMS.Models.Shared.Base.Filter;
 namespace OMS.ViewModels.Dictionary.Carrier
 {
     /// <summary>
-    /// Edit screen for one carrier; the read-only properties mirror Model and the three search
+    /// Edit screen for one carrier; the properties mirror Model and the three search
     /// commands feed its vendor, selling-item and freight-account pickers.
     /// </summary>
     public class CarrierEditViewModel : EditViewModel<CarrierDto>
@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, ErrorMessage = "Name is not unique.", IsUniqueProperty = nameof(IsNameUnique))]
         [StringLengthRule(50, Order = 2)]
-        public string Name => Model.Name;
+        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
         public decimal? MarkupPercent => Model.MarkupPercent;
         public string TrackingLink => Model.TrackingLink;
         public bool Default => Model.Default;

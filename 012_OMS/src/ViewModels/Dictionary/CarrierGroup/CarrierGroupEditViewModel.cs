@@ -71,7 +71,7 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, ErrorMessage = "Name is not unique.", IsUniqueProperty = nameof(IsNameUnique))]
         [StringLengthRule(255, Order = 2)]
-        public string Name => Model.Name;
+        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
         public int Index => Model.Index;
         public bool IsPrimaryGroup => Model.IsPrimaryGroup;

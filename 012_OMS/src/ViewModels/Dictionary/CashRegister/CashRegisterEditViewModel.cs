@@ -65,10 +65,10 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		
 		[RequiredRule]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-		public string Name => Model.Name;
+		public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 		
 		[RequiredRule]
-		public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
+		public ChartOfAccountShortInfoDto ChartOfAccount { get => Model.ChartOfAccount; set => SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value); }
 
 		public bool IsHardwareAssigned { get => _isHardwareAssigned; set => SetProperty(() => IsHardwareAssigned, ref _isHardwareAssigned, value); }
 		
@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		
 		[RequiredRule]
 		[ActionRule(Action = nameof(ValidateInactiveStore),ErrorMessageCode = "StoreIsInactiveErrorMessage")]
-		public WarehouseDto Warehouse => Model.Warehouse;
+		public WarehouseDto Warehouse { get => Model.Warehouse; set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); }
 
 		/// <summary>
 		/// Called with a store choice. A suggested uid is fetched only when the store has an Id and

@@ -104,15 +104,27 @@ namespace OMS.ViewModels.Dictionary.Country
         [RequiredRule(Order = 0)]
 		[ServerUniqueRule(ErrorMessage = "Name is not unique.", Order = 1, IsUniqueProperty = nameof(IsNameUnique))]
         [StringLengthRule(50, Order = 2)]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
+        }
 
         [RequiredRule(Order = 0)]
         [StringLengthRule(2, 2, Order = 2)]
-        public string TwoLettersCountryCode => Model.TwoLettersCountryCode;
+        public string TwoLettersCountryCode
+        {
+            get => Model.TwoLettersCountryCode;
+            set => SetProperty(() => TwoLettersCountryCode, () => Model.TwoLettersCountryCode, Model, value);
+        }
 
         [RequiredRule(Order = 0)]
         [StringLengthRule(3, 3, Order = 2)]
-        public string ThreeLettersCountryCode => Model.ThreeLettersCountryCode;
+        public string ThreeLettersCountryCode
+        {
+            get => Model.ThreeLettersCountryCode;
+            set => SetProperty(() => ThreeLettersCountryCode, () => Model.ThreeLettersCountryCode, Model, value);
+        }
 
         public bool MyCountry => Model.MyCountry;
 

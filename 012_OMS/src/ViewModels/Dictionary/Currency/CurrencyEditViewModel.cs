@@ -28,17 +28,29 @@ namespace OMS.ViewModels.Dictionary.Currency
         }
 
         [RequiredRule]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
+        }
 
         /// <summary>
         /// ISO is required and limited to three characters.
         /// </summary>
         [RequiredRule]
         [StringLengthRule(3)]
-        public string ISO => Model.ISO;
+        public string ISO
+        {
+            get => Model.ISO;
+            set => SetProperty(() => ISO, () => Model.ISO, Model, value);
+        }
 
         [RequiredRule]
-        public string Symbol => Model.Symbol;
+        public string Symbol
+        {
+            get => Model.Symbol;
+            set => SetProperty(() => Symbol, () => Model.Symbol, Model, value);
+        }
 
         protected override void InitViewParamsInternal()
         {

@@ -154,6 +154,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public string Name
         {
             get { return Model.Name; }
+            set { SetProperty(() => Name, () => Model.Name, Model, value); }
         }
 
         [RequiredRule(Order = 0)]
@@ -231,6 +232,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public string TaskName
         {
             get { return Model.TaskName; }
+            set { SetProperty(() => TaskName, () => Model.TaskName, Model, value); }
         }
 
         public UserModel SelectedTaskUser

@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Dictionary.Driver
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 2)]
-        public string Name => Model.Name;
+        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
         public UserModel User { get => _user; set => _user = value; }
 
         public bool IsInactive => Model.IsInactive;

@@ -69,13 +69,13 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 2)]
-        public string Name => Model.Name;
+        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
         [StringLengthRule(1000, Order = 0)]
-        public string Description => Model.Description;
+        public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
         [RequiredRule(Order = 0)]
-        public DutyTariffType? Type => Model.Type;
+        public DutyTariffType? Type { get => Model.Type; set => SetProperty(() => Type, () => Model.Type, Model, value); }
 
         /// <summary>
         /// Percent must be given and lie between 0 and 100.
@@ -83,10 +83,10 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         [RequiredRule(Order = 0)]
         [NumericMinValueRule(Order = 1, MinValue = 0)]
         [NumericMaxValueRule(MaxValue = 100, Order = 2)]
-        public decimal? Percent => Model.Percent;
+        public decimal? Percent { get => Model.Percent; set => SetProperty(() => Percent, () => Model.Percent, Model, value); }
 
         [RequiredRule(Order = 0)]
-        public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
+        public ChartOfAccountShortInfoDto ChartOfAccount { get => Model.ChartOfAccount; set => SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value); }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
 

@@ -135,7 +135,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(255, Order = 2)]
-    public string Name => Model.Name;
+    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
     public bool EnableSubjectValidation => Type == EmailTemplateType.Email;
 

@@ -38,12 +38,12 @@ public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
      [RequiredRule(Order = 0)]
      [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
      [StringLengthRule(100, Order = 2)]
-     public string Name => Model.Name;
+     public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
      
      public List<FreightPackingType?> Types { get; set; }
 
      [RequiredRule]
-     public FreightPackingType? Type => Model.Type;
+     public FreightPackingType? Type { get => Model.Type; set => SetProperty(() => Type, () => Model.Type, Model, value); }
 
      public decimal? MaxWeight => Model.MaxWeight;
      

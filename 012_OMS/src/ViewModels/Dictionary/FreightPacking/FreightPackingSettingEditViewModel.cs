@@ -30,7 +30,7 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
      [RequiredRule(Order = 0)]
      [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
      [StringLengthRule(50, Order = 2)]
-     public string Name => Model.Name;
+     public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
      private bool _isNameUnique;
 
@@ -42,13 +42,13 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
      public string Prefix => Model.Prefix;
 
      [RequiredRule]
-     public FreightPackingType? Type => Model.Type;
+     public FreightPackingType? Type { get => Model.Type; set => SetProperty(() => Type, () => Model.Type, Model, value); }
      
      [RequiredRule]
-     public int? Level => Model.Level;
+     public int? Level { get => Model.Level; set => SetProperty(() => Level, () => Model.Level, Model, value); }
 
      [RequiredRule]
-     public FreightPackingLabelPrintType? PrintPdfLayout => Model.PrintPdfLayout;
+     public FreightPackingLabelPrintType? PrintPdfLayout { get => Model.PrintPdfLayout; set => SetProperty(() => PrintPdfLayout, () => Model.PrintPdfLayout, Model, value); }
 
      public string Dimensions => Model.Dimensions;
 

@@ -101,10 +101,18 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = "IsNameUnique", ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set => SetProperty(() => Name, () => Model.Name, Model, value);
+    }
 
     [StringLengthRule(1000, Order = 0)]
-    public string Description => Model.Description;
+    public string Description
+    {
+        get => Model.Description;
+        set => SetProperty(() => Description, () => Model.Description, Model, value);
+    }
 
     public int? Priority => Model.Priority;
 

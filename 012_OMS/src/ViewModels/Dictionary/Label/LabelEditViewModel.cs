@@ -42,7 +42,7 @@ public partial class LabelEditViewModel : EditViewModel<LabelDto>
     /// </summary>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(IsUniqueProperty = "IsNameUnique", Order = 1, ErrorMessage = "Name is not unique.")]
-    public string Name => Model.Name;
+    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
     public bool IsInactive => Model.IsInactive;
 

@@ -31,7 +31,7 @@ public class ManualTaskEditViewModel : EditViewModel<ManualTaskDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
     public string Description => Model.Description;
 
     #endregion

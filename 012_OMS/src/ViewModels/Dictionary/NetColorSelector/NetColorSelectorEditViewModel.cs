@@ -27,10 +27,10 @@ public class NetColorSelectorEditViewModel : EditViewModel<ColorSelectorDto>
     private ColorModel _selectedColor;
 
     [RequiredRule(Order = 0)]
-    public decimal? FromValue => Model.FromValue;
+    public decimal? FromValue { get => Model.FromValue; set => SetProperty(() => FromValue, () => Model.FromValue, Model, value); }
 
     [RequiredRule(Order = 0)]
-    public decimal? ToValue => Model.ToValue;
+    public decimal? ToValue { get => Model.ToValue; set => SetProperty(() => ToValue, () => Model.ToValue, Model, value); }
 
     [RequiredRule(Order = 0)]
     public ColorModel SelectedColor { get => _selectedColor; set => SetProperty(() => SelectedColor, ref _selectedColor, value); }

@@ -73,7 +73,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 
 	[RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEditTemplate))]
 	[ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-	public string Name => Model.Name;
+	public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
 	public ObservableCollection<OrderPaymentTermItemEditViewModel> Items { get => _items; set => _items = value; }
 

@@ -45,10 +45,10 @@ namespace OMS.ViewModels.Dictionary.PackageUnit
         }
 
         [RequiredRule]
-        public decimal? FromQty => Model.FromQty;
+        public decimal? FromQty { get => Model.FromQty; set => SetProperty(() => FromQty, () => Model.FromQty, Model, value); }
 
         [GreaterOrEqualsThanValueNumericRule(OppositeProperty = nameof(FromQty), ComparisonType = ComparisonType.GreaterOrEqual)]
-        public decimal? ToQty => Model.ToQty;
+        public decimal? ToQty { get => Model.ToQty; set => SetProperty(() => ToQty, () => Model.ToQty, Model, value); }
 
         public bool IsNameUnique
         {

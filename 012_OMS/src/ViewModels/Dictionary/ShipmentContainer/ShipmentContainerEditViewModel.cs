@@ -47,10 +47,18 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 2)]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set => SetProperty(() => Name, () => Model.Name, Model, value);
+        }
 
         [StringLengthRule(1000, Order = 0)]
-        public string Description => Model.Description;
+        public string Description
+        {
+            get => Model.Description;
+            set => SetProperty(() => Description, () => Model.Description, Model, value);
+        }
 
         protected override void InitViewParamsInternal()
         {

@@ -50,7 +50,7 @@ public class TaxCodeEditViewModel : EditViewModel<TaxCodeDto>
     [RequiredRule(Order = 0)]
     [StringLengthRule(3, Order = 1)]
     [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-    public string Code => Model.Code;
+    public string Code { get => Model.Code; set => SetProperty(() => Code, () => Model.Code, Model, value); }
     
     /// <summary>
     /// Set by ValidateNameUniqueAsync; the ServerUniqueRule on Code reads this flag, so it must be

@@ -55,6 +55,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 		public string Name
 		{
 			get => Model.Name;
+			set => SetProperty(() => Name, () => Model.Name, Model, value);
 		}
 
 		[RequiredRule(Order = 0)]
@@ -62,6 +63,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 		public decimal TaxRate
 		{
 			get => Model.TaxRate;
+			set => SetProperty(() => TaxRate, () => Model.TaxRate, Model, value);
 		}
 
 		public TaxType TaxType

@@ -66,7 +66,11 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
         public Models.Shared.Base.NameDto CompanyInfo => Model.CompanyInfoSetting;
 
         [RequiredRule]
-        public string TermsAndConditions => Model.TermsAndConditions;
+        public string TermsAndConditions
+        {
+            get => Model.TermsAndConditions;
+            set => SetProperty(() => TermsAndConditions, () => Model.TermsAndConditions, Model, value);
+        }
 
         protected override void InitViewParamsInternal()
         {

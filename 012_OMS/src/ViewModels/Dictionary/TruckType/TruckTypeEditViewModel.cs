@@ -46,7 +46,7 @@ namespace OMS.ViewModels.Dictionary.TruckType
 		[RequiredRule(Order = 0)]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
 		[StringLengthRule(50, Order = 2)]
-		public string Name => Model.Name;
+		public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
 		protected override void InitViewParamsInternal()
 		{

@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(255, Order = 2)]
-        public string Name => Model.Name;
+        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
         public string Description => Model.Description;
         public ObservableRangeCollection<UserDto> Users => _users;

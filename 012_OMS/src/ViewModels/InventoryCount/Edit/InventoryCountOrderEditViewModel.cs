@@ -312,7 +312,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         public InventoryCountBucket Bucket => Model.Bucket;
 
         [RequiredRule]
-        public DateTime? Date => Model.Date;
+        public DateTime? Date { get => Model.Date; set => SetProperty(() => Date, () => Model.Date, Model, value); }
 
         public DateTime? TargetCountDate => Model?.TargetCountDate;
 

@@ -36,7 +36,7 @@ namespace OMS.ViewModels.Item.ItemVariation
     public class ItemVariationsEditViewModel : EditViewModel<ItemVariationContract>
     {
         [StringLengthRule(500, Order = 0)]
-        public string Question => Model.Question;
+        public string Question { get => Model.Question; set => SetProperty(() => Question, () => Model.Question, Model, value); }
 
         public bool Required => Model.Required;
 

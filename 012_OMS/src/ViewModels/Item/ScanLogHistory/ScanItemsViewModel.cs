@@ -367,15 +367,15 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     /// </summary>
     public bool EnableLooseQtyValidation => ScannedQty == null;
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(EnableLooseQtyValidation))]
-    public decimal? LooseQty => Model.LooseQty;
+    public decimal? LooseQty { get => Model.LooseQty; set => SetProperty(() => LooseQty, () => Model.LooseQty, Model, value); }
     public decimal? CasePack => Model?.CasePack;
     public decimal? QtyCasePack => Model?.QtyCasePack;
     public decimal? CasePerPallet => Model?.CasePerPallet;
     public decimal? NumberOfPallets => Model?.NumberOfPallets;
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(LotNumberedExpirationDateItem))]
-    public DateTime? ExpirationDate => Model.ExpirationDate;
+    public DateTime? ExpirationDate { get => Model.ExpirationDate; set => SetProperty(() => ExpirationDate, () => Model.ExpirationDate, Model, value); }
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(LotNumberedItem))]
-    public string LotNumber => Model.LotNumber;
+    public string LotNumber { get => Model.LotNumber; set => SetProperty(() => LotNumber, () => Model.LotNumber, Model, value); }
     /// <summary>
     /// Items that are not trackable always pass this check. Trackable items need at least one
     /// serial number.

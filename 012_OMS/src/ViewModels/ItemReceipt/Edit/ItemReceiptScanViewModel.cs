@@ -185,11 +185,11 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
     public SimpleAsyncDelegateCommand OpenItemReceiptCommand => GetAsyncCommand(() => OpenItemReceiptCommand, OpenItemReceipt, () => SelectedItemReceipt != null);
 
     /// <summary>
-    /// Read-only to bindings; SetScannedQty is the path that also recalculates cases.
+    /// Typed input sets it through SetProperty; SetScannedQty is the path that also recalculates cases.
     /// </summary>
     [RequiredRule(Order = 0)]
     [NotNegativeRule(Order = 1)]
-    public decimal? ScannedQty => Model.ScannedQty;
+    public decimal? ScannedQty { get => Model.ScannedQty; set => SetProperty(() => ScannedQty, () => Model.ScannedQty, Model, value); }
 
     public decimal? PiecesPerUnit
     {

@@ -130,7 +130,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
         public bool SelectAll => _selectAll;
 
         [StringLengthRule(5000)]
-        public string Reason => Model?.Reason;
+        public string Reason { get => Model?.Reason; set => SetProperty(() => Reason, () => Model.Reason, Model, value); }
 
         public ObservableRangeCollection<CloseQuoteRequestsDetailedPanelItemViewModel> Requests => _requests;
 

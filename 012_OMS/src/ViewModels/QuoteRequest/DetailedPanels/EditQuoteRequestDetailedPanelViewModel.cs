@@ -151,27 +151,27 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
     public bool QuoteRequestTrackingNumberIsRequired { get; set; }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestTrackingNumberIsRequired))]
-    public string TrackingNumber => Model?.TrackingNumber;
+    public string TrackingNumber { get => Model?.TrackingNumber; set => SetProperty(() => TrackingNumber, () => Model.TrackingNumber, Model, value); }
 
     public bool QuoteRequestPalletsIsRequired { get; set; }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestPalletsIsRequired))]
-    public decimal? LtlNumOfPallets => Model?.LtlNumOfPallets;
+    public decimal? LtlNumOfPallets { get => Model?.LtlNumOfPallets; set => SetProperty(() => LtlNumOfPallets, () => Model.LtlNumOfPallets, Model, value); }
 
     public bool QuoteRequestWeightIsRequired { get; set; }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestWeightIsRequired))]
-    public decimal? Weight => Model?.Weight;
+    public decimal? Weight { get => Model?.Weight; set => SetProperty(() => Weight, () => Model.Weight, Model, value); }
 
     public bool QuoteRequestPickupNumberIsRequired { get; set; }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestPickupNumberIsRequired))]
-    public string PickupNumber => Model?.PickupNumber;
+    public string PickupNumber { get => Model?.PickupNumber; set => SetProperty(() => PickupNumber, () => Model.PickupNumber, Model, value); }
 
     public bool QuoteRequestShipDateIsRequired { get; set; }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestShipDateIsRequired))]
-    public DateTime? ShipDate => Model?.ShipDate;
+    public DateTime? ShipDate { get => Model?.ShipDate; set => SetProperty(() => ShipDate, () => Model.ShipDate, Model, value); }
 
     #endregion
 

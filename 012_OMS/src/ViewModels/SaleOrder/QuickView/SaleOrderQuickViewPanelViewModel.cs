@@ -394,12 +394,12 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public ObservableRangeCollection<SalesRepresentativeDto>? SalesRepresentatives { get => _salesRepresentatives; set { _salesRepresentatives = value; RaisePropertyChanged(() => SalesRepresentatives); } }
 
         [RequiredRule("“Sales Rep” field is required", IsEnableValidationProperty = nameof(SalesRepMandatory))]
-        public SalesRepresentativeDto? SalesRepresentative => Model?.SalesRepresentative;
+        public SalesRepresentativeDto? SalesRepresentative { get => Model?.SalesRepresentative; set => SetProperty(() => SalesRepresentative, () => Model.SalesRepresentative, Model, value); }
         public SalesRepresentativeDto? SalesRepresentativeDefaultModel;
 
         public ObservableRangeCollection<PaymentTermDto>? PaymentTerms { get => _paymentTerms; set { _paymentTerms = value; RaisePropertyChanged(() => PaymentTerms); } }
         [RequiredRule("“Payment Terms” field is required", IsEnableValidationProperty = nameof(RequiredPaymentTerm))]
-        public PaymentTermDto? PaymentTerm => Model?.PaymentTerm;
+        public PaymentTermDto? PaymentTerm { get => Model?.PaymentTerm; set => SetProperty(() => PaymentTerm, () => Model.PaymentTerm, Model, value); }
 
         public ObservableRangeCollection<NameDto>? Zones { get => _zones; set { _zones = value; RaisePropertyChanged(() => Zones); } }
 
@@ -422,7 +422,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public OrderDateModel? ShipmentDate { get => Model?.ShipmentDate; set => SetProperty(() => ShipmentDate, () => Model.ShipmentDate, Model, value); }
 
         [RequiredRule("“Invoice Date” field is required", IsEnableValidationProperty = nameof(IsPos))]
-        public DateTime? POSInvoiceDate => Model?.POSInvoiceDate;
+        public DateTime? POSInvoiceDate { get => Model?.POSInvoiceDate; set => SetProperty(() => POSInvoiceDate, () => Model.POSInvoiceDate, Model, value); }
 
         public OrderDateModel? OriginalShipmentDate { get; set; }
 
@@ -465,7 +465,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         [RequiredRule(Order = 0, ErrorMessage = "“Customer PO” field is required", IsEnableValidationProperty = nameof(CustomerPoRequired))]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsCustomerPoNumberUnique), ErrorMessage = "Customer P.O.# is not unique.")]
         [StringLengthRule(25, Order = 2)]
-        public string? CustomerPO => Model?.CustomerPO;
+        public string? CustomerPO { get => Model?.CustomerPO; set => SetProperty(() => CustomerPO, () => Model.CustomerPO, Model, value); }
 
         public string? WeightUnitOfMeasureAbbreviation => _weightUnitOfMeasureAbbreviation;
 

@@ -425,7 +425,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
         public bool DontChangeShippingZoneAfterShippingAddressChangingOnSoSho { get; set; }
 
         [StringLengthRule(50)]
-        public string AmountToCollect => Model?.AmountToCollect;
+        public string AmountToCollect { get => Model?.AmountToCollect; set => SetProperty(() => AmountToCollect, () => Model.AmountToCollect, Model, value); }
 
         public ObservableRangeCollection<NameDto> Zones
         {
@@ -447,7 +447,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
         }
 
         [ActionRule(Action = "ValidateCarrier", ErrorMessageCode = "v_canNotChangeCarrierWithClosedQuoteRequests")]
-        public CarrierDto Carrier => Model?.Carrier;
+        public CarrierDto Carrier { get => Model?.Carrier; set => SetProperty(() => Carrier, () => Model.Carrier, Model, value); }
 
         public ObservableCollection<UserListItemDto> Users
         {

@@ -397,7 +397,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     public bool SelectedAllCategories => _selectedAllCategories;
 
     [RequiredRule(IsEnableValidationProperty = nameof(IsTemplate))]
-    public string Name => Model.Name;
+    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
     public string Number => Model.Number;
 
@@ -501,7 +501,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     public WorkOrderStatus? Status => Model.Status;
 
     [RequiredRule(IsDisableValidationProperty = nameof(IsTemplate))]
-    public NameDto Warehouse => Model.Warehouse;
+    public NameDto Warehouse { get => Model.Warehouse; set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); }
 
     public ObservableRangeCollection<NameDto> Warehouses
     {

@@ -41,16 +41,16 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, null, Order = 2)]
-        public string Name => Model.Name;
+        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
         [StringLengthRule(1000, null, Order = 0)]
-        public string Description => Model.Description;
+        public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
         public int? Index => Model.Index;
 
         [RequiredRule]
         [StringLengthRule(25, null, Order = 0)]
-        public string Shortcut => Model.Shortcut;
+        public string Shortcut { get => Model.Shortcut; set => SetProperty(() => Shortcut, () => Model.Shortcut, Model, value); }
 
 
         protected override void InitViewParamsInternal()

@@ -51,7 +51,11 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 	public string OrderNotes => Model.OrderNotes;
 
 	[ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidateCutOfDate), ValidateNullValue = true)]
-	public DateTime? CutOfDate => Model.CutOfDate;
+	public DateTime? CutOfDate
+	{
+		get => Model.CutOfDate;
+		set => SetProperty(() => CutOfDate, () => Model.CutOfDate, Model, value);
+	}
 
 	private IList<BrandSettingsCutOfIntervalType> _cutOfIntervalTypes;
 	public IList<BrandSettingsCutOfIntervalType> CutOfIntervalTypes => _cutOfIntervalTypes;
@@ -60,7 +64,11 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 	public BrandSettingsCutOfIntervalType? SelectedCutOfIntervalType => Model.CutOfIntervalType;
 
 	[ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidateCutOfInterval), ValidateNullValue = true)]
-	public int? CutOfInterval => Model.CutOfInterval;
+	public int? CutOfInterval
+	{
+		get => Model.CutOfInterval;
+		set => SetProperty(() => CutOfInterval, () => Model.CutOfInterval, Model, value);
+	}
 
 	public DateTime? NextCutOfDate
 	{

@@ -82,20 +82,20 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
         public string ContactName { get => Model.ContactName; set => SetProperty(() => ContactName, () => Model.ContactName, Model, value); }
 
         [StringLengthRule(100, Order = 0)]
-        public string Title => Model.Title;
+        public string Title { get => Model.Title; set => SetProperty(() => Title, () => Model.Title, Model, value); }
 
         [StringLengthRule(20, Order = 0)]
-        public string Phone => Model.Phone;
+        public string Phone { get => Model.Phone; set => SetProperty(() => Phone, () => Model.Phone, Model, value); }
 
         [StringLengthRule(20, Order = 0)]
-        public string Mobile => Model.Mobile;
+        public string Mobile { get => Model.Mobile; set => SetProperty(() => Mobile, () => Model.Mobile, Model, value); }
 
         [StringLengthRule(20, Order = 0)]
-        public string Fax => Model.Fax;
+        public string Fax { get => Model.Fax; set => SetProperty(() => Fax, () => Model.Fax, Model, value); }
 
         [EmailRule(Order = 1)]
         [StringLengthRule(50, Order = 2)]
-        public string Email => Model.Email;
+        public string Email { get => Model.Email; set => SetProperty(() => Email, () => Model.Email, Model, value); }
 
         public bool SaleOrder { get => Model.SaleOrder; set => Model.SaleOrder = value; }
         public bool ShipOrder { get => Model.ShipOrder; set => Model.ShipOrder = value; }

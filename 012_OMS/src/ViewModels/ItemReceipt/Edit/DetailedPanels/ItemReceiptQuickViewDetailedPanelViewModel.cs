@@ -162,7 +162,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         /// Validation limits the reference number to 20 characters.
         /// </summary>
         [StringLengthRule(20)]
-        public string ReferenceNumber => Model.ReferenceNumber;
+        public string ReferenceNumber { get => Model.ReferenceNumber; set => SetProperty(() => ReferenceNumber, () => Model.ReferenceNumber, Model, value); }
 
         public IList<Models.Shared.Packing.ItemReceiptPackingItemDto> PackingItems
         {

@@ -57,12 +57,12 @@ public class SaleOrderProfitAndLossApplyCustomerPriceViewModel : EditViewModel<A
     public bool NotNeedMargin => ApplyPriceType != ApplyCustomerPriceType.ByMarkup;
 
     [RequiredRuleAttribute(IsDisableValidationProperty = nameof(NotNeedMargin))]
-    public decimal? Margin => Model.Margin;
+    public decimal? Margin { get => Model.Margin; set => SetProperty(() => Margin, () => Model.Margin, Model, value); }
 
     public bool NotNeedMarkup => ApplyPriceType != ApplyCustomerPriceType.ByMargin;
 
     [RequiredRuleAttribute(IsDisableValidationProperty = nameof(NotNeedMarkup))]
-    public decimal? Markup => Model.Markup;
+    public decimal? Markup { get => Model.Markup; set => SetProperty(() => Markup, () => Model.Markup, Model, value); }
 
     public bool IsProcessedOrder => _isProcessedOrder;
 

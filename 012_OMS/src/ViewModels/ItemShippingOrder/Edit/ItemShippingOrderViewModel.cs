@@ -201,7 +201,11 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         public string BillingAddress => Model.BillingAddress;
 
         [StringLengthRule(Constants.DESCRIPTION_LENGTH_5000, Order = 0)]
-        public string ShippingAddress => Model.ShippingAddress;
+        public string ShippingAddress
+        {
+            get => Model.ShippingAddress;
+            set => SetProperty(() => ShippingAddress, () => Model.ShippingAddress, Model, value);
+        }
 
         public OrderAddressDto OrderShippingAddress => Model.OrderShippingAddress;
 
@@ -220,7 +224,11 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         public CustomerShortDto Customer => Model.Customer;
 
         [StringLengthRule(Constants.DESCRIPTION_LENGTH_5000, Order = 1)]
-        public string TermsAndConditions => Model.TermsAndConditions;
+        public string TermsAndConditions
+        {
+            get => Model.TermsAndConditions;
+            set => SetProperty(() => TermsAndConditions, () => Model.TermsAndConditions, Model, value);
+        }
 
         public ObservableCollection<OrderNoteModel> Notes { get => Model.Notes; set => Model.Notes = value; }
 

@@ -1,0 +1,148 @@
+using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// Reads an assembly's IL to tell whether a method of a class reaches a call into another assembly (a server call of
+/// OMS.Remote, part 023): directly, or through a method of the class or of its base classes in that assembly that it calls
+/// or hands on as a delegate (a call is matched by name across the class chain, so an override counts), through its
+/// async state machine and its lambdas, however deep. Loading the view models needs WPF, so the IL is read instead
+/// (of OMS.dll, or of the assembly named).
+/// </summary>
+internal sealed class RemoteCalls : IDisposable
+{
+    private readonly PEReader _pe;
+
+    public RemoteCalls(string assembly = "OMS.dll")
+    {
+        _pe = new PEReader(File.OpenRead(Path.Combine(AppContext.BaseDirectory, assembly)));
+        Reader = _pe.GetMetadataReader();
+    }
+
+    public MetadataReader Reader { get; }
+
+    public void Dispose() => _pe.Dispose();
+
+    /// <summary>Whether a method of that name, on the class or a base class of it, reaches a call into an assembly the test accepts.</summary>
+    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, bool> assembly) =>
+        Reaches(type, method, (calledAssembly, _) => calledAssembly.Length > 0 && assembly(calledAssembly));
+
+    /// <summary>Whether a method of that name reaches a call the test accepts, by the called method's assembly ("" for one of the assembly read) and name.</summary>
+    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, string, bool> call)
+    {
+        var seen = new HashSet<MethodDefinitionHandle>();
+        return Named(type, method).Any(handle => Reaches(type, handle, call, seen));
+    }
+
+    /// <summary>The class and its base classes that the assembly read itself defines.</summary>
+    public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type)
+    {
+        for (EntityHandle next = type; next.Kind == HandleKind.TypeDefinition;)
+        {
+            yield return (TypeDefinitionHandle)next;
+            next = Underlying(Reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType);
+        }
+    }
+
+    /// <summary>The name of the assembly a type reference points into, or "" for a type of the assembly read.</summary>
+    public string AssemblyOf(EntityHandle type)
+    {
+        type = Underlying(type);
+        while (type.Kind == HandleKind.TypeReference)
+        {
+            var scope = Reader.GetTypeReference((TypeReferenceHandle)type).ResolutionScope;
+            if (scope.Kind == HandleKind.AssemblyReference)
+            {
+                return Reader.GetString(Reader.GetAssemblyReference((AssemblyReferenceHandle)scope).Name);
+            }
+
+            type = scope;
+        }
+
+        return "";
+    }
+
+    /// <summary>A generic type instance's type (GenericTypeInstance, then class or value type, then the type itself).</summary>
+    private EntityHandle Underlying(EntityHandle type)
+    {
+        if (type.Kind != HandleKind.TypeSpecification)
+        {
+            return type;
+        }
+
+        var blob = Reader.GetBlobReader(Reader.GetTypeSpecification((TypeSpecificationHandle)type).Signature);
+        return blob.ReadSignatureTypeCode() == SignatureTypeCode.GenericTypeInstance && blob.ReadSignatureTypeCode() != 0 ? blob.ReadTypeHandle() : type;
+    }
+
+    /// <summary>The methods of that name on the class chain, with the async state machines that hold their bodies.</summary>
+    private IEnumerable<MethodDefinitionHandle> Named(TypeDefinitionHandle own, string name) =>
+        ClassChain(own).Select(Reader.GetTypeDefinition).SelectMany(type => type.GetMethods()
+            .Where(method => Reader.GetString(Reader.GetMethodDefinition(method).Name) == name)
+            .Concat(type.GetNestedTypes().Select(Reader.GetTypeDefinition)
+                .Where(nested => Reader.GetString(nested.Name).StartsWith($"<{name}>d__"))
+                .SelectMany(nested => nested.GetMethods())));
+
+    private bool Reaches(TypeDefinitionHandle own, MethodDefinitionHandle method, Func<string, string, bool> call, HashSet<MethodDefinitionHandle> seen)
+    {
+        var definition = Reader.GetMethodDefinition(method);
+        if (!seen.Add(method) || definition.RelativeVirtualAddress == 0)
+        {
+            return false;
+        }
+
+        var chain = ClassChain(own).ToHashSet();
+        foreach (var (code, token, _) in OMS.Tests.Program.ContainerChainTests.Instructions(_pe.GetMethodBody(definition.RelativeVirtualAddress).GetILBytes()!))
+        {
+            if (code.FlowControl != FlowControl.Call && code != OpCodes.Ldftn && code != OpCodes.Ldvirtftn)
+            {
+                continue;
+            }
+
+            var handle = MetadataTokens.EntityHandle(token);
+            if (handle.Kind == HandleKind.MethodSpecification)
+            {
+                handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
+            }
+
+            var (name, parent) = handle.Kind switch
+            {
+                HandleKind.MethodDefinition => (Reader.GetString(Reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name),
+                    (EntityHandle)Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType()),
+                HandleKind.MemberReference => (Reader.GetString(Reader.GetMemberReference((MemberReferenceHandle)handle).Name),
+                    Underlying(Reader.GetMemberReference((MemberReferenceHandle)handle).Parent)),
+                _ => ("", default(EntityHandle)),
+            };
+            if (call(parent.Kind == HandleKind.TypeReference ? AssemblyOf(parent) : "", name))
+            {
+                return true;
+            }
+
+            if (parent.Kind != HandleKind.TypeDefinition || !Outer((TypeDefinitionHandle)parent).Any(chain.Contains))
+            {
+                continue;
+            }
+
+            // A compiler-made method (a lambda, a display class's) is followed as it is; another by name on the chain.
+            var targets = handle.Kind == HandleKind.MethodDefinition && (name.StartsWith('<') || parent != (EntityHandle)own && !chain.Contains((TypeDefinitionHandle)parent))
+                ? [(MethodDefinitionHandle)handle] : Named(own, name);
+            if (targets.Any(target => Reaches(own, target, call, seen)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>The type and the types it is nested in.</summary>
+    private IEnumerable<TypeDefinitionHandle> Outer(TypeDefinitionHandle type)
+    {
+        for (var next = type; !next.IsNil; next = Reader.GetTypeDefinition(next).GetDeclaringType())
+        {
+            yield return next;
+        }
+    }
+}

@@ -221,6 +221,13 @@ namespace OMS.ViewModels.Invoice.List
         public InvoiceTabType SelectedTab
         {
             get { return _selectedTab; }
+            set
+            {
+                _selectedTab = value;
+                RaisePropertyChanged(() => SelectedTab);
+                IsInvoices = value != InvoiceTabType.Consignments;
+                RefreshData(true);
+            }
         }
         
         public ObservableRangeCollection<CustomerShortDto> Customers
@@ -1049,8 +1056,8 @@ namespace OMS.ViewModels.Invoice.List
 
         public async Task Search(bool forceLoader = false)
         {
-            // IsInvoices is fixed at initialization from the starting tab. A later tab change
-            // alone does not switch which list is searched.
+            // IsInvoices follows the selected tab: every tab but Consignments searches the invoice
+            // list.
             if (IsInvoices)
             {
                 if (Invoices == null)
@@ -1088,6 +1095,7 @@ namespace OMS.ViewModels.Invoice.List
 
                     _selectedCustomer = await _customerService.LoadById(customerId.GetValueOrDefault(), ShowCustomerDisplayName, false);
                     _selectedTab = InvoiceTabType.All;
+                    IsInvoices = true;
                     RaisePropertyChanged(() => SelectedCustomer);
                     RaisePropertyChanged(() => SelectedTab);
                 }

@@ -7,6 +7,7 @@ using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Dictionaries.CashRegister;
 using OMS.Navigation;
+using OMS.Remote.Services.ChartOfAccount;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
@@ -32,6 +33,7 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
     private readonly CashDrawerManager _cashDrawerManager;
     private readonly SecurityManager _securityManager;
     private readonly IAppConfig _appConfig;
+    private readonly ChartOfAccountService _chartOfAccountService;
 
     private ChartOfAccountShortInfoDto _selectedAccount;
     private ObservableRangeCollection<ChartOfAccountShortInfoDto> _accounts;
@@ -47,7 +49,8 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
         NavigationExplorer navigationExplorer,
         CashDrawerManager cashDrawerManager,
         SecurityManager securityManager,
-        IAppConfig appConfig)
+        IAppConfig appConfig,
+        ChartOfAccountService chartOfAccountService)
         : base(validationManager, viewParams, navigationManager, messenger)
     {
         _cashRegisterService = cashRegisterService;
@@ -55,6 +58,7 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
         _cashDrawerManager = cashDrawerManager;
         _securityManager = securityManager;
         _appConfig = appConfig;
+        _chartOfAccountService = chartOfAccountService;
     }
 
     public MireDex.Client.Commands.AsyncDelegateCommand<SearchFilterModel> SearchCashRegistersCommand =>
@@ -113,6 +117,9 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
 
         await TryUpdateStartDate();
 
+        _accounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(await _chartOfAccountService.SearchByName(new SearchFilterModel(), false));
+        RaisePropertyChanged(() => Accounts);
+
         return result;
     }
 
@@ -156,13 +163,14 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
     }
 
     /// <summary>
-    /// Puts the chosen register and account on the model, which the window closes with and the
-    /// opener hands on to the register closing.
+    /// Puts the chosen register and account and the day's end (now) on the model, which the window
+    /// closes with and the opener hands on to the register closing.
     /// </summary>
     protected override Task<bool> SaveModelAsync(BaseChildControl window)
     {
         Model.Id = SelectedCashRegister.Id;
         Model.ChartOfAccount = SelectedAccount;
+        Model.EndDate = DateTime.Now;
 
         return Task.FromResult(true);
     }

@@ -1822,15 +1822,6 @@ public class ReportDataSourceService :
             "CreatePayOutDataSource", model);
     }
 
-    /// <summary>
-    /// Data source of a stored payout, built by the server from its id.
-    /// </summary>
-    public async Task<PayOutDataSourceRow> CreatePayOutDataSourceById(long? id)
-    {
-        return await _httpClient.Get<object, PayOutDataSourceRow>(
-            "CreatePayOutDataSourceById", new { id });
-    }
-
     // This takes no filter and no token, so it cannot be cancelled.
     public async Task<DictionaryReportSettingsDto> LoadDictionaryReportSettings()
     {

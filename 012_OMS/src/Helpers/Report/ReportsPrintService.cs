@@ -258,7 +258,23 @@ public class ReportsPrintService
         var printerSettingModel = _printerSettingManager.Settings;
         var selectedPrinter = printerSettingModel.PayOutPrinter;
 
-        var report = await LoadPayOutReport(await _reportDataSourceService.CreatePayOutDataSource(model));
+        var dataSource = await _reportDataSourceService.CreatePayOutDataSource(model);
+        // Image streams are filled before the data source is attached to the report, so they are
+        // available when the report renders.
+        await _reportStreamManager.FillStream(dataSource);
+
+        // FirstOrDefault leaves reportId null when no custom report is stored. GetById is then
+        // relied on to return null, which selects the default layout.
+        var reportId = (await _customReportService.Load(new CustomReportFilter
+        {
+            Type = ReportTypes.PayOutReport,
+        })).FirstOrDefault()?.Id;
+
+        var report = await _reportSettingsCacheManager.GetById(reportId, true) ?? new PayOutReport();
+        report.DataSource = new[]
+        {
+            dataSource
+        };
 
         if (string.IsNullOrEmpty(selectedPrinter))
         {
@@ -277,44 +293,5 @@ public class ReportsPrintService
         catch (Exception e) { }
 
         return true;
-    }
-
-    /// <summary>
-    /// Prints the stored payout with the given id on the pay-out printer in the given number of
-    /// copies, with the same layout choice as PrintPayOutReport.
-    /// </summary>
-    public async Task<bool> PrintPayOutCash(long? payOutId, int copies)
-    {
-        var report = await LoadPayOutReport(await _reportDataSourceService.CreatePayOutDataSourceById(payOutId));
-
-        await report.PrintReportAsync(_printerSettingManager.Settings.PayOutPrinter, (short)copies);
-
-        return true;
-    }
-
-    /// <summary>
-    /// The pay-out layout with the data source attached: the stored custom report when there is
-    /// one, else the built-in PayOutReport.
-    /// </summary>
-    private async Task<XtraReport> LoadPayOutReport(PayOutDataSourceRow dataSource)
-    {
-        // Image streams are filled before the data source is attached to the report, so they are
-        // available when the report renders.
-        await _reportStreamManager.FillStream(dataSource);
-
-        // FirstOrDefault leaves reportId null when no custom report is stored. GetById is then
-        // relied on to return null, which selects the default layout.
-        var reportId = (await _customReportService.Load(new CustomReportFilter
-        {
-            Type = ReportTypes.PayOutReport,
-        })).FirstOrDefault()?.Id;
-
-        var report = await _reportSettingsCacheManager.GetById(reportId, true) ?? new PayOutReport();
-        report.DataSource = new[]
-        {
-            dataSource
-        };
-
-        return report;
     }
 }

@@ -1,8 +1,10 @@
 using MireDex.Client.Commands;
+using Microsoft.VisualStudio.Threading;
 using OMS.CashRegister.Domain.Models;
 using OMS.CashRegister.Services;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.CashRegister;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Dictionaries.CashRegister;
 using OMS.Models.Shared.Dictionaries.VendorType;
@@ -124,7 +126,7 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
         set
         {
             SetProperty(() => CashRegister, () => Model.CashRegister, Model, value);
-            _ = UpdateBalanceAsync(value?.Id);
+            UpdateBalanceAsync(value?.Id).Forget();
         }
     }
 
@@ -306,6 +308,19 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
         if (saved && await CloseMdi(window))
         {
             int printCount = OmsEnvironment.GetReceiptCount(CashRegisterTransactionType.PayOut);
+            // The receipt is printed from the form's values: the save answers no id to load it by.
+            var payOut = new PayOutDto
+            {
+                CashRegister = CashRegister?.Name,
+                WarehouseId = CashRegister?.WarehouseId,
+                ChartOfAccount = ChartOfAccount?.Name,
+                Owner = SelectedVendorOrCustomer?.Name,
+                OwnerId = SelectedVendorOrCustomer?.Id,
+                OwnerType = SelectedVendorOrCustomer?.Type ?? default,
+                Balance = Balance,
+                Amount = Amount,
+                Reason = Reason
+            };
 
             // A receipt count of zero asks the user to choose email, print or cancel; a positive
             // count asks only to confirm printing that many copies.
@@ -318,9 +333,7 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
                     YesContent = DialogConstants.BUTTON_EMAIL,
                     NoContent = DialogConstants.BUTTON_PRINT,
                     CancelVisible = true,
-                    YesCommand = ModalResultCommand(ModalResult.Email, window),
-                    NoCommand = ModalResultCommand(ModalResult.OK, window),
-                    CancelCommand = ModalResultCommand(ModalResult.Cancel, window)
+                    NoCommand = new DelegateCommand(() => _reportsPrintService.PrintPayOutReport(window, payOut).Forget())
                 }.ShowDialog();
             }
             else
@@ -340,7 +353,10 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
 
                 if (printed)
                 {
-                    await _reportsPrintService.PrintPayOutCash(Model.Id, printCount);
+                    for (var i = 0; i < printCount; i++)
+                    {
+                        await _reportsPrintService.PrintPayOutReport(window, payOut);
+                    }
                 }
             }
 
@@ -350,12 +366,6 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
 
             return false;
     }
-
-    /// <summary>
-    /// A command that closes the given window with the given result.
-    /// </summary>
-    private DelegateCommand ModalResultCommand(ModalResult result, BaseChildControl window)
-        => new DelegateCommand(() => NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = result == ModalResult.Cancel, Result = result }));
 
     /// <summary>
     /// Searches customers and vendors together, with the same paging rule as the other searches.

@@ -77,10 +77,11 @@ namespace OMS.ViewModels.Deposit
         protected override void InitViewParamsInternal()
         {
             // Id is set only when the navigation parameters carry one; without it, no deposit is
-            // loaded in InitializeInternal.
+            // loaded in InitializeInternal and none can be deleted.
             if (ViewParams.HasValue<long>("Id"))
             {
                 _id = ViewParams.Get<long>("Id");
+                Id = _id;
             }      
 
             // CustomerId is read here but not used anywhere else in this view model.
@@ -122,10 +123,10 @@ namespace OMS.ViewModels.Deposit
         /// <param name="window">The parent window.</param>
         private async void Delete(BaseChildControl window)
         {
-            if (await base.DeleteCommonCheck())
+            if (await base.DeleteCommonCheck() && await _depositService.Delete(Id.Value))
             {
-                // The window closes only when the shared delete check succeeds; a null window is
-                // tolerated.
+                // The window closes only when the shared delete check succeeds and the service
+                // reports the deposit deleted; a null window is tolerated.
                 window?.Close();
             }
         }

@@ -313,6 +313,7 @@ namespace OMS.ViewModels.Base
             // The add-check dialog reads its input from ViewParams, so both keys must be set
             // before it opens.
             var dialogResult = _navigationExplorer.ShowAddCheckDialog();
+            ViewParams["IsCreditRefund"] = null;
 
             Wait(false);
 

@@ -431,9 +431,8 @@ namespace OMS.ViewModels.Payments
                 _parameterModel = ViewParams.Get<CheckModel>("InputParameter");
             }
 
-            // The presence check asks for a List<RefundType> but then reads a bool. The flag is
-            // set only when that presence check passes.
-            if (ViewParams.HasValue<List<RefundType>>("IsCreditRefund"))
+            // The overpayment refund sets the flag as a bool.
+            if (ViewParams.HasValue<bool>("IsCreditRefund"))
             {
                 _isCreditRefundParam = ViewParams.Get<bool>("IsCreditRefund");
             }
@@ -591,17 +590,26 @@ namespace OMS.ViewModels.Payments
             return true;
         }
 
+        /// <summary>
+        /// The overpayment refund (IsCreditRefund) and the bank-account choice only collect the
+        /// check: the window closes with it and its opener stores it with its payment.
+        /// </summary>
         protected override Task<bool> Save(BaseChildControl window)
         {
-            return SaveInternal(window);
+            return _isCreditRefundParam || _selectBankAccountMode ? SaveRegularRefund(window) : SaveInternal(window);
         }
 
         /// <summary>
         /// Stores the check (the refund types that do not go through CreateWithSplit); a refusal
-        /// is shown and keeps the window open.
+        /// is shown and keeps the window open. A check that its opener stores is not stored here.
         /// </summary>
         protected override async Task<bool> SaveModelAsync(BaseChildControl window)
         {
+            if (_isCreditRefundParam || _selectBankAccountMode)
+            {
+                return true;
+            }
+
             var result = await _paymentService.SaveCheck(Model);
             if (!result.IsSuccess)
             {

@@ -371,6 +371,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                     // through the fields copied back below.
                     ViewParams["InputParameter"] = result.DeepClone();
                     var dialogRes = _navigationExplorer.ShowAddCheckDialog();
+                    ViewParams["SelectBankAccountMode"] = null;
                     // No output means the dialog was cancelled.
                     if (dialogRes.OutputResult == null) return null;
                     var creditMemo = dialogRes.GetOutputResult<CheckModel>();

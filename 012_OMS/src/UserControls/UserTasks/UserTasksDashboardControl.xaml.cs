@@ -1,6 +1,8 @@
 using DevExpress.Xpf.Scheduling;
 using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.UserTask.List;
 using System.Windows;
+using System.Windows.Input;
 
 namespace OMS.UserControls.UserTasks
 {
@@ -38,6 +40,15 @@ namespace OMS.UserControls.UserTasks
 			// The all-day area is stretched to fill the scheduler minus a fixed 72 pixel
 			// allowance; a 600 pixel scheduler gives a 528 pixel minimum.
 			weekView.AllDayAreaMinHeight = schedulerHeight - 72;
+		}
+
+		/// <summary>
+		/// A double click on an appointment opens its task: the event goes to the command, which
+		/// reads the appointment under the clicked element.
+		/// </summary>
+		private void Scheduler_OnMouseDoubleClick( object sender, MouseButtonEventArgs e )
+		{
+			( DataContext as UserTaskListViewModel )?.OpenUserTaskEditCommand.Execute( e );
 		}
 
 		private void Scheduler_OnPopupMenuShowing( object sender, PopupMenuShowingEventArgs e )

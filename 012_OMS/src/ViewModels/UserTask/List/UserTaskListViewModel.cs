@@ -890,9 +890,13 @@ namespace OMS.ViewModels.UserTask.List
             Groups = new ObservableRangeCollection<UserTaskGroupViewModel>(groups);
         }
 
+        /// <summary>
+        /// Loads the list again for the chosen mode: the groups, the filtered list or the calendar.
+        /// </summary>
         private void ChangeDisplayMode(UserTasksDisplayMode displayMode)
         {
             DisplayMode = displayMode;
+            RefreshData().Forget();
         }
 
         private async Task RefreshEventData(bool flag)
@@ -916,8 +920,35 @@ namespace OMS.ViewModels.UserTask.List
             return viewModel;
         }
 
+        /// <summary>
+        /// Schedule mode builds the calendar's appointments from scratch, one all-day entry per task
+        /// on its due date, on the one resource (Id 1) set at initialization, and returns no grid
+        /// items; the other modes map the rows.
+        /// </summary>
         protected override IEnumerable<UserTaskListItemViewModel> MapSearchResultToItems(IEnumerable<UserTaskListItemModel> items)
-            => items.Select(MapItemModel);
+        {
+            if (DisplayMode != UserTasksDisplayMode.Schedule)
+            {
+                return items.Select(MapItemModel);
+            }
+
+            _appointments = items.Where(x => x.DueDate != null).Select(x => new UserTaskAppointmentModel
+            {
+                Id = x.Id,
+                AllDay = true,
+                ResourceId = 1,
+                StartTime = x.DueDate!.Value,
+                EndTime = x.DueDate!.Value,
+                TaskModel = x,
+                TaskId = x.Id,
+                TaskName = x.Name,
+                TaskDescription = x.Description,
+                IsOverdue = x.IsOverdue
+            }).OrderBy(x => x.StartTime).ToList();
+            RaisePropertyChanged(() => Appointments);
+
+            return new List<UserTaskListItemViewModel>();
+        }
 
         /// <summary>
         /// Opens the edit view for the appointment that raised the event. Events that carry no

@@ -128,7 +128,7 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         _customerCreditService = service;
         _userSettings = userSettings;
         ColumnSelector = columnSelector;
-        SelectedStatus = CustomerCreditStatus.Open;
+        _selectedStatus = CustomerCreditStatus.Open;
 
         _brandService = brandService;
         _categoryService = categoryService;
@@ -418,6 +418,7 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         {
             _selectedStatus = value;
             RaisePropertyChanged(() => SelectedStatus);
+            Search().Forget();
         }
     }
 

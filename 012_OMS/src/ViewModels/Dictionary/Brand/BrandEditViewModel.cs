@@ -14,6 +14,8 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using OMS.Shared.Common.Helpers;
@@ -135,6 +137,9 @@ namespace OMS.ViewModels.Dictionary.Brand
                 await ValidateNameUniqueAsync();
             }
 
+            _questions = new ObservableRangeCollection<QuestionEditViewModel>(Model.Questions?.Select(x => new QuestionEditViewModel { Model = x }) ?? new List<QuestionEditViewModel>());
+            RaiseCanExecuteChanged();
+
             return true;
         }
 
@@ -143,6 +148,7 @@ namespace OMS.ViewModels.Dictionary.Brand
         /// </summary>
         protected override async Task<bool> SaveModelAsync(BaseChildControl window)
         {
+            Model.Questions = _questions.Select(x => x.Model).ToList();
             Model.Id = (await _brandService.Save(Model)).Id;
             Messenger.Send(EventMessageTypes.BrandAdded, Model);
 

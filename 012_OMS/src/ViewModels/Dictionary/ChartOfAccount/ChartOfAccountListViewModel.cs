@@ -19,6 +19,7 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Models.Shared.Filter.ChartOfAccount;
 using OMS.Domain.Models.Filter;
+using OMS.Shared.Common.Enums.ChartOfAccounts;
 namespace OMS.ViewModels.Dictionary.ChartOfAccount;
 
 public partial class ChartOfAccountListViewModel : ListViewModel<ChartOfAccountListItemDto, ChartOfAccountFilter, ChartOfAccountListItemViewModel>
@@ -49,8 +50,22 @@ public partial class ChartOfAccountListViewModel : ListViewModel<ChartOfAccountL
 
     public override string NoItemsMessage => OMS.Resources.Dictionary.l_ChartOfAccountsNotFound;
     public ObservableRangeCollection<ChartOfAccountTypeDto> Types { get => _types; set => SetProperty(() => Types, ref _types, value); }
-    public ChartOfAccountTypeDto SelectedType { get => _selectedType; set => SetProperty(() => SelectedType, ref _selectedType, value); }
+    public ChartOfAccountTypeDto SelectedType
+    {
+        get => _selectedType;
+        set
+        {
+            if (SetProperty(() => SelectedType, ref _selectedType, value))
+                Search().Forget();
+        }
+    }
     public string Name { get => _name; set => SetProperty(() => Name, ref _name, value); }
+
+    protected override void ApplySearchParams()
+    {
+        Filter.Name = Name;
+        Filter.Types = SelectedType?.Type != null ? new List<DefaultAccountTypes> { SelectedType.Type.Value } : null;
+    }
 
     protected override async Task ClearFilter()
     {
@@ -153,6 +168,7 @@ public partial class ChartOfAccountListViewModel : ListViewModel<ChartOfAccountL
 
     private void MakeNewChartOfAccount()
     {
+        ViewParams["Id"] = null;
         _navigationExplorer.ShowChartOfAccountEditDialog();
         RefreshData().Forget();
     }

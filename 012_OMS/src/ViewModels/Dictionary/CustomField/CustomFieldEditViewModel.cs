@@ -99,7 +99,7 @@ public class CustomFieldEditViewModel : EditViewModel<CustomFieldDto>
         }
 
         InitDefaultSettings();
-        foreach (var settingDto in Model.Settings)
+        foreach (var settingDto in Model.Settings ?? Enumerable.Empty<CustomFieldSettingDto>())
         {
             // A stored setting whose entity type has no default row is dropped and never shown; a
             // duplicate entity type overwrites the earlier one.

@@ -37,6 +37,9 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
 {
     private readonly CommissionService _commissionService;
     private readonly NavigationExplorer _navigationExplorer;
+    private CommissionType? _commissionType;
+    private decimal? _value;
+    private CommissionBase? _commissionBase;
 
     public List<long> DeletedItemIds { get; set; } = new();
 
@@ -114,9 +117,9 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
     public ItemListDetailedPanelViewModel ItemListDetailedPanelViewModel { get; set; }
     public CommissionPenaltiesDetailedPanelViewModel CommissionPenaltiesDetailedPanel { get; set; }
     public bool SelectAll { get; private set; }
-    public CommissionType? CommissionType { get; private set; }
-    public decimal? Value { get; private set; }
-    public CommissionBase? CommissionBase { get; private set; }
+    public CommissionType? CommissionType { get => _commissionType; set => SetProperty(() => CommissionType, ref _commissionType, value); }
+    public decimal? Value { get => _value; set => SetProperty(() => Value, ref _value, value); }
+    public CommissionBase? CommissionBase { get => _commissionBase; set => SetProperty(() => CommissionBase, ref _commissionBase, value); }
     public ObservableRangeCollection<NameDto> UserGroups { get; set; }
     public ObservableRangeCollection<NameDto> Categories { get; set; }
     public ObservableRangeCollection<NameDto> Users { get; set; }
@@ -633,7 +636,7 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
         {
             CanLoad = false;
 
-            if (ViewMode is ViewMode.Search or ViewMode.Edit)
+            if (ViewMode is ViewMode.Default or ViewMode.Search or ViewMode.Edit)
             {
                 ApplySearchParams();
                 RefreshCountersEx(Filter).Forget();

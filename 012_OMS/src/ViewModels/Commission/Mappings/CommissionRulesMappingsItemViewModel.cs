@@ -26,7 +26,11 @@ public class CommissionRulesMappingsItemViewModel : ValidationViewModel
     public bool HasUser => Model?.HasUser ?? false;
     public bool HasItem => Model?.HasItem ?? false;
 
-    public int? Priority => Model?.Priority;
+    public int? Priority
+    {
+        get => Model?.Priority;
+        set => SetProperty(() => Priority, () => Model.Priority, Model, value);
+    }
 
     /// <summary>
     /// Unhandled errors are checked first; any of them makes the row invalid regardless of the

@@ -33,7 +33,15 @@ public class CommissionRulesMappingsViewModel : BaseViewModel
 
     public ObservableRangeCollection<CommissionRulesMappingsItemViewModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
     public CommissionRulesMappingsItemViewModel SelectedItem => _selectedItem;
-    public bool ShowWithEmptyPriority => _showWithEmptyPriority;
+    public bool ShowWithEmptyPriority
+    {
+        get => _showWithEmptyPriority;
+        set
+        {
+            if (SetProperty(() => ShowWithEmptyPriority, ref _showWithEmptyPriority, value))
+                FilterItems();
+        }
+    }
 
     /// <summary>
     /// The loader is shown here around the whole fetch, so the filter step below is called without

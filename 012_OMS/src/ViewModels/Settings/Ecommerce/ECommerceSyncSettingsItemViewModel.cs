@@ -32,9 +32,13 @@ public class ECommerceSyncSettingsItemViewModel : NotificationObject<ECommerceSy
     public bool Selected
     {
         get => _selected;
-        // Setting Selected raises no change notification, so a binding only sees the new value
-        // when it reads it again.
-        set => _selected = value;
+        // Setting Selected raises no change notification of its own; the parent's CheckSelectAll
+        // raises SelectAll and asks Save again.
+        set
+        {
+            _selected = value;
+            ParentViewModel?.CheckSelectAll();
+        }
     }
 
     /// <summary>

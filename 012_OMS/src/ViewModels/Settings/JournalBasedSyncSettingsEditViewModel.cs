@@ -1166,6 +1166,7 @@ namespace OMS.ViewModels.Settings
                 // The floor date is stored only after a completed, uncancelled lookup. Until then
                 // InventoryTrackingFloorDate is null and no warning is produced.
                 _inventoryTrackingFloorDate = floorDate;
+                RaisePropertyChanged(() => InventoryTrackingFloorDate);
                 RefreshGoLiveDateBelowFloorWarning();
             }
             catch (OperationCanceledException)

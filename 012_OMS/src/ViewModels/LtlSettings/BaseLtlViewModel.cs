@@ -64,32 +64,68 @@ public class BaseLtlViewModel<T> : ValidationViewModel where T : BaseLtlSettings
     public bool WasExplicitlyCleared { get => _wasExplicitlyCleared && WasLoadedFromServer && IsModelBlank(); set => _wasExplicitlyCleared = value; }
 
     #region FedEx
-    public bool OverrideCompanyBillingSettings => Model.OverrideCompanyBillingSettings;
-    public LtlCarrierCompanyNameSource LtlCarrierCompanyNameSource => Model.LtlCarrierCompanyNameSource;
+    public bool OverrideCompanyBillingSettings
+    {
+        get => Model.OverrideCompanyBillingSettings;
+        set => SetProperty(() => OverrideCompanyBillingSettings, () => Model.OverrideCompanyBillingSettings, Model, value);
+    }
+    public LtlCarrierCompanyNameSource LtlCarrierCompanyNameSource
+    {
+        get => Model.LtlCarrierCompanyNameSource;
+        set => SetProperty(() => LtlCarrierCompanyNameSource, () => Model.LtlCarrierCompanyNameSource, Model, value);
+    }
 
     /// <summary>
     /// These billing fields are required only while the company billing override is on.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
-    public string? CompanyName => Model.CompanyName;
+    public string? CompanyName
+    {
+        get => Model.CompanyName;
+        set => SetProperty(() => CompanyName, () => Model.CompanyName, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
-    public string? BillingAddress => Model.BillingAddress;
+    public string? BillingAddress
+    {
+        get => Model.BillingAddress;
+        set => SetProperty(() => BillingAddress, () => Model.BillingAddress, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
-    public string? BillingAddressState => Model.BillingAddressState;
+    public string? BillingAddressState
+    {
+        get => Model.BillingAddressState;
+        set => SetProperty(() => BillingAddressState, () => Model.BillingAddressState, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
-    public string? BillingAddressCity => Model.BillingAddressCity;
+    public string? BillingAddressCity
+    {
+        get => Model.BillingAddressCity;
+        set => SetProperty(() => BillingAddressCity, () => Model.BillingAddressCity, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
-    public string? BillingAddressZipCode => Model.BillingAddressZipCode;
+    public string? BillingAddressZipCode
+    {
+        get => Model.BillingAddressZipCode;
+        set => SetProperty(() => BillingAddressZipCode, () => Model.BillingAddressZipCode, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
-    public string? BillingAddressCountry => Model.BillingAddressCountry;
+    public string? BillingAddressCountry
+    {
+        get => Model.BillingAddressCountry;
+        set => SetProperty(() => BillingAddressCountry, () => Model.BillingAddressCountry, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
-    public string? BillingAddressPhone => Model.BillingAddressPhone;
+    public string? BillingAddressPhone
+    {
+        get => Model.BillingAddressPhone;
+        set => SetProperty(() => BillingAddressPhone, () => Model.BillingAddressPhone, Model, value);
+    }
 
     #endregion
 

@@ -50,10 +50,26 @@ public abstract partial class LtlCredentialsViewModel<T> : BaseLtlViewModel<T> w
 
     #region FedEx
     [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
-    public string? ClientId => Model.ClientId;
+    public string? ClientId
+    {
+        get => Model.ClientId;
+        set
+        {
+            SetProperty(() => ClientId, () => Model.ClientId, Model, value);
+            OnCredentialsChanged();
+        }
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(ClientSecretRequiredForValidation), Order = 0)]
-    public string? ClientSecret => Model.ClientSecret;
+    public string? ClientSecret
+    {
+        get => Model.ClientSecret;
+        set
+        {
+            SetProperty(() => ClientSecret, () => Model.ClientSecret, Model, value);
+            OnCredentialsChanged();
+        }
+    }
 
     /// <summary>
     /// A stored secret applies only while ClientId equals the value seen at load. Changing the id
@@ -61,7 +77,11 @@ public abstract partial class LtlCredentialsViewModel<T> : BaseLtlViewModel<T> w
     /// </summary>
     public bool ClientSecretIsSet => Model.ClientSecretIsSet && ClientId == _loadedClientId;
 
-    public bool IsSampleLabel => Model.IsSampleLabel;
+    public bool IsSampleLabel
+    {
+        get => Model.IsSampleLabel;
+        set => SetProperty(() => IsSampleLabel, () => Model.IsSampleLabel, Model, value);
+    }
 
     /// <summary>
     /// Configured means there is a client id, plus either a stored secret for that id or a new

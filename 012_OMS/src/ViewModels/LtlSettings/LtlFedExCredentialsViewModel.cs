@@ -38,13 +38,25 @@ public class LtlFedExCredentialsViewModel : BaseLtlViewModel<FedExCredentialsDto
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
     [UrlRule(UriKind.Absolute, Order = 1)]
-    public string? Url => Model.Url;
+    public string? Url
+    {
+        get => Model.Url;
+        set => SetProperty(() => Url, () => Model.Url, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
-    public string? ApiKey => Model.ApiKey;
+    public string? ApiKey
+    {
+        get => Model.ApiKey;
+        set => SetProperty(() => ApiKey, () => Model.ApiKey, Model, value);
+    }
 
     [RequiredRule(IsEnableValidationProperty = nameof(SecretKeyRequiredForValidation), Order = 0)]
-    public string? SecretKey => Model.SecretKey;
+    public string? SecretKey
+    {
+        get => Model.SecretKey;
+        set => SetProperty(() => SecretKey, () => Model.SecretKey, Model, value);
+    }
 
     /// <summary>
     /// A stored secret counts only while ApiKey is unchanged since load; a new key needs its secret
@@ -54,13 +66,29 @@ public class LtlFedExCredentialsViewModel : BaseLtlViewModel<FedExCredentialsDto
 
     [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
     [RegularExpressionRule("^[0-9]{1,9}$", "Shipping Account is invalid. It must be up to 9 digits long", Order = 1)]
-    public string? ShippingAccount => Model.ShippingAccount;
+    public string? ShippingAccount
+    {
+        get => Model.ShippingAccount;
+        set => SetProperty(() => ShippingAccount, () => Model.ShippingAccount, Model, value);
+    }
 
-    public string? PaymentAccount => Model.PaymentAccount;
+    public string? PaymentAccount
+    {
+        get => Model.PaymentAccount;
+        set => SetProperty(() => PaymentAccount, () => Model.PaymentAccount, Model, value);
+    }
 
-    public bool ShowAllPackageTypesAndOptions => Model.ShowAllPackageTypesAndOptions;
+    public bool ShowAllPackageTypesAndOptions
+    {
+        get => Model.ShowAllPackageTypesAndOptions;
+        set => SetProperty(() => ShowAllPackageTypesAndOptions, () => Model.ShowAllPackageTypesAndOptions, Model, value);
+    }
 
-    public string? ThirdPartyBillingAccount => Model.ThirdPartyBillingAccount;
+    public string? ThirdPartyBillingAccount
+    {
+        get => Model.ThirdPartyBillingAccount;
+        set => SetProperty(() => ThirdPartyBillingAccount, () => Model.ThirdPartyBillingAccount, Model, value);
+    }
 
     /// <summary>
     /// Configured needs URL, API key, shipping account and a secret that is either stored for this

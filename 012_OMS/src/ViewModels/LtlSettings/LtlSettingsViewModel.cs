@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
@@ -142,7 +143,7 @@ namespace OMS.ViewModels.LtlSettings
             UPSCredentials?.FirstOrDefault(x => !x.Model.WarehouseId.HasValue && x.IsConfigured);
 
         public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
-        public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
+        public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); FilterCredentials().Forget(); } }
 
         public string UPSCallbackUrl { get => _upsCallbackUrl; set { _upsCallbackUrl = value; RaisePropertyChanged(() => UPSCallbackUrl); } }
 

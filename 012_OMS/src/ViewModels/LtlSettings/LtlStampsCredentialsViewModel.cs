@@ -44,10 +44,18 @@ namespace OMS.ViewModels.LtlSettings
 
         [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
         [StringLengthRule(40, Order = 1)]
-        public string UserName => Model.UserName;
+        public string UserName
+        {
+            get => Model.UserName;
+            set => SetProperty(() => UserName, () => Model.UserName, Model, value);
+        }
 
         [RequiredRule(IsEnableValidationProperty = nameof(PasswordRequiredForValidation))]
-        public string Password => Model.Password;
+        public string Password
+        {
+            get => Model.Password;
+            set => SetProperty(() => Password, () => Model.Password, Model, value);
+        }
 
         /// <summary>
         /// Changing the user name drops the stored password, e.g. loaded "a" edited to "b" makes
@@ -57,15 +65,31 @@ namespace OMS.ViewModels.LtlSettings
 
         [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
         [StringLengthRule(128, Order = 1)]
-        public string IntegrationId => Model.IntegrationId;
+        public string IntegrationId
+        {
+            get => Model.IntegrationId;
+            set => SetProperty(() => IntegrationId, () => Model.IntegrationId, Model, value);
+        }
 
         [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
         [UrlRule(UriKind.Absolute, Order = 1)]
-        public string RemoteAddress => Model.RemoteAddress;
+        public string RemoteAddress
+        {
+            get => Model.RemoteAddress;
+            set => SetProperty(() => RemoteAddress, () => Model.RemoteAddress, Model, value);
+        }
 
-        public bool ShowAllPackageTypesAndOptions => Model.ShowAllPackageTypesAndOptions;
+        public bool ShowAllPackageTypesAndOptions
+        {
+            get => Model.ShowAllPackageTypesAndOptions;
+            set => SetProperty(() => ShowAllPackageTypesAndOptions, () => Model.ShowAllPackageTypesAndOptions, Model, value);
+        }
 
-        public bool IsSampleLabel => Model.IsSampleLabel;
+        public bool IsSampleLabel
+        {
+            get => Model.IsSampleLabel;
+            set => SetProperty(() => IsSampleLabel, () => Model.IsSampleLabel, Model, value);
+        }
 
         public bool IsConfigured
         {

@@ -29,19 +29,51 @@ namespace OMS.ViewModels.LtlSettings
         }
 
         [RequiredRule(IsEnableValidationProperty = nameof(FieldsAreRequired), Order = 0)]
-        public  string AccountNumber => Model.AccountNumber;
+        public string AccountNumber
+        {
+            get => Model.AccountNumber;
+            set
+            {
+                SetProperty(() => AccountNumber, () => Model.AccountNumber, Model, value);
+                OnCredentialsChanged();
+            }
+        }
 
-        public string PaymentAccount => Model.PaymentAccount;
+        public string PaymentAccount
+        {
+            get => Model.PaymentAccount;
+            set => SetProperty(() => PaymentAccount, () => Model.PaymentAccount, Model, value);
+        }
 
-        public string ThirdPartyBillingAccount => Model.ThirdPartyBillingAccount;
+        public string ThirdPartyBillingAccount
+        {
+            get => Model.ThirdPartyBillingAccount;
+            set => SetProperty(() => ThirdPartyBillingAccount, () => Model.ThirdPartyBillingAccount, Model, value);
+        }
 
-        public string ThirdPartyAccountZipCode => Model.ThirdPartyAccountZipCode;
+        public string ThirdPartyAccountZipCode
+        {
+            get => Model.ThirdPartyAccountZipCode;
+            set => SetProperty(() => ThirdPartyAccountZipCode, () => Model.ThirdPartyAccountZipCode, Model, value);
+        }
 
-        public string ThirdPartyAccountCountryCode => Model.ThirdPartyAccountCountryCode;
+        public string ThirdPartyAccountCountryCode
+        {
+            get => Model.ThirdPartyAccountCountryCode;
+            set => SetProperty(() => ThirdPartyAccountCountryCode, () => Model.ThirdPartyAccountCountryCode, Model, value);
+        }
 
-        public bool GroundFreightPricingEnabled => Model.GroundFreightPricingEnabled;
+        public bool GroundFreightPricingEnabled
+        {
+            get => Model.GroundFreightPricingEnabled;
+            set => SetProperty(() => GroundFreightPricingEnabled, () => Model.GroundFreightPricingEnabled, Model, value);
+        }
 
-        public FreightClass FreightClass => Model.FreightClass;
+        public FreightClass FreightClass
+        {
+            get => Model.FreightClass;
+            set => SetProperty(() => FreightClass, () => Model.FreightClass, Model, value);
+        }
 
         /// <summary>
         /// If this warehouse has its own UPS settings that are not yet configured,

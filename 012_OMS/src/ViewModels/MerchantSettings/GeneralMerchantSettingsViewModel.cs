@@ -59,7 +59,16 @@ namespace OMS.ViewModels.MerchantSettings
 
         public GeneralMerchantSettings Model { get; set; }
 
-        public NameDto DefaultMerchant => _defaultMerchant;
+        public NameDto DefaultMerchant
+        {
+            get => _defaultMerchant;
+            set
+            {
+                _defaultMerchant = value;
+                Model.DefaultMerchantId = value?.Id;
+                RaisePropertyChanged(() => DefaultMerchant);
+            }
+        }
 
         public ObservableRangeCollection<NameDto> Merchants
         {

@@ -29,7 +29,6 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
 
         private ObservableRangeCollection<Models.Shared.Base.NameDto> _companyInfos;
         private bool _isUnique;
-        private BusinessObjectType? _entityType;
 
         public TermsAndConditionsSettingsEditViewModel(IValidationManager validationManager,
             MireDex.Client.Utils.ViewParams viewParams, NavigationManager navigationManager, Messenger messenger,
@@ -61,7 +60,11 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
         /// </summary>
         [RequiredRule]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsUnique), ErrorMessage = "Brand and DocumentType is not unique.")]
-        public BusinessObjectType? EntityType => _entityType;
+        public BusinessObjectType? EntityType
+        {
+            get => Model.EntityType;
+            set => SetProperty(() => EntityType, () => Model.EntityType, Model, value);
+        }
 
         public Models.Shared.Base.NameDto CompanyInfo => Model.CompanyInfoSetting;
 

@@ -118,8 +118,15 @@ public class NotificationSettingsViewModel : EditViewModel
         {
             var item = DependencyLocatorBase.Resolve<ReportNotificationSettingItemViewModel>();
             item.Model = setting;
+            await item.Initialize();
             _reportSettings.Add(item);
         }
+
+        // The report types the signed-in user may be sent: the sales dashboard only with the right to
+        // view it.
+        ReportTypes = Enum.GetValues<SalesReportType>()
+            .Where(x => x != SalesReportType.SalesDashboard || _securityManager.HasPermissions(Shared.Common.Enums.UserRoles.ViewSalesDashboard))
+            .ToList();
 
         // The default view is created only after the collection is filled, so the filter is
         // applied to the loaded rows.

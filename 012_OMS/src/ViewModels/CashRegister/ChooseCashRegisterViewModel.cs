@@ -1,4 +1,5 @@
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Offline;
 using OMS.Core.Base.Security;
@@ -112,7 +113,14 @@ public class ChooseCashRegisterViewModel : EditViewModel
     public CashRegisterDto SelectedRegister
     {
         get => _selectedRegister;
-        set => SetProperty(() => SelectedRegister, ref _selectedRegister, value);
+        set
+        {
+            if (SetProperty(() => SelectedRegister, ref _selectedRegister, value) && value != null)
+            {
+                CheckAccountAvailability().Forget();
+                TrySetLeaveValue(value).Forget();
+            }
+        }
     }
 
     public ObservableRangeCollection<CashRegisterDto> Registers
@@ -201,7 +209,10 @@ public class ChooseCashRegisterViewModel : EditViewModel
             return false;
         }
 
-        return await base.Save(window);
+        var loggedRegister = await _cashRegisterService.Login(register.Id.Value, OpenBalance);
+        NavigationManager.CloseWindow(window, new View.Core.Models.CloseParameter { IsCancel = false, Result = loggedRegister });
+
+        return true;
     }
 
     private void AddRegister(string name)
@@ -308,6 +319,10 @@ public class ChooseCashRegisterViewModel : EditViewModel
                 IsAccountNotLogged = true;
             }
         }
+
+        // The rule reads the two values just set, so the selection is checked again with them.
+        Validate(() => SelectedRegister);
+        RaiseCanExecuteChanged();
     }
 
     /// <summary>

@@ -616,10 +616,7 @@ namespace OMS.ViewModels
         public DelegateCommand ShowNotificationListCommand =>
             GetCommand(() => ShowNotificationListCommand, () =>
             {
-                // Each run flips the flag, so the same command both opens and closes the
-                // notification list. Running it twice in a row leaves the list in its original
-                // state.
-                IsNotificationListOpen = !IsNotificationListOpen;
+                _explorer.ShowNotificationList();
             });
 
         #endregion

@@ -15,7 +15,8 @@ public partial class NotificationListControl : BaseChildControl
     public NotificationListControl()
     {
         InitializeComponent();
-        // The container must already be initialized when this control is created.
-        DataContext = DependencyLocatorBase.DependencyContainer.Resolve<NotificationListViewModel>();
+        // The container must already be initialized when this control is created; Initialize starts
+        // the list's load.
+        DataContext = DependencyLocatorBase.Initialize<NotificationListViewModel>();
     }
 }

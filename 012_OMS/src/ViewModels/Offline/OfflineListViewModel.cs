@@ -51,8 +51,7 @@ public class OfflineListViewModel : ListViewModel<NameDto, BaseFilter, NameDto>
         _offlineManager = offlineManager;
         _messageDialog = messageDialog;
         _connectionSettingsProvider = connectionSettingsProvider;
-        // Starts from the manager's current state; later toggles here only change this view's
-        // flag.
+        // Starts from the manager's current state; the toggles here set both.
         _isOffline = _offlineManager.IsOffline;
     }
 
@@ -126,6 +125,7 @@ public class OfflineListViewModel : ListViewModel<NameDto, BaseFilter, NameDto>
             return;
 
         IsOffline = true;
+        _offlineManager.IsOffline = true;
 
         NavigationManager.CloseOnlineWindows();
     }
@@ -133,6 +133,7 @@ public class OfflineListViewModel : ListViewModel<NameDto, BaseFilter, NameDto>
     private void Online()
     {
         IsOffline = false;
+        _offlineManager.IsOffline = false;
     }
 
     private async Task Sync()

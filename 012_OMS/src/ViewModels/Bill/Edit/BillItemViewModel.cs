@@ -203,7 +203,18 @@ namespace OMS.ViewModels.Bill.Edit
             RuleGroup = "Items Tab")]
         [ActionRule(Order = 1, Action = nameof(ValidateSalesTaxItem), ValidateNullValue = true,
             ErrorMessage = "Sales tax item cannot be added to the order and synced to QB", RuleGroup = "Items Tab")]
-        public SellingItemModel SelectedItem { get => Model.Item; set => SetProperty(() => SelectedItem, () => Model.Item, Model, value); }
+        public SellingItemModel SelectedItem
+        {
+            get => Model.Item;
+            set
+            {
+                var previousItem = Model.Item;
+                if (SetProperty(() => SelectedItem, () => Model.Item, Model, value))
+                {
+                    SetItem(previousItem).Forget();
+                }
+            }
+        }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedShowItemLocation),
             RuleGroup = "Items Tab")]
@@ -241,12 +252,12 @@ namespace OMS.ViewModels.Bill.Edit
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]
-        public virtual decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
+        public virtual decimal? Qty { get => Model.Qty; set { if (SetProperty(() => Qty, () => Model.Qty, Model, value)) UpdateAmount(); } }
 
         public decimal ReturnedQty => Model.ReturnedQty;
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public virtual decimal? ItemCost { get => Model.ActualCost; set => SetProperty(() => ItemCost, () => Model.ActualCost, Model, value); }
+        public virtual decimal? ItemCost { get => Model.ActualCost; set { if (SetProperty(() => ItemCost, () => Model.ActualCost, Model, value)) UpdateAmount(); } }
 
         public decimal? InitialItemCost { get; set; }
 
@@ -259,7 +270,7 @@ namespace OMS.ViewModels.Bill.Edit
         public bool CostIsNotChanged => OriginalCost == null || OriginalCost == ItemCost;
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
+        public decimal? Amount { get => Model.Amount; set { if (SetProperty(() => Amount, () => Model.Amount, Model, value)) UpdateItemCost(); } }
 
         public long? ItemReceiptItemId => Model.ItemReceiptItemId;
 

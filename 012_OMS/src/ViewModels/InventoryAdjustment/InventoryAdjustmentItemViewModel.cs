@@ -233,7 +233,7 @@ public partial class InventoryAdjustmentItemViewModel :
 
   [RequiredRule(IsDisableValidationProperty = "DisableItemValidation", Order = 0)]
   [ActionRule(ErrorMessage = "New qty should be less than 0.", Order = 11, Action = "ValidateNewQty")]
-  public decimal? NewQty { get => _newQty; set => SetProperty(() => NewQty, ref _newQty, value); }
+  public decimal? NewQty { get => _newQty; set { if (SetProperty(() => NewQty, ref _newQty, value)) RecalculateQtyDifference(); } }
 
   [RequiredRule(Order = 0)]
   public decimal? QtyDifference { get => _qtyDifference; set => SetProperty(() => QtyDifference, ref _qtyDifference, value); }

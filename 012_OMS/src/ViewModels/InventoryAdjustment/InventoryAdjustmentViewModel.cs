@@ -904,15 +904,22 @@ namespace OMS.ViewModels.InventoryAdjustment
         }
 
         /// <summary>
-        /// The adjustment as the server stores it: the rows that hold an item, the warehouse and the
-        /// adjustment type; an adjustment already stored also sends its id.
+        /// The adjustment as the server stores it: the rows that hold an item, each with the
+        /// adjustment's date and account, the warehouse and the adjustment type; an adjustment
+        /// already stored also sends its id.
         /// </summary>
         private InventoryAdjustmentSaveModel GetModel()
         {
             return new InventoryAdjustmentSaveModel
             {
                 Id = IsView ? SelectedSearchInventoryAdjustmentItem?.Id : null,
-                Adjustments = InventoryAdjustments.Where(x => !x.IsEmptyItem).Select(x => x.GetModel()).ToArray(),
+                Adjustments = InventoryAdjustments.Where(x => !x.IsEmptyItem).Select(x =>
+                {
+                    var model = x.GetModel();
+                    model.Date = AdjustmentDate;
+                    model.AccountId = SelectedAccount?.Id;
+                    return model;
+                }).ToArray(),
                 WarehouseId = Warehouse?.Id ?? 0,
                 AdjustmentTypeId = SelectedAdjustmentType?.Id
             };

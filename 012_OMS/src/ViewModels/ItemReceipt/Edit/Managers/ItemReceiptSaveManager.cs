@@ -223,6 +223,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
             var isCreate = vm.Id == null;
             try
             {
+                // The lines sent are built from the screen's rows, so lines added after opening
+                // (searched, pasted or bulk-created) are stored with the loaded ones.
+                vm.Model.Items = GetItems(vm);
+
                 // The receive check runs only for a real receive. Drafts and return receipts skip
                 // it and go straight to saving.
                 if (vm.IsReceive && !isDraft)

@@ -180,10 +180,22 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set { _locations = value; RaisePropertyChanged(() => Locations); } }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableValidation))]
-    public SellingItemModel SelectedItem { get => Model.Item; set => SetProperty(() => SelectedItem, () => Model.Item, Model, value); }
+    public SellingItemModel SelectedItem
+    {
+      get => Model.Item;
+      set
+      {
+        // A row picked from the trailing blank row becomes a line, and a new blank row follows it.
+        if (SetProperty(() => SelectedItem, () => Model.Item, Model, value) && IsEmptyItem)
+        {
+          IsEmptyItem = false;
+          ParentViewModel.CheckAddNewEmptyOrderItem();
+        }
+      }
+    }
 
     [RequiredRule(Order = 0)]
-    public virtual decimal? ItemCost { get => Model.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
+    public virtual decimal? ItemCost { get => Model.ItemCost; set { if (SetProperty(() => ItemCost, () => Model.ItemCost, Model, value)) UpdateAmount(); } }
 
     public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
@@ -216,7 +228,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
        IsEnableValidationProperty = nameof(BillQtyValidationEnabled),
        ErrorMessage = "The Return QTY couldn`t be more than {0:#,0.##}")]
     [NotNegativeRule(Order = 2)]
-    public virtual decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
+    public virtual decimal? Qty { get => Model.Qty; set { if (SetProperty(() => Qty, () => Model.Qty, Model, value)) UpdateAmount(); } }
 
     public virtual decimal? QtyCasePack
     {
@@ -285,7 +297,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased ?? false;
 
     [RequiredRule(Order = 0)]
-    public virtual decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
+    public virtual decimal? Amount { get => Model.Amount; set { if (SetProperty(() => Amount, () => Model.Amount, Model, value)) UpdateItemCost(); } }
 
     public bool DisableValidation { get; set; }
 

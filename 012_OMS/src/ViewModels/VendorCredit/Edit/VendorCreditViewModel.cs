@@ -20,6 +20,7 @@ using OMS.Domain.Models.DocumentTags;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.Orders.Currency;
+using OMS.Domain.Models.Vendor;
 using OMS.Domain.Models.VendorCredit;
 using OMS.Helpers;
 using OMS.Helpers.Report;
@@ -2046,12 +2047,17 @@ namespace OMS.ViewModels.VendorCredit.Edit
                 return;
             }
 
+            // The typed name pre-fills the vendor dialog, which is opened in input mode.
             ViewParams["AddNewSearch"] = vendorName;
-            var dialogResult = _navigationExplorer.ShowVendorEditDialog();
-            if (dialogResult.Result == true && dialogResult.HasOutputResult<VendorListDto>())
+            ViewParams["InputParameter"] = true;
+            var newVendor = _navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>();
+            // A cancelled dialog, or a vendor without an Id, leaves the list and the selection
+            // unchanged.
+            if (newVendor != null && newVendor.Id.HasValue)
             {
-                vendor = dialogResult.GetOutputResult<VendorListDto>();
-
+                vendor = await _vendorService.LoadById(newVendor.Id.Value);
+                // Insert the vendor before selecting it, so the selection is an item of the list.
+                Vendors.Insert(0, vendor);
                 UpdateVendor(vendor);
             }
         }

@@ -153,7 +153,16 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
 
     public List<BrandDto> Brands { get; set; }
 
-    public VendorListDto SelectedVendor => _selectedVendor;
+    public VendorListDto SelectedVendor
+    {
+        get => _selectedVendor;
+        set
+        {
+            _selectedVendor = value;
+            RaisePropertyChanged(() => SelectedVendor);
+            UpdateRequestVendor();
+        }
+    }
 
     public decimal QuantityOnPurchaseOrders { get; set; }
 
@@ -171,10 +180,11 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
     public NameDto Warehouse
     {
         get => _warehouse;
-        private set
+        set
         {
             _warehouse = value;
             RaisePropertyChanged(() => Warehouse);
+            UpdateRequestWarehouse(value);
         }
     }
 
@@ -263,10 +273,20 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
     private void AddNewVendor(string vendorName)
     {
         _viewParams["AddNewSearch"] = vendorName;
-        var newVendor = _explorer.ShowVendorEditDialog().GetOutputResult<VendorListDto>();
-        if (newVendor == null)
+        if (_explorer.ShowVendorEditDialog().GetOutputResult<OMS.Domain.Models.Vendor.VendorModel>() is not { } vendor)
         {
             return;
+        }
+
+        var newVendor = new VendorListDto
+        {
+            Id = vendor.Id,
+            Name = vendor.DisplayName
+        };
+
+        if (vendor.PaymentTerm is not null)
+        {
+            newVendor.PaymentTerm = vendor.PaymentTerm;
         }
 
         Vendors ??= new ObservableRangeCollection<VendorListDto>();

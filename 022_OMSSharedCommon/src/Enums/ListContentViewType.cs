@@ -10,7 +10,7 @@ namespace OMS.Shared.Common.Enums
         List,Scheduler,
 
         // Other names of the views above.
-        Grid = List,
+        Grid = Scheduler,
         Calendar = Scheduler,
     }
 }

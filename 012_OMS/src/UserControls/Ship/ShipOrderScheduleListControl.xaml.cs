@@ -9,6 +9,7 @@ using System.Windows.Input;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Scheduling;
 using OMS.Models.Schedule.Shipping;
+using OMS.Shared.Common.Enums;
 using OMS.View.Core.Extensions;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.ShipOrders.ScheduleList;
@@ -87,6 +88,13 @@ namespace OMS.UserControls.Ship
         {
             // Switching list and calendar views must not carry a stale selection across.
             scheduler.SelectedAppointments.Clear();
+
+            if (DataContext is ShipOrderScheduleListViewModel viewModel)
+            {
+                viewModel.SelectedListContentViewType = viewModel.SelectedListContentViewType == ListContentViewType.List
+                    ? ListContentViewType.Scheduler
+                    : ListContentViewType.List;
+            }
         }
 
         private void Scheduler_OnActiveViewChanged(object sender, ValueChangedEventArgs<ViewBase> e)

@@ -545,7 +545,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// <summary>
         /// Get property of SelectedListContentViewType.
         /// </summary>
-        public ListContentViewType SelectedListContentViewType => _selectedListContentViewType;
+        public ListContentViewType SelectedListContentViewType { get => _selectedListContentViewType; set { _selectedListContentViewType = value; RaisePropertyChanged(() => SelectedListContentViewType); RefreshData().Forget(); } }
 
         /// <summary>
         /// Get property of SelectedSchedulerType.

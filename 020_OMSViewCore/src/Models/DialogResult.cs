@@ -23,9 +23,13 @@ namespace OMS.View.Core.Models
         /// </summary>
         public bool IsTrueCancel => Result == false;
 
+        /// <summary>
+        /// Whether the output is a T; a CloseParameter handed back by the view is read by its own Result, as in
+        /// GetOutputResult.
+        /// </summary>
         public bool HasOutputResult<T>()
         {
-            return OutputResult is T;
+            return OutputResult is T || OutputResult is CloseParameter { Result: T };
         }
 
         /// <summary>

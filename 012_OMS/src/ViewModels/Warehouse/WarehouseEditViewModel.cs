@@ -280,12 +280,13 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	/// </summary>
 	protected override async Task<bool> Save(BaseChildControl window)
 	{
+		var id = await _warehouseService.Save(Model);
+		Model.Id = id;
+		// Navigation back happens right after the warehouse save, while the settings saves below
+		// are still running. The caller gets the saved warehouse, with its id, even if a later
+		// settings save throws.
 		if (!await base.Save(window)) 
 			return false;
-		var id = await _warehouseService.Save(Model);
-		// Navigation back happens right after the warehouse save, while the settings saves below
-		// are still running. The caller gets the id even if a later settings save throws.
-		NavigationManager.CloseOwnerByViewModel(this, new CloseParameter { Result = id });
 		// Only the general and tag settings are null-checked. The other groups are dereferenced
 		// directly and depend on CanSave having blocked a save until they exist.
 		if (NotificationSettings != null)

@@ -210,7 +210,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
         }
 
         var loggedRegister = await _cashRegisterService.Login(register.Id.Value, OpenBalance);
-        NavigationManager.CloseWindow(window, new View.Core.Models.CloseParameter { IsCancel = false, Result = loggedRegister });
+        NavigationManager.CloseWindow(window, new View.Core.Models.CloseParameter { IsCancel = false, Result = new View.Core.Models.DialogResult(true) { OutputResult = loggedRegister } });
 
         return true;
     }

@@ -577,6 +577,8 @@ namespace OMS.ViewModels
             {
                 // New work orders open through the shared transaction navigation helper with the
                 // WorkOrder business type. The work order list itself opens through _explorer.
+                // The editor reads the type of the new order from "InputParameter".
+                ViewParams["InputParameter"] = OMS.Shared.Common.Enums.WorkOrder.WorkOrderType.WorkOrder;
                 _transactionNavigationHelper.OpenTransaction(BusinessObjectType.WorkOrder);
             });
 

@@ -205,6 +205,8 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
 
     protected override void ShowEditDialog()
     {
+        // A new order is opened as a work order; an existing one loads its own type.
+        ViewParams["InputParameter"] = WorkOrderType.WorkOrder;
         _explorer.ShowWorkOrder();
     }
 

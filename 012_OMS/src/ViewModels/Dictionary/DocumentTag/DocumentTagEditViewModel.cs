@@ -161,6 +161,11 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public ColorModel SelectedColor
         {
             get { return _selectedColor; }
+            set
+            {
+                Model.Color = value?.ColorHex;
+                SetProperty(() => SelectedColor, ref _selectedColor, value);
+            }
         }
 
         public List<ColorModel> AvailableColors
@@ -414,7 +419,6 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                 // A stored mode of None means the next step was turned off; any other mode turns
                 // it on.
                 _allowNextStep = tag.NextStepMode != NextStepMode.No;
-                _selectedColor = _availableColors.FirstOrDefault(x => x.ColorHex == Model.Color);
 
                 var selectedIds = tag.AllowedNextTagIds ?? [];
                 foreach (var chip in NextTagChips)
@@ -449,8 +453,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                 _allowNextStep = true;
 
                 // The new tag prefers a seeded Sap group, then any Sap group, and takes that
-                // group's color. With no such group it falls back to the fixed blue, which is the
-                // only available color.
+                // group's color. With no such group it falls back to the fixed blue.
                 var defaultGroup = _groups?.FirstOrDefault(g => g.Mode == DocumentTagGroupMode.Sap && g.IsSeeded)
                     ?? _groups?.FirstOrDefault(g => g.Mode == DocumentTagGroupMode.Sap);
                 if (defaultGroup != null)
@@ -463,13 +466,20 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                     Model.Color = "#3F3FB8";
                 }
 
-                _selectedColor = _availableColors.FirstOrDefault(c => c.ColorHex == "#3F3FB8");
-
                 Model.NextStepMode = NextStepMode.Optional;
                 _followerRows = new ObservableRangeCollection<FollowerRowViewModel>();
                 Model.FollowerUserIds = new List<long>();
                 Model.AllowedNextTagIds = new List<long>();
             }
+
+            // The tag's own colour is offered beside the fixed blue when it is another, so it stays
+            // selected.
+            if (Model.Color != null && _availableColors.All(c => c.ColorHex != Model.Color))
+            {
+                _availableColors.Add(new ColorModel { ColorHex = Model.Color, Name = Model.Color });
+            }
+
+            _selectedColor = _availableColors.FirstOrDefault(c => c.ColorHex == Model.Color);
 
             BuildCarryForwardTargets();
             BuildCarryForwardLinks();

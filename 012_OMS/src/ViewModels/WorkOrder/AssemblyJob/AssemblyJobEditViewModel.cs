@@ -85,7 +85,7 @@ public class AssemblyJobEditViewModel : EditViewModel<AssemblyJobDto>
 
     public string Description => Model.Description;
 
-    public ManualTaskDto ManualTask => _manualTask;
+    public ManualTaskDto ManualTask { get => _manualTask; set => TryAddManualTask(value); }
 
     public ObservableRangeCollection<ManualTaskDto> ManualTasks { get => _manualTasks; set => SetProperty(() => ManualTasks, ref _manualTasks, value); }
 

@@ -114,12 +114,34 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
     private bool _isException;
 
     [ActionRule(Order = 0, Action = nameof(ValidateItem), ValidateNullValue = true, ErrorMessage = "Field is required.")]
-    public string SearchItemQuery { get => _searchItemQuery; set => SetProperty(() => SearchItemQuery, ref _searchItemQuery, value); }
+    public string SearchItemQuery
+    {
+        get => _searchItemQuery;
+        set
+        {
+            // A typed or scanned query looks the item up.
+            if (SetProperty(() => SearchItemQuery, ref _searchItemQuery, value))
+            {
+                SearchItemAsync(value).Forget();
+            }
+        }
+    }
 
     public SellingItemModel SelectedItem
     {
         get => Model.Item;
-        set => Model.Item = value;
+        set
+        {
+            // An item picked from the lookup is taken through SetItemAsync, which validates the item field.
+            if (value is null || value == Model.Item)
+            {
+                Model.Item = value;
+            }
+            else
+            {
+                SetItemAsync(value).Forget();
+            }
+        }
     }
 
     public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
@@ -186,7 +208,8 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
             Ids = new List<long> { item.Id ?? 0 },
             UomType = UnitOfMeasureBusinessObjectType.Buy, WarehouseId = _workOrder?.Warehouse?.Id
         });
-        SelectedItem = item;
+        Model.Item = item;
+        RaisePropertyChanged(() => SelectedItem);
 
         Validate(() => SearchItemQuery);
 

@@ -100,7 +100,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
         public NameDto SelectedDepartment => Model.Department;
 
         [RegularExpressionRule("^[0-9]*$", ErrorMessageCode = "v_onlyNumbersMessage", IsDisableValidationProperty = "DisableValueValidation")]
-        public string Value => Model.Value;
+        public string Value { get => Model.Value; set => SetProperty(() => Value, () => Model.Value, Model, value); }
 
         /// <summary>
         /// Required unless the whole row is empty, so blank trailing rows are not flagged; a filled
@@ -109,7 +109,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
         [RequiredRule(Order = 0, IsDisableValidationProperty = "IsEmpty")]
         [StringLengthRule(10, null, Order = 1)]
 
-        public string ShortValue => Model.ShortValue;
+        public string ShortValue { get => Model.ShortValue; set => SetProperty(() => ShortValue, () => Model.ShortValue, Model, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = "DisableUnitOfMeasureValidation")]
         public UnitOfMeasureDto SelectedUnitOfMeasure

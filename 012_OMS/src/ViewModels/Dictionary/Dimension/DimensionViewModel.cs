@@ -162,7 +162,16 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
 
     public bool Inactive => Model.Inactive;
 
-    public UnitOfMeasureSetShortDto SelectedUnitOfMeasureSet => _selectedUnitOfMeasureSet;
+    public UnitOfMeasureSetShortDto SelectedUnitOfMeasureSet
+    {
+        get => _selectedUnitOfMeasureSet;
+        set
+        {
+            _selectedUnitOfMeasureSet = value;
+            Model.UnitOfMeasureSet = value is null ? null : new UnitOfMeasureSetDto { Id = value.Id, Name = value.Name };
+            RaisePropertyChanged(() => SelectedUnitOfMeasureSet);
+        }
+    }
     
     public ObservableRangeCollection<DimensionItemViewModel> Values
     {
@@ -319,6 +328,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
                 _allowFullEdit = allowFullEdit;
 
                 InitItems(model.Values);
+                _selectedUnitOfMeasureSet = model.UnitOfMeasureSet is null ? null : new UnitOfMeasureSetShortDto { Id = model.UnitOfMeasureSet.Id, Name = model.UnitOfMeasureSet.Name };
 
                 // A loaded dimension's current name is assumed unique so validation passes before
                 // the user edits it. A new dimension starts as not unique until checked.
@@ -395,6 +405,8 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
 
     private async Task<long> SaveInternal()
     {
+        // The grid's filled rows are the dimension's values.
+        Model.Values = Values.Where(x => !x.IsEmpty).Select(x => x.Model).ToList();
         return await _dimensionService.Save(Model);
     }
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using OMS.Attributes;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base.Filter;
@@ -114,7 +115,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public UnitOfMeasureTypeDto Type
         {
             get { return _type; }
-            set { SetProperty(() => Type, ref _type, value); }
+            set { if (SetProperty(() => Type, ref _type, value)) LoadDefaultUnitsOfMeasure().Forget(); }
         }
 
         public List<UnitOfMeasureTypeDto> Types
@@ -293,6 +294,14 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
             viewModel.ParentViewModel = this;
             viewModel.Initialize();
             return viewModel;
+        }
+
+        /// <summary>
+        /// The default unit is chosen among the units of the type, loaded as an existing set's are.
+        /// </summary>
+        private async Task LoadDefaultUnitsOfMeasure()
+        {
+            DefaultUnitsOfMeasure = _type?.Id is long typeId ? (await _service.LoadTypeById(typeId)).UnitsOfMeasure?.ToList() : null;
         }
 
         /// <summary>

@@ -20,6 +20,8 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
 
 namespace OMS.ViewModels.ItemReceipt.UserDialog;
 
@@ -31,7 +33,6 @@ public class ReceiveByPalletDialogViewModel : BaseShipReceiveByPalletDialogViewM
 {
     private readonly ItemReceiptService _itemReceiptService;
     private readonly NavigationExplorer _navigationExplorer;
-    private long? _warehouseId;
     private IList<long> _shipOrderIds;
 
     public ReceiveByPalletDialogViewModel(IValidationManager validationManager,
@@ -68,7 +69,7 @@ public class ReceiveByPalletDialogViewModel : BaseShipReceiveByPalletDialogViewM
         // Stays null when no "Warehouse" parameter is passed.
         if (ViewParams.HasValue<long?>("Warehouse"))
         {
-            _warehouseId = ViewParams.Get<long?>("Warehouse");
+            WarehouseId = ViewParams.Get<long?>("Warehouse");
         }
     }
 
@@ -76,9 +77,6 @@ public class ReceiveByPalletDialogViewModel : BaseShipReceiveByPalletDialogViewM
     {
         var searchFilter = GetFilter(filter.Search, (int)filter.Skip, (int)filter.Take);
 
-        // Assigned after GetFilter, so the warehouse passed to this dialog replaces the
-        // WarehouseId that GetFilter sets.
-        searchFilter.WarehouseId = _warehouseId;
         searchFilter.Status = PalletStatus.Open;
 
         // With no order Ids, open pallets from every order in the warehouse are listed.
@@ -103,6 +101,35 @@ public class ReceiveByPalletDialogViewModel : BaseShipReceiveByPalletDialogViewM
 
         // False when this page came back empty.
         return pallets.Any();
+    }
+
+    /// <summary>
+    /// Receives the picked pallets through the server, then closes.
+    /// </summary>
+    protected override async Task<bool> Save(BaseChildControl window)
+    {
+        var palletIds = SelectedPallets.Where(x => x.Id != null).Select(x => x.Id.Value).ToList();
+        await _itemReceiptService.ReceiveByPallets(palletIds);
+
+        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = true });
+
+        return true;
+    }
+
+    /// <summary>
+    /// Opened from the menu, the dialog has no warehouse, so a scanned pallet is looked up in all of
+    /// them.
+    /// </summary>
+    protected override async Task SearchPalletByBarcodeInternalAsync(string barcode)
+    {
+        if (WarehouseId is null)
+        {
+            var pallets = await PalletService.Search(new PalletFilter { NameOrBarcode = barcode });
+            AddPallet(pallets.FirstOrDefault(), true);
+            return;
+        }
+
+        await base.SearchPalletByBarcodeInternalAsync(barcode);
     }
 
     protected override bool CanAddPallet(PalletListDto pallet)

@@ -11,6 +11,7 @@ using OMS.Attributes;
 using OMS.Core.Providers;
 using OMS.Domain.Base;
 using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Vendor;
 using OMS.Measurements;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
@@ -207,7 +208,15 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public bool ReplaceOnSyncIsRequired => _replaceOnSyncIsRequired;
 
-        public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems => _replaceOnSyncItems;
+        public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems
+        {
+            get => _replaceOnSyncItems;
+            set
+            {
+                _replaceOnSyncItems = value;
+                RaisePropertyChanged(() => ReplaceOnSyncItems);
+            }
+        }
 
         public SellingItemModel SelectedReplaceOnSyncItem { get => _selectedReplaceOnSyncItem; set => _selectedReplaceOnSyncItem = value; }
 
@@ -217,7 +226,15 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public EntitySyncStatus SyncStatus => _syncStatus;
 
-        public ObservableRangeCollection<NameDto> Departments => _departments;
+        public ObservableRangeCollection<NameDto> Departments
+        {
+            get => _departments;
+            set
+            {
+                _departments = value;
+                RaisePropertyChanged(() => Departments);
+            }
+        }
 
         public NameDto SelectedDepartment => Model?.Department;
 
@@ -241,9 +258,25 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         {
         }
 
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+        public ObservableRangeCollection<VendorListDto> Vendors
+        {
+            get => _vendors;
+            set
+            {
+                _vendors = value;
+                RaisePropertyChanged(() => Vendors);
+            }
+        }
 
-        public VendorListDto SelectedVendor { get => _selectedVendor; set => _selectedVendor = value; }
+        public VendorListDto SelectedVendor
+        {
+            get => _selectedVendor;
+            set
+            {
+                _selectedVendor = value;
+                RaisePropertyChanged(() => SelectedVendor);
+            }
+        }
 
         public bool IsPreferredVendor => Model?.VendorPreferred == true;
 
@@ -304,18 +337,36 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public List<ItemType> ItemTypes => _itemTypes;
 
-        public ObservableCollection<NameDescriptionDto> Categories => _categories;
+        public ObservableCollection<NameDescriptionDto> Categories
+        {
+            get => _categories;
+            set
+            {
+                _categories = value;
+                RaisePropertyChanged(() => Categories);
+            }
+        }
 
         public List<NameDescriptionDto> SelectedCategories => Model?.Categories;
 
         public ObservableCollection<NameDescriptionDto> ItemClasses
         {
             get => _itemClasses;
+            set
+            {
+                _itemClasses = value;
+                RaisePropertyChanged(() => ItemClasses);
+            }
         }
 
         public ObservableCollection<BrandDto> Brands
         {
             get => _brands;
+            set
+            {
+                _brands = value;
+                RaisePropertyChanged(() => Brands);
+            }
         }
 
         public List<BrandDto> SelectedBrands => Model?.Brands;
@@ -324,7 +375,15 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public ChartOfAccountShortInfoDto SelectedIncomeAccount => Model?.IncomeChartOfAccount;
 
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> AssetAccounts => _assetAccounts;
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> AssetAccounts
+        {
+            get => _assetAccounts;
+            set
+            {
+                _assetAccounts = value;
+                RaisePropertyChanged(() => AssetAccounts);
+            }
+        }
 
         public ChartOfAccountShortInfoDto SelectedAssetAccount => Model?.AssetChartOfAccount;
 
@@ -338,11 +397,24 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public bool CannotChangeItemType => _cannotChangeItemType;
 
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> IncomeAccounts => _incomeAccounts;
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> IncomeAccounts
+        {
+            get => _incomeAccounts;
+            set
+            {
+                _incomeAccounts = value;
+                RaisePropertyChanged(() => IncomeAccounts);
+            }
+        }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> SoldAccounts
         {
             get => _soldAccounts;
+            set
+            {
+                _soldAccounts = value;
+                RaisePropertyChanged(() => SoldAccounts);
+            }
         }
 
         /// <summary>
@@ -352,6 +424,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         public ChartOfAccountShortInfoDto SelectedSoldAccount
         {
             get => Model?.SoldChartOfAccount;
+            set => SetProperty(() => SelectedSoldAccount, () => Model.SoldChartOfAccount, Model, value);
         }
 
         public string ManufacturerPartNumber => Model?.ManufacturerPartNumber;
@@ -469,29 +542,22 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         /// account lookups below search IncomeAccounts, AssetAccounts and SoldAccounts, so those
         /// searches must finish before the model is built.
         /// </summary>
-        /// <summary>
-        /// The id of the row selected in the editor's lists; cleared when the editor loads.
-        /// </summary>
-        public Guid? SelectedId { get; set; }
-
         protected override async Task<bool> InitializeInternal()
         {
-            SelectedId = default; 
-            
             // Each account list starts with the first 50 matches and no search text. An item whose
             // account is not among those 50 gets the fallback built below.
             var tasks = new Task[] { SearchIncomeAccountByName(new SearchFilterModel { Take = 50 }), SearchAssetAccountByName(new SearchFilterModel
                 {
                     Take = 50
                 }),
-                SearchSoldAccountByName(new SearchFilterModel { Take = 50 }), _companySettingsProvider.Get() };
+                SearchSoldAccountByName(new SearchFilterModel { Take = 50 }), SearchDepartmentsByName(new SearchFilterModel { Take = 50 }), _companySettingsProvider.Get() };
 
             await Task.WhenAll(tasks);
 
             var settings = await _companySettingsProvider.Get().ConfigureAwait(false);
-            await _brandService.Search(new BrandsFilter()).ConfigureAwait(false);
-            await _categoryService.Search(new CategoriesFilter()).ConfigureAwait(false);
-            await _itemClassService.Search(new ItemClassesFilter()).ConfigureAwait(false);
+            Brands = new ObservableCollection<BrandDto>(await _brandService.Search(new BrandsFilter()).ConfigureAwait(false));
+            Categories = new ObservableCollection<NameDescriptionDto>(await _categoryService.Search(new CategoriesFilter()).ConfigureAwait(false));
+            ItemClasses = new ObservableCollection<NameDescriptionDto>(await _itemClassService.Search(new ItemClassesFilter()).ConfigureAwait(false));
             _settings = settings;
             // The units of measure come from company settings. The selling size unit is later
             // given to every selling carton rule.
@@ -659,7 +725,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             if (filter.Skip == 0)
             {
-                _departments = new ObservableRangeCollection<NameDto>(result);
+                Departments = new ObservableRangeCollection<NameDto>(result);
             }
             else
             {
@@ -821,7 +887,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             if (filter.Skip == 0)
             {
-                _replaceOnSyncItems = new ObservableRangeCollection<SellingItemModel>(assemblyItems);
+                ReplaceOnSyncItems = new ObservableRangeCollection<SellingItemModel>(assemblyItems);
             }
             else
             {
@@ -857,7 +923,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             if (filter.Skip == 0)
             {
-                _incomeAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
+                IncomeAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
             }
             else
             {
@@ -878,7 +944,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             if (filter.Skip == 0)
             {
-                _soldAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
+                SoldAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
             }
             else
             {
@@ -899,7 +965,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             if (filter.Skip == 0)
             {
-                _assetAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
+                AssetAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
             }
             else
             {
@@ -915,7 +981,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             if (filter.Skip == 0)
             {
-                _vendors = new ObservableRangeCollection<VendorListDto>(result);
+                Vendors = new ObservableRangeCollection<VendorListDto>(result);
             }
             else
             {
@@ -926,20 +992,27 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         }
 
         /// <summary>
-        /// The vendor dialog returns null when it is cancelled, and then the list stays unchanged.
-        /// A new vendor is put first and selected.
+        /// The vendor dialog closes with the saved vendor, or with nothing when it is cancelled, and
+        /// then the list stays unchanged. A new vendor is put first and selected.
         /// </summary>
         private async void AddNewVendor(string vendorName)
         {
             ViewParams["AddNewSearch"] = vendorName;
-            var newVendor = _navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorListDto>();
-            if (newVendor == null)
+            if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>() is not { } vendor)
             {
                 return;
             }
 
+            var newVendor = new VendorListDto
+            {
+                Id = vendor.Id,
+                Name = vendor.DisplayName
+            };
+
+            // The list is only created by a search, so it may still be null.
+            Vendors ??= [];
             Vendors.Insert(0, newVendor);
-            _selectedVendor = newVendor;
+            SelectedVendor = newVendor;
         }
 
         /// <summary>

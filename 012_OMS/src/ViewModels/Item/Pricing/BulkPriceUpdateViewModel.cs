@@ -421,9 +421,10 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         ItemClassService itemClassService, ECommerceChannelService eCommerceChannelService, WarehouseService warehouseService,
         CustomerService customerService, NavigationExplorer navigationExplorer, DialogHelper dialogHelper, IExcelHelper excelHelper,
         MessageDialog messageDialog, CompanySettingsProvider companySettingsProvider, SecurityManager securityManager,
-        DynamicDictionaryService dynamicDictionaryService, PriceLevelService priceLevelService)
+        DynamicDictionaryService dynamicDictionaryService, PriceLevelService priceLevelService, ColumnSelectorViewModel columnSelector)
         : base(viewParams, itemService, navigationManager, messenger)
     {
+        ColumnSelector = columnSelector;
         _itemService = itemService;
         _vendorService = vendorService;
         _departmentService = departmentService;

@@ -127,8 +127,11 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         ItemsTabViewModel.ParentViewModel = this;
         ItemsTabViewModel.Initialize();
         OffersTabViewModel.ParentViewModel = this;
+        OffersTabViewModel.Initialize();
         OpportunitiesTabViewModel.ParentViewModel = this;
+        OpportunitiesTabViewModel.Initialize();
         SavedCatalogsHost.List.ParentViewModel = this;
+        SavedCatalogsHost.Initialize();
 
         return true;
     }

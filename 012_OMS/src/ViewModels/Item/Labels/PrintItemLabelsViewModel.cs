@@ -145,7 +145,7 @@ namespace OMS.ViewModels.Item.Labels
         }
 
         public ObservableRangeCollection<SellingItemModel> Items { get { return _items; } set { _items = value; RaisePropertyChanged(() => Items); } }
-        public SellingItemModel SelectedItem { get { return _selectedItem; } set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
+        public SellingItemModel SelectedItem { get { return _selectedItem; } set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); SetItem(value).Forget(); } }
         public ObservableRangeCollection<WarehouseDto> Warehouses { get { return _warehouses; } set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
         public WarehouseDto SelectedWarehouse { get { return _selectedWarehouse; } set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
         public string SearchQuery { get { return _searchQuery; } set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); } }

@@ -43,9 +43,9 @@ namespace OMS.ViewModels.Item.LotSerial
 
         public SearchSerialNumberTab SelectedTab => _selectedTab;
 
-        public string SerialNumber => _serialNumber;
-        public string ItemReceiptNumber => _itemReceiptNumber;
-        public string ShipOrderNumber => _shipOrderNumber;
+        public string SerialNumber { get => _serialNumber; set { _serialNumber = value; RaisePropertyChanged(() => SerialNumber); } }
+        public string ItemReceiptNumber { get => _itemReceiptNumber; set { _itemReceiptNumber = value; RaisePropertyChanged(() => ItemReceiptNumber); } }
+        public string ShipOrderNumber { get => _shipOrderNumber; set { _shipOrderNumber = value; RaisePropertyChanged(() => ShipOrderNumber); } }
 
         /// <summary>
         /// Only the item receipt number can be passed in, so the screen can open already filtered

@@ -11,7 +11,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 	/// <summary>
 	/// Row wrapper for one tax item in the list, carrying selection and sync state.
 	/// </summary>
-	public class TaxItemListModel : NotificationObject<TaxItemDto>, ISelectableListItem
+	public class TaxItemListModel : NotificationObject<TaxItemDto>, ISelectableListItem, IBaseListItemModel
 	{
 		/// <summary>
 		/// Held weakly so rows kept elsewhere do not keep the list view model alive;

@@ -113,7 +113,7 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
     public bool DoNotShowOnDashboard => Model.DoNotShowOnDashboard;
 
     public bool DoNotShowOnCommissionReport => Model.DoNotShowOnCommissionReport;
-    public ObservableRangeCollection<QuestionEditViewModel> Questions => _questions;
+    public ObservableRangeCollection<QuestionEditViewModel> Questions { get => _questions; private set => SetProperty(() => Questions, ref _questions, value); }
 
     public bool UseMarginForCommissions { get; set; }
 
@@ -132,6 +132,9 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
             await ValidateNameUniqueAsync();
         }
 
+        // The category's questions are edited as rows built from its list.
+        Questions = new ObservableRangeCollection<QuestionEditViewModel>((Model.Questions ?? []).Select(x => new QuestionEditViewModel { Model = x }));
+
         return true;
     }
 
@@ -140,6 +143,7 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
     /// </summary>
     protected override async Task<bool> SaveModelAsync(BaseChildControl window)
     {
+        Model.Questions = Questions.Select(x => x.Model).ToList();
         Model.Id = (await _categoryService.Save(Model)).Id;
         Messenger.Send(EventMessageTypes.AddedNewModel, Model);
 

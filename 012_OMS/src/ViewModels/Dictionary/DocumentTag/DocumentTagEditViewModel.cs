@@ -243,6 +243,13 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public UserModel SelectedTaskUser
         {
             get { return _selectedTaskUser; }
+            set
+            {
+                _selectedTaskUser = value;
+                Model.TaskAssignToUserId = value?.Id;
+                Model.TaskAssignToUserName = value?.Name;
+                RaisePropertyChanged(() => SelectedTaskUser);
+            }
         }
 
         public ObservableRangeCollection<UserModel> TaskUsers
@@ -419,6 +426,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                 // A stored mode of None means the next step was turned off; any other mode turns
                 // it on.
                 _allowNextStep = tag.NextStepMode != NextStepMode.No;
+                _selectedTaskUser = tag.TaskAssignToUserId is null ? null : new UserModel { Id = tag.TaskAssignToUserId, Name = tag.TaskAssignToUserName };
 
                 var selectedIds = tag.AllowedNextTagIds ?? [];
                 foreach (var chip in NextTagChips)

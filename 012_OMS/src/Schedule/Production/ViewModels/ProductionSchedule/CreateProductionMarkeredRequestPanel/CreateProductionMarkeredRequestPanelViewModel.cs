@@ -189,7 +189,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
     /// </summary>
     public bool ShowCalculationError => CalculationErrorPercent != 0 && CalculationErrorPercent.HasValue;
 
-    public NameDto WorkOrderTemplate => _workOrderTemplate;
+    public NameDto WorkOrderTemplate { get => _workOrderTemplate; set => _workOrderTemplate = value; }
 
     public ObservableRangeCollection<NameDto> WorkOrderTemplates { get => _workOrderTemplates; set => _workOrderTemplates = value; }
 

@@ -387,6 +387,22 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
 
         }
 
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.SalesRepIds = SelectedSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            Filter.AltSalesRepIds = SelectedAltSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            Filter.CustomerId = SelectedCustomer?.Id;
+            Filter.CustomerTypeId = SelectedCustomerType?.Id;
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.ChannelCustomerIds = SelectedChannels.ExtractCustomerIds();
+            Filter.ExcludeChannels = ExcludeChannels;
+            Filter.IncludeDraft = IncludeDraft;
+            Filter.ExcludeGiftCardSales = ExcludeGiftCardSales;
+            Filter.ExcludeVoucherSales = ExcludeVoucherSales;
+        }
+
         protected override async Task ClearFilter()
         {
             await base.ClearFilter();

@@ -215,6 +215,22 @@ namespace OMS.ViewModels.Reports.ExpirationDateReport
         /// never shows results for cleared criteria. SelectedWarehouses becomes an empty collection
         /// rather than null, so bindings keep a live instance.
         /// </summary>
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.ExpirationDateFrom = ListFilterDateRange?.DateRange?.StartDate;
+            Filter.ExpirationDateTo = ListFilterDateRange?.DateRange?.EndDate;
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.Sku = Sku;
+            Filter.DaysToExpireFrom = DaysToExpireFrom;
+            Filter.DaysToExpireTo = DaysToExpireTo;
+            Filter.SourceNumber = SourceNumber;
+            Filter.LotNumber = LotNumber;
+            Filter.Status = Status;
+            Filter.InventoryLocationId = SelectedInventoryLocation?.Id;
+            Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+        }
+
         protected override async Task ClearFilter()
         {
             SearchItemViewModel.Clear();

@@ -201,6 +201,17 @@ namespace OMS.ViewModels.Reports.InventoryAgingDetailReport
             });
         }
         
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.DateFrom = ListFilterDateRange?.DateRange?.StartDate;
+            Filter.DateTo = ListFilterDateRange?.DateRange?.EndDate;
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            Filter.Aging = SelectedAging ?? InventoryAging.None;
+            Filter.HideZeroQtyItems = OnlyItemsWithNotZeroQty;
+        }
+
         protected override async Task ClearFilter()
         {
             SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>();

@@ -285,6 +285,23 @@ namespace OMS.ViewModels.Reports.InventoryAgingSummary
             });
         }
 
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.DateFrom = ListFilterDateRange?.DateRange?.StartDate;
+            Filter.DateTo = ListFilterDateRange?.DateRange?.EndDate;
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            Filter.HideZeroQtyItems = OnlyItemsWithNotZeroQty;
+            Filter.ShowTotal30 = ShowTotal30;
+            Filter.ShowTotal60 = ShowTotal60;
+            Filter.ShowTotal90 = ShowTotal90;
+            Filter.ShowTotal120 = ShowTotal120;
+            Filter.ShowTotal180 = ShowTotal180;
+            Filter.ShowTotal365 = ShowTotal365;
+            Filter.ShowTotalOver365 = ShowTotalOver365;
+        }
+
         /// <summary>
         /// Restores the same defaults that InitializeInternal sets, except that the store selection
         /// is emptied rather than left untouched, and then reloads so the grid and the totals match

@@ -261,6 +261,17 @@ namespace OMS.ViewModels.Reports.InventoryCostManagementReport
             });
         }
 
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.DateFrom = ListFilterDateRange?.DateRange?.StartDate;
+            Filter.DateTo = ListFilterDateRange?.DateRange?.EndDate;
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.AddedBySource = AddedBySource;
+            Filter.UsedBySource = UsedBySource;
+            Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+        }
+
         protected override async Task ClearFilter()
         {
             AddedBySource = null;

@@ -187,6 +187,18 @@ namespace OMS.ViewModels.Reports.InventoryDetailsReport
             return await base.InitializeInternal();
         }
 
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.Status = SelectedStatus;
+            Filter.TransferNumber = TransferNumber;
+            Filter.TransferStatus = TransferStatus;
+            Filter.DisplayAllocatedOnSo = DisplayAllocatedOnSo;
+            Filter.OriginWarehouseIds = SelectedOriginWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            Filter.DestinationWarehouseIds = SelectedDestinationWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+        }
+
         protected override async Task ClearFilter()
         {
             SelectedStatus = null;
@@ -294,6 +306,7 @@ namespace OMS.ViewModels.Reports.InventoryDetailsReport
                 var stream = await _reportService.BuildInventoryDetailsExcelReport(
                     new()
                     {
+                        ItemId = Filter.ItemId,
                         SearchString = Filter.SearchString,
                         Status = Filter.Status,
                         TransferNumber = Filter.TransferNumber,

@@ -208,6 +208,15 @@ namespace OMS.ViewModels.Reports.InventoryItemScanLogReport
             return await base.InitializeInternal();
         }
 
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.DateFrom = ListFilterDateRange?.DateRange?.StartDate;
+            Filter.DateTo = ListFilterDateRange?.DateRange?.EndDate;
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.GroupByDate = GroupByDate;
+        }
+
         protected override async Task ClearFilter()
         {
             SearchItemViewModel.Clear();

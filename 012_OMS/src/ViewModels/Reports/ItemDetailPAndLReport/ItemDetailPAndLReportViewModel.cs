@@ -213,6 +213,15 @@ public class ItemDetailPAndLReportViewModel : ListViewModel<CustomerSalesRepItem
         });
     }
 
+    protected override void ApplySearchParams()
+    {
+        base.ApplySearchParams();
+        Filter.DateFrom = ListFilterDateRange?.DateRange?.StartDate;
+        Filter.DateTo = ListFilterDateRange?.DateRange?.EndDate;
+        Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+        Filter.ExcludeInReview = ExcludeInReview;
+    }
+
     protected override async Task ClearFilter()
     {
         ExcludeInReview = false;

@@ -215,6 +215,16 @@ public partial class PurchaseOrderItemsReportViewModel : ListViewModel<PurchaseO
     /// Resets every filter input, including the selection flag, then reloads. This runs against the
     /// now-empty filter, which CanSearch may reject because a date range is required.
     /// </summary>
+    protected override void ApplySearchParams()
+    {
+        base.ApplySearchParams();
+        Filter.DateFrom = ListFilterDateRange?.DateRange?.StartDate;
+        Filter.DateTo = ListFilterDateRange?.DateRange?.EndDate;
+        Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+        Filter.PurchaseOrderId = SelectedPoNumber?.Id;
+        Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+    }
+
     protected override async Task ClearFilter()
     {
         SelectedPoNumber = null;

@@ -287,6 +287,23 @@ public class SalesSummaryReportViewModel : BaseSalesRepReportViewModel<SalesSumm
         ColumnSelector?.Destroy();
     }
 
+    protected override void ApplySearchParams()
+    {
+        base.ApplySearchParams();
+        Filter.CustomerIds = CustomerIds;
+        Filter.CustomerTypeIds = SelectedCustomerTypes?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.SalesRepIds = SelectedSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.AltSalesRepIds = SelectedAltSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.ChannelCustomerIds = SelectedChannels.ExtractCustomerIds();
+        Filter.ExcludeChannels = ExcludeChannels;
+        Filter.ExcludeInReview = ExcludeInReview;
+        Filter.ExcludeProforma = !IncludeProforma;
+        Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+        Filter.ExcludeGiftCardSales = ExcludeGiftCardSales;
+        Filter.ExcludeVoucherSales = ExcludeVoucherSales;
+    }
+
     protected override async Task ClearFilter()
     {
         await base.ClearFilter();

@@ -26,6 +26,7 @@ using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums;
@@ -253,6 +254,17 @@ public class SalesTransactionsReportViewModel :
 
 	#region Protected methods
 
+	protected override void InitViewParamsInternal()
+	{
+		base.InitViewParamsInternal();
+
+		if (ViewParams.HasValue<SalesTransactionsFilter>("InputFilterParams"))
+		{
+			_initFilter = ViewParams.Get<SalesTransactionsFilter>("InputFilterParams");
+			InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+		}
+	}
+
 	protected override async Task<bool> InitializeInternal()
 	{
 		// The quick-view panels are initialized before any data is loaded, so they are ready when
@@ -340,6 +352,23 @@ public class SalesTransactionsReportViewModel :
 			item.Model = x;
 			return item;
 		});
+	}
+
+	protected override void ApplySearchParams()
+	{
+		base.ApplySearchParams();
+		Filter.CustomerId = SelectedCustomer?.Id;
+		Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+		Filter.UserId = SelectedUser?.Id;
+		Filter.CustomerTypeIds = SelectedCustomerTypes?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+		Filter.SalesRepIds = SelectedSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+		Filter.AltSalesRepIds = SelectedAltSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+		Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+		Filter.OrderNumber = OrderNumber;
+		Filter.PaymentType = SelectedPaymentType;
+		Filter.PaymentNumber = PaymentNumber;
+		Filter.IncludeDraft = IncludeDraft;
+		Filter.ShowOnlyReturns = ShowOnlyReturns;
 	}
 
 	protected override async Task ClearFilter()

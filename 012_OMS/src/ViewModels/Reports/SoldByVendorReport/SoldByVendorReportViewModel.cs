@@ -28,6 +28,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
 using OMS.Models.Shared.SqlTypes;
 using OMS.Navigation;
+using OMS.Shared.Common.DateRange;
 
 namespace OMS.ViewModels.Reports.SoldByVendorReport
 {
@@ -167,11 +168,37 @@ namespace OMS.ViewModels.Reports.SoldByVendorReport
             return Guid.NewGuid();
         }
 
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<SoldByVendorFilter>("InputFilterParams"))
+                _initFilter = ViewParams.Get<SoldByVendorFilter>("InputFilterParams");
+        }
+
         protected override async Task<bool> InitializeInternal()
         {
             // Categories are loaded before the base initialization runs, so they are in place
             // before anything the base does during setup.
             Categories = new ObservableRangeCollection<CategoryDto>(await _categoryService.GetAll());
+
+            if (_initFilter != null)
+            {
+                InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+
+                if (_initFilter.VendorId == -1)
+                {
+                    SelectedVendor = new VendorListDto { Id = -1, Name = "NO Vendor" };
+                }
+                else if (_initFilter.VendorId != null)
+                {
+                    var vendor = await _vendorService.Get(_initFilter.VendorId.Value);
+                    SelectedVendor = new VendorListDto { Id = vendor.Id, Name = vendor.DisplayName };
+                }
+
+                if (_initFilter.ItemId != null)
+                    await SearchItemViewModel.SetItemIdAsync(_initFilter.ItemId.Value);
+            }
 
             return await base.InitializeInternal();
         }
@@ -190,6 +217,15 @@ namespace OMS.ViewModels.Reports.SoldByVendorReport
 
                 return vm;
             });
+        }
+
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.VendorId = SelectedVendor?.Id;
+            Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+            Filter.Description = Description;
+            Filter.CategoryIds = SelectedCategories?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
         }
 
         protected override async Task ClearFilter()

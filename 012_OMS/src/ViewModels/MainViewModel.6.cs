@@ -341,13 +341,13 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowSalesByItemDetailCommand,
-                    () => _explorer.ShowSalesByItemDetail(false));
+                    () => { ViewParams["NeedCommissionInfo"] = false; _explorer.ShowSalesByItemDetail(false); });
             }
         }
 
         /// <summary>
         /// Sets NeedCommissionInfo in ViewParams and passes true to the same explorer method, so
-        /// both sources carry the commission request. Nothing in this command sets the key back to
+        /// both sources carry the commission request. The plain entry above sets the key back to
         /// false.
         /// </summary>
         public DelegateCommand ShowSalesByItemDetailCommissionCommand
@@ -395,7 +395,7 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowCustomerBalanceDetailCommand,
-                    () => _explorer.ShowCustomerBalanceDetail(false));
+                    () => { ViewParams["IsCollectionReport"] = false; _explorer.ShowCustomerBalanceDetail(false); });
             }
         }
 
@@ -588,7 +588,7 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowARAgingSummaryCommand,
-                    () => _explorer.ShowARAgingSummary(false));
+                    () => { ViewParams["IsSalesAgingReport"] = false; _explorer.ShowARAgingSummary(false); });
             }
         }
 

@@ -275,6 +275,21 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
 
         #region Methods
 
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            IsSalesAgingReport = ViewParams.Get<bool>("IsSalesAgingReport");
+
+            if (ViewParams.HasValue<ARSummaryFilter>("InputFilterParams"))
+            {
+                var filter = ViewParams.Get<ARSummaryFilter>("InputFilterParams");
+                _initSalesRepIds = filter.SalesRepIds;
+                _initCustomerTypeIds = filter.CustomerTypeIds;
+                _initCustomerName = filter.CustomerName;
+            }
+        }
+
         protected override async Task<bool> InitializeInternal()
         {
             DateTo ??= DateTime.Today;
@@ -385,6 +400,7 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
             Filter.ShowOnlyCreditBalances = ShowOnlyCreditBalances;
             Filter.ShowOverThreshold = ShowOverThreshold;
             Filter.OverThresholdAmount = OverThresholdAmount;
+            Filter.IsSalesAgingReport = IsSalesAgingReport;
         }
 
         protected override async Task ClearFilter()
@@ -1031,7 +1047,7 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
 
         private async Task PrintCustomerBalance()
         {
-            await _openBalancePrintManager.PrintOpenBalanceReportByIds(GetSelectedItems(), IncludeProformaInvoices, IncludeInReviewInvoices);
+            await _openBalancePrintManager.PrintOpenBalanceReportByIds(GetSelectedItems(), includeOpenSo: false, IncludeInReviewInvoices);
         }
 
         private async Task DownloadStatements()

@@ -74,7 +74,7 @@ public class MerchantOnlineTransactionReportItemViewModel : EditViewModel<Mercha
         RaisePropertyChanged(() => Selected);
     }
 
-    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
     #region LookUps
 

@@ -119,7 +119,7 @@ namespace OMS.ViewModels.Reports.MerchantOnlineTransactionReport
 
         public DateTime? LastTransactionDate { get => _lastTransactionDate; set { _lastTransactionDate = value; RaisePropertyChanged(nameof(LastTransactionDate)); } }
 
-        public PaymentProviderType ProviderType { get => _providerType; set { _providerType = value; RaisePropertyChanged(nameof(ProviderType)); } }
+        public PaymentProviderType ProviderType { get => _providerType; set { _providerType = value; RaisePropertyChanged(nameof(ProviderType)); UpdateAccessSettings().Forget(); } }
 
         public IList<PaymentProviderType> ProviderTypes { get => _providerTypes; set { _providerTypes = value; RaisePropertyChanged(nameof(ProviderTypes)); } }
 

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using OMS.Shared.Common.DateRange;
 using DevExpress.Xpf.Core;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -408,6 +409,19 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
     #endregion
 
     #region Protected methods
+
+    protected override void InitViewParamsInternal()
+    {
+        base.InitViewParamsInternal();
+
+        NeedCommissionInfo = ViewParams.Get<bool>("NeedCommissionInfo");
+
+        if (ViewParams.HasValue<SalesByItemDetailReportInitModel>("InputModel"))
+        {
+            _initModel = ViewParams.Get<SalesByItemDetailReportInitModel>("InputModel");
+            InitDateRange = new DateRange { StartDate = _initModel.DateFrom, EndDate = _initModel.DateTo };
+        }
+    }
 
     protected override async Task<bool> InitializeInternal()
     {

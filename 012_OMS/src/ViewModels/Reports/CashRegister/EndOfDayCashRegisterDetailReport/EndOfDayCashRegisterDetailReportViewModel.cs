@@ -22,6 +22,7 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers;
@@ -277,6 +278,17 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashRegisterDetailReport
             return Guid.NewGuid();
         }
 
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<SalesTransactionsFilter>("InputFilterParams"))
+            {
+                _initFilter = ViewParams.Get<SalesTransactionsFilter>("InputFilterParams");
+                InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+            }
+        }
+
         protected override async Task<bool> InitializeInternal()
         {
             // The quick view panel is initialized before anything else, ahead of the company
@@ -339,6 +351,17 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashRegisterDetailReport
                 itemViewModel.Model = x;
                 return itemViewModel;
             });
+        }
+
+        protected override void ApplySearchParams()
+        {
+            base.ApplySearchParams();
+            Filter.OrderNumber = OrderNumber;
+            Filter.CashRegisterBatchNumber = BatchNumber;
+            Filter.CustomerId = SelectedCustomer?.Id;
+            Filter.CashRegisterId = SelectedCashRegister?.Id;
+            Filter.SetWarehouse(SelectedWarehouse?.Id);
+            Filter.UserId = SelectedUser?.Id;
         }
 
         protected override async Task ClearFilter()
@@ -525,7 +548,7 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashRegisterDetailReport
             if (dialog.ShowDialog() == true)
             {
                 await OpenLoadProgress();
-                using var stream = await _reportService.BuildSalesTransactionsExcelReport(Filter);
+                using var stream = await _reportService.BuildEndOfDayCashRegisterDetailExcelReport(Filter);
                 var fileName = dialog.FileName;
                 // FileMode.Create overwrites an existing file at the chosen path.
                 using (FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))

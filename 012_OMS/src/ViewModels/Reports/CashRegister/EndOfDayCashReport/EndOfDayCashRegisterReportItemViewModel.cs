@@ -15,7 +15,7 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashReport
     /// as zero.
     /// </summary>
     public class EndOfDayCashRegisterReportItemViewModel : NotificationObject<SalesTransactionListItemDto>
-        , IBaseListItemModel
+        , IBaseListItemModel, ISelectableItemViewModel
     {
         private readonly NavigationExplorer _navigationExplorer;
         private readonly ViewParams _viewParams;
@@ -104,6 +104,8 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashReport
             _selected = value;
             RaisePropertyChanged(() => Selected);            
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         /// <summary>
         /// The view params must be filled before the dialog is shown, because the close-register

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.CashRegister.Services;
@@ -137,7 +138,17 @@ public partial class EndOfDayCashRegisterReportViewModel : ListViewModel<SalesTr
     public DelegateCommand PrintCommand => GetCommand<DelegateCommand, BaseChildControl>(() => PrintCommand, Print, CanPrint);
     public DelegateCommand ShowPayoutDetailsPanelCommand => GetCommand<DelegateCommand>(() => ShowPayoutDetailsPanelCommand, ShowPayoutDetailsPanel);
 
-    public CloseCashRegisterStatus SelectedTab => _selectedTab;
+    public CloseCashRegisterStatus SelectedTab
+    {
+        get => _selectedTab;
+        set
+        {
+            _selectedTab = value;
+            RaisePropertyChanged(() => SelectedTab);
+            ColumnSelector?.Refresh();
+            Search().Forget();
+        }
+    }
 
     public PayoutDetailsPanelViewModel PayoutDetailsPanel { get; set; }
 

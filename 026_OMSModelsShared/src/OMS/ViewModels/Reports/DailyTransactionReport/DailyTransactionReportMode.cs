@@ -10,7 +10,7 @@ public enum DailyTransactionReportMode
     Ecommerce = 2,
 
     Pos = POS,
-    Ecp = 3,
-    CashRegister = 4,
-    Normal = 5
+    Ecp = Ecommerce,
+    CashRegister = POS,
+    Normal = Default
 }

@@ -59,7 +59,7 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
     long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
     public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
+    bool ISelectableItemViewModel.Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.ChildSelectionChanged(); } }
 
     public NameDto? SalesRep => Model.SalesRep;
 

@@ -188,19 +188,19 @@ namespace OMS.ViewModels.Commission
         public CommissionType? BulkCommissionType
         {
             get => _bulkCommissionType;
-            set { _bulkCommissionType = value; RaisePropertyChanged(() => BulkCommissionType); }
+            set => SetProperty(() => BulkCommissionType, ref _bulkCommissionType, value);
         }
 
         public decimal? BulkValue
         {
             get => _bulkValue;
-            set { _bulkValue = value; RaisePropertyChanged(() => BulkValue); }
+            set => SetProperty(() => BulkValue, ref _bulkValue, value);
         }
 
         public CommissionBase? BulkCommissionBase
         {
             get => _bulkCommissionBase;
-            set { _bulkCommissionBase = value; RaisePropertyChanged(() => BulkCommissionBase); }
+            set => SetProperty(() => BulkCommissionBase, ref _bulkCommissionBase, value);
         }
 
         public string BillNumber
@@ -548,6 +548,7 @@ namespace OMS.ViewModels.Commission
             // every row. On an empty list, All returns true, so the header shows as checked.
             _selectAll = Items.All(x => x.Selected);
             RaisePropertyChanged(() => SelectAll);
+            RaiseCanExecuteChanged();
         }
 
         public void RecalculateFooter(long? salesRepId)

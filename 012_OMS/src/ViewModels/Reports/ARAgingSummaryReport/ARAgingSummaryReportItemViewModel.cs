@@ -10,7 +10,7 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
     /// View model for one row of the AR aging summary; RowType decides whether values come from the
     /// model or from synthetic group fields.
     /// </summary>
-    public class ARAgingSummaryReportItemViewModel : NotificationObject<ARSummaryInfoDto>, IBaseListItemModel
+    public class ARAgingSummaryReportItemViewModel : NotificationObject<ARSummaryInfoDto>, IBaseListItemModel, ISelectableItemViewModel
     {
         /// <summary>
         /// Weak so a row does not keep the report view model alive; ParentViewModel reads null once
@@ -223,5 +223,7 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
             _selected = value;
             RaisePropertyChanged(() => Selected, false);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
     }
 }

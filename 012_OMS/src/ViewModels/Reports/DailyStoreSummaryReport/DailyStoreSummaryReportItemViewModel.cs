@@ -103,6 +103,6 @@ namespace OMS.ViewModels.Reports.DailyStoreSummaryReport
 			RaisePropertyChanged(() => Selected);
 		}
 
-		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+		bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 	}
 }

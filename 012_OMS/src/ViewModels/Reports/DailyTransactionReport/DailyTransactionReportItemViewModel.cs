@@ -116,6 +116,6 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             RaisePropertyChanged(() => Selected);
         }
 
-        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
     }
 }

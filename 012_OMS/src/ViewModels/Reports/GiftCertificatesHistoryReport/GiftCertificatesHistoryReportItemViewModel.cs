@@ -49,5 +49,5 @@ public class GiftCertificatesHistoryReportItemViewModel : NotificationObject<Gif
         RaisePropertyChanged(() => Selected);
     }
 
-    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

@@ -61,6 +61,6 @@ namespace OMS.ViewModels.Reports.InventoryAgingDetailReport
             RaisePropertyChanged(() => Selected);
         }
 
-        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
     }
 }

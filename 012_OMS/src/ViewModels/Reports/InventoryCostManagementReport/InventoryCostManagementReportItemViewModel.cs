@@ -11,7 +11,7 @@ namespace OMS.ViewModels.Reports.InventoryCostManagementReport
     /// </summary>
     public class InventoryCostManagementReportItemViewModel : 
         NotificationObject<InventoryCostManagementItemDto>,
-        IBaseListItemModel
+        IBaseListItemModel, ISelectableItemViewModel
     {
         /// <summary>
         /// Held weakly so a row does not keep the parent report alive; the getter returns null once
@@ -65,6 +65,8 @@ namespace OMS.ViewModels.Reports.InventoryCostManagementReport
             _selected = value;
             RaisePropertyChanged(() => Selected, false, true);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         /// <summary>
         /// Sets the cost without going through the Cost setter, so the parent's bulk update is not

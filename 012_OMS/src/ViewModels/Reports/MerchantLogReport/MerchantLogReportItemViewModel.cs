@@ -53,7 +53,7 @@ namespace OMS.ViewModels.Reports.MerchantLogReport
    RaisePropertyChanged(() => Selected, false, true);
   }
 
-  bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+  bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
   #endregion
 

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using DevExpress.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -140,7 +141,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
         public string OrderNumber { get => _orderNumber; set { _orderNumber = value; RaisePropertyChanged(() => OrderNumber); } }
         public string PaymentTypeNumber { get => _paymentTypeNumber; set { _paymentTypeNumber = value; RaisePropertyChanged(() => PaymentTypeNumber); } }
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(() => Customers); } }
-        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); } }
         public IList<long> CustomerIds { get; set; }
         public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
         public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set { _selectedWarehouses = value; RaisePropertyChanged(() => SelectedWarehouses); } }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System.Collections.ObjectModel;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -148,6 +149,7 @@ public class PaymentsByCustomerSummaryReportViewModel
         {
             _selectedCustomer = value;
             RaisePropertyChanged(() => SelectedCustomer);
+            _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget();
         }
     }
 

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -116,6 +117,7 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
             {
                 _selectedCustomer = value;
                 RaisePropertyChanged(() => SelectedCustomer);
+                _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget();
             }
         }
 

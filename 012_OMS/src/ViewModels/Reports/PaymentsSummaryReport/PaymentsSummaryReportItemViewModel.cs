@@ -122,7 +122,7 @@ public class PaymentsSummaryReportItemViewModel : NotificationObject<PaymentsSum
         RaisePropertyChanged(() => Selected);
     }
 
-    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
     /// <summary>
     /// Only updates the local model and the binding. Nothing here saves the received state back to

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 #region Using Statements
 
 using System;
@@ -239,7 +240,7 @@ namespace OMS.ViewModels.Reports.PaymentsSummaryReport
         public CustomerShortDto SelectedCustomer
         {
             get => _selectedCustomer;
-            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); }
+            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
         }
 
         public ApplicationType? ApplicationType

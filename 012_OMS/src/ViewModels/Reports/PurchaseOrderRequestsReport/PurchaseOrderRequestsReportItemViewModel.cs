@@ -75,6 +75,6 @@ namespace OMS.ViewModels.Reports.PurchaseOrderRequestsReport
             RaisePropertyChanged(() => Selected);
         }
 
-        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
     }
 }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -253,7 +254,7 @@ namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
         public CustomerShortDto SelectedCustomer
         {
             get => _selectedCustomer;
-            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); }
+            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
         }
         public IList<long> CustomerIds { get; set; }
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes

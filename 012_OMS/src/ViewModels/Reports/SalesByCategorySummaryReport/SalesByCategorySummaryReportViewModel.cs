@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System.IO;
 using OMS.Domain.Models.Filter;
 using OMS.Utils.Helpers;
@@ -212,7 +213,7 @@ public class SalesByCategorySummaryReportViewModel : BaseSalesRepReportViewModel
     public CustomerShortDto SelectedCustomer
     {
         get => _selectedCustomer;
-        set { _selectedCustomer = value; RaisePropertyChanged(nameof(SelectedCustomer)); }
+        set { _selectedCustomer = value; RaisePropertyChanged(nameof(SelectedCustomer)); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
     }
 
     public IList<long> CustomerIds { get; set; }

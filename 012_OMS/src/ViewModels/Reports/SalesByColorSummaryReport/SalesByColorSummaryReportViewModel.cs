@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -132,7 +133,7 @@ public class SalesByColorSummaryReportViewModel : BaseSalesRepReportViewModel<
     public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
     public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => SetProperty(() => SelectedWarehouses, ref _selectedWarehouses, value); }
     public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
-    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); }
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); } }
     public IList<long> CustomerIds { get; set; }
     public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
     public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set => SetProperty(() => SelectedCustomerTypes, ref _selectedCustomerTypes, value); }

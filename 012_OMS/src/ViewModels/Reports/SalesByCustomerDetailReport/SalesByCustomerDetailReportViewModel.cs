@@ -248,7 +248,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
 
         public CustomerShortDto SelectedCustomer {
             get => _selectedCustomer;
-            set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value);
+            set { SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
         }
 
         public IList<long> CustomerIds { get; set; }

@@ -215,7 +215,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
         public CustomerShortDto SelectedCustomer
         {
             get => _selectedCustomer;
-            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); }
+            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
         }
 
         public IList<long> CustomerIds { get; set; }

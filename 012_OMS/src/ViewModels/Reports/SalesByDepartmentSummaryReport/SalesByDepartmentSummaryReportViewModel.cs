@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using DevExpress.Xpf.Grid;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -284,7 +285,7 @@ namespace OMS.ViewModels.Reports.SalesByDepartmentSummaryReport
         public CustomerShortDto SelectedCustomer
         {
             get => _selectedCustomer;
-            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); }
+            set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
         }
 
         public IList<long> CustomerIds { get; set; }

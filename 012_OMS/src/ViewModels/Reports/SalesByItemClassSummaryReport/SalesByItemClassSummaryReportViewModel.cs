@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -241,7 +242,7 @@ public class
     public Models.Shared.Customer.CustomerShortDto SelectedCustomer
     {
         get => _selectedCustomer;
-        set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); }
+        set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
     }
 
     public IList<long> CustomerIds { get; set; }

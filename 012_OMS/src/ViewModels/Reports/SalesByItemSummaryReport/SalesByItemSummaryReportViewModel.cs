@@ -164,7 +164,7 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
     public CustomerShortDto SelectedCustomer
     {
         get { return _selectedCustomer; }
-        set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); }
+        set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget(); }
     }
 
     /// <summary>

@@ -129,6 +129,7 @@ public class SalesSummaryReportViewModel : BaseSalesRepReportViewModel<SalesSumm
         {
             _selectedCustomer = value;
             RaisePropertyChanged(() => SelectedCustomer);
+            _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget();
         }
     }
 

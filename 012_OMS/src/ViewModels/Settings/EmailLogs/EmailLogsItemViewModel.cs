@@ -12,7 +12,7 @@ using OMS.Models.Shared.Settings;
 
 namespace OMS.ViewModels.Settings.EmailLogs
 {
-    public class EmailLogsItemViewModel : EditViewModel<EmailLogsListItemDto>, IBaseListItemModel
+    public class EmailLogsItemViewModel : EditViewModel<EmailLogsListItemDto>, IBaseListItemModel, ISelectableItemViewModel
     {
         private readonly ITransactionNavigationHelper _transactionNavigationHelper;
 
@@ -69,6 +69,8 @@ namespace OMS.ViewModels.Settings.EmailLogs
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         private void OpenOrderEdit()
         {

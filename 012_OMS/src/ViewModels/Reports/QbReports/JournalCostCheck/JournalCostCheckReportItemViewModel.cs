@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Models;
 using System;
 using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Reports.QuickBooks;
@@ -6,7 +7,7 @@ using OMS.Shared.Common;
 namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
 {
     public class JournalCostCheckReportItemViewModel
-        : NotificationObject<JournalCostCheckItemDto>, Shared.Common.Models.IBaseListItemModel, Shared.Common.Models.IIdModel
+        : NotificationObject<JournalCostCheckItemDto>, Shared.Common.Models.IBaseListItemModel, Shared.Common.Models.IIdModel, ISelectableItemViewModel
     {
         /// <summary>
         /// Held weakly so that a row kept alive elsewhere does not keep the list view model alive.
@@ -166,5 +167,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
     }
 }

@@ -11,7 +11,7 @@ namespace OMS.ViewModels.Reports.QbReports.LandedCostJournal;
 /// </summary>
 public class LandedCostJournalReportItemViewModel : NotificationObject<LandedCostJournalItemDto>,
     IBaseListItemModel,
-    IIdModel
+    IIdModel, ISelectableItemViewModel
 {
     /// <summary>
     /// Holding the parent weakly keeps a row from keeping the list view model alive.
@@ -116,4 +116,6 @@ public class LandedCostJournalReportItemViewModel : NotificationObject<LandedCos
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

@@ -8,7 +8,7 @@ using OMS.Shared.Common.Models;
 
 namespace OMS.ViewModels.Reports.QbReports.QbAssetJournalSync;
 
-public class QbAssetJournalSyncReportItemViewModel : NotificationObject<QbAssetJournalSyncItemDto>, IBaseListItemModel, IIdModel
+public class QbAssetJournalSyncReportItemViewModel : NotificationObject<QbAssetJournalSyncItemDto>, IBaseListItemModel, IIdModel, ISelectableItemViewModel
 {
     /// <summary>
     /// Held weakly so a row does not keep its parent list alive.
@@ -75,4 +75,6 @@ public class QbAssetJournalSyncReportItemViewModel : NotificationObject<QbAssetJ
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

@@ -11,7 +11,7 @@ namespace OMS.ViewModels.Reports.QbReports.QbChartOfAccountReport
 	/// <summary>
 	/// One chart-of-account row: read-only fields from the model plus a local selection flag.
 	/// </summary>
-	public class QbChartOfAccountItemViewModel : NotificationObject<QbChartOfAccountReportListDto>, IBaseListItemModel
+	public class QbChartOfAccountItemViewModel : NotificationObject<QbChartOfAccountReportListDto>, IBaseListItemModel, ISelectableItemViewModel
 	{
 		#region Private fields
 		/// <summary>
@@ -53,6 +53,8 @@ namespace OMS.ViewModels.Reports.QbReports.QbChartOfAccountReport
 			_selected = value;
 			RaisePropertyChanged(() => Selected);
 		}
+
+		bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 		#endregion
 	}
 }

@@ -53,5 +53,5 @@ public class QbCustomerReportItemViewModel : NotificationObject<QbCustomerListDt
         RaisePropertyChanged(() => Selected);
     }
 
-    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

@@ -94,5 +94,5 @@ public class QbCustomerTransactionReportItemViewModel
         RaisePropertyChanged(() => Selected, false, true);
     }
 
-    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

@@ -11,7 +11,7 @@ namespace OMS.ViewModels.Reports.QbReports.QbVendorReport;
 /// Row model for one vendor in the sync report, exposing the DTO fields read-only for the grid plus
 /// a local selection flag that is not stored in the DTO.
 /// </summary>
-public class QbVendorReportItemViewModel : NotificationObject<QbVendorListDto>, IBaseListItemModel
+public class QbVendorReportItemViewModel : NotificationObject<QbVendorListDto>, IBaseListItemModel, ISelectableItemViewModel
 {
    /// <summary>
    /// Held weakly so a row kept alive by a binding does not keep the whole list view model alive;
@@ -55,4 +55,6 @@ public class QbVendorReportItemViewModel : NotificationObject<QbVendorListDto>, 
       _selected = value;
       RaisePropertyChanged(() => Selected, false, true);
    }
+
+   bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

@@ -12,7 +12,7 @@ namespace OMS.ViewModels.Reports.QbReports.QbVendorReport;
 /// Row model for one vendor transaction in the sync report, mirroring the vendor row but carrying
 /// number, date, type and amount.
 /// </summary>
-public class QbVendorTransactionReportItemViewModel : NotificationObject<QbVendorTransactionReportListDto>, IBaseListItemModel
+public class QbVendorTransactionReportItemViewModel : NotificationObject<QbVendorTransactionReportListDto>, IBaseListItemModel, ISelectableItemViewModel
 {
    /// <summary>
    /// Weak so rows do not keep the parent list alive; Target is null after it is collected.
@@ -63,4 +63,6 @@ public class QbVendorTransactionReportItemViewModel : NotificationObject<QbVendo
       _selected = value;
       RaisePropertyChanged(() => Selected, false, true);
    }
+
+   bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

@@ -235,6 +235,15 @@ public class DailySoldByVendorReportViewModel : BaseReportViewModel<DailySoldByV
         });
     }
 
+    protected override void ApplySearchParams()
+    {
+        base.ApplySearchParams();
+        Filter.VendorId = SelectedVendor?.Id;
+        Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+        Filter.Description = Description;
+        Filter.CategoryIds = SelectedCategories?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+    }
+
     protected override async Task ClearFilter()
     {
         // Base filter state is cleared first; local filters are then reset and the data reloaded,

@@ -129,6 +129,7 @@ public class SalesSummaryReportViewModel : BaseSalesRepReportViewModel<SalesSumm
         {
             _selectedCustomer = value;
             RaisePropertyChanged(() => SelectedCustomer);
+            _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget();
         }
     }
 
@@ -285,6 +286,23 @@ public class SalesSummaryReportViewModel : BaseSalesRepReportViewModel<SalesSumm
     {
         base.DestroyInternal();
         ColumnSelector?.Destroy();
+    }
+
+    protected override void ApplySearchParams()
+    {
+        base.ApplySearchParams();
+        Filter.CustomerIds = CustomerIds;
+        Filter.CustomerTypeIds = SelectedCustomerTypes?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.SalesRepIds = SelectedSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.AltSalesRepIds = SelectedAltSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        Filter.ChannelCustomerIds = SelectedChannels.ExtractCustomerIds();
+        Filter.ExcludeChannels = ExcludeChannels;
+        Filter.ExcludeInReview = ExcludeInReview;
+        Filter.ExcludeProforma = !IncludeProforma;
+        Filter.ItemId = SearchItemViewModel?.SelectedItem?.Id;
+        Filter.ExcludeGiftCardSales = ExcludeGiftCardSales;
+        Filter.ExcludeVoucherSales = ExcludeVoucherSales;
     }
 
     protected override async Task ClearFilter()

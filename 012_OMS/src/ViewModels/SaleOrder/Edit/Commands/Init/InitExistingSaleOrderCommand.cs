@@ -18,8 +18,8 @@ using OMS.ViewModels.SaleOrder.Edit.Commands.Models;
 namespace OMS.ViewModels.SaleOrder.Edit.Commands.Init;
 
 /// <summary>
-/// Prepares an already saved order for editing: item rows, expense rows, contact emails and the
-/// payment panel owner. Returns false on any exception instead of throwing.
+/// Prepares an already saved order for editing: loads it by its id (unless a model was handed in),
+/// then item rows, expense rows, contact emails and the payment panel owner. Returns false on any exception instead of throwing.
 /// </summary>
 public class InitExistingSaleOrderCommand(
     SaleOrderService saleOrderService,
@@ -39,6 +39,9 @@ public class InitExistingSaleOrderCommand(
     {
         try
         {
+	        if (vm.InitOrderModel == null)
+		        vm.Model = await _saleOrderService.Get(vm.Model.Id!.Value);
+
 	        await _initSaleOrderItemsCommand.ExecuteAsync(new InitSaleOrderItemsCommandModel
 	        {
 		        SaleOrder = vm,
@@ -47,6 +50,7 @@ public class InitExistingSaleOrderCommand(
             // Expense rows are built from vm.Model.Expenses, so the model must already be loaded
             // here.
             vm.Expenses.AddRange(await GetExpenses(vm, vm.Model.Expenses));
+            vm.OnModelLoaded();
 
             await LoadContactCards(vm);
             InitCustomer(vm);

@@ -338,7 +338,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public virtual decimal? Ordered
         {
             get => Model.Qty;
-            set => SetProperty(() => Ordered, () => Model.Qty, Model, value);
+            set
+            {
+                if (SetProperty(() => Ordered, () => Model.Qty, Model, value))
+                {
+                    CalculatePiecesQty();
+                    CalculateAmount();
+                    ParentViewModel.IsChanged = true;
+                }
+            }
         }
 
         public decimal? OriginalDraftQty

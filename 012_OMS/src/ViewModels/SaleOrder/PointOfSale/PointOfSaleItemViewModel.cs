@@ -281,7 +281,17 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         [RequiredRule(Order = 0)]
         [NotZeroQtyRule(Order = 1)]
-        public decimal? Ordered { get => Model.Qty; set => SetProperty(() => Ordered, () => Model.Qty, Model, value); }
+        public decimal? Ordered
+        {
+            get => Model.Qty;
+            set
+            {
+                if (SetProperty(() => Ordered, () => Model.Qty, Model, value))
+                {
+                    CalculateAmount();
+                }
+            }
+        }
 
         public bool RequiresNotNullRateValidation => _requiresNotNullRateValidation;
         

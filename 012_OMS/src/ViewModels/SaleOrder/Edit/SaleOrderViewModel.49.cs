@@ -424,7 +424,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return false;
             }
 
-            return await _saleOrderSaveManager.Save(window, SaveSaleOrderNextAction.Close, false);
+            return await _saleOrderSaveManager.Save(window, SaveSaleOrderNextAction.Ship, false);
         }
 
         private async Task<bool> ResolveShippingRestrictionsAsync()

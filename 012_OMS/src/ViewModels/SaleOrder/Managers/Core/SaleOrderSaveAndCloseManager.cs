@@ -634,6 +634,8 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             var saleOrderItems = _saleOrderUtilsManager.GetItemModels();
             viewModel.Model.ReceivePayment = viewModel.PaymentPanel?.PaymentViewModel?.GetModel();
             _saleOrderSaveDraftManager.SaveExpenses(viewModel);
+            // The quick save's CreatePickOrder next action asks the save for the pick order.
+            createPickOrderAfterSave |= nextAction == SaveSaleOrderNextAction.CreatePickOrder;
 
             var result = viewModel.IsNotProcessed || viewModel.Model.Id == null
                 ? await _saleOrderService.SaveAndClose(viewModel.Model, saleOrderItems, viewModel.Model.ReceivePayment, createPickOrderAfterSave)
@@ -670,6 +672,10 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                     {
                         _navigationExplorer.CloseWindow(window, _saleOrderUtilsManager.GetSuccessCloseParam());
                     }
+                    break;
+                case SaveSaleOrderNextAction.Ship:
+                    await _saleOrderService.ShipBySaleOrderId(viewModel.Model.Id);
+                    await viewModel.RefreshAsync();
                     break;
                 case SaveSaleOrderNextAction.RefreshAndOpenComparison:
                     await viewModel.RefreshAsync();

@@ -1,8 +1,11 @@
 // Stand-in for DevExpress WPF docking (DevExpress.Xpf.Docking), written from the callers in this repository:
 // a dock manager holding document panels in groups, with a controller that adds, activates and closes them.
+// Each item is the logical child of its group and the root group the manager's, so panels take the manager's
+// DataContext as the real ones do, drawn or not.
 // It draws its layout (Themes/Generic.xaml): the manager its LayoutRoot, a layout group its items side by side,
 // a document group a tab for each document panel (the Caption as header, the active item selected, a close
 // button that closes through the DockController), a layout panel its content. Float groups are not drawn.
+using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
@@ -83,7 +86,10 @@ namespace DevExpress.Xpf.Docking
         public MDIState MDIState { get; set; }
     }
 
-    /// <summary>A group of layout items, drawn side by side.</summary>
+    /// <summary>
+    /// A group of layout items, drawn side by side. Its items are its logical children, so each takes the
+    /// dock manager's DataContext whether it is drawn (its tab selected) or not.
+    /// </summary>
     [ContentProperty(nameof(Items))]
     public class LayoutGroup : BaseLayoutItem
     {
@@ -92,7 +98,18 @@ namespace DevExpress.Xpf.Docking
             DefaultStyleKeyProperty.OverrideMetadata(typeof(LayoutGroup), new FrameworkPropertyMetadata(typeof(LayoutGroup)));
         }
 
+        public LayoutGroup()
+        {
+            Items.CollectionChanged += (_, e) =>
+            {
+                foreach (BaseLayoutItem item in e.OldItems ?? Array.Empty<BaseLayoutItem>()) RemoveLogicalChild(item);
+                foreach (BaseLayoutItem item in e.NewItems ?? Array.Empty<BaseLayoutItem>()) AddLogicalChild(item);
+            };
+        }
+
         public ObservableCollection<BaseLayoutItem> Items { get; } = new();
+
+        protected override IEnumerator LogicalChildren => Items.GetEnumerator();
     }
 
     /// <summary>A group of document panels, drawn as tabs; a pinned panel stays at the front.</summary>
@@ -194,13 +211,28 @@ namespace DevExpress.Xpf.Docking
             DefaultStyleKeyProperty.OverrideMetadata(typeof(DockLayoutManager), new FrameworkPropertyMetadata(typeof(DockLayoutManager)));
         }
 
+        private LayoutGroup _layoutRoot;
+
         public DockLayoutManager()
         {
             DockController = new DockController(this);
             AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(OnCloseButtonClick));
+            LayoutRoot = new LayoutGroup();
         }
 
-        public LayoutGroup LayoutRoot { get; set; } = new LayoutGroup();
+        /// <summary>The root group, the manager's logical child (its items take the manager's DataContext).</summary>
+        public LayoutGroup LayoutRoot
+        {
+            get => _layoutRoot;
+            set
+            {
+                if (_layoutRoot != null) RemoveLogicalChild(_layoutRoot);
+                _layoutRoot = value;
+                if (value != null) AddLogicalChild(value);
+            }
+        }
+
+        protected override IEnumerator LogicalChildren => new object[] { LayoutRoot }.Where(x => x != null).GetEnumerator();
         public DockController DockController { get; }
 
         /// <summary>The active item; the document group's selected tab.</summary>

@@ -170,7 +170,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
           {
               SaleOrderId = Model.Id,
               SaleOrderStatus = SalesOrderStatus.Value,
-              Action = ActionType.CloseOrder,
+              Action = ActionType.Close,
               ActionDisplayName = string.Format(Resources.Dictionary.t_closeSaleOrderActionManagerTitle, Number),
               NextAction = ActionsManagerNextAction.Save,
               SaleOrderNumber = Number,

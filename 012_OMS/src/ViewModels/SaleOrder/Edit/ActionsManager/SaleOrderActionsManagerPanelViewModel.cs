@@ -232,6 +232,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                     actionModel.ActionType = SelectedAction.Key;
                     await _saleOrderService.VoidOrder(actionModel);
                     break;
+                case ActionType.ConvertToDraft:
                 case ActionType.ConvertSOToDraft:
                     actionModel.Action = ActionType.ConvertSOToDraft;
                     actionModel.Reason = Reason;

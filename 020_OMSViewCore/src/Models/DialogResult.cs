@@ -25,7 +25,7 @@ namespace OMS.View.Core.Models
 
         public bool HasOutputResult<T>()
         {
-            return OutputResult is T;
+            return OutputResult is T || OutputResult is CloseParameter { Result: T };
         }
 
         /// <summary>
@@ -69,6 +69,6 @@ namespace OMS.View.Core.Models
         /// <summary>
         /// True when the dialog handed back a T.
         /// </summary>
-        public bool HasOutputValue => HasOutputResult<T>() || GetOutputResult<T>() != null;
+        public bool HasOutputValue => HasOutputResult<T>();
     }
 }

@@ -47,9 +47,6 @@ public class EditViewModel : ValidationViewModel
     }
 
     /// <summary>
-    /// Saving is blocked while any unhandled or validation error exists.
-    /// </summary>
-    /// <summary>
     /// Saves the screen's model (SaveModelAsync) and tells whether it was saved; unlike Save, the
     /// window stays open.
     /// </summary>
@@ -67,6 +64,9 @@ public class EditViewModel : ValidationViewModel
         return Task.FromResult(true);
     }
 
+    /// <summary>
+    /// Saving is blocked while any unhandled or validation error exists.
+    /// </summary>
     protected virtual bool CanSave(BaseChildControl? window)
     {
         if (HasUnhandledErrors)

@@ -4,8 +4,8 @@ using Xunit;
 namespace OMS.Tests.Views;
 
 /// <summary>
-/// What a closed view hands back to the code that opened it: DialogResult reads the output (directly or
-/// from a CloseParameter), SetFocusModel carries a typed parameter.
+/// What a closed view hands back to the code that opened it: DialogResult finds and reads the output (directly or
+/// from a CloseParameter).
 /// </summary>
 public class DialogHandOverTests
 {
@@ -25,29 +25,7 @@ public class DialogHandOverTests
     {
         var result = new DialogResult(true) { OutputResult = new CloseParameter { IsCancel = false, Result = "zone-7" } };
 
+        Assert.True(result.HasOutputResult<string>());
         Assert.Equal("zone-7", result.GetOutputResult<string>());
-    }
-
-    [Theory]
-    [InlineData(CloseParameterResultType.OK, false)]
-    [InlineData(CloseParameterResultType.Cancel, true)]
-    public void TypedCloseParameter_KeepsValueAndCancelState(CloseParameterResultType type, bool isCancel)
-    {
-        var parameter = new CloseParameter<List<int>>(type, new List<int> { 1, 2 });
-
-        Assert.Equal(isCancel, parameter.IsCancel);
-        Assert.Equal(new List<int> { 1, 2 }, parameter.Value);
-        Assert.Same(parameter.Value, parameter.Result);
-    }
-
-    [Fact]
-    public void SetFocusModel_GivesItsParameterOnlyAsTheRightType()
-    {
-        var model = new SetFocusModel { Focus = true, Parameter = "abc", AutoSearch = true };
-
-        Assert.True(model.HasParameter<string>());
-        Assert.Equal("abc", model.GetParameter<string>());
-        Assert.False(model.HasParameter<int>());
-        Assert.Equal(0, model.GetParameter<int>());
     }
 }

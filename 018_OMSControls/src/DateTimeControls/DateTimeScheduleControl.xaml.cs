@@ -10,7 +10,7 @@ namespace OMS.Controls.DateTimeControls
     public partial class DateTimeScheduleControl : UserControl
     {
         public static readonly DependencyProperty DateProperty = DependencyProperty.Register(
-            nameof(Date), typeof(DateTime?), typeof(DateTimeScheduleControl), new PropertyMetadata(default(DateTime?)));
+            nameof(Date), typeof(DateTime?), typeof(DateTimeScheduleControl), new PropertyMetadata(default(DateTime?), (d, e) => ((DateTimeScheduleControl)d).Init()));
 
         public static readonly DependencyProperty IsPosProperty = DependencyProperty.Register(
             nameof(IsPos), typeof(bool), typeof(DateTimeScheduleControl), new PropertyMetadata(false));
@@ -41,13 +41,14 @@ namespace OMS.Controls.DateTimeControls
         }
 
         /// <summary>
-        /// Loads Date into both pickers, time first, so the date-change handler finds the time
-        /// already there when it recombines.
+        /// Loads Date into both pickers whenever it changes, time first, so the date-change handler finds
+        /// the time already there when it recombines; the date picker takes the date part only. A Date
+        /// the pickers wrote themselves leaves them as they are.
         /// </summary>
         private void Init()
         {
             TimeUpDownControl.SelectedTime = Date?.TimeOfDay;
-            DatePickerControl.SelectedDate = Date;
+            DatePickerControl.SelectedDate = Date?.Date;
         }
 
         public DateTime? Date

@@ -10,7 +10,7 @@ using System.Windows.Markup;
 
 namespace DevExpress.Xpf.Grid
 {
-    /// <summary>Common part of data controls: rows from ItemsSource, current and selected items.</summary>
+    /// <summary>Common part of data controls: rows from ItemsSource, selected items; the current item follows the selected one.</summary>
     public abstract class DataControlBase : Control
     {
         public const int InvalidRowHandle = int.MinValue;
@@ -145,6 +145,7 @@ namespace DevExpress.Xpf.Grid
         private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (DataControlBase)d;
+            control.SetCurrentValue(CurrentItemProperty, e.NewValue);
             (control as GridControl)?.View?.ShowSelection();
             control.SelectedItemChanged?.Invoke(control, new SelectedItemChangedEventArgs(e.OldValue, e.NewValue));
         }

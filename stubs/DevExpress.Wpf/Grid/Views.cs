@@ -3,7 +3,7 @@
 // ItemsSource order, not sortable: the grid's columns in VisibleIndex order (FieldName or Binding, Header, ReadOnly,
 // CellTemplate given the cell's EditGridCellData), or columns generated from the rows where the grid declares none;
 // a header is a GridColumnHeaderBase whose DataContext is its column. The selected row is the grid's SelectedItem
-// and the focused row, both ways; the grid's SelectedItems list follows the rows the user selects, several at
+// (its CurrentItem follows) and the focused row, both ways; the grid's SelectedItems list follows the rows the user selects, several at
 // once where the grid has a SelectionMode or a SelectedItems list. A cell of a property without a public setter
 // takes no input.
 using System.Collections;

@@ -1,5 +1,6 @@
 using System.Resources;
 using System.Text.RegularExpressions;
+using System.Xml;
 using System.Xml.Linq;
 using Xunit;
 
@@ -8,18 +9,42 @@ namespace OMS.Tests.Views;
 /// <summary>
 /// Each StaticResource key that a XAML file of the parts uses is defined in that file, in a dictionary it merges, or in
 /// the dictionaries of its program's App.xaml; each dictionary and pack resource that the XAML or the code names
-/// (/Assembly;component/…, pack://application:,,,/…) is built into the assembly it names. What is built is read from
-/// each assembly's .g.resources, "assembly;path" in lower case, a page under its .xaml name.
+/// (/Assembly;component/…, pack://application:,,,/…) is built into the assembly it names; each key that the code looks up
+/// by name (FindResource, TryFindResource, SetResourceReference) is defined in its program's App.xaml dictionaries or in
+/// its own view. What is built is read from each assembly's .g.resources, "assembly;path" in lower case, a page under its
+/// .xaml name. Each grid column shows something: the grid stand-in draws a column without a field name, a binding or a
+/// cell template blank.
 /// </summary>
 public class XamlResourceTests
 {
     private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
+    private static readonly XNamespace Grid = "http://schemas.devexpress.com/winfx/2008/xaml/grid";
+
+    /// <summary>Code that looks up keys no dictionary defines, by design.</summary>
+    private static readonly Dictionary<string, string> LookUpsByDesign = new()
+    {
+        ["SaleOrderAllocationStatusCardControl.xaml.cs"] = "its footer templates; no view places the card (its data type declares no member)",
+    };
+
     private readonly HashSet<string> _built = [];
     private readonly Dictionary<string, string> _files = [];
 
     [Fact]
-    public void Views_find_their_static_resources_and_every_resource_they_or_the_code_name_is_built()
+    public void Grid_columns_show_a_field_a_binding_or_a_cell_template()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var blank = ViewJoinTests.XamlFiles(root).SelectMany(file => XDocument.Load(file, LoadOptions.SetLineInfo).Descendants(Grid + "GridColumn")
+            .Where(column => !column.Attributes().Any(a => a.Name.LocalName is "FieldName" or "Binding" or "CellTemplate" && a.Value.Length > 0)
+                && !column.Elements().Any(e => e.Name.LocalName is "GridColumn.Binding" or "GridColumn.CellTemplate"))
+            .Select(column => $"{Path.GetRelativePath(root, file)}:{((IXmlLineInfo)column).LineNumber}: a grid column without FieldName, Binding or CellTemplate draws blank"))
+            .ToList();
+
+        Assert.False(blank.Count > 0, string.Join(Environment.NewLine, blank));
+    }
+
+    [Fact]
+    public void Views_and_code_find_the_resources_they_look_up_and_every_resource_they_name_is_built()
     {
         var root = MainMenuTests.RepositoryRoot();
         var assemblies = Directory.GetDirectories(root, "0*").ToDictionary(Path.GetFileName, ViewJoinTests.PartAssembly);
@@ -69,8 +94,14 @@ public class XamlResourceTests
 
         foreach (var (part, assembly) in assemblies)
         {
+            var program = Keys(programs.GetValueOrDefault(part, programs["012_OMS"]), []).ToHashSet();
             foreach (var code in Directory.GetFiles(Path.Combine(root, part, "src"), "*.cs", SearchOption.AllDirectories))
             {
+                var view = _files.FirstOrDefault(f => f.Value == code[..^3]).Key;
+                var keys = Regex.Matches(File.ReadAllText(code), @"\b(?:FindResource|TryFindResource|SetResourceReference)\((?:[^,()]+,\s*)?""([^""]+)""\)")
+                    .Select(m => m.Groups[1].Value).Where(k => !program.Contains(k) && (view == null || !Keys(view, []).Contains(k)));
+                failures.AddRange(LookUpsByDesign.ContainsKey(Path.GetFileName(code)) ? [] : keys.Distinct().Select(k => $"{code}: resource {k} is defined nowhere it can be found"));
+
                 var uris = Regex.Matches(File.ReadAllText(code), @"""((?:pack://application:,,,)?/[\w.]+;component/[^""]*|pack://application:,,,/[^""]*)""");
                 failures.AddRange(uris.Select(u => (Uri: u.Groups[1].Value, Place: Resolve(u.Groups[1].Value, assembly + ";")))
                     .Where(u => u.Place.EndsWith('/') ? !_built.Any(b => b.StartsWith(u.Place)) : !_built.Contains(u.Place))

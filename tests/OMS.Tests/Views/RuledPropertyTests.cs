@@ -12,8 +12,8 @@ namespace OMS.Tests.Views;
 /// …Rule attributes) sets its value through a SetProperty on this object whose first expression names the property
 /// (the forms that ValidationViewModel overrides), or through a method of its class that it calls on this and that
 /// does: that SetProperty re-validates the property and raises CanExecuteChanged; a plain setter or
-/// SetProperty(ref field, value) does neither, so a command that checks the errors never comes on. A ruled property
-/// without a setter is not one that a view writes through Model.… instead. Read from OMS.dll's metadata and the
+/// SetProperty(ref field, value) does neither, so a command that checks the errors never comes on. No view writes a
+/// ruled property's value through Model.… past the property and its rule. Read from OMS.dll's metadata and the
 /// setters' IL, and from the views as ViewJoinTests reads them, since loading the view models needs WPF.
 /// </summary>
 public class RuledPropertyTests
@@ -35,8 +35,8 @@ public class RuledPropertyTests
             {
                 var (name, setter) = (reader.GetString(property.Name), property.GetAccessors().Setter);
                 if (property.GetCustomAttributes().Any(a => AttributeName(reader, a).EndsWith("RuleAttribute"))
-                    && (setter.IsNil ? views.Bindings.Contains($"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}:Model.{name}")
-                        : !Validates(pe, reader, setter, [This], typeHandle, "get_" + name, [])))
+                    && (views.Bindings.Contains($"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}:Model.{name}")
+                        || !setter.IsNil && !Validates(pe, reader, setter, [This], typeHandle, "get_" + name, [])))
                 {
                     plain.Add($"{reader.GetString(type.Name)}.{name}");
                 }

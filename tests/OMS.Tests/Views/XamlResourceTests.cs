@@ -13,7 +13,8 @@ namespace OMS.Tests.Views;
 /// by name (FindResource, TryFindResource, SetResourceReference) is defined in its program's App.xaml dictionaries or in
 /// its own view. What is built is read from each assembly's .g.resources, "assembly;path" in lower case, a page under its
 /// .xaml name. Each grid column shows something: the grid stand-in draws a column without a field name, a binding or a
-/// cell template blank.
+/// cell template blank, and a cell template is bound to the cell's data, so each plain binding in it reads the row
+/// through RowData.Row (or the cell's Row, Value or Column).
 /// </summary>
 public class XamlResourceTests
 {
@@ -31,16 +32,29 @@ public class XamlResourceTests
     private readonly Dictionary<string, string> _files = [];
 
     [Fact]
-    public void Grid_columns_show_a_field_a_binding_or_a_cell_template()
+    public void Grid_columns_show_a_field_or_a_template_bound_through_the_cell_row()
     {
         var root = MainMenuTests.RepositoryRoot();
-        var blank = ViewJoinTests.XamlFiles(root).SelectMany(file => XDocument.Load(file, LoadOptions.SetLineInfo).Descendants(Grid + "GridColumn")
-            .Where(column => !column.Attributes().Any(a => a.Name.LocalName is "FieldName" or "Binding" or "CellTemplate" && a.Value.Length > 0)
-                && !column.Elements().Any(e => e.Name.LocalName is "GridColumn.Binding" or "GridColumn.CellTemplate"))
-            .Select(column => $"{Path.GetRelativePath(root, file)}:{((IXmlLineInfo)column).LineNumber}: a grid column without FieldName, Binding or CellTemplate draws blank"))
-            .ToList();
+        var failures = new List<string>();
+        foreach (var file in ViewJoinTests.XamlFiles(root))
+        {
+            foreach (var column in XDocument.Load(file, LoadOptions.SetLineInfo).Descendants(Grid + "GridColumn"))
+            {
+                var where = $"{Path.GetRelativePath(root, file)}:{((IXmlLineInfo)column).LineNumber}: grid column";
+                var template = column.Element(Grid + "GridColumn.CellTemplate");
+                if (column.Attribute("FieldName") == null && column.Attribute("Binding") == null && column.Element(Grid + "GridColumn.Binding") == null && template == null)
+                {
+                    failures.Add($"{where} has no FieldName, Binding or CellTemplate, so it draws blank");
+                }
 
-        Assert.False(blank.Count > 0, string.Join(Environment.NewLine, blank));
+                var bindings = template?.Descendants().SelectMany(e => e.Attributes()).Select(a => a.Value).Where(v => v.StartsWith("{Binding")) ?? [];
+                failures.AddRange(bindings
+                    .Where(b => !Regex.IsMatch(b, @"(ElementName|RelativeSource|Source)\s*=") && !Regex.IsMatch(b, @"^\{Binding\s+(Path=)?(RowData\.Row|Row|Value|Column)\b"))
+                    .Select(b => $"{where}: {b} does not read the cell's row"));
+            }
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
     [Fact]

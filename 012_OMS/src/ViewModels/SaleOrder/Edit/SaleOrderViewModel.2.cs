@@ -74,6 +74,17 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         /// <summary>
+        /// Gets the void order command.
+        /// </summary>
+        /// <value>
+        /// The void sale order command.
+        /// </value>
+        public SimpleAsyncDelegateCommand VoidOrderCommand
+        {
+            get => GetAsyncCommand(() => VoidOrderCommand, TriggerVoidByUserAction, () => CanVoidOrder);
+        }
+
+        /// <summary>
         /// Gets the bulk create command.
         /// </summary>
         /// <value>

@@ -205,7 +205,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                 CreateDraftPurchaseOrder().Forget();
             }
-            else if (nextAction == ActionsManagerNextAction.RefreshSaleOrderAfterEdit)
+            else if (nextAction is ActionsManagerNextAction.RefreshSaleOrderAfterEdit or ActionsManagerNextAction.Save or ActionsManagerNextAction.RefreshOrder or ActionsManagerNextAction.Void)
             {
                 await RefreshData();
             }
@@ -229,7 +229,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
         /// <summary>
         /// This is the expense counterpart of the item handler. It has no group header handling,
-        /// and only Close and RefreshSaleOrderAfterEdit have their own next-action branches; every
+        /// and only Close and the refreshing next actions have their own next-action branches; every
         /// other next action falls through to a local recalculation.
         /// </summary>
         private void SaleOrderActionsManagerPanelSavedExpenses()
@@ -291,7 +291,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 _navigationExplorer.CloseOwnerByViewModel(ParentViewModel, null);
             }
-            else if (nextAction == ActionsManagerNextAction.RefreshSaleOrderAfterEdit)
+            else if (nextAction is ActionsManagerNextAction.RefreshSaleOrderAfterEdit or ActionsManagerNextAction.Save or ActionsManagerNextAction.RefreshOrder or ActionsManagerNextAction.Void)
             {
                 RefreshData().Forget();
             }

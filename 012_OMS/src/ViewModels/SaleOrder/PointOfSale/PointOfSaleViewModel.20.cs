@@ -81,11 +81,12 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         {
             switch (list.First()?.NextAction)
             {
+                case ActionsManagerNextAction.Save:
                 case ActionsManagerNextAction.OrderAllTransfers:
                     {
                         long num = Model.Id.Value;
                         // Reopens the current order by its Id once the transfers have been
-                        // ordered.
+                        // ordered or the order has been converted to draft.
                         await PosParentViewModel.OpenOrder(num);
                         break;
                     }

@@ -393,7 +393,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                 CanChooseAction = true;
             }
             
-            if (CurrentActionModel.Action == ActionType.ConvertSOToDraft)
+            if (CurrentActionModel.Action is ActionType.ConvertSOToDraft or ActionType.ConvertToDraft)
             {
                 if (result.Count(x => x.Type is BusinessObjectType.BackToBackPurchaseOrder or BusinessObjectType.TransferOrder or BusinessObjectType.DropShipPurchaseOrder) > 0)
                 {

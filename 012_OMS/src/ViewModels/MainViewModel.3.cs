@@ -61,9 +61,8 @@ namespace OMS.ViewModels
         public DelegateCommand ShowNewSaleOrdersCommand =>
             GetCommand(() => ShowNewSaleOrdersCommand, () =>
             {
-                // This command does not write ViewParams["OrderType"]. The value left in
-                // ViewParams by whichever of the sale-order, estimate or new-estimate commands ran
-                // last is still present when this screen opens.
+                ViewParams["OrderType"] = SaleOrderType.SaleOrder;
+
                 _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder);
             });
 
@@ -778,6 +777,7 @@ namespace OMS.ViewModels
             GetCommand(() => ReceiveByPalletCommand, () =>
             {
                 // Pallet receiving is handled by a dialog opened through the explorer.
+                ViewParams["Warehouse"] = null;
                 _explorer.ShowReceiveByPalletDialog();
             });
 

@@ -509,7 +509,7 @@ namespace OMS.ViewModels.Item
         private void AddNewDepartment(string departmentName)
         {
             ViewParams["AddNewSearch"] = departmentName;
-            var department = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<NameModel>();
+            var department = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
             if (department != null)
             {
                 var departmentDto = new NameDto { Id = department.Id, Name = department.Name };

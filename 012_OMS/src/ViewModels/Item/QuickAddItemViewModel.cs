@@ -24,6 +24,7 @@ using OMS.ViewModels.Item.Interfaces;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Department;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.Barcode;
@@ -1156,7 +1157,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     private void AddNewDepartment(string departmentName)
     {
         ViewParams["AddNewSearch"] = departmentName;
-        var result = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<NameModel>();
+        var result = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
         if (result is not null)
         {
             var department = new NameDto()

@@ -826,7 +826,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         {
             ViewParams["AddNewSearch"] = departmentName;
 
-            var department = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<NameModel>();
+            var department = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
             if (department != null)
             {
                 var newDepartment = new NameDto { Id = department.Id, Name = department.Name };

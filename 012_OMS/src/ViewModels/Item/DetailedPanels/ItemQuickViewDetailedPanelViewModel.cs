@@ -1005,7 +1005,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     private void AddNewDepartment(string departmentName)
     {
         ViewParams["AddNewSearch"] = departmentName;
-        var outputResult = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<NameModel>();
+        var outputResult = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
         if (outputResult != null)
         {
             var newDepartment = new NameDto { Id = outputResult.Id, Name = outputResult.Name };

@@ -80,6 +80,7 @@ public partial class LabelEditViewModel : EditViewModel<LabelDto>
 
         if (labelId > 0)
         {
+            Model.Id = labelId;
             var dto = await _labelService.Get(labelId);
             Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.NewRecord, dto);
         }

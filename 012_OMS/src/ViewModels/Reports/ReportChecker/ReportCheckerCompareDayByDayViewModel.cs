@@ -70,7 +70,7 @@ public class ReportCheckerCompareDayByDayViewModel : EditViewModel
 
     public ReportCheckerItemDetailedPanelViewModel ItemDetailedPanel { get; set; }
 
-    public DateRange DateRange => _dateRange;
+    public DateRange DateRange { get => _dateRange; set => SetProperty(() => DateRange, ref _dateRange, value); }
 
     public ReportCheckerTypes ActualReportType => _actualReportType;
     public string ActualReportName => _actualReportName;

@@ -62,7 +62,7 @@ public partial class ReportCheckerViewModel : EditViewModel
 
     public ReportCheckerItemDetailedPanelViewModel ItemDetailedPanel { get; set; }
 
-    public DateRange DateRange => _dateRange;
+    public DateRange DateRange { get => _dateRange; set => SetProperty(() => DateRange, ref _dateRange, value); }
 
     public List<ReportCheckerTabViewModel> ReportTabs => _reportTabs;
     public ReportCheckerTabViewModel SelectedReportTab { get => _selectedReportTab; set => TabSelectionChanged(value); }

@@ -1105,6 +1105,7 @@ namespace OMS.ViewModels.Commission
         /// </summary>
         private void ShowSalesByItemDetail()
         {
+            ViewParams["NeedCommissionInfo"] = true;
             _navigationExplorer.ShowSalesByItemDetail(true);
         }
 

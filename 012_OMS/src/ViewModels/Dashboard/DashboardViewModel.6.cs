@@ -36,6 +36,7 @@ namespace OMS.ViewModels.Dashboard
             // The filter is stored under this key before navigating, so the opened report reads
             // the values set above.
             ViewParams["InputFilterParams"] = filter;
+            ViewParams["IsSalesAgingReport"] = false;
             _navigationExplorer.ShowARAgingSummary(false);
         }
 

@@ -203,6 +203,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
             ViewParams["Id"] = SalesRepId;
             ViewParams["InputFilterParams"] = filter;
 
+            ViewParams["IsSalesAgingReport"] = false;
             _navigationExplorer.ShowARAgingSummary(false);
         }
 

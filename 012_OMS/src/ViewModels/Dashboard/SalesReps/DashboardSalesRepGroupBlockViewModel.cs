@@ -602,6 +602,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
                 EndDate = DateRange?.EndDate
             };
             ViewParams["InputFilterParams"] = filter;
+            ViewParams["IsSalesAgingReport"] = false;
             _navigationExplorer.ShowARAgingSummary(false);
         }
 

@@ -1019,6 +1019,7 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
                 ViewParams["InputModel"] = customer;
             }
 
+            ViewParams["IsCollectionReport"] = false;
             _navigationExplorer.ShowCustomerBalanceDetail();
         }
 

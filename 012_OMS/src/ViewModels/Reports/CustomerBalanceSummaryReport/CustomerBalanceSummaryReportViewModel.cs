@@ -440,6 +440,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
             ViewParams["InputFilterParams"] = filter;
             ViewParams["InputModel"] = customer;
 
+            ViewParams["IsCollectionReport"] = false;
             _navigationExplorer.ShowCustomerBalanceDetail();
         }
 

@@ -1262,6 +1262,7 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
         // reads it when it opens.
         ViewParams["InputModel"] = initModel;
 
+        ViewParams["NeedCommissionInfo"] = false;
         _navigationExplorer.ShowSalesByItemDetail();
     }
     

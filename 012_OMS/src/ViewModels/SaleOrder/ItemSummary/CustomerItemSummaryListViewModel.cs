@@ -328,6 +328,7 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
                 ItemId = SelectedModel.ItemId,
             };
 
+            ViewParams["NeedCommissionInfo"] = false;
             _navigationExplorer.ShowSalesByOrderDetails(false);
         }
 

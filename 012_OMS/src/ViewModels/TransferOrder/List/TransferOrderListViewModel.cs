@@ -1393,6 +1393,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
         
         private void ReceiveByPallet()
         {
+            ViewParams["Warehouse"] = SelectedToWarehouse?.Id;
             _navigationExplorer.ShowReceiveByPalletDialog();
         }
 

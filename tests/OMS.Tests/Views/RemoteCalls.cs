@@ -31,16 +31,81 @@ internal sealed class RemoteCalls : IDisposable
         Reaches(type, method, (calledAssembly, _) => calledAssembly.Length > 0 && assembly(calledAssembly));
 
     /// <summary>Whether a method of that name reaches a call the test accepts, by the called method's assembly ("" for one of the assembly read) and name.</summary>
-    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, string, bool> call)
+    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, string, bool> call) =>
+        Bodies(type, method).Any(body => Calls(body).Any(callee => call(callee.Assembly, callee.Name)));
+
+    /// <summary>
+    /// The bodies a method of that name runs: its own and its state machine's on the class chain, and those of the methods
+    /// of the class, lambdas and state machines it calls or hands on, however deep (each once).
+    /// </summary>
+    public IEnumerable<MethodDefinitionHandle> Bodies(TypeDefinitionHandle type, string method)
     {
-        var seen = new HashSet<MethodDefinitionHandle>();
-        return Named(type, method).Any(handle => Reaches(type, handle, call, seen));
+        var (seen, chain) = (new HashSet<MethodDefinitionHandle>(), ClassChain(type).ToHashSet());
+        var next = new Stack<MethodDefinitionHandle>(Named(type, method).Reverse());
+        while (next.TryPop(out var body))
+        {
+            if (!seen.Add(body) || Reader.GetMethodDefinition(body).RelativeVirtualAddress == 0)
+            {
+                continue;
+            }
+
+            yield return body;
+            foreach (var (_, name, handle, parent) in Calls(body).Reverse())
+            {
+                if (parent.Kind != HandleKind.TypeDefinition || !Outer((TypeDefinitionHandle)parent).Any(chain.Contains))
+                {
+                    continue;
+                }
+
+                // A compiler-made method (a lambda, a display class's) is followed as it is; another by name on the chain.
+                var targets = handle.Kind == HandleKind.MethodDefinition && (name.StartsWith('<') || parent != (EntityHandle)type && !chain.Contains((TypeDefinitionHandle)parent))
+                    ? [(MethodDefinitionHandle)handle] : Named(type, name);
+                foreach (var target in targets.Reverse())
+                {
+                    next.Push(target);
+                }
+            }
+        }
+    }
+
+    /// <summary>A method's instructions, from its IL.</summary>
+    public IEnumerable<(OpCode Code, int Token, int End)> Instructions(MethodDefinitionHandle method) => OMS.Tests.Program.ContainerChainTests.Instructions(IL(method));
+
+    /// <summary>A method's IL.</summary>
+    public byte[] IL(MethodDefinitionHandle method) => _pe.GetMethodBody(Reader.GetMethodDefinition(method).RelativeVirtualAddress).GetILBytes()!;
+
+    /// <summary>
+    /// The methods a body calls or hands on as delegates, in order: the called method's assembly ("" for one of the
+    /// assembly read), name, handle (a generic method's own) and type.
+    /// </summary>
+    public IEnumerable<(string Assembly, string Name, EntityHandle Method, EntityHandle Parent)> Calls(MethodDefinitionHandle body) =>
+        Instructions(body).Where(i => i.Code.FlowControl == FlowControl.Call || i.Code == OpCodes.Ldftn || i.Code == OpCodes.Ldvirtftn)
+            .Select(i => Callee(i.Token));
+
+    /// <summary>The method a call's token names: its assembly ("" for one of the assembly read), name, handle (a generic method's own) and type.</summary>
+    public (string Assembly, string Name, EntityHandle Method, EntityHandle Parent) Callee(int token)
+    {
+        var handle = MetadataTokens.EntityHandle(token);
+        if (handle.Kind == HandleKind.MethodSpecification)
+        {
+            handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
+        }
+
+        var (name, parent) = handle.Kind switch
+        {
+            HandleKind.MethodDefinition => (Reader.GetString(Reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name),
+                (EntityHandle)Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType()),
+            HandleKind.MemberReference => (Reader.GetString(Reader.GetMemberReference((MemberReferenceHandle)handle).Name),
+                Underlying(Reader.GetMemberReference((MemberReferenceHandle)handle).Parent)),
+            _ => ("", default(EntityHandle)),
+        };
+        return (parent.Kind == HandleKind.TypeReference ? AssemblyOf(parent) : "", name, handle, parent);
     }
 
     /// <summary>The class and its base classes that the assembly read itself defines.</summary>
     public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type)
     {
-        for (EntityHandle next = type; next.Kind == HandleKind.TypeDefinition;)
+        for (EntityHandle next = type; next.Kind == HandleKind.TypeDefinition && !next.IsNil;)
         {
             yield return (TypeDefinitionHandle)next;
             next = Underlying(Reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType);
@@ -84,58 +149,6 @@ internal sealed class RemoteCalls : IDisposable
             .Concat(type.GetNestedTypes().Select(Reader.GetTypeDefinition)
                 .Where(nested => Reader.GetString(nested.Name).StartsWith($"<{name}>d__"))
                 .SelectMany(nested => nested.GetMethods())));
-
-    private bool Reaches(TypeDefinitionHandle own, MethodDefinitionHandle method, Func<string, string, bool> call, HashSet<MethodDefinitionHandle> seen)
-    {
-        var definition = Reader.GetMethodDefinition(method);
-        if (!seen.Add(method) || definition.RelativeVirtualAddress == 0)
-        {
-            return false;
-        }
-
-        var chain = ClassChain(own).ToHashSet();
-        foreach (var (code, token, _) in OMS.Tests.Program.ContainerChainTests.Instructions(_pe.GetMethodBody(definition.RelativeVirtualAddress).GetILBytes()!))
-        {
-            if (code.FlowControl != FlowControl.Call && code != OpCodes.Ldftn && code != OpCodes.Ldvirtftn)
-            {
-                continue;
-            }
-
-            var handle = MetadataTokens.EntityHandle(token);
-            if (handle.Kind == HandleKind.MethodSpecification)
-            {
-                handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
-            }
-
-            var (name, parent) = handle.Kind switch
-            {
-                HandleKind.MethodDefinition => (Reader.GetString(Reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name),
-                    (EntityHandle)Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType()),
-                HandleKind.MemberReference => (Reader.GetString(Reader.GetMemberReference((MemberReferenceHandle)handle).Name),
-                    Underlying(Reader.GetMemberReference((MemberReferenceHandle)handle).Parent)),
-                _ => ("", default(EntityHandle)),
-            };
-            if (call(parent.Kind == HandleKind.TypeReference ? AssemblyOf(parent) : "", name))
-            {
-                return true;
-            }
-
-            if (parent.Kind != HandleKind.TypeDefinition || !Outer((TypeDefinitionHandle)parent).Any(chain.Contains))
-            {
-                continue;
-            }
-
-            // A compiler-made method (a lambda, a display class's) is followed as it is; another by name on the chain.
-            var targets = handle.Kind == HandleKind.MethodDefinition && (name.StartsWith('<') || parent != (EntityHandle)own && !chain.Contains((TypeDefinitionHandle)parent))
-                ? [(MethodDefinitionHandle)handle] : Named(own, name);
-            if (targets.Any(target => Reaches(own, target, call, seen)))
-            {
-                return true;
-            }
-        }
-
-        return false;
-    }
 
     /// <summary>The type and the types it is nested in.</summary>
     private IEnumerable<TypeDefinitionHandle> Outer(TypeDefinitionHandle type)

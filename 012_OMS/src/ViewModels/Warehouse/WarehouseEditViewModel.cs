@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -163,7 +164,15 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	[RequiredRule]
 	[ServerUniqueRule(IsUniqueProperty = nameof(IsWarehouseUidUnique), ErrorMessage = "Store uid is not unique", Order = 1)]
 	[StringLengthRule(2, ErrorMessage = "Max field length is 2 characters")]
-	public string WarehouseUid { get => Model.WarehouseUid; set => SetProperty(() => WarehouseUid, () => Model.WarehouseUid, Model, value); }
+	public string WarehouseUid
+	{
+		get => Model.WarehouseUid;
+		set
+		{
+			SetProperty(() => WarehouseUid, () => Model.WarehouseUid, Model, value);
+			ValidateWarehouseUidUnique().Forget();
+		}
+	}
 	public bool FocusCustomerByDefaultOnPOS => Model.FocusCustomerByDefaultOnPOS;
 	public bool FocusItemSearchByDefaultOnPOS => Model.FocusItemSearchByDefaultOnPOS;
 	public bool ForceRequestDelivery => Model.ForceRequestDelivery;
@@ -190,13 +199,17 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	public WarehousePaymentNotificationSettingsEditViewModel PaymentNotificationSettings { get; private set; }
 	protected override void InitViewParamsInternal() => this.Id = ViewParams.Get<long?>(nameof(Id));
 	/// <summary>
-	/// The base initialization runs first because it loads Model. Every settings call here reads
-	/// Model.Id and Model.Email, so none of them can run before it.
+	/// The warehouse is loaded by Id and the base initialization runs first. Every settings call
+	/// here reads Model.Id and Model.Email, so none of them can run before it.
 	/// </summary>
 	protected override async Task<bool> InitializeInternal()
 	{
+		if (Id.HasValue)
+			Model = await _warehouseService.Get(Id.Value);
+
 		if (!await base.InitializeInternal())
 			return false;
+		await ValidateWarehouseUidUnique();
 		// Each notification settings group is fetched one at a time with its own await, so opening
 		// the screen costs one round trip per group. An exception from any fetch stops
 		// initialization before the later groups are built.

@@ -404,6 +404,8 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
     /// </summary>
     protected override async Task<bool> InitializeInternal()
     {
+        // A stored order is loaded by its Id first; a new one keeps its model.
+        await RefreshInternal();
         Task baseInit = base.InitializeInternal();
 
         await Task.WhenAll(baseInit, InitializeTransactionPanel());

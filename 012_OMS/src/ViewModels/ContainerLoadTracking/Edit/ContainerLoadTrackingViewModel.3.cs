@@ -173,6 +173,18 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             await RefreshInternal();
         }
 
+        /// <summary>
+        /// The init manager builds the screen: the stored order by Id, or a new one from the input.
+        /// </summary>
+        protected override async Task<bool> InitializeInternal()
+        {
+            var result = await base.InitializeInternal();
+            _containerLoadTrackingInitManager.Initialize(this);
+            await _containerLoadTrackingInitManager.InitSlt(Id, _inputParameter);
+
+            return result;
+        }
+
         private bool ShowUnitPerCaseColumn()
         {
             // The single & evaluates both sides. The column shows only when cartons are in use and

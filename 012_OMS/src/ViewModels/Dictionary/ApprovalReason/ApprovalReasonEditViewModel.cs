@@ -52,7 +52,11 @@ namespace OMS.ViewModels.Dictionary.ApprovalReason
         public string Name
         {
             get => Model.Name;
-            set => SetProperty(() => Name, () => Model.Name, Model, value);
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
         }
 
         [RequiredRule]
@@ -77,7 +81,11 @@ namespace OMS.ViewModels.Dictionary.ApprovalReason
 
         protected override async Task<bool> InitializeInternal()
         {
+            if (Id.HasValue)
+                Model = await _approvalReasonService.Get(Id.Value);
+
             var result = await base.InitializeInternal();
+            ValidateNameUnique();
 
             return result;
         }
@@ -96,12 +104,16 @@ namespace OMS.ViewModels.Dictionary.ApprovalReason
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
-                return;
+            }
+            else
+            {
+                // The result lands after the await, so a slow reply for an earlier name can overwrite
+                // the answer for a later one.
+                IsNameUnique = await _approvalReasonService.NameUnique(Id, Name);
             }
 
-            // The result lands after the await, so a slow reply for an earlier name can overwrite
-            // the answer for a later one.
-            IsNameUnique = await _approvalReasonService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
     }
 }

@@ -87,7 +87,15 @@ namespace OMS.ViewModels.Dictionary.Carrier
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, ErrorMessage = "Name is not unique.", IsUniqueProperty = nameof(IsNameUnique))]
         [StringLengthRule(50, Order = 2)]
-        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
         public decimal? MarkupPercent => Model.MarkupPercent;
         public string TrackingLink => Model.TrackingLink;
         public bool Default => Model.Default;
@@ -122,7 +130,13 @@ namespace OMS.ViewModels.Dictionary.Carrier
 
         protected override async Task<bool> InitializeInternal()
         {
-            return await base.InitializeInternal();
+            if (Id.HasValue)
+                Model = await _carrierService.Get(Id.Value);
+
+            await base.InitializeInternal();
+            ValidateNameUnique();
+
+            return true;
         }
         
         /// <summary>
@@ -149,11 +163,15 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
-                return;
+            }
+            else
+            {
+                // Id is passed along with Name, and for a new carrier it is null.
+                IsNameUnique = await _carrierService.NameUnique(Id, Name);
             }
 
-            // Id is passed along with Name, and for a new carrier it is null.
-            IsNameUnique = await _carrierService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
         
         /// <summary> Search for items by name. </summary>

@@ -71,7 +71,15 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, ErrorMessage = "Name is not unique.", IsUniqueProperty = nameof(IsNameUnique))]
         [StringLengthRule(255, Order = 2)]
-        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         public int Index => Model.Index;
         public bool IsPrimaryGroup => Model.IsPrimaryGroup;
@@ -119,18 +127,30 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
 
         protected override async Task<bool> InitializeInternal()
         {
-            // The backing field is set directly, so no change notification is raised before the
-            // base initialization runs.
-            _memberRows = new ObservableRangeCollection<CarrierGroupMemberRowViewModel>();
+            if (_groupId.HasValue)
+                Model = await _carrierGroupService.Get(_groupId.Value);
+
+            var result = await base.InitializeInternal();
+
+            // The backing field is set directly; Initialize raises every property once the start
+            // is done. One row per member carrier of the group.
+            _memberRows = new ObservableRangeCollection<CarrierGroupMemberRowViewModel>(Model.Carriers.Select(carrier => new CarrierGroupMemberRowViewModel { Carrier = carrier }));
 
             // existing primary carrier, mirrors the stored PrimaryCarrierId
             _primaryCarrier = _memberRows.FirstOrDefault(x => x.Carrier?.Id == Model.PrimaryCarrierId)?.Carrier;
+            ValidateNameUnique();
 
-            return await base.InitializeInternal();
+            return result;
         }
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
+            // The members and the primary carrier go back into the model the server stores.
+            Model.Carriers = MemberRows.Where(row => row.Carrier != null).Select(row => row.Carrier).ToList();
+            Model.CarrierIds = Model.Carriers.Select(carrier => carrier.Id!.Value).ToList();
+            Model.PrimaryCarrierId = PrimaryCarrier?.Id;
+            Model.PrimaryCarrierName = PrimaryCarrier?.Name;
+
             CarrierGroupSaveResult result = await _carrierGroupService.Save(Model);
              
             Model = result.CarrierGroup;
@@ -174,10 +194,14 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
-                return;
+            }
+            else
+            {
+                IsNameUnique = await _carrierGroupService.NameUnique(_groupId, Name);
             }
 
-            IsNameUnique = await _carrierGroupService.NameUnique(_groupId, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         /// <summary>Search Carrier library entries by name (used by element combo boxes).</summary>

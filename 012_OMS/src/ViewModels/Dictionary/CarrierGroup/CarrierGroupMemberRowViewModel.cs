@@ -12,7 +12,7 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
 
         private CarrierDto _carrier;
 
-        public CarrierDto Carrier => _carrier;
+        public CarrierDto Carrier { get => _carrier; set { _carrier = value; RaisePropertyChanged(); } }
 
         #endregion
     }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -65,7 +66,15 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		
 		[RequiredRule]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-		public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+		public string Name
+		{
+			get => Model.Name;
+			set
+			{
+				SetProperty(() => Name, () => Model.Name, Model, value);
+				ValidateNameUniqueAsync().Forget();
+			}
+		}
 		
 		[RequiredRule]
 		public ChartOfAccountShortInfoDto ChartOfAccount { get => Model.ChartOfAccount; set => SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value); }
@@ -77,7 +86,15 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		/// </summary>
 		[RequiredRule(Order = 0)]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsHardwareAssigned), ErrorMessage = "Computer assigned into another Register")]
-		public string HardwareId { get => Model.HardwareId; set => SetProperty(() => HardwareId, () => Model.HardwareId, Model, value); }
+		public string HardwareId
+		{
+			get => Model.HardwareId;
+			set
+			{
+				SetProperty(() => HardwareId, () => Model.HardwareId, Model, value);
+				ValidateHardwareAssignedAsync().Forget();
+			}
+		}
 		
 		public decimal? DefaultOpenBalance => Model.DefaultOpenBalance;
 		
@@ -90,7 +107,15 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		[RequiredRule(Order = 0)]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsCashRegisterUidUnique), ErrorMessage = "Register uid is not unique")]
 		[StringLengthRule(2, null, ErrorMessage = "Max field length is 2 characters")]
-		public string CashRegisterUid { get => Model.CashRegisterUid; set => SetProperty(() => CashRegisterUid, () => Model.CashRegisterUid, Model, value); }
+		public string CashRegisterUid
+		{
+			get => Model.CashRegisterUid;
+			set
+			{
+				SetProperty(() => CashRegisterUid, () => Model.CashRegisterUid, Model, value);
+				ValidateCashRegisterUidUniqueAsync().Forget();
+			}
+		}
 
 		public ObservableCollection<ChartOfAccountShortInfoDto> ChartOfAccounts { get => _chartOfAccounts; set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value); }
 		
@@ -122,6 +147,19 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		protected override void InitViewParamsInternal()
 		{
 			Id = ViewParams.Get<long?>(nameof(Id));
+		}
+
+		protected override async Task<bool> InitializeInternal()
+		{
+			if (Id.HasValue)
+			{
+				Model = await _cashRegisterService.Get(Id.Value);
+				await ValidateNameUniqueAsync();
+				await ValidateHardwareAssignedAsync();
+				await ValidateCashRegisterUidUniqueAsync();
+			}
+
+			return await base.InitializeInternal();
 		}
 
 		private async Task<bool> SearchChartOfAccounts(SearchFilterModel filter)
@@ -170,13 +208,17 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 			if (string.IsNullOrEmpty(Name))
 			{
 				IsNameUnique = true;
-				return;
+			}
+			else
+			{
+				// Id is passed so the record being edited is not counted against itself.
+				var isUnique = await _cashRegisterService.NameUnique(Id, Name);
+
+				IsNameUnique = isUnique;
 			}
 
-			// Id is passed so the record being edited is not counted against itself.
-			var isUnique = await _cashRegisterService.NameUnique(Id, Name);
-
-			IsNameUnique = isUnique;
+			Validate(() => Name);
+			RaiseCanExecuteChanged();
 		}
 		
 		private async Task ValidateHardwareAssignedAsync()
@@ -185,13 +227,16 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 			if (string.IsNullOrEmpty(HardwareId))
 			{
 				IsHardwareAssigned = true;
-				
-				return;
+			}
+			else
+			{
+				var assigned = await _cashRegisterService.HardwareAssigned(Id, HardwareId);
+
+				IsHardwareAssigned = assigned;
 			}
 
-			var assigned = await _cashRegisterService.HardwareAssigned(Id, HardwareId);
-
-			IsHardwareAssigned = assigned;
+			Validate(() => HardwareId);
+			RaiseCanExecuteChanged();
 		}
 
 		private async Task<bool> SearchWarehouses(SearchFilterModel filter)

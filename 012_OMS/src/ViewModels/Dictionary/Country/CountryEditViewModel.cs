@@ -46,7 +46,11 @@ namespace OMS.ViewModels.Dictionary.Country
 
         protected override async Task<bool> InitializeInternal()
         {
+            if (Id.HasValue)
+                Model = await _countryService.Get(Id.Value);
+
             bool result = await base.InitializeInternal();
+            ValidateNameUnique();
 
             return result;
         }
@@ -107,7 +111,11 @@ namespace OMS.ViewModels.Dictionary.Country
         public string Name
         {
             get => Model.Name;
-            set => SetProperty(() => Name, () => Model.Name, Model, value);
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
         }
 
         [RequiredRule(Order = 0)]
@@ -143,12 +151,16 @@ namespace OMS.ViewModels.Dictionary.Country
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
-                return;
+            }
+            else
+            {
+                // Id is passed so the server can exclude this country's own record when it checks for
+                // duplicates.
+                IsNameUnique = await _countryService.NameUnique(Id, Name);
             }
 
-            // Id is passed so the server can exclude this country's own record when it checks for
-            // duplicates.
-            IsNameUnique = await _countryService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         #endregion

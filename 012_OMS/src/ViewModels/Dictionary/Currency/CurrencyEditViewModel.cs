@@ -15,7 +15,6 @@ namespace OMS.ViewModels.Dictionary.Currency
     public class CurrencyEditViewModel : EditViewModel<CurrencyDto>
     {
         private readonly CurrencyService _service;
-        private long? _id;
 
         public CurrencyEditViewModel(
             IValidationManager validationManager,
@@ -58,7 +57,7 @@ namespace OMS.ViewModels.Dictionary.Currency
             // currency.
             if (ViewParams.HasValue<long?>("Id"))
             {
-                _id = ViewParams.Get<long?>("Id");
+                Id = ViewParams.Get<long?>("Id");
             }
         }
 
@@ -66,9 +65,9 @@ namespace OMS.ViewModels.Dictionary.Currency
         {
             var result = await base.InitializeInternal();
 
-            if (_id.HasValue)
+            if (Id.HasValue)
             {
-                Model = await _service.Get(_id.Value);
+                Model = await _service.Get(Id.Value);
             }
 
             return result;

@@ -82,7 +82,15 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
     }
 
     protected override async Task<bool> InitializeInternal()
-        => await base.InitializeInternal();
+    {
+        if (Id.HasValue)
+        {
+            Model = await _service.Get(Id.Value);
+            ValidateNameUnique();
+        }
+
+        return await base.InitializeInternal();
+    }
 
     protected override async Task<bool> Save(BaseChildControl window)
     {

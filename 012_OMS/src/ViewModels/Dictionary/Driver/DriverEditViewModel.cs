@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Utils;
 using OMS.Attributes;
 using OMS.Models.Shared.Dictionaries.Driver;
@@ -58,7 +59,15 @@ namespace OMS.ViewModels.Dictionary.Driver
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 2)]
-        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique().Forget();
+            }
+        }
         public UserModel User { get => _user; set => _user = value; }
 
         public bool IsInactive => Model.IsInactive;
@@ -76,7 +85,15 @@ namespace OMS.ViewModels.Dictionary.Driver
 
         protected override async Task<bool> InitializeInternal()
         {
+            if (Id.HasValue)
+            {
+                Model = await _driverService.Get(Id.Value);
+                // The driver's user, as Save writes it back to UserId.
+                _user = Model.UserId.HasValue ? new UserModel { Id = Model.UserId, Name = Model.UserName } : null;
+            }
+
             await base.InitializeInternal();
+            await ValidateNameUnique();
 
             return true;
         }
@@ -106,10 +123,14 @@ namespace OMS.ViewModels.Dictionary.Driver
             if (string.IsNullOrEmpty(this.Name))
             {
                 this._isNameUnique = true;
-                return;
+            }
+            else
+            {
+                this._isNameUnique = await this._driverService.NameUnique(Id, Name);
             }
 
-            this._isNameUnique = await this._driverService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private async Task<bool> SearchUsersByName(SearchFilterModel filter)

@@ -135,7 +135,15 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(255, Order = 2)]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
 
     public bool EnableSubjectValidation => Type == EmailTemplateType.Email;
 
@@ -371,7 +379,18 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
 
     protected override async Task<bool> InitializeInternal()
     {
+        if (Id.HasValue)
+        {
+            Model = await _emailTemplateService.Get(Id.Value);
+            // The stored document type, through its setter (which offers its actions); the stored
+            // action is kept.
+            var actionType = Model.ActionType;
+            OrderType = Model.OrderType;
+            ActionType = actionType;
+        }
+
         var result = await base.InitializeInternal();
+        ValidateNameUnique();
 
         var companySettings = await _companySettingsProvider.Get();
         // Passes true only when settings loaded and sending email and SMS is enabled. Missing
@@ -414,6 +433,13 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
             await EditorFlush();
         }
 
+        // The document type and the role group are kept apart from the model; they go back into it.
+        Model.OrderType = OrderType!.Value;
+        if (_roleGroups != null && !_isPickOrderWorkflowTemplate)
+        {
+            Model.RoleId = SelectedRoleGroup?.Id;
+        }
+
         // A null Id means a new template. The id from the server is written back so later saves go
         // through Update.
         if (Model.Id == null)
@@ -447,6 +473,9 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
         {
             IsNameUnique = await _emailTemplateService.NameUnique(Id, Name);
         }
+
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     /// <summary>

@@ -58,7 +58,15 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 2)]
-        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         [StringLengthRule(1000)]
         public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
@@ -142,7 +150,11 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
             var settings = await _companySettingsProvider.Get();
             SupportUnitOfMeasure = settings.IsSystemUsesUom;
 
+            if (Id.HasValue)
+                Model = await _expenseTemplateService.Get(Id.Value);
+
             var result = await base.InitializeInternal();
+            ValidateNameUnique();
 
             // A new template starts with one created item over a fresh model and an empty
             // Model.Items list.
@@ -197,10 +209,14 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
-                return;
+            }
+            else
+            {
+                IsNameUnique = await _expenseTemplateService.IsNameUnique(Name, Id, Model.ItemId);
             }
 
-            IsNameUnique = await _expenseTemplateService.IsNameUnique(Name, Id, Model.ItemId);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         /// <summary>

@@ -38,7 +38,15 @@ public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
      [RequiredRule(Order = 0)]
      [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
      [StringLengthRule(100, Order = 2)]
-     public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+     public string Name
+     {
+          get => Model.Name;
+          set
+          {
+               SetProperty(() => Name, () => Model.Name, Model, value);
+               ValidateNameUnique();
+          }
+     }
      
      public List<FreightPackingType?> Types { get; set; }
 
@@ -73,6 +81,9 @@ public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
                     ModelMapper.Map(_inputModel, Model);
                }
           }
+          else {
+               Model = await _service.Load(Id.Value);
+          }
          
 
           // CardboardFlat, CardboardFlatPallet and None are never offered for selection, so they
@@ -91,6 +102,8 @@ public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
                LockType = true;
           }
 
+          ValidateNameUnique();
+
           return true;
      }
      
@@ -101,9 +114,13 @@ public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
      private async void ValidateNameUnique() {
           if (string.IsNullOrEmpty(Name)) {
                IsNameUnique = true;
-               return;
           }
-          IsNameUnique =  await _service.IsNameUnique(Name, Id);
+          else {
+               IsNameUnique =  await _service.IsNameUnique(Name, Id);
+          }
+
+          Validate(() => Name);
+          RaiseCanExecuteChanged();
      }
 
      /// <inheritdoc />

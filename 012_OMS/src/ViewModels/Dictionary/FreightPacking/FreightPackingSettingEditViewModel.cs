@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System.Threading.Tasks;
 using OMS.Attributes;
 using OMS.Remote.Services.Dictionaries;
@@ -30,7 +31,15 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
      [RequiredRule(Order = 0)]
      [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
      [StringLengthRule(50, Order = 2)]
-     public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+     public string Name
+     {
+          get => Model.Name;
+          set
+          {
+               SetProperty(() => Name, () => Model.Name, Model, value);
+               ValidateNameUnique().Forget();
+          }
+     }
 
      private bool _isNameUnique;
 
@@ -80,8 +89,12 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
           // Enum values are loaded before base initialization so they exist when the model is
           // loaded and bound.
           await LoadEnumValues();
-               
+
+          if (_uid.HasValue)
+               Model = await _freightPackingService.LoadFreightPackingSetting(_uid);
+
           await base.InitializeInternal();
+          await ValidateNameUnique();
 
           return true;
      }
@@ -93,9 +106,13 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
      private async Task ValidateNameUnique() {
           if (string.IsNullOrEmpty(Name)) {
                IsNameUnique = true;
-               return;
           }
-          IsNameUnique =  await _freightPackingService.IsNameUniqueFreightPackingSetting(Name, Model.Id);
+          else {
+               IsNameUnique =  await _freightPackingService.IsNameUniqueFreightPackingSetting(Name, Model.Id);
+          }
+
+          Validate(() => Name);
+          RaiseCanExecuteChanged();
      }
 
      /// <inheritdoc />

@@ -31,7 +31,15 @@ public class ManualTaskEditViewModel : EditViewModel<ManualTaskDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
     public string Description => Model.Description;
 
     #endregion
@@ -56,7 +64,11 @@ public class ManualTaskEditViewModel : EditViewModel<ManualTaskDto>
     }
     protected override async Task<bool> InitializeInternal()
     {
+        if (Id.HasValue)
+            Model = await _manualTaskService.Get(Id.Value);
+
         await base.InitializeInternal();
+        ValidateNameUnique();
 
         return true;
     }
@@ -94,9 +106,14 @@ public class ManualTaskEditViewModel : EditViewModel<ManualTaskDto>
         if (string.IsNullOrEmpty(Name))
         {
             _isNameUnique = true;
-            return;
         }
-        // Id is passed so the task being edited is not counted as a duplicate of its own name.
-        this._isNameUnique = await _manualTaskService.NameUnique(Id, Name);
+        else
+        {
+            // Id is passed so the task being edited is not counted as a duplicate of its own name.
+            this._isNameUnique = await _manualTaskService.NameUnique(Id, Name);
+        }
+
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 }

@@ -56,6 +56,21 @@ public class NetColorSelectorEditViewModel : EditViewModel<ColorSelectorDto>
 
     protected override async Task<bool> InitializeInternal()
     {
+        _availableColors = new() { new ColorModel { ColorHex = "#3F3FB8", Name = "Blue" } };
+
+        if (Id.HasValue)
+        {
+            Model = await _colorSelectorService.Get(Id.Value);
+            // The range's own colour is offered too where it is not one of the colours above, and
+            // is the one selected.
+            if (_availableColors.All(x => x.ColorHex != Model.ColorValue))
+            {
+                _availableColors.Add(new ColorModel { ColorHex = Model.ColorValue, Name = Model.ColorValue });
+            }
+
+            _selectedColor = _availableColors.FirstOrDefault(x => x.ColorHex == Model.ColorValue);
+        }
+
         await base.InitializeInternal();
     
         return true;

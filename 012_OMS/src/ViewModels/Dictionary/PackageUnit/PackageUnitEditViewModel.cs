@@ -64,6 +64,12 @@ namespace OMS.ViewModels.Dictionary.PackageUnit
 
         protected override async Task<bool> InitializeInternal()
         {
+            if (Id.HasValue)
+            {
+                Model = await _packageUnitService.Get(Id.Value);
+                ValidateName(Name);
+            }
+
             return await base.InitializeInternal();
         }
 

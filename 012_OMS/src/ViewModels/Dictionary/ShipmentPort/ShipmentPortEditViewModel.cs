@@ -96,10 +96,18 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
 
     protected override async Task<bool> InitializeInternal()
     {
+        Types = Enum.GetValues(typeof(ShipmentPortType)).Cast<ShipmentPortType>().ToList();
+        if (Id.HasValue)
+            Model = await _shipmentPortService.Get(Id.Value);
+
         await base.InitializeInternal();
         // The warehouse choices are loaded after base initialization, so they are empty until that
-        // finishes.
+        // finishes; a stored port's own warehouses are the ones selected.
         Warehouses = new((await _warehouseService.GetForView()).ToList());
+        if (Id.HasValue)
+            SelectedWarehouses = new(Warehouses.Where(warehouse => Model.Warehouses?.Any(linked => linked.Id == warehouse.Id) == true));
+
+        ValidateNameUnique();
         return true;
     }
 
@@ -123,8 +131,8 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
         if (entity.IsNull()) return false;
 
         Id = entity.Id;
-        // The cast throws if NavigationData or its OnSave value is null.
-        Messenger?.Send(Id, (EventMessageTypes)NavigationData?.OnSave);
+        // The shipment port list reloads when it receives this message.
+        Messenger?.Send(entity, EventMessageTypes.ShipmentPortDtoAdd);
         return true;
     }
 
@@ -138,10 +146,14 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
         {
             // Empty names count as unique so that only the required rule flags them.
             IsNameUnique = true;
-            return;
+        }
+        else
+        {
+            IsNameUnique = await _shipmentPortService.NameUnique(Id, Name);
         }
 
-        IsNameUnique = await _shipmentPortService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
 }

@@ -69,7 +69,11 @@ public class ShippingInstructionsEditViewModel : EditViewModel<ShippingTypeDto>
 
     protected override async Task<bool> InitializeInternal()
     {
+        if (Id.HasValue)
+            Model = await _shippingMethodService.Get(Id.Value);
+
         await base.InitializeInternal();
+        ValidateNameUnique();
         return true;
     }
 
@@ -92,7 +96,8 @@ public class ShippingInstructionsEditViewModel : EditViewModel<ShippingTypeDto>
         if (entity.IsNull()) return false;
 
         Id = entity.Id;
-        Messenger?.Send(Id, (EventMessageTypes)NavigationData?.OnSave);
+        // The shipping instructions list reloads when it receives this message.
+        Messenger?.Send<NameDto>(entity, EventMessageTypes.AddedNewShippingInstruction);
         return true;
     }
 
@@ -106,9 +111,13 @@ public class ShippingInstructionsEditViewModel : EditViewModel<ShippingTypeDto>
         {
             // An empty name skips the server call; the required rule covers that case.
             IsNameUnique = true;
-            return;
+        }
+        else
+        {
+            IsNameUnique = await _shippingMethodService.NameUnique(Id, Name);
         }
 
-        IsNameUnique = await _shippingMethodService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 }

@@ -67,7 +67,11 @@ public class TagEditViewModel : EditViewModel<NameDto>
 
     protected override async Task<bool> InitializeInternal()
     {
+        if (Id.HasValue)
+            Model = await _tagService.Get(Id.Value);
+
         await base.InitializeInternal();
+        ValidateNameUnique();
         return true;
     }
 
@@ -91,9 +95,13 @@ public class TagEditViewModel : EditViewModel<NameDto>
         if (entity.IsNull()) return false;
 
         Id = entity.Id;
-        // The message type comes from the navigation data passed in by the caller; if that is
-        // null, the cast to the enum throws.
-        Messenger?.Send(Id, (OMS.Utils.Helpers.Messenger.EventMessageTypes)NavigationData?.OnSave);
+        // The message type comes from the navigation data passed in by the caller, where one was.
+        if (NavigationData?.OnSave is { } onSave)
+        {
+            Messenger?.Send(Id, onSave);
+        }
+
+        window.Close();
         return true;
     }
 
@@ -107,10 +115,14 @@ public class TagEditViewModel : EditViewModel<NameDto>
         {
             // An empty name is treated as unique so that only the required rule reports it.
             IsNameUnique = true;
-            return;
+        }
+        else
+        {
+            IsNameUnique = await _tagService.NameUnique(Id, Name);
         }
 
-        IsNameUnique = await _tagService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     #endregion

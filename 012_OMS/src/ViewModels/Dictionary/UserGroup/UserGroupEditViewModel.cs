@@ -55,7 +55,15 @@ namespace OMS.ViewModels.Dictionary.UserGroup
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(255, Order = 2)]
-        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         public string Description => Model.Description;
         public ObservableRangeCollection<UserDto> Users => _users;
@@ -66,6 +74,19 @@ namespace OMS.ViewModels.Dictionary.UserGroup
         protected override void InitViewParamsInternal()
         {
             Id = ViewParams.Get<long?>("Id");
+        }
+
+        protected override async Task<bool> InitializeInternal()
+        {
+            if (Id.HasValue)
+                Model = await _userGroupService.Get(Id.Value);
+
+            var result = await base.InitializeInternal();
+            // The group's members, which Save sends back as the model's users.
+            _selectedUsers = new ObservableRangeCollection<UserDto>(Model.Users ?? []);
+            ValidateNameUnique();
+
+            return result;
         }
 
         protected override async Task<bool> Save(BaseChildControl window)
@@ -93,13 +114,16 @@ namespace OMS.ViewModels.Dictionary.UserGroup
             if (string.IsNullOrEmpty(Name))
             {
                 _isNameUnique = true;
-                RaisePropertyChanged(() => IsNameUnique);
-                return;
+            }
+            else
+            {
+                // Async void with no ordering guard: overlapping checks can finish out of order.
+                _isNameUnique = await _userGroupService.IsNameUnique(Id, Name);
             }
 
-            // Async void with no ordering guard: overlapping checks can finish out of order.
-            _isNameUnique = await _userGroupService.IsNameUnique(Id, Name);
             RaisePropertyChanged(() => IsNameUnique);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private async Task<bool> SearchUsersByName(SearchFilterModel filter)

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System.Threading.Tasks;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Remote.Services.Orders.WorkOrder;
@@ -41,7 +42,15 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, null, Order = 2)]
-        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique().Forget();
+            }
+        }
 
         [StringLengthRule(1000, null, Order = 0)]
         public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
@@ -64,6 +73,9 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 		/// </summary>
 		protected override async Task<bool> InitializeInternal()
 		{
+			if (Id.HasValue)
+				Model = await _service.Get(Id.Value);
+
 			await base.InitializeInternal();
 
 			await ValidateNameUnique();
@@ -102,11 +114,14 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 			if (string.IsNullOrEmpty(Name))
 			{
 				IsNameUnique = true;
-
-				return;
+			}
+			else
+			{
+				IsNameUnique = await _service.IsNameUnique(Id, Name);
 			}
 
-			IsNameUnique = await _service.IsNameUnique(Id, Name);
+			Validate(() => Name);
+			RaiseCanExecuteChanged();
 		}
 	}
 }

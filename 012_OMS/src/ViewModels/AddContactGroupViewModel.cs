@@ -33,7 +33,15 @@ public class AddContactGroupViewModel : EditViewModel<NameModel>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUnique();
+        }
+    }
     #endregion
 
     #region Constructors
@@ -54,6 +62,7 @@ public class AddContactGroupViewModel : EditViewModel<NameModel>
         var inputParameter = ViewParams.Get<AddContactGroupInitModel>("InputParameter");
         _reservedNames = inputParameter.ReservedNames;
         Model.Name = inputParameter.Name;
+        ValidateNameUnique();
 
         return result;
     }
@@ -73,17 +82,19 @@ public class AddContactGroupViewModel : EditViewModel<NameModel>
         if (string.IsNullOrEmpty(Name))
         {
             _isNameUnique = true;
-            return;
         }
-
         // The match ignores case, so "Vip" clashes with a reserved "VIP".
-        if (_reservedNames.All(x => !x.ToUpperInvariant().Equals(Name.ToUpperInvariant())))
+        else if (_reservedNames.All(x => !x.ToUpperInvariant().Equals(Name.ToUpperInvariant())))
         {
             _isNameUnique = true;
-            return;
+        }
+        else
+        {
+            _isNameUnique = false;
         }
 
-        _isNameUnique = false;
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
     #endregion
 }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Utils;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Offline;
@@ -112,7 +113,11 @@ public class ChooseCashRegisterViewModel : EditViewModel
     public CashRegisterDto SelectedRegister
     {
         get => _selectedRegister;
-        set => SetProperty(() => SelectedRegister, ref _selectedRegister, value);
+        set
+        {
+            SetProperty(() => SelectedRegister, ref _selectedRegister, value);
+            CheckAccountAvailability().Forget();
+        }
     }
 
     public ObservableRangeCollection<CashRegisterDto> Registers
@@ -308,6 +313,9 @@ public class ChooseCashRegisterViewModel : EditViewModel
                 IsAccountNotLogged = true;
             }
         }
+
+        Validate(() => SelectedRegister);
+        RaiseCanExecuteChanged();
     }
 
     /// <summary>

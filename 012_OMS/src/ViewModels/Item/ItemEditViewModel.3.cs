@@ -159,7 +159,15 @@ namespace OMS.ViewModels.Item
         [StringLengthRule(31, null, Order = 1)]
         [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [QbSpecialSymbolsRule(Order = 3)]
-        public override string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public override string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateName(value);
+            }
+        }
 
         /// <summary>
         /// The uniqueness check runs on the server, so Name is validated again only after the

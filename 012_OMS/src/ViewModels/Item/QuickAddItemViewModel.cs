@@ -209,7 +209,15 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     [StringLengthRule(31, Order = 1)]
     [OMS.Attributes.ServerUniqueRule(IsUniqueProperty = nameof(IsNameUnique), Order = 2, ErrorMessage = "Name is not unique.")]
     [OMS.Attributes.QbSpecialSymbolsRule(Order = 3)]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameAsync(value).Forget();
+        }
+    }
 
     [FormBuilderRequiredRule("ItemEdit.Description.IsRequired")]
     public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }

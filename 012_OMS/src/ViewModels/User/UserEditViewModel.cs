@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
@@ -250,7 +251,11 @@ namespace OMS.ViewModels.User
         public string Email
         {
             get { return Model.Email; }
-            set { SetProperty(() => Email, () => Model.Email, Model, value); }
+            set
+            {
+                SetProperty(() => Email, () => Model.Email, Model, value);
+                ValidateEmailUniqueAsync().Forget();
+            }
         }
 
         /// <summary>
@@ -660,11 +665,15 @@ namespace OMS.ViewModels.User
             if (string.IsNullOrEmpty(Email))
             {
                 IsEmailUnique = true;
-                return;
+            }
+            else
+            {
+                // Id is null for a new account and holds the edited user's id otherwise.
+                IsEmailUnique = await _userService.EmailUnique(Id, Email);
             }
 
-            // Id is null for a new account and holds the edited user's id otherwise.
-            IsEmailUnique = await _userService.EmailUnique(Id, Email);
+            Validate(() => Email);
+            RaiseCanExecuteChanged();
         }
 
         private void LoggedInfoChanged(object sender, EventArgs e)

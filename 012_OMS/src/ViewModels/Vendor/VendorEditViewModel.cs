@@ -207,7 +207,15 @@ namespace OMS.ViewModels.Vendor
         [AlphanumericRule(Order = 0, RuleGroup = "General Tab")]
         [ServerUniqueRule(Order = 1, RuleGroup = "General Tab", IsUniqueProperty = nameof(IsAccountNumberUnique), ErrorMessage = "Account Number is not unique.")]
         [StringLengthRule(255, null, Order = 2, RuleGroup = "General Tab")]
-        public string AccountNumber { get => Model.AccountNumber; set => SetProperty(() => AccountNumber, () => Model.AccountNumber, Model, value); }
+        public string AccountNumber
+        {
+            get => Model.AccountNumber;
+            set
+            {
+                if (SetProperty(() => AccountNumber, () => Model.AccountNumber, Model, value))
+                    ValidateAccountNumberUnique().Forget();
+            }
+        }
         
         [StringLengthRule(31, null, Order = 0, RuleGroup = "General Tab")]
         public string BillingAddressCountry
@@ -818,6 +826,8 @@ namespace OMS.ViewModels.Vendor
             if (string.IsNullOrEmpty(DisplayName))
             {
                 IsDisplayNameUnique = true;
+                Validate(() => DisplayName);
+                RaiseCanExecuteChanged();
 
                 return;
             }
@@ -825,6 +835,8 @@ namespace OMS.ViewModels.Vendor
             // IsInternal is sent along, so the server may judge uniqueness differently for
             // internal vendors.
             IsDisplayNameUnique = await _vendorService.DisplayNameUnique(Id, DisplayName, IsInternal);
+            Validate(() => DisplayName);
+            RaiseCanExecuteChanged();
             
             ParentViewModel.CheckValidationStatus();
         }
@@ -838,11 +850,14 @@ namespace OMS.ViewModels.Vendor
             if (string.IsNullOrEmpty(AccountNumber))
             {
                 IsAccountNumberUnique = true;
-
-                return;
+            }
+            else
+            {
+                IsAccountNumberUnique = await _vendorService.AccountNumberUnique(Id, AccountNumber);
             }
 
-            IsAccountNumberUnique = await _vendorService.AccountNumberUnique(Id, AccountNumber);
+            Validate(() => AccountNumber);
+            RaiseCanExecuteChanged();
         }
 
         /// <summary>

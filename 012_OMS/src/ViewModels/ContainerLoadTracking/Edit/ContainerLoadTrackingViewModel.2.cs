@@ -221,7 +221,11 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public string Number
         {
             get { return Model.Number; }
-            set { SetProperty(() => Number, () => Model.Number, Model, value); }
+            set
+            {
+                SetProperty(() => Number, () => Model.Number, Model, value);
+                ValidateNumberUnique().Forget();
+            }
         }
 
         public DateTime? EstimateDepartureDate

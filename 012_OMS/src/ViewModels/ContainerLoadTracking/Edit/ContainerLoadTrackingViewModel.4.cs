@@ -531,11 +531,13 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
             // An empty number is treated as unique without asking the server.
             if (string.IsNullOrEmpty(Number)) {
                 IsNumberUnique = true;
-
-                return;
+            }
+            else {
+                IsNumberUnique = await _containerLoadOrderService.SLTNumberUnique(Id, Number);
             }
 
-            IsNumberUnique = await _containerLoadOrderService.SLTNumberUnique(Id, Number);
+            Validate(() => Number);
+            RaiseCanExecuteChanged();
         }
 
         /// <summary>

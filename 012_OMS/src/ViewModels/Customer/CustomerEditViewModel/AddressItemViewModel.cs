@@ -105,7 +105,15 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         [StringLengthRule(100, Order = 1)]
         [ServerUniqueRule(IsUniqueProperty = nameof(IsAddressNameUnique), ErrorMessageProperty = nameof(NameIsNotUnique))]
-        public string Name { get => Model?.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model?.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateUniqueName();
+            }
+        }
 
         [StringLengthRule(31, Order = 1)]
         public string Country { get => Model?.Country; set => SetProperty(() => Country, () => Model.Country, Model, value); }

@@ -156,7 +156,15 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     [ServerUniqueRule(IsUniqueProperty = nameof(IsCustomerNameUnique), RuleGroup = "General Tab", Order = 1, ErrorMessage = "Name is not unique.")]
     [StringLengthRule(41, RuleGroup = "General Tab", Order = 2)]
     [RequiredRule(RuleGroup = "General Tab", Order = 0)]
-    public string CustomerName { get => _customerName; set => SetProperty(() => CustomerName, ref _customerName, value); }
+    public string CustomerName
+    {
+        get => _customerName;
+        set
+        {
+            SetProperty(() => CustomerName, ref _customerName, value);
+            ValidateCustomerNameUnique();
+        }
+    }
 
     [StringLengthRule(25, RuleGroup = "General Tab")]
     public string FirstName { get => _firstName; set => SetProperty(() => FirstName, ref _firstName, value); }

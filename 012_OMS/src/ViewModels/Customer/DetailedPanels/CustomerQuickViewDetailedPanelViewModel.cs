@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MoreLinq;
@@ -205,7 +206,15 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(IsUniqueProperty = nameof(IsCustomerNameUnique), ErrorMessage = "Name is not unique.", Order = 1)]
         [StringLengthRule(41, null, Order = 2)]
-        public string CustomerName { get => Model?.CustomerName; set => SetProperty(() => CustomerName, () => Model.CustomerName, Model, value); }
+        public string CustomerName
+        {
+            get => Model?.CustomerName;
+            set
+            {
+                SetProperty(() => CustomerName, () => Model.CustomerName, Model, value);
+                ValidateCustomerNameUnique().Forget();
+            }
+        }
 
         public bool IsCustomerNameUnique { get => _isCustomerNameUnique; set { _isCustomerNameUnique = value; RaisePropertyChanged(() => IsCustomerNameUnique); } }
         

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 
@@ -143,7 +144,15 @@ namespace OMS.ViewModels.Customer.QuickAdd
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsCustomerNameRequired))]
         [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsCustomerNameUnique), ErrorMessage = "Name is not unique.")]
-        public string DisplayName { get => Model.DisplayName; set => SetProperty(() => DisplayName, () => Model.DisplayName, Model, value); }
+        public string DisplayName
+        {
+            get => Model.DisplayName;
+            set
+            {
+                SetProperty(() => DisplayName, () => Model.DisplayName, Model, value);
+                ValidateCustomerNameUniqueAndNotify().Forget();
+            }
+        }
 
         public string MainPhone { get => Model.MainPhone; set => SetProperty(() => MainPhone, () => Model.MainPhone, Model, value); }
 

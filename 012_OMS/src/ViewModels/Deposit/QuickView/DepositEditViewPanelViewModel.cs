@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using OMS.Domain.Models.Deposit;
 using OMS.Domain.Models.Filter;
@@ -97,7 +98,15 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
 
     [RequiredRule]
     [ServerUniqueRule(IsUniqueProperty = nameof(IsNumberUnique), Order = 1, ErrorMessage = "Number is not unique")]
-    public string Number { get => Model?.Number; set => SetProperty(() => Number, () => Model.Number, Model, value); }
+    public string Number
+    {
+        get => Model?.Number;
+        set
+        {
+            SetProperty(() => Number, () => Model.Number, Model, value);
+            NumberUnique().Forget();
+        }
+    }
     public DateTime? DepositDate => Model?.DepositDate;
     public string TitleNumber { get; set; }
     public bool IsDeleted => Model?.IsDeleted ?? false;

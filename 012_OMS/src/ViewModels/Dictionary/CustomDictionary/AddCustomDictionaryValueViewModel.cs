@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using OMS.Attributes;
@@ -51,7 +52,11 @@ public class AddCustomDictionaryValueViewModel : EditViewModel
     public string Name
     {
         get => _name;
-        set => SetProperty(() => Name, ref _name, value);
+        set
+        {
+            SetProperty(() => Name, ref _name, value);
+            ValidateNameUniqueAsync(value).Forget();
+        }
     }
 
     public string Description => _description;

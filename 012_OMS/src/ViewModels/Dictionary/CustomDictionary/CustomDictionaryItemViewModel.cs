@@ -84,6 +84,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
             // Starts as unique so a newly loaded item shows no duplicate error until
             // ValidateNameUnique runs.
             IsNameUnique = true;
+            ValidateNameUnique();
             return true;
         }
         
@@ -110,6 +111,8 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
+                Validate(() => Name);
+                RaiseCanExecuteChanged();
                 return;
             }
 
@@ -125,6 +128,9 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
                 // most once among non-empty items; a second match makes it false.
                 IsNameUnique = names.Count(x => x.Name == Name) <= 1;
             }
+
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
         
         #endregion

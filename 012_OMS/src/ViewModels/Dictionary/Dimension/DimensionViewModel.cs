@@ -155,7 +155,15 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUniqueAsync().Forget();
+        }
+    }
 
     [RequiredRule(Order = 0)]
     public DimensionTypeDto SelectedType => _selectedType;
@@ -506,10 +514,14 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         if (string.IsNullOrEmpty(Name))
         {
             IsNameUnique = true;
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
             return;
         }
 
         IsNameUnique = await _dimensionService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     private async Task<bool> SearchUnitOfMeasureSet(SearchFilterModel filter)

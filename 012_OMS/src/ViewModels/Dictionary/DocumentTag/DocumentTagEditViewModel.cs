@@ -154,7 +154,11 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public string Name
         {
             get { return Model.Name; }
-            set { SetProperty(() => Name, () => Model.Name, Model, value); }
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
         }
 
         [RequiredRule(Order = 0)]
@@ -738,10 +742,14 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
+                Validate(() => Name);
+                RaiseCanExecuteChanged();
                 return;
             }
 
             IsNameUnique = await _documentTagService.NameUnique(Model.Id, Name, BusinessObjectType);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         #endregion

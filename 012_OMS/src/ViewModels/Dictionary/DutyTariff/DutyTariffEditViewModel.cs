@@ -69,7 +69,15 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(50, Order = 2)]
-        public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         [StringLengthRule(1000, Order = 0)]
         public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
@@ -141,6 +149,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
             // The account list is seeded with the current account so the picker can show it before
             // any search runs; for a new record the single item is null.
             _chartOfAccounts = new([Model.ChartOfAccount]);
+            ValidateNameUnique();
             return true;
         }
 
@@ -164,10 +173,14 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
             if (string.IsNullOrEmpty(Name))
             {
                 _isNameUnique = true;
+                Validate(() => Name);
+                RaiseCanExecuteChanged();
                 return;
             }
 
             _isNameUnique = await _dutyTariffService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private async Task<bool> SearchChartOfAccountByName(SearchFilterModel accountName)

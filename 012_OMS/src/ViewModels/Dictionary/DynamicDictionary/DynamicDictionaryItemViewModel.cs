@@ -108,6 +108,7 @@ public class DynamicDictionaryItemViewModel
 
         // Starts as unique so a freshly loaded row shows no duplicate error before any check runs.
         _isValueUnique = true;
+        ValidateValueUnique();
         Color.Color = Model.Color;
 
         return true;
@@ -137,6 +138,9 @@ public class DynamicDictionaryItemViewModel
                 _isValueUnique = itemForCheck.Count(x => x.Value == Value) <= 1;
             }
         }
+
+        Validate(() => Value);
+        RaiseCanExecuteChanged();
     }
 
     private void Color_ColorChanged(object sender, EventArgs e)

@@ -63,6 +63,7 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
         UploadImageViewModel.ImageId = Model.ImageId;
 
         UploadImageViewModel.ImageIdChanged += ImageIdChanged;
+        await ValidateNameUniqueAsync();
 
         return true;
     }
@@ -104,7 +105,11 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
     public string Name
     {
         get => Model.Name;
-        set => SetProperty(() => Name, () => Model.Name, Model, value);
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUniqueAsync().Forget();
+        }
     }
 
     [StringLengthRule(1000, Order = 0)]
@@ -134,9 +139,13 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
         if (string.IsNullOrEmpty(Name))
         {
             _isNameUnique = true;
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
             return;
         }
         _isNameUnique = await _itemClassService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     #endregion

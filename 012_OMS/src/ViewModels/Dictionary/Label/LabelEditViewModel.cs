@@ -42,7 +42,15 @@ public partial class LabelEditViewModel : EditViewModel<LabelDto>
     /// </summary>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(IsUniqueProperty = "IsNameUnique", Order = 1, ErrorMessage = "Name is not unique.")]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateName(value);
+        }
+    }
 
     public bool IsInactive => Model.IsInactive;
 
@@ -65,7 +73,10 @@ public partial class LabelEditViewModel : EditViewModel<LabelDto>
         Model = new LabelDto();
         // The empty model is replaced as soon as GetById returns.
         if (Id.HasValue)
+        {
             Model = await _labelService.Get(Id.Value);
+            ValidateName(Name);
+        }
 
         return true;
     }

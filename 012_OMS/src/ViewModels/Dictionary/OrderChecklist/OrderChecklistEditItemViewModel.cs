@@ -89,6 +89,7 @@ public class OrderChecklistEditItemViewModel : ValidationViewModel, ISelectableI
 
 		// Starts as unique so a new row shows no error until ValidateValueUnique runs.
 		IsValueUnique = true;
+		ValidateValueUnique();
 
 		return true;
 	}
@@ -109,6 +110,9 @@ public class OrderChecklistEditItemViewModel : ValidationViewModel, ISelectableI
 			// case-sensitive and skips empty placeholder rows.
 			IsValueUnique = items.Count(x => x.Value == Value) <= 1;
 		}
+
+		Validate(() => Value);
+		RaiseCanExecuteChanged();
 	}
 
 	#endregion public methods

@@ -42,7 +42,8 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 
 	private bool _selectAll;
 
-	private bool _isNameUnique;
+	// The service has no uniqueness call, so the name counts as unique.
+	private bool _isNameUnique = true;
 
 	private OrderChecklistEditItemViewModel _selectedItem;
 

@@ -73,7 +73,15 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 
 	[RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEditTemplate))]
 	[ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-	public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+	public string Name
+	{
+		get => Model.Name;
+		set
+		{
+			SetProperty(() => Name, () => Model.Name, Model, value);
+			ValidateNameUnique();
+		}
+	}
 
 	public ObservableCollection<OrderPaymentTermItemEditViewModel> Items { get => _items; set => _items = value; }
 
@@ -333,6 +341,9 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 		{
 			IsNameUnique = await _orderPaymentTermSettingsService.TemplateNameUnique(Id, Name);
 		}
+
+		Validate(() => Name);
+		RaiseCanExecuteChanged();
 	}
 
 	#region Realy methods

@@ -80,7 +80,11 @@ namespace OMS.ViewModels.Dictionary.Performer
         public string Name
         {
             get => Model.Name;
-            set => SetProperty(() => Name, () => Model.Name, Model, value);
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
         }
 
         [RequiredRule(Order = 0)]
@@ -162,12 +166,16 @@ namespace OMS.ViewModels.Dictionary.Performer
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
+                Validate(() => Name);
+                RaiseCanExecuteChanged();
                 return;
             }
 
             // The model's Id is passed so that an existing performer is not counted as a duplicate
             // of its own name.
             IsNameUnique = await _performerService.NameUnique(Model.Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private async Task<bool> SearchMachineTypeByName(SearchFilterModel filter)

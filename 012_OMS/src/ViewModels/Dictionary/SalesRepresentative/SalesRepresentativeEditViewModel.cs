@@ -162,7 +162,11 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         public string Name
         {
             get => Model.SalesRepInitial;
-            set => SetProperty(() => Name, () => Model.SalesRepInitial, Model, value);
+            set
+            {
+                SetProperty(() => Name, () => Model.SalesRepInitial, Model, value);
+                ValidateNameUnique();
+            }
         }
         public bool IsInactive => Model.IsInactive;
 
@@ -483,11 +487,15 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
+                Validate(() => Name);
+                RaiseCanExecuteChanged();
                 return;
             }
             // Id is null for a new record and holds the record's own Id when editing, so the
             // server check can exclude the record being edited.
             IsNameUnique = await _salesRepresentativeService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private async Task<bool> SearchVendorsByName(SearchFilterModel filter)

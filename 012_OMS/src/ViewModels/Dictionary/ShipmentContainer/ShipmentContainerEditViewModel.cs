@@ -50,7 +50,11 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
         public string Name
         {
             get => Model.Name;
-            set => SetProperty(() => Name, () => Model.Name, Model, value);
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
         }
 
         [StringLengthRule(1000, Order = 0)]
@@ -82,6 +86,11 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
             }
 
             Model = await _shipmentContainerService.Get(Id.Value);
+            if (Model != null)
+            {
+                ValidateNameUnique();
+            }
+
             // A null result from GetById, such as for a removed entry, makes initialization fail
             // instead of editing an empty model.
             return Model != null;
@@ -109,9 +118,13 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
+                Validate(() => Name);
+                RaiseCanExecuteChanged();
                 return;
             }
             IsNameUnique = await _shipmentContainerService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
     }
 }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Attributes;
@@ -50,7 +51,15 @@ public class TaxCodeEditViewModel : EditViewModel<TaxCodeDto>
     [RequiredRule(Order = 0)]
     [StringLengthRule(3, Order = 1)]
     [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-    public string Code { get => Model.Code; set => SetProperty(() => Code, () => Model.Code, Model, value); }
+    public string Code
+    {
+        get => Model.Code;
+        set
+        {
+            SetProperty(() => Code, () => Model.Code, Model, value);
+            ValidateNameUniqueAsync().Forget();
+        }
+    }
     
     /// <summary>
     /// Set by ValidateNameUniqueAsync; the ServerUniqueRule on Code reads this flag, so it must be
@@ -178,5 +187,8 @@ public class TaxCodeEditViewModel : EditViewModel<TaxCodeDto>
         {
             IsNameUnique = await _taxCodeService.NameUnique(Id,Code);
         }
+
+        Validate(() => Code);
+        RaiseCanExecuteChanged();
     }
 }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using OMS.Attributes;
 using OMS.Domain.Models.Filter;
@@ -55,7 +56,11 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 		public string Name
 		{
 			get => Model.Name;
-			set => SetProperty(() => Name, () => Model.Name, Model, value);
+			set
+			{
+				SetProperty(() => Name, () => Model.Name, Model, value);
+				ValidateNameUniqueAsync().Forget();
+			}
 		}
 
 		[RequiredRule(Order = 0)]
@@ -149,10 +154,14 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 			if (string.IsNullOrEmpty(Name))
 			{
 				IsNameUnique = true;
+				Validate(() => Name);
+				RaiseCanExecuteChanged();
 				return;
 			}
 
 			IsNameUnique = await _taxItemService.NameUnique(Id, Name);
+			Validate(() => Name);
+			RaiseCanExecuteChanged();
 		}
 
 		private async Task<bool> SearchVendorsByName(SearchFilterModel filter)

@@ -82,7 +82,10 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
             if (Id.HasValue)
                 Model = await _termsAndConditionsSettingService.Get(Id.Value);
 
-            return await base.InitializeInternal();
+            var result = await base.InitializeInternal();
+            ValidateUnique();
+
+            return result;
         }
 
         /// <summary>
@@ -178,12 +181,16 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
             if (!EntityType.HasValue)
             {
                 IsUnique = true;
-                return;
             }
-            
-            var isUnique = await _termsAndConditionsSettingService.IsUniqueValue(Id, EntityType.Value, CompanyInfo?.Id);
+            else
+            {
+                var isUnique = await _termsAndConditionsSettingService.IsUniqueValue(Id, EntityType.Value, CompanyInfo?.Id);
 
-            IsUnique = isUnique;
+                IsUnique = isUnique;
+            }
+
+            Validate(() => EntityType);
+            RaiseCanExecuteChanged();
         }
     }
 }

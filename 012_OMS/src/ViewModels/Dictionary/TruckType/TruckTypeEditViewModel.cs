@@ -46,7 +46,15 @@ namespace OMS.ViewModels.Dictionary.TruckType
 		[RequiredRule(Order = 0)]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
 		[StringLengthRule(50, Order = 2)]
-		public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+		public string Name
+		{
+			get => Model.Name;
+			set
+			{
+				SetProperty(() => Name, () => Model.Name, Model, value);
+				ValidateNameUnique();
+			}
+		}
 
 		protected override void InitViewParamsInternal()
 		{
@@ -57,7 +65,10 @@ namespace OMS.ViewModels.Dictionary.TruckType
 			if (Id.HasValue)
 				Model = await _truckTypeService.Get(Id.Value);
 
-			return await base.InitializeInternal();
+			var result = await base.InitializeInternal();
+			ValidateNameUnique();
+
+			return result;
 		}
 		protected override async Task<bool> Save(BaseChildControl window)
 		{
@@ -85,10 +96,14 @@ namespace OMS.ViewModels.Dictionary.TruckType
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true; 
-                return;
+            }
+            else
+            {
+                IsNameUnique = await _truckTypeService.NameUnique(Id, Name);
             }
 
-            IsNameUnique = await _truckTypeService.NameUnique(Id, Name);
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
     }
 }

@@ -260,7 +260,15 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     [StringLengthRule(31, Order = 1)]
     [ServerUniqueRule(IsUniqueProperty = nameof(IsNameUnique), Order = 2, ErrorMessage = "Name is not unique.")]
     [QbSpecialSymbolsRule(Order = 3)]
-    public string Name { get => Model?.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model?.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateName(value);
+        }
+    }
 
     [FormBuilderRequiredRule("ItemEdit.ManufacturerPartNumber.IsRequired", Order = 0)]
     public string ManufacturerPartNumber { get => Model?.ManufacturerPartNumber; set => SetProperty(() => ManufacturerPartNumber, () => Model.ManufacturerPartNumber, Model, value); }

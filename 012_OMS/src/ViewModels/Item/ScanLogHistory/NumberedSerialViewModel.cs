@@ -87,7 +87,11 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public string SerialNumber
         {
             get => _serialNumber;
-            set => SetProperty(() => SerialNumber, ref _serialNumber, value);
+            set
+            {
+                SetProperty(() => SerialNumber, ref _serialNumber, value);
+                ValidateSerialNumber(value).Forget();
+            }
         }
         
 

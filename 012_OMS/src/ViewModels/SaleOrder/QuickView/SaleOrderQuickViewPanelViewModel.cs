@@ -465,7 +465,15 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         [RequiredRule(Order = 0, ErrorMessage = "“Customer PO” field is required", IsEnableValidationProperty = nameof(CustomerPoRequired))]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsCustomerPoNumberUnique), ErrorMessage = "Customer P.O.# is not unique.")]
         [StringLengthRule(25, Order = 2)]
-        public string? CustomerPO { get => Model?.CustomerPO; set => SetProperty(() => CustomerPO, () => Model.CustomerPO, Model, value); }
+        public string? CustomerPO
+        {
+            get => Model?.CustomerPO;
+            set
+            {
+                SetProperty(() => CustomerPO, () => Model.CustomerPO, Model, value);
+                ValidateCustomerPOUnique().Forget();
+            }
+        }
 
         public string? WeightUnitOfMeasureAbbreviation => _weightUnitOfMeasureAbbreviation;
 
@@ -1008,6 +1016,9 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             {
                 IsCustomerPoNumberUnique = true;
             }
+
+            Validate(() => CustomerPO);
+            RaiseCanExecuteChanged();
         }
 
         /// <summary>

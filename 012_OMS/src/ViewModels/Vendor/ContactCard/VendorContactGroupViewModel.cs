@@ -221,16 +221,18 @@ namespace OMS.ViewModels.Vendor.ContactCard
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
-                return;
             }
-
-            if (ParentViewModel.ParentViewModel.ContactCards.ContactGroups.Where(x => x != this).All(x => string.IsNullOrEmpty(x.Name) || !x.Name.ToUpperInvariant().Equals(Name.ToUpperInvariant())))
+            else if (ParentViewModel.ParentViewModel.ContactCards.ContactGroups.Where(x => x != this).All(x => string.IsNullOrEmpty(x.Name) || !x.Name.ToUpperInvariant().Equals(Name.ToUpperInvariant())))
             {
                 IsNameUnique = true;
-                return;
+            }
+            else
+            {
+                IsNameUnique = false;
             }
 
-            IsNameUnique = false;
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private void Remove()

@@ -187,16 +187,17 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
             if (string.IsNullOrEmpty(Name))
             {
                 IsNameUnique = true;
-                return;
             }
-
             // Comparison ignores case, so "Sales" and "SALES" clash. Other groups with a null Name
             // throw here.
-            if (ParentViewModel.ContactGroups.Where(x => x != this).All(x =>
+            else if (ParentViewModel.ContactGroups.Where(x => x != this).All(x =>
                     !x.Name.ToUpperInvariant().Equals(Name.ToUpperInvariant())))
                 IsNameUnique = true;
             else
                 IsNameUnique = false;
+
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
         }
 
         private void Remove()

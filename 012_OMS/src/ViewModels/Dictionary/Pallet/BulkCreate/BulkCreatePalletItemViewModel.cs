@@ -130,6 +130,7 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
     {
         var result = await base.InitializeInternal();
         await LoadDefaultLocationAsync();
+        await ValidateNameUniqueAsync();
         return result;
     }
 
@@ -174,11 +175,15 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
         if (string.IsNullOrEmpty(Name))
         {
             _isNameUnique = true;
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
             return;
         }
             
         var nameValidationResult = await _palletService.NameUniqueAsync(null, null, Name, FreightPackingType.Pallet);
         _isNameUnique = nameValidationResult;
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     #endregion

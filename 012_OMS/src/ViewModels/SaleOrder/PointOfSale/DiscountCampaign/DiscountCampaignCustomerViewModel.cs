@@ -107,7 +107,11 @@ public class DiscountCampaignCustomerViewModel : EditViewModel<DiscountCampaignC
     public string CouponNumber
     {
         get => Model.CouponNumber;
-        set => SetProperty(() => CouponNumber, () => Model.CouponNumber, Model, value);
+        set
+        {
+            SetProperty(() => CouponNumber, () => Model.CouponNumber, Model, value);
+            ValidateCouponNumber().Forget();
+        }
     }
 
     /// <summary>

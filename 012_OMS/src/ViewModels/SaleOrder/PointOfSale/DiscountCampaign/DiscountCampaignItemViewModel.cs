@@ -113,7 +113,11 @@ public class DiscountCampaignItemViewModel : EditViewModel<DiscountCampaignFilte
     public string CouponNumber
     {
         get => Model.CouponNumber;
-        set => SetProperty(() => CouponNumber, () => Model.CouponNumber, Model, value);
+        set
+        {
+            SetProperty(() => CouponNumber, () => Model.CouponNumber, Model, value);
+            ValidateCouponNumber().Forget();
+        }
     }
 
     /// <summary>

@@ -233,7 +233,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         public string CouponNumber
         {
             get => _couponNumber;
-            set => SetProperty(() => CouponNumber, ref _couponNumber, value);
+            set
+            {
+                SetProperty(() => CouponNumber, ref _couponNumber, value);
+                ValidateCouponNumber().Forget();
+            }
         }
 
         public DateTime? CampaignPeriodFrom { get => _campaignPeriodFrom; set { _campaignPeriodFrom = value; RaisePropertyChanged(() => CampaignPeriodFrom, false, true); } }

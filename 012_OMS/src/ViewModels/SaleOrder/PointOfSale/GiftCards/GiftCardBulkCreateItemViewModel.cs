@@ -120,14 +120,18 @@ public class GiftCardBulkCreateItemViewModel : ValidationViewModel
         if (string.IsNullOrEmpty(Number))
         {
             IsNumberUnique = true;
-            return;
+        }
+        else
+        {
+            var numberUnique = await _giftCardService.NumberUnique(Number, null, null);
+            
+            // A number is accepted only if the server accepts it and it appears at most once in the
+            // parent's rows.
+            IsNumberUnique = numberUnique && ParentViewModel .NumberUniqueLocal(Number);
         }
 
-        var numberUnique = await _giftCardService.NumberUnique(Number, null, null);
-        
-        // A number is accepted only if the server accepts it and it appears at most once in the
-        // parent's rows.
-        IsNumberUnique = numberUnique && ParentViewModel .NumberUniqueLocal(Number);
+        Validate(() => Number);
+        RaiseCanExecuteChanged();
     }
 
     #endregion

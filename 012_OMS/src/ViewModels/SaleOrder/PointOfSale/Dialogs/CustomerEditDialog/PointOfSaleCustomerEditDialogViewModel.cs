@@ -514,7 +514,15 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(IsUniqueProperty = "IsCustomerNameUnique", ErrorMessage = "Name is not unique.", Order = 1)]
     [StringLengthRule(255, Order = 2)]
-    public string CustomerName { get => _customerName; set => SetProperty(() => CustomerName, ref _customerName, value); }
+    public string CustomerName
+    {
+        get => _customerName;
+        set
+        {
+            SetProperty(() => CustomerName, ref _customerName, value);
+            ValidateCustomerNameUnique().Forget();
+        }
+    }
     [StringLengthRule(25, Order = 0)]
     public string FirstName { get => _firstName; set => SetProperty(() => FirstName, ref _firstName, value); }
     

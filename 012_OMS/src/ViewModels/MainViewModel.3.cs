@@ -175,6 +175,7 @@ namespace OMS.ViewModels
             {
                 // The invoice payments menu entry opens the bulk payment screen. No single-invoice
                 // payment screen is opened from here.
+                ViewParams["Id"] = null;
                 _explorer.ShowInvoiceBulkPayments();
             });
 
@@ -232,6 +233,7 @@ namespace OMS.ViewModels
             {
                 // Opens the deposit edit screen directly through the explorer, not through
                 // OpenTransaction.
+                ViewParams["Id"] = null;
                 _explorer.ShowMakeDepositEdit();
             });
 
@@ -524,6 +526,7 @@ namespace OMS.ViewModels
         public DelegateCommand ShowScanBomCommand =>
             GetCommand(() => ShowScanBomCommand, () =>
             {
+                ViewParams["Id"] = null;
                 _explorer.ShowScanBom();
             });
 
@@ -711,6 +714,7 @@ namespace OMS.ViewModels
             {
                 // Opens a single inventory adjustment. The plural command below opens the
                 // adjustment list.
+                ViewParams["Id"] = null;
                 _explorer.ShowInventoryAdjustment();
             });
 
@@ -879,6 +883,7 @@ namespace OMS.ViewModels
             {
                 // A new pallet opens the pallet edit screen directly through the explorer, not
                 // through OpenTransaction.
+                ViewParams["Id"] = null;
                 _explorer.ShowPalletEdit();
             });
 

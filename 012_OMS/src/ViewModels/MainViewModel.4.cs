@@ -135,24 +135,40 @@ public partial class MainViewModel : BaseViewModel
 
     public DelegateCommand ShowTaxItemListCommand => GetCommand(() => ShowTaxItemListCommand, () => _explorer.ShowTaxItemList());
 
-    public DelegateCommand ShowTaxItemEditCommand => GetCommand(() => ShowTaxItemEditCommand, () => _explorer.ShowTaxItemEdit());
+    public DelegateCommand ShowTaxItemEditCommand => GetCommand(() => ShowTaxItemEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowTaxItemEdit();
+    });
 
     public DelegateCommand ShowTaxCodeListCommand => GetCommand(() => ShowTaxCodeListCommand, () => _explorer.ShowTaxCodeList());
 
-    public DelegateCommand ShowTaxCodeEditCommand => GetCommand(() => ShowTaxCodeEditCommand, () => _explorer.ShowTaxCodeEdit());
+    public DelegateCommand ShowTaxCodeEditCommand => GetCommand(() => ShowTaxCodeEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowTaxCodeEdit();
+    });
     public DelegateCommand ShowTaxCodeSettingsCommand => GetCommand(() => ShowTaxCodeSettingsCommand, () => _explorer.ShowTaxCodeSettings());
 
     public DelegateCommand ShowTermsAndConditionsSettingsCommand => GetCommand(() => ShowTermsAndConditionsSettingsCommand, () => _explorer.TermsAndConditionsSettingsList());
 
     public DelegateCommand ShowNetColorSelectorsCommand => GetCommand(() => ShowNetColorSelectorsCommand, () => _explorer.ShowNetColorSelectorList());
 
-    public DelegateCommand ShowNetColorSelectorEditCommand => GetCommand(() => ShowNetColorSelectorEditCommand, () => _explorer.ShowNetColorSelectorEdit());
+    public DelegateCommand ShowNetColorSelectorEditCommand => GetCommand(() => ShowNetColorSelectorEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowNetColorSelectorEdit();
+    });
 
     public DelegateCommand ShowDiscountCampaignCommand => GetCommand(() => ShowDiscountCampaignCommand, () => _explorer.DiscountCampaignList());
 
 
     public DelegateCommand ShowUserTaskListCommand => GetCommand(() => ShowUserTaskListCommand, () => _explorer.ShowUserTaskTypeList());
-    public DelegateCommand ShowUserTaskEditCommand => GetCommand(() => ShowUserTaskEditCommand, () => _explorer.ShowUserTaskTypeEdit());
+    public DelegateCommand ShowUserTaskEditCommand => GetCommand(() => ShowUserTaskEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowUserTaskTypeEdit();
+    });
 
     public DelegateCommand ShowManualTaskListCommand => GetCommand(() => ShowManualTaskListCommand, () => _explorer.ShowManualTaskList());
     /// <summary>
@@ -168,12 +184,24 @@ public partial class MainViewModel : BaseViewModel
     public DelegateCommand ShowAttentionNeededReasonListCommand => GetCommand(() => ShowAttentionNeededReasonListCommand, () => _explorer.ShowAttentionNeededReasonList());
     public DelegateCommand ShowDeletionReasonListCommand => GetCommand(() => ShowDeletionReasonListCommand, () => _explorer.ShowDeletionReasonList());
     public DelegateCommand ShowPerformerListCommand => GetCommand(() => ShowPerformerListCommand, () => _explorer.ShowPerformerList());
-    public DelegateCommand ShowPerformerEditCommand => GetCommand(() => ShowPerformerEditCommand, () => _explorer.ShowPerformerEdit());
+    public DelegateCommand ShowPerformerEditCommand => GetCommand(() => ShowPerformerEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowPerformerEdit();
+    });
     public DelegateCommand ShowSalesRepresentativeListCommand => GetCommand(() => ShowSalesRepresentativeListCommand, () => _explorer.ShowSalesRepresentativeList());
-    public DelegateCommand ShowSalesRepresentativeEditCommand => GetCommand(() => ShowSalesRepresentativeEditCommand, () => _explorer.ShowSalesRepresentativeEdit());
+    public DelegateCommand ShowSalesRepresentativeEditCommand => GetCommand(() => ShowSalesRepresentativeEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowSalesRepresentativeEdit();
+    });
 
     public DelegateCommand ShowUnitOfMeasureSetListCommand => GetCommand(() => ShowUnitOfMeasureSetListCommand, () => _explorer.ShowUnitOfMeasureSetList());
-    public DelegateCommand ShowUnitOfMeasureSetEditCommand => GetCommand(() => ShowUnitOfMeasureSetEditCommand, () => _explorer.ShowUnitOfMeasureSetEdit());
+    public DelegateCommand ShowUnitOfMeasureSetEditCommand => GetCommand(() => ShowUnitOfMeasureSetEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowUnitOfMeasureSetEdit();
+    });
 
     public DelegateCommand ShowQuoteRejectionReasonListCommand => GetCommand(() => ShowQuoteRejectionReasonListCommand, () => _explorer.ShowQuoteRejectionReasonList());
     /// <summary>
@@ -182,10 +210,18 @@ public partial class MainViewModel : BaseViewModel
     /// </summary>
     public DelegateCommand ShowQuoteRejectionReasonEditCommand => GetCommand(() => ShowQuoteRejectionReasonEditCommand, () => _quotingNavigationExplorer.ShowQuoteRejectReason());
     public DelegateCommand ShowDepartmentListCommand => GetCommand(() => ShowDepartmentListCommand, () => _explorer.ShowDepartmentList());
-    public DelegateCommand ShowDimensionEditCommand => GetCommand(() => ShowDimensionEditCommand, () => _explorer.ShowDimensionEdit());
+    public DelegateCommand ShowDimensionEditCommand => GetCommand(() => ShowDimensionEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowDimensionEdit();
+    });
     public DelegateCommand ShowDimensionListCommand => GetCommand(() => ShowDimensionListCommand, () => _explorer.ShowDimensionList());
     public DelegateCommand ShowDriverListCommand => GetCommand(() => ShowDriverListCommand, () => _explorer.ShowDriverList());
-    public DelegateCommand ShowDriverEditCommand => GetCommand(() => ShowDriverEditCommand, () => _explorer.ShowDriverEdit());
+    public DelegateCommand ShowDriverEditCommand => GetCommand(() => ShowDriverEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowDriverEdit();
+    });
     public DelegateCommand ShowItemClassListCommand => GetCommand(() => ShowItemClassListCommand, () => _explorer.ShowItemClassList());
     /// <summary>
     /// Here the explorer method is passed as a method group instead of a lambda. The behaviour is
@@ -200,29 +236,54 @@ public partial class MainViewModel : BaseViewModel
     public DelegateCommand ShowWorkOrderTemplatesEditCommand => GetCommand(() => ShowWorkOrderTemplatesEditCommand, () =>
     {
         ViewParams[NavigationParams.InputParameter] = WorkOrderType.Template;
+        ViewParams["Id"] = null;
         _explorer.ShowWorkOrder();
     });
     /// <summary>
-    /// Station and assembly job commands also pass method groups, so they need methods whose
+    /// The station and assembly job lists also pass method groups, so they need methods whose
     /// signature matches the command action directly.
     /// </summary>
     public DelegateCommand ShowWorkOrderStationListCommand => GetCommand(() => ShowWorkOrderStationListCommand, _explorer.ShowWorkOrderStationListWindow);
-    public DelegateCommand ShowWorkOrderStationEditCommand => GetCommand(() => ShowWorkOrderStationEditCommand, _explorer.ShowWorkOrderStationEditWindow);
+    public DelegateCommand ShowWorkOrderStationEditCommand => GetCommand(() => ShowWorkOrderStationEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowWorkOrderStationEditWindow();
+    });
 
     public DelegateCommand ShowAssemblyJobListCommand => GetCommand(() => ShowAssemblyJobListCommand, _explorer.ShowAssemblyJobListWindow);
-    public DelegateCommand ShowAssemblyJobEditCommand => GetCommand(() => ShowAssemblyJobEditCommand, _explorer.ShowAssemblyJobEdit);
+    public DelegateCommand ShowAssemblyJobEditCommand => GetCommand(() => ShowAssemblyJobEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowAssemblyJobEdit();
+    });
     public DelegateCommand ShowChartOfAccountListCommand => GetCommand(() => ShowChartOfAccountListCommand, () => _explorer.ShowChartOfAccountList());
 
     public DelegateCommand ShowPaymentTermListCommand => GetCommand(() => ShowPaymentTermListCommand, () => _explorer.ShowPaymentTermList());
-    public DelegateCommand ShowPaymentTermEditCommand => GetCommand(() => ShowPaymentTermEditCommand, () => _explorer.ShowPaymentTermEdit());
+    public DelegateCommand ShowPaymentTermEditCommand => GetCommand(() => ShowPaymentTermEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowPaymentTermEdit();
+    });
 
     public DelegateCommand ShowCurrencyListCommand => GetCommand(() => ShowCurrencyListCommand, () => _explorer.ShowCurrencyList());
-    public DelegateCommand ShowCurrencyEditCommand => GetCommand(() => ShowCurrencyEditCommand, () => _explorer.ShowCurrencyEdit());
+    public DelegateCommand ShowCurrencyEditCommand => GetCommand(() => ShowCurrencyEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowCurrencyEdit();
+    });
 
     public DelegateCommand ShowTagListCommand => GetCommand(() => ShowTagListCommand, () => _explorer.ShowTagList());
-    public DelegateCommand ShowTagEditCommand => GetCommand(() => ShowTagEditCommand, () => _explorer.ShowTagEdit());
+    public DelegateCommand ShowTagEditCommand => GetCommand(() => ShowTagEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowTagEdit();
+    });
 
     public DelegateCommand ShowDutyTariffListCommand => GetCommand(() => ShowDutyTariffListCommand, () => _explorer.ShowDutyTariffList());
-    public DelegateCommand ShowDutyTariffEditCommand => GetCommand(() => ShowDutyTariffEditCommand, () => _explorer.ShowDutyTariffEdit());
+    public DelegateCommand ShowDutyTariffEditCommand => GetCommand(() => ShowDutyTariffEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _explorer.ShowDutyTariffEdit();
+    });
 
 }

@@ -30,7 +30,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowUserGroupEditCommand, () => _explorer.ShowUserGroupEdit());
+                return GetCommand<DelegateCommand>(() => ShowUserGroupEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowUserGroupEdit();
+                });
             }
         }
 
@@ -46,7 +50,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowArchiveItemEditCommand, () => _explorer.ShowArchiveItemEdit());
+                return GetCommand<DelegateCommand>(() => ShowArchiveItemEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowArchiveItemEdit();
+                });
             }
         }
 
@@ -234,7 +242,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowCarrierEditCommand, () => _explorer.ShowCarrierEdit());
+                return GetCommand<DelegateCommand>(() => ShowCarrierEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowCarrierEdit();
+                });
             }
         }
 
@@ -250,7 +262,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowCarrierGroupEditCommand, () => _explorer.ShowCarrierGroupEdit());
+                return GetCommand<DelegateCommand>(() => ShowCarrierGroupEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowCarrierGroupEdit();
+                });
             }
         }
 
@@ -290,7 +306,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowNewVendorExpensesCommand, () => _explorer.ShowVendorExpenseEdit());
+                return GetCommand<DelegateCommand>(() => ShowNewVendorExpensesCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowVendorExpenseEdit();
+                });
             }
         }
 
@@ -357,7 +377,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowDamageTypeEditCommand, () => _explorer.ShowDamageTypeEdit());
+                return GetCommand<DelegateCommand>(() => ShowDamageTypeEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowDamageTypeEdit();
+                });
             }
         }
 
@@ -390,7 +414,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowOrderChecklistEditCommand, () => _explorer.ShowOrderChecklistEdit());
+                return GetCommand<DelegateCommand>(() => ShowOrderChecklistEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowOrderChecklistEdit();
+                });
             }
         }
 
@@ -398,7 +426,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowNewCustomDictionaryCommand, () => _explorer.ShowCustomDictionaryEdit());
+                return GetCommand<DelegateCommand>(() => ShowNewCustomDictionaryCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowCustomDictionaryEdit();
+                });
             }
         }
 
@@ -414,7 +446,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowCashRegisterEditCommand, () => _explorer.ShowCashRegisterEdit());
+                return GetCommand<DelegateCommand>(() => ShowCashRegisterEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowCashRegisterEdit();
+                });
             }
         }
 
@@ -430,7 +466,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowNewCustomFieldCommand, () => _explorer.ShowCustomFieldEdit());
+                return GetCommand<DelegateCommand>(() => ShowNewCustomFieldCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowCustomFieldEdit();
+                });
             }
         }
 
@@ -521,7 +561,11 @@ namespace OMS.ViewModels
         {
             get
             {
-                return GetCommand<DelegateCommand>(() => ShowCustomerTypeEditCommand, _explorer.ShowCustomerTypeEdit);
+                return GetCommand<DelegateCommand>(() => ShowCustomerTypeEditCommand, () =>
+                {
+                    ViewParams["Id"] = null;
+                    _explorer.ShowCustomerTypeEdit();
+                });
             }
         }
 

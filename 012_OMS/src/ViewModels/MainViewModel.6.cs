@@ -155,14 +155,18 @@ namespace OMS.ViewModels
         }
 
         /// <summary>
-        /// Opens the editor without touching ViewParams.
+        /// Clears Id first, so the editor opens for a new package unit.
         /// </summary>
         public DelegateCommand ShowPackageUnitEditCommand
         {
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowPackageUnitEditCommand,
-                    () => _explorer.ShowPackageUnitEdit());
+                    () =>
+                    {
+                        ViewParams["Id"] = null;
+                        _explorer.ShowPackageUnitEdit();
+                    });
             }
         }
 
@@ -171,7 +175,11 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowFreightPackingSettingEditCommand,
-                    () => _explorer.ShowFreightPackingSettingEdit());
+                    () =>
+                    {
+                        ViewParams["Id"] = null;
+                        _explorer.ShowFreightPackingSettingEdit();
+                    });
             }
         }
 

@@ -64,7 +64,11 @@ namespace OMS.ViewModels
 		/// by the explorer method when tracing it.
 		/// </summary>
 		public DelegateCommand ShowInventoryOverviewCommand => GetCommand(() => ShowInventoryOverviewCommand, () => _explorer.ShowCrmInventoryOverview());
-		public DelegateCommand ShowSavedCatalogsCommand => GetCommand(() => ShowSavedCatalogsCommand, () => _explorer.ShowSavedCatalogs());
+		public DelegateCommand ShowSavedCatalogsCommand => GetCommand(() => ShowSavedCatalogsCommand, () =>
+		{
+			ViewParams["Id"] = null;
+			_explorer.ShowSavedCatalogs();
+		});
 		public DelegateCommand ShowEcommerceShippingScheduleCommand => GetCommand(() => ShowEcommerceShippingScheduleCommand, () => _explorer.ShowEcommerceShippingSchedule());
 		public DelegateCommand ShowUserManagementCommand => GetCommand(() => ShowUserManagementCommand, () => _explorer.ShowUsersList());
 		public DelegateCommand ShowNewUserCommand => GetCommand(() => ShowNewUserCommand, () =>

@@ -146,7 +146,8 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
 
     protected override Task NewModel()
     {
-        // New and edit both open the same set editor with no arguments.
+        // New and edit both open the same set editor; a new set opens without an Id.
+        ViewParams["Id"] = null;
         _navigationExplorer.ShowUnitOfMeasureSetEdit();
 
         return Task.CompletedTask;

@@ -256,6 +256,7 @@ namespace OMS.Navigation
                 case BusinessObjectType.Quote:
                 // A quote row of the vendor quoting management list is a vendor quote.
                 case BusinessObjectType.VendorQuoteManagement:
+                case BusinessObjectType.VendorQuote:
                     if (_securityManager?.CurrentUser?.Roles.Contains(UserRoles.SalesOrderPermission) == true)
                     {
                         _viewParams["Id"] = model.Id;
@@ -505,6 +506,8 @@ namespace OMS.Navigation
                         break;
                     }
                 case BusinessObjectType.TransferOrderItem:
+                // An item opens in the same item editor.
+                case BusinessObjectType.Item:
                     // Existing transfer order items open with no role check. Only creating a new
                     // item requires the create role.
                     if (model.Id.HasValue || _securityManager?.CurrentUser?.Roles?.Contains(UserRoles.TransferOrderItemPermission_Create) == true)
@@ -527,6 +530,10 @@ namespace OMS.Navigation
                 case BusinessObjectType.ShipOrderItem:
                     _viewParams["Id"] = model.Id;
                     _navigationExplorer.ShowItemShippingOrder();
+                    break;
+                case BusinessObjectType.ShipmentContainer:
+                    _viewParams["Id"] = model.Id;
+                    _navigationExplorer.ShowShipmentContainerEdit();
                     break;
                 case BusinessObjectType.InventoryCountOrder:
                     {
@@ -564,6 +571,8 @@ namespace OMS.Navigation
                         break;
                     }
                 case BusinessObjectType.ContainerLoadTracking:
+                // A container load order opens in the container load tracking screen.
+                case BusinessObjectType.ContainerLoadOrder:
                     {
                         var roleAvailable = model.Id.HasValue ? UserRoles.ContainerLoadTrackingPermission_Edit : UserRoles.ContainerLoadTrackingPermission_Create;
                         if (_securityManager?.CurrentUser?.Roles?.Contains(roleAvailable) == true)

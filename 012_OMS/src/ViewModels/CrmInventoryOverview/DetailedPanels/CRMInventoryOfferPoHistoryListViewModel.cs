@@ -49,8 +49,6 @@ public class CRMInventoryOfferPoHistoryListViewModel(
 
     private void OpenPurchaseOrder(long purchaseOrderId)
     {
-        // Undefined is passed as the type, so the navigation helper receives only the purchase
-        // order id.
-        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Undefined, purchaseOrderId);
+        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, purchaseOrderId);
     }
 }

@@ -1,0 +1,604 @@
+using System.Collections.Immutable;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// What an editor of OMS.dll does with the record it is opened on: it loads it by the "Id" view parameter, a server
+/// uniqueness rule re-validates once its check answers, the menu clears "Id" before it opens an editor for a new record,
+/// each type passed to OpenTransaction opens its screen, and Save stores the model through the server. Read from the
+/// assemblies' metadata and IL (RemoteCalls) and from the views, since loading the view models needs WPF.
+/// </summary>
+public class EditorRuleTests
+{
+    private static readonly Func<string, bool> Remote = assembly => assembly == "OMS.Remote";
+
+    [Fact]
+    public void An_editor_opened_with_an_id_loads_its_record_into_Id_from_its_start()
+    {
+        // Opened with another record's id, or loaded another way, by design, with the reason.
+        Dictionary<string, string> byDesign = new()
+        {
+            ["ScanBomViewModel"] = "\"Id\" is the work order it scans against, which its start loads (WorkOrderService.Get); the scan is new",
+            ["FundTransferViewModel"] = "\"Id\" is the account it preselects; the transfer is new",
+            ["ShippingLockOverrideViewModel"] = "\"Id\" is the ship order whose lock its start loads (AccountLockService)",
+            ["PerformerEditViewModel"] = "its list hands the whole row (a PerformerDto) under \"Id\", which becomes its model",
+            ["CloseCashRegisterViewModel"] = "loads the closing through OMS.CashRegister's CashRegisterService (part 039)",
+        };
+        using var context = ViewJoinTests.MetadataContext();
+        using var calls = new RemoteCalls();
+        var faults = new List<string>();
+        foreach (var type in Types(context).Where(type => !type.IsAbstract))
+        {
+            var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
+            var reads = IdReads(calls, handle).ToList();
+            if (reads.Count == 0 || Model(type) is not { IsGenericParameter: false } model || byDesign.ContainsKey(type.Name))
+            {
+                continue;
+            }
+
+            // The start loads the model: it reaches a server call that returns the model's type, itself or through the
+            // methods of other classes of OMS.dll that it calls (an init manager), however deep.
+            var start = new[] { "Initialize", "InitializeInternal", "OnInitialized" }.SelectMany(name => calls.Bodies(handle, name)).SelectMany(calls.Calls).ToList();
+            if (start.Any(call => call.Name is "RefreshData" or "DrillDown"))
+            {
+                start.AddRange(calls.Bodies(handle, "RefreshDataInternal").SelectMany(calls.Calls));
+            }
+
+            var chain = calls.ClassChain(handle).ToHashSet();
+            var handedOn = new List<(string Assembly, string Name, EntityHandle Method, EntityHandle Parent)>();
+            var followed = new HashSet<(EntityHandle, string)>();
+            for (var next = start; next.Count > 0; handedOn.AddRange(next))
+            {
+                next = next.Where(call => call.Parent.Kind == HandleKind.TypeDefinition && followed.Add((call.Parent, call.Name)))
+                    .SelectMany(call => calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name)).SelectMany(calls.Calls).ToList();
+            }
+
+            // A document on the bases of OMS.ViewModels.Core loads through them and its init manager: there the test asks only
+            // that the start reaches the server.
+            var plain = Model(type, true) != null;
+            if (!start.Concat(handedOn).Any(call => Remote(call.Assembly) && (!plain || Regex.IsMatch(Signature(calls.Reader, call.Method).ReturnType, $@"(^|<){model.Name}(>|$)"))))
+            {
+                faults.Add($"{type.Name}: opened with an id, its start loads no {model.Name} from the server");
+            }
+
+            // Save tells a new record from a stored one by Id, so the id read goes there.
+            if (!reads.Any(intoId => intoId) && !start.Any(call => call.Name == "set_Id")
+                && new[] { "Save", "SaveModelAsync" }.SelectMany(name => calls.Bodies(handle, name)).SelectMany(calls.Calls)
+                    .Any(call => call.Name is "get_Id" or "get_HasId" && (call.Parent.Kind == HandleKind.TypeDefinition ? chain.Contains((TypeDefinitionHandle)call.Parent)
+                        : call.Parent.Kind == HandleKind.TypeReference && calls.Reader.GetString(calls.Reader.GetTypeReference((TypeReferenceHandle)call.Parent).Name) == "EditViewModel")))
+            {
+                faults.Add($"{type.Name}: reads the \"Id\" view parameter into another member, while its Save tests Id");
+            }
+        }
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
+    public void A_server_uniqueness_rule_revalidates_its_property_when_its_check_answers()
+    {
+        using var context = ViewJoinTests.MetadataContext();
+        using var calls = new RemoteCalls();
+        var faults = new List<string>();
+        foreach (var type in Types(context))
+        {
+            var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
+            foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            {
+                var flag = property.GetCustomAttributesData().Where(a => a.AttributeType.Name == "ServerUniqueRuleAttribute")
+                    .SelectMany(a => a.NamedArguments).Where(a => a.MemberName == "IsUniqueProperty").Select(a => (string)a.TypedValue.Value!).FirstOrDefault();
+                if (flag == null)
+                {
+                    continue;
+                }
+
+                var field = "_" + char.ToLowerInvariant(flag[0]) + flag[1..];
+                var startsTrue = StartsTrue(calls, handle, field, flag);
+                // A property the user cannot set is checked from the start; a flag whose setter validates the property
+                // validates it where it is written.
+                var entry = property.SetMethod?.Name ?? "InitializeInternal";
+                var flagValidates = calls.Bodies(handle, "set_" + flag).Any(body => WritesThenValidates(calls, body, null, "", property.Name, (_, _) => false));
+                var chain = calls.ClassChain(handle).ToHashSet();
+                var writers = new Dictionary<string, bool>();
+                bool WritesFlag(string method) => writers.TryGetValue(method, out var known) ? known
+                    : writers[method] = calls.Bodies(handle, method).Any(body => calls.Instructions(body).Any(i => Writes(calls, i, field, flag)));
+                if (startsTrue != true && !calls.Bodies(handle, entry).Any(body => WritesThenValidates(calls, body, flag, field, property.Name,
+                        (parent, name) => chain.Contains(OuterType(calls, parent)) && WritesFlag(name), flagValidates)))
+                {
+                    faults.Add($"{type.Name}.{property.Name}: its {(property.SetMethod == null ? "start" : "setter")} reaches no method that sets {flag} and then validates {property.Name}"
+                        + (startsTrue == false ? $", and {flag} does not start true" : ""));
+                }
+            }
+        }
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
+    public void A_menu_command_that_opens_an_editor_sets_Id_before_it_opens_it()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        using var context = ViewJoinTests.MetadataContext();
+        using var calls = new RemoteCalls();
+        var locator = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.Locators.DependencyLocator", true)!;
+
+        // Each view of OMS.dll that takes its view model from the locator, by the view's class name.
+        var viewModels = new Dictionary<string, Type>();
+        foreach (var file in Directory.GetFiles(Path.Combine(root, "012_OMS", "src"), "*.xaml", SearchOption.AllDirectories))
+        {
+            var text = File.ReadAllText(file);
+            var (name, served) = (Regex.Match(text, "x:Class=\"([^\"]+)\""), Regex.Match(text, @"DataContext=""\{x:Static \w+:DependencyLocator\.(\w+)\}"""));
+            if (name.Success && served.Success && locator.GetProperty(served.Groups[1].Value) is { } property)
+            {
+                viewModels[name.Groups[1].Value] = property.PropertyType;
+            }
+        }
+
+        var main = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.ViewModels.MainViewModel", true)!;
+        var faults = new List<string>();
+        foreach (var command in main.GetProperties().Where(p => p.Name.EndsWith("Command")))
+        {
+            var idSet = false;
+            foreach (var view in Opens(calls, (MethodDefinitionHandle)MetadataTokens.EntityHandle(command.GetMethod!.MetadataToken), []))
+            {
+                idSet |= view == null;
+                if (view != null && !idSet && viewModels.TryGetValue(view, out var viewModel) && viewModel.Assembly == main.Assembly
+                    && IdReads(calls, (TypeDefinitionHandle)MetadataTokens.EntityHandle(viewModel.MetadataToken)).Any())
+                {
+                    faults.Add($"MainViewModel.{command.Name}: opens {view} ({viewModel.Name}) with the \"Id\" of the last record opened");
+                }
+            }
+        }
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
+    public void Every_type_that_a_caller_passes_to_OpenTransaction_has_its_case()
+    {
+        // Passed by design to open nothing here, with the reason. A name the enum gained since the first commit, by which
+        // its callers mean another document, opens that document's case once it is made an alias of its value (issue 79
+        // item 8, enum aliases).
+        Dictionary<string, string> byDesign = new()
+        {
+            ["BIL"] = "an added name for Bill (issue 79 item 8)",
+            ["CLT"] = "an added name for ContainerLoadTracking (issue 79 item 8)",
+            ["ClTracking"] = "an added name for ContainerLoadTracking (issue 79 item 8)",
+            ["Client"] = "an added name for Customer (issue 79 item 8)",
+            ["ExistingSaleOrder"] = "an added name for SaleOrder (issue 79 item 8)",
+            ["InvoiceOrder"] = "an added name for Invoice (issue 79 item 8)",
+            ["LinkedBill"] = "an added name for Bill (issue 79 item 8)",
+            ["OrderSale"] = "an added name for SaleOrder (issue 79 item 8)",
+            ["PO"] = "an added name for PurchaseOrder (issue 79 item 8)",
+            ["SaleOrderInvoice"] = "an added name for Invoice (issue 79 item 8)",
+            ["SalesInvoice"] = "an added name for Invoice (issue 79 item 8)",
+            ["ProformaInvoice"] = "an added name for Invoice (issue 79 item 8)",
+            ["ShippingOrder"] = "an added name for ShipOrder (issue 79 item 8)",
+            ["VendorCredits"] = "an added name for VendorCredit (issue 79 item 8)",
+            ["PURCHASE_HISTORY_VENDOR_CREDIT"] = "an added name for VendorCredit (issue 79 item 8)",
+            ["InventoryTransfer"] = "an added name for TransferOrder (issue 79 item 8)",
+            ["InventoryCount"] = "an added name for InventoryCountOrder (issue 79 item 8)",
+            ["SellingItem"] = "an added name for Item (issue 79 item 8)",
+            ["ServiceInvoiceItem"] = "an added name for Item (issue 79 item 8)",
+            ["Estimation"] = "an added name for Estimate (issue 79 item 8)",
+            ["QuoteOrder"] = "an added name for Estimate (issue 79 item 8)",
+            ["BillPayment"] = "an added name for VendorPayment (issue 79 item 8)",
+            ["BulkInvoicePayment"] = "an added name for CustomerPayment (issue 79 item 8)",
+            ["InvoicePayment"] = "an added name for CustomerPayment (issue 79 item 8)",
+            ["RECEIVE_PAYMENT"] = "an added name for CustomerPayment (issue 79 item 8)",
+            ["ReceivedCheck"] = "an added name for CustomerPayment (issue 79 item 8)",
+            ["CustomerCreditPayment"] = "an added name for CustomerPayment (issue 79 item 8)",
+            ["CustomerDeposit"] = "an added name for CustomerPayment (issue 79 item 8)",
+            ["Order"] = "an added name for SaleOrder (PickOrder for a count request row) (issue 79 item 8)",
+            ["ASN"] = "inventory history's source and use documents, which this program has no screen for",
+            ["Assemble"] = "inventory history's source and use documents, which this program has no screen for",
+            ["AssemblyMaterial"] = "inventory history's source and use documents, which this program has no screen for",
+            ["Inspection"] = "inventory history's source and use documents, which this program has no screen for",
+            ["Inventory"] = "inventory history's source and use documents, which this program has no screen for",
+            ["ManufacturingOrder"] = "inventory history's source and use documents, which this program has no screen for",
+            ["MaterialMaking"] = "inventory history's source and use documents, which this program has no screen for",
+            ["PackingList"] = "inventory history's source and use documents, which this program has no screen for",
+            ["ReceiveMO"] = "inventory history's source and use documents, which this program has no screen for",
+            ["Return"] = "inventory history's source and use documents, which this program has no screen for",
+            ["Job"] = "account transactions' documents, which this program has no screen for",
+            ["Repair"] = "account transactions' documents, which this program has no screen for",
+            ["Voucher"] = "account transactions' documents, which this program has no screen for",
+            ["GeneralTransaction"] = "account transactions' documents, which this program has no screen for",
+            ["SaleReturn"] = "account transactions' documents, which this program has no screen for",
+            ["Subscription"] = "customer transactions' documents, which this program has no screen for",
+            ["TimePayment"] = "customer transactions' documents, which this program has no screen for",
+            ["CustomerOnlineOrder"] = "customer transactions' documents, which this program has no screen for",
+            ["BusinessTransaction"] = "user tasks' entities, which this program has no screen for",
+            ["BusinessTransactionInternal"] = "user tasks' entities, which this program has no screen for",
+            ["Product"] = "user tasks' entities, which this program has no screen for",
+            ["RawMaterial"] = "user tasks' entities, which this program has no screen for",
+            ["Recipe"] = "user tasks' entities, which this program has no screen for",
+            ["RecipeProduct"] = "user tasks' entities, which this program has no screen for",
+            ["RecipeRawMaterial"] = "user tasks' entities, which this program has no screen for",
+            ["ManufacturingJob"] = "user tasks' entities, which this program has no screen for",
+            ["ReceiveInvoice"] = "user tasks' entities, which this program has no screen for",
+            ["StockMove"] = "user tasks' entities, which this program has no screen for",
+            ["PurchasingVoucher"] = "no screen of this program opens one",
+            ["InventoryOrder"] = "no screen of this program opens one",
+            ["CreditCardCredit"] = "no screen of this program opens one",
+            ["InventoryCountRequest"] = "a count request is edited in its list; no screen opens one",
+        };
+        using var helper = new RemoteCalls();
+        var navigation = helper.Reader.TypeDefinitions.Single(t => helper.Reader.GetString(helper.Reader.GetTypeDefinition(t).Name) == "TransactionNavigationHelper");
+
+        // The body that switches on model.TransactionDocumentType: where it reads it.
+        var (switchBody, start) = helper.Bodies(navigation, "OpenTransaction").Select(body => (body, helper.Instructions(body).ToList()))
+            .Select(body => (body.Item1, body.Item2.FindIndex(i => i.Code.FlowControl == FlowControl.Call && helper.Callee(i.Token).Name == "get_TransactionDocumentType"
+                && body.Item2[body.Item2.IndexOf(i) + 1].Code.Name!.StartsWith("stloc")) + 1))
+            .Single(found => found.Item2 > 0);
+        var noCase = Landing(helper, switchBody, start, int.MinValue);
+
+        var enumType = typeof(OMS.Shared.Common.Enums.BusinessObjectType);
+        var faults = new SortedSet<string>();
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll", "OMS.ViewModels.Core.dll" })
+        {
+            using var calls = new RemoteCalls(assembly);
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
+                {
+                    foreach (var value in FirstArguments(calls, method, "OpenTransaction", "BusinessObjectType"))
+                    {
+                        var name = value is { } known ? Enum.GetName(enumType, known) ?? known.ToString() : null;
+                        if (name != null && Landing(helper, switchBody, start, value!.Value) == noCase
+                            && !Enum.GetNames(enumType).Any(other => byDesign.ContainsKey(other) && Convert.ToInt64(Enum.Parse(enumType, other)) == value))
+                        {
+                            faults.Add($"BusinessObjectType.{name} (passed by {calls.Reader.GetString(calls.Reader.GetTypeDefinition(OuterType(calls, type)).Name)}) has no case");
+                        }
+                    }
+                }
+            }
+        }
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
+    public void Save_stores_through_SaveModelAsync_and_each_SaveModelAsync_reaches_the_server()
+    {
+        using (var core = new RemoteCalls("OMS.ViewModels.Core.dll"))
+        {
+            var editViewModel = core.Reader.TypeDefinitions.Single(t => core.Reader.GetString(core.Reader.GetTypeDefinition(t).Name) == "EditViewModel`1");
+            Assert.True(core.Reaches(editViewModel, "Save", (assembly, name) => assembly == "" && name == "SaveModelAsync"), "EditViewModel<T>.Save does not call SaveModelAsync");
+        }
+
+        // Stored through another part of the program by design, with the reason.
+        Dictionary<string, string> byDesign = new()
+        {
+            ["FormBuilderSettingsViewModel"] = "stores through ISettingsService (OMS, part 024), which OMS.Remote's SettingsService implements",
+            ["DeviceSettingsViewModel"] = "the device's printer settings are kept on this computer, by PrinterSettingManager (part 024)",
+            ["PayOutsViewModel"] = "stores the pay-out through OMS.CashRegister's CashRegisterService (part 039)",
+            ["EndOfRegisterDayViewModel"] = "stores nothing itself: it hands the register and the day to the register closing its opener shows",
+        };
+        using var calls = new RemoteCalls();
+        var faults = calls.Reader.TypeDefinitions
+            .Where(type => calls.Reader.GetTypeDefinition(type).GetMethods().Any(m => calls.Reader.GetString(calls.Reader.GetMethodDefinition(m).Name) == "SaveModelAsync"))
+            .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !byDesign.ContainsKey(name) && !calls.Reaches(type, "SaveModelAsync", Remote) ? name : null)
+            .OfType<string>().ToList();
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Select(name => name + ".SaveModelAsync stores nothing on the server")));
+    }
+
+    /// <summary>The types of OMS.dll that the context can read.</summary>
+    private static IEnumerable<Type> Types(MetadataLoadContext context)
+    {
+        try
+        {
+            return context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetTypes();
+        }
+        catch (ReflectionTypeLoadException exception)
+        {
+            return exception.Types.OfType<Type>();
+        }
+    }
+
+    /// <summary>
+    /// The model type of an EditViewModel&lt;T&gt; subclass (only where the first base class of another assembly is
+    /// EditViewModel&lt;T&gt; itself, if asked), or null for another class; a base class not read here ends the walk.
+    /// </summary>
+    private static Type? Model(Type type, bool plain = false)
+    {
+        try
+        {
+            for (var next = type.BaseType; next != null && (!plain || next.Assembly == type.Assembly || next.IsGenericType && next.GetGenericTypeDefinition().FullName == "OMS.ViewModels.Core.Base.EditViewModel`1"); next = next.BaseType)
+            {
+                if (next.IsGenericType && next.GetGenericTypeDefinition().FullName == "OMS.ViewModels.Core.Base.EditViewModel`1")
+                {
+                    return next.GetGenericArguments()[0];
+                }
+            }
+        }
+        catch (Exception exception) when (exception is FileNotFoundException or TypeLoadException)
+        {
+            // A base class of WPF's, which is not here to read: not an editor.
+        }
+
+        return null;
+    }
+
+    /// <summary>
+    /// Where the class's start (InitViewParamsInternal, Initialize, InitializeInternal, OnInitialized and what they run)
+    /// reads the "Id" view parameter: whether the value read is stored into Id right away.
+    /// </summary>
+    private static IEnumerable<bool> IdReads(RemoteCalls calls, TypeDefinitionHandle type)
+    {
+        foreach (var body in new[] { "InitViewParamsInternal", "Initialize", "InitializeInternal", "OnInitialized" }.SelectMany(name => calls.Bodies(type, name)).Distinct())
+        {
+            var il = calls.Instructions(body).ToList();
+            for (var index = 0; index < il.Count; index++)
+            {
+                if (il[index].Code != OpCodes.Ldstr || calls.Reader.GetUserString(MetadataTokens.UserStringHandle(il[index].Token)) != "Id")
+                {
+                    continue;
+                }
+
+                // The key is the read's last argument, so the call comes right after it.
+                var call = index + 1;
+                if (call < il.Count && il[call].Code.FlowControl == FlowControl.Call && calls.Callee(il[call].Token) is { Parent.Kind: HandleKind.TypeReference } callee
+                    && calls.Reader.GetString(calls.Reader.GetTypeReference((TypeReferenceHandle)callee.Parent).Name) == "ViewParams" && callee.Name is "Get" or "HasValue" or "get_Item" or "GetParameter")
+                {
+                    yield return call + 1 < il.Count && il[call + 1].Code.FlowControl == FlowControl.Call && calls.Callee(il[call + 1].Token).Name == "set_Id";
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Whether the flag's field starts true in the constructor and no method of the class writes the flag again (true),
+    /// or is written elsewhere (null), or never starts true (false).
+    /// </summary>
+    private static bool? StartsTrue(RemoteCalls calls, TypeDefinitionHandle type, string field, string flag)
+    {
+        var methods = calls.Reader.GetTypeDefinition(type).GetMethods().Concat(calls.Reader.GetTypeDefinition(type).GetNestedTypes()
+            .Select(calls.Reader.GetTypeDefinition).SelectMany(n => n.GetMethods())).Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0).ToList();
+        var startsTrue = methods.Where(m => calls.Reader.GetString(calls.Reader.GetMethodDefinition(m).Name) == ".ctor")
+            .Any(m => calls.Instructions(m).Zip(calls.Instructions(m).Skip(1)).Any(pair => pair.First.Code == OpCodes.Ldc_I4_1 && Writes(calls, pair.Second, field, flag)));
+        var written = methods.Where(m => calls.Reader.GetString(calls.Reader.GetMethodDefinition(m).Name) is not ".ctor" and var name && name != "set_" + flag)
+            .Any(m => calls.Instructions(m).Any(i => Writes(calls, i, field, flag)));
+        return startsTrue ? (written ? null : true) : written ? null : false;
+    }
+
+    /// <summary>
+    /// Whether the body sets the flag (its setter or its field, or a method of its class that does; any point of the body
+    /// where no flag is named) and after that validates the property named (an expression of its getter, then Validate),
+    /// or sets it through the flag's setter where that validates the property.
+    /// </summary>
+    private static bool WritesThenValidates(RemoteCalls calls, MethodDefinitionHandle body, string? flag, string field, string property,
+        Func<TypeDefinitionHandle, string, bool> writer, bool flagValidates = false)
+    {
+        var il = calls.Instructions(body).ToList();
+        if (flagValidates && il.Any(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name == "set_" + flag))
+        {
+            return true;
+        }
+
+        var written = flag == null ? 0 : il.FindIndex(i => Writes(calls, i, field, flag)
+            || i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is { Parent.Kind: HandleKind.TypeDefinition } callee && writer((TypeDefinitionHandle)callee.Parent, callee.Name));
+        var named = written < 0 ? -1 : il.FindIndex(written, i => i.Code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(i.Token).Kind is HandleKind.MethodDefinition or HandleKind.MemberReference
+            && calls.Callee(i.Token).Name == "get_" + property);
+        return named >= 0 && il.FindIndex(named, i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name == "Validate") >= 0;
+    }
+
+    private static bool Writes(RemoteCalls calls, (OpCode Code, int Token, int End) instruction, string field, string? flag) =>
+        instruction.Code == OpCodes.Stfld && MetadataTokens.EntityHandle(instruction.Token) is { Kind: HandleKind.FieldDefinition } handle
+            && calls.Reader.GetString(calls.Reader.GetFieldDefinition((FieldDefinitionHandle)handle).Name) is var name && (name == field || name == $"<{flag}>k__BackingField")
+        || instruction.Code.FlowControl == FlowControl.Call && calls.Callee(instruction.Token).Name == "set_" + flag;
+
+    /// <summary>
+    /// What a command's body does, in order: null where it writes the "Id" view parameter, a view's class name where it
+    /// opens a view through NavigationManager; through the lambdas, the methods of MainViewModel and the navigation
+    /// explorers of OMS.dll it calls or hands on (an async method's body in its state machine).
+    /// </summary>
+    private static IEnumerable<string?> Opens(RemoteCalls calls, MethodDefinitionHandle body, HashSet<MethodDefinitionHandle> seen)
+    {
+        if (!seen.Add(body) || calls.Reader.GetMethodDefinition(body).RelativeVirtualAddress == 0)
+        {
+            yield break;
+        }
+
+        var id = false;
+        foreach (var (code, token, _) in calls.Instructions(body))
+        {
+            if (code == OpCodes.Ldstr)
+            {
+                id = calls.Reader.GetUserString(MetadataTokens.UserStringHandle(token)) == "Id";
+            }
+
+            if (code.FlowControl != FlowControl.Call && code != OpCodes.Ldftn && code != OpCodes.Ldvirtftn)
+            {
+                continue;
+            }
+
+            var (assembly, name, method, parent) = calls.Callee(token);
+            if (id && name is "set_Item" or "AddOrReplace" or "Remove")
+            {
+                id = false;
+                yield return null;
+            }
+            else if (assembly == "OMS.ViewModels.Core" && name.StartsWith("Show") && MetadataTokens.EntityHandle(token).Kind == HandleKind.MethodSpecification)
+            {
+                var arguments = calls.Reader.GetBlobReader(calls.Reader.GetMethodSpecification((MethodSpecificationHandle)MetadataTokens.EntityHandle(token)).Signature);
+                arguments.ReadSignatureHeader();
+                arguments.ReadCompressedInteger();
+                if (arguments.ReadSignatureTypeCode() == SignatureTypeCode.TypeHandle && arguments.ReadTypeHandle() is { Kind: HandleKind.TypeDefinition } view)
+                {
+                    var definition = calls.Reader.GetTypeDefinition((TypeDefinitionHandle)view);
+                    yield return $"{calls.Reader.GetString(definition.Namespace)}.{calls.Reader.GetString(definition.Name)}";
+                }
+            }
+            else if (method.Kind == HandleKind.MethodDefinition && parent.Kind == HandleKind.TypeDefinition
+                     && calls.Reader.GetString(calls.Reader.GetTypeDefinition(OuterType(calls, (TypeDefinitionHandle)parent)).Name) is "MainViewModel" or "NavigationExplorer")
+            {
+                var declaring = calls.Reader.GetTypeDefinition((TypeDefinitionHandle)parent);
+                var machine = declaring.GetNestedTypes().Select(calls.Reader.GetTypeDefinition)
+                    .Where(nested => calls.Reader.GetString(nested.Name).StartsWith($"<{name}>d__")).SelectMany(nested => nested.GetMethods());
+                foreach (var step in machine.Prepend((MethodDefinitionHandle)method).SelectMany(m => Opens(calls, m, seen)))
+                {
+                    yield return step;
+                }
+            }
+        }
+    }
+
+    /// <summary>The type a nested (compiler-made) type sits in.</summary>
+    private static TypeDefinitionHandle OuterType(RemoteCalls calls, TypeDefinitionHandle type)
+    {
+        while (!calls.Reader.GetTypeDefinition(type).GetDeclaringType().IsNil)
+        {
+            type = calls.Reader.GetTypeDefinition(type).GetDeclaringType();
+        }
+
+        return type;
+    }
+
+    /// <summary>
+    /// Where a switch lands for the value a body reads at that instruction: the value is followed through locals and
+    /// fields into the switch's decision tree (constants, sub, compares, branches and switch tables) until an instruction
+    /// of another kind, whose offset is returned.
+    /// </summary>
+    private static int Landing(RemoteCalls calls, MethodDefinitionHandle body, int start, long value)
+    {
+        var il = calls.Instructions(body).ToList();
+        var bytes = calls.IL(body);
+        var starts = il.Select((_, index) => index == 0 ? 0 : il[index - 1].End).ToList();
+        var (stack, slots) = (new Stack<long>([value]), new Dictionary<string, long>());
+        for (int index = start, steps = 0; steps < 1000; steps++)
+        {
+            var (code, token, end) = il[index];
+            var name = code.Name!;
+            var slot = Regex.Match(name, @"^(st|ld)(loc|fld)(?:\.(\d)|\.s|)$");
+            var key = slot.Groups[2].Value + (slot.Groups[3].Success ? slot.Groups[3].Value : name.EndsWith(".s") ? token & 0xFF : token);
+            int? target = null;
+            if (slot.Success && slot.Groups[1].Value == "st")
+            {
+                slots[key] = stack.Pop();
+                stack.TryPop(out _);
+            }
+            else if (slot.Success && slots.TryGetValue(key, out var stored))
+            {
+                stack.TryPop(out _);
+                stack.Push(stored);
+            }
+            else if (name == "ldarg.0")
+            {
+                stack.Push(0);
+            }
+            else if (name.StartsWith("ldc.i4"))
+            {
+                stack.Push(name == "ldc.i4.m1" ? -1 : name is "ldc.i4" or "ldc.i4.s" ? token : name[^1] - '0');
+            }
+            else if (name is "sub" or "add")
+            {
+                var (right, left) = (stack.Pop(), stack.Pop());
+                stack.Push(name == "sub" ? left - right : left + right);
+            }
+            else if (code == OpCodes.Switch)
+            {
+                var (at, count) = (stack.Pop(), BitConverter.ToInt32(bytes, starts[index] + 1));
+                target = at >= 0 && at < count ? end + BitConverter.ToInt32(bytes, starts[index] + 5 + 4 * (int)at) : null;
+            }
+            else if (Regex.Match(name, @"^(beq|bne|bgt|bge|blt|ble)(\.un)?(\.s)?$") is { Success: true } compare)
+            {
+                var (right, left) = (stack.Pop(), stack.Pop());
+                var (l, r) = compare.Groups[2].Success ? ((long)(uint)left, (long)(uint)right) : (left, right);
+                target = compare.Groups[1].Value switch
+                {
+                    "beq" => l == r, "bne" => l != r, "bgt" => l > r, "bge" => l >= r, "blt" => l < r, _ => l <= r,
+                } ? end + token : null;
+            }
+            else if (name is "br" or "br.s")
+            {
+                target = end + token;
+            }
+            else if (!name.StartsWith("conv"))
+            {
+                return starts[index];
+            }
+
+            index = target is { } offset ? starts.IndexOf(offset) : index + 1;
+        }
+
+        return -1;
+    }
+
+    /// <summary>
+    /// The constant each call in the body to a method of that name, whose first parameter is of that type, gets as that
+    /// argument (null where it is not a constant), by the IL's stack.
+    /// </summary>
+    private static IEnumerable<long?> FirstArguments(RemoteCalls calls, MethodDefinitionHandle body, string method, string parameterType)
+    {
+        var (stack, states, jumped) = (new List<long?>(), new Dictionary<int, List<long?>>(), false);
+        var il = calls.Instructions(body).ToList();
+        for (var index = 0; index < il.Count; index++)
+        {
+            var (code, token, end) = il[index];
+            var start = index == 0 ? 0 : il[index - 1].End;
+            if (jumped || states.ContainsKey(start))
+            {
+                stack = states.TryGetValue(start, out var state) ? [.. state] : jumped ? [] : stack;
+            }
+
+            var (pops, pushes) = (Count(code.StackBehaviourPop.ToString()), Count(code.StackBehaviourPush.ToString()));
+            if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli)
+            {
+                var callee = calls.Callee(token);
+                var signature = Signature(calls.Reader, callee.Method);
+                (pops, pushes) = (signature.ParameterTypes.Length + (signature.Header.IsInstance && code != OpCodes.Newobj ? 1 : 0),
+                    code == OpCodes.Newobj || signature.ReturnType != "Void" ? 1 : 0);
+                if (callee.Name == method && signature.ParameterTypes.FirstOrDefault() == parameterType && stack.Count >= signature.ParameterTypes.Length)
+                {
+                    yield return stack[^signature.ParameterTypes.Length];
+                }
+            }
+
+            var taken = Math.Min(pops, stack.Count);
+            stack.RemoveRange(stack.Count - taken, taken);
+            var name = code.Name!;
+            stack.AddRange(Enumerable.Repeat<long?>(name == "ldc.i4.m1" ? -1 : name is "ldc.i4" or "ldc.i4.s" ? token : name.StartsWith("ldc.i4.") ? name[^1] - '0' : null, pushes));
+            if (code.OperandType is OperandType.InlineBrTarget or OperandType.ShortInlineBrTarget)
+            {
+                states.TryAdd(end + token, [.. stack]);
+            }
+
+            jumped = code.FlowControl is FlowControl.Branch or FlowControl.Return or FlowControl.Throw;
+        }
+    }
+
+    /// <summary>The values an opcode pops or pushes, by the name of its stack behaviour (Popi_popi pops two).</summary>
+    private static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
+
+    /// <summary>A method's signature, its types by name.</summary>
+    private static MethodSignature<string> Signature(MetadataReader reader, EntityHandle method) => method.Kind == HandleKind.MethodDefinition
+        ? reader.GetMethodDefinition((MethodDefinitionHandle)method).DecodeSignature(new TypeNames(), null)
+        : reader.GetMemberReference((MemberReferenceHandle)method).DecodeMethodSignature(new TypeNames(), null);
+
+    /// <summary>Names the types of a signature: a class by its name (a generic one's with its arguments: Task`1&lt;NameDto&gt;), a primitive by its code.</summary>
+    private sealed class TypeNames : ISignatureTypeProvider<string, object?>
+    {
+        public string GetPrimitiveType(PrimitiveTypeCode typeCode) => typeCode.ToString();
+        public string GetTypeFromDefinition(MetadataReader reader, TypeDefinitionHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeDefinition(handle).Name);
+        public string GetTypeFromReference(MetadataReader reader, TypeReferenceHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeReference(handle).Name);
+        public string GetTypeFromSpecification(MetadataReader reader, object? genericContext, TypeSpecificationHandle handle, byte rawTypeKind) => "";
+        public string GetSZArrayType(string elementType) => elementType + "[]";
+        public string GetArrayType(string elementType, ArrayShape shape) => elementType + "[]";
+        public string GetByReferenceType(string elementType) => elementType + "&";
+        public string GetPointerType(string elementType) => elementType + "*";
+        public string GetPinnedType(string elementType) => elementType;
+        public string GetModifiedType(string modifier, string unmodifiedType, bool isRequired) => unmodifiedType;
+        public string GetGenericInstantiation(string genericType, ImmutableArray<string> typeArguments) => $"{genericType}<{string.Join(",", typeArguments)}>";
+        public string GetGenericMethodParameter(object? genericContext, int index) => "";
+        public string GetGenericTypeParameter(object? genericContext, int index) => "";
+        public string GetFunctionPointerType(MethodSignature<string> signature) => "";
+    }
+}

@@ -9,8 +9,8 @@ namespace OMS.Tests.Views;
 /// Reads an assembly's IL to tell whether a method of a class reaches a call into another assembly (a server call of
 /// OMS.Remote, part 023): directly, or through a method of the class or of its base classes in that assembly that it calls
 /// or hands on as a delegate (a call is matched by name across the class chain, so an override counts), through its
-/// async state machine and its lambdas, however deep. Loading the view models needs WPF, so the IL is read instead
-/// (of OMS.dll, or of the assembly named).
+/// async state machine and its lambdas, however deep; and lists those bodies and the calls in them. Loading the view
+/// models needs WPF, so the IL is read instead (of OMS.dll, or of the assembly named).
 /// </summary>
 internal sealed class RemoteCalls : IDisposable
 {

@@ -174,6 +174,7 @@ namespace OMS.ViewModels
             {
                 // The invoice payments menu entry opens the bulk payment screen. No single-invoice
                 // payment screen is opened from here.
+                ViewParams["Id"] = null;
                 _explorer.ShowInvoiceBulkPayments();
             });
 
@@ -231,6 +232,7 @@ namespace OMS.ViewModels
             {
                 // Opens the deposit edit screen directly through the explorer, not through
                 // OpenTransaction.
+                ViewParams["Id"] = null;
                 _explorer.ShowMakeDepositEdit();
             });
 
@@ -523,6 +525,7 @@ namespace OMS.ViewModels
         public DelegateCommand ShowScanBomCommand =>
             GetCommand(() => ShowScanBomCommand, () =>
             {
+                ViewParams["Id"] = null;
                 _explorer.ShowScanBom();
             });
 
@@ -709,6 +712,7 @@ namespace OMS.ViewModels
             {
                 // Opens a single inventory adjustment. The plural command below opens the
                 // adjustment list.
+                ViewParams["Id"] = null;
                 _explorer.ShowInventoryAdjustment();
             });
 
@@ -878,6 +882,7 @@ namespace OMS.ViewModels
             {
                 // A new pallet opens the pallet edit screen directly through the explorer, not
                 // through OpenTransaction.
+                ViewParams["Id"] = null;
                 _explorer.ShowPalletEdit();
             });
 

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.CashRegister.Services;

@@ -63,7 +63,11 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
         public BusinessObjectType? EntityType
         {
             get => Model.EntityType;
-            set => SetProperty(() => EntityType, () => Model.EntityType, Model, value);
+            set
+            {
+                SetProperty(() => EntityType, () => Model.EntityType, Model, value);
+                ValidateUnique();
+            }
         }
 
         public Models.Shared.Base.NameDto CompanyInfo => Model.CompanyInfoSetting;

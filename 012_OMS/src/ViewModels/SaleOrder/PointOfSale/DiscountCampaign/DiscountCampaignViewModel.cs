@@ -25,6 +25,7 @@ using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common.Discount.Data.Enums;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Utils;
@@ -381,6 +382,72 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         protected override void InitViewParamsInternal()
         {
             Id = ViewParams.Get<long?>("Id");
+        }
+
+        /// <summary>
+        /// Loads the lookup lists and, for a saved campaign, the campaign with its filters and rows;
+        /// then pads the grids as ActionAfterLoad does.
+        /// </summary>
+        protected override async Task<bool> InitializeInternal()
+        {
+            await base.InitializeInternal();
+            _brands = new ObservableCollection<BrandDto>(await _brandService.GetAll());
+            _categories = new ObservableCollection<NameDescriptionDto>(await _categoryService.GetAllShort());
+            _itemClasses = new ObservableCollection<NameDescriptionDto>(await _itemClassService.GetAllShort());
+            _departments = new ObservableCollection<NameDto>(await _departmentService.GetAll());
+            _customerTypes = await _customerTypeService.GetAll();
+            _paymentTypes = Enum.GetValues(typeof(PaymentType)).Cast<PaymentType>().Select(x => new PaymentTypeModel(x)).ToList();
+            var model = Id.HasValue ? await _discountCampaignService.GetById(Id.Value) : null;
+            if (model != null)
+            {
+                _companyName = model.CompanyName;
+                _couponBase = model.CouponBase;
+                _couponNumber = model.CouponNumber;
+                _campaignPeriodFrom = model.CampaignPeriodFrom;
+                _campaignPeriodTo = model.CampaignPeriodTo;
+                _discountType = model.DiscountType;
+                _discountValue = model.DiscountValue;
+                _everyItemWithDiscountCount = model.EveryItemWithDiscountCount;
+                _isInActive = model.IsInActive;
+                _oneTimeUse = model.OneTimeUse;
+                _minOrderTotal = model.MinOrderTotal;
+                _maxOrderTotal = model.MaxOrderTotal;
+                _minOrderQty = model.MinOrderQty;
+                _maxOrderQty = model.MaxOrderQty;
+                _exclude = model.Exclude;
+                _campaignValidOnlyForSelectedCustomers = model.CampaignValidOnlyForSelectedCustomers;
+                _selectedPaymentTypes = new ObservableRangeCollection<PaymentTypeModel>(_paymentTypes.Where(x => model.AvailablePaymentTypes?.Contains(x.PaymentType) == true));
+                var filters = model.Filters ?? new DiscountCampaignFiltersDto();
+                _selectedBrands = filters.Brands?.ToList() ?? _selectedBrands;
+                _selectedCategories = filters.Categories?.ToList() ?? _selectedCategories;
+                _selectedItemClasses = filters.Classes?.ToList() ?? _selectedItemClasses;
+                _selectedDepartment = filters.Departments?.ToList() ?? _selectedDepartment;
+                _selectedCustomerTypes = filters.CustomerTypes?.ToList();
+                Items = new ObservableRangeCollection<DiscountCampaignItemViewModel>((filters.Items ?? new List<DiscountCampaignFilterItemDto>()).Select(x =>
+                {
+                    var item = DependencyLocatorBase.DependencyContainer.Resolve<DiscountCampaignItemViewModel>();
+                    item.ParentViewModel = this;
+                    item.Model = x;
+                    if (item.Customers == null)
+                    {
+                        item.Customers = new List<DiscountCampaignCustomerDto>();
+                    }
+
+                    return item;
+                }).ToList());
+                Customers = new ObservableRangeCollection<DiscountCampaignCustomerViewModel>((filters.Customers ?? new List<DiscountCampaignCustomerDto>()).Select(x =>
+                {
+                    var customer = DependencyLocatorBase.DependencyContainer.Resolve<DiscountCampaignCustomerViewModel>();
+                    customer.ParentViewModel = this;
+                    customer.Model = x;
+                    return customer;
+                }).ToList());
+                Items.ToList().ForEach(x => x.Initialize().Forget());
+                Customers.ToList().ForEach(x => x.Initialize().Forget());
+            }
+
+            ActionAfterLoad();
+            return true;
         }
 
         /// <summary>

@@ -236,7 +236,11 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
 
     #region Methods
 
-    public override bool IsEmptyItem => _isEmptyItem;
+    /// <summary>
+    /// A row is blank until an item is put on it, or until it is built over a loaded line that has
+    /// one.
+    /// </summary>
+    public override bool IsEmptyItem => _isEmptyItem && Model?.Item == null;
 
     /// <summary>
     /// Takes the rate, cost and costed quantity a referencing line passes to this one.

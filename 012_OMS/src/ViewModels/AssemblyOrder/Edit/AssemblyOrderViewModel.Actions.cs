@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.Domain.Enums;
+using OMS.Domain.Models.AssemblyOrder;
+using OMS.Utils;
 using OMS.Domain.Models.ActionsManager.AssemblyOrder;
 using OMS.Domain.Models.Note;
 using OMS.Schedule.Helpers.Report;
@@ -76,7 +78,8 @@ public partial class AssemblyOrderViewModel
     }
 
     /// <summary>
-    /// Reloads the order from the server by Id; a new order (no Id) keeps its model.
+    /// Reloads the order from the server by Id and builds its rows from the loaded lines; a new
+    /// order (no Id) keeps its model.
     /// </summary>
     private async Task RefreshInternal()
     {
@@ -87,6 +90,57 @@ public partial class AssemblyOrderViewModel
 
         Model = await _assemblyOrderService.Get(Id.Value);
         OnModelLoaded();
+        await InitOrderItems();
+    }
+
+    /// <summary>
+    /// Builds the rows of the loaded lines: a line that other lines name by GroupId gives a group
+    /// header row, its lines' sub item rows and a footer row; any other line its own row.
+    /// </summary>
+    private async Task InitOrderItems()
+    {
+        var lines = Model.OrderItems ?? new List<AssemblyOrderItemModel>();
+        var rows = new List<AssemblyOrderItemViewModel>();
+        foreach (var line in lines.Where(x => !lines.Any(y => y != x && y.Id == x.GroupId)))
+        {
+            var subLines = lines.Where(x => x != line && x.GroupId == line.Id).ToList();
+            if (subLines.Count == 0)
+            {
+                rows.Add(await InitOrderItem<AssemblyOrderItemViewModel>(line));
+                continue;
+            }
+
+            var header = await InitOrderItem<AssemblyOrderGroupItemViewModel>(line);
+            header.GroupItems = new List<AssemblyOrderGroupSubItemViewModel>();
+            foreach (var subLine in subLines)
+            {
+                var subItem = await InitOrderItem<AssemblyOrderGroupSubItemViewModel>(subLine);
+                subItem.HeaderItem = header;
+                header.GroupItems.Add(subItem);
+            }
+
+            var footer = await InitOrderItem<AssemblyOrderGroupItemFooterViewModel>(AssemblyOrderFooter.Create(line));
+            footer.HeaderItem = header;
+            header.FooterItem = footer;
+            rows.Add(header);
+            rows.AddRange(header.GroupItems);
+            rows.Add(footer);
+        }
+
+        OrderItems = new ObservableRangeCollection<AssemblyOrderItemViewModel>(rows);
+        UpdateRowNumbers();
+    }
+
+    /// <summary>
+    /// A row of this order over the given line, initialized as a new row is.
+    /// </summary>
+    private async Task<TViewModel> InitOrderItem<TViewModel>(AssemblyOrderItemModel line) where TViewModel : AssemblyOrderItemViewModel
+    {
+        var row = DependencyLocatorBase.DependencyContainer.Resolve<TViewModel>();
+        row.ParentViewModel = this;
+        await row.Initialize();
+        row.Model = line;
+        return row;
     }
 
     /// <summary>

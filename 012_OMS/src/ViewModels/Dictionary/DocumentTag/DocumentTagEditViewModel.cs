@@ -426,6 +426,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                 var tag = await _documentTagService.Get(Id.Value);
                 Model = tag;
                 _businessObjectType = tag.BusinessObjectType;
+                ValidateNameUnique();
 
                 // A stored mode of None means the next step was turned off; any other mode turns
                 // it on.

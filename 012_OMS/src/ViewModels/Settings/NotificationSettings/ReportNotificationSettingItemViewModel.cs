@@ -104,20 +104,19 @@ public class ReportNotificationSettingItemViewModel : EditViewModel<ReportNotifi
     }
 
     /// <summary>
-    /// These properties have no setters and read straight from Model, so they only reflect values
-    /// set elsewhere.
+    /// These properties read and write Model.
     /// </summary>
-    public SalesReportType ReportType => Model.ReportType;
+    public SalesReportType ReportType { get => Model.ReportType; set => SetProperty(() => ReportType, () => Model.ReportType, Model, value); }
 
-    public ReportNotificationIntervalType IntervalType => Model.IntervalType;
+    public ReportNotificationIntervalType IntervalType { get => Model.IntervalType; set => SetProperty(() => IntervalType, () => Model.IntervalType, Model, value); }
 
-    public ReportMonthIntervalType MonthIntervalType => Model.MonthIntervalType;
+    public ReportMonthIntervalType MonthIntervalType { get => Model.MonthIntervalType; set => SetProperty(() => MonthIntervalType, () => Model.MonthIntervalType, Model, value); }
 
-    public CustomerShortDto Customer => Model.Customer;
+    public CustomerShortDto Customer { get => Model.Customer; set => SetProperty(() => Customer, () => Model.Customer, Model, value); }
     
-    public VendorListDto Vendor => Model.Vendor;
+    public VendorListDto Vendor { get => Model.Vendor; set => SetProperty(() => Vendor, () => Model.Vendor, Model, value); }
     
-    public UserDto User => Model.User;
+    public UserDto User { get => Model.User; set => SetProperty(() => User, () => Model.User, Model, value); }
 
     public TimeSpan Time
     {
@@ -129,7 +128,7 @@ public class ReportNotificationSettingItemViewModel : EditViewModel<ReportNotifi
         }
     }
 
-    public Shared.Common.Enums.CustomDayOfWeek Day => Model.Day;
+    public Shared.Common.Enums.CustomDayOfWeek Day { get => Model.Day; set => SetProperty(() => Day, () => Model.Day, Model, value); }
     
     /// <summary>
     /// The e-mail list rule checks that the CC field holds valid addresses.

@@ -43,6 +43,15 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
             }
         }
 
+        /// <summary>
+        /// A change of this row's fields re-checks whether its screen can save.
+        /// </summary>
+        public override void RaiseCanExecuteChanged()
+        {
+            base.RaiseCanExecuteChanged();
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
+
         public bool IsCredentialsReadOnly
         {
             get
@@ -154,6 +163,10 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
             {
                 Model.Default = value;
                 RaisePropertyChanged(() => Default);
+                if (value)
+                {
+                    ParentViewModel?.SetDefaultSetting(this);
+                }
             }
         }
     }

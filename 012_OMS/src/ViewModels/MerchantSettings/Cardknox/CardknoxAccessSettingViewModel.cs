@@ -34,6 +34,15 @@ namespace OMS.ViewModels.MerchantSettings.Cardknox
             set => _parentViewModel = new WeakReferenceEx<CardknoxSettingsViewModel>(value);
         }
 
+        /// <summary>
+        /// A change of this row's fields re-checks whether its screen can save.
+        /// </summary>
+        public override void RaiseCanExecuteChanged()
+        {
+            base.RaiseCanExecuteChanged();
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
+
         public bool IsCredentialsReadOnly
         {
             get => _isCredentialsReadOnly;
@@ -140,7 +149,14 @@ namespace OMS.ViewModels.MerchantSettings.Cardknox
         public bool Default
         {
             get => Model.Default;
-            set => SetProperty(() => Default, () => Model.Default, Model, value);
+            set
+            {
+                SetProperty(() => Default, () => Model.Default, Model, value);
+                if (value)
+                {
+                    ParentViewModel?.SetDefaultSetting(this);
+                }
+            }
         }
     }
 }

@@ -34,6 +34,15 @@ namespace OMS.ViewModels.MerchantSettings.SequelPay
             set => _parentViewModel = new WeakReferenceEx<SequelPaySettingsViewModel>(value);
         }
 
+        /// <summary>
+        /// A change of this row's fields re-checks whether its screen can save.
+        /// </summary>
+        public override void RaiseCanExecuteChanged()
+        {
+            base.RaiseCanExecuteChanged();
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
+
         public bool IsCredentialsReadOnly
         {
             get => _isCredentialsReadOnly;
@@ -109,7 +118,14 @@ namespace OMS.ViewModels.MerchantSettings.SequelPay
         public bool Default
         {
             get => Model.Default;
-            set => SetProperty(() => Default, () => Model.Default, Model, value);
+            set
+            {
+                SetProperty(() => Default, () => Model.Default, Model, value);
+                if (value)
+                {
+                    ParentViewModel?.SetDefaultSetting(this);
+                }
+            }
         }
     }
 }

@@ -51,6 +51,15 @@ namespace OMS.ViewModels.MerchantSettings.USAePay
             set => _parentViewModel = new WeakReferenceEx<USAePaySettingsViewModel>(value);
         }
 
+        /// <summary>
+        /// A change of this row's fields re-checks whether its screen can save.
+        /// </summary>
+        public override void RaiseCanExecuteChanged()
+        {
+            base.RaiseCanExecuteChanged();
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
+
         public bool IsCredentialsReadOnly
         {
             get => _isCredentialsReadOnly;

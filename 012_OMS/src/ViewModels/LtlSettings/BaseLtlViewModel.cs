@@ -7,6 +7,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils.Helpers.Messenger;
 using MireDex.Client.Utils;
+using System.Linq.Expressions;
 using System.Reflection;
 
 namespace OMS.ViewModels.LtlSettings;
@@ -130,6 +131,22 @@ public class BaseLtlViewModel<T> : ValidationViewModel where T : BaseLtlSettings
     #endregion
 
     public bool IsValid => !HasErrors && !HasUnhandledErrors;
+
+    /// <summary>
+    /// One field can make the others required (FieldsAreRequired and the like), so a change
+    /// re-validates the credential as a whole and refreshes each field's errors.
+    /// </summary>
+    protected override bool SetProperty(Expression<Func<object>> firstExpression, Expression<Func<object>> secondExpression, object obj, object value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
+    {
+        var result = base.SetProperty(firstExpression, secondExpression, obj, value, skipPropertyRaise, skipCanExecuteRaise);
+        if (result)
+        {
+            Validate();
+            ValidationManager.RaiseErrorsChanged(this);
+        }
+
+        return result;
+    }
 
     protected virtual void OnModelLoaded()
     {

@@ -148,7 +148,11 @@ public class StartProductionItemViewModel : EditViewModel<StartProductionItemMod
 
     [RequiredRule(Order = 0)]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.")]
-    public decimal? RunningQty => Model.RunningQty;
+    public decimal? RunningQty
+    {
+        get => Model.RunningQty;
+        set => SetProperty(() => RunningQty, () => Model.RunningQty, Model, value);
+    }
 
     [RequiredRule(Order = 0)]
     public PerformerDto Performer

@@ -132,7 +132,8 @@ public partial class AssemblyOrderViewModel
     }
 
     /// <summary>
-    /// A row of this order over the given line, initialized as a new row is.
+    /// A row of this order over the given line, initialized as a new row is; its loaded quantity is
+    /// the original one that quantity actions compare with.
     /// </summary>
     private async Task<TViewModel> InitOrderItem<TViewModel>(AssemblyOrderItemModel line) where TViewModel : AssemblyOrderItemViewModel
     {
@@ -140,6 +141,7 @@ public partial class AssemblyOrderViewModel
         row.ParentViewModel = this;
         await row.Initialize();
         row.Model = line;
+        row.OriginalQty = line.Qty;
         return row;
     }
 

@@ -364,6 +364,9 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
             Model.Actions = _actions;
         }
 
+        // The lines sent are the rows that hold an item, added in the editor or loaded.
+        Model.OrderItems = OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+
         bool result = await base.Save(window);
 
         // Selected data in the item messenger is cleared only when the last message dialog was
@@ -414,6 +417,13 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
         TransactionPanel.BussinesObjectId = Id == null ? null : (long)Id;
         TransactionPanel.Order = this;
         AttachFilesList.RecordsCount = Model?.NumberOfAttachedFiles;
+
+        // A new order starts with one blank row, in which its first line is picked.
+        if (OrderItems == null)
+        {
+            await InitOrderItems();
+            AddNewEmptyOrderItem();
+        }
 
         // Selects the first row so that the item commands, which depend on SelectedOrderItem, have
         // a target. The selection is null when the list is empty.

@@ -69,6 +69,15 @@ public class StartProductionItemViewModel : EditViewModel<StartProductionItemMod
         RaisePropertyChanged(() => Selected);
     }
 
+    /// <summary>
+    /// A change of this row's running quantity or performer re-checks whether its panel can start.
+    /// </summary>
+    public override void RaiseCanExecuteChanged()
+    {
+        base.RaiseCanExecuteChanged();
+        ParentViewModel?.RaiseCanExecuteChanged();
+    }
+
     private async Task<bool> SearchPerformersByNameAsync(SearchFilterModel filter)
     {
         var performers = await _performerService.SearchByName(filter.GetNameFilter());

@@ -138,10 +138,23 @@ namespace OMS.ViewModels.MerchantSettings.StoreSettings
             {
                 Model.Default = value;
                 RaisePropertyChanged(() => Default);
+                if (value)
+                {
+                    ParentViewModel?.SetDefaultForWarehouse(this);
+                }
             }
         }
 
         #endregion
+
+        /// <summary>
+        /// A change of this row's fields re-checks whether its screen can save.
+        /// </summary>
+        public override void RaiseCanExecuteChanged()
+        {
+            base.RaiseCanExecuteChanged();
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
 
         #region Protected methods
 

@@ -25,7 +25,7 @@ namespace OMS.Shared.Common.Enums
         Standard = 20,
         Cancel = 21,
         Attention = 22,
-        Inform = 23,
+        Inform = Info,
         OkeyCancel = 24,
         Important = 25,
         YesNoQuestion = Question,

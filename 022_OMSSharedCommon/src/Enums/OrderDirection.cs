@@ -8,7 +8,7 @@ namespace OMS.Shared.Common.Enums
         Ascending = 0,
         Descending = 1,
 
-        Asc = 2,
+        Asc = Ascending,
         Desc = 3,
         DESC = Desc,
     }

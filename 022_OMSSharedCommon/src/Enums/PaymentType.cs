@@ -35,8 +35,8 @@ namespace OMS.Shared.Common.Enums
         [Description("Voucher")]
         Voucher,
         BankTransfer,
-        CreditCards,
-        Po,
+        CreditCards = CreditCard,
+        Po = 15,
 
         [Description("Card")]
         Card = 16,

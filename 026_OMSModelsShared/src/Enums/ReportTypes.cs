@@ -63,7 +63,7 @@ public enum ReportTypes
 
     Bill = 35,
     BillOfLading = 36,
-    CaseBarcode = 39,
+    CaseBarcode = CaseBarcodeLabel,
     CashRegisterPayOut = 40,
     ContainerLoadTracking = 42,
     CustomerCredit = 43,
@@ -71,7 +71,7 @@ public enum ReportTypes
     Invoice = 45,
     ItemBarcodeLabel = ItemBarCodeLabel,
     ItemPriceTinyLabel = 47,
-    ItemReceipt = 48,
+    ItemReceipt = ItemReceiptReport,
     PayOutReport = 50,
     Payment = 51,
     PickOrder = 52,
@@ -94,13 +94,13 @@ public enum ReportTypes
     [Description("Sale Order Tiny")]
     SaleOrderTiny = 78,
     [Description("Pallet Address")]
-    PalletAddress = 79,
+    PalletAddress = PalletAddressLabel,
     [Description("Carton Labels")]
-    CartonLabels = 80,
+    CartonLabels = CartonLabel,
     [Description("Bulk Pallet Labels")]
     BulkPalletLabels = 81,
     [Description("So Po Address")]
-    SoPoAddress = 82,
+    SoPoAddress = SoPoAddressLabel,
     [Description("Sale Order Receipt")]
     SaleOrderReceipt = 83,
     [Description("Ship Order Packing Slip")]

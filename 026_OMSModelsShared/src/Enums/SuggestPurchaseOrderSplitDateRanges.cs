@@ -14,5 +14,5 @@ public enum SuggestPurchaseOrderSplitDateRanges
     Days30,
     Days45,
 
-    Weeks = 6,
+    Weeks = Week,
 }

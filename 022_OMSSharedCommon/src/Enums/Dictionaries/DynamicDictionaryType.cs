@@ -80,7 +80,7 @@ public enum DynamicDictionaryType
     [Description("Category")]
     Category = 23,
     [Description("Colors")]
-    Colors = 24,
+    Colors = Color,
     [Description("Inventory Adjustment")]
     InventoryAdjustment = 25,
     [Description("Item Class")]
@@ -108,7 +108,7 @@ public enum DynamicDictionaryType
     ColorDictionary = Color,
     SizeDictionary = Size,
     [Description("SCAC")]
-    SCAC = 37,
+    SCAC = ScacNumber,
     [Description("Sca Code")]
     ScaCode = 38,
     [Description("Dynamic Grid")]

@@ -133,7 +133,7 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Group Header")]
         GroupHeader = 231,
         [Description("INVENTORY ITEM")]
-        INVENTORY_ITEM = 232,
+        INVENTORY_ITEM = InventoryItem,
         [Description("OWN COST VS LANDED")]
         OWN_COST_VS_LANDED = 233,
         [Description("Package")]
@@ -141,7 +141,7 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Regular")]
         Regular = 235,
         [Description("SERVICE ITEM")]
-        SERVICE_ITEM = 236,
+        SERVICE_ITEM = Service,
         [Description("Header")]
         Header = 237,
         GroupedItem = Group,

@@ -59,7 +59,7 @@ public enum PurchaseOrderBucket
     [Description("Credit")]
     Credit = 21,
     [Description("Drafts")]
-    Drafts = 22,
+    Drafts = Draft,
     [Description("Fully Received")]
     FullyReceived = 23,
     [Description("Invoiced")]

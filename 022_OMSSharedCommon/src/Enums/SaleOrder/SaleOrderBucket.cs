@@ -67,7 +67,7 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Created Date")]
         CreatedDate = 27,
         [Description("Estimate")]
-        Estimate = 28,
+        Estimate = Estimates,
         [Description("Invoiced")]
         Invoiced = 29,
         [Description("Modified Date")]

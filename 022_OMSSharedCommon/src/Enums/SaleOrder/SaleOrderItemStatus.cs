@@ -274,7 +274,7 @@ public enum SaleOrderItemStatus
     [Description("Soft Reserve")]
     SoftReserve = 1052,
     [Description("Back")]
-    Back = 1053,
+    Back = BackOrder,
     [Description("Request To Custom Assemble")]
     RequestToCustomAssemble = 1054,
     [Description("Open")]
@@ -284,7 +284,7 @@ public enum SaleOrderItemStatus
     [Description("Awaiting Receipt")]
     AwaitingReceipt = 1057,
     [Description("Backordered")]
-    Backordered = 1058,
+    Backordered = BackOrder,
     [Description("In Transit")]
     InTransit = 1059,
     [Description("Pack")]

@@ -12,7 +12,7 @@ public enum SaleOrderListTab
     Request = 4,
     Quotes = 5,
     DraftSO = 6,
-    Estimate = 7,
+    Estimate = Estimates,
     Drafts = DraftOrders,
     ClosedOrder = Closed,
     Active = 8,

@@ -12,7 +12,7 @@ public enum CustomerType
     [Name("ECP")] Ecp,
 
     [Name("Point Of Sale")] PointOfSale = 3,
-    [Name("On Sale")] OnSale = 4,
+    [Name("On Sale")] OnSale = PointOfSale,
 
     // Read by the code under other names: Normal customers and e-commerce (ECP) ones.
     Normal = Customer,

@@ -40,7 +40,7 @@ public enum PageType
     SaleOrder = 73,
     EstimateOrder = 74,
     SalesOrder = 75,
-    Invoice = 76,
+    Invoice = Invoices,
     Bill = 77,
     Vendor = 78,
     Quote = 79,
@@ -75,7 +75,7 @@ public enum PageType
     SuppliersTransaction = 108,
     ItemShippingOrderEdit = 109,
     CltAdd = 110,
-    TransferOrders = 111,
+    TransferOrders = TransferOrder,
     ProductionPurchaseNewPO_LC_PI = 112,
     ReceivableInvoicePaymentTransaction = 113,
 

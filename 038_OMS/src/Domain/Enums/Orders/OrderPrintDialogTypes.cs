@@ -43,7 +43,7 @@ public enum OrderPrintDialogTypes
     [Description("Pallet Label")]
     PalletLabel = 74,
     [Description("So Po Address Labels")]
-    SoPoAddressLabels = 75,
+    SoPoAddressLabels = SoPoAddressLabel,
     [Description("Pallet Address Labels")]
     PalletAddressLabels = 76,
     [Description("Pallet Destination Label")]

@@ -23,9 +23,10 @@ public enum ValidationResult
     Ok = Successful,
     OK = Successful,
     NoIssue = Successful,
-    None = 3,
+    None = Successful,
 
-    Failed = 4,
-    ManualValidationFail = 5,
-    HavingErrors = 6,
+    // Other names of Fail.
+    Failed = Fail,
+    ManualValidationFail = Fail,
+    HavingErrors = Fail,
 }

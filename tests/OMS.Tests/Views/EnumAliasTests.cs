@@ -1,0 +1,80 @@
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// A name that the code reads and the first commit's enum lacked is another name of the value the code means, not a new
+/// value: where one place writes one name and another reads the other, or the server knows only the first commit's
+/// values, a new value matches nothing. Each name below was added since the first commit and was reviewed against what
+/// its readers and writers mean; it stands for the value named beside it. Read from the built assemblies' metadata.
+/// </summary>
+public class EnumAliasTests
+{
+    public static TheoryData<string, string, string, string> Aliases => new()
+    {
+        // Validate() never answers None, Failed, ManualValidationFail or HavingErrors: the code reads "no errors" and "failed".
+        { "OMS.ViewModels.Core", "OMS.ViewModels.Core.Validation.ValidationResult", "None", "Successful" },
+        { "OMS.ViewModels.Core", "OMS.ViewModels.Core.Validation.ValidationResult", "Failed", "Fail" },
+        { "OMS.ViewModels.Core", "OMS.ViewModels.Core.Validation.ValidationResult", "ManualValidationFail", "Fail" },
+        { "OMS.ViewModels.Core", "OMS.ViewModels.Core.Validation.ValidationResult", "HavingErrors", "Fail" },
+        // The Order Total menu passes OnSale; NavigationExplorer tests PointOfSale.
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.Customer.CustomerType", "OnSale", "PointOfSale" },
+        // The invoice print sets Invoices and the transfer order sets TransferOrders; the panels test Invoice and TransferOrder.
+        { "OMS.Domain", "OMS.Domain.Enums.PageType", "Invoice", "Invoices" },
+        { "OMS.Domain", "OMS.Domain.Enums.PageType", "TransferOrders", "TransferOrder" },
+        { "OMS.Domain", "OMS.Domain.Enums.Orders.OrderPrintDialogTypes", "SoPoAddressLabels", "SoPoAddressLabel" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderListTab", "Estimate", "Estimates" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderBucket", "Estimate", "Estimates" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderBucket", "Drafts", "Draft" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.OrderDirection", "Asc", "Ascending" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.MessageType", "Inform", "Info" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType", "Colors", "Color" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType", "SCAC", "ScacNumber" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "Customers", "Customer" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "Vendors", "Vendor" },
+        // Attachments are stored under ShipOrder, TransferOrder and SaleOrder by the editors that list them under the others.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Storage.StorageSourceType", "ShipOrders", "ShipOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Storage.StorageSourceType", "TransferOrders", "TransferOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Storage.StorageSourceType", "Sale", "SaleOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Storage.StorageSourceType", "SalesOrder", "SaleOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.PaymentType", "CreditCards", "CreditCard" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Item.ItemType", "INVENTORY_ITEM", "InventoryItem" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Item.ItemType", "SERVICE_ITEM", "Service" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus", "Back", "BackOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus", "Backordered", "BackOrder" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.SuggestPurchaseOrderSplitDateRanges", "Weeks", "Week" },
+        // The print station and the report designer read these; the labels are stored and sent under the first commit's names.
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "CaseBarcode", "CaseBarcodeLabel" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "ItemReceipt", "ItemReceiptReport" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "PalletAddress", "PalletAddressLabel" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "CartonLabels", "CartonLabel" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "SoPoAddress", "SoPoAddressLabel" },
+    };
+
+    /// <summary>An alias added among positional members must leave the members after it their numbers.</summary>
+    public static TheoryData<string, string, string, long> Numbers => new()
+    {
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.PaymentType", "Po", 15 },
+    };
+
+    [Theory]
+    [MemberData(nameof(Aliases))]
+    public void An_added_name_is_another_name_of_the_value_the_code_means(string assembly, string type, string added, string meant)
+    {
+        using var context = ViewJoinTests.MetadataContext();
+        var values = context.LoadFromAssemblyName(assembly).GetType(type, true)!.GetFields().Where(f => f.IsLiteral)
+            .ToDictionary(f => f.Name, f => Convert.ToInt64(f.GetRawConstantValue()));
+
+        Assert.Equal(values[meant], values[added]);
+    }
+
+    [Theory]
+    [MemberData(nameof(Numbers))]
+    public void A_member_after_an_alias_keeps_its_number(string assembly, string type, string member, long number)
+    {
+        using var context = ViewJoinTests.MetadataContext();
+        var field = context.LoadFromAssemblyName(assembly).GetType(type, true)!.GetField(member)!;
+
+        Assert.Equal(number, Convert.ToInt64(field.GetRawConstantValue()));
+    }
+}

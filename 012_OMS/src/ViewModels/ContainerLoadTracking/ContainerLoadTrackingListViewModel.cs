@@ -636,6 +636,18 @@ namespace OMS.ViewModels.ContainerLoadTracking
       return Task.CompletedTask;
     }
 
+    protected override async Task Delete()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        if (await _dialogHelper.ShowConfirmationDialog())
+        {
+            await _service.Delete(SelectedModel.Id.Value);
+            await RefreshData();
+        }
+    }
+
     protected override async Task ClearFilter()
     {
       // The all-statuses flag is cleared before the defaults are applied, so the next search sends

@@ -22,6 +22,7 @@ using System.Threading.Tasks;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Helpers;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.InventoryCount;
 using OMS.Remote.Services.User;
@@ -48,6 +49,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
     private readonly InventoryLocationService _inventoryLocationService;
     private readonly BrandService _brandService;
     private readonly CategoryService _categoryService;
+    private readonly MessageDialog _messageDialog;
     private InventoryCountOrderCounters _counter;
     private ObservableRangeCollection<SellingItemModel> _filterItems;
     private SellingItemModel _selectedFilterItem;
@@ -76,8 +78,10 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         ItemService itemService,
         InventoryLocationService inventoryLocationService,
         BrandService brandService,
-        CategoryService categoryService) : base(viewParams, service, navigationManager, messenger)
+        CategoryService categoryService,
+        MessageDialog messageDialog) : base(viewParams, service, navigationManager, messenger)
     {
+        _messageDialog = messageDialog;
         _service = service;
         _userService = userService;
         _warehouseService = warehouseService;
@@ -184,6 +188,18 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         // Entries without an Id are dropped; an empty selection gives an empty list, not null.
         Filter.BrandIds = SelectedBrands.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
         Filter.CategoryIds = SelectedCategories.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+    }
+
+    protected override async Task Delete()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        {
+            await _service.Delete(SelectedModel.Id.Value);
+            await RefreshData();
+        }
     }
 
     protected override void ShowEditDialog()

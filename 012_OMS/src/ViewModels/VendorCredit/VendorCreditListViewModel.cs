@@ -605,6 +605,18 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     /// Resets every filter field, the tag and reason checks, the attention flags and select-all,
     /// then searches from the first page.
     /// </summary>
+    protected override async Task Delete()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        {
+            await _vendorCreditService.Delete(SelectedModel.Id.Value);
+            await RefreshData();
+        }
+    }
+
     protected override async Task ClearFilter()
     {
         Number = null;

@@ -77,12 +77,13 @@ namespace OMS.ViewModels.Warehouse
 		
 		protected override async Task Delete()
 		{
-			// The base delete runs only when the user confirms; declining leaves the item in
-			// place.
+			// The warehouse is deleted and the list reloaded only when the user confirms;
+			// declining leaves the item in place.
 			var result = await _messageDialog.DeleteConfirmation();
 
-			if (result)
+			if (result && SelectedModel?.Id != null)
 			{
+				await _warehouseService.Delete(SelectedModel.Id.Value);
 				await base.Delete();
 			}
 		}

@@ -202,6 +202,18 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         });
     }
 
+    protected override async Task Delete()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        {
+            await _billService.DeleteBill(new DeleteBillModel { Id = SelectedModel.Id.Value });
+            await RefreshData();
+        }
+    }
+
     public override string NoItemsMessage => Dictionary.l_billsNotFound;
 
     /// <summary>

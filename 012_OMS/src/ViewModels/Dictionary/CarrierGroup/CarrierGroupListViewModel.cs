@@ -11,6 +11,7 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Windows;
 
 namespace OMS.ViewModels.Dictionary.CarrierGroup
 {
@@ -107,6 +108,18 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
         protected override void ShowEditDialog()
         {
             _navigationExplorer.ShowCarrierGroupEdit();
+        }
+
+        protected override async Task Delete()
+        {
+            if (SelectedModel?.Id == null)
+                return;
+
+            if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            {
+                await _carrierGroupService.Delete(SelectedModel.Id.Value);
+                await RefreshData();
+            }
         }
 
         #endregion

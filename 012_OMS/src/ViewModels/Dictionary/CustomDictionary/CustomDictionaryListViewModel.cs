@@ -92,10 +92,11 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
             // prevents that case.
             var name = $"'{SelectedModel?.Name}'";
             var confirmationText = $"Do you really want to delete Dictionary {name}?".Inject();
-            // The base delete runs only after the user confirms; cancelling leaves the list
-            // untouched.
+            // The dictionary is deleted and the list reloaded only after the user confirms;
+            // cancelling leaves the list untouched.
             if (await _messageDialog.QuestionWarningDialogAsync(confirmationText))
             {
+                await _customDictionaryService.DeleteById(SelectedModel.Id.Value);
                 await base.Delete();
             }
         }

@@ -109,6 +109,7 @@ public class CustomFieldListViewModel : ListViewModel<CustomFieldListItemDto, Cu
             return;
         }
 
+        await _customFieldService.DeleteById(SelectedModel.Id.Value);
         await base.Delete();
     }
 

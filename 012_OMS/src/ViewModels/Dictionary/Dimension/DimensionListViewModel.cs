@@ -117,10 +117,11 @@ namespace OMS.ViewModels.Dictionary.Dimension
 
         protected override async Task Delete()
         {
-            // The base delete runs only after the user confirms.
+            // The dimension is deleted and the list reloaded only after the user confirms.
             var dialogResult = await _dialogHelper.ShowConfirmationDialog();
-            if (dialogResult)
+            if (dialogResult && SelectedModel?.Id != null)
             {
+                await _dimensionService.Delete([SelectedModel.Id.Value]);
                 await base.Delete();
             }
         }

@@ -117,7 +117,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
 
         /// <summary>
         /// Nothing happens with no selection, and tariffs used in tax calculations are refused with
-        /// a warning before the base delete runs.
+        /// a warning; any other is deleted and the list reloaded.
         /// </summary>
         protected override async Task Delete()
         {
@@ -130,6 +130,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
                 this._messageDialog.Show(OMS.Resources.Dictionary.m_DutyTariffUsedForTaxCalculations, MessageType.Warning, MessageBoxButton.OK);
                 return;
             }
+            await _dutyTariffService.DeleteById(this.SelectedModel.Id.Value);
             await base.Delete();
         }
         private async Task<bool> SearchChartOfAccountByName(SearchFilterModel accountName)

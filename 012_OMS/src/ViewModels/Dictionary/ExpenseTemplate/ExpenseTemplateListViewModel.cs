@@ -106,8 +106,9 @@ public class ExpenseTemplateListViewModel : ListViewModel<ExpenseTemplateListIte
     {
         // Nothing is deleted unless the user confirms.
         var isConfirmed = await _messageDialog.ShowQuestionAsync(OMS.Resources.Dictionary.Delete + @"?", OMS.Resources.Dictionary.Delete + " " + OMS.Resources.Dictionary.l_expenseTemplateStatement);
-        if (isConfirmed)
+        if (isConfirmed && SelectedModel?.Id != null)
         {
+            await _expenseTemplateService.Delete(SelectedModel.Id.Value);
             await base.Delete();
         }
     }

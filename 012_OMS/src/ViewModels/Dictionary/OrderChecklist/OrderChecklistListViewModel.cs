@@ -258,6 +258,8 @@ namespace OMS.ViewModels.Dictionary.OrderChecklist
                 return;
             }
 
+            if (SelectedModel?.Id != null)
+                await _orderChecklistService.DeleteById(SelectedModel.Id.Value);
             await base.Delete();
         }
         #endregion

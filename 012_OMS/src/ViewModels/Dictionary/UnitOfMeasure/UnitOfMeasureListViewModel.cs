@@ -157,6 +157,18 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
         _navigationExplorer.ShowUnitOfMeasureSetEdit();
     }
 
+    protected override async Task Delete()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        {
+            await _service.DeleteSetAsync(SelectedModel.Id.Value);
+            await RefreshData();
+        }
+    }
+
     #endregion
 
     #endregion

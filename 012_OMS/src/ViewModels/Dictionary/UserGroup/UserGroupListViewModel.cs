@@ -12,6 +12,7 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -21,6 +22,8 @@ namespace OMS.ViewModels.Dictionary.UserGroup
     public class UserGroupListViewModel : ListViewModel<UserGroupDto, UserGroupFilter, UserGroupListItemViewModel>
     {
         private readonly UserService _userService;
+        private readonly UserGroupService _userGroupService;
+        private readonly MessageDialog _messageDialog;
         private readonly NavigationExplorer _navigationExplorer;
 
         private bool _selectAll;
@@ -30,10 +33,12 @@ namespace OMS.ViewModels.Dictionary.UserGroup
 
         public UserGroupListViewModel(ViewParams viewParams, UserGroupService service,
             NavigationManager navigationManager, Messenger messenger, UserService userService,
-            NavigationExplorer navigationExplorer)
+            NavigationExplorer navigationExplorer, MessageDialog messageDialog)
             : base(viewParams, service, navigationManager, messenger)
         {
             _userService = userService;
+            _userGroupService = service;
+            _messageDialog = messageDialog;
             _navigationExplorer = navigationExplorer;
         }
 
@@ -108,6 +113,18 @@ namespace OMS.ViewModels.Dictionary.UserGroup
         protected override void ShowEditDialog()
         {
             _navigationExplorer.ShowUserGroupEdit();
+        }
+
+        protected override async Task Delete()
+        {
+            if (SelectedModel?.Id == null)
+                return;
+
+            if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+            {
+                await _userGroupService.Delete(SelectedModel.Id.Value);
+                await RefreshData();
+            }
         }
 
         private void AddedNewModel(UserGroupDto value)

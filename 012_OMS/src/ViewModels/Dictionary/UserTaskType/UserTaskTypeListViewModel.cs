@@ -6,6 +6,7 @@ using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Dictionary.UserTaskType
@@ -14,12 +15,17 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
     {
         private string _name;
         private readonly NavigationExplorer _navigationExplorer;
+        private readonly UserTaskTypeService _userTaskTypeService;
+        private readonly MessageDialog _messageDialog;
 
         public UserTaskTypeListViewModel(ViewParams viewParams, UserTaskTypeService service,
-            NavigationManager navigationManager, Utils.Helpers.Messenger.Messenger messenger, NavigationExplorer navigationExplorer)
+            NavigationManager navigationManager, Utils.Helpers.Messenger.Messenger messenger, NavigationExplorer navigationExplorer,
+            MessageDialog messageDialog)
             : base(viewParams, service, navigationManager, messenger)
         {
             _navigationExplorer = navigationExplorer;
+            _userTaskTypeService = service;
+            _messageDialog = messageDialog;
         }
         public string Name => _name;
 
@@ -52,6 +58,18 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
         protected override void ShowEditDialog()
         {
             _navigationExplorer.ShowUserTaskTypeEdit();
+        }
+
+        protected override async Task Delete()
+        {
+            if (SelectedModel?.Id == null)
+                return;
+
+            if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+            {
+                await _userTaskTypeService.Delete(SelectedModel.Id.Value);
+                await RefreshData();
+            }
         }
 
         protected override async Task ClearFilter()

@@ -260,6 +260,18 @@ namespace OMS.ViewModels.Vendor.List
 		/// <summary>
 		/// The active state is not reset here and keeps its current choice.
 		/// </summary>
+		protected override async Task Delete()
+		{
+		    if (SelectedModel?.Id == null)
+		        return;
+
+		    if (await _dialogHelper.ShowConfirmationDialog())
+		    {
+		        await _vendorService.Delete(SelectedModel.Id.Value);
+		        await RefreshData();
+		    }
+		}
+
 		protected override async Task ClearFilter()
 		{
 			_name = null;

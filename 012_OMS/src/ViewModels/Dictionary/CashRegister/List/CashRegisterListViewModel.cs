@@ -106,6 +106,15 @@ namespace OMS.ViewModels.Dictionary.CashRegister.List
 			await LoadInternal(false, false, false);
 		}
 
+		protected override async Task Delete()
+		{
+			if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+			{
+				await _service.BulkDelete(Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList());
+				await RefreshData();
+			}
+		}
+
 		protected override bool CanDelete()
 		{
 			// Delete is enabled only while at least one row is selected.

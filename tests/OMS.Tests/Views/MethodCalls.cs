@@ -16,6 +16,9 @@ internal sealed class MethodCalls : IDisposable
     /// <summary>The type under which Walk records the types of the values read.</summary>
     private const string Value = "<value>";
 
+    /// <summary>The type under which Walk records the methods an expression names (ldtoken) and the strings it loads.</summary>
+    public const string Token = "<token>";
+
     private readonly PEReader _pe;
 
     public MethodCalls(string assembly = "OMS.dll")
@@ -78,13 +81,73 @@ internal sealed class MethodCalls : IDisposable
             .Where(handle => handle.Kind == HandleKind.MethodDefinition)
             .Select(handle => (MethodDefinitionHandle)handle)).ToList();
 
+    /// <summary>The field that a property's getter on the class chain returns as it is (=> _field), if it does.</summary>
+    public FieldDefinitionHandle GetterField(TypeDefinitionHandle own, string property)
+    {
+        foreach (var getter in Named(own, "get_" + property))
+        {
+            var body = Body(getter).ToList();
+            if (body.Count >= 2 && body[^1].Code == OpCodes.Ret && body[^2].Code == OpCodes.Ldfld
+                && MetadataTokens.EntityHandle(body[^2].Token) is { Kind: HandleKind.FieldDefinition } field)
+            {
+                return (FieldDefinitionHandle)field;
+            }
+        }
+
+        return default;
+    }
+
+    /// <summary>
+    /// The methods of the field's class that store into it, by the name of the method whose body holds the store (an async
+    /// method's state machine and a lambda stand for the method that holds them).
+    /// </summary>
+    public HashSet<string> Writers(FieldDefinitionHandle field) =>
+        Holders(Reader.GetFieldDefinition(field).GetDeclaringType(), i => i.Code == OpCodes.Stfld && MetadataTokens.EntityHandle(i.Token) == (EntityHandle)field);
+
+    /// <summary>The methods of the class (as Writers names them) that call a method of that name of the class chain.</summary>
+    public HashSet<string> Callers(TypeDefinitionHandle own, string method)
+    {
+        var chain = ClassChain(own).ToHashSet();
+        return Holders(own, i => i.Code.FlowControl == FlowControl.Call && MetadataTokens.EntityHandle(i.Token) is { Kind: HandleKind.MethodDefinition } called
+            && Name((MethodDefinitionHandle)called) == method && chain.Contains(Reader.GetMethodDefinition((MethodDefinitionHandle)called).GetDeclaringType()));
+    }
+
+    private HashSet<string> Holders(TypeDefinitionHandle owner, Func<(OpCode Code, int Token, int End), bool> holds)
+    {
+        var types = new List<TypeDefinitionHandle> { owner };
+        for (var index = 0; index < types.Count; index++)
+        {
+            types.AddRange(Reader.GetTypeDefinition(types[index]).GetNestedTypes());
+        }
+
+        var holders = new HashSet<string>();
+        foreach (var type in types)
+        {
+            var nested = System.Text.RegularExpressions.Regex.Match(Reader.GetString(Reader.GetTypeDefinition(type).Name), "^<([^>]+)>d__");
+            foreach (var method in Reader.GetTypeDefinition(type).GetMethods())
+            {
+                if (Body(method).Any(holds))
+                {
+                    var lambda = System.Text.RegularExpressions.Regex.Match(Name(method), "^<([^>]+)>");
+                    holders.Add(nested.Success ? nested.Groups[1].Value : lambda.Success ? lambda.Groups[1].Value : Name(method));
+                }
+            }
+        }
+
+        return holders;
+    }
+
+    /// <summary>The type that declares a field, and the field's name.</summary>
+    public (TypeDefinitionHandle Type, string Name) Field(FieldDefinitionHandle field) =>
+        (Reader.GetFieldDefinition(field).GetDeclaringType(), Reader.GetString(Reader.GetFieldDefinition(field).Name));
+
     /// <summary>The name of a method.</summary>
     public string Name(MethodDefinitionHandle method) => Reader.GetString(Reader.GetMethodDefinition(method).Name);
 
     /// <summary>The class and its base classes that the assembly defines.</summary>
     public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type)
     {
-        for (EntityHandle next = type; next.Kind == HandleKind.TypeDefinition;)
+        for (EntityHandle next = type; !next.IsNil && next.Kind == HandleKind.TypeDefinition;)
         {
             yield return (TypeDefinitionHandle)next;
             next = Underlying(Reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType);
@@ -150,6 +213,16 @@ internal sealed class MethodCalls : IDisposable
         var chain = ClassChain(own).ToHashSet();
         foreach (var (code, token, _) in Body(method))
         {
+            if (code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodDefinition } named)
+            {
+                calls.Add((Token, Name((MethodDefinitionHandle)named)));
+            }
+
+            if (code == OpCodes.Ldstr)
+            {
+                calls.Add((Token, Reader.GetUserString(MetadataTokens.UserStringHandle(token))));
+            }
+
             if (code == OpCodes.Ldfld || code == OpCodes.Ldsfld || code == OpCodes.Ldflda)
             {
                 calls.UnionWith(FieldTypes(MetadataTokens.EntityHandle(token)).Select(type => (Value, type)));

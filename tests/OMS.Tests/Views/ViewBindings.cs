@@ -169,7 +169,7 @@ internal sealed class ViewBindings : IDisposable
     }
 
     /// <summary>The type a path reads from the context; null where a step is not a property read here.</summary>
-    private static Type? PathType(Type context, string path)
+    public static Type? PathType(Type context, string path)
     {
         if (path is "" or "." )
         {

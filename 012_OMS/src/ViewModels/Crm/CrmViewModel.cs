@@ -365,6 +365,7 @@ public class CrmViewModel : BaseViewModel
     // Replaces the collection rather than filling it. No change notification is raised for
     // Departments here.
     _departments = new ObservableRangeCollection<NameDto>(collection);
+    RaisePropertyChanged(() => Departments);
 
     return true;
   }

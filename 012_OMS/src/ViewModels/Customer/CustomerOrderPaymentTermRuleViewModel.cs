@@ -97,6 +97,7 @@ public class CustomerOrderPaymentTermRuleViewModel : EditViewModel<OrderPaymentT
         {
             // Replacing the backing field raises no property change here.
             _orderPaymentTerms = new ObservableRangeCollection<OrderPaymentTermSettingsDto>(result);
+            RaisePropertyChanged(() => OrderPaymentTerms);
         }
         else
         {

@@ -300,6 +300,7 @@ namespace OMS.ViewModels.Deposit
             if (filter.Skip == 0)
             {
                 ExportPorts = new ObservableRangeCollection<ShipmentPortDto>(data);
+                RaisePropertyChanged(() => ExportPorts);
             }
             else
             {
@@ -460,6 +461,7 @@ namespace OMS.ViewModels.Deposit
             if (filter.Skip == 0)
             {
                 ChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(chartOfAccounts);
+                RaisePropertyChanged(() => ChartOfAccounts);
             }
             else
             {

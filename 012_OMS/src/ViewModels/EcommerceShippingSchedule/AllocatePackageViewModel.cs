@@ -63,6 +63,7 @@ public class AllocatePackageViewModel : ValidationViewModel
         if (filter.Skip == 0)
         {
             PackagingTypes = new ObservableRangeCollection<PackageItemDto>(data);
+            RaisePropertyChanged(() => PackagingTypes);
         }
         else
         {

@@ -416,6 +416,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             if (Carrier?.Id is null)
             {
                 _serviceTypes = new ObservableRangeCollection<ECommerceServiceTypeDto>();
+                RaisePropertyChanged(() => ServiceTypes);
                 return true;
             }
 
@@ -426,6 +427,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             if (filter.Skip == 0)
             {
                 _serviceTypes = new ObservableRangeCollection<ECommerceServiceTypeDto>(result);
+                RaisePropertyChanged(() => ServiceTypes);
             }
             else
             {

@@ -467,7 +467,10 @@ public partial class InventoryAdjustmentItemViewModel :
     // Skip 0 starts a new search and replaces the list. A later page is appended. The return value
     // tells the caller whether this page had any results, so it can stop paging.
     if (filter.Skip == 0L)
+    {
       model._items = new ObservableRangeCollection<InventoryAdjustmentItemModel>((IEnumerable<InventoryAdjustmentItemModel>) inventoryAdjustmentItemModelList);
+      RaisePropertyChanged(() => Items);
+    }
     else
       model._items.AddRange((IEnumerable) inventoryAdjustmentItemModelList);
     return inventoryAdjustmentItemModelList.Any<InventoryAdjustmentItemModel>();

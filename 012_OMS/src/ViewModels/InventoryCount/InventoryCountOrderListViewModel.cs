@@ -227,6 +227,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         else
         {
             Warehouses = new ObservableRangeCollection<NameDto>(items);
+            RaisePropertyChanged(() => Warehouses);
         }
 
         // Returning false tells the lookup there are no more pages to load.
@@ -245,6 +246,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         if (filter.Skip == 0)
         {
             FilterItems = new ObservableRangeCollection<SellingItemModel>(items);
+            RaisePropertyChanged(() => FilterItems);
         }
         else
         {
@@ -266,6 +268,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         var items = await _userService.SearchByName(filter.Search, null, true);
 
         Users = new ObservableRangeCollection<UserListItemModel>(items);
+        RaisePropertyChanged(() => Users);
 
         return true;
     }
@@ -296,6 +299,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         else
         {
             Locations = new ObservableRangeCollection<InventoryLocationListDto>(itemsArr);
+            RaisePropertyChanged(() => Locations);
         }
 
         return itemsArr.Any();

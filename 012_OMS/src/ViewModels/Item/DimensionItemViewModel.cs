@@ -116,6 +116,7 @@ public class DimensionItemViewModel : EditViewModel<ItemDimensionModel>
         if (filter.Skip == 0)
         {
             Dimensions = new ObservableRangeCollection<DimensionDto>(dimension);
+            RaisePropertyChanged(() => Dimensions);
         }
         else
         {
@@ -152,6 +153,7 @@ public class DimensionItemViewModel : EditViewModel<ItemDimensionModel>
         if (filter.Skip == 0)
         {
             DimensionValues = new ObservableRangeCollection<DimensionValueDto>(dimensionValue);
+            RaisePropertyChanged(() => DimensionValues);
         }
         else
         {

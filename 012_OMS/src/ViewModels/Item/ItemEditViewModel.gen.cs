@@ -615,12 +615,16 @@ namespace OMS.ViewModels.Item
             if (Carrier?.Id is null)
             {
                 ServiceTypes = [];
+                RaisePropertyChanged(() => ServiceTypes);
                 return true;
             }
 
             var items = await _serviceTypeService.Search(filter.GetNameFilter(), Carrier.Id.Value);
             if (filter.Skip == 0)
+            {
                 ServiceTypes = new ObservableRangeCollection<ECommerceServiceTypeDto>(items);
+                RaisePropertyChanged(() => ServiceTypes);
+            }
             else
                 ServiceTypes.AddRange(items);
             return items.Any();
@@ -632,7 +636,10 @@ namespace OMS.ViewModels.Item
             var carrierTypes = new List<CarrierType> { CarrierType.IntegratedWithUsps, CarrierType.IntegratedWithUps, CarrierType.IntegratedWithEndiciaUsps, CarrierType.IntegratedWithDhl };
             var items = await _carrierService.Search(filter.GetNameFilter(), carrierTypes);
             if (filter.Skip == 0)
+            {
                 Carriers = new ObservableRangeCollection<CarrierDto>(items);
+                RaisePropertyChanged(() => Carriers);
+            }
             else
                 Carriers.AddRange(items);
             return items.Any();
@@ -672,7 +679,10 @@ namespace OMS.ViewModels.Item
         {
             var items = await _dutyTariffService.Search(filter, DutyTariffType.Tariff);
             if (filter.Skip == 0)
+            {
                 Tariffs = new ObservableRangeCollection<DutyListItemDto>(items);
+                RaisePropertyChanged(() => Tariffs);
+            }
             else
                 Tariffs.AddRange(items);
             return items.Any();
@@ -681,7 +691,10 @@ namespace OMS.ViewModels.Item
         {
             var items = await _dutyTariffService.Search(filter, DutyTariffType.Duty);
             if (filter.Skip == 0)
+            {
                 Duties = new ObservableRangeCollection<DutyListItemDto>(items);
+                RaisePropertyChanged(() => Duties);
+            }
             else
                 Duties.AddRange(items);
             return items.Any();

@@ -269,6 +269,7 @@ namespace OMS.ViewModels.Packing
             if (filter.Skip == default)
             {
                 FreightPackings = new ObservableRangeCollection<FreightPackingDto>(freightPackings);
+                RaisePropertyChanged(() => FreightPackings);
             }
             else
             {
@@ -295,6 +296,7 @@ namespace OMS.ViewModels.Packing
                 .DistinctBy(x => x.OrderItem.Name);
 
             ItemsForAssign = collection.Select(x => x.OrderItem).ToList();
+            RaisePropertyChanged(() => ItemsForAssign);
 
             return Task.FromResult(ItemsForAssign.Any());
         }

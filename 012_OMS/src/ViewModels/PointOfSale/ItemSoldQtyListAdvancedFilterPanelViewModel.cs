@@ -247,6 +247,7 @@ namespace OMS.ViewModels.PointOfSale
             if (filter.Skip == 0)
             {
                 _departments = new ObservableRangeCollection<NameDto>(result);
+                RaisePropertyChanged(() => Departments);
             }
             else
             {

@@ -277,6 +277,7 @@ public partial class ItemNotReservedQtyViewModel : BaseReportViewModel<ItemNotRe
         if (filter.Skip == 0)
         {
             Customers = new ObservableRangeCollection<CustomerShortDto>(customers);
+            RaisePropertyChanged(() => Customers);
         }
         else
         {

@@ -152,6 +152,7 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 _assigneeUsers = new ObservableRangeCollection<UserModel>(users);
+                RaisePropertyChanged(() => AssigneeUsers);
             }
             else
             {

@@ -92,6 +92,7 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 _items = new ObservableRangeCollection<SellingItemModel>(result);
+                RaisePropertyChanged(() => Items);
             }
             else
             {

@@ -787,6 +787,7 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Users = new ObservableRangeCollection<UserListItemModel>(items);
+                RaisePropertyChanged(() => Users);
             }
             else
             {
@@ -815,6 +816,7 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Entities = new ObservableRangeCollection<SearchOrderListDto>(results);
+                RaisePropertyChanged(() => Entities);
             }
             else
             {
@@ -1118,6 +1120,7 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Customers = new ObservableRangeCollection<CustomerShortDto>(items);
+                RaisePropertyChanged(() => Customers);
             }
             else
             {
@@ -1175,6 +1178,7 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Types = new ObservableRangeCollection<UserTaskTypeDto>(types);
+                RaisePropertyChanged(() => Types);
             }
             else
             {

@@ -280,6 +280,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
         if (filter.Skip == 0)
         {
             CustomerOrderUpdatesEmailTemplates = new ObservableRangeCollection<EmailTemplateDto>(foundEmailTemplates);
+            RaisePropertyChanged(() => CustomerOrderUpdatesEmailTemplates);
         }
         else
         {

@@ -429,6 +429,7 @@ namespace OMS.ViewModels.Warehouse
             {
                 ItemReceiptCreatedEmailTemplates =
                     new ObservableRangeCollection<EmailTemplateDto>(items);
+                RaisePropertyChanged(() => ItemReceiptCreatedEmailTemplates);
                 // The return value tells the caller whether this page had results; an empty page
                 // means there is nothing more to load.
                 return items.Count > 0;
@@ -447,6 +448,7 @@ namespace OMS.ViewModels.Warehouse
             {
                 ItemReceiptDamagedGoodsEmailTemplates =
                     new ObservableRangeCollection<EmailTemplateDto>(items);
+                RaisePropertyChanged(() => ItemReceiptDamagedGoodsEmailTemplates);
                 return items.Count > 0;
             }
 
@@ -463,6 +465,7 @@ namespace OMS.ViewModels.Warehouse
             {
                 ItemReceiptApprovedEmailTemplates =
                     new ObservableRangeCollection<EmailTemplateDto>(items);
+                RaisePropertyChanged(() => ItemReceiptApprovedEmailTemplates);
                 return items.Count > 0;
             }
 

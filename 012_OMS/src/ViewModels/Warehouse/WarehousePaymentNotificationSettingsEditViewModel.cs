@@ -308,7 +308,10 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
         // page, so results are appended. For example, a first page of 20 and then Skip 20 gives 40
         // items.
         if (filterModel.Skip == 0)
+        {
             NotifyCustomerAfterPayingByLinkEmailTemplates = new OMS.Utils.ObservableRangeCollection<EmailTemplateDto>(models);
+            RaisePropertyChanged(() => NotifyCustomerAfterPayingByLinkEmailTemplates);
+        }
         else
             NotifyCustomerAfterPayingByLinkEmailTemplates.AddRange(models);
         // Returns false on an empty page, which tells the caller that no more results are
@@ -325,7 +328,10 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
         var models = await _emailTemplateService.Search(filterModel);
         // Skip of zero replaces the list, and later pages are appended to it.
         if (filterModel.Skip == 0)
+        {
             NotifySalesRepAfterPayingByLinkEmailTemplates = new OMS.Utils.ObservableRangeCollection<EmailTemplateDto>(models);
+            RaisePropertyChanged(() => NotifySalesRepAfterPayingByLinkEmailTemplates);
+        }
         else
             NotifySalesRepAfterPayingByLinkEmailTemplates.AddRange(models);
         return models.Any();
@@ -340,7 +346,10 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
         var models = await _emailTemplateService.Search(filterModel);
         // Skip of zero replaces the list, and later pages are appended to it.
         if (filterModel.Skip == 0)
+        {
             NotifyUserAfterPayingByLinkEmailTemplates = new OMS.Utils.ObservableRangeCollection<EmailTemplateDto>(models);
+            RaisePropertyChanged(() => NotifyUserAfterPayingByLinkEmailTemplates);
+        }
         else
             NotifyUserAfterPayingByLinkEmailTemplates.AddRange(models);
         return models.Any();

@@ -197,11 +197,11 @@ namespace OMS.ViewModels.Warehouse {
 
         public ObservableCollection<ColorModel> PopupColors { get => _popupColors; set => _popupColors = value; }
 
-        public ObservableRangeCollection<EmailTemplateDto> WorkflowPopupTemplates { get => _workflowPopupTemplates; set => _workflowPopupTemplates = value; }
+        public ObservableRangeCollection<EmailTemplateDto> WorkflowPopupTemplates { get => _workflowPopupTemplates; set => SetProperty(() => WorkflowPopupTemplates, ref _workflowPopupTemplates, value); }
 
-        public ObservableRangeCollection<EmailTemplateDto> WorkflowEmailTemplates { get => _workflowEmailTemplates; set => _workflowEmailTemplates = value; }
+        public ObservableRangeCollection<EmailTemplateDto> WorkflowEmailTemplates { get => _workflowEmailTemplates; set => SetProperty(() => WorkflowEmailTemplates, ref _workflowEmailTemplates, value); }
 
-        public ObservableRangeCollection<EmailTemplateDto> WorkflowSmsTemplates { get => _workflowSmsTemplates; set => _workflowSmsTemplates = value; }
+        public ObservableRangeCollection<EmailTemplateDto> WorkflowSmsTemplates { get => _workflowSmsTemplates; set => SetProperty(() => WorkflowSmsTemplates, ref _workflowSmsTemplates, value); }
 
         /// <summary>
         /// The form is valid only when both this view model and the "not found / not in stock"
@@ -427,6 +427,7 @@ namespace OMS.ViewModels.Warehouse {
             // Returning false when a page is empty ends paging.
             if (filter.Skip == 0) {
                 PickOrderWasSavedAsDraftEmailTemplates = new(items);
+                RaisePropertyChanged(() => PickOrderWasSavedAsDraftEmailTemplates);
             } else {
                 PickOrderWasSavedAsDraftEmailTemplates.AddRange(items);
             }
@@ -439,6 +440,7 @@ namespace OMS.ViewModels.Warehouse {
 
             if (filter.Skip == 0) {
                 PickOrderPickedEmailTemplates = new(items);
+                RaisePropertyChanged(() => PickOrderPickedEmailTemplates);
             } else {
                 PickOrderPickedEmailTemplates.AddRange(items);
             }

@@ -188,6 +188,7 @@ namespace OMS.ViewModels.Warehouse
             if (filter.Skip == 0)
             {
                 SafetyStockDigestEmailTemplates = new ObservableRangeCollection<EmailTemplateDto>(emailTemplates);
+                RaisePropertyChanged(() => SafetyStockDigestEmailTemplates);
             }
             else
             {

@@ -344,7 +344,10 @@ namespace OMS.ViewModels.Bill.List
             // The first page replaces the collection with a new instance; later pages append to
             // it. No change notification is raised for Vendors when it is replaced.
             if (filter.Skip == 0)
+            {
                 _vendors = new ObservableRangeCollection<VendorListDto>(result);
+                RaisePropertyChanged(() => Vendors);
+            }
             else
                 Vendors.AddRange(result);
 

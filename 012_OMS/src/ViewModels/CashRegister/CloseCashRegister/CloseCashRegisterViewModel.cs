@@ -517,6 +517,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
         if (filter.Skip == 0)
         {
             ChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(list);
+            RaisePropertyChanged(() => ChartOfAccounts);
         }
         else
         {

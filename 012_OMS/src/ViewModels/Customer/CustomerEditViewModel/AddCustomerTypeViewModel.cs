@@ -63,6 +63,7 @@ public partial class AddCustomerTypeViewModel : BaseViewModel
         if (filter.Skip == 0)
         {
             CustomerTypes = new ObservableRangeCollection<CustomerTypeDto>(result);
+            RaisePropertyChanged(() => CustomerTypes);
         }
         else
         {

@@ -374,6 +374,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             if (filter.Skip == 0)
             {
                 Zones = new ObservableRangeCollection<NameDto>(result);
+                RaisePropertyChanged(() => Zones);
             }
             else
             {
@@ -465,6 +466,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                 // Filters the parent's cards in memory, so the search returns at once and reports
                 // true even when nothing matches.
                 ContactCards = customerEditViewModel.ContactCardModels.Where(x => !x.IsEmpty() && x.Match(filter.Search)).ToList();
+                RaisePropertyChanged(() => ContactCards);
             }
 
             return Task.FromResult(true);

@@ -381,6 +381,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             if (filter.Skip == 0)
             {
                 TaxCodes = new ObservableRangeCollection<TaxCodeDto>(taxCodes);
+                RaisePropertyChanged(() => TaxCodes);
             }
             else
             {
@@ -409,6 +410,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             if (filter.Skip == 0)
             {
                 TaxItems = new ObservableRangeCollection<TaxItemDto>(taxItemList);
+                RaisePropertyChanged(() => TaxItems);
             }
             else
             {

@@ -49,6 +49,7 @@ public class CreateCustomerStatementCustomerViewModel : NotificationObject
         if (filter.Skip == 0)
         {
             Customers = new ObservableRangeCollection<CustomerShortDto>(result);
+            RaisePropertyChanged(() => Customers);
         }
         else
         {

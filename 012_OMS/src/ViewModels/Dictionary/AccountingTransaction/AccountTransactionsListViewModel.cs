@@ -273,6 +273,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
         if (filter.Skip == 0)
         {
             Customers = new ObservableRangeCollection<CustomerShortDto>(items);
+            RaisePropertyChanged(() => Customers);
         }
         else
         {
@@ -295,6 +296,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
         if (filter.Skip == 0)
         {
             Warehouses = new ObservableRangeCollection<Models.Shared.Warehouse.WarehouseDto>(items);
+            RaisePropertyChanged(() => Warehouses);
         }
         else
         {

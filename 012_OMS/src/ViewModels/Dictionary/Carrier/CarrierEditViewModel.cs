@@ -172,6 +172,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 Items = new ObservableRangeCollection<SellingItemModel>(vendors);
+                RaisePropertyChanged(() => Items);
             }
             else
             {
@@ -194,6 +195,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 Vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+                RaisePropertyChanged(() => Vendors);
             }
             else
             {
@@ -216,6 +218,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 FreightChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(accounts);
+                RaisePropertyChanged(() => FreightChartOfAccounts);
             }
             else
             {

@@ -206,6 +206,7 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
             if (filter.Skip == 0)
             {
                 AvailableCarriers = new ObservableRangeCollection<CarrierDto>(carriers);
+                RaisePropertyChanged(() => AvailableCarriers);
             }
             else
             {

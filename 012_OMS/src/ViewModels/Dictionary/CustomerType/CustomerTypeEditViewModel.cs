@@ -61,7 +61,15 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
         set => _isNameUnique = value;
     }
     
-    public CustomerTypeDto Parent => _parent;
+    public CustomerTypeDto Parent
+    {
+        get => _parent;
+        set
+        {
+            if (SetProperty(() => Parent, ref _parent, value))
+                Model.ParentId = value?.Id;
+        }
+    }
     
     public ObservableRangeCollection<CustomerTypeDto> CustomerTypes
     {
@@ -131,6 +139,7 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
 
         // The whole collection is replaced rather than refilled with the new results.
         CustomerTypes = new(items);
+        RaisePropertyChanged(() => CustomerTypes);
         
         return true;
     }

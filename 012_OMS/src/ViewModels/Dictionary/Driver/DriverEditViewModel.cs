@@ -119,6 +119,7 @@ namespace OMS.ViewModels.Dictionary.Driver
             if (filter.Skip == 0)
             {
                 _users = new ObservableRangeCollection<UserModel>(result);
+                RaisePropertyChanged(() => Users);
             }
             else
             {

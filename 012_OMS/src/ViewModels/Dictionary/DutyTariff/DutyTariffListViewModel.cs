@@ -141,6 +141,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
             if (filter.Skip == 0)
             {
                 _chartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
+                RaisePropertyChanged(() => ChartOfAccounts);
             }
             else
             {

@@ -310,6 +310,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 		if (filter.Skip == 0)
 		{
 			OrderTerms = new ObservableRangeCollection<OrderPaymentTermModel>(terms);
+			RaisePropertyChanged(() => OrderTerms);
 		}
 		else
 		{

@@ -316,6 +316,7 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         if (filter.Skip == 0L)
         {
             _warehouses = new ObservableRangeCollection<WarehouseDto>(array);
+            RaisePropertyChanged(() => Warehouses);
         }
         else
         {
@@ -337,6 +338,7 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         if (filter.Skip == 0L)
         {
             _locations = new ObservableRangeCollection<InventoryLocationListDto>(data);
+            RaisePropertyChanged(() => Locations);
         }
         else
         {
@@ -385,6 +387,7 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         if (filter.Skip == 0L)
         {
             Packages = new ObservableRangeCollection<PackageItemDto>(data);
+            RaisePropertyChanged(() => Packages);
         }
         else
         {

@@ -228,6 +228,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
             if (filter.Skip == 0)
             {
                 Customers = new ObservableRangeCollection<CustomerShortDto>(items);
+                RaisePropertyChanged(() => Customers);
             }
             else
             {
@@ -248,6 +249,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
             if (filter.Skip == 0)
             {
                 Vendors = new ObservableRangeCollection<VendorListDto>(items);
+                RaisePropertyChanged(() => Vendors);
             }
             else
             {

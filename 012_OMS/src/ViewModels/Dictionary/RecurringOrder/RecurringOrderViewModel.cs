@@ -396,6 +396,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
                 // The field is swapped without raising a change notice for Customers, so a bound
                 // view only sees the new list if it reads the property again.
                 _customers = new ObservableRangeCollection<CustomerShortDto>(customers);
+                RaisePropertyChanged(() => Customers);
             }
             else
             {
@@ -425,6 +426,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
                 // Same page rule as customers: the first page replaces the list, later pages
                 // append.
                 _vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+                RaisePropertyChanged(() => Vendors);
             }
             else
             {

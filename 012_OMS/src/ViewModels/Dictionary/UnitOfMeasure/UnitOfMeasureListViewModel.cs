@@ -134,6 +134,7 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
         if (filter.Skip == 0)
         {
             _types = new List<UnitOfMeasureTypeDto>(uomTypes);
+            RaisePropertyChanged(() => Types);
         }
         else
         {

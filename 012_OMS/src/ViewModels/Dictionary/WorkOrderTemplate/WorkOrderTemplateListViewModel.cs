@@ -131,6 +131,7 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 			if (filter.Skip == 0)
 			{
 				AssemblyJobs = new ObservableRangeCollection<AssemblyJobListDto>(items);
+				RaisePropertyChanged(() => AssemblyJobs);
 			}
 			else
 			{

@@ -171,6 +171,7 @@ public class ShippingScheduleSettingsViewModel : EditViewModel<ShippingScheduleZ
         if (filter.Skip == 0)
         {
             TruckTypes = new ObservableRangeCollection<NameDto>(result);
+            RaisePropertyChanged(() => TruckTypes);
         }
         else
         {
@@ -192,6 +193,7 @@ public class ShippingScheduleSettingsViewModel : EditViewModel<ShippingScheduleZ
         if (filter.Skip == 0)
         {
             Drivers = new ObservableRangeCollection<DriverListDto>(result);
+            RaisePropertyChanged(() => Drivers);
         }
         else
         {

@@ -325,6 +325,7 @@ namespace OMS.ViewModels.Email.Dialogs
             if (filter.Skip == 0)
             {
                 EmailTemplates = new ObservableRangeCollection<EmailTemplateDto>(searchResult);
+                RaisePropertyChanged(() => EmailTemplates);
             }
             else
             {

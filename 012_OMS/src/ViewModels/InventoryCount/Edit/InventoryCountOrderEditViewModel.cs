@@ -1502,7 +1502,10 @@ namespace OMS.ViewModels.InventoryCount.Edit
             if (filter.Skip > 0)
                 Warehouses.AddRange(warehouses);
             else
+            {
                 Warehouses = new ObservableRangeCollection<WarehouseWithLocationDto>(warehouses);
+                RaisePropertyChanged(() => Warehouses);
+            }
 
             return warehouses.Any();
         }
@@ -1517,6 +1520,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
             var users = await _userService.SearchDtoByName(filter.Search, true, false, null);
             Users = new ObservableRangeCollection<UserListItemDto>(users);
+            RaisePropertyChanged(() => Users);
             return Users.Any();
         }
 
@@ -1541,7 +1545,10 @@ namespace OMS.ViewModels.InventoryCount.Edit
             if (filter.Skip > 0)
                 Locations.AddRange(locations);
             else
+            {
                 Locations = new ObservableRangeCollection<InventoryLocationListDto>(locations);
+                RaisePropertyChanged(() => Locations);
+            }
 
             return locations.Any();
         }
@@ -1565,7 +1572,10 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
             var pallets = await _freightPackingService.Search(filter);
             if (filter.Skip == 0)
+            {
                 Pallets = new ObservableRangeCollection<FreightPackingDto>(pallets);
+                RaisePropertyChanged(() => Pallets);
+            }
             else
                 Pallets.AddRange(pallets);
 

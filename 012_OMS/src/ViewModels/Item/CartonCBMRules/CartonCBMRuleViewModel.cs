@@ -739,7 +739,10 @@ namespace OMS.ViewModels.Item.CartonCBMRules
             // The first page replaces the list and later pages append to it. The result tells the
             // caller whether this page returned anything, which marks the end of paging.
             if (filter.Skip == 0)
+            {
                 UnitOfMeasures = new ObservableRangeCollection<UnitOfMeasureDto>(unitOfMeasures);
+                RaisePropertyChanged(() => UnitOfMeasures);
+            }
             else
                 UnitOfMeasures.AddRange(unitOfMeasures);
 

@@ -915,6 +915,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             {
                 new WarehouseDto { Name = "All" }
             };
+            RaisePropertyChanged(() => PriceWarehouses);
             PriceWarehouses.AddRange(warehouses);
         }
         else
@@ -934,6 +935,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             {
                 new WarehouseDto { Name = "All" }
             };
+            RaisePropertyChanged(() => InventoryWarehouses);
             InventoryWarehouses.AddRange(warehouses);
         }
         else
@@ -956,6 +958,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _departments = new ObservableRangeCollection<NameDto>(departments);
+            RaisePropertyChanged(() => Departments);
         }
         else
         {
@@ -972,6 +975,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+            RaisePropertyChanged(() => Vendors);
         }
         else
         {
@@ -1085,6 +1089,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _parentItems = new ObservableRangeCollection<ParentItemDto>(parentItems);
+            RaisePropertyChanged(() => ParentItems);
         }
         else
         {
@@ -1314,6 +1319,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _unitOfMeasures = new ObservableRangeCollection<UnitOfMeasureDto>(data);
+            RaisePropertyChanged(() => UnitOfMeasures);
         }
         else
         {
@@ -1330,6 +1336,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _taxCodes = new ObservableRangeCollection<TaxCodeDto>(data);
+            RaisePropertyChanged(() => TaxCodes);
         }
         else
         {

@@ -157,6 +157,7 @@ namespace OMS.ViewModels.Item.DetailedPanels
             if (filter.Skip == 0)
             {
                 _warehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
+                RaisePropertyChanged(() => Warehouses);
             }
             else
             {
@@ -194,6 +195,7 @@ namespace OMS.ViewModels.Item.DetailedPanels
             else
             {
                 _locations = new ObservableRangeCollection<InventoryLocationDto>(locations);
+                RaisePropertyChanged(() => Locations);
             }
 
             return locations.Any();

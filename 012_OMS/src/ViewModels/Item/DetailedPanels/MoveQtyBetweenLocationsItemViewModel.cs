@@ -74,6 +74,7 @@ public class MoveQtyBetweenLocationsItemViewModel : EditViewModel<MoveQtyBetween
         else
         {
             _locations = new ObservableRangeCollection<InventoryLocationDto>(locations);
+            RaisePropertyChanged(() => Locations);
         }
 
         return locations.Any();

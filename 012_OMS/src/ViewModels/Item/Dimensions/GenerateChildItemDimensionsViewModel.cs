@@ -196,6 +196,7 @@ public class GenerateChildItemDimensionsViewModel : BaseViewModel
         if (filter.Skip == 0)
         {
             DimensionValues = new ObservableRangeCollection<DimensionValueDto>(result);
+            RaisePropertyChanged(() => DimensionValues);
         }
         else
         {

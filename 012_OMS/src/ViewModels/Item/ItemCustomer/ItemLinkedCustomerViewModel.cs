@@ -185,6 +185,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
             if (filter.Skip == 0)
             {
                 Customers = new ObservableRangeCollection<CustomerShortDto>(customers);
+                RaisePropertyChanged(() => Customers);
             }
             else
             {

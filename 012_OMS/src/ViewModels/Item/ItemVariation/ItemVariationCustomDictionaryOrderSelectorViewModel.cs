@@ -109,6 +109,7 @@ namespace OMS.ViewModels.Item.ItemVariation
             if (filter.Skip == 0)
             {
                 DictionaryValues = new ObservableRangeCollection<CustomDictionaryItemDto>(items);
+                RaisePropertyChanged(() => DictionaryValues);
             }
             else
             {

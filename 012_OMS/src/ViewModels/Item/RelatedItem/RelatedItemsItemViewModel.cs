@@ -100,6 +100,7 @@ public class RelatedItemsItemViewModel : EditViewModel<ItemRelatedItemDto>
         if (filter.Skip == 0)
         {
             Items = new ObservableRangeCollection<SellingItemModel>(result);
+            RaisePropertyChanged(() => Items);
         }
         else
         {

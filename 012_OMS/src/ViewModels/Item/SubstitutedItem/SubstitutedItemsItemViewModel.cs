@@ -126,6 +126,7 @@ namespace OMS.ViewModels.Item.SubstitutedItem
             if (filter.Skip == 0)
             {
                 _items = new ObservableRangeCollection<SellingItemModel>(items);
+                RaisePropertyChanged(() => Items);
             }
             else
             {

@@ -449,6 +449,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
         if (filter.Skip == 0)
         {
             Warehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
+            RaisePropertyChanged(() => Warehouses);
         }
         else
         {
@@ -466,6 +467,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
         if (filter.Skip == 0)
         {
             Vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+            RaisePropertyChanged(() => Vendors);
         }
         else
         {
@@ -500,6 +502,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
         if (filter.Skip == 0)
         {
             PoNumbers = new ObservableRangeCollection<NameDto>(poNumbers);
+            RaisePropertyChanged(() => PoNumbers);
         }
         else
         {
@@ -527,6 +530,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
         if (filter.Skip == 0 || AssemblyOrders == null)
         {
             AssemblyOrders = new ObservableRangeCollection<AssemblyOrderListItemDto>(assemblyOrders);
+            RaisePropertyChanged(() => AssemblyOrders);
         }
         else
         {

@@ -65,6 +65,7 @@ public class AttentionItemReceiptUserViewModel : BaseViewModel
         // Each search replaces the list instead of appending, so results of an earlier search
         // never mix with the new ones.
         Users = new ObservableRangeCollection<UserListItemModel>(users);
+        RaisePropertyChanged(() => Users);
 
         // False when no user matched the search text.
         return Users.Any();

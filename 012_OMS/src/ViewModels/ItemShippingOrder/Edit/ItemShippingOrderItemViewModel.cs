@@ -371,6 +371,7 @@ public class ItemShippingOrderItemViewModel(
         if (filter.Skip == 0)
         {
             Items = new ObservableRangeCollection<SellingItemModel>(model);
+            RaisePropertyChanged(() => Items);
         }
         else
         {
@@ -395,6 +396,7 @@ public class ItemShippingOrderItemViewModel(
         if (filter.Skip == 0)
         {
             UnitOfMeasures = new ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureDto>(model);
+            RaisePropertyChanged(() => UnitOfMeasures);
         }
         else
         {

@@ -641,6 +641,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             if (filter.Skip == 0)
             {
                 ShippingMethods = new ObservableRangeCollection<NameDto>(shippingMethods);
+                RaisePropertyChanged(() => ShippingMethods);
             }
             else
             {
@@ -755,6 +756,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             if (filter.Skip == 0)
             {
                 PaymentTerms = new ObservableRangeCollection<PaymentTermDto>(paymentTerms);
+                RaisePropertyChanged(() => PaymentTerms);
             }
             else
             {
@@ -771,6 +773,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             if (filter.Skip == 0)
             {
                 Carriers = new ObservableRangeCollection<CarrierDto>(carriers);
+                RaisePropertyChanged(() => Carriers);
             }
             else
             {
@@ -792,6 +795,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             if (filter.Skip == 0)
             {
                 SCACNumbers = new ObservableRangeCollection<DynamicDictionaryItemDto>(scacNumbers);
+                RaisePropertyChanged(() => SCACNumbers);
             }
             else
             {

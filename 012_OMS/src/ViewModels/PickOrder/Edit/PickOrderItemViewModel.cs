@@ -823,6 +823,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		var items = await _itemService.SearchInventoryItemsWithSerial(filter, ParentViewModel.Warehouse?.Id, atShipping:true, onlyShipped: true);
 		// Only the backing field is replaced and no change is raised for Items.
 		_items = new ObservableRangeCollection<SellingItemModel>(items);
+		RaisePropertyChanged(() => Items);
 		return items.Any();
 	}
 	private async Task<bool> AddNewItem(string value)

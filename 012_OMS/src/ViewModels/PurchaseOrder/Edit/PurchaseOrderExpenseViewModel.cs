@@ -175,6 +175,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             if (filter.Skip == 0)
             {
                 _chartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
+                RaisePropertyChanged(() => ChartOfAccounts);
             }
             else
             {

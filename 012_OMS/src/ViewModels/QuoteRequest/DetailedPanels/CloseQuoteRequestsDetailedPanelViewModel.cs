@@ -388,6 +388,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
             if (filter.Skip == 0)
             {
                 _sCACNumbers = new ObservableRangeCollection<DynamicDictionaryItemDto>(items);
+                RaisePropertyChanged(() => SCACNumbers);
             }
             else
             {

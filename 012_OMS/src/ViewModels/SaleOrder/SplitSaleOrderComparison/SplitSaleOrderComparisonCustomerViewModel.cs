@@ -301,6 +301,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
         if (filter.Skip == 0)
         {
             Customers = new ObservableRangeCollection<CustomerShortDto>(data);
+            RaisePropertyChanged(() => Customers);
         }
         else
         {
@@ -316,6 +317,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
         if (Customer == null || !Customer.Id.HasValue)
         {
             ShippingAddresses = new ObservableRangeCollection<CustomerAddressDto>();
+            RaisePropertyChanged(() => ShippingAddresses);
             return false;
         }
 
@@ -324,6 +326,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
         if (filter.Skip == 0)
         {
             ShippingAddresses = new ObservableRangeCollection<CustomerAddressDto>(data);
+            RaisePropertyChanged(() => ShippingAddresses);
         }
         else
         {
@@ -344,6 +347,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
         if (filter.Skip == 0)
         {
             ShippingMethods = new ObservableRangeCollection<NameDto>(data);
+            RaisePropertyChanged(() => ShippingMethods);
         }
         else
         {
@@ -395,6 +399,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
         if (filter.Skip == 0)
         {
             Zones = new ObservableRangeCollection<NameDto>(data);
+            RaisePropertyChanged(() => Zones);
         }
         else
         {
@@ -412,6 +417,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
         if (filter.Skip == 0)
         {
             PaymentTerms = new ObservableRangeCollection<PaymentTermDto>(data);
+            RaisePropertyChanged(() => PaymentTerms);
         }
         else
         {

@@ -582,6 +582,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
             if (filter.Skip == 0)
             {
                 SCACNumbers = new ObservableRangeCollection<DynamicDictionaryItemDto>(response);
+                RaisePropertyChanged(() => SCACNumbers);
             }
             else
             {
@@ -600,6 +601,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
             if (filter.Skip == 0)
             {
                 Vendors = new ObservableRangeCollection<VendorListDto>(response);
+                RaisePropertyChanged(() => Vendors);
             }
             else
             {

@@ -421,6 +421,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
             .Select(x => new NameDescriptionDto { Id = x.Id, Name = x.Value, Description = x.Description }).ToList();
 
         _dynamicDictionaryAreas = new ObservableRangeCollection<NameDescriptionDto>(result);
+        RaisePropertyChanged(() => DynamicDictionaryAreas);
         
         // True only when the search returned at least one area.
         return dynamicDictionaryItems.Any();

@@ -112,7 +112,10 @@ public class AssignTruckTypeViewModel : BaseViewModel
         // TruckTypes is only created here, so the first call must have Skip 0 or AddRange runs on
         // a null list.
         if (filter.Skip == 0)
+        {
             TruckTypes = new ObservableRangeCollection<NameDto>(result);
+            RaisePropertyChanged(() => TruckTypes);
+        }
         
         else TruckTypes.AddRange(result);
 
@@ -129,7 +132,10 @@ public class AssignTruckTypeViewModel : BaseViewModel
         var result = await _driverService.Search(new DriverFilter {Name = filter.Search, Skip = filter.Skip, Take = filter.Take});
         
         if (filter.Skip == 0)
+        {
             Drivers = new ObservableRangeCollection<DriverListDto>(result);
+            RaisePropertyChanged(() => Drivers);
+        }
         
         else Drivers.AddRange(result);
 

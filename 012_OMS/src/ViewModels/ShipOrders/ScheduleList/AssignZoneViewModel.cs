@@ -111,7 +111,10 @@ public class AssignZoneViewModel : BaseViewModel
         var result = await _zoneService.SearchByName(new ZoneFilter(filter.GetNameFilter()));
         
         if (filter.Skip == 0)
+        {
             Zones = new ObservableRangeCollection<NameDto>(result);
+            RaisePropertyChanged(() => Zones);
+        }
         
         else Zones.AddRange(result);
 

@@ -508,6 +508,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
             if (filter.Skip == 0)
             {
                 PurchaseOrderEmailTemplates = new ObservableRangeCollection<EmailTemplateDto>(result);
+                RaisePropertyChanged(() => PurchaseOrderEmailTemplates);
             }
             else
             {
@@ -529,6 +530,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
             if (filter.Skip == 0)
             {
                 QuoteRateTemplates = new ObservableRangeCollection<EmailTemplateDto>(result);
+                RaisePropertyChanged(() => QuoteRateTemplates);
             }
             else
             {
@@ -550,6 +552,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
             if (filter.Skip == 0)
             {
                 AvailableOrderTemplates = new ObservableRangeCollection<EmailTemplateDto>(result);
+                RaisePropertyChanged(() => AvailableOrderTemplates);
             }
             else
             {

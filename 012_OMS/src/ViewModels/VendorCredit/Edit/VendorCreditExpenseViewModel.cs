@@ -189,6 +189,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             if (filter.Skip == 0)
             {
                 Accounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(accounts);
+                RaisePropertyChanged(() => Accounts);
             }
             else
             {
@@ -242,6 +243,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             if (filter.Skip == 0)
             {
                 Customers = new ObservableRangeCollection<CustomerShortDto>(customers);
+                RaisePropertyChanged(() => Customers);
             }
             else
             {

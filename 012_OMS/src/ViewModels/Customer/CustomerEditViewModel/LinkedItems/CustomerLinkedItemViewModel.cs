@@ -221,6 +221,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
             if (filter.Skip == 0)
             {
                 Items = new ObservableRangeCollection<SellingItemModel>(items);
+                RaisePropertyChanged(() => Items);
             }
             else
             {

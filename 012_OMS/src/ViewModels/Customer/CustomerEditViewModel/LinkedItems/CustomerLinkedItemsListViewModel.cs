@@ -386,7 +386,10 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
         // A search from offset zero replaces the list; higher offsets append the next page. The
         // return value tells the caller whether more results may follow.
         if (filter.Skip == 0)
+        {
             _departments = new ObservableRangeCollection<NameDto>(result);
+            RaisePropertyChanged(() => Departments);
+        }
         else
             Departments.AddRange(result);
         return result.Any();

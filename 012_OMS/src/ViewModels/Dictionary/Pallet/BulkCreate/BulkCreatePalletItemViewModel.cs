@@ -198,6 +198,7 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
             // The field is replaced without a change notification, so the binding keeps its old
             // collection reference.
             _warehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
+            RaisePropertyChanged(() => Warehouses);
         }
         else
         {
@@ -223,6 +224,7 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
         {
             // As with warehouses, a new collection is assigned without raising InventoryLocations.
             _inventoryLocations = new ObservableRangeCollection<InventoryLocationListDto>(results);
+            RaisePropertyChanged(() => InventoryLocations);
         }
         else
         {

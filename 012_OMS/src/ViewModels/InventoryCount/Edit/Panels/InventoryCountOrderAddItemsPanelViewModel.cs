@@ -323,6 +323,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
             if (filter.Skip == 0)
             {
                 Vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+                RaisePropertyChanged(() => Vendors);
             }
             else
             {

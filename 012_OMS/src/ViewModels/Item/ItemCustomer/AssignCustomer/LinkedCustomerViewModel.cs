@@ -80,6 +80,7 @@ namespace OMS.ViewModels.Item.ItemCustomer.AssignCustomer
             if (filter.Skip == 0)
             {
                 Customers = new ObservableRangeCollection<CustomerShortDto>(customers);
+                RaisePropertyChanged(() => Customers);
             }
             else
             {

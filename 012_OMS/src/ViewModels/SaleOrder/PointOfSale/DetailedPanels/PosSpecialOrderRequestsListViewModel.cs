@@ -265,6 +265,7 @@ public class PosSpecialOrderRequestsListViewModel
         if (filter.Skip == 0)
         {
             Users = new ObservableRangeCollection<UserModel>(result);
+            RaisePropertyChanged(() => Users);
         }
         else
         {

@@ -188,6 +188,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             else
             {
                 AvailableCampaigns = new ObservableRangeCollection<DiscountCampaignShortModel>(campaigns);
+                RaisePropertyChanged(() => AvailableCampaigns);
             }
 
             return campaigns.Any();

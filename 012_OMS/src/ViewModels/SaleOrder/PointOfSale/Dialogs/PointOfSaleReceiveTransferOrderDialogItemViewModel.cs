@@ -212,6 +212,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             }
 
             Locations = items != null ? new ObservableCollection<InventoryLocationDto>(items) : null;
+            RaisePropertyChanged(() => Locations);
 
             return true;
         }

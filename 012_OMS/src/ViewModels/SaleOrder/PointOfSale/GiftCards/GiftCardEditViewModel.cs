@@ -395,6 +395,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
             if (filter.Skip == 0)
             {
                 Warehouses = new ObservableRangeCollection<WarehouseDto>(arrModels);
+                RaisePropertyChanged(() => Warehouses);
             }
             else
             {

@@ -176,6 +176,7 @@ public class SimpleWorkOrderTaskListViewModel : ListViewModel<SimpleWorkOrderTas
         if (filter.Skip == 0)
         {
             ManualTasks = new ObservableRangeCollection<ManualTaskDto>(result);
+            RaisePropertyChanged(() => ManualTasks);
         }
         else
         {
@@ -194,6 +195,7 @@ public class SimpleWorkOrderTaskListViewModel : ListViewModel<SimpleWorkOrderTas
         if (filter.Skip == 0)
         {
             Customers = new ObservableRangeCollection<CustomerShortDto>(result);
+            RaisePropertyChanged(() => Customers);
         }
         else
         {
@@ -211,6 +213,7 @@ public class SimpleWorkOrderTaskListViewModel : ListViewModel<SimpleWorkOrderTas
         if (filter.Skip == 0)
         {
             AssemblyJobs = new ObservableRangeCollection<AssemblyJobListDto>(result);
+            RaisePropertyChanged(() => AssemblyJobs);
         }
         else
         {
@@ -227,6 +230,7 @@ public class SimpleWorkOrderTaskListViewModel : ListViewModel<SimpleWorkOrderTas
         if (filter.Skip == 0)
         {
             Users = new ObservableRangeCollection<UserModel>(result);
+            RaisePropertyChanged(() => Users);
         }
         else
         {

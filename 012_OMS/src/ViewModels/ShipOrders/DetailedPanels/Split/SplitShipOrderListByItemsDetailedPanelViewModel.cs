@@ -364,6 +364,7 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
         if (filter.Skip == 0)
         {
             ShippingZones = new ObservableRangeCollection<NameDto>(data);
+            RaisePropertyChanged(() => ShippingZones);
         }
         else
         {

@@ -133,6 +133,7 @@ namespace OMS.ViewModels.Vendor.ContactCard.AssignGroup
             }
 
             AvailableGroups = tempAvailableGroups;
+            RaisePropertyChanged(() => AvailableGroups);
 
             return Task.FromResult(true);
         }

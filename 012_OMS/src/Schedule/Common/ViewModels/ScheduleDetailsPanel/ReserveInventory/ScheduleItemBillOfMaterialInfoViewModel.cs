@@ -171,7 +171,10 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
 
             // Replacing the collection here does not raise a change notification for Locations.
             if (filter.Skip == 0)
+            {
                 _locations = new ObservableRangeCollection<InventoryLocationDto>(locations);
+                RaisePropertyChanged(() => Locations);
+            }
             else
                 _locations.AddRange(locations);
             return locations.Any();

@@ -764,7 +764,10 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         // Skip 0 starts a new search and replaces the list. Any other Skip appends the next page.
         // The return value tells the caller whether the page held anything.
         if (filter.Skip == 0)
+        {
             Markers = new ObservableRangeCollection<MarkerShortDto>(markers);
+            RaisePropertyChanged(() => Markers);
+        }
         else
             Markers.AddRange(markers);
 
@@ -966,7 +969,10 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         var templates = await WorkOrderService.SearchShortTemplates(filter);
 
         if (filter.Skip == 0)
+        {
             WorkOrderTemplates = new ObservableRangeCollection<NameDto>(templates);
+            RaisePropertyChanged(() => WorkOrderTemplates);
+        }
         else
             WorkOrderTemplates.AddRange(templates);
 

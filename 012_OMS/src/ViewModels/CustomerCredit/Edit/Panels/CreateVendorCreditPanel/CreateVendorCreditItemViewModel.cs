@@ -96,6 +96,7 @@ public class CreateVendorCreditItemViewModel : NotificationObject
         if (filter.Skip == 0)
         {
             Vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+            RaisePropertyChanged(() => Vendors);
         }
         else
         {

@@ -128,6 +128,7 @@ public class CreateVendorCreditPanelViewModel : DetailedPanelViewModel<IList<Cus
         if (filter.Skip == 0)
         {
             Vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+            RaisePropertyChanged(() => Vendors);
         }
         else
         {

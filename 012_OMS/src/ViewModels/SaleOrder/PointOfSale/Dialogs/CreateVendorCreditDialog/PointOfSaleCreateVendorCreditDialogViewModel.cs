@@ -235,6 +235,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
         if (filter.Skip == 0)
         {
             Vendors = new ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto>(vendors);
+            RaisePropertyChanged(() => Vendors);
         }
         else
         {
@@ -253,6 +254,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
         if (filter.Skip == 0)
         {
             Warehouses = new ObservableRangeCollection<OMS.Models.Shared.Base.NameDto>(warehouses);
+            RaisePropertyChanged(() => Warehouses);
         }
         else
         {

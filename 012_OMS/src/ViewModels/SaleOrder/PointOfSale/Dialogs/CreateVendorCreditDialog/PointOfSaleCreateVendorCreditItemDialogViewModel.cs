@@ -77,6 +77,7 @@ public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<OM
         if (filter.Skip == 0)
         {
             Vendors = new ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto>(vendors);
+            RaisePropertyChanged(() => Vendors);
         }
         else
         {

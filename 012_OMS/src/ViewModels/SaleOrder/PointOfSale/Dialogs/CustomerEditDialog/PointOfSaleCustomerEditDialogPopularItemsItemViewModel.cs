@@ -154,6 +154,7 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
         if (filter.Skip == 0)
         {
             UnitOfMeasures = new ObservableRangeCollection<UnitOfMeasureDto>(result);
+            RaisePropertyChanged(() => UnitOfMeasures);
         }
         else
         {

@@ -949,6 +949,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         if (filter.Skip == 0)
         {
             TaxCodes = new ObservableRangeCollection<TaxCodeDto>(taxCodeArray);
+            RaisePropertyChanged(() => TaxCodes);
         }
         else
         {
@@ -1065,6 +1066,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         {
             ParentCustomers =
                 new ObservableRangeCollection<ParentCustomerModel>(parentCustomers);
+            RaisePropertyChanged(() => ParentCustomers);
         }
         else
         {
@@ -1262,6 +1264,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         {
             PaymentTerms =
                 new ObservableRangeCollection<PaymentTermDto>(paymentTerms);
+            RaisePropertyChanged(() => PaymentTerms);
         }
         else
         {
@@ -1278,6 +1281,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         if (filter.Skip == 0)
         {
             SalesRepresentatives = new ObservableRangeCollection<SalesRepresentativeDto>(usersDto);
+            RaisePropertyChanged(() => SalesRepresentatives);
         }
         else
         {

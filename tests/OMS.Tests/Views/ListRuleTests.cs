@@ -96,4 +96,100 @@ public class ListRuleTests
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
+
+    /// <summary>Elements and attributes through which the user enters a value.</summary>
+    private static readonly Dictionary<string, string[]> Inputs = new()
+    {
+        ["TextBox"] = ["Text"],
+        ["CheckBox"] = ["IsChecked"],
+        ["ComboBox"] = ["SelectedItem", "SelectedValue", "Text"],
+        ["AutoComplete"] = ["SelectedItem"],
+        ["MultiSelectComboBox"] = ["SelectedItems"],
+        ["DatePicker"] = ["SelectedDate"],
+        ["DateRangePickerControl"] = ["DateRange"],
+        ["DateEdit"] = ["EditValue"],
+        ["TextEdit"] = ["EditValue"],
+        ["SpinEdit"] = ["EditValue"],
+        ["ComboBoxEdit"] = ["EditValue", "SelectedItem"],
+        ["RadioButton"] = ["IsChecked"],
+    };
+
+    /// <summary>The methods of a list through which its search reads its inputs.</summary>
+    private static readonly string[] SearchReaders = ["ApplySearchParams", "ApplyLinkedInfoFilterParams", "LoadInternal", "LoadInternalAsync", "ActionBeforeLoad", "RefreshDataInternal", "Search"];
+
+    /// <summary>Lists that by design offer no New: their editor opens only the selected record, or another command makes a new one.</summary>
+    private static readonly Dictionary<string, string> NoNew = new()
+    {
+        ["ChartOfAccountListViewModel"] = "ShowEditDialog opens the selected account; a new one is made from the menu (Make new chart of account)",
+        ["SavedCatalogsTabViewModel"] = "opens the selected catalog's detail; catalogs are made from the items tab (Create catalog)",
+        ["InvoiceListViewModel"] = "opens the one ticked invoice; invoices are made from sale orders",
+        ["ItemLocationsListViewModel"] = "opens the selected row's item; items are made in the item list",
+        ["ItemLocationSearchListViewModel"] = "opens the selected row's item; items are made in the item list",
+        ["ItemQuickSearchListViewModel"] = "opens the selected item's quick editor; items are made in the item list",
+        ["ShipOrdersListViewModel"] = "opens the selected ship order; ship orders are made from sale orders",
+        ["CustomerQuotingManagementListViewModel"] = "opens the selected customer tender order",
+        ["VendorQuotingManagementListViewModel"] = "opens the selected request or quote; AddNewCommand makes a new request",
+        ["TransferOrderListViewModel"] = "CreateTransferCommand makes a new transfer order",
+        ["TransferItemListViewModel"] = "a panel whose items are picked for a transfer order",
+        ["CrmInventoryOverviewItemsTabViewModel"] = "an overview of the items offered; items are made in the item list",
+        ["SavedCatalogItemsTabViewModel"] = "a catalog's items; items are made in the item list",
+    };
+
+    /// <summary>Lists that by design load every row at once.</summary>
+    private static readonly Dictionary<string, string> OnePage = new()
+    {
+        ["CommissionSettingsRuleEditViewModel"] = "its LoadInternalAsync sends no Skip or Take, so the server returns every rule",
+    };
+
+    /// <summary>Lists that are the reports helper's (issue 80) to mend.</summary>
+    private static bool IsReport(Type list) => list.Namespace?.StartsWith("OMS.ViewModels.Reports") == true;
+
+    /// <summary>
+    /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input)
+    /// offers a search (RefreshCommand, or its filter's SearchCommand), as the Driver and Zone list views do; one whose
+    /// view model overrides ShowEditDialog offers NewCommand and EditCommand; one that shows its Items, which load a page
+    /// at a time, offers LoadMoreCommand, as its siblings do.
+    /// </summary>
+    [Fact]
+    public void A_list_view_offers_its_search_its_editor_and_its_next_page()
+    {
+        using var views = new ViewBindings();
+        var failures = new List<string>();
+        var cache = new Dictionary<string, MethodCalls>();
+        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3") && !IsReport(entry.Key)))
+        {
+            var assembly = Path.GetFileName(list.Assembly.Location);
+            var calls = cache.TryGetValue(assembly, out var known) ? known : cache[assembly] = new MethodCalls(assembly);
+            var type = calls.Type(list.FullName!);
+            var paths = bound.Select(binding => binding.Path).ToHashSet();
+            var file = bound[0].File;
+            bool Offers(string command) => paths.Any(path => path == command || path.EndsWith("." + command));
+
+            var read = SearchReaders.SelectMany(reader => calls.Reached(type, reader)).Select(call => call.Name).ToHashSet();
+            var filters = bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute)
+                && read.Contains("get_" + binding.Path.Split('.', '[')[0])).Select(binding => binding.Path).Distinct().ToList();
+            if (filters.Count > 0 && !Offers("RefreshCommand") && !Offers("SearchCommand"))
+            {
+                failures.Add($"{file}: {list.Name} filters by {string.Join(", ", filters)} but offers no search");
+            }
+
+            if (calls.ClassChain(type).Any(own => calls.Declares(own, "ShowEditDialog")))
+            {
+                failures.AddRange(new[] { "NewCommand", "EditCommand" }.Where(command => !Offers(command) && !(command == "NewCommand" && NoNew.ContainsKey(list.Name)))
+                    .Select(command => $"{file}: {list.Name} opens its editor but offers no {command}"));
+            }
+
+            if (bound.Any(binding => binding.Attribute == "ItemsSource" && binding.Path == "Items") && !Offers("LoadMoreCommand") && !OnePage.ContainsKey(list.Name))
+            {
+                failures.Add($"{file}: {list.Name} shows its first page only");
+            }
+        }
+
+        foreach (var calls in cache.Values)
+        {
+            calls.Dispose();
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
+    }
 }

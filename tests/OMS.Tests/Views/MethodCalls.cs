@@ -141,6 +141,10 @@ internal sealed class MethodCalls : IDisposable
     public (TypeDefinitionHandle Type, string Name) Field(FieldDefinitionHandle field) =>
         (Reader.GetFieldDefinition(field).GetDeclaringType(), Reader.GetString(Reader.GetFieldDefinition(field).Name));
 
+    /// <summary>Whether the type itself declares a method of that name.</summary>
+    public bool Declares(TypeDefinitionHandle type, string method) =>
+        Reader.GetTypeDefinition(type).GetMethods().Any(handle => Name(handle) == method);
+
     /// <summary>The name of a method.</summary>
     public string Name(MethodDefinitionHandle method) => Reader.GetString(Reader.GetMethodDefinition(method).Name);
 

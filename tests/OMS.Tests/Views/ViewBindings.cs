@@ -7,7 +7,8 @@ namespace OMS.Tests.Views;
 /// <summary>
 /// The plain bindings of the views, by the view model type they read: each view whose root takes its view model from
 /// a locator (DependencyLocator, ScheduleDependencyLocator, QuotingDependencyLocator…), the elements below it that take
-/// a property of it with DataContext="{Binding Property}", and the views nested in them, as ViewJoinTests reads them.
+/// a property of it with DataContext="{Binding Property}", and the views nested in them, as ViewJoinTests reads them; a
+/// binding whose path steps through a view model ("{Binding Panel.Items}") is bound on that view model too.
 /// Inside templates and columns the data context is a row, not known here: such bindings are kept with the element,
 /// so a test can read a grid's columns from the element that binds its ItemsSource. Types are read from metadata.
 /// </summary>
@@ -34,7 +35,7 @@ internal sealed class ViewBindings : IDisposable
 
         foreach (var file in _viewFiles.Values)
         {
-            var view = XDocument.Load(Path.Combine(_root, file)).Root!;
+            var view = XDocument.Load(Path.Combine(_root, file), LoadOptions.SetLineInfo).Root!;
             if (Static(file, view, (string?)view.Attribute("DataContext")) is { } viewModel)
             {
                 Read(file, view, viewModel, true);
@@ -146,6 +147,21 @@ internal sealed class ViewBindings : IDisposable
                 }
 
                 bound.Add((file, element, attribute.Name.LocalName, path));
+
+                // A step of the path that reads a view model nests it here: the rest of the path is bound on it.
+                var steps = path.Split('[', '/')[0].Split('.');
+                for (var step = 1; step < steps.Length; step++)
+                {
+                    if (PathType(context, string.Join('.', steps[..step])) is { } through && Derives(through, "BaseViewModel"))
+                    {
+                        if (!Bound.TryGetValue(through, out var nestedBound))
+                        {
+                            Bound[through] = nestedBound = [];
+                        }
+
+                        nestedBound.Add((file, element, attribute.Name.LocalName, string.Join('.', steps[step..])));
+                    }
+                }
             }
         }
 
@@ -160,7 +176,7 @@ internal sealed class ViewBindings : IDisposable
         var clrNamespace = Regex.Match(element.Name.NamespaceName, "^clr-namespace:([^;]+)");
         if (!isRoot && context != null && clrNamespace.Success && _viewFiles.GetValueOrDefault(clrNamespace.Groups[1].Value + "." + element.Name.LocalName) is { } nested)
         {
-            var view = XDocument.Load(Path.Combine(_root, nested)).Root!;
+            var view = XDocument.Load(Path.Combine(_root, nested), LoadOptions.SetLineInfo).Root!;
             if (view.Attribute("DataContext") == null && _read.Add($"{nested}|{context.FullName}"))
             {
                 Read(nested, view, context, true);

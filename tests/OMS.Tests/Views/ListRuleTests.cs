@@ -192,4 +192,102 @@ public class ListRuleTests
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
+
+    /// <summary>The can-execute methods of the base commands that a list overrides.</summary>
+    private static readonly string[] BaseCanExecutes = ["CanDelete", "CanEditModel", "CanSave"];
+
+    /// <summary>
+    /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a command's can-execute reads
+    /// (a command of the ListViewModel subclass's own class, or its CanDelete, CanEditModel or CanSave) has a Selected that can be set (its own
+    /// setter, or ISelectableItemViewModel's), whose setter tells its list (reads the list it belongs to) and re-checks
+    /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
+    /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: the grid that shows the rows
+    /// has a column on Selected, or generates its columns from rows whose Selected has a public setter.
+    /// </summary>
+    [Fact]
+    public void A_row_that_a_command_reads_the_tick_of_can_be_ticked_and_tells_its_list()
+    {
+        using var views = new ViewBindings();
+        var cache = new Dictionary<string, MethodCalls>();
+        MethodCalls Calls(Type type)
+        {
+            var assembly = Path.GetFileName(type.Assembly.Location);
+            return cache.TryGetValue(assembly, out var calls) ? calls : cache[assembly] = new MethodCalls(assembly);
+        }
+
+        static string Name(Type type) => (ViewBindings.Try(() => type.IsGenericType ? type.GetGenericTypeDefinition() : type) ?? type).FullName ?? type.Name;
+        static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(Name)
+            .Concat(ViewBindings.Try(() => type.GetInterfaces().Select(Name)) ?? []).Where(name => name != "System.Object").ToHashSet();
+
+        var failures = new List<string>();
+        var oms = Calls(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
+        foreach (var list in views.OmsTypes().Where(type => ViewBindings.Derives(type, "ListViewModel`3") && !IsReport(type)))
+        {
+            var handle = oms.Type(list.FullName!);
+            var commands = (ViewBindings.Try(() => list.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public)) ?? [])
+                .Where(property => property.Name.EndsWith("Command")).Select(property => oms.Delegates(handle, "get_" + property.Name))
+                .Where(handed => handed.Count >= 2).Select(handed => oms.Name(handed[1]));
+            var rows = commands.Concat(BaseCanExecutes.Where(can => oms.ClassChain(handle).Any(own => oms.Declares(own, can))))
+                .SelectMany(can => oms.Reached(handle, can)).Where(call => call.Name == "get_Selected").Select(call => call.Type).ToHashSet();
+            foreach (var rowName in rows)
+            {
+                var row = views.OmsTypes().FirstOrDefault(type => type.FullName == rowName)
+                    ?? ViewBindings.Try(() => views.Context.GetAssemblies().Select(assembly => ViewBindings.Try(() => assembly.GetType(rowName))).FirstOrDefault(type => type != null));
+                if (row == null || !Path.GetFileName(row.Assembly.Location).StartsWith("OMS"))
+                {
+                    continue;
+                }
+
+                var own = ViewBindings.Property(row, "Selected");
+                var setter = own?.SetMethod is { IsPublic: true } ? own
+                    : ViewBindings.Try(() => row.GetInterfaces())?.Select(face => ViewBindings.Property(face, "Selected")).FirstOrDefault(face => face?.SetMethod != null);
+                var where = $"{list.Name}: row {row.Name}";
+                if (setter == null)
+                {
+                    failures.Add($"{where}.Selected cannot be set");
+                    continue;
+                }
+
+                // The setter's body: the row's own setter, or its explicit implementation of the interface's.
+                var body = row.IsInterface ? null : ViewBindings.Chain(row).TakeWhile(type => type.Assembly == row.Assembly)
+                    .SelectMany(type => ViewBindings.Try(() => type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
+                    .FirstOrDefault(method => method.Name == (setter == own ? "set_Selected" : setter.DeclaringType!.FullName + ".set_Selected") || setter != own && method.Name == "set_Selected" && method.IsPublic);
+                if (body != null)
+                {
+                    var rowCalls = Calls(row);
+                    var declaring = rowCalls.Type(body.DeclaringType!.FullName!);
+                    var listKinds = Kinds(list);
+                    listKinds.ExceptWith(Kinds(row));
+                    var reached = rowCalls.Reached(declaring, body.Name);
+                    var tells = rowCalls.Read(declaring, body.Name).Any(listKinds.Contains);
+                    var rechecks = reached.Any(call => call.Name == "RaiseCanExecuteChanged"
+                        || listKinds.Contains(call.Type) && oms.Reached(handle, call.Name).Any(inner => inner.Name == "RaiseCanExecuteChanged"));
+                    if (!tells || !rechecks)
+                    {
+                        failures.Add($"{where}.Selected's setter does not {(tells ? "re-check the list's commands" : "tell its list")}");
+                    }
+                }
+
+                if (views.Bound.TryGetValue(list, out var bound))
+                {
+                    var grids = bound.Where(binding => binding.Attribute == "ItemsSource" && binding.Element.Name.LocalName is "GridControl" or "DataGrid" or "TreeListControl").ToList();
+                    bool Ticks(System.Xml.Linq.XElement grid) =>
+                        grid.Descendants().Any(element => element.Attributes().Any(attribute => attribute.Name.LocalName == "FieldName" && attribute.Value == "Selected"
+                            || attribute.Value.StartsWith("{Binding") && System.Text.RegularExpressions.Regex.IsMatch(attribute.Value, @"[\s.(]Selected\)?\s*[,}]")))
+                        || !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")) && own?.SetMethod is { IsPublic: true };
+                    if (grids.Count > 0 && !grids.Any(grid => Ticks(grid.Element)))
+                    {
+                        failures.Add($"{grids[0].File}: {list.Name}'s grid has no column that ticks {row.Name}.Selected");
+                    }
+                }
+            }
+        }
+
+        foreach (var calls in cache.Values)
+        {
+            calls.Dispose();
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct().Order()));
+    }
 }

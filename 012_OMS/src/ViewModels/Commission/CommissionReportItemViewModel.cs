@@ -58,8 +58,8 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
     public long? Id => Model.Id;
     long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
+    public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
     public NameDto? SalesRep => Model.SalesRep;
 

@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Commission
 
         public CommissionSettingsRuleDto Model { get => _model; set { _model = value; RaisePropertyChanged(() => Model); } }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public long? Id => Model.Id;
         long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }

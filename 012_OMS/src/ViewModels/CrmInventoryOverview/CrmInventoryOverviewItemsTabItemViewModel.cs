@@ -607,7 +607,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
             set;
         }
 
-        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public void SelectInternal(bool value)
         {

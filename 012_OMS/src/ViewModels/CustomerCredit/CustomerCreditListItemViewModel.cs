@@ -292,7 +292,7 @@ public class CustomerCreditListItemViewModel : NotificationObject, IBaseListItem
     /// <summary>
     /// Selection changes only through SetSelection so it can control how the change is raised.
     /// </summary>
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     public void SetSelection(bool value)
     {

@@ -95,8 +95,8 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             set => Model.Id = value;
         }
 
-        public bool Selected => _selected;
-        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelectionInternal(value); }
+        public bool Selected { get => _selected; set { SetSelectionInternal(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
         public DateTime? Date => Model.Date;
 

@@ -42,8 +42,8 @@ namespace OMS.ViewModels.ItemReceipt
 		/// Read-only to bindings; selection changes only through SetSelection, which also raises
 		/// the change notice.
 		/// </summary>
-		public bool Selected => _selected;
-		bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+		public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+		bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
 		#endregion
 

@@ -142,8 +142,8 @@ namespace OMS.ViewModels.Bill.List
 
         public string WarehouseName => Model.WarehouseName;
 
-        public bool Selected => _selected;
-        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
+        public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
         public IList<string> LinkedExpenses => Model.LinkedExpenses;
 

@@ -58,7 +58,7 @@ public class CustomerTransactionTabItemViewModel : EditViewModel<CustomerDto>, I
         set => _parentViewModel = new WeakReferenceEx<CustomerListViewModel>(value);
     }
     
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     public string MainPhone => Model.MainPhone;
     public bool IsParent => Model.IsParent;

@@ -38,8 +38,8 @@ public class ArchiveItemListItemViewModel : NotificationObject<ArchiveItemDto>, 
     /// <summary>
     /// Never changes inside this class; _selected keeps its default false here.
     /// </summary>
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
+    public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
     public string Name => Model?.Name;
 

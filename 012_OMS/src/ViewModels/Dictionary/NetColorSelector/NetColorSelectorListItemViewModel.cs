@@ -23,8 +23,8 @@ public class NetColorSelectorListItemViewModel : NotificationObject<OMS.Models.S
     }
 
     private bool _selected;
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
+    public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
 
     public NetColorSelectorListItemViewModel(ColorSelectorDto model, NetColorSelectorListViewModel parentViewModel)

@@ -27,7 +27,7 @@ public class PalletListItemViewModel: NotificationObject<PalletListDto>, IBaseLi
         set => _palletListViewModel = new WeakReferenceEx<PalletListViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     public long? Id
     {
@@ -63,5 +63,5 @@ public class PalletListItemViewModel: NotificationObject<PalletListDto>, IBaseLi
         RaisePropertyChanged((() => Selected));
     }
 
-    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+    bool ISelectableItemViewModel.Selected { get => Selected; set => Selected = value; }
 }

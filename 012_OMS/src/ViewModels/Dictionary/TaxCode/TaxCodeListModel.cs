@@ -40,8 +40,8 @@ public class TaxCodeListModel : NotificationObject<TaxCodeDto>, IBaseListItemMod
     /// <summary>
     /// Read-only for binding; changes go through SetSelected so the change notification is raised.
     /// </summary>
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
+    public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
     
     public long? Id { get => Model.Id; set => Model.Id = value; }
     

@@ -69,7 +69,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
 
         public bool IsSelectionEnabled => Id != null || Customer != null;
 
-        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public string ItemName => Customer?.DisplayName;
 

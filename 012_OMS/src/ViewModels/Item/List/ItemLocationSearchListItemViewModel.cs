@@ -65,7 +65,7 @@ namespace OMS.ViewModels.Item.List
         /// Read-only so that every change goes through SetSelection and raises the change
         /// notification.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public void SetSelection(bool value)
         {
@@ -73,6 +73,6 @@ namespace OMS.ViewModels.Item.List
             RaisePropertyChanged(() => Selected);
         }
 
-        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+        bool ISelectableItemViewModel.Selected { get => Selected; set => Selected = value; }
     }
 }

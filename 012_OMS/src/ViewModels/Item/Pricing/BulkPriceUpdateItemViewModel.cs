@@ -48,7 +48,7 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
         set => _parentViewModel = new WeakReferenceEx<BulkPriceUpdateViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     public bool IsParentItem { get; set; }
 

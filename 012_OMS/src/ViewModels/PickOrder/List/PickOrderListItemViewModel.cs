@@ -51,8 +51,8 @@ namespace OMS.ViewModels.PickOrder.List
         /// <summary>
         /// This is read-only to bindings; SelectInternal is the only writer shown.
         /// </summary>
-        public bool Selected => _selected;
-        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
+        public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
         public long? Id
         {

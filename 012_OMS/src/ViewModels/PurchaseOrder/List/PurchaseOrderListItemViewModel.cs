@@ -40,8 +40,8 @@ namespace OMS.ViewModels.PurchaseOrder.List
         /// </summary>
         public string RelatedOrderTooltip { get => _relatedOrderTooltip; set { _relatedOrderTooltip = value; RaisePropertyChanged(() => RelatedOrderTooltip); } }
 
-        public bool Selected => _selected;
-        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
+        public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
         public PurchaseOrderListViewModel ParentViewModel
         {
             get => _parentViewModel?.Target;

@@ -170,8 +170,8 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
 
     public bool IsDropShip { get; set; }
 
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); Parent?.RaiseCanExecuteChanged(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
     public string CreatedBy { get; set; }
 

@@ -36,8 +36,8 @@ public class QuoteRequestListItemViewModel : NotificationObject<QuoteRequestList
 		set => _parentViewModel = new WeakReferenceEx<QuoteRequestListViewModel>(value);
 	}
 
-	public bool Selected => _selected;
-	bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+	public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+	bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
 	public long? Id
 	{

@@ -40,7 +40,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// Read-only on purpose: selection is changed only through SetSelection, so the list
         /// decides which rows are selected.
         /// </summary>
-        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
         public string OrderNumber => Model.OrderNumber;
         public DateTime CreateDate => Model.CreateDate;
         public DateTime? OrderDate => Model.OrderDate;

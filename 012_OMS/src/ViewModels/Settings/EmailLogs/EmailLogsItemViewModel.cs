@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Settings.EmailLogs
         public long? Id => Model.Id;
         long? OMS.Shared.Common.Models.IIdModel.Id { get => Id; set => Model.Id = value; }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         /// <summary>
         /// Selection is set only through this method, and the property has no setter, so the list

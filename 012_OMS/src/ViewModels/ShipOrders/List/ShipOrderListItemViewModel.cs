@@ -120,8 +120,8 @@ public class ShipOrderListItemViewModel : NotificationObject, IBaseListItemModel
 
 	public long CustomerId { get; set; }
 
-	public bool Selected => _selected;
-	bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+	public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+	bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
 	public int UserTasksCount { get => _userTasksCount; set { _userTasksCount = value; RaisePropertyChanged(() => UserTasksCount); } }
 

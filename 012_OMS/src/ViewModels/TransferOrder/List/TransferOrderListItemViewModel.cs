@@ -38,8 +38,8 @@ public class TransferOrderListItemViewModel : NotificationObject, IBaseListItemM
         set => _parentViewModel = new WeakReferenceEx<TransferOrderListViewModel>(value);
     }
 
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
     public long? Id
     {

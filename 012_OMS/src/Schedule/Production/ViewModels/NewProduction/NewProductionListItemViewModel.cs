@@ -36,8 +36,8 @@ public class NewProductionListItemViewModel : NotificationObject<NewProductionLi
         set => Model.Id = value;
     }
 
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
     /// <summary>
     /// Raises Selected even when the value is unchanged.

@@ -33,7 +33,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
 
         public ProductionScheduleListModel Model { get; }
         public ProductionScheduleViewModel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<ProductionScheduleViewModel>(value); }
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
         public long Id => Model.Id.GetValueOrDefault();
         public IList<long> Ids { get => Model.Ids; set => SetProperty(() => Ids, () => Model.Ids, Model, value); }
         public decimal? InProd { get => Model.InProd; set => SetProperty(() => InProd, () => Model.InProd, Model, value); }

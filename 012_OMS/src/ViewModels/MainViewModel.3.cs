@@ -61,9 +61,8 @@ namespace OMS.ViewModels
         public DelegateCommand ShowNewSaleOrdersCommand =>
             GetCommand(() => ShowNewSaleOrdersCommand, () =>
             {
-                // This command does not write ViewParams["OrderType"]. The value left in
-                // ViewParams by whichever of the sale-order, estimate or new-estimate commands ran
-                // last is still present when this screen opens.
+                ViewParams["OrderType"] = SaleOrderType.SaleOrder;
+
                 _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder);
             });
 
@@ -175,6 +174,7 @@ namespace OMS.ViewModels
             {
                 // The invoice payments menu entry opens the bulk payment screen. No single-invoice
                 // payment screen is opened from here.
+                ViewParams["Id"] = null;
                 _explorer.ShowInvoiceBulkPayments();
             });
 
@@ -232,6 +232,7 @@ namespace OMS.ViewModels
             {
                 // Opens the deposit edit screen directly through the explorer, not through
                 // OpenTransaction.
+                ViewParams["Id"] = null;
                 _explorer.ShowMakeDepositEdit();
             });
 
@@ -524,6 +525,7 @@ namespace OMS.ViewModels
         public DelegateCommand ShowScanBomCommand =>
             GetCommand(() => ShowScanBomCommand, () =>
             {
+                ViewParams["Id"] = null;
                 _explorer.ShowScanBom();
             });
 
@@ -577,6 +579,8 @@ namespace OMS.ViewModels
             {
                 // New work orders open through the shared transaction navigation helper with the
                 // WorkOrder business type. The work order list itself opens through _explorer.
+                // The editor reads the type of the new order from "InputParameter".
+                ViewParams["InputParameter"] = OMS.Shared.Common.Enums.WorkOrder.WorkOrderType.WorkOrder;
                 _transactionNavigationHelper.OpenTransaction(BusinessObjectType.WorkOrder);
             });
 
@@ -708,6 +712,7 @@ namespace OMS.ViewModels
             {
                 // Opens a single inventory adjustment. The plural command below opens the
                 // adjustment list.
+                ViewParams["Id"] = null;
                 _explorer.ShowInventoryAdjustment();
             });
 
@@ -776,6 +781,7 @@ namespace OMS.ViewModels
             GetCommand(() => ReceiveByPalletCommand, () =>
             {
                 // Pallet receiving is handled by a dialog opened through the explorer.
+                ViewParams["Warehouse"] = null;
                 _explorer.ShowReceiveByPalletDialog();
             });
 
@@ -876,6 +882,7 @@ namespace OMS.ViewModels
             {
                 // A new pallet opens the pallet edit screen directly through the explorer, not
                 // through OpenTransaction.
+                ViewParams["Id"] = null;
                 _explorer.ShowPalletEdit();
             });
 

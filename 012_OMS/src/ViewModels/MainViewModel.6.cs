@@ -155,14 +155,18 @@ namespace OMS.ViewModels
         }
 
         /// <summary>
-        /// Opens the editor without touching ViewParams.
+        /// Clears Id first, so the editor opens for a new package unit.
         /// </summary>
         public DelegateCommand ShowPackageUnitEditCommand
         {
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowPackageUnitEditCommand,
-                    () => _explorer.ShowPackageUnitEdit());
+                    () =>
+                    {
+                        ViewParams["Id"] = null;
+                        _explorer.ShowPackageUnitEdit();
+                    });
             }
         }
 
@@ -171,7 +175,11 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowFreightPackingSettingEditCommand,
-                    () => _explorer.ShowFreightPackingSettingEdit());
+                    () =>
+                    {
+                        ViewParams["Id"] = null;
+                        _explorer.ShowFreightPackingSettingEdit();
+                    });
             }
         }
 
@@ -341,13 +349,13 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowSalesByItemDetailCommand,
-                    () => _explorer.ShowSalesByItemDetail(false));
+                    () => { ViewParams["NeedCommissionInfo"] = false; _explorer.ShowSalesByItemDetail(false); });
             }
         }
 
         /// <summary>
         /// Sets NeedCommissionInfo in ViewParams and passes true to the same explorer method, so
-        /// both sources carry the commission request. Nothing in this command sets the key back to
+        /// both sources carry the commission request. The plain entry above sets the key back to
         /// false.
         /// </summary>
         public DelegateCommand ShowSalesByItemDetailCommissionCommand
@@ -395,7 +403,7 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowCustomerBalanceDetailCommand,
-                    () => _explorer.ShowCustomerBalanceDetail(false));
+                    () => { ViewParams["IsCollectionReport"] = false; _explorer.ShowCustomerBalanceDetail(false); });
             }
         }
 
@@ -588,7 +596,7 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowARAgingSummaryCommand,
-                    () => _explorer.ShowARAgingSummary(false));
+                    () => { ViewParams["IsSalesAgingReport"] = false; _explorer.ShowARAgingSummary(false); });
             }
         }
 

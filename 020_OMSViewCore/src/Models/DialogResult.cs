@@ -73,6 +73,6 @@ namespace OMS.View.Core.Models
         /// <summary>
         /// True when the dialog handed back a T.
         /// </summary>
-        public bool HasOutputValue => HasOutputResult<T>() || GetOutputResult<T>() != null;
+        public bool HasOutputValue => HasOutputResult<T>();
     }
 }

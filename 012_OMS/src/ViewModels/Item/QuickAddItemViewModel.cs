@@ -24,6 +24,7 @@ using OMS.ViewModels.Item.Interfaces;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Department;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.Barcode;
@@ -209,7 +210,15 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     [StringLengthRule(31, Order = 1)]
     [OMS.Attributes.ServerUniqueRule(IsUniqueProperty = nameof(IsNameUnique), Order = 2, ErrorMessage = "Name is not unique.")]
     [OMS.Attributes.QbSpecialSymbolsRule(Order = 3)]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameAsync(value).Forget();
+        }
+    }
 
     [FormBuilderRequiredRule("ItemEdit.Description.IsRequired")]
     public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
@@ -1156,7 +1165,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     private void AddNewDepartment(string departmentName)
     {
         ViewParams["AddNewSearch"] = departmentName;
-        var result = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<NameModel>();
+        var result = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
         if (result is not null)
         {
             var department = new NameDto()

@@ -155,14 +155,31 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
+    public string Name
+    {
+        get => Model.Name;
+        set
+        {
+            SetProperty(() => Name, () => Model.Name, Model, value);
+            ValidateNameUniqueAsync().Forget();
+        }
+    }
 
     [RequiredRule(Order = 0)]
     public DimensionTypeDto SelectedType => _selectedType;
 
     public bool Inactive => Model.Inactive;
 
-    public UnitOfMeasureSetShortDto SelectedUnitOfMeasureSet => _selectedUnitOfMeasureSet;
+    public UnitOfMeasureSetShortDto SelectedUnitOfMeasureSet
+    {
+        get => _selectedUnitOfMeasureSet;
+        set
+        {
+            _selectedUnitOfMeasureSet = value;
+            Model.UnitOfMeasureSet = value is null ? null : new UnitOfMeasureSetDto { Id = value.Id, Name = value.Name };
+            RaisePropertyChanged(() => SelectedUnitOfMeasureSet);
+        }
+    }
     
     public ObservableRangeCollection<DimensionItemViewModel> Values
     {
@@ -319,6 +336,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
                 _allowFullEdit = allowFullEdit;
 
                 InitItems(model.Values);
+                _selectedUnitOfMeasureSet = model.UnitOfMeasureSet is null ? null : new UnitOfMeasureSetShortDto { Id = model.UnitOfMeasureSet.Id, Name = model.UnitOfMeasureSet.Name };
 
                 // A loaded dimension's current name is assumed unique so validation passes before
                 // the user edits it. A new dimension starts as not unique until checked.
@@ -395,6 +413,8 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
 
     private async Task<long> SaveInternal()
     {
+        // The grid's filled rows are the dimension's values.
+        Model.Values = Values.Where(x => !x.IsEmpty).Select(x => x.Model).ToList();
         return await _dimensionService.Save(Model);
     }
 
@@ -506,10 +526,14 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         if (string.IsNullOrEmpty(Name))
         {
             IsNameUnique = true;
+            Validate(() => Name);
+            RaiseCanExecuteChanged();
             return;
         }
 
         IsNameUnique = await _dimensionService.NameUnique(Id, Name);
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
 
     private async Task<bool> SearchUnitOfMeasureSet(SearchFilterModel filter)

@@ -63,7 +63,11 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
         public BusinessObjectType? EntityType
         {
             get => Model.EntityType;
-            set => SetProperty(() => EntityType, () => Model.EntityType, Model, value);
+            set
+            {
+                SetProperty(() => EntityType, () => Model.EntityType, Model, value);
+                ValidateUnique();
+            }
         }
 
         public Models.Shared.Base.NameDto CompanyInfo => Model.CompanyInfoSetting;
@@ -85,7 +89,10 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
             if (Id.HasValue)
                 Model = await _termsAndConditionsSettingService.Get(Id.Value);
 
-            return await base.InitializeInternal();
+            var result = await base.InitializeInternal();
+            ValidateUnique();
+
+            return result;
         }
 
         /// <summary>
@@ -181,12 +188,16 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
             if (!EntityType.HasValue)
             {
                 IsUnique = true;
-                return;
             }
-            
-            var isUnique = await _termsAndConditionsSettingService.IsUniqueValue(Id, EntityType.Value, CompanyInfo?.Id);
+            else
+            {
+                var isUnique = await _termsAndConditionsSettingService.IsUniqueValue(Id, EntityType.Value, CompanyInfo?.Id);
 
-            IsUnique = isUnique;
+                IsUnique = isUnique;
+            }
+
+            Validate(() => EntityType);
+            RaiseCanExecuteChanged();
         }
     }
 }

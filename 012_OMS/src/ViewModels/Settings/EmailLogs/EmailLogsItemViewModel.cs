@@ -12,7 +12,7 @@ using OMS.Models.Shared.Settings;
 
 namespace OMS.ViewModels.Settings.EmailLogs
 {
-    public class EmailLogsItemViewModel : EditViewModel<EmailLogsListItemDto>, IBaseListItemModel
+    public class EmailLogsItemViewModel : EditViewModel<EmailLogsListItemDto>, IBaseListItemModel, ISelectableItemViewModel
     {
         private readonly ITransactionNavigationHelper _transactionNavigationHelper;
 
@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Settings.EmailLogs
         public long? Id => Model.Id;
         long? OMS.Shared.Common.Models.IIdModel.Id { get => Id; set => Model.Id = value; }
 
-        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        public bool Selected => _selected;
 
         /// <summary>
         /// Selection is set only through this method, and the property has no setter, so the list
@@ -69,6 +69,8 @@ namespace OMS.ViewModels.Settings.EmailLogs
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         private void OpenOrderEdit()
         {

@@ -69,6 +69,15 @@ public class StartProductionItemViewModel : EditViewModel<StartProductionItemMod
         RaisePropertyChanged(() => Selected);
     }
 
+    /// <summary>
+    /// A change of this row's running quantity or performer re-checks whether its panel can start.
+    /// </summary>
+    public override void RaiseCanExecuteChanged()
+    {
+        base.RaiseCanExecuteChanged();
+        ParentViewModel?.RaiseCanExecuteChanged();
+    }
+
     private async Task<bool> SearchPerformersByNameAsync(SearchFilterModel filter)
     {
         var performers = await _performerService.SearchByName(filter.GetNameFilter());
@@ -148,7 +157,11 @@ public class StartProductionItemViewModel : EditViewModel<StartProductionItemMod
 
     [RequiredRule(Order = 0)]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.")]
-    public decimal? RunningQty => Model.RunningQty;
+    public decimal? RunningQty
+    {
+        get => Model.RunningQty;
+        set => SetProperty(() => RunningQty, () => Model.RunningQty, Model, value);
+    }
 
     [RequiredRule(Order = 0)]
     public PerformerDto Performer

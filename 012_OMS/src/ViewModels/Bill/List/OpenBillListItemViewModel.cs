@@ -200,9 +200,9 @@ namespace OMS.ViewModels.Bill.List
 
         public IList<NameDto> ContainerNumbers => Model.ContainerNumbers;
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(this); } }
         bool IOpenBillListItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
-        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
+        bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedPaymentAmount))]
         [NumericMinValueRule(Order = 1, MinValue = .001d, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(NotNeedPaymentAmount))]

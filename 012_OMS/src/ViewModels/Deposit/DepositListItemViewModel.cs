@@ -76,7 +76,7 @@ namespace OMS.ViewModels.Deposit
             get { return _selected; }
         }
         DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
-        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+        bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         #endregion IBaseListItemModel
 

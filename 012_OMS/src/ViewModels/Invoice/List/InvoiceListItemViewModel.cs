@@ -121,7 +121,7 @@ namespace OMS.ViewModels.Invoice.List
         /// <summary>
         /// Is invoice selected or not
         /// </summary>
-        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.SelectionChanged(this); } }
 
         /// <summary>
         /// Credit amount is required only on a selected row with no positive payment; a positive

@@ -162,6 +162,7 @@ namespace OMS.ViewModels.ItemReceipt.OpenPoList
             {
                 _selected = value;
                 RaisePropertyChanged(nameof(Selected));
+                ParentViewModel?.RaiseCanExecuteChanged();
             }
         }
 

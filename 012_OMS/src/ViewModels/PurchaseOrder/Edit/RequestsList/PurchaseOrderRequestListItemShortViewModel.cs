@@ -71,6 +71,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
 			RaisePropertyChanged(() => Selected);
 		}
 
-		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+		bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); Parent?.CheckSelectAll(); } }
 	}
 }

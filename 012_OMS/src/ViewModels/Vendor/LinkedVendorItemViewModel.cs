@@ -117,6 +117,7 @@ namespace OMS.ViewModels.Vendor
             {
                 _selected = value;
                 RaisePropertyChanged(() => Selected);
+                ParentViewModel?.RaiseCanExecuteChanged();
             }
         }
 

@@ -555,6 +555,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
             // SelectAll applies.
             _selectedAll = visibleItems.All(x => x.Selected);
             RaisePropertyChanged(() => SelectedAll);
+            RaiseCanExecuteChanged();
         }
         #endregion
 

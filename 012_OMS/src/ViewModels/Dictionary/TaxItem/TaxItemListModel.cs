@@ -31,7 +31,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 		public bool Selected
 		{
 			get => _selected;
-			set => SetProperty(ref _selected, value);
+			set { SetProperty(ref _selected, value); ParentViewModel?.SelectionChanged(); }
 		}
 
 		public TaxItemListViewModel ParentViewModel

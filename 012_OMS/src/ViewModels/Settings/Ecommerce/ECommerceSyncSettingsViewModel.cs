@@ -77,6 +77,7 @@ public partial class ECommerceSyncSettingsViewModel : ListViewModel<ECommerceSyn
         _selectAll = Items.All(x => x.Selected);
 
         RaisePropertyChanged(() => SelectAll);
+        RaiseCanExecuteChanged();
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         {
             get { return _selected; }
             // Selection goes through SetSelected rather than assigning the field directly.
-            set { SetSelected(value); }
+            set { SetSelected(value); ParentViewModel?.SelectionChanged(); }
         }
 
         public void SetSelected(bool value)

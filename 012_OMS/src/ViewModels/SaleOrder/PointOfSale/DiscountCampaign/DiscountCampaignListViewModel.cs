@@ -103,6 +103,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
             // With no items, All returns true, so SelectedAll becomes true.
             _selectedAll = Items.All(x => x.Selected);
             RaisePropertyChanged(() => SelectedAll);
+            RaiseCanExecuteChanged();
         }
 
         protected override void AttachEvents()

@@ -71,7 +71,7 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
 
     public decimal SoldQty => Model.SoldQty;
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.SelectionChanged(); } }
 
     /// <summary>
     /// Null passes this rule; only a set value below 0.001 is rejected.

@@ -40,7 +40,7 @@ public class SellingItemViewModel : NotificationObject<SellingItemModel>, ISelec
         set => _parentViewModel = new WeakReferenceEx<ISelectableBaseViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set => SetSelected(value); }
+    public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.SelectionChanged(); } }
 
     public long? Id => Model.Id;
 

@@ -126,7 +126,7 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
     }
     public SaleOrderType SaleOrderType => Model.SaleOrderType;
 
-    public bool Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
     public long RowsCount => Model.RowsCount;
     public bool IsAvailableOrder => _isAvailableOrder;

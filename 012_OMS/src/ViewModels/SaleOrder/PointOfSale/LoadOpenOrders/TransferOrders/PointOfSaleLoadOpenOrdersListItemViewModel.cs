@@ -30,7 +30,7 @@ public class PointOfSaleLoadOpenOrdersListItemViewModel : NotificationObject<Tra
         set => _parentViewModel = new WeakReferenceEx<PointOfSaleLoadOpenTransferOrdersListViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
     public string OrderNumber => Model.Number;
 

@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
         /// <summary>
         /// Read by CanExecuteOnSelected and the bulk actions to pick the rows they act on.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public Guid? Id
         {

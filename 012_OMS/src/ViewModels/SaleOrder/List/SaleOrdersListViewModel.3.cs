@@ -58,6 +58,12 @@ public partial class SaleOrdersListViewModel :
         RaiseCanExecuteChanged();
     }
 
+    public override void ChildSelectionChanged()
+    {
+        base.ChildSelectionChanged();
+        RaiseCanExecuteChanged();
+    }
+
     protected override async Task<bool> InitColumnPicker()
         {
             var columns = new List<ColumnSelectorItemViewModel>();

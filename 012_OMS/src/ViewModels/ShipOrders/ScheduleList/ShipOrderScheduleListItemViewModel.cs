@@ -215,7 +215,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         public bool Selected
         {
             get { return _selected; }
-            set { SetProperty(() => Selected, ref _selected, value); }
+            set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.ChildSelectionChanged(); }
         }
 
         public bool IsAvailableOrder

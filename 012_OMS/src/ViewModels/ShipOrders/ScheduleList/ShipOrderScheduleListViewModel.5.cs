@@ -191,6 +191,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 		{
 			AllSelected = false;
 		}
+		RaiseCanExecuteChanged();
 	}
 
 	public bool ShowCustomerDisplayName { get; set; }

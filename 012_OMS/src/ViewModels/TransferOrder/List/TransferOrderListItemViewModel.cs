@@ -38,7 +38,7 @@ public class TransferOrderListItemViewModel : NotificationObject, IBaseListItemM
         set => _parentViewModel = new WeakReferenceEx<TransferOrderListViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.CheckSelectAll(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
     public long? Id

@@ -39,8 +39,8 @@ namespace OMS.ViewModels.ItemReceipt
 			GetCommand<DelegateCommand, INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
 
 		/// <summary>
-		/// Read-only to bindings; selection changes only through SetSelection, which also raises
-		/// the change notice.
+		/// Selection changes through SetSelection, which also raises the change notice; a tick
+		/// re-checks the list's commands.
 		/// </summary>
 		public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 		bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }

@@ -11,8 +11,7 @@ using System.Collections.Generic;
 namespace OMS.ViewModels.SaleOrder;
 
 /// <summary>
-/// Selection is changed only through SetSelected, so the bound Selected property stays read-only
-/// and every change raises a notification.
+/// Selection is changed through SetSelected, so every change raises a notification.
 /// </summary>
 public class SellingItemViewModel : NotificationObject<SellingItemModel>, ISelectableItemViewModel
 {

@@ -38,7 +38,7 @@ public class TaxCodeListModel : NotificationObject<TaxCodeDto>, IBaseListItemMod
     }
 
     /// <summary>
-    /// Read-only for binding; changes go through SetSelected so the change notification is raised.
+    /// Changes go through SetSelected so the change notification is raised; a tick re-checks the list's commands.
     /// </summary>
     public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }

@@ -62,8 +62,8 @@ namespace OMS.ViewModels.Item.List
         public long? ItemId => Model.Id;
 
         /// <summary>
-        /// Read-only so that every change goes through SetSelection and raises the change
-        /// notification.
+        /// Every change goes through SetSelection, which raises the change notification; a tick
+        /// re-checks the list's commands.
         /// </summary>
         public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 

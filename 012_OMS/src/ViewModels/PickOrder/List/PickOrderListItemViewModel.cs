@@ -49,7 +49,7 @@ namespace OMS.ViewModels.PickOrder.List
         }
 
         /// <summary>
-        /// This is read-only to bindings; SelectInternal is the only writer shown.
+        /// Set through SelectInternal; a tick re-checks the list's commands.
         /// </summary>
         public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }

@@ -37,8 +37,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public PointOfSaleOrdersListViewModel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<PointOfSaleOrdersListViewModel>(value); }
         /// <summary>
-        /// Read-only on purpose: selection is changed only through SetSelection, so the list
-        /// decides which rows are selected.
+        /// A tick re-checks the list's commands; the list sets rows through SetSelection.
         /// </summary>
         public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
         public string OrderNumber => Model.OrderNumber;
@@ -108,8 +107,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public bool IsFailedEmail => Model.IsFailedEmail;
 
         /// <summary>
-        /// Stores the flag and raises Selected itself, because the property has no setter that
-        /// would notify.
+        /// Stores the flag and raises Selected without re-checking the list's commands.
         /// </summary>
         public void SetSelection(bool value)
         {

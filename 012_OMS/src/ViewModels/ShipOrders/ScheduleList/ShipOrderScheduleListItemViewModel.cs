@@ -169,8 +169,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         /// <summary>
         /// Sets the flag and raises the change without telling the parent. SetSelection below does
-        /// the same thing, and Selected has no setter, so these two methods are the only way to
-        /// change it.
+        /// the same thing.
         /// </summary>
         public void SelectInternal(bool value)
         {

@@ -104,8 +104,7 @@ public class TransferOrderListItemViewModel : NotificationObject, IBaseListItemM
     public string? WorkOrderNumber => Model?.WorkOrderNumber;
 
     /// <summary>
-    /// The only way Selected changes; it raises the change itself because Selected is read-only to
-    /// bindings.
+    /// Sets Selected and raises its change without telling the list.
     /// </summary>
     public void SetSelection(bool value)
     {

@@ -65,7 +65,7 @@ public class PointOfSaleLoadOpenOrdersListItemViewModel : NotificationObject<Tra
     public long RowsCount => Model.RowsCount;
 
     /// <summary>
-    /// Selected has no setter, so selection changes go through here to raise the change notice.
+    /// Sets the flag and raises the change notice without telling the list.
     /// </summary>
     public void SetSelection(bool value)
     {

@@ -16,6 +16,8 @@ namespace OMS.Shared.Common.Enums
         [Description("None")]
         [Name("None")]
         None = -1,
+        [Description("None")]
+        [Name("None")]
         Unknown = None,
         [Description("PO")]
         [Name("Purchase Order")]
@@ -478,8 +480,10 @@ namespace OMS.Shared.Common.Enums
         SalePickTicket,
         SaleQuote,
         Shipment,
-        ShippingOrder,
-        ShippingRoute,
+        [Description("SHO")]
+        [Name("Ship Order")]
+        ShippingOrder = ShipOrder,
+        ShippingRoute = 176,
         Undefined,
         VendorOrder,
         VendorReturning,
@@ -491,7 +495,9 @@ namespace OMS.Shared.Common.Enums
         AccountReceivable = 185,
         AddUOM = 188,
         AdjustmentIncreaseNote = 191,
-        BIL = 200,
+        [Description("B")]
+        [Name("Bill")]
+        BIL = Bill,
         BillReceipt = 213,
         Brand = 219,
         CashSale = 228,
@@ -502,7 +508,9 @@ namespace OMS.Shared.Common.Enums
         CustomerCreditLine = 269,
         DirectDebitInvoice = 289,
         HoldedOrder = 315,
-        InventoryCount = 322,
+        [Description("IC")]
+        [Name("Inventory Count Order")]
+        InventoryCount = InventoryCountOrder,
         InvoiceLine = 331,
         InvoicePurchase = 335,
         IssueLine = 338,
@@ -516,7 +524,9 @@ namespace OMS.Shared.Common.Enums
         OrderLine = 378,
         OrderPayment = 380,
         OrderReturnPayment = 381,
-        PO = 386,
+        [Description("PO")]
+        [Name("Purchase Order")]
+        PO = PurchaseOrder,
         PaymentLink = 396,
         PickTransaction = 399,
         PreOrder = 405,
@@ -525,7 +535,9 @@ namespace OMS.Shared.Common.Enums
         Qbstock = 426,
         ReceiptLine = 433,
         ReceiptTransaction = 434,
-        ReceivedCheck = 441,
+        [Description("P")]
+        [Name("Payment")]
+        ReceivedCheck = Payment,
         RepairOrder = 449,
         RepairQuote = 450,
         RetailSaleOrder = 454,
@@ -538,6 +550,8 @@ namespace OMS.Shared.Common.Enums
         VendorCreditLine = 542,
         VendorInvoice = 545,
         VendorInvoiceLine = 546,
+        [Description("COA")]
+        [Name("Chart of Accounts")]
         ChartOfAccount = ChartOfAccounts,
         EstimateOrder = 557,
         CompanySettingsItem = 558,
@@ -555,7 +569,9 @@ namespace OMS.Shared.Common.Enums
         Process = 556,
         BrandEvent = 559,
         ContainerLoadTracking = 560,
-        CustomerPayment = 561,
+        [Description("P")]
+        [Name("Payment")]
+        CustomerPayment = Payment,
         LoanRequest = 562,
         ManageCustomer = 563,
         ProjectOpportunity = 564,
@@ -569,7 +585,11 @@ namespace OMS.Shared.Common.Enums
         User = 574,
 
         // Read by the code under other names: Po and So stand for PurchaseOrder and SaleOrder.
+        [Description("PO")]
+        [Name("Purchase Order")]
         PoOrder = PurchaseOrder,
+        [Description("SO")]
+        [Name("Sale Order")]
         SoOrder = SaleOrder,
         InvoiceForQuote = 571,
         RequestOrder = 572,
@@ -578,19 +598,29 @@ namespace OMS.Shared.Common.Enums
         CrossLinkTransaction = 577,
         Expense = 578,
         SaleOrderPO = 579,
+        [Description("PO")]
+        [Name("Purchase Order")]
         PurchasingOrder = PurchaseOrder,
+        [Description("Item")]
+        [Name("Item")]
         item = Item,
         Carrier = 580,
         SyncLogs = 581,
         Requisition = 582,
         Note = 583,
-        PURCHASE_HISTORY_VENDOR_CREDIT = 584,
+        [Description("VC")]
+        [Name("Vendor Credit")]
+        PURCHASE_HISTORY_VENDOR_CREDIT = VendorCredit,
         ReceiptDecreased = 585,
         FutureOrder = 586,
         ContractOrder = 587,
         WorkExecution = 588,
-        InvoiceOrder = 589,
-        VendorCredits = 590,
+        [Description("I")]
+        [Name("Invoice")]
+        InvoiceOrder = Invoice,
+        [Description("VC")]
+        [Name("Vendor Credit")]
+        VendorCredits = VendorCredit,
         [Description("ASN")]
         ASN = 591,
         [Description("Assemble")]
@@ -617,8 +647,9 @@ namespace OMS.Shared.Common.Enums
         MaterialMaking = 602,
         [Description("Order PO")]
         OrderPO = 603,
-        [Description("Order Sale")]
-        OrderSale = 604,
+        [Description("SO")]
+        [Name("Sale Order")]
+        OrderSale = SaleOrder,
         [Description("Packing List")]
         PackingList = 605,
         [Description("Purchasing Voucher")]
@@ -657,21 +688,28 @@ namespace OMS.Shared.Common.Enums
         Proforma = 622,
         [Description("Inventory Cost Adjustment")]
         InventoryCostAdjustment = 623,
-        [Description("Bill Payment")]
-        BillPayment = 624,
+        [Description("P")]
+        [Name("Bill Payment")]
+        BillPayment = VendorPayment,
         [Description("Stock Transfer")]
         StockTransfer = 625,
         [Description("Email Template Translation")]
         EmailTemplateTranslation = 626,
         [Description("Organization")]
         Organization = 627,
+        [Description("Item")]
+        [Name("Item")]
         TItem = Item,
+        [Description("IC")]
+        [Name("Inventory Count Order")]
         TInventoryCountOrder = InventoryCountOrder,
         ShipmentContainer = 628,
-        [Description("CLT")]
-        CLT = 629,
-        [Description("Customer Deposit")]
-        CustomerDeposit = 630,
+        [Description("SLT")]
+        [Name("Shipment Load Tracking")]
+        CLT = ContainerLoadOrder,
+        [Description("P")]
+        [Name("Payment")]
+        CustomerDeposit = Payment,
         [Description("Invoice Return")]
         InvoiceReturn = 631,
         [Description("Account Register")]
@@ -730,8 +768,9 @@ namespace OMS.Shared.Common.Enums
         EcommerceUserBuyback = 658,
         [Description("Employee")]
         Employee = 659,
-        [Description("Estimation")]
-        Estimation = 660,
+        [Description("ES")]
+        [Name("Estimate")]
+        Estimation = Estimate,
         [Description("Exchange Fulfillment Order")]
         ExchangeFulfillmentOrder = 661,
         [Description("Fee Repair")]
@@ -868,8 +907,9 @@ namespace OMS.Shared.Common.Enums
         Trip = 727,
         [Description("Internal")]
         Internal = 728,
-        [Description("Client")]
-        Client = 729,
+        [Description("Customer")]
+        [Name("Customer")]
+        Client = Customer,
         [Description("Adjustment Journal Entry")]
         AdjustmentJournalEntry = 730,
         [Description("Ar Down Payment Invoice")]
@@ -896,8 +936,9 @@ namespace OMS.Shared.Common.Enums
         GroupItem = 741,
         [Description("Transaction")]
         Transaction = 742,
-        [Description("Existing Sale Order")]
-        ExistingSaleOrder = 743,
+        [Description("SO")]
+        [Name("Sale Order")]
+        ExistingSaleOrder = SaleOrder,
         [Description("Material Request")]
         MaterialRequest = 744,
         [Description("Pallet Build Line")]
@@ -936,6 +977,8 @@ namespace OMS.Shared.Common.Enums
         ExpenseItem = 761,
         [Description("Export RMA")]
         ExportRMA = 762,
+        [Description("IRC")]
+        [Name("Item Receipt")]
         ITEM_RECEIPT = ItemReceipt,
         [Description("Invoice Expense Item")]
         InvoiceExpenseItem = 764,
@@ -943,8 +986,9 @@ namespace OMS.Shared.Common.Enums
         ItemReceipts = 765,
         [Description("Journal Entry Bill Item")]
         JournalEntryBillItem = 766,
-        [Description("Linked Bill")]
-        LinkedBill = 767,
+        [Description("B")]
+        [Name("Bill")]
+        LinkedBill = Bill,
         [Description("Order Item")]
         OrderItem = 768,
         [Description("Payee")]
@@ -957,14 +1001,17 @@ namespace OMS.Shared.Common.Enums
         PurchaseOrders = 772,
         [Description("Receive Payment")]
         ReceivePayment = 773,
-        [Description("Sale Order Invoice")]
-        SaleOrderInvoice = 774,
-        [Description("Sales Invoice")]
-        SalesInvoice = 775,
+        [Description("I")]
+        [Name("Invoice")]
+        SaleOrderInvoice = Invoice,
+        [Description("I")]
+        [Name("Invoice")]
+        SalesInvoice = Invoice,
         [Description("Sales Quotation")]
         SalesQuotation = 776,
-        [Description("Selling Item")]
-        SellingItem = 777,
+        [Description("Item")]
+        [Name("Item")]
+        SellingItem = Item,
         [Description("Vendor Bill")]
         VendorBill = 778,
         [Description("Vendor Bill Credit")]
@@ -1024,9 +1071,9 @@ namespace OMS.Shared.Common.Enums
         [Description("Vendor Ledger")]
         [Name("Vendor Ledger")]
         VendorLedger = 802,
-        [Description("Cl Tracking")]
-        [Name("Cl Tracking")]
-        ClTracking = 803,
+        [Description("SLT")]
+        [Name("Shipment Load Tracking")]
+        ClTracking = ContainerLoadOrder,
         [Description("Cl Tracking Line")]
         [Name("Cl Tracking Line")]
         ClTrackingLine = 804,
@@ -1054,9 +1101,11 @@ namespace OMS.Shared.Common.Enums
         [Description("Ship Order Schedule")]
         [Name("Ship Order Schedule")]
         ShipOrderSchedule = 812,
-        [Description("Service Invoice Item")]
-        [Name("Service Invoice Item")]
-        ServiceInvoiceItem = 813,
+        [Description("Item")]
+        [Name("Item")]
+        ServiceInvoiceItem = Item,
+        [Description("SHOI")]
+        [Name("Ship Order Item")]
         ShipOrder_Item = ShipOrderItem,
         [Description("SO")]
         [Name("SO")]
@@ -1070,6 +1119,8 @@ namespace OMS.Shared.Common.Enums
         [Description("Production Markered Request")]
         [Name("Production Markered Request")]
         ProductionMarkeredRequest = 818,
+        [Description("CR")]
+        [Name("Customer Credit")]
         CustomerCreditOrder = CustomerCredit,
         [Description("None")]
         [Name("None")]
@@ -1080,13 +1131,19 @@ namespace OMS.Shared.Common.Enums
         [Description("I")]
         [Name("Invoice")]
         INVOICE = Invoice,
+        [Description("SO")]
+        [Name("Sale Order")]
         SALE_ORDER = SaleOrder,
+        [Description("PO")]
+        [Name("Purchase Order")]
         PURCHASE_ORDER = PurchaseOrder,
+        [Description("Receive Payment")]
         RECEIVE_PAYMENT = ReceivePayment,
+        [Description("Receive Payment")]
         RecievePayment = ReceivePayment,
-        [Description("Invoice Bulk Payment")]
-        [Name("Invoice Bulk Payment")]
-        InvoiceBulkPayment = 819,
+        [Description("P")]
+        [Name("Payment")]
+        InvoiceBulkPayment = Payment,
         [Description("Subscription")]
         [Name("Subscription")]
         Subscription = 820,
@@ -1102,12 +1159,14 @@ namespace OMS.Shared.Common.Enums
         [Description("Credit Manager")]
         [Name("Credit Manager")]
         CreditManager = 824,
-        [Description("Customer Credit Payment")]
-        [Name("Customer Credit Payment")]
-        CustomerCreditPayment = 825,
+        [Description("P")]
+        [Name("Payment")]
+        CustomerCreditPayment = Payment,
         [Description("Vendor Credit Refund")]
         [Name("Vendor Credit Refund")]
         VendorCreditRefund = 826,
+        [Description("SOI")]
+        [Name("Sale Order Item")]
         SaleOrderLineItem = SaleOrderItem,
         [Description("Item Detail")]
         ItemDetail = 827,
@@ -1133,8 +1192,14 @@ namespace OMS.Shared.Common.Enums
         CreditCardTransaction = 837,
         [Description("Update Shipping Address")]
         UpdateShippingAddress = 838,
+        [Description("SHOI")]
+        [Name("Ship Order Item")]
         SHIP_ORDER_LINE = ShipOrderItem,
+        [Description("Channel Listing")]
+        [Name("Channel Listing")]
         LISTING = ChannelListing,
+        [Description("Inventory Adjustment Journal")]
+        [Name("Inventory Adjustment Journal")]
         AdjustmentJournal = InventoryAdjustmentJournal,
         [Description("Quoting")]
         Quoting = 839,
@@ -1142,13 +1207,21 @@ namespace OMS.Shared.Common.Enums
         SalesSlip = 840,
         PaymentReceived = 841,
         MixedOrderDto = 851,
+        [Description("CR")]
+        [Name("Customer Credit")]
         CreditSlip = CustomerCredit,
+        [Description("AO")]
+        [Name("Assembly Order")]
         BuildItem = AssemblyOrder,
+        [Description("Quote Request")]
+        [Name("Quote Request")]
         QuoteOrder = CustomerQuote,
         [Description("Receipts")]
         Receipts = 842,
         [Description("Vendor Receipt")]
         VendorReceipt = 843,
+        [Description("PR")]
+        [Name("Purchase Order Request")]
         RequisitionOrder = PurchaseOrderRequest,
         [Description("Sub Work Order")]
         SubWorkOrder = 844,
@@ -1164,16 +1237,30 @@ namespace OMS.Shared.Common.Enums
         CustomerServiceIssue = 849,
         [Description("Production Web")]
         ProductionWeb = 850,
+        [Description("B")]
+        [Name("Bill")]
         BillOrder = Bill,
         [Description("Handling Unit")]
         HandlingUnit = 852,
         [Description("Inventory Order")]
         InventoryOrder = 853,
+        [Description("P")]
+        [Name("Payment")]
         GeneralPayment = Payment,
+        [Description("P")]
+        [Name("Payment")]
         InvoicePayment = Payment,
+        [Description("Check")]
+        [Name("Check")]
         CheckPayment = Check,
+        [Description("P")]
+        [Name("Payment")]
         BulkInvoicePayment = InvoiceBulkPayment,
+        [Description("CR")]
+        [Name("Customer Credit")]
         CustomerCreditMemo = CustomerCredit,
+        [Description("SO")]
+        [Name("Sale Order")]
         Sale = SaleOrder,
         [Description("Contact")]
         [Name("Contact")]

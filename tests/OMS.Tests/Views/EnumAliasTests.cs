@@ -49,12 +49,38 @@ public class EnumAliasTests
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "PalletAddress", "PalletAddressLabel" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "CartonLabels", "CartonLabel" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "SoPoAddress", "SoPoAddressLabel" },
+        // OpenTransaction's callers and the other readers pass these for the document of the first commit's value, which the server knows.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "BIL", "Bill" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "LinkedBill", "Bill" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CLT", "ContainerLoadOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ClTracking", "ContainerLoadOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "Client", "Customer" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ExistingSaleOrder", "SaleOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "OrderSale", "SaleOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "InvoiceOrder", "Invoice" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "SaleOrderInvoice", "Invoice" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "SalesInvoice", "Invoice" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "PO", "PurchaseOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ShippingOrder", "ShipOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "VendorCredits", "VendorCredit" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "PURCHASE_HISTORY_VENDOR_CREDIT", "VendorCredit" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "InventoryCount", "InventoryCountOrder" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "SellingItem", "Item" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ServiceInvoiceItem", "Item" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "Estimation", "Estimate" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "BillPayment", "VendorPayment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerPayment", "Payment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "InvoiceBulkPayment", "Payment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ReceivedCheck", "Payment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerCreditPayment", "Payment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerDeposit", "Payment" },
     };
 
     /// <summary>An alias added among positional members must leave the members after it their numbers.</summary>
     public static TheoryData<string, string, string, long> Numbers => new()
     {
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.PaymentType", "Po", 15 },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ShippingRoute", 176 },
     };
 
     [Theory]

@@ -74,6 +74,14 @@ public class EnumAliasTests
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ReceivedCheck", "Payment" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerCreditPayment", "Payment" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerDeposit", "Payment" },
+        // "In the calendar (grid) view": the lists' Grid and Calendar are the scheduler view.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ListContentViewType", "Grid", "Scheduler" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ListContentViewType", "Calendar", "Scheduler" },
+        // The Daily Transaction entries and title test these; the server knows Default, POS and Ecommerce only.
+        { "OMS.Models.Shared", "OMS.ViewModels.Reports.DailyTransactionReport.DailyTransactionReportMode", "Normal", "Default" },
+        { "OMS.Models.Shared", "OMS.ViewModels.Reports.DailyTransactionReport.DailyTransactionReportMode", "Pos", "POS" },
+        { "OMS.Models.Shared", "OMS.ViewModels.Reports.DailyTransactionReport.DailyTransactionReportMode", "CashRegister", "POS" },
+        { "OMS.Models.Shared", "OMS.ViewModels.Reports.DailyTransactionReport.DailyTransactionReportMode", "Ecp", "Ecommerce" },
     };
 
     /// <summary>An alias added among positional members must leave the members after it their numbers.</summary>

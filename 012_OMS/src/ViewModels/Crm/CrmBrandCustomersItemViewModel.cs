@@ -72,6 +72,7 @@ namespace OMS.ViewModels.Crm
             {
                 _selected = value;
                 RefreshProperty(() => Selected);
+                ParentViewModel?.SelectionChanged();
             }
         }
 

@@ -53,10 +53,10 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
         }
 
         /// <summary>
-        /// This is read-only to bindings. Changes go through SetSelection so that the notification
-        /// is raised.
+        /// Changes go through SetSelection so that the notification is raised and the list's
+        /// commands are re-checked.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelection(value); }
         public long? Id
         {
             get
@@ -107,6 +107,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
             // The notification is raised even when the value does not change.
             _selected = value;
             RaisePropertyChanged(() => Selected);
+            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

@@ -93,10 +93,10 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
             GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
 
         public SimpleAsyncDelegateCommand CreateInventoryCountCommand =>
-            GetAsyncCommand(() => CreateInventoryCountCommand, CreateInventoryCount);
+            GetAsyncCommand(() => CreateInventoryCountCommand, CreateInventoryCount, CanDeleteRequest);
 
         public SimpleAsyncDelegateCommand CreateInventoryAdjustmentCommand =>
-            GetAsyncCommand(() => CreateInventoryAdjustmentCommand, CreateInventoryAdjustment);
+            GetAsyncCommand(() => CreateInventoryAdjustmentCommand, CreateInventoryAdjustment, CanDeleteRequest);
 
         public SimpleAsyncDelegateCommand DeleteRequestCommand =>
             GetAsyncCommand(() => DeleteRequestCommand, DeleteRequest, CanDeleteRequest);
@@ -410,7 +410,8 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
         private bool CanDeleteRequest()
         {
-            // Delete is enabled whenever any row is ticked, even if that row carries no ids.
+            // Delete and the create commands are enabled whenever any row is ticked, even if that
+            // row carries no ids.
             return Items.Any(x => x.Selected);
         }
 

@@ -28,10 +28,8 @@ namespace OMS.ViewModels.InventoryCount.Attention {
         }
 
         public bool Selected {
-            // There is no setter, and _selected is never assigned in this class, so Selected
-            // always reads false.
             get => _selected;
-            set => SelectInternal(value);
+            set { SelectInternal(value); ParentViewModel?.ChildSelectionChanged(); }
         }
 
         public void SelectInternal(bool value)

@@ -66,11 +66,11 @@ namespace OMS.ViewModels.InventoryCount.Attention
 
 		public NameDto SelectedWarehouse { get => _selectedWarehouse; set => _selectedWarehouse = value; }
 
-		public NameDto LocationToAssign { get => _locationToAssign; set => _locationToAssign = value; }
+		public NameDto LocationToAssign { get => _locationToAssign; set => SetProperty(() => LocationToAssign, ref _locationToAssign, value); }
 
-		public string DismissReason { get => _dismissReason; set => _dismissReason = value; }
+		public string DismissReason { get => _dismissReason; set => SetProperty(() => DismissReason, ref _dismissReason, value); }
 
-		public InventoryCountAttentionSummaryDto Summary { get => _summary; set => _summary = value; }
+		public InventoryCountAttentionSummaryDto Summary { get => _summary; set => SetProperty(() => Summary, ref _summary, value); }
 
 		/// <summary>
 		/// Counts every selected row, while assign and dismiss act only on selected rows that are
@@ -106,6 +106,7 @@ namespace OMS.ViewModels.InventoryCount.Attention
 			// SelectedCount is computed, so it needs its own notification whenever a row's
 			// selection changes.
 			RaisePropertyChanged(() => SelectedCount);
+			RaiseCanExecuteChanged();
 		}
 
 		/// <summary>

@@ -80,6 +80,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public bool Selected
         {
             get { return _selected; }
+            set { SetSelection(value); }
         }
 
         /// <summary>
@@ -222,12 +223,14 @@ namespace OMS.ViewModels.Item.ScanLogHistory
             return true;
         }
         /// <summary>
-        /// Selection is set from outside the item, and the binding is notified.
+        /// Selection is set from outside the item, the binding is notified and the list's commands
+        /// are re-checked.
         /// </summary>
         public void SetSelection(bool value)
         {
             _selected = value;
             RaisePropertyChanged(() => Selected);
+            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

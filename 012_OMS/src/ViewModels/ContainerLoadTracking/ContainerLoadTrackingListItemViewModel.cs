@@ -45,7 +45,16 @@ namespace OMS.ViewModels.ContainerLoadTracking
             set => _parentViewModel = new WeakReferenceEx<IListViewModel>(value);
         }
 
-        public bool Selected => _selected;
+        public bool Selected
+        {
+            get => _selected;
+            set
+            {
+                _selected = value;
+                RaisePropertyChanged(() => Selected);
+                ParentViewModel?.RaiseCanExecuteChanged();
+            }
+        }
 
         public long? Id => Model.Id;
         long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }

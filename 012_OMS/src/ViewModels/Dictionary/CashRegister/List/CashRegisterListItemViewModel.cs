@@ -16,7 +16,16 @@ namespace OMS.ViewModels.Dictionary.CashRegister.List
 			set => _parentViewModel = new WeakReferenceEx<CashRegisterListViewModel>(value);
 		}
 		
-		public bool Selected => _selected;
+		public bool Selected
+		{
+			get => _selected;
+			set
+			{
+				_selected = value;
+				RaisePropertyChanged(() => Selected);
+				ParentViewModel?.CheckSelection();
+			}
+		}
 
 		/// <summary>
 		/// Settable so the list can write an Id onto its row.

@@ -56,6 +56,7 @@ namespace OMS.ViewModels.Dictionary.CashRegister.List
 			_selectAll = Items.All(x => x.Selected);
 				
 			RaisePropertyChanged(() => SelectAll);
+			RaiseCanExecuteChanged();
 		}
 		
 		protected override async Task<bool> InitializeInternal()

@@ -101,11 +101,7 @@ public partial class PalletOverviewViewModel : BaseViewModel
     public bool HasResult
     {
         get => _hasResult;
-        private set
-        {
-            _hasResult = value;
-            RaisePropertyChanged(() => HasResult);
-        }
+        private set => SetProperty(() => HasResult, ref _hasResult, value);
     }
 
     public PalletOverviewHeaderViewModel? Header

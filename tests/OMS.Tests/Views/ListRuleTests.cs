@@ -196,6 +196,12 @@ public class ListRuleTests
     /// <summary>The can-execute methods of the base commands that a list overrides.</summary>
     private static readonly string[] BaseCanExecutes = ["CanDelete", "CanEditModel", "CanSave"];
 
+    /// <summary>Rows whose setter tells its list in a way the IL does not show, with the reason.</summary>
+    private static readonly Dictionary<string, string> TellsByDesign = new()
+    {
+        ["ItemListModel"] = "a model of OMS.Domain, which cannot reference its list: it raises Selected's change, which the item list follows on each row and ends in RaiseCanExecuteChanged",
+    };
+
     /// <summary>
     /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a command's can-execute reads
     /// (a command of the ListViewModel subclass's own class, or its CanDelete, CanEditModel or CanSave) has a Selected that can be set (its own
@@ -252,7 +258,7 @@ public class ListRuleTests
                 var body = row.IsInterface ? null : ViewBindings.Chain(row).TakeWhile(type => type.Assembly == row.Assembly)
                     .SelectMany(type => ViewBindings.Try(() => type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
                     .FirstOrDefault(method => method.Name == (setter == own ? "set_Selected" : setter.DeclaringType!.FullName + ".set_Selected") || setter != own && method.Name == "set_Selected" && method.IsPublic);
-                if (body != null)
+                if (body != null && !TellsByDesign.ContainsKey(row.Name))
                 {
                     var rowCalls = Calls(row);
                     var declaring = rowCalls.Type(body.DeclaringType!.FullName!);

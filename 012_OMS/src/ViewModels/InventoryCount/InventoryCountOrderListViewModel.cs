@@ -22,6 +22,7 @@ using System.Threading.Tasks;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Helpers;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.InventoryCount;
 using OMS.Remote.Services.User;
@@ -48,6 +49,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
     private readonly InventoryLocationService _inventoryLocationService;
     private readonly BrandService _brandService;
     private readonly CategoryService _categoryService;
+    private readonly MessageDialog _messageDialog;
     private InventoryCountOrderCounters _counter;
     private ObservableRangeCollection<SellingItemModel> _filterItems;
     private SellingItemModel _selectedFilterItem;
@@ -76,8 +78,10 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         ItemService itemService,
         InventoryLocationService inventoryLocationService,
         BrandService brandService,
-        CategoryService categoryService) : base(viewParams, service, navigationManager, messenger)
+        CategoryService categoryService,
+        MessageDialog messageDialog) : base(viewParams, service, navigationManager, messenger)
     {
+        _messageDialog = messageDialog;
         _service = service;
         _userService = userService;
         _warehouseService = warehouseService;
@@ -186,6 +190,18 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         Filter.CategoryIds = SelectedCategories.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
     }
 
+    protected override async Task Delete()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        {
+            await _service.Delete(SelectedModel.Id.Value);
+            await RefreshData();
+        }
+    }
+
     protected override void ShowEditDialog()
     {
         _navigationExplorer.ShowInventoryCountOrder();
@@ -211,6 +227,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         else
         {
             Warehouses = new ObservableRangeCollection<NameDto>(items);
+            RaisePropertyChanged(() => Warehouses);
         }
 
         // Returning false tells the lookup there are no more pages to load.
@@ -229,6 +246,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         if (filter.Skip == 0)
         {
             FilterItems = new ObservableRangeCollection<SellingItemModel>(items);
+            RaisePropertyChanged(() => FilterItems);
         }
         else
         {
@@ -250,6 +268,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         var items = await _userService.SearchByName(filter.Search, null, true);
 
         Users = new ObservableRangeCollection<UserListItemModel>(items);
+        RaisePropertyChanged(() => Users);
 
         return true;
     }
@@ -280,6 +299,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         else
         {
             Locations = new ObservableRangeCollection<InventoryLocationListDto>(itemsArr);
+            RaisePropertyChanged(() => Locations);
         }
 
         return itemsArr.Any();

@@ -39,11 +39,11 @@ namespace OMS.ViewModels.ItemReceipt
 			GetCommand<DelegateCommand, INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
 
 		/// <summary>
-		/// Read-only to bindings; selection changes only through SetSelection, which also raises
-		/// the change notice.
+		/// Selection changes through SetSelection, which also raises the change notice; a tick
+		/// re-checks the list's commands.
 		/// </summary>
-		public bool Selected => _selected;
-		bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+		public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+		bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
 		#endregion
 

@@ -190,6 +190,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 Items = new ObservableRangeCollection<SellingItemModel>(vendors);
+                RaisePropertyChanged(() => Items);
             }
             else
             {
@@ -212,6 +213,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 Vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+                RaisePropertyChanged(() => Vendors);
             }
             else
             {
@@ -234,6 +236,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 FreightChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(accounts);
+                RaisePropertyChanged(() => FreightChartOfAccounts);
             }
             else
             {

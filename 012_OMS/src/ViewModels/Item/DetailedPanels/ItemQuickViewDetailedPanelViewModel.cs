@@ -923,6 +923,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             {
                 new WarehouseDto { Name = "All" }
             };
+            RaisePropertyChanged(() => PriceWarehouses);
             PriceWarehouses.AddRange(warehouses);
         }
         else
@@ -942,6 +943,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             {
                 new WarehouseDto { Name = "All" }
             };
+            RaisePropertyChanged(() => InventoryWarehouses);
             InventoryWarehouses.AddRange(warehouses);
         }
         else
@@ -964,6 +966,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _departments = new ObservableRangeCollection<NameDto>(departments);
+            RaisePropertyChanged(() => Departments);
         }
         else
         {
@@ -980,6 +983,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _vendors = new ObservableRangeCollection<VendorListDto>(vendors);
+            RaisePropertyChanged(() => Vendors);
         }
         else
         {
@@ -1093,6 +1097,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _parentItems = new ObservableRangeCollection<ParentItemDto>(parentItems);
+            RaisePropertyChanged(() => ParentItems);
         }
         else
         {
@@ -1322,6 +1327,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _unitOfMeasures = new ObservableRangeCollection<UnitOfMeasureDto>(data);
+            RaisePropertyChanged(() => UnitOfMeasures);
         }
         else
         {
@@ -1338,6 +1344,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (filter.Skip == 0)
         {
             _taxCodes = new ObservableRangeCollection<TaxCodeDto>(data);
+            RaisePropertyChanged(() => TaxCodes);
         }
         else
         {

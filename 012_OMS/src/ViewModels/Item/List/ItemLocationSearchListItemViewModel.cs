@@ -62,10 +62,10 @@ namespace OMS.ViewModels.Item.List
         public long? ItemId => Model.Id;
 
         /// <summary>
-        /// Read-only so that every change goes through SetSelection and raises the change
-        /// notification.
+        /// Every change goes through SetSelection, which raises the change notification; a tick
+        /// re-checks the list's commands.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public void SetSelection(bool value)
         {
@@ -73,6 +73,6 @@ namespace OMS.ViewModels.Item.List
             RaisePropertyChanged(() => Selected);
         }
 
-        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+        bool ISelectableItemViewModel.Selected { get => Selected; set => Selected = value; }
     }
 }

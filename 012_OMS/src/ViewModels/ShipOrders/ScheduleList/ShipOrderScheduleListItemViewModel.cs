@@ -169,8 +169,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         /// <summary>
         /// Sets the flag and raises the change without telling the parent. SetSelection below does
-        /// the same thing, and Selected has no setter, so these two methods are the only way to
-        /// change it.
+        /// the same thing.
         /// </summary>
         public void SelectInternal(bool value)
         {
@@ -215,7 +214,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         public bool Selected
         {
             get { return _selected; }
-            set { SetProperty(() => Selected, ref _selected, value); }
+            set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.ChildSelectionChanged(); }
         }
 
         public bool IsAvailableOrder

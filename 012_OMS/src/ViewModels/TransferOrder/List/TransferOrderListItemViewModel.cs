@@ -38,8 +38,8 @@ public class TransferOrderListItemViewModel : NotificationObject, IBaseListItemM
         set => _parentViewModel = new WeakReferenceEx<TransferOrderListViewModel>(value);
     }
 
-    public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.CheckSelectAll(); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
     public long? Id
     {
@@ -104,8 +104,7 @@ public class TransferOrderListItemViewModel : NotificationObject, IBaseListItemM
     public string? WorkOrderNumber => Model?.WorkOrderNumber;
 
     /// <summary>
-    /// The only way Selected changes; it raises the change itself because Selected is read-only to
-    /// bindings.
+    /// Sets Selected and raises its change without telling the list.
     /// </summary>
     public void SetSelection(bool value)
     {

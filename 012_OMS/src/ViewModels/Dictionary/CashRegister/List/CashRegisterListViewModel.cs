@@ -56,6 +56,7 @@ namespace OMS.ViewModels.Dictionary.CashRegister.List
 			_selectAll = Items.All(x => x.Selected);
 				
 			RaisePropertyChanged(() => SelectAll);
+			RaiseCanExecuteChanged();
 		}
 		
 		protected override async Task<bool> InitializeInternal()
@@ -104,6 +105,15 @@ namespace OMS.ViewModels.Dictionary.CashRegister.List
 			
 			// After the edit window is opened, the list reloads so a newly saved register appears.
 			await LoadInternal(false, false, false);
+		}
+
+		protected override async Task Delete()
+		{
+			if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+			{
+				await _service.BulkDelete(Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList());
+				await RefreshData();
+			}
 		}
 
 		protected override bool CanDelete()

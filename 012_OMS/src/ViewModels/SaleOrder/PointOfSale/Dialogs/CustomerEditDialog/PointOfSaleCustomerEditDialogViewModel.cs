@@ -957,6 +957,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         if (filter.Skip == 0)
         {
             TaxCodes = new ObservableRangeCollection<TaxCodeDto>(taxCodeArray);
+            RaisePropertyChanged(() => TaxCodes);
         }
         else
         {
@@ -1073,6 +1074,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         {
             ParentCustomers =
                 new ObservableRangeCollection<ParentCustomerModel>(parentCustomers);
+            RaisePropertyChanged(() => ParentCustomers);
         }
         else
         {
@@ -1270,6 +1272,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         {
             PaymentTerms =
                 new ObservableRangeCollection<PaymentTermDto>(paymentTerms);
+            RaisePropertyChanged(() => PaymentTerms);
         }
         else
         {
@@ -1286,6 +1289,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         if (filter.Skip == 0)
         {
             SalesRepresentatives = new ObservableRangeCollection<SalesRepresentativeDto>(usersDto);
+            RaisePropertyChanged(() => SalesRepresentatives);
         }
         else
         {

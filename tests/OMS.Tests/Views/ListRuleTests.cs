@@ -1,0 +1,299 @@
+using System.Reflection;
+using System.Reflection.Metadata;
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// What a list screen offers does what it says, over the views whose data context is a ListViewModel subclass (read as
+/// ViewBindings reads them) and the IL of their view models (read as MethodCalls reads it), since loading the view models
+/// needs WPF.
+/// </summary>
+public class ListRuleTests
+{
+    /// <summary>
+    /// A Delete deletes: a list view model whose view binds DeleteCommand reaches, from what the command runs (its own
+    /// DeleteCommand's handler, or Delete), a delete of a service (a method of a …Service class named …Delete… or
+    /// …Remove…). The base Delete only reloads the list; a list whose service has no delete shows no Delete button.
+    /// </summary>
+    [Fact]
+    public void A_list_whose_view_binds_Delete_reaches_a_delete_of_its_service()
+    {
+        using var views = new ViewBindings();
+        var failures = new List<string>();
+        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
+        {
+            if (!bound.Any(binding => binding.Path == "DeleteCommand"))
+            {
+                continue;
+            }
+
+            using var calls = new MethodCalls(Path.GetFileName(list.Assembly.Location));
+            var type = calls.Type(list.FullName!);
+            var command = calls.Delegates(type, "get_DeleteCommand");
+            var reached = calls.Reached(type, command.Count > 0 ? calls.Name(command[0]) : "Delete");
+            if (!reached.Any(call => call.Type.EndsWith("Service") && (call.Name.Contains("Delete") || call.Name.Contains("Remove"))))
+            {
+                failures.Add($"{bound.First(binding => binding.Path == "DeleteCommand").File}: {list.Name} deletes nothing");
+            }
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Places that others mend on their branches.</summary>
+    private static readonly Dictionary<string, string> MendedElsewhere = new()
+    {
+        ["ArchiveItemEditViewModel"] = "its lookups are mended with the archive item editor (issue 83, the inventory helper)",
+    };
+
+    /// <summary>
+    /// A list a picker shows is filled where the view sees it: a list that a lookup fills (a method taking the
+    /// SearchFilterModel of an AutoComplete's search, or the lookup's paging) and whose getter returns its field as it is,
+    /// is assigned by that lookup through a notifying setter or followed by its change (the lookup names the property to
+    /// SetProperty or RaisePropertyChanged); an assignment to the field, or through a setter that raises nothing, leaves
+    /// the picker empty.
+    /// </summary>
+    [Fact]
+    public void A_list_that_a_lookup_fills_raises_its_change_when_assigned()
+    {
+        using var views = new ViewBindings();
+        using var calls = new MethodCalls();
+        var failures = new List<string>();
+        const BindingFlags declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        foreach (var type in views.OmsTypes().Where(type => !type.IsInterface && !MendedElsewhere.ContainsKey(type.Name)))
+        {
+            var lookups = (ViewBindings.Try(() => type.GetMethods(declared)) ?? [])
+                .Where(method => ViewBindings.Try(() => method.GetParameters().Any(parameter => parameter.ParameterType.Name == "SearchFilterModel")) == true)
+                .Select(method => method.Name).ToHashSet();
+            if (lookups.Count == 0)
+            {
+                continue;
+            }
+
+            var handle = calls.Type(type.FullName!);
+            foreach (var property in ViewBindings.Try(() => type.GetProperties(declared)) ?? [])
+            {
+                var field = calls.GetterField(handle, property.Name);
+                if (field.IsNil || ViewBindings.Try(() => property.PropertyType) is not { } shownType || shownType.FullName == "System.String"
+                    || ViewBindings.Try(() => shownType.GetInterfaces().Any(i => i.FullName == "System.Collections.IEnumerable")) != true)
+                {
+                    continue;
+                }
+
+                bool Raises(string method) => calls.Reached(handle, method) is var reached
+                    && (reached.Contains((MethodCalls.Token, "get_" + property.Name)) || reached.Contains((MethodCalls.Token, property.Name)));
+                var writers = calls.Writers(field);
+                if (!Raises("set_" + property.Name))
+                {
+                    writers.UnionWith(calls.Callers(handle, "set_" + property.Name));
+                }
+
+                failures.AddRange(writers.Where(writer => lookups.Contains(writer) && !Raises(writer))
+                    .Select(writer => $"{type.Name}.{property.Name} ({calls.Field(field).Name}) is assigned in {writer} without its change"));
+            }
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
+    }
+
+    /// <summary>Elements and attributes through which the user enters a value.</summary>
+    private static readonly Dictionary<string, string[]> Inputs = new()
+    {
+        ["TextBox"] = ["Text"],
+        ["CheckBox"] = ["IsChecked"],
+        ["ComboBox"] = ["SelectedItem", "SelectedValue", "Text"],
+        ["AutoComplete"] = ["SelectedItem"],
+        ["MultiSelectComboBox"] = ["SelectedItems"],
+        ["DatePicker"] = ["SelectedDate"],
+        ["DateRangePickerControl"] = ["DateRange"],
+        ["DateEdit"] = ["EditValue"],
+        ["TextEdit"] = ["EditValue"],
+        ["SpinEdit"] = ["EditValue"],
+        ["ComboBoxEdit"] = ["EditValue", "SelectedItem"],
+        ["RadioButton"] = ["IsChecked"],
+    };
+
+    /// <summary>The methods of a list through which its search reads its inputs.</summary>
+    private static readonly string[] SearchReaders = ["ApplySearchParams", "ApplyLinkedInfoFilterParams", "LoadInternal", "LoadInternalAsync", "ActionBeforeLoad", "RefreshDataInternal", "Search"];
+
+    /// <summary>Lists that by design offer no New: their editor opens only the selected record, or another command makes a new one.</summary>
+    private static readonly Dictionary<string, string> NoNew = new()
+    {
+        ["ChartOfAccountListViewModel"] = "ShowEditDialog opens the selected account; a new one is made from the menu (Make new chart of account)",
+        ["SavedCatalogsTabViewModel"] = "opens the selected catalog's detail; catalogs are made from the items tab (Create catalog)",
+        ["InvoiceListViewModel"] = "opens the one ticked invoice; invoices are made from sale orders",
+        ["ItemLocationsListViewModel"] = "opens the selected row's item; items are made in the item list",
+        ["ItemLocationSearchListViewModel"] = "opens the selected row's item; items are made in the item list",
+        ["ItemQuickSearchListViewModel"] = "opens the selected item's quick editor; items are made in the item list",
+        ["ShipOrdersListViewModel"] = "opens the selected ship order; ship orders are made from sale orders",
+        ["CustomerQuotingManagementListViewModel"] = "opens the selected customer tender order",
+        ["VendorQuotingManagementListViewModel"] = "opens the selected request or quote; AddNewCommand makes a new request",
+        ["TransferOrderListViewModel"] = "CreateTransferCommand makes a new transfer order",
+        ["TransferItemListViewModel"] = "a panel whose items are picked for a transfer order",
+        ["CrmInventoryOverviewItemsTabViewModel"] = "an overview of the items offered; items are made in the item list",
+        ["SavedCatalogItemsTabViewModel"] = "a catalog's items; items are made in the item list",
+    };
+
+    /// <summary>Lists that by design load every row at once.</summary>
+    private static readonly Dictionary<string, string> OnePage = new()
+    {
+        ["CommissionSettingsRuleEditViewModel"] = "its LoadInternalAsync sends no Skip or Take, so the server returns every rule",
+    };
+
+    /// <summary>Lists that are the reports helper's (issue 80) to mend.</summary>
+    private static bool IsReport(Type list) => list.Namespace?.StartsWith("OMS.ViewModels.Reports") == true;
+
+    /// <summary>
+    /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input)
+    /// offers a search (RefreshCommand, or its filter's SearchCommand), as the Driver and Zone list views do; one whose
+    /// view model overrides ShowEditDialog offers NewCommand and EditCommand; one that shows its Items, which load a page
+    /// at a time, offers LoadMoreCommand, as its siblings do.
+    /// </summary>
+    [Fact]
+    public void A_list_view_offers_its_search_its_editor_and_its_next_page()
+    {
+        using var views = new ViewBindings();
+        var failures = new List<string>();
+        var cache = new Dictionary<string, MethodCalls>();
+        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3") && !IsReport(entry.Key)))
+        {
+            var assembly = Path.GetFileName(list.Assembly.Location);
+            var calls = cache.TryGetValue(assembly, out var known) ? known : cache[assembly] = new MethodCalls(assembly);
+            var type = calls.Type(list.FullName!);
+            var paths = bound.Select(binding => binding.Path).ToHashSet();
+            var file = bound[0].File;
+            bool Offers(string command) => paths.Any(path => path == command || path.EndsWith("." + command));
+
+            var read = SearchReaders.SelectMany(reader => calls.Reached(type, reader)).Select(call => call.Name).ToHashSet();
+            var filters = bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute)
+                && read.Contains("get_" + binding.Path.Split('.', '[')[0])).Select(binding => binding.Path).Distinct().ToList();
+            if (filters.Count > 0 && !Offers("RefreshCommand") && !Offers("SearchCommand"))
+            {
+                failures.Add($"{file}: {list.Name} filters by {string.Join(", ", filters)} but offers no search");
+            }
+
+            if (calls.ClassChain(type).Any(own => calls.Declares(own, "ShowEditDialog")))
+            {
+                failures.AddRange(new[] { "NewCommand", "EditCommand" }.Where(command => !Offers(command) && !(command == "NewCommand" && NoNew.ContainsKey(list.Name)))
+                    .Select(command => $"{file}: {list.Name} opens its editor but offers no {command}"));
+            }
+
+            if (bound.Any(binding => binding.Attribute == "ItemsSource" && binding.Path == "Items") && !Offers("LoadMoreCommand") && !OnePage.ContainsKey(list.Name))
+            {
+                failures.Add($"{file}: {list.Name} shows its first page only");
+            }
+        }
+
+        foreach (var calls in cache.Values)
+        {
+            calls.Dispose();
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
+    }
+
+    /// <summary>The can-execute methods of the base commands that a list overrides.</summary>
+    private static readonly string[] BaseCanExecutes = ["CanDelete", "CanEditModel", "CanSave"];
+
+    /// <summary>Rows whose setter tells its list in a way the IL does not show, with the reason.</summary>
+    private static readonly Dictionary<string, string> TellsByDesign = new()
+    {
+        ["ItemListModel"] = "a model of OMS.Domain, which cannot reference its list: it raises Selected's change, which the item list follows on each row and ends in RaiseCanExecuteChanged",
+    };
+
+    /// <summary>
+    /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a command's can-execute reads
+    /// (a command of the ListViewModel subclass's own class, or its CanDelete, CanEditModel or CanSave) has a Selected that can be set (its own
+    /// setter, or ISelectableItemViewModel's), whose setter tells its list (reads the list it belongs to) and re-checks
+    /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
+    /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: the grid that shows the rows
+    /// has a column on Selected, or generates its columns from rows whose Selected has a public setter.
+    /// </summary>
+    [Fact]
+    public void A_row_that_a_command_reads_the_tick_of_can_be_ticked_and_tells_its_list()
+    {
+        using var views = new ViewBindings();
+        var cache = new Dictionary<string, MethodCalls>();
+        MethodCalls Calls(Type type)
+        {
+            var assembly = Path.GetFileName(type.Assembly.Location);
+            return cache.TryGetValue(assembly, out var calls) ? calls : cache[assembly] = new MethodCalls(assembly);
+        }
+
+        static string Name(Type type) => (ViewBindings.Try(() => type.IsGenericType ? type.GetGenericTypeDefinition() : type) ?? type).FullName ?? type.Name;
+        static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(Name)
+            .Concat(ViewBindings.Try(() => type.GetInterfaces().Select(Name)) ?? []).Where(name => name != "System.Object").ToHashSet();
+
+        var failures = new List<string>();
+        var oms = Calls(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
+        foreach (var list in views.OmsTypes().Where(type => ViewBindings.Derives(type, "ListViewModel`3") && !IsReport(type)))
+        {
+            var handle = oms.Type(list.FullName!);
+            var commands = (ViewBindings.Try(() => list.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public)) ?? [])
+                .Where(property => property.Name.EndsWith("Command")).Select(property => oms.Delegates(handle, "get_" + property.Name))
+                .Where(handed => handed.Count >= 2).Select(handed => oms.Name(handed[1]));
+            var rows = commands.Concat(BaseCanExecutes.Where(can => oms.ClassChain(handle).Any(own => oms.Declares(own, can))))
+                .SelectMany(can => oms.Reached(handle, can)).Where(call => call.Name == "get_Selected").Select(call => call.Type).ToHashSet();
+            foreach (var rowName in rows)
+            {
+                var row = views.OmsTypes().FirstOrDefault(type => type.FullName == rowName)
+                    ?? ViewBindings.Try(() => views.Context.GetAssemblies().Select(assembly => ViewBindings.Try(() => assembly.GetType(rowName))).FirstOrDefault(type => type != null));
+                if (row == null || !Path.GetFileName(row.Assembly.Location).StartsWith("OMS"))
+                {
+                    continue;
+                }
+
+                var own = ViewBindings.Property(row, "Selected");
+                var setter = own?.SetMethod is { IsPublic: true } ? own
+                    : ViewBindings.Try(() => row.GetInterfaces())?.Select(face => ViewBindings.Property(face, "Selected")).FirstOrDefault(face => face?.SetMethod != null);
+                var where = $"{list.Name}: row {row.Name}";
+                if (setter == null)
+                {
+                    failures.Add($"{where}.Selected cannot be set");
+                    continue;
+                }
+
+                // The setter's body: the row's own setter, or its explicit implementation of the interface's.
+                var body = row.IsInterface ? null : ViewBindings.Chain(row).TakeWhile(type => type.Assembly == row.Assembly)
+                    .SelectMany(type => ViewBindings.Try(() => type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
+                    .FirstOrDefault(method => method.Name == (setter == own ? "set_Selected" : setter.DeclaringType!.FullName + ".set_Selected") || setter != own && method.Name == "set_Selected" && method.IsPublic);
+                if (body != null && !TellsByDesign.ContainsKey(row.Name))
+                {
+                    var rowCalls = Calls(row);
+                    var declaring = rowCalls.Type(body.DeclaringType!.FullName!);
+                    var listKinds = Kinds(list);
+                    listKinds.ExceptWith(Kinds(row));
+                    var reached = rowCalls.Reached(declaring, body.Name);
+                    var tells = rowCalls.Read(declaring, body.Name).Any(listKinds.Contains);
+                    var rechecks = reached.Any(call => call.Name == "RaiseCanExecuteChanged"
+                        || listKinds.Contains(call.Type) && oms.Reached(handle, call.Name).Any(inner => inner.Name == "RaiseCanExecuteChanged"));
+                    if (!tells || !rechecks)
+                    {
+                        failures.Add($"{where}.Selected's setter does not {(tells ? "re-check the list's commands" : "tell its list")}");
+                    }
+                }
+
+                if (views.Bound.TryGetValue(list, out var bound))
+                {
+                    var grids = bound.Where(binding => binding.Attribute == "ItemsSource" && binding.Element.Name.LocalName is "GridControl" or "DataGrid" or "TreeListControl").ToList();
+                    bool Ticks(System.Xml.Linq.XElement grid) =>
+                        grid.Descendants().Any(element => element.Attributes().Any(attribute => attribute.Name.LocalName == "FieldName" && attribute.Value == "Selected"
+                            || attribute.Value.StartsWith("{Binding") && System.Text.RegularExpressions.Regex.IsMatch(attribute.Value, @"[\s.(]Selected\)?\s*[,}]")))
+                        || !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")) && own?.SetMethod is { IsPublic: true };
+                    if (grids.Count > 0 && !grids.Any(grid => Ticks(grid.Element)))
+                    {
+                        failures.Add($"{grids[0].File}: {list.Name}'s grid has no column that ticks {row.Name}.Selected");
+                    }
+                }
+            }
+        }
+
+        foreach (var calls in cache.Values)
+        {
+            calls.Dispose();
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct().Order()));
+    }
+}

@@ -101,7 +101,7 @@ public class TagEditViewModel : EditViewModel<NameDto>
             Messenger?.Send(Id, onSave);
         }
 
-        window.Close();
+        NavigationManager.CloseWindow(window);
         return true;
     }
 

@@ -76,7 +76,8 @@ namespace OMS.View.Core.UserControls.Base
 
         /// <summary>
         /// Asks the view to close, as its host's close button does: its CloseWindowCommand runs (with the view as
-        /// parameter) when it has one; with none it closes at once, which closes the dialog window hosting it.
+        /// parameter) when it has one; with none it closes at once: the dialog window hosting it, or the tab (document
+        /// panel) it stands in, through that panel's dock manager.
         /// </summary>
         public void Close()
         {
@@ -88,6 +89,13 @@ namespace OMS.View.Core.UserControls.Base
 
             if (Window.GetWindow(this) is OMS.View.Core.Windows.ContainerDialog dialog && Equals(dialog.GetTemplate(), this))
                 dialog.Close();
+            else if (LogicalTreeHelper.GetParent(this) is DevExpress.Xpf.Docking.DocumentPanel panel)
+            {
+                DependencyObject host = panel;
+                while (host != null && host is not DevExpress.Xpf.Docking.DockLayoutManager)
+                    host = LogicalTreeHelper.GetParent(host);
+                (host as DevExpress.Xpf.Docking.DockLayoutManager)?.DockController.Close(panel);
+            }
         }
 
         /// <summary>

@@ -91,11 +91,7 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
     public DateTime? StartDate
     {
         get => Model.StartDate;
-        set
-        {
-            Model.StartDate = value;
-            RaisePropertyChanged(() => StartDate);
-        }
+        set => SetProperty(() => StartDate, () => Model.StartDate, Model, value);
     }
 
     /// <summary>

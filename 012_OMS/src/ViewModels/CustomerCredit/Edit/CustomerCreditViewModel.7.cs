@@ -343,7 +343,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
   {
     get
     {
-      return GetAsyncCommand(() => EmailReportCommand, EmailCurrencyReport, CanEmail);
+      return GetAsyncCommand(() => EmailCurrencyReportCommand, EmailCurrencyReport, CanEmail);
     }
   }
 

@@ -98,9 +98,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
 
         public SimpleAsyncDelegateCommand DeleteSaleItemCommand
         {
-            // This getter passes DeleteSelectedSaleItemCommand as its cache key, so it may return
-            // the same cached command as the property above.
-            get { return GetAsyncCommand(() => DeleteSelectedSaleItemCommand, DeleteItem, CanDeleteItem); }
+            get { return GetAsyncCommand(() => DeleteSaleItemCommand, DeleteItem, CanDeleteItem); }
         }
 
         /// <summary>

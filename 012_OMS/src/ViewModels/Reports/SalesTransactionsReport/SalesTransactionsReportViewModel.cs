@@ -364,6 +364,7 @@ public class SalesTransactionsReportViewModel :
 		Filter.SalesRepIds = SelectedSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
 		Filter.AltSalesRepIds = SelectedAltSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
 		Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+		Filter.ChanelIds = SelectedChannels?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
 		Filter.OrderNumber = OrderNumber;
 		Filter.PaymentType = SelectedPaymentType;
 		Filter.PaymentNumber = PaymentNumber;

@@ -624,6 +624,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             else
             {
                 ViewParams["LinkedOrderId"] = SelectedModel.Model.RequestId;
+                ViewParams["InputParameter"] = WorkOrderType.Regular;
             }
 
             _navigationExplorer.ShowWorkOrder();

@@ -66,10 +66,10 @@ namespace OMS.ViewModels.Reports.ReceivingByItemDetailReport
         public string WarehouseName => Model.WarehouseName;
 
         /// <summary>
-        /// Read-only to bindings; selection changes only through SetSelection so the change
-        /// notification is raised.
+        /// A tick in the grid goes through SetSelection, so the change notification is raised,
+        /// and tells the report.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         /// <summary>
         /// Always raises a change notification, even when the value is unchanged.

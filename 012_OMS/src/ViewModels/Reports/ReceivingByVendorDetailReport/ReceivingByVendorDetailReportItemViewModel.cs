@@ -155,7 +155,7 @@ namespace OMS.ViewModels.Reports.ReceivingByVendorDetailReport
         /// Selection lives on the row, not in the model, so it is lost when the rows are rebuilt
         /// from new results.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         #endregion [====== Properties ======]
 

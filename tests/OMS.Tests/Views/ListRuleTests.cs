@@ -141,9 +141,6 @@ public class ListRuleTests
         ["CommissionSettingsRuleEditViewModel"] = "its LoadInternalAsync sends no Skip or Take, so the server returns every rule",
     };
 
-    /// <summary>Lists that are the reports helper's (issue 80) to mend.</summary>
-    private static bool IsReport(Type list) => list.Namespace?.StartsWith("OMS.ViewModels.Reports") == true;
-
     /// <summary>
     /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input)
     /// offers a search (RefreshCommand, or its filter's SearchCommand), as the Driver and Zone list views do; one whose
@@ -156,7 +153,7 @@ public class ListRuleTests
         using var views = new ViewBindings();
         var failures = new List<string>();
         var cache = new Dictionary<string, MethodCalls>();
-        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3") && !IsReport(entry.Key)))
+        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
         {
             var assembly = Path.GetFileName(list.Assembly.Location);
             var calls = cache.TryGetValue(assembly, out var known) ? known : cache[assembly] = new MethodCalls(assembly);
@@ -227,7 +224,7 @@ public class ListRuleTests
 
         var failures = new List<string>();
         var oms = Calls(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
-        foreach (var list in views.OmsTypes().Where(type => ViewBindings.Derives(type, "ListViewModel`3") && !IsReport(type)))
+        foreach (var list in views.OmsTypes().Where(type => ViewBindings.Derives(type, "ListViewModel`3")))
         {
             var handle = oms.Type(list.FullName!);
             var commands = (ViewBindings.Try(() => list.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public)) ?? [])

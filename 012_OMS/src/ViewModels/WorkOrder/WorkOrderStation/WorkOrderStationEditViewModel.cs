@@ -83,11 +83,9 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 			return true;
 		}
 
-		protected override async Task<bool> Save(BaseChildControl window)
+		/// <summary>Stores the station; the shared Save closes the window once it is stored.</summary>
+		protected override async Task<bool> SaveModelAsync(BaseChildControl window)
 		{
-			if (!await base.Save(window))
-				return false;
-
 			// Checked again at save time because another user may have taken the name since the
 			// view opened; a clash cancels the save.
 			await ValidateNameUnique();

@@ -207,8 +207,9 @@ public class ListRuleTests
     /// (a command of the ListViewModel subclass's own class, or its CanDelete, CanEditModel or CanSave) has a Selected that can be set (its own
     /// setter, or ISelectableItemViewModel's), whose setter tells its list (reads the list it belongs to) and re-checks
     /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
-    /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: the grid that shows the rows
-    /// has a column on Selected, or generates its columns from rows whose Selected has a public setter.
+    /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: each grid that shows the rows
+    /// has a column on Selected, or, not read-only, generates its columns (a DataGrid unless AutoGenerateColumns is False)
+    /// from rows whose Selected has a public setter.
     /// </summary>
     [Fact]
     public void A_row_that_a_command_reads_the_tick_of_can_be_ticked_and_tells_its_list()
@@ -280,11 +281,12 @@ public class ListRuleTests
                     bool Ticks(System.Xml.Linq.XElement grid) =>
                         grid.Descendants().Any(element => element.Attributes().Any(attribute => attribute.Name.LocalName == "FieldName" && attribute.Value == "Selected"
                             || attribute.Value.StartsWith("{Binding") && System.Text.RegularExpressions.Regex.IsMatch(attribute.Value, @"[\s.(]Selected\)?\s*[,}]")))
-                        || !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")) && own?.SetMethod is { IsPublic: true };
-                    if (grids.Count > 0 && !grids.Any(grid => Ticks(grid.Element)))
-                    {
-                        failures.Add($"{grids[0].File}: {list.Name}'s grid has no column that ticks {row.Name}.Selected");
-                    }
+                        || (grid.Name.LocalName == "DataGrid" ? (string?)grid.Attribute("AutoGenerateColumns") != "False" : !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")))
+                            && (string?)grid.Attribute("IsReadOnly") != "True" && own?.SetMethod is { IsPublic: true };
+                    // Each grid that shows the list's Items ticks them; where none shows Items, one of its grids does.
+                    var shown = grids.Where(grid => grid.Path == "Items").ToList();
+                    var unticked = shown.Count > 0 ? shown.Where(grid => !Ticks(grid.Element)).ToList() : grids.Any(grid => Ticks(grid.Element)) ? [] : grids.Take(1).ToList();
+                    failures.AddRange(unticked.Select(grid => $"{grid.File}: {list.Name}'s grid has no column that ticks {row.Name}.Selected"));
                 }
             }
         }

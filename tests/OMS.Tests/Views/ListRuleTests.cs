@@ -41,12 +41,6 @@ public class ListRuleTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>Places that others mend on their branches.</summary>
-    private static readonly Dictionary<string, string> MendedElsewhere = new()
-    {
-        ["ArchiveItemEditViewModel"] = "its lookups are mended with the archive item editor (issue 83, the inventory helper)",
-    };
-
     /// <summary>
     /// A list a picker shows is filled where the view sees it: a list that a lookup fills (a method taking the
     /// SearchFilterModel of an AutoComplete's search, or the lookup's paging) and whose getter returns its field as it is,
@@ -61,7 +55,7 @@ public class ListRuleTests
         using var calls = new MethodCalls();
         var failures = new List<string>();
         const BindingFlags declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        foreach (var type in views.OmsTypes().Where(type => !type.IsInterface && !MendedElsewhere.ContainsKey(type.Name)))
+        foreach (var type in views.OmsTypes().Where(type => !type.IsInterface))
         {
             var lookups = (ViewBindings.Try(() => type.GetMethods(declared)) ?? [])
                 .Where(method => ViewBindings.Try(() => method.GetParameters().Any(parameter => parameter.ParameterType.Name == "SearchFilterModel")) == true)
@@ -141,9 +135,6 @@ public class ListRuleTests
         ["CommissionSettingsRuleEditViewModel"] = "its LoadInternalAsync sends no Skip or Take, so the server returns every rule",
     };
 
-    /// <summary>Lists that are the reports helper's (issue 80) to mend.</summary>
-    private static bool IsReport(Type list) => list.Namespace?.StartsWith("OMS.ViewModels.Reports") == true;
-
     /// <summary>
     /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input)
     /// offers a search (RefreshCommand, or its filter's SearchCommand), as the Driver and Zone list views do; one whose
@@ -156,7 +147,7 @@ public class ListRuleTests
         using var views = new ViewBindings();
         var failures = new List<string>();
         var cache = new Dictionary<string, MethodCalls>();
-        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3") && !IsReport(entry.Key)))
+        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
         {
             var assembly = Path.GetFileName(list.Assembly.Location);
             var calls = cache.TryGetValue(assembly, out var known) ? known : cache[assembly] = new MethodCalls(assembly);
@@ -228,7 +219,7 @@ public class ListRuleTests
 
         var failures = new List<string>();
         var oms = Calls(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
-        foreach (var list in views.OmsTypes().Where(type => ViewBindings.Derives(type, "ListViewModel`3") && !IsReport(type)))
+        foreach (var list in views.OmsTypes().Where(type => ViewBindings.Derives(type, "ListViewModel`3")))
         {
             var handle = oms.Type(list.FullName!);
             var commands = (ViewBindings.Try(() => list.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public)) ?? [])

@@ -87,5 +87,5 @@ public class QbItemReportItemViewModel : NotificationObject<QbItemReportListDto>
         RaisePropertyChanged(() => Selected);
     }
 
-    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+    bool ISelectableItemViewModel.Selected { get => Selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 }

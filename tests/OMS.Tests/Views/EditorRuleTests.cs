@@ -141,17 +141,22 @@ public class EditorRuleTests
         }
 
         var main = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.ViewModels.MainViewModel", true)!;
+        // Each menu command, and each list's own New (a NewModel of OMS.dll, which the base's "Id" = null does not run before).
+        var openers = main.GetProperties().Where(p => p.Name.EndsWith("Command"))
+            .Select(command => ($"MainViewModel.{command.Name}", new[] { (MethodDefinitionHandle)MetadataTokens.EntityHandle(command.GetMethod!.MetadataToken) }.AsEnumerable()))
+            .Concat(Types(context).Where(type => ViewBindings.Derives(type, "ListViewModel`3"))
+                .Select(list => ($"{list.Name}.NewModel", calls.Bodies((TypeDefinitionHandle)MetadataTokens.EntityHandle(list.MetadataToken), "NewModel"))));
         var faults = new List<string>();
-        foreach (var command in main.GetProperties().Where(p => p.Name.EndsWith("Command")))
+        foreach (var (opener, bodies) in openers)
         {
-            var idSet = false;
-            foreach (var view in Opens(calls, (MethodDefinitionHandle)MetadataTokens.EntityHandle(command.GetMethod!.MetadataToken), []))
+            var (idSet, seen) = (false, new HashSet<MethodDefinitionHandle>());
+            foreach (var view in bodies.ToList().SelectMany(body => Opens(calls, body, seen)))
             {
                 idSet |= view == null;
                 if (view != null && !idSet && viewModels.TryGetValue(view, out var viewModel) && viewModel.Assembly == main.Assembly
                     && IdReads(calls, (TypeDefinitionHandle)MetadataTokens.EntityHandle(viewModel.MetadataToken)).Any())
                 {
-                    faults.Add($"MainViewModel.{command.Name}: opens {view} ({viewModel.Name}) with the \"Id\" of the last record opened");
+                    faults.Add($"{opener}: opens {view} ({viewModel.Name}) with the \"Id\" of the last record opened");
                 }
             }
         }

@@ -21,6 +21,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     {
         // The chosen type must be stored before navigating, so the edit screen receives it.
         ViewParams[nameof(ItemType)] = SelectedType;
+        ViewParams["Id"] = null;
         _navigationExplorer.ShowItemEdit();
 
         return Task.CompletedTask;

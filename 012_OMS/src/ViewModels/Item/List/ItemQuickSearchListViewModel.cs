@@ -625,6 +625,7 @@ namespace OMS.ViewModels.Item.List
 
         protected override Task NewModel()
         {
+            ViewParams["Id"] = null;
             _navigationExplorer.ShowQuickItemEdit();
             return Task.CompletedTask;
         }

@@ -179,6 +179,7 @@ public class ItemLocationsListViewModel : ListViewModel<ItemsLocationsListDto, I
         // The edit screen reads the item type from the shared view params, so it must be set
         // before navigating.
         ViewParams["ItemType"] = SelectedType;
+        ViewParams["Id"] = null;
         _navigationExplorer.ShowItemEdit();
         return Task.CompletedTask;
     }

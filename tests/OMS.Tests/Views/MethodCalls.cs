@@ -149,14 +149,7 @@ internal sealed class MethodCalls : IDisposable
     public string Name(MethodDefinitionHandle method) => Reader.GetString(Reader.GetMethodDefinition(method).Name);
 
     /// <summary>The class and its base classes that the assembly defines.</summary>
-    public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type)
-    {
-        for (EntityHandle next = type; !next.IsNil && next.Kind == HandleKind.TypeDefinition;)
-        {
-            yield return (TypeDefinitionHandle)next;
-            next = Underlying(Reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType);
-        }
-    }
+    public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type) => RemoteCalls.ClassChain(Reader, type);
 
     /// <summary>A type's full name ("Namespace.Outer+Inner", "Namespace.Generic`1"), for a definition, a reference or a generic instance.</summary>
     public string FullName(EntityHandle type) => TypeName(Reader, Underlying(type));
@@ -189,23 +182,9 @@ internal sealed class MethodCalls : IDisposable
             : OMS.Tests.Program.ContainerChainTests.Instructions(_pe.GetMethodBody(definition.RelativeVirtualAddress).GetILBytes()!).ToList();
     }
 
-    private EntityHandle Underlying(EntityHandle type)
-    {
-        if (type.Kind != HandleKind.TypeSpecification)
-        {
-            return type;
-        }
+    private EntityHandle Underlying(EntityHandle type) => RemoteCalls.Underlying(Reader, type);
 
-        var blob = Reader.GetBlobReader(Reader.GetTypeSpecification((TypeSpecificationHandle)type).Signature);
-        return blob.ReadSignatureTypeCode() == SignatureTypeCode.GenericTypeInstance && blob.ReadSignatureTypeCode() != 0 ? blob.ReadTypeHandle() : type;
-    }
-
-    private IEnumerable<MethodDefinitionHandle> Named(TypeDefinitionHandle own, string name) =>
-        ClassChain(own).Select(Reader.GetTypeDefinition).SelectMany(type => type.GetMethods()
-            .Where(method => Reader.GetString(Reader.GetMethodDefinition(method).Name) == name)
-            .Concat(type.GetNestedTypes().Select(Reader.GetTypeDefinition)
-                .Where(nested => Reader.GetString(nested.Name).StartsWith($"<{name}>d__"))
-                .SelectMany(nested => nested.GetMethods())));
+    private IEnumerable<MethodDefinitionHandle> Named(TypeDefinitionHandle own, string name) => RemoteCalls.Named(Reader, own, name);
 
     private void Walk(TypeDefinitionHandle own, MethodDefinitionHandle method, HashSet<(string, string)> calls, HashSet<MethodDefinitionHandle> seen)
     {

@@ -103,12 +103,15 @@ internal sealed class RemoteCalls : IDisposable
     }
 
     /// <summary>The class and its base classes that the assembly read itself defines.</summary>
-    public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type)
+    public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type) => ClassChain(Reader, type);
+
+    /// <summary>The class and its base classes that the reader's assembly defines.</summary>
+    internal static IEnumerable<TypeDefinitionHandle> ClassChain(MetadataReader reader, TypeDefinitionHandle type)
     {
         for (EntityHandle next = type; next.Kind == HandleKind.TypeDefinition && !next.IsNil;)
         {
             yield return (TypeDefinitionHandle)next;
-            next = Underlying(Reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType);
+            next = Underlying(reader, reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType);
         }
     }
 
@@ -131,23 +134,27 @@ internal sealed class RemoteCalls : IDisposable
     }
 
     /// <summary>A generic type instance's type (GenericTypeInstance, then class or value type, then the type itself).</summary>
-    private EntityHandle Underlying(EntityHandle type)
+    private EntityHandle Underlying(EntityHandle type) => Underlying(Reader, type);
+
+    internal static EntityHandle Underlying(MetadataReader reader, EntityHandle type)
     {
         if (type.Kind != HandleKind.TypeSpecification)
         {
             return type;
         }
 
-        var blob = Reader.GetBlobReader(Reader.GetTypeSpecification((TypeSpecificationHandle)type).Signature);
+        var blob = reader.GetBlobReader(reader.GetTypeSpecification((TypeSpecificationHandle)type).Signature);
         return blob.ReadSignatureTypeCode() == SignatureTypeCode.GenericTypeInstance && blob.ReadSignatureTypeCode() != 0 ? blob.ReadTypeHandle() : type;
     }
 
     /// <summary>The methods of that name on the class chain, with the async state machines that hold their bodies.</summary>
-    private IEnumerable<MethodDefinitionHandle> Named(TypeDefinitionHandle own, string name) =>
-        ClassChain(own).Select(Reader.GetTypeDefinition).SelectMany(type => type.GetMethods()
-            .Where(method => Reader.GetString(Reader.GetMethodDefinition(method).Name) == name)
-            .Concat(type.GetNestedTypes().Select(Reader.GetTypeDefinition)
-                .Where(nested => Reader.GetString(nested.Name).StartsWith($"<{name}>d__"))
+    private IEnumerable<MethodDefinitionHandle> Named(TypeDefinitionHandle own, string name) => Named(Reader, own, name);
+
+    internal static IEnumerable<MethodDefinitionHandle> Named(MetadataReader reader, TypeDefinitionHandle own, string name) =>
+        ClassChain(reader, own).Select(reader.GetTypeDefinition).SelectMany(type => type.GetMethods()
+            .Where(method => reader.GetString(reader.GetMethodDefinition(method).Name) == name)
+            .Concat(type.GetNestedTypes().Select(reader.GetTypeDefinition)
+                .Where(nested => reader.GetString(nested.Name).StartsWith($"<{name}>d__"))
                 .SelectMany(nested => nested.GetMethods())));
 
     /// <summary>The type and the types it is nested in.</summary>

@@ -385,9 +385,9 @@ public class APAgingSummaryReportViewModel : ListViewModel<APSummaryReportDto, A
 
 	private async Task OpenDetailReport()
 	{
-		// Requires Filter.VendorId to have a value; .Value throws InvalidOperationException when
-		// it is null.
-		await _navigationExplorer.GotoVendorDetailReport(new VendorListDto {Id = Filter.VendorId.Value});
+		if (SelectedModel == null)
+			return;
+		await _navigationExplorer.GotoVendorDetailReport(new VendorListDto {Id = SelectedModel.Id, Name = SelectedModel.DisplayName});
 	}
 
 	#region Fields

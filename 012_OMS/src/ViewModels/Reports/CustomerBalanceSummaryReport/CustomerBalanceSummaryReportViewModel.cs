@@ -566,9 +566,10 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
 
         private async Task ToggleMismatchMode()
         {
-            // Expects ShowMismatchOnly to have been switched already by the binding, so this
-            // branch runs on entering mismatch mode; users who are not super admins always take
-            // the exit branch.
+            _showMismatchOnly = !_showMismatchOnly;
+            RaisePropertyChanged("ShowMismatchOnly");
+            // This branch runs on entering mismatch mode; users who are not super admins always
+            // take the exit branch.
             if (_showMismatchOnly && IsSuperAdmin)
             {
                 // Entering mismatch mode: fetch mismatches FIRST, then search
@@ -600,7 +601,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
                 _mismatchCustomerIds = null;
             }
 
-            ListFilterDateRange.SearchCommand.Execute(null);
+            await RefreshData();
         }
 
         private void ApplyMismatchStatesToItems(IList<CustomerBalanceSummaryReportItemViewModel> items)

@@ -1,4 +1,5 @@
 using MireDex.Client.Commands;
+using Microsoft.Win32;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Filter.Reports.Transaction;
@@ -21,6 +22,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Linq.Expressions;
@@ -241,7 +243,24 @@ namespace OMS.ViewModels.Reports.DailyStoreSummaryReport
             // A HashSet drops duplicate store/date pairs.
             var request = new DailySoldByStoreOverviewExportRequest(warehouseIds, dailyReportDateList, collection.ToHashSet());
 
-            await _reportService.GetDailyStoreSalesOverviewExcelFile(request);
+            SaveFileDialog saveFileDialog = new SaveFileDialog()
+            {
+                Filter = "Excel Files (*.xlsx)|*.xlsx",
+                Title = "Save As",
+                FileName = $"Daily Store Summary Report({DateTime.Now:M-d-yyyy}).xlsx"
+            };
+
+            if (saveFileDialog.ShowDialog().GetValueOrDefault(false))
+            {
+                var stream = await _reportService.GetDailyStoreSalesOverviewExcelFile(request);
+
+                using (FileStream fs = new FileStream(saveFileDialog.FileName, FileMode.Create, System.IO.FileAccess.Write))
+                {
+                    await stream.CopyToAsync(fs);
+                }
+
+                _dialogHelper.ShowNotification("Success", $"Excel export successful.");
+            }
         }
 
         /// <summary>

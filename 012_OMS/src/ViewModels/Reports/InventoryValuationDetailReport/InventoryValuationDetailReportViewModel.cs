@@ -28,6 +28,7 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.Item;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
@@ -446,6 +447,17 @@ namespace OMS.ViewModels.Reports.InventoryValuationDetailReport
         public override object GetHashId(ViewParams viewParams)
         {
             return Guid.NewGuid();
+        }
+
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<InventoryValuationDetailReportFilter>("InputFilterParams"))
+            {
+                _inputFilter = ViewParams.Get<InventoryValuationDetailReportFilter>("InputFilterParams");
+                InitDateRange = new DateRange { StartDate = _inputFilter.DateFrom, EndDate = _inputFilter.DateTo };
+            }
         }
 
         protected override async Task<bool> InitializeInternal()

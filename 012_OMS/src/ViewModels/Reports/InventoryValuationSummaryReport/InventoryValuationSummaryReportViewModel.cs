@@ -29,6 +29,7 @@ using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports.Client.Services;
 using OMS.Resources;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils;
@@ -388,6 +389,17 @@ namespace OMS.ViewModels.Reports.InventoryValuationSummaryReport
             _selectAll = Items.All(x => x.Selected);
             RaisePropertyChanged(() => SelectAll);
             RaiseCanExecuteChanged();
+        }
+
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<InventoryValuationReportFilter>("InputFilterParams"))
+            {
+                _inputFilter = ViewParams.Get<InventoryValuationReportFilter>("InputFilterParams");
+                InitDateRange = new DateRange { StartDate = _inputFilter.DateFrom, EndDate = _inputFilter.DateTo };
+            }
         }
 
         protected override async Task<bool> InitializeInternal()

@@ -28,6 +28,7 @@ using OMS.Remote.Services.User;
 using OMS.Reports;
 using OMS.Reports.Client.Services;
 using OMS.Shared.Common;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils;
@@ -223,6 +224,18 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
         #endregion
 
         #region Base overrides
+
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<CustomerSalesRepPaymentsDetailFilter>("InputFilterParams"))
+            {
+                _initFilter = ViewParams.Get<CustomerSalesRepPaymentsDetailFilter>("InputFilterParams");
+                _initSalesRep = ViewParams.Get<SalesRepresentativeDto>("InputModel");
+                InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+            }
+        }
 
         protected override async Task<bool> InitializeInternal()
         {

@@ -181,7 +181,7 @@ public class PaymentsByVendorSummaryReportViewModel :
                 StartDate = filterParams.DateFrom,
                 EndDate = filterParams.DateTo
             };
-            SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>(selectedWarehouses);
+            SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>(selectedWarehouses ?? new List<WarehouseDto>());
         }
     }
 

@@ -21,6 +21,7 @@ using OMS.ECommerce.Models.Channel;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Reports;
 using OMS.Models.Shared.Reports.SalesByReports;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Extensions;
 using OMS.ViewModels.Reports.Commands;
 using OMS.Reports.Client.Services;
@@ -375,6 +376,17 @@ namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
         /// instead of reusing an open one.
         /// </summary>
         public override object GetHashId(ViewParams viewParams) => Guid.NewGuid();
+
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<SalesByItemDictionariesSummaryFilter>("InputFilterParams"))
+            {
+                _initFilter = ViewParams.Get<SalesByItemDictionariesSummaryFilter>("InputFilterParams");
+                InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+            }
+        }
 
         protected override async Task<bool> InitializeInternal()
         {

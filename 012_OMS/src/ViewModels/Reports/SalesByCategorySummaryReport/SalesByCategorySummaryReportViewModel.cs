@@ -23,6 +23,7 @@ using OMS.ViewModels.Core.ColumnPicker;
 using OMS.Remote.Services.Customer;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common;
 using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Remote.Services.ECommerce;
@@ -398,6 +399,17 @@ public class SalesByCategorySummaryReportViewModel : BaseSalesRepReportViewModel
     public override object GetHashId(ViewParams viewParams)
     {
         return Guid.NewGuid();
+    }
+
+    protected override void InitViewParamsInternal()
+    {
+        base.InitViewParamsInternal();
+
+        if (ViewParams.HasValue<SalesByItemDictionariesSummaryFilter>("InputFilterParams"))
+        {
+            _initFilter = ViewParams.Get<SalesByItemDictionariesSummaryFilter>("InputFilterParams");
+            InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+        }
     }
 
     protected override async Task<bool> InitializeInternal()

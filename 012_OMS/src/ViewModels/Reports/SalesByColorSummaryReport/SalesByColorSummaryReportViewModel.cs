@@ -33,6 +33,7 @@ using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils;
@@ -217,6 +218,17 @@ public class SalesByColorSummaryReportViewModel : BaseSalesRepReportViewModel<
     public override object GetHashId(ViewParams viewParams)
     {
         return Guid.NewGuid();
+    }
+
+    protected override void InitViewParamsInternal()
+    {
+        base.InitViewParamsInternal();
+
+        if (ViewParams.HasValue<SalesByItemDictionariesSummaryFilter>("InputFilterParams"))
+        {
+            _initFilter = ViewParams.Get<SalesByItemDictionariesSummaryFilter>("InputFilterParams");
+            InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+        }
     }
 
     protected override async Task<bool> InitializeInternal()
@@ -598,10 +610,9 @@ public class SalesByColorSummaryReportViewModel : BaseSalesRepReportViewModel<
             AltSalesRepIds = Filter.AltSalesRepIds,
             ExcludeInReview = ExcludeInReview,
             SizeIds = SelectedSizes.NotEmptyList(x => x.Id),
-            ColorIds = SelectedColors.NotEmptyList(x => x.Id),
             CreatedById = SelectedUser?.Id,
             IncludeProforma = IncludeProforma,
-            Colors = Colors
+            ColorIds = Colors
                 .Where(x => x.Id.HasValue && colorNames.Contains(x.Value))
                 .Select(x => x.Id!.Value)
                 .ToList()

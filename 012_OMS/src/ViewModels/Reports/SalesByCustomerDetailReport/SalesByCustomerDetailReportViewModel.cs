@@ -36,6 +36,7 @@ using OMS.Reports;
 using OMS.Reports.Client.Services;
 using OMS.Reports.DataSources;
 using OMS.Shared.Common;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
@@ -456,6 +457,15 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
         /// </summary>
         public override object GetHashId(ViewParams viewParams) {
             return Guid.NewGuid();
+        }
+
+        protected override void InitViewParamsInternal() {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<CustomerSalesRepItemDetailFilter>("InputFilterParams")) {
+                _initFilter = ViewParams.Get<CustomerSalesRepItemDetailFilter>("InputFilterParams");
+                InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+            }
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ using OMS.Navigation;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.Shared.Common.Enums.SaleOrder;
@@ -471,6 +472,17 @@ namespace OMS.ViewModels.Reports.SalesByDepartmentSummaryReport
             // Every call returns a new id, so each open of this report is a separate view instance
             // and is never reused from an earlier one.
             return Guid.NewGuid();
+        }
+
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<SalesByItemDictionariesSummaryFilter>("InputFilterParams"))
+            {
+                _initFilter = ViewParams.Get<SalesByItemDictionariesSummaryFilter>("InputFilterParams");
+                InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+            }
         }
         #endregion
 

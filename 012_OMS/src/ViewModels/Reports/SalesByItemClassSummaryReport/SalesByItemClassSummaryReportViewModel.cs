@@ -32,6 +32,7 @@ using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
@@ -389,6 +390,17 @@ public class
         // A fresh Guid is returned on every call, so no two openings of this report share an id.
         // Each navigation therefore gets its own instance.
         return Guid.NewGuid();
+    }
+
+    protected override void InitViewParamsInternal()
+    {
+        base.InitViewParamsInternal();
+
+        if (ViewParams.HasValue<SalesByItemDictionariesSummaryFilter>("InputFilterParams"))
+        {
+            _initFilter = ViewParams.Get<SalesByItemDictionariesSummaryFilter>("InputFilterParams");
+            InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+        }
     }
 
     private SalesByItemDictionariesSummaryFilter _initFilter;

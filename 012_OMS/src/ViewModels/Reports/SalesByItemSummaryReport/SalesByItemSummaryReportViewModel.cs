@@ -22,6 +22,7 @@ using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports.Client.Services;
 using OMS.Shared.Common.Constants;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.Shared.Common.Enums.SaleOrder;
@@ -587,6 +588,17 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
     public override object GetHashId(ViewParams viewParams)
     {
         return Guid.NewGuid();
+    }
+
+    protected override void InitViewParamsInternal()
+    {
+        base.InitViewParamsInternal();
+
+        if (ViewParams.HasValue<SalesByItemDetailReportInitModel>("InputFilterParams"))
+        {
+            _initModel = ViewParams.Get<SalesByItemDetailReportInitModel>("InputFilterParams");
+            InitDateRange = new DateRange { StartDate = _initModel.DateFrom, EndDate = _initModel.DateTo };
+        }
     }
 
     protected override async Task ActionAfterLoad(bool concat)

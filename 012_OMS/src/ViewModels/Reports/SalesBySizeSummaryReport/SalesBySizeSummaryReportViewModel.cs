@@ -40,6 +40,7 @@ using OMS.ViewModels.Item;
 using OMS.ViewModels.Reports.Commands;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed;
 using OMS.Core.Base.Security;
+using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
@@ -224,6 +225,17 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
             // A new Guid every time means no two openings share an id, so each open creates a
             // separate report tab even with identical parameters.
             return Guid.NewGuid();
+        }
+
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            if (ViewParams.HasValue<SalesByItemDictionariesSummaryFilter>("InputFilterParams"))
+            {
+                _initFilter = ViewParams.Get<SalesByItemDictionariesSummaryFilter>("InputFilterParams");
+                InitDateRange = new DateRange { StartDate = _initFilter.DateFrom, EndDate = _initFilter.DateTo };
+            }
         }
 
         protected override async Task<bool> InitializeInternal()
@@ -577,7 +589,7 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
             // nothing matches, the detail report gets an empty size list.
             var sizeIds = Sizes.Where(x => x.Id.HasValue && sizeNames.Contains(x.Value)).Select(x => x.Id.Value).ToList();
             
-            p.Sizes = sizeIds;
+            p.SizeIds = sizeIds;
 
             // The detail report reads its inputs from the shared ViewParams, so CustomerId and the
             // filter must be set before navigating. CustomerId is written even when null, which

@@ -433,7 +433,7 @@ public class SalesSummaryReportViewModel : BaseSalesRepReportViewModel<SalesSumm
             WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
             ExcludeChannels = ExcludeChannels,
             ExcludeProforma = !IncludeProforma,
-            ChannelCustomerIds = SelectedChannels.ExtractCustomerIds(),
+            ChannelIds = SelectedChannels?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
             ExcludeInReview = ExcludeInReview,
             SizeIds = SelectedSizes.NotEmptyList(x => x.Id),
             ColorIds = SelectedColors.NotEmptyList(x => x.Id),

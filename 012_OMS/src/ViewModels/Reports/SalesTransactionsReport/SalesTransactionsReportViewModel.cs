@@ -11,6 +11,7 @@ using OMS.Models.Shared;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Filter.Reports.Transaction;
@@ -330,6 +331,12 @@ public class SalesTransactionsReportViewModel :
 				                                            _initFilter.CustomerTypeIds.Contains(x.Id.Value)).ToList();
 				
 				SelectedCustomerTypes = new ObservableRangeCollection<CustomerTypeDto>(selectedTypes);
+			}
+
+			if (_initFilter.SalesRepIds?.Count > 0 && CanChangeSalesRep)
+			{
+				var salesReps = SalesReps.WhereInBy(_initFilter.SalesRepIds, (salesRep, id) => salesRep.Id == id).ToList();
+				SelectedSalesReps = new ObservableRangeCollection<SalesRepresentativeDto>(salesReps);
 			}
 
 			IncludeDraft = _initFilter.IncludeDraft;

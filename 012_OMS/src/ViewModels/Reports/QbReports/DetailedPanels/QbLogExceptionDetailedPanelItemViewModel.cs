@@ -19,7 +19,7 @@ namespace OMS.ViewModels.Reports.QbReports.DetailedPanels
         }
 
         /// <summary>
-        /// Set from outside to record that the status changed.
+        /// Set when Status is changed, so that the panel's Save sends the row.
         /// </summary>
         public bool StatusChanged { get; set; }
         public QbLogExceptionDetailedPanelViewModel ParentViewModel { get; set; }
@@ -27,6 +27,6 @@ namespace OMS.ViewModels.Reports.QbReports.DetailedPanels
         public string QbId => Model.QbId;
         public DateTime? CreateDate => Model.CreateDate;
         public string Exception => Model.Exception;
-        public SyncLogExceptionStatus Status { get => Model.Status; set => Model.Status = value; }
+        public SyncLogExceptionStatus Status { get => Model.Status; set { Model.Status = value; StatusChanged = true; } }
     }
 }

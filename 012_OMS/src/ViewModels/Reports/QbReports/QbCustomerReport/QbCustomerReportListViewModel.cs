@@ -30,6 +30,7 @@ using OMS.Models.Shared.Settings;
 
 using Microsoft.Extensions.DependencyInjection;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.Models.QuickBooks;
 using OMS.Utils;
 
 namespace OMS.ViewModels.Reports.QbReports.QbCustomerReport;
@@ -334,14 +335,15 @@ public partial class QbCustomerReportListViewModel :
     }
 
     /// <summary>
-    /// Nothing happens when no row is selected. Otherwise the list reloads with the current
-    /// selection kept.
+    /// Nothing happens when no row is selected. Otherwise the ticked rows are re-synced and the
+    /// list reloads with the current selection kept.
     /// </summary>
     private async Task ReSync()
     {
         var ids = Items.Where(x => x.Selected).Select(x => x.Id).ToList();
         if (ids.Any())
         {
+            await _syncEntityManager.ReSync(Items.Where(x => x.Selected).Select(x => (ISyncEntityModel)x.Model).ToList());
             await ReloadWithSelection();
         }
     }

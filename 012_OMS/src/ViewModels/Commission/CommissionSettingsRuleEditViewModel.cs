@@ -367,9 +367,6 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
     /// </summary>
     private async Task SaveAsync()
     {
-        var dontCancel = await CheckChanges();
-        if (!dontCancel)
-            return;
         Wait();
         try
         {
@@ -610,8 +607,7 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
                     return false;
                 }
 
-                // SaveAsync calls CheckChanges itself, but by the time it does the user has
-                // already confirmed here, and the save that follows reloads the list.
+                // The save that follows reloads the list.
                 await SaveAsync();
             }
         }

@@ -118,7 +118,7 @@ namespace OMS.ViewModels.Commission
             return Id == null ||
                    CommissionType != Model.CommissionType ||
                    Value != Model.Value ||
-                   CommissionBase != Model.CommissionBase ||
+                   (CommissionBase ?? Shared.Common.Enums.CommissionRules.CommissionBase.None) != Model.CommissionBase ||
                    StartProfitPercent != Model.StartProfitPercent ||
                    UpToProfitPercent != Model.UpToProfitPercent ||
                    ExcludeMainSalesRepWithAltSalesRep != Model.ExcludeMainSalesRepWithAltSalesRep;

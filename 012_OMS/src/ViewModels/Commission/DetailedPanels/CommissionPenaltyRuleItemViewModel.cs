@@ -54,7 +54,7 @@ namespace OMS.ViewModels.Commission.DetailedPanels
         public DelegateCommand OpenCommissionPenaltiesExceptionsCommand
             => GetCommand(() => OpenCommissionPenaltiesExceptionsCommand, OpenCommissionPenaltiesExceptions);
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.CheckSelectAll(); RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         /// <summary>
@@ -62,17 +62,17 @@ namespace OMS.ViewModels.Commission.DetailedPanels
         /// </summary>
         [NotNegativeRule(Order = 2)]
         [ActionRule(Action = nameof(CheckOverdueDays), ErrorMessage = "Overdue Days From must be less or equal then Overdue Days To")]
-        public int? OverdueDaysFrom { get => _overdueDaysFrom; set => SetProperty(() => OverdueDaysFrom, ref _overdueDaysFrom, value); }
+        public int? OverdueDaysFrom { get => _overdueDaysFrom; set { SetProperty(() => OverdueDaysFrom, ref _overdueDaysFrom, value); RowChanged(); } }
 
         [NotNegativeRule(Order = 2)]
         [ActionRule(Action = nameof(CheckOverdueDays), ErrorMessage = "Overdue Days To must be great or equal then Overdue Days From")]
-        public int? OverdueDaysTo { get => _overdueDaysTo; set => SetProperty(() => OverdueDaysTo, ref _overdueDaysTo, value); }
+        public int? OverdueDaysTo { get => _overdueDaysTo; set { SetProperty(() => OverdueDaysTo, ref _overdueDaysTo, value); RowChanged(); } }
 
         /// <summary>
         /// Value is required only on non-empty rows, so blank filler rows raise no error.
         /// </summary>
         [RequiredRule(Order = 1, IsDisableValidationProperty = nameof(IsEmpty))]
-        public decimal? Value { get => _value; set => SetProperty(() => Value, ref _value, value); }
+        public decimal? Value { get => _value; set { SetProperty(() => Value, ref _value, value); RowChanged(); } }
 
         public long? Id { get => _id; set { _id = value; RaisePropertyChanged(() => Id); } }
         long? IIdModel.Id { get => _id; set => _id = value; }

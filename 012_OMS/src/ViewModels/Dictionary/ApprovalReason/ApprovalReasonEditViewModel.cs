@@ -93,6 +93,7 @@ namespace OMS.ViewModels.Dictionary.ApprovalReason
         protected override async Task<bool> Save(BaseChildControl window)
         {
             var res = await _approvalReasonService.Save(Model);
+            Messenger.Send(EventMessageTypes.OnNewApprovalReasonAdded, res);
 
             return await base.Save(window);
         }

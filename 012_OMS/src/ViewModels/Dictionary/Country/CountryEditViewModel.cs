@@ -88,9 +88,13 @@ namespace OMS.ViewModels.Dictionary.Country
 
             SetProgressMessage(result ? statusMessage[1] : statusMessage[2]);
             
-            // The window closes only on success, so a failed update stays open for correction.
+            // The window closes only on success, so a failed update stays open for correction; the
+            // country list reloads on the message.
             if (result)
+            {
+                Messenger.Send(EventMessageTypes.Added, Model);
                 window.Close();
+            }
 
             return result;
         }

@@ -137,7 +137,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 			}
 			set
 			{
-				_selectedItem = value;
+				SetProperty( () => SelectedItem, ref _selectedItem, value );
 			}
 		}
 
@@ -175,6 +175,8 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 			{
 				parentDictionaryItemViewModel.ValidateNameUnique();
 			}
+
+			RaiseCanExecuteChanged();
 		}
 
 		protected override void InitViewParamsInternal()
@@ -208,9 +210,10 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 			foreach( var customDictionarySettingDto in Model.Settings )
 			{
 				// A saved setting whose EntityType has no default row is ignored, so it does not
-				// appear on this screen.
+				// appear on this screen; one that has a row ticks it, so Save sends it again.
 				var setting = Settings.FirstOrDefault( x => x.EntityType == customDictionarySettingDto.EntityType );
 				if( setting != null ) setting.Model = customDictionarySettingDto;
+				if( setting != null ) setting.Selected = true;
 			}
 
 			return true;

@@ -53,7 +53,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 
         public bool IsEmptyItem { get => _isEmptyItem; set => _isEmptyItem = value; }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelection(value); }
 
         #region DTO Properties
 
@@ -64,7 +64,18 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
         [ServerUniqueRule(ErrorMessage = "Name is not unique.", Order = 1, IsUniqueProperty = nameof(IsNameUnique))]
         [StringLengthRule(50, Order = 2)]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                // A typed name makes the row a real one, which Save sends.
+                IsEmptyItem = false;
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+                ParentViewModel?.CheckOtherItems();
+            }
+        }
         
         public string Description => Model.Description;
         
@@ -96,6 +107,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
         {
             _selected = isSelected;
             RaisePropertyChanged(() => Selected, false, true);
+            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

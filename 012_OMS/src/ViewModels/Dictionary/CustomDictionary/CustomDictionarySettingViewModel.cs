@@ -43,16 +43,16 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
        
         public bool Edited { get; set; }
         
-        public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
+        public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); if (value) CheckEntity(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
         #region DTO Properties
 
-        public bool DisplayOnPdf => Model.DisplayOnPdf;
+        public bool DisplayOnPdf { get => Model.DisplayOnPdf; set => SetProperty(() => DisplayOnPdf, () => Model.DisplayOnPdf, Model, value); }
 
         public bool CanDisplayOnPdf { get => _canDisplayOnPdf; set => _canDisplayOnPdf = value; }
 
-        public bool IsRequired => Model.IsRequired;
+        public bool IsRequired { get => Model.IsRequired; set => SetProperty(() => IsRequired, () => Model.IsRequired, Model, value); }
 
         public bool CanNotBeRequired { get => _canNotBeRequired; set => _canNotBeRequired = value; }
 

@@ -86,7 +86,7 @@ public class CustomFieldEditViewModel : EditViewModel<CustomFieldDto>
 
     /// <summary>
     /// The default setting rows are built first, and the loaded settings are then copied onto the
-    /// row with the same entity type.
+    /// row with the same entity type, which is ticked so that Save sends it again.
     /// </summary>
     protected override async Task<bool> InitializeInternal()
     {
@@ -107,6 +107,7 @@ public class CustomFieldEditViewModel : EditViewModel<CustomFieldDto>
             if (setting != null)
             {
                 setting.Model = settingDto;
+                setting.Selected = true;
             }
         }
         return true;

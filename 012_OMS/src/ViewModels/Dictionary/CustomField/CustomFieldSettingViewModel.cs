@@ -29,9 +29,9 @@ public class CustomFieldSettingViewModel : EditViewModel<CustomFieldSettingDto>,
     }
     public bool Edited { get; set; }
     public bool Selected { get => _selected; set => _selected = value; }
-    public bool DisplayOnPdf { get => Model.DisplayOnPdf; }
+    public bool DisplayOnPdf { get => Model.DisplayOnPdf; set => SetProperty(() => DisplayOnPdf, () => Model.DisplayOnPdf, Model, value); }
     public bool CanDisplayOnPdf { get => _canDisplayOnPdf; set => _canDisplayOnPdf = value; }
-    public bool IsRequired { get => Model.IsRequired; }
+    public bool IsRequired { get => Model.IsRequired; set => SetProperty(() => IsRequired, () => Model.IsRequired, Model, value); }
     public bool CanNotBeRequired { get => _canNotBeRequired; set => _canNotBeRequired = value; }
     public string OverrideName { get => _overrideName; set => _overrideName = value; }
     public BusinessObjectType EntityType { get => Model.EntityType; }

@@ -128,7 +128,7 @@ public class DynamicDictionaryEditViewModel(
     /// <summary>
     /// Gets or sets property SelectedItem.
     /// </summary>
-    public DynamicDictionaryItemViewModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
+    public DynamicDictionaryItemViewModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
 
     /// <summary>
     /// Gets property Items.
@@ -160,6 +160,7 @@ public class DynamicDictionaryEditViewModel(
             .All(x => x.Selected);
 
         RaisePropertyChanged(() => SelectAll);
+        RaiseCanExecuteChanged();
     }
 
     /// <summary>
@@ -172,6 +173,8 @@ public class DynamicDictionaryEditViewModel(
         {
             item.ValidateValueUnique();
         }
+
+        RaiseCanExecuteChanged();
     }
 
     /// <summary>
@@ -232,6 +235,9 @@ public class DynamicDictionaryEditViewModel(
             ValidateNameUnique();
             ValidateTypeUnique();
         }
+
+        // A new dictionary starts with no dimensions, which the dimensions grid fills.
+        Model.Dimensions ??= [];
 
         // One row per stored value, then the blank row that takes a new one.
         _dictionaryItems = new ObservableRangeCollection<DynamicDictionaryItemViewModel>();

@@ -65,7 +65,7 @@ public class DynamicDictionaryItemViewModel
     public bool IsValueUnique => _isValueUnique;
     public bool IsEmptyItem { get => _isEmptyItem; set => _isEmptyItem = value; }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetSelection(value); }
 
     public int? Index => Model.Index;
 
@@ -75,7 +75,19 @@ public class DynamicDictionaryItemViewModel
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsValueUnique), ErrorMessage = "Value is not unique.")]
     [StringLengthRule(50, null, Order = 2)]
-    public string Value => Model?.Value;
+    public string Value
+    {
+        get => Model?.Value;
+        set
+        {
+            // A typed value makes the row a real one and opens the next blank row.
+            IsEmptyItem = false;
+            SetProperty(() => Value, () => Model.Value, Model, value);
+            ValidateValueUnique();
+            ParentViewModel?.CheckAddEmptyItem();
+            ParentViewModel?.CheckOtherItems();
+        }
+    }
 
     /// <summary>
     /// Gets property Description.
@@ -90,6 +102,7 @@ public class DynamicDictionaryItemViewModel
         _selected = isSelected;
 
         RaisePropertyChanged(() => Selected);
+        ParentViewModel?.CheckSelection();
     }
 
     bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

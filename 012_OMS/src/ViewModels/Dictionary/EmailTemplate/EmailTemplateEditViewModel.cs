@@ -455,6 +455,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
         // Runs only after the server call succeeds, so a failed save leaves the window open and
         // the model still marked as changed.
         UpdateModelOriginal();
+        Messenger.Send(EventMessageTypes.RefreshEmailTemplateList, Model);
         window.Close();
         return true;
     }

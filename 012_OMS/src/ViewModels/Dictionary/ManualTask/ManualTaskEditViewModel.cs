@@ -88,7 +88,9 @@ public class ManualTaskEditViewModel : EditViewModel<ManualTaskDto>
         if (savedModel != null)
         {
             Id = savedModel.Id;
+            Model = savedModel;
             AddedOrUpdatedModel();
+            NavigationManager.CloseWindow(window);
 
             return true;
         }

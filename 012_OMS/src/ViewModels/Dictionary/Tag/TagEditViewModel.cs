@@ -95,6 +95,8 @@ public class TagEditViewModel : EditViewModel<NameDto>
         if (entity.IsNull()) return false;
 
         Id = entity.Id;
+        // The tag list reloads on AddedNewPartner.
+        Messenger?.Send(OMS.Utils.Helpers.Messenger.EventMessageTypes.AddedNewPartner, Model);
         // The message type comes from the navigation data passed in by the caller, where one was.
         if (NavigationData?.OnSave is { } onSave)
         {

@@ -47,13 +47,13 @@ public class TagListViewModel : ListViewModel<NameDto, NameFilter, NameDto>
         Filter = new();
         InitFilterParams();
         // Refreshes when an AddedNewPartner message arrives, not a tag-specific message.
-        Messenger.Register<OMS.Domain.Base.NameModel>(Utils.Helpers.Messenger.EventMessageTypes.AddedNewPartner, AddedNewModel, this);
+        Messenger.Register<NameDto>(Utils.Helpers.Messenger.EventMessageTypes.AddedNewPartner, AddedNewModel, this);
         // Loading is started without awaiting so that initialization completes at once.
         RefreshData().Forget();
         return Task.FromResult(true);
     }
 
-    protected void AddedNewModel(OMS.Domain.Base.NameModel value)
+    protected void AddedNewModel(NameDto value)
     {
         RefreshData().Forget();
     }

@@ -68,7 +68,19 @@ namespace OMS.ViewModels.Dictionary.UserGroup
         public string Description => Model.Description;
         public ObservableRangeCollection<UserDto> Users => _users;
 
-        public UserDto UserToAdd => _userToAdd;
+        /// <summary>
+        /// The user picked in the users lookup joins the members, once.
+        /// </summary>
+        public UserDto UserToAdd
+        {
+            get => _userToAdd;
+            set
+            {
+                SetProperty(() => UserToAdd, ref _userToAdd, value);
+                if (value != null && SelectedUsers.All(x => x.Id != value.Id))
+                    SelectedUsers.Add(value);
+            }
+        }
         public ObservableRangeCollection<UserDto> SelectedUsers => _selectedUsers;
 
         protected override void InitViewParamsInternal()

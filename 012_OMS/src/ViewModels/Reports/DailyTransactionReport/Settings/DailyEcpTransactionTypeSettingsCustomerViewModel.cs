@@ -74,6 +74,7 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
     {
         _default = value;
         RaisePropertyChanged(() => Default);
+        ParentViewModel?.RaiseCanExecuteChanged();
     }
     public ObservableCollection<DailyTransactionTypeSettingItemViewModel> Settings
     {

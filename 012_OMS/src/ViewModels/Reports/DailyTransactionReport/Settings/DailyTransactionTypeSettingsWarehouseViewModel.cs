@@ -80,6 +80,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
 		{
 			_default = value;
 			RaisePropertyChanged(() => Default);
+			ParentViewModel?.RaiseCanExecuteChanged();
 		}
 
 		public ObservableCollection<DailyTransactionTypeSettingItemViewModel> Settings

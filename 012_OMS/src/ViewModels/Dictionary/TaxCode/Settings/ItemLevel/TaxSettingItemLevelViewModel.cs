@@ -111,18 +111,18 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
             set => _parentViewModel = new WeakReferenceEx<TaxSettingItemLevelEditViewModel>(value);
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelection(value); }
 
         /// <summary>
         /// Price rules are skipped while the row is empty, so blank rows never show errors.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [LessThanOrEqualsNumericRule(Order = 1, IsDisableValidationProperty = nameof(IsEmpty), OppositeProperty = nameof(MaxPrice))]
-        public decimal? MinPrice => Model.MinPrice;
+        public decimal? MinPrice { get => Model.MinPrice; set { SetProperty(() => MinPrice, () => Model.MinPrice, Model, value); CheckEmpty(); } }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [GreaterOrEqualsThanValueNumericRule(Order = 1, IsDisableValidationProperty = nameof(IsEmpty), OppositeProperty = nameof(MinPrice))]
-        public decimal? MaxPrice => Model.MaxPrice;
+        public decimal? MaxPrice { get => Model.MaxPrice; set { SetProperty(() => MaxPrice, () => Model.MaxPrice, Model, value); CheckEmpty(); } }
 
         /// <summary>
         /// Zip codes are optional as a pair: filling either one makes the other required.
@@ -135,23 +135,23 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ZipCodeFromValidationEnabled))]
         [ActionRule(Order = 1, Action = nameof(ValidateZipRange), ErrorMessage = "Zip Code To can't be less than Zip Code From")]
-        public string ZipCodeFrom => Model.ZipCodeFrom;
+        public string ZipCodeFrom { get => Model.ZipCodeFrom; set { SetProperty(() => ZipCodeFrom, () => Model.ZipCodeFrom, Model, value); CheckEmpty(); } }
 
         public bool ZipCodeToValidationEnabled => !string.IsNullOrEmpty(ZipCodeFrom);
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ZipCodeToValidationEnabled))]
         [ActionRule(Order = 1, Action = nameof(ValidateZipRange), ErrorMessage = "Zip Code To can't be less than Zip Code From")]
 
-        public string ZipCodeTo => Model.ZipCodeTo;
+        public string ZipCodeTo { get => Model.ZipCodeTo; set { SetProperty(() => ZipCodeTo, () => Model.ZipCodeTo, Model, value); CheckEmpty(); } }
 
         /// <summary>
         /// TaxItem has no rule, so a row is valid without one, while TaxCode is required unless the
         /// row is empty.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-        public TaxCodeDto TaxCode => Model.TaxCode;
+        public TaxCodeDto TaxCode { get => Model.TaxCode; set { SetProperty(() => TaxCode, () => Model.TaxCode, Model, value); CheckEmpty(); } }
 
-        public TaxItemDto TaxItem => Model.TaxItem;
+        public TaxItemDto TaxItem { get => Model.TaxItem; set => SetProperty(() => TaxItem, () => Model.TaxItem, Model, value); }
 
         /// <summary>
         /// Returns a copy each time; edits to this list do not change the model, and null stays
@@ -190,6 +190,8 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
         {
             _selected = value;
             RaisePropertyChanged(() => Selected);
+            ParentViewModel?.CheckSelection();
+            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
@@ -258,6 +260,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
                       string.IsNullOrEmpty(ZipCodeTo) &&
                       TaxCode is null &&
                       !(SelectedWarehouses?.Count > 0);
+            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         /// <summary>

@@ -103,6 +103,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         public bool Selected
         {
             get { return _selected; }
+            set { SetSelection(value); }
         }
 
         public Guid UniqueId { get; }
@@ -120,7 +121,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ZipCodeFromValidationEnabled))]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(ZipCodeUnique), ErrorMessage = ZipCodeUniqueMessage)]
         [ActionRule(Order = 2, Action = nameof(ValidateZipRange), ErrorMessage = "Zip Code To can't be less than Zip Code From")]
-        public string ZipCodeFrom => Model.ZipCodeFrom;
+        public string ZipCodeFrom
+        {
+            get { return Model.ZipCodeFrom; }
+            set { SetProperty(() => ZipCodeFrom, () => Model.ZipCodeFrom, Model, value); CheckEmpty(); CheckZipCodeDuplication(); }
+        }
 
         /// <summary>
         /// Mirror of the rule above: Zip Code To is required only once Zip Code From is set.
@@ -130,7 +135,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(ZipCodeToValidationEnabled))]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(ZipCodeUnique), ErrorMessage = ZipCodeUniqueMessage)]
         [ActionRule(Order = 2, Action = nameof(ValidateZipRange), ErrorMessage = "Zip Code To can't be less than Zip Code From")]
-        public string ZipCodeTo => Model.ZipCodeTo;
+        public string ZipCodeTo
+        {
+            get { return Model.ZipCodeTo; }
+            set { SetProperty(() => ZipCodeTo, () => Model.ZipCodeTo, Model, value); CheckEmpty(); CheckZipCodeDuplication(); }
+        }
 
         /// <summary>
         /// True while Zip Code From fails one of its rules (the model is validated when it is set).
@@ -145,7 +154,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         public bool ZipCodeUnique { get => _zipCodeUnique; set => _zipCodeUnique = value; }
         
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-        public TaxItemDto TaxItem => Model.TaxItem;
+        public TaxItemDto TaxItem
+        {
+            get { return Model.TaxItem; }
+            set { SetProperty(() => TaxItem, () => Model.TaxItem, Model, value); CheckEmpty(); }
+        }
 
         public WarehouseDto Warehouse
         {
@@ -228,6 +241,8 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         {
             _selected = value;
             RaisePropertyChanged(()=>Selected);
+            ParentViewModel?.CheckSelection();
+            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
@@ -237,6 +252,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
             // A row counts as empty only when both zip bounds, the tax item and the warehouse are
             // all unset; an empty row skips the tax item required rule.
             IsEmpty = string.IsNullOrEmpty(ZipCodeFrom) && string.IsNullOrEmpty(ZipCodeTo) && (TaxItem == null) && (Warehouse == null);
+            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         private async Task<bool> SearchWarehouses(SearchFilterModel filter)

@@ -697,6 +697,7 @@ namespace OMS.ViewModels
         public DelegateCommand ShowItemsCommand =>
             GetCommand(() => ShowItemsCommand, () =>
             {
+                ViewParams["InputFilterParams"] = null;
                 _explorer.ShowItemsList();
             });
 

@@ -289,6 +289,12 @@ namespace OMS.ViewModels.InventoryAdjustment
             });
         }
 
+        protected override void ShowEditDialog()
+        {
+            base.ShowEditDialog();
+            _navigationExplorer.ShowInventoryAdjustment();
+        }
+
         /// <summary>
         /// The total follows the same Filter as the list; it is shown in the TotalAmount property.
         /// </summary>

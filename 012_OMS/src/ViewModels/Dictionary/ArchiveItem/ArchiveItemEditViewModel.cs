@@ -538,12 +538,23 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         }
 
         /// <summary>
+        /// The id of the row selected in the editor's lists; cleared when the editor loads.
+        /// </summary>
+        public Guid? SelectedId { get; set; }
+
+        /// <summary>
         /// Loads settings and account lists first, then builds the model. The order matters: the
         /// account lookups below search IncomeAccounts, AssetAccounts and SoldAccounts, so those
         /// searches must finish before the model is built.
         /// </summary>
         protected override async Task<bool> InitializeInternal()
         {
+            SelectedId = default; 
+            
+            // The item types and sync rules offered are those the archive item list filters by.
+            _itemTypes = new List<ItemType> { ItemType.NonInventoryPart, ItemType.InventoryPart, ItemType.Service, ItemType.OtherCharge, ItemType.Group };
+            _syncRules = new List<ItemSyncRuleType> { ItemSyncRuleType.HigherCostPrice, ItemSyncRuleType.HigherVendorsCostPrice, ItemSyncRuleType.HigherListCost, ItemSyncRuleType.MirrorVendorCost };
+
             // Each account list starts with the first 50 matches and no search text. An item whose
             // account is not among those 50 gets the fallback built below.
             var tasks = new Task[] { SearchIncomeAccountByName(new SearchFilterModel { Take = 50 }), SearchAssetAccountByName(new SearchFilterModel
@@ -664,6 +675,8 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             // Other screens are told that the groups changed, and the saved model is sent along
             // with the message.
             Messenger.Send(EventMessageTypes.LoadGroups, Model);
+            // The archive item list reloads on ItemAdded.
+            Messenger.Send(EventMessageTypes.ItemAdded, Model);
 
             _navigationExplorer.CloseWindow(window, new CloseParameter { IsCancel = false, Result = Model });
             Wait(false);

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using DevExpress.Xpf.Bars;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Dictionaries.Dimension;
@@ -87,6 +88,11 @@ namespace OMS.ViewModels.Dictionary.Dimension
         public KeyValuePair<string, ActiveState> SelectedActiveState
         {
             get => _selectedActiveState;
+            set
+            {
+                if (SetProperty(() => SelectedActiveState, ref _selectedActiveState, value))
+                    Search().Forget();
+            }
         }
         #endregion
 
@@ -141,6 +147,8 @@ namespace OMS.ViewModels.Dictionary.Dimension
             // The states must exist before the base initialization, because its first search reads
             // SelectedActiveState.
             InitActiveStates();
+            // A dimension saved or deleted in its editor reloads the list.
+            Messenger.Register<DimensionDto>(EventMessageTypes.DimensionSaved, x => RefreshData().Forget(), this);
 
             return base.InitializeInternal();
         }

@@ -403,6 +403,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         if (!CheckNotEmptyItems()) return false;
 
         var result = await SaveInternal();
+        Messenger.Send(EventMessageTypes.DimensionSaved, Model);
 
         // The saved id is passed back through the close result so the caller can locate the saved
         // dimension.
@@ -659,6 +660,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         }
 
         var result = await _dimensionService.Delete(new List<long> { Model.Id.Value });
+        Messenger.Send(EventMessageTypes.DimensionSaved, Model);
 
         NavigationManager.CloseWindow(window, new CloseParameter { Result = result });
     }

@@ -87,11 +87,12 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
     }
 
     /// <summary>
-    /// The DTO returned by AddOrUpdate is not used, and no NewRecord message is sent from here.
+    /// The saved DTO is broadcast as NewRecord, so the item class list reloads.
     /// </summary>
     protected override async Task<bool> Save(BaseChildControl window)
     {
         var itemClassDto = await _itemClassService.Save(Model);
+        Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.NewRecord, itemClassDto);
 
         return await base.Save(window);
     }

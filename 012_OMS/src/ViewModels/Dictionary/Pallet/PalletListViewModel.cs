@@ -273,6 +273,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 .ToList();
 
             await _palletService.Remove(pallets);
+            await base.Delete();
         }
 
         /// <summary>

@@ -145,6 +145,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 		protected override async Task<bool> Save(BaseChildControl window)
 		{
 			Model = await _taxItemService.SaveAsync(Model);
+			Messenger.Send(EventMessageTypes.AddedTaxItem, Model);
 			return true;
 		}
 

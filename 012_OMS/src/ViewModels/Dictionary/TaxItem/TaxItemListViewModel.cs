@@ -1,6 +1,7 @@
 using DevExpress.Mvvm;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers;
 using OMS.Domain.Base.Interfaces;
@@ -100,6 +101,13 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 			_selectAll = Items.All(x => x.Selected);
 			RaisePropertyChanged(() => SelectAll);
 			RaiseCanExecuteChanged();
+		}
+
+		protected override Task<bool> InitializeInternal()
+		{
+			Messenger.Register<TaxItemDto>(EventMessageTypes.AddedTaxItem, x => RefreshData().Forget(), this);
+
+			return base.InitializeInternal();
 		}
 
 		protected override void ShowEditDialog()

@@ -395,8 +395,10 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
 
             if (responseId != null)
             {
-                // A returned id means success. The grid is reinitialised and selects the saved
-                // row, and edit screens linked to children of this set are told to close.
+                // A returned id means success. The set keeps it, so a second Save updates it; the
+                // grid selects the saved row, and edit screens linked to children of this set are
+                // told to close.
+                Model.Id = responseId;
                 await InitGridAfterSave(responseId.Value);
 
                 Messenger.Send(new MessageSetMainGridSelectedRow<long> { Id = responseId.Value });
@@ -411,8 +413,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         }
 
         /// <summary>
-        /// Goes on editing the stored set: loads it again by the id the server gave it, so the
-        /// measure and order grids hold the saved rows with their ids.
+        /// Goes on editing the stored set: the screen's Id becomes the id the server gave it.
         /// </summary>
         private Task InitGridAfterSave(long id)
         {

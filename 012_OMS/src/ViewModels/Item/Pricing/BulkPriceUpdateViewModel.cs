@@ -940,10 +940,9 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
             return;
         }
         
-        // Only changed rows among the selected ones (or all rows under select-all) are sent. Their
-        // DTOs are collected before the rows are unticked.
-        var prices = _selectAll ? Items : Items.Where(x => x.Selected);
-        prices = prices.Where(x => x.Changed).ToList();
+        // Only changed rows among the validated ones are sent, with their edited values copied into
+        // their DTOs. The DTOs are collected before the rows are unticked.
+        var prices = changedItems.Where(x => x.Changed).ToList();
         var prices1 = prices.Select(x => x.Model).ToList();
         if (prices.Count() == 0)
         {
@@ -953,6 +952,8 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         // whether or not it succeeds.
         foreach (var price in prices)
         {
+            (price.Model.ListCost, price.Model.DiscountPrice, price.Model.SellingPriceA, price.Model.SellingPriceB, price.Model.SellingPriceC) = (price.ListCost, price.DiscountPrice, price.PriceA, price.PriceB, price.PriceC);
+            (price.Model.SelectedPriceLevelSellingPrice, price.Model.SelectedPriceLevelType) = (price.SelectedPriceLevelSellingPrice, price.SelectedPriceLevelType);
             price.SelectInternal(false);
         }
         await _itemService.BulkUpdatePrice(prices1);

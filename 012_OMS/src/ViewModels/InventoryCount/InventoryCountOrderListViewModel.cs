@@ -104,9 +104,17 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
     public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set => _selectedFilterItem = value; }
     public InventoryCountOrderCounters Counter { get => _counter; set => _counter = value; }
     /// <summary>
-    /// Nothing in this class assigns _bucket, so it stays at its default unless set elsewhere.
+    /// The bucket listed, In Process at start; choosing another searches.
     /// </summary>
-    public InventoryCountBucket Bucket => _bucket;
+    public InventoryCountBucket Bucket
+    {
+        get => _bucket;
+        set
+        {
+            if (SetProperty(() => Bucket, ref _bucket, value))
+                Search().Forget();
+        }
+    }
     public string Number { get => _number; set => _number = value; }
     public DateRange DateRange { get => _dateRange; set => _dateRange = value; }
     public InventoryLocationListDto Location { get => _location; set => _location = value; }

@@ -8,6 +8,7 @@ using Microsoft.Win32;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Security;
 using OMS.Domain.Models.Filter;
 using OMS.Extensions;
@@ -113,7 +114,15 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
         public bool SelectAll => _selectAll;
 
-        public InventoryCountRequestStatus SelectedStatus => _selectedStatus;
+        public InventoryCountRequestStatus SelectedStatus
+        {
+            get => _selectedStatus;
+            set
+            {
+                if (SetProperty(() => SelectedStatus, ref _selectedStatus, value))
+                    Search().Forget();
+            }
+        }
 
         public ShipmentPortDto SelectedExportPort => _selectedExportPort;
 

@@ -122,7 +122,15 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
         private PalletStatus _status;
 
-        public PalletStatus Status => _status;
+        public PalletStatus Status
+        {
+            get => _status;
+            set
+            {
+                if (SetProperty(() => Status, ref _status, value))
+                    Search().Forget();
+            }
+        }
 
         private long _openCount;
 

@@ -208,7 +208,11 @@ public partial class MainViewModel : BaseViewModel
     /// Unlike its neighbours, the editor for quote rejection reasons is opened through the quoting
     /// navigation explorer, while the matching list is opened through the main explorer.
     /// </summary>
-    public DelegateCommand ShowQuoteRejectionReasonEditCommand => GetCommand(() => ShowQuoteRejectionReasonEditCommand, () => _quotingNavigationExplorer.ShowQuoteRejectReason());
+    public DelegateCommand ShowQuoteRejectionReasonEditCommand => GetCommand(() => ShowQuoteRejectionReasonEditCommand, () =>
+    {
+        ViewParams["Id"] = null;
+        _quotingNavigationExplorer.ShowQuoteRejectReason();
+    });
     public DelegateCommand ShowDepartmentListCommand => GetCommand(() => ShowDepartmentListCommand, () => _explorer.ShowDepartmentList());
     public DelegateCommand ShowDimensionEditCommand => GetCommand(() => ShowDimensionEditCommand, () =>
     {

@@ -266,6 +266,15 @@ namespace OMS.ViewModels.Deposit
             await _syncEntityManager.LoadStatuses(items);
         }
 
+        protected override void ApplySearchParams()
+        {
+            Filter.DepositNumber = DepositNumber;
+            Filter.ToChartOfAccountId = SelectedChartOfAccount?.Id;
+            Filter.NotSynced = NotSynced;
+            Filter.DateFrom = Date?.StartDate;
+            Filter.DateTo = Date?.EndDate;
+        }
+
         protected override async Task ClearFilter()
         {
             DepositNumber = null;

@@ -178,6 +178,7 @@ namespace OMS.ViewModels.Deposit
 
         protected override void InitViewParamsInternal()
         {
+            base.InitViewParamsInternal();
             _selectedChartOfAccountId = ViewParams.Get<long?>("Id");
 
             if (ViewParams.HasValue<IList<NameDescriptionDto>>("OrderIds"))

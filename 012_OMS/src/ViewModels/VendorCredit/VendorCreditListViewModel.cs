@@ -264,7 +264,16 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
 
     private VendorCreditStatus _selectedStatus;
 
-    public VendorCreditStatus SelectedStatus => _selectedStatus;
+    public VendorCreditStatus SelectedStatus
+    {
+        get => _selectedStatus;
+        set
+        {
+            _selectedStatus = value;
+            RaisePropertyChanged(() => SelectedStatus);
+            Search().Forget();
+        }
+    }
 
     private ObservableRangeCollection<VendorListDto> _vendors;
 
@@ -610,7 +619,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
         if (SelectedModel?.Id == null)
             return;
 
-        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        if (_messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
         {
             await _vendorCreditService.Delete(SelectedModel.Id.Value);
             await RefreshData();

@@ -69,6 +69,14 @@ namespace OMS.Quoting.ViewModels.QuoteRejectReason
             }
         }
 
+        protected override async Task<bool> InitializeInternal()
+        {
+            if (Id.HasValue)
+                Model = await _quotingService.LoadQuoteRejectReason(Id.Value);
+
+            return await base.InitializeInternal();
+        }
+
         protected override async Task<bool> Save(BaseChildControl window)
         {
             // The saved model returned by the service, not the edited Model, is passed back so the

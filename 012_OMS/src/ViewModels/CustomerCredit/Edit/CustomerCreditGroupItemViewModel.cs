@@ -143,8 +143,8 @@ public class CustomerCreditGroupItemViewModel : CustomerCreditItemViewModel, IGr
 
         if (FooterItem != null)
         {
-            FooterItem.Amount = footerAmount;
             FooterItem.ItemCost = headerItemCost;
+            FooterItem.Amount = footerAmount;
             // Outside initialization the footer's discount and restocking fee are cleared and
             // recalculated from the new totals; during init the loaded values are kept.
             if (!isInit)

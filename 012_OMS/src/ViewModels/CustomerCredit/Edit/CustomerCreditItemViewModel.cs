@@ -395,7 +395,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab",
             ErrorMessage = "Negative Rate is not allowed",
             IsEnableValidationProperty = nameof(NotNegativeRateValidationEnabled))]
-        public virtual decimal? ItemCost { get => Model.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
+        public virtual decimal? ItemCost { get => Model.ItemCost; set { if (SetProperty(() => ItemCost, () => Model.ItemCost, Model, value)) CalculateAmount(); } }
 
         public PriceLevelType PriceLevelType { get => Model.PriceLevelType; set { Model.PriceLevelType = value; RaisePropertyChanged(() => PriceLevelType); } }
 

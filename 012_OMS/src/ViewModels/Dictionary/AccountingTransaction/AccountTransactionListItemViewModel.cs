@@ -201,7 +201,7 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
 
         public bool IsNew => Id == null;
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelected(value); }
 
         public string DocumentName => Model.DocumentName;
 

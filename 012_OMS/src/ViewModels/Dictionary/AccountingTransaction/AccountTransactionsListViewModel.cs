@@ -141,9 +141,9 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
 
     protected override void InitViewParamsInternal()
     {
-        // The cast throws if the parameter is of another type; a missing or null entry leaves
-        // _model null, and Name, Total and Filter.Id then read as null.
-        _model = (ChartOfAccountListItemDto)ViewParams["InputParameter"];
+        // A missing entry, or one of another type (Make Deposit shares the parameter with other
+        // screens), leaves _model null, and Name, Total and Filter.Id then read as null.
+        _model = ViewParams.Get<ChartOfAccountListItemDto>("InputParameter");
     }
 
     protected override IEnumerable<AccountTransactionListItemViewModel> MapSearchResultToItems(IEnumerable<AccountTransactionListItemDto> items)

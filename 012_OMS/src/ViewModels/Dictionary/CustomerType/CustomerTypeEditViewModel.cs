@@ -130,6 +130,7 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
         // Id is null while adding, so the server check then compares against every existing name.
         IsNameUnique = await _service.NameUnique(Id, Name);
         Validate(() => Name);
+        RaiseCanExecuteChanged();
     }
     
     private async Task<bool> SearchCustomerTypes(Domain.Models.Filter.SearchFilterModel filter)

@@ -181,6 +181,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 			}
 			else
 			{
+				Messenger.Send(EventMessageTypes.RefreshOrderPaymentTermTemplate, Model);
 				return true;
 			}
 		}
@@ -239,9 +240,9 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 				return item;
 			}).ToList());
 
-			// After loading, the first row is always marked deposit; this assumes the server
-			// returned at least one row, as First throws on an empty list.
-			Items.First().IsDeposit = true;
+			// After loading, the first row is always marked deposit; a new template has no rows.
+			if (Items.Count > 0)
+				Items.First().IsDeposit = true;
 		}
 
 		if (IsEditTemplate)

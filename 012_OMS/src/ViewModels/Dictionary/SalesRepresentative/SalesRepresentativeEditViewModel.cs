@@ -355,6 +355,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         {
             Model.Id = (await _salesRepresentativeService.Save(Model)).Id;
             Messenger.Send(EventMessageTypes.SalesRepresentativeAdded, Model);
+            Messenger.Send(EventMessageTypes.UpdateSalesRepresentatives, Model);
 
             return true;
         }

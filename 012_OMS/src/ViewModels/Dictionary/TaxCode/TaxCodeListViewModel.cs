@@ -114,6 +114,12 @@ public class TaxCodeListViewModel : ListViewModel<TaxCodeDto, TaxCodeFilter, Tax
         RaiseCanExecuteChanged();
     }
 
+    protected override void AttachEvents()
+    {
+        base.AttachEvents();
+        Messenger.Register<TaxCodeDto>(EventMessageTypes.AddedTaxCode, x => _ = RefreshData(), this);
+    }
+
     protected override void ShowEditDialog()
     {
         // Users without the ProductEditor role get no dialog and no message.

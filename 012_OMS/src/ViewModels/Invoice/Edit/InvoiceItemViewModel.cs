@@ -220,7 +220,7 @@ namespace OMS.ViewModels.Invoice.Edit
         [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(DisableValidation), RuleGroup = "Items Tab")]
         [Core.Attributes.NotNegativeRule(Order = 1, IsDisableValidationProperty = nameof(IsItemReturn), RuleGroup = "Items Tab")]
         [Core.Attributes.LessThanOrEqualsNumericRule(OppositeProperty = nameof(RealAvailableQty), IsDisableValidationProperty = nameof(DisableQtyCheck), ErrorMessage = "Only {0:0.#####} items available in stock", RuleGroup = "Items Tab")]
-        public virtual decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
+        public virtual decimal? Qty { get => Model.Qty; set { if (SetProperty(() => Qty, () => Model.Qty, Model, value)) CalculateAmount(); } }
 
         public decimal RealAvailableQty { get => _realAvailableQty; set => SetProperty(() => RealAvailableQty, ref _realAvailableQty, value); }
 
@@ -231,7 +231,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(DisableValidation), Order = 0, RuleGroup = "Items Tab")]
         [Core.Attributes.NotNegativeRule(Order = 1, IsEnableValidationProperty = nameof(NotNegativeRateValidationEnabled), ErrorMessage = "Negative Rate is not allowed", RuleGroup = "Items Tab")]
-        public virtual decimal? Rate { get => Model.Rate; set => SetProperty(() => Rate, () => Model.Rate, Model, value); }
+        public virtual decimal? Rate { get => Model.Rate; set { if (SetProperty(() => Rate, () => Model.Rate, Model, value)) CalculateAmount(); } }
 
         public bool DontOverrideRateOnCustomerChange => Model.Item?.DontOverrideRateOnCustomerChange ?? false;
 

@@ -171,11 +171,17 @@ public partial class SaleOrdersListViewModel :
 
             if (ViewParams.HasValue<SaleOrderType>("OrderType"))
             {
-                // Draft goes to the Draft bucket and every other type goes to Orders; either way
-                // the status is reset to Open and overrides any Customer parameter read above.
+                // Draft goes to the Draft bucket, Estimate to Estimates and every other type to
+                // Orders; either way the status is reset to Open and overrides any Customer
+                // parameter read above.
                 if (ViewParams.Get<SaleOrderType>("OrderType") == SaleOrderType.Draft)
                 {
                     _selectedBucket = SaleOrderBucket.Draft;
+                    _selectedStatus = SaleOrderStatus.Open;
+                }
+                else if (ViewParams.Get<SaleOrderType>("OrderType") == SaleOrderType.Estimate)
+                {
+                    _selectedBucket = SaleOrderBucket.Estimates;
                     _selectedStatus = SaleOrderStatus.Open;
                 }
                 else
@@ -185,14 +191,18 @@ public partial class SaleOrdersListViewModel :
                 }
 
                 // Without buckets the tab carries the draft state, so it must follow the bucket; a
-                // stale Drafts tab falls back to Unprocessed for a non-draft type.
+                // stale Drafts or Estimates tab falls back to Unprocessed for any other type.
                 if (!ShowBuckets)
                 {
                     if (SelectedBucket == SaleOrderBucket.Draft)
                     {
                         _selectedTab = SaleOrderListTab.Drafts;
                     }
-                    else if (_selectedTab == SaleOrderListTab.Drafts)
+                    else if (SelectedBucket == SaleOrderBucket.Estimates)
+                    {
+                        _selectedTab = SaleOrderListTab.Estimates;
+                    }
+                    else if (_selectedTab is SaleOrderListTab.Drafts or SaleOrderListTab.Estimates)
                     {
                         _selectedTab = SaleOrderListTab.Unprocessed;
                     }

@@ -615,7 +615,19 @@ namespace OMS.ViewModels.SaleOrder.List
             /// </summary>
             public bool CanUnselectAll => AvailableStatuses?.Any(x => x.Selected) == true;
             public bool AllStatusesSelected => _allStatusesSelected;
-            public SaleOrderListTab SelectedTab => _selectedTab;
+            public SaleOrderListTab SelectedTab
+            {
+                get => _selectedTab;
+                set
+                {
+                    _selectedTab = value;
+                    RaisePropertyChanged(() => SelectedTab);
+                    RaisePropertyChanged(() => OrderDateRange);
+                    InitAvailableStatuses();
+                    ColumnSelector?.Refresh();
+                    Search().Forget();
+                }
+            }
             #endregion
         }
     }

@@ -236,8 +236,8 @@ namespace OMS.ViewModels.SaleOrder.List
                 else return new List<SaleOrderBucket> { SelectedBucket };
             }
             // For example, an estimates-only view whose tab has no WaitingForPickupOrFulfilled
-            // bucket gets an empty list.
-            return SelectedTab.GetBuckets().Where(x => !ShowOnlyEstimates || x == SaleOrderBucket.WaitingForPickupOrFulfilled).ToList();
+            // bucket gets an empty list; a tab without buckets (All, Active, Quotes) sends none.
+            return SelectedTab.GetBuckets()?.Where(x => !ShowOnlyEstimates || x == SaleOrderBucket.WaitingForPickupOrFulfilled).ToList();
         }
 
         private void InitInventoryStatuses(CompanySettingsDto companySettings)

@@ -58,7 +58,7 @@ public class DiscountCampaignCustomerViewModel : EditViewModel<DiscountCampaignC
         set => _parentViewModel = new WeakReferenceEx<IDiscountCampaignCustomerParentViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.CustomerSelectionChanged(); } }
 
     public ObservableRangeCollection<CustomerShortDto> Customers
     {

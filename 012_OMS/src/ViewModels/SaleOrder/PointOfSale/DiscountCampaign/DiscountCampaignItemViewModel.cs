@@ -66,7 +66,7 @@ public class DiscountCampaignItemViewModel : EditViewModel<DiscountCampaignFilte
     /// </summary>
     public bool IsSelectionEnabled => SelectedItem != null;
 
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.SelectionChanged(); } }
 
     public DiscountCampaignViewModel ParentViewModel
     {

@@ -618,6 +618,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         {
             await SaveInternal();
             Messenger.Send<object>(EventMessageTypes.DiscountCampaignSaved, null);
+            Messenger.Send<object>(EventMessageTypes.DiscountCampaignListRefresh, null);
             NavigationManager.CloseWindow(content, new CloseParameter { IsCancel = false });
         }
 

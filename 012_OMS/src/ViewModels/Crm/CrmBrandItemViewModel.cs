@@ -40,7 +40,7 @@ public class CrmBrandItemViewModel : EditViewModel<CrmBrandDto>, ISelectableList
     set => _parentViewModel = new WeakReferenceEx<CrmBrandsListViewModel>(value);
   }
 
-  public bool Selected => _selected;
+  public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.SelectionChanged(); } }
 
 
   /// <summary>

@@ -155,7 +155,7 @@ namespace OMS.ViewModels.Deposit
         /// <summary>
         /// Gets the SelectedChartOfAccount.
         /// </summary>
-        public ChartOfAccountShortInfoDto SelectedChartOfAccount { get => _selectedChartOfAccount; set => _selectedChartOfAccount = value; }
+        public ChartOfAccountShortInfoDto SelectedChartOfAccount { get => _selectedChartOfAccount; set { _selectedChartOfAccount = value; RaisePropertyChanged(() => SelectedChartOfAccount); } }
         private ChartOfAccountShortInfoDto _selectedChartOfAccount;
 
         /// <summary>
@@ -166,20 +166,20 @@ namespace OMS.ViewModels.Deposit
         /// <summary>
         /// The deposit number
         /// </summary>
-        public string DepositNumber { get => _depositNumber; set => _depositNumber = value; }
+        public string DepositNumber { get => _depositNumber; set { _depositNumber = value; RaisePropertyChanged(() => DepositNumber); } }
         private string _depositNumber;
 
         /// <summary>
         /// Indicates if only the not synced deposits must be considered in the search
         /// </summary>
-        public bool NotSynced { get => _notSynced; set => _notSynced = value; }
+        public bool NotSynced { get => _notSynced; set { _notSynced = value; RaisePropertyChanged(() => NotSynced); } }
         private bool _notSynced;
         #region public properties
 
         /// <summary>
         /// Date filter
         /// </summary>
-        public DateRange.DateRange Date { get => _date; set => _date = value; }
+        public DateRange.DateRange Date { get => _date; set { _date = value; RaisePropertyChanged(() => Date); } }
         private DateRange.DateRange _date;
 
         /// <summary>

@@ -537,6 +537,16 @@ namespace OMS.ViewModels.Vendor
 
         #region Methods
         /// <summary>
+        /// The vendor window's Save reads this editor's state, so it is re-checked with this
+        /// editor's commands.
+        /// </summary>
+        public override void RaiseCanExecuteChanged()
+        {
+            base.RaiseCanExecuteChanged();
+            ParentViewModel?.CheckValidationStatus();
+        }
+
+        /// <summary>
         /// The order of checks matters. Unhandled errors fail at once. Overridden number-generation
         /// rows are checked only when they are shown and overridden. The validation manager runs
         /// last and must return Success; any other result counts as invalid.
@@ -818,8 +828,8 @@ namespace OMS.ViewModels.Vendor
 
         /// <summary>
         /// An empty DisplayName counts as unique without asking the server, because RequiredRule
-        /// already reports it. Only a server check notifies the parent, and that call has no null
-        /// guard on ParentViewModel.
+        /// already reports it. Each RaiseCanExecuteChanged also re-checks the parent; the server check
+        /// then calls it again, with no null guard on ParentViewModel.
         /// </summary>
         private async Task ValidateDisplayNameUnique()
         {

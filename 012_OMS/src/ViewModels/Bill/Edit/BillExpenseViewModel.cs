@@ -94,17 +94,35 @@ public class BillExpenseViewModel : EditViewModel<BillExpenseModel>
         set { _customers = value; RaisePropertyChanged(() => Customers); }
     }
 
+    /// <summary>
+    /// An account given to a blank row makes it a line: its validation starts, as a loaded line's
+    /// does, and the bill adds a new blank row when none is left.
+    /// </summary>
     [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-    public ChartOfAccountShortInfoDto? ChartOfAccount => Model.ChartOfAccount;
+    public ChartOfAccountShortInfoDto? ChartOfAccount
+    {
+        get => Model.ChartOfAccount;
+        set
+        {
+            if (SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value) && IsEmptyItem)
+            {
+                InitValidationManager(false);
+                ValidationManager.Enabled = DefaultValidationMode;
+                IsEmptyItem = false;
+                ParentViewModel?.CheckAddNewEmptyExpense();
+                ParentViewModel?.UpdateCounts();
+            }
+        }
+    }
 
     public CustomerShortDto? Customer { get => Model.Customer; set { Model.Customer = value; RaisePropertyChanged(() => Customer); } }
 
     public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
     [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-    public decimal? Amount => Model.Amount;
+    public decimal? Amount { get => Model.Amount; set { SetProperty(() => Amount, () => Model.Amount, Model, value); ParentViewModel?.UpdateTotal(); } }
 
-    public string? Memo => Model.Memo;
+    public string? Memo { get => Model.Memo; set => SetProperty(() => Memo, () => Model.Memo, Model, value); }
 
     public IList<Models.Shared.Base.NameDto>? LinkedOrders => Model.LinkedOrders;
 

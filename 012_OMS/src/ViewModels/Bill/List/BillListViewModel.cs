@@ -207,7 +207,7 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         if (SelectedModel?.Id == null)
             return;
 
-        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        if (_messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
         {
             await _billService.DeleteBill(new DeleteBillModel { Id = SelectedModel.Id.Value });
             await RefreshData();
@@ -384,8 +384,14 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         _navigationExplorer.ShowUserTaskEdit();
     }
 
+    protected override void ShowEditDialog()
+    {
+        _navigationExplorer.ShowBill();
+    }
+
     private void AddNew()
     {
+        ViewParams["Id"] = null;
         _navigationExplorer.ShowBill();
     }
 

@@ -184,18 +184,16 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-           
-            // A new template is saved; for an existing one the Id is returned as is and the
-            // second Save is never reached.
-            var savedId = Id is null ? await _expenseTemplateService.Save(Model) : (long?)(Id ?? await _expenseTemplateService.Save(Model));
+            // The filled rows are taken into the model before it is sent, new or existing.
+            if (SupportSave)
+                CommitChanges();
+            long? savedId = await _expenseTemplateService.Save(Model);
 
             window.SetGuiParameters("saved-id", savedId);
 
-            // A missing id counts as a failed save and skips committing changes.
+            // A missing id counts as a failed save.
             if (!savedId.HasValue)
                 return false;
-            if (SupportSave)
-                CommitChanges();
 
             return true;
         }

@@ -75,6 +75,7 @@ public partial class ExpenseTemplateItemViewModel : EditViewModel<ExpenseTemplat
     public virtual decimal? Qty
     {
         get { return Model.Qty; }
+        set { SetProperty(() => Qty, () => Model.Qty, Model, value); }
     }
 
     public ObservableRangeCollection<SellingItemModel> Items
@@ -132,7 +133,8 @@ public partial class ExpenseTemplateItemViewModel : EditViewModel<ExpenseTemplat
     #region Methods
 
     /// <summary>
-    /// Sets the chosen item on the model; Description and UnitOfMeasure are read from it.
+    /// Sets the chosen item on the model; Description and UnitOfMeasure are read from it. A row
+    /// picked from the trailing blank row becomes a line, and a new blank row follows it.
     /// </summary>
     private void SetItem(SellingItemModel item)
     {
@@ -140,6 +142,11 @@ public partial class ExpenseTemplateItemViewModel : EditViewModel<ExpenseTemplat
         {
             RaisePropertyChanged(() => Description);
             RaisePropertyChanged(() => UnitOfMeasure);
+            if (IsEmptyItem)
+            {
+                IsEmptyItem = false;
+                ParentViewModel?.CheckAddNewEmptyOrderItem();
+            }
         }
     }
 

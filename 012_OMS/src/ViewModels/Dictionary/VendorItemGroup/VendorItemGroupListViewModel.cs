@@ -108,6 +108,12 @@ public class VendorItemGroupListViewModel : ListViewModel<VendorItemGroupModel, 
         _explorer.ShowVendorItemGroupEdit();
     }
 
+    protected override void EditModel()
+    {
+        ViewParams["Id"] = SelectedModel?.Id;
+        ShowEditDialog();
+    }
+
     /// <summary>
     /// Clearing starts the refresh without waiting and returns at once, unlike the other list
     /// screens.

@@ -52,7 +52,7 @@ public class LandedCostAddFromOrderItemViewModel : EditViewModel<LandedCostAddFr
 
     public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetSelection(value); }
     bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     public bool IsHidden => _isHidden;
@@ -99,7 +99,8 @@ public class LandedCostAddFromOrderItemViewModel : EditViewModel<LandedCostAddFr
 
     /// <summary>
     /// Empty placeholder rows never take part in selection. After changing it, the amount is
-    /// revalidated, because its rules depend on Selected, and the parent's commands are refreshed.
+    /// revalidated, because its rules depend on Selected, the line becomes (or stops being) the
+    /// parent's checked source, and the parent's commands are refreshed.
     /// </summary>
     public void SetSelection(bool value)
     {
@@ -109,6 +110,8 @@ public class LandedCostAddFromOrderItemViewModel : EditViewModel<LandedCostAddFr
         _selected = value;
         RaisePropertyChanged(() => Selected);
         Validate(() => AmountToAllocate);
+        if (ParentViewModel != null && (value || ParentViewModel.CheckedFromOrderItem == this))
+            ParentViewModel.CheckedFromOrderItem = value ? this : null;
 
         ParentViewModel?.RaiseCanExecuteChanged();
     }

@@ -82,14 +82,14 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// The account and the amount are both required in the "Items Tab" validation group.
         /// </summary>
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
+        public ChartOfAccountShortInfoDto ChartOfAccount { get => Model.ChartOfAccount; set { if (SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value)) SetChartOfAccountInternal(value); } }
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public decimal? Amount => Model.Amount;
+        public decimal? Amount { get => Model.Amount; set { SetProperty(() => Amount, () => Model.Amount, Model, value); ParentViewModel.UpdateTotal(); } }
 
         public bool CreateLandedCost => Model.CreateLandedCost;
         public bool ShowOnPdf { get => Model.ShowOnPdf; set { Model.ShowOnPdf = value; RaisePropertyChanged(() => ShowOnPdf); } }
-        public string Memo => Model.Memo;
+        public string Memo { get => Model.Memo; set => SetProperty(() => Memo, () => Model.Memo, Model, value); }
         public IList<NameDto> Bills => Model.Bills;
 
         public override async Task Initialize()
@@ -146,7 +146,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 // this line as the empty one.
                 _isEmptyItem = false;
 
-                ParentViewModel.CheckAddNewEmptyOrderItem();
+                ParentViewModel.AddNewEmptyExpense();
                 ParentViewModel.UpdateCounts();
             }
         }

@@ -71,11 +71,13 @@ public class PurchaseOrderItemListItemViewModel : EditViewModel<PurchaseOrderIte
     public List<NameDto> ContainerNumbers => Model.ContainerNumbers;
 
     /// <summary>
-    /// Read-only so bindings cannot change selection; SetSelection raises the change notice.
+    /// A tick goes through SetSelection, which raises the change notice, and tells the list's
+    /// panel, whose Save needs a ticked row.
     /// </summary>
     public bool Selected
     {
         get => _selected;
+        set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); }
     }
 
     public void SetSelection(bool value)

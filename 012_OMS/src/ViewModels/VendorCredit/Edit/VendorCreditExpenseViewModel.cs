@@ -21,6 +21,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using OMS.ViewModels.Core.Attributes;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.Customer;
@@ -124,17 +125,29 @@ namespace OMS.ViewModels.VendorCredit.Edit
         public IList<string> LinkedExpenses { get => _linkedExpenses; set => _linkedExpenses = value; }
 
         /// <summary>
-        /// Account and Amount are both required and checked at the same validation order.
+        /// Account and Amount are both required and checked at the same validation order. An account
+        /// given to the blank row makes it a line, and a new blank row follows it.
         /// </summary>
         [RequiredRule(Order = 0)]
-        public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
+        public ChartOfAccountShortInfoDto ChartOfAccount
+        {
+            get => Model.ChartOfAccount;
+            set
+            {
+                if (SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value) && IsEmptyItem)
+                {
+                    IsEmptyItem = false;
+                    ParentViewModel?.AddNewEmptyExpence().Forget();
+                }
+            }
+        }
 
         public CustomerShortDto Customer { get => Model.Customer; set => Model.Customer = value; }
 
         [RequiredRule(Order = 0)]
-        public decimal? Amount => Model.Amount;
+        public decimal? Amount { get => Model.Amount; set { SetProperty(() => Amount, () => Model.Amount, Model, value); ParentViewModel?.UpdateTotal(); } }
 
-        public string Memo => Model.Memo;
+        public string Memo { get => Model.Memo; set => SetProperty(() => Memo, () => Model.Memo, Model, value); }
 
         public bool IsBillableAccount { get => _isBillableAccount; set => _isBillableAccount = value; }
 

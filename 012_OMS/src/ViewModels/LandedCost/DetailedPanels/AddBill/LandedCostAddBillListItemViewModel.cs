@@ -62,10 +62,10 @@ public class LandedCostAddBillListItemViewModel : EditViewModel<LandedCostBillOr
     public string Memo => Model.Memo;
 
     /// <summary>
-    /// Read-only for bindings; it can only change through SetSelection, which raises the change
-    /// notification.
+    /// A tick goes through SetSelection, which raises the change notification, and tells the
+    /// list's panel, whose Save needs a ticked row.
     /// </summary>
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     private void OpenLinkedDocument(INameModel model)
     {

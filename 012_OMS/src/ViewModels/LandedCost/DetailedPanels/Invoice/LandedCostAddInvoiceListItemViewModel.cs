@@ -61,7 +61,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.Invoice
         public DateTime InvoiceDate => Model.InvoiceDate;
         public string CustomerName => Model.CustomerName;
         public InvoiceType Status => Model.Status;
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         
         #endregion
         
@@ -84,7 +84,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.Invoice
         #region Methods
 
         /// <summary>
-        /// Selection is changed only through this method; Selected has no setter, so the change
+        /// Selection is changed through this method (Selected's setter calls it), so the change
         /// notification is raised here.
         /// </summary>
         public void SetSelection(bool value)

@@ -58,10 +58,10 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder
         public SaleOrderStatus Status => Model.Status;
 
         /// <summary>
-        /// Read-only for bindings; it changes only through SetSelection, which raises the
-        /// notification.
+        /// A tick goes through SetSelection, which raises the notification, and tells the list's
+        /// panel, whose Save needs a ticked row.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         #endregion

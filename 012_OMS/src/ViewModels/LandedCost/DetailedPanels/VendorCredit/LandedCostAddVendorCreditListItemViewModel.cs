@@ -73,9 +73,10 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit
         public VendorCreditStatus Status => Model.Status;
 
         /// <summary>
-        /// Read-only here; a change must go through SetSelection so the change notice is raised.
+        /// A tick goes through SetSelection, so the change notice is raised, and tells the list's
+        /// panel, whose Save needs a ticked row.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         #endregion
 

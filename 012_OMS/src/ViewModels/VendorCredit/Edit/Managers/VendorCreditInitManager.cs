@@ -303,6 +303,9 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
 
                 vm.Expences.Add(viewModel);
             }
+
+            // A blank row follows the loaded lines, so an expense can be entered.
+            await vm.AddNewEmptyExpence();
         }
 
         private async Task LoadCustomDataAsync(VendorCreditViewModel viewModel)

@@ -200,7 +200,23 @@ namespace OMS.ViewModels.Bill.List
 
         public IList<NameDto> ContainerNumbers => Model.ContainerNumbers;
 
-        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(this); } }
+        /// <summary>
+        /// A ticked bill takes the payment still unplaced and an unticked one gives its payment
+        /// back, as Select all does, before the list totals them.
+        /// </summary>
+        public bool Selected
+        {
+            get => _selected;
+            set
+            {
+                SetSelection(value);
+                if (Selected)
+                    ParentViewModel?.TrySetPayment(this);
+                else
+                    SetPayment(null, null);
+                ParentViewModel?.SelectionChanged(this);
+            }
+        }
         bool IOpenBillListItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
         bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 

@@ -102,7 +102,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         /// Required only while the row is not empty, so a blank trailing row never blocks a save.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
-        public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
+        public ChartOfAccountShortInfoDto ChartOfAccount { get => Model.ChartOfAccount; set { SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value); SetExpenseField(); } }
         public bool IsEmptyItem
         {
             get => _isEmptyItem;
@@ -117,8 +117,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         /// of the row is filled.
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
-        public decimal? Amount => Model.Amount;
-        public string Memo => Model.Memo;
+        public decimal? Amount { get => Model.Amount; set { SetProperty(() => Amount, () => Model.Amount, Model, value); SetExpenseField(); } }
+        public string Memo { get => Model.Memo; set { SetProperty(() => Memo, () => Model.Memo, Model, value); SetExpenseField(); } }
         public NameDto Bill => Model.Bill;
         public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
         public bool HasAttentionNeeded => AttentionNeededReason is not null;
@@ -191,6 +191,23 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
             this.Validate();
             RaiseErrorsChanged();
+        }
+
+        /// <summary>
+        /// A field typed into a row re-checks whether it is empty; a row that stops being empty
+        /// starts its validation, as a loaded row does, the trip keeps a blank row to type into
+        /// and its expense total follows.
+        /// </summary>
+        private void SetExpenseField()
+        {
+            if (IsEmptyItem)
+            {
+                InitValidationManager(false);
+                ValidationManager.Enabled = DefaultValidationMode;
+            }
+            CheckIsEmpty();
+            ParentViewModel?.CheckAddNewEmptyExpense();
+            ParentViewModel?.UpdateTotal();
         }
 
         public void SetSelection(bool value)

@@ -840,6 +840,8 @@ namespace OMS.ViewModels.Settings
             set
             {
                 _forwarderVendorType = value;
+                Model.ForwarderVendorTypeId = value?.Id;
+                Model.ForwarderVendorType = value;
                 OnPropertyChanged();
             }
         }
@@ -850,6 +852,8 @@ namespace OMS.ViewModels.Settings
             set
             {
                 _freightCompanyVendorType = value;
+                Model.FreightCompanyVendorTypeId = value?.Id;
+                Model.FreightCompanyVendorType = value;
                 OnPropertyChanged();
             }
         }

@@ -340,6 +340,8 @@ namespace OMS.ViewModels.User
 
                 return companyRoles;
             }
+            // The picked offered roles are folded into the flags; other role bits stay as they are.
+            set { SetProperty(() => SelectedCompanyRoles, () => Model.CompanyRole, Model, CompanyRoles.Aggregate(Model.CompanyRole, (roles, role) => value?.Contains(role) == true ? roles | role : roles & ~role)); }
         }
 
         public bool Active
@@ -395,6 +397,7 @@ namespace OMS.ViewModels.User
         public IList<RoleGroupDto> SelectedRoleGroups
         {
             get { return Model.RoleGroups; }
+            set { SetProperty(() => SelectedRoleGroups, () => Model.RoleGroups, Model, value); }
         }
 
         public int? AutoLogoutInterval

@@ -5,9 +5,9 @@ using Xunit;
 namespace OMS.Tests.Views;
 
 /// <summary>
-/// Each button that a view places does something when clicked: it binds a command, has a Click handler, cancels its
-/// dialog (IsCancel), or is named and its name is used by code (its view's code-behind, or, for a button in a template,
-/// the control's code that finds it by name).
+/// Each button that a view places does something when clicked: it binds a command (not its data context itself, as
+/// "{Binding}" does), has a Click handler, cancels its dialog (IsCancel), or is named and its name is used by code (its
+/// view's code-behind, or, for a button in a template, the control's code that finds it by name).
 /// </summary>
 public class ButtonActionTests
 {
@@ -28,7 +28,7 @@ public class ButtonActionTests
                 var attributes = button.Attributes().ToDictionary(a => a.Name.LocalName, a => a.Value);
                 var name = attributes.GetValueOrDefault("Name");
                 var inTemplate = button.Ancestors().Any(a => a.Name.LocalName == "ControlTemplate");
-                if (attributes.ContainsKey("Command") || attributes.ContainsKey("Click") || attributes.GetValueOrDefault("IsCancel") == "True"
+                if (attributes.TryGetValue("Command", out var command) && ViewBindings.PathOf(command) is not ("" or ".") || attributes.ContainsKey("Click") || attributes.GetValueOrDefault("IsCancel") == "True"
                     || (name != null && Regex.IsMatch(inTemplate ? code : codeBehind, $@"\b{name}\b")))
                 {
                     continue;

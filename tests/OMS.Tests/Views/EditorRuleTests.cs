@@ -1,4 +1,3 @@
-using System.Collections.Immutable;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
@@ -12,11 +11,14 @@ namespace OMS.Tests.Views;
 /// What an editor of OMS.dll does with the record it is opened on: it loads it by the "Id" view parameter, a server
 /// uniqueness rule re-validates once its check answers, the menu clears "Id" before it opens an editor for a new record,
 /// each type passed to OpenTransaction opens its screen, and Save stores the model through the server. Read from the
-/// assemblies' metadata and IL (RemoteCalls) and from the views, since loading the view models needs WPF.
+/// assemblies' metadata and IL (MethodCalls) and from the views, since loading the view models needs WPF.
 /// </summary>
 public class EditorRuleTests
 {
     private static readonly Func<string, bool> Remote = assembly => assembly == "OMS.Remote";
+
+    /// <summary>The names of the server calls that store a record (a uniqueness check or a load stores nothing).</summary>
+    private static readonly Regex Stores = new("Save|Update|Create|Add|Insert|Store");
 
     [Fact]
     public void An_editor_opened_with_an_id_loads_its_record_into_Id_from_its_start()
@@ -31,9 +33,9 @@ public class EditorRuleTests
             ["CloseCashRegisterViewModel"] = "loads the closing through OMS.CashRegister's CashRegisterService (part 039)",
         };
         using var context = ViewJoinTests.MetadataContext();
-        using var calls = new RemoteCalls();
+        using var calls = new MethodCalls();
         var faults = new List<string>();
-        foreach (var type in Types(context).Where(type => !type.IsAbstract))
+        foreach (var type in ViewBindings.OmsTypes(context).Where(type => !type.IsAbstract))
         {
             var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
             var reads = IdReads(calls, handle).ToList();
@@ -44,27 +46,35 @@ public class EditorRuleTests
 
             // The start loads the model: it reaches a server call that returns the model's type, itself or through the
             // methods of other classes of OMS.dll that it calls (an init manager), however deep.
-            var start = new[] { "Initialize", "InitializeInternal", "OnInitialized" }.SelectMany(name => calls.Bodies(handle, name)).SelectMany(calls.Calls).ToList();
-            if (start.Any(call => call.Name is "RefreshData" or "DrillDown"))
+            var bodies = new[] { "Initialize", "InitializeInternal", "OnInitialized" }.SelectMany(name => calls.Bodies(handle, name)).ToList();
+            if (bodies.SelectMany(calls.Calls).Any(call => call.Name is "RefreshData" or "DrillDown"))
             {
-                start.AddRange(calls.Bodies(handle, "RefreshDataInternal").SelectMany(calls.Calls));
+                bodies.AddRange(calls.Bodies(handle, "RefreshDataInternal"));
             }
 
+            var start = bodies.SelectMany(calls.Calls).ToList();
             var chain = calls.ClassChain(handle).ToHashSet();
-            var handedOn = new List<(string Assembly, string Name, EntityHandle Method, EntityHandle Parent)>();
             var followed = new HashSet<(EntityHandle, string)>();
-            for (var next = start; next.Count > 0; handedOn.AddRange(next))
+            for (var next = start; next.Count > 0;)
             {
-                next = next.Where(call => call.Parent.Kind == HandleKind.TypeDefinition && followed.Add((call.Parent, call.Name)))
-                    .SelectMany(call => calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name)).SelectMany(calls.Calls).ToList();
+                var handedOn = next.Where(call => call.Parent.Kind == HandleKind.TypeDefinition && followed.Add((call.Parent, call.Name)))
+                    .SelectMany(call => calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name)).ToList();
+                bodies.AddRange(handedOn);
+                next = handedOn.SelectMany(calls.Calls).ToList();
             }
 
             // A document on the bases of OMS.ViewModels.Core loads through them and its init manager: there the test asks only
-            // that the start reaches the server.
+            // that the start reaches the server. A plain editor keeps what it loads: neither the call nor its await is
+            // followed by a pop of its value.
             var plain = Model(type, true) != null;
-            if (!start.Concat(handedOn).Any(call => Remote(call.Assembly) && (!plain || Regex.IsMatch(Signature(calls.Reader, call.Method).ReturnType, $@"(^|<){model.Name}(>|$)"))))
+            bool IsModel(string name) => !plain || Regex.IsMatch(name, $@"(^|<){model.Name}(>|$)");
+            var values = bodies.Select(body => calls.Instructions(body).ToList()).SelectMany(il => il.Zip(il.Skip(1)))
+                .Where(pair => pair.First.Code.FlowControl == FlowControl.Call).Select(pair => (Call: calls.Callee(pair.First.Token), pair.First.Token, Kept: pair.Second.Code != OpCodes.Pop)).ToList();
+            var loads = values.Where(value => Remote(value.Call.Assembly) && IsModel(calls.Signature(value.Call.Method).ReturnType)).ToList();
+            var awaits = values.Where(value => plain && value.Call.Name == "GetResult" && IsModel(calls.DeclaredType(value.Token))).ToList();
+            if (loads.Count == 0 || !loads.Any(load => load.Kept) || awaits.Count > 0 && !awaits.Any(value => value.Kept))
             {
-                faults.Add($"{type.Name}: opened with an id, its start loads no {model.Name} from the server");
+                faults.Add($"{type.Name}: opened with an id, its start {(loads.Count == 0 ? "loads no" : "drops the")} {model.Name} from the server");
             }
 
             // Save tells a new record from a stored one by Id, so the id read goes there.
@@ -84,9 +94,9 @@ public class EditorRuleTests
     public void A_server_uniqueness_rule_revalidates_its_property_when_its_check_answers()
     {
         using var context = ViewJoinTests.MetadataContext();
-        using var calls = new RemoteCalls();
+        using var calls = new MethodCalls();
         var faults = new List<string>();
-        foreach (var type in Types(context))
+        foreach (var type in ViewBindings.OmsTypes(context))
         {
             var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
             foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
@@ -109,10 +119,19 @@ public class EditorRuleTests
                 bool WritesFlag(string method) => writers.TryGetValue(method, out var known) ? known
                     : writers[method] = calls.Bodies(handle, method).Any(body => calls.Instructions(body).Any(i => Writes(calls, i, field, flag)));
                 if (startsTrue != true && !calls.Bodies(handle, entry).Any(body => WritesThenValidates(calls, body, flag, field, property.Name,
-                        (parent, name) => chain.Contains(OuterType(calls, parent)) && WritesFlag(name), flagValidates)))
+                        (parent, name) => chain.Contains(calls.OuterType(parent)) && WritesFlag(name), flagValidates)))
                 {
                     faults.Add($"{type.Name}.{property.Name}: its {(property.SetMethod == null ? "start" : "setter")} reaches no method that sets {flag} and then validates {property.Name}"
                         + (startsTrue == false ? $", and {flag} does not start true" : ""));
+                }
+                else if (property.SetMethod != null && calls.Named(handle, entry).Select(body => calls.Instructions(body).ToList()).Any(il =>
+                    il.FindIndex(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is { Parent.Kind: HandleKind.TypeDefinition } callee
+                        && callee.Name != "set_" + flag && chain.Contains(calls.OuterType((TypeDefinitionHandle)callee.Parent)) && WritesFlag(callee.Name)) is var check and >= 0
+                    && il.FindIndex(i => !Writes(calls, i, field, flag) && (i.Code == OpCodes.Stfld
+                        || i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name is var name && (name.StartsWith("SetProperty") || name.StartsWith("set_")))) > check))
+                {
+                    // The check asks the server about the value the property holds, so the setter stores the new one first.
+                    faults.Add($"{type.Name}.{property.Name}: its setter checks {flag} before it stores the value");
                 }
             }
         }
@@ -125,7 +144,7 @@ public class EditorRuleTests
     {
         var root = MainMenuTests.RepositoryRoot();
         using var context = ViewJoinTests.MetadataContext();
-        using var calls = new RemoteCalls();
+        using var calls = new MethodCalls();
         var locator = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.Locators.DependencyLocator", true)!;
 
         // Each view of OMS.dll that takes its view model from the locator, by the view's class name.
@@ -144,7 +163,7 @@ public class EditorRuleTests
         // Each menu command, and each list's own New (a NewModel of OMS.dll, which the base's "Id" = null does not run before).
         var openers = main.GetProperties().Where(p => p.Name.EndsWith("Command"))
             .Select(command => ($"MainViewModel.{command.Name}", new[] { (MethodDefinitionHandle)MetadataTokens.EntityHandle(command.GetMethod!.MetadataToken) }.AsEnumerable()))
-            .Concat(Types(context).Where(type => ViewBindings.Derives(type, "ListViewModel`3"))
+            .Concat(ViewBindings.OmsTypes(context).Where(type => ViewBindings.Derives(type, "ListViewModel`3"))
                 .Select(list => ($"{list.Name}.NewModel", calls.Bodies((TypeDefinitionHandle)MetadataTokens.EntityHandle(list.MetadataToken), "NewModel"))));
         var faults = new List<string>();
         foreach (var (opener, bodies) in openers)
@@ -167,9 +186,8 @@ public class EditorRuleTests
     [Fact]
     public void Every_type_that_a_caller_passes_to_OpenTransaction_has_its_case()
     {
-        // Passed by design to open nothing here, with the reason. A name the enum gained since the first commit, by which
-        // its callers mean another document, opens that document's case once it is made an alias of its value (issue 79
-        // item 8, enum aliases).
+        // Passed by design to open nothing here, with the reason. A name beside the enum's own values, by which its callers
+        // mean another document, opens that document's case as an alias of that document's value (EnumAliasTests).
         Dictionary<string, string> byDesign = new()
         {
             ["ProformaInvoice"] = "its callers mean an invoice (a proforma is an Invoice of InvoiceType.ProformaInvoice), but the payments-by-customer report tests Invoice and ProformaInvoice in turn: as one value, each invoice link there would open the invoice editor as well as its quick view",
@@ -210,7 +228,7 @@ public class EditorRuleTests
             ["CreditCardCredit"] = "no screen of this program opens one",
             ["InventoryCountRequest"] = "a count request is edited in its list; no screen opens one",
         };
-        using var helper = new RemoteCalls();
+        using var helper = new MethodCalls();
         var navigation = helper.Reader.TypeDefinitions.Single(t => helper.Reader.GetString(helper.Reader.GetTypeDefinition(t).Name) == "TransactionNavigationHelper");
 
         // The body that switches on model.TransactionDocumentType: where it reads it.
@@ -224,7 +242,7 @@ public class EditorRuleTests
         var faults = new SortedSet<string>();
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll", "OMS.ViewModels.Core.dll" })
         {
-            using var calls = new RemoteCalls(assembly);
+            using var calls = new MethodCalls(assembly);
             foreach (var type in calls.Reader.TypeDefinitions)
             {
                 foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
@@ -235,7 +253,7 @@ public class EditorRuleTests
                         if (name != null && Landing(helper, switchBody, start, value!.Value) == noCase
                             && !Enum.GetNames(enumType).Any(other => byDesign.ContainsKey(other) && Convert.ToInt64(Enum.Parse(enumType, other)) == value))
                         {
-                            faults.Add($"BusinessObjectType.{name} (passed by {calls.Reader.GetString(calls.Reader.GetTypeDefinition(OuterType(calls, type)).Name)}) has no case");
+                            faults.Add($"BusinessObjectType.{name} (passed by {calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(type)).Name)}) has no case");
                         }
                     }
                 }
@@ -248,7 +266,7 @@ public class EditorRuleTests
     [Fact]
     public void Save_stores_through_SaveModelAsync_and_each_SaveModelAsync_reaches_the_server()
     {
-        using (var core = new RemoteCalls("OMS.ViewModels.Core.dll"))
+        using (var core = new MethodCalls("OMS.ViewModels.Core.dll"))
         {
             var editViewModel = core.Reader.TypeDefinitions.Single(t => core.Reader.GetString(core.Reader.GetTypeDefinition(t).Name) == "EditViewModel`1");
             Assert.True(core.Reaches(editViewModel, "Save", (assembly, name) => assembly == "" && name == "SaveModelAsync"), "EditViewModel<T>.Save does not call SaveModelAsync");
@@ -262,26 +280,13 @@ public class EditorRuleTests
             ["PayOutsViewModel"] = "stores the pay-out through OMS.CashRegister's CashRegisterService (part 039)",
             ["EndOfRegisterDayViewModel"] = "stores nothing itself: it hands the register and the day to the register closing its opener shows",
         };
-        using var calls = new RemoteCalls();
+        using var calls = new MethodCalls();
         var faults = calls.Reader.TypeDefinitions
             .Where(type => calls.Reader.GetTypeDefinition(type).GetMethods().Any(m => calls.Reader.GetString(calls.Reader.GetMethodDefinition(m).Name) == "SaveModelAsync"))
-            .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !byDesign.ContainsKey(name) && !calls.Reaches(type, "SaveModelAsync", Remote) ? name : null)
+            .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !byDesign.ContainsKey(name) && !calls.Reaches(type, "SaveModelAsync", (assembly, method) => Remote(assembly) && Stores.IsMatch(method)) ? name : null)
             .OfType<string>().ToList();
 
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Select(name => name + ".SaveModelAsync stores nothing on the server")));
-    }
-
-    /// <summary>The types of OMS.dll that the context can read.</summary>
-    private static IEnumerable<Type> Types(MetadataLoadContext context)
-    {
-        try
-        {
-            return context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetTypes();
-        }
-        catch (ReflectionTypeLoadException exception)
-        {
-            return exception.Types.OfType<Type>();
-        }
     }
 
     /// <summary>
@@ -312,7 +317,7 @@ public class EditorRuleTests
     /// Where the class's start (InitViewParamsInternal, Initialize, InitializeInternal, OnInitialized and what they run)
     /// reads the "Id" view parameter: whether the value read is stored into Id right away.
     /// </summary>
-    private static IEnumerable<bool> IdReads(RemoteCalls calls, TypeDefinitionHandle type)
+    private static IEnumerable<bool> IdReads(MethodCalls calls, TypeDefinitionHandle type)
     {
         foreach (var body in new[] { "InitViewParamsInternal", "Initialize", "InitializeInternal", "OnInitialized" }.SelectMany(name => calls.Bodies(type, name)).Distinct())
         {
@@ -339,7 +344,7 @@ public class EditorRuleTests
     /// Whether the flag's field starts true in the constructor and no method of the class writes the flag again (true),
     /// or is written elsewhere (null), or never starts true (false).
     /// </summary>
-    private static bool? StartsTrue(RemoteCalls calls, TypeDefinitionHandle type, string field, string flag)
+    private static bool? StartsTrue(MethodCalls calls, TypeDefinitionHandle type, string field, string flag)
     {
         var methods = calls.Reader.GetTypeDefinition(type).GetMethods().Concat(calls.Reader.GetTypeDefinition(type).GetNestedTypes()
             .Select(calls.Reader.GetTypeDefinition).SelectMany(n => n.GetMethods())).Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0).ToList();
@@ -355,7 +360,7 @@ public class EditorRuleTests
     /// where no flag is named) and after that validates the property named (an expression of its getter, then Validate),
     /// or sets it through the flag's setter where that validates the property.
     /// </summary>
-    private static bool WritesThenValidates(RemoteCalls calls, MethodDefinitionHandle body, string? flag, string field, string property,
+    private static bool WritesThenValidates(MethodCalls calls, MethodDefinitionHandle body, string? flag, string field, string property,
         Func<TypeDefinitionHandle, string, bool> writer, bool flagValidates = false)
     {
         var il = calls.Instructions(body).ToList();
@@ -371,7 +376,7 @@ public class EditorRuleTests
         return named >= 0 && il.FindIndex(named, i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name == "Validate") >= 0;
     }
 
-    private static bool Writes(RemoteCalls calls, (OpCode Code, int Token, int End) instruction, string field, string? flag) =>
+    private static bool Writes(MethodCalls calls, (OpCode Code, int Token, int End) instruction, string field, string? flag) =>
         instruction.Code == OpCodes.Stfld && MetadataTokens.EntityHandle(instruction.Token) is { Kind: HandleKind.FieldDefinition } handle
             && calls.Reader.GetString(calls.Reader.GetFieldDefinition((FieldDefinitionHandle)handle).Name) is var name && (name == field || name == $"<{flag}>k__BackingField")
         || instruction.Code.FlowControl == FlowControl.Call && calls.Callee(instruction.Token).Name == "set_" + flag;
@@ -381,7 +386,7 @@ public class EditorRuleTests
     /// opens a view through NavigationManager; through the lambdas, the methods of MainViewModel and the navigation
     /// explorers of OMS.dll it calls or hands on (an async method's body in its state machine).
     /// </summary>
-    private static IEnumerable<string?> Opens(RemoteCalls calls, MethodDefinitionHandle body, HashSet<MethodDefinitionHandle> seen)
+    private static IEnumerable<string?> Opens(MethodCalls calls, MethodDefinitionHandle body, HashSet<MethodDefinitionHandle> seen)
     {
         if (!seen.Add(body) || calls.Reader.GetMethodDefinition(body).RelativeVirtualAddress == 0)
         {
@@ -419,7 +424,7 @@ public class EditorRuleTests
                 }
             }
             else if (method.Kind == HandleKind.MethodDefinition && parent.Kind == HandleKind.TypeDefinition
-                     && calls.Reader.GetString(calls.Reader.GetTypeDefinition(OuterType(calls, (TypeDefinitionHandle)parent)).Name) is "MainViewModel" or "NavigationExplorer")
+                     && calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType((TypeDefinitionHandle)parent)).Name) is "MainViewModel" or "NavigationExplorer")
             {
                 var declaring = calls.Reader.GetTypeDefinition((TypeDefinitionHandle)parent);
                 var machine = declaring.GetNestedTypes().Select(calls.Reader.GetTypeDefinition)
@@ -432,23 +437,12 @@ public class EditorRuleTests
         }
     }
 
-    /// <summary>The type a nested (compiler-made) type sits in.</summary>
-    private static TypeDefinitionHandle OuterType(RemoteCalls calls, TypeDefinitionHandle type)
-    {
-        while (!calls.Reader.GetTypeDefinition(type).GetDeclaringType().IsNil)
-        {
-            type = calls.Reader.GetTypeDefinition(type).GetDeclaringType();
-        }
-
-        return type;
-    }
-
     /// <summary>
     /// Where a switch lands for the value a body reads at that instruction: the value is followed through locals and
     /// fields into the switch's decision tree (constants, sub, compares, branches and switch tables) until an instruction
     /// of another kind, whose offset is returned.
     /// </summary>
-    private static int Landing(RemoteCalls calls, MethodDefinitionHandle body, int start, long value)
+    private static int Landing(MethodCalls calls, MethodDefinitionHandle body, int start, long value)
     {
         var il = calls.Instructions(body).ToList();
         var bytes = calls.IL(body);
@@ -517,7 +511,7 @@ public class EditorRuleTests
     /// The constant each call in the body to a method of that name, whose first parameter is of that type, gets as that
     /// argument (null where it is not a constant), by the IL's stack.
     /// </summary>
-    private static IEnumerable<long?> FirstArguments(RemoteCalls calls, MethodDefinitionHandle body, string method, string parameterType)
+    private static IEnumerable<long?> FirstArguments(MethodCalls calls, MethodDefinitionHandle body, string method, string parameterType)
     {
         var (stack, states, jumped) = (new List<long?>(), new Dictionary<int, List<long?>>(), false);
         var il = calls.Instructions(body).ToList();
@@ -530,11 +524,11 @@ public class EditorRuleTests
                 stack = states.TryGetValue(start, out var state) ? [.. state] : jumped ? [] : stack;
             }
 
-            var (pops, pushes) = (Count(code.StackBehaviourPop.ToString()), Count(code.StackBehaviourPush.ToString()));
+            var (pops, pushes) = (MethodCalls.Count(code.StackBehaviourPop.ToString()), MethodCalls.Count(code.StackBehaviourPush.ToString()));
             if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli)
             {
                 var callee = calls.Callee(token);
-                var signature = Signature(calls.Reader, callee.Method);
+                var signature = calls.Signature(callee.Method);
                 (pops, pushes) = (signature.ParameterTypes.Length + (signature.Header.IsInstance && code != OpCodes.Newobj ? 1 : 0),
                     code == OpCodes.Newobj || signature.ReturnType != "Void" ? 1 : 0);
                 if (callee.Name == method && signature.ParameterTypes.FirstOrDefault() == parameterType && stack.Count >= signature.ParameterTypes.Length)
@@ -554,32 +548,5 @@ public class EditorRuleTests
 
             jumped = code.FlowControl is FlowControl.Branch or FlowControl.Return or FlowControl.Throw;
         }
-    }
-
-    /// <summary>The values an opcode pops or pushes, by the name of its stack behaviour (Popi_popi pops two).</summary>
-    private static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
-
-    /// <summary>A method's signature, its types by name.</summary>
-    private static MethodSignature<string> Signature(MetadataReader reader, EntityHandle method) => method.Kind == HandleKind.MethodDefinition
-        ? reader.GetMethodDefinition((MethodDefinitionHandle)method).DecodeSignature(new TypeNames(), null)
-        : reader.GetMemberReference((MemberReferenceHandle)method).DecodeMethodSignature(new TypeNames(), null);
-
-    /// <summary>Names the types of a signature: a class by its name (a generic one's with its arguments: Task`1&lt;NameDto&gt;), a primitive by its code.</summary>
-    private sealed class TypeNames : ISignatureTypeProvider<string, object?>
-    {
-        public string GetPrimitiveType(PrimitiveTypeCode typeCode) => typeCode.ToString();
-        public string GetTypeFromDefinition(MetadataReader reader, TypeDefinitionHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeDefinition(handle).Name);
-        public string GetTypeFromReference(MetadataReader reader, TypeReferenceHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeReference(handle).Name);
-        public string GetTypeFromSpecification(MetadataReader reader, object? genericContext, TypeSpecificationHandle handle, byte rawTypeKind) => "";
-        public string GetSZArrayType(string elementType) => elementType + "[]";
-        public string GetArrayType(string elementType, ArrayShape shape) => elementType + "[]";
-        public string GetByReferenceType(string elementType) => elementType + "&";
-        public string GetPointerType(string elementType) => elementType + "*";
-        public string GetPinnedType(string elementType) => elementType;
-        public string GetModifiedType(string modifier, string unmodifiedType, bool isRequired) => unmodifiedType;
-        public string GetGenericInstantiation(string genericType, ImmutableArray<string> typeArguments) => $"{genericType}<{string.Join(",", typeArguments)}>";
-        public string GetGenericMethodParameter(object? genericContext, int index) => "";
-        public string GetGenericTypeParameter(object? genericContext, int index) => "";
-        public string GetFunctionPointerType(MethodSignature<string> signature) => "";
     }
 }

@@ -3,10 +3,10 @@ using Xunit;
 namespace OMS.Tests.Views;
 
 /// <summary>
-/// A name that the code reads and the first commit's enum lacked is another name of the value the code means, not a new
-/// value: where one place writes one name and another reads the other, or the server knows only the first commit's
-/// values, a new value matches nothing. Each name below was added since the first commit and was reviewed against what
-/// its readers and writers mean; it stands for the value named beside it. Read from the built assemblies' metadata.
+/// A name that the code reads beside the enum's own values is another name of the value the code means, not a new
+/// value: where one place writes one name and another reads the other, or the server knows only the enum's own
+/// values, a new value matches nothing. Each name below was reviewed against what its readers and writers mean; it
+/// stands for the value named beside it. Read from the built assemblies' metadata.
 /// </summary>
 public class EnumAliasTests
 {
@@ -43,13 +43,13 @@ public class EnumAliasTests
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus", "Back", "BackOrder" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus", "Backordered", "BackOrder" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.SuggestPurchaseOrderSplitDateRanges", "Weeks", "Week" },
-        // The print station and the report designer read these; the labels are stored and sent under the first commit's names.
+        // The print station and the report designer read these; the labels are stored and sent under the enum's own names.
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "CaseBarcode", "CaseBarcodeLabel" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "ItemReceipt", "ItemReceiptReport" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "PalletAddress", "PalletAddressLabel" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "CartonLabels", "CartonLabel" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "SoPoAddress", "SoPoAddressLabel" },
-        // OpenTransaction's callers and the other readers pass these for the document of the first commit's value, which the server knows.
+        // OpenTransaction's callers and the other readers pass these for the document of the enum's own value, which the server knows.
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "BIL", "Bill" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "LinkedBill", "Bill" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CLT", "ContainerLoadOrder" },

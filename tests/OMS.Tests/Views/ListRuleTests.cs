@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using Xunit;
 
@@ -20,6 +21,7 @@ public class ListRuleTests
     public void A_list_whose_view_binds_Delete_reaches_a_delete_of_its_service()
     {
         using var views = new ViewBindings();
+        using var assemblies = new Assemblies();
         var failures = new List<string>();
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
         {
@@ -28,7 +30,7 @@ public class ListRuleTests
                 continue;
             }
 
-            using var calls = new MethodCalls(Path.GetFileName(list.Assembly.Location));
+            var calls = assemblies.Of(list);
             var type = calls.Type(list.FullName!);
             var command = calls.Delegates(type, "get_DeleteCommand");
             var reached = calls.Reached(type, command.Count > 0 ? calls.Name(command[0]) : "Delete");
@@ -75,8 +77,13 @@ public class ListRuleTests
                     continue;
                 }
 
+                // The setter's own RaisePropertyChanged() with no name (null), or RaisePropertiesChanged(), raises every property.
                 bool Raises(string method) => calls.Reached(handle, method) is var reached
-                    && (reached.Contains((MethodCalls.Token, "get_" + property.Name)) || reached.Contains((MethodCalls.Token, property.Name)));
+                    && (reached.Contains((MethodCalls.Token, "get_" + property.Name)) || reached.Contains((MethodCalls.Token, property.Name)))
+                    || method == "set_" + property.Name && calls.Named(handle, method).Select(body => calls.Instructions(body).ToList()).Any(body => body.Zip(body.Skip(1))
+                        .Any(pair => pair.Second.Code.FlowControl == FlowControl.Call && calls.Callee(pair.Second.Token) is var callee
+                            && (callee.Name == "RaisePropertyChanged" && pair.First.Code == OpCodes.Ldnull
+                                || callee.Name == "RaisePropertiesChanged" && calls.Signature(callee.Method).ParameterTypes.Length == 0)));
                 var writers = calls.Writers(field);
                 if (!Raises("set_" + property.Name))
                 {
@@ -138,19 +145,20 @@ public class ListRuleTests
     /// <summary>
     /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input)
     /// offers a search (RefreshCommand, or its filter's SearchCommand), as the Driver and Zone list views do; one whose
-    /// view model overrides ShowEditDialog offers NewCommand and EditCommand; one that shows its Items, which load a page
-    /// at a time, offers LoadMoreCommand, as its siblings do.
+    /// view model overrides ShowEditDialog offers NewCommand and EditCommand, and one that offers the base's NewCommand or
+    /// EditCommand overrides ShowEditDialog (or the command's NewModel or EditModel), and for the base's EditModel lists
+    /// IBaseListItemModel rows, whose Id it hands the editor; one that shows its Items, which load a page at a time,
+    /// offers LoadMoreCommand, as its siblings do.
     /// </summary>
     [Fact]
     public void A_list_view_offers_its_search_its_editor_and_its_next_page()
     {
         using var views = new ViewBindings();
+        using var assemblies = new Assemblies();
         var failures = new List<string>();
-        var cache = new Dictionary<string, MethodCalls>();
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
         {
-            var assembly = Path.GetFileName(list.Assembly.Location);
-            var calls = cache.TryGetValue(assembly, out var known) ? known : cache[assembly] = new MethodCalls(assembly);
+            var calls = assemblies.Of(list);
             var type = calls.Type(list.FullName!);
             var paths = bound.Select(binding => binding.Path).ToHashSet();
             var file = bound[0].File;
@@ -164,21 +172,33 @@ public class ListRuleTests
                 failures.Add($"{file}: {list.Name} filters by {string.Join(", ", filters)} but offers no search");
             }
 
-            if (calls.ClassChain(type).Any(own => calls.Declares(own, "ShowEditDialog")))
+            var chain = calls.ClassChain(type).Select(own => calls.FullName(own)).ToHashSet();
+            bool Own(string method) => calls.ClassChain(type).Any(own => calls.Declares(own, method));
+            if (Own("ShowEditDialog"))
             {
                 failures.AddRange(new[] { "NewCommand", "EditCommand" }.Where(command => !Offers(command) && !(command == "NewCommand" && NoNew.ContainsKey(list.Name)))
                     .Select(command => $"{file}: {list.Name} opens its editor but offers no {command}"));
+            }
+
+            // The base's Edit and New run the base's empty ShowEditDialog; its Edit sets "Id" from an IBaseListItemModel
+            // (or IBaseUListItemModel) row only.
+            foreach (var (command, handler) in new[] { ("EditCommand", "EditModel"), ("NewCommand", "NewModel") }.Where(run => paths.Contains(run.Item1) && !Own("get_" + run.Item1)))
+            {
+                if (!Own("ShowEditDialog") && (!Own(handler) || calls.Reached(type, handler).Any(call => call.Name == "ShowEditDialog" || call.Name == handler && !chain.Contains(call.Type))))
+                {
+                    failures.Add($"{file}: {list.Name}'s {command} runs the base's empty ShowEditDialog");
+                }
+                else if (command == "EditCommand" && !Own(handler) && ViewBindings.Property(list, "SelectedModel") is { } selected && ViewBindings.Try(() => selected.PropertyType) is { } row
+                    && ViewBindings.Try(() => row.GetInterfaces().Append(row).Select(face => face.Name).ToList()) is { } kinds && !kinds.Intersect(["IBaseListItemModel", "IBaseUListItemModel"]).Any())
+                {
+                    failures.Add($"{file}: {list.Name}'s EditCommand sets no \"Id\": its row {row.Name} is no IBaseListItemModel");
+                }
             }
 
             if (bound.Any(binding => binding.Attribute == "ItemsSource" && binding.Path == "Items") && !Offers("LoadMoreCommand") && !OnePage.ContainsKey(list.Name))
             {
                 failures.Add($"{file}: {list.Name} shows its first page only");
             }
-        }
-
-        foreach (var calls in cache.Values)
-        {
-            calls.Dispose();
         }
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
@@ -194,9 +214,10 @@ public class ListRuleTests
     };
 
     /// <summary>
-    /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a command's can-execute reads
-    /// (a command of the ListViewModel subclass's own class, or its CanDelete, CanEditModel or CanSave) has a Selected that can be set (its own
-    /// setter, or ISelectableItemViewModel's), whose setter tells its list (reads the list it belongs to) and re-checks
+    /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a view model's command or Save
+    /// reads (a command of its own class, or its Save or SaveModelAsync, however deep) has a Selected that can be set (its
+    /// own setter, or ISelectableItemViewModel's). Where a can-execute of a list reads it (a command of the ListViewModel
+    /// subclass's own class, or its CanDelete, CanEditModel or CanSave), the setter tells its list (reads the list it belongs to) and re-checks
     /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
     /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: each grid that shows the rows
     /// has a column on Selected, or, not read-only, generates its columns (a DataGrid unless AutoGenerateColumns is False)
@@ -206,28 +227,25 @@ public class ListRuleTests
     public void A_row_that_a_command_reads_the_tick_of_can_be_ticked_and_tells_its_list()
     {
         using var views = new ViewBindings();
-        var cache = new Dictionary<string, MethodCalls>();
-        MethodCalls Calls(Type type)
-        {
-            var assembly = Path.GetFileName(type.Assembly.Location);
-            return cache.TryGetValue(assembly, out var calls) ? calls : cache[assembly] = new MethodCalls(assembly);
-        }
+        using var assemblies = new Assemblies();
 
         static string Name(Type type) => (ViewBindings.Try(() => type.IsGenericType ? type.GetGenericTypeDefinition() : type) ?? type).FullName ?? type.Name;
         static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(Name)
             .Concat(ViewBindings.Try(() => type.GetInterfaces().Select(Name)) ?? []).Where(name => name != "System.Object").ToHashSet();
 
         var failures = new List<string>();
-        var oms = Calls(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
-        foreach (var list in views.OmsTypes().Where(type => ViewBindings.Derives(type, "ListViewModel`3")))
+        var oms = assemblies.Of(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
+        foreach (var list in views.OmsTypes().Where(type => !type.IsInterface && ViewBindings.Derives(type, "BaseViewModel")))
         {
             var handle = oms.Type(list.FullName!);
             var commands = (ViewBindings.Try(() => list.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public)) ?? [])
-                .Where(property => property.Name.EndsWith("Command")).Select(property => oms.Delegates(handle, "get_" + property.Name))
-                .Where(handed => handed.Count >= 2).Select(handed => oms.Name(handed[1]));
-            var rows = commands.Concat(BaseCanExecutes.Where(can => oms.ClassChain(handle).Any(own => oms.Declares(own, can))))
-                .SelectMany(can => oms.Reached(handle, can)).Where(call => call.Name == "get_Selected").Select(call => call.Type).ToHashSet();
-            foreach (var rowName in rows)
+                .Where(property => property.Name.EndsWith("Command")).Select(property => oms.Delegates(handle, "get_" + property.Name)).ToList();
+            static HashSet<string> Ticked(IEnumerable<(string Type, string Name)> reached) => reached.Where(call => call.Name == "get_Selected").Select(call => call.Type).ToHashSet();
+            var rows = !ViewBindings.Derives(list, "ListViewModel`3") ? [] : Ticked(commands.Where(handed => handed.Count >= 2).Select(handed => oms.Name(handed[1]))
+                .Concat(BaseCanExecutes.Where(can => oms.ClassChain(handle).Any(own => oms.Declares(own, can)))).SelectMany(can => oms.Reached(handle, can)));
+            var read = Ticked(commands.SelectMany(handed => handed).SelectMany(run => oms.Reached(handle, run))
+                .Concat(new[] { "Save", "SaveModelAsync" }.SelectMany(save => oms.Reached(handle, save))));
+            foreach (var rowName in read.Union(rows))
             {
                 var row = views.OmsTypes().FirstOrDefault(type => type.FullName == rowName)
                     ?? ViewBindings.Try(() => views.Context.GetAssemblies().Select(assembly => ViewBindings.Try(() => assembly.GetType(rowName))).FirstOrDefault(type => type != null));
@@ -246,13 +264,18 @@ public class ListRuleTests
                     continue;
                 }
 
+                if (!rows.Contains(rowName))
+                {
+                    continue;
+                }
+
                 // The setter's body: the row's own setter, or its explicit implementation of the interface's.
                 var body = row.IsInterface ? null : ViewBindings.Chain(row).TakeWhile(type => type.Assembly == row.Assembly)
                     .SelectMany(type => ViewBindings.Try(() => type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
                     .FirstOrDefault(method => method.Name == (setter == own ? "set_Selected" : setter.DeclaringType!.FullName + ".set_Selected") || setter != own && method.Name == "set_Selected" && method.IsPublic);
                 if (body != null && !TellsByDesign.ContainsKey(row.Name))
                 {
-                    var rowCalls = Calls(row);
+                    var rowCalls = assemblies.Of(row);
                     var declaring = rowCalls.Type(body.DeclaringType!.FullName!);
                     var listKinds = Kinds(list);
                     listKinds.ExceptWith(Kinds(row));
@@ -282,11 +305,27 @@ public class ListRuleTests
             }
         }
 
-        foreach (var calls in cache.Values)
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct().Order()));
+    }
+
+    /// <summary>One MethodCalls for each assembly read.</summary>
+    private sealed class Assemblies : IDisposable
+    {
+        private readonly Dictionary<string, MethodCalls> _read = [];
+
+        /// <summary>The IL of the assembly that defines the type.</summary>
+        public MethodCalls Of(Type type)
         {
-            calls.Dispose();
+            var assembly = Path.GetFileName(type.Assembly.Location);
+            return _read.TryGetValue(assembly, out var calls) ? calls : _read[assembly] = new MethodCalls(assembly);
         }
 
-        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct().Order()));
+        public void Dispose()
+        {
+            foreach (var calls in _read.Values)
+            {
+                calls.Dispose();
+            }
+        }
     }
 }

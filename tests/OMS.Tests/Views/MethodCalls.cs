@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
@@ -6,17 +7,18 @@ using System.Reflection.PortableExecutable;
 namespace OMS.Tests.Views;
 
 /// <summary>
-/// The calls a method of a class of OMS.dll makes, as the declaring type's full name and the method's name: directly, or
-/// through a method of the class chain it calls or hands on as a delegate (matched by name, so an override counts), its
-/// async state machine and its lambdas, however deep, as RemoteCalls follows them; and the methods that a command's
-/// getter hands to the command. Read from the IL, since loading the view models needs WPF.
+/// Reads an assembly's IL (of OMS.dll, or of the assembly named), since loading the view models needs WPF: the bodies a
+/// method of a class runs (its own and its async state machine's, and those of the methods of its class chain, lambdas
+/// and state machines it calls or hands on as delegates, however deep; a call is matched by name across the class chain,
+/// so an override counts), the calls in them, as the declaring type's full name and the method's name, and what they
+/// read; and the methods that a command's getter hands to the command.
 /// </summary>
 internal sealed class MethodCalls : IDisposable
 {
-    /// <summary>The type under which Walk records the types of the values read.</summary>
+    /// <summary>The type under which Reached records the types of the values read.</summary>
     private const string Value = "<value>";
 
-    /// <summary>The type under which Walk records the methods an expression names (ldtoken) and the strings it loads.</summary>
+    /// <summary>The type under which Reached records the methods an expression names (ldtoken) and the strings it loads.</summary>
     public const string Token = "<token>";
 
     private readonly PEReader _pe;
@@ -35,47 +37,156 @@ internal sealed class MethodCalls : IDisposable
     public TypeDefinitionHandle Type(string fullName) => Reader.TypeDefinitions.First(type => FullName(type) == fullName);
 
     /// <summary>The calls that the methods of that name on the class chain reach.</summary>
-    public HashSet<(string Type, string Name)> Reached(TypeDefinitionHandle own, string method)
-    {
-        var calls = new HashSet<(string, string)>();
-        var seen = new HashSet<MethodDefinitionHandle>();
-        foreach (var handle in Named(own, method))
-        {
-            Walk(own, handle, calls, seen);
-        }
-
-        calls.RemoveWhere(call => call.Item1 == Value);
-        return calls;
-    }
+    public HashSet<(string Type, string Name)> Reached(TypeDefinitionHandle own, string method) =>
+        Facts(Bodies(own, method)).Where(call => call.Type != Value).ToHashSet();
 
     /// <summary>The calls a method reaches (a lambda or another method handed as a delegate included).</summary>
-    public HashSet<(string Type, string Name)> Reached(TypeDefinitionHandle own, MethodDefinitionHandle method)
-    {
-        var calls = new HashSet<(string, string)>();
-        Walk(own, method, calls, []);
-        calls.RemoveWhere(call => call.Item1 == Value);
-        return calls;
-    }
+    public HashSet<(string Type, string Name)> Reached(TypeDefinitionHandle own, MethodDefinitionHandle method) =>
+        Facts(Bodies(own, [method])).Where(call => call.Type != Value).ToHashSet();
 
     /// <summary>
     /// The types of the values that the methods of that name on the class chain read, however deep: what each method they
     /// call returns and each field they load holds (a generic type by its definition, its type arguments too).
     /// </summary>
-    public HashSet<string> Read(TypeDefinitionHandle own, string method)
+    public HashSet<string> Read(TypeDefinitionHandle own, string method) =>
+        Facts(Bodies(own, method)).Where(call => call.Type == Value).Select(call => call.Name).ToHashSet();
+
+    /// <summary>Whether a method of that name, on the class or a base class of it, reaches a call into an assembly the test accepts.</summary>
+    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, bool> assembly) =>
+        Reaches(type, method, (calledAssembly, _) => calledAssembly.Length > 0 && assembly(calledAssembly));
+
+    /// <summary>Whether a method of that name reaches a call the test accepts, by the called method's assembly ("" for one of the assembly read) and name.</summary>
+    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, string, bool> call) =>
+        Bodies(type, method).Any(body => Calls(body).Any(callee => call(callee.Assembly, callee.Name)));
+
+    /// <summary>The bodies the methods of that name on the class chain run, however deep (each once).</summary>
+    public IEnumerable<MethodDefinitionHandle> Bodies(TypeDefinitionHandle type, string method) => Bodies(type, Named(type, method));
+
+    /// <summary>
+    /// The bodies the methods run: their own, and those of the methods of the class chain, lambdas and state machines
+    /// they call or hand on, however deep (each once).
+    /// </summary>
+    private IEnumerable<MethodDefinitionHandle> Bodies(TypeDefinitionHandle type, IEnumerable<MethodDefinitionHandle> start)
     {
-        var calls = new HashSet<(string Type, string Name)>();
-        var seen = new HashSet<MethodDefinitionHandle>();
-        foreach (var handle in Named(own, method))
+        var (seen, chain) = (new HashSet<MethodDefinitionHandle>(), ClassChain(type).ToHashSet());
+        var next = new Stack<MethodDefinitionHandle>(start.Reverse());
+        while (next.TryPop(out var body))
         {
-            Walk(own, handle, calls, seen);
+            if (!seen.Add(body) || Reader.GetMethodDefinition(body).RelativeVirtualAddress == 0)
+            {
+                continue;
+            }
+
+            yield return body;
+            foreach (var (_, name, handle, parent) in Calls(body).Reverse())
+            {
+                if (parent.Kind != HandleKind.TypeDefinition || !Outer((TypeDefinitionHandle)parent).Any(chain.Contains))
+                {
+                    continue;
+                }
+
+                // A compiler-made method (a lambda, a display class's) is followed as it is; another by name on the chain.
+                var targets = handle.Kind == HandleKind.MethodDefinition && (name.StartsWith('<') || parent != (EntityHandle)type && !chain.Contains((TypeDefinitionHandle)parent))
+                    ? [(MethodDefinitionHandle)handle] : Named(type, name);
+                foreach (var target in targets.Reverse())
+                {
+                    next.Push(target);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// What the bodies do: each call or delegate as its type's full name and its name; each method an expression names
+    /// (ldtoken) and each string loaded under Token; the types of the values read (returned or loaded from a field) under Value.
+    /// </summary>
+    private HashSet<(string Type, string Name)> Facts(IEnumerable<MethodDefinitionHandle> bodies)
+    {
+        var facts = new HashSet<(string, string)>();
+        foreach (var (code, token, _) in bodies.SelectMany(Instructions))
+        {
+            if (code == OpCodes.Ldstr)
+            {
+                facts.Add((Token, Reader.GetUserString(MetadataTokens.UserStringHandle(token))));
+            }
+            else if (code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodDefinition } named)
+            {
+                facts.Add((Token, Name((MethodDefinitionHandle)named)));
+            }
+            else if (code == OpCodes.Ldfld || code == OpCodes.Ldsfld || code == OpCodes.Ldflda)
+            {
+                facts.UnionWith(FieldTypes(MetadataTokens.EntityHandle(token)).Select(type => (Value, type)));
+            }
+            else if (code.FlowControl == FlowControl.Call || code == OpCodes.Ldftn || code == OpCodes.Ldvirtftn)
+            {
+                facts.UnionWith(ReturnTypes(MetadataTokens.EntityHandle(token)).Select(type => (Value, type)));
+                if (Callee(token) is { Parent.IsNil: false } callee)
+                {
+                    facts.Add((FullName(callee.Parent), callee.Name));
+                }
+            }
         }
 
-        return calls.Where(call => call.Type == Value).Select(call => call.Name).ToHashSet();
+        return facts;
+    }
+
+    /// <summary>A method's instructions, from its IL (none for a method without a body).</summary>
+    public IEnumerable<(OpCode Code, int Token, int End)> Instructions(MethodDefinitionHandle method) =>
+        Reader.GetMethodDefinition(method).RelativeVirtualAddress == 0 ? [] : OMS.Tests.Program.ContainerChainTests.Instructions(IL(method));
+
+    /// <summary>A method's IL.</summary>
+    public byte[] IL(MethodDefinitionHandle method) => _pe.GetMethodBody(Reader.GetMethodDefinition(method).RelativeVirtualAddress).GetILBytes()!;
+
+    /// <summary>
+    /// The methods a body calls or hands on as delegates, in order: the called method's assembly ("" for one of the
+    /// assembly read), name, handle (a generic method's own) and type.
+    /// </summary>
+    public IEnumerable<(string Assembly, string Name, EntityHandle Method, EntityHandle Parent)> Calls(MethodDefinitionHandle body) =>
+        Instructions(body).Where(i => i.Code.FlowControl == FlowControl.Call || i.Code == OpCodes.Ldftn || i.Code == OpCodes.Ldvirtftn)
+            .Select(i => Callee(i.Token));
+
+    /// <summary>The method a call's token names: its assembly ("" for one of the assembly read), name, handle (a generic method's own) and type.</summary>
+    public (string Assembly, string Name, EntityHandle Method, EntityHandle Parent) Callee(int token)
+    {
+        var handle = MetadataTokens.EntityHandle(token);
+        if (handle.Kind == HandleKind.MethodSpecification)
+        {
+            handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
+        }
+
+        var (name, parent) = handle.Kind switch
+        {
+            HandleKind.MethodDefinition => (Reader.GetString(Reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name),
+                (EntityHandle)Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType()),
+            HandleKind.MemberReference => (Reader.GetString(Reader.GetMemberReference((MemberReferenceHandle)handle).Name),
+                Underlying(Reader.GetMemberReference((MemberReferenceHandle)handle).Parent)),
+            _ => ("", default(EntityHandle)),
+        };
+        return (parent.Kind == HandleKind.TypeReference ? AssemblyOf(parent) : "", name, handle, parent);
+    }
+
+    /// <summary>The type that declares the method a call's token names, as its signature shows it (a generic instance with its arguments: "TaskAwaiter`1&lt;CarrierDto&gt;").</summary>
+    public string DeclaredType(int token)
+    {
+        var handle = MetadataTokens.EntityHandle(token);
+        if (handle.Kind == HandleKind.MethodSpecification)
+        {
+            handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
+        }
+
+        var type = handle.Kind == HandleKind.MemberReference ? Reader.GetMemberReference((MemberReferenceHandle)handle).Parent
+            : handle.Kind == HandleKind.MethodDefinition ? Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType() : default;
+        return type.Kind switch
+        {
+            HandleKind.TypeSpecification => Reader.GetTypeSpecification((TypeSpecificationHandle)type).DecodeSignature(ShortNames.Instance, null),
+            HandleKind.TypeDefinition or HandleKind.TypeReference => FullName(type),
+            _ => "",
+        };
     }
 
     /// <summary>The methods that a getter of the class chain loads as delegates (ldftn), in order: a command's execute, then its can-execute.</summary>
     public List<MethodDefinitionHandle> Delegates(TypeDefinitionHandle own, string getter) =>
-        Named(own, getter).SelectMany(method => Body(method)
+        Named(own, getter).SelectMany(method => Instructions(method)
             .Where(i => i.Code == OpCodes.Ldftn || i.Code == OpCodes.Ldvirtftn)
             .Select(i => MetadataTokens.EntityHandle(i.Token))
             .Where(handle => handle.Kind == HandleKind.MethodDefinition)
@@ -86,7 +197,7 @@ internal sealed class MethodCalls : IDisposable
     {
         foreach (var getter in Named(own, "get_" + property))
         {
-            var body = Body(getter).ToList();
+            var body = Instructions(getter).ToList();
             if (body.Count >= 2 && body[^1].Code == OpCodes.Ret && body[^2].Code == OpCodes.Ldfld
                 && MetadataTokens.EntityHandle(body[^2].Token) is { Kind: HandleKind.FieldDefinition } field)
             {
@@ -126,7 +237,7 @@ internal sealed class MethodCalls : IDisposable
             var nested = System.Text.RegularExpressions.Regex.Match(Reader.GetString(Reader.GetTypeDefinition(type).Name), "^<([^>]+)>d__");
             foreach (var method in Reader.GetTypeDefinition(type).GetMethods())
             {
-                if (Body(method).Any(holds))
+                if (Instructions(method).Any(holds))
                 {
                     var lambda = System.Text.RegularExpressions.Regex.Match(Name(method), "^<([^>]+)>");
                     holders.Add(nested.Success ? nested.Groups[1].Value : lambda.Success ? lambda.Groups[1].Value : Name(method));
@@ -148,8 +259,53 @@ internal sealed class MethodCalls : IDisposable
     /// <summary>The name of a method.</summary>
     public string Name(MethodDefinitionHandle method) => Reader.GetString(Reader.GetMethodDefinition(method).Name);
 
-    /// <summary>The class and its base classes that the assembly defines.</summary>
-    public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type) => RemoteCalls.ClassChain(Reader, type);
+    /// <summary>The methods of that name on the class chain, with the async state machines that hold their bodies.</summary>
+    public IEnumerable<MethodDefinitionHandle> Named(TypeDefinitionHandle own, string name) =>
+        ClassChain(own).Select(Reader.GetTypeDefinition).SelectMany(type => type.GetMethods()
+            .Where(method => Name(method) == name)
+            .Concat(type.GetNestedTypes().Select(Reader.GetTypeDefinition)
+                .Where(nested => Reader.GetString(nested.Name).StartsWith($"<{name}>d__"))
+                .SelectMany(nested => nested.GetMethods())));
+
+    /// <summary>The class and its base classes that the assembly read itself defines.</summary>
+    public IEnumerable<TypeDefinitionHandle> ClassChain(TypeDefinitionHandle type)
+    {
+        for (EntityHandle next = type; next.Kind == HandleKind.TypeDefinition && !next.IsNil;)
+        {
+            yield return (TypeDefinitionHandle)next;
+            next = Underlying(Reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType);
+        }
+    }
+
+    /// <summary>The type a nested (compiler-made) type sits in.</summary>
+    public TypeDefinitionHandle OuterType(TypeDefinitionHandle type) => Outer(type).Last();
+
+    /// <summary>The type and the types it is nested in.</summary>
+    private IEnumerable<TypeDefinitionHandle> Outer(TypeDefinitionHandle type)
+    {
+        for (var next = type; !next.IsNil; next = Reader.GetTypeDefinition(next).GetDeclaringType())
+        {
+            yield return next;
+        }
+    }
+
+    /// <summary>The name of the assembly a type reference points into, or "" for a type of the assembly read.</summary>
+    public string AssemblyOf(EntityHandle type)
+    {
+        type = Underlying(type);
+        while (type.Kind == HandleKind.TypeReference)
+        {
+            var scope = Reader.GetTypeReference((TypeReferenceHandle)type).ResolutionScope;
+            if (scope.Kind == HandleKind.AssemblyReference)
+            {
+                return Reader.GetString(Reader.GetAssemblyReference((AssemblyReferenceHandle)scope).Name);
+            }
+
+            type = scope;
+        }
+
+        return "";
+    }
 
     /// <summary>A type's full name ("Namespace.Outer+Inner", "Namespace.Generic`1"), for a definition, a reference or a generic instance.</summary>
     public string FullName(EntityHandle type) => TypeName(Reader, Underlying(type));
@@ -175,81 +331,25 @@ internal sealed class MethodCalls : IDisposable
         }
     }
 
-    private IEnumerable<(OpCode Code, int Token, int End)> Body(MethodDefinitionHandle method)
+    /// <summary>A generic type instance's type (GenericTypeInstance, then class or value type, then the type itself).</summary>
+    private EntityHandle Underlying(EntityHandle type)
     {
-        var definition = Reader.GetMethodDefinition(method);
-        return definition.RelativeVirtualAddress == 0 ? []
-            : OMS.Tests.Program.ContainerChainTests.Instructions(_pe.GetMethodBody(definition.RelativeVirtualAddress).GetILBytes()!).ToList();
-    }
-
-    private EntityHandle Underlying(EntityHandle type) => RemoteCalls.Underlying(Reader, type);
-
-    private IEnumerable<MethodDefinitionHandle> Named(TypeDefinitionHandle own, string name) => RemoteCalls.Named(Reader, own, name);
-
-    private void Walk(TypeDefinitionHandle own, MethodDefinitionHandle method, HashSet<(string, string)> calls, HashSet<MethodDefinitionHandle> seen)
-    {
-        if (!seen.Add(method))
+        if (type.Kind != HandleKind.TypeSpecification)
         {
-            return;
+            return type;
         }
 
-        var chain = ClassChain(own).ToHashSet();
-        foreach (var (code, token, _) in Body(method))
-        {
-            if (code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodDefinition } named)
-            {
-                calls.Add((Token, Name((MethodDefinitionHandle)named)));
-            }
-
-            if (code == OpCodes.Ldstr)
-            {
-                calls.Add((Token, Reader.GetUserString(MetadataTokens.UserStringHandle(token))));
-            }
-
-            if (code == OpCodes.Ldfld || code == OpCodes.Ldsfld || code == OpCodes.Ldflda)
-            {
-                calls.UnionWith(FieldTypes(MetadataTokens.EntityHandle(token)).Select(type => (Value, type)));
-            }
-
-            if (code.FlowControl != FlowControl.Call && code != OpCodes.Ldftn && code != OpCodes.Ldvirtftn)
-            {
-                continue;
-            }
-
-            var handle = MetadataTokens.EntityHandle(token);
-            calls.UnionWith(ReturnTypes(handle).Select(type => (Value, type)));
-            if (handle.Kind == HandleKind.MethodSpecification)
-            {
-                handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
-            }
-
-            var (name, parent) = handle.Kind switch
-            {
-                HandleKind.MethodDefinition => (Reader.GetString(Reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name),
-                    (EntityHandle)Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType()),
-                HandleKind.MemberReference => (Reader.GetString(Reader.GetMemberReference((MemberReferenceHandle)handle).Name),
-                    Underlying(Reader.GetMemberReference((MemberReferenceHandle)handle).Parent)),
-                _ => ("", default(EntityHandle)),
-            };
-            if (parent.IsNil)
-            {
-                continue;
-            }
-
-            calls.Add((FullName(parent), name));
-            if (parent.Kind != HandleKind.TypeDefinition || !Outer((TypeDefinitionHandle)parent).Any(chain.Contains))
-            {
-                continue;
-            }
-
-            var targets = handle.Kind == HandleKind.MethodDefinition && (name.StartsWith('<') || parent != (EntityHandle)own && !chain.Contains((TypeDefinitionHandle)parent))
-                ? [(MethodDefinitionHandle)handle] : Named(own, name);
-            foreach (var target in targets)
-            {
-                Walk(own, target, calls, seen);
-            }
-        }
+        var blob = Reader.GetBlobReader(Reader.GetTypeSpecification((TypeSpecificationHandle)type).Signature);
+        return blob.ReadSignatureTypeCode() == SignatureTypeCode.GenericTypeInstance && blob.ReadSignatureTypeCode() != 0 ? blob.ReadTypeHandle() : type;
     }
+
+    /// <summary>A method's signature, its types by name (a class by its name, a generic one's with its arguments: Task`1&lt;NameDto&gt;).</summary>
+    public MethodSignature<string> Signature(EntityHandle method) => method.Kind == HandleKind.MethodDefinition
+        ? Reader.GetMethodDefinition((MethodDefinitionHandle)method).DecodeSignature(ShortNames.Instance, null)
+        : Reader.GetMemberReference((MemberReferenceHandle)method).DecodeMethodSignature(ShortNames.Instance, null);
+
+    /// <summary>The values an opcode pops or pushes, by the name of its stack behaviour (Popi_popi pops two).</summary>
+    public static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
 
     /// <summary>The type of a field, with its type arguments.</summary>
     private IEnumerable<string> FieldTypes(EntityHandle field) => field.Kind switch
@@ -291,18 +391,31 @@ internal sealed class MethodCalls : IDisposable
         public string[] GetByReferenceType(string[] elementType) => elementType;
         public string[] GetPointerType(string[] elementType) => elementType;
         public string[] GetPinnedType(string[] elementType) => elementType;
-        public string[] GetGenericInstantiation(string[] genericType, System.Collections.Immutable.ImmutableArray<string[]> typeArguments) => [.. genericType, .. typeArguments.SelectMany(a => a)];
+        public string[] GetGenericInstantiation(string[] genericType, ImmutableArray<string[]> typeArguments) => [.. genericType, .. typeArguments.SelectMany(a => a)];
         public string[] GetGenericMethodParameter(object? context, int index) => [];
         public string[] GetGenericTypeParameter(object? context, int index) => [];
         public string[] GetFunctionPointerType(MethodSignature<string[]> signature) => [];
         public string[] GetModifiedType(string[] modifier, string[] unmodifiedType, bool isRequired) => unmodifiedType;
     }
 
-    private IEnumerable<TypeDefinitionHandle> Outer(TypeDefinitionHandle type)
+    /// <summary>Names the types of a signature: a class by its name (a generic one's with its arguments), a primitive by its code.</summary>
+    private sealed class ShortNames : ISignatureTypeProvider<string, object?>
     {
-        for (var next = type; !next.IsNil; next = Reader.GetTypeDefinition(next).GetDeclaringType())
-        {
-            yield return next;
-        }
+        public static readonly ShortNames Instance = new();
+
+        public string GetPrimitiveType(PrimitiveTypeCode typeCode) => typeCode.ToString();
+        public string GetTypeFromDefinition(MetadataReader reader, TypeDefinitionHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeDefinition(handle).Name);
+        public string GetTypeFromReference(MetadataReader reader, TypeReferenceHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeReference(handle).Name);
+        public string GetTypeFromSpecification(MetadataReader reader, object? genericContext, TypeSpecificationHandle handle, byte rawTypeKind) => "";
+        public string GetSZArrayType(string elementType) => elementType + "[]";
+        public string GetArrayType(string elementType, ArrayShape shape) => elementType + "[]";
+        public string GetByReferenceType(string elementType) => elementType + "&";
+        public string GetPointerType(string elementType) => elementType + "*";
+        public string GetPinnedType(string elementType) => elementType;
+        public string GetModifiedType(string modifier, string unmodifiedType, bool isRequired) => unmodifiedType;
+        public string GetGenericInstantiation(string genericType, ImmutableArray<string> typeArguments) => $"{genericType}<{string.Join(",", typeArguments)}>";
+        public string GetGenericMethodParameter(object? genericContext, int index) => "";
+        public string GetGenericTypeParameter(object? genericContext, int index) => "";
+        public string GetFunctionPointerType(MethodSignature<string> signature) => "";
     }
 }

@@ -1,7 +1,6 @@
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -14,7 +13,7 @@ namespace OMS.Tests.Views;
 /// does: that SetProperty re-validates the property and raises CanExecuteChanged; a plain setter or
 /// SetProperty(ref field, value) does neither, so a command that checks the errors never comes on. No view writes a
 /// ruled property's value through Model.… past the property and its rule. Read from OMS.dll's metadata and the
-/// setters' IL, and from the views as ViewJoinTests reads them, since loading the view models needs WPF.
+/// setters' IL (MethodCalls), and from the views as ViewBindings reads them, since loading the view models needs WPF.
 /// </summary>
 public class RuledPropertyTests
 {
@@ -23,10 +22,10 @@ public class RuledPropertyTests
     [Fact]
     public void Every_ruled_property_sets_its_value_through_SetProperty()
     {
-        var views = new ViewJoinTests();
-        views.ReadViews().Dispose();
-        using var pe = new PEReader(File.OpenRead(Path.Combine(AppContext.BaseDirectory, "OMS.dll")));
-        var reader = pe.GetMetadataReader();
+        using var views = new ViewBindings();
+        var bindings = views.Bound.SelectMany(entry => entry.Value.Select(binding => $"{entry.Key.FullName}:{binding.Path}")).ToHashSet();
+        using var calls = new MethodCalls();
+        var reader = calls.Reader;
         var plain = new List<string>();
         foreach (var typeHandle in reader.TypeDefinitions)
         {
@@ -35,8 +34,8 @@ public class RuledPropertyTests
             {
                 var (name, setter) = (reader.GetString(property.Name), property.GetAccessors().Setter);
                 if (property.GetCustomAttributes().Any(a => AttributeName(reader, a).EndsWith("RuleAttribute"))
-                    && (views.Bindings.Contains($"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}:Model.{name}")
-                        || !setter.IsNil && !Validates(pe, reader, setter, [This], typeHandle, "get_" + name, [])))
+                    && (bindings.Contains($"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}:Model.{name}")
+                        || !setter.IsNil && !Validates(calls, setter, [This], typeHandle, "get_" + name, [])))
                 {
                     plain.Add($"{reader.GetString(type.Name)}.{name}");
                 }
@@ -67,26 +66,26 @@ public class RuledPropertyTests
     /// &lt;&gt;4__this. The IL's stack, arguments and locals are followed, each value being this, the getter that an
     /// expression or ldtoken names, or null for any other.
     /// </summary>
-    private static bool Validates(PEReader pe, MetadataReader reader, MethodDefinitionHandle method, List<object?> arguments, TypeDefinitionHandle own,
+    private static bool Validates(MethodCalls calls, MethodDefinitionHandle method, List<object?> arguments, TypeDefinitionHandle own,
         string getter, HashSet<MethodDefinitionHandle> seen)
     {
-        var definition = reader.GetMethodDefinition(method);
-        if (!seen.Add(method) || definition.RelativeVirtualAddress == 0)
+        var reader = calls.Reader;
+        if (!seen.Add(method))
         {
             return false;
         }
 
         var (stack, states, start, jumped) = (new List<object?>(), new Dictionary<int, List<object?>>(), 0, false);
         var slots = arguments.Select((argument, index) => ($"arg{index}", argument)).ToDictionary();
-        foreach (var (code, token, end) in OMS.Tests.Program.ContainerChainTests.Instructions(pe.GetMethodBody(definition.RelativeVirtualAddress).GetILBytes()!))
+        foreach (var (code, token, end) in calls.Instructions(method))
         {
             if (jumped)
             {
                 stack = states.TryGetValue(start, out var state) ? [.. state] : [];
             }
 
-            var (owner, name, hasThis, pops, pushes) = code.FlowControl == FlowControl.Call ? Callee(reader, token, code)
-                : ("", "", false, Count(code.StackBehaviourPop.ToString()), Count(code.StackBehaviourPush.ToString()));
+            var (owner, name, hasThis, pops, pushes) = code.FlowControl == FlowControl.Call ? Callee(calls, token, code)
+                : ("", "", false, MethodCalls.Count(code.StackBehaviourPop.ToString()), MethodCalls.Count(code.StackBehaviourPush.ToString()));
             var taken = Math.Min(pops, stack.Count);
             var values = Enumerable.Repeat<object?>(null, pops - taken).Concat(stack.GetRange(stack.Count - taken, taken)).Append(null).ToList();
             stack.RemoveRange(stack.Count - taken, taken);
@@ -111,12 +110,7 @@ public class RuledPropertyTests
 
             if (hasThis && values[0] == This && code != OpCodes.Newobj
                 && (name == "SetProperty" && Equals(values[1], getter)
-                    || ClassChain(reader, own).SelectMany(type => reader.GetTypeDefinition(type).GetMethods()
-                            .Where(candidate => reader.GetString(reader.GetMethodDefinition(candidate).Name) == name)
-                            .Concat(reader.GetTypeDefinition(type).GetNestedTypes().Select(reader.GetTypeDefinition)
-                                .Where(nested => reader.GetString(nested.Name).StartsWith($"<{name}>"))
-                                .SelectMany(nested => nested.GetMethods())))
-                        .Any(body => Validates(pe, reader, body, values, own, getter, seen))))
+                    || calls.Named(own, name).Any(body => Validates(calls, body, values, own, getter, seen))))
             {
                 return true;
             }
@@ -132,69 +126,19 @@ public class RuledPropertyTests
         return false;
     }
 
-    /// <summary>The values an opcode pops or pushes, by the name of its stack behaviour (Popi_popi pops two).</summary>
-    private static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
-
     /// <summary>A called method's type (where another assembly defines it), name, whether it takes this, and the values it pops and pushes.</summary>
-    private static (string Owner, string Name, bool HasThis, int Pops, int Pushes) Callee(MetadataReader reader, int token, OpCode code)
+    private static (string Owner, string Name, bool HasThis, int Pops, int Pushes) Callee(MethodCalls calls, int token, OpCode code)
     {
-        var handle = MetadataTokens.EntityHandle(token);
-        if (handle.Kind == HandleKind.MethodSpecification)
-        {
-            handle = reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
-        }
-
-        var (owner, name, signature) = ("", "", default(BlobHandle));
-        if (handle.Kind == HandleKind.MethodDefinition)
-        {
-            var definition = reader.GetMethodDefinition((MethodDefinitionHandle)handle);
-            (name, signature) = (reader.GetString(definition.Name), definition.Signature);
-        }
-        else if (handle.Kind == HandleKind.MemberReference)
-        {
-            var reference = reader.GetMemberReference((MemberReferenceHandle)handle);
-            (name, signature) = (reader.GetString(reference.Name), reference.Signature);
-            owner = reference.Parent.Kind == HandleKind.TypeReference ? reader.GetString(reader.GetTypeReference((TypeReferenceHandle)reference.Parent).Name) : "";
-        }
-        else
+        var callee = calls.Callee(token);
+        if (callee.Parent.IsNil)
         {
             return ("", "", false, 0, 0);
         }
 
-        var blob = reader.GetBlobReader(signature);
-        var header = blob.ReadSignatureHeader();
-        if (header.IsGeneric)
-        {
-            blob.ReadCompressedInteger();
-        }
-
-        var parameters = blob.ReadCompressedInteger();
-        var returns = blob.ReadSignatureTypeCode();
-        while (returns is SignatureTypeCode.RequiredModifier or SignatureTypeCode.OptionalModifier)
-        {
-            blob.ReadTypeHandle();
-            returns = blob.ReadSignatureTypeCode();
-        }
-
+        var signature = calls.Signature(callee.Method);
+        var owner = callee.Parent.Kind == HandleKind.TypeReference ? calls.Reader.GetString(calls.Reader.GetTypeReference((TypeReferenceHandle)callee.Parent).Name) : "";
         var newObject = code == OpCodes.Newobj;
-        return (owner, name, header.IsInstance, parameters + (header.IsInstance && !newObject ? 1 : 0), newObject || returns != SignatureTypeCode.Void ? 1 : 0);
-    }
-
-    /// <summary>The class and its base classes that OMS.dll itself defines.</summary>
-    private static IEnumerable<TypeDefinitionHandle> ClassChain(MetadataReader reader, TypeDefinitionHandle type)
-    {
-        for (EntityHandle next = type; next.Kind == HandleKind.TypeDefinition;)
-        {
-            yield return (TypeDefinitionHandle)next;
-            next = reader.GetTypeDefinition((TypeDefinitionHandle)next).BaseType;
-            if (next.Kind == HandleKind.TypeSpecification)
-            {
-                // A generic base class: GenericTypeInstance, then class or value type, then the type itself.
-                var blob = reader.GetBlobReader(reader.GetTypeSpecification((TypeSpecificationHandle)next).Signature);
-                blob.ReadSignatureTypeCode();
-                blob.ReadSignatureTypeCode();
-                next = blob.ReadTypeHandle();
-            }
-        }
+        return (owner, callee.Name, signature.Header.IsInstance, signature.ParameterTypes.Length + (signature.Header.IsInstance && !newObject ? 1 : 0),
+            newObject || signature.ReturnType != "Void" ? 1 : 0);
     }
 }

@@ -8,9 +8,10 @@ namespace OMS.Tests.Views;
 /// The plain bindings of the views, by the view model type they read: each view whose root takes its view model from
 /// a locator (DependencyLocator, ScheduleDependencyLocator, QuotingDependencyLocator…), the elements below it that take
 /// a property of it with DataContext="{Binding Property}", and the views nested in them, as ViewJoinTests reads them; a
-/// binding whose path steps through a view model ("{Binding Panel.Items}") is bound on that view model too.
-/// Inside templates and columns the data context is a row, not known here: such bindings are kept with the element,
-/// so a test can read a grid's columns from the element that binds its ItemsSource. Types are read from metadata.
+/// binding whose path steps through a view model ("{Binding Panel.Items}") is bound on that view model too. A grid
+/// column's row bindings (Binding, DisplayMemberBinding…) are bound on the element type of the grid's ItemsSource (or,
+/// for a collection view, the type of its SelectedItem); inside templates the data context is not known here. Each
+/// step of a path that names no public property of the type it reads is a fault. Types are read from metadata.
 /// </summary>
 internal sealed class ViewBindings : IDisposable
 {
@@ -36,9 +37,10 @@ internal sealed class ViewBindings : IDisposable
         foreach (var file in _viewFiles.Values)
         {
             var view = XDocument.Load(Path.Combine(_root, file), LoadOptions.SetLineInfo).Root!;
-            if (Static(file, view, (string?)view.Attribute("DataContext")) is { } viewModel)
+            if (Static(file, view, (string?)view.Attribute("DataContext")) is { } served)
             {
-                Read(file, view, viewModel, true);
+                Roots.Add((file, served.Locator, served.ViewModel));
+                Read(file, view, served.ViewModel, null, true);
             }
         }
     }
@@ -50,17 +52,26 @@ internal sealed class ViewBindings : IDisposable
     /// <summary>Each plain binding on a view model type: the file, the element and attribute that hold it, and its path.</summary>
     public Dictionary<Type, List<(string File, XElement Element, string Attribute, string Path)>> Bound { get; } = [];
 
+    /// <summary>Each view whose root takes its view model from a locator: its file, the locator's name and the view model type.</summary>
+    public List<(string File, string Locator, Type ViewModel)> Roots { get; } = [];
+
+    /// <summary>Each binding step that names no public property of the type it reads, and each locator property missing.</summary>
+    public HashSet<string> Faults { get; } = [];
+
     public void Dispose() => Context.Dispose();
 
     /// <summary>The paths bound on the view model type.</summary>
     public HashSet<string> Paths(Type viewModel) => Bound.GetValueOrDefault(viewModel)?.Select(b => b.Path).ToHashSet() ?? [];
 
     /// <summary>The types of OMS.dll (those whose base types are not here to read left out).</summary>
-    public IEnumerable<Type> OmsTypes()
+    public IEnumerable<Type> OmsTypes() => OmsTypes(Context);
+
+    /// <summary>The types of OMS.dll that the context reads (those whose base types are not here to read left out).</summary>
+    public static IEnumerable<Type> OmsTypes(MetadataLoadContext context)
     {
         try
         {
-            return Oms.GetTypes();
+            return context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetTypes();
         }
         catch (ReflectionTypeLoadException exception)
         {
@@ -129,48 +140,48 @@ internal sealed class ViewBindings : IDisposable
         }
     }
 
-    private void Read(string file, XElement element, Type? context, bool isRoot = false)
+    /// <summary>Reads the element's bindings on its data context and its grid's row type (null where not known), then its children's.</summary>
+    private void Read(string file, XElement element, Type? context, Type? row, bool isRoot = false)
     {
         var dataContext = (string?)element.Attribute("DataContext");
         if (dataContext != null && !isRoot)
         {
-            context = Static(file, element, dataContext) ?? (PathOf(dataContext) is { } path && context != null ? PathType(context, path) : null);
+            context = Static(file, element, dataContext)?.ViewModel ?? (PathOf(dataContext) is { } path && context != null ? Resolve(file, context, dataContext, path) : null);
         }
 
+        var column = element.Name.LocalName.EndsWith("Column");
         foreach (var attribute in element.Attributes().Where(a => a.Name.LocalName != "DataContext"))
         {
-            if (context != null && PathOf(attribute.Value) is { } path)
+            var source = !column ? context : attribute.Name.LocalName.EndsWith("Binding") ? row : null;
+            if (source != null && PathOf(attribute.Value) is { } path)
             {
-                if (!Bound.TryGetValue(context, out var bound))
-                {
-                    Bound[context] = bound = [];
-                }
-
-                bound.Add((file, element, attribute.Name.LocalName, path));
+                Add(source, (file, element, attribute.Name.LocalName, path));
+                Resolve(file, source, attribute.Value, path);
 
                 // A step of the path that reads a view model nests it here: the rest of the path is bound on it.
                 var steps = path.Split('[', '/')[0].Split('.');
                 for (var step = 1; step < steps.Length; step++)
                 {
-                    if (PathType(context, string.Join('.', steps[..step])) is { } through && Derives(through, "BaseViewModel"))
+                    if (PathType(source, string.Join('.', steps[..step])) is { } through && Derives(through, "BaseViewModel"))
                     {
-                        if (!Bound.TryGetValue(through, out var nestedBound))
-                        {
-                            Bound[through] = nestedBound = [];
-                        }
-
-                        nestedBound.Add((file, element, attribute.Name.LocalName, string.Join('.', steps[step..])));
+                        Add(through, (file, element, attribute.Name.LocalName, string.Join('.', steps[step..])));
                     }
                 }
             }
         }
 
-        var rowContext = element.Name.LocalName.EndsWith("Column") ? null : context;
+        // A grid's rows are the element type of its ItemsSource, or, for a collection view, the type of its SelectedItem.
+        if (element.Attribute("ItemsSource") is { } items)
+        {
+            row = context != null && PathOf(items.Value) is { } path ? ElementType(PathType(context, path)) : null;
+            row ??= context != null && PathOf((string?)element.Attribute("SelectedItem") ?? "") is { } selected ? PathType(context, selected) : null;
+        }
+
         foreach (var child in element.Elements())
         {
             var name = child.Name.LocalName;
-            var template = Templates.Contains(name) || name.EndsWith("Template") || name.EndsWith("Style") || name.EndsWith(".Resources");
-            Read(file, child, template ? null : rowContext, false);
+            var template = column || Templates.Contains(name) || name.EndsWith("Template") || name.EndsWith("Style") || name.EndsWith(".Resources");
+            Read(file, child, template ? null : context, template ? null : row);
         }
 
         var clrNamespace = Regex.Match(element.Name.NamespaceName, "^clr-namespace:([^;]+)");
@@ -179,15 +190,32 @@ internal sealed class ViewBindings : IDisposable
             var view = XDocument.Load(Path.Combine(_root, nested), LoadOptions.SetLineInfo).Root!;
             if (view.Attribute("DataContext") == null && _read.Add($"{nested}|{context.FullName}"))
             {
-                Read(nested, view, context, true);
+                Read(nested, view, context, null, true);
             }
         }
     }
 
-    /// <summary>The type a path reads from the context; null where a step is not a property read here.</summary>
-    public static Type? PathType(Type context, string path)
+    private void Add(Type context, (string File, XElement Element, string Attribute, string Path) binding)
     {
-        if (path is "" or "." )
+        if (!Bound.TryGetValue(context, out var bound))
+        {
+            Bound[context] = bound = [];
+        }
+
+        bound.Add(binding);
+    }
+
+    /// <summary>The type a path reads from the context; null where a step is not a property read here.</summary>
+    public static Type? PathType(Type context, string path) => Steps(context, path, (_, _) => { });
+
+    /// <summary>The type a binding's path reads from the context, each step that names no public property a fault.</summary>
+    private Type? Resolve(string file, Type context, string binding, string path) =>
+        Steps(context, path, (type, step) => Faults.Add($"{file}: {binding}: {type.Name} has no public property {step}"));
+
+    /// <summary>The type a path reads, step by step; a step on a type read here that names no public property is missing.</summary>
+    private static Type? Steps(Type context, string path, Action<Type, string> missing)
+    {
+        if (path is "" or ".")
         {
             return context;
         }
@@ -200,27 +228,61 @@ internal sealed class ViewBindings : IDisposable
         Type? type = context;
         foreach (var step in path.Split('[', '/')[0].TrimEnd('.').Split('.'))
         {
-            var property = type == null || type.IsGenericParameter ? null : Property(type, step);
-            type = property == null ? null : Try(() => property.PropertyType);
+            if (type == null || type.FullName == "System.Object" || type.IsGenericParameter)
+            {
+                return null;
+            }
+
+            var property = Property(type, step);
+            if (property == null)
+            {
+                missing(type, step);
+                return null;
+            }
+
+            type = Try(() => property.PropertyType);
         }
 
         return type;
     }
 
-    /// <summary>The type of a locator property that a DataContext="{x:Static prefix:Locator.Property}" names.</summary>
-    private Type? Static(string file, XElement element, string? dataContext)
+    /// <summary>The element type of a collection (its IEnumerable&lt;T&gt;'s T); null for another type or one not read here.</summary>
+    private static Type? ElementType(Type? collection) => collection == null ? null
+        : Chain(collection).Concat(Try(() => collection.GetInterfaces()) ?? []).Where(type => type.IsGenericType)
+            .FirstOrDefault(type => Try(() => type.GetGenericTypeDefinition().FullName) == "System.Collections.Generic.IEnumerable`1")?.GetGenericArguments()[0];
+
+    /// <summary>The locator and the type of its property that a DataContext="{x:Static prefix:Locator.Property}" names; a missing property is a fault.</summary>
+    private (string Locator, Type ViewModel)? Static(string file, XElement element, string? dataContext)
     {
         var served = Regex.Match(dataContext ?? "", @"^\{x:Static (\w+):(\w+Locator)\.(\w+)\}$");
         var xmlNamespace = served.Success ? element.GetNamespaceOfPrefix(served.Groups[1].Value)?.NamespaceName : null;
-        var clr = Regex.Match(xmlNamespace ?? "", "^clr-namespace:([^;]+)(?:;assembly=(.+))?$");
+        if (xmlNamespace == null || ClrType(file, xmlNamespace, served.Groups[2].Value) is not { } locator)
+        {
+            return null;
+        }
+
+        var property = Try(() => locator.GetProperty(served.Groups[3].Value, BindingFlags.Public | BindingFlags.Static));
+        if (property == null)
+        {
+            Faults.Add($"{file}: {locator.Name} has no property {served.Groups[3].Value}");
+        }
+
+        return property != null && Try(() => property.PropertyType) is { } type ? (locator.Name, type) : null;
+    }
+
+    /// <summary>
+    /// The type a XAML element name stands for under a clr-namespace mapping (without an assembly, the assembly of the
+    /// view's part); null for the schema namespaces of WPF and the stand-ins.
+    /// </summary>
+    public Type? ClrType(string file, string xmlNamespace, string name)
+    {
+        var clr = Regex.Match(xmlNamespace, "^clr-namespace:([^;]+)(?:;assembly=(.+))?$");
         if (!clr.Success)
         {
             return null;
         }
 
         var assembly = Try(() => Context.LoadFromAssemblyName(clr.Groups[2].Success ? clr.Groups[2].Value : ViewJoinTests.PartAssembly(Path.Combine(_root, file.Split('/', '\\')[0]))));
-        var locator = Try(() => assembly?.GetType(clr.Groups[1].Value + "." + served.Groups[2].Value));
-        var property = Try(() => locator?.GetProperty(served.Groups[3].Value, BindingFlags.Public | BindingFlags.Static));
-        return property == null ? null : Try(() => property.PropertyType);
+        return Try(() => assembly?.GetType(clr.Groups[1].Value + "." + name));
     }
 }

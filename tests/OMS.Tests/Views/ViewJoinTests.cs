@@ -8,200 +8,48 @@ using Xunit;
 namespace OMS.Tests.Views;
 
 /// <summary>
-/// Each view that takes its view model from DependencyLocator is joined to it: the locator property stands,
-/// each plain binding names a public property of the data context it reads (the view model, or the property a
-/// nested element or view takes with DataContext="{Binding Property}"), and each command that the view model's
-/// own class declares is bound in the view or in a view nested in it. Where a command binding hands its command
-/// an element by name or an ancestor by type, that element or ancestor is of the type the command takes. The types
-/// are read from the built assemblies' metadata, since loading the view models needs WPF.
+/// Each view that takes its view model from a locator is joined to it, as ViewBindings reads the views: the locator
+/// property stands, each plain binding names a public property of the data context it reads (the view model, the
+/// property a nested element or view takes with DataContext="{Binding Property}", or a grid column's row), and each
+/// command that the own class of a view model of DependencyLocator declares is bound in the view or in a view nested in
+/// it. Where a command binding hands its command an element by name or an ancestor by type, that element or ancestor is
+/// of the type the command takes. The types are read from the built assemblies' metadata, since loading the view models
+/// needs WPF.
 /// </summary>
 public class ViewJoinTests
 {
-    private static readonly string[] Templates = ["DataTemplate", "ControlTemplate", "HierarchicalDataTemplate", "ItemsPanelTemplate", "Style"];
-
     private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
-    private readonly HashSet<string> _failures = [];
-    private readonly Dictionary<Type, (string File, HashSet<string> Bound)> _boundByViewModel = [];
-    private readonly HashSet<string> _checked = [];
-    private readonly Dictionary<string, string> _viewFiles = [];
     private readonly Dictionary<Module, Dictionary<int, MethodBase>> _methodsByToken = [];
-    private MetadataLoadContext _context = null!;
-
-    /// <summary>Each plain binding's path on the data context it reads, as "Namespace.Type:Path".</summary>
-    internal HashSet<string> Bindings { get; } = [];
 
     [Fact]
     public void Locator_views_bind_members_that_stand_and_every_command_of_their_view_model()
     {
-        using var context = ReadViews();
-        foreach (var (viewModel, (file, bound)) in _boundByViewModel)
+        using var views = new ViewBindings();
+        var failures = new HashSet<string>(views.Faults);
+        foreach (var (context, bindings) in views.Bound)
         {
-            var commands = viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.Name.EndsWith("Command"));
-            _failures.UnionWith(commands.Where(command => !bound.Contains(command.Name)).Select(command => $"{file}: {viewModel.Name}.{command.Name} is bound nowhere"));
-        }
-
-        Assert.NotEmpty(_boundByViewModel);
-        Assert.False(_failures.Count > 0, string.Join(Environment.NewLine, _failures));
-    }
-
-    /// <summary>
-    /// Reads each view that takes its view model from DependencyLocator, and the views nested in it, into the failures,
-    /// the members bound on each view model and the bindings; their types read until the context returned is disposed.
-    /// </summary>
-    internal MetadataLoadContext ReadViews()
-    {
-        var root = MainMenuTests.RepositoryRoot();
-        foreach (var file in XamlFiles(root))
-        {
-            var name = Regex.Match(File.ReadAllText(file), "x:Class=\"([^\"]+)\"");
-            if (name.Success)
+            foreach (var (file, element, attribute, path) in bindings.Where(binding => binding.Attribute == "Command"))
             {
-                _viewFiles[name.Groups[1].Value] = Path.GetRelativePath(root, file);
+                failures.Add(CheckCommandParameter(views, file, element, context, path) ?? "");
             }
         }
-
-        var context = MetadataContext();
-        _context = context;
-        var locator = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.Locators.DependencyLocator", true)!;
 
         // A view model's commands may be bound across the views that take it (a tab and a dialog over one editor),
         // or run by a handler of the view's code-behind.
-        foreach (var file in _viewFiles.Values)
+        foreach (var roots in views.Roots.Where(root => root.Locator == "DependencyLocator").GroupBy(root => root.ViewModel, root => root.File))
         {
-            var view = XDocument.Load(Path.Combine(root, file)).Root!;
-            var served = Regex.Match((string)view.Attribute("DataContext") ?? "", @"^\{x:Static \w+:DependencyLocator\.(\w+)\}$");
-            if (!served.Success)
-            {
-                continue;
-            }
-
-            var property = locator.GetProperty(served.Groups[1].Value, BindingFlags.Public | BindingFlags.Static);
-            if (property == null)
-            {
-                _failures.Add($"{file}: DependencyLocator has no property {served.Groups[1].Value}");
-                continue;
-            }
-
-            var viewModel = property.PropertyType;
-            if (!_boundByViewModel.TryGetValue(viewModel, out var entry))
-            {
-                _boundByViewModel[viewModel] = entry = (file, []);
-            }
-
-            CheckElement(file, view, viewModel, viewModel, entry.Bound, true);
-            var codeBehind = Path.Combine(root, file + ".cs");
-            if (File.Exists(codeBehind))
-            {
-                entry.Bound.UnionWith(Regex.Matches(File.ReadAllText(codeBehind), @"\.(\w+Command)\b").Select(m => m.Groups[1].Value));
-            }
+            var viewModel = roots.Key;
+            var bound = views.Paths(viewModel).Select(path => path.Split('.', '[')[0]).ToHashSet();
+            bound.UnionWith(roots.Select(file => Path.Combine(MainMenuTests.RepositoryRoot(), file + ".cs")).Where(File.Exists)
+                .SelectMany(codeBehind => Regex.Matches(File.ReadAllText(codeBehind), @"\.(\w+Command)\b").Select(m => m.Groups[1].Value)));
+            var commands = viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.Name.EndsWith("Command"));
+            failures.UnionWith(commands.Where(command => !bound.Contains(command.Name)).Select(command => $"{roots.First()}: {viewModel.Name}.{command.Name} is bound nowhere"));
         }
 
-        return context;
-    }
-
-    private void CheckView(string file, Type context, Type viewModel, HashSet<string> bound)
-    {
-        var view = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), file)).Root!;
-        if (view.Attribute("DataContext") == null && _checked.Add($"{file}|{context.FullName}|{viewModel.FullName}"))
-        {
-            CheckElement(file, view, context, viewModel, bound, true);
-        }
-    }
-
-    /// <summary>
-    /// Checks the element's bindings against its data context (null where it is not known: inside templates and
-    /// grid columns, or below a data context that is not a plain binding), then its children's.
-    /// </summary>
-    private void CheckElement(string file, XElement element, Type? context, Type viewModel, HashSet<string> bound, bool isRoot = false)
-    {
-        var dataContext = (string?)element.Attribute("DataContext");
-        if (dataContext != null && !isRoot)
-        {
-            context = PathType(file, context, dataContext, viewModel, bound);
-        }
-
-        if (element.Name.LocalName.EndsWith("Column"))
-        {
-            context = null;
-        }
-
-        foreach (var attribute in element.Attributes().Where(a => a.Name.LocalName != "DataContext" && a.Value.StartsWith("{Binding")))
-        {
-            PathType(file, context, attribute.Value, viewModel, bound);
-        }
-
-        CheckCommandParameter(file, element, context);
-
-        foreach (var child in element.Elements())
-        {
-            var name = child.Name.LocalName;
-            var template = Templates.Contains(name) || name.EndsWith("Template") || name.EndsWith("Style") || name.EndsWith(".Resources");
-            CheckElement(file, child, template ? null : context, viewModel, bound);
-        }
-
-        var nested = ViewFile(element);
-        if (!isRoot && nested != null && context != null)
-        {
-            CheckView(nested, context, viewModel, bound);
-        }
-    }
-
-    /// <summary>
-    /// The type that a plain binding reads, checking each step of its path; null where the binding is not plain
-    /// or its source is not known.
-    /// </summary>
-    private Type? PathType(string file, Type? context, string binding, Type viewModel, HashSet<string> bound)
-    {
-        var match = Regex.Match(binding, @"^\{Binding\s*(.*)\}$");
-        if (context == null || !match.Success)
-        {
-            return null;
-        }
-
-        var arguments = Regex.Split(match.Groups[1].Value, @",(?![^{]*\})").Select(a => a.Trim()).ToList();
-        if (arguments.Any(a => Regex.IsMatch(a, @"^(ElementName|RelativeSource|Source)\s*=")))
-        {
-            return null;
-        }
-
-        var path = arguments.FirstOrDefault(a => a.Length > 0 && !a.Contains('=')) ?? arguments.FirstOrDefault(a => a.StartsWith("Path="))?[5..];
-        if (string.IsNullOrEmpty(path) || path == ".")
-        {
-            return context;
-        }
-
-        if (path.StartsWith('(') || path.StartsWith('['))
-        {
-            return null;
-        }
-
-        if (context == viewModel)
-        {
-            bound.Add(path.Split('.', '[')[0]);
-        }
-
-        Bindings.Add($"{context.FullName}:{path}");
-
-        var type = context;
-        foreach (var step in path.Split('[', '/')[0].TrimEnd('.').Split('.'))
-        {
-            if (type == null || type.FullName == "System.Object" || type.IsGenericParameter)
-            {
-                return null;
-            }
-
-            var property = Property(type, step);
-            if (property == null)
-            {
-                _failures.Add($"{file}: {binding}: {type.Name} has no public property {step}");
-                return null;
-            }
-
-            type = TryGet(() => property.PropertyType);
-        }
-
-        return type;
+        failures.Remove("");
+        Assert.NotEmpty(views.Roots);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
 
     /// <summary>
@@ -210,35 +58,20 @@ public class ViewJoinTests
     /// the parameter type of the command. Types that are not read here (WPF's own, the stand-ins mapped by schema)
     /// are not checked.
     /// </summary>
-    private void CheckCommandParameter(string file, XElement element, Type? context)
+    private string? CheckCommandParameter(ViewBindings views, string file, XElement element, Type context, string path)
     {
-        var command = (string?)element.Attribute("Command");
         var parameter = (string?)element.Attribute("CommandParameter");
-        var path = Regex.Match(command ?? "", @"^\{Binding\s+(?:Path=)?([\w.]+)\s*\}$");
-        if (context == null || parameter == null || !path.Success)
+        var command = Regex.Match(path, @"^(?:(.+)\.)?(\w+)$");
+        var owner = parameter == null || !command.Success ? null : ViewBindings.PathType(context, command.Groups[1].Value);
+        if (owner == null || ViewBindings.Property(owner, command.Groups[2].Value) is not { } property)
         {
-            return;
+            return null;
         }
 
-        PropertyInfo? property = null;
-        var type = context;
-        foreach (var step in path.Groups[1].Value.Split('.'))
-        {
-            property = type == null ? null : Property(type, step);
-            if (property == null)
-            {
-                return;
-            }
-
-            type = TryGet(() => property.PropertyType);
-        }
-
-        var parameterType = CommandParameterType(property!);
-        var handed = HandedType(file, element, parameter);
-        if (parameterType != null && handed != null && IsAssignable(parameterType, handed) == false)
-        {
-            _failures.Add($"{file}: {command} takes a {parameterType.Name}, but CommandParameter=\"{parameter}\" hands it a {handed.Name}");
-        }
+        var parameterType = CommandParameterType(property);
+        var handed = HandedType(views, file, element, parameter!);
+        return parameterType != null && handed != null && IsAssignable(parameterType, handed) == false
+            ? $"{file}: {element.Attribute("Command")!.Value} takes a {parameterType.Name}, but CommandParameter=\"{parameter}\" hands it a {handed.Name}" : null;
     }
 
     /// <summary>
@@ -255,7 +88,7 @@ public class ViewJoinTests
                 return true;
             }
 
-            if (parameterType.IsInterface && TryGet(() => type.GetInterfaces()) is { } interfaces)
+            if (parameterType.IsInterface && ViewBindings.Try(() => type.GetInterfaces()) is { } interfaces)
             {
                 return interfaces.Contains(parameterType);
             }
@@ -281,7 +114,7 @@ public class ViewJoinTests
     /// </summary>
     private Type? CommandParameterType(PropertyInfo property)
     {
-        for (var type = TryGet(() => property.PropertyType); type != null; type = TryGet(() => type.BaseType))
+        for (var type = ViewBindings.Try(() => property.PropertyType); type != null; type = ViewBindings.Try(() => type.BaseType))
         {
             if (type.IsGenericType && type.Namespace == "MireDex.Client.Commands")
             {
@@ -290,7 +123,7 @@ public class ViewJoinTests
         }
 
         var getter = property.GetMethod;
-        var il = getter == null ? null : TryGet(() => getter.GetMethodBody()?.GetILAsByteArray());
+        var il = getter == null ? null : ViewBindings.Try(() => getter.GetMethodBody()?.GetILAsByteArray());
         if (il == null)
         {
             return null;
@@ -298,15 +131,15 @@ public class ViewJoinTests
 
         var methods = MethodsByToken(getter!.Module);
         var handler = FunctionTokens(il).Select(token => methods.GetValueOrDefault(token)).FirstOrDefault(method => method != null);
-        var parameters = handler == null ? null : TryGet(() => handler.GetParameters());
-        return parameters?.Length == 1 ? TryGet(() => parameters[0].ParameterType) : null;
+        var parameters = handler == null ? null : ViewBindings.Try(() => handler.GetParameters());
+        return parameters?.Length == 1 ? ViewBindings.Try(() => parameters[0].ParameterType) : null;
     }
 
     /// <summary>
     /// The type of the element that a CommandParameter binding hands over: the named element of the view (the view's
     /// own class for its root) or the ancestor type named; null where it is another binding or a type not read here.
     /// </summary>
-    private Type? HandedType(string file, XElement element, string parameter)
+    private static Type? HandedType(ViewBindings views, string file, XElement element, string parameter)
     {
         var byName = Regex.Match(parameter, @"^\{Binding ElementName=(\w+)\}$");
         if (byName.Success)
@@ -315,37 +148,20 @@ public class ViewJoinTests
                 .FirstOrDefault(e => ((string?)e.Attribute(Xaml + "Name") ?? (string?)e.Attribute("Name")) == byName.Groups[1].Value);
             if (named?.Attribute(Xaml + "Class") is { } viewClass)
             {
-                return ClrType(file, "clr-namespace:" + viewClass.Value[..viewClass.Value.LastIndexOf('.')], viewClass.Value[(viewClass.Value.LastIndexOf('.') + 1)..]);
+                return views.ClrType(file, "clr-namespace:" + viewClass.Value[..viewClass.Value.LastIndexOf('.')], viewClass.Value[(viewClass.Value.LastIndexOf('.') + 1)..]);
             }
 
-            return named == null ? null : ClrType(file, named.Name.NamespaceName, named.Name.LocalName);
+            return named == null ? null : views.ClrType(file, named.Name.NamespaceName, named.Name.LocalName);
         }
 
         var byAncestor = Regex.Match(parameter, @"^\{Binding RelativeSource=\{RelativeSource AncestorType=(?:\{x:Type )?(?:(\w+):)?(\w+)\}+$");
         if (byAncestor.Success)
         {
             var xmlNamespace = byAncestor.Groups[1].Success ? element.GetNamespaceOfPrefix(byAncestor.Groups[1].Value) : element.GetDefaultNamespace();
-            return xmlNamespace == null ? null : ClrType(file, xmlNamespace.NamespaceName, byAncestor.Groups[2].Value);
+            return xmlNamespace == null ? null : views.ClrType(file, xmlNamespace.NamespaceName, byAncestor.Groups[2].Value);
         }
 
         return null;
-    }
-
-    /// <summary>
-    /// The type a XAML element name stands for under a clr-namespace mapping (without an assembly, the assembly of
-    /// the view's part); null for the schema namespaces of WPF and the stand-ins.
-    /// </summary>
-    private Type? ClrType(string file, string xmlNamespace, string name)
-    {
-        var clr = Regex.Match(xmlNamespace, "^clr-namespace:([^;]+)(?:;assembly=(.+))?$");
-        if (!clr.Success)
-        {
-            return null;
-        }
-
-        var assemblyName = clr.Groups[2].Success ? clr.Groups[2].Value : PartAssembly(Path.Combine(MainMenuTests.RepositoryRoot(), file.Split('/', '\\')[0]));
-        var assembly = TryGet(() => _context.LoadFromAssemblyName(assemblyName));
-        return assembly == null ? null : TryGet(() => assembly.GetType(clr.Groups[1].Value + "." + name));
     }
 
     /// <summary>
@@ -356,8 +172,8 @@ public class ViewJoinTests
         if (!_methodsByToken.TryGetValue(module, out var methods))
         {
             const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
-            methods = (TryGet(() => module.GetTypes()) ?? [])
-                .SelectMany(type => (TryGet(() => type.GetMethods(all)) ?? []).Cast<MethodBase>().Concat(TryGet(() => type.GetConstructors(all)) ?? []))
+            methods = (ViewBindings.Try(() => module.GetTypes()) ?? [])
+                .SelectMany(type => (ViewBindings.Try(() => type.GetMethods(all)) ?? []).Cast<MethodBase>().Concat(ViewBindings.Try(() => type.GetConstructors(all)) ?? []))
                 .GroupBy(method => method.MetadataToken).ToDictionary(group => group.Key, group => group.First());
             _methodsByToken[module] = methods;
         }
@@ -371,24 +187,6 @@ public class ViewJoinTests
     private static IEnumerable<int> FunctionTokens(byte[] il) => OMS.Tests.Program.ContainerChainTests.Instructions(il)
         .Where(instruction => instruction.Code == OpCodes.Ldftn || instruction.Code == OpCodes.Ldvirtftn).Select(instruction => instruction.Token);
 
-    private static PropertyInfo? Property(Type type, string name)
-    {
-        var types = new List<Type> { type };
-        for (var index = 0; index < types.Count; index++)
-        {
-            var current = types[index];
-            var property = TryGet(() => current.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).FirstOrDefault(p => p.Name == name));
-            if (property != null)
-            {
-                return property;
-            }
-
-            types.AddRange(TryGet(() => current.IsInterface ? current.GetInterfaces() : new[] { current.BaseType! }.Where(b => b != null)) ?? []);
-        }
-
-        return null;
-    }
-
     /// <summary>The XAML files of the parts.</summary>
     internal static IEnumerable<string> XamlFiles(string root) =>
         Directory.GetDirectories(root, "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories));
@@ -400,23 +198,4 @@ public class ViewJoinTests
     /// <summary>A context that reads the built assemblies and the runtime's.</summary>
     internal static MetadataLoadContext MetadataContext() => new(new PathAssemblyResolver(Directory.GetFiles(AppContext.BaseDirectory, "*.dll")
         .Concat(Directory.GetFiles(RuntimeEnvironment.GetRuntimeDirectory(), "*.dll")).GroupBy(Path.GetFileName).Select(group => group.First())));
-
-    private string? ViewFile(XElement element)
-    {
-        var clrNamespace = Regex.Match(element.Name.NamespaceName, "^clr-namespace:([^;]+)");
-        return clrNamespace.Success ? _viewFiles.GetValueOrDefault(clrNamespace.Groups[1].Value + "." + element.Name.LocalName) : null;
-    }
-
-    private static T? TryGet<T>(Func<T> read)
-    {
-        try
-        {
-            return read();
-        }
-        catch (Exception exception) when (exception is FileNotFoundException or TypeLoadException)
-        {
-            // A type of the WPF assemblies, which are not here to read: the path is not followed further.
-            return default;
-        }
-    }
 }

@@ -333,7 +333,9 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
                     YesContent = DialogConstants.BUTTON_EMAIL,
                     NoContent = DialogConstants.BUTTON_PRINT,
                     CancelVisible = true,
-                    NoCommand = new DelegateCommand(() => _reportsPrintService.PrintPayOutReport(window, payOut).Forget())
+                    YesCommand = ModalResultCommand(ModalResult.Email, window),
+                    NoCommand = new DelegateCommand(() => _reportsPrintService.PrintPayOutReport(window, payOut).Forget()),
+                    CancelCommand = ModalResultCommand(ModalResult.Cancel, window)
                 }.ShowDialog();
             }
             else
@@ -366,6 +368,12 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
 
             return false;
     }
+
+    /// <summary>
+    /// A command that closes the given window with the given result.
+    /// </summary>
+    private DelegateCommand ModalResultCommand(ModalResult result, BaseChildControl window)
+        => new DelegateCommand(() => NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = result == ModalResult.Cancel, Result = result }));
 
     /// <summary>
     /// Searches customers and vendors together, with the same paging rule as the other searches.

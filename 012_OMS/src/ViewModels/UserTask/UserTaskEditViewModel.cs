@@ -787,7 +787,6 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Users = new ObservableRangeCollection<UserListItemModel>(items);
-                RaisePropertyChanged(() => Users);
             }
             else
             {
@@ -816,7 +815,6 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Entities = new ObservableRangeCollection<SearchOrderListDto>(results);
-                RaisePropertyChanged(() => Entities);
             }
             else
             {
@@ -1120,7 +1118,6 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Customers = new ObservableRangeCollection<CustomerShortDto>(items);
-                RaisePropertyChanged(() => Customers);
             }
             else
             {
@@ -1178,7 +1175,6 @@ namespace OMS.ViewModels.UserTask
             if (filter.Skip == 0)
             {
                 Types = new ObservableRangeCollection<UserTaskTypeDto>(types);
-                RaisePropertyChanged(() => Types);
             }
             else
             {

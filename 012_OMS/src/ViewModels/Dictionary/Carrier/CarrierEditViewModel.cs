@@ -190,7 +190,6 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 Items = new ObservableRangeCollection<SellingItemModel>(vendors);
-                RaisePropertyChanged(() => Items);
             }
             else
             {
@@ -213,7 +212,6 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 Vendors = new ObservableRangeCollection<VendorListDto>(vendors);
-                RaisePropertyChanged(() => Vendors);
             }
             else
             {
@@ -236,7 +234,6 @@ namespace OMS.ViewModels.Dictionary.Carrier
             if (filter.Skip == 0)
             {
                 FreightChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(accounts);
-                RaisePropertyChanged(() => FreightChartOfAccounts);
             }
             else
             {

@@ -230,7 +230,6 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
             if (filter.Skip == 0)
             {
                 AvailableCarriers = new ObservableRangeCollection<CarrierDto>(carriers);
-                RaisePropertyChanged(() => AvailableCarriers);
             }
             else
             {

@@ -582,7 +582,6 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
             if (filter.Skip == 0)
             {
                 SCACNumbers = new ObservableRangeCollection<DynamicDictionaryItemDto>(response);
-                RaisePropertyChanged(() => SCACNumbers);
             }
             else
             {
@@ -601,7 +600,6 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
             if (filter.Skip == 0)
             {
                 Vendors = new ObservableRangeCollection<VendorListDto>(response);
-                RaisePropertyChanged(() => Vendors);
             }
             else
             {

@@ -305,7 +305,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
             if (filter.Skip == 0)
             {
                 PaymentTerms = new ObservableRangeCollection<PaymentTermDto>(data);
-                RaisePropertyChanged(() => PaymentTerms);
             }
             else
             {

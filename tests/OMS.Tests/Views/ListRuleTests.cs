@@ -181,14 +181,14 @@ public class ListRuleTests
             }
 
             // The base's Edit and New run the base's empty ShowEditDialog; its Edit sets "Id" from an IBaseListItemModel
-            // (or IBaseUListItemModel) row only.
+            // (or IBaseUListItemModel) row only, where ShowEditDialog does not set it.
             foreach (var (command, handler) in new[] { ("EditCommand", "EditModel"), ("NewCommand", "NewModel") }.Where(run => paths.Contains(run.Item1) && !Own("get_" + run.Item1)))
             {
                 if (!Own("ShowEditDialog") && (!Own(handler) || calls.Reached(type, handler).Any(call => call.Name == "ShowEditDialog" || call.Name == handler && !chain.Contains(call.Type))))
                 {
                     failures.Add($"{file}: {list.Name}'s {command} runs the base's empty ShowEditDialog");
                 }
-                else if (command == "EditCommand" && !Own(handler) && ViewBindings.Property(list, "SelectedModel") is { } selected && ViewBindings.Try(() => selected.PropertyType) is { } row
+                else if (command == "EditCommand" && !Own(handler) && !calls.Reached(type, "ShowEditDialog").Contains((MethodCalls.Token, "Id")) && ViewBindings.Property(list, "SelectedModel") is { } selected && ViewBindings.Try(() => selected.PropertyType) is { } row
                     && ViewBindings.Try(() => row.GetInterfaces().Append(row).Select(face => face.Name).ToList()) is { } kinds && !kinds.Intersect(["IBaseListItemModel", "IBaseUListItemModel"]).Any())
                 {
                     failures.Add($"{file}: {list.Name}'s EditCommand sets no \"Id\": its row {row.Name} is no IBaseListItemModel");
@@ -215,7 +215,7 @@ public class ListRuleTests
 
     /// <summary>
     /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a view model's command or Save
-    /// reads (a command of its own class, or its Save or SaveModelAsync, however deep) has a Selected that can be set (its
+    /// reads (a command of its class, or its Save or SaveModelAsync, however deep) has a Selected that can be set (its
     /// own setter, or ISelectableItemViewModel's). Where a can-execute of a list reads it (a command of the ListViewModel
     /// subclass's own class, or its CanDelete, CanEditModel or CanSave), the setter tells its list (reads the list it belongs to) and re-checks
     /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
@@ -243,7 +243,8 @@ public class ListRuleTests
             static HashSet<string> Ticked(IEnumerable<(string Type, string Name)> reached) => reached.Where(call => call.Name == "get_Selected").Select(call => call.Type).ToHashSet();
             var rows = !ViewBindings.Derives(list, "ListViewModel`3") ? [] : Ticked(commands.Where(handed => handed.Count >= 2).Select(handed => oms.Name(handed[1]))
                 .Concat(BaseCanExecutes.Where(can => oms.ClassChain(handle).Any(own => oms.Declares(own, can)))).SelectMany(can => oms.Reached(handle, can)));
-            var read = Ticked(commands.SelectMany(handed => handed).SelectMany(run => oms.Reached(handle, run))
+            var read = Ticked((ViewBindings.Try(() => list.GetProperties(BindingFlags.Instance | BindingFlags.Public)) ?? []).Where(property => property.Name.EndsWith("Command"))
+                .SelectMany(property => oms.Delegates(handle, "get_" + property.Name)).SelectMany(run => oms.Reached(handle, run))
                 .Concat(new[] { "Save", "SaveModelAsync" }.SelectMany(save => oms.Reached(handle, save))));
             foreach (var rowName in read.Union(rows))
             {

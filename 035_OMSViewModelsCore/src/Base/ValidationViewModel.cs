@@ -348,6 +348,24 @@ namespace OMS.ViewModels.Core.Base
         }
 
         /// <summary>
+        /// Form whose second expression names the member to write, a field of this view model (<c>() => _x</c>) or a
+        /// property of its model (<c>() => Model.X</c>); the value is then validated and raised as the forms above do.
+        /// </summary>
+        protected bool SetProperty<T>(Expression<Func<T>> property, Expression<Func<T>> member, T value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
+        {
+            var body = (MemberExpression)member.Body;
+            var owner = Expression.Lambda<Func<object>>(Expression.Convert(body.Expression!, typeof(object))).Compile()();
+            if (body.Member is not FieldInfo field)
+                return SetProperty(Expression.Lambda<Func<object>>(Expression.Convert(property.Body, typeof(object))),
+                    Expression.Lambda<Func<object>>(Expression.Convert(body, typeof(object))), owner, value, skipPropertyRaise, skipCanExecuteRaise);
+
+            // The field is written first, so the validation and the raise below read the new value.
+            var prop = (T)field.GetValue(owner);
+            field.SetValue(owner, value);
+            return SetProperty(property, ref prop, value, skipPropertyRaise, skipCanExecuteRaise);
+        }
+
+        /// <summary>
         /// Removes the validation message shown for the property.
         /// </summary>
         protected void RemoveMessage(string propertyName)

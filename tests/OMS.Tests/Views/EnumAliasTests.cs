@@ -42,6 +42,8 @@ public class EnumAliasTests
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Item.ItemType", "SERVICE_ITEM", "Service" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus", "Back", "BackOrder" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus", "Backordered", "BackOrder" },
+        // The production line schedule's tab choice and its column layouts read Schedule; the server knows Scheduled.
+        { "OMS.Models.Schedule", "OMS.Models.Schedule.Common.Enums.ProductionLineScheduleTabs", "Schedule", "Scheduled" },
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.SuggestPurchaseOrderSplitDateRanges", "Weeks", "Week" },
         // The print station and the report designer read these; the labels are stored and sent under the first commit's names.
         { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ReportTypes", "CaseBarcode", "CaseBarcodeLabel" },

@@ -8,6 +8,6 @@ namespace OMS.Models.Schedule.Common.Enums
         Closed,
 
         History = 4,
-        Schedule = 5,
+        Schedule = Scheduled,
     }
 }

@@ -148,6 +148,8 @@ namespace OMS.ViewModels.Dictionary.Carrier
             CarrierDto result = await _carrierService.Save(Model);
             
             Model = result;
+            // The carrier list reloads when it receives this message.
+            Messenger.Send(EventMessageTypes.CarrierAdded, Model);
 
             return true;
         }

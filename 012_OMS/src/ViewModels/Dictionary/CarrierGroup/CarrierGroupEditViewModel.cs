@@ -154,6 +154,8 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
             CarrierGroupSaveResult result = await _carrierGroupService.Save(Model);
              
             Model = result.CarrierGroup;
+            // The carrier group list reloads when it receives this message.
+            Messenger.Send(EventMessageTypes.CarrierGroupAdded, Model);
 
             return true;
         }

@@ -123,7 +123,8 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
           var savedId = window.GetGuiParameters("IsMultipleCopyAction") ? await _freightPackingService.CopyFreightPackingSetting(Model) : await _freightPackingService.CreateOrUpdateFreightPackingSetting(Model);
 
           window.SetGuiParameters("saved-id", savedId);
-
+          // The freight packing setting list reloads when it receives this message.
+          Messenger.Send(EventMessageTypes.AddedNewFreightPackingSetting, Model);
 
           return true;
      }

@@ -60,7 +60,7 @@ public class OrderChecklistEditItemViewModel : ValidationViewModel, ISelectableI
 	{ get => _isEmptyItem; set => SetProperty(() => IsEmptyItem, ref _isEmptyItem, value); }
 	
 	public bool Selected
-	{ get => _selected; }
+	{ get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
 	/// <summary>
 	/// The placeholder empty row skips the required rule so an unfilled trailing row does not block
@@ -69,7 +69,21 @@ public class OrderChecklistEditItemViewModel : ValidationViewModel, ISelectableI
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
 	[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsValueUnique), ErrorMessage = "Value is not unique.")]
 	[StringLengthRule(50, null, Order = 2)]
-	public string Value => Model?.Value;
+	public string Value
+	{
+		get => Model?.Value;
+		set
+		{
+			// A typed value makes the row a real item and keeps a blank row after the last one.
+			SetProperty(() => Value, () => Model.Value, Model, value);
+			IsEmptyItem = false;
+			ParentViewModel?.CheckAddEmptyItem();
+			// This row's value is checked against the others, and theirs against it.
+			ValidateValueUnique();
+			ParentViewModel?.CheckOtherItems();
+			ParentViewModel?.RaiseCanExecuteChanged();
+		}
+	}
 	public bool Required => Model?.Required ?? false;
 
 	#endregion properties

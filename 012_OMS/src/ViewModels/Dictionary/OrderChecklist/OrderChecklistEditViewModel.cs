@@ -180,7 +180,7 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 		}
 		else
 		{
-			Model = new OrderChecklistDto();
+			Model = new OrderChecklistDto { Brands = new(), Categories = new() };
 			_dictionaryItems = new ObservableRangeCollection<OrderChecklistEditItemViewModel>();
 			for (var i = 1; i <= 35; i++)
 			{
@@ -212,8 +212,9 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 			}
 		};
 
-		// A new checklist starts with the order types that are checked by default, which is none
-		// unless the model sets IsChecked.
+		// A stored checklist's order types are ticked; a new checklist starts with the order types
+		// that are checked by default, which is none unless the model sets IsChecked.
+		_orderTypes.ForEach(x => x.IsChecked = Model.OrderTypes?.Contains(x.Type) == true);
 		if (!_id.HasValue)
 		{
 			base.Model.OrderTypes = _orderTypes.Where(x => x.IsChecked).Select(x => x.Type).ToList();
@@ -246,10 +247,13 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 		// Placeholder rows are never sent. Only the models of real items are saved, in their
 		// display order.
 		Model.Items = Items.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+		Model.OrderTypes = _orderTypes.Where(x => x.IsChecked).Select(x => x.Type).ToList();
 
 		var result = await _orderChecklistService.Save(Model);
 		if (result)
 		{
+			// The order checklist list reloads when it receives this message.
+			Messenger.Send(EventMessageTypes.OrderChecklistChanged, Model);
 			return true;
 		}
 

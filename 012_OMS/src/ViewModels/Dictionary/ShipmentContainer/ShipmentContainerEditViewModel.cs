@@ -108,6 +108,8 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
             }
 
             Model = createdEntity;
+            // The shipment container list reloads when it receives this message.
+            Messenger.Send(EventMessageTypes.AddedShipmentContainer, Model);
             return true;
         }
 

@@ -102,10 +102,9 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
 
         await base.InitializeInternal();
         // The warehouse choices are loaded after base initialization, so they are empty until that
-        // finishes; a stored port's own warehouses are the ones selected.
+        // finishes; a stored port's own warehouses are the ones selected, a new port starts with none.
         Warehouses = new((await _warehouseService.GetForView()).ToList());
-        if (Id.HasValue)
-            SelectedWarehouses = new(Warehouses.Where(warehouse => Model.Warehouses?.Any(linked => linked.Id == warehouse.Id) == true));
+        SelectedWarehouses = new(Warehouses.Where(warehouse => Model.Warehouses?.Any(linked => linked.Id == warehouse.Id) == true));
 
         ValidateNameUnique();
         return true;
@@ -117,8 +116,7 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
         ShipmentPortDto entity;
         if (HasId)
         {
-            // Sends the Ids of the selected warehouses; if SelectedWarehouses was never set, null
-            // is passed rather than an empty list.
+            // Sends the Ids of the selected warehouses.
             entity = await _shipmentPortService.UpdateById(Id, Model, SelectedWarehouses?.Select(w => w.Id).ToList());
 
         }

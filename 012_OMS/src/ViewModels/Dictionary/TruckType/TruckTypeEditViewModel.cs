@@ -83,6 +83,8 @@ namespace OMS.ViewModels.Dictionary.TruckType
             // Save creates a model with a null Id and updates one with an Id; the returned Id is
             // written back to Model.Id.
             Model.Id = (await _truckTypeService.Save(Model)).Id;
+            // The truck type list reloads when it receives this message.
+            Messenger.Send(EventMessageTypes.TruckTypeUpdate, Model);
 
 			return await base.Save(window);
 		}

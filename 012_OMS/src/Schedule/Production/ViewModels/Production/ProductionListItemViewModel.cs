@@ -39,7 +39,7 @@ namespace OMS.Schedule.Production.ViewModels.Production
         public DelegateCommand MarkAsUnreadCommand => GetCommand(() => MarkAsUnreadCommand, MarkAsUnread, () => !Model.UnRead);
         public ProductionListModel Model { get; }
         public ProductionViewModel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<ProductionViewModel>(value); }
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(this); } }
         /// <summary>
         /// Setters write into Model and raise change notification, so the model always reflects the
         /// row.
@@ -55,8 +55,7 @@ namespace OMS.Schedule.Production.ViewModels.Production
         public string ZoneName { get => Model.ZoneName; set => SetProperty(() => ZoneName, () => Model.ZoneName, Model, value); }
         public int MachineCount { get => Model.MachineCount; set => SetProperty(() => MachineCount, () => Model.MachineCount, Model, value); }
         /// <summary>
-        /// Selection is only changed through this method; the property has no setter so bindings
-        /// cannot set it directly.
+        /// Changes the selection without telling the list; the Selected setter tells it.
         /// </summary>
         public void SetSelection(bool isSelected)
         {

@@ -41,7 +41,7 @@ namespace OMS.Schedule.Production.ViewModels.Production.ProductionItems
 			set => _parentViewModel = new (value);
 		}
 
-		public bool Selected => _selected;
+		public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.SelectionChanged(); } }
 		bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
 
 		public long? Id

@@ -89,6 +89,7 @@ namespace OMS.Schedule.Production.ViewModels.Production.ProductionItems
 			if (selectedItemIds.Count == 0)
 			{
 				_items = new List<ProductionJobItemViewModel>();
+				RaisePropertyChanged(() => Items);
 				return;
 			}
 
@@ -101,6 +102,7 @@ namespace OMS.Schedule.Production.ViewModels.Production.ProductionItems
 
 			var jobItems = await _service.SearchJobItems(selectedItemIds, Bucket);
 			_items = jobItems.Select(x => new ProductionJobItemViewModel(x, this)).ToList();
+			RaisePropertyChanged(() => Items);
 			SelectionChanged();
 
 			if (!isParentConcat)

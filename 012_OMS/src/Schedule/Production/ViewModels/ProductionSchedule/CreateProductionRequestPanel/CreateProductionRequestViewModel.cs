@@ -121,7 +121,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
 		public bool IsEmptyItem => _isEmptyItem;
 
-		public bool Selected => _selected;
+		public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
 		public void SetSelection(bool isSelected)
 		{

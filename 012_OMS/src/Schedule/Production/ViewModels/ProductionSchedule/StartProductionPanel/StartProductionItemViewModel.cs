@@ -130,7 +130,7 @@ public class StartProductionItemViewModel : EditViewModel<StartProductionItemMod
         set => _parentViewModel = new WeakReferenceEx<StartProductionPanelViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     #endregion

@@ -306,12 +306,15 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
             {
                 var confirmation = await _messageDialog.ShowYesNoQuestion("Would you like to save the changes and create routes based on these shipping schedule entries?");
 
-                if (confirmation)
+                if (!confirmation)
                 {
-                    await base.Save();
+                    return;
                 }
             }
-            else
+
+            // The panel's plans are stored on their chosen day (with routes when the setting asks)
+            // before it closes; a refused request leaves it open.
+            if (await _shippingScheduleService.ScheduleShipping(_shippingInfoPlans.Select(x => x.Model).ToList(), _autoCreateRouteOnShippingSchedule))
             {
                 await base.Save();
             }

@@ -48,15 +48,15 @@ public class OrderPaymentTermItemEditViewModel : EditViewModel<OrderPaymentTermI
 
 	[RequiredRule(Order = 0)]
 	[StringLengthRule(255, null, Order = 1)]
-	public string Name => Model.Name;
+	public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
 	[RequiredRule(Order = 0)]
 	[NumericMaxValueRule(MaxValue = 100, Order = 1)]
 	[ActionRule(Order = 2, Action = nameof(ValidatePercentSum), ErrorMessage = "Percent total should equal 100%")]
-	public decimal? PercentAmount => Model.PercentAmount;
+	public decimal? PercentAmount { get => Model.PercentAmount; set => SetProperty(() => PercentAmount, () => Model.PercentAmount, Model, value); }
 
 	[RequiredRule(Order = 0)]
-	public decimal? TermAmount => Model.TermAmount;
+	public decimal? TermAmount { get => Model.TermAmount; set => SetProperty(() => TermAmount, () => Model.TermAmount, Model, value); }
 
 	public bool IsDeposit { get => Model.IsDeposit; set => Model.IsDeposit = value; }
 

@@ -108,7 +108,7 @@ public class SchedulingLineInfoViewModel : EditViewModel<ProductionLineSchedulin
     /// Schedule Date.
     /// </summary>
     [RequiredRule]
-    public DateTime? ScheduleDate => Model.ScheduleDate;
+    public DateTime? ScheduleDate { get => Model.ScheduleDate; set => SetProperty(() => ScheduleDate, () => Model.ScheduleDate, Model, value); }
 
     public ObservableRangeCollection<PerformerDto>? Performers
     {
@@ -125,7 +125,7 @@ public class SchedulingLineInfoViewModel : EditViewModel<ProductionLineSchedulin
     /// Performer.
     /// </summary>
     [RequiredRule(Order = 0)]
-    public PerformerDto? Performer => Model.Performer;
+    public PerformerDto? Performer { get => Model.Performer; set => SetProperty(() => Performer, () => Model.Performer, Model, value); }
 
     /// <summary>
     /// Priority.

@@ -136,6 +136,7 @@ public class ListRuleTests
         ["TransferItemListViewModel"] = "a panel whose items are picked for a transfer order",
         ["CrmInventoryOverviewItemsTabViewModel"] = "an overview of the items offered; items are made in the item list",
         ["SavedCatalogItemsTabViewModel"] = "a catalog's items; items are made in the item list",
+        ["BillListViewModel"] = "opens the selected bill; its own AddNewCommand (Add new) opens a blank bill",
     };
 
     /// <summary>Lists that by design load every row at once.</summary>

@@ -527,6 +527,12 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         _navigationExplorer.ShowItemEdit();
     }
 
+    protected override void EditModel()
+    {
+        ViewParams["Id"] = SelectedModel?.Id;
+        ShowEditDialog();
+    }
+
     protected override void DestroyInternal()
     {
         foreach (var item in Items)

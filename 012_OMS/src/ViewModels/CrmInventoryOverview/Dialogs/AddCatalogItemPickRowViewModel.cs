@@ -11,6 +11,7 @@ public class AddCatalogItemPickRowViewModel : NotificationObject
     public bool Selected
     {
         get => _selected;
+        set => SetProperty(() => Selected, ref _selected, value);
     }
 
     public CRMInventoryItemDto Item { get; set; }

@@ -16,8 +16,8 @@ namespace OMS.ViewModels.Customer.AccountLock;
 public partial class AccountLockRelatedRowViewModel : EditViewModel<RelatedAccountDto>
 {
     /// <summary>
-    /// Row in the related-accounts list; selection is changed only through SetSelected, so the
-    /// parent dialog controls which rows are chosen.
+    /// Row in the related-accounts list; selection is changed through SetSelected, by the user's
+    /// tick or by the parent dialog's scope rules.
     /// </summary>
     private bool _selected;
     private bool _isSelectable;
@@ -72,7 +72,7 @@ public partial class AccountLockRelatedRowViewModel : EditViewModel<RelatedAccou
         set => _parent = new WeakReferenceEx<AccountLockManagementDialogViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetSelected(value); }
 
     public bool IsSelectable
     {
@@ -91,7 +91,7 @@ public partial class AccountLockRelatedRowViewModel : EditViewModel<RelatedAccou
     }
 
     /// <summary>
-    /// No user-facing setter exists; the parent applies scope rules through this method.
+    /// The parent applies scope rules through this method; the user's tick goes through Selected.
     /// </summary>
     public void SetSelected(bool value)
     {

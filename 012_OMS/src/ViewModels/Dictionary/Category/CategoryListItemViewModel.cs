@@ -25,7 +25,7 @@ public class CategoryListItemViewModel: NotificationObject<CategoryDto>, IBaseLi
         set => SetProperty(() => Id, () => Model.Id, Model, value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.CheckSelectAll(); } }
 
     public string Name => Model.Name;
 

@@ -113,7 +113,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         public SimpleAsyncDelegateCommand GeneratePalletCommand => GetAsyncCommand(() => GeneratePalletCommand, GeneratePalletAsync);
         public AsyncDelegateCommand<SearchFilterModel> SearchWarehousesByNameCommand => GetAsyncCommand(() => SearchWarehousesByNameCommand, SearchWarehousesByName);
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
 

@@ -69,7 +69,7 @@ public class ProductionRequestListItemViewModel : EditViewModel<ProductionReques
     /// </summary>
     public string LandedCostMessage => $"Applied landed cost: ${RoundHelper.FormatTotalString(LandedCostAmount)}";
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     private void OpenLinkedDocument(INameModel model)
     {

@@ -38,11 +38,11 @@ namespace OMS.ViewModels.Vendor.DetailedPanels.ImportExcel
             set => _parentViewModel = new WeakReferenceEx<ISelectableListViewModel>(value);
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         /// <summary>
-        /// Selected has no setter, so this is the only way to change it, and every change raises a
-        /// notification so bindings refresh.
+        /// Every change of Selected goes through here and raises a notification so bindings
+        /// refresh; the user's tick also tells the list.
         /// </summary>
         public void SetSelection(bool isSelected)
         {

@@ -69,7 +69,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         public bool CanAdjustment => Model.ItemType.IsInventoryOrAssembly();
 
         //Selectable View Model
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
         public void SetSelection(bool isSelected)
         {
             _selected = isSelected;

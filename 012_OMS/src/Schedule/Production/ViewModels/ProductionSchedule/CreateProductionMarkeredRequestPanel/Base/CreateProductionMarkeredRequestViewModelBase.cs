@@ -70,7 +70,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
             set { _parentViewModel = new WeakReferenceEx<ICreateProductionMarkeredRequestPanelViewModelBase>(value); }
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         public bool IsEmptyItem
         {

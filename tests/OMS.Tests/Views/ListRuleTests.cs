@@ -218,7 +218,7 @@ public class ListRuleTests
     /// <summary>
     /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a view model's command or Save
     /// reads (a command of its class, or its Save or SaveModelAsync, however deep) has a Selected that can be set (its
-    /// own setter, or ISelectableItemViewModel's). Where a can-execute of a list reads it (a command of the ListViewModel
+    /// own setter, or ISelectableItemViewModel's; its own public one where a view binds {Binding Selected} on the row). Where a can-execute of a list reads it (a command of the ListViewModel
     /// subclass's own class, or its CanDelete, CanEditModel or CanSave), the setter tells its list (reads the list it belongs to) and re-checks
     /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
     /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: each grid that shows the rows
@@ -265,6 +265,12 @@ public class ListRuleTests
                 {
                     failures.Add($"{where}.Selected cannot be set");
                     continue;
+                }
+
+                // A view's {Binding Selected} on the row reads its public Selected, which a get-only one refuses to set.
+                if (setter != own && views.Bound.GetValueOrDefault(row)?.Any(binding => binding.Path == "Selected") == true)
+                {
+                    failures.Add($"{where}.Selected cannot be set from its view");
                 }
 
                 if (!rows.Contains(rowName))

@@ -219,7 +219,7 @@ public class ListRuleTests
     /// <summary>
     /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a view model's command or Save
     /// reads (a command of its class, or its Save or SaveModelAsync, however deep) has a Selected that can be set (its
-    /// own setter, or ISelectableItemViewModel's; its own public one where a view binds {Binding Selected} on the row). Where a can-execute of a list reads it (a command of the ListViewModel
+    /// own setter, or ISelectableItemViewModel's; its own public one where a view binds {Binding Selected} on the row or a grid of the rows generates its columns). Where a can-execute of a list reads it (a command of the ListViewModel
     /// subclass's own class, or its CanDelete, CanEditModel or CanSave), the setter tells its list (reads the list it belongs to) and re-checks
     /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
     /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: each grid that shows the rows
@@ -235,6 +235,10 @@ public class ListRuleTests
         static string Name(Type type) => (ViewBindings.Try(() => type.IsGenericType ? type.GetGenericTypeDefinition() : type) ?? type).FullName ?? type.Name;
         static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(Name)
             .Concat(ViewBindings.Try(() => type.GetInterfaces().Select(Name)) ?? []).Where(name => name != "System.Object").ToHashSet();
+
+        // A grid, not read-only, that makes its own columns: a DataGrid unless AutoGenerateColumns is False, another grid with no column.
+        static bool Generates(System.Xml.Linq.XElement grid) => grid.Name.LocalName is "GridControl" or "DataGrid" or "TreeListControl" && (string?)grid.Attribute("IsReadOnly") != "True"
+            && (grid.Name.LocalName == "DataGrid" ? (string?)grid.Attribute("AutoGenerateColumns") != "False" : !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")));
 
         var failures = new List<string>();
         var oms = assemblies.Of(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
@@ -268,8 +272,9 @@ public class ListRuleTests
                     continue;
                 }
 
-                // A view's {Binding Selected} on the row reads its public Selected, which a get-only one refuses to set.
-                if (setter != own && views.Bound.GetValueOrDefault(row)?.Any(binding => binding.Path == "Selected") == true)
+                // A view's {Binding Selected} on the row, or a grid of the rows that generates its columns, reads its public Selected, which a get-only one refuses to set.
+                if (setter != own && (views.Bound.GetValueOrDefault(row)?.Any(binding => binding.Path == "Selected") == true
+                    || views.Bound.Any(entry => entry.Value.Any(binding => binding.Attribute == "ItemsSource" && Generates(binding.Element) && ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path)) == row))))
                 {
                     failures.Add($"{where}.Selected cannot be set from its view");
                 }
@@ -305,8 +310,7 @@ public class ListRuleTests
                     bool Ticks(System.Xml.Linq.XElement grid) =>
                         grid.Descendants().Any(element => element.Attributes().Any(attribute => attribute.Name.LocalName == "FieldName" && attribute.Value == "Selected"
                             || attribute.Value.StartsWith("{Binding") && System.Text.RegularExpressions.Regex.IsMatch(attribute.Value, @"[\s.(]Selected\)?\s*[,}]")))
-                        || (grid.Name.LocalName == "DataGrid" ? (string?)grid.Attribute("AutoGenerateColumns") != "False" : !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")))
-                            && (string?)grid.Attribute("IsReadOnly") != "True" && own?.SetMethod is { IsPublic: true };
+                        || Generates(grid) && own?.SetMethod is { IsPublic: true };
                     // Each grid that shows the list's Items ticks them; where none shows Items, one of its grids does.
                     var shown = grids.Where(grid => grid.Path == "Items").ToList();
                     var unticked = shown.Count > 0 ? shown.Where(grid => !Ticks(grid.Element)).ToList() : grids.Any(grid => Ticks(grid.Element)) ? [] : grids.Take(1).ToList();

@@ -247,7 +247,7 @@ internal sealed class ViewBindings : IDisposable
     }
 
     /// <summary>The element type of a collection (its IEnumerable&lt;T&gt;'s T); null for another type or one not read here.</summary>
-    private static Type? ElementType(Type? collection) => collection == null ? null
+    public static Type? ElementType(Type? collection) => collection == null ? null
         : Chain(collection).Concat(Try(() => collection.GetInterfaces()) ?? []).Where(type => type.IsGenericType)
             .FirstOrDefault(type => Try(() => type.GetGenericTypeDefinition().FullName) == "System.Collections.Generic.IEnumerable`1")?.GetGenericArguments()[0];
 

@@ -65,7 +65,7 @@ namespace OMS.ViewModels.Item
         
         #region Public Properties
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelection(value); }
 
         public ItemEditViewModel ParentViewModel
         {

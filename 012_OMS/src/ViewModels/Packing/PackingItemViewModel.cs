@@ -85,7 +85,7 @@ public class PackingItemViewModel : ValidationViewModel, ISelectableItemViewMode
     /// <summary>
     /// Gets a value indicating whether the current <see cref="PackingItemViewModel" /> has been selected.
     /// </summary>
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetSelected(value); }
 
     bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelected(value); }
 

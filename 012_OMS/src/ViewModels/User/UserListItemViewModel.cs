@@ -37,6 +37,7 @@ namespace OMS.ViewModels.User
 			{
 				return this._selected;
 			}
+			set => SelectInternal(value);
 		}
 		bool OMS.Shared.Common.Models.ISelectableItemViewModel.Selected { get => this._selected; set => SelectInternal(value); }
 

@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Bill.List
 
         #endregion
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelection(value); }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public BillItemListItemViewModel(IValidationManager validationManager,

@@ -57,7 +57,7 @@ public class DepositEditItemViewPanelViewModel : EditViewModel<DepositItemModel>
     public string ChartOfAccountFromName => Model.ChartOfAccountFromName;
     public string DocumentName => Model.DocumentName;
     public decimal? Amount => Model.Amount;
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetSelection(value); }
 
     bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 

@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
         public AsyncDelegateCommand<SearchFilterModel> SearchDepartmentsByNameCommand =>
             GetAsyncCommand(() => SearchDepartmentsByNameCommand, SearchDepartmentsByName);
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelectionInternal(value); }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelectionInternal(value); }
 
         public DimensionViewModel ParentViewModel

@@ -28,7 +28,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
             set => SetProperty(() => Id, () => Model.Id, Model, value);
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SelectInternal(value); }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         public string Name => Model?.Name;

@@ -48,10 +48,10 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public DateTime CreateDate => Model.CreateDate;
         public ScanLogExceptionStatus Status => Model.Status;
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetSelection(value); }
 
         /// <summary>
-        /// Selection changes go through this method, not a property setter, so that the change
+        /// Selection changes go through this method (Selected's setter too), so that the change
         /// notification is always raised.
         /// </summary>
         public void SetSelection(bool value)

@@ -77,7 +77,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         #region Properties
 
         /// <summary>
-        /// Read-only to bindings; changed only through SetSelection so the change notification is
+        /// Changed only through SetSelection (its setter too) so the change notification is
         /// raised.
         /// </summary>
         public bool Selected
@@ -86,6 +86,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             {
                 return _selected;
             }
+            set => SetSelection(value);
         }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 

@@ -39,7 +39,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         }
 
         /// <summary>
-        /// No setter here, and nothing in this class changes it, so it stays false.
+        /// Set by the view's tick, as through ISelectableItemViewModel.
         /// </summary>
         public bool Selected
         {
@@ -47,6 +47,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             {
                 return _selected;
             }
+            set { _selected = value; RaisePropertyChanged(() => Selected); }
         }
         bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 

@@ -219,7 +219,8 @@ public class ListRuleTests
     /// <summary>
     /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a view model's command or Save
     /// reads (a command of its class, or its Save or SaveModelAsync, however deep) has a Selected that can be set (its
-    /// own setter, or ISelectableItemViewModel's; its own public one where a view binds {Binding Selected} on the row or a grid of the rows generates its columns). Where a can-execute of a list reads it (a command of the ListViewModel
+    /// own setter, or ISelectableItemViewModel's; its own public one where a view binds {Binding Selected} on the row or a grid of the rows generates its columns). A row
+    /// that a callback of a view model takes (SelectionChanged, OnItemSelectionChanged) has a tick (Selected, else IsSelected) whose setter calls it. Where a can-execute of a list reads it (a command of the ListViewModel
     /// subclass's own class, or its CanDelete, CanEditModel or CanSave), the setter tells its list (reads the list it belongs to) and re-checks
     /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
     /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: each grid that shows the rows
@@ -253,7 +254,11 @@ public class ListRuleTests
             var read = Ticked((ViewBindings.Try(() => list.GetProperties(BindingFlags.Instance | BindingFlags.Public)) ?? []).Where(property => property.Name.EndsWith("Command"))
                 .SelectMany(property => oms.Delegates(handle, "get_" + property.Name)).SelectMany(run => oms.Reached(handle, run))
                 .Concat(new[] { "Save", "SaveModelAsync" }.SelectMany(save => oms.Reached(handle, save))));
-            foreach (var rowName in read.Union(rows))
+            // A callback of the list that a row calls when its tick changes (SelectionChanged, OnItemSelectionChanged) follows the tick of the row it takes.
+            var follows = (ViewBindings.Try(() => list.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
+                .Where(method => method.Name.EndsWith("SelectionChanged")).Select(method => (Method: method.Name, Parameters: ViewBindings.Try(() => method.GetParameters())))
+                .Where(callback => callback.Parameters?.Length == 1 && (ViewBindings.Property(callback.Parameters[0].ParameterType, "Selected") ?? ViewBindings.Property(callback.Parameters[0].ParameterType, "IsSelected")) != null).ToLookup(callback => Name(callback.Parameters![0].ParameterType), callback => callback.Method);
+            foreach (var rowName in read.Union(rows).Union(follows.Select(callback => callback.Key)))
             {
                 var row = views.OmsTypes().FirstOrDefault(type => type.FullName == rowName)
                     ?? ViewBindings.Try(() => views.Context.GetAssemblies().Select(assembly => ViewBindings.Try(() => assembly.GetType(rowName))).FirstOrDefault(type => type != null));
@@ -262,21 +267,34 @@ public class ListRuleTests
                     continue;
                 }
 
-                var own = ViewBindings.Property(row, "Selected");
+                // The tick: Selected, or IsSelected on a row that a callback takes and that has no Selected.
+                var tick = ViewBindings.Property(row, "Selected") == null && follows.Contains(rowName) ? "IsSelected" : "Selected";
+                var own = ViewBindings.Property(row, tick);
                 var setter = own?.SetMethod is { IsPublic: true } ? own
-                    : ViewBindings.Try(() => row.GetInterfaces())?.Select(face => ViewBindings.Property(face, "Selected")).FirstOrDefault(face => face?.SetMethod != null);
+                    : ViewBindings.Try(() => row.GetInterfaces())?.Select(face => ViewBindings.Property(face, tick)).FirstOrDefault(face => face?.SetMethod != null);
                 var where = $"{list.Name}: row {row.Name}";
                 if (setter == null)
                 {
-                    failures.Add($"{where}.Selected cannot be set");
+                    failures.Add($"{where}.{tick} cannot be set");
                     continue;
                 }
 
                 // A view's {Binding Selected} on the row, or a grid of the rows that generates its columns, reads its public Selected, which a get-only one refuses to set.
-                if (setter != own && (views.Bound.GetValueOrDefault(row)?.Any(binding => binding.Path == "Selected") == true
+                if (setter != own && (views.Bound.GetValueOrDefault(row)?.Any(binding => binding.Path == tick) == true
                     || views.Bound.Any(entry => entry.Value.Any(binding => binding.Attribute == "ItemsSource" && Generates(binding.Element) && ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path)) == row))))
                 {
-                    failures.Add($"{where}.Selected cannot be set from its view");
+                    failures.Add($"{where}.{tick} cannot be set from its view");
+                }
+
+                // The setter's body: the row's own setter, or its explicit implementation of the interface's.
+                var body = row.IsInterface ? null : ViewBindings.Chain(row).TakeWhile(type => type.Assembly == row.Assembly)
+                    .SelectMany(type => ViewBindings.Try(() => type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
+                    .FirstOrDefault(method => method.Name == (setter == own ? "set_" + tick : setter.DeclaringType!.FullName + ".set_" + tick) || setter != own && method.Name == "set_" + tick && method.IsPublic);
+                var rowCalls = assemblies.Of(row);
+                var declaring = body == null ? default : rowCalls.Type(body.DeclaringType!.FullName!);
+                if (body != null && follows[rowName].FirstOrDefault() is { } callback && !rowCalls.Reached(declaring, body.Name).Any(call => follows[rowName].Contains(call.Name)))
+                {
+                    failures.Add($"{where}.{tick}'s setter does not call {list.Name}.{callback}");
                 }
 
                 if (!rows.Contains(rowName))
@@ -284,14 +302,8 @@ public class ListRuleTests
                     continue;
                 }
 
-                // The setter's body: the row's own setter, or its explicit implementation of the interface's.
-                var body = row.IsInterface ? null : ViewBindings.Chain(row).TakeWhile(type => type.Assembly == row.Assembly)
-                    .SelectMany(type => ViewBindings.Try(() => type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
-                    .FirstOrDefault(method => method.Name == (setter == own ? "set_Selected" : setter.DeclaringType!.FullName + ".set_Selected") || setter != own && method.Name == "set_Selected" && method.IsPublic);
                 if (body != null && !TellsByDesign.ContainsKey(row.Name))
                 {
-                    var rowCalls = assemblies.Of(row);
-                    var declaring = rowCalls.Type(body.DeclaringType!.FullName!);
                     var listKinds = Kinds(list);
                     listKinds.ExceptWith(Kinds(row));
                     var reached = rowCalls.Reached(declaring, body.Name);

@@ -70,7 +70,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
 
         #region Bool properties
 
-        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(this); } }
 
         /// <summary>
         /// Rows are read-only on the Closed and History tabs; with no parent, both comparisons are

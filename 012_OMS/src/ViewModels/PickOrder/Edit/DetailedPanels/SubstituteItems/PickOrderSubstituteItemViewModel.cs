@@ -25,7 +25,7 @@ public class PickOrderSubstituteItemViewModel(
 
     public decimal TotalQty { get => _totalQty; set => _totalQty = value; }
 
-    public bool IsSelected { get => _isSelected; set => _isSelected = value; }
+    public bool IsSelected { get => _isSelected; set { _isSelected = value; RaisePropertyChanged(() => IsSelected); ParentViewModel?.OnItemSelectionChanged(this); } }
 
     public decimal Multiplier => _multiplier;
 

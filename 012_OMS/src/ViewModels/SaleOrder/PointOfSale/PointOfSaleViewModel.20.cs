@@ -320,6 +320,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                     // SelectedCustomer so bound controls show it again. It returns before any
                     // walk-in, pricing or address steps run.
                     Model.Customer = _savedCustomer;
+                    _selectedCustomer = _savedCustomer;
                     RaisePropertyChanged(() => SelectedCustomer, false);
                     Validate(() => SelectedCustomer);
                     return;

@@ -129,6 +129,8 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
 
             var unScannedQty = UnScannedItems.GroupBy(x => new { x.ItemId, x.ItemName }).Select(x => new ScanShippingItemQtyDto { ItemId = x.Key.ItemId, ItemName = x.Key.ItemName, Qty = x.Sum(q => q.Qty) }).ToList();
             UnScannedQtyList = new ObservableRangeCollection<ScanShippingItemQtyDto>(unScannedQty);
+            // The lists, views and totals are replaced through setters that raise nothing: shown after each scan and reload.
+            RaisePropertiesChanged();
         }
         
         private async void PrintBarcodeLabels(ScanShippingItemListDto shippingItem)

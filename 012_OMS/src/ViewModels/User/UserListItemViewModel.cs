@@ -82,7 +82,7 @@ namespace OMS.ViewModels.User
 		private bool _selected;
 
 		/// <summary>
-		/// Selected has no setter; selection changes go through here so the PropertyChanged
+		/// Selection changes go through here (Selected's setter too) so the PropertyChanged
 		/// notification is always raised.
 		/// </summary>
 		public void SelectInternal(bool value)

@@ -85,7 +85,7 @@ public class WorkOrderListItemViewModel : EditViewModel<WorkOrderListItemDto>, I
     #region Methods
 
     /// <summary>
-    /// Selected has no setter, so selection changes only go through this method, which raises the
+    /// Selection changes only go through this method (Selected's setter too), which raises the
     /// change notification.
     /// </summary>
     public void SetSelection(bool value)

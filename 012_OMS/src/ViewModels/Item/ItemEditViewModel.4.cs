@@ -95,7 +95,7 @@ namespace OMS.ViewModels.Item
 
         public string ItemImageUrl { get => _itemImageUrl; set => SetProperty(() => ItemImageUrl, ref _itemImageUrl, value); }
 
-        public FileModel DefaultImage { get => _defaultImage; set => SetProperty(() => DefaultImage, ref _defaultImage, value); }
+        public FileModel DefaultImage { get => _defaultImage; set { SetProperty(() => DefaultImage, ref _defaultImage, value); LoadThumbnail(value?.Id); } }
 
         public string ExternalImageLink => Model.ExternalImageLink;
 

@@ -179,7 +179,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     [RequiredRule(IsDisableValidationProperty = nameof(LocationNotRequiredYet))]
     public InventoryLocationQtyDto Location { get => Model.Location; set => SetProperty(() => Location, () => Model.Location, Model, value); }
 
-    public FreightPackingDto Pallet => Model.Pallet;
+    public FreightPackingDto Pallet { get => Model.Pallet; set { SetProperty(() => Pallet, () => Model.Pallet, Model, value); LoadLocationByPallet().Forget(); } }
 
     public bool IsExpectedEqualCounted => ExpectedQty == CountedQty;
 

@@ -53,7 +53,18 @@ public class RelatedItemsItemViewModel : EditViewModel<ItemRelatedItemDto>
         private set => _items = value;
     }
 
-    public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
+    public SellingItemModel SelectedItem
+    {
+        get => _selectedItem;
+        set
+        {
+            // A picked parent or group item brings its children or members in as rows of their own.
+            if (SetProperty(() => SelectedItem, ref _selectedItem, value) && value != null)
+            {
+                LoadChilds(value);
+            }
+        }
+    }
 
     public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 

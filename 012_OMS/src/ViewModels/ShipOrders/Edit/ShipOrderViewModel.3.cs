@@ -271,6 +271,9 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		TransactionPanel.DeliveryTotals.OutboundHandlingUnitType = companySettings.OutboundHandlingUnitType;
 
 		await TransactionPanel.DeliveryTotals.Initialize();
+
+		// The totals are filled once set up, as the sale order's InitDeliveryTotals does.
+		RefreshDeliveryTotals();
 	}
 
 	/// <summary>

@@ -58,10 +58,14 @@ public class RelatedItemsItemViewModel : EditViewModel<ItemRelatedItemDto>
         get => _selectedItem;
         set
         {
-            // A picked parent or group item brings its children or members in as rows of their own.
-            if (SetProperty(() => SelectedItem, ref _selectedItem, value) && value != null)
+            // The row stores the picked item; a picked parent or group item brings its children or members in as rows of their own.
+            if (SetProperty(() => SelectedItem, ref _selectedItem, value))
             {
-                LoadChilds(value);
+                Model.RelatedItemId = value?.Id;
+                if (value != null)
+                {
+                    LoadChilds(value);
+                }
             }
         }
     }

@@ -151,6 +151,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                 _selectedAll = value;
                 RaisePropertyChanged(() => SelectedAll);
                 _settings.ForEach(setting => setting.SetSelection(value));
+                RaiseCanExecuteChanged();
             }
         }
 

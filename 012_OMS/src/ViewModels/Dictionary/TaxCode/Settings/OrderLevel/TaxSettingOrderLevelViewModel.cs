@@ -103,7 +103,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         public bool Selected
         {
             get { return _selected; }
-            set { SetSelection(value); }
+            set { SetSelection(value); ParentViewModel?.CheckSelection(); ParentViewModel?.RaiseCanExecuteChanged(); }
         }
 
         public Guid UniqueId { get; }
@@ -241,8 +241,6 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         {
             _selected = value;
             RaisePropertyChanged(()=>Selected);
-            ParentViewModel?.CheckSelection();
-            ParentViewModel?.RaiseCanExecuteChanged();
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

@@ -1,10 +1,5 @@
 using System.Reflection;
 using System.Reflection.Emit;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
-using System.Text.RegularExpressions;
-using System.Xml.Linq;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -13,8 +8,8 @@ namespace OMS.Tests.Views;
 /// Each panel that a view model shows (XPanel.Show(...), ShowAsync, ShowDialog on a property of its own or of another
 /// view model) is nested in a view of that view model's window with DataContext="{Binding XPanel}", as SaleOrderWindow
 /// nests its CustomerLastSoldDetailedPanelViewModel; otherwise the command runs and nothing appears. The views are read
-/// from each view that takes its view model from a locator, and the views and DataContext bindings nested in it; the
-/// calls from the IL, since loading the view models needs WPF. A panel placed by other means is listed with its reason.
+/// as ViewBindings reads them, from each view that takes its view model from a locator down; the calls from the IL (as
+/// MethodCalls reads it), since loading the view models needs WPF. A panel placed by other means is listed with its reason.
 /// </summary>
 public class PanelPlacementTests
 {
@@ -29,7 +24,6 @@ public class PanelPlacementTests
     public void Each_panel_that_a_view_model_shows_is_nested_in_its_window()
     {
         using var views = new ViewBindings();
-        var nests = Nests(views);
         var failures = new SortedSet<string>();
         var shown = Assemblies.SelectMany(assembly => ShownPanels(views, assembly)).Distinct().ToList();
         Assert.Contains(shown, panel => panel.Property == "CustomerLastSoldDetailedPanelViewModel");
@@ -38,96 +32,16 @@ public class PanelPlacementTests
             // The windows of the view model itself; for a base class that no view takes, those of the classes derived from it.
             // A view model that no view takes is a matter of joining views, not of placing panels, and is left out here.
             var key = $"{viewModel.Name}.{property}";
-            var windows = nests.Keys.Where(context => Definition(context) == viewModel.FullName).ToList();
-            windows = windows.Count > 0 ? windows : nests.Keys.Where(context => ViewBindings.Chain(context).Any(type => Definition(type) == viewModel.FullName)).ToList();
+            var windows = views.Nests.Keys.Where(context => Definition(context) == viewModel.FullName).ToList();
+            windows = windows.Count > 0 ? windows : views.Nests.Keys.Where(context => ViewBindings.Chain(context).Any(type => Definition(type) == viewModel.FullName)).ToList();
             if (!PlacedOtherwise.ContainsKey(key))
             {
-                failures.UnionWith(windows.Where(window => !nests[window].Paths.Contains(property))
-                    .Select(window => $"{key}: {nests[window].File} ({window.Name}) nests no {panel} DataContext=\"{{Binding {property}}}\""));
+                failures.UnionWith(windows.Where(window => !views.Nests[window].Paths.Contains(property))
+                    .Select(window => $"{key}: {views.Nests[window].File} ({window.Name}) nests no {panel} DataContext=\"{{Binding {property}}}\""));
             }
         }
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
-    }
-
-    /// <summary>The DataContext paths that the views nest under each view model they take (and the first view that takes it), from each locator view down.</summary>
-    private static Dictionary<Type, (string File, HashSet<string> Paths)> Nests(ViewBindings views)
-    {
-        var root = MainMenuTests.RepositoryRoot();
-        var viewFiles = new Dictionary<string, string>();
-        foreach (var file in ViewJoinTests.XamlFiles(root))
-        {
-            var name = Regex.Match(File.ReadAllText(file), "x:Class=\"([^\"]+)\"");
-            if (name.Success)
-            {
-                viewFiles[name.Groups[1].Value] = file;
-            }
-        }
-
-        var nests = new Dictionary<Type, (string File, HashSet<string> Paths)>();
-        var read = new HashSet<string>();
-        void Read(string file, XElement element, Type? context, bool isRoot)
-        {
-            if ((string?)element.Attribute("DataContext") is { } dataContext && !isRoot)
-            {
-                var path = ViewBindings.PathOf(dataContext);
-                if (context != null && path != null)
-                {
-                    nests[context].Paths.Add(path);
-                }
-
-                context = Static(views, file, element, dataContext) ?? (context != null && path != null ? ViewBindings.PathType(context, path) : null);
-            }
-
-            if (context != null && !nests.ContainsKey(context))
-            {
-                nests[context] = (Path.GetRelativePath(root, file), []);
-            }
-
-            foreach (var child in element.Elements())
-            {
-                var name = child.Name.LocalName;
-                var template = name.EndsWith("Template") || name.EndsWith("Style") || name.EndsWith(".Resources");
-                Read(file, child, template || element.Name.LocalName.EndsWith("Column") ? null : context, false);
-            }
-
-            var clr = Regex.Match(element.Name.NamespaceName, "^clr-namespace:([^;]+)");
-            if (!isRoot && context != null && clr.Success && viewFiles.GetValueOrDefault(clr.Groups[1].Value + "." + element.Name.LocalName) is { } nested)
-            {
-                var view = XDocument.Load(nested).Root!;
-                if (view.Attribute("DataContext") == null && read.Add($"{nested}|{context.FullName}"))
-                {
-                    Read(nested, view, context, true);
-                }
-            }
-        }
-
-        foreach (var file in viewFiles.Values)
-        {
-            var view = XDocument.Load(file).Root!;
-            if (Static(views, file, view, (string?)view.Attribute("DataContext")) is { } viewModel)
-            {
-                Read(file, view, viewModel, true);
-            }
-        }
-
-        return nests;
-    }
-
-    /// <summary>The type of a locator property that a DataContext="{x:Static prefix:Locator.Property}" names.</summary>
-    private static Type? Static(ViewBindings views, string file, XElement element, string? dataContext)
-    {
-        var served = Regex.Match(dataContext ?? "", @"^\{x:Static (\w+):(\w+Locator)\.(\w+)\}$");
-        var clr = Regex.Match(served.Success ? element.GetNamespaceOfPrefix(served.Groups[1].Value)?.NamespaceName ?? "" : "", "^clr-namespace:([^;]+)(?:;assembly=(.+))?$");
-        if (!clr.Success)
-        {
-            return null;
-        }
-
-        var part = Path.Combine(MainMenuTests.RepositoryRoot(), Path.GetRelativePath(MainMenuTests.RepositoryRoot(), file).Split('/', '\\')[0]);
-        var assembly = ViewBindings.Try(() => views.Context.LoadFromAssemblyName(clr.Groups[2].Success ? clr.Groups[2].Value : ViewJoinTests.PartAssembly(part)));
-        var property = ViewBindings.Try(() => assembly?.GetType(clr.Groups[1].Value + "." + served.Groups[2].Value)?.GetProperty(served.Groups[3].Value, BindingFlags.Public | BindingFlags.Static));
-        return property == null ? null : ViewBindings.Try(() => property.PropertyType);
     }
 
     /// <summary>
@@ -138,30 +52,22 @@ public class PanelPlacementTests
     private static IEnumerable<(Type ViewModel, string Property, string Panel)> ShownPanels(ViewBindings views, string assemblyName)
     {
         using var calls = new MethodCalls(assemblyName);
-        using var pe = new PEReader(File.OpenRead(Path.Combine(AppContext.BaseDirectory, assemblyName)));
-        var reader = calls.Reader;
         var assembly = views.Context.LoadFromAssemblyName(Path.GetFileNameWithoutExtension(assemblyName));
         var shown = new List<(Type, string, string)>();
-        foreach (var handle in reader.TypeDefinitions)
+        foreach (var handle in calls.Reader.TypeDefinitions)
         {
-            var outer = handle;
-            while (!reader.GetTypeDefinition(outer).GetDeclaringType().IsNil)
-            {
-                outer = reader.GetTypeDefinition(outer).GetDeclaringType();
-            }
-
-            var owner = ViewBindings.Try(() => assembly.GetType(calls.FullName(outer)));
-            foreach (var method in reader.GetTypeDefinition(handle).GetMethods().Select(reader.GetMethodDefinition).Where(m => m.RelativeVirtualAddress != 0))
+            var owner = ViewBindings.Try(() => assembly.GetType(calls.FullName(calls.OuterType(handle))));
+            foreach (var method in calls.Reader.GetTypeDefinition(handle).GetMethods())
             {
                 var read = new List<(Type Type, PropertyInfo Property)>();
-                foreach (var (code, token, _) in OMS.Tests.Program.ContainerChainTests.Instructions(pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes()!))
+                foreach (var (code, token, _) in calls.Instructions(method))
                 {
                     if (code.FlowControl != FlowControl.Call || code == OpCodes.Calli)
                     {
                         continue;
                     }
 
-                    var (name, parent) = Callee(reader, MetadataTokens.EntityHandle(token));
+                    var (_, name, _, parent) = calls.Callee(token);
                     if (name.StartsWith("get_") && Resolve(views, assembly, calls.FullName(parent)) is { } type && ViewBindings.Property(type, name[4..]) is { } property)
                     {
                         read.Add((type, property));
@@ -177,22 +83,6 @@ public class PanelPlacementTests
         }
 
         return shown;
-    }
-
-    /// <summary>A called method's name and the type that declares it (a generic instance as its definition).</summary>
-    private static (string Name, EntityHandle Parent) Callee(MetadataReader reader, EntityHandle handle)
-    {
-        if (handle.Kind == HandleKind.MethodSpecification)
-        {
-            handle = reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
-        }
-
-        return handle.Kind switch
-        {
-            HandleKind.MethodDefinition => (reader.GetString(reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name), reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType()),
-            HandleKind.MemberReference => (reader.GetString(reader.GetMemberReference((MemberReferenceHandle)handle).Name), reader.GetMemberReference((MemberReferenceHandle)handle).Parent),
-            _ => ("", default),
-        };
     }
 
     /// <summary>The type of that full name in the assembly read or one of the parts it is checked with.</summary>

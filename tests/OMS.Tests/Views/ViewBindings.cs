@@ -55,6 +55,9 @@ internal sealed class ViewBindings : IDisposable
     /// <summary>Each view whose root takes its view model from a locator: its file, the locator's name and the view model type.</summary>
     public List<(string File, string Locator, Type ViewModel)> Roots { get; } = [];
 
+    /// <summary>Each view model type that a view takes: the first view that takes it, and the paths its elements nest with DataContext="{Binding Path}".</summary>
+    public Dictionary<Type, (string File, HashSet<string> Paths)> Nests { get; } = [];
+
     /// <summary>Each binding step that names no public property of the type it reads, and each locator property missing.</summary>
     public HashSet<string> Faults { get; } = [];
 
@@ -146,7 +149,17 @@ internal sealed class ViewBindings : IDisposable
         var dataContext = (string?)element.Attribute("DataContext");
         if (dataContext != null && !isRoot)
         {
+            if (context != null && PathOf(dataContext) is { } nest)
+            {
+                Nests[context].Paths.Add(nest);
+            }
+
             context = Static(file, element, dataContext)?.ViewModel ?? (PathOf(dataContext) is { } path && context != null ? Resolve(file, context, dataContext, path) : null);
+        }
+
+        if (context != null)
+        {
+            Nests.TryAdd(context, (file, []));
         }
 
         var column = element.Name.LocalName.EndsWith("Column");

@@ -21,7 +21,7 @@ public class ReportDrillDownTests
             var owner = calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name);
             foreach (var field in calls.Reader.GetTypeDefinition(type).GetFields())
             {
-                var name = calls.Reader.GetString(calls.Reader.GetFieldDefinition(field).Name);
+                var name = calls.Field(field).Name;
                 if ((name.StartsWith("_init") || name.StartsWith("_input")) && calls.Writers(field).All(writer => writer == ".ctor")
                     && !Unhanded.ContainsKey($"{owner}.{name}"))
                 {

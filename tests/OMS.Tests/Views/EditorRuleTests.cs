@@ -229,7 +229,7 @@ public class EditorRuleTests
             ["InventoryCountRequest"] = "a count request is edited in its list; no screen opens one",
         };
         using var helper = new MethodCalls();
-        var navigation = helper.Reader.TypeDefinitions.Single(t => helper.Reader.GetString(helper.Reader.GetTypeDefinition(t).Name) == "TransactionNavigationHelper");
+        var navigation = helper.Type("OMS.Navigation.TransactionNavigationHelper");
 
         // The body that switches on model.TransactionDocumentType: where it reads it.
         var (switchBody, start) = helper.Bodies(navigation, "OpenTransaction").Select(body => (body, helper.Instructions(body).ToList()))
@@ -268,7 +268,7 @@ public class EditorRuleTests
     {
         using (var core = new MethodCalls("OMS.ViewModels.Core.dll"))
         {
-            var editViewModel = core.Reader.TypeDefinitions.Single(t => core.Reader.GetString(core.Reader.GetTypeDefinition(t).Name) == "EditViewModel`1");
+            var editViewModel = core.Type("OMS.ViewModels.Core.Base.EditViewModel`1");
             Assert.True(core.Reaches(editViewModel, "Save", (assembly, name) => assembly == "" && name == "SaveModelAsync"), "EditViewModel<T>.Save does not call SaveModelAsync");
         }
 
@@ -282,7 +282,7 @@ public class EditorRuleTests
         };
         using var calls = new MethodCalls();
         var faults = calls.Reader.TypeDefinitions
-            .Where(type => calls.Reader.GetTypeDefinition(type).GetMethods().Any(m => calls.Reader.GetString(calls.Reader.GetMethodDefinition(m).Name) == "SaveModelAsync"))
+            .Where(type => calls.Declares(type, "SaveModelAsync"))
             .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !byDesign.ContainsKey(name) && !calls.Reaches(type, "SaveModelAsync", (assembly, method) => Remote(assembly) && Stores.IsMatch(method)) ? name : null)
             .OfType<string>().ToList();
 

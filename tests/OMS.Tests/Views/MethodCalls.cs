@@ -168,12 +168,7 @@ internal sealed class MethodCalls : IDisposable
     /// <summary>The type that declares the method a call's token names, as its signature shows it (a generic instance with its arguments: "TaskAwaiter`1&lt;CarrierDto&gt;").</summary>
     public string DeclaredType(int token)
     {
-        var handle = MetadataTokens.EntityHandle(token);
-        if (handle.Kind == HandleKind.MethodSpecification)
-        {
-            handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
-        }
-
+        var handle = Callee(token).Method;
         var type = handle.Kind == HandleKind.MemberReference ? Reader.GetMemberReference((MemberReferenceHandle)handle).Parent
             : handle.Kind == HandleKind.MethodDefinition ? Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType() : default;
         return type.Kind switch

@@ -524,13 +524,11 @@ public class EditorRuleTests
                 stack = states.TryGetValue(start, out var state) ? [.. state] : jumped ? [] : stack;
             }
 
-            var (pops, pushes) = (MethodCalls.Count(code.StackBehaviourPop.ToString()), MethodCalls.Count(code.StackBehaviourPush.ToString()));
+            var (pops, pushes) = calls.Stack(code, token);
             if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli)
             {
                 var callee = calls.Callee(token);
                 var signature = calls.Signature(callee.Method);
-                (pops, pushes) = (signature.ParameterTypes.Length + (signature.Header.IsInstance && code != OpCodes.Newobj ? 1 : 0),
-                    code == OpCodes.Newobj || signature.ReturnType != "Void" ? 1 : 0);
                 if (callee.Name == method && signature.ParameterTypes.FirstOrDefault() == parameterType && stack.Count >= signature.ParameterTypes.Length)
                 {
                     yield return stack[^signature.ParameterTypes.Length];

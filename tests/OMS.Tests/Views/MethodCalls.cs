@@ -343,8 +343,20 @@ internal sealed class MethodCalls : IDisposable
         ? Reader.GetMethodDefinition((MethodDefinitionHandle)method).DecodeSignature(ShortNames.Instance, null)
         : Reader.GetMemberReference((MemberReferenceHandle)method).DecodeMethodSignature(ShortNames.Instance, null);
 
+    /// <summary>The values an instruction pops and pushes: a call's by its method's signature, another's by its opcode.</summary>
+    public (int Pops, int Pushes) Stack(OpCode code, int token)
+    {
+        if (code.FlowControl != FlowControl.Call || code == OpCodes.Calli)
+        {
+            return (Count(code.StackBehaviourPop.ToString()), Count(code.StackBehaviourPush.ToString()));
+        }
+
+        var signature = Signature(Callee(token).Method);
+        return (signature.ParameterTypes.Length + (signature.Header.IsInstance && code != OpCodes.Newobj ? 1 : 0), code == OpCodes.Newobj || signature.ReturnType != "Void" ? 1 : 0);
+    }
+
     /// <summary>The values an opcode pops or pushes, by the name of its stack behaviour (Popi_popi pops two).</summary>
-    public static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
+    private static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
 
     /// <summary>The type of a field, with its type arguments.</summary>
     private IEnumerable<string> FieldTypes(EntityHandle field) => field.Kind switch

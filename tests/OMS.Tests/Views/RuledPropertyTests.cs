@@ -84,8 +84,8 @@ public class RuledPropertyTests
                 stack = states.TryGetValue(start, out var state) ? [.. state] : [];
             }
 
-            var (owner, name, hasThis, pops, pushes) = code.FlowControl == FlowControl.Call ? Callee(calls, token, code)
-                : ("", "", false, MethodCalls.Count(code.StackBehaviourPop.ToString()), MethodCalls.Count(code.StackBehaviourPush.ToString()));
+            var (owner, name, hasThis) = code.FlowControl == FlowControl.Call ? Callee(calls, token) : ("", "", false);
+            var (pops, pushes) = calls.Stack(code, token);
             var taken = Math.Min(pops, stack.Count);
             var values = Enumerable.Repeat<object?>(null, pops - taken).Concat(stack.GetRange(stack.Count - taken, taken)).Append(null).ToList();
             stack.RemoveRange(stack.Count - taken, taken);
@@ -126,19 +126,16 @@ public class RuledPropertyTests
         return false;
     }
 
-    /// <summary>A called method's type (where another assembly defines it), name, whether it takes this, and the values it pops and pushes.</summary>
-    private static (string Owner, string Name, bool HasThis, int Pops, int Pushes) Callee(MethodCalls calls, int token, OpCode code)
+    /// <summary>A called method's type (where another assembly defines it), name, and whether it takes this.</summary>
+    private static (string Owner, string Name, bool HasThis) Callee(MethodCalls calls, int token)
     {
         var callee = calls.Callee(token);
         if (callee.Parent.IsNil)
         {
-            return ("", "", false, 0, 0);
+            return ("", "", false);
         }
 
-        var signature = calls.Signature(callee.Method);
         var owner = callee.Parent.Kind == HandleKind.TypeReference ? calls.Reader.GetString(calls.Reader.GetTypeReference((TypeReferenceHandle)callee.Parent).Name) : "";
-        var newObject = code == OpCodes.Newobj;
-        return (owner, callee.Name, signature.Header.IsInstance, signature.ParameterTypes.Length + (signature.Header.IsInstance && !newObject ? 1 : 0),
-            newObject || signature.ReturnType != "Void" ? 1 : 0);
+        return (owner, callee.Name, calls.Signature(callee.Method).Header.IsInstance);
     }
 }

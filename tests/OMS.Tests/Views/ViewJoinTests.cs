@@ -27,13 +27,8 @@ public class ViewJoinTests
     {
         using var views = new ViewBindings();
         var failures = new HashSet<string>(views.Faults);
-        foreach (var (context, bindings) in views.Bound)
-        {
-            foreach (var (file, element, attribute, path) in bindings.Where(binding => binding.Attribute == "Command"))
-            {
-                failures.Add(CheckCommandParameter(views, file, element, context, path) ?? "");
-            }
-        }
+        failures.UnionWith(views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command")
+            .Select(binding => CheckCommandParameter(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<string>());
 
         // A view model's commands may be bound across the views that take it (a tab and a dialog over one editor),
         // or run by a handler of the view's code-behind.
@@ -47,7 +42,6 @@ public class ViewJoinTests
             failures.UnionWith(commands.Where(command => !bound.Contains(command.Name)).Select(command => $"{roots.First()}: {viewModel.Name}.{command.Name} is bound nowhere"));
         }
 
-        failures.Remove("");
         Assert.NotEmpty(views.Roots);
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }

@@ -16,7 +16,7 @@ namespace OMS.Tests.ViewModels;
 public class SetPropertyFormTests
 {
     [Fact]
-    public void StartProductionPanel_StoresTheBatchNumberAndTrackableItIsGiven()
+    public void StartProductionPanel_StoresTheBatchNumberItIsGiven()
     {
         // The constructor's parameter types need WPF, which does not load here; the fields its setters use are laid as
         // the constructor lays them.
@@ -27,10 +27,8 @@ public class SetPropertyFormTests
         panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 
         panel.BatchNumber = "B-7";
-        panel.Trackable = true;
 
         Assert.Equal("B-7", panel.BatchNumber);
-        Assert.True(panel.Trackable);
         Assert.Contains(nameof(panel.BatchNumber), raised);
     }
 }

@@ -72,7 +72,7 @@ public class EditorRuleTests
                 .Where(pair => pair.First.Code.FlowControl == FlowControl.Call).Select(pair => (Call: calls.Callee(pair.First.Token), pair.First.Token, Kept: pair.Second.Code != OpCodes.Pop)).ToList();
             var loads = values.Where(value => Remote(value.Call.Assembly) && IsModel(calls.Signature(value.Call.Method).ReturnType)).ToList();
             var awaits = values.Where(value => plain && value.Call.Name == "GetResult" && IsModel(calls.DeclaredType(value.Token))).ToList();
-            if (loads.Count == 0 || !loads.Any(load => load.Kept) || awaits.Count > 0 && !awaits.Any(value => value.Kept))
+            if (!loads.Any(load => load.Kept) || awaits.Count > 0 && !awaits.Any(value => value.Kept))
             {
                 faults.Add($"{type.Name}: opened with an id, its start {(loads.Count == 0 ? "loads no" : "drops the")} {model.Name} from the server");
             }

@@ -51,10 +51,6 @@ internal sealed class MethodCalls : IDisposable
     public HashSet<string> Read(TypeDefinitionHandle own, string method) =>
         Facts(Bodies(own, method)).Where(call => call.Type == Value).Select(call => call.Name).ToHashSet();
 
-    /// <summary>Whether a method of that name, on the class or a base class of it, reaches a call into an assembly the test accepts.</summary>
-    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, bool> assembly) =>
-        Reaches(type, method, (calledAssembly, _) => calledAssembly.Length > 0 && assembly(calledAssembly));
-
     /// <summary>Whether a method of that name reaches a call the test accepts, by the called method's assembly ("" for one of the assembly read) and name.</summary>
     public bool Reaches(TypeDefinitionHandle type, string method, Func<string, string, bool> call) =>
         Bodies(type, method).Any(body => Calls(body).Any(callee => call(callee.Assembly, callee.Name)));

@@ -72,7 +72,7 @@ public class EditorRuleTests
                 .Where(pair => pair.First.Code.FlowControl == FlowControl.Call).Select(pair => (Call: calls.Callee(pair.First.Token), pair.First.Token, Kept: pair.Second.Code != OpCodes.Pop)).ToList();
             var loads = values.Where(value => Remote(value.Call.Assembly) && IsModel(calls.Signature(value.Call.Method).ReturnType)).ToList();
             var awaits = values.Where(value => plain && value.Call.Name == "GetResult" && IsModel(calls.DeclaredType(value.Token))).ToList();
-            if (loads.Count == 0 || !loads.Any(load => load.Kept) || awaits.Count > 0 && !awaits.Any(value => value.Kept))
+            if (!loads.Any(load => load.Kept) || awaits.Count > 0 && !awaits.Any(value => value.Kept))
             {
                 faults.Add($"{type.Name}: opened with an id, its start {(loads.Count == 0 ? "loads no" : "drops the")} {model.Name} from the server");
             }
@@ -229,7 +229,7 @@ public class EditorRuleTests
             ["InventoryCountRequest"] = "a count request is edited in its list; no screen opens one",
         };
         using var helper = new MethodCalls();
-        var navigation = helper.Reader.TypeDefinitions.Single(t => helper.Reader.GetString(helper.Reader.GetTypeDefinition(t).Name) == "TransactionNavigationHelper");
+        var navigation = helper.Type("OMS.Navigation.TransactionNavigationHelper");
 
         // The body that switches on model.TransactionDocumentType: where it reads it.
         var (switchBody, start) = helper.Bodies(navigation, "OpenTransaction").Select(body => (body, helper.Instructions(body).ToList()))
@@ -268,7 +268,7 @@ public class EditorRuleTests
     {
         using (var core = new MethodCalls("OMS.ViewModels.Core.dll"))
         {
-            var editViewModel = core.Reader.TypeDefinitions.Single(t => core.Reader.GetString(core.Reader.GetTypeDefinition(t).Name) == "EditViewModel`1");
+            var editViewModel = core.Type("OMS.ViewModels.Core.Base.EditViewModel`1");
             Assert.True(core.Reaches(editViewModel, "Save", (assembly, name) => assembly == "" && name == "SaveModelAsync"), "EditViewModel<T>.Save does not call SaveModelAsync");
         }
 
@@ -282,7 +282,7 @@ public class EditorRuleTests
         };
         using var calls = new MethodCalls();
         var faults = calls.Reader.TypeDefinitions
-            .Where(type => calls.Reader.GetTypeDefinition(type).GetMethods().Any(m => calls.Reader.GetString(calls.Reader.GetMethodDefinition(m).Name) == "SaveModelAsync"))
+            .Where(type => calls.Declares(type, "SaveModelAsync"))
             .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !byDesign.ContainsKey(name) && !calls.Reaches(type, "SaveModelAsync", (assembly, method) => Remote(assembly) && Stores.IsMatch(method)) ? name : null)
             .OfType<string>().ToList();
 
@@ -524,13 +524,11 @@ public class EditorRuleTests
                 stack = states.TryGetValue(start, out var state) ? [.. state] : jumped ? [] : stack;
             }
 
-            var (pops, pushes) = (MethodCalls.Count(code.StackBehaviourPop.ToString()), MethodCalls.Count(code.StackBehaviourPush.ToString()));
+            var (pops, pushes) = calls.Stack(code, token);
             if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli)
             {
                 var callee = calls.Callee(token);
                 var signature = calls.Signature(callee.Method);
-                (pops, pushes) = (signature.ParameterTypes.Length + (signature.Header.IsInstance && code != OpCodes.Newobj ? 1 : 0),
-                    code == OpCodes.Newobj || signature.ReturnType != "Void" ? 1 : 0);
                 if (callee.Name == method && signature.ParameterTypes.FirstOrDefault() == parameterType && stack.Count >= signature.ParameterTypes.Length)
                 {
                     yield return stack[^signature.ParameterTypes.Length];

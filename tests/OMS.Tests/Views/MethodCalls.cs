@@ -51,10 +51,6 @@ internal sealed class MethodCalls : IDisposable
     public HashSet<string> Read(TypeDefinitionHandle own, string method) =>
         Facts(Bodies(own, method)).Where(call => call.Type == Value).Select(call => call.Name).ToHashSet();
 
-    /// <summary>Whether a method of that name, on the class or a base class of it, reaches a call into an assembly the test accepts.</summary>
-    public bool Reaches(TypeDefinitionHandle type, string method, Func<string, bool> assembly) =>
-        Reaches(type, method, (calledAssembly, _) => calledAssembly.Length > 0 && assembly(calledAssembly));
-
     /// <summary>Whether a method of that name reaches a call the test accepts, by the called method's assembly ("" for one of the assembly read) and name.</summary>
     public bool Reaches(TypeDefinitionHandle type, string method, Func<string, string, bool> call) =>
         Bodies(type, method).Any(body => Calls(body).Any(callee => call(callee.Assembly, callee.Name)));
@@ -168,12 +164,7 @@ internal sealed class MethodCalls : IDisposable
     /// <summary>The type that declares the method a call's token names, as its signature shows it (a generic instance with its arguments: "TaskAwaiter`1&lt;CarrierDto&gt;").</summary>
     public string DeclaredType(int token)
     {
-        var handle = MetadataTokens.EntityHandle(token);
-        if (handle.Kind == HandleKind.MethodSpecification)
-        {
-            handle = Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method;
-        }
-
+        var handle = Callee(token).Method;
         var type = handle.Kind == HandleKind.MemberReference ? Reader.GetMemberReference((MemberReferenceHandle)handle).Parent
             : handle.Kind == HandleKind.MethodDefinition ? Reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType() : default;
         return type.Kind switch
@@ -348,8 +339,20 @@ internal sealed class MethodCalls : IDisposable
         ? Reader.GetMethodDefinition((MethodDefinitionHandle)method).DecodeSignature(ShortNames.Instance, null)
         : Reader.GetMemberReference((MemberReferenceHandle)method).DecodeMethodSignature(ShortNames.Instance, null);
 
+    /// <summary>The values an instruction pops and pushes: a call's by its method's signature, another's by its opcode.</summary>
+    public (int Pops, int Pushes) Stack(OpCode code, int token)
+    {
+        if (code.FlowControl != FlowControl.Call || code == OpCodes.Calli)
+        {
+            return (Count(code.StackBehaviourPop.ToString()), Count(code.StackBehaviourPush.ToString()));
+        }
+
+        var signature = Signature(Callee(token).Method);
+        return (signature.ParameterTypes.Length + (signature.Header.IsInstance && code != OpCodes.Newobj ? 1 : 0), code == OpCodes.Newobj || signature.ReturnType != "Void" ? 1 : 0);
+    }
+
     /// <summary>The values an opcode pops or pushes, by the name of its stack behaviour (Popi_popi pops two).</summary>
-    public static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
+    private static int Count(string behaviour) => behaviour is "Pop0" or "Push0" or "Varpop" or "Varpush" ? 0 : behaviour.Split('_').Length;
 
     /// <summary>The type of a field, with its type arguments.</summary>
     private IEnumerable<string> FieldTypes(EntityHandle field) => field.Kind switch

@@ -62,6 +62,7 @@ namespace OMS.ViewModels.Item.DetailedPanels
         public WarehouseDto SelectedWarehouse
         {
             get => _selectedWarehouse;
+            set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value);
         }
 
         /// <summary>
@@ -88,7 +89,7 @@ namespace OMS.ViewModels.Item.DetailedPanels
         public ObservableRangeCollection<InventoryLocationDto> Locations => _locations;
         public ObservableCollection<MoveQtyBetweenLocationsItemViewModel> LocationsFromItems => _locationsFromItems;
         [RequiredRule]
-        public InventoryLocationDto SelectedLocationTo => _selectedLocationTo;
+        public InventoryLocationDto SelectedLocationTo { get => _selectedLocationTo; set => SetProperty(() => SelectedLocationTo, ref _selectedLocationTo, value); }
 
         /// <summary>
         /// True when another row has picked the same location as current. Rows with no location, or

@@ -86,7 +86,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
         public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => _vendors = value; }
 
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set => _selectedVendor = value; }
 
         public List<KeyValuePair<string, object>> ActiveStates { get; set; }
 

@@ -80,18 +80,18 @@ namespace OMS.ViewModels.Customer.DetailedPanels
         /// The statement date is the only required filter; CanSave refuses while it is null.
         /// </summary>
         [RequiredRule(Order = 0)]
-        public DateTime? StatementDate { get => _statementDate; private set => SetProperty(() => StatementDate, ref _statementDate, value); }
+        public DateTime? StatementDate { get => _statementDate; set => SetProperty(() => StatementDate, ref _statementDate, value); }
         /// <summary>
         /// ValidateNullValue lets the rule run on an empty date, and ValidateStatementPeriodFrom
         /// accepts null, so the period start stays optional.
         /// </summary>
         [ActionRule(Order = 1, Action = nameof(ValidateStatementPeriodFrom), ErrorMessageProperty =nameof(StatementPeriodFromErrorMessage), ValidateNullValue = true)]
-        public DateTime? StatementPeriodFrom { get => _statementPeriodFrom; private set => SetProperty(() => StatementPeriodFrom, ref _statementPeriodFrom, value); }
+        public DateTime? StatementPeriodFrom { get => _statementPeriodFrom; set => SetProperty(() => StatementPeriodFrom, ref _statementPeriodFrom, value); }
         /// <summary>
         /// Checked against From only when both dates are set.
         /// </summary>
         [ActionRule(Order = 1, Action = nameof(ValidateStatementPeriodTo), ErrorMessageProperty = nameof(StatementPeriodToErrorMessage), ValidateNullValue = true)]
-        public DateTime? StatementPeriodTo { get => _statementPeriodTo; private set => SetProperty(() => StatementPeriodTo, ref _statementPeriodTo, value); }
+        public DateTime? StatementPeriodTo { get => _statementPeriodTo; set => SetProperty(() => StatementPeriodTo, ref _statementPeriodTo, value); }
 
         public bool ShowOnlyOpenTransactions { get => _showOnlyOpenTransactions; private set => _showOnlyOpenTransactions = value; }
 

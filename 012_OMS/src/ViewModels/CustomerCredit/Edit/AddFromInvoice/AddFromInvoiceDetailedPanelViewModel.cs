@@ -140,7 +140,7 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
         {
             return _invoiceSearchQuery;
         }
-        private set
+        set
         {
             RaiseAndSetIfChanged(ref _invoiceSearchQuery, value, () => InvoiceSearchQuery);
         }

@@ -60,13 +60,13 @@ public class CustomerAchAccountEditPanelViewModel : DetailedPanelViewModel<Custo
     /// fails the rule.
     /// </summary>
     [RequiredRule]
-    public string AccountNumber => Model?.AccountNumber;
+    public string AccountNumber { get => Model?.AccountNumber; set => SetProperty(() => AccountNumber, () => Model.AccountNumber, Model, value); }
 
     [RequiredRule]
-    public string RoutingNumber => Model?.RoutingNumber;
+    public string RoutingNumber { get => Model?.RoutingNumber; set => SetProperty(() => RoutingNumber, () => Model.RoutingNumber, Model, value); }
 
     [RequiredRule]
-    public string NameOnAccount => Model?.NameOnAccount;
+    public string NameOnAccount { get => Model?.NameOnAccount; set => SetProperty(() => NameOnAccount, () => Model.NameOnAccount, Model, value); }
 
     protected override void ClearDataInternal()
     {

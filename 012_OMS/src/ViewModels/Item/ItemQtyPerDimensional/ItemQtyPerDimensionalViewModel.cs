@@ -99,7 +99,7 @@ namespace OMS.ViewModels.Item.ItemQtyPerDimensional
             }
         }
 
-        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses => _selectedWarehouses;
+        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => _selectedWarehouses = value; }
 
         public IList<DimensionDto> ItemSetDimensions
         {
@@ -493,8 +493,7 @@ namespace OMS.ViewModels.Item.ItemQtyPerDimensional
             else
                 _selectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
 
-            // SelectedWarehouses has no setter, so a change to the replaced field must be
-            // announced here.
+            // The field is replaced past the setter, so the change must be announced here.
             RaisePropertyChanged(() => SelectedWarehouses);
 
             base.AfterSetItemAction();

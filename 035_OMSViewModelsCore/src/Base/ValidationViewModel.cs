@@ -356,8 +356,10 @@ namespace OMS.ViewModels.Core.Base
             var body = (MemberExpression)member.Body;
             var owner = Expression.Lambda<Func<object>>(Expression.Convert(body.Expression!, typeof(object))).Compile()();
             if (body.Member is not FieldInfo field)
+            {
                 return SetProperty(Expression.Lambda<Func<object>>(Expression.Convert(property.Body, typeof(object))),
                     Expression.Lambda<Func<object>>(Expression.Convert(body, typeof(object))), owner, value, skipPropertyRaise, skipCanExecuteRaise);
+            }
 
             // The field is written first, so the validation and the raise below read the new value.
             var prop = (T)field.GetValue(owner);

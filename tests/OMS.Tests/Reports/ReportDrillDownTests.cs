@@ -1,3 +1,5 @@
+using System.Reflection.Emit;
+using System.Reflection.Metadata.Ecma335;
 using OMS.Tests.Views;
 using Xunit;
 
@@ -6,7 +8,8 @@ namespace OMS.Tests.Reports;
 /// <summary>
 /// A report opened by a drill-down starts from what its source hands it: each init field of a report view model (a
 /// private _init… or _input… field, which its start reads) is assigned somewhere other than its declaration, as
-/// SalesByItemDetailReportViewModel.InitViewParamsInternal assigns _initModel from ViewParams. Read from the IL, as
+/// SalesByItemDetailReportViewModel.InitViewParamsInternal assigns _initModel from ViewParams, and each view parameter it
+/// reads is one that some code writes. Read from the IL, as
 /// MethodCalls reads it, since loading the view models needs WPF.
 /// </summary>
 public class ReportDrillDownTests
@@ -32,6 +35,56 @@ public class ReportDrillDownTests
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
+
+    /// <summary>
+    /// Each view parameter a report reads by name (ViewParams.Get, HasValue, GetParameter, ContainsKey or its indexer with
+    /// a constant key) is one that some code of the program writes (the indexer, Add, AddOrReplace or CreateItem with that
+    /// key), so a drill-down's hand-over reaches it.
+    /// </summary>
+    [Fact]
+    public void Each_view_parameter_a_report_reads_is_written_somewhere()
+    {
+        var written = new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.ViewModels.Core.dll", "OMS.View.Core.dll", "OMS.View.dll", "MireDex.Client.dll" }
+            .SelectMany(assembly => Keys(assembly, _ => true, "set_Item", "Add", "AddOrReplace", "CreateItem")).Select(key => key.Key).ToHashSet();
+        var failures = Keys("OMS.dll", type => type.StartsWith("OMS.ViewModels.Reports."), "Get", "HasValue", "GetParameter", "ContainsKey", "get_Item")
+            .Where(read => !written.Contains(read.Key) && !UnwrittenKeys.ContainsKey($"{read.Type[(read.Type.LastIndexOf('.') + 1)..]}[\"{read.Key}\"]")).Select(read => $"{read.Type} reads the view parameter \"{read.Key}\", which nothing writes").Distinct().Order().ToList();
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// The string constants that the assembly's code hands as the first argument (a string) to a method of those names,
+    /// with the full name of the outermost type holding the call, for the types whose full name the filter takes.
+    /// </summary>
+    private static List<(string Type, string Key)> Keys(string assembly, Func<string, bool> types, params string[] methods)
+    {
+        using var calls = new MethodCalls(assembly);
+        var keys = new List<(string, string)>();
+        foreach (var type in calls.Reader.TypeDefinitions.Where(type => types(calls.FullName(calls.OuterType(type)))))
+        {
+            foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods())
+            {
+                var constants = calls.Walk(method, (code, token, _) => code == OpCodes.Ldstr ? calls.Reader.GetUserString(MetadataTokens.UserStringHandle(token)) : null, []);
+                foreach (var (code, token, popped) in constants.Where(step => step.Code.FlowControl == FlowControl.Call && step.Code != OpCodes.Calli))
+                {
+                    var callee = calls.Callee(token);
+                    var parameters = calls.Signature(callee.Method).ParameterTypes;
+                    if (methods.Contains(callee.Name) && parameters.FirstOrDefault() == "String" && popped[^parameters.Length] is string key)
+                    {
+                        keys.Add((calls.FullName(calls.OuterType(type)), key));
+                    }
+                }
+            }
+        }
+
+        return keys;
+    }
+
+    /// <summary>View parameters that a report reads and nothing writes by design, as "Report[\"Key\"]".</summary>
+    private static readonly Dictionary<string, string> UnwrittenKeys = new()
+    {
+        ["SalesByCustomerDetailReportViewModel[\"ID\"]"] = "the export's settings key (ReportSettings.ReportId), which no code reads",
+    };
 
     /// <summary>Init fields that nothing hands on by design.</summary>
     private static readonly Dictionary<string, string> Unhanded = new()

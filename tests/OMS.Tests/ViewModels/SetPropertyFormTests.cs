@@ -1,7 +1,9 @@
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
+using OMS.Models.Shared.Warehouse;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.StartProductionPanel;
 using OMS.Validation;
 using OMS.ViewModels.Core.Base;
@@ -10,8 +12,8 @@ using Xunit;
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
-/// The setters written <c>SetProperty(() => X, () => _x, value)</c> store the value in the member that their second
-/// expression names, and raise the property.
+/// The setters written <c>SetProperty(() => X, () => _x, value)</c> or <c>SetProperty(() => X, () => Model.X, value)</c>
+/// store the value in the member that their second expression names, and raise the property.
 /// </summary>
 public class SetPropertyFormTests
 {
@@ -20,9 +22,7 @@ public class SetPropertyFormTests
     {
         // The constructor's parameter types need WPF, which does not load here; the fields its setters use are laid as
         // the constructor lays them.
-        var panel = (StartProductionPanelViewModel)RuntimeHelpers.GetUninitializedObject(typeof(StartProductionPanelViewModel));
-        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, new ValidationManager());
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, new Dictionary<string, DelegateCommand>());
+        var panel = Panel();
         var raised = new List<string>();
         panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 
@@ -30,5 +30,33 @@ public class SetPropertyFormTests
 
         Assert.Equal("B-7", panel.BatchNumber);
         Assert.Contains(nameof(panel.BatchNumber), raised);
+    }
+
+    [Fact]
+    public void StartProductionPanel_StoresTheValueInTheModelPropertyItsSecondExpressionNames()
+    {
+        // The model form, SetProperty(() => X, () => Model.X, value), as ItemReceiptViewModel's setters write it; their
+        // classes declare WPF-typed properties, which expressions over them cannot read here, so it is run on the panel.
+        var panel = Panel();
+        var raised = new List<string>();
+        panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+        var model = new WarehouseDto();
+        var setProperty = typeof(ValidationViewModel).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Single(method => method.Name == "SetProperty" && method.IsGenericMethodDefinition && method.GetParameters() is var parameters
+                && parameters.Length == 5 && parameters[1].ParameterType.IsGenericType && parameters[1].ParameterType.GetGenericTypeDefinition() == typeof(Expression<>))
+            .MakeGenericMethod(typeof(string));
+
+        setProperty.Invoke(panel, [(Expression<Func<string>>)(() => panel.BatchNumber), (Expression<Func<string>>)(() => model.Name), "Main", false, false]);
+
+        Assert.Equal("Main", model.Name);
+        Assert.Contains(nameof(panel.BatchNumber), raised);
+    }
+
+    private static StartProductionPanelViewModel Panel()
+    {
+        var panel = (StartProductionPanelViewModel)RuntimeHelpers.GetUninitializedObject(typeof(StartProductionPanelViewModel));
+        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, new ValidationManager());
+        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, new Dictionary<string, DelegateCommand>());
+        return panel;
     }
 }

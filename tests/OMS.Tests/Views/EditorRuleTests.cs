@@ -8,7 +8,7 @@ using Xunit;
 namespace OMS.Tests.Views;
 
 /// <summary>
-/// What an editor of OMS.dll does with the record it is opened on: it loads it by the "Id" view parameter, a server
+/// What an editor of OMS.dll or OMS.Quoting.dll does with the record it is opened on: it loads it by the "Id" view parameter, a server
 /// uniqueness rule re-validates once its check answers, the menu clears "Id" before it opens an editor for a new record,
 /// each type passed to OpenTransaction opens its screen, and Save stores the model through the server. Read from the
 /// assemblies' metadata and IL (MethodCalls) and from the views, since loading the view models needs WPF.
@@ -19,6 +19,19 @@ public class EditorRuleTests
 
     /// <summary>The names of the server calls that store a record (a uniqueness check or a load stores nothing).</summary>
     private static readonly Regex Stores = new("Save|Update|Create|Add|Insert|Store");
+
+    /// <summary>The types of OMS.dll and OMS.Quoting.dll, each with the reader of its assembly's IL.</summary>
+    private static IEnumerable<(MethodCalls Calls, Type Type)> Editors(MetadataLoadContext context)
+    {
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var type in ViewBindings.OmsTypes(context, assembly))
+            {
+                yield return (calls, type);
+            }
+        }
+    }
 
     [Fact]
     public void An_editor_opened_with_an_id_loads_its_record_into_Id_from_its_start()
@@ -31,11 +44,11 @@ public class EditorRuleTests
             ["ShippingLockOverrideViewModel"] = "\"Id\" is the ship order whose lock its start loads (AccountLockService)",
             ["PerformerEditViewModel"] = "its list hands the whole row (a PerformerDto) under \"Id\", which becomes its model",
             ["CloseCashRegisterViewModel"] = "loads the closing through OMS.CashRegister's CashRegisterService (part 039)",
+            ["QuoteRejectViewModel"] = "\"Id\" is the quote request or vendor quote it rejects (\"InputParameter\" says which); the rejection is new",
         };
         using var context = ViewJoinTests.MetadataContext();
-        using var calls = new MethodCalls();
         var faults = new List<string>();
-        foreach (var type in ViewBindings.OmsTypes(context).Where(type => !type.IsAbstract))
+        foreach (var (calls, type) in Editors(context).Where(editor => !editor.Type.IsAbstract))
         {
             var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
             var reads = IdReads(calls, handle).ToList();
@@ -68,9 +81,13 @@ public class EditorRuleTests
             // followed by a pop of its value.
             var plain = Model(type, true) != null;
             bool IsModel(string name) => !plain || Regex.IsMatch(name, $@"(^|<){model.Name}(>|$)");
-            var values = bodies.Select(body => calls.Instructions(body).ToList()).SelectMany(il => il.Zip(il.Skip(1)))
+            bool Service(TypeDefinitionHandle type) => calls.FullName(calls.OuterType(type)).StartsWith("OMS.Quoting.Services.");
+            var values = bodies.Where(body => !Service(calls.Reader.GetMethodDefinition(body).GetDeclaringType())).Select(body => calls.Instructions(body).ToList()).SelectMany(il => il.Zip(il.Skip(1)))
                 .Where(pair => pair.First.Code.FlowControl == FlowControl.Call).Select(pair => (Call: calls.Callee(pair.First.Token), pair.First.Token, Kept: pair.Second.Code != OpCodes.Pop)).ToList();
-            var loads = values.Where(value => Remote(value.Call.Assembly) && IsModel(calls.Signature(value.Call.Method).ReturnType)).ToList();
+            // A server call: one of OMS.Remote, or of OMS.Quoting's own services, which call the server themselves (their bodies
+            // are not the editor's own).
+            var loads = values.Where(value => (Remote(value.Call.Assembly) || value.Call.Parent.Kind == HandleKind.TypeDefinition && Service((TypeDefinitionHandle)value.Call.Parent))
+                && IsModel(calls.Signature(value.Call.Method).ReturnType)).ToList();
             var awaits = values.Where(value => plain && value.Call.Name == "GetResult" && IsModel(calls.DeclaredType(value.Token))).ToList();
             if (!loads.Any(load => load.Kept) || awaits.Count > 0 && !awaits.Any(value => value.Kept))
             {
@@ -94,9 +111,8 @@ public class EditorRuleTests
     public void A_server_uniqueness_rule_revalidates_its_property_when_its_check_answers()
     {
         using var context = ViewJoinTests.MetadataContext();
-        using var calls = new MethodCalls();
         var faults = new List<string>();
-        foreach (var type in ViewBindings.OmsTypes(context))
+        foreach (var (calls, type) in Editors(context))
         {
             var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
             foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
@@ -513,38 +529,15 @@ public class EditorRuleTests
     /// </summary>
     private static IEnumerable<long?> FirstArguments(MethodCalls calls, MethodDefinitionHandle body, string method, string parameterType)
     {
-        var (stack, states, jumped) = (new List<long?>(), new Dictionary<int, List<long?>>(), false);
-        var il = calls.Instructions(body).ToList();
-        for (var index = 0; index < il.Count; index++)
+        static object? Constant(OpCode code, int token) =>
+            code.Name == "ldc.i4.m1" ? -1L : code.Name is "ldc.i4" or "ldc.i4.s" ? (long)token : code.Name!.StartsWith("ldc.i4.") ? (long)(code.Name[^1] - '0') : null;
+        foreach (var (code, token, popped) in calls.Walk(body, (code, token, _) => Constant(code, token), []))
         {
-            var (code, token, end) = il[index];
-            var start = index == 0 ? 0 : il[index - 1].End;
-            if (jumped || states.ContainsKey(start))
+            if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee && callee.Name == method
+                && calls.Signature(callee.Method) is var signature && signature.ParameterTypes.FirstOrDefault() == parameterType)
             {
-                stack = states.TryGetValue(start, out var state) ? [.. state] : jumped ? [] : stack;
+                yield return popped[^signature.ParameterTypes.Length] as long?;
             }
-
-            var (pops, pushes) = calls.Stack(code, token);
-            if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli)
-            {
-                var callee = calls.Callee(token);
-                var signature = calls.Signature(callee.Method);
-                if (callee.Name == method && signature.ParameterTypes.FirstOrDefault() == parameterType && stack.Count >= signature.ParameterTypes.Length)
-                {
-                    yield return stack[^signature.ParameterTypes.Length];
-                }
-            }
-
-            var taken = Math.Min(pops, stack.Count);
-            stack.RemoveRange(stack.Count - taken, taken);
-            var name = code.Name!;
-            stack.AddRange(Enumerable.Repeat<long?>(name == "ldc.i4.m1" ? -1 : name is "ldc.i4" or "ldc.i4.s" ? token : name.StartsWith("ldc.i4.") ? name[^1] - '0' : null, pushes));
-            if (code.OperandType is OperandType.InlineBrTarget or OperandType.ShortInlineBrTarget)
-            {
-                states.TryAdd(end + token, [.. stack]);
-            }
-
-            jumped = code.FlowControl is FlowControl.Branch or FlowControl.Return or FlowControl.Throw;
         }
     }
 }

@@ -219,9 +219,12 @@ public class ListRuleTests
     /// <summary>
     /// Rows can be ticked where a command acts on the ticked rows: a row class whose Selected a view model's command or Save
     /// reads (a command of its class, or its Save or SaveModelAsync, however deep) has a Selected that can be set (its
-    /// own setter, or ISelectableItemViewModel's; its own public one where a view binds {Binding Selected} on the row or a grid of the rows generates its columns). A row
-    /// that a callback of a view model takes (SelectionChanged, OnItemSelectionChanged) has a tick (Selected, else IsSelected) whose setter calls it. Where a can-execute of a list reads it (a command of the ListViewModel
-    /// subclass's own class, or its CanDelete, CanEditModel or CanSave), the setter tells its list (reads the list it belongs to) and re-checks
+    /// own setter, or ISelectableItemViewModel's; its own public one where a view binds {Binding Selected} on the row or a
+    /// grid of the rows generates its columns). A row that a callback of a view model takes (SelectionChanged,
+    /// OnItemSelectionChanged), or that a view can tick and whose tick such a callback that takes no row reads, has a
+    /// tick (Selected, else IsSelected) whose setter calls it. Where a can-execute of a list reads it (a command of the
+    /// ListViewModel subclass's own class, or its CanDelete, CanEditModel or CanSave), the setter tells its list (reads
+    /// the list it belongs to) and re-checks
     /// the commands (RaiseCanExecuteChanged, directly or through the list's method), as
     /// InventoryLocationListItemViewModel.SetSelection does; and the list's view binds it: each grid that shows the rows
     /// has a column on Selected, or, not read-only, generates its columns (a DataGrid unless AutoGenerateColumns is False)
@@ -233,14 +236,19 @@ public class ListRuleTests
         using var views = new ViewBindings();
         using var assemblies = new Assemblies();
 
-        static string Name(Type type) => (ViewBindings.Try(() => type.IsGenericType ? type.GetGenericTypeDefinition() : type) ?? type).FullName ?? type.Name;
-        static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(Name)
-            .Concat(ViewBindings.Try(() => type.GetInterfaces().Select(Name)) ?? []).Where(name => name != "System.Object").ToHashSet();
+        static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(ViewBindings.Definition)
+            .Concat(ViewBindings.Try(() => type.GetInterfaces().Select(ViewBindings.Definition)) ?? []).Where(name => name != "System.Object").ToHashSet();
 
         // A grid, not read-only, that makes its own columns: a DataGrid unless AutoGenerateColumns is False, another grid with no column.
         static bool Generates(System.Xml.Linq.XElement grid) => grid.Name.LocalName is "GridControl" or "DataGrid" or "TreeListControl" && (string?)grid.Attribute("IsReadOnly") != "True"
             && (grid.Name.LocalName == "DataGrid" ? (string?)grid.Attribute("AutoGenerateColumns") != "False" : !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")));
 
+        // The rows whose grid generates its columns, and the rows that a view can tick: a view binds their tick, or such a grid
+        // shows them and their Selected has a public setter.
+        var generated = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource" && Generates(binding.Element))
+            .Select(binding => ViewBindings.Try(() => ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path))))).OfType<Type>().ToHashSet();
+        var tickable = views.Bound.Where(entry => entry.Value.Any(binding => binding.Path is "Selected" or "IsSelected")).Select(entry => entry.Key)
+            .Concat(generated.Where(row => ViewBindings.Property(row, "Selected")?.SetMethod is { IsPublic: true })).Select(ViewBindings.Definition).ToHashSet();
         var failures = new List<string>();
         var oms = assemblies.Of(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
         foreach (var list in views.OmsTypes().Where(type => !type.IsInterface && ViewBindings.Derives(type, "BaseViewModel")))
@@ -254,10 +262,16 @@ public class ListRuleTests
             var read = Ticked((ViewBindings.Try(() => list.GetProperties(BindingFlags.Instance | BindingFlags.Public)) ?? []).Where(property => property.Name.EndsWith("Command"))
                 .SelectMany(property => oms.Delegates(handle, "get_" + property.Name)).SelectMany(run => oms.Reached(handle, run))
                 .Concat(new[] { "Save", "SaveModelAsync" }.SelectMany(save => oms.Reached(handle, save))));
-            // A callback of the list that a row calls when its tick changes (SelectionChanged, OnItemSelectionChanged) follows the tick of the row it takes.
-            var follows = (ViewBindings.Try(() => list.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
-                .Where(method => method.Name.EndsWith("SelectionChanged")).Select(method => (Method: method.Name, Parameters: ViewBindings.Try(() => method.GetParameters())))
-                .Where(callback => callback.Parameters?.Length == 1 && (ViewBindings.Property(callback.Parameters[0].ParameterType, "Selected") ?? ViewBindings.Property(callback.Parameters[0].ParameterType, "IsSelected")) != null).ToLookup(callback => Name(callback.Parameters![0].ParameterType), callback => callback.Method);
+            // A callback of the list that a row calls when its tick changes (SelectionChanged, OnItemSelectionChanged) follows the tick of the row it
+            // takes; one that takes no row, the ticks it reads of the rows that a view can tick.
+            var callbacks = (ViewBindings.Try(() => list.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) ?? [])
+                .Where(method => method.Name.EndsWith("SelectionChanged")).Select(method => (Method: method.Name, Parameters: ViewBindings.Try(() => method.GetParameters()))).ToList();
+            var follows = callbacks.Where(callback => callback.Parameters?.Length == 1
+                    && (ViewBindings.Property(callback.Parameters[0].ParameterType, "Selected") ?? ViewBindings.Property(callback.Parameters[0].ParameterType, "IsSelected")) != null)
+                .Select(callback => (Row: ViewBindings.Definition(callback.Parameters![0].ParameterType), callback.Method))
+                .Concat(callbacks.Where(callback => callback.Parameters?.Length == 0).SelectMany(callback => oms.Reached(handle, callback.Method)
+                    .Where(call => call.Name is "get_Selected" or "get_IsSelected" && tickable.Contains(call.Type)).Select(call => (Row: call.Type, callback.Method))))
+                .ToLookup(callback => callback.Row, callback => callback.Method);
             foreach (var rowName in read.Union(rows).Union(follows.Select(callback => callback.Key)))
             {
                 var row = views.OmsTypes().FirstOrDefault(type => type.FullName == rowName)
@@ -280,8 +294,7 @@ public class ListRuleTests
                 }
 
                 // A view's {Binding Selected} on the row, or a grid of the rows that generates its columns, reads its public Selected, which a get-only one refuses to set.
-                if (setter != own && (views.Bound.GetValueOrDefault(row)?.Any(binding => binding.Path == tick) == true
-                    || views.Bound.Any(entry => entry.Value.Any(binding => binding.Attribute == "ItemsSource" && Generates(binding.Element) && ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path)) == row))))
+                if (setter != own && (views.Bound.GetValueOrDefault(row)?.Any(binding => binding.Path == tick) == true || generated.Contains(row)))
                 {
                     failures.Add($"{where}.{tick} cannot be set from its view");
                 }

@@ -3,6 +3,7 @@ using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using System.Reflection.PortableExecutable;
+using System.Text.RegularExpressions;
 
 namespace OMS.Tests.Views;
 
@@ -338,6 +339,46 @@ internal sealed class MethodCalls : IDisposable
     public MethodSignature<string> Signature(EntityHandle method) => method.Kind == HandleKind.MethodDefinition
         ? Reader.GetMethodDefinition((MethodDefinitionHandle)method).DecodeSignature(ShortNames.Instance, null)
         : Reader.GetMemberReference((MemberReferenceHandle)method).DecodeMethodSignature(ShortNames.Instance, null);
+
+    /// <summary>
+    /// Follows a body's IL with the values on its stack: yields each instruction with the values it pops (the deepest
+    /// first; those the walk does not know as null), then pushes the value that push gives for it, or, where it loads a
+    /// local or an argument, the value last stored there (the arguments start as given). A branch target starts from the
+    /// stack at the branch; after a jump, from an empty one where no branch leads.
+    /// </summary>
+    public IEnumerable<(OpCode Code, int Token, List<object?> Popped)> Walk(MethodDefinitionHandle body, Func<OpCode, int, List<object?>, object?> push,
+        IEnumerable<object?> arguments)
+    {
+        var (stack, states, start, jumped) = (new List<object?>(), new Dictionary<int, List<object?>>(), 0, false);
+        var slots = arguments.Select((argument, index) => ($"arg{index}", argument)).ToDictionary();
+        foreach (var (code, token, end) in Instructions(body))
+        {
+            if (jumped || states.ContainsKey(start))
+            {
+                stack = states.TryGetValue(start, out var state) ? [.. state] : jumped ? [] : stack;
+            }
+
+            var (pops, pushes) = Stack(code, token);
+            var taken = Math.Min(pops, stack.Count);
+            var popped = Enumerable.Repeat<object?>(null, pops - taken).Concat(stack.GetRange(stack.Count - taken, taken)).ToList();
+            stack.RemoveRange(stack.Count - taken, taken);
+            var slot = Regex.Match(code.Name!, @"^(ld|st)(loc|arg)\.(\d|s)$");
+            var key = slot.Groups[2].Value + (char.IsDigit(code.Name![^1]) ? code.Name[^1] - '0' : token & 0xFF);
+            if (slot.Groups[1].Value == "st")
+            {
+                slots[key] = popped[0];
+            }
+
+            yield return (code, token, popped);
+            stack.AddRange(Enumerable.Repeat(slot.Success ? slots.GetValueOrDefault(key) : push(code, token, popped), pushes));
+            if (code.OperandType is OperandType.InlineBrTarget or OperandType.ShortInlineBrTarget)
+            {
+                states.TryAdd(end + token, [.. stack]);
+            }
+
+            (start, jumped) = (end, code.FlowControl is FlowControl.Branch or FlowControl.Return or FlowControl.Throw);
+        }
+    }
 
     /// <summary>The values an instruction pops and pushes: a call's by its method's signature, another's by its opcode.</summary>
     public (int Pops, int Pushes) Stack(OpCode code, int token)

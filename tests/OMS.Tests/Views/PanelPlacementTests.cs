@@ -6,19 +6,14 @@ namespace OMS.Tests.Views;
 
 /// <summary>
 /// Each panel that a view model shows (XPanel.Show(...), ShowAsync, ShowDialog on a property of its own or of another
-/// view model) is nested in a view of that view model's window with DataContext="{Binding XPanel}", as SaleOrderWindow
+/// view model, or LoadData on a property of a panel type) is nested in a view of that view model's window with DataContext="{Binding XPanel}", as SaleOrderWindow
 /// nests its CustomerLastSoldDetailedPanelViewModel; otherwise the command runs and nothing appears. The views are read
 /// as ViewBindings reads them, from each view that takes its view model from a locator down; the calls from the IL (as
-/// MethodCalls reads it), since loading the view models needs WPF. A panel placed by other means is listed with its reason.
+/// MethodCalls reads it), since loading the view models needs WPF.
 /// </summary>
 public class PanelPlacementTests
 {
     private static readonly string[] Assemblies = ["OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll"];
-
-    /// <summary>Panels placed by other means, as "ViewModel.Property", with the reason.</summary>
-    private static readonly Dictionary<string, string> PlacedOtherwise = new()
-    {
-    };
 
     [Fact]
     public void Each_panel_that_a_view_model_shows_is_nested_in_its_window()
@@ -32,13 +27,10 @@ public class PanelPlacementTests
             // The windows of the view model itself; for a base class that no view takes, those of the classes derived from it.
             // A view model that no view takes is a matter of joining views, not of placing panels, and is left out here.
             var key = $"{viewModel.Name}.{property}";
-            var windows = views.Nests.Keys.Where(context => Definition(context) == viewModel.FullName).ToList();
-            windows = windows.Count > 0 ? windows : views.Nests.Keys.Where(context => ViewBindings.Chain(context).Any(type => Definition(type) == viewModel.FullName)).ToList();
-            if (!PlacedOtherwise.ContainsKey(key))
-            {
-                failures.UnionWith(windows.Where(window => !views.Nests[window].Paths.Contains(property))
-                    .Select(window => $"{key}: {views.Nests[window].File} ({window.Name}) nests no {panel} DataContext=\"{{Binding {property}}}\""));
-            }
+            var windows = views.Nests.Keys.Where(context => ViewBindings.Definition(context) == viewModel.FullName).ToList();
+            windows = windows.Count > 0 ? windows : views.Nests.Keys.Where(context => ViewBindings.Chain(context).Any(type => ViewBindings.Definition(type) == viewModel.FullName)).ToList();
+            failures.UnionWith(windows.Where(window => !views.Nests[window].Paths.Contains(property))
+                .Select(window => $"{key}: {views.Nests[window].File} ({window.Name}) nests no {panel} DataContext=\"{{Binding {property}}}\""));
         }
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
@@ -72,10 +64,11 @@ public class PanelPlacementTests
                     {
                         read.Add((type, property));
                     }
-                    else if (name is "Show" or "ShowAsync" or "ShowDialog" && read.LastOrDefault(r => ViewBindings.Try(() => ViewBindings.Chain(r.Property.PropertyType)
-                        .Any(t => Definition(t) == calls.FullName(parent))) == true) is { Property: not null } receiver)
+                    else if (name is "Show" or "ShowAsync" or "ShowDialog" or "LoadData" && read.LastOrDefault(r => ViewBindings.Try(() => ViewBindings.Chain(r.Property.PropertyType)
+                        .Any(t => ViewBindings.Definition(t) == calls.FullName(parent))) == true) is { Property: not null } receiver
+                        && (name != "LoadData" || receiver.Property.PropertyType.Name.EndsWith("PanelViewModel")))
                     {
-                        var own = owner != null && ViewBindings.Chain(owner).Any(t => Definition(t) == Definition(receiver.Type));
+                        var own = owner != null && ViewBindings.Chain(owner).Any(t => ViewBindings.Definition(t) == ViewBindings.Definition(receiver.Type));
                         shown.Add((own ? owner! : receiver.Type, receiver.Property.Name, receiver.Property.PropertyType.Name));
                     }
                 }
@@ -90,6 +83,4 @@ public class PanelPlacementTests
         new[] { assembly.GetName().Name!, "OMS", "OMS.ViewModels.Core", "OMS.Controls", "OMS.View.Core" }
             .Select(name => ViewBindings.Try(() => views.Context.LoadFromAssemblyName(name).GetType(fullName))).FirstOrDefault(type => type != null);
 
-    /// <summary>A type's full name, a generic instance's as its definition's.</summary>
-    private static string? Definition(Type type) => ViewBindings.Try(() => type.IsGenericType ? type.GetGenericTypeDefinition().FullName : type.FullName);
 }

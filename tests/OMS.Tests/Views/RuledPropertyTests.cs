@@ -75,30 +75,11 @@ public class RuledPropertyTests
             return false;
         }
 
-        var (stack, states, start, jumped) = (new List<object?>(), new Dictionary<int, List<object?>>(), 0, false);
-        var slots = arguments.Select((argument, index) => ($"arg{index}", argument)).ToDictionary();
-        foreach (var (code, token, end) in calls.Instructions(method))
+        object? Value(OpCode code, int token, List<object?> values)
         {
-            if (jumped)
-            {
-                stack = states.TryGetValue(start, out var state) ? [.. state] : [];
-            }
-
-            var (owner, name, hasThis) = code.FlowControl == FlowControl.Call ? Callee(calls, token) : ("", "", false);
-            var (pops, pushes) = calls.Stack(code, token);
-            var taken = Math.Min(pops, stack.Count);
-            var values = Enumerable.Repeat<object?>(null, pops - taken).Concat(stack.GetRange(stack.Count - taken, taken)).Append(null).ToList();
-            stack.RemoveRange(stack.Count - taken, taken);
-            var slot = Regex.Match(code.Name!, @"^(ld|st)(loc|arg)\.(\d|s)$");
-            var key = slot.Groups[2].Value + (char.IsDigit(code.Name![^1]) ? code.Name[^1] - '0' : token & 0xFF);
-            if (slot.Groups[1].Value == "st")
-            {
-                slots[key] = values[0];
-            }
-
+            var (owner, name, _) = code.FlowControl == FlowControl.Call ? Callee(calls, token) : ("", "", false);
             var handle = code == OpCodes.Ldtoken || code == OpCodes.Ldfld ? MetadataTokens.EntityHandle(token) : default;
-            var value = slot.Success ? slots.GetValueOrDefault(key)
-                : code == OpCodes.Ldtoken && handle.Kind == HandleKind.MethodDefinition ? reader.GetString(reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name)
+            return code == OpCodes.Ldtoken && handle.Kind == HandleKind.MethodDefinition ? reader.GetString(reader.GetMethodDefinition((MethodDefinitionHandle)handle).Name)
                 : code == OpCodes.Ldtoken && handle.Kind == HandleKind.MemberReference ? reader.GetString(reader.GetMemberReference((MemberReferenceHandle)handle).Name)
                 : code == OpCodes.Ldfld && values[0] == This && handle.Kind == HandleKind.FieldDefinition
                     && reader.GetString(reader.GetFieldDefinition((FieldDefinitionHandle)handle).Name) == "<>4__this" ? This
@@ -106,21 +87,17 @@ public class RuledPropertyTests
                 : owner is "Expression" or "MethodBase" ? (name == "Property" ? (values[0] == This ? values[1] : null)
                     : name is "Constant" or "Convert" or "Lambda" or "GetMethodFromHandle" ? values[0] : null)
                 : null;
-            stack.AddRange(Enumerable.Repeat(value, pushes));
+        }
 
-            if (hasThis && values[0] == This && code != OpCodes.Newobj
+        foreach (var (code, token, values) in calls.Walk(method, Value, arguments))
+        {
+            var (_, name, hasThis) = code.FlowControl == FlowControl.Call ? Callee(calls, token) : ("", "", false);
+            if (hasThis && code != OpCodes.Newobj && values[0] == This
                 && (name == "SetProperty" && Equals(values[1], getter)
                     || calls.Named(own, name).Any(body => Validates(calls, body, values, own, getter, seen))))
             {
                 return true;
             }
-
-            if (code.OperandType is OperandType.InlineBrTarget or OperandType.ShortInlineBrTarget)
-            {
-                states.TryAdd(end + token, [.. stack]);
-            }
-
-            (start, jumped) = (end, code.FlowControl is FlowControl.Branch or FlowControl.Return or FlowControl.Throw);
         }
 
         return false;

@@ -11,10 +11,18 @@ namespace OMS.Tests.Views;
 /// binding whose path steps through a view model ("{Binding Panel.Items}") is bound on that view model too. A grid
 /// column's row bindings (Binding, DisplayMemberBinding…) are bound on the element type of the grid's ItemsSource (or,
 /// for a collection view, the type of its SelectedItem); inside templates the data context is not known here. Each
-/// step of a path that names no public property of the type it reads is a fault. Types are read from metadata.
+/// step of a path that names no public property of the type it reads is a fault, and so is a two-way input (Text,
+/// SelectedItem, SelectedItems, IsChecked, EditValue, SelectedDate) bound to a property with no public setter. Types are
+/// read from metadata.
 /// </summary>
 internal sealed class ViewBindings : IDisposable
 {
+    /// <summary>
+    /// The inputs whose binding writes back to its property unless it says Mode=OneWay or OneTime (a grid fills the list
+    /// its SelectedItems binds, and writes no other one back).
+    /// </summary>
+    private static readonly string[] TwoWay = ["Text", "SelectedItem", "SelectedItems", "IsChecked", "EditValue", "SelectedDate"];
+
     private static readonly string[] Templates = ["DataTemplate", "ControlTemplate", "HierarchicalDataTemplate", "ItemsPanelTemplate", "Style"];
 
     private readonly string _root = MainMenuTests.RepositoryRoot();
@@ -69,18 +77,21 @@ internal sealed class ViewBindings : IDisposable
     /// <summary>The types of OMS.dll (those whose base types are not here to read left out).</summary>
     public IEnumerable<Type> OmsTypes() => OmsTypes(Context);
 
-    /// <summary>The types of OMS.dll that the context reads (those whose base types are not here to read left out).</summary>
-    public static IEnumerable<Type> OmsTypes(MetadataLoadContext context)
+    /// <summary>The types of OMS.dll, or of the assembly named, that the context reads (those whose base types are not here to read left out).</summary>
+    public static IEnumerable<Type> OmsTypes(MetadataLoadContext context, string assembly = "OMS.dll")
     {
         try
         {
-            return context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetTypes();
+            return context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, assembly)).GetTypes();
         }
         catch (ReflectionTypeLoadException exception)
         {
             return exception.Types.OfType<Type>();
         }
     }
+
+    /// <summary>A type's full name, a generic instance's as its definition's.</summary>
+    public static string Definition(Type type) => (Try(() => type.IsGenericType ? type.GetGenericTypeDefinition() : type) ?? type).FullName ?? type.Name;
 
     /// <summary>Whether the type derives from the named class (by name, generic arity included: "ListViewModel`3").</summary>
     public static bool Derives(Type type, string name) => Chain(type).Any(t => t.Name == name);
@@ -170,6 +181,15 @@ internal sealed class ViewBindings : IDisposable
             {
                 Add(source, (file, element, attribute.Name.LocalName, path));
                 Resolve(file, source, attribute.Value, path);
+
+                // A two-way input writes its value back to the property it binds, which WPF refuses where that cannot be set.
+                var (dot, twoWay) = (path.LastIndexOf('.'), TwoWay.Contains(attribute.Name.LocalName) && element.Name.LocalName is not ("TextBlock" or "Run")
+                    && !(attribute.Name.LocalName == "SelectedItems" && element.Name.LocalName is "GridControl" or "TreeListControl")
+                    && !Regex.IsMatch(attribute.Value, @"Mode=One(Way|Time)\b") && !path.Contains('[') && !path.Contains('/'));
+                if (twoWay && PathType(source, dot < 0 ? "" : path[..dot]) is { } owner && Property(owner, path[(dot + 1)..]) is { SetMethod: not { IsPublic: true } } readOnly)
+                {
+                    Faults.Add($"{file}: {attribute.Name.LocalName}=\"{attribute.Value}\": {owner.Name}.{readOnly.Name} cannot be set");
+                }
 
                 // A step of the path that reads a view model nests it here: the rest of the path is bound on it.
                 var steps = path.Split('[', '/')[0].Split('.');

@@ -1,5 +1,6 @@
 using System.Reflection;
-using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -16,11 +17,21 @@ namespace OMS.Tests.Views;
 /// of the type the command takes. The types are read from the built assemblies' metadata, since loading the view models
 /// needs WPF.
 /// </summary>
-public class ViewJoinTests
+public class ViewJoinTests : IDisposable
 {
     private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
 
     private readonly Dictionary<Module, Dictionary<int, MethodBase>> _methodsByToken = [];
+
+    private readonly Dictionary<Module, MethodCalls?> _calls = [];
+
+    public void Dispose()
+    {
+        foreach (var calls in _calls.Values)
+        {
+            calls?.Dispose();
+        }
+    }
 
     [Fact]
     public void Locator_views_bind_members_that_stand_and_every_command_of_their_view_model()
@@ -117,14 +128,20 @@ public class ViewJoinTests
         }
 
         var getter = property.GetMethod;
-        var il = getter == null ? null : ViewBindings.Try(() => getter.GetMethodBody()?.GetILAsByteArray());
-        if (il == null)
+        var module = getter?.Module;
+        if (module == null || property.DeclaringType == null)
         {
             return null;
         }
 
-        var methods = MethodsByToken(getter!.Module);
-        var handler = FunctionTokens(il).Select(token => methods.GetValueOrDefault(token)).FirstOrDefault(method => method != null);
+        if (!_calls.TryGetValue(module, out var calls))
+        {
+            _calls[module] = calls = ViewBindings.Try(() => new MethodCalls(Path.GetFileName(module.Assembly.Location)));
+        }
+
+        var methods = MethodsByToken(module);
+        var handler = calls?.Delegates((TypeDefinitionHandle)MetadataTokens.EntityHandle(property.DeclaringType.MetadataToken), getter!.Name)
+            .Select(method => methods.GetValueOrDefault(MetadataTokens.GetToken(method))).FirstOrDefault(method => method != null);
         var parameters = handler == null ? null : ViewBindings.Try(() => handler.GetParameters());
         return parameters?.Length == 1 ? ViewBindings.Try(() => parameters[0].ParameterType) : null;
     }
@@ -159,7 +176,7 @@ public class ViewJoinTests
     }
 
     /// <summary>
-    /// The methods and constructors that a module defines, by metadata token, for the ldftn tokens of its IL.
+    /// The methods and constructors that a module defines, by metadata token, for the handlers MethodCalls.Delegates finds.
     /// </summary>
     private Dictionary<int, MethodBase> MethodsByToken(Module module)
     {
@@ -174,12 +191,6 @@ public class ViewJoinTests
 
         return methods;
     }
-
-    /// <summary>
-    /// The tokens of the methods that an IL body loads as delegates (ldftn, ldvirtftn), in order.
-    /// </summary>
-    private static IEnumerable<int> FunctionTokens(byte[] il) => OMS.Tests.Program.ContainerChainTests.Instructions(il)
-        .Where(instruction => instruction.Code == OpCodes.Ldftn || instruction.Code == OpCodes.Ldvirtftn).Select(instruction => instruction.Token);
 
     /// <summary>The XAML files of the parts.</summary>
     internal static IEnumerable<string> XamlFiles(string root) =>

@@ -42,7 +42,7 @@ namespace OMS.ViewModels.ItemReceipt
 		/// Selection changes through SetSelection, which also raises the change notice; a tick
 		/// re-checks the list's commands.
 		/// </summary>
-		public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+		public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); ParentViewModel?.ChildSelectionChanged(); } }
 		bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
 		#endregion

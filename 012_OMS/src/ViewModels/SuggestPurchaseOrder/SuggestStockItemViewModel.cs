@@ -141,7 +141,7 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
         set => _parentViewModel = new WeakReferenceEx<SuggestStockViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set { if (SetProperty(() => Selected, ref _selected, value)) ParentViewModel?.RaiseCanExecuteChanged(); } }
+    public bool Selected { get => _selected; set { if (SetProperty(() => Selected, ref _selected, value)) ParentViewModel?.SelectionChanged(); } }
 
     public bool IsOpenBreakdownsPopup
     {

@@ -320,7 +320,7 @@ public class ExportEmailConfiguratorItemViewModel : NotificationObject, ISelecta
         set => _parentViewModel = new WeakReferenceEx<ExportEmailConfiguratorDialogViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.ChildSelectionChanged(); } }
 
     public string ColumnName { get => _columnName; set => SetProperty(() => ColumnName, ref _columnName, value); }
 

@@ -29,6 +29,7 @@ public class ExportFileConfiguratorItemViewModel : NotificationObject, ISelectab
         {
             _selected = value;
             RaisePropertyChanged(() => Selected);
+            ParentViewModel?.ChildSelectionChanged();
         }
     }
 

@@ -538,7 +538,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         }
 
         /// <summary>
-        /// The id of the row selected in the editor's lists; cleared when the editor loads.
+        /// Cleared when the editor loads.
         /// </summary>
         public Guid? SelectedId { get; set; }
 

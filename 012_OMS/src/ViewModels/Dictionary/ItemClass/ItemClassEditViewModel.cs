@@ -92,7 +92,7 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
     protected override async Task<bool> Save(BaseChildControl window)
     {
         var itemClassDto = await _itemClassService.Save(Model);
-        Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.NewRecord, itemClassDto);
+        Messenger.Send(EventMessageTypes.NewRecord, itemClassDto);
 
         return await base.Save(window);
     }

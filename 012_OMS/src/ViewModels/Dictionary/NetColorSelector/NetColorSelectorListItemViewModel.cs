@@ -23,7 +23,7 @@ public class NetColorSelectorListItemViewModel : NotificationObject<OMS.Models.S
     }
 
     private bool _selected;
-    public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.SelectionChanged(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
 
 

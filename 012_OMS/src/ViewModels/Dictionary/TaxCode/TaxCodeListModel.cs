@@ -40,7 +40,7 @@ public class TaxCodeListModel : NotificationObject<TaxCodeDto>, IBaseListItemMod
     /// <summary>
     /// Changes go through SetSelected so the change notification is raised; a tick re-checks the list's commands.
     /// </summary>
-    public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+    public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.SelectionChanged(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set => Selected = value; }
     
     public long? Id { get => Model.Id; set => Model.Id = value; }

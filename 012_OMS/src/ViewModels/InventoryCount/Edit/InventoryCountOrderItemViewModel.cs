@@ -165,7 +165,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
                              && ParentViewModel.Bucket != InventoryCountBucket.Damaged
                              && !CountingFinished;
 
-    public bool Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseRowSelectionChanged(); } }
 
     public SellingItemModel SelectedItem
     {

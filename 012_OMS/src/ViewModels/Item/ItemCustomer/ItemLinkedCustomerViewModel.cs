@@ -69,7 +69,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
 
         public bool IsSelectionEnabled => Id != null || Customer != null;
 
-        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); ParentViewModel?.SelectionChanged(); } }
 
         public string ItemName => Customer?.DisplayName;
 

@@ -75,7 +75,7 @@ public class PrintItemLabelWithBarcodeSelectionListItemViewModel
 	[StringLengthRule(25, null)]
 	public string Note { get => _note; set => SetProperty(() => Note, ref _note, value); }
 
-	public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+	public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.SelectionChanged(); } }
 
 	public void SelectInternal(
 		bool value)

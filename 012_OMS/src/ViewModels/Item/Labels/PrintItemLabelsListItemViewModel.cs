@@ -61,7 +61,7 @@ namespace OMS.ViewModels.Item.Labels
 
 		public int LabelsCount { get => _labelsCount; set => SetProperty(() => LabelsCount, ref _labelsCount, value); }
 
-		public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+		public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.SelectionChanged(); } }
 
 		#endregion
 

@@ -48,7 +48,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public DateTime CreateDate => Model.CreateDate;
         public ScanLogExceptionStatus Status => Model.Status;
 
-        public bool Selected { get => _selected; set => SetSelection(value); }
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
         /// <summary>
         /// Selection changes go through this method (Selected's setter too), so that the change

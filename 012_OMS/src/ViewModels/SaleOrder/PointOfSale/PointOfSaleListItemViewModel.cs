@@ -39,7 +39,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// A tick re-checks the list's commands; the list sets rows through SetSelection.
         /// </summary>
-        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.SelectionChanged(); } }
         public string OrderNumber => Model.OrderNumber;
         public DateTime CreateDate => Model.CreateDate;
         public DateTime? OrderDate => Model.OrderDate;

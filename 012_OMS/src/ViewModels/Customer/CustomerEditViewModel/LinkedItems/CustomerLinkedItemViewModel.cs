@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
         public long? Id { get => Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
 
         private bool _selected;
-        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); ParentViewModel?.SelectionChanged(); } }
 
         /// <summary>
         /// Held weakly so this row does not keep the list view model alive; the getter returns null

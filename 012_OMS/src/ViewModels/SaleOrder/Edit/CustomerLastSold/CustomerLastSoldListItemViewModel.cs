@@ -74,7 +74,7 @@ public partial class CustomerLastSoldListItemViewModel : EditViewModel<CustomerL
     public bool UseUnitOfMeasure { get; set; }
     public bool NotSelected => !Selected;
 
-    public bool Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
     public string DynamicDictionaryArea => Model.Area;
 

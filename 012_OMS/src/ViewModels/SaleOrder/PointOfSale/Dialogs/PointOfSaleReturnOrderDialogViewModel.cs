@@ -214,6 +214,7 @@ public class PointOfSaleReturnOrderDialogItemViewModel :
         {
             _selected = value;
             RaisePropertyChanged(() => Selected);
+            ParentViewModel?.SelectionChanged();
         }
     }
 

@@ -152,7 +152,7 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
 
     public ObservableRangeCollection<NameDto> Pallets => _pallets;
 
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.SelectionChanged(); } }
 
     public AllocationType AllocationType => Model.AllocationType;
 

@@ -97,7 +97,7 @@ public class PointOfSaleShipTransferOrderDialogItemViewModel
     [ActionRule(Action = "ValidateShipQty", ErrorMessageProperty = "ShipQtyErrorMessage")]
     public decimal? ShipQty { get => _shipQty; set => SetProperty(() => ShipQty, ref _shipQty, value); }
 
-    public bool Selected { get => _selected; set => SelectInternal(value); }
+    public bool Selected { get => _selected; set { SelectInternal(value); ParentViewModel?.SelectionChanged(); } }
 
     private decimal? CanShipQty => Qty - ShippedQty;
 

@@ -139,6 +139,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         // Any change to an inventory count order reloads this list; the id in the message is
         // ignored.
         Messenger.Register<long>(EventMessageTypes.InventoryCountOrderUpdated, InventoryCountOrderUpdated, this);
+        Messenger.Register<long>(EventMessageTypes.InventoryCountOrderSaved, InventoryCountOrderUpdated, this);
         return isInitialized;
     }
 

@@ -465,7 +465,7 @@ namespace OMS.ViewModels.ItemReceipt
         public decimal? Amount { get => _amount; set { _amount = value; RaisePropertyChanged(() => Amount); } }
         public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set { _vendors = value; RaisePropertyChanged(() => Vendors); } }
         public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
-        public ItemReceiptTabType SelectedTab => _selectedTab;
+        public ItemReceiptTabType SelectedTab { get => _selectedTab; set { if (SetProperty(() => SelectedTab, ref _selectedTab, value)) Search().Forget(); } }
 
         public ItemReceiptCounters Counters { get => _counters; set { _counters = value; RaisePropertyChanged(() => Counters); } }
 

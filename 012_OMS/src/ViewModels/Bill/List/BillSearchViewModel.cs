@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Bill.List
 
         #endregion
 
-        public bool Selected { get => _selected; set => SetSelection(value); }
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public BillItemListItemViewModel(IValidationManager validationManager,

@@ -69,7 +69,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
 
         public ContainerLoadOrderStatus Status => Model.Status;
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         /// <summary>
@@ -108,8 +108,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
         }
 
         /// <summary>
-        /// Selection is set only through this method, which raises the change notice for the
-        /// read-only Selected property.
+        /// Selection is set only through this method (Selected's setter too), which raises the
+        /// change notice for Selected.
         /// </summary>
         public void SetSelection(bool value)
         {

@@ -166,7 +166,18 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
     }
 
     [RequiredRule(Order = 0)]
-    public DimensionTypeDto SelectedType => _selectedType;
+    public DimensionTypeDto SelectedType
+    {
+        get => _selectedType;
+        set
+        {
+            SetProperty(() => SelectedType, ref _selectedType, value);
+            Model.TypeId = value?.Id ?? 0;
+            // The rows' value rule reads the type, so their values are checked again under it.
+            Values?.ForEach(x => x.Validate(() => x.Value));
+            RaiseCanExecuteChanged();
+        }
+    }
 
     public bool Inactive => Model.Inactive;
 
@@ -368,9 +379,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
                 // Falls back to the first configured type when the stored type id is no longer
                 // among the company's dimension types. The result is null only when no types are
                 // configured.
-                _selectedType = Types.FirstOrDefault(x => x.Id == Model.TypeId);
-
-                _selectedType ??= Types.FirstOrDefault();
+                SelectedType = Types.FirstOrDefault(x => x.Id == Model.TypeId) ?? Types.FirstOrDefault();
 
                 Categories = new ObservableCollection<NameDescriptionDto>(Model.Categories ?? new List<NameDescriptionDto>());
             }

@@ -1250,14 +1250,16 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         }
 
         /// <summary>
-        /// Every missing field is marked first, then the ordered checks run. The chosen values are
-        /// written to the rule, the rule is saved and the dialog closes with it.
+        /// The chosen values are written to the rule first, then every missing field is marked and
+        /// the ordered checks run; the rule is saved and the dialog closes with it.
         /// </summary>
         private async Task<bool> SaveDialogAsync(BaseDialogContent dialog)
         {
+            _model.Values = SelectedValues?.ToList() ?? new List<NameDto>();
+            // A repeat left on its first choice never went through its setter, so its frequency is filled here.
+            if (_model.Frequency == InventoryCountRuleFrequency.None) SyncLegacyFrequency();
             if (!MarkEveryMissingField() || !Validate()) return false;
 
-            _model.Values = SelectedValues?.ToList() ?? new List<NameDto>();
             _model.Id = await _sheetRuleService.SaveSheetRule(_model).ShowLoading(Wait);
             TakeCleanBaseline();
 

@@ -134,7 +134,7 @@ namespace OMS.ViewModels.ShipOrders.List
             get => Model.ShipOrderStatus;
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         /// <summary>

@@ -49,7 +49,7 @@ public class WorkOrderListItemViewModel : EditViewModel<WorkOrderListItemDto>, I
     public long? Id => Model.Id;
     long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
-    public bool Selected { get => _selected; set => SetSelection(value); }
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     /// <summary>

@@ -47,7 +47,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit.DetailedPanels
         public long? Id => Model.Id;
         long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
-        public bool Selected { get => _selected; set => SetSelection(value); }
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public SellingItemModel SelectedItem => Model.Item;

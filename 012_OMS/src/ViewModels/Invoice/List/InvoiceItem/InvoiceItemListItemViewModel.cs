@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
         /// Selected is read-only here; only SetSelection changes it, so every change raises
         /// PropertyChanged.
         /// </summary>
-        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         #endregion
 

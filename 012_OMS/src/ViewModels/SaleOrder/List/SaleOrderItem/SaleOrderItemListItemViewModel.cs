@@ -75,7 +75,7 @@ namespace OMS.ViewModels.SaleOrder.List.SaleOrderItem
         /// <summary>
         /// Read-only here; change it through SetSelection so the change notification is raised.
         /// </summary>
-        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+        public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         #endregion
 
         #region PrivateMethods

@@ -271,6 +271,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
             Wait(false);
 
             _requests = new ObservableRangeCollection<CloseQuoteRequestsDetailedPanelItemViewModel>(itemViewModels);
+            RaisePropertyChanged(() => Requests);
         }
 
         protected override bool CanSave()

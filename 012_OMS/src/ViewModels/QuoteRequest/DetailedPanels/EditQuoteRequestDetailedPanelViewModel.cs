@@ -105,6 +105,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
         {
             _model = value;
             RaisePropertyChanged(() => Model);
+            RaisePropertiesChanged();
         }
     }
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Managers;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
@@ -87,7 +88,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
 
         private SellingItemModel _selectedItem;
         [ActionRule(Order = 0, Action = nameof(ValidateSelectedItemModel), ErrorMessageCode = "v_ItemAlreadyUsed", ValidateNullValue = true)]
-        public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
+        public SellingItemModel SelectedItem { get => _selectedItem; set { if (SetProperty(() => SelectedItem, ref _selectedItem, value)) UpdateItemInfo().Forget(); } }
 
         private ObservableRangeCollection<SellingItemModel> _items;
         public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => _items = value; }

@@ -59,15 +59,15 @@ public class CustomerOrderPaymentTermRuleViewModel : EditViewModel<OrderPaymentT
     /// Required runs first; the range action rules run second and skip null values.
     /// </summary>
     [RequiredRule(Order = EnumRuleStage.First)]
-    public OrderPaymentTermSettingsDto OrderPaymentTermSetting => Model.OrderPaymentTermSetting;
+    public OrderPaymentTermSettingsDto OrderPaymentTermSetting { get => Model.OrderPaymentTermSetting; set => SetProperty(() => OrderPaymentTermSetting, () => Model.OrderPaymentTermSetting, Model, value); }
 
     [RequiredRule(Order = EnumRuleStage.First)]
     [ActionRule(Order = EnumRuleStage.Second, Action = nameof(ValidateOrderAmountFrom), ValidateNullValue = false, ErrorMessageCode = "v_orderAmountFromPaymentTermRule")]
-    public decimal? OrderAmountFrom => Model.OrderAmountFrom;
+    public decimal? OrderAmountFrom { get => Model.OrderAmountFrom; set => SetProperty(() => OrderAmountFrom, () => Model.OrderAmountFrom, Model, value); }
 
     [RequiredRule(Order = EnumRuleStage.First)]
     [ActionRule(Order = EnumRuleStage.Second, Action = nameof(ValidateOrderAmountTo), ValidateNullValue = false, ErrorMessageCode = "v_orderAmountToPaymentTermRule")]
-    public decimal? OrderAmountTo => Model.OrderAmountTo;
+    public decimal? OrderAmountTo { get => Model.OrderAmountTo; set => SetProperty(() => OrderAmountTo, () => Model.OrderAmountTo, Model, value); }
 
     protected override bool SetProperty(
         Expression<System.Func<object>> firstExpression,

@@ -83,7 +83,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 		}
 	}
 
-	public ObservableCollection<OrderPaymentTermItemEditViewModel> Items { get => _items; set => _items = value; }
+	public ObservableCollection<OrderPaymentTermItemEditViewModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 
 	protected OrderPaymentTermModel InputModel { get; set; }
 

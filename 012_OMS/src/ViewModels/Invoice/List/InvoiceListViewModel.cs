@@ -950,8 +950,8 @@ namespace OMS.ViewModels.Invoice.List
 
             // The list reloads on invoice updates and payments, and drops deleted invoices in
             // place without reloading.
-            Messenger.Register<InvoiceModel>(EventMessageTypes.UpdateInvoice, AddedNewModel, this);
-            Messenger.Register<long>(EventMessageTypes.UpdateInvoiceDeleted, InvoiceDeleted, this);
+            Messenger.Register<InvoiceModel>(EventMessageTypes.InvoiceSaved, AddedNewModel, this);
+            Messenger.Register<long>(EventMessageTypes.InvoiceDeleted, InvoiceDeleted, this);
             Messenger.Register<long?>(EventMessageTypes.Payment, PaymentUpdated, this);
 
             await InvoiceQuickViewDetailedPanel.Initialize();

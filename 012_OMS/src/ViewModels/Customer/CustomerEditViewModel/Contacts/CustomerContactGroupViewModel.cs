@@ -88,7 +88,15 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
         /// </value>
         [RequiredRule (Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
-        public string Name => Model.Name;
+        public string Name
+        {
+            get => Model.Name;
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
+        }
 
         /// <summary>
         /// Gets the group items.

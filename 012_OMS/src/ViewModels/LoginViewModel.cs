@@ -111,8 +111,8 @@ namespace OMS.ViewModels
             GetAsyncCommand<AsyncDelegateCommand<Window>, Window>(() => SignInCommand, SignIn, CanSignIn);
 
         public DelegateCommand DownloadCommand => GetCommand(() => DownloadCommand, Download);
-        public SimpleAsyncDelegateCommand QuickLoginCommand =>
-            GetAsyncCommand<SimpleAsyncDelegateCommand>(() => QuickLoginCommand, QuickLogin, CanQuickLogin);
+        public AsyncDelegateCommand<Window> QuickLoginCommand =>
+            GetAsyncCommand<AsyncDelegateCommand<Window>, Window>(() => QuickLoginCommand, QuickLogin, CanQuickLogin);
         public AsyncDelegateCommand<Window> GoogleSignInCommand =>
             GetAsyncCommand<AsyncDelegateCommand<Window>, Window>(() => GoogleSignInCommand, SignInWithGoogle, CanSignInExternal);
         public AsyncDelegateCommand<Window> MicrosoftSignInCommand =>
@@ -335,7 +335,7 @@ namespace OMS.ViewModels
             return true;
         }
 
-        private bool CanQuickLogin()
+        private bool CanQuickLogin(Window window)
         {
             return IsLastVersion;
         }
@@ -416,7 +416,7 @@ namespace OMS.ViewModels
             return true;
         }
 
-        private async Task QuickLogin()
+        private async Task QuickLogin(Window window)
         {
             if (IsDataLoading)
             {
@@ -434,7 +434,7 @@ namespace OMS.ViewModels
 
                 if (result != null)
                 {
-                    await HandleAuthResult(result, null);
+                    await HandleAuthResult(result, window);
                 }
                 else
                 {

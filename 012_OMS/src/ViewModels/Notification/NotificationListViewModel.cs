@@ -74,7 +74,7 @@ namespace OMS.ViewModels.Notification
         public DetailedPanelViewModel ActiveTagQuickViewPanel
         {
             get => _activeTagQuickViewPanel;
-            set => _activeTagQuickViewPanel = value;
+            set => SetProperty(() => ActiveTagQuickViewPanel, ref _activeTagQuickViewPanel, value);
         }
         public ObservableCollection<NotificationItemViewModel> Notifications
         {

@@ -148,6 +148,7 @@ namespace OMS.ViewModels.User
 			{
 				return _selectedBucket;
 			}
+			set => SetProperty(() => SelectedBucket, ref _selectedBucket, value);
 		}
 
 		public OMS.Domain.Models.User.UserCountersModel Counters
@@ -185,8 +186,8 @@ namespace OMS.ViewModels.User
 		{
 			await base.InitializeInternal();
 
-			// A newly added user anywhere in the app triggers a full reload of this list.
-			Messenger.Register(EventMessageTypes.NewModelAdded, new Action<UserModel>(AddedNewModel), this);
+			// A user saved in the editor anywhere in the app triggers a full reload of this list.
+			Messenger.Register(EventMessageTypes.UserChanged, new Action<UserModel>(AddedNewModel), this);
 
 			_securityManager.LoggedInfoChanged.Add(LoggedInfoChanged);
 
@@ -284,6 +285,7 @@ namespace OMS.ViewModels.User
 			switch (SelectedBucket)
 			{
 				case UserBucket.All:
+				case UserBucket.InternalUsers:
 					Filter.Name = Name;
 					break;
 				case UserBucket.Customers:

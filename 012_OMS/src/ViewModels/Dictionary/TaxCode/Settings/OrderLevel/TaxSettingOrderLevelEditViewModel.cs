@@ -50,7 +50,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         private TaxItemDto _selectedTaxItem;
         private string _zipCodeFrom;
         private string _zipCodeTo;
-        private List<WarehouseDto> _selectedWarehouses;
+        private List<WarehouseDto> _selectedWarehouses = new List<WarehouseDto>();
 
         private bool _suppressRaiseCanExecute = false;
 

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace OMS.Measurements.UserControls;
+
+public partial class DoorMeasurementItemsLabelsPanel : UserControl
+{
+    public DoorMeasurementItemsLabelsPanel()
+    {
+        InitializeComponent();
+    }
+}

@@ -174,6 +174,7 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
                                             SalesByItemSummaryReportCommissionDetailedViewModel commissionDetailedViewModel,
                                             ECommerceChannelService eCommerceChannelService,
                                             BillQuickViewDetailedPanelViewModel billQuickViewDetailedPanel,
+                                            ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanel,
                                             ICheckAdminVerificationManager checkAdminVerificationManager,
                                             IFormBuilderSettingsManager formBuilderSettingsManager,
                                             PresetSubCustomersOnReportsCommand presetSubCustomersOnReportsCommand,
@@ -207,6 +208,7 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
 
         InvoiceQuickViewDetailedPanel = invoiceQuickViewPanelViewModel;
         BillQuickViewDetailedPanel = billQuickViewDetailedPanel;
+        ItemQuickViewDetailedPanel = itemQuickViewDetailedPanel;
         CustomerCreditQuickViewDetailedPanel = customerCreditQuickViewPanelViewModel;
         _commissionService = commissionService;
         LandedCostItemInfoPanel = landedCostItemInfoPanel;

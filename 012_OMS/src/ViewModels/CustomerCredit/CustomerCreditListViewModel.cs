@@ -261,6 +261,7 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         {
             _selectedCustomer = value;
             RaisePropertyChanged(() => SelectedCustomer);
+            _presetSubCustomersOnReportsCommand.ExecuteAsync(this).Forget();
         }
     }
 

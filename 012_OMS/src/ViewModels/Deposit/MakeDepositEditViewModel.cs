@@ -115,6 +115,7 @@ namespace OMS.ViewModels.Deposit
             {
                 if (SetProperty(() => SelectedChartOfAccount, ref _selectedChartOfAccount, value))
                 {
+                    Filter.Id = value?.Id;
                     ValidateProperty(value);
                 }
             }

@@ -209,7 +209,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
         base.ApplySearchParams();
         // Copies the editable filter fields into Filter just before a search; editing them has no
         // effect until the next search.
-        Filter.Id = _model?.Id;
+        Filter.Id = _model?.Id ?? Filter.Id;
         Filter.DateFrom = _date?.StartDate;
         Filter.DateTo = _date?.EndDate;
         Filter.CustomerId = _selectedCustomer?.Id;

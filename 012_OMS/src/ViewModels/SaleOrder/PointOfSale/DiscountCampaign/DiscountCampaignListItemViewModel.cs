@@ -46,7 +46,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         /// <summary>
         /// Nullable. List delete skips ticked rows whose Id is null.
         /// </summary>
-        public long? Id { get; set; }
+        public long? Id
+        {
+            get => Model.Id;
+            set => Model.Id = value;
+        }
 
         private bool _selected;
         public bool Selected

@@ -266,27 +266,27 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
 
         public ObservableCollection<BrandDto> Brands => _brands;
 
-        public List<BrandDto> SelectedBrands => _selectedBrands;
+        public List<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
 
         public ObservableCollection<NameDescriptionDto> Categories => _categories;
 
-        public List<NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public List<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
 
         public ObservableCollection<NameDescriptionDto> ItemClasses => _itemClasses;
 
-        public List<NameDescriptionDto> SelectedItemClasses => _selectedItemClasses;
+        public List<NameDescriptionDto> SelectedItemClasses { get => _selectedItemClasses; set => SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value); }
 
         public ObservableCollection<NameDto> Departments => _departments;
 
-        public List<NameDto> SelectedDepartment => _selectedDepartment;
+        public List<NameDto> SelectedDepartment { get => _selectedDepartment; set => SetProperty(() => SelectedDepartment, ref _selectedDepartment, value); }
 
         public IList<PaymentTypeModel> PaymentTypes => _paymentTypes;
 
-        public ObservableRangeCollection<PaymentTypeModel> SelectedPaymentTypes => _selectedPaymentTypes;
+        public ObservableRangeCollection<PaymentTypeModel> SelectedPaymentTypes { get => _selectedPaymentTypes; set => SetProperty(() => SelectedPaymentTypes, ref _selectedPaymentTypes, value); }
 
         public IList<CustomerTypeDto> CustomerTypes => _customerTypes;
 
-        public List<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
+        public List<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set => SetProperty(() => SelectedCustomerTypes, ref _selectedCustomerTypes, value); }
 
         public bool Exclude { get => _exclude; set { _exclude = value; RaisePropertyChanged(() => Exclude, false, true); } }
 

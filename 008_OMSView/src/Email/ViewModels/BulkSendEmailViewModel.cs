@@ -548,6 +548,20 @@ public class BulkSendEmailViewModel : DetailedPanelViewModel<BulkSendEmailModel>
                && result;
     }
 
+    /// <summary>
+    /// Sends what ComposeEmails builds; a null list (the user declined the warning) or a failed
+    /// send keeps the panel open.
+    /// </summary>
+    protected override async Task Save()
+    {
+        await this.TryFlushAsync();
+        var emails = await ComposeEmails();
+        if (emails != null && await EmailService.Save(emails, GroupByOrders))
+        {
+            await base.Save();
+        }
+    }
+
     protected virtual async Task<IList<EmailModel>> ComposeEmails()
     {
         // With no row selected, every row is sent. Once any row is selected, only the selected

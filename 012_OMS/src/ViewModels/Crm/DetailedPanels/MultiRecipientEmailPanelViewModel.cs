@@ -250,6 +250,18 @@ public class MultiRecipientEmailPanelViewModel :
     }
 
     /// <summary>
+    /// Sends through the manager and closes only on success.
+    /// </summary>
+    protected override async Task Save()
+    {
+        if (await _multiRecipientEmailSenderManager.SendEmail(Model.OrderId, Model.OrderType, DefaultSubject, DefaultEmailBody,
+                OwnerContacts, AttachmentFiles, Model.AdditionalData, ScheduleDate))
+        {
+            await base.Save();
+        }
+    }
+
+    /// <summary>
     /// Paged search: Skip of 0 starts a new result list, and any other Skip appends the next page.
     /// Returns false when a page is empty, which marks the end of the results.
     /// </summary>

@@ -43,6 +43,7 @@ public class MultiRecipientEmailSenderManager
         {
             case BusinessObjectType.BrandOpportunity:
             case BusinessObjectType.BrandEvent:
+            case BusinessObjectType.CrmBrand:
                 // orderId is cast without a null check, so a null value throws here for brand
                 // types; it is passed on as the brand id.
                 return await SendBrandOpportunityEmail((long)orderId!, emailSubject, emailBody, ownerContacts, attachments, scheduleDate);

@@ -7,6 +7,7 @@ using OMS.Core.Base.Security;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared;
+using OMS.Models.Shared.BrandOpportunity;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Security;
 using OMS.Remote.Services;
@@ -201,11 +202,40 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 			if (ownerContactsViewModels.Count > 0)
 			{
 				// Save is allowed only when at least one row qualifies and none of those rows has
-				// an error on SelectedOwner.
-				return ownerContactsViewModels.All(x => !x.GetErrors("SelectedOwner").OfType<string>().Any());
+				// an error on SelectedOwner; the invitation needs its role.
+				return SelectedRoleGroup?.Id != null && ownerContactsViewModels.All(x => !x.GetErrors("SelectedOwner").OfType<string>().Any());
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// Invites the ticked rows (every row with an owner when none is ticked) with the chosen
+		/// role; the base's e-mail path carries no role. Closes only when the server accepts.
+		/// </summary>
+		protected override async Task Save()
+		{
+			await this.TryFlushAsync();
+			var ownerContacts = OwnerContacts.Where(x => x.Selected && x.SelectedOwner?.Id != null).ToList();
+			if (ownerContacts.Count == 0) ownerContacts = OwnerContacts.Where(x => x.SelectedOwner?.Id != null).ToList();
+			var customers = ownerContacts.Select(x =>
+			{
+				var contacts = (x.ContactCardTo ?? string.Empty).Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).ToList();
+				var firstContact = contacts.FirstOrDefault();
+				return new SendEmailCustomerModel { CustomerId = x.SelectedOwner.Id.Value, MainEmail = firstContact, CCEmails = contacts.Where(c => c != firstContact).ToList() };
+			}).ToList();
+
+			if (await CustomerService.BulkInviteCustomerToMarketplace(new BulkInviteCustomerToMarketplaceEmailModel
+			    {
+				    EmailSubject = DefaultSubject,
+				    EmailBody = DefaultEmailBody,
+				    Customers = customers,
+				    RoleId = SelectedRoleGroup.Id.Value
+			    }))
+			{
+				ClosePanel();
+				InvokeSaved();
+			}
 		}
 
 		protected override async Task<IList<EmailModel>> ComposeEmails()

@@ -607,10 +607,10 @@ public class BulkSendEmailViewModel : DetailedPanelViewModel<BulkSendEmailModel>
             var to = ownerContact.ContactCardTo.Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
                 .Select(x => x.Trim()).ToList();
 
-            var cc = ownerContact.ContactCardCC.Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
+            var cc = (ownerContact.ContactCardCC ?? string.Empty).Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
                 .Select(x => x.Trim()).ToList();
 
-            var bcc = ownerContact.ContactCardBCC.Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
+            var bcc = (ownerContact.ContactCardBCC ?? string.Empty).Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
                 .Select(x => x.Trim()).ToList();
 
             // The first address becomes the single main recipient, and the rest of "To" moves to

@@ -62,9 +62,9 @@ namespace OMS.View.Email.ViewModels
                 {
                     List<string> to = ownerContact.ContactCardTo.Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
                         .Select(x => x.Trim()).ToList();
-                    List<string> cc = ownerContact.ContactCardCC.Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
+                    List<string> cc = (ownerContact.ContactCardCC ?? string.Empty).Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
                         .Select(x => x.Trim()).ToList();
-                    List<string> bcc = ownerContact.ContactCardBCC.Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
+                    List<string> bcc = (ownerContact.ContactCardBCC ?? string.Empty).Split(GlobalConstants.EmailSeparators, StringSplitOptions.RemoveEmptyEntries)
                         .Select(x => x.Trim()).ToList();
                     // The first address becomes the main recipient and the rest of the To list
                     // joins the copies; an empty To list makes First throw.

@@ -510,7 +510,7 @@ namespace OMS.Navigation
                 case BusinessObjectType.Item:
                     // Existing transfer order items open with no role check. Only creating a new
                     // item requires the create role.
-                    if (model.Id.HasValue || _securityManager?.CurrentUser?.Roles?.Contains(UserRoles.TransferOrderItemPermission_Create) == true)
+                    if (model.Id.HasValue || _securityManager?.CurrentUser?.Roles?.Contains(model.TransactionDocumentType == BusinessObjectType.Item ? UserRoles.ItemCreate : UserRoles.TransferOrderItemPermission_Create) == true)
                     {
                         _viewParams["Id"] = model.Id;
                         _navigationExplorer.ShowItemEdit();

@@ -119,7 +119,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         [RequiredRule(IsEnableValidationProperty = "Selected")]
         [ActionRule(Action = "ValidateLocation", ErrorMessage = "Can not be same as From Location")]
-        public InventoryLocationDto Location => Model.LocationTo;
+        public InventoryLocationDto Location { get => Model.LocationTo; set { SetLocationTo(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public PalletListDto Pallet { get => Model.PalletTo; set { Model.PalletTo = value; RaisePropertyChanged(() => Pallet); } }
 
@@ -293,7 +293,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 return;
             }
 
-            Model.LocationTo = location;
+            SetProperty(() => Location, () => Model.LocationTo, Model, location);
             SetQtyToLocation().Forget();
             Validate(() => Location);
             RaisePropertyChanged(() => Location);

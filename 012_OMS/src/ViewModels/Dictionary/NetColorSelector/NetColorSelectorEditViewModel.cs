@@ -101,6 +101,7 @@ public class NetColorSelectorEditViewModel : EditViewModel<ColorSelectorDto>
             // The saved id is stored before notifying, so a new range becomes an update on the
             // next save.
             Id = id.Value;
+            Model.Id = id;
             AddedOrUpdatedModel();
 
             return true;

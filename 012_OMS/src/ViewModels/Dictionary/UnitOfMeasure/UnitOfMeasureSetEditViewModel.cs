@@ -261,6 +261,8 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
             return true;
         }
 
+        protected override Task RefreshDataInternal(bool externalRefresh = false) => Initialize();
+
         /// <summary>
         /// Each setting gets a fresh copy of the enabled measures. An existing selection is kept
         /// even if it is no longer in that copy. Empty selections get the default row only when

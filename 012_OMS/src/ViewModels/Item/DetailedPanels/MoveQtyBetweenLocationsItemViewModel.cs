@@ -45,7 +45,7 @@ public class MoveQtyBetweenLocationsItemViewModel : EditViewModel<MoveQtyBetween
     public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
     [RequiredRule]
     [ActionRule(Action = "ValidateLocation")]
-    public InventoryLocationDto SelectedLocation => Model.Location;
+    public InventoryLocationDto SelectedLocation { get => Model.Location; set { if (SetProperty(() => SelectedLocation, () => Model.Location, Model, value)) ParentViewModel?.RaiseCanExecuteChanged(); } }
     public decimal? AvailableInStock => SelectedLocation?.AvailableInStock;
     /// <summary>
     /// The quantity must be at least 0.001 and no more than the stock available at the chosen
@@ -54,7 +54,7 @@ public class MoveQtyBetweenLocationsItemViewModel : EditViewModel<MoveQtyBetween
     [RequiredRule]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.")]
     [LessThanOrEqualsNumericRule(OppositeProperty = "AvailableInStock")]
-    public decimal? MoveQty => Model.MoveQty;
+    public decimal? MoveQty { get => Model.MoveQty; set { if (SetProperty(() => MoveQty, () => Model.MoveQty, Model, value)) ParentViewModel?.RaiseCanExecuteChanged(); } }
     async private Task<bool> SearchLocationsByName(SearchFilterModel obj)
     {
         var filter = new InventoryReceiveLocationFilter

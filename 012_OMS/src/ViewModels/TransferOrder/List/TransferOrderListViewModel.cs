@@ -59,6 +59,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using System.Windows;
 using ModelMapper = OMS.Domain.Models.TransferOrder.ModelMapper;
 
@@ -456,7 +457,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
         }
 
         private TransferOrderStatus _status;
-        public TransferOrderStatus Status => _status;
+        public TransferOrderStatus Status { get => _status; set { SetStatus(value); Search().Forget(); } }
 
         private ObservableCollection<BrandDto> _selectedBrands;
         private ObservableCollection<NameDescriptionDto> _selectedCategories;

@@ -89,6 +89,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public string Name
         {
             get { return Model.Name; }
+            set { if (SetProperty(() => Name, () => Model.Name, Model, value)) ParentViewModel?.RaiseCanExecuteChanged(); }
         }
 
         [RequiredRule(IsDisableValidationProperty = nameof(IsDefault)),
@@ -97,6 +98,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public string Abbreviation
         {
             get { return Model.Abbreviation; }
+            set { if (SetProperty(() => Abbreviation, () => Model.Abbreviation, Model, value)) ParentViewModel?.RaiseCanExecuteChanged(); }
         }
 
         /// <summary>
@@ -109,6 +111,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
         public decimal? Coef
         {
             get { return Model.Coef; }
+            set { if (SetProperty(() => Coef, () => Model.Coef, Model, value)) ParentViewModel?.RaiseCanExecuteChanged(); }
         }
 
         private void Delete()

@@ -404,6 +404,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
                 await InitGridAfterSave(responseId.Value);
 
                 Messenger.Send(new MessageSetMainGridSelectedRow<long> { Id = responseId.Value });
+                Messenger.Send(EventMessageTypes.UnitOfMeasureSetEditDialog, responseId.Value);
                 Messenger.Send(new DeleteEditViewModelsLinkedToChildren(this, responseId.Value));
 
                 return true;

@@ -684,8 +684,8 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
         #region Overrides
         protected override async Task<bool> InitializeInternal()
         {
-            // The list reloads whenever another screen announces an added item.
-            Messenger.Register<long>(EventMessageTypes.ItemAdded, AddedNewModel, this);
+            // The list reloads whenever the transfer order editor announces a saved order.
+            Messenger.Register<long>(EventMessageTypes.LoadTransferOrders, AddedNewModel, this);
 
             await OrderListViewItemsPanelViewModel.Initialize();
             await TransferOrderQuickViewPanel.Initialize();

@@ -128,6 +128,7 @@ public class ListRuleTests
         ["ItemLocationSearchListViewModel"] = "opens the selected row's item; items are made in the item list",
         ["ItemQuickSearchListViewModel"] = "opens the selected item's quick editor; items are made in the item list",
         ["ShipOrdersListViewModel"] = "opens the selected ship order; ship orders are made from sale orders",
+        ["ShipOrderScheduleListViewModel"] = "opens the selected ship order; ship orders are made from sale orders",
         ["ItemShippingOrderListViewModel"] = "opens the selected drop ship; drop ships are made from a purchase order",
         ["PickOrderListViewModel"] = "opens the selected pick order; pick orders are made by send-to-pick or merge",
         ["CustomerQuotingManagementListViewModel"] = "opens the selected customer tender order",

@@ -89,6 +89,7 @@ public partial class AssemblyOrderViewModel
         }
 
         Model = await _assemblyOrderService.Get(Id.Value);
+        _canReceive = Status != AssemblyOrderStatus.Completed && Status != AssemblyOrderStatus.Void;
         OnModelLoaded();
         await InitOrderItems();
     }

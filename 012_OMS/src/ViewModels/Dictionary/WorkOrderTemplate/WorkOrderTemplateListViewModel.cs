@@ -17,8 +17,8 @@ using Microsoft.VisualStudio.Threading;
 namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 {
 	/// <summary>
-	/// Host screen sharing one name and assembly job filter between two template lists; Type
-	/// chooses which list a search refreshes.
+	/// Host screen sharing one name and assembly job filter between two template lists; a search
+	/// refreshes both.
 	/// </summary>
 	public class WorkOrderTemplateListViewModel : BaseViewModel
 	{
@@ -88,18 +88,12 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 		}
 
 		/// <summary>
-		/// Only the list that matches Type is searched; the other keeps its previous results.
+		/// Both lists are shown, so both are searched with the shared filter.
 		/// </summary>
 		private async Task Search()
 		{
-			if (Type == WorkOrderTemplateType.WorkOrder)
-			{
-				await WorkOrderListDictionaryViewModel.Search();
-			}
-			else
-			{
-				await SimpleWorkOrderTemplateListViewModel.Search();
-			}
+			await WorkOrderListDictionaryViewModel.Search();
+			await SimpleWorkOrderTemplateListViewModel.Search();
 		}
 
 		/// <summary>

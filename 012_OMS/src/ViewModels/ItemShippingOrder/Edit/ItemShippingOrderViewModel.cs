@@ -174,7 +174,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             set;
         }
 
-        public ItemShippingOrderItemViewModel SelectedModel => _selectedModel;
+        public ItemShippingOrderItemViewModel SelectedModel { get => _selectedModel; set => SetProperty(() => SelectedModel, ref _selectedModel, value); }
 
         public TransactionPanelViewModel TransactionPanel
         {

@@ -205,9 +205,29 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
         [RequiredRule]
         public DateTime? Date => Model?.Date;
 
-        public ObservableCollection<UserListItemDto> PickUsers => Model?.PickUsers;
+        public ObservableCollection<UserListItemDto> PickUsers
+        {
+            get => Model?.PickUsers;
+            set
+            {
+                DetachCollection(Model.PickUsers, OnPickUsersCollectionChanged);
+                Model.PickUsers = value;
+                AttachCollection(value, OnPickUsersCollectionChanged);
+                OnPickUsersCollectionChanged(value, null);
+            }
+        }
 
-        public ObservableCollection<UserListItemDto> CheckUsers => Model?.CheckUsers;
+        public ObservableCollection<UserListItemDto> CheckUsers
+        {
+            get => Model?.CheckUsers;
+            set
+            {
+                DetachCollection(Model.CheckUsers, OnCheckUsersCollectionChanged);
+                Model.CheckUsers = value;
+                AttachCollection(value, OnCheckUsersCollectionChanged);
+                OnCheckUsersCollectionChanged(value, null);
+            }
+        }
 
         public bool IsQcRequired => Model?.IsQcRequired ?? false;
 

@@ -200,7 +200,17 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
 
     private PickOrderTabType _selectedTab;
 
-    public PickOrderTabType SelectedTab => _selectedTab;
+    public PickOrderTabType SelectedTab
+    {
+        get => _selectedTab;
+        set
+        {
+            if (SetProperty(() => SelectedTab, ref _selectedTab, value))
+            {
+                Search().Forget();
+            }
+        }
+    }
 
     public IPickOrderFormBuilderSettingsViewModel? PickOrderFormBuilderSettings { get; private set; }
 
@@ -228,7 +238,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
     public string AwaitingPOColumnHeader { get => _awaitingPOColumnHeader; set { _awaitingPOColumnHeader = value; RaisePropertyChanged(nameof(AwaitingPOColumnHeader)); } }
 
     private PickOrderTabType? _selectedSubStatus;
-    public PickOrderTabType? SelectedSubStatus => _selectedSubStatus;
+    public PickOrderTabType? SelectedSubStatus { get => _selectedSubStatus; set => SetProperty(() => SelectedSubStatus, ref _selectedSubStatus, value); }
 
     public List<NameValueModel<PickOrderTabType>> SubStatusOptions { get; set; }
 
@@ -978,6 +988,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
         {
             DateRange = null;
         }
+        _previousTab = SelectedTab;
 
         Filter.DateFrom = DateRange?.StartDate;
         Filter.DateTo = DateRange?.EndDate;

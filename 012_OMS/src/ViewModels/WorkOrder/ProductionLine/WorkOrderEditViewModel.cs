@@ -1574,6 +1574,10 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             }
 
             window?.SetGuiParameters("Data", Model);
+            if (IsTemplate)
+            {
+                Messenger.Send(EventMessageTypes.AddWorkOrderTemplate, Model);
+            }
 
             if (close)
             {

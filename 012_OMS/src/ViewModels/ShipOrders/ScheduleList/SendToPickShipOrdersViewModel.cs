@@ -98,7 +98,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public bool ShowPrintGenericLabel { get => _showPrintGenericLabel; set => _showPrintGenericLabel = value; }
 
-        public bool SaveToSettings => _saveToSettings;
+        public bool SaveToSettings { get => _saveToSettings; set => _saveToSettings = value; }
 
         public SendToPickOrderCreationType CreationType { get => _creationType; set => _creationType = value; }
 
@@ -107,7 +107,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             get => InputModel?.Count > 1;
         }
 
-        public bool PickOrderForEachSHOCaseLoose => _pickOrderForEachSHOCaseLoose;
+        public bool PickOrderForEachSHOCaseLoose { get => _pickOrderForEachSHOCaseLoose; set => _pickOrderForEachSHOCaseLoose = value; }
 
         public decimal? PalletsCount { get => _palletsCount; set => _palletsCount = value; }
 
@@ -148,6 +148,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // Depends on ShowPrintGenericLabel, so the saved default cannot turn it on when the
             // label is hidden.
             PickOrderPrintGenericPalletLabel = ShowPrintGenericLabel && settings.PickOrderPrintGenericPalletLabel;
+            PickOrderForEachSHOCaseLoose = settings.CreatePickOrderBasedOnCaseAndLoose;
             PickOrderPrintAddressPalletLabel = _formBuilderSettingsManager.FormBuilderSettingsViewModel.PickOrder?.PreferencesPrintPalletAddressLabel?.DisplayOnUi == true && settings.PickOrderPrintAddressPalletLabel;
 
             // A single ship order always gets one pick order; the group-by-items setting is not

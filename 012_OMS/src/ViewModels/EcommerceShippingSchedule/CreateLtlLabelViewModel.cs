@@ -134,7 +134,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         public bool PrintPickList { get => _printPickList; set { _printPickList = value; RaisePropertyChanged(() => PrintPickList); } }
 
-        public bool PrintPackingSlip => _printPackingSlip;
+        public bool PrintPackingSlip { get => _printPackingSlip; set { _printPackingSlip = value; RaisePropertyChanged(() => PrintPackingSlip); } }
 
         public bool ShowErrorsOnly => _showErrorsOnly;
 

@@ -1,0 +1,326 @@
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// Each public command of a view model of OMS and OMS.Quoting (a class deriving from BaseViewModel or named …ViewModel)
+/// can be run: some view's XAML binds a command of its name, or code reads it (a call of its getter in the IL, as
+/// MethodCalls reads it: a code-behind's handler, another view model). A row command that no view raises leaves its job
+/// unreachable; a command that another control runs is listed with that control, as the README names it. The types are
+/// read from the built assemblies' metadata, since loading the view models needs WPF.
+/// </summary>
+public class CommandReachTests
+{
+    private static readonly string[] Assemblies = ["OMS.dll", "OMS.Quoting.dll"];
+
+    /// <summary>Commands that another control runs, as "ViewModel.Command", with that control (the README names them).</summary>
+    private static readonly Dictionary<string, string> RunElsewhere = new()
+    {
+        ["OpenBillListItemViewModel.OpenLinkedDocumentQuickViewCommand"] = "the bulk bill payment's \"Show purchase order quick view\" shows the linked purchase order the same way",
+    };
+
+    /// <summary>
+    /// Bound by the work of issues 99 and 97 on other screens, merged beside this test: the lead drops this group after
+    /// the merge.
+    /// </summary>
+    private static readonly Dictionary<string, string> BoundByOtherWork = new()
+    {
+        ["CommissionReportItemViewModel.OpenPaymentByCustomerDetailsReportCommand"] = "bound by issue 99/97 work",
+        ["EmailLogsItemViewModel.EmailLogsQuickViewDetailedPanelCommand"] = "bound by issue 99/97 work",
+        ["SalesByBrandSummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByCategorySummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByColorSummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByCustomerDetailReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByCustomerSummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByDepartmentSummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByItemClassSummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByItemDetailReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesByItemSummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+        ["SalesBySizeSummaryReportItemViewModel.OpenCommissionDetailedInfoCommand"] = "bound by issue 99/97 work",
+    };
+
+    /// <summary>
+    /// Not bound yet, as "ViewModel.Command", by kind: the commands that no control of their screen raises at this point
+    /// (README, "Known limitations"); each one bound leaves this list.
+    /// </summary>
+    private static readonly Dictionary<string, string> NotBoundYet = new()
+    {
+        ["AddLotToOrderItemViewModel.SearchLotNumbersByNameCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["AddressItemViewModel.CheckIfPhoneNumber1IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["AddressItemViewModel.CheckIfPhoneNumber2IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ApproveVendorQuoteItemViewModel.ApplyListCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["ApproveVendorQuoteItemViewModel.EditListCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["ApproveVendorQuoteViewModel.AddNewQuoteRejectReasonCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ApproveVendorQuoteViewModel.EditNewQuoteRejectReasonCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["ApproveVendorQuoteViewModel.LoadVendorEmailsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ApproveVendorQuoteViewModel.SearchQuoteRejectReasonByNameCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["AssemblyOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["AssemblyOrderItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["AssemblyOrderItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["AssignContactGroupItemViewModel.SearchGroupsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["AssignVendorContactGroupItemViewModel.SearchGroupsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["BillGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["BillItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["BillItemViewModel.SearchUnitsOfMeasuresCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["BillQuickViewDetailedPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["BulkAssignPalletViewModel.EditPalletNameCommand"] = "a row or panel command that its screen's view places no control for",
+        ["BulkAssignPalletViewModel.OpenNoteCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CartonCBMRuleViewModel.ApplyCaseQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["CartonCBMRuleViewModel.EditCaseQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["CompanySettingsOrderPaymentTermRuleViewModel.SearchOrderPaymentTermCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["ContactCardItemViewModel.OnLostFocusEmailCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ContactCardItemViewModel.OnLostFocusShipToMobileNumberCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["CreateProductionMarkeredRequestViewModel.ShowAddStoreDialogCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CreateProductionMarkeredRequestViewModel.ShowSplitPhasesCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CreateProductionRequestViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["CreditPaymentsViewModel.SearchVendorBankChartOfAccountsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["CurrentUserViewModel.CheckUserRoleCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CustomerContactGroupViewModel.AddGroupInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CustomerCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["CustomerCreditItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["CustomerCreditItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["CustomerCreditQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["CustomerLastSoldListItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["CustomerOrderPaymentTermRuleViewModel.SearchOrderPaymentTermCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["DamagedItemItemViewModel.SearchDamageTypesByNameCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["DashboardBlockViewModel.OpenArAgingReport31Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenArAgingReport50Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenArAgingReport60Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenArAgingReport80Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenArAgingReport90Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenArAgingReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenArAgingReportOver90Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenCurrentAgingReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenDetailReportPreviousDateCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenDraftSaleOrderListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenEstimatesCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenHolToShipSaleOrderListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenSaleOrderListBaseCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenSaleOrderListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.OpenSaleOrderNotReservedListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardBlockViewModel.ViewRevenueDetailsCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardDailyPaymentsViewModel.OpenDetailReportTotalCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardDailySalesOrdersViewModel.OpenReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardDailySalesOrdersViewModel.OpenReportTotalCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardDailySalesViewModel.OpenSalesByCustomerSummaryTotalCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.OpenAllOrdersInfoCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.OpenCanceledOrdersInfoCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.OpenNoStockOrdersInfoCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.OpenReadyToShipOrdersInfoCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.OpenShippedOrdersInfoCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowDeliveredDayCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowDeliveredWeekCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowInTransitDayCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowInTransitWeekCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowInfoReceivedDayCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowInfoReceivedWeekCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowInventoryFeedFailedMappingDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowInventoryNotSentMappingDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowLastBulkInventoryMappingDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowLastSingleInventoryMappingDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowListingRequiresMappingDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowListingsUpdatesMappingDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowNeedInvoicingOrdersDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowOrdersRequiredMappingDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowShipmentNotificationDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardECommerceGroupBlockViewModel.ShowShipmentPendingToSentToChannelDetailedPanelCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesByItemDictionariesViewModel.OpenBrandsCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesByItemDictionariesViewModel.OpenCategoriesCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesByItemDictionariesViewModel.OpenDepartmentsCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesByItemDictionariesViewModel.OpenItemClassesCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesByItemDictionariesViewModel.OpenSummaryReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenArAgingReport31Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenArAgingReport50Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenArAgingReport60Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenArAgingReport80Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenArAgingReport90Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenArAgingReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenArAgingReportOver90Command"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepBlockViewModel.OpenCurrentAgingReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenArAgingSummaryReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenCommissionByRepReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenDailyPaymentSummaryReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenDailySalesSummaryReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenDraftAndOpenSaleOrdersReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenDraftSaleOrderListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenHolToShipSaleOrderListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenSaleOrderBackorderListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenSaleOrderListCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenSalesByBrandSummaryReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenSalesByCategorySummaryReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DashboardSalesRepGroupBlockViewModel.OpenSalesByCustomerSummaryReportCommand"] = "a dashboard block's drill-down link: the dashboard window draws no block links",
+        ["DimensionItemViewModel.SearchDimensionsByNameCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["DimensionItemViewModel.SearchUnitOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["DiscountCampaignCustomerViewModel.GenerateCouponNumberCommand"] = "a row or panel command that its screen's view places no control for",
+        ["DiscountCampaignItemViewModel.GenerateCouponNumberCommand"] = "a row or panel command that its screen's view places no control for",
+        ["GoogleAddressSearchViewModel.SearchPlacesCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["InventoryAdjustmentItemViewModel.QTYDifferenceFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceBulkPaymentsItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["InvoiceItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceItemViewModel.OpenAmountCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["InvoiceItemViewModel.OpenQtyCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["InvoiceItemViewModel.OpenRateCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["InvoiceItemViewModel.OpenSaleOrPurchaseOrderCommand"] = "a row or panel command that its screen's view places no control for",
+        ["InvoiceItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceProfitAndLossItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["InvoiceProfitAndLossItemViewModel.OpenActualCostInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["InvoiceProfitAndLossItemViewModel.OpenOtherCostInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["InvoiceQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ItemBarcodeEditViewModel.ApplyItemQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["ItemBarcodeEditViewModel.EditItemQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["ItemGroupItemViewModel.SearchItemCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["ItemGroupItemViewModel.SearchItemGroupItemsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["ItemGroupItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["ItemReceiptGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ItemReceiptItemQuickViewDetailedPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ItemReceiptItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ItemReceiptItemWarehouseInfoGroupItemViewModel.AddLocationCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemReceiptItemWarehouseInfoItemViewModel.FillQtyCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemReceiptItemWarehouseInfoItemViewModel.SearchInventoryLocationsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["ItemReceiptPrintPreviewItemViewModel`1.OpenBarcodesCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemShippingOrderGroupItemViewModel.HideItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["LandedCostAddFromHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["LandedCostAddToOrderHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["LineItemViewModel.RemoveLineItemCommand"] = "a row or panel command that its screen's view places no control for",
+        ["LinkedItemVendorItemBaseViewModel`1.AddNewVendorItemGroupCommand"] = "a row or panel command that its screen's view places no control for",
+        ["LinkedItemVendorItemBaseViewModel`1.SearchVendorItemGroupsByNameCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["LinkedItemVendorItemViewModel.ApplyLastCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["LinkedItemVendorItemViewModel.EditLastCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["LinkedVendorItemViewModel.AddNewVendorItemGroupCommand"] = "a row or panel command that its screen's view places no control for",
+        ["LinkedVendorItemViewModel.SearchVendorItemGroupsByNameCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["LtlPackageViewModel.UserEnteredWeightLbCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["LtlPackageViewModel.UserEnteredWeightOzCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ManageVendorsViewModel.ApplyVendorToItemsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ManageVendorsViewModel.AssignExistVendorToItemsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ManageVendorsViewModel.ShowAddVendorPanelCommand"] = "a row or panel command that its screen's view places no control for",
+        ["OnboardingItemViewModel.ShowOnboardingItemsPanelCommand"] = "a row or panel command that its screen's view places no control for",
+        ["OpenBillListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["OrderCurrencyItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["OrderListViewItemsPanelItemViewModel.SearchSaleOrdersByNumberCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["OrderTagsViewModel.CheckEmptyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PaymentViewModel.AddCustomerAchCheckCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PaymentViewModel.ApplyWriteOffCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["PaymentViewModel.EditWriteOffCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["PaymentViewModel.OpenVendorCheckCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PaymentViewModel.SearchCustomerAchChecksCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["PaymentViewModel.SearchCustomerDepositBankChartOfAccountsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["PaymentViewModel.SearchVendorBankChartOfAccountsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["PaymentViewModel.SearchVendorCreditCardChartOfAccountsCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["PickOrderItemViewModel.PickedQtyFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PointOfSaleCustomerEditDialogPopularItemsItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["PointOfSaleItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["PointOfSaleItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["PointOfSaleShipSaleOrderDialogItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["PreselectedValueItemViewModel.OpenCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["ProductionLineScheduleListItemViewModel.FillScheduledQtyCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PurchaseOrderExpenseViewModel.OpenCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["PurchaseOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["PurchaseOrderItemViewModel.LostFocusRateCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PurchaseOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PurchaseOrderPaymentTermOrderViewModel.OpenSLTCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PurchaseOrderQuickItemViewPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["RequestedItemEditViewModel.SearchUnitOfMeasureByNameCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["SaleOrderAllocationManagementInStockItemViewModel.FillRemainingQtyCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderAllocationManagementOtherWarehouseStockItemViewModel.FillRemainingQtyCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderAllocationManagementProductionLineRequestItemViewModel.FillRemainingQtyCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderAllocationManagementPurchaseOrderItemViewModel.FillRemainingQtyCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["SaleOrderItemExpenseItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["SaleOrderItemExpenseItemViewModel.LostFocusQtyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderItemExpenseItemViewModel.ShowQtyAllocationCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderItemViewModel.AddNewDictionaryValueCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderItemViewModel.ChangeOriginalRateCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["SaleOrderItemViewModel.FillSplitShipQTYCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderItemViewModel.OpenAmountCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["SaleOrderItemViewModel.OpenQtyCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["SaleOrderItemViewModel.OpenRateCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["SaleOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["SaleOrderItemViewModel.ValidateSplitShipQTYCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderProfitAndLossItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["SaleOrderProfitAndLossItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["SaleOrderProfitAndLossItemViewModel.OpenActualCostInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderProfitAndLossItemViewModel.OpenEstimatedCostCostInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderProfitAndLossItemViewModel.OpenOtherCostInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderQuickItemViewPanelViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderQuickItemViewPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ScheduleReserveInventoryViewModel.NotReservedCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScheduleReserveInventoryViewModel.ReserveInventoryCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScheduleShipOrderGroupItemViewModel.ReassignStopCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScheduleShipOrderGroupItemViewModel.ScheduleDayCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SchedulingLineInfoViewModel.FillScheduledQtyCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ShipOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ShipOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ShipOrderQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ShippingAllocationPanelViewModel.OpenConnectedObjectCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SimpleWorkOrderJobViewModel.MoveItemToWorkOrderCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SplitPaymentViewModel.OpenBulkPaymentsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SplitSaleOrderComparisonCustomerItemViewModel.ApplyRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["SplitSaleOrderComparisonCustomerItemViewModel.EditRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["StoreAllocateSettingItemViewModel.DeleteStoreAllocateSettingRuleCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SuggestStockItemViewModel.ShowBreakdownsPopupCommand"] = "a row or panel command that its screen's view places no control for",
+        ["TransferOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["TransferOrderItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["VendorContactGroupViewModel.AddGroupInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["VendorCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["VendorCreditItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["VendorCreditItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup inside a grid cell or row editor that no view draws",
+        ["VendorCreditQuickViewDetailedPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["VendorQuoteItemViewModel.OpenAmountCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["VendorQuoteItemViewModel.OpenRateCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
+        ["VendorQuotingManagementListItemViewModel.ShowRequestsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["WorkOrderBillOfMaterialViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+    };
+
+    [Fact]
+    public void Each_command_of_a_view_model_is_bound_or_run()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var bound = ViewJoinTests.XamlFiles(root).SelectMany(file => Regex.Matches(File.ReadAllText(file), @"\{Binding[^""]*?\b(\w+Command)\b")
+            .Select(match => match.Groups[1].Value)).ToHashSet();
+        using var context = ViewJoinTests.MetadataContext();
+        var read = new HashSet<(string Type, string Command)>();
+        foreach (var assemblyName in Assemblies)
+        {
+            using var calls = new MethodCalls(assemblyName);
+            read.UnionWith(calls.Reader.MethodDefinitions.SelectMany(calls.Calls).Where(call => call.Name.StartsWith("get_") && call.Name.EndsWith("Command"))
+                .Select(call => (calls.FullName(call.Parent), call.Name[4..])));
+        }
+
+        var failures = new SortedSet<string>();
+        foreach (var assemblyName in Assemblies)
+        {
+            var assembly = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, assemblyName));
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException exception)
+            {
+                types = exception.Types.OfType<Type>().ToArray();
+            }
+
+            foreach (var type in types.Where(type => type.Name.EndsWith("ViewModel") || ViewBindings.Derives(type, "BaseViewModel")))
+            {
+                var commands = ViewBindings.Try(() => type.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)) ?? [];
+                foreach (var command in commands.Where(property => property.Name.EndsWith("Command") && property.GetMethod?.IsPublic == true))
+                {
+                    var key = $"{type.Name}.{command.Name}";
+                    if (!bound.Contains(command.Name) && !read.Contains((type.FullName!, command.Name)) && !RunElsewhere.ContainsKey(key) && !BoundByOtherWork.ContainsKey(key) && !NotBoundYet.ContainsKey(key))
+                    {
+                        failures.Add($"{assemblyName}: {type.FullName}.{command.Name} is bound by no view and run by no code");
+                    }
+                }
+            }
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+}

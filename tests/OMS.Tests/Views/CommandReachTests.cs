@@ -255,7 +255,6 @@ public class CommandReachTests
         ["ShipOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ShipOrderQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["ShippingAllocationPanelViewModel.OpenConnectedObjectCommand"] = "a row or panel command that its screen's view places no control for",
-        ["SimpleWorkOrderJobViewModel.MoveItemToWorkOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["SplitPaymentViewModel.OpenBulkPaymentsCommand"] = "a row or panel command that its screen's view places no control for",
         ["SplitSaleOrderComparisonCustomerItemViewModel.ApplyRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["SplitSaleOrderComparisonCustomerItemViewModel.EditRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",

@@ -116,15 +116,15 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         }
     }
     public string Number { get => _number; set => _number = value; }
-    public DateRange DateRange { get => _dateRange; set => _dateRange = value; }
+    public DateRange DateRange { get => _dateRange; set => SetProperty(ref _dateRange, value); }
     public InventoryLocationListDto Location { get => _location; set => _location = value; }
     public NameDto Warehouse { get => _warehouse; set => _warehouse = value; }
     public ObservableRangeCollection<NameDto> Warehouses { get => _warehouses; set => _warehouses = value; }
     public UserListItemModel User { get => _user; set => _user = value; }
-    public ObservableCollection<BrandDto> Brands { get => _brands; set => _brands = value; }
-    public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set => _selectedBrands = value; }
-    public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => _categories = value; }
-    public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => _selectedCategories = value; }
+    public ObservableCollection<BrandDto> Brands { get => _brands; set => SetProperty(ref _brands, value); }
+    public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(ref _selectedBrands, value); }
+    public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => SetProperty(ref _categories, value); }
+    public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => SetProperty(ref _selectedCategories, value); }
     public ObservableRangeCollection<UserListItemModel> Users { get => _users; set => _users = value; }
     public ObservableRangeCollection<InventoryLocationListDto> Locations { get => _locations; set => _locations = value; }
     public string Memo { get => _memo; set => _memo = value; }

@@ -117,17 +117,17 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
             }
         }
     }
-    public PaymentType? PaymentType { get => _paymentType; set => _paymentType = value; }
-    public DateRange Date { get => _date; set => _date = value; }
+    public PaymentType? PaymentType { get => _paymentType; set => SetProperty(ref _paymentType, value); }
+    public DateRange Date { get => _date; set => SetProperty(ref _date, value); }
     public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => _selectedCustomer = value; }
-    public string CheckNumber { get => _checkNumber; set => _checkNumber = value; }
-    public ObservableRangeCollection<Models.Shared.Warehouse.WarehouseDto> Warehouses { get => _warehouses; set => _warehouses = value; }
-    public List<Models.Shared.Warehouse.WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => _selectedWarehouses = value; }
-    public string DocumentNumber { get => _documentNumber; set => _documentNumber = value; }
-    public decimal? AmountFrom { get => _amountFrom; set => _amountFrom = value; }
-    public decimal? AmountTo { get => _amountTo; set => _amountTo = value; }
-    public List<CreditCardTypes> AllCreditCardTypes { get => _allCreditCardTypes; set => _allCreditCardTypes = value; }
-    public CreditCardTypes? SelectedCreditCardType { get => _selectedCreditCardType; set => _selectedCreditCardType = value; }
+    public string CheckNumber { get => _checkNumber; set => SetProperty(ref _checkNumber, value); }
+    public ObservableRangeCollection<Models.Shared.Warehouse.WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(ref _warehouses, value); }
+    public List<Models.Shared.Warehouse.WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => SetProperty(ref _selectedWarehouses, value); }
+    public string DocumentNumber { get => _documentNumber; set => SetProperty(ref _documentNumber, value); }
+    public decimal? AmountFrom { get => _amountFrom; set => SetProperty(ref _amountFrom, value); }
+    public decimal? AmountTo { get => _amountTo; set => SetProperty(ref _amountTo, value); }
+    public List<CreditCardTypes> AllCreditCardTypes { get => _allCreditCardTypes; set => SetProperty(ref _allCreditCardTypes, value); }
+    public CreditCardTypes? SelectedCreditCardType { get => _selectedCreditCardType; set => SetProperty(ref _selectedCreditCardType, value); }
     public override string NoItemsMessage => PaymentsDepositedMessage;
 
     public virtual void OnItemSelectionChanged(AccountTransactionListItemViewModel model)

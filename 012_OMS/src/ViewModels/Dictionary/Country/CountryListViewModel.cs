@@ -56,7 +56,7 @@ public class CountryListViewModel : ListViewModel<CountryDto, SearchFilterModel,
     public string Name
     {
         get => _name;
-        set => _name = value;
+        set => SetProperty(ref _name, value);
     }
 
     #endregion

@@ -49,7 +49,7 @@ namespace OMS.ViewModels.Dictionary.Currency
 
         private string _name;
 
-        public string Name { get => _name; set => _name = value; }
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
 
         #endregion
 

@@ -46,9 +46,9 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
         
         #region << Public Properties >>
         
-        public string FilterName { get => _filterName; set => _filterName = value; }
+        public string FilterName { get => _filterName; set => SetProperty(ref _filterName, value); }
 
-        public bool ShowInactive { get => _showInactive; set => _showInactive = value; }
+        public bool ShowInactive { get => _showInactive; set => SetProperty(ref _showInactive, value); }
 
         #endregion
 

@@ -41,8 +41,8 @@ public class CustomFieldListViewModel : ListViewModel<CustomFieldListItemDto, Cu
         _customFieldService = service;
     }
 
-    public string FilterName { get => _filterName; set => _filterName = value; }
-    public bool ShowInactive { get => _showInactive; set => _showInactive = value; }
+    public string FilterName { get => _filterName; set => SetProperty(ref _filterName, value); }
+    public bool ShowInactive { get => _showInactive; set => SetProperty(ref _showInactive, value); }
 
     #endregion
 

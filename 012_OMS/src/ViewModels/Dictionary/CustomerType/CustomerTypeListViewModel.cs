@@ -43,7 +43,7 @@ public class CustomerTypeListViewModel : ListViewModel<CustomerTypeDto, Customer
     public string Name
     {
         get => _name;
-        set => _name = value;
+        set => SetProperty(ref _name, value);
     }
 
     #endregion

@@ -45,7 +45,7 @@ namespace OMS.ViewModels.Dictionary.DamageType
         #region [ Properties ]
 
         private string _name;
-        public string Name { get => _name; set => _name = value; }
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
 
         #endregion
 

@@ -51,11 +51,11 @@ public class DepartmentListViewModel : ListViewModel<DepartmentDto, DepartmentsF
     private readonly MessageDialog _messageDialog;
     private readonly DepartmentService _departmentService;
 
-    public string Name { get => _name; set => _name = value; }
+    public string Name { get => _name; set => SetProperty(ref _name, value); }
 
     private bool _onlyExcluded;
 
-    public bool OnlyExcluded { get => _onlyExcluded; set => _onlyExcluded = value; }
+    public bool OnlyExcluded { get => _onlyExcluded; set => SetProperty(ref _onlyExcluded, value); }
 
     #endregion [ Properties ]
 

@@ -42,7 +42,7 @@ public class OrderPaymentTermListViewModel : ListViewModel<OrderPaymentTermModel
 	#endregion
 
 	#region properties
-	public string Name { get => _name; set => _name = value; }
+	public string Name { get => _name; set => SetProperty(ref _name, value); }
 
 	#endregion
 

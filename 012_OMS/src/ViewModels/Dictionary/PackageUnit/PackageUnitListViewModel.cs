@@ -36,7 +36,7 @@ public class PackageUnitListViewModel : ListViewModel<PackageUnitDto, NameFilter
 	}
 
 	public string Name
-	{ get => _name; set => _name = value; }
+	{ get => _name; set => SetProperty(ref _name, value); }
 
 	protected override Task<bool> InitializeInternal()
 	{

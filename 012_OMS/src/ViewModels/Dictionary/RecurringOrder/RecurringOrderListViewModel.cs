@@ -145,8 +145,8 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
 
         public bool SelectAll => _selectAll;
 
-        public string Name { get => _name; set => _name = value; }
-        public string SourceOrderNumber { get => _sourceOrderNumber; set => _sourceOrderNumber = value; }
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
+        public string SourceOrderNumber { get => _sourceOrderNumber; set => SetProperty(ref _sourceOrderNumber, value); }
 
         public CustomerShortDto Customer { get => _customer; set => _customer = value; }
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => _customers = value; }

@@ -37,9 +37,9 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
             _salesRepresentativeService = salesRepresentativeService;
         }
 
-        public string Name { get => _name; set => _name = value; }
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
 
-        public bool ShowInactive { get => _showInactive; set => _showInactive = value; }
+        public bool ShowInactive { get => _showInactive; set => SetProperty(ref _showInactive, value); }
 
         public override string NoItemsMessage => Resources.Dictionary.l_salesRepresentativesNotFound;
 

@@ -44,13 +44,13 @@ public class ShipmentPortListViewModel : ListViewModel<ShipmentPortDto, Shipment
     public string Name
     {
         get => _name;
-        set => _name = value;
+        set => SetProperty(ref _name, value);
     }
 
     public ShipmentPortType? ShipmentPortType
     {
         get => _shipmentPortType;
-        set => _shipmentPortType = value;
+        set => SetProperty(ref _shipmentPortType, value);
     }
 
     protected override Task<bool> InitializeInternal()

@@ -41,7 +41,7 @@ public class ShippingInstructionsListViewModel : ListViewModel<NameDto, SearchFi
     public string Name
     {
         get => _name;
-        set => _name = value;
+        set => SetProperty(ref _name, value);
     }
 
     protected override Task<bool> InitializeInternal()

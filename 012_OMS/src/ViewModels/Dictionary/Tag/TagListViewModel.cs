@@ -32,7 +32,7 @@ public class TagListViewModel : ListViewModel<NameDto, NameFilter, NameDto>
     public string Name
     {
         get => _name;
-        set => _name = value;
+        set => SetProperty(ref _name, value);
     }
 
     public void New()

@@ -39,9 +39,9 @@ namespace OMS.ViewModels.Dictionary.Zone
 
 		#region Search Filter
 
-		public string Name { get => _name; set => _name = value; }
+		public string Name { get => _name; set => SetProperty(ref _name, value); }
 
-		public ActiveState ActiveState { get => _activeState; set => _activeState = value; }
+		public ActiveState ActiveState { get => _activeState; set => SetProperty(ref _activeState, value); }
 
 		#endregion
 

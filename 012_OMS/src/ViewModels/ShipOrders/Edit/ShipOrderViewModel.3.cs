@@ -42,7 +42,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsDisableScacCodeValidation), RuleGroup = "Info Tab")]
 	public DynamicDictionaryItemDto ScacCode { get => Model.ScacCode; set => SetProperty(() => ScacCode, () => Model.ScacCode, Model, value); }
 
-	public bool IsDisableScacCodeValidation => _isDisableScacCodeValidation;
+	public bool IsDisableScacCodeValidation { get => _isDisableScacCodeValidation; set => SetProperty(() => IsDisableScacCodeValidation, ref _isDisableScacCodeValidation, value); }
 	public bool ScacCodeIsRequired => _scacCodeIsRequired;
 	public decimal? LtlNumOfPallets { get => Model.LtlNumOfPallets; set { Model.LtlNumOfPallets = value; RaisePropertyChanged(() => LtlNumOfPallets); } }
 	public bool AddOn => Model.AddOn;

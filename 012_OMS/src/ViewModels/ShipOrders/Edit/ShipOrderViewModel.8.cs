@@ -627,11 +627,13 @@ namespace OMS.ViewModels.ShipOrders.Edit
         public bool EnableCasesForShipOrder
         {
             get { return _enableCasesForShipOrder; }
+            set => SetProperty(() => EnableCasesForShipOrder, ref _enableCasesForShipOrder, value);
         }
 
         public bool UseCases
         {
             get { return _useCases; }
+            set => SetProperty(() => UseCases, ref _useCases, value);
         }
 
         public bool AutomaticallyRoundUpQty { get; set; }
@@ -639,11 +641,13 @@ namespace OMS.ViewModels.ShipOrders.Edit
         public bool HideCasesLabelsOnShipOrder
         {
             get { return _hideCasesLabelsOnShipOrder; }
+            set => SetProperty(() => HideCasesLabelsOnShipOrder, ref _hideCasesLabelsOnShipOrder, value);
         }
 
         public bool ShowServiceItemOnPackingSlipPdfAndFreight
         {
             get { return _showServiceItemOnPackingSlipPdfAndFreight; }
+            set => SetProperty(() => ShowServiceItemOnPackingSlipPdfAndFreight, ref _showServiceItemOnPackingSlipPdfAndFreight, value);
         }
 
         public string PackingItemsInfo

@@ -99,6 +99,12 @@ public class ShipOrderInitManager : BaseViewModelManager<ShipOrderViewModel>
 
             viewModel.AddressValidationSettingsRule = settings.SaleOrderShipToSettings;
             viewModel.ContactCardRequiredOnAddressPopup = settings.ContactCardRequiredOnSaleOrderAddressPopup;
+            viewModel.UseCases = settings.CustomerUseCases;
+            viewModel.EnableCasesForShipOrder = settings.EnableCasesForShipOrder;
+            viewModel.HideCasesLabelsOnShipOrder = settings.HideCasesLabelsOnShipOrder;
+            viewModel.ShowServiceItemOnPackingSlipPdfAndFreight = settings.ShowServiceItemOnPackingSlipPdfAndFreight;
+            viewModel.IsDisableScacCodeValidation = !settings.ShipOrderScacCodeIsRequired;
+            viewModel.AutomaticallyRoundUpQty = settings.AutomaticallyRoundUpQty;
             IList<UserRoles> roles = _securityManager.CurrentUser.Roles;
             viewModel.CanEditUnitPerCaseOnShipOrder = roles.Contains(UserRoles.CanEditUnitPerCaseOnShipOrders);
             viewModel.CanIncreaseMoreThanOrderQty = roles.Contains(UserRoles.IncreaseMoreThanOrderQty);

@@ -25,7 +25,7 @@ public class CaseLabelPrintTypeSelectionDialogViewModel : EditViewModel
 
     public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
     public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog);
-    public CaseLabelPrintType CaseLabelPrintType => _caseLabelPrintType;
+    public CaseLabelPrintType CaseLabelPrintType { get => _caseLabelPrintType; set => SetProperty(() => CaseLabelPrintType, ref _caseLabelPrintType, value); }
 
     private void CancelDialog(BaseDialogContent? dialog)
     {

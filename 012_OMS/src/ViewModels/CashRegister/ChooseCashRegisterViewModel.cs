@@ -211,6 +211,8 @@ public class ChooseCashRegisterViewModel : EditViewModel
         }
 
         var loggedRegister = await _cashRegisterService.Login(register.Id.Value, OpenBalance);
+        // An open point of sale takes the register (and its store) it hears of here.
+        Messenger.Send(EventMessageTypes.SelectedCashRegister, loggedRegister);
         NavigationManager.CloseWindow(window, new View.Core.Models.CloseParameter { IsCancel = false, Result = new View.Core.Models.DialogResult(true) { OutputResult = loggedRegister } });
 
         return true;

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Utils;
 using OMS.CashRegister.Domain.Models;
 using OMS.CashRegister.Services;
@@ -86,7 +87,15 @@ public class EndOfRegisterDayViewModel : EditViewModel<EndOfRegisterDayModel>
     /// </summary>
     [ActionRule(Action = nameof(ValidateCashRegister), ErrorMessage = "Only Register from current computer could be selected")]
     [ViewModels.Core.Attributes.RequiredRule(Order = 0)]
-    public CashRegisterDto SelectedCashRegister { get => _selectedCashRegister; set => SetProperty(() => SelectedCashRegister, ref _selectedCashRegister, value); }
+    public CashRegisterDto SelectedCashRegister
+    {
+        get => _selectedCashRegister;
+        set
+        {
+            SetProperty(() => SelectedCashRegister, ref _selectedCashRegister, value);
+            TryUpdateStartDate().Forget();
+        }
+    }
 
     public DateTime? StartDate
     {

@@ -214,7 +214,12 @@ namespace OMS.ViewModels.Payments
         public KeyValuePair<string, RefundType> SelectedType
         {
             get { return _selectedType; }
-            set => SetProperty(() => SelectedType, ref _selectedType, value);
+            set
+            {
+                // The type's accounts (and a card refund's number) follow the choice.
+                if (SetProperty(() => SelectedType, ref _selectedType, value))
+                    UpdateByType(value.Value).Forget();
+            }
         }
 
         [StringLengthRule(11)]

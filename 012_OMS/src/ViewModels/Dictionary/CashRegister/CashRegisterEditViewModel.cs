@@ -121,7 +121,15 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		
 		[RequiredRule]
 		[ActionRule(Action = nameof(ValidateInactiveStore),ErrorMessageCode = "StoreIsInactiveErrorMessage")]
-		public WarehouseDto Warehouse { get => Model.Warehouse; set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); }
+		public WarehouseDto Warehouse
+		{
+			get => Model.Warehouse;
+			set
+			{
+				SetProperty(() => Warehouse, () => Model.Warehouse, Model, value);
+				TrySetCashRegisterUid(value).Forget();
+			}
+		}
 
 		/// <summary>
 		/// Called with a store choice. A suggested uid is fetched only when the store has an Id and
@@ -179,7 +187,7 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 			return true;
 		}
 
-		protected override async Task<bool> Save(BaseChildControl window)
+		protected override async Task<bool> SaveModelAsync(BaseChildControl window)
 		{
 			// The service returns the stored Id; writing it back makes later uniqueness checks
 			// exclude this record.

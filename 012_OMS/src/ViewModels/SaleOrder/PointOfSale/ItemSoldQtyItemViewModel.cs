@@ -34,7 +34,19 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 		public bool Selected
 		{
 			get { return _selected; }
-			set { _selected = value; }
+			set
+			{
+				_selected = value;
+				RaisePropertyChanged(() => Selected);
+				// A ticked row joins the list's selected items, which its create commands read.
+				var selectedItems = ParentViewModel?.SelectedItems;
+				if (selectedItems == null) return;
+				var listed = selectedItems.FirstOrDefault(x => x.Model.Id == Model.Id);
+				if (value && listed == null) selectedItems.Add(this);
+				else if (!value && listed != null) selectedItems.Remove(listed);
+				ParentViewModel.RecalculateCheckItemsCount();
+				ParentViewModel.CheckSelection();
+			}
 		}
 
 		public string NotReservedMessage

@@ -202,6 +202,17 @@ public partial class PointOfSaleViewModel
                     return;
                 }
 
+                // The item summary tab closes the dialog with the items to add to the order.
+                if (result is IList<ShortAddSaleOrderItemModel> popularItems)
+                {
+                    System.Windows.Application.Current.Dispatcher.InvokeAsync(async () =>
+                    {
+                        foreach (var popularItem in popularItems)
+                            await SetPopularItem(popularItem);
+                    });
+                    return;
+                }
+
                 // The dialog answers a save with the customer's id.
                 resultSaveSuccessfully = result is true or long;
                 message = Constants.MESSAGE_CUSTOMER_SAVE_SUCCESSFULLY;

@@ -479,6 +479,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // matching unregister there to avoid keeping this view model alive.
             Messenger.Register<CashRegisterDto>(EventMessageTypes.SelectedCashRegister, SelectedCashRegister, this);
             Messenger.Register<long?>(EventMessageTypes.CustomerSelectedEcommerce, CustomerSelected, this);
+            // The point-of-sale customer list sends the customer it picks under this name.
+            Messenger.Register<long?>(EventMessageTypes.SELECT_CUSTOMER_FOR_SALE, CustomerSelected, this);
             Messenger.Register<bool>(EventMessageTypes.OfflineStatusChanged, OfflineStatusChanged, this);
             _securityManager.LoggedInfoChanged.Add(LoggedInfoChanged);
         }
@@ -489,6 +491,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             Messenger.Unregister(EventMessageTypes.SelectedCashRegister, this);
             Messenger.Unregister(EventMessageTypes.CustomerSelectedEcommerce, this);
+            Messenger.Unregister(EventMessageTypes.SELECT_CUSTOMER_FOR_SALE, this);
             Messenger.Unregister(EventMessageTypes.OfflineStatusChanged, this);
 
             _securityManager.LoggedInfoChanged.Remove(LoggedInfoChanged);

@@ -437,7 +437,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
             }
             await _giftCardService.ChangeGiftCardStatus(Id, Active);
             // Other views are told of the new Active value only after the service call returns.
-            Messenger.Send(EventMessageTypes.PropertyChanged, new GiftCardDto() { Id = Id, Active = Active });
+            Messenger.Send(EventMessageTypes.GiftCardChanged, new GiftCardDto() { Id = Id, Active = Active });
         }
     }
 }

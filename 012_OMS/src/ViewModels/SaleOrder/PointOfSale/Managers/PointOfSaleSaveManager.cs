@@ -402,7 +402,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
                 return;
             }
 
-            _messenger.Send(EventMessageTypes.SaveSaleOrder, result.SaleOrderId);
+            _messenger.Send(EventMessageTypes.CatchDelayedPrintsPosTransactionCompleted, result.SaleOrderId);
             await viewModel.FastResetAsync(false);
         }
 

@@ -1229,7 +1229,16 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
             : "Credit Limit";
 
     public ObservableRangeCollection<NameModel> PriceLevels { get => _priceLevels; set => _priceLevels = value; }
-    public NameModel SelectedPriceLevel => Model?.PaymentSettings?.PriceLevel;
+    public NameModel SelectedPriceLevel
+    {
+        get => Model?.PaymentSettings?.PriceLevel;
+        set
+        {
+            // A change is confirmed (or reverted) through the price level dialog.
+            if (SetProperty(() => SelectedPriceLevel, () => Model.PaymentSettings.PriceLevel, Model.PaymentSettings, value))
+                SetSelectedPriceLevel(value);
+        }
+    }
 
     public ObservableRangeCollection<PaymentTermDto> PaymentTerms { get => _paymentTerms; set => _paymentTerms = value; }
     public PaymentTermDto SelectedPaymentTerm { get => Model?.PaymentSettings?.PaymentTerm; set => Model.PaymentSettings.PaymentTerm = value; }

@@ -412,7 +412,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     public long? LoadOpenOrdersCountersCount
     {
         get => _loadOpenOrdersCountersCount;
-        private set => _loadOpenOrdersCountersCount = value;
+        private set { _loadOpenOrdersCountersCount = value; RaisePropertyChanged(() => LoadOpenOrdersCountersCount); }
     }
 
     #endregion
@@ -619,6 +619,9 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
                     ShowLoadOpenOrdersTabCommand.Execute(null);
                 }
             }
+
+            // The open-orders counter the Tabs menu shows is kept by the alert provider.
+            await UpdateLoadOpenOrdersCountersCount();
         }
         return await base.InitializeInternal();
     }

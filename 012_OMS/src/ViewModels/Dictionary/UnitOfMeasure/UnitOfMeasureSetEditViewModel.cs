@@ -261,6 +261,8 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
             return true;
         }
 
+        protected override Task RefreshDataInternal(bool externalRefresh = false) => Initialize();
+
         /// <summary>
         /// Each setting gets a fresh copy of the enabled measures. An existing selection is kept
         /// even if it is no longer in that copy. Empty selections get the default row only when
@@ -402,6 +404,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
                 await InitGridAfterSave(responseId.Value);
 
                 Messenger.Send(new MessageSetMainGridSelectedRow<long> { Id = responseId.Value });
+                Messenger.Send(EventMessageTypes.UnitOfMeasureSetEditDialog, responseId.Value);
                 Messenger.Send(new DeleteEditViewModelsLinkedToChildren(this, responseId.Value));
 
                 return true;

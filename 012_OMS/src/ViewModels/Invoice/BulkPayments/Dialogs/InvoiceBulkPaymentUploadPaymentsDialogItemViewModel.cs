@@ -46,7 +46,7 @@ public class InvoiceBulkPaymentUploadPaymentsDialogItemViewModel : EditViewModel
         set => _parentViewModel = new WeakReferenceEx<InvoiceBulkPaymentUploadPaymentsDialogViewModel>(value);
     }
 
-    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     public decimal OpenBalance => Model.OpenBalance;
     

@@ -216,8 +216,9 @@ namespace OMS.ViewModels.Payments
             get { return _selectedType; }
             set
             {
-                // The type's accounts (and a card refund's number) follow the choice.
-                if (SetProperty(() => SelectedType, ref _selectedType, value))
+                // The type's accounts (and a card refund's number) follow the user's choice; the
+                // type set while loading keeps the accounts the opener passed.
+                if (SetProperty(() => SelectedType, ref _selectedType, value) && IsInitialized)
                     UpdateByType(value.Value).Forget();
             }
         }

@@ -214,7 +214,13 @@ namespace OMS.ViewModels.Payments
         public KeyValuePair<string, RefundType> SelectedType
         {
             get { return _selectedType; }
-            set => SetProperty(() => SelectedType, ref _selectedType, value);
+            set
+            {
+                // The type's accounts (and a card refund's number) follow the user's choice; the
+                // type set while loading keeps the accounts the opener passed.
+                if (SetProperty(() => SelectedType, ref _selectedType, value) && IsInitialized)
+                    UpdateByType(value.Value).Forget();
+            }
         }
 
         [StringLengthRule(11)]

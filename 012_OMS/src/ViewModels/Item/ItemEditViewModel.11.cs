@@ -104,6 +104,7 @@ namespace OMS.ViewModels.Item
                 if (Model.IsAssemblyIsUse is false || IsCopyItem)
                 {
                     CreateNewGroupItem();
+                    CreateNewGroupCategory();
                     // Marker dimensions need both the Adjustable type and the Printing module; a
                     // null module list counts as not enabled.
                     CanUseMarkerDimension = Model.Type == ItemType.Adjustable

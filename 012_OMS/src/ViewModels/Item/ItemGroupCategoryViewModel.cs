@@ -83,7 +83,23 @@ namespace OMS.ViewModels.Item
             }
         }
 
-        public CategoryDto SelectedCategory => Model.Category;
+        public CategoryDto SelectedCategory
+        {
+            get => Model.Category;
+            set
+            {
+                // As a group item line does, a pick on the last, still empty row adds a fresh empty row after it.
+                if (Model.Category == null && ParentViewModel?.GroupCategories.LastOrDefault() == this)
+                {
+                    ParentViewModel.CreateNewGroupCategory();
+                }
+
+                if (SetProperty(() => SelectedCategory, () => Model.Category, Model, value))
+                {
+                    RaisePropertyChanged(() => Description);
+                }
+            }
+        }
 
         public string Description => SelectedCategory?.Description;
 

@@ -32,11 +32,27 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
         }
 
         public DelegateCommand RemoveCommand => GetCommand<DelegateCommand>(() => RemoveCommand, Remove);
-        public List<ContactCardItemViewModel> ContactCards { get => _contactCards; set => _contactCards = value; }
+        public List<ContactCardItemViewModel> ContactCards { get => _contactCards; set => SetProperty(() => ContactCards, ref _contactCards, value); }
 
         public CustomerEditViewModel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<CustomerEditViewModel>(value); }
 
-        public ContactCardItemViewModel SelectedCard { get => _selectedCard; set => _selectedCard = value; }
+        /// <summary>
+        /// As an address's contact card does, the pick is stored on the model by both ids; the customer's Save, whose
+        /// rule reads the pick and the two flags below, re-checks.
+        /// </summary>
+        public ContactCardItemViewModel SelectedCard
+        {
+            get => _selectedCard;
+            set
+            {
+                if (SetProperty(() => SelectedCard, ref _selectedCard, value))
+                {
+                    Model.CustomerContactCardIdForSave = value?.IdsForSave ?? default;
+                    Model.CustomerContactCardId = value?.Id;
+                    ParentViewModel?.RaiseCanExecuteChanged();
+                }
+            }
+        }
 
         /// <summary>
         /// Both e-mail and text can be toggled only when the selected card has an e-mail and a
@@ -47,9 +63,9 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
             get { return !string.IsNullOrWhiteSpace(SelectedCard?.Email) && !string.IsNullOrWhiteSpace(SelectedCard?.Mobile); }
         }
 
-        public bool SendEmail { get => Model.SendEmail; set => Model.SendEmail = value; }
+        public bool SendEmail { get => Model.SendEmail; set { SetProperty(() => SendEmail, () => Model.SendEmail, Model, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
-        public bool SendText { get => Model.SendText; set => Model.SendText = value; }
+        public bool SendText { get => Model.SendText; set { SetProperty(() => SendText, () => Model.SendText, Model, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
 
         public void RecreateContactCards()

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace OMS.UserControls.Customer;
+
+public partial class CustomerNumberGenerationSettingsControl : UserControl
+{
+    /// <summary>
+    /// Builds the tab content from XAML; the customer editor is its data context.
+    /// </summary>
+    public CustomerNumberGenerationSettingsControl()
+    {
+        InitializeComponent();
+    }
+}

@@ -239,7 +239,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Get override number generation settings.
     /// </summary>
-    public bool OverrideNumberGenerationSettings => Model.OverrideNumberGenerationSettings;
+    public bool OverrideNumberGenerationSettings { get => Model.OverrideNumberGenerationSettings; set => SetProperty(() => OverrideNumberGenerationSettings, () => Model.OverrideNumberGenerationSettings, Model, value); }
 
     /// <summary>
     /// Get number generation settings.

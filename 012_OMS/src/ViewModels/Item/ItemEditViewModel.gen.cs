@@ -361,7 +361,7 @@ namespace OMS.ViewModels.Item
         public ObservableCollection<ItemPackageItemViewModel> PackageItems
         {
             get => _packageItems;
-            set => _packageItems = value;
+            set => SetProperty(() => PackageItems, ref _packageItems, value);
         }
 
         public UnitOfMeasureDto SelectedSizeUom

@@ -95,7 +95,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
     }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableRequireValidation))]
-    public decimal? Percent => _percent;
+    public decimal? Percent { get => _percent; set { if (SetProperty(() => Percent, ref _percent, value)) ReevaluatePriceLevelProperties(); } }
 
     public ItemPriceLevelViewModel ParentItemPriceLevelViewModel
     {
@@ -121,15 +121,15 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableRequireValidation))]
     [NotNegativeRule(Order = 1)]
-    public decimal? SellingPrice => _sellingPrice;
+    public decimal? SellingPrice { get => _sellingPrice; set { if (SetProperty(() => SellingPrice, ref _sellingPrice, value) && value.HasValue && ParentViewModel?.ItemCost != null) SetSellingPrice(value.Value); } }
 
     [CheckFillingRangeRequiredRule( Discount = nameof(Discount), ErrorMessage = "Field is required.", StartDate = nameof(DiscountPriceFrom), EndDate = nameof(DiscountPriceTo), Order = 0)]
     public decimal? Discount { get => _discount; set => SetProperty(() => Discount, ref _discount, value); }
     [ActionRule(Order = 0, ValidateNullValue = true, Action = nameof(ValidateDiscountPriceFrom), ErrorMessage = "Should be filled with both dates")]
-    public DateTime? DiscountPriceFrom => _discountPriceFrom;
+    public DateTime? DiscountPriceFrom { get => _discountPriceFrom; set { if (SetProperty(() => DiscountPriceFrom, ref _discountPriceFrom, value)) { Validate(() => DiscountPriceTo); Validate(() => Discount); } } }
     [ActionRule(Order = 0, ValidateNullValue = true, Action = nameof(ValidateDiscountPriceTo), ErrorMessage = "Should be filled with both dates")]
     [DateRangeRule(Order = 1, StartDate = nameof(DiscountPriceFrom), EndDate = nameof(DiscountPriceTo), ErrorMessage = "Sales price - date starting must be a date before Sales price-date finished")]
-    public DateTime? DiscountPriceTo => _discountPriceTo;
+    public DateTime? DiscountPriceTo { get => _discountPriceTo; set { if (SetProperty(() => DiscountPriceTo, ref _discountPriceTo, value)) { Validate(() => DiscountPriceFrom); Validate(() => Discount); } } }
 
     public long? WarehouseId { get; set; }
 

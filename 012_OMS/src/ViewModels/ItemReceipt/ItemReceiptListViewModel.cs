@@ -257,6 +257,8 @@ namespace OMS.ViewModels.ItemReceipt
             Messenger.Register<long?>(EventMessageTypes.AddedItemCredit, AddedItemCredit, this);
             // A new credit memo refreshes the list through the same handler as a new receipt.
             Messenger.Register<long?>(EventMessageTypes.AddedCreditMemo, AddedItemReceipt, this);
+            // The receipt editor's delete announces the deleted id.
+            Messenger.Register<long>(EventMessageTypes.DeletedItemReceipt, id => AddedItemReceipt(id), this);
 
             // CanLoad is set before Filter is assigned and the column picker is built.
             CanLoad = true;

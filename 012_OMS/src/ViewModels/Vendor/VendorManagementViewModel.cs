@@ -214,6 +214,8 @@ namespace OMS.ViewModels.Vendor
             VendorModel savedVendor;
                 savedVendor = await _vendorService.Save(Register());
             ViewParams["IsSaved"] = true;
+            // The vendors list reloads on the saved vendor.
+            Messenger.Send(EventMessageTypes.AddedVendor, savedVendor);
 
             await ReloadAfterSave(savedVendor);
             ViewParams["IsModified"] = true;

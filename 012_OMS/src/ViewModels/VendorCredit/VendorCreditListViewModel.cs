@@ -461,7 +461,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
         await ContainerLoadOrderItemsListDetailedPanel.Initialize();
         await ShipOrderItemsListDetailedPanel.Initialize();
 
-        Messenger.Register<VendorCreditModel>(EventMessageTypes.ApproveVendorCredit, ApproveCredit, this);
+        Messenger.Register<VendorCreditModel>(EventMessageTypes.USER_SAVED_VENDORCREDIT_MODEL, ApproveCredit, this);
         Messenger.Register<long?>(EventMessageTypes.DeleteVendorCredit, OnDeleteCredit, this);
 
         // A weak event handler subscribes to user settings, so this view model does not keep the

@@ -63,7 +63,7 @@ public class OrderNotificationSettingsViewModel : EditViewModel<OrderNotificatio
 
     public bool Notify => Model.Notify;
 
-    public bool SendEmail => Model.SendEmail;
+    public bool SendEmail { get => Model.SendEmail; set { if (SetProperty(() => SendEmail, () => Model.SendEmail, Model, value)) { Validate(() => EmailTo); Validate(() => EmailTemplate); } } }
 
     /// <summary>
     /// Recipients are checked only while SendEmail is true: first that the field is filled, then

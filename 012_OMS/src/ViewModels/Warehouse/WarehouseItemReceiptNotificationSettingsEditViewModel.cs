@@ -164,11 +164,11 @@ namespace OMS.ViewModels.Warehouse
 
         #region ItemReceiptCreated
 
-        public bool OverrideItemReceiptCustomerSettings => Model.OverrideItemReceiptCustomerSettings;
+        public bool OverrideItemReceiptCustomerSettings { get => Model.OverrideItemReceiptCustomerSettings; set { if (SetProperty(() => OverrideItemReceiptCustomerSettings, () => Model.OverrideItemReceiptCustomerSettings, Model, value)) { Validate(); RaiseErrorsChanged(); RaiseCanExecuteChanged(); } } }
 
         public bool NotifyItemReceiptCreated => Model.NotifyItemReceiptCreated;
 
-        public bool NotifyEmailItemReceiptCreated => Model.NotifyEmailItemReceiptCreated;
+        public bool NotifyEmailItemReceiptCreated { get => Model.NotifyEmailItemReceiptCreated; set { if (SetProperty(() => NotifyEmailItemReceiptCreated, () => Model.NotifyEmailItemReceiptCreated, Model, value)) { Validate(() => ItemReceiptCreatedContactCardTo); Validate(() => SelectedItemReceiptCreatedEmailTemplate); } } }
 
         public ObservableCollection<IContactCardShortModel> ItemReceiptCreatedContactCards => _itemReceiptCreatedContactCards;
 
@@ -196,7 +196,7 @@ namespace OMS.ViewModels.Warehouse
         }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptCreatedValidation))]
-        public EmailTemplateDto SelectedItemReceiptCreatedEmailTemplate => Model.ItemReceiptCreatedEmailTemplate;
+        public EmailTemplateDto SelectedItemReceiptCreatedEmailTemplate { get => Model.ItemReceiptCreatedEmailTemplate; set => SetProperty(() => SelectedItemReceiptCreatedEmailTemplate, () => Model.ItemReceiptCreatedEmailTemplate, Model, value); }
 
         #endregion
 
@@ -204,7 +204,7 @@ namespace OMS.ViewModels.Warehouse
 
         public bool NotifyItemReceiptApproved => Model.NotifyItemReceiptApproved;
 
-        public bool NotifyEmailItemReceiptApproved => Model.NotifyEmailItemReceiptApproved;
+        public bool NotifyEmailItemReceiptApproved { get => Model.NotifyEmailItemReceiptApproved; set { if (SetProperty(() => NotifyEmailItemReceiptApproved, () => Model.NotifyEmailItemReceiptApproved, Model, value)) { Validate(() => ItemReceiptApprovedContactCardTo); Validate(() => SelectedItemReceiptApprovedEmailTemplate); } } }
 
         public ObservableCollection<IContactCardShortModel> ItemReceiptApprovedContactCards => _itemReceiptApprovedContactCards;
 
@@ -223,7 +223,7 @@ namespace OMS.ViewModels.Warehouse
         }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptApprovedValidation))]
-        public EmailTemplateDto SelectedItemReceiptApprovedEmailTemplate => Model.ItemReceiptApprovedEmailTemplate;
+        public EmailTemplateDto SelectedItemReceiptApprovedEmailTemplate { get => Model.ItemReceiptApprovedEmailTemplate; set => SetProperty(() => SelectedItemReceiptApprovedEmailTemplate, () => Model.ItemReceiptApprovedEmailTemplate, Model, value); }
 
         #endregion
 
@@ -231,7 +231,7 @@ namespace OMS.ViewModels.Warehouse
 
         public bool NotifyItemReceiptDamagedGoods => Model.NotifyItemReceiptDamagedGoods;
 
-        public bool NotifyEmailItemReceiptDamagedGoods => Model.NotifyEmailItemReceiptDamagedGoods;
+        public bool NotifyEmailItemReceiptDamagedGoods { get => Model.NotifyEmailItemReceiptDamagedGoods; set { if (SetProperty(() => NotifyEmailItemReceiptDamagedGoods, () => Model.NotifyEmailItemReceiptDamagedGoods, Model, value)) { Validate(() => ItemReceiptDamagedGoodsContactCardTo); Validate(() => SelectedItemReceiptDamagedGoodsEmailTemplate); } } }
 
         public ObservableCollection<IContactCardShortModel> ItemReceiptDamagedGoodsContactCards => _itemReceiptDamagedGoodsContactCards;
 
@@ -250,7 +250,7 @@ namespace OMS.ViewModels.Warehouse
         }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailItemReceiptDamagedGoodsValidation))]
-        public EmailTemplateDto SelectedItemReceiptDamagedGoodsEmailTemplate => Model.ItemReceiptDamagedGoodsEmailTemplate;
+        public EmailTemplateDto SelectedItemReceiptDamagedGoodsEmailTemplate { get => Model.ItemReceiptDamagedGoodsEmailTemplate; set => SetProperty(() => SelectedItemReceiptDamagedGoodsEmailTemplate, () => Model.ItemReceiptDamagedGoodsEmailTemplate, Model, value); }
 
         #endregion
 

@@ -110,13 +110,13 @@ namespace OMS.ViewModels.Warehouse
         /// Gates all recipient and template validation below. When false, customer defaults are
         /// used instead.
         /// </summary>
-        public bool OverrideCustomerSettings => Model.OverrideCustomerSettings; 
+        public bool OverrideCustomerSettings { get => Model.OverrideCustomerSettings; set { if (SetProperty(() => OverrideCustomerSettings, () => Model.OverrideCustomerSettings, Model, value)) { Validate(); RaiseErrorsChanged(); RaiseCanExecuteChanged(); } } }
 
         #region Transfer order created properties
 
         public bool NotifyTransferRequestCreated => Model.NotifyTransferRequestCreated;
         public bool NotifyTransferOrderCreated => Model.NotifyTransferOrderCreated;
-        public bool NotifyEmailTransferOrderCreated => Model.NotifyEmailTransferOrderCreated;
+        public bool NotifyEmailTransferOrderCreated { get => Model.NotifyEmailTransferOrderCreated; set { if (SetProperty(() => NotifyEmailTransferOrderCreated, () => Model.NotifyEmailTransferOrderCreated, Model, value)) { Validate(() => TransferOrderCreatedContactCardTo); Validate(() => SelectedTransferOrderCreatedEmailTemplate); } } }
 
         public ObservableCollection<IContactCardShortModel> TransferOrderCreatedContactCards { get => _transferOrderCreatedContactCards; set => SetProperty(() => TransferOrderCreatedContactCards, ref _transferOrderCreatedContactCards, value); }
         public ObservableCollection<IContactCardShortModel> SelectedTransferOrderCreatedContactCardTo => _selectedTransferOrderCreatedContactCardTo;
@@ -143,13 +143,13 @@ namespace OMS.ViewModels.Warehouse
         /// settings.
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderCreatedValidation))]
-        public EmailTemplateDto SelectedTransferOrderCreatedEmailTemplate => Model.TransferOrderCreatedEmailTemplate;
+        public EmailTemplateDto SelectedTransferOrderCreatedEmailTemplate { get => Model.TransferOrderCreatedEmailTemplate; set => SetProperty(() => SelectedTransferOrderCreatedEmailTemplate, () => Model.TransferOrderCreatedEmailTemplate, Model, value); }
 
         #endregion
         #region Transfer order processed properties
 
         public bool NotifyTransferOrderProcessed => Model.NotifyTransferOrderProcessed; 
-        public bool NotifyEmailTransferOrderProcessed => Model.NotifyEmailTransferOrderProcessed;
+        public bool NotifyEmailTransferOrderProcessed { get => Model.NotifyEmailTransferOrderProcessed; set { if (SetProperty(() => NotifyEmailTransferOrderProcessed, () => Model.NotifyEmailTransferOrderProcessed, Model, value)) { Validate(() => TransferOrderProcessedContactCardTo); Validate(() => SelectedTransferOrderProcessedEmailTemplate); } } }
 
         public ObservableCollection<IContactCardShortModel> TransferOrderProcessedContactCards { get => _transferOrderProcessedContactCards; set => SetProperty(() => TransferOrderProcessedContactCards, ref _transferOrderProcessedContactCards, value); }
         public ObservableCollection<IContactCardShortModel> SelectedTransferOrderProcessedContactCardTo => _selectedTransferOrderProcessedContactCardTo;
@@ -166,13 +166,13 @@ namespace OMS.ViewModels.Warehouse
         public ObservableRangeCollection<EmailTemplateDto> TransferOrderProcessedEmailTemplates { get => _transferOrderProcessedEmailTemplates; set => SetProperty(() => TransferOrderProcessedEmailTemplates, ref _transferOrderProcessedEmailTemplates, value); }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderProcessedValidation))]
-        public EmailTemplateDto SelectedTransferOrderProcessedEmailTemplate => Model.TransferOrderProcessedEmailTemplate;
+        public EmailTemplateDto SelectedTransferOrderProcessedEmailTemplate { get => Model.TransferOrderProcessedEmailTemplate; set => SetProperty(() => SelectedTransferOrderProcessedEmailTemplate, () => Model.TransferOrderProcessedEmailTemplate, Model, value); }
 
         #endregion
         #region Transfer order shipped properties
 
         public bool NotifyTransferOrderShipped => Model.NotifyTransferOrderShipped; 
-        public bool NotifyEmailTransferOrderShipped => Model.NotifyEmailTransferOrderShipped;
+        public bool NotifyEmailTransferOrderShipped { get => Model.NotifyEmailTransferOrderShipped; set { if (SetProperty(() => NotifyEmailTransferOrderShipped, () => Model.NotifyEmailTransferOrderShipped, Model, value)) { Validate(() => TransferOrderShippedContactCardTo); Validate(() => SelectedTransferOrderShippedEmailTemplate); } } }
 
         public ObservableCollection<IContactCardShortModel> TransferOrderShippedContactCards { get => _transferOrderShippedContactCards; set => SetProperty(() => TransferOrderShippedContactCards, ref _transferOrderShippedContactCards, value); }
         public ObservableCollection<IContactCardShortModel> SelectedTransferOrderShippedContactCardTo => _selectedTransferOrderShippedContactCardTo;
@@ -189,7 +189,7 @@ namespace OMS.ViewModels.Warehouse
         public ObservableRangeCollection<EmailTemplateDto> TransferOrderShippedEmailTemplates { get => _transferOrderShippedEmailTemplates; set => SetProperty(() => TransferOrderShippedEmailTemplates, ref _transferOrderShippedEmailTemplates, value); }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderShippedValidation))]
-        public EmailTemplateDto SelectedTransferOrderShippedEmailTemplate => Model.TransferOrderShippedEmailTemplate;
+        public EmailTemplateDto SelectedTransferOrderShippedEmailTemplate { get => Model.TransferOrderShippedEmailTemplate; set => SetProperty(() => SelectedTransferOrderShippedEmailTemplate, () => Model.TransferOrderShippedEmailTemplate, Model, value); }
 
         #endregion
         #endregion

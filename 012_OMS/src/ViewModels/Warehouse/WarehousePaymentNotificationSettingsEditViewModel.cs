@@ -102,7 +102,7 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
 
     public bool OverridePaymentCompanySettings => Model.OverridePaymentCompanySettings;
 
-    public bool NotifyCustomerAfterPayingByLink => Model.NotifyCustomerAfterPayingByLink;
+    public bool NotifyCustomerAfterPayingByLink { get => Model.NotifyCustomerAfterPayingByLink; set { if (SetProperty(() => NotifyCustomerAfterPayingByLink, () => Model.NotifyCustomerAfterPayingByLink, Model, value)) { Validate(() => NotifyCustomerAfterPayingByLinkEmailTemplate); } } }
 
     /// <summary>
     /// Required only while customer notification is switched on.
@@ -111,7 +111,7 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     public EmailTemplateDto? NotifyCustomerAfterPayingByLinkEmailTemplate { get => Model.NotifyCustomerAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifyCustomerAfterPayingByLinkEmailTemplate, () => Model.NotifyCustomerAfterPayingByLinkEmailTemplate, Model, value); }
     public ObservableRangeCollection<EmailTemplateDto> NotifyCustomerAfterPayingByLinkEmailTemplates { get => _notifyCustomerAfterPayingByLinkEmailTemplates; set => _notifyCustomerAfterPayingByLinkEmailTemplates = value; }
 
-    public bool NotifySalesRepAfterPayingByLink => Model.NotifySalesRepAfterPayingByLink;
+    public bool NotifySalesRepAfterPayingByLink { get => Model.NotifySalesRepAfterPayingByLink; set { if (SetProperty(() => NotifySalesRepAfterPayingByLink, () => Model.NotifySalesRepAfterPayingByLink, Model, value)) { Validate(() => NotifySalesRepAfterPayingByLinkContactCardTo); Validate(() => NotifySalesRepAfterPayingByLinkEmailTemplate); } } }
 
     /// <summary>
     /// While sales rep notification is on, the recipient list must be present first and is then
@@ -128,7 +128,7 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     public EmailTemplateDto? NotifySalesRepAfterPayingByLinkEmailTemplate { get => Model.NotifySalesRepAfterPayingByLinkEmailTemplate; set => SetProperty(() => NotifySalesRepAfterPayingByLinkEmailTemplate, () => Model.NotifySalesRepAfterPayingByLinkEmailTemplate, Model, value); }
     public ObservableRangeCollection<EmailTemplateDto> NotifySalesRepAfterPayingByLinkEmailTemplates { get => _notifySalesRepAfterPayingByLinkEmailTemplates; set => _notifySalesRepAfterPayingByLinkEmailTemplates = value; }
 
-    public bool NotifyUserAfterPayingByLink => Model.NotifyUserAfterPayingByLink;
+    public bool NotifyUserAfterPayingByLink { get => Model.NotifyUserAfterPayingByLink; set { if (SetProperty(() => NotifyUserAfterPayingByLink, () => Model.NotifyUserAfterPayingByLink, Model, value)) { Validate(() => NotifyUserAfterPayingByLinkContactCardTo); Validate(() => NotifyUserAfterPayingByLinkEmailTemplate); } } }
 
     /// <summary>
     /// Same rule pair as for the sales rep: required first, then checked as an email list, both

@@ -141,9 +141,9 @@ namespace OMS.ViewModels.Warehouse {
             set => _parentViewModel = new WeakReferenceEx<WarehouseEditViewModel>(value);
         }
 
-        public bool OverridePickOrderCustomerSettings => Model.OverridePickOrderCustomerSettings;
+        public bool OverridePickOrderCustomerSettings { get => Model.OverridePickOrderCustomerSettings; set { if (SetProperty(() => OverridePickOrderCustomerSettings, () => Model.OverridePickOrderCustomerSettings, Model, value)) { Validate(); RaiseErrorsChanged(); RaiseCanExecuteChanged(); } } }
 
-        public bool NotifyPickOrderWasSavedAsDraft => Model.NotifyPickOrderWasSavedAsDraft;
+        public bool NotifyPickOrderWasSavedAsDraft { get => Model.NotifyPickOrderWasSavedAsDraft; set { if (SetProperty(() => NotifyPickOrderWasSavedAsDraft, () => Model.NotifyPickOrderWasSavedAsDraft, Model, value)) { Validate(() => PickOrderWasSavedAsDraftContactCardTo); Validate(() => SelectedPickOrderWasSavedAsDraftEmailTemplate); } } }
 
         public bool NotifyEmailPickOrderWasSavedAsDraft => Model.NotifyEmailPickOrderWasSavedAsDraft;
 
@@ -164,11 +164,11 @@ namespace OMS.ViewModels.Warehouse {
         public ObservableRangeCollection<EmailTemplateDto> PickOrderWasSavedAsDraftEmailTemplates { get => _pickOrderWasSavedAsDraftEmailTemplates; set => _pickOrderWasSavedAsDraftEmailTemplates = value; }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailPickOrderWasSavedAsDraftValidation))]
-        public EmailTemplateDto SelectedPickOrderWasSavedAsDraftEmailTemplate => Model.PickOrderWasSavedAsDraftEmailTemplate;
+        public EmailTemplateDto SelectedPickOrderWasSavedAsDraftEmailTemplate { get => Model.PickOrderWasSavedAsDraftEmailTemplate; set => SetProperty(() => SelectedPickOrderWasSavedAsDraftEmailTemplate, () => Model.PickOrderWasSavedAsDraftEmailTemplate, Model, value); }
 
         public bool NotifyPickOrderPicked => Model.NotifyPickOrderPicked;
 
-        public bool NotifyEmailPickOrderPicked => Model.NotifyEmailPickOrderPicked;
+        public bool NotifyEmailPickOrderPicked { get => Model.NotifyEmailPickOrderPicked; set { if (SetProperty(() => NotifyEmailPickOrderPicked, () => Model.NotifyEmailPickOrderPicked, Model, value)) { Validate(() => PickOrderPickedContactCardTo); Validate(() => SelectedPickOrderPickedEmailTemplate); } } }
 
         public ObservableCollection<IContactCardShortModel> PickOrderPickedContactCards { get => _pickOrderPickedContactCards; set => _pickOrderPickedContactCards = value; }
 
@@ -187,7 +187,7 @@ namespace OMS.ViewModels.Warehouse {
         public ObservableRangeCollection<EmailTemplateDto> PickOrderPickedEmailTemplates { get => _pickOrderPickedEmailTemplates; set => _pickOrderPickedEmailTemplates = value; }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailPickOrderPickedValidation))]
-        public EmailTemplateDto SelectedPickOrderPickedEmailTemplate => Model.PickOrderPickedEmailTemplate;
+        public EmailTemplateDto SelectedPickOrderPickedEmailTemplate { get => Model.PickOrderPickedEmailTemplate; set => SetProperty(() => SelectedPickOrderPickedEmailTemplate, () => Model.PickOrderPickedEmailTemplate, Model, value); }
 
         public OrderNotificationSettingsViewModel PickOrderNotFoundNotInStockPoRequestCreated => _pickOrderNotFoundNotInStockPoRequestCreated;
 

@@ -125,11 +125,11 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     /// This is the master switch for all email validation flags below. When it is false, none of
     /// the recipient or template rules are enforced.
     /// </summary>
-    public bool OverrideSaleOrderCustomerSettings => Model.OverrideSaleOrderCustomerSettings;
+    public bool OverrideSaleOrderCustomerSettings { get => Model.OverrideSaleOrderCustomerSettings; set { if (SetProperty(() => OverrideSaleOrderCustomerSettings, () => Model.OverrideSaleOrderCustomerSettings, Model, value)) { Validate(); RaiseErrorsChanged(); RaiseCanExecuteChanged(); } } }
 
     public bool NotifySaleOrderCreated => Model.NotifySaleOrderCreated;
 
-    public bool NotifyEmailSaleOrderCreated => Model.NotifyEmailSaleOrderCreated;
+    public bool NotifyEmailSaleOrderCreated { get => Model.NotifyEmailSaleOrderCreated; set { if (SetProperty(() => NotifyEmailSaleOrderCreated, () => Model.NotifyEmailSaleOrderCreated, Model, value)) { Validate(() => SaleOrderCreatedContactCardTo); Validate(() => SelectedSaleOrderCreatedEmailTemplate); } } }
 
     public ObservableCollection<IContactCardShortModel> SaleOrderCreatedContactCards { get => _saleOrderCreatedContactCards; set => SetProperty(() => SaleOrderCreatedContactCards, ref _saleOrderCreatedContactCards, value); }
     public ObservableCollection<IContactCardShortModel> SelectedSaleOrderCreatedContactCardTo { get => _selectedSaleOrderCreatedContactCardTo; set => SetProperty(() => SelectedSaleOrderCreatedContactCardTo, ref _selectedSaleOrderCreatedContactCardTo, value); }
@@ -156,11 +156,11 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     /// email-format check.
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderCreatedValidation))]
-    public EmailTemplateDto SelectedSaleOrderCreatedEmailTemplate => Model.SaleOrderCreatedEmailTemplate;
+    public EmailTemplateDto SelectedSaleOrderCreatedEmailTemplate { get => Model.SaleOrderCreatedEmailTemplate; set => SetProperty(() => SelectedSaleOrderCreatedEmailTemplate, () => Model.SaleOrderCreatedEmailTemplate, Model, value); }
 
     public bool NotifySaleOrderProcessed => Model.NotifySaleOrderProcessed;
 
-    public bool NotifyEmailSaleOrderProcessed => Model.NotifyEmailSaleOrderProcessed;
+    public bool NotifyEmailSaleOrderProcessed { get => Model.NotifyEmailSaleOrderProcessed; set { if (SetProperty(() => NotifyEmailSaleOrderProcessed, () => Model.NotifyEmailSaleOrderProcessed, Model, value)) { Validate(() => SaleOrderProcessedContactCardTo); Validate(() => SelectedSaleOrderProcessedEmailTemplate); } } }
 
     public ObservableCollection<IContactCardShortModel> SaleOrderProcessedContactCards { get => _saleOrderProcessedContactCards; set => SetProperty(() => SaleOrderProcessedContactCards, ref _saleOrderProcessedContactCards, value); }
 
@@ -177,13 +177,13 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderProcessedValidation))]
-    public EmailTemplateDto SelectedSaleOrderProcessedEmailTemplate => Model.SaleOrderProcessedEmailTemplate;
+    public EmailTemplateDto SelectedSaleOrderProcessedEmailTemplate { get => Model.SaleOrderProcessedEmailTemplate; set => SetProperty(() => SelectedSaleOrderProcessedEmailTemplate, () => Model.SaleOrderProcessedEmailTemplate, Model, value); }
 
     public bool NotifySaleOrderShipped => Model.NotifySaleOrderShipped;
 
     public bool NotifySaleOrderOnHold => Model.NotifySaleOrderOnHold;
 
-    public bool NotifyEmailSaleOrderOnHold => Model.NotifyEmailSaleOrderOnHold;
+    public bool NotifyEmailSaleOrderOnHold { get => Model.NotifyEmailSaleOrderOnHold; set { if (SetProperty(() => NotifyEmailSaleOrderOnHold, () => Model.NotifyEmailSaleOrderOnHold, Model, value)) { Validate(() => SaleOrderOnHoldContactCardTo); } } }
 
     public ObservableCollection<IContactCardShortModel> SaleOrderOnHoldContactCards { get => _saleOrderOnHoldContactCards; set => SetProperty(() => SaleOrderOnHoldContactCards, ref _saleOrderOnHoldContactCards, value); }
 
@@ -197,7 +197,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifyUserIfSoWasApprovedToProcess => Model.NotifySaleOrderApprovedToProcess;
 
-    public bool NotifyEmailSaleOrderApprovedToProcess => Model.NotifyEmailSaleOrderApprovedToProcess;
+    public bool NotifyEmailSaleOrderApprovedToProcess { get => Model.NotifyEmailSaleOrderApprovedToProcess; set { if (SetProperty(() => NotifyEmailSaleOrderApprovedToProcess, () => Model.NotifyEmailSaleOrderApprovedToProcess, Model, value)) { Validate(() => SaleOrderApprovedToProcessContactCardTo); } } }
 
     public ObservableCollection<IContactCardShortModel> SaleOrderApprovedToProcessContactCards { get => _saleOrderApprovedToProcessContactCards; set => SetProperty(() => SaleOrderApprovedToProcessContactCards, ref _saleOrderApprovedToProcessContactCards, value); }
 
@@ -211,7 +211,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifySaleOrderReadyToShip => Model.NotifySaleOrderReadyToShip;
 
-    public bool NotifyEmailSaleOrderReadyToShip => Model.NotifyEmailSaleOrderReadyToShip;
+    public bool NotifyEmailSaleOrderReadyToShip { get => Model.NotifyEmailSaleOrderReadyToShip; set { if (SetProperty(() => NotifyEmailSaleOrderReadyToShip, () => Model.NotifyEmailSaleOrderReadyToShip, Model, value)) { Validate(() => SaleOrderReadyToShipContactCardTo); } } }
 
     public EmailTemplateDto SOReadyToShipTemplate => Model.SOReadyToShipTemplate;
 
@@ -230,7 +230,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     public string SaleOrderReadyToShipContactCardTo { get => Model.SaleOrderReadyToShipContactCardTo; set => SetProperty(() => SaleOrderReadyToShipContactCardTo, () => Model.SaleOrderReadyToShipContactCardTo, Model, value); }
 
     public bool NotifySOPartiallyReadyToShip => Model.NotifySOPartiallyReadyToShip;
-    public bool NotifyEmailSOPartiallyReadyToShip => Model.NotifyEmailSOPartiallyReadyToShip;
+    public bool NotifyEmailSOPartiallyReadyToShip { get => Model.NotifyEmailSOPartiallyReadyToShip; set { if (SetProperty(() => NotifyEmailSOPartiallyReadyToShip, () => Model.NotifyEmailSOPartiallyReadyToShip, Model, value)) { Validate(() => SaleOrderPartiallyReadyToShipEmail); } } }
     /// <summary>
     /// This is the warehouse-user partially-ready-to-ship flag, separate from the customer flag
     /// below, and it guards SaleOrderPartiallyReadyToShipEmail.
@@ -244,7 +244,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     public EmailTemplateDto SOPartiallyReadyToShipTemplate => Model.SOPartiallyReadyToShipTemplate;
 
     public bool NotifyCustomerSOPartiallyReadyToShip => Model.NotifyCustomerSOPartiallyReadyToShip;
-    public bool NotifyEmailCustomerSOPartiallyReadyToShip => Model.NotifyEmailCustomerSOPartiallyReadyToShip;
+    public bool NotifyEmailCustomerSOPartiallyReadyToShip { get => Model.NotifyEmailCustomerSOPartiallyReadyToShip; set { if (SetProperty(() => NotifyEmailCustomerSOPartiallyReadyToShip, () => Model.NotifyEmailCustomerSOPartiallyReadyToShip, Model, value)) { Validate(() => CustomerSOPartiallyReadyToShipEmail); } } }
 
     public EmailTemplateDto CustomerSOPartiallyReadyToShipTemplate => Model.CustomerSOPartiallyReadyToShipTemplate;
 
@@ -264,7 +264,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifyCustomerSOReadyToShip => Model.NotifyCustomerSOReadyToShip;
 
-    public bool NotifyEmailCustomerSOReadyToShip => Model.NotifyEmailCustomerSOReadyToShip;
+    public bool NotifyEmailCustomerSOReadyToShip { get => Model.NotifyEmailCustomerSOReadyToShip; set { if (SetProperty(() => NotifyEmailCustomerSOReadyToShip, () => Model.NotifyEmailCustomerSOReadyToShip, Model, value)) { Validate(() => CustomerSOReadyToShipEmail); } } }
 
     public EmailTemplateDto CustomerSOReadyToShipTemplate => Model.CustomerSOReadyToShipTemplate;
 
@@ -276,7 +276,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public ObservableCollection<IContactCardShortModel> CustomerSaleOrderReadyToShipContactCards { get => _customerSaleOrderReadyToShipContactCards; set => SetProperty(() => CustomerSaleOrderReadyToShipContactCards, ref _customerSaleOrderReadyToShipContactCards, value); }
     public ObservableCollection<IContactCardShortModel> SelectedCustomerSaleOrderReadyToShipContactCardTo { get => _selectedCustomerSaleOrderReadyToShipContactCardTo; set => SetProperty(() => SelectedCustomerSaleOrderReadyToShipContactCardTo, ref _selectedCustomerSaleOrderReadyToShipContactCardTo, value); }
-    public bool NotifyEmailSaleOrderShipped => Model.NotifyEmailSaleOrderShipped;
+    public bool NotifyEmailSaleOrderShipped { get => Model.NotifyEmailSaleOrderShipped; set { if (SetProperty(() => NotifyEmailSaleOrderShipped, () => Model.NotifyEmailSaleOrderShipped, Model, value)) { Validate(() => SaleOrderShippedContactCardTo); } } }
 
     public ObservableCollection<IContactCardShortModel> SaleOrderShippedContactCards { get => _saleOrderShippedContactCards; set => SetProperty(() => SaleOrderShippedContactCards, ref _saleOrderShippedContactCards, value); }
 
@@ -290,7 +290,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifySaleOrderPoQtyWasChanged => Model.NotifySaleOrderPoQtyWasChanged;
 
-    public bool NotifyEmailSaleOrderPoQtyWasChanged => Model.NotifyEmailSaleOrderPoQtyWasChanged;
+    public bool NotifyEmailSaleOrderPoQtyWasChanged { get => Model.NotifyEmailSaleOrderPoQtyWasChanged; set { if (SetProperty(() => NotifyEmailSaleOrderPoQtyWasChanged, () => Model.NotifyEmailSaleOrderPoQtyWasChanged, Model, value)) { Validate(() => SaleOrderPoQtyWasChangedContactCardTo); } } }
 
     public ObservableCollection<IContactCardShortModel> SaleOrderPoQtyWasChangedContactCards { get => _saleOrderPoQtyWasChangedContactCards; set => SetProperty(() => SaleOrderPoQtyWasChangedContactCards, ref _saleOrderPoQtyWasChangedContactCards, value); }
 

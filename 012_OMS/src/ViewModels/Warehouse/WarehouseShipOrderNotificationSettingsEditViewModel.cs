@@ -102,11 +102,11 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
         set => _parentViewModel = new WeakReferenceEx<WarehouseEditViewModel>(value);
     }
 
-    public bool OverrideShipOrderNotificationSettings => Model.OverrideShipOrderNotificationSettings;
+    public bool OverrideShipOrderNotificationSettings { get => Model.OverrideShipOrderNotificationSettings; set { if (SetProperty(() => OverrideShipOrderNotificationSettings, () => Model.OverrideShipOrderNotificationSettings, Model, value)) { Validate(() => ShipOrderShippedContactCardTo); Validate(() => SelectedEmailTemplate); } } }
 
-    public bool NotifyWhenShipOrderWasShipped => Model.NotifyWhenShipOrderWasShipped;
+    public bool NotifyWhenShipOrderWasShipped { get => Model.NotifyWhenShipOrderWasShipped; set { if (SetProperty(() => NotifyWhenShipOrderWasShipped, () => Model.NotifyWhenShipOrderWasShipped, Model, value)) { Validate(() => ShipOrderShippedContactCardTo); Validate(() => SelectedEmailTemplate); } } }
 
-    public bool NotifyEmailShipOrderShipped => Model.NotifyEmailShipOrderShipped;
+    public bool NotifyEmailShipOrderShipped { get => Model.NotifyEmailShipOrderShipped; set { if (SetProperty(() => NotifyEmailShipOrderShipped, () => Model.NotifyEmailShipOrderShipped, Model, value)) { Validate(() => ShipOrderShippedContactCardTo); Validate(() => SelectedEmailTemplate); } } }
 
     /// <summary>
     /// Checked only when the override and both shipped-notification switches are on.
@@ -141,7 +141,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
     public bool NotifyEmailValidation => NotifyWhenShipOrderWasShipped && OverrideShipOrderNotificationSettings && NotifyEmailShipOrderShipped;
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailValidation))]
-    public EmailTemplateDto SelectedEmailTemplate => Model.ShipOrderEmailTemplate;
+    public EmailTemplateDto SelectedEmailTemplate { get => Model.ShipOrderEmailTemplate; set => SetProperty(() => SelectedEmailTemplate, () => Model.ShipOrderEmailTemplate, Model, value); }
 
     public ObservableCollection<IContactCardShortModel> SelectedContactCardTo => _selectedContactCardTo;
 

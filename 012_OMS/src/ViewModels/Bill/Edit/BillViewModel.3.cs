@@ -466,7 +466,14 @@ namespace OMS.ViewModels.Bill.Edit
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            return await SaveInternal(window, false, false, null, false);
+            var saved = await SaveInternal(window, false, false, null, false);
+            // The bills list reloads on BillEdited, as after the actions manager's save.
+            if (saved)
+            {
+                Messenger.Send(OMS.Utils.Helpers.Messenger.EventMessageTypes.BillEdited, Model);
+            }
+
+            return saved;
         }
 
         /// <summary>

@@ -869,10 +869,10 @@ namespace OMS.ViewModels.Bill.List
             ShipOrderItemsListDetailedPanelViewModel = _shipOrderItemsListDetailedPanelViewModel;
             ContainerLoadTrackingQuickViewPanel = _containerLoadTrackingQuickViewPanel;
 
-            // Each bill message under this type updates the matching row in place and then reloads
-            // tags and reruns the search.
+            // Each bill the editor announces (saved, or closed by its actions manager) updates the
+            // matching row in place and then reloads tags and reruns the search.
             Messenger.Register<BillModel>(
-                OMS.Utils.Helpers.Messenger.EventMessageTypes.IventoryClosing,
+                OMS.Utils.Helpers.Messenger.EventMessageTypes.BillEdited,
                 AddedNewModel,
                 this);
 

@@ -195,6 +195,8 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
             if (!savedId.HasValue)
                 return false;
 
+            // The expense template list reloads on the saved template.
+            Messenger.Send(EventMessageTypes.ExpenseTemplateAdded, Model);
             return true;
         }
 

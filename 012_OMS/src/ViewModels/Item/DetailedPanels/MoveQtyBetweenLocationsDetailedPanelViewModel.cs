@@ -134,10 +134,11 @@ namespace OMS.ViewModels.Item.DetailedPanels
 
             _name = Model.DisplayName;
             _description = Model.Description;
+            RaisePropertyChanged(() => Name);
+            RaisePropertyChanged(() => Description);
 
-            // The warehouse starts as the company default; the field is set directly, so no
-            // property-change notification is raised.
-            _selectedWarehouse = (await _companySettingsProvider.Get()).DefaultWarehouse;
+            // The warehouse starts as the company default, set through its setter so the box shows it.
+            SelectedWarehouse = (await _companySettingsProvider.Get()).DefaultWarehouse;
             Wait(false);
         }
 
@@ -148,6 +149,9 @@ namespace OMS.ViewModels.Item.DetailedPanels
             // A new empty collection replaces the old one, so rows from a previous item never
             // carry over.
             _locationsFromItems = new ObservableCollection<MoveQtyBetweenLocationsItemViewModel>();
+            RaisePropertyChanged(() => SelectedWarehouse);
+            RaisePropertyChanged(() => SelectedLocationTo);
+            RaisePropertyChanged(() => LocationsFromItems);
         }
 
         private async Task<bool> SearchWarehouses(SearchFilterModel filter)

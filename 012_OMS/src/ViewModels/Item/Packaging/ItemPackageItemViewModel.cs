@@ -80,16 +80,16 @@ public class ItemPackageItemViewModel : EditViewModel<ItemPackageItemDto>
     /// A package item is required only while NoRepackRequired is false.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(NoRepackRequired))]
-    public PackageItemDto PackageItem => Model.PackageItem;
+    public PackageItemDto PackageItem { get => Model.PackageItem; set => SetProperty(() => PackageItem, () => Model.PackageItem, Model, value); }
 
     [RequiredRule]
-    public PackageUnitDto PackageUnit => Model.PackageUnit;
+    public PackageUnitDto PackageUnit { get => Model.PackageUnit; set => SetProperty(() => PackageUnit, () => Model.PackageUnit, Model, value); }
 
     [NotNegativeRule(ErrorMessageCode = "v_notNegativeValue")]
-    public decimal? Weight => Model.Weight;
+    public decimal? Weight { get => Model.Weight; set => SetProperty(() => Weight, () => Model.Weight, Model, value); }
 
     [NotNegativeRule(ErrorMessageCode = "v_notNegativeValue")]
-    public decimal? TotalCBM => Model.TotalCartonCBM;
+    public decimal? TotalCBM { get => Model.TotalCartonCBM; set => SetProperty(() => TotalCBM, () => Model.TotalCartonCBM, Model, value); }
 
     public ObservableRangeCollection<PackageItemDto> PackageItems { get => _packageItems; set => SetProperty(() => PackageItems, ref _packageItems, value); }
 
@@ -97,7 +97,7 @@ public class ItemPackageItemViewModel : EditViewModel<ItemPackageItemDto>
 
     public UnitOfMeasureDto SelectedPackageWeightUom { get => _selectedPackageWeightUom; set => SetProperty(() => SelectedPackageWeightUom, ref _selectedPackageWeightUom, value); }
 
-    public bool NoRepackRequired => Model.NoRepackRequired;
+    public bool NoRepackRequired { get => Model.NoRepackRequired; set { if (SetProperty(() => NoRepackRequired, () => Model.NoRepackRequired, Model, value)) Validate(() => PackageItem); } }
 
 
     #endregion

@@ -376,7 +376,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 Wait();
 
                 await _transferOrderService.Delete(Model.Id.GetValueOrDefault());
-                Messenger.Send(this, new TransferOrderListRefreshMessage());
+                Messenger.Send(EventMessageTypes.LoadTransferOrders, Model.Id.GetValueOrDefault());
 
                 NavigationManager.CloseOwnerByViewModel(this);
                 // The shared side panels are closed after the view, so they do not stay open for

@@ -358,6 +358,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
                 // A null response model leaves Id null, and the later steps that need an Id are
                 // skipped.
                 vm.Model.Id = response.Model?.Id;
+                // The item receipts list reloads on the saved receipt or credit.
+                _messenger.Send(vm.IsReceive ? EventMessageTypes.AddedItemReceipt : EventMessageTypes.AddedItemCredit, vm.Model.Id);
 
                 // Queued attachments are uploaded only on the first save, once the new Id exists.
                 if (isCreate)

@@ -611,6 +611,8 @@ namespace OMS.ViewModels.Item
 
             if (result)
             {
+                // The items list reloads on the deleted item's id.
+                Messenger.Send(EventMessageTypes.DELETE, (long)Id);
                 await window.Back(null);
             }
         }
@@ -935,6 +937,8 @@ namespace OMS.ViewModels.Item
                     var persisted = await _itemService.GetItemById(result.Id.Value);
                     edit.ItemRepository.Save(persisted);
                     onPersisted(persisted);
+                    // The items list reloads on the saved item.
+                    Messenger.Send(EventMessageTypes.NEW, persisted);
                 }
 
                 await continuation(result.Id.GetValueOrDefault(), result);

@@ -505,6 +505,7 @@ public class RevenueBlockViewModel : DashboardBlockViewModel
         // A model without a chart type is drawn as the last seven days.
         _currentView = base1.CreateReportItemByWeek(revenue, base1.Model.ChartType ?? DashboardChartType.Last7Days,
             currentDate);
+        RaisePropertyChanged(nameof(CurrentView));
     }
 
     protected override async Task RefreshDataInternal(bool externalRefresh = false)
@@ -548,6 +549,7 @@ public class DashboardBlockViewModel<TParam> : DashboardBlockViewModel where TPa
         await base.InitializeInternal();
         // The content is replaced with whatever the action returns each time it runs.
         _currentView = await _action?.Invoke();
+        RaisePropertyChanged(nameof(CurrentView));
         return true;
     }
 
@@ -555,6 +557,7 @@ public class DashboardBlockViewModel<TParam> : DashboardBlockViewModel where TPa
     {
         // A refresh runs the action again without re-running base initialization.
         _currentView = await _action?.Invoke();
+        RaisePropertyChanged(nameof(CurrentView));
         IsNeedRefresh = false;
     }
 }

@@ -287,6 +287,13 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
                 _initSalesRepIds = filter.SalesRepIds;
                 _initCustomerTypeIds = filter.CustomerTypeIds;
                 _initCustomerName = filter.CustomerName;
+                ShowCurrent = filter.ShowCurrent;
+                ShowBalance31 = filter.ShowBalance31;
+                ShowBalance50 = filter.ShowBalance50;
+                ShowBalance60 = filter.ShowBalance60;
+                ShowBalance80 = filter.ShowBalance80;
+                ShowBalance90 = filter.ShowBalance90;
+                ShowBalanceOver90 = filter.ShowBalanceOver90;
             }
         }
 

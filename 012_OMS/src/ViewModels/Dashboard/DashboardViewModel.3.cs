@@ -506,6 +506,7 @@ namespace OMS.ViewModels.Dashboard
                 }
 
                 await Task.WhenAll(tasks.ToArray());
+                RaisePropertyChanged(nameof(ECommerceGroupBlocks));
 
                 return;
             }
@@ -541,6 +542,7 @@ namespace OMS.ViewModels.Dashboard
             }
 
             await Task.WhenAll(initTasks.ToArray());
+            RaisePropertyChanged(nameof(ECommerceGroupBlocks));
         }
 
         public void ShowChannelPulseDetailedPanel(object param)

@@ -284,6 +284,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         }
 
         await Task.WhenAll(tasks);
+        RaisePropertyChanged(nameof(SalesRepBlocks));
     }
 
     private async Task SaveSelectedSaleReps()

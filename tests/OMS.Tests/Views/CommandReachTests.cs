@@ -165,7 +165,6 @@ public class CommandReachTests
         ["SaleOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["SaleOrderItemExpenseItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
         ["SaleOrderItemExpenseItemViewModel.LostFocusQtyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
-        ["SaleOrderItemExpenseItemViewModel.ShowQtyAllocationCommand"] = "a row or panel command that its screen's view places no control for",
         ["SaleOrderItemViewModel.AddNewDictionaryValueCommand"] = "a row or panel command that its screen's view places no control for",
         ["SaleOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["SaleOrderItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",

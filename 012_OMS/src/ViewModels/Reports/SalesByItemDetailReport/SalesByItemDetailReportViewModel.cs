@@ -430,6 +430,7 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
         await ListFilterDateRange.Initialize();
         await InvoiceQuickViewDetailedPanel.Initialize();
         await BillQuickViewDetailedPanel.Initialize();
+        await ItemQuickViewDetailedPanel.Initialize();
         await CustomerCreditQuickViewDetailedPanel.Initialize();
         await LandedCostItemInfoPanel.Initialize();
 

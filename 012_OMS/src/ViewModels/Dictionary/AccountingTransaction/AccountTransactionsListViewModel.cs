@@ -142,7 +142,8 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
     protected override void InitViewParamsInternal()
     {
         // A missing entry, or one of another type (Make Deposit shares the parameter with other
-        // screens), leaves _model null, and Name, Total and Filter.Id then read as null.
+        // screens), leaves _model null; Name and Total then read as null, and Filter.Id keeps
+        // what Make Deposit's account pick set.
         _model = ViewParams.Get<ChartOfAccountListItemDto>("InputParameter");
     }
 

@@ -82,8 +82,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
         public string SaleOrderNumber => Model.SaleOrderNumber;
 
         /// <summary>
-        /// Selected is read-only here; only SetSelection changes it, so every change raises
-        /// PropertyChanged.
+        /// A tick re-checks the picker panel's commands; SetSelection changes it without that.
         /// </summary>
         public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
 

@@ -73,7 +73,7 @@ namespace OMS.ViewModels.SaleOrder.List.SaleOrderItem
         public SaleOrderItemStatus SaleOrderItemStatus => Model.SaleOrderItemStatus;
         public UnitOfMeasureDto UnitOfMeasure => Model.UnitOfMeasure;
         /// <summary>
-        /// Read-only here; change it through SetSelection so the change notification is raised.
+        /// A tick re-checks the picker panel's commands; SetSelection changes it without that.
         /// </summary>
         public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
         #endregion

@@ -55,6 +55,11 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 		get { return GetCommand<DelegateCommand, BaseChildControl>(() => RemoveCommand, Remove, CanRemove); }
 	}
 
+	public DelegateCommand AddTermCommand
+	{
+		get { return GetCommand<DelegateCommand>(() => AddTermCommand, AddTerm); }
+	}
+
 	#endregion Relay Commands
 
 	#region Properties

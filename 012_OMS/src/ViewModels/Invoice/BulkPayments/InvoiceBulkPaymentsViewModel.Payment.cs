@@ -2,6 +2,7 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Payment;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums;
+using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using System.Collections.Generic;
@@ -23,7 +24,8 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         /// Saves the payment over the selected invoices: a new payment through PayForInvoices, an
         /// existing one through UpdatePayment. A simulated edit has no saved payment of its own, so
         /// it is saved as a new payment. The receipt email is tried for the paid invoices, queued
-        /// attachments go to the last payment id, and the screen is reset for the next payment.
+        /// attachments go to the last payment id, the invoice list is told through Payment, and the
+        /// screen is reset for the next payment.
         /// </summary>
         private async Task SaveInternal(bool isUpdate, bool simulatePaymentEdit)
         {
@@ -62,6 +64,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                     paymentModel.ReceivePaymentIds = paymentIds;
                     await TrySendEmail(paymentModel, selectedItems);
                     await UploadAttachedQueue(paymentIds[^1]);
+                    Messenger.Send<long?>(EventMessageTypes.Payment, paymentIds[^1]);
                 }
 
                 await Reset();

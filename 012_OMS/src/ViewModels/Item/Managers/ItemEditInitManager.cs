@@ -256,14 +256,14 @@ public partial class ItemEditInitManager : BaseViewModelManager<ItemEditViewMode
 
         await InitBarcodes(vm);
 
-        if (vm.Model.Type == ItemType.Kit || vm.Model.Type == ItemType.Service)
+        if (vm.Model.Type == ItemType.Kit || vm.Model.Type == ItemType.Service || vm.Model.Type == ItemType.NegativeService || vm.Model.Type == ItemType.Group)
         {
-            // modelId.Value throws if both OriginalId and the model's Id are null, so kit and
-            // service loading assumes one of them is set.
+            // modelId.Value throws if both OriginalId and the model's Id are null, so kit, service,
+            // negative service and group loading assumes one of them is set.
             await vm.LoadGroups(modelId.Value);
         }
 
-        if (vm.Model.Type == ItemType.Service)
+        if (vm.Model.Type == ItemType.Service || vm.Model.Type == ItemType.NegativeService || vm.Model.Type == ItemType.Group)
         {
             await vm.LoadCategories(modelId.Value);
         }
@@ -358,6 +358,11 @@ public partial class ItemEditInitManager : BaseViewModelManager<ItemEditViewMode
         vm.Warehouse = defaultWarehouse ?? vm.PriceWarehouses.First();
 
         vm.CheckItemType();
+        if (vm.Model.Type == ItemType.Group)
+        {
+            vm.CreateNewGroupItem();
+            vm.CreateNewGroupCategory();
+        }
         await vm.InitCanUseUnitOfMeasure(vm.SelectedItemType);
 
         await InitBarcodes(vm);

@@ -277,9 +277,9 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
     public decimal? UnitPriceTo { get => _unitPriceTo; set { _unitPriceTo = value; RaisePropertyChanged(() => UnitPriceTo); } }
     public decimal? CasePriceFrom { get => _casePriceFrom; set { _casePriceFrom = value; RaisePropertyChanged(() => CasePriceFrom); } }
     public decimal? CasePriceTo { get => _casePriceTo; set { _casePriceTo = value; RaisePropertyChanged(() => CasePriceTo); } }
-    public DateRange DateCreatedRange => _dateCreatedRange;
-    public DateRange ExpirationDateRange => _expirationDateRange;
-    public DateRange ReceivedDateRange => _receivedDateRange;
+    public DateRange DateCreatedRange { get => _dateCreatedRange; set { _dateCreatedRange = value; RaisePropertyChanged(() => DateCreatedRange); } }
+    public DateRange ExpirationDateRange { get => _expirationDateRange; set { _expirationDateRange = value; RaisePropertyChanged(() => ExpirationDateRange); } }
+    public DateRange ReceivedDateRange { get => _receivedDateRange; set { _receivedDateRange = value; RaisePropertyChanged(() => ReceivedDateRange); } }
 
     public ObservableRangeCollection<CustomerShortDto> Customers
     {
@@ -313,7 +313,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         }
     }
     private ObservableCollection<NameDto> _selectedBrandsFilter;
-    public ObservableCollection<NameDto> SelectedBrandsFilter => _selectedBrandsFilter;
+    public ObservableCollection<NameDto> SelectedBrandsFilter { get => _selectedBrandsFilter; set { _selectedBrandsFilter = value; RaisePropertyChanged(() => SelectedBrandsFilter); } }
 
     private ObservableCollection<IncomingPoOptionDto> _incomingPos;
     private ObservableCollection<IncomingPoOptionDto> _selectedIncomingPos;
@@ -349,7 +349,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
     }
 
     private ObservableCollection<NameDto> _selectedCategoriesFilter;
-    public ObservableCollection<NameDto> SelectedCategoriesFilter => _selectedCategoriesFilter;
+    public ObservableCollection<NameDto> SelectedCategoriesFilter { get => _selectedCategoriesFilter; set { _selectedCategoriesFilter = value; RaisePropertyChanged(() => SelectedCategoriesFilter); } }
 
     #endregion
 

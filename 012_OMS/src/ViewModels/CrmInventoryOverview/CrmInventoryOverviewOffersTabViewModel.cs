@@ -89,11 +89,11 @@ namespace OMS.ViewModels.CrmInventoryOverview
         public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
         public ObservableCollection<NameDto> Departments { get => _departments; set => SetProperty(() => Departments, ref _departments, value); }
         public ObservableCollection<NameDto> SalesReps { get => _salesReps; set => SetProperty(() => SalesReps, ref _salesReps, value); }
-        public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; }
-        public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; }
-        public ObservableCollection<NameDto> SelectedDepartments { get => _selectedDepartments; }
+        public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
+        public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
+        public ObservableCollection<NameDto> SelectedDepartments { get => _selectedDepartments; set => SetProperty(() => SelectedDepartments, ref _selectedDepartments, value); }
         public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
-        public ObservableCollection<NameDto> SelectedSalesReps { get => _selectedSalesReps; }
+        public ObservableCollection<NameDto> SelectedSalesReps { get => _selectedSalesReps; set => SetProperty(() => SelectedSalesReps, ref _selectedSalesReps, value); }
         public bool OnlyInStock { get => _onlyInStock; set => SetProperty(() => OnlyInStock, ref _onlyInStock, value); }
         public bool IncludingIncomingPo { get => _includingIncomingPo; set => SetProperty(() => IncludingIncomingPo, ref _includingIncomingPo, value); }
         public bool ShowCutOfDateSelectedAll { get => _showCutOfDateSelectedAll; }

@@ -138,19 +138,23 @@ public class CrmInventoryOverviewOpportunitiesTabViewModel : ListViewModel<CRMIn
     public ObservableCollection<BrandDto> SelectedBrands
     {
         get { return _selectedBrands; }
+        set { SetProperty(ref _selectedBrands, value); }
     }
     public ObservableCollection<NameDescriptionDto> SelectedCategories
     {
         get { return _selectedCategories; }
+        set { SetProperty(ref _selectedCategories, value); }
     }
     public string Description {get{ return _description;} set { SetProperty(ref _description, value); } }
     public ObservableCollection<NameDto> SelectedDepartments
     {
         get { return _selectedDepartments; }
+        set { SetProperty(ref _selectedDepartments, value); }
     }
     public ObservableCollection<NameDto> SelectedSalesReps
     {
         get { return _selectedSalesReps; }
+        set { SetProperty(ref _selectedSalesReps, value); }
     }
     
     public bool OfferStatusSent {get{return _offerStatusSent;} set { SetProperty(ref _offerStatusSent, value); } }

@@ -142,7 +142,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
 
 
         // ---- Create date range ----
-        public DateRange CreateDateRange => _createDateRange;
+        public DateRange CreateDateRange { get => _createDateRange; set { _createDateRange = value; RaisePropertyChanged(() => CreateDateRange); } }
 
 
         /// <summary>

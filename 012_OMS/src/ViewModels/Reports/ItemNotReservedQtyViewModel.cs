@@ -90,7 +90,7 @@ public partial class ItemNotReservedQtyViewModel : BaseReportViewModel<ItemNotRe
 
     public ObservableRangeCollection<WarehouseDto> Warehouses { get; private set; }
 
-    public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get; private set; }
+    public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get; set; }
 
     public bool SelectAll => _selectAll;
 

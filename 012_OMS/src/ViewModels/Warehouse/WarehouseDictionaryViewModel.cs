@@ -27,10 +27,10 @@ namespace OMS.ViewModels.Warehouse
 		private readonly NavigationExplorer _navigationExplorer;
 
 		private string _name;
-		public string Name => _name;
+		public string Name { get => _name; set { _name = value; RaisePropertyChanged(nameof(Name)); } }
 
 		private WarehouseAllocationType _warehouseAllocationType;
-		public WarehouseAllocationType WarehouseAllocationType => _warehouseAllocationType;
+		public WarehouseAllocationType WarehouseAllocationType { get => _warehouseAllocationType; set { _warehouseAllocationType = value; RaisePropertyChanged(nameof(WarehouseAllocationType)); } }
 
 		private long _warehouseCount;
 		public long WarehouseCount
@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Warehouse
 		}
 
 		private ActiveState _activeState;
-		public ActiveState ActiveState => _activeState;
+		public ActiveState ActiveState { get => _activeState; set { _activeState = value; RaisePropertyChanged(nameof(ActiveState)); } }
 
 		public WarehouseDictionaryViewModel(
 			ViewParams viewParams,

@@ -41,11 +41,11 @@ namespace OMS.ViewModels.Dictionary.ApprovalReason
 
         private string _name;
 
-        public string Name => _name;
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
 
         private string _description;
 
-        public string Description => _description;
+        public string Description { get => _description; set => SetProperty(ref _description, value); }
 
         protected override Task<bool> InitializeInternal()
         {

@@ -42,11 +42,11 @@ namespace OMS.ViewModels.Dictionary.Brand
 
         #region Properties
 
-        public string Name => _name;
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
 
         private bool _onlyExcluded;
 
-        public bool OnlyExcluded => _onlyExcluded;
+        public bool OnlyExcluded { get => _onlyExcluded; set => SetProperty(ref _onlyExcluded, value); }
 
         #endregion
 
@@ -60,7 +60,7 @@ namespace OMS.ViewModels.Dictionary.Brand
             {
                 _onlyExcluded = ViewParams.Get<bool>("ShowOnlyExcluded");
             }
-            // Raised explicitly because the property has no setter that would notify the view.
+            // Raised explicitly because the field is written directly, not through the setter.
             this.RaisePropertyChanged(nameof(OnlyExcluded), false);
         }
 

@@ -52,8 +52,8 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
 
         #region Properties
 
-        public string Name => _name;
-        public ActiveState ActiveState => _activeState;
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
+        public ActiveState ActiveState { get => _activeState; set => SetProperty(ref _activeState, value); }
 
         #endregion
 

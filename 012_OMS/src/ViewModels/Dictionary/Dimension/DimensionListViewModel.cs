@@ -77,7 +77,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
         public string Name
         {
             get { return _name; }
-            private set { _name = value; }
+            set { SetProperty(ref _name, value); }
         }
 
         public bool SelectAll

@@ -45,8 +45,8 @@ namespace OMS.ViewModels.Dictionary.Driver
         #endregion
 
         #region Properties
-        public string Name => _name;
-        public ActiveState ActiveState => _activeState;
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
+        public ActiveState ActiveState { get => _activeState; set => SetProperty(ref _activeState, value); }
 
         #endregion
 

@@ -61,9 +61,9 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         #region Properties
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
-        public string Name => _name;
-        public string Description => _description;
-        public DutyTariffType? Type => _type;
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
+        public string Description { get => _description; set => SetProperty(ref _description, value); }
+        public DutyTariffType? Type { get => _type; set => SetProperty(ref _type, value); }
 		public ChartOfAccountShortInfoDto ChartOfAccount { get => _chartOfAccount; set => _chartOfAccount = value; }
 
         #endregion

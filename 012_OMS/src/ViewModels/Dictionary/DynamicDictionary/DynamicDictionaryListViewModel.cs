@@ -39,7 +39,7 @@ public class DynamicDictionaryListViewModel(
 
     #region Properties
 
-    public string FilterName => _filterName;
+    public string FilterName { get => _filterName; set => SetProperty(ref _filterName, value); }
 
     #endregion
 

@@ -48,8 +48,8 @@ namespace OMS.ViewModels.Dictionary.FreightPacking
         #endregion
 
         #region Properties
-        public string Name => _name;
-        public FreightPackingType? Type => _type;
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
+        public FreightPackingType? Type { get => _type; set => SetProperty(ref _type, value); }
 
         #endregion
 

@@ -40,10 +40,10 @@ public partial class ItemClassListViewModel : ListViewModel<ItemClassDto, ItemCl
 
     #region Properties
     private string _name;
-    public string Name => _name;
+    public string Name { get => _name; set => SetProperty(ref _name, value); }
 
     private bool _onlyExcluded;
-    public bool OnlyExcluded => _onlyExcluded;
+    public bool OnlyExcluded { get => _onlyExcluded; set => SetProperty(ref _onlyExcluded, value); }
 
     public override string NoItemsMessage => OMS.Resources.Dictionary.l_itemClassesNotFound;
     #endregion

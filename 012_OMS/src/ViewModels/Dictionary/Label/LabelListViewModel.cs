@@ -43,10 +43,10 @@ public partial class LabelListViewModel : ListViewModel<LabelDto, LabelFilter, L
 
     #region Properties
     private string _name;
-    public string Name => _name;
+    public string Name { get => _name; set => SetProperty(ref _name, value); }
 
     private bool _showInactive;
-    public bool ShowInactive => _showInactive;
+    public bool ShowInactive { get => _showInactive; set => SetProperty(ref _showInactive, value); }
 
     #endregion
 

@@ -418,7 +418,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 BrandIds = SelectedBrands?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
                 CategoryIds = SelectedCategories?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
                 DepartmentIds = SelectedDepartments?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
-                PalletId = Pallet?.Id
+                PalletId = SelectedPallet?.Id
             };
         }
 

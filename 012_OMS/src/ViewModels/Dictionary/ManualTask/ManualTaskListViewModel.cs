@@ -34,7 +34,7 @@ public class ManualTaskListViewModel : ListViewModel<ManualTaskDto, SearchFilter
 
     #region NotSave Fields & Properties
     private string _name;
-    public string Name => _name;
+    public string Name { get => _name; set => SetProperty(ref _name, value); }
 
     #endregion
 

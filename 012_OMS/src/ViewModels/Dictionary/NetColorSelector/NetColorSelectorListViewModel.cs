@@ -39,10 +39,10 @@ public class NetColorSelectorListViewModel : ListViewModel<ColorSelectorDto, Col
     public bool SelectAll => _selectAll;
 
     private decimal? _netFrom;
-    public decimal? NetFrom => _netFrom;
+    public decimal? NetFrom { get => _netFrom; set => SetProperty(ref _netFrom, value); }
 
     private decimal? _netTo;
-    public decimal? NetTo => _netTo;
+    public decimal? NetTo { get => _netTo; set => SetProperty(ref _netTo, value); }
 
     /// <summary>
     /// Call after any row selection change: recomputes SelectAll and refreshes command availability

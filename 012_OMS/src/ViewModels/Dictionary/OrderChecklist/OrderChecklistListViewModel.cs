@@ -65,7 +65,15 @@ namespace OMS.ViewModels.Dictionary.OrderChecklist
             _categoryService = categoryService;
         }
 
-        public string FilterName => _filterName;
+        public string FilterName
+        {
+            get => _filterName;
+            set
+            {
+                _filterName = value;
+                RaisePropertyChanged(() => FilterName);
+            }
+        }
 
         public List<BrandDto> Brands
         {
@@ -77,7 +85,15 @@ namespace OMS.ViewModels.Dictionary.OrderChecklist
             }
         }
 
-        public List<BrandDto> SelectedBrands => _selectedBrands;
+        public List<BrandDto> SelectedBrands
+        {
+            get => _selectedBrands;
+            set
+            {
+                _selectedBrands = value;
+                RaisePropertyChanged(() => SelectedBrands);
+            }
+        }
 
         public List<NameDescriptionDto> Categories
         {
@@ -89,7 +105,15 @@ namespace OMS.ViewModels.Dictionary.OrderChecklist
             }
         }
 
-        public List<NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public List<NameDescriptionDto> SelectedCategories
+        {
+            get => _selectedCategories;
+            set
+            {
+                _selectedCategories = value;
+                RaisePropertyChanged(() => SelectedCategories);
+            }
+        }
 
         /// <summary>
         /// Setting this pushes the value onto every loaded row; use CheckSelectAll to sync it from

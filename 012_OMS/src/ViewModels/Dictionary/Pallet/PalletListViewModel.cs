@@ -81,11 +81,11 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
         public bool SelectedAll => _selectedAll;
 
-        public string Name => _name;
+        public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 
         private FreightPackingType _type = FreightPackingType.None;
 
-        public FreightPackingType Type => _type;
+        public FreightPackingType Type { get => _type; set { _type = value; RaisePropertyChanged(() => Type); } }
 
         private ObservableRangeCollection<WarehouseDto> _warehouses;
 

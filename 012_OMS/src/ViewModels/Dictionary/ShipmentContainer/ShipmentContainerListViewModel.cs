@@ -45,7 +45,7 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
         public string Name
         {
             get => _name;
-            private set => _name = value;
+            set => SetProperty(ref _name, value);
         }
 
         protected override Task<bool> InitializeInternal()

@@ -64,11 +64,10 @@ public class TermsAndConditionsSettingListViewModel :
     }
 
     /// <summary>
-    /// EntityType is read-only here; ClearFilter resets the backing fields directly and
-    /// raises change notifications itself.
+    /// ClearFilter resets the backing fields directly and raises change notifications itself.
     /// </summary>
     public NameDto SelectedCompanyInfo { get => _selectedCompanyInfo; set { _selectedCompanyInfo = value; RaisePropertyChanged(() => SelectedCompanyInfo); } }
-    public BusinessObjectType? EntityType => _entityType;
+    public BusinessObjectType? EntityType { get => _entityType; set { _entityType = value; RaisePropertyChanged(() => EntityType); } }
 
     /// <summary>
     /// Reloads the list whenever the edit screen sends a saved setting.

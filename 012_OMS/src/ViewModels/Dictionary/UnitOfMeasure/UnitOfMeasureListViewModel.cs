@@ -46,7 +46,7 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
     /// <summary>
     /// Наименование для фильтра.
     /// </summary>
-    public string? Name => _name;
+    public string? Name { get => _name; set => SetProperty(ref _name, value); }
 
     /// <summary>
     /// Выбранный тип.

@@ -47,7 +47,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
 
         public bool SelectAll => _selectAll;
 
-        public string Name => _name;
+        public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 
         public UserDto SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
 

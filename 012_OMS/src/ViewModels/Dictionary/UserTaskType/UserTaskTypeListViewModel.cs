@@ -27,7 +27,7 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
             _userTaskTypeService = service;
             _messageDialog = messageDialog;
         }
-        public string Name => _name;
+        public string Name { get => _name; set => SetProperty(ref _name, value); }
 
         protected override async Task<bool> InitializeInternal()
         {

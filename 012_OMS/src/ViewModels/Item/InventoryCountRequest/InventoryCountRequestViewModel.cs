@@ -130,15 +130,15 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
         public WarehouseDto DefaultWarehouse => _defaultWarehouse;
         public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
         public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-        public string PickOrderNumber => _pickOrderNumber;
-        public int? ChangeQtyFrom => _changeQtyFrom;
-        public int? ChangeQtyTo => _changeQtyTo;
+        public string PickOrderNumber { get => _pickOrderNumber; set { _pickOrderNumber = value; RaisePropertyChanged(() => PickOrderNumber); } }
+        public int? ChangeQtyFrom { get => _changeQtyFrom; set { _changeQtyFrom = value; RaisePropertyChanged(() => ChangeQtyFrom); } }
+        public int? ChangeQtyTo { get => _changeQtyTo; set { _changeQtyTo = value; RaisePropertyChanged(() => ChangeQtyTo); } }
         public ObservableRangeCollection<InventoryLocationListDto> Locations => _locations;
         public InventoryLocationListDto SelectedDefaultLocation { get => _selectedDefaultLocation; set { _selectedDefaultLocation = value; RaisePropertyChanged(() => SelectedDefaultLocation); } }
         public InventoryLocationListDto SelectedStockLocation { get => _selectedStockLocation; set { _selectedStockLocation = value; RaisePropertyChanged(() => SelectedStockLocation); } }
-        public DateRange.DateRange LastPickDateRange => _lastPickDateRange;
-        public DateRange.DateRange LastAdjustedDateRange => _lastAdjustedDateRange;
-        public bool IsNeverAdjusted => _isNeverAdjusted;
+        public DateRange.DateRange LastPickDateRange { get => _lastPickDateRange; set { _lastPickDateRange = value; RaisePropertyChanged(() => LastPickDateRange); } }
+        public DateRange.DateRange LastAdjustedDateRange { get => _lastAdjustedDateRange; set { _lastAdjustedDateRange = value; RaisePropertyChanged(() => LastAdjustedDateRange); } }
+        public bool IsNeverAdjusted { get => _isNeverAdjusted; set { _isNeverAdjusted = value; RaisePropertyChanged(() => IsNeverAdjusted); } }
 
         protected override void DestroyInternal()
         {

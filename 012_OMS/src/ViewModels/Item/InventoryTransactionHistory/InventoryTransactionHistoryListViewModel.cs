@@ -55,11 +55,7 @@ namespace OMS.ViewModels.Item.InventoryTransactionHistory {
       }
     }
 
-    /// <summary>
-    /// Has no setter and nothing here assigns the field, so the OnlyInStock value sent to the
-    /// filter stays false.
-    /// </summary>
-    public bool OnlyInStock => _onlyInStock;
+    public bool OnlyInStock { get => _onlyInStock; set => SetProperty(ref _onlyInStock, value); }
 
     protected override async Task ActionAfterLoad(bool concat,
       IEnumerable<InventoryTransactionHistoryListItemViewModel> concatItems) {

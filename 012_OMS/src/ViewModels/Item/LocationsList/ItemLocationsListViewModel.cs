@@ -81,17 +81,42 @@ public class ItemLocationsListViewModel : ListViewModel<ItemsLocationsListDto, I
     /// <summary>
     /// Name
     /// </summary>
-    public string? Name => _name;
+    public string? Name
+    {
+        get => _name;
+        set
+        {
+            _name = value;
+            RaisePropertyChanged(nameof(Name), false, true);
+        }
+    }
 
     /// <summary>
     /// Description
     /// </summary>
-    public string? Description => _description;
+    public string? Description
+    {
+        get => _description;
+        set
+        {
+            _description = value;
+            RaisePropertyChanged(nameof(Description), false, true);
+        }
+    }
 
     /// <summary>
     /// Type
     /// </summary>
-    public ItemType SelectedType => _selectedType;
+    public ItemType SelectedType
+    {
+        get => _selectedType;
+        set
+        {
+            _selectedType = value;
+            RaisePropertyChanged(nameof(SelectedType), false, true);
+            CheckActiveStatesByItemType();
+        }
+    }
 
     /// <summary>
     /// Show add button
@@ -134,19 +159,51 @@ public class ItemLocationsListViewModel : ListViewModel<ItemsLocationsListDto, I
     /// <summary>
     /// In stock from
     /// </summary>
-    public decimal? InStockFrom => _inStockFrom;
+    public decimal? InStockFrom
+    {
+        get => _inStockFrom;
+        set
+        {
+            _inStockFrom = value;
+            RaisePropertyChanged(nameof(InStockFrom), false, true);
+        }
+    }
 
     /// <summary>
     /// In stock to
     /// </summary>
-    public decimal? InStockTo => _inStockTo;
+    public decimal? InStockTo
+    {
+        get => _inStockTo;
+        set
+        {
+            _inStockTo = value;
+            RaisePropertyChanged(nameof(InStockTo), false, true);
+        }
+    }
 
     /// <summary>
     /// Only in stock
     /// </summary>
-    public bool OnlyInStock => _onlyInStock;
+    public bool OnlyInStock
+    {
+        get => _onlyInStock;
+        set
+        {
+            _onlyInStock = value;
+            RaisePropertyChanged(nameof(OnlyInStock), false, true);
+        }
+    }
 
-    public bool IncludeReserved => _includeReserved;
+    public bool IncludeReserved
+    {
+        get => _includeReserved;
+        set
+        {
+            _includeReserved = value;
+            RaisePropertyChanged(nameof(IncludeReserved), false, true);
+        }
+    }
 
     /// <summary>
     /// Message for user when no items found

@@ -179,23 +179,23 @@ namespace OMS.ViewModels.Vendor.List
 
 		public override VendorListItemViewModel SelectedModel { get => _selectedModel; set { _selectedModel = value; RaisePropertyChanged(() => SelectedModel); } }
 
-		public string Name => _name;
+		public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 
-		public string Location => _location;
+		public string Location { get => _location; set { _location = value; RaisePropertyChanged(() => Location); } }
 
-		public string Email => _email;
+		public string Email { get => _email; set { _email = value; RaisePropertyChanged(() => Email); } }
 
 		public NameDto VendorType { get => _vendorType; set { _vendorType = value; RaisePropertyChanged(() => VendorType); } }
 
-		public string Phone => _phone;
+		public string Phone { get => _phone; set { _phone = value; RaisePropertyChanged(() => Phone); } }
 
-		public bool ShowOnlyInternal => _showOnlyInternal;
+		public bool ShowOnlyInternal { get => _showOnlyInternal; set { _showOnlyInternal = value; RaisePropertyChanged(() => ShowOnlyInternal); } }
 
-		public bool OnlyOpenBalance => _onlyOpenBalance;
+		public bool OnlyOpenBalance { get => _onlyOpenBalance; set { _onlyOpenBalance = value; RaisePropertyChanged(() => OnlyOpenBalance); } }
 
-		public bool IncludeProformaBills => _includeProformaBills;
+		public bool IncludeProformaBills { get => _includeProformaBills; set { _includeProformaBills = value; RaisePropertyChanged(() => IncludeProformaBills); } }
 
-		public bool IncludeInReviewBills => _includeInReviewBills;
+		public bool IncludeInReviewBills { get => _includeInReviewBills; set { _includeInReviewBills = value; RaisePropertyChanged(() => IncludeInReviewBills); } }
 
 		public List<KeyValuePair<string, ActiveState>> ActiveStates { get; set; }
 

@@ -106,7 +106,7 @@ public class CrmViewModel : BaseViewModel
   public CrmViewPriceSheetsViewModel CrmPriceSheetsViewModel { get; set; }
   public MultiRecipientEmailPanelViewModel MultiRecipientEmailPanelViewModel { get; set; }
   public ObservableCollection<NameDto> SalesReps => _salesReps;
-  public ObservableCollection<NameDto> SelectedSalesReps => _selectedSalesReps;
+  public ObservableCollection<NameDto> SelectedSalesReps { get => _selectedSalesReps; set => SetProperty(() => SelectedSalesReps, ref _selectedSalesReps, value); }
 
   #region Filter props
 
@@ -130,20 +130,20 @@ public class CrmViewModel : BaseViewModel
   public bool IncludingIncomingPo { get => _includingIncomingPo; set => SetProperty(() => IncludingIncomingPo, ref _includingIncomingPo, value); }
 
 
-  public bool ShowCutOfDateSelectedAll => _showCutOfDateSelectedAll;
-  public bool ShowCutOfDateToday => _showCutOfDateToday;
-  public bool ShowCutOfDateTomorrow => _showCutOfDateTomorrow;
-  public bool ShowCutOfDateWeek => _showCutOfDateWeek;
-  public bool ShowCutOfDateMonth => _showCutOfDateMonth;
-  public bool ShowCutOfDateRange => _showCutOfDateRange;
+  public bool ShowCutOfDateSelectedAll { get => _showCutOfDateSelectedAll; set { SetProperty(() => ShowCutOfDateSelectedAll, ref _showCutOfDateSelectedAll, value); RecheckCutOfDateFilter(true); } }
+  public bool ShowCutOfDateToday { get => _showCutOfDateToday; set { SetProperty(() => ShowCutOfDateToday, ref _showCutOfDateToday, value); RecheckCutOfDateFilter(); } }
+  public bool ShowCutOfDateTomorrow { get => _showCutOfDateTomorrow; set { SetProperty(() => ShowCutOfDateTomorrow, ref _showCutOfDateTomorrow, value); RecheckCutOfDateFilter(); } }
+  public bool ShowCutOfDateWeek { get => _showCutOfDateWeek; set { SetProperty(() => ShowCutOfDateWeek, ref _showCutOfDateWeek, value); RecheckCutOfDateFilter(); } }
+  public bool ShowCutOfDateMonth { get => _showCutOfDateMonth; set { SetProperty(() => ShowCutOfDateMonth, ref _showCutOfDateMonth, value); RecheckCutOfDateFilter(); } }
+  public bool ShowCutOfDateRange { get => _showCutOfDateRange; set { SetProperty(() => ShowCutOfDateRange, ref _showCutOfDateRange, value); RecheckCutOfDateFilter(); } }
   public bool CanShowCutOfDateRange => CutOfDateRange is not null && !CutOfDateRange.IsEmpty;
-  public DateRange CutOfDateRange => _cutOfDateRange;
+  public DateRange CutOfDateRange { get => _cutOfDateRange; set { SetProperty(() => CutOfDateRange, ref _cutOfDateRange, value); RaisePropertyChanged(() => CanShowCutOfDateRange); } }
 
   public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
 
-  public ObservableCollection<BrandDto> SelectedBrands => _selectedBrands;
+  public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
 
-  public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
+  public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
 
   public NameDto SelectedDepartment { get => _selectedDepartment; set => SetProperty(() => SelectedDepartment, ref _selectedDepartment, value); }
 

@@ -181,17 +181,13 @@ namespace OMS.ViewModels.Reports
                 RaisePropertyChanged(() => SelectedChannels);
             }
         }
-        /// <summary>
-        /// Read-only here; only ClearFilter resets the backing field, and it raises the change
-        /// itself.
-        /// </summary>
         public bool ExcludeChannels
         {
             get
             {
                 return excludeChannels;
             }
-            protected set
+            set
             {
                 excludeChannels = value;
                 RaisePropertyChanged(() => ExcludeChannels);

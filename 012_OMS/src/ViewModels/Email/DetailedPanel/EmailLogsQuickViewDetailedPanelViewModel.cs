@@ -48,7 +48,7 @@ public class EmailLogsQuickViewDetailedPanelViewModel : DetailedPanelViewModel<E
 
     public string? EmailTemplateName => Model?.EmailTemplateName;
 
-    public List<FileShortModel> AttachmentFiles { get => _attachmentFiles; private set => _attachmentFiles = value; }
+    public List<FileShortModel> AttachmentFiles { get => _attachmentFiles; private set => SetProperty(ref _attachmentFiles, value); }
 
     protected override async Task InitData(object param)
     {

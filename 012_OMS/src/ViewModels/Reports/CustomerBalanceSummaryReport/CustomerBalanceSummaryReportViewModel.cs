@@ -170,7 +170,15 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
             }
         }
 
-        public bool QbBalance => _qbBalance;
+        public bool QbBalance
+        {
+            get => _qbBalance;
+            set
+            {
+                _qbBalance = value;
+                RaisePropertyChanged(() => QbBalance);
+            }
+        }
 
         public bool ShowQbBalanceWarning
         {
@@ -182,8 +190,24 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
             }
         }
 
-        public bool IncludeProformaInvoices => _includeProformaInvoices;
-        public bool IncludeInReviewInvoices => _includeInReviewInvoices;
+        public bool IncludeProformaInvoices
+        {
+            get => _includeProformaInvoices;
+            set
+            {
+                _includeProformaInvoices = value;
+                RaisePropertyChanged(() => IncludeProformaInvoices);
+            }
+        }
+        public bool IncludeInReviewInvoices
+        {
+            get => _includeInReviewInvoices;
+            set
+            {
+                _includeInReviewInvoices = value;
+                RaisePropertyChanged(() => IncludeInReviewInvoices);
+            }
+        }
 
         public decimal Total
         {

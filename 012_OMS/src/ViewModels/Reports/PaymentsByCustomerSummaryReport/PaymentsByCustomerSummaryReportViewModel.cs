@@ -218,7 +218,7 @@ public class PaymentsByCustomerSummaryReportViewModel
         }
     }
 
-    public bool ExcludeChannels => _excludeChannels;
+    public bool ExcludeChannels { get => _excludeChannels; set { _excludeChannels = value; RaisePropertyChanged(() => ExcludeChannels); } }
 
     public bool SelectAll => _selectAll;
 

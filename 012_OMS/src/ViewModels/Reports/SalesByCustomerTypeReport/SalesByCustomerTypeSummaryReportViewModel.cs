@@ -89,7 +89,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerTypeReport
         public decimal TotalQtyReturned { get; private set; }
         public ObservableCollection<ECommerceChannelListItemDto> Channels { get; private set; } = new();
         public ObservableCollection<ECommerceChannelListItemDto> SelectedChannels { get; set; } = new();
-        public bool ExcludeChannels { get; private set; }
+        public bool ExcludeChannels { get; set; }
 
         public bool SelectAll => _selectAll;
 

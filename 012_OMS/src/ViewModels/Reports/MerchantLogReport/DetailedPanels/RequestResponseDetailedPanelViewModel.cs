@@ -33,13 +33,13 @@ namespace OMS.ViewModels.Reports.MerchantLogReport.DetailedPanels
         public string RequestJson
         {
             get => _requestJson;
-            private set => _requestJson = value;
+            private set => SetProperty(ref _requestJson, value);
         }
 
         public string ResponseJson
         {
             get => _responseJson;
-            private set => _responseJson = value;
+            private set => SetProperty(ref _responseJson, value);
         }
 
         #endregion

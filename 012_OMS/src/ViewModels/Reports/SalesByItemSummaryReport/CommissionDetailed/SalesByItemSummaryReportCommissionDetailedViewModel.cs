@@ -36,7 +36,7 @@ namespace OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed
         public MireDex.Client.Commands.DelegateCommand OpenOrderCommand =>
             GetCommand<MireDex.Client.Commands.DelegateCommand, NameDto>(() => OpenOrderCommand, OpenOrder);
 
-        public ObservableCollection<SalesByItemSummaryReportCommissionDetailedGroupItemsViewModel> ChannelCommissions { get => _channelCommissions; private set => _channelCommissions = value; }
+        public ObservableCollection<SalesByItemSummaryReportCommissionDetailedGroupItemsViewModel> ChannelCommissions { get => _channelCommissions; private set => SetProperty(ref _channelCommissions, value); }
 
         /// <summary>
         /// Loads sale order and customer credit commission details, merges them, and builds one

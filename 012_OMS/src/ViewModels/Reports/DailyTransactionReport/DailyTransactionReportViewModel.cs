@@ -179,11 +179,11 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             }
         }
 
-        public bool ShowModifiedCOGS => _showModifiedCOGS;
+        public bool ShowModifiedCOGS { get => _showModifiedCOGS; set { _showModifiedCOGS = value; RaisePropertyChanged(() => ShowModifiedCOGS); } }
 
-        public bool ShowModifiedAdjustments => _showModifiedAdjustments;
+        public bool ShowModifiedAdjustments { get => _showModifiedAdjustments; set { _showModifiedAdjustments = value; RaisePropertyChanged(() => ShowModifiedAdjustments); } }
 
-        public bool ShowModifiedLandedCost => _showModifiedLandedCost;
+        public bool ShowModifiedLandedCost { get => _showModifiedLandedCost; set { _showModifiedLandedCost = value; RaisePropertyChanged(() => ShowModifiedLandedCost); } }
 
         public decimal Sales
         {

@@ -147,7 +147,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
         public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set { _selectedWarehouses = value; RaisePropertyChanged(() => SelectedWarehouses); } }
 
         public PaymentProviderType? ProviderType { get => _providerType; set { _providerType = value; RaisePropertyChanged(() => ProviderType); } }
-        public ApplicationType? ApplicationType => _applicationType;
+        public ApplicationType? ApplicationType { get => _applicationType; set { _applicationType = value; RaisePropertyChanged(() => ApplicationType); } }
         //footer info:
         public decimal TotalPaymentAmount { get => _totalPaymentAmount; set { _totalPaymentAmount = value; RaisePropertyChanged(() => TotalPaymentAmount); } }
         public decimal TotalPaymentsAppliedAmount { get => _totalPaymentsAppliedAmount; set { _totalPaymentsAppliedAmount = value; RaisePropertyChanged(() => TotalPaymentsAppliedAmount); } }
@@ -172,7 +172,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
         public bool ExcludeChannels { get => _excludeChannels; set { _excludeChannels = value; RaisePropertyChanged(() => ExcludeChannels); } }
         public bool SelectAll => _selectAll;
 
-        public bool OnlyConnectedToProforma => _onlyConnectedToProforma;
+        public bool OnlyConnectedToProforma { get => _onlyConnectedToProforma; set { _onlyConnectedToProforma = value; RaisePropertyChanged(() => OnlyConnectedToProforma); } }
 
         #endregion
 

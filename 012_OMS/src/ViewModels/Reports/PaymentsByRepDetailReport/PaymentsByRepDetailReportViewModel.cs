@@ -177,7 +177,7 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
         /// <summary>
         ///     Application type
         /// </summary>
-        public ApplicationType? ApplicationType => _applicationType;
+        public ApplicationType? ApplicationType { get => _applicationType; set { _applicationType = value; RaisePropertyChanged(() => ApplicationType); } }
 
         private decimal _total;
 

@@ -65,7 +65,7 @@ namespace OMS.ViewModels.Reports.PaymentsDailyVendorSummaryReport
         public ListFilterDateRangeRequiredViewModel ListFilterDateRange { get; set; }
 
         public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses => _selectedWarehouses;
+        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set { _selectedWarehouses = value; RaisePropertyChanged(() => SelectedWarehouses); } }
 
         public decimal Total => _total;
 

@@ -382,7 +382,7 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
     public bool ShowTotalPieces => ColumnSelector?[TotalPiecesHeaderName]?.IsVisible ?? false;
     public bool ManagePiecePerUnitOnSaleOrder { get => _managePiecePerUnitOnSaleOrder; set => SetProperty(() => ManagePiecePerUnitOnSaleOrder, ref _managePiecePerUnitOnSaleOrder, value); }
     public bool ShowOnlyReturns { get => _showOnlyReturns; set => SetProperty(() => ShowOnlyReturns, ref _showOnlyReturns, value); }
-    public bool ShowOnlyMisc => _showOnlyMisc;
+    public bool ShowOnlyMisc { get => _showOnlyMisc; set => SetProperty(() => ShowOnlyMisc, ref _showOnlyMisc, value); }
     public bool ShowCommission { get; set; }
     public SaleOrderShippingStatus? SelectedSaleOrderShippingStatus { get => _selectedSaleOrderShippingStatus; set => SetProperty(() => SelectedSaleOrderShippingStatus, ref _selectedSaleOrderShippingStatus, value); }
     public bool ExcludeNotTrackable { get => _excludeNotTrackable; set => SetProperty(() => ExcludeNotTrackable, ref _excludeNotTrackable, value); }

@@ -109,11 +109,15 @@ namespace OMS.ViewModels.Reports.VendorBalanceSummaryReport
         private bool _includeProformaBills;
         private bool _includeInReviewBills;
         private bool _qbBalance;
-        /// <summary>
-        /// No setter is shown, so this changes only through the backing field, and ClearFilter
-        /// resets it to false.
-        /// </summary>
-        public bool QbBalance => _qbBalance;
+        public bool QbBalance
+        {
+            get => _qbBalance;
+            set
+            {
+                _qbBalance = value;
+                RaisePropertyChanged(() => QbBalance);
+            }
+        }
 
         private bool _showQbBalanceWarning;
         public bool ShowQbBalanceWarning

@@ -105,7 +105,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
 
         private bool _includeOk;
 
-        public ObservableRangeCollection<JournalCostCheckStatus> SelectedStatuses => _selectedStatuses;
+        public ObservableRangeCollection<JournalCostCheckStatus> SelectedStatuses { get => _selectedStatuses; set { _selectedStatuses = value; RaisePropertyChanged(nameof(SelectedStatuses)); } }
         private ObservableRangeCollection<JournalCostCheckStatus> _selectedStatuses;
 
         public long TotalCount => _totalCount;

@@ -125,7 +125,7 @@ public class PaymentsByRepSummaryReportViewModel :
     public ObservableRangeCollection<WarehouseDto> SelectedWarehouses
     {
         get => _selectedWarehouses;
-        private set
+        set
         {
             _selectedWarehouses = value;
             RaisePropertyChanged(() => SelectedWarehouses);

@@ -21,30 +21,30 @@ public enum LandedCostSplitModeType
     [Description("Duty")]
     Duty,
     [Description("By Cbm")]
-    ByCbm = 6,
+    ByCbm = CBM,
     [Description("By Duty")]
-    ByDuty = 7,
+    ByDuty = Duty,
     [Description("By Estimated Duty")]
-    ByEstimatedDuty = 8,
+    ByEstimatedDuty = Duty,
     [Description("By Estimated Tariff")]
-    ByEstimatedTariff = 9,
+    ByEstimatedTariff = Tariff,
     [Description("By Quantity")]
-    ByQuantity = 10,
+    ByQuantity = Qty,
     [Description("By Tariff")]
-    ByTariff = 11,
+    ByTariff = Tariff,
     [Description("By Total Value")]
-    ByTotalValue = 12,
+    ByTotalValue = Amount,
     [Description("By Weight")]
     ByWeight = 13,
     Cbm = CBM,
     [Description("Custom")]
     Custom = 14,
     [Description("Item Value")]
-    ItemValue = 15,
+    ItemValue = Amount,
     [Description("Order Item")]
     OrderItem = 16,
     [Description("Order Level")]
     OrderLevel = 17,
     [Description("Quantity")]
-    Quantity = 18,
+    Quantity = Qty,
 }

@@ -309,47 +309,47 @@ namespace OMS.ViewModels.Bill.List
         /// <summary>
         /// Gets номер PO.
         /// </summary>
-        public string PONumber => _poNumber;
+        public string PONumber { get => _poNumber; set { _poNumber = value; RaisePropertyChanged(() => PONumber); } }
 
         /// <summary>
         /// Gets номер SO.
         /// </summary>
-        public string SONumber => _soNumber;
+        public string SONumber { get => _soNumber; set { _soNumber = value; RaisePropertyChanged(() => SONumber); } }
 
         /// <summary>
         /// Gets номер счета.
         /// </summary>
-        public string BillNumber => _billNumber;
+        public string BillNumber { get => _billNumber; set { _billNumber = value; RaisePropertyChanged(() => BillNumber); } }
 
         /// <summary>
         /// Gets номер Reference.
         /// </summary>
-        public string ReferenceNumber => _referenceNumber;
+        public string ReferenceNumber { get => _referenceNumber; set { _referenceNumber = value; RaisePropertyChanged(() => ReferenceNumber); } }
 
         /// <summary>
         /// Gets номер Booking.
         /// </summary>
-        public string BookingNumber => _bookingNumber;
+        public string BookingNumber { get => _bookingNumber; set { _bookingNumber = value; RaisePropertyChanged(() => BookingNumber); } }
 
         /// <summary>
         /// Gets номер контейнера.
         /// </summary>
-        public string ContainerNumber => _containerNumber;
+        public string ContainerNumber { get => _containerNumber; set { _containerNumber = value; RaisePropertyChanged(() => ContainerNumber); } }
 
         /// <summary>
         /// Gets примечание.
         /// </summary>
-        public string Memo => _memo;
+        public string Memo { get => _memo; set { _memo = value; RaisePropertyChanged(() => Memo); } }
 
         /// <summary>
         /// Gets диапазон выставления счета.
         /// </summary>
-        public DateRange BillDateRange => _billDateRange;
+        public DateRange BillDateRange { get => _billDateRange; set { _billDateRange = value; RaisePropertyChanged(() => BillDateRange); } }
 
         /// <summary>
         /// Gets диапазон даты оплаты.
         /// </summary>
-        public DateRange DueDateRange => _dueDateRange;
+        public DateRange DueDateRange { get => _dueDateRange; set { _dueDateRange = value; RaisePropertyChanged(() => DueDateRange); } }
 
         /// <summary>
         /// Gets or sets выбранный клиент.
@@ -369,12 +369,12 @@ namespace OMS.ViewModels.Bill.List
         /// <summary>
         /// Gets or sets телефон клиента.
         /// </summary>
-        public string VendorPhone => _vendorPhone;
+        public string VendorPhone { get => _vendorPhone; set { _vendorPhone = value; RaisePropertyChanged(() => VendorPhone); } }
 
         /// <summary>
         ///	Получает выбранный тип счетов для фильтрации.
         /// </summary>
-        public BillTabType SelectedType => _selectedType;
+        public BillTabType SelectedType { get => _selectedType; set { if (SetProperty(() => SelectedType, ref _selectedType, value)) Search().Forget(); } }
 
         /// <summary>
         ///	Получает клиентов.
@@ -424,8 +424,8 @@ namespace OMS.ViewModels.Bill.List
         /// </summary>
         public bool HasVisibleAttentionNeededReasons =>
             AttentionNeededReasons?.Any(x => x.Counter != 0 || x.Selected) == true;
-        public DateRange DiscountDateRange => _discountDateRange;
-        public bool ViewWithDiscount => _viewWithDiscount;
+        public DateRange DiscountDateRange { get => _discountDateRange; set { _discountDateRange = value; RaisePropertyChanged(() => DiscountDateRange); } }
+        public bool ViewWithDiscount { get => _viewWithDiscount; set { _viewWithDiscount = value; RaisePropertyChanged(() => ViewWithDiscount); } }
         public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
         public bool UseBrands { get; set; }
         public bool UseCategories { get; set; }
@@ -441,18 +441,18 @@ namespace OMS.ViewModels.Bill.List
             get => _userSettings.ViewAll;
             set => SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value);
         }
-        public bool AttentionNeededOnly => _attentionNeededOnly;
-        public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
+        public bool AttentionNeededOnly { get => _attentionNeededOnly; set { _attentionNeededOnly = value; RaisePropertyChanged(() => AttentionNeededOnly); } }
+        public bool NoAttentionNeededOnly { get => _noAttentionNeededOnly; set { _noAttentionNeededOnly = value; RaisePropertyChanged(() => NoAttentionNeededOnly); } }
 
         /// <summary>
         /// Показать только счета с не полностью распределенными допзатратами.
         /// </summary>
-        public bool OnlyNotFullyAppliedLandedCosts => _onlyNotFullyAppliedLandedCosts;
+        public bool OnlyNotFullyAppliedLandedCosts { get => _onlyNotFullyAppliedLandedCosts; set { _onlyNotFullyAppliedLandedCosts = value; RaisePropertyChanged(() => OnlyNotFullyAppliedLandedCosts); } }
 
         /// <summary>
         /// Показывать только заказы с не согласованной ценой.
         /// </summary>
-        public bool ShowOnlyOrdersWithNotChangedPrice => _showOnlyOrdersWithNotChangedPrice;
+        public bool ShowOnlyOrdersWithNotChangedPrice { get => _showOnlyOrdersWithNotChangedPrice; set { _showOnlyOrdersWithNotChangedPrice = value; RaisePropertyChanged(() => ShowOnlyOrdersWithNotChangedPrice); } }
 
         /// <summary>
         /// Получает признак, нужно ли применять допзатраты к неинвентаризируемым и сервисным позициям.

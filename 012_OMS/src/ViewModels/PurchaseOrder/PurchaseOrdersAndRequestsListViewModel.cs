@@ -150,6 +150,7 @@ namespace OMS.ViewModels.PurchaseOrder
             // Both events trigger a full refresh of the current bucket or tab.
             Messenger.Register<PurchaseOrderModel>(EventMessageTypes.PurchaseOrderSaveAndSent, SaveAndSentPurchaseOrder, this);
             Messenger.Register<long?>(EventMessageTypes.PurchaseOrderChanged, UpdatePurchaseOrder, this);
+            Messenger.Register<bool>(EventMessageTypes.PurchaseOrderListRefresh, _ => UpdatePurchaseOrder(null), this);
 
             await base.RefreshData();
 

@@ -181,9 +181,9 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 		public bool ExcludeVoid { get => _excludeVoid; set { _excludeVoid = value; RaisePropertyChanged(() => ExcludeVoid); } }
 
-		public bool ShowEmailed => _showEmailed;
+		public bool ShowEmailed { get => _showEmailed; set { _showEmailed = value; RaisePropertyChanged(() => ShowEmailed); } }
 
-		public bool ShowNotEmailed => _showNotEmailed;
+		public bool ShowNotEmailed { get => _showNotEmailed; set { _showNotEmailed = value; RaisePropertyChanged(() => ShowNotEmailed); } }
 
 		public bool ShowWithClt { get => _showWithClt; set { _showWithClt = value; RaisePropertyChanged(() => ShowWithClt); } }
 
@@ -213,9 +213,9 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 		public ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> AttentionNeededReasons { get => _attentionNeededReasons; set { _attentionNeededReasons = value; RaisePropertyChanged(() => AttentionNeededReasons); } }
 
-		public bool AttentionNeededOnly => _attentionNeededOnly;
+		public bool AttentionNeededOnly { get => _attentionNeededOnly; set { _attentionNeededOnly = value; RaisePropertyChanged(() => AttentionNeededOnly); } }
 
-		public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
+		public bool NoAttentionNeededOnly { get => _noAttentionNeededOnly; set { _noAttentionNeededOnly = value; RaisePropertyChanged(() => NoAttentionNeededOnly); } }
 
 		public PurchaseOrderCounters Counters { get => _counters; set { _counters = value; RaisePropertyChanged(() => Counters); } }
 
@@ -396,6 +396,9 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 			Messenger.Register<PurchaseOrderModel>(EventMessageTypes.PurchaseOrderSaveDraft, SaveDraftPurchaseOrder, this);
 			Messenger.Register<long[]>(EventMessageTypes.PurchaseOrderUpdateMergedDrafts, UpdateMergedDraftPurchaseOrders, this);
+			Messenger.Register<PurchaseOrderModel>(EventMessageTypes.PurchaseOrderSaved, SaveDraftPurchaseOrder, this);
+			Messenger.Register<long[]>(EventMessageTypes.DraftPurchaseOrdersMerged, UpdateMergedDraftPurchaseOrders, this);
+			Messenger.Register<long[]>(EventMessageTypes.RemoveMerge, UpdateMergedDraftPurchaseOrders, this);
 			Messenger.Register<IList<PurchaseOrderListItemModel>>(EventMessageTypes.CreatedFromRequestsDraftPurchaseOrders, CreatedFromRequestsDraftPurchaseOrders, this);
 
 			// Regular mode loads the list right away. The other modes only refresh counters and

@@ -44,7 +44,7 @@ public class PurchaseOrderPaymentTermOrderViewModel
         GetCommand(() => OpenOrderCommand, () => OpenOrder(OrderId, OrderType));
 
     public DelegateCommand OpenSLTCommand =>
-        GetCommand<DelegateCommand, NameDto>(() => OpenSLTCommand, x => OpenOrder(x.Id, x.BusinessObjectType), x => x != null);
+        GetCommand<DelegateCommand, NameDto>(() => OpenSLTCommand, x => OpenOrder(x.Id, x.BusinessObjectType));
 
     public bool IsExpanded { get => _isExpanded; set { _isExpanded = value; RaisePropertyChanged(() => IsExpanded); } }
     public ObservableRangeCollection<PurchaseOrderPaymentTermOrderItemViewModel> OrderItems { get => _orderItems; set => _orderItems = value; }

@@ -1058,7 +1058,7 @@ namespace OMS.Shared.Common.Enums
         PoRequest = 797,
         [Description("Customer Order")]
         [Name("Customer Order")]
-        CustomerOrder = 798,
+        CustomerOrder = SaleOrder,
         [Description("Ship Order Transfer")]
         [Name("Ship Order Transfer")]
         ShipOrderTransfer = 799,

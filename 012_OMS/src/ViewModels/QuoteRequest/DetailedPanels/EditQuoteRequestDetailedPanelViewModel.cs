@@ -253,6 +253,16 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
         _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);
     }
 
+    /// <summary>
+    /// What was typed is stored through the service before the base closes the panel and raises
+    /// Saved.
+    /// </summary>
+    protected override async Task Save()
+    {
+        await _quoteRequestService.Save(Model);
+        await base.Save();
+    }
+
     private bool CanDelete()
     {
         return Model?.Id != null;

@@ -442,11 +442,21 @@ namespace OMS.ViewModels.QuoteRequest.List
         public decimal? WeightFrom
         {
             get { return _weightFrom; }
+            set
+            {
+                _weightFrom = value;
+                RaisePropertyChanged(() => WeightFrom);
+            }
         }
 
         public decimal? WeightTo
         {
             get { return _weightTo; }
+            set
+            {
+                _weightTo = value;
+                RaisePropertyChanged(() => WeightTo);
+            }
         }
 
         public string RequestNumber

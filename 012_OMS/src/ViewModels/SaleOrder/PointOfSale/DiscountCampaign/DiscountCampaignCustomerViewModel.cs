@@ -71,7 +71,7 @@ public class DiscountCampaignCustomerViewModel : EditViewModel<DiscountCampaignC
     }
 
     [ActionRule(Action = nameof(ValidateCustomer), ErrorMessage = "Selected Customer already exists in Campaign")]
-    public CustomerShortDto Customer => Model.Customer;
+    public CustomerShortDto Customer { get => Model.Customer; set { SetProperty(() => Customer, () => Model.Customer, Model, value); ParentViewModel?.CheckAddNewCustomer(); } }
 
     public DiscountType DiscountType => Model.DiscountType;
 

@@ -245,7 +245,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
 
         public DateTime? CampaignPeriodTo { get => _campaignPeriodTo; set { _campaignPeriodTo = value; RaisePropertyChanged(() => CampaignPeriodTo, false, true); } }
 
-        public DiscountType DiscountType => _discountType;
+        public DiscountType DiscountType { get => _discountType; set { _discountType = value; RaisePropertyChanged(() => DiscountType, false, true); } }
 
         [RequiredRule]
         public decimal? DiscountValue { get => _discountValue; set => SetProperty(() => DiscountValue, ref _discountValue, value); }

@@ -128,7 +128,7 @@ public class BillJournalEntryItemViewModel
     /// План счетов.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(IsEnableValidationChartOfAccount))]
-    public ShortInfo ChartOfAccount { get => Model.ChartOfAccount; set { if (SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value)) Validate(() => Amount); } }
+    public ShortInfo ChartOfAccount => Model.ChartOfAccount;
 
     /// <summary>
     /// Индикатор активации валидации в <see cref="Amount"/>.
@@ -139,7 +139,7 @@ public class BillJournalEntryItemViewModel
     /// Сумма.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(IsEnableValidationAmount))]
-    public decimal? Amount { get => Model.Amount; set { if (SetProperty(() => Amount, () => Model.Amount, Model, value)) Validate(() => ChartOfAccount); } }
+    public decimal? Amount => Model.Amount;
 
     /// <inheritdoc/>
     public EntitySyncStatus SyncStatus => _syncStatus;

@@ -216,14 +216,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 		protected override async Task Save()
 		{
 			await this.TryFlushAsync();
-			var ownerContacts = OwnerContacts.Where(x => x.Selected && x.SelectedOwner?.Id != null).ToList();
-			if (ownerContacts.Count == 0) ownerContacts = OwnerContacts.Where(x => x.SelectedOwner?.Id != null).ToList();
-			var customers = ownerContacts.Select(x =>
-			{
-				var contacts = (x.ContactCardTo ?? string.Empty).Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).ToList();
-				var firstContact = contacts.FirstOrDefault();
-				return new SendEmailCustomerModel { CustomerId = x.SelectedOwner.Id.Value, MainEmail = firstContact, CCEmails = contacts.Where(c => c != firstContact).ToList() };
-			}).ToList();
+			var customers = (await ComposeEmails()).Select(x => new SendEmailCustomerModel { CustomerId = x.CustomerId.Value, MainEmail = x.To, CCEmails = x.Copy.ToList() }).ToList();
 
 			if (await CustomerService.BulkInviteCustomerToMarketplace(new BulkInviteCustomerToMarketplaceEmailModel
 			    {
@@ -265,7 +258,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 						To = firstContact,
 						NeedToParseEmailBody = true,
 						NeedToAttachPdf = true,
-                        CustomerId = _securityManager.CurrentUser?.Id,
+                        CustomerId = orderItem.SelectedOwner.Id,
 						UserId = _securityManager.CurrentUser?.Id,
 						IsSent = false
 					};

@@ -71,12 +71,12 @@ public class VendorCreditJournalEntryItemViewModel : EditViewModel<VendorCreditJ
     public bool IsEnableValidationChartOfAccount => Amount != null;
 
     [RequiredRule(IsEnableValidationProperty = nameof(IsEnableValidationChartOfAccount))]
-    public ChartOfAccountShortInfoDto ChartOfAccount { get => Model.ChartOfAccount; set { if (SetProperty(() => ChartOfAccount, () => Model.ChartOfAccount, Model, value)) Validate(() => Amount); } }
+    public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
 
     public bool IsEnableValidationAmount => ChartOfAccount != null;
 
     [RequiredRule(IsEnableValidationProperty = nameof(IsEnableValidationAmount))]
-    public decimal? Amount { get => Model.Amount; set { if (SetProperty(() => Amount, () => Model.Amount, Model, value)) Validate(() => ChartOfAccount); } }
+    public decimal? Amount => Model.Amount;
 
     public EntitySyncStatus SyncStatus => _syncStatus;
     EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }

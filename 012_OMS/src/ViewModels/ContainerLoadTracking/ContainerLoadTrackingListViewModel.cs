@@ -241,11 +241,19 @@ namespace OMS.ViewModels.ContainerLoadTracking
     }
 
     /// <summary>
-    /// These flags are changed only through ClearFilter here and are copied into the Filter on
-    /// every search.
+    /// These flags are copied into the Filter on every search.
     /// </summary>
-    public bool AttentionNeededOnly => _attentionNeededOnly;
-    public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
+    public bool AttentionNeededOnly
+    {
+      get => _attentionNeededOnly;
+      set { _attentionNeededOnly = value; RaisePropertyChanged(() => AttentionNeededOnly); }
+    }
+
+    public bool NoAttentionNeededOnly
+    {
+      get => _noAttentionNeededOnly;
+      set { _noAttentionNeededOnly = value; RaisePropertyChanged(() => NoAttentionNeededOnly); }
+    }
 
     public string CltNumber
     {

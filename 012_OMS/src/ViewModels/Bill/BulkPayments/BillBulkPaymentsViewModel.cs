@@ -249,38 +249,66 @@ namespace OMS.ViewModels.Bill.BulkPayments
         /// <summary>
         /// Gets PurchaseOrder Number Filter 
         /// </summary>
-        public string PurchaseOrderNumber => _purchaseOrderNumber;
+        public string PurchaseOrderNumber
+        {
+            get => _purchaseOrderNumber;
+            set => SetProperty(() => PurchaseOrderNumber, ref _purchaseOrderNumber, value);
+        }
 
         /// <summary>
         /// Gets Bill Number Filter 
         /// </summary>
-        public string BillNumber => _billNumber;
+        public string BillNumber
+        {
+            get => _billNumber;
+            set => SetProperty(() => BillNumber, ref _billNumber, value);
+        }
 
         /// <summary>
         /// Gets Bill Date Range Filter 
         /// </summary>
-        public DateRange BillDateRange => _billDateRange;
+        public DateRange BillDateRange
+        {
+            get => _billDateRange;
+            set => SetProperty(() => BillDateRange, ref _billDateRange, value);
+        }
 
         /// <summary>
         /// Gets Due Date Range Filter 
         /// </summary>
-        public DateRange DueDateRange => _dueDateRange;
+        public DateRange DueDateRange
+        {
+            get => _dueDateRange;
+            set => SetProperty(() => DueDateRange, ref _dueDateRange, value);
+        }
 
         /// <summary>
         /// Gets PurchaseOrder Date Range Filter 
         /// </summary>
-        public DateRange PurchaseOrderDateRange => _purchaseOrderDateRange;
+        public DateRange PurchaseOrderDateRange
+        {
+            get => _purchaseOrderDateRange;
+            set => SetProperty(() => PurchaseOrderDateRange, ref _purchaseOrderDateRange, value);
+        }
 
 
         /// <summary>
         /// Gets Discount Date Range
         /// </summary>
-        public DateRange DiscountDateRange => _discountDateRange;
+        public DateRange DiscountDateRange
+        {
+            get => _discountDateRange;
+            set => SetProperty(() => DiscountDateRange, ref _discountDateRange, value);
+        }
 
         /// <summary>
         /// Gets View Bills with Discount
         /// </summary>
-        public bool ViewWithDiscount => _viewWithDiscount;
+        public bool ViewWithDiscount
+        {
+            get => _viewWithDiscount;
+            set => SetProperty(() => ViewWithDiscount, ref _viewWithDiscount, value);
+        }
 
         /// <summary>
         /// Gets whether or not the Editing of Check/Credit Card Payment ID is set
@@ -321,27 +349,47 @@ namespace OMS.ViewModels.Bill.BulkPayments
         /// <summary>
         /// Gets Reference Number Filter
         /// </summary>
-        public string ReferenceNumber => _referenceNumber;
+        public string ReferenceNumber
+        {
+            get => _referenceNumber;
+            set => SetProperty(() => ReferenceNumber, ref _referenceNumber, value);
+        }
 
         /// <summary>
         /// Gets Open Bills Filter 
         /// </summary>
-        public bool OpenBillsFilter => _openBillsFilter;
+        public bool OpenBillsFilter
+        {
+            get => _openBillsFilter;
+            set => SetProperty(() => OpenBillsFilter, ref _openBillsFilter, value);
+        }
 
         /// <summary>
         /// Gets Proforma Bills Filter 
         /// </summary>
-        public bool ProformaBillsFilter => _proformaBillsFilter;
+        public bool ProformaBillsFilter
+        {
+            get => _proformaBillsFilter;
+            set => SetProperty(() => ProformaBillsFilter, ref _proformaBillsFilter, value);
+        }
 
         /// <summary>
         /// Gets Bills In Review Filter 
         /// </summary>
-        public bool BillsInReviewFilter => _billsInReviewFilter;
+        public bool BillsInReviewFilter
+        {
+            get => _billsInReviewFilter;
+            set => SetProperty(() => BillsInReviewFilter, ref _billsInReviewFilter, value);
+        }
 
         /// <summary>
         /// Gets Only With Suggested Filter
         /// </summary>
-        public bool OnlyWithSuggested => _onlyWithSuggested;
+        public bool OnlyWithSuggested
+        {
+            get => _onlyWithSuggested;
+            set => SetProperty(() => OnlyWithSuggested, ref _onlyWithSuggested, value);
+        }
 
         /// <summary>
         /// SubTotal of selected Items

@@ -210,6 +210,7 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         if (_messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
         {
             await _billService.DeleteBill(new DeleteBillModel { Id = SelectedModel.Id.Value });
+            Messenger.Send(EventMessageTypes.BillDeleted, SelectedModel.Id.Value);
             await RefreshData();
         }
     }

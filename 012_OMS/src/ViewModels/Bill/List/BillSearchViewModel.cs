@@ -178,15 +178,15 @@ namespace OMS.ViewModels.Bill.List
 
         #region Filter Properties
 
-        public string BillNumber => _billNumber;
+        public string BillNumber { get => _billNumber; set => _billNumber = value; }
 
-        public string CtlNumber => _ctlNumber;
+        public string CtlNumber { get => _ctlNumber; set => _ctlNumber = value; }
 
-        public string ContainerNumber => _containerNumber;
+        public string ContainerNumber { get => _containerNumber; set => _containerNumber = value; }
 
-        public string ItemDescription => _itemDescription;
+        public string ItemDescription { get => _itemDescription; set => _itemDescription = value; }
 
-        public DateRange BillDateRange => _billDateRange;
+        public DateRange BillDateRange { get => _billDateRange; set => _billDateRange = value; }
 
         public VendorListDto SelectedVendor { get => _selectedVendor; set => _selectedVendor = value; }
 
@@ -310,6 +310,7 @@ namespace OMS.ViewModels.Bill.List
             // reflects both without a manual refresh.
             Messenger.Register<BillModel>(EventMessageTypes.AddNewBill, AddedNewModel, this);
             Messenger.Register<long>(EventMessageTypes.BillDeleted, DeletedBill, this);
+            Messenger.Register<BillModel>(EventMessageTypes.BillEdited, AddedNewModel, this);
         }
 
         protected override void DestroyInternal()

@@ -268,6 +268,7 @@ public class LandedCostAddBillListViewModel : ListViewModel<LandedCostBillOrderL
         // Any deleted bill triggers a re-search, whatever its id, so the list never shows a
         // removed row.
         Messenger.Register<long>(EventMessageTypes.DeleteBill, DeletedBill, this);
+        Messenger.Register<long>(EventMessageTypes.BillDeleted, DeletedBill, this);
     }
 
     protected override void DestroyInternal()

@@ -85,9 +85,17 @@ namespace OMS.ViewModels.PurchaseOrder
             ? (SelectedBucket == PurchaseOrderBucket.Quoting ? Requests?.ColumnSelector : Orders?.ColumnSelector)
             : (SelectedTab == PurchaseOrderListTab.Open ? Requests?.ColumnSelector : Orders?.ColumnSelector);
 
-        public PurchaseOrderBucket? SelectedBucket => _selectedBucket;
+        public PurchaseOrderBucket? SelectedBucket
+        {
+            get => _selectedBucket;
+            set { if (SetProperty(ref _selectedBucket, value)) base.RefreshData().Forget(); }
+        }
 
-        public PurchaseOrderListTab SelectedTab => _selectedTab;
+        public PurchaseOrderListTab SelectedTab
+        {
+            get => _selectedTab;
+            set { if (SetProperty(ref _selectedTab, value)) base.RefreshData().Forget(); }
+        }
 
         private FilterPoMessage FilterPoMessage { get; set; }
 

@@ -431,7 +431,7 @@ namespace OMS.ViewModels.Bill.List
         public bool UseCategories { get; set; }
         public bool UseConsignments { get; set; }
         public bool CanViewSlt { get; set; }
-        public BillTabType SelectedSubType => _selectedSubType;
+        public BillTabType SelectedSubType { get => _selectedSubType; set { if (SetProperty(() => SelectedSubType, ref _selectedSubType, value)) Search().Forget(); } }
 
         /// <summary>
         /// Показывать Все ордера.

@@ -85,9 +85,17 @@ namespace OMS.ViewModels.PurchaseOrder
             ? (SelectedBucket == PurchaseOrderBucket.Quoting ? Requests?.ColumnSelector : Orders?.ColumnSelector)
             : (SelectedTab == PurchaseOrderListTab.Open ? Requests?.ColumnSelector : Orders?.ColumnSelector);
 
-        public PurchaseOrderBucket? SelectedBucket => _selectedBucket;
+        public PurchaseOrderBucket? SelectedBucket
+        {
+            get => _selectedBucket;
+            set { if (SetProperty(ref _selectedBucket, value)) base.RefreshData().Forget(); }
+        }
 
-        public PurchaseOrderListTab SelectedTab => _selectedTab;
+        public PurchaseOrderListTab SelectedTab
+        {
+            get => _selectedTab;
+            set { if (SetProperty(ref _selectedTab, value)) base.RefreshData().Forget(); }
+        }
 
         private FilterPoMessage FilterPoMessage { get; set; }
 
@@ -150,6 +158,7 @@ namespace OMS.ViewModels.PurchaseOrder
             // Both events trigger a full refresh of the current bucket or tab.
             Messenger.Register<PurchaseOrderModel>(EventMessageTypes.PurchaseOrderSaveAndSent, SaveAndSentPurchaseOrder, this);
             Messenger.Register<long?>(EventMessageTypes.PurchaseOrderChanged, UpdatePurchaseOrder, this);
+            Messenger.Register<bool>(EventMessageTypes.PurchaseOrderListRefresh, _ => UpdatePurchaseOrder(null), this);
 
             await base.RefreshData();
 

@@ -555,12 +555,12 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// <summary>
         /// Get property of IsExtendedSearch.
         /// </summary>
-        public bool IsExtendedSearch => _isExtendedSearch;
+        public bool IsExtendedSearch { get => _isExtendedSearch; set { _isExtendedSearch = value; RaisePropertyChanged(() => IsExtendedSearch); } }
 
         /// <summary>
         /// Get property of DateRange.
         /// </summary>
-        public DateRange DateRange => _dateRange;
+        public DateRange DateRange { get => _dateRange; set { _dateRange = value; RaisePropertyChanged(() => DateRange); } }
 
         /// <summary>
         /// Zone IDs chosen in the zone filter. A HashSet keeps each ID only once.
@@ -591,9 +591,9 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public string ShipTo { get => _shipTo; set { _shipTo = value; RaisePropertyChanged(() => ShipTo); } }
 
-        public ObservableRangeCollection<ShipOrderStatus> SelectedOrderStatuses => _selectedOrderStatuses;
+        public ObservableRangeCollection<ShipOrderStatus> SelectedOrderStatuses { get => _selectedOrderStatuses; set { _selectedOrderStatuses = value; RaisePropertyChanged(() => SelectedOrderStatuses); } }
 
-        public ObservableRangeCollection<PickedStatus> SelectedPickedStatuses => _selectedPickedStatuses;
+        public ObservableRangeCollection<PickedStatus> SelectedPickedStatuses { get => _selectedPickedStatuses; set { _selectedPickedStatuses = value; RaisePropertyChanged(() => SelectedPickedStatuses); } }
 
         /// <summary>
         /// Starts true, so all inventory statuses count as selected until the user narrows them.
@@ -605,7 +605,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// </summary>
         private bool _allAccountStatusesSelected = true;
 
-        public ObservableRangeCollection<OMS.Models.Shared.NameValueModel<QcSubStatus>> SelectedQcSubStatuses => _selectedQcSubStatuses;
+        public ObservableRangeCollection<OMS.Models.Shared.NameValueModel<QcSubStatus>> SelectedQcSubStatuses { get => _selectedQcSubStatuses; set { _selectedQcSubStatuses = value; RaisePropertyChanged(() => SelectedQcSubStatuses); } }
 
         public List<OMS.Models.Shared.NameValueModel<QcSubStatus>> QcSubStatusOptions { get => _qcSubStatusOptions; set { _qcSubStatusOptions = value; RaisePropertyChanged(() => QcSubStatusOptions); } }
 
@@ -644,9 +644,9 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public bool NoAttentionNeededOnly { get => _noAttentionNeededOnly; set { _noAttentionNeededOnly = value; RaisePropertyChanged(() => NoAttentionNeededOnly); } }
 
-        public bool Printed => _printed;
+        public bool Printed { get => _printed; set { _printed = value; RaisePropertyChanged(() => Printed); } }
 
-        public bool NotPrinted => _notPrinted;
+        public bool NotPrinted { get => _notPrinted; set { _notPrinted = value; RaisePropertyChanged(() => NotPrinted); } }
 
         public bool ChargeCC { get => _chargeCC; set { _chargeCC = value; RaisePropertyChanged(() => ChargeCC); } }
 
@@ -658,7 +658,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public bool HasNotLabel { get => _hasNotLabel; set { _hasNotLabel = value; RaisePropertyChanged(() => HasNotLabel); } }
 
-        public bool HasPartialLabel => _hasPartialLabel;
+        public bool HasPartialLabel { get => _hasPartialLabel; set { _hasPartialLabel = value; RaisePropertyChanged(() => HasPartialLabel); } }
 
         public bool HasNoRoute { get => _hasNoRoute; set { _hasNoRoute = value; RaisePropertyChanged(() => HasNoRoute); } }
 

@@ -41,7 +41,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
 	public CustomerTypeDto CustomerType { get => _customerType; set { _customerType = value; RaisePropertyChanged(() => CustomerType); } }
 
-	public ObservableRangeCollection<CompanySize> SelectedCompanySizes => _selectedCompanySizes;
+	public ObservableRangeCollection<CompanySize> SelectedCompanySizes { get => _selectedCompanySizes; set { _selectedCompanySizes = value; RaisePropertyChanged(() => SelectedCompanySizes); } }
 
 	public ObservableRangeCollection<SalesRepresentativeDto> SalesReps { get => _salesReps; set { _salesReps = value; RaisePropertyChanged(() => SalesReps); } }
 
@@ -49,11 +49,11 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
 	public SalesRepresentativeDto DefaultSalesRep { get; set; }
 
-	public bool WithoutCompanySize => _withoutCompanySize;
+	public bool WithoutCompanySize { get => _withoutCompanySize; set { _withoutCompanySize = value; RaisePropertyChanged(() => WithoutCompanySize); } }
 
-	public bool HasParentSalesOrder => _hasParentSalesOrder;
+	public bool HasParentSalesOrder { get => _hasParentSalesOrder; set { _hasParentSalesOrder = value; RaisePropertyChanged(() => HasParentSalesOrder); } }
 
-	public bool HasNoParent => _hasNoParent;
+	public bool HasNoParent { get => _hasNoParent; set { _hasNoParent = value; RaisePropertyChanged(() => HasNoParent); } }
 
 	public bool ExcludeChannels { get => _excludeChannels; set { _excludeChannels = value; RaisePropertyChanged(() => ExcludeChannels); } }
 

@@ -543,5 +543,35 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
         get { return GetAsyncCommand(() => AddLandedCostCommand, AddLandedCost); }
     }
 
+    public DelegateCommand ShowQuickViewCommand
+    {
+        get { return GetCommand<INameModel>(() => ShowQuickViewCommand, ShowQuickView); }
+    }
+
+    public DelegateCommand ShowCustomerQuickViewCommand
+    {
+        get { return GetCommand<long?>(() => ShowCustomerQuickViewCommand, ShowCustomerQuickView); }
+    }
+
+    public DelegateCommand ViewItemsCommand
+    {
+        get { return GetCommand(() => ViewItemsCommand, ViewItems, CanViewItems); }
+    }
+
+    public DelegateCommand BulkCloseTransferOrdersCommand
+    {
+        get { return GetCommand(() => BulkCloseTransferOrdersCommand, BulkCloseTransferOrders, CanBulkCloseTransferOrders); }
+    }
+
+    public DelegateCommand ShowSendEmailToTrackingCompaniesPanelCommand
+    {
+        get { return GetCommand(() => ShowSendEmailToTrackingCompaniesPanelCommand, ShowSendEmailToTrackingCompaniesPanel, CanShowSendEmailToTrackingCompaniesPanel); }
+    }
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchSalesRepByNameCommand
+    {
+        get { return GetAsyncCommand<SearchFilterModel>(() => SearchSalesRepByNameCommand, SearchSalesRepByName); }
+    }
+
     #endregion
 }

@@ -96,12 +96,12 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         }
 
         public ObservableCollection<NameDescriptionDto> Categories => _categories;
-        public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); RefreshView(); } }
 
         public bool UseCategories { get; set; }
 
         public bool SelectAll => _selectAll;
-        public ScheduleItemBillOfMaterialInfoViewModel SelectedItem => _selectedItem;
+        public ScheduleItemBillOfMaterialInfoViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
 
         public ICollectionView ItemsView
         {
@@ -113,7 +113,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
             }
         }
 
-        public NameDto Warehouse => _warehouse;
+        public NameDto Warehouse { get => _warehouse; set { _warehouse = value; RaisePropertyChanged(() => Warehouse); Refresh().Forget(); } }
 
         public ObservableRangeCollection<NameDto> Warehouses
         {

@@ -440,7 +440,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		}
 	}
 
-	public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
+	public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
 
 	public void SelectInternal(bool value)
 	{

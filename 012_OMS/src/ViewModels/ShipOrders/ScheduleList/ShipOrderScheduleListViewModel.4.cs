@@ -206,6 +206,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // The detail list is copied into a new collection before the popup flag is set, so the
             // popup binds to a filled list.
             _currentFulfillmentOrderInfo = new ObservableRangeCollection<ShipOrderFulfillmentOrderInfoDto>(model.DetailedInfo);
+            RaisePropertyChanged(() => CurrentFulfillmentOrderInfo);
             _showFulfillmentPopup = true;
         }
 

@@ -568,6 +568,11 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
         get { return GetCommand(() => ShowSendEmailToTrackingCompaniesPanelCommand, ShowSendEmailToTrackingCompaniesPanel, CanShowSendEmailToTrackingCompaniesPanel); }
     }
 
+    public DelegateCommand ShowFulfillmentInfoCommand
+    {
+        get { return GetCommand<ShipOrderFulfillmentModel>(() => ShowFulfillmentInfoCommand, ShowFulfillmentInfo); }
+    }
+
     public AsyncDelegateCommand<SearchFilterModel> SearchSalesRepByNameCommand
     {
         get { return GetAsyncCommand<SearchFilterModel>(() => SearchSalesRepByNameCommand, SearchSalesRepByName); }

@@ -76,6 +76,7 @@ namespace OMS.ViewModels.Settings
         public CustomerTypeDto CustomerType
         {
             get { return Model.CustomerType; }
+            set { SetProperty(() => CustomerType, () => Model.CustomerType, Model, value); }
         }
         public ObservableCollection<OrderPaymentTermSettingsDto> OrderPaymentTerms
         {
@@ -87,6 +88,7 @@ namespace OMS.ViewModels.Settings
         public OrderPaymentTermSettingsDto OrderPaymentTermSetting
         {
             get { return Model.OrderPaymentTermSetting; }
+            set { SetProperty(() => OrderPaymentTermSetting, () => Model.OrderPaymentTermSetting, Model, value); }
         }
 
         /// <summary>
@@ -98,6 +100,7 @@ namespace OMS.ViewModels.Settings
         public decimal? OrderAmountFrom
         {
             get { return Model.OrderAmountFrom; }
+            set { SetProperty(() => OrderAmountFrom, () => Model.OrderAmountFrom, Model, value); }
         }
         
         [RequiredRule]
@@ -105,6 +108,7 @@ namespace OMS.ViewModels.Settings
         public decimal? OrderAmountTo
         {
             get { return Model.OrderAmountTo; }
+            set { SetProperty(() => OrderAmountTo, () => Model.OrderAmountTo, Model, value); }
         }
 
         #endregion Properties

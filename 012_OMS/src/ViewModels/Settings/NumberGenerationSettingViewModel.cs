@@ -84,7 +84,7 @@ public class NumberGenerationSettingViewModel : EditViewModel<NumberGenerationSe
     [ActionRule(Order = 1, Action = nameof(ValidateLastNumber), ErrorMessageProperty = nameof(LastNumberErrorMessage), IsDisableValidationProperty = nameof(DisableValidation), RuleGroup = "Order Number Settings Tab")]
     [StringLengthRule(12, Order = 2, ErrorMessage = "Barcode too long",
         IsDisableValidationProperty = nameof(DisableStringLengthValidation), RuleGroup = "Order Number Settings Tab")]
-    public string LastNumber => Model.LastNumber;
+    public string LastNumber { get => Model.LastNumber; set => SetProperty(() => LastNumber, () => Model.LastNumber, Model, value); }
 
     public NumberGenerationSuffixType SuffixType => Model.SuffixType;
     public bool AddSuffixOnFirstDocument => Model.AddSuffixOnFirstDocument;

@@ -172,7 +172,19 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     /// A unit of measure is required only while CanUseUnitsOfMeasure is true.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(CanUseUnitsOfMeasure))]
-    public UnitOfMeasureDto SelectedUnitOfMeasure => Model.UnitOfMeasure;
+    public UnitOfMeasureDto SelectedUnitOfMeasure
+    {
+        get => Model.UnitOfMeasure;
+        set
+        {
+            // A picked unit converts the line's quantities and cost from the unit it replaces.
+            var oldMeasure = Model.UnitOfMeasure;
+            if (SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value))
+            {
+                RecalculateByUnitOfMeasure(oldMeasure, value);
+            }
+        }
+    }
 
     public virtual decimal Amount
     {

@@ -70,10 +70,11 @@ namespace OMS.ViewModels.Dashboard.Onboarding
             // for the current Category.
             var data = await _dashboardService.LoadOnboardingPlans(filter).ShowLoading(Wait);
 
-            // A new collection is created on every refresh instead of clearing the old one, so
-            // anything bound to Items holds the previous instance unless it reads the property
-            // again. Items returns _items, so the Add below goes into this new collection.
+            // A new collection is created on every refresh instead of clearing the old one, and
+            // its change is raised so the onboarding tab shows it. Items returns _items, so the Add
+            // below goes into this new collection.
             _items = new ObservableCollection<OnboardingItemViewModel>();
+            RaisePropertyChanged(() => Items);
             foreach (var item in data)
             {
                 // Plan types with no entry in the panel table get null here. Their item keeps its

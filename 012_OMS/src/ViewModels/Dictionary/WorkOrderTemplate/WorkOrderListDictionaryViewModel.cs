@@ -54,7 +54,7 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 			InitFilterParams();
 			// A newly added template triggers a reload, so the list shows it without a manual
 			// search.
-			Messenger.Register<WorkOrderModel>(EventMessageTypes.AddWorkOrderTemplate, AddedWorkOrderTemplate, this);
+			Messenger.Register<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel>(EventMessageTypes.AddWorkOrderTemplate, AddedWorkOrderTemplate, this);
 			await RefreshData();
 			return true;
 		}
@@ -80,7 +80,7 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 			_navigationExplorer.ShowWorkOrder();
 		}
 
-		private void AddedWorkOrderTemplate(WorkOrderModel model)
+		private void AddedWorkOrderTemplate(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel model)
 		{
 			RefreshData().Forget();
 		}

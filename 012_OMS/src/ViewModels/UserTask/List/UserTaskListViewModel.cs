@@ -352,6 +352,7 @@ namespace OMS.ViewModels.UserTask.List
             {
                 return _dueDateRange;
             }
+            set { _dueDateRange = value; RaisePropertyChanged(() => DueDateRange); }
         }
         public ObservableRangeCollection<UserDto> Users
         {
@@ -521,7 +522,7 @@ namespace OMS.ViewModels.UserTask.List
         {
             Groups = new ObservableRangeCollection<UserTaskGroupViewModel>();
 
-            Messenger.Register<bool>(Utils.Helpers.Messenger.EventMessageTypes.UserTaskUpdated,
+            Messenger.Register<bool>(Utils.Helpers.Messenger.EventMessageTypes.ReloadTask,
                 RefreshEventData, this);
 
             // Take = int.MaxValue loads every user in one call, so the assignee picker is not
@@ -709,7 +710,7 @@ namespace OMS.ViewModels.UserTask.List
 
         /// <summary>
         /// Groups are destroyed before the messenger registration is removed and the base teardown
-        /// runs. Without the Unregister call, UserTaskUpdated messages would keep refreshing this
+        /// runs. Without the Unregister call, ReloadTask messages would keep refreshing this
         /// instance after it is destroyed.
         /// </summary>
         protected override void DestroyInternal()

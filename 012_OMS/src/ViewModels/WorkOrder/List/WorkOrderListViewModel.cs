@@ -200,6 +200,9 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
     protected override async Task<bool> InitializeInternal()
     {
         var result = await base.InitializeInternal();
+        // The work order editor's save and delete reload the list.
+        Messenger.Register<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel>(EventMessageTypes.AddedWorkOrder, AddedWorkOrder, this);
+        Messenger.Register<long?>(EventMessageTypes.WorkOrderDeleted, WorkOrderDeleted, this);
         return result;
     }
 
@@ -266,7 +269,7 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
         });
     }
 
-    private void AddedWorkOrder(WorkOrderModel model)
+    private void AddedWorkOrder(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel model)
     {
         RefreshData().Forget();
     }

@@ -283,6 +283,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
                 }
                 
                 IsEmptyItem = value is null;
+                ParentViewModel?.CheckAddBillOfMaterial();
                 // Units can be used if either the item itself or its loaded info carries a unit.
                 CanUseUnitsOfMeasure = value?.UnitOfMeasure is not null || value?.AdditionalInfo?.UnitOfMeasure is not null;
                 // Assigning the unit goes through the async setter, so any conversion starts here

@@ -122,6 +122,14 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             {
                 return Model.Category;
             }
+            set
+            {
+                if (SetProperty(() => SelectedCategory, () => Model.Category, Model, value))
+                {
+                    RaisePropertyChanged(() => Description);
+                    ParentViewModel?.CheckAddCategory();
+                }
+            }
         }
 
         public WorkOrderProductionFlowModel ProductionFlow

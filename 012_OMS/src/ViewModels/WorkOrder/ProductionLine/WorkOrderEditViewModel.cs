@@ -114,8 +114,8 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     private WorkOrderFromSaleOrderSeedModel _saleOrderSeed;
 
     private ObservableRangeCollection<SellingItemModel> _items;
-    private ObservableRangeCollection<WorkOrderProductionFlowItemViewModel> _productionFlowItems;
-    private ObservableRangeCollection<WorkOrderBillOfMaterialViewModel> _billOfMaterials;
+    private ObservableRangeCollection<WorkOrderProductionFlowItemViewModel> _productionFlowItems = new();
+    private ObservableRangeCollection<WorkOrderBillOfMaterialViewModel> _billOfMaterials = new();
     private ICollectionView _billOfMaterialsView;
     private ObservableRangeCollection<WorkOrderTemplateListItemDto> _templates;
     private WorkOrderProductionFlowItemViewModel _selectedProductionFlow;
@@ -133,7 +133,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     private UnitOfMeasureDto _lastSelectedDisplayUnitOfMeasure;
     private ObservableRangeCollection<UnitOfMeasureDto> _displayUnitOfMeasures;
     private IList<long> _ticketIdsForRemove;
-    private ObservableRangeCollection<WorkOrderCategoryViewModel> _categories;
+    private ObservableRangeCollection<WorkOrderCategoryViewModel> _categories = new();
     private bool _selectedAllCategories;
     private WorkOrderBillOfMaterialsTabs _selectedBomTab;
     private WorkOrderCategoryViewModel _selectedCategory;
@@ -391,6 +391,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         {
             _selectedBomTab = value;
             RaisePropertyChanged(() => SelectedBomTab);
+            RefreshView().Forget();
         }
     }
 
@@ -1292,6 +1293,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     {
         var selected = GetSelectedBillOfMaterials();
         BillOfMaterials.RemoveRange(selected);
+        CheckAddBillOfMaterial();
     }
 
     private bool CanDeleteBillOfMaterial()
@@ -1424,9 +1426,11 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
         _billOfMaterials.Clear();
         _billOfMaterials.AddRange(billOfMaterialItems);
+        CheckAddBillOfMaterial();
 
         _categories.Clear();
         _categories.AddRange(categoryItems);
+        CheckAddCategory();
 
         SelectedCategory = Categories?.FirstOrDefault(x => !x.IsEmptyItem);
 
@@ -1578,6 +1582,10 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             {
                 Messenger.Send(EventMessageTypes.AddWorkOrderTemplate, Model);
             }
+            else
+            {
+                Messenger.Send(EventMessageTypes.AddedWorkOrder, Model);
+            }
 
             if (close)
             {
@@ -1641,6 +1649,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         if (save is not null)
         {
             window?.SetGuiParameters("Data", Model);
+            Messenger.Send(EventMessageTypes.WorkOrderDeleted, Model.Id);
             Destroyed?.Raise(this, EventArgs.Empty);
             window?.Close();
             Saved?.Invoke(this, EventArgs.Empty);

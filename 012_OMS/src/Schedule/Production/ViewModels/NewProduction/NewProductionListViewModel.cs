@@ -195,7 +195,7 @@ namespace OMS.Schedule.Production.ViewModels.NewProduction
 
         public bool SelectAll => _selectAll;
 
-        public DateRange DateRange => _dateRange;
+        public DateRange DateRange { get => _dateRange; set { _dateRange = value; RaisePropertyChanged(() => DateRange); } }
 
         public CustomerShortDto Customer { get => _customer; set { _customer = value; RaisePropertyChanged(() => Customer); } }
 

@@ -207,8 +207,8 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
 
     public StartProductionPanelViewModel StartProductionPanelViewModel { get; private set; }
 
-    public bool OnlyShippingScheduled => _onlyShippingScheduled;
-    public bool Unread => _unread;
+    public bool OnlyShippingScheduled { get => _onlyShippingScheduled; set => SetProperty(() => OnlyShippingScheduled, ref _onlyShippingScheduled, value); }
+    public bool Unread { get => _unread; set => SetProperty(() => Unread, ref _unread, value); }
     public LandedCostProductionInfoDetailedViewModel LandedCostProductionInfoDetailedViewModel { get; private set; }
 
     #endregion

@@ -92,6 +92,19 @@ namespace OMS.ViewModels.Dashboard.Onboarding.DetailedPanels
         protected override async Task InitData(object param)
         {
             await base.InitData(param);
+
+            // The dashboard hands { item, value type } once it has checked them; the first page
+            // loads at once.
+            if (param is object[] { Length: 2 } values && values[0] is OnboardingItemViewModel model && values[1] is OnboardingValueType valueType)
+            {
+                _model = model;
+                ValueType = valueType;
+                _items = new ObservableRangeCollection<OnboardingPlanDetailDto>();
+                CanLoad = true;
+                await LoadInternal();
+            }
+
+            RaisePropertiesChanged();
         }
 
         protected override void ClearDataInternal()

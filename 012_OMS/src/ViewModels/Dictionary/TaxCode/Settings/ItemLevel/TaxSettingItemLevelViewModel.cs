@@ -164,6 +164,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
                 var warehouses = Model.Warehouses;
                 return warehouses?.ToList();
             }
+            set { SetProperty(() => SelectedWarehouses, () => Model.Warehouses, Model, value); CheckEmpty(); }
         }
 
         #endregion

@@ -493,7 +493,10 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     public TaxCodeDto NonTaxable { get; set; }
 
     public ObservableRangeCollection<TaxCodeDto> TaxCodes { get => _taxCodes; set => _taxCodes = value; }
-    public TaxCodeDto SelectedTaxCode => _selectedTaxCode;
+    /// <summary>
+    /// A pick is stored as the customer's tax code id, which the save sends.
+    /// </summary>
+    public TaxCodeDto SelectedTaxCode { get => _selectedTaxCode; set { _selectedTaxCode = value; Model.TaxCodeId = value?.Id; RaisePropertyChanged(() => SelectedTaxCode); } }
 
     private bool _isAccountNumberUnique = true;
     public bool IsAccountNumberUnique { get => _isAccountNumberUnique; set => _isAccountNumberUnique = value; }

@@ -15,6 +15,7 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.Settings;
 using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Managers;
 using SimpleInjector;
@@ -570,6 +571,10 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             // Other clients are told to reload company settings only after everything on this side
             // has been applied. A client that reloads then sees the final state.
             await _clearCompanySettingsHub.ClearCompanySettings();
+            // Open screens that follow the company settings (the shipping schedule, settings and
+            // price level bindings) read them again.
+            Messenger.Send(EventMessageTypes.CompanySettingsSaved, Model);
+            Messenger.Send(EventMessageTypes.ReloadResourcesCompanySettings, Model);
             // The window closes only after every step has succeeded; the close passes a null
             // result.
             _navigationExplorer.CloseWindow(window, null);

@@ -100,10 +100,10 @@ namespace OMS.ViewModels.AssemblyOrder.List
 
         public AssemblyOrderQuickViewDetailedPanelViewModel AssemblyOrderQuickViewDetailedPanel { get; set; }
 
-        public AssemblyOrderBucket Bucket => _bucket;
+        public AssemblyOrderBucket Bucket { get => _bucket; set { _bucket = value; RaisePropertyChanged(() => Bucket); } }
         public SearchItemViewModel SearchItemViewModel { get; }
-        public string AONumber => _aoNumber;
-        public DateRange AODateRange => _aoDateRange;
+        public string AONumber { get => _aoNumber; set { _aoNumber = value; RaisePropertyChanged(() => AONumber); } }
+        public DateRange AODateRange { get => _aoDateRange; set { _aoDateRange = value; RaisePropertyChanged(() => AODateRange); } }
 
         public bool ViewAll
         {

@@ -338,7 +338,7 @@ namespace OMS.ViewModels.Item.List
 
         public NameDto SelectedDepartmentFilter { get => _selectedDepartmentFilter; set { _selectedDepartmentFilter = value; RaisePropertyChanged(() => SelectedDepartmentFilter); } }
 
-        public bool WithNoDepartment => _withNoDepartment;
+        public bool WithNoDepartment { get => _withNoDepartment; set { _withNoDepartment = value; RaisePropertyChanged(() => WithNoDepartment); } }
 
         public bool FilterBrandByDepartment => _filterBrandByDepartment;
 
@@ -350,11 +350,11 @@ namespace OMS.ViewModels.Item.List
             set { _categories = value; RaisePropertyChanged(() => Categories); }
         }
 
-        public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
         
-        public bool IncludeAllCategories => _includeAllCategories;
+        public bool IncludeAllCategories { get => _includeAllCategories; set { _includeAllCategories = value; RaisePropertyChanged(() => IncludeAllCategories); } }
 
-        public bool WithNoCategories => _withNoCategories;
+        public bool WithNoCategories { get => _withNoCategories; set { _withNoCategories = value; RaisePropertyChanged(() => WithNoCategories); } }
 
         public List<ItemType> SelectedItemTypes
         {
@@ -368,11 +368,11 @@ namespace OMS.ViewModels.Item.List
             set { _brands = value; RaisePropertyChanged(() => Brands); }
         }
 
-        public ObservableCollection<BrandDto> SelectedBrands => _selectedBrands;
+        public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
         
-        public bool IncludeAllBrands => _includeAllBrands;
+        public bool IncludeAllBrands { get => _includeAllBrands; set { _includeAllBrands = value; RaisePropertyChanged(() => IncludeAllBrands); } }
 
-        public bool WithNoBrands => _withNoBrands;
+        public bool WithNoBrands { get => _withNoBrands; set { _withNoBrands = value; RaisePropertyChanged(() => WithNoBrands); } }
 
         public bool FilterCategoryByBrand => _filterCategoryByBrand;
 

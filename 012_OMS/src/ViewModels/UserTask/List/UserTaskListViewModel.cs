@@ -227,6 +227,7 @@ namespace OMS.ViewModels.UserTask.List
             {
                 return _viewAll;
             }
+            set { _viewAll = value; RaisePropertyChanged(() => ViewAll); }
         }
         public bool CanUnselectAllStatuses
         {

@@ -1585,6 +1585,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             else
             {
                 Messenger.Send(EventMessageTypes.AddedWorkOrder, Model);
+                Messenger.Send(EventMessageTypes.WorkorderSaved, Model.Id.GetValueOrDefault());
             }
 
             if (close)

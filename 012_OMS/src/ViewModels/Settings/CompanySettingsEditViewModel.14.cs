@@ -155,10 +155,10 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     public bool PurchaseOrderPaymentTermsRequired => Model.PurchaseOrderPaymentTermsRequired;
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureSetShortDto SizeUnitOfMeasureSet => Model.PackageSizeUnitOfMeasureSet;
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureSetShortDto SizeUnitOfMeasureSet { get => Model.PackageSizeUnitOfMeasureSet; set => SetProperty(() => SizeUnitOfMeasureSet, () => Model.PackageSizeUnitOfMeasureSet, Model, value); }
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureSetShortDto WeightUnitOfMeasureSet => Model.PackageWeightUnitOfMeasureSet;
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureSetShortDto WeightUnitOfMeasureSet { get => Model.PackageWeightUnitOfMeasureSet; set => SetProperty(() => WeightUnitOfMeasureSet, () => Model.PackageWeightUnitOfMeasureSet, Model, value); }
     
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]

@@ -88,7 +88,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     public bool NotifyCustomerContactsIfSoWasShippedFromApp => Model.NotifyCustomerContactsIfSoWasShippedFromApp;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerContactsIfSoWasShippedFromApp))]
-    public EmailTemplateDto NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate;
+    public EmailTemplateDto NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate { get => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate; set => SetProperty(() => NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate, () => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate, Model, value); }
 
 
     public bool NotifyCustomerAfterPayingByLink => Model.NotifyCustomerAfterPayingByLink;

@@ -52,7 +52,16 @@ public class WorkOrderUnreserveSaleOrderViewModel : EditViewModel<WorkOrderSaleO
     /// Validation rejects an unreserve quantity above MaxQty.
     /// </summary>
     [LessThanOrEqualsNumericRule(OppositeProperty = nameof(MaxQty))]
-    public decimal? UnreserveQty => _unreserveQty;
+    public decimal? UnreserveQty
+    {
+        get => _unreserveQty;
+        set
+        {
+            // The panel's Save checks the quantities of all rows, so it is told of a change.
+            if (SetProperty(() => UnreserveQty, ref _unreserveQty, value))
+                ParentViewModel?.RaiseCanExecuteChanged();
+        }
+    }
 
     private void Open()
     {

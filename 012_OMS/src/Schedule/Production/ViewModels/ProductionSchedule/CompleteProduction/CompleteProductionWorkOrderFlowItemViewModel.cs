@@ -77,13 +77,13 @@ public partial class CompleteProductionWorkOrderFlowItemViewModel : EditViewMode
     /// </summary>
     [RequiredRule(Order = 0)] public int Priority => Model.Priority;
 
-    [RequiredRule(Order = 0)] public PerformerDto Performer => Model.Performer;
+    [RequiredRule(Order = 0)] public PerformerDto Performer { get => Model.Performer; set => SetProperty(() => Performer, () => Model.Performer, Model, value); }
 
     [RequiredRule(Order = 0)] public DateTime Date => Model.Date;
 
     public decimal CompletedQty => Model.CompletedQty;
 
-    [RequiredRule(Order = 0)] public decimal? ReceiveQty => Model.ReceiveQty;
+    [RequiredRule(Order = 0)] public decimal? ReceiveQty { get => Model.ReceiveQty; set => SetProperty(() => ReceiveQty, () => Model.ReceiveQty, Model, value); }
 
     public WorkOrderTicketStatus Status => Model.Status;
 

@@ -92,21 +92,31 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
         /// <summary>
+        /// An entry makes the row a filled one, which the dialog validates and applies, and the
+        /// dialog's Apply is checked again.
+        /// </summary>
+        private void SetNotEmpty()
+        {
+            IsEmptyItem = false;
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
         /// Склад
         /// </summary>
         [RequiredRule]
-        public NameDto Warehouse => Model.Warehouse;
+        public NameDto Warehouse { get => Model.Warehouse; set { SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); SetNotEmpty(); } }
 
         /// <summary>
         /// Заказчик
         /// </summary>
-        public CustomerShortDto Customer => Model.Customer;
+        public CustomerShortDto Customer { get => Model.Customer; set { SetProperty(() => Customer, () => Model.Customer, Model, value); SetNotEmpty(); } }
 
         /// <summary>
         /// Required only matters for rows the parent validates, which are those not marked empty.
         /// </summary>
         [RequiredRule]
-        public decimal? Qty => Model.Qty;
+        public decimal? Qty { get => Model.Qty; set { SetProperty(() => Qty, () => Model.Qty, Model, value); SetNotEmpty(); } }
         
         /// <summary>
         /// Список заказчиков

@@ -253,6 +253,7 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
     {
         // A new payout starts with empty cash register and vendor payout parts and today's date,
         // and picks the user's current register and the first pay-out account by default.
+        InitModel();
         if (!HasId)
         {
             Model.CashRegisterPayOut = new PayOutsCashRegisterPayOutModel();

@@ -336,12 +336,13 @@ namespace OMS.ViewModels.Deposit
                 }
             }
 
-            // Saved items and hand-added items each go once into the deposit lines.
+            // Saved items and hand-added items each go once into the deposit lines: a saved item as
+            // its own transaction, an added one from what was typed in its row.
             // SelectedChartOfAccount is assumed non-null here, which CanMakeDeposit enforces.
             var success = await _depositService.MakeDepositAsync(
                 SelectedChartOfAccount.Id.Value,
                 accountingTransactions,
-                AccountTransactions.Where(x => x.IsNew == false).Select(x => x.GetDepositModel())
+                AccountTransactions.Where(x => x.IsNew == false).Select(x => new DepositItemDto { Id = x.Id, Date = x.Date, CustomerId = x.CustomerId, Amount = x.Amount })
                     .Concat(AccountTransactions.Where(x => x.IsNew).Select(x => x.GetDepositModel()))
                     .ToArray(),
                 DepositDate);

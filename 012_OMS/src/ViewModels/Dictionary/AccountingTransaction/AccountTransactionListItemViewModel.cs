@@ -130,10 +130,25 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
             get => SelectedCustomer != null;
         }
         [RequiredRule(IsDisableValidationProperty = "IsDisableCustomerValidation")]
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+        public CustomerShortDto SelectedCustomer
+        {
+            get => _selectedCustomer;
+            set
+            {
+                if (SetProperty(() => SelectedCustomer, ref _selectedCustomer, value))
+                {
+                    Validate(() => SelectedVendor);
+                    RaiseCanExecuteChanged();
+                }
+            }
+        }
 
         [RequiredRule]
-        public PaymentMethodType? SelectedPaymentMethod => _selectedPaymentMethod;
+        public PaymentMethodType? SelectedPaymentMethod
+        {
+            get => _selectedPaymentMethod;
+            set => SetProperty(() => SelectedPaymentMethod, ref _selectedPaymentMethod, value);
+        }
 
         public ObservableRangeCollection<VendorListDto> Vendors
         {
@@ -146,7 +161,18 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         }
 
         [RequiredRule(IsDisableValidationProperty = "IsDisableVendorValidation")]
-        public VendorListDto SelectedVendor => _vendor;
+        public VendorListDto SelectedVendor
+        {
+            get => _vendor;
+            set
+            {
+                if (SetProperty(() => SelectedVendor, ref _vendor, value))
+                {
+                    Validate(() => SelectedCustomer);
+                    RaiseCanExecuteChanged();
+                }
+            }
+        }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
         {
@@ -159,7 +185,11 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         }
 
         [RequiredRule]
-        public ChartOfAccountShortInfoDto SelectedChartOfAccount => _selectedChartOfAccount;
+        public ChartOfAccountShortInfoDto SelectedChartOfAccount
+        {
+            get => _selectedChartOfAccount;
+            set => SetProperty(() => SelectedChartOfAccount, ref _selectedChartOfAccount, value);
+        }
 
         /// <summary>
         /// True only for receivable or payable accounts; false while no account is chosen.
@@ -184,7 +214,17 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         }
 
         [RequiredRule]
-        public decimal? NewDepositAmount => _newDepositAmount;
+        public decimal? NewDepositAmount
+        {
+            get => _newDepositAmount;
+            set
+            {
+                if (SetProperty(() => NewDepositAmount, ref _newDepositAmount, value))
+                {
+                    ParentViewModel?.RecalculateTotal();
+                }
+            }
+        }
 
         public AccountTransactionsListViewModel ParentViewModel
         {
@@ -324,6 +364,15 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         }
 
         #region Methods
+
+        /// <summary>
+        /// A row's checks decide whether its list can act (Make Deposit reads the added rows' errors), so the list re-checks too.
+        /// </summary>
+        public override void RaiseCanExecuteChanged()
+        {
+            base.RaiseCanExecuteChanged();
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
 
         /// <summary>
         /// Pass raise false when the parent itself sets the selection, to avoid a callback back

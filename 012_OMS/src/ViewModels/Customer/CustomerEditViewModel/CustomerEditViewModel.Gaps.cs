@@ -7,6 +7,7 @@ using OMS.Domain.Models.Customer;
 using OMS.Models.Shared.Customer;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
+using OMS.Utils.Helpers.Messenger;
 using OMS.UserControls.Customer.Dialogs;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
@@ -174,6 +175,9 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             {
                 await ResolveChildPriceConflicts(result.PriceConflicts);
             }
+
+            // The customer list reloads its rows on this message.
+            Messenger.Send(EventMessageTypes.CustomerModified, result.Customer);
 
             if (isQuickSave)
             {

@@ -39,6 +39,7 @@ using OMS.ViewModels.Core.Managers.CustomOrderData;
 using OMS.ViewModels.Customer.DetailedPanels;
 using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.TransactionPanel;
+using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.CustomerCredit.Edit
 {
@@ -195,6 +196,9 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 {
                     return false;
                 }
+
+                // The credit list reloads on this message.
+                Messenger.Send(EventMessageTypes.CustomerCreditApproved, Model);
 
                 // The offer to apply available credit uses the view model's current Total.
                 if (results.VendorCreditNeedToApply)

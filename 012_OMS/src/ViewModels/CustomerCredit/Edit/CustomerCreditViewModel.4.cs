@@ -37,6 +37,7 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Reports;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.Domain.Helpers;
+using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.CustomerCredit.Edit;
 
@@ -45,6 +46,12 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     private async Task<bool> DeleteOrder(BaseChildControl baseChildControl)
     {
         bool? customResult = await DeleteOrderWithoutMessage();
+        if (customResult == true)
+        {
+            // The credit list drops the row on this message.
+            Messenger.Send(EventMessageTypes.CustomerCreditDeleted, Model.Id);
+        }
+
         // Syncing happens only when the delete succeeded and the order came from the credit card
         // processor; in every other case the delete result is returned as it is, with null read as
         // false.

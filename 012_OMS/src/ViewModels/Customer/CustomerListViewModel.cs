@@ -243,7 +243,15 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
     public bool SelectAll => _selectAll;
 
-    public KeyValuePair<string, ActiveState> SelectedActiveState => _selectedActiveState;
+    public KeyValuePair<string, ActiveState> SelectedActiveState
+    {
+        get => _selectedActiveState;
+        set
+        {
+            _selectedActiveState = value;
+            RaisePropertyChanged(() => SelectedActiveState);
+        }
+    }
 
     public CustomerTransactionListViewModel CustomerTransactionList
     {
@@ -315,9 +323,25 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         }
     }
 
-    public bool OnlyOpenBalance => _onlyOpenBalance;
+    public bool OnlyOpenBalance
+    {
+        get => _onlyOpenBalance;
+        set
+        {
+            _onlyOpenBalance = value;
+            RaisePropertyChanged(() => OnlyOpenBalance);
+        }
+    }
 
-    public bool QbBalance => _qbBalance;
+    public bool QbBalance
+    {
+        get => _qbBalance;
+        set
+        {
+            _qbBalance = value;
+            RaisePropertyChanged(() => QbBalance);
+        }
+    }
 
     public bool ShowQbBalanceWarning
     {
@@ -331,12 +355,36 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
     public bool IncludeProformaInvoicesInCustomerBalanceDefault { get; set; }
 
-    public bool IncludeProformaInvoices => _includeProformaInvoices;
+    public bool IncludeProformaInvoices
+    {
+        get => _includeProformaInvoices;
+        set
+        {
+            _includeProformaInvoices = value;
+            RaisePropertyChanged(() => IncludeProformaInvoices);
+        }
+    }
 
     public bool IncludeInReviewInvoicesInCustomerBalanceDefault { get; set; }
-    public bool IncludeInReviewInvoices => _includeInReviewInvoices;
+    public bool IncludeInReviewInvoices
+    {
+        get => _includeInReviewInvoices;
+        set
+        {
+            _includeInReviewInvoices = value;
+            RaisePropertyChanged(() => IncludeInReviewInvoices);
+        }
+    }
 
-    public bool CalculateCustomerBalance => _calculateCustomerBalance;
+    public bool CalculateCustomerBalance
+    {
+        get => _calculateCustomerBalance;
+        set
+        {
+            _calculateCustomerBalance = value;
+            RaisePropertyChanged(() => CalculateCustomerBalance);
+        }
+    }
 
     public string Name
     {

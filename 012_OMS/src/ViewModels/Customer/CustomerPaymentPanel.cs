@@ -200,6 +200,8 @@ namespace OMS.ViewModels.Customer
             // The reset runs before the await, so the form is cleared even if the balance refresh
             // fails.
             PaymentPanel.PaymentViewModel.Reset();
+            // The customer's transaction list reloads on this message, so the saved payment shows.
+            Messenger.Send(EventMessageTypes.CustomerTransactionsChanged, true);
             if (PaymentPanel.OwnerId != null)
             {
                 var balance = await _customerService.GetCustomerBalance(PaymentPanel.OwnerId.Value, false, false);

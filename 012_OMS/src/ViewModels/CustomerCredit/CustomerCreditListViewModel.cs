@@ -464,13 +464,37 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
     private ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> _attentionNeededReasons;
 
     private bool _attentionNeededOnly;
-    public bool AttentionNeededOnly => _attentionNeededOnly;
+    public bool AttentionNeededOnly
+    {
+        get => _attentionNeededOnly;
+        set
+        {
+            _attentionNeededOnly = value;
+            RaisePropertyChanged(() => AttentionNeededOnly);
+        }
+    }
 
     private bool _noAttentionNeededOnly;
-    public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
+    public bool NoAttentionNeededOnly
+    {
+        get => _noAttentionNeededOnly;
+        set
+        {
+            _noAttentionNeededOnly = value;
+            RaisePropertyChanged(() => NoAttentionNeededOnly);
+        }
+    }
 
     private bool _createdFromRouteOnly;
-    public bool CreatedFromRouteOnly => _createdFromRouteOnly;
+    public bool CreatedFromRouteOnly
+    {
+        get => _createdFromRouteOnly;
+        set
+        {
+            _createdFromRouteOnly = value;
+            RaisePropertyChanged(() => CreatedFromRouteOnly);
+        }
+    }
 
     public override string NoItemsMessage => OMS.Resources.Dictionary.l_creditsNotFound;
 

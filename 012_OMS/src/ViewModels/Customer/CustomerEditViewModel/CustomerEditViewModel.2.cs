@@ -29,6 +29,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using OMS.Domain.Helpers;
+using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Customer.CustomerEditViewModel
 {
@@ -423,6 +424,8 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             if (response == null)
                 return;
 
+            // The customer list refreshes its lock icons on this message.
+            Messenger.Send(EventMessageTypes.CustomerAccountLockChanged, Model.Id.Value);
             await LoadAccountLockSummary();
         }
 

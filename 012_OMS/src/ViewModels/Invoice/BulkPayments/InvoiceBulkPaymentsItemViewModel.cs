@@ -161,12 +161,33 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         [RequiredRule(Order = 0, IsDisableValidationProperty = "NotNeedPaymentAmount")]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = "NotNeedPaymentAmount")]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = "OpenBalance", IsDisableValidationProperty = "NotNeedPayment")]
-        public decimal? Payment { get => Model.Payment; set => SetProperty(() => Payment, () => Model.Payment, Model, value); }
+        public decimal? Payment
+        {
+            get => Model.Payment;
+            set
+            {
+                // A typed amount is counted into the screen's totals, as a typed write-off is.
+                if (SetProperty(() => Payment, () => Model.Payment, Model, value))
+                {
+                    ParentViewModel?.UpdateTotal();
+                }
+            }
+        }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = "NotNeedCreditAmount")]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = "NotNeedCreditAmount")]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = "OpenBalance", IsDisableValidationProperty = "NotNeedPayment")]
-        public decimal? CreditAmount { get => _creditAmount; set => SetProperty(() => CreditAmount, ref _creditAmount, value); }
+        public decimal? CreditAmount
+        {
+            get => _creditAmount;
+            set
+            {
+                if (SetProperty(() => CreditAmount, ref _creditAmount, value))
+                {
+                    ParentViewModel?.UpdateTotal();
+                }
+            }
+        }
 
 		public string PaymentTermsType => Model.PaymentTermsType;
 

@@ -71,11 +71,19 @@ public class DamagedItemItemViewModel : EditViewModel<DamagedItemModel>
     /// Required checks are switched off while IsEmptyItem is true, so blank rows never block Apply.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(IsEmptyItem))]
-    public NameDto DamageType => Model?.DamageType;
+    public NameDto DamageType
+    {
+        get => Model?.DamageType;
+        set { if (SetProperty(() => DamageType, () => Model.DamageType, Model, value)) ItemFilled(); }
+    }
 
     [RequiredRule(IsDisableValidationProperty = nameof(IsEmptyItem))]
     [NotNegativeRule(IsDisableValidationProperty = nameof(IsEmptyItem))]
-    public decimal? Qty => Model?.Qty;
+    public decimal? Qty
+    {
+        get => Model?.Qty;
+        set { if (SetProperty(() => Qty, () => Model.Qty, Model, value)) ItemFilled(); }
+    }
 
     public ObservableRangeCollection<NameDto> DamageTypes
     {
@@ -106,6 +114,18 @@ public class DamagedItemItemViewModel : EditViewModel<DamagedItemModel>
 
         // The result tells the caller whether more pages may exist; an empty page ends paging.
         return damageTypes.Any();
+    }
+
+    /// <summary>
+    /// A row that took a damage type or qty is no longer blank: it is validated and applied, a new blank row follows,
+    /// and the parent's remainder, sum warning and Apply follow it.
+    /// </summary>
+    private void ItemFilled()
+    {
+        IsEmptyItem = false;
+        ParentViewModel?.CheckAddNewItem();
+        ParentViewModel?.RaisePropertyChanged(nameof(DamagedItemViewModel.RmaQty));
+        ParentViewModel?.RaisePropertyChanged(nameof(DamagedItemViewModel.ShowSumWarning));
     }
 
     private void RemoveItem()

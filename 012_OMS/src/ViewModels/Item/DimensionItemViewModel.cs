@@ -67,7 +67,11 @@ public class DimensionItemViewModel : EditViewModel<ItemDimensionModel>
         set => _dimensionValues = value;
     }
 
-    public DimensionDto SelectedDimension => _selectedDimension;
+    public DimensionDto SelectedDimension
+    {
+        get => _selectedDimension;
+        set => SetProperty(() => SelectedDimension, ref _selectedDimension, value);
+    }
 
     /// <summary>
     /// Rows with no dimension chosen are never required to have a value. The same applies when the
@@ -77,7 +81,18 @@ public class DimensionItemViewModel : EditViewModel<ItemDimensionModel>
     public bool DisableDimensionValidation => SelectedDimension == null || ParentViewModel.ParentViewModel.IsDimensionSet;
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableDimensionValidation))]
-    public DimensionValueDto SelectedDimensionValue => _selectedDimensionValue;
+    public DimensionValueDto SelectedDimensionValue
+    {
+        get => _selectedDimensionValue;
+        set => SetProperty(() => SelectedDimensionValue, ref _selectedDimensionValue, value);
+    }
+
+    public override void RaiseCanExecuteChanged()
+    {
+        // The panel's Save depends on the rows' picks, so it is refreshed along with the row's own commands.
+        ParentViewModel?.RaiseCanExecuteChanged();
+        base.RaiseCanExecuteChanged();
+    }
 
     /// <summary>
     /// Sets the fields directly and raises no change notification, so call it before Initialize.

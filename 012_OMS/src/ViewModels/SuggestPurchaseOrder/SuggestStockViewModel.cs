@@ -1093,7 +1093,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
                 saveModels = saveModels.Where(x => x.PORequest > 0).ToList();
                 if (saveModels.Count > 0)
                 {
-                    Messenger.Send(EventMessageTypes.PurchaseOrderSuggestedItemsCreated, saveModels);
+                    Messenger.Send(EventMessageTypes.PurchaseOrderAddedFromTransferredOrderPurchaseSuggestions, saveModels);
                 }
                 else
                 {
@@ -1121,7 +1121,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
                 saveModels = saveModels.Where(x => x.TransferQty > 0).ToList();
                 if (saveModels.Count > 0)
                 {
-                    Messenger.Send(EventMessageTypes.TransferOrderRequestCreated, saveModels);
+                    Messenger.Send(EventMessageTypes.TransferOrderStockSuggested, saveModels);
                 }
                 else
                 {
@@ -1182,6 +1182,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
                         ToId = viewModel.Warehouse?.Id ?? 0,
                         UnitOfMeasure = viewModel.UnitOfMeasure,
                         PORequest = viewModel.OrderQty ?? 0,
+                        Qty = viewModel.OrderQty ?? 0,
                         POReq = viewModel.PoReq,
                         AvailableFromQty = 0,
                         SplitDates = viewModel.RequestDates ?? new List<SuggestStockDateRequestItemModel>(),

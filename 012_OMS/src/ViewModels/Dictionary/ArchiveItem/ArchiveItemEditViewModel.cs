@@ -614,6 +614,10 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                     DefaultForType = (DefaultChartOfAccountTypes?)itemDto.SoldChartOfAccountType,
                     AccountNumber = itemDto.SoldChartOfAccountCode
                 }; 
+                // The category, brand and class grids add their picks to these lists.
+                itemDto.Categories ??= [];
+                itemDto.Brands ??= [];
+                itemDto.ItemClasses ??= [];
                 Model = itemDto;
                 InitCartonCBMRules(Model.CartonCBMRules);
             }
@@ -642,6 +646,9 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                     IsTaxable = false,
                     AllowZeroSellingPrice = settings.AllowZeroSellingPrice,
                     CreatePoRequest = true,
+                    Categories = [],
+                    Brands = [],
+                    ItemClasses = [],
                 };
             }
 

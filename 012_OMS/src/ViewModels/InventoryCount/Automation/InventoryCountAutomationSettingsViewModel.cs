@@ -964,9 +964,12 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         // Resolves which warehouse the draft belongs to, using the rule's own warehouse and the
         // default warehouse.
         draft.WarehouseId = _sheetRuleDraft.WarehouseId(draft.WarehouseId, _warehouseDefault.Resolve());
-        var dialog = new DialogControl<InventoryCountSheetRuleDialogViewModel>(typeof(InventoryCountSheetRuleDialog), new InventoryCountSheetRuleDialogViewModel(draft, _sheetRuleService), minWidth: 800, minHeight: 760);
+        // The dialog's view model loads its users, warehouses and values before it is shown.
+        var viewModel = new InventoryCountSheetRuleDialogViewModel(draft, _sheetRuleService);
+        await viewModel.Initialize();
+        var dialog = new DialogControl<InventoryCountSheetRuleDto>(typeof(InventoryCountSheetRuleDialog), viewModel, minWidth: 800, minHeight: 760);
         await dialog.ShowDialog<object>(null, draft.Id == null ? OMS.Resources.Dictionary.l_inventoryCountSheetRulesAdd : OMS.Resources.Dictionary.l_inventoryCountSheetRulesEdit);
-        // The dialog reports no result, so the rules are reloaded whether the user saved or
+        // The dialog closes with the saved rule or null; the rules are reloaded whether the user saved or
         // cancelled.
         await LoadRules();
         return true;

@@ -48,6 +48,13 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
         set => _parentViewModel = new WeakReferenceEx<BulkPriceUpdateViewModel>(value);
     }
 
+    public override void RaiseCanExecuteChanged()
+    {
+        // "Update items" reads the rows' prices, so a price typed here re-checks the parent's commands too.
+        ParentViewModel?.RaiseCanExecuteChanged();
+        base.RaiseCanExecuteChanged();
+    }
+
     public bool Selected { get => _selected; set { SetProperty(() => Selected, ref _selected, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
     public bool IsParentItem { get; set; }

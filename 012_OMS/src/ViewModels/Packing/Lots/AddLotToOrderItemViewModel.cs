@@ -147,7 +147,12 @@ public class AddLotToOrderItemViewModel :
         IsDisableValidationProperty = nameof(DisableValidatePalletQtyValidation),
         ValidateNullValue = false,
         Order = 5)]
-    public decimal? Qty => Model.Qty;
+    public decimal? Qty
+    {
+        get => Model.Qty;
+        // The parent's lot total and the other rows' qty checks follow the typed qty.
+        set { if (SetProperty(() => Qty, () => Model.Qty, Model, value)) ParentViewModel?.QtyChanged(); }
+    }
 
     public bool CanEditQtyCasePack => ParentViewModel.CanEdit && ParentViewModel.PackageRule?.CaseUnitOfMeasure == null;
     public decimal? QtyCasePack => Model.QtyCasePack;
@@ -169,12 +174,24 @@ public class AddLotToOrderItemViewModel :
 
     public ObservableRangeCollection<PalletListDto> Pallets => _pallets;
 
-    public PalletListDto SelectedPallet => Model.Pallet;
+    public PalletListDto SelectedPallet
+    {
+        get => Model.Pallet;
+        set { if (SetProperty(() => SelectedPallet, () => Model.Pallet, Model, value)) _ = RefreshLocationAsync(); }
+    }
 
     [RequiredRule(IsDisableValidationProperty = nameof(DisableSelectedLotNumberRequiredValidationProperty))]
-    public FreightPackingDto SelectedLotNumber => Model.FreightPacking;
+    public FreightPackingDto SelectedLotNumber
+    {
+        get => Model.FreightPacking;
+        set => SetProperty(() => SelectedLotNumber, () => Model.FreightPacking, Model, value);
+    }
 
-    public DateTime? ExpirationDate => Model.ExpirationDate;
+    public DateTime? ExpirationDate
+    {
+        get => Model.ExpirationDate;
+        set => SetProperty(() => ExpirationDate, () => Model.ExpirationDate, Model, value);
+    }
 
     /// <summary>
     /// A row with no date, lot, lot name or qty counts as an unused blank line, and every qty and

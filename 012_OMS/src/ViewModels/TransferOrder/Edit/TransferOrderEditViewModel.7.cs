@@ -23,8 +23,8 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
     public async void AddSuggestItems(IList<WarehouseTransferItemDto> suggestItems)
     {
         if (suggestItems == null || suggestItems.Count == 0) return;
-        // When every suggestion comes from this same transfer order, nothing is added.
-        if (suggestItems.All(x => x.OriginalOrderType == BusinessObjectType.TransferOrder && x.OriginalOrderId == Model.Id)) return;
+        // Only suggestions made for this transfer order are added; another open transfer order leaves them.
+        if (!suggestItems.All(x => x.OriginalOrderType == BusinessObjectType.TransferOrder && x.OriginalOrderId == Model.Id)) return;
 
         // Suggestions with zero or negative quantity add no line. If none are left, the method
         // returns before Wait(true), so the busy state is never entered.

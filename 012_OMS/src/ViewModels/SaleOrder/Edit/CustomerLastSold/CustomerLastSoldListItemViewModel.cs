@@ -99,7 +99,18 @@ public partial class CustomerLastSoldListItemViewModel : EditViewModel<CustomerL
     public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates => _priceLevelRates;
     public PriceLevelRateViewModel SelectedPriceLevelRate => _selectedPriceLevelRate;
     public PriceLevelType PriceLevelType => _priceLevelType;
-    public UnitOfMeasureDto UnitOfMeasure => _unitOfMeasure;
+    public UnitOfMeasureDto UnitOfMeasure
+    {
+        get => _unitOfMeasure;
+        set
+        {
+            var oldMeasure = _unitOfMeasure;
+            if (SetProperty(() => UnitOfMeasure, ref _unitOfMeasure, value))
+            {
+                UpdateItemCost(oldMeasure, value);
+            }
+        }
+    }
     public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
 
     /// <summary>

@@ -13,7 +13,7 @@ public enum SuggestStockMode
     SingleProduct = 4,
     SuggestPurchaseOrder = 5,
     InitialThenAll = 6,
-    SafetyStockToPurchaseOrder = 7,
+    SafetyStockToPurchaseOrder = PurchaseOrder,
     PurchaseOrderRequest = 8,
-    Picknload = 9,
+    Picknload = TransferOrder,
 }

@@ -103,7 +103,18 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
 
     public bool UseUnitOfMeasure { get; set; }
 
-    public UnitOfMeasureDto UnitOfMeasure => _unitOfMeasure;
+    public UnitOfMeasureDto UnitOfMeasure
+    {
+        get => _unitOfMeasure;
+        set
+        {
+            var oldMeasure = _unitOfMeasure;
+            if (SetProperty(() => UnitOfMeasure, ref _unitOfMeasure, value))
+            {
+                UpdateItemCost(oldMeasure, value);
+            }
+        }
+    }
 
     public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures
     {

@@ -63,7 +63,8 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
             set { _parentViewModel = new WeakReferenceEx<InventoryCountOrderMergeItemsPanelViewModel>(value); }
         }
 
-        public bool Selected => _selected;
+        // Apply reads the ticked rows, so a tick re-checks the panel's commands.
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public bool ShowChildren => _showChildren;
 

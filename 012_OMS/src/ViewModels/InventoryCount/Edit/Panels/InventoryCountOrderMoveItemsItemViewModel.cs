@@ -159,4 +159,11 @@ public class InventoryCountOrderMoveItemsItemViewModel : ValidationViewModel, IS
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    public override void RaiseCanExecuteChanged()
+    {
+        // The panel's Save reads the rows' ticks and errors, so it is re-checked along with the row's own commands.
+        ParentViewModel?.RaiseCanExecuteChanged();
+        base.RaiseCanExecuteChanged();
+    }
 }

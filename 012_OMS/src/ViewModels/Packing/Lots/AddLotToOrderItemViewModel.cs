@@ -170,7 +170,11 @@ public class AddLotToOrderItemViewModel :
 
     public ObservableRangeCollection<InventoryLocationDto> InventoryLocations => _inventoryLocations;
 
-    public InventoryLocationDto SelectedInventoryLocation => Model.InventoryLocation;
+    public InventoryLocationDto SelectedInventoryLocation
+    {
+        get => Model.InventoryLocation;
+        set => SetProperty(() => SelectedInventoryLocation, () => Model.InventoryLocation, Model, value);
+    }
 
     public ObservableRangeCollection<PalletListDto> Pallets => _pallets;
 

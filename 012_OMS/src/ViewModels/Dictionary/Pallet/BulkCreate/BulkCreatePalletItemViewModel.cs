@@ -76,7 +76,7 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
     public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
     public ObservableRangeCollection<InventoryLocationListDto> InventoryLocations => _inventoryLocations;
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.CheckSelection(); } }
     public bool IsNameUnique => _isNameUnique;
     
     /// <summary>
@@ -86,17 +86,44 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(50, Order = 2)]
-    public string Name => Model.Name;
+    public string Name
+    {
+        get => Model.Name;
+        set { if (SetProperty(() => Name, () => Model.Name, Model, value)) _ = ValidateNameUniqueAsync(); }
+    }
 
     [RequiredRule(Order = 0)]
-    public InventoryLocationListDto InventoryLocation => Model.InventoryLocation;
+    public InventoryLocationListDto InventoryLocation
+    {
+        get => Model.InventoryLocation;
+        set { if (SetProperty(() => InventoryLocation, () => Model.InventoryLocation, Model, value)) ParentViewModel?.BulkSetLocation(this, value); }
+    }
 
     [RequiredRule(Order = 0)]
-    public WarehouseDto Warehouse => Model.Warehouse;
+    public WarehouseDto Warehouse
+    {
+        get => Model.Warehouse;
+        set
+        {
+            // A location belongs to one warehouse, so a new warehouse clears it; the ticked rows take the warehouse too.
+            if (SetProperty(() => Warehouse, () => Model.Warehouse, Model, value))
+            {
+                ClearInventoryLocation();
+                ParentViewModel?.BulkSetWarehouse(this, value);
+            }
+        }
+    }
 
     #endregion
 
     #region Methods
+
+    public override void RaiseCanExecuteChanged()
+    {
+        // The screen's Save reads the rows' errors, so it is re-checked along with the row's own commands.
+        ParentViewModel?.RaiseCanExecuteChanged();
+        base.RaiseCanExecuteChanged();
+    }
 
     public void SetSelection(bool value)
     {

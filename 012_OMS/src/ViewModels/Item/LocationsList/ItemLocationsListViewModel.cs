@@ -226,8 +226,8 @@ public class ItemLocationsListViewModel : ListViewModel<ItemsLocationsListDto, I
     protected override void AttachEvents()
     {
         base.AttachEvents();
-        Messenger.Register<ItemDto>(EventMessageTypes.NewItemSaved, RefreshListAfterNewModel, this);
-        Messenger.Register<long>(EventMessageTypes.ItemDeleted, RefreshListAfterDelete, this);
+        Messenger.Register<ItemDto>(EventMessageTypes.NEW, RefreshListAfterNewModel, this);
+        Messenger.Register<long>(EventMessageTypes.DELETE, RefreshListAfterDelete, this);
         Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsLoaded, RefreshColumnPicker, this);
         Messenger.Register<WarehouseDto>(EventMessageTypes.NewWarehouseSaved, AddedWarehouse, this);
     }

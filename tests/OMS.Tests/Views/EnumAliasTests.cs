@@ -76,6 +76,21 @@ public class EnumAliasTests
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ReceivedCheck", "Payment" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerCreditPayment", "Payment" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerDeposit", "Payment" },
+        // The quote request list's quick view tests CustomerOrder for the sale order its close panel opens as SaleOrder.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerOrder", "SaleOrder" },
+        // Add Landed Cost offers the By... names and its split tests the short ones; each means a first-commit value.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ByQuantity", "Qty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "Quantity", "Qty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ByTotalValue", "Amount" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ItemValue", "Amount" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ByCbm", "CBM" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ByTariff", "Tariff" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ByEstimatedTariff", "Tariff" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ByDuty", "Duty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.LandedCostSplitModeType", "ByEstimatedDuty", "Duty" },
+        // The purchase order and transfer order editors open Suggest Stock with these; its Save tests PurchaseOrder and TransferOrder.
+        { "OMS.ViewModels.Core", "OMS.ViewModels.Core.SuggestStock.SuggestStockMode", "SafetyStockToPurchaseOrder", "PurchaseOrder" },
+        { "OMS.ViewModels.Core", "OMS.ViewModels.Core.SuggestStock.SuggestStockMode", "Picknload", "TransferOrder" },
         // "In the calendar (grid) view": the lists' Grid and Calendar are the scheduler view.
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ListContentViewType", "Grid", "Scheduler" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ListContentViewType", "Calendar", "Scheduler" },

@@ -1,5 +1,3 @@
-using System.Reflection.Emit;
-using System.Reflection.Metadata.Ecma335;
 using OMS.Tests.Views;
 using Xunit;
 
@@ -47,7 +45,8 @@ public class ReportDrillDownTests
         var written = new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.ViewModels.Core.dll", "OMS.View.Core.dll", "OMS.View.dll", "MireDex.Client.dll" }
             .SelectMany(assembly => Keys(assembly, _ => true, "set_Item", "Add", "AddOrReplace", "CreateItem")).Select(key => key.Key).ToHashSet();
         var failures = Keys("OMS.dll", type => type.StartsWith("OMS.ViewModels.Reports."), "Get", "HasValue", "GetParameter", "ContainsKey", "get_Item")
-            .Where(read => !written.Contains(read.Key) && !UnwrittenKeys.ContainsKey($"{read.Type[(read.Type.LastIndexOf('.') + 1)..]}[\"{read.Key}\"]")).Select(read => $"{read.Type} reads the view parameter \"{read.Key}\", which nothing writes").Distinct().Order().ToList();
+            .Where(read => !written.Contains(read.Key) && !UnwrittenKeys.ContainsKey($"{read.Type[(read.Type.LastIndexOf('.') + 1)..]}[\"{read.Key}\"]"))
+            .Select(read => $"{read.Type} reads the view parameter \"{read.Key}\", which nothing writes").Distinct().Order().ToList();
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
@@ -59,25 +58,9 @@ public class ReportDrillDownTests
     private static List<(string Type, string Key)> Keys(string assembly, Func<string, bool> types, params string[] methods)
     {
         using var calls = new MethodCalls(assembly);
-        var keys = new List<(string, string)>();
-        foreach (var type in calls.Reader.TypeDefinitions.Where(type => types(calls.FullName(calls.OuterType(type)))))
-        {
-            foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods())
-            {
-                var constants = calls.Walk(method, (code, token, _) => code == OpCodes.Ldstr ? calls.Reader.GetUserString(MetadataTokens.UserStringHandle(token)) : null, []);
-                foreach (var (code, token, popped) in constants.Where(step => step.Code.FlowControl == FlowControl.Call && step.Code != OpCodes.Calli))
-                {
-                    var callee = calls.Callee(token);
-                    var parameters = calls.Signature(callee.Method).ParameterTypes;
-                    if (methods.Contains(callee.Name) && parameters.FirstOrDefault() == "String" && popped[^parameters.Length] is string key)
-                    {
-                        keys.Add((calls.FullName(calls.OuterType(type)), key));
-                    }
-                }
-            }
-        }
-
-        return keys;
+        return calls.Reader.TypeDefinitions.Where(type => types(calls.FullName(calls.OuterType(type))))
+            .SelectMany(type => calls.Reader.GetTypeDefinition(type).GetMethods().SelectMany(method => calls.FirstArguments(method, "String", methods))
+                .OfType<string>().Select(key => (calls.FullName(calls.OuterType(type)), key))).ToList();
     }
 
     /// <summary>View parameters that a report reads and nothing writes by design, as "Report[\"Key\"]".</summary>

@@ -18,7 +18,7 @@ namespace OMS.Tests.ViewModels;
 public class SetPropertyFormTests
 {
     [Fact]
-    public void StartProductionPanel_StoresTheBatchNumberItIsGiven()
+    public void StartProductionPanel_StoresTheValueInTheMemberItsSecondExpressionNames()
     {
         // The constructor's parameter types need WPF, which does not load here; the fields its setters use are laid as
         // the constructor lays them.
@@ -30,16 +30,10 @@ public class SetPropertyFormTests
 
         Assert.Equal("B-7", panel.BatchNumber);
         Assert.Contains(nameof(panel.BatchNumber), raised);
-    }
 
-    [Fact]
-    public void StartProductionPanel_StoresTheValueInTheModelPropertyItsSecondExpressionNames()
-    {
         // The model form, SetProperty(() => X, () => Model.X, value), as ItemReceiptViewModel's setters write it; their
         // classes declare WPF-typed properties, which expressions over them cannot read here, so it is run on the panel.
-        var panel = Panel();
-        var raised = new List<string>();
-        panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+        raised.Clear();
         var model = new WarehouseDto();
         var setProperty = typeof(ValidationViewModel).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
             .Single(method => method.Name == "SetProperty" && method.IsGenericMethodDefinition && method.GetParameters() is var parameters

@@ -263,7 +263,7 @@ public class EditorRuleTests
             {
                 foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
                 {
-                    foreach (var value in FirstArguments(calls, method, "OpenTransaction", "BusinessObjectType"))
+                    foreach (var value in calls.FirstArguments(method, "BusinessObjectType", "OpenTransaction").Select(argument => argument as long?))
                     {
                         var name = value is { } known ? Enum.GetName(enumType, known) ?? known.ToString() : null;
                         if (name != null && Landing(helper, switchBody, start, value!.Value) == noCase
@@ -302,8 +302,88 @@ public class EditorRuleTests
             .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !byDesign.ContainsKey(name) && !calls.Reaches(type, "SaveModelAsync", (assembly, method) => Remote(assembly) && Stores.IsMatch(method)) ? name : null)
             .OfType<string>().ToList();
 
-        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Select(name => name + ".SaveModelAsync stores nothing on the server")));
+        // A panel's Save (a DetailedPanelViewModel's, the bulk e-mail's among them) stores through the server too: it reaches a
+        // call of an OMS.Remote service, or of a manager (a …Manager class of OMS.Managers or of the panel's own assembly).
+        using var context = ViewJoinTests.MetadataContext();
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll" })
+        {
+            using var panels = new MethodCalls(assembly);
+            foreach (var type in ViewBindings.OmsTypes(context, assembly).Where(type => ViewBindings.Derives(type, "DetailedPanelViewModel")))
+            {
+                var handle = panels.Type(type.FullName!);
+                if (panels.Declares(handle, "Save") && !PanelsByDesign.ContainsKey(type.Name) && !PendingSaves.Contains(type.Name) && !panels.Bodies(handle, "Save").SelectMany(panels.Calls)
+                    .Any(call => Remote(call.Assembly) || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager")))
+                {
+                    faults.Add($"{type.Name}.Save");
+                }
+            }
+        }
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Select(name => name + (name.EndsWith(".Save") ? " reaches no service or manager" : ".SaveModelAsync stores nothing on the server"))));
     }
+
+    /// <summary>Panels whose Save stores nothing by design, with the reason.</summary>
+    private static readonly Dictionary<string, string> PanelsByDesign = new()
+    {
+    };
+
+    /// <summary>
+    /// TEMPORARY: the panels whose Save reaches no service or manager: the one issue 108.8 takes out, and those no issue
+    /// names ("not in issues", for the lead to decide: a panel that hands its pick back to its opener by design belongs in
+    /// PanelsByDesign with its reason); each leaves once mended (the lead empties this list).
+    /// </summary>
+    private static readonly string[] PendingSaves =
+    [
+        "AssignPriceDetailedPanelViewModel`2", // not in issues
+        "BillItemsListDetailedPanelViewModel", // not in issues
+        "BulkItemsUpdateDetailedPanelViewModel", // not in issues
+        "CategoryListDetailedPanelViewModel", // not in issues
+        "CommissionPenaltiesDetailedPanelViewModel", // not in issues
+        "ContainerLoadOrderItemsListDetailedPanelViewModel", // not in issues
+        "CreateVendorCreditPanelViewModel", // not in issues
+        "CustomerCreditApplyViewModel", // not in issues
+        "CustomerLastSoldDetailedPanelViewModel", // not in issues
+        "DiscountCampaignLinkCustomersPanelViewModel", // not in issues
+        "InventoryCountOrderMergeItemsPanelViewModel", // not in issues
+        "InventoryCountOrderMoveItemsPanelViewModel", // not in issues
+        "InvoiceItemsListDetailedPanelViewModel", // not in issues
+        "ItemListDetailedPanelViewModel", // not in issues
+        "ItemReceiptItemWarehouseInfoDetailedPanelViewModel", // not in issues
+        "ItemReceiptPartialReceivePanelViewModel", // not in issues
+        "ItemReceiptPriceDetailsPanelViewModel", // not in issues
+        "ItemSoldQtyListAdvancedFilterPanelViewModel", // not in issues
+        "ItemVariationsAdditionalChargeDetailedPanelViewModel", // not in issues
+        "LandedCostAddBillDetailedPanelViewModel", // not in issues
+        "LandedCostAddInvoiceDetailedPanelViewModel", // not in issues
+        "LandedCostAddSaleOrderDetailedPanelViewModel", // not in issues
+        "LandedCostAddVendorCreditDetailedPanelViewModel", // not in issues
+        "LandedCostProductionInfoDetailedViewModel", // not in issues
+        "LinkPurchaseOrderItemsToContainerLoadOrderDetailedViewModel", // not in issues
+        "ManageVendorsPanelViewModel", // not in issues
+        "OpportunityDetailsViewModel", // not in issues
+        "OrderCurrencyViewModel`1", // not in issues
+        "PackingViewModel", // not in issues
+        "PickOrderFlipLotsPanelViewModel", // not in issues
+        "PickOrderQuickViewDetailedPanelViewModel", // not in issues
+        "ProductionRequestsListDetailedPanelViewModel", // not in issues
+        "PurchaseOrderItemsListDetailedPanelViewModel", // not in issues
+        "PurchaseOrderLinkToCltViewModel", // not in issues
+        "SaleOrderAdditionalItemInfoViewModel", // not in issues
+        "SaleOrderCommissionsDetailedPanelViewModel", // not in issues
+        "SaleOrderEstimatedCostItemsDetailedPanelViewModel", // not in issues
+        "SaleOrderItemsListDetailedPanelViewModel", // not in issues
+        "ScanItemsDetailedPanelViewModel", // not in issues
+        "SelectVendorPanelViewModel", // not in issues
+        "ShipOrderItemsListDetailedPanelViewModel", // not in issues
+        "ShippingAllocationPanelViewModel", // issue 108.8 (the panel is taken out)
+        "SourceOrderLandedCostLinkedDetailedPanelViewModel", // not in issues
+        "TransferBulkAddItemsDetailedPanelViewModel", // not in issues
+        "TransferRequestsListDetailedPanelViewModel", // not in issues
+        "UserGroupListDetailedPanelViewModel", // not in issues
+        "UserListDetailedPanelViewModel", // not in issues
+        "VendorLinkedItemsPanelViewModel", // not in issues
+        "WorkOrdersListDetailedPanelViewModel", // not in issues
+    ];
 
     /// <summary>
     /// The model type of an EditViewModel&lt;T&gt; subclass (only where the first base class of another assembly is
@@ -521,23 +601,5 @@ public class EditorRuleTests
         }
 
         return -1;
-    }
-
-    /// <summary>
-    /// The constant each call in the body to a method of that name, whose first parameter is of that type, gets as that
-    /// argument (null where it is not a constant), by the IL's stack.
-    /// </summary>
-    private static IEnumerable<long?> FirstArguments(MethodCalls calls, MethodDefinitionHandle body, string method, string parameterType)
-    {
-        static object? Constant(OpCode code, int token) =>
-            code.Name == "ldc.i4.m1" ? -1L : code.Name is "ldc.i4" or "ldc.i4.s" ? (long)token : code.Name!.StartsWith("ldc.i4.") ? (long)(code.Name[^1] - '0') : null;
-        foreach (var (code, token, popped) in calls.Walk(body, (code, token, _) => Constant(code, token), []))
-        {
-            if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee && callee.Name == method
-                && calls.Signature(callee.Method) is var signature && signature.ParameterTypes.FirstOrDefault() == parameterType)
-            {
-                yield return popped[^signature.ParameterTypes.Length] as long?;
-            }
-        }
     }
 }

@@ -77,13 +77,7 @@ public class ListRuleTests
                     continue;
                 }
 
-                // The setter's own RaisePropertyChanged() with no name (null), or RaisePropertiesChanged(), raises every property.
-                bool Raises(string method) => calls.Reached(handle, method) is var reached
-                    && (reached.Contains((MethodCalls.Token, "get_" + property.Name)) || reached.Contains((MethodCalls.Token, property.Name)))
-                    || method == "set_" + property.Name && calls.Named(handle, method).Select(body => calls.Instructions(body).ToList()).Any(body => body.Zip(body.Skip(1))
-                        .Any(pair => pair.Second.Code.FlowControl == FlowControl.Call && calls.Callee(pair.Second.Token) is var callee
-                            && (callee.Name == "RaisePropertyChanged" && pair.First.Code == OpCodes.Ldnull
-                                || callee.Name == "RaisePropertiesChanged" && calls.Signature(callee.Method).ParameterTypes.Length == 0)));
+                bool Raises(string method) => calls.Raises(handle, method, property.Name);
                 var writers = calls.Writers(field);
                 if (!Raises("set_" + property.Name))
                 {
@@ -206,6 +200,126 @@ public class ListRuleTests
         }
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
+    }
+
+    /// <summary>
+    /// The first commit's own search filters that no input sets, as "Type.Property", with the reason: a property that the
+    /// first commit's search read and no view of it bound.
+    /// </summary>
+    private static readonly Dictionary<string, string> FirstCommitFilters = new()
+    {
+        ["CustomerCreditListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["InvoiceItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["PaymentsByCustomerSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["PaymentsSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["PickOrderListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SaleOrderItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByBrandSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByCategorySummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByColorSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByCustomerDetailReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByCustomerSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByDepartmentSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByItemClassSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByItemDetailReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesByItemSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesBySizeSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["SalesSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["ScanLogHistoryListViewModel.EntityIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["ScanLogHistoryListViewModel.EntityType"] = "the first commit's search sends it, and no view of the first commit sets it",
+    };
+
+    /// <summary>
+    /// TEMPORARY: the filters that issues 104-107 give inputs, being mended in their own branches, and those no issue names
+    /// ("not in issues", for the lead to decide); each leaves once its mend is merged (the lead empties this list).
+    /// </summary>
+    private static readonly string[] PendingFilters =
+    [
+        "BillItemListViewModel.UnitOfMeasureId", // not in issues
+        "CustomerQuotingManagementListViewModel.DeliveryDateRange", // issue 104.7
+        "InvoicesViewModel.ChargeCC", // issue 104.7
+        "InvoicesViewModel.CustomerPhone", // issue 104.7
+        "InvoicesViewModel.InvoiceCreateDateRange", // issue 104.7
+        "InvoicesViewModel.InvoiceDateRange", // issue 104.7
+        "InvoicesViewModel.OnlyZeroRate", // issue 104.7
+        "InvoicesViewModel.RequestedShipDateRange", // issue 104.7
+        "InvoicesViewModel.SalesOrderDateRange", // issue 104.7
+        "InvoicesViewModel.ShippedDateRange", // issue 104.7
+        "InvoicesViewModel.ShowOnlyAdvanceBillingInvoices", // issue 104.7
+        "InvoicesViewModel.ShowOnlyPaid", // issue 104.7
+        "ItemReceiptTabListViewModel.BookingNumber", // issue 105.9
+        "ItemReceiptTabListViewModel.CltNumber", // issue 105.9
+        "ItemReceiptTabListViewModel.ContainerNumber", // issue 105.9
+        "ItemReceiptTabListViewModel.ContainerSize", // issue 105.9
+        "ItemReceiptTabListViewModel.EstimateDepartureDate", // issue 105.9
+        "ItemReceiptTabListViewModel.PONumber", // issue 105.9
+        "ItemReceiptTabListViewModel.ReceiptReturnDateRange", // issue 105.9
+        "ItemReceiptTabListViewModel.ReferenceNumber", // issue 105.9
+        "ItemReceiptTabListViewModel.ScheduledDeliveryDate", // issue 105.9
+        "ItemReceiptTabListViewModel.ShipOrderNumber", // issue 105.9
+        "ItemReceiptTabListViewModel.ShowOnlyOrdersWithNotChangedPrice", // issue 105.9
+        "ItemReceiptTabListViewModel.VesselArriveDate", // issue 105.9
+        "ItemReceiptTabListViewModel.ViewAll", // issue 105.9
+        "ItemReceiptTabListViewModel.ViewVendorAcknowledgement", // issue 105.9
+        "LocationMovementTabListViewModel.Pallet", // issue 105.9
+        "PaymentsSummaryReportViewModel.SelectedCreditCardTypes", // issue 106.7
+        "ProductionRequestsListViewModel.CustomerPO", // not in issues
+        "TransferOrderListViewModel.SourceIsNotDraft", // issue 105.9
+    ];
+
+    /// <summary>
+    /// A filter that the search sends can be set: a property of a list's or report's class chain that its search reads
+    /// (ApplySearchParams, or a Build…Filter, with what they run of the chain) and that has a public setter is bound by a
+    /// view (a binding that ViewBindings resolves lands on the type that declares it; one in a template, by its name) or
+    /// written by some code of the program (its setter called, or its field stored outside its setter and constructor,
+    /// with a value other than null, 0 or false, as a clear of the filters writes).
+    /// </summary>
+    [Fact]
+    public void A_filter_that_the_search_sends_is_bound_or_written()
+    {
+        using var views = new ViewBindings();
+        var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct()
+            .Select(step => ViewBindings.Property(entry.Key, step)?.DeclaringType is { } declaring ? (ViewBindings.Definition(declaring), step) : default)).ToHashSet();
+        var named = views.Unresolved.SelectMany(binding => System.Text.RegularExpressions.Regex.Matches(binding.Binding, @"\w+").Select(match => match.Value)).ToHashSet();
+        var (read, written) = (new List<(string Assembly, Type Type, PropertyInfo Property)>(), new HashSet<(string Type, string Name)>());
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var method in calls.Reader.MethodDefinitions)
+            {
+                var il = calls.Instructions(method).ToList();
+                written.UnionWith(il.Select((i, at) => (i, at)).Where(step => step.i.Code.FlowControl == FlowControl.Call && calls.Callee(step.i.Token).Name.StartsWith("set_")
+                        && (step.at == 0 || il[step.at - 1].Code.Name is not ("ldnull" or "ldc.i4.0")))
+                    .Select(step => calls.Callee(step.i.Token)).Select(callee => (calls.FullName(callee.Parent), callee.Name[4..])));
+            }
+
+            foreach (var type in ViewBindings.OmsTypes(views.Context, assembly).Where(type => !type.IsInterface))
+            {
+                var handle = calls.Type(type.FullName!);
+                var chain = calls.ClassChain(handle).Select(own => calls.FullName(own)).ToHashSet();
+                var searches = calls.ClassChain(handle).Take(1).SelectMany(own => calls.Reader.GetTypeDefinition(own).GetMethods()).Select(calls.Name)
+                    .Where(name => name == "ApplySearchParams" || name.StartsWith("Build") && name.EndsWith("Filter")).ToList();
+                foreach (var call in searches.SelectMany(search => calls.Reached(handle, search)).Where(call => call.Name.StartsWith("get_") && chain.Contains(call.Type)).Distinct())
+                {
+                    if (ViewBindings.Property(type, call.Name[4..]) is { SetMethod.IsPublic: true } property && property.DeclaringType!.Assembly == type.Assembly)
+                    {
+                        var field = calls.GetterField(handle, property.Name);
+                        if (!field.IsNil && calls.Writers(field).Except([".ctor", "set_" + property.Name]).Any())
+                        {
+                            written.Add((property.DeclaringType.FullName!, property.Name));
+                        }
+
+                        read.Add((assembly, type, property));
+                    }
+                }
+            }
+        }
+
+        var failures = read.Select(filter => (filter.Assembly, Key: $"{filter.Property.DeclaringType!.Name}.{filter.Property.Name}", Declaring: ViewBindings.Definition(filter.Property.DeclaringType), filter.Property.Name))
+            .Where(filter => !bound.Contains((filter.Declaring, filter.Name)) && !named.Contains(filter.Name) && !written.Contains((filter.Declaring, filter.Name))
+                && !FirstCommitFilters.ContainsKey(filter.Key) && !PendingFilters.Contains(filter.Key))
+            .Select(filter => $"{filter.Assembly}: {filter.Key} is sent by the search, and no view binds it and no code writes it").Distinct().Order().ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
     /// <summary>The can-execute methods of the base commands that a list overrides.</summary>

@@ -52,6 +52,18 @@ internal sealed class MethodCalls : IDisposable
     public HashSet<string> Read(TypeDefinitionHandle own, string method) =>
         Facts(Bodies(own, method)).Where(call => call.Type == Value).Select(call => call.Name).ToHashSet();
 
+    /// <summary>
+    /// Whether the methods of that name on the class chain raise the property's change: they name it (an expression of its
+    /// getter, or its name, as SetProperty's caller name is), or, as its own setter, raise every property
+    /// (RaisePropertyChanged(null), RaisePropertiesChanged()).
+    /// </summary>
+    public bool Raises(TypeDefinitionHandle own, string method, string property) =>
+        Reached(own, method) is var reached && (reached.Contains((Token, "get_" + property)) || reached.Contains((Token, property)))
+        || method == "set_" + property && Named(own, method).Select(body => Instructions(body).ToList()).Any(body => body.Zip(body.Skip(1))
+            .Any(pair => pair.Second.Code.FlowControl == FlowControl.Call && Callee(pair.Second.Token) is var callee
+                && (callee.Name == "RaisePropertyChanged" && pair.First.Code == OpCodes.Ldnull
+                    || callee.Name == "RaisePropertiesChanged" && Signature(callee.Method).ParameterTypes.Length == 0)));
+
     /// <summary>Whether a method of that name reaches a call the test accepts, by the called method's assembly ("" for one of the assembly read) and name.</summary>
     public bool Reaches(TypeDefinitionHandle type, string method, Func<string, string, bool> call) =>
         Bodies(type, method).Any(body => Calls(body).Any(callee => call(callee.Assembly, callee.Name)));
@@ -339,6 +351,26 @@ internal sealed class MethodCalls : IDisposable
     public MethodSignature<string> Signature(EntityHandle method) => method.Kind == HandleKind.MethodDefinition
         ? Reader.GetMethodDefinition((MethodDefinitionHandle)method).DecodeSignature(ShortNames.Instance, null)
         : Reader.GetMemberReference((MemberReferenceHandle)method).DecodeMethodSignature(ShortNames.Instance, null);
+
+    /// <summary>
+    /// The constant (a string, or an integer as a long; null where it is not a constant) that each call in the body to a
+    /// method of one of those names, whose first parameter is of that type, gets as that argument, by the IL's stack.
+    /// </summary>
+    public IEnumerable<object?> FirstArguments(MethodDefinitionHandle body, string parameterType, params string[] methods)
+    {
+        foreach (var (code, token, popped) in Walk(body, (code, token, _) => Constant(code, token), []))
+        {
+            if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli && Callee(token) is var callee && methods.Contains(callee.Name)
+                && Signature(callee.Method) is var signature && signature.ParameterTypes.FirstOrDefault() == parameterType)
+            {
+                yield return popped[^signature.ParameterTypes.Length];
+            }
+        }
+    }
+
+    /// <summary>The constant an instruction loads: a string, or an integer as a long; null for another instruction.</summary>
+    public object? Constant(OpCode code, int token) => code == OpCodes.Ldstr ? Reader.GetUserString(MetadataTokens.UserStringHandle(token))
+        : code.Name == "ldc.i4.m1" ? -1L : code.Name is "ldc.i4" or "ldc.i4.s" ? (long)token : code.Name!.StartsWith("ldc.i4.") ? (long)(code.Name[^1] - '0') : null;
 
     /// <summary>
     /// Follows a body's IL with the values on its stack: yields each instruction with the values it pops (the deepest

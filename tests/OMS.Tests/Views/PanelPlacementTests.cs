@@ -1,5 +1,7 @@
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -35,6 +37,152 @@ public class PanelPlacementTests
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
+
+    /// <summary>
+    /// A placed panel shows what it loads: a property that the view of a panel (a DetailedPanelViewModel) binds and that
+    /// its Show, InitData or LoadData (with what they run of its class chain) writes, through its setter or into the field
+    /// its getter returns, raises its change, in its setter or on that path (as MethodCalls.Raises reads it; or that path
+    /// raises every property).
+    /// </summary>
+    [Fact]
+    public void A_panel_raises_the_change_of_what_its_view_binds_when_it_loads()
+    {
+        using var views = new ViewBindings();
+        var failures = new SortedSet<string>();
+        foreach (var assembly in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "DetailedPanelViewModel")).GroupBy(entry => Path.GetFileName(entry.Key.Assembly.Location)))
+        {
+            using var calls = new MethodCalls(assembly.Key);
+            foreach (var (panel, bound) in assembly)
+            {
+                var handle = calls.Type(ViewBindings.Definition(panel));
+                var chain = calls.ClassChain(handle).ToHashSet();
+                var loads = new[] { "Show", "InitData", "LoadData" };
+                var bodies = loads.SelectMany(load => calls.Bodies(handle, load)).ToList();
+                // RaisePropertiesChanged(), or the Model setter of DetailedPanelViewModel<T>, which runs it, raises every property written before it.
+                bool RaisesAll((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is var call
+                    && (call.Name == "RaisePropertiesChanged" && calls.Signature(call.Method).ParameterTypes.Length == 0 || call.Name == "set_Model" && call.Assembly == "OMS.ViewModels.Core");
+                foreach (var name in bound.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct())
+                {
+                    var field = calls.GetterField(handle, name);
+                    bool Writes((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is { Parent.Kind: HandleKind.TypeDefinition } callee
+                        && callee.Name == "set_" + name && chain.Contains((TypeDefinitionHandle)callee.Parent) || i.Code == OpCodes.Stfld && !field.IsNil && MetadataTokens.EntityHandle(i.Token) == (EntityHandle)field;
+                    if (ViewBindings.Property(panel, name) is { SetMethod: not null } && bodies.Select(body => calls.Instructions(body).ToList())
+                            .Any(il => il.FindIndex(Writes) is var write and >= 0 && il.FindIndex(write, RaisesAll) < 0) && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name)) && !PendingMends.Contains($"{panel.Name}.{name}"))
+                    {
+                        failures.Add($"{panel.Name}.{name}: written when the panel loads, bound by {bound.First(binding => binding.Path.StartsWith(name)).File}, and no change raised");
+                    }
+                }
+            }
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// TEMPORARY: the panels' properties that issue 106.6 gives setters that raise the change, being mended in its own
+    /// branch, and those no issue names yet ("not in issues", for the lead to decide); each leaves once mended.
+    /// </summary>
+    private static readonly string[] PendingMends =
+    [
+        "AssemblyOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
+        "AssemblyOrderActionsManagerPanelViewModel.CanAllowDecreaseItemReceipt", // not in issues
+        "AssemblyOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
+        "AssignPriceDetailedPanelViewModel`2.AssignPriceLevelTypes", // not in issues
+        "AssignPriceDetailedPanelViewModel`2.DiscountPriceLevelTypes", // not in issues
+        "AssignPriceDetailedPanelViewModel`2.Items", // not in issues
+        "AssignVendorContactGroupDetailedPanelViewModel.ContactCards", // not in issues
+        "AssignVendorContactGroupDetailedPanelViewModel.Groups", // not in issues
+        "BillActionsManagerPanelViewModel.BlockedObjects", // not in issues
+        "BillActionsManagerPanelViewModel.ConnectedObjects", // not in issues
+        "BillActionsManagerPanelViewModel.ErrorMessage", // not in issues
+        "BillActionsManagerPanelViewModel.WarningMessage", // not in issues
+        "BillPaymentQuickViewDetailedPanelViewModel.VendorName", // not in issues
+        "BulkIncreasePickOrderItemsPanelViewModel.OrderItemsView", // not in issues
+        "BulkPricingDetailedPanelViewModel.CharmChips", // not in issues
+        "BulkPricingDetailedPanelViewModel.DirectionOptions", // not in issues
+        "BulkPricingDetailedPanelViewModel.MethodGroups", // not in issues
+        "BulkPricingDetailedPanelViewModel.RoundModeOptions", // not in issues
+        "BulkPricingDetailedPanelViewModel.StepChips", // not in issues
+        "BulkPricingDetailedPanelViewModel.UpdateCost", // not in issues
+        "BulkPricingDetailedPanelViewModel.UpdateMsrp", // not in issues
+        "BulkPricingDetailedPanelViewModel.UpdatePriceRate", // not in issues
+        "CreateListingsByItemsDetailedViewModel.Channels", // not in issues
+        "CreateProductionMarkeredRequestPanelViewModel.Items", // not in issues
+        "CreateProductionMarkeredRequestPanelViewModel.ShowRelatedItems", // not in issues
+        "CRMInventoryCreateOfferDetailedPanelViewModel.InventoryItems", // not in issues
+        "CustomerCreditApplyViewModel.CreditAmount", // not in issues
+        "CustomerCreditApplyViewModel.Invoices", // not in issues
+        "CustomerCreditApplyViewModel.TotalInvoices", // not in issues
+        "DimensionsEditViewModel.Items", // not in issues
+        "ECommerceCalculatePackagesDetailedPanelViewModel.Packages", // not in issues
+        "ECommerceDetailedPanelViewModel.Invoices", // not in issues
+        "ECommerceDetailedPanelViewModel.Items", // not in issues
+        "ECommerceDetailedPanelViewModel.Listings", // not in issues
+        "ECommerceDetailedPanelViewModel.ShipmentTrackingInfoDetails", // not in issues
+        "ECommerceDetailedPanelViewModel.ShipOrders", // not in issues
+        "ECommerceOrderDetailedPanelViewModel.Orders", // not in issues
+        "EmailLogsQuickViewDetailedPanelViewModel.AttachmentFiles", // issue 106.6
+        "InventoryCountOrderAddItemsPanelViewModel.Brands", // not in issues
+        "InventoryCountOrderAddItemsPanelViewModel.Categories", // not in issues
+        "InventoryCountOrderAddItemsPanelViewModel.Departments", // not in issues
+        "InventoryCountOrderAddItemsPanelViewModel.ItemClasses", // not in issues
+        "InventoryCountOrderAddItemsPanelViewModel.Locations", // not in issues
+        "InvoiceBulkPaymentDetailedPanelViewModel.Journals", // not in issues
+        "InvoiceBulkPaymentQuickViewDetailedPanelViewModel.CustomerName", // not in issues
+        "ItemQtyPerDimensionalViewModel.Items", // not in issues
+        "ItemQtyPerDimensionalViewModel.ShowRelatedItems", // not in issues
+        "ItemReceiptActionsManagerPanelViewModel.BlockedObjects", // not in issues
+        "ItemReceiptActionsManagerPanelViewModel.ConnectedObjects", // not in issues
+        "ItemReceiptConvertToDraftPanelViewModel.RelatedDocuments", // not in issues
+        "ItemReceiptPriceDetailsPanelViewModel.Items", // not in issues
+        "ItemStockPackingPanelViewModel.Warehouse", // not in issues
+        "LinkedItemsVendorsViewModel.Items", // not in issues
+        "LinkedItemsVendorsViewModel.LinkedVendors", // not in issues
+        "LinkPORequestToPOPanelViewModel.Requests", // not in issues
+        "LtlPackageDetailsDetailedPanel.PackagesWithLabel", // not in issues
+        "LtlPackageDetailsDetailedPanel.ShipOrderItemPackages", // not in issues
+        "OrderCurrencyViewModel`1.Currency", // not in issues
+        "OrderCurrencyViewModel`1.ExchangeRate", // not in issues
+        "OrderCurrencyViewModel`1.Items", // not in issues
+        "OrderCurrencyViewModel`1.TotalCurrency", // not in issues
+        "OrderListViewItemsPanelViewModel.OrderItemsView", // not in issues
+        "OrderListViewItemsPanelViewModel.UseAdjustment", // not in issues
+        "PickOrderFlipLotsPanelViewModel.AllocatedLots", // not in issues
+        "PickOrderFlipLotsPanelViewModel.SelectedLot", // not in issues
+        "PickOrderSubstituteItemsPanelViewModel.AllocationBreakdown", // not in issues
+        "PickOrderSubstituteItemsPanelViewModel.LinkedShipOrders", // not in issues
+        "PickOrderSubstituteItemsPanelViewModel.PartialSubstitutionMessage", // not in issues
+        "PickOrderSubstituteItemsPanelViewModel.SubstituteItems", // not in issues
+        "PurchaseOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
+        "PurchaseOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
+        "QuickbooksDetailedPanelViewModel.BalanceMismatchItems", // not in issues
+        "QuickbooksDetailedPanelViewModel.ExceptionItems", // not in issues
+        "QuickbooksDetailedPanelViewModel.QBNeedResyncItems", // not in issues
+        "RequestResponseDetailedPanelViewModel.RequestJson", // issue 106.6
+        "RequestResponseDetailedPanelViewModel.ResponseJson", // issue 106.6
+        "SaleOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
+        "SaleOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
+        "SaleOrderActionsManagerPanelViewModel.InTransitMessage", // not in issues
+        "SaleOrderActionsManagerPanelViewModel.WarningMessage", // not in issues
+        "SaleOrderAdditionalItemInfoViewModel.BillOfMaterials", // not in issues
+        "SaleOrderAdditionalItemInfoViewModel.InvoiceItems", // not in issues
+        "SaleOrderAdditionalItemInfoViewModel.RelatedItems", // not in issues
+        "SaleOrderAdditionalItemInfoViewModel.SelectedTab", // not in issues
+        "SaleOrderAdditionalItemInfoViewModel.SubstitutedItems", // not in issues
+        "SaleOrderMarkerWizardPanelViewModel.Items", // not in issues
+        "SaleOrderMarkerWizardPanelViewModel.ShowRelatedItems", // not in issues
+        "SalesByItemSummaryReportCommissionDetailedViewModel.ChannelCommissions", // issue 106.6
+        "ShipOrderPackingViewModel.ItemsView", // not in issues
+        "SplitShipOrderListByItemsDetailedPanelViewModel.Orders", // not in issues
+        "SplitShipOrderListByItemsDetailedPanelViewModel.SplitByPickQty", // not in issues
+        "SplitShipOrderListByItemsDetailedPanelViewModel.SplitModes", // not in issues
+        "SplitShipOrderListByItemsDetailedPanelViewModel.TotalWeight", // not in issues
+        "TransferOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
+        "TransferOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
+        "TransferOrderActionsManagerPanelViewModel.TransferOrdersToBulkClose", // not in issues
+        "TransferOrderQuickViewPanelViewModel.OrderItems", // not in issues
+        "TransferOrderQuickViewPanelViewModel.Total", // not in issues
+    ];
 
     /// <summary>
     /// The panels that the assembly's code shows: each Show, ShowAsync or ShowDialog call whose receiver is the last

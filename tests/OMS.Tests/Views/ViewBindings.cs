@@ -12,22 +12,23 @@ namespace OMS.Tests.Views;
 /// column's row bindings (Binding, DisplayMemberBinding…) are bound on the element type of the grid's ItemsSource (or,
 /// for a collection view, the type of its SelectedItem); inside templates the data context is not known here. Each
 /// step of a path that names no public property of the type it reads is a fault, and so is a two-way input (Text,
-/// SelectedItem, SelectedItems, IsChecked, EditValue, SelectedDate) bound to a property with no public setter. Types are
-/// read from metadata.
+/// SelectedItem, SelectedItems, IsChecked, EditValue, SelectedDate, SelectedValue, or any binding with Mode=TwoWay) bound
+/// to a property with no public setter. Types are read from metadata.
 /// </summary>
 internal sealed class ViewBindings : IDisposable
 {
     /// <summary>
     /// The inputs whose binding writes back to its property unless it says Mode=OneWay or OneTime (a grid fills the list
-    /// its SelectedItems binds, and writes no other one back).
+    /// its SelectedItems binds, and writes no other one back); any binding that says Mode=TwoWay writes back too.
     /// </summary>
-    private static readonly string[] TwoWay = ["Text", "SelectedItem", "SelectedItems", "IsChecked", "EditValue", "SelectedDate"];
+    private static readonly string[] TwoWay = ["Text", "SelectedItem", "SelectedItems", "IsChecked", "EditValue", "SelectedDate", "SelectedValue"];
 
     private static readonly string[] Templates = ["DataTemplate", "ControlTemplate", "HierarchicalDataTemplate", "ItemsPanelTemplate", "Style"];
 
     private readonly string _root = MainMenuTests.RepositoryRoot();
     private readonly Dictionary<string, string> _viewFiles = [];
     private readonly HashSet<string> _read = [];
+    private readonly HashSet<string> _readFiles = [];
 
     public ViewBindings()
     {
@@ -51,6 +52,13 @@ internal sealed class ViewBindings : IDisposable
                 Read(file, view, served.ViewModel, null, true);
             }
         }
+
+        // The views and resource dictionaries that no view read here takes in: their data context is not known here.
+        foreach (var file in ViewJoinTests.XamlFiles(_root).Select(file => Path.GetRelativePath(_root, file)).Where(file => !_readFiles.Contains(file)))
+        {
+            Unresolved.AddRange(XDocument.Load(Path.Combine(_root, file)).Descendants().SelectMany(element => element.Attributes())
+                .Where(attribute => attribute.Value.StartsWith("{Binding")).Select(attribute => (file, attribute.Value)));
+        }
     }
 
     public MetadataLoadContext Context { get; }
@@ -65,6 +73,12 @@ internal sealed class ViewBindings : IDisposable
 
     /// <summary>Each view model type that a view takes: the first view that takes it, and the paths its elements nest with DataContext="{Binding Path}".</summary>
     public Dictionary<Type, (string File, HashSet<string> Paths)> Nests { get; } = [];
+
+    /// <summary>
+    /// Each binding whose data context is not known here (in a template, with another source, or in a view or resource
+    /// dictionary that no view read here takes in): its file and its text.
+    /// </summary>
+    public List<(string File, string Binding)> Unresolved { get; } = [];
 
     /// <summary>Each binding step that names no public property of the type it reads, and each locator property missing.</summary>
     public HashSet<string> Faults { get; } = [];
@@ -157,6 +171,7 @@ internal sealed class ViewBindings : IDisposable
     /// <summary>Reads the element's bindings on its data context and its grid's row type (null where not known), then its children's.</summary>
     private void Read(string file, XElement element, Type? context, Type? row, bool isRoot = false)
     {
+        _readFiles.Add(file);
         var dataContext = (string?)element.Attribute("DataContext");
         if (dataContext != null && !isRoot)
         {
@@ -177,15 +192,20 @@ internal sealed class ViewBindings : IDisposable
         foreach (var attribute in element.Attributes().Where(a => a.Name.LocalName != "DataContext"))
         {
             var source = !column ? context : attribute.Name.LocalName.EndsWith("Binding") ? row : null;
+            if ((source == null || PathOf(attribute.Value) == null) && attribute.Value.StartsWith("{Binding"))
+            {
+                Unresolved.Add((file, attribute.Value));
+            }
+
             if (source != null && PathOf(attribute.Value) is { } path)
             {
                 Add(source, (file, element, attribute.Name.LocalName, path));
                 Resolve(file, source, attribute.Value, path);
 
                 // A two-way input writes its value back to the property it binds, which WPF refuses where that cannot be set.
-                var (dot, twoWay) = (path.LastIndexOf('.'), TwoWay.Contains(attribute.Name.LocalName) && element.Name.LocalName is not ("TextBlock" or "Run")
-                    && !(attribute.Name.LocalName == "SelectedItems" && element.Name.LocalName is "GridControl" or "TreeListControl")
-                    && !Regex.IsMatch(attribute.Value, @"Mode=One(Way|Time)\b") && !path.Contains('[') && !path.Contains('/'));
+                var (dot, twoWay) = (path.LastIndexOf('.'), (Regex.IsMatch(attribute.Value, @"Mode=TwoWay\b") || TwoWay.Contains(attribute.Name.LocalName)
+                    && element.Name.LocalName is not ("TextBlock" or "Run") && !(attribute.Name.LocalName == "SelectedItems" && element.Name.LocalName is "GridControl" or "TreeListControl")
+                    && !Regex.IsMatch(attribute.Value, @"Mode=One(Way|Time)\b")) && !path.Contains('[') && !path.Contains('/'));
                 if (twoWay && PathType(source, dot < 0 ? "" : path[..dot]) is { } owner && Property(owner, path[(dot + 1)..]) is { SetMethod: not { IsPublic: true } } readOnly)
                 {
                     Faults.Add($"{file}: {attribute.Name.LocalName}=\"{attribute.Value}\": {owner.Name}.{readOnly.Name} cannot be set");

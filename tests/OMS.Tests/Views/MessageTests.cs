@@ -1,0 +1,364 @@
+using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using OMS.Utils.Helpers.Messenger;
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// Each message the program sends is waited for, and each one waited for is sent: an EventMessageTypes value handed to
+/// Messenger.Send (or Notify, or a method that hands its own parameter on to them, however deep; or the MessageType of an
+/// IEventMessage that some code makes) is handed to some Messenger.Register (or a method that hands its parameter on to
+/// it), and the other way round. Values are compared, not names, since the enum holds several names for one value. Read
+/// from the IL of every assembly that uses OMS.Utils (as MethodCalls reads it), since loading the view models needs WPF.
+/// </summary>
+public class MessageTests
+{
+    private const string Messenger = "OMS.Utils.Helpers.Messenger.Messenger";
+
+    /// <summary>
+    /// The first commit's own, as "Type sends Name" or "Type registers Name", with the reason: a message that the first
+    /// commit sent or waited for alone, for which no code of the program makes the other end.
+    /// </summary>
+    private static readonly Dictionary<string, string> FirstCommit = new()
+    {
+        ["OMS.Core.Providers.UserTask.UserTaskProvider sends AssignUserTaskFromModel"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Core.Providers.UserTask.UserTaskProvider sends ShowUserTasksList"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Helpers.LostServerConnectionHelper sends ConnectionStatusChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Measurements.ViewModels.DoorMeasurementItems.DoorMeasurementItemsViewModel registers ItemSelectorDeleteSaleOrderItemRequested"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Measurements.ViewModels.DoorMeasurementItems.DoorMeasurementItemsViewModel registers ItemSelectorSaveRequestedFromRequirements"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Measurements.ViewModels.DoorMeasurementItems.DoorMeasurementItemsViewModel registers MeasurementsRefreshRequired"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Measurements.ViewModels.DoorMeasurementItems.DoorMeasurementItemsViewModel sends ItemSelectorDeleteSaleOrderItemRequired"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers GoToSalesOrder = OpenSoEdit"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers OpenCustomer = GoToCustomer"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers OpenItemPoRequestsList = OpenPoRequestsList"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers OpenPoEdit = GoToPurchaseOrder"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers OpenShipOrder = GoToShipOrder"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers OpenVendor = GoToVendor"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers OptionsOpenedToPurchaseOrder = OpenPoList"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Navigation.Listener.Navigation.NavigationListener registers SendEmailFromQuoting"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Quoting.ViewModels.ApproveQuote.ApproveVendorQuoteItemViewModel sends OpenCustomerItemDetails"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Quoting.ViewModels.ApproveQuote.ApproveVendorQuoteItemViewModel sends OpenVendorItemDetails"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Quoting.ViewModels.PreQuote.PreQuoteEditViewModel sends QuoteRequestEdit"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Quoting.ViewModels.QuoteReject.QuoteRejectViewModel sends QuoteRequestEdit"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Quoting.ViewModels.VendorQuote.VendorQuoteEditViewModel sends SaleOrderEdit"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Quoting.ViewModels.VendorQuote.VendorQuoteEditViewModel sends SaleOrderRefreshRelatedQuotes"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLineScheduleListViewModel registers ProductionScheduleListRefreshData"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLineScheduleListViewModel registers WorkorderSaved"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Bill.Edit.BillViewModel sends BillAttentionNeededChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.Edit.BillViewModel sends BillChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.Edit.BillViewModel sends BillViewModel_SaveInternalSucceed"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.Edit.BillViewModel sends Bill_TagChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.Edit.BillViewModel sends DocumentTagEntityAttentionNeededAdded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.QuickView.BillQuickViewDetailedPanelViewModel sends UpdateModel"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.CashRegister.CloseCashRegister.CloseCashRegisterViewModel registers AppModeChange"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.CashRegister.CloseCashRegister.CloseCashRegisterViewModel sends ClosedCashRegisterListReload"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Commission.CommissionReportListViewModel registers OrderApplied"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.ContainerLoadTracking.ContainerLoadTrackingListViewModel sends DocumentTagChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ContainerLoadTracking.Edit.ContainerLoadTrackingViewModel sends SaleOrderAttentionNeededReasonChanged = SalesOrderAttentionNeededChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ContainerLoadTracking.QuickView.ContainerLoadTrackingQuickViewPanelViewModel sends ItemsChanged_ContainerLoadTracking"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel sends FileUploadedToMedicalRecord"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel sends RefreshMedicalRecordDocuments"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Core.Modules.ModulesViewModel registers CompanySettingsValueChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel registers ReloadResourcesCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Core.Settings.SettingsBindableViewModel registers ReloadResourcesCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Crm.DetailedPanels.OpportunityDetailsViewModel registers CRMOpportunitySaleOrderEdited"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.CrmInventoryOverview.CrmInventoryOverviewItemsTabViewModel registers ItemListUpdate"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.CrmInventoryOverview.SavedCatalogItemsTabViewModel sends OfferCatalogChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.CrmInventoryOverview.SavedCatalogsViewModel registers SavedCatalogListChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Customer.CustomerAccountVerification.CustomerAccountVerificationViewModel sends INVOICE_LIST_REFRESH"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Customer.CustomerAccountVerification.CustomerAccountVerificationViewModel sends SALE_ORDER_ITEMS_REFRESH"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Customer.CustomerAccountVerification.CustomerAccountVerificationViewModel sends SALE_ORDER_PAYMENT_GRID_REFRESH"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Customer.CustomerListViewModel registers CustomerAccountLockChanged = AccountLockChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Customer.CustomerTransaction.CustomerTransactionListViewModel registers CustomerTransactionsChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.CustomerCredit.Edit.CustomerCreditViewModel sends UpdateOrderModel"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.CustomerCredit.QuickView.CustomerCreditQuickViewPanelViewModel sends OrderAttentionNeeded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Dictionary.ArchiveItem.ArchiveItemEditViewModel sends LoadGroups"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Dictionary.CustomerType.CustomerTypeEditViewModel sends CustomerTypeSaved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Dictionary.ExpenseTemplate.ExpenseTemplateListViewModel registers ExpenseTemplateDeleted"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Dictionary.LocationMovement.LocationMovementListViewModel registers CheckItemsPermissions"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Dictionary.UnitOfMeasure.UnitOfMeasureListViewModel registers CreateUnitOfMeasureSet = AddedUnitOfMeasureSet"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.FileStorage.FileStorageViewModel sends ImportFromFiles"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.FileStorage.FileStorageViewModel sends RefreshAllFiles"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.InventoryAdjustment.InventoryAdjustmentViewModel registers RolesChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.InventoryCount.Edit.InventoryCountOrderEditViewModel registers ItemScanned"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Invoice.Edit.ActionsManager.InvoiceActionsManagerPanelViewModel sends InvoiceApproved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Invoice.Edit.InvoiceViewModel sends InvoiceApproved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Invoice.List.InvoiceItem.InvoiceItemListViewModel registers AddInvoice"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Invoice.QuickView.InvoiceQuickViewPanelViewModel sends InvoiceChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Item.ItemEditViewModel registers UpdateBomExploderData"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.List.ItemListViewModel registers COMPANY_SETTINGS_SAVE"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers CompanySettingsLoaded"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers ItemDeleted"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers NewItemSaved"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers NewWarehouseSaved"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.Managers.ItemEditInitManager registers AddItemDepartment"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.Managers.ItemEditInitManager registers FileStoreDeleted"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.Managers.ItemEditInitManager registers ItemFileLoaded"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Item.Pricing.BulkPriceUpdateItemPricingViewModel sends ItemPricingUpdated"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Item.ScanLogHistory.ScanExceptionListViewModel registers POSToggle"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.ItemReceipt.Edit.ItemReceiptViewModel registers ScanItem"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.ItemReceipt.Edit.Managers.ItemReceiptSaveManager sends RefreshPOOpenQty"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ItemReceipt.Edit.Managers.ItemReceiptSaveManager sends RefreshStockSerialItemsCount"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ItemReceipt.Edit.Managers.ItemReceiptSaveManager sends RefreshTransferOrderOpenQty"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ItemReceipt.Edit.Managers.ItemReceiptSaveManager sends RefreshTransferStockSerialItemsCount"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ItemReceipt.ItemReceiptListViewModel registers AddedCreditMemo"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.ItemReceipt.ItemReceiptListViewModel registers AddedItemReceipt"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.LandedCost.DetailedPanels.AddBill.LandedCostAddBillListViewModel registers DeleteBill"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.LandedCost.DetailedPanels.Invoice.LandedCostAddInvoiceListViewModel registers InvoiceAdded"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder.LandedCostAddSaleOrderListViewModel registers LandedCostInvoiceAdded"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit.LandedCostAddVendorCreditListViewModel registers COMMISSION_REPORTABLE_TRANSACTION_DOCUMENT_DELETE"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.MainViewModel registers CompanySettingsUpdate = CompanySettingsUpdated = UpdateCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.MainViewModel registers InternetConnectionStatus = InternetConnectionStatusChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.MainViewModel registers UserCreatedOrUpdated = AddedUser"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.MainViewModel registers WarehouseUpdated = WarehouseCreatedOrUpdated = AddedWarehouse"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.MainViewModel sends RegionalSettingsUpdated"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Managers.PrintStationManager registers Print"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Managers.PrintStationManager registers ServerReconnected"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Notification.NotificationListViewModel registers UserNotificationListOpened = NotificationListVisibilityChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.Payments.SaleOrderPayments.PaymentViewModel registers GiftCardCompleted"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PickOrder.DetailPanels.PickOrderQuickViewDetailedPanelViewModel registers UserWorkingChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PickOrder.DetailPanels.PickOrderQuickViewDetailedPanelViewModel sends TransactionReloaded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PickOrder.Edit.PickOrderEditViewModel sends ORDER_PACK_ITEMS_VERIFIED"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PickOrder.Edit.PickOrderEditViewModel sends RefreshLineAttentionEditorMessage"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PickOrder.Edit.PickOrderEditViewModel sends RefreshRowErrorAndAttentionMessage"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PickOrder.List.PickOrderListViewModel registers UserAbsenceChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.Managers.PurchaseOrderInitManager registers UpdateTasksCount"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends CloseCurrentTab"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends DraftPurchaseOrdersMerged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends OrderChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends OrderOverridesChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends PanelReloadDetailed"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends PurchaseOrderApproveOrAcceptChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends RemoveMerge"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends SetOrderLatestMessage"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderItemListViewModel registers PurchaseOrderListItemDeleted"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderItemListViewModel registers PurchaseOrderListItemUpdated"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PurchaseOrder.RequestsList.PurchaseOrderRequestListViewModel registers CreatedPORequests"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PurchaseOrder.RequestsList.PurchaseOrderRequestListViewModel registers PORequestsLinkedToPO"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.PurchaseOrder.RequestsList.PurchaseOrderRequestListViewModel sends CreatePoFromRequests"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.RequestsList.PurchaseOrderRequestListViewModel sends CreatedPOList"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PurchaseOrder.RequestsList.PurchaseOrderRequestListViewModel sends DeletedPORequests"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Reports.SalesSummaryReport.SalesSummaryReportViewModel sends Shortcut"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends AttentionNeededReasonAssigned"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends CheckMarkerRemoved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends EstimateRejected"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends FilesListForSaleOrderHasUploaded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends OrderChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends OrderClosedOrCanceled"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshAllocationGridAfterSaleOrderUpdate"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshOrderItemGridAfterSOUpdate"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshSaleOrderList"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends ReloadEstimateInteractions"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RemoveSaleOrder"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderGroupItemsDeleted"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderPrintOrPickTicket"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderStatusChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.List.SaleOrdersListViewModel registers CompanySettingsUpdate = CompanySettingsUpdated = UpdateCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderHoldOnManager sends NEW_SALE_ORDER_SAVED"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderHoldOnManager sends RELOAD_ORDERS_TAB"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveDraftManager sends RefreshStockSaleOrders"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveDraftManager sends UpdateSaleOrderStatus"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderUtilsManager sends OrderApprovedByCustomer"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderUtilsManager sends RefreshLinkedQuotes"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Managers.PurchaseOrder.SaleOrderToPurchaseProcessManager sends FilterPo"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels.PosSpecialOrderRequestsListViewModel registers OpenPoCreationDialog"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign.DiscountCampaignViewModel sends DiscountCampaignSaved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleViewModel registers CustomerSelectedEcommerce"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.SaleOrder.QuickView.SaleOrderQuickViewPanelViewModel sends SaleOrderAttentionNeededReasonChanged = SalesOrderAttentionNeededChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ShipOrders.DetailedPanels.ShipOrderQuickViewPanelViewModel sends PickTicketSaved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ShipOrders.DetailedPanels.ShipOrderQuickViewPanelViewModel sends ShipOrderAccountLockRefreshRequested"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ShipOrders.DetailedPanels.ShipOrderQuickViewPanelViewModel sends ShipOrderSaved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel sends DocumentAttentionNeeded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel sends HaveOpenSaleOrderChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel sends RefreshDropDownTagsOnParentView"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel registers CompanySettingsSaved"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel registers RepackingAllocationProcessed"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel registers AddedOrUpdatedTransferOrder = AddOrUpdateTransferOrder"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.TransactionPanel.AcknowledgementInfoViewModel sends SaleOrderIsApproved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransactionPanel.AcknowledgementInfoViewModel sends SaleOrderIsRejected"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransferOrder.Edit.ActionsManager.TransferOrderActionsManagerPanelViewModel sends TransferOrder_Refresh"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel registers QuickDynamicDictionaryCreateButton_Clicked"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel registers QuickDynamicDictionaryCreated"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel registers TransferOrderReceived"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel registers TransferOrderShipped"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends OrderUpdatedFromEdit"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends SetTransferOrderAsProcessed"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends TransferOrderDetail_OnShowItemReceipt"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends TransferOrderLoaded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransferOrder.List.TransferOrderListViewModel sends ItemReceiptCreated"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.TransferOrder.List.TransferOrderListViewModel sends UnConfirmedMessageDialog"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.UserTask.List.UserTaskGroupViewModel sends EntityModified"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.UserTask.UserTaskCompletionCoordinator sends ReloadCollectionAndSetFocus"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Vendor.List.VendorTransactionsListViewModel registers VendorTransactionsChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.VendorCredit.Edit.VendorCreditViewModel sends ShowActiveAttentionChanged"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.VendorCredit.Edit.VendorCreditViewModel sends USER_CREATED_VENDORCREDIT_MODEL"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.VendorCredit.VendorCreditListViewModel registers LabelAddedFromLabelSelectorEditorControl"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.VendorCredit.VendorCreditListViewModel sends RefreshWorkflowTagsToViewForm"] = "the first commit sends it here, and no screen of this program waits for it",
+    };
+
+    /// <summary>
+    /// TEMPORARY: the faults that issues 104-107 name, being mended in their own branches, and those no issue names yet
+    /// ("not in issues", for the lead to decide); each entry leaves once its mend is merged (the lead empties this list).
+    /// </summary>
+    private static readonly string[] PendingMends =
+    [
+        "OMS.ViewModels.Customer.CustomerListViewModel registers CustomerModified", // issue 104.3
+        "OMS.ViewModels.CustomerCredit.CustomerCreditListViewModel registers ApproveCredit = CustomerCreditApproved", // issue 104.4
+        "OMS.ViewModels.CustomerCredit.CustomerCreditListViewModel registers CustomerCreditDeleted = DeleteCredit", // issue 104.4
+        "OMS.ViewModels.Invoice.List.InvoiceListViewModel registers Payment", // issue 107.4
+        "OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel registers PurchaseOrderAddedFromTransferredOrderPurchaseSuggestions", // issue 105.3
+        "OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends PurchaseOrderListRefresh", // issue 105.4
+        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers CreatedFromRequestsDraftPurchaseOrders", // issue 105.4
+        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderDeleted", // issue 105.4
+        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderSaveDraft", // issue 105.4
+        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdateMergedDrafts", // issue 105.4
+        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdated", // issue 105.4
+        "OMS.ViewModels.PurchaseOrder.PurchaseOrdersAndRequestsListViewModel registers PurchaseOrderSaveAndSent", // issue 105.4
+        "OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel sends PurchaseOrderSuggestedItemsCreated", // issue 105.3
+        "OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel sends TransferOrderRequestCreated", // issue 105.3
+        "OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel registers TransferOrderStockSuggested", // issue 105.3
+        "OMS.ViewModels.UserTask.List.UserTaskListViewModel registers UserTaskUpdated", // issue 106.8
+        "OMS.ViewModels.UserTask.UserTaskEditViewModel sends ReloadTask", // issue 106.8
+        "OMS.Remote.Hubs.PrintStationHub sends PrintStationEvent", // not in issues
+        "OMS.Remote.Hubs.PrintStationHub sends PrintStationReconnectedEvent", // not in issues
+        "OMS.Utils.Helpers.Messenger.DeleteEditViewModelsLinkedToChildren sends DeleteEditViewModelsLinkedToChildren", // not in issues
+        "OMS.Utils.Helpers.Messenger.MessageSetMainGridSelectedRow`1 sends SetMainGridSelectedRow", // not in issues
+        "OMS.Utils.Helpers.Messenger.Messenger sends NotificationMessagePublished", // not in issues
+        "OMS.Utils.Helpers.Messenger.Messenger sends ScreenResult", // not in issues
+        "OMS.ViewModels.Bill.Helpers.BillGeneralTagAssignHelper sends Bill_TagChanged", // not in issues
+        "OMS.ViewModels.Bill.Helpers.BillGeneralTagAssignHelper sends DocumentTagChanged", // not in issues
+        "OMS.ViewModels.Bill.List.BillItemListViewModel registers AddNewBill", // not in issues
+        "OMS.ViewModels.Bill.List.BillItemListViewModel registers BillDeleted", // not in issues
+        "OMS.ViewModels.Core.Helpers.EventsHelper sends TransactionLinkedEntity", // not in issues
+        "OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends RepurchasePolicyEvaluationNeeded", // not in issues
+        "OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SearchComplete", // not in issues
+        "OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SuccessfullySaved", // not in issues
+        "OMS.ViewModels.CustomerCredit.Edit.CustomerCreditViewModel sends ShowActiveAttentionChanged", // not in issues
+        "OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel sends ShipOrderSaved", // not in issues
+        "OMS.ViewModels.Invoice.Edit.InvoiceViewModel sends InvoiceChanged", // not in issues
+        "OMS.ViewModels.Item.Pricing.BulkPriceUpdateViewModel registers CompanySettingsValueChanged", // not in issues
+        "OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager sends UpdateSaleOrderStatus", // not in issues
+        "OMS.ViewModels.SaleOrder.PointOfSale.PosOrderBeforePaymentMessage sends PosOrderBeforePayment", // not in issues
+        "OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel sends ShipOrderSaved", // not in issues
+    ];
+
+    [Fact]
+    public void Each_message_sent_is_registered_and_each_registered_is_sent()
+    {
+        var (sent, registered) = Messages();
+        Assert.Contains(sent, message => message.Value == (long)EventMessageTypes.ScreenResult);
+        var failures = new SortedSet<string>();
+        foreach (var (ends, other, verb) in new[] { (sent, registered, "sends"), (registered, sent, "registers") })
+        {
+            var values = other.Select(message => message.Value).ToHashSet();
+            failures.UnionWith(ends.Where(message => !values.Contains(message.Value)).Select(message => $"{message.Type} {verb} {Names(message.Value)}")
+                .Where(key => !FirstCommit.ContainsKey(key) && !PendingMends.Contains(key)));
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Select(key => key + (key.Contains(" sends ") ? ", which nothing registers" : ", which nothing sends"))));
+    }
+
+    /// <summary>The names of a value (several where the enum gives it another name).</summary>
+    private static string Names(long value) => string.Join(" = ", Enum.GetNames<EventMessageTypes>().Where(name => (long)Enum.Parse<EventMessageTypes>(name) == value));
+
+    /// <summary>
+    /// The values sent and registered, each with the name of the outermost type whose code hands it on. A method that
+    /// hands an EventMessageTypes parameter on to Messenger's Send, Notify or Register (or to such a method) is followed
+    /// from its callers; a getter that returns a constant gives that constant; a value the IL does not show is left out.
+    /// </summary>
+    private static (List<(string Type, long Value)> Sent, List<(string Type, long Value)> Registered) Messages()
+    {
+        var assemblies = Directory.GetFiles(AppContext.BaseDirectory, "*.dll").Select(Path.GetFileName).OfType<string>().Where(name => name == "OMS.Utils.dll" || Uses(name)).ToList();
+        // Each call that hands on an EventMessageTypes argument: the callee (its type, name and parameter count), the
+        // argument's slot in the callee (0 is this), and the argument: a constant, or a slot of the caller.
+        var handed = new List<(string Callee, int Slot, object? Value, string Caller, string Type)>();
+        var (made, used) = (new HashSet<string>(), new HashSet<string>());
+        var messageTypes = new Dictionary<string, long>();
+        foreach (var assembly in assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            var constants = calls.Reader.MethodDefinitions.Where(method => calls.Signature(method).ParameterTypes.Length == 0)
+                .Select(method => (method, il: calls.Instructions(method).ToList())).Where(body => body.il.Count == 2 && body.il[1].Code == OpCodes.Ret && calls.Constant(body.il[0].Code, body.il[0].Token) is long)
+                .ToDictionary(body => body.method, body => (long)calls.Constant(body.il[0].Code, body.il[0].Token)!);
+            foreach (var (method, value) in constants.Where(constant => calls.Name(constant.Key) == "get_MessageType"))
+            {
+                messageTypes[calls.FullName(calls.Reader.GetMethodDefinition(method).GetDeclaringType())] = value;
+            }
+
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods())
+                {
+                    var own = calls.Signature(method);
+                    var caller = Key(calls.FullName(type), calls.Name(method), own.ParameterTypes);
+                    var outer = calls.FullName(calls.OuterType(type));
+                    object? Push(OpCode code, int token, List<object?> popped) =>
+                        calls.Constant(code, token) ?? (code.FlowControl == FlowControl.Call && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodDefinition } called
+                            && constants.TryGetValue((MethodDefinitionHandle)called, out var constant) ? constant : null);
+                    var slots = Enumerable.Range(0, own.ParameterTypes.Length + (own.Header.IsInstance ? 1 : 0)).Select(slot => (object?)new Slot(slot));
+                    foreach (var (code, token, popped) in calls.Walk(method, Push, slots).Where(step => step.Code.FlowControl == FlowControl.Call && step.Code != OpCodes.Calli))
+                    {
+                        var callee = calls.Callee(token);
+                        var (signature, parent) = (calls.Signature(callee.Method), calls.FullName(callee.Parent));
+                        var key = Key(parent, callee.Name, signature.ParameterTypes);
+                        if (code == OpCodes.Newobj)
+                        {
+                            made.Add(parent);
+                        }
+
+                        if (parent == Messenger && outer != Messenger)
+                        {
+                            used.Add(key);
+                        }
+
+                        for (var parameter = 0; parameter < signature.ParameterTypes.Length; parameter++)
+                        {
+                            if (signature.ParameterTypes[parameter] == "EventMessageTypes")
+                            {
+                                handed.Add((key, parameter + (signature.Header.IsInstance ? 1 : 0), popped[popped.Count - signature.ParameterTypes.Length + parameter], caller, outer));
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        // Messenger's own Send and Register, then each method that hands its parameter on to one of them, however deep.
+        var ends = new Dictionary<(string Callee, int Slot), bool>();
+        foreach (var call in handed.Where(call => call.Callee.StartsWith(Messenger + ".Send(") || call.Callee.StartsWith(Messenger + ".Register(")))
+        {
+            ends[(call.Callee, call.Slot)] = call.Callee.StartsWith(Messenger + ".Send(");
+        }
+
+        for (var grown = true; grown;)
+        {
+            grown = false;
+            foreach (var call in handed.Where(call => call.Value is Slot && ends.ContainsKey((call.Callee, call.Slot))))
+            {
+                grown |= ends.TryAdd((call.Caller, ((Slot)call.Value!).Index), ends[(call.Callee, call.Slot)]);
+            }
+        }
+
+        // A constant that Messenger's own code sends counts where some other code calls the method that holds it.
+        var found = handed.Where(call => call.Value is long && ends.ContainsKey((call.Callee, call.Slot)) && (call.Type != Messenger || used.Contains(call.Caller)))
+            .Select(call => (Send: ends[(call.Callee, call.Slot)], call.Type, Value: (long)call.Value!)).ToList();
+        var sent = found.Where(call => call.Send).Select(call => (call.Type, call.Value))
+            .Concat(messageTypes.Where(message => made.Contains(message.Key)).Select(message => (message.Key, message.Value))).Distinct().ToList();
+        return (sent, found.Where(call => !call.Send).Select(call => (call.Type, call.Value)).Distinct().ToList());
+    }
+
+    /// <summary>A method's key: its type's full name, its name and its parameters' types.</summary>
+    private static string Key(string type, string method, IEnumerable<string> parameters) => $"{type}.{method}({string.Join(",", parameters)})";
+
+    /// <summary>Whether the assembly references OMS.Utils.</summary>
+    private static bool Uses(string assembly)
+    {
+        using var calls = new MethodCalls(assembly);
+        return calls.Reader.AssemblyReferences.Any(reference => calls.Reader.GetString(calls.Reader.GetAssemblyReference(reference).Name) == "OMS.Utils");
+    }
+
+    /// <summary>An argument slot of the method walked, as the value it starts with.</summary>
+    private sealed record Slot(int Index);
+}

@@ -351,9 +351,9 @@ public class CommandReachTests
     {
         using var views = new ViewBindings();
         // A binding that ViewBindings resolves binds the command of the type that declares the property it lands on; one in
-        // a template (or with another source), whose data context is not known, binds each command of its name.
+        // a template (or with another source), or in a view whose data context is set in code, binds each command of its name.
         var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => Landing(entry.Key, binding.Path))).OfType<(string, string)>().ToHashSet();
-        var named = views.Unresolved.SelectMany(binding => Regex.Matches(binding.Binding, @"\b(\w+Command)\b").Select(match => match.Groups[1].Value)).ToHashSet();
+        var named = views.Unresolved.Concat(views.Unread).SelectMany(binding => Regex.Matches(binding.Binding, @"\b(\w+Command)\b").Select(match => match.Groups[1].Value)).ToHashSet();
         var read = new HashSet<(string Type, string Command)>();
         foreach (var assemblyName in Assemblies)
         {

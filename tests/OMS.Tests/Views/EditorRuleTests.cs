@@ -303,7 +303,7 @@ public class EditorRuleTests
             .OfType<string>().ToList();
 
         // A panel's Save (a DetailedPanelViewModel's, the bulk e-mail's among them) stores through the server too: it reaches a
-        // call of an OMS.Remote service, or of a manager (a …Manager class of OMS.Managers or of the panel's own assembly).
+        // call of an OMS.Remote service that stores, or of a manager (a …Manager class of OMS.Managers or of the panel's own assembly).
         using var context = ViewJoinTests.MetadataContext();
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll" })
         {
@@ -312,7 +312,7 @@ public class EditorRuleTests
             {
                 var handle = panels.Type(type.FullName!);
                 if (panels.Declares(handle, "Save") && !PanelsByDesign.ContainsKey(type.Name) && !PendingSaves.Contains(type.Name) && !panels.Bodies(handle, "Save").SelectMany(panels.Calls)
-                    .Any(call => Remote(call.Assembly) || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager")))
+                    .Any(call => Remote(call.Assembly) && Stores.IsMatch(call.Name) || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager")))
                 {
                     faults.Add($"{type.Name}.Save");
                 }
@@ -383,6 +383,29 @@ public class EditorRuleTests
         "UserListDetailedPanelViewModel", // not in issues
         "VendorLinkedItemsPanelViewModel", // not in issues
         "WorkOrdersListDetailedPanelViewModel", // not in issues
+        "WorkOrderUnreserveDetailedPanelViewModel", // not in issues
+        "TransferOrderActionsManagerPanelViewModel", // not in issues
+        "ScheduleShipOrderDetailedPanelViewModel", // not in issues
+        "SplitShipOrderListByItemsDetailedPanelViewModel", // not in issues
+        "SplitSaleOrderComparisonViewModel", // not in issues
+        "UnreserveOrderItemsPanelViewModel", // not in issues
+        "SaleOrderMarkerWizardPanelViewModel", // not in issues
+        "SaleOrderActionsManagerPanelViewModel", // not in issues
+        "LinkPORequestToPOPanelViewModel", // not in issues
+        "PurchaseOrderActionsManagerPanelViewModel", // not in issues
+        "BulkIncreasePickOrderItemsPanelViewModel", // not in issues
+        "PickOrderSubstituteItemsPanelViewModel", // not in issues
+        "OrderListViewItemsPanelViewModel", // not in issues
+        "ItemReceiptActionsManagerPanelViewModel", // not in issues
+        "LinkedItemsVendorsViewModel", // not in issues
+        "LinkedItemsCustomersViewModel", // not in issues
+        "MoveQtyBetweenLocationsDetailedPanelViewModel", // not in issues
+        "BulkAssignBrandAndCategoriesEditViewModel", // not in issues
+        "InvoiceActionsManagerPanelViewModel", // not in issues
+        "DepositEditViewPanelViewModel", // not in issues
+        "BulkInviteCustomerToMarketplaceDetailedPanelViewModel", // not in issues
+        "BillActionsManagerPanelViewModel", // not in issues
+        "AssemblyOrderActionsManagerPanelViewModel", // not in issues
     ];
 
     /// <summary>

@@ -265,6 +265,11 @@ public class ListRuleTests
         "PaymentsSummaryReportViewModel.SelectedCreditCardTypes", // issue 106.7
         "ProductionRequestsListViewModel.CustomerPO", // not in issues
         "TransferOrderListViewModel.SourceIsNotDraft", // issue 105.9
+        "ItemReceiptTabListViewModel.Number", // issue 105.9
+        "ItemReceiptTabListViewModel.VendorPONumber", // issue 105.9
+        "ProductionRequestsListViewModel.ItemDescription", // not in issues
+        "ProductionRequestsListViewModel.SelectedWarehouse", // not in issues
+        "PosSpecialOrderRequestsListViewModel.SourceOrderNumber", // not in issues: bound in SpecialOrdersRequestsTabControl.xaml, whose data context is set in code, which ViewBindings does not read
     ];
 
     /// <summary>

@@ -56,7 +56,7 @@ internal sealed class ViewBindings : IDisposable
         // The views and resource dictionaries that no view read here takes in: their data context is not known here.
         foreach (var file in ViewJoinTests.XamlFiles(_root).Select(file => Path.GetRelativePath(_root, file)).Where(file => !_readFiles.Contains(file)))
         {
-            Unresolved.AddRange(XDocument.Load(Path.Combine(_root, file)).Descendants().SelectMany(element => element.Attributes())
+            Unread.AddRange(XDocument.Load(Path.Combine(_root, file)).Descendants().SelectMany(element => element.Attributes())
                 .Where(attribute => attribute.Value.StartsWith("{Binding")).Select(attribute => (file, attribute.Value)));
         }
     }
@@ -74,11 +74,11 @@ internal sealed class ViewBindings : IDisposable
     /// <summary>Each view model type that a view takes: the first view that takes it, and the paths its elements nest with DataContext="{Binding Path}".</summary>
     public Dictionary<Type, (string File, HashSet<string> Paths)> Nests { get; } = [];
 
-    /// <summary>
-    /// Each binding whose data context is not known here (in a template, with another source, or in a view or resource
-    /// dictionary that no view read here takes in): its file and its text.
-    /// </summary>
+    /// <summary>Each binding read whose data context is not known here (in a template, or with another source): its file and its text.</summary>
     public List<(string File, string Binding)> Unresolved { get; } = [];
+
+    /// <summary>Each binding of the views and resource dictionaries that no view read here takes in (their data context is set in code): its file and its text.</summary>
+    public List<(string File, string Binding)> Unread { get; } = [];
 
     /// <summary>Each binding step that names no public property of the type it reads, and each locator property missing.</summary>
     public HashSet<string> Faults { get; } = [];

@@ -136,12 +136,10 @@ public class CommandReachTests
     private static readonly string[] PendingMends =
     [
         "AccountTransactionListItemViewModel.SearchChartOfAccountByNameCommand", // not in issues
-        "AddLotToOrderItemViewModel.SearchLocationsCommand", // issue 107.2
         "AddressItemViewModel.AddNewZoneCommand", // not in issues
         "AddressItemViewModel.SearchContactCardsCommand", // not in issues
         "AssemblyOrderAllocationManagmentItemViewModel.SearchLocationsCommand", // not in issues
         "AssignItemPricesCustomerViewModel.DeleteCustomerCommand", // not in issues
-        "AttachFileViewModel.OpenFileCommand", // issue 106.8
         "BaseCostOptionViewModel.OpenSourceDocumentCommand", // not in issues
         "BillExpenseViewModel.AddNewCustomerCommand", // not in issues
         "BillItemListItemViewModel.OpenCltOrderCommand", // not in issues
@@ -151,10 +149,6 @@ public class CommandReachTests
         "BillItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
         "BillItemViewModel.OpenPurchaseOrderCommand", // not in issues
         "BillListItemViewModel.ContextMenuOpeningCommand", // not in issues
-        "BillListItemViewModel.MarkAttentionNeededCommand", // issue 105.2
-        "BillListItemViewModel.MarkNoAttentionNeededCommand", // issue 105.2
-        "BillListItemViewModel.OpenUserTasksCommand", // issue 105.2
-        "BillListItemViewModel.ToggleResolvedLandedCostCommand", // issue 105.2
         "BulkCreatePalletItemViewModel.SearchLocationsCommand", // not in issues
         "BulkPricingChipOptionViewModel.SelectCommand", // not in issues
         "BulkPricingMethodOptionViewModel.SelectCommand", // not in issues
@@ -186,11 +180,6 @@ public class CommandReachTests
         "CustomerTransactionListItemViewModel.OpenOrderEditCommand", // not in issues
         "CustomerTransactionListItemViewModel.OpenOrderQuickViewCommand", // not in issues
         "DepositEditItemViewPanelViewModel.OpenVendorEditFromListCommand", // not in issues
-        "DimensionItemViewModel.SearchDepartmentsByNameCommand", // issue 107.2
-        "DimensionItemViewModel.SearchDimensionValuesByNameCommand", // issue 107.2
-        "DiscountCampaignCustomerViewModel.SearchCustomersCommand", // issue 107.2
-        "EcommerceShippingScheduleItemViewModel.ShowCustomerQuickViewCommand", // issue 106.1
-        "EcommerceShippingScheduleItemViewModel.ShowQuickViewCommand", // issue 106.1
         "EditableListViewModel`3.AddUserTaskCommand", // not in issues
         "EditableListViewModel`3.NewCommand", // not in issues
         "IAddFreightParentViewModel.AddFreightItemCommand", // not in issues
@@ -252,7 +241,6 @@ public class CommandReachTests
         "PaymentViewModel.SearchVendorCreditCardChartOfAccountsCommand", // not in issues
         "PickOrderFlipSuggestedLotViewModel.OpenCustomerCommand", // not in issues
         "PickOrderItemViewModel.AddNewUserCommand", // not in issues
-        "PickOrderItemViewModel.OpenCartonCBMSelectorCommand", // issue 106.4
         "PickOrderItemViewModel.SearchAreasByNameCommand", // not in issues
         "PickOrderListItemViewModel.MarkAttentionNeededCommand", // not in issues
         "PickOrderListItemViewModel.RemoveAttentionNeededCommand", // not in issues
@@ -274,7 +262,6 @@ public class CommandReachTests
         "PurchaseScheduleItemViewModel.OpenPurchaseOrderCommand", // not in issues
         "QuickAddCustomerStepAddressViewModel.AddNewZoneCommand", // not in issues
         "RelatedInvoiceItemsViewModel.OpenInvoiceCommand", // not in issues
-        "RequestedItemEditViewModel.SearchItemByNameCommand", // issue 105.5
         "SaleOrderAllocationManagementItemViewModel.OpenWorkOrderCommand", // not in issues
         "SaleOrderAllocationManagementItemViewModel.SearchLocationsCommand", // not in issues
         "SaleOrderItemListItemViewModel.OpenSaleOrderCommand", // not in issues
@@ -312,22 +299,11 @@ public class CommandReachTests
         "SchedulePickItemsViewModel.PickItemsCommand", // not in issues
         "SchedulePickItemsViewModel.PrintLabelCommand", // not in issues
         "SchedulePickItemsViewModel.PrintReportCommand", // not in issues
-        "ScheduleReserveInventoryViewModel.CreatePurchaseOrderCommand", // issue 107.2
-        "ScheduleReserveInventoryViewModel.SetAdjustmentCommand", // issue 107.2
-        "ScheduleReserveInventoryViewModel.SubstituteCommand", // issue 107.2
-        "ScheduleReserveInventoryViewModel.UseInStockCommand", // issue 107.2
         "ScheduleShipOrderPlanViewModel.AddNewZoneCommand", // not in issues
         "ScheduleShipOrderPlanViewModel.SearchDriversByNameCommand", // not in issues
-        "ShipOrderItemViewModel.OpenCartonCBMSelectorCommand", // issue 106.3
         "ShipOrderItemViewModel.SearchAreasByNameCommand", // not in issues
-        "ShipOrderItemViewModel.ShowCaseAllocationCommand", // issue 106.3
         "ShipOrderListItemViewModel.ContextMenuOpeningCommand", // not in issues
-        "ShipOrderListItemViewModel.OpenUserTasksCommand", // issue 106.3
         "ShipOrderScheduleListItemViewModel.ContextMenuOpeningCommand", // not in issues
-        "ShipOrderScheduleListItemViewModel.MarkAsNotPrintedCommand", // issue 106.2
-        "ShipOrderScheduleListItemViewModel.MarkAsPrintedCommand", // issue 106.2
-        "ShipOrderScheduleListItemViewModel.MarkAsUnReadCommand", // issue 106.2
-        "ShipOrderScheduleListItemViewModel.OpenUserTasksCommand", // issue 106.2
         "ShippingScheduleSettingsViewModel.SearchDriversByNameCommand", // not in issues
         "SimpleWorkOrderItemViewModel.OpenTaskCommand", // not in issues
         "TransferOrderItemViewModel.OpenAddItemDialogCommand", // not in issues

@@ -325,6 +325,7 @@ public class EditorRuleTests
     /// <summary>Panels whose Save stores nothing by design, with the reason.</summary>
     private static readonly Dictionary<string, string> PanelsByDesign = new()
     {
+        ["ShippingAllocationPanelViewModel"] = "the drop ship's shipping allocation panel, which nothing shows",
     };
 
     /// <summary>
@@ -375,7 +376,6 @@ public class EditorRuleTests
         "ScanItemsDetailedPanelViewModel", // not in issues
         "SelectVendorPanelViewModel", // not in issues
         "ShipOrderItemsListDetailedPanelViewModel", // not in issues
-        "ShippingAllocationPanelViewModel", // issue 108.8 (the panel is taken out)
         "SourceOrderLandedCostLinkedDetailedPanelViewModel", // not in issues
         "TransferBulkAddItemsDetailedPanelViewModel", // not in issues
         "TransferRequestsListDetailedPanelViewModel", // not in issues

@@ -204,23 +204,12 @@ public class MessageTests
     /// </summary>
     private static readonly string[] PendingMends =
     [
-        "OMS.ViewModels.Customer.CustomerListViewModel registers CustomerModified", // issue 104.3
-        "OMS.ViewModels.CustomerCredit.CustomerCreditListViewModel registers ApproveCredit = CustomerCreditApproved", // issue 104.4
-        "OMS.ViewModels.CustomerCredit.CustomerCreditListViewModel registers CustomerCreditDeleted = DeleteCredit", // issue 104.4
-        "OMS.ViewModels.Invoice.List.InvoiceListViewModel registers Payment", // issue 107.4
-        "OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel registers PurchaseOrderAddedFromTransferredOrderPurchaseSuggestions", // issue 105.3
-        "OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends PurchaseOrderListRefresh", // issue 105.4
         "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers CreatedFromRequestsDraftPurchaseOrders", // issue 105.4
         "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderDeleted", // issue 105.4
         "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderSaveDraft", // issue 105.4
         "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdateMergedDrafts", // issue 105.4
         "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdated", // issue 105.4
         "OMS.ViewModels.PurchaseOrder.PurchaseOrdersAndRequestsListViewModel registers PurchaseOrderSaveAndSent", // issue 105.4
-        "OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel sends PurchaseOrderSuggestedItemsCreated", // issue 105.3
-        "OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel sends TransferOrderRequestCreated", // issue 105.3
-        "OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel registers TransferOrderStockSuggested", // issue 105.3
-        "OMS.ViewModels.UserTask.List.UserTaskListViewModel registers UserTaskUpdated", // issue 106.8
-        "OMS.ViewModels.UserTask.UserTaskEditViewModel sends ReloadTask", // issue 106.8
         "OMS.Remote.Hubs.PrintStationHub sends PrintStationEvent", // not in issues
         "OMS.Remote.Hubs.PrintStationHub sends PrintStationReconnectedEvent", // not in issues
         "OMS.Utils.Helpers.Messenger.DeleteEditViewModelsLinkedToChildren sends DeleteEditViewModelsLinkedToChildren", // not in issues

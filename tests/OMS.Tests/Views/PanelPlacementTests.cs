@@ -121,7 +121,6 @@ public class PanelPlacementTests
         "ECommerceDetailedPanelViewModel.ShipmentTrackingInfoDetails", // not in issues
         "ECommerceDetailedPanelViewModel.ShipOrders", // not in issues
         "ECommerceOrderDetailedPanelViewModel.Orders", // not in issues
-        "EmailLogsQuickViewDetailedPanelViewModel.AttachmentFiles", // issue 106.6
         "InventoryCountOrderAddItemsPanelViewModel.Brands", // not in issues
         "InventoryCountOrderAddItemsPanelViewModel.Categories", // not in issues
         "InventoryCountOrderAddItemsPanelViewModel.Departments", // not in issues
@@ -158,8 +157,6 @@ public class PanelPlacementTests
         "QuickbooksDetailedPanelViewModel.BalanceMismatchItems", // not in issues
         "QuickbooksDetailedPanelViewModel.ExceptionItems", // not in issues
         "QuickbooksDetailedPanelViewModel.QBNeedResyncItems", // not in issues
-        "RequestResponseDetailedPanelViewModel.RequestJson", // issue 106.6
-        "RequestResponseDetailedPanelViewModel.ResponseJson", // issue 106.6
         "SaleOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
         "SaleOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
         "SaleOrderActionsManagerPanelViewModel.InTransitMessage", // not in issues
@@ -171,7 +168,6 @@ public class PanelPlacementTests
         "SaleOrderAdditionalItemInfoViewModel.SubstitutedItems", // not in issues
         "SaleOrderMarkerWizardPanelViewModel.Items", // not in issues
         "SaleOrderMarkerWizardPanelViewModel.ShowRelatedItems", // not in issues
-        "SalesByItemSummaryReportCommissionDetailedViewModel.ChannelCommissions", // issue 106.6
         "ShipOrderPackingViewModel.ItemsView", // not in issues
         "SplitShipOrderListByItemsDetailedPanelViewModel.Orders", // not in issues
         "SplitShipOrderListByItemsDetailedPanelViewModel.SplitByPickQty", // not in issues

@@ -97,7 +97,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
                 RaisePropertyChanged(() => Departments);
             }
         }
-        public NameDto SelectedDepartment => Model.Department;
+        public NameDto SelectedDepartment { get => Model.Department; set => SetProperty(() => SelectedDepartment, () => Model.Department, Model, value); }
 
         [RegularExpressionRule("^[0-9]*$", ErrorMessageCode = "v_onlyNumbersMessage", IsDisableValidationProperty = "DisableValueValidation")]
         public string Value { get => Model.Value; set => SetProperty(() => Value, () => Model.Value, Model, value); }

@@ -171,7 +171,7 @@ namespace OMS.ViewModels.Settings
         public string BillingAddressZipCode { get => Model.BillingAddressZipCode; set => SetProperty(() => BillingAddressZipCode, () => Model.BillingAddressZipCode, Model, value); }
 
         [StringLengthRule(256)]
-        public string ShippingAddressName => Model.ShippingAddressName;
+        public string ShippingAddressName { get => Model.ShippingAddressName; set => SetProperty(() => ShippingAddressName, () => Model.ShippingAddressName, Model, value); }
 
         [StringLengthRule(256)]
         public string ShippingAddress { get => Model.ShippingAddress; set => SetProperty(() => ShippingAddress, () => Model.ShippingAddress, Model, value); }
@@ -209,7 +209,7 @@ namespace OMS.ViewModels.Settings
         /// </summary>
         [AlphanumericRule]
         [StringLengthRule(256)]
-        public string FederalCompanyId => Model.FederalCompanyId;
+        public string FederalCompanyId { get => Model.FederalCompanyId; set => SetProperty(() => FederalCompanyId, () => Model.FederalCompanyId, Model, value); }
 
         /// <summary>
         /// Carries both a length rule and an email rule, while Email above has only the email rule
@@ -217,7 +217,7 @@ namespace OMS.ViewModels.Settings
         /// </summary>
         [StringLengthRule(256)]
         [EmailRule]
-        public string OutboundEmail => Model.OutboundEmail;
+        public string OutboundEmail { get => Model.OutboundEmail; set => SetProperty(() => OutboundEmail, () => Model.OutboundEmail, Model, value); }
 
         /// <summary>
         /// Logos are settable BitmapFrame values held on the view model and not read from Model, so
@@ -257,31 +257,31 @@ namespace OMS.ViewModels.Settings
         public string CustomerBillingAddress { get => Model.CustomerBillingAddress; set => SetProperty(() => CustomerBillingAddress, () => Model.CustomerBillingAddress, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerBillingAddressCity => Model.CustomerBillingAddressCity;
+        public string CustomerBillingAddressCity { get => Model.CustomerBillingAddressCity; set => SetProperty(() => CustomerBillingAddressCity, () => Model.CustomerBillingAddressCity, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerBillingAddressState => Model.CustomerBillingAddressState;
+        public string CustomerBillingAddressState { get => Model.CustomerBillingAddressState; set => SetProperty(() => CustomerBillingAddressState, () => Model.CustomerBillingAddressState, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerBillingAddressCountry => Model.CustomerBillingAddressCountry;
+        public string CustomerBillingAddressCountry { get => Model.CustomerBillingAddressCountry; set => SetProperty(() => CustomerBillingAddressCountry, () => Model.CustomerBillingAddressCountry, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerBillingAddressZipCode => Model.CustomerBillingAddressZipCode;
+        public string CustomerBillingAddressZipCode { get => Model.CustomerBillingAddressZipCode; set => SetProperty(() => CustomerBillingAddressZipCode, () => Model.CustomerBillingAddressZipCode, Model, value); }
 
         [StringLengthRule(256)]
         public string CustomerShippingAddress { get => Model.CustomerShippingAddress; set => SetProperty(() => CustomerShippingAddress, () => Model.CustomerShippingAddress, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerShippingAddressCity => Model.CustomerShippingAddressCity;
+        public string CustomerShippingAddressCity { get => Model.CustomerShippingAddressCity; set => SetProperty(() => CustomerShippingAddressCity, () => Model.CustomerShippingAddressCity, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerShippingAddressState => Model.CustomerShippingAddressState;
+        public string CustomerShippingAddressState { get => Model.CustomerShippingAddressState; set => SetProperty(() => CustomerShippingAddressState, () => Model.CustomerShippingAddressState, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerShippingAddressCountry => Model.CustomerShippingAddressCountry;
+        public string CustomerShippingAddressCountry { get => Model.CustomerShippingAddressCountry; set => SetProperty(() => CustomerShippingAddressCountry, () => Model.CustomerShippingAddressCountry, Model, value); }
 
         [StringLengthRule(256)]
-        public string CustomerShippingAddressZipCode => Model.CustomerShippingAddressZipCode;
+        public string CustomerShippingAddressZipCode { get => Model.CustomerShippingAddressZipCode; set => SetProperty(() => CustomerShippingAddressZipCode, () => Model.CustomerShippingAddressZipCode, Model, value); }
 
         public BitmapFrame VendorLogo { get; set; }
         /// <summary>

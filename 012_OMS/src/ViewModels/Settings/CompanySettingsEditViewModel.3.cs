@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Settings
         /// as plain text to the view, so nothing in this class masks or hides it.
         /// </summary>
         [StringLengthRule(256)]
-        public string SmtpPassword => Model.SmtpPassword;
+        public string SmtpPassword { get => Model.SmtpPassword; set => SetProperty(() => SmtpPassword, () => Model.SmtpPassword, Model, value); }
 
         public bool SmtpUseSsl => Model.SmtpUseSsl;
 
@@ -97,7 +97,7 @@ namespace OMS.ViewModels.Settings
         public bool DefaultRestockingFeeOnItem => Model.DefaultRestockingFeeOnItem;
 
         [StringLengthRule(256)]
-        public string Slogan => Model.Slogan;
+        public string Slogan { get => Model.Slogan; set => SetProperty(() => Slogan, () => Model.Slogan, Model, value); }
 
         public bool DropShip => Model.DropShip;
 
@@ -681,7 +681,7 @@ namespace OMS.ViewModels.Settings
         /// </summary>
         [NumericMinValueRule(MinValue = 1)]
         [NumericMaxValueRule(MaxValue = 100)]
-        public decimal? MaximumDiscount => Model.MaximumDiscount;
+        public decimal? MaximumDiscount { get => Model.MaximumDiscount; set => SetProperty(() => MaximumDiscount, () => Model.MaximumDiscount, Model, value); }
 
         public bool SOAllowAddDiscountWithAdminOverride => Model.SOAllowAddDiscountWithAdminOverride;
 
@@ -691,14 +691,14 @@ namespace OMS.ViewModels.Settings
         /// labels stay alike.
         /// </summary>
         [StringLengthRule(20, Order = 1)]
-        public string HoldName => Model.HoldName;
+        public string HoldName { get => Model.HoldName; set => SetProperty(() => HoldName, () => Model.HoldName, Model, value); }
 
         /// <summary>
         /// This is the counterpart of HoldName with the same 20-character limit and Order 1. Change
         /// both together so the hold and unhold labels keep matching limits.
         /// </summary>
         [StringLengthRule(20, Order = 1)]
-        public string UnholdName => Model.UnholdName;
+        public string UnholdName { get => Model.UnholdName; set => SetProperty(() => UnholdName, () => Model.UnholdName, Model, value); }
 
         public bool HoldByDefaultOnSo => Model.HoldByDefaultOnSo;
 
@@ -708,7 +708,7 @@ namespace OMS.ViewModels.Settings
         /// this view model.
         /// </summary>
         [StringLengthRule(10)]
-        public string RequestName => Model.RequestName;
+        public string RequestName { get => Model.RequestName; set => SetProperty(() => RequestName, () => Model.RequestName, Model, value); }
         public string SalesTermsAndConditionsTemplate => Model.SalesTermsAndConditionsTemplate;
         public bool IncludeProformaBillsInVendorCenter => Model.IncludeProformaBillsInVendorCenter;
         public bool IncludeInReviewBillsInVendorCenter => Model.IncludeInReviewBillsInVendorCenter;

@@ -63,21 +63,21 @@ namespace OMS.ViewModels.Settings
         /// brackets, backslash), so an empty separator is valid.
         /// </summary>
         [RegularExpressionRule("^([^A-z0-9]|[`%^_\\[\\]\\\\]+){0,3}$", ErrorMessageCode = "v_onlySpecialSymbolsAllowed")]
-        public string ItemDimensionNameSeparator => Model.ItemDimensionNameSeparator;
+        public string ItemDimensionNameSeparator { get => Model.ItemDimensionNameSeparator; set => SetProperty(() => ItemDimensionNameSeparator, () => Model.ItemDimensionNameSeparator, Model, value); }
 
         /// <summary>
         /// Same pattern as the name separator; keep the three separator rules identical so item
         /// names, descriptions and part numbers accept the same separators.
         /// </summary>
         [RegularExpressionRule("^([^A-z0-9]|[`%^_\\[\\]\\\\]+){0,3}$", ErrorMessageCode = "v_onlySpecialSymbolsAllowed")]
-        public string ItemDimensionDescriptionSeparator => Model.ItemDimensionDescriptionSeparator;
+        public string ItemDimensionDescriptionSeparator { get => Model.ItemDimensionDescriptionSeparator; set => SetProperty(() => ItemDimensionDescriptionSeparator, () => Model.ItemDimensionDescriptionSeparator, Model, value); }
 
         /// <summary>
         /// Same pattern as the other two dimension separators; a change here should be made to all
         /// three.
         /// </summary>
         [RegularExpressionRule("^([^A-z0-9]|[`%^_\\[\\]\\\\]+){0,3}$", ErrorMessageCode = "v_onlySpecialSymbolsAllowed")]
-        public string ItemDimensionManufacturerPartNumberSeparator => Model.ItemDimensionManufacturerPartNumberSeparator;
+        public string ItemDimensionManufacturerPartNumberSeparator { get => Model.ItemDimensionManufacturerPartNumberSeparator; set => SetProperty(() => ItemDimensionManufacturerPartNumberSeparator, () => Model.ItemDimensionManufacturerPartNumberSeparator, Model, value); }
 
         public bool AutoUpdateCustomerRateOnComparison => Model.AutoUpdateCustomerRateOnComparison;
 

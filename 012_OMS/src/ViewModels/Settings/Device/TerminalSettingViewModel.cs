@@ -110,7 +110,7 @@ namespace OMS.ViewModels.Settings.Device
         ///     The name of the device.
         /// </value>
         [RequiredRule]
-        public string DeviceName => Model.DeviceName;
+        public string DeviceName { get => Model.DeviceName; set => SetProperty(() => DeviceName, () => Model.DeviceName, Model, value); }
 
         /// <summary>
         ///     Gets the IP.
@@ -120,7 +120,7 @@ namespace OMS.ViewModels.Settings.Device
         /// </value>
         [RequiredRule(IsDisableValidationProperty = nameof(IsComDevice))]
         [IpRule]
-        public string IP => Model.IP;
+        public string IP { get => Model.IP; set => SetProperty(() => IP, () => Model.IP, Model, value); }
 
         /// <summary>
         ///     Gets a value indicating whether this instance is port disabled.
@@ -138,7 +138,7 @@ namespace OMS.ViewModels.Settings.Device
         /// </value>
         [RequiredRule(IsDisableValidationProperty = nameof(IsDisablePort))]
         [StringLengthRule(5)]
-        public string Port => Model.Port;
+        public string Port { get => Model.Port; set => SetProperty(() => Port, () => Model.Port, Model, value); }
 
         /// <summary>
         ///     Gets the name of the serial port.
@@ -147,7 +147,7 @@ namespace OMS.ViewModels.Settings.Device
         ///     The name of the serial port.
         /// </value>
         [RequiredRule(IsEnableValidationProperty = nameof(IsComDevice))]
-        public string SerialPortName => Model.SerialPortName;
+        public string SerialPortName { get => Model.SerialPortName; set => SetProperty(() => SerialPortName, () => Model.SerialPortName, Model, value); }
 
         /// <summary>
         ///     Gets the bits per second.
@@ -156,7 +156,7 @@ namespace OMS.ViewModels.Settings.Device
         ///     The bits per second.
         /// </value>
         [RequiredRule(IsEnableValidationProperty = nameof(IsComDevice))]
-        public int? BitsPerSecond => Model.BitsPerSecond;
+        public int? BitsPerSecond { get => Model.BitsPerSecond; set => SetProperty(() => BitsPerSecond, () => Model.BitsPerSecond, Model, value); }
 
         /// <summary>
         ///     Gets the data bits.
@@ -165,7 +165,7 @@ namespace OMS.ViewModels.Settings.Device
         ///     The data bits.
         /// </value>
         [RequiredRule(IsEnableValidationProperty = nameof(IsComDevice))]
-        public int? DataBits => Model.DataBits;
+        public int? DataBits { get => Model.DataBits; set => SetProperty(() => DataBits, () => Model.DataBits, Model, value); }
 
         /// <summary>
         ///     Gets the parity.
@@ -174,7 +174,7 @@ namespace OMS.ViewModels.Settings.Device
         ///     The parity.
         /// </value>
         [RequiredRule(IsEnableValidationProperty = nameof(IsComDevice))]
-        public Parity? Parity => Model.Parity;
+        public Parity? Parity { get => Model.Parity; set => SetProperty(() => Parity, () => Model.Parity, Model, value); }
 
         /// <summary>
         ///     Gets the serial ports.

@@ -10,5 +10,5 @@ public enum TerminalConnectionType
 
     Com = COM,
     Ip = IP,
-    ComDevice = 2
+    ComDevice = COM
 }

@@ -621,6 +621,7 @@ namespace OMS.ViewModels
             GetCommand(() => ShowNotificationListCommand, () =>
             {
                 _explorer.ShowNotificationList();
+                Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.NotificationListVisibilityChanged, true);
             });
 
         #endregion

@@ -1651,6 +1651,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         {
             window?.SetGuiParameters("Data", Model);
             Messenger.Send(EventMessageTypes.WorkOrderDeleted, Model.Id);
+            Messenger.Send(EventMessageTypes.ProductionScheduleListRefreshData);
             Destroyed?.Raise(this, EventArgs.Empty);
             window?.Close();
             Saved?.Invoke(this, EventArgs.Empty);

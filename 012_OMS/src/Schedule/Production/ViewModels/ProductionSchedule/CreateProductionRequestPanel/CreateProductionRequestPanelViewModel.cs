@@ -74,7 +74,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         /// <summary>
         /// Creates one production request per filled row; a row without its own work order
         /// template takes the panel's. When the server created them, the panel closes (Save), and
-        /// the parent list is refreshed.
+        /// the parent list and the production line schedule are refreshed.
         /// </summary>
         private async void CreateProdRequests()
         {
@@ -111,6 +111,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
             await Save();
             ParentViewModel?.RefreshData().Forget();
+            Messenger.Send(EventMessageTypes.ProductionScheduleListRefreshData);
         }
 
         #endregion CreateProdRequestsCommand

@@ -165,10 +165,10 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
 		[RequiredRule(IsEnableValidationProperty = nameof(IsTransferOrderRequest))]
 		[ActionRule(Action = "ValidateWarehouseTo", IsEnableValidationProperty = nameof(IsTransferOrderRequest), ErrorMessage = "Ship To store should not be the same as From store")]
-		public NameDto Warehouse => Model.Warehouse;
+		public NameDto Warehouse { get => Model.Warehouse; set => SetWarehouseTo(value); }
 
 		[RequiredRule(IsEnableValidationProperty = nameof(IsTransferOrderRequest))]
-		public NameDto WarehouseFrom => Model.WarehouseFrom;
+		public NameDto WarehouseFrom { get => Model.WarehouseFrom; set => SetProperty(() => WarehouseFrom, () => Model.WarehouseFrom, Model, value); }
 
 		public ObservableRangeCollection<NameDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
 
@@ -207,8 +207,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
 		public void SetWarehouseTo(NameDto warehouse)
 		{
-			Model.Warehouse = warehouse;
-			RaisePropertyChanged(() => Warehouse);
+			SetProperty(() => Warehouse, () => Model.Warehouse, Model, warehouse);
 
 			// The parent's commands depend on this row's target warehouse, so they are
 			// re-evaluated after each change; ParentViewModel must still be alive here.

@@ -164,6 +164,11 @@ namespace OMS.ViewModels.UserTask.List
             {
                 return _selectedSchedulerType;
             }
+            set
+            {
+                _selectedSchedulerType = value;
+                RaisePropertyChanged(() => SelectedSchedulerType);
+            }
         }
         public DateTime SchedulerDate
         {

@@ -314,7 +314,7 @@ namespace OMS.ViewModels.Dashboard
         /// </summary>
         public bool ShowSalesReps => SelectedTab == DashboardTabMenu.Sales || SelectedTab == DashboardTabMenu.SalesRepsRevenue;
 
-        public DashboardTabMenu SelectedTab { get => _selectedTab; set { _selectedTab = value; RaisePropertyChanged(nameof(SelectedTab)); } }
+        public DashboardTabMenu SelectedTab { get => _selectedTab; set { _selectedTab = value; RaisePropertyChanged(nameof(SelectedTab)); Microsoft.VisualStudio.Threading.TplExtensions.Forget(ChangeTab()); } }
 
         public bool CanViewOtherSalesRepsDashboard { get; set; }
 

@@ -123,8 +123,8 @@ namespace OMS.ViewModels.Dashboard
             {
                 SelectedTab = DashboardTabMenu.Sales;
                 CanViewOtherStoresOnPosSales = roles.Contains(UserRoles.ViewOtherStoresOnPosSales);
-                // Only the branches that choose the Sales tab load data here; the other tabs are
-                // left for Search or their own toggles.
+                // Only the branches that choose the Sales tab load data here; the SelectedTab
+                // setter's ChangeTab loads the other tabs.
                 await LoadSalesData(true);
             }
             else if (roles.Contains(UserRoles.ShippingDashboard) && roles.Contains(UserRoles.ShippingOrdersView))
@@ -453,6 +453,7 @@ namespace OMS.ViewModels.Dashboard
                                                 { DashboardTabMenu.Accounting, false },
                                                 { DashboardTabMenu.Pos, false },
                                                 { DashboardTabMenu.SalesReps, false },
+                                                { DashboardTabMenu.SalesRepsRevenue, false },
                                                 { DashboardTabMenu.Onboarding, false },
                                                 { DashboardTabMenu.Quickbooks, false },
                                                 { DashboardTabMenu.Ecommerce, false },

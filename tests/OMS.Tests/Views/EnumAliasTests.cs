@@ -91,6 +91,8 @@ public class EnumAliasTests
         // The purchase order and transfer order editors open Suggest Stock with these; its Save tests PurchaseOrder and TransferOrder.
         { "OMS.ViewModels.Core", "OMS.ViewModels.Core.SuggestStock.SuggestStockMode", "SafetyStockToPurchaseOrder", "PurchaseOrder" },
         { "OMS.ViewModels.Core", "OMS.ViewModels.Core.SuggestStock.SuggestStockMode", "Picknload", "TransferOrder" },
+        // The terminal row's rules test ComDevice; Add COM terminal and the COM list write Com.
+        { "OMS.Utils", "OMS.Utils.Settings.Terminal.TerminalConnectionType", "ComDevice", "COM" },
         // "In the calendar (grid) view": the lists' Grid and Calendar are the scheduler view.
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ListContentViewType", "Grid", "Scheduler" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ListContentViewType", "Calendar", "Scheduler" },

@@ -235,6 +235,8 @@ namespace OMS.Navigation
             }
 
             var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<TViewModel>();
+            // As the other dialog openers do, the view model loads what it shows.
+            _ = (viewModel as ViewModels.Core.Base.BaseViewModel)?.Initialize();
 
             var result = NavigationManager.ShowDialogContainer<ViewModelDialogControl>(new View.Core.Models.OpenDialogSettings
             {

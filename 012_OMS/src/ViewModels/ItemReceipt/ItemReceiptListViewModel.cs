@@ -259,6 +259,8 @@ namespace OMS.ViewModels.ItemReceipt
             Messenger.Register<long?>(EventMessageTypes.AddedCreditMemo, AddedItemReceipt, this);
             // The receipt editor's delete announces the deleted id.
             Messenger.Register<long>(EventMessageTypes.DeletedItemReceipt, id => AddedItemReceipt(id), this);
+            // Transfer Orders' "create receipt" (selected orders) announces the receipt it created.
+            Messenger.Register<OMS.Models.Shared.ItemReceipt.ItemReceiptDto>(EventMessageTypes.ItemReceiptCreated, receipt => AddedItemReceipt(receipt?.Id), this);
 
             // CanLoad is set before Filter is assigned and the column picker is built.
             CanLoad = true;

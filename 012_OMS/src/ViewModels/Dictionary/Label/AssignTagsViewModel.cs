@@ -9,6 +9,7 @@ using MoreLinq;
 using OMS.Models.Shared.Dictionaries.Label;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
+using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
@@ -26,7 +27,7 @@ public partial class AssignTagsViewModel : EditViewModel
     private IList<long> _orderIds;
     private BusinessObjectType _orderType;
     private List<LabelDto> _labels;
-    private List<LabelDto> _selectedLabels;
+    private ObservableRangeCollection<LabelDto> _selectedLabels;
 
     public AssignTagsViewModel(
         IValidationManager validationManager,
@@ -53,7 +54,7 @@ public partial class AssignTagsViewModel : EditViewModel
 
     public List<LabelDto> Labels => _labels;
 
-    public List<LabelDto> SelectedLabels => _selectedLabels;
+    public ObservableRangeCollection<LabelDto> SelectedLabels => _selectedLabels;
 
     /// <summary>
     /// Appends every selected label to one target's list without checking whether the target
@@ -87,6 +88,9 @@ public partial class AssignTagsViewModel : EditViewModel
         // service's collection.
         var labels = await _labelService.GetAll();
         _labels = new List<LabelDto>(labels);
+        // The grid adds the picked tags to this list; each pick re-checks Save and Delete.
+        _selectedLabels = new ObservableRangeCollection<LabelDto>();
+        _selectedLabels.CollectionChanged += (_, _) => RaiseCanExecuteChanged();
         var targetObjects = await _labelService.GetTargetObjects(_orderIds, _orderType);
         _targetObjects = targetObjects;
 

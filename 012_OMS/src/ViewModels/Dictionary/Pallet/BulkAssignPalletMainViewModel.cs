@@ -2287,12 +2287,14 @@ namespace OMS.ViewModels.Dictionary.Pallet
         {
             var skippedPalletIds = Pallets.Where(x => x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList();
 
-            var viewResult = await _navigationExplorer.ShowDialogAsync<LoadLinkedPalletOrdersDialogViewModel, IList<ShipOrderPalletDto>>(new ViewParams
-            {
-                { "CustomerId", _customerIds },
-                { "Ids", skippedPalletIds },
-                { "WarehouseId", WarehouseId }
-            });
+            // The order picker's view reads these when it starts, and closes with the ticked orders
+            // through its dialog container, as the assign-to-pallet dialog does.
+            ViewParams["CustomerId"] = _customerIds;
+            ViewParams["Ids"] = skippedPalletIds;
+            ViewParams["WarehouseId"] = WarehouseId;
+
+            var dialog = new DialogControl<IList<ShipOrderPalletDto>>(typeof(LinkedPalletOrdersDialog));
+            var viewResult = await dialog.ShowDialog<object>();
 
             if (viewResult == null)
             {

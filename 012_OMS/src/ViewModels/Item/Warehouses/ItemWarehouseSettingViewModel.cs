@@ -59,22 +59,23 @@ namespace OMS.ViewModels.Item.Warehouses
         /// a value.
         /// </summary>
         [NotNegativeRule]
-        public decimal? SafetyStockQty => Model.SafetyStockQty;
+        public decimal? SafetyStockQty { get => Model.SafetyStockQty; set => SetProperty(() => SafetyStockQty, () => Model.SafetyStockQty, Model, value); }
 
         [NotNegativeRule]
-        public decimal? ReFillStockQty => Model.ReFillStockQty;
+        public decimal? ReFillStockQty { get => Model.ReFillStockQty; set => SetProperty(() => ReFillStockQty, () => Model.ReFillStockQty, Model, value); }
 
-        public FillItemStockAction SelectedFillStockAction => Model.FillStockAction;
+        public FillItemStockAction SelectedFillStockAction { get => Model.FillStockAction; set => SetProperty(() => SelectedFillStockAction, () => Model.FillStockAction, Model, value); }
 
         public bool ExcludeItemForCurrentStoreOnPOSnMobile => Model.ExcludeItemForCurrentStoreOnPOSnMobile;
         public bool NotNotifyLowStock => Model.NotNotifyLowStock;
 
-        public InventoryLocationDto DefaultPickLocation => Model.DefaultPickLocation;
-        public InventoryLocationDto DefaultReceiveLocation => Model.DefaultReceiveLocation;
-        public InventoryLocationDto DefaultMovementLocation => Model.DefaultMovementLocation;
-        public InventoryLocationDto DefaultCustomerCreditLocation => Model.DefaultCustomerCreditLocation;
-        public InventoryLocationDto DefaultAdjustmentLocation => Model.DefaultAdjustmentLocation;
-        public InventoryLocationDto DefaultCheckStockLocation => Model.DefaultCheckStockLocation;
+        // A picked default location is stored with its id, which the saved row carries beside it.
+        public InventoryLocationDto DefaultPickLocation { get => Model.DefaultPickLocation; set { if (SetProperty(() => DefaultPickLocation, () => Model.DefaultPickLocation, Model, value)) Model.DefaultPickLocationId = value?.Id; } }
+        public InventoryLocationDto DefaultReceiveLocation { get => Model.DefaultReceiveLocation; set { if (SetProperty(() => DefaultReceiveLocation, () => Model.DefaultReceiveLocation, Model, value)) Model.DefaultReceiveLocationId = value?.Id; } }
+        public InventoryLocationDto DefaultMovementLocation { get => Model.DefaultMovementLocation; set { if (SetProperty(() => DefaultMovementLocation, () => Model.DefaultMovementLocation, Model, value)) Model.DefaultMovementLocationId = value?.Id; } }
+        public InventoryLocationDto DefaultCustomerCreditLocation { get => Model.DefaultCustomerCreditLocation; set { if (SetProperty(() => DefaultCustomerCreditLocation, () => Model.DefaultCustomerCreditLocation, Model, value)) Model.DefaultCustomerCreditLocationId = value?.Id; } }
+        public InventoryLocationDto DefaultAdjustmentLocation { get => Model.DefaultAdjustmentLocation; set { if (SetProperty(() => DefaultAdjustmentLocation, () => Model.DefaultAdjustmentLocation, Model, value)) Model.DefaultAdjustmentLocationId = value?.Id; } }
+        public InventoryLocationDto DefaultCheckStockLocation { get => Model.DefaultCheckStockLocation; set { if (SetProperty(() => DefaultCheckStockLocation, () => Model.DefaultCheckStockLocation, Model, value)) Model.DefaultCheckStockLocationId = value?.Id; } }
 
         public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
 

@@ -159,7 +159,22 @@ public class AddLotToOrderItemViewModel :
 
     public decimal? CasePack => Model.CasePack;
 
-    public string LotNumberName => _lotNumberName;
+    /// <summary>
+    /// A typed new lot name lifts the lot's required rule and makes the row count, as the row's
+    /// other inputs do through SetProperty.
+    /// </summary>
+    public string LotNumberName
+    {
+        get => _lotNumberName;
+        set
+        {
+            if (!SetProperty(() => LotNumberName, ref _lotNumberName, value)) return;
+            RaisePropertyChanged(() => IsEmptyItem);
+            ParentViewModel?.RaiseCanExecuteChanged();
+            this.Validate();
+            RaiseErrorsChanged();
+        }
+    }
 
     /// <summary>
     /// The lot number is required only for a non-empty row of a lot-numbered item that has no lot

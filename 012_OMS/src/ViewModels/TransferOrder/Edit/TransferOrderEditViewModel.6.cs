@@ -79,6 +79,7 @@ public partial class TransferOrderEditViewModel :BaseOrderViewModel<TransferOrde
         }
 
         Messenger.Send(EventMessageTypes.LoadTransferOrders, Model.Id!.Value);
+        Messenger.Send(EventMessageTypes.AddOrUpdateTransferOrder, Model.Id!.Value);
              
         Wait(false);
         

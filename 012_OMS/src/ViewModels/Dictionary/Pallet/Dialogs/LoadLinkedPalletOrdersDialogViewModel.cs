@@ -76,7 +76,7 @@ public class LoadLinkedPalletOrdersDialogViewModel : BaseViewModel
             return false;
 
         var orders = await _palletService.LoadLinkedShipOrders(_customerIds, _skippedPalletIds, _warehouseId);
-        var viewModels = orders.Select(x => new LoadLinkedPalletOrdersItemViewModel(x));
+        var viewModels = orders.Select(x => new LoadLinkedPalletOrdersItemViewModel(x) { ParentViewModel = this });
 
         // ShipOrders stays null until this runs; CanAddOrders uses a null check so it works before
         // loading finishes.

@@ -32,7 +32,7 @@ public class LoadLinkedPalletOrdersItemViewModel : NotificationObject<ShipOrderP
 
 	#region Bindable Properties
 
-	public bool Selected { get => _selected; set => SetSelected(value); }
+	public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.CheckSelection(); } }
 	bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
 
 	public LoadLinkedPalletOrdersDialogViewModel ParentViewModel

@@ -66,8 +66,8 @@ namespace OMS.ViewModels.Item.Warehouses
 
         public FillItemStockAction SelectedFillStockAction { get => Model.FillStockAction; set => SetProperty(() => SelectedFillStockAction, () => Model.FillStockAction, Model, value); }
 
-        public bool ExcludeItemForCurrentStoreOnPOSnMobile => Model.ExcludeItemForCurrentStoreOnPOSnMobile;
-        public bool NotNotifyLowStock => Model.NotNotifyLowStock;
+        public bool ExcludeItemForCurrentStoreOnPOSnMobile { get => Model.ExcludeItemForCurrentStoreOnPOSnMobile; set => SetProperty(() => ExcludeItemForCurrentStoreOnPOSnMobile, () => Model.ExcludeItemForCurrentStoreOnPOSnMobile, Model, value); }
+        public bool NotNotifyLowStock { get => Model.NotNotifyLowStock; set => SetProperty(() => NotNotifyLowStock, () => Model.NotNotifyLowStock, Model, value); }
 
         // A picked default location is stored with its id, which the saved row carries beside it.
         public InventoryLocationDto DefaultPickLocation { get => Model.DefaultPickLocation; set { if (SetProperty(() => DefaultPickLocation, () => Model.DefaultPickLocation, Model, value)) Model.DefaultPickLocationId = value?.Id; } }

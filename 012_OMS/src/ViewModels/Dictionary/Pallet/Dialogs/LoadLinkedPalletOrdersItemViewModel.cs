@@ -2,6 +2,7 @@ using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Models;
 
@@ -26,7 +27,7 @@ public class LoadLinkedPalletOrdersItemViewModel : NotificationObject<ShipOrderP
 	public LoadLinkedPalletOrdersItemViewModel(ShipOrderPalletDto model)
 	{
 		Model = model;
-		_shipOrder = new NameDto { Id = model.Id, Name = model.Number };
+		_shipOrder = new NameDto { Id = model.Id, Name = model.Number, BusinessObjectType = BusinessObjectType.ShipOrder };
 		_sourceOrder = new NameDto { Id = model.SourceOrderId, Name = model.SourceOrderNumber };
 	}
 

@@ -2,6 +2,7 @@ using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Models;
 
@@ -26,13 +27,13 @@ public class LoadLinkedPalletOrdersItemViewModel : NotificationObject<ShipOrderP
 	public LoadLinkedPalletOrdersItemViewModel(ShipOrderPalletDto model)
 	{
 		Model = model;
-		_shipOrder = new NameDto { Id = model.Id, Name = model.Number };
+		_shipOrder = new NameDto { Id = model.Id, Name = model.Number, BusinessObjectType = BusinessObjectType.ShipOrder };
 		_sourceOrder = new NameDto { Id = model.SourceOrderId, Name = model.SourceOrderNumber };
 	}
 
 	#region Bindable Properties
 
-	public bool Selected { get => _selected; set => SetSelected(value); }
+	public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.CheckSelection(); } }
 	bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
 
 	public LoadLinkedPalletOrdersDialogViewModel ParentViewModel

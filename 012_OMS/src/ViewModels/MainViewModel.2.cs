@@ -110,6 +110,18 @@ namespace OMS.ViewModels
 			UnreadNotificationAlert = false;
 		}
 
+		/// <summary>
+		/// Shows what a screen publishes (an export finished, a shipment blocked): its text, or its
+		/// message with its description.
+		/// </summary>
+		private void OnNotificationMessagePublished(NotificationMessage message)
+		{
+			if (message.Text != null)
+				_sendNotificationManager.Info(message.Text);
+			else
+				_sendNotificationManager.Info(message.Message, message.Description, null);
+		}
+
 		private void OnIncomingCallReceived(CallHubModel model)
 		{
 			_callLog.Info("[MainViewModel] OnIncomingCallReceived fired");

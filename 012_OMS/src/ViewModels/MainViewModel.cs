@@ -746,6 +746,7 @@ namespace OMS.ViewModels
 			Messenger.Register<UserTaskHubModel>(EventMessageTypes.UserTaskUpdatedNotificationReceived, UserTaskUpdated, this);
 			Messenger.Register<UserNotificationHubModel>(EventMessageTypes.UserNotificationReceived, OnUserNotificationReceived, this);
 			Messenger.Register<bool>(EventMessageTypes.NotificationsMarkedAsRead, OnNotificationsMarkedAsRead, this);
+			Messenger.Register<NotificationMessage>(EventMessageTypes.NotificationMessagePublished, OnNotificationMessagePublished, this);
 			Messenger.Register<CallHubModel>(EventMessageTypes.UpdateInteractionUi, OnIncomingCallReceived, this);
 			// Losing the server connection is reported as an InternetConnectionStatus message and
 			// handled by OnServerConnectionLost.

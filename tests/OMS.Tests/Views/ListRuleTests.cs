@@ -208,11 +208,13 @@ public class ListRuleTests
     /// </summary>
     private static readonly Dictionary<string, string> FirstCommitFilters = new()
     {
+        ["BillItemListViewModel.UnitOfMeasureId"] = "the first commit's search sends it, and neither a view nor the bill item panel's opener of the first commit sets it; the list holds no units of measure to pick from",
         ["CustomerCreditListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["InvoiceItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsByCustomerSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PickOrderListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["PosSpecialOrderRequestsListViewModel.SourceOrderNumber"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
         ["SaleOrderItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByBrandSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByCategorySummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
@@ -235,7 +237,6 @@ public class ListRuleTests
     /// </summary>
     private static readonly string[] PendingFilters =
     [
-        "BillItemListViewModel.UnitOfMeasureId", // not in issues
         "CustomerQuotingManagementListViewModel.DeliveryDateRange", // issue 104.7
         "InvoicesViewModel.ChargeCC", // issue 104.7
         "InvoicesViewModel.CustomerPhone", // issue 104.7
@@ -263,13 +264,9 @@ public class ListRuleTests
         "ItemReceiptTabListViewModel.ViewVendorAcknowledgement", // issue 105.9
         "LocationMovementTabListViewModel.Pallet", // issue 105.9
         "PaymentsSummaryReportViewModel.SelectedCreditCardTypes", // issue 106.7
-        "ProductionRequestsListViewModel.CustomerPO", // not in issues
         "TransferOrderListViewModel.SourceIsNotDraft", // issue 105.9
         "ItemReceiptTabListViewModel.Number", // issue 105.9
         "ItemReceiptTabListViewModel.VendorPONumber", // issue 105.9
-        "ProductionRequestsListViewModel.ItemDescription", // not in issues
-        "ProductionRequestsListViewModel.SelectedWarehouse", // not in issues
-        "PosSpecialOrderRequestsListViewModel.SourceOrderNumber", // not in issues: bound in SpecialOrdersRequestsTabControl.xaml, whose data context is set in code, which ViewBindings does not read
     ];
 
     /// <summary>

@@ -46,11 +46,16 @@ public class MessageTests
         ["OMS.Quoting.ViewModels.VendorQuote.VendorQuoteEditViewModel sends SaleOrderRefreshRelatedQuotes"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLineScheduleListViewModel registers ProductionScheduleListRefreshData"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLineScheduleListViewModel registers WorkorderSaved"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.Utils.Helpers.Messenger.DeleteEditViewModelsLinkedToChildren sends DeleteEditViewModelsLinkedToChildren"] = "the first commit's unit-of-measure set editor sends it on save, and no screen of this program waits for it",
+        ["OMS.Utils.Helpers.Messenger.MessageSetMainGridSelectedRow`1 sends SetMainGridSelectedRow"] = "the first commit's unit-of-measure set editor sends it on save, and no screen of this program waits for it",
         ["OMS.ViewModels.Bill.Edit.BillViewModel sends BillAttentionNeededChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Bill.Edit.BillViewModel sends BillChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Bill.Edit.BillViewModel sends BillViewModel_SaveInternalSucceed"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Bill.Edit.BillViewModel sends Bill_TagChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Bill.Edit.BillViewModel sends DocumentTagEntityAttentionNeededAdded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.Helpers.BillGeneralTagAssignHelper sends Bill_TagChanged"] = "the first commit's bill quick view sends it through this helper, as the bill editor does, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.Helpers.BillGeneralTagAssignHelper sends DocumentTagChanged"] = "the first commit's bill quick view sends it through this helper, as the container load list does, and no screen of this program waits for it",
+        ["OMS.ViewModels.Bill.List.BillItemListViewModel registers AddNewBill"] = "the first commit waits for it here, and no code of this program sends it; the bill editor's save reaches this list as BillEdited",
         ["OMS.ViewModels.Bill.QuickView.BillQuickViewDetailedPanelViewModel sends UpdateModel"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.CashRegister.CloseCashRegister.CloseCashRegisterViewModel registers AppModeChange"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.CashRegister.CloseCashRegister.CloseCashRegisterViewModel sends ClosedCashRegisterListReload"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -60,6 +65,7 @@ public class MessageTests
         ["OMS.ViewModels.ContainerLoadTracking.QuickView.ContainerLoadTrackingQuickViewPanelViewModel sends ItemsChanged_ContainerLoadTracking"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel sends FileUploadedToMedicalRecord"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel sends RefreshMedicalRecordDocuments"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Core.Helpers.EventsHelper sends TransactionLinkedEntity"] = "the first commit's project list sends it through this helper when it links documents, and no screen of this program waits for it",
         ["OMS.ViewModels.Core.Modules.ModulesViewModel registers CompanySettingsValueChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel registers ReloadResourcesCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Core.Settings.SettingsBindableViewModel registers ReloadResourcesCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
@@ -72,6 +78,10 @@ public class MessageTests
         ["OMS.ViewModels.Customer.CustomerAccountVerification.CustomerAccountVerificationViewModel sends SALE_ORDER_PAYMENT_GRID_REFRESH"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Customer.CustomerListViewModel registers CustomerAccountLockChanged = AccountLockChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Customer.CustomerTransaction.CustomerTransactionListViewModel registers CustomerTransactionsChanged"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends RepurchasePolicyEvaluationNeeded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SearchComplete"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SuccessfullySaved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.CustomerCredit.Edit.CustomerCreditViewModel sends ShowActiveAttentionChanged"] = "its attention lines send it as the first commit's vendor credit editor does, and no screen of this program waits for it",
         ["OMS.ViewModels.CustomerCredit.Edit.CustomerCreditViewModel sends UpdateOrderModel"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.CustomerCredit.QuickView.CustomerCreditQuickViewPanelViewModel sends OrderAttentionNeeded"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Dictionary.ArchiveItem.ArchiveItemEditViewModel sends LoadGroups"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -79,12 +89,14 @@ public class MessageTests
         ["OMS.ViewModels.Dictionary.ExpenseTemplate.ExpenseTemplateListViewModel registers ExpenseTemplateDeleted"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Dictionary.LocationMovement.LocationMovementListViewModel registers CheckItemsPermissions"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Dictionary.UnitOfMeasure.UnitOfMeasureListViewModel registers CreateUnitOfMeasureSet = AddedUnitOfMeasureSet"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel sends ShipOrderSaved"] = "the first commit's NotifyChanges sends it here, as the ship order quick view does, and no screen of this program waits for it",
         ["OMS.ViewModels.FileStorage.FileStorageViewModel sends ImportFromFiles"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.FileStorage.FileStorageViewModel sends RefreshAllFiles"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.InventoryAdjustment.InventoryAdjustmentViewModel registers RolesChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.InventoryCount.Edit.InventoryCountOrderEditViewModel registers ItemScanned"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Invoice.Edit.ActionsManager.InvoiceActionsManagerPanelViewModel sends InvoiceApproved"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Invoice.Edit.InvoiceViewModel sends InvoiceApproved"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.Invoice.Edit.InvoiceViewModel sends InvoiceChanged"] = "its tags and attention send it as the first commit's invoice quick view does, and no screen of this program waits for it",
         ["OMS.ViewModels.Invoice.List.InvoiceItem.InvoiceItemListViewModel registers AddInvoice"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Invoice.QuickView.InvoiceQuickViewPanelViewModel sends InvoiceChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Item.ItemEditViewModel registers UpdateBomExploderData"] = "the first commit waits for it here, and no code of this program sends it",
@@ -114,8 +126,6 @@ public class MessageTests
         ["OMS.ViewModels.MainViewModel registers UserCreatedOrUpdated = AddedUser"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.MainViewModel registers WarehouseUpdated = WarehouseCreatedOrUpdated = AddedWarehouse"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.MainViewModel sends RegionalSettingsUpdated"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.Managers.PrintStationManager registers Print"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.Managers.PrintStationManager registers ServerReconnected"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Notification.NotificationListViewModel registers UserNotificationListOpened = NotificationListVisibilityChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Payments.SaleOrderPayments.PaymentViewModel registers GiftCardCompleted"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.PickOrder.DetailPanels.PickOrderQuickViewDetailedPanelViewModel registers UserWorkingChanged"] = "the first commit waits for it here, and no code of this program sends it",
@@ -158,6 +168,7 @@ public class MessageTests
         ["OMS.ViewModels.SaleOrder.List.SaleOrdersListViewModel registers CompanySettingsUpdate = CompanySettingsUpdated = UpdateCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderHoldOnManager sends NEW_SALE_ORDER_SAVED"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderHoldOnManager sends RELOAD_ORDERS_TAB"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager sends UpdateSaleOrderStatus"] = "its save sends it as the first commit's save-draft manager does, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveDraftManager sends RefreshStockSaleOrders"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveDraftManager sends UpdateSaleOrderStatus"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderUtilsManager sends OrderApprovedByCustomer"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -166,6 +177,7 @@ public class MessageTests
         ["OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels.PosSpecialOrderRequestsListViewModel registers OpenPoCreationDialog"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign.DiscountCampaignViewModel sends DiscountCampaignSaved"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleViewModel registers CustomerSelectedEcommerce"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.SaleOrder.PointOfSale.PosOrderBeforePaymentMessage sends PosOrderBeforePayment"] = "the first commit's point of sale sends it before it takes payment, and no screen of this program cancels it",
         ["OMS.ViewModels.SaleOrder.QuickView.SaleOrderQuickViewPanelViewModel sends SaleOrderAttentionNeededReasonChanged = SalesOrderAttentionNeededChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.ShipOrders.DetailedPanels.ShipOrderQuickViewPanelViewModel sends PickTicketSaved"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.ShipOrders.DetailedPanels.ShipOrderQuickViewPanelViewModel sends ShipOrderAccountLockRefreshRequested"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -175,6 +187,7 @@ public class MessageTests
         ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel sends RefreshDropDownTagsOnParentView"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel registers CompanySettingsSaved"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel registers RepackingAllocationProcessed"] = "the first commit waits for it here, and no code of this program sends it",
+        ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel sends ShipOrderSaved"] = "the first commit's NotifyChanges sends it here, as the ship order quick view does, and no screen of this program waits for it",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel registers AddedOrUpdatedTransferOrder = AddOrUpdateTransferOrder"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.TransactionPanel.AcknowledgementInfoViewModel sends SaleOrderIsApproved"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransactionPanel.AcknowledgementInfoViewModel sends SaleOrderIsRejected"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -196,6 +209,15 @@ public class MessageTests
         ["OMS.ViewModels.VendorCredit.Edit.VendorCreditViewModel sends USER_CREATED_VENDORCREDIT_MODEL"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.VendorCredit.VendorCreditListViewModel registers LabelAddedFromLabelSelectorEditorControl"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.VendorCredit.VendorCreditListViewModel sends RefreshWorkflowTagsToViewForm"] = "the first commit sends it here, and no screen of this program waits for it",
+    };
+
+    /// <summary>
+    /// Open, as "Type sends Name" or "Type registers Name", by kind: a message whose other end would be behaviour that no
+    /// screen has yet (README, "Known limitations"); each one met leaves this list.
+    /// </summary>
+    private static readonly Dictionary<string, string> NotMetYet = new()
+    {
+        ["OMS.Utils.Helpers.Messenger.Messenger sends ScreenResult"] = "a result that a screen hands to its opener as a message, which no opener waits for (Bulk Create Pallets' saved pallets; the item receipt's bulk receive reads the dialog's own result instead)",
     };
 
     /// <summary>
@@ -221,27 +243,6 @@ public class MessageTests
         "OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel registers TransferOrderStockSuggested", // issue 105.3
         "OMS.ViewModels.UserTask.List.UserTaskListViewModel registers UserTaskUpdated", // issue 106.8
         "OMS.ViewModels.UserTask.UserTaskEditViewModel sends ReloadTask", // issue 106.8
-        "OMS.Remote.Hubs.PrintStationHub sends PrintStationEvent", // not in issues
-        "OMS.Remote.Hubs.PrintStationHub sends PrintStationReconnectedEvent", // not in issues
-        "OMS.Utils.Helpers.Messenger.DeleteEditViewModelsLinkedToChildren sends DeleteEditViewModelsLinkedToChildren", // not in issues
-        "OMS.Utils.Helpers.Messenger.MessageSetMainGridSelectedRow`1 sends SetMainGridSelectedRow", // not in issues
-        "OMS.Utils.Helpers.Messenger.Messenger sends NotificationMessagePublished", // not in issues
-        "OMS.Utils.Helpers.Messenger.Messenger sends ScreenResult", // not in issues
-        "OMS.ViewModels.Bill.Helpers.BillGeneralTagAssignHelper sends Bill_TagChanged", // not in issues
-        "OMS.ViewModels.Bill.Helpers.BillGeneralTagAssignHelper sends DocumentTagChanged", // not in issues
-        "OMS.ViewModels.Bill.List.BillItemListViewModel registers AddNewBill", // not in issues
-        "OMS.ViewModels.Bill.List.BillItemListViewModel registers BillDeleted", // not in issues
-        "OMS.ViewModels.Core.Helpers.EventsHelper sends TransactionLinkedEntity", // not in issues
-        "OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends RepurchasePolicyEvaluationNeeded", // not in issues
-        "OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SearchComplete", // not in issues
-        "OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SuccessfullySaved", // not in issues
-        "OMS.ViewModels.CustomerCredit.Edit.CustomerCreditViewModel sends ShowActiveAttentionChanged", // not in issues
-        "OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel sends ShipOrderSaved", // not in issues
-        "OMS.ViewModels.Invoice.Edit.InvoiceViewModel sends InvoiceChanged", // not in issues
-        "OMS.ViewModels.Item.Pricing.BulkPriceUpdateViewModel registers CompanySettingsValueChanged", // not in issues
-        "OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager sends UpdateSaleOrderStatus", // not in issues
-        "OMS.ViewModels.SaleOrder.PointOfSale.PosOrderBeforePaymentMessage sends PosOrderBeforePayment", // not in issues
-        "OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel sends ShipOrderSaved", // not in issues
     ];
 
     [Fact]
@@ -254,7 +255,7 @@ public class MessageTests
         {
             var values = other.Select(message => message.Value).ToHashSet();
             failures.UnionWith(ends.Where(message => !values.Contains(message.Value)).Select(message => $"{message.Type} {verb} {Names(message.Value)}")
-                .Where(key => !FirstCommit.ContainsKey(key) && !PendingMends.Contains(key)));
+                .Where(key => !FirstCommit.ContainsKey(key) && !NotMetYet.ContainsKey(key) && !PendingMends.Contains(key)));
         }
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Select(key => key + (key.Contains(" sends ") ? ", which nothing registers" : ", which nothing sends"))));

@@ -159,7 +159,7 @@ namespace OMS.Remote.Hubs
             try
             {
                 AddNotificationState(notificationName, true);
-                _messenger.Send(EventMessageTypes.PrintStationEvent, model);
+                _messenger.Send(EventMessageTypes.Print, model);
             }
             finally
             {
@@ -174,7 +174,7 @@ namespace OMS.Remote.Hubs
             await Join();
             try
             {
-                _messenger.Send(EventMessageTypes.PrintStationReconnectedEvent, true);
+                _messenger.Send(EventMessageTypes.ServerReconnected, true);
             }
             catch (Exception ex)
             {

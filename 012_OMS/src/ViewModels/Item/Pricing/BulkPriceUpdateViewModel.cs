@@ -558,7 +558,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         base.AttachEvents();
         // A company settings change triggers an external refresh. That kind of refresh keeps
         // UploadedIds (see RefreshDataInternal), so an uploaded list survives it.
-        Messenger.Register<object>(OMS.Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsValueChanged, (obj) => ExternalRefreshData(), this);
+        Messenger.Register<CompanySettingsDto>(OMS.Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsSaved, (obj) => ExternalRefreshData(), this);
     }
 
     protected override void DestroyInternal()
@@ -566,7 +566,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         base.DestroyInternal();
         // Pairs with the registration in AttachEvents so a destroyed screen no longer receives the
         // message.
-        Messenger.Unregister(OMS.Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsValueChanged, this);
+        Messenger.Unregister(OMS.Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsSaved, this);
     }
 
     protected override void ApplySearchParams()

@@ -20,6 +20,9 @@ public class EditorRuleTests
     /// <summary>The names of the server calls that store a record (a uniqueness check or a load stores nothing).</summary>
     private static readonly Regex Stores = new("Save|Update|Create|Add|Insert|Store");
 
+    /// <summary>The names of the server calls that only read (a panel's other calls act on the server: delete, void, split, link).</summary>
+    private static readonly Regex Reads = new("^(Get|Load|Search|Find|Has|Is|Check|Calculate|Validate)|Unique$");
+
     /// <summary>The types of OMS.dll and OMS.Quoting.dll, each with the reader of its assembly's IL.</summary>
     private static IEnumerable<(MethodCalls Calls, Type Type)> Editors(MetadataLoadContext context)
     {
@@ -303,7 +306,9 @@ public class EditorRuleTests
             .OfType<string>().ToList();
 
         // A panel's Save (a DetailedPanelViewModel's, the bulk e-mail's among them) stores through the server too: it reaches a
-        // call of an OMS.Remote service that stores, or of a manager (a …Manager class of OMS.Managers or of the panel's own assembly).
+        // call of an OMS.Remote service that does more than read, or of a manager (a …Manager class of OMS.Managers or of the
+        // panel's own assembly); or it hands its pick to the screen that stores it: its ParentViewModel, or its opener, which
+        // reads the "OutputParameter" view parameter (DialogResult).
         using var context = ViewJoinTests.MetadataContext();
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll" })
         {
@@ -311,8 +316,10 @@ public class EditorRuleTests
             foreach (var type in ViewBindings.OmsTypes(context, assembly).Where(type => ViewBindings.Derives(type, "DetailedPanelViewModel")))
             {
                 var handle = panels.Type(type.FullName!);
-                if (panels.Declares(handle, "Save") && !PanelsByDesign.ContainsKey(type.Name) && !PendingSaves.Contains(type.Name) && !panels.Bodies(handle, "Save").SelectMany(panels.Calls)
-                    .Any(call => Remote(call.Assembly) && Stores.IsMatch(call.Name) || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager")))
+                var handsBack = panels.Reached(handle, "Save") is var reached && reached.Contains((MethodCalls.Token, "OutputParameter")) && reached.Any(call => call.Name == "set_Item");
+                if (panels.Declares(handle, "Save") && !PanelsByDesign.ContainsKey(type.Name) && !SavesLeftOpen.ContainsKey(type.Name) && !PendingSaves.Contains(type.Name)
+                    && !handsBack && !panels.Bodies(handle, "Save").SelectMany(panels.Calls).Any(call => Remote(call.Assembly) && !Reads.IsMatch(call.Name)
+                        || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager") || call.Name == "get_ParentViewModel"))
                 {
                     faults.Add($"{type.Name}.Save");
                 }
@@ -325,6 +332,25 @@ public class EditorRuleTests
     /// <summary>Panels whose Save stores nothing by design, with the reason.</summary>
     private static readonly Dictionary<string, string> PanelsByDesign = new()
     {
+        ["AssignPriceDetailedPanelViewModel`2"] = "sets the price level, custom price or discount on the selected rows of the customer's (or item's) linked items, which the customer (or item) editor's Save stores",
+        ["CommissionPenaltiesDetailedPanelViewModel"] = "writes the penalty rules into the commission rule row it is shown with, which the commission settings rule editor's Save stores",
+        ["ItemReceiptActionsManagerPanelViewModel"] = "hands the discount and delete-row choices to the item receipt as \"ActionsManagerResult\", which applies them to its lines for its Save to store",
+        ["ItemReceiptItemWarehouseInfoDetailedPanelViewModel"] = "writes the locations into the receipt line it is shown with (LocationInfo), which the item receipt's Save stores",
+        ["ItemVariationsAdditionalChargeDetailedPanelViewModel"] = "writes the costs into the additional charges it is shown with, the item variations' own list, which the item editor's Save stores",
+        ["LocationMovementAddItemsDetailedPanelViewModel"] = "loads the items its filter picks and hands them to the location movement that holds it (MergeItems), whose Save stores them",
+        ["ManageVendorsPanelViewModel"] = "picks which vendors the approve quote screen shows (ApplySelected): nothing to store",
+        ["PackingViewModel"] = "its Save checks the selection; closing hands the packed lines to the ship order or item receipt that holds it (PushItemsToParent), whose Save stores them",
+        ["PickOrderQuickViewDetailedPanelViewModel"] = "stores each field as it changes (AssignPickers, AssignCheckers, UpdateQcRequired, UpdatePickDate): Save has nothing left to send",
+        ["SaleOrderAdditionalItemInfoViewModel"] = "hands the related items picked to the sale order through SavePopup, which the sale order adds as lines (SubstitutedItemsPanelSave) for its Save to store",
+        ["ScanItemsDetailedPanelViewModel"] = "hands the matched scan logs to the item receipt, pick order or inventory count as OutputItems, which each reads on Saved into the document its Save stores",
+    };
+
+    /// <summary>Panels whose Save stores nothing while it should, and whose mend needs new behaviour, by kind, with the reason.</summary>
+    private static readonly Dictionary<string, string> SavesLeftOpen = new()
+    {
+        // The edits stay in the panel.
+        ["SaleOrderCommissionsDetailedPanelViewModel"] = "the order's commission rows keep their edits in their own fields, and nothing maps them back into OrderCommissionItemDto for CommissionService.SaveOrderCommissions, which nothing calls",
+        ["SaleOrderMarkerWizardPanelViewModel"] = "the lines the wizard builds reach no code of the sale order: IContainsMarkerDetailedPanel offers only MarkerDetailedPanelSave, which stores the markers of lines already on the order",
     };
 
     /// <summary>
@@ -334,78 +360,7 @@ public class EditorRuleTests
     /// </summary>
     private static readonly string[] PendingSaves =
     [
-        "AssignPriceDetailedPanelViewModel`2", // not in issues
-        "BillItemsListDetailedPanelViewModel", // not in issues
-        "BulkItemsUpdateDetailedPanelViewModel", // not in issues
-        "CategoryListDetailedPanelViewModel", // not in issues
-        "CommissionPenaltiesDetailedPanelViewModel", // not in issues
-        "ContainerLoadOrderItemsListDetailedPanelViewModel", // not in issues
-        "CreateVendorCreditPanelViewModel", // not in issues
-        "CustomerCreditApplyViewModel", // not in issues
-        "CustomerLastSoldDetailedPanelViewModel", // not in issues
-        "DiscountCampaignLinkCustomersPanelViewModel", // not in issues
-        "InventoryCountOrderMergeItemsPanelViewModel", // not in issues
-        "InventoryCountOrderMoveItemsPanelViewModel", // not in issues
-        "InvoiceItemsListDetailedPanelViewModel", // not in issues
-        "ItemListDetailedPanelViewModel", // not in issues
-        "ItemReceiptItemWarehouseInfoDetailedPanelViewModel", // not in issues
-        "ItemReceiptPartialReceivePanelViewModel", // not in issues
-        "ItemReceiptPriceDetailsPanelViewModel", // not in issues
-        "ItemSoldQtyListAdvancedFilterPanelViewModel", // not in issues
-        "ItemVariationsAdditionalChargeDetailedPanelViewModel", // not in issues
-        "LandedCostAddBillDetailedPanelViewModel", // not in issues
-        "LandedCostAddInvoiceDetailedPanelViewModel", // not in issues
-        "LandedCostAddSaleOrderDetailedPanelViewModel", // not in issues
-        "LandedCostAddVendorCreditDetailedPanelViewModel", // not in issues
-        "LandedCostProductionInfoDetailedViewModel", // not in issues
-        "LinkPurchaseOrderItemsToContainerLoadOrderDetailedViewModel", // not in issues
-        "ManageVendorsPanelViewModel", // not in issues
-        "OpportunityDetailsViewModel", // not in issues
-        "OrderCurrencyViewModel`1", // not in issues
-        "PackingViewModel", // not in issues
-        "PickOrderFlipLotsPanelViewModel", // not in issues
-        "PickOrderQuickViewDetailedPanelViewModel", // not in issues
-        "ProductionRequestsListDetailedPanelViewModel", // not in issues
-        "PurchaseOrderItemsListDetailedPanelViewModel", // not in issues
-        "PurchaseOrderLinkToCltViewModel", // not in issues
-        "SaleOrderAdditionalItemInfoViewModel", // not in issues
-        "SaleOrderCommissionsDetailedPanelViewModel", // not in issues
-        "SaleOrderEstimatedCostItemsDetailedPanelViewModel", // not in issues
-        "SaleOrderItemsListDetailedPanelViewModel", // not in issues
-        "ScanItemsDetailedPanelViewModel", // not in issues
-        "SelectVendorPanelViewModel", // not in issues
-        "ShipOrderItemsListDetailedPanelViewModel", // not in issues
         "ShippingAllocationPanelViewModel", // issue 108.8 (the panel is taken out)
-        "SourceOrderLandedCostLinkedDetailedPanelViewModel", // not in issues
-        "TransferBulkAddItemsDetailedPanelViewModel", // not in issues
-        "TransferRequestsListDetailedPanelViewModel", // not in issues
-        "UserGroupListDetailedPanelViewModel", // not in issues
-        "UserListDetailedPanelViewModel", // not in issues
-        "VendorLinkedItemsPanelViewModel", // not in issues
-        "WorkOrdersListDetailedPanelViewModel", // not in issues
-        "WorkOrderUnreserveDetailedPanelViewModel", // not in issues
-        "TransferOrderActionsManagerPanelViewModel", // not in issues
-        "ScheduleShipOrderDetailedPanelViewModel", // not in issues
-        "SplitShipOrderListByItemsDetailedPanelViewModel", // not in issues
-        "SplitSaleOrderComparisonViewModel", // not in issues
-        "UnreserveOrderItemsPanelViewModel", // not in issues
-        "SaleOrderMarkerWizardPanelViewModel", // not in issues
-        "SaleOrderActionsManagerPanelViewModel", // not in issues
-        "LinkPORequestToPOPanelViewModel", // not in issues
-        "PurchaseOrderActionsManagerPanelViewModel", // not in issues
-        "BulkIncreasePickOrderItemsPanelViewModel", // not in issues
-        "PickOrderSubstituteItemsPanelViewModel", // not in issues
-        "OrderListViewItemsPanelViewModel", // not in issues
-        "ItemReceiptActionsManagerPanelViewModel", // not in issues
-        "LinkedItemsVendorsViewModel", // not in issues
-        "LinkedItemsCustomersViewModel", // not in issues
-        "MoveQtyBetweenLocationsDetailedPanelViewModel", // not in issues
-        "BulkAssignBrandAndCategoriesEditViewModel", // not in issues
-        "InvoiceActionsManagerPanelViewModel", // not in issues
-        "DepositEditViewPanelViewModel", // not in issues
-        "BulkInviteCustomerToMarketplaceDetailedPanelViewModel", // not in issues
-        "BillActionsManagerPanelViewModel", // not in issues
-        "AssemblyOrderActionsManagerPanelViewModel", // not in issues
     ];
 
     /// <summary>

@@ -180,7 +180,8 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
     protected override async Task Save()
     {
         // Saves only if the user answers Yes; answering No leaves the unsaved status on the model.
-        if (await DXMessageBoxHelper.ShowYesNoDialog("Save", $"Are you sure you want to change the status to {SelectedStatus.GetEnumDescription()}?"))
+        if (await DXMessageBoxHelper.ShowYesNoDialog("Save", $"Are you sure you want to change the status to {SelectedStatus.GetEnumDescription()}?")
+            && await _brandOpportunityService.Save(Model))
         {
             await base.Save();
         }

@@ -161,7 +161,10 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
             if (!result)
                 return;
         }
-        await base.Save();
+        if (await _depositService.Save(Model))
+        {
+            await base.Save();
+        }
     }
 
     protected override void ClearDataInternal()

@@ -467,11 +467,14 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
         return false;
     }
 
-    protected override Task Save()
+    protected override async Task Save()
     {
         var updateModel = GetUpdateModel();
 
-        return Task.CompletedTask;
+        if (await _itemService.BulkItemUpdate(updateModel))
+        {
+            await base.Save();
+        }
     }
 
     private BulkItemUpdateModel GetUpdateModel()

@@ -351,6 +351,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // The additional-item-info panel needs its parent before it is used, because it works
             // against this order.
             ItemAdditionInfo.ParentViewModel = this;
+            ItemAdditionInfo.SavePopup.Add(OnSubstitutedItemsPanelSave);
+            ItemAdditionInfo.ClosePopup.Add(OnSubstitutedItemsPanelClose);
 
             _suppressViewModelManager.AddSuppressedViewModel(attachFilesListViewModel);
             AttachFilesList = attachFilesListViewModel;

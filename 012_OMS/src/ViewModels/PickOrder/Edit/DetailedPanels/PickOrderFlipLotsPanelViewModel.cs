@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using MireDex.Client.Utils;
+using OMS.Models.Shared.PickOrder.Flip;
 using OMS.Remote.Services.Orders.PickOrder;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
@@ -206,6 +207,19 @@ public class PickOrderFlipLotsPanelViewModel(IValidationManager validationManage
 
     protected override async Task Save()
     {
-        await base.Save();
+        // Each selected suggested lot takes the place of the allocated lot it is listed under.
+        var model = new PickOrderFlipAllocationModel { PickOrderItemId = Model.PickOrderItem?.Id };
+        foreach (var allocatedLot in AllocatedLots)
+        {
+            foreach (var suggestedLot in allocatedLot.SuggestedLots.Where(x => x.Selected))
+            {
+                model.LotItems.Add(new PickOrderFlipLotAllocationModel { SourceLotId = allocatedLot.Model.Id, TargetLotId = suggestedLot.LotId, OrderId = suggestedLot.OrderId, OrderType = suggestedLot.Model.OrderType, OrderItemId = suggestedLot.OrderItemId });
+            }
+        }
+
+        if (await pickOrderItemService.FlipAllocation(model))
+        {
+            await base.Save();
+        }
     }
 }

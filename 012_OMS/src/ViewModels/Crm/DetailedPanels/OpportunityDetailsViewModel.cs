@@ -122,7 +122,7 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
     }
 
 
-    public BrandOpportunityStatus SelectedStatus => Model.Status;
+    public BrandOpportunityStatus SelectedStatus { get => Model.Status; set => SetProperty(() => SelectedStatus, () => Model.Status, Model, value); }
 
     public string Request => Model.RequestMessage;
     public string Response => Model.ResponseMessage;

@@ -237,44 +237,6 @@ public class ListRuleTests
     /// </summary>
     private static readonly string[] PendingFilters =
     [
-<<<<<<< HEAD
-        "BillItemListViewModel.UnitOfMeasureId", // not in issues
-        "ProductionRequestsListViewModel.CustomerPO", // not in issues
-        "ProductionRequestsListViewModel.ItemDescription", // not in issues
-        "ProductionRequestsListViewModel.SelectedWarehouse", // not in issues
-        "PosSpecialOrderRequestsListViewModel.SourceOrderNumber", // not in issues: bound in SpecialOrdersRequestsTabControl.xaml, whose data context is set in code, which ViewBindings does not read
-=======
-        "CustomerQuotingManagementListViewModel.DeliveryDateRange", // issue 104.7
-        "InvoicesViewModel.ChargeCC", // issue 104.7
-        "InvoicesViewModel.CustomerPhone", // issue 104.7
-        "InvoicesViewModel.InvoiceCreateDateRange", // issue 104.7
-        "InvoicesViewModel.InvoiceDateRange", // issue 104.7
-        "InvoicesViewModel.OnlyZeroRate", // issue 104.7
-        "InvoicesViewModel.RequestedShipDateRange", // issue 104.7
-        "InvoicesViewModel.SalesOrderDateRange", // issue 104.7
-        "InvoicesViewModel.ShippedDateRange", // issue 104.7
-        "InvoicesViewModel.ShowOnlyAdvanceBillingInvoices", // issue 104.7
-        "InvoicesViewModel.ShowOnlyPaid", // issue 104.7
-        "ItemReceiptTabListViewModel.BookingNumber", // issue 105.9
-        "ItemReceiptTabListViewModel.CltNumber", // issue 105.9
-        "ItemReceiptTabListViewModel.ContainerNumber", // issue 105.9
-        "ItemReceiptTabListViewModel.ContainerSize", // issue 105.9
-        "ItemReceiptTabListViewModel.EstimateDepartureDate", // issue 105.9
-        "ItemReceiptTabListViewModel.PONumber", // issue 105.9
-        "ItemReceiptTabListViewModel.ReceiptReturnDateRange", // issue 105.9
-        "ItemReceiptTabListViewModel.ReferenceNumber", // issue 105.9
-        "ItemReceiptTabListViewModel.ScheduledDeliveryDate", // issue 105.9
-        "ItemReceiptTabListViewModel.ShipOrderNumber", // issue 105.9
-        "ItemReceiptTabListViewModel.ShowOnlyOrdersWithNotChangedPrice", // issue 105.9
-        "ItemReceiptTabListViewModel.VesselArriveDate", // issue 105.9
-        "ItemReceiptTabListViewModel.ViewAll", // issue 105.9
-        "ItemReceiptTabListViewModel.ViewVendorAcknowledgement", // issue 105.9
-        "LocationMovementTabListViewModel.Pallet", // issue 105.9
-        "PaymentsSummaryReportViewModel.SelectedCreditCardTypes", // issue 106.7
-        "TransferOrderListViewModel.SourceIsNotDraft", // issue 105.9
-        "ItemReceiptTabListViewModel.Number", // issue 105.9
-        "ItemReceiptTabListViewModel.VendorPONumber", // issue 105.9
->>>>>>> x4
     ];
 
     /// <summary>

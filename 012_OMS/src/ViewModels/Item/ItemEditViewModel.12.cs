@@ -189,8 +189,8 @@ namespace OMS.ViewModels.Item {
             await _syncEntityManager.LoadStatus(this);
 
             // The registration is tied to this instance so the messenger can match it to this view
-            // model.
-            Messenger.Register<WorkOrderModel>(EventMessageTypes.UpdateBomExploderData, UpdateRelatedWorkOrders, this);
+            // model. A work order saved in its editor reloads the related work orders.
+            Messenger.Register<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel>(EventMessageTypes.AddedWorkOrder, UpdateRelatedWorkOrders, this);
 
             UpdateSyncRules();
         }

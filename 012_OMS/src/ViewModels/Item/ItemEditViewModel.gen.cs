@@ -275,7 +275,7 @@ namespace OMS.ViewModels.Item
 
         private void UpdateRelatedWorkOrders() => UpdateRelatedWorkOrders(null);
 
-        private async void UpdateRelatedWorkOrders(WorkOrderModel model)
+        private async void UpdateRelatedWorkOrders(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel model)
         {
             // Related work orders are loaded only for an item that already has an Id and is not
             // being copied. Otherwise the existing list is left as it is.

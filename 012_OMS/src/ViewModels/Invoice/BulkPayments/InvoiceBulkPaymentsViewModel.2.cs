@@ -53,6 +53,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         public bool OnlyWithSuggested
         {
             get => _onlyWithSuggested;
+            set => SetProperty(() => OnlyWithSuggested, ref _onlyWithSuggested, value);
         }
 
         public bool IsEdit

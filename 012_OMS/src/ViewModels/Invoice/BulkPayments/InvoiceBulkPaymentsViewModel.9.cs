@@ -93,6 +93,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
                                 // The server's copy replaces the panel model because the unlinked
                                 // payment differs from what was on screen.
                                 PaymentPanel.PaymentViewModel.SetModel(payment, true);
+                                Messenger.Send<long?>(EventMessageTypes.Payment, PaymentId);
 
                                 var logs = await _paymentService.LoadLogs(PaymentId!.Value);
                                 TransactionPanel.TransactionLogs.Logs = new ObservableRangeCollection<ActionLogModel>(logs);

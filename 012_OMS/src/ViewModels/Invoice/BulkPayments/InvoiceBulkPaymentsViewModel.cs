@@ -583,33 +583,34 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		#endregion
 
 		#region FiltersValues
-		/// <summary>
-		/// The filter values below have getters only. They expose the current backing fields, so
-		/// setting a filter means writing those fields.
-		/// </summary>
 		public DateRange InvoiceDateRange
 		{
 			get { return _invoiceDateRange; }
+			set => SetProperty(() => InvoiceDateRange, ref _invoiceDateRange, value);
 		}
 
 		public DateRange SalesOrderDateRange
 		{
 			get { return _salesOrderDateRange; }
+			set => SetProperty(() => SalesOrderDateRange, ref _salesOrderDateRange, value);
 		}
 
 		public string SalesOrderNumber
 		{
 			get { return _salesOrderNumber; }
+			set => SetProperty(() => SalesOrderNumber, ref _salesOrderNumber, value);
 		}
 
 		public string Number
 		{
 			get { return _number; }
+			set => SetProperty(() => Number, ref _number, value);
 		}
 
 		public string CustomerPoNumber
 		{
 			get { return _customerPoNumber; }
+			set => SetProperty(() => CustomerPoNumber, ref _customerPoNumber, value);
 		}
 
 		/// <summary>
@@ -619,15 +620,18 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		public int? AgingFrom
 		{
 			get { return _agingFrom; }
+			set => SetProperty(() => AgingFrom, ref _agingFrom, value);
 		}
 
 		public int? AgingTo
 		{
 			get { return _agingTo; }
+			set => SetProperty(() => AgingTo, ref _agingTo, value);
 		}
 		public bool ShippedOnly
 		{
 			get { return _shippedOnly; }
+			set => SetProperty(() => ShippedOnly, ref _shippedOnly, value);
 		}
 
 		#endregion

@@ -208,6 +208,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 // Sent only after the save and any email have succeeded. Request errors other than
                 // the three caught below propagate to the caller.
                 Messenger.Send(EventMessageTypes.InvoiceSaved, Model);
+                Messenger.Send<long?>(EventMessageTypes.AddInvoice, Model.Id);
             }
             catch (RequestException exception) when (exception.IsContractLockBlocked)
             {

@@ -342,11 +342,13 @@ namespace OMS.ViewModels.Invoice.List
         public bool ShowEmailed
         {
             get { return _showEmailed; }
+            set { _showEmailed = value; RaisePropertyChanged(() => ShowEmailed); }
         }
         
         public bool ShowNotEmailed
         {
             get { return _showNotEmailed; }
+            set { _showNotEmailed = value; RaisePropertyChanged(() => ShowNotEmailed); }
         }
 
         public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags
@@ -364,11 +366,13 @@ namespace OMS.ViewModels.Invoice.List
         public bool AttentionNeededOnly
         {
             get { return _attentionNeededOnly; }
+            set { _attentionNeededOnly = value; RaisePropertyChanged(() => AttentionNeededOnly); }
         }
 
         public bool NoAttentionNeededOnly
         {
             get { return _noAttentionNeededOnly; }
+            set { _noAttentionNeededOnly = value; RaisePropertyChanged(() => NoAttentionNeededOnly); }
         }
 
         public bool ShowOnlyAdvanceBillingInvoices
@@ -450,7 +454,11 @@ namespace OMS.ViewModels.Invoice.List
         
         public bool ShowCustomerDisplayName { get; set; }
 
-        public bool OnlyDropShip => _onlyDropShip;
+        public bool OnlyDropShip
+        {
+            get { return _onlyDropShip; }
+            set { _onlyDropShip = value; RaisePropertyChanged(() => OnlyDropShip); }
+        }
 
         public bool OnlyZeroRate
         {

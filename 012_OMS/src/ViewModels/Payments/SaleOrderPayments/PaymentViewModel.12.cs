@@ -20,8 +20,8 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         {
             await CreditPaymentsViewModel.Initialize();
 
-            // This instance is passed as the recipient of gift-card completion messages.
-            Messenger.Register<GiftCardDto>(EventMessageTypes.GiftCardCompleted, GiftCardChanged, this);
+            // This instance is passed as the recipient of the gift card editor's status change messages.
+            Messenger.Register<GiftCardDto>(EventMessageTypes.GiftCardChanged, GiftCardChanged, this);
 
             // Settings load only for a signed-in, unlocked user. Otherwise CreditCardFeeItemName
             // and CanViewDepositTo keep their existing values.

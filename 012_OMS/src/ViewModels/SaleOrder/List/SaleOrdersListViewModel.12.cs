@@ -164,7 +164,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         RefreshTagCounters().Forget();
         RefreshAttentionNeededReasonCounters().Forget();
         _hotKeysService.Register(this, ApplyTagsCommand, Key.T, ModifierKeys.Control);
-        base.Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsUpdated, CompanySettingsUpdated, this);
+        base.Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsSaved, CompanySettingsUpdated, this);
         // Weak event registration, so the settings object does not keep this view model alive.
         PropertyChangedEventManager.AddHandler((INotifyPropertyChanged)_userSettings, UserSettings_PropertyChanged, string.Empty);
         if (SaleOrderListViewItemsPanelViewModel != null)

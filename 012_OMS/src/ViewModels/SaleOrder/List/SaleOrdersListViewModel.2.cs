@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using MireDex.Client.Commands;
+using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.SaleOrders;
@@ -100,7 +101,17 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     /// </summary>
     public bool IsDraft => SelectedBucket == SaleOrderBucket.Drafts || SelectedBucket == SaleOrderBucket.Holding;
 
-    public SaleOrderBucket SelectedBucket => _selectedBucket;
+    public SaleOrderBucket SelectedBucket
+    {
+        get => _selectedBucket;
+        set
+        {
+            _selectedBucket = value;
+            RaisePropertyChanged(() => SelectedBucket);
+            ColumnSelector?.Refresh();
+            Search().Forget();
+        }
+    }
 
     /// <summary>
     /// A null collection is skipped, so this can run before the bucket filters are loaded. Only the

@@ -146,8 +146,8 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         set => SetProperty(() => AttentionNeededReasons, ref _attentionNeededReasons, value);
     }
 
-    public bool AttentionNeededOnly => _attentionNeededOnly;
-    public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
+    public bool AttentionNeededOnly { get => _attentionNeededOnly; set => SetProperty(() => AttentionNeededOnly, ref _attentionNeededOnly, value); }
+    public bool NoAttentionNeededOnly { get => _noAttentionNeededOnly; set => SetProperty(() => NoAttentionNeededOnly, ref _noAttentionNeededOnly, value); }
 
     public SaleOrderCounters Counters { get => _counters; set => SetProperty(() => Counters, ref _counters, value); }
     public SaleOrderCounters LeftStatusMenuCounters => _leftStatusMenuCounters;
@@ -260,8 +260,8 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     public UserModel SelectedUser { get => _selectedUser; set => SetProperty(() => SelectedUser, ref _selectedUser, value); }
     public UserModel AssignedUser { get => _assignedUser; set => SetProperty(() => AssignedUser, ref _assignedUser, value); }
 
-    public ObservableRangeCollection<CompanySize> SelectedCompanySizes => _selectedCompanySizes;
-    public bool WithoutCompanySize => _withoutCompanySize;
+    public ObservableRangeCollection<CompanySize> SelectedCompanySizes { get => _selectedCompanySizes; set => SetProperty(() => SelectedCompanySizes, ref _selectedCompanySizes, value); }
+    public bool WithoutCompanySize { get => _withoutCompanySize; set => SetProperty(() => WithoutCompanySize, ref _withoutCompanySize, value); }
     public bool ExcludeChannels { get => _excludeChannels; set => SetProperty(() => ExcludeChannels, ref _excludeChannels, value); }
     public bool ExcludeWholesale { get => _excludeWholesale; set => SetProperty(() => ExcludeWholesale, ref _excludeWholesale, value); }
 

@@ -60,7 +60,7 @@ public partial class SaleOrderQuickViewPanelViewModel : QuickViewAttachmentsPane
 
     private void NotifyAttentionNeededReasonChanged()
     {
-        _tagAttentionController.NotifyModelChanged<long?>(EventMessageTypes.SaleOrderUpdate, Model.Id);
+        _tagAttentionController.NotifyModelChanged(EventMessageTypes.SaleOrderUpdate, Model);
     }
 
     #endregion

@@ -214,7 +214,7 @@ public class SaleOrderItemListViewModel : ListViewModel<SaleOrderItemListDto, Sa
         // The weak event manager avoids the shared user settings object keeping this view model
         // alive; the handler is removed in DestroyInternal.
         PropertyChangedEventManager.AddHandler(_userSettings, UserSettings_PropertyChanged, string.Empty);
-        Messenger.Register<long?>(EventMessageTypes.UpdateSaleOrder, UpdateSaleOrder, this);
+        Messenger.Register<long?>(EventMessageTypes.UpdateSaleOrderStatus, UpdateSaleOrder, this);
     }
 
     protected override void DestroyInternal()

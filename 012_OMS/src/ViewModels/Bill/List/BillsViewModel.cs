@@ -412,7 +412,7 @@ namespace OMS.ViewModels.Bill.List
         public long SubPaidCount => _subPaidCount;
         public ObservableCollection<BrandDto> Brands => _brands;
         public ObservableCollection<NameDescriptionDto> Categories => _categories;
-        public ObservableCollection<BrandDto> SelectedBrands => _selectedBrands;
+        public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
         public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags => _tags;
         public ObservableCollection<SelectableViewModel<LabelDto>> GeneralTags => _generalTags;
 
@@ -426,7 +426,7 @@ namespace OMS.ViewModels.Bill.List
             AttentionNeededReasons?.Any(x => x.Counter != 0 || x.Selected) == true;
         public DateRange DiscountDateRange { get => _discountDateRange; set { _discountDateRange = value; RaisePropertyChanged(() => DiscountDateRange); } }
         public bool ViewWithDiscount { get => _viewWithDiscount; set { _viewWithDiscount = value; RaisePropertyChanged(() => ViewWithDiscount); } }
-        public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
         public bool UseBrands { get; set; }
         public bool UseCategories { get; set; }
         public bool UseConsignments { get; set; }

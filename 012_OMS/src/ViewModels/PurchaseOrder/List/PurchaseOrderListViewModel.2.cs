@@ -203,7 +203,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 		public PurchaseOrderBucket? SelectedBucket { get => _selectedBucket; set { _selectedBucket = value; RaisePropertyChanged(() => SelectedBucket); } }
 
-		public PurchaseOrderStatus SelectedStatus => _selectedStatus;
+		public PurchaseOrderStatus SelectedStatus { get => _selectedStatus; set { _selectedStatus = value; RaisePropertyChanged(() => SelectedStatus); } }
 
 		public override string NoItemsMessage => Dictionary.l_purchaseOrdersNotFound;
 

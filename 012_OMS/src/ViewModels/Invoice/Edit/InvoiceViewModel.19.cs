@@ -158,6 +158,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
             try
             {
+                var added = !Model.Id.HasValue;
                 Model.Id = 
                     await _invoiceService.Save(Model, null, false);
                 
@@ -208,6 +209,12 @@ namespace OMS.ViewModels.Invoice.Edit
                 // Sent only after the save and any email have succeeded. Request errors other than
                 // the three caught below propagate to the caller.
                 Messenger.Send(EventMessageTypes.InvoiceSaved, Model);
+                // A first save adds the invoice; the landed cost invoice and sale order lists search again.
+                if (added)
+                {
+                    Messenger.Send(EventMessageTypes.InvoiceAdded, Model.Id.Value);
+                    Messenger.Send(EventMessageTypes.LandedCostInvoiceAdded, Model.Id.Value);
+                }
             }
             catch (RequestException exception) when (exception.IsContractLockBlocked)
             {

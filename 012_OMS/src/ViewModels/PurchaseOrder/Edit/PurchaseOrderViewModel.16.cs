@@ -132,7 +132,10 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
             if (nextAction == ActionsManagerNextAction.SaveAndSend)
             {
-                await this.SaveInternal(false, false, true, ActionsManagerNextAction.Save, false);
+                if (await this.SaveInternal(false, false, true, ActionsManagerNextAction.Save, false))
+                {
+                    this.Messenger.Send(EventMessageTypes.PurchaseOrderSaveAndSent, this.Model);
+                }
                 return;
             }
             if (nextAction == ActionsManagerNextAction.CreateSaleOrder)

@@ -425,6 +425,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 // failure path returns earlier and leaves it set.
                 IsChanged = false;
                 Messenger.Send(EventMessageTypes.OrderChanged, new MessageWrapper<BusinessObjectType>(BusinessObjectType.PurchaseOrder));
+                Messenger.Send<long?>(EventMessageTypes.PurchaseOrderUpdated, Model.Id);
 
                 if(closeWindow)
                 {

@@ -1438,6 +1438,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
         }
 
         Messenger.Send(createdEntities, EventMessageTypes.CreatedPOList);
+        Messenger.Send<IList<PurchaseOrderListItemModel>>(EventMessageTypes.CreatedFromRequestsDraftPurchaseOrders, createdEntities);
         // The panel can close this view while creating. Counters and messages are only updated if
         // it is still alive.
         if (!IsDisposed)
@@ -1513,6 +1514,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
         }
 
         Messenger.Send(createdEntities, EventMessageTypes.CreatedPOList);
+        Messenger.Send<IList<PurchaseOrderListItemModel>>(EventMessageTypes.CreatedFromRequestsDraftPurchaseOrders, createdEntities);
         totalCount -= createdEntities.Select(x => x.RequestIds).Distinct().Count();
         RefreshCounters().Forget();
         Messenger.Send(EventMessageTypes.CreatePoFromRequests);

@@ -1036,6 +1036,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
                 }
 
                 Messenger.Send(EventMessageTypes.DeleteVendorCredit, Model.Id);
+                Messenger.Send(EventMessageTypes.COMMISSION_REPORTABLE_TRANSACTION_DOCUMENT_DELETE, Model.Id);
             }
 
             _navigationExplorer.CloseWindow(baseChildControl);

@@ -196,6 +196,7 @@ public class BillActionsManagerPanelViewModel : DetailedPanelViewModel<BillActio
             };
 
             await _billService.DeleteBill(dto);
+            Messenger.Send(EventMessageTypes.DeleteBill, InputModel.BillId);
         }
 
         Wait(false);

@@ -158,6 +158,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
             try
             {
+                var added = !Model.Id.HasValue;
                 Model.Id = 
                     await _invoiceService.Save(Model, null, false);
                 
@@ -209,6 +210,12 @@ namespace OMS.ViewModels.Invoice.Edit
                 // the three caught below propagate to the caller.
                 Messenger.Send(EventMessageTypes.InvoiceSaved, Model);
                 Messenger.Send<long?>(EventMessageTypes.AddInvoice, Model.Id);
+                // A first save adds the invoice; the landed cost invoice and sale order lists search again.
+                if (added)
+                {
+                    Messenger.Send(EventMessageTypes.InvoiceAdded, Model.Id.Value);
+                    Messenger.Send(EventMessageTypes.LandedCostInvoiceAdded, Model.Id.Value);
+                }
             }
             catch (RequestException exception) when (exception.IsContractLockBlocked)
             {

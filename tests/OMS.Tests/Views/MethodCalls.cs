@@ -19,7 +19,7 @@ internal sealed class MethodCalls : IDisposable
     /// <summary>The type under which Reached records the types of the values read.</summary>
     private const string Value = "<value>";
 
-    /// <summary>The type under which Reached records the methods an expression names (ldtoken) and the strings it loads.</summary>
+    /// <summary>The type under which Reached records the methods an expression names (ldtoken, a generic class's own too) and the strings it loads.</summary>
     public const string Token = "<token>";
 
     private readonly PEReader _pe;
@@ -87,22 +87,24 @@ internal sealed class MethodCalls : IDisposable
             }
 
             yield return body;
-            foreach (var (_, name, handle, parent) in Calls(body).Reverse())
+            foreach (var target in Calls(body).Reverse().SelectMany(call => Targets(type, chain, call).Reverse()))
             {
-                if (parent.Kind != HandleKind.TypeDefinition || !Outer((TypeDefinitionHandle)parent).Any(chain.Contains))
-                {
-                    continue;
-                }
-
-                // A compiler-made method (a lambda, a display class's) is followed as it is; another by name on the chain.
-                var targets = handle.Kind == HandleKind.MethodDefinition && (name.StartsWith('<') || parent != (EntityHandle)type && !chain.Contains((TypeDefinitionHandle)parent))
-                    ? [(MethodDefinitionHandle)handle] : Named(type, name);
-                foreach (var target in targets.Reverse())
-                {
-                    next.Push(target);
-                }
+                next.Push(target);
             }
         }
+    }
+
+    /// <summary>The methods that Bodies follows a call of a body of the class chain into (none for a call outside it).</summary>
+    public IEnumerable<MethodDefinitionHandle> Targets(TypeDefinitionHandle type, HashSet<TypeDefinitionHandle> chain, (string Assembly, string Name, EntityHandle Method, EntityHandle Parent) call)
+    {
+        if (call.Parent.Kind != HandleKind.TypeDefinition || !Outer((TypeDefinitionHandle)call.Parent).Any(chain.Contains))
+        {
+            return [];
+        }
+
+        // A compiler-made method (a lambda, a display class's) is followed as it is; another by name on the chain.
+        return call.Method.Kind == HandleKind.MethodDefinition && (call.Name.StartsWith('<') || call.Parent != (EntityHandle)type && !chain.Contains((TypeDefinitionHandle)call.Parent))
+            ? [(MethodDefinitionHandle)call.Method] : Named(type, call.Name);
     }
 
     /// <summary>
@@ -118,9 +120,10 @@ internal sealed class MethodCalls : IDisposable
             {
                 facts.Add((Token, Reader.GetUserString(MetadataTokens.UserStringHandle(token))));
             }
-            else if (code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodDefinition } named)
+            else if (code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodDefinition or HandleKind.MemberReference })
             {
-                facts.Add((Token, Name((MethodDefinitionHandle)named)));
+                // A generic class's own method is named through a reference to it on its instance.
+                facts.Add((Token, Callee(token).Name));
             }
             else if (code == OpCodes.Ldfld || code == OpCodes.Ldsfld || code == OpCodes.Ldflda)
             {

@@ -42,7 +42,7 @@ public class PanelPlacementTests
     /// A placed panel shows what it loads: a property that the view of a panel (a DetailedPanelViewModel) binds and that
     /// its Show, InitData or LoadData (with what they run of its class chain) writes, through its setter or into the field
     /// its getter returns, raises its change, in its setter or on that path (as MethodCalls.Raises reads it; or that path
-    /// raises every property).
+    /// raises every property after the write, followed in order through the methods it runs).
     /// </summary>
     [Fact]
     public void A_panel_raises_the_change_of_what_its_view_binds_when_it_loads()
@@ -57,7 +57,6 @@ public class PanelPlacementTests
                 var handle = calls.Type(ViewBindings.Definition(panel));
                 var chain = calls.ClassChain(handle).ToHashSet();
                 var loads = new[] { "Show", "InitData", "LoadData" };
-                var bodies = loads.SelectMany(load => calls.Bodies(handle, load)).ToList();
                 // RaisePropertiesChanged(), or the Model setter of DetailedPanelViewModel<T>, which runs it, raises every property written before it.
                 bool RaisesAll((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is var call
                     && (call.Name == "RaisePropertiesChanged" && calls.Signature(call.Method).ParameterTypes.Length == 0 || call.Name == "set_Model" && call.Assembly == "OMS.ViewModels.Core");
@@ -66,8 +65,32 @@ public class PanelPlacementTests
                     var field = calls.GetterField(handle, name);
                     bool Writes((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is { Parent.Kind: HandleKind.TypeDefinition } callee
                         && callee.Name == "set_" + name && chain.Contains((TypeDefinitionHandle)callee.Parent) || i.Code == OpCodes.Stfld && !field.IsNil && MetadataTokens.EntityHandle(i.Token) == (EntityHandle)field;
-                    if (ViewBindings.Property(panel, name) is { SetMethod: not null } && bodies.Select(body => calls.Instructions(body).ToList())
-                            .Any(il => il.FindIndex(Writes) is var write and >= 0 && il.FindIndex(write, RaisesAll) < 0) && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name)) && !PendingMends.Contains($"{panel.Name}.{name}"))
+                    // Whether a body, with what it runs in order, ends with a write that nothing after it raises, and whether it raises every property.
+                    var walked = new Dictionary<MethodDefinitionHandle, (bool Pending, bool Raised)>();
+                    (bool Pending, bool Raised) Walk(MethodDefinitionHandle body)
+                    {
+                        if (!walked.TryAdd(body, default))
+                        {
+                            return walked[body];
+                        }
+
+                        var (pending, raised) = (false, false);
+                        foreach (var i in calls.Instructions(body))
+                        {
+                            (pending, raised) = Writes(i) ? (true, raised) : RaisesAll(i) ? (false, true) : (pending, raised);
+                            if (!Writes(i) && (i.Code.FlowControl == FlowControl.Call || i.Code == OpCodes.Ldftn || i.Code == OpCodes.Ldvirtftn))
+                            {
+                                foreach (var called in calls.Targets(handle, chain, calls.Callee(i.Token)).Select(Walk))
+                                {
+                                    (pending, raised) = (called.Pending || pending && !called.Raised, raised || called.Raised);
+                                }
+                            }
+                        }
+
+                        return walked[body] = (pending, raised);
+                    }
+
+                    if (ViewBindings.Property(panel, name) is { SetMethod: not null } && loads.Any(load => calls.Named(handle, load).Any(body => Walk(body).Pending)) && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name)) && !PendingMends.Contains($"{panel.Name}.{name}"))
                     {
                         failures.Add($"{panel.Name}.{name}: written when the panel loads, bound by {bound.First(binding => binding.Path.StartsWith(name)).File}, and no change raised");
                     }
@@ -84,104 +107,10 @@ public class PanelPlacementTests
     /// </summary>
     private static readonly string[] PendingMends =
     [
-        "AssemblyOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
-        "AssemblyOrderActionsManagerPanelViewModel.CanAllowDecreaseItemReceipt", // not in issues
-        "AssemblyOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
-        "AssignPriceDetailedPanelViewModel`2.AssignPriceLevelTypes", // not in issues
-        "AssignPriceDetailedPanelViewModel`2.DiscountPriceLevelTypes", // not in issues
-        "AssignPriceDetailedPanelViewModel`2.Items", // not in issues
-        "AssignVendorContactGroupDetailedPanelViewModel.ContactCards", // not in issues
-        "AssignVendorContactGroupDetailedPanelViewModel.Groups", // not in issues
-        "BillActionsManagerPanelViewModel.BlockedObjects", // not in issues
-        "BillActionsManagerPanelViewModel.ConnectedObjects", // not in issues
-        "BillActionsManagerPanelViewModel.ErrorMessage", // not in issues
-        "BillActionsManagerPanelViewModel.WarningMessage", // not in issues
-        "BillPaymentQuickViewDetailedPanelViewModel.VendorName", // not in issues
-        "BulkIncreasePickOrderItemsPanelViewModel.OrderItemsView", // not in issues
-        "BulkPricingDetailedPanelViewModel.CharmChips", // not in issues
-        "BulkPricingDetailedPanelViewModel.DirectionOptions", // not in issues
-        "BulkPricingDetailedPanelViewModel.MethodGroups", // not in issues
-        "BulkPricingDetailedPanelViewModel.RoundModeOptions", // not in issues
-        "BulkPricingDetailedPanelViewModel.StepChips", // not in issues
-        "BulkPricingDetailedPanelViewModel.UpdateCost", // not in issues
-        "BulkPricingDetailedPanelViewModel.UpdateMsrp", // not in issues
-        "BulkPricingDetailedPanelViewModel.UpdatePriceRate", // not in issues
-        "CreateListingsByItemsDetailedViewModel.Channels", // not in issues
-        "CreateProductionMarkeredRequestPanelViewModel.Items", // not in issues
-        "CreateProductionMarkeredRequestPanelViewModel.ShowRelatedItems", // not in issues
-        "CRMInventoryCreateOfferDetailedPanelViewModel.InventoryItems", // not in issues
-        "CustomerCreditApplyViewModel.CreditAmount", // not in issues
-        "CustomerCreditApplyViewModel.Invoices", // not in issues
-        "CustomerCreditApplyViewModel.TotalInvoices", // not in issues
-        "DimensionsEditViewModel.Items", // not in issues
-        "ECommerceCalculatePackagesDetailedPanelViewModel.Packages", // not in issues
-        "ECommerceDetailedPanelViewModel.Invoices", // not in issues
-        "ECommerceDetailedPanelViewModel.Items", // not in issues
-        "ECommerceDetailedPanelViewModel.Listings", // not in issues
-        "ECommerceDetailedPanelViewModel.ShipmentTrackingInfoDetails", // not in issues
-        "ECommerceDetailedPanelViewModel.ShipOrders", // not in issues
-        "ECommerceOrderDetailedPanelViewModel.Orders", // not in issues
         "EmailLogsQuickViewDetailedPanelViewModel.AttachmentFiles", // issue 106.6
-        "InventoryCountOrderAddItemsPanelViewModel.Brands", // not in issues
-        "InventoryCountOrderAddItemsPanelViewModel.Categories", // not in issues
-        "InventoryCountOrderAddItemsPanelViewModel.Departments", // not in issues
-        "InventoryCountOrderAddItemsPanelViewModel.ItemClasses", // not in issues
-        "InventoryCountOrderAddItemsPanelViewModel.Locations", // not in issues
-        "InvoiceBulkPaymentDetailedPanelViewModel.Journals", // not in issues
-        "InvoiceBulkPaymentQuickViewDetailedPanelViewModel.CustomerName", // not in issues
-        "ItemQtyPerDimensionalViewModel.Items", // not in issues
-        "ItemQtyPerDimensionalViewModel.ShowRelatedItems", // not in issues
-        "ItemReceiptActionsManagerPanelViewModel.BlockedObjects", // not in issues
-        "ItemReceiptActionsManagerPanelViewModel.ConnectedObjects", // not in issues
-        "ItemReceiptConvertToDraftPanelViewModel.RelatedDocuments", // not in issues
-        "ItemReceiptPriceDetailsPanelViewModel.Items", // not in issues
-        "ItemStockPackingPanelViewModel.Warehouse", // not in issues
-        "LinkedItemsVendorsViewModel.Items", // not in issues
-        "LinkedItemsVendorsViewModel.LinkedVendors", // not in issues
-        "LinkPORequestToPOPanelViewModel.Requests", // not in issues
-        "LtlPackageDetailsDetailedPanel.PackagesWithLabel", // not in issues
-        "LtlPackageDetailsDetailedPanel.ShipOrderItemPackages", // not in issues
-        "OrderCurrencyViewModel`1.Currency", // not in issues
-        "OrderCurrencyViewModel`1.ExchangeRate", // not in issues
-        "OrderCurrencyViewModel`1.Items", // not in issues
-        "OrderCurrencyViewModel`1.TotalCurrency", // not in issues
-        "OrderListViewItemsPanelViewModel.OrderItemsView", // not in issues
-        "OrderListViewItemsPanelViewModel.UseAdjustment", // not in issues
-        "PickOrderFlipLotsPanelViewModel.AllocatedLots", // not in issues
-        "PickOrderFlipLotsPanelViewModel.SelectedLot", // not in issues
-        "PickOrderSubstituteItemsPanelViewModel.AllocationBreakdown", // not in issues
-        "PickOrderSubstituteItemsPanelViewModel.LinkedShipOrders", // not in issues
-        "PickOrderSubstituteItemsPanelViewModel.PartialSubstitutionMessage", // not in issues
-        "PickOrderSubstituteItemsPanelViewModel.SubstituteItems", // not in issues
-        "PurchaseOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
-        "PurchaseOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
-        "QuickbooksDetailedPanelViewModel.BalanceMismatchItems", // not in issues
-        "QuickbooksDetailedPanelViewModel.ExceptionItems", // not in issues
-        "QuickbooksDetailedPanelViewModel.QBNeedResyncItems", // not in issues
         "RequestResponseDetailedPanelViewModel.RequestJson", // issue 106.6
         "RequestResponseDetailedPanelViewModel.ResponseJson", // issue 106.6
-        "SaleOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
-        "SaleOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
-        "SaleOrderActionsManagerPanelViewModel.InTransitMessage", // not in issues
-        "SaleOrderActionsManagerPanelViewModel.WarningMessage", // not in issues
-        "SaleOrderAdditionalItemInfoViewModel.BillOfMaterials", // not in issues
-        "SaleOrderAdditionalItemInfoViewModel.InvoiceItems", // not in issues
-        "SaleOrderAdditionalItemInfoViewModel.RelatedItems", // not in issues
-        "SaleOrderAdditionalItemInfoViewModel.SelectedTab", // not in issues
-        "SaleOrderAdditionalItemInfoViewModel.SubstitutedItems", // not in issues
-        "SaleOrderMarkerWizardPanelViewModel.Items", // not in issues
-        "SaleOrderMarkerWizardPanelViewModel.ShowRelatedItems", // not in issues
         "SalesByItemSummaryReportCommissionDetailedViewModel.ChannelCommissions", // issue 106.6
-        "ShipOrderPackingViewModel.ItemsView", // not in issues
-        "SplitShipOrderListByItemsDetailedPanelViewModel.Orders", // not in issues
-        "SplitShipOrderListByItemsDetailedPanelViewModel.SplitByPickQty", // not in issues
-        "SplitShipOrderListByItemsDetailedPanelViewModel.SplitModes", // not in issues
-        "SplitShipOrderListByItemsDetailedPanelViewModel.TotalWeight", // not in issues
-        "TransferOrderActionsManagerPanelViewModel.BlockedObjects", // not in issues
-        "TransferOrderActionsManagerPanelViewModel.ConnectedObjects", // not in issues
-        "TransferOrderActionsManagerPanelViewModel.TransferOrdersToBulkClose", // not in issues
-        "TransferOrderQuickViewPanelViewModel.OrderItems", // not in issues
-        "TransferOrderQuickViewPanelViewModel.Total", // not in issues
     ];
 
     /// <summary>

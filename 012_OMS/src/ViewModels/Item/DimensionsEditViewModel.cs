@@ -54,7 +54,11 @@ public class DimensionsEditViewModel : DetailedPanelViewModel
     public ObservableCollection<DimensionItemViewModel> Items
     {
         get => _items;
-        set => _items = value;
+        set
+        {
+            _items = value;
+            RaisePropertyChanged(() => Items);
+        }
     }
     /// <summary>
     /// Items is null after ClearData, so the list is not reported as empty then.

@@ -94,7 +94,11 @@ namespace OMS.ViewModels.Packing
         public ICollectionView ItemsView
         {
             get => _itemsView;
-            private set => _itemsView = value;
+            private set
+            {
+                _itemsView = value;
+                RaisePropertyChanged(() => ItemsView);
+            }
         }
 
         public abstract bool CanCreateTask { get; }

@@ -178,21 +178,37 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public BulkPricingDirection Direction { get; private set; } = BulkPricingDirection.Up;
 
-        public bool UpdateCost { get; set; }
+        private bool _updateCost;
 
-        public bool UpdateMsrp { get; set; }
+        public bool UpdateCost { get => _updateCost; set { _updateCost = value; RaisePropertyChanged(() => UpdateCost); } }
 
-        public bool UpdatePriceRate { get; set; }
+        private bool _updateMsrp;
 
-        public List<BulkPricingMethodGroupViewModel> MethodGroups { get; private set; }
+        public bool UpdateMsrp { get => _updateMsrp; set { _updateMsrp = value; RaisePropertyChanged(() => UpdateMsrp); } }
 
-        public List<BulkPricingRoundModeOptionViewModel> RoundModeOptions { get; private set; }
+        private bool _updatePriceRate;
 
-        public List<BulkPricingChipOptionViewModel> StepChips { get; private set; }
+        public bool UpdatePriceRate { get => _updatePriceRate; set { _updatePriceRate = value; RaisePropertyChanged(() => UpdatePriceRate); } }
 
-        public List<BulkPricingChipOptionViewModel> CharmChips { get; private set; }
+        private List<BulkPricingMethodGroupViewModel> _methodGroups;
 
-        public List<BulkPricingChipOptionViewModel> DirectionOptions { get; private set; }
+        public List<BulkPricingMethodGroupViewModel> MethodGroups { get => _methodGroups; private set { _methodGroups = value; RaisePropertyChanged(() => MethodGroups); } }
+
+        private List<BulkPricingRoundModeOptionViewModel> _roundModeOptions;
+
+        public List<BulkPricingRoundModeOptionViewModel> RoundModeOptions { get => _roundModeOptions; private set { _roundModeOptions = value; RaisePropertyChanged(() => RoundModeOptions); } }
+
+        private List<BulkPricingChipOptionViewModel> _stepChips;
+
+        public List<BulkPricingChipOptionViewModel> StepChips { get => _stepChips; private set { _stepChips = value; RaisePropertyChanged(() => StepChips); } }
+
+        private List<BulkPricingChipOptionViewModel> _charmChips;
+
+        public List<BulkPricingChipOptionViewModel> CharmChips { get => _charmChips; private set { _charmChips = value; RaisePropertyChanged(() => CharmChips); } }
+
+        private List<BulkPricingChipOptionViewModel> _directionOptions;
+
+        public List<BulkPricingChipOptionViewModel> DirectionOptions { get => _directionOptions; private set { _directionOptions = value; RaisePropertyChanged(() => DirectionOptions); } }
 
         public List<EnumerationMember> AvailableBases { get; private set; }
 

@@ -55,6 +55,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private readonly FileStorageService _fileStorageService;
         private readonly NavigationExplorer _navigationExplorer;
         private string _offerName;
+        private IList<CRMInventoryCreateOfferInventoryItemViewModel> _inventoryItems;
         /// <summary>
         /// This is the byte limit used for a single attached file and for the total of all
         /// attachments at save time.
@@ -97,7 +98,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public CrmInventoryOverviewCreateOfferTabMenu SelectedTabMenu { get; private set; } = CrmInventoryOverviewCreateOfferTabMenu.Inventory;
 
-        public IList<CRMInventoryCreateOfferInventoryItemViewModel> InventoryItems { get; private set; }
+        public IList<CRMInventoryCreateOfferInventoryItemViewModel> InventoryItems { get => _inventoryItems; private set => SetProperty(() => InventoryItems, ref _inventoryItems, value); }
 
         [RequiredRule(Order = 0)]
         public string OfferName { get => _offerName; set => SetProperty(() => OfferName, ref _offerName, value); }

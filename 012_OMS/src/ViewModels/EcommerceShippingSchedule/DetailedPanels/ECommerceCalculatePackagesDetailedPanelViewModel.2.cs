@@ -33,7 +33,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
         public ObservableRangeCollection<ECommerceCalculatePackagesDetailedPanelPackageViewModel> Packages
         {
             get { return _packages; }
-            private set { _packages = value; }
+            private set { _packages = value; RaisePropertyChanged(() => Packages); }
         }
 
 

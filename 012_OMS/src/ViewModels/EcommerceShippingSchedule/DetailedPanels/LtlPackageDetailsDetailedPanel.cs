@@ -64,9 +64,13 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
         public DelegateCommand ApplyCommand => GetCommand(() => ApplyCommand, ApplyResult, CanApplyResult);
 
         // Data
-        public ObservableCollection<LtlPackageViewModel> ShipOrderItemPackages { get; private set; }
+        private ObservableCollection<LtlPackageViewModel> _shipOrderItemPackages;
 
-        public IList<ECommerceSendToPickPackageDto> PackagesWithLabel { get; private set; }
+        public ObservableCollection<LtlPackageViewModel> ShipOrderItemPackages { get => _shipOrderItemPackages; private set { _shipOrderItemPackages = value; RaisePropertyChanged(() => ShipOrderItemPackages); } }
+
+        private IList<ECommerceSendToPickPackageDto> _packagesWithLabel;
+
+        public IList<ECommerceSendToPickPackageDto> PackagesWithLabel { get => _packagesWithLabel; private set { _packagesWithLabel = value; RaisePropertyChanged(() => PackagesWithLabel); } }
 
         public IList<ECommerceShipOrderItemDto> ShipOrderItems { get; set; }
 

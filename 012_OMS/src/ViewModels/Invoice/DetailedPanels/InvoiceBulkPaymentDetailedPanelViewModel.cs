@@ -33,7 +33,9 @@ namespace OMS.ViewModels.Invoice.DetailedPanels
 
         #region Properties
 
-        public ObservableRangeCollection<PaymentJournalEntryViewModel> Journals { get; set; }
+        private ObservableRangeCollection<PaymentJournalEntryViewModel> _journals;
+
+        public ObservableRangeCollection<PaymentJournalEntryViewModel> Journals { get => _journals; set { _journals = value; RaisePropertyChanged(() => Journals); } }
 
         #endregion
 

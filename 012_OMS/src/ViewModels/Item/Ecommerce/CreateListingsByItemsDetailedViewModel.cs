@@ -90,6 +90,7 @@ namespace OMS.ViewModels.Item.Ecommerce
             private set
             {
                 _channels = value;
+                RaisePropertyChanged(() => Channels);
             }
         }
 

@@ -81,13 +81,21 @@ namespace OMS.ViewModels.Item.ItemVendor
         public ObservableCollection<AssignVendorListItemViewModel> LinkedVendors
         {
             get => _linkedVendor;
-            set => _linkedVendor = value;
+            set
+            {
+                _linkedVendor = value;
+                RaisePropertyChanged(() => LinkedVendors);
+            }
         }
 
         public ObservableCollection<ItemVendorsViewModel> Items
         {
             get => _items;
-            set => _items = value;
+            set
+            {
+                _items = value;
+                RaisePropertyChanged(() => Items);
+            }
         }
 
         /// <summary>

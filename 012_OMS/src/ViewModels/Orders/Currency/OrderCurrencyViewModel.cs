@@ -114,6 +114,7 @@ public class OrderCurrencyViewModel<TModel> : DetailedPanelViewModel
         set
         {
             _currency = value;
+            RaisePropertyChanged(() => Currency);
             RaisePropertyChanged(() => ToCurrencyButtonName);
         }
     }

@@ -128,7 +128,7 @@ private bool _showService;
 
         public ObservableCollection<OrderListViewItemsPanelItemViewModel> Items { get => _items; set => _items = value; }
 
-        public bool UseAdjustment { get => _useAdjustment; set => _useAdjustment = value; }
+        public bool UseAdjustment { get => _useAdjustment; set { _useAdjustment = value; RaisePropertyChanged(() => UseAdjustment); } }
 
         public bool HasNotProcessedItems { get => _hasNotProcessedItems; set => _hasNotProcessedItems = value; }
 
@@ -146,7 +146,7 @@ private bool _showService;
 
         public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); RefreshView(); } }
 
-        public ICollectionView OrderItemsView { get => _orderItemsView; set => _orderItemsView = value; }
+        public ICollectionView OrderItemsView { get => _orderItemsView; set { _orderItemsView = value; RaisePropertyChanged(() => OrderItemsView); } }
 
         public bool SupportBackOrder { get; set; }
 

@@ -238,6 +238,7 @@ namespace OMS.ViewModels.PurchaseOrder.Panels
             RaisePropertyChanged(() => SelectedWarehouse);
             RaisePropertyChanged(() => ItemName);
             RaisePropertyChanged(() => QtyToLink);
+            RaisePropertyChanged(() => Requests);
 
             POList.Search(true).Forget();
         }

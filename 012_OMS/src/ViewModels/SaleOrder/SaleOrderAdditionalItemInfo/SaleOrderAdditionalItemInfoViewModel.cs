@@ -44,6 +44,11 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	private readonly CompanySettingsProvider _companySettingsProvider;
 	private readonly ITransactionNavigationHelper _transactionNavigationHelper;
 	private decimal? _orderedQty;
+	private ObservableCollection<ItemSubstitutedItemDisplayDto> _substitutedItems;
+	private ObservableCollection<ItemRelatedItemDisplayModel> _relatedItems;
+	private ObservableCollection<ItemInvoiceDto> _invoiceItems;
+	private ObservableCollection<BillOfMaterialItemInfoDto> _billOfMaterials;
+	private SOItemAdditionalInfoTabs _selectedTab;
 	
 	public FastSmartWeakEvent<EventHandler<GenericEventArgs<SaleOrderAdditionalInfoOutputModel>>> SavePopup { get; } = new FastSmartWeakEvent<EventHandler<GenericEventArgs<SaleOrderAdditionalInfoOutputModel>>>();
 
@@ -87,11 +92,11 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	public MireDex.Client.Commands.SimpleAsyncDelegateCommand SmartSuggestItemsCommand =>
 		GetAsyncCommand(() => SmartSuggestItemsCommand, SmartSuggestItems);
 
-	public ObservableCollection<ItemSubstitutedItemDisplayDto> SubstitutedItems { get; private set; }
+	public ObservableCollection<ItemSubstitutedItemDisplayDto> SubstitutedItems { get => _substitutedItems; private set { _substitutedItems = value; RaisePropertyChanged(nameof(SubstitutedItems)); } }
 	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get; set; }
-	public ObservableCollection<ItemRelatedItemDisplayModel> RelatedItems { get; private set; }
-	public ObservableCollection<ItemInvoiceDto> InvoiceItems { get; private set; }
-	public ObservableCollection<BillOfMaterialItemInfoDto> BillOfMaterials { get; private set; }
+	public ObservableCollection<ItemRelatedItemDisplayModel> RelatedItems { get => _relatedItems; private set { _relatedItems = value; RaisePropertyChanged(nameof(RelatedItems)); } }
+	public ObservableCollection<ItemInvoiceDto> InvoiceItems { get => _invoiceItems; private set { _invoiceItems = value; RaisePropertyChanged(nameof(InvoiceItems)); } }
+	public ObservableCollection<BillOfMaterialItemInfoDto> BillOfMaterials { get => _billOfMaterials; private set { _billOfMaterials = value; RaisePropertyChanged(nameof(BillOfMaterials)); } }
 
 	public ItemRelatedItemDisplayModel SelectedRelatedItem { get; set; }
 
@@ -119,7 +124,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		_ => false,
 	};
 
-	public SOItemAdditionalInfoTabs SelectedTab { get; private set; }
+	public SOItemAdditionalInfoTabs SelectedTab { get => _selectedTab; private set { _selectedTab = value; RaisePropertyChanged(nameof(SelectedTab)); } }
 
 
 	public bool ShowBomInfo { get; private set; }

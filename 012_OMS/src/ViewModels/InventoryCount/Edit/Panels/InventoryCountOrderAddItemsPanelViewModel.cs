@@ -96,13 +96,13 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
         public bool IncludeAllBrands { get => _includeAllBrands; set => _includeAllBrands = value; }
 
-        public ObservableCollection<BrandDto> Brands { get => _brands; set => _brands = value; }
+        public ObservableCollection<BrandDto> Brands { get => _brands; set => SetProperty(() => Brands, ref _brands, value); }
 
         public List<BrandDto> SelectedBrands { get => _selectedBrands; set => _selectedBrands = value; }
 
         public bool IncludeAllCategories { get => _includeAllCategories; set => _includeAllCategories = value; }
 
-        public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => _categories = value; }
+        public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
 
         public List<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => _selectedCategories = value; }
 
@@ -115,7 +115,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
         public DateRange AdjustmentDateRange { get => _adjustmentDateRange; set => _adjustmentDateRange = value; }
 
-        public ObservableRangeCollection<InventoryLocationListDto> Locations { get => _locations; set => _locations = value; }
+        public ObservableRangeCollection<InventoryLocationListDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
 
         public ObservableRangeCollection<FreightPackingDto> Pallets { get => _pallets; set => _pallets = value; }
 
@@ -127,13 +127,13 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
         public bool SplitByLocations { get => _splitByLocations; set => _splitByLocations = value; }
 
-        public IList<DepartmentDto> Departments { get => _departments; set => _departments = value; }
+        public IList<DepartmentDto> Departments { get => _departments; set => SetProperty(() => Departments, ref _departments, value); }
 
         public List<DepartmentDto> SelectedDepartments { get => _selectedDepartments; set => _selectedDepartments = value; }
 
         public bool IncludeAllItemClasses { get => _includeAllItemClasses; set => _includeAllItemClasses = value; }
 
-        public ObservableCollection<ItemClassDto> ItemClasses { get => _itemClasses; set => _itemClasses = value; }
+        public ObservableCollection<ItemClassDto> ItemClasses { get => _itemClasses; set => SetProperty(() => ItemClasses, ref _itemClasses, value); }
 
         public List<ItemClassDto> SelectedItemClasses { get => _selectedItemClasses; set => _selectedItemClasses = value; }
 

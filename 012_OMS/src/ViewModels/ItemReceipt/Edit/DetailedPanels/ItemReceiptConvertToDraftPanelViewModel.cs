@@ -98,7 +98,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         public IList<ItemReceiptRelatedDocumentDto> RelatedDocuments
         {
             get => _relatedDocuments;
-            set => _relatedDocuments = value;
+            set
+            {
+                _relatedDocuments = value;
+                RaisePropertyChanged(() => RelatedDocuments);
+            }
         }
 
         #endregion

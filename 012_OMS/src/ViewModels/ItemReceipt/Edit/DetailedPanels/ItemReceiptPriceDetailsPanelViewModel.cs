@@ -54,7 +54,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         public IList<OrderAllocationInfoGroupViewModel> Items
         {
             get => _items;
-            set => _items = value;
+            set
+            {
+                _items = value;
+                RaisePropertyChanged(() => Items);
+            }
         }
 
         public ICollectionView ItemsView

@@ -60,7 +60,7 @@ public class BulkIncreasePickOrderItemsPanelViewModel: DetailedPanelViewModel<Bu
     protected bool SupportNegativeInventory { get; set; }
     public ObservableCollection<BulkIncreasePickOrderItemsPanelItemViewModel> Items { get => _items; set => _items = value; }
     public string SearchQuery { get => _searchQuery; set { _searchQuery = value; RaisePropertyChanged(() => SearchQuery); RefreshView().Forget(); } }
-    public ICollectionView OrderItemsView { get => _orderItemsView; set => _orderItemsView = value; }
+    public ICollectionView OrderItemsView { get => _orderItemsView; set { _orderItemsView = value; RaisePropertyChanged(() => OrderItemsView); } }
 
     /// <summary>
     /// Recomputes the group that contains the given row: the sum, per-row stock warnings and header

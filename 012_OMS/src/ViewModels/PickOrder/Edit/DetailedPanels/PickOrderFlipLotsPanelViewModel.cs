@@ -28,9 +28,13 @@ public class PickOrderFlipLotsPanelViewModel(IValidationManager validationManage
 
     public string Title => $@"Flip Allocation {formBuilderSettingsManager?.FormBuilderSettingsViewModel?.PickOrder?.LotNumber?.DisplayName}";
 
-    public ObservableCollection<PickOrderFlipAllocatedLotViewModel>? AllocatedLots { get; private set; }
+    private ObservableCollection<PickOrderFlipAllocatedLotViewModel>? _allocatedLots;
 
-    public PickOrderFlipAllocatedLotViewModel? SelectedLot { get; private set; }
+    public ObservableCollection<PickOrderFlipAllocatedLotViewModel>? AllocatedLots { get => _allocatedLots; private set { _allocatedLots = value; RaisePropertyChanged(() => AllocatedLots); } }
+
+    private PickOrderFlipAllocatedLotViewModel? _selectedLot;
+
+    public PickOrderFlipAllocatedLotViewModel? SelectedLot { get => _selectedLot; private set { _selectedLot = value; RaisePropertyChanged(() => SelectedLot); } }
 
     /// <summary>
     /// Sets one error message per allocated lot and pushes it to that lot's suggestions, then

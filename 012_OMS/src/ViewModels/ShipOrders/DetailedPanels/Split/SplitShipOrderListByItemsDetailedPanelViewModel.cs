@@ -63,7 +63,11 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
     public ObservableRangeCollection<SplitShipOrderListByItemsDetailedPanelOrderViewModel> Orders
     {
         get => _orders;
-        set => _orders = value;
+        set
+        {
+            _orders = value;
+            RaisePropertyChanged(() => Orders);
+        }
     }
 
     public ObservableRangeCollection<NameDto> ShippingZones
@@ -81,7 +85,11 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
     public ObservableRangeCollection<ShipOrderSplitMode> SplitModes
     {
         get => _splitModes;
-        set => _splitModes = value;
+        set
+        {
+            _splitModes = value;
+            RaisePropertyChanged(() => SplitModes);
+        }
     }
     
     [RequiredRule(Order = 0)]
@@ -90,7 +98,11 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
     public bool SplitByPickQty
     {
         get => _splitByPickQty;
-        set => _splitByPickQty = value;
+        set
+        {
+            _splitByPickQty = value;
+            RaisePropertyChanged(() => SplitByPickQty);
+        }
     }
     
     public DateTime? ActualShipDate => Model.ActualShipDate;
@@ -212,7 +224,11 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
     public decimal? TotalWeight
     {
         get => _totalWeight;
-        set => _totalWeight = value;
+        set
+        {
+            _totalWeight = value;
+            RaisePropertyChanged(() => TotalWeight);
+        }
     }
 
     protected override bool CanSave()

@@ -86,6 +86,7 @@ namespace OMS.ViewModels.Vendor.ContactCard.AssignGroup
             set
             {
                 _groups = value;
+                RaisePropertyChanged(() => Groups);
             }
         }
 
@@ -98,6 +99,7 @@ namespace OMS.ViewModels.Vendor.ContactCard.AssignGroup
             set
             {
                 _contactCards = value;
+                RaisePropertyChanged(() => ContactCards);
             }
         }
 

@@ -23,6 +23,10 @@ public class MessageTests
     /// </summary>
     private static readonly Dictionary<string, string> FirstCommit = new()
     {
+        ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderSaveDraft"] = "the first commit waits for it here; the editor's save reaches this list as PurchaseOrderSaved",
+        ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdateMergedDrafts"] = "the first commit waits for it here; merged drafts reach this list as DraftPurchaseOrdersMerged and RemoveMerge",
+        ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderDeleted"] = "the first commit waits for it here; the editor's Delete hands the actions panel an action its Save does not handle, so no order is deleted",
+        ["OMS.ViewModels.SaleOrder.QuickView.SaleOrderQuickViewPanelViewModel sends UpdateSaleOrder = SaleOrderUpdate"] = "the first commit sends it here from NotifyAttentionNeededReasonChanged, which nothing calls",
         ["OMS.Core.Providers.UserTask.UserTaskProvider sends AssignUserTaskFromModel"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.Core.Providers.UserTask.UserTaskProvider sends ShowUserTasksList"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.Helpers.LostServerConnectionHelper sends ConnectionStatusChanged"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -226,12 +230,7 @@ public class MessageTests
     /// </summary>
     private static readonly string[] PendingMends =
     [
-        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers CreatedFromRequestsDraftPurchaseOrders", // issue 105.4
-        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderDeleted", // issue 105.4
-        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderSaveDraft", // issue 105.4
-        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdateMergedDrafts", // issue 105.4
-        "OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdated", // issue 105.4
-        "OMS.ViewModels.PurchaseOrder.PurchaseOrdersAndRequestsListViewModel registers PurchaseOrderSaveAndSent", // issue 105.4
+
     ];
 
     [Fact]

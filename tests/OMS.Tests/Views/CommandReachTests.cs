@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -29,99 +30,229 @@ public class CommandReachTests
     private static readonly Dictionary<string, string> NotBoundYet = new()
     {
         ["AddLotToOrderItemViewModel.SearchLotNumbersByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["AddressItemViewModel.AddNewZoneCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["AddressItemViewModel.CheckIfPhoneNumber1IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["AddressItemViewModel.CheckIfPhoneNumber2IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["AddressItemViewModel.SearchContactCardsCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["ApproveVendorQuoteItemViewModel.ApplyListCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["ApproveVendorQuoteItemViewModel.EditListCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["ApproveVendorQuoteViewModel.EditNewQuoteRejectReasonCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["AssemblyOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["AssemblyOrderItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
         ["AssemblyOrderItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["AssignItemPricesCustomerViewModel.DeleteCustomerCommand"] = "a row or panel command that its screen's view places no control for",
+        ["BaseCostOptionViewModel.OpenSourceDocumentCommand"] = "a row or panel command that its screen's view places no control for",
+        ["BillExpenseViewModel.AddNewCustomerCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["BillGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["BillItemListItemViewModel.OpenCltOrderCommand"] = "a row or panel command that its screen's view places no control for",
+        ["BillItemViewModel.AddNewCustomerCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["BillItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["BillItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["BillItemViewModel.OpenPurchaseOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["BillItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["BillListItemViewModel.ContextMenuOpeningCommand"] = "a row or panel command that its screen's view places no control for",
         ["BillQuickViewDetailedPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["BulkPricingChipOptionViewModel.SelectCommand"] = "a row or panel command that its screen's view places no control for",
+        ["BulkPricingMethodOptionViewModel.SelectCommand"] = "a row or panel command that its screen's view places no control for",
+        ["BulkPricingRoundModeOptionViewModel.SelectCommand"] = "a row or panel command that its screen's view places no control for",
+        ["BulkSendEmailOrSmsDialogItemViewModel.AddNewContactCardCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CRMInventoryOfferViewPriceSheetsListItemViewModel.OpenLinkedOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["CartonCBMRuleViewModel.ApplyCaseQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["CartonCBMRuleViewModel.EditCaseQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["ColorViewModel.OpenDialogCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ColumnSelectorViewModel.FilterCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CommissionSettingsRuleItemViewModel.OpenCommissionPenaltiesCommand"] = "a row or panel command that its screen's view places no control for",
         ["CompanySettingsOrderPaymentTermRuleViewModel.SearchOrderPaymentTermCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CompleteProductionWorkOrderFlowItemViewModel.PrintBomLabelCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CompleteProductionWorkOrderFlowItemViewModel.PrintTicketLabelCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ContactCardItemViewModel.CheckIfPhoneNumberIsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusEmailCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusShipToMobileNumberCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ContactCardSelectionViewModel.AddNewContactCardCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["ContainerLoadOrderItemListItemViewModel.OpenCltOrderCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ContainerLoadTrackingQuickItemViewPanelViewModel.OpenVendorEditFromListCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CreateProductionMarkeredRequestViewModel.SearchMarkersCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CreateProductionMarkeredRequestViewModel.SearchWorkOrderTemplatesCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CreateProductionMarkeredRequestViewModelBase.SearchItemSetsCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CreateProductionRequestViewModel.SearchWorkOrderTemplatesCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CrmBrandCustomersItemViewModel.OpenCustomerCommand"] = "a row or panel command that its screen's view places no control for",
         ["CurrentUserViewModel.CheckUserRoleCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CustomerAccountVerificationInvoiceItemViewModel.OpenInvoiceEditCommand"] = "a row or panel command that its screen's view places no control for",
         ["CustomerContactGroupViewModel.AddGroupInfoCommand"] = "a row or panel command that its screen's view places no control for",
         ["CustomerCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["CustomerCreditItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["CustomerCreditItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["CustomerCreditItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["CustomerCreditItemViewModel.SearchAreasByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CustomerCreditItemViewModel.SearchUnitsOfmeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["CustomerCreditQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["CustomerLastSoldListItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CustomerLinkedItemViewModel.ViewItemPriceHistoryCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CustomerLinkedItemsListViewModel.SearchDepartmentsByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["CustomerTransactionListItemViewModel.OpenOrderEditCommand"] = "a row or panel command that its screen's view places no control for",
+        ["CustomerTransactionListItemViewModel.OpenOrderQuickViewCommand"] = "a row or panel command that its screen's view places no control for",
         ["DamagedItemItemViewModel.SearchDamageTypesByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["DepositEditItemViewPanelViewModel.OpenVendorEditFromListCommand"] = "a row or panel command that its screen's view places no control for",
         ["DimensionItemViewModel.SearchDimensionsByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["EditableListViewModel`3.AddUserTaskCommand"] = "a row or panel command that its screen's view places no control for",
+        ["EditableListViewModel`3.NewCommand"] = "a row or panel command that its screen's view places no control for",
         ["GoogleAddressSearchViewModel.SearchPlacesCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["IAddFreightParentViewModel.AddFreightItemCommand"] = "a row or panel command that its screen's view places no control for",
+        ["IUserTaskOrderViewModel.ContextMenuOpeningCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ImportCustomersDetailedPanelViewModel.CreateCommand"] = "a row or panel command that its screen's view places no control for",
         ["InventoryAdjustmentItemViewModel.QTYDifferenceFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InventoryAdjustmentItemViewModel.ShowAddLotCommand"] = "a row or panel command that its screen's view places no control for",
+        ["InventoryCountOrderItemViewModel.SearchPalletsByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["InvoiceBulkPaymentUploadPaymentsDialogItemViewModel.OpenInvoiceCommand"] = "a row or panel command that its screen's view places no control for",
         ["InvoiceBulkPaymentsItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["InvoiceGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["InvoiceItemListItemViewModel.OpenSaleOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["InvoiceItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["InvoiceItemViewModel.OpenAmountCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["InvoiceItemViewModel.OpenQtyCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["InvoiceItemViewModel.OpenRateCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["InvoiceItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceItemViewModel.SearchAreasByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["InvoiceItemViewModel.SearchUnitsOfmeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["InvoiceListItemViewModel.ContextMenuOpeningCommand"] = "a row or panel command that its screen's view places no control for",
         ["InvoiceListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["InvoiceListItemViewModel.ShowSaleOrderQuickViewPanelCommand"] = "a row or panel command that its screen's view places no control for",
         ["InvoiceProfitAndLossItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["InvoiceQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["ItemBarcodeEditViewModel.ApplyItemQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["ItemBarcodeEditViewModel.EditItemQtyCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["ItemBarcodeEditViewModel.OpenBarcodeLookupCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemBarcodeEditViewModel.PrintWithAmountAndDateCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemBarcodeEditViewModel.PrintWithDateCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemBarcodeEditViewModel.PrintWithPriceCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemLinkedCustomerViewModel.ViewItemPriceHistoryCommand"] = "a row or panel command that its screen's view places no control for",
         ["ItemReceiptGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["ItemReceiptItemQuickViewDetailedPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ItemReceiptItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ItemReceiptItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["ItemReceiptItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ItemReceiptItemViewModel.SearchAreasByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["ItemReceiptItemViewModel.SearchUnitsOfmeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["ItemReceiptItemViewModel.ShowAddLotCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ItemReceiptPrintPreviewCartonGroupViewModel.OpenSaleOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["ItemShippingOrderGroupItemViewModel.HideItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ItemShippingOrderGroupItemViewModel.ShowItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ItemShippingOrderItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["LandedCostAddFromHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["LandedCostAddToOrderDutyItemViewModel.SearchDutyByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["LandedCostAddToOrderHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["LandedCostAddToOrderTariffItemViewModel.SearchTariffsByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["LinkedItemVendorItemViewModel.ApplyLastCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["LinkedItemVendorItemViewModel.EditLastCostCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["LinkedVendorItemViewModel.ViewItemPriceHistoryCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ListViewModel`3.AddUserTaskCommand"] = "a row or panel command that its screen's view places no control for",
+        ["LocationMovementListItemViewModel.GeneratePalletCommand"] = "a row or panel command that its screen's view places no control for",
+        ["LocationMovementListItemViewModel.OpenCartonCBMSelectorCommand"] = "a row or panel command that its screen's view places no control for",
         ["LtlPackageViewModel.UserEnteredWeightLbCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["LtlPackageViewModel.UserEnteredWeightOzCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ManageVendorsViewModel.ApplyVendorToItemsCommand"] = "a row or panel command that its screen's view places no control for",
         ["ManageVendorsViewModel.AssignExistVendorToItemsCommand"] = "a row or panel command that its screen's view places no control for",
         ["ManageVendorsViewModel.ShowAddVendorPanelCommand"] = "a row or panel command that its screen's view places no control for",
         ["OnboardingItemViewModel.ShowOnboardingItemsPanelCommand"] = "a row or panel command that its screen's view places no control for",
+        ["OpenBillListItemViewModel.ContextMenuOpeningCommand"] = "a row or panel command that its screen's view places no control for",
         ["OpenBillListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["OpportunitiesListItemViewModel.OpenLinkedOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["OrderCurrencyItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["OrderTagsViewModel.CheckEmptyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PackingItemViewModel.UnlinkCommand"] = "a row or panel command that its screen's view places no control for",
         ["PaymentViewModel.ApplyWriteOffCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["PaymentViewModel.EditWriteOffCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["PaymentViewModel.OpenCustomerCreditEditCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PaymentViewModel.OpenDepositDialogCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PaymentViewModel.SearchChartOfAccountsCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["PaymentViewModel.SearchSalesRepByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["PickOrderFlipSuggestedLotViewModel.OpenCustomerCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PickOrderItemViewModel.AddNewUserCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["PickOrderItemViewModel.PickedQtyFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PointOfSaleAcceptPaymentDialogViewModel.ShowPaymentPartDialogCommand"] = "a row or panel command that its screen's view places no control for",
         ["PointOfSaleCustomerEditDialogPopularItemsItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["PointOfSaleCustomerListBaseViewModel.AddItemToOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["PointOfSaleItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["PointOfSaleItemViewModel.InventoryAdjustmentItemCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PointOfSaleItemViewModel.OpenDiscountCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PointOfSaleItemViewModel.SetCursorToScanItemFieldCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PointOfSaleItemViewModel.ShowQuickViewCommand"] = "a row or panel command that its screen's view places no control for",
         ["PointOfSaleShipSaleOrderDialogItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
         ["PreselectedValueItemViewModel.OpenCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["PurchaseOrderExpenseViewModel.OpenCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["PurchaseOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["PurchaseOrderItemListItemViewModel.OpenPurchaseOrderCommand"] = "a row or panel command that its screen's view places no control for",
+        ["PurchaseOrderItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PurchaseOrderItemViewModel.LostFocusRateCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PurchaseOrderItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["PurchaseOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["PurchaseOrderItemViewModel.SearchAreasByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["PurchaseOrderItemViewModel.SearchUnitsOfmeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["PurchaseOrderItemViewModel.ShowItemTransactionInfoDialogCommand"] = "a row or panel command that its screen's view places no control for",
         ["PurchaseOrderQuickItemViewPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["PurchaseScheduleItemViewModel.OpenPurchaseOrderCommand"] = "a row or panel command that its screen's view places no control for",
+        ["QuickAddCustomerStepAddressViewModel.AddNewZoneCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["RelatedInvoiceItemsViewModel.OpenInvoiceCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderAllocationManagementItemViewModel.OpenWorkOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["SaleOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["SaleOrderItemExpenseItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
         ["SaleOrderItemExpenseItemViewModel.LostFocusQtyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderItemListItemViewModel.OpenSaleOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["SaleOrderItemViewModel.AddNewDictionaryValueCommand"] = "a row or panel command that its screen's view places no control for",
         ["SaleOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["SaleOrderItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["SaleOrderItemViewModel.LoadItemsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SaleOrderItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["SaleOrderItemViewModel.OpenAmountCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["SaleOrderItemViewModel.OpenQtyCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["SaleOrderItemViewModel.OpenRateCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
         ["SaleOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderItemViewModel.SearchAreasByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["SaleOrderItemViewModel.ValidateSplitShipQTYCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["SaleOrderPaymentTermOrderViewModel.OpenInvoiceCommand"] = "a row or panel command that its screen's view places no control for",
         ["SaleOrderProfitAndLossItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["SaleOrderProfitAndLossItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
+        ["SaleOrderProfitAndLossItemViewModel.OpenDiscountCommand"] = "a row or panel command that its screen's view places no control for",
         ["SaleOrderQuickItemViewPanelViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["SaleOrderQuickItemViewPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["SaleOrderQuickItemViewPanelViewModel.LoadItemsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScanBomItemDetailViewModel.CreateCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScanBomItemDetailViewModel.OpenBarcodeLookupCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScanBomItemDetailViewModel.OpenCameraCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScanBomItemDetailViewModel.OpenMpNumberLookupCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScanBomItemDetailViewModel.PrintLabelCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScanBomItemDetailViewModel.UploadLogoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScanExceptionItemViewModel.OpenSerialNumbersCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SchedulePickItemsViewModel.PickItemsCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SchedulePickItemsViewModel.PrintLabelCommand"] = "a row or panel command that its screen's view places no control for",
+        ["SchedulePickItemsViewModel.PrintReportCommand"] = "a row or panel command that its screen's view places no control for",
+        ["ScheduleShipOrderPlanViewModel.AddNewZoneCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["ScheduleShipOrderPlanViewModel.SearchDriversByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["ShipOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["ShipOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ShipOrderListItemViewModel.ContextMenuOpeningCommand"] = "a row or panel command that its screen's view places no control for",
         ["ShipOrderQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["ShipOrderScheduleListItemViewModel.ContextMenuOpeningCommand"] = "a row or panel command that its screen's view places no control for",
         ["ShippingAllocationPanelViewModel.OpenConnectedObjectCommand"] = "the drop ship's shipping allocation panel, which nothing shows",
+        ["ShippingScheduleSettingsViewModel.SearchDriversByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["SimpleWorkOrderItemViewModel.OpenTaskCommand"] = "a row or panel command that its screen's view places no control for",
         ["SplitPaymentViewModel.OpenBulkPaymentsCommand"] = "a row or panel command that its screen's view places no control for",
         ["SplitSaleOrderComparisonCustomerItemViewModel.ApplyRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["SplitSaleOrderComparisonCustomerItemViewModel.EditRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
+        ["TransferOrderItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["TransferOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["TransferOrderItemViewModel.SearchAreasByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["TransferOrderItemViewModel.ShowItemTransactionInfoDialogCommand"] = "a row or panel command that its screen's view places no control for",
+        ["TransferOrderPalletReassignmentRowViewModel.GeneratePalletCommand"] = "a row or panel command that its screen's view places no control for",
+        ["TransferOrderPalletReassignmentRowViewModel.PrintPalletCommand"] = "a row or panel command that its screen's view places no control for",
+        ["UserTaskListItemViewModel.OpenTaskCommand"] = "a row or panel command that its screen's view places no control for",
         ["VendorContactGroupViewModel.AddGroupInfoCommand"] = "a row or panel command that its screen's view places no control for",
+        ["VendorCreditExpenseViewModel.AddNewCustomerCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["VendorCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["VendorCreditItemViewModel.AddNewCustomerCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
+        ["VendorCreditItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["VendorCreditItemViewModel.OpenAddItemDialogCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["VendorCreditItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["VendorCreditQuickViewDetailedPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["VendorQuoteItemViewModel.OpenAmountCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
@@ -135,214 +266,30 @@ public class CommandReachTests
     /// </summary>
     private static readonly string[] PendingMends =
     [
-        "AccountTransactionListItemViewModel.SearchChartOfAccountByNameCommand", // not in issues
         "AddLotToOrderItemViewModel.SearchLocationsCommand", // issue 107.2
-        "AddressItemViewModel.AddNewZoneCommand", // not in issues
-        "AddressItemViewModel.SearchContactCardsCommand", // not in issues
-        "AssemblyOrderAllocationManagmentItemViewModel.SearchLocationsCommand", // not in issues
-        "AssignItemPricesCustomerViewModel.DeleteCustomerCommand", // not in issues
         "AttachFileViewModel.OpenFileCommand", // issue 106.8
-        "BaseCostOptionViewModel.OpenSourceDocumentCommand", // not in issues
-        "BillExpenseViewModel.AddNewCustomerCommand", // not in issues
-        "BillItemListItemViewModel.OpenCltOrderCommand", // not in issues
-        "BillItemViewModel.AddNewCustomerCommand", // not in issues
-        "BillItemViewModel.CheckVendorDescriptionCommand", // not in issues
-        "BillItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "BillItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "BillItemViewModel.OpenPurchaseOrderCommand", // not in issues
-        "BillListItemViewModel.ContextMenuOpeningCommand", // not in issues
         "BillListItemViewModel.MarkAttentionNeededCommand", // issue 105.2
         "BillListItemViewModel.MarkNoAttentionNeededCommand", // issue 105.2
         "BillListItemViewModel.OpenUserTasksCommand", // issue 105.2
         "BillListItemViewModel.ToggleResolvedLandedCostCommand", // issue 105.2
-        "BulkCreatePalletItemViewModel.SearchLocationsCommand", // not in issues
-        "BulkPricingChipOptionViewModel.SelectCommand", // not in issues
-        "BulkPricingMethodOptionViewModel.SelectCommand", // not in issues
-        "BulkPricingRoundModeOptionViewModel.SelectCommand", // not in issues
-        "BulkSendEmailOrSmsDialogItemViewModel.AddNewContactCardCommand", // not in issues
-        "CRMInventoryOfferViewPriceSheetsListItemViewModel.OpenLinkedOrderCommand", // not in issues
-        "ColorViewModel.OpenDialogCommand", // not in issues
-        "ColumnSelectorViewModel.FilterCommand", // not in issues
-        "CommissionSettingsRuleItemViewModel.OpenCommissionPenaltiesCommand", // not in issues
-        "CompleteProductionWorkOrderFlowItemViewModel.PrintBomLabelCommand", // not in issues
-        "CompleteProductionWorkOrderFlowItemViewModel.PrintTicketLabelCommand", // not in issues
-        "ContactCardItemViewModel.CheckIfPhoneNumberIsUniqueCommand", // not in issues
-        "ContactCardSelectionViewModel.AddNewContactCardCommand", // not in issues
-        "ContainerLoadOrderItemListItemViewModel.OpenCltOrderCommand", // not in issues
-        "ContainerLoadTrackingQuickItemViewPanelViewModel.OpenVendorEditFromListCommand", // not in issues
-        "CreateProductionMarkeredRequestViewModel.SearchMarkersCommand", // not in issues
-        "CreateProductionMarkeredRequestViewModel.SearchWorkOrderTemplatesCommand", // not in issues
-        "CreateProductionMarkeredRequestViewModelBase.SearchItemSetsCommand", // not in issues
-        "CreateProductionRequestViewModel.SearchWorkOrderTemplatesCommand", // not in issues
-        "CreditPaymentsViewModel.SearchVendorBankChartOfAccountsCommand", // not in issues
-        "CrmBrandCustomersItemViewModel.OpenCustomerCommand", // not in issues
-        "CustomerAccountVerificationInvoiceItemViewModel.OpenInvoiceEditCommand", // not in issues
-        "CustomerCreditItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "CustomerCreditItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "CustomerCreditItemViewModel.SearchAreasByNameCommand", // not in issues
-        "CustomerCreditItemViewModel.SearchUnitsOfmeasureCommand", // not in issues
-        "CustomerLinkedItemViewModel.ViewItemPriceHistoryCommand", // not in issues
-        "CustomerLinkedItemsListViewModel.SearchDepartmentsByNameCommand", // not in issues
-        "CustomerTransactionListItemViewModel.OpenOrderEditCommand", // not in issues
-        "CustomerTransactionListItemViewModel.OpenOrderQuickViewCommand", // not in issues
-        "DepositEditItemViewPanelViewModel.OpenVendorEditFromListCommand", // not in issues
         "DimensionItemViewModel.SearchDepartmentsByNameCommand", // issue 107.2
         "DimensionItemViewModel.SearchDimensionValuesByNameCommand", // issue 107.2
         "DiscountCampaignCustomerViewModel.SearchCustomersCommand", // issue 107.2
         "EcommerceShippingScheduleItemViewModel.ShowCustomerQuickViewCommand", // issue 106.1
         "EcommerceShippingScheduleItemViewModel.ShowQuickViewCommand", // issue 106.1
-        "EditableListViewModel`3.AddUserTaskCommand", // not in issues
-        "EditableListViewModel`3.NewCommand", // not in issues
-        "IAddFreightParentViewModel.AddFreightItemCommand", // not in issues
-        "IUserTaskOrderViewModel.ContextMenuOpeningCommand", // not in issues
-        "IUserTaskOrderViewModel.OpenUserTasksCommand", // not in issues
-        "ImportCustomersDetailedPanelViewModel.CreateCommand", // not in issues
-        "InventoryAdjustmentItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "InventoryAdjustmentItemViewModel.ShowAddLotCommand", // not in issues
-        "InventoryCountOrderItemViewModel.SearchPalletsByNameCommand", // not in issues
-        "InventoryOverviewFormBuilderSettingsViewModel.BrowseExportDirectoryCommand", // not in issues
-        "InventoryOverviewFormBuilderSettingsViewModel.ResetExportDirectoryCommand", // not in issues
-        "InvoiceBulkPaymentUploadPaymentsDialogItemViewModel.OpenInvoiceCommand", // not in issues
-        "InvoiceItemListItemViewModel.OpenSaleOrderCommand", // not in issues
-        "InvoiceItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "InvoiceItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "InvoiceItemViewModel.OpenDiscountCommand", // not in issues
-        "InvoiceItemViewModel.SearchAreasByNameCommand", // not in issues
-        "InvoiceItemViewModel.SearchUnitsOfmeasureCommand", // not in issues
-        "InvoiceListItemViewModel.ContextMenuOpeningCommand", // not in issues
-        "InvoiceListItemViewModel.OpenUserTasksCommand", // not in issues
-        "InvoiceListItemViewModel.ShowSaleOrderQuickViewPanelCommand", // not in issues
-        "ItemBarcodeEditViewModel.OpenBarcodeLookupCommand", // not in issues
-        "ItemBarcodeEditViewModel.PrintWithAmountAndDateCommand", // not in issues
-        "ItemBarcodeEditViewModel.PrintWithDateCommand", // not in issues
-        "ItemBarcodeEditViewModel.PrintWithPriceCommand", // not in issues
-        "ItemGroupItemViewModel.ShowItemQuickViewCommand", // not in issues
-        "ItemLinkedCustomerViewModel.ViewItemPriceHistoryCommand", // not in issues
-        "ItemReceiptItemViewModel.CheckVendorDescriptionCommand", // not in issues
-        "ItemReceiptItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "ItemReceiptItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "ItemReceiptItemViewModel.SearchAreasByNameCommand", // not in issues
-        "ItemReceiptItemViewModel.SearchUnitsOfmeasureCommand", // not in issues
-        "ItemReceiptItemViewModel.ShowAddLotCommand", // not in issues
-        "ItemReceiptPrintPreviewCartonGroupViewModel.OpenSaleOrderCommand", // not in issues
-        "ItemShippingOrderGroupItemViewModel.ShowItemsCommand", // not in issues
-        "ItemShippingOrderItemViewModel.CheckVendorDescriptionCommand", // not in issues
-        "LandedCostAddToOrderDutyItemViewModel.SearchDutyByNameCommand", // not in issues
-        "LandedCostAddToOrderTariffItemViewModel.SearchTariffsByNameCommand", // not in issues
-        "LinkedVendorItemViewModel.ViewItemPriceHistoryCommand", // not in issues
-        "ListViewModel`3.AddUserTaskCommand", // not in issues
-        "LocationMovementListItemViewModel.GeneratePalletCommand", // not in issues
-        "LocationMovementListItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "LtlPackageViewModel.SearchPackagesByNameCommand", // not in issues
-        "OpenBillListItemViewModel.ContextMenuOpeningCommand", // not in issues
-        "OpenBillListItemViewModel.OpenUserTasksCommand", // not in issues
-        "OpportunitiesListItemViewModel.OpenLinkedOrderCommand", // not in issues
-        "PackingItemViewModel.UnlinkCommand", // not in issues
-        "PaymentViewModel.AddCheckWithMerchantPaymentCommand", // not in issues
-        "PaymentViewModel.AddCreditCardWithMerchantPaymentCommand", // not in issues
-        "PaymentViewModel.AddCustomerAchCheckCommand", // not in issues
-        "PaymentViewModel.OpenCustomerCreditEditCommand", // not in issues
-        "PaymentViewModel.OpenDepositDialogCommand", // not in issues
-        "PaymentViewModel.OpenVendorCheckCommand", // not in issues
-        "PaymentViewModel.SearchChartOfAccountsCommand", // not in issues
-        "PaymentViewModel.SearchCustomerAchChecksCommand", // not in issues
-        "PaymentViewModel.SearchCustomerDepositBankChartOfAccountsCommand", // not in issues
-        "PaymentViewModel.SearchSalesRepByNameCommand", // not in issues
-        "PaymentViewModel.SearchVendorBankChartOfAccountsCommand", // not in issues
-        "PaymentViewModel.SearchVendorCreditCardChartOfAccountsCommand", // not in issues
-        "PickOrderFlipSuggestedLotViewModel.OpenCustomerCommand", // not in issues
-        "PickOrderItemViewModel.AddNewUserCommand", // not in issues
         "PickOrderItemViewModel.OpenCartonCBMSelectorCommand", // issue 106.4
-        "PickOrderItemViewModel.SearchAreasByNameCommand", // not in issues
-        "PickOrderListItemViewModel.MarkAttentionNeededCommand", // not in issues
-        "PickOrderListItemViewModel.RemoveAttentionNeededCommand", // not in issues
-        "PointOfSaleAcceptPaymentDialogViewModel.ShowPaymentPartDialogCommand", // not in issues
-        "PointOfSaleCustomerListBaseViewModel.AddItemToOrderCommand", // not in issues
-        "PointOfSaleItemViewModel.InventoryAdjustmentItemCommand", // not in issues
-        "PointOfSaleItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "PointOfSaleItemViewModel.OpenDiscountCommand", // not in issues
-        "PointOfSaleItemViewModel.SetCursorToScanItemFieldCommand", // not in issues
-        "PointOfSaleItemViewModel.ShowQuickViewCommand", // not in issues
-        "ProductionSchedulingPanelViewModel.ViewNextDaysCommand", // not in issues
-        "PurchaseOrderItemListItemViewModel.OpenPurchaseOrderCommand", // not in issues
-        "PurchaseOrderItemViewModel.CheckVendorDescriptionCommand", // not in issues
-        "PurchaseOrderItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "PurchaseOrderItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "PurchaseOrderItemViewModel.SearchAreasByNameCommand", // not in issues
-        "PurchaseOrderItemViewModel.SearchUnitsOfmeasureCommand", // not in issues
-        "PurchaseOrderItemViewModel.ShowItemTransactionInfoDialogCommand", // not in issues
-        "PurchaseScheduleItemViewModel.OpenPurchaseOrderCommand", // not in issues
-        "QuickAddCustomerStepAddressViewModel.AddNewZoneCommand", // not in issues
-        "RelatedInvoiceItemsViewModel.OpenInvoiceCommand", // not in issues
         "RequestedItemEditViewModel.SearchItemByNameCommand", // issue 105.5
-        "SaleOrderAllocationManagementItemViewModel.OpenWorkOrderCommand", // not in issues
-        "SaleOrderAllocationManagementItemViewModel.SearchLocationsCommand", // not in issues
-        "SaleOrderItemListItemViewModel.OpenSaleOrderCommand", // not in issues
-        "SaleOrderItemViewModel.LoadItemsCommand", // not in issues
-        "SaleOrderItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "SaleOrderItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "SaleOrderItemViewModel.OpenDiscountCommand", // not in issues
-        "SaleOrderItemViewModel.SearchAreasByNameCommand", // not in issues
-        "SaleOrderPaymentTermOrderViewModel.OpenInvoiceCommand", // not in issues
-        "SaleOrderProfitAndLossItemViewModel.OpenDiscountCommand", // not in issues
-        "SaleOrderQuickItemViewPanelViewModel.LoadItemsCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.EmailReportCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintBillOfLadingReportCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintExternalReportCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintInvoiceAndPackingSlipCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintPelvevexLabelCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintPelvevexPackingSlipReport4X6Command", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintPelvevexPackingSlipReportCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintReportByOrderQtyCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintReportCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.PrintReportWithHiddenEmptyFreightCommand", // not in issues
-        "SaleOrderQuickViewShipOrderViewModel.QuickPrintReportCommand", // not in issues
-        "ScanBomItemDetailViewModel.CreateCommand", // not in issues
-        "ScanBomItemDetailViewModel.OpenBarcodeLookupCommand", // not in issues
-        "ScanBomItemDetailViewModel.OpenCameraCommand", // not in issues
-        "ScanBomItemDetailViewModel.OpenMpNumberLookupCommand", // not in issues
-        "ScanBomItemDetailViewModel.PrintLabelCommand", // not in issues
-        "ScanBomItemDetailViewModel.UploadLogoCommand", // not in issues
-        "ScanExceptionItemViewModel.OpenSerialNumbersCommand", // not in issues
-        "ScheduleListViewModel`3.ConfirmationCommand", // not in issues
-        "ScheduleListViewModel`3.DeleteSchedulingCommand", // not in issues
-        "ScheduleListViewModel`3.OpenCalendarCommand", // not in issues
-        "ScheduleListViewModel`3.ScheduleCommand", // not in issues
-        "ScheduleListViewModel`3.ViewItemsCommand", // not in issues
-        "SchedulePickItemsViewModel.PickItemsCommand", // not in issues
-        "SchedulePickItemsViewModel.PrintLabelCommand", // not in issues
-        "SchedulePickItemsViewModel.PrintReportCommand", // not in issues
         "ScheduleReserveInventoryViewModel.CreatePurchaseOrderCommand", // issue 107.2
         "ScheduleReserveInventoryViewModel.SetAdjustmentCommand", // issue 107.2
         "ScheduleReserveInventoryViewModel.SubstituteCommand", // issue 107.2
         "ScheduleReserveInventoryViewModel.UseInStockCommand", // issue 107.2
-        "ScheduleShipOrderPlanViewModel.AddNewZoneCommand", // not in issues
-        "ScheduleShipOrderPlanViewModel.SearchDriversByNameCommand", // not in issues
         "ShipOrderItemViewModel.OpenCartonCBMSelectorCommand", // issue 106.3
-        "ShipOrderItemViewModel.SearchAreasByNameCommand", // not in issues
         "ShipOrderItemViewModel.ShowCaseAllocationCommand", // issue 106.3
-        "ShipOrderListItemViewModel.ContextMenuOpeningCommand", // not in issues
         "ShipOrderListItemViewModel.OpenUserTasksCommand", // issue 106.3
-        "ShipOrderScheduleListItemViewModel.ContextMenuOpeningCommand", // not in issues
         "ShipOrderScheduleListItemViewModel.MarkAsNotPrintedCommand", // issue 106.2
         "ShipOrderScheduleListItemViewModel.MarkAsPrintedCommand", // issue 106.2
         "ShipOrderScheduleListItemViewModel.MarkAsUnReadCommand", // issue 106.2
         "ShipOrderScheduleListItemViewModel.OpenUserTasksCommand", // issue 106.2
-        "ShippingScheduleSettingsViewModel.SearchDriversByNameCommand", // not in issues
-        "SimpleWorkOrderItemViewModel.OpenTaskCommand", // not in issues
-        "TransferOrderItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "TransferOrderItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "TransferOrderItemViewModel.SearchAreasByNameCommand", // not in issues
-        "TransferOrderItemViewModel.ShowItemTransactionInfoDialogCommand", // not in issues
-        "TransferOrderPalletReassignmentRowViewModel.GeneratePalletCommand", // not in issues
-        "TransferOrderPalletReassignmentRowViewModel.PrintPalletCommand", // not in issues
-        "UserTaskListItemViewModel.OpenTaskCommand", // not in issues
-        "VendorCreditExpenseViewModel.AddNewCustomerCommand", // not in issues
-        "VendorCreditItemViewModel.AddNewCustomerCommand", // not in issues
-        "VendorCreditItemViewModel.CheckVendorDescriptionCommand", // not in issues
-        "VendorCreditItemViewModel.OpenAddItemDialogCommand", // not in issues
-        "VendorCreditItemViewModel.OpenCartonCBMSelectorCommand", // not in issues
-        "WorkOrderAllocationManagementItemViewModel.SearchLocationsCommand", // not in issues
     ];
 
     [Fact]
@@ -351,7 +298,7 @@ public class CommandReachTests
         using var views = new ViewBindings();
         // A binding that ViewBindings resolves binds the command of the type that declares the property it lands on; one in
         // a template (or with another source), or in a view whose data context is set in code, binds each command of its name.
-        var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => Landing(entry.Key, binding.Path))).OfType<(string, string)>().ToHashSet();
+        var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => Landing(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<(string, string)>().ToHashSet();
         var named = views.Unresolved.Concat(views.Unread).SelectMany(binding => Regex.Matches(binding.Binding, @"\b(\w+Command)\b").Select(match => match.Groups[1].Value)).ToHashSet();
         var read = new HashSet<(string Type, string Command)>();
         foreach (var assemblyName in Assemblies)
@@ -392,11 +339,16 @@ public class CommandReachTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>The type that declares the command a resolved binding's path lands on (by its definition's full name), and the command's name.</summary>
-    private static (string Type, string Command)? Landing(Type context, string path)
+    /// <summary>
+    /// The type that declares the command a resolved binding's path lands on (by its definition's full name), and the command's
+    /// name; a path that names its type ("(prefix:PaymentViewModel.SearchCommand)") lands on that type.
+    /// </summary>
+    private static (string Type, string Command)? Landing(ViewBindings views, string file, XElement element, Type context, string path)
     {
-        var dot = path.LastIndexOf('.');
-        return path.EndsWith("Command") && (dot < 0 ? context : ViewBindings.PathType(context, path[..dot])) is { } owner
-            && ViewBindings.Property(owner, path[(dot + 1)..]) is { DeclaringType: { } declaring } ? (ViewBindings.Definition(declaring), path[(dot + 1)..]) : null;
+        var (typed, dot) = (Regex.Match(path, @"^\((\w+):(\w+)\.(\w+Command)\)$"), path.LastIndexOf('.'));
+        var name = typed.Success ? typed.Groups[3].Value : path[(dot + 1)..];
+        var owner = typed.Success ? views.ClrType(file, element.GetNamespaceOfPrefix(typed.Groups[1].Value)?.NamespaceName ?? "", typed.Groups[2].Value)
+            : dot < 0 ? context : ViewBindings.PathType(context, path[..dot]);
+        return name.EndsWith("Command") && owner != null && ViewBindings.Property(owner, name) is { DeclaringType: { } declaring } ? (ViewBindings.Definition(declaring), name) : null;
     }
 }

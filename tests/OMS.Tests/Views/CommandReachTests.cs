@@ -258,14 +258,6 @@ public class CommandReachTests
         ["WorkOrderBillOfMaterialViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
     };
 
-    /// <summary>
-    /// TEMPORARY: the commands that issues 104-107 bind, being mended in their own branches, and those no issue names yet
-    /// ("not in issues", for the lead to decide); each leaves once its mend is merged (the lead empties this list).
-    /// </summary>
-    private static readonly string[] PendingMends =
-    [
-    ];
-
     [Fact]
     public void Each_command_of_a_view_model_is_bound_or_run()
     {
@@ -302,7 +294,7 @@ public class CommandReachTests
                     var key = $"{calls.Reader.GetString(type.Name)}.{command}";
                     if (command.EndsWith("Command") && !getter.IsNil && calls.Reader.GetMethodDefinition(getter).Attributes.HasFlag(MethodAttributes.Public)
                         && !bound.Contains((name, command)) && !named.Contains(command) && !read.Contains((name, command))
-                        && !RunElsewhere.ContainsKey(key) && !NotBoundYet.ContainsKey(key) && !PendingMends.Contains(key))
+                        && !RunElsewhere.ContainsKey(key) && !NotBoundYet.ContainsKey(key))
                     {
                         failures.Add($"{assemblyName}: {name}.{command} is bound by no view of its type and run by no code");
                     }

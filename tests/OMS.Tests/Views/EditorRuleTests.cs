@@ -317,7 +317,7 @@ public class EditorRuleTests
             {
                 var handle = panels.Type(type.FullName!);
                 var handsBack = panels.Reached(handle, "Save") is var reached && reached.Contains((MethodCalls.Token, "OutputParameter")) && reached.Any(call => call.Name == "set_Item");
-                if (panels.Declares(handle, "Save") && !PanelsByDesign.ContainsKey(type.Name) && !SavesLeftOpen.ContainsKey(type.Name) && !PendingSaves.Contains(type.Name)
+                if (panels.Declares(handle, "Save") && !PanelsByDesign.ContainsKey(type.Name) && !SavesLeftOpen.ContainsKey(type.Name)
                     && !handsBack && !panels.Bodies(handle, "Save").SelectMany(panels.Calls).Any(call => Remote(call.Assembly) && !Reads.IsMatch(call.Name)
                         || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager") || call.Name == "get_ParentViewModel"))
                 {
@@ -353,15 +353,6 @@ public class EditorRuleTests
         ["SaleOrderCommissionsDetailedPanelViewModel"] = "the order's commission rows keep their edits in their own fields, and nothing maps them back into OrderCommissionItemDto for CommissionService.SaveOrderCommissions, which nothing calls",
         ["SaleOrderMarkerWizardPanelViewModel"] = "the lines the wizard builds reach no code of the sale order: IContainsMarkerDetailedPanel offers only MarkerDetailedPanelSave, which stores the markers of lines already on the order",
     };
-
-    /// <summary>
-    /// TEMPORARY: the panels whose Save reaches no service or manager: the one issue 108.8 takes out, and those no issue
-    /// names ("not in issues", for the lead to decide: a panel that hands its pick back to its opener by design belongs in
-    /// PanelsByDesign with its reason); each leaves once mended (the lead empties this list).
-    /// </summary>
-    private static readonly string[] PendingSaves =
-    [
-    ];
 
     /// <summary>
     /// The model type of an EditViewModel&lt;T&gt; subclass (only where the first base class of another assembly is

@@ -232,14 +232,6 @@ public class ListRuleTests
     };
 
     /// <summary>
-    /// TEMPORARY: the filters that issues 104-107 give inputs, being mended in their own branches, and those no issue names
-    /// ("not in issues", for the lead to decide); each leaves once its mend is merged (the lead empties this list).
-    /// </summary>
-    private static readonly string[] PendingFilters =
-    [
-    ];
-
-    /// <summary>
     /// A filter that the search sends can be set: a property of a list's or report's class chain that its search reads
     /// (ApplySearchParams, or a Build…Filter, with what they run of the chain) and that has a public setter is bound by a
     /// view (a binding that ViewBindings resolves lands on the type that declares it; one in a template, by its name) or
@@ -289,7 +281,7 @@ public class ListRuleTests
 
         var failures = read.Select(filter => (filter.Assembly, Key: $"{filter.Property.DeclaringType!.Name}.{filter.Property.Name}", Declaring: ViewBindings.Definition(filter.Property.DeclaringType), filter.Property.Name))
             .Where(filter => !bound.Contains((filter.Declaring, filter.Name)) && !named.Contains(filter.Name) && !written.Contains((filter.Declaring, filter.Name))
-                && !FirstCommitFilters.ContainsKey(filter.Key) && !PendingFilters.Contains(filter.Key))
+                && !FirstCommitFilters.ContainsKey(filter.Key))
             .Select(filter => $"{filter.Assembly}: {filter.Key} is sent by the search, and no view binds it and no code writes it").Distinct().Order().ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }

@@ -224,15 +224,6 @@ public class MessageTests
         ["OMS.Utils.Helpers.Messenger.Messenger sends ScreenResult"] = "a result that a screen hands to its opener as a message, which no opener waits for (Bulk Create Pallets' saved pallets; the item receipt's bulk receive reads the dialog's own result instead)",
     };
 
-    /// <summary>
-    /// TEMPORARY: the faults that issues 104-107 name, being mended in their own branches, and those no issue names yet
-    /// ("not in issues", for the lead to decide); each entry leaves once its mend is merged (the lead empties this list).
-    /// </summary>
-    private static readonly string[] PendingMends =
-    [
-
-    ];
-
     [Fact]
     public void Each_message_sent_is_registered_and_each_registered_is_sent()
     {
@@ -243,7 +234,7 @@ public class MessageTests
         {
             var values = other.Select(message => message.Value).ToHashSet();
             failures.UnionWith(ends.Where(message => !values.Contains(message.Value)).Select(message => $"{message.Type} {verb} {Names(message.Value)}")
-                .Where(key => !FirstCommit.ContainsKey(key) && !NotMetYet.ContainsKey(key) && !PendingMends.Contains(key)));
+                .Where(key => !FirstCommit.ContainsKey(key) && !NotMetYet.ContainsKey(key)));
         }
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Select(key => key + (key.Contains(" sends ") ? ", which nothing registers" : ", which nothing sends"))));

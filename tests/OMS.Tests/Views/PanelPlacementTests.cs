@@ -90,7 +90,7 @@ public class PanelPlacementTests
                         return walked[body] = (pending, raised);
                     }
 
-                    if (ViewBindings.Property(panel, name) is { SetMethod: not null } && loads.Any(load => calls.Named(handle, load).Any(body => Walk(body).Pending)) && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name)) && !PendingMends.Contains($"{panel.Name}.{name}"))
+                    if (ViewBindings.Property(panel, name) is { SetMethod: not null } && loads.Any(load => calls.Named(handle, load).Any(body => Walk(body).Pending)) && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name)))
                     {
                         failures.Add($"{panel.Name}.{name}: written when the panel loads, bound by {bound.First(binding => binding.Path.StartsWith(name)).File}, and no change raised");
                     }
@@ -100,14 +100,6 @@ public class PanelPlacementTests
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
-
-    /// <summary>
-    /// TEMPORARY: the panels' properties that issue 106.6 gives setters that raise the change, being mended in its own
-    /// branch, and those no issue names yet ("not in issues", for the lead to decide); each leaves once mended.
-    /// </summary>
-    private static readonly string[] PendingMends =
-    [
-    ];
 
     /// <summary>
     /// The panels that the assembly's code shows: each Show, ShowAsync or ShowDialog call whose receiver is the last

@@ -1,14 +1,15 @@
 using System.Windows.Controls;
 
-namespace OMS.UserControls.Customer;
-
-public partial class CustomerContactEmailSettingsControl : UserControl
+namespace OMS.UserControls.Customer
 {
     /// <summary>
-    /// Builds the tab content from XAML; the customer editor is its data context.
+    /// Interaction logic for CustomerContactEmailSettingsControl.xaml
     /// </summary>
-    public CustomerContactEmailSettingsControl()
+    public partial class CustomerContactEmailSettingsControl : UserControl
     {
-        InitializeComponent();
+        public CustomerContactEmailSettingsControl()
+        {
+            InitializeComponent();
+        }
     }
 }

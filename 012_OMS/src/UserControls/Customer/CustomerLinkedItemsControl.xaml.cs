@@ -1,14 +1,15 @@
 using System.Windows.Controls;
 
-namespace OMS.UserControls.Customer;
-
-public partial class CustomerLinkedItemsControl : UserControl
+namespace OMS.UserControls.Customer
 {
     /// <summary>
-    /// Builds the tab content from XAML; the linked items list is its data context.
+    /// Interaction logic for CustomerLinkedItemsControl.xaml
     /// </summary>
-    public CustomerLinkedItemsControl()
+    public partial class CustomerLinkedItemsControl : UserControl
     {
-        InitializeComponent();
+        public CustomerLinkedItemsControl()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -1,14 +1,15 @@
 using System.Windows.Controls;
 
-namespace OMS.UserControls.Customer;
-
-public partial class CustomerNumberGenerationSettingsControl : UserControl
+namespace OMS.UserControls.Customer
 {
     /// <summary>
-    /// Builds the tab content from XAML; the customer editor is its data context.
+    /// Interaction logic for CustomerNumberGenerationSettingsControl.xaml
     /// </summary>
-    public CustomerNumberGenerationSettingsControl()
+    public partial class CustomerNumberGenerationSettingsControl : UserControl
     {
-        InitializeComponent();
+        public CustomerNumberGenerationSettingsControl()
+        {
+            InitializeComponent();
+        }
     }
 }

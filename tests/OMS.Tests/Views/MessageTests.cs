@@ -23,6 +23,7 @@ public class MessageTests
     /// </summary>
     private static readonly Dictionary<string, string> FirstCommit = new()
     {
+        ["OMS.ViewModels.PurchaseOrder.PurchaseOrdersAndRequestsListViewModel registers PurchaseOrderSaveAndSent"] = "the first commit waits for it here; save and send reaches the orders list as PurchaseOrderUpdated, which reloads it",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderSaveDraft"] = "the first commit waits for it here; the editor's save reaches this list as PurchaseOrderSaved",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdateMergedDrafts"] = "the first commit waits for it here; merged drafts reach this list as DraftPurchaseOrdersMerged and RemoveMerge",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderDeleted"] = "the first commit waits for it here; the editor's Delete hands the actions panel an action its Save does not handle, so no order is deleted",

@@ -132,10 +132,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
             if (nextAction == ActionsManagerNextAction.SaveAndSend)
             {
-                if (await this.SaveInternal(false, false, true, ActionsManagerNextAction.Save, false))
-                {
-                    this.Messenger.Send(EventMessageTypes.PurchaseOrderSaveAndSent, this.Model);
-                }
+                await this.SaveInternal(false, false, true, ActionsManagerNextAction.Save, false);
                 return;
             }
             if (nextAction == ActionsManagerNextAction.CreateSaleOrder)

@@ -18,6 +18,7 @@ using OMS.Shared.Common.Modules;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Item.CartonCBMRules;
 using OMS.ViewModels.Item.Interfaces;
+using WorkOrderModel = OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel;
 
 namespace OMS.ViewModels.Item {
     public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, IItemPricesParentViewModel, IBarcodesOwner, ISyncEntityViewModel, IIdModel {
@@ -190,7 +191,7 @@ namespace OMS.ViewModels.Item {
 
             // The registration is tied to this instance so the messenger can match it to this view
             // model. A work order saved in its editor reloads the related work orders.
-            Messenger.Register<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel>(EventMessageTypes.AddedWorkOrder, UpdateRelatedWorkOrders, this);
+            Messenger.Register<WorkOrderModel>(EventMessageTypes.AddedWorkOrder, UpdateRelatedWorkOrders, this);
 
             UpdateSyncRules();
         }

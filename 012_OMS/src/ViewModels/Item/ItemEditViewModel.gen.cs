@@ -38,6 +38,7 @@ using OMS.ViewModels.Item.Packaging;
 using OMS.Models.Shared.EcommerceShippingSchedule;
 using OMS.ECommerce.Models.EcommerceShippingSchedule;
 using System.Collections.ObjectModel;
+using WorkOrderModel = OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel;
 
 namespace OMS.ViewModels.Item
 {
@@ -275,7 +276,7 @@ namespace OMS.ViewModels.Item
 
         private void UpdateRelatedWorkOrders() => UpdateRelatedWorkOrders(null);
 
-        private async void UpdateRelatedWorkOrders(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel model)
+        private async void UpdateRelatedWorkOrders(WorkOrderModel model)
         {
             // Related work orders are loaded only for an item that already has an Id and is not
             // being copied. Otherwise the existing list is left as it is.

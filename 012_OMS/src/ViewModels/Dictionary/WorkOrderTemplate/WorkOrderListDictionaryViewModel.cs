@@ -12,6 +12,7 @@ using OMS.ViewModels.Core.Navigation;
 using System.Threading.Tasks;
 using OMS.Domain.Models.WorkOrder;
 using Microsoft.VisualStudio.Threading;
+using WorkOrderModel = OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel;
 
 namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 {
@@ -54,7 +55,7 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 			InitFilterParams();
 			// A newly added template triggers a reload, so the list shows it without a manual
 			// search.
-			Messenger.Register<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel>(EventMessageTypes.AddWorkOrderTemplate, AddedWorkOrderTemplate, this);
+			Messenger.Register<WorkOrderModel>(EventMessageTypes.AddWorkOrderTemplate, AddedWorkOrderTemplate, this);
 			await RefreshData();
 			return true;
 		}
@@ -80,7 +81,7 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 			_navigationExplorer.ShowWorkOrder();
 		}
 
-		private void AddedWorkOrderTemplate(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel model)
+		private void AddedWorkOrderTemplate(WorkOrderModel model)
 		{
 			RefreshData().Forget();
 		}

@@ -108,16 +108,6 @@ namespace OMS.ViewModels.Reports.VendorBalanceSummaryReport
         /// </summary>
         private bool _includeProformaBills;
         private bool _includeInReviewBills;
-        private bool _qbBalance;
-        public bool QbBalance
-        {
-            get => _qbBalance;
-            set
-            {
-                _qbBalance = value;
-                RaisePropertyChanged(() => QbBalance);
-            }
-        }
 
         private bool _showQbBalanceWarning;
         public bool ShowQbBalanceWarning
@@ -145,6 +135,17 @@ namespace OMS.ViewModels.Reports.VendorBalanceSummaryReport
             {
                 _includeInReviewBills = value;
                 RaisePropertyChanged(() => IncludeInReviewBills);
+            }
+        }
+
+        private bool _qbBalance;
+        public bool QbBalance
+        {
+            get => _qbBalance;
+            set
+            {
+                _qbBalance = value;
+                RaisePropertyChanged(() => QbBalance);
             }
         }
 

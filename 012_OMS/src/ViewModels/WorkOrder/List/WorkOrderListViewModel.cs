@@ -32,6 +32,7 @@ using FilterModel = OMS.Domain.Models.Filter.SearchFilterModel;
 
 namespace OMS.ViewModels.WorkOrder.List;
 using Dictionary = OMS.Resources.Dictionary;
+using WorkOrderModel = OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel;
 
 /// <summary>
 /// Searchable list of production orders filtered by number, source order, item, template and
@@ -201,7 +202,7 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
     {
         var result = await base.InitializeInternal();
         // The work order editor's save and delete reload the list.
-        Messenger.Register<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel>(EventMessageTypes.AddedWorkOrder, AddedWorkOrder, this);
+        Messenger.Register<WorkOrderModel>(EventMessageTypes.AddedWorkOrder, AddedWorkOrder, this);
         Messenger.Register<long?>(EventMessageTypes.WorkOrderDeleted, WorkOrderDeleted, this);
         return result;
     }
@@ -269,7 +270,7 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
         });
     }
 
-    private void AddedWorkOrder(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel model)
+    private void AddedWorkOrder(WorkOrderModel model)
     {
         RefreshData().Forget();
     }

@@ -47,6 +47,7 @@ using OMS.Server.ApiResponse.Shared;
 using DevExpress.XtraReports.UI;
 using System.IO;
 using OMS.ViewModels.Reports;
+using WorkOrderModel = OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel;
 
 namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
 {
@@ -134,7 +135,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
         /// The work order of the row being scheduled, loaded when its scheduling panel opens; null
         /// for a row without a work order.
         /// </summary>
-        public OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel WorkOrder { get; private set; }
+        public WorkOrderModel WorkOrder { get; private set; }
 
         /// <summary>
         /// Runs once after the next search has mapped its rows (the scheduling panel closes itself

@@ -40,7 +40,7 @@ public class EnumerationExtension : MarkupExtension
         }
         // The int casts assume an enum whose underlying type is int; members marked with
         // IgnoreAttribute never appear.
-        var res2 = enumValues.Cast<object>().Where(enumValue => !(((int)enumValue == 0 && SkipZero) || excludeValues.Contains((int)enumValue) ||
+        var res2 = enumValues.Cast<object>().Distinct().Where(enumValue => !(((int)enumValue == 0 && SkipZero) || excludeValues.Contains((int)enumValue) ||
                                                      EnumType.GetField(enumValue.ToString()).GetCustomAttributes(typeof(IgnoreAttribute),
                                                          false).FirstOrDefault() != null)).Select(enumValue => new EnumerationMember
                                                      {

@@ -153,6 +153,7 @@ namespace OMS.ViewModels.Dictionary.Performer
         protected override async Task<bool> SaveModelAsync(BaseChildControl window)
         {
             Model.Id = (await _performerService.Save(Model)).Id;
+            NavigationManager.ReloadData(this);
 
             return true;
         }

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.WorkOrder.Simple;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 {
@@ -53,6 +54,7 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 			ViewParams["InputParameter"] = new SimpleWorkOrderInitModel() { Type = SimpleWorkOrderType.Template };
 
 			_navigationExplorer.ShowSimpleWorkOrderEdit();
+			Search().Forget();
 		}
 
 		protected override IEnumerable<NameDescriptionDto> MapSearchResultToItems(IEnumerable<NameDescriptionDto> items)

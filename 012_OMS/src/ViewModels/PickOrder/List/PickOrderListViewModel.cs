@@ -35,6 +35,7 @@ using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.PickOrder;
 using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
 using OMS.Utils;
 using OMS.Utils.Extensions;
@@ -998,7 +999,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
         Filter.WarehouseId = Warehouse?.Id;
         Filter.ShipOrderNumber = ShipOrderNumber;
         Filter.SaleOrderNumber = SaleOrderNumber;
-        Filter.CustomerIds = CustomerIds;
+        Filter.CustomerIds = SelectedCustomer?.Id.ToList();
         Filter.Memo = Memo;
         Filter.CarrierId = SelectedFilterCarrier?.Id;
         Filter.PickerIds = SelectedFilterPickers?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).Distinct().ToList();

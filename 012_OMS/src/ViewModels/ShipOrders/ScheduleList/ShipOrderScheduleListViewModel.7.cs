@@ -188,7 +188,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
         Filter.QcSubStatuses = SelectedQcSubStatuses?.Select(x => x.Value).ToList();
         Filter.HoldOnReason = SelectedOrderHoldOnReason;
         // With no zone selected, null is sent rather than an empty list.
-        Filter.ZoneIds = _selectedZoneIds.Count > 0 ? _selectedZoneIds.ToList() : null;
+        Filter.ZoneIds = ShippingZones?.Where(x => x.Selected && x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList() is { Count: > 0 } zoneIds ? zoneIds : null;
         Filter.Brands = SelectedBrands?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value)
             .ToList();
         Filter.Categories = SelectedCategories?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value)

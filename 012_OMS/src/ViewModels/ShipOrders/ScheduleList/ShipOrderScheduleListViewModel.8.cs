@@ -362,6 +362,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
         RaiseCounters();
         RefreshTagCounters().Forget();
         RefreshAttentionNeededReasonCounters().Forget();
+        UpdateZonesInfo().Forget();
     }
 
     private async Task LoadShipOrderTags()

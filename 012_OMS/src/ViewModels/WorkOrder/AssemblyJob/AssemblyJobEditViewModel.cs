@@ -207,6 +207,7 @@ public class AssemblyJobEditViewModel : EditViewModel<AssemblyJobDto>
     {
         Model.Tasks = Tasks.ToList();
         Model.Id = await _assemblyJobService.Save(Model);
+        NavigationManager.ReloadData(this);
 
         return true;
     }

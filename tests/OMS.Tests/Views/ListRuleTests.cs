@@ -213,7 +213,6 @@ public class ListRuleTests
         ["InvoiceItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsByCustomerSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
-        ["PickOrderListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PosSpecialOrderRequestsListViewModel.SourceOrderNumber"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
         ["SaleOrderItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByBrandSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",

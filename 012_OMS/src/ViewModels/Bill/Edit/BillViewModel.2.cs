@@ -281,7 +281,7 @@ namespace OMS.ViewModels.Bill.Edit
         [EmailListRule(RuleGroup = "Info Tab")]
         public string VendorEmail { get => _vendorMail; set => SetProperty(() => VendorEmail, ref _vendorMail, value); }
 
-        public bool ShowJournalEntryTab { get; set; }
+        public bool ShowJournalEntryTab { get => _showJournalEntryTab; set => SetProperty(ref _showJournalEntryTab, value); }
 
         public bool ShowProfitAndLossTab { get => _showProfitAndLossTab; set => SetProperty(ref _showProfitAndLossTab, value); }
 
@@ -293,7 +293,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         public BillProfitAndLossViewModel ProfitAndLoss { get => _profitAndLoss; set => SetProperty(ref _profitAndLoss, value); }
 
-        public BillCustomerSalesDetailedPanelViewModel CustomerSalesPanel { get; set; }
+        public BillCustomerSalesDetailedPanelViewModel CustomerSalesPanel { get => _customerSalesPanel; set => SetProperty(ref _customerSalesPanel, value); }
 
         public IList<BillItemModel> DeletedItems { get; set; }
 

@@ -297,6 +297,7 @@ namespace OMS.ViewModels.Bill.Edit
                 // row of the expense grid is not saved.
                 Model.CustomDictionaries = CustomDictionaries?.Select(x => x.Model).ToList();
                 Model.CustomFields = CustomFields?.Select(x => x.Model).ToList();
+                Model.BillJournalEntryItems = BillJournalEntryItemViewModels?.Select(x => x.Model).ToList();
                 var items = GetItems();
                 var expenses = Expences.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
 

@@ -64,6 +64,7 @@ using OMS.CashRegister.Services;
 using OMS.Controls;
 using OMS.ViewModels.Bill.Edit.Managers;
 using OMS.ViewModels.Bill.Edit.ProfitAndLoss;
+using OMS.ViewModels.Bill.Edit.CustomerSales;
 using OMS.ViewModels.Core.Payments;
 using OMS.Domain.Base;
 using OMS.Remote.Services;
@@ -189,7 +190,9 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     private List<NameDescriptionDto> _categories;
 
     private bool _showProfitAndLossTab;
+    private bool _showJournalEntryTab;
     private BillProfitAndLossViewModel _profitAndLoss;
+    private BillCustomerSalesDetailedPanelViewModel _customerSalesPanel;
     private bool _infoTabHasErrors;
     private bool _itemsTabHasErrors;
     private bool _selectAll;

@@ -305,7 +305,16 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         {
             // The typed name reaches the new-vendor form through ViewParams under "AddNewSearch".
             ViewParams["AddNewSearch"] = vendorName;
-            _navigationExplorer.ShowVendorEditDialog();
+
+            // A cancelled dialog or a result that is not a vendor ends here without touching the
+            // list or the selection.
+            if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>() is not { } vendor)
+            {
+                return false;
+            }
+
+            Model.Vendor = InsertNewVendor(vendor);
+            RaisePropertyChanged(() => Model);
 
             // The open is synchronous. The task only satisfies the asynchronous command signature.
             return await Task.FromResult(true);
@@ -314,9 +323,29 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         private async Task<bool> AddNewShipper(string vendorName)
         {
             ViewParams["AddNewSearch"] = vendorName;
-            _navigationExplorer.ShowVendorEditDialog();
+
+            if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>() is not { } vendor)
+            {
+                return false;
+            }
+
+            Model.Shipper = InsertNewVendor(vendor);
+            RaisePropertyChanged(() => Model);
 
             return await Task.FromResult(true);
+        }
+
+        // The new vendor goes to the top so it is visible straight away without a new search.
+        private VendorListDto InsertNewVendor(VendorModel vendor)
+        {
+            var itemToAdd = new VendorListDto
+            {
+                Id = vendor.Id,
+                Name = vendor.DisplayName
+            };
+
+            (Vendors ??= new ObservableRangeCollection<VendorListDto>()).Insert(0, itemToAdd);
+            return itemToAdd;
         }
 
         private void OpenVendorEdit(VendorListDto vendor)

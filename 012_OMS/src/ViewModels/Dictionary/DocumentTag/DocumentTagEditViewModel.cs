@@ -27,6 +27,7 @@ using OMS.Shared.Common.Helpers;
 using OMS.Utils;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Helpers;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
@@ -387,7 +388,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
 
             _groups = await _documentTagGroupService.GetAll(BusinessObjectType);
 
-            _availableColors = new() { new ColorModel { ColorHex = "#3F3FB8", Name = "Blue" } };
+            _availableColors = ColorsHelper.GetAvailableDocumentTagColors();
 
             ValidateNameUnique();
 

@@ -10,6 +10,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Domain.Models;
+using OMS.View.Core.Helpers;
 using OMS.View.Core.UserControls.Base;
 using OMS.Utils.Helpers.Messenger;
 
@@ -56,7 +57,7 @@ public class NetColorSelectorEditViewModel : EditViewModel<ColorSelectorDto>
 
     protected override async Task<bool> InitializeInternal()
     {
-        _availableColors = new() { new ColorModel { ColorHex = "#3F3FB8", Name = "Blue" } };
+        _availableColors = ColorsHelper.GetAvailableColors();
 
         if (Id.HasValue)
         {

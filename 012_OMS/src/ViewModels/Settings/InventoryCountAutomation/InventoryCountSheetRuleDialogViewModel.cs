@@ -1224,6 +1224,9 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             _valueOptions = new ObservableRangeCollection<NameDto>(options);
             _availableValues = new ObservableRangeCollection<SheetRuleValueSelectionViewModel>(options.Select(x => new SheetRuleValueSelectionViewModel(x, storedIds.Contains(x.Id))));
             _selectedValues = new ObservableRangeCollection<NameDto>(options.Where(x => storedIds.Contains(x.Id)));
+            // The grid adds and removes its picks in this collection, which raises no property of
+            // this class, so chips, validation and dirty state are refreshed as RemoveSelectedValue does.
+            _selectedValues.CollectionChanged += (_, _) => { RaiseChipsChanged(); ValidateEditedField(nameof(SelectedValues)); MarkDirty(); };
             RaisePropertyChanged(() => ValueOptions);
             RaisePropertyChanged(() => AvailableValues);
             RaisePropertyChanged(() => SelectedValues);

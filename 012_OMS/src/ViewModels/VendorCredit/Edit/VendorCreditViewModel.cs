@@ -1937,6 +1937,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
             var emptyExpences = Expences.Where(x => !x.IsEmptyItem).ToList();
             var savedExpences = emptyExpences.Select(x => x.Model).ToList();
+            Model.VendorCreditJournalEntryItems = VendorCreditJournalEntryItemViewModels?.Select(x => x.Model).ToList();
 
             // The vendor is copied into the model only while the credit is unsaved; after that,
             // changing SelectedVendor does not change the model's vendor.

@@ -222,14 +222,12 @@ public class MessageTests
     /// </summary>
     private static readonly Dictionary<string, string> NotMetYet = new()
     {
-        ["OMS.Utils.Helpers.Messenger.Messenger sends ScreenResult"] = "a result that a screen hands to its opener as a message, which no opener waits for (Bulk Create Pallets' saved pallets; the item receipt's bulk receive reads the dialog's own result instead)",
     };
 
     [Fact]
     public void Each_message_sent_is_registered_and_each_registered_is_sent()
     {
         var (sent, registered) = Messages();
-        Assert.Contains(sent, message => message.Value == (long)EventMessageTypes.ScreenResult);
         var failures = new SortedSet<string>();
         foreach (var (ends, other, verb) in new[] { (sent, registered, "sends"), (registered, sent, "registers") })
         {

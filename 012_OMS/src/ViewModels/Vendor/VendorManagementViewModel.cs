@@ -265,13 +265,13 @@ namespace OMS.ViewModels.Vendor
         /// </summary>
         private async void Delete(BaseChildControl window)
         {
-            if (ViewParams["ViewControl"].GetType().Name.Equals("CustomerListView") &&
+            if (ViewParams["ViewControl"]?.GetType().Name == "CustomerListView" &&
                 Authority.IsOperationAllowed(AuthorityOperations.SalesCustomerDelete) is false)
             {
                 _messageDialog.Show("You don't have permission to delete a customer.", "Warning", MessageType.Warning);
                 return;
             }
-            else if (ViewParams["ViewControl"].GetType().Name.Equals("VendorListView") && 
+            else if (ViewParams["ViewControl"]?.GetType().Name == "VendorListView" && 
                 Authority.IsOperationAllowed(AuthorityOperations.PurchasingCardFileDelete) is false)
             {
                 _messageDialog.Show("You don't have permission to delete a vendor.", "Warning", MessageType.Warning);
@@ -280,7 +280,7 @@ namespace OMS.ViewModels.Vendor
 
 
                 // A vendor that was never saved has nothing to delete, so the window just closes.
-                if (Id <= 0)
+                if (Id is null or <= 0)
             {
                 _navigationExplorer.CloseWindow(window);
                 return;

@@ -462,6 +462,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
         await ShipOrderItemsListDetailedPanel.Initialize();
 
         Messenger.Register<VendorCreditModel>(EventMessageTypes.USER_SAVED_VENDORCREDIT_MODEL, ApproveCredit, this);
+        Messenger.Register<VendorCreditModel>(EventMessageTypes.USER_CREATED_VENDORCREDIT_MODEL, ApproveCredit, this);
         Messenger.Register<long?>(EventMessageTypes.DeleteVendorCredit, OnDeleteCredit, this);
 
         // A weak event handler subscribes to user settings, so this view model does not keep the

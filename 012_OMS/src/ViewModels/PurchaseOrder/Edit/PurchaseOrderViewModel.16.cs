@@ -38,7 +38,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     continue;
                 }
 
-                if (action.Action == ActionType.Cancel)
+                if (action.Action == ActionType.VoidOrderItem)
                 {
                     this.Actions.Add(action);
                     // A canceled line reverts to its original quantity so totals do not count
@@ -64,15 +64,15 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     this.IsChanged = true;
                 }
 
-                if (action.Action == ActionType.Delete)
+                if (action.Action == ActionType.DeleteDraftItem)
                 {
                     this.Actions.Add(action);
                     this.DeleteOrderItemInternal(new List<PurchaseOrderItemViewModel> { item });
                 }
 
-                // A Cancel without KeepItemInOrder goes through the cancel branch above and then
+                // A VoidOrderItem without KeepItemInOrder goes through the void branch above and then
                 // this one, so the action is added to Actions twice and the item is also removed.
-                if (action.Action == ActionType.Cancel && !action.KeepItemInOrder)
+                if (action.Action == ActionType.VoidOrderItem && !action.KeepItemInOrder)
                 {
                     this.Actions.Add(action);
                     this.DeleteOrderItemInternal(new List<PurchaseOrderItemViewModel> { item });
@@ -114,7 +114,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // The next step is read from the first action only; the dialog is expected to give all
             // actions the same value.
             var nextAction = actions.First()?.NextAction;
-            if (nextAction == ActionsManagerNextAction.Close)
+            if (nextAction == ActionsManagerNextAction.CloseWindow)
             {
                 this._navigationExplorer.CloseOwnerByViewModel(this, null);
             }
@@ -123,7 +123,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 await this.RefreshData();
             }
             // The save, convert, receipt and split paths return early, so the status, total and
-            // PurchaseOrderChanged updates below are skipped for them. Close and Refresh still
+            // PurchaseOrderChanged updates below are skipped for them. CloseWindow and Refresh still
             // fall through to those updates.
             if (nextAction == ActionsManagerNextAction.Save)
             {

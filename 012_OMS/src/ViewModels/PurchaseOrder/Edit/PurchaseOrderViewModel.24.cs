@@ -505,7 +505,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 PurchaseOrderId = Model.Id,
                 PurchaseOrderStatus = PurchaseOrderStatus,
                 ItemName = Number,
-                Action = ActionType.Delete,
+                Action = ActionType.DeleteDraft,
                 ActionDisplayName = string.Format(LocalizedStrings.t_deletePOActionManagerTitle, Number),
                 NextAction = ActionsManagerNextAction.CloseWindow,
                 DropShip = IsDropShip
@@ -514,7 +514,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         }
 
         /// <summary>
-        /// Close follows the same panel flow as delete, with the Close action and CloseWindow
+        /// Close follows the same panel flow as delete, with the CloseOrderItem action and CloseWindow
         /// afterwards.
         /// </summary>
         private void CloseOrder()
@@ -524,7 +524,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 PurchaseOrderId = Model.Id,
                 PurchaseOrderStatus = PurchaseOrderStatus,
                 ItemName = Number,
-                Action = ActionType.Close,
+                Action = ActionType.CloseOrderItem,
                 ActionDisplayName = string.Format(LocalizedStrings.t_closePOActionManagerTitle, Number),
                 NextAction = ActionsManagerNextAction.CloseWindow,
                 DropShip = IsDropShip
@@ -547,7 +547,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 PurchaseOrderId = Model.Id,
                 PurchaseOrderStatus = PurchaseOrderStatus,
-                Action = ActionType.Void,
+                Action = ActionType.CancelOrder,
                 ItemName = Number,
                 ActionDisplayName = string.Format(LocalizedStrings.t_voidPOActionManagerTitle, Number),
                 NextAction = nextAction,
@@ -579,7 +579,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 PurchaseOrderId = Model.Id,
                 PurchaseOrderStatus = PurchaseOrderStatus,
-                Action = ActionType.ConvertToDraft,
+                Action = ActionType.MarkCompleteOrder,
                 ItemName = Number,
                 ActionDisplayName = string.Format(LocalizedStrings.t_convertOrderToDraftActionManagerTitle, Number),
                 NextAction = ActionsManagerNextAction.Reload,

@@ -65,8 +65,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 // for it, or a Void action that does not keep it in the order.
                 var isAllowWithActions = Actions?.Count > 0
                                          && selectedItem.Model.Id.HasValue
-                                         && ((Actions.Count(x => x.Action == ActionsManagerEnums.ActionType.Delete && x.ObjectId == selectedItem.Model.Id) > 0)
-                                            || (Actions.Count(x => x.Action == ActionsManagerEnums.ActionType.Void && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder)) > 0);
+                                         && ((Actions.Count(x => x.Action == ActionsManagerEnums.ActionType.DeleteDraftItem && x.ObjectId == selectedItem.Model.Id) > 0)
+                                            || (Actions.Count(x => x.Action == ActionsManagerEnums.ActionType.VoidOrderItem && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder)) > 0);
 
                 // Unsaved lines on a canceled order, and lines cleared by a pending action, are
                 // removed now and skip the confirmation panel.
@@ -133,7 +133,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                         PurchaseOrderItemStatus = selectedItem.PurchaseOrderItemStatus,
                         ItemName = selectedItem.SelectedItem?.Name,
                         Description = selectedItem.Descriptions?.Where(x => x.ShowAsDefault).FirstOrDefault()?.Text,
-                        Action = ActionsManagerEnums.ActionType.Delete,
+                        Action = ActionsManagerEnums.ActionType.DeleteDraftItem,
                         ActionDisplayName = string.Format(Dictionary.t_deletePOItemActionManagerTitle, selectedItem.SelectedItem?.Name),
                         DropShip = IsDropShip
                     };
@@ -213,7 +213,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     PurchaseOrderItemStatus = x.PurchaseOrderItemStatus,
                     ItemName = x.SelectedItem?.Name,
                     Description = x.Descriptions?.Where(d => d.ShowAsDefault).FirstOrDefault()?.Text,
-                    Action = ActionsManagerEnums.ActionType.Void,
+                    Action = ActionsManagerEnums.ActionType.VoidOrderItem,
                     ActionDisplayName = string.Format(Dictionary.t_voidPOItemActionManagerTitle, x.SelectedItem?.Name),
                     DropShip = IsDropShip
                 })

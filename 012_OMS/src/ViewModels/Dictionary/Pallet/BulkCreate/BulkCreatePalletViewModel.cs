@@ -274,8 +274,8 @@ namespace OMS.ViewModels.Dictionary.Pallet.BulkCreate
                 },
             }).ToList();
 
-            Messenger.Send(window.ParentUserControl, MessageStatus.Succeed, savedIds);
-            window.Close();
+            Messenger.Send(EventMessageTypes.PalletAdded, savedIds.FirstOrDefault());
+            NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = savedPallets });
 
             return true;
         }
@@ -310,8 +310,8 @@ namespace OMS.ViewModels.Dictionary.Pallet.BulkCreate
                 },
             }).ToList();
 
-            Messenger.Send(window.ParentUserControl, MessageStatus.Succeed, savedIds);
-            window.Close();
+            Messenger.Send(EventMessageTypes.PalletAdded, savedIds.FirstOrDefault());
+            NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = savedPallets });
 
             return true;
         }

@@ -258,7 +258,8 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
             case ActionType.DeleteDraft:
                 actionModel.Action = ActionType.DeleteDraft;
                 actionModel.ObjectId = CurrentActionModel.PurchaseOrderId ?? 0;
-                await _purchaseOrderService.DeleteDraft(actionModel);
+                if (await _purchaseOrderService.DeleteDraft(actionModel))
+                    Messenger.Send<long?>(EventMessageTypes.PurchaseOrderDeleted, CurrentActionModel.PurchaseOrderId);
                 break;
             // No service call is made here. The model is only built and handed back with the
             // results, for the caller to run.

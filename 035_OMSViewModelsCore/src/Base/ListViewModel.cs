@@ -112,7 +112,7 @@ namespace OMS.ViewModels.Core.Base
         public SimpleAsyncDelegateCommand LoadMoreCommand => GetAsyncCommand(() => LoadMoreCommand, LoadMore);
         public DelegateCommand SortCommand => GetCommand<SortModel>(() => SortCommand, SortItems);
 
-        public DelegateCommand AddUserTaskCommand => GetCommand(() => AddUserTaskCommand, AddUserTask);
+        public DelegateCommand AddUserTaskCommand => GetCommand(() => AddUserTaskCommand, AddUserTask, () => SelectedModel != null);
 
         #endregion
 

@@ -50,7 +50,7 @@ public class LandedCostAddToOrderDutyItemViewModel : LandedCostAddToOrderItemBas
     /// Required check on the duty, used only when IsEnabledValidation allows it.
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEnabledValidation))]
-    public DutyListItemDto SelectedDuty => Model.Duty;
+    public DutyListItemDto SelectedDuty { get => Model.Duty; set { SetDuty(value); ParentViewModel?.SetDutyToSelectedItem(this, value); } }
 
     public ObservableRangeCollection<DutyListItemDto> Duties { get => _duties; set { _duties = value; RaisePropertyChanged(() => Duties); } }
     public override LandedCostAddToOrderItemType LandedCostAddToOrderItemType => LandedCostAddToOrderItemType.DutyItem;
@@ -133,8 +133,7 @@ public class LandedCostAddToOrderDutyItemViewModel : LandedCostAddToOrderItemBas
     /// </summary>
     public void SetDuty(DutyListItemDto value)
     {
-        Model.Duty = value;
-        RaisePropertyChanged(() => SelectedDuty);
+        SetProperty(() => SelectedDuty, () => Model.Duty, Model, value);
 
         DutyPercent = value?.Percent;
         this.Validate(() => SelectedDuty);

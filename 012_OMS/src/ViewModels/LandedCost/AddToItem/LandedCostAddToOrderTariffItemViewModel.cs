@@ -54,7 +54,7 @@ public class LandedCostAddToOrderTariffItemViewModel : LandedCostAddToOrderItemB
     }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEnabledValidation))]
-    public DutyListItemDto SelectedTariff => Model.Tariff;
+    public DutyListItemDto SelectedTariff { get => Model.Tariff; set { SetTariff(value); ParentViewModel?.SetTariffToSelectedItem(this, value); } }
 
     public ObservableRangeCollection<DutyListItemDto> Tariffs
     {
@@ -175,8 +175,7 @@ public class LandedCostAddToOrderTariffItemViewModel : LandedCostAddToOrderItemB
     /// </summary>
     public void SetTariff(DutyListItemDto value)
     {
-        Model.Tariff = value;
-        RaisePropertyChanged(() => SelectedTariff);
+        SetProperty(() => SelectedTariff, () => Model.Tariff, Model, value);
 
         TariffPercent = value?.Percent;
 

@@ -831,7 +831,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
+        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
 
         /// <summary>
         /// Lines match for duplicate purposes when item, unit of measure, primary description text

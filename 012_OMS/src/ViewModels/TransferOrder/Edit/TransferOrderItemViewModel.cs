@@ -232,7 +232,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             }
         }
 
-        public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
+        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
         #endregion
         #region Methods
 

@@ -142,7 +142,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             }
         }
 
-        public CustomerShortDto Customer { get => Model.Customer; set => Model.Customer = value; }
+        public CustomerShortDto Customer { get => Model.Customer; set { Model.Customer = value; RaisePropertyChanged(() => Customer); } }
 
         [RequiredRule(Order = 0)]
         public decimal? Amount { get => Model.Amount; set { SetProperty(() => Amount, () => Model.Amount, Model, value); ParentViewModel?.UpdateTotal(); } }

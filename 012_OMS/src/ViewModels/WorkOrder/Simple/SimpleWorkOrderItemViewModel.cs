@@ -29,6 +29,6 @@ public class SimpleWorkOrderItemViewModel : NotificationObject<SimpleWorkOrderIt
     /// </summary>
     private void OpenTask(SimpleWorkOrderTaskViewModel task)
 	{
-		((DelegateCommand)task.OpenTaskCommand)?.Execute(null);
+		((DelegateCommand)task?.OpenTaskCommand)?.Execute(null);
     }
 }

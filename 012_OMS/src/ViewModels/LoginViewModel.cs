@@ -429,7 +429,7 @@ namespace OMS.ViewModels
 
             try
             {
-                result = await _authService.QuickLogin();
+                result = await _explorer.ShowDialogControl<object, AuthResultModel<CurrentUserModel>, QuickLoginWindow>(null, _appConfig.AppName);
                 
 
                 if (result != null)

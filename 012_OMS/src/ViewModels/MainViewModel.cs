@@ -867,6 +867,12 @@ namespace OMS.ViewModels
 			return true;
 		}
 
+		protected override void OnInitialized()
+		{
+			base.OnInitialized();
+			ShowStartScreenCommand.Execute(null);
+		}
+
 		/// <summary>
 		/// The two status checks are independent. Only Completed and Postponed produce a notice,
 		/// and every other status is ignored.

@@ -42,6 +42,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
     private ObservableRangeCollection<CashRegisterDto> _registers;
     private decimal _openBalance;
     private bool _isAccountNotLogged = true;
+    private string _accountErrorMessage;
 
     public ChooseCashRegisterViewModel(
         IValidationManager validationManager,
@@ -87,7 +88,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
 
     public bool CanChooseRegister { get; set; }
 
-    public string AccountErrorMessage { get; set; }
+    public string AccountErrorMessage { get => _accountErrorMessage; set { _accountErrorMessage = value; RaisePropertyChanged(() => AccountErrorMessage); } }
 
     public bool CanChangeRegister { get; set; }
 

@@ -563,7 +563,7 @@ namespace OMS.ViewModels.Dashboard
     {
         #region Commands
 
-        public SimpleAsyncDelegateCommand RefreshOnboardingData => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => RefreshCommand, ReloadOnboardingData);
+        public SimpleAsyncDelegateCommand RefreshOnboardingData => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => RefreshOnboardingData, ReloadOnboardingData);
 
         #endregion
 

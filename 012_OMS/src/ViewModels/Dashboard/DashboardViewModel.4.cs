@@ -278,7 +278,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     {
         get
         {
-            return GetAsyncCommand(() => RefreshCommand, ReloadQuickbooksData);
+            return GetAsyncCommand(() => RefreshQuickbooksData, ReloadQuickbooksData);
         }
     }
 

@@ -95,7 +95,7 @@ public class AuthService
         }
     }
 
-    public async Task<AuthResultModel<CurrentUserModel>> QuickLogin(Guid key = default, bool skipTwoFactorAuth = true)
+    public async Task<AuthResultModel<CurrentUserModel>> QuickLogin(Guid key, bool skipTwoFactorAuth = true)
     {
         try
         {

@@ -26,7 +26,7 @@ public class CloseCashRegisterCheckViewModel : EditViewModel<CloseCashRegisterCh
     public CloseCashRegisterViewModel? ParentViewModel { get; set; }
     public string CheckNumber => Model.CheckNumber;
     public decimal Amount => Model.Amount;
-    public bool IsNotFound { get => Model.IsNotFound; set => Model.IsNotFound = value; }
+    public bool IsNotFound { get => Model.IsNotFound; set => SetProperty(() => IsNotFound, () => Model.IsNotFound, Model, value); }
     public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 }

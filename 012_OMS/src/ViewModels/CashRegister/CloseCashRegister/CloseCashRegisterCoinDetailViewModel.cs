@@ -33,13 +33,21 @@ public class CloseCashRegisterCoinDetailViewModel : EditViewModel<CloseCashRegis
     public decimal? Count
     {
         get => Model.Count;
-        set => Model.Count = value;
+        set
+        {
+            SetProperty(() => Count, () => Model.Count, Model, value);
+            Amount = value * Coefficent;
+        }
     }
 
     public decimal? Amount
     {
         get => Model.Amount;
-        set => Model.Amount = value;
+        set
+        {
+            SetProperty(() => Amount, () => Model.Amount, Model, value);
+            ParentViewModel?.UpdateTotalCount();
+        }
     }
 
     public CloseCashRegisterCoinDetailType Type { get; set; }

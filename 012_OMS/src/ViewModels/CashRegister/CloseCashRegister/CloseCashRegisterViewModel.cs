@@ -115,17 +115,17 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
 
     [RequiredRule(Order = 0)]
     public decimal? OpeningBalance { get => Model.OpeningBalance; set => SetProperty(() => OpeningBalance, () => Model.OpeningBalance, Model, value); }
-    public decimal? CheckCount { get => Model.CheckCount; set => Model.CheckCount = value; }
-    public decimal? CheckAmount { get => Model.CheckAmount; set => Model.CheckAmount = value; }
-    public decimal? CashAmount { get => Model.CashAmount; set => Model.CashAmount = value; }
-    public decimal? TotalAmount { get => _totalAmount; set => _totalAmount = value; }
-    public decimal? BillCount { get => Model.BillCount; set => Model.BillCount = value; }
-    public decimal? CoinsCount { get => Model.CoinsCount; set => Model.CoinsCount = value; }
-    public decimal? TotalCounted { get => _totalCounted; set => _totalCounted = value; }
-    public decimal? LeaveBills { get => Model.LeaveBills; set => Model.LeaveBills = value; }
-    public decimal? LeaveCoins { get => Model.LeaveCoins; set => Model.LeaveCoins = value; }
-    public decimal? TotalLeave { get => _totalLeave; set => _totalLeave = value; }
-    public decimal Discrepancy { get => _discrepancy; set => _discrepancy = value; }
+    public decimal? CheckCount { get => Model.CheckCount; set => SetProperty(() => CheckCount, () => Model.CheckCount, Model, value); }
+    public decimal? CheckAmount { get => Model.CheckAmount; set => SetProperty(() => CheckAmount, () => Model.CheckAmount, Model, value); }
+    public decimal? CashAmount { get => Model.CashAmount; set => SetProperty(() => CashAmount, () => Model.CashAmount, Model, value); }
+    public decimal? TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
+    public decimal? BillCount { get => Model.BillCount; set => SetProperty(() => BillCount, () => Model.BillCount, Model, value); }
+    public decimal? CoinsCount { get => Model.CoinsCount; set => SetProperty(() => CoinsCount, () => Model.CoinsCount, Model, value); }
+    public decimal? TotalCounted { get => _totalCounted; set => SetProperty(() => TotalCounted, ref _totalCounted, value); }
+    public decimal? LeaveBills { get => Model.LeaveBills; set => SetProperty(() => LeaveBills, () => Model.LeaveBills, Model, value); }
+    public decimal? LeaveCoins { get => Model.LeaveCoins; set => SetProperty(() => LeaveCoins, () => Model.LeaveCoins, Model, value); }
+    public decimal? TotalLeave { get => _totalLeave; set => SetProperty(() => TotalLeave, ref _totalLeave, value); }
+    public decimal Discrepancy { get => _discrepancy; set => SetProperty(() => Discrepancy, ref _discrepancy, value); }
     public decimal Payouts { get => Model.Payouts; }
 
     private bool CanCloseCashRegisterWithDiscrepancy { get; set; }
@@ -193,6 +193,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
         // The bill and coin counts are taken from the detail lists shown to the user.
         BillCount = BillDetails.Where(x => x.Amount.HasValue).Sum(x => x.Amount.Value);
         CoinsCount = CoinDetails.Where(x => x.Amount.HasValue).Sum(x => x.Amount.Value);
+        UpdateTotalCounted();
 
         DetailsTotal = TotalCounted.GetValueOrDefault();
         RaisePropertyChanged(() => DetailsTotal);
@@ -202,6 +203,8 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     {
         UpdateDetailsTotal();
         TotalCounted = DetailsTotal;
+        UpdateSummary();
+        UpdateDiscrepancy();
     }
 
     #endregion Constructors / Initialization

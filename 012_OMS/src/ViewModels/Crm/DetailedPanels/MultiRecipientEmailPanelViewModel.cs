@@ -337,13 +337,15 @@ public class MultiRecipientEmailPanelViewModel :
     }
 
     /// <summary>
-    /// Only orders and customer requests map to a storage source. Any other type throws, which
+    /// Only orders, customer requests and brands map to a storage source. Any other type throws, which
     /// stops the attachment from being added.
     /// </summary>
     private StorageSourceType GetStorageSourceType( BusinessObjectType orderType )
     {
         if ( orderType == BusinessObjectType.Order || orderType == BusinessObjectType.CustomerRequest )
             return StorageSourceType.Order;
+        if ( orderType == BusinessObjectType.CrmBrand )
+            return StorageSourceType.Brand;
 
         throw new ArgumentException();
     }

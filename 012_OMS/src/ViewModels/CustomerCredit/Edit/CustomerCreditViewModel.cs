@@ -161,6 +161,9 @@ public partial class CustomerCreditViewModel :
     public DelegateCommand DeleteOrderItemsCommand => GetCommand(() => DeleteOrderItemsCommand,
         () => DeleteOrderItems(), CanDeleteOrderItem);
 
+    public AsyncDelegateCommand<BaseChildControl> DeleteOrderCommand
+        => GetAsyncCommand(() => DeleteOrderCommand, DeleteOrder);
+
     public DelegateCommand ApplyingRestockingFeeCommand => GetCommand(() => ApplyingRestockingFeeCommand,
         () => ApplyingRestockingFee(), CanApplyingRestockingFee);
 

@@ -151,7 +151,10 @@ namespace OMS.ViewModels
             }
             set
             {
-                SetProperty(() => SelectedPlace, ref _selectedPlace, value);
+                if (SetProperty(() => SelectedPlace, ref _selectedPlace, value))
+                {
+                    SetAddress(value);
+                }
             }
         }
 

@@ -693,16 +693,12 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
         }
     }
 
-    /// <summary>
-    /// Replaces the collections instead of clearing them, so any handlers or bindings held on the
-    /// old instances no longer see changes.
-    /// </summary>
     private void ClearFilterInternal()
     {
-        UserGroups = new ObservableRangeCollection<NameDto>();
-        Categories = new ObservableRangeCollection<NameDto>();
-        Users = new ObservableRangeCollection<NameDto>();
-        InventoryItems = new ObservableRangeCollection<NameDto>();
+        UserGroups.Clear();
+        Categories.Clear();
+        Users.Clear();
+        InventoryItems.Clear();
     }
 
     private bool CanOpenCommissionRuleEdit()

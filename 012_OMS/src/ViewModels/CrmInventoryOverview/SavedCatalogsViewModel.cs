@@ -210,7 +210,7 @@ public partial class SavedCatalogsViewModel : BaseViewModel
         _quickViewDebounce.Tick += OnQuickViewDebounceTick;
 
         // A lifecycle message carrying a catalog id reloads the list and focuses that catalog.
-        Messenger.Register<long>(EventMessageTypes.SavedCatalogListChanged,
+        Messenger.Register<long>(EventMessageTypes.OfferCatalogChanged,
             OnCatalogLifecycleChangedAsync, this);
 
         // When opened with a catalog id, select that catalog and open its preview.

@@ -278,6 +278,8 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
     /// </summary>
     protected override async void InitData(OrderCommissionsPanelModel param)
     {
+        OrderId = param.OrderId;
+        OrderType = param.OrderType;
         await Refresh();
     }
 
@@ -314,7 +316,21 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
         // The complex commission panel saves first so its changes are stored before the base save
         // runs.
         await ComplexCommissionPanel.SaveCommand.ExecuteAsync();
-        await base.Save();
+        foreach (var commission in Commissions)
+        {
+            commission.Model.Commission = commission.Commission;
+            commission.Model.CommissionPercent = commission.Percent;
+        }
+
+        if (await _commissionService.SaveOrderCommissions(new SaveOrderCommissionDto
+            {
+                Id = OrderId,
+                BusinessObjectType = OrderType,
+                CommissionItems = Commissions.Select(x => x.Model).ToList()
+            }))
+        {
+            await base.Save();
+        }
     }
 
     private Task<bool> InitColumnPicker()

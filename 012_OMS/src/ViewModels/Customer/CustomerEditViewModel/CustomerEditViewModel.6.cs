@@ -381,8 +381,8 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                     res.ParentViewModel = this;
                     res.Initialize().Forget();
                     // Validation on each number setting is turned off unless
-                    // OverrideNumberGenerationSettings is set. The value is read once here, so
-                    // changing it later does not update these view models through this code.
+                    // OverrideNumberGenerationSettings is set; its setter updates them when it
+                    // changes later.
                     res.DisableValidation = !OverrideNumberGenerationSettings;
                     return res;
                 })

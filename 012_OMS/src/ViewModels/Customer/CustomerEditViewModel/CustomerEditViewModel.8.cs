@@ -239,7 +239,20 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Get override number generation settings.
     /// </summary>
-    public bool OverrideNumberGenerationSettings { get => Model.OverrideNumberGenerationSettings; set => SetProperty(() => OverrideNumberGenerationSettings, () => Model.OverrideNumberGenerationSettings, Model, value); }
+    public bool OverrideNumberGenerationSettings
+    {
+        get => Model.OverrideNumberGenerationSettings;
+        set
+        {
+            if (SetProperty(() => OverrideNumberGenerationSettings, () => Model.OverrideNumberGenerationSettings, Model, value))
+            {
+                foreach (var setting in NumberGenerationSettings)
+                {
+                    setting.DisableValidation = !value;
+                }
+            }
+        }
+    }
 
     /// <summary>
     /// Get number generation settings.

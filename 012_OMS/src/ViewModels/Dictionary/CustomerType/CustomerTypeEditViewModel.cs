@@ -108,8 +108,8 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
         Id = await _service.Save(Model);
         if (mode == OperationMode.Add)
         {
-            // Only new records announce AddedNewModel; the list view listens for it and reloads,
-            // so edits do not trigger a reload.
+            // Only new records announce AddedNewModel; the list view reloads on CustomerTypeSaved
+            // below.
             Messenger.Send<CustomerTypeDto>(EventMessageTypes.AddedNewModel, Model);
         }
         // CustomerTypeSaved is sent on both add and update, after any AddedNewModel message.

@@ -52,9 +52,9 @@ public class CustomerTypeListViewModel : ListViewModel<CustomerTypeDto, Customer
 
     protected override Task<bool> InitializeInternal()
     {
-        // Registers for AddedNewModel, which the edit screen sends only after adding a new
+        // Registers for CustomerTypeSaved, which the edit screen sends after adding or updating a
         // customer type.
-        Messenger.Register<CustomerTypeDto>(EventMessageTypes.AddedNewModel, AddedNewModel, this);
+        Messenger.Register<CustomerTypeDto>(EventMessageTypes.CustomerTypeSaved, AddedNewModel, this);
         return base.InitializeInternal();
     }
 

@@ -596,7 +596,7 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowARAgingSummaryCommand,
-                    () => { ViewParams["IsSalesAgingReport"] = false; _explorer.ShowARAgingSummary(false); });
+                    () => { ViewParams["Id"] = null; ViewParams["IsSalesAgingReport"] = false; _explorer.ShowARAgingSummary(false); });
             }
         }
 
@@ -636,7 +636,7 @@ namespace OMS.ViewModels
             get
             {
                 return GetCommand<DelegateCommand>(() => ShowSalesAgingReportCommand,
-                    () => { ViewParams["IsSalesAgingReport"] = true; _explorer.ShowARAgingSummary(true); });
+                    () => { ViewParams["Id"] = null; ViewParams["IsSalesAgingReport"] = true; _explorer.ShowARAgingSummary(true); });
             }
         }
 

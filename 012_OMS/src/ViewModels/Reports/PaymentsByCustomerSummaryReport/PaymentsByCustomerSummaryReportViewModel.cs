@@ -196,7 +196,15 @@ public class PaymentsByCustomerSummaryReportViewModel
         }
     }
 
-    public ObservableCollection<ECommerceChannelListItemDto> SelectedChannels => _selectedChannels;
+    public ObservableCollection<ECommerceChannelListItemDto> SelectedChannels
+    {
+        get => _selectedChannels;
+        set
+        {
+            _selectedChannels = value;
+            RaisePropertyChanged(() => SelectedChannels);
+        }
+    }
 
     public ObservableRangeCollection<CustomerTypeDto> CustomerTypes
     {
@@ -293,9 +301,8 @@ public class PaymentsByCustomerSummaryReportViewModel
         {
             var selected = Channels.Where(s => s.Id.HasValue)
                 .Where(s => _initChannelIds.Contains(s.Id.Value));
-            // SelectedChannels has no setter, so the backing collection is replaced directly.
             // Channels without an Id can never be preselected.
-            _selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(selected);
+            SelectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(selected);
         }
         
         var customerTypesINitial = await _customerTypeService.GetAll(false);
@@ -376,10 +383,7 @@ public class PaymentsByCustomerSummaryReportViewModel
 
         SelectedCustomer = null;
         SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
-        // Replaced through the field because the property has no setter, so the change is raised
-        // by hand on the next line.
-        _selectedChannels = new ObservableRangeCollection<ECommerceChannelListItemDto>();
-        RaisePropertyChanged(() => SelectedChannels);
+        SelectedChannels = new ObservableRangeCollection<ECommerceChannelListItemDto>();
         _excludeChannels = false;
         RaisePropertyChanged(() => ExcludeChannels);
         SelectedCustomerTypes = new();

@@ -97,6 +97,11 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
         public ObservableRangeCollection<Models.Shared.Warehouse.WarehouseDto> SelectedWarehouses
         {
             get => _selectedWarehouses;
+            set
+            {
+                _selectedWarehouses = value;
+                RaisePropertyChanged(() => SelectedWarehouses);
+            }
         }
 
         // Customer
@@ -136,6 +141,11 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
         public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes
         {
             get => _selectedCustomerTypes;
+            set
+            {
+                _selectedCustomerTypes = value;
+                RaisePropertyChanged(() => SelectedCustomerTypes);
+            }
         }
 
         public decimal Total
@@ -231,9 +241,8 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
         protected override async Task ClearFilter()
         {
             await base.ClearFilter();
-            // The backing fields are replaced directly because these properties have no setters.
-            // RaisePropertiesChanged then tells the bindings about all of them at once before the
-            // data is refreshed.
+            // The backing fields are replaced directly. RaisePropertiesChanged then tells the
+            // bindings about all of them at once before the data is refreshed.
             _selectedWarehouses = new ObservableRangeCollection<Models.Shared.Warehouse.WarehouseDto>();
             _selectedCustomer = null;
             _selectedCustomerTypes = new ObservableRangeCollection<CustomerTypeDto>();

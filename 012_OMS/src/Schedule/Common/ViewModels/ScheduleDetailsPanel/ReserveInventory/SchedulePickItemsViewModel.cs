@@ -86,13 +86,13 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
 
         private bool _showInStock;
-        public bool ShowInStock => _showInStock;
+        public bool ShowInStock { get => _showInStock; set { _showInStock = value; RaisePropertyChanged(() => ShowInStock); RefreshView(); } }
 
         private bool _showNotInStock;
-        public bool ShowNotInStock => _showNotInStock;
+        public bool ShowNotInStock { get => _showNotInStock; set { _showNotInStock = value; RaisePropertyChanged(() => ShowNotInStock); RefreshView(); } }
 
         private bool _showPicked;
-        public bool ShowPicked => _showPicked;
+        public bool ShowPicked { get => _showPicked; set { _showPicked = value; RaisePropertyChanged(() => ShowPicked); RefreshView(); } }
 
         private bool _selectAll;
         public bool SelectAll => _selectAll;

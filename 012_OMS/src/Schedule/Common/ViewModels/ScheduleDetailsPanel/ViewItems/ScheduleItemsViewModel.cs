@@ -39,7 +39,12 @@ public class ScheduleItemsViewModel : BaseViewModel
     public IList<ScheduleItemViewModel> Items
     {
         get => _items;
-        set => _items = value;
+        set
+        {
+            _items = value;
+            RaisePropertyChanged(() => Items);
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
     }
 
     /// <summary>
@@ -50,9 +55,8 @@ public class ScheduleItemsViewModel : BaseViewModel
     {
         var models = await _scheduleService.GetDetailsItemsByIds(productionRequestIds, orderIds);
 
-        // The list is replaced in one assignment, and the setter is bypassed, so no change
-        // notification is raised here.
-        _items = models.Select(x => new ScheduleItemViewModel(this, x, _transactionNavigationHelper)).ToList();
+        // The list is replaced in one assignment through the setter, which raises its change.
+        Items = models.Select(x => new ScheduleItemViewModel(this, x, _transactionNavigationHelper)).ToList();
     }
 
     public void SelectionChanged()

@@ -74,6 +74,11 @@ public class CRMInventoryOfferViewPriceSheetsListItemViewModel : NotificationObj
 
     private void OpenLinkedOrder(INameModel model)
     {
+        if (model == null)
+        {
+            return;
+        }
+
         _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);
     }
 }

@@ -102,7 +102,7 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
 
     public ObservableRangeCollection<NameDto> Departments => _departments;
 
-    public NameDto SelectedDepartment => _selectedDepartment;
+    public NameDto SelectedDepartment { get => _selectedDepartment; set { SetProperty(() => SelectedDepartment, ref _selectedDepartment, value); DebouncedSearch(); } }
     
     public ItemPriceHistoryViewModel ItemPriceHistoryViewModel => _itemPriceHistoryViewModel;
     

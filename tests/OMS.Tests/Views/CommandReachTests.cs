@@ -20,7 +20,7 @@ public class CommandReachTests
     /// <summary>Commands that another control runs, as "ViewModel.Command", with that control (the README names them).</summary>
     private static readonly Dictionary<string, string> RunElsewhere = new()
     {
-        ["CommissionSettingsRuleEditViewModel.OpenCommissionPenaltiesCommand"] = "it shows the penalties panel with no rule, whose load reads the rule's penalties; \"Open rule commission penalties\" shows it for the selected rule",
+        ["CommissionSettingsRuleItemViewModel.OpenCommissionPenaltiesCommand"] = "the rules window's \"Open commission penalties\" shows the penalties panel for the selected rule, as the row's command does",
         ["OpenBillListItemViewModel.OpenLinkedDocumentQuickViewCommand"] = "the bulk bill payment's \"Show purchase order quick view\" shows the linked purchase order the same way",
     };
 

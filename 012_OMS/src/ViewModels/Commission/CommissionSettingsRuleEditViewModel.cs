@@ -92,7 +92,7 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
     public DelegateCommand OpenItemListCommand => GetCommand(() => OpenItemListCommand, () => OpenItemListAsync().Forget());
 
     public DelegateCommand OpenCommissionPenaltiesCommand =>
-        GetCommand(() => OpenCommissionPenaltiesCommand, () => CommissionPenaltiesDetailedPanel.Show(null));
+        GetCommand(() => OpenCommissionPenaltiesCommand, () => CommissionPenaltiesDetailedPanel.Show(SelectedModel), CanOpenCommissionRuleEdit);
 
     public DelegateCommand OpenCommissionRuleEditCommand => GetCommand(() => OpenCommissionRuleEditCommand, OpenCommissionRuleEdit,
         CanOpenCommissionRuleEdit);

@@ -719,12 +719,16 @@ namespace OMS.ViewModels.Vendor
         {
             base.AttachEvents();
             ValidationManager.GroupHasErrorsStateChanged.Add(GroupValidationStateChanged);
+            BillingAddressSearchViewModel.Loaded += BillingAddressLoaded;
+            ShippingAddressSearchViewModel.Loaded += ShippingAddressLoaded;
         }
 
         protected override void DestroyInternal()
         {
             base.DestroyInternal();
             ValidationManager.GroupHasErrorsStateChanged.Remove(GroupValidationStateChanged);
+            BillingAddressSearchViewModel.Loaded -= BillingAddressLoaded;
+            ShippingAddressSearchViewModel.Loaded -= ShippingAddressLoaded;
         }
 
         /// <summary>

@@ -582,6 +582,10 @@ namespace OMS.ViewModels.Bill.BulkPayments
 
             // Total is the open balance of all listed rows, selected or not.
             Total = listedItems.Sum(x => x.OpenBalance);
+            SubTotal = selectedListedItems.Sum(x => x.Payment.GetValueOrDefault());
+            DiscountAmount = selectedListedItems.Sum(x => x.WriteOffAmount.GetValueOrDefault());
+            RaisePropertyChanged(() => SubTotal);
+            RaisePropertyChanged(() => DiscountAmount);
 
             if (TransactionPanel.BillInfo != null)
             {

@@ -118,7 +118,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 this._navigationExplorer.CloseOwnerByViewModel(this, null);
             }
-            if (nextAction == ActionsManagerNextAction.Refresh)
+            if (nextAction == ActionsManagerNextAction.Refresh || nextAction == ActionsManagerNextAction.Reload)
             {
                 await this.RefreshData();
             }

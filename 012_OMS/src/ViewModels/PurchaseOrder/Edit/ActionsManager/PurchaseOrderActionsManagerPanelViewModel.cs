@@ -275,7 +275,6 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
                 await VoidOrClose(actionModel, ActionType.CloseOrderItem);
                 break;
             case ActionType.MarkCompleteOrder:
-                actionModel.NextAction = ActionsManagerNextAction.CloseManager;
                 actionModel.Action = ActionType.MarkCompleteOrder;
                 actionModel.ObjectId = CurrentActionModel.PurchaseOrderId ?? 0;
                 await _purchaseOrderService.ConvertToDraft(actionModel);

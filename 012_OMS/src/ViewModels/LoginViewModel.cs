@@ -432,13 +432,11 @@ namespace OMS.ViewModels
                 result = await _explorer.ShowDialogControl<object, AuthResultModel<CurrentUserModel>, QuickLoginWindow>(null, _appConfig.AppName);
                 
 
+                // The dialog shows its own errors and closes with a result only on success, so a
+                // null result is a cancelled dialog and the login window stays as it was.
                 if (result != null)
                 {
                     await HandleAuthResult(result, window);
-                }
-                else
-                {
-                    ShowError = true;
                 }
             }
             catch (RequestException ex) when (ex.Message.Contains("Quick login setting is off or Email quick login option is not enabled", StringComparison.OrdinalIgnoreCase))

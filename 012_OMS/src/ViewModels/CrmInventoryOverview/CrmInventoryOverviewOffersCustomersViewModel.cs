@@ -439,7 +439,6 @@ public partial class CrmInventoryOverviewOffersCustomersViewModel : ListViewMode
             OwnerContacts = contactInfoList,
             DefaultSubject = $"Price Sheet {OfferName}",
             EmailTemplateActionType = EmailTemplateActionType.OnSalesRepEmail,
-            CanAttachFiles = true,
             AdditionalData = offer.InventoryOfferGroupId
         });
     }

@@ -675,6 +675,8 @@ namespace OMS.ViewModels.CrmInventoryOverview
 
             await CatalogDuplicateFlow.Run(NavigationManager, _navigationExplorerRef, ViewParams, _offerCatalogId,
                 CatalogName, CatalogItemCount, await ResolveBrandDisplayAsync(), CatalogNotes);
+            // The flow sends no message, so the saved catalogs list is told here.
+            Messenger.Send<long>(EventMessageTypes.OfferCatalogChanged, _offerCatalogId);
         }
 
         private async Task CatalogArchive()

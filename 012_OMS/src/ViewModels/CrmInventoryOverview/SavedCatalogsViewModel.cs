@@ -271,13 +271,15 @@ public partial class SavedCatalogsViewModel : BaseViewModel
     /// <summary>
     /// Duplicates the selected catalog as a new one through the shared duplicate flow.
     /// </summary>
-    private Task ShowDuplicateDialog()
+    private async Task ShowDuplicateDialog()
     {
         if (SelectedCatalog?.Id is not { } id)
-            return Task.CompletedTask;
+            return;
 
-        return CatalogDuplicateFlow.Run(NavigationManager, _navigationExplorer, ViewParams, id, SelectedCatalog.Name,
+        await CatalogDuplicateFlow.Run(NavigationManager, _navigationExplorer, ViewParams, id, SelectedCatalog.Name,
             SelectedCatalog.ItemCount, BrandDisplay, SelectedCatalog.Notes);
+        // The flow sends no message, so the list reloads here to show the new catalog.
+        await RefreshAndFocusAsync(id);
     }
 
     /// <summary>

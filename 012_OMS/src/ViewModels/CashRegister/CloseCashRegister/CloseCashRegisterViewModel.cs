@@ -114,16 +114,16 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     #region Register
 
     [RequiredRule(Order = 0)]
-    public decimal? OpeningBalance { get => Model.OpeningBalance; set => SetProperty(() => OpeningBalance, () => Model.OpeningBalance, Model, value); }
+    public decimal? OpeningBalance { get => Model.OpeningBalance; set { SetProperty(() => OpeningBalance, () => Model.OpeningBalance, Model, value); UpdateCashAmount(); } }
     public decimal? CheckCount { get => Model.CheckCount; set => SetProperty(() => CheckCount, () => Model.CheckCount, Model, value); }
-    public decimal? CheckAmount { get => Model.CheckAmount; set => SetProperty(() => CheckAmount, () => Model.CheckAmount, Model, value); }
-    public decimal? CashAmount { get => Model.CashAmount; set => SetProperty(() => CashAmount, () => Model.CashAmount, Model, value); }
+    public decimal? CheckAmount { get => Model.CheckAmount; set { SetProperty(() => CheckAmount, () => Model.CheckAmount, Model, value); UpdateTotalAmount(); UpdateSummary(); } }
+    public decimal? CashAmount { get => Model.CashAmount; set { SetProperty(() => CashAmount, () => Model.CashAmount, Model, value); UpdateTotalAmount(); UpdateSummary(); UpdateDiscrepancy(); } }
     public decimal? TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
-    public decimal? BillCount { get => Model.BillCount; set => SetProperty(() => BillCount, () => Model.BillCount, Model, value); }
-    public decimal? CoinsCount { get => Model.CoinsCount; set => SetProperty(() => CoinsCount, () => Model.CoinsCount, Model, value); }
-    public decimal? TotalCounted { get => _totalCounted; set => SetProperty(() => TotalCounted, ref _totalCounted, value); }
-    public decimal? LeaveBills { get => Model.LeaveBills; set => SetProperty(() => LeaveBills, () => Model.LeaveBills, Model, value); }
-    public decimal? LeaveCoins { get => Model.LeaveCoins; set => SetProperty(() => LeaveCoins, () => Model.LeaveCoins, Model, value); }
+    public decimal? BillCount { get => Model.BillCount; set { SetProperty(() => BillCount, () => Model.BillCount, Model, value); UpdateTotalCounted(); } }
+    public decimal? CoinsCount { get => Model.CoinsCount; set { SetProperty(() => CoinsCount, () => Model.CoinsCount, Model, value); UpdateTotalCounted(); } }
+    public decimal? TotalCounted { get => _totalCounted; set { SetProperty(() => TotalCounted, ref _totalCounted, value); UpdateDiscrepancy(); } }
+    public decimal? LeaveBills { get => Model.LeaveBills; set { SetProperty(() => LeaveBills, () => Model.LeaveBills, Model, value); UpdateTotalLeave(); } }
+    public decimal? LeaveCoins { get => Model.LeaveCoins; set { SetProperty(() => LeaveCoins, () => Model.LeaveCoins, Model, value); UpdateTotalLeave(); } }
     public decimal? TotalLeave { get => _totalLeave; set => SetProperty(() => TotalLeave, ref _totalLeave, value); }
     public decimal Discrepancy { get => _discrepancy; set => SetProperty(() => Discrepancy, ref _discrepancy, value); }
     public decimal Payouts { get => Model.Payouts; }
@@ -134,13 +134,13 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
 
     #region Summary
 
-    public decimal PaidIn { get => Model.PaidIn; set => Model.PaidIn = value; }
+    public decimal PaidIn { get => Model.PaidIn; set => SetProperty(() => PaidIn, () => Model.PaidIn, Model, value); }
     public decimal PaidOut { get => Model.PaidOut; }
     public decimal GiftCardTotal { get => Model.GiftCardTotal; }
     public decimal VoucherTotal { get => Model.VoucherTotal; }
     public decimal CheckTotal { get => Model.CheckTotal; }
     public decimal CashTotal { get => Model.CashTotal; }
-    public decimal Total { get => Model.Total; set => Model.Total = value; }
+    public decimal Total { get => Model.Total; set => SetProperty(() => Total, () => Model.Total, Model, value); }
 
     #endregion Summary
 
@@ -496,6 +496,12 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
                 case CoinType.BGN_1:
                 case CoinType.BGN_2:
                 case CoinType.BGN_5:
+                case CoinType.Dollar1Coin:
+                case CoinType.Coin50Cents:
+                case CoinType.Coin25Cents:
+                case CoinType.Coin10Cents:
+                case CoinType.Coin5Cents:
+                case CoinType.Coin1Cents:
                     closeCashRegisterCoinDetailViewModel.Type = CloseCashRegisterCoinDetailType.Coin;
                     list3.Add(closeCashRegisterCoinDetailViewModel);
                     break;
@@ -506,8 +512,8 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
             }
         }
         Checks = new ObservableRangeCollection<CloseCashRegisterCheckViewModel>(list);
-        CoinDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(list2);
-        BillDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(list3);
+        CoinDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(list3);
+        BillDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(list2);
     }
 
     /// <summary>

@@ -71,7 +71,21 @@ namespace OMS.ViewModels.Commission.DetailedPanels
             set => _parentViewModel = new WeakReferenceEx<SaleOrderCommissionsDetailedPanelViewModel>(value);
         }
 
-        public OrderCommissionItemDto Model { get => _model; set { _model = value; RaisePropertyChanged(() => Model); } }
+        public OrderCommissionItemDto Model
+        {
+            get => _model;
+            set
+            {
+                _model = value;
+                // The stored line brings its own type, base, percent and commission, as Apply sets them.
+                CommissionType = value?.Rule?.CommissionType;
+                CommissionBase = value?.Rule?.CommissionBase;
+                SetPercentInternal(value?.CommissionPercent);
+                _commission = value?.Commission;
+                RaisePropertyChanged(() => Model);
+                RaisePropertyChanged(() => Commission);
+            }
+        }
 
         public OrderCommissionsItemPanelModel OrderItem { get => _orderItem; set { _orderItem = value; RaisePropertyChanged(() => OrderItem); } }
 

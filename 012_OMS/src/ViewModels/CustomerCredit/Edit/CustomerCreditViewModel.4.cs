@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models;
 using OMS.Domain.Models.CustomerCredit;
@@ -45,6 +46,11 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
 {
     private async Task<bool> DeleteOrder(BaseChildControl baseChildControl)
     {
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+        {
+            return false;
+        }
+
         bool? customResult = await DeleteOrderWithoutMessage();
         if (customResult == true)
         {
@@ -55,14 +61,19 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         // Syncing happens only when the delete succeeded and the order came from the credit card
         // processor; in every other case the delete result is returned as it is, with null read as
         // false.
-        if (customResult != true || GetExternalSource() != OrderExternalSource.CreditCardProcessor)
+        if (customResult == true && GetExternalSource() == OrderExternalSource.CreditCardProcessor)
         {
-            return customResult.GetValueOrDefault();
+            // The deletion is passed on to the accounting sync of this record.
+            await _syncEntityManager.ReSync(new List<ISyncEntityViewModel> { this });
         }
 
-        // The deletion is passed on to the accounting sync of this record.
-        await _syncEntityManager.ReSync(new List<ISyncEntityViewModel> { this });
-        return true;
+        // The editor closes once its credit is gone, as the vendor credit editor does.
+        if (customResult == true)
+        {
+            _navigationExplorer.CloseWindow(baseChildControl);
+        }
+
+        return customResult.GetValueOrDefault();
     }
 
     /// <summary>

@@ -206,7 +206,7 @@ namespace OMS.ViewModels
 
 			_hotKeysService.Dispose();
 
-			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsUpdated, this);
+			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsSaved, this);
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.WarehouseUpdated, this);
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CurrentUserPermissionsUpdated, this);
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CurrentUserProfileUpdated, this);

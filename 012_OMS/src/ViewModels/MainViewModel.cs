@@ -827,7 +827,7 @@ namespace OMS.ViewModels
 			_hotKeysService.Register(this, CloseActiveWindowCommand, Key.Escape, null, throwIfRegistered: true);
 			// These handlers are registered only after the hot keys and menus exist, since the
 			// handlers update that state.
-			Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsUpdate, CompanySettingsUpdatedAsync, this);
+			Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsSaved, CompanySettingsUpdatedAsync, this);
 			Messenger.Register<WarehouseDto>(EventMessageTypes.WarehouseCreatedOrUpdated, WarehouseUpdated, this);
 			Messenger.Register<UserModel>(EventMessageTypes.UserCreatedOrUpdated, UserUpdated, this);
 			// The checks run one after another, and each must finish before the next starts. An

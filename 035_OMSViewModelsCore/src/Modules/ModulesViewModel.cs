@@ -81,7 +81,7 @@ namespace OMS.ViewModels.Core.Modules
             
             // Re-runs the company-setting rules whenever another screen reports changed company
             // settings.
-            Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsValueChanged, CompanySettingsUpdated, this);
+            Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsSaved, CompanySettingsUpdated, this);
         }
         #endregion
         

@@ -1102,6 +1102,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         };
 
         _navigationExplorer.ShowAddCheckDialog();
+        RefreshData().Forget();
     }
 
     /// <summary>
@@ -1410,6 +1411,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         }
 
         _explorer.ShowCreateOrUpdateJournalEntry();
+        RefreshData().Forget();
     }
 
     private void ShowOrderDeleteLogsReport()

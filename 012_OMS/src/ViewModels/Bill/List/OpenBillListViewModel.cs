@@ -333,6 +333,7 @@ namespace OMS.ViewModels.Bill.List
                 ViewParams["InputModel"] = result.VendorCredit;
                 ViewParams["CreatedFromBill"] = true;
                 _navigationExplorer.ShowVendorCreditDialog();
+                ParentViewModel?.Search(false);
 
                 return;
             }

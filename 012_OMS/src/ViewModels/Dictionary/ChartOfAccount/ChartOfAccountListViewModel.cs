@@ -164,6 +164,7 @@ public partial class ChartOfAccountListViewModel : ListViewModel<ChartOfAccountL
     {
         ViewParams["Id"] = SelectedModel?.Id;
         _navigationExplorer.ShowFundTransferDialog();
+        RefreshData().Forget();
     }
 
     private void MakeNewChartOfAccount()

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.RecurringOrder;
@@ -192,6 +193,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
             // dialog is shown.
             ViewParams["InputModel"] = new RecurringOrderInputModel { Id = SelectedModel.Model.Id };
             _navigationExplorer.ShowRecurringOrderDialog();
+            Search().Forget();
         }
 
         protected override void ApplySearchParams()

@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
 using OMS.Core.Base.Security;
 using OMS.Domain.Enums;
@@ -627,6 +628,7 @@ namespace OMS.ViewModels.Item.List
         {
             ViewParams["Id"] = null;
             _navigationExplorer.ShowQuickItemEdit();
+            Search().Forget();
             return Task.CompletedTask;
         }
 
@@ -642,6 +644,7 @@ namespace OMS.ViewModels.Item.List
             ViewParams["Id"] = SelectedModel.Id;
             ViewParams["ItemId"] = SelectedModel.Id;
             _navigationExplorer.ShowQuickItemEdit();
+            Search().Forget();
         }
 
         protected override void DestroyInternal()

@@ -1396,6 +1396,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
         {
             ViewParams["Warehouse"] = SelectedToWarehouse?.Id;
             _navigationExplorer.ShowReceiveByPalletDialog();
+            Search().Forget();
         }
 
         private bool SelectedTransfersHaveSameStores()

@@ -530,6 +530,8 @@ namespace OMS.ViewModels.UserTask.List
 
             Messenger.Register<bool>(Utils.Helpers.Messenger.EventMessageTypes.ReloadTask,
                 RefreshEventData, this);
+            Messenger.Register<bool>(Utils.Helpers.Messenger.EventMessageTypes.ReloadCollectionAndSetFocus,
+                RefreshEventData, this);
 
             // Take = int.MaxValue loads every user in one call, so the assignee picker is not
             // paged.

@@ -396,6 +396,7 @@ namespace OMS.ViewModels.Vendor.List
       }
 
       _explorer.ShowCreateOrUpdateJournalEntry();
+      RefreshData().Forget();
     }
 
     private async Task CreateBill()
@@ -463,6 +464,7 @@ namespace OMS.ViewModels.Vendor.List
       };
 
       _navigationExplorer.ShowAddCheckDialog();
+      RefreshData().Forget();
     }
 
     private void AttachFiles()

@@ -121,10 +121,10 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     public decimal? TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
     public decimal? BillCount { get => Model.BillCount; set { SetProperty(() => BillCount, () => Model.BillCount, Model, value); UpdateTotalCounted(); } }
     public decimal? CoinsCount { get => Model.CoinsCount; set { SetProperty(() => CoinsCount, () => Model.CoinsCount, Model, value); UpdateTotalCounted(); } }
-    public decimal? TotalCounted { get => _totalCounted; set { SetProperty(() => TotalCounted, ref _totalCounted, value); UpdateDiscrepancy(); } }
+    public decimal? TotalCounted { get => _totalCounted; set { SetProperty(() => TotalCounted, ref _totalCounted, value); UpdateDiscrepancy(); Validate(() => Deposit); } }
     public decimal? LeaveBills { get => Model.LeaveBills; set { SetProperty(() => LeaveBills, () => Model.LeaveBills, Model, value); UpdateTotalLeave(); } }
     public decimal? LeaveCoins { get => Model.LeaveCoins; set { SetProperty(() => LeaveCoins, () => Model.LeaveCoins, Model, value); UpdateTotalLeave(); } }
-    public decimal? TotalLeave { get => _totalLeave; set => SetProperty(() => TotalLeave, ref _totalLeave, value); }
+    public decimal? TotalLeave { get => _totalLeave; set { SetProperty(() => TotalLeave, ref _totalLeave, value); Validate(() => Deposit); } }
     public decimal Discrepancy { get => _discrepancy; set => SetProperty(() => Discrepancy, ref _discrepancy, value); }
     public decimal Payouts { get => Model.Payouts; }
 

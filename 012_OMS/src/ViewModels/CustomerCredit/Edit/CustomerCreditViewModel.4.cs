@@ -67,8 +67,9 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             await _syncEntityManager.ReSync(new List<ISyncEntityViewModel> { this });
         }
 
-        // The editor closes once its credit is gone, as the vendor credit editor does.
-        if (customResult == true)
+        // The editor closes once its credit is gone, or at once for a credit never saved, as the
+        // vendor credit editor does.
+        if (customResult != false)
         {
             _navigationExplorer.CloseWindow(baseChildControl);
         }

@@ -96,6 +96,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PickItems
 		{
 			_selected = value;
 			RaisePropertyChanged(nameof(Selected));
+			ParentViewModel?.RaiseCanExecuteChanged();
 		}
 
 		#endregion

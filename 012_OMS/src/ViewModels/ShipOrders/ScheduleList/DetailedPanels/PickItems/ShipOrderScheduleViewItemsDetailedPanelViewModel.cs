@@ -141,7 +141,7 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
     public ObservableCollection<NameDescriptionDto?>? SelectedCategories
     {
         get => _selectedCategories;
-        set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); }
+        set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); RefreshView(); }
     }
 
     public ShipOrderSchedulePanelMode Mode
@@ -162,6 +162,7 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
         set
         {
             _selectAll = value;
+            ItemsView?.OfType<ShipOrderScheduleViewItemsDetailedPanelItemViewModel>().ToList().ForEach(x => x.SetSelection(value));
             RaisePropertyChanged(() => SelectAll);
         }
     }
@@ -169,16 +170,19 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
     public bool ShowPicked
     {
         get => _showPicked;
+        set { _showPicked = value; RaisePropertyChanged(() => ShowPicked); RefreshView(); }
     }
 
     public bool ShowReady
     {
         get => _showReady;
+        set { _showReady = value; RaisePropertyChanged(() => ShowReady); RefreshView(); }
     }
 
     public bool ShowNotReady
     {
         get => _showNotReady;
+        set { _showNotReady = value; RaisePropertyChanged(() => ShowNotReady); RefreshView(); }
     }
 
     public ICollectionView? ItemsView

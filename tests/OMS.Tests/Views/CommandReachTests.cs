@@ -29,7 +29,6 @@ public class CommandReachTests
     /// </summary>
     private static readonly Dictionary<string, string> NotBoundYet = new()
     {
-        ["AddLotToOrderItemViewModel.SearchLotNumbersByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["AddressItemViewModel.AddNewZoneCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["AddressItemViewModel.CheckIfPhoneNumber1IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["AddressItemViewModel.CheckIfPhoneNumber2IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -39,7 +38,6 @@ public class CommandReachTests
         ["ApproveVendorQuoteViewModel.EditNewQuoteRejectReasonCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["AssemblyOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["AssemblyOrderItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
-        ["AssemblyOrderItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["AssignItemPricesCustomerViewModel.DeleteCustomerCommand"] = "a row or panel command that its screen's view places no control for",
         ["BaseCostOptionViewModel.OpenSourceDocumentCommand"] = "a row or panel command that its screen's view places no control for",
         ["BillExpenseViewModel.AddNewCustomerCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
@@ -62,7 +60,6 @@ public class CommandReachTests
         ["ColorViewModel.OpenDialogCommand"] = "a row or panel command that its screen's view places no control for",
         ["ColumnSelectorViewModel.FilterCommand"] = "a row or panel command that its screen's view places no control for",
         ["CommissionSettingsRuleItemViewModel.OpenCommissionPenaltiesCommand"] = "a row or panel command that its screen's view places no control for",
-        ["CompanySettingsOrderPaymentTermRuleViewModel.SearchOrderPaymentTermCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["CompleteProductionWorkOrderFlowItemViewModel.PrintBomLabelCommand"] = "a row or panel command that its screen's view places no control for",
         ["CompleteProductionWorkOrderFlowItemViewModel.PrintTicketLabelCommand"] = "a row or panel command that its screen's view places no control for",
         ["ContactCardItemViewModel.CheckIfPhoneNumberIsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -86,14 +83,10 @@ public class CommandReachTests
         ["CustomerCreditItemViewModel.SearchAreasByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["CustomerCreditItemViewModel.SearchUnitsOfmeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["CustomerCreditQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
-        ["CustomerLastSoldListItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["CustomerLinkedItemViewModel.ViewItemPriceHistoryCommand"] = "a row or panel command that its screen's view places no control for",
-        ["CustomerLinkedItemsListViewModel.SearchDepartmentsByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["CustomerTransactionListItemViewModel.OpenOrderEditCommand"] = "a row or panel command that its screen's view places no control for",
         ["CustomerTransactionListItemViewModel.OpenOrderQuickViewCommand"] = "a row or panel command that its screen's view places no control for",
-        ["DamagedItemItemViewModel.SearchDamageTypesByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["DepositEditItemViewPanelViewModel.OpenVendorEditFromListCommand"] = "a row or panel command that its screen's view places no control for",
-        ["DimensionItemViewModel.SearchDimensionsByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["EditableListViewModel`3.AddUserTaskCommand"] = "a row or panel command that its screen's view places no control for",
         ["EditableListViewModel`3.NewCommand"] = "a row or panel command that its screen's view places no control for",
         ["GoogleAddressSearchViewModel.SearchPlacesCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
@@ -148,13 +141,8 @@ public class CommandReachTests
         ["LinkedVendorItemViewModel.ViewItemPriceHistoryCommand"] = "a row or panel command that its screen's view places no control for",
         ["ListViewModel`3.AddUserTaskCommand"] = "a row or panel command that its screen's view places no control for",
         ["LocationMovementListItemViewModel.GeneratePalletCommand"] = "a row or panel command that its screen's view places no control for",
-        ["LocationMovementListItemViewModel.OpenCartonCBMSelectorCommand"] = "a row or panel command that its screen's view places no control for",
         ["LtlPackageViewModel.UserEnteredWeightLbCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["LtlPackageViewModel.UserEnteredWeightOzCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
-        ["ManageVendorsViewModel.ApplyVendorToItemsCommand"] = "a row or panel command that its screen's view places no control for",
-        ["ManageVendorsViewModel.AssignExistVendorToItemsCommand"] = "a row or panel command that its screen's view places no control for",
-        ["ManageVendorsViewModel.ShowAddVendorPanelCommand"] = "a row or panel command that its screen's view places no control for",
-        ["OnboardingItemViewModel.ShowOnboardingItemsPanelCommand"] = "a row or panel command that its screen's view places no control for",
         ["OpenBillListItemViewModel.ContextMenuOpeningCommand"] = "a row or panel command that its screen's view places no control for",
         ["OpenBillListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["OpportunitiesListItemViewModel.OpenLinkedOrderCommand"] = "a row or panel command that its screen's view places no control for",
@@ -171,7 +159,6 @@ public class CommandReachTests
         ["PickOrderItemViewModel.AddNewUserCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["PickOrderItemViewModel.PickedQtyFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PointOfSaleAcceptPaymentDialogViewModel.ShowPaymentPartDialogCommand"] = "a row or panel command that its screen's view places no control for",
-        ["PointOfSaleCustomerEditDialogPopularItemsItemViewModel.SearchUnitsOfMeasureCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["PointOfSaleCustomerListBaseViewModel.AddItemToOrderCommand"] = "a row or panel command that its screen's view places no control for",
         ["PointOfSaleItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
         ["PointOfSaleItemViewModel.InventoryAdjustmentItemCommand"] = "a row or panel command that its screen's view places no control for",
@@ -225,7 +212,6 @@ public class CommandReachTests
         ["ScanExceptionItemViewModel.OpenSerialNumbersCommand"] = "a row or panel command that its screen's view places no control for",
         ["SchedulePickItemsViewModel.PickItemsCommand"] = "a row or panel command that its screen's view places no control for",
         ["SchedulePickItemsViewModel.PrintLabelCommand"] = "a row or panel command that its screen's view places no control for",
-        ["SchedulePickItemsViewModel.PrintReportCommand"] = "a row or panel command that its screen's view places no control for",
         ["ScheduleShipOrderPlanViewModel.AddNewZoneCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["ScheduleShipOrderPlanViewModel.SearchDriversByNameCommand"] = "the search of a lookup (in a grid cell, a row editor or a panel) that no view places",
         ["ShipOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
@@ -275,7 +261,7 @@ public class CommandReachTests
         }
 
         // The commands are read from the metadata, so a class whose properties' types are not here to read is checked too.
-        var failures = new SortedSet<string>();
+        var failing = new SortedDictionary<string, string>();
         foreach (var assemblyName in Assemblies)
         {
             using var calls = new MethodCalls(assemblyName);
@@ -293,15 +279,17 @@ public class CommandReachTests
                     var (command, getter) = (calls.Reader.GetString(property.Name), property.GetAccessors().Getter);
                     var key = $"{calls.Reader.GetString(type.Name)}.{command}";
                     if (command.EndsWith("Command") && !getter.IsNil && calls.Reader.GetMethodDefinition(getter).Attributes.HasFlag(MethodAttributes.Public)
-                        && !bound.Contains((name, command)) && !named.Contains(command) && !read.Contains((name, command))
-                        && !RunElsewhere.ContainsKey(key) && !NotBoundYet.ContainsKey(key))
+                        && !bound.Contains((name, command)) && !named.Contains(command) && !read.Contains((name, command)))
                     {
-                        failures.Add($"{assemblyName}: {name}.{command} is bound by no view of its type and run by no code");
+                        failing.TryAdd($"{assemblyName}: {name}.{command}", key);
                     }
                 }
             }
         }
 
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(fault => !RunElsewhere.ContainsKey(fault.Value) && !NotBoundYet.ContainsKey(fault.Value)).Select(fault => $"{fault.Key} is bound by no view of its type and run by no code")
+            .Concat(RunElsewhere.Keys.Concat(NotBoundYet.Keys).Except(failing.Values).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -310,6 +310,7 @@ public class EditorRuleTests
         // panel's own assembly); or it hands its pick to the screen that stores it: its ParentViewModel, or its opener, which
         // reads the "OutputParameter" view parameter (DialogResult).
         using var context = ViewJoinTests.MetadataContext();
+        var panelFaults = new HashSet<string>();
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll" })
         {
             using var panels = new MethodCalls(assembly);
@@ -317,22 +318,24 @@ public class EditorRuleTests
             {
                 var handle = panels.Type(type.FullName!);
                 var handsBack = panels.Reached(handle, "Save") is var reached && reached.Contains((MethodCalls.Token, "OutputParameter")) && reached.Any(call => call.Name == "set_Item");
-                if (panels.Declares(handle, "Save") && !PanelsByDesign.ContainsKey(type.Name) && !SavesLeftOpen.ContainsKey(type.Name)
-                    && !handsBack && !panels.Bodies(handle, "Save").SelectMany(panels.Calls).Any(call => Remote(call.Assembly) && !Reads.IsMatch(call.Name)
+                if (panels.Declares(handle, "Save") && !handsBack && !panels.Bodies(handle, "Save").SelectMany(panels.Calls).Any(call => Remote(call.Assembly) && !Reads.IsMatch(call.Name)
                         || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager") || call.Name == "get_ParentViewModel"))
                 {
-                    faults.Add($"{type.Name}.Save");
+                    panelFaults.Add(type.Name);
                 }
             }
         }
 
-        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Select(name => name + (name.EndsWith(".Save") ? " reaches no service or manager" : ".SaveModelAsync stores nothing on the server"))));
+        // A listed panel that no longer fails is reported, so that each one met leaves its list.
+        faults.AddRange(panelFaults.Where(name => !PanelsByDesign.ContainsKey(name) && !SavesLeftOpen.ContainsKey(name)).Select(name => $"{name}.Save"));
+        faults.AddRange(PanelsByDesign.Keys.Concat(SavesLeftOpen.Keys).Except(panelFaults).Select(name => $"{name} is listed but no longer fails: drop it"));
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Select(name => name + (name.EndsWith(".Save") ? " reaches no service or manager" : name.EndsWith(" drop it") ? "" : ".SaveModelAsync stores nothing on the server"))));
     }
 
     /// <summary>Panels whose Save stores nothing by design, with the reason.</summary>
     private static readonly Dictionary<string, string> PanelsByDesign = new()
     {
-        ["ShippingAllocationPanelViewModel"] = "the drop ship's shipping allocation panel, which nothing shows",
         ["AssignPriceDetailedPanelViewModel`2"] = "sets the price level, custom price or discount on the selected rows of the customer's (or item's) linked items, which the customer (or item) editor's Save stores",
         ["CommissionPenaltiesDetailedPanelViewModel"] = "writes the penalty rules into the commission rule row it is shown with, which the commission settings rule editor's Save stores",
         ["ItemReceiptActionsManagerPanelViewModel"] = "hands the discount and delete-row choices to the item receipt as \"ActionsManagerResult\", which applies them to its lines for its Save to store",

@@ -1,6 +1,7 @@
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -210,12 +211,10 @@ public class ListRuleTests
     {
         ["BillItemListViewModel.UnitOfMeasureId"] = "the first commit's search sends it, and neither a view nor the bill item panel's opener of the first commit sets it; the list holds no units of measure to pick from",
         ["CustomerCreditListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
-        ["InvoiceItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsByCustomerSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PickOrderListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PosSpecialOrderRequestsListViewModel.SourceOrderNumber"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
-        ["SaleOrderItemListViewModel.ViewAll"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByBrandSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByCategorySummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByColorSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
@@ -244,7 +243,9 @@ public class ListRuleTests
         using var views = new ViewBindings();
         var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct()
             .Select(step => ViewBindings.Property(entry.Key, step)?.DeclaringType is { } declaring ? (ViewBindings.Definition(declaring), step) : default)).ToHashSet();
-        var named = views.Unresolved.SelectMany(binding => System.Text.RegularExpressions.Regex.Matches(binding.Binding, @"\w+").Select(match => match.Value)).ToHashSet();
+        // A binding whose data context is not known places a filter where a step of its path names it (another source's path too).
+        var named = views.Unresolved.Select(binding => ViewBindings.PathOf(System.Text.RegularExpressions.Regex.Replace(binding.Binding, @"\b(ElementName|RelativeSource|Source)\s*=\s*(\{[^}]*\}|[^,}]*)", "")))
+            .SelectMany(path => System.Text.RegularExpressions.Regex.Matches(path ?? "", @"\w+").Select(match => match.Value)).ToHashSet();
         var (read, written) = (new List<(string Assembly, Type Type, PropertyInfo Property)>(), new HashSet<(string Type, string Name)>());
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll" })
         {
@@ -279,10 +280,47 @@ public class ListRuleTests
             }
         }
 
-        var failures = read.Select(filter => (filter.Assembly, Key: $"{filter.Property.DeclaringType!.Name}.{filter.Property.Name}", Declaring: ViewBindings.Definition(filter.Property.DeclaringType), filter.Property.Name))
-            .Where(filter => !bound.Contains((filter.Declaring, filter.Name)) && !named.Contains(filter.Name) && !written.Contains((filter.Declaring, filter.Name))
-                && !FirstCommitFilters.ContainsKey(filter.Key))
-            .Select(filter => $"{filter.Assembly}: {filter.Key} is sent by the search, and no view binds it and no code writes it").Distinct().Order().ToList();
+        var failing = read.Select(filter => (filter.Assembly, Key: $"{filter.Property.DeclaringType!.Name}.{filter.Property.Name}", Declaring: ViewBindings.Definition(filter.Property.DeclaringType), filter.Property.Name))
+            .Where(filter => !bound.Contains((filter.Declaring, filter.Name)) && !named.Contains(filter.Name) && !written.Contains((filter.Declaring, filter.Name))).ToList();
+        var failures = failing.Where(filter => !FirstCommitFilters.ContainsKey(filter.Key))
+            .Select(filter => $"{filter.Assembly}: {filter.Key} is sent by the search, and no view binds it and no code writes it")
+            .Concat(FirstCommitFilters.Keys.Except(failing.Select(filter => filter.Key)).Select(key => $"{key} is listed but no longer fails: drop it")).Distinct().Order().ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Filter inputs of a list's or report's view that its search leaves out by design, as "Type.Property", with the reason.</summary>
+    private static readonly Dictionary<string, string> UnsentFilters = new()
+    {
+    };
+
+    /// <summary>
+    /// The other way round: a filter that a list's (or report's) view binds is sent by its search. A property of its own
+    /// assembly's class chain, with a public setter, that an input of its view binds (as Inputs names them) and whose name
+    /// its Filter's type has too is read by its search (SearchReaders, or a Build…Filter, with what they run of the chain).
+    /// </summary>
+    [Fact]
+    public void A_filter_that_a_list_view_binds_is_sent_by_its_search()
+    {
+        using var views = new ViewBindings();
+        using var assemblies = new Assemblies();
+        var failing = new SortedSet<string>();
+        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3") || entry.Key.Name.EndsWith("ReportViewModel")))
+        {
+            var (calls, filter) = (assemblies.Of(list), ViewBindings.Try(() => ViewBindings.Property(list, "Filter")?.PropertyType));
+            var type = calls.Type(ViewBindings.Definition(list));
+            var searches = SearchReaders.Concat(calls.ClassChain(type).SelectMany(own => calls.Reader.GetTypeDefinition(own).GetMethods()).Select(calls.Name).Where(name => name.StartsWith("Build") && name.EndsWith("Filter"))).ToList();
+            // Read through its getter, or from the field its getter returns (Filter.CheckNumber = _checkNumber).
+            var read = searches.SelectMany(search => calls.Reached(type, search)).Select(call => call.Name).ToHashSet();
+            var fields = searches.SelectMany(search => calls.Bodies(type, search)).SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldfld).Select(i => i.Token).ToHashSet();
+            bool Reads(string property) => read.Contains("get_" + property) || calls.GetterField(type, property) is { IsNil: false } field && fields.Contains(MetadataTokens.GetToken(field));
+            failing.UnionWith(bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute) && !binding.Path.Contains('.')
+                    && ViewBindings.Property(list, binding.Path) is { SetMethod.IsPublic: true } property && property.DeclaringType!.Assembly == list.Assembly
+                    && filter != null && ViewBindings.Property(filter, binding.Path) != null && !Reads(binding.Path))
+                .Select(binding => $"{list.Name}.{binding.Path}"));
+        }
+
+        var failures = failing.Where(key => !UnsentFilters.ContainsKey(key)).Select(key => $"{key} is bound by a filter input of its view, and its search does not read it")
+            .Concat(UnsentFilters.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -10,7 +10,9 @@ namespace OMS.Tests.Views;
 /// Each message the program sends is waited for, and each one waited for is sent: an EventMessageTypes value handed to
 /// Messenger.Send (or Notify, or a method that hands its own parameter on to them, however deep; or the MessageType of an
 /// IEventMessage that some code makes) is handed to some Messenger.Register (or a method that hands its parameter on to
-/// it), and the other way round. Values are compared, not names, since the enum holds several names for one value. Read
+/// it), and the other way round, with the same payload type: Messenger.Send&lt;T&gt; reaches only the handlers registered with
+/// that T (a send without a payload, those registered for object). Values are compared, not names, since the enum holds
+/// several names for one value; a listed key that no longer fails is reported, so that each one met leaves its list. Read
 /// from the IL of every assembly that uses OMS.Utils (as MethodCalls reads it), since loading the view models needs WPF.
 /// </summary>
 public class MessageTests
@@ -18,14 +20,16 @@ public class MessageTests
     private const string Messenger = "OMS.Utils.Helpers.Messenger.Messenger";
 
     /// <summary>
-    /// The first commit's own, as "Type sends Name" or "Type registers Name", with the reason: a message that the first
-    /// commit sent or waited for alone, for which no code of the program makes the other end.
+    /// The first commit's own, as "Type sends Name" or "Type registers Name" ("… with Payload" where only the payload type
+    /// is not met), with the reason: a message that the first commit sent or waited for alone, for which no code of the
+    /// program makes the other end.
     /// </summary>
     private static readonly Dictionary<string, string> FirstCommit = new()
     {
         ["OMS.ViewModels.PurchaseOrder.PurchaseOrdersAndRequestsListViewModel registers PurchaseOrderSaveAndSent"] = "the first commit waits for it here; save and send reaches the orders list as PurchaseOrderUpdated, which reloads it",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderSaveDraft"] = "the first commit waits for it here; the editor's save reaches this list as PurchaseOrderSaved",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdateMergedDrafts"] = "the first commit waits for it here; merged drafts reach this list as DraftPurchaseOrdersMerged and RemoveMerge",
+        ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderUpdated with IList`1<Int64>"] = "the first commit registers it here a second time, for a list of ids, which Messenger ignores (it keeps the first handler of a message and context, the long? one), and no code sends a list",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel registers PurchaseOrderDeleted"] = "the first commit waits for it here; the editor's Delete hands the actions panel an action its Save does not handle, so no order is deleted",
         ["OMS.ViewModels.SaleOrder.QuickView.SaleOrderQuickViewPanelViewModel sends UpdateSaleOrder = SaleOrderUpdate"] = "the first commit sends it here from NotifyAttentionNeededReasonChanged, which nothing calls",
         ["OMS.Core.Providers.UserTask.UserTaskProvider sends AssignUserTaskFromModel"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -49,8 +53,6 @@ public class MessageTests
         ["OMS.Quoting.ViewModels.QuoteReject.QuoteRejectViewModel sends QuoteRequestEdit"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.Quoting.ViewModels.VendorQuote.VendorQuoteEditViewModel sends SaleOrderEdit"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.Quoting.ViewModels.VendorQuote.VendorQuoteEditViewModel sends SaleOrderRefreshRelatedQuotes"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLineScheduleListViewModel registers ProductionScheduleListRefreshData"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLineScheduleListViewModel registers WorkorderSaved"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.Utils.Helpers.Messenger.DeleteEditViewModelsLinkedToChildren sends DeleteEditViewModelsLinkedToChildren"] = "the first commit's unit-of-measure set editor sends it on save, and no screen of this program waits for it",
         ["OMS.Utils.Helpers.Messenger.MessageSetMainGridSelectedRow`1 sends SetMainGridSelectedRow"] = "the first commit's unit-of-measure set editor sends it on save, and no screen of this program waits for it",
         ["OMS.ViewModels.Bill.Edit.BillViewModel sends BillAttentionNeededChanged"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -72,8 +74,6 @@ public class MessageTests
         ["OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel sends RefreshMedicalRecordDocuments"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Core.Helpers.EventsHelper sends TransactionLinkedEntity"] = "the first commit's project list sends it through this helper when it links documents, and no screen of this program waits for it",
         ["OMS.ViewModels.Core.Modules.ModulesViewModel registers CompanySettingsValueChanged"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel registers ReloadResourcesCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.Core.Settings.SettingsBindableViewModel registers ReloadResourcesCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Crm.DetailedPanels.OpportunityDetailsViewModel registers CRMOpportunitySaleOrderEdited"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.CrmInventoryOverview.CrmInventoryOverviewItemsTabViewModel registers ItemListUpdate"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.CrmInventoryOverview.SavedCatalogItemsTabViewModel sends OfferCatalogChanged"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -81,8 +81,6 @@ public class MessageTests
         ["OMS.ViewModels.Customer.CustomerAccountVerification.CustomerAccountVerificationViewModel sends INVOICE_LIST_REFRESH"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Customer.CustomerAccountVerification.CustomerAccountVerificationViewModel sends SALE_ORDER_ITEMS_REFRESH"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Customer.CustomerAccountVerification.CustomerAccountVerificationViewModel sends SALE_ORDER_PAYMENT_GRID_REFRESH"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.Customer.CustomerListViewModel registers CustomerAccountLockChanged = AccountLockChanged"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.Customer.CustomerTransaction.CustomerTransactionListViewModel registers CustomerTransactionsChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends RepurchasePolicyEvaluationNeeded"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SearchComplete"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel sends SuccessfullySaved"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -102,13 +100,9 @@ public class MessageTests
         ["OMS.ViewModels.Invoice.Edit.ActionsManager.InvoiceActionsManagerPanelViewModel sends InvoiceApproved"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Invoice.Edit.InvoiceViewModel sends InvoiceApproved"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Invoice.Edit.InvoiceViewModel sends InvoiceChanged"] = "its tags and attention send it as the first commit's invoice quick view does, and no screen of this program waits for it",
-        ["OMS.ViewModels.Invoice.List.InvoiceItem.InvoiceItemListViewModel registers AddInvoice"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Invoice.QuickView.InvoiceQuickViewPanelViewModel sends InvoiceChanged"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.Item.ItemEditViewModel registers UpdateBomExploderData"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Item.List.ItemListViewModel registers COMPANY_SETTINGS_SAVE"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers CompanySettingsLoaded"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers ItemDeleted"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers NewItemSaved"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Item.LocationsList.ItemLocationsListViewModel registers NewWarehouseSaved"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Item.Managers.ItemEditInitManager registers AddItemDepartment"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.Item.Managers.ItemEditInitManager registers FileStoreDeleted"] = "the first commit waits for it here, and no code of this program sends it",
@@ -121,32 +115,24 @@ public class MessageTests
         ["OMS.ViewModels.ItemReceipt.Edit.Managers.ItemReceiptSaveManager sends RefreshTransferOrderOpenQty"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.ItemReceipt.Edit.Managers.ItemReceiptSaveManager sends RefreshTransferStockSerialItemsCount"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.ItemReceipt.ItemReceiptListViewModel registers AddedCreditMemo"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.ItemReceipt.ItemReceiptListViewModel registers AddedItemReceipt"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.LandedCost.DetailedPanels.AddBill.LandedCostAddBillListViewModel registers DeleteBill"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.LandedCost.DetailedPanels.Invoice.LandedCostAddInvoiceListViewModel registers InvoiceAdded"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder.LandedCostAddSaleOrderListViewModel registers LandedCostInvoiceAdded"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit.LandedCostAddVendorCreditListViewModel registers COMMISSION_REPORTABLE_TRANSACTION_DOCUMENT_DELETE"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.MainViewModel registers CompanySettingsUpdate = CompanySettingsUpdated = UpdateCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.MainViewModel registers InternetConnectionStatus = InternetConnectionStatusChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.MainViewModel registers UserCreatedOrUpdated = AddedUser"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.MainViewModel registers WarehouseUpdated = WarehouseCreatedOrUpdated = AddedWarehouse"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.MainViewModel sends RegionalSettingsUpdated"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.Notification.NotificationListViewModel registers UserNotificationListOpened = NotificationListVisibilityChanged"] = "the first commit waits for it here, and no code of this program sends it",
-        ["OMS.ViewModels.Payments.SaleOrderPayments.PaymentViewModel registers GiftCardCompleted"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.PickOrder.DetailPanels.PickOrderQuickViewDetailedPanelViewModel registers UserWorkingChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.PickOrder.DetailPanels.PickOrderQuickViewDetailedPanelViewModel sends TransactionReloaded"] = "the first commit sends it here, and no screen of this program waits for it",
+        ["OMS.ViewModels.PickOrder.Edit.PickOrderEditViewModel registers ScanItemsCompleted with IList`1<ScanItemModel>"] = "the first commit waits here for the scanned items, and no code of this program sends them (the scanner's stand-in sends its on/off state under this name)",
         ["OMS.ViewModels.PickOrder.Edit.PickOrderEditViewModel sends ORDER_PACK_ITEMS_VERIFIED"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PickOrder.Edit.PickOrderEditViewModel sends RefreshLineAttentionEditorMessage"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PickOrder.Edit.PickOrderEditViewModel sends RefreshRowErrorAndAttentionMessage"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PickOrder.List.PickOrderListViewModel registers UserAbsenceChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.PurchaseOrder.Edit.Managers.PurchaseOrderInitManager registers UpdateTasksCount"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends CloseCurrentTab"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends DraftPurchaseOrdersMerged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends OrderChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends OrderOverridesChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends PanelReloadDetailed"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends PurchaseOrderApproveOrAcceptChanged"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends RemoveMerge"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel sends SetOrderLatestMessage"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderItemListViewModel registers PurchaseOrderListItemDeleted"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderItemListViewModel registers PurchaseOrderListItemUpdated"] = "the first commit waits for it here, and no code of this program sends it",
@@ -170,12 +156,9 @@ public class MessageTests
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderGroupItemsDeleted"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderPrintOrPickTicket"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderStatusChanged"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.SaleOrder.List.SaleOrdersListViewModel registers CompanySettingsUpdate = CompanySettingsUpdated = UpdateCompanySettings"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderHoldOnManager sends NEW_SALE_ORDER_SAVED"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderHoldOnManager sends RELOAD_ORDERS_TAB"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager sends UpdateSaleOrderStatus"] = "its save sends it as the first commit's save-draft manager does, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveDraftManager sends RefreshStockSaleOrders"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveDraftManager sends UpdateSaleOrderStatus"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderUtilsManager sends OrderApprovedByCustomer"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderUtilsManager sends RefreshLinkedQuotes"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Managers.PurchaseOrder.SaleOrderToPurchaseProcessManager sends FilterPo"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -190,10 +173,8 @@ public class MessageTests
         ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel sends DocumentAttentionNeeded"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel sends HaveOpenSaleOrderChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel sends RefreshDropDownTagsOnParentView"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel registers CompanySettingsSaved"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel registers RepackingAllocationProcessed"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel sends ShipOrderSaved"] = "the first commit's NotifyChanges sends it here, as the ship order quick view does, and no screen of this program waits for it",
-        ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel registers AddedOrUpdatedTransferOrder = AddOrUpdateTransferOrder"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.TransactionPanel.AcknowledgementInfoViewModel sends SaleOrderIsApproved"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransactionPanel.AcknowledgementInfoViewModel sends SaleOrderIsRejected"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransferOrder.Edit.ActionsManager.TransferOrderActionsManagerPanelViewModel sends TransferOrder_Refresh"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -205,7 +186,6 @@ public class MessageTests
         ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends SetTransferOrderAsProcessed"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends TransferOrderDetail_OnShowItemReceipt"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends TransferOrderLoaded"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.TransferOrder.List.TransferOrderListViewModel sends ItemReceiptCreated"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransferOrder.List.TransferOrderListViewModel sends UnConfirmedMessageDialog"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.UserTask.List.UserTaskGroupViewModel sends EntityModified"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.UserTask.UserTaskCompletionCoordinator sends ReloadCollectionAndSetFocus"] = "the first commit sends it here, and no screen of this program waits for it",
@@ -222,6 +202,7 @@ public class MessageTests
     /// </summary>
     private static readonly Dictionary<string, string> NotMetYet = new()
     {
+        ["OMS.ViewModels.ViewService sends ScanItemsCompleted with Boolean"] = "the barcode scanner's on/off state, which no screen listens for (the scanner is a device outside the program; the pick order editor waits under this name for the scanned items)",
         ["OMS.Utils.Helpers.Messenger.Messenger sends ScreenResult"] = "a result that a screen hands to its opener as a message, which no opener waits for (Bulk Create Pallets' saved pallets; the item receipt's bulk receive reads the dialog's own result instead)",
     };
 
@@ -230,31 +211,41 @@ public class MessageTests
     {
         var (sent, registered) = Messages();
         Assert.Contains(sent, message => message.Value == (long)EventMessageTypes.ScreenResult);
-        var failures = new SortedSet<string>();
-        foreach (var (ends, other, verb) in new[] { (sent, registered, "sends"), (registered, sent, "registers") })
+        var failing = new SortedDictionary<string, string>();
+        foreach (var (ends, other, verb, noun) in new[] { (sent, registered, "sends", "registers"), (registered, sent, "registers", "sends") })
         {
-            var values = other.Select(message => message.Value).ToHashSet();
-            failures.UnionWith(ends.Where(message => !values.Contains(message.Value)).Select(message => $"{message.Type} {verb} {Names(message.Value)}")
-                .Where(key => !FirstCommit.ContainsKey(key) && !NotMetYet.ContainsKey(key)));
+            foreach (var message in ends)
+            {
+                var payloads = other.Where(end => end.Value == message.Value).Select(end => end.Payload).ToList();
+                if (!payloads.Any(payload => payload == null || message.Payload == null || payload == message.Payload))
+                {
+                    failing.TryAdd($"{message.Type} {verb} {Names(message.Value)}" + (payloads.Count == 0 ? "" : $" with {message.Payload}"), payloads.Count == 0 ? $", which nothing {noun}"
+                        : $", which nothing {noun} with it ({string.Join(", ", payloads.Distinct().Order())}): Messenger.Send reaches only the handlers of the type sent");
+                }
+            }
         }
 
-        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Select(key => key + (key.Contains(" sends ") ? ", which nothing registers" : ", which nothing sends"))));
+        var failures = failing.Where(fault => !FirstCommit.ContainsKey(fault.Key) && !NotMetYet.ContainsKey(fault.Key)).Select(fault => fault.Key + fault.Value)
+            .Concat(FirstCommit.Keys.Concat(NotMetYet.Keys).Where(key => !failing.ContainsKey(key)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
     /// <summary>The names of a value (several where the enum gives it another name).</summary>
     private static string Names(long value) => string.Join(" = ", Enum.GetNames<EventMessageTypes>().Where(name => (long)Enum.Parse<EventMessageTypes>(name) == value));
 
     /// <summary>
-    /// The values sent and registered, each with the name of the outermost type whose code hands it on. A method that
-    /// hands an EventMessageTypes parameter on to Messenger's Send, Notify or Register (or to such a method) is followed
-    /// from its callers; a getter that returns a constant gives that constant; a value the IL does not show is left out.
+    /// The values sent and registered, each with the name of the outermost type whose code hands it on, and the payload's
+    /// type (Send&lt;T&gt;'s or Register&lt;T&gt;'s T; Object for Send without one; null where the IL does not show it): Messenger.Send
+    /// reaches only the handlers registered for the type it sends. A method that hands an EventMessageTypes parameter on to
+    /// Messenger's Send, Notify or Register (or to such a method) is followed from its callers; a getter that returns a
+    /// constant gives that constant; each value of a conditional counts; a value the IL does not show is left out.
     /// </summary>
-    private static (List<(string Type, long Value)> Sent, List<(string Type, long Value)> Registered) Messages()
+    private static (List<(string Type, long Value, string? Payload)> Sent, List<(string Type, long Value, string? Payload)> Registered) Messages()
     {
         var assemblies = Directory.GetFiles(AppContext.BaseDirectory, "*.dll").Select(Path.GetFileName).OfType<string>().Where(name => name == "OMS.Utils.dll" || Uses(name)).ToList();
         // Each call that hands on an EventMessageTypes argument: the callee (its type, name and parameter count), the
-        // argument's slot in the callee (0 is this), and the argument: a constant, or a slot of the caller.
-        var handed = new List<(string Callee, int Slot, object? Value, string Caller, string Type)>();
+        // argument's slot in the callee (0 is this), and the argument: a constant, or a slot of the caller; and the call's type arguments.
+        var handed = new List<(string Callee, int Slot, object? Value, string Caller, string Type, string[] Arguments)>();
         var (made, used) = (new HashSet<string>(), new HashSet<string>());
         var messageTypes = new Dictionary<string, long>();
         foreach (var assembly in assemblies)
@@ -298,7 +289,8 @@ public class MessageTests
                         {
                             if (signature.ParameterTypes[parameter] == "EventMessageTypes")
                             {
-                                handed.Add((key, parameter + (signature.Header.IsInstance ? 1 : 0), popped[popped.Count - signature.ParameterTypes.Length + parameter], caller, outer));
+                                handed.AddRange(MethodCalls.Values(popped[popped.Count - signature.ParameterTypes.Length + parameter])
+                                    .Select(value => (key, parameter + (signature.Header.IsInstance ? 1 : 0), value, caller, outer, calls.TypeArguments(token))));
                             }
                         }
                     }
@@ -306,28 +298,32 @@ public class MessageTests
             }
         }
 
-        // Messenger's own Send and Register, then each method that hands its parameter on to one of them, however deep.
-        var ends = new Dictionary<(string Callee, int Slot), bool>();
+        // Messenger's own Send and Register (their payload their T, or Object), then each method that hands its parameter on
+        // to one of them, however deep (its payload the type its call gives, or, as "!!0", a type argument of its own).
+        var ends = new Dictionary<(string Callee, int Slot), (bool Send, string Payload)>();
         foreach (var call in handed.Where(call => call.Callee.StartsWith(Messenger + ".Send(") || call.Callee.StartsWith(Messenger + ".Register(")))
         {
-            ends[(call.Callee, call.Slot)] = call.Callee.StartsWith(Messenger + ".Send(");
+            ends[(call.Callee, call.Slot)] = (call.Callee.StartsWith(Messenger + ".Send("), call.Arguments.Length > 0 ? "!!0" : "Object");
         }
 
+        string Payload(string payload, string[] arguments) => payload.StartsWith("!!") && int.Parse(payload[2..]) < arguments.Length ? arguments[int.Parse(payload[2..])] : payload;
         for (var grown = true; grown;)
         {
             grown = false;
             foreach (var call in handed.Where(call => call.Value is Slot && ends.ContainsKey((call.Callee, call.Slot))))
             {
-                grown |= ends.TryAdd((call.Caller, ((Slot)call.Value!).Index), ends[(call.Callee, call.Slot)]);
+                var end = ends[(call.Callee, call.Slot)];
+                grown |= ends.TryAdd((call.Caller, ((Slot)call.Value!).Index), (end.Send, Payload(end.Payload, call.Arguments)));
             }
         }
 
         // A constant that Messenger's own code sends counts where some other code calls the method that holds it.
         var found = handed.Where(call => call.Value is long && ends.ContainsKey((call.Callee, call.Slot)) && (call.Type != Messenger || used.Contains(call.Caller)))
-            .Select(call => (Send: ends[(call.Callee, call.Slot)], call.Type, Value: (long)call.Value!)).ToList();
-        var sent = found.Where(call => call.Send).Select(call => (call.Type, call.Value))
-            .Concat(messageTypes.Where(message => made.Contains(message.Key)).Select(message => (message.Key, message.Value))).Distinct().ToList();
-        return (sent, found.Where(call => !call.Send).Select(call => (call.Type, call.Value)).Distinct().ToList());
+            .Select(call => (End: ends[(call.Callee, call.Slot)], call.Type, Value: (long)call.Value!, call.Arguments))
+            .Select(call => (call.End.Send, call.Type, call.Value, Payload: Payload(call.End.Payload, call.Arguments) is var payload && payload != "" && !payload.StartsWith("!!") ? payload : null)).ToList();
+        var sent = found.Where(call => call.Send).Select(call => (call.Type, call.Value, call.Payload))
+            .Concat(messageTypes.Where(message => made.Contains(message.Key)).Select(message => (message.Key, message.Value, message.Key.Contains('`') ? null : message.Key.Split('.', '+')[^1]))).Distinct().ToList();
+        return (sent, found.Where(call => !call.Send).Select(call => (call.Type, call.Value, call.Payload)).Distinct().ToList());
     }
 
     /// <summary>A method's key: its type's full name, its name and its parameters' types.</summary>

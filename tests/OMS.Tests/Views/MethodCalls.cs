@@ -191,6 +191,10 @@ internal sealed class MethodCalls : IDisposable
         };
     }
 
+    /// <summary>The type arguments of the generic method's instance that a call's token names (one of the calling method's own as "!!0"); none for another.</summary>
+    public string[] TypeArguments(int token) => MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodSpecification } handle
+        ? [.. Reader.GetMethodSpecification((MethodSpecificationHandle)handle).DecodeSignature(new ShortNames("!!"), null)] : [];
+
     /// <summary>The methods that a getter of the class chain loads as delegates (ldftn), in order: a command's execute, then its can-execute.</summary>
     public List<MethodDefinitionHandle> Delegates(TypeDefinitionHandle own, string getter) =>
         Named(own, getter).SelectMany(method => Instructions(method)
@@ -366,7 +370,10 @@ internal sealed class MethodCalls : IDisposable
             if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli && Callee(token) is var callee && methods.Contains(callee.Name)
                 && Signature(callee.Method) is var signature && signature.ParameterTypes.FirstOrDefault() == parameterType)
             {
-                yield return popped[^signature.ParameterTypes.Length];
+                foreach (var value in Values(popped[^signature.ParameterTypes.Length]))
+                {
+                    yield return value;
+                }
             }
         }
     }
@@ -375,11 +382,18 @@ internal sealed class MethodCalls : IDisposable
     public object? Constant(OpCode code, int token) => code == OpCodes.Ldstr ? Reader.GetUserString(MetadataTokens.UserStringHandle(token))
         : code.Name == "ldc.i4.m1" ? -1L : code.Name is "ldc.i4" or "ldc.i4.s" ? (long)token : code.Name!.StartsWith("ldc.i4.") ? (long)(code.Name[^1] - '0') : null;
 
+    /// <summary>The values that branches joining hold at one place of the stack (cond ? First : Second), as Walk pushes them.</summary>
+    public sealed record Either(object? First, object? Second);
+
+    /// <summary>The values a value of Walk's stack stands for: each of an Either's, or the value itself.</summary>
+    public static IEnumerable<object?> Values(object? value) => value is Either either ? Values(either.First).Concat(Values(either.Second)) : [value];
+
     /// <summary>
     /// Follows a body's IL with the values on its stack: yields each instruction with the values it pops (the deepest
     /// first; those the walk does not know as null), then pushes the value that push gives for it, or, where it loads a
     /// local or an argument, the value last stored there (the arguments start as given). A branch target starts from the
-    /// stack at the branch; after a jump, from an empty one where no branch leads.
+    /// stack at the branch (where several branches lead, or the code before it runs on into it, a place whose values
+    /// differ holds an Either of them); after a jump, from an empty one where no branch leads.
     /// </summary>
     public IEnumerable<(OpCode Code, int Token, List<object?> Popped)> Walk(MethodDefinitionHandle body, Func<OpCode, int, List<object?>, object?> push,
         IEnumerable<object?> arguments)
@@ -390,7 +404,7 @@ internal sealed class MethodCalls : IDisposable
         {
             if (jumped || states.ContainsKey(start))
             {
-                stack = states.TryGetValue(start, out var state) ? [.. state] : jumped ? [] : stack;
+                stack = states.TryGetValue(start, out var state) ? (jumped ? [.. state] : Join(state, stack)) : jumped ? [] : stack;
             }
 
             var (pops, pushes) = Stack(code, token);
@@ -408,12 +422,16 @@ internal sealed class MethodCalls : IDisposable
             stack.AddRange(Enumerable.Repeat(slot.Success ? slots.GetValueOrDefault(key) : push(code, token, popped), pushes));
             if (code.OperandType is OperandType.InlineBrTarget or OperandType.ShortInlineBrTarget)
             {
-                states.TryAdd(end + token, [.. stack]);
+                states[end + token] = states.TryGetValue(end + token, out var reached) ? Join(reached, stack) : [.. stack];
             }
 
             (start, jumped) = (end, code.FlowControl is FlowControl.Branch or FlowControl.Return or FlowControl.Throw);
         }
     }
+
+    /// <summary>Two stacks that branches bring to one place, as one: an Either where their values differ (the first's where their depths do).</summary>
+    private static List<object?> Join(List<object?> first, List<object?> second) =>
+        first.Count != second.Count ? [.. first] : first.Zip(second, (a, b) => Equals(a, b) ? a : new Either(a, b)).ToList();
 
     /// <summary>The values an instruction pops and pushes: a call's by its method's signature, another's by its opcode.</summary>
     public (int Pops, int Pushes) Stack(OpCode code, int token)
@@ -478,7 +496,7 @@ internal sealed class MethodCalls : IDisposable
     }
 
     /// <summary>Names the types of a signature: a class by its name (a generic one's with its arguments), a primitive by its code.</summary>
-    private sealed class ShortNames : ISignatureTypeProvider<string, object?>
+    private sealed class ShortNames(string? parameter = null) : ISignatureTypeProvider<string, object?>
     {
         public static readonly ShortNames Instance = new();
 
@@ -493,7 +511,7 @@ internal sealed class MethodCalls : IDisposable
         public string GetPinnedType(string elementType) => elementType;
         public string GetModifiedType(string modifier, string unmodifiedType, bool isRequired) => unmodifiedType;
         public string GetGenericInstantiation(string genericType, ImmutableArray<string> typeArguments) => $"{genericType}<{string.Join(",", typeArguments)}>";
-        public string GetGenericMethodParameter(object? genericContext, int index) => "";
+        public string GetGenericMethodParameter(object? genericContext, int index) => parameter == null ? "" : parameter + index;
         public string GetGenericTypeParameter(object? genericContext, int index) => "";
         public string GetFunctionPointerType(MethodSignature<string> signature) => "";
     }

@@ -42,21 +42,27 @@ public class PanelPlacementTests
     /// A placed panel shows what it loads: a property that the view of a panel (a DetailedPanelViewModel) binds and that
     /// its Show, InitData or LoadData (with what they run of its class chain) writes, through its setter or into the field
     /// its getter returns, raises its change, in its setter or on that path (as MethodCalls.Raises reads it; or that path
-    /// raises every property after the write, followed in order through the methods it runs).
+    /// raises every property after the write, followed in order through the methods it runs). So does a view model that a
+    /// panel's view nests (DataContext="{Binding Property}"), loaded through the methods of it that the panel's loads call.
     /// </summary>
     [Fact]
     public void A_panel_raises_the_change_of_what_its_view_binds_when_it_loads()
     {
         using var views = new ViewBindings();
         var failures = new SortedSet<string>();
-        foreach (var assembly in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "DetailedPanelViewModel")).GroupBy(entry => Path.GetFileName(entry.Key.Assembly.Location)))
+        var panels = views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "DetailedPanelViewModel")).Select(entry => (Panel: entry.Key, Loader: entry.Key)).ToList();
+        panels.AddRange(panels.Where(entry => views.Nests.ContainsKey(entry.Panel)).SelectMany(entry => views.Nests[entry.Panel].Paths.Select(path => (Panel: ViewBindings.PathType(entry.Panel, path)!, entry.Loader)))
+            .Where(nested => nested.Panel != null && views.Bound.ContainsKey(nested.Panel) && nested.Panel.Assembly == nested.Loader.Assembly && !ViewBindings.Derives(nested.Panel, "DetailedPanelViewModel")).ToList());
+        foreach (var assembly in panels.GroupBy(entry => Path.GetFileName(entry.Panel.Assembly.Location)))
         {
             using var calls = new MethodCalls(assembly.Key);
-            foreach (var (panel, bound) in assembly)
+            foreach (var (panel, loader) in assembly)
             {
-                var handle = calls.Type(ViewBindings.Definition(panel));
+                var (handle, bound) = (calls.Type(ViewBindings.Definition(panel)), views.Bound[panel]);
                 var chain = calls.ClassChain(handle).ToHashSet();
                 var loads = new[] { "Show", "InitData", "LoadData" };
+                loads = panel == loader ? loads : loads.SelectMany(load => calls.Reached(calls.Type(ViewBindings.Definition(loader)), load))
+                    .Where(call => chain.Any(own => calls.FullName(own) == call.Type)).Select(call => call.Name).Distinct().ToArray();
                 // RaisePropertiesChanged(), or the Model setter of DetailedPanelViewModel<T>, which runs it, raises every property written before it.
                 bool RaisesAll((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is var call
                     && (call.Name == "RaisePropertiesChanged" && calls.Signature(call.Method).ParameterTypes.Length == 0 || call.Name == "set_Model" && call.Assembly == "OMS.ViewModels.Core");

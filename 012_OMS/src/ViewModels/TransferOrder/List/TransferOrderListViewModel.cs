@@ -1456,7 +1456,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                     }
                     else if (receiptModel.Status == ItemReceiptStatus.Confirmed)
                     {
-                        Messenger?.Send(EventMessageTypes.ItemReceiptCreated, receiptModel);
+                        Messenger?.Send(EventMessageTypes.ItemReceiptCreated, ModelMapper.Map(receiptModel, new ItemReceiptDto()));
                     }
 
                     return;
@@ -1490,7 +1490,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                     }
                     else if (receiptModelMultipleStores.Status == ItemReceiptStatus.Confirmed)
                     {
-                        Messenger?.Send(EventMessageTypes.ItemReceiptCreated, receiptModelMultipleStores);
+                        Messenger?.Send(EventMessageTypes.ItemReceiptCreated, createReceiptFromMultipleStoreTransferOrdersResult.ItemReceipt);
                     }
 
                     return;

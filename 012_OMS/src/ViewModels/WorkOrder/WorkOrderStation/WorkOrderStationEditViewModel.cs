@@ -99,7 +99,7 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 				Model = await _service.Add(Model);
 				// Only additions are announced, which lets open station lists refresh; edits send
 				// no message.
-				Messenger.Send(OMS.Utils.Helpers.Messenger.EventMessageTypes.AddedWorkOrderStation, Model.Id);
+				Messenger.Send(OMS.Utils.Helpers.Messenger.EventMessageTypes.AddedWorkOrderStation, Model.Id.Value);
             }
 
 			return true;

@@ -166,7 +166,7 @@ public class PosSpecialOrderRequestsListViewModel
 
         // A newly created request, or opening the PO creation dialog, triggers a full reload
         // rather than editing the list in place; the message payloads are not used.
-        Messenger.Register<IList<PurchaseOrderRequestListItemModel>>(EventMessageTypes.PurchaseOrderRequestCreated,
+        Messenger.Register<IList<long>>(EventMessageTypes.PurchaseOrderRequestCreated,
             AddNewPurchaseOrderRequests, this);
 
         Messenger.Register<IList<PurchaseOrderRequestListItemViewModel>>(EventMessageTypes.OpenPoCreationDialog,
@@ -232,7 +232,7 @@ public class PosSpecialOrderRequestsListViewModel
         await RefreshData();
     }
 
-    private void AddNewPurchaseOrderRequests(IList<PurchaseOrderRequestListItemModel> requests)
+    private void AddNewPurchaseOrderRequests(IList<long> requests)
     {
         // Fire-and-forget: the messenger callback is synchronous, so the refresh is not awaited.
         RefreshData().Forget();

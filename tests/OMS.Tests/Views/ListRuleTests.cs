@@ -215,6 +215,7 @@ public class ListRuleTests
         ["PaymentsSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PickOrderListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PosSpecialOrderRequestsListViewModel.SourceOrderNumber"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
+        ["PosSpecialOrderRequestsListViewModel.SelectedUser"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
         ["SalesByBrandSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByCategorySummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["SalesByColorSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
@@ -233,7 +234,8 @@ public class ListRuleTests
     /// <summary>
     /// A filter that the search sends can be set: a property of a list's or report's class chain that its search reads
     /// (ApplySearchParams, or a Build…Filter, with what they run of the chain) and that has a public setter is bound by a
-    /// view (a binding that ViewBindings resolves lands on the type that declares it; one in a template, by its name) or
+    /// view (a binding that ViewBindings resolves lands on the type that declares it; one in a template of a view of the
+    /// list, where a step of its path names it) or
     /// written by some code of the program (its setter called, or its field stored outside its setter and constructor,
     /// with a value other than null, 0 or false, as a clear of the filters writes).
     /// </summary>
@@ -243,9 +245,10 @@ public class ListRuleTests
         using var views = new ViewBindings();
         var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct()
             .Select(step => ViewBindings.Property(entry.Key, step)?.DeclaringType is { } declaring ? (ViewBindings.Definition(declaring), step) : default)).ToHashSet();
-        // A binding whose data context is not known places a filter where a step of its path names it (another source's path too).
-        var named = views.Unresolved.Select(binding => ViewBindings.PathOf(System.Text.RegularExpressions.Regex.Replace(binding.Binding, @"\b(ElementName|RelativeSource|Source)\s*=\s*(\{[^}]*\}|[^,}]*)", "")))
-            .SelectMany(path => System.Text.RegularExpressions.Regex.Matches(path ?? "", @"\w+").Select(match => match.Value)).ToHashSet();
+        // A binding whose data context is not known places a filter in its view where a step of its path names it (another source's path too).
+        var named = views.Unresolved.Select(binding => (binding.File, Path: ViewBindings.PathOf(System.Text.RegularExpressions.Regex.Replace(binding.Binding, @"\b(ElementName|RelativeSource|Source)\s*=\s*(\{[^}]*\}|[^,}]*)", ""))))
+            .SelectMany(binding => System.Text.RegularExpressions.Regex.Matches(binding.Path ?? "", @"\w+").Select(match => (binding.File, match.Value))).ToHashSet();
+        var files = views.Bound.GroupBy(entry => ViewBindings.Definition(entry.Key)).ToDictionary(group => group.Key, group => group.SelectMany(entry => entry.Value.Select(binding => binding.File)).ToHashSet());
         var (read, written) = (new List<(string Assembly, Type Type, PropertyInfo Property)>(), new HashSet<(string Type, string Name)>());
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll" })
         {
@@ -280,8 +283,9 @@ public class ListRuleTests
             }
         }
 
-        var failing = read.Select(filter => (filter.Assembly, Key: $"{filter.Property.DeclaringType!.Name}.{filter.Property.Name}", Declaring: ViewBindings.Definition(filter.Property.DeclaringType), filter.Property.Name))
-            .Where(filter => !bound.Contains((filter.Declaring, filter.Name)) && !named.Contains(filter.Name) && !written.Contains((filter.Declaring, filter.Name))).ToList();
+        var failing = read.Select(filter => (filter.Assembly, Key: $"{filter.Property.DeclaringType!.Name}.{filter.Property.Name}", Declaring: ViewBindings.Definition(filter.Property.DeclaringType), filter.Property.Name,
+                Files: files.GetValueOrDefault(ViewBindings.Definition(filter.Type)) ?? []))
+            .Where(filter => !bound.Contains((filter.Declaring, filter.Name)) && !filter.Files.Any(file => named.Contains((file, filter.Name))) && !written.Contains((filter.Declaring, filter.Name))).ToList();
         var failures = failing.Where(filter => !FirstCommitFilters.ContainsKey(filter.Key))
             .Select(filter => $"{filter.Assembly}: {filter.Key} is sent by the search, and no view binds it and no code writes it")
             .Concat(FirstCommitFilters.Keys.Except(failing.Select(filter => filter.Key)).Select(key => $"{key} is listed but no longer fails: drop it")).Distinct().Order().ToList();

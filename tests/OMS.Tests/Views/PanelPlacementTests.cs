@@ -65,7 +65,7 @@ public class PanelPlacementTests
                     .Where(call => chain.Any(own => calls.FullName(own) == call.Type)).Select(call => call.Name).Distinct().ToArray();
                 // RaisePropertiesChanged(), or the Model setter of DetailedPanelViewModel<T>, which runs it, raises every property written before it.
                 bool RaisesAll((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is var call
-                    && (call.Name == "RaisePropertiesChanged" && calls.Signature(call.Method).ParameterTypes.Length == 0 || call.Name == "set_Model" && call.Assembly == "OMS.ViewModels.Core");
+                    && (call.Name == "RaisePropertiesChanged" && calls.Signature(call.Method).ParameterTypes.Length == 0 || call.Name == "set_Model" && call.Assembly == "OMS.ViewModels.Core" && calls.FullName(call.Parent).EndsWith(".DetailedPanelViewModel`1"));
                 foreach (var name in bound.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct())
                 {
                     var field = calls.GetterField(handle, name);

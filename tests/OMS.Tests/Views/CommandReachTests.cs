@@ -55,11 +55,9 @@ public class CommandReachTests
         ["CustomerCreditItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["CustomerCreditQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["CustomerLinkedItemViewModel.ViewItemPriceHistoryCommand"] = "the customer's Items tab's \"Open item history\" button (the list's OpenItemHistoryCommand with the selected row) shows the same customer price history of the row's item",
-        ["DepositEditItemViewPanelViewModel.OpenVendorEditFromListCommand"] = "the deposit quick view's rows carry their vendor only as VendorId and VendorName (DepositItemModel has no NameDto), so no control of the panel can hand the command the NameDto it opens",
         ["EditableListViewModel`3.AddUserTaskCommand"] = "the editable list base's AddUserTask is an empty virtual that neither of its lists (invoice consignments, vendor consignments) overrides, so a control would run nothing",
         ["EditableListViewModel`3.NewCommand"] = "the editable list base's New runs ShowEditDialog, an empty virtual that neither of its lists (invoice consignments, vendor consignments) overrides, so a control would run nothing",
         ["IAddFreightParentViewModel.AddFreightItemCommand"] = "the interface's member, implemented by SaleOrderViewModel, whose own AddFreightItemCommand the sale order items' \"Add freight item\" button runs",
-        ["IUserTaskOrderViewModel.ContextMenuOpeningCommand"] = "the interface's member: each implementing row's own command is its entry (BillListItemViewModel's, run by the bills list's \"Context menu opening\" button on the selected row, and ShipOrderListItemViewModel's)",
         ["ImportCustomersDetailedPanelViewModel.CreateCommand"] = "the customer list's import panel (CustomerListViewModel.ImportCustomersDetailedPanel), which nothing of this version shows (no Show call, unlike the vendor list's import that shows ImportVendorsDetailedPanel), so the customer list places no view for it",
         ["InventoryAdjustmentItemViewModel.QTYDifferenceFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["InventoryAdjustmentItemViewModel.ShowAddLotCommand"] = "the adjustment's \"Show add lot\" button (InventoryAdjustmentViewModel.ShowAddLotCommand) opens the add-lot dialog for the selected line, as the row's command does",
@@ -96,10 +94,8 @@ public class CommandReachTests
         ["PaymentViewModel.EditWriteOffCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["PickOrderItemViewModel.PickedQtyFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PointOfSaleAcceptPaymentDialogViewModel.ShowPaymentPartDialogCommand"] = "the POS accept-payment dialog view model, which no view shows (README: the locator property PointOfSaleAcceptPaymentDialog is read by nothing; PosAcceptPaymentDialog takes the payment panel's IPaymentPanelViewModel, whose Cash, Check and Credit card buttons open each payment part)",
-        ["PointOfSaleCustomerEditDialogPopularItemsItemViewModel.SearchUnitsOfMeasureCommand"] = "the POS customer dialog's popular items list, which nothing shows: PosCustomerPopularItemsTabControl (whose UOM cell places this lookup) sits in no tab of PosCustomerEditDialog, and no locator property or parent view model creates PointOfSaleCustomerEditDialogPopularItemsViewModel (the dialog's Item summary tab adds items to the order instead)",
         ["PointOfSaleCustomerListBaseViewModel.AddItemToOrderCommand"] = "the base's slot, which returns no command: each screen binds its override (the POS customer list's \"Add item to order\" in PosCustomerListControl, the customer-not-found dialog's \"Select\" in PosCustomerNotFoundDialog)",
         ["PointOfSaleItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
-        ["PointOfSaleItemViewModel.OpenDiscountCommand"] = "the POS line's \"Item discount\" button (OpenItemDiscountDialogCommand, same CanOpenDiscount) opens the selected line's discount in the POS discount dialog, with the admin override where the user lacks the role",
         ["PointOfSaleItemViewModel.SetCursorToScanItemFieldCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PointOfSaleShipSaleOrderDialogItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
         ["PreselectedValueItemViewModel.OpenCalculatorCommand"] = "a cell's calculator button: no view draws the cell",
@@ -109,7 +105,6 @@ public class CommandReachTests
         ["PurchaseOrderItemViewModel.LostFocusRateCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PurchaseOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PurchaseOrderQuickItemViewPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
-        ["RelatedInvoiceItemsViewModel.OpenInvoiceCommand"] = "the related invoice items panel, which nothing shows: no locator property, parent view model or opener creates RelatedInvoiceItemsViewModel",
         ["SaleOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["SaleOrderItemExpenseItemViewModel.EditSettingsCommand"] = "a line's settings cell button that no view draws",
         ["SaleOrderItemExpenseItemViewModel.LostFocusQtyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -128,11 +123,9 @@ public class CommandReachTests
         ["ShipOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ShipOrderQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["ShippingAllocationPanelViewModel.OpenConnectedObjectCommand"] = "the drop ship's shipping allocation panel, which nothing shows",
-        ["ShippingScheduleSettingsViewModel.SearchDriversByNameCommand"] = "the shipping schedule settings panel, which no view shows: ZoneEditViewModel.Settings is never created (its field stays null) and the customer editor places nothing for CustomerEditViewModel.ShippingScheduleSettings; the panel's schedule fields are read-only and a picked Driver is not written to Model.DriverId, so the lookup would feed nothing that is saved",
         ["SplitSaleOrderComparisonCustomerItemViewModel.ApplyRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["SplitSaleOrderComparisonCustomerItemViewModel.EditRateCommand"] = "an in-cell edit (open the cell's editor, apply its value) that no view draws",
         ["TransferOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
-        ["UserTaskListItemViewModel.OpenTaskCommand"] = "the task list's Edit button opens the selected task the same way (ListViewModel.EditModel hands its Id, UserTaskListViewModel.ShowEditDialog shows the task editor)",
         ["VendorCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["VendorCreditItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["VendorCreditItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -159,7 +152,7 @@ public class CommandReachTests
         }
 
         // The commands are read from the metadata, so a class whose properties' types are not here to read is checked too.
-        var failures = new SortedSet<string>();
+        var failing = new SortedDictionary<string, string>();
         foreach (var assemblyName in Assemblies)
         {
             using var calls = new MethodCalls(assemblyName);
@@ -177,15 +170,17 @@ public class CommandReachTests
                     var (command, getter) = (calls.Reader.GetString(property.Name), property.GetAccessors().Getter);
                     var key = $"{calls.Reader.GetString(type.Name)}.{command}";
                     if (command.EndsWith("Command") && !getter.IsNil && calls.Reader.GetMethodDefinition(getter).Attributes.HasFlag(MethodAttributes.Public)
-                        && !bound.Contains((name, command)) && !named.Contains(command) && !read.Contains((name, command))
-                        && !RunElsewhere.ContainsKey(key) && !NotBoundYet.ContainsKey(key))
+                        && !bound.Contains((name, command)) && !named.Contains(command) && !read.Contains((name, command)))
                     {
-                        failures.Add($"{assemblyName}: {name}.{command} is bound by no view of its type and run by no code");
+                        failing.TryAdd($"{assemblyName}: {name}.{command}", key);
                     }
                 }
             }
         }
 
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(fault => !RunElsewhere.ContainsKey(fault.Value) && !NotBoundYet.ContainsKey(fault.Value)).Select(fault => $"{fault.Key} is bound by no view of its type and run by no code")
+            .Concat(RunElsewhere.Keys.Concat(NotBoundYet.Keys).Except(failing.Values).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -566,6 +566,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
         // must refresh them and the order's commands.
         ParentViewModel?.RaisePropertyChanged(() => ParentViewModel.TotalPalletsCalculated);
         ParentViewModel?.RaisePropertyChanged(() => ParentViewModel.TotalCasesCalculated);
+        ParentViewModel?.RefreshDeliveryTotals();
         ParentViewModel?.RaiseCanExecuteChanged();
     }
 

@@ -86,7 +86,7 @@ public partial class ShipOrderViewModel
         }
     }
 
-    private void RefreshDeliveryTotals()
+    public void RefreshDeliveryTotals()
     {
         var totalsModel = TransactionPanel?.DeliveryTotals;
         // Does nothing until both the totals panel and the lines exist, so calls during loading

@@ -31,6 +31,7 @@ using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.UnitOfMeasure.Models.Enums;
+using OMS.UserControls.Items.Dialogs;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
@@ -556,6 +557,12 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
 
     private async Task OpenSearchItemsDialogAsync()
     {
+        ViewParams["Warehouse"] = GetWarehouseId();
+        var item = await NavigationManager.ShowDialogControl<object, SellingItemModel, ItemNotFoundDialog>();
+        if (item != null)
+        {
+            await SetItemAsync(item);
+        }
     }
 
     private void ViewLogs()

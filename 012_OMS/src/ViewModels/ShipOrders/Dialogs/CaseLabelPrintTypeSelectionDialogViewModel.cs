@@ -35,7 +35,7 @@ public class CaseLabelPrintTypeSelectionDialogViewModel : EditViewModel
 
     private void SaveDialog(BaseDialogContent? dialog)
     {
-        // True only for Single; every other print type yields false.
-        dialog?.DialogContainer.SetResult(CaseLabelPrintType == CaseLabelPrintType.Single ? true : false);
+        // True for the blind print types (BlindPrint and Single); RegularPrint yields false.
+        dialog?.DialogContainer.SetResult(CaseLabelPrintType is CaseLabelPrintType.BlindPrint or CaseLabelPrintType.Single);
     }
 }

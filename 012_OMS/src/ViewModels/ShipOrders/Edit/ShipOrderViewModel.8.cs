@@ -622,6 +622,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         public bool UseFreight
         {
             get { return _useFreight; }
+            set => SetProperty(() => UseFreight, ref _useFreight, value);
         }
 
         public bool EnableCasesForShipOrder

@@ -100,6 +100,7 @@ public class ShipOrderInitManager : BaseViewModelManager<ShipOrderViewModel>
             viewModel.AddressValidationSettingsRule = settings.SaleOrderShipToSettings;
             viewModel.ContactCardRequiredOnAddressPopup = settings.ContactCardRequiredOnSaleOrderAddressPopup;
             viewModel.UseCases = settings.CustomerUseCases;
+            viewModel.UseFreight = settings.EnableShipOrderFreightPanel;
             viewModel.EnableCasesForShipOrder = settings.EnableCasesForShipOrder;
             viewModel.HideCasesLabelsOnShipOrder = settings.HideCasesLabelsOnShipOrder;
             viewModel.ShowServiceItemOnPackingSlipPdfAndFreight = settings.ShowServiceItemOnPackingSlipPdfAndFreight;

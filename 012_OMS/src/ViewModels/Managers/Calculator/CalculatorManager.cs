@@ -23,7 +23,8 @@ namespace OMS.ViewModels.Managers.Calculator
         /// </summary>
         public async Task<decimal?> OpenAmountCalculatorDialog(KeyEventArgs args, decimal? amount, bool showAsQty = false)
         {
-            if (args.Key != Key.OemPlus && args.Key != Key.Add)
+            // A calculator button hands no key and opens the calculator as the + key does.
+            if (args != null && args.Key != Key.OemPlus && args.Key != Key.Add)
             {
                 return amount;
             }

@@ -205,7 +205,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             if (result is not null)
             {
                 _percent = result.Percent;
-                Model.Amount = result.Amount;
+                Amount = result.Amount;
             }
         }
 

@@ -121,6 +121,11 @@ public class OpportunitiesListItemViewModel : BaseViewModel, IBaseListItemModel
 
 	private void OpenLinkedOrder(INameModel model)
 	{
+		if (model == null)
+		{
+			return;
+		}
+
 		// Each linked order carries its own business object type, so a link can open any kind of
 		// transaction, not only a purchase order.
 		_transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);

@@ -56,9 +56,9 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 
 		public WorkOrderTemplateType Type => _type;
 
-		public string Name { get => _name; set => _name = value; }
+		public string Name { get => _name; set => SetProperty(() => Name, ref _name, value); }
 
-		public AssemblyJobListDto AssemblyJob { get => _assemblyJob; set => _assemblyJob = value; }
+		public AssemblyJobListDto AssemblyJob { get => _assemblyJob; set => SetProperty(() => AssemblyJob, ref _assemblyJob, value); }
 
 		#endregion
 

@@ -613,6 +613,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             }
 
             IsNew = false;
+            NavigationManager.ReloadData(this);
 
             return true;
         }

@@ -684,6 +684,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                     await _shipOrderService.ResendShippedMessage(new List<long> { id });
                 }
 
+                NavigationManager.ReloadData(this);
                 return true;
             }
             finally

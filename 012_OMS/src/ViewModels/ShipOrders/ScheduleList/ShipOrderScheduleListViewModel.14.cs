@@ -220,6 +220,10 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             ScheduleOrderDetailedPanel.Saved += ScheduleOrderDetailedPanel_Saved;
             SplitShipOrderListByItemsDetailedPanelViewModel.Saved += SplitShipOrderListByItemsDetailedPanelViewModel_Saved;
             SaleOrderListViewItemsPanelViewModel.Saved += SaleOrderListViewItemsPanelViewModelOnSaved;
+            ShipOrderQuickViewDetailedPanel.Saved += ShipOrderQuickViewSaved;
+            CustomerCreditQuickViewDetailedPanel.Saved += ShipOrderQuickViewSaved;
+            PurchaseOrderQuickViewDetailedPanel.Saved += ShipOrderQuickViewSaved;
+            VendorCreditQuickViewDetailedPanel.Saved += ShipOrderQuickViewSaved;
             // The shared items panel is switched to its ship-order mode, because it lists ship
             // order items on this screen.
             SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.ShipOrderListViewItems;

@@ -95,12 +95,10 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 			if (Id.HasValue)
 				Model = await _service.Edit(Model);
 			else
-			{
 				Model = await _service.Add(Model);
-				// Only additions are announced, which lets open station lists refresh; edits send
-				// no message.
-				Messenger.Send(OMS.Utils.Helpers.Messenger.EventMessageTypes.AddedWorkOrderStation, Model.Id.Value);
-            }
+
+			// Additions and edits are announced, which lets open station lists refresh.
+			Messenger.Send(OMS.Utils.Helpers.Messenger.EventMessageTypes.AddedWorkOrderStation, Model.Id.Value);
 
 			return true;
 		}

@@ -223,10 +223,10 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
 
     private async Task AddLandedCost()
     {
-        // The marked ids come through ViewParams under MarkedItemIds. Only the first id of each
+        // The ticked rows' ids are asked for. Only the first id of each
         // returned request is passed to the landed cost panel, so with two requests carrying ids
         // [5, 6] and [9], the panel receives [5, 9].
-        var ids = ViewParams.Get<IList<long>>("MarkedItemIds");
+        var ids = Items.Where(x => x.Selected).SelectMany(x => x.Ids).ToList();
         var list = await _productionRequestService.GetListDto(ids);
         var model = new LandedCostProductionInfoDetailedModel
         {

@@ -41,13 +41,13 @@ public abstract class BaseReportViewModel<TModel, TFilter, TListItemModel> : Lis
 
     #region Properties
         private ObservableRangeCollection<DynamicDictionaryItemDto> _sizes;
-        public ObservableRangeCollection<DynamicDictionaryItemDto> Sizes { get => _sizes; set => _sizes = value; }
+        public ObservableRangeCollection<DynamicDictionaryItemDto> Sizes { get => _sizes; set => SetProperty(() => Sizes, ref _sizes, value); }
 
         private List<DynamicDictionaryItemDto> _selectedSizes;
-        public List<DynamicDictionaryItemDto> SelectedSizes { get => _selectedSizes; set => _selectedSizes = value; }
+        public List<DynamicDictionaryItemDto> SelectedSizes { get => _selectedSizes; set => SetProperty(() => SelectedSizes, ref _selectedSizes, value); }
 
         private bool _includeAllSizes;
-        public bool IncludeAllSizes { get => _includeAllSizes; set => _includeAllSizes = value; }
+        public bool IncludeAllSizes { get => _includeAllSizes; set => SetProperty(() => IncludeAllSizes, ref _includeAllSizes, value); }
 
         private string _sizeDictionaryName;
         public string SizeDictionaryName { get => _sizeDictionaryName; set => _sizeDictionaryName = value; }
@@ -56,13 +56,13 @@ public abstract class BaseReportViewModel<TModel, TFilter, TListItemModel> : Lis
         public bool ShowSizeDictionary { get => _showSizeDictionary; set => _showSizeDictionary = value; }
 
         private ObservableRangeCollection<DynamicDictionaryItemDto> _colors;
-        public ObservableRangeCollection<DynamicDictionaryItemDto> Colors { get => _colors; set => _colors = value; }
+        public ObservableRangeCollection<DynamicDictionaryItemDto> Colors { get => _colors; set => SetProperty(() => Colors, ref _colors, value); }
 
         private List<DynamicDictionaryItemDto> _selectedColors;
-        public List<DynamicDictionaryItemDto> SelectedColors { get => _selectedColors; set => _selectedColors = value; }
+        public List<DynamicDictionaryItemDto> SelectedColors { get => _selectedColors; set => SetProperty(() => SelectedColors, ref _selectedColors, value); }
 
         private bool _includeAllColors;
-        public bool IncludeAllColors { get => _includeAllColors; set => _includeAllColors = value; }
+        public bool IncludeAllColors { get => _includeAllColors; set => SetProperty(() => IncludeAllColors, ref _includeAllColors, value); }
 
         private string _colorDictionaryName;
         public string ColorDictionaryName { get => _colorDictionaryName; set => _colorDictionaryName = value; }

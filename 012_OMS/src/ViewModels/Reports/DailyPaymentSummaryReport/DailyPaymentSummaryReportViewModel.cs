@@ -55,6 +55,8 @@ public class DailyPaymentSummaryReportViewModel : BaseSalesRepReportViewModel<Pa
     private decimal _total;
     private long? _initSalesRepId;
     private IList<long> _initWarehouseIds;
+    private IList<long> _initCustomerIds;
+    private IList<long> _initCustomerTypeIds;
     private bool _selectAll;
     private ObservableRangeCollection<CustomerShortDto> _customers;
     private CustomerShortDto _selectedCustomer;
@@ -137,6 +139,8 @@ public class DailyPaymentSummaryReportViewModel : BaseSalesRepReportViewModel<Pa
             // null.
             _initSalesRepId = filterParams.SalesRepIds.FirstOrDefault();
             _initWarehouseIds = filterParams.WarehouseIds;
+            _initCustomerIds = filterParams.CustomerIds;
+            _initCustomerTypeIds = filterParams.CustomerTypeIds;
         }
     }
 
@@ -157,6 +161,17 @@ public class DailyPaymentSummaryReportViewModel : BaseSalesRepReportViewModel<Pa
         });
         _customerTypes = new ObservableRangeCollection<CustomerTypeDto>(customerTypes);
         RaisePropertyChanged(nameof(CustomerTypes));
+
+        if (_initCustomerTypeIds?.Any() == true)
+        {
+            SelectedCustomerTypes = new ObservableRangeCollection<CustomerTypeDto>(
+                customerTypes.Where(x => x.Id.HasValue && _initCustomerTypeIds.Contains(x.Id.Value)));
+        }
+
+        if (_initCustomerIds?.Count > 0)
+        {
+            SelectedCustomer = await _customerService.LoadById(_initCustomerIds[0]);
+        }
 
         // The preset rep is only applied when the user may change reps. If the id is not in
         // SalesReps, FirstOrDefault yields null and a null entry is added to the selection.

@@ -160,6 +160,7 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
         private long? _initSalesRepId;
         private IList<long> _initWarehouseIds;
         private IList<long> _initChannelCustomerIds;
+        private long? _initCustomerId;
         /// <summary>
         /// Only SelectionChanged and ClearFilter set this, so SelectAll has no setter and a binding
         /// cannot change it directly.
@@ -317,6 +318,7 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
                 // Only the first sales rep of the incoming filter is kept; any others are dropped.
                 _initSalesRepId = inputFilter.SalesRepIds?.FirstOrDefault();
                 _initWarehouseIds = inputFilter.WarehouseIds;
+                _initCustomerId = inputFilter.CustomerId;
                 // The backing field is written directly, so no property change is raised during
                 // parameter set-up.
                 _includeDraft = inputFilter.IncludeDraft;
@@ -365,6 +367,11 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
                     .Select(s => s);
 
                 SelectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(selectedChannels);
+            }
+
+            if (_initCustomerId.HasValue)
+            {
+                _selectedCustomer = await _customerService.LoadById(_initCustomerId.Value);
             }
 
             // The base call runs last so that the selections made above are already in place when

@@ -824,6 +824,10 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
         if (_initModel is not null)
         {
             ExcludeInReview = _initModel.ExcludeInReview;
+            ShowCost = _initModel.ShowCost;
+            HideExcludeItems = _initModel.HideExcludeItems;
+            ExcludeChannels = _initModel.ExcludeChannels;
+            ShowCommission = _initModel.ShowCommission;
         }
 
         // Without an init model, proforma orders are excluded by default.

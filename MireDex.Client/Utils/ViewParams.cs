@@ -69,6 +69,11 @@ namespace MireDex.Client.Utils
 
         public bool HasValue<T>(string key) => TryGetValue(key, out var value) && value is T;
 
+        /// <summary>
+        /// Sets the value under the name, as the indexer does; a name already there is replaced.
+        /// </summary>
+        public new void Add(string key, object value) => base[key] = value;
+
         public void AddOrReplace(string key, object value) => base[key] = value;
 
         public void AddRange(IEnumerable<KeyValuePair<string, object>> items)

@@ -54,7 +54,7 @@ namespace OMS.ViewModels
         public bool ShowError
         {
             get { return _showError; }
-            set { _showError = value; }
+            set { SetProperty(() => ShowError, ref _showError, value); }
         }
         #endregion
         

@@ -172,6 +172,8 @@ namespace OMS.ViewModels
                 return false;
             }
 
+            NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = verifiedUser });
+
             return true;
         }
         

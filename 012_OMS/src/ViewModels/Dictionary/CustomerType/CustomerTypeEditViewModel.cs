@@ -105,7 +105,7 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
         // Whether this is an add or an update must be read before the save, because the save
         // overwrites Id with the server's key.
         var mode = Id.HasValue ? OperationMode.Update : OperationMode.Add;
-        Id = await _service.Save(Model);
+        Model.Id = Id = await _service.Save(Model);
         if (mode == OperationMode.Add)
         {
             // Only new records announce AddedNewModel; the list view reloads on CustomerTypeSaved

@@ -43,12 +43,12 @@ namespace OMS.ViewModels.Item
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(IsEmpty))]
-        public decimal? From => Model.From;
+        public decimal? From { get => Model.From; set => SetProperty(() => From, () => Model.From, Model, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(IsEmpty))]
         [GreaterOrEqualsThanValueNumericRule(Order = 2, OppositeProperty = nameof(From), ComparisonType = ComparisonType.GreaterOrEqual)]
-        public decimal? To => Model.To;
+        public decimal? To { get => Model.To; set => SetProperty(() => To, () => Model.To, Model, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         public PreselectedValueItemViewModel SelectedSet { get => _selectedSet; set => SetProperty(() => SelectedSet, ref _selectedSet, value); }

@@ -154,11 +154,19 @@ namespace OMS.ViewModels.Item
         [ServerUniqueRule(Order = 0, IsUniqueProperty = nameof(IsBarcodeUnique), ErrorMessage = "Barcode must be unique"),
          StringLengthRule(20, ErrorMessage = "Max count of characters is 20"),
          ActionRule(Action = nameof(ValidateSkuBarcode), ErrorMessageCode = "v_skuBarcodeMessage", ValidateNullValue = true)]
-        public string Barcode => Model.Barcode;
+        public string Barcode
+        {
+            get => Model.Barcode;
+            set
+            {
+                SetProperty(() => Barcode, () => Model.Barcode, Model, value);
+                ValidateBarcodeUnique();
+            }
+        }
 
         public decimal? Qty => Model.Qty;
 
-        public int? PrintQty => _printQty;
+        public int? PrintQty { get => _printQty; set => SetProperty(() => PrintQty, ref _printQty, value); }
 
         public bool ItemQtyEditing
         {
@@ -170,7 +178,7 @@ namespace OMS.ViewModels.Item
             }
         }
 
-        public decimal? ItemQty => Model.ItemQty;
+        public decimal? ItemQty { get => Model.ItemQty; set => SetProperty(() => ItemQty, () => Model.ItemQty, Model, value); }
 
         public bool LockSku { get => _lockSku; set => SetProperty(() => LockSku, ref _lockSku, value); }
 

@@ -65,7 +65,7 @@ namespace OMS.ViewModels.Item
         }
 
         [FormBuilderRequiredRule("ItemEdit.ItemClass.IsRequired")]
-        public List<NameDescriptionDto> SelectedItemClasses => Model.ItemClasses;
+        public List<NameDescriptionDto> SelectedItemClasses { get => Model.ItemClasses; set => SetProperty(() => SelectedItemClasses, () => Model.ItemClasses, Model, value); }
 
         public DiscountType ECommerceSyncStockType { get => Model.ECommerceSyncStockType; set => SetProperty(() => ECommerceSyncStockType, () => Model.ECommerceSyncStockType, Model, value); }
 

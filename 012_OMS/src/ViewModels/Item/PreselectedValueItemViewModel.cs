@@ -52,18 +52,18 @@ namespace OMS.ViewModels.Item
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [StringLengthRule(255, null, Order = 1)]
-        public string Name => Model.Name;
+        public string Name { get => Model.Name; set { SetProperty(() => Name, () => Model.Name, Model, value); UpdateByValue(Value); } }
         public string Description => Model.Description;
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(IsEmpty))]
-        public decimal? Value => Model.Coef;
+        public decimal? Value { get => Model.Coef; set { SetProperty(() => Value, () => Model.Coef, Model, value); UpdateByValue(value); } }
         public bool IsDefault => Model.IsDefault;
         public bool IsCased => Model.IsCased;
         public bool IsUsed => Model.IsUsed;
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-        public UnitOfMeasureDto SelectedSet { get => _selectedSet; set => SetProperty(() => SelectedSet, ref _selectedSet, value); }
+        public UnitOfMeasureDto SelectedSet { get => _selectedSet; set { SetProperty(() => SelectedSet, ref _selectedSet, value); UpdateBySelectedSet(value); } }
         /// <summary>
         /// A row with blank name, no value and no parent counts as empty and is exempt from the
         /// required rules.

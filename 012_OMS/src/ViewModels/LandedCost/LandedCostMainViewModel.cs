@@ -394,7 +394,7 @@ namespace OMS.ViewModels.LandedCost
                     .ToList();
 
                 InputCreditIds = _inputModel.SourceOrders?
-                    .Where(x => x.Id.HasValue && x.BusinessObjectType == BusinessObjectType.Credit)
+                    .Where(x => x.Id.HasValue && x.BusinessObjectType == BusinessObjectType.VendorCredit)
                     .Select(x => x.Id.Value)
                     .ToList();
 

@@ -103,7 +103,7 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 				// Delete and Cancel/OnHold offer the same four choices in the same order. They use
 				// different enums, so the int keys come from different enums and callers must read
 				// them against the matching enum.
-				if (actionType == ActionType.Delete)
+				if (actionType == ActionType.Delete || actionType == ActionType.DeleteDraftItem)
 				{
 					return Task.FromResult(new List<KeyValuePair<int, string>>
 					{
@@ -125,7 +125,7 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 								),
 					});
 				}
-				else if (actionType == ActionType.Cancel || actionType == ActionType.OnHold)
+				else if (actionType == ActionType.Cancel || actionType == ActionType.OnHold || actionType == ActionType.VoidOrderItem)
 				{
 					// Cancel and OnHold share the void choices, with VoidItemOnly in place of
 					// DeleteItemOnly.
@@ -173,7 +173,7 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 
 			if (poConnectedPoRequests > 0 || poConnectedSaleOrderItems > 0)
 			{
-				if (actionType == ActionType.Void)
+				if (actionType == ActionType.Void || actionType == ActionType.CancelOrder)
 				{
 					return Task.FromResult(new List<KeyValuePair<int, string>>
 					{
@@ -199,7 +199,7 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 								),
 					});
 				}
-				else if (actionType == ActionType.Close)
+				else if (actionType == ActionType.Close || actionType == ActionType.CloseOrderItem)
 				{
 					// Close returns the PurchaseOrderVoidActionType values, so its keys match the
 					// void keys. Compared with Void, it leaves out VoidPoAndDeleteOrderRequest.
@@ -228,7 +228,7 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 			{
 				// With nothing connected, Void still offers VoidPoAndDeleteOrderRequest next to
 				// the plain void. The plain void uses a fixed label in place of its display name.
-				if (actionType == ActionType.Void)
+				if (actionType == ActionType.Void || actionType == ActionType.CancelOrder)
 				{
 					return Task.FromResult(new List<KeyValuePair<int, string>>
 					{
@@ -242,7 +242,7 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 						),
 					});
 				}
-				else if (actionType == ActionType.Close)
+				else if (actionType == ActionType.Close || actionType == ActionType.CloseOrderItem)
 				{
 					// The same VoidPo key is shown as "Close PO". The label differs, but the value
 					// sent back is identical to Void's.

@@ -30,9 +30,9 @@ namespace OMS.ViewModels.Item.ItemVariation
         /// order.
         /// </summary>
         [StringLengthRule(100, Order = 0)]
-        public string Text => Model.Text;
-        public bool IsChecked => Model.IsChecked;
-        public decimal? Amount => Model.Amount;
+        public string Text { get => Model.Text; set => SetProperty(() => Text, () => Model.Text, Model, value); }
+        public bool IsChecked { get => Model.IsChecked; set => SetProperty(() => IsChecked, () => Model.IsChecked, Model, value); }
+        public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
         public ItemVariationsEditViewModel ParentViewModel
         {

@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Item.Labels
 		/// Notes longer than 25 characters fail validation.
 		/// </summary>
 		[StringLengthRule(25)]
-		public string Note => _note;
+		public string Note { get => _note; set => SetProperty(() => Note, ref _note, value); }
 
 		public decimal? Rate { get => _rate; set => SetProperty(() => Rate, ref _rate, value); }
 

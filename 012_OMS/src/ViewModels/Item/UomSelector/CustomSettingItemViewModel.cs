@@ -38,7 +38,7 @@ public class CustomSettingItemViewModel : EditViewModel<UnitOfMeasureSetMeasureI
     
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
     [NumericRangeRule(Order = 1, MaxValueOppositeProperty = nameof(StepSizeMaxValue), MinValue = 0.001, ErrorMessagePattern = "Increment should be in the range of {0} to {1}.")]
-    public decimal? StepSize => Model.StepSize;
+    public decimal? StepSize { get => Model.StepSize; set => SetProperty(() => StepSize, () => Model.StepSize, Model, value); }
 
     /// <summary>
     /// Upper bound for the step size. With From 2 and To 10 the step may be up to 8; with only To
@@ -71,7 +71,7 @@ public class CustomSettingItemViewModel : EditViewModel<UnitOfMeasureSetMeasureI
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.",
         IsDisableValidationProperty = nameof(IsEmpty))]
-    public decimal? From => Model.From;
+    public decimal? From { get => Model.From; set => SetProperty(() => From, () => Model.From, Model, value); }
     
     /// <summary>
     /// To must be at least From; an equal value is allowed.
@@ -79,12 +79,12 @@ public class CustomSettingItemViewModel : EditViewModel<UnitOfMeasureSetMeasureI
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(IsEmpty))]
     [GreaterOrEqualsThanValueNumericRule(Order = 2, OppositeProperty = nameof(From), ComparisonType = ComparisonType.GreaterOrEqual)]
-    public decimal? To => Model.To;
+    public decimal? To { get => Model.To; set => SetProperty(() => To, () => Model.To, Model, value); }
     
     #endregion
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-    public UnitOfMeasureDto SelectedMeasure => _selectedMeasure;
+    public UnitOfMeasureDto SelectedMeasure { get => _selectedMeasure; set { SetProperty(() => SelectedMeasure, ref _selectedMeasure, value); Model.UnitOfMeasureSetMeasureId = value?.Id ?? 0; } }
 
     /// <summary>
     /// True only when the measure, step and both range ends are all unset.

@@ -43,10 +43,10 @@ public class UomCalculatorItemViewModel : EditViewModel<UnitOfMeasureCalculatorI
     public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
     
     [RequiredRule]
-    public decimal? Count => Model.Count;
+    public decimal? Count { get => Model.Count; set => SetProperty(() => Count, () => Model.Count, Model, value); }
     
     [RequiredRule]
-    public UnitOfMeasureSetMeasureDto SelectedUom => Model.UnitOfMeasure;
+    public UnitOfMeasureSetMeasureDto SelectedUom { get => Model.UnitOfMeasure; set => SetProperty(() => SelectedUom, () => Model.UnitOfMeasure, Model, value); }
 
     public ObservableCollection<UnitOfMeasureSetMeasureDto> AvailableUoms { get => _availableUoms; set => SetProperty(() => AvailableUoms, ref _availableUoms, value); }
 

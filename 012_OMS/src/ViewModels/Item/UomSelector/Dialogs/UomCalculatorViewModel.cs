@@ -64,6 +64,7 @@ namespace OMS.ViewModels.Item.UomSelector.Dialogs
             {
                 _evaluatedValue = 0;
             }
+            RaisePropertyChanged(() => EvaluatedValue);
 
             // Callers that raise CanExecuteChanged themselves, or batch several updates, can pass
             // true to avoid a redundant refresh of SaveCommand.

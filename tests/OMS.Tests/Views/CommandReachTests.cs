@@ -78,7 +78,6 @@ public class CommandReachTests
         ["OrderCurrencyItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["OrderTagsViewModel.CheckEmptyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PickOrderItemViewModel.PickedQtyFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
-        ["PointOfSaleAcceptPaymentDialogViewModel.ShowPaymentPartDialogCommand"] = "the POS accept-payment dialog view model, which no view shows (README: the locator property PointOfSaleAcceptPaymentDialog is read by nothing; PosAcceptPaymentDialog takes the payment panel's IPaymentPanelViewModel, whose Cash, Check and Credit card buttons open each payment part)",
         ["PointOfSaleCustomerListBaseViewModel.AddItemToOrderCommand"] = "the base's slot, which returns no command: each screen binds its override (the POS customer list's \"Add item to order\" in PosCustomerListControl, the customer-not-found dialog's \"Select\" in PosCustomerNotFoundDialog)",
         ["PointOfSaleItemViewModel.SetCursorToScanItemFieldCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PurchaseOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",

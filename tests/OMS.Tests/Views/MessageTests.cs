@@ -145,7 +145,6 @@ public class MessageTests
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends OrderClosedOrCanceled"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshAllocationGridAfterSaleOrderUpdate"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshOrderItemGridAfterSOUpdate"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshSaleOrderList"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends ReloadEstimateInteractions"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RemoveSaleOrder"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderGroupItemsDeleted"] = "the first commit sends it here, and no screen of this program waits for it",

@@ -72,6 +72,7 @@ public class SaleOrderActionManagerInitializer : ISaleOrderActionManagerInitiali
         {
             case ActionType.DeleteOrder:
                 return await InitDeleteOrder(connectedObjects, orderStatus);
+            case ActionType.Void:
             case ActionType.VoidOrder:
                 return await InitVoidOrder(connectedObjects, orderStatus);
             case ActionType.Close:

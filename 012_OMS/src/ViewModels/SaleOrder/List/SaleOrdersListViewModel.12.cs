@@ -165,6 +165,8 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         RefreshAttentionNeededReasonCounters().Forget();
         _hotKeysService.Register(this, ApplyTagsCommand, Key.T, ModifierKeys.Control);
         base.Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsSaved, CompanySettingsUpdated, this);
+        base.Messenger.Register<long?>(EventMessageTypes.UpdateSaleOrderStatus, UpdateSaleOrder, this);
+        base.Messenger.Register<long?>(EventMessageTypes.RefreshSaleOrderList, UpdateSaleOrder, this);
         // Weak event registration, so the settings object does not keep this view model alive.
         PropertyChangedEventManager.AddHandler((INotifyPropertyChanged)_userSettings, UserSettings_PropertyChanged, string.Empty);
         if (SaleOrderListViewItemsPanelViewModel != null)

@@ -1,7 +1,9 @@
 using Microsoft.VisualStudio.Threading;
 using OMS.UserControls.Bill.DetailedPanels;
 using OMS.UserControls.CommissionSettings.DetailedPanels;
+using OMS.Controls.AttachFiles;
 using OMS.UserControls.Customer.DetailedPanels;
+using OMS.UserControls.Email.DetailedPanels;
 using OMS.UserControls.EcommerceShippingSchedule;
 using OMS.UserControls.Invoice.DetailedPanel;
 using OMS.UserControls.ItemReceipt.DetailedPanel;
@@ -107,7 +109,11 @@ namespace OMS.UserControls.Orders.SaleOrder.SaleOrderControlAggregators
                 _delayedUiInitializer.AddContent<InvoiceQuickViewDetailedPanel>(InvoiceQuickViewPanel, delay),
                 _delayedUiInitializer.AddContent<InvoiceQuickViewDetailedPanel>(NewSaleOrderInvoiceQuickViewPanel, delay),
                 _delayedUiInitializer.AddContent<ScheduleShipOrdersControl>(ScheduleShipOrdersPanel, delay),
-                _delayedUiInitializer.AddContent<ShipOrderPickItemsControl>(ShipOrderPickItemsPanel, delay)
+                _delayedUiInitializer.AddContent<ShipOrderPickItemsControl>(ShipOrderPickItemsPanel, delay),
+                _delayedUiInitializer.AddContent<SaleOrderActionsManagerDetailedPanel>(SaleOrderActionsManagerPanel, delay),
+                _delayedUiInitializer.AddContent<UnreserveSaleOrderItemsDetailedPanel>(UnreserveOrderItemsPanel, delay),
+                _delayedUiInitializer.AddContent<AttachFilesDetailedPanel>(AttachFilesPanel, delay),
+                _delayedUiInitializer.AddContent<BulkSendEmailDetailedPanel>(BulkSendEmailPanel, delay)
             );
             
             // Reached only when every panel task has completed without error.

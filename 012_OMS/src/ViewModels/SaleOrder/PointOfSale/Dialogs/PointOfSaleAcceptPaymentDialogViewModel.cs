@@ -104,7 +104,7 @@ public partial class PointOfSaleAcceptPaymentDialogViewModel : EditViewModel
     public IPaymentPanelViewModel PaymentPanel
     {
         get => _paymentPanel;
-        private set => _paymentPanel = value;
+        private set => SetProperty(() => PaymentPanel, ref _paymentPanel, value);
     }
 
     public void InitPaymentPanel(IPaymentPanelViewModel paymentPanel)

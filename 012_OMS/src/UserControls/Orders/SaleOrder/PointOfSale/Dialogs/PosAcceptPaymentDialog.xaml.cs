@@ -1,10 +1,12 @@
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 
 namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
 
 /// <summary>
-/// Accept-payment dialog of the point of sale; its callers pass the order's payment panel.
+/// Accept-payment dialog of the point of sale; its callers pass the order's payment panel, which
+/// its view model takes.
 /// </summary>
 public partial class PosAcceptPaymentDialog : BaseDialogContent<IPaymentPanelViewModel>
 {
@@ -16,12 +18,12 @@ public partial class PosAcceptPaymentDialog : BaseDialogContent<IPaymentPanelVie
     public override void Initialize(IPaymentPanelViewModel viewModel)
     {
         base.Initialize(viewModel);
-        DataContext = viewModel;
+        GetViewModel<PointOfSaleAcceptPaymentDialogViewModel>()?.InitPaymentPanel(viewModel);
     }
 
     public override async Task InitializeAsync(IPaymentPanelViewModel viewModel)
     {
         await base.InitializeAsync(viewModel);
-        DataContext = viewModel;
+        GetViewModel<PointOfSaleAcceptPaymentDialogViewModel>()?.InitPaymentPanel(viewModel);
     }
 }

@@ -146,7 +146,6 @@ public class MessageTests
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshAllocationGridAfterSaleOrderUpdate"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RefreshOrderItemGridAfterSOUpdate"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends ReloadEstimateInteractions"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends RemoveSaleOrder"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderGroupItemsDeleted"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderPrintOrPickTicket"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel sends SaleOrderStatusChanged"] = "the first commit sends it here, and no screen of this program waits for it",

@@ -167,6 +167,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         base.Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsSaved, CompanySettingsUpdated, this);
         base.Messenger.Register<long?>(EventMessageTypes.UpdateSaleOrderStatus, UpdateSaleOrder, this);
         base.Messenger.Register<long?>(EventMessageTypes.RefreshSaleOrderList, UpdateSaleOrder, this);
+        base.Messenger.Register<long?>(EventMessageTypes.RemoveSaleOrder, UpdateSaleOrder, this);
         // Weak event registration, so the settings object does not keep this view model alive.
         PropertyChangedEventManager.AddHandler((INotifyPropertyChanged)_userSettings, UserSettings_PropertyChanged, string.Empty);
         if (SaleOrderListViewItemsPanelViewModel != null)

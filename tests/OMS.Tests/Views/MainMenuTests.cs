@@ -20,13 +20,18 @@ public class MainMenuTests
         var source = Path.Combine(RepositoryRoot(), "012_OMS", "src");
         Assert.Contains("{x:Static locators:DependencyLocator.Main}", File.ReadAllText(Path.Combine(source, "MainWindow.xaml")));
 
-        var bound = XDocument.Load(Path.Combine(source, "MenuControl.xaml")).Descendants()
-            .Select(element => (string)element.Attribute("Command"))
-            .Where(binding => binding != null)
-            .Select(binding => Regex.Match(binding, @"^\{Binding (\w+)\}$").Groups[1].Value)
+        var entries = XDocument.Load(Path.Combine(source, "MenuControl.xaml")).Descendants()
+            .Where(element => element.Attribute("Command") != null)
+            .Select(element => (Header: (string)element.Attribute("Header"), Command: Regex.Match((string)element.Attribute("Command"), @"^\{Binding (\w+)\}$").Groups[1].Value))
             .ToList();
 
-        Assert.Equal(MainViewModelCommands().OrderBy(x => x), bound.OrderBy(x => x));
+        Assert.Equal(MainViewModelCommands().OrderBy(x => x), entries.Select(entry => entry.Command).OrderBy(x => x));
+
+        // Each entry's header names its command ("Currency List" binds ShowCurrencyListCommand), so two entries that swap commands fail.
+        static string Letters(string text) => Regex.Replace(text ?? "", "[^A-Za-z0-9]", "").ToLowerInvariant();
+        var misnamed = entries.Where(entry => Letters(entry.Header) != Letters(Regex.Replace(entry.Command, "^Show|Command$", "")))
+            .Select(entry => $"The menu entry \"{entry.Header}\" binds {entry.Command}").ToList();
+        Assert.False(misnamed.Count > 0, string.Join(Environment.NewLine, misnamed));
     }
 
     /// <summary>Menu commands that open another entry's screen, or not the one named like them, with the reason.</summary>
@@ -73,6 +78,67 @@ public class MainMenuTests
         Assert.Contains(commands, command => command.Key == "ShowCurrencyListCommand" && screens.Contains(command.Value));
         var failures = failing.Where(fault => !OpenedOtherwise.ContainsKey(fault.Key)).Select(fault => fault.Value)
             .Concat(OpenedOtherwise.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>NavigationExplorer methods that open a screen not named like them, with the reason.</summary>
+    private static readonly Dictionary<string, string> ScreenOtherwise = new()
+    {
+        ["ShowBrandOverview"] = "the brand overview is the CRM window (titled \"CRM\")",
+        ["ShowContainerLoadTrackingEdit"] = "ContainerLoadOrderDocumentControl nests ContainerLoadTrackingEditControl",
+        ["ShowDialogAsync"] = "ViewModelDialogControl hosts the view model handed to it as its data context",
+        ["ShowItemAvailabilityForOrderList"] = "ViewModelDialogControl hosts the order lines panel handed to it as its data context",
+        ["ShowItemEdit"] = "ItemWindow nests ItemEditControl (ItemEdit)",
+        ["ShowItemEditDialog"] = "ItemWindow nests ItemEditControl (ItemEdit)",
+        ["ShowManageReceivingDialog"] = "the receiving's pallets and lots are managed in the add lot dialog (titled \"Manage Pallets\\Lots\")",
+        ["ShowSaleOrder"] = "the sale order opens in SaleOrderDocumentWindow, whose tabs its aggregators fill; nothing opens SaleOrderWindow",
+        ["ShowSaleOrderDialog"] = "the sale order opens in SaleOrderDocumentWindow, whose tabs its aggregators fill; nothing opens SaleOrderWindow",
+        ["ShowVendorEdit"] = "VendorManagementWindow nests VendorEditControl (VendorEdit)",
+        ["ShowVendorEditDialog"] = "VendorManagementWindow nests VendorEditControl (VendorEdit)",
+    };
+
+    /// <summary>
+    /// Each NavigationExplorer method opens the screen named like it: the view type it hands to ShowMdi&lt;T&gt;,
+    /// ShowDialogContainer&lt;T&gt;, ShowDialog&lt;T&gt; or ShowDialogControl&lt;..., T&gt; (in its own body, lambdas and state
+    /// machines) is the one named like the method (ShowCurrencyList opens CurrencyListControl) where a view of that name
+    /// exists, and else shares a word of the method's name other than the generic ones.
+    /// </summary>
+    [Fact]
+    public void Each_explorer_method_opens_the_screen_named_like_it()
+    {
+        using var calls = new MethodCalls();
+        var (reader, explorer) = (calls.Reader, calls.Type("OMS.Navigation.NavigationExplorer"));
+        static string Core(string name) => Regex.Replace(name.ToLowerInvariant(), "(report)?(usercontrol|dialogcontrol|dialogwindow|control|window|dialog)$", "");
+        static string[] Words(string name) => Regex.Matches(Regex.Replace(name, "UserControl$", ""), "[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+").Select(word => word.Value.ToLowerInvariant())
+            .Except(["show", "dialog", "control", "window", "list", "edit", "mdi", "popup", "tab", "content", "document", "view", "new"]).ToArray();
+        var screens = reader.TypeDefinitions.Select(type => reader.GetString(reader.GetTypeDefinition(type).Name))
+            .Concat(reader.TypeReferences.Where(type => calls.AssemblyOf(type).StartsWith("OMS")).Select(type => reader.GetString(reader.GetTypeReference(type).Name)))
+            .Where(name => Regex.IsMatch(name, "(Control|Window|Dialog)$")).ToLookup(Core);
+        var failing = new SortedDictionary<string, string>();
+        foreach (var method in reader.GetTypeDefinition(explorer).GetMethods().Select(calls.Name).Distinct())
+        {
+            // A lambda's or state machine's body belongs to the method named in its name (<ShowX>b__0, <ShowX>d__1).
+            string Holder(MethodDefinitionHandle body) => Regex.Match(calls.Name(body), "^<([^>]+)>") is { Success: true } lambda ? lambda.Groups[1].Value
+                : Regex.Match(reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition(body).GetDeclaringType()).Name), "^<([^>]+)>d__") is { Success: true } machine
+                    ? machine.Groups[1].Value : calls.Name(body);
+            var named = Regex.Replace(method, "^Show|(Dialog|Mdi)$", "").ToLowerInvariant();
+            var wrong = calls.Bodies(explorer, method).Where(body => Holder(body) == method)
+                .SelectMany(body => calls.Instructions(body).Where(i => i.Code.FlowControl == System.Reflection.Emit.FlowControl.Call
+                    && calls.Callee(i.Token) is var callee && callee.Name.StartsWith("Show")
+                    && calls.FullName(callee.Parent) is "OMS.ViewModels.Core.Navigation.NavigationManager" or "OMS.Navigation.NavigationExplorer"))
+                .Select(i => calls.TypeArguments(i.Token).LastOrDefault()).Where(view => view != null && !view.StartsWith("!!"))
+                .Where(view => screens.Contains(named) ? !screens[named].Contains(view) : !Words(method).Any(word => Words(view!).Any(other =>
+                    word == other || word.Length >= 3 && other.Length >= 3 && (word.StartsWith(other) || other.StartsWith(word)))))
+                .Distinct().ToList();
+            if (wrong.Count > 0)
+            {
+                failing[method] = $"NavigationExplorer.{method} opens {string.Join(", ", wrong)}"
+                    + (screens.Contains(named) ? $", not {string.Join(" or ", screens[named])}" : ", a screen not named like it");
+            }
+        }
+
+        var failures = failing.Where(fault => !ScreenOtherwise.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(ScreenOtherwise.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

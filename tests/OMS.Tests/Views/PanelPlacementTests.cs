@@ -2,16 +2,17 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Xunit;
 
 namespace OMS.Tests.Views;
 
 /// <summary>
 /// Each panel that a view model shows (XPanel.Show(...), ShowAsync, ShowDialog on a property of its own or of another
-/// view model, or LoadData on a property of a panel type) is nested in a view of that view model's window with DataContext="{Binding XPanel}", as SaleOrderWindow
-/// nests its CustomerLastSoldDetailedPanelViewModel; otherwise the command runs and nothing appears. The views are read
-/// as ViewBindings reads them, from each view that takes its view model from a locator down; the calls from the IL (as
-/// MethodCalls reads it), since loading the view models needs WPF.
+/// view model, or LoadData on a property of a panel type) is nested in a view of that view model's window with DataContext="{Binding XPanel}", as the
+/// sale order's panels aggregator nests SaleOrder.ItemSummaryPanel; otherwise the command runs and nothing appears. The windows are those
+/// that are opened (Windows); the calls are read from the IL (as MethodCalls reads it), since loading the view models needs WPF.
 /// </summary>
 public class PanelPlacementTests
 {
@@ -22,17 +23,19 @@ public class PanelPlacementTests
     {
         using var views = new ViewBindings();
         var failures = new SortedSet<string>();
-        var shown = Assemblies.SelectMany(assembly => ShownPanels(views, assembly)).Distinct().ToList();
+        var shown = Assemblies.SelectMany(assembly => ShownPanels(views, assembly)).Where(call => call.Call is not "InitData" && !call.Call.StartsWith("set_"))
+            .Select(call => (call.ViewModel, call.Property, call.Panel.Name)).Distinct().ToList();
         Assert.Contains(shown, panel => panel.Property == "CustomerLastSoldDetailedPanelViewModel");
+        var nests = Windows(views);
         foreach (var (viewModel, property, panel) in shown)
         {
             // The windows of the view model itself; for a base class that no view takes, those of the classes derived from it.
             // A view model that no view takes is a matter of joining views, not of placing panels, and is left out here.
             var key = $"{viewModel.Name}.{property}";
-            var windows = views.Nests.Keys.Where(context => ViewBindings.Definition(context) == viewModel.FullName).ToList();
-            windows = windows.Count > 0 ? windows : views.Nests.Keys.Where(context => ViewBindings.Chain(context).Any(type => ViewBindings.Definition(type) == viewModel.FullName)).ToList();
-            failures.UnionWith(windows.Where(window => !views.Nests[window].Paths.Contains(property))
-                .Select(window => $"{key}: {views.Nests[window].File} ({window.Name}) nests no {panel} DataContext=\"{{Binding {property}}}\""));
+            var windows = nests.Keys.Where(context => ViewBindings.Definition(context) == viewModel.FullName).ToList();
+            windows = windows.Count > 0 ? windows : nests.Keys.Where(context => ViewBindings.Chain(context).Any(type => ViewBindings.Definition(type) == viewModel.FullName)).ToList();
+            failures.UnionWith(windows.Where(window => !nests[window].Paths.Contains(property))
+                .Select(window => $"{key}: {nests[window].File} ({window.Name}) nests no {panel} DataContext=\"{{Binding {property}}}\""));
         }
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
@@ -44,12 +47,16 @@ public class PanelPlacementTests
     /// its getter returns, raises its change, in its setter or on that path (as MethodCalls.Raises reads it; or that path
     /// raises every property after the write, followed in order through the methods it runs). So does a view model that a
     /// panel's view nests (DataContext="{Binding Property}"), loaded through the methods of it that the panel's loads call.
+    /// A bound property of a panel that its opener writes (before or after Show or InitData) raises its change in its setter,
+    /// or the panel's loads raise it, or every property.
     /// </summary>
     [Fact]
     public void A_panel_raises_the_change_of_what_its_view_binds_when_it_loads()
     {
         using var views = new ViewBindings();
         var failures = new SortedSet<string>();
+        var written = Assemblies.SelectMany(assembly => ShownPanels(views, assembly)).Where(call => call.Call.StartsWith("set_"))
+            .GroupBy(call => (ViewBindings.Definition(call.Panel), call.Call[4..])).ToDictionary(group => group.Key, group => group.First().ViewModel.Name);
         var panels = views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "DetailedPanelViewModel")).Select(entry => (Panel: entry.Key, Loader: entry.Key)).ToList();
         panels.AddRange(panels.Where(entry => views.Nests.ContainsKey(entry.Panel)).SelectMany(entry => views.Nests[entry.Panel].Paths.Select(path => (Panel: ViewBindings.PathType(entry.Panel, path)!, entry.Loader)))
             .Where(nested => nested.Panel != null && views.Bound.ContainsKey(nested.Panel) && nested.Panel.Assembly == nested.Loader.Assembly && !ViewBindings.Derives(nested.Panel, "DetailedPanelViewModel")).ToList());
@@ -100,6 +107,12 @@ public class PanelPlacementTests
                     {
                         failures.Add($"{panel.Name}.{name}: written when the panel loads, bound by {bound.First(binding => binding.Path.StartsWith(name)).File}, and no change raised");
                     }
+
+                    if (panel == loader && written.TryGetValue((ViewBindings.Definition(panel), name), out var opener) && ViewBindings.Property(panel, name) is { SetMethod: not null } writable && writable.DeclaringType?.Assembly == panel.Assembly
+                        && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name) || calls.Bodies(handle, load).SelectMany(calls.Instructions).Any(RaisesAll)))
+                    {
+                        failures.Add($"{panel.Name}.{name}: written by {opener}, which opens the panel, bound by {bound.First(binding => binding.Path.StartsWith(name)).File}, and no change raised");
+                    }
                 }
             }
         }
@@ -108,15 +121,207 @@ public class PanelPlacementTests
     }
 
     /// <summary>
-    /// The panels that the assembly's code shows: each Show, ShowAsync or ShowDialog call whose receiver is the last
-    /// property read before it of a type that declares that method, as the view model whose property it is (the calling
-    /// class where the property is its own or inherited) and the property's name.
+    /// A panel property that a view of an opened window nests, or whose Show, ShowAsync, ShowDialog, LoadData or InitData the code
+    /// calls, is assigned somewhere: its setter is called, or the field its getter returns is stored by another method (a getter
+    /// that computes its panel counts as assigned); otherwise the view shows nothing and the call throws on a null.
     /// </summary>
-    private static IEnumerable<(Type ViewModel, string Property, string Panel)> ShownPanels(ViewBindings views, string assemblyName)
+    [Fact]
+    public void A_panel_that_is_shown_or_nested_is_assigned()
+    {
+        using var views = new ViewBindings();
+        var panels = Assemblies.SelectMany(assembly => ShownPanels(views, assembly)).Where(call => !call.Call.StartsWith("set_")).Select(call => (call.ViewModel, call.Property)).ToHashSet();
+        panels.UnionWith(Windows(views).SelectMany(window => window.Value.Paths.Where(path => Regex.IsMatch(path, @"^\w+$") && ViewBindings.PathType(window.Key, path) is { } type
+            && ViewBindings.Derives(type, "DetailedPanelViewModel")).Select(path => (window.Key, path))));
+        var set = new HashSet<(string Type, string Name)>();
+        foreach (var assembly in Assemblies.Append("OMS.ViewModels.Core.dll"))
+        {
+            using var calls = new MethodCalls(assembly);
+            set.UnionWith(calls.Reader.MethodDefinitions.SelectMany(calls.Calls).Where(call => call.Name.StartsWith("set_")).Select(call => (calls.FullName(call.Parent), call.Name[4..])));
+        }
+
+        var failing = new SortedSet<string>();
+        foreach (var group in panels.Select(panel => (panel.ViewModel, Property: ViewBindings.Property(panel.ViewModel, panel.Property)!)).Where(panel => panel.Property?.DeclaringType != null)
+            .GroupBy(panel => panel.Property.DeclaringType!.Assembly.GetName().Name + ".dll").Where(group => File.Exists(Path.Combine(AppContext.BaseDirectory, group.Key))))
+        {
+            using var calls = new MethodCalls(group.Key);
+            foreach (var (viewModel, property) in group)
+            {
+                var field = calls.GetterField(calls.Type(ViewBindings.Definition(property.DeclaringType!)), property.Name);
+                if (!field.IsNil && !ViewBindings.Chain(viewModel).Any(type => set.Contains((ViewBindings.Definition(type), property.Name))) && calls.Writers(field).All(writer => writer == "set_" + property.Name))
+                {
+                    failing.Add($"{viewModel.Name}.{property.Name}");
+                }
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Except(NotAssignedYet.Keys).Select(key => $"{key}: shown or nested as a panel, and assigned nowhere")
+            .Concat(NotAssignedYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Panels that nothing assigns yet, as "ViewModel.Property", with what the user meets (README, "Known limitations").</summary>
+    private static readonly Dictionary<string, string> NotAssignedYet = new()
+    {
+        ["ContainerLoadTrackingViewModel.AttachFilesList"] = "the container load editor's constructor takes none of its four panels (first commit): its attachments panel stays null",
+        ["ContainerLoadTrackingViewModel.ItemQuickViewDetailedPanel"] = "the container load editor's constructor takes none of its four panels (first commit): a line's item quick view stays null",
+        ["ContainerLoadTrackingViewModel.LandedCostInfoDetailedPanelViewModel"] = "the container load editor's constructor takes none of its four panels (first commit): its landed cost info panel stays null",
+        ["ContainerLoadTrackingViewModel.LinkPurchaseOrderItemsToContainerLoadOrder"] = "the container load editor's constructor takes none of its four panels (first commit): its link purchase order items panel stays null",
+    };
+
+    /// <summary>
+    /// A panel's InitData handed an id (it reads its parameter as a long) or its LoadData that takes one reaches a server call
+    /// (of OMS.Remote), itself or through what it runs of its class chain, as an editor opened with an id loads its record.
+    /// </summary>
+    [Fact]
+    public void A_panel_handed_an_id_loads_from_the_server()
+    {
+        using var context = ViewJoinTests.MetadataContext();
+        var failures = new SortedSet<string>();
+        foreach (var assembly in Assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            bool IsId(EntityHandle type) => type.Kind == HandleKind.TypeReference ? calls.FullName(type) == "System.Int64"
+                : type.Kind == HandleKind.TypeSpecification && calls.Reader.GetBlobReader(calls.Reader.GetTypeSpecification((TypeSpecificationHandle)type).Signature) is var blob
+                    && blob.ReadSignatureTypeCode() == SignatureTypeCode.GenericTypeInstance && blob.ReadSignatureTypeCode() != 0 && calls.FullName(blob.ReadTypeHandle()) == "System.Nullable`1"
+                    && blob.ReadCompressedInteger() == 1 && blob.ReadSignatureTypeCode() == SignatureTypeCode.Int64;
+            foreach (var type in ViewBindings.OmsTypes(context, assembly).Where(type => !type.IsAbstract && ViewBindings.Derives(type, "DetailedPanelViewModel")))
+            {
+                var handle = calls.Type(type.FullName!);
+                foreach (var load in new[] { "InitData", "LoadData" })
+                {
+                    var bodies = calls.Bodies(handle, load).ToList();
+                    var id = load == "LoadData" ? calls.Named(handle, load).Any(method => calls.Name(method) == load && calls.Signature(method).ParameterTypes is ["Int64" or "Nullable`1<Int64>", ..])
+                        : bodies.SelectMany(calls.Instructions).Any(i => (i.Code == OpCodes.Unbox_Any || i.Code == OpCodes.Unbox || i.Code == OpCodes.Isinst) && IsId(MetadataTokens.EntityHandle(i.Token)));
+                    if (id && !bodies.SelectMany(calls.Calls).Any(call => call.Assembly == "OMS.Remote"))
+                    {
+                        failures.Add($"{type.Name}.{load}: handed an id, reaches no server call");
+                    }
+                }
+            }
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// The windows that are opened, by each view model their views nest: each view that takes its view model from a locator, or
+    /// from the container in its code-behind (Resolve&lt;T&gt;() handed to DataContext), and whose class the code names (typeof,
+    /// new, a type argument: ShowMdi&lt;T&gt;) or another view places; with the paths that its elements, the views nested in it and
+    /// those its code-behind adds (AddToGrid&lt;T&gt;, AddToTab&lt;T&gt;) take with DataContext="{Binding Path}". A path nests its last
+    /// step in the type its steps before read ("SaleOrder.ItemSummaryPanel" nests ItemSummaryPanel in the window of SaleOrder's type).
+    /// </summary>
+    private static Dictionary<Type, (string File, HashSet<string> Paths)> Windows(ViewBindings views)
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var files = new Dictionary<string, string>();
+        var named = new HashSet<string>();
+        foreach (var file in ViewJoinTests.XamlFiles(root))
+        {
+            var view = XDocument.Load(file).Root!;
+            files[(string?)view.Attribute(XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml")) ?? ""] = Path.GetRelativePath(root, file);
+            named.UnionWith(view.Descendants().Select(element => element.Name.LocalName));
+        }
+
+        foreach (var assembly in Assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                var own = calls.FullName(calls.OuterType(type)).Split('.')[^1];
+                named.UnionWith(calls.Reader.GetTypeDefinition(type).GetMethods().SelectMany(calls.Instructions).SelectMany(i =>
+                    i.Code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(i.Token) is { Kind: HandleKind.TypeDefinition or HandleKind.TypeReference } handle ? [calls.FullName(handle).Split('.', '+')[^1]]
+                    : i.Code == OpCodes.Newobj ? [calls.FullName(calls.Callee(i.Token).Parent).Split('.', '+')[^1]] : i.Code.FlowControl == FlowControl.Call ? calls.TypeArguments(i.Token) : []).Where(name => name != own));
+            }
+        }
+
+        var roots = views.Roots.Select(root => (root.File, root.ViewModel)).ToList();
+        var types = Assemblies.SelectMany(assembly => ViewBindings.OmsTypes(views.Context, assembly)).GroupBy(type => type.Name).ToDictionary(group => group.Key, group => group.First());
+        foreach (var file in files.Values.Where(file => File.Exists(Path.Combine(root, file + ".cs"))))
+        {
+            var code = File.ReadAllText(Path.Combine(root, file + ".cs"));
+            var handed = Regex.Match(code, @"\bDataContext\s*=\s*(\w+);");
+            var resolved = Regex.Match(code, $@"(?:\bDataContext|\b{(handed.Success ? handed.Groups[1].Value : "DataContext")})\s*=\s*[\w.]*Resolve<(\w+)>\(\)");
+            if (resolved.Success && types.TryGetValue(resolved.Groups[1].Value, out var viewModel))
+            {
+                roots.Add((file, viewModel));
+            }
+        }
+
+        void Nest(string file, XElement element, string prefix, HashSet<string> paths, HashSet<string> read)
+        {
+            foreach (var child in element.Elements().Where(child => !element.Name.LocalName.EndsWith("Column") && !Regex.IsMatch(child.Name.LocalName, @"(Template|Style|\.Resources)$")))
+            {
+                var at = prefix;
+                if ((string?)child.Attribute("DataContext") is { } dataContext)
+                {
+                    if (ViewBindings.PathOf(dataContext) is not { } path)
+                    {
+                        continue;
+                    }
+
+                    at = path is "" or "." ? prefix : prefix + path + ".";
+                    paths.Add(at.TrimEnd('.'));
+                    paths.Remove("");
+                }
+
+                Nest(file, child, at, paths, read);
+                var clr = Regex.Match(child.Name.NamespaceName, "^clr-namespace:([^;]+)");
+                if (clr.Success && files.TryGetValue(clr.Groups[1].Value + "." + child.Name.LocalName, out var nested))
+                {
+                    View(nested, at, paths, read, true);
+                }
+            }
+        }
+
+        void View(string file, string prefix, HashSet<string> paths, HashSet<string> read, bool nested = false)
+        {
+            var view = XDocument.Load(Path.Combine(root, file)).Root!;
+            if (nested && view.Attribute("DataContext") != null || !read.Add(file + "|" + prefix))
+            {
+                return;
+            }
+
+            Nest(file, view, prefix, paths, read);
+            var code = Path.Combine(root, file + ".cs");
+            foreach (var added in File.Exists(code) ? Regex.Matches(File.ReadAllText(code), @"\.AddTo\w*<(\w+)>\(").Select(match => match.Groups[1].Value) : [])
+            {
+                foreach (var addedFile in files.Where(view => view.Key.EndsWith("." + added)).Select(view => view.Value))
+                {
+                    View(addedFile, prefix, paths, read, true);
+                }
+            }
+        }
+
+        var windows = new Dictionary<Type, (string File, HashSet<string> Paths)>();
+        foreach (var (file, viewModel) in roots.Where(root => named.Contains(files.First(view => view.Value == root.File).Key.Split('.')[^1])))
+        {
+            var paths = new HashSet<string>();
+            View(file, "", paths, []);
+            foreach (var prefix in paths.SelectMany(path => path.Split('.') is var steps ? Enumerable.Range(0, steps.Length).Select(count => string.Join('.', steps[..count])) : []).Append("").Distinct())
+            {
+                if ((prefix.Length == 0 ? viewModel : ViewBindings.PathType(viewModel, prefix)) is { } context)
+                {
+                    windows.TryAdd(context, (prefix.Length == 0 ? file : $"{file} through {prefix}", []));
+                    windows[context].Paths.UnionWith(paths.Where(path => prefix.Length == 0 || path.StartsWith(prefix + ".")).Select(path => prefix.Length == 0 ? path : path[(prefix.Length + 1)..]));
+                }
+            }
+        }
+
+        return windows;
+    }
+
+    /// <summary>
+    /// The panels that the assembly's code shows or writes: each Show, ShowAsync, ShowDialog, LoadData or InitData call, and each
+    /// setter call on a panel (a DetailedPanelViewModel), whose receiver is the last property read before it of a type that declares
+    /// that method, as the view model whose property it is (the calling class where the property is its own or inherited), the
+    /// property's name, its type and the method called.
+    /// </summary>
+    private static List<(Type ViewModel, string Property, Type Panel, string Call)> ShownPanels(ViewBindings views, string assemblyName)
     {
         using var calls = new MethodCalls(assemblyName);
         var assembly = views.Context.LoadFromAssemblyName(Path.GetFileNameWithoutExtension(assemblyName));
-        var shown = new List<(Type, string, string)>();
+        var shown = new List<(Type, string, Type, string)>();
         foreach (var handle in calls.Reader.TypeDefinitions)
         {
             var owner = ViewBindings.Try(() => assembly.GetType(calls.FullName(calls.OuterType(handle))));
@@ -135,12 +340,12 @@ public class PanelPlacementTests
                     {
                         read.Add((type, property));
                     }
-                    else if (name is "Show" or "ShowAsync" or "ShowDialog" or "LoadData" && read.LastOrDefault(r => ViewBindings.Try(() => ViewBindings.Chain(r.Property.PropertyType)
+                    else if ((name is "Show" or "ShowAsync" or "ShowDialog" or "LoadData" or "InitData" || name.StartsWith("set_")) && read.LastOrDefault(r => ViewBindings.Try(() => ViewBindings.Chain(r.Property.PropertyType)
                         .Any(t => ViewBindings.Definition(t) == calls.FullName(parent))) == true) is { Property: not null } receiver
-                        && (name != "LoadData" || receiver.Property.PropertyType.Name.EndsWith("PanelViewModel")))
+                        && (name != "LoadData" || receiver.Property.PropertyType.Name.EndsWith("PanelViewModel")) && (!name.StartsWith("set_") || ViewBindings.Derives(receiver.Property.PropertyType, "DetailedPanelViewModel")))
                     {
                         var own = owner != null && ViewBindings.Chain(owner).Any(t => ViewBindings.Definition(t) == ViewBindings.Definition(receiver.Type));
-                        shown.Add((own ? owner! : receiver.Type, receiver.Property.Name, receiver.Property.PropertyType.Name));
+                        shown.Add((own ? owner! : receiver.Type, receiver.Property.Name, receiver.Property.PropertyType, name));
                     }
                 }
             }

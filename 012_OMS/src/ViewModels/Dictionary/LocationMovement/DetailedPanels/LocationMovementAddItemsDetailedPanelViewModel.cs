@@ -156,7 +156,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement.DetailedPanels
         public string ItemName
         {
             get => _itemName;
-            set => _itemName = value;
+            set => Set(() => ItemName, ref _itemName, value);
         }
 
         public IList<ItemLocationPairDto> ItemLocations { get; set; }

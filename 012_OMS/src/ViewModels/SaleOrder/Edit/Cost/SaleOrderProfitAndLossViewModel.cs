@@ -321,6 +321,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             ISaleOrderProfitAndLossManager saleOrderProfitAndLossManager, ViewParams viewParams,
             NavigationManager navigationManager, Messenger messenger, SaleOrderService saleOrderService,
             ColumnSelectorViewModel columnSelector, SaleOrderCostItemsDetailedPanelViewModel costDetailedPanel,
+            SaleOrderEstimatedCostItemsDetailedPanelViewModel estimatedCostDetailedPanel,
             ITransactionNavigationHelper transactionNavigationHelper, SecurityManager securityManager,
             IFormBuilderSettingsManager formBuilderSettingsManager,
             CompanySettingsProvider companySettingsProvider,
@@ -336,6 +337,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             _transactionNavigationHelper = transactionNavigationHelper;
             _saleOrderService = saleOrderService;
             CostDetailedPanel = costDetailedPanel;
+            EstimatedCostDetailedPanel = estimatedCostDetailedPanel;
             _saleOrderProfitAndLossManager = saleOrderProfitAndLossManager;
             _securityManager = securityManager;
             _formBuilderSettingsManager = formBuilderSettingsManager;

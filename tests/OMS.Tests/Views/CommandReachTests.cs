@@ -7,9 +7,12 @@ namespace OMS.Tests.Views;
 
 /// <summary>
 /// Each public command of a view model of OMS, OMS.Quoting and OMS.ViewModels.Core (a class deriving from BaseViewModel
-/// or named …ViewModel) can be run: a view binds it (a binding that ViewBindings resolves lands on the type that declares
-/// it; a binding in a template, whose data context is not known, by its name), or code reads it (a call of its getter in
-/// the IL, as MethodCalls reads it: a code-behind's handler, another view model). A row command that no view raises leaves its job
+/// or named …ViewModel) can be run: a view whose data context is that view model, or a path to it, binds it (a binding
+/// that ViewBindings resolves lands on it; a binding in a template, by its name, where its view's data contexts reach it;
+/// a binding of a view whose data context is set in code, by its name, where that view or its code-behind names the view
+/// model or is handed in by a view that reaches it; of a view model that no view read here takes, any binding of its
+/// name), or code reads it (a call of its getter in the IL, as MethodCalls reads it: a code-behind's handler, another
+/// view model). A row command that no view raises leaves its job
 /// unreachable; a command that another control runs is listed with that control, as the README names it. The types are
 /// read from the built assemblies' metadata, since loading the view models needs WPF.
 /// </summary>
@@ -79,7 +82,6 @@ public class CommandReachTests
         ["OrderTagsViewModel.CheckEmptyCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PickOrderItemViewModel.PickedQtyFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PointOfSaleAcceptPaymentDialogViewModel.ShowPaymentPartDialogCommand"] = "the POS accept-payment dialog view model, which no view shows (README: the locator property PointOfSaleAcceptPaymentDialog is read by nothing; PosAcceptPaymentDialog takes the payment panel's IPaymentPanelViewModel, whose Cash, Check and Credit card buttons open each payment part)",
-        ["PointOfSaleCustomerListBaseViewModel.AddItemToOrderCommand"] = "the base's slot, which returns no command: each screen binds its override (the POS customer list's \"Add item to order\" in PosCustomerListControl, the customer-not-found dialog's \"Select\" in PosCustomerNotFoundDialog)",
         ["PointOfSaleItemViewModel.SetCursorToScanItemFieldCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["PurchaseOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["PurchaseOrderItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -109,9 +111,32 @@ public class CommandReachTests
     public void Each_command_of_a_view_model_is_bound_or_run()
     {
         using var views = new ViewBindings();
-        // A binding that ViewBindings resolves binds the command of the type that declares the property it lands on; one in
-        // a template (or with another source), or in a view whose data context is set in code, binds each command of its name.
-        var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => Landing(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<(string, string)>().ToHashSet();
+        // A binding that ViewBindings resolves places the command on the type it lands on (and on that type's bases); one in a
+        // template (or with another source) places each command of its name on the types that its view's data contexts reach
+        // (themselves, a property, a collection's rows, two steps deep).
+        var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => Landing(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<(Type Owner, string Command)>()
+            .SelectMany(landing => ViewBindings.Chain(landing.Owner).Select(type => (ViewBindings.Definition(type), landing.Command))).ToHashSet();
+        var contexts = views.Bound.SelectMany(entry => entry.Value.Select(binding => (binding.File, Context: entry.Key))).ToLookup(binding => binding.File, binding => binding.Context);
+        var reach = contexts.ToDictionary(file => file.Key, file => Reach(file.Distinct()));
+        bound.UnionWith(views.Unresolved.SelectMany(binding => reach.GetValueOrDefault(binding.File, []).SelectMany(type => Regex.Matches(binding.Binding, @"\b(\w+Command)\b").Select(match => (type, match.Groups[1].Value)))));
+        // A view whose data context is set in code places the commands it names on the view models its XAML or code-behind
+        // names (x:TypeArguments, a cast), and on those that the views whose code-behind hands it in (AddContent<View>) reach.
+        var root = MainMenuTests.RepositoryRoot();
+        string CodeBehind(string file) => File.Exists(Path.Combine(root, file + ".cs")) ? File.ReadAllText(Path.Combine(root, file + ".cs")) : "";
+        var handers = reach.Keys.Select(file => (File: file, Code: CodeBehind(file))).ToList();
+        foreach (var (file, bindings) in views.Unread.GroupBy(binding => binding.File).Select(group => (group.Key, group.ToList())))
+        {
+            var text = File.ReadAllText(Path.Combine(root, file)) + CodeBehind(file);
+            var view = Regex.Match(text, "x:Class=\"[\\w.]*?(\\w+)\"").Groups[1].Value;
+            var on = Regex.Matches(text, @"\b\w+ViewModel\b").Select(match => match.Value).Concat(handers.Where(hander => view.Length > 0 && Regex.IsMatch(hander.Code, $@"\b{view}\b"))
+                .SelectMany(hander => reach[hander.File]).Select(type => type.Split('.')[^1])).ToHashSet();
+            bound.UnionWith(bindings.SelectMany(binding => Regex.Matches(binding.Binding, @"\b(\w+Command)\b")).SelectMany(match => on.Select(type => ("." + type, match.Groups[1].Value))));
+        }
+
+        // A command of a view model that a view takes as its data context is placed only on a view whose data context is that
+        // view model or a path to it; of one that no view read here takes, a binding whose data context is not known places
+        // each command of its name.
+        var taken = views.Nests.Keys.Select(ViewBindings.Definition).ToHashSet();
         var named = views.Unresolved.Concat(views.Unread).SelectMany(binding => Regex.Matches(binding.Binding, @"\b(\w+Command)\b").Select(match => match.Groups[1].Value)).ToHashSet();
         var read = new HashSet<(string Type, string Command)>();
         foreach (var assemblyName in Assemblies)
@@ -140,7 +165,7 @@ public class CommandReachTests
                     var (command, getter) = (calls.Reader.GetString(property.Name), property.GetAccessors().Getter);
                     var key = $"{calls.Reader.GetString(type.Name)}.{command}";
                     if (command.EndsWith("Command") && !getter.IsNil && calls.Reader.GetMethodDefinition(getter).Attributes.HasFlag(MethodAttributes.Public)
-                        && !bound.Contains((name, command)) && !named.Contains(command) && !read.Contains((name, command)))
+                        && !bound.Contains((name, command)) && !bound.Contains(("." + calls.Reader.GetString(type.Name), command)) && !read.Contains((name, command)) && !(named.Contains(command) && !taken.Contains(name)))
                     {
                         failing.TryAdd($"{assemblyName}: {name}.{command}", key);
                     }
@@ -154,16 +179,32 @@ public class CommandReachTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>The full names of the data contexts, of the types their properties read and the rows of the collections they read, two steps deep, and of their bases.</summary>
+    private static HashSet<string> Reach(IEnumerable<Type> contexts)
+    {
+        var types = contexts.ToList();
+        for (var (depth, from) = (0, 0); depth < 2; depth++)
+        {
+            var to = types.Count;
+            types.AddRange(types.Skip(from).Take(to - from).Where(type => type.Assembly.GetName().Name!.StartsWith("OMS"))
+                .SelectMany(type => ViewBindings.Try(() => type.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? [])
+                .Select(property => ViewBindings.Try(() => property.PropertyType)).OfType<Type>().SelectMany(read => new[] { read, ViewBindings.ElementType(read) }).OfType<Type>().ToList());
+            from = to;
+        }
+
+        return types.SelectMany(ViewBindings.Chain).Select(ViewBindings.Definition).ToHashSet();
+    }
+
     /// <summary>
-    /// The type that declares the command a resolved binding's path lands on (by its definition's full name), and the command's
-    /// name; a path that names its type ("(prefix:PaymentViewModel.SearchCommand)") lands on that type.
+    /// The type a resolved binding's path lands on a command of, and the command's name; a path that names its type
+    /// ("(prefix:PaymentViewModel.SearchCommand)") lands on that type.
     /// </summary>
-    private static (string Type, string Command)? Landing(ViewBindings views, string file, XElement element, Type context, string path)
+    private static (Type Owner, string Command)? Landing(ViewBindings views, string file, XElement element, Type context, string path)
     {
         var (typed, dot) = (Regex.Match(path, @"^\((\w+):(\w+)\.(\w+Command)\)$"), path.LastIndexOf('.'));
         var name = typed.Success ? typed.Groups[3].Value : path[(dot + 1)..];
         var owner = typed.Success ? views.ClrType(file, element.GetNamespaceOfPrefix(typed.Groups[1].Value)?.NamespaceName ?? "", typed.Groups[2].Value)
             : dot < 0 ? context : ViewBindings.PathType(context, path[..dot]);
-        return name.EndsWith("Command") && owner != null && ViewBindings.Property(owner, name) is { DeclaringType: { } declaring } ? (ViewBindings.Definition(declaring), name) : null;
+        return name.EndsWith("Command") && owner != null && ViewBindings.Property(owner, name) != null ? (owner, name) : null;
     }
 }

@@ -50,15 +50,18 @@ public class EditorRuleTests
             ["QuoteRejectViewModel"] = "\"Id\" is the quote request or vendor quote it rejects (\"InputParameter\" says which); the rejection is new",
         };
         using var context = ViewJoinTests.MetadataContext();
-        var faults = new List<string>();
+        var (faults, listed) = (new List<string>(), new HashSet<string>());
         foreach (var (calls, type) in Editors(context).Where(editor => !editor.Type.IsAbstract))
         {
             var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
             var reads = IdReads(calls, handle).ToList();
-            if (reads.Count == 0 || Model(type) is not { IsGenericParameter: false } model || byDesign.ContainsKey(type.Name))
+            if (reads.Count == 0 || Model(type) is not { IsGenericParameter: false } model)
             {
                 continue;
             }
+
+            // A listed editor's faults mark it as still failing, so that each one met leaves its list.
+            var found = faults.Count;
 
             // The start loads the model: it reaches a server call that returns the model's type, itself or through the
             // methods of other classes of OMS.dll that it calls (an init manager), however deep.
@@ -105,8 +108,15 @@ public class EditorRuleTests
             {
                 faults.Add($"{type.Name}: reads the \"Id\" view parameter into another member, while its Save tests Id");
             }
+
+            if (byDesign.ContainsKey(type.Name) && faults.Count > found)
+            {
+                listed.Add(type.Name);
+                faults.RemoveRange(found, faults.Count - found);
+            }
         }
 
+        faults.AddRange(byDesign.Keys.Except(listed).Select(key => $"{key} is listed but no longer fails: drop it"));
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
     }
 
@@ -258,7 +268,7 @@ public class EditorRuleTests
         var noCase = Landing(helper, switchBody, start, int.MinValue);
 
         var enumType = typeof(OMS.Shared.Common.Enums.BusinessObjectType);
-        var faults = new SortedSet<string>();
+        var (faults, met) = (new SortedSet<string>(), new HashSet<string>());
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll", "OMS.ViewModels.Core.dll" })
         {
             using var calls = new MethodCalls(assembly);
@@ -269,16 +279,19 @@ public class EditorRuleTests
                     foreach (var value in calls.FirstArguments(method, "BusinessObjectType", "OpenTransaction").Select(argument => argument as long?))
                     {
                         var name = value is { } known ? Enum.GetName(enumType, known) ?? known.ToString() : null;
-                        if (name != null && Landing(helper, switchBody, start, value!.Value) == noCase
-                            && !Enum.GetNames(enumType).Any(other => byDesign.ContainsKey(other) && Convert.ToInt64(Enum.Parse(enumType, other)) == value))
+                        var listed = Enum.GetNames(enumType).Where(other => byDesign.ContainsKey(other) && Convert.ToInt64(Enum.Parse(enumType, other)) == value).ToList();
+                        if (name != null && Landing(helper, switchBody, start, value!.Value) == noCase)
                         {
-                            faults.Add($"BusinessObjectType.{name} (passed by {calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(type)).Name)}) has no case");
+                            met.UnionWith(listed);
+                            faults.UnionWith(listed.Count > 0 ? [] : [$"BusinessObjectType.{name} (passed by {calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(type)).Name)}) has no case"]);
                         }
                     }
                 }
             }
         }
 
+        // A listed type that no caller passes any longer, or that now has its case, is reported, so that each one met leaves its list.
+        faults.UnionWith(byDesign.Keys.Except(met).Select(key => $"BusinessObjectType.{key} is listed but no longer fails: drop it"));
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
     }
 
@@ -302,8 +315,9 @@ public class EditorRuleTests
         using var calls = new MethodCalls();
         var faults = calls.Reader.TypeDefinitions
             .Where(type => calls.Declares(type, "SaveModelAsync"))
-            .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !byDesign.ContainsKey(name) && !calls.Reaches(type, "SaveModelAsync", (assembly, method) => Remote(assembly) && Stores.IsMatch(method)) ? name : null)
+            .Select(type => calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name) is var name && !calls.Reaches(type, "SaveModelAsync", (assembly, method) => Remote(assembly) && Stores.IsMatch(method)) ? name : null)
             .OfType<string>().ToList();
+        faults = faults.Except(byDesign.Keys).Concat(byDesign.Keys.Except(faults).Select(name => $"{name} is listed but no longer fails: drop it")).ToList();
 
         // A panel's Save (a DetailedPanelViewModel's, the bulk e-mail's among them) stores through the server too: it reaches a
         // call of an OMS.Remote service that does more than read, or of a manager (a …Manager class of OMS.Managers or of the

@@ -154,7 +154,7 @@ public class ListRuleTests
     {
         using var views = new ViewBindings();
         using var assemblies = new Assemblies();
-        var failures = new List<string>();
+        var (failures, listed, paged) = (new List<string>(), new HashSet<string>(), new HashSet<string>());
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
         {
             var calls = assemblies.Of(list);
@@ -175,6 +175,7 @@ public class ListRuleTests
             bool Own(string method) => calls.ClassChain(type).Any(own => calls.Declares(own, method));
             if (Own("ShowEditDialog"))
             {
+                listed.UnionWith(Offers("NewCommand") ? [] : [list.Name]);
                 failures.AddRange(new[] { "NewCommand", "EditCommand" }.Where(command => !Offers(command) && !(command == "NewCommand" && NoNew.ContainsKey(list.Name)))
                     .Select(command => $"{file}: {list.Name} opens its editor but offers no {command}"));
             }
@@ -194,12 +195,15 @@ public class ListRuleTests
                 }
             }
 
-            if (bound.Any(binding => binding.Attribute == "ItemsSource" && binding.Path == "Items") && !Offers("LoadMoreCommand") && !OnePage.ContainsKey(list.Name))
+            if (bound.Any(binding => binding.Attribute == "ItemsSource" && binding.Path == "Items") && !Offers("LoadMoreCommand"))
             {
-                failures.Add($"{file}: {list.Name} shows its first page only");
+                paged.Add(list.Name);
+                failures.AddRange(OnePage.ContainsKey(list.Name) ? [] : [$"{file}: {list.Name} shows its first page only"]);
             }
         }
 
+        // A listed list that no longer fails is reported, so that each one met leaves its list.
+        failures.AddRange(NoNew.Keys.Except(listed).Concat(OnePage.Keys.Except(paged)).Select(key => $"{key} is listed but no longer fails: drop it"));
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
 
@@ -359,17 +363,12 @@ public class ListRuleTests
         static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(ViewBindings.Definition)
             .Concat(ViewBindings.Try(() => type.GetInterfaces().Select(ViewBindings.Definition)) ?? []).Where(name => name != "System.Object").ToHashSet();
 
-        // A grid, not read-only, that makes its own columns: a DataGrid unless AutoGenerateColumns is False, another grid with no column.
-        static bool Generates(System.Xml.Linq.XElement grid) => grid.Name.LocalName is "GridControl" or "DataGrid" or "TreeListControl" && (string?)grid.Attribute("IsReadOnly") != "True"
-            && (grid.Name.LocalName == "DataGrid" ? (string?)grid.Attribute("AutoGenerateColumns") != "False" : !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")));
-
         // The rows whose grid generates its columns, and the rows that a view can tick: a view binds their tick, or such a grid
         // shows them and their Selected has a public setter.
-        var generated = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource" && Generates(binding.Element))
-            .Select(binding => ViewBindings.Try(() => ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path))))).OfType<Type>().ToHashSet();
+        var generated = Generated(views);
         var tickable = views.Bound.Where(entry => entry.Value.Any(binding => binding.Path is "Selected" or "IsSelected")).Select(entry => entry.Key)
             .Concat(generated.Where(row => ViewBindings.Property(row, "Selected")?.SetMethod is { IsPublic: true })).Select(ViewBindings.Definition).ToHashSet();
-        var failures = new List<string>();
+        var (failures, untold) = (new List<string>(), new HashSet<string>());
         var oms = assemblies.Of(views.Oms.GetType("OMS.Locators.DependencyLocator", true)!);
         foreach (var list in views.OmsTypes().Where(type => !type.IsInterface && ViewBindings.Derives(type, "BaseViewModel")))
         {
@@ -435,7 +434,7 @@ public class ListRuleTests
                     continue;
                 }
 
-                if (body != null && !TellsByDesign.ContainsKey(row.Name))
+                if (body != null)
                 {
                     var listKinds = Kinds(list);
                     listKinds.ExceptWith(Kinds(row));
@@ -443,7 +442,11 @@ public class ListRuleTests
                     var tells = rowCalls.Read(declaring, body.Name).Any(listKinds.Contains);
                     var rechecks = reached.Any(call => call.Name == "RaiseCanExecuteChanged"
                         || listKinds.Contains(call.Type) && oms.Reached(handle, call.Name).Any(inner => inner.Name == "RaiseCanExecuteChanged"));
-                    if (!tells || !rechecks)
+                    if ((!tells || !rechecks) && TellsByDesign.ContainsKey(row.Name))
+                    {
+                        untold.Add(row.Name);
+                    }
+                    else if (!tells || !rechecks)
                     {
                         failures.Add($"{where}.Selected's setter does not {(tells ? "re-check the list's commands" : "tell its list")}");
                     }
@@ -464,8 +467,18 @@ public class ListRuleTests
             }
         }
 
+        // A listed row that no longer fails is reported, so that each one met leaves its list.
+        failures.AddRange(TellsByDesign.Keys.Except(untold).Select(key => $"{key} is listed but no longer fails: drop it"));
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct().Order()));
     }
+
+    /// <summary>A grid, not read-only, that makes its own columns: a DataGrid unless AutoGenerateColumns is False, another grid with no column.</summary>
+    private static bool Generates(System.Xml.Linq.XElement grid) => grid.Name.LocalName is "GridControl" or "DataGrid" or "TreeListControl" && (string?)grid.Attribute("IsReadOnly") != "True"
+        && (grid.Name.LocalName == "DataGrid" ? (string?)grid.Attribute("AutoGenerateColumns") != "False" : !grid.Descendants().Any(element => element.Name.LocalName.EndsWith("Column")));
+
+    /// <summary>The rows that a grid which generates its columns shows: each property of theirs is a column, an input where it can be set.</summary>
+    internal static HashSet<Type> Generated(ViewBindings views) => views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource" && Generates(binding.Element))
+        .Select(binding => ViewBindings.Try(() => ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path))))).OfType<Type>().ToHashSet();
 
     /// <summary>One MethodCalls for each assembly read.</summary>
     private sealed class Assemblies : IDisposable

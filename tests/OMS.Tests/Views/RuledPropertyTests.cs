@@ -11,7 +11,8 @@ namespace OMS.Tests.Views;
 /// …Rule attributes) sets its value through a SetProperty on this object whose first expression names the property
 /// (the forms that ValidationViewModel overrides), or through a method of its class that it calls on this and that
 /// does: that SetProperty re-validates the property and raises CanExecuteChanged; a plain setter or
-/// SetProperty(ref field, value) does neither, so a command that checks the errors never comes on. No view writes a
+/// SetProperty(ref field, value) does neither, so a command that checks the errors never comes on; one that a grid which
+/// generates its columns shows as an input has a setter, or the grid's cell takes nothing. No view writes a
 /// ruled property's value through Model.… past the property and its rule. Read from OMS.dll's metadata and the
 /// setters' IL (MethodCalls), and from the views as ViewBindings reads them, since loading the view models needs WPF.
 /// </summary>
@@ -19,30 +20,62 @@ public class RuledPropertyTests
 {
     private static readonly object This = new();
 
+    /// <summary>
+    /// Ruled inputs of a grid that generates its columns which have no setter yet, as "Type.Property", with the reason
+    /// (README, "Known limitations"); each one given a setter leaves this list.
+    /// </summary>
+    private static readonly Dictionary<string, string> NoSetterYet = new()
+    {
+        ["CreateProductionMarkeredRequestViewModel.Qty"] = "overrides its panel base's get-only Qty, so a setter needs the base's too",
+        ["CreateProductionMarkeredRequestViewModel.SelectedMarkerName"] = "the markered request row's marker name, kept in a field that only its loader writes",
+        ["InventoryCountOrderItemViewModel.DamagedQty"] = "the count line's damaged quantity, which shows the model's value and takes none",
+        ["ItemReceiptItemViewModel.Amount"] = "the receipt line's amount, which shows the model's value and takes none",
+        ["ItemReceiptItemViewModel.DamagedQty"] = "the receipt line's damaged quantity, which shows the model's value and takes none",
+        ["ItemReceiptPrintPreviewCaseItemViewModel.Note"] = "the receipt print preview's case note, kept in a field that nothing but its loader writes",
+        ["ItemReceiptPrintPreviewItemViewModel`1.ReceiptCount"] = "the receipt print preview's label count, which shows the model's value and takes none",
+        ["ItemVariationOptionEditViewModel.Text"] = "the item variation option's text, which shows the model's value and takes none",
+        ["LinkedCustomerViewModel.Customer"] = "the assign-customer dialog row's customer, kept in a field that nothing but its loader writes",
+        ["OpenBillListItemViewModel.Payment"] = "the open bill row's payment, which the bulk bill payment sets through SetPayment only",
+        ["OpenBillListItemViewModel.WriteOffAmount"] = "the open bill row's write-off, which the bulk bill payment sets through SetPayment only",
+        ["OrderChecklistItemViewModel.Checked"] = "the order checklist row's tick, which shows the model's value and takes none",
+        ["UomCalculatorItemViewModel.Count"] = "the unit of measure calculator row's count, which shows the model's value and takes none",
+        ["UomCalculatorItemViewModel.SelectedUom"] = "the unit of measure calculator row's unit, which shows the model's value and takes none",
+        ["VendorContactGroupViewModel.Name"] = "the vendor contact group's name, which shows the model's value and takes none",
+        ["WorkOrderProductionFlowItemViewModel.Index"] = "the work order production flow row's index, which shows the model's value and takes none",
+        ["WorkOrderProductionFlowItemViewModel.Name"] = "the work order production flow row's name, which shows the model's value and takes none",
+        ["WorkOrderProductionFlowItemViewModel.ShortName"] = "the work order production flow row's short name, which shows the model's value and takes none",
+    };
+
     [Fact]
     public void Every_ruled_property_sets_its_value_through_SetProperty()
     {
         using var views = new ViewBindings();
         var bindings = views.Bound.SelectMany(entry => entry.Value.Select(binding => $"{entry.Key.FullName}:{binding.Path}")).ToHashSet();
+        // A grid that generates its columns shows each property of its rows as an input, which a ruled one with no setter refuses.
+        var inputs = ListRuleTests.Generated(views).SelectMany(ViewBindings.Chain).Select(ViewBindings.Definition).ToHashSet();
         using var calls = new MethodCalls();
         var reader = calls.Reader;
-        var plain = new List<string>();
+        var (plain, setterless) = (new List<string>(), new HashSet<string>());
         foreach (var typeHandle in reader.TypeDefinitions)
         {
             var type = reader.GetTypeDefinition(typeHandle);
             foreach (var property in type.GetProperties().Select(reader.GetPropertyDefinition))
             {
                 var (name, setter) = (reader.GetString(property.Name), property.GetAccessors().Setter);
+                var fullName = $"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}";
                 if (property.GetCustomAttributes().Any(a => AttributeName(reader, a).EndsWith("RuleAttribute"))
-                    && (bindings.Contains($"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}:Model.{name}")
+                    && (bindings.Contains($"{fullName}:Model.{name}") || setter.IsNil && inputs.Contains(fullName)
                         || !setter.IsNil && !Validates(calls, setter, [This], typeHandle, "get_" + name, [])))
                 {
                     plain.Add($"{reader.GetString(type.Name)}.{name}");
+                    setterless.UnionWith(setter.IsNil ? [$"{reader.GetString(type.Name)}.{name}"] : []);
                 }
             }
         }
 
-        Assert.False(plain.Count > 0, string.Join(Environment.NewLine, plain));
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = plain.Where(key => !NoSetterYet.ContainsKey(key)).Select(key => key + (setterless.Contains(key) ? " has no setter, and a grid that generates its columns shows it as an input" : "")).Concat(NoSetterYet.Keys.Except(plain).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
     private static string AttributeName(MetadataReader reader, CustomAttributeHandle handle)

@@ -163,10 +163,6 @@ public class PanelPlacementTests
     /// <summary>Panels that nothing assigns yet, as "ViewModel.Property", with what the user meets (README, "Known limitations").</summary>
     private static readonly Dictionary<string, string> NotAssignedYet = new()
     {
-        ["ContainerLoadTrackingViewModel.AttachFilesList"] = "the container load editor's constructor takes none of its four panels (first commit): its attachments panel stays null",
-        ["ContainerLoadTrackingViewModel.ItemQuickViewDetailedPanel"] = "the container load editor's constructor takes none of its four panels (first commit): a line's item quick view stays null",
-        ["ContainerLoadTrackingViewModel.LandedCostInfoDetailedPanelViewModel"] = "the container load editor's constructor takes none of its four panels (first commit): its landed cost info panel stays null",
-        ["ContainerLoadTrackingViewModel.LinkPurchaseOrderItemsToContainerLoadOrder"] = "the container load editor's constructor takes none of its four panels (first commit): its link purchase order items panel stays null",
     };
 
     /// <summary>

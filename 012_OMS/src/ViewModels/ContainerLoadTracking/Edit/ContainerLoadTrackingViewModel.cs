@@ -200,7 +200,11 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         CompanySettingsProvider companySettingsProvider,
         IFormBuilderSettingsManager formBuilderSettingsManager,
         ISuppressViewModelManager suppressViewModelManager,
-        DocumentTagAttentionController tagAttentionController)
+        DocumentTagAttentionController tagAttentionController,
+        OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel attachFilesListViewModel,
+        OMS.ViewModels.Item.DetailedPanels.ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
+        OMS.ViewModels.Core.LandedCost.DetailedPanels.LandedCostInfoDetailedPanelViewModel landedCostInfoDetailedPanelViewModel,
+        DetailedPanels.LinkPurchaseOrderItemsToContainerLoadOrderDetailedViewModel linkPurchaseOrderItemsToContainerLoadOrder)
         : base(validationManager, viewParams, navigationManager, messenger)
     {
         _containerLoadOrderService = containerLoadOrderService;
@@ -229,6 +233,11 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         _formBuilderSettingsManager = formBuilderSettingsManager;
         _suppressViewModelManager = suppressViewModelManager;
         _tagAttentionController = tagAttentionController;
+        AttachFilesList = attachFilesListViewModel;
+        ItemQuickViewDetailedPanel = itemQuickViewDetailedPanelViewModel;
+        LandedCostInfoDetailedPanelViewModel = landedCostInfoDetailedPanelViewModel;
+        LinkPurchaseOrderItemsToContainerLoadOrder = linkPurchaseOrderItemsToContainerLoadOrder;
+        LinkPurchaseOrderItemsToContainerLoadOrder.ParentViewModel = this;
     }
 
     /// <summary>

@@ -26,24 +26,10 @@ public class RuledPropertyTests
     /// </summary>
     private static readonly Dictionary<string, string> NoSetterYet = new()
     {
-        ["CreateProductionMarkeredRequestViewModel.Qty"] = "overrides its panel base's get-only Qty, so a setter needs the base's too",
-        ["CreateProductionMarkeredRequestViewModel.SelectedMarkerName"] = "the markered request row's marker name, kept in a field that only its loader writes",
-        ["InventoryCountOrderItemViewModel.DamagedQty"] = "the count line's damaged quantity, which shows the model's value and takes none",
-        ["ItemReceiptItemViewModel.Amount"] = "the receipt line's amount, which shows the model's value and takes none",
-        ["ItemReceiptItemViewModel.DamagedQty"] = "the receipt line's damaged quantity, which shows the model's value and takes none",
-        ["ItemReceiptPrintPreviewCaseItemViewModel.Note"] = "the receipt print preview's case note, kept in a field that nothing but its loader writes",
-        ["ItemReceiptPrintPreviewItemViewModel`1.ReceiptCount"] = "the receipt print preview's label count, which shows the model's value and takes none",
-        ["ItemVariationOptionEditViewModel.Text"] = "the item variation option's text, which shows the model's value and takes none",
-        ["LinkedCustomerViewModel.Customer"] = "the assign-customer dialog row's customer, kept in a field that nothing but its loader writes",
-        ["OpenBillListItemViewModel.Payment"] = "the open bill row's payment, which the bulk bill payment sets through SetPayment only",
-        ["OpenBillListItemViewModel.WriteOffAmount"] = "the open bill row's write-off, which the bulk bill payment sets through SetPayment only",
-        ["OrderChecklistItemViewModel.Checked"] = "the order checklist row's tick, which shows the model's value and takes none",
-        ["UomCalculatorItemViewModel.Count"] = "the unit of measure calculator row's count, which shows the model's value and takes none",
-        ["UomCalculatorItemViewModel.SelectedUom"] = "the unit of measure calculator row's unit, which shows the model's value and takes none",
-        ["VendorContactGroupViewModel.Name"] = "the vendor contact group's name, which shows the model's value and takes none",
-        ["WorkOrderProductionFlowItemViewModel.Index"] = "the work order production flow row's index, which shows the model's value and takes none",
-        ["WorkOrderProductionFlowItemViewModel.Name"] = "the work order production flow row's name, which shows the model's value and takes none",
-        ["WorkOrderProductionFlowItemViewModel.ShortName"] = "the work order production flow row's short name, which shows the model's value and takes none",
+        ["CreateProductionMarkeredRequestViewModel.SelectedMarkerName"] = "the markered request row's marker name, a field that nothing writes and that the request does not send (the marker itself is SelectedMarker)",
+        ["WorkOrderProductionFlowItemViewModel.Index"] = "the work order production flow step's index, which comes with the step from the production line; a step added by Add production flow stays an empty row that the save leaves out",
+        ["WorkOrderProductionFlowItemViewModel.Name"] = "the work order production flow step's name, which comes with the step from the production line; a step added by Add production flow stays an empty row that the save leaves out",
+        ["WorkOrderProductionFlowItemViewModel.ShortName"] = "the work order production flow step's short name, which comes with the step from the production line; a step added by Add production flow stays an empty row that the save leaves out",
     };
 
     [Fact]

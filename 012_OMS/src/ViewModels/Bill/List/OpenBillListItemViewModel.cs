@@ -142,7 +142,7 @@ namespace OMS.ViewModels.Bill.List
 
         [NotNegativeRule(Order = 0)]
         [NumericMaxValueRule(MaxValueProperty = nameof(WriteOffAmountMaxValue), ErrorMessageProperty = nameof(WriteOffAmountError))]
-        public decimal? WriteOffAmount => Model.WriteOffAmount;
+        public decimal? WriteOffAmount { get => Model.WriteOffAmount; set => SetProperty(() => WriteOffAmount, () => Model.WriteOffAmount, Model, value); }
         decimal? IOpenBillListItemViewModel.WriteOffAmount { get => Model.WriteOffAmount; set => Model.WriteOffAmount = value; }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace OMS.ViewModels.Bill.List
         [NumericMinValueRule(Order = 1, MinValue = .001d, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(NotNeedPaymentAmount))]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(OpenBalance), IsDisableValidationProperty = nameof(NotNeedPayment))]
         [ActionRule(Action = nameof(ValidatePaymentAmount), ErrorMessageCode = "v_paymentAmountIsMoreThanBalance")]
-        public decimal? Payment => _payment;
+        public decimal? Payment { get => _payment; set => SetProperty(() => Payment, ref _payment, value); }
         decimal? IOpenBillListItemViewModel.Payment { get => _payment; set { _payment = value; RaisePropertyChanged(() => Payment); } }
 
         public IList<string> LinkedExpenses => Model.LinkedExpenses;

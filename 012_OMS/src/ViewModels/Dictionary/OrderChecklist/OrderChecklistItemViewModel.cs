@@ -37,7 +37,7 @@ public class OrderChecklistItemViewModel : EditViewModel<OrderChecklistItemDto>
 	/// </summary>
 	[ActionRule(Action = nameof(ValidateRequired), Order = 0, ErrorMessageCode = "Required", 
 		ValidateNullValue = false)]
-	public bool Checked => Model.Checked;
+	public bool Checked { get => Model.Checked; set { SetProperty(() => Checked, () => Model.Checked, Model, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
 	public bool Required { get => Model.Required; set => SetProperty(() => Required, () => Model.Required, Model, value); }
 	

@@ -206,7 +206,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     /// The damaged quantity may not be more than the counted quantity.
     /// </summary>
     [LessThanOrEqualsNumericRule(Order = 0, OppositeProperty = nameof(CountedQty))]
-    public decimal? DamagedQty => Model.DamagedQty;
+    public decimal? DamagedQty { get => Model.DamagedQty; set => SetProperty(() => DamagedQty, () => Model.DamagedQty, Model, value); }
 
     /// <summary>
     /// Shows the warning when the shortfall is larger than the free stock at the location. Example:

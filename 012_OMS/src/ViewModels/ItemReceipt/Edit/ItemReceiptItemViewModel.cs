@@ -513,7 +513,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		public decimal? NotReceivedTransferOrderItemQty => Model.NotReceivedTransferOrderItemQty;
 
 		[LessThanOrEqualsNumericRule(0, OppositeProperty = nameof(ReceivedQty))]
-		public decimal? DamagedQty => Model.DamagedQty;
+		public decimal? DamagedQty { get => Model.DamagedQty; set => SetProperty(() => DamagedQty, () => Model.DamagedQty, Model, value); }
 
 		public decimal? QtyToReceive { get; set; }
 
@@ -596,7 +596,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		public bool ForceCost => !CostIsNotChanged;
 
 		[RequiredRule(0, IsDisableValidationProperty = nameof(NotRequiredCost))]
-		public decimal? Amount => Model?.Amount;
+		public decimal? Amount { get => Model?.Amount; set { SetProperty(() => Amount, () => Model.Amount, Model, value); UpdateItemCost(); } }
 
 		public bool NotRequiredCost => ParentViewModel != null && ParentViewModel.IsDropShipMode && !PurchaseOrderItemId.HasValue;
 

@@ -93,7 +93,12 @@ namespace OMS.ViewModels.Vendor.ContactCard
             get
             {
                 return Model.Name;
-            }           
+            }
+            set
+            {
+                SetProperty(() => Name, () => Model.Name, Model, value);
+                ValidateNameUnique();
+            }
         }
 
         public ObservableCollection<VendorContactCardGroupInfoViewModel> GroupItems

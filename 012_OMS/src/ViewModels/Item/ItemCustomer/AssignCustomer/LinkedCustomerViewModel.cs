@@ -52,7 +52,7 @@ namespace OMS.ViewModels.Item.ItemCustomer.AssignCustomer
         /// <summary>
         /// A customer must be chosen before the row passes validation and the dialog can save.
         /// </summary>
-        [RequiredRule] public CustomerShortDto Customer => _customer;
+        [RequiredRule] public CustomerShortDto Customer { get => _customer; set { SetProperty(() => Customer, ref _customer, value); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public ObservableRangeCollection<CustomerShortDto> Customers
         {

@@ -45,7 +45,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 		
 		/// <summary>Примечание</summary>
 		[StringLengthRule(25)]
-		public string Note => _note;
+		public string Note { get => _note; set => SetProperty(() => Note, ref _note, value); }
 		
 		/// <summary>Выбранный УОИ</summary>
 		public DynamicDictionaryItemDto SelectedUOMDynamicDictionary => _selectedUOMDynamicDictionary;

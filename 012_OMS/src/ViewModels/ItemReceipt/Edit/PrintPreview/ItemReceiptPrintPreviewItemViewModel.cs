@@ -59,7 +59,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 		
 		/// <summary>Кол-во</summary>
 		[NotNegativeRule]
-		public int? ReceiptCount => Model.ReceiptCount;
+		public int? ReceiptCount { get => Model.ReceiptCount; set => SetProperty(() => ReceiptCount, () => Model.ReceiptCount, Model, value); }
 
 		public bool PrintReceipt => Model.PrintReceipt;
 

@@ -84,7 +84,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.",
             IsDisableValidationProperty = nameof(IsEmptyItem))]
         [ActionRule(Action = nameof(ValidateQty), ErrorMessageProperty = nameof(QtyErrorMessage))]
-        public override decimal? Qty => Model.Qty;
+        public override decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
 
         [RequiredRule(IsDisableValidationProperty = nameof(SkipValidation))]
         public MarkerShortDto SelectedMarker

@@ -26,7 +26,7 @@ public class RuledPropertyTests
     /// </summary>
     private static readonly Dictionary<string, string> NoSetterYet = new()
     {
-        ["CreateProductionMarkeredRequestViewModel.SelectedMarkerName"] = "the markered request row's marker name, a field that nothing writes and that the request does not send (the marker itself is SelectedMarker)",
+        ["CreateProductionMarkeredRequestViewModel.SelectedMarkerName"] = "the markered request row's marker name, shown as text and written by the marker pick (SelectedMarker), which sends the marker itself",
         ["WorkOrderProductionFlowItemViewModel.Index"] = "the work order production flow step's index, which comes with the step from the production line; a step added by Add production flow stays an empty row that the save leaves out",
         ["WorkOrderProductionFlowItemViewModel.Name"] = "the work order production flow step's name, which comes with the step from the production line; a step added by Add production flow stays an empty row that the save leaves out",
         ["WorkOrderProductionFlowItemViewModel.ShortName"] = "the work order production flow step's short name, which comes with the step from the production line; a step added by Add production flow stays an empty row that the save leaves out",

@@ -92,7 +92,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
             get => Model.SelectedMarker;
             set
             {
-                // A new marker changes how many markers the quantity needs.
+                // A new marker changes how many markers the quantity needs; its name is what the row's rule requires.
+                _selectedMarkerName = value?.Name;
                 if (SetProperty(() => SelectedMarker, () => Model.SelectedMarker, Model, value))
                     CalculateMarkerCount();
             }

@@ -84,7 +84,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.",
             IsDisableValidationProperty = nameof(IsEmptyItem))]
         [ActionRule(Action = nameof(ValidateQty), ErrorMessageProperty = nameof(QtyErrorMessage))]
-        public override decimal? Qty => Model.Qty;
+        public override decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
 
         [RequiredRule(IsDisableValidationProperty = nameof(SkipValidation))]
         public MarkerShortDto SelectedMarker
@@ -92,7 +92,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
             get => Model.SelectedMarker;
             set
             {
-                // A new marker changes how many markers the quantity needs.
+                // A new marker changes how many markers the quantity needs; its name is what the row's rule requires.
+                _selectedMarkerName = value?.Name;
                 if (SetProperty(() => SelectedMarker, () => Model.SelectedMarker, Model, value))
                     CalculateMarkerCount();
             }

@@ -12,9 +12,10 @@ namespace OMS.Tests.Views;
 /// a binding of a view whose data context is set in code, by its name, where that view or its code-behind names the view
 /// model or is handed in by a view that reaches it; of a view model that no view read here takes, any binding of its
 /// name), or code reads it (a call of its getter in the IL, as MethodCalls reads it: a code-behind's handler, another
-/// view model). A row command that no view raises leaves its job
-/// unreachable; a command that another control runs is listed with that control, as the README names it. The types are
-/// read from the built assemblies' metadata, since loading the view models needs WPF.
+/// view model). A command that a view model with a view of its own inherits and whose handler it overrides runs its own
+/// job, and is placed only on a view of that view model (the commands of BaseViewModel, its host's, aside). A row command
+/// that no view raises leaves its job unreachable; a command that another control runs is listed with that control, as the
+/// README names it. The types are read from the built assemblies' metadata, since loading the view models needs WPF.
 /// </summary>
 public class CommandReachTests
 {
@@ -25,6 +26,7 @@ public class CommandReachTests
     {
         ["CommissionSettingsRuleItemViewModel.OpenCommissionPenaltiesCommand"] = "the rules window's \"Open commission penalties\" shows the penalties panel for the selected rule, as the row's command does",
         ["OpenBillListItemViewModel.OpenLinkedDocumentQuickViewCommand"] = "the bulk bill payment's \"Show purchase order quick view\" shows the linked purchase order the same way",
+        ["PointOfSaleCustomerEditDialogViewModel.SaveCommand"] = "the point of sale customer dialog's \"Save\" (SaveDialogCommand, with the dialog content) saves the customer through SaveInternal and closes the dialog, as the overridden Save does in a container window",
     };
 
     /// <summary>
@@ -169,6 +171,45 @@ public class CommandReachTests
                         failing.TryAdd($"{assemblyName}: {name}.{command}", key);
                     }
                 }
+            }
+        }
+
+        // A command that a view model inherits and whose handler it overrides itself (the method that its base's getter hands
+        // to the command as its execute) runs that view model's own job, so where the view model has a view of its own (a
+        // view whose root takes it from a locator), that command is placed only on a view of that view model (or a path to
+        // it) or read by code. The commands of BaseViewModel, the base of every screen (Close, CloseMdi, Cancel, Refresh,
+        // ShowDetailedPanel), are its host's (the dialog window's or the tab's close) and count where any view binds them.
+        var own = views.Roots.Select(root => root.ViewModel).Distinct().ToList();
+        var readers = Assemblies.ToDictionary(assemblyName => assemblyName, assemblyName => new MethodCalls(assemblyName));
+        try
+        {
+            foreach (var viewModel in own)
+            {
+                var name = ViewBindings.Definition(viewModel);
+                foreach (var property in ViewBindings.Try(() => viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? [])
+                {
+                    var declaring = property.DeclaringType!;
+                    if (!property.Name.EndsWith("Command") || declaring == viewModel || declaring.Name == "BaseViewModel" || !readers.TryGetValue(declaring.Assembly.GetName().Name + ".dll", out var calls)
+                        || bound.Contains((name, property.Name)) || bound.Contains(("." + viewModel.Name, property.Name)) || read.Contains((name, property.Name)))
+                    {
+                        continue;
+                    }
+
+                    var handlers = calls.Delegates(calls.Type(ViewBindings.Definition(declaring)), "get_" + property.Name).Take(1).Select(calls.Name).ToHashSet();
+                    var overrides = (ViewBindings.Try(() => viewModel.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) ?? [])
+                        .Any(method => handlers.Contains(method.Name) && method.IsVirtual && !method.Attributes.HasFlag(MethodAttributes.NewSlot));
+                    if (overrides)
+                    {
+                        failing.TryAdd($"{viewModel.Assembly.GetName().Name}.dll: {name}.{property.Name} (inherited from {declaring.Name})", $"{viewModel.Name}.{property.Name}");
+                    }
+                }
+            }
+        }
+        finally
+        {
+            foreach (var calls in readers.Values)
+            {
+                calls.Dispose();
             }
         }
 

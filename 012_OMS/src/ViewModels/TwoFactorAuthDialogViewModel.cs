@@ -71,6 +71,7 @@ namespace OMS.ViewModels
             {
                 Interval = 1000,
             };
+            _timer.Elapsed += TimerOnElapsed;
         }
         #endregion
 
@@ -208,6 +209,7 @@ namespace OMS.ViewModels
                 }
             }
             
+            _timer.Start();
             CheckCanInputCode();
         }
 

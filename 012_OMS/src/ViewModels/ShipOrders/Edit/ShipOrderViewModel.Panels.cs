@@ -344,6 +344,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 var id = await _shipOrderService.Save(Model, GerOrderItems(), false, PackingItems);
                 Model.Id = Id = id;
                 await RefreshInternal();
+                NavigationManager.ReloadData(this);
                 return true;
             }
             finally
@@ -390,6 +391,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             Model.Id = Id = result.ShipOrderId;
             Changed = false;
             await RefreshInternal();
+            NavigationManager.ReloadData(this);
 
             if (result.AutoOpenInvoice && result.InvoiceId.HasValue)
             {

@@ -371,7 +371,7 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
 
             if (_initCustomerId.HasValue)
             {
-                _selectedCustomer = await _customerService.LoadById(_initCustomerId.Value);
+                SelectedCustomer = await _customerService.LoadById(_initCustomerId.Value);
             }
 
             // The base call runs last so that the selections made above are already in place when

@@ -18,8 +18,8 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 {
     using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
-    /// Station list that filters by name and reloads when an edit view reports a newly added
-    /// station.
+    /// Station list that filters by name and reloads when an edit view reports an added or
+    /// edited station.
     /// </summary>
     public class WorkOrderStationListViewModel : ListViewModel<NameDescriptionDto, NameFilter, NameDescriptionDto>
     {
@@ -49,8 +49,8 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 
         protected override Task<bool> InitializeInternal()
         {
-            // Registered with this view as owner, so the handler is tied to this list; each added
-            // station triggers a full reload.
+            // Registered with this view as owner, so the handler is tied to this list; each added or
+            // edited station triggers a full reload.
             Messenger.Register<long>(EventMessageTypes.AddedWorkOrderStation, AddedNewModel, this);
 
             return base.InitializeInternal();

@@ -249,10 +249,13 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         // which fields that order type shows.
         _fieldsMap = new Dictionary<BusinessObjectType, Func<CompanySettingsDto, IList<ScanItemFieldType>>>()
         {
-            { BusinessObjectType.PickOrder, purchaseFieldsMap },
+            { BusinessObjectType.PickOrder, pickOrderFieldsMap },
             { BusinessObjectType.InventoryTransfer, transferFieldsMap },
             { BusinessObjectType.SalesOrder, salesOrderFieldsMap },
-            { BusinessObjectType.PurchaseOrder, pickOrderFieldsMap },
+            { BusinessObjectType.PurchaseOrder, purchaseFieldsMap },
+            { BusinessObjectType.ItemReceipt, purchaseFieldsMap },
+            { BusinessObjectType.InventoryCount, transferFieldsMap },
+            { BusinessObjectType.ShipOrder, salesOrderFieldsMap },
         };
     }
 
@@ -454,7 +457,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         UsePallets = _settings.VendorUsePallets;
         DoNotRecalculateQtyAfterUnitPerCaseUpdated = _settings.DoNotRecalculateQtyAfterUnitPerCaseUpdated;
         // This must run after UseCases and the settings are loaded, because the map functions read
-        // both. An OrderType without an entry in _fieldsMap throws a KeyNotFoundException here.
+        // both.
         Fields = _fieldsMap[OrderType](_settings);
         RaisePropertyChanged(() => HasSerialNumberField);
         RaisePropertyChanged(() => HasLotNumberField);

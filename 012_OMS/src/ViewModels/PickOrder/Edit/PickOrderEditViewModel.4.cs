@@ -210,10 +210,10 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
         // what that screen expects.
         ViewParams["InputModel"] = scanItemsModel;
         // A null result means nothing was returned, and no quantities change.
-        var results = _navigationExplorer.ShowScanItems().GetOutputResult<IList<ScanItemModel>>();
-        if (results != null)
+        var result = _navigationExplorer.ShowScanItems().GetOutputResult<ScanItemModel>();
+        if (result != null)
         {
-            await ApplyScannedItems(results);
+            await ApplyScannedItems(new List<ScanItemModel> { result });
         }
     }
 

@@ -55,7 +55,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
         /// <summary>
         /// Opens the scan screen for the real lines (saving unsaved lines first, since scans are
-        /// kept per saved line) and applies each scan it gives back.
+        /// kept per saved line) and applies the scan it gives back.
         /// </summary>
         private async void OpenScanItems()
         {
@@ -89,13 +89,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 CanApply = true
             };
 
-            var results = _navigationExplorer.ShowScanItems().GetOutputResult<IList<ScanItemModel>>();
-            if (results == null)
-            {
-                return;
-            }
-
-            foreach (var result in results)
+            var result = _navigationExplorer.ShowScanItems().GetOutputResult<ScanItemModel>();
+            if (result != null)
             {
                 ApplyScannedItems(result);
             }

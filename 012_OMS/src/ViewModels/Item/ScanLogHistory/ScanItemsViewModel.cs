@@ -1244,6 +1244,8 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         // The form builder settings are saved before the models are built, on every save.
         _formBuilderSettingsManager.SaveSettings();
 
+        Model.PalletId = SelectedPallet?.Id;
+        Model.PalletToId = SelectedPalletTo?.Id;
         var models = GetModels(Model, _serialNumbers);
 
         var serialNumberIds =

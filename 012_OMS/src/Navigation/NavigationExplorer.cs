@@ -4331,14 +4331,9 @@ namespace OMS.Navigation
             NavigationManager.ShowMdi<ChartOfAccountEditWindow>(Resources.Dictionary.t_ChartOfAccountEdit);
         }
 
-        public View.Core.Models.DialogResult ShowTwoFactorAuthDialog()
+        public Task<OMS.Domain.Models.User.CurrentUserModel> ShowTwoFactorAuthDialog()
         {
-            var dialogSettings = new View.Core.Models.OpenDialogSettings
-            {
-                Title = "Authorization"
-            };
-
-            return NavigationManager.ShowDialogContainer<TwoFactorAuthWindow>(dialogSettings);
+            return ShowDialogControl<object, OMS.Domain.Models.User.CurrentUserModel, TwoFactorAuthWindow>(null, "Authorization");
         }
 
         /// <summary>

@@ -2,11 +2,10 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls;
 
-public partial class TwoFactorAuthWindow : BaseChildControl
+public partial class TwoFactorAuthWindow
 {
     public TwoFactorAuthWindow()
     {

@@ -465,11 +465,10 @@ namespace OMS.ViewModels
             {
                 ViewParams["InputModel"] = result.User;
                 ViewParams["InputParameter"] = result.DefaultSecurityMethod;
-                var dialogResult = _explorer.ShowTwoFactorAuthDialog();
+                var user = await _explorer.ShowTwoFactorAuthDialog();
 
-                if (dialogResult.HasOutputResult<CurrentUserModel>())
+                if (user != null)
                 {
-                    var user = dialogResult.GetOutputResult<CurrentUserModel>();
                     await LoadData(window, user);
                 }
             }

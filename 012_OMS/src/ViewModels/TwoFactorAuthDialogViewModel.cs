@@ -173,7 +173,7 @@ namespace OMS.ViewModels
                 return false;
             }
 
-            NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = verifiedUser });
+            NavigationManager.FindOwnerDialogByViewModel(this).DialogContainer.SetResult(verifiedUser);
 
             return true;
         }

@@ -16,21 +16,23 @@ public class ReportDrillDownTests
     public void Each_init_field_of_a_report_is_assigned()
     {
         using var calls = new MethodCalls();
-        var failures = new List<string>();
+        var failing = new List<string>();
         foreach (var type in calls.Reader.TypeDefinitions.Where(type => calls.FullName(type).StartsWith("OMS.ViewModels.Reports.")))
         {
             var owner = calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name);
             foreach (var field in calls.Reader.GetTypeDefinition(type).GetFields())
             {
                 var name = calls.Field(field).Name;
-                if ((name.StartsWith("_init") || name.StartsWith("_input")) && calls.Writers(field).All(writer => writer == ".ctor")
-                    && !Unhanded.ContainsKey($"{owner}.{name}"))
+                if ((name.StartsWith("_init") || name.StartsWith("_input")) && calls.Writers(field).All(writer => writer == ".ctor"))
                 {
-                    failures.Add($"{owner}.{name} is never assigned");
+                    failing.Add($"{owner}.{name}");
                 }
             }
         }
 
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(key => !Unhanded.ContainsKey(key)).Select(key => $"{key} is never assigned")
+            .Concat(Unhanded.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
 
@@ -44,9 +46,12 @@ public class ReportDrillDownTests
     {
         var written = new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.ViewModels.Core.dll", "OMS.View.Core.dll", "OMS.View.dll", "MireDex.Client.dll" }
             .SelectMany(assembly => Keys(assembly, _ => true, "set_Item", "Add", "AddOrReplace", "CreateItem")).Select(key => key.Key).ToHashSet();
-        var failures = Keys("OMS.dll", type => type.StartsWith("OMS.ViewModels.Reports."), "Get", "HasValue", "GetParameter", "ContainsKey", "get_Item")
-            .Where(read => !written.Contains(read.Key) && !UnwrittenKeys.ContainsKey($"{read.Type[(read.Type.LastIndexOf('.') + 1)..]}[\"{read.Key}\"]"))
-            .Select(read => $"{read.Type} reads the view parameter \"{read.Key}\", which nothing writes").Distinct().Order().ToList();
+        var unwritten = Keys("OMS.dll", type => type.StartsWith("OMS.ViewModels.Reports."), "Get", "HasValue", "GetParameter", "ContainsKey", "get_Item")
+            .Where(read => !written.Contains(read.Key)).Select(read => (read.Type, read.Key, Listed: $"{read.Type[(read.Type.LastIndexOf('.') + 1)..]}[\"{read.Key}\"]")).ToList();
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = unwritten.Where(read => !UnwrittenKeys.ContainsKey(read.Listed)).Select(read => $"{read.Type} reads the view parameter \"{read.Key}\", which nothing writes")
+            .Concat(UnwrittenKeys.Keys.Except(unwritten.Select(read => read.Listed)).Select(key => $"{key} is listed but no longer fails: drop it")).Distinct().Order().ToList();
 
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }

@@ -106,6 +106,7 @@ public class XamlResourceTests
             failures.AddRange(used.Where(k => k.Length > 0 && !defined.Contains(k)).Distinct().Select(k => $"{file}: StaticResource {k} is defined nowhere it can be found"));
         }
 
+        var listed = new HashSet<string>();
         foreach (var (part, assembly) in assemblies)
         {
             var program = Keys(programs.GetValueOrDefault(part, programs["012_OMS"]), []).ToHashSet();
@@ -114,7 +115,15 @@ public class XamlResourceTests
                 var view = _files.FirstOrDefault(f => f.Value == code[..^3]).Key;
                 var keys = Regex.Matches(File.ReadAllText(code), @"\b(?:FindResource|TryFindResource|SetResourceReference)\((?:[^,()]+,\s*)?""([^""]+)""\)")
                     .Select(m => m.Groups[1].Value).Where(k => !program.Contains(k) && (view == null || !Keys(view, []).Contains(k)));
-                failures.AddRange(LookUpsByDesign.ContainsKey(Path.GetFileName(code)) ? [] : keys.Distinct().Select(k => $"{code}: resource {k} is defined nowhere it can be found"));
+                var missing = keys.Distinct().Select(k => $"{code}: resource {k} is defined nowhere it can be found").ToList();
+                if (missing.Count > 0 && LookUpsByDesign.ContainsKey(Path.GetFileName(code)))
+                {
+                    listed.Add(Path.GetFileName(code));
+                }
+                else
+                {
+                    failures.AddRange(missing);
+                }
 
                 var uris = Regex.Matches(File.ReadAllText(code), @"""((?:pack://application:,,,)?/[\w.]+;component/[^""]*|pack://application:,,,/[^""]*)""");
                 failures.AddRange(uris.Select(u => (Uri: u.Groups[1].Value, Place: Resolve(u.Groups[1].Value, assembly + ";")))
@@ -123,6 +132,8 @@ public class XamlResourceTests
             }
         }
 
+        // A listed file that no longer fails is reported, so that each one met leaves its list.
+        failures.AddRange(LookUpsByDesign.Keys.Except(listed).Select(key => $"{key} is listed but no longer fails: drop it"));
         Assert.NotEmpty(_files);
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }

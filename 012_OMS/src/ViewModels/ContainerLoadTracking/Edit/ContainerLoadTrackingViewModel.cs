@@ -30,15 +30,18 @@ using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.ContainerLoadTracking.Managers;
+using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.CustomDictionary;
 using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.LandedCost.DetailedPanels;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.DocumentTags;
+using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.TransactionPanel;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit;
@@ -201,9 +204,9 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         IFormBuilderSettingsManager formBuilderSettingsManager,
         ISuppressViewModelManager suppressViewModelManager,
         DocumentTagAttentionController tagAttentionController,
-        OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel attachFilesListViewModel,
-        OMS.ViewModels.Item.DetailedPanels.ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
-        OMS.ViewModels.Core.LandedCost.DetailedPanels.LandedCostInfoDetailedPanelViewModel landedCostInfoDetailedPanelViewModel,
+        AttachFilesListViewModel attachFilesListViewModel,
+        ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
+        LandedCostInfoDetailedPanelViewModel landedCostInfoDetailedPanelViewModel,
         DetailedPanels.LinkPurchaseOrderItemsToContainerLoadOrderDetailedViewModel linkPurchaseOrderItemsToContainerLoadOrder)
         : base(validationManager, viewParams, navigationManager, messenger)
     {

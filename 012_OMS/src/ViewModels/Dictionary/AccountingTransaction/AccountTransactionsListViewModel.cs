@@ -119,7 +119,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
     }
     public PaymentType? PaymentType { get => _paymentType; set => SetProperty(ref _paymentType, value); }
     public DateRange Date { get => _date; set => SetProperty(ref _date, value); }
-    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => _selectedCustomer = value; }
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => SetProperty(ref _selectedCustomer, value); }
     public string CheckNumber { get => _checkNumber; set => SetProperty(ref _checkNumber, value); }
     public ObservableRangeCollection<Models.Shared.Warehouse.WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(ref _warehouses, value); }
     public List<Models.Shared.Warehouse.WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => SetProperty(ref _selectedWarehouses, value); }

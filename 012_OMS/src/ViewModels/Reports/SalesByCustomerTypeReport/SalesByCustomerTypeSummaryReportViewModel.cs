@@ -54,6 +54,23 @@ namespace OMS.ViewModels.Reports.SalesByCustomerTypeReport
         private readonly CompanySettingsProvider _companySettingsProvider;
         private readonly OMS.Navigation.NavigationExplorer _navigationExplorer;
         private bool _selectAll;
+        private ObservableRangeCollection<CustomerTypeDto> _selectedCustomerTypes;
+        private ObservableRangeCollection<NameDescriptionDto> _selectedItemClasses;
+        private ObservableRangeCollection<BrandDto> _selectedBrands;
+        private ObservableRangeCollection<NameDto> _selectedDepartments;
+        private ObservableRangeCollection<CategoryDto> _selectedCategories;
+        private ObservableRangeCollection<WarehouseDto> _selectedWarehouses;
+        private bool _excludeInReview;
+        private bool _includeProforma;
+        private bool _hideExcludeItems;
+        private decimal _totalSales;
+        private decimal _totalCredits;
+        private decimal _totalDiscount;
+        private decimal _total;
+        private decimal _totalQtySold;
+        private decimal _totalQtyReturned;
+        private ObservableCollection<ECommerceChannelListItemDto> _selectedChannels = new();
+        private bool _excludeChannels;
 
         public DelegateCommand OpenDetailReportCommand => GetCommand(() => OpenDetailReportCommand, OpenDetailReport);
         public SimpleAsyncDelegateCommand ExportExcelCommand => GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
@@ -61,35 +78,35 @@ namespace OMS.ViewModels.Reports.SalesByCustomerTypeReport
         public bool HasUnsavedChanges { get; private set; }
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get; private set; }
         public ObservableRangeCollection<NameDescriptionDto> ItemClasses { get; private set; }
-        public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get; set; }
-        public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses { get; set; }
+        public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set { _selectedCustomerTypes = value; RaisePropertyChanged(() => SelectedCustomerTypes); } }
+        public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses { get => _selectedItemClasses; set { _selectedItemClasses = value; RaisePropertyChanged(() => SelectedItemClasses); } }
 
         public ObservableRangeCollection<BrandDto> Brands { get; private set; }
-        public ObservableRangeCollection<BrandDto> SelectedBrands { get; set; }
+        public ObservableRangeCollection<BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
 
-        public ObservableRangeCollection<NameDto> SelectedDepartments { get; set; }
+        public ObservableRangeCollection<NameDto> SelectedDepartments { get => _selectedDepartments; set { _selectedDepartments = value; RaisePropertyChanged(() => SelectedDepartments); } }
 
         public ObservableRangeCollection<CategoryDto> Categories { get; private set; }
-        public ObservableRangeCollection<CategoryDto> SelectedCategories { get; set; }
+        public ObservableRangeCollection<CategoryDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
 
         public ObservableRangeCollection<NameDto> Departments { get; private set; }
 
         public ObservableRangeCollection<WarehouseDto> Warehouses { get; private set; }
-        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get; set; }
+        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set { _selectedWarehouses = value; RaisePropertyChanged(() => SelectedWarehouses); } }
 
-        public bool ExcludeInReview { get; set; }
-        public bool IncludeProforma { get; set; }
-        public bool HideExcludeItems { get; set; }
+        public bool ExcludeInReview { get => _excludeInReview; set { _excludeInReview = value; RaisePropertyChanged(() => ExcludeInReview); } }
+        public bool IncludeProforma { get => _includeProforma; set { _includeProforma = value; RaisePropertyChanged(() => IncludeProforma); } }
+        public bool HideExcludeItems { get => _hideExcludeItems; set { _hideExcludeItems = value; RaisePropertyChanged(() => HideExcludeItems); } }
 
-        public decimal TotalSales { get; private set; }
-        public decimal TotalCredits { get; private set; }
-        public decimal TotalDiscount { get; private set; }
-        public decimal Total { get; private set; }
-        public decimal TotalQtySold { get; private set; }
-        public decimal TotalQtyReturned { get; private set; }
+        public decimal TotalSales { get => _totalSales; private set { _totalSales = value; RaisePropertyChanged(() => TotalSales); } }
+        public decimal TotalCredits { get => _totalCredits; private set { _totalCredits = value; RaisePropertyChanged(() => TotalCredits); } }
+        public decimal TotalDiscount { get => _totalDiscount; private set { _totalDiscount = value; RaisePropertyChanged(() => TotalDiscount); } }
+        public decimal Total { get => _total; private set { _total = value; RaisePropertyChanged(() => Total); } }
+        public decimal TotalQtySold { get => _totalQtySold; private set { _totalQtySold = value; RaisePropertyChanged(() => TotalQtySold); } }
+        public decimal TotalQtyReturned { get => _totalQtyReturned; private set { _totalQtyReturned = value; RaisePropertyChanged(() => TotalQtyReturned); } }
         public ObservableCollection<ECommerceChannelListItemDto> Channels { get; private set; } = new();
-        public ObservableCollection<ECommerceChannelListItemDto> SelectedChannels { get; set; } = new();
-        public bool ExcludeChannels { get; set; }
+        public ObservableCollection<ECommerceChannelListItemDto> SelectedChannels { get => _selectedChannels; set { _selectedChannels = value; RaisePropertyChanged(() => SelectedChannels); } }
+        public bool ExcludeChannels { get => _excludeChannels; set { _excludeChannels = value; RaisePropertyChanged(() => ExcludeChannels); } }
 
         public bool SelectAll => _selectAll;
 
@@ -345,8 +362,6 @@ namespace OMS.ViewModels.Reports.SalesByCustomerTypeReport
             ExcludeInReview = false;
             IncludeProforma = false;
             HideExcludeItems = false;
-            // The selection collections are replaced rather than emptied, so a view bound to the
-            // old instance stops seeing changes until it rebinds.
             SelectedChannels = new ObservableRangeCollection<ECommerceChannelListItemDto>();
             ExcludeChannels = false;
 

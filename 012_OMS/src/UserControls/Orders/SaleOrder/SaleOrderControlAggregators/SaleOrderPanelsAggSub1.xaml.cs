@@ -1,10 +1,10 @@
 using Microsoft.VisualStudio.Threading;
+using OMS.Controls.AttachFiles;
 using OMS.UserControls.Bill.DetailedPanels;
 using OMS.UserControls.CommissionSettings.DetailedPanels;
-using OMS.Controls.AttachFiles;
 using OMS.UserControls.Customer.DetailedPanels;
-using OMS.UserControls.Email.DetailedPanels;
 using OMS.UserControls.EcommerceShippingSchedule;
+using OMS.UserControls.Email.DetailedPanels;
 using OMS.UserControls.Invoice.DetailedPanel;
 using OMS.UserControls.ItemReceipt.DetailedPanel;
 using OMS.UserControls.Items;

@@ -121,6 +121,46 @@ public class EditorRuleTests
     }
 
     [Fact]
+    public void An_editor_that_stays_open_after_a_save_that_sets_Id_sets_its_Model_Id_too()
+    {
+        // Where a command (a method no other method of its class calls; SaveModelAsync as the base's Save runs it) puts the result
+        // of a store call (awaited, or its Id) into the editor's Id and the editor stays open (it reaches no CloseWindow, nor the
+        // base's Save, which closes), the next save tests Id and the model's own id: the command writes Model.Id (an Id of
+        // another class) too, or loads the model again. Updating by Id itself, by design, with the reason.
+        Dictionary<string, string> byDesign = new()
+        {
+            ["ShipmentPortEditViewModel"] = "its next save updates by Id (UpdateById(Id, Model)), not by the model's id",
+            ["ShippingInstructionsEditViewModel"] = "its next save updates by Id (UpdateById(Id, Model)), not by the model's id",
+        };
+        using var context = ViewJoinTests.MetadataContext();
+        var (faults, listed) = (new List<string>(), new List<string>());
+        foreach (var (calls, type) in Editors(context).Where(editor => Model(editor.Type) != null))
+        {
+            var handle = (TypeDefinitionHandle)MetadataTokens.EntityHandle(type.MetadataToken);
+            var chain = calls.ClassChain(handle).ToHashSet();
+            bool Own(EntityHandle parent) => parent.Kind == HandleKind.TypeDefinition ? chain.Contains((TypeDefinitionHandle)parent) : calls.FullName(parent) == "OMS.ViewModels.Core.Base.EditViewModel";
+            foreach (var method in calls.Reader.GetTypeDefinition(handle).GetMethods().Select(calls.Name).Where(name => !name.StartsWith('<')).Distinct())
+            {
+                var bodies = calls.Bodies(handle, method).ToList();
+                var closes = bodies.SelectMany(calls.Calls).Any(call => call.Name == "Save" && calls.FullName(call.Parent) == "OMS.ViewModels.Core.Base.EditViewModel`1");
+                bodies.AddRange(closes || bodies.SelectMany(calls.Calls).Any(call => call.Name == "SaveModelAsync") ? calls.Bodies(handle, "SaveModelAsync") : []);
+                if (method == "SaveModelAsync" || calls.Callers(handle, method).Except([method]).Any() || !bodies.Any(body => StoredIntoId(calls, body, Own)))
+                {
+                    continue;
+                }
+
+                if (!closes && !bodies.SelectMany(calls.Calls).Any(call => call.Name is "CloseWindow" or "set_Model" or "RefreshData" or "DrillDown" or "InitializeInternal" || call.Name == "set_Id" && !Own(call.Parent)))
+                {
+                    (byDesign.ContainsKey(type.Name) ? listed : faults).Add($"{type.Name}.{method}: puts the stored record's id into Id and stays open, while its Model keeps no id");
+                }
+            }
+        }
+
+        faults.AddRange(byDesign.Keys.Where(key => !listed.Any(fault => fault.StartsWith(key + "."))).Select(key => $"{key} is listed but no longer fails: drop it"));
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
     public void A_server_uniqueness_rule_revalidates_its_property_when_its_check_answers()
     {
         using var context = ViewJoinTests.MetadataContext();
@@ -319,21 +359,24 @@ public class EditorRuleTests
             .OfType<string>().ToList();
         faults = faults.Except(byDesign.Keys).Concat(byDesign.Keys.Except(faults).Select(name => $"{name} is listed but no longer fails: drop it")).ToList();
 
-        // A panel's Save (a DetailedPanelViewModel's, the bulk e-mail's among them) stores through the server too: it reaches a
-        // call of an OMS.Remote service that does more than read, or of a manager (a …Manager class of OMS.Managers or of the
-        // panel's own assembly); or it hands its pick to the screen that stores it: its ParentViewModel, or its opener, which
-        // reads the "OutputParameter" view parameter (DialogResult).
+        // Each override of Save (a panel's, the bulk e-mail's, an editor's; run by a class of its own) stores through the server
+        // too: it reaches a call of an OMS.Remote service that does more than read, or of a manager (a …Manager class of
+        // OMS.Managers or of the screen's own assembly) or of OMS.Quoting's own services, or the SaveModelAsync above; or it hands
+        // its pick to the screen that stores it: its ParentViewModel, or its opener, which reads the "OutputParameter" view
+        // parameter or the result it closes with (DialogResultTests).
         using var context = ViewJoinTests.MetadataContext();
         var panelFaults = new HashSet<string>();
-        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll" })
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll", "OMS.Measurements.dll" })
         {
             using var panels = new MethodCalls(assembly);
-            foreach (var type in ViewBindings.OmsTypes(context, assembly).Where(type => ViewBindings.Derives(type, "DetailedPanelViewModel")))
+            foreach (var type in ViewBindings.OmsTypes(context, assembly).Where(type => !type.IsAbstract && type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .Any(method => method.Name == "Save" && method.IsVirtual && !method.Attributes.HasFlag(MethodAttributes.NewSlot) && method.DeclaringType!.Assembly == type.Assembly)))
             {
                 var handle = panels.Type(type.FullName!);
                 var handsBack = panels.Reached(handle, "Save") is var reached && reached.Contains((MethodCalls.Token, "OutputParameter")) && reached.Any(call => call.Name == "set_Item");
-                if (panels.Declares(handle, "Save") && !handsBack && !panels.Bodies(handle, "Save").SelectMany(panels.Calls).Any(call => Remote(call.Assembly) && !Reads.IsMatch(call.Name)
-                        || call.Assembly is "" or "OMS.Managers" && panels.FullName(call.Parent).EndsWith("Manager") || call.Name == "get_ParentViewModel"))
+                if (!handsBack && !panels.Bodies(handle, "Save").SelectMany(panels.Calls).Any(call => Remote(call.Assembly) && !Reads.IsMatch(call.Name)
+                        || call.Assembly is "" or "OMS.Managers" && (panels.FullName(call.Parent).EndsWith("Manager") || panels.FullName(call.Parent).StartsWith("OMS.Quoting.Services.")) || call.Name == "get_ParentViewModel" || call.Name == "SaveModelAsync" && panels.Named(handle, call.Name).Any()
+                        || panels.FullName(call.Parent) is var callee && (call.Name is "set_Result" or "SetResult" && callee.StartsWith("OMS.View.Core.") || call.Name == "Save" && callee == "OMS.ViewModels.Core.Base.EditViewModel`1")))
                 {
                     panelFaults.Add(type.Name);
                 }
@@ -347,18 +390,25 @@ public class EditorRuleTests
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Select(name => name + (name.EndsWith(".Save") ? " reaches no service or manager" : name.EndsWith(" drop it") ? "" : ".SaveModelAsync stores nothing on the server"))));
     }
 
-    /// <summary>Panels whose Save stores nothing by design, with the reason.</summary>
+    /// <summary>Panels and screens whose Save stores nothing by design, with the reason.</summary>
     private static readonly Dictionary<string, string> PanelsByDesign = new()
     {
         ["AssignPriceDetailedPanelViewModel`2"] = "sets the price level, custom price or discount on the selected rows of the customer's (or item's) linked items, which the customer (or item) editor's Save stores",
         ["CommissionPenaltiesDetailedPanelViewModel"] = "writes the penalty rules into the commission rule row it is shown with, which the commission settings rule editor's Save stores",
+        ["DoorMeasurementItemsLabelsPanelViewModel"] = "writes the labels into the door measurement items it is shown with (\"InputParameter\"), which the door measurement's Save stores",
+        ["ImportMessageViewModel"] = "shows the import's messages: its Save only closes",
+        ["InventoryLocationHasDefaultMessageViewModel"] = "saves the locations' report to a file the user picks: nothing to store",
         ["ItemReceiptActionsManagerPanelViewModel"] = "hands the discount and delete-row choices to the item receipt as \"ActionsManagerResult\", which applies them to its lines for its Save to store",
         ["ItemReceiptItemWarehouseInfoDetailedPanelViewModel"] = "writes the locations into the receipt line it is shown with (LocationInfo), which the item receipt's Save stores",
         ["ItemVariationsAdditionalChargeDetailedPanelViewModel"] = "writes the costs into the additional charges it is shown with, the item variations' own list, which the item editor's Save stores",
+        ["JournalBasedSyncSettingsEditViewModel"] = "stores through ISettingsService (OMS, part 024), which OMS.Remote's SettingsService implements",
         ["LocationMovementAddItemsDetailedPanelViewModel"] = "loads the items its filter picks and hands them to the location movement that holds it (MergeItems), whose Save stores them",
         ["ManageVendorsPanelViewModel"] = "picks which vendors the approve quote screen shows (ApplySelected): nothing to store",
         ["PackingViewModel"] = "its Save checks the selection; closing hands the packed lines to the ship order or item receipt that holds it (PushItemsToParent), whose Save stores them",
         ["PickOrderQuickViewDetailedPanelViewModel"] = "stores each field as it changes (AssignPickers, AssignCheckers, UpdateQcRequired, UpdatePickDate): Save has nothing left to send",
+        ["PrintItemLabelsViewModel"] = "prints the labels of the type picked: nothing to store",
+        ["PrintItemLabelWithBarcodeSelectionListViewModel"] = "prints the labels of the type picked: nothing to store",
+        ["RequestedItemsEditViewModel"] = "hands the requested items to the request for quote dialog it opens (\"InputParameter\"), whose Save stores them",
         ["SaleOrderAdditionalItemInfoViewModel"] = "hands the related items picked to the sale order through SavePopup, which the sale order adds as lines (SubstitutedItemsPanelSave) for its Save to store",
         ["ScanItemsDetailedPanelViewModel"] = "hands the matched scan logs to the item receipt, pick order or inventory count as OutputItems, which each reads on Saved into the document its Save stores",
     };
@@ -419,6 +469,37 @@ public class EditorRuleTests
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Whether the body stores into the editor's own Id (a set_Id that own accepts the type of) the value of a call of an
+    /// OMS.Remote service that stores (awaited, or its Id or Value), followed through locals and the state machine's fields.
+    /// </summary>
+    private static bool StoredIntoId(MethodCalls calls, MethodDefinitionHandle body, Func<EntityHandle, bool> own)
+    {
+        var (stored, fields, storing) = (new object(), new Dictionary<int, object?>(), false);
+        object? Push(OpCode code, int token, List<object?> popped)
+        {
+            var callee = code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? calls.Callee(token) : default;
+            var store = Remote(callee.Assembly) && Stores.IsMatch(callee.Name);
+            (var awaited, storing) = (callee.Name == "GetResult" && storing, store || storing && callee.Name != "GetResult");
+            return code == OpCodes.Dup ? popped[0] : code == OpCodes.Ldfld ? fields.GetValueOrDefault(token)
+                : store || awaited || callee.Name is "get_Id" or "get_Value" && popped.FirstOrDefault() == stored ? stored : null;
+        }
+
+        foreach (var (code, token, popped) in calls.Walk(body, Push, []))
+        {
+            if (code == OpCodes.Stfld)
+            {
+                fields[token] = popped[1];
+            }
+            else if (code.FlowControl == FlowControl.Call && calls.Callee(token) is { Name: "set_Id" } setter && own(setter.Parent) && popped.LastOrDefault() == stored)
+            {
+                return true;
+            }
+        }
+
+        return false;
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
@@ -108,8 +109,10 @@ public partial class AssignTagsViewModel : EditViewModel
         _targetObjects = targetObjects;
 
         _targetObjects.ForEach(targetObject => TargetObject(targetObject));
+        await _labelService.SaveTargetObjects(_targetObjects);
+        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false });
 
-        return await base.Save(window);
+        return true;
     }
 
     protected override bool CanSave(BaseChildControl window)

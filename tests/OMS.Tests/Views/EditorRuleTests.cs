@@ -369,8 +369,9 @@ public class EditorRuleTests
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.View.dll", "OMS.Measurements.dll" })
         {
             using var panels = new MethodCalls(assembly);
-            foreach (var type in ViewBindings.OmsTypes(context, assembly).Where(type => !type.IsAbstract && type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-                .Any(method => method.Name == "Save" && method.IsVirtual && !method.Attributes.HasFlag(MethodAttributes.NewSlot) && method.DeclaringType!.Assembly == type.Assembly)))
+            foreach (var type in ViewBindings.OmsTypes(context, assembly).Where(type => !type.IsAbstract && ViewBindings.Chain(type).TakeWhile(own => own.Assembly == type.Assembly)
+                .SelectMany(own => own.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                .Any(method => method.Name == "Save" && method.IsVirtual && !method.Attributes.HasFlag(MethodAttributes.NewSlot))))
             {
                 var handle = panels.Type(type.FullName!);
                 var handsBack = panels.Reached(handle, "Save") is var reached && reached.Contains((MethodCalls.Token, "OutputParameter")) && reached.Any(call => call.Name == "set_Item");

@@ -1,6 +1,7 @@
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
+using System.Text.RegularExpressions;
 using OMS.Utils.Helpers.Messenger;
 using Xunit;
 
@@ -14,6 +15,7 @@ namespace OMS.Tests.Views;
 /// that T (a send without a payload, those registered for object). Values are compared, not names, since the enum holds
 /// several names for one value; a listed key that no longer fails is reported, so that each one met leaves its list. Read
 /// from the IL of every assembly that uses OMS.Utils (as MethodCalls reads it), since loading the view models needs WPF.
+/// An editor opened as a tab tells the lists what it stores, by a message that a list registers or by reloading them.
 /// </summary>
 public class MessageTests
 {
@@ -219,17 +221,73 @@ public class MessageTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>
+    /// Editors opened as a tab whose Save stores and tells no list, with the reason: the first commit's own, where no list
+    /// shows what they store.
+    /// </summary>
+    private static readonly Dictionary<string, string> TellsNoList = new()
+    {
+        ["OMS.ViewModels.Dictionary.TaxCode.Settings.TaxCodeSettingsEditViewModel"] = "the company's tax code settings, which the menu opens and no list shows",
+        ["OMS.ViewModels.Settings.NotificationSettings.NotificationSettingsViewModel"] = "the notification settings, which the menu opens and no list shows",
+        ["OMS.ViewModels.Settings.SyncerSettingsEditViewModel"] = "the syncer's settings, which the menu opens and no list shows",
+    };
+
+    /// <summary>
+    /// An editor opened as a tab tells the lists what it stored: a view that NavigationManager.ShowMdi opens (a tab, whose
+    /// closing hands its result to no one), whose view model from its locator is an EditViewModel, and whose Save or
+    /// SaveModelAsync (with what they run) reaches a store call of the server (of OMS.Remote, or of OMS.Quoting's own
+    /// services), also reaches NavigationManager.ReloadData, which reloads the open lists, or sends a message that a list
+    /// (an IListViewModel) registers with that payload. Else an open list shows the record as it was till it is searched again.
+    /// </summary>
+    [Fact]
+    public void An_editor_tab_that_stores_tells_the_lists()
+    {
+        var (sent, registered) = Messages();
+        using var views = new ViewBindings();
+        var lists = Directory.GetFiles(AppContext.BaseDirectory, "OMS*.dll").Select(Path.GetFileName).SelectMany(assembly => ViewBindings.OmsTypes(views.Context, assembly!))
+            .Where(type => ViewBindings.Try(() => type.GetInterfaces().Any(face => face.Name == "IListViewModel"))).Select(type => type.FullName).ToHashSet();
+        var told = registered.Where(end => lists.Contains(end.Type)).ToList();
+        var viewModels = views.Roots.ToLookup(root => Regex.Match(File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), root.File)), @"x:Class=""[\w.]*\.(\w+)""").Groups[1].Value, root => root.ViewModel);
+        var tabs = new HashSet<string>();
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.ViewModels.Core.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            tabs.UnionWith(calls.Reader.MethodDefinitions.SelectMany(calls.Instructions).Where(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name == "ShowMdi")
+                .Select(i => calls.TypeArguments(i.Token).FirstOrDefault()).OfType<string>());
+        }
+
+        var failing = new SortedDictionary<string, string>();
+        foreach (var viewModel in tabs.SelectMany(view => viewModels[view]).Where(type => ViewBindings.Derives(type, "EditViewModel")).Distinct())
+        {
+            using var calls = new MethodCalls(viewModel.Assembly.GetName().Name + ".dll");
+            var bodies = new[] { "Save", "SaveModelAsync" }.SelectMany(name => calls.Bodies(calls.Type(viewModel.FullName!), name)).ToList();
+            var called = bodies.SelectMany(calls.Calls).ToList();
+            var keys = bodies.Select(body => Key(calls.FullName(calls.Reader.GetMethodDefinition(body).GetDeclaringType()), calls.Name(body), calls.Signature(body).ParameterTypes)).ToHashSet();
+            if (called.Any(call => (call.Assembly == "OMS.Remote" || calls.FullName(call.Parent).StartsWith("OMS.Quoting.Services.")) && Regex.IsMatch(call.Name, "Save|Update|Create|Add|Insert|Store"))
+                && !called.Any(call => call.Name == "ReloadData" && calls.FullName(call.Parent) == "OMS.ViewModels.Core.Navigation.NavigationManager")
+                && !sent.Any(end => keys.Contains(end.Caller) && told.Any(list => list.Value == end.Value && (list.Payload == null || end.Payload == null || list.Payload == end.Payload))))
+            {
+                failing[viewModel.FullName!] = $"{viewModel.FullName} stores on Save in its tab, but neither reloads the lists (NavigationManager.ReloadData) nor sends a message that a list registers";
+            }
+        }
+
+        var failures = failing.Where(fault => !TellsNoList.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(TellsNoList.Keys.Where(key => !failing.ContainsKey(key)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>The names of a value (several where the enum gives it another name).</summary>
     private static string Names(long value) => string.Join(" = ", Enum.GetNames<EventMessageTypes>().Where(name => (long)Enum.Parse<EventMessageTypes>(name) == value));
 
     /// <summary>
-    /// The values sent and registered, each with the name of the outermost type whose code hands it on, and the payload's
-    /// type (Send&lt;T&gt;'s or Register&lt;T&gt;'s T; Object for Send without one; null where the IL does not show it): Messenger.Send
-    /// reaches only the handlers registered for the type it sends. A method that hands an EventMessageTypes parameter on to
-    /// Messenger's Send, Notify or Register (or to such a method) is followed from its callers; a getter that returns a
-    /// constant gives that constant; each value of a conditional counts; a value the IL does not show is left out.
+    /// The values sent and registered, each with the name of the outermost type whose code hands it on, the payload's type
+    /// (Send&lt;T&gt;'s or Register&lt;T&gt;'s T; Object for Send without one; null where the IL does not show it) and the key of
+    /// the method that hands it on ("" for an IEventMessage made): Messenger.Send reaches only the handlers registered for the
+    /// type it sends. A method that hands an EventMessageTypes parameter on to Messenger's Send, Notify or Register (or to such
+    /// a method) is followed from its callers; a getter that returns a constant gives that constant; each value of a
+    /// conditional counts; a value the IL does not show is left out.
     /// </summary>
-    private static (List<(string Type, long Value, string? Payload)> Sent, List<(string Type, long Value, string? Payload)> Registered) Messages()
+    private static (List<(string Type, long Value, string? Payload, string Caller)> Sent, List<(string Type, long Value, string? Payload, string Caller)> Registered) Messages()
     {
         var assemblies = Directory.GetFiles(AppContext.BaseDirectory, "*.dll").Select(Path.GetFileName).OfType<string>().Where(name => name == "OMS.Utils.dll" || Uses(name)).ToList();
         // Each call that hands on an EventMessageTypes argument: the callee (its type, name and parameter count), the
@@ -308,11 +366,11 @@ public class MessageTests
 
         // A constant that Messenger's own code sends counts where some other code calls the method that holds it.
         var found = handed.Where(call => call.Value is long && ends.ContainsKey((call.Callee, call.Slot)) && (call.Type != Messenger || used.Contains(call.Caller)))
-            .Select(call => (End: ends[(call.Callee, call.Slot)], call.Type, Value: (long)call.Value!, call.Arguments))
-            .Select(call => (call.End.Send, call.Type, call.Value, Payload: Payload(call.End.Payload, call.Arguments) is var payload && payload != "" && !payload.StartsWith("!!") ? payload : null)).ToList();
-        var sent = found.Where(call => call.Send).Select(call => (call.Type, call.Value, call.Payload))
-            .Concat(messageTypes.Where(message => made.Contains(message.Key)).Select(message => (message.Key, message.Value, message.Key.Contains('`') ? null : message.Key.Split('.', '+')[^1]))).Distinct().ToList();
-        return (sent, found.Where(call => !call.Send).Select(call => (call.Type, call.Value, call.Payload)).Distinct().ToList());
+            .Select(call => (End: ends[(call.Callee, call.Slot)], call.Type, Value: (long)call.Value!, call.Arguments, call.Caller))
+            .Select(call => (call.End.Send, call.Type, call.Value, Payload: Payload(call.End.Payload, call.Arguments) is var payload && payload != "" && !payload.StartsWith("!!") ? payload : null, call.Caller)).ToList();
+        var sent = found.Where(call => call.Send).Select(call => (call.Type, call.Value, call.Payload, call.Caller))
+            .Concat(messageTypes.Where(message => made.Contains(message.Key)).Select(message => (message.Key, message.Value, message.Key.Contains('`') ? null : message.Key.Split('.', '+')[^1], ""))).Distinct().ToList();
+        return (sent, found.Where(call => !call.Send).Select(call => (call.Type, call.Value, call.Payload, call.Caller)).Distinct().ToList());
     }
 
     /// <summary>A method's key: its type's full name, its name and its parameters' types.</summary>

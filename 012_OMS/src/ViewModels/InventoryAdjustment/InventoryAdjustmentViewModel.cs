@@ -895,6 +895,7 @@ namespace OMS.ViewModels.InventoryAdjustment
                 return false;
             }
 
+            NavigationManager.ReloadData(this);
             if (!skipClose)
             {
                 CloseWindowInternal(new DialogResult(true));

@@ -933,6 +933,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
         // Save reports success even when the service returns null; in that case Model.Id becomes
         // null, which SetupItem treats as failure.
         Model.Id = result?.Id;
+        NavigationManager.ReloadData(this);
         Wait(false);
         return true;
     }

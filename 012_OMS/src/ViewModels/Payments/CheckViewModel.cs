@@ -617,6 +617,7 @@ namespace OMS.ViewModels.Payments
             }
 
             var result = await _paymentService.SaveCheck(Model);
+            NavigationManager.ReloadData(this);
             if (!result.IsSuccess)
             {
                 _messageDialog.Show(result.ExternalMessage, MessageType.Error);

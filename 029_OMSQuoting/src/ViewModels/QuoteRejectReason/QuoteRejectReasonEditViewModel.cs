@@ -82,6 +82,7 @@ namespace OMS.Quoting.ViewModels.QuoteRejectReason
             // The saved model returned by the service, not the edited Model, is passed back so the
             // caller gets any values set on save, such as a new Id.
             var model = await _quotingService.SaveQuoteRejectReason(Model);
+            NavigationManager.ReloadData(this);
 
             NavigationManager.CloseWindow(window, new CloseParameter
             {

@@ -339,6 +339,7 @@ namespace OMS.Quoting.ViewModels.VendorQuote
 
                 var vendorQuoteDto = _quotingMapper.Map(Model);
                 await _quotingService.SaveVendorQuote(vendorQuoteDto);
+                NavigationManager.ReloadData(this);
             }
             finally
             {

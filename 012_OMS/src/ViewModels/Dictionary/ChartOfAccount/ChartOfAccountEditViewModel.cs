@@ -256,6 +256,7 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
         Model.AccountTypeId = SelectedAccountType.Id.Value;
         Model.DefaultForType = (int?)SelectedActionType;
         Model.Id = await _service.Save(Model);
+        NavigationManager.ReloadData(this);
 
         return true;
     }

@@ -394,6 +394,7 @@ namespace OMS.ViewModels.PickOrder.Edit
                 };
                 
                 SaveAndProcessResult = await _service.SaveAndProcess(Model, parameters);
+                NavigationManager.ReloadData(this);
 
                 // The state is reset after the server call so the next save starts fresh.
                 caseConfirmationState?.Reset();

@@ -1,3 +1,5 @@
+using System.Collections.Immutable;
+using System.Reflection;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
@@ -17,6 +19,12 @@ namespace OMS.Tests.Views;
 public class DialogResultTests
 {
     private static readonly string[] Assemblies = ["OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll"];
+
+    /// <summary>The assemblies whose callers, dialogs and their bases the rule of the types handed back reads.</summary>
+    private static readonly string[] Readers = [.. Assemblies, "OMS.ViewModels.Core.dll", "OMS.Managers.dll", "OMS.Core.dll", "OMS.View.Core.dll", "OMS.Controls.dll"];
+
+    /// <summary>A null loaded (a close with no result), on the IL's stack.</summary>
+    private static readonly object Null = new();
 
     [Fact]
     public void A_dialog_that_closes_with_a_result_is_read_by_its_caller()
@@ -78,6 +86,265 @@ public class DialogResultTests
             .Concat(ActsItself.Keys.Concat(DroppedYet.Keys).Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
+
+    /// <summary>
+    /// Where a caller reads a dialog's result as T (GetOutputResult&lt;T&gt; or HasOutputResult&lt;T&gt; on what the dialog's opener
+    /// returns, or its OutputResult tested or cast as T; the TResult of ShowDialogControl, ShowControl, ShowDialogAsync, or of
+    /// a DialogControl&lt;TResult&gt;'s ShowDialog), the dialog's view model (or its view's code-behind) hands back a T, a type
+    /// assignable to T or one T is assignable to: a CloseParameter's Result or a dialog container's SetResult, its bases' too
+    /// where no class above overrides the method that does it without calling it (EditViewModel&lt;T&gt;.Save closes with its
+    /// Model). An opener is a method that returns a DialogResult and calls ShowDialogContainer&lt;View&gt; or another opener. A
+    /// dialog that takes its view model from its opener (no view of it takes one from a locator) and whose code-behind hands
+    /// back nothing is not known here; a value whose type is not known here (an argument) fits any read.
+    /// </summary>
+    [Fact]
+    public void A_dialog_hands_back_the_type_its_caller_reads()
+    {
+        using var views = new ViewBindings();
+        var readers = Readers.ToDictionary(name => name, name => new MethodCalls(name));
+        try
+        {
+            var opens = new Dictionary<string, HashSet<string>>();
+            for (var count = -1; count != (count = opens.Values.Sum(dialogs => dialogs.Count));)
+            {
+                foreach (var calls in readers.Values)
+                {
+                    foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Signature(method).ReturnType == "DialogResult"))
+                    {
+                        var opened = calls.Instructions(method).Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli).SelectMany(i => Opens(calls, opens, i.Token)).ToList();
+                        (opens.TryGetValue(calls.Name(method), out var dialogs) ? dialogs : opens[calls.Name(method)] = []).UnionWith(opened);
+                    }
+                }
+            }
+
+            // Each read, as the caller's class name, the dialog read and the type it is read as.
+            var reads = new HashSet<(string Caller, string Dialog, Type Read)>();
+            foreach (var (assembly, calls) in readers)
+            {
+                var types = new Types(views.Context, calls, assembly, []);
+                foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => opens.ContainsKey(call.Name) || call.Name is "ShowDialogControl" or "ShowControl" or "ShowDialogAsync" or "ShowDialog")))
+                {
+                    var (fields, view) = (new Dictionary<int, object?>(), "");
+                    var caller = calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType())).Name);
+                    foreach (var (code, token, popped) in calls.Walk(method, (code, token, popped) => Opened(calls, opens, fields, code, token, popped), []))
+                    {
+                        var name = code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? calls.Callee(token).Name : "";
+                        var opened = popped.Take(1).SelectMany(MethodCalls.Values).OfType<Dialog>().FirstOrDefault();
+                        view = code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.TypeDefinition or HandleKind.TypeReference } type ? calls.FullName(type).Split('.', '+')[^1] : view;
+                        var (dialogs, read) = name is "GetOutputResult" or "HasOutputResult" && opened is { Output: false } ? (opened.Names, types.Arguments(token).FirstOrDefault())
+                            : (code == OpCodes.Isinst || code == OpCodes.Castclass || code == OpCodes.Unbox_Any) && opened is { Output: true } ? (opened.Names, types.Of(token))
+                            : name is "ShowDialogControl" or "ShowControl" && calls.TypeArguments(token) is [_, _, var dialog] ? ([dialog], types.Arguments(token)[1])
+                            : name is "ShowDialogAsync" && calls.TypeArguments(token) is [var model, _] ? ([model], types.Arguments(token)[1])
+                            : name == "ShowDialog" && types.Declaring(token) is { Name: "DialogControl`1" } control ? ([view], control.GetGenericArguments()[0]) : ([], null);
+                        reads.UnionWith(read == null ? [] : dialogs.Select(dialog => (caller, dialog, read)));
+                    }
+                }
+            }
+
+            // The view models of the views that take one from a locator, and the types of the assemblies read, by class name.
+            var viewModels = views.Roots.ToLookup(root => Regex.Match(File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), root.File)), "x:Class=\"[\\w.]*?(\\w+)\"").Groups[1].Value, root => root.ViewModel);
+            var named = Readers.SelectMany(assembly => ViewBindings.OmsTypes(views.Context, assembly)).ToLookup(type => type.Name);
+            var (failing, known) = (new SortedDictionary<string, string>(), new Dictionary<Type, List<(string Method, Type? Type)>>());
+            foreach (var dialog in reads.GroupBy(read => read.Dialog))
+            {
+                var classes = named[dialog.Key].Concat(viewModels[dialog.Key]).Distinct().ToList();
+                var handed = classes.SelectMany(type => HandedBack(readers, views.Context, known, type)).Distinct().ToList();
+                foreach (var (caller, _, read) in dialog.Where(each => (handed.Count > 0 || viewModels[dialog.Key].Any()) && !handed.Any(type => Fits(each.Read, type))))
+                {
+                    failing[$"{caller}: {dialog.Key} as {Show(read)}"] = $"{string.Join(", ", classes.Select(type => type.Name))} hand{(classes.Count == 1 ? "s" : "")} back {(handed.Count == 0 ? "nothing" : string.Join(", ", handed.Select(type => Show(type!))))}";
+                }
+            }
+
+            // A listed key that no longer fails is reported, so that each one met leaves its list.
+            var failures = failing.Where(fault => !HandsBackOther.ContainsKey(fault.Key)).Select(fault => $"{fault.Key}: reads the dialog's result as that, but {fault.Value}")
+                .Concat(HandsBackOther.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+            Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+        }
+        finally
+        {
+            foreach (var calls in readers.Values)
+            {
+                calls.Dispose();
+            }
+        }
+    }
+
+    /// <summary>The dialogs a call opens: ShowDialogContainer&lt;View&gt;'s view, or an opener's dialogs.</summary>
+    private static IEnumerable<string> Opens(MethodCalls calls, Dictionary<string, HashSet<string>> opens, int token) =>
+        calls.Callee(token).Name == "ShowDialogContainer" && calls.TypeArguments(token) is [var view] && !view.StartsWith('!') ? [view] : opens.GetValueOrDefault(calls.Callee(token).Name) ?? [];
+
+    /// <summary>A dialog's result on the IL's stack, or its OutputResult: the dialogs it may come from.</summary>
+    private sealed record Dialog(HashSet<string> Names, bool Output);
+
+    /// <summary>What the reads follow on the IL's stack: what an opener returns, its OutputResult, and a value stored in a field (an async method's local) and loaded back.</summary>
+    private static object? Opened(MethodCalls calls, Dictionary<string, HashSet<string>> opens, Dictionary<int, object?> fields, OpCode code, int token, List<object?> popped)
+    {
+        if (code == OpCodes.Stfld)
+        {
+            fields[token] = popped[1];
+        }
+
+        var call = code.FlowControl == FlowControl.Call && code != OpCodes.Calli;
+        return code == OpCodes.Ldfld ? fields.GetValueOrDefault(token)
+            : call && Opens(calls, opens, token).ToHashSet() is { Count: > 0 } dialogs ? new Dialog(dialogs, false)
+            : call && calls.Callee(token).Name == "get_OutputResult" && popped.SelectMany(MethodCalls.Values).OfType<Dialog>().FirstOrDefault() is { } opened ? opened with { Output = true } : null;
+    }
+
+    /// <summary>
+    /// The types the class hands back as a dialog's result (a CloseParameter's Result, a dialog container's SetResult), its
+    /// bases' where no class above overrides the method that does it without calling it; null for one not known here.
+    /// </summary>
+    private static IEnumerable<Type?> HandedBack(Dictionary<string, MethodCalls> readers, MetadataLoadContext context, Dictionary<Type, List<(string Method, Type? Type)>> known, Type type)
+    {
+        var chain = ViewBindings.Chain(type).Where(own => readers.ContainsKey(own.Assembly.GetName().Name + ".dll")).Select(own => (Type: own, Calls: readers[own.Assembly.GetName().Name + ".dll"])).ToList();
+        return chain.SelectMany((own, index) => (known.TryGetValue(own.Type, out var hands) ? hands : known[own.Type] = Hands(context, own.Calls, own.Type).ToList())
+            .Where(hand => !chain.Take(index).Any(above => above.Calls.Type(ViewBindings.Definition(above.Type)) is var handle && above.Calls.Declares(handle, hand.Method)
+                && !above.Calls.Reached(handle, hand.Method).Contains((ViewBindings.Definition(own.Type), hand.Method))))
+            .Select(hand => hand.Type));
+    }
+
+    /// <summary>The types the class itself hands back as a dialog's result, by the method whose body does it (an async method's state machine and a lambda stand for it).</summary>
+    private static IEnumerable<(string Method, Type? Type)> Hands(MetadataLoadContext context, MethodCalls calls, Type own)
+    {
+        var (types, nested) = (new Types(context, calls, own.Assembly.GetName().Name + ".dll", ViewBindings.Try(own.GetGenericArguments) ?? []), new List<TypeDefinitionHandle> { calls.Type(ViewBindings.Definition(own)) });
+        for (var index = 0; index < nested.Count; index++)
+        {
+            nested.AddRange(calls.Reader.GetTypeDefinition(nested[index]).GetNestedTypes());
+        }
+
+        foreach (var method in nested.SelectMany(holder => calls.Reader.GetTypeDefinition(holder).GetMethods()))
+        {
+            var held = Regex.Match($"{calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.Reader.GetMethodDefinition(method).GetDeclaringType()).Name)} {calls.Name(method)}", @"<(\w+)>[db]__");
+            foreach (var (code, token, popped) in calls.Walk(method, types.Pushed, []))
+            {
+                if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee && (callee.Name == "set_Result" && calls.FullName(callee.Parent) == "OMS.View.Core.Models.CloseParameter"
+                    || callee.Name == "SetResult" && calls.FullName(callee.Parent).StartsWith("OMS.View.Core.Controls.Dialog.")))
+                {
+                    foreach (var value in MethodCalls.Values(popped[^1]).Where(value => value != Null))
+                    {
+                        yield return (held.Success ? held.Groups[1].Value : calls.Name(method), value as Type);
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>Whether a value handed back as that type can be read as the type read (either is assignable to the other, a nullable as its value; a type not known fits).</summary>
+    private static bool Fits(Type read, Type? handed)
+    {
+        static Type Plain(Type type) => type.IsGenericType && type.GetGenericTypeDefinition().FullName == "System.Nullable`1" ? type.GetGenericArguments()[0] : type;
+        return handed == null || Plain(read).IsAssignableFrom(Plain(handed)) || Plain(handed).IsAssignableFrom(Plain(read));
+    }
+
+    /// <summary>A type's name as C# writes it, with its type arguments.</summary>
+    private static string Show(Type type) => type.IsGenericType ? $"{type.Name[..type.Name.IndexOf('`')]}<{string.Join(", ", type.GetGenericArguments().Select(Show))}>" : type.Name;
+
+    /// <summary>
+    /// Reads the types of a signature, a token and the values an instruction pushes as the metadata load context's types, the
+    /// class's own type arguments standing for its type parameters; null for one not known here (a method's own).
+    /// </summary>
+    private sealed class Types(MetadataLoadContext context, MethodCalls calls, string assembly, Type[] own) : ISignatureTypeProvider<Type?, Type?[][]>
+    {
+        private readonly Assembly _assembly = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, assembly));
+
+        /// <summary>The type a token names.</summary>
+        public Type? Of(int token) => Of(MetadataTokens.EntityHandle(token));
+
+        private Type? Of(EntityHandle handle) => handle.Kind switch
+        {
+            HandleKind.TypeDefinition => GetTypeFromDefinition(calls.Reader, (TypeDefinitionHandle)handle, 0),
+            HandleKind.TypeReference => GetTypeFromReference(calls.Reader, (TypeReferenceHandle)handle, 0),
+            HandleKind.TypeSpecification => GetTypeFromSpecification(calls.Reader, [own, []], (TypeSpecificationHandle)handle, 0),
+            _ => null,
+        };
+
+        /// <summary>The type arguments of the generic method's instance that a call's token names.</summary>
+        public Type?[] Arguments(int token) => MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodSpecification } handle
+            ? [.. calls.Reader.GetMethodSpecification((MethodSpecificationHandle)handle).DecodeSignature(this, [own, []])] : [];
+
+        /// <summary>The type that declares the method or field a token names, with its type arguments.</summary>
+        public Type? Declaring(int token) => Callee(MetadataTokens.EntityHandle(token)) switch
+        {
+            { Kind: HandleKind.MemberReference } member => Of(calls.Reader.GetMemberReference((MemberReferenceHandle)member).Parent),
+            { Kind: HandleKind.MethodDefinition } method => Of(calls.Reader.GetMethodDefinition((MethodDefinitionHandle)method).GetDeclaringType()),
+            { Kind: HandleKind.FieldDefinition } field => Of(calls.Reader.GetFieldDefinition((FieldDefinitionHandle)field).GetDeclaringType()),
+            _ => null,
+        };
+
+        private EntityHandle Callee(EntityHandle handle) =>
+            handle.Kind == HandleKind.MethodSpecification ? calls.Reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method : handle;
+
+        /// <summary>The type of the value an instruction pushes, where it is known: what a call returns, a field holds, a new object, a cast or a box.</summary>
+        public object? Pushed(OpCode code, int token, List<object?> popped)
+        {
+            if (code == OpCodes.Dup || code == OpCodes.Ldnull || code == OpCodes.Newobj || code == OpCodes.Isinst || code == OpCodes.Castclass || code == OpCodes.Unbox_Any || code == OpCodes.Box)
+            {
+                return code == OpCodes.Dup ? popped[0] : code == OpCodes.Ldnull ? Null : code == OpCodes.Newobj ? Declaring(token) : Of(token);
+            }
+
+            if (code != OpCodes.Ldfld && code != OpCodes.Ldsfld && (code.FlowControl != FlowControl.Call || code == OpCodes.Calli))
+            {
+                return null;
+            }
+
+            var handle = Callee(MetadataTokens.EntityHandle(token));
+            Type?[][] generic = [handle.Kind == HandleKind.MemberReference ? Declaring(token)?.GetGenericArguments() ?? [] : own, Arguments(token)];
+            return handle.Kind switch
+            {
+                HandleKind.FieldDefinition => calls.Reader.GetFieldDefinition((FieldDefinitionHandle)handle).DecodeSignature(this, generic),
+                HandleKind.MemberReference when code.FlowControl != FlowControl.Call => calls.Reader.GetMemberReference((MemberReferenceHandle)handle).DecodeFieldSignature(this, generic),
+                HandleKind.MemberReference => calls.Reader.GetMemberReference((MemberReferenceHandle)handle).DecodeMethodSignature(this, generic).ReturnType,
+                HandleKind.MethodDefinition => calls.Reader.GetMethodDefinition((MethodDefinitionHandle)handle).DecodeSignature(this, generic).ReturnType,
+                _ => null,
+            };
+        }
+
+        public Type? GetPrimitiveType(PrimitiveTypeCode typeCode) => context.CoreAssembly!.GetType("System." + typeCode);
+        public Type? GetTypeFromDefinition(MetadataReader reader, TypeDefinitionHandle handle, byte rawTypeKind) => _assembly.GetType(calls.FullName(handle));
+        public Type? GetTypeFromReference(MetadataReader reader, TypeReferenceHandle handle, byte rawTypeKind) => calls.AssemblyOf(handle) is { Length: > 0 } name
+            ? ViewBindings.Try(() => context.LoadFromAssemblyName(name).GetType(calls.FullName(handle))) : _assembly.GetType(calls.FullName(handle));
+        public Type? GetTypeFromSpecification(MetadataReader reader, Type?[][] genericContext, TypeSpecificationHandle handle, byte rawTypeKind) =>
+            reader.GetTypeSpecification(handle).DecodeSignature(this, genericContext);
+        public Type? GetSZArrayType(Type? elementType) => elementType?.MakeArrayType();
+        public Type? GetArrayType(Type? elementType, ArrayShape shape) => elementType?.MakeArrayType(shape.Rank);
+        public Type? GetByReferenceType(Type? elementType) => elementType?.MakeByRefType();
+        public Type? GetPointerType(Type? elementType) => elementType?.MakePointerType();
+        public Type? GetPinnedType(Type? elementType) => elementType;
+        public Type? GetModifiedType(Type? modifier, Type? unmodifiedType, bool isRequired) => unmodifiedType;
+        public Type? GetGenericInstantiation(Type? genericType, ImmutableArray<Type?> typeArguments) =>
+            genericType == null || typeArguments.Contains(null) ? null : ViewBindings.Try(() => genericType.MakeGenericType([.. typeArguments!]));
+        public Type? GetGenericTypeParameter(Type?[][] genericContext, int index) => genericContext[0].ElementAtOrDefault(index);
+        public Type? GetGenericMethodParameter(Type?[][] genericContext, int index) => genericContext[1].ElementAtOrDefault(index);
+        public Type? GetFunctionPointerType(MethodSignature<Type?> signature) => null;
+    }
+
+    /// <summary>Callers that read a dialog's result as a type its dialog does not hand back yet, as "Caller: Dialog as T", with what the user meets (README, "Known limitations").</summary>
+    private static readonly Dictionary<string, string> HandsBackOther = new()
+    {
+        ["BillItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
+        ["CheckViewModel: MerchantPaymentControl as ChargePaymentResultModel"] = "the merchant payment dialog's view model has no charge of its own and no close with a result; the check's card charge reads none",
+        ["CreateProductionRequestViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
+        ["DialogNavigationExplorer: NoteOrderQuickEditDialog as String"] = "the quick note dialog saves a sale order's note and hands back its OrderNoteModel; the production flow's and the allocation panel's note open it as DialogControl<string>, so its save throws (SetResult of another type)",
+        ["ExpenseTemplateItemViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
+        ["InventoryAdjustmentItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
+        ["ItemEditViewModel: WorkOrderControl as NameDto"] = "the work order editor saves and stays open, and closes with no result; the item keeps its work order template",
+        ["ItemReceiptItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
+        ["ItemShippingOrderViewModel: ShippingInstructionsEditWindow as NameDto"] = "the shipping instruction editor tells its list by a message (AddedNewShippingInstruction) and stays open; it closes with no result, so the new instruction is not picked",
+        ["LinkedVendorItemViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
+        ["LocationTagsController: ReduceLocationTagDialog as LocationTagRelationsModel"] = "the reduce dialog stores the reduction itself (ReduceLocationTagQty) and closes with null; the tags are not reloaded after it",
+        ["NavigationExplorer: PickOrderEditControl as Int64"] = "the pick order editor closes with its tab's true, not its id; the quick ship's OMS0100 action lists no pick order",
+        ["NavigationExplorer: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
+        ["PackingViewModel: FreightPackingEditWindow as FreightPackingDto"] = "the freight packing editor puts the saved id in its window's GUI parameters (\"saved-id\") and closes with no result; the new packing is not picked",
+        ["PointOfSaleGeneralViewModel: VoucherEditDialog as List<ErrorResultModel<SaveVoucherResultModel>>"] = "the voucher dialog hands back the saved vouchers' ids (List<long>), while the point of sale opens it for save results, so its save throws (SetResult of another type); the point of sale's voucher lines would be built from the ids",
+        ["PurchaseOrderItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
+        ["SaleOrderItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
+        ["SaleOrderViewModel: CountryEditControl as NameDto"] = "the country editor reloads itself on the new id (DrillDown) and stays open; it closes with no result, so the new country is not picked",
+        ["ShipOrderScheduleListViewModel: BulkAssignPalletControl as List<PalletListModel>"] = "the bulk pallet assignment stores its assignments itself and closes with no result; the schedule list does not take its pallets",
+        ["ShipOrderScheduleListViewModel: CloseShipOrderDialogControl as CloseParameter<Boolean>"] = "the close dialog runs the close in the background and shows its progress, and closes with no result; the schedule list does not reload after it",
+        ["SplitShipOrderListByItemsDetailedPanelViewModel: AssignShippingZoneControl as NameDto"] = "the assign zone dialog stores the zone itself (UpdateStampFields) and closes with no result; the panel does not show the zone",
+        ["SuggestStockItemViewModel: SuggestStockDatesRequestControl as List<SuggestStockDateRequestItemModel>"] = "the request dates dialog's view model has no command that closes it with its dates; the suggested line keeps its dates",
+        ["WorkOrderBillOfMaterialViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
+    };
 
     /// <summary>Callers of a dialog that does its job itself (through a method of its own or another dialog), as "Caller: Dialog", with the reason.</summary>
     private static readonly Dictionary<string, string> ActsItself = new()

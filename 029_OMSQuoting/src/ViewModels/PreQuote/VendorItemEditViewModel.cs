@@ -243,7 +243,7 @@ namespace OMS.Quoting.ViewModels.PreQuote
 
             var dialogResult = _navigationExplorer.ShowVendorContactCardEditDialog();
 
-            if (dialogResult.GetOutputResult<VendorContactCardModel>() is var newItem && newItem != null)
+            if (dialogResult.GetOutputResult<VendorContactCardEditResult>()?.ContactCard is var newItem && newItem != null)
             {
                 // E-mails are compared ignoring case so a new contact does not add a duplicate
                 // address.

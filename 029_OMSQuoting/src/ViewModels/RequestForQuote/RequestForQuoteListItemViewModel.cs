@@ -290,7 +290,7 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
 
             var dialogResult = _navigationExplorer.ShowVendorContactCardEditDialog();
 
-            if (dialogResult.GetOutputResult<VendorContactCardModel>() is var newItem && newItem != null)
+            if (dialogResult.GetOutputResult<VendorContactCardEditResult>()?.ContactCard is var newItem && newItem != null)
             {
                 if (!VendorContacts.Any(x => x.Equals(newItem.Email, StringComparison.OrdinalIgnoreCase)))
                 {

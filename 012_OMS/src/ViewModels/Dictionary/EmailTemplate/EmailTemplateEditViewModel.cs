@@ -456,7 +456,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
         // the model still marked as changed.
         UpdateModelOriginal();
         Messenger.Send(EventMessageTypes.RefreshEmailTemplateList, Model);
-        window.Close();
+        NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = Model });
         return true;
     }
 

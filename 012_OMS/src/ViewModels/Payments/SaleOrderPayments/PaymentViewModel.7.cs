@@ -445,7 +445,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         private async Task ShowGiftCardLog()
         {
             ViewParams["Id"] = GiftCardId;
-            var dialog = new DialogControl<List<SaveGiftCardResultModel>>(
+            var dialog = new DialogControl<object>(
                 typeof(UserControls.Orders.SaleOrder.PointOfSale.GiftCards.GiftCardEditDialog)
             );
             await dialog.ShowDialog<object>(title: OMS.Resources.Dictionary.t_GiftCard);

@@ -292,10 +292,10 @@ public class GiftCardBulkCreateViewModel : ValidationViewModel
             IsReopen = false
         });
 
-        // The result is not checked, so the dialog closes whatever BulkCreate returns.
+        // The result is not checked, so the dialog closes with whatever BulkCreate returns.
         var result = await _giftCardService.BulkCreate(itemsDto);
         
-        CloseDialog(content);
+        content?.DialogContainer.SetResult(result);
         return true;
     }
 

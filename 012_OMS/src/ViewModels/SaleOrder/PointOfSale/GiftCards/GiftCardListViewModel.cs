@@ -40,7 +40,7 @@ public class GiftCardListViewModel : ListViewModel<GiftCardListDto, NameFilter, 
     /// </summary>
     protected override async void ShowEditDialog()
     {
-        await new DialogControl<List<SaveGiftCardResultModel>>(typeof(GiftCardEditDialog))
+        await new DialogControl<object>(typeof(GiftCardEditDialog))
             .ShowDialog<object>(null, Resources.Dictionary.t_GiftCard);
 
         RefreshData().Forget();

@@ -100,9 +100,10 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 
 			if (poItemConnectedPoRequests > 0 || poItemConnectedSaleOrderItems > 0)
 			{
-				// Delete and Cancel/OnHold offer the same four choices in the same order. They use
-				// different enums, so the int keys come from different enums and callers must read
-				// them against the matching enum.
+				// Delete (and the panel's DeleteDraftItem) and Cancel/OnHold (and the panel's
+				// VoidOrderItem) offer the same four choices in the same order. They use different
+				// enums, so the int keys come from different enums and callers must read them against
+				// the matching enum.
 				if (actionType == ActionType.Delete || actionType == ActionType.DeleteDraftItem)
 				{
 					return Task.FromResult(new List<KeyValuePair<int, string>>
@@ -127,8 +128,8 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 				}
 				else if (actionType == ActionType.Cancel || actionType == ActionType.OnHold || actionType == ActionType.VoidOrderItem)
 				{
-					// Cancel and OnHold share the void choices, with VoidItemOnly in place of
-					// DeleteItemOnly.
+					// Cancel, OnHold and VoidOrderItem share the void choices, with VoidItemOnly in
+					// place of DeleteItemOnly.
 					return Task.FromResult(new List<KeyValuePair<int, string>>
 					{
 							new KeyValuePair<int, string>(
@@ -151,8 +152,8 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 				}
 			}
 
-			// Reached when nothing is connected, or when the action is neither Delete, Cancel nor
-			// OnHold.
+			// Reached when nothing is connected, or when the action is none of Delete,
+			// DeleteDraftItem, Cancel, OnHold and VoidOrderItem.
 			return Task.FromResult(new List<KeyValuePair<int, string>>());
 		}
 
@@ -201,8 +202,9 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 				}
 				else if (actionType == ActionType.Close || actionType == ActionType.CloseOrderItem)
 				{
-					// Close returns the PurchaseOrderVoidActionType values, so its keys match the
-					// void keys. Compared with Void, it leaves out VoidPoAndDeleteOrderRequest.
+					// Close (and the panel's CloseOrderItem) returns the PurchaseOrderVoidActionType
+					// values, so its keys match the void keys. Compared with Void (and the panel's
+					// CancelOrder), it leaves out VoidPoAndDeleteOrderRequest.
 					return Task.FromResult(new List<KeyValuePair<int, string>>
 					{
 							new KeyValuePair<int, string>(
@@ -226,8 +228,8 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 			}
 			else
 			{
-				// With nothing connected, Void still offers VoidPoAndDeleteOrderRequest next to
-				// the plain void. The plain void uses a fixed label in place of its display name.
+				// With nothing connected, Void and CancelOrder still offer
+				// VoidPoAndDeleteOrderRequest next to the plain void. The plain void uses a fixed label in place of its display name.
 				if (actionType == ActionType.Void || actionType == ActionType.CancelOrder)
 				{
 					return Task.FromResult(new List<KeyValuePair<int, string>>
@@ -244,8 +246,8 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 				}
 				else if (actionType == ActionType.Close || actionType == ActionType.CloseOrderItem)
 				{
-					// The same VoidPo key is shown as "Close PO". The label differs, but the value
-					// sent back is identical to Void's.
+					// For Close and CloseOrderItem the same VoidPo key is shown as "Close PO". The
+					// label differs, but the value sent back is identical to Void's.
 					return Task.FromResult(new List<KeyValuePair<int, string>>
 					{
 						new KeyValuePair<int, string>(

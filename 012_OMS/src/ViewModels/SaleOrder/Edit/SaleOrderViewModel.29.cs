@@ -79,7 +79,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 // Non-estimates are closed through the actions manager panel instead of a direct
                 // service call. The panel gets the current status and the warning flag.
-                var actionsManagerInputModel = new SaleOrderActionManagerInputModel { SaleOrderId = Model.Id, SaleOrderStatus = SalesOrderStatus.Value, Action = ActionType.CloseSaleOrderAction, ActionDisplayName = string.Format(Resources.Dictionary.t_closeSaleOrderActionManagerTitle, Number), NextAction = ActionsManagerNextAction.CloseEstimate, SaleOrderNumber = Number, ExplainedByRelatedOrderWarning = explainedByRelatedOrderWarning };
+                var actionsManagerInputModel = new SaleOrderActionManagerInputModel { SaleOrderId = Model.Id, SaleOrderStatus = SalesOrderStatus.Value, Action = ActionType.Close, ActionDisplayName = string.Format(Resources.Dictionary.t_closeSaleOrderActionManagerTitle, Number), NextAction = ActionsManagerNextAction.CloseEstimate, SaleOrderNumber = Number, ExplainedByRelatedOrderWarning = explainedByRelatedOrderWarning };
 
                 SaleOrderActionsManagerPanelViewModel.Show(actionsManagerInputModel);
             }

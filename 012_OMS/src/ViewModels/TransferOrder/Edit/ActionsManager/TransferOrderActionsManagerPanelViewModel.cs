@@ -194,6 +194,7 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
         {
             // The selected action key is cast straight to the request delete enum, so the keys
             // offered for requests must match its values.
+            case ActionType.RemoveRequestTransferOrder:
             case ActionType.Request_Delete:
                 await _transferRequestService.Delete(CurrentActionModel.RequestIds, Reason, (TransferOrderRequestDeleteActionType) SelectedAction.Key);
                 break;
@@ -222,6 +223,8 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
                 ActionModel deleteOrderItemQty = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DeleteOrderItemQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
                 _resolvedActions.Add(deleteOrderItemQty);
                 break; 
+            case ActionType.BulkCloseTransferOrder:
+            case ActionType.PrepareForClosing:
             case ActionType.CloseOrder:
                 // An order id means a single close; without one, every order in the bulk list that
                 // has an id is closed in one call.

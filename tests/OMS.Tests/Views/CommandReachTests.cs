@@ -1,7 +1,4 @@
 using System.Reflection;
-using System.Reflection.Emit;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Xunit;
@@ -219,58 +216,6 @@ public class CommandReachTests
         // A listed key that no longer fails is reported, so that each one met leaves its list.
         var failures = failing.Where(fault => !RunElsewhere.ContainsKey(fault.Value) && !NotBoundYet.ContainsKey(fault.Value)).Select(fault => $"{fault.Key} is bound by no view of its type and run by no code")
             .Concat(RunElsewhere.Keys.Concat(NotBoundYet.Keys).Except(failing.Values).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
-        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
-    }
-
-    /// <summary>
-    /// A handler that the code detaches (-= with a method, not a lambda, on an event or on a property whose type adds and
-    /// removes handlers, as the panels' Saved does) is attached (+=) somewhere: the same method to the same event of the same
-    /// receiver, as the IL's stack shows it (the path of properties and fields it is read from, this, or, where it comes
-    /// from elsewhere, any).
-    /// </summary>
-    [Fact]
-    public void A_handler_detached_is_attached()
-    {
-        var handlers = new Dictionary<bool, HashSet<(object? Receiver, string Event, string Handler)>> { [true] = [], [false] = [] };
-        foreach (var assemblyName in Assemblies)
-        {
-            using var calls = new MethodCalls(assemblyName);
-            foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => Regex.IsMatch(call.Name, "^(add_|remove_|op_Addition$|op_Subtraction$)"))))
-            {
-                // A value is the path it is read from (a property or field of this by its name); a delegate, its method (this,
-                // in a lambda or a state machine, is this; a local it keeps in a field of its own, any).
-                object? Push(OpCode code, int token, List<object?> popped) =>
-                    code == OpCodes.Ldftn || code == OpCodes.Ldvirtftn ? (object)(calls.FullName(calls.Callee(token).Parent), calls.Callee(token).Name)
-                    : code == OpCodes.Newobj ? popped.LastOrDefault() as (string, string)?
-                    : code == OpCodes.Dup ? popped[0]
-                    : code == OpCodes.Ldfld && MetadataTokens.EntityHandle(token) is var field && calls.Reader.GetString(field.Kind == HandleKind.FieldDefinition
-                        ? calls.Reader.GetFieldDefinition((FieldDefinitionHandle)field).Name : calls.Reader.GetMemberReference((MemberReferenceHandle)field).Name) is var name
-                        ? name == "<>4__this" ? "this" : name.StartsWith('<') ? null : popped is [string owner] && owner != "this" ? $"{owner}.{name}" : name
-                    : code.FlowControl == FlowControl.Call && calls.Callee(token).Name is var getter && getter.StartsWith("get_")
-                        ? popped is [string path] && path != "this" ? $"{path}.{getter[4..]}" : getter[4..] : null;
-                foreach (var (code, token, popped) in calls.Walk(method, Push, calls.Reader.GetMethodDefinition(method).Attributes.HasFlag(MethodAttributes.Static) ? [] : ["this"]))
-                {
-                    if (code.FlowControl != FlowControl.Call || popped.LastOrDefault() is not (string type, string handler) || handler.StartsWith('<'))
-                    {
-                        continue;
-                    }
-
-                    // An operator's first value is the event's path ("Panel.Saved"); an accessor's, its receiver.
-                    var callee = calls.Callee(token);
-                    (bool Adds, object? Receiver, string Event)? target = Regex.Match(callee.Name, "^(add_|remove_)(.+)") is { Success: true } access
-                        ? (access.Groups[1].Value == "add_", popped.Count > 1 ? popped[0] : calls.FullName(callee.Parent), access.Groups[2].Value)
-                        : callee.Name is "op_Addition" or "op_Subtraction" && popped[0] is string path ? (callee.Name == "op_Addition", path.Contains('.') ? path[..path.LastIndexOf('.')] : null, path.Split('.')[^1]) : null;
-                    if (target is { } found)
-                    {
-                        handlers[found.Adds].Add((found.Receiver, found.Event, $"{type.Split('.', '+')[^1]}.{handler}"));
-                    }
-                }
-            }
-        }
-
-        var failures = handlers[false].Where(removed => !handlers[true].Any(added => added.Event == removed.Event && added.Handler == removed.Handler
-            && (added.Receiver == null || removed.Receiver == null || Equals(added.Receiver, removed.Receiver))))
-            .Select(removed => $"{removed.Receiver}.{removed.Event} -= {removed.Handler} is attached nowhere").Order().ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -295,7 +295,7 @@ public class ListRuleTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>Filter inputs of a list's or report's view that its search leaves out by design, as "Type.Property", with the reason.</summary>
+    /// <summary>Filter inputs of a list's or report's view that its search leaves out by design, as "Type.Property" (a child list's as "Type.Property for Child"), with the reason.</summary>
     private static readonly Dictionary<string, string> UnsentFilters = new()
     {
     };
@@ -304,6 +304,9 @@ public class ListRuleTests
     /// The other way round: a filter that a list's (or report's) view binds is sent by its search. A property of its own
     /// assembly's class chain, with a public setter, that an input of its view binds (as Inputs names them) and whose name
     /// its Filter's type has too is read by its search (SearchReaders, or a Build…Filter, with what they run of the chain).
+    /// A view model's filter input (its property that an input of its view binds) that the Filter of a child list its search
+    /// runs has as X, XId or XIds (a list its search reaches the getter of, where it reaches a search of another class) is
+    /// read by its own search or the child's, as SimpleWorkOrderTemplateListViewModel reads its parent's Name and AssemblyJob.
     /// </summary>
     [Fact]
     public void A_filter_that_a_list_view_binds_is_sent_by_its_search()
@@ -311,11 +314,13 @@ public class ListRuleTests
         using var views = new ViewBindings();
         using var assemblies = new Assemblies();
         var failing = new SortedSet<string>();
+        static List<string> Searches(MethodCalls calls, TypeDefinitionHandle type) => SearchReaders.Concat(calls.ClassChain(type)
+            .SelectMany(own => calls.Reader.GetTypeDefinition(own).GetMethods()).Select(calls.Name).Where(name => name.StartsWith("Build") && name.EndsWith("Filter"))).ToList();
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3") || entry.Key.Name.EndsWith("ReportViewModel")))
         {
             var (calls, filter) = (assemblies.Of(list), ViewBindings.Try(() => ViewBindings.Property(list, "Filter")?.PropertyType));
             var type = calls.Type(ViewBindings.Definition(list));
-            var searches = SearchReaders.Concat(calls.ClassChain(type).SelectMany(own => calls.Reader.GetTypeDefinition(own).GetMethods()).Select(calls.Name).Where(name => name.StartsWith("Build") && name.EndsWith("Filter"))).ToList();
+            var searches = Searches(calls, type);
             // Read through its getter, or from the field its getter returns (Filter.CheckNumber = _checkNumber).
             var read = searches.SelectMany(search => calls.Reached(type, search)).Select(call => call.Name).ToHashSet();
             var fields = searches.SelectMany(search => calls.Bodies(type, search)).SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldfld).Select(i => i.Token).ToHashSet();
@@ -326,7 +331,28 @@ public class ListRuleTests
                 .Select(binding => $"{list.Name}.{binding.Path}"));
         }
 
-        var failures = failing.Where(key => !UnsentFilters.ContainsKey(key)).Select(key => $"{key} is bound by a filter input of its view, and its search does not read it")
+        // Each filter input of a view model that the filter of a child list its search runs has (X as X, XId or XIds) is read by its
+        // own search (the filter it hands the child: ItemReceiptTabListViewModel) or the child's (the work order template screen's lists).
+        foreach (var (parent, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "BaseViewModel")))
+        {
+            var (calls, owners) = (assemblies.Of(parent), ViewBindings.Chain(parent).Select(ViewBindings.Definition).ToHashSet());
+            var type = calls.Type(ViewBindings.Definition(parent));
+            var reached = Searches(calls, type).SelectMany(search => calls.Reached(type, search)).ToHashSet();
+            var children = reached.Any(call => SearchReaders.Contains(call.Name) && !owners.Contains(call.Type))
+                ? reached.Where(call => call.Name.StartsWith("get_") && owners.Contains(call.Type)).Select(call => ViewBindings.Property(parent, call.Name[4..]))
+                    .Select(property => ViewBindings.Try(() => property?.PropertyType)).OfType<Type>().Where(child => ViewBindings.Derives(child, "ListViewModel`3")).Distinct() : [];
+            foreach (var child in children)
+            {
+                var (childCalls, filter) = (assemblies.Of(child), ViewBindings.Try(() => ViewBindings.Property(child, "Filter")?.PropertyType));
+                var read = SearchReaders.SelectMany(search => childCalls.Reached(childCalls.Type(ViewBindings.Definition(child)), search)).Concat(reached).ToHashSet();
+                failing.UnionWith(bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute) && !binding.Path.Contains('.')
+                        && filter != null && new[] { "", "Id", "Ids" }.Any(end => ViewBindings.Property(filter, binding.Path + end) != null)
+                        && !read.Any(call => call.Name == "get_" + binding.Path && owners.Contains(call.Type)))
+                    .Select(binding => $"{parent.Name}.{binding.Path} for {child.Name}"));
+            }
+        }
+
+        var failures = failing.Where(key => !UnsentFilters.ContainsKey(key)).Select(key => $"{key} is bound by a filter input of its view, and {(key.Contains(" for ") ? "that list's" : "its")} search does not read it")
             .Concat(UnsentFilters.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }

@@ -121,6 +121,83 @@ public class PanelPlacementTests
     }
 
     /// <summary>
+    /// A property that a view binds (the first step of a binding's path) and that a command's handler writes (the method
+    /// that the command's getter hands it as its execute, with what it runs of the class chain, as MethodCalls reads it: Clear
+    /// filter, Search and the like), through its setter or into the field its getter returns, raises its change: in its setter
+    /// (SetProperty or RaisePropertyChanged naming it, as MethodCalls.Raises reads it), or the handler raises it or every
+    /// property; otherwise the view keeps showing the old value.
+    /// </summary>
+    [Fact]
+    public void A_bound_property_that_a_command_writes_raises_its_change()
+    {
+        using var views = new ViewBindings();
+        var readers = Assemblies.Append("OMS.ViewModels.Core.dll").ToDictionary(assembly => assembly, assembly => new MethodCalls(assembly));
+        var failing = new SortedDictionary<string, (string File, SortedSet<string> Writers)>();
+        var (types, writers, raises) = (new Dictionary<string, TypeDefinitionHandle>(), new Dictionary<string, HashSet<string>>(), new Dictionary<string, bool>());
+        TypeDefinitionHandle Handle(MethodCalls calls, Type type) => types.TryGetValue(ViewBindings.Definition(type), out var handle) ? handle : types[ViewBindings.Definition(type)] = calls.Type(ViewBindings.Definition(type));
+        try
+        {
+            foreach (var (type, bound) in views.Bound.Where(entry => readers.ContainsKey(Path.GetFileName(entry.Key.Assembly.Location))))
+            {
+                var calls = readers[Path.GetFileName(type.Assembly.Location)];
+                var (handle, chain) = (Handle(calls, type), ViewBindings.Chain(type).Where(at => readers.ContainsKey(Path.GetFileName(at.Assembly.Location))).Select(ViewBindings.Definition).ToHashSet());
+                // What each command's execute reaches: a lambda is followed into the methods it calls, a method by its name (an override included) on the class chain.
+                var commands = new List<(string Name, HashSet<(string Type, string Name)> Reached)>();
+                foreach (var command in (ViewBindings.Try(() => type.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? []).Where(property => property.Name.EndsWith("Command")))
+                {
+                    if (readers.TryGetValue(Path.GetFileName(command.DeclaringType!.Assembly.Location), out var declared) && Handle(declared, command.DeclaringType) is var owner)
+                    {
+                        // The execute is the first method the getter loads (ldftn, ldvirtftn: one of a generic class through its instance).
+                        var starts = declared.Named(owner, "get_" + command.Name).SelectMany(declared.Instructions).Where(i => i.Code == OpCodes.Ldftn || i.Code == OpCodes.Ldvirtftn).Take(1)
+                            .Select(i => declared.Callee(i.Token)).SelectMany(handler => handler.Name.StartsWith('<')
+                                ? (handler.Method.Kind == HandleKind.MethodDefinition ? [(MethodDefinitionHandle)handler.Method] : declared.Named(owner, handler.Name)).SelectMany(declared.Calls).Select(call => (Type: declared.FullName(call.Parent), call.Name))
+                                : [(declared.FullName(handler.Parent), handler.Name)]).ToList();
+                        commands.Add((command.Name, starts.Concat(starts.Where(start => !start.Name.StartsWith('<')).SelectMany(start => calls.Reached(handle, start.Name))).ToHashSet()));
+                    }
+                }
+
+                foreach (var name in bound.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct())
+                {
+                    if (ViewBindings.Property(type, name) is not { DeclaringType: { } holder } || !readers.TryGetValue(Path.GetFileName(holder.Assembly.Location), out var own))
+                    {
+                        continue;
+                    }
+
+                    var (holderHandle, key) = (Handle(own, holder), $"{holder.Name.Split('`')[0]}.{name}");
+                    var field = own.GetterField(holderHandle, name);
+                    foreach (var (command, reached) in commands)
+                    {
+                        var written = chain.Any(at => reached.Contains((at, "set_" + name))) && !(raises.TryGetValue(key, out var raised) ? raised : raises[key] = own.Raises(holderHandle, "set_" + name, name))
+                            || !field.IsNil && (writers.TryGetValue(key, out var fieldWriters) ? fieldWriters : writers[key] = own.Writers(field)).Any(writer => writer != "set_" + name && writer != ".ctor" && chain.Any(at => reached.Contains((at, writer))));
+                        if (written && !reached.Contains((MethodCalls.Token, name)) && !reached.Contains((MethodCalls.Token, "get_" + name)) && !reached.Any(call => call.Name == "RaisePropertiesChanged"))
+                        {
+                            failing.TryAdd(key, (bound.First(binding => binding.Path.StartsWith(name)).File, []));
+                            failing[key].Writers.Add($"{type.Name}.{command}");
+                        }
+                    }
+                }
+            }
+        }
+        finally
+        {
+            foreach (var calls in readers.Values)
+            {
+                calls.Dispose();
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(fault => !NotRaisedYet.ContainsKey(fault.Key)).Select(fault => $"{fault.Key}: bound by {fault.Value.File}, written by {string.Join(", ", fault.Value.Writers)}, and no change raised")
+            .Concat(NotRaisedYet.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Bound properties that a command writes without their change, as "Type.Property", with the reason (README, "Known limitations").</summary>
+    private static readonly Dictionary<string, string> NotRaisedYet = new()
+    {
+    };
+
+    /// <summary>
     /// A panel property that a view of an opened window nests, or whose Show, ShowAsync, ShowDialog, LoadData or InitData the code
     /// calls, is assigned somewhere: its setter is called, or the field its getter returns is stored by another method (a getter
     /// that computes its panel counts as assigned); otherwise the view shows nothing and the call throws on a null.

@@ -101,7 +101,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
     public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand(() => SearchItemsByNameCommand, SearchItemsByNameAsync);
     public AsyncDelegateCommand<SearchFilterModel> SearchLocationsByNameCommand => GetAsyncCommand(() => SearchLocationsByNameCommand, SearchLocationsByName);
     public ObservableRangeCollection<SellingItemModel> FilterItems { get => _filterItems; set => _filterItems = value; }
-    public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set => _selectedFilterItem = value; }
+    public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set => SetProperty(ref _selectedFilterItem, value); }
     public InventoryCountOrderCounters Counter { get => _counter; set => _counter = value; }
     /// <summary>
     /// The bucket listed, In Process at start; choosing another searches.
@@ -115,19 +115,19 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
                 Search().Forget();
         }
     }
-    public string Number { get => _number; set => _number = value; }
+    public string Number { get => _number; set => SetProperty(ref _number, value); }
     public DateRange DateRange { get => _dateRange; set => SetProperty(ref _dateRange, value); }
-    public InventoryLocationListDto Location { get => _location; set => _location = value; }
-    public NameDto Warehouse { get => _warehouse; set => _warehouse = value; }
+    public InventoryLocationListDto Location { get => _location; set => SetProperty(ref _location, value); }
+    public NameDto Warehouse { get => _warehouse; set => SetProperty(ref _warehouse, value); }
     public ObservableRangeCollection<NameDto> Warehouses { get => _warehouses; set => _warehouses = value; }
-    public UserListItemModel User { get => _user; set => _user = value; }
+    public UserListItemModel User { get => _user; set => SetProperty(ref _user, value); }
     public ObservableCollection<BrandDto> Brands { get => _brands; set => SetProperty(ref _brands, value); }
     public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(ref _selectedBrands, value); }
     public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => SetProperty(ref _categories, value); }
     public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => SetProperty(ref _selectedCategories, value); }
     public ObservableRangeCollection<UserListItemModel> Users { get => _users; set => _users = value; }
     public ObservableRangeCollection<InventoryLocationListDto> Locations { get => _locations; set => _locations = value; }
-    public string Memo { get => _memo; set => _memo = value; }
+    public string Memo { get => _memo; set => SetProperty(ref _memo, value); }
 
     protected override async Task<bool> InitializeInternal()
     {

@@ -250,14 +250,14 @@ namespace OMS.ViewModels.ItemShippingOrder
         /// </summary>
         protected override async Task ClearFilter()
         {
-            _customer = null;
-            _vendor = null;
-            _dateRange = null;
-            _itemShippingInfo = null;
+            Customer = null;
+            Vendor = null;
+            DateRange = null;
+            ItemShippingInfo = null;
             // New empty collections replace the old ones, so a view bound to the old instance must
             // rebind through the notification below.
-            _selectedBrands = new ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto>();
-            _selectedCategories = new ObservableCollection<Models.Shared.Base.NameDescriptionDto>();
+            SelectedBrands = new ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto>();
+            SelectedCategories = new ObservableCollection<Models.Shared.Base.NameDescriptionDto>();
 
             // Argument-less call is expected to notify all properties at once, so the cleared
             // filter shows before data reloads.

@@ -46,7 +46,7 @@ namespace OMS.ViewModels.User
         public string Search
         {
             get => _search;
-            set => _search = value;
+            set => SetProperty(() => Search, ref _search, value);
         }
 
         public DelegateCommand AssignCommand => GetCommand<DelegateCommand, BaseChildControl>(() => AssignCommand, Assign);

@@ -178,17 +178,17 @@ namespace OMS.ViewModels.Bill.List
 
         #region Filter Properties
 
-        public string BillNumber { get => _billNumber; set => _billNumber = value; }
+        public string BillNumber { get => _billNumber; set => SetProperty(() => BillNumber, ref _billNumber, value); }
 
-        public string CtlNumber { get => _ctlNumber; set => _ctlNumber = value; }
+        public string CtlNumber { get => _ctlNumber; set => SetProperty(() => CtlNumber, ref _ctlNumber, value); }
 
-        public string ContainerNumber { get => _containerNumber; set => _containerNumber = value; }
+        public string ContainerNumber { get => _containerNumber; set => SetProperty(() => ContainerNumber, ref _containerNumber, value); }
 
-        public string ItemDescription { get => _itemDescription; set => _itemDescription = value; }
+        public string ItemDescription { get => _itemDescription; set => SetProperty(() => ItemDescription, ref _itemDescription, value); }
 
-        public DateRange BillDateRange { get => _billDateRange; set => _billDateRange = value; }
+        public DateRange BillDateRange { get => _billDateRange; set => SetProperty(() => BillDateRange, ref _billDateRange, value); }
 
-        public VendorListDto SelectedVendor { get => _selectedVendor; set => _selectedVendor = value; }
+        public VendorListDto SelectedVendor { get => _selectedVendor; set => SetProperty(() => SelectedVendor, ref _selectedVendor, value); }
 
         public WarehouseDto SelectedWarehouse => _selectedWarehouse;
         public long? UnitOfMeasureId { get; set; }
@@ -289,12 +289,12 @@ namespace OMS.ViewModels.Bill.List
         protected override async Task ClearFilter()
         {
             SearchItemViewModel.Clear();
-            _selectedVendor = null;
-            _itemDescription = null;
-            _billNumber = null;
-            _billDateRange = null;
-            _ctlNumber = null;
-            _containerNumber = null;
+            SelectedVendor = null;
+            ItemDescription = null;
+            BillNumber = null;
+            BillDateRange = null;
+            CtlNumber = null;
+            ContainerNumber = null;
             _selectAll = false;
             RaisePropertyChanged(() => SelectAll);
             await Search(true);

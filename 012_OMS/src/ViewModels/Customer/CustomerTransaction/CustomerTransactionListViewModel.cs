@@ -197,10 +197,10 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
 
     public CustomerTransactionTabs SelectedTab { get => _selectedTab; set => _selectedTab = value; }
     public ObservableRangeCollection<SearchCustomerTransactionType> Types { get => _types; private set => _types = value; }
-    public List<SearchCustomerTransactionType> SelectedTypes { get => _selectedTypes; set => _selectedTypes = value; }
+    public List<SearchCustomerTransactionType> SelectedTypes { get => _selectedTypes; set => SetProperty(() => SelectedTypes, ref _selectedTypes, value); }
 
     public ObservableRangeCollection<SaleOrderStatus> Statuses { get => _statuses; private set => _statuses = value; }
-    public List<SaleOrderStatus> SelectedStatuses { get => _selectedStatuses; set => _selectedStatuses = value; }
+    public List<SaleOrderStatus> SelectedStatuses { get => _selectedStatuses; set => SetProperty(() => SelectedStatuses, ref _selectedStatuses, value); }
 
     /// <summary>
     /// Short text for the status picker. With the 10 statuses above and the default selection, 9
@@ -223,8 +223,8 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
             return $"{selected.Count} of {AllStatuses.Count} statuses";
         }
     }
-    public string Number { get => _number; set => _number = value; }
-    public DateRange DateRange { get => _dateRange; set => _dateRange = value; }
+    public string Number { get => _number; set => SetProperty(() => Number, ref _number, value); }
+    public DateRange DateRange { get => _dateRange; set => SetProperty(() => DateRange, ref _dateRange, value); }
     public decimal? AmountFrom { get => _amountFrom; set => _amountFrom = value; }
     public decimal? AmountTo { get => _amountTo; set => _amountTo = value; }
     public long? CustomerId { get => _customerId; set => _customerId = value; }

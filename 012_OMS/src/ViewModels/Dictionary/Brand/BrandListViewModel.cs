@@ -98,8 +98,8 @@ namespace OMS.ViewModels.Dictionary.Brand
 
         protected override Task ClearFilter()
         {
-            _name = null;
-            _onlyExcluded = false;
+            Name = null;
+            OnlyExcluded = false;
             RefreshData().Forget();
             return Task.CompletedTask;
         }

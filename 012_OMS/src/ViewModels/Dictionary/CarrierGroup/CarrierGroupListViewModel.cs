@@ -96,8 +96,8 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
         {
             // Reset values must match the constructor defaults, or clearing would leave a
             // different filter than a fresh screen.
-            _name = null;
-            _activeState = ActiveState.All;
+            Name = null;
+            ActiveState = ActiveState.All;
 
             // The reload is fire-and-forget, so the returned task completes before the new data
             // arrives.

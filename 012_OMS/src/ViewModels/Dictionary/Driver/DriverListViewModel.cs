@@ -89,8 +89,8 @@ namespace OMS.ViewModels.Dictionary.Driver
         /// </summary>
         protected override Task ClearFilter()
         {
-            this._name = null;
-            this._activeState = ActiveState.Active;
+            this.Name = null;
+            this.ActiveState = ActiveState.Active;
             this.RefreshData().Forget();
             return Task.CompletedTask;
         }

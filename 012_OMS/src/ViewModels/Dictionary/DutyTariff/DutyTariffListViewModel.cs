@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         public string Name { get => _name; set => SetProperty(ref _name, value); }
         public string Description { get => _description; set => SetProperty(ref _description, value); }
         public DutyTariffType? Type { get => _type; set => SetProperty(ref _type, value); }
-		public ChartOfAccountShortInfoDto ChartOfAccount { get => _chartOfAccount; set => _chartOfAccount = value; }
+		public ChartOfAccountShortInfoDto ChartOfAccount { get => _chartOfAccount; set => SetProperty(ref _chartOfAccount, value); }
 
         #endregion
 
@@ -103,10 +103,10 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         protected override async Task ClearFilter()
         {
             // All filter fields are reset before the reload so it runs unfiltered.
-            this._name = null;
-            this._description = null;
+            this.Name = null;
+            this.Description = null;
             this._type = null;
-            this._chartOfAccount = null;
+            this.ChartOfAccount = null;
             await this.RefreshData();
         }
 

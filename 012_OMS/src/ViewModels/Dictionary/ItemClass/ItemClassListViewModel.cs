@@ -97,8 +97,8 @@ public partial class ItemClassListViewModel : ListViewModel<ItemClassDto, ItemCl
     /// </summary>
     protected override Task ClearFilter()
     {
-        _name = null;
-        _onlyExcluded = false;
+        Name = null;
+        OnlyExcluded = false;
 
         RefreshData().Forget();
         return Task.CompletedTask;

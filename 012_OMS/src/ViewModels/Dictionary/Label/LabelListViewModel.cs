@@ -103,8 +103,8 @@ public partial class LabelListViewModel : ListViewModel<LabelDto, LabelFilter, L
     /// </summary>
     protected override Task ClearFilter()
     {
-        _name = null;
-        _showInactive = false;
+        Name = null;
+        ShowInactive = false;
 
         RefreshData().Forget();
 

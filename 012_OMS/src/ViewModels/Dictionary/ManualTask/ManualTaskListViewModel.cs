@@ -94,7 +94,7 @@ public class ManualTaskListViewModel : ListViewModel<ManualTaskDto, SearchFilter
     /// </summary>
     protected override Task ClearFilter()
     {
-        _name = null;
+        Name = null;
         RefreshData().Forget();
 
         return Task.CompletedTask;

@@ -149,10 +149,10 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
         public string Name { get => _name; set => SetProperty(ref _name, value); }
         public string SourceOrderNumber { get => _sourceOrderNumber; set => SetProperty(ref _sourceOrderNumber, value); }
 
-        public CustomerShortDto Customer { get => _customer; set => _customer = value; }
+        public CustomerShortDto Customer { get => _customer; set => SetProperty(ref _customer, value); }
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => _customers = value; }
 
-        public VendorListDto Vendor { get => _vendor; set => _vendor = value; }
+        public VendorListDto Vendor { get => _vendor; set => SetProperty(ref _vendor, value); }
         public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => _vendors = value; }
 
         public SaleOrderQuickViewPanelViewModel SaleOrderQuickViewDetailedPanel { private set; get; }

@@ -51,7 +51,7 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
     /// <summary>
     /// Выбранный тип.
     /// </summary>
-    public UnitOfMeasureTypeDto? SelectedType { get => _selectedType; set => _selectedType = value; }
+    public UnitOfMeasureTypeDto? SelectedType { get => _selectedType; set => SetProperty(ref _selectedType, value); }
 
     public List<UnitOfMeasureTypeDto>? Types => _types;
 
@@ -102,8 +102,8 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
     {
         // Clearing the backing fields resets the filter inputs; the next ApplySearchParams then
         // sends no name or type.
-        _name = null;
-        _selectedType = null;
+        Name = null;
+        SelectedType = null;
 
         await RefreshData();
     }

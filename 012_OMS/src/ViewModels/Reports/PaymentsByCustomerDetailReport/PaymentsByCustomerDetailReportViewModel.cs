@@ -451,7 +451,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
             SelectedCustomer = null;
             // The backing fields are reset without a change notice, unlike the properties below.
             _selectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
-            _onlyConnectedToProforma = false;
+            OnlyConnectedToProforma = false;
             OrderNumber = null;
             PaymentTypeNumber = null;
             PaymentType = null;

@@ -153,7 +153,7 @@ namespace OMS.ViewModels.Reports.PaymentsDailyVendorSummaryReport
         {
             // Replaced rather than cleared, and no change notification is raised for
             // SelectedWarehouses here.
-            _selectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
+            SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
             ListFilterDateRange?.Clear();
             _selectAll = false;
             RaisePropertyChanged("SelectAll");

@@ -460,9 +460,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         protected override async Task ClearFilter()
         {
-            _dateRange = new DateRange(null, null);
-            _selectedItem = null;
-            _selectedVendor = null;
+            DateRange = new DateRange(null, null);
+            SelectedItem = null;
+            SelectedVendor = null;
             _selectedWarehouses = null;
 
             Filter.ManufacturingNumber = null;

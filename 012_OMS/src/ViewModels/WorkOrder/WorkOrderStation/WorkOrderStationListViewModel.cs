@@ -42,7 +42,7 @@ namespace OMS.ViewModels.WorkOrder.WorkOrderStation
         public string Name
         {
             get => _name;
-            set => _name = value;
+            set => SetProperty(() => Name, ref _name, value);
         }
 
         public override string NoItemsMessage => Dictionary.l_workOrderStationsNotFound;

@@ -284,8 +284,8 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
 
     protected override async Task ClearFilter()
     {
-        _onlyShippingScheduled = false;
-        _unread = false;
+        OnlyShippingScheduled = false;
+        Unread = false;
 
         await base.ClearFilter();
     }

@@ -70,7 +70,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         public string SearchQuery
         {
             get => _searchQuery;
-            set => _searchQuery = value;
+            set => SetProperty(() => SearchQuery, ref _searchQuery, value);
         }
 
         protected override async Task InitData(object param)

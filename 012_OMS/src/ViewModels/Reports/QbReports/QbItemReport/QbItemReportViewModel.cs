@@ -156,8 +156,8 @@ public partial class QbItemReportViewModel : ListViewModel<QbItemReportListDto, 
     protected override Task ClearFilter()
     {
         _itemType = null;
-        _viewNotSynced = false;
-        _showNeedReSync = false;
+        ViewNotSynced = false;
+        ShowNeedReSync = false;
         SearchItemViewModel.Clear();
         _selectAll = false;
         

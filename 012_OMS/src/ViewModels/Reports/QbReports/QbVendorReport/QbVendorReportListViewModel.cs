@@ -199,9 +199,9 @@ public partial class QbVendorReportListViewModel : ListViewModel<QbVendorListDto
    /// </summary>
    protected override Task ClearFilter()
    {
-      _viewNotSynced = false;
-      _showNeedReSync = false;
-      _selectedVendor = null;
+      ViewNotSynced = false;
+      ShowNeedReSync = false;
+      SelectedVendor = null;
       _selectAll = false;
       RaisePropertyChanged(nameof(SelectAll), false, true);
       return Task.CompletedTask;

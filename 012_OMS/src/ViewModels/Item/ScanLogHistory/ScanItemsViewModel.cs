@@ -249,10 +249,13 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         // which fields that order type shows.
         _fieldsMap = new Dictionary<BusinessObjectType, Func<CompanySettingsDto, IList<ScanItemFieldType>>>()
         {
-            { BusinessObjectType.PickOrder, purchaseFieldsMap },
+            { BusinessObjectType.PickOrder, pickOrderFieldsMap },
             { BusinessObjectType.InventoryTransfer, transferFieldsMap },
             { BusinessObjectType.SalesOrder, salesOrderFieldsMap },
-            { BusinessObjectType.PurchaseOrder, pickOrderFieldsMap },
+            { BusinessObjectType.PurchaseOrder, purchaseFieldsMap },
+            { BusinessObjectType.ItemReceipt, purchaseFieldsMap },
+            { BusinessObjectType.InventoryCount, transferFieldsMap },
+            { BusinessObjectType.ShipOrder, salesOrderFieldsMap },
         };
     }
 
@@ -454,7 +457,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         UsePallets = _settings.VendorUsePallets;
         DoNotRecalculateQtyAfterUnitPerCaseUpdated = _settings.DoNotRecalculateQtyAfterUnitPerCaseUpdated;
         // This must run after UseCases and the settings are loaded, because the map functions read
-        // both. An OrderType without an entry in _fieldsMap throws a KeyNotFoundException here.
+        // both.
         Fields = _fieldsMap[OrderType](_settings);
         RaisePropertyChanged(() => HasSerialNumberField);
         RaisePropertyChanged(() => HasLotNumberField);
@@ -1241,6 +1244,8 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         // The form builder settings are saved before the models are built, on every save.
         _formBuilderSettingsManager.SaveSettings();
 
+        Model.PalletId = SelectedPallet?.Id;
+        Model.PalletToId = SelectedPalletTo?.Id;
         var models = GetModels(Model, _serialNumbers);
 
         var serialNumberIds =

@@ -401,17 +401,18 @@ public class EditorRuleTests
         ["InventoryLocationHasDefaultMessageViewModel"] = "saves the locations' report to a file the user picks: nothing to store",
         ["ItemReceiptActionsManagerPanelViewModel"] = "hands the discount and delete-row choices to the item receipt as \"ActionsManagerResult\", which applies them to its lines for its Save to store",
         ["ItemReceiptItemWarehouseInfoDetailedPanelViewModel"] = "writes the locations into the receipt line it is shown with (LocationInfo), which the item receipt's Save stores",
+        ["ItemReceiptPackingViewModel"] = "its Save checks the selection; closing hands the packed lines to the ship order or item receipt that holds it (PushItemsToParent), whose Save stores them",
         ["ItemVariationsAdditionalChargeDetailedPanelViewModel"] = "writes the costs into the additional charges it is shown with, the item variations' own list, which the item editor's Save stores",
         ["JournalBasedSyncSettingsEditViewModel"] = "stores through ISettingsService (OMS, part 024), which OMS.Remote's SettingsService implements",
         ["LocationMovementAddItemsDetailedPanelViewModel"] = "loads the items its filter picks and hands them to the location movement that holds it (MergeItems), whose Save stores them",
         ["ManageVendorsPanelViewModel"] = "picks which vendors the approve quote screen shows (ApplySelected): nothing to store",
-        ["PackingViewModel"] = "its Save checks the selection; closing hands the packed lines to the ship order or item receipt that holds it (PushItemsToParent), whose Save stores them",
         ["PickOrderQuickViewDetailedPanelViewModel"] = "stores each field as it changes (AssignPickers, AssignCheckers, UpdateQcRequired, UpdatePickDate): Save has nothing left to send",
         ["PrintItemLabelsViewModel"] = "prints the labels of the type picked: nothing to store",
         ["PrintItemLabelWithBarcodeSelectionListViewModel"] = "prints the labels of the type picked: nothing to store",
         ["RequestedItemsEditViewModel"] = "hands the requested items to the request for quote dialog it opens (\"InputParameter\"), whose Save stores them",
         ["SaleOrderAdditionalItemInfoViewModel"] = "hands the related items picked to the sale order through SavePopup, which the sale order adds as lines (SubstitutedItemsPanelSave) for its Save to store",
         ["ScanItemsDetailedPanelViewModel"] = "hands the matched scan logs to the item receipt, pick order or inventory count as OutputItems, which each reads on Saved into the document its Save stores",
+        ["ShipOrderPackingViewModel"] = "its Save checks the selection; closing hands the packed lines to the ship order or item receipt that holds it (PushItemsToParent), whose Save stores them",
     };
 
     /// <summary>Panels whose Save stores nothing while it should, and whose mend needs new behaviour, by kind, with the reason.</summary>
@@ -484,7 +485,8 @@ public class EditorRuleTests
             var callee = code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? calls.Callee(token) : default;
             var store = Remote(callee.Assembly) && Stores.IsMatch(callee.Name);
             (var awaited, storing) = (callee.Name == "GetResult" && storing, store || storing && callee.Name != "GetResult");
-            return code == OpCodes.Dup ? popped[0] : code == OpCodes.Ldfld ? fields.GetValueOrDefault(token)
+            // A value is followed through dup and a long? made of it (newobj).
+            return code == OpCodes.Dup || code == OpCodes.Newobj && popped.Count == 1 ? popped[0] : code == OpCodes.Ldfld ? fields.GetValueOrDefault(token)
                 : store || awaited || callee.Name is "get_Id" or "get_Value" && popped.FirstOrDefault() == stored ? stored : null;
         }
 

@@ -1,4 +1,7 @@
 using System.Reflection;
+using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Xunit;
@@ -216,6 +219,76 @@ public class CommandReachTests
         // A listed key that no longer fails is reported, so that each one met leaves its list.
         var failures = failing.Where(fault => !RunElsewhere.ContainsKey(fault.Value) && !NotBoundYet.ContainsKey(fault.Value)).Select(fault => $"{fault.Key} is bound by no view of its type and run by no code")
             .Concat(RunElsewhere.Keys.Concat(NotBoundYet.Keys).Except(failing.Values).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Handlers that the code detaches and nothing attaches, as "Type: Receiver.Event -= Handler", with the reason.</summary>
+    private static readonly Dictionary<string, string> DetachedOnly = new()
+    {
+        ["AddressItemViewModel: GoogleAddressSearch.Loaded -= AddressLoaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+        ["ItemListViewModel: ItemChannelInfoDetailedPanel.ClosePopup -= OnPanelClose"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+        ["ItemVariationsEditViewModel: AdditionalChargePanelViewModel.Saved -= AdditionalChargePanelViewModel_OnSaved"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+        ["QuickAddCustomerStepAddressViewModel: GoogleAddressSearch.Loaded -= Loaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+        ["SaleOrderViewModel: PaymentViewModel.TotalChanged -= PaymentTotalChanged"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+        ["VendorEditViewModel: BillingAddressSearchViewModel.Loaded -= BillingAddressLoaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+        ["VendorEditViewModel: ShippingAddressSearchViewModel.Loaded -= ShippingAddressLoaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+        ["WarehouseEditViewModel: UploadImageViewModel.ImageIdChanged -= ImageIdChanged"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
+    };
+
+    /// <summary>
+    /// A handler that the code detaches (-= with a method, not a lambda: an event's remove accessor, or the - or Remove of
+    /// a property whose type keeps handlers, as the panels' FastSmartWeakEvent Saved does) is attached (+=) somewhere in
+    /// OMS, OMS.Quoting, OMS.Measurements, OMS.ViewModels.Core or OMS.View: a method of that name to an event of that name,
+    /// read from a property or field of the same name (the receiver, as the IL's stack shows it; any where it is this or
+    /// not known).
+    /// </summary>
+    [Fact]
+    public void A_handler_detached_is_attached()
+    {
+        var handlers = new Dictionary<bool, HashSet<(string? Receiver, string Event, string Handler)>> { [true] = [], [false] = [] };
+        var detached = new Dictionary<(string?, string, string), string>();
+        foreach (var assemblyName in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll", "OMS.ViewModels.Core.dll", "OMS.View.dll" })
+        {
+            using var calls = new MethodCalls(assemblyName);
+            foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => Regex.IsMatch(call.Name, "^(add_|remove_|op_Addition$|op_Subtraction$|Add$|Remove$)"))))
+            {
+                // A value read is the path of the properties and fields it is read from ("Panel.Saved"; this and a compiler-made
+                // field are not named); a delegate, its method's name.
+                string? Path(string name, List<object?> popped) => name.StartsWith('<') ? null : popped is [string owner] ? $"{owner}.{name}" : name;
+                object? Push(OpCode code, int token, List<object?> popped) =>
+                    code == OpCodes.Ldftn || code == OpCodes.Ldvirtftn ? new[] { calls.Callee(token).Name }
+                    : code == OpCodes.Newobj ? popped.LastOrDefault() as string[]
+                    : code == OpCodes.Dup ? popped[0]
+                    : code == OpCodes.Ldfld && MetadataTokens.EntityHandle(token) is var field ? Path(calls.Reader.GetString(field.Kind == HandleKind.FieldDefinition
+                        ? calls.Reader.GetFieldDefinition((FieldDefinitionHandle)field).Name : calls.Reader.GetMemberReference((MemberReferenceHandle)field).Name), popped)
+                    : code.FlowControl == FlowControl.Call && calls.Callee(token).Name is var getter && getter.StartsWith("get_") ? Path(getter[4..], popped) : null;
+                foreach (var (code, token, popped) in calls.Walk(method, Push, []))
+                {
+                    var callee = code.FlowControl == FlowControl.Call ? calls.Callee(token).Name : "";
+                    var access = Regex.Match(callee, "^(add|remove)_(.+)");
+                    if (popped.LastOrDefault() is not string[] { Length: 1 } delegated || delegated[0].StartsWith('<')
+                        || !(access.Success || callee is "op_Addition" or "op_Subtraction" or "Add" or "Remove" && popped[0] is string))
+                    {
+                        continue;
+                    }
+
+                    var handler = delegated[0];
+                    // An accessor's receiver is its first value; an operator's or its Add's and Remove's first value is the event's path.
+                    var path = access.Success ? $"{(popped.Count > 1 ? popped[0] as string : null)}.{access.Groups[2].Value}" : (string)popped[0]!;
+                    var (found, adds) = ((path.Split('.')[..^1].LastOrDefault(part => part.Length > 0), path.Split('.')[^1], handler), access.Success ? access.Groups[1].Value == "add" : callee is "op_Addition" or "Add");
+                    if (handlers[adds].Add(found) && !adds)
+                    {
+                        detached[found] = $"{calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType())).Split('.')[^1]}: {found.Item1}.{found.Item2} -= {handler}";
+                    }
+                }
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failing = handlers[false].Where(removed => !handlers[true].Any(added => added.Event == removed.Event && added.Handler == removed.Handler
+            && (added.Receiver == null || removed.Receiver == null || added.Receiver == removed.Receiver))).Select(removed => detached[removed]).ToHashSet();
+        var failures = failing.Except(DetachedOnly.Keys).Order().Select(key => $"{key} is attached nowhere")
+            .Concat(DetachedOnly.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

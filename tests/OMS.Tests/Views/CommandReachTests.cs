@@ -225,19 +225,14 @@ public class CommandReachTests
     /// <summary>Handlers that the code detaches and nothing attaches, as "Type: Receiver.Event -= Handler", with the reason.</summary>
     private static readonly Dictionary<string, string> DetachedOnly = new()
     {
-        ["AddressItemViewModel: GoogleAddressSearch.Loaded -= AddressLoaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
         ["ItemListViewModel: ItemChannelInfoDetailedPanel.ClosePopup -= OnPanelClose"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
         ["ItemVariationsEditViewModel: AdditionalChargePanelViewModel.Saved -= AdditionalChargePanelViewModel_OnSaved"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
-        ["QuickAddCustomerStepAddressViewModel: GoogleAddressSearch.Loaded -= Loaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
         ["SaleOrderViewModel: PaymentViewModel.TotalChanged -= PaymentTotalChanged"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
-        ["VendorEditViewModel: BillingAddressSearchViewModel.Loaded -= BillingAddressLoaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
-        ["VendorEditViewModel: ShippingAddressSearchViewModel.Loaded -= ShippingAddressLoaded"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
-        ["WarehouseEditViewModel: UploadImageViewModel.ImageIdChanged -= ImageIdChanged"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
     };
 
     /// <summary>
     /// A handler that the code detaches (-= with a method, not a lambda: an event's remove accessor, or the - or Remove of
-    /// a property whose type keeps handlers, as the panels' FastSmartWeakEvent Saved does) is attached (+=) somewhere in
+    /// a property whose type keeps handlers, as the panels' FastSmartWeakEvent Saved does, or Delegate.Remove on a delegate field) is attached (+=) somewhere in
     /// OMS, OMS.Quoting, OMS.Measurements, OMS.ViewModels.Core or OMS.View: a method of that name to an event of that name,
     /// read from a property or field of the same name (the receiver, as the IL's stack shows it; any where it is this or
     /// not known).
@@ -250,7 +245,7 @@ public class CommandReachTests
         foreach (var assemblyName in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll", "OMS.ViewModels.Core.dll", "OMS.View.dll" })
         {
             using var calls = new MethodCalls(assemblyName);
-            foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => Regex.IsMatch(call.Name, "^(add_|remove_|op_Addition$|op_Subtraction$|Add$|Remove$)"))))
+            foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => Regex.IsMatch(call.Name, "^(add_|remove_|op_Addition$|op_Subtraction$|Add$|Remove$|Combine$)"))))
             {
                 // A value read is the path of the properties and fields it is read from ("Panel.Saved"; this and a compiler-made
                 // field are not named); a delegate, its method's name.
@@ -267,7 +262,7 @@ public class CommandReachTests
                     var callee = code.FlowControl == FlowControl.Call ? calls.Callee(token).Name : "";
                     var access = Regex.Match(callee, "^(add|remove)_(.+)");
                     if (popped.LastOrDefault() is not string[] { Length: 1 } delegated || delegated[0].StartsWith('<')
-                        || !(access.Success || callee is "op_Addition" or "op_Subtraction" or "Add" or "Remove" && popped[0] is string))
+                        || !(access.Success || callee is "op_Addition" or "op_Subtraction" or "Add" or "Remove" or "Combine" && popped[0] is string))
                     {
                         continue;
                     }
@@ -275,7 +270,7 @@ public class CommandReachTests
                     var handler = delegated[0];
                     // An accessor's receiver is its first value; an operator's or its Add's and Remove's first value is the event's path.
                     var path = access.Success ? $"{(popped.Count > 1 ? popped[0] as string : null)}.{access.Groups[2].Value}" : (string)popped[0]!;
-                    var (found, adds) = ((path.Split('.')[..^1].LastOrDefault(part => part.Length > 0), path.Split('.')[^1], handler), access.Success ? access.Groups[1].Value == "add" : callee is "op_Addition" or "Add");
+                    var (found, adds) = ((path.Split('.')[..^1].LastOrDefault(part => part.Length > 0), path.Split('.')[^1], handler), access.Success ? access.Groups[1].Value == "add" : callee is "op_Addition" or "Add" or "Combine");
                     if (handlers[adds].Add(found) && !adds)
                     {
                         detached[found] = $"{calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType())).Split('.')[^1]}: {found.Item1}.{found.Item2} -= {handler}";

@@ -225,9 +225,6 @@ public class CommandReachTests
     /// <summary>Handlers that the code detaches and nothing attaches, as "Type: Receiver.Event -= Handler", with the reason.</summary>
     private static readonly Dictionary<string, string> DetachedOnly = new()
     {
-        ["ItemListViewModel: ItemChannelInfoDetailedPanel.ClosePopup -= OnPanelClose"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
-        ["ItemVariationsEditViewModel: AdditionalChargePanelViewModel.Saved -= AdditionalChargePanelViewModel_OnSaved"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
-        ["SaleOrderViewModel: PaymentViewModel.TotalChanged -= PaymentTotalChanged"] = "not read yet: the rule finds no += of its form (to be checked against the code)",
     };
 
     /// <summary>

@@ -210,6 +210,7 @@ namespace OMS.ViewModels.Item.ItemVariation
             // The search lists start empty and fill only through the search commands.
             _customFields = new ObservableRangeCollection<CustomFieldListItemDto>();
             _customDictionaries = new ObservableRangeCollection<CustomDictionaryParentListItemDto>();
+            ParentViewModel.AdditionalChargePanelViewModel.Saved += AdditionalChargePanelViewModel_OnSaved;
 
             return await base.InitializeInternal();
         }

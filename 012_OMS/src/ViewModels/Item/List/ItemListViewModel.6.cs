@@ -290,6 +290,7 @@ namespace OMS.ViewModels.Item.List
       SubstitutedItemsPanel.ClosePopup.Add(OnPanelClose);
       BulkAssignBrandAndCategoriesPanel.ClosePopup.Add(OnPanelClose);
       CreateListingsByItemsDetailedViewModel.ClosePopup.Add(OnPanelClose);
+      ItemChannelInfoDetailedPanel.ClosePopup.Add(OnPanelClose);
 
       SelectedModelChanged.Add(SelectedModel_Changed);
 

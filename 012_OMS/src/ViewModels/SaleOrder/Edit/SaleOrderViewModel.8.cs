@@ -342,6 +342,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // OnChargePaymentApproved runs whenever the payment view model reports an approved
             // charge. This is the point where payment results reach the order.
             PaymentPanel.PaymentViewModel.ChargePaymentApproved.Add(OnChargePaymentApproved);
+            PaymentPanel.PaymentViewModel.TotalChanged.Add(PaymentTotalChanged);
 
             // Each child panel registered with the suppress manager is tracked by that manager for
             // suppression alongside this screen. A new child panel should be registered before it

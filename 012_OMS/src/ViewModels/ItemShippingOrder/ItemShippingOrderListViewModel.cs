@@ -245,7 +245,7 @@ namespace OMS.ViewModels.ItemShippingOrder
         }
 
         /// <summary>
-        /// Writes backing fields directly, so no per-property notifications fire before the single
+        /// Clears each filter input through its property, so the view shows it cleared before the
         /// refresh below.
         /// </summary>
         protected override async Task ClearFilter()

@@ -2,10 +2,11 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using OMS.View.Core.Controls.Dialog;
 
 namespace OMS.UserControls;
 
-public partial class TwoFactorAuthWindow
+public partial class TwoFactorAuthWindow : BaseDialogContent<object>
 {
     public TwoFactorAuthWindow()
     {

@@ -283,7 +283,6 @@ public class PanelPlacementTests
         ["PointOfSaleDiscountCampaignDialogViewModel.SelectedAvailableCampaign"] = "remove order campaign writes it",
         ["PointOfSaleDiscountCampaignDialogViewModel.SelectedCoupon"] = "remove order campaign writes it",
         ["PointOfSaleGeneralViewModel.OrdersListViewModel"] = "support writes it",
-        ["PointOfSaleGeneralViewModel.SelectedCategory"] = "back to categories writes it",
         ["PointOfSalePayOnAccountDialogViewModel.SelectedPaymentType"] = "show payment part dialog writes it",
         ["PointOfSalePrintTypeSelectionDialogViewModel.LabelsCount"] = "decrement count writes it",
         ["PointOfSaleViewModel.TotalItemsCount"] = "add freight item writes it",

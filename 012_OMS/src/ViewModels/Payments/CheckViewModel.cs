@@ -617,11 +617,12 @@ namespace OMS.ViewModels.Payments
             }
 
             var result = await _paymentService.SaveCheck(Model);
-            NavigationManager.ReloadData(this);
             if (!result.IsSuccess)
             {
                 _messageDialog.Show(result.ExternalMessage, MessageType.Error);
             }
+
+            NavigationManager.ReloadData(this);
 
             return result.IsSuccess;
         }
@@ -720,6 +721,7 @@ namespace OMS.ViewModels.Payments
                         Model = result.Payment;
 
                         Model.OverPayment -= result.Payment.Amount.GetValueOrDefault();
+                        NavigationManager.ReloadData(this);
                     }
                     catch (Exception ex)
                     {

@@ -282,9 +282,9 @@ namespace OMS.ViewModels.Bill.List
         }
 
         /// <summary>
-        /// Clears the backing fields directly, so no per-field change notifications are raised
-        /// except for SelectAll; the new search follows. Warehouse, unit of measure and the
-        /// external lists are not reset here.
+        /// Clears the filter inputs through their properties, so each box shows the cleared value;
+        /// the new search follows. Warehouse, unit of measure and the external lists are not reset
+        /// here.
         /// </summary>
         protected override async Task ClearFilter()
         {

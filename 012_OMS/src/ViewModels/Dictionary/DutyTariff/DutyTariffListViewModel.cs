@@ -105,7 +105,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
             // All filter fields are reset before the reload so it runs unfiltered.
             this.Name = null;
             this.Description = null;
-            this._type = null;
+            this.Type = null;
             this.ChartOfAccount = null;
             await this.RefreshData();
         }

@@ -24,6 +24,7 @@ using OMS.Utils.Extensions;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Settings.Notifications.Helpers;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using System;
 using System.Collections.Generic;
@@ -456,7 +457,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
         // the model still marked as changed.
         UpdateModelOriginal();
         Messenger.Send(EventMessageTypes.RefreshEmailTemplateList, Model);
-        NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = Model });
+        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = Model });
         return true;
     }
 

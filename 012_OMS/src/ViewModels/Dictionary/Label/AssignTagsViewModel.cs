@@ -121,9 +121,8 @@ public partial class AssignTagsViewModel : EditViewModel
     }
 
     /// <summary>
-    /// Removes the selected labels from freshly loaded targets, then goes through Save. Save
-    /// reloads the targets and appends the selected labels again, so the removals made here are
-    /// replaced before base.Save runs.
+    /// Removes the selected labels from freshly loaded targets, stores those targets and closes,
+    /// as Save does.
     /// </summary>
     private async Task<bool> DeleteAsync(BaseChildControl window)
     {
@@ -145,7 +144,10 @@ public partial class AssignTagsViewModel : EditViewModel
             });
         });
 
-        return await Save(window);
+        await _labelService.SaveTargetObjects(_targetObjects);
+        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false });
+
+        return true;
     }
 
     private bool CanDelete(BaseChildControl window)

@@ -100,8 +100,8 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
 
     protected override async Task ClearFilter()
     {
-        // Clearing the backing fields resets the filter inputs; the next ApplySearchParams then
-        // sends no name or type.
+        // Clearing the filter inputs through their properties empties their boxes; the next
+        // ApplySearchParams then sends no name or type.
         Name = null;
         SelectedType = null;
 

@@ -249,10 +249,10 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         // which fields that order type shows.
         _fieldsMap = new Dictionary<BusinessObjectType, Func<CompanySettingsDto, IList<ScanItemFieldType>>>()
         {
-            { BusinessObjectType.PickOrder, pickOrderFieldsMap },
+            { BusinessObjectType.PickOrder, purchaseFieldsMap },
             { BusinessObjectType.InventoryTransfer, transferFieldsMap },
             { BusinessObjectType.SalesOrder, salesOrderFieldsMap },
-            { BusinessObjectType.PurchaseOrder, purchaseFieldsMap },
+            { BusinessObjectType.PurchaseOrder, pickOrderFieldsMap },
             { BusinessObjectType.ItemReceipt, purchaseFieldsMap },
             { BusinessObjectType.InventoryCount, transferFieldsMap },
             { BusinessObjectType.ShipOrder, salesOrderFieldsMap },

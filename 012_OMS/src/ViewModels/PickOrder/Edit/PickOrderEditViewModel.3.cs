@@ -394,7 +394,6 @@ namespace OMS.ViewModels.PickOrder.Edit
                 };
                 
                 SaveAndProcessResult = await _service.SaveAndProcess(Model, parameters);
-                NavigationManager.ReloadData(this);
 
                 // The state is reset after the server call so the next save starts fresh.
                 caseConfirmationState?.Reset();
@@ -404,6 +403,8 @@ namespace OMS.ViewModels.PickOrder.Edit
                 {
                     return false;
                 }
+
+                NavigationManager.ReloadData(this);
 
                 window.ShowPleaseWait();
 

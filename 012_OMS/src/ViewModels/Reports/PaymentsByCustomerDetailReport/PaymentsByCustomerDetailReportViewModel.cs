@@ -449,8 +449,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
         protected override async Task ClearFilter()
         {
             SelectedCustomer = null;
-            // The backing fields are reset without a change notice, unlike the properties below.
-            _selectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
+            SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
             OnlyConnectedToProforma = false;
             OrderNumber = null;
             PaymentTypeNumber = null;

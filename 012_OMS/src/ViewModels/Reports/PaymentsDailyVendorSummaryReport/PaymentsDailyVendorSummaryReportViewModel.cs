@@ -151,8 +151,7 @@ namespace OMS.ViewModels.Reports.PaymentsDailyVendorSummaryReport
 
         protected override async Task ClearFilter()
         {
-            // Replaced rather than cleared, and no change notification is raised for
-            // SelectedWarehouses here.
+            // Replaced rather than cleared; the property raises its change, so the picker empties.
             SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>();
             ListFilterDateRange?.Clear();
             _selectAll = false;

@@ -429,6 +429,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         set
         {
             _selectedCategory = value;
+            RaisePropertyChanged(() => SelectedCategory);
             LoadCategoryItems().Forget();
         }
     }

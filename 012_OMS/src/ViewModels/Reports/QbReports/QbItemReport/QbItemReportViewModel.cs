@@ -155,7 +155,7 @@ public partial class QbItemReportViewModel : ListViewModel<QbItemReportListDto, 
     /// </summary>
     protected override Task ClearFilter()
     {
-        _itemType = null;
+        ItemType = null;
         ViewNotSynced = false;
         ShowNeedReSync = false;
         SearchItemViewModel.Clear();

@@ -222,9 +222,12 @@ public class CommandReachTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>Handlers that the code detaches and nothing attaches, as "Type: Receiver.Event -= Handler", with the reason.</summary>
+    /// <summary>Handlers that a class detaches and nothing of its chain attaches, as "Type: Receiver.Event -= Handler", with the reason.</summary>
     private static readonly Dictionary<string, string> DetachedOnly = new()
     {
+        ["ArchiveItemEditViewModel: UploadImageViewModel.ImageIdChanged -= ImageIdChanged"] = "the editor never hands the upload view model the item's image id either, so an attach alone would never fire; the image follows the model once the screen sets the upload's ImageId from Model.ImageId and attaches, as ItemClassEditViewModel does",
+        ["BrandEditViewModel: UploadImageViewModel.ImageIdChanged -= ImageIdChanged"] = "the brand editor never hands the upload view model the brand's image id, and its view shows no upload control, so an attach alone would never fire",
+        ["WarehouseEditViewModel: UploadImageViewModel.ImageIdChanged -= ImageIdChanged"] = "the warehouse editor never hands the upload view model the warehouse's image id, and its view shows no upload control, so an attach alone would never fire",
     };
 
     /// <summary>
@@ -232,18 +235,26 @@ public class CommandReachTests
     /// a property whose type keeps handlers, as the panels' FastSmartWeakEvent Saved does, or Delegate.Remove on a delegate field) is attached (+=) somewhere in
     /// OMS, OMS.Quoting, OMS.Measurements, OMS.ViewModels.Core or OMS.View: a method of that name to an event of that name,
     /// read from a property or field of the same name (the receiver, as the IL's stack shows it; any where it is this or
-    /// not known).
+    /// not known), by the class that detaches it, a class of its chain or one deriving from it (another class that attaches
+    /// a handler of the same names does not run this one).
     /// </summary>
     [Fact]
     public void A_handler_detached_is_attached()
     {
-        var handlers = new Dictionary<bool, HashSet<(string? Receiver, string Event, string Handler)>> { [true] = [], [false] = [] };
-        var detached = new Dictionary<(string?, string, string), string>();
+        var handlers = new Dictionary<bool, HashSet<(string Class, string? Receiver, string Event, string Handler)>> { [true] = [], [false] = [] };
+        var detached = new Dictionary<(string, string?, string, string), string>();
+        var bases = new Dictionary<string, string>();
         foreach (var assemblyName in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll", "OMS.ViewModels.Core.dll", "OMS.View.dll" })
         {
             using var calls = new MethodCalls(assemblyName);
+            foreach (var type in calls.Reader.TypeDefinitions.Where(type => !calls.Reader.GetTypeDefinition(type).BaseType.IsNil))
+            {
+                bases[calls.FullName(type)] = calls.FullName(calls.Reader.GetTypeDefinition(type).BaseType);
+            }
+
             foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => Regex.IsMatch(call.Name, "^(add_|remove_|op_Addition$|op_Subtraction$|Add$|Remove$|Combine$)"))))
             {
+                var declaring = calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType()));
                 // A value read is the path of the properties and fields it is read from ("Panel.Saved"; this and a compiler-made
                 // field are not named); a delegate, its method's name.
                 string? Path(string name, List<object?> popped) => name.StartsWith('<') ? null : popped is [string owner] ? $"{owner}.{name}" : name;
@@ -267,19 +278,29 @@ public class CommandReachTests
                     var handler = delegated[0];
                     // An accessor's receiver is its first value; an operator's or its Add's and Remove's first value is the event's path.
                     var path = access.Success ? $"{(popped.Count > 1 ? popped[0] as string : null)}.{access.Groups[2].Value}" : (string)popped[0]!;
-                    var (found, adds) = ((path.Split('.')[..^1].LastOrDefault(part => part.Length > 0), path.Split('.')[^1], handler), access.Success ? access.Groups[1].Value == "add" : callee is "op_Addition" or "Add" or "Combine");
+                    var (found, adds) = ((declaring, path.Split('.')[..^1].LastOrDefault(part => part.Length > 0), path.Split('.')[^1], handler), access.Success ? access.Groups[1].Value == "add" : callee is "op_Addition" or "Add" or "Combine");
                     if (handlers[adds].Add(found) && !adds)
                     {
-                        detached[found] = $"{calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType())).Split('.')[^1]}: {found.Item1}.{found.Item2} -= {handler}";
+                        detached[found] = $"{declaring.Split('.')[^1]}: {found.Item2}.{found.Item3} -= {handler}";
                     }
                 }
             }
         }
 
+        // A class's chain: the class and its bases, across the assemblies read.
+        IEnumerable<string> Chain(string type)
+        {
+            for (var next = type; next != null; next = bases.GetValueOrDefault(next))
+            {
+                yield return next;
+            }
+        }
+
         // A listed key that no longer fails is reported, so that each one met leaves its list.
         var failing = handlers[false].Where(removed => !handlers[true].Any(added => added.Event == removed.Event && added.Handler == removed.Handler
-            && (added.Receiver == null || removed.Receiver == null || added.Receiver == removed.Receiver))).Select(removed => detached[removed]).ToHashSet();
-        var failures = failing.Except(DetachedOnly.Keys).Order().Select(key => $"{key} is attached nowhere")
+            && (added.Receiver == null || removed.Receiver == null || added.Receiver == removed.Receiver) && (Chain(removed.Class).Contains(added.Class) || Chain(added.Class).Contains(removed.Class))))
+            .Select(removed => detached[removed]).ToHashSet();
+        var failures = failing.Except(DetachedOnly.Keys).Order().Select(key => $"{key} is attached nowhere in its class's chain")
             .Concat(DetachedOnly.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }

@@ -154,6 +154,7 @@ namespace OMS.ViewModels.Address
             _zipChanged = false;
 
             GoogleAddressSearch.ParentViewModel = this;
+            GoogleAddressSearch.Loaded += AddressLoaded;
             _addressMapper = addressMapper;
             _truckTypeService = truckTypeService;
             _truckTypeProvider = truckTypeProvider;

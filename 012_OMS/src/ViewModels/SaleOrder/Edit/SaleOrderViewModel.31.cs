@@ -106,6 +106,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<globa
     protected override async Task<bool> InitializeInternal()
     {
         await base.InitializeInternal();
+        _formBuilderSettingsManager.FormBuilderSettingsViewModel.RaiseDisplayNameEvent.Add(ColumnSelector.RaiseDisplayNameEventHandler);
 
         return await InitViewModel();
     }

@@ -343,6 +343,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // charge. This is the point where payment results reach the order.
             PaymentPanel.PaymentViewModel.ChargePaymentApproved.Add(OnChargePaymentApproved);
             PaymentPanel.PaymentViewModel.TotalChanged.Add(PaymentTotalChanged);
+            ValidationManager.GroupHasErrorsStateChanged.Add(GroupValidationStateChanged);
 
             // Each child panel registered with the suppress manager is tracked by that manager for
             // suppression alongside this screen. A new child panel should be registered before it
@@ -545,10 +546,12 @@ namespace OMS.ViewModels.SaleOrder.Edit
             SaleOrderSplitShippingBalancePanel.ParentViewModel = this;
 
             _archiveItemManager = archiveItemManager;
+            _archiveItemManager.AddSearchResultFromArchive.Add(AddSearchResultFromArchiveEventHandler);
 
             // The landed-cost linked panel is assigned directly and is not registered with the
             // suppress manager.
             OrderLandedCostLinkedDetailedPanelViewModel = sourceOrderLandedCostLinkedDetailedPanelViewModel;
+            OrderLandedCostLinkedDetailedPanelViewModel.Saved.Add(OrderLandedCostLinkedDetailedPanelViewModel_Saved);
 
             // TaxSelector receives this instance while construction is still running, together
             // with the tax code setting service. Whatever it reads from the view model at creation

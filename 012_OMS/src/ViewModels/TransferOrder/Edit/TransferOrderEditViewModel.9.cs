@@ -218,6 +218,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
 
         // This handler is removed again in DestroyInternal while ColumnSelector still exists.
         _formBuilderSettingsManager.FormBuilderSettingsViewModel.RaiseDisplayNameEvent.Add(ColumnSelector.RaiseDisplayNameEventHandler);
+        OrderAllocationPanelViewModel.PrintAllocationInfo.Add(PrintAllocationInfo);
     }
 
     /// <summary>

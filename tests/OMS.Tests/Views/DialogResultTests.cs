@@ -321,29 +321,18 @@ public class DialogResultTests
     /// <summary>Callers that read a dialog's result as a type its dialog does not hand back yet, as "Caller: Dialog as T", with what the user meets (README, "Known limitations").</summary>
     private static readonly Dictionary<string, string> HandsBackOther = new()
     {
-        ["BillItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
         ["CheckViewModel: MerchantPaymentControl as ChargePaymentResultModel"] = "the merchant payment dialog's view model has no charge of its own and no close with a result; the check's card charge reads none",
-        ["CreateProductionRequestViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
-        ["DialogNavigationExplorer: NoteOrderQuickEditDialog as String"] = "the quick note dialog saves a sale order's note and hands back its OrderNoteModel; the production flow's and the allocation panel's note open it as DialogControl<string>, so its save throws (SetResult of another type)",
-        ["ExpenseTemplateItemViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
-        ["InventoryAdjustmentItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
         ["ItemEditViewModel: WorkOrderControl as NameDto"] = "the work order editor saves and stays open, and closes with no result; the item keeps its work order template",
-        ["ItemReceiptItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
         ["ItemShippingOrderViewModel: ShippingInstructionsEditWindow as NameDto"] = "the shipping instruction editor tells its list by a message (AddedNewShippingInstruction) and stays open; it closes with no result, so the new instruction is not picked",
-        ["LinkedVendorItemViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
         ["LocationTagsController: ReduceLocationTagDialog as LocationTagRelationsModel"] = "the reduce dialog stores the reduction itself (ReduceLocationTagQty) and closes with null; the tags are not reloaded after it",
         ["NavigationExplorer: PickOrderEditControl as Int64"] = "the pick order editor closes with its tab's true, not its id; the quick ship's OMS0100 action lists no pick order",
-        ["NavigationExplorer: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
         ["PackingViewModel: FreightPackingEditWindow as FreightPackingDto"] = "the freight packing editor puts the saved id in its window's GUI parameters (\"saved-id\") and closes with no result; the new packing is not picked",
         ["PointOfSaleGeneralViewModel: VoucherEditDialog as List<ErrorResultModel<SaveVoucherResultModel>>"] = "the voucher dialog hands back the saved vouchers' ids (List<long>), while the point of sale opens it for save results, so its save throws (SetResult of another type); the point of sale's voucher lines would be built from the ids",
-        ["PurchaseOrderItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
-        ["SaleOrderItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
         ["SaleOrderViewModel: CountryEditControl as NameDto"] = "the country editor reloads itself on the new id (DrillDown) and stays open; it closes with no result, so the new country is not picked",
         ["ShipOrderScheduleListViewModel: BulkAssignPalletControl as List<PalletListModel>"] = "the bulk pallet assignment stores its assignments itself and closes with no result; the schedule list does not take its pallets",
         ["ShipOrderScheduleListViewModel: CloseShipOrderDialogControl as CloseParameter<Boolean>"] = "the close dialog runs the close in the background and shows its progress, and closes with no result; the schedule list does not reload after it",
         ["SplitShipOrderListByItemsDetailedPanelViewModel: AssignShippingZoneControl as NameDto"] = "the assign zone dialog stores the zone itself (UpdateStampFields) and closes with no result; the panel does not show the zone",
         ["SuggestStockItemViewModel: SuggestStockDatesRequestControl as List<SuggestStockDateRequestItemModel>"] = "the request dates dialog's view model has no command that closes it with its dates; the suggested line keeps its dates",
-        ["WorkOrderBillOfMaterialViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
     };
 
     /// <summary>Callers of a dialog that does its job itself (through a method of its own or another dialog), as "Caller: Dialog", with the reason.</summary>

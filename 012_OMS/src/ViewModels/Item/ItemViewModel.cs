@@ -884,8 +884,8 @@ namespace OMS.ViewModels.Item
         /// dimensions, units of measure, vendors, customers, store settings, group lines and categories,
         /// barcodes and the chosen eCommerce safety-stock action for child items. Nothing is sent while a
         /// save problem is listed. When the server stores the item, it is reloaded, kept in the pane's
-        /// repository and handed to <paramref name="onPersisted"/>; <paramref name="continuation"/> then
-        /// gets the saved id and the server's result, whatever the result.
+        /// repository and handed to <paramref name="onPersisted"/> and to the dialog hosting the editor;
+        /// <paramref name="continuation"/> then gets the saved id and the server's result, whatever the result.
         /// </summary>
         private async Task<bool> Save(BaseChildControl window, Action<ItemDto> onPersisted, Func<long, ValidateItemBeforeSaveResult, Task> continuation)
         {
@@ -937,6 +937,12 @@ namespace OMS.ViewModels.Item
                     var persisted = await _itemService.GetItemById(result.Id.Value);
                     edit.ItemRepository.Save(persisted);
                     onPersisted(persisted);
+                    // The editor stays open after Save; the dialog hosting it hands the stored item to
+                    // its opener when it closes.
+                    if (NavigationManager.FindOwnerDialogWindowByViewModel(this) is { } dialog)
+                    {
+                        dialog.Result = new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = persisted };
+                    }
                     // The items list reloads on the saved item.
                     Messenger.Send(EventMessageTypes.NEW, persisted);
                 }

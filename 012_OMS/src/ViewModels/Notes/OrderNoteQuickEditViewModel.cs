@@ -101,14 +101,14 @@ public class OrderNoteQuickEditViewModel : EditViewModel
     }
 
     /// <summary>
-    /// Saves the whole fetched model, not OrderNote, and closes only when the service reports
-    /// success; on failure the dialog stays open.
+    /// Saves the whole fetched model, not OrderNote, and closes with the note's text only when the
+    /// service reports success; on failure the dialog stays open.
     /// </summary>
     private async void SaveDialog(BaseDialogContent dialog)
     {
         if (await _saleOrderService.SaveSaleOrderNote(_noteModel))
         {
-            dialog?.DialogContainer.SetResult(OrderNote);
+            dialog?.DialogContainer.SetResult(OrderNote.Text);
         }
     }
 

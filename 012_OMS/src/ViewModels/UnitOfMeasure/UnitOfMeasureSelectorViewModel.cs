@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using DevExpress.Data.Extensions;
 using OMS.Domain.Enums.UnitOfMeasure;
+using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.UnitOfMeasure;
 using OMS.Models.Shared.Base;
 using OMS.Remote.Services;
@@ -276,7 +277,12 @@ namespace OMS.ViewModels.UnitOfMeasure
             
             await _unitOfMeasureService.Save(entity);
 
-            window.DialogResult = true;
+            NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = new UnitOfMeasureSelectorResult
+            {
+                UnitOfMeasure = _selectedSet,
+                ConvertQty = _convertQty,
+                RoundUpQty = _roundUpQty
+            }});
             return true;
         }
 

@@ -469,16 +469,16 @@ private async Task AddNewVendorContactCard()
         Groups = new List<OMS.Domain.Models.Vendor.ContactCard.VendorContactGroupModel>()
     };
 
-    var result = _navigationExplorer.ShowVendorContactCardEditDialog();
+    var contactCardId = _navigationExplorer.ShowVendorContactCardEditDialog().GetOutputResult<long>();
 
-    if (result.GetOutputResult<OMS.Domain.Models.Vendor.ContactCard.VendorContactCardEditResult>() is not { } output)
+    if (contactCardId == default)
     {
         return;
     }
 
     await SearchVendorContactCards();
 
-    var newCard = ContactCards?.FirstOrDefault(x => x.Id == output.ContactCard?.Id);
+    var newCard = ContactCards?.FirstOrDefault(x => x.Id == contactCardId);
 
     if (newCard != null && SelectedContactCard?.Contains(newCard) == false)
     {

@@ -30,6 +30,7 @@ using OMS.Shared.Common.Extensions;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
@@ -941,7 +942,7 @@ namespace OMS.ViewModels.Item
                     // its opener when it closes.
                     if (NavigationManager.FindOwnerDialogWindowByViewModel(this) is { } dialog)
                     {
-                        dialog.Result = new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = persisted };
+                        dialog.Result = new CloseParameter { IsCancel = false, Result = persisted };
                     }
                     // The items list reloads on the saved item.
                     Messenger.Send(EventMessageTypes.NEW, persisted);

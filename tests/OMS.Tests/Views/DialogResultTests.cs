@@ -322,7 +322,6 @@ public class DialogResultTests
     private static readonly Dictionary<string, string> HandsBackOther = new()
     {
         ["BillItemViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
-        ["CheckViewModel: MerchantPaymentControl as ChargePaymentResultModel"] = "the merchant payment dialog's view model has no charge of its own and no close with a result; the check's card charge reads none",
         ["CreateProductionRequestViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
         ["DialogNavigationExplorer: NoteOrderQuickEditDialog as String"] = "the quick note dialog saves a sale order's note and hands back its OrderNoteModel; the production flow's and the allocation panel's note open it as DialogControl<string>, so its save throws (SetResult of another type)",
         ["ExpenseTemplateItemViewModel: ItemWindow as ItemDto"] = "the item editor stays open after Save, editing the stored item, and closes with no item; the new item is not picked",
@@ -342,7 +341,6 @@ public class DialogResultTests
         ["ShipOrderScheduleListViewModel: BulkAssignPalletControl as List<PalletListModel>"] = "the bulk pallet assignment stores its assignments itself and closes with no result; the schedule list does not take its pallets",
         ["ShipOrderScheduleListViewModel: CloseShipOrderDialogControl as CloseParameter<Boolean>"] = "the close dialog runs the close in the background and shows its progress, and closes with no result; the schedule list does not reload after it",
         ["SplitShipOrderListByItemsDetailedPanelViewModel: AssignShippingZoneControl as NameDto"] = "the assign zone dialog stores the zone itself (UpdateStampFields) and closes with no result; the panel does not show the zone",
-        ["SuggestStockItemViewModel: SuggestStockDatesRequestControl as List<SuggestStockDateRequestItemModel>"] = "the request dates dialog's view model has no command that closes it with its dates; the suggested line keeps its dates",
         ["WorkOrderBillOfMaterialViewModel: UnitOfMeasureSelectorEditControl as UnitOfMeasureSelectorResult"] = "the unit of measure selector stores the item's unit set on the server and closes with no result; the line keeps its unit of measure",
     };
 

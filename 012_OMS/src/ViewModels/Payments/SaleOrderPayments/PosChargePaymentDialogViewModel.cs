@@ -9,7 +9,6 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer.CreditCard;
 using OMS.Models.Shared.Payment.Merchant;
 using OMS.Models.Shared.Payment.Merchant.Enums;
-using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.Remote.Services.Payment;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
@@ -68,36 +67,47 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 return false;
             }
 
-            var saveModel = CreateSaveModel(_initModel);
-
-            // Checks go through the ACH sale, everything else is a card payment by the customer:
-            // on the picked terminal, or on the server with none picked.
-            var isCheck = _initModel.MerchantPaymentType is MerchantPaymentType.Check or MerchantPaymentType.AchCheck;
-
-            MerchantOperationResult result;
+            ChargePaymentResultModel result;
             Wait(true);
             try
             {
-                result = isCheck
-                    ? await _merchantPaymentService.SaleAch(saveModel)
-                    : SelectedTerminal != null
-                        ? await DevicePaymentService.Pay<CustomerCreditCardDto>(saveModel, SelectedTerminal)
-                        : await _merchantPaymentService.PayByCustomer(saveModel);
+                result = await ChargeInitModel(_merchantPaymentService, _initModel, SelectedTerminal);
             }
             finally
             {
                 Wait(false);
             }
 
-            dialog?.DialogContainer.SetResult(new ChargePaymentResultModel
+            dialog?.DialogContainer.SetResult(result);
+
+            return true;
+        }
+
+        /// <summary>
+        /// Charges a prepared payment and gives the merchant's answer as the charge dialogs hand it back:
+        /// this dialog, and the merchant payment dialog of checks and invoices' bulk payments (with no terminal).
+        /// </summary>
+        public static async Task<ChargePaymentResultModel> ChargeInitModel(MerchantPaymentService merchantPaymentService, MerchantPaymentInitModel initModel, TerminalSetting terminal)
+        {
+            var saveModel = CreateSaveModel(initModel);
+
+            // Checks go through the ACH sale, everything else is a card payment by the customer:
+            // on the picked terminal, or on the server with none picked.
+            var isCheck = initModel.MerchantPaymentType is MerchantPaymentType.Check or MerchantPaymentType.AchCheck;
+
+            var result = isCheck
+                ? await merchantPaymentService.SaleAch(saveModel)
+                : terminal != null
+                    ? await DevicePaymentService.Pay<CustomerCreditCardDto>(saveModel, terminal)
+                    : await merchantPaymentService.PayByCustomer(saveModel);
+
+            return new ChargePaymentResultModel
             {
                 Id = result?.TransactionId,
                 Status = result?.TransactionStatus ?? default,
                 Amount = result?.Amount ?? 0,
                 MerchantOperationResult = result
-            });
-
-            return true;
+            };
         }
 
         /// <summary>

@@ -321,7 +321,6 @@ public class DialogResultTests
     /// <summary>Callers that read a dialog's result as a type its dialog does not hand back yet, as "Caller: Dialog as T", with what the user meets (README, "Known limitations").</summary>
     private static readonly Dictionary<string, string> HandsBackOther = new()
     {
-        ["CheckViewModel: MerchantPaymentControl as ChargePaymentResultModel"] = "the merchant payment dialog's view model has no charge of its own and no close with a result; the check's card charge reads none",
         ["ItemEditViewModel: WorkOrderControl as NameDto"] = "the work order editor saves and stays open, and closes with no result; the item keeps its work order template",
         ["ItemShippingOrderViewModel: ShippingInstructionsEditWindow as NameDto"] = "the shipping instruction editor tells its list by a message (AddedNewShippingInstruction) and stays open; it closes with no result, so the new instruction is not picked",
         ["LocationTagsController: ReduceLocationTagDialog as LocationTagRelationsModel"] = "the reduce dialog stores the reduction itself (ReduceLocationTagQty) and closes with null; the tags are not reloaded after it",
@@ -332,7 +331,6 @@ public class DialogResultTests
         ["ShipOrderScheduleListViewModel: BulkAssignPalletControl as List<PalletListModel>"] = "the bulk pallet assignment stores its assignments itself and closes with no result; the schedule list does not take its pallets",
         ["ShipOrderScheduleListViewModel: CloseShipOrderDialogControl as CloseParameter<Boolean>"] = "the close dialog runs the close in the background and shows its progress, and closes with no result; the schedule list does not reload after it",
         ["SplitShipOrderListByItemsDetailedPanelViewModel: AssignShippingZoneControl as NameDto"] = "the assign zone dialog stores the zone itself (UpdateStampFields) and closes with no result; the panel does not show the zone",
-        ["SuggestStockItemViewModel: SuggestStockDatesRequestControl as List<SuggestStockDateRequestItemModel>"] = "the request dates dialog's view model has no command that closes it with its dates; the suggested line keeps its dates",
     };
 
     /// <summary>Callers of a dialog that does its job itself (through a method of its own or another dialog), as "Caller: Dialog", with the reason.</summary>

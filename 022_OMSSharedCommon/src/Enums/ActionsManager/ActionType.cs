@@ -128,12 +128,10 @@ public enum ActionType
     Transfer = 118,
     [Description("Convert SO To Draft")]
     ConvertSOToDraft = 119,
-    [Description("Remove Item")]
-    RemoveItem = 120,
+    RemoveItem = VoidOrderItem,
     [Description("Remove Item Seq")]
     RemoveItemSeq = 121,
-    [Description("Delete Line")]
-    DeleteLine = 122,
+    DeleteLine = DeleteOrderItem,
     [Description("Cancel Remaining Quantity")]
     CancelRemainingQuantity = 123,
     [Description("Remove Billing Line")]
@@ -176,34 +174,24 @@ public enum ActionType
     BulkCloseTransferOrder = 142,
     [Description("Remove Request Transfer Order")]
     RemoveRequestTransferOrder = 143,
-    [Description("Decrease Order Item Qty")]
-    DecreaseOrderItemQty = 144,
-    [Description("Increase Order Item Qty")]
-    IncreaseOrderItemQty = 145,
-    [Description("Down")]
-    Down = 146,
-    [Description("Up")]
-    Up = 147,
-    [Description("Edit Order Item")]
-    EditOrderItem = 148,
-    [Description("Delete Order Item Qty")]
-    DeleteOrderItemQty = 149,
+    DecreaseOrderItemQty = DecreaseQty,
+    IncreaseOrderItemQty = IncreaseQty,
+    Down = DecreaseQty,
+    Up = IncreaseQty,
+    EditOrderItem = IncreaseQty,
+    DeleteOrderItemQty = DecreaseQty,
     [Description("Prepare For Closing")]
     PrepareForClosing = 150,
     DecreaseQuantity = DecreaseQty,
     IncreaseQuantity = IncreaseQty,
-    [Description("Close Purchase Order")]
-    ClosePurchaseOrder = 151,
+    ClosePurchaseOrder = VoidOrderItem,
     [Description("Close Sub Purchase Order")]
     CloseSubPurchaseOrder = 152,
-    [Description("Delete Position")]
-    DeletePosition = 153,
-    [Description("Delete Resource")]
-    DeleteResource = 154,
+    DeletePosition = DeleteOrderItem,
+    DeleteResource = VoidOrderItem,
     [Description("Edit Item")]
     EditItem = 155,
-    [Description("Receive Material")]
-    ReceiveMaterial = 156,
+    ReceiveMaterial = DeleteOrderItem,
     [Description("Sale Order Line")]
     SaleOrderLine = 157,
     [Description("Save Lines")]

@@ -229,7 +229,8 @@ namespace OMS.Core.Managers.ActionManagerInitializers
 			else
 			{
 				// With nothing connected, Void and CancelOrder still offer
-				// VoidPoAndDeleteOrderRequest next to the plain void. The plain void uses a fixed label in place of its display name.
+				// VoidPoAndDeleteOrderRequest next to the plain void. The plain void uses a fixed
+				// label in place of its display name.
 				if (actionType == ActionType.Void || actionType == ActionType.CancelOrder)
 				{
 					return Task.FromResult(new List<KeyValuePair<int, string>>

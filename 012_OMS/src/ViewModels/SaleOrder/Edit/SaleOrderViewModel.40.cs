@@ -141,7 +141,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
           {
              SaleOrderId = Model.Id,
              SaleOrderStatus = SalesOrderStatus.Value,
-             Action = ActionType.VoidOrder,
+             Action = ActionType.Void,
              ActionDisplayName = string.Format(Resources.Dictionary.t_voidSaleOrderActionManagerTitle, Number),
              NextAction = ActionsManagerNextAction.Save,
              Reason = outputModel.Reason,
@@ -327,7 +327,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
           viewParamsList.Add(new SaleOrderActionManagerInputModel
           {
              SaleOrderId = selectedItem.Model.SaleOrderId,
-             SaleOrderItemIds = new List<long> { selectedItem.Model.Id.Value },
+             SaleOrderItemId = selectedItem.Model.Id.Value,
              SaleOrderStatus = SalesOrderStatus.Value,
              SaleOrderItemStatus = selectedItem.Status,
              Action = ActionType.VoidOrderItem,

@@ -295,15 +295,18 @@ public class ListRuleTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>Filter inputs of a list's or report's view that its search leaves out by design, as "Type.Property" (a child list's as "Type.Property for Child"), with the reason.</summary>
-    private static readonly Dictionary<string, string> UnsentFilters = new()
+    /// <summary>Inputs of the first commit that a search sends as they are into another member of its Filter, which has one of their name, as "List.Input into Member", with the reason.</summary>
+    private static readonly Dictionary<string, string> SentElsewhere = new()
     {
+        ["ShipOrderScheduleListViewModel.HoldOrder into HoldOrderForTabAll"] = "the All tab's own flag; the Summary bucket sends HoldOrder as HoldOrder for a ManagerCsr, the other buckets a fixed value",
+        ["ShipOrderScheduleListViewModel.UnholdOrder into UnholdOrderForTabAll"] = "the All tab's own flag; the Summary bucket sends UnholdOrder as UnholdOrder, the other buckets a fixed value",
     };
 
     /// <summary>
     /// The other way round: a filter that a list's (or report's) view binds is sent by its search. A property of its own
     /// assembly's class chain, with a public setter, that an input of its view binds (as Inputs names them) and whose name
-    /// its Filter's type has too is read by its search (SearchReaders, or a Build…Filter, with what they run of the chain).
+    /// its Filter's type has too is read by its search (SearchReaders, or a Build…Filter, with what they run of the chain),
+    /// and where the search stores it as it is into the Filter, it goes into the Filter's member of its own name.
     /// A view model's filter input (its property that an input of its view binds) that the Filter of a child list its search
     /// runs has as X, XId or XIds (a list its search reaches the getter of, where it reaches a search of another class) is
     /// read by its own search or the child's, as SimpleWorkOrderTemplateListViewModel reads its parent's Name and AssemblyJob.
@@ -313,7 +316,7 @@ public class ListRuleTests
     {
         using var views = new ViewBindings();
         using var assemblies = new Assemblies();
-        var failing = new SortedSet<string>();
+        var (failing, misplaced) = (new SortedSet<string>(), new SortedDictionary<string, string>());
         static List<string> Searches(MethodCalls calls, TypeDefinitionHandle type) => SearchReaders.Concat(calls.ClassChain(type)
             .SelectMany(own => calls.Reader.GetTypeDefinition(own).GetMethods()).Select(calls.Name).Where(name => name.StartsWith("Build") && name.EndsWith("Filter"))).ToList();
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3") || entry.Key.Name.EndsWith("ReportViewModel")))
@@ -329,6 +332,22 @@ public class ListRuleTests
                     && ViewBindings.Property(list, binding.Path) is { SetMethod.IsPublic: true } property && property.DeclaringType!.Assembly == list.Assembly
                     && filter != null && ViewBindings.Property(filter, binding.Path) != null && !Reads(binding.Path))
                 .Select(binding => $"{list.Name}.{binding.Path}"));
+
+            // The value of an input, read through its getter or its field, that the search stores into another member of the Filter.
+            var inputs = bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute) && !binding.Path.Contains('.')
+                && filter != null && ViewBindings.Property(filter, binding.Path) != null).Select(binding => binding.Path).ToHashSet();
+            var (chain, filters) = (calls.ClassChain(type).Select(own => calls.FullName(own)).ToHashSet(), filter == null ? new HashSet<string>() : ViewBindings.Chain(filter).Select(ViewBindings.Definition).ToHashSet());
+            var inputFields = inputs.Select(input => (input, Field: calls.GetterField(type, input))).Where(input => !input.Field.IsNil).ToDictionary(input => MetadataTokens.GetToken(input.Field), input => input.input);
+            object? Input(OpCode code, int token) => code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee && callee.Name.StartsWith("get_")
+                && inputs.Contains(callee.Name[4..]) && chain.Contains(calls.FullName(callee.Parent)) ? Tuple.Create(callee.Name[4..])
+                : code == OpCodes.Ldfld && inputFields.TryGetValue(token, out var input) ? Tuple.Create(input) : null;
+            foreach (var (input, member) in searches.SelectMany(search => calls.Bodies(type, search)).Distinct().SelectMany(body => calls.Walk(body, (code, token, _) => Input(code, token), []))
+                .Where(step => step.Code.FlowControl == FlowControl.Call && step.Popped.Count > 0 && calls.Callee(step.Token) is { Name: var name } callee && name.StartsWith("set_")
+                    && filters.Contains(calls.FullName(callee.Parent)))
+                .SelectMany(step => MethodCalls.Values(step.Popped[^1]).OfType<Tuple<string>>().Select(input => (Input: input.Item1, Member: calls.Callee(step.Token).Name[4..]))).Where(sent => sent.Input != sent.Member))
+            {
+                misplaced[$"{list.Name}.{input} into {member}"] = $"{bound[0].File}: {list.Name}.{input} goes into its Filter's {member}, while its Filter has {input}";
+            }
         }
 
         // Each filter input of a view model that the filter of a child list its search runs has (X as X, XId or XIds) is read by its
@@ -352,9 +371,109 @@ public class ListRuleTests
             }
         }
 
-        var failures = failing.Where(key => !UnsentFilters.ContainsKey(key)).Select(key => $"{key} is bound by a filter input of its view, and {(key.Contains(" for ") ? "that list's" : "its")} search does not read it")
-            .Concat(UnsentFilters.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        var failures = failing.Select(key => $"{key} is bound by a filter input of its view, and {(key.Contains(" for ") ? "that list's" : "its")} search does not read it")
+            .Concat(misplaced.Where(entry => !SentElsewhere.ContainsKey(entry.Key)).Select(entry => entry.Value))
+            .Concat(SentElsewhere.Keys.Except(misplaced.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Keys of the first commit that a list hands an editor which does not read them, as "List.Opener \"Key\"", with the reason.</summary>
+    private static readonly Dictionary<string, string> FirstCommitKeys = new()
+    {
+        ["ExpenseTemplateListViewModel.ShowEditDialog \"ItemId\""] = "the first commit's template editor never reads it, so a new template made from an item's template list is tied to no item; reading it needs the menu's new template to clear it too, as the session holds one ViewParams",
+        ["EmailTemplateListViewModel.NewModel \"InputModel\""] = "the first commit's template editor never reads the one checked type handed for a new template, so the new template starts with no type preset; reading it needs the other openers of the editor to clear it, as the session holds one ViewParams",
+        ["DailySoldByVendorReportViewModel.OpenDetailReport \"InputModel\""] = "the first commit's detail report takes the vendor from \"InputFilterParams\" (its VendorId, -1 for no vendor), and reads the vendor model handed under \"InputModel\" nowhere",
+    };
+
+    /// <summary>
+    /// A list hands its editor a key the editor reads: each view parameter that a list's open or edit writes with a value
+    /// (its own EditModel, NewModel and ShowEditDialog, the "Id" of the base's Edit where its view binds EditCommand and
+    /// ShowEditDialog is its own, and its own Open…, Edit… and New… commands its view binds, with what they run of the
+    /// navigation explorers) is a key that the view model of a view it opens (one that takes its view model from a locator)
+    /// names somewhere in its class chain, as the recurring order editor reads "InputModel".
+    /// </summary>
+    [Fact]
+    public void A_key_that_a_list_hands_its_editor_is_one_its_editor_reads()
+    {
+        using var views = new ViewBindings();
+        using var assemblies = new Assemblies();
+        var root = MainMenuTests.RepositoryRoot();
+        // The view model of each view that takes it from a locator, by the view's class name, and each such view model by its own name.
+        var editors = views.Roots.Select(view => (Name: System.Text.RegularExpressions.Regex.Match(File.ReadAllText(Path.Combine(root, view.File)), "x:Class=\"(?:[^\"]*\\.)?([^\".]+)\"").Groups[1].Value, view.ViewModel))
+            .Concat(views.Roots.Select(view => (view.ViewModel.Name, view.ViewModel))).GroupBy(view => view.Name).ToDictionary(group => group.Key, group => group.Select(view => view.ViewModel).Distinct().ToList());
+        var (read, failures, listed, nothing) = (new Dictionary<Type, HashSet<string>>(), new List<string>(), new HashSet<string>(), new object());
+        // The strings that the class chains of an editor and of the panels its public properties hold (their nested lambdas and
+        // state machines too) name, in the assemblies of OMS: the keys it can read.
+        HashSet<string> Reads(Type editor)
+        {
+            if (read.TryGetValue(editor, out var strings))
+            {
+                return strings;
+            }
+
+            read[editor] = strings = [];
+            var panels = (ViewBindings.Try(() => editor.GetProperties()) ?? []).Select(property => ViewBindings.Try(() => property.PropertyType)).OfType<Type>()
+                .Where(panel => ViewBindings.Derives(panel, "BaseViewModel")).Prepend(editor);
+            foreach (var own in panels.SelectMany(ViewBindings.Chain).Where(own => Path.GetFileName(own.Assembly.Location).StartsWith("OMS")).DistinctBy(ViewBindings.Definition))
+            {
+                var calls = assemblies.Of(own);
+                var types = new List<TypeDefinitionHandle> { calls.Type(ViewBindings.Definition(own)) };
+                for (var index = 0; index < types.Count; index++)
+                {
+                    types.AddRange(calls.Reader.GetTypeDefinition(types[index]).GetNestedTypes());
+                }
+
+                strings.UnionWith(types.SelectMany(type => calls.Reader.GetTypeDefinition(type).GetMethods()).SelectMany(calls.Instructions)
+                    .Where(i => i.Code == OpCodes.Ldstr).Select(i => calls.Reader.GetUserString(MetadataTokens.UserStringHandle(i.Token))));
+            }
+
+            return strings;
+        }
+
+        foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
+        {
+            var calls = assemblies.Of(list);
+            var type = calls.Type(ViewBindings.Definition(list));
+            var paths = bound.Select(binding => binding.Path).ToHashSet();
+            bool Own(string method) => calls.ClassChain(type).Any(own => calls.Declares(own, method));
+            var openers = new[] { "EditModel", "NewModel", "ShowEditDialog" }.Where(Own).Concat((ViewBindings.Try(() => list.GetProperties()) ?? [])
+                .Where(property => System.Text.RegularExpressions.Regex.IsMatch(property.Name, "^(Open|Edit|New).*Command$") && paths.Contains(property.Name))
+                .SelectMany(property => calls.Delegates(type, "get_" + property.Name).Take(1)).Select(calls.Name)).Distinct();
+            foreach (var opener in openers)
+            {
+                // The bodies it runs, its own of the base's EditModel, NewModel and ShowEditDialog that it calls (a call names the
+                // base's), and those of the navigation explorers it calls.
+                var bodies = calls.Bodies(type, opener).ToList();
+                for (var next = bodies.ToList(); next.Count > 0; bodies.AddRange(next))
+                {
+                    next = next.SelectMany(calls.Calls).SelectMany(call => call.Name is "EditModel" or "NewModel" or "ShowEditDialog" && Own(call.Name) ? calls.Bodies(type, call.Name)
+                            : call.Parent.Kind == HandleKind.TypeDefinition && calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType((TypeDefinitionHandle)call.Parent)).Name).EndsWith("NavigationExplorer")
+                            ? calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name) : []).Distinct().Except(bodies).ToList();
+                }
+
+                var keys = bodies.SelectMany(body => calls.Walk(body, (code, token, _) => code == OpCodes.Ldnull ? nothing : calls.Constant(code, token), []))
+                    .Where(step => step.Code.FlowControl == FlowControl.Call && step.Popped.Count >= 2 && calls.Callee(step.Token) is { Name: "set_Item" or "Add" or "AddOrReplace" or "CreateItem" } callee
+                        && calls.FullName(callee.Parent) == "MireDex.Client.Utils.ViewParams" && MethodCalls.Values(step.Popped[^1]).Any(value => value != nothing))
+                    .SelectMany(step => MethodCalls.Values(step.Popped[^2]).OfType<string>()).ToHashSet();
+                if (opener == "ShowEditDialog" && paths.Contains("EditCommand") && !Own("EditModel") && !Own("get_EditCommand"))
+                {
+                    keys.Add("Id");
+                }
+
+                var opened = bodies.SelectMany(calls.Instructions).Where(i => i.Code.FlowControl == FlowControl.Call || i.Code == OpCodes.Ldftn).SelectMany(i => calls.TypeArguments(i.Token))
+                    .SelectMany(name => editors.GetValueOrDefault(name) ?? []).Where(editor => editor != list).Distinct().ToList();
+                foreach (var key in keys.Where(key => opened.Count > 0 && !opened.Any(editor => Reads(editor).Contains(key))))
+                {
+                    var entry = $"{list.Name}.{opener} \"{key}\"";
+                    listed.UnionWith(FirstCommitKeys.ContainsKey(entry) ? [entry] : []);
+                    failures.AddRange(FirstCommitKeys.ContainsKey(entry) ? [] : [$"{bound[0].File}: {entry} is handed to {string.Join(", ", opened.Select(editor => editor.Name))}, which reads no \"{key}\""]);
+                }
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        failures.AddRange(FirstCommitKeys.Keys.Except(listed).Select(key => $"{key} is listed but no longer fails: drop it"));
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct().Order()));
     }
 
     /// <summary>The can-execute methods of the base commands that a list overrides.</summary>

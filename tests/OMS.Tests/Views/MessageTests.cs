@@ -233,11 +233,27 @@ public class MessageTests
     };
 
     /// <summary>
+    /// Messages that an editor opened as a tab sends on Save and that no list registers, as "Type sends Name on Save", with
+    /// the reason: the first commit's own.
+    /// </summary>
+    private static readonly Dictionary<string, string> SentToNoList = new()
+    {
+        ["OMS.Quoting.ViewModels.VendorQuote.VendorQuoteEditViewModel sends SaleOrderEdit on Save"] = "the first commit sends it on save for the sale order editor, and no screen of this program waits for it",
+        ["OMS.Quoting.ViewModels.VendorQuote.VendorQuoteEditViewModel sends SaleOrderRefreshRelatedQuotes on Save"] = "the first commit sends it on save for the sale order editor's related quotes, and no screen of this program waits for it",
+        ["OMS.ViewModels.Dictionary.ArchiveItem.ArchiveItemEditViewModel sends LoadGroups on Save"] = "the first commit sends it on save, and no screen of this program waits for it",
+        ["OMS.ViewModels.Dictionary.CustomerType.CustomerTypeEditViewModel sends AddedNewModel on Save"] = "the first commit sends it for a new type; the customer type list reloads on CustomerTypeSaved, which the editor sends on every save",
+        ["OMS.ViewModels.Dictionary.UnitOfMeasure.UnitOfMeasureSetEditViewModel sends UnitOfMeasureSetEditDialog on Save"] = "the item editor that opened the set editor waits for it while the set editor is open, to pick the saved set; no list shows sets",
+        ["OMS.ViewModels.Settings.CompanySettingsEditViewModel sends ReloadResourcesCompanySettings on Save"] = "the settings and price level bindings (SettingsBindableViewModel, PriceLevelsBindableViewModel) wait for it to take the saved settings; no list shows them",
+    };
+
+    /// <summary>
     /// An editor opened as a tab tells the lists what it stored: a view that NavigationManager.ShowMdi opens (a tab, whose
     /// closing hands its result to no one), whose view model from its locator is an EditViewModel, and whose Save or
     /// SaveModelAsync (with what they run) reaches a store call of the server (of OMS.Remote, or of OMS.Quoting's own
     /// services), also reaches NavigationManager.ReloadData, which reloads the open lists, or sends a message that a list
     /// (an IListViewModel) registers with that payload. Else an open list shows the record as it was till it is searched again.
+    /// Each message that such an editor's Save sends is judged by itself: a list registers it with that payload, else the
+    /// list that waits for the save is told nothing (a save sending InvoiceApproved where the invoice list waits for InvoiceSaved).
     /// </summary>
     [Fact]
     public void An_editor_tab_that_stores_tells_the_lists()
@@ -269,10 +285,16 @@ public class MessageTests
             {
                 failing[viewModel.FullName!] = $"{viewModel.FullName} stores on Save in its tab, but neither reloads the lists (NavigationManager.ReloadData) nor sends a message that a list registers";
             }
+
+            foreach (var end in sent.Where(end => keys.Contains(end.Caller) && !told.Any(list => list.Value == end.Value && (list.Payload == null || end.Payload == null || list.Payload == end.Payload))))
+            {
+                var key = $"{viewModel.FullName} sends {Names(end.Value)} on Save";
+                failing.TryAdd(key, $"{key}, which no list registers" + (end.Payload == null ? "" : $" with {end.Payload}"));
+            }
         }
 
-        var failures = failing.Where(fault => !TellsNoList.ContainsKey(fault.Key)).Select(fault => fault.Value)
-            .Concat(TellsNoList.Keys.Where(key => !failing.ContainsKey(key)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        var failures = failing.Where(fault => !TellsNoList.ContainsKey(fault.Key) && !SentToNoList.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(TellsNoList.Keys.Concat(SentToNoList.Keys).Where(key => !failing.ContainsKey(key)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -1,0 +1,209 @@
+using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// A picker shows the choices its screen loads: the items of a picker that a view binds are filled by a load that the
+/// screen's start reaches, over the views read as ViewBindings reads them and the IL of their view models (read as
+/// MethodCalls reads it), since loading the view models needs WPF.
+/// </summary>
+public class LookupLoadTests
+{
+    /// <summary>The pickers: the elements whose ItemsSource the user picks from (an AutoComplete with a SearchCommand is filled by its search).</summary>
+    private static readonly string[] Pickers = ["ComboBox", "MultiSelectComboBox", "ComboBoxEdit", "AutoComplete"];
+
+    /// <summary>
+    /// A view model's start: its constructor, what DependencyLocatorBase runs when it makes it (Initialize and what it
+    /// runs), the InitializeAsync that its opener runs where it makes it itself, and a panel's Show.
+    /// </summary>
+    private static readonly string[] Start = [".ctor", "InitViewParamsInternal", "Initialize", "InitializeInternal", "InitializeAsync", "OnInitialized", "Show", "ShowAsync"];
+
+    /// <summary>The calls that fill a collection that stands.</summary>
+    private static readonly string[] Fills = ["Add", "AddRange", "Insert", "InsertRange", "Reset", "ReplaceRange", "Load"];
+
+    /// <summary>
+    /// The first commit's own, as "ViewModel.Property", with the reason: pickers whose items no load of the screen's start
+    /// fills.
+    /// </summary>
+    private static readonly Dictionary<string, string> FirstCommit = new()
+    {
+        ["OMS.ViewModels.Core.SuggestStock.SuggestPurchaseOrderSettingsEditViewModel.WarehousesTo"] = "loaded on demand by LoadWarehousesToCommand or SetWarehouseTo, which leave out the source warehouse chosen",
+        ["OMS.ViewModels.Crm.PurchaseSchedule.DetailedPanels.BrandSettingsPanelViewModel.CutOfIntervalTypes"] = "the first commit declares the interval types that the brand settings panel offers and fills them nowhere (its getter returns a field that nothing writes)",
+        ["OMS.ViewModels.Customer.CustomerEditViewModel.CustomerEditViewModel.OverrideCarriers"] = "filled only by its lookup SearchOverrideCarriersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.DiscountPriceViewModel.DefaultPercents"] = "the first commit declares the discount dialog's quick percents and sets them nowhere; the percent is typed into the editable box",
+        ["OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel.ServiceTypeOptions"] = "loaded by LoadServiceTypeOptionsAsync when the label's data changes (DataChangedAsync), as the options depend on the carrier chosen",
+        ["OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel.PackageTypes"] = "loaded by LoadPackageTypes when a carrier is chosen, as the package types depend on it",
+        ["OMS.ViewModels.Item.DetailedPanels.ItemQuickViewDetailedPanelViewModel.UnitOfMeasures"] = "filled only by its lookup SearchUnitsOfMeasure, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.Item.List.ItemListViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel.Warehouses"] = "filled only by its lookup SearchWarehousesByName, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel.TruckTypes"] = "filled only by its lookup SearchTruckTypesByName, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement.PointOfSaleAllocationManagementItemViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleViewModel.Labels"] = "the first commit fills the point of sale's labels nowhere (its field stays null, and AddNewLabel inserts into it)",
+        ["OMS.ViewModels.Settings.CompanySettingsEditViewModel.ShippingTypes"] = "filled only by its lookup SearchShippingTypes, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.SCACNumbers"] = "filled only by its lookup SearchSCACNumbersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.ShippingAddresses"] = "filled only by its lookup SearchCustomerShippingAddress, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.Zones"] = "filled only by its lookup SearchZones, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
+        ["OMS.ViewModels.Vendor.VendorEditViewModel.AvailableFulfillmentColors"] = "the first commit declares the fulfillment colors that the vendor editor offers and fills them nowhere (its getter returns a field that nothing writes)",
+        ["OMS.ViewModels.Warehouse.WarehouseEditViewModel.Users"] = "filled only by its lookup SearchUsersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
+        ["OMS.ViewModels.Warehouse.WarehouseSaleOrderNotificationSettingsEditViewModel.EmailTemplates"] = "filled only by its lookup SearchEmailTemplatesAsync, which the view's ComboBox, bound without a SearchCommand, does not run",
+    };
+
+    /// <summary>
+    /// The items of a picker (a ComboBox, MultiSelectComboBox or ComboBoxEdit, or an AutoComplete without a SearchCommand)
+    /// whose ItemsSource a view binds to a property of its view model, whose getter returns its field as it is, are filled
+    /// by what the view model's start runs (its constructor, InitViewParamsInternal, Initialize, InitializeInternal and
+    /// OnInitialized, with what they run of its class chain and of the methods of its assembly that take it): the
+    /// property's setter, a store into its field, or an Add, AddRange, Insert, Reset or Load on it. Else the picker stays
+    /// empty, as the inventory count list's Brands would without its brand lookup load.
+    /// </summary>
+    [Fact]
+    public void A_picker_that_a_view_binds_is_filled_by_a_load_that_the_screen_start_reaches()
+    {
+        using var views = new ViewBindings();
+        var failing = new SortedDictionary<string, string>();
+        var hooks = new Dictionary<string, HashSet<string>>();
+        // The view models that nest each one (DataContext="{Binding Panel}", or a path through it): their start starts it too.
+        var parents = views.Nests.SelectMany(nest => nest.Value.Paths.Select(path => (Child: ViewBindings.PathType(nest.Key, path), Parent: nest.Key)))
+            .Concat(views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Path.Contains('.')).Select(binding => (Child: ViewBindings.PathType(entry.Key, binding.Path.Split('.')[0]), Parent: entry.Key))))
+            .Where(nest => nest.Child != null && nest.Child != nest.Parent && ViewBindings.Derives(nest.Child, "BaseViewModel")).ToLookup(nest => nest.Child!, nest => nest.Parent);
+        foreach (var assembly in views.Bound.GroupBy(entry => Path.GetFileName(entry.Key.Assembly.Location)).Where(group => group.Key.StartsWith("OMS")))
+        {
+            using var calls = new MethodCalls(assembly.Key);
+            // What the view model's start runs, and what the start of each view model that nests it runs, down into its methods.
+            IEnumerable<MethodDefinitionHandle> Started(Type viewModel, HashSet<TypeDefinitionHandle> into, HashSet<Type> seen)
+            {
+                var handle = calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == ViewBindings.Definition(viewModel));
+                return (handle.IsNil || !seen.Add(viewModel) ? [] : Reached(calls, handle, viewModel.Name, Start.Concat(Hooks(viewModel, hooks)), into).ToList())
+                    .Concat(parents[viewModel].Where(parent => parent.Assembly == viewModel.Assembly && !seen.Contains(parent)).SelectMany(parent => Started(parent, into, seen)).ToList());
+            }
+
+            foreach (var (viewModel, bound) in assembly)
+            {
+                var pickers = bound.Where(binding => binding.Attribute == "ItemsSource" && Pickers.Contains(binding.Element.Name.LocalName.Split('.')[0])
+                    && binding.Element.Attribute("SearchCommand") == null && binding.Path.Length > 0 && !binding.Path.Any(c => c is '.' or '[' or '/' or '('))
+                    .GroupBy(binding => binding.Path).ToList();
+                var handle = calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == ViewBindings.Definition(viewModel));
+                if (pickers.Count == 0 || handle.IsNil)
+                {
+                    continue;
+                }
+
+                var bodies = Started(viewModel, calls.ClassChain(handle).ToHashSet(), []).Distinct().ToList();
+                foreach (var picker in pickers)
+                {
+                    var field = calls.GetterField(handle, picker.Key);
+                    if (field.IsNil || bodies.Any(body => Filled(calls, body, picker.Key, field)))
+                    {
+                        continue;
+                    }
+
+                    var (file, element, _, _) = picker.First();
+                    failing[$"{viewModel.FullName}.{picker.Key}"] = $"{file}: {element.Name.LocalName} ItemsSource=\"{{Binding {picker.Key}}}\": {viewModel.Name}.{picker.Key} is filled by nothing that its start runs";
+                }
+            }
+        }
+
+        var failures = failing.Where(fault => !FirstCommit.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(FirstCommit.Keys.Where(key => !failing.ContainsKey(key)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// The methods that the start of the view model's base classes of other assemblies reaches on their own class chain
+    /// (ListViewModel's InitializeInternal runs LoadInternal, a panel's Show runs InitData), which an override of the view
+    /// model runs at its start; read once for each base class.
+    /// </summary>
+    private static IEnumerable<string> Hooks(Type viewModel, Dictionary<string, HashSet<string>> read)
+    {
+        var chain = ViewBindings.Chain(viewModel).ToList();
+        foreach (var type in chain.Skip(1).Where(type => type.Assembly != viewModel.Assembly && type.Assembly.GetName().Name!.StartsWith("OMS")))
+        {
+            var definition = ViewBindings.Definition(type);
+            if (!read.TryGetValue(definition, out var names))
+            {
+                using var calls = new MethodCalls(Path.GetFileName(type.Assembly.Location));
+                var handle = calls.Type(definition);
+                var own = calls.ClassChain(handle).Select(definitionType => calls.FullName(definitionType)).ToHashSet();
+                read[definition] = names = Start.SelectMany(start => calls.Reached(handle, start)).Where(call => own.Contains(call.Type)).Select(call => call.Name).ToHashSet();
+            }
+
+            foreach (var name in names)
+            {
+                yield return name;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The bodies that a view model's start runs: those of its class chain, lambdas and state machines that they call or
+    /// hand on (as MethodCalls.Targets follows them), the state machines of the async lambdas and local functions among
+    /// them, and the methods of other classes of its assembly that they call and that take a parameter of the view model's
+    /// type (an init manager's Init(this)) or that are methods of the view model judged (the manager's calls back into it,
+    /// a nesting view model's calls into its panel), with what those run.
+    /// </summary>
+    private static IEnumerable<MethodDefinitionHandle> Reached(MethodCalls calls, TypeDefinitionHandle type, string name, IEnumerable<string> start, HashSet<TypeDefinitionHandle> into)
+    {
+        var seen = new HashSet<MethodDefinitionHandle>();
+        var next = new Queue<(TypeDefinitionHandle Type, MethodDefinitionHandle Body)>(start.Distinct().SelectMany(method => calls.Named(type, method)).Select(body => (type, body)));
+        while (next.TryDequeue(out var step))
+        {
+            if (!seen.Add(step.Body))
+            {
+                continue;
+            }
+
+            yield return step.Body;
+            var holder = calls.Reader.GetTypeDefinition(calls.Reader.GetMethodDefinition(step.Body).GetDeclaringType());
+            foreach (var machine in holder.GetNestedTypes().Where(nested => calls.Reader.GetString(calls.Reader.GetTypeDefinition(nested).Name).StartsWith($"<{calls.Name(step.Body)}>d")))
+            {
+                foreach (var body in calls.Reader.GetTypeDefinition(machine).GetMethods())
+                {
+                    next.Enqueue((step.Type, body));
+                }
+            }
+
+            var chain = calls.ClassChain(step.Type).ToHashSet();
+            foreach (var call in calls.Calls(step.Body))
+            {
+                foreach (var target in calls.Targets(step.Type, chain, call))
+                {
+                    next.Enqueue((step.Type, target));
+                }
+
+                if (call.Method.Kind == HandleKind.MethodDefinition && call.Parent.Kind == HandleKind.TypeDefinition && !chain.Contains((TypeDefinitionHandle)call.Parent)
+                    && (into.Contains((TypeDefinitionHandle)call.Parent) || calls.Signature(call.Method).ParameterTypes.Contains(name)))
+                {
+                    var owner = (TypeDefinitionHandle)call.Parent;
+                    foreach (var body in calls.Named(owner, call.Name))
+                    {
+                        next.Enqueue((owner, body));
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>Whether the body fills the property: calls its setter, stores into its field, or fills what its getter or its field holds.</summary>
+    private static bool Filled(MethodCalls calls, MethodDefinitionHandle body, string property, FieldDefinitionHandle field)
+    {
+        var held = new object();
+        bool Holds(OpCode code, int token) => code.FlowControl == FlowControl.Call && calls.Callee(token).Name == "get_" + property
+            || code == OpCodes.Ldfld && MetadataTokens.EntityHandle(token) == (EntityHandle)field;
+        foreach (var (code, token, popped) in calls.Walk(body, (code, token, _) => Holds(code, token) ? held : null, []))
+        {
+            if (code == OpCodes.Stfld && MetadataTokens.EntityHandle(token) == (EntityHandle)field
+                || code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee
+                && (callee.Name == "set_" + property || Fills.Contains(callee.Name) && popped.Count > 0 && MethodCalls.Values(popped[0]).Contains(held)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+}

@@ -25,8 +25,9 @@ public class LookupLoadTests
     private static readonly string[] Fills = ["Add", "AddRange", "Insert", "InsertRange", "Reset", "ReplaceRange", "Load"];
 
     /// <summary>
-    /// The first commit's own, as "ViewModel.Property", with the reason: pickers whose items no load of the screen's start
-    /// fills.
+    /// Met when this rule came, as "ViewModel.Property" (the view model's full name), with the reason: the first commit's own
+    /// pickers that it fills nowhere, or only on a choice or a command, and the pickers that a view places as a ComboBox over
+    /// a lookup that only an AutoComplete's SearchCommand runs (a join to mend in the view). Each one met leaves this list.
     /// </summary>
     private static readonly Dictionary<string, string> FirstCommit = new()
     {
@@ -56,10 +57,11 @@ public class LookupLoadTests
     /// <summary>
     /// The items of a picker (a ComboBox, MultiSelectComboBox or ComboBoxEdit, or an AutoComplete without a SearchCommand)
     /// whose ItemsSource a view binds to a property of its view model, whose getter returns its field as it is, are filled
-    /// by what the view model's start runs (its constructor, InitViewParamsInternal, Initialize, InitializeInternal and
-    /// OnInitialized, with what they run of its class chain and of the methods of its assembly that take it): the
-    /// property's setter, a store into its field, or an Add, AddRange, Insert, Reset or Load on it. Else the picker stays
-    /// empty, as the inventory count list's Brands would without its brand lookup load.
+    /// by what the view model's start runs (Start, and the overrides that its base classes' start runs: LoadInternal,
+    /// InitData…), with what that runs of its class chain, of its lambdas and state machines, of the methods of its assembly
+    /// that take it, and the start of each view model that nests it: the property's setter, a store into its field, or an
+    /// Add, AddRange, Insert, Reset or Load on it. Else the picker stays empty, as the inventory count list's Brands would
+    /// without its brand lookup load.
     /// </summary>
     [Fact]
     public void A_picker_that_a_view_binds_is_filled_by_a_load_that_the_screen_start_reaches()

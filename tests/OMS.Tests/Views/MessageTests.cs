@@ -234,7 +234,7 @@ public class MessageTests
 
     /// <summary>
     /// Messages that an editor opened as a tab sends on Save and that no list registers, as "Type sends Name on Save", with
-    /// the reason: the first commit's own.
+    /// the reason: the first commit's own, sent for a screen that is not a list, or for none.
     /// </summary>
     private static readonly Dictionary<string, string> SentToNoList = new()
     {

@@ -32,7 +32,6 @@ public class LookupLoadTests
     private static readonly Dictionary<string, string> FirstCommit = new()
     {
         ["OMS.ViewModels.Core.SuggestStock.SuggestPurchaseOrderSettingsEditViewModel.WarehousesTo"] = "loaded on demand by LoadWarehousesToCommand or SetWarehouseTo, which leave out the source warehouse chosen",
-        ["OMS.ViewModels.Crm.PurchaseSchedule.DetailedPanels.BrandSettingsPanelViewModel.CutOfIntervalTypes"] = "the first commit declares the interval types that the brand settings panel offers and fills them nowhere (its getter returns a field that nothing writes)",
         ["OMS.ViewModels.Customer.CustomerEditViewModel.CustomerEditViewModel.OverrideCarriers"] = "filled only by its lookup SearchOverrideCarriersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.DiscountPriceViewModel.DefaultPercents"] = "the first commit declares the discount dialog's quick percents and sets them nowhere; the percent is typed into the editable box",
         ["OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel.ServiceTypeOptions"] = "loaded by LoadServiceTypeOptionsAsync when the label's data changes (DataChangedAsync), as the options depend on the carrier chosen",
@@ -42,14 +41,12 @@ public class LookupLoadTests
         ["OMS.ViewModels.PurchaseOrder.List.PurchaseOrderListViewModel.Warehouses"] = "filled only by its lookup SearchWarehousesByName, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel.TruckTypes"] = "filled only by its lookup SearchTruckTypesByName, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement.PointOfSaleAllocationManagementItemViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleViewModel.Labels"] = "the first commit fills the point of sale's labels nowhere (its field stays null, and AddNewLabel inserts into it)",
         ["OMS.ViewModels.Settings.CompanySettingsEditViewModel.ShippingTypes"] = "filled only by its lookup SearchShippingTypes, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.SCACNumbers"] = "filled only by its lookup SearchSCACNumbersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.ShippingAddresses"] = "filled only by its lookup SearchCustomerShippingAddress, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.Zones"] = "filled only by its lookup SearchZones, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
-        ["OMS.ViewModels.Vendor.VendorEditViewModel.AvailableFulfillmentColors"] = "the first commit declares the fulfillment colors that the vendor editor offers and fills them nowhere (its getter returns a field that nothing writes)",
         ["OMS.ViewModels.Warehouse.WarehouseEditViewModel.Users"] = "filled only by its lookup SearchUsersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.Warehouse.WarehouseSaleOrderNotificationSettingsEditViewModel.EmailTemplates"] = "filled only by its lookup SearchEmailTemplatesAsync, which the view's ComboBox, bound without a SearchCommand, does not run",
     };

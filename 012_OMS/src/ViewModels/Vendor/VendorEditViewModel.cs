@@ -660,6 +660,7 @@ namespace OMS.ViewModels.Vendor
         protected override async Task<bool> InitializeInternal()
         {
             await base.InitializeInternal();
+            _availableFulfillmentColors = OMS.View.Core.Helpers.ColorsHelper.GetAvailableColors();
             IsEmailUnique = true;
             IsDisplayNameUnique = true;
             IsAccountNumberUnique = true;

@@ -384,6 +384,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // the Customer Balance Panel and Order Items should be always be the first panel on entry for All Pos modules
             PosParentViewModel.SelectedTab = PointOfSaleTabMenu.OrderItems;
 
+            _labels = new(await _labelService.GetAll());
+            RaisePropertyChanged(() => Labels);
+
             // The customer payment panel is awaited, but the actions and special-orders panels
             // load in the background and may finish after this method returns.
             await CustomerPaymentPanel.Initialize();

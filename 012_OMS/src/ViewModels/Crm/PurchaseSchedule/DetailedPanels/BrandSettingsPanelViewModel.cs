@@ -34,6 +34,7 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 		BrandService brandService) : base(validationManager, viewParams, navigationManager, messenger)
 	{
 		_brandService = brandService;
+		_cutOfIntervalTypes = Enum.GetValues<BrandSettingsCutOfIntervalType>();
 	}
 
 	public PurchaseScheduleViewModel ParentViewModel

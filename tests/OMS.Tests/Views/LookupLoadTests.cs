@@ -44,14 +44,8 @@ public class LookupLoadTests
         ["OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement.PointOfSaleAllocationManagementItemViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleViewModel.Labels"] = "the first commit fills the point of sale's labels nowhere (its field stays null, and AddNewLabel inserts into it)",
         ["OMS.ViewModels.Settings.CompanySettingsEditViewModel.ShippingTypes"] = "filled only by its lookup SearchShippingTypes, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.SCACNumbers"] = "filled only by its lookup SearchSCACNumbersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.ShippingAddresses"] = "filled only by its lookup SearchCustomerShippingAddress, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.Zones"] = "filled only by its lookup SearchZones, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
         ["OMS.ViewModels.Vendor.VendorEditViewModel.AvailableFulfillmentColors"] = "the first commit declares the fulfillment colors that the vendor editor offers and fills them nowhere (its getter returns a field that nothing writes)",
-        ["OMS.ViewModels.Warehouse.WarehouseEditViewModel.Users"] = "filled only by its lookup SearchUsersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.Warehouse.WarehouseSaleOrderNotificationSettingsEditViewModel.EmailTemplates"] = "filled only by its lookup SearchEmailTemplatesAsync, which the view's ComboBox, bound without a SearchCommand, does not run",
     };
 
     /// <summary>

@@ -346,6 +346,12 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
         public AsyncDelegateCommand<SearchFilterModel> SearchLtlPaymentTermsByNameCommand => GetAsyncCommand(() => SearchLtlPaymentTermsByNameCommand, SearchLtlPaymentTermsByName);
 
+        public AsyncDelegateCommand<SearchFilterModel> SearchCustomerShippingAddressCommand => GetAsyncCommand(() => SearchCustomerShippingAddressCommand, SearchCustomerShippingAddress);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchZonesCommand => GetAsyncCommand(() => SearchZonesCommand, SearchZones);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchSCACNumbersByNameCommand => GetAsyncCommand(() => SearchSCACNumbersByNameCommand, SearchSCACNumbersByName);
+
         public DelegateCommand LinkProjectCommand => GetCommand(() => LinkProjectCommand, LinkProject);
 
         /// <summary>

@@ -537,6 +537,11 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
         get { return GetAsyncCommand<SearchFilterModel>(() => SearchPaymentTermsCommand, SearchPaymentTerms); }
     }
 
+    public AsyncDelegateCommand<SearchFilterModel> SearchWarehousesCommand
+    {
+        get { return GetAsyncCommand<SearchFilterModel>(() => SearchWarehousesCommand, SearchWarehouses); }
+    }
+
     public SimpleAsyncDelegateCommand AddLandedCostCommand
     {
         // Has no can-execute predicate, so it is enabled regardless of selection.

@@ -35,13 +35,7 @@ public class LookupLoadTests
         ["OMS.ViewModels.DiscountPriceViewModel.DefaultPercents"] = "the first commit declares the discount dialog's quick percents and sets them nowhere; the percent is typed into the editable box",
         ["OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel.ServiceTypeOptions"] = "loaded by LoadServiceTypeOptionsAsync when the label's data changes (DataChangedAsync), as the options depend on the carrier chosen",
         ["OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel.PackageTypes"] = "loaded by LoadPackageTypes when a carrier is chosen, as the package types depend on it",
-        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.SCACNumbers"] = "filled only by its lookup SearchSCACNumbersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.ShippingAddresses"] = "filled only by its lookup SearchCustomerShippingAddress, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.ShipOrders.Edit.ShipOrderViewModel.Zones"] = "filled only by its lookup SearchZones, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.ShipOrders.ScheduleList.ShipOrderScheduleListViewModel.Warehouses"] = "filled only by its lookup SearchWarehouses, which the view's ComboBox, bound without a SearchCommand, does not run",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
-        ["OMS.ViewModels.Warehouse.WarehouseEditViewModel.Users"] = "filled only by its lookup SearchUsersByName, which the view's ComboBox, bound without a SearchCommand, does not run",
-        ["OMS.ViewModels.Warehouse.WarehouseSaleOrderNotificationSettingsEditViewModel.EmailTemplates"] = "filled only by its lookup SearchEmailTemplatesAsync, which the view's ComboBox, bound without a SearchCommand, does not run",
     };
 
     /// <summary>

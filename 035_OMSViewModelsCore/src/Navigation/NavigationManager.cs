@@ -568,6 +568,8 @@ public class NavigationManager
         _viewParams.SetWindowCloseAfterNavigate(false);
         var control = (T)Activator.CreateInstance(typeof(T));
         var isDelayed = control is IDelayedWindow;
+        // The tab closes through its view model's CloseMdi (a delayed view's DataContext comes later; the binding follows it).
+        control.SetBinding(BaseChildControl.CloseWindowCommandProperty, nameof(BaseViewModel.CloseMdiCommand));
 
         // The control's own size and capability defaults are recorded before they are read back.
         // defaultSize therefore always reflects this control type, and curSize holds the saved

@@ -2414,7 +2414,7 @@ namespace OMS.Navigation
         /// The unit-of-measure choice of an adjustment line, whose request (a
         /// UnitOfMeasureSelectorModel) stands in the "InputParameter" view parameter: opens the
         /// item's unit selector and answers with the chosen unit and what the line does with its
-        /// quantity (ResetToOriginal converts it, Save keeps it); nothing chosen gives no action.
+        /// quantity (ResetToOriginal converts it, BackWithoutSave keeps it); nothing chosen gives no action.
         /// </summary>
         public View.Core.Models.DialogResult ShowBulkEditUomSelectorDialog()
         {
@@ -2436,7 +2436,7 @@ namespace OMS.Navigation
             {
                 result.ActionType = result.ConvertQty
                     ? OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorActionType.ResetToOriginal
-                    : OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorActionType.Save;
+                    : OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorActionType.BackWithoutSave;
             }
 
             return new View.Core.Models.DialogResult(response?.Result) { OutputResult = result };

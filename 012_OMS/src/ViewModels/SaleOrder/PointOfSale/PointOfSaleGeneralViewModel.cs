@@ -430,7 +430,10 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         {
             _selectedCategory = value;
             RaisePropertyChanged(() => SelectedCategory);
-            LoadCategoryItems().Forget();
+            if (value != null)
+                LoadCategoryItems().Forget();
+            else
+                CategoryItemsList.Clear();
         }
     }
 

@@ -186,7 +186,6 @@ public class ActionPanelTests
     private static readonly Dictionary<string, string> UnhandledYet = new()
     {
         ["SaleOrder: RejectEstimateItem"] = "rejecting estimate lines: the panel offers no choice and its Save has no case for it, so nothing is rejected",
-        ["SaleOrder: UnreserveItem"] = "the pick order's Unreserve: the panel's Save has no case for it, so its result names no sale order line and no pick line is released",
         ["SaleOrder: DecreaseQty"] = "saving a lower quantity of a processed sale order expense: the actions manager dialog's Save has cases for ChangeSaleOrderItemQty and SetAllocationType only, so the dialog stays open and the change is not recorded",
         ["SaleOrder: IncreaseQty"] = "saving a higher quantity of a processed sale order expense: the allocation check opens the actions manager dialog, whose Save has cases for ChangeSaleOrderItemQty and SetAllocationType only, so the change is not recorded",
     };

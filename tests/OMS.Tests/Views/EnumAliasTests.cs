@@ -101,6 +101,22 @@ public class EnumAliasTests
         { "OMS.Models.Shared", "OMS.ViewModels.Reports.DailyTransactionReport.DailyTransactionReportMode", "Pos", "POS" },
         { "OMS.Models.Shared", "OMS.ViewModels.Reports.DailyTransactionReport.DailyTransactionReportMode", "CashRegister", "POS" },
         { "OMS.Models.Shared", "OMS.ViewModels.Reports.DailyTransactionReport.DailyTransactionReportMode", "Ecp", "Ecommerce" },
+        // The sale order actions panel's Save, the editor's handler of its result and the line delete rule test these; the callers hand and the initializer tests the line actions.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "RemoveItem", "VoidOrderItem" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "DeleteResource", "VoidOrderItem" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "ClosePurchaseOrder", "VoidOrderItem" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "DeleteLine", "DeleteOrderItem" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "DeletePosition", "DeleteOrderItem" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "ReceiveMaterial", "DeleteOrderItem" },
+        // The pick order's Unreserve hands UnreserveItem; the sale order actions panel's Save records it as RemoveItemSeq.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "RemoveItemSeq", "UnreserveItem" },
+        // The transfer order line's quantity change and its actions panel's Save test these; the initializer knows DecreaseQty and IncreaseQty.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "DecreaseOrderItemQty", "DecreaseQty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "DeleteOrderItemQty", "DecreaseQty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "Down", "DecreaseQty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "IncreaseOrderItemQty", "IncreaseQty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "EditOrderItem", "IncreaseQty" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "Up", "IncreaseQty" },
     };
 
     /// <summary>An alias added among positional members must leave the members after it their numbers.</summary>

@@ -129,8 +129,7 @@ public enum ActionType
     [Description("Convert SO To Draft")]
     ConvertSOToDraft = 119,
     RemoveItem = VoidOrderItem,
-    [Description("Remove Item Seq")]
-    RemoveItemSeq = 121,
+    RemoveItemSeq = UnreserveItem,
     DeleteLine = DeleteOrderItem,
     [Description("Cancel Remaining Quantity")]
     CancelRemainingQuantity = 123,

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using OMS.Domain.Models.SaleOrders;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Utils.Helpers.Messenger;
@@ -99,6 +100,16 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // Read after the empty row is added.
             SelectedOrderItem = OrderItems[selectedIndex];
             CheckItemsHasDiscount();
+        }
+
+        /// <summary>
+        /// Hands the lines whose ids the inputs carry to DeleteOrderItems; nothing when there are none.
+        /// </summary>
+        private async Task ValidateDeletion(IList<SaleOrderActionManagerInputModel> inputs)
+        {
+            var items = OrderItems.Where(x => inputs.Any(input => input.SaleOrderItemId == x.Model.Id)).ToList();
+            if (items.Count > 0)
+                await DeleteOrderItems(items);
         }
     }
 }

@@ -334,10 +334,8 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
              ActionDisplayName = string.Format(Resources.Dictionary.t_deleteSaleOrderItemActionManagerTitle, selectedItem.SelectedItemShortModel.Name),
           });
        }
-       // The actions panel validates and runs the deletions; it receives the list even when no
-       // item qualified.
-       SaleOrderActionsManagerPanelViewModel.Show(viewParamsList);
-       await Task.CompletedTask;
+       // Validation receives the list even when no item qualified.
+       await ValidateDeletion(viewParamsList);
     }
 
     #endregion

@@ -88,6 +88,32 @@ public class DialogResultTests
     }
 
     /// <summary>
+    /// A result a dialog builds from its view model's fields (UnitOfMeasureSelectorResult { ConvertQty = _convertQty, … })
+    /// sets no member from the field (_name) named as another member that it sets on the same result.
+    /// </summary>
+    [Fact]
+    public void A_result_takes_each_member_from_the_field_of_its_name()
+    {
+        var failing = new List<string>();
+        foreach (var assembly in Assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var method in calls.Reader.MethodDefinitions)
+            {
+                var sets = calls.Walk(method, (code, token, _) => code == OpCodes.Ldfld && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.FieldDefinition } field
+                        ? calls.Reader.GetString(calls.Reader.GetFieldDefinition((FieldDefinitionHandle)field).Name) is ['_', .. var name] ? name : null : null, [])
+                    .Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli && calls.Callee(i.Token).Name.StartsWith("set_"))
+                    .Select(i => (Type: calls.FullName(calls.Callee(i.Token).Parent), Member: calls.Callee(i.Token).Name[4..], Field: i.Popped[^1] as string)).ToList();
+                failing.AddRange(sets.Where(set => set.Field != null && !set.Field.Equals(set.Member, StringComparison.OrdinalIgnoreCase)
+                        && sets.Any(other => other.Type == set.Type && other.Member.Equals(set.Field, StringComparison.OrdinalIgnoreCase)))
+                    .Select(set => $"{calls.FullName(calls.Reader.GetMethodDefinition(method).GetDeclaringType())}.{calls.Name(method)}: {set.Type}.{set.Member} takes _{set.Field}"));
+            }
+        }
+
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
+
+    /// <summary>
     /// Where a caller reads a dialog's result as T (GetOutputResult&lt;T&gt; or HasOutputResult&lt;T&gt; on what the dialog's opener
     /// returns, or its OutputResult tested or cast as T; the TResult of ShowDialogControl, ShowControl, ShowDialogAsync, or of
     /// a DialogControl&lt;TResult&gt;'s ShowDialog), the dialog's view model (or its view's code-behind) hands back a T, a type

@@ -294,6 +294,8 @@ public partial class DependencyLocator : DependencyLocatorBase
 
     public static ItemReceiptScanViewModel ItemReceiptScan => Initialize<ItemReceiptScanViewModel>();
 
+    public static ItemReceiptScanLogsViewModel ItemReceiptScanLogs => Initialize<ItemReceiptScanLogsViewModel>();
+
     /// <summary>
     /// ScanLogsList returns ScanExceptionListViewModel. The property name and the type name
     /// describe it differently, so trace it by both.

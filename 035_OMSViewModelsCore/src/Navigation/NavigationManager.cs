@@ -686,12 +686,13 @@ public class NavigationManager
     }
 
     /// <summary>
-    /// Shows the control in a window of its own, which the caller waits for, and returns its
-    /// result.
+    /// Shows the control, a view that is no dialog content, in a dialog container, which the caller
+    /// waits for, and returns its result. The view reads its input from the view parameters, so
+    /// param is not handed to it.
     /// </summary>
-    public Task<TResult> ShowControl<TParam, TResult, TControl>(TParam param = default, string title = null)
+    public Task<TResult> ShowControl<TParam, TResult, TControl>(TParam param = default, string title = null) where TControl : IBaseChildControl
     {
-        return ShowDialogControl<TParam, TResult, TControl>(param, title);
+        return Task.FromResult(ShowDialogContainer<TControl>(new OpenDialogSettings { Title = title }).OutputResult is TResult result ? result : default);
     }
 
     public DialogResult ShowDialogContainer<T>(OpenDialogSettings dialogSettings = null) where T : IBaseChildControl

@@ -322,6 +322,7 @@ public class DialogResultTests
     private static readonly Dictionary<string, string> HandsBackOther = new()
     {
         ["ItemEditViewModel: WorkOrderControl as NameDto"] = "the work order editor saves and stays open, and closes with no result; the item keeps its work order template",
+        ["ItemReceiptScanViewModel: ItemReceiptScanLogsWindow as ItemReceiptModel"] = "the receipt scan's log window only lists the logs and closes with no receipt; the scan awaits it and drops what it returns, so the user misses nothing",
         ["ItemShippingOrderViewModel: ShippingInstructionsEditWindow as NameDto"] = "the shipping instruction editor tells its list by a message (AddedNewShippingInstruction) and stays open; it closes with no result, so the new instruction is not picked",
         ["LocationTagsController: ReduceLocationTagDialog as LocationTagRelationsModel"] = "the reduce dialog stores the reduction itself (ReduceLocationTagQty) and closes with null; the tags are not reloaded after it",
         ["NavigationExplorer: PickOrderEditControl as Int64"] = "the pick order editor closes with its tab's true, not its id; the quick ship's OMS0100 action lists no pick order",

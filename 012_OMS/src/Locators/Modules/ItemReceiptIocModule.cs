@@ -52,6 +52,7 @@ public class ItemReceiptIocModule: IIocModule
         container.Register<ItemReceiptReceiveDateConfirmationDialogViewModel>();
         container.Register<ItemReceiptExtraReceiptConfirmationDialogViewModel>();
         container.Register<ItemReceiptScanViewModel>();
+        container.Register<ItemReceiptScanLogsViewModel>();
         container.Register<QuickAddItemReceiptViewModel>();
         container.Register<ItemReceiptPrintPreviewViewModel>();
         container.Register<AttentionItemReceiptUserViewModel>();

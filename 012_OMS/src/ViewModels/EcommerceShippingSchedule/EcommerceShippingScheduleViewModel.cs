@@ -2215,7 +2215,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
                 var dialog = new DialogControl<IEnumerable<OrderPrintDialogTypes>>(typeof(OrderPrintDialog));
 
-                IEnumerable<OrderPrintDialogTypes> window = await dialog.ShowDialog(new OrderPrintDialogModel
+                IEnumerable<OrderPrintDialogTypes> window = await dialog.ShowDialog<object>(new OrderPrintDialogModel
                 {
                     Mode = ControlMode.Normal,
                     PrintTypes = printTypes

@@ -204,8 +204,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// </summary>
         private async Task ResolveChildPriceConflicts(List<CustomerItemPriceConflictDto> conflicts)
         {
-            var output = await NavigationManager.ShowDialogControl<ChildPriceConflictInputParam, ChildPriceConflictOutputParam, ChildPriceConflictDialogControl>(
-                new ChildPriceConflictInputParam { Conflicts = conflicts }, Resources.Dictionary.t_childPriceConflicts);
+            // The dialog's view model reads the conflicts from the "InputParameter" view parameter.
+            ViewParams["InputParameter"] = new ChildPriceConflictInputParam { Conflicts = conflicts };
+            var output = await NavigationManager.ShowDialogControl<object, ChildPriceConflictOutputParam, ChildPriceConflictDialogControl>(
+                null, Resources.Dictionary.t_childPriceConflicts);
 
             if (output?.Decisions?.Count > 0)
             {

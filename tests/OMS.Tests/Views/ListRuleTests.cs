@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -295,18 +296,22 @@ public class ListRuleTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>Inputs of the first commit that a search sends as they are into another member of its Filter, which has one of their name, as "List.Input into Member", with the reason.</summary>
+    /// <summary>Inputs of the first commit that a search sends as they are (or the Id of the record they choose, as "List.Input.Id into Member") into another member of its Filter, which has one of their name, as "List.Input into Member", with the reason.</summary>
     private static readonly Dictionary<string, string> SentElsewhere = new()
     {
         ["ShipOrderScheduleListViewModel.HoldOrder into HoldOrderForTabAll"] = "the All tab's own flag; the Summary bucket sends HoldOrder as HoldOrder for a ManagerCsr, the other buckets a fixed value",
         ["ShipOrderScheduleListViewModel.UnholdOrder into UnholdOrderForTabAll"] = "the All tab's own flag; the Summary bucket sends UnholdOrder as UnholdOrder, the other buckets a fixed value",
+        ["CustomerListViewModel.SelectedSalesRep.Id into SalesRepresentativeId"] = "the customer filter's one-rep member; its SalesRepIds is ISaleRepListFilter's list of several reps",
+        ["SaleOrdersListViewModel.SelectedUser.Id into CreatedBy"] = "the \"Created by\" picker; the filter's UserId is [JsonIgnore], for the server to set",
     };
 
     /// <summary>
     /// The other way round: a filter that a list's (or report's) view binds is sent by its search. A property of its own
     /// assembly's class chain, with a public setter, that an input of its view binds (as Inputs names them) and whose name
     /// its Filter's type has too is read by its search (SearchReaders, or a Build…Filter, with what they run of the chain),
-    /// and where the search stores it as it is into the Filter, it goes into the Filter's member of its own name.
+    /// and where the search stores it as it is into the Filter, it goes into the Filter's member of its own name. The Id of a
+    /// record an input chooses (SelectedX, as SelectedX?.Id or SelectedX.Id.Value, alone or in a new list) that the search
+    /// stores into the Filter goes into its XId or XIds, where the Filter has one of them.
     /// A view model's filter input (its property that an input of its view binds) that the Filter of a child list its search
     /// runs has as X, XId or XIds (a list its search reaches the getter of, where it reaches a search of another class) is
     /// read by its own search or the child's, as SimpleWorkOrderTemplateListViewModel reads its parent's Name and AssemblyJob.
@@ -333,20 +338,68 @@ public class ListRuleTests
                     && filter != null && ViewBindings.Property(filter, binding.Path) != null && !Reads(binding.Path))
                 .Select(binding => $"{list.Name}.{binding.Path}"));
 
-            // The value of an input, read through its getter or its field, that the search stores into another member of the Filter.
+            // The value of an input, read through its getter or its field, that the search stores into another member of the Filter;
+            // the Id of a chosen record (SelectedX, whose name the Filter lacks, as SelectedX?.Id or .Id.Value, alone or in a new
+            // list) that it stores into a member other than XId or XIds, where the Filter has one of them.
             var inputs = bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute) && !binding.Path.Contains('.')
-                && filter != null && ViewBindings.Property(filter, binding.Path) != null).Select(binding => binding.Path).ToHashSet();
+                && filter != null).Select(binding => binding.Path).Distinct().Select(path => (Path: path, Members: ViewBindings.Property(filter!, path) != null ? [path]
+                    : path.StartsWith("Selected") ? new[] { path[8..] + "Id", path[8..] + "Ids" }.Where(member => ViewBindings.Property(filter!, member) != null).ToArray() : []))
+                .Where(input => input.Members.Length > 0).ToDictionary(input => input.Path, input => input.Members);
             var (chain, filters) = (calls.ClassChain(type).Select(own => calls.FullName(own)).ToHashSet(), filter == null ? new HashSet<string>() : ViewBindings.Chain(filter).Select(ViewBindings.Definition).ToHashSet());
-            var inputFields = inputs.Select(input => (input, Field: calls.GetterField(type, input))).Where(input => !input.Field.IsNil).ToDictionary(input => MetadataTokens.GetToken(input.Field), input => input.input);
+            var inputFields = inputs.Keys.Select(input => (input, Field: calls.GetterField(type, input))).Where(input => !input.Field.IsNil).ToDictionary(input => MetadataTokens.GetToken(input.Field), input => input.input);
+            // An input as it is is a Tuple of its name; a chosen record a Tuple of its name and "Id"; its Id a StrongBox of its name, emptied
+            // where the local that holds it is reset (initobj), since the walk keeps a local's last stored value.
+            object Tagged(string input) => inputs[input][0] == input ? Tuple.Create(input) : Tuple.Create(input, "Id");
             object? Input(OpCode code, int token) => code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee && callee.Name.StartsWith("get_")
-                && inputs.Contains(callee.Name[4..]) && chain.Contains(calls.FullName(callee.Parent)) ? Tuple.Create(callee.Name[4..])
-                : code == OpCodes.Ldfld && inputFields.TryGetValue(token, out var input) ? Tuple.Create(input) : null;
-            foreach (var (input, member) in searches.SelectMany(search => calls.Bodies(type, search)).Distinct().SelectMany(body => calls.Walk(body, (code, token, _) => Input(code, token), []))
-                .Where(step => step.Code.FlowControl == FlowControl.Call && step.Popped.Count > 0 && calls.Callee(step.Token) is { Name: var name } callee && name.StartsWith("set_")
-                    && filters.Contains(calls.FullName(callee.Parent)))
-                .SelectMany(step => MethodCalls.Values(step.Popped[^1]).OfType<Tuple<string>>().Select(input => (Input: input.Item1, Member: calls.Callee(step.Token).Name[4..]))).Where(sent => sent.Input != sent.Member))
+                && inputs.ContainsKey(callee.Name[4..]) && chain.Contains(calls.FullName(callee.Parent)) ? Tagged(callee.Name[4..])
+                : code == OpCodes.Ldfld && inputFields.TryGetValue(token, out var input) ? Tagged(input) : null;
+            static int Slot(OpCode code, int token) => char.IsDigit(code.Name![^1]) ? code.Name[^1] - '0' : token & (code.Name.EndsWith(".s") ? 0xFF : 0xFFFF);
+            var locals = new Dictionary<int, object?>();
+            object? Push(OpCode code, int token, List<object?> popped)
             {
-                misplaced[$"{list.Name}.{input} into {member}"] = $"{bound[0].File}: {list.Name}.{input} goes into its Filter's {member}, while its Filter has {input}";
+                var values = popped.SelectMany(MethodCalls.Values).ToList();
+                var (record, id, name) = (values.OfType<Tuple<string, string>>().FirstOrDefault(), values.OfType<StrongBox<string>>().FirstOrDefault(box => box.Value != null),
+                    code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? calls.Callee(token).Name : "");
+                return Input(code, token) ?? (code == OpCodes.Dup ? popped[0] : code.Name!.StartsWith("ldloca") ? locals.GetValueOrDefault(Slot(code, token))
+                    : name == "get_Id" && record != null ? new StrongBox<string>(record.Item1)
+                    : (name is "get_Value" or "GetValueOrDefault" || code == OpCodes.Newobj) && id != null ? new StrongBox<string>(id.Value)
+                    : code == OpCodes.Newobj ? new List<object?>() : null);
+            }
+
+            foreach (var body in searches.SelectMany(search => calls.Bodies(type, search)).Distinct())
+            {
+                locals.Clear();
+                foreach (var (code, token, popped) in calls.Walk(body, Push, []))
+                {
+                    var callee = code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? calls.Callee(token) : default;
+                    if (code.Name!.StartsWith("stloc"))
+                    {
+                        locals[Slot(code, token)] = popped[0];
+                    }
+                    else if (code == OpCodes.Initobj && popped[0] is StrongBox<string> reset)
+                    {
+                        reset.Value = null;
+                    }
+                    else if (callee.Name == "Add" && popped.Count == 2 && popped[0] is List<object?> held)
+                    {
+                        held.AddRange(MethodCalls.Values(popped[1]));
+                    }
+                    else if (callee.Name?.StartsWith("set_") == true && popped.Count > 0 && filters.Contains(calls.FullName(callee.Parent)))
+                    {
+                        var member = callee.Name[4..];
+                        foreach (var value in MethodCalls.Values(popped[^1]).SelectMany(value => value as List<object?> ?? [value]))
+                        {
+                            if (value is Tuple<string> same && same.Item1 != member)
+                            {
+                                misplaced[$"{list.Name}.{same.Item1} into {member}"] = $"{bound[0].File}: {list.Name}.{same.Item1} goes into its Filter's {member}, while its Filter has {same.Item1}";
+                            }
+                            else if (value is StrongBox<string> { Value: { } chosen } && !inputs[chosen].Contains(member))
+                            {
+                                misplaced[$"{list.Name}.{chosen}.Id into {member}"] = $"{bound[0].File}: {list.Name}.{chosen}'s Id goes into its Filter's {member}, while its Filter has {string.Join(" and ", inputs[chosen])}";
+                            }
+                        }
+                    }
+                }
             }
         }
 

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Attributes;
@@ -2128,6 +2129,7 @@ namespace OMS.ViewModels.Settings
             {
                 _shippingType = value;
                 OnPropertyChanged();
+                RefreshShippingSettingsView().Forget();
             }
         }
 

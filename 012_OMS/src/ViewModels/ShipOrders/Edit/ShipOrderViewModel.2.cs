@@ -350,6 +350,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
         public AsyncDelegateCommand<SearchFilterModel> SearchZonesCommand => GetAsyncCommand(() => SearchZonesCommand, SearchZones);
 
+        public DelegateCommand AddNewZoneCommand => GetCommand(() => AddNewZoneCommand, (string m) => AddZone(m));
+
         public AsyncDelegateCommand<SearchFilterModel> SearchSCACNumbersByNameCommand => GetAsyncCommand(() => SearchSCACNumbersByNameCommand, SearchSCACNumbersByName);
 
         public DelegateCommand LinkProjectCommand => GetCommand(() => LinkProjectCommand, LinkProject);

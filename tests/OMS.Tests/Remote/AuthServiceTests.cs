@@ -30,11 +30,11 @@ public class AuthServiceTests
         FlurlHttp.Clients.UseNewtonsoft();
         using var http = new HttpTest();
         http.RespondWith("{\"Model\":{\"User\":{\"Email\":\"ann@shop.test\"}}}").RespondWith("{\"Model\":{\"User\":{\"Email\":\"ann@shop.test\"}}}");
-        var offline = new Online();
+        var offline = new RemoteServiceTests.Online();
 
         foreach (var mode in new[] { ApplicationMode.Default, ApplicationMode.PointOfSale })
         {
-            var config = new TestAppConfig(mode);
+            var config = new RemoteServiceTests.TestAppConfig(mode);
             var client = new HttpApiClient(config, new SecurityManager(), new LoggerFactory("AuthTests"), new HttpErrorManager(), offline, new TimeZoneHelper(), new NoConnectionLoss());
             Assert.Equal("ann@shop.test", (await new AuthService(new SecurityManager(), client, config, offline, null).Login("ann@shop.test", "s3cret")).User.Email);
         }
@@ -50,32 +50,5 @@ public class AuthServiceTests
     {
         public bool RetryHttpCallOnSocketException { get; set; }
         public void ServerConnectionLost(InternetConnectionStatus status) { }
-    }
-
-    private sealed class Online : IOfflineManager
-    {
-        public bool IsOffline { get; set; }
-    }
-
-    private sealed class TestAppConfig(ApplicationMode mode) : IAppConfig
-    {
-        public string BaseUrl => "https://oms.test/api";
-        public short ThermalPrintSpeed => 0;
-        public string ApiKey => null;
-        public string PlaceApiKey => null;
-        public string BarcodeLookupApiKey => null;
-        public string AppName => "OMS";
-        public string DataFolderName => null;
-        public string BaseWebPortalUrl => null;
-        public string GetFileUrl(long? itemImageId) => null;
-        public string GetImageUrl(long itemImageId, ImageSize imageSize) => null;
-        public double UserTaskPoolInterval => 0;
-        public double CheckOpenTransferOrdersInterval => 0;
-        public double CheckVersionInterval => 0;
-        public int PosPrinterCharacterSet => 0;
-        public bool AutoLogin => false;
-        public ApplicationMode AppMode => mode;
-        public ClientTier ClientTier => default;
-        public bool EvmeTo => false;
     }
 }

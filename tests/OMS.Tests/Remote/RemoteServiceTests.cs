@@ -191,12 +191,12 @@ public class RemoteServiceTests : IDisposable
         public void ServerConnectionLost(InternetConnectionStatus status) => Last = status;
     }
 
-    private sealed class Online : IOfflineManager
+    internal sealed class Online : IOfflineManager
     {
         public bool IsOffline { get; set; }
     }
 
-    private sealed class TestAppConfig : IAppConfig
+    internal sealed class TestAppConfig(ApplicationMode mode = default) : IAppConfig
     {
         public string BaseUrl => RemoteServiceTests.BaseUrl;
         public short ThermalPrintSpeed => 0;
@@ -213,7 +213,7 @@ public class RemoteServiceTests : IDisposable
         public double CheckVersionInterval => 0;
         public int PosPrinterCharacterSet => 0;
         public bool AutoLogin => false;
-        public ApplicationMode AppMode => default;
+        public ApplicationMode AppMode => mode;
         public OMS.Domain.Enums.ClientTier ClientTier => default;
         public bool EvmeTo => false;
     }

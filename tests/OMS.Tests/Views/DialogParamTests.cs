@@ -1,4 +1,3 @@
-using System.Collections.Immutable;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
@@ -83,33 +82,12 @@ public class DialogParamTests
                 {
                 }
 
-                return based.Kind == HandleKind.TypeSpecification && calls.Reader.GetTypeSpecification((TypeSpecificationHandle)based).DecodeSignature(Names.Instance, null) is var name
+                return based.Kind == HandleKind.TypeSpecification && calls.Reader.GetTypeSpecification((TypeSpecificationHandle)based).DecodeSignature(MethodCalls.ShortNames.Instance, null) is var name
                     && name.StartsWith("BaseDialogContent`1<") ? name["BaseDialogContent`1<".Length..^1] : "";
             }
         }
 
         return null;
-    }
-
-    /// <summary>Names the types of a signature as MethodCalls.TypeArguments does: a class by its name (a generic one's with its arguments), a primitive by its code.</summary>
-    private sealed class Names : ISignatureTypeProvider<string, object?>
-    {
-        public static readonly Names Instance = new();
-
-        public string GetPrimitiveType(PrimitiveTypeCode typeCode) => typeCode.ToString();
-        public string GetTypeFromDefinition(MetadataReader reader, TypeDefinitionHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeDefinition(handle).Name);
-        public string GetTypeFromReference(MetadataReader reader, TypeReferenceHandle handle, byte rawTypeKind) => reader.GetString(reader.GetTypeReference(handle).Name);
-        public string GetTypeFromSpecification(MetadataReader reader, object? genericContext, TypeSpecificationHandle handle, byte rawTypeKind) => "";
-        public string GetSZArrayType(string elementType) => elementType + "[]";
-        public string GetArrayType(string elementType, ArrayShape shape) => elementType + "[]";
-        public string GetByReferenceType(string elementType) => elementType + "&";
-        public string GetPointerType(string elementType) => elementType + "*";
-        public string GetPinnedType(string elementType) => elementType;
-        public string GetModifiedType(string modifier, string unmodifiedType, bool isRequired) => unmodifiedType;
-        public string GetGenericInstantiation(string genericType, ImmutableArray<string> typeArguments) => $"{genericType}<{string.Join(",", typeArguments)}>";
-        public string GetGenericMethodParameter(object? genericContext, int index) => "";
-        public string GetGenericTypeParameter(object? genericContext, int index) => "";
-        public string GetFunctionPointerType(MethodSignature<string> signature) => "";
     }
 
     /// <summary>The first commit's own openers of its own dialogs with another parameter type than the view takes, as "Caller: Dialog", with the reason they stay (README, "Known limitations").</summary>

@@ -496,7 +496,7 @@ internal sealed class MethodCalls : IDisposable
     }
 
     /// <summary>Names the types of a signature: a class by its name (a generic one's with its arguments), a primitive by its code.</summary>
-    private sealed class ShortNames(string? parameter = null) : ISignatureTypeProvider<string, object?>
+    internal sealed class ShortNames(string? parameter = null) : ISignatureTypeProvider<string, object?>
     {
         public static readonly ShortNames Instance = new();
 

@@ -457,8 +457,8 @@ namespace OMS.Shared.Common.Enums
         BillCustomerCredit,
         CreditBill,
         CreditMemo,
-        CustomerInvoice,
-        DebitMemo,
+        CustomerInvoice = Invoice,
+        DebitMemo = 153,
         InventoryAdjustment,
         InventoryTransfer,
         Order,
@@ -1013,7 +1013,7 @@ namespace OMS.Shared.Common.Enums
         [Name("Item")]
         SellingItem = Item,
         [Description("Vendor Bill")]
-        VendorBill = 778,
+        VendorBill = Bill,
         [Description("Vendor Bill Credit")]
         VendorBillCredit = 779,
         [Description("Vendor Bill Item")]
@@ -1205,7 +1205,7 @@ namespace OMS.Shared.Common.Enums
         Quoting = 839,
 
         SalesSlip = 840,
-        PaymentReceived = 841,
+        PaymentReceived = Payment,
         MixedOrderDto = 851,
         [Description("CR")]
         [Name("Customer Credit")]

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -117,6 +118,48 @@ public class EnumAliasTests
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "IncreaseOrderItemQty", "IncreaseQty" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "EditOrderItem", "IncreaseQty" },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "Up", "IncreaseQty" },
+        // The invoice editor's "Convert to in review" hands ConvertInvoiceToInReviewInvoice; its actions panel tests ConvertToInReview.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "ConvertInvoiceToInReviewInvoice", "ConvertToInReview" },
+        // The item receipt's label buttons and the print after save hand the ...Label names; the print preview switches on these.
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptLabelPrintType", "Case", "CaseLabel" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptLabelPrintType", "GenericCase", "GenericLabel" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptLabelPrintType", "ShipOrderCase", "ShipOrderCaseLabel" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptLabelPrintType", "Receipt", "ReceiptLabel" },
+        { "OMS.Models.Shared", "OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptLabelPrintType", "Carton", "CartonLabel" },
+        // The count preparation question and the cycle count describer read these; the server sends NotPrepared and Prepared.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.InventoryCount.InventoryCountOccurrenceProgress", "Pending", "NotPrepared" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.InventoryCount.InventoryCountOccurrenceProgress", "PreparingCount", "Prepared" },
+        // Uploads and error reports hand these; ExcelTypeHelper's case that reads the same file (its columns, its row type) is the value meant.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "ItemSerialCatalog", "LotSerialNumberCatalog" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "ShippingByExcel", "ShipSaleOrderByExcel" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "ShipSaleOrderByQty", "ShipSaleOrderByExcel" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "ShipSaleOrderItem", "ShipSaleOrderByExcel" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "ItemBulkUpdatePrice", "BulkUpdateItemPrice" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "CustomerPayment", "AmazonPayment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "OrderForPayment", "AmazonPayment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "AmazonBulkPayment", "AmazonPayment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "OpenBalanceInvoices", "CustomerWithOpenBalance" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "ItemDimension", "Dimensions" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.ExcelUploadObjectType", "VersionableMeasurements", "SaleOrderRequirementItem" },
+        // The sale order, customer credit, purchase order and item receipt line area lookups search these; the orders read Area.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType", "AreasList", "Area" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType", "Areas", "Area" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType", "ItemReceiptItemArea", "Area" },
+        // The inventory adjustment list's type filter searches InventoryAdjustment; the editor stores InventoryAdjustmentType.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType", "InventoryAdjustment", "InventoryAdjustmentType" },
+        // The location movement history's "Export report" is handed Excel; its export switches on Xls.
+        { "OMS.Models.Shared", "OMS.Models.Shared.Item.Filters.ReportExportType", "Xls", "Excel" },
+        // The vendor e-mail settings tab's add buttons hand RateQuote and Confirmation; the contact card reads these.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Vendor.VendorContactCardEmailSettingType", "QuoteRate", "RateQuote" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Vendor.VendorContactCardEmailSettingType", "AvailableOrder", "Confirmation" },
+        // The save price changes prompt closed or cancelled reads as None; its callers test Cancel.
+        { "OMS", "OMS.ViewModels.CrmInventoryOverview.Dialogs.Models.SavePriceChangesChoice", "Cancel", "None" },
+        // The order level tax row's tax item lookup searches OrderLevel; the tab's filter uses Order.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.Dictionaries.TaxLevel", "OrderLevel", "Order" },
+        // Report rows carry the document's own value; the reports' handlers test these.
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "PaymentReceived", "Payment" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "VendorBill", "Bill" },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "CustomerInvoice", "Invoice" },
     };
 
     /// <summary>An alias added among positional members must leave the members after it their numbers.</summary>
@@ -124,6 +167,111 @@ public class EnumAliasTests
     {
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.PaymentType", "Po", 15 },
         { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "ShippingRoute", 176 },
+        { "OMS.Shared.Common", "OMS.Shared.Common.Enums.BusinessObjectType", "DebitMemo", 153 },
+    };
+
+    /// <summary>
+    /// Where a view hands a command a member of an enum ({x:Static p:E.M} as its CommandParameter), the class that declares
+    /// the command (its files beside each other) reads the values it is handed: a member that class reads (a case, a switch
+    /// arm, ==, !=, is, or) and that no view hands (as an x:Static or as CommandParameter text), while a value the view hands
+    /// there is one the class never reads, is a name added beside the one the producers hand, and is joined to it. The
+    /// reviewed exceptions stand in NotJoined, with their reason. Source text is read (comments aside), with the enum by its
+    /// simple name; its values come from the built assemblies' metadata.
+    /// </summary>
+    [Fact]
+    public void A_member_read_where_a_view_hands_its_enum_is_one_the_program_hands()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var places = new Dictionary<(string Command, string Assembly, string Type), HashSet<string>>();
+        var handed = new Dictionary<string, HashSet<string>>();
+        var texts = new HashSet<string>();
+        foreach (var file in ViewJoinTests.XamlFiles(root))
+        {
+            var xaml = File.ReadAllText(file);
+            var namespaces = Regex.Matches(xaml, @"xmlns:(\w+)=""clr-namespace:([\w.]+)(?:;assembly=([\w.]+))?""")
+                .GroupBy(m => m.Groups[1].Value).ToDictionary(g => g.Key, g => (Namespace: g.First().Groups[2].Value, Assembly: g.First().Groups[3].Success ? g.First().Groups[3].Value : "OMS"));
+            foreach (Match member in Regex.Matches(xaml, @"x:Static\s+(\w+):(\w+)\.(\w+)\}"))
+            {
+                Add(handed, member.Groups[2].Value, member.Groups[3].Value);
+            }
+
+            foreach (Match element in Regex.Matches(xaml, @"<[^<>]*>"))
+            {
+                var command = Regex.Match(element.Value, @"\bCommand=""\{Binding\s+(?:Path=)?(?:[\w.]*\.)?(\w+Command)\b");
+                var parameter = Regex.Match(element.Value, @"CommandParameter=""(?:\{x:Static\s+(\w+):(\w+)\.(\w+)\}|(\w+))""");
+                if (parameter.Groups[4].Success)
+                {
+                    texts.Add(parameter.Groups[4].Value);
+                }
+                else if (command.Success && parameter.Success && namespaces.TryGetValue(parameter.Groups[1].Value, out var clr))
+                {
+                    var key = (command.Groups[1].Value, clr.Assembly, clr.Namespace + "." + parameter.Groups[2].Value);
+                    places.TryAdd(key, []);
+                    places[key].Add(parameter.Groups[3].Value);
+                }
+            }
+        }
+
+        var files = Directory.GetDirectories(root, "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+            .ToDictionary(file => file, file => Regex.Replace(File.ReadAllText(file), "//.*", ""));
+        var enums = places.Keys.Select(place => place.Type[(place.Type.LastIndexOf('.') + 1)..]).Distinct();
+        var use = new Regex($@"\b({string.Join("|", enums)})\.(\w+)\b(\s*=>)?");
+        var reads = new Dictionary<string, Dictionary<string, HashSet<string>>>();
+        foreach (var (file, code) in files)
+        {
+            foreach (Match match in use.Matches(code))
+            {
+                var before = Regex.Replace(code[Math.Max(0, match.Index - 200)..match.Index], @"(?:\w+\.)*$", "");
+                if (match.Groups[3].Success || Regex.IsMatch(before, @"(\bcase\s+|==\s*|!=\s*|\bis\s+|\bor\s+)$"))
+                {
+                    reads.TryAdd(file, []);
+                    Add(reads[file], match.Groups[1].Value, match.Groups[2].Value);
+                }
+            }
+        }
+
+        using var context = ViewJoinTests.MetadataContext();
+        var (failures, found) = (new List<string>(), new HashSet<string>());
+        foreach (var ((command, assembly, type), parameters) in places)
+        {
+            var name = type[(type.LastIndexOf('.') + 1)..];
+            var values = (ViewBindings.Try(() => context.LoadFromAssemblyName(assembly).GetType(type)?.GetFields()) ?? []).Where(f => f.IsLiteral)
+                .ToDictionary(f => f.Name, f => Convert.ToInt64(f.GetRawConstantValue()));
+            var handedValues = values.Where(value => texts.Contains(value.Key) || handed.GetValueOrDefault(name)?.Contains(value.Key) == true).Select(value => value.Value).ToHashSet();
+            var declaring = files.Where(file => Regex.IsMatch(file.Value, $@"\b{command}\s*(=>|\{{)")).Select(file => file.Key)
+                .SelectMany(file => Directory.GetFiles(Path.GetDirectoryName(file)!, Path.GetFileName(file).Split('.')[0] + ".*"))
+                .Distinct().ToList();
+            var read = declaring.SelectMany(file => reads.GetValueOrDefault(file)?.GetValueOrDefault(name) ?? []).Where(values.ContainsKey).ToHashSet();
+            var unread = parameters.Where(parameter => !read.Any(member => values[member] == values[parameter])).ToList();
+            foreach (var member in read.Where(member => !handedValues.Contains(values[member])).Where(_ => unread.Count > 0))
+            {
+                var fault = $"{name}.{member}";
+                found.Add(fault);
+                if (!NotJoined.ContainsKey(fault))
+                {
+                    failures.Add($"{fault} is read where the view hands {command} {string.Join(", ", unread.Select(parameter => name + "." + parameter))}, and no view hands it");
+                }
+            }
+        }
+
+        // A listed member that no longer fails is reported, so that each one met leaves the list.
+        failures.AddRange(NotJoined.Keys.Except(found).Select(key => $"{key} is listed but no longer fails: drop it"));
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct()));
+    }
+
+    private static void Add(Dictionary<string, HashSet<string>> members, string type, string member)
+    {
+        members.TryAdd(type, []);
+        members[type].Add(member);
+    }
+
+    /// <summary>Members the rule finds that are not another name of what the view hands, with the reason.</summary>
+    private static readonly Dictionary<string, string> NotJoined = new()
+    {
+        ["BusinessObjectType.Invoice"] = "the customer transactions list reads its rows' document types to open their quick views; Create statement hands CustomerStatement on to the statements panel",
+        ["BusinessObjectType.CustomerCredit"] = "as Invoice: a row's document type",
+        ["BusinessObjectType.Deposit"] = "as Invoice: a row's document type",
+        ["BusinessObjectType.InvoiceBulkPayment"] = "as Invoice: a row's document type",
     };
 
     [Theory]

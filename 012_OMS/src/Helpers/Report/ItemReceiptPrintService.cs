@@ -647,14 +647,15 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
     #region Excel
 
     /// <summary>
-    /// Writes the receipts of the default search to the stream as an Excel list, with their lines
-    /// when showItems is set.
+    /// Writes the receipts of the list's search (the ticked ones, when any) to the stream as an
+    /// Excel list, with their lines when showItems is set.
     /// </summary>
-    public async Task CreateItemReceiptExcelReport(Stream target, bool showItems)
+    public async Task CreateItemReceiptExcelReport(Stream target, ItemReceiptFilter filter, IList<long> selectedIds, bool showItems)
     {
         var report = await BuildItemReceiptListExcelReport(new ItemReceiptReportFilter
         {
-            ObjectFilter = new ItemReceiptFilter(),
+            ObjectFilter = filter,
+            SelectedIds = selectedIds,
             ShowItems = showItems
         });
 
@@ -662,13 +663,15 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
     }
 
     /// <summary>
-    /// Writes the item barcodes of the receipts of the default search to the stream as Excel.
+    /// Writes the item barcodes of the receipts of the list's search (the ticked ones, when any) to
+    /// the stream as Excel.
     /// </summary>
-    public async Task CreateItemReceiptBarcodesExcel(Stream target)
+    public async Task CreateItemReceiptBarcodesExcel(Stream target, ItemReceiptFilter filter, IList<long> selectedIds)
     {
         var report = await BuildItemReceiptBarcodesExcelReport(new ItemReceiptReportFilter
         {
-            ObjectFilter = new ItemReceiptFilter()
+            ObjectFilter = filter,
+            SelectedIds = selectedIds
         });
 
         await report.CopyToAsync(target);

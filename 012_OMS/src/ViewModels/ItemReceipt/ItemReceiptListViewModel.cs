@@ -565,7 +565,7 @@ namespace OMS.ViewModels.ItemReceipt
             // completely before the await below finishes.
             await using var fileStream = (FileStream)await saveFileDialog.OpenFileAsync();
 
-            await _itemReceiptPrintService.CreateItemReceiptExcelReport(fileStream, showItems);
+            await _itemReceiptPrintService.CreateItemReceiptExcelReport(fileStream, Filter, Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id!.Value).ToList(), showItems);
         }
 
         private async Task ExportItemBarcodes()
@@ -579,7 +579,7 @@ namespace OMS.ViewModels.ItemReceipt
 
             await using var fileStream = (FileStream)await saveFileDialog.OpenFileAsync();
 
-            await _itemReceiptPrintService.CreateItemReceiptBarcodesExcel(fileStream);
+            await _itemReceiptPrintService.CreateItemReceiptBarcodesExcel(fileStream, Filter, Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id!.Value).ToList());
         }
 
         private void OpenSerialNumbers()

@@ -145,8 +145,7 @@ public enum ActionType
     ApproveInvoice = 128,
     [Description("Update")]
     Update = 129,
-    [Description("Convert Invoice To In Review Invoice")]
-    ConvertInvoiceToInReviewInvoice = 141,
+    ConvertInvoiceToInReviewInvoice = ConvertToInReview,
     [Description("Pack")]
     Pack = 130,
     [Description("Ship")]

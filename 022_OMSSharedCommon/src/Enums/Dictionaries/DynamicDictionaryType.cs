@@ -81,8 +81,7 @@ public enum DynamicDictionaryType
     Category = 23,
     [Description("Colors")]
     Colors = Color,
-    [Description("Inventory Adjustment")]
-    InventoryAdjustment = 25,
+    InventoryAdjustment = InventoryAdjustmentType,
     [Description("Item Class")]
     ItemClass = 26,
     [Description("Item Size")]
@@ -91,8 +90,7 @@ public enum DynamicDictionaryType
     ItemType = 28,
     [Description("Matrix Matching")]
     MatrixMatching = 29,
-    [Description("Areas")]
-    Areas = 30,
+    Areas = Area,
     [Description("Bill Transport Orders")]
     BillTransportOrders = 31,
     [Description("Clearance Area Info")]
@@ -116,8 +114,7 @@ public enum DynamicDictionaryType
     [Description("Grid")]
     Grid = 40,
     LTLPaymentTerm = LtlPaymentTerm,
-    [Description("Areas List")]
-    AreasList = 41,
+    AreasList = Area,
     [Description("Locations")]
     Locations = 42,
     [Description("Contact Status")]
@@ -132,8 +129,7 @@ public enum DynamicDictionaryType
     EstimatedWarehouseLocation = 47,
     [Description("Fulfilment Method")]
     FulfilmentMethod = 48,
-    [Description("Item Receipt Item Area")]
-    ItemReceiptItemArea = 49,
+    ItemReceiptItemArea = Area,
     [Description("Order Production Status Assignment Mode")]
     OrderProductionStatusAssignmentMode = 50,
     [Description("Payment Term")]

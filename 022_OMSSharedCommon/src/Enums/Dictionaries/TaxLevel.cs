@@ -18,6 +18,5 @@ public enum TaxLevel
     OnTotal = 2,
     [Description("Level 1")]
     Level1 = 3,
-    [Description("Order Level")]
-    OrderLevel = 4,
+    OrderLevel = Order,
 }

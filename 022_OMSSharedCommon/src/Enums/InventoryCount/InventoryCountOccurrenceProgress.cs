@@ -23,8 +23,6 @@ public enum InventoryCountOccurrenceProgress
     [Description("This day's count has been finished.")]
     Completed = 2,
 
-    [Description("Pending")]
-    Pending = 3,
-    [Description("Preparing Count")]
-    PreparingCount = 4,
+    Pending = NotPrepared,
+    PreparingCount = Prepared,
 }

@@ -11,7 +11,7 @@ public enum VendorContactCardEmailSettingType
 
     Confirmation = 2,
 
-    QuoteRate = 3,
+    QuoteRate = RateQuote,
 
-    AvailableOrder = 4
+    AvailableOrder = Confirmation
 }

@@ -16,12 +16,9 @@ public enum ItemReceiptLabelPrintType
     /// SHO in the caption corresponds to ShipOrder in the member name.
     /// </summary>
     [Description("SHO Case Label")] ShipOrderCaseLabel,
-    [Description("Case")] Case = 6,
-    [Description("Generic Case")] GenericCase = 7,
-    [Description("Ship Order Case")]
-    ShipOrderCase = 8,
-    [Description("Receipt")]
-    Receipt = 9,
-    [Description("Carton")]
-    Carton = 10,
+    Case = CaseLabel,
+    GenericCase = GenericLabel,
+    ShipOrderCase = ShipOrderCaseLabel,
+    Receipt = ReceiptLabel,
+    Carton = CartonLabel,
 }

@@ -17,6 +17,6 @@ namespace OMS.Models.Shared.Item.Filters
 
         Csv = 2,
         Pdf = PDF,
-        Xls = 3,
+        Xls = Excel,
     }
 }

@@ -104,7 +104,30 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
             return false;
         }
 
-        OpenBoxLabelDialog();
+        _isOpeningBoxLabel = true;
+        try
+        {
+            var input = await _boxLabelAdapter.Build(OrderItems.Where(x => !x.IsEmptyItem));
+
+            if (input?.SourceLines == null || input.SourceLines.Count == 0)
+            {
+                ShowNoBoxLabelRowsMessage();
+                return false;
+            }
+
+            ViewParams["InputModel"] = input;
+            OpenBoxLabelDialog();
+        }
+        catch (Exception e)
+        {
+            ShowBoxLabelFailedMessage(e);
+            return false;
+        }
+        finally
+        {
+            _isOpeningBoxLabel = false;
+        }
+
         return true;
     }
 

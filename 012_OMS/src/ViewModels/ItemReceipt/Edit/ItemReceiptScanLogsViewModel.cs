@@ -34,6 +34,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 Search = ViewParams.Get<string>(ViewParamKey.ScanLogSelectedSearchTerm),
                 EntityIds = ViewParams[ViewParamKey.ScanLogSelectedReceiptId] is long receiptId ? [receiptId] : null,
                 EntityType = BusinessObjectType.ItemReceipt,
+                Skip = 0,
+                Take = int.MaxValue
             });
             return true;
         }

@@ -167,6 +167,12 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
 
     public AsyncDelegateCommand<SearchFilterModel> SearchReceiptsCommand => GetAsyncCommand(() => SearchReceiptsCommand, SearchReceiptsAsync);
 
+    public AsyncDelegateCommand<string> SearchItemCommand => GetAsyncCommand(() => SearchItemCommand, SearchItemAsync);
+
+    public AsyncDelegateCommand<string> SearchPalletByBarcodeCommand => GetAsyncCommand(() => SearchPalletByBarcodeCommand, SearchPalletByBarcodeAsync);
+
+    public AsyncDelegateCommand<string> SearchLocationsCommand => GetAsyncCommand(() => SearchLocationsCommand, SearchLocationsAsync);
+
     public SimpleAsyncDelegateCommand ViewLogsCommand => GetAsyncCommand(() => ViewLogsCommand, ViewLogs, () => ItemReceipt?.Id != null);
 
     public AsyncDelegateCommand<BaseChildControl> PrintLabelCommand => GetAsyncCommand(() => PrintLabelCommand, PrintLabelAsync, (window) => CanPrintLabel(window));
@@ -333,6 +339,12 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
         get => Model.Item;
         set
         {
+            // The lookup's pick is made current as a scanned item is; clearing writes the line.
+            if (value?.Id != null)
+            {
+                SetItemAsync(value).Forget();
+                return;
+            }
             Model.Item = value;
             RaisePropertyChanged(() => SelectedItem);
         }
@@ -597,7 +609,8 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
                 VendorId = SelectedItemReceipt?.VendorId,
                 WarehouseId = SelectedItemReceipt?.WarehouseId
             });
-            SelectedItem = item;
+            Model.Item = item;
+            RaisePropertyChanged(() => SelectedItem);
             // The default purchase carton rule wins; otherwise the first listed rule is used. With
             // no rule, all carton fields become null.
             CartonCBMRuleDto cartonCBMRule = item.AdditionalInfo.DefaultPurchaseCartonCBMRule ?? (item.AdditionalInfo.PurchaseCartonCBMRules?.FirstOrDefault());

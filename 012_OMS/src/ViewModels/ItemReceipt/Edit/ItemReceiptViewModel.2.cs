@@ -26,8 +26,7 @@ using OMS.Shared.Common;
 namespace OMS.ViewModels.ItemReceipt.Edit {
     public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<OMS.Domain.Models.ItemReceipt.ItemReceiptModel>, IContainsMarkerDetailedPanel {
         /// <summary>
-        /// The id of the saved receipt, taken before the box label dialog opens; the quantity
-        /// upload is sent for it.
+        /// The id of the saved receipt, taken before the box label dialog opens.
         /// </summary>
         public long? ListId { get; set; }
 
@@ -95,7 +94,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit {
                 .OrderBy(uoms => uoms.Name)
                 .ToList();
 
-            await _navigationExplorer.UploadItemReceiptUom(ListId, groupedItems);
+            await _navigationExplorer.UploadItemReceiptUom(ModelId, groupedItems);
         }
 
         private bool CanBulkCreate() {
@@ -227,8 +226,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit {
             _isOpeningBoxLabel = true;
             try {
 
-                var sourceLines = BoxLabelSourceLineSelector.SelectLines(this);
-                if (sourceLines.Count == 0) {
+                var input = await _boxLabelAdapter.Build(BoxLabelSourceLineSelector.SelectLines(this));
+                if (input?.SourceLines == null || input.SourceLines.Count == 0) {
                     ShowNoBoxLabelRowsMessage();
                     return false;
                 }
@@ -241,6 +240,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit {
                 // Command states are refreshed before the dialog opens so buttons reflect the
                 // saved receipt.
                 SetCommandAbilityOnCountRowChanged();
+                ViewParams["InputModel"] = input;
                 OpenBoxLabelDialog();
             }
             catch (Exception e) {

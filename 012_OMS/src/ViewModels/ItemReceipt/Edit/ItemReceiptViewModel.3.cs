@@ -374,6 +374,14 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// </summary>
         public ItemReceiptParamModel ItemReceiptParamModel { get; private set; }
 
+        protected override void InitViewParamsInternal()
+        {
+            if (ViewParams.HasValue<ItemReceiptParamModel>("InputParameter"))
+            {
+                ItemReceiptParamModel = ViewParams.Get<ItemReceiptParamModel>("InputParameter");
+            }
+        }
+
 
         public ItemReceiptPartialReceivePanelViewModel PartialReceivePanel { get; private set; }
         public OrderAllocationOrderPanelViewModel OrderAllocationPanelViewModel { get; private set; }

@@ -334,8 +334,15 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
                 return false;
             })?.ItemReceiptId;
 
-        if (draftReceiptId.HasValue && OMS.Resources.Dictionary.m_DraftItemReceiptExists.AskForConfirmation() != ConfirmationResult.Yes)
+        if (draftReceiptId.HasValue)
         {
+            // Yes opens the draft by its id, as the transfer order opens its draft receipt.
+            if (OMS.Resources.Dictionary.m_DraftItemReceiptExists.AskForConfirmation() == ConfirmationResult.Yes)
+            {
+                ViewParams["Id"] = draftReceiptId;
+                _explorer.ShowItemReceipt();
+            }
+
             return;
         }
 

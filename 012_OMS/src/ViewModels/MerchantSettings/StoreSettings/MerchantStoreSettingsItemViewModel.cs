@@ -169,6 +169,7 @@ namespace OMS.ViewModels.MerchantSettings.StoreSettings
             // Demo is left out of the choices, so a warehouse can only be tied to a real gateway.
             ProviderTypes = Enum.GetValues(typeof(PaymentProviderType))
                 .Cast<PaymentProviderType>()
+                .Distinct()
                 .Where(x => x != PaymentProviderType.Demo)
                 .ToList();
 

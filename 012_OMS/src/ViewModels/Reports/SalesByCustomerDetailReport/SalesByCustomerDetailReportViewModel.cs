@@ -966,7 +966,6 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
 
             switch (SelectedModel.OrderType) {
                 case BusinessObjectType.Invoice:
-                case BusinessObjectType.CustomerInvoice:
                     InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id);
                     CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
                     break;

@@ -10,6 +10,6 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs.Models
         SheetOnly,
         SheetAndRegularPriceA,
 
-        Cancel = 3,
+        Cancel = None,
     }
 }

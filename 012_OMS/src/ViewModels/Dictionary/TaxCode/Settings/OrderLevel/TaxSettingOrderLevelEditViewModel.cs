@@ -472,6 +472,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                     ZipCodeFrom = setting.ZipCodeFrom,
                     ZipCodeTo = setting.ZipCodeTo
                 };
+                viewModel.IsEmpty = false;
 
                 vms.Add(viewModel);
             }

@@ -303,7 +303,9 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> AddNewVendor(string vendorName)
         {
-            // The typed name reaches the new-vendor form through ViewParams under "AddNewSearch".
+            // The typed name reaches the new-vendor form through ViewParams under "AddNewSearch";
+            // a null "Id" makes the form a new vendor rather than this load's own id.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
 
             // A cancelled dialog or a result that is not a vendor ends here without touching the
@@ -322,6 +324,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> AddNewShipper(string vendorName)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
 
             if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>() is not { } vendor)

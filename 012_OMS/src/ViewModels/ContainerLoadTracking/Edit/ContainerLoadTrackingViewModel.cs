@@ -271,6 +271,9 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         }
     }
 
+    public DelegateCommand RoundUpSelectedItemCommand
+        => GetCommand<DelegateCommand, ContainerLoadTrackingItemViewModel>(() => RoundUpSelectedItemCommand, RoundUpSelectedItem);
+
     /// <summary>
     /// Insert total qty from selected item, selected items, or all items to the Clt Qty column.
     /// </summary>
@@ -339,6 +342,17 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
     /// way it treats as incorrect, so a half-committed edit is not rounded. Otherwise returns true,
     /// whether or not rounding happened.
     /// </summary>
+    /// <summary>
+    /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+    /// </summary>
+    private void RoundUpSelectedItem(ContainerLoadTrackingItemViewModel item)
+    {
+        if (item is { IsEmptyItem: false })
+        {
+            item.Roundup();
+        }
+    }
+
     private async Task<bool> RoundUpItem(ContainerLoadTrackingItemViewModel item)
     {
         if (LostFocusHelper.IsNotCorrectTextEditLostFocus())

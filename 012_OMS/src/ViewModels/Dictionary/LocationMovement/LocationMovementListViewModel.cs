@@ -135,6 +135,8 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         public DelegateCommand RoundUpItemCommand => GetCommand<DelegateCommand, LocationMovementListItemViewModel>(() => RoundUpItemCommand, RoundUpItem);
 
+        public DelegateCommand RoundUpSelectedItemCommand => GetCommand<DelegateCommand, LocationMovementListItemViewModel>(() => RoundUpSelectedItemCommand, RoundUpSelectedItem);
+
         #endregion
 
         public ColumnSelectorViewModel ColumnSelector
@@ -804,6 +806,14 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         private bool CanBulkRoundUp()
         {
             return _items?.Where(x => x.Selected)?.ToList()?.Any() == true;
+        }
+
+        /// <summary>
+        /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+        /// </summary>
+        private void RoundUpSelectedItem(LocationMovementListItemViewModel item)
+        {
+            item?.Roundup();
         }
 
         private void RoundUpItem(LocationMovementListItemViewModel item)

@@ -74,7 +74,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEditTemplate))]
 	public OrderPaymentTermModel OrderTerm
-	{ get => _orderTerm; set => SetProperty(() => OrderTerm, ref _orderTerm, value); }
+	{ get => _orderTerm; set { if (SetProperty(() => OrderTerm, ref _orderTerm, value) && IsInitialized && !IsEditTemplate) LoadTermItems(); } }
 
 	[RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEditTemplate))]
 	[ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
@@ -180,6 +180,9 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 				// Only the order mode copies rows back into Model.Terms; in template mode
 				// ApplyChanges alone persists.
 				Model.Items = Items?.Select(x => x.Model).ToList();
+				// The term goes back as the picked template's copy, as the sale order stamps it.
+				Model.Name = OrderTerm?.Name;
+				Model.CreatedFromTemplateId = OrderTerm?.CreatedFromTemplateId ?? OrderTerm?.Id;
 				OrderTerm = Model;
 				_navigationExplorer.CloseWindow(window, new CloseParameter { Result = Model });
 				return true;

@@ -37,6 +37,7 @@ namespace OMS.ViewModels.Invoice.Edit
         public AsyncDelegateCommand<SearchFilterModel> SearchChartOfAccountsCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchChartOfAccountsCommand, SearchChartOfAccounts);
         public DelegateCommand BulkRoundUpCommand => GetCommand(() => BulkRoundUpCommand, BulkRoundUp, () => UseCases);
         public AsyncDelegateCommand<InvoiceItemViewModel> RoundUpItemCommand => GetAsyncCommand<AsyncDelegateCommand<InvoiceItemViewModel>, InvoiceItemViewModel>(() => RoundUpItemCommand, RoundUpItem);
+        public DelegateCommand RoundUpSelectedItemCommand => GetCommand<DelegateCommand, InvoiceItemViewModel>(() => RoundUpSelectedItemCommand, RoundUpSelectedItem);
         public SimpleAsyncDelegateCommand CreateAdvanceBillingSaleOrderCommand => GetAsyncCommand(() => CreateAdvanceBillingSaleOrderCommand, CreateAdvanceBillingSaleOrder);
         public SimpleAsyncDelegateCommand RecalculateTaxOrderLevelCommand => GetAsyncCommand(() => RecalculateTaxOrderLevelCommand, RecalculateTaxOrderLevel);
         public SimpleAsyncDelegateCommand RecalculateTaxItemLevelCommand => GetAsyncCommand(() => RecalculateTaxItemLevelCommand, RecalculateTaxItemLevel, CanRecalculateTaxItemLevel);
@@ -125,6 +126,17 @@ namespace OMS.ViewModels.Invoice.Edit
             // left as they are.
             foreach (var item in OrderItems.Where(x => x.CanChangeQty && !x.IsEmptyItem).ToList())
                 item.Roundup();
+        }
+
+        /// <summary>
+        /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+        /// </summary>
+        private void RoundUpSelectedItem(InvoiceItemViewModel item)
+        {
+            if (item is { CanChangeQty: true, IsEmptyItem: false })
+            {
+                item.Roundup();
+            }
         }
 
         private async Task<bool> RoundUpItem(InvoiceItemViewModel item)

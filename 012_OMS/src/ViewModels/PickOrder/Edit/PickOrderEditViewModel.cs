@@ -247,6 +247,9 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
     public AsyncDelegateCommand<PickOrderItemViewModel> RoundUpItemCommand => GetAsyncCommand(
         () => RoundUpItemCommand, RoundUpItem);
 
+    public DelegateCommand RoundUpSelectedItemCommand => GetCommand<DelegateCommand, PickOrderItemViewModel>(
+        () => RoundUpSelectedItemCommand, RoundUpSelectedItem);
+
     public DelegateCommand UnReserveOrderItemCommand => GetCommand(() => UnReserveOrderItemCommand,
         UnReserveItem, CanUnReserveItem);
 
@@ -286,6 +289,14 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
         {
             pickOrderItemViewModel.Roundup();
         }
+    }
+
+    /// <summary>
+    /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+    /// </summary>
+    private void RoundUpSelectedItem(PickOrderItemViewModel item)
+    {
+        item?.Roundup();
     }
 
     /// <summary>

@@ -71,7 +71,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         private bool _selected;
         public bool Selected => _selected;
-        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
+        bool ISelectableItemViewModel.Selected { get => _selected; set { SetSelection(value); SelectedInternal(); } }
 
         private decimal? _percent;
 

@@ -361,6 +361,16 @@ public partial class PurchaseOrderViewModel :
     /// </summary>
     private void OpenPoTerms()
     {
+        // The dialog edits the order's own terms (not a template) and hands back the picked
+        // template's rows.
+        ViewParams["InputModel"] = new OMS.Domain.Models.Orders.PaymentTerm.OrderPaymentTermModel
+        {
+            Name = OrderPaymentTermSettings?.Name,
+            CreatedFromTemplateId = OrderPaymentTermSettings?.CreatedFromTemplateId,
+            Items = OrderPaymentTermSettings?.Items?.Select(x => new OMS.Domain.Models.Orders.PaymentTerm.OrderPaymentTermItemModel
+                { Id = x.Id, Name = x.Name, IsDeposit = x.IsDeposit, PercentAmount = x.PercentAmount }).ToList()
+        };
+        ViewParams["ViewMode"] = false;
         var paymentTerm = _navigationExplorer.ShowApplyOrderPaymentTerms().GetOutputResult<OMS.Domain.Models.Orders.PaymentTerm.OrderPaymentTermModel>();
 
         if (paymentTerm == null)

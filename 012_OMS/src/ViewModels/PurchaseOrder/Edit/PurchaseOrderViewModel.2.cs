@@ -86,6 +86,17 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 			}
 		}
 
+		/// <summary>
+		/// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+		/// </summary>
+		private void RoundUpSelectedItem(PurchaseOrderItemViewModel item)
+		{
+			if (item is { IsEmptyItem: false })
+			{
+				item.Roundup();
+			}
+		}
+
 		private async Task<bool> RoundUpItem(PurchaseOrderItemViewModel item)
 		{
 			// A false return tells the caller the focus change was not a real edit, so nothing is

@@ -314,6 +314,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// </summary>
         public AsyncDelegateCommand<PurchaseOrderItemViewModel> RoundUpItemCommand => GetAsyncCommand<AsyncDelegateCommand<PurchaseOrderItemViewModel>, PurchaseOrderItemViewModel>(() => RoundUpItemCommand, RoundUpItem);
 
+        public DelegateCommand RoundUpSelectedItemCommand => GetCommand<DelegateCommand, PurchaseOrderItemViewModel>(() => RoundUpSelectedItemCommand, RoundUpSelectedItem);
+
         #endregion RoundUpItemCommand
 
         #region CopyCommand

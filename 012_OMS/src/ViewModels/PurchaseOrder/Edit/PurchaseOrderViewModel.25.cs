@@ -299,7 +299,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         /// <summary>
         /// A tag picked in the header is saved for the order through the tag dialog; cancelling
-        /// puts the previous tag back. An unsaved order keeps the pick until it is saved.
+        /// puts the previous tag back. On an order not yet saved nothing is done: the picker shows
+        /// the pick, but the order's tag is not set and its save does not store it.
         /// </summary>
         private async System.Threading.Tasks.Task ConfirmTagSelectionViaDialog(DocumentTagDto picked, DocumentTagDto previous)
         {

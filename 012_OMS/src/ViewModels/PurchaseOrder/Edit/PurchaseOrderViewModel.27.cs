@@ -232,6 +232,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
                 // The due date depends on the payment term as well as the PO date, so it is
                 // recomputed here too.
                 UpdateDueDate();
+                RaisePropertyChanged(() => PaymentTermOrders);
             }
         }
     }

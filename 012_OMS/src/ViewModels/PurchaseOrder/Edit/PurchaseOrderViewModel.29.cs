@@ -173,7 +173,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 bool result;
                 if (PurchaseOrderStatus == PurchaseOrderStatus.Draft)
                 {
-                    await DraftSaveAsync(window, false,true);
+                    await DraftSaveAsync(window, true, false);
                     await RefreshInternal();
                     result = true;
                 }

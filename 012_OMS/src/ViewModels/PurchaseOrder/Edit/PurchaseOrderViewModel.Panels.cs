@@ -87,6 +87,7 @@ public partial class PurchaseOrderViewModel
     /// </summary>
     private async Task<bool> AddNewVendor(string vendorName)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = vendorName;
 
         if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>() is not { } vendor)

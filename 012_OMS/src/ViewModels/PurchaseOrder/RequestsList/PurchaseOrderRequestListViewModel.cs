@@ -1489,6 +1489,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
                 PoRequestIds = selectedRequestIds,
                 SellingItemId = newPORequests.FirstOrDefault(x => x.ItemId.HasValue)?.ItemId,
                 CustomerId = newPORequests.FirstOrDefault(x => x.Sources.Any())?.Sources.First().Id ?? 0,
+                GroupByCustomer = true,
                 PurchaseType = PurchaseOrderPriceType.List,
                 TruckTypeId = skipTruckType ? null : newPORequests.FirstOrDefault(x=>x.TruckTypeId.HasValue)?.TruckTypeId
             };

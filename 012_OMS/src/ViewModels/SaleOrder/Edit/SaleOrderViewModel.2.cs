@@ -214,6 +214,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public AsyncDelegateCommand<SaleOrderItemViewModel> RoundUpItemCommand => 
             GetAsyncCommand<AsyncDelegateCommand<SaleOrderItemViewModel>, SaleOrderItemViewModel>(() => RoundUpItemCommand, RoundUpItem);
 
+        public DelegateCommand RoundUpSelectedItemCommand =>
+            GetCommand<DelegateCommand, SaleOrderItemViewModel>(() => RoundUpSelectedItemCommand, RoundUpSelectedItem);
+
         /// <summary>
         /// Gets the bulk set allocation type command.
         /// </summary>

@@ -187,6 +187,17 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 item.Roundup();
         }
 
+        /// <summary>
+        /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+        /// </summary>
+        private void RoundUpSelectedItem(SaleOrderItemViewModel item)
+        {
+            if (item is { CanChangeQty: true, IsEmptyItem: false })
+            {
+                item.Roundup();
+            }
+        }
+
         private async Task<bool> RoundUpItem(SaleOrderItemViewModel item)
         {
             // Returns false without rounding when the lost focus does not come from a correct text

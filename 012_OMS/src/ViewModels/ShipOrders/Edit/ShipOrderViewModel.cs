@@ -375,6 +375,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
         public AsyncDelegateCommand<ShipOrderItemViewModel> RoundUpItemCommand => GetAsyncCommand(() => RoundUpItemCommand, RoundUpItem);
 
+        public DelegateCommand RoundUpSelectedItemCommand => GetCommand<DelegateCommand, ShipOrderItemViewModel>(() => RoundUpSelectedItemCommand, RoundUpSelectedItem);
+
         public AsyncDelegateCommand<BaseChildControl> DeleteOrderCommand
             => GetAsyncCommand(() => DeleteOrderCommand, DeleteOrder, CanDeleteOrder);
 
@@ -388,6 +390,17 @@ namespace OMS.ViewModels.ShipOrders.Edit
         private void BulkRoundUp()
         {
             foreach (var item in ShipOrderItems.Where(x => !x.IsEmptyItem && !x.IsReadOnlyShipped))
+            {
+                item.Roundup();
+            }
+        }
+
+        /// <summary>
+        /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+        /// </summary>
+        private void RoundUpSelectedItem(ShipOrderItemViewModel item)
+        {
+            if (item is { IsEmptyItem: false, IsReadOnlyShipped: false })
             {
                 item.Roundup();
             }

@@ -36,6 +36,8 @@ namespace OMS.ViewModels.TransferOrder.Edit
     using OMS.ViewModels.TransactionPanel;
     using OMS.ViewModels.TransferOrder.Edit.ActionsManager;
     using OMS.ViewModels.TransferOrder.Edit.DetailedPanels;
+    using OMS.ViewModels.TransferOrder.Edit.DetailedPanels.Model;
+    using OMS.Shared.Common.Enums.ActionsManager;
     using System;
     using System.Collections.Generic;
     using System.Collections.Specialized;
@@ -794,12 +796,44 @@ namespace OMS.ViewModels.TransferOrder.Edit
         }
 
         /// <summary>
-        /// The editor is cleared before the save-and-process call runs.
+        /// The chosen requests are added to their items' lines (a line is added for an item the order
+        /// does not hold yet), then the save goes on with the panel's next action without asking for
+        /// requests again; with no next action the editor stays as it is.
         /// </summary>
         private async Task TransferRequestListDetailedPanelSaved()
         {
-            Clear();
-            await this.SaveAndProcessInternal(null, false, false);
+            var output = ViewParams.Get<TransferRequestsListSaveModel>("OutputParameter");
+            if (output == null)
+            {
+                return;
+            }
+
+            ViewParams["OutputParameter"] = output.Requests.Where(x => x.ItemId != null && OrderItems.All(i => i.IsEmptyItem || i.Model.Item?.Id != x.ItemId)).Select(x => x.ItemId!.Value).ToList();
+            await ItemListDetailedPanelSaved();
+            foreach (var requests in output.Requests.GroupBy(x => x.ItemId))
+            {
+                var existingItem = OrderItems.FirstOrDefault(x => !x.IsEmptyItem && x.Model.Item?.Id == requests.Key);
+                if (existingItem != null)
+                {
+                    UpdateExistingItemByNewRequests(existingItem, requests.ToList());
+                }
+            }
+
+            var nextAction = output.ActionsManagerNextAction;
+            if (nextAction == ActionsManagerNextAction.None)
+            {
+                return;
+            }
+
+            if (nextAction == ActionsManagerNextAction.SaveAsDraft)
+            {
+                await SaveAsDraft(null, true);
+                return;
+            }
+
+            await UpdateProcessedOrderInternal(null, true,
+                nextAction is ActionsManagerNextAction.Ship or ActionsManagerNextAction.Receive,
+                nextAction == ActionsManagerNextAction.Receive);
         }
 
         private bool ShowUnitPerCaseColumn()

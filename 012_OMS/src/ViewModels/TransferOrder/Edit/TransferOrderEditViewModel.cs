@@ -274,6 +274,8 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         public AsyncDelegateCommand<TransferOrderItemViewModel> RoundUpItemCommand => GetAsyncCommand(() => RoundUpItemCommand, RoundUpItem);
 
+        public DelegateCommand RoundUpSelectedItemCommand => GetCommand<DelegateCommand, TransferOrderItemViewModel>(() => RoundUpSelectedItemCommand, RoundUpSelectedItem);
+
         public SimpleAsyncDelegateCommand UploadFileCommand => GetAsyncCommand(() => UploadFileCommand, UploadFile);
 
         public SimpleAsyncDelegateCommand BulkCreateCommand => GetAsyncCommand(() => BulkCreateCommand, BulkCreate, CanBulkCreate);
@@ -512,6 +514,17 @@ namespace OMS.ViewModels.TransferOrder.Edit
             foreach (TransferOrderItemViewModel item in OrderItems.Where(x => x.CanChangeQty && !x.IsEmptyItem).ToList())
             {
                item.Roundup();
+            }
+        }
+
+        /// <summary>
+        /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+        /// </summary>
+        private void RoundUpSelectedItem(TransferOrderItemViewModel item)
+        {
+            if (item is { CanChangeQty: true, IsEmptyItem: false })
+            {
+                item.Roundup();
             }
         }
 

@@ -32,6 +32,7 @@ public class PurchaseOrderActionManagerInputModel : POOrderAndItemStatusInfoMode
     public PurchaseOrderMethod PoMethod { get; set; }
     public IList<long> PoRequestIds { get; set; }
     public bool ReplacementPoSplitByWarehouse { get; set; }
+    public bool GroupByCustomer { get; set; }
     public long? SellingItemId { get; set; }
     public long CustomerId { get; set; }
     public PurchaseOrderPriceType PurchaseType { get; set; }

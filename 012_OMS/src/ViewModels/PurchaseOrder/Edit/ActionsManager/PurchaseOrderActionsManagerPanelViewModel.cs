@@ -743,7 +743,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
 
     /// <summary>
     /// Creates draft purchase orders from the requests the input model in the view parameters
-    /// names: one per customer when the model names a customer, replacement items kept on their
+    /// names: one per customer when the model asks for it, replacement items kept on their
     /// own orders when asked, and without a truck type when the model has none. The created
     /// orders are given back; null when no input was handed over.
     /// </summary>
@@ -759,7 +759,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
 
         return await _purchaseOrderService.CreatePoDraftFromRequests(model.PoRequestIds.ToArray(), false,
             skipTruckType: model.TruckTypeId == null,
-            groupByCustomer: model.CustomerId != 0,
+            groupByCustomer: model.GroupByCustomer,
             combineReplacementPos: !model.ReplacementPoSplitByWarehouse);
     }
 }

@@ -44,7 +44,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Dialogs
         public decimal? Percent => _percent;
 
         [RequiredRule(Order = 0)]
-        public decimal? Amount { get => _amount; set => SetProperty(() => Amount, ref _amount, value); }
+        public decimal? Amount { get => _amount; set { if (SetProperty(() => Amount, ref _amount, value)) CalculatePercentByAmount(); } }
 
         public decimal OriginalAmount { get; set; }
 

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
 using OMS.View.Core.Controls.Dialog;
@@ -37,6 +38,18 @@ public partial class PosSalesHistoryDialog : BaseDialogContent<object>
         }
 
         if (button.CloseAfterClick)
+        {
+            DialogContainer.SetResult(DataContext);
+        }
+    }
+
+    /// <summary>
+    /// A choice made with a button that leaves the dialog open is handed back when the dialog is
+    /// closed.
+    /// </summary>
+    public override void WindowClosing(object sender, CancelEventArgs e)
+    {
+        if (DataContext is SalesHistoryViewModel { Status: not OrderItemSelectStatuses.None })
         {
             DialogContainer.SetResult(DataContext);
         }

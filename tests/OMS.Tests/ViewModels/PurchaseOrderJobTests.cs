@@ -3,7 +3,9 @@ using System.Runtime.CompilerServices;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using MireDex.Client.ViewModels;
 using Newtonsoft.Json.Linq;
 using OMS.Core.Base;
 using OMS.Core.Base.Helpers;
@@ -17,7 +19,9 @@ using OMS.Shared.Common.Helpers;
 using OMS.Tests.Remote;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
+using OMS.Validation;
 using OMS.ViewModels.PurchaseOrder.Edit.ActionsManager;
+using OMS.ViewModels.PurchaseOrder.Edit.Dialogs;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -60,6 +64,21 @@ public class PurchaseOrderJobTests : IDisposable
         var body = JObject.Parse(call.RequestBody);
         Assert.Equal(new long[] { 3, 4 }, body["Ids"]!.Select(x => (long)x));
         Assert.False((bool)body["GroupByCustomer"]!);
+    }
+
+    [Fact]
+    public void An_expense_amount_typed_alone_works_out_its_percent_of_the_order_total()
+    {
+        // The constructor's parameter types need WPF, which does not load here; the fields the setter uses are laid as the
+        // constructor lays them, with the order total the expense's calculator hands in.
+        var dialog = (PurchaseOrderExpenseAmountViewModel)RuntimeHelpers.GetUninitializedObject(typeof(PurchaseOrderExpenseAmountViewModel));
+        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new ValidationManager());
+        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new Dictionary<string, DelegateCommand>());
+        dialog.OriginalAmount = 250;
+
+        dialog.Amount = 30;
+
+        Assert.Equal(12m, dialog.Percent);
     }
 
     private sealed class Connection : ILostServerConnectionHelper

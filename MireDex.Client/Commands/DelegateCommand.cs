@@ -24,7 +24,27 @@ namespace MireDex.Client.Commands
             Parent = parent;
         }
 
-        public event EventHandler CanExecuteChanged;
+        private EventHandler _canExecuteChanged;
+
+        /// <summary>
+        /// A command with a can-execute is also re-queried through CommandManager.RequerySuggested,
+        /// so it follows inputs whose setters raise nothing.
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                _canExecuteChanged += value;
+                if (HasCanExecute)
+                    CommandManager.RequerySuggested += value;
+            }
+            remove
+            {
+                _canExecuteChanged -= value;
+                if (HasCanExecute)
+                    CommandManager.RequerySuggested -= value;
+            }
+        }
 
         public bool IsLock { get; }
 
@@ -54,7 +74,7 @@ namespace MireDex.Client.Commands
 
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            _canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual bool CanExecuteInternal(object parameter) => _canExecute?.Invoke() ?? true;

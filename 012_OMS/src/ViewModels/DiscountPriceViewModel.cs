@@ -127,7 +127,14 @@ namespace OMS.ViewModels
                 return _percent;
             }
 
-            set => SetProperty(() => Percent, ref _percent, value);
+            set
+            {
+                // The discount amount follows the typed percent of the original amount.
+                if (SetProperty(() => Percent, ref _percent, value))
+                {
+                    Amount = value == null ? null : _discountManager.ApplyDiscount(new ApplyDiscountModel { OriginalAmount = _originalAmount, Rate = value, RoundByRatePrecision = RoundByRatePrecision }).DiscountAmount;
+                }
+            }
         }
 
         [RequiredRule(Order = 0)]

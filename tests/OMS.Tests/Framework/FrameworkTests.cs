@@ -1,3 +1,6 @@
+using MireDex.Client.Commands;
+using MireDex.Client.ViewModels;
+using OMS.Tests.Views;
 using OMS.ViewModels.Core.Base;
 using Xunit;
 
@@ -21,6 +24,46 @@ namespace OMS.Tests.Framework
 
             Assert.Equal(new[] { nameof(viewModel.EnumValue), nameof(viewModel.StringValue) }, raised);
             Assert.Equal(DayOfWeek.Friday, viewModel.EnumValue);
+        }
+
+        /// <summary>
+        /// A command with a can-execute also follows CommandManager.RequerySuggested (WPF does not load here, so its IL is read),
+        /// so a button follows inputs whose setters raise nothing.
+        /// </summary>
+        [Fact]
+        public void DelegateCommand_requeries_through_the_CommandManager()
+        {
+            using var calls = new MethodCalls("MireDex.Client.dll");
+
+            var reached = calls.Reached(calls.Type("MireDex.Client.Commands.DelegateCommand"), "add_CanExecuteChanged");
+
+            Assert.Contains(("System.Windows.Input.CommandManager", "add_RequerySuggested"), reached);
+        }
+
+        /// <summary>
+        /// A command property built from an execute without a parameter and a can-execute taking the window (the sale order's
+        /// "Print tiny label") is built and takes the can-execute's parameter.
+        /// </summary>
+        [Fact]
+        public void GetCommand_takes_an_execute_without_parameter()
+        {
+            var host = new PrintHost();
+
+            host.PrintCommand.Execute(null);
+            host.PrintCommand.Execute("window");
+
+            Assert.Equal(1, host.Printed);
+        }
+
+        private sealed class PrintHost : NotificationObject
+        {
+            public int Printed { get; private set; }
+
+            public DelegateCommand PrintCommand => GetCommand(() => PrintCommand, Print, CanPrint);
+
+            private void Print() => Printed++;
+
+            private bool CanPrint(string window) => window != null;
         }
     }
 }

@@ -50,8 +50,8 @@ namespace OMS.ViewModels.Notes
 		public bool Selected
 		{
 			get { return this._selected; }
+			set { this._selected = value; RaisePropertyChanged(() => Selected); }
 		}
-		bool ISelectableItemViewModel.Selected { get => this._selected; set { this._selected = value; RaisePropertyChanged(() => Selected); } }
 
 		public void Map(TagModel tagModel)
 		{

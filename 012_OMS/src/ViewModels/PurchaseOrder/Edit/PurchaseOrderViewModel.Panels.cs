@@ -34,6 +34,11 @@ public partial class PurchaseOrderViewModel
     /// </summary>
     private void ShowAllocation()
     {
+        if (Model?.Id is null)
+        {
+            return;
+        }
+
         var itemList = OrderItems.Where(x => x.Model.Id != null).ToList();
 
         ViewParams["InputParameter"] = new LoadOrderAllocationInfoParam

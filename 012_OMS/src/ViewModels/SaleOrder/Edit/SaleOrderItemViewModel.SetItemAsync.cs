@@ -188,6 +188,40 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 await AddExpenseTemplateItemsAsync(value.AdditionalInfo.ExpenseTemplateId);
             }
 
+            // A kit becomes a group: a header takes this line's place, and the kit's lines, each
+            // with its quantity in the group, and a footer follow it.
+            var currentOrderItem = this;
+            orderItems ??= ParentViewModel.OrderItems;
+            if (!skipAddChildAssemblyItems && value.Type == ItemType.Group && this is not SaleOrderGroupItemViewModel and not SaleOrderGroupSubItemViewModel
+                && orderItems.IndexOf(this) is var indexOfItem and >= 0)
+            {
+                var groupViewModel = ParentViewModel.InitOrderGroupItem();
+                groupViewModel.Map(Model);
+                groupViewModel.IsEmptyItem = false;
+                groupViewModel.CanChange = true;
+                groupViewModel.OrderItemGroupMode = OrderItemGroupMode.ItemGroup;
+                orderItems.Remove(this);
+                orderItems.Insert(indexOfItem, groupViewModel);
+
+                foreach (var groupItem in await _itemService.LoadGroupItemsAsync(value.Id.GetValueOrDefault(), ParentViewModel.Warehouse?.Id, null))
+                {
+                    var subItemViewModel = ParentViewModel.InitOrderGroupSubItem(false);
+                    subItemViewModel.CanChange = subItemViewModel.CanDeleteItem = true;
+                    subItemViewModel.HeaderItem = groupViewModel;
+                    orderItems.Insert(++indexOfItem, subItemViewModel);
+                    groupViewModel.GroupItems.Add(subItemViewModel);
+                    await subItemViewModel.SetItemAsync(groupItem, skipDuplicates: true, skipCheckSubstituteAndRelatedItems: true);
+                    subItemViewModel.OrderedInGroup = groupItem.AdditionalInfo?.OrderedInGroup ?? 1;
+                }
+
+                var footerViewModel = ParentViewModel.InitOrderGroupFooterItem();
+                footerViewModel.HeaderItem = groupViewModel;
+                groupViewModel.FooterItem = footerViewModel;
+                orderItems.Insert(++indexOfItem, footerViewModel);
+                groupViewModel.UpdateGroupItemsQty();
+                currentOrderItem = groupViewModel;
+            }
+
             ParentViewModel.IsChanged = true;
             if (!optimizedOnFileUpload)
             {
@@ -195,7 +229,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 ParentViewModel.CalculateTotalAmount();
             }
 
-            return this;
+            // The order's substitute and related check opens its panel for the picked line.
+            if (!skipCheckSubstituteAndRelatedItems)
+            {
+                await ParentViewModel.ShowItemDetailPanelCommand.ExecuteAsync();
+            }
+
+            return currentOrderItem;
         }
     }
 }

@@ -109,11 +109,60 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		public ObservableRangeCollection<DocumentTagDto> TagSuggestions { get => _tagSuggestions; set => SetProperty(() => TagSuggestions, ref _tagSuggestions, value); }
 
-		public DocumentTagDto SelectedTag { get => _selectedTag; set => SetProperty(() => SelectedTag, ref _selectedTag, value); }
+		public DocumentTagDto SelectedTag
+		{
+			get => _selectedTag;
+			set
+			{
+				var oldTag = _selectedTag;
+				if (!SetProperty(() => SelectedTag, ref _selectedTag, value))
+				{
+					return;
+				}
+
+				if (_suppressTagAssign)
+				{
+					Model.TagId = value?.Id;
+					Model.TagName = value?.Name;
+					Model.TagColor = value?.Color;
+					RaisePropertyChanged(() => TagId);
+					RaisePropertyChanged(() => TagName);
+					RaisePropertyChanged(() => TagColor);
+					RaisePropertyChanged(() => HasTag);
+					return;
+				}
+
+				ConfirmTagSelectionViaDialog(value, oldTag).Forget();
+			}
+		}
 
 		public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions { get => _attentionNeededReasonSuggestions; set => SetProperty(() => AttentionNeededReasonSuggestions, ref _attentionNeededReasonSuggestions, value); }
 
-		public AttentionNeededReasonListItemDto SelectedAttentionNeededReason { get => _selectedAttentionNeededReason; set => SetProperty(() => SelectedAttentionNeededReason, ref _selectedAttentionNeededReason, value); }
+		public AttentionNeededReasonListItemDto SelectedAttentionNeededReason
+		{
+			get => _selectedAttentionNeededReason;
+			set
+			{
+				var old = _selectedAttentionNeededReason;
+				if (!SetProperty(() => SelectedAttentionNeededReason, ref _selectedAttentionNeededReason, value))
+					return;
+
+				if (_suppressAttentionNeededReasonAssign)
+				{
+					Model.AttentionNeededReasonId = value?.Id;
+					Model.AttentionNeededReasonName = value?.Name;
+					Model.AttentionNeededReasonDescription = value?.Description;
+					RaisePropertyChanged(() => AttentionNeededReasonId);
+					RaisePropertyChanged(() => AttentionNeededReasonName);
+					RaisePropertyChanged(() => AttentionNeededReasonDescription);
+					RaisePropertyChanged(() => HasAttentionNeededReason);
+				}
+				else
+				{
+					ConfirmAttentionNeededSelectionViaDialog(value, old).Forget();
+				}
+			}
+		}
 
 		public bool IsSorted { get => _isSorted; set => SetProperty(() => IsSorted, ref _isSorted, value); }
 

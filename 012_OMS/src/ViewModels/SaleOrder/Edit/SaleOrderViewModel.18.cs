@@ -103,8 +103,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// <summary>
         /// Adds what the additional item info panel hands back: the related items picked on its
         /// related tab and a picked related item each become a new line with the picked quantity;
-        /// a picked substitute replaces the item of the focused line. Nothing is added while the
-        /// order cannot be changed.
+        /// a picked substitute replaces the item of the focused line, which keeps its ordered
+        /// quantity. Nothing is added while the order cannot be changed.
         /// </summary>
         private async Task SubstitutedItemsPanelSave(SaleOrderAdditionalInfoOutputModel model)
         {
@@ -135,7 +135,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 {
                     if (SelectedOrderItem is { IsEmptyItem: false } selectedLine)
                     {
-                        await SetSellingItemToSaleOrderItemByItemId(model.SubstituteItem.Id.Value, selectedLine, true, model.SubstituteItem.Qty);
+                        await SetSellingItemToSaleOrderItemByItemId(model.SubstituteItem.Id.Value, selectedLine, true, selectedLine.Ordered);
                     }
                     else
                     {

@@ -128,16 +128,16 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         /// <summary>
         /// Opens the landed-cost screen with this order as its source order. The order's
-        /// landed-cost links that point at a line are passed as its targets.
+        /// landed-cost links that point at a linked-to line pass that line as a target.
         /// </summary>
         private void OpenLandedCostWindow()
         {
             var linkedToItemsDocuments = (LandedOrderLinkedToDocuments ?? new List<LandedCostOrderLinkedDocumentModel>())
-                .Where(x => x.OrderItemId.HasValue)
+                .Where(x => x.LinkedToOrderItemId.HasValue)
                 .Select(x => new NameDto
                 {
-                    Id = x.OrderItemId.Value,
-                    BusinessObjectType = x.OrderItemType
+                    Id = x.LinkedToOrderItemId.Value,
+                    BusinessObjectType = x.LinkedToOrderItemType
                 })
                 .ToList();
 

@@ -34,10 +34,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
     {
         /// <summary>
         /// Opens the additional-info panel for the chosen lines; returns without showing anything
-        /// when no line is chosen and none is focused.
+        /// on an order not yet saved, or when no line is chosen and none is focused.
         /// </summary>
         private async Task ConnectedQtyCommit()
         {
+            if (Model?.Id is null)
+            {
+                return;
+            }
+
             // Empty placeholder rows are dropped from both the full line list and the chosen list
             // sent to the panel.
             var items = OrderItems.Where(x => !x.IsEmptyItem).ToList();

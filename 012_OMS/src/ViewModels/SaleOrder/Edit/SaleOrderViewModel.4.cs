@@ -317,8 +317,20 @@ namespace OMS.ViewModels.SaleOrder.Edit
         protected void AddSearchResultFromArchiveEventHandler(object sender, AddItemFromArchiveResultEventArgs e)
             => AddSearchResultFromArchive(e.Data).Forget();
 
+        /// <summary>
+        /// An item to select in the search (a new item added from the item box) is added once, as
+        /// a new line, through the search's pick.
+        /// </summary>
         protected async Task<bool> AddSearchResultFromArchive(AddItemFromArchiveResult result)
-            => await this.AddSearchResultFromArchiveToOrder<SaleOrderViewModel, SaleOrderItemViewModel>(result);
+        {
+            if (result.SelectItemInSearch && result.Item != null)
+            {
+                SetSearchItem(result.Item);
+                return true;
+            }
+
+            return await this.AddSearchResultFromArchiveToOrder<SaleOrderViewModel, SaleOrderItemViewModel>(result);
+        }
 
         #endregion
 

@@ -656,8 +656,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         /// <summary>
-        /// The payment on the panel is saved with the order; once the save went through, the sales
-        /// receipt is printed.
+        /// The payment on the panel is saved with the order (the quote save for a not-processed
+        /// order, the processed save otherwise); once the save went through, the sales receipt is
+        /// printed.
         /// </summary>
         private async Task PaySaleOrder()
         {
@@ -667,7 +668,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
 
             // Printing runs only after the payment has been saved successfully.
-            if (!await Save(null, SaveSaleOrderNextAction.Refresh))
+            if (!(IsNotProcessed ? await _saleOrderSaveManager.QuickSaveQuote(null) : await Save(null, SaveSaleOrderNextAction.Refresh)))
             {
                 return;
             }

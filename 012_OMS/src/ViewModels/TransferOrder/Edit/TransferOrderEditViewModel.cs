@@ -254,7 +254,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
         #region Commands
         public DelegateCommand DeleteCommand => GetCommand(() => DeleteCommand, Delete);
 
-        public DelegateCommand CloseOrderCommand => GetCommand(() => CloseOrderCommand, CloseOrder);
+        public AsyncDelegateCommand<BaseChildControl> CloseOrderCommand => GetAsyncCommand(() => CloseOrderCommand, (BaseChildControl window) => CloseOrder(window));
 
         public DelegateCommand DeleteItemCommand => GetCommand(() => DeleteItemCommand, DeleteOrderItem, CanDeleteItem);
 

@@ -609,7 +609,8 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 return false;
             }
 
-            if (ForceOpenComparison(window, viewModel, settings))
+            // The comparison is forced only where the save processes the order.
+            if ((viewModel.IsNotProcessed || viewModel.Model.Id == null) && ForceOpenComparison(window, viewModel, settings))
             {
                 return false;
             }

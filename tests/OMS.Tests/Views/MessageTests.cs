@@ -182,7 +182,6 @@ public class MessageTests
         ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends TransferOrderDetail_OnShowItemReceipt"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransferOrder.Edit.TransferOrderEditViewModel sends TransferOrderLoaded"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.TransferOrder.List.TransferOrderListViewModel sends UnConfirmedMessageDialog"] = "the first commit sends it here, and no screen of this program waits for it",
-        ["OMS.ViewModels.UserTask.List.UserTaskGroupViewModel sends EntityModified"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.Vendor.List.VendorTransactionsListViewModel registers VendorTransactionsChanged"] = "the first commit waits for it here, and no code of this program sends it",
         ["OMS.ViewModels.VendorCredit.Edit.VendorCreditViewModel sends ShowActiveAttentionChanged"] = "the first commit sends it here, and no screen of this program waits for it",
         ["OMS.ViewModels.VendorCredit.VendorCreditListViewModel registers LabelAddedFromLabelSelectorEditorControl"] = "the first commit waits for it here, and no code of this program sends it",

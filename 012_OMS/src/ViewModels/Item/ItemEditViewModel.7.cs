@@ -68,7 +68,7 @@ namespace OMS.ViewModels.Item
             }
         }
 
-        public WarehouseDto Warehouse { get => _warehouse; set => SetProperty(() => Warehouse, ref _warehouse, value); }
+        public WarehouseDto Warehouse { get => _warehouse; set { SetProperty(() => Warehouse, ref _warehouse, value); ItemPriceLevelsView?.Refresh(); } }
         public bool ShowPriceWarehouses { get => _showPriceWarehouses; set => SetProperty(() => ShowPriceWarehouses, ref _showPriceWarehouses, value); }
 
         public ObservableRangeCollection<WarehouseDto> PriceWarehouses

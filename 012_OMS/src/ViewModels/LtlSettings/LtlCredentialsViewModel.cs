@@ -119,10 +119,20 @@ public abstract partial class LtlCredentialsViewModel<T> : BaseLtlViewModel<T> w
     }
 
     /// <summary>
-    /// Clears the carrier's stored token for this row's warehouse on the server.
+    /// Clears the carrier's stored token for this row's warehouse on the server; a refusal is
+    /// shown, and on success the row no longer holds a token.
     /// </summary>
     private async Task CleanToken()
     {
-        await _authCodeCallbackService.CleanToken(Model.WarehouseId, Carrier);
+        if (!await _authCodeCallbackService.CleanToken(Model.WarehouseId, Carrier))
+        {
+            _messageDialog.Show(OMS.Resources.Dictionary.m_SomethingWentWrong);
+            return;
+        }
+
+        if (Model is OMS.Models.Shared.LtlSettings.UPS.UPSCredentialsDto ups)
+        {
+            ups.TokenIsSet = false;
+        }
     }
 }

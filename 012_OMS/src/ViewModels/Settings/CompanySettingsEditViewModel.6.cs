@@ -505,7 +505,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     }
 
     /// <summary>
-    /// Copies the notification, user-task and outgoing-email rows and the times into Model, saves the changed
+    /// Copies the notification, user-task, outgoing-email, tag notification and rule rows and the times into Model, saves the changed
     /// price levels and then the settings themselves. False when a step is rejected.
     /// </summary>
     private async Task<bool> SaveInternal() {
@@ -514,6 +514,11 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             MapSaveModelNotifications();
             MapSaveModelUserTaskNotifications();
             ApplyOutgoingEmailSettings();
+            ApplyTagNotificationSettings();
+            Model.ShippingSettings = ShippingSettings.Select(x => x.Model).ToList();
+            Model.StoreAllocateSettings = StoreAllocateSettings.Select(x => x.Model).ToList();
+            Model.OrderPaymentTermRules = OrderPaymentTermRules.Select(x => x.Model).ToList();
+            Model.PresetTimes = PresetTimes.Select(x => x.Model).ToList();
             MapSaveModelTimes();
             if (!await SavePriceLevels()) {
                 return false;

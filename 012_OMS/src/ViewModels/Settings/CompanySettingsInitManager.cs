@@ -280,6 +280,9 @@ public class CompanySettingsInitManager : BaseViewModelManager<CompanySettingsEd
 		await viewModel.InitializeInternalNotifications();
 
 		await viewModel.InitializeInternalUserTaskNotifications();
+		viewModel.InitializeOutgoingEmailSettings();
+		await viewModel.LoadTagNotificationSettings();
+		await viewModel.LoadPriceLevels();
 
 		InitializeReturnTerms(viewModel);
 		InitMobileSaleOrderPartialAllocationTypes(viewModel);

@@ -320,18 +320,23 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 		saleOrderNotificationSettings.WarehouseId = id;
 		await this._warehouseService.SaveSaleOrderNotificationSettingsAsync(saleOrderNotificationSettings);
 
+		ItemReceiptNotificationSettings.ApplyNotificationSenderSettings();
 		var itemReceiptNotificationSettings = ItemReceiptNotificationSettings.Model;
 		itemReceiptNotificationSettings.WarehouseId = id;
 		await this._warehouseService.SaveItemReceiptNotificationSettingsAsync(itemReceiptNotificationSettings);
 
+		PickOrderNotificationSettings.ApplyWorkflowSettings();
 		var pickOrderNotificationSettings = PickOrderNotificationSettings.Model;
 		pickOrderNotificationSettings.WarehouseId = id;
 		await this._warehouseService.SavePickOrderNotificationSettingsAsync(pickOrderNotificationSettings);
 
+		ShipOrderNotificationSettings.ApplyNotificationSenderSettings();
 		var shipOrderNotificationSettings = ShipOrderNotificationSettings.Model;
 		shipOrderNotificationSettings.WarehouseId = id;
+		shipOrderNotificationSettings.ShippedOrdersSendActiveHours = ShipOrderNotificationSettings.GetShipOrderEmailActiveHours();
 		await this._warehouseService.SaveShipOrderNotificationSettingsAsync(shipOrderNotificationSettings);
 
+		PaymentNotificationSettings.ApplyNotificationSenderSettings();
 		var paymentNotificationSettings = PaymentNotificationSettings.Model;
 		paymentNotificationSettings.WarehouseId = id;
 		await this._warehouseService.SavePaymentNotificationSettingsAsync(paymentNotificationSettings);

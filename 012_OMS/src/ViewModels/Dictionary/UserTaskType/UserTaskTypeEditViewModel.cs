@@ -107,9 +107,10 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
 
         private async void Delete(BaseChildControl window)
         {
-            // CanDelete guarantees a saved Id; the window is closed only when the server reports success.
+            // CanDelete guarantees a saved Id; the list is told and the window is closed only when the server reports success.
             if (await _userTaskTypeService.Delete(Model.Id!.Value))
             {
+                Messenger.Send(EventMessageTypes.EntityAddOrEdited, true);
                 NavigationManager.CloseWindow(window);
             }
         }

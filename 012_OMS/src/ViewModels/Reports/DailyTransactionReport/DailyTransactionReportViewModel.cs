@@ -845,9 +845,12 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
                     SyncType = syncType
                 });
 
-                // Rows are marked as synced only after the save call returns. If the save throws,
-                // no row is marked.
-                await _dailyTransactionService.BulkSave(model.ToList());
+                // Rows are marked as synced only when the save succeeds. If the save fails or
+                // throws, no row is marked.
+                if (!await _dailyTransactionService.BulkSave(model.ToList()))
+                {
+                    return;
+                }
 
                 foreach (var item in checkedPairs)
                 {

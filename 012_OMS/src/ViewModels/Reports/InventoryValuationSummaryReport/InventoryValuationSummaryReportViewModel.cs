@@ -309,7 +309,7 @@ namespace OMS.ViewModels.Reports.InventoryValuationSummaryReport
         /// <summary>
         /// Compute and show the QB-reconciliation CALC columns per row (Intuit asset formula mapped onto OMS terms)
         /// </summary>
-        public bool ShowQbReconciliation { get => _showQbReconciliation; set { _showQbReconciliation = value; RaisePropertyChanged(nameof(ShowQbReconciliation)); } }
+        public bool ShowQbReconciliation { get => _showQbReconciliation; set { _showQbReconciliation = value; RaisePropertyChanged(nameof(ShowQbReconciliation)); RaisePropertyChanged(nameof(ShowReconciliationBridge)); } }
 
         /// <summary>
         /// Reconciliation drill panel visibility. Doesn't touch OMS data or queries.

@@ -50,8 +50,8 @@ public class ReportCheckerItemViewModel : EditViewModel, ISelectableItemViewMode
         set => _parentViewModel = new WeakReferenceEx<ReportCheckerTabViewModel>(value);
     }
     public bool Selected => _selected;
-    public bool IsCompared { get => _isCompared; set => _isCompared = value; }
-    public bool IsGood { get => _isGood; set => _isGood = value; }
+    public bool IsCompared { get => _isCompared; set { _isCompared = value; RaisePropertyChanged(() => IsCompared); } }
+    public bool IsGood { get => _isGood; set { _isGood = value; RaisePropertyChanged(() => IsGood); } }
 
     public string ActualReportName { get; set; }
     public ReportCheckerTypes ReportType { get; set; }

@@ -225,7 +225,7 @@ public partial class ReportCheckerViewModel : EditViewModel
     /// <summary>
     /// The result is matched to an item by the actual report type. It is dropped if the tab has
     /// changed or the type is not in the tab. A report is good unless at least one field is
-    /// Incompatible, a different rule from the day-by-day rows.
+    /// NotEqual, a different rule from the day-by-day rows.
     /// </summary>
     private void MapReport(ReportCheckerComparisonResponseDto src)
     {

@@ -1076,14 +1076,15 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
     }
 
     /// <summary>
-    /// Opens the bill quick view of a selected bill row; other rows have no bill to show.
+    /// Opens the quick view of the bill that the selected row's commission was billed on; rows
+    /// without one have no bill to show.
     /// </summary>
     private void ShowBillQuickView()
     {
-        if (SelectedModel?.Id == null || SelectedModel.OrderType != BusinessObjectType.Bill)
+        if (SelectedModel?.BillId == null)
             return;
 
-        BillQuickViewDetailedPanel.Show(SelectedModel.Id);
+        BillQuickViewDetailedPanel.Show(SelectedModel.BillId);
     }
 
     /// <summary>

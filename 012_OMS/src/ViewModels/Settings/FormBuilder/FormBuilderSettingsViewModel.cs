@@ -457,10 +457,43 @@ public class
     }
 
     /// <summary>
-    /// Stores the settings on the server, as the form builder settings manager does.
+    /// Takes each tab's model, then stores the settings on the server.
     /// </summary>
     protected override Task<bool> SaveModelAsync(BaseChildControl window)
     {
+        Model.Item = Item.GetModel();
+        Model.ItemList = ItemList.GetModel();
+        Model.ItemEdit = ItemEdit.GetModel();
+        Model.ItemUpload = ItemUpload.GetModel();
+        Model.SaleOrder = SaleOrder.GetModel();
+        Model.SaleOrderCost = SaleOrderCost.GetModel();
+        Model.SaleOrderPackingSlipPaymentTermPdf = SaleOrderPackingSlipPaymentTermPdf.GetModel();
+        Model.PointOfSale = PointOfSale.GetModel();
+        Model.ShipOrder = ShipOrder.GetModel();
+        Model.ShippingSchedule = ShippingSchedule.GetModel();
+        Model.PurchaseOrder = PurchaseOrder.GetModel();
+        Model.ItemReceipt = ItemReceipt.GetModel();
+        Model.AssemblyOrder = AssemblyOrder.GetModel();
+        Model.ItemReceiptScan = ItemReceiptScan.GetModel();
+        Model.ManagePalletLot = ManageLotPallet.GetModel();
+        Model.PickOrder = PickOrder.GetModel();
+        Model.Invoice = Invoice.GetModel();
+        Model.InvoiceCost = InvoiceCost.GetModel();
+        Model.PaymentLinkInvoiceQuickView = PaymentLinkInvoiceQuickView.GetModel();
+        Model.CustomerCredit = CustomerCredit.GetModel();
+        Model.WorkOrder = WorkOrder.GetModel();
+        Model.Labels = Labels.GetModel();
+        Model.PalletLabel = PalletLabel.GetModel();
+        Model.EcommerceShipOrderLabel = EcommerceShipOrderLabel.GetModel();
+        Model.GenericLabel = GenericLabel.GetModel();
+        Model.InventoryOverview = InventoryOverview.GetModel();
+        Model.InventoryAdjustment = InventoryAdjustment.GetModel();
+        Model.LeadEdit = LeadEdit.GetModel();
+        Model.LeadList = LeadList.GetModel();
+        Model.BillPaymentEdit = BillPaymentEdit.GetModel();
+        Model.SendEmail = SendEmail.GetModel();
+        Model.DocumentTags = DocumentTags.GetModel();
+        Model.LocationTags = LocationTags.GetModel();
         return _settingsService.SaveFormBuilderSettings(Model);
     }
 

@@ -532,6 +532,8 @@ namespace OMS.ViewModels.UserTask.List
                 RefreshEventData, this);
             Messenger.Register<bool>(Utils.Helpers.Messenger.EventMessageTypes.ReloadCollectionAndSetFocus,
                 RefreshEventData, this);
+            Messenger.Register<bool>(Utils.Helpers.Messenger.EventMessageTypes.EntityModified,
+                RefreshEventData, this);
 
             // Take = int.MaxValue loads every user in one call, so the assignee picker is not
             // paged.

@@ -299,9 +299,9 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
                 else
                 {
                     // A store that already has a tab switches to that tab instead of creating a
-                    // second one.
+                    // second one; the tab already chosen (whose load sets this store) is left as it is.
                     var warehouseTab = TabWarehouses.First(x => (x.Id.HasValue && dto.Id == x.Id) || (x.Default && dto.IsDefault));
-                    if(warehouseTab!=null)
+                    if(warehouseTab!=null && warehouseTab!=TabSelectedWarehouse)
                     {
                         await SetWarehouseTab(warehouseTab);
                     }

@@ -369,6 +369,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                 case BusinessObjectType.ProductOrConsumableReturn:
                 case BusinessObjectType.RepairOrder:
                 case BusinessObjectType.OperationOrder:
+                case BusinessObjectType.CRMInventoryOffer:
                     var salesOrderContacts = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
                     {
                         CustomerId = SelectedOwner.Id.Value,

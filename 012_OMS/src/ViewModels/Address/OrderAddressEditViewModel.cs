@@ -837,6 +837,7 @@ namespace OMS.ViewModels.Address
 
         private void AddZone(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowZoneEditDialog();

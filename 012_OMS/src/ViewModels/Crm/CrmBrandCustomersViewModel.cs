@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Filter;
@@ -119,7 +120,15 @@ namespace OMS.ViewModels.Crm
         public BrandCustomerPoHistoryListDetailedPanelViewModel BrandCustomerPoHistoryViewModel { get; private set; }
         public bool SelectAll => _selectAll;
         public ObservableCollection<NameDto> SelectedSalesReps => _selectedSalesReps;
-        public IList<long> BrandIds { get => _brandIds; set => SetProperty(() => BrandIds, ref _brandIds, value); }
+        public IList<long> BrandIds
+        {
+            get => _brandIds;
+            set
+            {
+                if (SetProperty(() => BrandIds, ref _brandIds, value))
+                    RefreshData().Forget();
+            }
+        }
         
         /// <summary>
         /// Uses the same one-brand rule as CanGetInfo, so the extra panel appears exactly when

@@ -955,9 +955,9 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
     /// <summary>
     /// Disabled while a mass selection is resolving, because the selection count and ids are not
-    /// final yet.
+    /// final yet, and in catalog mode, which has no parent window to show the offer panel.
     /// </summary>
-    private bool CanShowCreateOfferPanel() => !IsResolvingFullSelection && SelectedItemsCount > 0;
+    private bool CanShowCreateOfferPanel() => !IsCatalogMode && !IsResolvingFullSelection && SelectedItemsCount > 0;
 
     private async Task ShowCreateOfferPanel()
     {

@@ -192,6 +192,7 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
 
         if (MultiRecipientEmailPanelViewModel != null)
         {
+            MultiRecipientEmailPanelViewModel.Saved -= MultiRecipientEmailPanelViewModel_Saved;
             MultiRecipientEmailPanelViewModel.Destroy();
             MultiRecipientEmailPanelViewModel = null;
         }
@@ -204,6 +205,7 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         // Registered with this as owner, so any offer update sent through the messenger reloads
         // the opportunities offer list.
         Messenger.Register<CRMInventoryOfferDto>(EventMessageTypes.InventoryOfferUpdated, InventoryOfferUpdated, this);
+        MultiRecipientEmailPanelViewModel.Saved += MultiRecipientEmailPanelViewModel_Saved;
     }
     #endregion
 
@@ -218,6 +220,14 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         // Null-conditional because the tab or its offer list may already be gone when a late
         // message arrives.
         OpportunitiesTabViewModel?.OpportunityOffersViewModel?.RefreshData();
+    }
+
+    /// <summary>
+    /// After a price sheet is e-mailed, the offer's customer rows reload so they show the sent state.
+    /// </summary>
+    private void MultiRecipientEmailPanelViewModel_Saved(object sender, System.EventArgs e)
+    {
+        OffersTabViewModel?.CustomersViewModel?.RefreshData();
     }
 
     #endregion

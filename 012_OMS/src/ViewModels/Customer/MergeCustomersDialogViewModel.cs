@@ -46,7 +46,16 @@ namespace OMS.ViewModels.Customer
             set => _parent = new WeakReferenceEx<MergeCustomersDialogViewModel>(value);
         }
 
-        public bool IsMain => _isMain;
+        public bool IsMain
+        {
+            get => _isMain;
+            set
+            {
+                SetIsMain(value);
+                if (value)
+                    ParentViewModel?.SetMainFromRow(this);
+            }
+        }
 
         /// <summary>
         /// The flag only changes when this is called. The dialog clears the other rows, while the
@@ -92,11 +101,7 @@ namespace OMS.ViewModels.Customer
         public long? MainCustomerId
         {
             get => _mainCustomerId;
-            private set
-            {
-                _mainCustomerId = value;
-                RaisePropertyChanged(() => MainCustomerId);
-            }
+            private set => SetProperty(() => MainCustomerId, ref _mainCustomerId, value);
         }
 
         public string ValidationMessage

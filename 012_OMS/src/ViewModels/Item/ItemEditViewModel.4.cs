@@ -488,6 +488,7 @@ namespace OMS.ViewModels.Item
 
         private void AddNewCategory(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var item = _navigationExplorer.ShowCategoryEditDialog().GetOutputResult<CategoryDto>();
             if (item != null)
@@ -498,6 +499,7 @@ namespace OMS.ViewModels.Item
 
         private void AddNewBrand(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var brand = _navigationExplorer.ShowBrandEditDialog().GetOutputResult<BrandDto>();
             if (brand != null)

@@ -1181,6 +1181,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
 
     private void AddNewBrand(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         var newItemClass = _navigationExplorer.ShowBrandEditDialog().GetOutputResult<BrandDto>();
         if (newItemClass is not null)
@@ -1191,6 +1192,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
 
     private void AddNewCategory(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         var newItemClass = _navigationExplorer.ShowCategoryEditDialog().GetOutputResult<CategoryDto>();
         if (newItemClass is not null)

@@ -974,6 +974,7 @@ namespace OMS.ViewModels.Vendor
         /// </summary>
         private void AddBillingAddressZone(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             DialogResult result = _navigationExplorer.ShowZoneEditDialog();

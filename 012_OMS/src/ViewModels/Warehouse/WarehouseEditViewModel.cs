@@ -541,6 +541,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	/// </summary>
 	private void AddZone(string name)
 	{
+		ViewParams["Id"] = null;
 		ViewParams["AddNewSearch"] = name;
 		var dto = _navigationExplorer.ShowZoneEditDialog();
 		// A null result means the dialog was closed without a decision. False means it was

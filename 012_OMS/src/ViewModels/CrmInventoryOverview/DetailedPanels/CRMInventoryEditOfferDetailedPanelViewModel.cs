@@ -320,6 +320,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 // The customer list opens filtered by the offer's customer name; the sales order is
                 // started from the customer chosen there.
                 ViewParams["OpenCustomerListName"] = CustomerName;
+                ViewParams["OrderItemIds"] = requestedItems;
                 _navigationExplorer.ShowCustomerList();
             }
 

@@ -74,7 +74,20 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
 
     public ColumnSelectorViewModel ColumnSelector { get => _columnSelector; set => SetProperty(() => ColumnSelector, ref _columnSelector, value); }
 
-    public bool SelectAll { get => _selectAll; set => SetProperty(() => SelectAll, ref _selectAll, value); }
+    public bool SelectAll
+    {
+        get => _selectAll;
+        set
+        {
+            if (SetProperty(() => SelectAll, ref _selectAll, value))
+            {
+                foreach (var item in Items)
+                {
+                    item.SelectInternal(value);
+                }
+            }
+        }
+    }
 
     public ObservableCollection<ExportEmailConfiguratorItemViewModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 

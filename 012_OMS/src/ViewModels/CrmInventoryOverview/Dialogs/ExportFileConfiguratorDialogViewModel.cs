@@ -73,7 +73,20 @@ public class ExportFileConfiguratorDialogViewModel : BaseViewModel, ISelectableP
         }
     }
 
-    public bool SelectAll { get => _selectAll; set => SetProperty(() => SelectAll, ref _selectAll, value); }
+    public bool SelectAll
+    {
+        get => _selectAll;
+        set
+        {
+            if (SetProperty(() => SelectAll, ref _selectAll, value))
+            {
+                foreach (var item in Items)
+                {
+                    item.SelectInternal(value);
+                }
+            }
+        }
+    }
 
     public ObservableCollection<ExportFileConfiguratorItemViewModel> Items
     {

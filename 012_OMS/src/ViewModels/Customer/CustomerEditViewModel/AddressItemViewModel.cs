@@ -168,7 +168,15 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                 : base.Validate();
 
         public ContactCardSelectionViewModel ContactCardSelection { get; private set; }
-        public ContactCardItemViewModel SelectedContactCard { get => _selectedContactCard; set => SetProperty(() => SelectedContactCard, ref _selectedContactCard, value); }
+        public ContactCardItemViewModel SelectedContactCard
+        {
+            get => _selectedContactCard;
+            set
+            {
+                if (SetProperty(() => SelectedContactCard, ref _selectedContactCard, value))
+                    UpdateContactCardData(value);
+            }
+        }
         public IList<ContactCardItemViewModel> ContactCards { get => _contactCards; set => _contactCards = value; }
         public NameDto Zone { get => Model?.Zone; set => SetProperty(() => Zone, () => Model.Zone, Model, value); }
 
@@ -349,6 +357,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         {
             // Passes the typed text to the zone dialog through ViewParams, so the new zone can
             // start from the search string.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             DialogResult result = _navigationExplorer.ShowZoneEditDialog();

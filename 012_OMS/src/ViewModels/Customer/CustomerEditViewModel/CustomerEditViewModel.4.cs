@@ -436,7 +436,17 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         // Force All
 
-        public CarrierDto ForceAllCarrier => _forceAllCarrier;
+        public CarrierDto ForceAllCarrier
+        {
+            get => _forceAllCarrier;
+            set
+            {
+                _forceAllCarrier = value;
+                RaisePropertyChanged(() => ForceAllCarrier);
+                RaisePropertyChanged(() => IsForceAllActive);
+                RaisePropertyChanged(() => AreMappingsEnabled);
+            }
+        }
         /// <summary>
         /// Force All counts as active whenever a carrier with an Id is set, and while it is active
         /// the per-carrier mappings are disabled.

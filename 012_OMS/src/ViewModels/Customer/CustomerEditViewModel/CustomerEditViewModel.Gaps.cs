@@ -176,6 +176,12 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                 await ResolveChildPriceConflicts(result.PriceConflicts);
             }
 
+            // Files attached before the customer had an id were queued; they are stored under its id now.
+            if (AttachFilesList != null && result.Customer?.Id != null)
+            {
+                await AttachFilesList.UploadAttachedQueue(result.Customer.Id.Value);
+            }
+
             // The customer list reloads its rows on this message.
             Messenger.Send(EventMessageTypes.CustomerModified, result.Customer);
 

@@ -416,6 +416,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
         {
             // The typed text is passed through the view params so the dialog opens with the new
             // name filled in.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var result = _navigationExplorer.ShowZoneEditDialog();
             if (result.Result.HasValue && result.Result.Value)

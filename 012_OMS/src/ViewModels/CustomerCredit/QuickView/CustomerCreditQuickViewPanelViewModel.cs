@@ -254,6 +254,7 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
         {
             // The typed search text is passed through ViewParams so the zone dialog can prefill
             // the new zone's name.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             DialogResult result = _navigationExplorer.ShowZoneEditDialog();
             if (result.Result != null && result.Result.Value)

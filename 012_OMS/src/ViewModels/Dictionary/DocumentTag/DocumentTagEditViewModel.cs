@@ -295,7 +295,15 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public bool AllowNextStep
         {
             get { return _allowNextStep; }
-            set { _allowNextStep = value; RaisePropertyChanged(() => AllowNextStep); }
+            set
+            {
+                _allowNextStep = value;
+                if (value && NextStepMode == NextStepMode.No)
+                {
+                    NextStepMode = NextStepMode.Optional;
+                }
+                RaisePropertyChanged(() => AllowNextStep);
+            }
         }
 
         public NextStepMode NextStepMode

@@ -40,7 +40,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
     protected AssignDocumentTagDialogInputModel InputModel { get; set; }
 
     private List<AssignTagRowModel> _availableTags;
-    public List<AssignTagRowModel> AvailableTags { get => _availableTags; set => SetProperty(() => AvailableTags, ref _availableTags, value); }
+    public List<AssignTagRowModel> AvailableTags { get => _availableTags; set { if (SetProperty(() => AvailableTags, ref _availableTags, value)) RaisePropertyChanged(() => FilteredTags); } }
 
     private AssignTagRowModel _selectedTag;
 
@@ -90,7 +90,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
 
     private string _searchTerm;
 
-    public string SearchTerm { get => _searchTerm; set => SetProperty(() => SearchTerm, ref _searchTerm, value); }
+    public string SearchTerm { get => _searchTerm; set { if (SetProperty(() => SearchTerm, ref _searchTerm, value)) RaisePropertyChanged(() => FilteredTags); } }
 
     /// <summary>
     /// Matching is a case-insensitive substring test on the name, and a null name counts as empty.

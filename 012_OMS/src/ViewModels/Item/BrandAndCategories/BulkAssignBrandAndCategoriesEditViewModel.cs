@@ -429,6 +429,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
 
             // The text the user typed is passed through shared ViewParams so the edit dialog can
             // prefill it; the key must match the one the dialog reads.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var brand = _navigationExplorer.ShowBrandEditDialog().GetOutputResult<BrandDto>();
             if (brand != null)
@@ -445,6 +446,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
         {
             Wait(true);
 
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var category = _navigationExplorer.ShowCategoryEditDialog().GetOutputResult<OMS.Models.Shared.Dictionaries.Category.CategoryDto>();
             if (category != null)

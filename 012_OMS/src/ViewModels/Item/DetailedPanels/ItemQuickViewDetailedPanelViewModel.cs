@@ -1030,6 +1030,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     private void AddNewBrand(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         
         var outputResult = _navigationExplorer.ShowBrandEditDialog().GetOutputResult<BrandDto>();
@@ -1042,6 +1043,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     private void AddNewCategory(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         var outputResult = _navigationExplorer.ShowCategoryEditDialog().GetOutputResult<CategoryDto>();
         

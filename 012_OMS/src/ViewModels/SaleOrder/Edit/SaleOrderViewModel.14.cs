@@ -340,6 +340,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             if (ViewParams.HasValue<IList<InitSaleOrderItemParamModel>>("OrderItemIds"))
             {
                 RequestedItems = ViewParams.Get<IList<InitSaleOrderItemParamModel>>("OrderItemIds");
+                ViewParams.RemoveParams("OrderItemIds", "InputParameter");
             }
 
             if (ViewParams.HasValue<long?[]>("Ids"))

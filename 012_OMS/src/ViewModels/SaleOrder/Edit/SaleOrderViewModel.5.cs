@@ -352,6 +352,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private void AddZone(string name)
         {
             // The typed search text is passed to the dialog so it can prefill the new zone.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowZoneEditDialog();

@@ -821,6 +821,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         /// </summary>
         private void AddZone(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var zone = _navigationExplorer.ShowZoneEditDialog();
 

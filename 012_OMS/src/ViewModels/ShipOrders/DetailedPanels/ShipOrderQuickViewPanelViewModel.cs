@@ -1211,6 +1211,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
         /// </summary>
         private void AddZone(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var dialog = _navigationExplorer.ShowZoneEditDialog();
             if (dialog.Result == null || !dialog.Result.Value)

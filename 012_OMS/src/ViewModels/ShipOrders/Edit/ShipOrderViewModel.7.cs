@@ -455,6 +455,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
         private void AddZone(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams[nameof(ZoneEditWindowInputParameter.AddNewSearch)] = name;
             var result = _navigationExplorer.ShowZoneEditDialog();
 

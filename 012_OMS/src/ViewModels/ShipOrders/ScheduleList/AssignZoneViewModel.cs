@@ -127,6 +127,7 @@ public class AssignZoneViewModel : BaseViewModel
     /// </summary>
     private void AddZone(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         var addResult = _navigationExplorer.ShowZoneEditDialog();
 

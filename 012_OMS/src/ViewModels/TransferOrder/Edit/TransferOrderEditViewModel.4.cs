@@ -69,6 +69,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
         {
             // The typed search text is handed to the zone dialog through ViewParams, so a new zone
             // can start from what the user typed.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var dialogResult = _navigationExplorer.ShowZoneEditDialog();

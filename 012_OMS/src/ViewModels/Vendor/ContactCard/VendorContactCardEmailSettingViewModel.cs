@@ -46,7 +46,19 @@ public class VendorContactCardEmailSettingViewModel : EditViewModel<VendorContac
 		set { _parentViewModel = new(value); }
 	}
 
-	public VendorContactCardItemViewModel SelectedCard { get => _selectedCard; set => SetProperty(ref _selectedCard, value); }
+	public VendorContactCardItemViewModel SelectedCard
+	{
+		get => _selectedCard;
+		set
+		{
+			if (SetProperty(ref _selectedCard, value))
+			{
+				Model.VendorContactCardIdForSave = value?.IdForSave ?? default;
+				Model.VendorContactCardId = value?.Model.Id;
+				ParentViewModel?.ParentViewModel?.CheckValidationStatus();
+			}
+		}
+	}
 
 	/// <summary>
 	/// Both email and mobile must be present before the user may switch between email and text.

@@ -152,7 +152,9 @@ namespace OMS.ViewModels.Vendor.ContactCard
             // up later changes.
             _supportAvailableOrder = (await _companySettingsProvider.Get()).SupportAvailableOrder;
 
-            var cards = await _vendorService.GetContactCards(ParentViewModel.VendorEdit.Id.Value);
+            var cards = ParentViewModel.VendorEdit.Id == null
+                ? new List<VendorContactCardModel>()
+                : await _vendorService.GetContactCards(ParentViewModel.VendorEdit.Id.Value);
 
             foreach (var item in cards)
             {
@@ -168,9 +170,13 @@ namespace OMS.ViewModels.Vendor.ContactCard
 
             // Groups load after the cards, so group initialization can refer to cards already in
             // the list.
-            var groups = await _vendorService.LoadContactGroups(ParentViewModel.VendorEdit.Id.Value);
+            var groups = ParentViewModel.VendorEdit.Id == null
+                ? null
+                : await _vendorService.LoadContactGroups(ParentViewModel.VendorEdit.Id.Value);
 
             await InitContactGroups(groups);
+
+            await InitEmailSettings();
 
             return result;
         }

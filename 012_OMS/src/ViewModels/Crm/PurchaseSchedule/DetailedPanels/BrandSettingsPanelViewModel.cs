@@ -93,6 +93,7 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 	{
 		// If the server rejects the update, the method stops before anything changes in the parent
 		// or the base save runs.
+		RecalculateNextCutOfDate();
 		var isValid = await _brandService.SaveSettings(Model);
 		if (!isValid)
 			return;

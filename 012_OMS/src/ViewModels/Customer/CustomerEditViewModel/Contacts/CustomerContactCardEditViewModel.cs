@@ -75,7 +75,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
         public long? CustomerId { get => _customerId; set => _customerId = value; }
 
         public ObservableCollection<CustomerContactGroupModel> Groups { get => _groups; set => _groups = value; }
-        public ObservableCollection<CustomerContactGroupModel> SelectedGroups { get => _selectedGroups; set => _selectedGroups = value; }
+        public ObservableCollection<CustomerContactGroupModel> SelectedGroups { get => _selectedGroups; set => SetProperty(ref _selectedGroups, value); }
 
         [RequiredRule(Order = 0)]
         [StringLengthRule(100, Order = 0)]

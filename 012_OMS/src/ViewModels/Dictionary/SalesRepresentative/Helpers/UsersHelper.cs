@@ -17,6 +17,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         public static Task<UserModel> CreateNewUser(string name)
         {
             var viewParams = IocContainerProvider.Instance.Resolve<ViewParams>();
+            viewParams["Id"] = null;
             viewParams["AddNewSearch"] = name;
 
             var navigationExplorer = IocContainerProvider.Instance.Resolve<NavigationExplorer>();

@@ -18,6 +18,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         public static Task<VendorListDto> CreateNewVendor(string vendorName)
         {
             var viewParams = IocContainerProvider.Instance.Resolve<ViewParams>();
+            viewParams["Id"] = null;
             viewParams["AddNewSearch"] = vendorName;
 
             var navigationExplorer = IocContainerProvider.Instance.Resolve<NavigationExplorer>();

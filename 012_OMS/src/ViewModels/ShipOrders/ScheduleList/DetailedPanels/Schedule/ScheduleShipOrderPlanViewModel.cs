@@ -214,6 +214,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
 		/// </summary>
 		private void AddZone(string name)
 		{
+			ViewParams["Id"] = null;
 			ViewParams["AddNewSearch"] = name;
 			DialogResult result = _navigationExplorer.ShowZoneEditDialog();
 			if (result.Result == true)

@@ -1,0 +1,129 @@
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using MireDex.Client.Commands;
+using MireDex.Client.ViewModels;
+using OMS.Domain.Models.Bill;
+using OMS.Domain.Models.Vendor.ContactCard;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Shared.Common.Enums;
+using OMS.Utils;
+using OMS.Validation;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.CrmInventoryOverview.Dialogs;
+using OMS.ViewModels.Customer;
+using OMS.ViewModels.Customer.Models;
+using OMS.ViewModels.Dictionary.DocumentTag;
+using OMS.ViewModels.DocumentTags.Dialogs;
+using OMS.ViewModels.Vendor.ContactCard;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// Customer, vendor and CRM jobs whose inputs reach what the screen stores or shows: the merge's main record, a vendor
+/// e-mail setting's contact, the export's "Select all", the document tag's "Allow next step" and the assign tag
+/// dialog's search. The constructors' parameter types need WPF, which does not load here; each view model's fields that
+/// the path uses are laid as the constructor and the start lay them.
+/// </summary>
+public class CustomerVendorJobTests
+{
+    [Fact]
+    public void Merge_ChoosingARowAsMainMakesItTheMergesMainAndClearsTheOther()
+    {
+        var dialog = Lay<MergeCustomersDialogViewModel>();
+        var first = Row(dialog, 11);
+        var second = Row(dialog, 12);
+        typeof(MergeCustomersDialogViewModel).GetField("_rows", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(dialog, new ObservableRangeCollection<MergeCustomerRowViewModel>(new[] { first, second }));
+
+        first.IsMain = true;
+        second.IsMain = true;
+
+        Assert.Equal(12, dialog.MainCustomerId);
+        Assert.False(first.IsMain);
+        Assert.True(second.IsMain);
+    }
+
+    [Fact]
+    public void VendorEmailSetting_PickingAContactWritesBothItsIds()
+    {
+        var setting = Lay<VendorContactCardEmailSettingViewModel>();
+        SetModel(setting, new VendorContactCardEmailSettingModel());
+        var card = Lay<VendorContactCardItemViewModel>();
+        var cardModel = new VendorContactCardModel { Id = 7 };
+        SetModel(card, cardModel);
+
+        setting.SelectedCard = card;
+
+        Assert.Equal(7, setting.Model.VendorContactCardId);
+        Assert.Equal(cardModel.IdForSave, setting.Model.VendorContactCardIdForSave);
+    }
+
+    [Fact]
+    public void ExportFile_SelectAllTicksEveryColumn()
+    {
+        var dialog = Lay<ExportFileConfiguratorDialogViewModel>();
+        dialog.Items = new ObservableCollection<ExportFileConfiguratorItemViewModel>
+        {
+            new() { ColumnKey = "Name" },
+            new() { ColumnKey = "Price" },
+        };
+
+        dialog.SelectAll = true;
+
+        Assert.All(dialog.Items, item => Assert.True(item.Selected));
+    }
+
+    [Fact]
+    public void DocumentTag_AllowNextStepOnATagWithNoneChoosesTheOptionalMode()
+    {
+        var editor = Lay<DocumentTagEditViewModel>();
+        SetModel(editor, new DocumentTagDto { NextStepMode = NextStepMode.No });
+        editor.NextTagChips = new ObservableRangeCollection<NextTagChipModel>(new[] { new NextTagChipModel { Id = 4, IsSelected = true } });
+
+        editor.AllowNextStep = true;
+
+        Assert.Equal(NextStepMode.Optional, editor.NextStepMode);
+        var saved = editor.BuildSaveModel();
+        Assert.Equal(NextStepMode.Optional, saved.NextStepMode);
+        Assert.Equal([4L], saved.AllowedNextTagIds);
+    }
+
+    [Fact]
+    public void AssignDocumentTag_TypingFiltersTheListedTags()
+    {
+        var dialog = Lay<AssignDocumentTagDialogViewModel>();
+        var raised = new List<string>();
+        dialog.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        dialog.AvailableTags = [new AssignTagRowModel { Id = 1, Name = "Urgent" }, new AssignTagRowModel { Id = 2, Name = "Done" }];
+        Assert.Contains(nameof(dialog.FilteredTags), raised);
+
+        raised.Clear();
+        dialog.SearchTerm = "urg";
+
+        Assert.Contains(nameof(dialog.FilteredTags), raised);
+        Assert.Equal([1L], dialog.FilteredTags.Select(t => t.Id));
+    }
+
+    private static MergeCustomerRowViewModel Row(MergeCustomersDialogViewModel dialog, long id)
+    {
+        var row = Lay<MergeCustomerRowViewModel>();
+        SetModel(row, new MergeCustomersRowModel { Id = id, Name = "Customer " + id });
+        row.ParentViewModel = dialog;
+        return row;
+    }
+
+    private static T Lay<T>() where T : NotificationObject
+    {
+        var viewModel = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+        if (viewModel is ValidationViewModel)
+            typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new ValidationManager());
+        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new Dictionary<string, DelegateCommand>());
+        return viewModel;
+    }
+
+    private static void SetModel<TModel>(EditViewModel<TModel> viewModel, TModel model)
+        => typeof(EditViewModel<TModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, model);
+}

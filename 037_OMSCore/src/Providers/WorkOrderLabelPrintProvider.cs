@@ -204,7 +204,8 @@ namespace OMS.Core.Providers
 
         /// <summary>
         /// Prints the work order's label of the ticket: its bill-of-materials label when the work
-        /// order prints that kind, its ticket label otherwise. Labels are generated as PDF reports.
+        /// order prints that kind, the complete label of a completed ticket, its ticket label
+        /// otherwise. Labels are generated as PDF reports.
         /// </summary>
         public async Task<LabelPrintResult> Print(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel workOrder, OMS.Shared.Common.Enums.DocumentGenerationFormat format, long? ticketId)
         {
@@ -218,6 +219,10 @@ namespace OMS.Core.Providers
                 if (workOrder.ProductionLabelType == OMS.Shared.Common.Enums.WorkOrder.ProductionLabelType.BillOfMaterialLabel)
                 {
                     await PrintWorkOrderBillOfMaterialsLabelReport(ticketId);
+                }
+                else if (workOrder.ProductionFlowItems?.SelectMany(x => x.Tickets ?? []).FirstOrDefault(x => x.Id == ticketId)?.Status == OMS.Shared.Common.Enums.WorkOrder.WorkOrderTicketStatus.Completed)
+                {
+                    await PrintWorkOrderCompleteTicketLabelReport(0, null, false, null, null, ticketId.Value);
                 }
                 else
                 {

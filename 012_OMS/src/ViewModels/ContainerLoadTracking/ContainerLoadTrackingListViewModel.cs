@@ -925,11 +925,14 @@ namespace OMS.ViewModels.ContainerLoadTracking
 
       if (filteredItems.Any())
       {
-        // The result is null when the add form is cancelled; then no edit view is opened.
+        // The built order (not stored yet) opens in the sale order editor as its input model;
+        // with none built no editor is opened.
         var result = await _explorer.OpenWithAdd<SaleOrderModel>(BusinessObjectType.SaleOrder, 0, AddSaleOrderFromShipmentSchedule);
-        #pragma warning disable VSTHRD110 // Observe result of async calls
-        if (result != null) _explorer.OpenWithEdit(BusinessObjectType.SaleOrder, result.Id);
-        #pragma warning restore VSTHRD110 // Observe result of async calls
+        if (result != null)
+        {
+          ViewParams["InputModel"] = result;
+          _explorer.ShowSaleOrder();
+        }
         return;
       }
     }

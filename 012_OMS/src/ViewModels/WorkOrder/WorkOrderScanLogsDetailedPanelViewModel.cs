@@ -137,10 +137,10 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
         var response = await _scanLogService.LoadByOrderAsync(_workOrderId, BusinessObjectType.WorkOrder);
 
         // Logs from all returned groups are flattened into one list; each item reports changes
-        // through ItemChanged.
+        // through ItemChanged and its selection to this panel.
         var items = response
             .SelectMany(x => x.Logs)
-            .Select(x => new WorkOrderScanLogItemViewModel(x, ItemChanged));
+            .Select(x => new WorkOrderScanLogItemViewModel(x, ItemChanged) { ParentViewModel = this });
 
         // Items are appended, not replacing existing ones, so the list is expected to be cleared
         // before a reload.

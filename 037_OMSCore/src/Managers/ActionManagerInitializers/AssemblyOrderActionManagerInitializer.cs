@@ -32,12 +32,14 @@ public class AssemblyOrderActionManagerInitializer : IAssemblyOrderActionManager
         switch (actionType)
         {
             case ActionType.DeleteOrderItem:
+            case ActionType.Delete:
                 return Task.FromResult(InitDeleteOrderItem(connectedObjects));
             case ActionType.DecreaseQty:
                 return Task.FromResult(InitDecreaseOrderItem(connectedObjects));
             case ActionType.IncreaseQty:
                 return Task.FromResult(InitIncreaseOrderItem(connectedObjects));
             case ActionType.VoidOrderItem:
+            case ActionType.Void:
                 return Task.FromResult(InitVoidOrderItem(connectedObjects));
             default:
                 return null;
@@ -55,6 +57,7 @@ public class AssemblyOrderActionManagerInitializer : IAssemblyOrderActionManager
         switch (actionType)
         {
             case ActionType.Close:
+            case ActionType.CloseOrder:
                 return InitClose(orderId);
 
             case ActionType.VoidOrder:

@@ -597,20 +597,13 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         }
 
         /// <summary>
-        /// A shipment new from this screen is stored with its lines (Save); an existing one sends
-        /// its header (Update). The drop-ship order is kept open, and the vendor links were sent
-        /// by Save above. Once stored it is no longer a draft that closing deletes.
+        /// A shipment, new or saved, is stored with its lines (Save). The drop-ship order is kept
+        /// open, and the vendor links were sent by Save above. Once stored it is no longer a draft
+        /// that closing deletes.
         /// </summary>
         protected override async Task<bool> SaveModelAsync(BaseChildControl window)
         {
-            if (IsNew)
-            {
-                await _itemShippingOrderService.Save(Model, Model.Items, CloseDropshipType.KeepOrderOpen, false);
-            }
-            else
-            {
-                await _itemShippingOrderService.Update(Model, CloseDropshipType.KeepOrderOpen, false);
-            }
+            await _itemShippingOrderService.Save(Model, Model.Items, CloseDropshipType.KeepOrderOpen, false);
 
             IsNew = false;
             NavigationManager.ReloadData(this);

@@ -16,6 +16,7 @@ using OMS.Models.Shared.ShipOrder;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.PickOrder;
+using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Managers.CustomOrderData;
@@ -302,6 +303,8 @@ public partial class PickOrderEditViewModel
             OrderListViewItemsPanelViewModel.Show(new OrderListViewItemsPanelModel
             {
                 PickOrderId = Model.Id,
+                SaleOrderIds = Model.SaleOrders?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
+                TransferOrderIds = Model.TransferOrders?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
                 ShipOrderIds = ShipOrders?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
                 ActionsManagerNextAction = nextAction,
                 SelectedPickOrderItems = Model.Items
@@ -647,6 +650,7 @@ public partial class PickOrderEditViewModel
             {
                 SaleOrderItemId = x.Model.SaleOrderItemIds.First(),
                 SaleOrderItemIds = x.Model.SaleOrderItemIds,
+                SaleOrderItemStatus = SaleOrderItemStatus.None,
                 Action = ActionType.UnreserveItem,
                 Qty = x.AllocatedQty,
                 ActionDisplayName = ActionType.UnreserveItem.GetEnumDescription(),

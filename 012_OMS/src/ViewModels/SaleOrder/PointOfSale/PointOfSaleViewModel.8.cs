@@ -170,7 +170,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// Opens the order's simple work order in its editor, to be saved with the order. The
         /// work order items are brought in step with the lines before and after the editor, so a
-        /// work order created here gets an item for every line.
+        /// work order created here gets an item for every line; a deleted one leaves the order.
         /// </summary>
         private void OpenWorkorder()
         {
@@ -188,6 +188,10 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             {
                 Model.SimpleWorkOrder = dialogResult.GetOutputResult<SimpleWorkOrderDto>();
                 CheckWorkOrderItems();
+            }
+            else if (dialogResult.HasOutputResult<SimpleWorkOrderDeleteResult>() && dialogResult.GetOutputResult<SimpleWorkOrderDeleteResult>().Deleted)
+            {
+                Model.SimpleWorkOrder = null;
             }
         }
 

@@ -1394,9 +1394,17 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
 
         private async Task<bool> PrintReportInternal(bool hideEmpty, bool quickPrint, bool printByOrderQty = false, bool checkCopiesCount = false)
         {
-            // CheckIsPrinted returning false stops all printing; callers treat false as "not
-            // printed".
-            if (!await CheckIsPrinted())
+            // Shipping before print (when required) or CheckIsPrinted returning false stops all
+            // printing; callers treat false as "not printed".
+            if (_shipBeforePrintManager.IsRequired(Model.Bucket))
+            {
+                if (!await _shipBeforePrintManager.ConfirmPrintAsync())
+                    return false;
+
+                if (!await ShipBeforePrint())
+                    return false;
+            }
+            else if (!await CheckIsPrinted())
             {
                 return false;
             }
@@ -1647,7 +1655,15 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             {
                 Wait();
 
-                if (!await CheckIsPrinted())
+                if (_shipBeforePrintManager.IsRequired(Model.Bucket))
+                {
+                    if (!await _shipBeforePrintManager.ConfirmPrintAsync())
+                        return;
+
+                    if (!await ShipBeforePrint())
+                        return;
+                }
+                else if (!await CheckIsPrinted())
                 {
                     return;
                 }

@@ -378,7 +378,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 Wait(false);
             }
 
-            if (result == null || !_errorsResultProvider.ShowErrors(result, Wait))
+            if (result == null || _errorsResultProvider.ShowErrors(result, Wait))
             {
                 return false;
             }

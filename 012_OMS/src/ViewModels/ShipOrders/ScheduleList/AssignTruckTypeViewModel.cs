@@ -73,13 +73,14 @@ public class AssignTruckTypeViewModel : BaseViewModel
 
     
     /// <summary>
-    /// Sends both choices in one call; an unset one goes as null and the zone argument is always
-    /// null. InputModel is read without a null check, so the dialog expects "Ids" to be passed.
+    /// Assigns each chosen value (truck type, driver) to the documents with their types; an unset
+    /// one is not sent. InputModel is read without a null check, so the dialog expects "Ids" to be
+    /// passed.
     /// </summary>
     private async Task<bool> Save(BaseChildControl window)
     {
-        var result = InputModel.Select(x => x.Id).ToList();
-        var response = await _shippingScheduleService.UpdateStampFields((int?) SelectedTruckType?.Id, (int?)Driver?.Id, null, result);
+        var response = SelectedTruckType == null || await _shippingScheduleService.AssignTruckType(InputModel, SelectedTruckType.Id);
+        response = (Driver == null || await _shippingScheduleService.AssignDriver(InputModel, Driver.Id)) && response;
 
         return response;
     }

@@ -83,8 +83,7 @@ public class AssignZoneViewModel : BaseViewModel
     {
         if (HasInputParams)
         {
-            var result = InputModel.Select(x => x.Id).ToList();
-            var response = await _shippingScheduleService.UpdateStampFields(null, null, (int?)ShippingZone?.Id, result);
+            var response = await _shippingScheduleService.AssignShippingZone(InputModel, ShippingZone?.Id);
             var state = response;
 
             return state;

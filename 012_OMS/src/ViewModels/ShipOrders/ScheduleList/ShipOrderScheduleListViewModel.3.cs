@@ -243,10 +243,10 @@ public partial class ShipOrderScheduleListViewModel
 
         IList<ShipOrderScheduleListItemModel> mergedList = await _shipOrdersController.Merge(shipOrderIds);
 
-        // Rows planned for merge are dropped and replaced by the merged rows returned by the
-        // server, so the grid shows the result without a full reload.
+        // The merged rows are dropped and replaced by the merged rows returned by the server, so
+        // the grid shows the result without a full reload.
         LoadData(data => data.AsEnumerable()
-            .Where(x => !x.IsPlannedToMerge())
+            .Where(x => !(x.IsPlannedToMerge() && shipOrderIds.Contains(x.ShipOrder?.Id)))
             .Concat(mergedList));
         // The cached last response is synced to the new rows so later filtering works on the
         // merged data, not the pre-merge rows.

@@ -42,6 +42,7 @@ public partial class ShipOrderScheduleListViewModel
     {
         ViewParams["Ids"] = (IList<IdTypeModel>)await ResolveSharedActionDocumentsAsync();
         _navigationExplorer.ShowAssignTruckTypeDialog();
+        ViewParams.Remove("Ids");
         await RefreshData();
     }
 
@@ -52,6 +53,7 @@ public partial class ShipOrderScheduleListViewModel
     {
         ViewParams["Ids"] = (IList<IdTypeModel>)await ResolveSharedActionDocumentsAsync();
         _navigationExplorer.ShowAssignShippingZoneDialog();
+        ViewParams.Remove("Ids");
         await RefreshData();
     }
 

@@ -1020,9 +1020,9 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                     }
                 }
             };
-
-            await AttachFilesList.PointAt(Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.WorkOrder);
         }
+
+        await AttachFilesList.PointAt(Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.WorkOrder);
 
         return true;
     }
@@ -1549,6 +1549,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                 if (AttachFilesList is not null)
                 {
                     await AttachFilesList.UploadAttachedQueue(result.Model.Id ?? 0);
+                    await AttachFilesList.PointAt(result.Model.Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.WorkOrder);
                 }
             }
             

@@ -707,9 +707,9 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                 items.Add(SelectedModel);
             }
 
-            // The panel reads its request ids from ViewParams rather than from the argument to
-            // Show, so this key has to be set before Show is called.
-            ViewParams["InputParameter"] = items.Select(x => x.Model.RequestId.Value).ToList();
+            // The panel reads the scheduling ids of the rows from ViewParams rather than from the
+            // argument to Show, so this key has to be set before Show is called.
+            ViewParams["InputParameter"] = items.Where(x => x.Model.SchedulingId.HasValue).Select(x => x.Model.SchedulingId.Value).ToList();
 
             CompleteProductionPanel.Show(null);
         }

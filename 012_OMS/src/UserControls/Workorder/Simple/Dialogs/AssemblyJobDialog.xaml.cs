@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using OMS.ViewModels.WorkOrder.AssemblyJob;
 using OMS.View.Core.Controls.Dialog;
 using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.UserControls.Workorder.Simple.Dialogs;
 /// <summary>
@@ -16,17 +17,12 @@ public partial class AssemblyJobDialog : BaseDialogContent<long>
 
     public override async Task InitializeAsync(long param)
     {
-        // An id of 0 means there is no existing job to load, so the view model is left
-        // uninitialised.
-        if (param == 0)
-        {
-            return;
-        }
+        var viewModel = DependencyLocatorBase.Resolve<AssemblyJobEditViewModel>();
 
-        var viewModel = GetViewModel<AssemblyJobEditViewModel>();
-
-        // The id must be set before Initialize, which loads data for it.
-        viewModel.Id = param;
+        // The id must be set before Initialize, which loads data for it; an id of 0 means a new
+        // job, with nothing to load.
+        viewModel.Id = param == 0 ? null : param;
+        DataContext = viewModel;
 
         await viewModel.Initialize();
     }

@@ -218,6 +218,18 @@ public class AssemblyOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
                 action.Action = ActionType.IncreaseBuildQuantity;
                 break;
 
+            case ActionType.Delete:
+                action.ObjectId = CurrentActionModel.AssemblyOrderItemId.Value;
+                action.ActionType = SelectedAction.Key;
+                action.Action = ActionType.Delete;
+                break;
+
+            case ActionType.Void:
+                action.ObjectId = CurrentActionModel.AssemblyOrderItemId.Value;
+                action.ActionType = SelectedAction.Key;
+                action.Action = ActionType.Void;
+                break;
+
             case ActionType.CloseOrder:
                 action.Action = ActionType.CloseOrder;
                 action.Reason = Reason;

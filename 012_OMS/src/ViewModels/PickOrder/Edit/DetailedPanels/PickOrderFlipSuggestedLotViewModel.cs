@@ -82,7 +82,7 @@ public class PickOrderFlipSuggestedLotViewModel(IValidationManager validationMan
     public bool HasValidationError => !string.IsNullOrEmpty(ValidationError) && Selected;
 
     public bool Selected => _selected;
-    bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
+    bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.ParentViewModel?.ValidateLots(); } }
 
     public void RaiseValidation()
     {

@@ -121,6 +121,37 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CompleteProducti
             ParentViewModel?.Search().Forget();
         }
 
+        /// <summary>
+        /// Loads the tickets of the scheduled lines whose ids the schedule list hands under
+        /// "InputParameter", one group per work order flow.
+        /// </summary>
+        protected override async Task InitData(object param)
+        {
+            var ids = ViewParams.Get<IList<long>>("InputParameter");
+            if (ids == null)
+            {
+                return;
+            }
+
+            var items = await _productionSchedulingService.LoadCompleteProductionBySheduleIdsAsync(ids);
+            List = new ObservableRangeCollection<CompleteProductionWorkOrderFlowGroupViewModel>(items
+                .GroupBy(x => new { x.WorkOrderId, x.TicketFlowName })
+                .Select(x =>
+                {
+                    var group = new CompleteProductionWorkOrderFlowGroupViewModel
+                    {
+                        ParentViewModel = this,
+                        WorkOrderId = x.Key.WorkOrderId,
+                        WorkOrderNumber = x.First().WorkOrderNumber,
+                        CustomerName = x.First().CustomerName,
+                        TicketFlow = x.Key.TicketFlowName,
+                        TicketQty = x.Sum(c => c.TicketQty)
+                    };
+                    group.SetItems(x.ToList());
+                    return group;
+                }));
+        }
+
         private async Task<bool> SearchPerformersByNameAsync(SearchFilterModel filter)
         {
             // Skip 0 replaces the performer list. Later pages append to it.

@@ -153,9 +153,9 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
             // failure shows the server message.
             if (result.Errors?.ContainsKey(OMS.Shared.Common.ErrorCodes.WorkOrderTicketErrorCodes.WorkOrderTicketAlreadyAttachedToTransaction) == true)
             {
-                var transactionName = result.Errors.FirstOrDefault(x=>x.Key == "TransactionName").Key;
+                var transactionName = result.Errors.FirstOrDefault(x=>x.Key == "TransactionName").Value;
 
-                ShowTransactionNavigationMessage(transactionName, OpenTransaction);
+                ShowTransactionNavigationMessage(transactionName, ticket.ItemReceipts?.LastOrDefault(), OpenTransaction);
             }
             else
             {
@@ -295,9 +295,9 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
                 // transaction instead of the generic server message.
                 if (result.Errors?.ContainsKey(OMS.Shared.Common.ErrorCodes.WorkOrderTicketErrorCodes.WorkOrderTicketAlreadyAttachedToTransaction) == true)
                 {
-                    var transactionName = result.Errors.FirstOrDefault(x => x.Key == "TransactionName").Key;
+                    var transactionName = result.Errors.FirstOrDefault(x => x.Key == "TransactionName").Value;
 
-                    ShowTransactionNavigationMessage(transactionName, OpenTransaction);
+                    ShowTransactionNavigationMessage(transactionName, ticket.ItemReceipts?.LastOrDefault(), OpenTransaction);
                 }
                 else
                 {
@@ -458,15 +458,15 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
 
     /// <summary>
     /// Tells the user that the ticket is attached to the named transaction and, when they agree,
-    /// opens it through the given action.
+    /// opens it (the ticket's item receipt) through the given action.
     /// </summary>
-    private void ShowTransactionNavigationMessage(string transactionName, Action<NameDto> openTransaction)
+    private void ShowTransactionNavigationMessage(string transactionName, NameDto transaction, Action<NameDto> openTransaction)
     {
         var message = $"The ticket is already attached to {transactionName}. Do you want to open it?";
         if (_messageDialog.Show(message, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) != System.Windows.MessageBoxResult.Yes)
             return;
 
-        openTransaction(new NameDto { Name = transactionName });
+        openTransaction(transaction);
     }
 
     /// <summary>

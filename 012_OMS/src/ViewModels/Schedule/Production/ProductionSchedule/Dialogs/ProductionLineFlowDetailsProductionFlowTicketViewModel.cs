@@ -68,7 +68,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs
         public decimal? Qty => Model.Qty;
 
         public bool Selected => _selected;
-        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
+        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
         public IList<WorkOrderTicketLogDto> Logs
         {

@@ -1,0 +1,68 @@
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using Newtonsoft.Json.Linq;
+using OMS.Core.Base;
+using OMS.Core.Base.Helpers;
+using OMS.Core.Base.Security;
+using OMS.Core.Managers.ActionManagerInitializers;
+using OMS.Core.Providers;
+using OMS.Domain.Models.ActionsManager.Enums.AssemblyOrders;
+using OMS.Domain.Models.WorkOrder.ProductionLine;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.WorkOrder;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Orders.WorkOrder;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.WorkOrder;
+using OMS.Shared.Common.Helpers;
+using OMS.Tests.Remote;
+using OMS.Utils;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// Shipping and production screens' paths that run without WPF: the assembly order's line actions and the work order's
+/// complete label.
+/// </summary>
+public class ShippingJobTests
+{
+    [Fact]
+    public async Task Assembly_order_Delete_order_item_is_offered_the_line_delete_choices()
+    {
+        // The editor hands the panel ActionType.Delete for a line; the initializer answers it as DeleteOrderItem.
+        var choices = await new AssemblyOrderActionManagerInitializer(null!).InitializeOrderItems(4, ActionType.Delete, new List<ConnectedObjectDto>(), default, default);
+
+        Assert.Equal((int)AssemblyOrderItemDeleteActionType.Delete, Assert.Single(choices).Key);
+    }
+
+    [Fact]
+    public async Task Print_complete_label_of_a_completed_ticket_builds_the_complete_label()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+        using var http = new HttpTest();
+        var client = new HttpApiClient(new RemoteServiceTests.TestAppConfig(), new SecurityManager(), new LoggerFactory("ShippingJobTests"),
+            new HttpErrorManager(), new RemoteServiceTests.Online(), new TimeZoneHelper(), new NoConnectionLog());
+        var provider = new WorkOrderLabelPrintProvider(new WorkOrderService(null!, client, null!), null!, null!, null!, null!, null!);
+        var workOrder = new WorkOrderModel
+        {
+            ProductionFlowItems = [new WorkOrderProductionFlowModel { Tickets = [new WorkOrderTicketDto { Id = 8, Status = WorkOrderTicketStatus.Completed }] }]
+        };
+
+        // The report itself is not rendered here (no company settings); the label's data is asked for the ticket.
+        await provider.Print(workOrder, DocumentGenerationFormat.Pdf, 8);
+
+        var call = Assert.Single(http.CallLog);
+        Assert.EndsWith("/BuildWorkOrderCompleteTicketsLabelDataSource", call.Request.Url.Path);
+        Assert.Equal(new long[] { 8 }, JObject.Parse(call.RequestBody)["Ids"]!.Select(x => (long)x));
+    }
+
+    private sealed class NoConnectionLog : ILostServerConnectionHelper
+    {
+        public bool RetryHttpCallOnSocketException { get; set; }
+        public void ServerConnectionLost(InternetConnectionStatus status) { }
+    }
+}

@@ -231,6 +231,9 @@ public class SimpleWorkOrderJobViewModel : EditViewModel<SimpleWorkOrderJobDto>
 
     private async Task EditAssemblyJob()
     {
+        // The dialog's view model loads the job left under "Id"; none when no assembly job is
+        // chosen yet, so a new job opens empty.
+        ViewParams["Id"] = AssemblyJob?.Id;
         var dialogService = new DialogControl<object>(typeof(AssemblyJobDialog));
         
         // Id 0 is passed when no assembly job is chosen yet.

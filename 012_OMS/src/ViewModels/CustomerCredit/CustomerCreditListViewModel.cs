@@ -1109,10 +1109,23 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
     }
 
     /// <summary>
-    /// Opens the bulk upload of customer credits from a file and reloads the list afterwards.
+    /// Parses the chosen file, has the server check its rows and opens the bulk save of the sound
+    /// ones; the list is reloaded afterwards. A cancelled or failed upload stops here.
     /// </summary>
     private async Task UploadFile()
     {
+        var parsed = await _excelHelper.UploadFile<CustomerCreditInfo>(ExcelUploadObjectType.CustomerCredit);
+        if (parsed?.Result == null)
+            return;
+
+        var credits = (await _customerCreditService.CreateCustomerCreditsByInfo(parsed.Result))
+            .Where(x => !x.Error).Select(_customerCreditMapper.Map).ToList();
+        if (credits.Count == 0)
+            return;
+
+        // The bulk save dialog reads the rows and its action id from ViewParams.
+        ViewParams["InputModel"] = credits;
+        ViewParams["InputParameter"] = Guid.NewGuid();
         _navigationExplorer.ShowBulkSaveCustomerCreditsDialog();
         await RefreshData();
     }

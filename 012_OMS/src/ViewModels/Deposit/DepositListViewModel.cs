@@ -266,6 +266,12 @@ namespace OMS.ViewModels.Deposit
             await _syncEntityManager.LoadStatuses(items);
         }
 
+        protected override async Task RefreshCounters()
+        {
+            _totalAmount = await _depositService.LoadDepositListTotal(Filter);
+            RaisePropertyChanged(() => TotalAmount);
+        }
+
         protected override void ApplySearchParams()
         {
             Filter.DepositNumber = DepositNumber;

@@ -77,7 +77,12 @@ namespace OMS.ViewModels.FundTransfer
             {
                 return _fromChartOfAccount;
             }
-            set { SetProperty(() => FromChartOfAccount, ref _fromChartOfAccount, value); }
+            set
+            {
+                SetProperty(() => FromChartOfAccount, ref _fromChartOfAccount, value);
+                Model.FromChartOfAccountId = value?.Id ?? 0;
+                UpdateFromAccountBalance(value?.Id);
+            }
         }
 
         [RequiredRule(Order = 0)]
@@ -87,7 +92,12 @@ namespace OMS.ViewModels.FundTransfer
             {
                 return _toChartOfAccount;
             }
-            set { SetProperty(() => ToChartOfAccount, ref _toChartOfAccount, value); }
+            set
+            {
+                SetProperty(() => ToChartOfAccount, ref _toChartOfAccount, value);
+                Model.ToChartOfAccountId = value?.Id ?? 0;
+                UpdateToAccountBalance(value?.Id);
+            }
         }
 
         /// <summary>

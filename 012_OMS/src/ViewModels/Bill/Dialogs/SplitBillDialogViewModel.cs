@@ -65,6 +65,8 @@ namespace OMS.ViewModels.Bill.Dialogs
                     MaxQty = x.MaxQty,
                     ItemCost = x.ItemCost
                 }));
+                // Save is enabled once every row holds a valid quantity, so each typed quantity re-asks it.
+                foreach (var row in _rows) row.PropertyChanged += (_, _) => SaveDialogCommand.RaiseCanExecuteChanged();
             }
 
             return await base.InitializeInternal();

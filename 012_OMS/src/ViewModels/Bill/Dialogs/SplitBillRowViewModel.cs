@@ -11,7 +11,15 @@ namespace OMS.ViewModels.Bill.Dialogs
         public decimal MaxQty { get; set; }
         public decimal ItemCost { get; set; }
 
-        public decimal SplitQty => _splitQty;
+        public decimal SplitQty
+        {
+            get => _splitQty;
+            set
+            {
+                SetProperty(() => SplitQty, ref _splitQty, value);
+                RaisePropertyChanged(nameof(IsValid));
+            }
+        }
 
         /// <summary>
         /// The valid range is above zero up to MaxQty. With MaxQty 3, the values 2.5 and 3 pass,

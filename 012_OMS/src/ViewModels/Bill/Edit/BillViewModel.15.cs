@@ -159,7 +159,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         if (row?.Model?.Id == null)
             return false;
 
-        var selectedReason =  await _tagAttentionController.MarkItemAttentionNeeded(OMS.Shared.Common.Enums.BusinessObjectType.PurchaseOrder, OMS.Shared.Common.Enums.BusinessObjectType.PurchaseOrderItem,row.Model.Id.Value, row.AttentionNeededReason);
+        var selectedReason =  await _tagAttentionController.MarkItemAttentionNeeded(OMS.Shared.Common.Enums.BusinessObjectType.BillItem, OMS.Shared.Common.Enums.BusinessObjectType.Bill,row.Model.Id.Value, row.AttentionNeededReason);
         // A null reason leaves the row unchanged but still returns true.
         if (selectedReason == null)
             return true;

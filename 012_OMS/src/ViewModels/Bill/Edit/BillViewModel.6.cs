@@ -149,7 +149,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         protected override async Task<bool> CloseMdi(IBaseChildControl window)
         {
-            if (!await CloseOrder(window))
+            if (!await CloseOrder(window, false))
             {
                 return false;
             }

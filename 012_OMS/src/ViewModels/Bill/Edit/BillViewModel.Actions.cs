@@ -63,6 +63,10 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             Title = ActionType.DeleteOrder.GetEnumDescription(),
             IsDropShip = IsDropShip,
             AllBillItems = OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList(),
+            TotalAllocatedInventoriesQty = Model.TotalAllocatedInventoriesQty,
+            TotalShippedInventoriesQty = Model.TotalShippedOrPartiallyShippedInventoriesQty,
+            HasLinkedCommissions = Model.HasLinkedCommissions,
+            HasLinkedFreightSaleOrderItems = OrderItems.Any(x => !x.IsEmptyItem && x.Model.HasLinkedFreightSaleOrderItem),
             NextAction = ActionsManagerNextAction.CloseOrder
         });
     }

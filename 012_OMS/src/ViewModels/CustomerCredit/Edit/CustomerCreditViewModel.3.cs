@@ -312,6 +312,20 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             CreditApplyViewModel.Show(info);
         }
 
+        /// <summary>
+        /// The apply panel's Save: the chosen invoice amounts go out through the credit's own save.
+        /// </summary>
+        private async void CreditApplyViewModelOnSaved(object sender, EventArgs e)
+        {
+            var invoiceAmounts = ViewParams.Get<Dictionary<long, decimal>>("OutputParameter");
+            if (invoiceAmounts == null || !invoiceAmounts.Any() || !Model.Id.HasValue)
+            {
+                return;
+            }
+
+            await _customerCreditService.Save(Model, GetItems(OrderItems.Where(x => !x.IsEmptyItem).ToList()), invoiceAmounts, ReturnReason, null, null, false);
+        }
+
         protected bool CanDeleteOrderItem()
         {
             // Group footer rows are summary lines and cannot be deleted.

@@ -376,6 +376,7 @@ public partial class CustomerCreditViewModel :
 
         CreditApplyViewModel = creditApplyViewModel;
         CreditApplyViewModel.ParentViewModel = this;
+        CreditApplyViewModel.Saved.Add(CreditApplyViewModelOnSaved);
 
         CreateVendorCreditPanelViewModel = createVendorCreditPanelViewModel;
         PriceHistoryDetailedPanelViewModel = priceHistoryDetailedPanelViewModel;

@@ -245,9 +245,9 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
     protected async Task BulkSelect()
     {
         // Asks the service which payments qualify under the current date, amount and document
-        // filters; the amount arguments are passed as _amountTo then _amountFrom. AccountId is
-        // dereferenced with Value, so this throws when it is null.
-        SelectedPayments = await _depositService.GetCheckPaymentsAndDepositsForDeposit(new SearchFilterModel { }, Filter.Id!.Value, null, _date?.StartDate, _date?.EndDate, _amountTo, _amountFrom, _documentNumber);
+        // filters; the amount arguments are passed as _amountTo then _amountFrom. The account is
+        // the one the screen was opened for, as the search sends it, else the one picked in Make Deposit.
+        SelectedPayments = await _depositService.GetCheckPaymentsAndDepositsForDeposit(new SearchFilterModel { }, (_model?.Id ?? Filter.Id)!.Value, null, _date?.StartDate, _date?.EndDate, _amountTo, _amountFrom, _documentNumber);
 
         // Every loaded row is cleared first, so the result replaces the previous selection rather
         // than adding to it.

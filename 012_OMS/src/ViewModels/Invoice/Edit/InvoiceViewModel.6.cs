@@ -168,7 +168,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     {
         // CloseOrder can refuse the close. In that case the panels stay alive and the window stays
         // open.
-        if (!await CloseOrder(window))
+        if (!await CloseOrder(window, false))
         {
             return false;
         }

@@ -1428,11 +1428,16 @@ namespace OMS.ViewModels.Invoice.List
         }
 
         /// <summary>
-        /// Opens the invoices upload panel, which reads the file and creates the invoices.
+        /// Parses the chosen file and opens the invoices upload panel with the invoices the server
+        /// builds from its rows; a cancelled or failed upload stops here.
         /// </summary>
         private async void UploadFile()
         {
-            await InvoicesUploadPanelViewModel.ShowAsync();
+            var parsed = await _excelHelper.UploadFile<InvoiceInfo>(ExcelUploadObjectType.Invoice);
+            if (parsed?.Result == null)
+                return;
+
+            await InvoicesUploadPanelViewModel.ShowAsync(await _invoiceService.CreateInvoicesByInfo(parsed.Result));
         }
 
         private async void SaveInvoicesExcelReportInternal(bool showItems)

@@ -530,6 +530,7 @@ namespace OMS.ViewModels.Invoice.QuickView
                 _suppressTagAssign = false;
             }
             RaisePropertyChanged(() => HasAnyAttention);
+            await SyncAttachments();
         }
 
         private async Task InitSerialNumbers()
@@ -835,7 +836,7 @@ namespace OMS.ViewModels.Invoice.QuickView
 
         private async void SaveInvoiceNote()
         {
-            // When the note dialog returns false, the model is not notified of changes.
+            // When the note dialog returns false, nothing is saved.
             ViewParams["InputParameter"] = new OMS.Domain.Models.NoteOrderEditNavigationModel { NoteModel = Model.Notes?.ToArray(), BusinessObjectType = BusinessObjectType.Invoice, TagModel = new TagModel[0] };
             var dialogResult = _navigationExplorer.ShowNoteOrderEditDialog();
             var result = dialogResult.Result == true && dialogResult.HasOutputResult<OMS.Domain.Models.EditNoteModel>();
@@ -844,7 +845,8 @@ namespace OMS.ViewModels.Invoice.QuickView
                 return;
             }
             Model.Notes = dialogResult.GetOutputResult<OMS.Domain.Models.EditNoteModel>().Notes;
-            NotifyTagAttentionModelChanged();
+            await _invoiceService.SaveInvoiceNote(new OMS.Domain.Models.Orders.TargetNoteModel { Id = Model.Id, Notes = Model.Notes });
+            _sendNotificationManager.Success(Resources.Dictionary.m_Save);
         }
 
         #endregion

@@ -460,12 +460,9 @@ namespace OMS.ViewModels.Reports.MerchantOnlineTransactionReport
                 return;
             }
 
-            var funcParam = new ViewParams();
-            funcParam["PageType"] = PageType.MerchantOnlineTransactionReport;
             // The export gets a copy of the filter, so later edits to the filter do not change the
             // request.
-            funcParam["Filter"] = new MerchantOnlineTransactionsReportFilter(Filter);
-            var memoryStream = await _service.SaveReportAsImageAsync(funcParam);
+            var memoryStream = await _service.BuildMerchantOnlineTransactionsExcelReportAsync(new MerchantOnlineTransactionsReportFilter(Filter));
             var fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write);
             await memoryStream.CopyToAsync(fileStream);
             await memoryStream.DisposeAsync();

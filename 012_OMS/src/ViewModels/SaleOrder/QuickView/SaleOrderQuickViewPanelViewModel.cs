@@ -953,13 +953,21 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         #region AcceptPayment
 
         /// <summary>
-        /// Opens the accept-payment dialog over the panel's payment panel; the payment taken there
-        /// is sent with the next save.
+        /// Opens the accept-payment dialog over the panel's payment panel with the order's amount
+        /// due and customer; a confirmed payment pays the order at once.
         /// </summary>
         private async Task OpenAcceptPaymentDialog()
         {
-            await new DialogControl<object>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosAcceptPaymentDialog))
-                .ShowDialog(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
+            PaymentPanel.OwnerId = Model.Customer?.Id;
+            PaymentPanel.PaymentViewModel.InvoiceAmount = AmountDue;
+            ViewParams["Total"] = AmountDue;
+            var result = await new DialogControl<object>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosAcceptPaymentDialog))
+                .ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
+            if (result != null && PaymentPanel.PaymentViewModel.GetModel() is { } paymentModel)
+            {
+                await _saleOrderService.PaySaleOrder(Model.Id!.Value, paymentModel);
+                PaymentPanel.PaymentViewModel.Reset();
+            }
             RaiseCanExecuteChanged();
         }
 
@@ -1541,6 +1549,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             {
                 Model = await _saleOrderService.Get(id.Value);
                 _customerName = Model.Customer?.DisplayName;
+                AmountDue = Model.AmountDue.GetValueOrDefault();
 
                 // Reads the company settings too.
                 await LoadAreaDictionary();

@@ -119,6 +119,7 @@ public partial class VendorCreditViewModel
         OrderCurrencyViewModel = orderCurrencyViewModel;
         // The currency view model needs the parent to read and update this credit's amounts.
         OrderCurrencyViewModel.ParentViewModel = this;
+        OrderCurrencyViewModel.ApplyAmount = new(ApplyAmount, false);
         SourceOrderLandedCostLinkedDetailedPanelViewModel = sourceOrderLandedCostLinkedDetailedPanelViewModel;
         ItemQuickViewDetailedPanel = itemQuickViewDetailedPanelViewModel;
 

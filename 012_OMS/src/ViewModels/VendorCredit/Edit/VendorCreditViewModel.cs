@@ -1404,7 +1404,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// </summary>
         protected override async Task<bool> CloseMdi(IBaseChildControl window)
         {
-            if (await CloseOrder(window) == false)
+            if (await CloseOrder(window, false) == false)
             {
                 return false;
             }

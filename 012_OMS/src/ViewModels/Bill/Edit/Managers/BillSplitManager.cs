@@ -102,6 +102,8 @@ public class BillSplitManager
             return false;
         }
 
+        _messageDialog.Show(OMS.Resources.Dictionary.m_saved, MessageType.Info);
+        await viewModel.RefreshData();
         return true;
     }
 }

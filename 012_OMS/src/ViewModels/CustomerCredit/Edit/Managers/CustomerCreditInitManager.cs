@@ -1,7 +1,9 @@
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Helpers;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.TransactionPanel;
@@ -91,6 +93,10 @@ public class CustomerCreditInitManager(
         viewModel.OrderItems = new ObservableRangeCollection<CustomerCreditItemViewModel>(
             await InitItems(model.OrderItems ?? new List<CustomerCreditItemModel>(), viewModel));
         viewModel.CheckAddNewEmptyOrderItem();
+
+        viewModel.AttachFilesList.StorageSourceType = StorageSourceType.CustomerCredit;
+        viewModel.AttachFilesList.SourceId = viewModel.Id;
+        viewModel.AttachFilesList.Initialize().Forget();
 
         var itemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(viewModel.OrderItems);
         itemsView.Filter = viewModel.FilterItems;

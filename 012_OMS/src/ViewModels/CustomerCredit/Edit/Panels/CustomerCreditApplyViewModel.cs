@@ -190,6 +190,7 @@ public class CustomerCreditApplyViewModel : DetailedPanelViewModel<CustomerInvoi
                 .Where(x => x.Selected && x.AmountApplied is > 0)
                 .ToDictionary(x => x.Id.Value, c => c.AmountApplied.Value);
         ClosePanel();
+        InvokeSaved();
         return Task.CompletedTask;
     }
 

@@ -221,6 +221,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             {
                 var customervm = DependencyLocatorBase.DependencyContainer.Resolve<DailyEcpTransactionTypeSettingsCustomerViewModel>();
                 customervm.Customer = x;
+                customervm.Id = x.Id;
                 customervm.Default = x.IsDefault;
                 customervm.ParentViewModel = this;
                 return customervm;

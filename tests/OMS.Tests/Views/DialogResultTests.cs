@@ -369,7 +369,6 @@ public class DialogResultTests
         ["PaymentViewModel: VoucherEditDialog"] = "the voucher dialog (or its bulk dialog) stores the vouchers itself; the payment's voucher log only shows the voucher",
         ["PointOfSaleShipSaleOrderDialogViewModel: PosSendEmailOrSmsDialog"] = "the dialog sends the e-mail or text itself; its true says only that it was sent",
         ["PointOfSaleViewModel: PosPayOnAccountDialog"] = "the dialog stores the payment itself; the point of sale reloads the customer's balance when it closes",
-        ["SaleOrderQuickViewPanelViewModel: PosAcceptPaymentDialog"] = "the quick view's payment panel, shown in the dialog, takes the payments itself; the dialog's answer tells the point of sale to save its new sale, and the quick view's order is stored already",
         ["SaleOrderItemViewModel: ItemPricingConflictsDialog"] = "the dialog resolves the conflicts on the server itself; the sale order line asks the server again whether a conflict remains instead of trusting the answer",
         ["VoucherListViewModel: VoucherEditDialog"] = "the voucher dialog (or its bulk dialog) stores the vouchers itself; the list reloads when it closes",
     };

@@ -19,31 +19,39 @@ using Xunit;
 namespace OMS.Tests.Remote;
 
 /// <summary>
-/// The sign-in request of OMS.Remote's AuthService through HttpApiClient against Flurl's HttpTest (no server), with the
+/// The sign-in requests (password, Google, Microsoft) of OMS.Remote's AuthService through HttpApiClient against Flurl's HttpTest (no server), with the
 /// Newtonsoft serializer set as App.xaml.cs sets it.
 /// </summary>
 public class AuthServiceTests
 {
     [Fact]
-    public async Task Login_sends_the_typed_email_and_password_and_the_version_type_of_the_programs_mode()
+    public async Task Each_sign_in_sends_what_the_user_gives_and_the_version_type_of_the_programs_mode()
     {
         FlurlHttp.Clients.UseNewtonsoft();
         using var http = new HttpTest();
-        http.RespondWith("{\"Model\":{\"User\":{\"Email\":\"ann@shop.test\"}}}").RespondWith("{\"Model\":{\"User\":{\"Email\":\"ann@shop.test\"}}}");
         var offline = new RemoteServiceTests.Online();
 
+        // The password sign-in, then Google's and Microsoft's, in each mode.
         foreach (var mode in new[] { ApplicationMode.Default, ApplicationMode.PointOfSale })
         {
             var config = new RemoteServiceTests.TestAppConfig(mode);
             var client = new HttpApiClient(config, new SecurityManager(), new LoggerFactory("AuthTests"), new HttpErrorManager(), offline, new TimeZoneHelper(), new NoConnectionLoss());
-            Assert.Equal("ann@shop.test", (await new AuthService(new SecurityManager(), client, config, offline, null).Login("ann@shop.test", "s3cret")).User.Email);
+            var auth = new AuthService(new SecurityManager(), client, config, offline, null);
+            foreach (var signIn in new Func<Task<string>>[] { async () => (await auth.Login("ann@shop.test", "s3cret")).User.Email,
+                async () => (await auth.LoginByGoogle("google-token")).User.Email, async () => (await auth.LoginByMicrosoft("microsoft-token")).User.Email })
+            {
+                http.RespondWith("{\"Model\":{\"User\":{\"Email\":\"ann@shop.test\"}}}");
+                Assert.Equal("ann@shop.test", await signIn());
+            }
         }
 
-        Assert.Equal(2, http.CallLog.Count);
-        Assert.All(http.CallLog, call => Assert.Equal("https://oms.test/api/auth/Login", call.Request.Url.ToString()));
+        Assert.Equal(new[] { "Login", "GoogleLogin", "MicrosoftLogin", "Login", "GoogleLogin", "MicrosoftLogin" }.Select(action => "https://oms.test/api/auth/" + action),
+            http.CallLog.Select(call => call.Request.Url.ToString()));
         var bodies = http.CallLog.Select(call => JObject.Parse(call.RequestBody)).ToList();
-        Assert.All(bodies, body => Assert.Equal(("ann@shop.test", "s3cret"), ((string)body["Email"], (string)body["Password"])));
-        Assert.Equal([VersionType.Client, VersionType.ClientPointOfSale], bodies.Select(body => body["VersionType"].ToObject<VersionType>()));
+        Assert.All(bodies.Where((_, index) => index % 3 == 0), body => Assert.Equal(("ann@shop.test", "s3cret"), ((string)body["Email"], (string)body["Password"])));
+        Assert.Equal(["google-token", "microsoft-token", "google-token", "microsoft-token"], bodies.Where((_, index) => index % 3 > 0).Select(body => (string)body["IdToken"]));
+        Assert.Equal([VersionType.Client, VersionType.Client, VersionType.Client, VersionType.ClientPointOfSale, VersionType.ClientPointOfSale, VersionType.ClientPointOfSale],
+            bodies.Select(body => body["VersionType"].ToObject<VersionType>()));
     }
 
     private sealed class NoConnectionLoss : ILostServerConnectionHelper

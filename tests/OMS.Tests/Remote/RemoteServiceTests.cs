@@ -16,6 +16,7 @@ using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Storage;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Remote.Services;
+using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.Bill;
 using OMS.Remote.Services.Orders.ShipOrder;
@@ -170,6 +171,19 @@ public class RemoteServiceTests : IDisposable
         {
             File.Delete(path);
         }
+    }
+
+    [Fact]
+    public async Task Debt_holds_are_asked_under_the_DebtHold_route_with_the_customer_ids_in_the_body()
+    {
+        _http.RespondWith("{\"List\":[9]}");
+
+        var held = await new DebtHoldService(Client()).ListCurrentHoldingCustomerIds(new List<long> { 4, 9 });
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.Equal($"{BaseUrl}/DebtHold/ListCurrentHoldingCustomerIds", call.Request.Url.ToString());
+        Assert.Equal(new long[] { 4, 9 }, JObject.Parse(call.RequestBody)["Ids"].Select(x => (long)x));
+        Assert.Equal(new long[] { 9 }, held);
     }
 
     [Fact]

@@ -111,6 +111,35 @@ public class CommandReachTests
         ["VendorCreditQuickViewDetailedPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
     };
 
+    /// <summary>
+    /// Commands of nested panels, as "ViewModel.Command", that no view places yet (README, "Known limitations"), and those that
+    /// another branch of this round places, with the issue that places them.
+    /// </summary>
+    private static readonly Dictionary<string, string> PlacedElsewhere = new()
+    {
+        ["AssemblyOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["CustomerCreditApplyViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
+        ["CustomerLastSoldDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["DiscountCampaignLinkCustomersPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["InventoryCountOrderMergeItemsPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["ItemReceiptQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["ItemSoldQtyListAdvancedFilterPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["LandedCostInfoDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["LandedCostProductionInfoDetailedViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["OrderAllocationOrderPanelViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
+        ["PickOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["SaleOrderAdditionalItemInfoViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
+        ["SaleOrderAdditionalItemInfoViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
+        ["StartProductionPanelViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
+        ["InvoiceActionsManagerPanelViewModel.OpenCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
+        ["InvoiceActionsManagerPanelViewModel.SaveCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
+        ["InvoiceFreightPanelViewModel.ClearSearchCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
+        ["InvoiceFreightPanelViewModel.OpenShipOrderCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
+        ["SourceOrderLandedCostLinkedDetailedPanelViewModel.SaveCommand"] = "mended by issue 143 item 5 (the invoice window's side panels: its landed cost panel)",
+        ["ItemReceiptItemWarehouseInfoDetailedPanelViewModel.SaveCommand"] = "placed by issue 141 item 10",
+        ["ItemReceiptPriceDetailsPanelViewModel.SaveCommand"] = "placed by issue 141 item 10",
+    };
+
     [Fact]
     public void Each_command_of_a_view_model_is_bound_or_run()
     {
@@ -121,7 +150,10 @@ public class CommandReachTests
         var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => Landing(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<(Type Owner, string Command)>()
             .SelectMany(landing => ViewBindings.Chain(landing.Owner).Select(type => (ViewBindings.Definition(type), landing.Command))).ToHashSet();
         var contexts = views.Bound.SelectMany(entry => entry.Value.Select(binding => (binding.File, Context: entry.Key))).ToLookup(binding => binding.File, binding => binding.Context);
-        var reach = contexts.ToDictionary(file => file.Key, file => Reach(file.Distinct()));
+        // A type that a view takes as its data context (a panel nested with its own view) is reached only where it is a context.
+        var nested = views.Nests.Keys.Select(ViewBindings.Definition).ToHashSet();
+        var reach = contexts.ToDictionary(file => file.Key, file => file.SelectMany(ViewBindings.Chain).Select(ViewBindings.Definition).ToHashSet() is var own
+            ? Reach(file.Distinct()).Where(type => own.Contains(type) || !nested.Contains(type)).ToHashSet() : []);
         bound.UnionWith(views.Unresolved.SelectMany(binding => reach.GetValueOrDefault(binding.File, []).SelectMany(type => Regex.Matches(binding.Binding, @"\b(\w+Command)\b").Select(match => (type, match.Groups[1].Value)))));
         // A view whose data context is set in code places the commands it names on the view models its XAML or code-behind
         // names (x:TypeArguments, a cast), and on those that the views whose code-behind hands it in (AddContent<View>) reach.
@@ -180,9 +212,10 @@ public class CommandReachTests
         // A command that a view model inherits and whose handler it overrides itself (the method that its base's getter hands
         // to the command as its execute) runs that view model's own job, so where the view model has a view of its own (a
         // view whose root takes it from a locator), that command is placed only on a view of that view model (or a path to
-        // it) or read by code. The commands of BaseViewModel, the base of every screen (Close, CloseMdi, Cancel, Refresh,
-        // ShowDetailedPanel), are its host's (the dialog window's or the tab's close) and count where any view binds them.
-        var own = views.Roots.Select(root => root.ViewModel).Distinct().ToList();
+        // it) or read by code; so does a panel that a view nests with DataContext="{Binding Panel}". The commands of BaseViewModel,
+        // the base of every screen (Close, CloseMdi, Cancel, Refresh, ShowDetailedPanel), are its host's (the dialog window's or
+        // the tab's close) and count where any view binds them.
+        var own = views.Roots.Select(root => root.ViewModel).Concat(views.Nests.Keys.Where(type => ViewBindings.Derives(type, "BaseViewModel"))).Distinct().ToList();
         var readers = Assemblies.ToDictionary(assemblyName => assemblyName, assemblyName => new MethodCalls(assemblyName));
         try
         {
@@ -217,8 +250,103 @@ public class CommandReachTests
         }
 
         // A listed key that no longer fails is reported, so that each one met leaves its list.
-        var failures = failing.Where(fault => !RunElsewhere.ContainsKey(fault.Value) && !NotBoundYet.ContainsKey(fault.Value)).Select(fault => $"{fault.Key} is bound by no view of its type and run by no code")
-            .Concat(RunElsewhere.Keys.Concat(NotBoundYet.Keys).Except(failing.Values).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        var failures = failing.Where(fault => !RunElsewhere.ContainsKey(fault.Value) && !NotBoundYet.ContainsKey(fault.Value) && !PlacedElsewhere.ContainsKey(fault.Value))
+            .Select(fault => $"{fault.Key} is bound by no view of its type and run by no code")
+            .Concat(RunElsewhere.Keys.Concat(NotBoundYet.Keys).Concat(PlacedElsewhere.Keys).Except(failing.Values).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Commands that a view places and whose execute is the base's throw, as "ViewModel.Command", with the reason.</summary>
+    private static readonly Dictionary<string, string> EndsInThrow = new()
+    {
+        ["InvoiceJournalEntryDialogViewModel.SaveCommand"] = "mended by issue 138 item 5",
+    };
+
+    /// <summary>
+    /// A command that a view places runs a job: the method that its getter hands the command as its execute, as the view
+    /// model's class chain resolves it (its own override, else the nearest base's), is not one that only throws
+    /// NotImplementedException, as the base EditViewModel.Save does.
+    /// </summary>
+    [Fact]
+    public void A_command_a_view_places_does_not_end_in_the_base_throw()
+    {
+        using var views = new ViewBindings();
+        var readers = new Dictionary<string, MethodCalls>();
+        MethodCalls Of(Type type) => readers.TryGetValue(Path.GetFileName(type.Assembly.Location), out var calls) ? calls : readers[Path.GetFileName(type.Assembly.Location)] = new MethodCalls(Path.GetFileName(type.Assembly.Location));
+        var failing = new SortedSet<string>();
+        try
+        {
+            foreach (var (owner, command) in views.Bound.SelectMany(entry => entry.Value.Select(binding => Landing(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<(Type Owner, string Command)>().Distinct())
+            {
+                var declaring = ViewBindings.Property(owner, command)?.DeclaringType;
+                if (declaring == null || !Path.GetFileName(declaring.Assembly.Location).StartsWith("OMS"))
+                {
+                    continue;
+                }
+
+                var calls = Of(declaring);
+                var execute = calls.Delegates(calls.Type(ViewBindings.Definition(declaring)), "get_" + command).Take(1).Select(calls.Name).FirstOrDefault();
+                var runs = ViewBindings.Chain(owner).FirstOrDefault(type => ViewBindings.Try(() => type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Any(method => method.Name == execute)) == true);
+                if (execute == null || runs == null || !Path.GetFileName(runs.Assembly.Location).StartsWith("OMS"))
+                {
+                    continue;
+                }
+
+                var own = Of(runs);
+                var il = own.Named(own.Type(ViewBindings.Definition(runs)), execute).Take(1).SelectMany(own.Instructions).Where(i => i.Code != OpCodes.Nop).ToList();
+                if (il.Count is > 0 and <= 3 && il[^1].Code == OpCodes.Throw && il.Any(i => i.Code == OpCodes.Newobj && own.FullName(own.Callee(i.Token).Parent) == "System.NotImplementedException"))
+                {
+                    failing.Add($"{owner.Name}.{command}");
+                }
+            }
+        }
+        finally
+        {
+            foreach (var calls in readers.Values)
+            {
+                calls.Dispose();
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Except(EndsInThrow.Keys).Select(key => $"{key} is placed by a view and runs only the base's throw")
+            .Concat(EndsInThrow.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Command getters of the first commit that file their command under another's name, as "ViewModel.Command", with the reason.</summary>
+    private static readonly Dictionary<string, string> FiledElsewhere = new()
+    {
+        ["ComparePricingViewModel.AddVendorCommand"] = "the first commit's: it hands ShowSelectVendorsCommand's own execute (ShowSelectVendors), so both names run the same command",
+    };
+
+    /// <summary>
+    /// A command getter files its command under its own name: each get_XCommand that hands GetCommand or GetAsyncCommand an
+    /// expression of a property (() =&gt; XCommand) names X itself, since the command is kept and found by that name.
+    /// </summary>
+    [Fact]
+    public void A_command_getter_files_its_command_under_its_own_name()
+    {
+        var failing = new SortedDictionary<string, string>();
+        foreach (var assemblyName in Assemblies)
+        {
+            using var calls = new MethodCalls(assemblyName);
+            foreach (var getter in calls.Reader.MethodDefinitions.Where(method => calls.Name(method) is var name && name.StartsWith("get_") && name.EndsWith("Command")
+                && calls.Calls(method).Any(call => call.Name is "GetCommand" or "GetAsyncCommand")))
+            {
+                var (type, command) = (calls.FullName(calls.Reader.GetMethodDefinition(getter).GetDeclaringType()), calls.Name(getter)[4..]);
+                foreach (var named in calls.Instructions(getter).Where(i => i.Code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(i.Token).Kind is HandleKind.MethodDefinition or HandleKind.MemberReference)
+                    .Select(i => calls.Callee(i.Token).Name).Where(named => named.StartsWith("get_") && named != "get_" + command))
+                {
+                    failing[$"{type.Split('.')[^1]}.{command}"] = $"{assemblyName}: {type}.{command} files its command as {named[4..]}";
+                }
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(fault => !FiledElsewhere.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(FiledElsewhere.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -430,20 +430,99 @@ public class ListRuleTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>Date pairs of the first commit set from the other end of a range by design, as "Type.Member", with the reason.</summary>
+    private static readonly Dictionary<string, string> OneDayRanges = new()
+    {
+        ["InventoryCountOrderAddItemsPanelViewModel.AdjustmentDateTo"] = "the first commit's: a range with no end searches the start's day alone (AdjustmentDateTo = StartDate where EndDate is null)",
+    };
+
+    /// <summary>
+    /// A date range goes into a filter's pair as its start and end: a member …From (or From…) that a method of OMS.dll or
+    /// OMS.Quoting.dll sets takes no range's EndDate, and a member …To (or To…) no StartDate, by the IL's stack (through the
+    /// calls and conversions the value passes).
+    /// </summary>
+    [Fact]
+    public void A_date_range_goes_into_a_filters_From_and_To_as_its_start_and_end()
+    {
+        var failing = new SortedDictionary<string, string>();
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            object? Push(OpCode code, int token, List<object?> popped) => code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token).Name is "get_StartDate" or "get_EndDate"
+                ? calls.Callee(token).Name[4..] : code.FlowControl == FlowControl.Call || code == OpCodes.Newobj || code == OpCodes.Dup ? popped.SelectMany(MethodCalls.Values).OfType<string>().FirstOrDefault() : null;
+            foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => call.Name is "get_StartDate" or "get_EndDate")))
+            {
+                foreach (var (code, token, popped) in calls.Walk(method, Push, []))
+                {
+                    var member = code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token).Name is var name && name.StartsWith("set_") ? name[4..] : "";
+                    var taken = System.Text.RegularExpressions.Regex.IsMatch(member, "To$|^To[A-Z]") ? "EndDate" : System.Text.RegularExpressions.Regex.IsMatch(member, "From$|^From[A-Z]") ? "StartDate" : null;
+                    if (taken != null && popped.Count > 0 && MethodCalls.Values(popped[^1]).OfType<string>().FirstOrDefault(value => value != taken) is { } other)
+                    {
+                        var owner = calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType()));
+                        failing[$"{owner.Split('.')[^1]}.{member}"] = $"{assembly}: {owner} sets {calls.FullName(calls.Callee(token).Parent).Split('.')[^1]}.{member} to a range's {other}";
+                    }
+                }
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(fault => !OneDayRanges.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(OneDayRanges.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>Keys of the first commit that a list hands an editor which does not read them, as "List.Opener \"Key\"", with the reason.</summary>
     private static readonly Dictionary<string, string> FirstCommitKeys = new()
     {
         ["ExpenseTemplateListViewModel.ShowEditDialog \"ItemId\""] = "the first commit's template editor never reads it, so a new template made from an item's template list is tied to no item; reading it needs the menu's new template to clear it too, as the session holds one ViewParams",
         ["EmailTemplateListViewModel.NewModel \"InputModel\""] = "the first commit's template editor never reads the one checked type handed for a new template, so the new template starts with no type preset; reading it needs the other openers of the editor to clear it, as the session holds one ViewParams",
+        ["DailyPaymentSummaryReportViewModel.OpenDetailReport \"InputModel\""] = "the first commit's payments by customer summary takes its filter from \"InputFilterParams\" and reads the warehouses handed under \"InputModel\" nowhere",
         ["DailySoldByVendorReportViewModel.OpenDetailReport \"InputModel\""] = "the first commit's detail report takes the vendor from \"InputFilterParams\" (its VendorId, -1 for no vendor), and reads the vendor model handed under \"InputModel\" nowhere",
+    };
+
+    /// <summary>
+    /// Screens that read no "InputParameter" or "InputModel" that code hands them before it opens them, and keys handed to a
+    /// screen that no code of the program reads, as "Screen \"Key\"" (the view models of the views opened), with the reason.
+    /// </summary>
+    private static readonly Dictionary<string, string> ScreenUnread = new()
+    {
+        ["AccountLockWarningViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["AdminOverrideViewModel \"AccountLockReason\""] = "the first commit writes it for the admin override, which reads it nowhere (no code of the program reads the key)",
+        ["AttentionNeededReasonEditViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["BulkDeletePurchaseOrderRequestsViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["BulkShipShipOrdersViewModel \"Warehouses\""] = "added with the schedule's bulk ship event (BulkShipOrdersEventHost.Fire); no code of the program reads the key",
+        ["DeletionReasonEditViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["DynamicDictionaryEditViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["EmailTemplateEditViewModel \"InputModel\""] = "the first commit's template editor reads no \"InputModel\" (as the email template list's New, in FirstCommitKeys), so the settings' template type is not preset",
+        ["ItemReceiptScanLogsViewModel \"ItemReceiptId\""] = "added with the receipt scan's View logs, which also hands the receipt's id under ScanLogSelectedReceiptId, the key the log window reads; no code reads \"ItemReceiptId\"",
+        ["LinkedExpensesViewModel \"LinkedExpenses\""] = "the first commit writes it for the linked expenses window, which reads it nowhere (no code of the program reads the key)",
+        ["PalletEditViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["PalletEditViewModel, BulkAssignPalletMainViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["PickOrderEditViewModel \"ReadOnly\""] = "added with the quick save's pick order dialog (NavigationExplorer.ShowSaleOrderPickEditDialogForQS); no code of the program reads the key",
+        ["PickOrderEditViewModel \"SealedPickUps\""] = "the first commit writes it for the pick order, which reads it nowhere (no code of the program reads the key)",
+        ["PickOrderEditViewModel, PickOrderListViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["PickOrderListViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["PurchaseOrderRequestsReportViewModel \"VendorItemVendorIds\""] = "the first commit writes it for the purchase order requests report, which reads it nowhere (no code of the program reads the key)",
+        ["QuickAddCustomerViewModel \"InputParameter\""] = "the first commit's quick add customer writes \"InputParameter\" itself (its steps) and reads none from its callers",
+        ["QuickAddCustomerViewModel, CustomerListViewModel \"InputParameter\""] = "the first commit's quick add customer and customer list read no \"InputParameter\" from the CRM offer's Create SO",
+        ["SaleOrderActionsManagerViewModel \"SaleOrderActionManagerIncreaseQty\""] = "the first commit writes it for the actions manager, which reads it nowhere (no code of the program reads the key)",
+        ["SaleOrderItemVariationViewModel \"ItemVariationDescription\""] = "the first commit writes it for the item variation dialog, which reads it nowhere (no code of the program reads the key)",
+        ["SaleOrderItemVariationViewModel \"SOItemDescription\""] = "the first commit writes it for the item variation dialog, which reads it nowhere (no code of the program reads the key)",
+        ["SavedCatalogItemsTabViewModel, SavedCatalogsViewModel \"InputModel\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["VendorManagementViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
+        ["VendorManagementViewModel \"VendorTypeId\""] = "the first commit writes it for the vendor editor, which reads it nowhere (no code of the program reads the key)",
+        ["ItemReceiptViewModel \"InputParameter\""] = "mended by issue 137 item 2",
     };
 
     /// <summary>
     /// A list hands its editor a key the editor reads: each view parameter that a list's open or edit writes with a value
     /// (its own EditModel, NewModel and ShowEditDialog, the "Id" of the base's Edit where its view binds EditCommand and
     /// ShowEditDialog is its own, and its own Open…, Edit… and New… commands its view binds, with what they run of the
-    /// navigation explorers) is a key that the view model of a view it opens (one that takes its view model from a locator)
-    /// names somewhere in its class chain, as the recurring order editor reads "InputModel".
+    /// navigation explorers), and each literal key that any other method writes with a value before it opens a screen
+    /// (itself or through the navigation explorers), is a key that the view model of a view it opens (one that takes its
+    /// view model from a locator) names somewhere in its class chain, as the recurring order editor reads "InputModel";
+    /// "InputParameter" and "InputModel" are read by that view model's class chain or the managers its start calls, through
+    /// the view parameters' readers (ViewParams[key], Get, HasValue…).
     /// </summary>
     [Fact]
     public void A_key_that_a_list_hands_its_editor_is_one_its_editor_reads()
@@ -483,6 +562,65 @@ public class ListRuleTests
             return strings;
         }
 
+        // The keys that an editor reads through the view parameters' readers (ViewParams[key], Get, HasValue…), in its class chain
+        // and in the managers its start calls: "InputParameter" and "InputModel", which many screens write for the dialogs they
+        // open, count only so.
+        var strict = new Dictionary<Type, HashSet<string>>();
+        string[] readers = ["get_Item", "Get", "GetParameter", "HasValue", "True", "TryGetValue", "ContainsKey"];
+        HashSet<string> Strict(Type editor)
+        {
+            if (strict.TryGetValue(editor, out var keys))
+            {
+                return keys;
+            }
+
+            strict[editor] = keys = [];
+            foreach (var own in ViewBindings.Chain(editor).Where(own => Path.GetFileName(own.Assembly.Location).StartsWith("OMS")))
+            {
+                var calls = assemblies.Of(own);
+                var types = new List<TypeDefinitionHandle> { calls.Type(ViewBindings.Definition(own)) };
+                var chain = calls.ClassChain(types[0]).ToHashSet();
+                IEnumerable<MethodDefinitionHandle> start = own != editor ? [] : new[] { "Initialize", "InitializeInternal", "OnInitialized" }.SelectMany(name => calls.Bodies(types[0], name)).SelectMany(calls.Calls)
+                    .Where(call => call.Parent.Kind == HandleKind.TypeDefinition && !chain.Contains(calls.OuterType((TypeDefinitionHandle)call.Parent)))
+                    .SelectMany(call => calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name));
+                for (var index = 0; index < types.Count; index++)
+                {
+                    types.AddRange(calls.Reader.GetTypeDefinition(types[index]).GetNestedTypes());
+                }
+
+                keys.UnionWith(types.SelectMany(type => calls.Reader.GetTypeDefinition(type).GetMethods()).Concat(start).SelectMany(body => calls.FirstArguments(body, "String", readers)).OfType<string>());
+            }
+
+            return keys;
+        }
+
+        bool Reading(Type editor, string key) => key is "InputParameter" or "InputModel" ? Strict(editor).Contains(key) : Reads(editor).Contains(key);
+        HashSet<string> Written(MethodCalls calls, IEnumerable<MethodDefinitionHandle> bodies) => bodies.SelectMany(body => calls.Walk(body, (code, token, _) => code == OpCodes.Ldnull ? nothing : calls.Constant(code, token), []))
+            .Where(step => step.Code.FlowControl == FlowControl.Call && step.Popped.Count >= 2 && calls.Callee(step.Token) is { Name: "set_Item" or "Add" or "AddOrReplace" or "CreateItem" } callee
+                && calls.FullName(callee.Parent) == "MireDex.Client.Utils.ViewParams" && MethodCalls.Values(step.Popped[^1]).Any(value => value != nothing))
+            .SelectMany(step => MethodCalls.Values(step.Popped[^2]).OfType<string>()).ToHashSet();
+        List<Type> Opened(MethodCalls calls, IEnumerable<MethodDefinitionHandle> bodies, string self) => bodies.SelectMany(calls.Instructions).Where(i => i.Code.FlowControl == FlowControl.Call || i.Code == OpCodes.Ldftn)
+            .SelectMany(i => calls.TypeArguments(i.Token)).SelectMany(name => editors.GetValueOrDefault(name) ?? []).Where(editor => ViewBindings.Definition(editor) != self).Distinct().ToList();
+        bool Explorer(MethodCalls calls, EntityHandle type) => type.Kind == HandleKind.TypeDefinition && calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType((TypeDefinitionHandle)type)).Name).EndsWith("NavigationExplorer");
+        // Each key that a method of the program reads through the view parameters' readers.
+        var readAnywhere = new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.ViewModels.Core.dll" }.SelectMany(assembly =>
+        {
+            var calls = assemblies.Of(assembly);
+            return calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => readers.Contains(call.Name))).SelectMany(body => calls.FirstArguments(body, "String", readers)).OfType<string>().ToList();
+        }).ToHashSet();
+        void Check(string file, string owner, string opener, HashSet<string> keys, List<Type> opened, bool widened = false)
+        {
+            // Past the lists' openers, a key is checked where nothing of the program reads it, and "InputParameter" and "InputModel" by the screen, listed by screen.
+            foreach (var key in keys.Where(key => opened.Count > 0 && !opened.Any(editor => Reading(editor, key)) && !(widened && key is not ("InputParameter" or "InputModel") && readAnywhere.Contains(key))))
+            {
+                var (entry, known) = ($"{owner}.{opener} \"{key}\"", $"{string.Join(", ", opened.Select(editor => editor.Name))} \"{key}\"");
+                var kept = FirstCommitKeys.ContainsKey(entry) ? entry : widened && ScreenUnread.ContainsKey(known) ? known : null;
+                listed.UnionWith(kept != null ? [kept] : []);
+                failures.AddRange(kept != null ? [] : [$"{file}: {entry} is handed to {string.Join(", ", opened.Select(editor => editor.Name))}, which reads no \"{key}\""]);
+            }
+        }
+
+        var checkedOpeners = new HashSet<string>();
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
         {
             var calls = assemblies.Of(list);
@@ -500,32 +638,46 @@ public class ListRuleTests
                 for (var next = bodies.ToList(); next.Count > 0; bodies.AddRange(next))
                 {
                     next = next.SelectMany(calls.Calls).SelectMany(call => call.Name is "EditModel" or "NewModel" or "ShowEditDialog" && Own(call.Name) ? calls.Bodies(type, call.Name)
-                            : call.Parent.Kind == HandleKind.TypeDefinition && calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType((TypeDefinitionHandle)call.Parent)).Name).EndsWith("NavigationExplorer")
-                            ? calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name) : []).Distinct().Except(bodies).ToList();
+                            : Explorer(calls, call.Parent) ? calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name) : []).Distinct().Except(bodies).ToList();
                 }
 
-                var keys = bodies.SelectMany(body => calls.Walk(body, (code, token, _) => code == OpCodes.Ldnull ? nothing : calls.Constant(code, token), []))
-                    .Where(step => step.Code.FlowControl == FlowControl.Call && step.Popped.Count >= 2 && calls.Callee(step.Token) is { Name: "set_Item" or "Add" or "AddOrReplace" or "CreateItem" } callee
-                        && calls.FullName(callee.Parent) == "MireDex.Client.Utils.ViewParams" && MethodCalls.Values(step.Popped[^1]).Any(value => value != nothing))
-                    .SelectMany(step => MethodCalls.Values(step.Popped[^2]).OfType<string>()).ToHashSet();
+                var keys = Written(calls, bodies);
                 if (opener == "ShowEditDialog" && paths.Contains("EditCommand") && !Own("EditModel") && !Own("get_EditCommand"))
                 {
                     keys.Add("Id");
                 }
 
-                var opened = bodies.SelectMany(calls.Instructions).Where(i => i.Code.FlowControl == FlowControl.Call || i.Code == OpCodes.Ldftn).SelectMany(i => calls.TypeArguments(i.Token))
-                    .SelectMany(name => editors.GetValueOrDefault(name) ?? []).Where(editor => editor != list).Distinct().ToList();
-                foreach (var key in keys.Where(key => opened.Count > 0 && !opened.Any(editor => Reads(editor).Contains(key))))
+                checkedOpeners.Add($"{list.FullName}.{opener}");
+                Check(bound[0].File, list.Name, opener, keys, Opened(calls, bodies, ViewBindings.Definition(list)));
+            }
+        }
+
+        // Every other method of OMS.dll and OMS.Quoting.dll (with its lambdas and state machines) that writes a key with a value and
+        // opens a screen, itself or through the navigation explorer's methods it calls, hands that screen a key it reads.
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            string Holder(MethodDefinitionHandle method) => System.Text.RegularExpressions.Regex.Match(calls.Name(method), "^<([^>]+)>") is { Success: true } lambda ? lambda.Groups[1].Value
+                : System.Text.RegularExpressions.Regex.Match(calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.Reader.GetMethodDefinition(method).GetDeclaringType()).Name), "^<([^>]+)>d__") is { Success: true } machine
+                    ? machine.Groups[1].Value : calls.Name(method);
+            var writers = calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => call.Name is "set_Item" or "Add" or "AddOrReplace" or "CreateItem" && calls.FullName(call.Parent) == "MireDex.Client.Utils.ViewParams"))
+                .Select(method => (Type: calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType()), Holder: Holder(method))).Distinct();
+            foreach (var (type, holder) in writers.Where(writer => !checkedOpeners.Contains($"{calls.FullName(writer.Type)}.{writer.Holder}")))
+            {
+                var nested = new List<TypeDefinitionHandle> { type };
+                for (var index = 0; index < nested.Count; index++)
                 {
-                    var entry = $"{list.Name}.{opener} \"{key}\"";
-                    listed.UnionWith(FirstCommitKeys.ContainsKey(entry) ? [entry] : []);
-                    failures.AddRange(FirstCommitKeys.ContainsKey(entry) ? [] : [$"{bound[0].File}: {entry} is handed to {string.Join(", ", opened.Select(editor => editor.Name))}, which reads no \"{key}\""]);
+                    nested.AddRange(calls.Reader.GetTypeDefinition(nested[index]).GetNestedTypes());
                 }
+
+                var bodies = nested.SelectMany(own => calls.Reader.GetTypeDefinition(own).GetMethods()).Where(method => Holder(method) == holder).ToList();
+                bodies.AddRange(bodies.SelectMany(calls.Calls).Where(call => Explorer(calls, call.Parent)).SelectMany(call => calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name)).Distinct().ToList());
+                Check(assembly, calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name), holder, Written(calls, bodies), Opened(calls, bodies, calls.FullName(type)), true);
             }
         }
 
         // A listed key that no longer fails is reported, so that each one met leaves its list.
-        failures.AddRange(FirstCommitKeys.Keys.Except(listed).Select(key => $"{key} is listed but no longer fails: drop it"));
+        failures.AddRange(FirstCommitKeys.Keys.Concat(ScreenUnread.Keys).Except(listed).Select(key => $"{key} is listed but no longer fails: drop it"));
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct().Order()));
     }
 
@@ -684,9 +836,11 @@ public class ListRuleTests
         private readonly Dictionary<string, MethodCalls> _read = [];
 
         /// <summary>The IL of the assembly that defines the type.</summary>
-        public MethodCalls Of(Type type)
+        public MethodCalls Of(Type type) => Of(Path.GetFileName(type.Assembly.Location));
+
+        /// <summary>The IL of the assembly of that file name.</summary>
+        public MethodCalls Of(string assembly)
         {
-            var assembly = Path.GetFileName(type.Assembly.Location);
             return _read.TryGetValue(assembly, out var calls) ? calls : _read[assembly] = new MethodCalls(assembly);
         }
 

@@ -84,7 +84,17 @@ public class MainMenuTests
     /// <summary>NavigationExplorer methods that open a screen not named like them, with the reason.</summary>
     private static readonly Dictionary<string, string> ScreenOtherwise = new()
     {
+        ["ShowArchiveItemSearch"] = "the archive item search is the archive item list (ArchiveItemListWindow) in a dialog",
+        ["ShowBills"] = "the bills open in BillTabContentControl, whose tabs hold the bill lists",
         ["ShowBrandOverview"] = "the brand overview is the CRM window (titled \"CRM\")",
+        ["ShowCustomDictionaryDialog"] = "the custom dictionary editor (CustomDictionaryEditWindow) in a dialog",
+        ["ShowDeleteOrderTagsDialog"] = "the order tags window (OrderTagsWindow) in its delete mode, titled \"Delete tags\"",
+        ["ShowGeneratePalletDialog"] = "a new pallet in the pallet editor (PalletEditControl), titled \"Pallet / Box\"",
+        ["ShowInvoices"] = "the invoices open in InvoiceTabContentControl, whose tabs hold the invoice lists",
+        ["ShowOrderNotes"] = "the order's notes in the order note editor (NoteOrderEditWindow)",
+        ["ShowSalesByOrderDetails"] = "the sales by item detail report (SalesByItemDetailReportWindow), titled \"Sales by order details\"",
+        ["ShowShippingMethodEditDialog"] = "the shipping method is edited in the shipping instructions editor (ShippingInstructionsEditWindow)",
+        ["ViewBalanceForClosedCashRegisterDialog"] = "the close cash register window (CloseCashRegisterControl), titled \"View Balance\"",
         ["ShowContainerLoadTrackingEdit"] = "ContainerLoadOrderDocumentControl nests ContainerLoadTrackingEditControl",
         ["ShowDialogAsync"] = "ViewModelDialogControl hosts the view model handed to it as its data context",
         ["ShowItemAvailabilityForOrderList"] = "ViewModelDialogControl hosts the order lines panel handed to it as its data context",
@@ -101,7 +111,8 @@ public class MainMenuTests
     /// Each NavigationExplorer method opens the screen named like it: the view type it hands to ShowMdi&lt;T&gt;,
     /// ShowDialogContainer&lt;T&gt;, ShowDialog&lt;T&gt; or ShowDialogControl&lt;..., T&gt; (in its own body, lambdas and state
     /// machines) is the one named like the method (ShowCurrencyList opens CurrencyListControl) where a view of that name
-    /// exists, and else shares a word of the method's name other than the generic ones.
+    /// (or its plural's singular list: ShowVendorCredits opens VendorCreditListControl) exists, and else shares a word of the
+    /// method's name other than the generic ones and is not the screen that another explorer method opens by its name.
     /// </summary>
     [Fact]
     public void Each_explorer_method_opens_the_screen_named_like_it()
@@ -114,26 +125,30 @@ public class MainMenuTests
         var screens = reader.TypeDefinitions.Select(type => reader.GetString(reader.GetTypeDefinition(type).Name))
             .Concat(reader.TypeReferences.Where(type => calls.AssemblyOf(type).StartsWith("OMS")).Select(type => reader.GetString(reader.GetTypeReference(type).Name)))
             .Where(name => Regex.IsMatch(name, "(Control|Window|Dialog)$")).ToLookup(Core);
+        // A lambda's or state machine's body belongs to the method named in its name (<ShowX>b__0, <ShowX>d__1).
+        string Holder(MethodDefinitionHandle body) => Regex.Match(calls.Name(body), "^<([^>]+)>") is { Success: true } lambda ? lambda.Groups[1].Value
+            : Regex.Match(reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition(body).GetDeclaringType()).Name), "^<([^>]+)>d__") is { Success: true } machine
+                ? machine.Groups[1].Value : calls.Name(body);
+        var opens = reader.GetTypeDefinition(explorer).GetMethods().Select(calls.Name).Distinct().ToDictionary(method => method, method => calls.Bodies(explorer, method).Where(body => Holder(body) == method)
+            .SelectMany(body => calls.Instructions(body).Where(i => i.Code.FlowControl == System.Reflection.Emit.FlowControl.Call
+                && calls.Callee(i.Token) is var callee && callee.Name.StartsWith("Show")
+                && calls.FullName(callee.Parent) is "OMS.ViewModels.Core.Navigation.NavigationManager" or "OMS.Navigation.NavigationExplorer"))
+            .Select(i => calls.TypeArguments(i.Token).LastOrDefault()).Where(view => view != null && !view.StartsWith("!!")).Distinct().ToList());
+        // The screen of its own name: ShowX opens XControl, or, for a plural, the singular's list (ShowVendorCredits, VendorCreditListControl).
+        string? Own(string method) => Regex.Replace(method, "^Show|(Dialog|Mdi)$", "").ToLowerInvariant() is var named
+            ? new[] { named, Regex.Replace(named, "s$", "list") }.FirstOrDefault(screens.Contains) : null;
+        var byName = opens.Where(open => Own(open.Key) != null).SelectMany(open => open.Value.Where(screens[Own(open.Key)!].Contains).Select(view => (View: view, Method: open.Key))).ToLookup(open => open.View!, open => open.Method);
         var failing = new SortedDictionary<string, string>();
-        foreach (var method in reader.GetTypeDefinition(explorer).GetMethods().Select(calls.Name).Distinct())
+        foreach (var (method, views) in opens)
         {
-            // A lambda's or state machine's body belongs to the method named in its name (<ShowX>b__0, <ShowX>d__1).
-            string Holder(MethodDefinitionHandle body) => Regex.Match(calls.Name(body), "^<([^>]+)>") is { Success: true } lambda ? lambda.Groups[1].Value
-                : Regex.Match(reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition(body).GetDeclaringType()).Name), "^<([^>]+)>d__") is { Success: true } machine
-                    ? machine.Groups[1].Value : calls.Name(body);
-            var named = Regex.Replace(method, "^Show|(Dialog|Mdi)$", "").ToLowerInvariant();
-            var wrong = calls.Bodies(explorer, method).Where(body => Holder(body) == method)
-                .SelectMany(body => calls.Instructions(body).Where(i => i.Code.FlowControl == System.Reflection.Emit.FlowControl.Call
-                    && calls.Callee(i.Token) is var callee && callee.Name.StartsWith("Show")
-                    && calls.FullName(callee.Parent) is "OMS.ViewModels.Core.Navigation.NavigationManager" or "OMS.Navigation.NavigationExplorer"))
-                .Select(i => calls.TypeArguments(i.Token).LastOrDefault()).Where(view => view != null && !view.StartsWith("!!"))
-                .Where(view => screens.Contains(named) ? !screens[named].Contains(view) : !Words(method).Any(word => Words(view!).Any(other =>
+            var named = Own(method);
+            var wrong = views.Where(view => named != null ? !screens[named].Contains(view) : byName[view!].Any(other => other != method) || !Words(method).Any(word => Words(view!).Any(other =>
                     word == other || word.Length >= 3 && other.Length >= 3 && (word.StartsWith(other) || other.StartsWith(word)))))
-                .Distinct().ToList();
+                .ToList();
             if (wrong.Count > 0)
             {
                 failing[method] = $"NavigationExplorer.{method} opens {string.Join(", ", wrong)}"
-                    + (screens.Contains(named) ? $", not {string.Join(" or ", screens[named])}" : ", a screen not named like it");
+                    + (named != null ? $", not {string.Join(" or ", screens[named])}" : ", a screen not named like it or another's by name");
             }
         }
 

@@ -128,7 +128,6 @@ public class CommandReachTests
         ["InventoryCountOrderMergeItemsPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
         ["ItemReceiptQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
         ["ItemSoldQtyListAdvancedFilterPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["LandedCostInfoDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
         ["LandedCostProductionInfoDetailedViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
         ["OrderAllocationOrderPanelViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
         ["PickOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
@@ -263,7 +262,6 @@ public class CommandReachTests
     /// <summary>Commands that a view places and whose execute is the base's throw, as "ViewModel.Command", with the reason.</summary>
     private static readonly Dictionary<string, string> EndsInThrow = new()
     {
-        ["InvoiceJournalEntryDialogViewModel.SaveCommand"] = "mended by issue 138 item 5",
     };
 
     /// <summary>

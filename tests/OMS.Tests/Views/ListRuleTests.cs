@@ -511,7 +511,6 @@ public class ListRuleTests
         ["SavedCatalogItemsTabViewModel, SavedCatalogsViewModel \"InputModel\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
         ["VendorManagementViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
         ["VendorManagementViewModel \"VendorTypeId\""] = "the first commit writes it for the vendor editor, which reads it nowhere (no code of the program reads the key)",
-        ["ItemReceiptViewModel \"InputParameter\""] = "mended by issue 137 item 2",
     };
 
     /// <summary>

@@ -541,7 +541,8 @@ namespace OMS.Navigation
         /// </summary>
         public async Task<OMS.Models.Shared.Item.SellingItem.SellingItemModel> NavigateToAddNewItem(OMS.Domain.Base.NameModelEx name)
         {
-            _viewParams["AddNewSearch"] = name?.Name;
+            _viewParams["AddNewSearch"] = new OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models.AddItemDialogModel { Name = name?.Name };
+            _viewParams["Id"] = null;
             var item = ShowQuickItemEdit().GetOutputResult<OMS.Models.Shared.Item.Item.ItemDto>();
             if (item?.Id == null)
             {

@@ -36,16 +36,13 @@ namespace OMS.ViewModels.CartonCBM
         public decimal? PiecesPerUnit
         {
             get { return _piecesPerUnit; }
-            set { _piecesPerUnit = value; RaisePropertyChanged(() => PiecesPerUnit); }
+            set { _piecesPerUnit = value; RaisePropertyChanged(() => PiecesPerUnit); Recalculate(); }
         }
 
-        /// <summary>
-        /// Read-only and never assigned here, so the piece count passed to the calculation is
-        /// always null in this class.
-        /// </summary>
         public decimal? Qty
         {
             get { return _qty; }
+            set { _qty = value; RaisePropertyChanged(() => Qty); Recalculate(); }
         }
 
         public decimal? Result
@@ -57,7 +54,7 @@ namespace OMS.ViewModels.CartonCBM
         public decimal? RatePerPiece
         {
             get { return _ratePerPiece; }
-            set { _ratePerPiece = value; RaisePropertyChanged(() => RatePerPiece); }
+            set { _ratePerPiece = value; RaisePropertyChanged(() => RatePerPiece); Recalculate(); }
         }
 
         public decimal? Rate
@@ -67,7 +64,7 @@ namespace OMS.ViewModels.CartonCBM
         }
 
         /// <summary>
-        /// Call after PiecesPerUnit or RatePerPiece changes; nothing here recalculates on its own.
+        /// Runs when PiecesPerUnit, Qty or RatePerPiece changes.
         /// </summary>
         public void Recalculate()
         {

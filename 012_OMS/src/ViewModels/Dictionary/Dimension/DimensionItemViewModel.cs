@@ -100,7 +100,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
         public NameDto SelectedDepartment { get => Model.Department; set => SetProperty(() => SelectedDepartment, () => Model.Department, Model, value); }
 
         [RegularExpressionRule("^[0-9]*$", ErrorMessageCode = "v_onlyNumbersMessage", IsDisableValidationProperty = "DisableValueValidation")]
-        public string Value { get => Model.Value; set => SetProperty(() => Value, () => Model.Value, Model, value); }
+        public string Value { get => Model.Value; set { SetProperty(() => Value, () => Model.Value, Model, value); if (!IsEmpty) ParentViewModel?.CheckEmptyItem(); } }
 
         /// <summary>
         /// Required unless the whole row is empty, so blank trailing rows are not flagged; a filled
@@ -109,7 +109,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
         [RequiredRule(Order = 0, IsDisableValidationProperty = "IsEmpty")]
         [StringLengthRule(10, null, Order = 1)]
 
-        public string ShortValue { get => Model.ShortValue; set => SetProperty(() => ShortValue, () => Model.ShortValue, Model, value); }
+        public string ShortValue { get => Model.ShortValue; set { SetProperty(() => ShortValue, () => Model.ShortValue, Model, value); if (!IsEmpty) ParentViewModel?.CheckEmptyItem(); } }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = "DisableUnitOfMeasureValidation")]
         public UnitOfMeasureDto SelectedUnitOfMeasure

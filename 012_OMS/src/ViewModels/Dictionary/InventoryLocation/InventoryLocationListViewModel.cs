@@ -229,6 +229,8 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         /// </summary>
         private void MoveItem()
         {
+            ViewParams["InventoryLocationId"] = SelectedModel?.Id;
+            ViewParams["WarehouseId"] = SelectedModel?.Model.WarehouseId;
             _navigationExplorer.ShowLocationMovements();
         }
 

@@ -92,6 +92,7 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
     protected override async Task<bool> Save(BaseChildControl window)
     {
         var itemClassDto = await _itemClassService.Save(Model);
+        Model.Id = itemClassDto.Id;
         Messenger.Send(EventMessageTypes.NewRecord, itemClassDto);
 
         return await base.Save(window);

@@ -38,7 +38,7 @@ public class LocationMovementHistoryListItemViewModel : NotificationObject<Locat
 
     public System.Nullable<long> Id { get => Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.SelectionChanged(); } }
 
     public string BatchNumber => Model.BatchNumber;
 

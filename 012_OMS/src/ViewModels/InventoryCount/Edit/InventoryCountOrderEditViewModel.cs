@@ -1639,7 +1639,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         /// Groups counted, unadjusted rows by item, location and pallet; only groups of two or more
         /// are offered to the merge panel. Returns false when there are none.
         /// </summary>
-        private bool MergeItemsBase(bool needSave, bool isSaveAndContinue)
+        private bool MergeItemsBase(bool needSave, bool isSaveAndContinue, bool approve = false)
         {
             var groups = OrderItems
                 .Where(x => !x.IsEmptyItem
@@ -1672,6 +1672,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
             {
                 Items = groups,
                 NeedSave = needSave,
+                Approve = approve,
                 IsSaveAndContinue = isSaveAndContinue
             });
             OrderItemsView.Refresh();
@@ -1720,7 +1721,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         /// false. With needSave true, it is the save-time check: it offers moves only for rows
         /// whose counting state changed since load, and returns true only when the panel is shown.
         /// </summary>
-        private async Task<bool> MoveItemsBase(bool needSave, bool isSaveAndContinue, bool skipClose = false)
+        private async Task<bool> MoveItemsBase(bool needSave, bool isSaveAndContinue, bool skipClose = false, bool approve = false)
         {
             IList<InventoryCountOrderItemViewModel> items;
             if (!needSave)
@@ -1778,6 +1779,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 {
                     NeedSave = true,
                     IsSaveAndContinue = isSaveAndContinue,
+                    Approve = approve,
                     SkipClose = skipClose,
                     Items = items.Select(x => x.Model).ToList()
                 });
@@ -1811,13 +1813,13 @@ namespace OMS.ViewModels.InventoryCount.Edit
         private async Task<bool> SaveAndContinueBase(BaseChildControl window, bool skipMerge, bool skipMove, bool approve, bool skipClose = false)
         {
             // A true result of either panel means it took over; the save resumes from its apply.
-            if (!skipMerge && MergeItemsBase(true, true))
+            if (!skipMerge && MergeItemsBase(true, true, approve))
                 return true;
 
             if (!skipMove)
             {
                 var companySettings = await _companySettingsProvider.Get();
-                if (companySettings.ShowMoveItemsPanelOnSave && await MoveItemsBase(true, true, skipClose))
+                if (companySettings.ShowMoveItemsPanelOnSave && await MoveItemsBase(true, true, skipClose, approve))
                     return true;
             }
 

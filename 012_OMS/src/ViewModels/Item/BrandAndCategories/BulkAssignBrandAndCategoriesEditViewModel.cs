@@ -186,6 +186,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _selectedBrands;
             }
+            set { SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
         }
 
         public ObservableCollection<NameDescriptionDto> SelectedCategories
@@ -194,6 +195,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _selectedCategories;
             }
+            set { SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
         }
 
         public NameDto SelectedDepartment
@@ -247,6 +249,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _selectedItemClasses;
             }
+            set { SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value); }
         }
 
         #endregion

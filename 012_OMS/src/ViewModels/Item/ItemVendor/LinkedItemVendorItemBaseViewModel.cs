@@ -119,7 +119,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         public OMS.Utils.ObservableRangeCollection<VendorListDto> Vendors
         {
             get => _vendors;
-            set => _vendors = value;
+            set => SetProperty(() => Vendors, ref _vendors, value);
         }
 
         public string ManufacturingSku

@@ -186,16 +186,16 @@ namespace OMS.ViewModels.Item.List
         }
 
         /// <summary>
-        /// In the Detailed report format, ids narrow the export to the rows. When select-all is on,
-        /// that is every loaded row, otherwise only the selected ones, and rows without an Id are
-        /// dropped. In any other format, ids stays empty and detailedReport stays false, so only
-        /// the filter and the sorting decide the content.
+        /// Ticked rows (or select-all) choose the Detailed report format, where ids narrow the export
+        /// to the rows. When select-all is on, that is every loaded row, otherwise only the selected
+        /// ones, and rows without an Id are dropped. In any other format, ids stays empty and
+        /// detailedReport stays false, so only the filter and the sorting decide the content.
         /// </summary>
         private async void SaveExportReportInternal(ReportExportType reportType, bool showImages = true)
         {
             var sortingParameters = GetSortingParams();
 
-            var reportFormat = _itemService.GetCurrentReportFormat();
+            var reportFormat = SelectAll || SelectedItems.Any() ? ReportFormat.Detailed : _itemService.GetCurrentReportFormat();
             var detailedReport = false;
 
             List<long?> ids = new List<long?>();

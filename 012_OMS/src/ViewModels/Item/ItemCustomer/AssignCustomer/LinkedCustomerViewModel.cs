@@ -57,7 +57,7 @@ namespace OMS.ViewModels.Item.ItemCustomer.AssignCustomer
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
             get => _customers;
-            set => _customers = value;
+            set => SetProperty(() => Customers, ref _customers, value);
         }
 
         private void Remove()

@@ -1,0 +1,33 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using MireDex.Client.Commands;
+using MireDex.Client.ViewModels;
+using OMS.Shared.Common.Managers.CartonsCase;
+using OMS.Validation;
+using OMS.ViewModels.CartonCBM;
+using OMS.ViewModels.Core.Base;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The sale order line's pieces per unit (F10): the pieces typed work out the quantity that Save hands back to the line.
+/// </summary>
+public class ItemJobTests
+{
+    [Fact]
+    public void Pieces_typed_in_the_pieces_per_unit_dialog_work_out_the_line_quantity()
+    {
+        // The constructor's parameter types need WPF, which does not load here; the fields its setters use are laid as
+        // the constructor lays them.
+        var dialog = (PiecesPerUnitEditViewModel)RuntimeHelpers.GetUninitializedObject(typeof(PiecesPerUnitEditViewModel));
+        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new ValidationManager());
+        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new Dictionary<string, DelegateCommand>());
+        typeof(PiecesPerUnitEditViewModel).GetField("_cartonCaseManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new CartonCaseManager());
+
+        dialog.PiecesPerUnit = 12;
+        dialog.Qty = 36;
+
+        Assert.Equal(3m, dialog.Result);
+    }
+}

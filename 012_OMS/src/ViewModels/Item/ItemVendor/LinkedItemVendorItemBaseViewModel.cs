@@ -112,6 +112,7 @@ namespace OMS.ViewModels.Item.ItemVendor
             set
             {
                 SetProperty(() => SelectedVendor, ref _selectedVendor, value);
+                Model.VendorId = value?.Id ?? 0;
                 OnSelectedVendorChanged(value);
             }
         }

@@ -669,6 +669,11 @@ public partial class InventoryAdjustmentItemViewModel :
     this.UpdatePredictedItem(this.NewQty ?? 0M);
   }
 
+  protected override void SelectedInternal()
+  {
+    this.ParentViewModel?.RaiseCanExecuteChanged();
+  }
+
   public void SetSelection(bool value)
   {
     this._selected = value;

@@ -112,6 +112,7 @@ namespace OMS.ViewModels.Item.ItemVendor
             set
             {
                 SetProperty(() => SelectedVendor, ref _selectedVendor, value);
+                Model.VendorId = value?.Id ?? 0;
                 OnSelectedVendorChanged(value);
             }
         }
@@ -119,7 +120,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         public OMS.Utils.ObservableRangeCollection<VendorListDto> Vendors
         {
             get => _vendors;
-            set => _vendors = value;
+            set => SetProperty(() => Vendors, ref _vendors, value);
         }
 
         public string ManufacturingSku

@@ -150,11 +150,18 @@ namespace OMS.Quoting.Navigation
         }
 
 
-        public DialogResult ShowComparePricingDialog()
+        /// <summary>
+        /// The window's Save order and Send order raise Saved, which the opener's handler stores, as the
+        /// sale order document hears its compare pricing.
+        /// </summary>
+        public DialogResult ShowComparePricingDialog(EventHandler<OMS.Core.Base.Events.GenericEventArgs<OMS.Quoting.Models.CustomerPrice.CheckPriceCostModel>> saved)
         {
+            var comparePricing = OMS.ViewModels.Core.Locators.DependencyLocatorBase.Initialize<OMS.Quoting.ViewModels.ComparePricing.ComparePricingViewModel>();
+            comparePricing.Saved.Add(saved);
             var openDialogSettings = new OpenDialogSettings
             {
-                Title = Dictionary.t_ComparePricing
+                Title = Dictionary.t_ComparePricing,
+                DataContext = comparePricing
             };
 
             return NavigationManager.ShowDialogContainer<ComparePricingWindow>(openDialogSettings);

@@ -79,7 +79,7 @@ namespace OMS.ViewModels.Dialogs
         public IdTypeModel IdType { get; set; }
 
         /// <summary>
-        /// Read from view params but not used by the searches shown here.
+        /// The document type a line's opener hands; the reasons are searched and added for it when given.
         /// </summary>
         protected BusinessObjectType? ReasonFilterTypeOverride { get; set; }
 
@@ -118,15 +118,15 @@ namespace OMS.ViewModels.Dialogs
         private void CancelDialog(BaseDialogContent dialog) => dialog?.DialogContainer.SetResult(null);
 
         /// <summary>
-        /// Pages reasons of the flagged item's type into the list: the first page replaces it, later
-        /// pages append. Returns whether this page had any rows.
+        /// Pages reasons of the handed document type (else the flagged item's) into the list: the
+        /// first page replaces it, later pages append. Returns whether this page had any rows.
         /// </summary>
         private async Task<bool> SearchAttentionNeededReasonsByName(SearchFilterModel filter)
         {
             var result = await _attentionNeededReasonService.Search(new AttentionNeededReasonFilter
             {
                 Name = filter.Search,
-                BusinessObjectType = IdType?.BusinessObjectType,
+                BusinessObjectType = ReasonFilterTypeOverride ?? IdType?.BusinessObjectType,
                 Skip = filter.Skip,
                 Take = filter.Take
             });
@@ -170,7 +170,7 @@ namespace OMS.ViewModels.Dialogs
             ViewParams["AddNewSearch"] = name;
             // Falls back to Order when no IdType was passed, so the edit dialog always gets a type
             // to create the reason for.
-            ViewParams["InputParameter"] = IdType?.BusinessObjectType ?? BusinessObjectType.Order;
+            ViewParams["InputParameter"] = ReasonFilterTypeOverride ?? IdType?.BusinessObjectType ?? BusinessObjectType.Order;
 
             var editResult = _navigationExplorer.ShowAttentionNeededReasonEditDialog();
             var reasonDto = editResult.GetOutputResult<AttentionNeededReasonDto>();

@@ -373,13 +373,13 @@ namespace OMS.ViewModels.User
         public ObservableRangeCollection<NameDto> Warehouses
         {
             get { return _warehouses; }
-            set { _warehouses = value; }
+            set { SetProperty(() => Warehouses, ref _warehouses, value); }
         }
 
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
             get { return _customers; }
-            set { _customers = value; }
+            set { SetProperty(() => Customers, ref _customers, value); }
         }
 
         /// <summary>

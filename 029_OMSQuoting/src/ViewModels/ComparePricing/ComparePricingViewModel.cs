@@ -1252,9 +1252,9 @@ namespace OMS.Quoting.ViewModels.ComparePricing
 
             var saveModel = GetSaveModel(result, null);
 
-            // Both ids are dereferenced without a check. Sending or saving requires a loaded quote
-            // request that belongs to a sale order.
-            var checkModel = new CheckPriceCostModel(SaleOrderId!.Value, Id!.Value, GetCheckPriceCostType(), tenderOrderQtyModel,
+            // The quote request id is dereferenced without a check, so sending or saving requires a
+            // loaded quote request; one of requested items or a pre-quote may have no sale order.
+            var checkModel = new CheckPriceCostModel(SaleOrderId.GetValueOrDefault(), Id!.Value, GetCheckPriceCostType(), tenderOrderQtyModel,
                 requestedItems, vendors, Subject, EmailText, SelectedEmailTemplate, ComparePriceActionType, CustomerPriceShowType, saveModel)
             {
                 RequireCustomerAcknowledgment = RequireCustomerAcknowledgment,

@@ -203,6 +203,7 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
                 // VendorItems has no setter, so the grid learns of the new list only through this
                 // notification.
                 RaisePropertyChanged(() => VendorItems);
+                RaisePropertyChanged(() => ItemsView);
             }
             Wait(false);
             return true;

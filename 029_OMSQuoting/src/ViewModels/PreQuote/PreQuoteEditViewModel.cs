@@ -1,5 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using MireDex.Client.ViewModels;
 using OMS.Core.Providers;
 using OMS.Quoting.Models.PreQuote;
@@ -348,8 +349,16 @@ public partial class PreQuoteEditViewModel : EditViewModel
             return false;
 
         ViewParams["InputParameter"] = saveModel;
-        _quotingNavigationExplorer.ShowComparePricingDialog();
+        _quotingNavigationExplorer.ShowComparePricingDialog(ComparePricing_Saved);
         return true;
+    }
+
+    /// <summary>
+    /// The compare pricing window's Save order and Send order: the vendors and items chosen are stored on the request.
+    /// </summary>
+    private void ComparePricing_Saved(object sender, OMS.Core.Base.Events.GenericEventArgs<OMS.Quoting.Models.CustomerPrice.CheckPriceCostModel> e)
+    {
+        _quotingService.SaveQuoteRequestForPoAsync(e.EventData.SaveModel).Forget();
     }
 
     /// <summary>

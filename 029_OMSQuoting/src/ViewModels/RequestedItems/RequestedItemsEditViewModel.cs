@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using MireDex.Client.Commands;
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.PurchaseOrders;
@@ -506,8 +507,16 @@ public partial class RequestedItemsEditViewModel :
         }
 
         ViewParams["InputParameter"] = model;
-        _quotingNavigationExplorer.ShowComparePricingDialog();
+        _quotingNavigationExplorer.ShowComparePricingDialog(ComparePricing_Saved);
         return true;
+    }
+
+    /// <summary>
+    /// The compare pricing window's Save order and Send order: the vendors and items chosen are stored on the request.
+    /// </summary>
+    private void ComparePricing_Saved(object sender, OMS.Core.Base.Events.GenericEventArgs<OMS.Quoting.Models.CustomerPrice.CheckPriceCostModel> e)
+    {
+        _quotingService.SaveQuoteRequestForPoAsync(e.EventData.SaveModel).Forget();
     }
 
     #endregion

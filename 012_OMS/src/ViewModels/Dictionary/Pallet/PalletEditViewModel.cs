@@ -215,6 +215,10 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
             Model = await _palletService.GetAsync(Id.Value);
 
         await base.InitializeInternal();
+        // The save assigns the unit to the orders its opener hands; a new unit takes the handed type.
+        ShipOrderNumbers = string.Join(",", _shipOrders.Select(x => x.Name));
+        if (!Id.HasValue && _type.HasValue)
+            Model.Type = _type;
         await ValidateNameUniqueAsync();
 
         return true;

@@ -133,7 +133,7 @@ namespace OMS.ViewModels.Item.Ecommerce
         public string ProgressMessage
         {
             get => _progressMessage;
-            private set => _progressMessage = value;
+            private set { _progressMessage = value; RaisePropertyChanged(() => ProgressMessage); }
         }
         public OMS.Models.Shared.BulkActionProgressModel ActionProgressModel { get; set; }
 

@@ -400,8 +400,17 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     var result = await new OMS.View.Core.Controls.Dialog.DialogControl<OMS.Domain.Models.DocumentTags.AssignDocumentTagDialogResult>(
       typeof(OMS.UserControls.DocumentTags.Dialogs.AssignDocumentTagDialog)).ShowDialog();
 
-    if (result == null)
+    if (result?.Tag == null)
       return;
+
+    await this._documentTagWorkflowService.AssignTag(new OMS.Models.Shared.DocumentTag.AssignDocumentTagModel
+    {
+      EntityType = BusinessObjectType.PurchaseOrder,
+      EntityIds = ids,
+      DocumentTagId = result.Tag.Id,
+      Task = result.Task,
+      CompleteLinkedTasks = result.CompleteLinkedTasks
+    });
 
     await this.Search();
   }

@@ -799,6 +799,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         }
 
         ViewParams["InputModel"] = modelResult.Result;
+        ViewParams["InputParameter"] = Guid.NewGuid();
 
         _navigationExplorer.ShowBulkSaveSaleOrdersDialog();
 

@@ -142,10 +142,19 @@ namespace OMS.ViewModels.ShipOrders.List
 
             // A null result means the dialog was cancelled, so the list is not searched again.
             var result = await new DialogControl<AssignDocumentTagDialogResult>(typeof(AssignDocumentTagDialog)).ShowDialog();
-            if (result == null)
+            if (result?.Tag == null)
             {
                 return;
             }
+
+            await _documentTagWorkflowService.AssignTag(new OMS.Models.Shared.DocumentTag.AssignDocumentTagModel
+            {
+                EntityType = BusinessObjectType.ShipOrder,
+                EntityIds = ids,
+                DocumentTagId = result.Tag.Id,
+                Task = result.Task,
+                CompleteLinkedTasks = result.CompleteLinkedTasks
+            });
 
             await RefreshTagCounters();
             await Search();

@@ -52,7 +52,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale
             if (_currentState == ControlState.Style) return;
         }
 
-        private void OpenCategoriesGridOnMouseDown(object sender, MouseButtonEventArgs e)
+        private void OpenCategoriesGridOnMouseDown(object sender, RoutedEventArgs e)
         {
             if (_categoriesOpened)
             {

@@ -362,6 +362,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             if (itemClassesResult != null)
             {
                 _itemClasses = new ObservableRangeCollection<ItemClassDto>(itemClassesResult);
+                RaisePropertyChanged(() => ItemClasses);
             }
 
             // A null result and an empty list are treated alike; both send the shopper straight to
@@ -420,6 +421,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
                 _categoriesList = new ObservableCollection<CategoryDto>(categoriesResult);
             }
 
+            RaisePropertyChanged(() => CategoriesList);
             RaisePropertyChanged(() => CanShowNavigation);
         }
 

@@ -195,6 +195,7 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
         _items = new ObservableRangeCollection<ImportVendorItemViewModel>(vendorViewModels);
         _itemsViewView = CollectionViewSource.GetDefaultView(Items);
         ItemsView.Filter = ItemsFilter;
+        RaisePropertyChanged(() => Items, false, true);
     }
 
     private async Task UploadFileAsync()

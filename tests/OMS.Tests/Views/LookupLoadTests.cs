@@ -99,6 +99,55 @@ public class LookupLoadTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>Pickers whose search writes their list without its change, as "ViewModel.Property", with the reason.</summary>
+    private static readonly Dictionary<string, string> SearchNotRaisedYet = new()
+    {
+        ["SendCustomerInviteEmailViewModel.EmailTemplates"] = "not mended yet (PanelPlacementTests' NotRaisedYet lists it too): the picker shows the old list until it is drawn again",
+    };
+
+    /// <summary>
+    /// A picker that its search fills (an AutoComplete whose SearchCommand a view binds) shows what the search finds: when
+    /// the command's execute, with what it runs (as MethodCalls.Reached reads it), writes the list that the picker's
+    /// ItemsSource binds, through its setter or into the field its getter returns, the change is raised, in the setter or
+    /// on that path (as MethodCalls.Raises reads it), as the user editor's warehouse and customer pickers do.
+    /// </summary>
+    [Fact]
+    public void A_picker_list_that_its_search_writes_raises_its_change()
+    {
+        using var views = new ViewBindings();
+        var failing = new SortedSet<string>();
+        foreach (var assembly in views.Bound.GroupBy(entry => Path.GetFileName(entry.Key.Assembly.Location)).Where(group => group.Key.StartsWith("OMS")))
+        {
+            using var calls = new MethodCalls(assembly.Key);
+            foreach (var (viewModel, bound) in assembly)
+            {
+                var handle = calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == ViewBindings.Definition(viewModel));
+                var pickers = bound.Where(binding => binding.Attribute == "ItemsSource" && binding.Element.Name.LocalName == "AutoComplete" && binding.Path.All(char.IsLetterOrDigit))
+                    .Select(binding => (List: binding.Path, Search: bound.FirstOrDefault(other => other.Element == binding.Element && other.Attribute == "SearchCommand").Path))
+                    .Where(picker => picker.Search != null && picker.Search.All(char.IsLetterOrDigit)).Distinct().ToList();
+                foreach (var (list, search) in handle.IsNil ? [] : pickers)
+                {
+                    var field = calls.GetterField(handle, list);
+                    foreach (var execute in calls.Delegates(handle, "get_" + search).Take(1))
+                    {
+                        var name = calls.Name(execute);
+                        var reached = calls.Reached(handle, name);
+                        var written = reached.Any(call => call.Name == "set_" + list) && calls.Named(handle, "set_" + list).Any() && !calls.Raises(handle, "set_" + list, list)
+                            || !field.IsNil && calls.Writers(field).Any(writer => writer == name || writer != ".ctor" && writer != "set_" + list && reached.Any(call => call.Name == writer));
+                        if (written && !reached.Contains((MethodCalls.Token, list)) && !reached.Contains((MethodCalls.Token, "get_" + list)))
+                        {
+                            failing.Add($"{viewModel.Name}.{list}");
+                        }
+                    }
+                }
+            }
+        }
+
+        var failures = failing.Except(SearchNotRaisedYet.Keys).Select(key => $"{key}: written by its picker's search, and no change raised")
+            .Concat(SearchNotRaisedYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>
     /// The methods that the start of the view model's base classes of other assemblies reaches on their own class chain
     /// (ListViewModel's InitializeInternal runs LoadInternal, a panel's Show runs InitData), which an override of the view

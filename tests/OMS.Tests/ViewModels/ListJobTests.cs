@@ -1,0 +1,84 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using MireDex.Client.ViewModels;
+using Newtonsoft.Json.Linq;
+using OMS.Core.Base;
+using OMS.Core.Base.Helpers;
+using OMS.Core.Base.Security;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Enums;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Helpers;
+using OMS.Tests.Remote;
+using OMS.Validation;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Dialogs;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The list screens' jobs followed from what their dialogs are handed to the server call, against Flurl's HttpTest (no
+/// server). The constructors' parameter types need WPF, which does not load here, so the view models are built without
+/// them and their fields laid as the constructors lay them.
+/// </summary>
+public class ListJobTests : IDisposable
+{
+    private readonly HttpTest _http = new();
+
+    public ListJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    [Fact]
+    public async Task Marking_a_line_searches_the_reasons_of_the_document_type_its_opener_hands()
+    {
+        _http.RespondWith("{\"List\":[]}");
+        // What DocumentTagAttentionController.MarkItemAttentionNeeded hands the dialog: the line as "Id", its document's type as "InputParameter".
+        var dialog = Build<MarkAttentionNeededDialogViewModel>(new ViewParams
+        {
+            ["Id"] = new IdTypeModel(5, BusinessObjectType.SaleOrderItem),
+            ["InputParameter"] = BusinessObjectType.SaleOrder
+        });
+        typeof(MarkAttentionNeededDialogViewModel).GetField("_attentionNeededReasonService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(dialog, new AttentionNeededReasonService(Client()));
+
+        await (Task<bool>)typeof(MarkAttentionNeededDialogViewModel).GetMethod("SearchAttentionNeededReasonsByName", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(dialog, [new SearchFilterModel { Search = "late", Skip = 0, Take = 20 }])!;
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.EndsWith("/Search", call.Request.Url.Path);
+        Assert.Equal((long)BusinessObjectType.SaleOrder, (long)JObject.Parse(call.RequestBody)["BusinessObjectType"]!);
+    }
+
+    private static T Build<T>(ViewParams viewParams) where T : ValidationViewModel
+    {
+        var viewModel = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new Dictionary<string, DelegateCommand>());
+        typeof(NotificationObject).GetField("_runningLockCommands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new List<DelegateCommand>());
+        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new ValidationManager());
+        typeof(BaseViewModel).GetField("ViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, viewParams);
+        // The constructor reads its view parameters (BaseViewModel's InitViewParams).
+        typeof(T).GetMethod("InitViewParamsInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, []);
+        return viewModel;
+    }
+
+    private static HttpApiClient Client() => new(new RemoteServiceTests.TestAppConfig(), new SecurityManager(), new LoggerFactory("ListJobTests"),
+        new HttpErrorManager(), new RemoteServiceTests.Online(), new TimeZoneHelper(), new NoConnectionLog());
+
+    private sealed class NoConnectionLog : ILostServerConnectionHelper
+    {
+        public bool RetryHttpCallOnSocketException { get; set; }
+        public void ServerConnectionLost(InternetConnectionStatus status) { }
+    }
+}

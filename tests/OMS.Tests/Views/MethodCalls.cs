@@ -343,7 +343,7 @@ internal sealed class MethodCalls : IDisposable
     }
 
     /// <summary>A generic type instance's type (GenericTypeInstance, then class or value type, then the type itself).</summary>
-    private EntityHandle Underlying(EntityHandle type)
+    internal EntityHandle Underlying(EntityHandle type)
     {
         if (type.Kind != HandleKind.TypeSpecification)
         {

@@ -121,26 +121,12 @@ public class CommandReachTests
     /// </summary>
     private static readonly Dictionary<string, string> PlacedElsewhere = new()
     {
-        ["AssemblyOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["CustomerCreditApplyViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
-        ["CustomerLastSoldDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["DiscountCampaignLinkCustomersPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["InventoryCountOrderMergeItemsPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["ItemReceiptQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["ItemSoldQtyListAdvancedFilterPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["LandedCostProductionInfoDetailedViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["OrderAllocationOrderPanelViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
-        ["PickOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["SaleOrderAdditionalItemInfoViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
-        ["SaleOrderAdditionalItemInfoViewModel.SaveCommand"] = "a panel nested in its window's view: it overrides Save, and its panel view places no Save button",
-        ["StartProductionPanelViewModel.ClosePanelCommand"] = "a panel nested in its window's view: it overrides ClosePanel, and its panel view places no ClosePanel button",
+        ["PickOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "its Save writes nothing (pickers, checkers, QC and date are saved as they change), so its panel view offers no Save button",
         ["InvoiceActionsManagerPanelViewModel.OpenCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
         ["InvoiceActionsManagerPanelViewModel.SaveCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
         ["InvoiceFreightPanelViewModel.ClearSearchCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
         ["InvoiceFreightPanelViewModel.OpenShipOrderCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
         ["SourceOrderLandedCostLinkedDetailedPanelViewModel.SaveCommand"] = "mended by issue 143 item 5 (the invoice window's side panels: its landed cost panel)",
-        ["ItemReceiptItemWarehouseInfoDetailedPanelViewModel.SaveCommand"] = "placed by issue 141 item 10",
-        ["ItemReceiptPriceDetailsPanelViewModel.SaveCommand"] = "placed by issue 141 item 10",
     };
 
     [Fact]

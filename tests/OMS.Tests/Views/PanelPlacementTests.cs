@@ -251,7 +251,6 @@ public class PanelPlacementTests
         ["CreateLtlPalletsDialogViewModel.AddPalletsCount"] = "add pallets writes it",
         ["CustomerBalanceDetailReportViewModel.ListFilterDate"] = "clear filter writes it",
         ["CustomerEditViewModel.ContactCardModels"] = "open edit window writes it",
-        ["CustomerLastSoldListViewModel.Customer"] = "clear filter writes it",
         ["CustomerListViewModel.ActiveStates"] = "upload customer contacts writes it",
         ["CustomerTransactionListViewModel.DateRange"] = "clear filter writes it",
         ["CustomerTransactionListViewModel.Number"] = "clear filter writes it",

@@ -40,6 +40,8 @@ public class CustomerLastSoldListViewModel : ListViewModel<CustomerLastSoldModel
     private WeakReferenceEx<CustomerLastSoldDetailedPanelViewModel> _parentViewModel;
 
     private bool _selectedAll;
+    private CustomerShortDto _customer;
+    private bool _isNotGrouped;
     private string _name;
     private SoldCount _soldCount;
     private DateRange _dateRange;
@@ -73,8 +75,8 @@ public class CustomerLastSoldListViewModel : ListViewModel<CustomerLastSoldModel
         set => _parentViewModel = new WeakReferenceEx<CustomerLastSoldDetailedPanelViewModel>(value);
     }
 
-    public CustomerShortDto Customer { get; set; }
-    public bool IsNotGrouped { get; set; }
+    public CustomerShortDto Customer { get => _customer; set { _customer = value; RaisePropertyChanged(() => Customer); } }
+    public bool IsNotGrouped { get => _isNotGrouped; set { _isNotGrouped = value; RaisePropertyChanged(() => IsNotGrouped); } }
 
     public bool SelectedAll { get => _selectedAll; set { _selectedAll = value; RaisePropertyChanged(() => SelectedAll); } }
     public string Name => _name;

@@ -116,17 +116,17 @@ public class CommandReachTests
     };
 
     /// <summary>
-    /// Commands of nested panels, as "ViewModel.Command", that no view places yet (README, "Known limitations"), and those that
-    /// another branch of this round places, with the issue that places them.
+    /// Commands of nested panels, as "ViewModel.Command", that their panel view does not place, or that a view the rule does
+    /// not read places, with the reason.
     /// </summary>
     private static readonly Dictionary<string, string> PlacedElsewhere = new()
     {
         ["PickOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "its Save writes nothing (pickers, checkers, QC and date are saved as they change), so its panel view offers no Save button",
-        ["InvoiceActionsManagerPanelViewModel.OpenCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
-        ["InvoiceActionsManagerPanelViewModel.SaveCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
-        ["InvoiceFreightPanelViewModel.ClearSearchCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
-        ["InvoiceFreightPanelViewModel.OpenShipOrderCommand"] = "mended by issue 143 item 5 (the invoice window's side panels)",
-        ["SourceOrderLandedCostLinkedDetailedPanelViewModel.SaveCommand"] = "mended by issue 143 item 5 (the invoice window's side panels: its landed cost panel)",
+        ["InvoiceActionsManagerPanelViewModel.OpenCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
+        ["InvoiceActionsManagerPanelViewModel.SaveCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
+        ["InvoiceFreightPanelViewModel.ClearSearchCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
+        ["InvoiceFreightPanelViewModel.OpenShipOrderCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
+        ["SourceOrderLandedCostLinkedDetailedPanelViewModel.SaveCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
     };
 
     [Fact]

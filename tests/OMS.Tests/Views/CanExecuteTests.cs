@@ -12,8 +12,8 @@ namespace OMS.Tests.Views;
 /// A command's can-execute reads only what the program writes. For each command that a view places (a binding that
 /// ViewBindings resolves lands on it, as CommandReachTests reads it), its can-execute (the second method its getter hands
 /// the command) reads fields of its view model's class chain, directly and through the getters of that chain (two levels;
-/// a lambda's calls of the chain one level too). Each such field is stored (stfld, or its address taken for SetProperty) by
-/// a method that the program reaches: a constructor, an Initialize, a framework's call (an override, an interface's
+/// a lambda's calls of the chain one level too). Each such field is stored (stfld, or its address handed on, as to SetProperty)
+/// with a value other than null, zero or false by a method that the program reaches: a constructor, an Initialize, a framework's call (an override, an interface's
 /// implementation), a public getter (the views read them, and commands are built in them), a public setter that a view
 /// binds, a method of a view's code-behind, and what these call, hand on as delegates (a command's execute, a handler) or
 /// run as their async bodies, across OMS, OMS.Quoting and OMS.ViewModels.Core. Methods are matched by their handle, or by
@@ -24,14 +24,19 @@ public class CanExecuteTests
 {
     private static readonly string[] Assemblies = ["OMS.dll", "OMS.Quoting.dll", "OMS.ViewModels.Core.dll"];
 
+    /// <summary>The value that Reach's walk gives a null, a zero or a false.</summary>
+    private static readonly object Reset = new();
+
     /// <summary>Members that a placed command's can-execute reads and nothing reached writes, as "Type.Member" (a field, or an auto-property's name), with the reason.</summary>
     private static readonly Dictionary<string, string> NotWritten = new()
     {
         ["AddLotToOrderViewModel.AllowGreaterQty"] = "Apply's can-execute reads it; only the lot row's qty check (AddLotToOrderItemViewModel) sets it, and nothing reached runs that check",
+        ["CrmInventoryOverviewItemsTabViewModel._isResolvingFullSelection"] = "Create offer's, Bulk price's and Create catalog's can-execute read IsResolvingFullSelection negated; it is only ever cleared, so they wait on the selection count alone",
         ["ContainerLoadTrackingViewModel._selectedExpense"] = "Delete item's can-execute reads SelectedExpense, which nothing of this version stores",
         ["GiftCardEditViewModel._selectedTransaction"] = "Open order's and Print sales receipt's can-execute read SelectedTransaction, which is get-only and set by nothing",
         ["InventoryCountAutomationSettingsViewModel._isRunning"] = "the automation's commands read IsRunning, which is get-only and set by nothing, so it stays false and they stay enabled",
         ["ItemReceiptScanViewModel._bulkReceivePallets"] = "the bulk pallets' Create pallet reads BulkReceivePallets, which is get-only and set by nothing",
+        ["LinkedItemVendorsEditViewModel._showPriceHistoryPanel"] = "Close prices panel reads ShowPriceHistoryPanel, which only Close clears: the history shows in PriceHistoryDetailedPanelViewModel, a detailed panel of its own",
         ["LocationMovementListItemViewModel._selected"] = "the movements' Move items, Move and print and Bulk round up read the rows' Selected; the grid's Selected column (FieldName) is not read as an input here",
         ["OrderAddressEditViewModel._hasDataToPaste"] = "Paste's can-execute reads it, and nothing sets it",
         ["PosSpecialOrderSaleOrderListItemViewModel.IsNotValidQtyToAllocate"] = "Reallocate's can-execute reads it; only ValidateQtyToAllocate sets it, and nothing reached calls that",
@@ -44,6 +49,7 @@ public class CanExecuteTests
         ["SaleOrderItemViewModel._hasOrderDiscount"] = "Open discount's can-execute reads it, and nothing sets it",
         ["SaleOrderItemViewModel._newItemName"] = "Bulk create reads the lines' NewItemName, which is get-only and set by nothing",
         ["ShipOrderViewModel.IsOrderShippingLocked"] = "Override shipping's can-execute reads it; only UpdateAccountLocksForCustomer sets it, and nothing reached calls that",
+        ["ShipOrderScheduleListViewModel.AllSelected"] = "the truck and zone assignments accept AllSelected before the loaded rows' types; only a row's deselection clears it and nothing sets it",
         ["TransferOrderItemViewModel._newItemName"] = "Bulk create reads the lines' NewItemName, which is get-only and set by nothing",
     };
 
@@ -236,6 +242,9 @@ public class CanExecuteTests
         }
     }
 
+    /// <summary>The index of the local that a ldloc, ldloca or stloc names.</summary>
+    private static int Local(OpCode code, int token) => char.IsDigit(code.Name![^1]) ? code.Name[^1] - '0' : token & 0xFFFF;
+
     /// <summary>The type that declares the field a token names (a generic instance's definition), its full name, and the field's name.</summary>
     private static (string Type, string Field, EntityHandle Parent)? Field(MethodCalls calls, int token)
     {
@@ -297,15 +306,46 @@ public class CanExecuteTests
                 }
             }
 
-            foreach (var (code, token, _) in calls.Instructions(method))
+            // A store of null, zero or false (on each branch that joins there) or of a cleared struct (a local or field that initobj
+            // clears) resets a field: it is no write that a can-execute waits for, and a setter handed only such a value is not
+            // reached by that call.
+            var (instructions, cleared) = (calls.Walk(method, (code, _, popped) => code == OpCodes.Ldnull || code == OpCodes.Ldc_I4_0 ? Reset
+                : code.Name!.StartsWith("conv.") ? popped[0] : null, []).ToList(), new HashSet<int>());
+            for (var at = 0; at < instructions.Count; at++)
             {
-                if ((code == OpCodes.Stfld || code == OpCodes.Stsfld || code == OpCodes.Ldflda || code == OpCodes.Ldsflda || code == OpCodes.Ldtoken) && Field(calls, token) is { } field)
+                var (code, token, popped) = instructions[at];
+                var (before, after) = (at > 0 ? instructions[at - 1] : default, at + 1 < instructions.Count ? instructions[at + 1] : default);
+                var local = Regex.Match(code.Name!, @"^(ld|st)loc(a?)(\.\w)?$");
+                var reset = popped.Count > 0 && MethodCalls.Values(popped[^1]).All(value => value == Reset)
+                    || before.Code.Name?.StartsWith("ldloc") == true && cleared.Contains(Local(before.Code, before.Token));
+                if (local.Success)
                 {
-                    written.Add((field.Type, field.Field));
+                    if (local.Groups[1].Value == "st")
+                    {
+                        cleared.Remove(Local(code, token));
+                    }
+                    else if (local.Groups[2].Value == "a" && after.Code == OpCodes.Initobj)
+                    {
+                        cleared.Add(Local(code, token));
+                    }
+                }
+                else if ((code == OpCodes.Stfld || code == OpCodes.Stsfld || code == OpCodes.Ldflda || code == OpCodes.Ldsflda || code == OpCodes.Ldtoken) && Field(calls, token) is { } field)
+                {
+                    // An address that a struct's own method is called on (a nullable's HasValue or Value) is read, not written.
+                    if (!(code == OpCodes.Stfld || code == OpCodes.Stsfld ? reset : after.Code == OpCodes.Initobj || after.Code.FlowControl == FlowControl.Call
+                        && calls.Callee(after.Token).Method is { Kind: HandleKind.MethodDefinition or HandleKind.MemberReference } called && calls.Signature(called).Header.IsInstance))
+                    {
+                        written.Add((field.Type, field.Field));
+                    }
                 }
                 else if (code.FlowControl == FlowControl.Call || code == OpCodes.Ldftn || code == OpCodes.Ldvirtftn)
                 {
                     var callee = calls.Callee(token);
+                    if (code != OpCodes.Ldftn && code != OpCodes.Ldvirtftn && callee.Name.StartsWith("set_") && reset)
+                    {
+                        continue;
+                    }
+
                     if (callee.Method.Kind == HandleKind.MethodDefinition)
                     {
                         next.Push((MethodDefinitionHandle)callee.Method);

@@ -143,6 +143,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             POList = new ObservableRangeCollection<AllocationManagerPONumberModel>();
             ReservedPOList = new ObservableRangeCollection<AllocationManagerPONumberModel>();
             AvailIncomingPOList = new ObservableRangeCollection<AllocationManagerPONumberModel>();
+            _locations = new ObservableRangeCollection<InventoryLocationDto>();
 
             _companySettingsProvider = companySettingsProvider;
             _itemService = itemService;

@@ -2,11 +2,6 @@ using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using Newtonsoft.Json;
-using OMS.Core.Base;
-using OMS.Core.Base.Helpers;
-using OMS.Core.Base.Offline;
-using OMS.Core.Base.Security;
-using OMS.Domain.Enums;
 using OMS.Managers.DevicePayment;
 using OMS.Managers.DevicePayment.Services;
 using OMS.Models.Shared.Enums;
@@ -16,8 +11,8 @@ using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Models.Shared.Payment.Merchant.Settings;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Payment;
-using OMS.Shared.Common.Enums.Files;
 using OMS.Shared.Common.Helpers;
+using OMS.Tests.Remote;
 using OMS.Utils;
 using OMS.Utils.Settings.Terminal;
 using Xunit;
@@ -51,8 +46,8 @@ public class CardknoxDevicePaymentTests
         http.ForCallsTo("*/MerchantSettings/LoadByProviderType*").RespondWith(JsonConvert.SerializeObject(new { Model = merchant }));
         http.ForCallsTo("*/MerchantPayment/SaveDeviceLog").RespondWith("{\"Model\":true}");
 
-        var settings = new MerchantSettingsService(Client(), new Online(), null);
-        var payments = new MerchantPaymentService(Client(), new Online(), null);
+        var settings = new MerchantSettingsService(RemoteServiceTests.Client("Payments"), new RemoteServiceTests.Online(), null);
+        var payments = new MerchantPaymentService(RemoteServiceTests.Client("Payments"), new RemoteServiceTests.Online(), null);
         var manager = new DevicePaymentManager(settings, new CardknoxDevicePaymentService(new LoggerFactory("Payments"), payments, settings), null);
 
         var result = await manager.Pay(
@@ -72,41 +67,5 @@ public class CardknoxDevicePaymentTests
         Assert.Equal(MerchantPaymentType.Payment, log.PaymentType);
         Assert.Equal(MerchantTransactionStatus.Aborted, log.TransactionStatus);
         Assert.Contains("Lane 1", log.ResponseJson);
-    }
-
-    private static HttpApiClient Client() => new(new TestAppConfig(), new SecurityManager(), new LoggerFactory("Payments"),
-        new HttpErrorManager(), new Online(), new TimeZoneHelper(), new NoConnectionLoss());
-
-    private sealed class NoConnectionLoss : ILostServerConnectionHelper
-    {
-        public bool RetryHttpCallOnSocketException { get; set; }
-        public void ServerConnectionLost(InternetConnectionStatus status) { }
-    }
-
-    private sealed class Online : IOfflineManager
-    {
-        public bool IsOffline { get; set; }
-    }
-
-    private sealed class TestAppConfig : IAppConfig
-    {
-        public string BaseUrl => "https://oms.test/api";
-        public short ThermalPrintSpeed => 0;
-        public string ApiKey => null;
-        public string PlaceApiKey => null;
-        public string BarcodeLookupApiKey => null;
-        public string AppName => "OMS";
-        public string DataFolderName => null;
-        public string BaseWebPortalUrl => null;
-        public string GetFileUrl(long? itemImageId) => null;
-        public string GetImageUrl(long itemImageId, ImageSize imageSize) => null;
-        public double UserTaskPoolInterval => 0;
-        public double CheckOpenTransferOrdersInterval => 0;
-        public double CheckVersionInterval => 0;
-        public int PosPrinterCharacterSet => 0;
-        public bool AutoLogin => false;
-        public ApplicationMode AppMode => default;
-        public OMS.Domain.Enums.ClientTier ClientTier => default;
-        public bool EvmeTo => false;
     }
 }

@@ -3,17 +3,13 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using Newtonsoft.Json.Linq;
 using OMS.Core.Base;
-using OMS.Core.Base.Helpers;
-using OMS.Core.Base.Offline;
 using OMS.Core.Base.Security;
 using OMS.Domain.Enums;
-using OMS.Models.Shared.Enums;
 using OMS.Remote.Services;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Files;
 using OMS.Shared.Common.Helpers;
-using OMS.Utils;
 using Xunit;
 
 namespace OMS.Tests.Remote;
@@ -35,7 +31,7 @@ public class AuthServiceTests
         foreach (var mode in new[] { ApplicationMode.Default, ApplicationMode.PointOfSale })
         {
             var config = new RemoteServiceTests.TestAppConfig(mode);
-            var client = new HttpApiClient(config, new SecurityManager(), new LoggerFactory("AuthTests"), new HttpErrorManager(), offline, new TimeZoneHelper(), new NoConnectionLoss());
+            var client = new HttpApiClient(config, new SecurityManager(), new LoggerFactory("AuthTests"), new HttpErrorManager(), offline, new TimeZoneHelper(), new RemoteServiceTests.NoConnectionLoss());
             var auth = new AuthService(new SecurityManager(), client, config, offline, null);
             foreach (var signIn in new Func<Task<string>>[] { async () => (await auth.Login("ann@shop.test", "s3cret")).User.Email,
                 async () => (await auth.LoginByGoogle("google-token")).User.Email, async () => (await auth.LoginByMicrosoft("microsoft-token")).User.Email })
@@ -52,11 +48,5 @@ public class AuthServiceTests
         Assert.Equal(["google-token", "microsoft-token", "google-token", "microsoft-token"], bodies.Where((_, index) => index % 3 > 0).Select(body => (string)body["IdToken"]));
         Assert.Equal([VersionType.Client, VersionType.Client, VersionType.Client, VersionType.ClientPointOfSale, VersionType.ClientPointOfSale, VersionType.ClientPointOfSale],
             bodies.Select(body => body["VersionType"].ToObject<VersionType>()));
-    }
-
-    private sealed class NoConnectionLoss : ILostServerConnectionHelper
-    {
-        public bool RetryHttpCallOnSocketException { get; set; }
-        public void ServerConnectionLost(InternetConnectionStatus status) { }
     }
 }

@@ -205,6 +205,16 @@ public class RemoteServiceTests : IDisposable
         public void ServerConnectionLost(InternetConnectionStatus status) => Last = status;
     }
 
+    /// <summary>A client of the test configuration, online, whose lost connections nothing reads.</summary>
+    internal static HttpApiClient Client(string logName) => new(new TestAppConfig(), new SecurityManager(), new LoggerFactory(logName),
+        new HttpErrorManager(), new Online(), new TimeZoneHelper(), new NoConnectionLoss());
+
+    internal sealed class NoConnectionLoss : ILostServerConnectionHelper
+    {
+        public bool RetryHttpCallOnSocketException { get; set; }
+        public void ServerConnectionLost(InternetConnectionStatus status) { }
+    }
+
     internal sealed class Online : IOfflineManager
     {
         public bool IsOffline { get; set; }

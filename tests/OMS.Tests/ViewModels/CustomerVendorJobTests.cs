@@ -1,14 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using MireDex.Client.Commands;
-using MireDex.Client.ViewModels;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.Vendor.ContactCard;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
-using OMS.Validation;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
 using OMS.ViewModels.Customer;
@@ -31,7 +27,7 @@ public class CustomerVendorJobTests
     [Fact]
     public void Merge_ChoosingARowAsMainMakesItTheMergesMainAndClearsTheOther()
     {
-        var dialog = Lay<MergeCustomersDialogViewModel>();
+        var dialog = LaidViewModels.Lay<MergeCustomersDialogViewModel>();
         var first = Row(dialog, 11);
         var second = Row(dialog, 12);
         typeof(MergeCustomersDialogViewModel).GetField("_rows", BindingFlags.Instance | BindingFlags.NonPublic)!
@@ -48,9 +44,9 @@ public class CustomerVendorJobTests
     [Fact]
     public void VendorEmailSetting_PickingAContactWritesBothItsIds()
     {
-        var setting = Lay<VendorContactCardEmailSettingViewModel>();
+        var setting = LaidViewModels.Lay<VendorContactCardEmailSettingViewModel>();
         SetModel(setting, new VendorContactCardEmailSettingModel());
-        var card = Lay<VendorContactCardItemViewModel>();
+        var card = LaidViewModels.Lay<VendorContactCardItemViewModel>();
         var cardModel = new VendorContactCardModel { Id = 7 };
         SetModel(card, cardModel);
 
@@ -63,7 +59,7 @@ public class CustomerVendorJobTests
     [Fact]
     public void ExportFile_SelectAllTicksEveryColumn()
     {
-        var dialog = Lay<ExportFileConfiguratorDialogViewModel>();
+        var dialog = LaidViewModels.Lay<ExportFileConfiguratorDialogViewModel>();
         dialog.Items = new ObservableCollection<ExportFileConfiguratorItemViewModel>
         {
             new() { ColumnKey = "Name" },
@@ -78,7 +74,7 @@ public class CustomerVendorJobTests
     [Fact]
     public void DocumentTag_AllowNextStepOnATagWithNoneChoosesTheOptionalMode()
     {
-        var editor = Lay<DocumentTagEditViewModel>();
+        var editor = LaidViewModels.Lay<DocumentTagEditViewModel>();
         SetModel(editor, new DocumentTagDto { NextStepMode = NextStepMode.No });
         editor.NextTagChips = new ObservableRangeCollection<NextTagChipModel>(new[] { new NextTagChipModel { Id = 4, IsSelected = true } });
 
@@ -93,7 +89,7 @@ public class CustomerVendorJobTests
     [Fact]
     public void AssignDocumentTag_TypingFiltersTheListedTags()
     {
-        var dialog = Lay<AssignDocumentTagDialogViewModel>();
+        var dialog = LaidViewModels.Lay<AssignDocumentTagDialogViewModel>();
         var raised = new List<string>();
         dialog.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 
@@ -109,20 +105,12 @@ public class CustomerVendorJobTests
 
     private static MergeCustomerRowViewModel Row(MergeCustomersDialogViewModel dialog, long id)
     {
-        var row = Lay<MergeCustomerRowViewModel>();
+        var row = LaidViewModels.Lay<MergeCustomerRowViewModel>();
         SetModel(row, new MergeCustomersRowModel { Id = id, Name = "Customer " + id });
         row.ParentViewModel = dialog;
         return row;
     }
 
-    private static T Lay<T>() where T : NotificationObject
-    {
-        var viewModel = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
-        if (viewModel is ValidationViewModel)
-            typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new ValidationManager());
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new Dictionary<string, DelegateCommand>());
-        return viewModel;
-    }
 
     private static void SetModel<TModel>(EditViewModel<TModel> viewModel, TModel model)
         => typeof(EditViewModel<TModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, model);

@@ -1,11 +1,6 @@
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using MireDex.Client.Commands;
-using MireDex.Client.ViewModels;
 using OMS.Shared.Common.Managers.CartonsCase;
-using OMS.Validation;
 using OMS.ViewModels.CartonCBM;
-using OMS.ViewModels.Core.Base;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -20,9 +15,7 @@ public class ItemJobTests
     {
         // The constructor's parameter types need WPF, which does not load here; the fields its setters use are laid as
         // the constructor lays them.
-        var dialog = (PiecesPerUnitEditViewModel)RuntimeHelpers.GetUninitializedObject(typeof(PiecesPerUnitEditViewModel));
-        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new ValidationManager());
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new Dictionary<string, DelegateCommand>());
+        var dialog = LaidViewModels.Lay<PiecesPerUnitEditViewModel>();
         typeof(PiecesPerUnitEditViewModel).GetField("_cartonCaseManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new CartonCaseManager());
 
         dialog.PiecesPerUnit = 12;

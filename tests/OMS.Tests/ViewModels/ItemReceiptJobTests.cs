@@ -1,5 +1,4 @@
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using MireDex.Client.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.ItemReceipt.Edit;
@@ -19,10 +18,8 @@ public class ItemReceiptJobTests
     {
         // The constructor's parameter types need WPF, which does not load here; the view parameters are laid as the base
         // constructor lays them, and read as it reads them.
-        var receipt = (ItemReceiptViewModel)RuntimeHelpers.GetUninitializedObject(typeof(ItemReceiptViewModel));
         var input = new ItemReceiptNavigationData { PurchaseOrdersId = [7, 9], OpenedBy = "OpenPOList" };
-        typeof(BaseViewModel).GetField("ViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(receipt, new ViewParams { ["InputParameter"] = input });
+        var receipt = LaidViewModels.Lay<ItemReceiptViewModel>(new ViewParams { ["InputParameter"] = input });
 
         typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null);
 

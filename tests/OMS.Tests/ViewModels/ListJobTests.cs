@@ -1,23 +1,14 @@
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
-using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.ViewModels;
 using Newtonsoft.Json.Linq;
-using OMS.Core.Base;
-using OMS.Core.Base.Helpers;
-using OMS.Core.Base.Security;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Enums;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Helpers;
 using OMS.Tests.Remote;
-using OMS.Validation;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Dialogs;
 using Xunit;
@@ -51,7 +42,7 @@ public class ListJobTests : IDisposable
             ["InputParameter"] = BusinessObjectType.SaleOrder
         });
         typeof(MarkAttentionNeededDialogViewModel).GetField("_attentionNeededReasonService", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(dialog, new AttentionNeededReasonService(Client()));
+            .SetValue(dialog, new AttentionNeededReasonService(RemoteServiceTests.Client("ListJobTests")));
 
         await (Task<bool>)typeof(MarkAttentionNeededDialogViewModel).GetMethod("SearchAttentionNeededReasonsByName", BindingFlags.Instance | BindingFlags.NonPublic)!
             .Invoke(dialog, [new SearchFilterModel { Search = "late", Skip = 0, Take = 20 }])!;
@@ -63,22 +54,10 @@ public class ListJobTests : IDisposable
 
     private static T Build<T>(ViewParams viewParams) where T : ValidationViewModel
     {
-        var viewModel = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new Dictionary<string, DelegateCommand>());
-        typeof(NotificationObject).GetField("_runningLockCommands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new List<DelegateCommand>());
-        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new ValidationManager());
-        typeof(BaseViewModel).GetField("ViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, viewParams);
+        var viewModel = LaidViewModels.Lay<T>(viewParams);
         // The constructor reads its view parameters (BaseViewModel's InitViewParams).
         typeof(T).GetMethod("InitViewParamsInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, []);
         return viewModel;
     }
 
-    private static HttpApiClient Client() => new(new RemoteServiceTests.TestAppConfig(), new SecurityManager(), new LoggerFactory("ListJobTests"),
-        new HttpErrorManager(), new RemoteServiceTests.Online(), new TimeZoneHelper(), new NoConnectionLog());
-
-    private sealed class NoConnectionLog : ILostServerConnectionHelper
-    {
-        public bool RetryHttpCallOnSocketException { get; set; }
-        public void ServerConnectionLost(InternetConnectionStatus status) { }
-    }
 }

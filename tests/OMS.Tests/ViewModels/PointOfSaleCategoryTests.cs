@@ -1,8 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using MireDex.Client.Commands;
-using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item.GlobalItem;
 using OMS.ViewModels.SaleOrder.PointOfSale;
@@ -20,8 +17,7 @@ public class PointOfSaleCategoryTests
     {
         // The constructor's parameter types need WPF, which does not load here; the fields the setter and the command use
         // are laid as the constructor and the field initializers lay them, with a category open and its items listed.
-        var pos = (PointOfSaleGeneralViewModel)RuntimeHelpers.GetUninitializedObject(typeof(PointOfSaleGeneralViewModel));
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(pos, new Dictionary<string, DelegateCommand>());
+        var pos = LaidViewModels.Lay<PointOfSaleGeneralViewModel>();
         typeof(PointOfSaleGeneralViewModel).GetField("_categoryItemsList", BindingFlags.Instance | BindingFlags.NonPublic)!
             .SetValue(pos, new ObservableCollection<GlobalItemDto> { new() { Id = 5, Name = "Espresso" } });
         typeof(PointOfSaleGeneralViewModel).GetField("_selectedCategory", BindingFlags.Instance | BindingFlags.NonPublic)!

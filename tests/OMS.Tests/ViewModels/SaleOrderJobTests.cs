@@ -1,11 +1,6 @@
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using MireDex.Client.Commands;
-using MireDex.Client.ViewModels;
 using OMS.Shared.Common.Discount.Managers;
-using OMS.Validation;
 using OMS.ViewModels;
-using OMS.ViewModels.Core.Base;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -24,9 +19,7 @@ public class SaleOrderJobTests
     {
         // The constructor's parameter types need WPF, which does not load here; the fields the setter uses are laid as the
         // constructor and the view parameters lay them.
-        var dialog = (DiscountPriceViewModel)RuntimeHelpers.GetUninitializedObject(typeof(DiscountPriceViewModel));
-        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new ValidationManager());
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new Dictionary<string, DelegateCommand>());
+        var dialog = LaidViewModels.Lay<DiscountPriceViewModel>();
         typeof(DiscountPriceViewModel).GetField("_discountManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new DiscountManager());
         typeof(DiscountPriceViewModel).GetField("_originalAmount", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, 200m);
 

@@ -1,11 +1,7 @@
 using System.Linq.Expressions;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using MireDex.Client.Commands;
-using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Warehouse;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.StartProductionPanel;
-using OMS.Validation;
 using OMS.ViewModels.Core.Base;
 using Xunit;
 
@@ -22,7 +18,7 @@ public class SetPropertyFormTests
     {
         // The constructor's parameter types need WPF, which does not load here; the fields its setters use are laid as
         // the constructor lays them.
-        var panel = Panel();
+        var panel = LaidViewModels.Lay<StartProductionPanelViewModel>();
         var raised = new List<string>();
         panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 
@@ -44,13 +40,5 @@ public class SetPropertyFormTests
 
         Assert.Equal("Main", model.Name);
         Assert.Contains(nameof(panel.BatchNumber), raised);
-    }
-
-    private static StartProductionPanelViewModel Panel()
-    {
-        var panel = (StartProductionPanelViewModel)RuntimeHelpers.GetUninitializedObject(typeof(StartProductionPanelViewModel));
-        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, new ValidationManager());
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, new Dictionary<string, DelegateCommand>());
-        return panel;
     }
 }

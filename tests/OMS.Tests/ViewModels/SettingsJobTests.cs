@@ -1,21 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
-using MireDex.Client.Commands;
-using MireDex.Client.ViewModels;
-using OMS.Core.Base;
-using OMS.Core.Base.Helpers;
-using OMS.Core.Base.Security;
-using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services.Reports;
-using OMS.Shared.Common.Helpers;
 using OMS.Tests.Remote;
-using OMS.Validation;
-using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Reports.DailyTransactionReport.Settings;
 using Xunit;
 
@@ -40,11 +30,11 @@ public class SettingsJobTests : IDisposable
     [Fact]
     public void Choosing_the_store_of_the_chosen_tab_keeps_the_tab_without_reloading_it()
     {
-        var settings = Build<DailyTransactionTypeSettingsViewModel>();
+        var settings = LaidViewModels.Lay<DailyTransactionTypeSettingsViewModel>();
         typeof(DailyTransactionTypeSettingsViewModel).GetField("_transactionTypeSettingService", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(settings, new DailyTransactionTypeSettingService(Client()));
+            .SetValue(settings, new DailyTransactionTypeSettingService(RemoteServiceTests.Client("SettingsJobTests")));
         var store = new WarehouseDto { Id = 3, Name = "Main" };
-        var tab = Build<DailyTransactionTypeSettingsWarehouseViewModel>();
+        var tab = LaidViewModels.Lay<DailyTransactionTypeSettingsWarehouseViewModel>();
         tab.Id = 3;
         tab.Warehouse = store;
         typeof(DailyTransactionTypeSettingsViewModel).GetField("_tabWarehouse", BindingFlags.Instance | BindingFlags.NonPublic)!
@@ -59,21 +49,5 @@ public class SettingsJobTests : IDisposable
         Assert.Empty(_http.CallLog);
     }
 
-    private static T Build<T>() where T : ValidationViewModel
-    {
-        var viewModel = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
-        typeof(NotificationObject).GetField("_commands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new Dictionary<string, DelegateCommand>());
-        typeof(NotificationObject).GetField("_runningLockCommands", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new List<DelegateCommand>());
-        typeof(ValidationViewModel).GetField("ValidationManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, new ValidationManager());
-        return viewModel;
-    }
 
-    private static HttpApiClient Client() => new(new RemoteServiceTests.TestAppConfig(), new SecurityManager(), new LoggerFactory("SettingsJobTests"),
-        new HttpErrorManager(), new RemoteServiceTests.Online(), new TimeZoneHelper(), new NoConnectionLog());
-
-    private sealed class NoConnectionLog : ILostServerConnectionHelper
-    {
-        public bool RetryHttpCallOnSocketException { get; set; }
-        public void ServerConnectionLost(InternetConnectionStatus status) { }
-    }
 }

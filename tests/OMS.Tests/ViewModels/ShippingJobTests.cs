@@ -2,24 +2,18 @@ using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using Newtonsoft.Json.Linq;
-using OMS.Core.Base;
-using OMS.Core.Base.Helpers;
-using OMS.Core.Base.Security;
 using OMS.Core.Managers.ActionManagerInitializers;
 using OMS.Core.Providers;
 using OMS.Domain.Models.ActionsManager.Enums.AssemblyOrders;
 using OMS.Domain.Models.WorkOrder.ProductionLine;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.WorkOrder;
-using OMS.Shared.Common.Helpers;
 using OMS.Tests.Remote;
-using OMS.Utils;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -44,8 +38,7 @@ public class ShippingJobTests
     {
         FlurlHttp.Clients.UseNewtonsoft();
         using var http = new HttpTest();
-        var client = new HttpApiClient(new RemoteServiceTests.TestAppConfig(), new SecurityManager(), new LoggerFactory("ShippingJobTests"),
-            new HttpErrorManager(), new RemoteServiceTests.Online(), new TimeZoneHelper(), new NoConnectionLog());
+        var client = RemoteServiceTests.Client("ShippingJobTests");
         var provider = new WorkOrderLabelPrintProvider(new WorkOrderService(null!, client, null!), null!, null!, null!, null!, null!);
         var workOrder = new WorkOrderModel
         {
@@ -58,11 +51,5 @@ public class ShippingJobTests
         var call = Assert.Single(http.CallLog);
         Assert.EndsWith("/BuildWorkOrderCompleteTicketsLabelDataSource", call.Request.Url.Path);
         Assert.Equal(new long[] { 8 }, JObject.Parse(call.RequestBody)["Ids"]!.Select(x => (long)x));
-    }
-
-    private sealed class NoConnectionLog : ILostServerConnectionHelper
-    {
-        public bool RetryHttpCallOnSocketException { get; set; }
-        public void ServerConnectionLost(InternetConnectionStatus status) { }
     }
 }

@@ -531,6 +531,13 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
 
     protected async Task<bool> Save(BaseChildControl window)
     {
+        // In a panel, the panel's own Save hands the chosen logs to its editor and closes the panel.
+        if (ParentViewModel != null)
+        {
+            ParentViewModel.SaveCommand.Execute(null);
+            return true;
+        }
+
         // Only selected, open or draft rows that have an item chosen are saved. Of these, rows
         // whose model already has an ItemId are closed as resolved by item.
         List<ScanExceptionModel> itemsToSave = Items.Where(x => x.Selected && x.SelectedItem != null && x.Status != ScanLogExceptionStatus.Closed)

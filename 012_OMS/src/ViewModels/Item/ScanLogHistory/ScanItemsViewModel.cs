@@ -265,6 +265,8 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     public AsyncDelegateCommand<SearchFilterModel> LoadLocationItemsByNameCommand =>
         GetAsyncCommand(() => LoadLocationItemsByNameCommand, LoadLocationItemsByName);
 
+    public AsyncDelegateCommand<string> SearchItemCommand => GetAsyncCommand(() => SearchItemCommand, SearchItem);
+
     public SimpleAsyncDelegateCommand OpenBarcodeLookupCommand =>
         GetAsyncCommand(() => OpenBarcodeLookupCommand, OpenBarcodeLookupAsync);
 
@@ -349,7 +351,18 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     public SetFocusModel ScannedQtyFieldFocusModel { get => _scannedQtyFieldFocusModel; set => SetProperty(() => ScannedQtyFieldFocusModel, ref _scannedQtyFieldFocusModel, value); }
     public SetFocusModel SearchFieldFocusModel { get => _searchFieldFocusModel; set => SetProperty(() => SearchFieldFocusModel, ref _searchFieldFocusModel, value); }
     public SetFocusModel LooseQtyFieldFocusModel { get => _looseQtyFieldFocusModel; set => SetProperty(() => LooseQtyFieldFocusModel, ref _looseQtyFieldFocusModel, value); }
-    public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
+    public SellingItemModel SelectedItem
+    {
+        get => _selectedItem;
+        set
+        {
+            SetProperty(() => SelectedItem, ref _selectedItem, value);
+            if (value?.Id != null)
+            {
+                SetItemAsync(value).Forget();
+            }
+        }
+    }
     /// <summary>
     /// ScannedQty and LooseQty make each other optional. When both are empty, both are required.
     /// Filling either one lifts the rule on the other.

@@ -39,7 +39,7 @@ public class UserGroupListDetailedPanelViewModel : DetailedPanelViewModel
         set => _parentViewModel = new WeakReferenceEx<IHaveUserGroupsViewModel>(value);
     }
 
-    public UserGroupListViewModel ViewModel => _viewModel;
+    public UserGroupListViewModel ViewModel { get => _viewModel; set => SetProperty(() => ViewModel, ref _viewModel, value); }
 
     public UserGroupListDetailedPanelViewModel(IValidationManager validationManager, ViewParams viewParams,
         NavigationManager navigationManager, Messenger messenger) :
@@ -62,8 +62,8 @@ public class UserGroupListDetailedPanelViewModel : DetailedPanelViewModel
         {
             // The list view model is created once on first init and reused; later inits only rerun
             // the search.
-            _viewModel = DependencyLocatorBase.Initialize<UserGroupListViewModel>();
-            _viewModel.ViewMode = Core.Base.Enums.ViewMode.SelectMode;
+            ViewModel = DependencyLocatorBase.Initialize<UserGroupListViewModel>();
+            ViewModel.ViewMode = Core.Base.Enums.ViewMode.SelectMode;
         }
 
         await ViewModel.Search();

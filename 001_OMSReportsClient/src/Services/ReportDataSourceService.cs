@@ -507,16 +507,11 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// Writes the Excel export of the sold-by-vendor report, limited to the given columns, into target.
+    /// Writes the sold-by-vendor workbook (BuildSoldByVendorExcelReport) into target.
     /// </summary>
     public async Task LoadSoldByVendorAsExcel(SoldByVendorFilter filter, Stream target, params string[] columns)
     {
-        await using (var source = await _httpClient.PostStream("LoadSoldByVendorAsExcel", new ReportFilter<SoldByVendorFilter>
-        {
-            ObjectFilter = filter,
-            ReportType = ReportExportType.Excel,
-            VisibleColumns = columns?.ToList()
-        }))
+        await using (var source = await BuildSoldByVendorExcelReport(filter))
         {
             await source.CopyToAsync(target);
         }
@@ -1207,12 +1202,14 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// Excel export of the QB customer report for the given rows; the current filter is sent with
-    /// the ids, so an empty id list exports what the filter finds.
+    /// Excel export of the QB customer report (BuildQbCustomerExcelReport) for the given rows; the
+    /// current filter is sent with the ids, so an empty id list exports what the filter finds.
     /// </summary>
     public async Task<Stream> GetQbCustomerReportExcel(IList<long> ids, QbCustomerReportFilter filter)
     {
-        return await _httpClient.PostStream("GetQbCustomerReportExcel", new { Ids = ids, Filter = filter });
+        var exportFilter = filter.Copy();
+        exportFilter.Ids = ids;
+        return await BuildQbCustomerExcelReport(exportFilter);
     }
 
     public Task<Stream> BuildDailyTransactionExcelReport(DailyTransactionFilter filter)
@@ -2191,21 +2188,21 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// Writes the draft and open sale orders workbook of the filter into the given stream: the
-    /// given columns, with the order rows when includeData is set.
+    /// Writes the draft and open sale orders workbook of the filter
+    /// (BuildDraftOpenSaleOrdersExcelReport) into the given stream.
     /// </summary>
     public async Task GetDraftOpenSORExcel(DraftOpenSOReportFilter filter, bool includeData, Stream output, IList<string> columns)
     {
-        await using var report = await _httpClient.PostStream("GetDraftOpenSORExcel", new { Filter = filter, IncludeData = includeData, Columns = columns });
+        await using var report = await BuildDraftOpenSaleOrdersExcelReport(filter);
         await report.CopyToAsync(output);
     }
 
     /// <summary>
-    /// The payments by rep detail report as a CSV file.
+    /// The payments by rep detail report as a workbook (BuildPaymentsByRepDetailExcelReport).
     /// </summary>
     public Task<Stream> ExportPaymentDetailsToCsvByRep(CustomerSalesRepPaymentsDetailFilter filter)
     {
-        return _httpClient.PostStream("ExportPaymentDetailsToCsvByRep", filter);
+        return BuildPaymentsByRepDetailExcelReport(filter);
     }
 
     /// <summary>
@@ -2217,21 +2214,13 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// The workbook of the report the server knows by className, built from its filter with the
-    /// given columns; the range type and dates name the period for the sheet's header.
+    /// The sale order and invoice payment difference workbook of the filter
+    /// (BuildSaleOrderAndInvoicePaymentDifferenceExcelReport), the report that calls this.
     /// </summary>
     public Task<Stream> GenerateCustomReportExcelStream(string className, object filter, IList<string> columns,
         OMS.Shared.Common.DateRange.DateRangePreset dateRangeType, DateTime? dateFrom, DateTime? dateTo)
     {
-        return _httpClient.PostStream("GenerateCustomReportExcelStream", new
-        {
-            ClassName = className,
-            Filter = filter,
-            Columns = columns,
-            DateRangeType = dateRangeType,
-            DateFrom = dateFrom,
-            DateTo = dateTo
-        });
+        return BuildSaleOrderAndInvoicePaymentDifferenceExcelReport((SaleOrderAndInvoicePaymentDifferenceFilter)filter);
     }
 
     /// <summary>
@@ -2264,28 +2253,31 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// The sales summary report of the filter as a file of the given type (Excel or CSV).
+    /// The sales summary workbook of the filter (BuildSalesSummaryExcelReport).
     /// </summary>
     public Task<Stream> ExportSalesSummaryReport(SalesSummaryReportFilter filter, OMS.Shared.Common.Enums.ExportExtension type)
     {
-        return _httpClient.PostStream("ExportSalesSummaryReport", new { Filter = filter, Type = type });
+        return BuildSalesSummaryExcelReport(filter);
     }
 
 
     /// <summary>
-    /// The sales by customer summary workbook of the filter with the given columns.
+    /// The sales by customer summary workbook of the filter (BuildSalesByCustomerSummaryExcelReport).
     /// </summary>
     public Task<Stream> ExportCustomerSalesRepSummaryReport(CustomerSalesRepSummaryFilter filter, IList<string> columns)
     {
-        return _httpClient.PostStream("ExportCustomerSalesRepSummaryReport", new { Filter = filter, Columns = columns });
+        return BuildSalesByCustomerSummaryExcelReport(filter);
     }
 
     /// <summary>
-    /// The sales by customer summary workbook of the filter, its sales grouped by the period type.
+    /// The sales by customer summary workbook of the filter, its sales grouped by the period type
+    /// (BuildSalesByCustomerSummaryGroupedExcelReport); the caller's filter is not changed.
     /// </summary>
     public Task<Stream> ExportSalesByCutomerRepSummaryGroupByDateTypeReport(CustomerSalesRepSummaryFilter filter, OMS.Shared.Common.Enums.Dashboard.DashboardDateType dateType)
     {
-        return _httpClient.PostStream("ExportSalesByCutomerRepSummaryGroupByDateTypeReport", new { Filter = filter, DateType = dateType });
+        var exportFilter = OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(filter);
+        exportFilter.GroupByDateType = dateType;
+        return BuildSalesByCustomerSummaryGroupedExcelReport(exportFilter);
     }
 
     /// <summary>
@@ -2297,11 +2289,11 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// The vendor transactions sync workbook of the filter with the given columns.
+    /// The vendor transactions sync workbook of the filter (BuildQbVendorTransactionExcelReport).
     /// </summary>
     public Task<Stream> Export(QbVendorTransactionReportFilter filter, ExposedItemDto[] columns)
     {
-        return _httpClient.PostStream("ExportQbVendorTransactionReport", new { Filter = filter, Columns = columns });
+        return BuildQbVendorTransactionExcelReport(filter);
     }
 
     /// <summary>
@@ -2312,6 +2304,12 @@ public class ReportDataSourceService :
     {
         if (typeof(TResult) == typeof(Stream))
         {
+            // The QB vendor list's workbook is the one its report builds (BuildQbVendorExcelReport).
+            if (model is QbVendorReportFilter qbVendorFilter)
+            {
+                return (TResult)(object)await BuildQbVendorExcelReport(qbVendorFilter);
+            }
+
             return (TResult)(object)await _httpClient.PostStream($"{controller}/{action}", model);
         }
 

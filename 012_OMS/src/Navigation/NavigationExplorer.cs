@@ -2244,8 +2244,8 @@ namespace OMS.Navigation
 
         /// <summary>
         /// Completes the register sessions of the end-of-day report (CloseCashRegisterAllowedRegistersTypes,
-        /// by id) when the current user holds the permission given under CloseCashRegisterAllowedUserRoles:
-        /// each completed session names the user, a session the server does not complete carries an
+        /// by id) when the current user holds the permission given under CloseCashRegisterAllowedUserRoles,
+        /// and returns only the sessions it did not complete: one the server does not complete carries an
         /// error. Without the permission, each session is returned with nothing set, waiting for
         /// another user (ShowReviewAndApproveCashRegisters).
         /// </summary>
@@ -2274,12 +2274,10 @@ namespace OMS.Navigation
                 {
                     if (await cashRegisterService.UpdateStatus(register.Key, OMS.Models.Shared.CashRegister.Report.CloseCashRegisterStatus.Completed))
                     {
-                        result.AuthorizedUser = securityManager.CurrentUser?.FullName;
+                        continue;
                     }
-                    else
-                    {
-                        result.Error = $"The register session {register.Key} could not be completed.";
-                    }
+
+                    result.Error = $"The register session {register.Key} could not be completed.";
                 }
 
                 results.Add(result);

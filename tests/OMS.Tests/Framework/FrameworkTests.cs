@@ -28,16 +28,16 @@ namespace OMS.Tests.Framework
 
         /// <summary>
         /// A command with a can-execute also follows CommandManager.RequerySuggested (WPF does not load here, so its IL is read),
-        /// so a button follows inputs whose setters raise nothing.
+        /// so a button follows inputs whose setters raise nothing; a button that lets go of it lets go of the requery too.
         /// </summary>
         [Fact]
         public void DelegateCommand_requeries_through_the_CommandManager()
         {
             using var calls = new MethodCalls("MireDex.Client.dll");
+            var command = calls.Type("MireDex.Client.Commands.DelegateCommand");
 
-            var reached = calls.Reached(calls.Type("MireDex.Client.Commands.DelegateCommand"), "add_CanExecuteChanged");
-
-            Assert.Contains(("System.Windows.Input.CommandManager", "add_RequerySuggested"), reached);
+            Assert.Contains(("System.Windows.Input.CommandManager", "add_RequerySuggested"), calls.Reached(command, "add_CanExecuteChanged"));
+            Assert.Contains(("System.Windows.Input.CommandManager", "remove_RequerySuggested"), calls.Reached(command, "remove_CanExecuteChanged"));
         }
 
         /// <summary>

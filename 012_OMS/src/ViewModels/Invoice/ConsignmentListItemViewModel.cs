@@ -70,7 +70,15 @@ namespace OMS.ViewModels.Invoice
         
         public decimal NeedQty => Model.NeedQty;
 
-        public bool Selected { get => _selected; set => SelectInternal(value); }
+        public bool Selected
+        {
+            get => _selected;
+            set
+            {
+                SelectInternal(value);
+                ParentViewModel?.ChildSelectionChanged();
+            }
+        }
 
         public string Description => Model.Description;
 

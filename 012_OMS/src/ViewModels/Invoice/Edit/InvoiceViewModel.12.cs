@@ -163,6 +163,8 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         await InvoiceJournalEntry.Initialize();
         RaisePropertyChanged(nameof(InvoiceJournalEntry));
 
+        TryInitInvoiceCostViewModel();
+
         TagAttention.PopulateInlineAssignmentSelections();
 
         #pragma warning disable VSTHRD110

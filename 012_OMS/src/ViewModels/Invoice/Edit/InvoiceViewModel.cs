@@ -508,7 +508,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     /// </summary>
     private bool CanOpenFreightPanel() => _companySettings?.EnableInvoiceFreightPanel == true;
 
-    private Task OpenFreightPanel() => FreightPanel.ShowAsync();
+    private Task OpenFreightPanel() => FreightPanel.ShowAsync(Id);
 
     private void ToggleItemFieldSort()
     {

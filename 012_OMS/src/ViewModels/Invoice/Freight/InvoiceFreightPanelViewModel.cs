@@ -100,7 +100,8 @@ public class InvoiceFreightPanelViewModel(
     {
         await base.InitData(param);
 
-        _allRows = await _invoiceService.GetFreightPackingDetails();
+        // The invoice editor shows the panel with its id; without one there is nothing to list.
+        _allRows = param is long id ? await _invoiceService.LoadFreightPacking(id) : new List<InvoiceFreightPackingRowDto>();
         // Applies any search text already entered to the freshly loaded rows.
         ApplyFilter();
     }

@@ -107,9 +107,13 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             {
                 Wait(true);
 
-                await _dailyTransactionService.BulkSave(new[] { GetSaveModel() });
-                // The base save runs only after the service save succeeds. An exception skips it
-                // but still resets the wait state.
+                // The base save runs only after the service save succeeds. A failed save or an
+                // exception skips it but still resets the wait state.
+                if (!await _dailyTransactionService.BulkSave(new[] { GetSaveModel() }))
+                {
+                    return;
+                }
+
                 await base.Save();
             }
             finally

@@ -170,14 +170,14 @@ namespace OMS.ViewModels.Reports.Designer
                 {
                     // No custom layout is stored, so the default layout for the type is shown and
                     // ReportId is left unchanged.
-                    _selectedReport = _reportSettingsCacheManager.GetReportByType(SelectedReportType, subTypeValue);
+                    SelectedReport = _reportSettingsCacheManager.GetReportByType(SelectedReportType, subTypeValue);
 
                     return;
                 }
 
                 // The second argument is passed as true when reading the cached layout by id; its
                 // meaning is defined by the cache manager.
-                _selectedReport = await _reportSettingsCacheManager.GetById(report.Id, true);
+                SelectedReport = await _reportSettingsCacheManager.GetById(report.Id, true);
                 _reportId = report.Id;
             }
             finally

@@ -31,14 +31,13 @@ namespace OMS.ViewModels.Reports.InventoryCostManagementReport
         }
 
         /// <summary>
-        /// Shows the source lines with their new costs in the apply-cost dialog; true when the user
-        /// picks one of its update buttons, false for Cancel or a closed dialog.
+        /// Shows the source lines with their new costs in the apply-cost dialog; the update button the
+        /// user picks (sales cost only or all documents), None for Cancel or a closed dialog.
         /// </summary>
-        public static async Task<bool> ConfirmTransferInpoints(this DialogHelper dialogHelper, ApplyCostScopeDialogModel model)
+        public static async Task<ApplyCostScope> ConfirmTransferInpoints(this DialogHelper dialogHelper, ApplyCostScopeDialogModel model)
         {
             var navigationManager = DependencyLocatorBase.Resolve<NavigationManager>();
-            var scope = await navigationManager.ShowDialogControl<ApplyCostScopeDialogModel, ApplyCostScope, ApplyCostScopeDialog>(model, "Apply Cost");
-            return scope != ApplyCostScope.None;
+            return await navigationManager.ShowDialogControl<ApplyCostScopeDialogModel, ApplyCostScope, ApplyCostScopeDialog>(model, "Apply Cost");
         }
     }
 

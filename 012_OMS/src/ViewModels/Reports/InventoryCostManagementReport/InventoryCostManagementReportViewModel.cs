@@ -424,9 +424,16 @@ namespace OMS.ViewModels.Reports.InventoryCostManagementReport
                 });
 
                 // The service is called only after confirmation and with at least one entry.
-                if (confirmed && list.Any())
+                if (confirmed != ApplyCostScope.None && list.Any())
                 {
-                    await _inventoryService.ApplyCost(list);
+                    if (confirmed == ApplyCostScope.AllDocuments)
+                    {
+                        await _inventoryService.ApplyCostWithOrders(list);
+                    }
+                    else
+                    {
+                        await _inventoryService.ApplyCost(list);
+                    }
                 }
             }
         }

@@ -452,17 +452,17 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
             var dialog = new Microsoft.Win32.SaveFileDialog
             {
                 InitialDirectory = path,
-                DefaultExt = "csv",
+                DefaultExt = "xlsx",
                 AddExtension = true,
                 OverwritePrompt = true,
                 FileName = "PaymentsByRepDetailReportExport",
-                Filter = "Excel|*.csv"
+                Filter = "Excel|*.xlsx"
             };
 
             var success = dialog.ShowDialog();
 
             // ShowDialog returns null or false on cancel, and nothing is exported in that case.
-            // The CSV is fetched from the server only after a file name has been chosen.
+            // The workbook is fetched from the server only after a file name has been chosen.
             if (success != null && success.Value)
             {
                 await using var fileStream = await _reportService.ExportPaymentDetailsToCsvByRep(Filter);

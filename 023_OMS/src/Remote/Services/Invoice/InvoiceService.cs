@@ -305,12 +305,6 @@ public class InvoiceService : ISearchService<InvoiceListItemModel, InvoiceFilter
         return dto.List.ToList();
     }
 
-    public async Task<IList<InvoiceFreightPackingRowDto>> GetFreightPackingDetails()
-    {
-        var dto = await _httpClient.GetList<InvoiceFreightPackingRowDto>(nameof(GetFreightPackingDetails));
-        return dto.List.ToList();
-    }
-
     public async Task<bool> IsOpenBalanceInvoice(long invoiceId)
     {
         // The server reads the parameter as "id", not "invoiceId".

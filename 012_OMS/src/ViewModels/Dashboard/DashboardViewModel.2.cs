@@ -297,7 +297,7 @@ namespace OMS.ViewModels.Dashboard
 
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(nameof(Customers)); } }
 
-        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(nameof(SelectedCustomer)); } }
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(nameof(SelectedCustomer)); Microsoft.VisualStudio.Threading.TplExtensions.Forget(_presetSubCustomersOnReportsCommand.ExecuteAsync(this)); } }
 
         public IList<long> CustomerIds { get; set; }
 

@@ -313,6 +313,7 @@ namespace OMS.ViewModels.Dashboard
             _dateRange = SetDateRange();
             _salesRepDateRange = SetCurrentMonth();
             _selectedCustomer = null;
+            CustomerIds = null;
             _selectedFilterWarehouse = null;
             _selectedCustomerTypes = new ObservableRangeCollection<CustomerTypeDto>();
             _selectedSalesReps = new ObservableRangeCollection<SalesRepresentativeDto>();

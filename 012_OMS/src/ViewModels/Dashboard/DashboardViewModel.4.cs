@@ -462,12 +462,6 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
 
     #region Sales
 
-    public DelegateCommand SelectedSecondaryBlockCommand
-    {
-        // The block passed as the command parameter becomes the secondary selection.
-        get { return GetCommand<DelegateCommand, DashboardBlockViewModel>(() => SelectedSecondaryBlockCommand, value => SelectedSecondaryBlock = value); }
-    }
-
     public DashboardRevenueDetailedPanelViewModel DashboardRevenueDetailedPanel { get; set; }
 
     public bool HideBrands { get => _hideBrands; set { _hideBrands = value; RaisePropertyChanged(nameof(HideBrands)); } }

@@ -13,6 +13,7 @@ using OMS.Core.Base.Events;
 using OMS.Domain.Models.Invoice;
 using OMS.Models.Shared;
 using OMS.Navigation;
+using OMS.Remote.Mappers;
 using OMS.Remote.Services.Invoice;
 using OMS.Remote.Services.Orders;
 using OMS.Utils;
@@ -28,6 +29,7 @@ public class InvoicesUploadPanelViewModel : DetailedPanelViewModel
 {
     private readonly NavigationExplorer _navigationExplorer;
     private readonly OrderBulkActionStatusService _orderBulkActionStatusService;
+    private readonly InvoiceMapper _invoiceMapper;
 
     private bool _selectAll;
     private string _nameFilter;
@@ -37,10 +39,11 @@ public class InvoicesUploadPanelViewModel : DetailedPanelViewModel
     private ICollectionView _itemsView;
 
     public InvoicesUploadPanelViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger,
-        NavigationExplorer navigationExplorer, OrderBulkActionStatusService orderBulkActionStatusService) : base(validationManager, viewParams, navigationManager, messenger)
+        NavigationExplorer navigationExplorer, OrderBulkActionStatusService orderBulkActionStatusService, InvoiceMapper invoiceMapper) : base(validationManager, viewParams, navigationManager, messenger)
     {
         _navigationExplorer = navigationExplorer;
         _orderBulkActionStatusService = orderBulkActionStatusService;
+        _invoiceMapper = invoiceMapper;
     }
 
     public AsyncDelegateCommand<object> CreateItemsCommand => GetAsyncCommand(() => CreateItemsCommand, CreateItems, CanCreateItems);
@@ -156,6 +159,8 @@ public class InvoicesUploadPanelViewModel : DetailedPanelViewModel
         // alone; it goes into ViewParams so the dialog can read it.
         ActionIdentifier = Guid.NewGuid();
         ViewParams["InputParameter"] = ActionIdentifier;
+        // The bulk save reads the rows to create under "InputModel": those the server found sound.
+        ViewParams["InputModel"] = Items.Where(x => !x.Error).Select(_invoiceMapper.Map).ToList();
 
         _navigationExplorer.ShowBulkSaveInvoicesDialog();
 

@@ -163,7 +163,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
         /// <summary>
         /// The custom price is required only when the custom price action is chosen.
         /// </summary>
-        public bool IsDisableCustomPriceValidation => AssignCustomerItemsPriceActionType != AssignCustomerItemsPriceActionType.AssignCustomSellingPrice;
+        public bool IsDisableCustomPriceValidation => AssignCustomerItemsPriceActionType != AssignCustomerItemsPriceActionType.AssignCustomPrice;
 
         public ObservableRangeCollection<TViewModel> Items
         {
@@ -313,7 +313,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
                 }
             }
 
-            if (AssignCustomerItemsPriceActionType == AssignCustomerItemsPriceActionType.AssignCustomSellingPrice)
+            if (AssignCustomerItemsPriceActionType == AssignCustomerItemsPriceActionType.AssignCustomPrice)
             {
                 foreach (var item in Items.Where(x => x.Selected).ToList())
                 {

@@ -10,7 +10,6 @@ namespace OMS.Domain.Models.Customer.AssignPrice
 
         AssignCustomPrice,
 
-        AssignCustomSellingPrice = 3,
         AssignBasedPrice = AssignPriceLevel,
     }
 }

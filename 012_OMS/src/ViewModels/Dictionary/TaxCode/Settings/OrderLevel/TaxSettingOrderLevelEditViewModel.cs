@@ -512,6 +512,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                     var storedViewModel = DependencyLocatorBase.DependencyContainer.Resolve<TaxSettingOrderLevelViewModel>();
                     storedViewModel.ParentViewModel = this;
                     storedViewModel.Model = taxCodeSetting;
+                    storedViewModel.IsEmpty = false;
                     vms.Add(storedViewModel);
                 }
             }

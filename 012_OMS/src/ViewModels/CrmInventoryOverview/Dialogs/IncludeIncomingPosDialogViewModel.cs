@@ -155,8 +155,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 
 		private string _poSearchText;
 		private string _vendorSearchText;
-		public string PoSearchText { get => _poSearchText; set => SetProperty(() => PoSearchText, ref _poSearchText, value); }
-		public string VendorSearchText { get => _vendorSearchText; set => SetProperty(() => VendorSearchText, ref _vendorSearchText, value); }
+		public string PoSearchText { get => _poSearchText; set { if (SetProperty(() => PoSearchText, ref _poSearchText, value)) { _optionsView?.Refresh(); RaiseSelectionCounts(); } } }
+		public string VendorSearchText { get => _vendorSearchText; set { if (SetProperty(() => VendorSearchText, ref _vendorSearchText, value)) { _optionsView?.Refresh(); RaiseSelectionCounts(); } } }
 
 		#endregion
 

@@ -43,7 +43,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 		/// Read-only here; the setter that raises CheckedChanged must keep doing so for the
 		/// counters to stay current.
 		/// </summary>
-		public bool IsChecked { get => _isChecked; set => SetProperty(() => IsChecked, ref _isChecked, value); }
+		public bool IsChecked { get => _isChecked; set { if (SetProperty(() => IsChecked, ref _isChecked, value)) CheckedChanged?.Invoke(); } }
 
 		/// <summary>
 		/// Lets the owner refresh its selection counters when the flag changes.

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
 using OMS.Domain.Models.Bill;
+using OMS.Domain.Models.Vendor;
 using OMS.Domain.Models.Vendor.ContactCard;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
 using OMS.Shared.Common.Enums;
@@ -11,6 +12,7 @@ using OMS.ViewModels.Customer;
 using OMS.ViewModels.Customer.Models;
 using OMS.ViewModels.Dictionary.DocumentTag;
 using OMS.ViewModels.DocumentTags.Dialogs;
+using OMS.ViewModels.Vendor;
 using OMS.ViewModels.Vendor.ContactCard;
 using Xunit;
 
@@ -42,18 +44,28 @@ public class CustomerVendorJobTests
     }
 
     [Fact]
-    public void VendorEmailSetting_PickingAContactWritesBothItsIds()
+    public void VendorEmailSetting_PickingAContactGoesIntoTheVendorsSaveRequest()
     {
         var setting = LaidViewModels.Lay<VendorContactCardEmailSettingViewModel>();
         SetModel(setting, new VendorContactCardEmailSettingModel());
         var card = LaidViewModels.Lay<VendorContactCardItemViewModel>();
         var cardModel = new VendorContactCardModel { Id = 7 };
         SetModel(card, cardModel);
+        // The vendor card as its start lays it: the edit with its model, the contacts with their groups and settings.
+        var vendor = LaidViewModels.Lay<VendorManagementViewModel>();
+        vendor.VendorEdit = LaidViewModels.Lay<VendorEditViewModel>();
+        SetModel(vendor.VendorEdit, new VendorModel());
+        vendor.ContactCards = LaidViewModels.Lay<VendorContactCardViewModel>();
+        vendor.ContactCards.ContactCardModels = new ObservableRangeCollection<VendorContactCardItemViewModel>(new[] { card });
+        vendor.ContactCards.ContactGroups = new ObservableRangeCollection<VendorContactGroupViewModel>();
+        vendor.ContactCards.ContactCardEmailSettings = new ObservableRangeCollection<VendorContactCardEmailSettingViewModel>(new[] { setting });
 
         setting.SelectedCard = card;
 
-        Assert.Equal(7, setting.Model.VendorContactCardId);
-        Assert.Equal(cardModel.IdForSave, setting.Model.VendorContactCardIdForSave);
+        var saved = (VendorSaveModel)typeof(VendorManagementViewModel).GetMethod("Register", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vendor, null)!;
+        var sent = Assert.Single(saved.VendorContactCardEmailSettings);
+        Assert.Equal(7, sent.VendorContactCardId);
+        Assert.Equal(cardModel.IdForSave, sent.VendorContactCardIdForSave);
     }
 
     [Fact]

@@ -1,14 +1,36 @@
+using System.Reflection;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using Newtonsoft.Json.Linq;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Settings;
+using OMS.Reports.Client.Services;
+using OMS.Tests.Remote;
 using OMS.ViewModels.Bill.Dialogs;
+using OMS.ViewModels.Dashboard;
+using OMS.ViewModels.Reports.Commands;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
-/// The split bill dialog takes a typed quantity: a row within its line's quantity becomes valid and says so, which is
-/// what lets the dialog's Save enable.
+/// Money jobs: the split bill dialog takes a typed quantity, a row within its line's quantity becoming valid and saying
+/// so; the dashboard's customer pick reaches what its loaders send and Clear filter drops it. The constructors'
+/// parameter types need WPF, which does not load here; the fields each path uses are laid as the constructor and the
+/// start lay them.
 /// </summary>
-public class MoneyJobTests
+public class MoneyJobTests : IDisposable
 {
+    private readonly HttpTest _http = new();
+
+    public MoneyJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
     [Fact]
     public void SplitBillRow_TypedQuantityMakesTheRowValidAndRaisesIt()
     {
@@ -26,4 +48,30 @@ public class MoneyJobTests
 
         Assert.False(row.IsValid);
     }
+
+    [Fact]
+    public async Task Dashboard_APickedCustomerGoesIntoTheLoadsAndClearFilterDropsIt()
+    {
+        var dashboard = LaidViewModels.Lay<DashboardViewModel>();
+        Set(dashboard, "_presetSubCustomersOnReportsCommand", new PresetSubCustomersOnReportsCommand(null!));
+        Set(dashboard, "_reportService", new ReportDataSourceService(RemoteServiceTests.Client("MoneyJobTests"), null!));
+        Set(dashboard, "_settings", new CompanySettingsDto());
+        _http.RespondWith("{}");
+
+        dashboard.SelectedCustomer = new CustomerShortDto { Id = 9 };
+
+        Assert.Equal([9L], dashboard.CustomerIds);
+        await (Task)typeof(DashboardViewModel).GetMethod("LoadARSummaryReportTotalsAsync", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null)!;
+        var call = Assert.Single(_http.CallLog);
+        Assert.EndsWith("/LoadARSummaryReportTotals", call.Request.Url.Path);
+        Assert.Equal([9L], JObject.Parse(call.RequestBody)["CustomerIds"]!.Select(x => (long)x));
+
+        typeof(DashboardViewModel).GetMethod("ClearFilter", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null);
+
+        Assert.Null(dashboard.SelectedCustomer);
+        Assert.Null(dashboard.CustomerIds);
+    }
+
+    private static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

@@ -8,7 +8,9 @@ using OMS.Domain.Models.PurchaseOrders;
 using OMS.Remote.Mappers.PurchaseOrder;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Shared.Common;
+using OMS.Models.Shared.Crm.Inventory;
 using OMS.Tests.Remote;
+using OMS.ViewModels.CrmInventoryOverview.Dialogs;
 using OMS.ViewModels.PurchaseOrder.Edit.ActionsManager;
 using OMS.ViewModels.PurchaseOrder.Edit.Dialogs;
 using Xunit;
@@ -63,5 +65,22 @@ public class PurchaseOrderJobTests : IDisposable
         dialog.Amount = 30;
 
         Assert.Equal(12m, dialog.Percent);
+    }
+
+    [Fact]
+    public void Ticking_one_incoming_po_row_tells_the_dialog_which_recounts_its_selection()
+    {
+        // The dialog hooks each row's CheckedChanged to its counters ("N of M selected") as it lays its options.
+        var counted = 0;
+        var row = new IncomingPoOptionRowViewModel(new IncomingPoOptionDto { PoId = 5, PoNumber = "PO-5" }) { CheckedChanged = () => counted++ };
+
+        row.IsChecked = true;
+        Assert.Equal(1, counted);
+
+        row.IsChecked = true;
+        Assert.Equal(1, counted);
+
+        row.IsChecked = false;
+        Assert.Equal(2, counted);
     }
 }

@@ -72,8 +72,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 		        };
 		
 		        // The BCC list is copied into a separate observable collection for editing.
-		        // Changes to it reach the DTO only through code that writes it back; nothing here
-		        // does that.
+		        // Changes to it reach the DTO through the row's collection-changed handler.
 		        rowModel.BccEmails = new ObservableCollection<string>(rowModel.Model.BccEmails ?? new System.Collections.Generic.List<string>());
 
 		        return rowModel;

@@ -148,7 +148,15 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
     ///     Live list of Bcc recipient addresses. Add/Remove pass through to the model
     ///     via <see cref="OnBccEmailsChanged"/>.
     /// </summary>
-    public ObservableCollection<string> BccEmails { get => _bccEmails; set => SetProperty(ref _bccEmails, value); }
+    public ObservableCollection<string> BccEmails
+    {
+        get => _bccEmails;
+        set
+        {
+            SetProperty(ref _bccEmails, value);
+            if (value != null) value.CollectionChanged += OnBccEmailsChanged;
+        }
+    }
 
     /// <summary>Whether the underlying setting is configured, as decided by OutgoingEmailSenderHelper.</summary>
     public bool IsConfigured => OutgoingEmailSenderHelper.IsConfigured(Model);

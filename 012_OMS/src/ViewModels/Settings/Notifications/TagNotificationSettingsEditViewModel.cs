@@ -105,7 +105,7 @@ namespace OMS.ViewModels.Settings.Notifications
 
 		public IList<AvailableSenderMailboxDto> AvailableMailboxes { get => _availableMailboxes; set => SetProperty(() => AvailableMailboxes, ref _availableMailboxes, value); }
 
-		public TagNotificationDocumentTypeNavItem SelectedDocumentTypeItem { get => _selectedDocumentTypeItem; set { _selectedDocumentTypeItem = value; RaisePropertyChanged(nameof(SelectedDocumentTypeItem)); } }
+		public TagNotificationDocumentTypeNavItem SelectedDocumentTypeItem { get => _selectedDocumentTypeItem; set { _selectedDocumentTypeItem = value; RaisePropertyChanged(nameof(SelectedDocumentTypeItem)); ApplyFilter(); } }
 
 		public BusinessObjectType SelectedDocumentType => _selectedDocumentTypeItem?.DocumentType ?? AllDocumentTypesFilter;
 
@@ -115,7 +115,7 @@ namespace OMS.ViewModels.Settings.Notifications
 
 		public bool HasNoMatchingRules => _rulesForSelectedTypeCount > 0 && RuleRows.Count == 0;
 
-		public string SearchText { get => _searchText; set { _searchText = value; RaisePropertyChanged(nameof(SearchText)); } }
+		public string SearchText { get => _searchText; set { _searchText = value; RaisePropertyChanged(nameof(SearchText)); ApplyFilter(); } }
 
 		#endregion
 

@@ -86,9 +86,9 @@ public class PickOrderWorkflowEventSettingModel : NotificationObject
     public long? PopupTemplateId { get => _popupTemplateId; set => SetProperty(ref _popupTemplateId, value); }
     public long? EmailTemplateId { get => _emailTemplateId; set => SetProperty(ref _emailTemplateId, value); }
     public long? SmsTemplateId { get => _smsTemplateId; set => SetProperty(ref _smsTemplateId, value); }
-    public EmailTemplateDto? PopupTemplate { get => _popupTemplate; set => SetProperty(ref _popupTemplate, value); }
-    public EmailTemplateDto? EmailTemplate { get => _emailTemplate; set => SetProperty(ref _emailTemplate, value); }
-    public EmailTemplateDto? SmsTemplate { get => _smsTemplate; set => SetProperty(ref _smsTemplate, value); }
+    public EmailTemplateDto? PopupTemplate { get => _popupTemplate; set { SetProperty(ref _popupTemplate, value); PopupTemplateId = value?.Id; } }
+    public EmailTemplateDto? EmailTemplate { get => _emailTemplate; set { SetProperty(ref _emailTemplate, value); EmailTemplateId = value?.Id; } }
+    public EmailTemplateDto? SmsTemplate { get => _smsTemplate; set { SetProperty(ref _smsTemplate, value); SmsTemplateId = value?.Id; } }
     public ObservableCollection<WorkflowEventUserChannelModel>? UserChannels { get => _userChannels; set => SetProperty(ref _userChannels, value); }
 
     public ObservableCollection<ExternalRecipientModel>? ExternalEmails { get => _externalEmails; set => SetProperty(ref _externalEmails, value); }

@@ -58,11 +58,11 @@ namespace OMS.ViewModels.Settings.Notifications
 
 		public long? SmsTemplateId { get => _smsTemplateId; set => SetProperty(ref _smsTemplateId, value); }
 
-		public EmailTemplateDto PopupTemplate { get => _popupTemplate; set => SetProperty(ref _popupTemplate, value); }
+		public EmailTemplateDto PopupTemplate { get => _popupTemplate; set { SetProperty(ref _popupTemplate, value); PopupTemplateId = value?.Id; } }
 
-		public EmailTemplateDto EmailTemplate { get => _emailTemplate; set => SetProperty(ref _emailTemplate, value); }
+		public EmailTemplateDto EmailTemplate { get => _emailTemplate; set { SetProperty(ref _emailTemplate, value); EmailTemplateId = value?.Id; } }
 
-		public EmailTemplateDto SmsTemplate { get => _smsTemplate; set => SetProperty(ref _smsTemplate, value); }
+		public EmailTemplateDto SmsTemplate { get => _smsTemplate; set { SetProperty(ref _smsTemplate, value); SmsTemplateId = value?.Id; } }
 
 		public string PopupColor { get => _popupColor; set => SetProperty(ref _popupColor, value); }
 

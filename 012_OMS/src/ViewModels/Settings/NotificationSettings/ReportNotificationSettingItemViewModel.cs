@@ -112,11 +112,11 @@ public class ReportNotificationSettingItemViewModel : EditViewModel<ReportNotifi
 
     public ReportMonthIntervalType MonthIntervalType { get => Model.MonthIntervalType; set => SetProperty(() => MonthIntervalType, () => Model.MonthIntervalType, Model, value); }
 
-    public CustomerShortDto Customer { get => Model.Customer; set => SetProperty(() => Customer, () => Model.Customer, Model, value); }
+    public CustomerShortDto Customer { get => Model.Customer; set { Model.CustomerId = value?.Id; SetProperty(() => Customer, () => Model.Customer, Model, value); } }
     
-    public VendorListDto Vendor { get => Model.Vendor; set => SetProperty(() => Vendor, () => Model.Vendor, Model, value); }
+    public VendorListDto Vendor { get => Model.Vendor; set { Model.VendorId = value?.Id; SetProperty(() => Vendor, () => Model.Vendor, Model, value); } }
     
-    public UserDto User { get => Model.User; set => SetProperty(() => User, () => Model.User, Model, value); }
+    public UserDto User { get => Model.User; set { Model.UserId = value?.Id; SetProperty(() => User, () => Model.User, Model, value); } }
 
     public TimeSpan Time
     {

@@ -166,6 +166,7 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
         ScanLogs.Clear();
 
         Messenger.Publish(new WorkOrderChangedMessage(_workOrderId));
+        InvokeSaved();
     }
     private async Task PrintLogs()
     {
@@ -223,7 +224,11 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
 
         // The rest of the screen is told only when the last log is gone, not on every partial
         // delete.
-        if (!ScanLogs.Any()) Messenger.Publish(new WorkOrderChangedMessage(_workOrderId));
+        if (!ScanLogs.Any())
+        {
+            Messenger.Publish(new WorkOrderChangedMessage(_workOrderId));
+            InvokeSaved();
+        }
     }
 
     private bool CanDeleteLog() => ScanLogs.Any(x => x.Selected && x.Status != ScanLogExceptionStatus.Added);
@@ -254,6 +259,7 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
         ScanLogs.Clear();
 
         Messenger.Publish(new WorkOrderChangedMessage(_workOrderId));
+        InvokeSaved();
     }
 
     private bool CanAddLotToOrder() => ScanLogs.Any(x => x.Selected && x.Status == ScanLogExceptionStatus.New);

@@ -129,6 +129,17 @@ public class WorkOrderUnreserveDetailedPanelViewModel : DetailedPanelViewModel<l
                 vm.Initialize().Forget();
                 return vm;
             }).ToList();
+
+        RaisePropertyChanged(() => OrderedQty);
+        RaisePropertyChanged(() => NotAllocatedQty);
+        RaisePropertyChanged(() => AllocatedToSoQty);
+        RaisePropertyChanged(() => InProductionQty);
+        RaisePropertyChanged(() => ProducedQty);
+        RaisePropertyChanged(() => ReceivedQty);
+        RaisePropertyChanged(() => UnitOfMeasure);
+        RaisePropertyChanged(() => SaleOrders);
+        RaisePropertyChanged(() => ShowWarning);
+        RaiseCanExecuteChanged();
     }
 
     protected override async Task Save()

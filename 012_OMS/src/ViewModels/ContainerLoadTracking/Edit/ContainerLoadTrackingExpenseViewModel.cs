@@ -85,7 +85,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             set => _parentViewModel = new WeakReferenceEx<ContainerLoadTrackingViewModel>(value);
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
         
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> Accounts

@@ -78,7 +78,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             _messageDialog = messageDialog;
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelection(value); ParentViewModel?.RaiseCanExecuteChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public DelegateCommand OpenLinkedDocumentCommand

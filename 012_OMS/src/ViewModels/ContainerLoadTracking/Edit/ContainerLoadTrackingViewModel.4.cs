@@ -180,6 +180,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
                     return false;
                 }
+                await UploadAttachedQueue(saveResponse.Id);
                 // Other open views are told the order changed, by the id the server returned,
                 // which for a new order differs from Id.
                 Messenger.Send(EventMessageTypes.ContainerLoadOrderChanged, saveResponse.Id);

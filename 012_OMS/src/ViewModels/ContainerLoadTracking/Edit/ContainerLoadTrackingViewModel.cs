@@ -204,6 +204,10 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         IFormBuilderSettingsManager formBuilderSettingsManager,
         ISuppressViewModelManager suppressViewModelManager,
         DocumentTagAttentionController tagAttentionController,
+        UserTaskService userTaskService,
+        OMS.Core.Helpers.WebPortalNavigationHelper webPortalNavigationHelper,
+        DocumentTagService documentTagService,
+        AttentionNeededReasonService attentionNeededReasonService,
         AttachFilesListViewModel attachFilesListViewModel,
         ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
         LandedCostInfoDetailedPanelViewModel landedCostInfoDetailedPanelViewModel,
@@ -241,6 +245,13 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         LandedCostInfoDetailedPanelViewModel = landedCostInfoDetailedPanelViewModel;
         LinkPurchaseOrderItemsToContainerLoadOrder = linkPurchaseOrderItemsToContainerLoadOrder;
         LinkPurchaseOrderItemsToContainerLoadOrder.ParentViewModel = this;
+
+        UserTasks = new DocumentUserTasksViewModel(userTaskService, webPortalNavigationHelper, navigationExplorer, viewParams);
+        UserTasks.Initialize(() => Model, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.ContainerLoadOrders);
+        UserTasks.PropertyChanged += OnUserTasksPropertyChanged;
+
+        TagAttention = new DocumentTagAttentionViewModel(documentTagService, attentionNeededReasonService, tagAttentionController, navigationExplorer, viewParams);
+        TagAttention.Initialize(() => Model, OMS.Shared.Common.Enums.BusinessObjectType.ContainerLoadOrder, NotifyContainerLoadOrderChanged, Wait);
     }
 
     /// <summary>

@@ -64,6 +64,7 @@ public partial class ShipOrderScheduleListViewModel
     {
         ViewParams["Ids"] = (IList<long>)await ResolveSelectedOrderIdsAsync();
         _navigationExplorer.ShowAssignCarrierDialog();
+        ViewParams.Remove("Ids");
         await RefreshData();
     }
 
@@ -74,6 +75,7 @@ public partial class ShipOrderScheduleListViewModel
     {
         ViewParams["Ids"] = (IList<long>)await ResolveSelectedOrderIdsAsync();
         _navigationExplorer.ShowAssignPickerDialog();
+        ViewParams.Remove("Ids");
         await RefreshData();
     }
 

@@ -408,6 +408,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             // the permission.
             await LoadCustomerAccountLockAsync((long)param);
             await LoadCanUpdateParentCustomer();
+            await SyncAttachments();
         }
 
         private async Task LoadCustomerAccountLockAsync(long customerId)

@@ -3,10 +3,24 @@ using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.EmailTemplate;
+using OMS.Models.Shared.Notification;
+using OMS.Models.Shared.ReportNotifications;
+using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Warehouse;
+using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Remote.Services.Reports;
+using OMS.Shared.Common.Enums;
 using OMS.Tests.Remote;
+using OMS.ViewModels.ContainerLoadTracking.Edit;
+using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Reports.DailyTransactionReport.Settings;
+using OMS.ViewModels.Settings.NotificationSettings;
+using OMS.ViewModels.Settings.Notifications;
+using OMS.ViewModels.Settings.Notifications.Helpers;
+using OMS.ViewModels.Settings.OutgoingEmails.Models;
+using OMS.ViewModels.WorkOrder;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -49,5 +63,106 @@ public class SettingsJobTests : IDisposable
         Assert.Empty(_http.CallLog);
     }
 
+    [Fact]
+    public void Outgoing_email_row_an_added_bcc_reaches_the_saved_setting()
+    {
+        var row = new OutgoingEmailDocumentSettingRowModel { Model = new OutgoingEmailDocumentSettingDto() };
+        row.BccEmails = new ObservableCollection<string>();
 
+        // What the row's BCC input does when an address is added.
+        row.BccEmails.Add("copy@example.com");
+
+        Assert.Equal(["copy@example.com"], row.Model.BccEmails);
+    }
+
+    [Fact]
+    public void Tag_notification_choosing_a_document_type_and_searching_show_its_matching_rules()
+    {
+        var settings = LaidViewModels.Lay<TagNotificationSettingsEditViewModel>();
+        var type = typeof(TagNotificationSettingsEditViewModel);
+        type.GetField("_ruleListBuilder", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(settings, new TagNotificationRuleListBuilder());
+        type.GetField("<AllRuleRows>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(settings, new ObservableCollection<TagNotificationRuleRowModel>
+        {
+            new(new TagNotificationRuleDto { DocumentType = BusinessObjectType.SaleOrder }, "Urgent"),
+            new(new TagNotificationRuleDto { DocumentType = BusinessObjectType.Invoice }, "Urgent"),
+            new(new TagNotificationRuleDto { DocumentType = BusinessObjectType.Invoice }, "Late"),
+        });
+        type.GetField("<RuleRows>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(settings, new ObservableCollection<TagNotificationRuleRowModel>());
+
+        settings.SelectedDocumentTypeItem = new TagNotificationDocumentTypeNavItem(BusinessObjectType.Invoice);
+        Assert.Equal(["Urgent", "Late"], settings.RuleRows.Select(x => x.TagName));
+        Assert.All(settings.RuleRows, x => Assert.Equal(BusinessObjectType.Invoice, x.DocumentType));
+
+        settings.SearchText = "lat";
+        Assert.Equal("Late", Assert.Single(settings.RuleRows).TagName);
+    }
+
+    [Fact]
+    public void User_task_and_pick_order_events_a_picked_template_is_the_id_saved()
+    {
+        var userTaskEvent = new UserTaskWorkflowEventSettingModel
+        {
+            PopupTemplate = new EmailTemplateDto { Id = 1 },
+            EmailTemplate = new EmailTemplateDto { Id = 2 },
+            SmsTemplate = new EmailTemplateDto { Id = 3 },
+        };
+        var pickOrderEvent = new PickOrderWorkflowEventSettingModel
+        {
+            PopupTemplate = new EmailTemplateDto { Id = 4 },
+            EmailTemplate = new EmailTemplateDto { Id = 5 },
+            SmsTemplate = new EmailTemplateDto { Id = 6 },
+        };
+
+        Assert.Equal([1L, 2L, 3L], new[] { userTaskEvent.PopupTemplateId, userTaskEvent.EmailTemplateId, userTaskEvent.SmsTemplateId });
+        Assert.Equal([4L, 5L, 6L], new[] { pickOrderEvent.PopupTemplateId, pickOrderEvent.EmailTemplateId, pickOrderEvent.SmsTemplateId });
+
+        pickOrderEvent.EmailTemplate = null;
+        Assert.Null(pickOrderEvent.EmailTemplateId);
+    }
+
+    [Fact]
+    public void Report_notification_row_a_picked_customer_vendor_and_user_are_the_ids_saved()
+    {
+        var row = LaidViewModels.Lay<ReportNotificationSettingItemViewModel>();
+        typeof(EditViewModel<ReportNotificationSettingDto>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(row, new ReportNotificationSettingDto());
+
+        row.Customer = new CustomerShortDto { Id = 11 };
+        row.Vendor = new OMS.Models.Shared.Vendor.VendorListDto { Id = 12 };
+        row.User = new OMS.Models.Shared.User.UserDto { Id = 13 };
+
+        Assert.Equal(11, row.Model.CustomerId);
+        Assert.Equal(12, row.Model.VendorId);
+        Assert.Equal(13, row.Model.UserId);
+    }
+
+    [Fact]
+    public async Task Work_order_unreserve_panel_shows_what_it_loaded()
+    {
+        var panel = LaidViewModels.Lay<WorkOrderUnreserveDetailedPanelViewModel>();
+        typeof(WorkOrderUnreserveDetailedPanelViewModel).GetField("_workOrderService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(panel, new WorkOrderService(null!, RemoteServiceTests.Client("SettingsJobTests"), null!));
+        _http.RespondWith("{\"Model\":{\"OrderedQty\":10,\"ProducedQty\":4,\"UnitOfMeasure\":\"ea\",\"SaleOrders\":[]}}");
+        var raised = new List<string>();
+        panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        await (Task)typeof(WorkOrderUnreserveDetailedPanelViewModel).GetMethod("InitData", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)!.Invoke(panel, [7L])!;
+
+        Assert.EndsWith("/LoadWorkOrderUnReserveInfo", Assert.Single(_http.CallLog).Request.Url.Path);
+        Assert.Contains(nameof(panel.SaleOrders), raised);
+        Assert.Contains(nameof(panel.OrderedQty), raised);
+        Assert.Contains(nameof(panel.UnitOfMeasure), raised);
+        Assert.Equal(10, panel.OrderedQty);
+        Assert.NotNull(panel.SaleOrders);
+    }
+
+    [Fact]
+    public void Container_load_expense_row_can_be_ticked_for_delete_expenses()
+    {
+        var expense = LaidViewModels.Lay<ContainerLoadTrackingExpenseViewModel>();
+
+        expense.Selected = true;
+
+        Assert.True(expense.Selected);
+    }
 }

@@ -1,5 +1,6 @@
 using System.Reflection;
 using MireDex.Client.Utils;
+using OMS.Domain.Models.ItemReceipt;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.ItemReceipt.OpenPoList;
@@ -24,5 +25,31 @@ public class ItemReceiptJobTests
         typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null);
 
         Assert.Equal([7L, 9L], receipt.ItemReceiptParamModel.PurchaseOrderIds);
+    }
+
+    [Fact]
+    public void A_receipt_opened_with_an_id_starts_from_that_receipt_not_from_input_left_in_the_parameters()
+    {
+        // The list's Edit, a transaction or report link and the open PO list's draft answer hand "Id"; the start loads
+        // the receipt by Id, and an "InputParameter" left by an earlier opening is not read.
+        var viewParams = new ViewParams { ["Id"] = 12L, ["InputParameter"] = new ItemReceiptNavigationData { PurchaseOrdersId = [7] } };
+        var receipt = LaidViewModels.Lay<ItemReceiptViewModel>(viewParams);
+
+        typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null);
+
+        Assert.Equal(12L, receipt.Id);
+        Assert.Null(receipt.ItemReceiptParamModel);
+    }
+
+    [Fact]
+    public void Show_allocation_on_an_unsaved_receipt_opens_no_allocation()
+    {
+        var viewParams = new ViewParams();
+        var receipt = LaidViewModels.Lay<ItemReceiptViewModel>(viewParams);
+        typeof(EditViewModel<ItemReceiptModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(receipt, new ItemReceiptModel());
+
+        typeof(ItemReceiptViewModel).GetMethod("ShowAllocation", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null);
+
+        Assert.False(viewParams.ContainsKey("InputParameter"));
     }
 }

@@ -275,6 +275,14 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// </summary>
         private Task ScanItemsHistory()
         {
+            // The log list reads the receipt and its lines from "InputModel".
+            ViewParams["InputModel"] = new OMS.ViewModels.Item.ScanLogHistory.DetailedPanels.Models.SearchScanLogsInputModel
+            {
+                OrderId = Model.Id.GetValueOrDefault(),
+                OrderType = BusinessObjectType.ItemReceipt,
+                OrderItemType = BusinessObjectType.ItemReceiptItem,
+                OrderItemIds = Items.Where(x => !x.IsEmptyItem && x.Model?.Id != null).Select(x => x.Model.Id.Value).ToList()
+            };
             _navigationExplorer.ShowScanLogsDialog();
             return Task.CompletedTask;
         }
@@ -376,7 +384,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         protected override void InitViewParamsInternal()
         {
-            if (ViewParams.HasValue<ItemReceiptParamModel>("InputParameter"))
+            if (ViewParams.HasValue<long?>("Id"))
+            {
+                Id = ViewParams.Get<long?>("Id");
+            }
+            else if (ViewParams.HasValue<ItemReceiptParamModel>("InputParameter"))
             {
                 ItemReceiptParamModel = ViewParams.Get<ItemReceiptParamModel>("InputParameter");
             }

@@ -120,6 +120,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// </summary>
         private void ShowAllocation()
         {
+            if (Model?.Id is null)
+            {
+                return;
+            }
+
             var itemList = Items.Where(x => x.Model.Id != null).ToList();
 
             ViewParams["InputParameter"] = new LoadOrderAllocationInfoParam

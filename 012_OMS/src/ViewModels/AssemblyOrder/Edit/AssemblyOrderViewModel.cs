@@ -816,6 +816,23 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
             ItemSubstitutedBillOfMaterialDto selectedBillOfMaterialItem = await _navigationExplorer.GetAssemblySubstituteView(model);
             if (selectedBillOfMaterialItem != null)
             {
+                // The pick replaces the component on the sub line, and the order is stored before
+                // it is reopened from the server.
+                item.Model.Item = new OMS.Models.Shared.Item.SellingItem.SellingItemModel
+                {
+                    Id = selectedBillOfMaterialItem.ItemId,
+                    Name = selectedBillOfMaterialItem.ItemName,
+                    Description = selectedBillOfMaterialItem.ItemDescription,
+                    Type = selectedBillOfMaterialItem.ItemType
+                };
+                item.Model.Qty = selectedBillOfMaterialItem.Qty;
+                item.Model.UnitOfMeasure = selectedBillOfMaterialItem.UnitOfMeasure;
+
+                if (!await Save(null))
+                {
+                    return;
+                }
+
                 NavigationManager.CloseOwnerByViewModel(this);
 
                 await _navigationExplorer.GetAssemblyOrderEditView((long)Id);

@@ -1,12 +1,17 @@
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using System.Collections.ObjectModel;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using OMS.Core.Managers.ActionManagerInitializers;
 using OMS.Core.Providers;
+using OMS.ECommerce.Models.EcommerceShippingSchedule;
 using OMS.Domain.Models.ActionsManager.Enums.AssemblyOrders;
 using OMS.Domain.Models.WorkOrder.ProductionLine;
 using OMS.Models.Shared;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.ServiceType;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Orders.WorkOrder;
@@ -14,6 +19,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Tests.Remote;
+using OMS.ViewModels.EcommerceShippingSchedule;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -51,5 +57,27 @@ public class ShippingJobTests
         var call = Assert.Single(http.CallLog);
         Assert.EndsWith("/BuildWorkOrderCompleteTicketsLabelDataSource", call.Request.Url.Path);
         Assert.Equal(new long[] { 8 }, JObject.Parse(call.RequestBody)["Ids"]!.Select(x => (long)x));
+    }
+
+    [Fact]
+    public void Send_to_pick_row_without_a_service_or_carrier_takes_them_from_its_pickers_and_loses_those_errors()
+    {
+        // The row's constructor needs WPF; the carriers its start loads are laid in its field.
+        var row = LaidViewModels.Lay<CreateLtlLabelItemViewModel>();
+        var carrier = new CarrierDto { Id = 3, Name = "Estes" };
+        typeof(CreateLtlLabelItemViewModel).GetField("_carriers", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(row, new List<CarrierDto> { carrier });
+        row.Model = new ECommerceShippingScheduleSendToPickItemDto();
+        row.Packages = new ObservableCollection<ECommerceSendToPickPackageDto>();
+        row.RevalidateErrors();
+        Assert.Contains("Service", row.ErrorMessage.Split('\n'));
+        Assert.Contains("Carrier", row.ErrorMessage.Split('\n'));
+
+        row.Carrier = new CarrierDto { Id = 3 };
+        row.SelectedServiceType = new ECommerceServiceTypeDto { Id = 5 };
+
+        Assert.Same(carrier, row.Carrier);
+        Assert.Equal(5L, row.Model.PreselectedService.Id);
+        Assert.DoesNotContain("Service", row.ErrorMessage.Split('\n'));
+        Assert.DoesNotContain("Carrier", row.ErrorMessage.Split('\n'));
     }
 }

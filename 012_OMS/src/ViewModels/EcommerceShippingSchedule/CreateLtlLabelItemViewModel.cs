@@ -113,7 +113,17 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         private readonly ECommerceCarrierService _eCommerceCarrierService;
 
         [RequiredRule(ErrorMessage = "Service Missing", IsDisableValidationProperty = nameof(DisableValidation))]
-        public ECommerceServiceTypeDto SelectedServiceType => Model?.PreselectedService;
+        public ECommerceServiceTypeDto SelectedServiceType
+        {
+            get => Model?.PreselectedService;
+            set
+            {
+                // A service typed in the window is set as a suggested one is, and the line's
+                // errors are worked out again, so Save and Generate label can come on.
+                SetServiceInternal(value);
+                RevalidateErrors();
+            }
+        }
 
         public bool ShowServiceTypeOption => Carrier?.Type is CarrierType.Estes or CarrierType.AAACooper;
 
@@ -161,7 +171,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private CarrierDto _carrier;
         [RequiredRule(ErrorMessage = "Carrier Missing")]
-        public CarrierDto Carrier => _carrier;
+        public CarrierDto Carrier { get => _carrier; set => SetCarrierInternal(value); }
 
         public IList<NameDto> ShipOrders => Model?.ShipOrders;
 
@@ -361,7 +371,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         {
             // Always takes the instance from Carriers, so a carrier not in the list clears the
             // selection. Carriers must be loaded before this runs.
-            _carrier = Carriers.FirstOrDefault(x => x.Id == carrier?.Id);
+            SetProperty(() => Carrier, ref _carrier, Carriers.FirstOrDefault(x => x.Id == carrier?.Id));
 
             // The payment account depends on the carrier, so it is set before the change
             // notifications and the revalidation.
@@ -375,7 +385,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         public void SetServiceInternal(ECommerceServiceTypeDto service)
         {
-            Model.PreselectedService = service;
+            SetProperty(() => SelectedServiceType, () => Model.PreselectedService, Model, service);
             RaisePropertyChanged(() => SelectedServiceType);
         }
 

@@ -346,7 +346,11 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             // This replaces the ship order id list with the dialog result for the caller.
             _viewParams["InputParameter"] = result;
-            _navigationExplorer.CloseWindow(window);
+            _navigationExplorer.CloseWindow(window, new CloseParameter
+            {
+                IsCancel = false,
+                Result = result
+            });
             return true;
         }
     }

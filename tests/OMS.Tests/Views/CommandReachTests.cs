@@ -126,7 +126,6 @@ public class CommandReachTests
         ["InvoiceActionsManagerPanelViewModel.SaveCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
         ["InvoiceFreightPanelViewModel.ClearSearchCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
         ["InvoiceFreightPanelViewModel.OpenShipOrderCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
-        ["SourceOrderLandedCostLinkedDetailedPanelViewModel.SaveCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
     };
 
     [Fact]

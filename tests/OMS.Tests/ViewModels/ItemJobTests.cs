@@ -23,4 +23,19 @@ public class ItemJobTests
 
         Assert.Equal(3m, dialog.Result);
     }
+
+    [Fact]
+    public void A_rate_typed_in_the_pieces_per_unit_dialog_stays_when_the_pieces_are_typed()
+    {
+        var dialog = LaidViewModels.Lay<PiecesPerUnitEditViewModel>();
+        typeof(PiecesPerUnitEditViewModel).GetField("_cartonCaseManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new CartonCaseManager());
+        dialog.PiecesPerUnit = 3;
+        dialog.RatePerPiece = 0.25m;
+
+        dialog.Rate = 1m;
+        dialog.Qty = 6;
+
+        Assert.Equal(1m, dialog.Rate);
+        Assert.Equal(2m, dialog.Result);
+    }
 }

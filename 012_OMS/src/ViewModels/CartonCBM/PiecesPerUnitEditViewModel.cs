@@ -42,7 +42,7 @@ namespace OMS.ViewModels.CartonCBM
         public decimal? Qty
         {
             get { return _qty; }
-            set { _qty = value; RaisePropertyChanged(() => Qty); Recalculate(); }
+            set { _qty = value; RaisePropertyChanged(() => Qty); RecalculateResult(); }
         }
 
         public decimal? Result
@@ -64,9 +64,26 @@ namespace OMS.ViewModels.CartonCBM
         }
 
         /// <summary>
-        /// Runs when PiecesPerUnit, Qty or RatePerPiece changes.
+        /// Runs when PiecesPerUnit or RatePerPiece changes.
         /// </summary>
         public void Recalculate()
+        {
+            RecalculateResult();
+            // Rate is refreshed only when both inputs are present, for example 0.25 per piece × 12
+            // pieces = 3.00 per unit; otherwise the old Rate stays.
+            if (PiecesPerUnit!=null)
+            {
+                if (RatePerPiece != null)
+                {
+                    Rate = (RatePerPiece??0) * (PiecesPerUnit??0);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Works out the unit quantity from the pieces; a typed pieces quantity changes no rate.
+        /// </summary>
+        private void RecalculateResult()
         {
             var value = _cartonCaseManager.CalculateQtyByPieces(new CartonCaseManagerModel()
             {
@@ -78,15 +95,6 @@ namespace OMS.ViewModels.CartonCBM
             if(value != null)
             {
                 Result = value.Value;
-            }
-            // Rate is refreshed only when both inputs are present, for example 0.25 per piece × 12
-            // pieces = 3.00 per unit; otherwise the old Rate stays.
-            if (PiecesPerUnit!=null)
-            {
-                if (RatePerPiece != null)
-                {
-                    Rate = (RatePerPiece??0) * (PiecesPerUnit??0);
-                }
             }
         }
 
@@ -111,9 +119,11 @@ namespace OMS.ViewModels.CartonCBM
                 Rate = ViewParams.Get<decimal?>("Rate");
                 // A null PiecesPerUnit also passes this check; the division then gives a null
                 // RatePerPiece. For example, a rate of 3.00 with 12 pieces gives 0.25.
+                // Set without recalculating, so the rate handed in is not rounded through it.
                 if(PiecesPerUnit!=0)
                 {
-                    RatePerPiece = Rate / PiecesPerUnit;
+                    _ratePerPiece = Rate / PiecesPerUnit;
+                    RaisePropertyChanged(() => RatePerPiece);
                 }
                 
             }

@@ -90,7 +90,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
         ScanLogs.Clear();
         // Each scan log group is flattened into one row per log entry, so rows from different
         // groups sit side by side.
-        ScanLogs.AddRange(logs.SelectMany(x => x.Logs).Select(x => new WorkOrderScanLogItemViewModel(x)));
+        ScanLogs.AddRange(logs.SelectMany(x => x.Logs).Select(x => new WorkOrderScanLogItemViewModel(x) { ParentViewModel = this }));
     }
 
     private async Task ResetLogsAsync()

@@ -338,11 +338,6 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
     }
 
     /// <summary>
-    /// Returns false without rounding when LostFocusHelper reports a text edit losing focus in a
-    /// way it treats as incorrect, so a half-committed edit is not rounded. Otherwise returns true,
-    /// whether or not rounding happened.
-    /// </summary>
-    /// <summary>
     /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
     /// </summary>
     private void RoundUpSelectedItem(ContainerLoadTrackingItemViewModel item)
@@ -353,6 +348,11 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         }
     }
 
+    /// <summary>
+    /// Returns false without rounding when LostFocusHelper reports a text edit losing focus in a
+    /// way it treats as incorrect, so a half-committed edit is not rounded. Otherwise returns true,
+    /// whether or not rounding happened.
+    /// </summary>
     private async Task<bool> RoundUpItem(ContainerLoadTrackingItemViewModel item)
     {
         if (LostFocusHelper.IsNotCorrectTextEditLostFocus())

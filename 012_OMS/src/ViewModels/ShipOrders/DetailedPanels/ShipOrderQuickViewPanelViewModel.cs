@@ -1656,15 +1656,9 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             {
                 Wait();
 
-                if (_shipBeforePrintManager.IsRequired(Model.Bucket))
-                {
-                    if (!await _shipBeforePrintManager.ConfirmPrintAsync())
-                        return;
-
-                    if (!await ShipBeforePrint())
-                        return;
-                }
-                else if (!await CheckIsPrinted())
+                // An order that must be shipped first is asked about and shipped by
+                // PrintReportInternal below.
+                if (!_shipBeforePrintManager.IsRequired(Model.Bucket) && !await CheckIsPrinted())
                 {
                     return;
                 }

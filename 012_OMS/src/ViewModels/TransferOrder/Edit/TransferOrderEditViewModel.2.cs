@@ -815,6 +815,8 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 var existingItem = OrderItems.FirstOrDefault(x => !x.IsEmptyItem && x.Model.Item?.Id == requests.Key);
                 if (existingItem != null)
                 {
+                    // The lines just added for the requests' items come without a pallet list.
+                    existingItem.Model.Pallets ??= new List<OMS.Models.Shared.Base.NameDto>();
                     UpdateExistingItemByNewRequests(existingItem, requests.ToList());
                 }
             }

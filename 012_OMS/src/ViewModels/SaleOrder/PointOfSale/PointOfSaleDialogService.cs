@@ -22,7 +22,10 @@ public class PointOfSaleDialogService
             SelectedCampaign = viewModel.DiscountCampaign,
             CustomerId = viewModel.Customer?.Id ?? 0,
             CustomerTypeId = viewModel.Customer?.CustomerTypeId,
-            IsAnonymousCustomer = viewModel.Customer?.IsAnonymous ?? false
+            IsAnonymousCustomer = viewModel.Customer?.IsAnonymous ?? false,
+            Total = viewModel.Total,
+            Qty = viewModel.Qty,
+            OrderItems = viewModel.OrderItems
         };
 
         var result = new DialogControl<object>(typeof(PointOfSaleDiscountCampaignDialog))

@@ -98,7 +98,7 @@ public partial class PointOfSaleViewModel
         {
             if (task.Status == TaskStatus.Created)
             {
-                task.Start();
+                task.Start(TaskScheduler.FromCurrentSynchronizationContext());
             }
 
             await task;

@@ -355,6 +355,8 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
     public AsyncDelegateCommand<PointOfSaleItemViewModel> RoundUpItemCommand => GetAsyncCommand<PointOfSaleItemViewModel>(RoundUpItem);
 
+    public DelegateCommand RoundUpSelectedItemCommand => GetCommand<PointOfSaleItemViewModel>(RoundUpSelectedItem);
+
     public SaleOrderActionsManagerPanelViewModel SaleOrderActionsManagerPanelViewModel { get; set; }
 
     public ProcessedPointOfSalePaymentViewModel ProcessedPointOfSalePaymentViewModel { get; }

@@ -405,7 +405,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     {
         model.OrderId = Model.Id;
         model.OrderNumber = Model.Number;
-        model.BusinessObjectType = BusinessObjectType;
+        model.BusinessObjectType = BusinessObjectType.SaleOrder;
         model.CustomerId = Model.Customer?.Id;
         model.WarehouseId = Model.Warehouse?.Id;
 

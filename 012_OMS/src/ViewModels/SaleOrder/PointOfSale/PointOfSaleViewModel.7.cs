@@ -129,6 +129,17 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
+        /// <summary>
+        /// The "Round up item" button: rounds the chosen line as the bulk round up rounds each line.
+        /// </summary>
+        private void RoundUpSelectedItem(PointOfSaleItemViewModel item)
+        {
+            if (UseCases && item is { IsEmptyItem: false })
+            {
+                item.Roundup();
+            }
+        }
+
         private async Task<bool> RoundUpItem(PointOfSaleItemViewModel item)
         {
             // A lost-focus event that should be ignored makes this return false before any
@@ -223,6 +234,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             vm.Customer = SelectedCustomer;
             vm.DiscountCampaign = DiscountCampaign;
+            vm.Total = Total;
+            vm.Qty = OrderItems.Sum(x => x.Ordered) ?? 0;
+            vm.OrderItems = OrderItems.ToList();
 
             int res;
 

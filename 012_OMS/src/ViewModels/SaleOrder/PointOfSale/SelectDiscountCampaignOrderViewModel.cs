@@ -21,6 +21,12 @@ public class SelectDiscountCampaignOrderViewModel
 
     public DiscountCampaignShortModel DiscountCampaign { get; set; }
 
+    public decimal Total { get; set; }
+
+    public decimal Qty { get; set; }
+
+    public List<PointOfSaleItemViewModel> OrderItems { get; set; }
+
     public IList<DiscountCampaignShortModel> DiscountCampaigns { get; } = new List<DiscountCampaignShortModel>();
 
     public DiscountCampaignShortModel SelectedDiscountCampaign { get; set; }

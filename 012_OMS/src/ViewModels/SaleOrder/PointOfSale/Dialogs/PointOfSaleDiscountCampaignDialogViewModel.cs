@@ -204,6 +204,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             }
 
             var campaign = await _discountCampaignService.LoadCouponByNumber(number, _customerId, _customerTypeId, true);
+            SelectedCoupon = campaign;
             CheckSelectedCampaign(campaign, true);
         }
 

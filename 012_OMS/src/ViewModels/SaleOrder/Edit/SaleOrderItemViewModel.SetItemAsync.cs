@@ -232,6 +232,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // The order's substitute and related check opens its panel for the picked line.
             if (!skipCheckSubstituteAndRelatedItems)
             {
+                ParentViewModel.SelectedOrderItem = currentOrderItem;
                 await ParentViewModel.ShowItemDetailPanelCommand.ExecuteAsync();
             }
 

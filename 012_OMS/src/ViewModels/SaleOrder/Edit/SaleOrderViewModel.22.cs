@@ -438,7 +438,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
             else
             {
-                await vm.SetItemAsync(value);
+                vm = await vm.SetItemAsync(value);
                 if (!OrderItems.Contains(vm))
                 {
                     var itemVm = OrderItems.FirstOrDefault(x => x.IsEmptyItem);

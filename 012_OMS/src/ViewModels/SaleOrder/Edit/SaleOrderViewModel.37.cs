@@ -33,12 +33,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                       IAskAndQuickSaveViewModel<SaleOrderModel>
     {
         /// <summary>
-        /// Opens the additional-info panel for the chosen lines; returns without showing anything
-        /// on an order not yet saved, or when no line is chosen and none is focused.
+        /// Opens the additional-info panel for the chosen lines (on a new order too: the panel reads
+        /// neither the order's id nor its status); returns without showing anything when no line is
+        /// chosen and none is focused.
         /// </summary>
         private async Task ConnectedQtyCommit()
         {
-            if (Model?.Id is null)
+            if (Model is null)
             {
                 return;
             }
@@ -65,10 +66,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             var inputModel = new SaleOrderAdditionalInfoInputModel()
             {
-                OrderId = Model.Id.Value,
+                OrderId = Model.Id ?? 0,
                 Customer = SelectedCustomer,
                 Warehouse = Warehouse,
-                SaleOrderStatus = Model.Status.Value,
+                SaleOrderStatus = Model.Status.GetValueOrDefault(),
                 SaleOrderType = Model.SaleOrderType,
                 PriceLevelType = SelectedCustomer?.AdditionalInfo?.PriceLevelType,
                 IsAllowUpdateOrder = IsAllowUpdate,

@@ -1406,6 +1406,7 @@ public class ApproveQuoteEditViewModel : EditViewModel
     private void ManageVendors()
     {
         IsManageVendorsPanelShowing = true;
+        ManageVendorsPanel.Show(Vendors);
     }
 
     private bool CanSelectVendor()
@@ -1426,6 +1427,7 @@ public class ApproveQuoteEditViewModel : EditViewModel
     private void SelectVendor()
     {
         IsSelectVendorPanelShowing = true;
+        SelectVendorPanel.Show(Vendors);
     }
 
     protected virtual void Reset()

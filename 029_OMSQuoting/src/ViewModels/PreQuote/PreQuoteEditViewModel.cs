@@ -354,11 +354,15 @@ public partial class PreQuoteEditViewModel : EditViewModel
     }
 
     /// <summary>
-    /// The compare pricing window's Save order and Send order: the vendors and items chosen are stored on the request.
+    /// The compare pricing window's Save order and Send order: as on the sale order, the vendors and items chosen are
+    /// stored on the request only for a vendor quote (quote for PO).
     /// </summary>
     private void ComparePricing_Saved(object sender, OMS.Core.Base.Events.GenericEventArgs<OMS.Quoting.Models.CustomerPrice.CheckPriceCostModel> e)
     {
-        _quotingService.SaveQuoteRequestForPoAsync(e.EventData.SaveModel).Forget();
+        if (e.EventData.CheckPriceCostType == CheckPriceCostType.VendorQuote)
+        {
+            _quotingService.SaveQuoteRequestForPoAsync(e.EventData.SaveModel).Forget();
+        }
     }
 
     /// <summary>

@@ -72,9 +72,21 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 	public bool IsNameUnique
 	{ get => _isNameUnique; set => _isNameUnique = value; }
 
+	/// <summary>
+	/// A picked template takes the order's total handed in "InputModel", so its rows' amounts are worked out on it.
+	/// </summary>
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEditTemplate))]
 	public OrderPaymentTermModel OrderTerm
-	{ get => _orderTerm; set { if (SetProperty(() => OrderTerm, ref _orderTerm, value) && IsInitialized && !IsEditTemplate) LoadTermItems(); } }
+	{
+		get => _orderTerm;
+		set
+		{
+			if (value != null && InputModel != null)
+				value.OrderTotal = InputModel.OrderTotal;
+			if (SetProperty(() => OrderTerm, ref _orderTerm, value) && IsInitialized && !IsEditTemplate)
+				LoadTermItems();
+		}
+	}
 
 	[RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEditTemplate))]
 	[ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]

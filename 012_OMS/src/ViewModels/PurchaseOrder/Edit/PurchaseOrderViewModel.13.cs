@@ -362,10 +362,11 @@ public partial class PurchaseOrderViewModel :
     private void OpenPoTerms()
     {
         // The dialog edits the order's own terms (not a template) and hands back the picked
-        // template's rows.
+        // template's rows; each row's amount is worked out on the order's total.
         ViewParams["InputModel"] = new OMS.Domain.Models.Orders.PaymentTerm.OrderPaymentTermModel
         {
             Name = OrderPaymentTermSettings?.Name,
+            OrderTotal = Total,
             CreatedFromTemplateId = OrderPaymentTermSettings?.CreatedFromTemplateId,
             Items = OrderPaymentTermSettings?.Items?.Select(x => new OMS.Domain.Models.Orders.PaymentTerm.OrderPaymentTermItemModel
                 { Id = x.Id, Name = x.Name, IsDeposit = x.IsDeposit, PercentAmount = x.PercentAmount }).ToList()

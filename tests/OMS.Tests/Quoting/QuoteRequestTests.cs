@@ -1,10 +1,50 @@
+using System.Reflection;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using OMS.Core.Base.Events;
+using OMS.Quoting.Models.ApproveQuote;
+using OMS.Quoting.Models.CustomerPrice;
+using OMS.Quoting.Models.Enums;
 using OMS.Quoting.Models.PreQuote;
+using OMS.Quoting.Services;
+using OMS.Quoting.ViewModels.PreQuote;
+using OMS.Quoting.ViewModels.RequestedItems;
+using OMS.Tests.Remote;
+using OMS.Tests.ViewModels;
 using Xunit;
 
 namespace OMS.Tests.Quoting;
 
 public class QuoteRequestTests
 {
+    // Compare pricing opened from a pre-quote or the requested items, Save: as on the sale order, the choice is stored as
+    // a quote for PO only for a vendor quote; a plain comparison stores nothing.
+    [Theory]
+    [InlineData(typeof(PreQuoteEditViewModel))]
+    [InlineData(typeof(RequestedItemsEditViewModel))]
+    public async Task Compare_pricing_save_stores_a_quote_for_PO_only_for_a_vendor_quote(Type screen)
+    {
+        using var http = new HttpTest();
+        http.RespondWith("{\"Model\":true}");
+        FlurlHttp.Clients.UseNewtonsoft();
+        // The constructor's parameter types need WPF, which does not load here; the service the handler calls is laid.
+        var viewModel = typeof(LaidViewModels).GetMethod(nameof(LaidViewModels.Lay))!.MakeGenericMethod(screen).Invoke(null, [null])!;
+        screen.GetField("_quotingService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(viewModel, new QuotingService(null!, null!, RemoteServiceTests.Client("QuoteRequestTests")));
+        var saved = screen.GetMethod("ComparePricing_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        GenericEventArgs<CheckPriceCostModel> Choice(CheckPriceCostType type) => new(new CheckPriceCostModel(0, 9, type, [], [], [], null, null, null,
+            default, default, new ApproveTenderOrderModel()));
+
+        saved.Invoke(viewModel, [null, Choice(CheckPriceCostType.RegularComparisonOrder)]);
+        saved.Invoke(viewModel, [null, Choice(CheckPriceCostType.VendorQuote)]);
+        for (var i = 0; i < 100 && http.CallLog.Count == 0; i++)
+            await Task.Delay(20);
+        await Task.Delay(200);
+
+        Assert.EndsWith("/SaveQuoteRequestForPo", Assert.Single(http.CallLog).Request.Url.Path);
+    }
+
     // The pre-quote screen adds a vendor once per requested item; the request must reach each vendor once,
     // at each address once.
     [Fact]

@@ -320,7 +320,6 @@ public class PanelPlacementTests
         ["TransactionBillsInfoViewModel.RelatedDocuments"] = "refresh writes it",
         ["TransactionInvoicesInfoViewModel.RelatedDocuments"] = "refresh writes it",
         ["TransferOrderPalletReassignmentDialogItemViewModel.Rows"] = "generate pallet writes it",
-        ["UpdateSaleOrderItemsStatusPanelViewModel.ItemsView"] = "clear filter writes it",
         ["UserEditViewModel.Warehouse"] = "add new warehouse writes it",
         ["VendorContactCardViewModel.ContactCardModels"] = "open edit window writes it",
         ["VendorContactCardViewModel.SelectedModel"] = "new writes it",

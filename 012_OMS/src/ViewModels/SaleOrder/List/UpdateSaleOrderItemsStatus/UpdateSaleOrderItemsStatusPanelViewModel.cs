@@ -89,7 +89,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         public ObservableRangeCollection<SaleOrderItemStatus> FilterStatuses => _filterStatuses;
 
-        public ObservableRangeCollection<SaleOrderItemStatus> SelectedStatuses { get => _selectedStatuses; set => _selectedStatuses = value; }
+        public ObservableRangeCollection<SaleOrderItemStatus> SelectedStatuses { get => _selectedStatuses; set { _selectedStatuses = value; _ = RefreshView(); } }
 
         public ObservableRangeCollection<SellingItemModel> FilterItems { get => _filterItems; set => SetProperty(() => FilterItems, ref _filterItems, value); }
 
@@ -97,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         #region Selected items
 
-        public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set => _selectedFilterItem = value; }
+        public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set { _selectedFilterItem = value; _ = RefreshView(); } }
 
         #endregion
 
@@ -344,6 +344,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
             _itemsView = CollectionViewSource.GetDefaultView(Items);
             _itemsView.Filter = ItemsFilter;
             _itemsView.Refresh();
+            RaisePropertyChanged(() => ItemsView);
         }
 
         private bool ItemsFilter(object obj)

@@ -328,6 +328,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             if (ViewParams.HasValue<List<ShortAddSaleOrderItemModel>>("PopularItems"))
             {
                 InitPopularItems = ViewParams.Get<List<ShortAddSaleOrderItemModel>>("PopularItems");
+                ViewParams.RemoveParams("PopularItems", "InputParameter");
             }
 
             if (ViewParams.HasValue<SaleOrderType>("OrderType"))

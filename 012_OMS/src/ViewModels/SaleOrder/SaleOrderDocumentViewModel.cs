@@ -715,7 +715,14 @@ namespace OMS.ViewModels.SaleOrder
 
         private void SplitSaleOrderComparison_Saved(object sender, EventArgs e)
         {
-            // The split panel has saved: the order is reloaded so it shows what the split left on it.
+            // The split panel has saved: a saved draft is kept on the order for its next split, and the order is reloaded
+            // so it shows what the split left on it.
+            if (SaleOrder != null && ViewParams.HasValue<string>("SplitOrderDraftJson"))
+            {
+                SaleOrder.SplitOrderDraftJson = ViewParams.Get<string>("SplitOrderDraftJson");
+                ViewParams.RemoveParams("SplitOrderDraftJson");
+            }
+
             SaleOrder?.RefreshData().Forget();
         }
     }

@@ -106,7 +106,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
 
     public long? CustomerId => Model.CustomerId;
 
-    public CustomerShortDto? Customer { get => Model.Customer; set => Model.Customer = value; }
+    public CustomerShortDto? Customer { get => Model.Customer; set { Model.Customer = value; _ = SetCustomerAdditionalInfo(); } }
 
     public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => _customers = value; }
 

@@ -148,8 +148,8 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
             }
         }
 
-        public string ItemsSearch { get => _itemsSearch; set { _itemsSearch = value; RaisePropertyChanged(nameof(ItemsSearch)); } }
-        public bool ShowItemsWithEmptyQty { get => _showItemsWithEmptyQty; set { _showItemsWithEmptyQty = value; RaisePropertyChanged(nameof(ShowItemsWithEmptyQty)); } }
+        public string ItemsSearch { get => _itemsSearch; set { _itemsSearch = value; RaisePropertyChanged(nameof(ItemsSearch)); RefreshData().Forget(); } }
+        public bool ShowItemsWithEmptyQty { get => _showItemsWithEmptyQty; set { _showItemsWithEmptyQty = value; RaisePropertyChanged(nameof(ShowItemsWithEmptyQty)); RefreshData().Forget(); } }
         public bool OpenNewSaleOrders { get => _openNewSaleOrders; set { _openNewSaleOrders = value; RaisePropertyChanged(nameof(OpenNewSaleOrders)); } }
         public bool ProcessDraftSaleOrdersAutomatically { get => _processDraftSaleOrdersAutomatically; set { _processDraftSaleOrdersAutomatically = value; RaisePropertyChanged(nameof(ProcessDraftSaleOrdersAutomatically)); } }
         public bool UsePriceFromCustomerLevel { get => _usePriceFromCustomerLevel; set { _usePriceFromCustomerLevel = value; RaisePropertyChanged(nameof(UsePriceFromCustomerLevel)); } }

@@ -124,7 +124,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		_ => false,
 	};
 
-	public SOItemAdditionalInfoTabs SelectedTab { get => _selectedTab; private set { _selectedTab = value; RaisePropertyChanged(nameof(SelectedTab)); } }
+	public SOItemAdditionalInfoTabs SelectedTab { get => _selectedTab; set { _selectedTab = value; RaisePropertyChanged(nameof(SelectedTab)); } }
 
 
 	public bool ShowBomInfo { get; private set; }

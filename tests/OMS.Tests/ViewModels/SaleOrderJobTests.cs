@@ -1,6 +1,20 @@
+using System.Collections.ObjectModel;
 using System.Reflection;
+using MireDex.Client.Utils;
+using OMS.Core.Base.Events;
+using OMS.Domain.Enums;
+using OMS.Domain.Models.RelatedItem;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Shared.Common.Discount.Managers;
 using OMS.ViewModels;
+using OMS.ViewModels.SaleOrder;
+using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
+using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison;
+using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison.Models;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -26,5 +40,69 @@ public class SaleOrderJobTests
         dialog.Percent = 15m;
 
         Assert.Equal(30m, dialog.Amount);
+    }
+
+    /// <summary>
+    /// Popular items: a new sale order takes the saved items and customer from the view parameters and removes them, so the
+    /// next new sale order does not add them again.
+    /// </summary>
+    [Fact]
+    public void PopularItems_ANewSaleOrderTakesThemOnce()
+    {
+        var viewParams = new ViewParams { ["InputParameter"] = new CustomerShortDto { Id = 3 }, ["PopularItems"] = new List<ShortAddSaleOrderItemModel> { new() } };
+        var order = LaidViewModels.Lay<SaleOrderViewModel>(viewParams);
+
+        typeof(SaleOrderViewModel).GetMethod("InitViewParamsInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(order, null);
+
+        Assert.Single(order.InitPopularItems);
+        Assert.False(viewParams.ContainsKey("PopularItems"));
+        Assert.False(viewParams.ContainsKey("InputParameter"));
+    }
+
+    /// <summary>
+    /// Split comparison: a customer picked on a row reaches the row's CustomerId, which the split sends; a saved draft goes
+    /// onto the sale order, which hands it to its next split.
+    /// </summary>
+    [Fact]
+    public void SplitComparison_APickedCustomerReachesTheRowAndASavedDraftTheOrder()
+    {
+        var row = LaidViewModels.Lay<SplitSaleOrderComparisonCustomerViewModel>();
+        row.Model = new SplitSoComparisonDetailedPanelCustomerModel { ShipDate = DateTime.Today };
+
+        row.Customer = new CustomerShortDto { Id = 7, Name = "Acme", AdditionalInfo = new CustomerListAdditionalInfoDto() };
+
+        Assert.Equal(7L, row.CustomerId);
+
+        var viewParams = new ViewParams { ["SplitOrderDraftJson"] = "[{}]" };
+        var document = LaidViewModels.Lay<SaleOrderDocumentViewModel>(viewParams);
+        var order = LaidViewModels.Lay<SaleOrderViewModel>(viewParams);
+        typeof(SaleOrderDocumentViewModel).GetField("_saleOrder", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(document, order);
+
+        typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
+
+        Assert.Equal("[{}]", order.SplitOrderDraftJson);
+        Assert.False(viewParams.ContainsKey("SplitOrderDraftJson"));
+    }
+
+    /// <summary>
+    /// Additional items panel, Save on the Related items tab hands back the rows given an added qty.
+    /// </summary>
+    [Fact]
+    public async Task AdditionalItems_SaveHandsBackTheRelatedRowsGivenAQty()
+    {
+        var panel = LaidViewModels.Lay<SaleOrderAdditionalItemInfoViewModel>();
+        typeof(SaleOrderAdditionalItemInfoViewModel).GetField("<SavePopup>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(panel, new OMS.Shared.Common.Weak.FastSmartWeakEvent<EventHandler<GenericEventArgs<SaleOrderAdditionalInfoOutputModel>>>());
+        typeof(SaleOrderAdditionalItemInfoViewModel).GetField("_relatedItems", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel,
+            new ObservableCollection<ItemRelatedItemDisplayModel> { new(new ItemRelatedItemDisplayDto { Id = 5 }) { AddedQty = 2m }, new(new ItemRelatedItemDisplayDto { Id = 6 }) });
+        SaleOrderAdditionalInfoOutputModel handed = null;
+        EventHandler<GenericEventArgs<SaleOrderAdditionalInfoOutputModel>> handler = (_, e) => handed = e.EventData;
+        panel.SavePopup.Add(handler);
+
+        panel.SelectedTab = SOItemAdditionalInfoTabs.Related;
+        await (Task)typeof(SaleOrderAdditionalItemInfoViewModel).GetMethod("Save", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, null)!;
+
+        var item = Assert.Single(handed.SelectedRelatedItems);
+        Assert.Equal((5L, 2m), (item.Id, item.Qty));
     }
 }

@@ -995,8 +995,14 @@ public partial class ContainerLoadTrackingViewModel
 	protected override void DestroyInternal()
 	{
 		base.DestroyInternal();
+		TagAttention?.Destroy();
+		if (UserTasks != null)
+		{
+			UserTasks.PropertyChanged -= OnUserTasksPropertyChanged;
+			UserTasks.Destroy();
+		}
 
-		// Closable view models return right after base cleanup and keep their `ChildClosed`
+		// Closable view models return after the cleanup above and keep their `ChildClosed`
 		// subscription.
 		if (IsClosable)
 		{

@@ -1,8 +1,20 @@
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
 using MireDex.Client.Utils;
+using Newtonsoft.Json.Linq;
+using OMS.Core.Providers;
 using OMS.Domain.Models.ItemReceipt;
+using OMS.Models.Shared.Settings;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.Orders.ItemReceipt;
+using OMS.Shared.Common.Providers.Cache;
+using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.ItemReceipt.Edit;
+using OMS.ViewModels.ItemReceipt.Edit.Managers;
 using OMS.ViewModels.ItemReceipt.OpenPoList;
 using Xunit;
 
@@ -10,12 +22,21 @@ namespace OMS.Tests.ViewModels;
 
 /// <summary>
 /// A new item receipt opened with input ("Receive" from the open purchase order list, the create-bill answer, a return or
-/// copy) starts from what its opener hands under "InputParameter".
+/// copy) starts from what its opener hands under "InputParameter", and loads the receipt the server makes from it.
 /// </summary>
-public class ItemReceiptJobTests
+public class ItemReceiptJobTests : IDisposable
 {
+    private readonly HttpTest _http = new();
+
+    public ItemReceiptJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
     [Fact]
-    public void A_receipt_opened_from_the_open_purchase_order_list_starts_from_its_purchase_orders()
+    public async Task A_receipt_opened_from_the_open_purchase_order_list_starts_from_its_purchase_orders()
     {
         // The constructor's parameter types need WPF, which does not load here; the view parameters are laid as the base
         // constructor lays them, and read as it reads them.
@@ -25,6 +46,25 @@ public class ItemReceiptJobTests
         typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null);
 
         Assert.Equal([7L, 9L], receipt.ItemReceiptParamModel.PurchaseOrderIds);
+
+        // The start (ItemReceiptInitManager.Init) first lays the lines' ICollectionView, which needs WPF, so its branch for
+        // such input is run, with the services it uses. It is followed up to the receipt's load: the flags set next raise
+        // their changes by expressions over the view model's WPF-typed properties, which cannot be read here.
+        var manager = (ItemReceiptInitManager)RuntimeHelpers.GetUninitializedObject(typeof(ItemReceiptInitManager));
+        var itemMapper = new ItemReceiptItemMapper(new OrderNoteMapper(), new OrderTagMapper());
+        Set(manager, "_itemReceiptService", new ItemReceiptService(itemMapper, new ItemReceiptMapper(new OrderNoteMapper(), itemMapper), null!, new OrderNoteMapper(), RemoteServiceTests.Client("ItemReceiptJobTests")));
+        var settings = new MemoryCacheProvider<CompanySettingsDto>();
+        settings.Set("company_settings", new CompanySettingsDto());
+        Set(manager, "_companySettingsProvider", new CompanySettingsProvider(null!, settings, null!, null!, null!));
+        _http.RespondWith("{\"Model\":{\"Number\":\"IR-5\",\"Items\":[]}}");
+
+        var error = await Record.ExceptionAsync(() => (Task)typeof(ItemReceiptInitManager).GetMethod("InitNewByParam", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(manager, [receipt])!);
+
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+
+        var call = Assert.Single(_http.CallLog, c => c.Request.Url.Path.EndsWith("/ItemReceipt/InitNew"));
+        Assert.Equal([7L, 9L], JObject.Parse(call.RequestBody)["PurchaseOrderIds"]!.Select(x => (long)x));
+        Assert.Equal("IR-5", receipt.Model.Number);
     }
 
     [Fact]
@@ -52,4 +92,7 @@ public class ItemReceiptJobTests
 
         Assert.False(viewParams.ContainsKey("InputParameter"));
     }
+
+    private static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

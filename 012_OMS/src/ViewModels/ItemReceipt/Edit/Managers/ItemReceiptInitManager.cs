@@ -372,6 +372,10 @@ public class ItemReceiptInitManager(
     private async Task InitNewByParam(ItemReceiptViewModel vm)
     {
         var inputData = vm.ItemReceiptParamModel;
+        vm.Model = await _itemReceiptService.InitNew(inputData);
+
+        await InitParams(vm);
+        await InitSingleInternal(vm);
         vm.ClearPartialReceive();
 
         var customViewOptionPutAfterColumnName = (_formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemReceipt as IFormBuilderGroupParentViewModel)?.GetPutCustomFieldAfterColumnName();

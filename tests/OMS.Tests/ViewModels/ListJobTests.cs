@@ -6,11 +6,19 @@ using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.SaleOrder;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Customer;
 using OMS.ViewModels.Dialogs;
+using OMS.ViewModels.Dictionary.LocationMovement;
+using OMS.ViewModels.Dictionary.Pallet;
+using OMS.ViewModels.Item.LotSerial;
+using OMS.ViewModels.PurchaseOrder.Edit;
+using OMS.ViewModels.VendorCredit.Edit;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -52,11 +60,37 @@ public class ListJobTests : IDisposable
         Assert.Equal((long)BusinessObjectType.SaleOrder, (long)JObject.Parse(call.RequestBody)["BusinessObjectType"]!);
     }
 
-    private static T Build<T>(ViewParams viewParams) where T : ValidationViewModel
+    [Fact]
+    public void What_a_screen_is_handed_is_gone_for_the_next_screen_that_opens()
+    {
+        // The session's one ViewParams, as a split, the offer's Create SO ("No"), a receipt's serial numbers, a bill's credit,
+        // a document's attention mark, the bulk pallet assign's New and a location's Move leave it for the screens they open.
+        var shared = new ViewParams
+        {
+            ["PurchaseOrderId"] = 7L, ["OpenCustomerListName"] = "Acme", ["OrderItemIds"] = new List<InitSaleOrderItemParamModel>(),
+            ["ItemReceiptNumber"] = "IR-1", ["CreatedFromBill"] = true, ["InputParameter"] = BusinessObjectType.Bill,
+            ["ShipOrderNumbers"] = new List<NameDto>(), ["AdditionalData"] = FreightPackingType.Carton, ["InventoryLocationId"] = 3L, ["WarehouseId"] = 2L
+        };
+
+        Assert.Equal(7L, Build<PurchaseOrderViewModel>(shared).PurchaseOrderId);
+        Build<CustomerListViewModel>(shared, "InitFilterParams");
+        Build<SearchSerialNumbersViewModel>(shared);
+        Assert.True(Build<VendorCreditViewModel>(shared).CreatedFromBill);
+        Build<MarkAttentionNeededDialogViewModel>(shared);
+        Build<PalletEditViewModel>(shared);
+        Build<LocationMovementTabListViewModel>(shared);
+
+        // Each screen took what it was handed, so a purchase order or a vendor credit opened next is a new one of its own.
+        Assert.Empty(shared);
+        Assert.Null(Build<PurchaseOrderViewModel>(shared).PurchaseOrderId);
+        Assert.False(Build<VendorCreditViewModel>(shared).CreatedFromBill);
+    }
+
+    private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel
     {
         var viewModel = LaidViewModels.Lay<T>(viewParams);
         // The constructor reads its view parameters (BaseViewModel's InitViewParams).
-        typeof(T).GetMethod("InitViewParamsInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, []);
+        typeof(T).GetMethod(start, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, []);
         return viewModel;
     }
 

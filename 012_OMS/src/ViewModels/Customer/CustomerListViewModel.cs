@@ -69,6 +69,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     private string _location;
     private string _email;
     private string _customerPhone;
+    private IList<OMS.Models.Shared.SaleOrder.InitSaleOrderItemParamModel> _orderItemIds;
     private KeyValuePair<string, ActiveState> _selectedActiveState;
     private CustomerTransactionListViewModel _customerTransactionList;
     private readonly NavigationExplorer _explorer;
@@ -658,6 +659,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         if (ViewParams.HasValue<string>("OpenCustomerListName"))
         {
             var name = ViewParams.Get<string>("OpenCustomerListName");
+            ViewParams.RemoveParams("OpenCustomerListName");
 
             _selectedSalesRep = null;
             RaisePropertyChanged(nameof(SelectedSalesRep));
@@ -691,6 +693,10 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             _onlyExcluded = ViewParams.Get<bool>("ShowOnlyExcluded");
             RaisePropertyChanged(nameof(OnlyExcluded));
         }
+
+        // An offer's lines (its Create SO, "No" path) go to the order this list creates, not to a later one.
+        _orderItemIds = ViewParams.Get<IList<OMS.Models.Shared.SaleOrder.InitSaleOrderItemParamModel>>("OrderItemIds");
+        ViewParams.RemoveParams("OrderItemIds");
     }
 
     protected override async Task ActionAfterLoad(bool concat)
@@ -1437,6 +1443,8 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             ViewParams["InputParameter"] = await _customerService.LoadById(SelectedModel.Id!.Value);
         }
 
+        ViewParams["OrderItemIds"] = _orderItemIds;
+        _orderItemIds = null;
         _explorer.ShowSaleOrder();
     }
 

@@ -97,7 +97,10 @@ namespace OMS.ViewModels.Dialogs
                 PreselectedReason = ViewParams.Get<AttentionNeededReasonListItemDto>("InputModel");
 
             if (ViewParams.HasValue<BusinessObjectType>("InputParameter"))
+            {
                 ReasonFilterTypeOverride = ViewParams.Get<BusinessObjectType>("InputParameter");
+                ViewParams.RemoveParams("InputParameter");
+            }
         }
 
         protected override async Task<bool> InitializeInternal()
@@ -173,6 +176,8 @@ namespace OMS.ViewModels.Dialogs
             ViewParams["InputParameter"] = ReasonFilterTypeOverride ?? IdType?.BusinessObjectType ?? BusinessObjectType.Order;
 
             var editResult = _navigationExplorer.ShowAttentionNeededReasonEditDialog();
+            // The edit dialog does not read the type, so it is removed here for the next dialog.
+            ViewParams.RemoveParams("InputParameter");
             var reasonDto = editResult.GetOutputResult<AttentionNeededReasonDto>();
 
             // A cancelled edit yields no id and changes nothing.

@@ -262,10 +262,12 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             if (ViewParams.HasValue<long?>("InventoryLocationId"))
             {
                 _defaultForMovementInventoryLocationId = ViewParams.Get<long?>("InventoryLocationId");
+                ViewParams.RemoveParams("InventoryLocationId");
             }
             if (ViewParams.HasValue<long?>("WarehouseId"))
             {
                 _warehouseId = ViewParams.Get<long?>("WarehouseId");
+                ViewParams.RemoveParams("WarehouseId");
             }
         }
 

@@ -194,6 +194,7 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         if (ViewParams.HasValue<IList<NameDto>>("ShipOrderNumbers"))
         {
             _shipOrders = ViewParams.Get<IList<NameDto>>("ShipOrderNumbers");
+            ViewParams.RemoveParams("ShipOrderNumbers");
         }
         if (ViewParams.HasValue<bool>("EditOnlyName"))
         {
@@ -203,6 +204,7 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         if (ViewParams.HasValue<FreightPackingType>("AdditionalData"))
         {
             _type = ViewParams.Get<FreightPackingType>("AdditionalData");
+            ViewParams.RemoveParams("AdditionalData");
         }
         // Read without a HasValue check, so a missing key falls back to whatever Get returns for
         // bool.

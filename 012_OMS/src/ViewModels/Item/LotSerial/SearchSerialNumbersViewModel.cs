@@ -54,6 +54,7 @@ namespace OMS.ViewModels.Item.LotSerial
         protected override void InitViewParamsInternal()
         {
             _itemReceiptNumber = ViewParams.Get<string>("ItemReceiptNumber");
+            ViewParams.RemoveParams("ItemReceiptNumber");
         }
 
         /// <summary>

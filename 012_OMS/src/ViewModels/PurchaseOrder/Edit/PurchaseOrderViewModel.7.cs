@@ -325,6 +325,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         if (ViewParams.HasValue<long?>("PurchaseOrderId"))
         {
             PurchaseOrderId = ViewParams.Get<long?>("PurchaseOrderId");
+            ViewParams.RemoveParams("PurchaseOrderId");
         }
 
         // The linked item is appended to the requested ids, and the list is created first when no

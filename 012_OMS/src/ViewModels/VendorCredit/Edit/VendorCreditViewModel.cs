@@ -720,6 +720,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             if (ViewParams.HasValue<bool>("CreatedFromBill"))
             {
                 CreatedFromBill = ViewParams.Get<bool>("CreatedFromBill");
+                ViewParams.RemoveParams("CreatedFromBill");
             }
             if (ViewParams.HasValue<VendorCreditDto>("InputModel"))
             {

@@ -518,8 +518,9 @@ public class ListRuleTests
     /// (its own EditModel, NewModel and ShowEditDialog, the "Id" of the base's Edit where its view binds EditCommand and
     /// ShowEditDialog is its own, and its own Open…, Edit… and New… commands its view binds, with what they run of the
     /// navigation explorers), and each literal key that any other method writes with a value before it opens a screen
-    /// (itself or through the navigation explorers), is a key that the view model of a view it opens (one that takes its
-    /// view model from a locator) names somewhere in its class chain, as the recurring order editor reads "InputModel";
+    /// (itself, through its class's own methods or through the navigation explorers), is a key that the view model of a
+    /// view it opens (one that takes its view model from a locator) names somewhere in its class chain, as the recurring
+    /// order editor reads "InputModel";
     /// "InputParameter" and "InputModel" are read by that view model's class chain or the managers its start calls, through
     /// the view parameters' readers (ViewParams[key], Get, HasValue…).
     /// </summary>
@@ -652,7 +653,8 @@ public class ListRuleTests
         }
 
         // Every other method of OMS.dll and OMS.Quoting.dll (with its lambdas and state machines) that writes a key with a value and
-        // opens a screen, itself or through the navigation explorer's methods it calls, hands that screen a key it reads.
+        // opens a screen, itself or through its class's own methods and the navigation explorer's methods they call, hands that
+        // screen a key it reads.
         foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll" })
         {
             using var calls = new MethodCalls(assembly);
@@ -670,6 +672,16 @@ public class ListRuleTests
                 }
 
                 var bodies = nested.SelectMany(own => calls.Reader.GetTypeDefinition(own).GetMethods()).Where(method => Holder(method) == holder).ToList();
+                // Where they open nothing themselves (an explorer's method, a DialogControl, a view), the class's own methods they call,
+                // however deep, as a private helper that calls the explorer (AssemblyOrderViewModel.OpenBoxLabelDialog).
+                var chain = calls.ClassChain(type).ToHashSet();
+                var opensItself = bodies.SelectMany(calls.Calls).Any(call => Explorer(calls, call.Parent) || call.Name == ".ctor" && calls.FullName(call.Parent).EndsWith("DialogControl`1"))
+                    || Opened(calls, bodies, calls.FullName(type)).Count > 0;
+                for (var next = opensItself ? [] : bodies.ToList(); next.Count > 0; bodies.AddRange(next))
+                {
+                    next = next.SelectMany(calls.Calls).SelectMany(call => calls.Targets(type, chain, call)).Distinct().Except(bodies).ToList();
+                }
+
                 bodies.AddRange(bodies.SelectMany(calls.Calls).Where(call => Explorer(calls, call.Parent)).SelectMany(call => calls.Bodies((TypeDefinitionHandle)call.Parent, call.Name)).Distinct().ToList());
                 Check(assembly, calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name), holder, Written(calls, bodies), Opened(calls, bodies, calls.FullName(type)), true);
             }

@@ -675,6 +675,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         if (ViewParams.HasValue<string>("OpenCustomerLisPhone"))
         {
             var customerPhone = ViewParams.Get<string>("OpenCustomerLisPhone");
+            ViewParams.RemoveParams("OpenCustomerLisPhone");
 
             _customerPhone = customerPhone;
             RaisePropertyChanged(nameof(CustomerPhone));

@@ -389,6 +389,23 @@ namespace OMS.ViewModels.Address
             }
         }
 
+        /// <summary>
+        /// The opener hands the address, its customer and the ask-to-save flag in InputParameter;
+        /// with no address, a blank one of the handed type and entity is edited.
+        /// </summary>
+        protected override void InitModel()
+        {
+            if (InputParameter != null)
+            {
+                _customerId = InputParameter.CustomerId ?? _customerId;
+                _askAboutSaveAddress = InputParameter.AskAboutSaveAddress;
+                _selectedShippingAddresses = InputParameter.SelectedAddress;
+                Model = InputParameter.Address ?? new OrderAddressDto { AddressType = InputParameter.AddressType, EntityType = InputParameter.EntityType, EntityId = InputParameter.EntityId };
+            }
+
+            base.InitModel();
+        }
+
         protected override bool SetProperty(Expression<Func<object>> firstExpression, Expression<Func<object>> secondExpression, object obj, object value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
         {
             // Every attempted property set marks the editor as changed, even one that leaves the

@@ -94,7 +94,19 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         public SimpleAsyncDelegateCommand CheckIfPhoneNumber2IsUniqueCommand => GetAsyncCommand(() => CheckIfPhoneNumber2IsUniqueCommand, CheckIfPhoneNumber2IsUnique);
 
         public ObservableRangeCollection<NameDto> Zones { get => _zones; set => _zones = value; }
-        public bool IsDefault { get => Model?.IsDefault ?? false; set => Model.IsDefault = value; }
+        /// <summary>
+        /// In the point of sale's customer dialog, a default ticked here clears the others (UpdateIsDefault).
+        /// </summary>
+        public bool IsDefault
+        {
+            get => Model?.IsDefault ?? false;
+            set
+            {
+                Model.IsDefault = value;
+                RaisePropertyChanged(() => IsDefault);
+                (ParentViewModel as PointOfSaleCustomerEditDialogViewModel)?.UpdateIsDefault(this);
+            }
+        }
         public AddressType AddressType { get; set; }
         public bool EnableGoogleAddressSearch { get => _enableGoogleAddressSearch; set => _enableGoogleAddressSearch = value; }
         public bool AutoPrefillAddressByZipCode { get; set; }

@@ -543,17 +543,29 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     public string CompanyName { get => _companyName; set => SetProperty(() => CompanyName, ref _companyName, value); }
     
     #region Phone
-    public string MainPhone { get => _mainPhone; set => _mainPhone = value; }
+    public string MainPhone { get => _mainPhone; set { _mainPhone = value; AddInfoIfEmpty(ref _isEmptyMainPhone, CustomerInfoType.Phone); } }
     public bool IsEmptyMainPhone => _isEmptyMainPhone;
     #endregion
     #region Email
-    public string MainEmail { get => _mainEmail; set => _mainEmail = value; }
+    public string MainEmail { get => _mainEmail; set { _mainEmail = value; AddInfoIfEmpty(ref _isEmptyMainEmail, CustomerInfoType.Email); } }
     public bool IsEmptyMainEmail => _isEmptyMainEmail;
     #endregion
     #region Phone
-    public string MobilePhone { get => _mobilePhone; set => _mobilePhone = value; }
+    public string MobilePhone { get => _mobilePhone; set { _mobilePhone = value; AddInfoIfEmpty(ref _isEmptyMobilePhone, CustomerInfoType.MobilePhone); } }
     public bool IsEmptyMobilePhone => _isEmptyMobilePhone;
     #endregion
+
+    /// <summary>
+    /// A value typed for a customer that had none adds its InfoList entry, so GetBaseInfo sends it.
+    /// </summary>
+    private void AddInfoIfEmpty(ref bool isEmpty, CustomerInfoType type)
+    {
+        if (isEmpty)
+        {
+            (Model.InfoList ??= []).Add(new CustomerInformationModel { Type = type });
+            isEmpty = false;
+        }
+    }
     #endregion
     #region Addresses
     public AddressItemViewModel BillingAddress => _billingAddress;
@@ -745,7 +757,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     /// <summary>
     /// Copies the loaded customer into the dialog's fields and builds the address, card, note and
     /// payment view models from it. A contact value with no matching InfoList entry is flagged
-    /// empty, so GetBaseInfo does not look for it on save.
+    /// empty until one is typed, so GetBaseInfo does not look for it on save.
     /// </summary>
     private async Task ProcessData()
     {

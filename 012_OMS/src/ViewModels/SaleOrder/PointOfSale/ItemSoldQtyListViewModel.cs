@@ -463,7 +463,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             DateRange = new DateRange(null, null);
             SelectedItem = null;
             SelectedVendor = null;
-            _selectedWarehouses = null;
+            SelectedWarehouses = null;
 
             Filter.ManufacturingNumber = null;
             Filter.Description = null;
@@ -487,13 +487,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             Filter.CountSoldQtyFromToday = IsPOSFlow;
             if (_securityManager.CurrentUser.Roles.Contains(UserRoles.RoleNoWarehouse))
             {
-                _selectedWarehouses = null;
+                SelectedWarehouses = null;
             }
             else
             {
                 if (SelectedWarehouse?.Id != null)
                 {
-                    _selectedWarehouses = Warehouses.Where(x => x.Id == SelectedWarehouse?.Id).ToList();
+                    SelectedWarehouses = Warehouses.Where(x => x.Id == SelectedWarehouse?.Id).ToList();
                 }
             }
             var filledFilterCount = Filter.CountPropertiesWithValues();

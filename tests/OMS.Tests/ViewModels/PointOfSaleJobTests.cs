@@ -2,11 +2,22 @@ using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using OMS.Domain.Models.Address;
+using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Orders.PaymentTerm;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Enums.Customer;
 using OMS.Remote.Services;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models.Address;
+using OMS.Utils;
+using OMS.ViewModels.Address;
+using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Dictionary.OrderPaymentTermTemplate;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog;
+using OMS.ViewModels.SaleOrder.PointOfSale.Vouchers;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -65,5 +76,75 @@ public class PointOfSaleJobTests : IDisposable
 
         Assert.Equal(1000m, template.OrderTotal);
         Assert.Equal(new decimal?[] { 300, 700 }, template.BuildTermTemplateItems().Select(x => x.TermAmount));
+    }
+
+    /// <summary>
+    /// "Ship info" dialog: each address editor edits the address handed in InputParameter, with its customer and
+    /// selected ship-to, so Save hands back the order's address rather than a blank one.
+    /// </summary>
+    [Fact]
+    public void Address_editor_takes_the_handed_address()
+    {
+        var editor = LaidViewModels.Lay<OrderAddressEditViewModel>();
+        var address = new OrderAddressDto { AddressType = AddressType.Billing, Address1 = "1 Main St", City = "Springfield" };
+        var shipTo = new CustomerAddressDto { Id = 8, Name = "Dock" };
+        editor.InputParameter = new OrderAddressEditModel { Address = address, AddressType = AddressType.Billing, CustomerId = 5, SelectedAddress = shipTo, AskAboutSaveAddress = true };
+
+        typeof(OrderAddressEditViewModel).GetMethod("InitModel", BindingFlags.Instance | BindingFlags.NonPublic, [])!.Invoke(editor, null);
+
+        Assert.Same(address, editor.Model);
+        Assert.Same(shipTo, editor.SelectedShippingAddress);
+        Assert.Equal(5L, typeof(OrderAddressEditViewModel).GetField("_customerId", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(editor));
+    }
+
+    /// <summary>
+    /// Point of sale customer dialog: ticking "Default" on a second address clears the first, and a phone typed for
+    /// a customer that had none gets its InfoList entry, so the save sends it.
+    /// </summary>
+    [Fact]
+    public void Customer_dialog_keeps_one_default_and_sends_a_new_phone()
+    {
+        var dialog = LaidViewModels.Lay<PointOfSaleCustomerEditDialogViewModel>();
+        AddressItemViewModel Address(bool isDefault)
+        {
+            var item = LaidViewModels.Lay<AddressItemViewModel>();
+            item.Model = new CustomerAddressDto { IsDefault = isDefault };
+            item.ParentViewModel = dialog;
+            return item;
+        }
+
+        var (first, second) = (Address(true), Address(false));
+        dialog.ShippingAddresses = new ObservableRangeCollection<AddressItemViewModel>([first, second]);
+        second.IsDefault = true;
+        Assert.Equal([false, true], dialog.ShippingAddresses.Select(x => x.IsDefault));
+
+        dialog.Model = new CustomerFullInfo { InfoList = [] };
+        typeof(PointOfSaleCustomerEditDialogViewModel).GetField("_isEmptyMainPhone", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, true);
+        dialog.MainPhone = "555-0101";
+        Assert.Equal(CustomerInfoType.Phone, Assert.Single(dialog.Model.InfoList).Type);
+        Assert.False(dialog.IsEmptyMainPhone);
+    }
+
+    /// <summary>
+    /// Voucher dialog in search mode: a scanned number (ending in a line break) looks the voucher up by its number.
+    /// </summary>
+    [Fact]
+    public async Task Scanned_voucher_number_is_looked_up()
+    {
+        _http.RespondWith("{\"Model\":{\"Id\":12,\"Number\":\"V-12\",\"Amount\":25}}").RespondWith("{\"Model\":true}").RespondWith("{\"Model\":true}");
+        var voucher = LaidViewModels.Lay<VoucherViewModel>();
+        typeof(VoucherViewModel).GetField("_voucherService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(voucher, new VoucherService(RemoteServiceTests.Client("PointOfSaleJobTests")));
+        typeof(VoucherViewModel).GetField("_transactions", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(voucher, new ObservableRangeCollection<OMS.Models.Shared.Vouchers.VoucherTransactionDto>());
+        voucher.SearchMode = true;
+
+        voucher.Number = "V-12\r\n";
+        for (var i = 0; i < 100 && voucher.Balance != 25; i++)
+            await Task.Delay(20);
+
+        Assert.EndsWith("/GetByNumber", _http.CallLog[0].Request.Url.Path);
+        Assert.Equal(25m, voucher.Balance);
+        Assert.Equal("V-12", voucher.Number);
     }
 }

@@ -144,7 +144,18 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNumberUnique), ErrorMessage = "Number is not unique.")]
         [StringLengthRule(100, Order = 2)]
-        public string Number { get => _number; set { if (SetProperty(() => Number, ref _number, value)) ValidateNumberUnique(); } }
+        public string Number
+        {
+            get => _number;
+            set
+            {
+                // A scanned value (ending in a line break) looks the voucher up; a typed one is checked for uniqueness.
+                if (SetProperty(() => Number, ref _number, value))
+                {
+                    if (ItemSearchHelper.CheckScanValue(value, out _)) SearchByNumber(value); else ValidateNumberUnique();
+                }
+            }
+        }
 
         public decimal? Balance { get => _balance; set { _balance = value; RaisePropertyChanged(() => Balance); } }
 

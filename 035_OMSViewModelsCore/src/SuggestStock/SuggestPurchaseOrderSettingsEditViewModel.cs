@@ -414,6 +414,7 @@ namespace OMS.ViewModels.Core.SuggestStock
         {
             // Passes the typed name and an input flag to the vendor dialog through the shared
             // ViewParams. The flag is expected to make the dialog return its result.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
             ViewParams["InputParameter"] = true;
 

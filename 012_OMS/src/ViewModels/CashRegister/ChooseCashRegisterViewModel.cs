@@ -223,6 +223,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
     {
         // The typed search text is handed to the edit view through ViewParams so the new register
         // can start from it.
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
 
         var result = _navigationExplorer.ShowCashRegisterEdit();

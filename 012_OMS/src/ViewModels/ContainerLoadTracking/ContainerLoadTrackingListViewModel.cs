@@ -930,6 +930,7 @@ namespace OMS.ViewModels.ContainerLoadTracking
         var result = await _explorer.OpenWithAdd<SaleOrderModel>(BusinessObjectType.SaleOrder, 0, AddSaleOrderFromShipmentSchedule);
         if (result != null)
         {
+          ViewParams["Id"] = null;
           ViewParams["InputModel"] = result;
           _explorer.ShowSaleOrder();
         }

@@ -1094,6 +1094,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     /// </summary>
     private void Refund(RefundType type)
     {
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = new CheckModel
         {
             CustomerId = SelectedModel.Id,

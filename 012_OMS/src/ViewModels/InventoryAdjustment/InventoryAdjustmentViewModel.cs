@@ -1343,6 +1343,7 @@ namespace OMS.ViewModels.InventoryAdjustment
 
         private void AddNewWarehouse(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowWarehouseEdit();

@@ -476,6 +476,7 @@ namespace OMS.ViewModels.Item
         private void AddNewItemClass(string name)
         {
             // The typed search text goes through ViewParams so the opened dialog can prefill it.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var item = _navigationExplorer.ShowItemClassEditDialog().GetOutputResult<NameDescriptionDto>();
             if (item != null)
@@ -510,6 +511,7 @@ namespace OMS.ViewModels.Item
 
         private void AddNewDepartment(string departmentName)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = departmentName;
             var department = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
             if (department != null)

@@ -430,6 +430,7 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
 
     private void AddNewUnitOfMeasureSet(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = name;
 
         // The handler is registered only while the dialog is open. This assumes

@@ -1022,6 +1022,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     /// </summary>
     private void AddNewVendor(string vendorName)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = vendorName;
 
         if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<OMS.Domain.Models.Vendor.VendorModel>() is not { } vendor)
@@ -1150,6 +1151,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     {
         // Typed search text is handed to the child dialog through ViewParams["AddNewSearch"] so it
         // can prefill the new record.
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         var newItemClass = _navigationExplorer.ShowItemClassEditDialog().GetOutputResult<NameDescriptionDto>();
         if (newItemClass is not null)
@@ -1165,6 +1167,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
 
     private void AddNewDepartment(string departmentName)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = departmentName;
         var result = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
         if (result is not null)

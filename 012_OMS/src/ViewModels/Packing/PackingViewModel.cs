@@ -205,6 +205,7 @@ namespace OMS.ViewModels.Packing
         /// </summary>
         protected virtual void AddNewFreightPacking(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = new FreightPackingEditInputModel
             {
                 Name = name,

@@ -334,7 +334,10 @@ namespace OMS.ViewModels.Settings
             if (current?.Id is { } id)
                 ViewParams["Id"] = id;
             else
+            {
+                ViewParams["Id"] = null;
                 ViewParams["InputModel"] = BusinessObjectType.PickOrder;
+            }
 
             // The event and channel go to the dialog on every call, whether the template is new or
             // existing.

@@ -396,6 +396,7 @@ namespace OMS.ViewModels.Settings
             }
             else
             {
+                ViewParams["Id"] = null;
                 ViewParams["InputModel"] = BusinessObjectType.SafetyStockDigest;
             }
 

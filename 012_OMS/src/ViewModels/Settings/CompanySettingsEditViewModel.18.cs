@@ -154,7 +154,10 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
         if (current?.Id != null)
             ViewParams[nameof(BaseDto.Id)] = current.Id;
         else
+        {
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = BusinessObjectType.TaskType;
+        }
 
         // The channel is always passed so the editor knows whether it is handling a popup, email
         // or SMS template.

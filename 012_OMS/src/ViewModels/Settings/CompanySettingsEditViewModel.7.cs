@@ -505,6 +505,7 @@ namespace OMS.ViewModels.Settings
         /// </summary>
         private void AddNewWarehouse(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var window = _navigationExplorer.ShowWarehouseEdit();
             if (window.Result.HasValue)

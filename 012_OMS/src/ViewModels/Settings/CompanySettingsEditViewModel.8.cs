@@ -132,6 +132,7 @@ namespace OMS.ViewModels.Settings
         {
             // The typed search text is handed to the label dialog so that the new label starts
             // with that name.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var newLabel = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
@@ -403,6 +404,7 @@ namespace OMS.ViewModels.Settings
             {
                 // InputModel is read as the business object type for the new template, not as a
                 // template model.
+                ViewParams["Id"] = null;
                 ViewParams["InputModel"] = BusinessObjectType.Notifications;
             }
 

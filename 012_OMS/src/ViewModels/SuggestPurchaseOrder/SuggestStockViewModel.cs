@@ -1049,6 +1049,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
         private void AddNewDepartment(string departmentName)
         {
             this.Wait(true);
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = departmentName;
             // The dialog result is inserted at the top of the list and selected. A cancelled
             // dialog leaves the list and the selection unchanged.

@@ -832,6 +832,7 @@ namespace OMS.ViewModels.User
         /// </summary>
         private void AddNewWarehouse(string name)
         {
+            ViewParams[ViewParamsDefaultKeys.Id] = null;
             ViewParams[ViewParamsDefaultKeys.AddNewSearch] = name;
             var dialogResult = _navigationExplorer.ShowWarehouseEdit();
 

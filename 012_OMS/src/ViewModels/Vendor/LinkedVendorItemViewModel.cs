@@ -456,6 +456,7 @@ namespace OMS.ViewModels.Vendor
             this.Wait(true);
             // The group dialog receives the typed name through the same ViewParams key as the item
             // dialog.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorItemGroupName;
 
             var vendorGroupModel = _navigationExplorer.ShowVendorItemGroupEditDialog().GetOutputResult<VendorItemGroupModel>();

@@ -939,6 +939,7 @@ namespace OMS.ViewModels.Vendor
         {
             Wait();
 
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = value;
 
             PaymentTermDto result = _navigationExplorer.ShowPaymentTermEditDialog().GetOutputResult<PaymentTermDto>();
@@ -1119,6 +1120,7 @@ namespace OMS.ViewModels.Vendor
         /// </summary>
         private void AddNewWarehouse(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             DialogResult result = _navigationExplorer.ShowWarehouseEdit();

@@ -303,6 +303,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
         }
         else
         {
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = BusinessObjectType.WarehouseCustomerOrderUpdates;
         }
 

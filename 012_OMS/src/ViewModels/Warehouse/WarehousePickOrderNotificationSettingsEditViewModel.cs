@@ -500,6 +500,7 @@ namespace OMS.ViewModels.Warehouse {
             if (current?.Id.HasValue == true) {
                 ViewParams["Id"] = current.Id;
             } else {
+                ViewParams["Id"] = null;
                 ViewParams["InputModel"] = BusinessObjectType.PickOrder;
             }
 

@@ -208,6 +208,7 @@ namespace OMS.ViewModels.Warehouse
             }
             else
             {
+                ViewParams["Id"] = null;
                 ViewParams["InputModel"] = BusinessObjectType.PurchaseOrder;
             }
 

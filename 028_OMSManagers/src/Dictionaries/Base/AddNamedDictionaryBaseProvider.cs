@@ -33,6 +33,7 @@ namespace OMS.Managers.Dictionaries.Base
         {
             // These keys must be set before the dialog is opened, because the dialog reads them
             // when it starts.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = true;
 

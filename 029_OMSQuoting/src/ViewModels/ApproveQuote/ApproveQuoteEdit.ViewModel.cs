@@ -1686,6 +1686,7 @@ public class ApproveQuoteEditViewModel : EditViewModel
 
     private void AddEmailTemplate(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
 
         var dialogModel = _navigationExplorer.ShowEmailTemplateEditDialog();

@@ -130,7 +130,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
     /// <summary>
     /// Add new quote reject reason
     /// </summary>
-    public DelegateCommand AddNewQuoteRejectReasonCommand => GetCommand<string>(() => AddNewQuoteRejectReasonCommand, AddNewQuoteRejectReason);
+    public DelegateCommand AddNewQuoteRejectReasonCommand => GetCommand<string>(() => AddNewQuoteRejectReasonCommand, reason => { ViewParams["Id"] = null; AddNewQuoteRejectReason(reason); });
 
     /// <summary>
     /// Edit quote reject reason
@@ -1366,6 +1366,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
         }
         else
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = reason;
         }
 

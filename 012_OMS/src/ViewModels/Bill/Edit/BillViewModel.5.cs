@@ -75,6 +75,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void EditSCACNumber()
         {
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = DynamicDictionaryType.BillTransportOrders;
             _navigationExplorer.ShowDynamicDictionaryEditDialog();
         }
@@ -83,6 +84,7 @@ namespace OMS.ViewModels.Bill.Edit
         {
             ViewParams["InputParameter"] = true;
             ViewParams["VendorTypeId"] = FreightCompanyVendorTypeId;
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
 
             // A cancelled dialog or a result that is not a vendor ends here without touching the
@@ -541,6 +543,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void AddNewWarehouse(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var outputResult = _navigationExplorer.ShowWarehouseEdit();

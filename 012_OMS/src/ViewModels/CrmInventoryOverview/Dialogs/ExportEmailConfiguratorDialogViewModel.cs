@@ -303,6 +303,7 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
         }
         else
         {
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = OMS.Shared.Common.Enums.BusinessObjectType.CrmInventoryOverview;
         }
 

@@ -481,6 +481,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// </summary>
     private void AddNewWarehouse(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
 
         var dialogResult = _navigationExplorer.ShowWarehouseEdit();

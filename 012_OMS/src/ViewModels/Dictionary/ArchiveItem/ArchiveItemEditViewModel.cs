@@ -844,6 +844,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         /// </summary>
         private void AddNewDepartment(string departmentName)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = departmentName;
 
             var department = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
@@ -858,6 +859,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         private void AddNewItemClass(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var searchResult = _navigationExplorer.ShowItemClassEditDialog().GetOutputResult<NameDescriptionDto>();
@@ -869,6 +871,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         private void AddNewCategory(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var searchResult = _navigationExplorer.ShowCategoryEditDialog().GetOutputResult<CategoryDto>();
@@ -919,6 +922,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         private void AddNewBrand(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var searchResult = _navigationExplorer.ShowBrandEditDialog().GetOutputResult<BrandDto>();
@@ -1017,6 +1021,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         /// </summary>
         private async void AddNewVendor(string vendorName)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
             if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>() is not { } vendor)
             {

@@ -99,6 +99,7 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         /// </summary>
         private void Create()
         {
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = _warehouseId;
             var newInventoryLocation = _navigationExplorer.ShowInventoryLocationEditDialog().OutputResult as InventoryLocationEditDto;
             if (newInventoryLocation is not null)

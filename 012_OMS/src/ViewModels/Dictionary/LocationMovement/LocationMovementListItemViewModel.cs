@@ -667,6 +667,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             // The dialog creates the pallet in the source warehouse, matching the warehouse check
             // in SetPallet.
             ViewParams["Warehouse"] = new NameDto(Model.WarehouseFromId, Model.WarehouseFromName);
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = true;
             // Only a pallet that came back with an id is reloaded and assigned; cancelling leaves
             // the current pallet.

@@ -656,6 +656,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         private void GeneratePallet()
         {
             ViewParams["Warehouse"] = ParentViewModel.SelectedWarehouse;
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = true;
             _navigationExplorer.ShowGeneratePalletDialog(null);
         }

@@ -1146,6 +1146,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
             {
                 ViewParams["AdditionalData"] = FreightPackingType.Carton;
                 ViewParams["Warehouse"] = warehouse;
+                ViewParams["Id"] = null;
                 ViewParams["InputParameter"] = true;
 
                 ViewParams["ShipOrderNumbers"] = ShipOrders.Select(x => (NameDto) x).ToList();

@@ -466,6 +466,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
         /// </summary>
         private void AddNewDepartment(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var dialogResult = _navigationExplorer.ShowDepartmentEditDialog();
             if (dialogResult.HasOutputResult<NameDto>())
@@ -478,6 +479,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
         {
             Wait(true);
 
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var itemClass = _navigationExplorer.ShowItemClassEditDialog().GetOutputResult<NameDescriptionDto>();
             if (itemClass != null)

@@ -1003,6 +1003,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     private void AddNewItemClass(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         // The dialog returns its result synchronously. A null result means it was cancelled and
         // nothing changes.
@@ -1016,6 +1017,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     private void AddNewDepartment(string departmentName)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = departmentName;
         var outputResult = _navigationExplorer.ShowDepartmentEditDialog().GetOutputResult<DepartmentDto>();
         if (outputResult != null)

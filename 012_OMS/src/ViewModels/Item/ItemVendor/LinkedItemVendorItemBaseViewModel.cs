@@ -209,6 +209,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         private void AddNewVendorItemGroup(string vendorItemGroupName)
         {
             Wait(true);
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorItemGroupName;
             var outputVendorItemGroup = _navigationExplorer.ShowVendorItemGroupEditDialog().GetOutputResult<VendorItemGroupModel>();
             if (outputVendorItemGroup != null)

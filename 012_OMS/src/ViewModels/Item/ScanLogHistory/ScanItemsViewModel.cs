@@ -1341,6 +1341,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
             ViewParams["ShipOrderNumbers"] = CurrentShipOrders;
         }
        
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = true;
         var output = _navigationExplorer.ShowGeneratePalletDialog();
         var result = output.OutputResult;
@@ -1368,6 +1369,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
             ViewParams["Warehouse"] = warehouse;
         }
        
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = true;
         var output = _navigationExplorer.ShowGeneratePalletDialog();
         var result = output.OutputResult;

@@ -318,6 +318,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         {
             // The typed search text is passed through ViewParams so the warehouse editor can open
             // pre-filled with it.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var result = _navigationExplorer.ShowWarehouseEdit();
 

@@ -150,6 +150,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// </summary>
         private async Task<bool> AddNewVendor(string vendorName)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
 
             if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>() is not { } vendor)

@@ -655,6 +655,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             Wait(true);
             // The typed text is put in ViewParams under "AddNewSearch" before the shipping method
             // dialog is shown.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var result = _navigationExplorer.ShowShippingMethodEditDialog().GetOutputResult<NameDto>();
             if (result != null)

@@ -220,6 +220,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         private void AddNewWarehouse(string name)
         {
+            this.ViewParams["Id"] = null;
             this.ViewParams["AddNewSearch"] = name;
             var result = this._navigationExplorer.ShowWarehouseEdit();
 

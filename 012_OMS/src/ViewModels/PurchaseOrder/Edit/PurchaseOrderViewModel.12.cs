@@ -399,6 +399,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         private void AddNewLabel(string name)
         {
             // Seeds the label dialog with the typed text through ViewParams.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();

@@ -272,6 +272,7 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
     /// </summary>
     private void AddNewVendor(string vendorName)
     {
+        _viewParams["Id"] = null;
         _viewParams["AddNewSearch"] = vendorName;
         if (_explorer.ShowVendorEditDialog().GetOutputResult<OMS.Domain.Models.Vendor.VendorModel>() is not { } vendor)
         {
@@ -352,6 +353,7 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
     /// </summary>
     private void AddNewWarehouse(string name)
     {
+        _viewParams["Id"] = null;
         _viewParams["AddNewSearch"] = name;
 
         var result = _explorer.ShowWarehouseEdit();

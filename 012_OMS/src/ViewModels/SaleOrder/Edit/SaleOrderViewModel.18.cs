@@ -683,6 +683,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             // The typed text is handed to the label dialog through ViewParams so it can prefill
             // the new label.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             LabelDto outputResult =

@@ -378,6 +378,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private void AddCountry(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowCountryEditDialog();

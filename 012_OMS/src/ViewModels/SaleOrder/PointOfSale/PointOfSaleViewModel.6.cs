@@ -587,6 +587,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     /// </summary>
     private void AddNewLabel(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
 
         var outputResult = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();

@@ -176,6 +176,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             CheckWorkOrderItems();
 
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = new SimpleWorkOrderInitModel
             {
                 Type = SimpleWorkOrderType.WorkOrder,

@@ -1279,6 +1279,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         /// </summary>
         private void AddNewLabel(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var label = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
 

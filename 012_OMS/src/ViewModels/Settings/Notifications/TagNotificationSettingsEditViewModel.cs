@@ -304,7 +304,10 @@ namespace OMS.ViewModels.Settings.Notifications
 			if (current?.Id != null)
 				ViewParams[nameof(current.Id)] = current.Id;
 			else
+			{
+				ViewParams["Id"] = null;
 				ViewParams["InputModel"] = documentType; // New template — seed the document type.
+			}
 
 			ViewParams["WorkflowChannelType"] = channel;
 			ViewParams["TagNotificationTemplate"] = true;

@@ -384,6 +384,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             // These ViewParams are read by the pallet dialog when it opens, so all of them must be
             // set before ShowGeneratePalletDialog is called.
             ViewParams[nameof(GeneratePalletInternalWindowInputParameter.Warehouse)] = Warehouse;
+            ViewParams["Id"] = null;
             ViewParams[nameof(GeneratePalletInternalWindowInputParameter.InputParameter)] = true;
             ViewParams[nameof(GeneratePalletInternalWindowInputParameter.ShipOrderNumbers)] = new List<NameDto>
             {

@@ -279,6 +279,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // numbers from ViewParams; only a dialog that hands back the new pallet goes on to the
             // bulk assignment.
             ViewParams["ShipOrderNumbers"] = (IList<NameDto>) shipOrderModels.Where(x => x.Id is not null).Select(x => new NameDto { Id = x.Id, Name = x.ShipOrder?.Name }).ToList();
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = true;
             ViewParams["IsOutboundHandlingUnitContext"] = true;
             DialogResult generateResult;

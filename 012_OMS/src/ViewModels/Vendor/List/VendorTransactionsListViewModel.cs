@@ -456,6 +456,7 @@ namespace OMS.ViewModels.Vendor.List
     /// </summary>
     private void Refund(RefundType type)
     {
+      ViewParams["Id"] = null;
       ViewParams["InputParameter"] = new OMS.Domain.Models.Payment.CheckModel
       {
         VendorId = ParentViewModel.SelectedModel.Id,

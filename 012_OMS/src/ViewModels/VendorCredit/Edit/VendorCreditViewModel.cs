@@ -1169,6 +1169,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// </summary>
         private void AddNewWarehouse(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var dialogResult = _navigationExplorer.ShowWarehouseEdit();
             if (dialogResult.Result.HasValue)
@@ -1313,6 +1314,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// </summary>
         private void AddNewLabel(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var label = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
             if (label != null && !label.IsInactive)
@@ -2050,6 +2052,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             }
 
             // The typed name pre-fills the vendor dialog, which is opened in input mode.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
             ViewParams["InputParameter"] = true;
             var newVendor = _navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>();

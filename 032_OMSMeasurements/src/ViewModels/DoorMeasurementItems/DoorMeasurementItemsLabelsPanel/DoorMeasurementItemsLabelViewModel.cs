@@ -74,6 +74,7 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems.DoorMeasurementItemsL
         /// </summary>
         private void AddNewLabel(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowLabelEditDialog();

@@ -133,6 +133,7 @@ public class PalletNotFoundDialogViewModel : ListViewModel<PalletListDto, Pallet
 	{
 		// The generate dialog reads these shared ViewParams, so they are written before it opens.
 		ViewParams["Warehouse"] = new NameDto {Id = _warehouseId};
+		ViewParams["Id"] = null;
 		ViewParams["InputParameter"] = true;
 		var resultDto = _navigationExplorer.ShowGeneratePalletDialog().OutputResult as PalletDto;
 		if (resultDto != null)

@@ -167,6 +167,7 @@ public class PurchaseOrderItemWarehousesInfoViewModel : EditViewModel<PurchaseOr
 	{
 		// The store editor reads the typed search text from the shared view parameters to prefill
 		// the new store.
+		ViewParams["Id"] = null;
 		ViewParams["AddNewSearch"] = name;
 
 		var dialogResult = _navigationExplorer.ShowWarehouseEdit();

@@ -110,6 +110,7 @@ public class AssignPalletDialogViewModel : BaseShipReceiveByPalletDialogViewMode
     {
         var warehouse = await _warehouseService.Get(WarehouseId.Value);
         ViewParams["Warehouse"] = warehouse;
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = true;
         ViewParams["IsOutboundHandlingUnitContext"] = true;
 

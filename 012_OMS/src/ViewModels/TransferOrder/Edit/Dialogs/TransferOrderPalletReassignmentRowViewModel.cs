@@ -173,6 +173,7 @@ public partial class TransferOrderPalletReassignmentRowViewModel : ValidationVie
         var warehouse = await _warehouseService.Get(ParentViewModel.WarehouseId);
 
         ViewParams["Warehouse"] = warehouse;
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = true;
 
         // The dialog reads the warehouse and input flag from the shared ViewParams set just above,

@@ -120,6 +120,7 @@ public class ArchiveItemManager : IArchiveItemManager
 	
 	public async Task<bool> AddNewItem(ArchiveItemOpenDialogParam param)
 	{
+		_viewParams["Id"] = null;
 		_viewParams["AddNewSearch"] = new AddItemDialogModel
 		{
 			Name = param.Search, 

@@ -139,6 +139,7 @@ namespace OMS.ViewModels.Dialogs
         {
             // ViewParams is shared with the edit dialog, so these keys hand it the typed search
             // text and the type to create the reason for.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = TargetBusinessObjectType;
 

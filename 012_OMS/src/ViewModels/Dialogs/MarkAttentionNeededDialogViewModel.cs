@@ -167,6 +167,7 @@ namespace OMS.ViewModels.Dialogs
 
         private void AddNewAttentionNeededReason(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             // Falls back to Order when no IdType was passed, so the edit dialog always gets a type
             // to create the reason for.

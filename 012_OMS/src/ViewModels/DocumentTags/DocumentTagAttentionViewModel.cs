@@ -419,6 +419,7 @@ namespace OMS.ViewModels.DocumentTags
         {
             // The edit dialog reads these shared view parameters, so they must be set before it is
             // shown. The typed text becomes the prefill and the document type is passed as input.
+            _viewParams["Id"] = null;
             _viewParams["AddNewSearch"] = name;
             _viewParams["InputParameter"] = _documentType;
 
@@ -461,6 +462,7 @@ namespace OMS.ViewModels.DocumentTags
 
         private void AddNewAttentionNeededReason(string name)
         {
+            _viewParams["Id"] = null;
             _viewParams["AddNewSearch"] = name;
             _viewParams["InputParameter"] = _documentType;
 

@@ -230,6 +230,7 @@ public class DocumentUserTasksViewModel : NotificationObject
 
         // The edit view reads the new task from the shared view parameters, so the key must match
         // what that view expects and must be set before the view is shown.
+        _viewParams["Id"] = null;
         _viewParams["InputModel"] = new UserTaskModel
         {
             EntityType = _entityType,

@@ -306,6 +306,7 @@ namespace OMS.ViewModels.Item
         {
             // Set the dialog's input parameter before showing it, so the dialog opens for a work
             // order template.
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = WorkOrderType.WorkOrder;
             var result = _navigationExplorer.ShowWorkOrderDialog();
             // A cancelled dialog returns no NameDto, and the current template selection is then

@@ -745,6 +745,7 @@ namespace OMS.ViewModels.Settings
         private async Task<bool> AddNewCreditFeeItemsByName(string value)
         {
             Wait(true);
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = new AddItemDialogModel()
             {
                 ItemType = ItemType.Service,

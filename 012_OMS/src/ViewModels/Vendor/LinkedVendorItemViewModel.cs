@@ -398,6 +398,7 @@ namespace OMS.ViewModels.Vendor
 
             // The typed search text is passed to the dialog through ViewParams under this key, so
             // the new item can start from it.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = value;
 
             // A null result means the dialog produced no item; the command then returns false and

@@ -145,7 +145,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
     /// <summary>
     /// Command for Add new <see cref="EmailTemplateDto"/> command.
     /// </summary>
-    public DelegateCommand AddEmailTemplateCommand => GetCommand<string>(() => AddEmailTemplateCommand, AddEmailTemplate);
+    public DelegateCommand AddEmailTemplateCommand => GetCommand<string>(() => AddEmailTemplateCommand, name => { _viewParams["Id"] = null; AddEmailTemplate(name); });
 
     /// <summary>
     /// Command for Edit new <see cref="EmailTemplateDto"/> command.
@@ -1315,6 +1315,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
         }
         else
         {
+            _viewParams["Id"] = null;
             _viewParams["AddNewSearch"] = name;
         }
 

@@ -137,6 +137,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void AddNewTag(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.Bill;
 
@@ -206,6 +207,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void AddNewAttentionNeededReason(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.Bill;
 
@@ -442,6 +444,7 @@ namespace OMS.ViewModels.Bill.Edit
         {
             // The new task is linked to this bill by its id and number, under the entity type the
             // bill's task lists are looked up with. On an unsaved bill the id is null.
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = new OMS.Domain.Models.UserTask.UserTaskModel
             {
                 TaskEntity = new NameDto { Id = Model.Id, Name = Model.Number },

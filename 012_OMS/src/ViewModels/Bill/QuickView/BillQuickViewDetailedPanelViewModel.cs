@@ -465,6 +465,7 @@ namespace OMS.ViewModels.Bill.QuickView
         /// </summary>
         private void AddNewTag(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.Bill;
             var created = _navigationExplorer.ShowDocumentTagEditDialog().GetOutputResult<DocumentTagDto>();
@@ -503,6 +504,7 @@ namespace OMS.ViewModels.Bill.QuickView
 
         private void AddNewAttentionNeededReason(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.Bill;
             var createdResult = _navigationExplorer.ShowAttentionNeededReasonEditDialog().GetOutputResult<AttentionNeededReasonDto>();

@@ -211,6 +211,7 @@ public partial class ExpenseTemplateItemViewModel : EditViewModel<ExpenseTemplat
     {
         ParentViewModel.Wait(true);
         // Passes the typed search text to the item editor through the shared view parameters.
+        _viewParams["Id"] = null;
         _viewParams["AddNewSearch"] = value;
         var item = _navigationExplorer.ShowItemEditDialog().GetOutputResult<ItemDto>();
         if (item != null)

@@ -472,6 +472,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
         var entityType = InputModel?.EntityType ?? BusinessObjectType.Undefined;
         // The edit dialog reads the entity type from the shared ViewParams under this key, so it
         // must be set before the dialog is shown.
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = entityType;
         DialogResult result = _navigationExplorer.ShowDocumentTagEditDialog();
 

@@ -516,6 +516,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     private async Task<bool> AddNewItem(string value)
     {
         ParentViewModel.Wait(true);
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = value;
         var item = _navigationExplorer.ShowQuickItemEdit().GetOutputResult<ItemDto>();
 

@@ -297,6 +297,7 @@ namespace OMS.ViewModels.Invoice.List
 
         private void CreateNewInvoice()
         {
+            ViewParams["Id"] = null;
             _navigationExplorer.ShowInvoice();
         }
 

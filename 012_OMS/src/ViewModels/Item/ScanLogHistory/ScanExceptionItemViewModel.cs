@@ -195,6 +195,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
             ParentViewModel.Wait(true);
             // Prefills the quick item editor from the scan's own text, image and part number, so
             // the new item matches what was scanned.
+            ViewParams["Id"] = null;
             ViewParams["ItemInputModel"] = new InitNewItemModel
             {
                 Name = SearchTerm,

@@ -745,6 +745,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
         private void AddNewUser(string name)
         {
             Wait(true);
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             // The dialog result is read without a null check, so closing the dialog without a user

@@ -165,6 +165,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 		private void AddNewUser(string name)
 		{
 			Wait(true);
+			ViewParams["Id"] = null;
 			ViewParams["AddNewSearch"] = name;
 			var value = _navigationExplorer.ShowUserEditDialog().GetOutputResult<UserModel>();
 			var user = new UserListItemDto

@@ -548,6 +548,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		// leaves the busy state on.
 		this.Wait(true);
 
+		ViewParams["Id"] = null;
 		ViewParams["AddNewSearch"] = name;
 		
 		var newPicker = _navigationExplorer.ShowUserEditDialog().GetOutputResult<UserModel>();

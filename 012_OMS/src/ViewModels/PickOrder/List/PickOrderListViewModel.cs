@@ -1511,6 +1511,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
     /// </summary>
     private void AddNewUser(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         var newUser = _navigationExplorer.ShowUserEditDialog().GetOutputResult<UserModel>();
         if (newUser != null && newUser.Type == UserType.User)

@@ -268,6 +268,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
     {
         // The edit dialog reads its starting text and business object type from ViewParams, so
         // both must be set before it opens.
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         ViewParams["InputParameter"] = BusinessObjectType.PurchaseOrder;
 
@@ -309,6 +310,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 
     private void AddNewAttentionNeededReason(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         ViewParams["InputParameter"] = BusinessObjectType.PurchaseOrder;
 

@@ -198,6 +198,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 EntityType = UserTaskEntityType.PO,
             };
 
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = task;
 
             _navigationExplorer.ShowUserTaskEdit();

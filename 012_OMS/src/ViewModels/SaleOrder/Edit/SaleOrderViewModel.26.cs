@@ -305,6 +305,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 	{
 		// These view parameters must be set before the dialog opens, because it reads the typed
 		// search text and the owning document type from them.
+		ViewParams["Id"] = null;
 		ViewParams["AddNewSearch"] = name;
 		ViewParams["InputParameter"] = BusinessObjectType.SalesOrder;
 		var newTag = _navigationExplorer.ShowDocumentTagEditDialog().GetOutputResult<DocumentTagDto>();

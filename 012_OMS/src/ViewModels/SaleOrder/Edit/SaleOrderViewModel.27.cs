@@ -95,6 +95,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		{
 			// The edit dialog reads these view parameters to prefill the typed name and to limit
 			// the new reason to sale orders.
+			ViewParams["Id"] = null;
 			ViewParams["AddNewSearch"] = name;
 			ViewParams["InputParameter"] = BusinessObjectType.SaleOrder;
 			var newReason = _navigationExplorer.ShowAttentionNeededReasonEditDialog().GetOutputResult<AttentionNeededReasonDto>();

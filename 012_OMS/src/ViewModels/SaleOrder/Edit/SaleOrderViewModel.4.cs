@@ -402,6 +402,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 EntityType = UserTaskEntityType.SaleOrder,
             };
 
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = task;
 
             _navigationExplorer.ShowUserTaskEdit();

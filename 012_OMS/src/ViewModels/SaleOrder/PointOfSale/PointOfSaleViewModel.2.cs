@@ -333,6 +333,7 @@ public partial class PointOfSaleViewModel
         // Wait(false) is only reached on the normal path; if LoadSingleSellingItemById throws, the
         // busy state is left on.
         Wait(true);
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = value;
 
         var result = _navigationExplorer.ShowQuickItemEdit();
@@ -400,6 +401,7 @@ public partial class PointOfSaleViewModel
     private async Task<bool> AddNewItem(string value)
     {
         Wait(true);
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = value;
 
         var result = _navigationExplorer.ShowQuickItemEdit();

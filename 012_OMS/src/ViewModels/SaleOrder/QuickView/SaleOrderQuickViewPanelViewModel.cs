@@ -1949,6 +1949,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         private void AddNewTag(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.SaleOrder;
 
@@ -1991,6 +1992,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         private void AddNewAttentionNeededReason(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.SaleOrder;
 

@@ -2080,6 +2080,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
         /// </summary>
         private void AddNewTag(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.ShipOrder;
             var result = _navigationExplorer.ShowDocumentTagEditDialog().GetOutputResult<DocumentTagDto>();
@@ -2123,6 +2124,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
         /// </summary>
         private void AddNewAttentionNeededReason(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.ShipOrder;
             var result = _navigationExplorer.ShowAttentionNeededReasonEditDialog()

@@ -506,6 +506,7 @@ public partial class ShipOrderViewModel
 
     private void AddNewTag(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         ViewParams["InputParameter"] = BusinessObjectType.CrossDock;
         var model = _navigationExplorer.ShowDocumentTagEditDialog().GetOutputResult<DocumentTagDto>();
@@ -544,6 +545,7 @@ public partial class ShipOrderViewModel
 
     private void AddNewAttentionNeededReason(string name)
     {
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         ViewParams["InputParameter"] = BusinessObjectType.CrossDock;
         var model = _navigationExplorer.ShowAttentionNeededReasonEditDialog().GetOutputResult<AttentionNeededReasonDto>();

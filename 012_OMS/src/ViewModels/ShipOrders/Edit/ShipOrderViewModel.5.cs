@@ -406,6 +406,7 @@ namespace OMS.ViewModels.ShipOrders.Edit;
             // The new task is linked to this order by Id and number and handed to the editor
             // through ViewParams; an unsaved order passes a null Id.
             UserTaskModel model = new() { EntityType = UserTaskEntityType.ShipOrder, TaskEntity = new NameDto { Id = Model.Id, Name = Model.ShipOrderNumber } };
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = model;
             _navigationExplorer.ShowUserTaskEdit();
         }

@@ -544,6 +544,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
         // The typed search text is passed to the quick item editor through the shared view
         // parameters.
+        _viewParams[ViewParamsDefaultKeys.Id] = null;
         _viewParams[ViewParamsDefaultKeys.AddNewSearch] = value;
 
         var item = _navigationExplorer.ShowQuickItemEdit().GetOutputResult<ItemDto>();

@@ -711,6 +711,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         /// </summary>
         private async Task<SellingItemModel> GetNewItemModel()
         {
+            _viewParams["Id"] = null;
             var item = _navigationExplorer.ShowQuickItemEdit().GetOutputResult<ItemDto>();
             if (item == null)
             {

@@ -536,6 +536,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 		private async void AddNewItem(string value)
 		{
 			ParentViewModel?.Wait(true);
+			ViewParams["Id"] = null;
 			ViewParams["AddNewSearch"] = value;
 			var item = _navigationExplorer.ShowItemEditDialog().GetOutputResult<ItemDto>();
 			if (item != null)

@@ -100,6 +100,7 @@ public class StartProductionItemViewModel : EditViewModel<StartProductionItemMod
     private void AddNewPerformer(string name)
     {
         // Passes the typed search text to the performer edit dialog.
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         var result = _navigationExplorer.ShowPerformerEditDialog();
 

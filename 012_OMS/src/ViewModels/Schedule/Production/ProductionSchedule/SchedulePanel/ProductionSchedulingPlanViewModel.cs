@@ -107,6 +107,7 @@ public class ProductionSchedulingPlanViewModel : EditViewModel<ProductionPlanMod
     {
         // The typed search text is passed to the performer dialog through ViewParams so it can
         // prefill the new performer.
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
         DialogResult result = _navigationExplorer.ShowPerformerEditDialog();
 

@@ -9,7 +9,7 @@ namespace OMS.Tests.Views;
 
 /// <summary>
 /// What an editor of OMS.dll or OMS.Quoting.dll does with the record it is opened on: it loads it by the "Id" view parameter, a server
-/// uniqueness rule re-validates once its check answers, the menu clears "Id" before it opens an editor for a new record,
+/// uniqueness rule re-validates once its check answers, the menu and each opener of a new record (a lookup's or a dialog's add-new) clear "Id" before they open its editor,
 /// each type passed to OpenTransaction opens its screen, and Save stores the model through the server. Read from the
 /// assemblies' metadata and IL (MethodCalls) and from the views, since loading the view models needs WPF.
 /// </summary>
@@ -250,6 +250,105 @@ public class EditorRuleTests
         }
 
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
+    public void An_opener_of_a_new_record_clears_Id_before_it_opens_an_editor_that_reads_it()
+    {
+        // Openers of a new record in OMS.dll, OMS.Quoting.dll, OMS.Measurements.dll and OMS.ViewModels.Core.dll: a method that
+        // writes "AddNewSearch", a lookup's add-new (the command a view binds as AddNewCommand) and a New (a command named
+        // New…, AddNew… or CreateNew…, in a dialog too). What each runs is followed in order (Steps): an editor whose start
+        // reads "Id", opened before the opener writes "Id", loads the last record opened and its Save overwrites it.
+        string[] assemblies = ["OMS", "OMS.Quoting", "OMS.Measurements", "OMS.ViewModels.Core"];
+        var readers = assemblies.ToDictionary(name => name, name => new MethodCalls(name + ".dll"));
+        try
+        {
+            // Each view that takes its view model from a locator and whose view model reads "Id" on its start, by the view's class name.
+            using var context = ViewJoinTests.MetadataContext();
+            var locators = assemblies.SelectMany(name => ViewBindings.OmsTypes(context, name + ".dll")).Where(type => type.Name.EndsWith("DependencyLocator"))
+                .GroupBy(type => type.Name).ToDictionary(group => group.Key, group => group.First());
+            var types = readers.ToDictionary(reader => reader.Key, reader => reader.Value.Reader.TypeDefinitions.GroupBy(type => reader.Value.FullName(type)).ToDictionary(group => group.Key, group => group.First()));
+            var readsId = new Dictionary<string, string>();
+            var commands = new HashSet<string>();
+            foreach (var text in ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).Select(File.ReadAllText))
+            {
+                var (name, served) = (Regex.Match(text, "x:Class=\"([^\"]+)\""), Regex.Match(text, @"DataContext=""\{x:Static \w+:(\w+)\.(\w+)\}"""));
+                if (name.Success && served.Success && locators.GetValueOrDefault(served.Groups[1].Value)?.GetProperty(served.Groups[2].Value)?.PropertyType is { } viewModel
+                    && viewModel.Assembly.GetName().Name! is var assembly && types.GetValueOrDefault(assembly)?.GetValueOrDefault(viewModel.FullName!) is { IsNil: false } handle
+                    && IdReads(readers[assembly], handle).Any())
+                {
+                    readsId[name.Groups[1].Value] = viewModel.Name;
+                }
+
+                commands.UnionWith(Regex.Matches(text, @"AddNewCommand=""(\{Binding [^""]*\})""").Select(match => ViewBindings.PathOf(match.Groups[1].Value)?.Split('.')[^1]).OfType<string>());
+            }
+
+            // What each method of the navigation explorers does, by its class, name and number of parameters; the other parts call
+            // OMS's explorer through INavigationExplorer.
+            var explorers = new Dictionary<(string, string, int), List<string?>>();
+            foreach (var (assembly, name) in new[] { ("OMS", "OMS.Navigation.NavigationExplorer"), ("OMS", "OMS.Schedule.Navigation.ScheduleNavigationExplorer"), ("OMS.Quoting", "OMS.Quoting.Navigation.QuotingNavigationExplorer") })
+            {
+                var (calls, type) = (readers[assembly], readers[assembly].Type(name));
+                foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods())
+                {
+                    var steps = Steps(calls, type, method, [], []).ToList();
+                    foreach (var key in new[] { name, "OMS.ViewModels.Core.Navigation.INavigationExplorer" }.Take(name.StartsWith("OMS.Navigation.") ? 2 : 1)
+                        .Select(explorer => (explorer, calls.Name(method), calls.Signature(method).ParameterTypes.Length)))
+                    {
+                        explorers[key] = [.. explorers.GetValueOrDefault(key) ?? [], .. steps];
+                    }
+                }
+            }
+
+            var faults = new SortedSet<string>();
+            foreach (var (assembly, calls) in readers)
+            {
+                var openers = new Dictionary<string, (TypeDefinitionHandle Type, IEnumerable<MethodDefinitionHandle> Bodies)>();
+                foreach (var type in calls.Reader.TypeDefinitions)
+                {
+                    var outer = calls.OuterType(type);
+                    var typeName = calls.Reader.GetString(calls.Reader.GetTypeDefinition(outer).Name);
+                    var nestedName = calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name);
+                    foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods())
+                    {
+                        // A method that writes "AddNewSearch" (its lambda or state machine stands for it).
+                        var il = calls.Instructions(method).ToList();
+                        if (il.Select((instruction, index) => (instruction, index)).Any(at => at.instruction.Code == OpCodes.Ldstr
+                                && calls.Reader.GetUserString(MetadataTokens.UserStringHandle(at.instruction.Token)) == "AddNewSearch"
+                                && il.Skip(at.index + 1).TakeWhile(i => i.Code != OpCodes.Ldstr).Any(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name is "set_Item" or "AddOrReplace")))
+                        {
+                            var source = type != outer && Regex.IsMatch(nestedName, @">d(__\d+)?$") ? nestedName : calls.Name(method);
+                            var holder = Regex.Match(source, @"^<+([^<>]+)>") is { Success: true } made ? made.Groups[1].Value : source;
+                            openers.TryAdd($"{typeName}.{holder}", (outer, calls.Named(outer, holder)));
+                        }
+
+                        // A lookup's add-new, or a New.
+                        var command = calls.Name(method) is var getter && getter.StartsWith("get_") ? getter[4..] : "";
+                        if (type == outer && (commands.Contains(command) || Regex.IsMatch(command, @"^(New|AddNew|CreateNew)\w*Command$"))
+                            && calls.Delegates(type, "get_" + command).FirstOrDefault() is { IsNil: false } execute)
+                        {
+                            openers.TryAdd($"{typeName}.{(calls.Name(execute).StartsWith('<') ? command : calls.Name(execute))}", (type, Machines(calls, execute).Prepend(execute)));
+                        }
+                    }
+                }
+
+                foreach (var (opener, (type, bodies)) in openers)
+                {
+                    var seen = new HashSet<MethodDefinitionHandle>();
+                    var opened = bodies.ToList().SelectMany(body => Steps(calls, type, body, seen, explorers)).TakeWhile(step => step != null).OfType<string>();
+                    faults.UnionWith(opened.Where(readsId.ContainsKey).Select(view => $"{opener} ({assembly}): opens {view} ({readsId[view]}) with the \"Id\" of the last record opened"));
+                }
+            }
+
+            Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+        }
+        finally
+        {
+            foreach (var calls in readers.Values)
+            {
+                calls.Dispose();
+            }
+        }
     }
 
     [Fact]
@@ -601,6 +700,76 @@ public class EditorRuleTests
             }
         }
     }
+
+    /// <summary>
+    /// What a body does, in order: null where it writes the "Id" view parameter, a view's class name where it opens a view
+    /// through NavigationManager (Show…&lt;View&gt;); through the methods of the class chain, the lambdas and state machines
+    /// it calls or hands on, the static methods of its assembly (a helper's), and what the navigation explorers' methods do.
+    /// </summary>
+    private static IEnumerable<string?> Steps(MethodCalls calls, TypeDefinitionHandle own, MethodDefinitionHandle body, HashSet<MethodDefinitionHandle> seen,
+        Dictionary<(string, string, int), List<string?>> explorers)
+    {
+        if (!seen.Add(body) || calls.Reader.GetMethodDefinition(body).RelativeVirtualAddress == 0)
+        {
+            yield break;
+        }
+
+        var (chain, id) = (calls.ClassChain(own).ToHashSet(), false);
+        foreach (var (code, token, _) in calls.Instructions(body))
+        {
+            if (code == OpCodes.Ldstr)
+            {
+                id = calls.Reader.GetUserString(MetadataTokens.UserStringHandle(token)) == "Id";
+            }
+
+            if (code.FlowControl != FlowControl.Call && code != OpCodes.Ldftn && code != OpCodes.Ldvirtftn || calls.Callee(token) is not { Method.IsNil: false } callee)
+            {
+                continue;
+            }
+
+            var type = calls.FullName(callee.Parent);
+            if (id && callee.Name is "set_Item" or "AddOrReplace" or "Remove")
+            {
+                id = false;
+                yield return null;
+            }
+            else if (type.EndsWith("NavigationManager") && callee.Name.StartsWith("Show") && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.MethodSpecification } specification)
+            {
+                var arguments = calls.Reader.GetBlobReader(calls.Reader.GetMethodSpecification((MethodSpecificationHandle)specification).Signature);
+                arguments.ReadSignatureHeader();
+                arguments.ReadCompressedInteger();
+                if (arguments.ReadSignatureTypeCode() == SignatureTypeCode.TypeHandle)
+                {
+                    yield return calls.FullName(arguments.ReadTypeHandle());
+                }
+            }
+            else if (explorers.TryGetValue((type, callee.Name, calls.Signature(callee.Method).ParameterTypes.Length), out var steps))
+            {
+                foreach (var step in steps)
+                {
+                    yield return step;
+                }
+            }
+            else if (callee.Method.Kind == HandleKind.MethodDefinition && callee.Parent.Kind == HandleKind.TypeDefinition)
+            {
+                var (next, targets) = (own, calls.Targets(own, chain, callee).ToList());
+                if (targets.Count == 0 && calls.Reader.GetMethodDefinition((MethodDefinitionHandle)callee.Method).Attributes.HasFlag(MethodAttributes.Static))
+                {
+                    (next, targets) = ((TypeDefinitionHandle)callee.Parent, [(MethodDefinitionHandle)callee.Method]);
+                }
+
+                foreach (var step in targets.SelectMany(target => Machines(calls, target).Prepend(target)).ToList().SelectMany(target => Steps(calls, next, target, seen, explorers)))
+                {
+                    yield return step;
+                }
+            }
+        }
+    }
+
+    /// <summary>The methods of the state machines that hold an async method's (or an async lambda's) body.</summary>
+    private static IEnumerable<MethodDefinitionHandle> Machines(MethodCalls calls, MethodDefinitionHandle method) =>
+        calls.Reader.GetTypeDefinition(calls.Reader.GetMethodDefinition(method).GetDeclaringType()).GetNestedTypes().Select(calls.Reader.GetTypeDefinition)
+            .Where(nested => calls.Reader.GetString(nested.Name).StartsWith($"<{calls.Name(method)}>d")).SelectMany(nested => nested.GetMethods());
 
     /// <summary>
     /// Where a switch lands for the value a body reads at that instruction: the value is followed through locals and

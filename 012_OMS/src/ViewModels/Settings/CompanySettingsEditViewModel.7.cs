@@ -505,6 +505,7 @@ namespace OMS.ViewModels.Settings
         /// </summary>
         private void AddNewWarehouse(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var window = _navigationExplorer.ShowWarehouseEdit();
             if (window.Result.HasValue)
@@ -744,6 +745,7 @@ namespace OMS.ViewModels.Settings
         private async Task<bool> AddNewCreditFeeItemsByName(string value)
         {
             Wait(true);
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = new AddItemDialogModel()
             {
                 ItemType = ItemType.Service,

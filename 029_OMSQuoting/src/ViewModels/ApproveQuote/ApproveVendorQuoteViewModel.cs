@@ -130,7 +130,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
     /// <summary>
     /// Add new quote reject reason
     /// </summary>
-    public DelegateCommand AddNewQuoteRejectReasonCommand => GetCommand<string>(() => AddNewQuoteRejectReasonCommand, AddNewQuoteRejectReason);
+    public DelegateCommand AddNewQuoteRejectReasonCommand => GetCommand<string>(() => AddNewQuoteRejectReasonCommand, reason => { ViewParams["Id"] = null; AddNewQuoteRejectReason(reason); });
 
     /// <summary>
     /// Edit quote reject reason
@@ -145,7 +145,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
     /// <summary>
     /// Command for Add new <see cref="EmailTemplateDto"/> command.
     /// </summary>
-    public DelegateCommand AddEmailTemplateCommand => GetCommand<string>(() => AddEmailTemplateCommand, AddEmailTemplate);
+    public DelegateCommand AddEmailTemplateCommand => GetCommand<string>(() => AddEmailTemplateCommand, name => { _viewParams["Id"] = null; AddEmailTemplate(name); });
 
     /// <summary>
     /// Command for Edit new <see cref="EmailTemplateDto"/> command.
@@ -1315,6 +1315,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
         }
         else
         {
+            _viewParams["Id"] = null;
             _viewParams["AddNewSearch"] = name;
         }
 
@@ -1366,6 +1367,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
         }
         else
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = reason;
         }
 

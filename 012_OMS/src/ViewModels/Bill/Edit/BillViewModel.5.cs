@@ -75,6 +75,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void EditSCACNumber()
         {
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = DynamicDictionaryType.BillTransportOrders;
             _navigationExplorer.ShowDynamicDictionaryEditDialog();
         }
@@ -83,6 +84,7 @@ namespace OMS.ViewModels.Bill.Edit
         {
             ViewParams["InputParameter"] = true;
             ViewParams["VendorTypeId"] = FreightCompanyVendorTypeId;
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
 
             // A cancelled dialog or a result that is not a vendor ends here without touching the
@@ -135,6 +137,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void AddNewTag(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.Bill;
 
@@ -204,6 +207,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void AddNewAttentionNeededReason(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.Bill;
 
@@ -440,6 +444,7 @@ namespace OMS.ViewModels.Bill.Edit
         {
             // The new task is linked to this bill by its id and number, under the entity type the
             // bill's task lists are looked up with. On an unsaved bill the id is null.
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = new OMS.Domain.Models.UserTask.UserTaskModel
             {
                 TaskEntity = new NameDto { Id = Model.Id, Name = Model.Number },
@@ -541,6 +546,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         void AddNewWarehouse(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
 
             var outputResult = _navigationExplorer.ShowWarehouseEdit();

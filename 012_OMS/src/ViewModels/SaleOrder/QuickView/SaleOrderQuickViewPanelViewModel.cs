@@ -1279,6 +1279,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         /// </summary>
         private void AddNewLabel(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var label = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
 
@@ -1948,6 +1949,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         private void AddNewTag(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.SaleOrder;
 
@@ -1990,6 +1992,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         private void AddNewAttentionNeededReason(string? name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             ViewParams["InputParameter"] = BusinessObjectType.SaleOrder;
 

@@ -1170,6 +1170,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// </summary>
         private void AddNewWarehouse(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var dialogResult = _navigationExplorer.ShowWarehouseEdit();
             if (dialogResult.Result.HasValue)
@@ -1314,6 +1315,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// </summary>
         private void AddNewLabel(string name)
         {
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = name;
             var label = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
             if (label != null && !label.IsInactive)
@@ -2051,6 +2053,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             }
 
             // The typed name pre-fills the vendor dialog, which is opened in input mode.
+            ViewParams["Id"] = null;
             ViewParams["AddNewSearch"] = vendorName;
             ViewParams["InputParameter"] = true;
             var newVendor = _navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>();

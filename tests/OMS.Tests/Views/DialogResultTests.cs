@@ -130,43 +130,7 @@ public class DialogResultTests
         var readers = Readers.ToDictionary(name => name, name => new MethodCalls(name));
         try
         {
-            var opens = new Dictionary<string, HashSet<string>>();
-            for (var count = -1; count != (count = opens.Values.Sum(dialogs => dialogs.Count));)
-            {
-                foreach (var calls in readers.Values)
-                {
-                    foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Signature(method).ReturnType == "DialogResult"))
-                    {
-                        var opened = calls.Instructions(method).Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli).SelectMany(i => Opens(calls, opens, i.Token)).ToList();
-                        (opens.TryGetValue(calls.Name(method), out var dialogs) ? dialogs : opens[calls.Name(method)] = []).UnionWith(opened);
-                    }
-                }
-            }
-
-            // Each read, as the caller's class name, the dialog read and the type it is read as.
-            var reads = new HashSet<(string Caller, string Dialog, Type Read)>();
-            foreach (var (assembly, calls) in readers)
-            {
-                var types = new Types(views.Context, calls, assembly, []);
-                foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => opens.ContainsKey(call.Name) || call.Name is "ShowDialogControl" or "ShowControl" or "ShowDialogAsync" or "ShowDialog")))
-                {
-                    var (fields, view) = (new Dictionary<int, object?>(), "");
-                    var caller = calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType())).Name);
-                    foreach (var (code, token, popped) in calls.Walk(method, (code, token, popped) => Opened(calls, opens, fields, code, token, popped), []))
-                    {
-                        var name = code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? calls.Callee(token).Name : "";
-                        var opened = popped.Take(1).SelectMany(MethodCalls.Values).OfType<Dialog>().FirstOrDefault();
-                        view = code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.TypeDefinition or HandleKind.TypeReference } type ? calls.FullName(type).Split('.', '+')[^1] : view;
-                        var (dialogs, read) = name is "GetOutputResult" or "HasOutputResult" && opened is { Output: false } ? (opened.Names, types.Arguments(token).FirstOrDefault())
-                            : (code == OpCodes.Isinst || code == OpCodes.Castclass || code == OpCodes.Unbox_Any) && opened is { Output: true } ? (opened.Names, types.Of(token))
-                            : name is "ShowDialogControl" or "ShowControl" && calls.TypeArguments(token) is [_, _, var dialog] ? ([dialog], types.Arguments(token)[1])
-                            : name is "ShowDialogAsync" && calls.TypeArguments(token) is [var model, _] ? ([model], types.Arguments(token)[1])
-                            : name == "ShowDialog" && types.Declaring(token) is { Name: "DialogControl`1" } control ? ([view], control.GetGenericArguments()[0]) : ([], null);
-                        reads.UnionWith(read == null ? [] : dialogs.Select(dialog => (caller, dialog, read)));
-                    }
-                }
-            }
-
+            var reads = Reads(views, readers);
             // The view models of the views that take one from a locator, and the types of the assemblies read, by class name.
             var viewModels = views.Roots.ToLookup(root => Regex.Match(File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), root.File)), "x:Class=\"[\\w.]*?(\\w+)\"").Groups[1].Value, root => root.ViewModel);
             var named = Readers.SelectMany(assembly => ViewBindings.OmsTypes(views.Context, assembly)).ToLookup(type => type.Name);
@@ -174,7 +138,7 @@ public class DialogResultTests
             foreach (var dialog in reads.GroupBy(read => read.Dialog))
             {
                 var classes = named[dialog.Key].Concat(viewModels[dialog.Key]).Distinct().ToList();
-                var handed = classes.SelectMany(type => HandedBack(readers, views.Context, known, type)).Distinct().ToList();
+                var handed = classes.SelectMany(type => HandedBack(readers, views.Context, known, type)).Select(hand => hand.Type).Distinct().ToList();
                 foreach (var (caller, _, read) in dialog.Where(each => (handed.Count > 0 || viewModels[dialog.Key].Any()) && !handed.Any(type => Fits(each.Read, type))))
                 {
                     failing[$"{caller}: {dialog.Key} as {Show(read)}"] = $"{string.Join(", ", classes.Select(type => type.Name))} hand{(classes.Count == 1 ? "s" : "")} back {(handed.Count == 0 ? "nothing" : string.Join(", ", handed.Select(type => Show(type!))))}";
@@ -193,6 +157,108 @@ public class DialogResultTests
                 calls.Dispose();
             }
         }
+    }
+
+    /// <summary>
+    /// Each result a dialog hands back is read: where a caller reads one of a dialog's results (as
+    /// A_dialog_hands_back_the_type_its_caller_reads reads the reads; a caller that reads none is that rule's), each method
+    /// of the dialog that hands one back (as HandedBack reads it: a Save, a Delete) hands back a type that fits one of the
+    /// types that caller reads, as the point of sale reads the simple work order editor's SimpleWorkOrderDto (Save) and its
+    /// SimpleWorkOrderDeleteResult (Delete). Else what the user did in the dialog (a delete) is lost on its caller. Where a
+    /// view binds the dialog's view model, only the methods that the commands it binds run (as Run reads them) count. A
+    /// Boolean is the close's own flag (the tab's CloseMdi hands back true), not a result; an editor that opens a copy of
+    /// itself (a template made from a work order) hands it what it made for it, and is not judged.
+    /// </summary>
+    [Fact]
+    public void Each_result_a_dialog_hands_back_is_read_by_a_caller_that_reads_its_results()
+    {
+        using var views = new ViewBindings();
+        var readers = Readers.ToDictionary(name => name, name => new MethodCalls(name));
+        try
+        {
+            var viewModels = views.Roots.ToLookup(root => Regex.Match(File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), root.File)), "x:Class=\"[\\w.]*?(\\w+)\"").Groups[1].Value, root => root.ViewModel);
+            var named = Readers.SelectMany(assembly => ViewBindings.OmsTypes(views.Context, assembly)).ToLookup(type => type.Name);
+            var (failing, known) = (new SortedSet<string>(), new Dictionary<Type, List<(string Method, Type? Type)>>());
+            foreach (var read in Reads(views, readers).GroupBy(read => (read.Caller, read.Dialog), read => read.Read))
+            {
+                // A Boolean is the close's own flag (the tab's CloseMdi hands back true), not a result.
+                var run = viewModels[read.Key.Dialog].SelectMany(viewModel => Run(views, readers, viewModel)).ToHashSet();
+                var handed = named[read.Key.Dialog].Concat(viewModels[read.Key.Dialog]).Distinct().SelectMany(type => HandedBack(readers, views.Context, known, type))
+                    .Where(hand => hand.Type?.FullName != "System.Boolean" && (run.Count == 0 || run.Contains(hand.Method))).Distinct().ToLookup(hand => hand.Method, hand => hand.Type);
+                if (viewModels[read.Key.Dialog].Any(viewModel => viewModel.Name == read.Key.Caller) || !handed.Any(hands => hands.Any(type => read.Any(each => Fits(each, type)))))
+                {
+                    continue;
+                }
+
+                failing.UnionWith(handed.Where(hands => !hands.Any(type => read.Any(each => Fits(each, type))))
+                    .Select(hands => $"{read.Key.Caller}: {read.Key.Dialog}'s {hands.Key} hands back {string.Join(", ", hands.Select(type => Show(type!)))}, which the caller does not read (it reads {string.Join(", ", read.Select(Show))})"));
+            }
+
+            Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+        }
+        finally
+        {
+            foreach (var calls in readers.Values)
+            {
+                calls.Dispose();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The methods that the commands a view binds on the view model run, by name: each command's getter (which holds its
+    /// lambdas), its execute, and the methods that the execute calls, as the command's declaring class reads them.
+    /// </summary>
+    private static IEnumerable<string> Run(ViewBindings views, Dictionary<string, MethodCalls> readers, Type viewModel) =>
+        views.Paths(viewModel).Where(path => path.EndsWith("Command") && path.All(char.IsLetterOrDigit)).SelectMany(command =>
+            ViewBindings.Property(viewModel, command)?.DeclaringType is { } declaring && readers.TryGetValue(declaring.Assembly.GetName().Name + ".dll", out var calls)
+                && calls.Type(ViewBindings.Definition(declaring)) is var handle
+                ? calls.Delegates(handle, "get_" + command).Take(1).SelectMany(execute => calls.Reached(handle, execute).Select(call => call.Name).Append(calls.Name(execute))).Append("get_" + command)
+                : []);
+
+    /// <summary>
+    /// Each read of a dialog's result, as the caller's class name, the dialog read and the type it is read as (as
+    /// A_dialog_hands_back_the_type_its_caller_reads describes the reads and the openers).
+    /// </summary>
+    private static HashSet<(string Caller, string Dialog, Type Read)> Reads(ViewBindings views, Dictionary<string, MethodCalls> readers)
+    {
+        var opens = new Dictionary<string, HashSet<string>>();
+        for (var count = -1; count != (count = opens.Values.Sum(dialogs => dialogs.Count));)
+        {
+            foreach (var calls in readers.Values)
+            {
+                foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Signature(method).ReturnType == "DialogResult"))
+                {
+                    var opened = calls.Instructions(method).Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli).SelectMany(i => Opens(calls, opens, i.Token)).ToList();
+                    (opens.TryGetValue(calls.Name(method), out var dialogs) ? dialogs : opens[calls.Name(method)] = []).UnionWith(opened);
+                }
+            }
+        }
+
+        // Each read, as the caller's class name, the dialog read and the type it is read as.
+        var reads = new HashSet<(string Caller, string Dialog, Type Read)>();
+        foreach (var (assembly, calls) in readers)
+        {
+            var types = new Types(views.Context, calls, assembly, []);
+            foreach (var method in calls.Reader.MethodDefinitions.Where(method => calls.Calls(method).Any(call => opens.ContainsKey(call.Name) || call.Name is "ShowDialogControl" or "ShowControl" or "ShowDialogAsync" or "ShowDialog")))
+            {
+                var (fields, view) = (new Dictionary<int, object?>(), "");
+                var caller = calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(calls.Reader.GetMethodDefinition(method).GetDeclaringType())).Name);
+                foreach (var (code, token, popped) in calls.Walk(method, (code, token, popped) => Opened(calls, opens, fields, code, token, popped), []))
+                {
+                    var name = code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? calls.Callee(token).Name : "";
+                    var opened = popped.Take(1).SelectMany(MethodCalls.Values).OfType<Dialog>().FirstOrDefault();
+                    view = code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(token) is { Kind: HandleKind.TypeDefinition or HandleKind.TypeReference } type ? calls.FullName(type).Split('.', '+')[^1] : view;
+                    var (dialogs, read) = name is "GetOutputResult" or "HasOutputResult" && opened is { Output: false } ? (opened.Names, types.Arguments(token).FirstOrDefault())
+                        : (code == OpCodes.Isinst || code == OpCodes.Castclass || code == OpCodes.Unbox_Any) && opened is { Output: true } ? (opened.Names, types.Of(token))
+                        : name is "ShowDialogControl" or "ShowControl" && calls.TypeArguments(token) is [_, _, var dialog] ? ([dialog], types.Arguments(token)[1])
+                        : name is "ShowDialogAsync" && calls.TypeArguments(token) is [var model, _] ? ([model], types.Arguments(token)[1])
+                        : name == "ShowDialog" && types.Declaring(token) is { Name: "DialogControl`1" } control ? ([view], control.GetGenericArguments()[0]) : ([], null);
+                    reads.UnionWith(read == null ? [] : dialogs.Select(dialog => (caller, dialog, read)));
+                }
+            }
+        }
+        return reads;
     }
 
     /// <summary>The dialogs a call opens: ShowDialogContainer&lt;View&gt;'s view, or an opener's dialogs.</summary>
@@ -220,13 +286,12 @@ public class DialogResultTests
     /// The types the class hands back as a dialog's result (a CloseParameter's Result, a dialog container's SetResult), its
     /// bases' where no class above overrides the method that does it without calling it; null for one not known here.
     /// </summary>
-    private static IEnumerable<Type?> HandedBack(Dictionary<string, MethodCalls> readers, MetadataLoadContext context, Dictionary<Type, List<(string Method, Type? Type)>> known, Type type)
+    private static IEnumerable<(string Method, Type? Type)> HandedBack(Dictionary<string, MethodCalls> readers, MetadataLoadContext context, Dictionary<Type, List<(string Method, Type? Type)>> known, Type type)
     {
         var chain = ViewBindings.Chain(type).Where(own => readers.ContainsKey(own.Assembly.GetName().Name + ".dll")).Select(own => (Type: own, Calls: readers[own.Assembly.GetName().Name + ".dll"])).ToList();
         return chain.SelectMany((own, index) => (known.TryGetValue(own.Type, out var hands) ? hands : known[own.Type] = Hands(context, own.Calls, own.Type).ToList())
             .Where(hand => !chain.Take(index).Any(above => above.Calls.Type(ViewBindings.Definition(above.Type)) is var handle && above.Calls.Declares(handle, hand.Method)
-                && !above.Calls.Reached(handle, hand.Method).Contains((ViewBindings.Definition(own.Type), hand.Method))))
-            .Select(hand => hand.Type));
+                && !above.Calls.Reached(handle, hand.Method).Contains((ViewBindings.Definition(own.Type), hand.Method)))));
     }
 
     /// <summary>The types the class itself hands back as a dialog's result, by the method whose body does it (an async method's state machine and a lambda stand for it).</summary>

@@ -51,6 +51,66 @@ public class LookupLoadTests
     public void A_picker_that_a_view_binds_is_filled_by_a_load_that_the_screen_start_reaches()
     {
         using var views = new ViewBindings();
+        var failing = Unfilled(views, (_, viewModel, bound) => bound.Where(binding => binding.Attribute == "ItemsSource" && Pickers.Contains(binding.Element.Name.LocalName.Split('.')[0])
+                && binding.Element.Attribute("SearchCommand") == null && binding.Path.Length > 0 && !binding.Path.Any(c => c is '.' or '[' or '/' or '('))
+            .Select(binding => (viewModel, binding.Path, $"{binding.File}: {binding.Element.Name.LocalName} ItemsSource=\"{{Binding {binding.Path}}}\": {viewModel.Name}.{binding.Path} is filled by nothing that its start runs")));
+        var failures = failing.Where(fault => !FirstCommit.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(FirstCommit.Keys.Where(key => !failing.ContainsKey(key)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>The grids: the elements whose ItemsSource shows rows.</summary>
+    private static readonly string[] Grids = ["DataGrid", "GridControl", "TreeListControl", "ListBox", "ListView"];
+
+    /// <summary>
+    /// A collection that a view's grid shows (its ItemsSource bound to a property of its view model), or that a Save
+    /// enumerates (a Linq call, a ForEach or a GetEnumerator on a property of a view model of its assembly, in what the
+    /// methods named Save of a view model that a view binds run, as MethodCalls.Bodies follows them), is filled (or made)
+    /// by what its view model's start runs, as the picker rule reads it, where a loader of it stands (a method of its class
+    /// that fills it, its setter aside) and neither a loader nor its setter is called or handed on by anything of the
+    /// assembly (a command, a selection, its opener run them), nor is a loader an override (its base runs it: RefreshDataInternal). A loader that nothing runs leaves the grid empty and the Save
+    /// throwing, as the vendor's contact card e-mail settings would without InitEmailSettings.
+    /// </summary>
+    [Fact]
+    public void A_collection_a_grid_shows_or_a_save_enumerates_is_filled_by_the_screen_start()
+    {
+        using var views = new ViewBindings();
+        var failing = Unfilled(views, (calls, viewModel, bound) => bound.Where(binding => binding.Attribute == "ItemsSource" && Grids.Contains(binding.Element.Name.LocalName)
+                && binding.Path.Length > 0 && binding.Path.All(char.IsLetterOrDigit))
+            .Select(binding => (viewModel, binding.Path, $"{binding.File}: {binding.Element.Name.LocalName} ItemsSource=\"{{Binding {binding.Path}}}\": {viewModel.Name}.{binding.Path} is filled by nothing that its start runs"))
+            .Concat(Enumerated(calls, viewModel).Select(read => (read.Owner, read.Property, $"{viewModel.Name}.Save enumerates {read.Owner.Name}.{read.Property}, which nothing that its start runs fills"))), true);
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing.Values));
+    }
+
+    /// <summary>The properties of view models of its assembly that what the view model's methods named Save run enumerate, by their view model type.</summary>
+    private static IEnumerable<(Type Owner, string Property)> Enumerated(MethodCalls calls, Type viewModel)
+    {
+        var handle = calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == ViewBindings.Definition(viewModel));
+        foreach (var body in handle.IsNil ? [] : calls.Bodies(handle, "Save"))
+        {
+            object? Read(OpCode code, int token, List<object?> _) => code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is { Parent.Kind: HandleKind.TypeDefinition } callee && callee.Name.StartsWith("get_")
+                && ViewBindings.Try(() => viewModel.Assembly.GetType(calls.FullName(callee.Parent))) is { } owner && ViewBindings.Derives(owner, "BaseViewModel") ? (owner, callee.Name[4..]) : null;
+            foreach (var (code, token, popped) in calls.Walk(body, Read, []))
+            {
+                if (code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee && (calls.FullName(callee.Parent) == "System.Linq.Enumerable" || callee.Name is "ForEach" or "GetEnumerator")
+                    && popped.FirstOrDefault() is (Type owner, string property))
+                {
+                    yield return (owner, property);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The collections that the view models' start fills nothing of, by "ViewModel.Property" (the view model's full name), with
+    /// the fault that the judge names for each: of each view model that a view binds, the properties the judge names (on
+    /// it or on another view model of its assembly), whose getters return their fields as they are, that nothing the
+    /// start of their view model runs fills (as A_picker_that_a_view_binds_is_filled_by_a_load_that_the_screen_start_reaches
+    /// reads a start and a fill).
+    /// </summary>
+    private static SortedDictionary<string, string> Unfilled(ViewBindings views,
+        Func<MethodCalls, Type, List<(string File, System.Xml.Linq.XElement Element, string Attribute, string Path)>, IEnumerable<(Type Owner, string Property, string Fault)>> judge, bool elsewhere = false)
+    {
         var failing = new SortedDictionary<string, string>();
         var hooks = new Dictionary<string, HashSet<string>>();
         // The view models that nest each one (DataContext="{Binding Panel}", or a path through it): their start starts it too.
@@ -68,35 +128,35 @@ public class LookupLoadTests
                     .Concat(parents[viewModel].Where(parent => parent.Assembly == viewModel.Assembly && !seen.Contains(parent)).SelectMany(parent => Started(parent, into, seen)).ToList());
             }
 
-            foreach (var (viewModel, bound) in assembly)
+            var started = new Dictionary<Type, List<MethodDefinitionHandle>>();
+            // Each method that a body of the assembly calls or hands on, as its type's full name and its name.
+            var invoked = elsewhere ? calls.Reader.MethodDefinitions.SelectMany(calls.Calls).Where(call => !call.Parent.IsNil).Select(call => (calls.FullName(call.Parent), call.Name)).ToHashSet() : [];
+            foreach (var (viewModel, property, fault) in assembly.SelectMany(entry => judge(calls, entry.Key, entry.Value)).DistinctBy(judged => (judged.Owner, judged.Property)))
             {
-                var pickers = bound.Where(binding => binding.Attribute == "ItemsSource" && Pickers.Contains(binding.Element.Name.LocalName.Split('.')[0])
-                    && binding.Element.Attribute("SearchCommand") == null && binding.Path.Length > 0 && !binding.Path.Any(c => c is '.' or '[' or '/' or '('))
-                    .GroupBy(binding => binding.Path).ToList();
                 var handle = calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == ViewBindings.Definition(viewModel));
-                if (pickers.Count == 0 || handle.IsNil)
+                var field = handle.IsNil ? default : calls.GetterField(handle, property);
+                if (field.IsNil || (started.TryGetValue(viewModel, out var bodies) ? bodies : started[viewModel] = Started(viewModel, calls.ClassChain(handle).ToHashSet(), []).Distinct().ToList())
+                    .Any(body => Filled(calls, body, property, field)))
                 {
                     continue;
                 }
 
-                var bodies = Started(viewModel, calls.ClassChain(handle).ToHashSet(), []).Distinct().ToList();
-                foreach (var picker in pickers)
+                // Only a loader that stands (a method of its class that fills it, its setter aside) and that nothing calls or hands on:
+                // one that something runs fills it on what the user does (a command, a selection), as its setter called by its opener does.
+                var chain = calls.ClassChain(handle).Select(type => calls.FullName(type)).ToHashSet();
+                var loaders = calls.ClassChain(handle).SelectMany(type => calls.Holders(type, body => Filled(calls, body, property, field))).Where(method => method != "set_" + property).ToHashSet();
+                bool Overrides(string method) => calls.Named(handle, method).Select(calls.Reader.GetMethodDefinition).Any(definition =>
+                    (definition.Attributes & (System.Reflection.MethodAttributes.Virtual | System.Reflection.MethodAttributes.NewSlot)) == System.Reflection.MethodAttributes.Virtual);
+                if (elsewhere && (loaders.Count == 0 || loaders.Append("set_" + property).Any(method => Overrides(method) || chain.Any(type => invoked.Contains((type, method))))))
                 {
-                    var field = calls.GetterField(handle, picker.Key);
-                    if (field.IsNil || bodies.Any(body => Filled(calls, body, picker.Key, field)))
-                    {
-                        continue;
-                    }
-
-                    var (file, element, _, _) = picker.First();
-                    failing[$"{viewModel.FullName}.{picker.Key}"] = $"{file}: {element.Name.LocalName} ItemsSource=\"{{Binding {picker.Key}}}\": {viewModel.Name}.{picker.Key} is filled by nothing that its start runs";
+                    continue;
                 }
+
+                failing[$"{viewModel.FullName}.{property}"] = fault;
             }
         }
 
-        var failures = failing.Where(fault => !FirstCommit.ContainsKey(fault.Key)).Select(fault => fault.Value)
-            .Concat(FirstCommit.Keys.Where(key => !failing.ContainsKey(key)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
-        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+        return failing;
     }
 
     /// <summary>Pickers whose search writes their list without its change, as "ViewModel.Property", with the reason.</summary>

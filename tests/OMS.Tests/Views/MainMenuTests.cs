@@ -1,5 +1,7 @@
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
 using System.Reflection.PortableExecutable;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -118,22 +120,14 @@ public class MainMenuTests
     public void Each_explorer_method_opens_the_screen_named_like_it()
     {
         using var calls = new MethodCalls();
-        var (reader, explorer) = (calls.Reader, calls.Type("OMS.Navigation.NavigationExplorer"));
+        var reader = calls.Reader;
         static string Core(string name) => Regex.Replace(name.ToLowerInvariant(), "(report)?(usercontrol|dialogcontrol|dialogwindow|control|window|dialog)$", "");
         static string[] Words(string name) => Regex.Matches(Regex.Replace(name, "UserControl$", ""), "[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+").Select(word => word.Value.ToLowerInvariant())
             .Except(["show", "dialog", "control", "window", "list", "edit", "mdi", "popup", "tab", "content", "document", "view", "new"]).ToArray();
         var screens = reader.TypeDefinitions.Select(type => reader.GetString(reader.GetTypeDefinition(type).Name))
             .Concat(reader.TypeReferences.Where(type => calls.AssemblyOf(type).StartsWith("OMS")).Select(type => reader.GetString(reader.GetTypeReference(type).Name)))
             .Where(name => Regex.IsMatch(name, "(Control|Window|Dialog)$")).ToLookup(Core);
-        // A lambda's or state machine's body belongs to the method named in its name (<ShowX>b__0, <ShowX>d__1).
-        string Holder(MethodDefinitionHandle body) => Regex.Match(calls.Name(body), "^<([^>]+)>") is { Success: true } lambda ? lambda.Groups[1].Value
-            : Regex.Match(reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition(body).GetDeclaringType()).Name), "^<([^>]+)>d__") is { Success: true } machine
-                ? machine.Groups[1].Value : calls.Name(body);
-        var opens = reader.GetTypeDefinition(explorer).GetMethods().Select(calls.Name).Distinct().ToDictionary(method => method, method => calls.Bodies(explorer, method).Where(body => Holder(body) == method)
-            .SelectMany(body => calls.Instructions(body).Where(i => i.Code.FlowControl == System.Reflection.Emit.FlowControl.Call
-                && calls.Callee(i.Token) is var callee && callee.Name.StartsWith("Show")
-                && calls.FullName(callee.Parent) is "OMS.ViewModels.Core.Navigation.NavigationManager" or "OMS.Navigation.NavigationExplorer"))
-            .Select(i => calls.TypeArguments(i.Token).LastOrDefault()).Where(view => view != null && !view.StartsWith("!!")).Distinct().ToList());
+        var opens = Opens(calls);
         // The screen of its own name: ShowX opens XControl, or, for a plural, the singular's list (ShowVendorCredits, VendorCreditListControl).
         string? Own(string method) => Regex.Replace(method, "^Show|(Dialog|Mdi)$", "").ToLowerInvariant() is var named
             ? new[] { named, Regex.Replace(named, "s$", "list") }.FirstOrDefault(screens.Contains) : null;
@@ -155,6 +149,67 @@ public class MainMenuTests
         var failures = failing.Where(fault => !ScreenOtherwise.ContainsKey(fault.Key)).Select(fault => fault.Value)
             .Concat(ScreenOtherwise.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// A route opens its own screen: each route of the region navigation's table (a ViewModelConstants value …ViewModel that
+    /// RegionNavigationExtensions' static constructor pairs with the lambda that opens it) calls a NavigationExplorer method
+    /// that opens a view whose view model the route names: of the view models that views take from a locator, the one of
+    /// the longest name whose words the route's name holds in order (ItemReceiptDetailedViewModel names
+    /// ItemReceiptViewModel, which ItemReceiptEditWindow takes and ShowItemReceipt opens).
+    /// </summary>
+    [Fact]
+    public void Each_route_opens_the_screen_of_the_view_model_it_names()
+    {
+        using var views = new ViewBindings();
+        using var calls = new MethodCalls();
+        var reader = calls.Reader;
+        static string[] Words(string name) => Regex.Matches(name, "[A-Z][a-z0-9]*").Select(word => word.Value).ToArray();
+        static bool Holds(string[] words, string[] part) => part.Aggregate(0, (at, word) => at < 0 ? at : Array.IndexOf(words, word, at) is var found and >= 0 ? found + 1 : -1) >= 0;
+        var constants = reader.GetTypeDefinition(calls.Type("OMS.Navigation.ViewModelConstants")).GetFields().Select(reader.GetFieldDefinition)
+            .Select(field => reader.GetBlobReader(reader.GetConstant(field.GetDefaultValue()).Value) is var blob ? blob.ReadUTF16(blob.Length) : "").Where(value => value.EndsWith("ViewModel")).ToHashSet();
+        var viewModels = views.Roots.ToLookup(root => root.ViewModel.Name, root => Regex.Match(File.ReadAllText(Path.Combine(RepositoryRoot(), root.File)), "x:Class=\"[\\w.]*?(\\w+)\"").Groups[1].Value);
+        var opens = Opens(calls);
+        var (type, route, failing, judged) = (calls.Type("OMS.Navigation.RegionNavigationExtensions"), "", new List<string>(), 0);
+        foreach (var (code, token, _) in calls.Named(type, ".cctor").SelectMany(calls.Instructions))
+        {
+            route = code == OpCodes.Ldstr && reader.GetUserString(MetadataTokens.UserStringHandle(token)) is var text && constants.Contains(text) ? text : route;
+            if (code != OpCodes.Ldftn || route == "")
+            {
+                continue;
+            }
+
+            var named = viewModels.Select(viewModel => viewModel.Key).Where(name => Holds(Words(route), Words(name))).MaxBy(name => Words(name).Length);
+            var screens = opens.Where(open => named != null && open.Value.Intersect(viewModels[named]).Any()).Select(open => open.Key).ToHashSet();
+            var called = calls.Reached(type, (MethodDefinitionHandle)MetadataTokens.EntityHandle(token))
+                .Where(call => call.Type == "OMS.Navigation.NavigationExplorer").Select(call => call.Name).ToList();
+            judged++;
+            if (!called.Any(screens.Contains))
+            {
+                failing.Add($"The route {route} names {named ?? "no view model"}, whose screen {string.Join(" or ", screens)} opens, but it calls {string.Join(", ", called)}");
+            }
+        }
+
+        Assert.True(judged > 0);
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
+
+    /// <summary>
+    /// The views each NavigationExplorer method opens: the view types it hands to ShowMdi&lt;T&gt;, ShowDialogContainer&lt;T&gt;,
+    /// ShowDialog&lt;T&gt; or ShowDialogControl&lt;..., T&gt; in its own body, lambdas and state machines.
+    /// </summary>
+    private static Dictionary<string, List<string?>> Opens(MethodCalls calls)
+    {
+        var (reader, explorer) = (calls.Reader, calls.Type("OMS.Navigation.NavigationExplorer"));
+        // A lambda's or state machine's body belongs to the method named in its name (<ShowX>b__0, <ShowX>d__1).
+        string Holder(MethodDefinitionHandle body) => Regex.Match(calls.Name(body), "^<([^>]+)>") is { Success: true } lambda ? lambda.Groups[1].Value
+            : Regex.Match(reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition(body).GetDeclaringType()).Name), "^<([^>]+)>d__") is { Success: true } machine
+                ? machine.Groups[1].Value : calls.Name(body);
+        return reader.GetTypeDefinition(explorer).GetMethods().Select(calls.Name).Distinct().ToDictionary(method => method, method => calls.Bodies(explorer, method).Where(body => Holder(body) == method)
+            .SelectMany(body => calls.Instructions(body).Where(i => i.Code.FlowControl == System.Reflection.Emit.FlowControl.Call
+                && calls.Callee(i.Token) is var callee && callee.Name.StartsWith("Show")
+                && calls.FullName(callee.Parent) is "OMS.ViewModels.Core.Navigation.NavigationManager" or "OMS.Navigation.NavigationExplorer"))
+            .Select(i => calls.TypeArguments(i.Token).LastOrDefault()).Where(view => view != null && !view.StartsWith("!!")).Distinct().ToList());
     }
 
     private static IEnumerable<string> MainViewModelCommands()

@@ -75,7 +75,7 @@ internal sealed class MethodCalls : IDisposable
     /// The bodies the methods run: their own, and those of the methods of the class chain, lambdas and state machines
     /// they call or hand on, however deep (each once).
     /// </summary>
-    private IEnumerable<MethodDefinitionHandle> Bodies(TypeDefinitionHandle type, IEnumerable<MethodDefinitionHandle> start)
+    public IEnumerable<MethodDefinitionHandle> Bodies(TypeDefinitionHandle type, IEnumerable<MethodDefinitionHandle> start)
     {
         var (seen, chain) = (new HashSet<MethodDefinitionHandle>(), ClassChain(type).ToHashSet());
         var next = new Stack<MethodDefinitionHandle>(start.Reverse());
@@ -234,7 +234,11 @@ internal sealed class MethodCalls : IDisposable
             && Name((MethodDefinitionHandle)called) == method && chain.Contains(Reader.GetMethodDefinition((MethodDefinitionHandle)called).GetDeclaringType()));
     }
 
-    private HashSet<string> Holders(TypeDefinitionHandle owner, Func<(OpCode Code, int Token, int End), bool> holds)
+    private HashSet<string> Holders(TypeDefinitionHandle owner, Func<(OpCode Code, int Token, int End), bool> holds) =>
+        Holders(owner, method => Instructions(method).Any(holds));
+
+    /// <summary>The methods of the class (as Writers names them) whose bodies (a state machine's, a lambda's too) the test accepts.</summary>
+    public HashSet<string> Holders(TypeDefinitionHandle owner, Func<MethodDefinitionHandle, bool> holds)
     {
         var types = new List<TypeDefinitionHandle> { owner };
         for (var index = 0; index < types.Count; index++)
@@ -248,7 +252,7 @@ internal sealed class MethodCalls : IDisposable
             var nested = System.Text.RegularExpressions.Regex.Match(Reader.GetString(Reader.GetTypeDefinition(type).Name), "^<([^>]+)>d__");
             foreach (var method in Reader.GetTypeDefinition(type).GetMethods())
             {
-                if (Instructions(method).Any(holds))
+                if (holds(method))
                 {
                     var lambda = System.Text.RegularExpressions.Regex.Match(Name(method), "^<([^>]+)>");
                     holders.Add(nested.Success ? nested.Groups[1].Value : lambda.Success ? lambda.Groups[1].Value : Name(method));

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using System.Runtime.InteropServices;
@@ -55,6 +56,83 @@ public class ViewJoinTests : IDisposable
 
         Assert.NotEmpty(views.Roots);
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
+    }
+
+    /// <summary>
+    /// An id handed from a row is the id the handler takes: where a command binding's CommandParameter path ends in a bare
+    /// Id and the command's handler names its parameter another entity's id (billId, vendorQuoteId), the type the Id is read
+    /// from (the row of the grid named by ElementName for its SelectedItem, else the type the path reads on the binding's
+    /// data context) has no property of that name (BillId): where it has, the row holds the id the handler takes, and its
+    /// own Id is another record's.
+    /// </summary>
+    [Fact]
+    public void An_id_that_a_command_parameter_hands_is_the_id_its_handler_takes()
+    {
+        using var views = new ViewBindings();
+        var (failing, judged) = (new SortedSet<string>(), 0);
+        foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command").Select(binding => (entry.Key, binding))))
+        {
+            var parameter = Regex.Match((string?)binding.Element.Attribute("CommandParameter") ?? "", @"^\{Binding (?:Path=)?(?:([\w.\[\]]*)\.)?Id(?:, ElementName=(\w+))?\}$");
+            var (dot, command) = (binding.Path.LastIndexOf('.'), binding.Path[(binding.Path.LastIndexOf('.') + 1)..]);
+            var owner = dot < 0 ? context : ViewBindings.PathType(context, binding.Path[..dot]);
+            var property = parameter.Success && owner != null ? ViewBindings.Property(owner, command) : null;
+            var taken = property != null && Handler(property) is { } handler && ViewBindings.Try(() => handler.GetParameters()) is [var only] ? only.Name : null;
+            if (taken == null || taken.Length < 3 || !taken.EndsWith("Id"))
+            {
+                continue;
+            }
+
+            // The type the Id is read from: through the named grid's rows for its SelectedItem, else on the binding's data context.
+            var (path, grid) = (parameter.Groups[1].Value, parameter.Groups[2].Value);
+            var row = grid.Length == 0 ? null : views.Bound.SelectMany(entry => entry.Value.Where(other => other.File == binding.File && other.Attribute == "ItemsSource"
+                    && (string?)other.Element.Attribute(Xaml + "Name") == grid).Select(other => ViewBindings.ElementType(ViewBindings.PathType(entry.Key, other.Path)))).FirstOrDefault(type => type != null);
+            var read = grid.Length == 0 ? ViewBindings.PathType(context, path) : row == null || !path.StartsWith("SelectedItem") ? null
+                : path == "SelectedItem" ? row : ViewBindings.PathType(row, path["SelectedItem.".Length..]);
+            judged += read == null ? 0 : 1;
+            if (read != null && ViewBindings.Property(read, char.ToUpperInvariant(taken[0]) + taken[1..]) is { } id)
+            {
+                failing.Add($"{binding.File}: CommandParameter=\"{binding.Element.Attribute("CommandParameter")!.Value}\" hands {owner!.Name}.{command} the Id of {read.Name}, whose {id.Name} is the {taken} its handler takes");
+            }
+        }
+
+        Assert.True(judged > 0);
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
+
+    /// <summary>
+    /// A sort name is one the sort knows: each OrderBy that a view hands a command as its SortModel (in the binding's
+    /// CommandParameter) is a string that the sort the command runs (its execute, as MethodCalls.Bodies follows it) compares
+    /// the name with (string.Equals or ==, by the IL's stack). A sort that compares no name (a list's, which sends it to
+    /// the server) is not judged here.
+    /// </summary>
+    [Fact]
+    public void A_sort_name_that_a_view_hands_is_one_its_sort_compares()
+    {
+        using var views = new ViewBindings();
+        var (failing, judged) = (new SortedSet<string>(), 0);
+        foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command").Select(binding => (entry.Key, binding))))
+        {
+            var (dot, command) = (binding.Path.LastIndexOf('.'), binding.Path[(binding.Path.LastIndexOf('.') + 1)..]);
+            var owner = dot < 0 ? context : ViewBindings.PathType(context, binding.Path[..dot]);
+            var declaring = owner == null ? null : ViewBindings.Property(owner, command)?.DeclaringType;
+            var names = binding.Element.Descendants().Where(e => e.Name.LocalName == "SortModel").Select(e => (string?)e.Attribute("OrderBy")).OfType<string>().ToList();
+            if (names.Count == 0 || declaring == null)
+            {
+                continue;
+            }
+
+            using var calls = new MethodCalls(Path.GetFileName(declaring.Assembly.Location));
+            var type = calls.Type(ViewBindings.Definition(ViewBindings.Chain(owner!).First(own => own.Assembly == declaring.Assembly)));
+            var compared = calls.Bodies(type, calls.Delegates(type, "get_" + command).Take(1)).SelectMany(body => calls.Walk(body, (code, token, _) => calls.Constant(code, token), [])
+                    .Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli && calls.Callee(i.Token) is { Name: "Equals" or "op_Equality" } callee && calls.FullName(callee.Parent) == "System.String")
+                    .SelectMany(i => i.Popped.SelectMany(MethodCalls.Values).OfType<string>())).ToHashSet();
+            judged += compared.Count > 0 ? names.Count : 0;
+            failing.UnionWith(names.Where(name => compared.Count > 0 && !compared.Contains(name))
+                .Select(name => $"{binding.File}: SortModel OrderBy=\"{name}\" is handed to {owner!.Name}.{command}, whose sort compares {string.Join(", ", compared.Order())}"));
+        }
+
+        Assert.True(judged > 0);
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
     }
 
     /// <summary>
@@ -127,6 +205,13 @@ public class ViewJoinTests : IDisposable
             }
         }
 
+        var parameters = Handler(property) is { } handler ? ViewBindings.Try(() => handler.GetParameters()) : null;
+        return parameters?.Length == 1 ? ViewBindings.Try(() => parameters[0].ParameterType) : null;
+    }
+
+    /// <summary>The first method that a command property's getter hands to its command (its execute, or a lambda that calls it); null where none is read here.</summary>
+    private MethodBase? Handler(PropertyInfo property)
+    {
         var getter = property.GetMethod;
         var module = getter?.Module;
         if (module == null || property.DeclaringType == null)
@@ -140,10 +225,8 @@ public class ViewJoinTests : IDisposable
         }
 
         var methods = MethodsByToken(module);
-        var handler = calls?.Delegates((TypeDefinitionHandle)MetadataTokens.EntityHandle(property.DeclaringType.MetadataToken), getter!.Name)
+        return calls?.Delegates((TypeDefinitionHandle)MetadataTokens.EntityHandle(property.DeclaringType.MetadataToken), getter!.Name)
             .Select(method => methods.GetValueOrDefault(MetadataTokens.GetToken(method))).FirstOrDefault(method => method != null);
-        var parameters = handler == null ? null : ViewBindings.Try(() => handler.GetParameters());
-        return parameters?.Length == 1 ? ViewBindings.Try(() => parameters[0].ParameterType) : null;
     }
 
     /// <summary>

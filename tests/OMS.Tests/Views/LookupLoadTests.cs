@@ -67,8 +67,10 @@ public class LookupLoadTests
     /// enumerates (a Linq call, a ForEach or a GetEnumerator on a property of a view model of its assembly, in what the
     /// methods named Save of a view model that a view binds run, as MethodCalls.Bodies follows them), is filled (or made)
     /// by what its view model's start runs, as the picker rule reads it, where a loader of it stands (a method of its class
-    /// that fills it, its setter aside) and neither a loader nor its setter is called or handed on by anything of the
-    /// assembly (a command, a selection, its opener run them), nor is a loader an override (its base runs it: RefreshDataInternal). A loader that nothing runs leaves the grid empty and the Save
+    /// that takes nothing and makes it: stores it or calls its setter; an Add fills only one that stands; a method that maps
+    /// what its caller hands it waits for a load of its caller's) and neither a loader nor its setter
+    /// is called or handed on by anything of the assembly (a command, a selection, its opener run them), nor is a loader an
+    /// override (its base runs it: RefreshDataInternal). A loader that nothing runs leaves the grid empty and the Save
     /// throwing, as the vendor's contact card e-mail settings would without InitEmailSettings.
     /// </summary>
     [Fact]
@@ -130,7 +132,8 @@ public class LookupLoadTests
 
             var started = new Dictionary<Type, List<MethodDefinitionHandle>>();
             // Each method that a body of the assembly calls or hands on, as its type's full name and its name.
-            var invoked = elsewhere ? calls.Reader.MethodDefinitions.SelectMany(calls.Calls).Where(call => !call.Parent.IsNil).Select(call => (calls.FullName(call.Parent), call.Name)).ToHashSet() : [];
+            var invoked = elsewhere ? calls.Reader.MethodDefinitions.SelectMany(body => calls.Calls(body).Where(call => !call.Parent.IsNil)
+                .Select(call => (calls.FullName(call.Parent), call.Name, calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(body).GetDeclaringType()))))).ToHashSet() : [];
             foreach (var (viewModel, property, fault) in assembly.SelectMany(entry => judge(calls, entry.Key, entry.Value)).DistinctBy(judged => (judged.Owner, judged.Property)))
             {
                 var handle = calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == ViewBindings.Definition(viewModel));
@@ -141,13 +144,16 @@ public class LookupLoadTests
                     continue;
                 }
 
-                // Only a loader that stands (a method of its class that fills it, its setter aside) and that nothing calls or hands on:
+                // Only a loader that stands (a method of its class that takes nothing and makes it, its setter aside) and that nothing calls or hands on:
                 // one that something runs fills it on what the user does (a command, a selection), as its setter called by its opener does.
                 var chain = calls.ClassChain(handle).Select(type => calls.FullName(type)).ToHashSet();
-                var loaders = calls.ClassChain(handle).SelectMany(type => calls.Holders(type, body => Filled(calls, body, property, field))).Where(method => method != "set_" + property).ToHashSet();
+                var loaders = calls.ClassChain(handle).SelectMany(type => calls.Holders(type, body => Filled(calls, body, property, field, false))).Where(method => method != "set_" + property
+                    && calls.Named(handle, method).Where(body => calls.Name(body) == method).All(body => calls.Signature(body).ParameterTypes.Length == 0)).ToHashSet();
                 bool Overrides(string method) => calls.Named(handle, method).Select(calls.Reader.GetMethodDefinition).Any(definition =>
                     (definition.Attributes & (System.Reflection.MethodAttributes.Virtual | System.Reflection.MethodAttributes.NewSlot)) == System.Reflection.MethodAttributes.Virtual);
-                if (elsewhere && (loaders.Count == 0 || loaders.Append("set_" + property).Any(method => Overrides(method) || chain.Any(type => invoked.Contains((type, method))))))
+                // Its setter runs it where another class calls it (its opener); its own class's calls of it are its loaders'.
+                if (elsewhere && (loaders.Count == 0 || loaders.Any(Overrides) || invoked.Any(call => chain.Contains(call.Item1)
+                    && (loaders.Contains(call.Name) || call.Name == "set_" + property && !chain.Contains(call.Item3)))))
                 {
                     continue;
                 }
@@ -283,8 +289,8 @@ public class LookupLoadTests
         }
     }
 
-    /// <summary>Whether the body fills the property: calls its setter, stores into its field, or fills what its getter or its field holds.</summary>
-    private static bool Filled(MethodCalls calls, MethodDefinitionHandle body, string property, FieldDefinitionHandle field)
+    /// <summary>Whether the body fills the property: calls its setter, stores into its field, or (where added) fills what its getter or its field holds.</summary>
+    private static bool Filled(MethodCalls calls, MethodDefinitionHandle body, string property, FieldDefinitionHandle field, bool added = true)
     {
         var held = new object();
         bool Holds(OpCode code, int token) => code.FlowControl == FlowControl.Call && calls.Callee(token).Name == "get_" + property
@@ -293,7 +299,7 @@ public class LookupLoadTests
         {
             if (code == OpCodes.Stfld && MetadataTokens.EntityHandle(token) == (EntityHandle)field
                 || code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee
-                && (callee.Name == "set_" + property || Fills.Contains(callee.Name) && popped.Count > 0 && MethodCalls.Values(popped[0]).Contains(held)))
+                && (callee.Name == "set_" + property || added && Fills.Contains(callee.Name) && popped.Count > 0 && MethodCalls.Values(popped[0]).Contains(held)))
             {
                 return true;
             }

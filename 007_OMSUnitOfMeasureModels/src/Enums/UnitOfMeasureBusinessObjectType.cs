@@ -116,12 +116,8 @@ namespace OMS.UnitOfMeasure.Models.Enums
         [Description("Item Receipt Item")]
         ItemReceiptItem = 78,
 
-        // Read by the code under another name: Pos is the point of sale.
-        Pos = PointOfSale,
-        CustomerReturn = CustomerCredit,
         [Description("Catalog Item")]
         CatalogItem = 79,
-        ItemUom = Item,
         [Description("Piece")]
         Piece = 80,
         [Description("Unit Of Measure")]

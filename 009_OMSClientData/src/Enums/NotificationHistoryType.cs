@@ -134,24 +134,4 @@ public enum NotificationHistoryType
 
 	[Description("Last QuickBooks Connection")]
 	QBLastConnectionTime = 168,
-
-	// Read by the code under another name.
-	OrderRequest = TransferRequestWasCreated,
-	TransferOrder = TransferOrderWasCreated,
-	TransferProcessed = TransferOrderWasProcessed,
-	TransferInTransit = TransferOrderWasShipped,
-	SaleOrders = SaleOrderWasCreated,
-	SaleOrdersSD = SaleOrderIsReadyToShip,
-	NewSaleOrder = SaleOrderWasCreated,
-	OnHoldSaleOrder = SaleOrderIsOnHold,
-	ProcessedSaleOrder = SaleOrderWasProcessed,
-	ReadyToShipSaleOrder = SaleOrderIsReadyToShip,
-	PartiallyReadyToShipSaleOrder = SaleOrderIsPartiallyReadyToShip,
-	ShippedSaleOrder = SaleOrderWasShipped,
-	ShippedSaleOrderFromApp = SaleOrderWasShippedFromApp,
-	NewItemReceipt = ItemReceiptWasCreated,
-	ApprovedItemReceipt = ItemReceiptWasReceived,
-	NotFoundPickOrderPick = PickOrderItemNotFound,
-	NotInStockPickOrderPick = PickOrderItemNotInStock,
-	PoRequestedOrderPick = PickOrderItemPoRequested,
 }

@@ -61,7 +61,7 @@ public class SaleOrderDisplayStatusConverter : System.Windows.Data.IMultiValueCo
         // The picking text comes from the ship order enum only when the binding asks for it at
         // position 6.
         if (showAvailableStatus && saleOrderStatus == SaleOrderStatus.AvlForPicking)
-            return OMS.Shared.Common.Enums.ShipOrders.ShipOrderStatus.AvlForPicking.GetEnumDescription();
+            return OMS.Shared.Common.Enums.ShipOrders.ShipOrderStatus.ReadyForPick.GetEnumDescription();
 
         return saleOrderStatus.GetEnumDescription();
     }

@@ -1001,11 +1001,11 @@ namespace OMS.Navigation
         {
             var title = "Daily Transaction Report";
 
-            if (viewMode == DailyTransactionReportMode.CashRegister)
+            if (viewMode == DailyTransactionReportMode.POS)
             {
                 title = "POS Daily Transaction Report";
             }
-            else if (viewMode == DailyTransactionReportMode.Ecp)
+            else if (viewMode == DailyTransactionReportMode.Ecommerce)
             {
                 title = "E-commerce Daily Transaction Report";
             }
@@ -3423,7 +3423,7 @@ namespace OMS.Navigation
 
             if (uploaded)
             {
-                DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>().Show(Resources.Dictionary.m_SuccessfullyUploaded, OMS.Shared.Common.Enums.MessageType.Information);
+                DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>().Show(Resources.Dictionary.m_SuccessfullyUploaded, OMS.Shared.Common.Enums.MessageType.Info);
             }
         }
 
@@ -4014,7 +4014,7 @@ namespace OMS.Navigation
         {
             var title = "Daily transaction sync setting";
 
-            if (type == CustomerType.PointOfSale)
+            if (type == CustomerType.OnSale)
             {
                 title = "Order Total Sync setting";
             }

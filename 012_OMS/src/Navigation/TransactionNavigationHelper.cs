@@ -450,7 +450,7 @@ namespace OMS.Navigation
                     _viewParams["Id"] = model.Id;
                     _navigationExplorer.ShowWorkOrder();
                     break;
-                case BusinessObjectType.CustomerPayment:
+                case BusinessObjectType.Payment:
                     if (_securityManager?.CurrentUser?.Roles?.Contains(UserRoles.CustomerPaymentPermission_Edit) == true)
                     {
                         // For customer payments, the Id slot carries the owner id and
@@ -510,7 +510,7 @@ namespace OMS.Navigation
                 case BusinessObjectType.Item:
                     // Existing transfer order items open with no role check. Only creating a new
                     // item requires the create role.
-                    if (model.Id.HasValue || _securityManager?.CurrentUser?.Roles?.Contains(model.TransactionDocumentType == BusinessObjectType.Item ? UserRoles.ItemCreate : UserRoles.TransferOrderItemPermission_Create) == true)
+                    if (model.Id.HasValue || _securityManager?.CurrentUser?.Roles?.Contains(model.TransactionDocumentType == BusinessObjectType.Item ? UserRoles.CanAddNewItem : UserRoles.TransferOrderItemPermission_Create) == true)
                     {
                         _viewParams["Id"] = model.Id;
                         _navigationExplorer.ShowItemEdit();

@@ -230,7 +230,7 @@ namespace OMS.Validation
         public ValidationResult Validate(object obj, bool runCanExecute = false)
         {
             // Not enabled
-            var result = ValidationResult.Success;
+            var result = ValidationResult.Successful;
             if (!Enabled)
             {
                 return result;
@@ -241,7 +241,7 @@ namespace OMS.Validation
             {
                 // With errors
                 var res = Validate(property, obj, false);
-                if (res != ValidationResult.Success)
+                if (res != ValidationResult.Successful)
                 {
                     result = res;
                 }
@@ -260,7 +260,7 @@ namespace OMS.Validation
             // Not enabled
             if (!Enabled)
             {
-                return ValidationResult.Success;
+                return ValidationResult.Successful;
             }
 
             var rules = GetRules(property.Name);
@@ -273,7 +273,7 @@ namespace OMS.Validation
             {
                 var result = rule.Validate(obj, property.GetValue(obj, null));
                 AddState(property.Name, result, rule.ErrorMessage, obj as IValidationModel, runCanExecute);
-                if (result != ValidationResult.Success)
+                if (result != ValidationResult.Successful)
                 {
                     // The group event is queued on both paths so it reflects passes as well as
                     // failures.
@@ -283,7 +283,7 @@ namespace OMS.Validation
             }
 
             GenerateGroupStateChanged(group);
-            return ValidationResult.Success;
+            return ValidationResult.Successful;
         }
 
         public void RaiseErrorsChanged(object obj)
@@ -379,7 +379,7 @@ namespace OMS.Validation
         private void AddState(string property, ValidationResult result, string error, IValidationModel vm, bool runCanExecute = true)
         {
             // A passing result clears the stored error so GetAllErrors skips it.
-            var state = result == ValidationResult.Success;
+            var state = result == ValidationResult.Successful;
             if (_state.TryGetValue(property, out var valState))
             {
                 valState.State = state;
@@ -389,7 +389,7 @@ namespace OMS.Validation
             {
                 // A new entry keeps the error message even on success; State decides whether it is
                 // shown.
-                _state.Add(property, new ValidationState {State = result == ValidationResult.Success, Error = error});
+                _state.Add(property, new ValidationState {State = result == ValidationResult.Successful, Error = error});
             }
 
             if (runCanExecute && vm is not null)

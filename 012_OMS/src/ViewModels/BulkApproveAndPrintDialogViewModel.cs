@@ -143,22 +143,22 @@ namespace OMS.ViewModels
                 // any other type starts unselected.
                 foreach (var item in PrintTypesList)
                 {
-                    if (item.Value == OrderPrintDialogTypes.OrderPackingSlip)
+                    if (item.Value == OrderPrintDialogTypes.PackingSlip)
                     {
                         item.IsSelected = companySettings.ShipOrderPrintPackingSlip;
                     }
 
-                    if (item.Value == OrderPrintDialogTypes.OrderInvoice)
+                    if (item.Value == OrderPrintDialogTypes.Invoice)
                     {
                         item.IsSelected = companySettings.ShipOrderPrintInvoice;
                     }
 
-                    if (item.Value == OrderPrintDialogTypes.OrderPallets)
+                    if (item.Value == OrderPrintDialogTypes.Pallets)
                     {
                         item.IsSelected = companySettings.ShipOrderPrintPallets;
                     }
 
-                    if (item.Value == OrderPrintDialogTypes.Email)
+                    if (item.Value == OrderPrintDialogTypes.SendEmail)
                     {
                         item.IsSelected = companySettings.ShipOrderSendEmail;
                     }

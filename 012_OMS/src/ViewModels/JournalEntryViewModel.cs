@@ -99,7 +99,7 @@ namespace OMS.ViewModels
             // ReceivePaymentId has a value, so this id is set here.
             if (Model.CustomerType == CustomerType.Customer)
             {
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerDeposit, Model.ReceivePaymentId);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, Model.ReceivePaymentId);
             }
             else
             {

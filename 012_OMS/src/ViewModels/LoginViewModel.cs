@@ -289,7 +289,7 @@ namespace OMS.ViewModels
                 // A connection failure, or one of these HTTP statuses (400, 403, 404, 405, 406 or
                 // 408), counts as the server being unreachable, and offline login is offered.
                 // Other request errors leave result null and show the error.
-                var isConnectionError = exception.ExceptionType == RequestExceptionType.Connection ||
+                var isConnectionError = exception.ExceptionType == RequestExceptionType.ConnectionFailed ||
                     (exception.InnerException is FlurlHttpException httpException && (
                             httpException.StatusCode == StatusCodes.Status400BadRequest ||
                             httpException.StatusCode == StatusCodes.Status403Forbidden ||

@@ -99,17 +99,17 @@ public partial class MainViewModel : BaseViewModel
 
             // Each call loads the existing notifications for its own history type, so requests and
             // orders sharing a type are matched against the same stored records by order id.
-            await this.SendTransferNotification(transferStatistics.FromTransferOrderRequest, NotificationHistoryType.OrderRequest, "Transfer Request {0} was created from {1}", transferStatistics.WarehouseName, exist == 0);
-            await this.SendTransferNotification(transferStatistics.ToTransferOrderRequest, NotificationHistoryType.OrderRequest, "Transfer Request {0} was created to {1}", transferStatistics.WarehouseName, exist == 0);
+            await this.SendTransferNotification(transferStatistics.FromTransferOrderRequest, NotificationHistoryType.TransferRequestWasCreated, "Transfer Request {0} was created from {1}", transferStatistics.WarehouseName, exist == 0);
+            await this.SendTransferNotification(transferStatistics.ToTransferOrderRequest, NotificationHistoryType.TransferRequestWasCreated, "Transfer Request {0} was created to {1}", transferStatistics.WarehouseName, exist == 0);
         
-            await this.SendTransferNotification(transferStatistics.FromTransferOrderDraft, NotificationHistoryType.TransferOrder, "Transfer Order {0} was created from {1}", transferStatistics.WarehouseName, exist == 0);
-            await this.SendTransferNotification(transferStatistics.ToTransferOrderDraft, NotificationHistoryType.TransferOrder, "Transfer Order {0} was created to {1}", transferStatistics.WarehouseName, exist == 0);
+            await this.SendTransferNotification(transferStatistics.FromTransferOrderDraft, NotificationHistoryType.TransferOrderWasCreated, "Transfer Order {0} was created from {1}", transferStatistics.WarehouseName, exist == 0);
+            await this.SendTransferNotification(transferStatistics.ToTransferOrderDraft, NotificationHistoryType.TransferOrderWasCreated, "Transfer Order {0} was created to {1}", transferStatistics.WarehouseName, exist == 0);
             
-            await this.SendTransferNotification(transferStatistics.FromTransferOrderProcessed, NotificationHistoryType.TransferProcessed, "Transfer Order {0} from {1} was processed", transferStatistics.WarehouseName, exist == 0);
-            await this.SendTransferNotification(transferStatistics.ToTransferOrderProcessed, NotificationHistoryType.TransferProcessed, "Transfer Order {0} to {1} was processed", transferStatistics.WarehouseName, exist == 0); 
+            await this.SendTransferNotification(transferStatistics.FromTransferOrderProcessed, NotificationHistoryType.TransferOrderWasProcessed, "Transfer Order {0} from {1} was processed", transferStatistics.WarehouseName, exist == 0);
+            await this.SendTransferNotification(transferStatistics.ToTransferOrderProcessed, NotificationHistoryType.TransferOrderWasProcessed, "Transfer Order {0} to {1} was processed", transferStatistics.WarehouseName, exist == 0); 
             
-            await this.SendTransferNotification(transferStatistics.FromTransferOrderInTransit, NotificationHistoryType.TransferInTransit, "Transfer Order {0} was shipped from {1}", transferStatistics.WarehouseName, exist == 0);
-            await this.SendTransferNotification(transferStatistics.ToTransferOrderInTransit, NotificationHistoryType.TransferInTransit, "Transfer Order {0} was shipped to {1}", transferStatistics.WarehouseName, exist == 0);
+            await this.SendTransferNotification(transferStatistics.FromTransferOrderInTransit, NotificationHistoryType.TransferOrderWasShipped, "Transfer Order {0} was shipped from {1}", transferStatistics.WarehouseName, exist == 0);
+            await this.SendTransferNotification(transferStatistics.ToTransferOrderInTransit, NotificationHistoryType.TransferOrderWasShipped, "Transfer Order {0} was shipped to {1}", transferStatistics.WarehouseName, exist == 0);
         }
         
         return true;

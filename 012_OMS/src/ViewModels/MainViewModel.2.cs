@@ -207,7 +207,7 @@ namespace OMS.ViewModels
 			_hotKeysService.Dispose();
 
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsSaved, this);
-			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.WarehouseUpdated, this);
+			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.AddedWarehouse, this);
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CurrentUserPermissionsUpdated, this);
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CurrentUserProfileUpdated, this);
 
@@ -218,7 +218,7 @@ namespace OMS.ViewModels
 		{
 			var userRoles = CurrentUser.Roles;
 
-			if (userRoles.Contains(UserRoles.POSStationMode) && _appConfig.AppMode == ApplicationMode.POS)
+			if (userRoles.Contains(UserRoles.POSStationMode) && _appConfig.AppMode == ApplicationMode.PointOfSale)
 			{
 				_explorer.ShowStartPOSScreen();
 			}

@@ -580,7 +580,7 @@ namespace OMS.ViewModels
                 // New work orders open through the shared transaction navigation helper with the
                 // WorkOrder business type. The work order list itself opens through _explorer.
                 // The editor reads the type of the new order from "InputParameter".
-                ViewParams["InputParameter"] = OMS.Shared.Common.Enums.WorkOrder.WorkOrderType.WorkOrder;
+                ViewParams["InputParameter"] = OMS.Shared.Common.Enums.WorkOrder.WorkOrderType.Regular;
                 _transactionNavigationHelper.OpenTransaction(BusinessObjectType.WorkOrder);
             });
 
@@ -621,7 +621,7 @@ namespace OMS.ViewModels
             GetCommand(() => ShowNotificationListCommand, () =>
             {
                 _explorer.ShowNotificationList();
-                Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.NotificationListVisibilityChanged, true);
+                Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.UserNotificationListOpened, true);
             });
 
         #endregion

@@ -29,7 +29,7 @@ public partial class MainViewModel : BaseViewModel
     /// expected to be reused rather than rebuilt on every binding read.
     /// </summary>
     public DelegateCommand ShowInventoryCountListCommand => GetCommand(() => ShowInventoryCountListCommand, () => _explorer.ShowInventoryCountList());
-    public DelegateCommand ShowNewInventoryCountOrderCommand => GetCommand(() => ShowNewInventoryCountOrderCommand, () => _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TInventoryCountOrder));
+    public DelegateCommand ShowNewInventoryCountOrderCommand => GetCommand(() => ShowNewInventoryCountOrderCommand, () => _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryCountOrder));
     /// <summary>
     /// Every list command below opens the same items list. Only the ItemFilterModel placed in
     /// ViewParams before the call decides which item type it shows, so the filter must be written
@@ -56,7 +56,7 @@ public partial class MainViewModel : BaseViewModel
 
     public DelegateCommand ShowServiceItemsCommand => GetCommand(() => ShowServiceItemsCommand, () =>
     {
-        var inputParam = new ItemFilterModel { Type = ItemType.ServiceItem };
+        var inputParam = new ItemFilterModel { Type = ItemType.Service };
         ViewParams[NavigationParams.InputFilterParams] = inputParam;
         _explorer.ShowItemsList();
     });
@@ -68,7 +68,7 @@ public partial class MainViewModel : BaseViewModel
     });
     public DelegateCommand ShowAssembliesCommand => GetCommand(() => ShowAssembliesCommand, () =>
     {
-        var inputParam = new ItemFilterModel { Type = ItemType.Assembly };
+        var inputParam = new ItemFilterModel { Type = ItemType.AssemblyItem };
         ViewParams[NavigationParams.InputFilterParams] = inputParam;
         _explorer.ShowItemsList();
     });
@@ -85,35 +85,35 @@ public partial class MainViewModel : BaseViewModel
         // The discard throws away what OpenTransaction returns. If that is a task, the command
         // returns without waiting for the editor to open, and failures from it are not observed
         // here.
-        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TItem);
+        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Item);
     });
 
     public DelegateCommand ShowNewNonInventoryItemCommand => GetCommand(() => ShowNewNonInventoryItemCommand, () =>
     {
         ViewParams["ItemType"] = ItemType.NonInventoryItem;
 
-        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TItem);
+        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Item);
     });
 
     public DelegateCommand ShowNewServiceItemCommand => GetCommand(() => ShowNewServiceItemCommand, () =>
     {
-        ViewParams["ItemType"] = ItemType.ServiceItem;
+        ViewParams["ItemType"] = ItemType.Service;
 
-        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TItem);
+        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Item);
     });
 
     public DelegateCommand ShowNewGroupCommand => GetCommand(() => ShowNewGroupCommand, () =>
     {
         ViewParams["ItemType"] = ItemType.Group;
 
-        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TItem);
+        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Item);
     });
 
     public DelegateCommand ShowNewAssemblyCommand => GetCommand(() => ShowNewAssemblyCommand, () =>
     {
-        ViewParams["ItemType"] = ItemType.Assembly;
+        ViewParams["ItemType"] = ItemType.AssemblyItem;
 
-        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TItem);
+        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Item);
     });
     public DelegateCommand ShowPrintItemLabelsCommand => GetCommand(() => ShowPrintItemLabelsCommand, () => _explorer.ShowPrintItemLabelsDialog());
 

@@ -42,7 +42,7 @@ namespace OMS.ViewModels
 		/// passed, so a new channel needs a new DailyTransactionReportMode value rather than a new
 		/// method.
 		/// </summary>
-		public DelegateCommand ShowDailyTransactionReportCommand => GetCommand(() => ShowDailyTransactionReportCommand, () => ShowDailyTransactionReport(DailyTransactionReportMode.Normal));
+		public DelegateCommand ShowDailyTransactionReportCommand => GetCommand(() => ShowDailyTransactionReportCommand, () => ShowDailyTransactionReport(DailyTransactionReportMode.Default));
 		public DelegateCommand ShowPOSDailyTransactionReportCommand => GetCommand(() => ShowPOSDailyTransactionReportCommand, () => ShowDailyTransactionReport(DailyTransactionReportMode.POS));
 		public DelegateCommand ShowEcommerceDailyTransactionReportCommand => GetCommand(() => ShowEcommerceDailyTransactionReportCommand, () => ShowDailyTransactionReport(DailyTransactionReportMode.Ecommerce));
 		public DelegateCommand ShowDailyStoreSummaryReportCommand => GetCommand(() => ShowDailyStoreSummaryReportCommand, () => _explorer.ShowDailyStoreSummaryReport());
@@ -124,15 +124,15 @@ namespace OMS.ViewModels
 			// ViewParams["InputModel"] is set before the explorer call so the opened view can read
 			// the customer type; it is also passed as an argument, and both must name the same
 			// type.
-			ViewParams["InputModel"] = CustomerType.Normal;
-			_explorer.DailyTransactionTypeSettings(CustomerType.Normal);
+			ViewParams["InputModel"] = CustomerType.Customer;
+			_explorer.DailyTransactionTypeSettings(CustomerType.Customer);
 		});
 		public DelegateCommand EcpDailyTransactionTypeSettingsCommand => GetCommand(() => EcpDailyTransactionTypeSettingsCommand, () =>
 		{
 			// The same settings view is reused for e-commerce; only the CustomerType value differs
 			// from the normal settings command.
-			ViewParams["InputModel"] = CustomerType.Ecommerce;
-			_explorer.DailyTransactionTypeSettings(CustomerType.Ecommerce);
+			ViewParams["InputModel"] = CustomerType.Ecp;
+			_explorer.DailyTransactionTypeSettings(CustomerType.Ecp);
 		});
 		public DelegateCommand OrderTotalTypeSettingsCommand => GetCommand(() => OrderTotalTypeSettingsCommand, () =>
 		{

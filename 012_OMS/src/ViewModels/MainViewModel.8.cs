@@ -174,11 +174,11 @@ namespace OMS.ViewModels
                 var pendingTransferTypes = new[]
                 {
                     TransferOrderTypes.Pending,
-                    TransferOrderTypes.InProgressBuilt,
-                    TransferOrderTypes.InProgressShipped,
-                    TransferOrderTypes.InProgressReceived,
-                    TransferOrderTypes.InProgressRejected,
-                    TransferOrderTypes.InProgressPartialFilled
+                    TransferOrderTypes.InProcess,
+                    TransferOrderTypes.InTransit,
+                    TransferOrderTypes.Received,
+                    TransferOrderTypes.Rejected,
+                    TransferOrderTypes.PartiallyInTransit
                 };
                 // An order with a null Id throws at the Id! accesses below. The catch turns that
                 // into a failed check.
@@ -206,16 +206,16 @@ namespace OMS.ViewModels
                 // Partially filled also appears in the fulfilment group below, so such an order
                 // can raise both messages.
                 await SendTransferNotification(newTransfers.Where(o =>
-                        o.Type == TransferOrderTypes.InProgressBuilt
-                        || o.Type == TransferOrderTypes.InProgressShipped
-                        || o.Type == TransferOrderTypes.InProgressPartialFilled).Distinct().ToArray(),
+                        o.Type == TransferOrderTypes.InProcess
+                        || o.Type == TransferOrderTypes.InTransit
+                        || o.Type == TransferOrderTypes.PartiallyInTransit).Distinct().ToArray(),
                     NotificationHistoryType.PendingReceivingTransfers, "Transfer Order {0} requires Receiving Confirmation", pendingTransfers.FirstOrDefault()?.WarehouseInName);
                 
                 // Received and partially filled orders wait for fulfilment approval. The name of
                 // the first pending order's outgoing warehouse is used for all of them.
                 await SendTransferNotification(newTransfers.Where(o => 
-                    o.Type == TransferOrderTypes.InProgressReceived
-                    || o.Type == TransferOrderTypes.InProgressPartialFilled).Distinct().ToArray(), 
+                    o.Type == TransferOrderTypes.Received
+                    || o.Type == TransferOrderTypes.PartiallyInTransit).Distinct().ToArray(), 
                     NotificationHistoryType.PendingFulFillmentTransfers, "You have new transfer {0} awaiting approval for FulFillment", pendingTransfers.FirstOrDefault()?.WarehouseOutName);
                 return true;
             }
@@ -248,11 +248,11 @@ namespace OMS.ViewModels
                 {
                     // The first run goes through the notification history, so orders the user was
                     // already told about in an earlier session stay quiet.
-                    await SendNotification(pendingTransfers, NotificationHistoryType.SaleOrders, "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(pendingTransfers, NotificationHistoryType.SaleOrderWasCreated, "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", true, o => new object[] { o.Name, o.WarehouseName });
                     await SendNotification(pendingPdTransfers, NotificationHistoryType.SaleOrdersPD, "Transfer order '{0}' awaiting approval for FulFillment", true, o => new object[] { o.Name, o.WarehouseName });
                     await SendNotification(openRoTransfers, NotificationHistoryType.SaleOrdersRO, "{0} has been approved for ToBeBuilt production for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
                     await SendNotification(openProdRoTransfers, NotificationHistoryType.SaleOrdersProdRO, "{0} has been back ordered for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
-                    await SendNotification(openSdTransfers, NotificationHistoryType.SaleOrdersSD, "{0} has been approved for Shipping for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(openSdTransfers, NotificationHistoryType.SaleOrderIsReadyToShip, "{0} has been approved for Shipping for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
                     await SendNotification(invoicedFailedTransfers, NotificationHistoryType.InvoicedFailed, "Transfer order '{0}' failed to Invoice for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
                     await SendNotification(invoicedFailedQtTransfers, NotificationHistoryType.InvoicedFailedQT, "{0} failed to generate Quickbooks Invoice", true, o => new object[] { o.Name });
                     await SendNotification(invoicedFailedQtEComTransfers, NotificationHistoryType.InvoicedFailedQTEcom, "{0} failed to generate Quickbooks Invoice from Ecommerce", true, o => new object[] { o.Name });
@@ -272,7 +272,7 @@ namespace OMS.ViewModels
                     // An order gets one message for each state list it is found in, not just one
                     // in total.
                     if (pendingTransfers.Any(x => x.Id == newTransfer.Id))
-                        await SendNotification(NotificationHistoryType.SaleOrders, "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", newTransfer.WarehouseName, new object[] { newTransfer.Name, newTransfer.WarehouseName });
+                        await SendNotification(NotificationHistoryType.SaleOrderWasCreated, "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", newTransfer.WarehouseName, new object[] { newTransfer.Name, newTransfer.WarehouseName });
 
                     if (pendingPdTransfers.Any(x => x.Id == newTransfer.Id))
                         await SendNotification(NotificationHistoryType.SaleOrdersPD, "Transfer order '{0}' awaiting approval for FulFillment", newTransfer.WarehouseName, new object[] { newTransfer.Name, newTransfer.WarehouseName });
@@ -284,7 +284,7 @@ namespace OMS.ViewModels
                         await SendNotification(NotificationHistoryType.SaleOrdersProdRO, "{0} has been back ordered for '{1}'", newTransfer.WarehouseName, new object[] { newTransfer.Name, newTransfer.WarehouseName });
 
                     if (openSdTransfers.Any(x => x.Id == newTransfer.Id))
-                        await SendNotification(NotificationHistoryType.SaleOrdersSD, "{0} has been approved for Shipping for '{1}'", newTransfer.WarehouseName, new object[] { newTransfer.Name, newTransfer.WarehouseName });
+                        await SendNotification(NotificationHistoryType.SaleOrderIsReadyToShip, "{0} has been approved for Shipping for '{1}'", newTransfer.WarehouseName, new object[] { newTransfer.Name, newTransfer.WarehouseName });
 
                     if (invoicedFailedTransfers.Any(x => x.Id == newTransfer.Id))
                         await SendNotification(NotificationHistoryType.InvoicedFailed, "Transfer order '{0}' failed to Invoice for '{1}'", newTransfer.WarehouseName, new object[] { newTransfer.Name, newTransfer.WarehouseName });

@@ -64,11 +64,11 @@ namespace OMS.ViewModels
             // Each category is sent separately with its own history type, so one receipt that is
             // both new and approved yields two notifications. {0} is the receipt name and {1} the
             // warehouse name.
-            await SendNotification(itemReceiptStatisticsModel.NewItemReceipts, NotificationHistoryType.NewItemReceipt,
+            await SendNotification(itemReceiptStatisticsModel.NewItemReceipts, NotificationHistoryType.ItemReceiptWasCreated,
                 "Item Receipt {0} was created for {1}", !isExist,
                 itemReceipt => new object[] { itemReceipt.Name, itemReceipt.WarehouseName });
 
-            await SendNotification(itemReceiptStatisticsModel.ApprovedItemReceipts, NotificationHistoryType.ApprovedItemReceipt,
+            await SendNotification(itemReceiptStatisticsModel.ApprovedItemReceipts, NotificationHistoryType.ItemReceiptWasReceived,
                 "Item Receipt {0} was approved for {1}", !isExist,
                 itemReceipt => new object[] { itemReceipt.Name, itemReceipt.WarehouseName });
 
@@ -107,15 +107,15 @@ namespace OMS.ViewModels
             // in this pass share the same value even if sending the first one adds history.
             var isExist = await notificationHistoryRepositoryResult.Instance.ExistNotificationsCount(_securityManager.CurrentUser.Id!.Value) > 0;
 
-            await SendNotification(pickOrderStatisticsModel.NotFoundPickedPickOrders, NotificationHistoryType.NotFoundPickOrderPick,
+            await SendNotification(pickOrderStatisticsModel.NotFoundPickedPickOrders, NotificationHistoryType.PickOrderItemNotFound,
                 "Pick Order {0} was saved with “Not Found” item for {1}", !isExist,
                 pickOrder => new object[] { pickOrder.Name, pickOrder.WarehouseName });
 
-            await SendNotification(pickOrderStatisticsModel.NotInStockPickedPickOrders, NotificationHistoryType.NotInStockPickOrderPick,
+            await SendNotification(pickOrderStatisticsModel.NotInStockPickedPickOrders, NotificationHistoryType.PickOrderItemNotInStock,
                 "Pick Order {0} was saved with “Not in stock” item for {1}", !isExist,
                 pickOrder => new object[] { pickOrder.Name, pickOrder.WarehouseName });
 
-            await SendNotification(pickOrderStatisticsModel.PoRequestedPickedPickOrders, NotificationHistoryType.PoRequestedOrderPick,
+            await SendNotification(pickOrderStatisticsModel.PoRequestedPickedPickOrders, NotificationHistoryType.PickOrderItemPoRequested,
                 "Pick Order {0} was saved with the item, with the created PO request for {1}", !isExist,
                 pickOrder => new object[] { pickOrder.Name, pickOrder.WarehouseName });
 
@@ -152,35 +152,35 @@ namespace OMS.ViewModels
 
             var isExist = await notificationHistoryRepositoryResult.Instance.ExistNotificationsCount(_securityManager.CurrentUser.Id!.Value) > 0;
 
-            await SendNotification(saleOrderStatisticsModel.NewSaleOrders, NotificationHistoryType.NewSaleOrder,
+            await SendNotification(saleOrderStatisticsModel.NewSaleOrders, NotificationHistoryType.SaleOrderWasCreated,
                 "Sales Order {0} was created for {1}", !isExist,
                 saleOrder => new object[] { saleOrder.Name, saleOrder.WarehouseName });
 
-            await SendNotification(saleOrderStatisticsModel.OnHoldSaleOrders, NotificationHistoryType.OnHoldSaleOrder,
+            await SendNotification(saleOrderStatisticsModel.OnHoldSaleOrders, NotificationHistoryType.SaleOrderIsOnHold,
                 "Sales Order {0} was put on Hold for {1}", !isExist,
                 saleOrder => new object[] { saleOrder.Name, saleOrder.WarehouseName });
 
-            await SendNotification(saleOrderStatisticsModel.ProcessedSaleOrders, NotificationHistoryType.ProcessedSaleOrder,
+            await SendNotification(saleOrderStatisticsModel.ProcessedSaleOrders, NotificationHistoryType.SaleOrderWasProcessed,
                 "Sales Order {0} was processed for {1}", !isExist,
                 saleOrder => new object[] { saleOrder.Name, saleOrder.WarehouseName });
 
             // The ready-to-ship messages take three arguments: name, customer name, then warehouse
             // name.
-            await SendNotification(saleOrderStatisticsModel.ReadyToShipSaleOrders, NotificationHistoryType.ReadyToShipSaleOrder,
+            await SendNotification(saleOrderStatisticsModel.ReadyToShipSaleOrders, NotificationHistoryType.SaleOrderIsReadyToShip,
                 "Sales Order {0} was processed and Ready to Ship for {1} and for {2}", !isExist,
                 saleOrder => new object[] { saleOrder.Name, saleOrder.CustomerName, saleOrder.WarehouseName });
 
-            await SendNotification(saleOrderStatisticsModel.PartiallyReadyToShipSaleOrders, NotificationHistoryType.PartiallyReadyToShipSaleOrder,
+            await SendNotification(saleOrderStatisticsModel.PartiallyReadyToShipSaleOrders, NotificationHistoryType.SaleOrderIsPartiallyReadyToShip,
                 "Sales Order {0} is Partially Ready to Ship for {1} and for {2}", !isExist,
                 saleOrder => new object[] { saleOrder.Name, saleOrder.CustomerName, saleOrder.WarehouseName });
 
             // Shipped messages put the user name in {1}, where the other sales order messages put
             // the customer or warehouse.
-            await SendNotification(saleOrderStatisticsModel.ShippedSaleOrders, NotificationHistoryType.ShippedSaleOrder,
+            await SendNotification(saleOrderStatisticsModel.ShippedSaleOrders, NotificationHistoryType.SaleOrderWasShipped,
                 "Sales Order {0} was shipped by {1} for {2}", !isExist,
                 saleOrder => new object[] { saleOrder.Name, saleOrder.UserName, saleOrder.WarehouseName });
 
-            await SendNotification(saleOrderStatisticsModel.ShippedSaleOrdersFromApp, NotificationHistoryType.ShippedSaleOrderFromApp,
+            await SendNotification(saleOrderStatisticsModel.ShippedSaleOrdersFromApp, NotificationHistoryType.SaleOrderWasShippedFromApp,
                 "Sales Order {0} was shipped from App by {1} for {2}", !isExist,
                 saleOrder => new object[] { saleOrder.Name, saleOrder.UserName, saleOrder.WarehouseName });
 
@@ -242,7 +242,7 @@ namespace OMS.ViewModels
 
             // Any status other than Synchronized shows a warning and stops here, so company
             // settings are never read while the syncer is not synchronizing.
-            if (syncStatus != SyncerStatus.Synchronized)
+            if (syncStatus != SyncerStatus.SyncerRunning)
             {
                 _messageDialog.Show(Language.Shell_SyncSettingsError, Language.AlertDialog_WarningTitle);
                 return false;

@@ -742,15 +742,15 @@ namespace OMS.ViewModels
 			// Every subscription uses this instance as the recipient, so the handlers are tied to
 			// this view model.
 			Messenger.Register<bool>(EventMessageTypes.CurrentUserPermissionsUpdated, PermissionsUpdated, this);
-			Messenger.Register<bool>(EventMessageTypes.OfflineModeChanged, UpdateIsOffline, this);
+			Messenger.Register<bool>(EventMessageTypes.OfflineStatusChanged, UpdateIsOffline, this);
 			Messenger.Register<UserTaskHubModel>(EventMessageTypes.UserTaskUpdatedNotificationReceived, UserTaskUpdated, this);
 			Messenger.Register<UserNotificationHubModel>(EventMessageTypes.UserNotificationReceived, OnUserNotificationReceived, this);
-			Messenger.Register<bool>(EventMessageTypes.NotificationsMarkedAsRead, OnNotificationsMarkedAsRead, this);
+			Messenger.Register<bool>(EventMessageTypes.UserNotificationsMarkedAsRead, OnNotificationsMarkedAsRead, this);
 			Messenger.Register<NotificationMessage>(EventMessageTypes.NotificationMessagePublished, OnNotificationMessagePublished, this);
-			Messenger.Register<CallHubModel>(EventMessageTypes.UpdateInteractionUi, OnIncomingCallReceived, this);
+			Messenger.Register<CallHubModel>(EventMessageTypes.IncomingCallReceived, OnIncomingCallReceived, this);
 			// Losing the server connection is reported as an InternetConnectionStatus message and
 			// handled by OnServerConnectionLost.
-			Messenger.Register<InternetConnectionStatus>(EventMessageTypes.InternetConnectionStatusChanged, OnServerConnectionLost, this);
+			Messenger.Register<InternetConnectionStatus>(EventMessageTypes.InternetConnectionStatus, OnServerConnectionLost, this);
 			// Whether global error messages are shown is read once here from company settings.
 			_showErrorMessage = CompanySettings.ShowGlobalErrorMessage;
 			ShowPointOfSale = CompanySettings.ShowPointOfSale;
@@ -765,9 +765,9 @@ namespace OMS.ViewModels
 			TrackQuickBooksStatus = CompanySettings.TrackQuickBooksStatus;
 			// Both dictionary types are fetched in a single call and then split by type. If a type
 			// is missing, FirstOrDefault returns null and the matching report is hidden.
-			var dictionaries = await _dynamicDictionaryService.GetByTypes(new[] { DynamicDictionaryType.ColorDictionary, DynamicDictionaryType.SizeDictionary });
-			var colorDictionary = dictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.ColorDictionary);
-			var sizeDictionary = dictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.SizeDictionary);
+			var dictionaries = await _dynamicDictionaryService.GetByTypes(new[] { DynamicDictionaryType.Color, DynamicDictionaryType.Size });
+			var colorDictionary = dictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.Color);
+			var sizeDictionary = dictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.Size);
 			if (colorDictionary != null)
 			{
 				ColorDictionaryName = colorDictionary.Name;
@@ -816,7 +816,7 @@ namespace OMS.ViewModels
 			_hotKeysService.Register(this, ShowPurchaseOrdersCommand, Key.P, ModifierKeys.Alt | ModifierKeys.Control, throwIfRegistered: true);
 			_hotKeysService.Register(this, ShowNewCustomerCommand, Key.C, ModifierKeys.Alt, throwIfRegistered: true);
 			_hotKeysService.Register(this, ShowCustomersCommand, Key.C, ModifierKeys.Alt | ModifierKeys.Control, throwIfRegistered: true);
-			if (_securityManager.CurrentUser.Roles.Contains(UserRoles.ItemCreate))
+			if (_securityManager.CurrentUser.Roles.Contains(UserRoles.CanAddNewItem))
 			{
 				_hotKeysService.Register(this, ShowNewInventoryItemCommand, Key.I, ModifierKeys.Alt, throwIfRegistered: true);
 			}
@@ -828,15 +828,15 @@ namespace OMS.ViewModels
 			// These handlers are registered only after the hot keys and menus exist, since the
 			// handlers update that state.
 			Messenger.Register<CompanySettingsDto>(EventMessageTypes.CompanySettingsSaved, CompanySettingsUpdatedAsync, this);
-			Messenger.Register<WarehouseDto>(EventMessageTypes.WarehouseCreatedOrUpdated, WarehouseUpdated, this);
-			Messenger.Register<UserModel>(EventMessageTypes.UserCreatedOrUpdated, UserUpdated, this);
+			Messenger.Register<WarehouseDto>(EventMessageTypes.AddedWarehouse, WarehouseUpdated, this);
+			Messenger.Register<UserModel>(EventMessageTypes.AddedUser, UserUpdated, this);
 			// The checks run one after another, and each must finish before the next starts. An
 			// exception here ends initialization before the timers are created.
 			await CheckTransferNotifications();
 			await CheckSaleOrderNotifications();
 			await UpdateAutoLogoutSettings();
 			UpdateControlsSettings();
-			if (_appConfig.AppMode == ApplicationMode.Client)
+			if (_appConfig.AppMode == ApplicationMode.Default)
 			{
 				_timer = new DispatcherTimer
 				{
@@ -885,7 +885,7 @@ namespace OMS.ViewModels
 				// below takes only the task name.
 				_sendNotificationManager.Info(string.Format(Resources.Dictionary.m_taskCompletedByUser, model.Name, model.User));
 			}
-			if (model.Status == UserTaskNotificationState.Postponed)
+			if (model.Status == UserTaskNotificationState.Overdue)
 			{
 				_sendNotificationManager.Info(string.Format(Resources.Dictionary.m_taskNotCompletedOnTime, model.Name));
 			}

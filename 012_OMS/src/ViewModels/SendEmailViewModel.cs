@@ -291,7 +291,7 @@ namespace OMS.ViewModels
                     return BusinessObjectType.ItemReceipt;
                 case PageType.Bill:
                     return BusinessObjectType.Bill;
-                case PageType.Invoice:
+                case PageType.Invoices:
                     return BusinessObjectType.Invoice;
                 case PageType.SaleOrder:
                     return BusinessObjectType.SaleOrder;
@@ -312,10 +312,10 @@ namespace OMS.ViewModels
                 case PageType.AdditionalFee:
                     return BusinessObjectType.AdditionalFee;
                 case PageType.RequisitionOrder:
-                    return BusinessObjectType.RequisitionOrder;
+                    return BusinessObjectType.PurchaseOrderRequest;
                 case PageType.Fulfillment:
                     return BusinessObjectType.Fulfillment;
-                case PageType.Production:
+                case PageType.ProductionWorkOrder:
                     return BusinessObjectType.Production;
                 case PageType.AccountsPayableDigest:
                     return BusinessObjectType.AccountsPayableDigest;
@@ -335,17 +335,17 @@ namespace OMS.ViewModels
         {
             switch (pageType)
             {
-                case PageType.Invoice:
+                case PageType.Invoices:
                     return StorageSourceType.Invoice;
                 case PageType.SaleOrder:
                     return StorageSourceType.SaleOrder;
                 case PageType.Credit:
-                    return StorageSourceType.Credit;
+                    return StorageSourceType.CustomerCredit;
                 case PageType.WorkOrder:
-                    return StorageSourceType.WorkOrder;
+                    return StorageSourceType.Workorder;
                 case PageType.ShipOrder:
                     return StorageSourceType.ShipOrder;
-                case PageType.Production:
+                case PageType.ProductionWorkOrder:
                     return StorageSourceType.Production;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -542,7 +542,7 @@ namespace OMS.ViewModels
 
                 var saleOrderSettings = await _companySettingsProvider.Get();
                 if (saleOrderSettings.PromptBeforeEmailingInvoiceWithZeroPriceItems &&
-                    Model.PageType == PageType.Invoice)
+                    Model.PageType == PageType.Invoices)
                 {
                     var invoice = Model.TemplateOrder as InvoiceModel;
                     if (invoice?.OrderItems != null && invoice.OrderItems.Any(x => x.Rate == 0))
@@ -815,7 +815,7 @@ namespace OMS.ViewModels
 
                 switch (Model.PageType)
                 {
-                    case PageType.Invoice:
+                    case PageType.Invoices:
                         filter.Invoice = true;
                         break;
                     case PageType.ShipOrder:
@@ -1004,7 +1004,7 @@ namespace OMS.ViewModels
                 case PageType.Bill:
                     businessObjectType = BusinessObjectType.Bill;
                     break;
-                case PageType.Invoice:
+                case PageType.Invoices:
                     businessObjectType = BusinessObjectType.Invoice;
                     break;
                 case PageType.SaleOrder:
@@ -1038,9 +1038,9 @@ namespace OMS.ViewModels
                     businessObjectType = BusinessObjectType.AdditionalFee;
                     break;
                 case PageType.RequisitionOrder:
-                    businessObjectType = BusinessObjectType.RequisitionOrder;
+                    businessObjectType = BusinessObjectType.PurchaseOrderRequest;
                     break;
-                case PageType.Production:
+                case PageType.ProductionWorkOrder:
                     businessObjectType = BusinessObjectType.Production;
                     break;
                 case PageType.ProuctionWeb:
@@ -1081,7 +1081,7 @@ namespace OMS.ViewModels
         /// </summary>
         private void AddNewContactCard()
         {
-            if (Model.PageType == PageType.PurchaseOrder || Model.PageType == PageType.Production)
+            if (Model.PageType == PageType.PurchaseOrder || Model.PageType == PageType.ProductionWorkOrder)
             {
                 if (Model.VendorId != null)
                 {
@@ -1089,7 +1089,7 @@ namespace OMS.ViewModels
                 }
             }
 
-            if (Model.PageType == PageType.Invoice || Model.PageType == PageType.SaleOrder ||
+            if (Model.PageType == PageType.Invoices || Model.PageType == PageType.SaleOrder ||
                 Model.PageType == PageType.SaleQuote || Model.PageType == PageType.ShipOrder)
             {
                 if (Model.CustomerId != null)
@@ -1122,7 +1122,7 @@ namespace OMS.ViewModels
 
             switch (Model.PageType)
             {
-                case PageType.Invoice:
+                case PageType.Invoices:
                     request.Invoice = true;
                     break;
                 case PageType.ShipOrder:

@@ -145,7 +145,7 @@ public class UploadFileDialogViewModel : EditViewModel
 
         // The dynamic dictionary with its fields is loaded only for customer items; every other
         // type passes null.
-        var data = _businessObjectType == ExcelUploadObjectType.CustomerItem ? await _dynamicDictionaryService.GetWithFieldsDictionary() : null;
+        var data = _businessObjectType == ExcelUploadObjectType.CustomerItems ? await _dynamicDictionaryService.GetWithFieldsDictionary() : null;
 
         // PropertyTypes is filled only here, so the download commands depend on initialization
         // having finished.
@@ -281,22 +281,22 @@ public class UploadFileDialogViewModel : EditViewModel
             ExcelUploadObjectType.CurrencyRate => "Import_Customers_Template.xlsx",
             ExcelUploadObjectType.CustomerCredit => "Import_Customer_Credit_Template.xlsx",
             ExcelUploadObjectType.Customer => "Import_Customers_Template.xlsx",
-            ExcelUploadObjectType.CustomerItem => "Import_Customer_Items_Template.xlsx",
+            ExcelUploadObjectType.CustomerItems => "Import_Customer_Items_Template.xlsx",
             ExcelUploadObjectType.Vendor => "Import_Vendors_Template.xlsx",
             ExcelUploadObjectType.VendorCredit => "Import_Vendor_Credit_Template.xlsx",
-            ExcelUploadObjectType.PurchaseInvoice => "Import_Bills_Template.xlsx",
+            ExcelUploadObjectType.Bill => "Import_Bills_Template.xlsx",
             ExcelUploadObjectType.PurchaseOrder => "Import_Purchase_Orders_Template.xlsx",
             ExcelUploadObjectType.SaleOrder => "Import_Sale_Orders_Template.xlsx",
             ExcelUploadObjectType.ArchiveItem => "Import_Archive_Items_Template.xlsx",
-            ExcelUploadObjectType.ItemsFull => "Upload_Items_Template.xlsx",
-            ExcelUploadObjectType.ItemsShort => "Upload_Items_Short_Template.xlsx",
-            ExcelUploadObjectType.PaymentUpload => "Import_Payments_Template.xlsx",
-            ExcelUploadObjectType.ItemDimension => "Import_Dimensions_Template.xlsx",
-            ExcelUploadObjectType.DiscountCampaignCustomer => "Import_Discount_Campaign_Customers_Template.xlsx",
-            ExcelUploadObjectType.TransferOrder => "Import_Transfer_Order_Template.xlsx",
-            ExcelUploadObjectType.InventoryAdjustments => "Import_Inventory_Adjustment_Template.xlsx",
-            ExcelUploadObjectType.SerialNumber => "Upload_Serial_number_template.xlsx",
-            ExcelUploadObjectType.SaleOrderShipQty => "Import_Sale_Orders_Ship_QTY_Template.xlsx",
+            ExcelUploadObjectType.Item => "Upload_Items_Template.xlsx",
+            ExcelUploadObjectType.ItemShort => "Upload_Items_Short_Template.xlsx",
+            ExcelUploadObjectType.AmazonPayment => "Import_Payments_Template.xlsx",
+            ExcelUploadObjectType.Dimensions => "Import_Dimensions_Template.xlsx",
+            ExcelUploadObjectType.DiscountCampaignCustomers => "Import_Discount_Campaign_Customers_Template.xlsx",
+            ExcelUploadObjectType.TransferOrderItem => "Import_Transfer_Order_Template.xlsx",
+            ExcelUploadObjectType.InventoryAdjustment => "Import_Inventory_Adjustment_Template.xlsx",
+            ExcelUploadObjectType.LotSerialNumberCatalog => "Upload_Serial_number_template.xlsx",
+            ExcelUploadObjectType.ShipSaleOrderByExcel => "Import_Sale_Orders_Ship_QTY_Template.xlsx",
             
             _ => "Upload_File_Template.xlsx"
         };

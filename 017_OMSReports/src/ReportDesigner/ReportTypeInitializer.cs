@@ -110,7 +110,7 @@ public class ReportTypeInitializer
             case ReportTypes.ItemPriceTinyLabel:
                 currentReport = this.GetItemTinyLabel(subType);
                 break;
-            case ReportTypes.CaseBarcode:
+            case ReportTypes.CaseBarcodeLabel:
                 currentReport = this.GetCaseBarcodeLabel(subType);
                 break;
             case ReportTypes.ItemReceiptCaseLabel:
@@ -181,7 +181,7 @@ public class ReportTypeInitializer
             case ReportTypes.ContainerLoadTracking:
                 currentReport = new ContainerLoadTrackingReport();
                 break;
-            case ReportTypes.ItemReceipt:
+            case ReportTypes.ItemReceiptReport:
                 currentReport = new ItemReceiptReport();
                 break;
             case ReportTypes.Bill:
@@ -339,7 +339,7 @@ public class ReportTypeInitializer
             case ReportTypes.ItemPriceTinyLabel:
                 enumValues = Enum.GetValues(typeof(TinyLabelSize));
                 break;
-            case ReportTypes.CaseBarcode:
+            case ReportTypes.CaseBarcodeLabel:
                 // This kind is the only one whose list is filtered rather than a whole enum.
                 enumValues = this.GetCaseBarcodeLabelSizes();
                 break;

@@ -72,7 +72,7 @@ public partial class AddressControl : UserControl
        nameof(EntityType),
        typeof(BusinessObjectType),
        typeof(AddressControl),
-       new PropertyMetadata(BusinessObjectType.Unknown));
+       new PropertyMetadata(BusinessObjectType.None));
 
     /// <summary>
     /// Registered under the name ShowEditIcon, the property it backs; nothing shown reads it.

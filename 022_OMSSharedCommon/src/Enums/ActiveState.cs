@@ -36,11 +36,8 @@ public enum ActiveState
     Yes = 18,
     [Description("Archived")]
     Archived = 19,
-    InActive = Inactive,
     [Description("Active Only")]
     ActiveOnly = 20,
-    AllStates = All,
-    Any = All,
     [Description("Empty")]
     Empty = 21,
 }

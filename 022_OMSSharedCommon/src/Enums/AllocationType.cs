@@ -102,8 +102,6 @@ public enum AllocationType
     ReservedTestFlight = 210,
     [Description("Stock PO")]
     StockPO = 215,
-    [Description("Store")]
-    Store = 216,
     [Description("Request Po")]
     RequestPo = 217,
     [Description("Check Stock")]
@@ -126,7 +124,6 @@ public enum AllocationType
     AllocateOnHand = 226,
     [Description("Allocate On Hand And Make")]
     AllocateOnHandAndMake = 227,
-    BackOrder = Backorder,
     [Description("Best Possible")]
     BestPossible = 228,
     [Description("Customer Pickup")]
@@ -183,13 +180,8 @@ public enum AllocationType
     Issue = 254,
     [Description("Purchase Request")]
     PurchaseRequest = 255,
-    [Description("Allocate From Stock")]
-    AllocateFromStock = 256,
     [Description("Combo")]
     Combo = 257,
-    AddIntoExistingPo = AddIntoExistingPO,
-    AddIntoExistingPoWithMergeQty = AddIntoExistingPOAndMergeQty,
-    NoReserve = NotReserve,
     [Description("Create Purchase Order")]
     CreatePurchaseOrder = 258,
     [Description("Not Reserve Allocation")]
@@ -264,27 +256,10 @@ public enum AllocationType
     AddIntoExistingPOwithAutomaticCreatePO = 293,
     [Description("Add Into Existing PO And Merge Qty With Automatic Create PO")]
     AddIntoExistingPOAndMergeQtyWithAutomaticCreatePO = 294,
-    OnlyNewPO = CreateNewPO,
-    OnlyReservePO = ReservePO,
-    AvailableAndReserve = AllocateAvailableAndReservePO,
-    AvailableAndCrtNew = AllocateAvailableAndCreateNewPO,
     [Description("Manual")]
     Manual = 295,
-    AllocateAvailable = AutoAllocate,
-    AllocatePoQuantity = AllocateAvailableAndReservePO,
-    ReservePurchaseOrder = ReservePO,
-    AllocateAndReservePO = AllocateAvailableAndReservePO,
-    AllocateAndCreateNewPO = AllocateAvailableAndCreateNewPO,
-    Allocated = Available,
-    AllocatedReservedPO = AllocateAvailableAndReservePO,
-    AllocatedNewPO = AllocateAvailableAndCreateNewPO,
-    CreateOnlyNewPO = CreateNewPO,
-    CreateOnlyReservedPO = ReservePO,
     [Description("Inferred")]
     Inferred = 296,
-    FromStock = AllocateFromStock,
-    PO = CreateNewPO,
-    Warehouse = Store,
-    Vendor = CreateNewPO,
-    Auto = AutoAllocate,
+    FromStock = 256,
+    Warehouse = 216,
 }

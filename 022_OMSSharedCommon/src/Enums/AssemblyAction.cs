@@ -57,9 +57,4 @@ public enum AssemblyAction
     [Description("Order Entry")]
     [StatusColor("Black")]
     OrderEntry = 17,
-
-    // Read by the code under other names: the production request panel's actions.
-    FastProduction = Fast,
-    AssemblyTransfer = CreateTORequest,
-    AddToProductionsLine = CreateProductionLineRequest,
 }

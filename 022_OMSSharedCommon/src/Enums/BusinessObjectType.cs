@@ -16,9 +16,6 @@ namespace OMS.Shared.Common.Enums
         [Description("None")]
         [Name("None")]
         None = -1,
-        [Description("None")]
-        [Name("None")]
-        Unknown = None,
         [Description("PO")]
         [Name("Purchase Order")]
         PurchaseOrder = 0,
@@ -457,7 +454,7 @@ namespace OMS.Shared.Common.Enums
         BillCustomerCredit,
         CreditBill,
         CreditMemo,
-        CustomerInvoice = Invoice,
+        CustomerInvoice = 855,
         DebitMemo = 153,
         InventoryAdjustment,
         InventoryTransfer,
@@ -480,9 +477,6 @@ namespace OMS.Shared.Common.Enums
         SalePickTicket,
         SaleQuote,
         Shipment,
-        [Description("SHO")]
-        [Name("Ship Order")]
-        ShippingOrder = ShipOrder,
         ShippingRoute = 176,
         Undefined,
         VendorOrder,
@@ -495,9 +489,6 @@ namespace OMS.Shared.Common.Enums
         AccountReceivable = 185,
         AddUOM = 188,
         AdjustmentIncreaseNote = 191,
-        [Description("B")]
-        [Name("Bill")]
-        BIL = Bill,
         BillReceipt = 213,
         Brand = 219,
         CashSale = 228,
@@ -508,9 +499,6 @@ namespace OMS.Shared.Common.Enums
         CustomerCreditLine = 269,
         DirectDebitInvoice = 289,
         HoldedOrder = 315,
-        [Description("IC")]
-        [Name("Inventory Count Order")]
-        InventoryCount = InventoryCountOrder,
         InvoiceLine = 331,
         InvoicePurchase = 335,
         IssueLine = 338,
@@ -524,9 +512,6 @@ namespace OMS.Shared.Common.Enums
         OrderLine = 378,
         OrderPayment = 380,
         OrderReturnPayment = 381,
-        [Description("PO")]
-        [Name("Purchase Order")]
-        PO = PurchaseOrder,
         PaymentLink = 396,
         PickTransaction = 399,
         PreOrder = 405,
@@ -535,9 +520,6 @@ namespace OMS.Shared.Common.Enums
         Qbstock = 426,
         ReceiptLine = 433,
         ReceiptTransaction = 434,
-        [Description("P")]
-        [Name("Payment")]
-        ReceivedCheck = Payment,
         RepairOrder = 449,
         RepairQuote = 450,
         RetailSaleOrder = 454,
@@ -550,9 +532,6 @@ namespace OMS.Shared.Common.Enums
         VendorCreditLine = 542,
         VendorInvoice = 545,
         VendorInvoiceLine = 546,
-        [Description("COA")]
-        [Name("Chart of Accounts")]
-        ChartOfAccount = ChartOfAccounts,
         EstimateOrder = 557,
         CompanySettingsItem = 558,
         SOTransferOrder = 547,
@@ -569,9 +548,6 @@ namespace OMS.Shared.Common.Enums
         Process = 556,
         BrandEvent = 559,
         ContainerLoadTracking = 560,
-        [Description("P")]
-        [Name("Payment")]
-        CustomerPayment = Payment,
         LoanRequest = 562,
         ManageCustomer = 563,
         ProjectOpportunity = 564,
@@ -584,13 +560,6 @@ namespace OMS.Shared.Common.Enums
         PriceAdjustment = 573,
         User = 574,
 
-        // Read by the code under other names: Po and So stand for PurchaseOrder and SaleOrder.
-        [Description("PO")]
-        [Name("Purchase Order")]
-        PoOrder = PurchaseOrder,
-        [Description("SO")]
-        [Name("Sale Order")]
-        SoOrder = SaleOrder,
         InvoiceForQuote = 571,
         RequestOrder = 572,
         CustomerRequest = 575,
@@ -598,29 +567,14 @@ namespace OMS.Shared.Common.Enums
         CrossLinkTransaction = 577,
         Expense = 578,
         SaleOrderPO = 579,
-        [Description("PO")]
-        [Name("Purchase Order")]
-        PurchasingOrder = PurchaseOrder,
-        [Description("Item")]
-        [Name("Item")]
-        item = Item,
         Carrier = 580,
         SyncLogs = 581,
         Requisition = 582,
         Note = 583,
-        [Description("VC")]
-        [Name("Vendor Credit")]
-        PURCHASE_HISTORY_VENDOR_CREDIT = VendorCredit,
         ReceiptDecreased = 585,
         FutureOrder = 586,
         ContractOrder = 587,
         WorkExecution = 588,
-        [Description("I")]
-        [Name("Invoice")]
-        InvoiceOrder = Invoice,
-        [Description("VC")]
-        [Name("Vendor Credit")]
-        VendorCredits = VendorCredit,
         [Description("ASN")]
         ASN = 591,
         [Description("Assemble")]
@@ -647,9 +601,6 @@ namespace OMS.Shared.Common.Enums
         MaterialMaking = 602,
         [Description("Order PO")]
         OrderPO = 603,
-        [Description("SO")]
-        [Name("Sale Order")]
-        OrderSale = SaleOrder,
         [Description("Packing List")]
         PackingList = 605,
         [Description("Purchasing Voucher")]
@@ -688,28 +639,13 @@ namespace OMS.Shared.Common.Enums
         Proforma = 622,
         [Description("Inventory Cost Adjustment")]
         InventoryCostAdjustment = 623,
-        [Description("P")]
-        [Name("Bill Payment")]
-        BillPayment = VendorPayment,
         [Description("Stock Transfer")]
         StockTransfer = 625,
         [Description("Email Template Translation")]
         EmailTemplateTranslation = 626,
         [Description("Organization")]
         Organization = 627,
-        [Description("Item")]
-        [Name("Item")]
-        TItem = Item,
-        [Description("IC")]
-        [Name("Inventory Count Order")]
-        TInventoryCountOrder = InventoryCountOrder,
         ShipmentContainer = 628,
-        [Description("SLT")]
-        [Name("Shipment Load Tracking")]
-        CLT = ContainerLoadOrder,
-        [Description("P")]
-        [Name("Payment")]
-        CustomerDeposit = Payment,
         [Description("Invoice Return")]
         InvoiceReturn = 631,
         [Description("Account Register")]
@@ -768,9 +704,6 @@ namespace OMS.Shared.Common.Enums
         EcommerceUserBuyback = 658,
         [Description("Employee")]
         Employee = 659,
-        [Description("ES")]
-        [Name("Estimate")]
-        Estimation = Estimate,
         [Description("Exchange Fulfillment Order")]
         ExchangeFulfillmentOrder = 661,
         [Description("Fee Repair")]
@@ -907,9 +840,6 @@ namespace OMS.Shared.Common.Enums
         Trip = 727,
         [Description("Internal")]
         Internal = 728,
-        [Description("Customer")]
-        [Name("Customer")]
-        Client = Customer,
         [Description("Adjustment Journal Entry")]
         AdjustmentJournalEntry = 730,
         [Description("Ar Down Payment Invoice")]
@@ -936,9 +866,6 @@ namespace OMS.Shared.Common.Enums
         GroupItem = 741,
         [Description("Transaction")]
         Transaction = 742,
-        [Description("SO")]
-        [Name("Sale Order")]
-        ExistingSaleOrder = SaleOrder,
         [Description("Material Request")]
         MaterialRequest = 744,
         [Description("Pallet Build Line")]
@@ -977,18 +904,12 @@ namespace OMS.Shared.Common.Enums
         ExpenseItem = 761,
         [Description("Export RMA")]
         ExportRMA = 762,
-        [Description("IRC")]
-        [Name("Item Receipt")]
-        ITEM_RECEIPT = ItemReceipt,
         [Description("Invoice Expense Item")]
         InvoiceExpenseItem = 764,
         [Description("Item Receipts")]
         ItemReceipts = 765,
         [Description("Journal Entry Bill Item")]
         JournalEntryBillItem = 766,
-        [Description("B")]
-        [Name("Bill")]
-        LinkedBill = Bill,
         [Description("Order Item")]
         OrderItem = 768,
         [Description("Payee")]
@@ -1001,19 +922,8 @@ namespace OMS.Shared.Common.Enums
         PurchaseOrders = 772,
         [Description("Receive Payment")]
         ReceivePayment = 773,
-        [Description("I")]
-        [Name("Invoice")]
-        SaleOrderInvoice = Invoice,
-        [Description("I")]
-        [Name("Invoice")]
-        SalesInvoice = Invoice,
         [Description("Sales Quotation")]
         SalesQuotation = 776,
-        [Description("Item")]
-        [Name("Item")]
-        SellingItem = Item,
-        [Description("Vendor Bill")]
-        VendorBill = Bill,
         [Description("Vendor Bill Credit")]
         VendorBillCredit = 779,
         [Description("Vendor Bill Item")]
@@ -1056,9 +966,6 @@ namespace OMS.Shared.Common.Enums
         [Description("PO Request")]
         [Name("PO Request")]
         PoRequest = 797,
-        [Description("Customer Order")]
-        [Name("Customer Order")]
-        CustomerOrder = SaleOrder,
         [Description("Ship Order Transfer")]
         [Name("Ship Order Transfer")]
         ShipOrderTransfer = 799,
@@ -1071,9 +978,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Vendor Ledger")]
         [Name("Vendor Ledger")]
         VendorLedger = 802,
-        [Description("SLT")]
-        [Name("Shipment Load Tracking")]
-        ClTracking = ContainerLoadOrder,
         [Description("Cl Tracking Line")]
         [Name("Cl Tracking Line")]
         ClTrackingLine = 804,
@@ -1101,12 +1005,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Ship Order Schedule")]
         [Name("Ship Order Schedule")]
         ShipOrderSchedule = 812,
-        [Description("Item")]
-        [Name("Item")]
-        ServiceInvoiceItem = Item,
-        [Description("SHOI")]
-        [Name("Ship Order Item")]
-        ShipOrder_Item = ShipOrderItem,
         [Description("SO")]
         [Name("SO")]
         SO = 815,
@@ -1119,31 +1017,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Production Markered Request")]
         [Name("Production Markered Request")]
         ProductionMarkeredRequest = 818,
-        [Description("CR")]
-        [Name("Customer Credit")]
-        CustomerCreditOrder = CustomerCredit,
-        [Description("None")]
-        [Name("None")]
-        NONE = None,
-        [Description("SHO")]
-        [Name("Ship Order")]
-        SHIP_ORDER = ShipOrder,
-        [Description("I")]
-        [Name("Invoice")]
-        INVOICE = Invoice,
-        [Description("SO")]
-        [Name("Sale Order")]
-        SALE_ORDER = SaleOrder,
-        [Description("PO")]
-        [Name("Purchase Order")]
-        PURCHASE_ORDER = PurchaseOrder,
-        [Description("Receive Payment")]
-        RECEIVE_PAYMENT = ReceivePayment,
-        [Description("Receive Payment")]
-        RecievePayment = ReceivePayment,
-        [Description("P")]
-        [Name("Payment")]
-        InvoiceBulkPayment = Payment,
         [Description("Subscription")]
         [Name("Subscription")]
         Subscription = 820,
@@ -1159,15 +1032,9 @@ namespace OMS.Shared.Common.Enums
         [Description("Credit Manager")]
         [Name("Credit Manager")]
         CreditManager = 824,
-        [Description("P")]
-        [Name("Payment")]
-        CustomerCreditPayment = Payment,
         [Description("Vendor Credit Refund")]
         [Name("Vendor Credit Refund")]
         VendorCreditRefund = 826,
-        [Description("SOI")]
-        [Name("Sale Order Item")]
-        SaleOrderLineItem = SaleOrderItem,
         [Description("Item Detail")]
         ItemDetail = 827,
         [Description("Bill Return")]
@@ -1192,37 +1059,15 @@ namespace OMS.Shared.Common.Enums
         CreditCardTransaction = 837,
         [Description("Update Shipping Address")]
         UpdateShippingAddress = 838,
-        [Description("SHOI")]
-        [Name("Ship Order Item")]
-        SHIP_ORDER_LINE = ShipOrderItem,
-        [Description("Channel Listing")]
-        [Name("Channel Listing")]
-        LISTING = ChannelListing,
-        [Description("Inventory Adjustment Journal")]
-        [Name("Inventory Adjustment Journal")]
-        AdjustmentJournal = InventoryAdjustmentJournal,
         [Description("Quoting")]
         Quoting = 839,
 
         SalesSlip = 840,
-        PaymentReceived = Payment,
         MixedOrderDto = 851,
-        [Description("CR")]
-        [Name("Customer Credit")]
-        CreditSlip = CustomerCredit,
-        [Description("AO")]
-        [Name("Assembly Order")]
-        BuildItem = AssemblyOrder,
-        [Description("Quote Request")]
-        [Name("Quote Request")]
-        QuoteOrder = CustomerQuote,
         [Description("Receipts")]
         Receipts = 842,
         [Description("Vendor Receipt")]
         VendorReceipt = 843,
-        [Description("PR")]
-        [Name("Purchase Order Request")]
-        RequisitionOrder = PurchaseOrderRequest,
         [Description("Sub Work Order")]
         SubWorkOrder = 844,
         [Description("Crew")]
@@ -1237,31 +1082,10 @@ namespace OMS.Shared.Common.Enums
         CustomerServiceIssue = 849,
         [Description("Production Web")]
         ProductionWeb = 850,
-        [Description("B")]
-        [Name("Bill")]
-        BillOrder = Bill,
         [Description("Handling Unit")]
         HandlingUnit = 852,
         [Description("Inventory Order")]
         InventoryOrder = 853,
-        [Description("P")]
-        [Name("Payment")]
-        GeneralPayment = Payment,
-        [Description("P")]
-        [Name("Payment")]
-        InvoicePayment = Payment,
-        [Description("Check")]
-        [Name("Check")]
-        CheckPayment = Check,
-        [Description("P")]
-        [Name("Payment")]
-        BulkInvoicePayment = InvoiceBulkPayment,
-        [Description("CR")]
-        [Name("Customer Credit")]
-        CustomerCreditMemo = CustomerCredit,
-        [Description("SO")]
-        [Name("Sale Order")]
-        Sale = SaleOrder,
         [Description("Contact")]
         [Name("Contact")]
         Contact = 854,

@@ -54,9 +54,7 @@ namespace OMS.Shared.Common.Enums
         LessThanTruckLoad = 21,
         [Description("Quote")]
         Quote = 22,
-        [Description("LTL")]
-        LTL = 23,
-        Ltl = LTL,
+        Ltl = 23,
         [Description("Sendle")]
         Sendle = 24,
         [Description("USPS Classic")]

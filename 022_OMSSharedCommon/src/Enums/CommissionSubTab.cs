@@ -12,6 +12,4 @@ public enum CommissionSubTab
     AttentionNeeded = 2,
     [Description("Approved")]
     Approved = 3,
-
-    ToApprove = InReview,
 }

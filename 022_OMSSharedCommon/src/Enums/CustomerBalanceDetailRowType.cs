@@ -19,6 +19,4 @@ public enum CustomerBalanceDetailRowType
     Detail = 6,
     GroupHeader = 7,
     NotesGroupHeader = 8,
-    Header = CustomerHeader,
-    TotalPerCustomer = CustomerTotal
 }

@@ -20,8 +20,4 @@ public enum ECommerceChannelStoreType
     Zoro,
     Wayfair,
     DoItBest,
-
-    Homedepot = HomeDepot,
-    Overstock = OverStock,
-    Woocommerce = WooCommerce,
 }

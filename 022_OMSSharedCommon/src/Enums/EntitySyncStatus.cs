@@ -25,6 +25,4 @@ public enum EntitySyncStatus
     Downloaded = 12,
     [Description("Modified")]
     Modified = 13,
-    Actual = Synced,
-    Success = Synced,
 }

@@ -7,9 +7,5 @@ namespace OMS.Shared.Common.Enums
     {
         Folder = 0,
         Trash = 1,
-
-        // An own (not trash) folder and the local tree's top folder are ordinary folders here.
-        Own = Folder,
-        Local = Folder
     }
 }

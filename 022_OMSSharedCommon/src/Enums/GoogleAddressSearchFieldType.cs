@@ -8,8 +8,4 @@ public enum GoogleAddressSearchFieldType
     None = 0,
     AddressLine1 = 1,
     AddressLine2 = 2,
-
-    // Read by the code under other names.
-    Line1 = AddressLine1,
-    Line2 = AddressLine2,
 }

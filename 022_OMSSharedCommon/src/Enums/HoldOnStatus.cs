@@ -27,14 +27,10 @@ namespace OMS.Shared.Common.Enums
         HoldEnabled = 8,
         [Description("Override Payment Verification")]
         OverridePaymentVerification = 9,
-        Hold = OnHold,
         [Description("Approved")]
         Approved = 10,
         [Description("Requested")]
         Requested = 11,
-        True = OnHold,
-        Overridden = Ovveriden,
-        Unknown = None,
         [Description("Auto Hold From Accounting")]
         AutoHoldFromAccounting = 12,
         [Description("Credit Hold")]

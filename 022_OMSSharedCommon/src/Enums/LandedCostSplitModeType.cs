@@ -20,31 +20,12 @@ public enum LandedCostSplitModeType
     Tariff,
     [Description("Duty")]
     Duty,
-    [Description("By Cbm")]
-    ByCbm = CBM,
-    [Description("By Duty")]
-    ByDuty = Duty,
-    [Description("By Estimated Duty")]
-    ByEstimatedDuty = Duty,
-    [Description("By Estimated Tariff")]
-    ByEstimatedTariff = Tariff,
-    [Description("By Quantity")]
-    ByQuantity = Qty,
-    [Description("By Tariff")]
-    ByTariff = Tariff,
-    [Description("By Total Value")]
-    ByTotalValue = Amount,
     [Description("By Weight")]
     ByWeight = 13,
-    Cbm = CBM,
     [Description("Custom")]
     Custom = 14,
-    [Description("Item Value")]
-    ItemValue = Amount,
     [Description("Order Item")]
     OrderItem = 16,
     [Description("Order Level")]
     OrderLevel = 17,
-    [Description("Quantity")]
-    Quantity = Qty,
 }

@@ -8,9 +8,5 @@ namespace OMS.Shared.Common.Enums
         /// Implicit values: List 0, Scheduler 1.
         /// </summary>
         List,Scheduler,
-
-        // Other names of the views above.
-        Grid = Scheduler,
-        Calendar = Scheduler,
     }
 }

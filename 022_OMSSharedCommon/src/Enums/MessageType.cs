@@ -8,11 +8,8 @@ namespace OMS.Shared.Common.Enums
         None = 0,
         Warning = 1,
         Info = 2,
-        Information = Info,
         Error = 3,
         Question = 4,
-        Confirmation = Question,
-        INFORMATION = Info,
 
         Exclamation = 12,
         Alert = 13,
@@ -25,9 +22,7 @@ namespace OMS.Shared.Common.Enums
         Standard = 20,
         Cancel = 21,
         Attention = 22,
-        Inform = Info,
         OkeyCancel = 24,
         Important = 25,
-        YesNoQuestion = Question,
     }
 }

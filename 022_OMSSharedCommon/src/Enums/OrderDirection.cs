@@ -8,8 +8,6 @@ namespace OMS.Shared.Common.Enums
         Ascending = 0,
         Descending = 1,
 
-        Asc = Ascending,
         Desc = 3,
-        DESC = Desc,
     }
 }

@@ -51,7 +51,6 @@ namespace OMS.Shared.Common.Enums
         DuplicateCustomerNumber = 8192,
         [Description("Shipping")]
         Shipping = 16384,
-        ManuallyRequested = ManualHold,
         [Description("Manual")]
         Manual = 32768,
         [Description("Other")]
@@ -59,6 +58,5 @@ namespace OMS.Shared.Common.Enums
         [Description("Staging")]
         Staging = 131072,
         OnCreditRequest = 262144,
-        OnCreditLimit = OverCreditLimit,
     }
 }

@@ -16,9 +16,4 @@ public enum OrderListViewItemsBulkAction
     AutoAllocateReservePO,
     [Description("Decrease")]
     Decrease,
-
-    // Other names of the actions above.
-    UseInStock = AutoAllocate,
-    PurchaseOrderRequest = CreateNewPO,
-    UseStockAndReservePo = AutoAllocateReservePO,
 }

@@ -28,17 +28,6 @@ public enum OrderListViewItemsPageType
     [Description("Transfer Order Edit")]
     TransferOrderEdit,
 
-    // Other names of the pages above.
-    SaleOrderEditForm = SaleOrder,
-    PickOrderEditForm = PickOrder,
-    InventoryCountOrderEditForm = InventoryCountOrder,
-    ItemListMap = ItemList,
-    ShipOrderEcommerceList = ShipOrderEcommerce,
-    ShipOrderShippingScheduledList = ShipOrderScheduled,
-    ProductionScheduledList = ProductionScheduled,
-    EcommerceShippingSchedule = ShipOrderEcommerce,
-    ShipOrderListViewItems = ShipOrderScheduled,
-    ShipOrders = ShipOrderScheduled,
 
     [Description("Transfer")]
     Transfer = 11,

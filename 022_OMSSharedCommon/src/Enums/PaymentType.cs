@@ -35,7 +35,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Voucher")]
         Voucher,
         BankTransfer,
-        CreditCards = CreditCard,
         Po = 15,
 
         [Description("Card")]
@@ -54,10 +53,6 @@ namespace OMS.Shared.Common.Enums
         OrderUnpaid = 22,
         [Description("Pay Later")]
         PayLater = 23,
-        CASH = Cash,
-        CREDIT_CARD = CreditCard,
-        GIFT_CARD = GiftCard,
-        VOUCHER = Voucher,
         [Description("Debit Card")]
         DEBIT_CARD = 24,
     }

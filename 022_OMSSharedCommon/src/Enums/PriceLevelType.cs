@@ -105,10 +105,6 @@ namespace OMS.Shared.Common.Enums
         Custom = 33,
         [Description("None")]
         None = 53,
-        Level1 = PriceLevelA,
-        Level2 = PriceLevelB,
-        Level3 = PriceLevelC,
-        Level4 = PriceLevelCustom,
         [Name("Price Level")]
         [Description("Price Level")]
         PriceLevel = 54,
@@ -174,9 +170,6 @@ namespace OMS.Shared.Common.Enums
         Pending = 84,
         [Description("Base")]
         Base = 85,
-        LevelA = PriceLevelA,
-        LevelB = PriceLevelB,
-        LevelC = PriceLevelC,
         [Description("List")]
         List = 86,
         [Description("Price 1")]

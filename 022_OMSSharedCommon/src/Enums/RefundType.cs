@@ -54,13 +54,7 @@ namespace OMS.Shared.Common.Enums
         RefundSalesOrderAdjustment = 22,
         [Description("Vendor Credit")]
         VendorCredit = 23,
-        Amex = AmericanExpress,
-        CreditCardVisa = Visa,
-        CreditCardMasterCard = MasterCard,
-        CreditCardAmericanExpress = AmericanExpress,
-        CreditCardDiscover = Discover,
         [Description("Check Or Cash")]
         CheckOrCash = 24,
-        Other = OtherPayment,
     }
 }

@@ -43,7 +43,5 @@ namespace OMS.Shared.Common.Enums
         [Description("Drop Off")]
         [Name("Drop Off")]
         DropOff = 9,
-        Picked = PickedUp,
-        NotStarted = NeedsPickup,
     }
 }

@@ -23,9 +23,6 @@ namespace OMS.Shared.Common.Enums
 
         [Description("Requested")]
         Requested = 4,
-        NONE = None,
-        WAITING_FOR_ADMIN_APPROVAL = Waiting,
-        ADMIN_REJECTED = Rejected,
         [Description("Admin Approved")]
         ADMIN_APPROVED = 5,
     }

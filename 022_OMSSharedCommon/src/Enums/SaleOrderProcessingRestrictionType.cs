@@ -30,7 +30,6 @@ namespace OMS.Shared.Common.Enums
 
         [Description("On Print Order Money Result")]
         OnPrintOrderMoneyResult = 6,
-        DEPOSIT = Deposit,
         [Description("Account Due")]
         AccountDue = 7,
         [Description("Credit Hold")]

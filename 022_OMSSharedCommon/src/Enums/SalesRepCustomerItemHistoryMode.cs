@@ -14,8 +14,5 @@ namespace OMS.Shared.Common.Enums
         [Name("Selected Carriers Only")]
         [Description("Selected Carriers Only")]
         SelectedCarriersOnly,
-
-        // Read by the code under another name for the same mode.
-        ShowSelectedCarriers = SelectedCarriersOnly
     }
 }

@@ -13,10 +13,6 @@ namespace OMS.Shared.Common.Enums
         FromQBToSquid,
 
         FromSquidToQB,
-
-        QbToOms = FromQBToSquid,
-
-        OmsToQb = FromSquidToQB
     }
 
     /// <summary>

@@ -9,8 +9,5 @@ namespace OMS.Shared.Common.Enums
         SyncerNotResponding,
         SyncerStoppedByUser,
         QbNotResponding,
-
-        // Read by the code under another name: a running syncer keeps the data synchronized.
-        Synchronized = SyncerRunning
     }
 }

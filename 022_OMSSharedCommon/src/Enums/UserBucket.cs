@@ -15,8 +15,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Vendors")]
         Vendors = 2,
 
-        // Read by the code under another name: the program's own (internal) users.
-        OMS = InternalUsers,
 
         [Description("All")]
         All = 3,

@@ -32,15 +32,11 @@ namespace OMS.Shared.Common.Enums
         Manager = 64,
         [Description("Purchasing Agent")]
         PurchasingAgent = 128,
-        PickOrderPicker = Picker,
-        PickOrderChecker = Checker,
         [Description("Quality Control")]
         QualityControl = 256,
         [Description("Warehouse")]
         Warehouse = 512,
         [Description("Employee")]
         Employee = 1024,
-        PickUser = Picker,
-        CheckUser = Checker,
     }
 }

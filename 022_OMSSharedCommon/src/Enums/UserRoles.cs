@@ -2832,7 +2832,6 @@ public enum UserRoles : long
     WorkOrder = 1000120290,
     [Description("E Commerce Settings")]
     eCommerceSettings = 1000120291,
-    ItemCreate = CanAddNewItem,
     [Description("System Setting")]
     SystemSetting = 1000120292,
     [Description("Admin")]
@@ -3073,7 +3072,6 @@ public enum UserRoles : long
     ManagerCsr = 1000120410,
     [Description("E Commerce Admin")]
     ECommerceAdmin = 1000120411,
-    Item_QuickView = ItemQuickView,
     [Description("Can Edit Unit Per Case On Ship Orders")]
     CanEditUnitPerCaseOnShipOrders = 1000120413,
     [Description("Increase More Than Order Qty")]
@@ -3088,14 +3086,6 @@ public enum UserRoles : long
     SaleOrderCostEdit = 1000120418,
     [Description("Public Barcode Lookup")]
     PublicBarcodeLookup = 1000120419,
-    [Description("Can View Other Stores On Pos Sales")]
-    ViewOtherStoresOnPosSales = CanViewOtherStoresOnPosSales,
-    [Description("Can View Other Sales Reps Dashboard")]
-    CanViewOtherSalesRepDashboard = CanViewOtherSalesRepsDashboard,
-    [Description("Can View Shipping Dashboard")]
-    ShippingDashboard = CanViewShippingDashboard,
-    [Description("View Sales Dashboard")]
-    SalesDashboard = ViewSalesDashboard,
     [Description("Pos Sales Prefill Only Based On Login")]
     PosSalesPrefillOnlyBasedOnLogin = 1000120420,
     [Description("Pos Sales Prefill Name")]
@@ -3208,7 +3198,6 @@ public enum UserRoles : long
     OverrideHoldQuote = 1000120474,
     [Description("Override Deposit Payment Required")]
     OverrideDepositPaymentRequired = 1000120475,
-    SalesRepresentative = CentralSalesman,
     [Description("User Shared If Owner False")]
     UserSharedIfOwnerFalse = 1000120476,
     [Description("Ivm Read Items Default Warehouse Only")]
@@ -3221,9 +3210,6 @@ public enum UserRoles : long
     PosPerformInventoryAdjustment = 1000120480,
     [Description("Purchase Order Cost Edit Access")]
     PurchaseOrderCostEditAccess = 1000120481,
-    // Another name of PurchaseOrderView: seeing the amounts of purchase orders.
-    PurchaseOrderAccess = PurchaseOrderView,
-    OmsSalesRepCommissionReportView = CanViewCommissionReportByRep,
     [Description("Access Configuration Screen")]
     AccessConfigurationScreen = 1000120482,
     [Description("Shipping")]

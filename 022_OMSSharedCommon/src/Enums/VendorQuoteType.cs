@@ -21,8 +21,5 @@ namespace OMS.Shared.Common.Enums
         AO = 2,
         [Description("RO")]
         RO = 6,
-        AvailableToOrder = AvailableOrder,
-        Order = AvailableOrder,
-        Quote = RateQuote,
     }
 }

@@ -96,7 +96,6 @@ public enum ModuleType
     MultiStore = 47,
     [Description("Multiple Location")]
     MultipleLocation = 48,
-    Ecommerce = ECommerce,
     [Description("Manufacturing")]
     Manufacturing = 49,
     [Description("Requirements")]
@@ -111,7 +110,6 @@ public enum ModuleType
     Channel = 54,
     [Description("Deposit Due")]
     DepositDue = 55,
-    Marker = Markers,
     [Description("Multiple Warehouses")]
     MultipleWarehouses = 56,
     DropShip = 57,

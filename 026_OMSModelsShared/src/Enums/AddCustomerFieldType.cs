@@ -45,7 +45,6 @@ public enum AddCustomerFieldType
     [Description("Credit Limit")] CreditLimit = 29,
     [Description("Company Phone")] CompanyPhone = 30,
     [Description("Company Fax")] CompanyFax = 31,
-    Name = CustomerName,
     [Description("Phone")] Phone = 32,
     [Description("Phone2")] Phone2 = 33,
     [Description("Phone3")] Phone3 = 34,

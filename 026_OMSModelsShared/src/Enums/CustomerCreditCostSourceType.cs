@@ -44,5 +44,4 @@ public enum CustomerCreditCostSourceType
     PurchaseOrderCustomerRequest = 13,
     [Description("Purchase Order Item Request")]
     PurchaseOrderItemRequest = 14,
-    ManuallyEntered = ManualEntry,
 }

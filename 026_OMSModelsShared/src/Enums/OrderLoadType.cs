@@ -20,5 +20,4 @@ public enum OrderLoadType
     AllReturn = 12,
     Print = 13,
     UpdatePickInfo = 14,
-    SALE_ORDER_ALL = All,
 }

@@ -10,5 +10,4 @@ public enum ProfitAndLossCostType
 
     Estimated = 3,
     Processed = 4,
-    Actual = ActualCost,
 }

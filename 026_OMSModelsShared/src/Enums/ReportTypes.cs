@@ -63,15 +63,12 @@ public enum ReportTypes
 
     Bill = 35,
     BillOfLading = 36,
-    CaseBarcode = CaseBarcodeLabel,
     CashRegisterPayOut = 40,
     ContainerLoadTracking = 42,
     CustomerCredit = 43,
     GenericLabel = 44,
     Invoice = 45,
-    ItemBarcodeLabel = ItemBarCodeLabel,
     ItemPriceTinyLabel = 47,
-    ItemReceipt = ItemReceiptReport,
     PayOutReport = 50,
     Payment = 51,
     PickOrder = 52,
@@ -93,14 +90,8 @@ public enum ReportTypes
     Item = 77,
     [Description("Sale Order Tiny")]
     SaleOrderTiny = 78,
-    [Description("Pallet Address")]
-    PalletAddress = PalletAddressLabel,
-    [Description("Carton Labels")]
-    CartonLabels = CartonLabel,
     [Description("Bulk Pallet Labels")]
     BulkPalletLabels = 81,
-    [Description("So Po Address")]
-    SoPoAddress = SoPoAddressLabel,
     [Description("Sale Order Receipt")]
     SaleOrderReceipt = 83,
     [Description("Ship Order Packing Slip")]

@@ -13,6 +13,4 @@ public enum SuggestPurchaseOrderSplitDateRanges
     [Description("Month")] Month,
     Days30,
     Days45,
-
-    Weeks = Week,
 }

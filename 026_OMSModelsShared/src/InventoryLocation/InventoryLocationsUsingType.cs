@@ -16,6 +16,5 @@ namespace OMS.Models.Shared.InventoryLocation
         UseInOrders = 8,
         ItemReceipt = 9,
         SalesOrder = 10,
-        CustomerCredit = CustomerReturn,
     }
 }

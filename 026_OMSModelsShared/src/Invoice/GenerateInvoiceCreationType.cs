@@ -12,10 +12,5 @@ namespace OMS.Models.Shared.Invoice
         PerCustomer,
         [Description("Create Invoice Per SO number")]
         PerSoNumber,
-
-        /// <summary>One invoice for each sale order of the selection.</summary>
-        Single = PerSoNumber,
-        /// <summary>The selection combined into one invoice per customer.</summary>
-        Combined = PerCustomer,
     }
 }

@@ -25,7 +25,7 @@ public class PaymentCreditCardsDto : BasePaymentPartDto, IPaymentCreditCard, IPa
 
     public long? VendorCheckId { get; set; }
 
-    public override PaymentType Type => PaymentType.CreditCards;
+    public override PaymentType Type => PaymentType.CreditCard;
 
     /// <summary>
     /// DisplayName wins; the card type's enum description is used only when it is null.

@@ -38,7 +38,7 @@ namespace OMS.Managers.Reports {
 				return;
 			}
 
-			var isPdf = reportType == ReportExportType.Pdf;
+			var isPdf = reportType == ReportExportType.PDF;
 			var path = Path.Combine(Path.GetTempPath(), $"MovementsHistory_{DateTime.Now:yyyyMMdd_HHmmss}.{(isPdf ? "pdf" : "xlsx")}");
 			if (isPdf) {
 				report.ExportToPdf(path);

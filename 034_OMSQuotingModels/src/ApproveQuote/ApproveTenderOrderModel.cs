@@ -26,7 +26,6 @@ namespace OMS.Quoting.Models.ApproveQuote
 
         [Description("Approved By Comparison")]
         ApprovedByComparison = 5,
-        AwaitingConfirmation = CreateAwaitingConfirmationPO,
         [Description("Approved By Sale Order")]
         ApprovedBySaleOrder = 6,
         [Description("Approve Quote")]

@@ -16,7 +16,6 @@ namespace OMS.Quoting.Models.Enums
         GetPrice = 7,
         GetPriceAndCost = 8,
         RequestQuote = 9,
-        QuoteRequest = RequestQuote,
         EnoughInventory = 10,
         Override = 11,
         Preorder = 12,

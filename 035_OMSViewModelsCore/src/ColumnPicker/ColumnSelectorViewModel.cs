@@ -338,7 +338,7 @@ namespace OMS.ViewModels.Core.ColumnPicker
 			if (_messageDialog.Show(
 				Dictionary.m_resetColumnOrderConfirm,
 				Dictionary.l_resetColumnOrder,
-				MessageType.Confirmation,
+				MessageType.Question,
 				MessageBoxButton.YesNo) != MessageBoxResult.Yes)
 			{
 				return;

@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Core.Helpers
                 case MessageType.Question:
                     // A null default focus becomes MessageBoxResult.None, the first enum value.
                     return Remember(MessageBox.Show(message, caption, button, MessageBoxImage.Question, defaultFocus.GetValueOrDefault()));
-                case MessageType.Information:
+                case MessageType.Info:
                     return Remember(MessageBox.Show(message, caption, button, MessageBoxImage.Information, defaultFocus.GetValueOrDefault()));
                 case MessageType.Warning:
                     return Remember(MessageBox.Show(message, caption, button, MessageBoxImage.Warning, defaultFocus.GetValueOrDefault()));
@@ -303,7 +303,7 @@ namespace OMS.ViewModels.Core.Helpers
         /// so an image is shown as the information icon.
         /// </summary>
         public MessageBoxResult ShowMessage(string message, System.Windows.Media.ImageSource image, string caption) =>
-            Show(message, caption, image == null ? MessageType.None : MessageType.Information, MessageBoxButton.OK);
+            Show(message, caption, image == null ? MessageType.None : MessageType.Info, MessageBoxButton.OK);
 
         /// <summary>
         /// Asks a Yes/No question with the given caption; true when the user answers Yes.
@@ -461,7 +461,7 @@ namespace OMS.ViewModels.Core.Helpers
             var text = string.IsNullOrEmpty(subMessage) ? message : $"{message}{System.Environment.NewLine}{subMessage}";
             var type = state switch
             {
-                DialogState.Information => MessageType.Information,
+                DialogState.Information => MessageType.Info,
                 DialogState.Warning => MessageType.Warning,
                 DialogState.Error => MessageType.Error,
                 DialogState.Question => MessageType.Question,

@@ -353,7 +353,7 @@ namespace OMS.ViewModels.Core.SuggestStock
             SelectedVendor = null;
             LeadDays = null;
             ForecastDateRange = null;
-            SplitDateRange = SuggestPurchaseOrderSplitDateRanges.Weeks;
+            SplitDateRange = SuggestPurchaseOrderSplitDateRanges.Week;
             SalesDateRange = null;
             SalesDate2Range = null;
             CalculateIncludeProcessSaleOrder = true;

@@ -89,7 +89,7 @@ namespace OMS.Core.Managers
             // Unlike status loading, records of Unknown type are also left out, so only records
             // with both an Id and a known type are re-synced.
             var idEntityTypeDtos = entities
-                .Where(x => x.Id.HasValue && x.BusinessObjectType != BusinessObjectType.Unknown)
+                .Where(x => x.Id.HasValue && x.BusinessObjectType != BusinessObjectType.None)
                 .Select(x => new IdEntityTypeDto()
                 {
                     Id = x.Id,
@@ -118,7 +118,7 @@ namespace OMS.Core.Managers
             // Same filter as the view model overload, reading the type from Type instead of
             // BusinessObjectType.
             var idEntityTypeDtos = entities
-                .Where(x => x.Id.HasValue && x.Type != BusinessObjectType.Unknown)
+                .Where(x => x.Id.HasValue && x.Type != BusinessObjectType.None)
                 .Select(x => new IdEntityTypeDto()
                 {
                     Id = x.Id,

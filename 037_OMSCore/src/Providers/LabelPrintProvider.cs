@@ -461,7 +461,7 @@ public class LabelPrintProvider
     {
         var customRepId = (await _customReportService.Load(new CustomReportFilter
         {
-            Type = ReportTypes.ItemBarcodeLabel,
+            Type = ReportTypes.ItemBarCodeLabel,
             ReportSubType = (int)effectiveSize
         })).FirstOrDefault()?.Id;
         return await _reportSettingsCacheManager.GetById(customRepId)

@@ -16,7 +16,7 @@ public class OfflineManagerTests
         var messenger = new Messenger();
         var heard = new List<bool>();
         Action<bool> handler = heard.Add;
-        messenger.Register(EventMessageTypes.OfflineModeChanged, handler, this);
+        messenger.Register(EventMessageTypes.OfflineStatusChanged, handler, this);
 
         var manager = new OfflineManager(messenger) { IsOffline = true };
         manager.IsOffline = true;

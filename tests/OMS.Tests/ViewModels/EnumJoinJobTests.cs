@@ -15,14 +15,13 @@ public class EnumJoinJobTests
     [Fact]
     public void The_excel_column_set_answers_for_each_upload_type_a_caller_hands()
     {
-        // Receipt serial numbers, the sale order list's "Ship by Excel", the invoice bulk payment upload, the door
-        // measurements' upload and the error reports of the bulk ship, the bulk payment and the open balance import.
+        // Receipt serial numbers, the sale order list's "Ship by Excel" and the bulk ship's error report, the invoice bulk
+        // payment upload and its error report, the door measurements' upload and the open balance import.
         // The bulk price update's columns read the price level names from the locator, which needs WPF.
         var handed = new[]
         {
-            ExcelUploadObjectType.ItemSerialCatalog, ExcelUploadObjectType.ShipSaleOrderByQty, ExcelUploadObjectType.OrderForPayment,
-            ExcelUploadObjectType.VersionableMeasurements, ExcelUploadObjectType.ShipSaleOrderItem, ExcelUploadObjectType.AmazonBulkPayment,
-            ExcelUploadObjectType.OpenBalanceInvoices,
+            ExcelUploadObjectType.LotSerialNumberCatalog, ExcelUploadObjectType.ShipSaleOrderByExcel, ExcelUploadObjectType.AmazonPayment,
+            ExcelUploadObjectType.SaleOrderRequirementItem, ExcelUploadObjectType.CustomerWithOpenBalance,
         };
 
         Assert.All(handed, type => Assert.NotEmpty(type.GetPropertyTypes(null)));

@@ -99,7 +99,7 @@ public class SaleOrderJobTests
         EventHandler<GenericEventArgs<SaleOrderAdditionalInfoOutputModel>> handler = (_, e) => handed = e.EventData;
         panel.SavePopup.Add(handler);
 
-        panel.SelectedTab = SOItemAdditionalInfoTabs.Related;
+        panel.SelectedTab = SOItemAdditionalInfoTabs.RelatedItems;
         await (Task)typeof(SaleOrderAdditionalItemInfoViewModel).GetMethod("Save", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, null)!;
 
         var item = Assert.Single(handed.SelectedRelatedItems);

@@ -354,14 +354,13 @@ public class EditorRuleTests
     [Fact]
     public void Every_type_that_a_caller_passes_to_OpenTransaction_has_its_case()
     {
-        // Passed by design to open nothing here, with the reason. A name beside the enum's own values, by which its callers
-        // mean another document, opens that document's case as an alias of that document's value (EnumAliasTests).
+        // Passed by design to open nothing here, with the reason.
         Dictionary<string, string> byDesign = new()
         {
             ["ProformaInvoice"] = "its callers mean an invoice (a proforma is an Invoice of InvoiceType.ProformaInvoice), but the payments-by-customer report tests Invoice and ProformaInvoice in turn: as one value, each invoice link there would open the invoice editor as well as its quick view",
             ["InventoryTransfer"] = "the order editors' Open item (BaseOrderViewModel.OpenItem) passes it with the selected row's item id, while the scan screen and the note defaults read it as a transfer order: the one name stands for two documents",
-            ["QuoteOrder"] = "another name of CustomerQuote (a customer's quote request), which quick search rows carry; OpenTransaction has no CustomerQuote case, and its one caller does not show whether a quote order is the sale order editor's Estimate",
-            ["RECEIVE_PAYMENT"] = "its callers mean different documents: the payment panel opens its deposit by it (PaymentViewModel.OpenDepositDialog) and the bill payment quick view the vendor's payment (BillPaymentQuickViewDetailedPanelViewModel.OpenPayment)",
+            ["CustomerQuote"] = "a customer's quote request, which quick search rows carry; OpenTransaction has no CustomerQuote case, and its one caller does not show whether a quote order is the sale order editor's Estimate",
+            ["ReceivePayment"] = "its callers mean different documents: the payment panel opens its deposit by it (PaymentViewModel.OpenDepositDialog) and the bill payment quick view the vendor's payment (BillPaymentQuickViewDetailedPanelViewModel.OpenPayment)",
             ["Order"] = "a generic order: the CRM, point-of-sale history and e-mail log pass a sale order by it, a count request row its pick order, and checklists, custom fields and deletion reasons keep it as a type of their own",
             ["ASN"] = "inventory history's source and use documents, which this program has no screen for",
             ["Assemble"] = "inventory history's source and use documents, which this program has no screen for",

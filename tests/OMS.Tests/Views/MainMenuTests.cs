@@ -39,7 +39,7 @@ public class MainMenuTests
     /// <summary>Menu commands that open another entry's screen, or not the one named like them, with the reason.</summary>
     private static readonly Dictionary<string, string> OpenedOtherwise = new()
     {
-        ["EcpDailyTransactionTypeSettingsCommand"] = "the daily transaction type settings for e-commerce customers (InputModel CustomerType.Ecommerce)",
+        ["EcpDailyTransactionTypeSettingsCommand"] = "the daily transaction type settings for e-commerce customers (InputModel CustomerType.Ecp)",
         ["OrderTotalTypeSettingsCommand"] = "the daily transaction type settings for on-sale customers (InputModel CustomerType.OnSale)",
         ["ShowCollectionReportCommand"] = "the customer balance detail as the collection report (IsCollectionReport)",
         ["ShowEcommerceDailyTransactionReportCommand"] = "the daily transaction report in its e-commerce mode",

@@ -423,7 +423,7 @@ namespace OMS.Reports.Client.Offline.SaleOrder
                     }
                 }
 
-                if (item.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.PickUp)
+                if (item.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.Pickup)
                 {
                     if (item.Status == SaleOrderItemStatus.Delivered)
                     {

@@ -50,13 +50,13 @@ public class ECommerceStoreTypeConverter : System.Windows.Data.IValueConverter
             case ECommerceChannelStoreType.Walmart:
                 return Walmart;
 
-            case ECommerceChannelStoreType.Woocommerce:
+            case ECommerceChannelStoreType.WooCommerce:
                 return WooCommerce;
 
             case ECommerceChannelStoreType.Shopify:
                 return Shopify;
 
-            case ECommerceChannelStoreType.Homedepot:
+            case ECommerceChannelStoreType.HomeDepot:
                 return HomeDepot;
 
             case ECommerceChannelStoreType.Macys:
@@ -65,7 +65,7 @@ public class ECommerceStoreTypeConverter : System.Windows.Data.IValueConverter
             case ECommerceChannelStoreType.Pelvevex:
                 return Pelvevex;
 
-            case ECommerceChannelStoreType.Overstock:
+            case ECommerceChannelStoreType.OverStock:
                 return OverStock;
 
             case ECommerceChannelStoreType.Zoro:

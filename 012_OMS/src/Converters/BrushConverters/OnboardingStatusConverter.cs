@@ -50,7 +50,7 @@ namespace OMS.Converters.BrushConverters
                 return targetValue == 1 ? Completed : RedWarning;
             }
 
-            if (type == OnboardingValueType.Progress)
+            if (type == OnboardingValueType.InProgress)
             {
                 if (!warningValue.HasValue)
                 {

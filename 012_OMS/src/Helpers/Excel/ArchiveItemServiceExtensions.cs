@@ -21,7 +21,7 @@ namespace OMS.Remote.Services.Dictionaries
         public static async Task<ExcelFileUploadResult> ParseExcelFile<T>(this ArchiveItemService service) where T : class, new()
         {
             var excelHelper = DependencyLocatorBase.Resolve<IExcelHelper>();
-            var parsed = await excelHelper.UploadFile<T>(ExcelUploadObjectType.ArchivedItem);
+            var parsed = await excelHelper.UploadFile<T>(ExcelUploadObjectType.ArchiveItem);
             if (parsed == null)
             {
                 return null;

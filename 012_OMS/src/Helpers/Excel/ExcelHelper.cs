@@ -329,7 +329,7 @@ namespace OMS.Helpers.Excel
         /// </summary>
         private static readonly IDictionary<Type, ExcelUploadObjectType> ParseImportTypes = new Dictionary<Type, ExcelUploadObjectType>
         {
-            [typeof(OMS.Models.Shared.ExcelModels.DimensionsInfo)] = ExcelUploadObjectType.ItemDimension,
+            [typeof(OMS.Models.Shared.ExcelModels.DimensionsInfo)] = ExcelUploadObjectType.Dimensions,
         };
 
         public Task<ClosedXML.Excel.XLWorkbook> CreateExcelDocument<T>(IEnumerable<T> records, bool withHeader)

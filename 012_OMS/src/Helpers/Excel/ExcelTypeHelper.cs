@@ -45,30 +45,30 @@ public static class ExcelTypeHelper
             ExcelUploadObjectType.ItemFromQb => GetItemFromQbPropertyTypes(settings, customOrderData, getErrorColumn, formBuilderSettingsViewModel, dynamicDictionaries),
             ExcelUploadObjectType.TransactionOrder => GetTransactionOrderPropertyTypes(),
             ExcelUploadObjectType.Customer => GetCustomerPropertyTypes(false, getErrorColumn),
-            ExcelUploadObjectType.CustomerOpenBalance => GetCustomerPropertyTypes(true, getErrorColumn),
-            ExcelUploadObjectType.CustomerItem => GetCustomerItemsPropertyTypes(getErrorColumn),
-            ExcelUploadObjectType.CustomerContact => GetCustomerContactsPropertyTypes(getErrorColumn),
+            ExcelUploadObjectType.CustomerWithOpenBalance => GetCustomerPropertyTypes(true, getErrorColumn),
+            ExcelUploadObjectType.CustomerItems => GetCustomerItemsPropertyTypes(getErrorColumn),
+            ExcelUploadObjectType.CustomerContacts => GetCustomerContactsPropertyTypes(getErrorColumn),
             ExcelUploadObjectType.CustomerCredit => GetCustomerCreditPropertyTypes(settings.CustomerCreditSalesRepIsMandatory, getErrorColumn),
             ExcelUploadObjectType.Vendor => GetVendorPropertyTypes(getErrorColumn),
             ExcelUploadObjectType.InventoryAdjustment => GetInventoryAdjustmentPropertyTypes(formBuilderSettingsViewModel),
             ExcelUploadObjectType.Invoice => GetInvoicePropertyTypes(getErrorColumn),
             ExcelUploadObjectType.ItemAsInvoice => GetInvoiceItemPropertyTypes(),
-            ExcelUploadObjectType.CustomerPayment => GetAmazonPaymentPropertyTypes(getErrorColumn),
+            ExcelUploadObjectType.AmazonPayment => GetAmazonPaymentPropertyTypes(getErrorColumn),
             ExcelUploadObjectType.ItemReceipt => GetItemReceiptItemPropertyTypes(),
             ExcelUploadObjectType.BulkUpdateItemPrice => GetBulkUpdateItemPricePropertyTypes(),
             ExcelUploadObjectType.Payment => GetPaymentPropertyTypes(getErrorColumn),
             ExcelUploadObjectType.Bill => GetBillPropertyTypes(getErrorColumn),
             ExcelUploadObjectType.VendorCredit => GetVendorCreditPropertyTypes(getErrorColumn),
             ExcelUploadObjectType.PurchaseOrderList => GetPurchaseOrderListPropertyTypes(settings, getErrorColumn),
-            ExcelUploadObjectType.ArchivedItem => GetArchiveItemPropertyTypes(getErrorColumn),
-            ExcelUploadObjectType.ItemDimension => GetDimensionsPropertyTypes(getErrorColumn),
-            ExcelUploadObjectType.DiscountCampaignCustomer => GetDiscountCampaignCustomersPropertyTypes(),
+            ExcelUploadObjectType.ArchiveItem => GetArchiveItemPropertyTypes(getErrorColumn),
+            ExcelUploadObjectType.Dimensions => GetDimensionsPropertyTypes(getErrorColumn),
+            ExcelUploadObjectType.DiscountCampaignCustomers => GetDiscountCampaignCustomersPropertyTypes(),
             ExcelUploadObjectType.ItemAsTransferOrder => GetTransferOrderItemPropertyTypes(formBuilderSettingsViewModel),
-            ExcelUploadObjectType.CatalogOfLotSerialNumber => GetLotSerialNumberCatalogPropertyTypes(),
-            ExcelUploadObjectType.ShippingByExcel => GetShipSaleOrderByExcelPropertyTypes(getErrorColumn),
+            ExcelUploadObjectType.LotSerialNumberCatalog => GetLotSerialNumberCatalogPropertyTypes(),
+            ExcelUploadObjectType.ShipSaleOrderByExcel => GetShipSaleOrderByExcelPropertyTypes(getErrorColumn),
             ExcelUploadObjectType.TaxItem => GetTaxItemExcelPropertyTypes(),
-            ExcelUploadObjectType.TaxSettingOrder => GetTaxSettingOrderLevelExcelPropertyTypes(),
-            ExcelUploadObjectType.TaxSettingItem => GetTaxSettingItemLevelExcelPropertyTypes(),
+            ExcelUploadObjectType.TaxSettingOrderLevel => GetTaxSettingOrderLevelExcelPropertyTypes(),
+            ExcelUploadObjectType.TaxSettingItemLevel => GetTaxSettingItemLevelExcelPropertyTypes(),
             _ => throw new NotImplementedException()
         };
 
@@ -82,7 +82,7 @@ public static class ExcelTypeHelper
 
         switch (type)
         {
-            case ExcelUploadObjectType.ArchivedItem:
+            case ExcelUploadObjectType.ArchiveItem:
                 // Archived items allow ten times the regular item limit: 200,000 rows against
                 // 20,000.
                 model.MaxCountRows = 200_000;
@@ -91,9 +91,9 @@ public static class ExcelTypeHelper
             case ExcelUploadObjectType.Item:
             case ExcelUploadObjectType.ItemFromQb:
             case ExcelUploadObjectType.Customer:
-            case ExcelUploadObjectType.CustomerOpenBalance:
-            case ExcelUploadObjectType.CustomerItem:
-            case ExcelUploadObjectType.CustomerContact:
+            case ExcelUploadObjectType.CustomerWithOpenBalance:
+            case ExcelUploadObjectType.CustomerItems:
+            case ExcelUploadObjectType.CustomerContacts:
                 model.MaxCountRows = 20_000;
                 break;
             case ExcelUploadObjectType.Invoice:
@@ -102,12 +102,12 @@ public static class ExcelTypeHelper
             case ExcelUploadObjectType.Bill:
             case ExcelUploadObjectType.VendorCredit:
             case ExcelUploadObjectType.PurchaseOrderList:
-            case ExcelUploadObjectType.DiscountCampaignCustomer:
+            case ExcelUploadObjectType.DiscountCampaignCustomers:
                 model.MaxCountRows = 2_000;
                 break;
             // Customer payments get no row limit here, only a payment-specific message for when
             // the file is already open.
-            case ExcelUploadObjectType.CustomerPayment:
+            case ExcelUploadObjectType.AmazonPayment:
                 model.LockedFileWarningMessage = Dictionary.FileIsOpenedOnYourComputerPaymentError;
                 break;
         }

@@ -156,7 +156,7 @@ namespace OMS.Helpers.Report
             var pdfFile = (await _fileStorageService.List(
                     model.Id,
                     StorageSourceType.ShippingOrder,
-                    new[] { new LinkedAttachmentSourceModel { LinkedSourceId = model.SaleOrderId, SourceType = StorageSourceType.Sale } },
+                    new[] { new LinkedAttachmentSourceModel { LinkedSourceId = model.SaleOrderId, SourceType = StorageSourceType.SaleOrder } },
                     new[] { AttachmentDocumentType.PartOfDocumenation }))
                 .FirstOrDefault();
 

@@ -376,7 +376,7 @@ namespace OMS.ViewModels.Address
         {
             // Billing hides the customer name, so the street is on line 1. Otherwise line 1 holds
             // the name and the street is on line 2.
-            return HideCustomerName ? GoogleAddressSearchFieldType.Line1 : GoogleAddressSearchFieldType.Line2;
+            return HideCustomerName ? GoogleAddressSearchFieldType.AddressLine1 : GoogleAddressSearchFieldType.AddressLine2;
         }
 
         protected override void InitViewParamsInternal()
@@ -510,12 +510,12 @@ namespace OMS.ViewModels.Address
             // With the Line1 field type the street is taken from the result's Address2 into
             // Address1, and Address2 is cleared. With Line2 it stays in Address2 and line 1 keeps
             // the address name.
-            if (GoogleAddressSearchFieldType == GoogleAddressSearchFieldType.Line1)
+            if (GoogleAddressSearchFieldType == GoogleAddressSearchFieldType.AddressLine1)
             {
                 Model.Address1 = address.Address2;
                 Model.Address2 = null;
             }
-            else if (GoogleAddressSearchFieldType == GoogleAddressSearchFieldType.Line2)
+            else if (GoogleAddressSearchFieldType == GoogleAddressSearchFieldType.AddressLine2)
             {
                 Model.Address2 = address.Address2;
             }
@@ -631,7 +631,7 @@ namespace OMS.ViewModels.Address
             var contactCardIsValid = Model.AddressType != AddressType.Shipping || !ContactCardSelection.HasValidationError();
 
             return base.CanSave(window)
-                   && GoogleAddressSearch?.Validate() == ValidationResult.Ok
+                   && GoogleAddressSearch?.Validate() == ValidationResult.Successful
                    && contactCardIsValid;
         }
 

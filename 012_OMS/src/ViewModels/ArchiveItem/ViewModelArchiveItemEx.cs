@@ -57,7 +57,7 @@ public static class ViewModelArchiveItemEx
 			// and any other type to Assembly.
 			await viewModel.SetItemLookUpValue(result.Item.Id.GetValueOrDefault(0), 
 				result.Item.Name, result.Item.Type == ItemType.SingleItem ? ItemSearchType.Selling : 
-				result.Item.Type == ItemType.Bundle ? ItemSearchType.Bundle : ItemSearchType.Assembly);
+				result.Item.Type == ItemType.KitBundle ? ItemSearchType.Bundle : ItemSearchType.Assembly);
 		}
 
 		// The row leaves edit mode only after the item is set.

@@ -145,7 +145,7 @@ namespace OMS.ViewModels.BoxLabel
             AllocatedQty = validation.AllocatedQty; RemainingQty = validation.RemainingQty;
             // An empty split is never valid, whatever the validator returns.
             OverallocatedQty = validation.OverallocatedQty; IsAllocationValid = validation.IsValid && _allocation.Count > 0;
-            AllocationFailureReason = _allocation.Count > 0 ? validation.FailureReason : Shared.Common.Enums.ContainerAllocation.ContainerAllocationValidationFailureReason.InvalidItemsCount;
+            AllocationFailureReason = _allocation.Count > 0 ? validation.FailureReason : Shared.Common.Enums.ContainerAllocation.ContainerAllocationValidationFailureReason.MissingRows;
         }
 
         private decimal? Normalize(decimal? value) => value.HasValue ? RoundHelper.RoundQty(value.Value) : null;

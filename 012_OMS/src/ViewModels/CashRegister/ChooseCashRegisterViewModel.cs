@@ -213,7 +213,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
 
         var loggedRegister = await _cashRegisterService.Login(register.Id.Value, OpenBalance);
         // An open point of sale takes the register (and its store) it hears of here.
-        Messenger.Send(EventMessageTypes.SelectedCashRegister, loggedRegister);
+        Messenger.Send(EventMessageTypes.CashRegisterSelected, loggedRegister);
         NavigationManager.CloseWindow(window, new View.Core.Models.CloseParameter { IsCancel = false, Result = new View.Core.Models.DialogResult(true) { OutputResult = loggedRegister } });
 
         return true;

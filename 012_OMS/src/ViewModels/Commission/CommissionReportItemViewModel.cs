@@ -239,7 +239,7 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
 
         // Any base other than OrderTotal or GrossMargin leaves the total at 0, which falls into
         // the zero branch below.
-        if (CommissionBase == Shared.Common.Enums.CommissionRules.CommissionBase.OrderTotal)
+        if (CommissionBase == Shared.Common.Enums.CommissionRules.CommissionBase.Sales)
         {
             total = Model.OrderTotal ?? 0m;
         }
@@ -317,7 +317,7 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
 
         var total = 0m;
 
-        if (CommissionBase == Shared.Common.Enums.CommissionRules.CommissionBase.OrderTotal)
+        if (CommissionBase == Shared.Common.Enums.CommissionRules.CommissionBase.Sales)
         {
             total = Model.OrderTotal ?? 0m;
         }

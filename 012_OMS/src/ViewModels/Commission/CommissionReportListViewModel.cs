@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Commission
         private PaymentType? _paymentType;
 
         // Approval workflow fields
-        private CommissionSubTab _selectedSubTab = CommissionSubTab.ToApprove;
+        private CommissionSubTab _selectedSubTab = CommissionSubTab.InReview;
         private int _allCount;
         private int _inReviewCount;
         private int _attentionNeededCount;
@@ -587,12 +587,12 @@ namespace OMS.ViewModels.Commission
             [
                 SaleOrderStatus.Open,
                 SaleOrderStatus.OnHold,
-                SaleOrderStatus.AwaitingPickup,
+                SaleOrderStatus.WaitingForPickup,
                 SaleOrderStatus.Interrupted,
                 SaleOrderStatus.PartialShipped,
                 SaleOrderStatus.PartialReturned,
                 SaleOrderStatus.ReturnedForExchange,
-                SaleOrderStatus.Refunded
+                SaleOrderStatus.RefundedSale
             ];
             // Every listed order status starts out selected.
             SelectedOrderStatuses = OrderStatuses.ToList();
@@ -816,7 +816,7 @@ namespace OMS.ViewModels.Commission
                 SelectedApprovedByUsers = [];
                 // The sub-tab goes back to To Approve only in the unbilled view, because the
                 // billed view has no sub-tabs.
-                _selectedSubTab = CommissionSubTab.ToApprove;
+                _selectedSubTab = CommissionSubTab.InReview;
                 RaisePropertyChanged(() => SelectedSubTab);
             }
 
@@ -1011,7 +1011,7 @@ namespace OMS.ViewModels.Commission
                 SkippedNotConfiguredCount = result.SkippedNotConfiguredCount,
                 RequireApproval = EnableCommissionApprovalWorkflow && RequireApprovalBeforeBillingCommissions
             };
-            _messageDialog.Show(CommissionReportHelper.BuildBillCreationSummaryMessage(summary), MessageType.Information);
+            _messageDialog.Show(CommissionReportHelper.BuildBillCreationSummaryMessage(summary), MessageType.Info);
 
             await OpenBillsAsync(result.Bills);
             await Search(true);
@@ -1243,7 +1243,7 @@ namespace OMS.ViewModels.Commission
         {
             // A base is required for every type except Flat. The apply method itself only checks
             // the base for Percent, so the two guards differ for any other type.
-            if (BulkCommissionType is null || BulkCommissionBase is null && BulkCommissionType is not CommissionType.Flat)
+            if (BulkCommissionType is null || BulkCommissionBase is null && BulkCommissionType is not CommissionType.Dollar)
                 return false;
 
             if (BulkValue is null)
@@ -1263,7 +1263,7 @@ namespace OMS.ViewModels.Commission
             // Rows with a percent type and a zero percent are skipped. Flat rows are always
             // included. Materialising with ToList keeps the loop stable while the setters raise
             // change notifications.
-            foreach (var item in Items.Where(x => x.Selected && (x.CommissionType == CommissionType.Flat || x.CommissionPercent != 0)).ToList())
+            foreach (var item in Items.Where(x => x.Selected && (x.CommissionType == CommissionType.Dollar || x.CommissionPercent != 0)).ToList())
             {
                 item.CommissionType = BulkCommissionType.Value;
                 if (BulkCommissionType == CommissionType.Percent)
@@ -1271,7 +1271,7 @@ namespace OMS.ViewModels.Commission
                     // A percent commission needs a base, so Subtotal is used when none is chosen.
                     // The override percent is written to the model before recalculation so the new
                     // commission uses it.
-                    item.CommissionBase = BulkCommissionBase.GetValueOrDefault(CommissionBase.Subtotal);
+                    item.CommissionBase = BulkCommissionBase.GetValueOrDefault(CommissionBase.Sales);
                     item.Model.OverrideCommissionPercent = BulkValue;
                     item.RaisePropertyChanged(() => item.CommissionPercent);
                     _ = item.RecalculateCommission();

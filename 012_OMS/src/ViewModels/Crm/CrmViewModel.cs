@@ -177,7 +177,7 @@ public class CrmViewModel : BaseViewModel
   public async Task Search(bool forceLoader = false)
   {
     // Only the Brands tab triggers a search. Other tab values do nothing.
-    if (SelectedTabMenu == CrmTabMenu.Brands)
+    if (SelectedTabMenu == CrmTabMenu.BrandsOverview)
     {
       if (BrandsList == null)
       {

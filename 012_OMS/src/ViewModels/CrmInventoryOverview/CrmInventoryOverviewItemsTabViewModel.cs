@@ -965,7 +965,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         var pendingPriceRows = GetPendingPriceRows(rows);
         // With no pending price edits this returns SheetOnly without showing a dialog.
         var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, OMS.Resources.Dictionary.l_CrmSavePriceDefaultTarget);
-        if (priceChoice == SavePriceChangesChoice.Cancel) return;
+        if (priceChoice == SavePriceChangesChoice.None) return;
 
         // Regular Price A is written before the offer panel opens. The rows are then marked clean
         // so the same edits are not offered again.
@@ -1012,7 +1012,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
         var pendingPriceRows = GetPendingPriceRows(selectedItems);
         var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, OMS.Resources.Dictionary.l_CrmSavePriceCatalogTarget);
-        if (priceChoice == SavePriceChangesChoice.Cancel) return;
+        if (priceChoice == SavePriceChangesChoice.None) return;
 
         var incomingPoCount = SelectedIncomingPos?.Count(p => p is not null) ?? 0;
 
@@ -1174,7 +1174,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
     /// <summary>
     /// Asks what to do with pending, uncommitted regular price edits before an operation runs.
-    /// Returns <see cref="SavePriceChangesChoice.Cancel"/> if the user aborts and
+    /// Returns <see cref="SavePriceChangesChoice.None"/> if the user aborts and
     /// <see cref="SavePriceChangesChoice.SheetOnly"/> when nothing is pending.
     /// </summary>
     protected async Task<SavePriceChangesChoice> AskWherePriceChangesGo(IList<CrmInventoryOverviewItemsTabItemViewModel> pendingPriceRows, string targetName)
@@ -1886,7 +1886,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
             // The selected-items panel is offered only in selector mode and only once at least one
             // row is selected.
-            if (ViewMode == ViewMode.Selector)
+            if (ViewMode == ViewMode.Select)
                 CanShowSelectedItemsPanel = SelectedItems.Count >= 1;
 
             // Selection drives the CanExecute of the create, pricing and export commands, so they

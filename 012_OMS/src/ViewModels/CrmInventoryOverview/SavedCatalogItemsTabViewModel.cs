@@ -824,7 +824,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
             // Cancel leaves everything untouched. No catalog or item-record write has happened
             // yet.
             var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, OMS.Resources.Dictionary.l_CrmSavePriceCatalogTarget);
-            if (priceChoice == SavePriceChangesChoice.Cancel)
+            if (priceChoice == SavePriceChangesChoice.None)
                 return;
 
             var lines = new List<UpdateOfferCatalogLineModel>();

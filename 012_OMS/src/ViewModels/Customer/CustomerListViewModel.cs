@@ -144,7 +144,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         _customerService = customerService;
         ActiveStates = new List<KeyValuePair<string, ActiveState>>
         {
-            new(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.AllStates), ActiveState.AllStates),
+            new(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.All), ActiveState.All),
             new(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.Active), ActiveState.Active),
             new(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.Inactive), ActiveState.Inactive),
         };
@@ -613,7 +613,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         AfterInitAction();
 
         Messenger.Register<CustomerDto>(EventMessageTypes.CustomerModified, RefreshListAfterNewModel, this);
-        Messenger.Register<long>(EventMessageTypes.CustomerAccountLockChanged, RefreshAccountLockIcons, this);
+        Messenger.Register<long>(EventMessageTypes.AccountLockChanged, RefreshAccountLockIcons, this);
 
         return true;
     }
@@ -669,7 +669,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             _calculateCustomerBalance = true;
             RaisePropertyChanged(nameof(CalculateCustomerBalance));
 
-            SelectedTab = CustomerTransactionTabs.Payment;
+            SelectedTab = CustomerTransactionTabs.Payments;
         }
 
         if (ViewParams.HasValue<string>("OpenCustomerLisPhone"))
@@ -708,7 +708,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
         if (SelectedModel != null && _customerTransactionList != null)
         {
-            _customerTransactionList.SelectedTab = SelectedTab ?? CustomerTransactionTabs.Payment;
+            _customerTransactionList.SelectedTab = SelectedTab ?? CustomerTransactionTabs.Payments;
         }
 
         // Sync statuses are loaded only for the page just fetched, using the filter's Skip and
@@ -1179,7 +1179,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
         var createStatements = new BulkCreateStatementsInputModel()
         {
-            ObjectType = BusinessObjectType.CustomerPayment,
+            ObjectType = BusinessObjectType.Payment,
             Orders = orders,
             IncludeProformaInvoices = IncludeProformaInvoices,
             IncludeInReviewInvoices = IncludeInReviewInvoices

@@ -565,8 +565,8 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         await CustomerQuickViewDetailedPanel.Initialize();
 
         await base.InitializeInternal();
-        Messenger.Register<CustomerCreditModel>(EventMessageTypes.CustomerCreditApproved, ApproveCredit, this);
-        Messenger.Register<long?>(EventMessageTypes.CustomerCreditDeleted, OnDeleteCredit, this);
+        Messenger.Register<CustomerCreditModel>(EventMessageTypes.ApproveCredit, ApproveCredit, this);
+        Messenger.Register<long?>(EventMessageTypes.DeleteCredit, OnDeleteCredit, this);
         // A weak event handler is used for the shared user settings. It is removed in
         // DestroyInternal.
         PropertyChangedEventManager.AddHandler(_userSettings, UserSettings_PropertyChanged, string.Empty);
@@ -584,7 +584,7 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
 
         // A sales representative user starts with their own rep selected. The same rep is stored
         // as the value ClearFilter goes back to.
-        if (_securityManager.CurrentUser.Roles.Contains(UserRoles.SalesRepresentative))
+        if (_securityManager.CurrentUser.Roles.Contains(UserRoles.CentralSalesman))
         {
             SelectedSalesRep = _securityManager.CurrentSalesRep;
             DefaultSalesRep = _securityManager.CurrentSalesRep;

@@ -164,7 +164,7 @@ public class DamagedItemViewModel : ValidationViewModel
     /// <summary>
     /// Every row must validate and the sum must not exceed Qty before Apply is enabled.
     /// </summary>
-    private bool CanApply(BaseDialogContent dialog) => Items?.All(x => x.Validate() == ValidationResult.NoError) is true && !ShowSumWarning;
+    private bool CanApply(BaseDialogContent dialog) => Items?.All(x => x.Validate() == ValidationResult.Successful) is true && !ShowSumWarning;
 
     /// <summary>
     /// Only filled rows are returned; blank placeholders are dropped.

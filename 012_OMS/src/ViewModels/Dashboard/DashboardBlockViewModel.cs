@@ -180,13 +180,13 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
         ParentViewModel.OpenSaleOrderList(SaleOrderListTab.SaleOrder,
             new List<SaleOrderStatus>
             {
-                SaleOrderStatus.Open, SaleOrderStatus.FillOrder, SaleOrderStatus.Prepared, SaleOrderStatus.ReadyToPull
+                SaleOrderStatus.Open, SaleOrderStatus.FillOrder, SaleOrderStatus.PreparationComplete, SaleOrderStatus.ReadyToPull
             });
     }
 
     private void OpenDraftSaleOrderList(SaleOrderStatus status)
     {
-        ParentViewModel.OpenSaleOrderList(SaleOrderListTab.Draft, status);
+        ParentViewModel.OpenSaleOrderList(SaleOrderListTab.DraftOrders, status);
     }
 
     private void OpenSaleOrderList(SaleOrderStatus status)

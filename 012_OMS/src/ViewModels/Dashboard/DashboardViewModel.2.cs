@@ -398,7 +398,7 @@ namespace OMS.ViewModels.Dashboard
 
             // A null role list counts as no roles, so every permission flag below falls back to
             // false.
-            CanViewOtherSalesRepsDashboard = roles?.Contains(UserRoles.CanViewOtherSalesRepDashboard) ?? false;
+            CanViewOtherSalesRepsDashboard = roles?.Contains(UserRoles.CanViewOtherSalesRepsDashboard) ?? false;
 
             PrefillUserStore = roles?.Contains(UserRoles.PosSalesPrefillOnlyBasedOnLogin) ?? false;
 
@@ -413,7 +413,7 @@ namespace OMS.ViewModels.Dashboard
 
             ViewOnlyBySalesRep = roles?.Contains(UserRoles.ViewDashboardOnlyBySalesRep) ?? false;
 
-            IsPosMode = _appConfig.AppMode == ApplicationMode.PosSystem;
+            IsPosMode = _appConfig.AppMode == ApplicationMode.PointOfSale;
 
             // IsPosMode is an auto-property that does not raise change notification itself, so
             // bindings learn the value only from this explicit raise. The other permission flags

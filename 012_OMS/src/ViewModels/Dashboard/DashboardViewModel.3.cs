@@ -119,15 +119,15 @@ namespace OMS.ViewModels.Dashboard
         {
             roles ??= new List<UserRoles>();
 
-            if (roles.Contains(UserRoles.SalesDashboard) && roles.Contains(UserRoles.Sales))
+            if (roles.Contains(UserRoles.ViewSalesDashboard) && roles.Contains(UserRoles.Sales))
             {
                 SelectedTab = DashboardTabMenu.Sales;
-                CanViewOtherStoresOnPosSales = roles.Contains(UserRoles.ViewOtherStoresOnPosSales);
+                CanViewOtherStoresOnPosSales = roles.Contains(UserRoles.CanViewOtherStoresOnPosSales);
                 // Only the branches that choose the Sales tab load data here; the SelectedTab
                 // setter's ChangeTab loads the other tabs.
                 await LoadSalesData(true);
             }
-            else if (roles.Contains(UserRoles.ShippingDashboard) && roles.Contains(UserRoles.ShippingOrdersView))
+            else if (roles.Contains(UserRoles.CanViewShippingDashboard) && roles.Contains(UserRoles.ShippingOrdersView))
             {
                 SelectedTab = DashboardTabMenu.Shipping;
             }
@@ -144,7 +144,7 @@ namespace OMS.ViewModels.Dashboard
                 // Raises IsPosMode before SelectedTab is set so bindings read the POS flag first;
                 // SelectedTab is raised again after loading.
                 this.RaisePropertyChanged(nameof(IsPosMode));
-                CanViewOtherStoresOnPosSales = roles.Contains(UserRoles.ViewOtherStoresOnPosSales);
+                CanViewOtherStoresOnPosSales = roles.Contains(UserRoles.CanViewOtherStoresOnPosSales);
                 SelectedTab = DashboardTabMenu.Sales;
                 await LoadSalesData(true);
                 this.RaisePropertyChanged(nameof(SelectedTab));
@@ -207,7 +207,7 @@ namespace OMS.ViewModels.Dashboard
                 await ReloadQuickbooksData();
             }
 
-            if (SelectedTab == DashboardTabMenu.Ecommerce)
+            if (SelectedTab == DashboardTabMenu.ECommerce)
             {
                 await LoadECommerceData();
             }
@@ -430,7 +430,7 @@ namespace OMS.ViewModels.Dashboard
 
         private async Task ToggleECommerceTab()
         {
-            SelectedTab = DashboardTabMenu.Ecommerce;
+            SelectedTab = DashboardTabMenu.ECommerce;
             await Search();
         }
 
@@ -457,7 +457,7 @@ namespace OMS.ViewModels.Dashboard
                                                 { DashboardTabMenu.SalesRepsRevenue, false },
                                                 { DashboardTabMenu.Onboarding, false },
                                                 { DashboardTabMenu.Quickbooks, false },
-                                                { DashboardTabMenu.Ecommerce, false },
+                                                { DashboardTabMenu.ECommerce, false },
                                              };
         }
 
@@ -482,7 +482,7 @@ namespace OMS.ViewModels.Dashboard
 
         private async Task LoadECommerceData()
         {
-            _initializeTabState[DashboardTabMenu.Ecommerce] = true;
+            _initializeTabState[DashboardTabMenu.ECommerce] = true;
 
             //get channels
             if (Channels == null)

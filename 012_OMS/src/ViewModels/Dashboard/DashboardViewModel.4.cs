@@ -404,7 +404,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     /// </summary>
     private bool TryShowAdjustmentJournalPanel(DashboadQuickbooksProcessModel param)
     {
-        if (param.Type != BusinessObjectType.AdjustmentJournal)
+        if (param.Type != BusinessObjectType.InventoryAdjustmentJournal)
         {
             return false;
         }
@@ -444,7 +444,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         {
             EntityType = param.Type,
             ItemType = param.ItemType,
-            SyncDirection = SyncDirection.QbToOms
+            SyncDirection = SyncDirection.FromQBToSquid
         });
     }
 
@@ -454,7 +454,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         {
             EntityType = param.Type,
             ItemType = param.ItemType,
-            SyncDirection = SyncDirection.OmsToQb
+            SyncDirection = SyncDirection.FromSquidToQB
         });
     }
 

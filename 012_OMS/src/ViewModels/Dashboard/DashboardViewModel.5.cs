@@ -157,7 +157,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
             status
         };
         // Backordered also includes Confirmed orders in the list.
-        if (status == SaleOrderStatus.Backordered)
+        if (status == SaleOrderStatus.BackOrder)
             statuses.Add(SaleOrderStatus.Confirmed);
         ViewParams["SelectedStatuses"] = statuses;
         if (inventoryStatus.HasValue)

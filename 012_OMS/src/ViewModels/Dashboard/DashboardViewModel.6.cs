@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Dashboard
             {
                 BlockType = DashboardBlockType.Revenue,
                 DateType = DashboardDateType.Today,
-                DateRangeType = DashboardDateRangeType.ToDay,
+                DateRangeType = DashboardDateRangeType.Today,
             });
             modelsList.Add(new Models.Shared.Dashboard.DashboardBlockParamsModel
             {
@@ -111,14 +111,14 @@ namespace OMS.ViewModels.Dashboard
             SaleOrderStatsBlockViewModel = DependencyContainer.Resolve<DashboardBlockViewModel<SaleOrderStatsModel>>();
             // The stats block has no date type, and its loader sends no DateFrom or DateTo, unlike
             // the two open-order loaders.
-            SaleOrderStatsBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.Stats };
+            SaleOrderStatsBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.SOStats };
             SaleOrderStatsBlockViewModel.ParentViewModel = this;
             // Each block gets a loader delegate that builds its filter from the current selections
             // on every call, so reloads use the selections at that moment.
             SaleOrderStatsBlockViewModel.SetAction(LoadSaleOrderStatsAsync);
 
             OpenDraftSaleOrdersBlockViewModel = DependencyContainer.Resolve<DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>>>();
-            OpenDraftSaleOrdersBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.OpenDraftSaleOrders };
+            OpenDraftSaleOrdersBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.OpenDraftSO };
             // ShowCost is copied only once, here. A later change to ShowCost does not reach this
             // block through this code.
             OpenDraftSaleOrdersBlockViewModel.ShowCost = ShowCost;
@@ -126,13 +126,13 @@ namespace OMS.ViewModels.Dashboard
             OpenDraftSaleOrdersBlockViewModel.SetAction(LoadDraftOpenSaleOrdersDashboardCountersAsync);
 
             OpenSaleOrdersBlockViewModel = DependencyContainer.Resolve<DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>>>();
-            OpenSaleOrdersBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.OpenSaleOrders };
+            OpenSaleOrdersBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.OpenSO };
             OpenSaleOrdersBlockViewModel.ShowCost = ShowCost;
             OpenSaleOrdersBlockViewModel.ParentViewModel = this;
             OpenSaleOrdersBlockViewModel.SetAction(LoadOpenSaleOrdersDashboardCountersAsync);
 
             ArAgingSummaryBlockViewModel = DependencyContainer.Resolve<DashboardBlockViewModel<Models.Shared.Reports.ARSummary.ARSummaryInfoDtoTotals>>();
-            ArAgingSummaryBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.ArAging };
+            ArAgingSummaryBlockViewModel.Model = new Models.Shared.Dashboard.DashboardBlockParamsModel { BlockType = DashboardBlockType.ArAgingSummary };
             ArAgingSummaryBlockViewModel.ParentViewModel = this;
             ArAgingSummaryBlockViewModel.SetAction(LoadARSummaryReportTotalsAsync);
         }

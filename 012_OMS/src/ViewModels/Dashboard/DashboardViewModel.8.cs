@@ -51,7 +51,7 @@ namespace OMS.ViewModels.Dashboard
 			[
 				SaleOrderStatus.Draft,
 				SaleOrderStatus.Quote,
-				SaleOrderStatus.Back,
+				SaleOrderStatus.BackOrder,
 				SaleOrderStatus.Special,
 				SaleOrderStatus.Layaway,
 				SaleOrderStatus.Hold

@@ -200,7 +200,7 @@ namespace OMS.ViewModels.Deposit
             // SearchChartOfAccountByName with a non-zero Skip.
             ChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(await _chartOfAccountService.SearchByNameWithoutTypeAsync(new ChartOfAccountFilter()
             {
-                ChartOfAccountTypes = new[] { DefaultChartOfAccountTypes.Undeposited },
+                ChartOfAccountTypes = new[] { DefaultChartOfAccountTypes.UndepositedFunds },
                 Skip = 0,
                 Take = 15,
                 Name = null
@@ -209,7 +209,7 @@ namespace OMS.ViewModels.Deposit
             // The account passed in as "Id" is preselected only if it is among the first 15
             // results and is not the default Undeposited account; otherwise the selection stays
             // empty and must be picked by the user.
-            SelectedChartOfAccount = ChartOfAccounts.FirstOrDefault(c => c.Id == _selectedChartOfAccountId && c.DefaultForType != DefaultChartOfAccountTypes.Undeposited);
+            SelectedChartOfAccount = ChartOfAccounts.FirstOrDefault(c => c.Id == _selectedChartOfAccountId && c.DefaultForType != DefaultChartOfAccountTypes.UndepositedFunds);
             return true;
         }
 
@@ -261,7 +261,7 @@ namespace OMS.ViewModels.Deposit
         {
             var filter = new ChartOfAccountFilter()
             {
-                ChartOfAccountTypes = new[] { DefaultChartOfAccountTypes.Undeposited },
+                ChartOfAccountTypes = new[] { DefaultChartOfAccountTypes.UndepositedFunds },
                 Name = accountName.Search,
                 Skip = accountName.Skip,
                 Take = accountName.Take,

@@ -1333,7 +1333,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             if (SaleOrderListViewItemsPanelViewModel != null)
             {
                 SaleOrderListViewItemsPanelViewModel.Saved.Add(SaleOrderListViewItemsPanelViewModel_Saved);
-                SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.EcommerceShippingSchedule;
+                SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.ShipOrderEcommerce;
             }
 
 			return true;
@@ -1695,7 +1695,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // A null or empty result is reported as an error, even when nothing was selected.
             if (saleOrders?.Count > 0)
             {
-                _ = await _messageDialog.ShowAsync(Labels.SaleOrdersSuccesfullyReassignedWithPackageMessage(saleOrders), MessageType.Information, MessageBoxButton.OK);
+                _ = await _messageDialog.ShowAsync(Labels.SaleOrdersSuccesfullyReassignedWithPackageMessage(saleOrders), MessageType.Info, MessageBoxButton.OK);
 
                 await RefreshData();
             }
@@ -1810,7 +1810,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
             if (lines.Count > 0)
             {
-                await _messageDialog.ShowAsync(string.Join("\n", lines), result.FailedCancelShipIds.Count > 0 ? MessageType.Warning : MessageType.Information);
+                await _messageDialog.ShowAsync(string.Join("\n", lines), result.FailedCancelShipIds.Count > 0 ? MessageType.Warning : MessageType.Info);
             }
 
             if (result.SuccessfulShipIds.Count > 0)
@@ -1895,7 +1895,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                     await _eCommerceShippingScheduleService.ExportToExcel(attentionStream, ListModel.Title, Filter, AttentionColumsHelper.GetEcommerceShippingScheduleAttentionExportParams(), useExpandedOptions: ExtendedShippingForECommerce);
                 }
 
-                await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Information, MessageBoxButton.OK);
+                await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Info, MessageBoxButton.OK);
             }
         }
 
@@ -1919,7 +1919,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                     await _eCommerceShippingScheduleService.ExportToExcel(attentionStream, ListModel.AttentionBucketTitle, Filter, AttentionColumsHelper.GetEcommerceShippingScheduleAttentionExportParams(), true, useExpandedOptions: ExtendedShippingForECommerce);
                 }
 
-                await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Information, MessageBoxButton.OK);
+                await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Info, MessageBoxButton.OK);
             }
         }
 
@@ -1939,7 +1939,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                     await _eCommerceShippingScheduleService.ExportToExcel(attentionStream, ListModel.Title, Filter, AttentionColumsHelper.GetEcommerceShippingScheduleAttentionExportParams(), withTrackingDetailsSelected: true, useExpandedOptions: ExtendedShippingForECommerce);
                 }
 
-                await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Information, MessageBoxButton.OK);
+                await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Info, MessageBoxButton.OK);
             }
         }
 
@@ -2050,7 +2050,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             }
             else
             {
-                _messageDialog.Show("Unreserved successfully", MessageType.Information, MessageBoxButton.OK);
+                _messageDialog.Show("Unreserved successfully", MessageType.Info, MessageBoxButton.OK);
             }
 
             // Other views are notified before the reload, whether or not the unreserve worked.
@@ -2217,7 +2217,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
                 IEnumerable<OrderPrintDialogTypes> window = await dialog.ShowDialog<object>(new OrderPrintDialogModel
                 {
-                    Mode = ControlMode.Normal,
+                    Mode = ControlMode.Default,
                     PrintTypes = printTypes
                 });
 

@@ -240,7 +240,7 @@ namespace OMS.ViewModels.FileStorage
         {
             // Own folders outside the trash accept new subfolders; this is the same rule as
             // CanUpdate except that an unsaved folder (null Id) may still take children.
-            return SelectedFolder != null && SelectedFolder.Type == FolderType.Own && SelectedFolder.InTrash == false;
+            return SelectedFolder != null && SelectedFolder.Type == FolderType.Folder && SelectedFolder.InTrash == false;
         }
 
         private async Task UploadFile()
@@ -268,13 +268,13 @@ namespace OMS.ViewModels.FileStorage
         {
             // A folder must already exist on the server (non-null Id) before files can be stored
             // in it, since the upload carries FolderId.
-            return SelectedFolder?.Id != null && SelectedFolder.Type == FolderType.Own && SelectedFolder.InTrash == false;
+            return SelectedFolder?.Id != null && SelectedFolder.Type == FolderType.Folder && SelectedFolder.InTrash == false;
         }
 
         private bool CanDeleteFolder()
         {
             // Unlike uploads, deleting is allowed for own folders already in the trash.
-            return SelectedFolder?.Id != null && SelectedFolder.Type == FolderType.Own;
+            return SelectedFolder?.Id != null && SelectedFolder.Type == FolderType.Folder;
         }
 
         private async Task DeleteFolder()
@@ -393,7 +393,7 @@ namespace OMS.ViewModels.FileStorage
             {
                 // Only the first Local-type top-level folder has the moved items removed from its
                 // tree; other views are told to refresh through the messenger.
-                var folderViewModel = Folders.FirstOrDefault(x => x.Type == FolderType.Local);
+                var folderViewModel = Folders.FirstOrDefault(x => x.Type == FolderType.Folder);
                 if (folderViewModel != null)
                 {
                     foreach (var file in movedFiles)

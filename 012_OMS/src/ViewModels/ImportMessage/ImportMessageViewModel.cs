@@ -139,7 +139,7 @@ namespace OMS.ViewModels.ImportMessage
 
             var dynamicDictionaryTypes = new[]
                                              {
-                                                 DynamicDictionaryType.ItemDynamicDictionary,
+                                                 DynamicDictionaryType.Item,
                                                  DynamicDictionaryType.OrderDynamicDictionary
                                              };
             var dynamicDictionaries = await _dynamicDictionaryService.GetByTypes(dynamicDictionaryTypes);
@@ -194,7 +194,7 @@ namespace OMS.ViewModels.ImportMessage
         /// </summary>
         private async Task<Stream> GetStream()
         {
-            if (BusinessObjectType != ExcelUploadObjectType.SerialNumbers)
+            if (BusinessObjectType != ExcelUploadObjectType.LotSerialNumberCatalog)
             {
                 var headers = PropertyTypes.Select(x => new BuildExcelPropertyModel
                 {
@@ -228,27 +228,27 @@ namespace OMS.ViewModels.ImportMessage
         {
             return _businessObjectType switch
             {
-                ExcelUploadObjectType.InvoiceItems => "Import_Invoice_Item_File_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.InvoiceItem => "Import_Invoice_Item_File_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.Invoice => "Import_Invoice_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.ReceiptItem => "Import_Item_Receipt_File_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.PaymentItem => "Import_Payments_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.ItemReceipt => "Import_Item_Receipt_File_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.Payment => "Import_Payments_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.Customer => "Import_Customers_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.CustomerCredit => "Import_Customer_Credit_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.Progressing => "Import_Customers_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.CustomerItems => "Import_Customer_Items_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.Vendor => "Import_Vendors_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.VendorCredit => "Import_Vendor_Credit_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.BillItems => "Import_Bills_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.PurchaseOrders => "Import_Purchase_Orders_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.SaleOrderItems => "Import_Sale_Orders_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.PaymentReceived => "Import_Payments_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.Bill => "Import_Bills_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.PurchaseOrderList => "Import_Purchase_Orders_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.SaleOrderItem => "Import_Sale_Orders_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.AmazonPayment => "Import_Payments_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.Item => "Import_Items_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.ShortItem => "Import_Items_Short_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.PurchaseOrderItem => "Import_Purchase_Orders_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.ItemShort => "Import_Items_Short_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.PurchaseOrder => "Import_Purchase_Orders_Error_Report_Template.xlsx",
                 ExcelUploadObjectType.ArchiveItem => "Import_Archive_Items_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.Dimension => "Import_Dimensions_Error_Report_Template.xlsx",
-                ExcelUploadObjectType.SerialNumbers => "Upload_Serial_number_template.xlsx",
-                ExcelUploadObjectType.ShipQtyErrorReportSale => "Import_Sale_Orders_Ship_QTY_Error_Template.xlsx",
+                ExcelUploadObjectType.Dimensions => "Import_Dimensions_Error_Report_Template.xlsx",
+                ExcelUploadObjectType.LotSerialNumberCatalog => "Upload_Serial_number_template.xlsx",
+                ExcelUploadObjectType.ShipSaleOrderByExcel => "Import_Sale_Orders_Ship_QTY_Error_Template.xlsx",
                 _ => "Upload_File_Template.xlsx"
             };
         }

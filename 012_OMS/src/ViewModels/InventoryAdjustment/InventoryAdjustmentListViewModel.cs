@@ -418,7 +418,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         {
             var result = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter()
             {
-                DictionaryType = DynamicDictionaryType.InventoryAdjustment,
+                DictionaryType = DynamicDictionaryType.InventoryAdjustmentType,
                 Name = filter.Search,
                 OrderBy = filter.OrderBy,
                 OrderDirection = filter.OrderDirection,

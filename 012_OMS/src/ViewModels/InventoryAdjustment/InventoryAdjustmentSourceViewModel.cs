@@ -82,7 +82,7 @@ public class InventoryAdjustmentSourceViewModel : BaseViewModel
                 var pickOrders = await _pickOrderService.LoadShortPickOrderOrders(new List<long> { _selectedSearchInventoryAdjustmentItem.AddedById!.Value });                
                 _sourceName = pickOrders?.FirstOrDefault()?.Name;
                 break;
-            case BusinessObjectType.InventoryCount:
+            case BusinessObjectType.InventoryCountOrder:
                 var orders = await _inventoryCountService.LoadShortInventoryCountOrders(new List<long> { _selectedSearchInventoryAdjustmentItem.AddedById!.Value });
                 _sourceName = orders?.FirstOrDefault()?.Name;
                 break;

@@ -1527,7 +1527,7 @@ namespace OMS.ViewModels.InventoryAdjustment
             }
 
             var val = SelectedInventoryAdjustmentItem.Validate();
-            if (val != ValidationResult.Valid)
+            if (val != ValidationResult.Successful)
             {
                 return false;
             }

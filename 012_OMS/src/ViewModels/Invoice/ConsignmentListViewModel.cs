@@ -161,21 +161,21 @@ public class ConsignmentListViewModel : EditableListViewModel<ConsignmentModel, 
                 {
                     if (!selected.Any(x => x.Model.LinkedToCustomerPO))
                     {
-                        await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
+                        await CreateInvoices(selected, GenerateInvoiceCreationType.PerSoNumber);
                         return;
                     }
 
                     var customers = selected.Where(x => x.SelectedCustomerPO?.PreferredVendor != null).Select(x => x.SelectedCustomerPO.PreferredVendor).Distinct().ToList();
                     if (customers.Count <= 1)
                     {
-                        await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
+                        await CreateInvoices(selected, GenerateInvoiceCreationType.PerSoNumber);
                         return;
                     }
 
                     // A dismissed dialog counts the same as No.
                     if (_messageDialog.Show(Dictionary.msgGenerateInvoicesByDifferentVendorsOnLinkedPO, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
+                        await CreateInvoices(selected, GenerateInvoiceCreationType.PerSoNumber);
                     }
                 }
 
@@ -184,15 +184,15 @@ public class ConsignmentListViewModel : EditableListViewModel<ConsignmentModel, 
                 _navigationExplorer.ShowGenerateInvoiceDialog();
                 var result = ViewParams.Get<GenerateInvoiceDialogResultModel>("InputParameter");
                 // If the dialog closes without GenerateInvoice set, nothing is created.
-                if (result is { GenerateInvoice: true } && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.Single)
+                if (result is { GenerateInvoice: true } && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.PerSoNumber)
                     await CreateInvoiceInternal();
-                else if (result is { GenerateInvoice: true } && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.Combined)
-                    await CreateInvoices(selected, GenerateInvoiceCreationType.Combined);
+                else if (result is { GenerateInvoice: true } && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.PerCustomer)
+                    await CreateInvoices(selected, GenerateInvoiceCreationType.PerCustomer);
                 else return;
             }
             else
             {
-                await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
+                await CreateInvoices(selected, GenerateInvoiceCreationType.PerSoNumber);
             }
         }
     }

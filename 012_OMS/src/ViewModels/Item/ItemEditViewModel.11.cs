@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Item
 
             // Cost can be changed only on an item not yet saved (Id still default) and never on an
             // Assembly.
-            CanChangeCost = SelectedItemType != ItemType.Assembly && Model.Id == default;
+            CanChangeCost = SelectedItemType != ItemType.AssemblyItem && Model.Id == default;
 
             // Only Inventory items can be hidden from the app, so the flag is reset for every
             // other type.
@@ -114,7 +114,7 @@ namespace OMS.ViewModels.Item
 
             // ShowColor and ShowSize are raised one by one here in addition to the general refresh
             // below.
-            ShowColor = SelectedItemType is ItemType.Inventory or ItemType.NonInventory or ItemType.Adjustable or ItemType.Assembly or ItemType.Service;
+            ShowColor = SelectedItemType is ItemType.Inventory or ItemType.NonInventory or ItemType.Adjustable or ItemType.AssemblyItem or ItemType.Service;
             RaisePropertyChanged(() => ShowColor);
             ShowSize = SelectedItemType.IsInventoryOrAssembly();
             RaisePropertyChanged(() => ShowSize);

@@ -43,7 +43,7 @@ namespace OMS.ViewModels.Item {
 
             ItemTypes = new List<ItemType> { ItemType.Item, ItemType.Inventory, ItemType.Service, ItemType.NonInventory };
             if (_settings.DisplayAssemblyItemTab) {
-                ItemTypes.Add(ItemType.Assembly);
+                ItemTypes.Add(ItemType.AssemblyItem);
             }
 
             if (_settings.DisplayExtendedItemsTabsList) {
@@ -126,17 +126,17 @@ namespace OMS.ViewModels.Item {
                     SelectedTaxCode = taxCodes.FirstOrDefault(c => c.Type == TaxCodeType.XTax);
                 }
 
-                if (SelectedItemType == ItemType.Assembly && CompanySyncAssemblyAsNonInventory) {
+                if (SelectedItemType == ItemType.AssemblyItem && CompanySyncAssemblyAsNonInventory) {
                     // SyncAs stays unset when SyncRules has no NonInventory entry, since
                     // FirstOrDefault returns the enum default.
-                    SyncAs = SyncRules.FirstOrDefault(x => x == ItemSyncRuleType.NonInventory);
+                    SyncAs = SyncRules.FirstOrDefault(x => x == ItemSyncRuleType.NonInventoryItem);
                 }
 
                 // For a new item the type list is rebuilt without the extended types, so those
                 // appear only when editing an existing item.
                 ItemTypes = new List<ItemType> { ItemType.Item, ItemType.Inventory, ItemType.Service, ItemType.NonInventory };
                 if (_settings.DisplayAssemblyItemTab) {
-                    ItemTypes.Add(ItemType.Assembly);
+                    ItemTypes.Add(ItemType.AssemblyItem);
                 }
 
                 // The default replace-on-sync item is loaded only for Inventory items and only
@@ -156,7 +156,7 @@ namespace OMS.ViewModels.Item {
                 HideNotificationSetting = false;
                 RaisePropertyChanged(() => HideNotificationSetting);
                 await InitWarehouses();
-                CanUseMarkerDimension = Model.Type == ItemType.Assembly && ModulesViewModel.EnabledModules.Contains(ModuleType.Marker);
+                CanUseMarkerDimension = Model.Type == ItemType.AssemblyItem && ModulesViewModel.EnabledModules.Contains(ModuleType.Markers);
             }
 
             // Writing the backing field skips the SyncAs setter, so the loaded value does not
@@ -171,7 +171,7 @@ namespace OMS.ViewModels.Item {
             if (IsCopyItem) {
                 ItemTypes = new List<ItemType> { ItemType.Item, ItemType.Inventory, ItemType.Service };
                 if (_settings.DisplayAssemblyItemTab) {
-                    ItemTypes.Add(ItemType.Assembly);
+                    ItemTypes.Add(ItemType.AssemblyItem);
                 }
             }
 

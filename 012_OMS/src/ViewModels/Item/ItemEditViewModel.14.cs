@@ -47,14 +47,14 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
                 // message and returns, so the user sees at most one reason.
                 if (!dis.IsCanDisactivate)
                 {
-                    _messageDialog.Show(OMS.Resources.Dictionary.m_isCanChildinActive, OMS.Shared.Common.Enums.MessageType.Information);
+                    _messageDialog.Show(OMS.Resources.Dictionary.m_isCanChildinActive, OMS.Shared.Common.Enums.MessageType.Info);
                     IsInactive = false;
                     return;
                 }
 
                 if (await _itemGroupService.IsItemPartBillOfMaterials(Id.Value))
                 {
-                    _messageDialog.Show(OMS.Resources.Dictionary.m_itemUsedInBillOfMaterials, OMS.Shared.Common.Enums.MessageType.Information);
+                    _messageDialog.Show(OMS.Resources.Dictionary.m_itemUsedInBillOfMaterials, OMS.Shared.Common.Enums.MessageType.Info);
                     IsInactive = false;
                     return;
                 }
@@ -70,7 +70,7 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
                     // here because the awaits above let it change in the meantime.
                     if (Model is { IsInactive: true, Type: not ItemType.Vehicle })
                     {
-                        _messageDialog.Show(OMS.Resources.Dictionary.m_itemOnHandNeedToBeZero, OMS.Shared.Common.Enums.MessageType.Information);
+                        _messageDialog.Show(OMS.Resources.Dictionary.m_itemOnHandNeedToBeZero, OMS.Shared.Common.Enums.MessageType.Info);
                         IsInactive = false;
                     }
                 }

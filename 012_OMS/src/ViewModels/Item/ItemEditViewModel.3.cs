@@ -309,7 +309,7 @@ namespace OMS.ViewModels.Item
         [NotNegativeRule(Order = 0, IsEnableValidationProperty = nameof(NotNeedDiscountValidation))]
         [CheckFillingRangeRequiredRule(Order = 1, ErrorMessage = "Field is required.", StartDate = "DiscountPriceFrom", EndDate = "DiscountPriceTo", Discount = "DiscountPrice")]
         public decimal? DiscountPrice { get => Model.DiscountPrice; set => SetProperty(() => DiscountPrice, () => Model.DiscountPrice, Model, value); }
-        public bool NotNeedDiscountValidation => DiscountType == DiscountType.Amount;
+        public bool NotNeedDiscountValidation => DiscountType == DiscountType.Value;
         public DiscountType DiscountType => Model.DiscountPriceType;
 
         [FormBuilderRequiredRule("ItemEdit.ManufacturerPartNumber.IsRequired")]

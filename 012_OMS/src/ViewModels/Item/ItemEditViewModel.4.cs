@@ -149,12 +149,12 @@ namespace OMS.ViewModels.Item
             // and must not be null.
             var priceLeveLInfoValidState = ItemPriceLevels == null || ItemPriceLevels.All(x => x.IsValid());
             var barcodesValidState = Barcodes == null || 
-                                     Barcodes.All(x => x.Validate() == ValidationResult.Valid);
+                                     Barcodes.All(x => x.Validate() == ValidationResult.Successful);
             // Rows marked as empty items are skipped so the blank rows in the grid do not fail
             // validation.
             var groupItemsValidState = GroupItems
                 .Where(x => !x.IsEmptyItem)
-                .All(x => x.Validate() == ValidationResult.Valid);
+                .All(x => x.Validate() == ValidationResult.Successful);
 
             var dimensionsValidState = true;
             // Dimensions are checked only for inventory items that are not dimension items.

@@ -290,7 +290,7 @@ namespace OMS.ViewModels.Item
                 // The success message appears only when that key is present and true.
                 if (ViewParams.HasValue<bool>("OutputParameter") && ViewParams.Get<bool>("OutputParameter"))
                 {
-                    _messageDialog.Show(OMS.Resources.Dictionary.m_dimensionItemsCreated, MessageType.Information);
+                    _messageDialog.Show(OMS.Resources.Dictionary.m_dimensionItemsCreated, MessageType.Info);
                 }
             }
             finally
@@ -331,7 +331,7 @@ namespace OMS.ViewModels.Item
                     // matches Model.CustomDictionaries.
                     InitCustomDictionaries(Model.CustomDictionaries);
                 }
-                _messageDialog.Show(OMS.Resources.Dictionary.m_CopyDimensionToDictionaryResultMessage, MessageType.Information);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_CopyDimensionToDictionaryResultMessage, MessageType.Info);
             }
             finally
             {

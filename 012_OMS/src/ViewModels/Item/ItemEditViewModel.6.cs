@@ -415,7 +415,7 @@ namespace OMS.ViewModels.Item
                     return false;
                 }
 
-                _eCommerceSafetyStockChildrenAction = ECommerceSafetyStockChildrenAction.ApplyToChildren;
+                _eCommerceSafetyStockChildrenAction = ECommerceSafetyStockChildrenAction.EnableAndApply;
                 return true;
             }
 
@@ -437,11 +437,11 @@ namespace OMS.ViewModels.Item
                     MessageBoxButton.YesNo,
                     MessageBoxResult.No) == MessageBoxResult.Yes)
             {
-                _eCommerceSafetyStockChildrenAction = ECommerceSafetyStockChildrenAction.RemoveFromChildren;
+                _eCommerceSafetyStockChildrenAction = ECommerceSafetyStockChildrenAction.DisableAndClear;
             }
             else
             {
-                _eCommerceSafetyStockChildrenAction = ECommerceSafetyStockChildrenAction.StopReplicating;
+                _eCommerceSafetyStockChildrenAction = ECommerceSafetyStockChildrenAction.DisableAndKeep;
             }
 
             return true;
@@ -483,7 +483,7 @@ namespace OMS.ViewModels.Item
         {
             get
             {
-                return SelectedItemType == ItemType.Part || SelectedItemType == ItemType.Assembly;
+                return SelectedItemType == ItemType.Part || SelectedItemType == ItemType.AssemblyItem;
             }
         }
 
@@ -582,7 +582,7 @@ namespace OMS.ViewModels.Item
 
             // For an assembly, the parent's item list cost follows the group's list-cost total.
             if (ParentViewModel?.ItemEdit != null &&
-                ParentViewModel.ItemEdit.SelectedItemType == ItemType.Assembly)
+                ParentViewModel.ItemEdit.SelectedItemType == ItemType.AssemblyItem)
             {
                 ParentViewModel.ItemEdit.ListCost = GroupTotalListCost;
             }
@@ -617,25 +617,25 @@ namespace OMS.ViewModels.Item
             {
                 switch (MaterialMode)
                 {
-                    case MaterialMode.Class:
+                    case MaterialMode.LineItemQtyMultiplication:
                         item.Multiply = true;
                         item.PerItem = false;
                         item.CreateGroup = false;
                         item.Grouped = false;
                         break;
-                    case MaterialMode.Separate:
+                    case MaterialMode.CreateSeparateTaskGroupsPerQty:
                         item.Multiply = false;
                         item.PerItem = true;
                         item.CreateGroup = false;
                         item.Grouped = false;
                         break;
-                    case MaterialMode.Multiple:
+                    case MaterialMode.SeparateGroupsForEachLineItem:
                         item.Multiply = false;
                         item.PerItem = false;
                         item.CreateGroup = true;
                         item.Grouped = false;
                         break;
-                    case MaterialMode.GroupAsOne:
+                    case MaterialMode.SeparateGroupsForSameQty:
                         item.Multiply = false;
                         item.PerItem = false;
                         item.CreateGroup = false;

@@ -307,7 +307,7 @@ namespace OMS.ViewModels.Item
             // Set the dialog's input parameter before showing it, so the dialog opens for a work
             // order template.
             ViewParams["Id"] = null;
-            ViewParams["InputParameter"] = WorkOrderType.WorkOrder;
+            ViewParams["InputParameter"] = WorkOrderType.Regular;
             var result = _navigationExplorer.ShowWorkOrderDialog();
             // A cancelled dialog returns no NameDto, and the current template selection is then
             // kept.

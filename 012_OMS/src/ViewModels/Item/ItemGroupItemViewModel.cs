@@ -306,16 +306,16 @@ public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
             // cleared here.
             switch (ParentViewModel.MaterialMode)
             {
-                case MaterialMode.Multiply:
+                case MaterialMode.LineItemQtyMultiplication:
                     Multiply = true;
                     break;
-                case MaterialMode.PerItem:
+                case MaterialMode.CreateSeparateTaskGroupsPerQty:
                     PerItem = true;
                     break;
-                case MaterialMode.CreateGroup:
+                case MaterialMode.SeparateGroupsForEachLineItem:
                     CreateGroup = true;
                     break;
-                case MaterialMode.GroupedInTheSameGroup:
+                case MaterialMode.SeparateGroupsForSameQty:
                     Grouped = true;
                     break;
             }

@@ -554,7 +554,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
             costPerUom = ParentViewModel.SelectedPriceUom == null ? ParentViewModel.AvgCost : ParentViewModel.AvgCostInUom.Value;
         if (PriceBase == PriceBase.LastCost)
             costPerUom = ParentViewModel.SelectedPriceUom == null ? ParentViewModel.ItemCost.Value : ParentViewModel.ItemCostInUom.Value;
-        if (PriceBase == PriceBase.ListPrice && ParentViewModel.ListCost != null)
+        if (PriceBase == PriceBase.ListCost && ParentViewModel.ListCost != null)
             costPerUom = ParentViewModel.SelectedPriceUom == null ? ParentViewModel.ListCost.Value : ParentViewModel.ListCostInUom.Value;
 
         // When no cost is found for the price base, the current selling price stands in as the
@@ -578,7 +578,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
             costPerUom = ParentViewModel.SelectedPriceUom == null ? ParentViewModel.AvgCost : ParentViewModel.AvgCostInUom;
         if (PriceBase == PriceBase.BookCost)
             costPerUom = ParentViewModel.SelectedPriceUom == null ? ParentViewModel.AvgCost : ParentViewModel.AvgCostInUom;
-        if (PriceBase == PriceBase.ListPrice)
+        if (PriceBase == PriceBase.ListCost)
             costPerUom = ParentViewModel.SelectedPriceUom == null ? ParentViewModel.ListCost : ParentViewModel.ListCostInUom;
 
         if (costPerUom.HasValue)

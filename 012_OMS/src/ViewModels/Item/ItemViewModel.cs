@@ -107,7 +107,7 @@ namespace OMS.ViewModels.Item
         public DelegateCommand ShowLogsCommand => GetCommand(() => ShowLogsCommand, () =>
         {
             // Logs need a persisted id, which is why the command is disabled for new items.
-            TransactionLogsDetailedPanel.Show(new NameDto { Id = Id, BusinessObjectType = BusinessObjectType.item });
+            TransactionLogsDetailedPanel.Show(new NameDto { Id = Id, BusinessObjectType = BusinessObjectType.Item });
         }, () => !IsNew);
 
         public ItemViewModel(
@@ -490,7 +490,7 @@ namespace OMS.ViewModels.Item
             // exemption.
             if (ItemEdit.LinkedItemVendorsEdit?.Items != null
                 && ItemEdit.LinkedItemVendorsEdit.Items.Any(
-                    x => !x.IsEmptyItem && x.Validate() == ValidationResult.Invalid))
+                    x => !x.IsEmptyItem && x.Validate() == ValidationResult.Fail))
             {
                 problems.Add(new ItemSaveProblem(ItemTab.Vendors, OMS.Resources.Dictionary.l_itemTabVendors, OMS.Resources.Dictionary.v_itemSaveVendorRowInvalid));
             }
@@ -503,7 +503,7 @@ namespace OMS.ViewModels.Item
             }
 
             if (ItemEdit.Barcodes != null
-                && !ItemEdit.Barcodes.All(x => x.Validate() == ValidationResult.Valid))
+                && !ItemEdit.Barcodes.All(x => x.Validate() == ValidationResult.Successful))
             {
                 problems.Add(new ItemSaveProblem(ItemTab.Barcodes, OMS.Resources.Dictionary.l_itemTabBarcodes, OMS.Resources.Dictionary.v_itemSaveBarcodeInvalid));
             }
@@ -522,7 +522,7 @@ namespace OMS.ViewModels.Item
             }
 
             if (ItemEdit.Warehouses != null
-                && ItemEdit.Warehouses.Any(x => x.Validate() == ValidationResult.Invalid))
+                && ItemEdit.Warehouses.Any(x => x.Validate() == ValidationResult.Fail))
             {
                 problems.Add(new ItemSaveProblem(ItemTab.Warehouses, OMS.Resources.Dictionary.l_itemTabWarehouses, OMS.Resources.Dictionary.v_itemSaveWarehouseRowInvalid));
             }
@@ -531,7 +531,7 @@ namespace OMS.ViewModels.Item
             // all counted on the General tab. Each keeps its own display name so the message still
             // says which section to fix.
             if (ItemEdit.PackageItems != null
-                && ItemEdit.PackageItems.Any(x => x.Validate() == ValidationResult.Invalid))
+                && ItemEdit.PackageItems.Any(x => x.Validate() == ValidationResult.Fail))
             {
                 problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabPackaging, OMS.Resources.Dictionary.v_itemSavePackagingRowInvalid));
             }
@@ -540,14 +540,14 @@ namespace OMS.ViewModels.Item
             // problem.
             if (ItemEdit.CustomDictionaries != null
                 && ItemEdit.CustomDictionaries.Count > 0
-                && ItemEdit.CustomDictionaries.Any(x => x.Validate() == ValidationResult.Invalid))
+                && ItemEdit.CustomDictionaries.Any(x => x.Validate() == ValidationResult.Fail))
             {
                 problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabCustomDictionaries, OMS.Resources.Dictionary.v_itemSaveCustomDictionaryInvalid));
             }
 
             if (ItemEdit.CustomFields != null
                 && ItemEdit.CustomFields.Count > 0
-                && ItemEdit.CustomFields.Any(x => x.Validate() == ValidationResult.Invalid))
+                && ItemEdit.CustomFields.Any(x => x.Validate() == ValidationResult.Fail))
             {
                 problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabCustomFields, OMS.Resources.Dictionary.v_itemSaveCustomFieldInvalid));
             }
@@ -558,7 +558,7 @@ namespace OMS.ViewModels.Item
             }
 
             if (ItemEdit.GroupItems != null
-                && !ItemEdit.GroupItems.Where(x => !x.IsEmptyItem).All(x => x.Validate() == ValidationResult.Valid))
+                && !ItemEdit.GroupItems.Where(x => !x.IsEmptyItem).All(x => x.Validate() == ValidationResult.Successful))
             {
                 problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabGroupItems, OMS.Resources.Dictionary.v_itemSaveGroupItemInvalid));
             }
@@ -592,15 +592,15 @@ namespace OMS.ViewModels.Item
         {
             switch (result.ECommerceSafetyStockChildrenAction)
             {
-                case ECommerceSafetyStockChildrenAction.Applied:
+                case ECommerceSafetyStockChildrenAction.EnableAndApply:
                     _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_eCommerceSafetyStockAppliedToChildItems, result.ECommerceSafetyStockAffectedChildCount));
                     break;
 
-                case ECommerceSafetyStockChildrenAction.Retained:
+                case ECommerceSafetyStockChildrenAction.DisableAndKeep:
                     _messageDialog.Show(OMS.Resources.Dictionary.m_eCommerceSafetyStockChildItemsKept);
                     break;
 
-                case ECommerceSafetyStockChildrenAction.Removed:
+                case ECommerceSafetyStockChildrenAction.DisableAndClear:
                     _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_eCommerceSafetyStockRemovedFromChildItems, result.ECommerceSafetyStockAffectedChildCount));
                     break;
             }

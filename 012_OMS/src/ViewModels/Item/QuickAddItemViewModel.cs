@@ -657,7 +657,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
             Model = await _itemService.GetItemById((long)Id, OrderLoadType.Short);
             ItemSettingsDto itemSettingsDto = await _itemGroupService.LoadItemSettingsAsync((long)Model.Id);
             DontUpdatePriceAutomatically = itemSettingsDto.DontUpdatePriceAutomatically;
-            ShowInventoriesInfo = Model.Type.IsIn(ItemType.Item, ItemType.Assembly);
+            ShowInventoriesInfo = Model.Type.IsIn(ItemType.Item, ItemType.AssemblyItem);
         }
 
         // This only runs when a vendor is both selected and assigned to the item; the selection is

@@ -618,7 +618,7 @@ namespace OMS.ViewModels.ItemReceipt
             // Created before anything else because RefreshCounters, which Search calls, reads this
             // list's filter; it is limited to partially received transfers.
             TransferOrderList = DependencyLocatorBase.Initialize<TransferOrderListViewModel>();
-            TransferOrderList.SetStatus(TransferOrderStatus.PartialReceived);
+            TransferOrderList.SetStatus(TransferOrderStatus.PartiallyInReceived);
             TransferOrderList.ParentViewModel = this;
 
             // Set before the checkboxes exist so the first filter sends every container status.
@@ -729,7 +729,7 @@ namespace OMS.ViewModels.ItemReceipt
                 case ItemReceiptTabType.OpenTransfers:
                     // The status is set again before each refresh so the tab keeps showing
                     // partially received transfers, even if the list's own filter changed it.
-                    TransferOrderList.SetStatus(TransferOrderStatus.PartialReceived);
+                    TransferOrderList.SetStatus(TransferOrderStatus.PartiallyInReceived);
                     await TransferOrderList.RefreshData();
                     break;
                 default:
@@ -853,7 +853,7 @@ namespace OMS.ViewModels.ItemReceipt
             // The transfer list's own clear may reset its status, so the partially received status
             // is set again afterward.
             TransferOrderList.ClearFilterCommand?.Execute();
-            TransferOrderList.SetStatus(TransferOrderStatus.PartialReceived);
+            TransferOrderList.SetStatus(TransferOrderStatus.PartiallyInReceived);
             // Runs one search after every field is reset.
             Search().Forget();
         }

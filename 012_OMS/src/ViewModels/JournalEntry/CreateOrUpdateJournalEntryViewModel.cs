@@ -238,7 +238,7 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
         }
         else
         {
-            TransactionType = JournalTransactionType.CreateNewCustomerCredit;
+            TransactionType = JournalTransactionType.CustomerToCustomer;
         }
 
         // Handle the InputParameter for pre-selecting the FROM entity (e.g., Customer)
@@ -290,25 +290,25 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
     {
         switch (TransactionType)
         {
-            case JournalTransactionType.CreateNewCustomerCredit:
+            case JournalTransactionType.CustomerToCustomer:
                 FromLabel = "Customer Giving Credit (From)";
                 ToLabel   = "Customer Receiving Credit (To)";
                 FooterNote = "This will move an existing credit balance from the FROM customer to the TO customer.";
                 Title      = "Customer Credit Transfer";
                 break;
-            case JournalTransactionType.CreateNewCustomerCreditToOtherVendor:
+            case JournalTransactionType.CustomerToVendor:
                 FromLabel = "Customer Giving Credit (From)";
                 ToLabel   = "Vendor Receiving Credit (To)";
                 FooterNote = "This will move an existing credit balance from the FROM customer to the TO vendor.";
                 Title      = "Customer Credit Offset To Vendor";
                 break;
-            case JournalTransactionType.CreateNewVendorCreditToCustomer:
+            case JournalTransactionType.VendorToCustomer:
                 FromLabel = "Vendor Giving Credit (From)";
                 ToLabel   = "Customer Receiving Credit (To)";
                 FooterNote = "This will move an existing credit balance from the FROM vendor to the TO customer.";
                 Title      = "Customer Credit Offset To Customer";
                 break;
-            case JournalTransactionType.CreateNewVendorCredit:
+            case JournalTransactionType.VendorToVendor:
                 FromLabel = "Vendor Giving Credit (From)";
                 ToLabel   = "Vendor Receiving Credit (To)";
                 FooterNote = "This will move an existing credit balance from the FROM vendor to the TO vendor.";
@@ -322,16 +322,16 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
     /// look up vendors.
     /// </summary>
     public bool IsCustomerSource =>
-        TransactionType == JournalTransactionType.CreateNewCustomerCredit ||
-        TransactionType == JournalTransactionType.CreateNewCustomerCreditToOtherVendor;
+        TransactionType == JournalTransactionType.CustomerToCustomer ||
+        TransactionType == JournalTransactionType.CustomerToVendor;
 
     /// <summary>
     /// True for the two types whose TO side is a customer; any other type makes the TO search look
     /// up vendors.
     /// </summary>
     public bool IsCustomerDestination =>
-        TransactionType == JournalTransactionType.CreateNewCustomerCredit ||
-        TransactionType == JournalTransactionType.CreateNewVendorCreditToCustomer;
+        TransactionType == JournalTransactionType.CustomerToCustomer ||
+        TransactionType == JournalTransactionType.VendorToCustomer;
 
     private async Task<bool> SearchEntityFromByName(SearchFilterModel filter)
     {

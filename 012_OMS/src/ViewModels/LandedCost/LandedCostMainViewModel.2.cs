@@ -281,21 +281,21 @@ public partial class LandedCostMainViewModel : BaseViewModel
 
         // CBM mode still splits when some rows have no volume; those rows get no share of the
         // amount, and the user only sees an information message, so the split is not blocked.
-        if (AppliedSplitModeType == LandedCostSplitModeType.Cbm)
+        if (AppliedSplitModeType == LandedCostSplitModeType.CBM)
         {
             if (applyingOrderItems.Count(x => x.CBM == null || x.CBM == decimal.Zero) > 0)
             {
-                _messageDialog.Show(Dictionary.m_LandedCostMissingCbmWarning, MessageType.Information);
+                _messageDialog.Show(Dictionary.m_LandedCostMissingCbmWarning, MessageType.Info);
             }
             SplitAmountByWeight(applyingOrderItems, x => x.CBM);
         }
-        else if (AppliedSplitModeType == LandedCostSplitModeType.ItemValue && applyingOrderItems.All(x => x.Cost == decimal.Zero)
-                 || AppliedSplitModeType == LandedCostSplitModeType.Quantity)
+        else if (AppliedSplitModeType == LandedCostSplitModeType.Amount && applyingOrderItems.All(x => x.Cost == decimal.Zero)
+                 || AppliedSplitModeType == LandedCostSplitModeType.Qty)
         {
             SplitAmountByWeight(applyingOrderItems, x => x.Qty);
         }
 
-        else if (AppliedSplitModeType == LandedCostSplitModeType.ItemValue)
+        else if (AppliedSplitModeType == LandedCostSplitModeType.Amount)
         {
             SplitAmountByWeight(applyingOrderItems, x => x.ItemAmount);
         }

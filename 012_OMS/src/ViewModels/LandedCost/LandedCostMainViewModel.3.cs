@@ -131,8 +131,8 @@ namespace OMS.ViewModels.LandedCost
             // Any mode other than tariff or duty splits across header order lines.
             var itemType = splitModeType switch
             {
-                LandedCostSplitModeType.ByTariff => LandedCostAddToOrderItemType.TariffItem,
-                LandedCostSplitModeType.ByDuty => LandedCostAddToOrderItemType.DutyItem,
+                LandedCostSplitModeType.Tariff => LandedCostAddToOrderItemType.TariffItem,
+                LandedCostSplitModeType.Duty => LandedCostAddToOrderItemType.DutyItem,
                 _ => LandedCostAddToOrderItemType.HeaderOrderItem
             };
 
@@ -145,12 +145,12 @@ namespace OMS.ViewModels.LandedCost
         {
             switch (AppliedSplitModeType)
             {
-                case LandedCostSplitModeType.ByTariff:
+                case LandedCostSplitModeType.Tariff:
                     SplitAmountByWeight(
                         selectedItems.Cast<LandedCostAddToOrderTariffItemViewModel>().ToList(),
                         x => x.TariffAmount);
                     break;
-                case LandedCostSplitModeType.ByDuty:
+                case LandedCostSplitModeType.Duty:
                     SplitAmountByWeight(
                         selectedItems.Cast<LandedCostAddToOrderDutyItemViewModel>().ToList(),
                         x => x.DutyAmount);
@@ -172,7 +172,7 @@ namespace OMS.ViewModels.LandedCost
         /// </summary>
         private void WarnAboutItemsWithoutCode(IList<LandedCostAddToOrderItemBaseViewModel> selectedItems)
         {
-            if (AppliedSplitModeType == LandedCostSplitModeType.ByTariff &&
+            if (AppliedSplitModeType == LandedCostSplitModeType.Tariff &&
                 selectedItems.OfType<LandedCostAddToOrderTariffItemViewModel>().Any(x => x.SelectedTariff == null))
             {
                 _messageDialog.Show(
@@ -182,7 +182,7 @@ namespace OMS.ViewModels.LandedCost
                 return;
             }
 
-            if (AppliedSplitModeType == LandedCostSplitModeType.ByDuty &&
+            if (AppliedSplitModeType == LandedCostSplitModeType.Duty &&
                 selectedItems.OfType<LandedCostAddToOrderDutyItemViewModel>().Any(x => x.SelectedDuty == null))
             {
                 _messageDialog.Show(
@@ -355,11 +355,11 @@ namespace OMS.ViewModels.LandedCost
                 // modes send neither.
                 switch (AppliedSplitModeType)
                 {
-                    case LandedCostSplitModeType.ByDuty:
+                    case LandedCostSplitModeType.Duty:
                         addLandedCostModel.DutyId = item.Duty?.Id;
                         addLandedCostModel.DutyPercent = item.DutyPercent;
                         break;
-                    case LandedCostSplitModeType.ByTariff:
+                    case LandedCostSplitModeType.Tariff:
                         addLandedCostModel.TariffId = item.Tariff?.Id;
                         addLandedCostModel.TariffPercent = item.TariffPercent;
                         break;

@@ -108,7 +108,7 @@ namespace OMS.ViewModels.LandedCost {
             List<long> invoiceIds = new List<long>();
 
             if (!externalReload) {
-                billIds = models.Where(x => x.ObjectType == BusinessObjectType.VendorBill && x.Order?.Id != null)
+                billIds = models.Where(x => x.ObjectType == BusinessObjectType.Bill && x.Order?.Id != null)
                     .Select(x => x.Order.Id.Value).ToList();
                 vendorCreditIds = models
                     .Where(x => x.ObjectType == BusinessObjectType.VendorBillCredit && x.Order?.Id != null)
@@ -172,7 +172,7 @@ namespace OMS.ViewModels.LandedCost {
                 foreach (LandedCostAddFromOrderItemModel model in models) {
                     // Header rows carry a document type (bill, credit, sale order, invoice) as
                     // ObjectType. Line rows carry an item type, so they fall to the else branch.
-                    if (model.ObjectType == BusinessObjectType.VendorBill ||
+                    if (model.ObjectType == BusinessObjectType.Bill ||
                         model.ObjectType == BusinessObjectType.VendorBillCredit ||
                         model.ObjectType == BusinessObjectType.SaleOrder ||
                         model.ObjectType == BusinessObjectType.SaleInvoice) {

@@ -430,7 +430,7 @@ public partial class LandedCostMainViewModel : BaseViewModel
         InvoiceItemsListDetailedPanelViewModel.Show(new InvoiceItemsListDetailedPanelModel()
         {
             ItemTypes = new List<ItemType>{ ItemType.InventoryPart, ItemType.InventoryAssembly, ItemType.Service, ItemType.NonInventoryPart },
-            InvoiceStatuses = new List<InvoiceType> { InvoiceType.Draft, InvoiceType.Invoice, InvoiceType.ProFormaInvoice },
+            InvoiceStatuses = new List<InvoiceType> { InvoiceType.Draft, InvoiceType.Invoice, InvoiceType.ProformaInvoice },
             ExcludeNotLandedCostItems = true,
         });
     }

@@ -93,19 +93,19 @@ namespace OMS.ViewModels.LandedCost
             // tariff and duty follow the vendor duty setting.
             this.SplitModeTypes = new List<LandedCostSplitModeType>
                                       {
-                                          LandedCostSplitModeType.ByQuantity,
-                                          LandedCostSplitModeType.ByTotalValue,
+                                          LandedCostSplitModeType.Qty,
+                                          LandedCostSplitModeType.Amount,
                                           LandedCostSplitModeType.ByWeight
                                       };
             if (this.CanApplyCbm)
             {
-                this.SplitModeTypes.Add(LandedCostSplitModeType.ByCbm);
+                this.SplitModeTypes.Add(LandedCostSplitModeType.CBM);
             }
 
             if (companySettings.VendorUseDutyAndTariffs)
             {
-                this.SplitModeTypes.Add(LandedCostSplitModeType.ByEstimatedTariff);
-                this.SplitModeTypes.Add(LandedCostSplitModeType.ByEstimatedDuty);
+                this.SplitModeTypes.Add(LandedCostSplitModeType.Tariff);
+                this.SplitModeTypes.Add(LandedCostSplitModeType.Duty);
             }
 
             // Assigned empty first so the target list is never null while its blank rows are being

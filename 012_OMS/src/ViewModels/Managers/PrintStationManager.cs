@@ -298,12 +298,12 @@ public class PrintStationManager
         {
             await _saleOrderPrintManager.PrintTinyLabel(saleOrderTinyPrintModel);
         }
-        else if (model.ReportType == ReportTypes.PalletAddress &&
+        else if (model.ReportType == ReportTypes.PalletAddressLabel &&
                  JsonExtensions.DeserializeOrNull<OMS.Models.Shared.Reports.Pallet.PalletAddressLabelPrintModel>(model.PrintParams) is { } addressLabelModel)
         {
             await _labelPrintProvider.PrintPalletAddressLabel(addressLabelModel);
         }
-        else if (model.ReportType == ReportTypes.PalletAddress &&
+        else if (model.ReportType == ReportTypes.PalletAddressLabel &&
                  JsonExtensions.DeserializeOrNull<List<long>>(model.PrintParams) is { } ids)
         {
             // The bare-id form carries no label count, so the job's NumberOfCopies is used
@@ -315,7 +315,7 @@ public class PrintStationManager
             };
             await _labelPrintProvider.PrintPalletAddressLabel(palletAddressLabelPrintModel);
         }
-        else if (model.ReportType == ReportTypes.CartonLabels)
+        else if (model.ReportType == ReportTypes.CartonLabel)
         {
             // The printer check runs before the payload is read. On a station without a carton
             // printer, even a job with a broken payload fails with this message.
@@ -360,7 +360,7 @@ public class PrintStationManager
             // job's NumberOfCopies is not used.
             await _shipOrderLabelPrintHelper.PrintPalletLabels(null, [shipOrder.Id.Value], null, 1);
         }
-        else if (model.ReportType == ReportTypes.SoPoAddress &&
+        else if (model.ReportType == ReportTypes.SoPoAddressLabel &&
                  JsonExtensions.DeserializeOrNull<BuildSoPoAddressLabelReportByIdsModel>(model.PrintParams) is { } soPoAddressLabelModel)
         {
             await _shipOrderLabelPrintHelper.PrintSoPoAddressLabels(null, soPoAddressLabelModel.Ids, null, soPoAddressLabelModel.ReportCount);
@@ -599,7 +599,7 @@ public class PrintStationManager
                 await _containerLoadTrackingPrintService.PrintReportByIds(reportByIdsModel.Ids);
             }
         }
-        else if (model.ReportType == ReportTypes.ItemReceipt)
+        else if (model.ReportType == ReportTypes.ItemReceiptReport)
         {
             var reportModel = JsonExtensions.DeserializeOrNull<ReportRequestModel<ItemReceiptDto, ItemReceiptItemDto>>(model.PrintParams);
             if (reportModel is not null)

@@ -158,7 +158,7 @@ namespace OMS.ViewModels.MerchantSettings
                 case PaymentProviderType.Cardknox:
                     viewModel = DependencyLocatorBase.Initialize<CardknoxSettingsViewModel>();
                     break;
-                case PaymentProviderType.Usaepay:
+                case PaymentProviderType.USAePay:
                     viewModel = DependencyLocatorBase.Initialize<USAePaySettingsViewModel>();
                     break;
                 case PaymentProviderType.SequelPay:

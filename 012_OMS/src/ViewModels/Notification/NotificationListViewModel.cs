@@ -96,8 +96,8 @@ namespace OMS.ViewModels.Notification
             ShipOrderQuickViewDetailedPanel = _shipOrderQuickViewDetailedPanel;
             // Messages of these types reach the two handlers only after Initialize runs; a
             // notification pushed earlier is not applied until the next load.
-            Messenger.Register<UserNotificationHubModel>(EventMessageTypes.ReceivedNotificationMessage, OnNotificationReceived, this);
-            Messenger.Register<bool>(EventMessageTypes.NotificationListVisibilityChanged, OnPanelOpened, this);
+            Messenger.Register<UserNotificationHubModel>(EventMessageTypes.UserNotificationReceived, OnNotificationReceived, this);
+            Messenger.Register<bool>(EventMessageTypes.UserNotificationListOpened, OnPanelOpened, this);
             await LoadNotifications();
         }
 
@@ -329,7 +329,7 @@ namespace OMS.ViewModels.Notification
             }
             // Broadcast only when the server accepted the update, so listeners see the same read
             // state the server holds.
-            Messenger.Send(EventMessageTypes.NotificationsMarkedAsRead, true);
+            Messenger.Send(EventMessageTypes.UserNotificationsMarkedAsRead, true);
         }
         /// <summary>
         /// async void because it is a messenger callback. LoadNotifications runs on the UI

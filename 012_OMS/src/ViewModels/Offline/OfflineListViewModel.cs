@@ -169,7 +169,7 @@ public class OfflineListViewModel : ListViewModel<NameDto, BaseFilter, NameDto>
     {
         if (await _offlineSyncManager.DeleteAll())
         {
-            _messageDialog.Show(Dictionary._allOfflineDataDeleted, MessageType.Information);
+            _messageDialog.Show(Dictionary._allOfflineDataDeleted, MessageType.Info);
         }
     }
 

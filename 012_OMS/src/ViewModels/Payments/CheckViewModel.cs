@@ -784,7 +784,7 @@ namespace OMS.ViewModels.Payments
                 Name = filter.Search,
                 ChartOfAccountTypes = new List<DefaultChartOfAccountTypes>() { DefaultChartOfAccountTypes.OtherDebit },
                 Types = new List<DefaultAccountTypes>()
-                    {SelectedType.Value != RefundType.CreditCardFromMilara ? DefaultAccountTypes.Bank : DefaultAccountTypes.OtherCurrentAssets},
+                    {SelectedType.Value != RefundType.CreditCardFromMilara ? DefaultAccountTypes.Bank : DefaultAccountTypes.OtherCurrentAsset},
                 ExtendedSearch = true
             };
             var accounts = await _accountService.SearchByNameWithTypes(filterModel);
@@ -1096,7 +1096,7 @@ namespace OMS.ViewModels.Payments
                 return;
             }
 
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerCreditPayment, Payment.Id);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, Payment.Id);
         }
 
         private void OpenSourceOrder()
@@ -1111,7 +1111,7 @@ namespace OMS.ViewModels.Payments
 
         private void EditLinkedTransactions()
         {
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerCreditPayment, Model.CreditCardCreditReceivePaymentId);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, Model.CreditCardCreditReceivePaymentId);
         }
 
         private void EditVendorLinkedTransactions()

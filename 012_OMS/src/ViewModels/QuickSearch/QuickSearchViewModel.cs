@@ -379,8 +379,8 @@ namespace OMS.ViewModels.QuickSearch
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoice, SelectedModel.Id!.Value, null).Forget();
                     break;
 
-                case BusinessObjectType.CreditSlip:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CreditSlip, SelectedModel.Id!.Value, null).Forget();
+                case BusinessObjectType.CustomerCredit:
+                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerCredit, SelectedModel.Id!.Value, null).Forget();
                     break;
 
                 case BusinessObjectType.PurchaseOrder:
@@ -395,8 +395,8 @@ namespace OMS.ViewModels.QuickSearch
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, SelectedModel.Id!.Value, null).Forget();
                     break;
 
-                case BusinessObjectType.BuildItem:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.BuildItem, SelectedModel.Id!.Value, null).Forget();
+                case BusinessObjectType.AssemblyOrder:
+                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.AssemblyOrder, SelectedModel.Id!.Value, null).Forget();
                     break;
 
                 case BusinessObjectType.TransferOrder:
@@ -405,16 +405,16 @@ namespace OMS.ViewModels.QuickSearch
 
                 // Bulk payments are the only type that also passes AssignedId. Every other type
                 // opens by Id alone.
-                case BusinessObjectType.InvoiceBulkPayment:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InvoiceBulkPayment, SelectedModel.Id!.Value, SelectedModel.AssignedId).Forget();
+                case BusinessObjectType.Payment:
+                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, SelectedModel.Id!.Value, SelectedModel.AssignedId).Forget();
                     break;
 
                 case BusinessObjectType.VendorCredit:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.VendorCredit, SelectedModel.Id!.Value, null).Forget();
                     break;
 
-                case BusinessObjectType.QuoteOrder:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.QuoteOrder, SelectedModel.Id!.Value, null).Forget();
+                case BusinessObjectType.CustomerQuote:
+                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerQuote, SelectedModel.Id!.Value, null).Forget();
                     break;
             }
         }
@@ -657,7 +657,7 @@ namespace OMS.ViewModels.QuickSearch
                     InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id!.Value);
                     break;
 
-                case BusinessObjectType.CreditSlip:
+                case BusinessObjectType.CustomerCredit:
                     CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id!.Value);
                     break;
 
@@ -674,11 +674,11 @@ namespace OMS.ViewModels.QuickSearch
                     break;
 
                 // BuildItem rows open in the assembly order panel.
-                case BusinessObjectType.BuildItem:
+                case BusinessObjectType.AssemblyOrder:
                     AssemblyOrderQuickViewDetailedPanel.Show(SelectedModel.Id!.Value);
                     break;
 
-                case BusinessObjectType.InvoiceBulkPayment:
+                case BusinessObjectType.Payment:
                     InvoiceBulkPaymentQuickViewDetailedPanel.Show(SelectedModel.Id!.Value);
                     break;
 
@@ -688,8 +688,8 @@ namespace OMS.ViewModels.QuickSearch
 
                 // The bill payment panel is the only one that takes the object type along with the
                 // Id.
-                case BusinessObjectType.BillPayment:
-                    BillPaymentQuickViewDetailedPanel.ShowFor(BusinessObjectType.BillPayment, SelectedModel.Id!.Value);
+                case BusinessObjectType.VendorPayment:
+                    BillPaymentQuickViewDetailedPanel.ShowFor(BusinessObjectType.VendorPayment, SelectedModel.Id!.Value);
                     break;
             }
         }

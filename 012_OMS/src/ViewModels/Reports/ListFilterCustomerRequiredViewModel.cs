@@ -55,7 +55,7 @@ public class ListFilterCustomerRequiredViewModel : ValidationViewModel
 
     public bool CanSearch()
     {
-        return Validate(() => SelectedCustomer) == ValidationResult.NoErrors;
+        return Validate(() => SelectedCustomer) == ValidationResult.Successful;
     }
 
     public void Search()

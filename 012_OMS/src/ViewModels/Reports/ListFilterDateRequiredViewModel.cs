@@ -54,7 +54,7 @@ public class ListFilterDateRequiredViewModel : ValidationViewModel
 
     public bool CanSearch()
     {
-        return Validate(() => SelectedDate) == ValidationResult.NoErrors;
+        return Validate(() => SelectedDate) == ValidationResult.Successful;
     }
 
     public void Search()

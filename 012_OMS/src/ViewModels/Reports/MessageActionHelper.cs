@@ -48,6 +48,6 @@ public static class MessageActionHelper
             await afterSuccess();
         }
 
-        dialog.Show($"{actionType} completed.", MessageType.Information);
+        dialog.Show($"{actionType} completed.", MessageType.Info);
     }
 }

@@ -344,7 +344,7 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
     {
         if (base.CanSave(window))
         {
-            if (CustomSelectors.All(x => x.Validate() == ValidationResult.Valid))
+            if (CustomSelectors.All(x => x.Validate() == ValidationResult.Successful))
             {
                 if (Required)
                 {
@@ -365,7 +365,7 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
     {
         if (base.CanSave(null))
         {
-            if (CustomSelectors.All(x => x.Validate() == ValidationResult.Valid))
+            if (CustomSelectors.All(x => x.Validate() == ValidationResult.Successful))
             {
                 if (Required)
                 {

@@ -265,15 +265,15 @@ public class AddCustomerSettingsViewModel : EditViewModel<AddCustomerSettingsDto
     {
         var validate = base.Validate();
 
-        if (Field1 != null && Field1.Validate() == ValidationResult.Invalid
-            || Field2 != null && Field2.Validate() == ValidationResult.Invalid
-            || Field3 != null && Field3.Validate() == ValidationResult.Invalid
-            || Field4 != null && Field4.Validate() == ValidationResult.Invalid
-            || Field5 != null && Field5.Validate() == ValidationResult.Invalid
-            || validate == ValidationResult.Invalid)
-            return ValidationResult.Invalid;
+        if (Field1 != null && Field1.Validate() == ValidationResult.Fail
+            || Field2 != null && Field2.Validate() == ValidationResult.Fail
+            || Field3 != null && Field3.Validate() == ValidationResult.Fail
+            || Field4 != null && Field4.Validate() == ValidationResult.Fail
+            || Field5 != null && Field5.Validate() == ValidationResult.Fail
+            || validate == ValidationResult.Fail)
+            return ValidationResult.Fail;
 
-        return ValidationResult.Valid;
+        return ValidationResult.Successful;
     }
     #endregion
     #endregion

@@ -178,7 +178,7 @@ public class CompanyInfoSettingItemViewModel : EditViewModel<CompanyInfoSettingD
         if(ParentViewModel.BusinessObjectType == BusinessObjectType.Internal)
         {
             UploadImageViewModel.SourceType = Shared.Common.Enums.Storage.StorageSourceType.InternalSettingImage;
-        }else if(ParentViewModel.BusinessObjectType == BusinessObjectType.Client)
+        }else if(ParentViewModel.BusinessObjectType == BusinessObjectType.Customer)
         {
             UploadImageViewModel.SourceType = Shared.Common.Enums.Storage.StorageSourceType.ClientSettingImage;
         }

@@ -69,82 +69,82 @@ namespace OMS.ViewModels.Settings
 
             if (AddCustomerSettingsViewModel != null)
             {
-                successValidation &= AddCustomerSettingsViewModel.Validate() == ValidationResult.Success;
+                successValidation &= AddCustomerSettingsViewModel.Validate() == ValidationResult.Successful;
             }
 
             // The '?.Count > 0' test is false when the list is null, so a missing list is skipped
             // instead of throwing.
             if (PresetTimes?.Count > 0)
             {
-                successValidation &= PresetTimes.All(x => x.Validate() == ValidationResult.Success);
+                successValidation &= PresetTimes.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             if (ShippingSettings?.Count > 0)
             {
-                successValidation &= ShippingSettings.All(x => x.Validate() == ValidationResult.Success);
+                successValidation &= ShippingSettings.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             if (StoreAllocateSettings?.Count > 0)
             {
-                successValidation &= StoreAllocateSettings.All(x => x.Validate() == ValidationResult.Success);
+                successValidation &= StoreAllocateSettings.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             if (OrderPaymentTermRules?.Count > 0)
             {
-                successValidation &= OrderPaymentTermRules.All(x => x.Validate() == ValidationResult.Success);
+                successValidation &= OrderPaymentTermRules.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             if (ItemBarcodeNumberGenerationSetting != null)
             {
-                successValidation &= ItemBarcodeNumberGenerationSetting.Validate() == ValidationResult.Success;
+                successValidation &= ItemBarcodeNumberGenerationSetting.Validate() == ValidationResult.Successful;
             }
 
             if (PalletNumberGenerationSetting != null)
             {
-                successValidation &= PalletNumberGenerationSetting.Validate() == ValidationResult.Success;
+                successValidation &= PalletNumberGenerationSetting.Validate() == ValidationResult.Successful;
             }
 
             if (BoxNumberGenerationSetting != null)
             {
-                successValidation &= BoxNumberGenerationSetting.Validate() == ValidationResult.Success;
+                successValidation &= BoxNumberGenerationSetting.Validate() == ValidationResult.Successful;
             }
 
             if (InventoryAdjustmentNumberGenerationSetting != null)
             {
-                successValidation &= InventoryAdjustmentNumberGenerationSetting.Validate() == ValidationResult.Success;
+                successValidation &= InventoryAdjustmentNumberGenerationSetting.Validate() == ValidationResult.Successful;
             }
 
             if (ItemReceiptUniqueIdNumberGenerationSetting != null)
             {
-                successValidation &= ItemReceiptUniqueIdNumberGenerationSetting.Validate() == ValidationResult.Success;
+                successValidation &= ItemReceiptUniqueIdNumberGenerationSetting.Validate() == ValidationResult.Successful;
             }
 
             if (VendorCompanyDataViewModel != null)
             {
-                successValidation &= VendorCompanyDataViewModel.Validate() == ValidationResult.Success;
+                successValidation &= VendorCompanyDataViewModel.Validate() == ValidationResult.Successful;
             }
 
             if (CustomerCompanyDataViewModel != null)
             {
-                successValidation &= CustomerCompanyDataViewModel.Validate() == ValidationResult.Success;
+                successValidation &= CustomerCompanyDataViewModel.Validate() == ValidationResult.Successful;
             }
 
             if (VendorNumberGenerationSettings?.Count > 0)
             {
-                successValidation &= VendorNumberGenerationSettings.All(x => x.Validate() == ValidationResult.Success);
+                successValidation &= VendorNumberGenerationSettings.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             if (CustomerNumberGenerationSettings?.Count > 0)
             {
-                successValidation &= CustomerNumberGenerationSettings.All(x => x.Validate() == ValidationResult.Success);
+                successValidation &= CustomerNumberGenerationSettings.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             // The base validation runs last, after every child has had the chance to flag its own
             // fields.
-            successValidation &= base.Validate() == ValidationResult.Success;
+            successValidation &= base.Validate() == ValidationResult.Successful;
 
             // Success only if the base model and every present child passed.
-            return successValidation ? ValidationResult.Success : ValidationResult.Fail;
+            return successValidation ? ValidationResult.Successful : ValidationResult.Fail;
         }
 
         /// <summary>
@@ -186,30 +186,30 @@ namespace OMS.ViewModels.Settings
             // below can still return false first.
             var saveResult = base.CanSave(window);
 
-            bool canAddCustomerSettings = AddCustomerSettingsViewModel.Validate() == ValidationResult.Success;
+            bool canAddCustomerSettings = AddCustomerSettingsViewModel.Validate() == ValidationResult.Successful;
 
             // Presets flagged Deleted are left out, so an invalid preset that is about to be
             // deleted does not block saving.
-            var presetSettingelidate = PresetTimes.Where(x => !x.Deleted).All(x => x.Validate() == ValidationResult.Success);
+            var presetSettingelidate = PresetTimes.Where(x => !x.Deleted).All(x => x.Validate() == ValidationResult.Successful);
 
 
             // Each list defaults to valid, so a null or empty list never blocks saving.
             var validShippingSettings = true;
             if (ShippingSettings != null && ShippingSettings.Count > 0)
             {
-                validShippingSettings = ShippingSettings.All(x => x.Validate() == ValidationResult.Success);
+                validShippingSettings = ShippingSettings.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             var validStoreAllocateSettings = true;
             if (StoreAllocateSettings != null && StoreAllocateSettings.Count > 0)
             {
-                validStoreAllocateSettings = StoreAllocateSettings.All(x => x.Validate() == ValidationResult.Success);
+                validStoreAllocateSettings = StoreAllocateSettings.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             var validOrderPaymentTermRuleSettings = true;
             if (OrderPaymentTermRules != null && OrderPaymentTermRules.Count > 0)
             {
-                validOrderPaymentTermRuleSettings = OrderPaymentTermRules.All(x => x.Validate() == ValidationResult.Success);
+                validOrderPaymentTermRuleSettings = OrderPaymentTermRules.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             if (ItemBarcodeNumberGenerationSetting != null && ItemBarcodeNumberGenerationSetting.Validate() == ValidationResult.Fail)
@@ -611,7 +611,7 @@ namespace OMS.ViewModels.Settings
                 else
                 {
                     // Graph is the mode used for the Microsoft sign-in.
-                    Model.SmtpAuthorizationMode = SmtpAuthorizationMode.Graph;
+                    Model.SmtpAuthorizationMode = SmtpAuthorizationMode.Microsoft365;
                     Model.SmtpAuthorizationToken = "Authorized";
                 }
             }

@@ -350,7 +350,7 @@ namespace OMS.ViewModels.Settings
         {
             // The [EmailRule] attribute is reused so that the error text, the can-add check and
             // property validation all accept exactly the same addresses.
-            return new EmailRuleAttribute().Validate(null, value) == ValidationResult.Success;
+            return new EmailRuleAttribute().Validate(null, value) == ValidationResult.Successful;
         }
 
         private void RemoveCustomerOrderUpdatesExternalEmail(CustomerOrderUpdatesExternalEmailRowModel row)

@@ -585,7 +585,7 @@ namespace OMS.ViewModels.Settings
                 ItemType.NonInventory,
                 ItemType.Inventory,
                 ItemType.Service,
-                ItemType.Assembly,
+                ItemType.AssemblyItem,
                 ItemType.Kit
             };
         }

@@ -178,12 +178,12 @@ namespace OMS.ViewModels.Settings
         {
             // The non-short-circuit | makes both the screen's own validation and every entry's
             // validation run, so that all errors are shown at once.
-            if (base.Validate() != ValidationResult.Success | 
-                !Items.All((x) => x.Validate() == ValidationResult.Success))
+            if (base.Validate() != ValidationResult.Successful | 
+                !Items.All((x) => x.Validate() == ValidationResult.Successful))
             {
-                return ValidationResult.WithErrors;
+                return ValidationResult.Fail;
             }
-            return ValidationResult.Success;
+            return ValidationResult.Successful;
             
         }
 

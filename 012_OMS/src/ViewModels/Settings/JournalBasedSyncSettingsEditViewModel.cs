@@ -650,7 +650,7 @@ namespace OMS.ViewModels.Settings
             // The attribute-based rules run first. When they fail, the invoice and return account
             // properties are validated again so their field errors show on screen before the save
             // is abandoned.
-            if (Validate() != ValidationResult.Success)
+            if (Validate() != ValidationResult.Successful)
             {
                 RevalidateInvoiceJournalProperties();
                 RevalidateCustomerCreditJournalProperties();

@@ -51,10 +51,10 @@ public class PresetTimeSettingViewModel : EditViewModel<PresetTimeSettingDto>
         // Stops at the first failing check, so later rules are not evaluated.
         if (!ValidateDisplayName() || !ValidatePresetTimes() || !ValidatePresetTimeFrom() || !ValidatePresetTimeTo())
         {
-            return ValidationResult.Error;
+            return ValidationResult.Fail;
         }
 
-        return ValidationResult.Succeeded;
+        return ValidationResult.Successful;
     }
 
     private bool ValidateDisplayName()

@@ -190,7 +190,7 @@ public class ShipOrderPrintManager
                 await PrintStampsLabels(null, orderIds, selectedPrinter);
             }
 
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.SoPoAddressLabels))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.SoPoAddressLabel))
             {
                 await _shipOrderLabelPrintHelper.PrintSoPoAddressLabels(null, orderIds, null, 1);
             }
@@ -817,7 +817,7 @@ public class ShipOrderPrintManager
             
             // Only attachments whose file name ends in .pdf, in any letter case, are merged; other
             // important documents are skipped.
-            var importantDocuments = await _fileStorageService.List(shipOrder.Id, StorageSourceType.ShipOrders, null, [AttachmentDocumentType.ImportantDocument]);
+            var importantDocuments = await _fileStorageService.List(shipOrder.Id, StorageSourceType.ShipOrder, null, [AttachmentDocumentType.ImportantDocument]);
             foreach (var importantDoc in importantDocuments)
             {
                 var extension = Path.GetExtension(importantDoc.OriginalFileName);

@@ -423,19 +423,19 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
 
         result.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
             {
-                PriceLevelType = PriceLevelType.LevelA,
+                PriceLevelType = PriceLevelType.PriceLevelA,
                 SalesPrice = model.SalesPriceA
             }
         ));
         result.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
             {
-                PriceLevelType = PriceLevelType.LevelB,
+                PriceLevelType = PriceLevelType.PriceLevelB,
                 SalesPrice = model.SalesPriceB
             }
         ));
         result.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
             {
-                PriceLevelType = PriceLevelType.LevelC,
+                PriceLevelType = PriceLevelType.PriceLevelC,
                 SalesPrice = model.SalesPriceC
             }
         ));

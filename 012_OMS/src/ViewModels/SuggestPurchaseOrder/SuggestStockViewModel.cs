@@ -765,8 +765,8 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
             Filter.PurchaseOrderId = SelectedFilterPurchaseOrder?.Id;
             Filter.TransferOrderId = SelectedFilterTransferOrder?.Id;
             // Only inventory and assembly items are queried, and only active ones.
-            Filter.SupportedItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.Assembly };
-            Filter.ItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.Assembly };
+            Filter.SupportedItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem };
+            Filter.ItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem };
             Filter.DepartmentId = SelectedDepartment?.Id;
             Filter.ActiveState = ActiveState.Active;
             ((NameFilter)Filter).VendorId = SelectedVendor?.Id;
@@ -899,7 +899,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
         {
             base.AttachEvents();
             Messenger.Register<PurchaseOrderModel>(EventMessageTypes.PurchaseOrderSaved, PurchaseOrderOrderSaved, this);
-            Messenger.Register<long>(EventMessageTypes.AddOrUpdateTransferOrder, AddedOrUpdatedTransferOrder, this);
+            Messenger.Register<long>(EventMessageTypes.AddedOrUpdatedTransferOrder, AddedOrUpdatedTransferOrder, this);
         }
 
         protected override void DestroyInternal()

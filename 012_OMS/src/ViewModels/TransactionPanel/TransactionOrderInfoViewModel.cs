@@ -503,7 +503,7 @@ namespace OMS.ViewModels.TransactionPanel
         /// </summary>
         public async Task<IList<ActionLogModel>> RefreshData(IList<long> orderIds, PageType pageType)
         {
-            if (pageType != PageType.Invoice)
+            if (pageType != PageType.Invoices)
             {
                 throw new NotImplementedException("Use RefreshData(long? orderId, PageType pageType)");
             }
@@ -546,7 +546,7 @@ namespace OMS.ViewModels.TransactionPanel
                 case PageType.ShippingOrder:
                     if (orderId != null) { Model = await _shipOrderService.LoadShipOrderRecentTransactionsGroupByOwner(orderId.Value); }
                     break;
-                case PageType.Invoice:
+                case PageType.Invoices:
                     break;
                 case PageType.CustomerCreditInfo:
                     if (orderId != null) { Model = await _customerCreditService.LoadCustomerCreditRecentTransactionsGroupByOwner(orderId.Value); }

@@ -440,7 +440,7 @@ public class TransactionPanelViewModel : BaseViewModel
                 singleOrderInfoLoaded = ParentId != null;
             }
 
-            if (PageType == PageType.Invoice)
+            if (PageType == PageType.Invoices)
             {
                 // Avoids loading order info twice. It reloads by the id list unless a single-order
                 // load already covered exactly [ParentId]. Example: ParentId 5 with ParentIds [5]
@@ -494,7 +494,7 @@ public class TransactionPanelViewModel : BaseViewModel
                     {
                         SelectedTab = TransactionTabs.DeliveryTotals;
                     }
-                    else if (PageType == PageType.Quote)
+                    else if (PageType == PageType.SaleQuote)
                     {
                         SelectedTab = TransactionTabs.QuoteInfo;
                     }

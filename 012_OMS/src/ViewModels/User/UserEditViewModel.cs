@@ -632,8 +632,8 @@ namespace OMS.ViewModels.User
 
             // Single & rather than && makes both property checks always run, so a failure on
             // Password does not skip the ConfirmPassword check.
-            return ValidationManager.Validate(type.GetProperty(nameof(Password)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(ConfirmPassword)), this) == ValidationResult.Success;
+            return ValidationManager.Validate(type.GetProperty(nameof(Password)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(ConfirmPassword)), this) == ValidationResult.Successful;
         }
 
         private bool IsValidGeneralInfo()
@@ -647,16 +647,16 @@ namespace OMS.ViewModels.User
 
             // Single & makes every check run even after one fails, rather than stopping at the
             // first failing field.
-            return ValidationManager.Validate(type.GetProperty(nameof(Name)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(Email)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(Type)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(OutboundEmail)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(SmtpServer)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(SmtpPort)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(SmtpUsername)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(SmtpPassword)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(ImapServer)), this) == ValidationResult.Success
-                & ValidationManager.Validate(type.GetProperty(nameof(ImapPort)), this) == ValidationResult.Success;
+            return ValidationManager.Validate(type.GetProperty(nameof(Name)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(Email)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(Type)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(OutboundEmail)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(SmtpServer)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(SmtpPort)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(SmtpUsername)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(SmtpPassword)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(ImapServer)), this) == ValidationResult.Successful
+                & ValidationManager.Validate(type.GetProperty(nameof(ImapPort)), this) == ValidationResult.Successful;
         }
 
         /// <summary>
@@ -740,7 +740,7 @@ namespace OMS.ViewModels.User
                 }
                 catch (Exception ex)
                 {
-                    _messageDialog.Show(ex.Message, MessageType.Information);
+                    _messageDialog.Show(ex.Message, MessageType.Info);
                     return false;
                 }
 
@@ -869,7 +869,7 @@ namespace OMS.ViewModels.User
 
             if (result == MessageBoxResult.Yes)
             {
-                Model.SmtpAuthorizationMode = SmtpAuthorizationMode.Disable;
+                Model.SmtpAuthorizationMode = SmtpAuthorizationMode.None;
                 Model.SmtpAuthorizationToken = null;
             }
         }
@@ -903,7 +903,7 @@ namespace OMS.ViewModels.User
 
             if (result == MessageBoxResult.Yes)
             {
-                Model.SmtpAuthorizationMode = SmtpAuthorizationMode.Disable;
+                Model.SmtpAuthorizationMode = SmtpAuthorizationMode.None;
                 Model.SmtpAuthorizationToken = null;
             }
         }

@@ -315,7 +315,7 @@ namespace OMS.ViewModels.User
 		{
 			// Uses SelectedModel.Type through GetEnumDescription, so a selected row is required
 			// before Delete runs.
-			var dialogResult = _messageDialog.Show($"Are you sure you want to delete {SelectedModel.Name} {SelectedModel.Type.GetEnumDescription().ToLower()}?", MessageType.Information, MessageBoxButton.YesNo);
+			var dialogResult = _messageDialog.Show($"Are you sure you want to delete {SelectedModel.Name} {SelectedModel.Type.GetEnumDescription().ToLower()}?", MessageType.Info, MessageBoxButton.YesNo);
 
 			if (dialogResult == MessageBoxResult.Yes)
 			{

@@ -636,11 +636,11 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadSaleOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Purchase Order
-                        case UserTaskEntityType.PurchaseOrder:
+                        case UserTaskEntityType.PurchaseOrders:
                             _itemSource = await _itemManager.LoadPurchaseOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Stock Move
-                        case UserTaskEntityType.ShipOrder:
+                        case UserTaskEntityType.ShippingOrders:
                             _itemSource = await _itemManager.LoadShipOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Receive Invoice
@@ -652,7 +652,7 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadItemReceiptItems(SelectedEntity.Id.Value);
                             break;
                         //Bill
-                        case UserTaskEntityType.Bill:
+                        case UserTaskEntityType.Bills:
                             _itemSource = await _itemManager.LoadBillItems(SelectedEntity.Id.Value);
                             break;
                     }
@@ -703,11 +703,11 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadSaleOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Purchase Order
-                        case UserTaskEntityType.PurchaseOrder:
+                        case UserTaskEntityType.PurchaseOrders:
                             _itemSource = await _itemManager.LoadPurchaseOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Stock Move
-                        case UserTaskEntityType.ShipOrder:
+                        case UserTaskEntityType.ShippingOrders:
                             _itemSource = await _itemManager.LoadShipOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Receive Invoice
@@ -719,7 +719,7 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadItemReceiptItems(SelectedEntity.Id.Value);
                             break;
                         //Bill
-                        case UserTaskEntityType.Bill:
+                        case UserTaskEntityType.Bills:
                             _itemSource = await _itemManager.LoadBillItems(SelectedEntity.Id.Value);
                             break;
                     }
@@ -1078,11 +1078,11 @@ namespace OMS.ViewModels.UserTask
                 case UserTaskEntityType.SaleOrder:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, SelectedEntity.Id);
                     break;
-                case UserTaskEntityType.PurchaseOrder:
+                case UserTaskEntityType.PurchaseOrders:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, SelectedEntity.Id);
                     break;
                 // Ship orders open as stock moves, and invoices open as receive invoices.
-                case UserTaskEntityType.ShipOrder:
+                case UserTaskEntityType.ShippingOrders:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.StockMove, SelectedEntity.Id);
                     break;
                 case UserTaskEntityType.Invoice:
@@ -1094,7 +1094,7 @@ namespace OMS.ViewModels.UserTask
                 case UserTaskEntityType.MfgJob:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ManufacturingJob, SelectedEntity.Id);
                     break;
-                case UserTaskEntityType.Bill:
+                case UserTaskEntityType.Bills:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, SelectedEntity.Id);
                     break;
             }

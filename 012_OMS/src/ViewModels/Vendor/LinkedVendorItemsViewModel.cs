@@ -842,7 +842,7 @@ namespace OMS.ViewModels.Vendor
                 return;
             }
 
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.LinkedBill, billId).Forget();
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, billId).Forget();
         }
 
         private void OpenPo(long? poId)

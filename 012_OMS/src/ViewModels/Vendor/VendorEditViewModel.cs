@@ -562,12 +562,12 @@ namespace OMS.ViewModels.Vendor
             {
                 // Every row runs its own Validate through Any, which stops at the first row that
                 // returns Error. Later rows are not validated once an error is found.
-                if (NumberGenerationSettings.Any(x => x.Validate() == ValidationResult.Error))
+                if (NumberGenerationSettings.Any(x => x.Validate() == ValidationResult.Fail))
                 {
                     return false;
                 }
             }
-            return ValidationManager.Validate(this) == ValidationResult.Success;
+            return ValidationManager.Validate(this) == ValidationResult.Successful;
         }
 
         /// <summary>

@@ -420,7 +420,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
     {
         // Reuses the same rule as the [EmailRule] property attribute, so the command check and the
         // error text agree with property validation.
-        return new EmailRuleAttribute().Validate(null, value) == ValidationResult.Valid;
+        return new EmailRuleAttribute().Validate(null, value) == ValidationResult.Successful;
     }
 
     private void RemoveCustomerOrderUpdatesExternalEmail(CustomerOrderUpdatesExternalEmailRowModel row)

@@ -287,7 +287,7 @@ namespace OMS.ViewModels.Warehouse {
 
                 long? popupTemplateId = ResolveDefaultTemplateId(saved?.PopupTemplateId, eventType, EmailTemplateType.PopupNotification, workflowDefaults);
                 long? emailTemplateId = ResolveDefaultTemplateId(saved?.EmailTemplateId, eventType, EmailTemplateType.Email, workflowDefaults);
-                long? smsTemplateId = ResolveDefaultTemplateId(saved?.SmsTemplateId, eventType, EmailTemplateType.SMS, workflowDefaults);
+                long? smsTemplateId = ResolveDefaultTemplateId(saved?.SmsTemplateId, eventType, EmailTemplateType.Sms, workflowDefaults);
 
                 // A never-saved event starts with EnableNotification true and every recipient
                 // toggle false. Blank external addresses are dropped while loading.
@@ -457,7 +457,7 @@ namespace OMS.ViewModels.Warehouse {
         }
 
         private async Task<bool> SearchWorkflowSmsTemplatesAsync(SearchFilterModel filter) {
-            return await SearchWorkflowTemplatesAsync(filter, EmailTemplateType.SMS, list => WorkflowSmsTemplates = list, () => WorkflowSmsTemplates);
+            return await SearchWorkflowTemplatesAsync(filter, EmailTemplateType.Sms, list => WorkflowSmsTemplates = list, () => WorkflowSmsTemplates);
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace OMS.ViewModels.Warehouse {
         }
 
         private void EditSmsTemplate() {
-            EditWorkflowTemplate(SelectedWorkflowEvent?.SmsTemplate, EmailTemplateType.SMS, dto => SelectedWorkflowEvent.SmsTemplate = dto);
+            EditWorkflowTemplate(SelectedWorkflowEvent?.SmsTemplate, EmailTemplateType.Sms, dto => SelectedWorkflowEvent.SmsTemplate = dto);
         }
 
         private void EditWorkflowTemplate(EmailTemplateDto current, EmailTemplateType channel, Action<EmailTemplateDto> onSelected) {

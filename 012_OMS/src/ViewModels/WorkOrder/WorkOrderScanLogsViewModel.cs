@@ -130,7 +130,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
             return;
 
         // Only created entries with an Id are sent; the list is not reloaded afterwards.
-        var logs = ScanLogs.Where(x => x.Selected && x.Status == ScanLogExceptionStatus.Created && x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList();
+        var logs = ScanLogs.Where(x => x.Selected && x.Status == ScanLogExceptionStatus.New && x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList();
         await _workOrderService.AddLogToOrderAsync(_workOrderId, logs);
     }
 
@@ -138,7 +138,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
     {
         // Unlike the send above, this does not require an Id, so the command can be enabled when
         // the list to send ends up empty.
-        return ScanLogs.Any(x => x.Selected && x.Status == ScanLogExceptionStatus.Created);
+        return ScanLogs.Any(x => x.Selected && x.Status == ScanLogExceptionStatus.New);
     }
 
     private void SelectAll(WorkOrderScanLogItemViewModel log)

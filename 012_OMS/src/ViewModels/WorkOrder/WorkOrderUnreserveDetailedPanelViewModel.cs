@@ -166,7 +166,7 @@ public class WorkOrderUnreserveDetailedPanelViewModel : DetailedPanelViewModel<l
         {
             // Saving requires every line valid, at least one positive quantity and no over-release
             // warning; with no lines it is never allowed.
-            if (SaleOrders.All(x => x.Validate() == ValidationResult.Success))
+            if (SaleOrders.All(x => x.Validate() == ValidationResult.Successful))
             {
                 if (SaleOrders.Any(x => x.UnreserveQty > 0))
                 {

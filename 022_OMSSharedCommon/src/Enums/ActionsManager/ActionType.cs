@@ -128,9 +128,6 @@ public enum ActionType
     Transfer = 118,
     [Description("Convert SO To Draft")]
     ConvertSOToDraft = 119,
-    RemoveItem = VoidOrderItem,
-    RemoveItemSeq = UnreserveItem,
-    DeleteLine = DeleteOrderItem,
     [Description("Cancel Remaining Quantity")]
     CancelRemainingQuantity = 123,
     [Description("Remove Billing Line")]
@@ -145,7 +142,6 @@ public enum ActionType
     ApproveInvoice = 128,
     [Description("Update")]
     Update = 129,
-    ConvertInvoiceToInReviewInvoice = ConvertToInReview,
     [Description("Pack")]
     Pack = 130,
     [Description("Ship")]
@@ -172,29 +168,16 @@ public enum ActionType
     BulkCloseTransferOrder = 142,
     [Description("Remove Request Transfer Order")]
     RemoveRequestTransferOrder = 143,
-    DecreaseOrderItemQty = DecreaseQty,
-    IncreaseOrderItemQty = IncreaseQty,
-    Down = DecreaseQty,
-    Up = IncreaseQty,
-    EditOrderItem = IncreaseQty,
-    DeleteOrderItemQty = DecreaseQty,
     [Description("Prepare For Closing")]
     PrepareForClosing = 150,
-    DecreaseQuantity = DecreaseQty,
-    IncreaseQuantity = IncreaseQty,
-    ClosePurchaseOrder = VoidOrderItem,
     [Description("Close Sub Purchase Order")]
     CloseSubPurchaseOrder = 152,
-    DeletePosition = DeleteOrderItem,
-    DeleteResource = VoidOrderItem,
     [Description("Edit Item")]
     EditItem = 155,
-    ReceiveMaterial = DeleteOrderItem,
     [Description("Sale Order Line")]
     SaleOrderLine = 157,
     [Description("Save Lines")]
     SaveLines = 158,
     [Description("Ship Item")]
     ShipItem = 159,
-    Receive = Received,
 }

@@ -75,7 +75,4 @@ public enum ActionsManagerNextAction
     Ship = 64,
     Receive = 65,
     SaveChanges = 66,
-    ShipOrder = Ship,
-    ReceiveOrder = Receive,
-    SaveAsDraft = SaveDraftOrder,
 }

@@ -54,6 +54,5 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
         New = 11,
         [Description("Open")]
         Open = 12,
-        Voided = Void,
     }
 }

@@ -47,6 +47,5 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         Uom = 18,
         [Description("Pack")]
         Pack = 19,
-        RecalculateQuantity = RecalculateQty,
     }
 }

@@ -29,8 +29,6 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         Inbound = 9,
         [Description("Outbound")]
         Outbound = 10,
-        [Description("Purchasing")]
-        Purchasing = Purchase,
         [Description("Sales")]
         Sales = 12,
         [Description("Selling")]

@@ -77,7 +77,5 @@ namespace OMS.Shared.Common.Enums.ChartOfAccounts
         Asset = 32,
         [Description("Payable")]
         Payable = 33,
-        CreditCards = CreditCard,
-        OtherCurrentAssets = OtherCurrentAsset,
     }
 }

@@ -18,6 +18,4 @@ public enum CommissionBase
     GrossMargin = 2,
     [Description("Value")]
     Value = 3,
-    OrderTotal = Sales,
-    Subtotal = Sales,
 }

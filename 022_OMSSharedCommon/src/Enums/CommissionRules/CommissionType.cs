@@ -15,9 +15,6 @@ namespace OMS.Shared.Common.Enums.CommissionRules
 
         [Description("Gross Margin Percent")]
         GrossMarginPercent = 2,
-        [Description("Fixed")]
-        Fixed = 3,
-        FixedValue = Fixed,
-        Flat = Dollar,
+        FixedValue = 3,
     }
 }

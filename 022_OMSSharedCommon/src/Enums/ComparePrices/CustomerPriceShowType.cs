@@ -45,8 +45,6 @@ namespace OMS.Shared.Common.Enums.ComparePrices
 
         [Name("Selected Index")]
         SelectedIndex = 9,
-        NotShow = None,
-        VendorCost = VendorTotal,
         [Description("Extended Cost")]
         [Name("Extended Cost")]
         ExtendedCost = 10,

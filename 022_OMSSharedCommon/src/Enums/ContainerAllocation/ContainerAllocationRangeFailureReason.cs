@@ -11,10 +11,6 @@ public enum ContainerAllocationRangeFailureReason
     InvalidQty,
     InvalidContainerCount,
 
-    // Read by the code under other names for the same failures.
-    IncompleteRange = MissingRange,
-    StartOutsideTotalBoxes = RangeOutOfBounds,
-    QtyMustBePositive = InvalidQty,
 
     EndNotAvailable = 5,
 }

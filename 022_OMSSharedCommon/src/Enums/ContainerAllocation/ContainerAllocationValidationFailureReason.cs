@@ -12,11 +12,4 @@ public enum ContainerAllocationValidationFailureReason
     NonPositiveContainerQty,
     Underallocated,
     Overallocated,
-
-    // Read by the code under other names for the same failures.
-    TotalQtyMustBePositive = InvalidTotalQty,
-    NumberOfBoxesMustBePositive = MissingRows,
-    InvalidItemsCount = MissingRows,
-    AllocationRowCountMismatch = ContainerCountMismatch,
-    BoxQtyMustBePositive = NonPositiveContainerQty,
 }

@@ -34,13 +34,8 @@ public enum CustomerHoldOnReason
     CreditLimitReached = 256,
     PaymentsOverdue = 32768,
     MaxDailyPurchaseLimit = 65536,
-    ManuallyRequested = ManualHold,
-    NOT_ON_HOLD = None,
-    MANUAL_ON_HOLD_ON = ManualHold,
-    CREDIT_HOLD_ON_CUSTOMER_AMOUNT = HoldByAvailableCredit,
     AccountOverdue = 131072,
     CreditLimitExceeded = 262144,
     DoNotHold = 524288,
-    PastDue = HoldByInvoiceDue,
     AccountLock = 1048576,
 }

@@ -30,13 +30,4 @@ public enum DashboardBlockType
 
     [Description("Total Revenue Cost")]
     TotalRevenueCost = 11,
-
-    [Description("Open Sales Orders")]
-    OpenSaleOrders = OpenSO,
-    [Description("Sales Orders Stats")]
-    Stats = SOStats,
-    [Description("Open Draft Sales orders")]
-    OpenDraftSaleOrders = OpenDraftSO,
-    [Description("A/R Aging Summary")]
-    ArAging = ArAgingSummary,
 }

@@ -137,11 +137,6 @@ public enum DashboardDateRangeType
     [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day, true)]
     Today = 28,
 
-    // The same member under another spelling; it carries the same attributes, since lookups go
-    // through the member name.
-    [Description("Today")]
-    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day, true)]
-    ToDay = Today,
 
     [Description("Current Week")]
     [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Week, true)]

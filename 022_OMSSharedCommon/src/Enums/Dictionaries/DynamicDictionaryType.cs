@@ -79,9 +79,6 @@ public enum DynamicDictionaryType
     Brand = 22,
     [Description("Category")]
     Category = 23,
-    [Description("Colors")]
-    Colors = Color,
-    InventoryAdjustment = InventoryAdjustmentType,
     [Description("Item Class")]
     ItemClass = 26,
     [Description("Item Size")]
@@ -90,7 +87,6 @@ public enum DynamicDictionaryType
     ItemType = 28,
     [Description("Matrix Matching")]
     MatrixMatching = 29,
-    Areas = Area,
     [Description("Bill Transport Orders")]
     BillTransportOrders = 31,
     [Description("Clearance Area Info")]
@@ -103,18 +99,12 @@ public enum DynamicDictionaryType
     DynamicDictionaryClassInfo = 35,
     [Description("SCAC Number Info")]
     SCACNumberInfo = 36,
-    ColorDictionary = Color,
-    SizeDictionary = Size,
-    [Description("SCAC")]
-    SCAC = ScacNumber,
     [Description("Sca Code")]
     ScaCode = 38,
     [Description("Dynamic Grid")]
     DynamicGrid = 39,
     [Description("Grid")]
     Grid = 40,
-    LTLPaymentTerm = LtlPaymentTerm,
-    AreasList = Area,
     [Description("Locations")]
     Locations = 42,
     [Description("Contact Status")]
@@ -129,7 +119,6 @@ public enum DynamicDictionaryType
     EstimatedWarehouseLocation = 47,
     [Description("Fulfilment Method")]
     FulfilmentMethod = 48,
-    ItemReceiptItemArea = Area,
     [Description("Order Production Status Assignment Mode")]
     OrderProductionStatusAssignmentMode = 50,
     [Description("Payment Term")]
@@ -146,7 +135,6 @@ public enum DynamicDictionaryType
     QuoteRequestScacNumber = 56,
     [Description("SCAC Code")]
     ScacCode = 57,
-    MachineSubtype = MachineSubType,
     [Description("Pick Order Area")]
     PickOrderArea = 59,
     [Description("Area Bin Locations")]
@@ -163,7 +151,6 @@ public enum DynamicDictionaryType
     Ingredient = 65,
     [Description("Dynamic Item Table")]
     DynamicItemTable = 66,
-    ItemDynamicDictionary = Item,
     [Description("Order Dynamic Dictionary")]
     OrderDynamicDictionary = 67,
     [Description("Views")]

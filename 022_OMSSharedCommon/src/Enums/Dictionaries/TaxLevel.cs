@@ -18,5 +18,4 @@ public enum TaxLevel
     OnTotal = 2,
     [Description("Level 1")]
     Level1 = 3,
-    OrderLevel = Order,
 }

@@ -39,7 +39,6 @@ public enum EmailTemplateType
     [Description("Popup Notification")]
     [Name("Popup Notification")]
     PopupNotification = 9,
-    SMS = Sms,
     [Description("Standard")]
     Standard = 10,
     [Description("Custom")]

@@ -24,7 +24,6 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         Ltl = 125,
         CardboardFlat = 126,
         CardboardFlatPallet = 127,
-        LTL = Ltl,
         Carton = 128,
         Freight = 129,
         OrderLine = 130,

@@ -86,8 +86,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		ZeroStock = 30,
 		[Description("Items Expected")]
 		ItemsExpected = 31,
-		Unit = Units,
-		UnitNeverCounted = NeverCounted,
 	}
 
 	/// <summary>
@@ -108,7 +106,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
 		[Description("Location")]
 		Location = 3,
-		Unassigned = None,
 	}
 
 	/// <summary>

@@ -22,7 +22,4 @@ public enum InventoryCountOccurrenceProgress
     [Name("Completed")]
     [Description("This day's count has been finished.")]
     Completed = 2,
-
-    Pending = NotPrepared,
-    PreparingCount = Prepared,
 }

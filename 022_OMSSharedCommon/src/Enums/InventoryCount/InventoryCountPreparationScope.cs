@@ -35,8 +35,4 @@ public enum InventoryCountPreparationScope
     [Name("Several upcoming counts")]
     [Description("Prepare a number of upcoming counting days, shown by date before they are reserved.")]
     SeveralUpcomingCounts = 3,
-
-    Today = TodaysCount,
-    NextCount = NextScheduledCount,
-    Upcoming = SeveralUpcomingCounts,
 }

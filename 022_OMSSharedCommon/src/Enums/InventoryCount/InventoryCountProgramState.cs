@@ -33,6 +33,5 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         Disabled = 3,
         [Description("Running")]
         Running = 5,
-        NotConfigured = None,
     }
 }

@@ -52,6 +52,5 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         NotRun = 7,
         Skipped = 8,
-        Succeeded = Completed,
     }
 }

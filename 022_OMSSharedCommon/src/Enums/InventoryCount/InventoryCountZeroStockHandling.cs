@@ -46,7 +46,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         Skip = 15,
         [Description("Not Configured")]
         NotConfigured = 16,
-        CountAtLocations = CountAtSelectedLocations,
         [Description("All Locations")]
         AllLocations = 17,
     }

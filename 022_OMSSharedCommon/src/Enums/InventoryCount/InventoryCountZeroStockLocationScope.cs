@@ -51,7 +51,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         ItemsDefaultLocation = 13,
         [Description("One Selected Location")]
         OneSelectedLocation = 14,
-        ItemDefaultLocation = ItemDefault,
         [Description("Each Matched Location")]
         EachMatchedLocation = 15,
         [Description("One Plan Searches All")]

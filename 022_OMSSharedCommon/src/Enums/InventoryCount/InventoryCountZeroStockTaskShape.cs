@@ -25,6 +25,5 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Description("Product Per Location")]
         ProductPerLocation = 2,
-        OneTask = OneSearchTask,
     }
 }

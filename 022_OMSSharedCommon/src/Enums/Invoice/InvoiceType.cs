@@ -59,8 +59,6 @@ public enum InvoiceType
 	ProformaInvoice = 16,
 	[Description("Credit Memo")]
 	CreditMemo = 17,
-	ProFormaInvoice = ProformaInvoice,
-	ChargeCredit = Credit,
 	[Description("Online Invoice")]
 	OnlineInvoice = 18,
 }

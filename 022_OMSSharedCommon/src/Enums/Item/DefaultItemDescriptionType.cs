@@ -43,7 +43,6 @@ public enum DefaultItemDescriptionType
 	Manual = 12,
 	[Description("Standard")]
 	Standard = 13,
-	PrimaryDescription = Primary,
 	[Description("Item No")]
 	ItemNo = 14,
 	[Description("Sale Item")]

@@ -26,12 +26,4 @@ public enum ECommerceSafetyStockChildrenAction
 	[Name("Disable And Clear")]
 	[Description("Disable And Clear")]
 	DisableAndClear = 3,
-
-	// Other names of the actions above.
-	Applied = EnableAndApply,
-	Removed = DisableAndClear,
-	Retained = DisableAndKeep,
-	ApplyToChildren = EnableAndApply,
-	RemoveFromChildren = DisableAndClear,
-	StopReplicating = DisableAndKeep,
 }

@@ -50,5 +50,4 @@ public enum ItemSyncRuleType
 	AsPurchaseItem = 17,
 	[Description("As Item With Cost")]
 	AsItemWithCost = 18,
-	NonInventory = NonInventoryItem,
 }

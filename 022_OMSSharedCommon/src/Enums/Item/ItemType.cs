@@ -56,8 +56,6 @@ namespace OMS.Shared.Common.Enums.Item
         Section = 186,
         SellingStockItem = 188,
         SingleItem = 192,
-        Assembly = AssemblyItem,
-        Grouping = Group,
         Cost = 193,
         Item = 194,
         Master = 195,
@@ -132,22 +130,16 @@ namespace OMS.Shared.Common.Enums.Item
         Footer = 230,
         [Description("Group Header")]
         GroupHeader = 231,
-        [Description("INVENTORY ITEM")]
-        INVENTORY_ITEM = InventoryItem,
         [Description("OWN COST VS LANDED")]
         OWN_COST_VS_LANDED = 233,
         [Description("Package")]
         Package = 234,
         [Description("Regular")]
         Regular = 235,
-        [Description("SERVICE ITEM")]
-        SERVICE_ITEM = Service,
         [Description("Header")]
         Header = 237,
-        GroupedItem = Group,
         [Description("Item Group Header")]
         ItemGroupHeader = 238,
-        ServiceItem = Service,
         [Description("Non Stockkit")]
         NonStockkit = 239,
         [Description("Dynamic Kit")]
@@ -162,9 +154,6 @@ namespace OMS.Shared.Common.Enums.Item
         Description = 244,
         [Description("Subtotal")]
         Subtotal = 245,
-        ALL = All,
-        GROUP = Group,
-        NON_INVENTORY = NonInventory,
         [Description("Production")]
         Production = 247,
         [Description("Labor")]
@@ -197,7 +186,6 @@ namespace OMS.Shared.Common.Enums.Item
         TransformationService = 261,
         [Description("Undefined")]
         Undefined = 262,
-        Manufactured = Manufacture,
         [Description("Default")]
         Default = 263,
         [Description("Document")]
@@ -222,10 +210,8 @@ namespace OMS.Shared.Common.Enums.Item
         FreeGood = 273,
         [Description("Item Without Sku")]
         ItemWithoutSku = 274,
-        AssemblyInventory = InventoryAssembly,
         [Description("Other")]
         Other = 275,
-        Bundle = KitBundle,
         [Description("Cr Memo Item")]
         CrMemoItem = 276,
         [Description("Installation Item")]
@@ -234,7 +220,6 @@ namespace OMS.Shared.Common.Enums.Item
         Component = 278,
         [Description("Label")]
         Label = 279,
-        OtherCharges = OtherChargeItem,
         [Description("Carpet")]
         Carpet = 280,
         [Description("Rug")]

@@ -11,16 +11,6 @@ namespace OMS.Shared.Common.Enums.Item
         SeparateGroupsForEachLineItem = 2,
         SeparateGroupsForSameQty = 3,
 
-        // Other names of the modes above (the code sets the Multiply, PerItem, CreateGroup
-        // and Grouped flags in this order).
-        Multiply = LineItemQtyMultiplication,
-        PerItem = CreateSeparateTaskGroupsPerQty,
-        CreateGroup = SeparateGroupsForEachLineItem,
-        GroupedInTheSameGroup = SeparateGroupsForSameQty,
-        Class = LineItemQtyMultiplication,
-        Separate = CreateSeparateTaskGroupsPerQty,
-        Multiple = SeparateGroupsForEachLineItem,
-        GroupAsOne = SeparateGroupsForSameQty,
         Mixed = 4,
     }
 }

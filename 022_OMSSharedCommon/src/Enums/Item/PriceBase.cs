@@ -25,6 +25,5 @@ namespace OMS.Shared.Common.Enums.Item
         None = 7,
         [Description("Book Cost")]
         BookCost = 8,
-        ListPrice = ListCost,
     }
 }

@@ -32,7 +32,6 @@ public enum ItemReceiptPartialReceiveActionType
     [Description("Close PO")]
     ClosePO = 6,
 
-    KeepPOOpen = KeepPoOpen,
     [Description("Do Nothing")]
     DoNothing = 7,
 }

@@ -21,7 +21,6 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Description("Link Expense")]
 		LinkExpense = 3,
 
-		Cogs = COGS,
 		[Name("Landed Cost")]
 		[Description("Landed Cost")]
 		LandedCost = 4,

@@ -19,9 +19,5 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		Regular = 5,
 		[Description("Checking")]
 		Checking = 6,
-		CreateNewCustomerCredit = CustomerToCustomer,
-		CreateNewCustomerCreditToOtherVendor = CustomerToVendor,
-		CreateNewVendorCreditToCustomer = VendorToCustomer,
-		CreateNewVendorCredit = VendorToVendor,
 	}
 }

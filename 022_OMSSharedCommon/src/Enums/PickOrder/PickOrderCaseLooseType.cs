@@ -13,5 +13,4 @@ public enum PickOrderCaseLooseType
 	Case,
 	[Name("Loose")]
 	Loose,
-	Cases = Case
 }

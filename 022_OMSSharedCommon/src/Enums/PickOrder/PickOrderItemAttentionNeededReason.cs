@@ -16,7 +16,5 @@ namespace OMS.Shared.Common.Enums.PickOrder
         Substitute = 1 << 1,
         [Description("Other")]
         Other = 1 << 2,
-
-        SubstitutionNeeded = Substitute,
     }
 }

@@ -35,6 +35,5 @@ namespace OMS.Shared.Common.Enums.PickOrder
         Pending = 10,
         [Description("Verified")]
         Verified = 11,
-        InProcess = InProgress,
     }
 }

@@ -48,6 +48,5 @@ namespace OMS.Shared.Common.Enums.PickOrder
         ZeroAllocation = 13,
         [Description("Cancelling")]
         Cancelling = 14,
-        Unreserving = Unreserve,
     }
 }

@@ -53,13 +53,10 @@ public enum PurchaseOrderBucket
     PartiallyReceived = 18,
     [Description("Quoting")]
     Quoting = 19,
-    DropShip = Dropship,
     [Description("Awaiting Confirmation")]
     AwaitingConfirmation = 20,
     [Description("Credit")]
     Credit = 21,
-    [Description("Drafts")]
-    Drafts = Draft,
     [Description("Fully Received")]
     FullyReceived = 23,
     [Description("Invoiced")]

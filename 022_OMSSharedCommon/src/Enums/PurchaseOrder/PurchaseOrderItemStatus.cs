@@ -79,6 +79,5 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Fulfilled = 25,
         [Description("Pending")]
         Pending = 26,
-        Complete = Completed,
     }
 }

@@ -15,7 +15,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         AllPurchaseOrders = 5,
         Received = 6,
         PartiallyReceived = 7,
-        Draft = Drafts,
         Completed = 8,
     }
 }

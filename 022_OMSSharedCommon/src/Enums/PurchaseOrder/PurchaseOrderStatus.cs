@@ -61,7 +61,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Sent = 66,
         [Description("Open")]
         Open = 67,
-        Cancelled = Void,
         [Description("PO")]
         PO = 68,
         [Description("Approved")]
@@ -134,8 +133,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         DropShip = 102,
         [Description("Drop Ship In Process")]
         DropShipInProcess = 103,
-        DropShipOnHold = DropshipOnHold,
-        DropShipShipped = DropshipShipped,
         [Description("Edit")]
         Edit = 104,
         [Description("Goods Received")]

@@ -10,6 +10,5 @@ namespace OMS.Shared.Common.Enums.Reports
         Invoice = 2,
 
         AllTransactions = 3,
-        Invoices = Invoice
     }
 }

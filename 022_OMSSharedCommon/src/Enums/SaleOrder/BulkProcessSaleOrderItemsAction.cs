@@ -14,7 +14,5 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         UseInStock = 2,
         [Description("Create adjustments")]
         CreateAdjustments = 1,
-        ResolveInventoryNotProcessed = CreateAdjustments,
-        ReserveInventory = UseInStock,
     }
 }

@@ -18,7 +18,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.Name("Dropship"), Description("DropShip")]
         DropShip = 8,
 
-        PickUp = Pickup,
         [Attributes.Name("Shipped"), Description("Shipped")]
         Shipped = 9,
         [Attributes.Name("Complete"), Description("Complete")]
@@ -44,6 +43,5 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         TakeWith = 28,
         TransferFromOtherStore = 29,
         ScanNotProcessed = 30,
-        ReadFromCompanyOperationSettings = None,
     }
 }

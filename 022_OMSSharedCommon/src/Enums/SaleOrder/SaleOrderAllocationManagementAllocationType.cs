@@ -72,7 +72,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
 
         [Description("Add Info Existing PO No In Stock")]
         AddInfoExistingPONoInStock = 30,
-        AddIntoExistingPo = AddIntoExistingPO,
         [Description("Add Into Existing Po With Merge Qty")]
         AddIntoExistingPoWithMergeQty = 31,
         [Description("Alternate Warehouse Reserved")]
@@ -81,7 +80,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Asap = 33,
         [Description("Available")]
         Available = 34,
-        Backorder = BackOrder,
         [Description("Best Available Day")]
         BestAvailableDay = 35,
         [Description("Create Inventory Adjustment")]

@@ -66,8 +66,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Committed = 26,
         [Description("Created Date")]
         CreatedDate = 27,
-        [Description("Estimate")]
-        Estimate = Estimates,
         [Description("Invoiced")]
         Invoiced = 29,
         [Description("Modified Date")]

@@ -273,8 +273,6 @@ public enum SaleOrderItemStatus
     Ordered = 1051,
     [Description("Soft Reserve")]
     SoftReserve = 1052,
-    [Description("Back")]
-    Back = BackOrder,
     [Description("Request To Custom Assemble")]
     RequestToCustomAssemble = 1054,
     [Description("Open")]
@@ -283,8 +281,6 @@ public enum SaleOrderItemStatus
     Closed = 1056,
     [Description("Awaiting Receipt")]
     AwaitingReceipt = 1057,
-    [Description("Backordered")]
-    Backordered = BackOrder,
     [Description("In Transit")]
     InTransit = 1059,
     [Description("Pack")]
@@ -349,7 +345,6 @@ public enum SaleOrderItemStatus
     Suspension = 1089,
     [Description("Suspension To Wait Order")]
     SuspensionToWaitOrder = 1090,
-    BackOrdered = Backordered,
     [Description("Non Related Purchase Order")]
     NonRelatedPurchaseOrder = 1092,
     [Description("Non Related PO Awaiting Arrival")]
@@ -360,8 +355,6 @@ public enum SaleOrderItemStatus
     Available = 1095,
     [Description("Pending")]
     Pending = 1096,
-    Backorder = BackOrder,
-    NotReserve = NotReserved,
     [Description("Allqty Allocated")]
     AllqtyAllocated = 1097,
     [Description("Bulk Pick Added")]

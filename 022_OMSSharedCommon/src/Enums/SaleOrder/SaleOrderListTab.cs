@@ -12,9 +12,6 @@ public enum SaleOrderListTab
     Request = 4,
     Quotes = 5,
     DraftSO = 6,
-    Estimate = Estimates,
-    Drafts = DraftOrders,
-    ClosedOrder = Closed,
     Active = 8,
     All = 9,
     DraftEstimate = 10,
@@ -28,5 +25,4 @@ public enum SaleOrderListTab
     Unshipped = 18,
     SaleOrder = 19,
     ToInvoice = 20,
-    Draft = DraftOrders,
 }

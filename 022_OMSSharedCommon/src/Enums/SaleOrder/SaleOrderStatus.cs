@@ -95,7 +95,6 @@ public enum SaleOrderStatus
     Pending = 37,
     [Description("In Queue")]
     InQueue = 38,
-    WaitingForAcknowledgment = AcknowledgementPending,
     [Description("Template")]
     Template = 39,
     [Description("Order")]
@@ -108,7 +107,6 @@ public enum SaleOrderStatus
     Archived = 43,
     [Description("Back Order")]
     BackOrder = 44,
-    Cancelled = Canceled,
     [Description("Committed")]
     Committed = 46,
     [Description("Completed Shipped")]
@@ -177,11 +175,6 @@ public enum SaleOrderStatus
     CanceledBeforeShipmentCreated = 78,
     [Description("Canceled From Mobile")]
     CanceledFromMobile = 79,
-    Requested = Request,
-    [Description("Back Order")]
-    Backordered = BackOrder,
-    [Description("Back Order")]
-    Back = BackOrder,
     [Description("Special")]
     Special = 80,
     [Description("Layaway")]
@@ -192,7 +185,6 @@ public enum SaleOrderStatus
     FutureSales = 83,
     [Description("Ecommerce")]
     Ecommerce = 84,
-    Archive = Archived,
     [Description("Approved Sale")]
     ApprovedSale = 85,
     [Description("Balance Out")]
@@ -269,14 +261,12 @@ public enum SaleOrderStatus
     OrderSaved = 121,
     [Description("Warehouse Override")]
     WarehouseOverride = 122,
-    AwaitingPickup = WaitingForPickup,
     [Description("Interrupted")]
     Interrupted = 123,
     [Description("Partial Returned")]
     PartialReturned = 124,
     [Description("Returned For Exchange")]
     ReturnedForExchange = 125,
-    Refunded = RefundedSale,
     [Description("Unknown")]
     Unknown = 126,
     [Description("Ready To Fulfill")]
@@ -291,7 +281,6 @@ public enum SaleOrderStatus
     ReadyToPull = 131,
     [Description("By Default")]
     ByDefault = 132,
-    Prepared = PreparationComplete,
     [Description("Under Review")]
     UnderReview = 133,
 }

@@ -55,14 +55,12 @@ public enum SaleOrderType
     PickupOrder = 29,
     [Description("Sale Order Project")]
     SaleOrderProject = 30,
-    SalesOrder = SaleOrder,
     [Description("Order")]
     Order = 31,
     [Description("Post")]
     Post = 32,
     [Description("Sale Quote")]
     SaleQuote = 33,
-    SalesQuote = SaleQuote,
     [Description("Draft")]
     Draft = 34,
 }

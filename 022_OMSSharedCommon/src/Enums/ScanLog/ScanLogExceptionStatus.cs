@@ -42,8 +42,6 @@ public enum ScanLogExceptionStatus
     Open = 9,
     [Description("Ignored")]
     Ignored = 10,
-    Created = New,
     [Description("Item Not On Order")]
     ItemNotOnOrder = 11,
-    NoError = None,
 }

@@ -54,6 +54,5 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         Start = 10,
         [Description("In Progress")]
         InProgress = 11,
-        Ready = ReadyToPick,
     }
 }

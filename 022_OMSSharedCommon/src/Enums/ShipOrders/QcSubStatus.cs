@@ -27,6 +27,5 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         [StatusColor("#4CAF50")]
         [Order(3)]
         Verified = 3,
-        Checking = InChecking,
     }
 }

@@ -14,5 +14,4 @@ public enum ShipOrderActionType
     ScheduleToTransit = 5,
     ManyOrdersShipping = 6,
     PayAndShip = 7,
-    ShipOrder = Ship,
 }

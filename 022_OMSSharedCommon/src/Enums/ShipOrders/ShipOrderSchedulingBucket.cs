@@ -79,7 +79,4 @@ public enum ShipOrderSchedulingBucket
     Shipping = 27,
     [Description("Finished")]
     Finished = 28,
-    OnHold = HoldOrder,
-    Hold = HoldOrder,
-    Unscheduled = UnScheduled,
 }

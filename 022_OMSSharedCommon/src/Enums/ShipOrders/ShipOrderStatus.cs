@@ -50,15 +50,12 @@ public enum ShipOrderStatus
     PickedUp = 8,
 
     Canceled = 9,
-    [Description("Avl For Picking")]
-    AvlForPicking = 10,
     [Description("Cf")]
     Cf = 11,
     [Description("Delivery Charge")]
     DeliveryCharge = 12,
     [Description("R Truck")]
     RTruck = 13,
-    Cancelled = Canceled,
     [Description("Hold")]
     Hold = 14,
     [Description("Fulfilled")]
@@ -87,8 +84,7 @@ public enum ShipOrderStatus
     ReadyForPickup = 26,
     [Description("Partially Delivered Completed")]
     PartiallyDeliveredCompleted = 27,
-    Ready = ReadyToShip,
-    ReadyForPick = AvlForPicking,
+    ReadyForPick = 10,
     [Description("Pick")]
     Pick = 28,
     [Description("Partial Confirm")]

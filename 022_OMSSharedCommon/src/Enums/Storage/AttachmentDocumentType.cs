@@ -55,5 +55,4 @@ public enum AttachmentDocumentType
     Action = 23,
     [Description("X Request")]
     XRequest = 24,
-    POD = ProofOfDelivery,
 }

@@ -68,13 +68,4 @@ public enum TransferOrderStatus
     Shipped = 14,
     [Description("Shipped Partially")]
     ShippedPartially = 15,
-
-    // Read by the code under another name.
-    PartiallyReceived = PartiallyInReceived,
-    PartialReceived = PartiallyInReceived,
-    InProgressBuilt = InProcess,
-    InProgressShipped = InTransit,
-    InProgressReceived = Received,
-    InProgressRejected = Rejected,
-    InProgressPartialFilled = PartiallyInTransit,
 }

@@ -10,8 +10,4 @@ public enum VendorContactCardEmailSettingType
     RateQuote = 1,
 
     Confirmation = 2,
-
-    QuoteRate = RateQuote,
-
-    AvailableOrder = Confirmation
 }

@@ -19,8 +19,4 @@ public enum WorkOrderTicketStatus
     [Description("Completed")]
     [StatusColor("#4CAF50")]
     Completed = 2,
-
-    // Other names of Scheduled and InProduction.
-    NotStarted = Scheduled,
-    InProgress = InProduction,
 }

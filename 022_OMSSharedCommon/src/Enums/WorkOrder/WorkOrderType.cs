@@ -13,11 +13,9 @@ public enum WorkOrderType
     [Description("Autoflow")]
     Autoflow = 2,
 
-    [Description("Work Order")]
-    WorkOrder = 3,
     [Description("Production")]
     Production = 4,
-    Regular = WorkOrder,
+    Regular = 3,
     [Description("To Production Queue")]
     ToProductionQueue = 5,
 }

@@ -46,7 +46,4 @@ public enum SmtpAuthorizationMode
 
     [Name("Microsoft 365")]
     Microsoft365,
-
-    Graph = Microsoft365,
-    Disable = None,
 }

@@ -93,7 +93,7 @@ namespace OMS.Remote.Services
             return BuildMovementHistoryReportDataSource(new ReportFilter<LocationMovementHistoryFilter>
             {
                 ObjectFilter = new LocationMovementHistoryFilter { Ids = ids.ToList() },
-                ReportType = ReportExportType.Pdf
+                ReportType = ReportExportType.PDF
             });
         }
 

@@ -27,6 +27,4 @@ public enum CloseCashRegisterStatus
     [Description("Filled")]
     [StatusColor("#F57C00")]
     Filled = 3,
-
-    Closed = Completed,
 }

@@ -33,13 +33,10 @@ public enum DefaultChartOfAccountTypes
     SalesIncome = 14,
     [Description("Shareholders Loan Payable")]
     ShareholdersLoanPayable = 15,
-    BankAccounts = Bank,
-    Undeposited = UndepositedFunds,
     [Description("Deposit")]
     Deposit = 16,
     [Description("Other Debit")]
     OtherDebit = 17,
-    IncomeSales = SalesIncome,
     [Description("Other Asset")]
     OtherAsset = 18,
 }

@@ -14,7 +14,5 @@ public enum CustomerTransactionTabs
     [Description("Payments")] Payments,
     [Description("Credits")] Credits,
     [Description("Open")] Open,
-    CustomerCredits = Credits,
-    Payment = Payments,
     [Description("Transactions")] Transactions = 7,
 }

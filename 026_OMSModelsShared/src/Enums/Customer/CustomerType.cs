@@ -11,11 +11,5 @@ public enum CustomerType
     [Name("Vendor")] Vendor,
     [Name("ECP")] Ecp,
 
-    [Name("Point Of Sale")] PointOfSale = 3,
-    [Name("On Sale")] OnSale = PointOfSale,
-
-    // Read by the code under other names: Normal customers and e-commerce (ECP) ones.
-    Normal = Customer,
-    Ecommerce = Ecp,
-    EcpCustomer = Ecp,
+    [Name("On Sale")] OnSale = 3,
 }

@@ -20,8 +20,6 @@ public enum SearchCustomerTransactionType
     [Description("Journal Entries")] JournalEntry,
     [Description("Deposit")] Deposit,
     [Description("Credit Card Credit")] CreditCardCredit,
-    Invoice = Invoices,
-    CustomerCredit = Credits,
     [Description("Cash Payment")] CashPayment = 10,
     [Description("Cash Sale")] CashSale = 11,
     [Description("Credit Card Capture")] CreditCardCapture = 12,
@@ -32,7 +30,6 @@ public enum SearchCustomerTransactionType
     [Description("Purchase Order")] PurchaseOrder = 17,
     [Description("Quote")] Quote = 18,
     [Description("Sale Order")] SaleOrder = 19,
-    SalesOrder = SaleOrder,
     [Description("Sales Order Invoice")] SalesOrderInvoice = 20,
     [Description("Subscription Invoice")] SubscriptionInvoice = 21,
 }

@@ -16,9 +16,4 @@ public enum ItemReceiptLabelPrintType
     /// SHO in the caption corresponds to ShipOrder in the member name.
     /// </summary>
     [Description("SHO Case Label")] ShipOrderCaseLabel,
-    Case = CaseLabel,
-    GenericCase = GenericLabel,
-    ShipOrderCase = ShipOrderCaseLabel,
-    Receipt = ReceiptLabel,
-    Carton = CartonLabel,
 }

@@ -23,5 +23,4 @@ public enum GenericLabelSize
     LP3 = 5,
     [Description("3.00\" x 2.00\"")]
     GenericLabelSize30x20 = 6,
-    GenericLabelSize40x30 = Size40X30,
 }

@@ -25,7 +25,6 @@ public enum OnboardingValueType
 
     Amount = 5,
     Bool = 6,
-    Progress = 8,
-    InProgress = Progress,
+    InProgress = 8,
     Valid = 9,
 }

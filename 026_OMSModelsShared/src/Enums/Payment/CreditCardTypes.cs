@@ -52,8 +52,6 @@ public enum CreditCardTypes
     New = 25,
     [Description("Not Set")]
     NotSet = 26,
-    Amex = AmericanExpress,
-    DiscoverCard = Discover,
     [Description("Not Visa, Not MasterCard, Not Amex")]
     Not_Visa_Not_MasterCard_Not_Amex = 27,
     [Description("US Debit Network")]

@@ -45,12 +45,6 @@ public enum UserTaskEntityType
     VendorCredits = 15,
     [Description("Container Load Orders")]
     ContainerLoadOrders = 16,
-    // Another name of an existing member.
-    ShipOrder = ShippingOrders,
-    ShippingOrder = ShippingOrders,
-    Bill = Bills,
-    PurchaseOrder = PurchaseOrders,
-    PO = PurchaseOrders,
     [Description("All Open Tasks")]
     Open = 1000,
     [Description("All Completed Tasks")]

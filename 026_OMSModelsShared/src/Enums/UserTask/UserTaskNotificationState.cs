@@ -11,7 +11,4 @@ public enum UserTaskNotificationState
     Completed = 0,
     [Description("Overdue")]
     Overdue = 1,
-
-    // Read by the code under another name for the same state.
-    Postponed = Overdue
 }

@@ -16,7 +16,5 @@ namespace OMS.Models.Shared.Item.Filters
         Excel,
 
         Csv = 2,
-        Pdf = PDF,
-        Xls = Excel,
     }
 }

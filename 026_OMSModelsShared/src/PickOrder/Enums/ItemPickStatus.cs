@@ -43,7 +43,6 @@ public enum ItemPickStatus
     [Description("Picked (Not in Full)")]
     PickedNotInFull = 5,
 
-    NotPicked = NotReadyToPick,
     [Description("Not Started")]
     NotStarted = 6,
     [Description("Open")]
@@ -54,8 +53,5 @@ public enum ItemPickStatus
     Short = 9,
     [Description("Green")]
     Green = 10,
-    FullyPicked = Picked,
-    Partial = PartiallyPicked,
-    Over = OverPicked,
-    Shorted = Short,
+    FullyPicked = 11,
 }

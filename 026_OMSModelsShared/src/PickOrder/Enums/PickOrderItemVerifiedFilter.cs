@@ -15,8 +15,5 @@ namespace OMS.Models.Shared.PickOrder.Enums
 
         [Description("Not Verified")]
         NotVerified = 2,
-
-        // Read by the code under another name.
-        Unverified = NotVerified,
     }
 }

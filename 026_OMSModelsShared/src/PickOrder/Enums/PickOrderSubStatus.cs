@@ -37,5 +37,4 @@ public enum PickOrderSubStatus
     Delivered = 6,
     [Description("Pending")]
     Pending = 7,
-    InProgress = InProcess,
 }

@@ -14,7 +14,7 @@ namespace OMS.Models.Shared.ShipOrder.Route
         /// Always built as a ShippingOrder reference, even when ShipOrderId is null.
         /// </summary>
         [JsonIgnore]
-        public NameDto ShipOrder => new NameDto(ShipOrderId, ShipOrderNumber, BusinessObjectType.ShippingOrder);
+        public NameDto ShipOrder => new NameDto(ShipOrderId, ShipOrderNumber, BusinessObjectType.ShipOrder);
 
         public long? AdditionalOrderId { get; set; }
         public BusinessObjectType AdditionalOrderType { get; set; }
@@ -29,7 +29,7 @@ namespace OMS.Models.Shared.ShipOrder.Route
 
         [JsonIgnore]
         public NameDto Document => IsShipOrderStop
-            ? new NameDto(ShipOrderId, ShipOrderNumber, BusinessObjectType.ShippingOrder)
+            ? new NameDto(ShipOrderId, ShipOrderNumber, BusinessObjectType.ShipOrder)
             : new NameDto(AdditionalOrderId, AdditionalOrderNumber, AdditionalOrderType);
 
         /// <summary>

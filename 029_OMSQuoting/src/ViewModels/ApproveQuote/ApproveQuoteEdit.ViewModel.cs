@@ -73,7 +73,7 @@ public class ApproveQuoteEditViewModel : EditViewModel
     private bool _isSkipPo;
     private bool _isCreatePo = true;
     private ComparePriceActionType _comparePriceActionType;
-    private CustomerPriceShowType _customerPriceShowType = CustomerPriceShowType.NotShow;
+    private CustomerPriceShowType _customerPriceShowType = CustomerPriceShowType.None;
     private bool _isManageVendorsPanelShowing;
     private bool _isSelectVendorPanelShowing;
     private string _sendButtonName = "SEND PO";
@@ -1493,7 +1493,7 @@ public class ApproveQuoteEditViewModel : EditViewModel
         {
             if (CreateQuoteRequestModel.SaleOrderId is not null)
             {
-                await CreatePurchaseOrderFromSaleOrder(window, ApproveTenderOrderResultType.AwaitingConfirmation);
+                await CreatePurchaseOrderFromSaleOrder(window, ApproveTenderOrderResultType.CreateAwaitingConfirmationPO);
             }
         }
 

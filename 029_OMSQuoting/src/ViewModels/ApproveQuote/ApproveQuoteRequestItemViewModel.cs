@@ -212,7 +212,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
                 {
                     // Rate comparison is exact, so a hand-entered value matches a level only when
                     // it equals that level's rate to the last decimal.
-                    PriceLevelType = PriceLevelRates?.FirstOrDefault(x => x.Rate == value)?.PriceLevelType ?? PriceLevelType.Level4;
+                    PriceLevelType = PriceLevelRates?.FirstOrDefault(x => x.Rate == value)?.PriceLevelType ?? PriceLevelType.PriceLevelCustom;
                 }
             }
             get => Model.CustomerRate;
@@ -302,10 +302,10 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
                 // sales price.
                 ObservableRangeCollection<PriceLevelRateViewModel> collection = new ObservableRangeCollection<PriceLevelRateViewModel>();
 
-                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.Level1 }));
-                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.Level2 }));
-                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.Level3 }));
-                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.Level4 }));
+                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.PriceLevelA }));
+                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.PriceLevelB }));
+                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.PriceLevelC }));
+                collection.Add(MapPriceLevelViewModel(new PriceLevelRateModel() { PriceLevelType = PriceLevelType.PriceLevelCustom }));
 
                 return collection;
             }

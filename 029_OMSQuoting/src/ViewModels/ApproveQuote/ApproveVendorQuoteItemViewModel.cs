@@ -131,7 +131,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
                 {
                     // VendorCost mode is the extended figure: quantity * (ListCost + expenses).
                     // E.g. qty 4, ListCost 10, expenses 2 gives 48. A null ListCost yields null.
-                    case ComparePrices.CustomerPriceShowType.VendorCost:
+                    case ComparePrices.CustomerPriceShowType.VendorTotal:
                         decimal qty = quantity;
                         decimal expenses = ExpenseAmount ?? decimal.Zero;
                         decimal? amount = ListCost + expenses;
@@ -169,7 +169,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
                 {
                     combinedTooltip = "Last Cost: " + string.Format(RoundConstants.RateWithCurrencySymbolStringFormat, LastCost ?? 0);
                 }
-                else if (ComparePrices.CustomerPriceShowType.VendorCost == ParentViewModel?.ParentViewModel?.CustomerPriceShowType
+                else if (ComparePrices.CustomerPriceShowType.VendorTotal == ParentViewModel?.ParentViewModel?.CustomerPriceShowType
                          || ComparePrices.CustomerPriceShowType.ListCost == ParentViewModel?.ParentViewModel?.CustomerPriceShowType)
                 {
                     combinedTooltip = "List Cost: " + string.Format(RoundConstants.RateWithCurrencySymbolStringFormat, ListCost ?? 0);
@@ -179,7 +179,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
                     }
                 }
 
-                if ((ParentViewModel?.ParentViewModel?.CustomerPriceShowType == ComparePrices.CustomerPriceShowType.VendorCost
+                if ((ParentViewModel?.ParentViewModel?.CustomerPriceShowType == ComparePrices.CustomerPriceShowType.VendorTotal
                     || ParentViewModel?.ParentViewModel?.CustomerPriceShowType == ComparePrices.CustomerPriceShowType.ListCost
                     || ParentViewModel?.ParentViewModel?.CustomerPriceShowType == ComparePrices.CustomerPriceShowType.LastCost)
                     && ExpenseAmount != null
@@ -573,7 +573,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
                                 SaleOrderItemId = SaleOrderItemId,
                                 Status = VendorQuoteStatus.Updated,
                                 VendorId = ParentViewModel.VendorId,
-                                QuoteType = ParentViewModel.ParentViewModel.IsAvailableOrder ? VendorQuoteType.AvailableToOrder : VendorQuoteType.RateQuote
+                                QuoteType = ParentViewModel.ParentViewModel.IsAvailableOrder ? VendorQuoteType.AvailableOrder : VendorQuoteType.RateQuote
                             }},
                         };
                     }
@@ -704,7 +704,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
         public bool HasQuoteRequestPurchaseOrderInfosAtNonDraft => QuoteRequestInfoModel?.PurchaseOrderInfos?.FirstOrDefault(c =>
                 c.Id.HasValue 
                 && c.Id.GetValueOrDefault() != -1 
-                && c.Status != PurchaseOrder.PurchaseOrderStatus.Cancelled)
+                && c.Status != PurchaseOrder.PurchaseOrderStatus.Void)
             is not null;
         /// <summary>
         /// Counts real orders only: drafts (Id -1) and cancelled orders are excluded.
@@ -713,7 +713,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
             QuoteRequestInfoModel?.PurchaseOrderInfos?.Where(c =>
                 c.Id.HasValue
                 && c.Id.GetValueOrDefault() != -1
-                && c.Status != PurchaseOrder.PurchaseOrderStatus.Cancelled).Count() ?? 0;
+                && c.Status != PurchaseOrder.PurchaseOrderStatus.Void).Count() ?? 0;
         public bool HasQuoteRequestPurchaseOrderInfosAtDraft => QuoteRequestInfoModel?.PurchaseOrderInfos?.FirstOrDefault(c => c.Id.HasValue && c.Id.Value == -1) is not null;
         /// <summary>
         /// True only when exactly one real, non-draft vendor quote is in a quoted state.
@@ -1239,10 +1239,10 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
 
             // A purchase order opens only when exactly one entry has a positive Id. The first
             // entry in the list is opened, which may not be that one.
-            if (QuoteRequestInfoModel.PurchaseOrderInfos?.Count(x => x.Id > 0) == 1 && businessObjectType == BusinessObjectType.PurchasingOrder)
+            if (QuoteRequestInfoModel.PurchaseOrderInfos?.Count(x => x.Id > 0) == 1 && businessObjectType == BusinessObjectType.PurchaseOrder)
             {
                 var purchaseOrder = QuoteRequestInfoModel.PurchaseOrderInfos.FirstOrDefault();
-                ParentViewModel.OpenRelatedOrder(purchaseOrder.Id, BusinessObjectType.PurchasingOrder);
+                ParentViewModel.OpenRelatedOrder(purchaseOrder.Id, BusinessObjectType.PurchaseOrder);
             }
             else if (QuoteRequestInfoModel.VendorQuoteInfos?.Any() == true && businessObjectType == BusinessObjectType.VendorQuote)
             {

@@ -405,7 +405,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
             VendorItems.All(vendorItem
                 => (vendorItem.HasQuoteRequestVendorQuoteInfosAtDraft || vendorItem.HasQuoteRequestVendorQuoteInfosAtNonDraft) //any Vendor Quote was saved
                    && vendorItem.QuoteRequestInfoModel != null //and it is data exists
-                   && vendorItem.QuoteRequestInfoModel.VendorQuoteInfos.All(f => (f.Id is null or -1) && f.QuoteType == VendorQuoteType.Order)); //the data is temporary and the QuoteType == Order (AO)
+                   && vendorItem.QuoteRequestInfoModel.VendorQuoteInfos.All(f => (f.Id is null or -1) && f.QuoteType == VendorQuoteType.AvailableOrder)); //the data is temporary and the QuoteType == Order (AO)
     }
 
     protected bool IsAllRoSelected
@@ -414,7 +414,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
             VendorItems.All(vendorItem
                 => (vendorItem.HasQuoteRequestVendorQuoteInfosAtDraft || vendorItem.HasQuoteRequestVendorQuoteInfosAtNonDraft) //any Vendor Quote was saved
                    && vendorItem.QuoteRequestInfoModel != null && vendorItem.QuoteRequestInfoModel.VendorQuoteInfos.Any() //and it is data exists
-                   && vendorItem.QuoteRequestInfoModel.VendorQuoteInfos.All(f => (f.Id is null or -1) && f.QuoteType == VendorQuoteType.Quote)); //the data is temporary and the QuoteType == Quote (RO)
+                   && vendorItem.QuoteRequestInfoModel.VendorQuoteInfos.All(f => (f.Id is null or -1) && f.QuoteType == VendorQuoteType.RateQuote)); //the data is temporary and the QuoteType == Quote (RO)
     }
 
     public bool IsAllPoSelected

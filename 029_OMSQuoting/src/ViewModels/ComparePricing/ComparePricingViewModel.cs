@@ -732,7 +732,7 @@ namespace OMS.Quoting.ViewModels.ComparePricing
         {
             // Approval is blocked while any list cost is being edited or any vendor item fails
             // validation.
-            var existInvalid = Vendors?.Any(x => x.VendorItems?.Any(c => c.ListCostEditing == true || c.Validate() != ValidationResult.Succeeded) == true);
+            var existInvalid = Vendors?.Any(x => x.VendorItems?.Any(c => c.ListCostEditing == true || c.Validate() != ValidationResult.Successful) == true);
             if (existInvalid == true)
             {
                 return false;
@@ -1319,7 +1319,7 @@ namespace OMS.Quoting.ViewModels.ComparePricing
         /// </summary>
         private bool CanCreatePo(bool ignoreAcknowledgement = false)
         {
-            if (SaleOrderStatus == Shared.Common.Enums.SaleOrder.SaleOrderStatus.WaitingForAcknowledgment && !ignoreAcknowledgement)
+            if (SaleOrderStatus == Shared.Common.Enums.SaleOrder.SaleOrderStatus.AcknowledgementPending && !ignoreAcknowledgement)
             {
                 return false;
             }

@@ -356,7 +356,7 @@ namespace OMS.Quoting.ViewModels.VendorQuote
         /// </summary>
         private void RefreshRelatedSaleOrder()
         {
-            var result = _messageDialog.Show("Do you want to price your customer ?", MessageType.Confirmation, MessageBoxButton.YesNo);
+            var result = _messageDialog.Show("Do you want to price your customer ?", MessageType.Question, MessageBoxButton.YesNo);
             if (result == MessageBoxResult.Yes)
             {
                 Messenger.Send(EventMessageTypes.SaleOrderEdit, Model.SaleOrderId);

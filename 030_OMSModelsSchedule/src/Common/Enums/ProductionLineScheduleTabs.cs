@@ -8,6 +8,5 @@ namespace OMS.Models.Schedule.Common.Enums
         Closed,
 
         History = 4,
-        Schedule = Scheduled,
     }
 }

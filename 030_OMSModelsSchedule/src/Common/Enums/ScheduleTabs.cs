@@ -10,8 +10,5 @@ namespace OMS.Models.Schedule.Common.Enums
 		InProcess = 2,
 		Completed = 3,
 		Workcenters = 4,
-		Tab1 = Unscheduled,
-		Tab2 = Scheduled,
-		Tab4 = Completed,
 	}
 }

@@ -664,7 +664,7 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems
 
             var allItems = Items?.Where(x => !x.IsEmpty).ToList();
             if (allItems?.Count > 0)
-                return allItems.All(x => x.Validate() == ValidationResult.Valid);
+                return allItems.All(x => x.Validate() == ValidationResult.Successful);
 
             return false;
         }
@@ -699,7 +699,7 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems
         {
             try
             {
-                var results = await _excelHelper.UploadFile<RequirementItemInfo>(ExcelUploadObjectType.VersionableMeasurements);
+                var results = await _excelHelper.UploadFile<RequirementItemInfo>(ExcelUploadObjectType.SaleOrderRequirementItem);
 
                 if (results?.Result == null) return;
 

@@ -22,7 +22,6 @@ namespace OMS.ViewModels.Core.Base.Enums
 
         [Description("Case Price")]
         CasePrice = 6,
-        Msrp = MSRP,
         [Description("Rate A")]
         RateA = 7,
     }

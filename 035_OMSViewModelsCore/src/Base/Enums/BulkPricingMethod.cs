@@ -26,7 +26,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         CostPlusLandedCostMarkup = 7,
         [Description("Deduct Percent From Current")]
         DeductPercentFromCurrent = 8,
-        MsrpDiscount = MSRPDiscount,
         [Description("Use Existing Price")]
         UseExistingPrice = 9,
     }

@@ -4,7 +4,5 @@ namespace OMS.ViewModels.Core.Base.Enums
     {
         BrandsOverview,
         LeadsCenter,
-
-        Brands = BrandsOverview,
     }
 }

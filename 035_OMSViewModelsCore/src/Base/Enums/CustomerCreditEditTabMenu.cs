@@ -5,6 +5,5 @@ namespace OMS.ViewModels.Core.Base.Enums
         Order,
         OrderItems,
         JournalEntry,
-        Items = OrderItems,
     }
 }

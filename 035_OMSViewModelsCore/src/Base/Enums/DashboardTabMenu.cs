@@ -12,7 +12,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Quickbooks,
         ECommerce,
 
-        Ecommerce = ECommerce,
         None = 9,
         Pos = 10,
         PosDashboard = 11,

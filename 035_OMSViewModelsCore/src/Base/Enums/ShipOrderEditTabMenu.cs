@@ -4,9 +4,5 @@ namespace OMS.ViewModels.Core.Base.Enums
     {
         Order,
         OrderItems,
-
-        // Other names of the tabs above.
-        Common = Order,
-        Items = OrderItems,
     }
 }

@@ -30,15 +30,11 @@ namespace OMS.ViewModels.Core.Base.Enums
         NewNote = 22,
         Readonly = 23,
         Search = 24,
-        AddNew = Add,
         FromTab = 25,
         EditDrawer = 26,
         Active = 27,
         Normal = 28,
         QuickView = 29,
         Lookup = 30,
-        New = Add,
-        ReadOnly = Readonly,
-        Selector = Select,
     }
 }

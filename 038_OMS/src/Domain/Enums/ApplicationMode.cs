@@ -11,10 +11,6 @@ public enum ApplicationMode
     Quoting = 2,
     QuickBooks = 3,
     Single = 4,
-    Client = Default,
-    POS = PointOfSale,
-    PosSystem = PointOfSale,
-    Retail = PointOfSale,
     Manufacturing = 5,
     Cloud = 6,
 }

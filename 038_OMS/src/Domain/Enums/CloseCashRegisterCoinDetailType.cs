@@ -7,8 +7,4 @@ public enum CloseCashRegisterCoinDetailType
 {
     BillDetails,
     CoinDetails,
-
-    // Read by the code under other names: the same breakdowns.
-    Bill = BillDetails,
-    Coin = CoinDetails,
 }

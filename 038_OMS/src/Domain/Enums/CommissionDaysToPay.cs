@@ -19,10 +19,4 @@ public enum CommissionDaysToPay
 
     [Description("Active")]
     Active = 8,
-    LessThan = LessThan30,
-    Between_31_50 = From31To50,
-    Between_51_60 = From51To60,
-    Between_61_80 = From61To80,
-    Between_81_90 = From81To90,
-    MoreThan = MoreThan90,
 }

@@ -10,5 +10,4 @@ public enum ControlMode
     Edit = 2,
     Add = 3,
     View = 4,
-    Normal = Default,
 }

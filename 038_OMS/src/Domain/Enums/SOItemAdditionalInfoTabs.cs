@@ -10,9 +10,4 @@ public enum SOItemAdditionalInfoTabs
     InvoiceItems,
     BillOfMaterial,
     Expenses,
-
-    Substitute = SubstitutedItems,
-    Related = RelatedItems,
-    Invoices = InvoiceItems,
-    BillOfMaterials = BillOfMaterial,
 }

@@ -52,16 +52,16 @@ namespace OMS.Navigation.Listener.Navigation
         /// </summary>
         protected virtual void Register()
         {
-            _messenger.Register<FilterPoMessage>(EventMessageTypes.OptionsOpenedToPurchaseOrder, OpenPurchaseOrderList, this);
-            _messenger.Register<long>(EventMessageTypes.GoToPurchaseOrder, OpenPoEdit, this);
+            _messenger.Register<FilterPoMessage>(EventMessageTypes.OpenPoList, OpenPurchaseOrderList, this);
+            _messenger.Register<long>(EventMessageTypes.OpenPoEdit, OpenPoEdit, this);
             // Sales and ship orders take a nullable id that is passed on unchanged, while purchase
             // orders require a value.
-            _messenger.Register<long?>(EventMessageTypes.GoToSalesOrder, OpenSoEdit, this);
-            _messenger.Register<IList<long>>(EventMessageTypes.OpenItemPoRequestsList, OpenPoRequestsList, this);
+            _messenger.Register<long?>(EventMessageTypes.OpenSoEdit, OpenSoEdit, this);
+            _messenger.Register<IList<long>>(EventMessageTypes.OpenPoRequestsList, OpenPoRequestsList, this);
             _messenger.Register<QuoteRequestModel>(EventMessageTypes.SendEmailFromQuoting, SendEmailFromQuoting, this);
-            _messenger.Register<ShowVendorModel>(EventMessageTypes.GoToVendor, OpenVendor, this);
-            _messenger.Register<ShowCustomerModel>(EventMessageTypes.GoToCustomer, OpenCustomer, this);
-            _messenger.Register<long?>(EventMessageTypes.GoToShipOrder, OpenShipOrder, this);
+            _messenger.Register<ShowVendorModel>(EventMessageTypes.OpenVendor, OpenVendor, this);
+            _messenger.Register<ShowCustomerModel>(EventMessageTypes.OpenCustomer, OpenCustomer, this);
+            _messenger.Register<long?>(EventMessageTypes.OpenShipOrder, OpenShipOrder, this);
         }
 
         private void OpenShipOrder(long? id)
@@ -71,7 +71,7 @@ namespace OMS.Navigation.Listener.Navigation
 
         private void OpenPoEdit(long id)
         {
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PoOrder, id);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, id);
         }
 
         private void OpenPurchaseOrderList(FilterPoMessage filter)
@@ -84,7 +84,7 @@ namespace OMS.Navigation.Listener.Navigation
 
         private void OpenSoEdit(long? id)
         {
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SoOrder, id);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, id);
         }
 
         private void OpenPoRequestsList(IList<long> ids)

@@ -176,7 +176,7 @@ public partial class SaleOrderAllocationStatusCardControl : UserControl
             // MtoBuilderItem cards get no footer even if a Footer string is set.
             case SaleOrderAllocationLifecycleType.MtoBuilderItem:
                 break;
-            case SaleOrderAllocationLifecycleType.InStock:
+            case SaleOrderAllocationLifecycleType.Stock:
                 // FindResource throws if the key cannot be found up the resource tree, so each
                 // footer template key must be defined where this card can reach it.
                 FooterCC.ContentTemplate = FindResource("SaleOrderAllocationStatusCardInStockFooter") as DataTemplate;
@@ -226,7 +226,7 @@ public partial class SaleOrderAllocationStatusCardControl : UserControl
 
     private void CheckDefaultState()
     {
-        if (string.IsNullOrEmpty(Value) || !(Items == null || Items.Count == 0 || Items.All(x => x.State == SaleOrderAllocationStatusPointStatus.Complete)))
+        if (string.IsNullOrEmpty(Value) || !(Items == null || Items.Count == 0 || Items.All(x => x.State == SaleOrderAllocationStatusPointStatus.Completed)))
         {
             // Collapses a card only when it has a value and nothing is still pending: with no
             // items, or with every item Complete, the card starts collapsed. A card with no Value

@@ -143,7 +143,7 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
 
     private void ShowNoBoxLabelRowsMessage()
     {
-        _messageDialog.Show(Dictionary.v_boxLabelNoEligibleSourceLines, OMS.Shared.Common.Enums.MessageType.Information);
+        _messageDialog.Show(Dictionary.v_boxLabelNoEligibleSourceLines, OMS.Shared.Common.Enums.MessageType.Info);
     }
 
     private void ShowBoxLabelFailedMessage(Exception error)

@@ -941,7 +941,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
 
             // A warning only: the parts stay in place and CanSavePayment blocks the save.
             if (!CanAddMultiplePaymentParts())
-                this._messageDialog.Show(Dictionary.m_cantAddMultiplePaymentParts, MessageType.Information);
+                this._messageDialog.Show(Dictionary.m_cantAddMultiplePaymentParts, MessageType.Info);
         }
         private bool CanAddMultiplePaymentParts()
         {
@@ -1139,7 +1139,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
             bool hasWriteOffAccount = !PaymentPanel.PaymentViewModel.WriteOffPayment ||
                                       PaymentPanel.PaymentViewModel.WriteOffChartOfAccount != null;
 
-            bool allSelectedOione = Items.Where(x => x.Selected).All(x => x.Validate() == ValidationResult.Success);
+            bool allSelectedOione = Items.Where(x => x.Selected).All(x => x.Validate() == ValidationResult.Successful);
 
             // A vendor-credits account is required only when editing a payment that is not a bulk
             // payment.

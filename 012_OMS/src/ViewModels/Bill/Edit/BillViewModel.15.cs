@@ -101,7 +101,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         // Model.Id.Value throws if the bill has no Id. Bill tasks are looked up under the
         // PurchaseOrder entity type.
         var openTasks = (await _userTaskService
-            .GetByItemId(Model.Id.Value, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder,
+            .GetByItemId(Model.Id.Value, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrders,
                 status)).ToList();
         // A single task opens directly. Zero or several tasks open the task list, filtered to the
         // same status.
@@ -116,7 +116,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             {
                 EntityId = Model.Id.Value,
                 Name = Model.Number,
-                EntityType = OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder,
+                EntityType = OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrders,
                 Status = status
             };
             ViewParams["InputParameter"] = inputParameter;
@@ -133,7 +133,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         if (Model.Id != null)
         {
             var tasks = await _userTaskService.GetByItemId(Model.Id.Value,
-                OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder, null);
+                OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrders, null);
             // A null result counts as no tasks. Every status except Completed counts as open.
             var lastTasks = tasks?.Where(t => t.Status != UserTaskStatus.Completed).ToList() ??
                             new List<UserTaskListItemModel>();

@@ -516,7 +516,7 @@ namespace OMS.ViewModels.Bill.Edit
             // the call once current is false; later lines are never validated after the first
             // failure.
             var orderItemValidation = OrderItems.Aggregate(true, (current, orderItem) => current && orderItem.IsValid());
-            var expenseValidation = Expences.Aggregate(true, (current, expense) => current && expense.Validate() == ValidationResult.Success);
+            var expenseValidation = Expences.Aggregate(true, (current, expense) => current && expense.Validate() == ValidationResult.Successful);
 
             return tabsValidation && orderItemValidation && expenseValidation;
         }

@@ -263,7 +263,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// </summary>
         private decimal GetCurrentFullLandedCostValidateAmount()
         {
-            var itemsValues = OrderItems.Where(x => !x.IsEmptyItem && (x.Model.ItemType == ItemType.INVENTORY_ITEM || x.Model.ItemType == ItemType.OWN_COST_VS_LANDED) && x.Amount.HasValue).Sum(x => x.Amount!.Value);
+            var itemsValues = OrderItems.Where(x => !x.IsEmptyItem && (x.Model.ItemType == ItemType.InventoryItem || x.Model.ItemType == ItemType.OWN_COST_VS_LANDED) && x.Amount.HasValue).Sum(x => x.Amount!.Value);
             var freightValues = Expences.Where(x => x.Amount.HasValue && !x.AutoApplyLandedCost).Sum(x => x.Amount!.Value);
             return itemsValues + freightValues;
         }
@@ -364,7 +364,7 @@ namespace OMS.ViewModels.Bill.Edit
         {
             // Only items that are already saved and are inventory or service items trigger the own
             // cost question. With none, no question is asked and the result is false.
-            if (OrderItems.Any(x => x.Model.Id != 0 && x.Model.ItemType is ItemType.INVENTORY_ITEM or ItemType.SERVICE_ITEM))
+            if (OrderItems.Any(x => x.Model.Id != 0 && x.Model.ItemType is ItemType.InventoryItem or ItemType.Service))
             {
                 var result = _messageDialog.Show(Dictionary.m_wantToUpdateOwnCost, MessageType.Question, MessageBoxButton.OKCancel);
                 return result == MessageBoxResult.OK;

@@ -448,7 +448,7 @@ namespace OMS.ViewModels.Bill.Edit
             ViewParams["InputModel"] = new OMS.Domain.Models.UserTask.UserTaskModel
             {
                 TaskEntity = new NameDto { Id = Model.Id, Name = Model.Number },
-                EntityType = OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder,
+                EntityType = OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrders,
             };
 
             _navigationExplorer.ShowUserTaskEdit();

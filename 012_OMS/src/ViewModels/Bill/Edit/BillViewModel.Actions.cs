@@ -147,7 +147,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         // Bill tasks are kept under the PurchaseOrder entity type; updates for other records or
         // entity kinds are ignored.
         if (updateModel.TaskEntity?.Id is { } entityId && entityId == Model.Id
-            && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder)
+            && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrders)
         {
             OpenUserTasksCount = updateModel.OpenUserTasksCount;
             CompletedUserTasksCount = updateModel.CompletedUserTasksCount;

@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Bill.List
 
         public AsyncDelegateCommand<bool> ContextMenuOpeningCommand => GetAsyncCommand<AsyncDelegateCommand<bool>, bool>(() => ContextMenuOpeningCommand, ContextMenuOpening);
 
-        public ICommand OpenUserTasksCommand => GetCommand<ICommand>(() => OpenUserTasksCommand, () => { _userTaskProvider.OpenUserTasks(Model.Id.Value, Model.BillNumber, UserTaskEntityType.Bill); });
+        public ICommand OpenUserTasksCommand => GetCommand<ICommand>(() => OpenUserTasksCommand, () => { _userTaskProvider.OpenUserTasks(Model.Id.Value, Model.BillNumber, UserTaskEntityType.Bills); });
 
         public SimpleAsyncDelegateCommand MarkAttentionNeededCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => MarkAttentionNeededCommand, MarkAttentionNeeded);
 
@@ -214,7 +214,7 @@ namespace OMS.ViewModels.Bill.List
         /// </summary>
         private async Task<bool> ContextMenuOpening(bool param)
         {
-            var count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.Bill);
+            var count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.Bills);
             _userTasksCount = count;
 
             return true;

@@ -373,7 +373,7 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         // Uses SelectedModel without a null check, so a row must be selected before this runs.
         var inputModel = new UserTaskModel
         {
-            EntityType = UserTaskEntityType.Bill,
+            EntityType = UserTaskEntityType.Bills,
             TaskEntity = new NameDto
             {
                 Id = SelectedModel.Id,

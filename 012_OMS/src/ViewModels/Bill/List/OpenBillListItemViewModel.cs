@@ -72,7 +72,7 @@ namespace OMS.ViewModels.Bill.List
         public AsyncDelegateCommand<bool> ContextMenuOpeningCommand
             => GetAsyncCommand(() => ContextMenuOpeningCommand, ContextMenuOpening);
         public ICommand OpenUserTasksCommand => GetCommand(() => OpenUserTasksCommand, 
-            () => _userTaskProvider.OpenUserTasks(this.Id!.Value, this.Model.BillNumber, UserTaskEntityType.Bill));
+            () => _userTaskProvider.OpenUserTasks(this.Id!.Value, this.Model.BillNumber, UserTaskEntityType.Bills));
 
         #endregion
         #region Properties
@@ -406,7 +406,7 @@ namespace OMS.ViewModels.Bill.List
         {
             // The task count is reloaded every time the menu opens, so UserTasksCount stays 0
             // until the first opening. Id must be set.
-            var count = await _userTaskProvider.LoadUserTasksCount(this.Id!.Value, UserTaskEntityType.Bill);
+            var count = await _userTaskProvider.LoadUserTasksCount(this.Id!.Value, UserTaskEntityType.Bills);
             _userTasksCount = count;
             RaisePropertyChanged(() => UserTasksCount);
             return true;

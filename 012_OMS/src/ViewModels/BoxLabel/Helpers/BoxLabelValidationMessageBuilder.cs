@@ -55,10 +55,10 @@ namespace OMS.ViewModels.BoxLabel.Helpers
             return reason switch
             {
                 ContainerAllocationValidationFailureReason.None => string.Empty,
-                ContainerAllocationValidationFailureReason.TotalQtyMustBePositive => Dictionary.v_boxLabelTotalQtyMustBePositive,
-                ContainerAllocationValidationFailureReason.NumberOfBoxesMustBePositive => Dictionary.v_boxLabelNumberOfBoxesMustBePositive,
-                ContainerAllocationValidationFailureReason.AllocationRowCountMismatch => Dictionary.v_boxLabelAllocationRowCountMismatch,
-                ContainerAllocationValidationFailureReason.BoxQtyMustBePositive => Dictionary.v_boxLabelBoxQtyMustBePositive,
+                ContainerAllocationValidationFailureReason.InvalidTotalQty => Dictionary.v_boxLabelTotalQtyMustBePositive,
+                ContainerAllocationValidationFailureReason.MissingRows => Dictionary.v_boxLabelNumberOfBoxesMustBePositive,
+                ContainerAllocationValidationFailureReason.ContainerCountMismatch => Dictionary.v_boxLabelAllocationRowCountMismatch,
+                ContainerAllocationValidationFailureReason.NonPositiveContainerQty => Dictionary.v_boxLabelBoxQtyMustBePositive,
                 ContainerAllocationValidationFailureReason.Underallocated => string.Format(Dictionary.v_boxLabelUnderallocated, remainingQty),
                 ContainerAllocationValidationFailureReason.Overallocated => string.Format(Dictionary.v_boxLabelOverallocated, overallocatedQty),
                 _ => string.Empty
@@ -70,9 +70,9 @@ namespace OMS.ViewModels.BoxLabel.Helpers
             return reason switch
             {
                 ContainerAllocationRangeFailureReason.None => string.Empty,
-                ContainerAllocationRangeFailureReason.IncompleteRange => Dictionary.v_boxLabelRangeIncomplete,
-                ContainerAllocationRangeFailureReason.StartOutsideTotalBoxes => Dictionary.v_boxLabelRangeOutsideAvailableBoxes,
-                ContainerAllocationRangeFailureReason.QtyMustBePositive => Dictionary.v_boxLabelRangeQtyMustBePositive,
+                ContainerAllocationRangeFailureReason.MissingRange => Dictionary.v_boxLabelRangeIncomplete,
+                ContainerAllocationRangeFailureReason.RangeOutOfBounds => Dictionary.v_boxLabelRangeOutsideAvailableBoxes,
+                ContainerAllocationRangeFailureReason.InvalidQty => Dictionary.v_boxLabelRangeQtyMustBePositive,
                 ContainerAllocationRangeFailureReason.EndNotAvailable => Dictionary.v_boxLabelRangeOutsideAvailableBoxes,
                 _ => string.Empty
             };

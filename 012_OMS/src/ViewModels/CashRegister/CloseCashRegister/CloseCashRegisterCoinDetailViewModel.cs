@@ -89,25 +89,25 @@ public class CloseCashRegisterCoinDetailViewModel : EditViewModel<CloseCashRegis
             case CoinType.Dollar5:
                 coefficent = 5;
                 break;
-            case CoinType.Dollar1Bill:
+            case CoinType.Dollar1:
                 coefficent = 1;
                 break;
-            case CoinType.Dollar1Coin:
+            case CoinType.SusanBDoll:
                 coefficent = 1;
                 break;
-            case CoinType.Coin50Cents:
+            case CoinType.HalfDollars:
                 coefficent = 0.5m;
                 break;
-            case CoinType.Coin25Cents:
+            case CoinType.Quarters:
                 coefficent = 0.25m;
                 break;
-            case CoinType.Coin10Cents:
+            case CoinType.Dimes:
                 coefficent = 0.1m;
                 break;
-            case CoinType.Coin5Cents:
+            case CoinType.Nickels:
                 coefficent = 0.05m;
                 break;
-            case CoinType.Coin1Cents:
+            case CoinType.Pennies:
                 coefficent = 0.01m;
                 break;
         }

@@ -353,7 +353,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     /// </summary>
     private void InitPermission(bool arg = false)
     {
-        if (_appConfig.AppMode == ApplicationMode.Retail)
+        if (_appConfig.AppMode == ApplicationMode.PointOfSale)
         {
             CanOverwriteCashRegisterOpenBalance = _securityManager.CurrentUser.Roles.Contains(UserRoles.UserCode10);
         }
@@ -496,17 +496,17 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
                 case CoinType.BGN_1:
                 case CoinType.BGN_2:
                 case CoinType.BGN_5:
-                case CoinType.Dollar1Coin:
-                case CoinType.Coin50Cents:
-                case CoinType.Coin25Cents:
-                case CoinType.Coin10Cents:
-                case CoinType.Coin5Cents:
-                case CoinType.Coin1Cents:
-                    closeCashRegisterCoinDetailViewModel.Type = CloseCashRegisterCoinDetailType.Coin;
+                case CoinType.SusanBDoll:
+                case CoinType.HalfDollars:
+                case CoinType.Quarters:
+                case CoinType.Dimes:
+                case CoinType.Nickels:
+                case CoinType.Pennies:
+                    closeCashRegisterCoinDetailViewModel.Type = CloseCashRegisterCoinDetailType.CoinDetails;
                     list3.Add(closeCashRegisterCoinDetailViewModel);
                     break;
                 default:
-                    closeCashRegisterCoinDetailViewModel.Type = CloseCashRegisterCoinDetailType.Bill;
+                    closeCashRegisterCoinDetailViewModel.Type = CloseCashRegisterCoinDetailType.BillDetails;
                     list2.Add(closeCashRegisterCoinDetailViewModel);
                     break;
             }

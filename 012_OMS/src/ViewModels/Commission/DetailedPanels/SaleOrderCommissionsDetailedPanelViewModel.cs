@@ -304,11 +304,11 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
         return OrderId != null && Commissions?.All(x =>
                                                     x.Commission != null && (
                                                         x.Percent != null ||
-                                                        x.CommissionType == CommissionType.Fixed
+                                                        x.CommissionType == CommissionType.FixedValue
                                                     ) &&
                                                     x.CommissionType != null &&
                                                     (x.CommissionBase != null ||
-                               x.CommissionType == CommissionType.Fixed)) == true;
+                               x.CommissionType == CommissionType.FixedValue)) == true;
     }
 
     protected override async Task Save()

@@ -29,18 +29,18 @@ public static class CommissionReportHelper
         {
             case CommissionDaysToPay.Active:
                 return new FromToFilter<int?>();
-            case CommissionDaysToPay.LessThan:
+            case CommissionDaysToPay.LessThan30:
                 // No lower bound here, unlike the age filter below, which starts at 0.
                 return new FromToFilter<int?>(null, 30);
-            case CommissionDaysToPay.Between_31_50:
+            case CommissionDaysToPay.From31To50:
                 return new FromToFilter<int?>(31, 50);
-            case CommissionDaysToPay.Between_51_60:
+            case CommissionDaysToPay.From51To60:
                 return new FromToFilter<int?>(51, 60);
-            case CommissionDaysToPay.Between_61_80:
+            case CommissionDaysToPay.From61To80:
                 return new FromToFilter<int?>(61, 80);
-            case CommissionDaysToPay.Between_81_90:
+            case CommissionDaysToPay.From81To90:
                 return new FromToFilter<int?>(81, 90);
-            case CommissionDaysToPay.MoreThan:
+            case CommissionDaysToPay.MoreThan90:
                 // The open range starts at 90, which also falls inside the 81 to 90 band.
                 return new FromToFilter<int?>(90, null);
             default:
@@ -54,18 +54,18 @@ public static class CommissionReportHelper
         {
             case AgeDaysToPay.Active:
                 return new FromToFilter<int?>();
-            case AgeDaysToPay.LessThan:
+            case AgeDaysToPay.From1To30:
                 // Starts at 0, so negative ages are left out of this band.
                 return new FromToFilter<int?>(0, 30);
-            case AgeDaysToPay.Between_31_50:
+            case AgeDaysToPay.From31To50:
                 return new FromToFilter<int?>(31, 50);
-            case AgeDaysToPay.Between_51_60:
+            case AgeDaysToPay.From51To60:
                 return new FromToFilter<int?>(51, 60);
-            case AgeDaysToPay.Between_61_80:
+            case AgeDaysToPay.From61To80:
                 return new FromToFilter<int?>(61, 80);
-            case AgeDaysToPay.Between_81_90:
+            case AgeDaysToPay.From81To90:
                 return new FromToFilter<int?>(81, 90);
-            case AgeDaysToPay.MoreThan:
+            case AgeDaysToPay.MoreThan90:
                 return new FromToFilter<int?>(90, null);
             default:
                 return null;

@@ -88,12 +88,12 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
         /// </summary>
         private async Task<bool> DeleteOrder(BaseChildControl window) {
             if (Archived) {
-                _messageDialog.Show(Dictionary.m_containerAlraedyArchivedDeleteOrder, MessageType.Information);
+                _messageDialog.Show(Dictionary.m_containerAlraedyArchivedDeleteOrder, MessageType.Info);
 
                 return false;
             }
 
-            if (_messageDialog.Show(Dictionary.m_doYouWishToDelete, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes) {
+            if (_messageDialog.Show(Dictionary.m_doYouWishToDelete, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) {
                 return false;
             }
 
@@ -104,7 +104,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
                 // An order never saved has nothing on the server to delete.
                 var deleted = Id.HasValue && await _containerLoadOrderService.Delete(Id.Value);
                 if (deleted) {
-                    _messageDialog.Show(Dictionary.m_orderHasBeenDeleted, MessageType.Information);
+                    _messageDialog.Show(Dictionary.m_orderHasBeenDeleted, MessageType.Info);
 
                     return true;
                 }
@@ -202,7 +202,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
         private async Task<bool> SaveAndReceive(BaseChildControl window) {
             if (!IsAllowUpdate) {
-                _messageDialog.Show(Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol, MessageType.Information);
+                _messageDialog.Show(Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol, MessageType.Info);
 
                 return false;
             }
@@ -259,12 +259,12 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
                 return false;
             }
 
-            return _messageDialog.Show(Dictionary.m_youWantToAssignItemsToVendor, MessageType.Confirmation, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+            return _messageDialog.Show(Dictionary.m_youWantToAssignItemsToVendor, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 
         private async Task<bool> SaveAndAutoReceive(BaseChildControl window) {
             if (!IsAllowUpdate) {
-                _messageDialog.Show(Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol, MessageType.Information);
+                _messageDialog.Show(Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol, MessageType.Info);
 
                 return false;
             }

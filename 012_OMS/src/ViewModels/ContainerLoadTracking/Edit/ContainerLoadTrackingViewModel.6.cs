@@ -734,7 +734,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		if (ApplyPoItemsForOverFilled && CanHaveExtraMaterial)
 		{
-			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Information);
+			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Info);
 			// The loop walks rows in their current order and stops at the first row with no
 			// unfilled quantity. Rows after that point are not marked as over-filled, even if they
 			// still have an unfilled amount.
@@ -1093,7 +1093,7 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			ApplyPoItemsForOverFilled = true;
 
-			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Information);
+			_messageDialog.Show(Resources.Dictionary.ContainerLoadInOverfilled, MessageType.Info);
 			return false;
 		}
 
@@ -1252,7 +1252,7 @@ public partial class ContainerLoadTrackingViewModel
 	/// </summary>
 	private Task<bool> ShowCountinueQuestion()
 	{
-		return Task.FromResult(_messageDialog.Show(Resources.Dictionary.confirmContinue, MessageType.Confirmation,
+		return Task.FromResult(_messageDialog.Show(Resources.Dictionary.confirmContinue, MessageType.Question,
 			System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes);
 	}
 

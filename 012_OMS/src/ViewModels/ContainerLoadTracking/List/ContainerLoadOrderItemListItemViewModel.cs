@@ -104,7 +104,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
         /// </summary>
         private void OpenCltOrder()
         {
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CLT, ContainerLoadOrderId);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ContainerLoadOrder, ContainerLoadOrderId);
         }
 
         /// <summary>

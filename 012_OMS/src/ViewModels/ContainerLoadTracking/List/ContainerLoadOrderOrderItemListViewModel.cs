@@ -165,7 +165,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
 
         protected override void EditModel()
         {
-            var transactionType = BusinessObjectType.CLT;
+            var transactionType = BusinessObjectType.ContainerLoadOrder;
             // Edit uses the item chosen in SearchItemViewModel's own selection, not SelectedItem
             // from this list.
             _transactionNavigationHelper.OpenTransaction(transactionType, SelectedItem?.Id);
@@ -173,7 +173,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
 
         protected override Task NewModel()
         {
-            var transactionType = BusinessObjectType.CLT;
+            var transactionType = BusinessObjectType.ContainerLoadOrder;
             _transactionNavigationHelper.OpenTransaction(transactionType, null);
             return Task.CompletedTask;
         }

@@ -92,7 +92,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Managers
             // A new order with a blank number is titled with the CLT type name until a number is
             // set.
             string name = string.IsNullOrWhiteSpace(vm.Number)
-                ? BusinessObjectType.CLT.GetEnumName()
+                ? BusinessObjectType.ContainerLoadOrder.GetEnumName()
                 : vm.Number;
             vm.ChangeTitle(name);
 

@@ -452,7 +452,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             // The busy indicator covers the navigation. The panel closes after the full
             // transaction has been opened.
             Wait(true);
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ClTracking, Model.Id);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ContainerLoadOrder, Model.Id);
             ClosePanel();
             Wait(false);
         }
@@ -761,14 +761,14 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
                 createdDate: Model.AttentionNeededCreatedDate,
                 userName: Model.AttentionNeededUserName,
                 lineInputs: lines,
-                documentType: BusinessObjectType.ClTracking,
+                documentType: BusinessObjectType.ContainerLoadOrder,
                 lineType: BusinessObjectType.ClTrackingLine);
         }
 
         private async Task OpenAttentionNeededDialog()
         {
             var updatedAttention = await _tagAttentionController.OpenAttentionNeededDialog(
-                BuildAttentionEntries(), BusinessObjectType.ClTracking);
+                BuildAttentionEntries(), BusinessObjectType.ContainerLoadOrder);
 
             // When any returned entry covers the whole bill, the header reason is cleared locally
             // so the panel matches the cleared state without a reload.

@@ -56,7 +56,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             (BulkPricingMethod.CostPlusLandedCostMarkup, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedTitle, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedDesc, CalculateFromCostGroup),
             (BulkPricingMethod.AddPercentToCurrent, OMS.Resources.Dictionary.l_CrmMethodAddPercentTitle, OMS.Resources.Dictionary.l_CrmMethodAddPercentDesc, AdjustPriceGroup),
             (BulkPricingMethod.DeductPercentFromCurrent, OMS.Resources.Dictionary.l_CrmMethodDeductPercentTitle, OMS.Resources.Dictionary.l_CrmMethodDeductPercentDesc, AdjustPriceGroup),
-            (BulkPricingMethod.MsrpDiscount, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountTitle, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountDesc, CalculateFromMsrpGroup),
+            (BulkPricingMethod.MSRPDiscount, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountTitle, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountDesc, CalculateFromMsrpGroup),
         };
 
         private static readonly string[] GroupOrder =
@@ -242,7 +242,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public string PercentLabel => SelectedMethod switch
         {
-            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.l_CrmAmountLabelDiscount,
+            BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.l_CrmAmountLabelDiscount,
             BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.l_CrmAmountLabelDecrease,
             BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.l_CrmAmountLabelIncrease,
             _ => OMS.Resources.Dictionary.l_CrmAmountLabelMarkup,
@@ -252,7 +252,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public string PercentValidationMessage => SelectedMethod switch
         {
-            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.v_CrmDiscountPercentRequired,
+            BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.v_CrmDiscountPercentRequired,
             BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.v_CrmDecreasePercentRequired,
             BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.v_CrmIncreasePercentRequired,
             _ => OMS.Resources.Dictionary.v_CrmMarkupPercentRequired,
@@ -446,7 +446,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             RaisePropertyChanged(() => SelectedBase);
 
             // With MSRP switched off the MSRP-driven method cannot stay selected.
-            if (!ShowMsrp && SelectedMethod == BulkPricingMethod.MsrpDiscount)
+            if (!ShowMsrp && SelectedMethod == BulkPricingMethod.MSRPDiscount)
             {
                 SelectedMethod = BulkPricingMethod.CostPlusMarkup;
                 ApplyImpliedBase();
@@ -468,7 +468,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 {
                     Label = groupLabel,
                     Items = MethodMeta
-                        .Where(m => m.Group == groupLabel && (ShowMsrp || m.Method != BulkPricingMethod.MsrpDiscount))
+                        .Where(m => m.Group == groupLabel && (ShowMsrp || m.Method != BulkPricingMethod.MSRPDiscount))
                         .Select(m => new BulkPricingMethodOptionViewModel
                         {
                             Method = m.Method,
@@ -565,7 +565,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         /// disable Apply.
         /// </summary>
         private bool CanApply() => _selectedRows != null && _selectedRows.Count > 0 && IsValid &&
-            (ShowMsrp || SelectedMethod != BulkPricingMethod.MsrpDiscount);
+            (ShowMsrp || SelectedMethod != BulkPricingMethod.MSRPDiscount);
 
         private bool SkipsEmptySourceRows => SelectedMethod == BulkPricingMethod.UseExistingPrice;
 
@@ -594,7 +594,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.m_CrmBulkExplainCostPlusLanded,
             BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.m_CrmBulkExplainAddPercent,
             BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.m_CrmBulkExplainDeductPercent,
-            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.m_CrmBulkExplainMsrpDiscount,
+            BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.m_CrmBulkExplainMsrpDiscount,
             _ => OMS.Resources.Dictionary.m_CrmBulkExplainDefault,
         };
 
@@ -602,7 +602,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         {
             BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceCost,
             BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceTotalCost,
-            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceMsrp,
+            BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceMsrp,
             _ => OMS.Resources.Dictionary.l_CrmBulkSourcePriceA,
         };
 
@@ -610,7 +610,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         {
             BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceValueCost,
             BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceValueTotalCost,
-            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceValueMsrp,
+            BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceValueMsrp,
             _ => OMS.Resources.Dictionary.l_CrmBulkSourceValuePrice,
         };
 
@@ -1019,7 +1019,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                     // differ only in the base ResolveBaseValue picks.
                     raw = CustomerPriceHelper.CalculateRate(baseValue, percent, true, true);
                     break;
-                case BulkPricingMethod.MsrpDiscount:
+                case BulkPricingMethod.MSRPDiscount:
                     // This is a discount off MSRP: 100.00 at 20% gives 80.00 before rounding. A
                     // percent above 100 gives a negative rate, because nothing here clamps it.
                     raw = baseValue * (1m - percent / 100m);
@@ -1050,7 +1050,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             {
                 BulkPricingMethod.CostPlusMarkup => SelectedBase,
                 BulkPricingMethod.CostPlusLandedCostMarkup => SelectedBase,
-                BulkPricingMethod.MsrpDiscount => BulkPricingBase.Msrp,
+                BulkPricingMethod.MSRPDiscount => BulkPricingBase.MSRP,
                 BulkPricingMethod.UseExistingPrice => BulkPricingBase.CasePrice,
                 _ => BulkPricingBase.CasePrice,
             };
@@ -1060,7 +1060,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 BulkPricingBase.Cost => row.Cost ?? 0m,
                 BulkPricingBase.LandedCost => row.LandedCost ?? 0m,
                 BulkPricingBase.TotalCost => row.TotalCost ?? 0m,
-                BulkPricingBase.Msrp => row.MSRP ?? 0m,
+                BulkPricingBase.MSRP => row.MSRP ?? 0m,
                 BulkPricingBase.CasePrice => row.CasePrice ?? row.UnitPrice ?? 0m,
                 BulkPricingBase.RateA => row.RatePerPiece ?? 0m,
                 _ => 0m,
@@ -1223,7 +1223,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 BulkPricingMethod.CostPlusLandedCostMarkup => $"{StartFromLabel()} + {pct}",
                 BulkPricingMethod.AddPercentToCurrent => "Current + " + pct,
                 BulkPricingMethod.DeductPercentFromCurrent => "Current \u2212 " + pct,
-                BulkPricingMethod.MsrpDiscount => "MSRP \u2212 " + pct,
+                BulkPricingMethod.MSRPDiscount => "MSRP \u2212 " + pct,
                 _ => string.Empty,
             };
         }
@@ -1289,7 +1289,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 BulkPricingMethod.CostPlusLandedCostMarkup => $"New Offer Rate = {StartFromLabel()} + {percent} markup",
                 BulkPricingMethod.AddPercentToCurrent => "New Offer Rate = Price A + " + percent,
                 BulkPricingMethod.DeductPercentFromCurrent => "New Offer Rate = Price A \u2212 " + percent,
-                BulkPricingMethod.MsrpDiscount => $"New Offer Rate = MSRP \u2212 {percent} discount",
+                BulkPricingMethod.MSRPDiscount => $"New Offer Rate = MSRP \u2212 {percent} discount",
                 BulkPricingMethod.UseExistingPrice => "New Offer Rate = the item Price A, copied across unchanged",
                 _ => string.Empty,
             };

@@ -376,7 +376,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             var obj = AttachmentFiles.Count(x => x.FileName == fileName);
             if (obj > 0)
             {
-                _messageDialog.Show("File already added", MessageType.Information);
+                _messageDialog.Show("File already added", MessageType.Info);
                 return;
             }
 

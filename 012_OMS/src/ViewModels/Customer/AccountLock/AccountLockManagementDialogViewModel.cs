@@ -438,7 +438,7 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
         {
             await _accountLockService.ApplyLock(payload);
             // The customer list refreshes its lock icons on this message.
-            Messenger.Send(EventMessageTypes.CustomerAccountLockChanged, _customerId);
+            Messenger.Send(EventMessageTypes.AccountLockChanged, _customerId);
 
             // The dialog closes with a true result only after the service call succeeds; on
             // failure it stays open with the error shown.

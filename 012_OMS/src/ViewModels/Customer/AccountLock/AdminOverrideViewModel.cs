@@ -293,7 +293,7 @@ namespace OMS.ViewModels.Customer.AccountLock
                     : Resources.Dictionary.l_accountLock);
             }
 
-            if (customerHoldReasons.Contains(CustomerHoldOnReason.PastDue))
+            if (customerHoldReasons.Contains(CustomerHoldOnReason.HoldByInvoiceDue))
             {
                 reasonLabels.Add(Resources.Dictionary.l_pastDue);
             }

@@ -83,7 +83,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
             // The same Id is opened under a different business object type depending on IsCheck.
             if (Model.IsCheck)
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ReceivedCheck, Id);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, Id);
             else
                 _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoice, Id);
         }

@@ -418,7 +418,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         /// </summary>
         private async Task<(NameDto saleOrder, WarehouseDto warehouse)> ResolvePaymentSourceAsync()
         {
-            if (_inputModel == null || _inputModel.Type != BusinessObjectType.SALE_ORDER || !_inputModel.OrderId.HasValue)
+            if (_inputModel == null || _inputModel.Type != BusinessObjectType.SaleOrder || !_inputModel.OrderId.HasValue)
             {
                 return (null, null);
             }
@@ -447,7 +447,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
             if (_sourceSaleOrderLoad == null || _sourceSaleOrderLoadId != saleOrderId)
             {
                 _sourceSaleOrderLoadId = saleOrderId;
-                _sourceSaleOrderLoad = _saleOrderService.Get(saleOrderId, OMS.Models.Shared.Enums.OrderLoadType.SALE_ORDER_ALL);
+                _sourceSaleOrderLoad = _saleOrderService.Get(saleOrderId, OMS.Models.Shared.Enums.OrderLoadType.All);
             }
             return _sourceSaleOrderLoad;
         }
@@ -465,7 +465,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
                 // HoldOnInfoModel is set by Refresh only for purchase, ship and sale orders. For
                 // other types it is still null here.
-                if (HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.MANUAL_ON_HOLD_ON))
+                if (HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.ManualHold))
                 {
                     // A manual hold needs explicit confirmation before payment. Answering No ends
                     // the command without opening anything.
@@ -513,7 +513,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
                 // NOT_ON_HOLD is compared as a whole value, so any remaining flag keeps the window
                 // open and the user can try again.
-                if (HoldOnInfoModel.HoldOnReason == CustomerHoldOnReason.NOT_ON_HOLD)
+                if (HoldOnInfoModel.HoldOnReason == CustomerHoldOnReason.None)
                 {
                     _navigationExplorer.CloseWindow(window, new CloseParameter { Result = new DialogResult { Result = true } });
                 }
@@ -592,7 +592,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         /// banner above is not already announcing an account lock — otherwise the customer
         /// would see the lock reason twice.
         public bool ShowLegacyManualHold =>
-            !_isAccountLocked && HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.MANUAL_ON_HOLD_ON);
+            !_isAccountLocked && HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.ManualHold);
 
         public bool IsAccountLocked => _isAccountLocked;
 
@@ -785,19 +785,19 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
             // Each order type fetches its hold info from a different service. PURCHASE_ORDER
             // requires OrderId, and SHIP_ORDER requires SaleOrderId.
-            if (InputModel.Type == BusinessObjectType.PURCHASE_ORDER)
+            if (InputModel.Type == BusinessObjectType.PurchaseOrder)
             {
                 var holdOnInfoModel = await _purchaseOrderService.GetCustomerHoldOnInfo(InputModel.OrderId.Value);
                 HoldOnInfoModel = holdOnInfoModel;
             }
 
-            if (InputModel.Type == BusinessObjectType.SHIP_ORDER)
+            if (InputModel.Type == BusinessObjectType.ShipOrder)
             {
                 var holdOnInfoModel = await _customerService.GetHoldOnStatusAsync(InputModel.CustomerId, InputModel.SaleOrderId.Value);
                 HoldOnInfoModel = holdOnInfoModel;
             }
 
-            if (InputModel.Type == BusinessObjectType.SALE_ORDER)
+            if (InputModel.Type == BusinessObjectType.SaleOrder)
             {
                 // A sale order passes its totals, prepayment and deposit percent, so the hold can
                 // be judged against the order being entered and not only the saved account.
@@ -813,7 +813,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
             // Locks and shipping payment rules are loaded only for ship and sale orders. For other
             // types they keep their previous values.
-            if (InputModel.Type == BusinessObjectType.SHIP_ORDER || InputModel.Type == BusinessObjectType.SALE_ORDER)
+            if (InputModel.Type == BusinessObjectType.ShipOrder || InputModel.Type == BusinessObjectType.SaleOrder)
             {
                 await LoadAccountLockAsync();
             }
@@ -845,7 +845,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
             // Ship flow: the shipping lock (possibly inherited from another customer), the
             // order lock and the shipping payment rule come in one call.
-            if (InputModel != null && InputModel.Type == BusinessObjectType.SHIP_ORDER && InputModel.OrderId.HasValue)
+            if (InputModel != null && InputModel.Type == BusinessObjectType.ShipOrder && InputModel.OrderId.HasValue)
             {
                 // A single call for ship orders returns the shipping-scope account lock, the order
                 // lock and the payment rule. Each of the three is applied on its own.
@@ -994,7 +994,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
         /// A hold, an account lock or an order lock that was not overridden yet.
         public bool HasHoldRestrictions => InputModel?.HoldAlreadyOverridden != true
-            && ((HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason != CustomerHoldOnReason.NOT_ON_HOLD)
+            && ((HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason != CustomerHoldOnReason.None)
                 || IsAccountLocked
                 || IsOrderLocked);
 
@@ -1003,11 +1003,11 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
         /// Shipping payment-only header for ship orders that are blocked only by the
         /// shipping payment rule.
-        public bool ShowPaymentOnlyHeader => InputModel?.Type == BusinessObjectType.SHIP_ORDER
+        public bool ShowPaymentOnlyHeader => InputModel?.Type == BusinessObjectType.ShipOrder
             && ShippingPaymentRequired
             && !IsAccountLocked
             && !IsOrderLocked
-            && (HoldOnInfoModel == null || HoldOnInfoModel.HoldOnReason == CustomerHoldOnReason.NOT_ON_HOLD);
+            && (HoldOnInfoModel == null || HoldOnInfoModel.HoldOnReason == CustomerHoldOnReason.None);
 
         /// The hold narrative shows unless one of the two compact panels
         /// (deposit-only / shipping-payment-only) is shown.
@@ -1022,17 +1022,17 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         public bool HasApprovals => ApprovalRows.Count > 0;
 
         public SaleOrderProcessingApprovalState ApprovalState =>
-            _processingRestrictions?.ApprovalState ?? SaleOrderProcessingApprovalState.NONE;
+            _processingRestrictions?.ApprovalState ?? SaleOrderProcessingApprovalState.None;
 
-        public bool IsWaitingForApproval => ApprovalState == SaleOrderProcessingApprovalState.WAITING_FOR_ADMIN_APPROVAL;
+        public bool IsWaitingForApproval => ApprovalState == SaleOrderProcessingApprovalState.Waiting;
 
-        private bool IsShipOrder => InputModel?.Type == BusinessObjectType.SHIP_ORDER;
+        private bool IsShipOrder => InputModel?.Type == BusinessObjectType.ShipOrder;
 
         /// <summary>
         /// NONE shows a generic title. Ship orders get localized state texts, while other orders
         /// show the enum name.
         /// </summary>
-        public string ApprovalStateText => ApprovalState == SaleOrderProcessingApprovalState.NONE
+        public string ApprovalStateText => ApprovalState == SaleOrderProcessingApprovalState.None
             ? OMS.Resources.Dictionary.l_creditApprovals
             : (IsShipOrder ? ShippingApprovalStateText(ApprovalState) : ApprovalState.GetEnumName());
 
@@ -1040,11 +1040,11 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         {
             switch (state)
             {
-                case SaleOrderProcessingApprovalState.WAITING_FOR_ADMIN_APPROVAL:
+                case SaleOrderProcessingApprovalState.Waiting:
                     return OMS.Resources.Dictionary.l_waitingForAdminApproval;
                 case SaleOrderProcessingApprovalState.ADMIN_APPROVED:
                     return OMS.Resources.Dictionary.l_adminApproved;
-                case SaleOrderProcessingApprovalState.ADMIN_REJECTED:
+                case SaleOrderProcessingApprovalState.Rejected:
                     return OMS.Resources.Dictionary.l_adminRejected;
                 default:
                     return OMS.Resources.Dictionary.l_creditApprovals;
@@ -1073,7 +1073,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
                 return HasDepositRestriction
                     || (InputModel?.HoldAlreadyOverridden != true
-                        && (IsAccountLocked || (HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.CREDIT_HOLD_ON_CUSTOMER_AMOUNT))));
+                        && (IsAccountLocked || (HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.HoldByAvailableCredit))));
             }
         }
 
@@ -1144,7 +1144,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         private async Task LoadProcessingRestrictionsAsync()
         {
             _processingRestrictions = await _saleOrderService.LoadProcessingRestrictions(InputModel.SaleOrderId.Value);
-            DepositRestriction = _processingRestrictions?.Restrictions?.FirstOrDefault(x => x.Type == SaleOrderProcessingRestrictionType.DEPOSIT && x.IsBlocking);
+            DepositRestriction = _processingRestrictions?.Restrictions?.FirstOrDefault(x => x.Type == SaleOrderProcessingRestrictionType.Deposit && x.IsBlocking);
             ApprovalRows = _processingRestrictions?.Approvals?.Select(x => new CustomerAccountVerificationApprovalRow(x)).ToList()
                            ?? new List<CustomerAccountVerificationApprovalRow>();
             RaiseProcessingRestrictionProperties();

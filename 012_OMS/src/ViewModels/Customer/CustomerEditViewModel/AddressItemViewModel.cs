@@ -176,7 +176,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// </summary>
         public override ValidationResult Validate() =>
             AddressType == AddressType.ShipTo && ContactCardSelection.HasValidationError()
-                ? ValidationResult.Invalid
+                ? ValidationResult.Fail
                 : base.Validate();
 
         public ContactCardSelectionViewModel ContactCardSelection { get; private set; }

@@ -425,7 +425,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                 return;
 
             // The customer list refreshes its lock icons on this message.
-            Messenger.Send(EventMessageTypes.CustomerAccountLockChanged, Model.Id.Value);
+            Messenger.Send(EventMessageTypes.AccountLockChanged, Model.Id.Value);
             await LoadAccountLockSummary();
         }
 

@@ -48,12 +48,12 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     {
         // The handler is registered only for the lifetime of this dialog, so reps added from other
         // screens do not land in this customer's lists.
-        Messenger.Register(EventMessageTypes.SalesRepresentativeAdded, (Action<SalesRepresentativeDto>)AddedSaleRepresentative, this);
+        Messenger.Register(EventMessageTypes.AddedSaleRepresentative, (Action<SalesRepresentativeDto>)AddedSaleRepresentative, this);
         _navigationExplorer.ShowSalesRepresentativeEditDialog();
         // Unregistering right after the dialog call relies on ShowSalesRepresentativeEditDialog
         // blocking until the dialog closes; if it ever returns early, the SalesRepresentativeAdded
         // message is missed.
-        Messenger.Unregister(EventMessageTypes.SalesRepresentativeAdded, this);
+        Messenger.Unregister(EventMessageTypes.AddedSaleRepresentative, this);
     }
 
     private void LoadAddtionalInfo() => CustomerGroups = new ObservableRangeCollection<NameModel>(Model.CustomerGroups);

@@ -628,32 +628,32 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             // The checks chain with &&, so the first failure stops the rest from running. Later
             // items, such as the contact rows or addresses, are then not validated and show no
             // error state of their own.
-            var result = ValidationManager.Validate(viewModelType.GetProperty(nameof(CustomerName)), this) == ValidationResult.Success;
-            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(CompanyName)), this) == ValidationResult.Success;
-            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(SelectedAltSalesReps)), this) == ValidationResult.Success;
-            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(SelectedWarehouse)), this) == ValidationResult.Success;
-            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(SelectedParentCustomer)), this) == ValidationResult.Success;
-            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(AccountNo)), this) == ValidationResult.Success;
+            var result = ValidationManager.Validate(viewModelType.GetProperty(nameof(CustomerName)), this) == ValidationResult.Successful;
+            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(CompanyName)), this) == ValidationResult.Successful;
+            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(SelectedAltSalesReps)), this) == ValidationResult.Successful;
+            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(SelectedWarehouse)), this) == ValidationResult.Successful;
+            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(SelectedParentCustomer)), this) == ValidationResult.Successful;
+            result = result && ValidationManager.Validate(viewModelType.GetProperty(nameof(AccountNo)), this) == ValidationResult.Successful;
             // A null CustomerInfoList fails validation. An empty one passes, since All over no
             // items is true.
-            result = result && CustomerInfoList != null && CustomerInfoList.All(x => x.Validate() == ValidationResult.Success);
-            result = result && BillingAddress.Validate() == ValidationResult.Success;
-            result = result && ThirdPartyShippingAddress.Validate() == ValidationResult.Success;
+            result = result && CustomerInfoList != null && CustomerInfoList.All(x => x.Validate() == ValidationResult.Successful);
+            result = result && BillingAddress.Validate() == ValidationResult.Successful;
+            result = result && ThirdPartyShippingAddress.Validate() == ValidationResult.Successful;
             // When no shipping address is selected, the null-conditional gives null, which never
             // equals Success. A customer with no selected ship-to address is therefore invalid.
-            result = result && SelectedAddress?.Validate() == ValidationResult.Success;
+            result = result && SelectedAddress?.Validate() == ValidationResult.Successful;
             // An empty ShippingAddresses list passes this step.
-            result = result && ShippingAddresses.All(x => x.Validate() == ValidationResult.Success);
+            result = result && ShippingAddresses.All(x => x.Validate() == ValidationResult.Successful);
             // Unlike CustomerInfoList, a null ContactGroups collection counts as valid.
-            result = result && (ContactGroups == null || ContactGroups.All(x => x.Validate() == ValidationResult.Success));
+            result = result && (ContactGroups == null || ContactGroups.All(x => x.Validate() == ValidationResult.Successful));
             // A null settings list fails validation. Each row that has a card selected must send
             // by email, text or both. Rows with no card are ignored. For example, a selected card
             // with SendEmail and SendText both false fails the whole customer.
             result = result && ContactCardEmailSettings != null && ContactCardEmailSettings.Where(x => x.SelectedCard != null).All(x => x.SendEmail || x.SendText);
             // As with SelectedAddress, a null SsccSetting or ShippingScheduleSettings makes the
             // result false.
-            result = result && SsccSetting?.Validate() == ValidationResult.Success;
-            result = result && ShippingScheduleSettings?.Validate() == ValidationResult.Success;
+            result = result && SsccSetting?.Validate() == ValidationResult.Successful;
+            result = result && ShippingScheduleSettings?.Validate() == ValidationResult.Successful;
             // The phone flag only counts when a phone is required. Otherwise a stale false in
             // IsPhoneNumberValid is ignored here.
             if (RequiredCustomerPhone)
@@ -663,7 +663,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             // An empty or null rule list adds no condition.
             if (OrderPaymentTermRules != null && OrderPaymentTermRules.Count > 0)
             {
-                result = result && OrderPaymentTermRules.All(x => x.Validate() == ValidationResult.Success);
+                result = result && OrderPaymentTermRules.All(x => x.Validate() == ValidationResult.Successful);
             }
             return result;
 

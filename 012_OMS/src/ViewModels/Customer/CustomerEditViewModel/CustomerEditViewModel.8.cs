@@ -73,7 +73,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     {
         // Skip 0 replaces the list, and later pages are appended. The return value is false once a
         // page comes back empty.
-        IList<EmailTemplateDto> templates = await _emailTemplateService.Search(filter, BusinessObjectType.InvoiceOrder, null, EmailTemplateType.Email);
+        IList<EmailTemplateDto> templates = await _emailTemplateService.Search(filter, BusinessObjectType.Invoice, null, EmailTemplateType.Email);
 
         if (filter.Skip == 0)
         {

@@ -313,7 +313,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         {
             var ltlPaymentTermsList = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
-                DictionaryType = DynamicDictionaryType.LTLPaymentTerm,
+                DictionaryType = DynamicDictionaryType.LtlPaymentTerm,
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take

@@ -125,7 +125,7 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
                         await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Quote, Model.SourceId, null, null);
 
                     break;
-                case SearchCustomerTransactionType.SalesOrder:
+                case SearchCustomerTransactionType.SaleOrder:
                     if (isQuickView)
                         ParentViewModel?.ShowQuickView(BusinessObjectType.SalesOrder, Model.SourceId);
                     else
@@ -162,7 +162,7 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
 
                     break;
                 // Customer credits open as a TimePayment, with no preview.
-                case SearchCustomerTransactionType.CustomerCredit:
+                case SearchCustomerTransactionType.Credits:
                     await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TimePayment, Model.SourceId, null, null);
 
                     break;

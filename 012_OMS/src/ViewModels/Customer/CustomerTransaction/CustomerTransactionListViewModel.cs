@@ -235,7 +235,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
     /// <summary>
     /// True on the credits tab as well as the sale orders tab.
     /// </summary>
-    public bool IsSaleOrder => SelectedTab is CustomerTransactionTabs.SaleOrders or CustomerTransactionTabs.CustomerCredits;
+    public bool IsSaleOrder => SelectedTab is CustomerTransactionTabs.SaleOrders or CustomerTransactionTabs.Credits;
 
     public override string NoItemsMessage => Resources.Dictionary.l_nothingFound;
 
@@ -305,10 +305,10 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
             UnVisibleOtherPanel(BusinessObjectType.Deposit);
         }
 
-        if (type == BusinessObjectType.InvoiceBulkPayment)
+        if (type == BusinessObjectType.Payment)
         {
             InvoiceBulkPaymentQuickViewDetailedPanel.Show(id);
-            UnVisibleOtherPanel(BusinessObjectType.InvoiceBulkPayment);
+            UnVisibleOtherPanel(BusinessObjectType.Payment);
         }
     }
 
@@ -322,7 +322,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
         if (type != BusinessObjectType.CustomerCredit) CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
         if (type != BusinessObjectType.SaleOrder) SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
         if (type != BusinessObjectType.Deposit) DepositEditViewPanel.IsVisiblePanel = false;
-        if (type != BusinessObjectType.InvoiceBulkPayment) InvoiceBulkPaymentQuickViewDetailedPanel.IsVisiblePanel = false;
+        if (type != BusinessObjectType.Payment) InvoiceBulkPaymentQuickViewDetailedPanel.IsVisiblePanel = false;
         ParentViewModel.CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
     }
     #endregion
@@ -338,8 +338,8 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
     {
         Types = new()
         {
-            SearchCustomerTransactionType.Invoice,
-            SearchCustomerTransactionType.CustomerCredit,
+            SearchCustomerTransactionType.Invoices,
+            SearchCustomerTransactionType.Credits,
             SearchCustomerTransactionType.Deposit,
             SearchCustomerTransactionType.CustomerRefundPayment,
             SearchCustomerTransactionType.CreditCardCapture,
@@ -521,7 +521,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
         if (string.IsNullOrEmpty(Filter.OrderBy))
         {
             Filter.OrderBy = nameof(CustomerTransactionListItemViewModel.Date);
-            Filter.OrderDirection = OrderDirection.DESC;
+            Filter.OrderDirection = OrderDirection.Desc;
         }
     }
 
@@ -653,8 +653,8 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
     {
         return
         [
-            SearchCustomerTransactionType.Invoice,
-            SearchCustomerTransactionType.CustomerCredit,
+            SearchCustomerTransactionType.Invoices,
+            SearchCustomerTransactionType.Credits,
             SearchCustomerTransactionType.Deposit,
             SearchCustomerTransactionType.InvoiceBulkPayment,
             SearchCustomerTransactionType.CustomerRefundPayment,

@@ -276,7 +276,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 
                     var msgModel = new ImportMessageModel
                     {
-                        Type = ShowOpenBalance ? ExcelUploadObjectType.OpenBalanceInvoices : ExcelUploadObjectType.Customers,
+                        Type = ShowOpenBalance ? ExcelUploadObjectType.CustomerWithOpenBalance : ExcelUploadObjectType.Customer,
                         ErrorMessage = Resources.Dictionary.m_ImportCustomersErrorMessage,
                         BaseErrorMessage = Resources.Dictionary.m_BaseImportCustomersErrorMessage,
                         ImportResult = _items,

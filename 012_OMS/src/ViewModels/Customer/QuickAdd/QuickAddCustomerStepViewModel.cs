@@ -105,7 +105,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
         {
             get
             {
-                return Type == AddCustomerFieldType.Name;
+                return Type == AddCustomerFieldType.CustomerName;
             }
         }
 
@@ -189,7 +189,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
 
         public async Task ValidateCustomerNameUnique()
         {
-            if (Type == AddCustomerFieldType.Name)
+            if (Type == AddCustomerFieldType.CustomerName)
             {
                 // An empty name is not sent to the server. It is marked unique so that the
                 // required rule, not the uniqueness rule, is the error the user sees.
@@ -244,9 +244,9 @@ namespace OMS.ViewModels.Customer.QuickAdd
         public override ValidationResult Validate()
         {
             // A step with an invalid address fails as a whole, before its own rules are checked.
-            if (AddressViewModel != null && AddressViewModel.Validate() != ValidationResult.Ok)
+            if (AddressViewModel != null && AddressViewModel.Validate() != ValidationResult.Successful)
             {
-                return ValidationResult.Error;
+                return ValidationResult.Fail;
             }
 
             return base.Validate();

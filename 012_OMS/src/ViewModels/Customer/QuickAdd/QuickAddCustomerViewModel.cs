@@ -194,13 +194,13 @@ namespace OMS.ViewModels.Customer.QuickAdd
         {
             if (Steps == null)
             {
-                return ValidationResult.Success;
+                return ValidationResult.Successful;
             }
 
             // Any throws on a null element, and the whole form is invalid if even one step fails.
-            var hasError = Steps.Any(x => x.Validate() != ValidationResult.Success);
+            var hasError = Steps.Any(x => x.Validate() != ValidationResult.Successful);
 
-            return hasError ? ValidationResult.HasError : ValidationResult.Success;
+            return hasError ? ValidationResult.Fail : ValidationResult.Successful;
         }
 
         protected override async Task<bool> InitializeInternal()
@@ -275,7 +275,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
         {
             // Next stays disabled until the current step alone is valid. Later steps are not
             // checked here.
-            return CurrentStep != null && CurrentStep.Validate() == ValidationResult.Success;
+            return CurrentStep != null && CurrentStep.Validate() == ValidationResult.Successful;
         }
 
         private void SetUp(BaseChildControl window)
@@ -342,7 +342,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
                 return false;
             }
 
-            return Validate() == ValidationResult.Success;
+            return Validate() == ValidationResult.Successful;
         }
 
         private async Task<bool> Save(BaseChildControl window)

@@ -198,7 +198,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 {
                     if (CustomerCreditCostSourceDto.CalculatedCost != value)
                     {
-                        if (CustomerCreditCostSourceDto.CostSource != CustomerCreditCostSourceType.ManuallyEntered)
+                        if (CustomerCreditCostSourceDto.CostSource != CustomerCreditCostSourceType.ManualEntry)
                         {
                             // Editing a cost that came from another source turns it into a manual
                             // cost. A new source object is built with the reference fields
@@ -208,7 +208,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                                 CustomerCreditItemId = CustomerCreditCostSourceDto.CustomerCreditItemId,
                                 ItemId = CustomerCreditCostSourceDto.ItemId,
                                 CalculatedCost = value ?? 0,
-                                CostSource = CustomerCreditCostSourceType.ManuallyEntered,
+                                CostSource = CustomerCreditCostSourceType.ManualEntry,
                                 SourceDate = null,
                                 SourceReferenceId = null,
                                 SourceReferenceName = null,
@@ -233,7 +233,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                         CustomerCreditItemId = Model.Id ?? 0,
                         ItemId = SelectedItem?.Id ?? 0,
                         CalculatedCost = value.Value,
-                        CostSource = CustomerCreditCostSourceType.ManuallyEntered,
+                        CostSource = CustomerCreditCostSourceType.ManualEntry,
                         SourceDate = null,
                         SourceReferenceId = null,
                         SourceReferenceName = null,
@@ -387,7 +387,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool NotNegativeRateValidationEnabled
         {
             get =>
-                SelectedItem?.Type is ItemType.Inventory or ItemType.AssemblyInventory;
+                SelectedItem?.Type is ItemType.Inventory or ItemType.InventoryAssembly;
         }
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab",
@@ -711,7 +711,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 model.CustomerCreditCostSourceDto = new CustomerCreditCostSourceDto
                 {
                     CalculatedCost = model.InventoryCost.Value,
-                    CostSource = model.CostSource ?? CustomerCreditCostSourceType.ManuallyEntered
+                    CostSource = model.CostSource ?? CustomerCreditCostSourceType.ManualEntry
                 };
             }
 
@@ -1670,7 +1670,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             var areas = (await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
                 Name = filter.Search,
-                DictionaryType = DynamicDictionaryType.Areas
+                DictionaryType = DynamicDictionaryType.Area
             })).ToArray();
 
             var dynamicDictionaryAreas = areas?

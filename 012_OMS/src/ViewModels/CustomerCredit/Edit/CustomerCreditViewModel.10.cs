@@ -88,7 +88,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                         if(!companySettings.CustomerCreditDoNotPromptMakeRefund)
                         { 
                             // ask to make a refund
-                            var result = _messageDialog.Show("Do you want to create a Refund for Customer Credit?", MessageType.Confirmation, MessageBoxButton.YesNo);
+                            var result = _messageDialog.Show("Do you want to create a Refund for Customer Credit?", MessageType.Question, MessageBoxButton.YesNo);
                             // Only a Yes answer turns refunds on. If the company setting
                             // suppresses the prompt, makeARefund stays false and no refund dialog
                             // is shown.
@@ -149,16 +149,16 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                             switch (payment.CardType)
                             {
                                 case CreditCardTypes.Visa:
-                                    checkInput.Type = RefundType.CreditCardVisa;
+                                    checkInput.Type = RefundType.Visa;
                                     break;
                                 case CreditCardTypes.MasterCard:
-                                    checkInput.Type = RefundType.CreditCardMasterCard;
+                                    checkInput.Type = RefundType.MasterCard;
                                     break;
                                 case CreditCardTypes.AmericanExpress:
-                                    checkInput.Type = RefundType.CreditCardAmericanExpress;
+                                    checkInput.Type = RefundType.AmericanExpress;
                                     break;
                                 case CreditCardTypes.Discover:
-                                    checkInput.Type = RefundType.CreditCardDiscover;
+                                    checkInput.Type = RefundType.Discover;
                                     break;
                             }
                         }

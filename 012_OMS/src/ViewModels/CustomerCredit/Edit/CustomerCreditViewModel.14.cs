@@ -25,7 +25,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
 
         await _transactionNavigationHelper
             .OpenTransaction(
-                BusinessObjectType.SalesInvoice,
+                BusinessObjectType.Invoice,
                 row.Model.SourceInvoiceId)
             .ConfigureAwait(true);
 

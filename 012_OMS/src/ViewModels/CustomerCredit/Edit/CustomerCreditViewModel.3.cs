@@ -198,7 +198,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 }
 
                 // The credit list reloads on this message.
-                Messenger.Send(EventMessageTypes.CustomerCreditApproved, Model);
+                Messenger.Send(EventMessageTypes.ApproveCredit, Model);
 
                 // The offer to apply available credit uses the view model's current Total.
                 if (results.VendorCreditNeedToApply)

@@ -55,7 +55,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         if (customResult == true)
         {
             // The credit list drops the row on this message.
-            Messenger.Send(EventMessageTypes.CustomerCreditDeleted, Model.Id);
+            Messenger.Send(EventMessageTypes.DeleteCredit, Model.Id);
         }
 
         // Syncing happens only when the delete succeeded and the order came from the credit card

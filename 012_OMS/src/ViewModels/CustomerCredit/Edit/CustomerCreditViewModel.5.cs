@@ -196,7 +196,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             Customer = SelectedCustomer,
             IsOrderEdit = true,
             IsNotGrouped = true,
-            UomType = UnitOfMeasureBusinessObjectType.CustomerReturn,
+            UomType = UnitOfMeasureBusinessObjectType.CustomerCredit,
         };
         CustomerLastSoldDetailedPanelViewModel.Show(inputQueryParams);
     }

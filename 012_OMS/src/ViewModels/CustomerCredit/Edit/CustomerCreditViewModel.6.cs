@@ -80,7 +80,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     public AttachFilesListViewModel AttachFilesList { get; set; }
 
     public DelegateCommand GoToItemsTabCommand => GetCommand(() => GoToItemsTabCommand,
-    () => SelectedTabMenu = CustomerCreditEditTabMenu.Items);
+    () => SelectedTabMenu = CustomerCreditEditTabMenu.OrderItems);
 
     public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
     public DelegateCommand ShowAddLotCommand => GetCommand(() => ShowAddLotCommand, ShowAddLotInternal, CanShowAddLot);
@@ -314,9 +314,9 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         bool isValidRepIds = !CustomerCreditSalesRepIsMandatory || SalesRepresentative != null;
 
         IsValidInfoPanel =
-            ValidationManager.Validate(GetType().GetProperty(nameof(Warehouse)), this, false) == ValidationResult.Valid &&
-            ValidationManager.Validate(GetType().GetProperty(nameof(SelectedAltSalesReps)), this, false) == ValidationResult.Valid &&
-            ValidationManager.Validate(GetType().GetProperty(nameof(AllocationWarehouse)), this, false) == ValidationResult.Valid &&
+            ValidationManager.Validate(GetType().GetProperty(nameof(Warehouse)), this, false) == ValidationResult.Successful &&
+            ValidationManager.Validate(GetType().GetProperty(nameof(SelectedAltSalesReps)), this, false) == ValidationResult.Successful &&
+            ValidationManager.Validate(GetType().GetProperty(nameof(AllocationWarehouse)), this, false) == ValidationResult.Successful &&
             isValidRepIds;
     }
 
@@ -391,7 +391,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         var locations = await _inventoryLocationService.LoadDefaultByWarehouse(
             warehouseId!.Value,
             itemIds,
-            InventoryLocationsUsingType.CustomerCredit);
+            InventoryLocationsUsingType.CustomerReturn);
 
         foreach (var orderItem in nonEmptyItems)
         {

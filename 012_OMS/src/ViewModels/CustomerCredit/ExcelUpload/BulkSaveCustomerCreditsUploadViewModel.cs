@@ -229,7 +229,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
             }
             // Shown on every poll that still reports AlreadyRun, so the message can repeat every
             // three seconds while the status persists.
-            _messageDialog.Show("Bulk approve action already running", MessageType.Information);
+            _messageDialog.Show("Bulk approve action already running", MessageType.Info);
             return;
         }
         else if (ActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled)

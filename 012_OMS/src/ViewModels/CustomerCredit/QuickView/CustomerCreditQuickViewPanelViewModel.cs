@@ -424,7 +424,7 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
         private async Task LoadRoutingState(long entityId)
         {
             var state = await _quickViewRoutingStateLoader.Load(
-                BusinessObjectType.CustomerCreditOrder,
+                BusinessObjectType.CustomerCredit,
                 entityId);
 
             // Backing fields are set directly and the notifications are raised afterwards, so
@@ -576,7 +576,7 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
             var request = new QuickViewRoutingPlanningRequest
             {
                 EntityId = Model.Id,
-                EntityType = BusinessObjectType.CustomerCreditOrder,
+                EntityType = BusinessObjectType.CustomerCredit,
                 EntityVersion = Model.Version,
                 PlannedShippingDate = Model.RequestedPickupDate,
                 PlannedShippingZoneId = Model.ShippingZone?.Id

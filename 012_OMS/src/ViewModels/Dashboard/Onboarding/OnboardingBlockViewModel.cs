@@ -140,14 +140,14 @@ namespace OMS.ViewModels.Dashboard.Onboarding
                 {
                     CountPanel = true,
                 },
-                [OnboardingPlanType.CheckAssignedUserRoles] = new()
+                [OnboardingPlanType.UsersRoles] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasUserRole = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "UserRoles" }
                 },
-                [OnboardingPlanType.CheckConfiguredEmailAccount] = new()
+                [OnboardingPlanType.UsersEmailSetup] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
@@ -158,87 +158,87 @@ namespace OMS.ViewModels.Dashboard.Onboarding
                 {
                     CountPanel = true,
                 },
-                [OnboardingPlanType.CheckDescription] = new()
+                [OnboardingPlanType.ItemsDescription] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasDescription = valueType == OnboardingValueType.Valid,
                 },
-                [OnboardingPlanType.CheckClass] = new()
+                [OnboardingPlanType.ItemsClass] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasClass = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "Class" }
                 },
-                [OnboardingPlanType.CheckDepartment] = new()
+                [OnboardingPlanType.ItemsDepartment] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasDepartment = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "Department" }
                 },
-                [OnboardingPlanType.CheckBrand] = new()
+                [OnboardingPlanType.ItemsBrand] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasBrand = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "Brand" }
                 },
-                [OnboardingPlanType.CheckCategory] = new()
+                [OnboardingPlanType.ItemsCategory] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasCategory = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "Category" }
                 },
-                [OnboardingPlanType.CheckImage] = new()
+                [OnboardingPlanType.ItemsImages] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasImage = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "Images" }
                 },
-                [OnboardingPlanType.CheckBarCode] = new()
+                [OnboardingPlanType.ItemsBarcode] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasBarCode = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "BarCodes" }
                 },
-                [OnboardingPlanType.CheckDuplicateBarCode] = new()
+                [OnboardingPlanType.ItemsDuplicateBarCodes] = new()
                 {
                     CountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasDuplicateBarCodes = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "BarCodes" }
                 },
-                [OnboardingPlanType.CheckQuestionableBarCode] = new()
+                [OnboardingPlanType.ItemsQuestionableBarCodes] = new()
                 {
                     CountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasQuestionableBarCodes = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "BarCodes" }
                 },
-                [OnboardingPlanType.CheckPricesForDefaultWarehouse] = new()
+                [OnboardingPlanType.ItemsListCost] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasListCost = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "ListCost" }
                 },
-                [OnboardingPlanType.CheckPricesForOtherWarehousesWithLastCost] = new()
+                [OnboardingPlanType.ItemsLastCost] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasLastCost = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "LastCost" }
                 },
-                [OnboardingPlanType.CheckPricesForOtherWarehouses] = new()
+                [OnboardingPlanType.ItemsCustomPrices] = new()
                 {
                     CountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasCustomPrices = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "CustomPrices" }
                 },
-                [OnboardingPlanType.CheckPackagingRules] = new()
+                [OnboardingPlanType.ItemsPackagingRules] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
@@ -249,49 +249,49 @@ namespace OMS.ViewModels.Dashboard.Onboarding
                 {
                     CountPanel = true,
                 },
-                [OnboardingPlanType.VerifyBillingAddress] = new()
+                [OnboardingPlanType.CustomersAddressBillTo] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasAddressBillTo = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "AddressBillTo" }
                 },
-                [OnboardingPlanType.VerifyShippingAddress] = new()
+                [OnboardingPlanType.CustomersAddressShipTo] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasAddressShipTo = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "AddressShipTo" }
                 },
-                [OnboardingPlanType.VerifyEmail] = new()
+                [OnboardingPlanType.CustomersEmailAddress] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasEmailAddress = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "EmailAddress" }
                 },
-                [OnboardingPlanType.VerifyCreditLimits] = new()
+                [OnboardingPlanType.CustomersCreditLimit] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasCreditLimit = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "CreditLimit" }
                 },
-                [OnboardingPlanType.VerifyCustomerTaxSettings] = new()
+                [OnboardingPlanType.CustomersTaxCodeSettings] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasTaxCodeSettings = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "TaxCode" }
                 },
-                [OnboardingPlanType.CheckPaymentTerms] = new()
+                [OnboardingPlanType.CustomersTerms] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
                     FilterFunction = (filter, valueType) => filter.HasPaymentTerms = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "PaymentTerms" }
                 },
-                [OnboardingPlanType.CheckSalesRepresentative] = new()
+                [OnboardingPlanType.CustomersSalesRepresentative] = new()
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,

@@ -117,7 +117,7 @@ namespace OMS.ViewModels.Dashboard.Quickbooks
                 case "Service Item":
                     return ItemType.Service;
                 case "Item Group":
-                    return ItemType.GroupedItem;
+                    return ItemType.Group;
                 case "Item Inventory Assembly":
                     return ItemType.InventoryAssembly;
                 case "Item Sales Tax":

@@ -610,7 +610,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
         {
             // A missing user or missing roles counts as no access. A notification is shown and
             // nothing opens.
-            if(_securityManager.CurrentUser?.Roles?.Contains(UserRoles.OmsSalesRepCommissionReportView) != true)
+            if(_securityManager.CurrentUser?.Roles?.Contains(UserRoles.CanViewCommissionReportByRep) != true)
             {
                 _sendNotificationManager.Error(Dictionary.m_AccessDenied);
                 return;

@@ -192,7 +192,7 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
     {
         var filter = new ChartOfAccountFilter
         {
-            ChartOfAccountTypes = new List<DefaultChartOfAccountTypes> {DefaultChartOfAccountTypes.BankAccounts},
+            ChartOfAccountTypes = new List<DefaultChartOfAccountTypes> {DefaultChartOfAccountTypes.Bank},
             Name = accountName.Search,
             Skip = accountName.Skip,
             Take = accountName.Take,

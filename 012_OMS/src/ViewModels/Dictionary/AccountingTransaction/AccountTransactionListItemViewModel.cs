@@ -395,10 +395,10 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         {
             switch (Model.DocumentType)
             {
-                case BusinessObjectType.Estimation:
+                case BusinessObjectType.Estimate:
                 case BusinessObjectType.LeadQoute:
                 case BusinessObjectType.Prospect:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Estimation, DocumentId);
+                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Estimate, DocumentId);
                     break;
                 case BusinessObjectType.SaleReturn:
                 case BusinessObjectType.OnlineSaleReturn:

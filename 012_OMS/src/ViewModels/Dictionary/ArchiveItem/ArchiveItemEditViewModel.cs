@@ -197,9 +197,9 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public bool IsGroup => SelectedItemType == ItemType.Group;
 
-        public bool IsAssemblyItem => SelectedItemType == ItemType.Assembly;
+        public bool IsAssemblyItem => SelectedItemType == ItemType.AssemblyItem;
 
-        public bool CanUseGroups => SelectedItemType == ItemType.Assembly ||
+        public bool CanUseGroups => SelectedItemType == ItemType.AssemblyItem ||
                                     SelectedItemType == ItemType.Group;
 
         public bool IsService => _isService;
@@ -632,7 +632,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                 Model = new ArchiveItemDto
                 {
                     Department = Departments.FirstOrDefault(),
-                    IncomeChartOfAccount = IncomeAccounts.FirstOrDefault(x => x.DefaultForType == DefaultChartOfAccountTypes.IncomeSales),
+                    IncomeChartOfAccount = IncomeAccounts.FirstOrDefault(x => x.DefaultForType == DefaultChartOfAccountTypes.SalesIncome),
                     SoldChartOfAccount = SoldAccounts.FirstOrDefault(x => x.DefaultForType == DefaultChartOfAccountTypes.CostOfGoodsSold),
                     AssetChartOfAccount = AssetAccounts.FirstOrDefault(x => x.DefaultForType == DefaultChartOfAccountTypes.OtherAsset),
                     IsSelling = true,
@@ -896,7 +896,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                     types = new List<ItemType> { ItemType.Inventory, ItemType.NonInventory };
                     break;
                 case ItemSyncRuleType.Default:
-                    types = new List<ItemType> { ItemType.Inventory, ItemType.NonInventory, ItemType.OtherCharges };
+                    types = new List<ItemType> { ItemType.Inventory, ItemType.NonInventory, ItemType.OtherChargeItem };
                     break;
             }
 

@@ -760,7 +760,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                 return;
             }
 
-            if (_messageDialog.Show(Resources.Dictionary.m_ShureWantToDelete, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }
@@ -811,7 +811,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 string itemLinkedArchiveItems = string.Join(", ", listItems.Where(x => x.ItemId.HasValue).Select(x => x.Name));
                 string messageAlreadyHaveLinkedItem = string.Format(Resources.Dictionary.ArhiveItemAlreadyHaveLinkedItem, itemLinkedArchiveItems);
-                _messageDialog.Show(messageAlreadyHaveLinkedItem, MessageType.Information, MessageBoxButton.OK);
+                _messageDialog.Show(messageAlreadyHaveLinkedItem, MessageType.Info, MessageBoxButton.OK);
             }
 
             // One quick-edit window opens per unlinked selected entry. The same ViewParams key
@@ -921,7 +921,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                 var button = _messageDialog.Show(
                     string.Format(Resources.Item.m_xSuccessArchiveItemsUploaded, success.Count,
                         errored.Count),
-                    MessageType.Information,
+                    MessageType.Info,
                     MessageBoxButton.OKCancel,
                     MessageBoxResult.OK,
                     MessageBoxResult.Yes,
@@ -1060,7 +1060,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             if (invalidColumns.Any())
             {
-                _messageDialog.Show(Resources.Common.m_workWithArchiveItemsWithoutVisibleColumns, MessageType.Information, MessageBoxButton.OK);
+                _messageDialog.Show(Resources.Common.m_workWithArchiveItemsWithoutVisibleColumns, MessageType.Info, MessageBoxButton.OK);
             }
 
             // The file stream is disposed once the export finishes. Only columns that are visible

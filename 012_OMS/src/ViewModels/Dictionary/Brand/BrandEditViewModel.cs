@@ -150,7 +150,7 @@ namespace OMS.ViewModels.Dictionary.Brand
         {
             Model.Questions = _questions.Select(x => x.Model).ToList();
             Model.Id = (await _brandService.Save(Model)).Id;
-            Messenger.Send(EventMessageTypes.BrandAdded, Model);
+            Messenger.Send(EventMessageTypes.AddedBrand, Model);
 
             return true;
         }

@@ -66,7 +66,7 @@ namespace OMS.ViewModels.Dictionary.Brand
 
         protected override Task<bool> InitializeInternal()
         {
-            Messenger.Register<BrandDto>(EventMessageTypes.BrandAdded, AddedNewModel, this);
+            Messenger.Register<BrandDto>(EventMessageTypes.AddedBrand, AddedNewModel, this);
 
             return base.InitializeInternal();
         }

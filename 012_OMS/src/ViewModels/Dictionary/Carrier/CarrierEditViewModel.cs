@@ -149,7 +149,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
             
             Model = result;
             // The carrier list reloads when it receives this message.
-            Messenger.Send(EventMessageTypes.CarrierAdded, Model);
+            Messenger.Send(EventMessageTypes.AddedCarrier, Model);
 
             return true;
         }

@@ -40,7 +40,7 @@ namespace OMS.ViewModels.Dictionary.Carrier
         {
             // A CarrierAdded message from elsewhere triggers a reload, so a new carrier shows up
             // without a manual refresh.
-            Messenger.Register<CarrierDto>(EventMessageTypes.CarrierAdded, AddedNewModel, this);
+            Messenger.Register<CarrierDto>(EventMessageTypes.AddedCarrier, AddedNewModel, this);
             return base.InitializeInternal();
         }
 

@@ -155,7 +155,7 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
              
             Model = result.CarrierGroup;
             // The carrier group list reloads when it receives this message.
-            Messenger.Send(EventMessageTypes.CarrierGroupAdded, Model);
+            Messenger.Send(EventMessageTypes.AddedCarrierGroup, Model);
 
             return true;
         }

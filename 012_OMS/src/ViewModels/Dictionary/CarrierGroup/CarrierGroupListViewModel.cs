@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
         {
             // Registered with this instance as owner, so any new carrier group added elsewhere
             // triggers a reload here.
-            Messenger.Register<CarrierGroupDto>(EventMessageTypes.CarrierGroupAdded, AddedNewModel,
+            Messenger.Register<CarrierGroupDto>(EventMessageTypes.AddedCarrierGroup, AddedNewModel,
                 this);
 
             return base.InitializeInternal();

@@ -173,7 +173,7 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
     /// <summary>
     /// Entity type, used for entity synchronization
     /// </summary>
-    public BusinessObjectType BusinessObjectType { get; set; } = BusinessObjectType.ChartOfAccount;
+    public BusinessObjectType BusinessObjectType { get; set; } = BusinessObjectType.ChartOfAccounts;
 
     public EntitySyncStatus SyncStatus
     {

@@ -84,7 +84,7 @@ public class ChartOfAccountListItemViewModel : EditViewModel<ChartOfAccountListI
     /// <summary>
     /// Entity type, used for entity synchronization
     /// </summary>
-    public BusinessObjectType BusinessObjectType { get; set; } = BusinessObjectType.ChartOfAccount;
+    public BusinessObjectType BusinessObjectType { get; set; } = BusinessObjectType.ChartOfAccounts;
 
     public EntitySyncStatus SyncStatus
     {

@@ -518,7 +518,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 				_messageDialog.Show(Dictionary.m_youCannotDeleteCustomDictionary);
 				return;
 			}
-			if (_messageDialog.Show(Dictionary.m_areYouSureWantToDeleteCustomDictionary, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
+			if (_messageDialog.Show(Dictionary.m_areYouSureWantToDeleteCustomDictionary, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
 
 			await _customDictionaryService.DeleteById(Model.Id!.Value);
 		}
@@ -581,7 +581,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 				return;
 			}
 
-			if( _messageDialog.Show( Dictionary.m_areYouSureWantToDeleteDictionaryItem, MessageType.Confirmation,
+			if( _messageDialog.Show( Dictionary.m_areYouSureWantToDeleteDictionaryItem, MessageType.Question,
 			                         MessageBoxButton.YesNo ) != MessageBoxResult.Yes )
 				return;
 			// Rows are removed only from the grid; the server learns of the removal when the list

@@ -103,7 +103,7 @@ public class DamageTypeEditViewModel : EditViewModel<NameDto>
     protected override async Task<bool> SaveModelAsync(BaseChildControl window)
     {
         Model.Id = await _damageTypeService.Save(Model);
-        Messenger.Send(EventMessageTypes.NewDamageTypeCreated, Model);
+        Messenger.Send(EventMessageTypes.AddedDamageType, Model);
 
         return true;
     }

@@ -54,7 +54,7 @@ namespace OMS.ViewModels.Dictionary.DamageType
         {
             // The list reloads whenever a new damage type is announced, so entries created in the
             // edit dialog appear without a manual refresh.
-            Messenger.Register<NameDto>(EventMessageTypes.NewDamageTypeCreated, AddedNewModel, this);
+            Messenger.Register<NameDto>(EventMessageTypes.AddedDamageType, AddedNewModel, this);
 
             return base.InitializeInternal();
         }

@@ -112,7 +112,7 @@ public class DeletionReasonEditViewModel : EditViewModel<DeletionReasonDto>
     protected override async Task<bool> SaveModelAsync(BaseChildControl window)
     {
         Model.Id = (await _deletionReasonService.Save(Model)).Id;
-        Messenger.Send(EventMessageTypes.DeletionReasonDto_Saved, Model);
+        Messenger.Send(EventMessageTypes.AddedDeletionReason, Model);
 
         return true;
     }

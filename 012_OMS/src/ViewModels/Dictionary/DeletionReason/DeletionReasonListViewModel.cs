@@ -84,7 +84,7 @@ public class DeletionReasonListViewModel : ListViewModel<DeletionReasonListItemD
     {
         // Registered before base initialization so saves are caught even while the first load
         // runs.
-        Messenger.Register<DeletionReasonDto>(EventMessageTypes.DeletionReasonDto_Saved, AddedNewModel, this);
+        Messenger.Register<DeletionReasonDto>(EventMessageTypes.AddedDeletionReason, AddedNewModel, this);
         return await base.InitializeInternal();
     }
 

@@ -123,7 +123,7 @@ public class DepartmentEditViewModel : EditViewModel<DepartmentDto>
     protected override async Task<bool> SaveModelAsync(BaseChildControl window)
     {
         Model.Id = (await _departmentService.Save(Model)).Id;
-        Messenger.Send(EventMessageTypes.DepartmentDto_Saved, Model);
+        Messenger.Send(EventMessageTypes.AddedDepartment, Model);
 
         return true;
     }

@@ -86,7 +86,7 @@ public class DepartmentListViewModel : ListViewModel<DepartmentDto, DepartmentsF
         InitFilterParams();
         // Registered with this as owner, so saves from the edit dialog trigger a reload of this
         // list.
-        Messenger.Register<DepartmentDto>(EventMessageTypes.DepartmentDto_Saved, AddedNewModel, this);
+        Messenger.Register<DepartmentDto>(EventMessageTypes.AddedDepartment, AddedNewModel, this);
         await RefreshData();
         return true;
     }

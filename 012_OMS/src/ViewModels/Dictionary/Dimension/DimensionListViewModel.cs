@@ -157,7 +157,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
 
             ActiveStates = new List<KeyValuePair<string, ActiveState>>
             {
-                new KeyValuePair<string, ActiveState>(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.InActive), ActiveState.InActive),
+                new KeyValuePair<string, ActiveState>(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.Inactive), ActiveState.Inactive),
                 new KeyValuePair<string, ActiveState>(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.Active), ActiveState.Active),
                 new KeyValuePair<string, ActiveState>(AttributeHelper.GetDisplayName<ActiveState>(ActiveState.All), ActiveState.All)
             };

@@ -334,7 +334,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
             if (!allowFullEdit && model == null)
             {
                 _messageDialog.Show(ErrorCodes.DefaultDimensionsOnlyChange.Description,
-                    MessageType.Information);
+                    MessageType.Info);
             }
 
             var companySetting = await _companySettingsProvider.Get();
@@ -457,7 +457,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         {
             // Only an explicit No cancels. Any other dialog result continues to save and copy.
             if (_messageDialog.Show("You need save dimension first. Do you want to save it now?",
-                    MessageType.Confirmation,
+                    MessageType.Question,
                     MessageBoxButton.YesNo) == MessageBoxResult.No)
             {
                 return;
@@ -472,7 +472,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
                 
             await _dimensionService.CopyDimensionToDictionary(id);
 
-            _messageDialog.Show(OMS.Resources.Dictionary.m_CopyDimensionToDictionaryResultMessage, MessageType.Information);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_CopyDimensionToDictionaryResultMessage, MessageType.Info);
         }
         finally
         {
@@ -612,7 +612,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
             // removed outright.
             if (dimensionValueIds.Count > 0 && selectedValues.Any(x => x.Model.Id.HasValue && dimensionValueIds.Contains(x.Model.Id.Value)))
             {
-                var result = _messageDialog.Show(OMS.Resources.Dictionary.m_canNotDeleteDimensionInUse, MessageType.Confirmation, MessageBoxButton.YesNo);
+                var result = _messageDialog.Show(OMS.Resources.Dictionary.m_canNotDeleteDimensionInUse, MessageType.Question, MessageBoxButton.YesNo);
 
                 if (result == MessageBoxResult.No || result == MessageBoxResult.Cancel)
                 {
@@ -663,7 +663,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         if (Model.Id == null)
             return;
 
-        if (_messageDialog.Show(OMS.Resources.Dictionary.m_canNotDeleteDimensionInUse, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+        if (_messageDialog.Show(OMS.Resources.Dictionary.m_canNotDeleteDimensionInUse, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
         {
             return;
         }

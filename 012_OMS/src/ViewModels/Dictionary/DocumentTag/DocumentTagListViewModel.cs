@@ -28,7 +28,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         /// Stays Unknown unless the view is opened with an "InputParameter" order type; filters,
         /// edits and searches all carry this value.
         /// </summary>
-        private BusinessObjectType _businessObjectType = BusinessObjectType.Unknown;
+        private BusinessObjectType _businessObjectType = BusinessObjectType.None;
 
         public IList<BusinessObjectType> AvailableOrderTypes { get; } = new List<BusinessObjectType>
         {

@@ -106,7 +106,7 @@ namespace OMS.ViewModels.Dictionary.Driver
             Model.UserId = User?.Id;
             await this._driverService.Save(this.Model);
             // Open driver lists reload when they receive this message.
-            this.Messenger.Send(EventMessageTypes.AddedNewDriver, this.Model);
+            this.Messenger.Send(EventMessageTypes.AddedDriver, this.Model);
             return true;
         }
 

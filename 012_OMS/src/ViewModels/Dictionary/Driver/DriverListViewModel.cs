@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Dictionary.Driver
             await base.InitializeInternal();
             // Registered after base initialisation so saves from edit screens trigger a reload of
             // this list.
-            this.Messenger.Register<DriverDto>(EventMessageTypes.AddedNewDriver, AddedNewModel, this);
+            this.Messenger.Register<DriverDto>(EventMessageTypes.AddedDriver, AddedNewModel, this);
             return true;
         }
 

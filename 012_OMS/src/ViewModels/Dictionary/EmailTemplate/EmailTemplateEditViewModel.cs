@@ -422,7 +422,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
 
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        if (Validate() != ValidationResult.Valid)
+        if (Validate() != ValidationResult.Successful)
         {
             return false;
         }

@@ -124,7 +124,7 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
 
           window.SetGuiParameters("saved-id", savedId);
           // The freight packing setting list reloads when it receives this message.
-          Messenger.Send(EventMessageTypes.AddedNewFreightPackingSetting, Model);
+          Messenger.Send(EventMessageTypes.AddedFreightPackingSetting, Model);
 
           return true;
      }

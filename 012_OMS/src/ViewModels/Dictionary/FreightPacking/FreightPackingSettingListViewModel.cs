@@ -57,7 +57,7 @@ namespace OMS.ViewModels.Dictionary.FreightPacking
             await base.InitializeInternal();
 
             // A setting added elsewhere triggers a refresh of this list.
-            Messenger.Register<FreightPackingSettingDto>(EventMessageTypes.AddedNewFreightPackingSetting, AddedNewModel, this);
+            Messenger.Register<FreightPackingSettingDto>(EventMessageTypes.AddedFreightPackingSetting, AddedNewModel, this);
 
             return true;
         }

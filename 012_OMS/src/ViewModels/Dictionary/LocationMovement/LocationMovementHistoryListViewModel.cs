@@ -212,11 +212,11 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             // dialog is shown.
             switch (reportType)
             {
-                case ReportExportType.Pdf:
+                case ReportExportType.PDF:
                     saveFileDialog.Filter = OMS.Resources.Dictionary.FileFilterPdf;
                     break;
 
-                case ReportExportType.Xls:
+                case ReportExportType.Excel:
                     saveFileDialog.Filter = OMS.Resources.Dictionary.FileFilterXls;
                     break;
 

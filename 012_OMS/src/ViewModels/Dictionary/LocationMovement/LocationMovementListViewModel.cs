@@ -857,7 +857,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             var reportFilter = new ReportFilter<LocationMovementHistoryFilter>
             {
                 ObjectFilter = new LocationMovementHistoryFilter { Ids = ids },
-                ReportType = ReportExportType.Pdf
+                ReportType = ReportExportType.PDF
             };
 
             var dataSource = await _movementService.BuildMovementHistoryReportDataSource(reportFilter)
@@ -888,7 +888,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             var reportFilter = new ReplenishmentReportFilter()
             {
                 ObjectFilter = Filter,
-                ReportType = ReportExportType.Pdf,
+                ReportType = ReportExportType.PDF,
                 GroupByItem = groupByItem
             };
             // This writes into the shared Filter object, so the selected rows stay attached to the

@@ -109,7 +109,7 @@ public class ManualTaskListViewModel : ListViewModel<ManualTaskDto, SearchFilter
 
         if (await _manualTaskService.IsInUse(SelectedModel.Id.Value))
         {
-            _messageDialog.Show(Resources.Dictionary.m_ManualTaskIsUsed, MessageType.Information);
+            _messageDialog.Show(Resources.Dictionary.m_ManualTaskIsUsed, MessageType.Info);
             return;
         }
 

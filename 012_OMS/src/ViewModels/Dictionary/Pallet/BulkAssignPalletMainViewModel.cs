@@ -2020,7 +2020,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 return false;
             }
 
-            await _messageDialog.ShowAsync(OMS.Resources.Dictionary.ShipOrder_AddressLabelsPrinted, MessageType.Information);
+            await _messageDialog.ShowAsync(OMS.Resources.Dictionary.ShipOrder_AddressLabelsPrinted, MessageType.Info);
 
             Close(false);
 

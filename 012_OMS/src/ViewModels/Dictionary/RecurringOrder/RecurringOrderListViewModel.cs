@@ -276,7 +276,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
                 await SaleOrderQuickViewDetailedPanel.ShowAsync(SelectedModel.Model.SourceId);
             }
 
-            if (SelectedModel.Model.SourceType == BusinessObjectType.BillOrder)
+            if (SelectedModel.Model.SourceType == BusinessObjectType.Bill)
             {
                 SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
                 await BillQuickViewDetailedPanel.ShowAsync(SelectedModel.Model.SourceId);

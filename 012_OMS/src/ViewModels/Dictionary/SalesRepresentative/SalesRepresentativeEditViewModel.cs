@@ -225,7 +225,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
             }
         }
 
-        public bool IsSelectedCarriersOnly => CustomerItemHistoryMode == SalesRepCustomerItemHistoryMode.ShowSelectedCarriers;
+        public bool IsSelectedCarriersOnly => CustomerItemHistoryMode == SalesRepCustomerItemHistoryMode.SelectedCarriersOnly;
 
         public ObservableRangeCollection<SalesRepCarrierHistoryRowViewModel> CarrierHistoryRows
         {
@@ -354,8 +354,8 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         protected override async Task<bool> SaveModelAsync(BaseChildControl window)
         {
             Model.Id = (await _salesRepresentativeService.Save(Model)).Id;
-            Messenger.Send(EventMessageTypes.SalesRepresentativeAdded, Model);
-            Messenger.Send(EventMessageTypes.UpdateSalesRepresentatives, Model);
+            Messenger.Send(EventMessageTypes.AddedSaleRepresentative, Model);
+            Messenger.Send(EventMessageTypes.AddedSaleRepresentative, Model);
 
             return true;
         }

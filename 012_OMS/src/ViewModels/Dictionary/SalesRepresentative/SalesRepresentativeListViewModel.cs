@@ -54,7 +54,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
 
             // Any UpdateSalesRepresentatives message, from an add or an edit, reloads the whole
             // list rather than patching in the sent item.
-            Messenger.Register<SalesRepresentativeDto>(EventMessageTypes.UpdateSalesRepresentatives, AddedNewModel, this);
+            Messenger.Register<SalesRepresentativeDto>(EventMessageTypes.AddedSaleRepresentative, AddedNewModel, this);
         }
 
         protected void AddedNewModel(SalesRepresentativeDto value)

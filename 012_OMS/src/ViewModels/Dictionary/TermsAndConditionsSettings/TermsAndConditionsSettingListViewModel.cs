@@ -74,7 +74,7 @@ public class TermsAndConditionsSettingListViewModel :
     /// </summary>
     protected override Task<bool> InitializeInternal()
     {
-        Messenger.Register<TermsAndConditionsSettingDto>(EventMessageTypes.TermsAndConditionsSettingUpdate,
+        Messenger.Register<TermsAndConditionsSettingDto>(EventMessageTypes.AddedTermsAndConditions,
             AddedNewModel, this);
         return base.InitializeInternal();
     }

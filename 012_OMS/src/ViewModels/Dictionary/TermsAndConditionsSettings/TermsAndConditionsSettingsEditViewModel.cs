@@ -104,13 +104,13 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
             ValidateUnique();
             AsyncHelper.RunSync(async () => await Task.Delay(100));
 
-            if (Validate() != ValidationResult.Success)
+            if (Validate() != ValidationResult.Successful)
                 return false;
 
             Model.Id = (await _termsAndConditionsSettingService.Save(Model)).Id;
 
             // Notifies the list screen so it reloads after the save.
-            Messenger.Send(EventMessageTypes.TermsAndConditionsSettingUpdate, Model);
+            Messenger.Send(EventMessageTypes.AddedTermsAndConditions, Model);
 
             return await base.Save(window);
         }

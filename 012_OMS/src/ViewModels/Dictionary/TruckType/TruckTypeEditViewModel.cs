@@ -77,14 +77,14 @@ namespace OMS.ViewModels.Dictionary.TruckType
 			ValidateNameUnique();
 			AsyncHelper.RunSync(async () => await Task.Delay(100));
 
-			if (Validate() != ValidationResult.Success)
+			if (Validate() != ValidationResult.Successful)
 				return false;
 
             // Save creates a model with a null Id and updates one with an Id; the returned Id is
             // written back to Model.Id.
             Model.Id = (await _truckTypeService.Save(Model)).Id;
             // The truck type list reloads when it receives this message.
-            Messenger.Send(EventMessageTypes.TruckTypeUpdate, Model);
+            Messenger.Send(EventMessageTypes.AddedTruckType, Model);
 
 			return await base.Save(window);
 		}

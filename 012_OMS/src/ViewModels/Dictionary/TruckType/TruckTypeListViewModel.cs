@@ -51,7 +51,7 @@ namespace OMS.ViewModels.Dictionary.TruckType
 			CanLoad = true;
 			Filter = new NameFilter();
 			InitFilterParams();
-			Messenger.Register<NameDto>(EventMessageTypes.TruckTypeUpdate, AddedNewModel, this);
+			Messenger.Register<NameDto>(EventMessageTypes.AddedTruckType, AddedNewModel, this);
 			RefreshData().Forget();
             return Task.FromResult(true);
         }

@@ -80,7 +80,7 @@ public class UnitOfMeasureListViewModel :ListViewModel<UnitOfMeasureSetListItemD
         Filter = new UnitOfMeasureSetFilter();
         InitFilterParams();
         // Creating a set elsewhere triggers a refresh of this list through SetAdded.
-        Messenger.Register<long>(EventMessageTypes.CreateUnitOfMeasureSet, SetAdded, this);
+        Messenger.Register<long>(EventMessageTypes.AddedUnitOfMeasureSet, SetAdded, this);
 
         await RefreshData();
 

@@ -351,7 +351,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
 
             if (Measures is not null)
             {
-                if (Measures.Any(x => x.Validate() != ValidationResult.Valid))
+                if (Measures.Any(x => x.Validate() != ValidationResult.Successful))
                 {
                     return false;
                 }

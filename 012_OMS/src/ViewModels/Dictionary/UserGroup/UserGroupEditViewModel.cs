@@ -110,7 +110,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
 
             // List screens registered for UserGroupAdded reload on this message; it is sent for
             // edits as well as new groups.
-            Messenger.Send(EventMessageTypes.UserGroupAdded, Model);
+            Messenger.Send(EventMessageTypes.AddedUserGroup, Model);
 
             // The window closes only after the save has completed, returning the saved model as a
             // non-cancel result.
@@ -149,7 +149,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
                 OrderDirection = filter.OrderDirection,
                 OrderBy = filter.OrderBy,
                 Query = filter.Query,
-                UserBucket = UserBucket.OMS
+                UserBucket = UserBucket.InternalUsers
             });
 
             // Skip 0 is a new search: the collection is replaced and the binding notified. Later

@@ -105,7 +105,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
 
             // Only UserGroupAdded triggers a reload here, sent by the group editor after every
             // save.
-            Messenger.Register<UserGroupDto>(EventMessageTypes.UserGroupAdded, AddedNewModel, this);
+            Messenger.Register<UserGroupDto>(EventMessageTypes.AddedUserGroup, AddedNewModel, this);
 
             return true;
         }
@@ -143,7 +143,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
                 OrderDirection = filter.OrderDirection,
                 OrderBy = filter.OrderBy,
                 Query = filter.Query,
-                UserBucket = UserBucket.OMS
+                UserBucket = UserBucket.InternalUsers
             });
             // Materialised once so the collection build and the Any check do not enumerate the
             // search result twice.

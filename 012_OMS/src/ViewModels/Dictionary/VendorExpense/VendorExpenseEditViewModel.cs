@@ -124,7 +124,7 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
         protected override async Task<bool> SaveModelAsync(BaseChildControl window)
         {
             Model.Id = (await _vendorExpenseService.SaveAsync(Model)).Id;
-            Messenger.Send(EventMessageTypes.CreatedVendorExpense, Model);
+            Messenger.Send(EventMessageTypes.AddedVendorExpense, Model);
 
             return true;
         }

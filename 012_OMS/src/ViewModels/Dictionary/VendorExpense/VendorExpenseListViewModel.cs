@@ -89,7 +89,7 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
         /// </summary>
         protected override Task<bool> InitializeInternal()
         {
-            Messenger.Register<VendorExpenseDto>(EventMessageTypes.CreatedVendorExpense, AddedNewModel, this);
+            Messenger.Register<VendorExpenseDto>(EventMessageTypes.AddedVendorExpense, AddedNewModel, this);
             return base.InitializeInternal();
         }
 
@@ -147,7 +147,7 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
 
             if (await _vendorExpenseService.IsInUseAsync(SelectedModel.Id.Value))
             {
-                _messageDialog.Show(DictionaryResources.m_VendorExpenseIsUsed, OMS.Shared.Common.Enums.MessageType.Information);
+                _messageDialog.Show(DictionaryResources.m_VendorExpenseIsUsed, OMS.Shared.Common.Enums.MessageType.Info);
                 return;
             }
 

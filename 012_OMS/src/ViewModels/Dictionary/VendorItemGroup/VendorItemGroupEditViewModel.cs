@@ -108,7 +108,7 @@ public class VendorItemGroupEditViewModel : EditViewModel<VendorItemGroupModel>
     protected override async Task<bool> SaveModelAsync(BaseChildControl window)
     {
         Model.Id = (await _vendorItemGroupService.Save(Model)).Id;
-        Messenger.Send(EventMessageTypes.CreatedVendorItemGroup, Model);
+        Messenger.Send(EventMessageTypes.AddedVendorItemGroup, Model);
 
         return true;
     }

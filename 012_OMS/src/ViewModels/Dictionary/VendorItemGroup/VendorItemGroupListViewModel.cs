@@ -73,7 +73,7 @@ public class VendorItemGroupListViewModel : ListViewModel<VendorItemGroupModel, 
         Filter = new SearchFilterModel();
         InitFilterParams();
 
-        Messenger.Register<VendorItemGroupModel>(EventMessageTypes.CreatedVendorItemGroup, AddedNewModel, this);
+        Messenger.Register<VendorItemGroupModel>(EventMessageTypes.AddedVendorItemGroup, AddedNewModel, this);
 
         // Waits for the first load, so initialization finishes only once the data is present.
         await RefreshData();
@@ -139,7 +139,7 @@ public class VendorItemGroupListViewModel : ListViewModel<VendorItemGroupModel, 
 
         if (await _vendorItemGroupService.IsInUse(SelectedModel.Id.Value))
         {
-            _messageDialog.Show(OMS.Resources.Dictionary.m_vendorItemGroupIsUsed, OMS.Shared.Common.Enums.MessageType.Information);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_vendorItemGroupIsUsed, OMS.Shared.Common.Enums.MessageType.Info);
             return;
         }
 

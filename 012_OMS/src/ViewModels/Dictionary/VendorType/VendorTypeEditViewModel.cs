@@ -76,7 +76,7 @@ namespace OMS.ViewModels.Dictionary.VendorType
 		protected override async Task<bool> SaveModelAsync(BaseChildControl window)
 		{
 			Model.Id = await _service.Save(Model);
-			Messenger.Send(EventMessageTypes.CreatedVendorType, Model);
+			Messenger.Send(EventMessageTypes.AddedVendorType, Model);
 
 			return true;
 		}

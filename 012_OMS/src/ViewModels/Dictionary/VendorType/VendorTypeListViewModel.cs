@@ -67,7 +67,7 @@ namespace OMS.ViewModels.Dictionary.VendorType
         /// </summary>
         protected override Task<bool> InitializeInternal()
         {
-            Messenger.Register<VendorTypeDto>(EventMessageTypes.CreatedVendorType, AddedNewModel, this);
+            Messenger.Register<VendorTypeDto>(EventMessageTypes.AddedVendorType, AddedNewModel, this);
             return base.InitializeInternal();
         }
 
@@ -112,7 +112,7 @@ namespace OMS.ViewModels.Dictionary.VendorType
 
             if (await _service.IsInUse(SelectedModel.Id.Value))
             {
-                _messageDialog.Show(DictionaryResources.m_VendorTypeIsUsed, OMS.Shared.Common.Enums.MessageType.Information);
+                _messageDialog.Show(DictionaryResources.m_VendorTypeIsUsed, OMS.Shared.Common.Enums.MessageType.Info);
                 return;
             }
 

@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate
 			InitFilterParams();
 			// A newly added template triggers a reload, so the list shows it without a manual
 			// search.
-			Messenger.Register<WorkOrderModel>(EventMessageTypes.AddWorkOrderTemplate, AddedWorkOrderTemplate, this);
+			Messenger.Register<WorkOrderModel>(EventMessageTypes.AddedWorkOrderTemplate, AddedWorkOrderTemplate, this);
 			await RefreshData();
 			return true;
 		}

@@ -194,7 +194,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
         {
             if (items.Count <= 1)
             {
-                _messageDialog.Show("You need to select two or more orders for merge", MessageType.Information, System.Windows.MessageBoxButton.OK);
+                _messageDialog.Show("You need to select two or more orders for merge", MessageType.Info, System.Windows.MessageBoxButton.OK);
                 return;
             }
 
@@ -223,7 +223,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
             {
                 if (groups.All(x => x.Item4.Count == 1))
                 {
-                    _messageDialog.Show("Orders with different Customers or From / To shipping addresses couldn`t be merged", MessageType.Information, System.Windows.MessageBoxButton.OK);
+                    _messageDialog.Show("Orders with different Customers or From / To shipping addresses couldn`t be merged", MessageType.Info, System.Windows.MessageBoxButton.OK);
                     return;
                 }
 

@@ -314,7 +314,7 @@ namespace OMS.ViewModels.Email.Dialogs
             var type = EmailTemplateType.Email;
             if (IsSms)
             {
-                type = EmailTemplateType.SMS;
+                type = EmailTemplateType.Sms;
             }
             // The template type follows the parent's mode, so the search returns SMS templates in
             // SMS mode and email templates otherwise, limited to this row's order type.

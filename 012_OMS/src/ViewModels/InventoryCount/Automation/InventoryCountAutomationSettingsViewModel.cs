@@ -140,13 +140,13 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     /// Preparing cycle counts also needs a chosen rotation basis; with Unassigned the plan has no
     /// way to pick rows.
     /// </summary>
-    public SimpleAsyncDelegateCommand PrepareTodaysCountCommand => GetAsyncCommand(() => PrepareTodaysCountCommand, () => PrepareAsync(InventoryCountPreparationScope.Today), () => CanGenerateNow() && !NeedsRotationBasis);
-    public SimpleAsyncDelegateCommand PrepareNextCountCommand => GetAsyncCommand(() => PrepareNextCountCommand, () => PrepareAsync(InventoryCountPreparationScope.NextCount), () => CanGenerateNow() && !NeedsRotationBasis);
+    public SimpleAsyncDelegateCommand PrepareTodaysCountCommand => GetAsyncCommand(() => PrepareTodaysCountCommand, () => PrepareAsync(InventoryCountPreparationScope.TodaysCount), () => CanGenerateNow() && !NeedsRotationBasis);
+    public SimpleAsyncDelegateCommand PrepareNextCountCommand => GetAsyncCommand(() => PrepareNextCountCommand, () => PrepareAsync(InventoryCountPreparationScope.NextScheduledCount), () => CanGenerateNow() && !NeedsRotationBasis);
     /// <summary>
     /// At least one count must be asked for; the request sends this number only for the Upcoming
     /// scope and 1 for the others.
     /// </summary>
-    public SimpleAsyncDelegateCommand PrepareSeveralCountsCommand => GetAsyncCommand(() => PrepareSeveralCountsCommand, () => PrepareAsync(InventoryCountPreparationScope.Upcoming), () => CanGenerateNow() && !NeedsRotationBasis && UpcomingCountsToPrepare > 0);
+    public SimpleAsyncDelegateCommand PrepareSeveralCountsCommand => GetAsyncCommand(() => PrepareSeveralCountsCommand, () => PrepareAsync(InventoryCountPreparationScope.SeveralUpcomingCounts), () => CanGenerateNow() && !NeedsRotationBasis && UpcomingCountsToPrepare > 0);
 
     public int UpcomingCountsToPrepare => _upcomingCountsToPrepare;
 
@@ -159,7 +159,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
             ProgramType = InventoryCountProgramType.CycleCount,
             WarehouseId = SelectedWarehouse?.Id ?? 0,
             Scope = scope,
-            Count = scope == InventoryCountPreparationScope.Upcoming ? UpcomingCountsToPrepare : 1
+            Count = scope == InventoryCountPreparationScope.SeveralUpcomingCounts ? UpcomingCountsToPrepare : 1
         };
         // The same request goes to planning and then preparing, so what the user confirms is what
         // gets prepared, as long as nothing on the server changes between the two calls.
@@ -239,12 +239,12 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     public bool IsRunning => _isRunning;
     public bool IsShortShippedEnabled
     {
-        get => ShortShipped != null && ShortShipped.State != InventoryCountProgramState.NotConfigured;
+        get => ShortShipped != null && ShortShipped.State != InventoryCountProgramState.None;
         set
         {
             if (ShortShipped == null) return;
 
-            var state = value ? InventoryCountProgramState.Enabled : InventoryCountProgramState.NotConfigured;
+            var state = value ? InventoryCountProgramState.Enabled : InventoryCountProgramState.None;
             if (ShortShipped.State == state) return;
 
             ShortShipped.State = state;
@@ -256,12 +256,12 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public bool IsCycleCountEnabled
     {
-        get => CycleCounts != null && CycleCounts.State != InventoryCountProgramState.NotConfigured;
+        get => CycleCounts != null && CycleCounts.State != InventoryCountProgramState.None;
         set
         {
             if (CycleCounts == null) return;
 
-            var state = value ? InventoryCountProgramState.Enabled : InventoryCountProgramState.NotConfigured;
+            var state = value ? InventoryCountProgramState.Enabled : InventoryCountProgramState.None;
             if (CycleCounts.State == state) return;
 
             CycleCounts.State = state;
@@ -366,7 +366,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         }
     }
 
-    public bool NeedsRotationBasis => CycleCounts != null && CycleCounts.RotationBasis == CycleCountRotationBasis.Unassigned;
+    public bool NeedsRotationBasis => CycleCounts != null && CycleCounts.RotationBasis == CycleCountRotationBasis.None;
     public string RotationBasisPrompt => NeedsRotationBasis ? OMS.Resources.Dictionary.m_inventoryCountCycleChooseRotation : null;
     public bool IsFixedDailyTarget => SelectedTargetMode == CycleCountTargetMode.FixedDaily;
     public bool IsTargetPeriod => SelectedTargetMode == CycleCountTargetMode.TargetPeriod;
@@ -450,7 +450,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public InventoryCountZeroStockLocationScope CycleCountZeroStockLocationScope
     {
-        get => CycleCounts?.ZeroStockLocationScope ?? InventoryCountZeroStockLocationScope.ItemDefaultLocation;
+        get => CycleCounts?.ZeroStockLocationScope ?? InventoryCountZeroStockLocationScope.ItemDefault;
         set => SetCycleCountValue(() => CycleCountZeroStockLocationScope, CycleCounts?.ZeroStockLocationScope, value, x =>
         {
             CycleCounts.ZeroStockLocationScope = x;
@@ -466,7 +466,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public InventoryCountZeroStockTaskShape CycleCountZeroStockTaskShape
     {
-        get => CycleCounts?.ZeroStockTaskShape ?? InventoryCountZeroStockTaskShape.OneTask;
+        get => CycleCounts?.ZeroStockTaskShape ?? InventoryCountZeroStockTaskShape.OneSearchTask;
         set => SetCycleCountValue(() => CycleCountZeroStockTaskShape, CycleCounts?.ZeroStockTaskShape, value, x => CycleCounts.ZeroStockTaskShape = x);
     }
 
@@ -486,8 +486,8 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         });
     }
 
-    public bool CountsZeroStockSomewhere => CycleCountZeroStockHandling == InventoryCountZeroStockHandling.CountAtLocations;
-    public bool UsesItemDefaultLocation => CountsZeroStockSomewhere && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.ItemDefaultLocation;
+    public bool CountsZeroStockSomewhere => CycleCountZeroStockHandling == InventoryCountZeroStockHandling.CountAtSelectedLocations;
+    public bool UsesItemDefaultLocation => CountsZeroStockSomewhere && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.ItemDefault;
     public bool CanChooseZeroStockTaskShape => CountsZeroStockSomewhere && (CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.EachMatchedLocation || CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.OnePlanSearchesAll);
 
     /// <summary>Any choice at all of where the rows come from — all locations, one place, named spots, or whole kinds of
@@ -1008,7 +1008,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     /// Pausing saves straight away, so it is held to the same conditions as Save: a warehouse, no
     /// run in progress and a complete configuration.
     /// </summary>
-    private bool CanTogglePause(IInventoryCountWarehouseProgramSettings program) => program != null && program.State != InventoryCountProgramState.NotConfigured && CanSave();
+    private bool CanTogglePause(IInventoryCountWarehouseProgramSettings program) => program != null && program.State != InventoryCountProgramState.None && CanSave();
 
     /// <summary>
     /// Flips a single program between Enabled and Disabled without touching any of its other settings, then
@@ -1071,5 +1071,5 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     /// A missing result is shown as an error; any status other than Succeeded or Failed is shown as
     /// a warning.
     /// </summary>
-    private MessageType OutcomeType(InventoryCountAutomationRunResult result) => result == null || result.Status == InventoryCountRunStatus.Failed ? MessageType.Error : result.Status != InventoryCountRunStatus.Succeeded ? MessageType.Warning : MessageType.Success;
+    private MessageType OutcomeType(InventoryCountAutomationRunResult result) => result == null || result.Status == InventoryCountRunStatus.Failed ? MessageType.Error : result.Status != InventoryCountRunStatus.Completed ? MessageType.Warning : MessageType.Success;
 }

@@ -32,7 +32,7 @@ namespace OMS.ViewModels.InventoryCount.Automation {
             }
 
             var pending = plan.Occurrences
-                .Where(x => x.State == InventoryCountOccurrenceProgress.Pending)
+                .Where(x => x.State == InventoryCountOccurrenceProgress.NotPrepared)
                 .ToList();
 
             // Every day of the plan is already prepared or counted, so there is no question to

@@ -504,7 +504,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 .Where(x => !x.IsEmptyItem)
                 .Select(x => new ScanItemModel
                 {
-                    BusinessObjectType = BusinessObjectType.InventoryCount,
+                    BusinessObjectType = BusinessObjectType.InventoryCountOrder,
                     ItemId = x.Model.Item.Id!.Value,
                     Name = x.Model.Item.Name,
                     OrderQty = x.ExpectedQty ?? 0,
@@ -521,7 +521,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 OrderId = Model.Id!.Value,
                 InventoryCountMode = true,
                 LocationRequired = true,
-                OrderType = BusinessObjectType.InventoryCount,
+                OrderType = BusinessObjectType.InventoryCountOrder,
                 IsVendorMode = false,
                 DefaultLocation = location
             };
@@ -582,7 +582,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 .Where(x => !x.IsEmptyItem)
                 .Select(x => new ScanItemModel
                 {
-                    BusinessObjectType = BusinessObjectType.InventoryCount,
+                    BusinessObjectType = BusinessObjectType.InventoryCountOrder,
                     ItemId = x.Model.Item.Id!.Value,
                     Name = x.Model.Item.Name,
                     OrderQty = x.ExpectedQty,
@@ -600,7 +600,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 WarehouseId = Warehouse?.Id,
                 OrderId = Model.Id!.Value,
                 CanApply = Bucket != InventoryCountBucket.InventoryAdjust,
-                OrderType = BusinessObjectType.InventoryCount,
+                OrderType = BusinessObjectType.InventoryCountOrder,
                 IsVendorMode = false
             };
 
@@ -1039,7 +1039,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
             if (items.Count == 0) return false;
 
             var canSave = base.CanSave(window);
-            var allValid = items.All(x => x.Validate() == ValidationResult.Valid);
+            var allValid = items.All(x => x.Validate() == ValidationResult.Successful);
             return canSave & allValid;
         }
 
@@ -1229,7 +1229,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 return true;
 
             return _messageDialog.Show(OMS.Resources.Dictionary.m_inventoryCountExpectedQtyChangedDuringCount,
-                MessageType.Information, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                MessageType.Info, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 
         /// <summary>

@@ -403,7 +403,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
                                                         PaymentPanel.PaymentViewModel.WriteOffChartOfAccount != null ||
                                                         selectedItems.Where(x => x.WriteOffAmount.HasValue).All(x => x.WriteOffChartOfAccount != null);
 
-        var haveNoNotValidItem = selectedItems.All(x => x.Validate() == ValidationResult.None);
+        var haveNoNotValidItem = selectedItems.All(x => x.Validate() == ValidationResult.Successful);
         // A save with a zero payment is allowed as long as at least one invoice is selected.
         var isPaymentAmountValid = paymentTotalAmount > 0  || selectedItems.Count > 0;
 

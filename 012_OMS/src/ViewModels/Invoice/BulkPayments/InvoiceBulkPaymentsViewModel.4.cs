@@ -301,7 +301,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
 
                 // Refund stays possible while the transaction is not refunded and earlier refunds
                 // are below the payment amount.
-                CanRefund = MerchantTransactionStatus != MerchantTransactionStatus.Refunded && (!SavedRefundAmount.HasValue || model.Amount > SavedRefundAmount.Value);
+                CanRefund = MerchantTransactionStatus != MerchantTransactionStatus.Refund && (!SavedRefundAmount.HasValue || model.Amount > SavedRefundAmount.Value);
                 RaisePropertyChanged(() => CanRefund);
                 RaisePropertyChanged(() => CanEditPayment);
 
@@ -328,7 +328,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
             else
             {
                 CanShowMerchantPayment = false;
-                MerchantTransactionStatus = MerchantTransactionStatus.Nothing;
+                MerchantTransactionStatus = MerchantTransactionStatus.None;
                 MerchantTransactionAmount = null;
                 PaymentPanel.PaymentViewModel.PaymentDate = DateTime.Now;
                 PaymentPanel.PaymentViewModel.Warehouse = await _warehouseService.GetDefaultByUser();
@@ -349,7 +349,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
 
             // A refunded or voided transaction gets no preset amount, so the charge screen does
             // not reuse the old total.
-            if (MerchantTransactionStatus != MerchantTransactionStatus.Refunded && MerchantTransactionStatus != MerchantTransactionStatus.Voided)
+            if (MerchantTransactionStatus != MerchantTransactionStatus.Refund && MerchantTransactionStatus != MerchantTransactionStatus.Void)
             {
                 model.Amount = PaymentPanel.PaymentViewModel.Total;
             }
@@ -384,7 +384,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
             // The number text lists only selected items, so it is empty when none are selected
             // even though all items go in the order list.
             model.OrderNumber = string.Join(", ", Items.Where(x => x.Selected).Select(x => x.Number));
-            model.BusinessObjectType = BusinessObjectType.RecievePayment;
+            model.BusinessObjectType = BusinessObjectType.ReceivePayment;
             model.OrdersInfos = selected.Select(x => new NameDto { Id = x.Id, Name = x.Number, BusinessObjectType = x.Type }).ToList();
             // A customer with an id must be selected before a charge is prepared.
             model.CustomerId = SelectedCustomer.Id.Value;

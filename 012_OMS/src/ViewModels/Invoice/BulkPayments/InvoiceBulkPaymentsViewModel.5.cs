@@ -221,11 +221,11 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                         checkModel.Type = RefundType.MasterCard;
 
                         break;
-                    case CreditCardTypes.Amex:
-                        checkModel.Type = RefundType.Amex;
+                    case CreditCardTypes.AmericanExpress:
+                        checkModel.Type = RefundType.AmericanExpress;
 
                         break;
-                    case CreditCardTypes.DiscoverCard:
+                    case CreditCardTypes.Discover:
                         checkModel.Type = RefundType.Discover;
 
                         break;

@@ -126,7 +126,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
             // The finally below always clears the wait state, even if the upload or dialog throws.
             Wait(true);
             //upload payments
-            var result = await _excelHelper.UploadFile<AmazonPaymentInfoModel>(ExcelUploadObjectType.OrderForPayment,
+            var result = await _excelHelper.UploadFile<AmazonPaymentInfoModel>(ExcelUploadObjectType.AmazonPayment,
                 warningMassage: Resources.Dictionary.UploadPaymentWarningMassage);
 
             if (result is { Result.Count: > 0 })

@@ -169,7 +169,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             UpdateTotal();
 
             AttachFilesPanelViewModel.SourceId = PaymentId;
-            AttachFilesPanelViewModel.StorageSourceType = StorageSourceType.InvoicePaymentTransaction;
+            AttachFilesPanelViewModel.StorageSourceType = StorageSourceType.CustomerPayment;
             await AttachFilesPanelViewModel.Initialize();
         }
 

@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Invoice.DetailedPanels
                     Shared.Common.Enums.Item.ItemType.Inventory,
                     Shared.Common.Enums.Item.ItemType.NonInventory,
                     Shared.Common.Enums.Item.ItemType.Service,
-                    Shared.Common.Enums.Item.ItemType.Assembly
+                    Shared.Common.Enums.Item.ItemType.AssemblyItem
                 };
             }
 

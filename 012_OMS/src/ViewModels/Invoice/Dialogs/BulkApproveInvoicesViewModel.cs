@@ -216,7 +216,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
                     ProgressMessage = string.Empty;
                 }
                 
-                _messageDialog.Show("Bulk approve action already running", MessageType.Information);
+                _messageDialog.Show("Bulk approve action already running", MessageType.Info);
 
                 return;
             }

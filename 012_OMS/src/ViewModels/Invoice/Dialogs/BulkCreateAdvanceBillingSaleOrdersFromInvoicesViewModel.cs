@@ -338,7 +338,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
                 return;
             }
 
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.OrderSale, model.Id);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, model.Id);
         }
 
         #endregion

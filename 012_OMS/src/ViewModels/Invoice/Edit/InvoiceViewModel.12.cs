@@ -148,7 +148,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
 
         // Registered after the invoice load, so task-count updates sent during Init do not reach
         // UpdateTasksCount.
-        Messenger.Register<UpdateUserTasksCountModel>(EventMessageTypes.UPDATE_USER_TASKS_COUNT, UpdateTasksCount, this);
+        Messenger.Register<UpdateUserTasksCountModel>(EventMessageTypes.UpdateUserTasksCount, UpdateTasksCount, this);
 
         await InvoiceQuickViewPanel.Initialize();
 

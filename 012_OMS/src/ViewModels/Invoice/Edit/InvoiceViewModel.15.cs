@@ -279,7 +279,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 Title = string.Format(Resources.Dictionary.t_convertOrderToInReviewActionManagerTitle, Number),
                 InvoiceId = Model.Id!.Value,
-                ActionType = ActionType.ConvertInvoiceToInReviewInvoice,
+                ActionType = ActionType.ConvertToInReview,
                 IsDropShip = IsDropShip,
                 NextAction = ActionsManagerNextAction.ConvertInvoiceToInReview
             };

@@ -87,10 +87,10 @@ namespace OMS.ViewModels.Invoice.Edit
 
             // Blank placeholder rows are skipped, because they would otherwise fail validation and
             // block every save.
-            if (OrderItems.Where(x => !x.IsEmptyItem).Where(x => x.Validate() == ValidationResult.HasErrors).ToList().Any())
+            if (OrderItems.Where(x => !x.IsEmptyItem).Where(x => x.Validate() == ValidationResult.Fail).ToList().Any())
                 return false;
 
-            if (Expenses?.Where(x => !x.IsEmptyItem).Where(x => x.Validate() == ValidationResult.HasErrors).ToList()?.Any() == true)
+            if (Expenses?.Where(x => !x.IsEmptyItem).Where(x => x.Validate() == ValidationResult.Fail).ToList()?.Any() == true)
                 return false;
 
             if (CustomDictionaries != null)

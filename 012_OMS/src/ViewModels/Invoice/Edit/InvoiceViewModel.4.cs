@@ -113,7 +113,7 @@ namespace OMS.ViewModels.Invoice.Edit
             var connectedObjects = await _invoiceService.LoadConnectedObjects(Model.Id.Value).ConfigureAwait(true);
             if (connectedObjects.Any(x => x.Type == BusinessObjectType.ShipOrder && x.HasError))
             {
-                await _messageDialog.ShowAsync(string.Format(Dictionary.messageInvoiceIsUsedByShipment, Id), MessageType.Information).ConfigureAwait(true);
+                await _messageDialog.ShowAsync(string.Format(Dictionary.messageInvoiceIsUsedByShipment, Id), MessageType.Info).ConfigureAwait(true);
 
                 return false;
             }

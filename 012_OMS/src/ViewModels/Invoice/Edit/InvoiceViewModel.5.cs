@@ -240,7 +240,7 @@ namespace OMS.ViewModels.Invoice.Edit
             // when the list is empty.
             if (OrderItems.All(x => x.IsEmptyItem))
             {
-                _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceItemErrorMessage, MessageType.Information);
+                _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceItemErrorMessage, MessageType.Info);
                 return false;
             }
 

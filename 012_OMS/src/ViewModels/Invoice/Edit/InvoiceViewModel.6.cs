@@ -230,10 +230,10 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         // The && stops at the first property that fails. Properties after it are not validated on
         // this call.
         IsValidInfoPanel
-            = ValidationManager.Validate(invoiceType.GetProperty(nameof(Warehouse)), this) == ValidationResult.Success
-              && ValidationManager.Validate(invoiceType.GetProperty(nameof(PaymentTerm)), this) == ValidationResult.Success
-              && ValidationManager.Validate(invoiceType.GetProperty(nameof(AllocationWarehouse)), this) == ValidationResult.Success
-              && ValidationManager.Validate(invoiceType.GetProperty(nameof(SalesRepresentative)), this) == ValidationResult.Success;
+            = ValidationManager.Validate(invoiceType.GetProperty(nameof(Warehouse)), this) == ValidationResult.Successful
+              && ValidationManager.Validate(invoiceType.GetProperty(nameof(PaymentTerm)), this) == ValidationResult.Successful
+              && ValidationManager.Validate(invoiceType.GetProperty(nameof(AllocationWarehouse)), this) == ValidationResult.Successful
+              && ValidationManager.Validate(invoiceType.GetProperty(nameof(SalesRepresentative)), this) == ValidationResult.Successful;
     }
 
     public void UpdateCustomerPoRequirement(bool? customerRequiresCustomerPo)

@@ -135,7 +135,7 @@ namespace OMS.ViewModels.Invoice.JournalEntry
             if (InvoiceCOGSJournalEntryItemViewModels?.Any() == true)
                 return;
 
-            InvoiceCOGSJournalEntryItemViewModels = await GetOrCreateJournalEntryItems(settings, JournalEntryType.Cogs, amount);
+            InvoiceCOGSJournalEntryItemViewModels = await GetOrCreateJournalEntryItems(settings, JournalEntryType.COGS, amount);
             RaisePropertyChanged(() => InvoiceCOGSJournalEntryItemViewModels);
         }
 

@@ -354,7 +354,7 @@ namespace OMS.ViewModels.Invoice.List
                 Types = new List<InvoiceType>
         {
           InvoiceType.Invoice,
-          InvoiceType.ChargeCredit,
+          InvoiceType.Credit,
         },
                 Skip = 0,
                 Take = int.MaxValue,
@@ -472,8 +472,8 @@ namespace OMS.ViewModels.Invoice.List
                 PrintTypes = new List<OrderPrintDialogTypes>
                 {
                     OrderPrintDialogTypes.PackingSlip,
-                    OrderPrintDialogTypes.Invoices,
-                    OrderPrintDialogTypes.SendEmails
+                    OrderPrintDialogTypes.Invoice,
+                    OrderPrintDialogTypes.SendEmail
                 }
             };
 
@@ -508,12 +508,12 @@ namespace OMS.ViewModels.Invoice.List
                         PrintPackingSlips(null);
                     }
 
-                    if (printTypes.Contains(OrderPrintDialogTypes.Invoices))
+                    if (printTypes.Contains(OrderPrintDialogTypes.Invoice))
                     {
                         PrintInvoices(null);
                     }
 
-                    if (printTypes.Contains(OrderPrintDialogTypes.SendEmails))
+                    if (printTypes.Contains(OrderPrintDialogTypes.SendEmail))
                     {
                         // Invoices with zero-rate items are left out of email only when the
                         // zero-price setting is on.

@@ -332,7 +332,7 @@ public class InvoiceReportsManager : IInvoiceReportsManager
                 linkedSources.AddRange(model.OrderItems.Where(x => x.SaleOrderId.HasValue).Select(x => x.SaleOrderId).Distinct().Select(x => new LinkedAttachmentSourceModel
                 {
                     LinkedSourceId = x,
-                    SourceType = StorageSourceType.SalesOrder,
+                    SourceType = StorageSourceType.SaleOrder,
                 }));
             }
 

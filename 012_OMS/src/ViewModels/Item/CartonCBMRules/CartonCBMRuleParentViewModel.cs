@@ -70,7 +70,7 @@ namespace OMS.ViewModels.Item.CartonCBMRules
 
         public ObservableCollection<CartonCBMRuleViewModel> GetRulesByType(CartonCBMRuleType type)
         {
-            if (type == CartonCBMRuleType.Purchasing)
+            if (type == CartonCBMRuleType.Purchase)
             {
                 return PurchaseCartonCBMRules;
             }
@@ -88,7 +88,7 @@ namespace OMS.ViewModels.Item.CartonCBMRules
 
         public virtual CartonCBMRuleViewModel FirstCBMRule(CartonCBMRuleType type)
         {
-            if (type == CartonCBMRuleType.Purchasing)
+            if (type == CartonCBMRuleType.Purchase)
             {
                 // Returns null when no purchase rule exists yet, so callers must handle a missing
                 // rule.

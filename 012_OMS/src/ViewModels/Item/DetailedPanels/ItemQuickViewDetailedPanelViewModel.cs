@@ -642,7 +642,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             await _itemService.ValidateItemName(new ItemValidateModel { Id = Model.Id, Name = Model.Name });
         if (itemNameResult?.Success == false)
         {
-            new OMS.ViewModels.Core.Helpers.MessageDialog().Show(itemNameResult.ValidateError, MessageType.Information);
+            new OMS.ViewModels.Core.Helpers.MessageDialog().Show(itemNameResult.ValidateError, MessageType.Info);
             return;
         }
 

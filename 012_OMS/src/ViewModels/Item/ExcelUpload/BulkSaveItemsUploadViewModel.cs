@@ -210,7 +210,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
 
                 // This notice is shown on every poll that sees this state, once every 3 seconds
                 // while the linked job runs.
-                _messageDialog.Show("Bulk approve action already running", MessageType.Information);
+                _messageDialog.Show("Bulk approve action already running", MessageType.Info);
             }
             else if (ActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled)
             {

@@ -323,7 +323,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
                 // The new count opens in its own transaction view, keyed by the record id the
                 // service returned.
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryCount, transaction.InventoryRecordId);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryCountOrder, transaction.InventoryRecordId);
 
 
                 RaisePropertyChanged("NewInventoryCountTransaction");
@@ -414,7 +414,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
         /// </summary>
         private void Notify(string message, int? count = null)
         {
-            _messageDialog.Show(count.HasValue ? $"{count} {message}" : message, MessageType.Information, MessageBoxButton.OK);
+            _messageDialog.Show(count.HasValue ? $"{count} {message}" : message, MessageType.Info, MessageBoxButton.OK);
         }
 
         private bool CanDeleteRequest()

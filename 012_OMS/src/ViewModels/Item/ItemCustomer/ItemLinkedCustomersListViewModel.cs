@@ -434,6 +434,6 @@ public partial class ItemLinkedCustomersListViewModel : ListViewModel<ItemLinked
     {
         // Blank rows are skipped; Validate runs on every filled row, so a single invalid row makes
         // the whole list invalid.
-        return Items.Where(x => x.Customer != null).All(x => x.Validate() == Core.Validation.ValidationResult.Success);
+        return Items.Where(x => x.Customer != null).All(x => x.Validate() == Core.Validation.ValidationResult.Successful);
     }
 }

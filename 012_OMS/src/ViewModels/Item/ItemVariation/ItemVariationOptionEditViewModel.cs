@@ -45,7 +45,7 @@ namespace OMS.ViewModels.Item.ItemVariation
         /// </summary>
         public bool IsValid()
         {
-            return HasUnhandledErrors || this.Validate() == ValidationResult.Success;
+            return HasUnhandledErrors || this.Validate() == ValidationResult.Successful;
         }
     }
 }

@@ -243,7 +243,7 @@ namespace OMS.ViewModels.Item.ItemVariation
                 }
             }
 
-            return ValidationManager.Validate(this) == ValidationResult.None;
+            return ValidationManager.Validate(this) == ValidationResult.Successful;
         }
 
         private void AddOption()

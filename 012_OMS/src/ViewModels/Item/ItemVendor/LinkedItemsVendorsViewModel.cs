@@ -174,7 +174,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         {
             Wait(true);
             string message = string.Format(OMS.Resources.Dictionary.m_VendorsItemsSaveMessagePattern, Items.Count);
-            MessageBoxResult result = _messageDialog.Show(message, MessageType.Information, MessageBoxButton.OKCancel);
+            MessageBoxResult result = _messageDialog.Show(message, MessageType.Info, MessageBoxButton.OKCancel);
             if (result == MessageBoxResult.OK)
             {
                 LinkVendorsToItemsModel model = GetModel();

@@ -51,7 +51,7 @@ namespace OMS.ViewModels.Item.List
             await importer.UploadFile(true);
             if (importer.ExecutionResult.IsSucceed)
             {
-                _messageDialog.Show(OMS.Resources.Dictionary.m_itemsUploaded, OMS.Shared.Common.Enums.MessageType.Information);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_itemsUploaded, OMS.Shared.Common.Enums.MessageType.Info);
                 base.RefreshData();
             }
         }
@@ -61,7 +61,7 @@ namespace OMS.ViewModels.Item.List
             await importer.UploadFile(true);
             if (importer.ExecutionResult.IsSucceed)
             {
-                _messageDialog.Show(OMS.Resources.Dictionary.m_itemsUploaded, OMS.Shared.Common.Enums.MessageType.Information);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_itemsUploaded, OMS.Shared.Common.Enums.MessageType.Info);
                 base.RefreshData();
             }
         }
@@ -88,7 +88,7 @@ namespace OMS.ViewModels.Item.List
                         return ListCounters.ServiceCount;
                     case ItemType.Group:
                         return ListCounters.GroupCount;
-                    case ItemType.Assembly:
+                    case ItemType.AssemblyItem:
                         return ListCounters.AssemblyCount;
                     case ItemType.OtherCharge:
                         return ListCounters.OtherChargeCount;

@@ -235,7 +235,7 @@ namespace OMS.ViewModels.Item.List
             // Starts the type filter on ALL, so ShowWebPortalButton and
             // ShowItemOverviewAndInventoryAdjustmnet both return true before the user picks a
             // type.
-            _selectedType = ItemType.ALL;
+            _selectedType = ItemType.All;
 
             DimensionsEditPanel = dimensionsEditViewModel;
             RelatedItemsPanel = relatedItemsPanel;
@@ -679,9 +679,9 @@ namespace OMS.ViewModels.Item.List
                 // The web portal button shows for inventory or assembly, non-inventory, group and
                 // ALL types, and is hidden for every other type. When SelectedType is null, the
                 // equality checks are false, so visibility then depends only on
-                // IsInventoryOrAssembly. For example, ItemType.GROUP shows the button, while a
+                // IsInventoryOrAssembly. For example, ItemType.Group shows the button, while a
                 // service type hides it.
-                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.NON_INVENTORY || SelectedType == ItemType.GROUP || SelectedType == ItemType.ALL;
+                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.NonInventory || SelectedType == ItemType.Group || SelectedType == ItemType.All;
             }
         }
 
@@ -696,7 +696,7 @@ namespace OMS.ViewModels.Item.List
                 // Narrower than the web portal rule. Overview and inventory adjustment are offered
                 // only for inventory or assembly items and for the ALL view; non-inventory and
                 // group items do not get them.
-                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.ALL;
+                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.All;
             }
         }
 

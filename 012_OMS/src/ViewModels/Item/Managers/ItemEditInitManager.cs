@@ -137,7 +137,7 @@ public partial class ItemEditInitManager : BaseViewModelManager<ItemEditViewMode
         }
 
         vm.Sizes = await LoadDictionaryItems(DynamicDictionaryType.Size);
-        vm.Colors = await LoadDictionaryItems(DynamicDictionaryType.Colors);
+        vm.Colors = await LoadDictionaryItems(DynamicDictionaryType.Color);
     }
 
     private void InitSettings(ItemEditViewModel vm, CompanySettingsDto settings)

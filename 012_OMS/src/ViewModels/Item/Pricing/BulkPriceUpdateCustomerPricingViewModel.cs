@@ -375,7 +375,7 @@ namespace OMS.ViewModels.Item.Pricing
 					// failure message instead of closing the dialog.
 					switch (filter.AssignCustomerItemsPriceActionType)
 					{
-						case AssignCustomerItemsPriceActionType.AssignBasedPrice:
+						case AssignCustomerItemsPriceActionType.AssignPriceLevel:
 						{
 							// _filter is the item filter passed in as "InputModel"; it stays null
 							// when the caller did not supply one.

@@ -1048,7 +1048,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         var selectedItemsCount = Items.Count(x => x.Selected && x.Id.HasValue);
         var sampleItem = Items.FirstOrDefault();
         var itemCount = selectedItemsCount == 0 ? sampleItem?.RowsCount ?? 0 : selectedItemsCount;
-        var result = await _excelHelper.UploadFileWithItems<BulkUpdateItemPriceExcelInfo>(ExcelUploadObjectType.ItemBulkUpdatePrice, CreateItemsWithTemplateAction, itemCount);
+        var result = await _excelHelper.UploadFileWithItems<BulkUpdateItemPriceExcelInfo>(ExcelUploadObjectType.BulkUpdateItemPrice, CreateItemsWithTemplateAction, itemCount);
 
         if (result?.Result == null)
         {

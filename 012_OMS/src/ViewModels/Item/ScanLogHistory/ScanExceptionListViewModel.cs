@@ -394,7 +394,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         AddColumn("Expiration Date");
         AddColumn("User");
         AddColumn("Custom Field", () => HasCustomDictionary, () => CustomDictionaryName);
-        AddColumn("Action", () => OrderType == BusinessObjectType.OrderSale || OrderType == BusinessObjectType.TransferOrder);
+        AddColumn("Action", () => OrderType == BusinessObjectType.SaleOrder || OrderType == BusinessObjectType.TransferOrder);
 
         return await ColumnSelector.Init(list, "ScanExceptionsListColumns", true);
     }
@@ -405,7 +405,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         Filter.OrderId = OrderId;
         // Sale orders are searched only by order; the entity ids and type are applied for other
         // order types.
-        if (OrderType != BusinessObjectType.OrderSale)
+        if (OrderType != BusinessObjectType.SaleOrder)
         {
             Filter.EntityType = EntityType;
             Filter.EntityIds = EntityIds;
@@ -458,14 +458,14 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
 
         // The custom field column is shown only for sale orders, even when a dictionary exists for
         // scan logs.
-        HasCustomDictionary = customDictionaryObj != null && OrderType == BusinessObjectType.OrderSale;
+        HasCustomDictionary = customDictionaryObj != null && OrderType == BusinessObjectType.SaleOrder;
         CustomDictionaryName = customDictionaryObj?.Name;
         UseCases = settings.VendorUseCartons;
         UsePallets = settings.VendorUsePallets;
 
         // Sale and transfer orders use the vendor label set; every other order type uses the
         // customer labels.
-        InitLabels(OrderType == BusinessObjectType.OrderSale || OrderType == BusinessObjectType.TransferOrder);
+        InitLabels(OrderType == BusinessObjectType.SaleOrder || OrderType == BusinessObjectType.TransferOrder);
 
         // The default view is shared with any other binding to Items, so its Filter applies to all
         // of them.
@@ -621,7 +621,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
             CanEditOrder = false;
         }
 
-        if (OrderType == BusinessObjectType.OrderSale)
+        if (OrderType == BusinessObjectType.SaleOrder)
         {
             // In the detailed panel, editing is always allowed for sale orders; elsewhere it needs
             // the OrderSale_Create role.
@@ -649,7 +649,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         // If nothing is selected, the report covers every loaded item, not only the filtered view.
         List<ScanExceptionModel> items = Items.Where(x => x.Selected).Select(x => x.Model).ToList();
         if (!items.Any()) items = Items.Select(x => x.Model).ToList();
-        bool ignoreGroupBy = OrderType == BusinessObjectType.OrderSale || OrderType == BusinessObjectType.TransferOrder;
+        bool ignoreGroupBy = OrderType == BusinessObjectType.SaleOrder || OrderType == BusinessObjectType.TransferOrder;
         return await _scanLogPrintService.PrintScanLogReport(window, items.SelectMany(x => x.Logs).ToList(), ignoreGroupBy);
     }
 

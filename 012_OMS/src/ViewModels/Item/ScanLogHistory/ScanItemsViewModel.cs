@@ -254,7 +254,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
             { BusinessObjectType.SalesOrder, salesOrderFieldsMap },
             { BusinessObjectType.PurchaseOrder, pickOrderFieldsMap },
             { BusinessObjectType.ItemReceipt, purchaseFieldsMap },
-            { BusinessObjectType.InventoryCount, transferFieldsMap },
+            { BusinessObjectType.InventoryCountOrder, transferFieldsMap },
             { BusinessObjectType.ShipOrder, salesOrderFieldsMap },
         };
     }
@@ -1113,7 +1113,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         if (Validate() != ValidationResult.Fail)
         {
             // Rows saved through the normal path are always marked as having no error.
-            models.ToList().ForEach(model => model.Status = ScanLogExceptionStatus.NoError);
+            models.ToList().ForEach(model => model.Status = ScanLogExceptionStatus.None);
             var ids = await _scanLogService.Save(models);
             await _scanLogService.Log(ids, ScanLogActionType.ScanItem, OrderType, OrderId);
             if (this.EntityType != BusinessObjectType.InventoryWarehouse)

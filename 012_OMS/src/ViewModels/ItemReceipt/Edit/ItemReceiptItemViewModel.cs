@@ -782,7 +782,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		{
 			if (IsEmptyItem)
 			{
-				return ValidationResult.Success;
+				return ValidationResult.Successful;
 			}
 
 			return base.Validate();
@@ -1737,7 +1737,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		{
 			var areasData = (await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter()
 			{
-				Name = filter.Search, DictionaryType = DynamicDictionaryType.ItemReceiptItemArea
+				Name = filter.Search, DictionaryType = DynamicDictionaryType.Area
 			}))?.ToArray();
 
 			var areas = areasData?.Select(x => new NameDescriptionDto()

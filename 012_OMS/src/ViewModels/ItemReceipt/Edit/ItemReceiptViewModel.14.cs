@@ -32,7 +32,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             // checklist is opened.
             if (!SkipNotSupportPartialReceivingOnSlt())
                 return false;
-            var exist = await _orderChecklistManager.IsChecklistExist(BusinessObjectType.ITEM_RECEIPT, SelectedBrands, SelectedCategories);
+            var exist = await _orderChecklistManager.IsChecklistExist(BusinessObjectType.ItemReceipt, SelectedBrands, SelectedCategories);
 
             // The checklist dialog is skipped only when no checklist matches the selected brands
             // and categories and none is already attached to the receipt.
@@ -48,7 +48,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             // The busy indicator is on only while the checklist is loading and being filled in.
             Wait(true);
             var saveOrderChecklistLogModel = await _orderChecklistManager
-                .OpenForType(new NameDto(Model.Id, Model.Number, BusinessObjectType.ITEM_RECEIPT),
+                .OpenForType(new NameDto(Model.Id, Model.Number, BusinessObjectType.ItemReceipt),
                     SelectedBrands, new List<NameDescriptionDto>(), Model.OrderChecklist);
             Wait(false);
 
@@ -84,7 +84,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         {
             if (!SkipNotSupportPartialReceivingOnSlt())
                 return false;
-            var exist = await _orderChecklistManager.IsChecklistExist(BusinessObjectType.ITEM_RECEIPT, SelectedBrands, SelectedCategories);
+            var exist = await _orderChecklistManager.IsChecklistExist(BusinessObjectType.ItemReceipt, SelectedBrands, SelectedCategories);
 
             if (!exist && Model.OrderChecklist?.Id == null)
             {
@@ -96,7 +96,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             
             Wait(true);
             var saveOrderChecklistLogModel = await _orderChecklistManager
-                .OpenForType(new NameDto(Model.Id, Model.Number, BusinessObjectType.ITEM_RECEIPT),
+                .OpenForType(new NameDto(Model.Id, Model.Number, BusinessObjectType.ItemReceipt),
                     SelectedBrands, new List<NameDescriptionDto>(), Model.OrderChecklist);
             Wait(false);
 
@@ -123,7 +123,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         {
             if (!SkipNotSupportPartialReceivingOnSlt())
                 return false;
-            var exist = await _orderChecklistManager.IsChecklistExist(BusinessObjectType.ITEM_RECEIPT, SelectedBrands, SelectedCategories);
+            var exist = await _orderChecklistManager.IsChecklistExist(BusinessObjectType.ItemReceipt, SelectedBrands, SelectedCategories);
 
             if (!exist && Model.OrderChecklist?.Id == null)
             {
@@ -137,7 +137,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             
             Wait(true);
             var saveOrderChecklistLogModel = await _orderChecklistManager
-                .OpenForType(new NameDto(Model.Id, Model.Number, BusinessObjectType.ITEM_RECEIPT),
+                .OpenForType(new NameDto(Model.Id, Model.Number, BusinessObjectType.ItemReceipt),
                     SelectedBrands, new List<NameDescriptionDto>(), Model.OrderChecklist);
             Wait(false);
 

@@ -262,7 +262,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit {
         }
 
         private void ShowNoBoxLabelRowsMessage() {
-            _messageDialog.Show(OMS.Resources.Dictionary.v_boxLabelNoEligibleSourceLines, MessageType.Inform);
+            _messageDialog.Show(OMS.Resources.Dictionary.v_boxLabelNoEligibleSourceLines, MessageType.Info);
         }
 
         private void ShowBoxLabelFailedMessage(Exception error) {

@@ -417,7 +417,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             // the grid gets one range change instead of one per row.
             foreach (var orderItem in Model.Items.ToList())
             {
-                if (orderItem.Item.Type == ItemType.Grouping)
+                if (orderItem.Item.Type == ItemType.Group)
                 {
                     var headerViewModel = DependencyContainer.Resolve<ItemShippingOrderGroupItemViewModel>();
                     headerViewModel.Model = orderItem;
@@ -481,7 +481,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
 
             // Footer amounts are refreshed only after every row is in Items, because a header sums
             // sub-items that may be inserted after the header itself was built.
-            var headerModels = orderItems.Where(x => x.Model.Item != null && x.Model.Item.Type == ItemType.Grouping).ToList();
+            var headerModels = orderItems.Where(x => x.Model.Item != null && x.Model.Item.Type == ItemType.Group).ToList();
             foreach (var headerModel in headerModels)
             {
                 ((ItemShippingOrderGroupItemViewModel)headerModel).UpdateFooterAmount();
@@ -701,7 +701,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         {
             // Deleting a group header also removes every sub-item and the footer sharing its
             // TempGroupId.
-            if (SelectedModel.SelectedItem.Type == ItemType.Grouping)
+            if (SelectedModel.SelectedItem.Type == ItemType.Group)
             {
                 var header = (ItemShippingOrderGroupItemViewModel)SelectedModel;
                 var childOrderItems = Items.Where(x => (x is ItemShippingOrderGroupSubItemViewModel subItem && subItem.TempGroupId == header.TempGroupId)

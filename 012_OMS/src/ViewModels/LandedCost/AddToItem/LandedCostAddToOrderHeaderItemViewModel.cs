@@ -119,7 +119,7 @@ public class LandedCostAddToOrderHeaderItemViewModel : LandedCostAddToOrderItemB
 
         if (Order != null)
         {
-            if (Order.BusinessObjectType == BusinessObjectType.SalesInvoice ||
+            if (Order.BusinessObjectType == BusinessObjectType.Invoice ||
                 Order.BusinessObjectType == BusinessObjectType.SalesOrder ||
                 Order.BusinessObjectType == BusinessObjectType.SalesQuotation ||
                 Order.BusinessObjectType == BusinessObjectType.CustomerCredit ||

@@ -165,7 +165,7 @@ public class LandedCostItemInfoPanelViewModel : BaseViewModel
     private void OpenBill(CostGroupedItemInfoModel model)
     {
         // Orders with an unknown type or no id cannot be opened, so the click is ignored.
-        if (model.OrderType == BusinessObjectType.Unknown || !model.OrderId.HasValue) return;
+        if (model.OrderType == BusinessObjectType.None || !model.OrderId.HasValue) return;
         _transactionNavigationHelper.OpenTransaction(model.OrderType, model.OrderId);
     }
 

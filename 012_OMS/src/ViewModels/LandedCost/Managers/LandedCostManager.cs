@@ -28,7 +28,7 @@ namespace OMS.ViewModels.LandedCost.Managers
         public IList<ItemType> GetVendorFlowTargetItemTypes(bool canApplyToNonInventoryAndServiceItems)
         {
             // Inventory and assembly items can always take a landed cost.
-            var itemTypes = new List<ItemType> { ItemType.Inventory, ItemType.Assembly };
+            var itemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem };
 
             // Service and non-inventory types are added only when the company setting allows it,
             // so callers filtering by this list drop those items otherwise.

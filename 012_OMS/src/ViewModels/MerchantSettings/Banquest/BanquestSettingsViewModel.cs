@@ -86,7 +86,7 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
         {
             // Validates every row whenever command state is queried; with an empty list, saving is
             // allowed.
-            return Items.All(x => x.Validate() == ValidationResult.NoIssue);
+            return Items.All(x => x.Validate() == ValidationResult.Successful);
         }
 
         public DelegateCommand AddNewCommand

@@ -64,7 +64,7 @@ namespace OMS.ViewModels.MerchantSettings.Cardknox
                 return;
             }
 
-            var answer = await ParentViewModel.ChooseKeyEditAction(PaymentProviderType.CardKnox, Model.Id);
+            var answer = await ParentViewModel.ChooseKeyEditAction(PaymentProviderType.Cardknox, Model.Id);
 
             // No answer leaves the key locked and unchanged.
             if (!answer.HasValue)

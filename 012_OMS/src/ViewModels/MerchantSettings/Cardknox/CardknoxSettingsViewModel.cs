@@ -99,7 +99,7 @@ namespace OMS.ViewModels.MerchantSettings.Cardknox
         {
             // Runs validation on every row each time command state is queried; with no rows the
             // result is true.
-            return Items.All(x => x.Validate() == ValidationResult.NoIssue);
+            return Items.All(x => x.Validate() == ValidationResult.Successful);
         }
 
         public DelegateCommand AddNewCommand

@@ -70,7 +70,7 @@ namespace OMS.ViewModels.MerchantSettings.SequelPay
         protected override bool CanSave(BaseChildControl window)
         {
             // Items must already be loaded. An empty list passes.
-            return Items.All(x => x.Validate() == ValidationResult.None);
+            return Items.All(x => x.Validate() == ValidationResult.Successful);
         }
 
         private void AddNew()

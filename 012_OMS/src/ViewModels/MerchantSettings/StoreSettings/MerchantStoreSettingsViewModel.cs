@@ -143,7 +143,7 @@ namespace OMS.ViewModels.MerchantSettings.StoreSettings
         {
             // Items is null before initialization and after DestroyInternal, and then saving stays
             // disabled. An empty list allows saving.
-            return Items != null && Items.All(x => x.Validate() == ValidationResult.None);
+            return Items != null && Items.All(x => x.Validate() == ValidationResult.Successful);
         }
 
         protected override void DestroyInternal()

@@ -130,7 +130,7 @@ namespace OMS.ViewModels.MerchantSettings.USAePay
                 return;
             }
 
-            var editConfirmed = await ParentViewModel.ChooseKeyEditAction(PaymentProviderType.Usaepay, Model.Id);
+            var editConfirmed = await ParentViewModel.ChooseKeyEditAction(PaymentProviderType.USAePay, Model.Id);
 
             // A null answer means the dialog was cancelled: the fields stay locked.
             if (!editConfirmed.HasValue)

@@ -83,13 +83,13 @@ namespace OMS.ViewModels.MerchantSettings.USAePay
         {
             // Confirmation and invalidation of affected registrations run before the update is
             // sent, so the user decides before anything is written.
-            await ConfirmAndSaveAccessSettingInvalidationRegistrations(PaymentProviderType.Usaepay, _items.Select(x => x.Model));
-            await Service.UpdateApiAccessSettings(PaymentProviderType.Usaepay, Items.Select(x => x.Model));
+            await ConfirmAndSaveAccessSettingInvalidationRegistrations(PaymentProviderType.USAePay, _items.Select(x => x.Model));
+            await Service.UpdateApiAccessSettings(PaymentProviderType.USAePay, Items.Select(x => x.Model));
 
             // Passing null clears the queue once the save is done, then the queue state is checked
             // for this provider.
             QueueAccessSettingRegistrationsForInvalidation(null);
-            ValidateInvalidationQueue(PaymentProviderType.Usaepay);
+            ValidateInvalidationQueue(PaymentProviderType.USAePay);
 
             MessageDialog.ShowMessage(Resources.MerchantSettings.UsaepaySettingsWasUpdated);
         }
@@ -97,7 +97,7 @@ namespace OMS.ViewModels.MerchantSettings.USAePay
         protected override bool CanSave(BaseChildControl window)
         {
             // Every entry must pass its validation rules; an empty list passes.
-            return Items.All(x => x.Validate() == ValidationResult.Success);
+            return Items.All(x => x.Validate() == ValidationResult.Successful);
         }
 
         #endregion
@@ -120,7 +120,7 @@ namespace OMS.ViewModels.MerchantSettings.USAePay
             // Entries without an Id were never saved, so no registrations can exist and no
             // confirmation is asked; a cancelled confirmation keeps the entry.
             if (!string.IsNullOrEmpty(vm.Model.Id) &&
-                !await ConfirmInvalidateRegistrations(PaymentProviderType.Usaepay, vm.Model.Id))
+                !await ConfirmInvalidateRegistrations(PaymentProviderType.USAePay, vm.Model.Id))
             {
                 return;
             }

@@ -511,22 +511,22 @@ private bool _showService;
 
         private void UseInStockAndCreateNegative()
         {
-            SetAllocationType(OrderListViewItemsBulkAction.UseInStock, true);
+            SetAllocationType(OrderListViewItemsBulkAction.AutoAllocate, true);
         }
 
         private void UseInStock()
         {
-            SetAllocationType(OrderListViewItemsBulkAction.UseInStock);
+            SetAllocationType(OrderListViewItemsBulkAction.AutoAllocate);
         }
 
         private void PurchaseOrderRequest()
         {
-            SetAllocationType(OrderListViewItemsBulkAction.PurchaseOrderRequest);
+            SetAllocationType(OrderListViewItemsBulkAction.CreateNewPO);
         }
 
         private void UseStockAndReservePo()
         {
-            SetAllocationType(OrderListViewItemsBulkAction.UseStockAndReservePo);
+            SetAllocationType(OrderListViewItemsBulkAction.AutoAllocateReservePO);
         }
 
         private void Decrease()
@@ -554,7 +554,7 @@ private bool _showService;
 
             // UseInStock restarts allocation from zero for each affected group, so stock is handed
             // out again in row order instead of adding to earlier allocations.
-            if (allocationType == OrderListViewItemsBulkAction.UseInStock)
+            if (allocationType == OrderListViewItemsBulkAction.AutoAllocate)
             {
                 foreach (var item in items)
                 {
@@ -566,7 +566,7 @@ private bool _showService;
             {
                 // Transfer order rows accept only UseInStock and Decrease; other bulk actions
                 // leave them unchanged.
-                if (item.Model.OrderType == BusinessObjectType.TransferOrder && allocationType is not (OrderListViewItemsBulkAction.UseInStock or OrderListViewItemsBulkAction.Decrease))
+                if (item.Model.OrderType == BusinessObjectType.TransferOrder && allocationType is not (OrderListViewItemsBulkAction.AutoAllocate or OrderListViewItemsBulkAction.Decrease))
                 {
                     continue;
                 }
@@ -575,7 +575,7 @@ private bool _showService;
                 // quantity.
                 var mustProcessed = item.PickedQty ?? item.Ordered;
                 item.AllocationType = Map(allocationType);
-                if (allocationType == OrderListViewItemsBulkAction.UseInStock)
+                if (allocationType == OrderListViewItemsBulkAction.AutoAllocate)
                 {
                     item.ReservePoQty = null;
 
@@ -614,7 +614,7 @@ private bool _showService;
                         RecalculateHeader(item);
                     }
                 }
-                else if (allocationType == OrderListViewItemsBulkAction.UseStockAndReservePo)
+                else if (allocationType == OrderListViewItemsBulkAction.AutoAllocateReservePO)
                 {
                     var groupHeader = _groupHeaders.First(x => x.GroupDescription == item.GroupDescription);
                     item.AllocateQty = null;
@@ -650,7 +650,7 @@ private bool _showService;
                     // quantity is below the ordered quantity.
                     if (item.EnteredQty < item.Ordered)
                     {
-                        if (allocationType == OrderListViewItemsBulkAction.PurchaseOrderRequest)
+                        if (allocationType == OrderListViewItemsBulkAction.CreateNewPO)
                         {
                             item.ReserveItemAction = ReserveItemAction.Skip;
                         }
@@ -883,7 +883,7 @@ private bool _showService;
                     }
                     else if (itemViewModel.AllocateQty != null && (itemViewModel.ReservePoQty == null || itemViewModel.ReservePoQty == 0))
                     {
-                        itemModel.AllocationType = AllocationType.AllocateFromStock;
+                        itemModel.AllocationType = AllocationType.FromStock;
                     }
                     else
                     {
@@ -1174,18 +1174,18 @@ private bool _showService;
         {
             switch (orderListViewItemsPageType)
             {
-                case OrderListViewItemsPageType.SaleOrderEditForm:
+                case OrderListViewItemsPageType.SaleOrder:
                     return item.Model.OrderId;
-                case OrderListViewItemsPageType.PickOrderEditForm:
+                case OrderListViewItemsPageType.PickOrder:
                     return Model.PickOrderId;
-                case OrderListViewItemsPageType.InventoryCountOrderEditForm:
+                case OrderListViewItemsPageType.InventoryCountOrder:
                     return 0;
-                case OrderListViewItemsPageType.ItemListMap:
+                case OrderListViewItemsPageType.ItemList:
                     return 0;
-                case OrderListViewItemsPageType.ShipOrderEcommerceList:
-                case OrderListViewItemsPageType.ShipOrderShippingScheduledList:
+                case OrderListViewItemsPageType.ShipOrderEcommerce:
+                case OrderListViewItemsPageType.ShipOrderScheduled:
                     return _shipOrderItems?.FirstOrDefault(x => x.SaleOrderId == item.Model.OrderId)?.Id;
-                case OrderListViewItemsPageType.ProductionScheduledList:
+                case OrderListViewItemsPageType.ProductionScheduled:
                     return 0;
                 default:
                     return 0;
@@ -1196,16 +1196,16 @@ private bool _showService;
         {
             switch (orderListViewItemsPageType)
             {
-                case OrderListViewItemsPageType.SaleOrderEditForm:
+                case OrderListViewItemsPageType.SaleOrder:
                     return BusinessObjectType.SaleOrder;
-                case OrderListViewItemsPageType.PickOrderEditForm:
+                case OrderListViewItemsPageType.PickOrder:
                     return BusinessObjectType.PickOrder;
-                case OrderListViewItemsPageType.InventoryCountOrderEditForm:
-                    return BusinessObjectType.InventoryCount;
-                case OrderListViewItemsPageType.ItemListMap:
+                case OrderListViewItemsPageType.InventoryCountOrder:
+                    return BusinessObjectType.InventoryCountOrder;
+                case OrderListViewItemsPageType.ItemList:
                     return BusinessObjectType.Item;
-                case OrderListViewItemsPageType.ShipOrderEcommerceList:
-                case OrderListViewItemsPageType.ShipOrderShippingScheduledList:
+                case OrderListViewItemsPageType.ShipOrderEcommerce:
+                case OrderListViewItemsPageType.ShipOrderScheduled:
                     return BusinessObjectType.ShipOrder;
                 default:
                     return BusinessObjectType.SaleOrder;
@@ -1216,17 +1216,17 @@ private bool _showService;
         {
             switch (orderListViewItemsPageType)
             {
-                case OrderListViewItemsPageType.SaleOrderEditForm:
+                case OrderListViewItemsPageType.SaleOrder:
                     return item.OrderNumber;
-                case OrderListViewItemsPageType.PickOrderEditForm:
+                case OrderListViewItemsPageType.PickOrder:
                     // Assumes PickOrderId is set on this page; .Value throws otherwise.
                     return (await _pickOrderService.LoadShortPickOrderOrders(new List<long> { Model.PickOrderId.Value }))?.FirstOrDefault()?.Name;
-                case OrderListViewItemsPageType.InventoryCountOrderEditForm:
+                case OrderListViewItemsPageType.InventoryCountOrder:
                     return "Inventory Count Order";
-                case OrderListViewItemsPageType.ItemListMap:
+                case OrderListViewItemsPageType.ItemList:
                     return string.Empty;
-                case OrderListViewItemsPageType.ShipOrderEcommerceList:
-                case OrderListViewItemsPageType.ShipOrderShippingScheduledList:
+                case OrderListViewItemsPageType.ShipOrderEcommerce:
+                case OrderListViewItemsPageType.ShipOrderScheduled:
                     var shipOrderId = _shipOrderItems?.FirstOrDefault(x => x.SaleOrderId == item.Model.OrderId)?.Id;
                     // Throws when no loaded ship order matches the row's sale order, because the
                     // id is read through .Value.
@@ -1240,19 +1240,19 @@ private bool _showService;
         {
             switch (orderListViewItemsPageType)
             {
-                case OrderListViewItemsPageType.SaleOrderEditForm:
+                case OrderListViewItemsPageType.SaleOrder:
                     return "Reserve Inventory";
-                case OrderListViewItemsPageType.PickOrderEditForm:
+                case OrderListViewItemsPageType.PickOrder:
                     return "Reserve Inventory panel on edit form";
-                case OrderListViewItemsPageType.InventoryCountOrderEditForm:
+                case OrderListViewItemsPageType.InventoryCountOrder:
                     return "InventoryCountOrder";
-                case OrderListViewItemsPageType.ItemListMap:
+                case OrderListViewItemsPageType.ItemList:
                     return "ItemList";
-                case OrderListViewItemsPageType.ShipOrderEcommerceList:
+                case OrderListViewItemsPageType.ShipOrderEcommerce:
                     return "Reserve Inventory panel on Ship Order for e-commerce list";
-                case OrderListViewItemsPageType.ShipOrderShippingScheduledList:
+                case OrderListViewItemsPageType.ShipOrderScheduled:
                     return "Reserve Inventory panel on Shipping Scheduled list";
-                case OrderListViewItemsPageType.ProductionScheduledList:
+                case OrderListViewItemsPageType.ProductionScheduled:
                     return "Reserve Inventory panel on Production Scheduled list";
                 default:
                     return string.Empty;
@@ -1331,9 +1331,9 @@ private bool _showService;
         {
             switch (src)
             {
-                case OrderListViewItemsBulkAction.PurchaseOrderRequest: return AllocationType.Issue;
-                case OrderListViewItemsBulkAction.UseStockAndReservePo: return AllocationType.PurchaseRequest;
-                case OrderListViewItemsBulkAction.UseInStock: return AllocationType.AllocateFromStock;
+                case OrderListViewItemsBulkAction.CreateNewPO: return AllocationType.Issue;
+                case OrderListViewItemsBulkAction.AutoAllocateReservePO: return AllocationType.PurchaseRequest;
+                case OrderListViewItemsBulkAction.AutoAllocate: return AllocationType.FromStock;
                 case OrderListViewItemsBulkAction.Decrease: return AllocationType.NotAllocated;
 
                 default: return AllocationType.NotAllocated;

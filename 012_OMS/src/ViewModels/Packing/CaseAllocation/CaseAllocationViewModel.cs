@@ -198,7 +198,7 @@ namespace OMS.ViewModels.Packing.CaseAllocation
         {
             // Each row is validated on every check, so one bad quantity disables Save.
             if (Items == null
-                || Items.Any(x => x.Validate() != ViewModels.Core.Validation.ValidationResult.Ok))
+                || Items.Any(x => x.Validate() != ViewModels.Core.Validation.ValidationResult.Successful))
             {
                 return false;
             }

@@ -762,7 +762,7 @@ public class CreditPaymentsViewModel : ValidationViewModel, ICreditPaymentsViewM
 
         if (!model.SourceType.HasValue)
         {
-            _transactionNavigationHelper.OpenTransaction(UserType == UserType.Customer ? BusinessObjectType.Payment : BusinessObjectType.BillPayment, model.Id, OwnerId);
+            _transactionNavigationHelper.OpenTransaction(UserType == UserType.Customer ? BusinessObjectType.Payment : BusinessObjectType.VendorPayment, model.Id, OwnerId);
         }
         else if (model.SourceType == BusinessObjectType.Invoice || model.SourceType == BusinessObjectType.CreditMemo)
         {

@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 if (ParentViewModel.ParentViewModel is ICustomerPaymentBasedViewModel)
                 {
                     // A null init model ends the flow without touching the dialog result.
-                    var inputModel = await CreateMerchantPaymentInitModel(baseDialog != null, CheckAmount, MerchantPaymentType.CheckPayment);
+                    var inputModel = await CreateMerchantPaymentInitModel(baseDialog != null, CheckAmount, MerchantPaymentType.Check);
                     if (inputModel == null)
                         return;
 

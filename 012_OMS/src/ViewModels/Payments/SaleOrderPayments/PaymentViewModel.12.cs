@@ -73,7 +73,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 // the sign of the stored merchant amounts.
                 if (CreditCardAmount < 0)
                 {
-                    var refundType = CreditCardType?.MapToRefundType() ?? RefundType.Other;
+                    var refundType = CreditCardType?.MapToRefundType() ?? RefundType.OtherPayment;
                     // With a merchant result, the refund uses the negated merchant amount. Without
                     // one, the lifted negation yields null and the already negative
                     // CreditCardAmount is used as it stands.

@@ -67,7 +67,7 @@ public partial class PaymentViewModel :  EditViewModel<ReceivePaymentModel> , IP
                 _viewParams[nameof(ViewParams.InputParameter)] = PaymentType;
                 _viewParams[nameof(ViewParams.InputModel)] = new AdminOverridePaymentModel
                 {
-                    Type = ePaymentType.GIFT_CARD, Total = PosMaxGiftCardPayment.Value
+                    Type = ePaymentType.GiftCard, Total = PosMaxGiftCardPayment.Value
                 };
 
                 var res = _navigationExplorer.ShowAdminVerificationDialog();
@@ -125,7 +125,7 @@ public partial class PaymentViewModel :  EditViewModel<ReceivePaymentModel> , IP
 
         // The gift card must be active and hold enough balance for a positive amount, unless
         // amount validation is disabled; only customers may pay by gift card.
-        return GiftCardAmount != null && GiftCardId != null && (DisableAmountValidation ||  GiftCardAmount > 0 &&      GiftCardAmount <= GiftCardBalance) &&       ParentViewModel.UserType == UserType.Customer &&    GiftCardActive && Validate(() => GiftCardAmount) == ValidationResult.Success;
+        return GiftCardAmount != null && GiftCardId != null && (DisableAmountValidation ||  GiftCardAmount > 0 &&      GiftCardAmount <= GiftCardBalance) &&       ParentViewModel.UserType == UserType.Customer &&    GiftCardActive && Validate(() => GiftCardAmount) == ValidationResult.Successful;
     }
 
     /// <summary>
@@ -166,7 +166,7 @@ public partial class PaymentViewModel :  EditViewModel<ReceivePaymentModel> , IP
                 _viewParams[nameof(ViewParams.InputParameter)] = PaymentType;
                 _viewParams[nameof(ViewParams.InputModel)] = new AdminOverridePaymentModel
                 {
-                    Type = ePaymentType.VOUCHER, Total = PosMaxVoucherPayment.Value
+                    Type = ePaymentType.Voucher, Total = PosMaxVoucherPayment.Value
                 };
 
                 var res = _navigationExplorer.ShowAdminVerificationDialog();
@@ -224,7 +224,7 @@ public partial class PaymentViewModel :  EditViewModel<ReceivePaymentModel> , IP
 
         // A voucher with no expiry date or no balance is not limited by that value; an expiry on
         // today is still valid.
-        return VoucherAmount != null && VoucherId != null && (VoucherExpirationDate == null || VoucherExpirationDate >= DateTime.Today) && (DisableAmountValidation || VoucherAmount > 0 && (VoucherAmount <= VoucherBalance || VoucherBalance == null)) && ParentViewModel.UserType == UserType.Customer && Validate(() => VoucherAmount) == ValidationResult.Success;
+        return VoucherAmount != null && VoucherId != null && (VoucherExpirationDate == null || VoucherExpirationDate >= DateTime.Today) && (DisableAmountValidation || VoucherAmount > 0 && (VoucherAmount <= VoucherBalance || VoucherBalance == null)) && ParentViewModel.UserType == UserType.Customer && Validate(() => VoucherAmount) == ValidationResult.Successful;
     }
     
     /// <summary>
@@ -247,7 +247,7 @@ public partial class PaymentViewModel :  EditViewModel<ReceivePaymentModel> , IP
                 _viewParams[nameof(ViewParams.InputParameter)] = PaymentType;
                 _viewParams[nameof(ViewParams.InputModel)] = new AdminOverridePaymentModel
                 {
-                    Type = ePaymentType.CASH, Total = PosMaxCashPayment.Value
+                    Type = ePaymentType.Cash, Total = PosMaxCashPayment.Value
                 };
                 var res = _navigationExplorer.ShowAdminVerificationDialog();
                 {
@@ -474,7 +474,7 @@ public partial class PaymentViewModel :  EditViewModel<ReceivePaymentModel> , IP
         // A card refund is offered only when every refundable merchant payment is a credit or
         // debit card.
         if (AvailableToRefundMerchantPaymentModels?.Count > 0 &&
-            AvailableToRefundMerchantPaymentModels.All(x=> x.PaymentType == ePaymentType.CREDIT_CARD ||
+            AvailableToRefundMerchantPaymentModels.All(x=> x.PaymentType == ePaymentType.CreditCard ||
                                                                       x.PaymentType == ePaymentType.DEBIT_CARD))
         {
             // The card amount is entered as a negative refund, so -30 passes when at least 30

@@ -239,7 +239,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             // here, although CanAddCheck requires one.
             if (!string.IsNullOrEmpty(CheckNumber))
             {
-                if (Validate(() => CheckNumber) != ValidationResult.Success)
+                if (Validate(() => CheckNumber) != ValidationResult.Successful)
                 {
                     return false;
                 }
@@ -435,7 +435,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 new ChartOfAccountFilter
                 {
                     Name = filter.Search,
-                    Types = new List<DefaultAccountTypes> { DefaultAccountTypes.CreditCards },
+                    Types = new List<DefaultAccountTypes> { DefaultAccountTypes.CreditCard },
                     Skip = filter.Skip,
                     Take = filter.Take
                 }));

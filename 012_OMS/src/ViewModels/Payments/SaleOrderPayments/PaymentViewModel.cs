@@ -95,7 +95,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// <summary>
         /// The model is treated as a receive payment unless it is set otherwise.
         /// </summary>
-        private BusinessObjectType _paymentType = BusinessObjectType.RECEIVE_PAYMENT;
+        private BusinessObjectType _paymentType = BusinessObjectType.ReceivePayment;
         private bool _isView;
         private ObservableRangeCollection<IPaymentCreditCardViewModel> _cards;
         private ObservableRangeCollection<IPaymentCheckViewModel> _checks;

@@ -214,7 +214,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
                     reasonParts.Add(L.l_Damaged);
                 }
 
-                if (reason.HasFlag(PickOrderItemAttentionNeededReason.SubstitutionNeeded))
+                if (reason.HasFlag(PickOrderItemAttentionNeededReason.Substitute))
                 {
                     reasonParts.Add(L.l_SubstituteReason);
                 }

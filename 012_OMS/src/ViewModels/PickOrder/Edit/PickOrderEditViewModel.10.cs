@@ -115,7 +115,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
         AttachFilesList.SourceId = Model?.Id;
         await AttachFilesList.Initialize();
 
-        var users = await _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.PickOrderPicker }, 0, 0);
+        var users = await _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.Picker }, 0, 0);
 
         _settings = await _companySettingsProvider.Get();
         Wait(false);
@@ -154,7 +154,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
         OrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.PickOrder;
 
         // Editing is blocked on closed orders and on orders still being picked.
-        IsAllowUpdate = Model.Status != PickOrderStatus.Closed && Model.SubStatus != PickOrderSubStatus.InProgress;
+        IsAllowUpdate = Model.Status != PickOrderStatus.Closed && Model.SubStatus != PickOrderSubStatus.InProcess;
 
         IsQCVerificationEnabled = _settings.EnablePickOrderQCVerification;
         RaisePropertyChanged(() => IsQCVerificationEnabled);
@@ -166,7 +166,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
         UpdateStatusDisplayName();
         Users = new ObservableRangeCollection<UserListItemDto>(users);
 
-        var checkers = await _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.PickOrderChecker }, 0, 0);
+        var checkers = await _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.Checker }, 0, 0);
 
         Checkers = new ObservableRangeCollection<UserListItemDto>(checkers);
 
@@ -229,7 +229,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
             ItemPickStatus.Open,
             ItemPickStatus.Paused,
             ItemPickStatus.PartiallyPicked,
-            ItemPickStatus.Shorted,
+            ItemPickStatus.Short,
             ItemPickStatus.Picked,
             ItemPickStatus.FullyPicked
         };
@@ -237,7 +237,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
         VerifiedStatuses = new ObservableRangeCollection<PickOrderItemVerifiedFilter>
         {
             PickOrderItemVerifiedFilter.Verified,
-            PickOrderItemVerifiedFilter.Unverified,
+            PickOrderItemVerifiedFilter.NotVerified,
         };
 
         InitSerialNumbers().Forget();

@@ -231,7 +231,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 
             // Only an in-process order can be saved here. Any other status returns false before
             // anything is sent.
-            if (Status != PickOrderStatus.InProcess)
+            if (Status != PickOrderStatus.InProgress)
             {
                 return false;
             }
@@ -250,7 +250,7 @@ namespace OMS.ViewModels.PickOrder.Edit
                 // This whole reallocation step runs only for a call that has a window. The company
                 // must exist and must not skip allocated-quantity validation, and the order must
                 // still be in process.
-                if (Model?.Company != null && Status == PickOrderStatus.InProcess && !Model.Company.SkipAllocatedQuantityValidationOnPickOrder)
+                if (Model?.Company != null && Status == PickOrderStatus.InProgress && !Model.Company.SkipAllocatedQuantityValidationOnPickOrder)
                 {
                     var invalidOrderItems = new List<PickOrderItemViewModel>();
 
@@ -314,7 +314,7 @@ namespace OMS.ViewModels.PickOrder.Edit
                 var percent = Items.Count() > 0 ? (decimal)Items.Where(x => !x.Model.NotFound && !x.IsNotReservedItem && x.Qty == x.ProcessedQuantityInBaseUOM).Count() * 100 / Items.Count() : 0;
                 // The date is reset to now only while the order is in process and no line is fully
                 // scanned yet. Otherwise the existing date is kept.
-                Date = Status == PickOrderStatus.InProcess && percent == 0 ? DateTime.Now : Date;
+                Date = Status == PickOrderStatus.InProgress && percent == 0 ? DateTime.Now : Date;
             }
 
             // Both the server save and validation must succeed for the save to count.
@@ -449,8 +449,8 @@ namespace OMS.ViewModels.PickOrder.Edit
         {
             // Pickers and checkers are loaded in parallel. Both lists are replaced only after both
             // loads finish.
-            var usersTask = _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.PickUser });
-            var checkersTask = _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.CheckUser });
+            var usersTask = _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.Picker });
+            var checkersTask = _userService.LoadActiveByCompanyRoles(new UserCompanyRole[] { UserCompanyRole.Checker });
 
             await Task.WhenAll(usersTask, checkersTask);
 

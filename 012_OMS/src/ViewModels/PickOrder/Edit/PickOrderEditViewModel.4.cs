@@ -312,7 +312,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
 
         if (_settings.ShowWarningIfPickerNotAssigned && PickUsers.IsEmpty())
         {
-            var messageResult = _messageDialog.Show(Dictionary.m_AreYouSureToPickWithoutPicker, MessageType.Information, MessageBoxButton.OKCancel);
+            var messageResult = _messageDialog.Show(Dictionary.m_AreYouSureToPickWithoutPicker, MessageType.Info, MessageBoxButton.OKCancel);
             if (messageResult == MessageBoxResult.Cancel)
             {
                 return false;

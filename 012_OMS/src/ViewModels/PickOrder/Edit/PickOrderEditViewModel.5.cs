@@ -160,7 +160,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 
         private async Task ConvertToDraft()
         {
-            if (_messageDialog.Show(Dictionary.m_convertToDraft, MessageType.YesNoQuestion, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(Dictionary.m_convertToDraft, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }

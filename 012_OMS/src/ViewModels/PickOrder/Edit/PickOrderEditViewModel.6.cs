@@ -454,7 +454,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 		{
 			if (_settings.ShowWarningIfPickerNotAssigned && (PickUsers == null || PickUsers.Count == 0))
 			{
-				return _messageDialog.Show(Dictionary.m_AreYouSureToPickWithoutPicker, MessageType.Information, MessageBoxButton.OKCancel) != MessageBoxResult.Cancel;
+				return _messageDialog.Show(Dictionary.m_AreYouSureToPickWithoutPicker, MessageType.Info, MessageBoxButton.OKCancel) != MessageBoxResult.Cancel;
 			}
 			return true;
 		}

@@ -146,7 +146,7 @@ public partial class PickOrderEditViewModel
 
         UpdateRouteInfo();
 
-        IsAllowUpdate = Model.Status != PickOrderStatus.Closed && Model.SubStatus != PickOrderSubStatus.InProgress;
+        IsAllowUpdate = Model.Status != PickOrderStatus.Closed && Model.SubStatus != PickOrderSubStatus.InProcess;
         UpdateStatusDisplayName();
 
         RaisePropertiesChanged();
@@ -442,7 +442,7 @@ public partial class PickOrderEditViewModel
 
         if (_settings.ShowWarningIfPickerNotAssigned && (PickUsers == null || PickUsers.Count == 0))
         {
-            if (_messageDialog.Show(Resources.Dictionary.m_AreYouSureToPickWithoutPicker, MessageType.Information, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
+            if (_messageDialog.Show(Resources.Dictionary.m_AreYouSureToPickWithoutPicker, MessageType.Info, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
             {
                 return false;
             }

@@ -595,13 +595,13 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		var orderQty = Model.SuggestedToPickQty;
 		if (PickedQty > orderQty)
 		{
-			PickStatus = ItemPickStatus.Over;
+			PickStatus = ItemPickStatus.OverPicked;
 			return;
 		}
 
 		if (PickedQty < orderQty)
 		{
-			PickStatus = FinishedPicking ? ItemPickStatus.Short : ItemPickStatus.Partial;
+			PickStatus = FinishedPicking ? ItemPickStatus.Short : ItemPickStatus.PartiallyPicked;
 			return;
 		}
 

@@ -479,7 +479,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
 
         foreach (var value in CaseLooseTypes)
         {
-            if (value.Value == PickOrderCaseLooseType.Cases)
+            if (value.Value == PickOrderCaseLooseType.Case)
             {
                 value.Counter = _counters.CasesCount;
             }

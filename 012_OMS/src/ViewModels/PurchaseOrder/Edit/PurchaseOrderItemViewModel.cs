@@ -886,7 +886,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             if (SelectedItem?.Type != ItemType.Group)
             {
-                Model.TryInitOrderNotes(BusinessObjectType.PO, SelectedItem?.InternalNote);
+                Model.TryInitOrderNotes(BusinessObjectType.PurchaseOrder, SelectedItem?.InternalNote);
                 RaisePropertyChanged(() => Notes);
             }
             else
@@ -1209,13 +1209,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     // Draft. Map uses a different status set when a line is loaded.
                     CanChangeUnitOfMeasure = CanUseUnitsOfMeasure && ((Model.Id == null && ParentViewModel.PurchaseOrderStatus == PurchaseOrderStatus.Opened) || ParentViewModel.PurchaseOrderStatus == PurchaseOrderStatus.Pending || ParentViewModel.PurchaseOrderStatus == PurchaseOrderStatus.AwaitingApproval || ParentViewModel.PurchaseOrderStatus == PurchaseOrderStatus.Submitted || ParentViewModel.PurchaseOrderStatus == PurchaseOrderStatus.POCheck || ParentViewModel.PurchaseOrderStatus == PurchaseOrderStatus.Draft);
 
-                    Model.TryInitOrderNotes(BusinessObjectType.PO, SelectedItem?.InternalNote);
+                    Model.TryInitOrderNotes(BusinessObjectType.PurchaseOrder, SelectedItem?.InternalNote);
                     RaisePropertyChanged(() => Notes);
                     TryCreateDescriptions(customDescription);
 
                     if (ParentViewModel.SelectedVendor?.Id != null && SelectedItem?.Id != null && !SuppressPropertyChange)
                     {
-                        var notes = await _vendorItemsService.LoadNotes(SelectedItem.Id.Value, ParentViewModel.SelectedVendor.Id.Value, BusinessObjectType.PO);
+                        var notes = await _vendorItemsService.LoadNotes(SelectedItem.Id.Value, ParentViewModel.SelectedVendor.Id.Value, BusinessObjectType.PurchaseOrder);
 
                         this.TryCreateNotes(notes);
                     }
@@ -1398,7 +1398,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             if (Id == null) return;
             if (ReceivedQty != null && ReceivedQty.Value > 0)
             {
-                _messageDialog.Show(Dictionary.m_cantChangePOItemRate, MessageType.Information);
+                _messageDialog.Show(Dictionary.m_cantChangePOItemRate, MessageType.Info);
                 ItemCost = OriginalItemCost;
                 return;
             }
@@ -1557,7 +1557,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 {
                     itemDescription = customDescription;
                 }
-                Model.TryInitOrderDescriptions(BusinessObjectType.PO, itemDescription, SelectedItem.SecondaryDescription, SelectedItem.DefaultDescriptionType);
+                Model.TryInitOrderDescriptions(BusinessObjectType.PurchaseOrder, itemDescription, SelectedItem.SecondaryDescription, SelectedItem.DefaultDescriptionType);
             }
             else
             {
@@ -1582,7 +1582,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 if (notes.Count == 0)
                 {
-                    Model.TryInitOrderNotes(BusinessObjectType.PO, SelectedItem?.InternalNote);
+                    Model.TryInitOrderNotes(BusinessObjectType.PurchaseOrder, SelectedItem?.InternalNote);
                 }
                 else
                 {

@@ -289,7 +289,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 return false;
             }
 
-            this._transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrderInvoice, invoiceId);
+            this._transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoice, invoiceId);
 
             return true;
         }

@@ -65,7 +65,7 @@ public partial class PurchaseOrderViewModel: BaseOrderWithCustomDataViewModel<
     {
         try
         {
-            var userTasksList = await _userTaskService.GetByItemId(Model.Id, UserTaskEntityType.PO);
+            var userTasksList = await _userTaskService.GetByItemId(Model.Id, UserTaskEntityType.PurchaseOrders);
             var userTasks = userTasksList.Select(utm => new UserTaskViewModel(utm)).ToList();
             // A new collection is assigned rather than filling the old one, so anything bound to
             // the old collection must pick up the property change.

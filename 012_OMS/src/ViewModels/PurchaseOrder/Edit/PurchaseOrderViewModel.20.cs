@@ -88,7 +88,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 CanShowChannels = ModulesViewModel?.EnabledModules?.Where(x => x == ModuleType.MarketplaceListing).Any() is true;
             }
 
-            var areaDictionary = await _dynamicDictionaryService.Get(DynamicDictionaryType.Areas);
+            var areaDictionary = await _dynamicDictionaryService.Get(DynamicDictionaryType.Area);
             // The area field is shown only for a dictionary with at least one item; a null or
             // empty dictionary leaves ShowArea at its current value.
             if (areaDictionary?.Items?.Count > 0)

@@ -125,7 +125,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
     public bool CanSaveAndReceipt => CanUpdate
                                      && Model.Status != PurchaseOrderStatus.Converted
                                      && !IsDropShip
-                                     && PurchaseOrderBucket != PurchaseOrderBucket.Drafts
+                                     && PurchaseOrderBucket != PurchaseOrderBucket.Draft
                                      && !HasExpensesErrors();
 
     /// <summary>

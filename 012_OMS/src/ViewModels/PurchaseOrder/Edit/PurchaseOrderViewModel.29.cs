@@ -350,7 +350,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 _messageDialog.Show(
                     string.Format(Dictionary.m_PurchaseOrderSuccessfullySavedFormat1, Number)
                     , Dictionary.l_PurchaseOrder + Dictionary.l_Save
-                    , MessageType.Confirmation, MessageBoxButton.OK);
+                    , MessageType.Question, MessageBoxButton.OK);
 
                 if(motionId != null) {
                     var updatedId = Model.Id.GetValueOrDefault();
@@ -414,7 +414,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                             // text.
                             _messageDialog.Show(
                                 string.Join(Environment.NewLine, messages.Distinct()),
-                                "", MessageType.Information, MessageBoxButton.OK);
+                                "", MessageType.Info, MessageBoxButton.OK);
                         }
 
                         

@@ -175,7 +175,7 @@ public partial class PurchaseOrderViewModel :
 
     private void ShowNoBoxLabelRowsMessage()
     {
-        _messageDialog.Show(Dictionary.v_boxLabelNoEligibleSourceLines, MessageType.Information);
+        _messageDialog.Show(Dictionary.v_boxLabelNoEligibleSourceLines, MessageType.Info);
     }
 
     private void ShowBoxLabelFailedMessage(Exception ex)

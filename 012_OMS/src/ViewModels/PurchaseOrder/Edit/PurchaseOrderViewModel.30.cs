@@ -114,14 +114,14 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // Only selected lines that hold an assembly item with an id and a quantity are
             // printed.
             var items = OrderItems.Where(x => x.Selected && x.Model.Item != null &&
-                                              ((x.Model.Item.Id.HasValue && x.Model.Item.Type == ItemType.Assembly) && x.Qty.HasValue)).ToList();
+                                              ((x.Model.Item.Id.HasValue && x.Model.Item.Type == ItemType.AssemblyItem) && x.Qty.HasValue)).ToList();
 
             // If no selected line qualifies, every qualifying line is printed instead. If none
             // qualify at all, an empty list is sent.
             if (items.Count == 0)
             {
                 items = OrderItems.Where(x => x.Model.Item != null &&
-                                              ((x.Model.Item.Id.HasValue && x.Model.Item.Type == ItemType.Assembly) && x.Qty.HasValue)).ToList();
+                                              ((x.Model.Item.Id.HasValue && x.Model.Item.Type == ItemType.AssemblyItem) && x.Qty.HasValue)).ToList();
             }
 
             // This is a list of pairs, not a map. An item on two lines is sent twice, once with
@@ -134,7 +134,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         private async Task<bool> OpenTask(UserTaskStatus status)
         {
             // An unsaved order is looked up with id 0.
-            var tasks = (await _userTaskService.GetByItemId(Model.Id ?? 0, UserTaskEntityType.PO, status)).ToList();
+            var tasks = (await _userTaskService.GetByItemId(Model.Id ?? 0, UserTaskEntityType.PurchaseOrders, status)).ToList();
 
             // With exactly one matching task, its editor opens directly. With zero or several, the
             // task list opens filtered to this order and status.
@@ -149,7 +149,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 EntityId = Model.Id,
                 Name = Model.Number,
-                EntityType = UserTaskEntityType.PO,
+                EntityType = UserTaskEntityType.PurchaseOrders,
                 Status = status,
             };
             ViewParams["InputParameter"] = inputModel;
@@ -170,7 +170,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             // Completed tasks are left out. A null result from the service is treated as an empty
             // list.
-            var tasks = (await _userTaskService.GetByItemId(Model.Id ?? 0, UserTaskEntityType.PO))?.Where(t => t.Status != UserTaskStatus.Completed)
+            var tasks = (await _userTaskService.GetByItemId(Model.Id ?? 0, UserTaskEntityType.PurchaseOrders))?.Where(t => t.Status != UserTaskStatus.Completed)
                         .ToList() ?? new List<UserTaskListItemModel>();
 
             ((PurchaseOrderModel)Model).OpenUserTasks = tasks;
@@ -195,7 +195,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             var task = new UserTaskModel
             {
                 TaskEntity = new NameDto {Id = Model.Id, Name = Model.Number},
-                EntityType = UserTaskEntityType.PO,
+                EntityType = UserTaskEntityType.PurchaseOrders,
             };
 
             ViewParams["Id"] = null;
@@ -213,7 +213,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             // Completed tasks are written into the same property as open tasks, so the one popup
             // serves both views.
-            var tasks = (await _userTaskService.GetByItemId(Model.Id ?? 0, UserTaskEntityType.PO, UserTaskStatus.Completed))?.ToList()
+            var tasks = (await _userTaskService.GetByItemId(Model.Id ?? 0, UserTaskEntityType.PurchaseOrders, UserTaskStatus.Completed))?.ToList()
                         ?? new List<UserTaskListItemModel>();
 
             ((PurchaseOrderModel)Model).OpenUserTasks = tasks;
@@ -255,7 +255,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             var inputParameter = new SuggestStockInputModel
             {
-                SuggestStockMode = SuggestStockMode.SafetyStockToPurchaseOrder,
+                SuggestStockMode = SuggestStockMode.PurchaseOrder,
                 SelectedVendor = SelectedVendor,
                 WarehouseTo = SelectedWarehouse,
                 OrderId = Model.Id,

@@ -71,7 +71,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public void UpdateTasksCount(OMS.Domain.Models.UserTask.UpdateUserTasksCountModel updateModel)
         {
             if (updateModel.TaskEntity?.Id is { } entityId && entityId == Model.Id
-                && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PO)
+                && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrders)
             {
                 OpenUserTasksCount = updateModel.OpenUserTasksCount;
                 CompletedUserTasksCount = updateModel.CompletedUserTasksCount;
@@ -86,7 +86,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 // Both values go into ViewParams before the dialog is created and shown.
                 ViewParams["Number"] = value;
-                ViewParams["OrderType"] = BusinessObjectType.PO;
+                ViewParams["OrderType"] = BusinessObjectType.PurchaseOrder;
                 var dialog = new DialogControl<object>(typeof(UserControls.Dialogs.OrderNumberIsNotUniqueDialog));
                 await dialog.ShowDialog();
             }
@@ -99,7 +99,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             var data = Model.Id.HasValue
                 ? (await _userTaskService.GetByItemId(
                     Model.Id.Value,
-                    OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder,
+                    OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrders,
                     OMS.Models.Shared.Enums.UserTask.UserTaskStatus.Active))?.ToList()
                   ?? new List<Domain.Models.UserTask.UserTaskListItemModel>()
                 : new List<Domain.Models.UserTask.UserTaskListItemModel>();

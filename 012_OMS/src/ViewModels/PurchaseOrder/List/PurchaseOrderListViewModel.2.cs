@@ -199,7 +199,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 		/// &amp;&amp; binds tighter than ||, so this is true for the DropShip bucket when buckets
 		/// are used, or for the DropShip tab regardless of UseBuckets.
 		/// </summary>
-		public bool IsDropShip => UseBuckets && SelectedBucket == PurchaseOrderBucket.DropShip || SelectedTab == PurchaseOrderListTab.DropShip;
+		public bool IsDropShip => UseBuckets && SelectedBucket == PurchaseOrderBucket.Dropship || SelectedTab == PurchaseOrderListTab.DropShip;
 
 		public PurchaseOrderBucket? SelectedBucket { get => _selectedBucket; set { _selectedBucket = value; RaisePropertyChanged(() => SelectedBucket); } }
 
@@ -241,7 +241,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 			{
 				if (UseBuckets)
 				{
-					return SelectedBucket == PurchaseOrderBucket.DropShip && SelectedStatus == PurchaseOrderStatus.OnHold;
+					return SelectedBucket == PurchaseOrderBucket.Dropship && SelectedStatus == PurchaseOrderStatus.OnHold;
 				}
 
 				return SelectedTab == PurchaseOrderListTab.DropShip;
@@ -441,7 +441,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 				Departments = new ObservableRangeCollection<NameDto>(departments);
 
-				Colors = await LoadDictionaryItems(DynamicDictionaryType.Colors);
+				Colors = await LoadDictionaryItems(DynamicDictionaryType.Color);
 				Sizes = await LoadDictionaryItems(DynamicDictionaryType.Size);
 
 				await LoadPurchaseOrderTags();

@@ -317,7 +317,7 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
   {
     PurchaseOrderListItemViewModel selectedModel = this.SelectedModel;
     UserTaskModel userTaskModel = new UserTaskModel();
-    userTaskModel.EntityType = UserTaskEntityType.PurchaseOrder;
+    userTaskModel.EntityType = UserTaskEntityType.PurchaseOrders;
     NameDto nameDto1 = new NameDto();
     long? id1 = selectedModel.Id;
     nameDto1.Id = id1;

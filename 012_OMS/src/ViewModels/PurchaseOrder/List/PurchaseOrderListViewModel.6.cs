@@ -124,7 +124,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 		        switch (SelectedBucket)
 		        {
 			        // dropship
-			        case PurchaseOrderBucket.DropShip:
+			        case PurchaseOrderBucket.Dropship:
 				        {
 					        var statuses = new List<PurchaseOrderStatus>
 					        {
@@ -224,7 +224,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
             // SelectedModel.Id.Value throws if the menu opens with no row selected or on an order
             // that has no id.
-            item.UserTasksCount = await _userTaskProvider.LoadUserTasksCount(SelectedModel.Id.Value, UserTaskEntityType.PurchaseOrder);
+            item.UserTasksCount = await _userTaskProvider.LoadUserTasksCount(SelectedModel.Id.Value, UserTaskEntityType.PurchaseOrders);
 
             return true;
         }

@@ -116,7 +116,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                         case PurchaseOrderStatus.DropShipInProcess:
                             vm.Counter = counter.DropshipInProcessCount;
                             break;
-                        case PurchaseOrderStatus.DropShipShipped:
+                        case PurchaseOrderStatus.DropshipShipped:
                             vm.Counter = counter.DropshipShippedCount;
                             break;
                         case PurchaseOrderStatus.Closed:
@@ -128,7 +128,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                         case PurchaseOrderStatus.AwaitingConfirmation:
                             vm.Counter = counter.AwaitingConfirmationCount;
                             break;
-                        case PurchaseOrderStatus.DropShipOnHold:
+                        case PurchaseOrderStatus.DropshipOnHold:
                             vm.Counter = counter.DropShipOnHoldCount;
                             break;
                     }

@@ -424,7 +424,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 _userTaskProvider.OpenUserTasks(
                     SelectedModel.Id.Value,
                     SelectedModel.PONumber,
-                    UserTaskEntityType.PurchaseOrder
+                    UserTaskEntityType.PurchaseOrders
                 );
             });
 

@@ -289,7 +289,7 @@ public class BulkDeletePurchaseOrderRequestsViewModel : EditViewModel
                 ProgressMessage = string.Empty;
             }
 
-            _messageDialog.Show($"Bulk delete action already running", MessageType.Information);
+            _messageDialog.Show($"Bulk delete action already running", MessageType.Info);
 
             return;
         }

@@ -855,7 +855,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
                  new[]
                  {
                      BusinessObjectType.SaleOrder, BusinessObjectType.AssemblyOrder, BusinessObjectType.BorrowedItemsOrder,
-                     BusinessObjectType.SellingItem, BusinessObjectType.Invoice
+                     BusinessObjectType.Item, BusinessObjectType.Invoice
                  })
         {
             SourceTypeOptions.Add(new SourceTypeFilterOption
@@ -1166,13 +1166,13 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
         columnModel.Map("Cost", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderCostEditAccess));
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        columnModel.Map("Total Amount", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderAccess));
+        columnModel.Map("Total Amount", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderView));
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         columnModel.Map("Incoming PO");
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        columnModel.Map("Order Amount", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderAccess));
+        columnModel.Map("Order Amount", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderView));
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         columnModel.Map("Customer");
@@ -2035,7 +2035,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
                     return;
                 }
 
-                _transactionPanelNavigationHelper.OpenTransaction(BusinessObjectType.SellingItem,
+                _transactionPanelNavigationHelper.OpenTransaction(BusinessObjectType.Item,
                     SelectedModel?.ItemId);
             });
         }

@@ -246,7 +246,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
             // from the filter are passed through unchanged.
             var vendors = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter()
             {
-                DictionaryType = DynamicDictionaryType.SCAC,
+                DictionaryType = DynamicDictionaryType.ScacNumber,
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take

@@ -274,7 +274,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
             return;
 
         // Nothing is deleted unless the user answers Yes.
-        if (_messageDialog.Show(Dictionary.m_areYouSureDeleteQuoteRequest, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+        if (_messageDialog.Show(Dictionary.m_areYouSureDeleteQuoteRequest, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             return;
 
         var deleteMessage = await _quoteRequestService.Delete(Model.Id.Value);

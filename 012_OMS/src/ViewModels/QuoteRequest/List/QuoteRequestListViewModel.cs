@@ -1121,7 +1121,7 @@ namespace OMS.ViewModels.QuoteRequest.List
 
             // Source types other than customer order or customer credit open no panel, yet the
             // customer panel is still hidden below.
-            if (SelectedModel.SourceOrder.BusinessObjectType == BusinessObjectType.CustomerOrder)
+            if (SelectedModel.SourceOrder.BusinessObjectType == BusinessObjectType.SaleOrder)
             {
                 CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
                 SaleOrderQuickViewDetailedPanel.Show(SelectedModel?.SourceOrder?.Id);

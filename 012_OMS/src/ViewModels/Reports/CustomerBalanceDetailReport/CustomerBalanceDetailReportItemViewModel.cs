@@ -91,7 +91,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
             {
                 // Total rows have no transaction of their own, so they always show the synthetic
                 // balance, whether the group is expanded or not.
-                if (RowType == CustomerBalanceDetailRowType.TotalPerCustomer)
+                if (RowType == CustomerBalanceDetailRowType.CustomerTotal)
                     return _syntheticBalance;
                 if (RowType == CustomerBalanceDetailRowType.GroupHeader || RowType == CustomerBalanceDetailRowType.NotesGroupHeader)
                     return IsGroupExpanded ? null : _syntheticBalance;
@@ -102,7 +102,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
         {
             get
             {
-                if (RowType == CustomerBalanceDetailRowType.TotalPerCustomer)
+                if (RowType == CustomerBalanceDetailRowType.CustomerTotal)
                     return _syntheticBalance;
                 if (RowType == CustomerBalanceDetailRowType.GroupHeader || RowType == CustomerBalanceDetailRowType.NotesGroupHeader)
                     return IsGroupExpanded ? null : _syntheticBalance;

@@ -587,7 +587,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 				return _realDbRowCount;
 			}
 
-			return Items?.Count(x => x.RowType == CustomerBalanceDetailRowType.Header && x.IndentLevel == 0) ?? 0;
+			return Items?.Count(x => x.RowType == CustomerBalanceDetailRowType.CustomerHeader && x.IndentLevel == 0) ?? 0;
 		}
 
 		protected override IEnumerable<CustomerBalanceDetailReportItemViewModel> MapSearchResultToItems(
@@ -634,7 +634,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			{
 				foreach (CustomerBalanceDetailReportItemViewModel item in items)
 				{
-					if (item.RowType == CustomerBalanceDetailRowType.Header)
+					if (item.RowType == CustomerBalanceDetailRowType.CustomerHeader)
 					{
 						// Start all group headers as collapsed
 						item.IsGroupExpanded = false;
@@ -851,7 +851,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 		{
 			// Only rows that BuildGroupChildren gave a children list can toggle. Detail and
 			// document rows do nothing.
-			if ((groupHeader.RowType != CustomerBalanceDetailRowType.Header &&
+			if ((groupHeader.RowType != CustomerBalanceDetailRowType.CustomerHeader &&
 			     groupHeader.RowType != CustomerBalanceDetailRowType.DocumentHeader) ||
 			    groupHeader.GroupChildren == null)
 			{
@@ -922,7 +922,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 
 				// Only Header and DocumentHeader rows get a GroupChildren list.
 				// ToggleGroupExpansion ignores any row without one.
-				if (item.RowType == CustomerBalanceDetailRowType.Header ||
+				if (item.RowType == CustomerBalanceDetailRowType.CustomerHeader ||
 				    item.RowType == CustomerBalanceDetailRowType.DocumentHeader)
 				{
 					item.GroupChildren = new List<CustomerBalanceDetailReportItemViewModel>();
@@ -983,7 +983,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			{
 				item.IsVisible = true;
 
-				if (item.RowType == CustomerBalanceDetailRowType.Header ||
+				if (item.RowType == CustomerBalanceDetailRowType.CustomerHeader ||
 				    item.RowType == CustomerBalanceDetailRowType.DocumentHeader)
 				{
 					item.IsGroupExpanded = true;
@@ -1001,7 +1001,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			{
 				// Only Header rows keep level-0 visibility. DocumentHeader rows fall to the else
 				// branch, so they are hidden and keep their IsGroupExpanded flag.
-				if (item.RowType == CustomerBalanceDetailRowType.Header)
+				if (item.RowType == CustomerBalanceDetailRowType.CustomerHeader)
 				{
 					// Only show level-0 headers (categories); hide level >= 1 (customer/doc headers) until expanded
 					if (item.IndentLevel == 0)
@@ -1037,7 +1037,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			{
 				child.IsVisible = false;
 
-				if (child.RowType == CustomerBalanceDetailRowType.Header ||
+				if (child.RowType == CustomerBalanceDetailRowType.CustomerHeader ||
 				    child.RowType == CustomerBalanceDetailRowType.DocumentHeader)
 				{
 					child.IsGroupExpanded = false;
@@ -1057,7 +1057,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			{
 				child.IsVisible = visible;
 
-				if (child.RowType == CustomerBalanceDetailRowType.Header ||
+				if (child.RowType == CustomerBalanceDetailRowType.CustomerHeader ||
 				    child.RowType == CustomerBalanceDetailRowType.DocumentHeader)
 				{
 					if (child.GroupChildren != null && child.IsGroupExpanded)
@@ -1260,7 +1260,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			foreach (CustomerBalanceDetailReportItemViewModel item in items)
 			{
 				// Customer header rows — update summary/detail balances from server values
-				if (item.RowType == CustomerBalanceDetailRowType.Header &&
+				if (item.RowType == CustomerBalanceDetailRowType.CustomerHeader &&
 				    item.GroupCustomerId.HasValue &&
 				    _mismatchMap.TryGetValue(item.GroupCustomerId.Value, out CustomerBalanceMismatchDto? summary))
 				{
@@ -1296,7 +1296,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 					if (childDifferenceSum != 0 && Math.Abs(headerDifference - childDifferenceSum) < 0.01m)
 					{
 						// Header view mismatch is explained by child document missing transactions
-						item.MismatchState = MismatchState.Normal;
+						item.MismatchState = MismatchState.None;
 					}
 					else
 					{
@@ -1342,7 +1342,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			{
 				// Only customer headers are followed into their children. Document headers and
 				// detail rows carry no customer of their own for this lookup.
-				if (child.RowType == CustomerBalanceDetailRowType.Header && child.GroupCustomerId.HasValue)
+				if (child.RowType == CustomerBalanceDetailRowType.CustomerHeader && child.GroupCustomerId.HasValue)
 				{
 					ids.Add(child.GroupCustomerId.Value);
 					CollectChildCustomerIds(child, ids);

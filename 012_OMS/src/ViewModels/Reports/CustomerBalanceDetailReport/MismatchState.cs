@@ -33,8 +33,4 @@ public enum MismatchState
     /// The header's difference is explained by its documents' missing transactions.
     /// </summary>
     DocDetailBalanceMismatch = 5,
-    /// <summary>
-    /// Nothing to flag: the same as None.
-    /// </summary>
-    Normal = None,
 }

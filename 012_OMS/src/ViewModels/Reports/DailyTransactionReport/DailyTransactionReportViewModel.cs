@@ -445,7 +445,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             }
         }
 
-        public bool ShowWarehouse => ViewReportMode != DailyTransactionReportMode.Ecp;
+        public bool ShowWarehouse => ViewReportMode != DailyTransactionReportMode.Ecommerce;
 
         public string Title
         {
@@ -542,12 +542,12 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
 
             // These flags go into every search through ApplySearchParams. The mode is fixed after
             // init, so each screen stays POS-only, e-commerce-only or mixed.
-            if (_viewMode == DailyTransactionReportMode.Pos)
+            if (_viewMode == DailyTransactionReportMode.POS)
             {
                 _showOnlyPosOrders = true;
                 title = "POS Daily Transaction Report";
             }
-            else if (_viewMode == DailyTransactionReportMode.Ecp)
+            else if (_viewMode == DailyTransactionReportMode.Ecommerce)
             {
                 _showOnlyEcommerceOrders = true;
                 title = "E-commerce Daily Transaction Report";
@@ -725,11 +725,11 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             // one mode does not affect the others.
             var displayMenyType = "DailyTransactionReportColumns";
 
-            if (ViewReportMode == DailyTransactionReportMode.Pos)
+            if (ViewReportMode == DailyTransactionReportMode.POS)
             {
                 displayMenyType = "PosDailyTransactionReportColumns";
             }
-            else if (ViewReportMode == DailyTransactionReportMode.Ecp)
+            else if (ViewReportMode == DailyTransactionReportMode.Ecommerce)
             {
                 displayMenyType = "EcpDailyTransactionReportColumns";
             }
@@ -789,7 +789,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
         /// <summary>
         /// Invoice sync type.
         /// </summary>
-        private Task SyncAsInvoiceAsync() => SyncInternal(DailyTransactionsSyncType.Invoices);
+        private Task SyncAsInvoiceAsync() => SyncInternal(DailyTransactionsSyncType.Invoice);
 
         /// <summary>
         /// Sync and sync-as-invoice build the same payload. Only SyncType differs, so the server
@@ -897,7 +897,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             // In e-commerce mode the row's warehouse is ignored, and the detail report gets the
             // warehouses picked in this filter instead. Outside that mode, a row with no warehouse
             // falls back to the same list.
-            if (SelectedModel.Model.WarehouseId.HasValue && ViewReportMode != DailyTransactionReportMode.Ecp)
+            if (SelectedModel.Model.WarehouseId.HasValue && ViewReportMode != DailyTransactionReportMode.Ecommerce)
             {
                 warehouseIds.Add(SelectedModel.Model.WarehouseId.Value);
             }

@@ -507,7 +507,7 @@ namespace OMS.ViewModels.Reports.MerchantOnlineTransactionReport
                     {
                         foreach (var createdPaymentId in result.Result)
                         {
-                            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerPayment, createdPaymentId);
+                            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, createdPaymentId);
                         }
                     }
                 }
@@ -634,7 +634,7 @@ namespace OMS.ViewModels.Reports.MerchantOnlineTransactionReport
             // bulk-payment side panel.
             if (model.MerchantPaymentType == MerchantPaymentType.Invoice)
             {
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InvoicePayment, model.PaymentId);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, model.PaymentId);
                 return;
             }
             // Only one side panel is visible at a time. Showing one hides the rest.
@@ -657,7 +657,7 @@ namespace OMS.ViewModels.Reports.MerchantOnlineTransactionReport
                 InvoiceBulkPaymentQuickViewDetailedPanel.IsVisiblePanel = false;
             }
 
-            if (order?.BusinessObjectType == BusinessObjectType.CustomerCreditMemo)
+            if (order?.BusinessObjectType == BusinessObjectType.CustomerCredit)
             {
                 CustomerCreditQuickViewDetailedPanel.Show(order.Id);
                 InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;

@@ -273,7 +273,7 @@ public partial class NegativeInventoryReportViewModel : ListViewModel<NegativeIn
 
     #region Private methods
 
-    private bool CanSearch() => ListFilterDateRange?.Validate() == ValidationResult.Success;
+    private bool CanSearch() => ListFilterDateRange?.Validate() == ValidationResult.Successful;
 
     #region ExportExcel
 

@@ -250,7 +250,7 @@ public partial class OpenDraftPurchaseOrderReportViewModel : ListViewModel<Draft
 
     private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
     {
-        var searchResult = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(),ActiveState.Any,default));
+        var searchResult = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(),ActiveState.All,default));
         // Skip of zero marks a new search and replaces the list; any other value is a further page
         // appended to it.
         if (filter.Skip == 0)

@@ -690,7 +690,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
                 //Navigating with ObjectId
                 _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ProformaInvoice, obj.Id);
             }
-            if (obj.BusinessObjectType == BusinessObjectType.PaymentReceived)
+            if (obj.BusinessObjectType == BusinessObjectType.Payment)
             {
                 InvoiceBulkPaymentQuickViewDetailedPanel.Show(obj.Id);
                 InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
@@ -702,7 +702,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
         {
             // Only rows of type PaymentReceived with an id can be marked. Other rows make the
             // command do nothing.
-            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.PaymentReceived)
+            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.Payment)
             {
                 await _paymentService.MarkAsReceived(SelectedModel.Id.Value);
                 // Every loaded row with the same id and type is updated, because one payment can
@@ -717,7 +717,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
         
         private async Task MarkAsNotReceivedAsync()
         {
-            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.PaymentReceived)
+            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.Payment)
             {
                 await _paymentService.MarkAsNotReceived(SelectedModel.Id.Value);
                 // As with marking received, every matching row is updated after the server call

@@ -490,7 +490,7 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
             {
                 // Only general payments can be marked. Other document types are left unchanged,
                 // and no service call is made for them.
-                if (SelectedModel.Model.Type == BusinessObjectType.GeneralPayment)
+                if (SelectedModel.Model.Type == BusinessObjectType.Payment)
                 {
                     await _paymentService.MarkAsReceived(SelectedModel.Id.Value);
 
@@ -515,7 +515,7 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
             {
                 // Same rule as in MarkAsReceivedAsync: only general payments are sent to the
                 // service, and the matching rows are updated only after the call completes.
-                if (SelectedModel.Model.Type == BusinessObjectType.GeneralPayment)
+                if (SelectedModel.Model.Type == BusinessObjectType.Payment)
                 {
                     await _paymentService.MarkAsNotReceived(SelectedModel.Id.Value);
 

@@ -483,7 +483,7 @@ namespace OMS.ViewModels.Reports.PaymentsSummaryReport
                 CreditCardTypes.Discover,
                 CreditCardTypes.MasterCard,
                 CreditCardTypes.Visa,
-                CreditCardTypes.Amex,
+                CreditCardTypes.AmericanExpress,
                 CreditCardTypes.Not_Visa_Not_MasterCard_Not_Amex,
                 CreditCardTypes.US_Debit_Network
             };
@@ -728,7 +728,7 @@ namespace OMS.ViewModels.Reports.PaymentsSummaryReport
             // Only check payments that have an id can be marked. Any other row leaves this as a
             // no-op. The row changes only after the service call completes, so if the call throws,
             // the grid keeps the old state.
-            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.CheckPayment)
+            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.Check)
             {
                 await _paymentService.MarkAsReceived(SelectedModel.Id.Value);
                 SelectedModel.SetReceived();
@@ -739,7 +739,7 @@ namespace OMS.ViewModels.Reports.PaymentsSummaryReport
         {
             // Mirrors MarkAsReceivedAsync. The local row is reverted only after the server accepts
             // the change.
-            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.CheckPayment)
+            if (SelectedModel.Id.HasValue && SelectedModel.Model.Type == BusinessObjectType.Check)
             {
                 await _paymentService.MarkAsNotReceived(SelectedModel.Id.Value);
                 SelectedModel.SetNotReceived();
@@ -875,12 +875,12 @@ namespace OMS.ViewModels.Reports.PaymentsSummaryReport
                 InvoiceBulkPaymentQuickViewDetailedPanel.IsVisiblePanel = false;
             }
 
-            if (obj.BusinessObjectType == BusinessObjectType.BulkInvoicePayment)
+            if (obj.BusinessObjectType == BusinessObjectType.Payment)
             {
                 // Bulk payments do not use a panel. The id is stored in ViewParams before
                 // navigating away to the full transaction screen.
                 ViewParams["Id"] = obj.Id;
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.BulkInvoicePayment, obj.Id);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, obj.Id);
             }
         }
 

@@ -297,7 +297,7 @@ public partial class PurchaseOrderItemsReportViewModel : ListViewModel<PurchaseO
 
     private bool CanSearch()
     {
-        return ListFilterDateRange?.Validate() == ValidationResult.Success;
+        return ListFilterDateRange?.Validate() == ValidationResult.Successful;
     }
 
     /// <summary>

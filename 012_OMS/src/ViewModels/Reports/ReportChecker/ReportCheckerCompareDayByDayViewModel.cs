@@ -172,7 +172,7 @@ public class ReportCheckerCompareDayByDayViewModel : EditViewModel
         // Every ReportCheckerCompareDayByDayItemFetched message adds one row, and the message
         // carries no run id. A result still arriving from a cancelled run is therefore added to
         // the current list.
-        Messenger.Register(OMS.Utils.Helpers.Messenger.EventMessageTypes.ReportCheckerCompareDayByDayItemFetched, (ReportCheckerComparisonResponseDto item) =>
+        Messenger.Register(OMS.Utils.Helpers.Messenger.EventMessageTypes.ReportCheckerGeneratedNewDayByDayReport, (ReportCheckerComparisonResponseDto item) =>
         {
             MapReport(item);
         }, this);

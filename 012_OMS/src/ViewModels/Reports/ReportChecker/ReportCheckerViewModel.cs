@@ -123,7 +123,7 @@ public partial class ReportCheckerViewModel : EditViewModel
     {
         base.AttachEvents();
 
-        Messenger.Register(OMS.Utils.Helpers.Messenger.EventMessageTypes.ReportCheckerItemFetched, (ReportCheckerComparisonResponseDto item) =>
+        Messenger.Register(OMS.Utils.Helpers.Messenger.EventMessageTypes.ReportCheckerGeneratedNewReport, (ReportCheckerComparisonResponseDto item) =>
         {
             MapReport(item);
         }, this);

@@ -992,7 +992,7 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
             return false;
         }
 
-        return ListFilterDateRange.Validate() == ValidationResult.Valid;
+        return ListFilterDateRange.Validate() == ValidationResult.Successful;
     }
 
     /// <summary>

@@ -61,7 +61,7 @@ namespace OMS.ViewModels.Reports.SalesTransactionsReport
         /// <summary>
         /// Quick view is offered only for sales and refunds; every other order type gets none.
         /// </summary>
-        public bool HasQuickView => Type == BusinessObjectType.Sale || Type == BusinessObjectType.Refund;
+        public bool HasQuickView => Type == BusinessObjectType.SaleOrder || Type == BusinessObjectType.Refund;
 
         public string CustomerName => Model.CustomerName;
 

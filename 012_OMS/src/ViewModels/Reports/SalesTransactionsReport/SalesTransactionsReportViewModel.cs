@@ -557,7 +557,7 @@ public class SalesTransactionsReportViewModel :
 		if (SelectedModel?.Id == null || !SelectedModel.HasQuickView)
 			return;
 
-		if (SelectedModel.Type == BusinessObjectType.Sale)
+		if (SelectedModel.Type == BusinessObjectType.SaleOrder)
 		{
 			SaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
 			CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;

@@ -32,7 +32,7 @@ namespace OMS.ViewModels.Reports.VendorBalanceDetailReport
         /// Quick view is offered only for sales invoices, vendor bills and vendor credits. Any
         /// other document type returns false.
         /// </summary>
-        public bool CanShowQuickView => Model.Type == BusinessObjectType.SalesInvoice || Model.Type == BusinessObjectType.VendorBill
+        public bool CanShowQuickView => Model.Type == BusinessObjectType.Invoice || Model.Type == BusinessObjectType.Bill
             || Model.Type == BusinessObjectType.VendorCredit;
         public DateTime? Date => Model.Date;
 

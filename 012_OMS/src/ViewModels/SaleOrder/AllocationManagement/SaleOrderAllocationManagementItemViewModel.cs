@@ -1898,7 +1898,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                 InStockItems.All(x => !x.ReservedQty.HasValue))
             {
                 CanShowFifoWarning = false;
-                return ValidationResult.Error;
+                return ValidationResult.Fail;
             }
 
             CanShowFifoWarning = true;
@@ -1912,7 +1912,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                     Warehouse == null &&
                     PurchaseOrderItems != null && PurchaseOrderItems.All(x => !x.ReservedQty.HasValue))
                 {
-                    return ValidationResult.Error;
+                    return ValidationResult.Fail;
                 }
             }
 
@@ -1922,10 +1922,10 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                 // Production-line types also fail when their own rows fail validation or the
                 // reservation exceeds the ordered quantity.
                 if (ShowProductionLineReserveExceedsOrderedQty ||
-                    (InStockItems != null && InStockItems.Any(x => x.Validate() != ValidationResult.None)) ||
-                    ProductionLineRequestItems != null && ProductionLineRequestItems.Any(x => x.Validate() != ValidationResult.None))
+                    (InStockItems != null && InStockItems.Any(x => x.Validate() != ValidationResult.Successful)) ||
+                    ProductionLineRequestItems != null && ProductionLineRequestItems.Any(x => x.Validate() != ValidationResult.Successful))
                 {
-                    return ValidationResult.Error;
+                    return ValidationResult.Fail;
                 }
             }
 
@@ -1933,9 +1933,9 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             if (ShowReserveError ||
                 ShowUseDamagedWarning ||
                 ShowReserveFromOtherStoresWarning ||
-                (InStockItems != null && InStockItems.Any(x => x.Validate() != ValidationResult.None)))
+                (InStockItems != null && InStockItems.Any(x => x.Validate() != ValidationResult.Successful)))
             {
-                return ValidationResult.Error;
+                return ValidationResult.Fail;
             }
 
             // Reaching here means every line-level check passed, so the base rules for the

@@ -958,7 +958,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
         if (CompanySettingsAutoAddToExistingItem)
         {
           itemInfo.AllocationType =
-            SaleOrderAllocationManagementAllocationType.AddIntoExistingPo;
+            SaleOrderAllocationManagementAllocationType.AddIntoExistingPO;
         }
         else
         {
@@ -1008,7 +1008,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
     if (SelectedItem is null)
       return true;
 
-    return SelectedItem.Validate() == ValidationResult.Success;
+    return SelectedItem.Validate() == ValidationResult.Successful;
   }
 
   protected override void Cancel(BaseChildControl window)
@@ -1217,7 +1217,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
 
       // A chosen existing purchase order is stored only for the two add-into-existing types and is
       // cleared for all others.
-      if (result.AllocationType is AllocationType.AddIntoExistingPo or AllocationType.AddIntoExistingPoWithMergeQty)
+      if (result.AllocationType is AllocationType.AddIntoExistingPO or AllocationType.AddIntoExistingPOAndMergeQty)
       {
         line.AddIntoExistingPurchaseOrder = SelectedItem
            .AddToExistingPurchaseOrders?.Where(x => x.Selected)
@@ -1339,7 +1339,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
       case SaleOrderAllocationManagementAllocationType.PickupAvailable:
         result.AllocationType = AllocationType.Available;
         break;
-      case SaleOrderAllocationManagementAllocationType.Backorder:
+      case SaleOrderAllocationManagementAllocationType.BackOrder:
         result.AllocationType = AllocationType.Backorder;
         break;
       case SaleOrderAllocationManagementAllocationType.Available:
@@ -1366,11 +1366,11 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
       case SaleOrderAllocationManagementAllocationType.CreatePORequest:
         result.AllocationType = AllocationType.PoRequestNew;
         break;
-      case SaleOrderAllocationManagementAllocationType.AddIntoExistingPo:
-        result.AllocationType = AllocationType.AddIntoExistingPo;
+      case SaleOrderAllocationManagementAllocationType.AddIntoExistingPO:
+        result.AllocationType = AllocationType.AddIntoExistingPO;
         break;
       case SaleOrderAllocationManagementAllocationType.AddIntoExistingPoWithMergeQty:
-        result.AllocationType = AllocationType.AddIntoExistingPoWithMergeQty;
+        result.AllocationType = AllocationType.AddIntoExistingPOAndMergeQty;
         break;
       case SaleOrderAllocationManagementAllocationType.CreateInventoryAdjustment:
         result.AllocationType = AllocationType.CreateInventoryAdjustment;

@@ -331,11 +331,11 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
 
             // Which stages must finish depends on the action: adjustments only, reservation only,
             // or otherwise both.
-            if (BulkProcessSaleOrderItemsAction == BulkProcessSaleOrderItemsAction.ResolveInventoryNotProcessed)
+            if (BulkProcessSaleOrderItemsAction == BulkProcessSaleOrderItemsAction.CreateAdjustments)
             {
                 Completed = AdjustmentActionProgressModel?.IsCompleted ?? false;
             }
-            else if (BulkProcessSaleOrderItemsAction == BulkProcessSaleOrderItemsAction.ReserveInventory)
+            else if (BulkProcessSaleOrderItemsAction == BulkProcessSaleOrderItemsAction.UseInStock)
             {
                 Completed = SaleOrderActionProgressModel?.IsCompleted ?? false;
             }

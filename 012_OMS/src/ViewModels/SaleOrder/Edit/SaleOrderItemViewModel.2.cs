@@ -217,7 +217,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public SaleOrderItemStatus ExpenseStatus { get => Model.ExpenseStatus; set => Model.ExpenseStatus = value; }
 
         public bool IsNeedToDisplayNotification =>
-            (IsInventoryOrCustomAssemblyItem || Status == SaleOrderItemStatus.Back || Status == SaleOrderItemStatus.SoftReserve) &&
+            (IsInventoryOrCustomAssemblyItem || Status == SaleOrderItemStatus.BackOrder || Status == SaleOrderItemStatus.SoftReserve) &&
             Ordered > 0 &&
             Status != SaleOrderItemStatus.Void &&
             Status != SaleOrderItemStatus.RequestToCustomAssemble;

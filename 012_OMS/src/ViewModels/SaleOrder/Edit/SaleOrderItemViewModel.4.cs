@@ -91,7 +91,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
 
             // Lines set to Store are never reallocated here.
-            if (raiseAllocationType && AllocationType != AllocationType.Store)
+            if (raiseAllocationType && AllocationType != AllocationType.Warehouse)
             {
                 // Recalculation runs when the order or the line is still unprocessed. Transfer
                 // orders are always recalculated.
@@ -257,7 +257,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                             // Non-stock assemblies either keep Skip with a
                                             // CheckStock sub type or switch to CheckStock
                                             // outright, depending on the company setting.
-                                            if (!isStockItem && SelectedItemShortModel?.Type == ItemType.Assembly)
+                                            if (!isStockItem && SelectedItemShortModel?.Type == ItemType.AssemblyItem)
                                             {
                                                 if (ParentViewModel.AssemblyItemsToBeCheckStockIfNoStock)
                                                 {
@@ -320,7 +320,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                                     // Skip need check stock - TLPD-4470
                                     if (allocationType == AllocationType.Skip &&
-                                        Model.Item?.Type == ItemType.Assembly && 
+                                        Model.Item?.Type == ItemType.AssemblyItem && 
                                         !IsAssemblyItemChild)
                                     {
                                         // Only top-level assemblies are affected. Children keep
@@ -388,7 +388,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                 {
                                     AllocationType = AllocationType.RequestPo;
                                 }
-                                else if (SelectedItemShortModel is { Type: ItemType.Assembly } && !IsAssemblyItemChild)
+                                else if (SelectedItemShortModel is { Type: ItemType.AssemblyItem } && !IsAssemblyItemChild)
                                 {
                                     // Top-level assemblies need a stock check. Their children fall
                                     // through to the existing-PO and company-default rules.
@@ -396,7 +396,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                 }
                                 else if (
                                     (
-                                        SelectedItemShortModel is ({ Type: not ItemType.Assembly}) ||
+                                        SelectedItemShortModel is ({ Type: not ItemType.AssemblyItem}) ||
                                         IsAssemblyItemChild
                                     )
                                 ) 

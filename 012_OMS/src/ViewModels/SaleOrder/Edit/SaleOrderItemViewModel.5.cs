@@ -287,7 +287,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             var entities = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
                 Name = filter.Search,
-                DictionaryType = DynamicDictionaryType.AreasList,
+                DictionaryType = DynamicDictionaryType.Area,
             });
 
             var items = entities.ToArray();

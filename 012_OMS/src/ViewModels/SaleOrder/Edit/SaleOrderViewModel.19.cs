@@ -166,11 +166,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
             var type = GetType();
             // The && operator short-circuits, so once one property fails the remaining ones are
             // not validated.
-            IsValidInfoPanel = ValidationManager.Validate(type.GetProperty(nameof(Warehouse)), this) == ValidationResult.Success &&
-                               ValidationManager.Validate(type.GetProperty(nameof(PaymentTerm)), this) == ValidationResult.Success &&
-                               ValidationManager.Validate(type.GetProperty(nameof(AllocationWarehouse)), this) == ValidationResult.Success &&
-                               ValidationManager.Validate(type.GetProperty(nameof(CustomerPO)), this) == ValidationResult.Success &&
-                               ValidationManager.Validate(type.GetProperty(nameof(SalesRepresentative)), this) == ValidationResult.Success;
+            IsValidInfoPanel = ValidationManager.Validate(type.GetProperty(nameof(Warehouse)), this) == ValidationResult.Successful &&
+                               ValidationManager.Validate(type.GetProperty(nameof(PaymentTerm)), this) == ValidationResult.Successful &&
+                               ValidationManager.Validate(type.GetProperty(nameof(AllocationWarehouse)), this) == ValidationResult.Successful &&
+                               ValidationManager.Validate(type.GetProperty(nameof(CustomerPO)), this) == ValidationResult.Successful &&
+                               ValidationManager.Validate(type.GetProperty(nameof(SalesRepresentative)), this) == ValidationResult.Successful;
         }
 
         //items ser no property

@@ -169,7 +169,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     SalesOrderStatus == SaleOrderStatus.OnHold ||
                     SalesOrderStatus == SaleOrderStatus.Open ||
                     SalesOrderStatus == SaleOrderStatus.Closed ||
-                    SalesOrderStatus == SaleOrderStatus.Cancelled
+                    SalesOrderStatus == SaleOrderStatus.Canceled
 )
                 {
                     return false;

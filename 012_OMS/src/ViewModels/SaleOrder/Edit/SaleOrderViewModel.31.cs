@@ -264,7 +264,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<globa
                 await ModulesViewModel.InitCoreModules();
                 // The ModulesViewModel null check here is redundant inside the guard; channels are
                 // shown only when the e-commerce module is enabled.
-                CanShowChannels = ModulesViewModel?.EnabledModules?.Where(x => x == ModuleType.Ecommerce).Any() ?? false;
+                CanShowChannels = ModulesViewModel?.EnabledModules?.Where(x => x == ModuleType.ECommerce).Any() ?? false;
             }
 
             UpdateChannelsInfo().Forget();

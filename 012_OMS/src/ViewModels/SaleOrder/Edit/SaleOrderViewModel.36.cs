@@ -324,7 +324,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     {
                         bool requirementsEnabled = ModulesViewModel?.EnabledModules?.Where(x => x == ModuleType.Requirements)?.Any() == true;
                         bool shippingValid = ValidateShippingAddress() &&
-                                             Validate(() => ShipmentDate) == ValidationResult.Valid;
+                                             Validate(() => ShipmentDate) == ValidationResult.Successful;
 
                         if (settings.SaleOrderOpenRequirementsPage && requirementsEnabled && shippingValid &&
                             !ValidationManager.HasGroupErrors("Info Tab"))

@@ -53,7 +53,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 var item = OrderItems.FirstOrDefault(x => x.Model.Id == action.ObjectId);
 
                 //Close PO
-                if (action.Action == ActionType.ClosePurchaseOrder)
+                if (action.Action == ActionType.VoidOrderItem)
                 {
                     Actions.Add(action);
 
@@ -144,7 +144,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         }
                         else
                         {
-                            item.Status = SaleOrderItemStatus.NotReserve;
+                            item.Status = SaleOrderItemStatus.NotReserved;
                         }
                         item.SubStatus = SaleOrderItemSubStatus.None;
                     }
@@ -160,14 +160,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 }
 
                 //Select Purchase Items
-                if (action.Action == ActionType.ReceiveMaterial)
+                if (action.Action == ActionType.DeleteOrderItem)
                 {
                     Actions.Add(action);
                     itemsNeedToDelete.Add(item);
                 }
 
                 //Delete item
-                if (action.Action == ActionType.ClosePurchaseOrder && !action.KeepItemInOrder)
+                if (action.Action == ActionType.VoidOrderItem && !action.KeepItemInOrder)
                 {
                     itemsNeedToDelete.Add(item);
                 }
@@ -245,7 +245,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 var item = Expenses.FirstOrDefault(x => x.Model.Id == action.ObjectId);
 
                 //Close PO
-                if (action.Action == ActionType.ClosePurchaseOrder)
+                if (action.Action == ActionType.VoidOrderItem)
                 {
                     Actions.Add(action);
 
@@ -269,14 +269,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 }
 
                 //Select Purchase Items
-                if (action.Action == ActionType.ReceiveMaterial)
+                if (action.Action == ActionType.DeleteOrderItem)
                 {
                     Actions.Add(action);
                     itemsNeedToDelete.Add(item);
                 }
 
                 // Delete item
-                if (action.Action == ActionType.ClosePurchaseOrder && !action.KeepItemInOrder)
+                if (action.Action == ActionType.VoidOrderItem && !action.KeepItemInOrder)
                 {
                     itemsNeedToDelete.Add(item);
                 }

@@ -259,7 +259,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         }
 
                         bool refreshSoAndOpenQuotes = false;
-                        if (model.CheckPriceCostType == CheckPriceCostType.RequestVendorQuotes || model.CheckPriceCostType == CheckPriceCostType.QuoteRequest)
+                        if (model.CheckPriceCostType == CheckPriceCostType.RequestVendorQuotes || model.CheckPriceCostType == CheckPriceCostType.RequestQuote)
                         {
                             refreshSoAndOpenQuotes = true;
                         }

@@ -203,7 +203,7 @@ public partial class SaleOrderViewModel
         var freightItems = await _itemService.Search(new SellingItemFilter
         {
             SearchFreightItem = true,
-            UomType = UnitOfMeasureBusinessObjectType.ItemUom,
+            UomType = UnitOfMeasureBusinessObjectType.Item,
             Skip = 0,
             Take = 1
         });

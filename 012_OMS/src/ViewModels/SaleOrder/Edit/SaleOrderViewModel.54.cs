@@ -131,7 +131,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         var shipOrders = await _shipOrderService.LoadShortBySaleOrders(new List<long> { Model.Id.Value });
         // Entries without an Id are skipped, as are shipped and cancelled ship orders.
         return shipOrders
-            .Where(x => x.Id.HasValue && !x.Status.IsShipped() && x.Status != ShipOrderStatus.Cancelled)
+            .Where(x => x.Id.HasValue && !x.Status.IsShipped() && x.Status != ShipOrderStatus.Canceled)
             .ToList();
     }
 

@@ -126,7 +126,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         // The first key always keeps empty rows after real lines, whatever column and direction
         // are chosen.
         OrderItemsView.SortDescriptions.Add(new SortDescription("IsEmptyItem", ListSortDirection.Ascending));
-        var sortDescription = model.OrderDirection == OrderDirection.Asc
+        var sortDescription = model.OrderDirection == OrderDirection.Ascending
                                   ? ListSortDirection.Ascending
                                   : ListSortDirection.Descending;
 
@@ -187,7 +187,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             return;
         }
 
-        if (!ValidateShippingAddress() || Validate(() => ShipmentDate) == ValidationResult.HavingErrors)
+        if (!ValidateShippingAddress() || Validate(() => ShipmentDate) == ValidationResult.Fail)
         {
             return;
         }

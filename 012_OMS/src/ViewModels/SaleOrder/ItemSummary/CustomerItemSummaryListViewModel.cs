@@ -237,7 +237,7 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
         private bool CanSave()
         {
             // False while Items is null. True for an empty list, since All() on no rows succeeds.
-            return Items?.All(x => x.Validate() == ValidationResult.Success) == true;
+            return Items?.All(x => x.Validate() == ValidationResult.Successful) == true;
         }
 
         private async Task SaveOneItemAsync()

@@ -66,7 +66,7 @@ namespace OMS.ViewModels.SaleOrder.List {
             {
                 // The credit check runs only for a single selected order that is on hold with a
                 // reason, or that sits on a locked row.
-                bool isSingle = selectedItems.Count == 1 && (selectedItems[0].HoldOnStatus == HoldOnStatus.True && selectedItems[0].HoldOnReason != OrderHoldOnReason.None || selectedItems[0].IsOrderLockedRow);
+                bool isSingle = selectedItems.Count == 1 && (selectedItems[0].HoldOnStatus == HoldOnStatus.OnHold && selectedItems[0].HoldOnReason != OrderHoldOnReason.None || selectedItems[0].IsOrderLockedRow);
                 // Rows without an Id are skipped and duplicate ids are removed before validation.
                 List<long> ids = selectedItems.Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList();
                 bool customerCreditLimitExceeded = false;

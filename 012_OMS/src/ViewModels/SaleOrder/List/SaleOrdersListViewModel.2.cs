@@ -162,10 +162,10 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     /// </summary>
     public DateRange OrderDateRange
     {
-        get => SelectedTab == SaleOrderListTab.ClosedOrder ? ClosedOrderDateRange : OtherOrderDateRange;
+        get => SelectedTab == SaleOrderListTab.Closed ? ClosedOrderDateRange : OtherOrderDateRange;
         set
         {
-            if (SelectedTab == SaleOrderListTab.ClosedOrder)
+            if (SelectedTab == SaleOrderListTab.Closed)
                 ClosedOrderDateRange = value;
             else
                 OtherOrderDateRange = value;
@@ -292,7 +292,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
                     or SaleOrderBucket.Shipped
                     or SaleOrderBucket.ShippingException
                     or SaleOrderBucket.All
-                : SelectedTab is SaleOrderListTab.Scheduled or SaleOrderListTab.ClosedOrder;
+                : SelectedTab is SaleOrderListTab.Scheduled or SaleOrderListTab.Closed;
         }
     }
 

@@ -85,7 +85,7 @@ public partial class SaleOrdersListViewModel :
             columns.Add(CreateColumn("Order Date", true));
             // Visibility callbacks are checked again whenever the tab or bucket changes, so these
             // columns show or hide with the current view.
-            columns.Add(CreateColumn("Requested Ship Date", true, () => SelectedTab != SaleOrderListTab.Drafts));
+            columns.Add(CreateColumn("Requested Ship Date", true, () => SelectedTab != SaleOrderListTab.DraftOrders));
             columns.Add(CreateColumn("Cancel Date", true, null, () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrder?.CancelDate?.DisplayName));
             columns.Add(CreateColumn("Aging", true));
             columns.Add(CreateColumn("Order #", true));
@@ -96,20 +96,20 @@ public partial class SaleOrdersListViewModel :
             columns.Add(CreateColumn("Inventory Status", true, ShowExtendedColumns));
             columns.Add(CreateColumn("Memo", true));
             columns.Add(CreateColumn("Account Status", true, () => IsExtendedSearch));
-            columns.Add(CreateColumn("Purchase Order #", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.Drafts));
-            columns.Add(CreateColumn("Expected From PO", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.Drafts));
+            columns.Add(CreateColumn("Purchase Order #", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.DraftOrders));
+            columns.Add(CreateColumn("Expected From PO", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.DraftOrders));
             columns.Add(CreateColumn("Sale Order Amount", true));
-            columns.Add(CreateColumn("Amount processed", true, () => SelectedTab == SaleOrderListTab.Drafts));
-            columns.Add(CreateColumn("Balance to be Processed", true, () => SelectedTab == SaleOrderListTab.Drafts));
-            columns.Add(CreateColumn("Balance to Ship", true, () => SelectedTab != SaleOrderListTab.Drafts));
+            columns.Add(CreateColumn("Amount processed", true, () => SelectedTab == SaleOrderListTab.DraftOrders));
+            columns.Add(CreateColumn("Balance to be Processed", true, () => SelectedTab == SaleOrderListTab.DraftOrders));
+            columns.Add(CreateColumn("Balance to Ship", true, () => SelectedTab != SaleOrderListTab.DraftOrders));
             // With buckets the column follows the bucket; without them only the Unshipped and
             // Invoiced tabs show it.
             columns.Add(CreateColumn("Shipped & Invoiced", true, () => ShowBuckets ? (SelectedBucket == SaleOrderBucket.All || SelectedBucket == SaleOrderBucket.Unprocessed || SelectedBucket == SaleOrderBucket.Unshipped || SelectedBucket == SaleOrderBucket.Invoiced) : (SelectedTab == SaleOrderListTab.Unshipped || SelectedTab == SaleOrderListTab.Invoiced)));
             columns.Add(CreateColumn("Tax Amount", true));
-            columns.Add(CreateColumn("Payment", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.Drafts));
+            columns.Add(CreateColumn("Payment", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.DraftOrders));
             columns.Add(CreateColumn("Payment Term", true, ShowExtendedColumns));
-            columns.Add(CreateColumn("Deposit Due", true, () => ShowDepositDue && SelectedTab != SaleOrderListTab.Invoiced && SelectedTab != SaleOrderListTab.Drafts));
-            columns.Add(CreateColumn("Open Balance", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.Drafts));
+            columns.Add(CreateColumn("Deposit Due", true, () => ShowDepositDue && SelectedTab != SaleOrderListTab.Invoiced && SelectedTab != SaleOrderListTab.DraftOrders));
+            columns.Add(CreateColumn("Open Balance", true, () => SelectedTab != SaleOrderListTab.EcomDrafts && SelectedTab != SaleOrderListTab.DraftOrders));
             columns.Add(CreateColumn("Zone", true, ShowExtendedColumns));
             columns.Add(CreateColumn("Created By", true));
             columns.Add(CreateColumn("Assigned To", true, ShowExtendedColumns));
@@ -196,13 +196,13 @@ public partial class SaleOrdersListViewModel :
                 {
                     if (SelectedBucket == SaleOrderBucket.Draft)
                     {
-                        _selectedTab = SaleOrderListTab.Drafts;
+                        _selectedTab = SaleOrderListTab.DraftOrders;
                     }
                     else if (SelectedBucket == SaleOrderBucket.Estimates)
                     {
                         _selectedTab = SaleOrderListTab.Estimates;
                     }
-                    else if (_selectedTab is SaleOrderListTab.Drafts or SaleOrderListTab.Estimates)
+                    else if (_selectedTab is SaleOrderListTab.DraftOrders or SaleOrderListTab.Estimates)
                     {
                         _selectedTab = SaleOrderListTab.Unprocessed;
                     }
@@ -316,7 +316,7 @@ public partial class SaleOrdersListViewModel :
                     ViewParams["OrderType"] = SaleOrderType.Draft;
                 }
             }
-            else if (SelectedTab == SaleOrderListTab.Drafts)
+            else if (SelectedTab == SaleOrderListTab.DraftOrders)
             {
                 ViewParams["OrderType"] = SaleOrderType.Draft;
             }

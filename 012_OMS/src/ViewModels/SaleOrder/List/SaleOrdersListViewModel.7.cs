@@ -90,7 +90,7 @@ namespace OMS.ViewModels.SaleOrder.List
                     summary.Append(": ").Append(order.Reason);
             }
 
-            _messageDialog.Show(summary.ToString(), MessageType.Information, MessageBoxButton.OK);
+            _messageDialog.Show(summary.ToString(), MessageType.Info, MessageBoxButton.OK);
         }
 
         // Asks the user how to handle the selected orders that are blocked by a related order before a bulk
@@ -173,7 +173,7 @@ namespace OMS.ViewModels.SaleOrder.List
             string summary = string.Join("\n", lines);
             // When nothing is left to process, the summary is wrapped in the nothing-to-do message
             // so the user knows the bulk action stops here.
-            _messageDialog.Show(processedCount > 0 ? summary : string.Format(Resources.Dictionary.m_relatedOrderBulkProcessNothingToDo, summary), Resources.Dictionary.t_relatedOrderBulkProcessSummary, MessageType.Information);
+            _messageDialog.Show(processedCount > 0 ? summary : string.Format(Resources.Dictionary.m_relatedOrderBulkProcessNothingToDo, summary), Resources.Dictionary.t_relatedOrderBulkProcessSummary, MessageType.Info);
         }
 
         public async Task BulkCloseOrders()
@@ -505,7 +505,7 @@ namespace OMS.ViewModels.SaleOrder.List
         {
             // The instruction text names the columns the sheet must contain. The template callback
             // fills the sheet with the checked orders.
-            ParseExcelResultModel<ShipSaleOrderByExcelInfo> modelResult = await _excelHelper.UploadFileWithItems<ShipSaleOrderByExcelInfo>(ExcelUploadObjectType.ShipSaleOrderByQty, ShipSaleOrdersByExcelTemplateAction, 0, null, null, null, "You need to fill in: SO #,  Item Name, Qty to Ship");
+            ParseExcelResultModel<ShipSaleOrderByExcelInfo> modelResult = await _excelHelper.UploadFileWithItems<ShipSaleOrderByExcelInfo>(ExcelUploadObjectType.ShipSaleOrderByExcel, ShipSaleOrdersByExcelTemplateAction, 0, null, null, null, "You need to fill in: SO #,  Item Name, Qty to Ship");
 
             // A cancelled or unparseable upload yields no result and stops here.
             if (modelResult?.Result is null)

@@ -35,13 +35,13 @@ public partial class SaleOrdersListViewModel: SelectableListViewModel<SaleOrderL
 					case SaleOrderStatus.Draft when SelectedTab == SaleOrderListTab.DraftSO:
 						statusViewModel.Counter = counter.DraftSOCount;
 						break;
-					case SaleOrderStatus.Draft when SelectedTab == SaleOrderListTab.Estimate:
+					case SaleOrderStatus.Draft when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.DraftEstimatesCount;
 						break;
 					case SaleOrderStatus.Shipped:
 						statusViewModel.Counter = counter.ShippedCount;
 						break;
-					case SaleOrderStatus.Completed when SelectedTab == SaleOrderListTab.Estimate:
+					case SaleOrderStatus.Completed when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.CompletedEstimatesCount;
 						break;
 					// On the All tab, completed, closed and void figures add the order and
@@ -59,13 +59,13 @@ public partial class SaleOrdersListViewModel: SelectableListViewModel<SaleOrderL
 					case SaleOrderStatus.ClosedSalesOrder when SelectedTab == SaleOrderListTab.DraftSO:
 						statusViewModel.Counter = counter.ClosedCount;
 						break;
-					case SaleOrderStatus.ClosedSalesOrder when SelectedTab == SaleOrderListTab.Estimate:
+					case SaleOrderStatus.ClosedSalesOrder when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.ClosedEstimatesCount;
 						break;
 					case SaleOrderStatus.ClosedSalesOrder when SelectedTab == SaleOrderListTab.All:
 						statusViewModel.Counter = counter.ClosedCount + counter.ClosedEstimatesCount;
 						break;
-					case SaleOrderStatus.Void when SelectedTab == SaleOrderListTab.Estimate:
+					case SaleOrderStatus.Void when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.VoidEstimatesCount;
 						break;
 					case SaleOrderStatus.Void when SelectedTab == SaleOrderListTab.All:
@@ -74,7 +74,7 @@ public partial class SaleOrdersListViewModel: SelectableListViewModel<SaleOrderL
 					case SaleOrderStatus.Quote when SelectedTab == SaleOrderListTab.DraftSO:
 						statusViewModel.Counter = counter.QuotesSOCount;
 						break;
-					case SaleOrderStatus.Quote when SelectedTab == SaleOrderListTab.Estimate:
+					case SaleOrderStatus.Quote when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.QuotesEstimatesCount;
 						break;
 					case SaleOrderStatus.CreditOnHold:
@@ -89,7 +89,7 @@ public partial class SaleOrdersListViewModel: SelectableListViewModel<SaleOrderL
 					case SaleOrderStatus.PendingAcknowledgment when SelectedTab == SaleOrderListTab.DraftSO:
 						statusViewModel.Counter = counter.AcknowledgementPendingCount;
 						break;
-					case SaleOrderStatus.PendingAcknowledgment when SelectedTab == SaleOrderListTab.Estimate:
+					case SaleOrderStatus.PendingAcknowledgment when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.PendingCustomerEstimatesCount;
 						break;
 					case SaleOrderStatus.CustomerApproved:

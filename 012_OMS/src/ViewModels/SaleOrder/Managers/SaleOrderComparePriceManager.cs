@@ -252,7 +252,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             // afterwards.
             if (viewModel.CanUpdate && !viewModel.SalesOrderStatus.IsNotProcessed() && viewModel.IsChanged)
             {
-                if (_messageDialog.Show(Resources.Dictionary.m_saveOrderBeforeOpenComparison, MessageType.Information, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (_messageDialog.Show(Resources.Dictionary.m_saveOrderBeforeOpenComparison, MessageType.Info, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     await _saleOrderSaveManager.Save(null, SaveSaleOrderNextAction.None);
                 }

@@ -76,8 +76,8 @@ namespace OMS.ViewModels.SaleOrder.Managers
         {
           if (selectedItem.Model.Id.HasValue)
           {
-            var countOfDelitionActions = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.DeletePosition && x.ObjectId == selectedItem.Model.Id);
-            var countOfDelitionActionsWithoutKeepItemInOrder = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.DeleteResource && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder);
+            var countOfDelitionActions = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.DeleteOrderItem && x.ObjectId == selectedItem.Model.Id);
+            var countOfDelitionActionsWithoutKeepItemInOrder = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.VoidOrderItem && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder);
             countOfActionNeedToBeDoneAfterItemDelition = countOfDelitionActions + countOfDelitionActionsWithoutKeepItemInOrder;
           }
 
@@ -157,7 +157,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             SaleOrderStatus = vm.SalesOrderStatus.Value,
             SaleOrderItemId = selectedItem.Id,
             SaleOrderItemStatus = selectedItem.Status,
-            Action = Shared.Common.Enums.ActionsManager.ActionType.DeletePosition,
+            Action = Shared.Common.Enums.ActionsManager.ActionType.DeleteOrderItem,
             ActionDisplayName = string.Format(Resources.Dictionary.t_deleteSaleOrderItemActionManagerTitle, selectedItem.SelectedItemShortModel?.Name),
             DeleteLinkedBillItem = deleteBillItems
           });
@@ -235,8 +235,8 @@ namespace OMS.ViewModels.SaleOrder.Managers
         {
           if (selectedItem.Model.Id.HasValue)
           {
-            var countOfDelitionActions = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.DeletePosition && x.ObjectId == selectedItem.Model.Id);
-            var countOfDelitionActionsWithoutKeepItemInOrder = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.DeleteResource && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder);
+            var countOfDelitionActions = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.DeleteOrderItem && x.ObjectId == selectedItem.Model.Id);
+            var countOfDelitionActionsWithoutKeepItemInOrder = vm.Actions.Count(x => x.Action == Shared.Common.Enums.ActionsManager.ActionType.VoidOrderItem && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder);
             countOfActionNeedToBeDoneAfterItemDelition = countOfDelitionActions + countOfDelitionActionsWithoutKeepItemInOrder;
           }
 
@@ -260,7 +260,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             SaleOrderStatus = vm.SalesOrderStatus.Value,
             SaleOrderItemId = selectedItem.Model.Id,
             SaleOrderItemStatus = selectedItem.Status,
-            Action = Shared.Common.Enums.ActionsManager.ActionType.DeletePosition,
+            Action = Shared.Common.Enums.ActionsManager.ActionType.DeleteOrderItem,
             ActionDisplayName = string.Format(Resources.Dictionary.t_deleteSaleOrderItemActionManagerTitle, selectedItem.SelectedItem?.Name)
           });
           continue;

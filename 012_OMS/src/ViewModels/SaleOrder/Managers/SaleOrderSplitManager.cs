@@ -113,7 +113,7 @@ public partial class SaleOrderSplitManager
                 splittedItem.Ordered = originalOrdered - item.Ordered;
 
                 // A NoReserve allocation is carried over to the split line as Reserved.
-                if (copiedAllocationType == AllocationType.NoReserve)
+                if (copiedAllocationType == AllocationType.NotReserve)
                 {
                     copiedAllocationType = AllocationType.Reserved;
                 }

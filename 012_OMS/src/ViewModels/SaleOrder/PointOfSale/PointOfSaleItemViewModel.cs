@@ -371,8 +371,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         public bool CreatePoRequest
         {
-            get => AllocationType == AllocationType.PO;
-            set => AllocationType = value ? AllocationType.PO : AllocationType.FromStock;
+            get => AllocationType == AllocationType.CreateNewPO;
+            set => AllocationType = value ? AllocationType.CreateNewPO : AllocationType.FromStock;
         }
 
         public AllocationType AllocationType { get => Model.AllocationType; set => SetProperty(() => AllocationType, () => Model.AllocationType, Model, value); }
@@ -405,7 +405,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     subStatus = $"Store: {SelectedWarehouse?.Name}";
                 }
 
-                if (AllocationType == AllocationType.PO)
+                if (AllocationType == AllocationType.CreateNewPO)
                 {
                     if (!string.IsNullOrEmpty(subStatus))
                     {
@@ -555,11 +555,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // For delivery or pick-up on a PO-capable item the default is a PO. Only inventory or
             // assembly items with enough stock are taken from stock instead.
             if (ActionType == PointOfSaleProcessingActionType.Delivery
-                || ActionType == PointOfSaleProcessingActionType.PickUp)
+                || ActionType == PointOfSaleProcessingActionType.Pickup)
             {
                 if (CanCreatePoRequest)
                 {
-                    Model.AllocationType = AllocationType.PO;
+                    Model.AllocationType = AllocationType.CreateNewPO;
                     if (ShortModel.Type.IsInventoryOrAssembly()
                         && AllQtyIsAvaliable)
                     {
@@ -587,7 +587,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
                 if (allocationType == CompanySettingsAllocationType.AllowPo)
                 {
-                    Model.AllocationType = AllocationType.PO;
+                    Model.AllocationType = AllocationType.CreateNewPO;
                     return;
                 }
 
@@ -607,7 +607,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
                 if (Model.CanCreatePoRequest)
                 {
-                    Model.AllocationType = AllocationType.PO;
+                    Model.AllocationType = AllocationType.CreateNewPO;
                     return;
                 }
 
@@ -842,7 +842,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     if (ParentViewModel.IsDropShip)
                     {
                         IsDropShip = true;
-                        AllocationType = AllocationType.PO;
+                        AllocationType = AllocationType.CreateNewPO;
                         ActionType = PointOfSaleProcessingActionType.DropShip;
                         ParentViewModel.RaisePropertyChanged(() => ParentViewModel.ShowRequestDelivery);
                         if (ParentViewModel.Warehouse?.ForceRequestDelivery ?? false)
@@ -852,7 +852,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     }
                     else if (ParentViewModel.IsPickup)
                     {
-                        ActionType = PointOfSaleProcessingActionType.PickUp;
+                        ActionType = PointOfSaleProcessingActionType.Pickup;
                     }
                     else if (ParentViewModel.IsDelivery)
                     {
@@ -871,7 +871,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     }
 
                     // A PO-allocated line is marked as not fully available.
-                    if (Model.AllocationType == AllocationType.PO)
+                    if (Model.AllocationType == AllocationType.CreateNewPO)
                     {
                         AllQtyIsAvaliable = false;
                     }
@@ -1170,7 +1170,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             if (ShortModel is not null)
             {
-                Model.TryInitOrderNotes(BusinessObjectType.SaleOrderLineItem, ShortModel.InternalNote);
+                Model.TryInitOrderNotes(BusinessObjectType.SaleOrderItem, ShortModel.InternalNote);
             }
 
             RaisePropertyChanged(() => Notes);
@@ -1184,7 +1184,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             if (ShortModel is not null)
             {
-                Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderLineItem, ShortModel.Description, ShortModel.SecondaryDescription, ShortModel.DefaultDescriptionType);
+                Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderItem, ShortModel.Description, ShortModel.SecondaryDescription, ShortModel.DefaultDescriptionType);
             }
             else
             {
@@ -1355,7 +1355,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
                         if (isMonogramItem)
                         {
-                            AllocationType = AllocationType.PO;
+                            AllocationType = AllocationType.CreateNewPO;
                             ParentViewModel.SetDelivery(model.ItemId);
                         }
 
@@ -1777,7 +1777,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
             else
             {
-                _messageDialog.Show(Resources.Dictionary.m_NotFound, MessageType.Information);
+                _messageDialog.Show(Resources.Dictionary.m_NotFound, MessageType.Info);
             }
         }
 

@@ -274,7 +274,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         SaleOrderStatus.Shipped,
         SaleOrderStatus.Invoiced,
         SaleOrderStatus.Closed,
-        SaleOrderStatus.Cancelled,
+        SaleOrderStatus.Canceled,
         SaleOrderStatus.PartiallyShipped,
         SaleOrderStatus.PartiallyCommitted,
         SaleOrderStatus.PartiallyFulfilled
@@ -448,7 +448,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
     private Task ConnectRoute()
     {
         List<IdTypeModel> documents = Items
-            .Where(x => x.Selected && x.Id.HasValue && x.Status != SaleOrderStatus.Cancelled && x.Status != SaleOrderStatus.PartiallyCommitted)
+            .Where(x => x.Selected && x.Id.HasValue && x.Status != SaleOrderStatus.Canceled && x.Status != SaleOrderStatus.PartiallyCommitted)
             .Select(x => new IdTypeModel(x.Id!.Value, BusinessObjectType.SaleOrder))
             .ToList();
 
@@ -621,7 +621,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         }
         else
         {
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ExistingSaleOrder, SelectedModel?.Id);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, SelectedModel?.Id);
         }
     }
 
@@ -781,7 +781,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
 
     private bool CanConnectRoute()
     {
-        return Items.Any(x => x.Selected && x.Status != SaleOrderStatus.Cancelled && x.Status != SaleOrderStatus.PartiallyCommitted);
+        return Items.Any(x => x.Selected && x.Status != SaleOrderStatus.Canceled && x.Status != SaleOrderStatus.PartiallyCommitted);
     }
 
     protected override void ApplySearchParams()
@@ -1111,7 +1111,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
             // awaiting receipt, because those items cannot leave the shop yet. Nothing is shipped
             // or charged in that case.
             if (items.Any(x => x.Status is SaleOrderItemStatus.Ordered
-                               or SaleOrderItemStatus.Backordered
+                               or SaleOrderItemStatus.BackOrder
                                or SaleOrderItemStatus.InTransit
                                or SaleOrderItemStatus.AwaitingReceipt))
             {
@@ -1198,7 +1198,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                                 if (await PaymentPanel.ShowOverpaymentDialogAsync(canGiveChange: true))
                                 {
                                     var result = PaymentPanel.OverpaymentDialogResult;
-                                    model.WithCashBack = result is OverpaymentDialogResult.Cashback;
+                                    model.WithCashBack = result is OverpaymentDialogResult.CashBack;
                                     model.PayOpenInvoices = result is OverpaymentDialogResult.PayOtherInvoices;
                                     model.CheckRefunds = PaymentPanel.PaymentViewModel.CheckRefunds;
                                 }
@@ -1291,7 +1291,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         }
 
         ViewParams["Ids"] = selectedItems.Where(x => x.Id.HasValue).Select(x => (long)x.Id!).ToList();
-        ViewParams["OrderType"] = BusinessObjectType.ExistingSaleOrder;
+        ViewParams["OrderType"] = BusinessObjectType.SaleOrder;
         _navigationExplorer.ShowAssignTagsDialog();
         // The refresh is not awaited, so the list reloads in the background after the dialog
         // closes.
@@ -1376,7 +1376,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
 
     public Task InitMerchantPaymentModel(MerchantPaymentInitModel model)
     {
-        model.BusinessObjectType = BusinessObjectType.ExistingSaleOrder;
+        model.BusinessObjectType = BusinessObjectType.SaleOrder;
         // Requires a focused row; the order id and number come from its model.
         model.OrderId = SelectedModel.Model.Id;
         model.OrderNumber = SelectedModel.Model.OrderNumber;

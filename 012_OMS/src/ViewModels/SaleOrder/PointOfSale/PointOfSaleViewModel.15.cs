@@ -236,9 +236,9 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         // current customer.
         await _saleOrderHoldOnManager.GetCustomerHoldOn(false);
         if (CustomerHoldOnInfo == null)
-            HoldOnStatus = HoldOnStatus.Unknown;
+            HoldOnStatus = HoldOnStatus.None;
         else if (SalesOrderStatus.IsNotProcessed() && IsNewSaleOrder)
-            HoldOnStatus = CustomerHoldOnInfo?.HoldOnReason != 0 ? HoldOnStatus.AutoHoldFromAccounting : HoldOnStatus.Unknown;
+            HoldOnStatus = CustomerHoldOnInfo?.HoldOnReason != 0 ? HoldOnStatus.AutoHoldFromAccounting : HoldOnStatus.None;
 
         // The current number is passed in, so the service can take it into account when producing
         // the number for the new customer.

@@ -226,7 +226,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             // The store's own default-action settings win unless its setting says to read from the
             // company operation settings. With no store, the company values are used.
             var opSettingsForWarehouse = Warehouse != null
-                && Warehouse.DefaultActionTypeOnPointOfSale != PointOfSaleProcessingActionType.ReadFromCompanyOperationSettings;
+                && Warehouse.DefaultActionTypeOnPointOfSale != PointOfSaleProcessingActionType.None;
 
             PointOfSaleSkipDefaultAction = opSettingsForWarehouse
                 ? Warehouse!.PointOfSaleSkipDefaultAction

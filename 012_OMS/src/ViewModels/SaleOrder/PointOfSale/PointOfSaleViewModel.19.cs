@@ -168,7 +168,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             bool forceNewItem = false, bool skipRateAndQtyPopupPos = false, decimal? qty = null, bool skipFocusLogic = false, bool isBulkAdd = false, bool isMisc = false) {
             // Only open orders and SubmittedPop accept new items.
             if (Model.Status.IsOpen() == false && Model.Status != SaleOrderStatus.SubmittedPop) {
-                _messageDialog.Show(Dictionary.CannotAddAnyItemToProcessedPos, MessageType.Information);
+                _messageDialog.Show(Dictionary.CannotAddAnyItemToProcessedPos, MessageType.Info);
                 return;
             }
 
@@ -201,7 +201,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             // same sign as the current mode, so a return scan only merges into a negative line.
             // Gift card lines match only when their rate equals the average refill amount.
             PointOfSaleItemViewModel existingItem = OrderItems.LastOrDefault(x => x.ShortModel?.Id == value.Id &&
-                                                                         x.AllocationType != AllocationType.BackOrder &&
+                                                                         x.AllocationType != AllocationType.Backorder &&
                                                                          (IsReturn
                                                                              ? x.Ordered < 0
                                                                              : x.Ordered > 0) &&

@@ -480,7 +480,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             // Each registration here is undone in DestroyInternal; any new subscription needs a
             // matching unregister there to avoid keeping this view model alive.
-            Messenger.Register<CashRegisterDto>(EventMessageTypes.SelectedCashRegister, SelectedCashRegister, this);
+            Messenger.Register<CashRegisterDto>(EventMessageTypes.CashRegisterSelected, SelectedCashRegister, this);
             Messenger.Register<long?>(EventMessageTypes.CustomerSelectedEcommerce, CustomerSelected, this);
             // The point-of-sale customer list sends the customer it picks under this name.
             Messenger.Register<long?>(EventMessageTypes.SELECT_CUSTOMER_FOR_SALE, CustomerSelected, this);
@@ -492,7 +492,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             base.DestroyInternal();
 
-            Messenger.Unregister(EventMessageTypes.SelectedCashRegister, this);
+            Messenger.Unregister(EventMessageTypes.CashRegisterSelected, this);
             Messenger.Unregister(EventMessageTypes.CustomerSelectedEcommerce, this);
             Messenger.Unregister(EventMessageTypes.SELECT_CUSTOMER_FOR_SALE, this);
             Messenger.Unregister(EventMessageTypes.OfflineStatusChanged, this);

@@ -485,9 +485,9 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     {
         var type = GetType();
 
-        IsValidInfoPanel = ValidationManager.Validate(type.GetProperty(nameof(Warehouse)), this) == ValidationResult.Success
-            && ValidationManager.Validate(type.GetProperty(nameof(SalesOrderDate)), this) == ValidationResult.Success
-            && ValidationManager.Validate(type.GetProperty(nameof(CustomerPO)), this) == ValidationResult.Success;
+        IsValidInfoPanel = ValidationManager.Validate(type.GetProperty(nameof(Warehouse)), this) == ValidationResult.Successful
+            && ValidationManager.Validate(type.GetProperty(nameof(SalesOrderDate)), this) == ValidationResult.Successful
+            && ValidationManager.Validate(type.GetProperty(nameof(CustomerPO)), this) == ValidationResult.Successful;
     }
 
     private async Task<bool> SearchDriversByName(SearchFilterModel filter)

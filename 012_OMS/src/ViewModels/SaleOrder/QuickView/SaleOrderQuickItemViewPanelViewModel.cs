@@ -123,7 +123,7 @@ public class SaleOrderQuickItemViewPanelViewModel : EditViewModel<SaleOrderItemM
     /// The notification needs a positive ordered quantity, and it is never shown for pending or
     /// not-reserved lines, even for inventory or custom assembly items.
     /// </summary>
-    public bool IsNeedToDisplayNotification => (IsInventoryOrCustomAssemblyItem || Status == SaleOrderItemStatus.Ordered || Status == SaleOrderItemStatus.BackOrdered) && Ordered > 0 && Status != SaleOrderItemStatus.Pending && Status != SaleOrderItemStatus.NotReserved;
+    public bool IsNeedToDisplayNotification => (IsInventoryOrCustomAssemblyItem || Status == SaleOrderItemStatus.Ordered || Status == SaleOrderItemStatus.BackOrder) && Ordered > 0 && Status != SaleOrderItemStatus.Pending && Status != SaleOrderItemStatus.NotReserved;
     public bool IsDropShip => Model.IsDropShip;
     public decimal? Ordered => Model.Qty;
     public bool IsInventoryOrCustomAssemblyItem => _isInventoryOrCustomAssemblyItem;
@@ -274,7 +274,7 @@ public class SaleOrderQuickItemViewPanelViewModel : EditViewModel<SaleOrderItemM
     /// </summary>
     private async Task<bool> LoadToolTipItemsAsync(object selectedItem)
     {
-        if (selectedItem is SaleOrderItemModel { Item.Id: not null, Status: SaleOrderItemStatus.Ordered or SaleOrderItemStatus.BackOrdered } item)
+        if (selectedItem is SaleOrderItemModel { Item.Id: not null, Status: SaleOrderItemStatus.Ordered or SaleOrderItemStatus.BackOrder } item)
         {
             // The warehouse and unit come from the passed line, while the line and order ids come
             // from this view model's own Model.

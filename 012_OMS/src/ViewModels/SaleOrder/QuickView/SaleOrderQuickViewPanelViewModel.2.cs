@@ -60,7 +60,7 @@ public partial class SaleOrderQuickViewPanelViewModel : QuickViewAttachmentsPane
 
     private void NotifyAttentionNeededReasonChanged()
     {
-        _tagAttentionController.NotifyModelChanged(EventMessageTypes.SaleOrderUpdate, Model);
+        _tagAttentionController.NotifyModelChanged(EventMessageTypes.UpdateSaleOrder, Model);
     }
 
     #endregion

@@ -279,7 +279,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         /// <summary>
         /// Closed, Archive and BalanceOut count as shipped, next to the statuses IsShipped reports.
         /// </summary>
-        public bool IsShipped => SalesOrderStatus.IsShipped() || SalesOrderStatus == SaleOrderStatus.Closed || SalesOrderStatus == SaleOrderStatus.Archive || SalesOrderStatus == SaleOrderStatus.BalanceOut;
+        public bool IsShipped => SalesOrderStatus.IsShipped() || SalesOrderStatus == SaleOrderStatus.Closed || SalesOrderStatus == SaleOrderStatus.Archived || SalesOrderStatus == SaleOrderStatus.BalanceOut;
 
         public string? ShippingDateTimeInfo => Model?.ShippingDateTimeInfo;
 
@@ -721,7 +721,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
                 return;
             }
 
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ShippingOrder, id).Forget();
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ShipOrder, id).Forget();
         }
 
         /// <summary>
@@ -2080,7 +2080,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
             // Other views are told about the change only once, after every returned entry has been
             // applied, and not once per entry.
-            _tagAttentionController.NotifyModelChanged(EventMessageTypes.SaleOrderAttentionNeededReasonChanged, Model);
+            _tagAttentionController.NotifyModelChanged(EventMessageTypes.SalesOrderAttentionNeededChanged, Model);
         }
         #endregion
     }

@@ -117,10 +117,10 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	/// </summary>
 	public bool HasItems => IsDataLoading || SelectedTab switch
 	{
-		SOItemAdditionalInfoTabs.Related => RelatedItems is { Count: > 0 },
-		SOItemAdditionalInfoTabs.Invoices => InvoiceItems is { Count: > 0 },
-		SOItemAdditionalInfoTabs.BillOfMaterials => BillOfMaterials is { Count: > 0 },
-		SOItemAdditionalInfoTabs.Substitute => SubstitutedItems is { Count: > 0 },
+		SOItemAdditionalInfoTabs.RelatedItems => RelatedItems is { Count: > 0 },
+		SOItemAdditionalInfoTabs.InvoiceItems => InvoiceItems is { Count: > 0 },
+		SOItemAdditionalInfoTabs.BillOfMaterial => BillOfMaterials is { Count: > 0 },
+		SOItemAdditionalInfoTabs.SubstitutedItems => SubstitutedItems is { Count: > 0 },
 		_ => false,
 	};
 
@@ -167,7 +167,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 
 		_orderedQty = _saleOrderItemInfoModel.OrderedQty;
 		ShowBomInfo = _saleOrderItemInfoModel.SubstitutedItemType.HasValue &&
-		              _saleOrderItemInfoModel.SubstitutedItemType.Value == Shared.Common.Enums.Item.ItemType.Assembly;
+		              _saleOrderItemInfoModel.SubstitutedItemType.Value == Shared.Common.Enums.Item.ItemType.AssemblyItem;
 		ShowSubstituteInfo = _saleOrderItemInfoModel.SubstitutedItemType.HasValue &&
 		                     _saleOrderItemInfoModel.SubstitutedItemId.HasValue;
 
@@ -194,7 +194,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 			if (!settings.AutoOpenRelatedItemsIfItemsInStock
 			    || preferredRelatedItems.Any())
 			{
-				SelectedTab = SOItemAdditionalInfoTabs.Related;
+				SelectedTab = SOItemAdditionalInfoTabs.RelatedItems;
 				// Jumping to breakAll skips the substitute check, so a related-tab pick is never
 				// overridden by the substitute settings.
 				goto breakAll;
@@ -210,7 +210,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 			if (!settings.AutoOpenSubstitutedItemsIfItemsInStock
 			    || preferredSubstitutedItems.Any())
 			{
-				SelectedTab = SOItemAdditionalInfoTabs.Substitute;
+				SelectedTab = SOItemAdditionalInfoTabs.SubstitutedItems;
 			}
 		}
 		
@@ -278,7 +278,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		// Only the related tab hands items back on save; the other tabs just close the panel.
 		switch (SelectedTab)
 		{
-			case SOItemAdditionalInfoTabs.Related:
+			case SOItemAdditionalInfoTabs.RelatedItems:
 				SavePopup?.Raise(this, new GenericEventArgs<SaleOrderAdditionalInfoOutputModel>(
 					new SaleOrderAdditionalInfoOutputModel()
 					{
@@ -289,11 +289,11 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 						}).ToList()
 					}));
 				break;
-			case SOItemAdditionalInfoTabs.Invoices:
+			case SOItemAdditionalInfoTabs.InvoiceItems:
 				break;
-			case SOItemAdditionalInfoTabs.BillOfMaterials:
+			case SOItemAdditionalInfoTabs.BillOfMaterial:
 				break;
-			case SOItemAdditionalInfoTabs.Substitute:
+			case SOItemAdditionalInfoTabs.SubstitutedItems:
 				break;
 		}
 		
@@ -480,7 +480,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 			});
 
 			InitRelatedItemsFromSuggest(items);
-			SelectedTab = SOItemAdditionalInfoTabs.Related;
+			SelectedTab = SOItemAdditionalInfoTabs.RelatedItems;
 		}
 		finally
 		{

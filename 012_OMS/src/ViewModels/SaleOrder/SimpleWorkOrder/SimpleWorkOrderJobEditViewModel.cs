@@ -293,9 +293,9 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
         // Closed below.
         if (Tasks.Any(x => x.Status != SimpleWorkOrderTaskStatus.Closed))
         {
-            if (Tasks.Any(x => x.Status == SimpleWorkOrderTaskStatus.InProgress || x.Status == SimpleWorkOrderTaskStatus.Closed))
+            if (Tasks.Any(x => x.Status == SimpleWorkOrderTaskStatus.InProcess || x.Status == SimpleWorkOrderTaskStatus.Closed))
             {
-                Status = SimpleWorkOrderJobStatus.InProgress;
+                Status = SimpleWorkOrderJobStatus.InProcess;
                 return;
             }
         }

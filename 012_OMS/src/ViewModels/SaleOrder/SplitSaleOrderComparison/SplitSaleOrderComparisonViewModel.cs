@@ -753,7 +753,7 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
                 {
                     int index = Items.IndexOf(item);
                     
-                    if (result.DistributeQtyType == DistributeQtyType.Percent)
+                    if (result.DistributeQtyType == DistributeQtyType.BasedOnPercent)
                     {
                         List<SplitSaleOrderComparisonCustomerItemViewModel> customerItems = new List<SplitSaleOrderComparisonCustomerItemViewModel>();
                         

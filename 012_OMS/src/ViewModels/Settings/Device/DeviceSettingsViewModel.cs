@@ -293,8 +293,8 @@ namespace OMS.ViewModels.Settings.Device
         {
             if(Model.Terminals?.Any() ?? false)
             {
-                var comTerminals = Model.Terminals.Where(x => x.ConnectionType == OMS.Utils.Settings.Terminal.TerminalConnectionType.Com).ToList();
-                var ipTerminals = Model.Terminals.Where(x => x.ConnectionType == OMS.Utils.Settings.Terminal.TerminalConnectionType.Ip).ToList();
+                var comTerminals = Model.Terminals.Where(x => x.ConnectionType == OMS.Utils.Settings.Terminal.TerminalConnectionType.COM).ToList();
+                var ipTerminals = Model.Terminals.Where(x => x.ConnectionType == OMS.Utils.Settings.Terminal.TerminalConnectionType.IP).ToList();
                 var viewModels = new List<TerminalSettingViewModel>();
                 if(comTerminals.Any())
                 {
@@ -448,11 +448,11 @@ namespace OMS.ViewModels.Settings.Device
         {
             if (base.CanSave(window))
             {
-                if(_settingsViewCom == null || _settingsViewCom.All(x => x.Validate() == ValidationResult.Success))
+                if(_settingsViewCom == null || _settingsViewCom.All(x => x.Validate() == ValidationResult.Successful))
                 {
                     if(_settingsViewIp != null)
                     {
-                       return _settingsViewIp.All(x => x.Validate() == ValidationResult.Success);
+                       return _settingsViewIp.All(x => x.Validate() == ValidationResult.Successful);
                     }
 
                     return true;
@@ -467,7 +467,7 @@ namespace OMS.ViewModels.Settings.Device
             // New serial terminals start at 9600 baud, 8 data bits and no parity.
             var terminal = new OMS.Utils.Settings.Terminal.TerminalSetting()
             {
-                ConnectionType = OMS.Utils.Settings.Terminal.TerminalConnectionType.Com,
+                ConnectionType = OMS.Utils.Settings.Terminal.TerminalConnectionType.COM,
                 BitsPerSecond = 9600,
                 DataBits = 8,
                 Parity = Parity.None
@@ -499,7 +499,7 @@ namespace OMS.ViewModels.Settings.Device
         {
             var terminal = new OMS.Utils.Settings.Terminal.TerminalSetting()
             {
-                ConnectionType = OMS.Utils.Settings.Terminal.TerminalConnectionType.Ip
+                ConnectionType = OMS.Utils.Settings.Terminal.TerminalConnectionType.IP
             };
 
             var terminalViewModel = DependencyLocatorBase.DependencyContainer.Resolve<TerminalSettingViewModel>();

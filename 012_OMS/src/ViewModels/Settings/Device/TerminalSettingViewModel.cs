@@ -93,7 +93,7 @@ namespace OMS.ViewModels.Settings.Device
         /// <value>
         ///     <c>true</c> if this instance is COM device; otherwise, <c>false</c>.
         /// </value>
-        public bool IsComDevice => Model.ConnectionType == TerminalConnectionType.ComDevice;
+        public bool IsComDevice => Model.ConnectionType == TerminalConnectionType.COM;
 
         /// <summary>
         ///     Gets the index.
@@ -128,7 +128,7 @@ namespace OMS.ViewModels.Settings.Device
         /// <value>
         ///     <c>true</c> if this instance is port disabled; otherwise, <c>false</c>.
         /// </value>
-        public bool IsDisablePort => Model.ConnectionType == TerminalConnectionType.ComDevice || Model.ProviderType == PaymentProviderType.PayByLink;
+        public bool IsDisablePort => Model.ConnectionType == TerminalConnectionType.COM || Model.ProviderType == PaymentProviderType.PayByLink;
 
         /// <summary>
         ///     Gets the port.

@@ -200,7 +200,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 			// as not yet prepared
 			switch (coverage.OccurrenceState)
 			{
-				case InventoryCountOccurrenceProgress.PreparingCount:
+				case InventoryCountOccurrenceProgress.Prepared:
 					return date + " is already prepared and waiting to be walked.";
 				case InventoryCountOccurrenceProgress.Completed:
 					return date + " has already been counted.";
@@ -246,7 +246,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 			// Checked before the open-count and eligibility cases, so a day that is already
 			// prepared is given as the reason even when open counts or an empty match would also
 			// explain the zero
-			if (coverage.OccurrenceState == InventoryCountOccurrenceProgress.PreparingCount)
+			if (coverage.OccurrenceState == InventoryCountOccurrenceProgress.Prepared)
 				return "No new count will be created. This day is already prepared.";
 			if (coverage.AlreadyOnOpenCountCount > 0)
 				return "No new count will be created. All available candidates are already included on open counts.";

@@ -77,8 +77,8 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         /// The list the rows come from, as the passed request (bucket or sheet rule) names it.
         /// </summary>
         public CycleCountPreviewList List => this._request != null ? this._request.List : this._ruleRequest?.List ?? CycleCountPreviewList.None;
-        public bool IsUnitList => this.List == CycleCountPreviewList.Unit
-            || this.List == CycleCountPreviewList.UnitNeverCounted;
+        public bool IsUnitList => this.List == CycleCountPreviewList.Units
+            || this.List == CycleCountPreviewList.NeverCounted;
         public bool ShowRowCountColumn => this.IsUnitList;
         public bool IsAttentionList => this.List == CycleCountPreviewList.Attention;
         public string Search { get => this._search; set => this._search = value; }

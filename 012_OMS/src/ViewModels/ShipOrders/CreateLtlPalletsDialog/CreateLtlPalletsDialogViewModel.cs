@@ -544,7 +544,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
             {
                 return false;
             }
-            else if(HasErrors || Pallets?.All(x => x.Validate() == ValidationResult.Success) != true)
+            else if(HasErrors || Pallets?.All(x => x.Validate() == ValidationResult.Successful) != true)
             {
                 return false;
             }

@@ -524,7 +524,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
                 new[]
                 {
                     AttachmentDocumentType.Signature,
-                    AttachmentDocumentType.POD
+                    AttachmentDocumentType.ProofOfDelivery
                 });
 
             // Guard against out-of-order refresh responses: a slower earlier request
@@ -535,7 +535,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             }
 
             HasSignature = files.Any(x => x.AttachmentType == AttachmentDocumentType.Signature);
-            HasProofOfDelivery = files.Any(x => x.AttachmentType == AttachmentDocumentType.POD);
+            HasProofOfDelivery = files.Any(x => x.AttachmentType == AttachmentDocumentType.ProofOfDelivery);
         }
 
         protected override StorageSourceType AttachmentsSourceType => StorageSourceType.ShipOrder;
@@ -879,7 +879,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             Model.SealNumber = dialogResult.SealNumber;
             Model.LtlSpecialInstructions = dialogResult.SpecialInstructions;
             // Only LTL packing items are reconciled; other packing types are left as they are.
-            var existPallets = Model.PackingItems.Where(x => x.FreightPacking.Type == FreightPackingType.LTL).ToList();
+            var existPallets = Model.PackingItems.Where(x => x.FreightPacking.Type == FreightPackingType.Ltl).ToList();
             // Existing LTL pallets missing from the dialog result are removed, matched by
             // FreightPacking id.
             foreach (var pallet in existPallets.Where(existing => dialogResult.Pallets.All(c => c.FreightPacking?.Id != existing.FreightPacking?.Id)).ToList())
@@ -942,7 +942,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             var companySettings = await _companySettingsProvider.Get();
             AllowEditSoIfDocumentsPrintOnRoutes = companySettings.AllowEditSoIfDocumentsPrintOnRoutes;
 
-            OrderItems = new ObservableRangeCollection<ShipOrderQuickViewPanelItemViewModel>(Model.ShipOrderItems.Where(x => !model.HideCancelledSOLine || (model.ShipOrderStatus == ShipOrderStatus.Cancelled || x.Status != ShipOrderItemStatus.CancelledItem)).Select(x => new ShipOrderQuickViewPanelItemViewModel(ValidationManager, ViewParams, NavigationManager, Messenger) { Model = x }));
+            OrderItems = new ObservableRangeCollection<ShipOrderQuickViewPanelItemViewModel>(Model.ShipOrderItems.Where(x => !model.HideCancelledSOLine || (model.ShipOrderStatus == ShipOrderStatus.Canceled || x.Status != ShipOrderItemStatus.CancelledItem)).Select(x => new ShipOrderQuickViewPanelItemViewModel(ValidationManager, ViewParams, NavigationManager, Messenger) { Model = x }));
 
             // Expenses are built from the full line list before cancelled items are removed below,
             // so the cancelled filter is applied here explicitly.
@@ -1113,7 +1113,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
                 return true;
             }
 
-            var result = _messageDialog.Show(Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing, MessageType.Confirmation, System.Windows.MessageBoxButton.YesNoCancel);
+            var result = _messageDialog.Show(Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing, MessageType.Question, System.Windows.MessageBoxButton.YesNoCancel);
             if (result == System.Windows.MessageBoxResult.Cancel)
             {
                 return false;

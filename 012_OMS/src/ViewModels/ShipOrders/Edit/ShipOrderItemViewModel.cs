@@ -99,7 +99,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
                 RelatedSOItemStatus is SaleOrderItemStatus.NonRelatedPurchaseOrder or SaleOrderItemStatus.NonRelatedPOAwaitingArrival or
                     SaleOrderItemStatus.AwaitingArrival or SaleOrderItemStatus.Allocated or SaleOrderItemStatus.Available)
             {
-                return RelatedSOItemStatus is not SaleOrderItemStatus.Hold and not SaleOrderItemStatus.BackOrdered and not
+                return RelatedSOItemStatus is not SaleOrderItemStatus.Hold and not SaleOrderItemStatus.BackOrder and not
                     SaleOrderItemStatus.Picked and not SaleOrderItemStatus.Shipped;
             }
 
@@ -400,7 +400,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
         // 0 picked gives NotPicked, 4 gives PartiallyPicked, and 10 or more gives Picked. A null
         // PickedQty fails the later comparisons, so it stays NotPicked.
         if (PickedQty is null or <= 0)
-            _pickStatus = ItemPickStatus.NotPicked;
+            _pickStatus = ItemPickStatus.NotReadyToPick;
         
         if (PickedQty > 0 && PickedQty < QtyDisplay)
             _pickStatus = ItemPickStatus.PartiallyPicked;

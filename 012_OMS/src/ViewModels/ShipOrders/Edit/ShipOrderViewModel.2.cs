@@ -69,7 +69,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         /// <summary>
         /// A new screen always opens on the Common tab.
         /// </summary>
-        private ShipOrderEditTabMenu _selectedTabMenu = ShipOrderEditTabMenu.Common;
+        private ShipOrderEditTabMenu _selectedTabMenu = ShipOrderEditTabMenu.Order;
 
         /// <summary>
         /// The base class receives only the validation manager, view params, navigation manager and

@@ -73,7 +73,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             AddColumn("Area", ShowAreaColumn, () => AreaDictionaryName);
 
             AddColumn("Item Quick View",
-                () => _securityManager.CurrentUser.Roles.Contains(UserRoles.Item_QuickView));
+                () => _securityManager.CurrentUser.Roles.Contains(UserRoles.ItemQuickView));
 
             AddColumn("MP #",
                 () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShipOrder?.ManufacturePartNumber?.DisplayOnUi == true,
@@ -198,7 +198,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 {
                     scanLogs.Add(log);
                     foundShoItem.ScannedQty += log.ScannedQty;
-                    log.EntityType = BusinessObjectType.ShipOrder_Item;
+                    log.EntityType = BusinessObjectType.ShipOrderItem;
                     // Each matched log is tied to its ship order line so that the scan log service
                     // can record which line it was applied to.
                     log.EntityId = foundShoItem.Model.Id.Value;

@@ -278,7 +278,7 @@ namespace OMS.ViewModels.ShipOrders.Edit;
                 return false;
             }
 
-            return await RunGuardedShipAction(window, ShipOrderActionType.ShipOrder);
+            return await RunGuardedShipAction(window, ShipOrderActionType.Ship);
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace OMS.ViewModels.ShipOrders.Edit;
                 return false;
             }
 
-            return await RunGuardedShipAction(window, ShipOrderActionType.ShipOrder);
+            return await RunGuardedShipAction(window, ShipOrderActionType.Ship);
         }
 
         private void PrintPelvevexPackingSlipReport(BaseChildControl window)
@@ -386,7 +386,7 @@ namespace OMS.ViewModels.ShipOrders.Edit;
                 return;
             }
 
-            IList<UserTaskListItemModel>? tasks = await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.ShipOrder);
+            IList<UserTaskListItemModel>? tasks = await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.ShippingOrders);
             // Cancelled tasks are left out, and a null result becomes an empty list. One task
             // opens at once, several show the picker popup, and none does nothing.
             List<UserTaskListItemModel> openTasks = (tasks?.Where(t => t.Status != UserTaskStatus.Cancelled).ToList()) ?? new List<UserTaskListItemModel>();
@@ -405,7 +405,7 @@ namespace OMS.ViewModels.ShipOrders.Edit;
         {
             // The new task is linked to this order by Id and number and handed to the editor
             // through ViewParams; an unsaved order passes a null Id.
-            UserTaskModel model = new() { EntityType = UserTaskEntityType.ShipOrder, TaskEntity = new NameDto { Id = Model.Id, Name = Model.ShipOrderNumber } };
+            UserTaskModel model = new() { EntityType = UserTaskEntityType.ShippingOrders, TaskEntity = new NameDto { Id = Model.Id, Name = Model.ShipOrderNumber } };
             ViewParams["Id"] = null;
             ViewParams["InputModel"] = model;
             _navigationExplorer.ShowUserTaskEdit();

@@ -49,7 +49,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		{
 			return;
 		}
-		IEnumerable<UserTaskListItemModel> openUserTaskList = await _userTaskService.GetByItemId(((IdModel)base.Model).Id.Value, UserTaskEntityType.ShipOrder, UserTaskStatus.Completed);
+		IEnumerable<UserTaskListItemModel> openUserTaskList = await _userTaskService.GetByItemId(((IdModel)base.Model).Id.Value, UserTaskEntityType.ShippingOrders, UserTaskStatus.Completed);
 		// A null result from the service is treated as an empty list, so OpenUserTasks is never
 		// null after this runs.
 		List<UserTaskListItemModel> list = openUserTaskList?.ToList() ?? new List<UserTaskListItemModel>();
@@ -70,7 +70,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		long? id = ((IdModel)base.Model).Id;
 		// Both ids must be null, or both set and equal, and the entity type must be ShipOrder, so
 		// count updates meant for other orders or other entity kinds are ignored.
-		if (taskEntityId.GetValueOrDefault() == id.GetValueOrDefault() && taskEntityId.HasValue == id.HasValue && updateModel.EntityType == UserTaskEntityType.ShipOrder)
+		if (taskEntityId.GetValueOrDefault() == id.GetValueOrDefault() && taskEntityId.HasValue == id.HasValue && updateModel.EntityType == UserTaskEntityType.ShippingOrders)
 		{
 			OpenUserTasksCount = updateModel.OpenUserTasksCount;
 			CompletedUserTasksCount = updateModel.CompletedUserTasksCount;
@@ -104,7 +104,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 			if (adminModeDialogResult.GetOutputResult<DialogResult>()?.GetOutputResult<HoldedOrderAdminOverrideInfoDto>() != null)
 			{
 				await _shipOrderService.Override(((IdModel)base.Model).Id.GetValueOrDefault());
-				HoldOnStatus = Shared.Common.Enums.HoldOnStatus.Overridden;
+				HoldOnStatus = Shared.Common.Enums.HoldOnStatus.Ovveriden;
 				await RefreshInternal();
 			}
 		}
@@ -167,7 +167,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 			_messageDialog.Show(Dictionary.RoutePrinted, MessageType.Warning, MessageBoxButton.OK);
 			return true;
 		}
-		if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+		if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
 		{
 			return true;
 		}
@@ -186,7 +186,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 			_messageDialog.Show(Dictionary.RoutePrinted, MessageType.Warning, MessageBoxButton.OK);
 			return true;
 		}
-		if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+		if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
 		{
 			return true;
 		}
@@ -275,7 +275,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		}
 		OrderPrintDialogModel dialogModel = new OrderPrintDialogModel
 		{
-			Mode = ControlMode.Normal,
+			Mode = ControlMode.Default,
 			PrintTypes = types
 		};
 		IEnumerable<OrderPrintDialogTypes> printResult = await dialog.ShowDialog(dialogModel);

@@ -250,7 +250,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             var searchResult = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
-                DictionaryType = DynamicDictionaryType.SCAC,
+                DictionaryType = DynamicDictionaryType.ScacNumber,
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take

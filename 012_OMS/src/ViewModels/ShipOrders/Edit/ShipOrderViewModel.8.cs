@@ -272,7 +272,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 return true;
             }
 
-            var result = _messageDialog.Show(message, MessageType.Confirmation, MessageBoxButton.YesNoCancel);
+            var result = _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNoCancel);
 
             switch (result)
             {
@@ -482,7 +482,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         public DelegateCommand GoToItemsTabCommand =>
                 GetCommand(() => GoToItemsTabCommand, () =>
                 {
-                    SelectedTabMenu = ShipOrderEditTabMenu.Items;
+                    SelectedTabMenu = ShipOrderEditTabMenu.OrderItems;
                 });
 
         private void AttachFiles()
@@ -576,7 +576,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                         {
                             return;
                         }
-                        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ServiceInvoiceItem, id);
+                        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Item, id);
                     });
 
         #endregion ItemCommands

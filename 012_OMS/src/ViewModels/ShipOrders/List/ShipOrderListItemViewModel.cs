@@ -50,7 +50,7 @@ public class ShipOrderListItemViewModel : NotificationObject, IBaseListItemModel
 	/// <summary>
 	/// Id must be set; Id.Value throws while the row has not been mapped.
 	/// </summary>
-	public ICommand OpenUserTasksCommand => GetCommand(() => OpenUserTasksCommand, () => _userTaskProvider.OpenUserTasks(Id.Value, SaleOrderNumber, UserTaskEntityType.ShipOrder));
+	public ICommand OpenUserTasksCommand => GetCommand(() => OpenUserTasksCommand, () => _userTaskProvider.OpenUserTasks(Id.Value, SaleOrderNumber, UserTaskEntityType.ShippingOrders));
 
 	public ShipOrdersListViewModel ParentViewModel
 	{
@@ -308,7 +308,7 @@ public class ShipOrderListItemViewModel : NotificationObject, IBaseListItemModel
 	/// </summary>
 	private async Task<bool> ContextMenuOpening(bool param)
 	{
-		var item = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.ShipOrder);
+		var item = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.ShippingOrders);
 		UserTasksCount = item;
 
 		return true;

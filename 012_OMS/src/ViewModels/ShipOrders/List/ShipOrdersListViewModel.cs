@@ -935,7 +935,7 @@ namespace OMS.ViewModels.ShipOrders.List
         {
             var parameters = new UserTaskModel
             {
-                EntityType = UserTaskEntityType.ShippingOrder,
+                EntityType = UserTaskEntityType.ShippingOrders,
                 TaskEntity = new NameDto
                 {
                     Id = SelectedModel.Id,
@@ -1301,7 +1301,7 @@ namespace OMS.ViewModels.ShipOrders.List
                 return;
             }
 
-            ShowOrderLockMessage(result.SuccessDetail ?? Dictionary.l_success, MessageType.Information);
+            ShowOrderLockMessage(result.SuccessDetail ?? Dictionary.l_success, MessageType.Info);
             // Refreshes only after a successful lock, so the grid reflects the new lock state.
             await RefreshData();
         }

@@ -135,7 +135,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // printer's label size is neither 30x20 nor 40x30.
             ShowPrintGenericLabel = _formBuilderSettingsManager.FormBuilderSettingsViewModel.PickOrder?.PreferencesPrintGenericPalletLabel?.DisplayOnUi == true && 
                                     printerSetting.GenericLabelSize != LabelSize.GenericLabelSize.GenericLabelSize30x20 &&
-                                    printerSetting.GenericLabelSize != LabelSize.GenericLabelSize.GenericLabelSize40x30;
+                                    printerSetting.GenericLabelSize != LabelSize.GenericLabelSize.Size40X30;
             // Each print option starts checked only when the form builder displays it and the
             // company default enables it. A hidden option therefore always starts unchecked.
             PickOrderPrintPickList = _formBuilderSettingsManager.FormBuilderSettingsViewModel.PickOrder?.PreferencesPrintPickList?.DisplayOnUi == true && settings.PickOrderPrintPickList;

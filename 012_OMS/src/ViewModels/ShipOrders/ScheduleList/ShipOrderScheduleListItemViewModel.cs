@@ -117,7 +117,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     () =>
                     {
                         _userTaskProvider.OpenUserTasks(Id.Value,
-                            ShipOrder?.Name, UserTaskEntityType.ShipOrder);
+                            ShipOrder?.Name, UserTaskEntityType.ShippingOrders);
                     });
             }
         }
@@ -513,7 +513,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             if (IsShipOrderRow && Id.HasValue)
             {
-                var count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.ShipOrder);
+                var count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.ShippingOrders);
                 UserTasksCount = count;
             }
 

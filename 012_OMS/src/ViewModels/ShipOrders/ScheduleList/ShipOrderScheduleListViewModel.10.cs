@@ -409,9 +409,9 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 AllInvoices = item.AllInvoices,
                 ShippingRouteId = item.ShippingRouteId,
                 TruckingInfo = truckingDetails,
-                IsReadyToShip = (item.ShipOrderStatus == ShipOrderStatus.Ready),
-                IsReadyToPick = (item.PickedStatus == PickedStatus.Ready),
-                IsOnHold = (item.HoldOnStatus == HoldOnStatus.Hold),
+                IsReadyToShip = (item.ShipOrderStatus == ShipOrderStatus.ReadyToShip),
+                IsReadyToPick = (item.PickedStatus == PickedStatus.ReadyToPick),
+                IsOnHold = (item.HoldOnStatus == HoldOnStatus.OnHold),
                 Date = (item.ShippingScheduleDate ?? item.ShipDate),
                 Model = item
             };
@@ -447,7 +447,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         {
             if (this._securityManager.CurrentUser.Roles.Contains(UserRoles.Receiver)
                 && this._formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.UnscheduledTab?.DisplayOnUi == true)
-                this._selectedBucket = ShipOrderSchedulingBucket.Unscheduled;
+                this._selectedBucket = ShipOrderSchedulingBucket.UnScheduled;
             else if (this._formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.ScheduledTab?.DisplayOnUi == true)
                 this._selectedBucket = ShipOrderSchedulingBucket.Scheduled;
             else if (this._formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.InTransitTab?.DisplayOnUi == true)
@@ -457,7 +457,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 this._selectedBucket = ShipOrderSchedulingBucket.All;
             else if (this._securityManager.CurrentUser.Roles.Contains(UserRoles.ShippingSupervisor)
                 && this._formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.HoldTab?.DisplayOnUi == true)
-                this._selectedBucket = ShipOrderSchedulingBucket.Hold;
+                this._selectedBucket = ShipOrderSchedulingBucket.HoldOrder;
             else if (this._formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.ShippedTab?.DisplayOnUi == true)
                 this._selectedBucket = ShipOrderSchedulingBucket.Shipped;
             else if (this._formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.ClosedTab?.DisplayOnUi == true)

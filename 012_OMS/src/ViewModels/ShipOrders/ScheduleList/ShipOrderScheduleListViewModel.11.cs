@@ -585,8 +585,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // have no routing tag.
             var routePickupStages = new List<SelectableViewModel<DocumentTagCounterDto>>()
             {
-                RoutingStageRow(RoutePickupStage.Picked),
-                RoutingStageRow(RoutePickupStage.NotStarted),
+                RoutingStageRow(RoutePickupStage.PickedUp),
+                RoutingStageRow(RoutePickupStage.NeedsPickup),
                 NoRoutingTagRow()
             };
 

@@ -325,7 +325,7 @@ public partial class ShipOrderScheduleListViewModel :
         // Short-circuits so that no dialog appears when nothing is skipped. Cancel, or closing the
         // dialog, returns false.
         return note == null ||
-               _messageDialog.Show(note, MessageType.Confirmation, MessageBoxButton.OKCancel) == MessageBoxResult.OK;
+               _messageDialog.Show(note, MessageType.Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK;
     }
 
     // Whether the selection may hold pickup/return rows.

@@ -164,8 +164,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 },
                 new()
                 {
-                    Name = formBuilderSettingsItem?.InCheckingFilterName?.DisplayName ?? QcSubStatus.Checking.GetEnumDescription(),
-                    Value = QcSubStatus.Checking
+                    Name = formBuilderSettingsItem?.InCheckingFilterName?.DisplayName ?? QcSubStatus.InChecking.GetEnumDescription(),
+                    Value = QcSubStatus.InChecking
                 },
                 new()
                 {
@@ -226,7 +226,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             VendorCreditQuickViewDetailedPanel.Saved += ShipOrderQuickViewSaved;
             // The shared items panel is switched to its ship-order mode, because it lists ship
             // order items on this screen.
-            SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.ShipOrderListViewItems;
+            SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.ShipOrderScheduled;
 
             await base.InitializeInternal();
 

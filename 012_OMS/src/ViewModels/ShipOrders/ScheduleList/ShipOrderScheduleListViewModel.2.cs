@@ -317,7 +317,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             }
             else
             {
-                _dialogHelper.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Information);
+                _dialogHelper.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Info);
             }
         }
 
@@ -391,7 +391,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             var reason = blockedResults.Select(x => x!.AccountLockBlockMessage).FirstOrDefault(x => !string.IsNullOrWhiteSpace(x))
                          ?? Dictionary.m_accountLockedForShippingRequiresOverride;
 
-            _messageDialog.Show(reason!, MessageType.Information);
+            _messageDialog.Show(reason!, MessageType.Info);
             return true;
         }
 
@@ -441,7 +441,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             if (blocked)
             {
-                _messageDialog.Show(Dictionary.m_customerHeldDebtCannotShipMessage, MessageType.Information);
+                _messageDialog.Show(Dictionary.m_customerHeldDebtCannotShipMessage, MessageType.Info);
             }
 
             return (blocked, allowed);
@@ -1244,7 +1244,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             // In calendar view only a real selection counts. In list view a selected ship order
             // row is enough.
-            return SelectedListContentViewType == ListContentViewType.Calendar
+            return SelectedListContentViewType == ListContentViewType.Scheduler
                 ? orders.Any()
                 : orders.Any() || (SelectedModel?.IsShipOrderRow ?? false);
         }
@@ -1299,7 +1299,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         {
             var orders = GetApplicableShipOrderModels();
 
-            if (orders?.Count == 0 && SelectedListContentViewType == ListContentViewType.Calendar)
+            if (orders?.Count == 0 && SelectedListContentViewType == ListContentViewType.Scheduler)
             {
                 orders = Appointments.Select(x => x.Model).ToList();
             }
@@ -1318,7 +1318,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             var orders = GetApplicableShipOrderModels();
 
-            if (orders?.Count == 0 && SelectedListContentViewType == ListContentViewType.Calendar)
+            if (orders?.Count == 0 && SelectedListContentViewType == ListContentViewType.Scheduler)
             {
                 orders = Appointments.Select(x => x.Model).ToList();
             }
@@ -1338,7 +1338,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             {
                 _navigationExplorer.EndNavigateFromControl(window, false, false);
 
-                _dialogHelper.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Information);
+                _dialogHelper.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Info);
             }
             else if (result.Result != true)
             {
@@ -1359,7 +1359,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 types = new List<CarrierType>
                 {
                     CarrierType.Pickup,
-                    CarrierType.LTL
+                    CarrierType.Ltl
                 };
             }
 

@@ -372,7 +372,7 @@ public partial class ShipOrderScheduleListViewModel
             Action = ActionType.PrepareForClosing,
             ActionDisplayName = Dictionary.t_BulkCloseOrderActionManagerTitle,
             NextAction = ActionsManagerNextAction.None,
-            CallerId = OrderListViewItemsPageType.ShipOrders
+            CallerId = OrderListViewItemsPageType.ShipOrderScheduled
         };
 
         TransferOrderActionsManagerPanelViewModel.Show(data);

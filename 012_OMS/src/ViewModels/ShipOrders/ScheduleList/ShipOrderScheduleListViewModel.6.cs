@@ -61,7 +61,7 @@ public partial class ShipOrderScheduleListViewModel :
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("SHO#"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Route #",
                 showAction: () => canViewRoutes && SelectedBucket != ShipOrderSchedulingBucket.AllActive &&
-                              SelectedBucket != ShipOrderSchedulingBucket.OnHold),
+                              SelectedBucket != ShipOrderSchedulingBucket.HoldOrder),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Customer"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Store",
                 getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShipOrder?.Store?.DisplayName),

@@ -119,7 +119,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
         // In the calendar (grid) view the date window follows the scheduler, not DateRange. For a
         // scheduler type other than WorkWeek or Month, StartDate and EndDate keep whatever value
         // they already had.
-        if (SelectedListContentViewType == ListContentViewType.Grid)
+        if (SelectedListContentViewType == ListContentViewType.Scheduler)
         {
             var newDate = SchedulerDate;
             if (SelectedSchedulerType is ViewType.WorkWeek)

@@ -186,7 +186,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     {
         var buildingItems = new List<ShipOrderScheduleListItemViewModel>();
 
-        if (SelectedListContentViewType == ListContentViewType.Calendar)
+        if (SelectedListContentViewType == ListContentViewType.Scheduler)
         {
             // Calendar mode rebuilds appointments from scratch and returns an empty item list, so
             // grid items are not populated in this mode.
@@ -252,7 +252,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
         // Only the most recent page is annotated: with Filter.Take of 50 and 120 items already
         // shown after a concat load, rows 71..120 get restrictions and viewer names.
         var lastLoadedItems = Items.TakeLast((int)Filter.Take).ToList();
-        if (SelectedListContentViewType == ListContentViewType.Calendar)
+        if (SelectedListContentViewType == ListContentViewType.Scheduler)
             LoadingAppointmentsRestrictions().Forget();
         else
             LoadingItemsRestrictions(lastLoadedItems).Forget();

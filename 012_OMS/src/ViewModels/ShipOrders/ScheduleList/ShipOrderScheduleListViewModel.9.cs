@@ -201,7 +201,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     {
         var input = new OMS.Domain.Models.UserTask.UserTaskModel
         {
-            EntityType = OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.ShipOrder,
+            EntityType = OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.ShippingOrders,
             TaskEntity = new NameDto
             {
                 Id = SelectedModel.Id,
@@ -359,7 +359,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     /// </summary>
     private bool ShowScheduledColumns()
     {
-        return SelectedBucket != ShipOrderSchedulingBucket.Unscheduled && IsExtendedSearch;
+        return SelectedBucket != ShipOrderSchedulingBucket.UnScheduled && IsExtendedSearch;
     }
 
     private bool ShowRequestedShipDateColumns()
@@ -390,7 +390,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     /// </summary>
     private void SetDefaultDateRange()
     {
-        var isUnscheduledOrUnscheduledCancelledBucket = _selectedBucket == ShipOrderSchedulingBucket.Unscheduled ||
+        var isUnscheduledOrUnscheduledCancelledBucket = _selectedBucket == ShipOrderSchedulingBucket.UnScheduled ||
                                                         _selectedBucket == ShipOrderSchedulingBucket.UnscheduledCancelled;
 
         var isScheduleBucket = _selectedBucket == ShipOrderSchedulingBucket.Scheduled;
@@ -596,7 +596,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
             };
 
             // Only this reason's label is overridden. The others use their default names.
-            if (statusType is OrderHoldOnReason.OnCreditLimit)
+            if (statusType is OrderHoldOnReason.OverCreditLimit)
             {
                 model.OverrideName = "Credit hold";
             }

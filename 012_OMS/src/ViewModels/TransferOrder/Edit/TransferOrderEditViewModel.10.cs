@@ -129,7 +129,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                             var actionModel = new ActionModel
                             {
                                 ObjectId = item.Model.Id!.Value,
-                                Action = item.OriginalQty > item.Qty ? ActionType.Down : ActionType.Up,
+                                Action = item.OriginalQty > item.Qty ? ActionType.DecreaseQty : ActionType.IncreaseQty,
                                 NewQty = item.Qty ?? 0,
                                 OriginalQty = item.OriginalQty ?? 0
                             };
@@ -147,7 +147,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                                 {
                                     TransferOrderId = Model.Id,
                                     TransferOrderItemId = item.Model.Id,
-                                    Action = ActionType.Down,
+                                    Action = ActionType.DecreaseQty,
                                     OriginalQty = item.OriginalQty,
                                     Qty = item.Qty,
                                     ActionDisplayName = string.Format(Dictionary.t_decreaseOrderItemQtyActionManagerTitle, item.SelectedItem?.Name),
@@ -160,7 +160,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                                 {
                                     TransferOrderId = Model.Id,
                                     TransferOrderItemId = item.Model.Id,
-                                    Action = ActionType.Up,
+                                    Action = ActionType.IncreaseQty,
                                     OriginalQty = item.OriginalQty,
                                     Qty = item.Qty,
                                     ActionDisplayName = string.Format(Dictionary.t_increaseOrderItemQtyActionManagerTitle, item.SelectedItem?.Name),
@@ -213,7 +213,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
             // Only decrease actions carry pallet reassignments and the skip-create flag, taken
             // from the matching row. If no row matches, they get null and false.
-            foreach (var action in _actions.Where(x => x.Action == ActionType.Down))
+            foreach (var action in _actions.Where(x => x.Action == ActionType.DecreaseQty))
             {
                 var model = OrderItems.FirstOrDefault(x => x.Model.Id == action.ObjectId);
 

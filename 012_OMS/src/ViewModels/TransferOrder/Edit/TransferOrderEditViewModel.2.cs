@@ -827,7 +827,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 return;
             }
 
-            if (nextAction == ActionsManagerNextAction.SaveAsDraft)
+            if (nextAction == ActionsManagerNextAction.SaveDraftOrder)
             {
                 await SaveAsDraft(null, true);
                 return;

@@ -183,7 +183,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
                                 selectedItem.Model.ItemId!.Value,
                                 selectedItem.Model.PackageId, LoggerListenerType.TransferOrder);
             messageText = Dictionary.m_serialNumbersForItemWillBeRemoved;
-            messageType = MessageType.Information;
+            messageType = MessageType.Info;
 
             Wait(false);
             if (ticketId == default)

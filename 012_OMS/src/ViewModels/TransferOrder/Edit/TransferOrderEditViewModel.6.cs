@@ -58,7 +58,7 @@ public partial class TransferOrderEditViewModel :BaseOrderViewModel<TransferOrde
                 // The wait indicator is cleared before returning, because the save ends here
                 // without reaching the later Wait(false).
                 Wait(false);
-                OpenTransferRequests(itemIds, ActionsManagerNextAction.SaveAsDraft);
+                OpenTransferRequests(itemIds, ActionsManagerNextAction.SaveDraftOrder);
                 return false;
             }
         }
@@ -79,7 +79,7 @@ public partial class TransferOrderEditViewModel :BaseOrderViewModel<TransferOrde
         }
 
         Messenger.Send(EventMessageTypes.LoadTransferOrders, Model.Id!.Value);
-        Messenger.Send(EventMessageTypes.AddOrUpdateTransferOrder, Model.Id!.Value);
+        Messenger.Send(EventMessageTypes.AddedOrUpdatedTransferOrder, Model.Id!.Value);
              
         Wait(false);
         
@@ -132,7 +132,7 @@ public partial class TransferOrderEditViewModel :BaseOrderViewModel<TransferOrde
 
         var suggestStockInputModel = new SuggestStockInputModel
                                      {
-                                         SuggestStockMode = SuggestStockMode.Picknload,
+                                         SuggestStockMode = SuggestStockMode.TransferOrder,
                                          WarehouseFrom = WarehouseFrom,
                                          WarehouseTo = WarehouseTo,
                                          OrderId = Model.Id,

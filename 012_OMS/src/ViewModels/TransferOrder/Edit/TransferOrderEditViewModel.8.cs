@@ -48,12 +48,12 @@ public partial class TransferOrderEditViewModel
         var nextAction = ActionsManagerNextAction.CloseOrder;
         if (ship)
         {
-            nextAction = ActionsManagerNextAction.ShipOrder;
+            nextAction = ActionsManagerNextAction.Ship;
         }
 
         if (receive)
         {
-            nextAction = ActionsManagerNextAction.ReceiveOrder;
+            nextAction = ActionsManagerNextAction.Receive;
         }
 
         // Only rows with a loaded original quantity that differs from the current one count as
@@ -86,8 +86,8 @@ public partial class TransferOrderEditViewModel
                     {
                         ObjectId = item.Model.Id!.Value,
                         Action = item.OriginalQty > item.Qty
-                            ? ActionType.DecreaseOrderItemQty
-                            : ActionType.IncreaseOrderItemQty,
+                            ? ActionType.DecreaseQty
+                            : ActionType.IncreaseQty,
                         NewQty = item.Qty.GetValueOrDefault(),
                         OriginalQty = item.OriginalQty.GetValueOrDefault()
                     });
@@ -101,7 +101,7 @@ public partial class TransferOrderEditViewModel
                         {
                             TransferOrderId = Model.Id,
                             TransferOrderItemId = item.Model.Id,
-                            Action = ActionType.DecreaseOrderItemQty,
+                            Action = ActionType.DecreaseQty,
                             OriginalQty = item.OriginalQty,
                             Qty = item.Qty,
                             ActionDisplayName = string.Format(
@@ -116,7 +116,7 @@ public partial class TransferOrderEditViewModel
                         {
                             TransferOrderId = Model.Id,
                             TransferOrderItemId = item.Model.Id,
-                            Action = ActionType.IncreaseOrderItemQty,
+                            Action = ActionType.IncreaseQty,
                             OriginalQty = item.OriginalQty,
                             Qty = item.Qty,
                             ActionDisplayName = string.Format(
@@ -180,7 +180,7 @@ public partial class TransferOrderEditViewModel
 
         // Pallet choices are copied onto decrease actions just before saving, so changes made in
         // the dialog above are included.
-        foreach (var action in _actions.Where(x => x.Action == ActionType.DecreaseOrderItemQty))
+        foreach (var action in _actions.Where(x => x.Action == ActionType.DecreaseQty))
         {
             var orderItemViewModel = OrderItems.FirstOrDefault(x => x.Model.Id == action.ObjectId);
             action.PalletReassignments = orderItemViewModel?.Model.PalletReassignments;

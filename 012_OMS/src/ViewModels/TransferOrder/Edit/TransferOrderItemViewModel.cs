@@ -879,7 +879,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
             if (result != null)
             {
-                if (result.ActionType == CartonCBMRuleActionType.RecalculateQuantity)
+                if (result.ActionType == CartonCBMRuleActionType.RecalculateQty)
                 {
                     var currentCasePack = CasePack;
                     var lineItem = await SetCartonCBMRule(result.Rule);

@@ -744,7 +744,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                 SaleOrderStatus.PartiallyFilled,
                 SaleOrderStatus.Filled,
                 SaleOrderStatus.Closed,
-                SaleOrderStatus.Cancelled
+                SaleOrderStatus.Canceled
             };
             
             return await base.InitializeInternal();
@@ -1190,7 +1190,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                     if (_showTransferRequestCombinePopupForSameRequestItems && !allowToCombineSameRequestItems && haveItemsWithSameItemStore && requestIds.Length > 1)
                     {
                         allowToCombineSameRequestItems = _messageDialog.Show(Dictionary.m_YouWantToCombineSameTransferRequests,
-                            MessageType.Confirmation, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                            MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
                     }
 
                     var id = await _service.CreateByRequests(requestIds, allowToCombineSameRequestItems);
@@ -1257,7 +1257,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                     // producing an empty transfer.
                     if(createNewObjectResult.Items== null || createNewObjectResult.Items.Count == 0)
                     {
-                        _messageDialog.Show("No Data can be uploaded", MessageType.Information,
+                        _messageDialog.Show("No Data can be uploaded", MessageType.Info,
                             MessageBoxButton.OK);
                         return;
                     }
@@ -1433,7 +1433,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
             var selectedOrders = Items.Where(x => x.Selected).ToList();
             if (selectedOrders.Count == 0)
             {
-                if (ViewParams.Get<ViewMode>("IViewParams.ViewMode") == ViewMode.AddNew ||
+                if (ViewParams.Get<ViewMode>("IViewParams.ViewMode") == ViewMode.Add ||
                     ViewParams.Get<ViewMode>("IViewParams.ViewMode") == ViewMode.EditDrawer)
                 {
                     // All three diff arguments are passed as 0 together with an empty id list.
@@ -1545,7 +1545,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
             {
                 // Outside In Transit a plain Yes or No confirmation replaces the breakdown dialog,
                 // and the selection mode is fixed to Qty.
-                if (_messageDialog.Show(Dictionary.m_VisualCreatedReceiptSelectedTransfer, MessageType.Confirmation, MessageBoxButton.YesNo) !=
+                if (_messageDialog.Show(Dictionary.m_VisualCreatedReceiptSelectedTransfer, MessageType.Question, MessageBoxButton.YesNo) !=
                     MessageBoxResult.Yes)
                 {
                     return;
@@ -1586,7 +1586,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                 return;
             }
 
-            if (_messageDialog.Show(Dictionary._mAreYouSureWantCloseTransferOrder, MessageType.Confirmation, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(Dictionary._mAreYouSureWantCloseTransferOrder, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }
@@ -1684,7 +1684,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                 }
 
                 var dialogResult = _messageDialog.Show(Dictionary.m_mergeTransferOrdersAreYouSure,
-                    MessageType.Confirmation, MessageBoxButton.YesNo);
+                    MessageType.Question, MessageBoxButton.YesNo);
 
                 // Only an explicit No cancels; any other result continues with the merge.
                 if (dialogResult == MessageBoxResult.No)

@@ -194,7 +194,7 @@ public class UserTaskGroupViewModel(
     async void DeleteTask(BaseChildControl window)
     {
         var reschedule = messageDialog.Show(string.Format(Dictionary.m_deletAllTasksFor, Name), 
-            MessageType.Confirmation, System.Windows.MessageBoxButton.YesNo);
+            MessageType.Question, System.Windows.MessageBoxButton.YesNo);
         if (reschedule != System.Windows.MessageBoxResult.Yes)
         {
             return;

@@ -343,7 +343,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
         public bool IsValid()
         {
             // A null group list counts as valid, and every existing group must validate.
-            if (ContactGroups == null || ContactGroups.All(x => x.Validate() == ValidationResult.Valid))
+            if (ContactGroups == null || ContactGroups.All(x => x.Validate() == ValidationResult.Successful))
             {
                 if (ContactCardEmailSettings != null)
                 {
@@ -436,15 +436,15 @@ namespace OMS.ViewModels.Vendor.ContactCard
             {
                 await AddEmailContact(VendorContactCardEmailSettingType.PurchaseOrder);
             }
-            var quote = ContactCardEmailSettings.FirstOrDefault(x => x.SettingType == VendorContactCardEmailSettingType.QuoteRate);
+            var quote = ContactCardEmailSettings.FirstOrDefault(x => x.SettingType == VendorContactCardEmailSettingType.RateQuote);
             if (quote == null)
             {
-                await AddEmailContact(VendorContactCardEmailSettingType.QuoteRate);
+                await AddEmailContact(VendorContactCardEmailSettingType.RateQuote);
             }
-            var availableOrder = ContactCardEmailSettings.FirstOrDefault(x => x.SettingType == VendorContactCardEmailSettingType.AvailableOrder);
+            var availableOrder = ContactCardEmailSettings.FirstOrDefault(x => x.SettingType == VendorContactCardEmailSettingType.Confirmation);
             if (availableOrder == null)
             {
-                await AddEmailContact(VendorContactCardEmailSettingType.AvailableOrder);
+                await AddEmailContact(VendorContactCardEmailSettingType.Confirmation);
             }
 
             // Each CollectionViewSource produces its own view over the shared collection, so the
@@ -480,7 +480,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
 
         private bool RateQuoteFilter(object obj)
         {
-            if (obj is VendorContactCardEmailSettingViewModel vm && vm.SettingType == VendorContactCardEmailSettingType.QuoteRate)
+            if (obj is VendorContactCardEmailSettingViewModel vm && vm.SettingType == VendorContactCardEmailSettingType.RateQuote)
             {
                 return true;
             }
@@ -490,7 +490,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
         private bool ConfirmationFilter(object obj)
         {
             // The confirmation list shows settings of the AvailableOrder type.
-            if (obj is VendorContactCardEmailSettingViewModel vm && vm.SettingType == VendorContactCardEmailSettingType.AvailableOrder)
+            if (obj is VendorContactCardEmailSettingViewModel vm && vm.SettingType == VendorContactCardEmailSettingType.Confirmation)
             {
                 return true;
             }

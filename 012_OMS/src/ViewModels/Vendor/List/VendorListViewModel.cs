@@ -251,7 +251,7 @@ namespace OMS.ViewModels.Vendor.List
 
 			// The bill payment panel is opened through ShowFor with the type, unlike the others,
 			// which are opened with Show and the id only.
-			if (type == BusinessObjectType.BillPayment)
+			if (type == BusinessObjectType.VendorPayment)
 				BillPaymentQuickViewDetailedPanel.ShowFor(type, id);
 		}
 

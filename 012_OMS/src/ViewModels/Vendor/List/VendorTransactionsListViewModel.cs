@@ -251,9 +251,9 @@ namespace OMS.ViewModels.Vendor.List
           case BusinessObjectType.JournalEntry:
             await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.JournalEntry, SelectedModel.Id.Value);
             break;
-          case BusinessObjectType.BillPayment:
+          case BusinessObjectType.VendorPayment:
           case BusinessObjectType.BillPaymentCreditCard:
-            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.BillPayment, SelectedModel.Id.Value);
+            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.VendorPayment, SelectedModel.Id.Value);
             break;
           case BusinessObjectType.Check:
             if (isQuickView)

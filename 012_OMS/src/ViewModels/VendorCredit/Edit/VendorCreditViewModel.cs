@@ -823,7 +823,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             
             VendorCreditExpenseViewModel[] allVendorCreditExpenceItems = Expences.Where(x => !x.IsEmptyItem)
                                                                             .ToArray();
-            var expenceValid = allVendorCreditExpenceItems.All(x => x.Validate() == ValidationResult.Success);
+            var expenceValid = allVendorCreditExpenceItems.All(x => x.Validate() == ValidationResult.Successful);
             return base.CanSave(window) && (notEmptyVendorItems.Length != 0 || allVendorCreditExpenceItems.Length!=0) && itemsValid && expenceValid && !IsNegativeTotal;
         }
 

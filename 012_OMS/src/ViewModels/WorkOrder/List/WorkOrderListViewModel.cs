@@ -210,7 +210,7 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
     protected override void ShowEditDialog()
     {
         // A new order is opened as a work order; an existing one loads its own type.
-        ViewParams["InputParameter"] = WorkOrderType.WorkOrder;
+        ViewParams["InputParameter"] = WorkOrderType.Regular;
         _explorer.ShowWorkOrder();
     }
 

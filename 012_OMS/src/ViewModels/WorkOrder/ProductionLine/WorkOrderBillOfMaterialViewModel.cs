@@ -381,7 +381,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             {
                 itemFilter.Types =
                 [
-                    ItemType.Assembly
+                    ItemType.AssemblyItem
                 ];
             }
 

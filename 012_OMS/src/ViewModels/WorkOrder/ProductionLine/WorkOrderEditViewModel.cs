@@ -302,7 +302,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     public SimpleAsyncDelegateCommand UnReserveCommand => GetAsyncCommand(() => UnReserveCommand, UnReserve, () => BillOfMaterials?.Count(x => x.Selected) > 0);
 
     public SimpleAsyncDelegateCommand RecordBillOfMaterialConsummationCommand => GetAsyncCommand(() => RecordBillOfMaterialConsummationCommand, RecordBillOfMaterialConsummation,
-        () => BillOfMaterials?.Count(x => !x.IsEmptyItem && x.Validate() == ValidationResult.Valid) > 0);
+        () => BillOfMaterials?.Count(x => !x.IsEmptyItem && x.Validate() == ValidationResult.Successful) > 0);
 
     public DelegateCommand ViewScanLogsCommand => GetCommand(() => ViewScanLogsCommand, ViewScanLogs, () => Model.Id is not null);
 
@@ -930,10 +930,10 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             _showMachineTypeColumn = true;
             _machineTypeColumnName = companySetting.CompanyDictionaryForWorkOrder.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.MachineType)?.Name;
         }
-        if (companySetting.CompanyDictionaryForWorkOrder?.Any(x => x.DictionaryType == DynamicDictionaryType.MachineSubtype) == true)
+        if (companySetting.CompanyDictionaryForWorkOrder?.Any(x => x.DictionaryType == DynamicDictionaryType.MachineSubType) == true)
         {
             _showMachineSubTypeColumn = true;
-            _machineSubTypeColumnName = companySetting.CompanyDictionaryForWorkOrder.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.MachineSubtype)?.Name;
+            _machineSubTypeColumnName = companySetting.CompanyDictionaryForWorkOrder.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.MachineSubType)?.Name;
         }
 
         RefreshPermissions(false);
@@ -978,10 +978,10 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             data = await _workOrderService.Get(_id!.Value);
         }
 
-        SelectedTab = WorkOrderType is WorkOrderType.Template or WorkOrderType.ToProductionQueue ? WorkOrderEditTabs.ProductionFlow : WorkOrderEditTabs.Information;
+        SelectedTab = WorkOrderType is WorkOrderType.Template or WorkOrderType.ToProductionQueue ? WorkOrderEditTabs.ProductionFlow : WorkOrderEditTabs.Info;
 
         _lastSyncDate = await _syncEntityManager.GetLastSyncDate(this);
-        _syncStatus = _syncEntityManager.IsEntityModified(this) ? EntitySyncStatus.Modified : EntitySyncStatus.Actual;
+        _syncStatus = _syncEntityManager.IsEntityModified(this) ? EntitySyncStatus.Modified : EntitySyncStatus.Synced;
 
         // The empty entry rows are created before RefreshByModel, which replaces the category and
         // BOM selections with loaded data.
@@ -996,7 +996,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
         // Connectivity changes arrive as the offline mode's messages and are passed on as
         // network availability.
-        Messenger.Register<bool>(EventMessageTypes.OfflineModeChanged, isOffline => NetworkAvailabilityIsChanged?.Invoke(this, !isOffline), this);
+        Messenger.Register<bool>(EventMessageTypes.OfflineStatusChanged, isOffline => NetworkAvailabilityIsChanged?.Invoke(this, !isOffline), this);
 
         if (_appConfig.UseOMSCloudServices)
         {
@@ -1022,7 +1022,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             };
         }
 
-        await AttachFilesList.PointAt(Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.WorkOrder);
+        await AttachFilesList.PointAt(Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.Workorder);
 
         return true;
     }
@@ -1093,8 +1093,8 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     protected override bool CanSave(BaseChildControl window)
     {
         var validationResult = base.CanSave(window);
-        var productionFlowItems = ProductionFlowItems?.Where(x => !x.IsEmptyItem).All(x => x.Validate() == ValidationResult.Valid) == true;
-        var billOfMaterials = BillOfMaterials?.Where(x => !x.IsEmptyItem).All(x => x.Validate() == ValidationResult.Valid) == true;
+        var productionFlowItems = ProductionFlowItems?.Where(x => !x.IsEmptyItem).All(x => x.Validate() == ValidationResult.Successful) == true;
+        var billOfMaterials = BillOfMaterials?.Where(x => !x.IsEmptyItem).All(x => x.Validate() == ValidationResult.Successful) == true;
 
         return validationResult && productionFlowItems && billOfMaterials && HasValidOrderedQty;
     }
@@ -1371,7 +1371,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         if (Model.DynamicDictionaryItems is not null && Model.DynamicDictionaryItems.Count > 0)
         {
             MachineTypes = new ObservableRangeCollection<DynamicDictionaryItemDto>(Model.DynamicDictionaryItems.Where(x => x.DictionaryType == DynamicDictionaryType.MachineType).Select(x => x.Value!));
-            MachineSubTypes = new ObservableRangeCollection<DynamicDictionaryItemDto>(Model.DynamicDictionaryItems.Where(x => x.DictionaryType == DynamicDictionaryType.MachineSubtype).Select(x => x.Value!));
+            MachineSubTypes = new ObservableRangeCollection<DynamicDictionaryItemDto>(Model.DynamicDictionaryItems.Where(x => x.DictionaryType == DynamicDictionaryType.MachineSubType).Select(x => x.Value!));
         }
 
         _itemImageUrl = Model.Item?.ImageUrl;
@@ -1481,7 +1481,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             if (SelectedBomTab == WorkOrderBillOfMaterialsTabs.NonInventoryItems && bom.SelectedItem.Type == ItemType.NonInventoryItem)
                 return true;
 
-            if (SelectedBomTab == WorkOrderBillOfMaterialsTabs.ServiceItems && bom.SelectedItem.Type == ItemType.ServiceItem)
+            if (SelectedBomTab == WorkOrderBillOfMaterialsTabs.ServiceItems && bom.SelectedItem.Type == ItemType.Service)
                 return true;
 
             if (SelectedBomTab == WorkOrderBillOfMaterialsTabs.AssemblyItems && bom.SelectedItem.Type == ItemType.AssemblyItem)
@@ -1549,7 +1549,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                 if (AttachFilesList is not null)
                 {
                     await AttachFilesList.UploadAttachedQueue(result.Model.Id ?? 0);
-                    await AttachFilesList.PointAt(result.Model.Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.WorkOrder);
+                    await AttachFilesList.PointAt(result.Model.Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.Workorder);
                 }
             }
             
@@ -1574,14 +1574,14 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
             if (result.Warning || close)
             {
-                SelectedTab = WorkOrderEditTabs.Information;
+                SelectedTab = WorkOrderEditTabs.Info;
                 await ShowSaveWarnings(result);
             }
 
             window?.SetGuiParameters("Data", Model);
             if (IsTemplate)
             {
-                Messenger.Send(EventMessageTypes.AddWorkOrderTemplate, Model);
+                Messenger.Send(EventMessageTypes.AddedWorkOrderTemplate, Model);
             }
             else
             {
@@ -1624,7 +1624,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
     private async Task<bool> SearchMachineSubTypeByName(SearchFilterModel filter)
     {
-        var result = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter { DictionaryType = DynamicDictionaryType.MachineSubtype, Name = filter.Search, Skip = filter.Skip, Take = filter.Take });
+        var result = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter { DictionaryType = DynamicDictionaryType.MachineSubType, Name = filter.Search, Skip = filter.Skip, Take = filter.Take });
         if (filter.Skip == 0)
         {
             MachineSubTypes = new ObservableRangeCollection<DynamicDictionaryItemDto>(result);
@@ -1691,7 +1691,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         // unmodified bag, case and half-case quantities, the pallet count and a UTC start time.
         // The view then reloads and returns the reload result, so CheckPrint is skipped on this
         // path.
-        if (linkedTicket is { Status: WorkOrderTicketStatus.NotStarted })
+        if (linkedTicket is { Status: WorkOrderTicketStatus.Scheduled })
         {
             await _workOrderService.ChangeTicketStatus(new ChangeWorkOrderTicketStatusIn
             {
@@ -1707,7 +1707,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                 LabelExpirationDate = linkedTicket.LabelExpirationDate,
                 PalletsQty = linkedTicket.Pallets?.Count ?? 0,
                 StartedAt = DateTime.UtcNow,
-                Status = WorkOrderTicketStatus.InProgress,
+                Status = WorkOrderTicketStatus.InProduction,
             });
 
             await RefreshData();
@@ -2090,7 +2090,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     {
         await QuickSave();
 
-        var itemIds = _billOfMaterials.Where(x => !x.IsEmptyItem && x.Validate() == ValidationResult.Valid).Select(x => x.Model).ToList();
+        var itemIds = _billOfMaterials.Where(x => !x.IsEmptyItem && x.Validate() == ValidationResult.Successful).Select(x => x.Model).ToList();
 
         var result = await _workOrderService.RecordBillOfMaterialConsummation(Model.Id!.Value, Model.Qty ?? 0m, itemIds);
         if (result == false)
@@ -2274,7 +2274,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         // Toggles the tab and switches to it when shown, or back to Information when hidden.
         _isBillOfMaterialsTabVisible = !_isBillOfMaterialsTabVisible;
         RaisePropertyChanged(nameof(IsBillOfMaterialsTabVisible));
-        SelectedTab = IsBillOfMaterialsTabVisible ? WorkOrderEditTabs.BillOfMaterials : WorkOrderEditTabs.Information;
+        SelectedTab = IsBillOfMaterialsTabVisible ? WorkOrderEditTabs.BillOfMaterials : WorkOrderEditTabs.Info;
     }
 
     private void ShowLandedCostInfoDetailedPanel()

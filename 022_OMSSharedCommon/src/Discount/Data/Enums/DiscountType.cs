@@ -15,8 +15,6 @@ namespace OMS.Shared.Common.Discount.Data.Enums
 
         [Description("Val.")]
         Value = 1,
-        // Another name of Value (an amount, not a percentage).
-        Amount = Value,
 
         [Description("Fixed")]
         Fixed = 4,

@@ -20,7 +20,6 @@ public enum SimpleWorkOrderJobStatus
     [Description("Completed")]
     Completed = 2,
 
-    InProgress = InProcess,
     [Description("Closed")]
     Closed = 3,
     [Description("Planned")]

@@ -24,7 +24,6 @@ public enum SimpleWorkOrderTaskStatus
     Completed = 2,
     [Description("None")]
     None = 3,
-    InProgress = InProcess,
     [Description("Closed")]
     Closed = 4,
     [Description("Open")]

@@ -14,6 +14,5 @@ public enum RequestExceptionType
     BadRequest,
 
     LockedByExternal = 7,
-    Connection = ConnectionFailed,
     ApplicationException = 8,
 }

@@ -59,6 +59,4 @@ public enum SaleOrderAllocationLifecycleType
     [Name("Mto Builder Item")]
     [Description("Mto Builder Item")]
     MtoBuilderItem = 11,
-    // "IS" In-Stock: the same member as Stock.
-    InStock = Stock,
 }

@@ -16,6 +16,4 @@ public enum SaleOrderAllocationStatusPointStatus
 
     [StatusColor("#4CAF50")]
     Completed = 2,
-
-    Complete = Completed
 }

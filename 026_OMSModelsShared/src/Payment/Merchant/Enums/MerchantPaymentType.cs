@@ -56,7 +56,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         Check = 13,
         [Description("Credit")]
         Credit = 14,
-        CheckPayment = Check,
         [Description("Invoice")]
         Invoice = 15,
     }

@@ -69,9 +69,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [StatusColor("#F44336")]
         Failed = 100,
 
-        Refunded = Refund,
-        Voided = Void,
-        Nothing = None,
         [Description("Manually Approved")]
         ManuallyApproved = 101,
         [Description("Paid")]
@@ -84,6 +81,5 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         InProgress = 105,
         [Description("Partially Approved")]
         PartiallyApproved = 106,
-
     }
 }

@@ -34,7 +34,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("Demo")]
         Demo = 10,
 
-        Usaepay = USAePay,
         [Description("Pay By Link")]
         PayByLink = 11,
         [Description("Card Connect")]
@@ -43,7 +42,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         Link = 13,
         [Description("Payeezy Payments")]
         PayeezyPayments = 14,
-        CardKnox = Cardknox,
         [Description("Converge")]
         Converge = 15,
         [Description("Solipay")]

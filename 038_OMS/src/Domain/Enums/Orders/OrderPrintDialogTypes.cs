@@ -42,8 +42,6 @@ public enum OrderPrintDialogTypes
     GroupedCaseLabel = 73,
     [Description("Pallet Label")]
     PalletLabel = 74,
-    [Description("So Po Address Labels")]
-    SoPoAddressLabels = SoPoAddressLabel,
     [Description("Pallet Address Labels")]
     PalletAddressLabels = 76,
     [Description("Pallet Destination Label")]
@@ -120,8 +118,6 @@ public enum OrderPrintDialogTypes
     PackingListBySku = 112,
     [Description("Packing List Validation")]
     PackingListValidation = 113,
-    Invoices = Invoice,
-    SendEmails = SendEmail,
     [Description("Advanced Printing")]
     AdvancedPrinting = 114,
     [Description("Cheque")]
@@ -130,8 +126,4 @@ public enum OrderPrintDialogTypes
     SaleReceipt = 116,
     [Description("Shipping Orders")]
     ShippingOrders = 117,
-    OrderPackingSlip = PackingSlip,
-    OrderInvoice = Invoice,
-    OrderPallets = Pallets,
-    Email = SendEmail,
 }

@@ -16,7 +16,6 @@ public enum OverpaymentDialogResult
     Cash = 7,
     CashBack = 8,
     CashRefund = 9,
-    Cashback = CashBack,
     Nothing = 10,
     PayOpenInvoice = 11,
     PayOtherInvoices = 12,

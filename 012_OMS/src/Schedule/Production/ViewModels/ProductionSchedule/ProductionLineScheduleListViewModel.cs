@@ -488,7 +488,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Ready to Ship", true, () => SelectedTab != ProductionLineScheduleTabs.Request),
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("In Production", true, () => SelectedTab != ProductionLineScheduleTabs.Request),
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Shipping Date", true),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Due in days", true, () => SelectedTab == ProductionLineScheduleTabs.Schedule || SelectedTab == ProductionLineScheduleTabs.Production),
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Due in days", true, () => SelectedTab == ProductionLineScheduleTabs.Scheduled || SelectedTab == ProductionLineScheduleTabs.Production),
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Stock Status", true),
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Purchase Order #", true),
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Expected from PO", true),
@@ -523,7 +523,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
         {
             string key = "ProductionLineScheduleListColumnsRequestTab";
 
-            if (tab == ProductionLineScheduleTabs.Schedule)
+            if (tab == ProductionLineScheduleTabs.Scheduled)
             {
                 key = "ProductionLineScheduleListColumnsScheduleTab";
             }
@@ -854,7 +854,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                 {
                     tabName = "Request";
                 }
-                else if (this.SelectedTab == ProductionLineScheduleTabs.Schedule)
+                else if (this.SelectedTab == ProductionLineScheduleTabs.Scheduled)
                 {
                     tabName = "Schedule";
                 }

@@ -296,7 +296,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
     /// </summary>
     protected override bool CanDeleteScheduling()
     {
-        if (SelectedTab == ScheduleTabs.Tab1)
+        if (SelectedTab == ScheduleTabs.Unscheduled)
         {
             return false;
         }
@@ -354,7 +354,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         // those tabs the first and last row of each date are flagged, and the last row of each
         // group receives that day's performer and zone capacity.
         var dates = Items.Select(x => x.GroupDate).Distinct().ToList();
-        if (SelectedTab != ScheduleTabs.Tab1)
+        if (SelectedTab != ScheduleTabs.Unscheduled)
         {
             foreach (var date in dates)
             {
@@ -389,7 +389,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
             var item = new ProductionScheduleListItemViewModel(x, this, _transactionNavigationHelper);
             // Only the date part is kept so that rows scheduled at different times on the same day
             // fall into one group.
-            if (SelectedTab != ScheduleTabs.Tab1)
+            if (SelectedTab != ScheduleTabs.Unscheduled)
                 item.GroupDate = x.ProductionScheduleDate?.Date;
             return item;
         });
@@ -414,9 +414,9 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         AddColumn("Qty");
         // The visibility callbacks are checked against the current tab, so these columns follow
         // tab switches without rebuilding the picker.
-        AddColumn("Sched. Qty.", () => SelectedTab == ScheduleTabs.Tab1);
-        AddColumn("In Prod.", () => SelectedTab != ScheduleTabs.Tab1);
-        AddColumn("Pre-Shipping", () => SelectedTab == ScheduleTabs.Tab1);
+        AddColumn("Sched. Qty.", () => SelectedTab == ScheduleTabs.Unscheduled);
+        AddColumn("In Prod.", () => SelectedTab != ScheduleTabs.Unscheduled);
+        AddColumn("Pre-Shipping", () => SelectedTab == ScheduleTabs.Unscheduled);
         AddColumn("Shipping Sched.");
         AddColumn("Confirm.");
         AddColumn("By");
@@ -424,13 +424,13 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         AddColumn("Truck");
         AddColumn("Stop");
         AddColumn("Inventory");
-        AddColumn("Picked Status", () => SelectedTab != ScheduleTabs.Tab1);
+        AddColumn("Picked Status", () => SelectedTab != ScheduleTabs.Unscheduled);
         AddColumn("Purchase Order #");
         AddColumn("Landed Cost");
         AddColumn("Expected from PO");
-        AddColumn("Prod. Sched.", () => SelectedTab != ScheduleTabs.Tab1);
+        AddColumn("Prod. Sched.", () => SelectedTab != ScheduleTabs.Unscheduled);
         // The machine column is hidden on both Tab1 and Tab4.
-        AddColumn("Machine", () => SelectedTab != ScheduleTabs.Tab1 && SelectedTab != ScheduleTabs.Tab4);
+        AddColumn("Machine", () => SelectedTab != ScheduleTabs.Unscheduled && SelectedTab != ScheduleTabs.Completed);
 
         return await ColumnSelector.Init(items, PageName, true);
     }
@@ -512,7 +512,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
     /// </summary>
     private bool CanStartProduction()
     {
-        if (SelectedTab != ScheduleTabs.Tab2)
+        if (SelectedTab != ScheduleTabs.Scheduled)
             return false;
 
         List<ProductionScheduleListItemViewModel> selectedItems = Items.Where(x => x.Selected).ToList();

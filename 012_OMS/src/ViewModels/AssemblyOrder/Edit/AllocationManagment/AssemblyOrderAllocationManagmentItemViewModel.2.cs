@@ -292,7 +292,7 @@ public partial class AssemblyOrderAllocationManagmentItemViewModel : EditViewMod
                 if (QuantityAvailable == QuantityOnAssemblyOrder
                     && AllocationType == AllocationType.None)
                 {
-                    AllocationType = AllocationType.AllocateAvailable;
+                    AllocationType = AllocationType.AutoAllocate;
                 }
             }
         }

@@ -214,13 +214,13 @@ namespace OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment
                     return;
                 }
 
-                if (this.AllocationType == AllocationType.AllocateAndReservePO)
+                if (this.AllocationType == AllocationType.AllocateAvailableAndReservePO)
                 {
                     this.CanAllocateAvailableAndReservePO = true;
                     return;
                 }
 
-                if (this.AllocationType == AllocationType.AllocateAndCreateNewPO)
+                if (this.AllocationType == AllocationType.AllocateAvailableAndCreateNewPO)
                 {
                     this.CanAllocateAvailableAndCreateNewPO = true;
                     return;

@@ -112,7 +112,7 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
         // Closed and voided orders are read-only here: available quantity is computed differently
         // and Save returns no result.
         IsNotClosed = InputModel.AssemblyOrderStatus != Shared.Common.Enums.AssemblyOrder.AssemblyOrderStatus.Closed &&
-            InputModel.AssemblyOrderStatus != Shared.Common.Enums.AssemblyOrder.AssemblyOrderStatus.Voided;
+            InputModel.AssemblyOrderStatus != Shared.Common.Enums.AssemblyOrder.AssemblyOrderStatus.Void;
 
         var param = new List<AssemblyOrderItemAllocationParamModel>();
 

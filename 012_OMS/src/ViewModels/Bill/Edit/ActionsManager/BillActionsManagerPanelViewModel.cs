@@ -220,7 +220,7 @@ public class BillActionsManagerPanelViewModel : DetailedPanelViewModel<BillActio
     private bool CanOpen(ConnectedObjectDto model)
     {
         // Expenses and customer payments are listed but cannot be opened from here.
-        return model != null && model.Type != BusinessObjectType.Expense && model.Type != BusinessObjectType.CustomerPayment;
+        return model != null && model.Type != BusinessObjectType.Expense && model.Type != BusinessObjectType.Payment;
     }
 
     private void InitDropInformation(IList<ConnectedObjectDto> connectedObjects)

@@ -231,7 +231,7 @@ namespace OMS.ViewModels.Bill.List.Consignments
 
         private bool CanCreateBill()
         {
-            if (this.Items.All(x => x.Validate() == ValidationResult.Success))
+            if (this.Items.All(x => x.Validate() == ValidationResult.Successful))
             {
                 return this.Items.Any(x => x.SellingQty.HasValue && x.SellingQty > 0);
             }

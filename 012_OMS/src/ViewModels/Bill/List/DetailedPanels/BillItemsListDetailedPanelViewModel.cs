@@ -68,7 +68,7 @@ public class BillItemsListDetailedPanelViewModel : DetailedPanelViewModel<BillIt
                     ItemType.Material,
                     ItemType.Kit,
                     ItemType.Package,
-                    ItemType.Assembly,
+                    ItemType.AssemblyItem,
                 };
             }
 

@@ -9,7 +9,5 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs.Models
         None,
         SheetOnly,
         SheetAndRegularPriceA,
-
-        Cancel = None,
     }
 }

@@ -199,7 +199,7 @@ public class CustomerCreditApplyViewModel : DetailedPanelViewModel<CustomerInvoi
         // With no invoices loaded the check falls through to the base rule; otherwise every row
         // must pass its own rule and the sum must not exceed the credit.
         if (Invoices == null
-            || Invoices.All(x => x.Validate() != ValidationResult.Error) && TotalApplied <= CreditAmount)
+            || Invoices.All(x => x.Validate() != ValidationResult.Fail) && TotalApplied <= CreditAmount)
             return base.CanSave();
         return false;
     }

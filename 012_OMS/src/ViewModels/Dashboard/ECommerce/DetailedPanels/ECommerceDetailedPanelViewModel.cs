@@ -168,27 +168,27 @@ namespace OMS.ViewModels.Dashboard.ECommerce.DetailedPanels
         {
             // The checks are independent, so one pulse list can switch on several sections at
             // once. Each loader receives the whole list, not just the entries of its own type.
-            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.SHIP_ORDER
-                || x.BusinessObjectType == BusinessObjectType.SHIP_ORDER_LINE))
+            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.ShipOrder
+                || x.BusinessObjectType == BusinessObjectType.ShipOrderItem))
             {
                 // The loaders are awaited one after another, so an exception in one stops the
                 // loaders that follow it.
                 await LoadShippingData(pulseInfo);
             }
 
-            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.INVOICE))
+            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.Invoice))
             {
                 await LoadInvoiceData(pulseInfo);
             }
             
-            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.LISTING))
+            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.ChannelListing))
             {
                 await LoadListingData(pulseInfo);
             }
 
             // Entries of type NONE are the mapping problems. They are parsed locally from
             // RelatedOrders and need no service call.
-            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.NONE))
+            if (pulseInfo.Any(x => x.BusinessObjectType == BusinessObjectType.None))
             {
                 LoadMappingExceptionData(pulseInfo);
             }
@@ -346,7 +346,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce.DetailedPanels
                 // navigation throws. A null param throws inside the try block, so the indicator
                 // still clears.
                 Wait();
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SHIP_ORDER, param.Id);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ShipOrder, param.Id);
             }
             finally
             {
@@ -370,7 +370,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce.DetailedPanels
                 // The wait indicator is always turned off in the finally block, even when
                 // navigation throws.
                 Wait();
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.INVOICE, param.Id);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoice, param.Id);
             }
             finally
             {

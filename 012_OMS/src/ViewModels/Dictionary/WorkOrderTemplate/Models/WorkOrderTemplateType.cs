@@ -11,8 +11,5 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate.Models
 		Production = 0,
 
 		Simple = 1,
-
-		// Read by the code under another name: the production work order templates.
-		WorkOrder = Production
 	}
 }

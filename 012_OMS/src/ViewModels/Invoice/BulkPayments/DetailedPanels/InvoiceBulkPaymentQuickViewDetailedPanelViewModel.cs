@@ -261,7 +261,7 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
         RaisePropertyChanged(() => HideAttachments, false, true);
     }
 
-    private async Task OpenPayment() => await HandleOpenTransaction(() => _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerPayment, PaymentId));
+    private async Task OpenPayment() => await HandleOpenTransaction(() => _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Payment, PaymentId));
 
     private void PrintReport() => PrintReportInternal(false).Forget();
 

@@ -197,7 +197,7 @@ public partial class InvoiceBulkPaymentUploadPaymentsDialogViewModel : Validatio
             
             ImportMessageModel importMessageModel = new()
             {
-                Type = ExcelUploadObjectType.AmazonBulkPayment,
+                Type = ExcelUploadObjectType.AmazonPayment,
                 ErrorMessage = Dictionary.NotAllPaymentsCompare,
                 BaseErrorMessage = Dictionary.BaseNotAllPaymentsCompare,
                 ImportResult = model.Payments
@@ -382,7 +382,7 @@ public partial class InvoiceBulkPaymentUploadPaymentsDialogViewModel : Validatio
 
         // Save is enabled only when every item, visible or not, validates with no result.
         // Validation runs on each item every time command availability is checked.
-        return _items.All(x => x.Validate() == ValidationResult.None);
+        return _items.All(x => x.Validate() == ValidationResult.Successful);
     }
 
     /// <summary>

@@ -265,7 +265,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                     // Custom fields and dictionaries of customer payments are reduced to id, name
                     // and index pairs. They are shared by the view model and the model's custom
                     // data info.
-                    var customFields = await _dynamicDictionaryService.GetFieldRelation(BusinessObjectType.CustomerPayment);
+                    var customFields = await _dynamicDictionaryService.GetFieldRelation(BusinessObjectType.Payment);
                     var fields = customFields.Select(x => new NameIndexDto
                     {
                         Id = x.Id,
@@ -273,7 +273,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                         Index = x.Index
                     }).ToList();
 
-                    var dictionaries = (await _dynamicDictionaryService.GetDictionaries(BusinessObjectType.CustomerPayment)).Select(x => new NameIndexDto
+                    var dictionaries = (await _dynamicDictionaryService.GetDictionaries(BusinessObjectType.Payment)).Select(x => new NameIndexDto
                     {
                         Id = x.Dictionary.Id,
                         Name = x.Dictionary.Name,

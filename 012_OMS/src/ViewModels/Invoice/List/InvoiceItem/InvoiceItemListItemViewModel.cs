@@ -99,7 +99,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
                 return;
             }
             
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InvoiceOrder, Model.InvoiceId);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoice, Model.InvoiceId);
         }
         
         private void OpenSaleOrder()

@@ -123,7 +123,7 @@ public class LinkedItemsCustomersViewModel : DetailedPanelViewModel
     protected override bool CanSave()
     {
         if (Customers?.Count > 0)
-            return Customers.All(x => x.Validate() == ValidationResult.Success);
+            return Customers.All(x => x.Validate() == ValidationResult.Successful);
 
         return false;
 	}

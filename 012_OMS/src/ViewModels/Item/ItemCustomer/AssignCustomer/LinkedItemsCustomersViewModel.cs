@@ -107,7 +107,7 @@ namespace OMS.ViewModels.Item.ItemCustomer.AssignCustomer
             // Save needs at least one row and every row valid, which includes a customer being
             // chosen in each.
             return Customers?.Count > 0 &&
-                   Customers.All(x => x.Validate() == ValidationResult.Success);
+                   Customers.All(x => x.Validate() == ValidationResult.Successful);
         }
     }
 }

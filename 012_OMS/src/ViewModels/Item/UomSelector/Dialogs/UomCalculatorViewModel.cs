@@ -52,7 +52,7 @@ namespace OMS.ViewModels.Item.UomSelector.Dialogs
         {
             // Volume needs exactly three valid entries; with fewer, more, or any entry failing
             // validation the value falls back to 0, which also keeps CanSave false.
-            if (Items?.Count == 3 && Items.All(x => x.Validate() == ValidationResult.NoError))
+            if (Items?.Count == 3 && Items.All(x => x.Validate() == ValidationResult.Successful))
             {
                 // The first three items are passed in list order, so the collection order must
                 // match the parameter order the service expects. InitUnitOfMeasureModel.Id is read

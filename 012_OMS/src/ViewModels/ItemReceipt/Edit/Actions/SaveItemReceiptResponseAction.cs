@@ -49,7 +49,7 @@ public class SaveItemReceiptResponseAction : ResponseActionBase<SaveItemReceiptR
             {
                 // Each transaction opens without awaiting, so one failing to open does not stop
                 // the others.
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.BIL, billId).Forget();
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, billId).Forget();
             }
         }
 
@@ -57,7 +57,7 @@ public class SaveItemReceiptResponseAction : ResponseActionBase<SaveItemReceiptR
         {
             foreach (var poId in param.DamageReplacementPoIds)
             {
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PO, poId).Forget();
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, poId).Forget();
             }
         }
     }

@@ -185,7 +185,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                 return false;
             }
             
-            PartialReceiveActionType = ItemReceiptPartialReceiveActionType.KeepPOOpen;
+            PartialReceiveActionType = ItemReceiptPartialReceiveActionType.KeepPoOpen;
             return true;
         }
 
@@ -430,7 +430,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
             // are not reset here.
             CanSetKeepOpen = true;
 
-            PartialReceiveActionType = ItemReceiptPartialReceiveActionType.KeepPOOpen;
+            PartialReceiveActionType = ItemReceiptPartialReceiveActionType.KeepPoOpen;
         }
 
         protected override bool CanSave()

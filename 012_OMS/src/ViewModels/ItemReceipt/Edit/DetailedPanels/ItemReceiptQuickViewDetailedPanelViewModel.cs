@@ -274,7 +274,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                     {
                         Id = x.PurchaseOrderId,
                         Name = x.PurchaseOrderNumber,
-                        BusinessObjectType = BusinessObjectType.Unknown
+                        BusinessObjectType = BusinessObjectType.None
                     })
                 .DistinctBy(x => x.Id)
                 .OrderBy(x => x.Name).ToList();

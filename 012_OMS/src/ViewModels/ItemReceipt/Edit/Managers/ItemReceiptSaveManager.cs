@@ -402,7 +402,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
                         if (landedCostList != null && landedCostList.Count > 0)
                         {
                             var boolean = _messageDialog.Show(OMS.Resources.Dictionary.m_askUpdateLandedCostOnTheLinkedSaleOrder,
-                                MessageType.Confirmation, MessageBoxButton.YesNo);
+                                MessageType.Question, MessageBoxButton.YesNo);
 
                             if (boolean == MessageBoxResult.Yes)
                             {
@@ -423,7 +423,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
                         // user is asked only when there are orders to open.
                         if (locationTagsInfo != null &&
                             (locationTagsInfo.Sections?.Count ?? 0) > 0 &&
-                            _messageDialog.Show(OMS.Resources.Dictionary.m_wantOpenRelatedSaleOrders, MessageType.Confirmation,
+                            _messageDialog.Show(OMS.Resources.Dictionary.m_wantOpenRelatedSaleOrders, MessageType.Question,
                                 MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         {
                             foreach (var section in locationTagsInfo.Sections!)
@@ -564,7 +564,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
         {
             return !settings.ShowMessageToLinkItemsToVendor
                 ? false
-                : _messageDialog.Show(OMS.Resources.Dictionary.m_youWantToAssignItemsToVendor, MessageType.Confirmation,
+                : _messageDialog.Show(OMS.Resources.Dictionary.m_youWantToAssignItemsToVendor, MessageType.Question,
                       MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 

@@ -68,7 +68,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
 					$"Impossible to upload serial numbers without ViewModel");
 			}
 			
-			var result = await m_excelHelper.UploadFile<SerialNumberCatalogExcelInfo>(ExcelUploadObjectType.ItemSerialCatalog);
+			var result = await m_excelHelper.UploadFile<SerialNumberCatalogExcelInfo>(ExcelUploadObjectType.LotSerialNumberCatalog);
 
 			if (result?.Result is null)
 			{
@@ -91,7 +91,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
 			{
 				var inputModel = new ImportMessageModel
 				{
-					Type = ExcelUploadObjectType.ItemSerialCatalog,
+					Type = ExcelUploadObjectType.LotSerialNumberCatalog,
 					ErrorMessage = OMS.Resources.Dictionary.m_ImportItemsErrorMessage,
 					BaseErrorMessage = OMS.Resources.Dictionary.m_BaseImportItemsErrorMessage,
 					ImportResult = validationResult

@@ -200,7 +200,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
         /// The note column shows only for item barcode labels (Case) and only when the company
         /// setting allows notes. It does not re-raise when PrintType changes.
         /// </summary>
-        public bool ShowNoteColumn => AllowAddingNoteForItemBarcodeLabel && PrintType == ItemReceiptLabelPrintType.Case;
+        public bool ShowNoteColumn => AllowAddingNoteForItemBarcodeLabel && PrintType == ItemReceiptLabelPrintType.CaseLabel;
 
         #endregion
 
@@ -250,17 +250,17 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
         {
             switch (PrintType)
             {
-                case ItemReceiptLabelPrintType.Case:
-                case ItemReceiptLabelPrintType.GenericCase:
+                case ItemReceiptLabelPrintType.CaseLabel:
+                case ItemReceiptLabelPrintType.GenericLabel:
                     await IntiCaseLabelInfo();
                     break;
-                case ItemReceiptLabelPrintType.ShipOrderCase:
+                case ItemReceiptLabelPrintType.ShipOrderCaseLabel:
                     await InitShipOrderCaseLabelInfo();
                     break;
-                case ItemReceiptLabelPrintType.Receipt:
+                case ItemReceiptLabelPrintType.ReceiptLabel:
                     await InitReceiptLabelInfo();
                     break;
-                case ItemReceiptLabelPrintType.Carton:
+                case ItemReceiptLabelPrintType.CartonLabel:
                     await InitCartonLabelInfo();
                     break;
                 
@@ -292,7 +292,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 
             // The unit-of-measure dictionary is loaded on every switch to GenericCase, and a null
             // response becomes an empty list so bindings never see null.
-            if (PrintType == ItemReceiptLabelPrintType.GenericCase)
+            if (PrintType == ItemReceiptLabelPrintType.GenericLabel)
             {
                 var d = await _dynamicDictionaryService.Get(DynamicDictionaryType.UnitOfMeasure);
                 UOMDictionaryItems = d?.Items ?? new List<DynamicDictionaryItemDto>();
@@ -551,21 +551,21 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
             bool result = false;
             switch (PrintType)
             {
-                case ItemReceiptLabelPrintType.Case:
+                case ItemReceiptLabelPrintType.CaseLabel:
                     // This call is synchronous and does not wait for the printer (see
                     // PrintCaseLabel), so no loading indicator is shown.
                     result = PrintCaseLabel(settings, companySettings);
                 break;
-                case ItemReceiptLabelPrintType.ShipOrderCase:
+                case ItemReceiptLabelPrintType.ShipOrderCaseLabel:
                     result = await PrintShipOrderCaseLabel(settings);
                     break;
-                case ItemReceiptLabelPrintType.GenericCase:
+                case ItemReceiptLabelPrintType.GenericLabel:
                     result = await PrintGenericLabel(window, settings, companySettings).ShowLoading(Wait);
                     break;
-                case ItemReceiptLabelPrintType.Receipt:
+                case ItemReceiptLabelPrintType.ReceiptLabel:
                     result = await PrintReceiptLabel(settings).ShowLoading(Wait);
                     break;
-                case ItemReceiptLabelPrintType.Carton:
+                case ItemReceiptLabelPrintType.CartonLabel:
                     result = await PrintCartonLabel(settings).ShowLoading(Wait);
                     break;
             }
@@ -586,16 +586,16 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
         {
             switch (PrintType)
             {
-                case ItemReceiptLabelPrintType.Case:
-                    return CaseLabelItems?.All(x => x.Validate() == ValidationResult.Success) == true;
-                case ItemReceiptLabelPrintType.GenericCase:
+                case ItemReceiptLabelPrintType.CaseLabel:
+                    return CaseLabelItems?.All(x => x.Validate() == ValidationResult.Successful) == true;
+                case ItemReceiptLabelPrintType.GenericLabel:
                     return CaseLabelItems?.Count > 0;
-                case ItemReceiptLabelPrintType.ShipOrderCase:
-                    return ShipOrderCaseLabelItems?.All(x => x.Validate() == ValidationResult.Success) == true;
-                case ItemReceiptLabelPrintType.Receipt:
-                    return ReceiptLabelItems?.All(x => x.Validate() == ValidationResult.Success) == true;
-                case ItemReceiptLabelPrintType.Carton:
-                    return CartonGroups?.All(x => x.Items != null && x.Items.All(c => c.Validate() == ValidationResult.Success)) == true;
+                case ItemReceiptLabelPrintType.ShipOrderCaseLabel:
+                    return ShipOrderCaseLabelItems?.All(x => x.Validate() == ValidationResult.Successful) == true;
+                case ItemReceiptLabelPrintType.ReceiptLabel:
+                    return ReceiptLabelItems?.All(x => x.Validate() == ValidationResult.Successful) == true;
+                case ItemReceiptLabelPrintType.CartonLabel:
+                    return CartonGroups?.All(x => x.Items != null && x.Items.All(c => c.Validate() == ValidationResult.Successful)) == true;
             }
 
             return true;

@@ -362,7 +362,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit
         {
             // Rows without a credit id cannot be opened, so the call is ignored.
             if (vendorCreditId is null) return;
-            _transactionNavigationHelper.OpenTransaction(Shared.Common.Enums.BusinessObjectType.PURCHASE_HISTORY_VENDOR_CREDIT, vendorCreditId);
+            _transactionNavigationHelper.OpenTransaction(Shared.Common.Enums.BusinessObjectType.VendorCredit, vendorCreditId);
         }
         
         /// <summary>

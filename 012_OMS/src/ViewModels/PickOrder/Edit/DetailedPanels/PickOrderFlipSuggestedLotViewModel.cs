@@ -109,7 +109,7 @@ public class PickOrderFlipSuggestedLotViewModel(IValidationManager validationMan
             return;
         }
 
-        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Client, CustomerId);
+        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Customer, CustomerId);
     }
 
     private void ShowLotsHistory()

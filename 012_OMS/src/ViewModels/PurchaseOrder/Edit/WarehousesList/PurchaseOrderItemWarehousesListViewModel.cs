@@ -146,7 +146,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.WarehousesList
 
 
 			// Invalid rows are left out so a half-typed quantity does not shift the default row.
-			var qty = Items.Where(x => !x.IsDefault && x.Validate() == ValidationResult.Success).Sum(x => x.Qty);
+			var qty = Items.Where(x => !x.IsDefault && x.Validate() == ValidationResult.Successful).Sum(x => x.Qty);
 			var defaultQty = _selectedItem.Qty - qty;
 			if (defaultQty < 0)
 			{
@@ -414,7 +414,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.WarehousesList
 
 		private bool CanApply()
 		{
-			return Items.All(x => x.Validate() == ValidationResult.Success);
+			return Items.All(x => x.Validate() == ValidationResult.Successful);
 		}
 		#endregion
 	}

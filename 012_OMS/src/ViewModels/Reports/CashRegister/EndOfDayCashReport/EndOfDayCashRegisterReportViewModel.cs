@@ -876,7 +876,7 @@ public partial class EndOfDayCashRegisterReportViewModel : ListViewModel<SalesTr
 
         // Only the Closed tab passes the checked batches to the print options, and other tabs pass
         // null.
-        if (SelectedTab == CloseCashRegisterStatus.Closed)
+        if (SelectedTab == CloseCashRegisterStatus.Completed)
         {
             selectedModels = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => new NameDto
             {

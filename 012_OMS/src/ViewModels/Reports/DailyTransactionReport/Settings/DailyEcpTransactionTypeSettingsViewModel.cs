@@ -216,7 +216,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             // The collection is cleared first, so the view drops its old tabs before the reload
             // completes.
             TabCustomers = null;
-            var customers = await _transactionTypeSettingService.LoadCustomersWithSettings(CustomerType.EcpCustomer);
+            var customers = await _transactionTypeSettingService.LoadCustomersWithSettings(CustomerType.Ecp);
             var tabCustomers = customers.Select(x =>
             {
                 var customervm = DependencyLocatorBase.DependencyContainer.Resolve<DailyEcpTransactionTypeSettingsCustomerViewModel>();
@@ -313,7 +313,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             {
                 // For the default tab, Id is null, so the same call loads the settings that belong
                 // to no customer.
-                var settingsByCustomer = await _transactionTypeSettingService.LoadByCustomer(customerTab?.Id, CustomerType.EcpCustomer);
+                var settingsByCustomer = await _transactionTypeSettingService.LoadByCustomer(customerTab?.Id, CustomerType.Ecp);
                 // The service returns item and account settings in one list. OtherIncome and
                 // OtherExpense go to the ledger-account grid, and every other type goes to the
                 // item grid.
@@ -484,7 +484,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             {
                 if (id != null)
                 {
-                    await _transactionTypeSettingService.DeleteByCustomers(id.Value, CustomerType.EcpCustomer);
+                    await _transactionTypeSettingService.DeleteByCustomers(id.Value, CustomerType.Ecp);
                 }
                 var customerTab = TabCustomers.Where(x => x.Id != id).FirstOrDefault();
                 TabSelectedCustomer = customerTab;
@@ -504,7 +504,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             if (ConfirmDelete(true))
             {
                 // A null customer id deletes the settings of the default entry.
-                await _transactionTypeSettingService.DeleteByCustomers(null, CustomerType.EcpCustomer);
+                await _transactionTypeSettingService.DeleteByCustomers(null, CustomerType.Ecp);
                 // The default tab is identified as the first tab without an Id.
                 var customerTab = TabCustomers.Where(x => !x.Id.HasValue).FirstOrDefault();
                 TabSelectedCustomer = customerTab;
@@ -522,7 +522,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
         /// </summary>
         private bool ConfirmDelete(bool defaultStore = false)
         {
-            return _messageDialog.Show(defaultStore ? Dictionary.DailyTransactionSettingConfirmDefaultDelete : Dictionary.DailyTransactionSettingConfirmCustomerDelete, MessageType.Confirmation, MessageBoxButton.YesNo)
+            return _messageDialog.Show(defaultStore ? Dictionary.DailyTransactionSettingConfirmDefaultDelete : Dictionary.DailyTransactionSettingConfirmCustomerDelete, MessageType.Question, MessageBoxButton.YesNo)
                     == MessageBoxResult.Yes;
         }
 

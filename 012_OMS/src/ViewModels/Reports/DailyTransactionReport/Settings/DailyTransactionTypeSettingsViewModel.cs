@@ -524,7 +524,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             // The item search uses the POS unit of measure and includes assembly items.
             var filterModel = new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
             {
-               UomType=UnitOfMeasureBusinessObjectType.Pos
+               UomType=UnitOfMeasureBusinessObjectType.PointOfSale
                ,IncludeAssemblyItems=true
             };
             var items = await _itemService.Search(filterModel);

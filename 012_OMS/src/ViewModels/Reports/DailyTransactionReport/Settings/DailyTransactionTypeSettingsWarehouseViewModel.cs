@@ -159,7 +159,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
 			{
 				if (chartOfAccountSettingList.All(x => x.ChartOfAccount == null))
 				{
-					_messageDialog.Show("Please select any items for save", MessageType.INFORMATION);
+					_messageDialog.Show("Please select any items for save", MessageType.Info);
 
 					IsDataLoading = false;
 

@@ -494,7 +494,7 @@ public partial class QbVendorTransactionReportListViewModel : ListViewModel<QbVe
                 // retries, re-sync flag and error text cleared, without reloading the list.
                 item.SyncRetryAttempts = 0;
                 item.NeedReSync = false;
-                item.Status = EntitySyncStatus.Success;
+                item.Status = EntitySyncStatus.Synced;
                 item.ExceptionExtendedLocalization = null;
             }
         }

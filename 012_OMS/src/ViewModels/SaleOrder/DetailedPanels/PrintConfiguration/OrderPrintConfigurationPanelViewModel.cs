@@ -111,7 +111,7 @@ namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
         private bool CanPrint()
         {
             return CanSave()
-                   && Items != null && Items.All(x => x.Validate() == ValidationResult.Success);
+                   && Items != null && Items.All(x => x.Validate() == ValidationResult.Successful);
         }
 
         /// <summary>

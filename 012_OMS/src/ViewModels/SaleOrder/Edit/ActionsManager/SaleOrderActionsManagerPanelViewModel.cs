@@ -247,25 +247,25 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                     }
                     await _saleOrderService.ConvertOrderToDraft(actionModel);
                     break;
-                case ActionType.RemoveItem:
-                    actionModel.Action = ActionType.RemoveItem;
+                case ActionType.VoidOrderItem:
+                    actionModel.Action = ActionType.VoidOrderItem;
                     // RemoveItem maps selected key 2 to type 1 and every other key to type 2. For
                     // example, key 1 gives type 2 and key 2 gives type 1.
                     actionModel.ActionType = (SelectedAction.Key == 2) ? 1 : 2;
                     actionModel.ObjectId = CurrentActionModel.SaleOrderItemId.Value;
                     actionModel.KeepItemInOrder = KeepItemInOrder;
                     break;
-                case ActionType.RemoveItemSeq:
-                    actionModel.Action = ActionType.RemoveItemSeq;
+                case ActionType.UnreserveItem:
+                    actionModel.Action = ActionType.UnreserveItem;
                     actionModel.ObjectId = CurrentActionModel.SaleOrderItemId.Value;
                     actionModel.KeepItemInOrder = true;
                     break;
-                case ActionType.DeleteLine:
+                case ActionType.DeleteOrderItem:
                     actionModel.ObjectId = CurrentActionModel.SaleOrderItemId.Value;
                     // DeleteLine maps the other way round: selected key 1 gives type 2 and every
                     // other key gives type 1.
                     actionModel.ActionType = SelectedAction.Key == 1 ? 2 : 1;
-                    actionModel.Action = ActionType.DeleteLine;
+                    actionModel.Action = ActionType.DeleteOrderItem;
                     actionModel.DeleteLinkedBillItems = CurrentActionModel.DeleteLinkedBillItem;
                     break;
                 case ActionType.CancelRemainingQuantity:

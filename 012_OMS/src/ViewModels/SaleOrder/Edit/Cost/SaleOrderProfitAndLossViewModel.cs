@@ -1326,17 +1326,17 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             {
                 // Actual cost only exists once a line is processed, so unprocessed lines keep
                 // their current sale price instead of being priced from a zero cost.
-                if (!selectedItem.IsProcessed && model.BaseCostType == ProfitAndLossCostType.Actual)
+                if (!selectedItem.IsProcessed && model.BaseCostType == ProfitAndLossCostType.ActualCost)
                     continue;
 
                 decimal value = 0;
-                var cost = model.BaseCostType == ProfitAndLossCostType.Actual
+                var cost = model.BaseCostType == ProfitAndLossCostType.ActualCost
                     ? selectedItem.ActualCost.GetValueOrDefault()
                     : selectedItem.EstimateCost.GetValueOrDefault();
 
                 // On the actual base the expense is the linked expense. On the estimated base it
                 // is the estimated expense amount, with null read as 0.
-                var expenseAmount = model.BaseCostType == ProfitAndLossCostType.Actual
+                var expenseAmount = model.BaseCostType == ProfitAndLossCostType.ActualCost
                     ? selectedItem.LinkExpense
                     : selectedItem.EstimatedExpenseAmount.GetValueOrDefault();
 

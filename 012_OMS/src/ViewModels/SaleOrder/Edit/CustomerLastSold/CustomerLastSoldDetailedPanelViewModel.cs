@@ -127,7 +127,7 @@ public class CustomerLastSoldDetailedPanelViewModel : DetailedPanelViewModel<Cus
             ?.Items
             ?.Where(x => x.Selected)
             .ToList();
-        if (selectedItems is { Count: > 0 } && selectedItems.All(x => x.Validate() == ValidationResult.Valid))
+        if (selectedItems is { Count: > 0 } && selectedItems.All(x => x.Validate() == ValidationResult.Successful))
         {
             return base.CanSave();    
         }

@@ -125,7 +125,7 @@ namespace OMS.ViewModels.SaleOrder.List.Dialogs
             {
                 var importResult = new ImportMessageModel()
                 {
-                    Type = ExcelUploadObjectType.ShipSaleOrderItem,
+                    Type = ExcelUploadObjectType.ShipSaleOrderByExcel,
                     ErrorMessage = Resources.Dictionary.m_ImportShipSaleOrderItemByExcelErrorMessage,
                     BaseErrorMessage = Resources.Dictionary.m_BaseImportShipSaleOrderItemByExcelOErrorMessage,
                     ImportResult = invalidInfo
@@ -210,7 +210,7 @@ namespace OMS.ViewModels.SaleOrder.List.Dialogs
                     ProgressMessage = string.Empty;
                 }
 
-                _messageDialog.Show("Bulk ship action already running", MessageType.Information);
+                _messageDialog.Show("Bulk ship action already running", MessageType.Info);
                 return;
             }
 

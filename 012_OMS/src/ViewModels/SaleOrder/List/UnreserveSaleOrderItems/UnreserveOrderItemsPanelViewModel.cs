@@ -333,7 +333,7 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
                 return UnreserveOrderItemActionType.Cancelling;
             }
 
-            return orderItem.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem ? UnreserveOrderItemActionType.Unreserving : pickOrderViewItemsDefaultAction;
+            return orderItem.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem ? UnreserveOrderItemActionType.Unreserve : pickOrderViewItemsDefaultAction;
         }
         #endregion
     }

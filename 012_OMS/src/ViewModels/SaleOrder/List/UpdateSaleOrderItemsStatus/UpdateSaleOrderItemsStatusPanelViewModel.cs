@@ -169,11 +169,11 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
                 // Backorder is kept only when stock covers the order. For example, Ordered 10 and
                 // Available 12 gives Backorder. Available 4 gives Transfer if the line is
                 // processed and Purchase if it is not.
-                if (status == SaleOrderItemStatus.Backorder)
+                if (status == SaleOrderItemStatus.BackOrder)
                 {
                     if (item.AvailableQty >= item.Ordered)
                     {
-                        item.SelectedStatus = SaleOrderItemStatus.Backorder;
+                        item.SelectedStatus = SaleOrderItemStatus.BackOrder;
                     }
                     else
                     {
@@ -303,7 +303,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
                     SaleOrderItemStatus.StockCheck,
                     SaleOrderItemStatus.Ready,
                     SaleOrderItemStatus.Reserved,
-                    SaleOrderItemStatus.Backorder,
+                    SaleOrderItemStatus.BackOrder,
                     SaleOrderItemStatus.VariationBackorder
                 }
             };

@@ -264,7 +264,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             {
                 // Applied after the lookup so a manual request always wins over whatever reason
                 // the service returned.
-                model.HoldOnReason = CustomerHoldOnReason.ManuallyRequested;
+                model.HoldOnReason = CustomerHoldOnReason.ManualHold;
             }
 
             viewModel.CustomerHoldOnInfo = model;
@@ -288,19 +288,19 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
             // Only an order already on hold takes a reason here. A None reason from the customer
             // still becomes ManuallyRequested, so a held order never shows an empty reason.
-            if (viewModel.HoldOnStatus == HoldOnStatus.Hold)
+            if (viewModel.HoldOnStatus == HoldOnStatus.OnHold)
             {
                 if (viewModel.CustomerHoldOnInfo.HoldOnReason == CustomerHoldOnReason.None)
                 {
                     if (manualHold)
                     {
-                        viewModel.HoldOnReason = OrderHoldOnReason.ManuallyRequested;
+                        viewModel.HoldOnReason = OrderHoldOnReason.ManualHold;
                     }
                     else
                     {
                         // Without a manual hold, the reason goes straight to Model, bypassing the
                         // HoldOnReason setter, and only a change notification is raised.
-                        viewModel.Model.HoldOnReason = OrderHoldOnReason.ManuallyRequested;
+                        viewModel.Model.HoldOnReason = OrderHoldOnReason.ManualHold;
                         viewModel.RaisePropertyChanged(() => viewModel.HoldOnReason);
                     }
                 }
@@ -322,9 +322,9 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
             // The override button is shown only for a held, requested order whose hold was not
             // asked for by the user.
-            viewModel.IsDisplayOverrideBtnBlock = (viewModel.Model.HoldOnStatus == HoldOnStatus.Hold) &&
-                                                  (viewModel.SalesOrderStatus == SaleOrderStatus.Requested) &&
-                                                  (viewModel.HoldOnReason != OrderHoldOnReason.ManuallyRequested);
+            viewModel.IsDisplayOverrideBtnBlock = (viewModel.Model.HoldOnStatus == HoldOnStatus.OnHold) &&
+                                                  (viewModel.SalesOrderStatus == SaleOrderStatus.Request) &&
+                                                  (viewModel.HoldOnReason != OrderHoldOnReason.ManualHold);
 
             return model;
         }
@@ -520,7 +520,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
                     if (overrideResult.ShippingStillLocked)
                     {
-                        _messageDialog.Show(overrideResult.Message, MessageType.Information, MessageBoxButton.OK);
+                        _messageDialog.Show(overrideResult.Message, MessageType.Info, MessageBoxButton.OK);
                     }
 
                     // The hold-override was refused — the order stays on hold, so stop here.

@@ -560,7 +560,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             var isDeleting = await _saleOrderService.IsQueuedForDeletion(saleOrderId.Value);
             if (isDeleting)
             {
-                _messageDialog.Show("Unable to proceed, order is queued for deletion.", MessageType.Information);
+                _messageDialog.Show("Unable to proceed, order is queued for deletion.", MessageType.Info);
                 return true;
             }
 

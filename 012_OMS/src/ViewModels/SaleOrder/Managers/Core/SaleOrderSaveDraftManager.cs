@@ -419,7 +419,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                         SaleOrderItemId = expense.Model.Id,
                         SaleOrderItemStatus = expense.Status,
                         Qty = Convert.ToDecimal(expense.Ordered),
-                        Action = ActionType.DecreaseQuantity
+                        Action = ActionType.DecreaseQty
                     };
 
                     _viewParams["SaleOrderActionManagerInputModel"] = managerActions;
@@ -433,7 +433,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                     if (vm.Actions != null)
                     {
                         //Check if item has a QtyChange applied.
-                        if (vm.Actions.Count(x => x.Action == ActionType.IncreaseQuantity) > 0 && expense.ExpenseAllocations != null)
+                        if (vm.Actions.Count(x => x.Action == ActionType.IncreaseQty) > 0 && expense.ExpenseAllocations != null)
                         {
                             if (expense.ExpenseAllocations == null)
                             {
@@ -455,7 +455,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                                     NewQty = expense.Ordered == null ? 0 : expense.Ordered.Value,
                                     AllocationType = actionItemToReplace.AllocationType,
                                     ActionType = actionItemToReplace.ActionType,
-                                    Action = ActionType.IncreaseQuantity,
+                                    Action = ActionType.IncreaseQty,
                                     InternalUniqueId = expense.Model.InternalUniqueId,
                                     KeepItemInOrder = actionItemToReplace.KeepItemInOrder,
                                     ReApplyExpenseLandedCost = true
@@ -476,7 +476,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                         SaleOrderItemStatus = expense.Status,
                         Qty = Convert.ToDecimal(expense.Ordered),
                         IncreasedQty = Convert.ToDecimal(expense.Ordered) - Convert.ToDecimal(expense.OriginalQty),
-                        Action = ActionType.IncreaseQuantity
+                        Action = ActionType.IncreaseQty
                     };
 
                     // With branch allocation, the expense itself is switched to Expense as well.
@@ -484,7 +484,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                     if (vm.DefaultAllocationType == CompanySettingsAllocationType.AllocateToBranch)
                         managerActions.AllocationType = expense.AllocationType = AllocationType.Expense;
                     else
-                        managerActions.AllocationType = (expense.SelectedItem?.Type == ItemType.Manufactured
+                        managerActions.AllocationType = (expense.SelectedItem?.Type == ItemType.Manufacture
                             ? AllocationType.ManufacturedItem
                             : AllocationType.Expense);
 

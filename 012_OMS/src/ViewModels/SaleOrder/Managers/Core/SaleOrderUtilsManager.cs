@@ -475,18 +475,18 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
 
         if (viewModel.IsEstimate)
         {
-            viewModel.SaleOrderType = SaleOrderType.SalesQuote;
+            viewModel.SaleOrderType = SaleOrderType.SaleQuote;
             viewModel.Bucket = SaleOrderBucket.QuoteChanged;
         }
         else
         {
-            viewModel.SaleOrderType = SaleOrderType.SalesOrder;
+            viewModel.SaleOrderType = SaleOrderType.SaleOrder;
             viewModel.Bucket = SaleOrderBucket.All;
         }
 
-        viewModel.HidePaymentsTotalBlock = viewModel.SaleOrderType == SaleOrderType.SalesQuote;
+        viewModel.HidePaymentsTotalBlock = viewModel.SaleOrderType == SaleOrderType.SaleQuote;
 
-        if (viewModel.SaleOrderType == SaleOrderType.SalesQuote)
+        if (viewModel.SaleOrderType == SaleOrderType.SaleQuote)
         {
             // For a quote, a closed or approved-and-in-progress order asks for a number in the
             // Closed state, and any other order asks in the Planning state.
@@ -544,7 +544,7 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
 
         // The dialog result is read even when no dialog was shown here. In that case any earlier
         // result on the payment panel still applies.
-        if (viewModel.PaymentPanel.OverpaymentDialogResult is OverpaymentDialogResult.Cashback)
+        if (viewModel.PaymentPanel.OverpaymentDialogResult is OverpaymentDialogResult.CashBack)
         {
             viewModel.Model.ReceivePayment.WithCashBack = true;
         }

@@ -37,7 +37,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Helpers
             var delivery = viewModel.OrderItems.All(x => x.ActionType == PointOfSaleProcessingActionType.Delivery);
             viewModel.SetDelivery(delivery);
 
-            var pickUp = viewModel.OrderItems.All(x => x.ActionType == PointOfSaleProcessingActionType.PickUp);
+            var pickUp = viewModel.OrderItems.All(x => x.ActionType == PointOfSaleProcessingActionType.Pickup);
             viewModel.SetPickUp(pickUp);
 
             // Runs last, so that command availability is evaluated against the flags set above.

@@ -90,7 +90,7 @@ public class SaleOrderToPurchaseProcessManager
                     if (checkPriceCostModel?.SkipPOProcessing ?? false)
                     {
                         purchaseOrderBucket = PurchaseOrderBucket.New;
-                        purchaseOrderTab = PurchaseOrderListTab.Draft;
+                        purchaseOrderTab = PurchaseOrderListTab.Drafts;
                     }
                     else if (poList.Count(x => x.Bucket != PurchaseOrderBucket.Completed) > 0)
                     {

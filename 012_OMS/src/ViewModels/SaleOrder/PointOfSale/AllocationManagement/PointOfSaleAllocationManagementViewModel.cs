@@ -339,7 +339,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
             if (Items == null)
                 return false;
 
-            if (Items.Any(x => x.Validate() == ValidationResult.Failed))
+            if (Items.Any(x => x.Validate() == ValidationResult.Fail))
                 return false;
 
             return base.CanSave(window);

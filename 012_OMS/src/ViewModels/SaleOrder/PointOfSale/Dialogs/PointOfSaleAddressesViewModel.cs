@@ -146,8 +146,8 @@ public class PointOfSaleAddressesViewModel : ValidationViewModel
     /// </summary>
     private bool CanSave(BaseDialogContent content)
     {
-        return ShippingAddressViewModel.Validate() == ValidationResult.Valid
-               && BillingAddressViewModel.Validate() == ValidationResult.Valid
+        return ShippingAddressViewModel.Validate() == ValidationResult.Successful
+               && BillingAddressViewModel.Validate() == ValidationResult.Successful
                && !IsOpenSaleOrder;
     }
 

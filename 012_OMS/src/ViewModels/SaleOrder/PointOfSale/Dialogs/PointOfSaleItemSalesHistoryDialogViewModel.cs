@@ -111,7 +111,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 return;
 
             _transactionNavigationHelper.OpenTransaction(
-                BusinessObjectType.PO,
+                BusinessObjectType.PurchaseOrder,
                 poId.Value);
         }
 

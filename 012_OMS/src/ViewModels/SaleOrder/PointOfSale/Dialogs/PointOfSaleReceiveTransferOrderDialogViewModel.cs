@@ -161,7 +161,7 @@ public partial class PointOfSaleReceiveTransferOrderDialogViewModel : EditViewMo
 			// Only items that have an id are sent when loading connected objects; lines are then
 			// matched by id and only material requests are kept.
 			List<long>? itemsIds = Model.Items?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-			IList<ConnectedObjectDto> connectedObjectsData = await _transferOrderItemService.LoadConnectedObjects(itemsIds, OMS.Shared.Common.Enums.ActionsManager.ActionType.Receive);
+			IList<ConnectedObjectDto> connectedObjectsData = await _transferOrderItemService.LoadConnectedObjects(itemsIds, OMS.Shared.Common.Enums.ActionsManager.ActionType.Received);
 
 			foreach (PointOfSaleReceiveTransferOrderDialogItemViewModel item in Items)
 			{

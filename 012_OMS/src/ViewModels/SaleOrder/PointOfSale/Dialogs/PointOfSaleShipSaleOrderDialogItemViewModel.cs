@@ -178,10 +178,10 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
             if (AllocationType == AllocationType.Warehouse && Warehouse != null)
                 result = $"Store: {Warehouse?.Name}";
 
-            if (AllocationType == AllocationType.Vendor)
+            if (AllocationType == AllocationType.CreateNewPO)
                 result = $"PO Request";
 
-            if (AllocationType == AllocationType.Auto)
+            if (AllocationType == AllocationType.AutoAllocate)
                 result = $"Not Reserved";
 
             return result;

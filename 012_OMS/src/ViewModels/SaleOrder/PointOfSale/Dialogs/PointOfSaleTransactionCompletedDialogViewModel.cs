@@ -213,15 +213,15 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
     {
         return new List<CoinModel>()
         {
-            new CoinModel(CoinType.DollarsFifty, 50),
-            new CoinModel(CoinType.DollarsTwenty, 20),
-            new CoinModel(CoinType.DollarsTen, 10),
-            new CoinModel(CoinType.DollarsFive, 5),
-            new CoinModel(CoinType.DollarsOne, 1),
-            new CoinModel(CoinType.CentsTwentyFive, 0.25m),
-            new CoinModel(CoinType.CentsTen, 0.1m),
-            new CoinModel(CoinType.CentsFive, 0.05m),
-            new CoinModel(CoinType.CentsOne, 0.01m)
+            new CoinModel(CoinType.Dollar50, 50),
+            new CoinModel(CoinType.Dollar20, 20),
+            new CoinModel(CoinType.Dollar10, 10),
+            new CoinModel(CoinType.Dollar5, 5),
+            new CoinModel(CoinType.Dollar1, 1),
+            new CoinModel(CoinType.Quarters, 0.25m),
+            new CoinModel(CoinType.Dimes, 0.1m),
+            new CoinModel(CoinType.Nickels, 0.05m),
+            new CoinModel(CoinType.Pennies, 0.01m)
         };
     }
 
@@ -291,11 +291,11 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
 
             var coinsDollars =
                 resultCoins
-                .Where(x =>  x.CoinType == CoinType.DollarsFifty
-                                || x.CoinType == CoinType.DollarsTwenty
-                                || x.CoinType == CoinType.DollarsTen
-                                || x.CoinType == CoinType.DollarsFive
-                                || x.CoinType == CoinType.DollarsOne)
+                .Where(x =>  x.CoinType == CoinType.Dollar50
+                                || x.CoinType == CoinType.Dollar20
+                                || x.CoinType == CoinType.Dollar10
+                                || x.CoinType == CoinType.Dollar5
+                                || x.CoinType == CoinType.Dollar1)
                 .ToList();
 
             // When no dollar denominations are needed, the collection is left null rather than set
@@ -305,11 +305,11 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
 
             var coinsCents =
                 resultCoins
-                .Where(x => x.CoinType == CoinType.CentsTwentyFive
-                            || x.CoinType == CoinType.CentsTen
-                            || x.CoinType == CoinType.CentsFive
-                            || x.CoinType == CoinType.CentsOne
-                            || x.CoinType == CoinType.CentsHalf)
+                .Where(x => x.CoinType == CoinType.Quarters
+                            || x.CoinType == CoinType.Dimes
+                            || x.CoinType == CoinType.Nickels
+                            || x.CoinType == CoinType.Pennies
+                            || x.CoinType == CoinType.HalfDollars)
                 .ToList();
 
             if (coinsCents.Count > 0)

@@ -164,7 +164,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
 
             if (!canDelete)
             {
-                _messageDialog.Show("You can’t delete this Discount Campaign because it is used", MessageType.Information);
+                _messageDialog.Show("You can’t delete this Discount Campaign because it is used", MessageType.Info);
                 return;
             }
 

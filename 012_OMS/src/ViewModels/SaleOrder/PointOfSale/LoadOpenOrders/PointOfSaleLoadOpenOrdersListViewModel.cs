@@ -249,7 +249,7 @@ public partial class PointOfSaleLoadOpenOrdersListViewModel : BaseViewModel
         IncomingTransferOrders.IsIncomingTransfers = true;
         // Incoming transfers include PartiallyInTransit and PartiallyReceived so orders with goods
         // still on the way stay listed.
-        IncomingTransferOrders.AllTransferOrderStatuses = new List<TransferOrderStatus> { TransferOrderStatus.Pending, TransferOrderStatus.InTransit, TransferOrderStatus.PartiallyInTransit, TransferOrderStatus.PartiallyReceived };
+        IncomingTransferOrders.AllTransferOrderStatuses = new List<TransferOrderStatus> { TransferOrderStatus.Pending, TransferOrderStatus.InTransit, TransferOrderStatus.PartiallyInTransit, TransferOrderStatus.PartiallyInReceived };
         IncomingTransferOrders.DataLoaded += IncomingTransferOrdersOnDataLoaded;
         IncomingTransferOrders.Initialize().Forget();
 

@@ -429,7 +429,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         {
             // Only new vouchers are checked; an empty date or any date from today on passes, so
             // today itself is valid.
-            if (ViewMode == ViewMode.New)
+            if (ViewMode == ViewMode.Add)
             {
                 if (ExpirationDate.HasValue)
                 {

@@ -257,14 +257,14 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                     RealAvailableQty = 0;
                 }
 
-                Model.TryInitOrderNotes(BusinessObjectType.SaleOrderLineItem, SelectedItem?.InternalNote);
+                Model.TryInitOrderNotes(BusinessObjectType.SaleOrderItem, SelectedItem?.InternalNote);
                 if (SelectedItem != null)
                 {
-                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderLineItem, SelectedItem?.Description, SelectedItem.SecondaryDescription, Model.Item.DefaultDescriptionType);
+                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderItem, SelectedItem?.Description, SelectedItem.SecondaryDescription, Model.Item.DefaultDescriptionType);
                 }
                 else
                 {
-                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderLineItem, string.Empty, string.Empty, DefaultItemDescriptionType.PrimaryDescription);
+                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderItem, string.Empty, string.Empty, DefaultItemDescriptionType.Primary);
                 }
                 Model.UnitOfMeasure = SelectedItem?.AdditionalInfo?.UnitOfMeasure;
                 Model.Brands = SelectedItem?.AdditionalInfo?.Brands;
@@ -487,7 +487,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                                 {
                                     notReserveAllocationSubType = NotReserveAllocationSubType.SkipReservedQty;
                                 }
-                                else if (!stockItem && SelectedItem?.Type == ItemType.Assembly)
+                                else if (!stockItem && SelectedItem?.Type == ItemType.AssemblyItem)
                                 {
                                     if (ParentViewModel.AssemblyItemsToBeCheckStockIfNoStock)
                                     {
@@ -539,7 +539,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                                 actionType = AllocationType.CreatePurchaseOrder;
                             }
 
-                            if (actionType == AllocationType.SkipAllocation && SelectedItem?.Type == ItemType.Assembly)
+                            if (actionType == AllocationType.SkipAllocation && SelectedItem?.Type == ItemType.AssemblyItem)
                             {
                                 if (ParentViewModel.AssemblyItemsToBeCheckStockIfNoStock)
                                 {
@@ -621,7 +621,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                         {
                             AllocationType = AllocationType.CreatePurchaseOrder;
                         }
-                        else if (SelectedItem != null && SelectedItem.Type == ItemType.Assembly)
+                        else if (SelectedItem != null && SelectedItem.Type == ItemType.AssemblyItem)
                         {
                             AllocationType = AllocationType.Assembling;
                         }
@@ -896,11 +896,11 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
             {
                 if (SelectedItem != null)
                 {
-                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderLineItem, SelectedItem?.Description, SelectedItem?.SecondaryDescription, Model.Item.DefaultDescriptionType);
+                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderItem, SelectedItem?.Description, SelectedItem?.SecondaryDescription, Model.Item.DefaultDescriptionType);
                 }
                 else
                 {
-                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderLineItem, string.Empty, string.Empty, DefaultItemDescriptionType.PrimaryDescription);
+                    Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderItem, string.Empty, string.Empty, DefaultItemDescriptionType.Primary);
                 }
             }
 
@@ -1155,7 +1155,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         /// A saved, processed line is locked unless its status is still partial, backorder, PO
         /// requested or open PO. Empty rows are always editable.
         /// </summary>
-        public bool CanChangeQty => !(!IsEmptyItem && Id.HasValue && IsProcessed && Status != SaleOrderItemStatus.PartialQtyAllocated && Status != SaleOrderItemStatus.Backorder && Status != SaleOrderItemStatus.POrequested && Status != SaleOrderItemStatus.OpenPO);
+        public bool CanChangeQty => !(!IsEmptyItem && Id.HasValue && IsProcessed && Status != SaleOrderItemStatus.PartialQtyAllocated && Status != SaleOrderItemStatus.BackOrder && Status != SaleOrderItemStatus.POrequested && Status != SaleOrderItemStatus.OpenPO);
 
         public bool CanChangeActualCost
         {

@@ -214,13 +214,13 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
                 ActionModel changeStatus = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DeleteOrderItem };
                 _resolvedActions.Add(changeStatus);
                 break;
-            case ActionType.EditOrderItem:
+            case ActionType.IncreaseQty:
                 // A missing original or new quantity becomes zero through GetValueOrDefault.
-                ActionModel editOrderItem = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.EditOrderItem, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
+                ActionModel editOrderItem = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.IncreaseQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
                 _resolvedActions.Add(editOrderItem);
                 break;
-            case ActionType.DeleteOrderItemQty:
-                ActionModel deleteOrderItemQty = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DeleteOrderItemQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
+            case ActionType.DecreaseQty:
+                ActionModel deleteOrderItemQty = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DecreaseQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
                 _resolvedActions.Add(deleteOrderItemQty);
                 break; 
             case ActionType.BulkCloseTransferOrder:

@@ -123,7 +123,7 @@ namespace OMS.ViewModels.TransferOrder.Edit.Managers
                 {
                     viewModel.TransactionPanel.ParentId = (long)viewModel.Model.Id;
                 }
-                viewModel.TransactionPanel.PageType = PageType.TransferOrders;
+                viewModel.TransactionPanel.PageType = PageType.TransferOrder;
                 // The handler is added before Initialize so that it also sees the initialization
                 // that follows.
                 viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
@@ -184,7 +184,7 @@ namespace OMS.ViewModels.TransferOrder.Edit.Managers
                 viewModel.HasShippedQty = viewModel.OrderItems.Any(x => x.ShippedQty > 0);
                 viewModel.HasReceivedQty = viewModel.OrderItems.Any(x => x.ReceivedQty > 0);
 
-                viewModel.AttachFilesList.StorageSourceType = StorageSourceType.TransferOrders;
+                viewModel.AttachFilesList.StorageSourceType = StorageSourceType.TransferOrder;
                 viewModel.AttachFilesList.SourceId = viewModel.Id;
                 // Attachments and delivery totals load in the background, so Init returns before
                 // they finish.

@@ -240,7 +240,7 @@ namespace OMS.ViewModels.Vendor.ContactCard.AssignGroup
         {
             // Calling Validate here runs every row's validation each time the command state is
             // queried, not just reading a cached result.
-            if (Groups != null) return Groups.All(x => x.Validate() == ViewModels.Core.Validation.ValidationResult.None);
+            if (Groups != null) return Groups.All(x => x.Validate() == ViewModels.Core.Validation.ValidationResult.Successful);
             return true;
         }
 

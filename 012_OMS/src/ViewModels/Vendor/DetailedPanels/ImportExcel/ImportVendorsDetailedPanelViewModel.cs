@@ -162,7 +162,7 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
         {
             ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
             {
-                Type = ExcelUploadObjectType.Vendors,
+                Type = ExcelUploadObjectType.Vendor,
                 ErrorMessage = Dictionary.m_VendorsImportWarningMessageYouNeedToFillColumns,
                 BaseErrorMessage = Dictionary.m_BaseVendorsImportWarningMessageYouNeedToFillColumns,
                 ImportResult = vendors
@@ -202,7 +202,7 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
     {
         var inputModel = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
         {
-            Type = ExcelUploadObjectType.Vendors,
+            Type = ExcelUploadObjectType.Vendor,
             ErrorMessage = Dictionary.m_VendorsImportFileUploadingWarning,
             BaseErrorMessage = Dictionary.m_BaseVendorsImportFileUploadingWarning
         };

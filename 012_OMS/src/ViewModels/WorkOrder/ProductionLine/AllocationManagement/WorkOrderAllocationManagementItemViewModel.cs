@@ -42,7 +42,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
             // allocation type is left as it is.
             if (AvailableOnlyCreateNewPO())
             {
-                AllocationType = AllocationType.CreateOnlyNewPO;
+                AllocationType = AllocationType.CreateNewPO;
             }
         }
 
@@ -72,7 +72,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
 
             // Allocated is the default starting type; the branches below may narrow it further.
             CanChooseAction = false;
-            AllocationType = AllocationType.Allocated;
+            AllocationType = AllocationType.Available;
 
             // ParentViewModel must be set before this runs, or it throws on null.
             if (ParentViewModel.IsNotClosed)
@@ -82,7 +82,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
                 {
                     // Non-inventory items have no stock, so the only option offered is a new
                     // purchase order.
-                    AllocationType = AllocationType.CreateOnlyNewPO;
+                    AllocationType = AllocationType.CreateNewPO;
                     CanCreateNewPO = true;
                     return;
                 }
@@ -124,31 +124,31 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
                 // enabled. Because the type was set to Allocated above, only the first branch can
                 // match here.
                 CanCreateAdjustment = false;
-                if (AllocationType == AllocationType.Allocated)
+                if (AllocationType == AllocationType.Available)
                 {
                     CanAutoAllocate = true;
                     return;
                 }
 
-                if (AllocationType == AllocationType.AllocatedReservedPO)
+                if (AllocationType == AllocationType.AllocateAvailableAndReservePO)
                 {
                     CanAllocateAvailableAndReservePO = true;
                     return;
                 }
 
-                if (AllocationType == AllocationType.AllocatedNewPO)
+                if (AllocationType == AllocationType.AllocateAvailableAndCreateNewPO)
                 {
                     CanAllocateAvailableAndCreateNewPO = true;
                     return;
                 }
 
-                if (AllocationType == AllocationType.CreateOnlyNewPO)
+                if (AllocationType == AllocationType.CreateNewPO)
                 {
                     CanCreateNewPO = true;
                     return;
                 }
 
-                if (AllocationType == AllocationType.CreateOnlyReservedPO)
+                if (AllocationType == AllocationType.ReservePO)
                 {
                     CanReservePO = true;
                     return;

@@ -13,7 +13,6 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
         BillOfMaterials,
         Notes,
 
-        Information = Info,
         ProductionFlow = 5,
     }
 }

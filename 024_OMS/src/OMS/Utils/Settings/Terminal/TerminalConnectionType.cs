@@ -7,8 +7,4 @@ public enum TerminalConnectionType
 {
     IP,
     COM,
-
-    Com = COM,
-    Ip = IP,
-    ComDevice = COM
 }

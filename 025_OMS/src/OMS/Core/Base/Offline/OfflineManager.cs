@@ -26,7 +26,7 @@ public class OfflineManager : IOfflineManager
 
             _isOffline = value;
             // Broadcasts the new state, true meaning offline.
-            _messenger.Send(EventMessageTypes.OfflineModeChanged, value);
+            _messenger.Send(EventMessageTypes.OfflineStatusChanged, value);
         }
     }
 }

@@ -8,9 +8,4 @@ public enum DailyTransactionReportMode
     Default = 0,
     POS = 1,
     Ecommerce = 2,
-
-    Pos = POS,
-    Ecp = Ecommerce,
-    CashRegister = POS,
-    Normal = Default
 }

@@ -13,7 +13,5 @@ public enum SuggestStockMode
     SingleProduct = 4,
     SuggestPurchaseOrder = 5,
     InitialThenAll = 6,
-    SafetyStockToPurchaseOrder = PurchaseOrder,
     PurchaseOrderRequest = 8,
-    Picknload = TransferOrder,
 }

@@ -9,7 +9,5 @@ namespace OMS.Domain.Models.Customer.AssignPrice
         AssignPriceLevel,
 
         AssignCustomPrice,
-
-        AssignBasedPrice = AssignPriceLevel,
     }
 }

@@ -13,9 +13,6 @@ namespace OMS.Schedule.Common.Models.Enums
 
         DimensionGroupPanel = 5,
         ItemListPanel = 6,
-        Items = ItemList,
-        Markers = AssignMarker,
-        Sizes = SizeChart,
         ByItem = 7,
         Default = 8,
     }

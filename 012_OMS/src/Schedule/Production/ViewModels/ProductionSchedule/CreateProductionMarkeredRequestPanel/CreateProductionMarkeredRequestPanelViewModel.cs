@@ -232,13 +232,13 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         await UpdateItemDimensions();
 
         // Grouped views are only rebuilt when a tab other than Items is showing.
-        if (SelectedTab != CreateProductionMarkeredRequestTabs.Items)
+        if (SelectedTab != CreateProductionMarkeredRequestTabs.ItemList)
             GroupItems();
     }
 
     protected override void SelectDefaultTab(CreateProductionMarkeredRequestTabs? value)
     {
-        SelectedTab = CreateProductionMarkeredRequestTabs.Items;
+        SelectedTab = CreateProductionMarkeredRequestTabs.ItemList;
     }
 
     protected override void ClearDataInternal()
@@ -285,13 +285,13 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         if (await SaveItemsToProduction(models))
             return;
 
-        if (SelectedTab != CreateProductionMarkeredRequestTabs.Items)
+        if (SelectedTab != CreateProductionMarkeredRequestTabs.ItemList)
             GroupItems();
     }
 
     protected override bool CanSave()
     {
-        return GetSelectedItems(false, true, out _).All(x => x.Validate() == OMS.ViewModels.Core.Validation.ValidationResult.Success);
+        return GetSelectedItems(false, true, out _).All(x => x.Validate() == OMS.ViewModels.Core.Validation.ValidationResult.Successful);
     }
 
     /// <summary>
@@ -332,11 +332,11 @@ public class CreateProductionMarkeredRequestPanelViewModel :
 
         // On the Sizes tab without a chosen dimension, only the dimension list is refreshed and no
         // grouping is done.
-        if (SelectedTab != CreateProductionMarkeredRequestTabs.Items)
+        if (SelectedTab != CreateProductionMarkeredRequestTabs.ItemList)
         {
-            if (SelectedTab == CreateProductionMarkeredRequestTabs.Markers)
+            if (SelectedTab == CreateProductionMarkeredRequestTabs.AssignMarker)
                 await AssignDimensions(notEmptyItems);
-            else if (SelectedTab == CreateProductionMarkeredRequestTabs.Sizes && SelectedItemDimension == null)
+            else if (SelectedTab == CreateProductionMarkeredRequestTabs.SizeChart && SelectedItemDimension == null)
             {
                 await UpdateItemDimensions();
                 return;
@@ -346,7 +346,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         // Flags from the previous grouping are cleared before regrouping.
         _assignMarkerGroupingHelper.ClearFlags(Items);
 
-        if (SelectedTab == CreateProductionMarkeredRequestTabs.Markers)
+        if (SelectedTab == CreateProductionMarkeredRequestTabs.AssignMarker)
             GroupedItems = _assignMarkerGroupingHelper.Group(notEmptyItems);
         else
             GroupedItems = notEmptyItems
@@ -356,12 +356,12 @@ public class CreateProductionMarkeredRequestPanelViewModel :
                 .ThenBy(x => x.DimensionValueQty)
                 .ToList();
 
-        if (SelectedTab == CreateProductionMarkeredRequestTabs.Items)
+        if (SelectedTab == CreateProductionMarkeredRequestTabs.ItemList)
             return;
 
         switch (SelectedTab)
         {
-            case CreateProductionMarkeredRequestTabs.Sizes:
+            case CreateProductionMarkeredRequestTabs.SizeChart:
                 CreateSizeChartInfo();
                 break;
             case CreateProductionMarkeredRequestTabs.MarkerChart:

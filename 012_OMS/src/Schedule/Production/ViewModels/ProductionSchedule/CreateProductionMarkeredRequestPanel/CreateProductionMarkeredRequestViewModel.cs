@@ -174,7 +174,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
                     _customDictionaryModels.Any(x => x.Dictionary.IsRequired && x.Value == null);
                 if (hasEmptyRequiredCustomDictionary)
                 {
-                    return ValidationResult.Invalid;
+                    return ValidationResult.Fail;
                 }
             }
             

@@ -522,7 +522,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         {
             if (Items?.Where(x => !x.IsEmptyItem).ToList() is {Count: > 0} list)
             {
-                return list.All(x => x.Validate() == ValidationResult.OK);
+                return list.All(x => x.Validate() == ValidationResult.Successful);
             }
 
             return false;

@@ -161,7 +161,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 		/// <summary>
 		/// Warehouse checks apply only when the action is an assembly transfer.
 		/// </summary>
-		public bool IsTransferOrderRequest => Action == AssemblyAction.AssemblyTransfer;
+		public bool IsTransferOrderRequest => Action == AssemblyAction.CreateTORequest;
 
 		[RequiredRule(IsEnableValidationProperty = nameof(IsTransferOrderRequest))]
 		[ActionRule(Action = "ValidateWarehouseTo", IsEnableValidationProperty = nameof(IsTransferOrderRequest), ErrorMessage = "Ship To store should not be the same as From store")]
@@ -247,9 +247,9 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 		private void InitDefaultAction()
 		{
 			if (ParentViewModel != null && ParentViewModel.ProductionLine &&
-				Actions.Contains(AssemblyAction.AddToProductionsLine))
+				Actions.Contains(AssemblyAction.CreateProductionLineRequest))
 			{
-				Action = AssemblyAction.AddToProductionsLine;
+				Action = AssemblyAction.CreateProductionLineRequest;
 				return;
 			}
 
@@ -263,7 +263,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 			{
 				Action =
 					SelectedItem.AdditionalInfo.FastProductionFlow ?
-					AssemblyAction.FastProduction :
+					AssemblyAction.Fast :
 					AssemblyAction.OrderEntry;
 			}
 		}
@@ -496,12 +496,12 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 		{
 			AssemblyAction.Manual,
 			AssemblyAction.SemiFast,
-			AssemblyAction.FastProduction,
+			AssemblyAction.Fast,
 			AssemblyAction.OrderEntry,
 			AssemblyAction.FinishAssembly,
 			AssemblyAction.BillOfMaterials,
-			AssemblyAction.AssemblyTransfer,
-			AssemblyAction.AddToProductionsLine
+			AssemblyAction.CreateTORequest,
+			AssemblyAction.CreateProductionLineRequest
 		};
 
 		/// <summary>
@@ -517,7 +517,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
 			if (!isProductionLineItem)
 			{
-				actions.Remove(AssemblyAction.AddToProductionsLine);
+				actions.Remove(AssemblyAction.CreateProductionLineRequest);
 			}
 			else if (ParentViewModel?.PreventPurchaseOrderRequestForProductionLineItems == true)
 			{

@@ -231,7 +231,7 @@ public class StartProductionPanelViewModel : DetailedPanelViewModel
         // Start is only possible with no panel errors (including an empty batch number), at least
         // one item, and every item valid.
         return !HasErrors && Items is not null && Items.Count > 0 &&
-               Items.All(x => x.Validate() == ValidationResult.Success);
+               Items.All(x => x.Validate() == ValidationResult.Successful);
     }
 
     private bool CanPrintLabel()

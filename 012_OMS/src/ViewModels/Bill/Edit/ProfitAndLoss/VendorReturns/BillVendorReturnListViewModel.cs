@@ -91,7 +91,7 @@ public class BillVendorReturnListViewModel : ListViewModel<BillItemVendorReturnD
             return false;
         }
 
-        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.VendorCredits, selected.VendorCreditId);
+        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.VendorCredit, selected.VendorCreditId);
         return true;
     }
 }

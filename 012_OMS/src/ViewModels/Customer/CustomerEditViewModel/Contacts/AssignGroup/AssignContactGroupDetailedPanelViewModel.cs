@@ -229,7 +229,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts.AssignGroup
         private bool CanAssignGroup()
         {
             if (Groups != null)
-                return Groups.All(x => x.Validate() == ValidationResult.NoErrors);
+                return Groups.All(x => x.Validate() == ValidationResult.Successful);
             return true;
         }
 

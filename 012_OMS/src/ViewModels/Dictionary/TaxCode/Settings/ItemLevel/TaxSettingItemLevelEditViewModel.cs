@@ -481,7 +481,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
         /// </summary>
         private async Task ImportAsync()
         {
-            var parseResult = await _excelHelper.UploadFile<TaxSettingsItemLevelExcelDto>(ExcelUploadObjectType.TaxSettingItem);
+            var parseResult = await _excelHelper.UploadFile<TaxSettingsItemLevelExcelDto>(ExcelUploadObjectType.TaxSettingItemLevel);
             if (parseResult?.Result == null || !parseResult.Result.Any())
             {
                 return;
@@ -507,7 +507,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
 
         private void Delete()
         {
-            var result = _messageDialog.Show(OMS.Resources.Dictionary.m_AreYouSureWantToDeleteTaxSettings, MessageType.Confirmation, MessageBoxButton.YesNo);
+            var result = _messageDialog.Show(OMS.Resources.Dictionary.m_AreYouSureWantToDeleteTaxSettings, MessageType.Question, MessageBoxButton.YesNo);
             if (result != MessageBoxResult.Yes) return;
 
             // Only the rows are removed here; persisting the deletion is left to whatever saves

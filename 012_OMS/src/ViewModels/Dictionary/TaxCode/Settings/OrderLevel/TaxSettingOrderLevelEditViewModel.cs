@@ -449,7 +449,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         private bool CanDelete() => SelectedSettings().Any();
         private async Task ImportAsync()
         {
-            var parseResult = await _excelHelper.UploadFile<TaxSettingsOrderLevelExcelDto>(ExcelUploadObjectType.TaxSettingOrder);
+            var parseResult = await _excelHelper.UploadFile<TaxSettingsOrderLevelExcelDto>(ExcelUploadObjectType.TaxSettingOrderLevel);
 
             // Parse errors are reported by the upload, which hands back the rows that did parse
             // when the user keeps them, and null when the file is dropped.

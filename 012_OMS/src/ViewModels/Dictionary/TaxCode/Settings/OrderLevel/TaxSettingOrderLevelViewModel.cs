@@ -227,7 +227,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
             {
                 Name = filter.Search,
                 ActiveState = ActiveState.Active,
-                TaxLevels = new List<TaxLevel>{TaxLevel.OrderLevel},
+                TaxLevels = new List<TaxLevel>{TaxLevel.Order},
                 Skip = filter.Skip,
                 Take = filter.Take
             });

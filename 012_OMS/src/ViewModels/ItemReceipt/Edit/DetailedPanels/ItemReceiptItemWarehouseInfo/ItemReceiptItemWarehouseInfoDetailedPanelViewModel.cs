@@ -100,7 +100,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehous
         protected override bool CanSave()
         {
             // A null Groups list (no location info loaded) blocks saving.
-            return Groups?.SelectMany(x => x.Items).All(x => x.Validate() == ValidationResult.Valid) == true;
+            return Groups?.SelectMany(x => x.Items).All(x => x.Validate() == ValidationResult.Successful) == true;
         }
 
         protected override void ClearDataInternal()

@@ -849,26 +849,26 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         var type = GetType();
 
         if (ValidationManager.Validate(type.GetProperty(nameof(CustomerName)), this, false) !=
-            ValidationResult.Success
+            ValidationResult.Successful
             || ValidationManager.Validate(type.GetProperty(nameof(CompanyName)), this, false) !=
-            ValidationResult.Success
+            ValidationResult.Successful
             || ValidationManager.Validate(type.GetProperty(nameof(SelectedWarehouse)), this, false) != 
-            ValidationResult.Success
+            ValidationResult.Successful
             || ValidationManager.Validate(type.GetProperty(nameof(AccountNo)), this, false) !=
-            ValidationResult.Success
+            ValidationResult.Successful
             || ValidationManager.Validate(type.GetProperty(nameof(BillingAddress)), this, false) !=
-            ValidationResult.Success 
+            ValidationResult.Successful 
             || ValidationManager.Validate(type.GetProperty(nameof(CreditLimit)), this, false) !=
-            ValidationResult.Success 
+            ValidationResult.Successful 
             || ValidationManager.Validate(type.GetProperty(nameof(SelectedParentCustomer)), this, false) !=
-            ValidationResult.Success)
+            ValidationResult.Successful)
         {
             return false;
         }
 
         var shippingAddressValid =  ShippingAddresses == null ||
-                                    ShippingAddresses.All(x => x.Validate() == ValidationResult.Success);
-        var cardValid = CreditCards == null || CreditCards.All(x => x.Validate() == ValidationResult.Success);
+                                    ShippingAddresses.All(x => x.Validate() == ValidationResult.Successful);
+        var cardValid = CreditCards == null || CreditCards.All(x => x.Validate() == ValidationResult.Successful);
 
         return shippingAddressValid && cardValid;
     }
@@ -879,9 +879,9 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     /// </summary>
     public override ValidationResult Validate()
     {
-        var result = IsValid() ? ValidationResult.Success : ValidationResult.ManualValidationFail;
+        var result = IsValid() ? ValidationResult.Successful : ValidationResult.Fail;
 
-        if (result == ValidationResult.Success)
+        if (result == ValidationResult.Successful)
         {
             return base.Validate();
         }

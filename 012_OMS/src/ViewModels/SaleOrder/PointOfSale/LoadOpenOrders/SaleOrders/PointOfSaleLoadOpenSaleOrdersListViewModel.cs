@@ -784,7 +784,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
             var buckets = new List<SaleOrderBucket>
             {
-                SaleOrderBucket.Estimate,
+                SaleOrderBucket.Estimates,
                 SaleOrderBucket.Active,
                 SaleOrderBucket.Shipped,
                 SaleOrderBucket.Void
@@ -1739,7 +1739,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         {
             if (!allShipped)
             {
-                _messageDialog.Show(Resources.Dictionary.m_notEveryShipmentShipped, type: MessageType.Information);
+                _messageDialog.Show(Resources.Dictionary.m_notEveryShipmentShipped, type: MessageType.Info);
             }
         }
 

@@ -183,7 +183,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
 
         // The dialog is display-only; the actions below go through services, not through model
         // edits.
-        ViewMode = ViewMode.ReadOnly;
+        ViewMode = ViewMode.Readonly;
         Model = await _workOrderService.LoadWorkOrderProductionInfo(_id);
 
         var companySettings = await _companySettingsProvider.GetCompanySettings();

@@ -280,7 +280,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
         {
             // Scheduling is allowed only when at least one info line exists and every line
             // validates; a null or empty list disables it.
-            return InfoLineItems?.Count > 0 ? InfoLineItems.All(x => x.Validate() == ValidationResult.Ok) : false;
+            return InfoLineItems?.Count > 0 ? InfoLineItems.All(x => x.Validate() == ValidationResult.Successful) : false;
         }
 
         private async Task Schedule()
@@ -663,7 +663,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
         private bool CanPrintLabel()
         {
             // Label printing needs a selected line that passes validation.
-            return SelectedItem != null && SelectedItem?.Validate() == ValidationResult.Ok;
+            return SelectedItem != null && SelectedItem?.Validate() == ValidationResult.Successful;
         }
         
         private async Task<bool> PrintBomLabel()

@@ -124,7 +124,7 @@ public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
     /// </summary>
     protected override bool CanSchedule()
     {
-        return Items?.All(x => x.PlanItems.All(c => c.Validate() == ValidationResult.Valid)) == true;
+        return Items?.All(x => x.PlanItems.All(c => c.Validate() == ValidationResult.Successful)) == true;
     }
 
     protected override async void Schedule()

@@ -82,7 +82,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
             }
 
             // With no rows at all, All returns true, so only the sum check can block Apply.
-            return StoreItemsList.All(x => x.IsEmptyItem || x.Validate() == ValidationResult.None);
+            return StoreItemsList.All(x => x.IsEmptyItem || x.Validate() == ValidationResult.Successful);
         }
 
         public DelegateCommand AddStoreItemCommand

@@ -26,7 +26,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.Addresses
             {
                 // Focuses the search dropdown matching the field being searched: Line1 goes to
                 // Dropdown1, every other value to Dropdown2.
-                if(vm.GoogleAddressSearchFieldType == Shared.Common.Enums.GoogleAddressSearchFieldType.Line1)
+                if(vm.GoogleAddressSearchFieldType == Shared.Common.Enums.GoogleAddressSearchFieldType.AddressLine1)
                     Dropdown1.Focus();
                 else
                     Dropdown2.Focus();

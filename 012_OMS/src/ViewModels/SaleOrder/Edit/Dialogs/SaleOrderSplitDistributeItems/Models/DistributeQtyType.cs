@@ -8,6 +8,4 @@ public enum DistributeQtyType
     BasedOnPercent,
     BasedOnValue,
     Equal,
-
-    Percent = BasedOnPercent,
 }

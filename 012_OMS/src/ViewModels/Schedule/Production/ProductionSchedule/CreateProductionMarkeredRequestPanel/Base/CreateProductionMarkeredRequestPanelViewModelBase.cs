@@ -484,7 +484,7 @@ public abstract class CreateProductionMarkeredRequestPanelViewModelBase<TItem> :
 
         if (selectedItems.Count > 0)
         {
-            return selectedItems.All(x => x.Validate() == ValidationResult.Valid);
+            return selectedItems.All(x => x.Validate() == ValidationResult.Successful);
         }
 
         return false;

@@ -254,6 +254,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             if (ViewParams.HasValue<List<ItemLocationPairDto>>("ItemLocations"))
             {
                 _itemLocations = ViewParams.Get<List<ItemLocationPairDto>>("ItemLocations");
+                ViewParams.RemoveParams("ItemLocations");
             }
             if (ViewParams.HasValue<string>("ItemName"))
             {

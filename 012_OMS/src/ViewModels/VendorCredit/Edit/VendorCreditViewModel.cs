@@ -725,6 +725,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             if (ViewParams.HasValue<VendorCreditDto>("InputModel"))
             {
                 InputModel = ViewParams.Get<VendorCreditDto>("InputModel");
+                ViewParams.RemoveParams("InputModel");
             }
         }
 

@@ -237,7 +237,7 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
 
         var total = 0m;
 
-        // Any base other than OrderTotal or GrossMargin leaves the total at 0, which falls into
+        // Any base other than Sales or GrossMargin leaves the total at 0, which falls into
         // the zero branch below.
         if (CommissionBase == Shared.Common.Enums.CommissionRules.CommissionBase.Sales)
         {

@@ -1241,7 +1241,7 @@ namespace OMS.ViewModels.Commission
 
         private bool CanBulkApplyCommission()
         {
-            // A base is required for every type except Flat. The apply method itself only checks
+            // A base is required for every type except Dollar. The apply method itself only checks
             // the base for Percent, so the two guards differ for any other type.
             if (BulkCommissionType is null || BulkCommissionBase is null && BulkCommissionType is not CommissionType.Dollar)
                 return false;
@@ -1268,7 +1268,7 @@ namespace OMS.ViewModels.Commission
                 item.CommissionType = BulkCommissionType.Value;
                 if (BulkCommissionType == CommissionType.Percent)
                 {
-                    // A percent commission needs a base, so Subtotal is used when none is chosen.
+                    // A percent commission needs a base, so Sales is used when none is chosen.
                     // The override percent is written to the model before recalculation so the new
                     // commission uses it.
                     item.CommissionBase = BulkCommissionBase.GetValueOrDefault(CommissionBase.Sales);

@@ -860,7 +860,7 @@ namespace OMS.ViewModels.User
         }
 
         /// <summary>
-        /// Clearing sets the mode to Disable and drops the token after a confirmation prompt.
+        /// Clearing sets the mode to None and drops the token after a confirmation prompt.
         /// SmtpUsername is kept.
         /// </summary>
         private void DeleteGoogleAuthorize()
@@ -894,7 +894,7 @@ namespace OMS.ViewModels.User
         }
 
         /// <summary>
-        /// Same as DeleteGoogleAuthorize: after confirmation the mode becomes Disable and the token
+        /// Same as DeleteGoogleAuthorize: after confirmation the mode becomes None and the token
         /// is removed.
         /// </summary>
         private void DeleteMicrosoftAuthorize()

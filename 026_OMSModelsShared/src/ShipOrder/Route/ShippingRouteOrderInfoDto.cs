@@ -11,7 +11,7 @@ namespace OMS.Models.Shared.ShipOrder.Route
         public string ShipOrderNumber { get; set; }
 
         /// <summary>
-        /// Always built as a ShippingOrder reference, even when ShipOrderId is null.
+        /// Always built as a ShipOrder reference, even when ShipOrderId is null.
         /// </summary>
         [JsonIgnore]
         public NameDto ShipOrder => new NameDto(ShipOrderId, ShipOrderNumber, BusinessObjectType.ShipOrder);

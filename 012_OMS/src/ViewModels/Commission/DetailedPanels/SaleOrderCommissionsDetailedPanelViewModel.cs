@@ -300,7 +300,7 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
     protected override bool CanSave()
     {
         // Saving needs an order, and on every line a commission and a type, plus a percent and a
-        // base unless the type is Fixed. A null list fails; an empty list passes.
+        // base unless the type is FixedValue. A null list fails; an empty list passes.
         return OrderId != null && Commissions?.All(x =>
                                                     x.Commission != null && (
                                                         x.Percent != null ||

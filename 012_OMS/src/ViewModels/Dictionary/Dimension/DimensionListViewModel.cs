@@ -163,7 +163,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
             };
 
             RaisePropertyChanged(() => ActiveStates);
-            // The default selection is the first entry, InActive. It is assigned to the field, so
+            // The default selection is the first entry, Inactive. It is assigned to the field, so
             // no change notification is raised for it.
             _selectedActiveState = ActiveStates.First();
         }

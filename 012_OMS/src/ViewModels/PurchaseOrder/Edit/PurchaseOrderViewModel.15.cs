@@ -641,7 +641,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 var connectedObjects = await _purchaseOrderService.LoadConnectedObjects(this.Id.Value, ActionType.DeleteOrder) ?? new List<ConnectedObjectDto>();
                 var saleOrderProductionRequests = connectedObjects.Where(x => x.Type == BusinessObjectType.ProductionRequest).ToList();
-                var saleOrderCustomerOrders = connectedObjects.Where(x => x.Type == BusinessObjectType.SaleOrder || x.Type == BusinessObjectType.SaleOrder).ToList();
+                var saleOrderCustomerOrders = connectedObjects.Where(x => x.Type == BusinessObjectType.SaleOrder).ToList();
                 var saleOrderWarehouseOrders = connectedObjects.Where(x => x.Type == BusinessObjectType.WarehouseOrder || x.Type == BusinessObjectType.TransferOrder).ToList();
 
                 var customRequestedInDialog = saleOrderProductionRequests

@@ -291,7 +291,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
     }
 
     /// <summary>
-    /// Unscheduling is never offered on Tab1, which shows unscheduled requests without group dates,
+    /// Unscheduling is never offered on Unscheduled, which shows unscheduled requests without group dates,
     /// and needs at least one selected row.
     /// </summary>
     protected override bool CanDeleteScheduling()
@@ -350,7 +350,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
 
     protected override async Task ActionAfterLoad(bool concat)
     {
-        // Rows are grouped by GroupDate, which MapSearchResultToItems sets only outside Tab1. On
+        // Rows are grouped by GroupDate, which MapSearchResultToItems sets only outside Unscheduled. On
         // those tabs the first and last row of each date are flagged, and the last row of each
         // group receives that day's performer and zone capacity.
         var dates = Items.Select(x => x.GroupDate).Distinct().ToList();
@@ -429,7 +429,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         AddColumn("Landed Cost");
         AddColumn("Expected from PO");
         AddColumn("Prod. Sched.", () => SelectedTab != ScheduleTabs.Unscheduled);
-        // The machine column is hidden on both Tab1 and Tab4.
+        // The machine column is hidden on both Unscheduled and Completed.
         AddColumn("Machine", () => SelectedTab != ScheduleTabs.Unscheduled && SelectedTab != ScheduleTabs.Completed);
 
         return await ColumnSelector.Init(items, PageName, true);
@@ -507,7 +507,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
     }
 
     /// <summary>
-    /// Starting production with a schedule is offered only on Tab2 and needs at least one selected
+    /// Starting production with a schedule is offered only on Scheduled and needs at least one selected
     /// row.
     /// </summary>
     private bool CanStartProduction()

@@ -65,7 +65,7 @@ public class BillPaymentDetailedItemViewModel : EditViewModel<UnpaidBillListItem
 
 
     /// <summary>
-    /// Falls back to Unknown when there is no model, so callers never see a null type.
+    /// Falls back to None when there is no model, so callers never see a null type.
     /// </summary>
     public BusinessObjectType Type => Model?.Type ?? BusinessObjectType.None;
 

@@ -937,7 +937,8 @@ namespace OMS.Navigation
         /// </summary>
         public Task<ContactCardDialogResult> NavigateCustomerContactCardDialog(CustomerContactCardShortModel contactCard, bool isNew, bool isSms)
         {
-            _viewParams["InputParameter"] = new UpdateContactCardModel
+            // A new card opens in the dialog's create mode with no groups to offer; an existing one as an edit.
+            _viewParams["InputParameter"] = isNew ? new CustomerCreateContactCardModel { CustomerId = contactCard.CustomerId, Name = contactCard.ContactName, Groups = new List<CustomerContactGroupModel>() } : new UpdateContactCardModel
             {
                 CustomerId = contactCard.CustomerId,
                 ContactCard = new CustomerContactCardModel

@@ -4,15 +4,18 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
+using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.SaleOrder;
+using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Customer;
+using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.ViewModels.Dialogs;
 using OMS.ViewModels.Dictionary.LocationMovement;
 using OMS.ViewModels.Dictionary.Pallet;
@@ -84,6 +87,20 @@ public class ListJobTests : IDisposable
         Assert.Empty(shared);
         Assert.Null(Build<PurchaseOrderViewModel>(shared).PurchaseOrderId);
         Assert.False(Build<VendorCreditViewModel>(shared).CreatedFromBill);
+    }
+
+    [Fact]
+    public async Task The_customer_editors_delete_asks_for_orders_and_deletes_through_TryDelete()
+    {
+        _http.RespondWith("{\"Model\":false}").RespondWith("{\"Model\":true}");
+        var service = new CustomerService(null, null, null, null, RemoteServiceTests.Client("ListJobTests"), null, null, null, null, null);
+
+        // What the editor's Delete hands its command once the question is answered Yes: the customer, without its orders or contacts.
+        Assert.True(await new DeleteCustomerCommand(service).ExecuteAsync(new ModelDeleteInfo<long>(9, false, false)));
+
+        Assert.Collection(_http.CallLog,
+            call => Assert.EndsWith("/Customer/HasOrders?customerId=9", call.Request.Url.ToString()),
+            call => Assert.Equal(("/Customer/TryDelete", 9L), (call.Request.Url.Path[call.Request.Url.Path.LastIndexOf("/Customer/")..], (long)JObject.Parse(call.RequestBody)["Id"]!)));
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

@@ -90,7 +90,7 @@ public partial class AddCustomerTypeViewModel : BaseViewModel
     /// </summary>
     private async Task Delete(BaseChildControl window)
     {
-        if (await _service.SaveCustomersType(new CustomerChangeTypeDto { Ids = selectedIds, CustomerTypeId = null }))
+        if (await _service.DeleteCustomersType(new CustomerChangeTypeDto { Ids = selectedIds, CustomerTypeId = _customerType?.Id }))
         {
             NavigationManager.CloseWindow(window);
         }

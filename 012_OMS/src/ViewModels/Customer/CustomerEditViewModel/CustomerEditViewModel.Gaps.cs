@@ -134,6 +134,12 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                 return false;
             }
 
+            // A filled ship-to not yet put in the list by "Save shipping address" goes with the save.
+            if (SelectedAddress?.Model.IsEmpty() == false && !ShippingAddresses.Contains(SelectedAddress))
+            {
+                SaveShippingAddress(skipMessage: true);
+            }
+
             var saveModel = new SaveCustomerModel
             {
                 CustomerBaseInformation = GetBaseInfo(),

@@ -105,10 +105,11 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
     }
 
     /// <summary>
-    /// Deletes a customer on the server; true when it was deleted.
+    /// Deletes a customer on the server; true when it was deleted. A customer with orders is kept unless its orders go with it.
     /// </summary>
     public class DeleteCustomerCommand(CustomerService customerService) : AsyncCommandBase<ModelDeleteInfo<long>, bool>
     {
-        protected override Task<bool> ExecuteInternalAsync(ModelDeleteInfo<long> model) => customerService.Delete(model);
+        protected override async Task<bool> ExecuteInternalAsync(ModelDeleteInfo<long> model) =>
+            (model.DeleteOrders || !await customerService.HasOrdersAsync(model.Id)) && await customerService.TryDeleteAsync(model.Id);
     }
 }

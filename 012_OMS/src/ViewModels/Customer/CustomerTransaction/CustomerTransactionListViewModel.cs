@@ -195,7 +195,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
     public InvoiceBulkPaymentQuickViewDetailedPanelViewModel InvoiceBulkPaymentQuickViewDetailedPanel { get; set; }
     #endregion
 
-    public CustomerTransactionTabs SelectedTab { get => _selectedTab; set => _selectedTab = value; }
+    public CustomerTransactionTabs SelectedTab { get => _selectedTab; set { if (SetProperty(() => SelectedTab, ref _selectedTab, value) && IsInitialized) { RaisePropertyChanged(() => IsSaleOrder); Search().Forget(); } } }
     public ObservableRangeCollection<SearchCustomerTransactionType> Types { get => _types; private set => _types = value; }
     public List<SearchCustomerTransactionType> SelectedTypes { get => _selectedTypes; set => SetProperty(() => SelectedTypes, ref _selectedTypes, value); }
 

@@ -286,9 +286,9 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
         public bool SupportTax { get; set; }
 
         public ObservableRangeCollection<TaxCodeDto> TaxCodes { get => _taxCodes; set { _taxCodes = value; RaisePropertyChanged(() => TaxCodes); } }
-        public TaxCodeDto SelectedTaxCode { get => _selectedTaxCode; set { _selectedTaxCode = value; RaisePropertyChanged(() => SelectedTaxCode); } }
+        public TaxCodeDto SelectedTaxCode { get => _selectedTaxCode; set { _selectedTaxCode = value; if (Model != null) Model.TaxCodeId = value?.Id; RaisePropertyChanged(() => SelectedTaxCode); } }
         public ObservableRangeCollection<TaxItemDto> TaxItems { get => _taxItems; set { _taxItems = value; RaisePropertyChanged(() => TaxItems); } }
-        public TaxItemDto SelectedTaxItem { get => _selectedTaxItem; set { _selectedTaxItem = value; RaisePropertyChanged(() => SelectedTaxItem); } }
+        public TaxItemDto SelectedTaxItem { get => _selectedTaxItem; set { _selectedTaxItem = value; if (Model != null) Model.TaxItemId = value?.Id; RaisePropertyChanged(() => SelectedTaxItem); } }
         public ObservableRangeCollection<ContactCardItemViewModel> ContactCardModels { get => _contactCardModels; set { _contactCardModels = value; RaisePropertyChanged(() => ContactCardModels); } }
 
         public bool AssociateParentCustomerWithChildInformation { get; set; }
@@ -391,6 +391,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
                 phoneInfo.Model = new CustomerInformationModel {
                     Type = CustomerInfoType.Phone
                 };
+                Model.InfoList.Add(phoneInfo.Model);
                 CustomerInfoList.Add(phoneInfo);
             }
 

@@ -1199,14 +1199,6 @@ namespace OMS.Remote.Services.Customer
         }
 
         /// <summary>
-        /// Deletes the customer, with its orders and contacts when asked. True when the server deleted it.
-        /// </summary>
-        public Task<bool> Delete(ModelDeleteInfo<long> info)
-        {
-            return _httpClient.Post<ModelDeleteInfo<long>, bool>("Delete", info);
-        }
-
-        /// <summary>
         /// Loads the customer with its type and invoice address.
         /// </summary>
         public Task<CustomerDetailsDto> Get(long id)

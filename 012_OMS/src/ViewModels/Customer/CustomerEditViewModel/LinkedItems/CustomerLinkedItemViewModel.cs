@@ -107,7 +107,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
 
         public string ItemDescription { get => Model.ItemDescription; set => Model.ItemDescription = value; }
 
-        public string CustomDescription { get => Model.CustomDescription; set => Model.CustomDescription = value; }
+        public string CustomDescription { get => Model.CustomDescription; set { Model.CustomDescription = value; ParentViewModel?.AddOrRemoveEditedOrNewItem(this); } }
 
         public bool Restricted => Model.Restricted;
 

@@ -393,6 +393,13 @@ namespace OMS.ViewModels.CrmInventoryOverview
             _offerCatalogId = ViewParams.Get<long?>("Id") ?? 0;
         }
 
+        /// <summary>
+        /// Each catalog opens in a tab of its own.
+        /// </summary>
+        public override object GetHashId(ViewParams viewParams) => viewParams.Get<long?>("Id");
+
+        public override object GetHashId() => _offerCatalogId;
+
         protected override IList<long> GetExportItemIds()
         {
             var exportItemIds = base.GetExportItemIds();

@@ -221,9 +221,10 @@ namespace OMS.ViewModels.CrmInventoryOverview
         }
 
         public SavedCatalogsTabViewModel(MireDex.Client.Utils.ViewParams viewParams, OMS.Remote.Services.Crm.OfferCatalogService service,
-            OMS.ViewModels.Core.Navigation.NavigationManager navigationManager, OMS.Utils.Helpers.Messenger.Messenger messenger)
+            OMS.ViewModels.Core.Navigation.NavigationManager navigationManager, OMS.Utils.Helpers.Messenger.Messenger messenger, ColumnSelectorViewModel columnSelector)
             : base(viewParams, service, navigationManager, messenger)
         {
+            ColumnSelector = columnSelector;
         }
 
         /// <summary>

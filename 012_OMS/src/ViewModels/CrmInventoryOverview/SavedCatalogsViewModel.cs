@@ -54,7 +54,17 @@ public partial class SavedCatalogsViewModel : BaseViewModel
     public SavedCatalogListItemViewModel SelectedCatalog
     {
         get => _selectedCatalog;
-        private set => SetProperty(ref _selectedCatalog, value);
+        private set
+        {
+            if (SetProperty(ref _selectedCatalog, value))
+            {
+                // The quick view's lines are read from the selected catalog.
+                RaisePropertyChanged(nameof(BrandDisplay));
+                RaisePropertyChanged(nameof(CreatedDisplay));
+                RaisePropertyChanged(nameof(LastModifiedDisplay));
+                RaisePropertyChanged(nameof(LastRefreshedDisplay));
+            }
+        }
     }
 
     /// <summary>

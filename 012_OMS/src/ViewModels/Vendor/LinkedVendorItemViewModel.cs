@@ -131,6 +131,7 @@ namespace OMS.ViewModels.Vendor
             {
                 Model.ItemDescription = value;
                 RaisePropertyChanged(() => Description);
+                ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
             }
         }
 
@@ -152,6 +153,7 @@ namespace OMS.ViewModels.Vendor
             {
                 Model.Notes = value;
                 RaisePropertyChanged(() => Notes);
+                ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
             }
         }
 
@@ -177,6 +179,7 @@ namespace OMS.ViewModels.Vendor
             {
                 Model.TaxCode = value;
                 RaisePropertyChanged(() => TaxCode);
+                ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
             }
         }
 
@@ -200,7 +203,19 @@ namespace OMS.ViewModels.Vendor
             {
                 return _selectedLinkedItemVendorModel;
             }
-            set => SetProperty(() => SelectedLinkedItemVendorModel, ref _selectedLinkedItemVendorModel, value);
+            set
+            {
+                // A pick on a row (not the row's own model, as Map hands it) links that item and is sent with the save.
+                if (SetProperty(() => SelectedLinkedItemVendorModel, ref _selectedLinkedItemVendorModel, value) && Model != value)
+                {
+                    if (value != null)
+                    {
+                        Model.ItemId = value.ItemId;
+                    }
+
+                    ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
+                }
+            }
         }
 
         public VendorItemGroupModel SelectedVendorItemGroup
@@ -213,6 +228,11 @@ namespace OMS.ViewModels.Vendor
             {
                 _selectedVendorItemGroup = value;
                 RaisePropertyChanged(() => SelectedVendorItemGroup);
+                if (Model != null && Model.VendorItemGroupId != value?.Id)
+                {
+                    Model.VendorItemGroupId = value?.Id;
+                    ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
+                }
             }
         }
 
@@ -239,6 +259,7 @@ namespace OMS.ViewModels.Vendor
             {
                 Model.ManufacturingSku = value;
                 RaisePropertyChanged(() => ManufacturingSku);
+                ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
             }
         }
 
@@ -252,6 +273,7 @@ namespace OMS.ViewModels.Vendor
             {
                 Model.ListCost = value;
                 RaisePropertyChanged(() => ListCost);
+                ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
             }
         }
 
@@ -265,6 +287,7 @@ namespace OMS.ViewModels.Vendor
             {
                 Model.Discount = value;
                 RaisePropertyChanged(() => Discount);
+                ParentViewModel?.AddOrRemoveEditedOrNewItem(this);
             }
         }
 

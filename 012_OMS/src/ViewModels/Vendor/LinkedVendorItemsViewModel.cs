@@ -286,6 +286,7 @@ namespace OMS.ViewModels.Vendor
 
             PriceHistoryDetailedPanelViewModel = DependencyLocatorBase.DependencyContainer.Resolve<ItemVendorPriceHistoryDetailedViewModel>();
             await PriceHistoryDetailedPanelViewModel.Initialize();
+            RaisePropertyChanged(() => PriceHistoryDetailedPanelViewModel);
         }
 
         /// <summary>

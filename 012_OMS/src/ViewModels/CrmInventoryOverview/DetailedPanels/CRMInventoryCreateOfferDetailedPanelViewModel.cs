@@ -107,6 +107,16 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public Guid? GroupId { get; set; }
 
+        /// <summary>
+        /// An offer has no per-customer templates, so none are supplied from here.
+        /// </summary>
+        protected override Task<IList<OwnerTemplates>> ReturnEmailTemplate(IList<long> ownerIds, BusinessObjectType orderType)
+        {
+            IList<OwnerTemplates> emailTemplates = new List<OwnerTemplates>();
+
+            return Task.FromResult(emailTemplates);
+        }
+
         protected override async void InitData(BulkSendEmailModel param)
         {
             Wait(true);

@@ -288,6 +288,11 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             // The quick-add wizard hands its steps under "InputParameter", which Init overwrites
             // with the loaded Id, so they are read before RefreshData and applied after it.
             var quickSteps = ViewParams.Get<IReadOnlyCollection<OMS.Domain.Models.Customer.QuickSave.QuickAddCustomerStepModel>>("InputParameter");
+            if (quickSteps != null)
+            {
+                // Taken once, so the next New does not start from these steps again.
+                ViewParams.RemoveParams("InputParameter");
+            }
 
             // RefreshData must finish before any step below that reads Model or Model.Id.
             await RefreshData(Id);

@@ -177,7 +177,23 @@ namespace OMS.ViewModels.Vendor.List
 
 		public ObservableRangeCollection<NameDto> VendorTypes => _vendorTypes;
 
-		public override VendorListItemViewModel SelectedModel { get => _selectedModel; set { _selectedModel = value; RaisePropertyChanged(() => SelectedModel); } }
+		public override VendorListItemViewModel SelectedModel
+		{
+			get => _selectedModel;
+			set
+			{
+				_selectedModel = value;
+				RaisePropertyChanged(() => SelectedModel);
+
+				// The transactions panel lists the picked vendor's documents, and Attach files its files.
+				if (TransactionsViewModel?.IsInitialized == true)
+				{
+					TransactionsViewModel.Search(true).Forget();
+				}
+
+				UpdateAttachFilesList().Forget();
+			}
+		}
 
 		public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 

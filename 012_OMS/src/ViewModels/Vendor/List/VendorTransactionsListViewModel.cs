@@ -355,6 +355,14 @@ namespace OMS.ViewModels.Vendor.List
       await _syncEntityManager.LoadStatuses(viewModelsForSyncStatus);
     }
 
+    /// <summary>
+    /// The list shows the documents of the vendor picked in the vendor list.
+    /// </summary>
+    protected override void ApplySearchParams()
+    {
+      Filter.VendorId = ParentViewModel?.SelectedModel?.Id;
+    }
+
     protected override async Task ClearFilter()
     {
       // Filter values are cleared first, so the search that follows runs without them.

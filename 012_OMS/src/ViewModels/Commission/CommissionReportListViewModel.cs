@@ -1053,6 +1053,11 @@ namespace OMS.ViewModels.Commission
                     Description = SelectedModel.Model.AttentionNeededReasonDescription
                 };
             }
+            else
+            {
+                // A row with no reason opens the dialog with none chosen, not the previous row's.
+                ViewParams.RemoveParams("InputModel");
+            }
 
             var reason = await new DialogControl<Models.Shared.Dictionaries.AttentionNeededReason.AttentionNeededReasonDto>(typeof(UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
             if (reason == null)

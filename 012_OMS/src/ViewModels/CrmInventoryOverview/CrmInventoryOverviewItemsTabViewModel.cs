@@ -549,11 +549,16 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
     {
         foreach (var item in items)
         {
-            yield return new CrmInventoryOverviewItemsTabItemViewModel
+            var row = new CrmInventoryOverviewItemsTabItemViewModel
             {
                 Model = item,
-                Selected = SelectedItems.Any(c => c.Id == item.Id)
+                Selected = SelectedItems.Any(c => c.Id == item.Id),
+                ParentViewModel = this
             };
+
+            // Attached after the first values, so ticks reach SelectedItems (DestroyInternal removes it).
+            PropertyChangedEventManager.AddHandler(row, OnPropertyChanged, string.Empty);
+            yield return row;
         }
     }
 

@@ -40,7 +40,7 @@ namespace OMS.ViewModels.Settings {
         /// enabled. When the flag is off, a null template passes.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(LeadNotifyEmailIfSalesRepAssigned))]
-        public EmailTemplateDto LeadAssignedEmailTemplate { get => Model.LeadAssignedEmailTemplate; set => SetProperty(() => LeadAssignedEmailTemplate, () => Model.LeadAssignedEmailTemplate, Model, value); }
+        public EmailTemplateDto LeadAssignedEmailTemplate { get => Model.LeadAssignedEmailTemplate; set { SetProperty(() => LeadAssignedEmailTemplate, () => Model.LeadAssignedEmailTemplate, Model, value); Model.LeadAssignedEmailTemplateId = value?.Id; } }
 
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace OMS.ViewModels.Settings {
         /// enabled.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(LeadNotifySmsIfSalesRepAssigned))]
-        public EmailTemplateDto LeadAssignedSmsTemplate { get => Model.LeadAssignedSmsTemplate; set => SetProperty(() => LeadAssignedSmsTemplate, () => Model.LeadAssignedSmsTemplate, Model, value); }
+        public EmailTemplateDto LeadAssignedSmsTemplate { get => Model.LeadAssignedSmsTemplate; set { SetProperty(() => LeadAssignedSmsTemplate, () => Model.LeadAssignedSmsTemplate, Model, value); Model.LeadAssignedSmsTemplateId = value?.Id; } }
 
         /// <summary>
         /// The template lists below are returned as held fields. Bindings keep the same collection
@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Settings {
         /// The reminder e-mail template becomes mandatory only when reminders are sent by e-mail.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(ReminderNotifyUserByEmail))]
-        public EmailTemplateDto ReminderEmailTemplate { get => Model.ReminderEmailTemplate; set => SetProperty(() => ReminderEmailTemplate, () => Model.ReminderEmailTemplate, Model, value); }
+        public EmailTemplateDto ReminderEmailTemplate { get => Model.ReminderEmailTemplate; set { SetProperty(() => ReminderEmailTemplate, () => Model.ReminderEmailTemplate, Model, value); Model.ReminderEmailTemplateId = value?.Id; } }
 
         public bool ReminderNotifyUserBySms => Model.ReminderNotifyUserBySms;
 
@@ -71,7 +71,7 @@ namespace OMS.ViewModels.Settings {
         /// The reminder SMS template becomes mandatory only when reminders are sent by SMS.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(ReminderNotifyUserBySms))]
-        public EmailTemplateDto ReminderSmsTemplate { get => Model.ReminderSmsTemplate; set => SetProperty(() => ReminderSmsTemplate, () => Model.ReminderSmsTemplate, Model, value); }
+        public EmailTemplateDto ReminderSmsTemplate { get => Model.ReminderSmsTemplate; set { SetProperty(() => ReminderSmsTemplate, () => Model.ReminderSmsTemplate, Model, value); Model.ReminderSmsTemplateId = value?.Id; } }
 
         public bool NotifyItemReceiptWithDamagedGoods => Model.NotifyItemReceiptWithDamagedGoods;
 

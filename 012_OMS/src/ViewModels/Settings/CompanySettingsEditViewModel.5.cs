@@ -159,7 +159,7 @@ namespace OMS.ViewModels.Settings
         /// matched against this collection.
         /// </summary>
 
-        public PaymentTermDto DefaultPaymentTerm { get => Model.DefaultPaymentTerm; set { Model.DefaultPaymentTerm = value; RaisePropertyChanged(() => DefaultPaymentTerm); } }
+        public PaymentTermDto DefaultPaymentTerm { get => Model.DefaultPaymentTerm; set { Model.DefaultPaymentTerm = value; Model.DefaultPaymentTermId = value?.Id; RaisePropertyChanged(() => DefaultPaymentTerm); } }
 
         public bool IncludeProformaInvoicesInCustomerBalance => Model.IncludeProformaInvoicesInCustomerBalance;
 

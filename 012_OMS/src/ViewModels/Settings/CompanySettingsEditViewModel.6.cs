@@ -511,6 +511,27 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     private async Task<bool> SaveInternal() {
         try {
             Wait(true);
+            SetPackagingToModel();
+            // The picks the start loaded from the model go back to it.
+            Model.DefaultTaxItemId = SelectedTaxItem?.Id;
+            Model.DefaultTaxItem = SelectedTaxItem;
+            Model.DefaultWarehouseId = SelectedWarehouse?.Id;
+            Model.DefaultWarehouse = SelectedWarehouse;
+            Model.DefaultShippingMethodId = SelectedShippingMethod?.Id;
+            Model.DefaultShippingMethod = SelectedShippingMethod;
+            Model.DefaultDropShipVendorId = DefaultDropShipVendor?.Id;
+            Model.DepositCashToId = DepositCashToAccount?.Id;
+            Model.DepositCheckToId = DepositCheckToAccount?.Id;
+            Model.DepositCreditCardToId = DepositCreditCardToAccount?.Id;
+            Model.CreditCardFeeItemId = SelectedCreditCardFeeItem?.Id;
+            Model.DefaultReplaceOnSyncItemId = SelectedReplaceOnSyncItem?.Id;
+            Model.CurrentTimeZoneTitle = CurrentTimeZone?.Title;
+            Model.CurrentTimeZoneOffset = CurrentTimeZone?.Offset;
+            Model.CurrentTimeZoneId = CurrentTimeZone?.Id;
+            CustomerOrderUpdates.EmailTemplateId = CustomerOrderUpdatesEmailTemplate?.Id;
+            // These two pickers are bound to the model's objects, so their ids are taken from them here.
+            Model.DefaultCustomerTypeId = Model.DefaultCustomerType?.Id;
+            Model.DefaultPalletPackageItemId = Model.DefaultPalletPackageItem?.Id;
             MapSaveModelNotifications();
             MapSaveModelUserTaskNotifications();
             ApplyOutgoingEmailSettings();

@@ -88,7 +88,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     public bool NotifyCustomerContactsIfSoWasShippedFromApp => Model.NotifyCustomerContactsIfSoWasShippedFromApp;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerContactsIfSoWasShippedFromApp))]
-    public EmailTemplateDto NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate { get => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate; set => SetProperty(() => NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate, () => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate, Model, value); }
+    public EmailTemplateDto NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate { get => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate; set { SetProperty(() => NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate, () => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate, Model, value); Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplateId = value?.Id; } }
 
 
     public bool NotifyCustomerAfterPayingByLink => Model.NotifyCustomerAfterPayingByLink;
@@ -191,7 +191,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// Required only while email notification for projects is switched on.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(ProjectNotifyUserByEmail))]
-    public EmailTemplateDto ProjectEmailTemplate { get => Model.ProjectEmailTemplate; set => SetProperty(() => ProjectEmailTemplate, () => Model.ProjectEmailTemplate, Model, value); }
+    public EmailTemplateDto ProjectEmailTemplate { get => Model.ProjectEmailTemplate; set { SetProperty(() => ProjectEmailTemplate, () => Model.ProjectEmailTemplate, Model, value); Model.ProjectEmailTemplateId = value?.Id; } }
 
     public bool ProjectNotifyUserBySms => Model.ProjectNotifyUserBySms;
 
@@ -200,7 +200,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// notification is on.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(ProjectNotifyUserBySms))]
-    public EmailTemplateDto ProjectSmsTemplate { get => Model.ProjectSmsTemplate; set => SetProperty(() => ProjectSmsTemplate, () => Model.ProjectSmsTemplate, Model, value); }
+    public EmailTemplateDto ProjectSmsTemplate { get => Model.ProjectSmsTemplate; set { SetProperty(() => ProjectSmsTemplate, () => Model.ProjectSmsTemplate, Model, value); Model.ProjectSmsTemplateId = value?.Id; } }
 
     public AsyncDelegateCommand<SearchFilterModel> SearchProjectEmailTemplatesCommand => GetAsyncCommand(() => SearchProjectEmailTemplatesCommand, SearchProjectEmailTemplates);
 

@@ -293,12 +293,11 @@ namespace OMS.ViewModels.Warehouse
             _itemReceiptApprovedContactCards = new ObservableCollection<IContactCardShortModel>(_itemReceiptCreatedContactCards);
 
             _availableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.LoadAvailableSenderMailboxes());
-            // Each event keeps its own sender block built from the saved rows for that event type.
-            // If the model has no sender settings, the filtered sequence is null and the result
-            // depends on CreateFromNotificationSendersList.
-            _itemReceiptCreatedSender = NotificationSenderBlockModel.CreateFromNotificationSendersList(Model.NotificationSenderSettings?.Where(x => x.EventType == WarehouseNotificationEvent.CreateItemReceipt));
-            _itemReceiptApprovedSender = NotificationSenderBlockModel.CreateFromNotificationSendersList(Model.NotificationSenderSettings?.Where(x => x.EventType == WarehouseNotificationEvent.ApprovedItemReceipt));
-            _itemReceiptDamagedGoodsSender = NotificationSenderBlockModel.CreateFromNotificationSendersList(Model.NotificationSenderSettings?.Where(x => x.EventType == WarehouseNotificationEvent.LateRecord));
+            // Each event keeps its own sender block built from the saved row for that event type; with
+            // none stored it starts unset, as the ship order tab's does.
+            _itemReceiptCreatedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.CreateItemReceipt, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.CreateItemReceipt));
+            _itemReceiptApprovedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ApprovedItemReceipt, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.ApprovedItemReceipt));
+            _itemReceiptDamagedGoodsSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.LateRecord, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.LateRecord));
             // Subscribing happens after the fields are assigned directly rather than through the
             // property setters, so the initial values are wired here. Blocks that came back null
             // get no handler.

@@ -193,7 +193,7 @@ namespace OMS.ViewModels.Warehouse {
 
         public ObservableCollection<PickOrderWorkflowEventSettingModel> WorkflowEventSettings { get => _workflowEventSettings; set => _workflowEventSettings = value; }
 
-        public PickOrderWorkflowEventSettingModel SelectedWorkflowEvent { get => _selectedWorkflowEvent; set => _selectedWorkflowEvent = value; }
+        public PickOrderWorkflowEventSettingModel SelectedWorkflowEvent { get => _selectedWorkflowEvent; set { _selectedWorkflowEvent = value; RaisePropertyChanged(() => SelectedWorkflowEvent); } }
 
         public ObservableCollection<ColorModel> PopupColors { get => _popupColors; set => _popupColors = value; }
 

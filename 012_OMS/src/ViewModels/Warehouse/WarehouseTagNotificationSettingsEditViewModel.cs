@@ -63,7 +63,17 @@ public class WarehouseTagNotificationSettingsEditViewModel : EditViewModel<Wareh
 
     public TagNotificationSettingsDto TagNotificationSettingsBlock => Block;
 
-    public bool OverrideTagNotificationSettings => Model.OverrideTagNotificationSettings;
+    public bool OverrideTagNotificationSettings
+    {
+        get => Model.OverrideTagNotificationSettings;
+        set
+        {
+            Model.OverrideTagNotificationSettings = value;
+            RaisePropertyChanged(nameof(OverrideTagNotificationSettings));
+            // The rules open for editing only while the warehouse overrides them.
+            ApplyReadOnlyState();
+        }
+    }
 
     public TagNotificationSettingsEditViewModel TagNotificationSettings => _tagNotificationSettings;
     #endregion

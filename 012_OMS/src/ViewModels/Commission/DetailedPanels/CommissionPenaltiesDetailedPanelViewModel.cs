@@ -107,9 +107,9 @@ namespace OMS.ViewModels.Commission.DetailedPanels
                 penaltyRoles.Add(item);
             }
 
-            // The field is replaced without a change notification, so this must run before the
-            // view binds to Items.
+            // The grid shows the rule's rows once they are raised.
             this._items = new ObservableRangeCollection<CommissionPenaltyRuleItemViewModel>(penaltyRoles);
+            RaisePropertyChanged(() => Items);
 
             CheckEmptyRows();
         }

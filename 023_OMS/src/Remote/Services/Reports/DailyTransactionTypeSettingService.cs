@@ -84,11 +84,6 @@ public class DailyTransactionTypeSettingService
         });
     }
 
-    public async Task<bool> DeleteDefault()
-    {
-        return await _httpClient.Get<bool>("DeleteDefault");
-    }
-
     public async Task<bool> DeleteByCustomers(long? customerId, CustomerType customerType)
     {
         // Same as the warehouse delete, keyed by customer instead.

@@ -19,7 +19,7 @@ public class DailyTransactionTypeSettingChartOfAccountViewModel(IValidationManag
     public NameDto ChartOfAcount
     {
         get => Model.ChartOfAccount;
-        set => Model.ChartOfAccount = value;
+        set { Model.ChartOfAccount = value; RaisePropertyChanged(() => ChartOfAcount); }
     }
     #endregion
 

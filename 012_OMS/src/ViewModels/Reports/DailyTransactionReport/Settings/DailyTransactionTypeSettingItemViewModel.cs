@@ -19,7 +19,7 @@ public class DailyTransactionTypeSettingItemViewModel(IValidationManager validat
     public SellingItemModel SelectedItem
     {
         get => Model.Item;
-        set => Model.Item = value;
+        set { Model.Item = value; RaisePropertyChanged(() => SelectedItem); }
     }
     #endregion
 

@@ -584,7 +584,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             {
                 // The default setting can be deleted without the at-least-one-default check used
                 // for stores. A successful delete reloads all tabs.
-                if (await _transactionTypeSettingService.DeleteDefault())
+                if (await _transactionTypeSettingService.DeleteByWarehouse(null, CustomerType))
                 {
                     await Initialize();
                     return true;

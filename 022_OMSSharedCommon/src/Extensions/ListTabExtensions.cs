@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Shared.Common.Enums.SaleOrder;
 
@@ -92,6 +93,17 @@ public static class ListTabExtensions
                 ],
             _ => []
         };
+    }
+
+    /// <summary>
+    /// The sale order list tab whose statuses hold most of the given ones (the earlier tab on a tie), so a list opened on
+    /// these statuses shows them; Open when no tab holds any.
+    /// </summary>
+    public static SaleOrderListTab GetListTab(this IEnumerable<SaleOrderStatus> statuses)
+    {
+        var tabs = new[] { SaleOrderListTab.DraftOrders, SaleOrderListTab.Open, SaleOrderListTab.Estimates, SaleOrderListTab.Request, SaleOrderListTab.Closed };
+        return tabs.Select(tab => (Tab: tab, Held: tab.GetAvailableStatuses().Count(statuses.Contains)))
+            .Where(x => x.Held > 0).OrderByDescending(x => x.Held).Select(x => (SaleOrderListTab?)x.Tab).FirstOrDefault() ?? SaleOrderListTab.Open;
     }
 
     public static IList<PurchaseOrderStatus> GetAvailableStatuses(this PurchaseOrderListTab tab)

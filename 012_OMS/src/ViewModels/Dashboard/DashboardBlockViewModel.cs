@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Extensions;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Dashboard;
@@ -176,8 +177,8 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
 
     private void OpenEstimates()
     {
-        // Estimates are the orders on the sale-order tab in these four statuses.
-        ParentViewModel.OpenSaleOrderList(SaleOrderListTab.SaleOrder,
+        // Estimates are listed on the list's Estimates tab, asked for in these four statuses.
+        ParentViewModel.OpenSaleOrderList(SaleOrderListTab.Estimates,
             new List<SaleOrderStatus>
             {
                 SaleOrderStatus.Open, SaleOrderStatus.FillOrder, SaleOrderStatus.PreparationComplete, SaleOrderStatus.ReadyToPull
@@ -191,7 +192,7 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
 
     private void OpenSaleOrderList(SaleOrderStatus status)
     {
-        ParentViewModel.OpenSaleOrderList(SaleOrderListTab.Active, status);
+        ParentViewModel.OpenSaleOrderList(new[] { status }.GetListTab(), status);
     }
 
     private void OpenSaleOrderListBase(DashboardSalesOrderParamsInfo filter)
@@ -212,7 +213,7 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
         };
         // Lists active orders in the given statuses whose inventory is only partly reserved or not
         // reserved at all.
-        ParentViewModel.OpenSaleOrderList(SaleOrderListTab.Active, statuses.ToList(), invStatuses);
+        ParentViewModel.OpenSaleOrderList(statuses.GetListTab(), statuses.ToList(), invStatuses);
     }
 
     private void OpenArAgingReport()

@@ -122,6 +122,12 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         {
             _selectedWarehouses = value;
             RaisePropertyChanged(nameof(SelectedWarehouses));
+
+            // A user's pick (not LoadPosData's own fill) rebuilds the blocks and stores the choice.
+            if (CanCheckWarehouseSelection)
+            {
+                UpdatePosBlocks().Forget();
+            }
         }
     }
 

@@ -431,7 +431,27 @@ namespace OMS.ViewModels.UserTask
             }
         }
 
-        public SearchOrderListDto SelectedEntity { get => _entity; set { _entity = value; RaisePropertyChanged(nameof(SelectedEntity)); } }
+        public SearchOrderListDto SelectedEntity
+        {
+            get => _entity;
+            set
+            {
+                _entity = value;
+                // The picked document's kind is the task's, and its lines are the ones offered.
+                Model.EntityType = value?.ObjectType switch
+                {
+                    BusinessObjectType.SaleOrder => UserTaskEntityType.SaleOrder,
+                    BusinessObjectType.PurchaseOrder => UserTaskEntityType.PurchaseOrders,
+                    BusinessObjectType.ShipOrder => UserTaskEntityType.ShippingOrders,
+                    BusinessObjectType.Invoice => UserTaskEntityType.Invoice,
+                    BusinessObjectType.ItemReceipt => UserTaskEntityType.ItemReceipt,
+                    BusinessObjectType.Bill => UserTaskEntityType.Bills,
+                    _ => UserTaskEntityType.None
+                };
+                RaisePropertyChanged(nameof(SelectedEntity));
+                ReloadItemSource();
+            }
+        }
 
         public bool EditfromList { get; set; }
 

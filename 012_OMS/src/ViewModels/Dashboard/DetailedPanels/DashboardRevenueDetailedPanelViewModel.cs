@@ -71,6 +71,7 @@ public class DashboardRevenueDetailedPanelViewModel : DetailedPanelViewModel
         SelectedDateRangeType = dateRangeType;
 
         InitPeriodList();
+        RaisePropertyChanged(() => PeriodsList);
         // SelectedPeriod must be set before Search, which sends it to the service.
         SelectedPeriod = DefaultPeriod;
 
@@ -107,7 +108,11 @@ public class DashboardRevenueDetailedPanelViewModel : DetailedPanelViewModel
     public DashboardDateRangeType? SelectedDateRangeType { get; private set; }
 
     public IList<int> PeriodsList { get; private set; }
-    public int SelectedPeriod { get; private set; }
+    private int _selectedPeriod;
+    /// <summary>
+    /// The number of periods the panel asks for; Search applies a new pick.
+    /// </summary>
+    public int SelectedPeriod { get => _selectedPeriod; set { _selectedPeriod = value; RaisePropertyChanged(() => SelectedPeriod); } }
     public int DefaultPeriod { get; private set; }
     public long? ParentCustomerId { get; set; }
     public bool IncludeProformaInvoices { get; set; }
@@ -182,6 +187,11 @@ public class DashboardRevenueDetailedPanelViewModel : DetailedPanelViewModel
             case DashboardDateType.QuarterByDate:
                 PeriodsList = Enumerable.Range(1, 5).ToList();
                 DefaultPeriod = 5;
+                break;
+
+            case DashboardDateType.Year:
+                PeriodsList = Enumerable.Range(1, 5).ToList();
+                DefaultPeriod = 3;
                 break;
 
             // An unmatched type leaves PeriodsList and DefaultPeriod at their previous values.

@@ -100,6 +100,10 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             await LoadSales();
             await LoadChannelPulse();
             await LoadShipmentTracking();
+
+            // Map sets the counts without raising them, so the blocks announce them here.
+            Orders.RaisePropertiesChanged();
+            ShipmentTracking.RaisePropertiesChanged();
         }
 
         protected override async Task<bool> InitializeInternal()

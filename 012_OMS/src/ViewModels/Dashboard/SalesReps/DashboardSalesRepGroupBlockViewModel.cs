@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -686,12 +687,12 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
         private async Task<bool> OpenDraftSaleOrderList(SaleOrderStatus status)
         {
-            return await OpenSaleOrderList(SaleOrderListTab.ToInvoice, status);
+            return await OpenSaleOrderList(new[] { status }.GetListTab(), status);
         }
 
         private async Task<bool> OpenSaleOrderList(SaleOrderStatus status)
         {
-            return await OpenSaleOrderList(SaleOrderListTab.All, status);
+            return await OpenSaleOrderList(new[] { status }.GetListTab(), status);
         }
 
         private async Task<bool> OpenHolToShipSaleOrderList()
@@ -707,7 +708,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
         private async Task<bool> OpenSaleOrderBackorderList(SaleOrderStatus status)
         {
-            return await OpenSaleOrderList(SaleOrderListTab.All, status, SaleOrderInventoryStatus.Backorder);
+            return await OpenSaleOrderList(new[] { status }.GetListTab(), status, SaleOrderInventoryStatus.Backorder);
         }
 
         private async Task<bool> OpenSaleOrderList(SaleOrderListTab tab, SaleOrderStatus status, SaleOrderInventoryStatus? inventoryStatus = null)

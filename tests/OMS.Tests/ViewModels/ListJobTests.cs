@@ -14,6 +14,8 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
+using OMS.CashRegister.Domain.Models;
+using OMS.ViewModels.CashRegister.CloseCashRegister;
 using OMS.ViewModels.Customer;
 using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.ViewModels.Dialogs;
@@ -101,6 +103,19 @@ public class ListJobTests : IDisposable
         Assert.Collection(_http.CallLog,
             call => Assert.EndsWith("/Customer/HasOrders?customerId=9", call.Request.Url.ToString()),
             call => Assert.Equal(("/Customer/TryDelete", 9L), (call.Request.Url.Path[call.Request.Url.Path.LastIndexOf("/Customer/")..], (long)JObject.Parse(call.RequestBody)["Id"]!)));
+    }
+
+    [Fact]
+    public void The_register_closing_takes_the_day_that_End_of_register_day_hands_it_once()
+    {
+        // What End of register day hands the closing it opens: the day, as "InputParameter".
+        var day = new EndOfRegisterDayModel { Id = 4 };
+        var shared = new ViewParams { ["InputParameter"] = day };
+        var dayOf = typeof(CloseCashRegisterViewModel).GetProperty("EndOfRegisterDayModel", BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+        Assert.Same(day, dayOf.GetValue(Build<CloseCashRegisterViewModel>(shared)));
+        // A closing opened next ("View balance") keeps its own day and deposit account.
+        Assert.Null(dayOf.GetValue(Build<CloseCashRegisterViewModel>(shared)));
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

@@ -170,6 +170,8 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
         {
             if (SetProperty(() => SelectedContactCardTo, ref _selectedContactCardTo, value))
             {
+                // The picked contacts fill the address field that the checks and the send read.
+                ContactCardTo = string.Join("; ", value?.Select(x => x.Email) ?? []);
                 ParentViewModel?.RaiseCanExecuteChanged();
             }
         }
@@ -178,13 +180,25 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
     public ObservableCollection<MultiRecipientEmailContactModel> SelectedContactCardCC
     {
         get => _selectedContactCardCc;
-        set => SetProperty(() => SelectedContactCardCC, ref _selectedContactCardCc, value);
+        set
+        {
+            if (SetProperty(() => SelectedContactCardCC, ref _selectedContactCardCc, value))
+            {
+                ContactCardCC = string.Join("; ", value?.Select(x => x.Email) ?? []);
+            }
+        }
     }
 
     public ObservableCollection<MultiRecipientEmailContactModel> SelectedContactCardBCC
     {
         get => _selectedContactCardBcc;
-        set => SetProperty(() => SelectedContactCardBCC, ref _selectedContactCardBcc, value);
+        set
+        {
+            if (SetProperty(() => SelectedContactCardBCC, ref _selectedContactCardBcc, value))
+            {
+                ContactCardBCC = string.Join("; ", value?.Select(x => x.Email) ?? []);
+            }
+        }
     }
 
     [ActionRule(Action = "IsContactsValid", ErrorMessageCode = nameof(Resources.Dictionary.v_invalidEmails),
@@ -412,6 +426,19 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                         .Select(MapContact)
                         .ToList();
                     break;
+                case BusinessObjectType.CustomerInvite:
+                    // A marketplace invitation goes to the customer's contacts that have an address.
+                    var inviteContacts = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
+                    {
+                        CustomerId = SelectedOwner.Id.Value
+                    });
+
+                    contacts = inviteContacts
+                        .Where(x => !string.IsNullOrWhiteSpace(x.Email) && x.CustomerId != null)
+                        .DistinctBy(x => x.Email)
+                        .Select(MapContact)
+                        .ToList();
+                    break;
                 case BusinessObjectType.PurchaseOrder:
                     var purchaseOrderContacts = await _vendorService.SearchShortContactCards(new VendorContactCardFilterModel
                     {
@@ -608,6 +635,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                 {
                     Contacts.Add(newContactCard);
                     SelectedContactCardTo.Add(newContactCard);
+                    ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
                 }
             }
         }
@@ -632,6 +660,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.PaymentLink:
             case BusinessObjectType.Statement:
             case BusinessObjectType.RepairQuote:
+            case BusinessObjectType.CustomerInvite:
                 var customerContactCard = new CustomerCreateContactCardModel
                 {
                     CustomerId = ownerId,
@@ -673,6 +702,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.PaymentLink:
             case BusinessObjectType.Statement:
             case BusinessObjectType.RepairQuote:
+            case BusinessObjectType.CustomerInvite:
                 // Only a card with a CustomerId is used, because MapContact reads
                 // CustomerId.Value. Any other result gives null, and nothing is added.
                 var customerContactCard = (await _customerService.LoadShortContactCardsByIds([contactCardId]).ShowLoading(ParentViewModel.Wait)).

@@ -262,6 +262,8 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
         else if (ViewParams.HasValue<EndOfRegisterDayModel>("InputParameter"))
         {
             EndOfRegisterDayModel = ViewParams.Get<EndOfRegisterDayModel>("InputParameter");
+            // Taken once, so a closing opened later ("View balance") is not read as this day's.
+            ViewParams.RemoveParams("InputParameter");
         }
     }
     

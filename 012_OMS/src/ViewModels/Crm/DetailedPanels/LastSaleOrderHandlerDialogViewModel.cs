@@ -23,8 +23,8 @@ public class LastSaleOrderHandlerDialogViewModel
     }
 
     /// <summary>
-    /// Name of the <see cref="EventMessageTypes"/> member sent, with <see cref="RelatedOrderId"/>,
-    /// when the last sale order is used.
+    /// Name of the <see cref="EventMessageTypes"/> member its opener names for the last sale order;
+    /// not sent, since no sale order editor registers it.
     /// </summary>
     public string LastSaleOrderAddedMessage { get; set; }
 
@@ -44,8 +44,7 @@ public class LastSaleOrderHandlerDialogViewModel
 
     /// <summary>
     /// With no last sale order, or when a new one is asked for, the factory starts a new order.
-    /// Otherwise the user chooses: Yes opens the last sale order and sends the added message, No
-    /// starts a new one.
+    /// Otherwise the user chooses: Yes opens the last sale order, No starts a new one.
     /// </summary>
     public async Task Show(bool createNew, CustomerTypeDto customerType, OrderBrandInfoDialogEditModel orderBrandInfoEditModel)
     {
@@ -59,7 +58,7 @@ public class LastSaleOrderHandlerDialogViewModel
         }
 
         var useLastSaleOrder = await DependencyLocatorBase.Resolve<MessageDialog>()
-            .ShowYesNoQuestion("Add to the last sale order? Answer No to start a new sale order.", "Sale Order");
+            .ShowYesNoQuestion("Open the last sale order? Answer No to start a new sale order.", "Sale Order");
 
         if (!useLastSaleOrder)
         {
@@ -67,11 +66,7 @@ public class LastSaleOrderHandlerDialogViewModel
             return;
         }
 
+        // Nothing of the document is sent to the order: no sale order editor waits for LastSaleOrderAddedMessage.
         await DependencyLocatorBase.Resolve<ITransactionNavigationHelper>().OpenTransaction(BusinessObjectType.SaleOrder, OrderId);
-
-        if (Enum.TryParse<EventMessageTypes>(LastSaleOrderAddedMessage, out var message))
-        {
-            DependencyLocatorBase.Resolve<Messenger>().Send(message, RelatedOrderId);
-        }
     }
 }

@@ -166,7 +166,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public BulkPricingBase SelectedBase { get; private set; } = BulkPricingBase.Cost;
 
-        public decimal? Percent { get; set; }
+        private decimal? _percent;
+
+        public decimal? Percent { get => _percent; set { _percent = value; RaisePropertyChanged(() => Percent); RaiseDerivedChanged(); } }
 
         public string PercentText { get; private set; } = string.Empty;
 
@@ -180,15 +182,15 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         private bool _updateCost;
 
-        public bool UpdateCost { get => _updateCost; set { _updateCost = value; RaisePropertyChanged(() => UpdateCost); } }
+        public bool UpdateCost { get => _updateCost; set { _updateCost = value; RaisePropertyChanged(() => UpdateCost); RaiseDerivedChanged(); } }
 
         private bool _updateMsrp;
 
-        public bool UpdateMsrp { get => _updateMsrp; set { _updateMsrp = value; RaisePropertyChanged(() => UpdateMsrp); } }
+        public bool UpdateMsrp { get => _updateMsrp; set { _updateMsrp = value; RaisePropertyChanged(() => UpdateMsrp); RaiseDerivedChanged(); } }
 
         private bool _updatePriceRate;
 
-        public bool UpdatePriceRate { get => _updatePriceRate; set { _updatePriceRate = value; RaisePropertyChanged(() => UpdatePriceRate); } }
+        public bool UpdatePriceRate { get => _updatePriceRate; set { _updatePriceRate = value; RaisePropertyChanged(() => UpdatePriceRate); RaiseDerivedChanged(); } }
 
         private List<BulkPricingMethodGroupViewModel> _methodGroups;
 

@@ -255,12 +255,12 @@ public class UpdatePricingConfirmationDialogViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// No change notification is raised, so IsListExpanded bindings do not refresh from this toggle
-    /// alone.
+    /// Shows or hides the row grids.
     /// </summary>
     private void ToggleList()
     {
         _isListExpanded = !_isListExpanded;
+        RaisePropertyChanged(() => IsListExpanded);
     }
 
     private void Confirm(BaseDialogContent dialog)

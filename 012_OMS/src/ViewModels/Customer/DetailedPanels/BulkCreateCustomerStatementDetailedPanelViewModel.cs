@@ -109,8 +109,8 @@ namespace OMS.ViewModels.Customer.DetailedPanels
         #region Commands
 
         public SimpleAsyncDelegateCommand BulkSavePdfCommand => GetAsyncCommand(() => BulkSavePdfCommand, BulkSavePdf);
-        public SimpleAsyncDelegateCommand SendToOutlookCommand => GetAsyncCommand(() => SendToOutlookCommand, SendToOutlook, CanSendOutlookEmail);
-        public SimpleAsyncDelegateCommand SendPaymentLinkToOutlookCommand => GetAsyncCommand(() => SendPaymentLinkToOutlookCommand, SendPaymentLinkToOutlook, CanSendOutlookEmail);
+        public SimpleAsyncDelegateCommand SendToOutlookCommand => GetAsyncCommand(() => SendToOutlookCommand, SendToOutlook, CanSendEmail);
+        public SimpleAsyncDelegateCommand SendPaymentLinkToOutlookCommand => GetAsyncCommand(() => SendPaymentLinkToOutlookCommand, SendPaymentLinkToOutlook, CanSendEmail);
         #endregion
 
 

@@ -216,6 +216,12 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 		protected override async Task Save()
 		{
 			await this.TryFlushAsync();
+			// Each row to invite needs an address (CanSave cannot ask this: CanSendEmail builds on it).
+			if (!CanSendEmail())
+			{
+				return;
+			}
+
 			var customers = (await ComposeEmails()).Select(x => new SendEmailCustomerModel { CustomerId = x.CustomerId.Value, MainEmail = x.To, CCEmails = x.Copy.ToList() }).ToList();
 
 			if (await CustomerService.BulkInviteCustomerToMarketplace(new BulkInviteCustomerToMarketplaceEmailModel

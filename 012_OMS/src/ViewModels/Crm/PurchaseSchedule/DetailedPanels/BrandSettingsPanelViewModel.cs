@@ -98,9 +98,8 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 		if (!isValid)
 			return;
 
-		// The parent is only weakly held, so it must still be alive here, and the model must have
-		// an id.
-		ParentViewModel.ApplyNextCutOfDate(Model.Id.Value, NextCutOfDate);
+		// The parent is only weakly held, so it must still be alive here; its rows are brands.
+		ParentViewModel.ApplyNextCutOfDate(Model.BrandId, NextCutOfDate);
 
 		await base.Save();
 	}

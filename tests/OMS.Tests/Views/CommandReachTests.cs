@@ -48,6 +48,7 @@ public class CommandReachTests
         ["BulkPricingChipOptionViewModel.SelectCommand"] = "the chip's SelectCommand is the bulk pricing panel's own SelectStepChipCommand, SelectCharmChipCommand or SelectDirectionCommand, which the panel's \"Select step chip\", \"Select charm chip\" and \"Select direction\" buttons run with the selected chip's Value",
         ["BulkPricingMethodOptionViewModel.SelectCommand"] = "the option's SelectCommand is the bulk pricing panel's own SelectMethodCommand, which the panel's \"Select method\" button runs with the selected option's Method",
         ["BulkPricingRoundModeOptionViewModel.SelectCommand"] = "the option's SelectCommand is the bulk pricing panel's own SelectRoundModeCommand, which the panel's \"Select round mode\" button runs with the selected option's Mode",
+        ["CommissionReportListViewModel.PrintCommand"] = "the commission report's Print is empty (Print(window) does nothing), so the window places no Print button",
         ["ContactCardItemViewModel.CheckIfPhoneNumberIsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusEmailCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusShipToMobileNumberCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",

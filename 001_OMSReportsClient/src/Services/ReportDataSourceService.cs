@@ -308,11 +308,6 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildPopularItemsExcelReport", filter);
     }
 
-    public async Task<Stream> GenerateCustomerPopularItemsExcelReport(IList<CustomerPopularItemReportModel> models)
-    {
-        return await _httpClient.PostStream("GenerateCustomerPopularItemsExcelReport", models);
-    }
-
     public async Task<OrderAllocationInfoDataSourceRow> BuildOrderAllocationInfoDataSource(IList<OrderAllocationInfoGroupDto> models)
     {
         return await _httpClient.Post<IList<OrderAllocationInfoGroupDto>, OrderAllocationInfoDataSourceRow>("BuildOrderAllocationInfoDataSource", models);

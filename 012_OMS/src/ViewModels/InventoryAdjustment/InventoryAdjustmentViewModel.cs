@@ -183,9 +183,6 @@ namespace OMS.ViewModels.InventoryAdjustment
         public DelegateCommand ClearFilterCommand
             => GetCommand(() => ClearFilterCommand, ClearFilter);
 
-        public DelegateCommand ClearLocationFilterCommand
-            => GetCommand(() => ClearLocationFilterCommand, ClearLocationFilter);
-
         public DelegateCommand NewAdjustmentCommand =>
             GetCommand(() => NewAdjustmentCommand, NewAdjustment);
 
@@ -198,7 +195,6 @@ namespace OMS.ViewModels.InventoryAdjustment
         public SimpleAsyncDelegateCommand PrintWithDateCommand => GetAsyncCommand(() => PrintWithDateCommand, PrintWithDate, CanPrint);
         public SimpleAsyncDelegateCommand PrintWithAmountAndDateCommand => GetAsyncCommand(() => PrintWithAmountAndDateCommand, PrintWithAmountAndDate, CanPrint);
         public DelegateCommand AddNewWarehouseCommand => GetCommand<DelegateCommand, string>(() => AddNewWarehouseCommand, AddNewWarehouse);
-        public DelegateCommand OpenOrderCommand => GetCommand<DelegateCommand, INameModel>(() => OpenOrderCommand, OpenOrder);
         public SimpleAsyncDelegateCommand AdjustmentItemChangedCommand => GetAsyncCommand(() => AdjustmentItemChangedCommand, AdjustmentItemChanged);
         public DelegateCommand OpenItemQuickViewCommand
             => GetCommand<DelegateCommand, long?>(() => OpenItemQuickViewCommand, id => { ItemQuickViewDetailedPanel.Show(id); });
@@ -309,7 +305,12 @@ namespace OMS.ViewModels.InventoryAdjustment
         public Domain.Models.InventoryAdjustment.InventoryAdjustmentShortModel SelectedSearchInventoryAdjustmentItem
         {
             get => _selectedSearchInventoryAdjustmentItem;
-            set => SetProperty(ref _selectedSearchInventoryAdjustmentItem, value);
+            set
+            {
+                // A pick in the left list opens that adjustment, as the "Id" start does; the list clears no pick.
+                if (value != null && SetProperty(ref _selectedSearchInventoryAdjustmentItem, value))
+                    OpenSearchedAdjustment(value.Id).Forget();
+            }
         }
         public InventoryAdjustmentItemViewModel SelectedInventoryAdjustmentItem
         {
@@ -330,7 +331,13 @@ namespace OMS.ViewModels.InventoryAdjustment
         public bool SelectAll
         {
             get => _selectAll;
-            set => SetProperty(ref _selectAll, value);
+            set
+            {
+                if (!SetProperty(ref _selectAll, value)) return;
+                foreach (var item in InventoryAdjustments.Where(x => !x.IsEmptyItem))
+                    item.SetSelection(value);
+                RaiseCanExecuteChanged();
+            }
         }
 
 
@@ -588,6 +595,13 @@ namespace OMS.ViewModels.InventoryAdjustment
             InventoryAdjustmentSource.SelectedSearchInventoryAdjustmentItem = SelectedSearchInventoryAdjustmentItem;
             SelectedAdjustmentType = SelectedSearchInventoryAdjustmentItem?.InventoryAdjustmentType;
             await InventoryAdjustmentSource.LoadSourceName();
+        }
+
+        private async Task OpenSearchedAdjustment(long? id)
+        {
+            await InitViewOrder(id, true);
+            await LoadAdjustmentSource();
+            await LoadAdjustmentLogs();
         }
 
         private async Task LoadAdjustmentLogs()
@@ -1157,11 +1171,6 @@ namespace OMS.ViewModels.InventoryAdjustment
             RaisePropertiesChanged();
         }
 
-        private void ClearLocationFilter()
-        {
-            SearchLocationText = string.Empty;
-        }
-
         private void ClearFilter()
         {
             SearchItemText = string.Empty;
@@ -1373,11 +1382,6 @@ namespace OMS.ViewModels.InventoryAdjustment
                 var foundItem = result.FirstOrDefault(x => x.Id == item.SelectedItem.Id);
                 item.ApplyNewWarehouseInfo(foundItem);
             }
-        }
-
-        private void OpenOrder(INameModel obj)
-        {
-            _transactionNavigationHelper.OpenTransaction(obj.BusinessObjectType, obj.Id);
         }
 
         private async Task AdjustmentItemChanged()

@@ -129,7 +129,7 @@ namespace OMS.ViewModels.Item
             Validate(() => SelectedTaxCode);
             // The parent's expense template visibility depends on this item's type, so it is told
             // to refresh.
-            ParentViewModel.RaisePropertyChanged(() => ParentViewModel.CanShowExpenseTemplates);
+            ParentViewModel?.RaisePropertyChanged(() => ParentViewModel.CanShowExpenseTemplates);
         }
     }
 }

@@ -194,6 +194,7 @@ namespace OMS.ViewModels.Item {
             Messenger.Register<WorkOrderModel>(EventMessageTypes.AddedWorkOrder, UpdateRelatedWorkOrders, this);
 
             UpdateSyncRules();
+            SelectedItemTypeAsync();
         }
 
         #endregion

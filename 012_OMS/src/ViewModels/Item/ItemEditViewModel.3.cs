@@ -317,7 +317,11 @@ namespace OMS.ViewModels.Item
         public string ManufacturerPartNumber { get => Model.ManufacturerPartNumber; set => SetProperty(() => ManufacturerPartNumber, () => Model.ManufacturerPartNumber, Model, value); }
 
         [RequiredRule(Order = 0)]
-        public ItemType SelectedItemType => Model.Type;
+        public ItemType SelectedItemType
+        {
+            get => Model.Type;
+            set { if (SetProperty(() => SelectedItemType, () => Model.Type, Model, value)) SelectedItemTypeAsync(true); }
+        }
 
         public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomFieldOrderSelectorViewModel> CustomFields { get => _customFields; set => SetProperty(() => CustomFields, ref _customFields, value); }
 

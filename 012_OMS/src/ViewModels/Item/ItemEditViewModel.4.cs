@@ -97,7 +97,7 @@ namespace OMS.ViewModels.Item
 
         public FileModel DefaultImage { get => _defaultImage; set { SetProperty(() => DefaultImage, ref _defaultImage, value); LoadThumbnail(value?.Id); } }
 
-        public string ExternalImageLink => Model.ExternalImageLink;
+        public string ExternalImageLink { get => Model.ExternalImageLink; set => SetProperty(() => ExternalImageLink, () => Model.ExternalImageLink, Model, value); }
 
         public bool IsImagePopupVisible { get => _isImagePopupVisible; set => SetProperty(() => IsImagePopupVisible, ref _isImagePopupVisible, value); }
 
@@ -182,6 +182,7 @@ namespace OMS.ViewModels.Item
             Model.AssetChartOfAccountId = SelectedAssetAccount?.Id;
             Model.TaxCodeId = SelectedTaxCode?.Id;
             Model.ParentId = SelectedParentItem?.Id;
+            Model.ReplaceOnSyncItemId = SelectedReplaceOnSyncItem?.Id;
             Model.ImageId = DefaultImage?.Id;
             Model.DiscountPriceFrom = Model.DiscountPriceFrom?.Date;
             // Widens the end date to the last second of that day so the whole day is included; a

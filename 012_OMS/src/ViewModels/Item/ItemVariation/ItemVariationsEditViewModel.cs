@@ -195,7 +195,11 @@ namespace OMS.ViewModels.Item.ItemVariation
         /// </summary>
         protected override async Task<bool> InitializeInternal()
         {
-            Model = await _itemService.GetVariationByItemId(Model.Id.GetValueOrDefault());
+            // The item's question is loaded by the item's id; a new item starts from an empty one.
+            var itemId = ParentViewModel?.Id;
+            Model = itemId.HasValue
+                ? await _itemService.GetVariationByItemId(itemId.Value)
+                : new ItemVariationContract { Options = new ItemVariationOptionContract[] { }, CustomFields = new List<CustomFieldValueModel>(), CustomDictionaries = new List<CustomDictionaryItemVariationModel>() };
 
             _options = Model.Options.Select(MapOption).ToObservableRangeCollection();
 
@@ -211,6 +215,7 @@ namespace OMS.ViewModels.Item.ItemVariation
             _customFields = new ObservableRangeCollection<CustomFieldListItemDto>();
             _customDictionaries = new ObservableRangeCollection<CustomDictionaryParentListItemDto>();
             ParentViewModel.AdditionalChargePanelViewModel.Saved += AdditionalChargePanelViewModel_OnSaved;
+            RaisePropertiesChanged();
 
             return await base.InitializeInternal();
         }

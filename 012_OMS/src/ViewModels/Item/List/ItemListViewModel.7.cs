@@ -564,21 +564,12 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
             }
         }
 
-        var itemIds = selectedItems.Select(e => e.Id.GetValueOrDefault()).ToHashSet();
+        var itemIds = selectedItems.Select(e => e.Id.GetValueOrDefault()).ToList();
 
-        // Consolidated mode loads statistics across all stocks; otherwise it uses the chosen
-        // warehouse, falling back to the default one.
-        if (_consolidatedViewForMultipleStocks)
+        // The server recounts the items' stock statistics; the list then shows the new figures.
+        if (await _itemService.UpdateStockStatistics(itemIds))
         {
-            var statistic = await _itemService.LoadStockStatistic(itemIds);
-            await ItemStockStatisticDetailedPanel.Show(statistic);
-        }
-        else
-        {
-            var detailedItem = _selectedWarehouse ?? _defaultWarehouse;
-
-            var statistic = await _itemService.LoadStockStatisticByWarehouse(itemIds, detailedItem!.Id.GetValueOrDefault());
-            await ItemByWarehouseStockStatisticDetailedPanel.Show(statistic);
+            await RefreshData();
         }
     }
 

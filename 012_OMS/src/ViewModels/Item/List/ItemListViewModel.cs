@@ -258,6 +258,10 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     public DelegateCommand AssignCustomersCommand => GetCommand(() => AssignCustomersCommand, AssignCustomers, CanAssignVendors);
     public DelegateCommand UploadFileCommand => GetCommand(() => UploadFileCommand, UploadFile);
     public DelegateCommand UploadQbFileCommand => GetCommand(() => UploadQbFileCommand, UploadQbFile);
+    public DelegateCommand ChooseFieldsToImportCommand => GetCommand(() => ChooseFieldsToImportCommand, ChooseFieldsToImportInviter);
+    public DelegateCommand ChooseFieldsToImportForUpdateCommand => GetCommand(() => ChooseFieldsToImportForUpdateCommand, ChooseFieldsToImportInviterForUpdate);
+    public DelegateCommand ChooseFieldsToImportForKitsCommand => GetCommand(() => ChooseFieldsToImportForKitsCommand, ChooseFieldsToImportForKits);
+    public DelegateCommand ChooseFieldsToImportForIngredientsCommand => GetCommand(() => ChooseFieldsToImportForIngredientsCommand, ChooseFieldsToImportForIngredients);
     public DelegateCommand CopyItemCommand => GetCommand(() => CopyItemCommand, CopyItem, CanCopyItem);
     public DelegateCommand ShowChannelInfoCommand => GetCommand(() => ShowChannelInfoCommand, ShowChannelInfo, CanShowChannelInfo);
     /// <summary>

@@ -286,6 +286,12 @@ namespace OMS.ViewModels.Item.SubstitutedItem
             RaisePropertyChanged((string)null);
         }
 
+        protected override async Task Save()
+        {
+            await _itemSubstitutedService.Save(GetModel());
+            await base.Save();
+        }
+
         protected override void ClosePanel()
         {
             base.ClosePanel();

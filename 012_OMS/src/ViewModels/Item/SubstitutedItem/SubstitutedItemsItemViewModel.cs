@@ -68,7 +68,20 @@ namespace OMS.ViewModels.Item.SubstitutedItem
         }
         
         public ObservableRangeCollection<SellingItemModel> Items => _items;
-        public SellingItemModel SelectedItem => _selectedItem;
+        public SellingItemModel SelectedItem
+        {
+            get => _selectedItem;
+            set
+            {
+                // The row stores the picked item, and the panel's Save re-checks its rows.
+                if (SetProperty(() => SelectedItem, ref _selectedItem, value))
+                {
+                    Model.SubstitutedItemId = value?.Id;
+                    RaisePropertyChanged(() => IsItemNotSelected);
+                    ParentViewModel?.RaiseCanExecuteChanged();
+                }
+            }
+        }
         
         #region props
 

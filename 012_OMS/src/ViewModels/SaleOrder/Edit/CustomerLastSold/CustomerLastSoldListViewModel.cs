@@ -204,7 +204,14 @@ public class CustomerLastSoldListViewModel : ListViewModel<CustomerLastSoldModel
         
         // The report is generated only after a path is confirmed, and FileMode.Create overwrites
         // any existing file at that path.
-        var stream = await _reportDataSourceService.GenerateCustomerPopularItemsExcelReport(MapToDataSources(models));
+        var stream = await _reportDataSourceService.BuildPopularItemsExcelReport(new OMS.Models.Shared.Item.Filters.PopularItemsReportFilter
+        {
+            ObjectFilter = Filter,
+            ReportType = OMS.Models.Shared.Item.Filters.ReportExportType.Excel,
+            ExportOnlySelected = true,
+            Items = MapToDataSources(models),
+            CustomerName = Customer?.Name
+        });
         using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
         await stream.CopyToAsync(fileStream);
     }

@@ -753,15 +753,16 @@ namespace OMS.ViewModels.Item
         }
 
         /// <summary>
-        /// The vendor ids are fetched before navigating, so the requests screen opens only after
-        /// the service call completes.
+        /// The requests are created for this item, handed as the explorer reads it, before the
+        /// requests screen opens.
         /// </summary>
         private async void CreatePoRequests()
         {
             IList<long> vendorIds = await _itemService.GetVendorIds((long)Id);
             ViewParams["VendorItemVendorIds"] = vendorIds;
 
-            _navigationExplorer.ShowPurchaseOrderRequestsReport();
+            ViewParams["ItemsData"] = new List<OMS.Models.Shared.Item.SellingItem.SellingItemModel> { new() { Id = Id } };
+            await _navigationExplorer.ShowCreatePurchaseOrderRequest();
         }
 
         private void OrderItemsToStock()

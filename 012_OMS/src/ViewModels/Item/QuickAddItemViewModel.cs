@@ -259,7 +259,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     }
 
     [FormBuilderRequiredRule("ItemEdit.ItemClass.IsRequired")]
-    public List<NameDescriptionDto> SelectedItemClasses => Model.ItemClasses;
+    public List<NameDescriptionDto> SelectedItemClasses { get => Model.ItemClasses; set => SetProperty(() => SelectedItemClasses, () => Model.ItemClasses, Model, value); }
 
     public ObservableRangeCollection<NameDto> Departments {
         get => _departments;
@@ -296,7 +296,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     }
 
     [FormBuilderRequiredRule("ItemEdit.Category.IsRequired")]
-    public List<NameDescriptionDto> SelectedCategories => Model.Categories;
+    public List<NameDescriptionDto> SelectedCategories { get => Model.Categories; set => SetProperty(() => SelectedCategories, () => Model.Categories, Model, value); }
 
     public bool SupportTax {
         get => _supportTax;

@@ -446,7 +446,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
         public long? ImageId => Model.ImageId;
 
-        public string ExternalImageLink => Model.ExternalImageLink;
+        public string ExternalImageLink { get => Model.ExternalImageLink; set => SetProperty(() => ExternalImageLink, () => Model.ExternalImageLink, Model, value); }
 
         public ObservableRangeCollection<CartonCBMRuleDto> SellingCartonsForPriceLevel => _sellingCartonsForPriceLevel;
 

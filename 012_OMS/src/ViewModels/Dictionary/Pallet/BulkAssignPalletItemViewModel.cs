@@ -47,7 +47,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 RaisePropertyChanged(() => ImageUrl);
             }
         }
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { SetSelected(value); ParentViewModel?.SelectionChanged(); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
         /// <summary>
         /// Held by a weak reference so that a row does not keep its parent list alive.

@@ -435,6 +435,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
         public DelegateCommand RemoveAssignedItemCommand => GetCommand<DelegateCommand, BulkAssignPalletItemViewModel>(() => RemoveAssignedItemCommand, RemoveAssignedItem);
 
         public DelegateCommand ClearSearchQueryCommand => GetCommand(() => ClearSearchQueryCommand, ClearSearchQuery);
+        public AsyncDelegateCommand<string> SearchItemCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => SearchItemCommand, SearchItemAsync);
         public DelegateCommand SetFocusOnSearchQueryCommand => GetCommand(() => SetFocusOnSearchQueryCommand, SetFocusOnSearchQuery);
 
         #endregion
@@ -689,6 +690,9 @@ namespace OMS.ViewModels.Dictionary.Pallet
             PickAndGenerateLabel = companySettings.ByDefaultPickAndGenerateLabelAfterAssigningPallets;
             CanShowCases = companySettings.CustomerUseCases;
             HasPallets = true;
+
+            // Nothing else runs the load for this dialog: the handed orders' pallets and items load here.
+            await RefreshDataInternal();
 
             return true;
         }

@@ -363,7 +363,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     public ObservableCollection<NameDescriptionDto> ItemClasses => _itemClasses;
 
     [FormBuilderRequiredRule("ItemEdit.ItemClass.IsRequired")]
-    public List<NameDescriptionDto> SelectedItemClasses => Model?.ItemClasses;
+    public List<NameDescriptionDto> SelectedItemClasses { get => Model?.ItemClasses; set => SetProperty(() => SelectedItemClasses, () => Model.ItemClasses, Model, value); }
 
     public ObservableRangeCollection<NameDto> Departments => _departments;
 
@@ -382,7 +382,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     public ObservableCollection<NameDescriptionDto> Categories => _categories;
 
     [FormBuilderRequiredRule("ItemEdit.Category.IsRequired")]
-    public List<NameDescriptionDto> SelectedCategories => Model?.Categories;
+    public List<NameDescriptionDto> SelectedCategories { get => Model?.Categories; set => SetProperty(() => SelectedCategories, () => Model.Categories, Model, value); }
 
     public bool IsNameUnique => _isNameUnique;
 
@@ -468,7 +468,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     [ActionRule(Order = 0, Action = nameof(ValidateCircleDependencies), ValidateNullValue = false, ErrorMessageCode = "v_circleDependencies")]
     [ActionRule(Order = 1, Action = nameof(ValidateMaxLevel), ValidateNullValue = false, ErrorMessageCode = "v_maxInheritanceLevel")]
     [ActionRule(Order = 3, Action = nameof(ValidateParentType), ValidateNullValue = false, ErrorMessageCode = "v_parentType")]
-    public ParentItemDto SelectedParentItem { get => _selectedParentItem; set => SetProperty(() => SelectedParentItem, ref _selectedParentItem, value); }
+    public ParentItemDto SelectedParentItem { get => _selectedParentItem; set { if (SetProperty(() => SelectedParentItem, ref _selectedParentItem, value)) Model.ParentId = value?.Id; } }
 
     public string UnitOfMeasureAbbreviation =>
         Model?.UnitOfMeasureSet?.DefaultAbbreviation;
@@ -875,6 +875,8 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         UploadImageViewModel.ImageIdChanged += ImageIdChanged;
         await UploadImageViewModel.Initialize();
 
+        // The lists loaded into fields above (item classes, brands, categories, barcodes, price levels) show now.
+        RaisePropertiesChanged();
         Validate();
         RaiseErrorsChanged();
         RaiseCanExecuteChanged();

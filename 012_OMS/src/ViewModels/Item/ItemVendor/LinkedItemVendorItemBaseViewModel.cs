@@ -131,7 +131,12 @@ namespace OMS.ViewModels.Item.ItemVendor
         public VendorItemGroupModel SelectedVendorItemGroup
         {
             get => _selectedVendorItemGroup;
-            set => _selectedVendorItemGroup = value;
+            set
+            {
+                _selectedVendorItemGroup = value;
+                // The pick is saved with the vendor row.
+                Model.VendorItemGroupId = value?.Id;
+            }
         }
 
         public OMS.Utils.ObservableRangeCollection<VendorItemGroupModel> VendorItemGroups

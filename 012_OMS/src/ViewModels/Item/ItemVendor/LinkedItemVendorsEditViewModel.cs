@@ -137,6 +137,9 @@ public class LinkedItemVendorsEditViewModel : ValidationViewModel, ILinkedItemVe
         {
             _isVendorsTabSelected = value;
             RaisePropertyChanged(() => IsVendorsTabSelected);
+            // The item window shows the vendors tab through its selected tab.
+            if (value && ParentViewModel?.ParentViewModel is { } item)
+                item.SelectedTabIndex = OMS.Domain.Enums.ItemTab.Vendors;
         }
     }
 
@@ -369,10 +372,6 @@ public class LinkedItemVendorsEditViewModel : ValidationViewModel, ILinkedItemVe
     public DelegateCommand ClosePricesPanelCommand => GetCommand(() => ClosePricesPanelCommand, ClosePricesPanel,
         CanClosePricesPanel);
 
-    public DelegateCommand OpenBillCommand => GetCommand<DelegateCommand, long?>(() => OpenBillCommand, OpenBill);
-
-    public DelegateCommand OpenPoCommand => GetCommand<DelegateCommand, long?>(() => OpenPoCommand, OpenPo);
-
     public IList<ItemPriceHistoryDto> PriceHistory
     {
         get => _priceHistory;
@@ -477,29 +476,6 @@ public class LinkedItemVendorsEditViewModel : ValidationViewModel, ILinkedItemVe
     }
 
     private bool CanClosePricesPanel() => ShowPriceHistoryPanel;
-    
-    /// <summary>
-    /// A null id means the history row has no linked document, so nothing opens.
-    /// </summary>
-    private void OpenBill(long? billId)
-    {
-        if (billId is null)
-        {
-            return;
-        }
-
-        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, billId);
-    }
-    
-    private void OpenPo(long? poId)
-    {
-        if (poId is null)
-        {
-            return;
-        }
-
-        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, poId);
-    }
 
     #endregion
 }

@@ -36,6 +36,12 @@ public class CycleCountActiveWeekday : NotificationObject
         // Reads the mask on every access, so the value is correct after another toggle changes it,
         // but the UI only updates after Refresh.
         get => ((InventoryCountWeekdays)_read()).HasFlag(_flag);
+        // Sets or clears this weekday's bit through the shared write action.
+        set
+        {
+            _write(value ? _read() | (int)_flag : _read() & ~(int)_flag);
+            Refresh();
+        }
     }
 
     /// <summary>

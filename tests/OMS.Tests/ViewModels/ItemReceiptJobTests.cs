@@ -10,6 +10,7 @@ using OMS.Domain.Models.ItemReceipt;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Orders.ItemReceipt;
+using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
@@ -91,6 +92,19 @@ public class ItemReceiptJobTests : IDisposable
         typeof(ItemReceiptViewModel).GetMethod("ShowAllocation", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null);
 
         Assert.False(viewParams.ContainsKey("InputParameter"));
+    }
+
+    [Fact]
+    public void A_quantity_typed_in_the_receipt_scan_window_works_out_its_cases()
+    {
+        // The typed quantity runs SetScannedQty, which works the cases out from the units per case.
+        var scan = LaidViewModels.Lay<ItemReceiptScanViewModel>();
+        Set(scan, "_cartonCaseManager", new CartonCaseManager());
+        typeof(EditViewModel<ItemReceiptScanModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(scan, new ItemReceiptScanModel { QtyCasePack = 12 });
+
+        scan.ScannedQty = 36;
+
+        Assert.Equal(3m, scan.CasePack);
     }
 
     private static void Set(object target, string field, object value)

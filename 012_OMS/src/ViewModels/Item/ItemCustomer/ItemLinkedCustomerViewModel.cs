@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
         /// </summary>
         [ActionRule(Action = nameof(ValidateSelectedItemModel), ErrorMessageCode = "v_CustomerIsAlreadyUsed",
             Order = 0, ValidateNullValue = true)]
-        public CustomerShortDto Customer { get => Model.Customer; set => SetProperty(() => Customer, () => Model.Customer, Model, value); }
+        public CustomerShortDto Customer { get => Model.Customer; set { if (SetProperty(() => Customer, () => Model.Customer, Model, value)) UpdateItemInfo(); } }
 
         public string CustomerType => Customer?.CustomerType;
 
@@ -106,7 +106,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
             set => Model.IsParentItem = value;
         }
 
-        public string CustomDescription { get => Model.CustomDescription; set => SetProperty(() => CustomDescription, () => Model.CustomDescription, Model, value); }
+        public string CustomDescription { get => Model.CustomDescription; set { if (SetProperty(() => CustomDescription, () => Model.CustomDescription, Model, value)) ParentViewModel?.AddOrRemoveEditedOrNewItem(this); } }
 
         public decimal? FinalCost => Model.FinalCost;
 

@@ -107,7 +107,16 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public SellingItemModel SelectedItem
         {
             get { return _selectedItem; }
-            set { SetProperty(() => SelectedItem, ref _selectedItem, value); }
+            set
+            {
+                // A picked item resolves the row, and the list hands it to the other ticked open rows.
+                if (!SetProperty(() => SelectedItem, ref _selectedItem, value)) return;
+                Model.Item = value;
+                Model.ItemId = value?.Id;
+                HasChanges = true;
+                RaisePropertyChanged(() => ItemId);
+                ParentViewModel?.UpdateCheckedItems(this);
+            }
         }
 
         public bool HasChanges { get; set; }

@@ -1054,6 +1054,8 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     private async Task<bool> SaveExceptionAsync(BaseChildControl window)
     {
+        foreach (var model in GetModels(Model, _serialNumbers))
+            await _scanLogService.SaveException(model, OrderId, OrderType);
         if (await Save(window))
         {
             await ResetAsync();
@@ -1071,9 +1073,9 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         // ItemNotFoundValidationVisible decides between "not found" and "not on order" for every row
         // logged in this call.
         models.ToList().ForEach(x => x.Status = ItemNotFoundValidationVisible ? ScanLogExceptionStatus.ItemNotFound : ScanLogExceptionStatus.ItemNotOnOrder);
-        var ids = await _scanLogService.Save(models);
-
-        await _scanLogService.Log(ids, ScanLogActionType.ScanItem, OrderType, OrderId);
+        // Exception rows are stored as exceptions, with their type, exception and secondary logs.
+        foreach (var model in models)
+            await _scanLogService.SaveException(model, OrderId, OrderType);
         
         if (OrderType != BusinessObjectType.InventoryTransfer)
         {
@@ -1155,6 +1157,9 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     private IList<ScanItemModel> GetModels(ScanItemModel model, IList<string> serialNumbers)
     {
+        // Every save path builds its rows here, so the picked pallets go with each of them.
+        model.PalletId = SelectedPallet?.Id;
+        model.PalletToId = SelectedPalletTo?.Id;
         var list = new List<ScanItemModel>();
 
         // Each serial number becomes its own row with a quantity of exactly 1, whatever ScannedQty
@@ -1257,8 +1262,6 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         // The form builder settings are saved before the models are built, on every save.
         _formBuilderSettingsManager.SaveSettings();
 
-        Model.PalletId = SelectedPallet?.Id;
-        Model.PalletToId = SelectedPalletTo?.Id;
         var models = GetModels(Model, _serialNumbers);
 
         var serialNumberIds =

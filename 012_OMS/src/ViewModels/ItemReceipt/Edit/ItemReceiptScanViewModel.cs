@@ -195,7 +195,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
     /// </summary>
     [RequiredRule(Order = 0)]
     [NotNegativeRule(Order = 1)]
-    public decimal? ScannedQty { get => Model.ScannedQty; set => SetProperty(() => ScannedQty, () => Model.ScannedQty, Model, value); }
+    public decimal? ScannedQty { get => Model.ScannedQty; set { if (SetProperty(() => ScannedQty, () => Model.ScannedQty, Model, value)) SetScannedQty(value); } }
 
     public decimal? PiecesPerUnit
     {

@@ -271,20 +271,36 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         }
 
         /// <summary>
-        /// Opens the scan logs.
+        /// Shows the scan panel with the receipt's lines, as the pick order's scan history does; its
+        /// Save hands the resolved logs to the receipt (ScanItemsDetailedPanelViewModelOnAddedItems).
         /// </summary>
-        private Task ScanItemsHistory()
+        private async Task ScanItemsHistory()
         {
-            // The log list reads the receipt and its lines from "InputModel".
-            ViewParams["InputModel"] = new OMS.ViewModels.Item.ScanLogHistory.DetailedPanels.Models.SearchScanLogsInputModel
+            // The panel needs the receipt's and its lines' ids, so unsaved data is saved first.
+            if (Items.Any(x => !x.IsEmptyItem && !x.Model.Id.HasValue) || !Model.Id.HasValue)
+                await SaveAndReload();
+
+            ScanItemsDetailedPanelViewModel.Show(new OMS.ViewModels.Item.ScanLogHistory.DetailedPanels.Models.ScanItemsInputModel
             {
-                OrderId = Model.Id.GetValueOrDefault(),
+                Items = Items.Where(x => !x.IsEmptyItem).Select(x => new OMS.Domain.Models.Item.ScanItemModel
+                {
+                    BusinessObjectType = BusinessObjectType.ItemReceiptItem,
+                    ItemId = x.Model.Item.Id!.Value,
+                    Name = x.Model.Item.Name,
+                    Description = x.Descriptions.FirstOrDefault(d => d.ShowAsDefault)?.Text,
+                    OrderQty = x.OriginalQty ?? x.ReceivedQty ?? decimal.One,
+                    EntityId = x.Model.Id!.Value,
+                    EntityType = BusinessObjectType.ItemReceiptItem,
+                    Location = x.SelectedLocation,
+                    UnitOfMeasure = x.SelectedUnitOfMeasure,
+                }).ToList(),
+                EntityType = BusinessObjectType.ItemReceiptItem,
+                WarehouseId = Warehouse?.Id,
+                OrderId = Model.Id!.Value,
                 OrderType = BusinessObjectType.ItemReceipt,
-                OrderItemType = BusinessObjectType.ItemReceiptItem,
-                OrderItemIds = Items.Where(x => !x.IsEmptyItem && x.Model?.Id != null).Select(x => x.Model.Id.Value).ToList()
-            };
-            _navigationExplorer.ShowScanLogsDialog();
-            return Task.CompletedTask;
+                IsVendorMode = true,
+                CanApply = Status != ItemReceiptStatus.Complete
+            });
         }
 
         /// <summary>

@@ -1,6 +1,13 @@
 using System.Reflection;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.PurchaseOrder;
 using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.ViewModels.CartonCBM;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.PurchaseOrder.Edit;
+using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
+using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList.Model;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -37,5 +44,34 @@ public class ItemJobTests
 
         Assert.Equal(1m, dialog.Rate);
         Assert.Equal(2m, dialog.Result);
+    }
+
+    [Fact]
+    public void A_quantity_typed_for_a_second_store_of_a_purchase_order_line_leaves_the_rest_on_the_default_store()
+    {
+        // "Open item warehouses" on a line of 100: 30 typed for a second store leaves 70 on the default one, so Apply
+        // keeps the line at 100.
+        const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+        var line = LaidViewModels.Lay<PurchaseOrderItemViewModel>();
+        typeof(EditViewModel<PurchaseOrderItemShortModel>).GetField("_model", Hidden)!.SetValue(line, new PurchaseOrderItemShortModel { Qty = 100 });
+        var list = LaidViewModels.Lay<PurchaseOrderItemWarehousesListViewModel>();
+        typeof(PurchaseOrderItemWarehousesListViewModel).GetField("_selectedItem", Hidden)!.SetValue(list, line);
+        typeof(PurchaseOrderItemWarehousesListViewModel).GetProperty("InputModel", Hidden)!.SetValue(list, new PurchaseOrderWarehousesModel());
+        PurchaseOrderItemWarehousesInfoViewModel Store(bool isDefault, decimal? qty)
+        {
+            var store = LaidViewModels.Lay<PurchaseOrderItemWarehousesInfoViewModel>();
+            typeof(EditViewModel<PurchaseOrderItemWarehousesInfo>).GetField("_model", Hidden)!.SetValue(store, new PurchaseOrderItemWarehousesInfo { Warehouse = new NameDto(), Qty = qty });
+            store.ParentViewModel = list;
+            store.IsDefault = isDefault;
+            return store;
+        }
+        var defaultStore = Store(true, 100);
+        var secondStore = Store(false, null);
+        // Made with its rows, since a collection's change event needs WPF here.
+        typeof(PurchaseOrderItemWarehousesListViewModel).GetField("_items", Hidden)!.SetValue(list, new OMS.Utils.ObservableRangeCollection<PurchaseOrderItemWarehousesInfoViewModel>(new List<PurchaseOrderItemWarehousesInfoViewModel> { defaultStore, secondStore }));
+
+        secondStore.Qty = 30;
+
+        Assert.Equal(70m, defaultStore.Qty);
     }
 }

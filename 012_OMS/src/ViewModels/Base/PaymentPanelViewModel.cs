@@ -134,10 +134,10 @@ namespace OMS.ViewModels.Base
         /// </summary>
         public IPaymentBasedViewModel ParentViewModel { get { return _parentViewModel?.Target; } set { _parentViewModel = new WeakReferenceEx<IPaymentBasedViewModel>(value); } }
         public decimal? OwnerBalance { get { return _ownerBalance; } set { _ownerBalance = value; } }
-        public bool ShowCash { get { return _showCash; } set { _showCash = value; } }
-        public bool ShowCheks { get { return _showCheks; } set { _showCheks = value; } }
-        public bool ShowCreditCard { get { return _showCreditCard; } set { _showCreditCard = value; } }
-        public bool ShowCredit { get { return _showCredit; } set { _showCredit = value; } }
+        public bool ShowCash { get { return _showCash; } set { _showCash = value; RaisePropertyChanged(() => ShowCash); } }
+        public bool ShowCheks { get { return _showCheks; } set { _showCheks = value; RaisePropertyChanged(() => ShowCheks); } }
+        public bool ShowCreditCard { get { return _showCreditCard; } set { _showCreditCard = value; RaisePropertyChanged(() => ShowCreditCard); } }
+        public bool ShowCredit { get { return _showCredit; } set { _showCredit = value; RaisePropertyChanged(() => ShowCredit); } }
         public bool ShowPaymentPanel { get { return _showPaymentPanel; } set { _showPaymentPanel = value; } }
         public bool ShowOverpaymentDialog { get { return _showOverpaymentDialog; } set { _showOverpaymentDialog = value; } }
         public decimal? OverPaymentDialogValue { get { return _overPaymentDialogValue; } set { _overPaymentDialogValue = value; } }

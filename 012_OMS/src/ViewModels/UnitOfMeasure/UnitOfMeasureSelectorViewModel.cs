@@ -198,37 +198,25 @@ namespace OMS.ViewModels.UnitOfMeasure
             if (!await base.InitializeInternal())
                 return false;
 
-            var sets = await _unitOfMeasureService.GetSets(_businessObjectType);
-            // Backing fields are set directly here, so no property change is raised for Sets,
-            // SelectedSet or HasPreselectedSets during initialisation.
+            var navigation = _unitOfMeasureSelectorNavigationModel;
+            // The units of the handed set, without the item's custom units. Backing fields are set
+            // directly here, so no property change is raised for Sets, SelectedSet or
+            // HasPreselectedSets during initialisation.
+            var sets = await _unitOfMeasureService.SearchBySetIdWithoutCustom(new OMS.Models.Shared.Filter.UnitOfMeasureFilter { UnitOfMeasureSetId = navigation.UnitOfMeasureSetId });
             _sets = new ObservableCollection<UnitOfMeasureDto>(sets);
 
-            var selectedItems = await _unitOfMeasureService.GetSelectedItem(_businessObjectType, _unitOfMeasureSelectorNavigationModel.ItemId);
-            if(selectedItems.Any())
+            // The unit preselected for the item and the handed customer is chosen first.
+            var preselected = await _unitOfMeasureService.GetPreselectedByItemId(navigation.ItemId, navigation.CustomerId);
+            if (preselected.Any())
             {
-                // The preselected set is the one whose id matches the first stored item's set id;
-                // later items are not checked against it.
-                _selectedSet = _sets.FirstOrDefault(x => x.Id == selectedItems.Select(y => y.UnitOfMeasureSetId).FirstOrDefault());
+                _selectedSet = _sets.FirstOrDefault(x => x.Id == preselected[0].Id) ?? preselected[0];
                 _hasPreselectedSets = true;
             }
 
-            // Dictionary order follows the order returned by GetSelectedItem, and the Next and
-            // Prev steps walk that order by index.
-            _selectedItems = selectedItems.ToDictionary(k => k, v => new List<UnitOfMeasureSetMeasureItemCustomSettingItemModel>());
-            var measureCustomSettings = await _unitOfMeasureService.GetMeasureCustomSettings(_selectedItems.Keys.Select(x => x.UnitOfMeasureSetMeasureId).ToList());
-            foreach (var _selectedItem in _selectedItems.Keys)
-            {
-                // Each measure gets an empty option list first, so a measure without custom
-                // settings still has its own step.
-                _selectedItems[_selectedItem] = new List<UnitOfMeasureSetMeasureItemCustomSettingItemModel>();
-                // Only the first custom setting with a matching measure id is used for each
-                // measure.
-                var customSettings = measureCustomSettings.FirstOrDefault(x => x.UnitOfMeasureSetMeasureId == _selectedItem.UnitOfMeasureSetMeasureId);
-                if (customSettings != null)
-                {
-                    _selectedItems[_selectedItem] = GetCustomSettings(customSettings);
-                }
-            }
+            // One step per measure of the item's custom settings, in the order they are loaded;
+            // the Next and Prev steps walk that order by index.
+            var customSettings = await _unitOfMeasureService.LoadItemCustomSettingById(navigation.ItemId);
+            _selectedItems = customSettings.ToDictionary(k => k, GetCustomSettings);
 
             return true;
         }
@@ -256,30 +244,26 @@ namespace OMS.ViewModels.UnitOfMeasure
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            var entity = new UnitOfMeasureSetItemDto();
-            entity.BusinessObjectId = _unitOfMeasureSelectorNavigationModel.ItemId;
-            entity.BusinessObjectType = _businessObjectType;
-            // The chosen set's id is written as UnitOfMeasureSetMeasureId on the saved entity.
-            entity.UnitOfMeasureSetMeasureId = _selectedSet.Id;
-            entity.ConvertQty = _convertQty;
-            entity.ConvertQtyUpMultiple = _roundUpQty;
-
-            var selectedCustomSettings =  new List<UnitOfMeasureSetMeasureItemCustomSettingItemDto>();
-            foreach (var kv in _selectedItems)
+            var unitOfMeasure = _selectedSet;
+            if (unitOfMeasure == null)
             {
-                // Only the first selected option of each measure is stored. Measures with nothing
-                // selected add no entry.
-                var selectedItem = kv.Value.FirstOrDefault(x => x.IsSelected == true);
-                if(selectedItem != null)
-                    selectedCustomSettings.Add(selectedItem);
+                var selectedCustomSettings = new List<UnitOfMeasureSetMeasureItemCustomSettingItemDto>();
+                foreach (var kv in _selectedItems)
+                {
+                    // Only the first selected option of each measure is used. Measures with
+                    // nothing selected add no entry.
+                    var selectedItem = kv.Value.FirstOrDefault(x => x.IsSelected == true);
+                    if (selectedItem != null)
+                        selectedCustomSettings.Add(selectedItem);
+                }
+
+                // Without a chosen unit, the item's unit is made from the options picked on the steps.
+                unitOfMeasure = await _unitOfMeasureService.CreateByCustomSettingsAsync(_unitOfMeasureSelectorNavigationModel.ItemId, selectedCustomSettings, _unitOfMeasureSelectorNavigationModel.CustomerId);
             }
-            entity.CustomSettings = selectedCustomSettings;
-            
-            await _unitOfMeasureService.Save(entity);
 
             NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = new UnitOfMeasureSelectorResult
             {
-                UnitOfMeasure = _selectedSet,
+                UnitOfMeasure = unitOfMeasure,
                 ConvertQty = _convertQty,
                 RoundUpQty = _roundUpQty
             }});

@@ -187,7 +187,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public CustomerAchAccountModel SelectedCustomerAchCheck { get => _selectedCustomerAchCheck; set => SetProperty(() => SelectedCustomerAchCheck, ref _selectedCustomerAchCheck, value); }
     public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorCreditCardChartOfAccounts { get => _vendorCreditCardChartOfAccounts; set => SetProperty(() => VendorCreditCardChartOfAccounts, ref _vendorCreditCardChartOfAccounts, value); }
-    public ChartOfAccountShortInfoDto SelectedCustomerDepositCashBankChartOfAccount { get => _selectedCustomerDepositCashBankChartOfAccount; set => SetProperty(() => SelectedCustomerDepositCashBankChartOfAccount, ref _selectedCustomerDepositCashBankChartOfAccount, value); }
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCashBankChartOfAccount { get => _selectedCustomerDepositCashBankChartOfAccount; set { if (SetProperty(() => SelectedCustomerDepositCashBankChartOfAccount, ref _selectedCustomerDepositCashBankChartOfAccount, value)) RaisePropertyChanged(() => IsVendorTransferCashBankChartOfAccount); } }
 
     /// <summary>
     /// A transfer vendor is needed only when the deposit account is a transfer-vendor account, no
@@ -206,7 +206,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCashBankChartOfAccount))]
     public VendorListDto SelectedCustomerDepositCashVendor { get => _selectedCustomerDepositCashVendor; set => SetProperty(() => SelectedCustomerDepositCashVendor, ref _selectedCustomerDepositCashVendor, value); }
 
-    public ChartOfAccountShortInfoDto SelectedCustomerDepositCheckBankChartOfAccount { get => _selectedCustomerDepositCheckBankChartOfAccount; set => SetProperty(() => SelectedCustomerDepositCheckBankChartOfAccount, ref _selectedCustomerDepositCheckBankChartOfAccount, value); }
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCheckBankChartOfAccount { get => _selectedCustomerDepositCheckBankChartOfAccount; set { if (SetProperty(() => SelectedCustomerDepositCheckBankChartOfAccount, ref _selectedCustomerDepositCheckBankChartOfAccount, value)) RaisePropertyChanged(() => IsVendorTransferCheckBankChartOfAccount); } }
 
     public bool IsVendorTransferCheckBankChartOfAccount =>
         SelectedCustomerDepositCheckBankChartOfAccount != null
@@ -217,7 +217,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCheckBankChartOfAccount))]
     public VendorListDto SelectedCustomerDepositCheckVendor { get => _selectedCustomerDepositCheckVendor; set => SetProperty(() => SelectedCustomerDepositCheckVendor, ref _selectedCustomerDepositCheckVendor, value); }
 
-    public ChartOfAccountShortInfoDto SelectedCustomerDepositCreditCardChartOfAccount { get => _selectedCustomerDepositCreditCardChartOfAccount; set => SetProperty(() => SelectedCustomerDepositCreditCardChartOfAccount, ref _selectedCustomerDepositCreditCardChartOfAccount, value); }
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCreditCardChartOfAccount { get => _selectedCustomerDepositCreditCardChartOfAccount; set { if (SetProperty(() => SelectedCustomerDepositCreditCardChartOfAccount, ref _selectedCustomerDepositCreditCardChartOfAccount, value)) RaisePropertyChanged(() => IsVendorTransferCreditCardBankChartOfAccount); } }
 
     public bool IsVendorTransferCreditCardBankChartOfAccount =>
         SelectedCustomerDepositCreditCardChartOfAccount != null

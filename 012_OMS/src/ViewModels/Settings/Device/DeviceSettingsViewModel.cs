@@ -405,6 +405,9 @@ namespace OMS.ViewModels.Settings.Device
             var paymentMerchant = await _merchantSettingsService.GetDefaultAccessSetting(null);
 
             _providerType = paymentMerchant?.ProviderType ?? PaymentProviderType.None;
+            // The terminal views were filtered while the provider was still None.
+            SettingsViewCom?.Refresh();
+            SettingsViewIp?.Refresh();
 
 
             return true;

@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Settings.Device
         /// <value>
         ///     <c>true</c> if default; otherwise, <c>false</c>.
         /// </value>
-        public bool Default { get => Model.Default; set { Model.Default = value; RaisePropertyChanged(() => Default); } }
+        public bool Default { get => Model.Default; set { Model.Default = value; RaisePropertyChanged(() => Default); if (value) ParentViewModel?.SetDefaultTerminal(this); } }
 
         /// <summary>
         ///     Gets a value indicating whether this instance is COM device.

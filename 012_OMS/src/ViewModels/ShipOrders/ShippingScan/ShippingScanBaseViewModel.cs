@@ -52,6 +52,10 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
         public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand(() => SearchItemsByNameCommand, SearchItemsByNameAsync);
 
         public DelegateCommand OpenShipOrderCommand => GetCommand<DelegateCommand, long>(() => OpenShipOrderCommand, OpenShipOrder);
+        /// <summary>
+        /// The scan box runs the lookup on Enter, with what it holds.
+        /// </summary>
+        public DelegateCommand SearchItemCommand => GetCommand<DelegateCommand, string>(() => SearchItemCommand, SearchItem);
 
         public ObservableRangeCollection<SellingItemModel> Items
         {
@@ -80,7 +84,6 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
             {
                 _searchQuery = value;
                 RaisePropertyChanged(() => SearchQuery);
-                SearchItem(value);
             }
         }
 

@@ -34,7 +34,7 @@ public class VendorItemsListInfoViewModel : ValidationViewModel, IBaseListItemMo
     {
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
     bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
     public VendorLinkedItemsListViewModel? ParentViewModel
@@ -83,7 +83,7 @@ public class VendorItemsListInfoViewModel : ValidationViewModel, IBaseListItemMo
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(Selected))]
     [NotNegativeRule(Order = 1)]
     [NotZeroQtyRule(Order = 2)]
-    public decimal? OrderQty => _orderQty;
+    public decimal? OrderQty { get => _orderQty; set => SetProperty(() => OrderQty, ref _orderQty, value); }
 
     /// <summary>
     /// Also refreshes the grandparent's commands, since the panel's CanSave reads each selected

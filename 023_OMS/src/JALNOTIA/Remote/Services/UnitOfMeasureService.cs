@@ -144,17 +144,6 @@ public class UnitOfMeasureService : ISearchService<UnitOfMeasureSetListItemDto, 
 
     public async Task<UnitOfMeasureDto> SaveItemUnitOfMeasure(UnitOfMeasureSetMeasureDto unitOfMeasure) => await _httpClient.Post<UnitOfMeasureSetMeasureDto, UnitOfMeasureDto>(nameof(SaveItemUnitOfMeasure), unitOfMeasure);
 
-    public async Task<IList<UnitOfMeasureDto>> GetSets(BusinessObjectType businessObjectType) =>
-        (await _httpClient.GetList<object, UnitOfMeasureDto>(nameof(GetSets), new { businessObjectType })).List.ToList();
-
-    public async Task<IList<UnitOfMeasureSetMeasureItemCustomSettingDto>> GetSelectedItem(BusinessObjectType businessObjectType, long businessObjectId) =>
-        (await _httpClient.GetList<object, UnitOfMeasureSetMeasureItemCustomSettingDto>(nameof(GetSelectedItem), new { businessObjectType, businessObjectId })).List.ToList();
-
-    public async Task<IList<UnitOfMeasureSetMeasureItemCustomSettingDto>> GetMeasureCustomSettings(List<long> unitOfMeasureSetMeasureIds) =>
-        (await _httpClient.PostList<List<long>, UnitOfMeasureSetMeasureItemCustomSettingDto>(nameof(GetMeasureCustomSettings), unitOfMeasureSetMeasureIds)).List.ToList();
-
-    public async Task<bool> Save(UnitOfMeasureSetItemDto setItem) => await _httpClient.Post<UnitOfMeasureSetItemDto, bool>(nameof(Save), setItem);
-
     public async Task<bool> CanEnterMeasures(long setId) => await _httpClient.Get<object, bool>(nameof(CanEnterMeasures), new {setId});
 
     /// <summary>

@@ -90,6 +90,14 @@ namespace OMS.ViewModels.Bill.List.Consignments
         }
 
         /// <summary>
+        /// Clears the vendor, phone, item and PO number handed in by the bill list and searches again.
+        /// </summary>
+        protected override void ClearFilter()
+        {
+            Search(new VendorConsignmentFilter()).Forget();
+        }
+
+        /// <summary>
         /// Recomputes the select-all flag from the rows; with no rows All returns true, so
         /// SelectAll becomes true.
         /// </summary>

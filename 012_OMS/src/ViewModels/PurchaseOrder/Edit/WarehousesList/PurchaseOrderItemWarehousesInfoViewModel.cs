@@ -83,7 +83,17 @@ public class PurchaseOrderItemWarehousesInfoViewModel : EditViewModel<PurchaseOr
 	public bool IsDefault { get; set; }
 
 	[RequiredRule]
-	public decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
+	public decimal? Qty
+	{
+		get => Model.Qty;
+		set
+		{
+			// A typed quantity works out its cartons, and the default row takes what is left of the line.
+			if (!SetProperty(() => Qty, () => Model.Qty, Model, value)) return;
+			RecalculateCartons();
+			if (!IsDefault) ParentViewModel?.RecalculateDefaultWarehouseQty();
+		}
+	}
 
 	public decimal? QtyPerCarton { get => _qtyPerCarton; set { _qtyPerCarton = value; RaisePropertyChanged(() => QtyPerCarton); } }
 

@@ -92,6 +92,7 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
     protected long? WarehouseId { get; set; }
     public DelegateCommand OpenDocumentCommand => GetCommand<DelegateCommand, INameModel>(() => OpenDocumentCommand, OpenDocument);
     public AsyncDelegateCommand<SearchFilterModel> SearchPalletsCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchPalletsCommand, SearchPalletsAsync);
+    public AsyncDelegateCommand<string> SearchPalletByBarcodeCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => SearchPalletByBarcodeCommand, SearchPalletByBarcodeAsync);
     public DelegateCommand RemovePalletCommand => GetCommand<DelegateCommand, PalletSelectionViewModel>(() => RemovePalletCommand, RemovePallet);
     public AsyncDelegateCommand<PalletSelectionViewModel> PrintPalletLabelCommand => GetAsyncCommand<AsyncDelegateCommand<PalletSelectionViewModel>, PalletSelectionViewModel>(() => PrintPalletLabelCommand, PrintPalletLabelAsync);
 
@@ -153,7 +154,6 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
         {
             _searchQuery = value;
             RaisePropertyChanged(() => SearchQuery);
-            SearchPalletByBarcodeAsync(value).Forget();
         }
     }
     public string AutoCompleteSearchString => _autoCompleteSearchString;

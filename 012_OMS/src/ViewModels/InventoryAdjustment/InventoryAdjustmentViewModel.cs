@@ -183,6 +183,9 @@ namespace OMS.ViewModels.InventoryAdjustment
         public DelegateCommand ClearFilterCommand
             => GetCommand(() => ClearFilterCommand, ClearFilter);
 
+        public DelegateCommand ClearLocationFilterCommand
+            => GetCommand(() => ClearLocationFilterCommand, ClearLocationFilter);
+
         public DelegateCommand NewAdjustmentCommand =>
             GetCommand(() => NewAdjustmentCommand, NewAdjustment);
 
@@ -195,6 +198,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         public SimpleAsyncDelegateCommand PrintWithDateCommand => GetAsyncCommand(() => PrintWithDateCommand, PrintWithDate, CanPrint);
         public SimpleAsyncDelegateCommand PrintWithAmountAndDateCommand => GetAsyncCommand(() => PrintWithAmountAndDateCommand, PrintWithAmountAndDate, CanPrint);
         public DelegateCommand AddNewWarehouseCommand => GetCommand<DelegateCommand, string>(() => AddNewWarehouseCommand, AddNewWarehouse);
+        public DelegateCommand OpenOrderCommand => GetCommand<DelegateCommand, INameModel>(() => OpenOrderCommand, OpenOrder);
         public SimpleAsyncDelegateCommand AdjustmentItemChangedCommand => GetAsyncCommand(() => AdjustmentItemChangedCommand, AdjustmentItemChanged);
         public DelegateCommand OpenItemQuickViewCommand
             => GetCommand<DelegateCommand, long?>(() => OpenItemQuickViewCommand, id => { ItemQuickViewDetailedPanel.Show(id); });
@@ -1171,6 +1175,11 @@ namespace OMS.ViewModels.InventoryAdjustment
             RaisePropertiesChanged();
         }
 
+        private void ClearLocationFilter()
+        {
+            SearchLocationText = string.Empty;
+        }
+
         private void ClearFilter()
         {
             SearchItemText = string.Empty;
@@ -1382,6 +1391,11 @@ namespace OMS.ViewModels.InventoryAdjustment
                 var foundItem = result.FirstOrDefault(x => x.Id == item.SelectedItem.Id);
                 item.ApplyNewWarehouseInfo(foundItem);
             }
+        }
+
+        private void OpenOrder(INameModel obj)
+        {
+            _transactionNavigationHelper.OpenTransaction(obj.BusinessObjectType, obj.Id);
         }
 
         private async Task AdjustmentItemChanged()

@@ -53,6 +53,7 @@ namespace OMS.ViewModels.Item
                 }
 
                 _warehouses = value;
+                RaisePropertyChanged(() => Warehouses);
             }
         }
 

@@ -62,6 +62,7 @@ public partial class ItemLinkedCustomersListViewModel : ListViewModel<ItemLinked
 
     public DelegateCommand OpenItemPriceSettingsCommand => GetCommand<DelegateCommand, ItemLinkedCustomerViewModel>(() => OpenItemPriceSettingsCommand, OpenItemPriceSettings);
 
+    public DelegateCommand OpenItemHistoryCommand => GetCommand<DelegateCommand, ItemLinkedCustomerViewModel>(() => OpenItemHistoryCommand, OpenItemHistory);
 
     public DelegateCommand AssignPriceCommand => GetCommand(() => AssignPriceCommand, AssignPrice, CanUnasignItem);
 
@@ -323,6 +324,10 @@ public partial class ItemLinkedCustomersListViewModel : ListViewModel<ItemLinked
         var items = Items.Where(x => x.IsSelectionEnabled).ToList();
         var selectAll = !SelectedAll;
         items.ForEach(x => x.Selected = selectAll);
+    }
+
+    private void OpenItemHistory(ItemLinkedCustomerViewModel vmParam)
+    {
     }
 
     /// <summary>

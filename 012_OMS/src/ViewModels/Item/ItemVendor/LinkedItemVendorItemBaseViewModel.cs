@@ -136,13 +136,14 @@ namespace OMS.ViewModels.Item.ItemVendor
                 _selectedVendorItemGroup = value;
                 // The pick is saved with the vendor row.
                 Model.VendorItemGroupId = value?.Id;
+                RaisePropertyChanged(() => SelectedVendorItemGroup);
             }
         }
 
         public OMS.Utils.ObservableRangeCollection<VendorItemGroupModel> VendorItemGroups
         {
             get => _vendorItemGroups;
-            set => _vendorItemGroups = value;
+            set { _vendorItemGroups = value; RaisePropertyChanged(() => VendorItemGroups); }
         }
 
         public bool RequestedToBeUnassigned

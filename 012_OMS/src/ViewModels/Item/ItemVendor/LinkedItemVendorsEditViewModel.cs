@@ -372,6 +372,10 @@ public class LinkedItemVendorsEditViewModel : ValidationViewModel, ILinkedItemVe
     public DelegateCommand ClosePricesPanelCommand => GetCommand(() => ClosePricesPanelCommand, ClosePricesPanel,
         CanClosePricesPanel);
 
+    public DelegateCommand OpenBillCommand => GetCommand<DelegateCommand, long?>(() => OpenBillCommand, OpenBill);
+
+    public DelegateCommand OpenPoCommand => GetCommand<DelegateCommand, long?>(() => OpenPoCommand, OpenPo);
+
     public IList<ItemPriceHistoryDto> PriceHistory
     {
         get => _priceHistory;
@@ -476,6 +480,29 @@ public class LinkedItemVendorsEditViewModel : ValidationViewModel, ILinkedItemVe
     }
 
     private bool CanClosePricesPanel() => ShowPriceHistoryPanel;
+    
+    /// <summary>
+    /// A null id means the history row has no linked document, so nothing opens.
+    /// </summary>
+    private void OpenBill(long? billId)
+    {
+        if (billId is null)
+        {
+            return;
+        }
+
+        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, billId);
+    }
+    
+    private void OpenPo(long? poId)
+    {
+        if (poId is null)
+        {
+            return;
+        }
+
+        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, poId);
+    }
 
     #endregion
 }

@@ -61,7 +61,7 @@ public class SaleOrderJobTests
 
     /// <summary>
     /// Split comparison: a customer picked on a row reaches the row's CustomerId, which the split sends; a saved draft goes
-    /// onto the sale order, which hands it to its next split.
+    /// onto the sale order as the comparison's own draft (the order's split draft stays empty), and a completed split clears it.
     /// </summary>
     [Fact]
     public void SplitComparison_APickedCustomerReachesTheRowAndASavedDraftTheOrder()
@@ -80,8 +80,14 @@ public class SaleOrderJobTests
 
         typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
 
-        Assert.Equal("[{}]", order.SplitOrderDraftJson);
+        Assert.Equal("[{}]", order.SplitComparisonDraftJson);
+        Assert.Null(order.SplitOrderDraftJson);
         Assert.False(viewParams.ContainsKey("SplitOrderDraftJson"));
+
+        viewParams["SplitOrderResult"] = new object();
+        typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
+
+        Assert.Null(order.SplitComparisonDraftJson);
     }
 
     /// <summary>

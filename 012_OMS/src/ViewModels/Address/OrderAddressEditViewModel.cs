@@ -232,7 +232,37 @@ namespace OMS.ViewModels.Address
 
         public bool HasChanges { get; set; }
 
-        public CustomerAddressDto SelectedShippingAddress => _selectedShippingAddresses;
+        public CustomerAddressDto SelectedShippingAddress
+        {
+            get => _selectedShippingAddresses;
+            set
+            {
+                _selectedShippingAddresses = value;
+
+                // As Paste does: the picked ship-to's fields replace the model's, which keeps this editor's type and entity.
+                if (value != null)
+                {
+                    var address = _addressMapper.Map(value);
+                    address.AddressType = Model.AddressType;
+                    address.EntityType = Model.EntityType;
+                    address.EntityId = Model.EntityId;
+                    Model = address;
+                    FillZoneAndTruckType();
+                    HasChanges = true;
+                }
+
+                RaisePropertiesChanged();
+            }
+        }
+
+        /// <summary>
+        /// The Zone and Truck type boxes show the model's own.
+        /// </summary>
+        private void FillZoneAndTruckType()
+        {
+            _selectedZone = Model?.ZoneId == null ? null : new NameDto { Id = Model.ZoneId, Name = Model.ZoneName };
+            _selectedTruckType = Model?.TruckTypeId == null ? null : new NameDto { Id = Model.TruckTypeId, Name = Model.TruckTypeName };
+        }
 
         /// <summary>
         /// Line 2 is required for shipping addresses that show a customer name, because line 1 then
@@ -274,7 +304,18 @@ namespace OMS.ViewModels.Address
         public bool ValidateZipCode => !String.IsNullOrWhiteSpace(Zip);
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToZip")]
         [ZipCodeRule(Order = 1, IsEnableValidationProperty = nameof(ValidateZipCode))]
-        public string Zip { get => Model.Zip; set => SetProperty(() => Zip, () => Model.Zip, Model, value); }
+        public string Zip
+        {
+            get => Model.Zip;
+            set
+            {
+                if (SetProperty(() => Zip, () => Model.Zip, Model, value))
+                {
+                    _zipChanged = true;
+                    TrySetZone().Forget();
+                }
+            }
+        }
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToCountry")]
         [StringLengthRule(31, null)]
         public string Country { get => Model.Country; set => SetProperty(() => Country, () => Model.Country, Model, value); }
@@ -292,11 +333,20 @@ namespace OMS.ViewModels.Address
         public bool MakeAddressCAPSed { get; set; }
 
         public ObservableRangeCollection<NameDto> TruckTypes { get => _truckTypes; set { _truckTypes = value; RaisePropertyChanged(() => TruckTypes); } }
-        public NameDto SelectedTruckType { get => _selectedTruckType; set { _selectedTruckType = value; RaisePropertyChanged(() => SelectedTruckType); } }
+        public NameDto SelectedTruckType { get => _selectedTruckType; set { _selectedTruckType = value; Model.TruckTypeId = value?.Id; Model.TruckTypeName = value?.Name; RaisePropertyChanged(() => SelectedTruckType); } }
         public ObservableRangeCollection<NameDto> Zones { get => _zones; set { _zones = value; RaisePropertyChanged(() => Zones); } }
         public bool SaveAsDefault => Model.SaveAsDefault;
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToZone")]
-        public NameDto SelectedZone { get => _selectedZone; set => SetProperty(() => SelectedZone, ref _selectedZone, value); }
+        public NameDto SelectedZone
+        {
+            get => _selectedZone;
+            set
+            {
+                Model.ZoneId = value?.Id;
+                Model.ZoneName = value?.Name;
+                SetProperty(() => SelectedZone, ref _selectedZone, value);
+            }
+        }
         public bool DisplayContactDetails => _displayContactDetails;
         public bool RequiredContactCard => _requiredContactCard;
         public bool ShareContactCardsBetweenCustomers { get; private set; }
@@ -404,6 +454,7 @@ namespace OMS.ViewModels.Address
             }
 
             base.InitModel();
+            FillZoneAndTruckType();
         }
 
         protected override bool SetProperty(Expression<Func<object>> firstExpression, Expression<Func<object>> secondExpression, object obj, object value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
@@ -772,8 +823,7 @@ namespace OMS.ViewModels.Address
             ShippingAddresses ??= new ObservableRangeCollection<CustomerAddressDto>();
             ShippingAddresses.Add(address);
 
-            _selectedShippingAddresses = address;
-            RaisePropertyChanged(() => SelectedShippingAddress);
+            SelectedShippingAddress = address;
         }
 
         private void UseAddressLine1AsAddressName()

@@ -48,7 +48,7 @@ namespace OMS.ViewModels.SaleOrder
         private readonly SaleOrderSaveManager _saleOrderSaveManager;
         private readonly ModulesSettingsStorage _modulesSettingsStorage;
 
-        private OrderEditTabMenu _selectedTabMenu;
+        private OrderEditTabMenu _selectedTabMenu = OrderEditTabMenu.Items;
         private bool _saleOrderLoaded;
         private bool _isNew;
         private SaleOrderViewModel _saleOrder;
@@ -90,7 +90,11 @@ namespace OMS.ViewModels.SaleOrder
         public OrderEditTabMenu SelectedTabMenu
         {
             get => _selectedTabMenu;
-            set => _selectedTabMenu = value;
+            set
+            {
+                _selectedTabMenu = value;
+                RaisePropertyChanged(() => SelectedTabMenu);
+            }
         }
 
         public bool SaleOrderLoaded
@@ -715,12 +719,18 @@ namespace OMS.ViewModels.SaleOrder
 
         private void SplitSaleOrderComparison_Saved(object sender, EventArgs e)
         {
-            // The split panel has saved: a saved draft is kept on the order for its next split, and the order is reloaded
-            // so it shows what the split left on it.
+            // The split panel has saved: a saved draft is kept on the order for its next comparison (apart from the
+            // split order's draft), a completed split clears it, and the order is reloaded so it shows what the split left on it.
             if (SaleOrder != null && ViewParams.HasValue<string>("SplitOrderDraftJson"))
             {
-                SaleOrder.SplitOrderDraftJson = ViewParams.Get<string>("SplitOrderDraftJson");
+                SaleOrder.SplitComparisonDraftJson = ViewParams.Get<string>("SplitOrderDraftJson");
                 ViewParams.RemoveParams("SplitOrderDraftJson");
+            }
+
+            if (SaleOrder != null && ViewParams.ContainsKey("SplitOrderResult"))
+            {
+                SaleOrder.SplitComparisonDraftJson = null;
+                ViewParams.RemoveParams("SplitOrderResult");
             }
 
             SaleOrder?.RefreshData().Forget();

@@ -51,6 +51,11 @@ namespace OMS.UserControls.Orders.SaleOrder
             InitializeComponent();
             _gridColumnResizeManager.InitStarRules(new GridColumnWidth(0.7, GridColumnUnitType.Star), new GridColumnWidth(2.0, GridColumnUnitType.Star));
             _gridColumnResizeManager.InitResizableRules(new GridColumnWidth(110), new GridColumnWidth(240));
+            // The data context was bound before InitializeComponent subscribed to its change.
+            if (DataContext is SaleOrderViewModel)
+            {
+                SaleOrderItemsControl_DataContextChanged(this, default);
+            }
 
             PostLoadContent().Forget();
             return Task.CompletedTask;

@@ -230,10 +230,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
 
             // The order's substitute and related check opens its panel for the picked line.
-            if (!skipCheckSubstituteAndRelatedItems)
+            if (!skipCheckSubstituteAndRelatedItems && ParentViewModel.CanAddNewItems)
             {
                 ParentViewModel.SelectedOrderItem = currentOrderItem;
-                await ParentViewModel.ShowItemDetailPanelCommand.ExecuteAsync();
+                await ParentViewModel.ConnectedQtyCommit(currentOrderItem);
             }
 
             return currentOrderItem;

@@ -317,7 +317,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             if (ParentViewModel != null)
             {
-                ParentViewModel.SelectedTabMenu = OrderEditTabMenu.Ticket;
+                ParentViewModel.SelectedTabMenu = OrderEditTabMenu.PaymentsTab;
             }
             _sendNotificationManager.Info(Resources.Dictionary.m_takeDepositPaymentHint);
         }

@@ -170,6 +170,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		public bool HasUom { get => _hasUom; set { _hasUom = value; RaisePropertyChanged(() => HasUom); } }
 		public bool CanSplitItemsByAvailability { get => _canSplitItemsByAvailability; set { _canSplitItemsByAvailability = value; RaisePropertyChanged(() => CanSplitItemsByAvailability); } }
 		public string SplitOrderDraftJson { get; set; }
+		/// <summary>The split comparison's own draft (its customers' lines), kept apart from the split order's draft.</summary>
+		public string SplitComparisonDraftJson { get; set; }
 		public bool UseItemSelector { get; set; }
 		public ItemWarehouseInfoDetailedViewModel ItemWarehouseInfoDetailedViewModel { get => _itemWarehouseInfoDetailedViewModel; set => SetProperty(() => ItemWarehouseInfoDetailedViewModel, ref _itemWarehouseInfoDetailedViewModel, value); }
 		public SetFocusModel ItemFocusModel { get => _itemFocusModel; set => SetProperty(() => ItemFocusModel, ref _itemFocusModel, value); }

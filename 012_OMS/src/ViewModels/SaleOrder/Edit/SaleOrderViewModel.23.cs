@@ -368,7 +368,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 Id = Id,
                 CustomerId = SelectedCustomer?.Id,
                 ShipDate = ShipmentDate?.Date,
-                SplitOrderDraftJson = SplitOrderDraftJson,
+                SplitOrderDraftJson = SplitComparisonDraftJson,
                 SaleOrderStatus = SalesOrderStatus!.Value,
             }));
         }

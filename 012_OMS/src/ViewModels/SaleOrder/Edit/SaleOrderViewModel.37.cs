@@ -37,7 +37,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// neither the order's id nor its status); returns without showing anything when no line is
         /// chosen and none is focused.
         /// </summary>
-        private async Task ConnectedQtyCommit()
+        internal async Task ConnectedQtyCommit(SaleOrderItemViewModel pickedItem = null)
         {
             if (Model is null)
             {
@@ -47,7 +47,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // Empty placeholder rows are dropped from both the full line list and the chosen list
             // sent to the panel.
             var items = OrderItems.Where(x => !x.IsEmptyItem).ToList();
-            var selectedItems = items.Where(x => x.Selected).ToList();
+            // A line just picked is checked by itself, whatever else is ticked.
+            var selectedItems = pickedItem != null ? new List<SaleOrderItemViewModel> { pickedItem } : items.Where(x => x.Selected).ToList();
 
             // Falls back to the focused line only when no line is ticked, and only if that line
             // has an item picked.

@@ -180,6 +180,11 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         set => this.SetProperty(() => CompletedUserTasksCount, () => Model.CompletedUserTasksCount, Model, value);
     }
 
+    /// <summary>
+    /// The tasks <c>ShowTasks</c> loaded, raised there under this name.
+    /// </summary>
+    public IList<OMS.Domain.Models.UserTask.UserTaskListItemModel> OpenUserTasks => Model.OpenUserTasks;
+
     public bool CheckOtherStores
     {
         get => Model.CheckOtherStores;

@@ -163,7 +163,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
             get => Model.OrderShippingAddress?.FormattedAddress;
             set
             {
-                if (SetProperty(() => FormattedShippingAddress, Model.OrderShippingAddress, value))
+                Model.OrderShippingAddress ??= new OrderAddressDto();
+                if (SetProperty(() => FormattedShippingAddress, () => Model.OrderShippingAddress.FormattedAddress, value))
                 {
                     IsChanged = true;
                 }
@@ -206,7 +207,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
             get => Model.OrderBillingAddress?.FormattedAddress;
             set
             {
-                if (SetProperty(() => BillingAddress, Model.OrderBillingAddress, value))
+                Model.OrderBillingAddress ??= new OrderAddressDto();
+                if (SetProperty(() => BillingAddress, () => Model.OrderBillingAddress.FormattedAddress, value))
                 {
                     IsChanged = true;
                 }

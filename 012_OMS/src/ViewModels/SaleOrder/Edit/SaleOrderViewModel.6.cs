@@ -192,7 +192,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             return;
         }
 
-        SelectMenu(OrderEditTabMenu.Delivery);
+        SelectMenu(OrderEditTabMenu.Detail);
     }
 
     public bool IsOpenTasksWebPopupOpen

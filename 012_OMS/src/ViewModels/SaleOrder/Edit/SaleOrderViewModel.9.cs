@@ -190,6 +190,11 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     /// </summary>
     private void OpenChannelInfo(SaleOrderItemViewModel model)
     {
+        if (model == null)
+        {
+            return;
+        }
+
         var defaultDescription = model.Descriptions?
             .FirstOrDefault(x => x.ShowAsDefault)
             ?.Text;

@@ -153,7 +153,7 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
 
             if (viewModel.SplitSaleOrderCopyModel != null)
             {
-                viewModel.SelectMenu(OrderEditTabMenu.ActiveItems);
+                viewModel.SelectMenu(OrderEditTabMenu.Items);
             }
             
             if (viewModel.SaleOrderSplitShippingBalancePanel != null)

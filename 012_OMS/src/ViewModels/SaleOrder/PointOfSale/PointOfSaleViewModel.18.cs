@@ -201,7 +201,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public CustomerContactCardShortModel SelectedContactCardModel
         {
             get => Model?.PhoneContactCard;
-            set => SetProperty(() => SelectedContactCardModel, Model, value);
+            set => SetProperty(() => SelectedContactCardModel, () => Model.PhoneContactCard, value);
         }
 
         public NameDto ShippingMethod

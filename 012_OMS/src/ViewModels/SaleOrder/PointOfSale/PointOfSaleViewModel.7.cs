@@ -236,7 +236,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             vm.DiscountCampaign = DiscountCampaign;
             vm.Total = Total;
             vm.Qty = OrderItems.Sum(x => x.Ordered) ?? 0;
-            vm.OrderItems = OrderItems.ToList();
+            vm.OrderItems = OrderItems.Where(x => !x.IsEmptyItem).ToList();
 
             int res;
 

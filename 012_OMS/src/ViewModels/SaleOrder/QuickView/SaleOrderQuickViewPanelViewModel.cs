@@ -257,11 +257,69 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         public ObservableRangeCollection<DocumentTagDto>? TagSuggestions { get => _tagSuggestions; set { _tagSuggestions = value; RaisePropertyChanged(() => TagSuggestions); } }
 
-        public DocumentTagDto? SelectedTag { get => _selectedTag; set { _selectedTag = value; RaisePropertyChanged(() => SelectedTag); } }
+        public DocumentTagDto? SelectedTag
+        {
+            get => _selectedTag;
+            set
+            {
+                var oldTag = _selectedTag;
+                _selectedTag = value;
+                RaisePropertyChanged(() => SelectedTag);
+
+                // As the editor does: a pick made by the user is confirmed through the tag dialog, which stores it; Cancel
+                // puts the previous tag back.
+                if (_suppressTagAssign || Model?.Id == null || value?.Id == oldTag?.Id)
+                {
+                    return;
+                }
+
+                _tagAttentionController.ConfirmTagSelectionViaDialog(BusinessObjectType.SaleOrder, Model.Id.Value, Model.Number, value,
+                    () =>
+                    {
+                        _suppressTagAssign = true;
+                        try { SelectedTag = oldTag; } finally { _suppressTagAssign = false; }
+                        return Task.CompletedTask;
+                    },
+                    (tagId, tagName, tagColor) =>
+                    {
+                        Model.TagId = tagId;
+                        Model.TagName = tagName;
+                        Model.TagColor = tagColor;
+                        RaisePropertyChanged(() => TagId);
+                        RaisePropertyChanged(() => TagName);
+                        RaisePropertyChanged(() => TagColor);
+                    },
+                    NotifyAttentionNeededReasonChanged, Wait).Forget();
+            }
+        }
 
         public ObservableRangeCollection<AttentionNeededReasonListItemDto>? AttentionNeededReasonSuggestions { get => _attentionNeededReasonSuggestions; set { _attentionNeededReasonSuggestions = value; RaisePropertyChanged(() => AttentionNeededReasonSuggestions); } }
 
-        public AttentionNeededReasonListItemDto? SelectedAttentionNeededReason { get => _selectedAttentionNeededReason; set { _selectedAttentionNeededReason = value; RaisePropertyChanged(() => SelectedAttentionNeededReason); } }
+        public AttentionNeededReasonListItemDto? SelectedAttentionNeededReason
+        {
+            get => _selectedAttentionNeededReason;
+            set
+            {
+                var old = _selectedAttentionNeededReason;
+                _selectedAttentionNeededReason = value;
+                RaisePropertyChanged(() => SelectedAttentionNeededReason);
+
+                // As the editor does: the pick is confirmed through the attention needed dialog, which stores it.
+                if (_suppressAttentionNeededReasonAssign || Model?.Id == null || value?.Id == old?.Id)
+                {
+                    return;
+                }
+
+                _tagAttentionController.ConfirmAttentionNeededSelectionViaDialog(BusinessObjectType.SaleOrder, Model.Id.Value, value,
+                    () =>
+                    {
+                        _suppressAttentionNeededReasonAssign = true;
+                        try { SelectedAttentionNeededReason = old; } finally { _suppressAttentionNeededReasonAssign = false; }
+                        return Task.CompletedTask;
+                    },
+                    OnAttentionNeededReasonSelected, NotifyAttentionNeededReasonChanged, Wait).Forget();
+            }
+        }
 
         public string CustomerName => _customerName;
 
@@ -964,7 +1022,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             ViewParams["Total"] = AmountDue;
             var result = await new DialogControl<object>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosAcceptPaymentDialog))
                 .ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
-            if (result != null && PaymentPanel.PaymentViewModel.GetModel() is { } paymentModel)
+            if (result is true && PaymentPanel.PaymentViewModel.GetModel() is { } paymentModel)
             {
                 await _saleOrderService.PaySaleOrder(Model.Id!.Value, paymentModel);
                 PaymentPanel.PaymentViewModel.Reset();

@@ -47,7 +47,7 @@ public partial class SplitSaleOrderComparisonCustomerItemViewModel : EditViewMod
     /// Order 0 makes the non-negative check run before any other rule on Qty.
     /// </summary>
     [NotNegativeRule(Order = 0)]
-    public decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
+    public decimal? Qty { get => Model.Qty; set { if (SetProperty(() => Qty, () => Model.Qty, Model, value)) Parent?.TotalUpdated(); } }
 
     public CartonCBMRuleDto CartonCBMRule { get; set; }
 
@@ -138,6 +138,7 @@ public partial class SplitSaleOrderComparisonCustomerItemViewModel : EditViewMod
     {
         IsRateEditing = false;
         Rate = EditRateValue;
+        Parent?.TotalUpdated();
     }
 
     /// <summary>

@@ -90,15 +90,15 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
 
     public AsyncDelegateCommand<SearchFilterModel> SearchPaymentTermsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchPaymentTermsByNameCommand, SearchPaymentTermsByName);
 
-    public string? CustomerName { get => Model.CustomerName; set => Model.CustomerName = value; }
+    public string? CustomerName { get => Model.CustomerName; set { Model.CustomerName = value; RaisePropertyChanged(() => CustomerName); } }
 
     public string? CustomerPoNumber => Model.CustomerPoNumber;
 
     public DateTime? ShipDate { get => Model.ShipDate; set => Model.ShipDate = value; }
 
-    public decimal? CustomerTotal { get => Model.CustomerTotal; set => Model.CustomerTotal = value; }
+    public decimal? CustomerTotal { get => Model.CustomerTotal; set { Model.CustomerTotal = value; RaisePropertyChanged(() => CustomerTotal); } }
 
-    public decimal? MyTotal { get => Model.MyTotal; set => Model.MyTotal = value; }
+    public decimal? MyTotal { get => Model.MyTotal; set { Model.MyTotal = value; RaisePropertyChanged(() => MyTotal); } }
 
     public ObservableRangeCollection<SplitSaleOrderComparisonCustomerItemViewModel> Items { get => _items; set => _items = value; }
 
@@ -110,7 +110,7 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
 
     public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => _customers = value; }
 
-    public NameDto? ShippingZone { get => Model.ShippingZone; set => Model.ShippingZone = value; }
+    public NameDto? ShippingZone { get => Model.ShippingZone; set { Model.ShippingZone = value; RaisePropertyChanged(() => ShippingZone); RaisePropertyChanged(() => ShippingZoneName); } }
 
     public string? ShippingZoneName => ShippingZone?.Name;
 
@@ -122,11 +122,11 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
 
     public ObservableRangeCollection<CustomerAddressDto> ShippingAddresses { get => _shippingAddresses; set => _shippingAddresses = value; }
 
-    public CustomerAddressDto? SelectedShippingAddress { get => Model.ShippingAddress; set => Model.ShippingAddress = value; }
+    public CustomerAddressDto? SelectedShippingAddress { get => Model.ShippingAddress; set { Model.ShippingAddress = value; RaisePropertyChanged(() => SelectedShippingAddress); } }
 
     public ObservableRangeCollection<PaymentTermDto> PaymentTerms { get => _paymentTerms; set => _paymentTerms = value; }
 
-    public PaymentTermDto? PaymentTerm { get => Model.PaymentTermDto; set => Model.PaymentTermDto = value; }
+    public PaymentTermDto? PaymentTerm { get => Model.PaymentTermDto; set { Model.PaymentTermDto = value; RaisePropertyChanged(() => PaymentTerm); } }
 
     public CompanySize? CustomerCompanySize { get => Model.CustomerCompanySize; set => Model.CustomerCompanySize = value; }
 

@@ -177,7 +177,8 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
         }
 
         public SplitSaleOrderComparisonTabMenu SelectedTabMenu => _selectedTabMenu;
-        public DateTime? SaleOrderShipDate { get; set; }
+        private DateTime? _saleOrderShipDate;
+        public DateTime? SaleOrderShipDate { get => _saleOrderShipDate; set { _saleOrderShipDate = value; RaisePropertyChanged(() => SaleOrderShipDate); } }
         public bool SelectAll => _selectAll;
 
         /// <summary>
@@ -461,6 +462,7 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
                 }
 
                 Customers.Remove(SelectedCustomer);
+                TotalUpdated();
             }
         }
 

@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
+using OMS.Controls;
 
 namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
 {
@@ -13,6 +16,21 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
         public BottomButtonsPanelControl()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Save, Save and open Outlook and Cancel close only the compare prices panel they sit in, not the sale order's
+        /// window around it.
+        /// </summary>
+        private void ClosePanel(object sender, RoutedEventArgs e)
+        {
+            DependencyObject parent = this;
+            while (parent != null && parent is not TemplateDetailedPanelControl)
+            {
+                parent = VisualTreeHelper.GetParent(parent);
+            }
+
+            (parent as TemplateDetailedPanelControl)?.SetCurrentValue(TemplateDetailedPanelControl.ShowPanelProperty, false);
         }
     }
 }

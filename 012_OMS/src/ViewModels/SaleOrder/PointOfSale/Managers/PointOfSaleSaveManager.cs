@@ -183,7 +183,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
         /// </summary>
         public async Task SaveSale(bool isNeedPrint, bool isSaleOrderDraft = false, bool skipTaxCheck = false)
         {
-            if (!CanSaveSale())
+            // A draft is saved under the draft's own rule, which skips the sale's.
+            if (isSaleOrderDraft ? !CanSaveDraft() : !CanSaveSale())
             {
                 return;
             }

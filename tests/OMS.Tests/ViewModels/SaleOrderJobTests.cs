@@ -5,12 +5,14 @@ using OMS.Core.Base.Events;
 using OMS.Domain.Enums;
 using OMS.Domain.Models.RelatedItem;
 using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.SaleOrders.Cost;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Shared.Common.Discount.Managers;
 using OMS.ViewModels;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
 using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison;
@@ -88,6 +90,22 @@ public class SaleOrderJobTests
         typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
 
         Assert.Null(order.SplitComparisonDraftJson);
+    }
+
+    /// <summary>
+    /// Cost tab "Estimated cost details": the panel takes the cost row's line as the row hands it and shows its estimated cost
+    /// and expense (12 + 3), which its Save hands back.
+    /// </summary>
+    [Fact]
+    public async Task EstimatedCostDetails_ThePanelTakesTheCostRowsLine()
+    {
+        var panel = LaidViewModels.Lay<SaleOrderEstimatedCostItemsDetailedPanelViewModel>();
+        panel.Model = new SaleOrderItemCostDetailsModel();
+
+        await (Task)typeof(SaleOrderEstimatedCostItemsDetailedPanelViewModel).GetMethod("InitData", BindingFlags.Instance | BindingFlags.NonPublic, [typeof(object)])!
+            .Invoke(panel, [new SaleOrderProfitAndLossItemModel { EstimateCost = 12m, EstimatedExpenseAmount = 3m }])!;
+
+        Assert.Equal(15m, panel.TotalEstimatedCost);
     }
 
     /// <summary>

@@ -74,6 +74,7 @@ namespace OMS.ViewModels.Item.Dialogs
             if (ViewParams.HasValue<string>("InputParameter"))
             {
                 _searchQuery = ViewParams.Get<string>("InputParameter");
+                ViewParams.RemoveParams("InputParameter");
             }
 
             if (ViewParams.HasValue<long?>("Warehouse"))

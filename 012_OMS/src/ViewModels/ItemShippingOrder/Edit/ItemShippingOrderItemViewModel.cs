@@ -159,7 +159,19 @@ public class ItemShippingOrderItemViewModel(
     public PriceLevelType PriceLevelType => Model.PriceLevelType;
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotNeedUnitOfMeasure))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto UnitOfMeasure { get => Model.UnitOfMeasure; set => SetProperty(() => UnitOfMeasure, () => Model.UnitOfMeasure, Model, value); }
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto UnitOfMeasure
+    {
+        get => Model.UnitOfMeasure;
+        set
+        {
+            // A new unit converts the line's quantities, cost and prices from the old one.
+            var oldMeasure = Model.UnitOfMeasure;
+            if (SetProperty(() => UnitOfMeasure, () => Model.UnitOfMeasure, Model, value))
+            {
+                RecalculateValues(oldMeasure, value);
+            }
+        }
+    }
 
     public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates { get => _priceLevelRates; set => _priceLevelRates = value; }
 
@@ -294,7 +306,10 @@ public class ItemShippingOrderItemViewModel(
 
             if (SelectedItem.UnitOfMeasure != null)
             {
-                UnitOfMeasure = SelectedItem.UnitOfMeasure;
+                // The picked item's cost and prices are in its own unit already, so its unit is not a conversion.
+                Model.UnitOfMeasure = SelectedItem.UnitOfMeasure;
+                RaisePropertyChanged(() => UnitOfMeasure);
+                Validate(() => UnitOfMeasure);
                 CanUseUnitsOfMeasure = true;
             }
 

@@ -61,6 +61,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         private readonly NavigationExplorer _navigationExplorer;
         private readonly ShippingMethodService _shippingMethodService;
         private readonly ItemShippingOrderService _itemShippingOrderService;
+        private bool _linkItemsToVendor;
         private readonly MessageDialog _messageDialog;
         private readonly UserOrderActivityService _userOrderActivityService;
         private readonly PaymentTermService _paymentTermService;
@@ -572,19 +573,9 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             // Linking items to the vendor happens only when both company settings are on, a vendor
             // with an Id is set, and the user answers Yes. CheckAssignVendorItems is last, so the
             // question is asked only when the other conditions hold.
-            if (LinkItemDescriptionToVendor && AutomateLinkingItemDescriptionToVendor && Model.Vendor != null && Model.Vendor.Id != null &&
-                CheckAssignVendorItems(settings))
-            {
-                // Only chosen items flagged LinkNewCost are sent. Blank rows are dropped by the
-                // null check.
-                var itemIds = Items.Select(oi => oi.SelectedItem).Where(i => i != null && i.LinkNewCost).Select(i => i.Id).ToList();
-                if (itemIds.Count != 0)
-                {
-                    Wait(true);
-                    await _itemShippingOrderService.LinkOrderItemsToVendor(Vendor.Id, itemIds);
-                    Wait(false);
-                }
-            }
+            // The answer goes with the save itself (SaveModelAsync).
+            _linkItemsToVendor = LinkItemDescriptionToVendor && AutomateLinkingItemDescriptionToVendor && Model.Vendor != null && Model.Vendor.Id != null &&
+                CheckAssignVendorItems(settings);
 
             // A new shipment is saved with an empty version array, while an existing one keeps the
             // version it was loaded with.
@@ -598,12 +589,12 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
 
         /// <summary>
         /// A shipment, new or saved, is stored with its lines (Save). The drop-ship order is kept
-        /// open, and the vendor links were sent by Save above. Once stored it is no longer a draft
+        /// open, and the vendor link answer from Save above goes with it. Once stored it is no longer a draft
         /// that closing deletes.
         /// </summary>
         protected override async Task<bool> SaveModelAsync(BaseChildControl window)
         {
-            await _itemShippingOrderService.Save(Model, Model.Items, CloseDropshipType.KeepOrderOpen, false);
+            await _itemShippingOrderService.Save(Model, Model.Items, CloseDropshipType.KeepOrderOpen, _linkItemsToVendor);
 
             IsNew = false;
             NavigationManager.ReloadData(this);
@@ -890,7 +881,11 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         public IList<string> ViewingUserNames
         {
             get => _viewingUserNames;
-            set => _viewingUserNames = value;
+            set
+            {
+                _viewingUserNames = value;
+                RaisePropertyChanged(() => ViewingUserNames);
+            }
         }
 
         public BusinessObjectType BusinessObjectType => BusinessObjectType.ItemShippingOrder;

@@ -99,6 +99,12 @@ namespace OMS.ViewModels.ShipOrders.List
                 return;
             }
 
+            if (ParentOrderLinkedDocumentsModel != null)
+            {
+                ParentOrderLinkedDocumentsModel.ShowQuickView(BusinessObjectType.ShipOrder, row.Id.Value);
+                return;
+            }
+
             ShipOrderQuickViewDetailedPanel.Show(row.Id.Value);
             SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
             PurchaseOrderQuickViewDetailedPanel.IsVisiblePanel = false;

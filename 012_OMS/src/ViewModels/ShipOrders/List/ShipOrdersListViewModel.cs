@@ -600,6 +600,13 @@ namespace OMS.ViewModels.ShipOrders.List
         /// </summary>
         public void ShowPurchaseOrderQuickView(long purchaseOrderId)
         {
+            // Inside an order's linked documents the order's own quick view shows it; this list's panels are not placed there.
+            if (ParentOrderLinkedDocumentsModel != null)
+            {
+                ParentOrderLinkedDocumentsModel.ShowQuickView(BusinessObjectType.PurchaseOrder, purchaseOrderId);
+                return;
+            }
+
             PurchaseOrderQuickViewDetailedPanel.Show(purchaseOrderId);
             ShipOrderQuickViewDetailedPanel.IsVisiblePanel = false;
             SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
@@ -609,6 +616,12 @@ namespace OMS.ViewModels.ShipOrders.List
 
         public void ShowInvoiceQuickView(long invoiceId)
         {
+            if (ParentOrderLinkedDocumentsModel != null)
+            {
+                ParentOrderLinkedDocumentsModel.ShowQuickView(BusinessObjectType.Invoice, invoiceId);
+                return;
+            }
+
             InvoiceQuickViewDetailedPanel.Show(invoiceId);
             ShipOrderQuickViewDetailedPanel.IsVisiblePanel = false;
             SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;

@@ -338,6 +338,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             _saleOrderService = saleOrderService;
             CostDetailedPanel = costDetailedPanel;
             EstimatedCostDetailedPanel = estimatedCostDetailedPanel;
+            EstimatedCostDetailedPanel.ParentViewModel = this;
             _saleOrderProfitAndLossManager = saleOrderProfitAndLossManager;
             _securityManager = securityManager;
             _formBuilderSettingsManager = formBuilderSettingsManager;

@@ -82,14 +82,6 @@ public class ItemShippingOrderService : ISearchService<ItemShippingOrderListItem
         await _httpClient.Post<ItemShippingOrderSaveParam, bool>(nameof(Save), new() { Contract = contract, Items = itemContracts, CloseDropshipType = closeDropshipType });
     }
 
-    /// <summary>
-    /// Links the given items to the vendor of the shipment (the ids of the items picked into it).
-    /// </summary>
-    public async Task LinkOrderItemsToVendor(long? vendorId, IList<long?> itemIds)
-    {
-        await _httpClient.Post<object, bool>(nameof(LinkOrderItemsToVendor), new { vendorId, itemIds });
-    }
-
     public async Task Update(ItemShippingOrderModel itemShippingOrder, CloseDropshipType closeDropshipType, bool linkItemsToVendor)
     {
         var contract = _itemShippingOrderMapper.Map(itemShippingOrder, linkItemsToVendor);

@@ -88,9 +88,18 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel
             base.DestroyInternal();
         }
 
-        protected override async Task InitData(object param)
+        /// <summary>
+        /// The cost row hands its own line, whose estimated cost and expense the panel edits (the typed form would cast
+        /// it to the panel's model and throw).
+        /// </summary>
+        protected override Task InitData(object param)
         {
-            await base.InitData(param);
+            SelectedModel = param as SaleOrderProfitAndLossItemModel;
+            EstimatedCost = SelectedModel?.EstimateCost;
+            EstimatedExpenseAmount = SelectedModel?.EstimatedExpenseAmount;
+            UseEstimatedCostOnPo = SelectedModel?.UseEstimatedCostOnPo ?? false;
+            RaisePropertiesChanged();
+            return Task.CompletedTask;
         }
 
         protected override async Task Save()

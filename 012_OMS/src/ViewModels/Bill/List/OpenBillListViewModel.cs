@@ -692,6 +692,9 @@ namespace OMS.ViewModels.Bill.List
             // The dialog takes its target from ViewParams["Id"], so this entry must be set before
             // ShowDialog runs.
             ViewParams["Id"] = new IdTypeModel(row.Id.Value, BusinessObjectType.Bill);
+            // The dialog lists the bill's reasons and starts with none picked, not a document type or reason left behind.
+            ViewParams["InputParameter"] = BusinessObjectType.Bill;
+            ViewParams.RemoveParams("InputModel");
             var result = await new OMS.View.Core.Controls.Dialog.DialogControl<OMS.Models.Shared.Dictionaries.AttentionNeededReason.AttentionNeededReasonDto>(typeof(OMS.UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
 
             // A null result means the dialog closed without a reason, and nothing changes.

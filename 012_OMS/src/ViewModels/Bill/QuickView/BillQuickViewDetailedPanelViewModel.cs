@@ -233,7 +233,15 @@ namespace OMS.ViewModels.Bill.QuickView
         public DocumentTagDto SelectedTag
         {
             get => _selectedTag;
-            set => Set(() => SelectedTag, ref _selectedTag, value);
+            set
+            {
+                // A pick made by the user is confirmed through the tag dialog, which stores it.
+                var previous = _selectedTag;
+                if (Set(() => SelectedTag, ref _selectedTag, value) && !_suppressTagAssign)
+                {
+                    _ = ConfirmTagSelectionViaDialog(value, previous);
+                }
+            }
         }
 
         public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions
@@ -245,7 +253,14 @@ namespace OMS.ViewModels.Bill.QuickView
         public AttentionNeededReasonListItemDto SelectedAttentionNeededReason
         {
             get => _selectedAttentionNeededReason;
-            set => Set(() => SelectedAttentionNeededReason, ref _selectedAttentionNeededReason, value);
+            set
+            {
+                var previous = _selectedAttentionNeededReason;
+                if (Set(() => SelectedAttentionNeededReason, ref _selectedAttentionNeededReason, value) && !_suppressAttentionNeededReasonAssign)
+                {
+                    _ = ConfirmAttentionNeededSelectionViaDialog(value, previous);
+                }
+            }
         }
 
         [StringLengthRuleAttribute(20)]
@@ -389,6 +404,7 @@ namespace OMS.ViewModels.Bill.QuickView
             // This runs last so the inline tag and reason selectors reflect the freshly loaded
             // model without firing their assign logic.
             PopulateInlineAssignmentSelections();
+            await SyncAttachments();
         }
 
         /// <summary>

@@ -409,6 +409,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             UpdateModel(model);
 
             RecalculateTotals();
+            await SyncAttachments();
         }
 
         /// <summary>

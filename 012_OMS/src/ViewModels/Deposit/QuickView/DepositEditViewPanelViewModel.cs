@@ -1,4 +1,5 @@
 using Microsoft.VisualStudio.Threading;
+using OMS.ViewModels.Core.Locators;
 using MireDex.Client.Commands;
 using OMS.Domain.Models.Deposit;
 using OMS.Domain.Models.Filter;
@@ -84,7 +85,11 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
     #region properties
 
     [RequiredRule]
-    public ChartOfAccountShortInfoDto SelectedChartOfAccount => _selectedChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedChartOfAccount
+    {
+        get => Model?.ToChartOfAccount;
+        set => SetProperty(() => SelectedChartOfAccount, () => Model.ToChartOfAccount, Model, value);
+    }
 
     public bool IsNumberUnique
     {
@@ -139,7 +144,17 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
 
     protected async override Task InitData(object param)
     {
-        await base.InitData(param);
+        // The openers hand the deposit's id: the deposit is loaded by it and its rows are built from its lines.
+        Model = param is long id ? await _depositService.LoadDepositModel(id) : param as DepositModel ?? Model;
+        Items = new ObservableRangeCollection<DepositEditItemViewPanelViewModel>((Model?.Items ?? new List<DepositItemModel>()).Select(x =>
+        {
+            var item = DependencyLocatorBase.DependencyContainer.Resolve<DepositEditItemViewPanelViewModel>();
+            item.Model = x;
+            item.ParentViewModel = this;
+            return item;
+        }));
+        UpdateTotalAmount();
+        RaisePropertiesChanged();
 
         // The model's line list is rebuilt from the row view models, so it follows their current
         // order and membership.

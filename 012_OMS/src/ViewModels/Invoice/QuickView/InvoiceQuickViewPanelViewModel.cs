@@ -508,6 +508,8 @@ namespace OMS.ViewModels.Invoice.QuickView
             // 0, while pallets may stay null.
             _totalQty = OrderItems.Where(x => !x.IsHeader).Sum(x => x.Shipped) ?? 0;
             _totalPallets = OrderItems.Where(x => !x.IsHeader).Sum(x => x.NumberOfPallets);
+            // The attachments are synced before the counts, which read the expenses.
+            await SyncAttachments();
             UpdateCounts();
             // Marking the panel as changed after loading means CheckChangedAndQuickSave will ask
             // before closing or printing.
@@ -530,7 +532,6 @@ namespace OMS.ViewModels.Invoice.QuickView
                 _suppressTagAssign = false;
             }
             RaisePropertyChanged(() => HasAnyAttention);
-            await SyncAttachments();
         }
 
         private async Task InitSerialNumbers()
@@ -591,22 +592,11 @@ namespace OMS.ViewModels.Invoice.QuickView
 
         private async Task ShowTrackingInfo()
         {
-            // The invoice is reloaded only when the tracking dialog answers Yes, and then the
-            // totals bindings are refreshed.
+            // The dialog only shows the ship orders' tracking; their ids are removed once it has read them, so the next
+            // screen that reads "Ids" (a new purchase order) does not take them.
             ViewParams["Ids"] = Model.ShipOrderIds?.ToList();
-            var action = await new OMS.View.Core.Controls.Dialog.DialogControl<object>(typeof(OMS.UserControls.EcommerceShippingSchedule.Dialogs.ECommerceTransactionInfoDialog)).ShowDialog<object>(null, Dictionary.t_TrackingInfo);
-            {
-                if(action is MessageBoxResult.Yes)
-                {
-                    Model = await _invoiceService.Get(Model.Id.Value);
-                    RaisePropertyChanged(() => SubTotal);
-                    RaisePropertyChanged(() => DiscountAmount);
-                    RaisePropertyChanged(() => TaxAmount);
-                    RaisePropertyChanged(() => Total);
-                    RaisePropertyChanged(() => Total);
-                    RaisePropertyChanged(() => CurrencyTotal);
-                }
-            }
+            await new OMS.View.Core.Controls.Dialog.DialogControl<object>(typeof(OMS.UserControls.EcommerceShippingSchedule.Dialogs.ECommerceTransactionInfoDialog)).ShowDialog<object>(null, Dictionary.t_TrackingInfo);
+            ViewParams.RemoveParams("Ids");
         }
 
         private void CalculateWeight(InvoiceItemModel item)

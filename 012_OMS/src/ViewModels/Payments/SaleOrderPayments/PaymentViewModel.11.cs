@@ -157,6 +157,17 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// </summary>
         private async Task<bool> ChargeCreditCardWithMerchant(BaseDialogContent baseDialog, bool inDialog)
         {
+            // As the check does: approval above the POS card limit is asked before the card is charged, so a declined
+            // approval charges nothing; AddCreditCard then does not ask again.
+            if (PosMaxCreditCardPayment != null && CreditCardAmount > PosMaxCreditCardPayment && CreditCardPaymentOverriden == false)
+            {
+                _viewParams["InputParameter"] = PaymentType;
+                _viewParams["InputModel"] = new AdminOverridePaymentModel { Type = OMS.Shared.Common.Enums.PaymentType.CreditCard, Total = PosMaxCreditCardPayment.Value };
+                if (_navigationExplorer.ShowAdminVerificationDialog().Result != true)
+                    return false;
+                CreditCardPaymentOverriden = true;
+            }
+
             try
             {
                 Wait(true);

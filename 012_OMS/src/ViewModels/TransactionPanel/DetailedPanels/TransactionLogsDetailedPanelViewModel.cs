@@ -50,13 +50,19 @@ namespace OMS.ViewModels.TransactionPanel.DetailedPanels
 
         public ObservableRangeCollection<ActionLogModel> Logs => _logs;
 
-        public DateTime? CreateDate { get; set; }
+        // The opener writes these after the panel is bound, so each raises its change.
+        private DateTime? _createDate;
+        private DateTime? _updateDate;
+        private string _createdBy;
+        private string _lastModifiedBy;
 
-        public DateTime? UpdateDate { get; set; }
+        public DateTime? CreateDate { get => _createDate; set { _createDate = value; RaisePropertyChanged(() => CreateDate); } }
 
-        public string CreatedBy { get; set; }
+        public DateTime? UpdateDate { get => _updateDate; set { _updateDate = value; RaisePropertyChanged(() => UpdateDate); } }
 
-        public string LastModifiedBy { get; set; }
+        public string CreatedBy { get => _createdBy; set { _createdBy = value; RaisePropertyChanged(() => CreatedBy); } }
+
+        public string LastModifiedBy { get => _lastModifiedBy; set { _lastModifiedBy = value; RaisePropertyChanged(() => LastModifiedBy); } }
 
         protected override Task InitData(object param)
         {

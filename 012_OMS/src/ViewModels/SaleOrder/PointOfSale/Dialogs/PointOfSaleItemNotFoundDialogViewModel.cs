@@ -71,7 +71,7 @@ public class PointOfSaleItemNotFoundDialogViewModel : ListViewModel<SellingItemM
     public AsyncDelegateCommand<SellingItemModel> AddBarcodeCommand => GetAsyncCommand(() => AddBarcodeCommand, AddBarcode, CanAddBarcode);
     public DelegateCommand AddItemToOrderCommand => GetCommand(() => AddItemToOrderCommand, AddItemToOrder, CanAddItemToOrder);
     public bool SelectedAll => _selectedAll;
-    public string SearchQuery { get => _searchQuery; set => _searchQuery = value; }
+    public string SearchQuery => _searchQuery;
     public bool UseBrands { get; set; }
     public override string NoItemsMessage => string.Format(Resources.Dictionary.m_systemCouldNotFindItem, Filter.Name);
 

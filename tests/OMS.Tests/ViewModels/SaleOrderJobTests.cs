@@ -8,8 +8,11 @@ using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.SaleOrders.Cost;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item.Item.RelatedItem;
+using OMS.Models.Shared.ItemReceipt;
+using OMS.Models.Shared.SaleOrder;
 using OMS.Shared.Common.Discount.Managers;
 using OMS.ViewModels;
+using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel;
@@ -106,6 +109,32 @@ public class SaleOrderJobTests
             .Invoke(panel, [new SaleOrderProfitAndLossItemModel { EstimateCost = 12m, EstimatedExpenseAmount = 3m }])!;
 
         Assert.Equal(15m, panel.TotalEstimatedCost);
+    }
+
+    /// <summary>
+    /// Receipt line "Open item warehouse info": a qty typed in a sale order's group is checked against the sale order's qty
+    /// (2 + 3 of 5 pass, 2 + 4 do not), so Save cannot write locations that add up to more than the sale order takes.
+    /// </summary>
+    [Fact]
+    public void ItemWarehouseInfo_ATypedQtyChecksItsSaleOrderGroup()
+    {
+        var group = LaidViewModels.Lay<ItemReceiptItemWarehouseInfoGroupItemViewModel>();
+        var rows = new[] { LaidViewModels.Lay<ItemReceiptItemWarehouseInfoItemViewModel>(), LaidViewModels.Lay<ItemReceiptItemWarehouseInfoItemViewModel>() };
+        foreach (var row in rows)
+        {
+            row.Model = new ItemReceiptItemLocationInfoModel();
+            row.ParentGroup = group;
+        }
+        group.SaleOrder = new SaleOrderCustomerShortDto { Id = 1 };
+        group.SaleOrderQty = 5m;
+        group.Items = new ObservableCollection<ItemReceiptItemWarehouseInfoItemViewModel>(rows);
+
+        rows[0].Qty = 2m;
+        rows[1].Qty = 3m;
+        Assert.All(rows, x => Assert.True(x.QtyValid));
+
+        rows[1].Qty = 4m;
+        Assert.All(rows, x => Assert.False(x.QtyValid));
     }
 
     /// <summary>

@@ -19,6 +19,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Utils;
 using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
@@ -392,9 +393,8 @@ namespace OMS.ViewModels.Item.Pricing
 
 					if (result)
 					{
-						// Setting DialogResult closes the dialog as accepted; on failure it stays
-						// open so the user can retry.
-						window.DialogResult = true;
+						// The tab closes through its own close; on failure it stays open so the user can retry.
+						NavigationManager.CloseWindow(window, new CloseParameter());
 					}
 					else
 					{

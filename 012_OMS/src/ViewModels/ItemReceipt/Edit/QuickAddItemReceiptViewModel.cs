@@ -427,12 +427,12 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
 
     private async Task InitReceiptByPoAsync()
     {
-        // The whole Model is rebuilt from the selected PO. Values entered earlier are kept only if
-        // InitNew returns them. A null SelectedPoNumber passes a null PoId.
+        // The whole Model is rebuilt from the selected PO, handed as the purchase order list hands it (its ids, which
+        // the mapper sends). A null SelectedPoNumber hands no ids.
         Model = await _itemReceiptService.InitNew(new ItemReceiptParamModel
         {
-            ItemReceiptType = ItemReceiptType.PurchaseOrder,
-            PoId = SelectedPoNumber?.Id
+            ItemReceiptType = ItemReceiptType.Receive,
+            PurchaseOrderIds = SelectedPoNumber?.Id is { } poId ? new List<long> { poId } : null
         });
 
         // The number is regenerated after the model is replaced, so it is based on the vendor the

@@ -11,8 +11,8 @@ public class PointOfSaleDialogService
 {
     /// <summary>
     /// Shows the discount campaign dialog for the order of the given choice and returns 1 when a
-    /// campaign was chosen, which becomes the choice's campaign, and 0 when the dialog was
-    /// cancelled, skipped or the campaign removed. The dialog content initializes synchronously,
+    /// campaign was chosen or removed, which becomes the choice's campaign, and 0 when the dialog was
+    /// cancelled or skipped. The dialog content initializes synchronously,
     /// so its task has completed once the modal window has closed.
     /// </summary>
     public int ShowViewModalResult(SelectDiscountCampaignOrderViewModel viewModel)
@@ -33,9 +33,11 @@ public class PointOfSaleDialogService
             .GetAwaiter()
             .GetResult();
 
-        if (result is PointOfSaleDiscountCampaignDialogResult { SelectedCampaign: not null, Skipped: false, Remove: false } dialogResult)
+        // A removal (or an Accept with no campaign left picked) is a choice too: the campaign becomes none, and the
+        // caller clears its discounts.
+        if (result is PointOfSaleDiscountCampaignDialogResult { Skipped: false } dialogResult)
         {
-            viewModel.DiscountCampaign = dialogResult.SelectedCampaign;
+            viewModel.DiscountCampaign = dialogResult.Remove ? null : dialogResult.SelectedCampaign;
             return 1;
         }
 

@@ -54,6 +54,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         private ObservableRangeCollection<DiscountCampaignShortModel> _availableCampaigns;
         private DiscountCampaignShortModel _selectedAvailableCampaign;
         private DiscountCampaignShortModel _selectedCoupon;
+        private Task _couponSearch;
 
         #endregion
 
@@ -88,7 +89,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             set
             {
                 _couponNumber = value;
-                SearchCoupon(value);
+                _couponSearch = SearchCoupon(value);
             }
         }
 
@@ -194,7 +195,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             return campaigns.Any();
         }
 
-        private async void SearchCoupon(string number)
+        private async Task SearchCoupon(string number)
         {
             // Blank or whitespace input clears the coupon without asking the service.
             if (string.IsNullOrWhiteSpace(number))
@@ -213,8 +214,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             CloseDialog(false, true, false, obj);
         }
 
-        private void AcceptDialog(BaseDialogContent obj)
+        private async void AcceptDialog(BaseDialogContent obj)
         {
+            // A coupon typed just before Accept is still being looked up: Accept waits for it.
+            if (_couponSearch != null)
+            {
+                await _couponSearch;
+            }
+
             CloseDialog(false, false, false, obj);
         }
 
@@ -259,6 +266,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 {
                     Remove = true
                 });
+                return;
             }
 
             // The regular campaign takes priority over the coupon when both are set.

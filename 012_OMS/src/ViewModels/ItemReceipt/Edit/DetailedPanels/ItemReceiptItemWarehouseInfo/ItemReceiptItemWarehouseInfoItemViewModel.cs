@@ -129,7 +129,19 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehous
         [NotNegativeRule(IsDisableValidationProperty = nameof(QtyCanBeZero))]
         [NumericMinValueRule(MinValue = 0, ErrorMessage = "Value should be more than 0.")]
         [ActionRule(Action = nameof(ValidateQty), ErrorMessage = "Sum of Qty should be less or equal to the Sale Order Qty")]
-        public decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
+        public decimal? Qty
+        {
+            get => Model.Qty;
+            set
+            {
+                // A typed or filled qty checks its group's sum and moves the remainder to the default row.
+                if (SetProperty(() => Qty, () => Model.Qty, Model, value))
+                {
+                    ParentGroup?.ValidateQty();
+                    ParentViewModel?.UpdateDefaultQty(this);
+                }
+            }
+        }
         
         public bool LocationRequired => Qty != null;
         

@@ -5,12 +5,17 @@ using OMS.Core.Base.Events;
 using OMS.Domain.Enums;
 using OMS.Domain.Models.RelatedItem;
 using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.SaleOrders.Cost;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item.Item.RelatedItem;
+using OMS.Models.Shared.ItemReceipt;
+using OMS.Models.Shared.SaleOrder;
 using OMS.Shared.Common.Discount.Managers;
 using OMS.ViewModels;
+using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
 using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison;
@@ -61,7 +66,7 @@ public class SaleOrderJobTests
 
     /// <summary>
     /// Split comparison: a customer picked on a row reaches the row's CustomerId, which the split sends; a saved draft goes
-    /// onto the sale order, which hands it to its next split.
+    /// onto the sale order as the comparison's own draft (the order's split draft stays empty), and a completed split clears it.
     /// </summary>
     [Fact]
     public void SplitComparison_APickedCustomerReachesTheRowAndASavedDraftTheOrder()
@@ -80,8 +85,56 @@ public class SaleOrderJobTests
 
         typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
 
-        Assert.Equal("[{}]", order.SplitOrderDraftJson);
+        Assert.Equal("[{}]", order.SplitComparisonDraftJson);
+        Assert.Null(order.SplitOrderDraftJson);
         Assert.False(viewParams.ContainsKey("SplitOrderDraftJson"));
+
+        viewParams["SplitOrderResult"] = new object();
+        typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
+
+        Assert.Null(order.SplitComparisonDraftJson);
+    }
+
+    /// <summary>
+    /// Cost tab "Estimated cost details": the panel takes the cost row's line as the row hands it and shows its estimated cost
+    /// and expense (12 + 3), which its Save hands back.
+    /// </summary>
+    [Fact]
+    public async Task EstimatedCostDetails_ThePanelTakesTheCostRowsLine()
+    {
+        var panel = LaidViewModels.Lay<SaleOrderEstimatedCostItemsDetailedPanelViewModel>();
+        panel.Model = new SaleOrderItemCostDetailsModel();
+
+        await (Task)typeof(SaleOrderEstimatedCostItemsDetailedPanelViewModel).GetMethod("InitData", BindingFlags.Instance | BindingFlags.NonPublic, [typeof(object)])!
+            .Invoke(panel, [new SaleOrderProfitAndLossItemModel { EstimateCost = 12m, EstimatedExpenseAmount = 3m }])!;
+
+        Assert.Equal(15m, panel.TotalEstimatedCost);
+    }
+
+    /// <summary>
+    /// Receipt line "Open item warehouse info": a qty typed in a sale order's group is checked against the sale order's qty
+    /// (2 + 3 of 5 pass, 2 + 4 do not), so Save cannot write locations that add up to more than the sale order takes.
+    /// </summary>
+    [Fact]
+    public void ItemWarehouseInfo_ATypedQtyChecksItsSaleOrderGroup()
+    {
+        var group = LaidViewModels.Lay<ItemReceiptItemWarehouseInfoGroupItemViewModel>();
+        var rows = new[] { LaidViewModels.Lay<ItemReceiptItemWarehouseInfoItemViewModel>(), LaidViewModels.Lay<ItemReceiptItemWarehouseInfoItemViewModel>() };
+        foreach (var row in rows)
+        {
+            row.Model = new ItemReceiptItemLocationInfoModel();
+            row.ParentGroup = group;
+        }
+        group.SaleOrder = new SaleOrderCustomerShortDto { Id = 1 };
+        group.SaleOrderQty = 5m;
+        group.Items = new ObservableCollection<ItemReceiptItemWarehouseInfoItemViewModel>(rows);
+
+        rows[0].Qty = 2m;
+        rows[1].Qty = 3m;
+        Assert.All(rows, x => Assert.True(x.QtyValid));
+
+        rows[1].Qty = 4m;
+        Assert.All(rows, x => Assert.False(x.QtyValid));
     }
 
     /// <summary>

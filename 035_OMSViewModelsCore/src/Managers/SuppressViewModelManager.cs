@@ -31,6 +31,7 @@ namespace OMS.ViewModels.Core.Managers
             foreach (var viewModel in _suppressedViewModels)
             {
                 viewModel.ChangeSuppressProperty(false);
+                viewModel.RaisePropertyChanged(string.Empty);
             }
 
             _suppressedViewModels.Clear();

@@ -9,5 +9,8 @@ namespace OMS.ViewModels.Core.Base.Enums
 
         Items = 4,
         PickUpsAndDelivery = 5,
+        Expenses = 6,
+        Notes = 7,
+        Tasks = 8,
     }
 }

@@ -75,8 +75,7 @@ namespace OMS.ViewModels.Bill.Dialogs
         private void SaveDialog(BaseDialogContent dialogContent)
         {
             // The filter repeats the row rule: quantity above zero and no more than MaxQty. When
-            // saving through the enabled command, every row already passes, so no row is dropped
-            // here.
+            // saving through the enabled command, only the rows left at 0 are dropped here.
             var result = new SplitBillDialogResult
             {
                 Items = Rows
@@ -97,7 +96,8 @@ namespace OMS.ViewModels.Bill.Dialogs
         {
             // A missing or empty row list blocks saving, so a split with no items can't be saved.
             if (Rows == null || Rows.Count <= 0) return false;
-            return Rows.All(x => x.IsValid);
+            // Rows left at 0 are not split; some row needs a quantity and every row with one must be valid.
+            return Rows.Any(x => x.SplitQty != 0m) && Rows.Where(x => x.SplitQty != 0m).All(x => x.IsValid);
         }
 
         private void CancelDialog(BaseDialogContent dialogContent)

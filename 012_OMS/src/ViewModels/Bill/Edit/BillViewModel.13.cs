@@ -72,6 +72,13 @@ namespace OMS.ViewModels.Bill.Edit
 	public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel, BillItemModel, BillItemViewModel>, ISyncEntityViewModel, IIdModel, IHandleEscOrder, IAskAndQuickSaveViewModel<BillModel>, IPaymentBasedViewModel
 	{
 
+        protected override void AttachEvents()
+        {
+            base.AttachEvents();
+            LandedCostInfoDetailedPanelViewModel.Saved.Add(new EventHandler<EventArgs>(LandedCostInfoDetailedPanelViewModel_Saved));
+            BillLandedCostLinkedDetailedPanelViewModel.Saved.Add(new EventHandler<EventArgs>(BillLandedCostLinkedDetailedPanelViewModel_Saved));
+        }
+
         private void LandedCostInfoDetailedPanelViewModel_Saved(object sender, EventArgs e)
         {
             if (ViewParams.HasValue<LandedCostInfoDetailedPanelModel>("OutputParameter"))

@@ -419,6 +419,7 @@ namespace OMS.ViewModels.Bill.Edit
             else if (ViewParams.HasValue<BillMergeModel>("BillMergeModel"))
             {
                 BillMergeModel = ViewParams.Get<BillMergeModel>("BillMergeModel");
+                ViewParams.Remove("BillMergeModel");
             }
             else if (ViewParams.HasValue<BillModel>("BillModelParam"))
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.UserTask;
@@ -57,7 +58,13 @@ public partial class BillViewModel :
     public BillEditTabMenu SelectedTabMenu
     {
         get { return _selectedTabMenu; }
-        set { SetProperty(ref _selectedTabMenu, value); }
+        set
+        {
+            SetProperty(ref _selectedTabMenu, value);
+            // The profit and loss summary loads when its tab is first chosen.
+            if (value == BillEditTabMenu.ProfitAndLoss)
+                ProfitAndLoss?.ActivateAsync().Forget();
+        }
     }
     
     /// <summary>

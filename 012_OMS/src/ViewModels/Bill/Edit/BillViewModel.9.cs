@@ -55,10 +55,10 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         var layoutResult = await base.InitializeInternal();
 
         // An existing bill, a passed-in model or a merge with at least one bill id opens on the
-        // pick-ups and delivery tab; a brand-new bill keeps the default tab. The backing field is
+        // items tab, as a brand-new bill does. The backing field is
         // set directly, so the change notification is raised by hand.
         if (Id is not null || BillModelParam is not null || BillMergeModel?.BillIds?.Count > 0) {
-            _selectedTabMenu = BillEditTabMenu.PickUpsAndDelivery;
+            _selectedTabMenu = BillEditTabMenu.Items;
             RaisePropertyChanged(nameof(SelectedTabMenu));
         }
 

@@ -67,7 +67,8 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             TotalShippedInventoriesQty = Model.TotalShippedOrPartiallyShippedInventoriesQty,
             HasLinkedCommissions = Model.HasLinkedCommissions,
             HasLinkedFreightSaleOrderItems = OrderItems.Any(x => !x.IsEmptyItem && x.Model.HasLinkedFreightSaleOrderItem),
-            NextAction = ActionsManagerNextAction.CloseOrder
+            NextAction = ActionsManagerNextAction.CloseOrder,
+            OutputAction = ActionsManagerNextActionOutput.ToNone
         });
     }
 
@@ -89,7 +90,8 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             ActionType = ActionType.InReviewToDraft,
             Title = ActionType.ConvertToInReview.GetEnumDescription(),
             IsDropShip = IsDropShip,
-            NextAction = ActionsManagerNextAction.Cancel
+            NextAction = ActionsManagerNextAction.Cancel,
+            OutputAction = ActionsManagerNextActionOutput.ToNone
         });
     }
 

@@ -203,7 +203,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     private DynamicDictionaryInfoDto _scacNumberInfo;
     private EntitySyncStatus _syncStatus;
     private DateTime? _lastSyncDate;
-    private BillEditTabMenu _selectedTabMenu;
+    private BillEditTabMenu _selectedTabMenu = BillEditTabMenu.Items;
     private BillSplitManager _billSplitManager;
 
     #endregion

@@ -471,6 +471,7 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         }
 
         // The bill editor builds the merged bill from the ids it reads from ViewParams.
+        ViewParams["Id"] = null;
         ViewParams["BillMergeModel"] = new BillMergeModel { BillIds = billIds };
         _navigationExplorer.ShowBill();
 
@@ -522,6 +523,15 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         // The note collection is replaced, not edited, so bindings to NotesToSave see a new
         // instance.
         _notesToSave = [billNote];
+
+        // The note editor shows the memo; its OK saves the edited notes, as the invoice quick view does.
+        ViewParams["InputParameter"] = new NoteOrderEditNavigationModel { NoteModel = _notesToSave.ToArray(), BusinessObjectType = BusinessObjectType.Bill, TagModel = new OMS.Models.Shared.Notes.TagModel[0] };
+        var dialogResult = _navigationExplorer.ShowNoteOrderEditDialog();
+        if (dialogResult.Result != true || !dialogResult.HasOutputResult<EditNoteModel>())
+            return;
+
+        _notesToSave = dialogResult.GetOutputResult<EditNoteModel>().Notes;
+        SaveNotesDialogCommand.Execute(null);
     }
 
     private async void SaveNotesDialog()

@@ -435,6 +435,15 @@ namespace OMS.ViewModels.Bill.List
 
             // The notes popup is bound to NotesToSave.
             RaisePropertyChanged(() => NotesToSave);
+
+            // The note editor shows them; its OK saves the edited notes, as the invoice quick view does.
+            ViewParams["InputParameter"] = new OMS.Domain.Models.NoteOrderEditNavigationModel { NoteModel = NotesToSave.ToArray(), BusinessObjectType = OMS.Shared.Common.Enums.BusinessObjectType.Bill, TagModel = new OMS.Models.Shared.Notes.TagModel[0] };
+            var dialogResult = _navigationExplorer.ShowNoteOrderEditDialog();
+            if (dialogResult.Result != true || !dialogResult.HasOutputResult<OMS.Domain.Models.EditNoteModel>())
+                return;
+
+            _notesToSave = dialogResult.GetOutputResult<OMS.Domain.Models.EditNoteModel>().Notes;
+            await SaveNotesDialogCommand.ExecuteAsync();
         }
 
         private async Task SaveNotesDialog()

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using OMS.Domain.Helpers;
@@ -181,6 +182,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             var result = await base.InitializeInternal();
             _containerLoadTrackingInitManager.Initialize(this);
             await _containerLoadTrackingInitManager.InitSlt(Id, _inputParameter);
+            // Task counts load in the background, as the invoice's do.
+            UserTasks.LoadUserTaskCounts().Forget();
 
             return result;
         }

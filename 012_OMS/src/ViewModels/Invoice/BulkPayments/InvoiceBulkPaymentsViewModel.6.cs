@@ -295,7 +295,8 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
 
     private async Task SavePaymentWarehouse()
     {
-        
+        // Moves the open payment to the store chosen in the payment panel.
+        await _paymentService.SavePaymentWarehouse(new OMS.Models.Shared.Payment.Save.SavePaymentWarehouseContract { Id = PaymentId, WarehouseId = GetWarehouseId() });
     }
 
 

@@ -68,6 +68,8 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                 }
 
                 await Reset();
+                // The grid is searched again, as RefreshDataInternal does, so paid invoices leave it.
+                await Search();
                 await UpdateAvailableCredits();
             }
             finally

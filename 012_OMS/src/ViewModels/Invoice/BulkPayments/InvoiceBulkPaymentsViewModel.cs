@@ -463,7 +463,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		{
 			get
 			{
-				return GetAsyncCommand(() => SavePaymentWarehouseCommand, SavePaymentWarehouse);
+				return GetAsyncCommand(() => SavePaymentWarehouseCommand, SavePaymentWarehouse, () => CanSaveWarehouse);
 			}
 		}
 		#region Panels

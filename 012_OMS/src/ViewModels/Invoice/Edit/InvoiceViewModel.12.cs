@@ -145,6 +145,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         // Loads the invoice or invoices. The panels, journal entry and sorting below run after
         // this call, so they see the loaded order.
         var result = await _invoiceInitManager.Init(this);
+        AttachEvents();
 
         // Registered after the invoice load, so task-count updates sent during Init do not reach
         // UpdateTasksCount.

@@ -99,8 +99,6 @@ namespace OMS.ViewModels.Invoice.Edit
             set { _showFromFormalEstimate = value; }
         }
 
-        [Any]
-        public DelegateCommand UsePriceLevelCommand { get; set; }
 
         #region DependencyPropertiesRegion
 

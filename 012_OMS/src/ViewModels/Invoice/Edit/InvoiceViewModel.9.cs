@@ -22,7 +22,7 @@ namespace OMS.ViewModels.Invoice.Edit
         #region Properties
 
         public DelegateCommand GoToItemsTabCommand =>
-            GetCommand(() => GoToItemsTabCommand, () => SelectedTabMenu = InvoiceEditTabMenu.Items);
+            GetCommand(() => GoToItemsTabCommand, () => ItemsRadioButtonIsChecked = true);
 
         public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
 

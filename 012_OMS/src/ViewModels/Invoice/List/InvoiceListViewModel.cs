@@ -212,6 +212,13 @@ namespace OMS.ViewModels.Invoice.List
                 return;
             }
 
+            // Inside linked documents the host's quick view is used.
+            if (ParentOrderLinkedDocumentsModel != null)
+            {
+                ParentOrderLinkedDocumentsModel.ShowQuickView(BusinessObjectType.SaleOrder, saleOrderId);
+                return;
+            }
+
             ParentModel.SaleOrderQuickViewDetailedPanel.Show(saleOrderId);
             InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
             ItemReceiptQuickViewDetailedPanel.IsVisiblePanel = false;
@@ -222,7 +229,7 @@ namespace OMS.ViewModels.Invoice.List
         {
             // Inside linked documents the item receipt opens in the host's quick view instead of
             // this list's panel.
-            if (ViewMode == ViewMode.NewNote && ParentOrderLinkedDocumentsModel != null)
+            if (ParentOrderLinkedDocumentsModel != null)
             {
                 ParentOrderLinkedDocumentsModel.ShowQuickView(BusinessObjectType.ItemReceipt, itemReceiptId);
                 return;
@@ -284,6 +291,12 @@ namespace OMS.ViewModels.Invoice.List
 
         private void ShowCustomerQuickView()
         {
+            if (SelectedModel != null && ParentOrderLinkedDocumentsModel != null)
+            {
+                ParentOrderLinkedDocumentsModel.ShowQuickView(BusinessObjectType.Customer, SelectedModel.CustomerId);
+                return;
+            }
+
             if (SelectedModel == null || ParentModel == null)
             {
                 return;
@@ -298,6 +311,8 @@ namespace OMS.ViewModels.Invoice.List
         private void CreateNewInvoice()
         {
             ViewParams["Id"] = null;
+            // A merge or payment leaves its invoice ids here, which the editor takes as a merge.
+            ViewParams["InputParameter"] = null;
             _navigationExplorer.ShowInvoice();
         }
 

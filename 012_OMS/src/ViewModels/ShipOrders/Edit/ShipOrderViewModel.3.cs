@@ -331,6 +331,12 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		await RefreshInternal();
 	}
 
+	protected override void AttachEvents()
+	{
+		base.AttachEvents();
+		LandedCostInfoDetailedPanelViewModel.Saved.Add(new EventHandler<EventArgs>(LandedCostInfoDetailedPanelViewModel_Saved));
+	}
+
 	private void ShowLandedCostInfoDetailedPanel(ShipOrderItemViewModel item)
 	{
 		var model = new LandedCostInfoDetailedPanelModel

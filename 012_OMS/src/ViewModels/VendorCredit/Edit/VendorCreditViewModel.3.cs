@@ -120,12 +120,29 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         // The panels are initialized before the credit is loaded into them.
         await _vendorCreditInitManager.Init(this, ((EditViewModel)this).Id);
         TagAttention.PopulateInlineAssignmentSelections();
+        await RefreshLabels();
+        // The blank entry row and the totals, as RefreshInternal makes them.
+        CheckAddNewEmptyOrderItem();
+        UpdateTotal();
         ColumnSelector.Refresh();
         ColumnsVisibility();
         // Task counts load in the background without delaying initialization.
         UserTasks.LoadUserTaskCounts().Forget();
 
         return true;
+    }
+
+    private async Task RefreshLabels()
+    {
+        // Take = int.MaxValue fetches every matching label in one page, as the sale order does.
+        var labels = await _labelService.Search(new OMS.Models.Shared.Label.LabelFilter
+        {
+            LabelIds = Model.Labels?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToArray(),
+            Skip = 0,
+            Take = int.MaxValue
+        });
+
+        Labels.ReplaceRange(labels);
     }
 
     protected async Task<bool> AttentionNeeded(OMS.Shared.Common.Enums.BusinessObjectType itemType, long? entityId, AttentionNeededReasonDto existingReason)

@@ -50,7 +50,7 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
 
     public BillCustomerSaleGroupListViewModel Groups { get; }
 
-    public BillCustomerSalesPanelTab SelectedTab { get => _selectedTab; set => SetProperty(() => SelectedTab, ref _selectedTab, value); }
+    public BillCustomerSalesPanelTab SelectedTab { get => _selectedTab; set { var previous = _selectedTab; if (SetProperty(() => SelectedTab, ref _selectedTab, value)) OnTabChanged(previous); } }
 
     public long CustomerCount { get => _customerCount; set { _customerCount = value; RaisePropertyChanged(() => CustomerCount); } }
 

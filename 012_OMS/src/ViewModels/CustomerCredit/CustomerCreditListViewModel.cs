@@ -1214,6 +1214,9 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         }
 
         ViewParams["Id"] = new IdTypeModel(SelectedModel.Id.Value, BusinessObjectType.CustomerCredit);
+        // The credit's type and no leftover reason from another screen.
+        ViewParams["InputParameter"] = BusinessObjectType.CustomerCredit;
+        ViewParams["InputModel"] = null;
         var reason = await new OMS.View.Core.Controls.Dialog.DialogControl<AttentionNeededReasonDto>(typeof(OMS.UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
         if (reason == null)
         {
@@ -1239,11 +1242,14 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
     }
 
     /// <summary>
-    /// Opens the user task management screen.
+    /// Opens the task list of the focused credit.
     /// </summary>
     private void OpenUserTasks()
     {
-        _navigationExplorer.ShowUserTaskManagement();
+        if (SelectedModel?.Id is not { } id)
+            return;
+
+        _userTaskProvider.OpenUserTasks(id, SelectedModel.Number, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Credits);
     }
 
     private async Task BulkApprove()

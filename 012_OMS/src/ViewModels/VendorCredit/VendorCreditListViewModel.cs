@@ -1196,6 +1196,9 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
         // The dialog takes its target from ViewParams["Id"], so this entry must be set before
         // ShowDialog runs.
         ViewParams["Id"] = new IdTypeModel(id, BusinessObjectType.VendorCredit);
+        // The credit's type and no leftover reason from another screen.
+        ViewParams["InputParameter"] = BusinessObjectType.VendorCredit;
+        ViewParams["InputModel"] = null;
         var result = await new OMS.View.Core.Controls.Dialog.DialogControl<AttentionNeededReasonDto>(typeof(OMS.UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
 
         // A null result means the dialog closed without a reason, and nothing changes.

@@ -275,6 +275,9 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 var id = await _customerCreditService.SaveDraft(Model, items ?? new List<CustomerCreditItemModel>(),
                     CreateVendorCreditResult?.CommonVendor, CreateVendorCreditResult?.Items);
                 Model.Id = id;
+                // Files attached before the first save are uploaded now that the credit has an id.
+                AttachFilesList.SourceId = id;
+                await UploadAttachedQueue(id);
                 if (!idOnly)
                 {
                     Changed = false;

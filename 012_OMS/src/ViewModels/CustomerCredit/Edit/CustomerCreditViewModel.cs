@@ -370,6 +370,7 @@ public partial class CustomerCreditViewModel :
 
         InvoiceItemHistoryDetailedPanelViewModel = invoiceItemHistoryDetailedPanelViewModel;
         CustomerLastSoldDetailedPanelViewModel = customerLastSoldDetailedPanelViewModel;
+        CustomerLastSoldDetailedPanelViewModel.ParentViewModel = this;
 
         AddFromInvoiceDetailedPanelViewModel = addFromInvoiceDetailedPanelViewModel;
         AddFromInvoiceDetailedPanelViewModel.ParentViewModel = this;

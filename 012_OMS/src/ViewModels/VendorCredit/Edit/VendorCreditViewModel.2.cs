@@ -81,7 +81,7 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
             // Runs only when the vendor actually changes. Every step below derives from the new
             // vendor, so reselecting the same vendor leaves the billing address and terms
             // untouched.
-            if (SetProperty(() => SelectedVendor, Model, value))
+            if (SetProperty(() => SelectedVendor, () => Model.Vendor, Model, value))
             {
                 // PaymentTerms has no setter and is read from the vendor, so it must be raised
                 // here or the bound field keeps the old vendor's term.

@@ -41,6 +41,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.DocumentTags;
 using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.LandedCost.DetailedPanels;
+using OMS.ViewModels.TransactionPanel;
 using OMS.ViewModels.Orders.Currency;
 using OMS.ViewModels.VendorCredit.Edit.Managers;
 
@@ -86,7 +87,8 @@ public partial class VendorCreditViewModel
         AttachFilesListViewModel attachFilesListViewModel,
         OrderCurrencyViewModel<VendorCreditModel> orderCurrencyViewModel,
         SourceOrderLandedCostLinkedDetailedPanelViewModel sourceOrderLandedCostLinkedDetailedPanelViewModel,
-        ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel)
+        ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
+        TransactionPanelViewModel transactionPanel)
         : base(validationManager, viewParams, navigationManager, messenger, userOrderActivityService,
             transactionNavigationHelper, updateOrderItemRowNumberHelper)
     {
@@ -122,6 +124,8 @@ public partial class VendorCreditViewModel
         OrderCurrencyViewModel.ApplyAmount = new(ApplyAmount, false);
         SourceOrderLandedCostLinkedDetailedPanelViewModel = sourceOrderLandedCostLinkedDetailedPanelViewModel;
         ItemQuickViewDetailedPanel = itemQuickViewDetailedPanelViewModel;
+        TransactionPanel = transactionPanel;
+        TransactionPanel.ParentViewModel = this;
 
         _expences = new ObservableRangeCollection<VendorCreditExpenseViewModel>();
         _brands = new();

@@ -1930,8 +1930,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// Saves without closing the screen and without the full-save landed-cost checks, as a
         /// draft unless draft is false (the full save of SaveInternal). The
         /// clipboard line is cleared before the save, so a line copied before saving cannot be
-        /// pasted afterwards. The currency panel is torn down after saving, so ShowCurrency has to
-        /// create it again before it is used.
+        /// pasted afterwards.
         /// </summary>
         protected async Task<bool> SaveDraftInternal(bool draft = true)
         {
@@ -1957,11 +1956,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
             Changed = false;
 
-            if (OrderCurrencyViewModel != null)
-            {
-                OrderCurrencyViewModel.Destroy();
-                OrderCurrencyViewModel = null;
-            }
+            // The currency panel is kept: the editor stays open after a draft save.
 
             // The creation message is sent only once, on the save that gives the credit its first
             // id.
@@ -1970,6 +1965,10 @@ namespace OMS.ViewModels.VendorCredit.Edit
                 Model.Id = result;
                 Messenger.Send(EventMessageTypes.USER_CREATED_VENDORCREDIT_MODEL, Model);
             }
+
+            // Files attached before the first save are uploaded now that the credit has an id.
+            AttachFilesList.SourceId = Model.Id;
+            await UploadAttachedQueue(Model.Id);
 
             return true;
         }

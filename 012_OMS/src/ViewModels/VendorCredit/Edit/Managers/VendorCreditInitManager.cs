@@ -1,4 +1,10 @@
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Managers;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.ViewModels.Dictionary.CustomDictionary;
+using OMS.ViewModels.Dictionary.CustomField;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.VendorCredit;
@@ -100,7 +106,7 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
             // Custom fields and dictionaries are loaded before the items, so the item view models
             // can read them from the model as they map.
             await LoadCustomDataAsync(viewModel);
-            viewModel.OrderItems.AddRange(await InitItems(model.OrderItems ?? new List<VendorCreditItemModel>(), viewModel));
+            viewModel.OrderItems = new ObservableRangeCollection<VendorCreditItemViewModel>(await InitItems(model.OrderItems ?? new List<VendorCreditItemModel>(), viewModel));
 
             await InitExpenses(model.Expenses ?? new List<VendorCreditExpenseModel>(), viewModel);
 
@@ -318,6 +324,31 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
 
             viewModel.Model.CustomFields = await customFieldsTask;
             viewModel.Model.CustomDictionaries = await customDictionaryTask;
+
+            // The selectors the editor shows are built from them, as the purchase order does.
+            var customDictionaries = new List<ICustomDictionaryOrderSelectorViewModel>();
+            foreach (var model in viewModel.Model.CustomDictionaries ?? new List<CustomDictionaryOrderValueModel>())
+            {
+                var item = DependencyLocatorBase.DependencyContainer.Resolve<CustomDictionaryOrderSelectorViewModelViewModel>();
+                item.Model = model;
+                item.ParentViewModel = viewModel;
+                item.Initialize().Forget();
+                customDictionaries.Add(item);
+            }
+
+            viewModel.CustomDictionaries = new(customDictionaries);
+
+            var customFields = new List<ICustomFieldOrderSelectorViewModel>();
+            foreach (var model in viewModel.Model.CustomFields ?? new List<CustomFieldValueModel>())
+            {
+                var item = DependencyLocatorBase.DependencyContainer.Resolve<CustomFieldOrderSelectorViewModelViewModel>();
+                item.Model = model;
+                item.ParentViewModel = viewModel;
+                item.Initialize().Forget();
+                customFields.Add(item);
+            }
+
+            viewModel.CustomFields = new(customFields);
         }
     }
 }

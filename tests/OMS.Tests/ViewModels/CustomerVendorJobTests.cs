@@ -20,7 +20,7 @@ namespace OMS.Tests.ViewModels;
 
 /// <summary>
 /// Customer, vendor and CRM jobs whose inputs reach what the screen stores or shows: the merge's main record, a vendor
-/// e-mail setting's contact, the export's "Select all", the document tag's "Allow next step" and the assign tag
+/// e-mail setting's contact, the vendor's billing zone, the export's "Select all", the document tag's "Allow next step" and the assign tag
 /// dialog's search. The constructors' parameter types need WPF, which does not load here; each view model's fields that
 /// the path uses are laid as the constructor and the start lay them.
 /// </summary>
@@ -66,6 +66,23 @@ public class CustomerVendorJobTests
         var sent = Assert.Single(saved.VendorContactCardEmailSettings);
         Assert.Equal(7, sent.VendorContactCardId);
         Assert.Equal(cardModel.IdForSave, sent.VendorContactCardIdForSave);
+    }
+
+    [Fact]
+    public void VendorEdit_PickedBillingZoneGoesIntoTheSaveRequest()
+    {
+        var vendor = LaidViewModels.Lay<VendorManagementViewModel>();
+        vendor.VendorEdit = LaidViewModels.Lay<VendorEditViewModel>();
+        SetModel(vendor.VendorEdit, new VendorModel());
+        vendor.ContactCards = LaidViewModels.Lay<VendorContactCardViewModel>();
+        vendor.ContactCards.ContactCardModels = new ObservableRangeCollection<VendorContactCardItemViewModel>();
+        vendor.ContactCards.ContactGroups = new ObservableRangeCollection<VendorContactGroupViewModel>();
+        vendor.ContactCards.ContactCardEmailSettings = new ObservableRangeCollection<VendorContactCardEmailSettingViewModel>();
+
+        vendor.VendorEdit.BillingAddressZone = new OMS.Models.Shared.Base.NameDto { Id = 5, Name = "North" };
+
+        var saved = (VendorSaveModel)typeof(VendorManagementViewModel).GetMethod("Register", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vendor, null)!;
+        Assert.Equal(5, saved.Vendor.BillingAddressZoneId);
     }
 
     [Fact]

@@ -152,6 +152,7 @@ namespace OMS.ViewModels.PurchaseOrder
 
             PriceHistoryDetailedPanelViewModel = DependencyLocatorBase.DependencyContainer.Resolve<ItemVendorPriceHistoryDetailedViewModel>();
             await PriceHistoryDetailedPanelViewModel.Initialize();
+            RaisePropertyChanged(nameof(PriceHistoryDetailedPanelViewModel));
 
             ItemStockDetailedViewModel = DependencyLocatorBase.DependencyContainer.Resolve<ItemStockDetailedViewModel>();
 

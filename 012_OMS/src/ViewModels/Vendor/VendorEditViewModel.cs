@@ -276,6 +276,8 @@ namespace OMS.ViewModels.Vendor
             set
             {
                 Model.BillingAddressZone = value;
+                // Save sends the id.
+                Model.BillingAddressZoneId = value?.Id;
                 RaisePropertyChanged(() => BillingAddressZone);
             }
         }

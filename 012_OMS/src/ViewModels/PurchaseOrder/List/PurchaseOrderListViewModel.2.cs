@@ -296,6 +296,8 @@ namespace OMS.ViewModels.PurchaseOrder.List
 		public async Task RefreshData(PurchaseOrderBucket? bucket)
 		{
 			SelectedBucket = bucket;
+			// The statuses follow the new bucket before the search sends them.
+			InitAvailableStatuses();
 
 			await RefreshData();
 		}
@@ -303,6 +305,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 		public async Task RefreshData(PurchaseOrderListTab tab)
 		{
 			SelectedTab = tab;
+			InitAvailableStatuses();
 
 			await RefreshData();
 		}

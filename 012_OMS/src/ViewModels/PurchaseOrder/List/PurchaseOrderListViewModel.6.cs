@@ -185,6 +185,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
             // all selected.
             _allStatusesSelected = true;
 
+            RaisePropertyChanged(() => AvailableStatuses);
             RaisePropertyChanged(() => AllStatusesSelected);
             RaisePropertyChanged(() => ShowStatusesFilter);
         }
@@ -276,15 +277,13 @@ namespace OMS.ViewModels.PurchaseOrder.List
             {
                 this.Wait(true);
 
-                // The whole current filter is sent, not the ticked rows, so the report covers
-                // every order the filter matches.
-                var model = await _purchaseOrderService.CreatePurchaseOrderReportBatch(ParentViewModel.Filter, _securityManager.CurrentUser);
-
-                var builtReport = $@"{DateTime.Now.ToDateTimeFileNameString()}_{"ПДЗ Report"}.zip";
-
-                // The zip goes in the folder of a new temp file. GetTempFileName also creates an
-                // empty file there and leaves it behind.
-                await this.AskAndOpenBatchPdfReports(model, showItems, saveToPath: true, fileName: $"{Path.GetDirectoryName(Path.GetTempFileName())}/{builtReport}");
+                // The server builds the workbook of every order the list's filter matches.
+                var fileName = Path.Combine(Path.GetTempPath(), $"{DateTime.Now.ToDateTimeFileNameString()}_PurchaseOrders.xlsx");
+                await this.AskAndOpenReport(await _purchaseOrderReportService.BuildPurchaseOrdersExcelReport(new PurchaseOrderReportFilter
+                {
+                    ObjectFilter = Filter,
+                    ShowItems = showItems
+                }), fileName);
             }
             finally
             {
@@ -298,22 +297,11 @@ namespace OMS.ViewModels.PurchaseOrder.List
             {
                 this.Wait(true);
                 
-                // Works on a copy so setting ExportType does not change the filter the list uses.
+                // Works on a copy so the report does not change the filter the list uses.
                 var filter = this.ParentViewModel.Filter.Copy();
 
-                filter.ExportType = ExportTypes.ExcelXml;
-
-                var result = await _purchaseOrderService.ExportPurchaseOrderItemBarcodesInfo(filter);
-
-                // The relative path writes into the process working directory, and each export
-                // overwrites the last one. The shell then opens the file with whatever handles
-                // .xls.
-                var writer = new StreamWriter("barcodes_export.xls", false, Encoding.UTF8);
-
-                await writer.WriteAsync(result.Data);
-                writer.Close();
-
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("barcodes_export.xls") { UseShellExecute = true });
+                await this.AskAndOpenReport(await _purchaseOrderReportService.BuildPurchaseOrderBarcodesExcelReport(new PurchaseOrderReportFilter { ObjectFilter = filter }),
+                    Path.Combine(Path.GetTempPath(), $"{DateTime.Now.ToDateTimeFileNameString()}_barcodes_export.xlsx"));
             }
             catch (Exception e)
             {
@@ -377,7 +365,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
             });
 
             // Saving runs after the dialog closes, even when nothing was edited.
-            await SaveNotesDialog();
+            await SaveNotesDialogCommand.ExecuteAsync();
         }
 
         private async Task SaveNotesDialog()
@@ -548,7 +536,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
         {
             var selectedPOs = Items.Where(x => x.Selected).ToList();
 
-            List<string> pdfFiles;
+            Stream pdf;
 
             this.Wait(true);
             
@@ -556,20 +544,24 @@ namespace OMS.ViewModels.PurchaseOrder.List
 	        {
 		        // Wait is turned off in finally so an exception does not leave the screen blocked.
 		        // The exception still propagates.
-		        pdfFiles = (await _purchaseOrderService.GenerateBulkPurchaseOrderPdf(selectedPOs.Select(d => d.Id)));
+		        pdf = await _purchaseOrderReportService.CreateReport(selectedPOs.Where(d => d.Id.HasValue).Select(d => d.Id!.Value).ToList(), false);
 	        }
 	        finally
 	        {
 		        this.Wait(false);
 	        }
             
-	        // A null result means nothing to open. Each returned file is opened on its own.
-	        if (pdfFiles == null) return;
+	        // A null result means nothing to open.
+	        if (pdf == null) return;
 
-            foreach (var file in pdfFiles)
+            var file = Path.Combine(Path.GetTempPath(), $"{DateTime.Now.ToDateTimeFileNameString()}_PurchaseOrders.pdf");
+            await using (pdf)
+            await using (var stream = File.Create(file))
             {
-                _dialogHelper.OpenFile(file);
+                await pdf.CopyToAsync(stream);
             }
+
+            _dialogHelper.OpenFile(file);
         }
 
 	private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
@@ -593,28 +585,16 @@ namespace OMS.ViewModels.PurchaseOrder.List
 	}
 
 	/// <summary>
-	/// Builds the Excel report of the batch's orders (with their items when showItems is set);
-	/// with saveToPath it is written to fileName, and the user is asked whether to open it.
+	/// Writes the report to fileName and asks the user whether to open it.
 	/// </summary>
-	private async Task AskAndOpenBatchPdfReports(OMS.Models.Shared.PurchaseOrder.Report.PurchaseOrderReportBatchModel model, bool showItems, bool saveToPath, string fileName)
+	private async Task AskAndOpenReport(Stream report, string fileName)
 	{
-		if (model?.PurchaseOrderIds == null || model.PurchaseOrderIds.Count == 0)
+		if (report == null)
 		{
 			return;
 		}
 
-		await using var report = await _purchaseOrderReportService.BuildPurchaseOrdersExcelReport(new PurchaseOrderReportFilter
-		{
-			ObjectFilter = Filter,
-			SelectedIds = model.PurchaseOrderIds,
-			ShowItems = showItems
-		});
-
-		if (report == null || !saveToPath)
-		{
-			return;
-		}
-
+		await using (report)
 		await using (var file = new FileStream(fileName, FileMode.Create, FileAccess.Write))
 		{
 			await report.CopyToAsync(file);

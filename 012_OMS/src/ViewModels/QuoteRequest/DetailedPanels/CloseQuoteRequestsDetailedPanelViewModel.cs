@@ -342,6 +342,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
             {
                 // The bill dialog reads the bill from ViewParams under this key, so the key must
                 // be set before ShowBillDialog is called.
+                ViewParams["Id"] = null;
                 ViewParams["BillModelParam"] = billModel;
                 _navigationExplorer.ShowBillDialog();
             }

@@ -352,6 +352,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
         {
             // The bill dialog reads its model from ViewParams under this key, so it must be set
             // before the dialog is shown.
+            ViewParams["Id"] = null;
             ViewParams["BillModelParam"] = billModel;
             _navigationExplorer.ShowBillDialog();
             // Reload so Bill is filled in and CanCreateBill turns false.

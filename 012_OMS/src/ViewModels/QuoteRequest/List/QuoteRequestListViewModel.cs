@@ -140,11 +140,11 @@ namespace OMS.ViewModels.QuoteRequest.List
             _navigationExplorer = navigationExplorer;
 
             // Runs before base initialisation has copied anything into the fields, so
-            // RequestNumber is still null here and the bucket always starts as New;
+            // RequestNumber is still null here and the bucket always starts as Open;
             // InitViewParamsInternal later overwrites it from InputFilterParams.
             if (String.IsNullOrEmpty(RequestNumber))
             {
-                _bucket = QuoteRequestBucket.New;
+                _bucket = QuoteRequestBucket.Open;
             }
             else
             {
@@ -868,8 +868,8 @@ namespace OMS.ViewModels.QuoteRequest.List
             CustomerType = null;
             Vendor = null;
             ShipmentRange = null;
-            _weightFrom = null;
-            _weightTo = null;
+            WeightFrom = null;
+            WeightTo = null;
             SCACNumber = null;
             // Clearing puts back the current user's own sales rep for sales-rep users, not null,
             // so the list they see by default stays restricted to them.
@@ -1035,7 +1035,7 @@ namespace OMS.ViewModels.QuoteRequest.List
                 {
                     // Exports the Filter from the last search, not inputs edited since then, with
                     // the currently chosen columns.
-                    var report = await _service.Export(Filter, ColumnSelector.BuildColumns());
+                    var report = await _quoteRequestReportService.BuildExcelReport(new OMS.Models.Shared.QuoteRequest.QuoteRequestExcelReportContract { Filter = Filter, VisibleColumns = ColumnSelector.BuildColumns() });
                     await using var fileStream = File.Create(saveFileDialog.FileName);
                     await report.CopyToAsync(fileStream);
                 }
@@ -1066,6 +1066,7 @@ namespace OMS.ViewModels.QuoteRequest.List
             {
                 // The bill dialog reads the created bill from ViewParams under BillModelParam, so
                 // it must be stored before the dialog opens.
+                ViewParams["Id"] = null;
                 ViewParams["BillModelParam"] = model;
                 _navigationExplorer.ShowBillDialog();
                 await RefreshData();

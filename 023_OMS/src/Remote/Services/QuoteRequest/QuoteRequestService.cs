@@ -48,19 +48,6 @@ public class QuoteRequestService : ISearchService<QuoteRequestListItemDto, Quote
         return (await _httpClient.PostList<QuoteRequestFilter, QuoteRequestListItemDto>("Search", filter)).List.ToList();
     }
 
-    /// <summary>
-    /// Excel export of the requests matching the filter, with the given columns in that order.
-    /// </summary>
-    public async Task<System.IO.Stream> Export(QuoteRequestFilter filter, IList<string> columns)
-    {
-        return await _httpClient.PostStream("Export", new OMS.Models.Shared.Item.Filters.ReportFilter<QuoteRequestFilter>
-        {
-            ObjectFilter = filter,
-            VisibleColumns = columns,
-            ReportType = OMS.Models.Shared.Item.Filters.ReportExportType.Excel
-        });
-    }
-
     public async Task<QuoteRequestCountersDto> LoadCounter(QuoteRequestFilter filter)
     {
         // The counter request can be cancelled through the filter's token source; without one,

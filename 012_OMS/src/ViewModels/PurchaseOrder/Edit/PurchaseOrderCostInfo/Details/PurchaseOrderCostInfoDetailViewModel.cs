@@ -75,37 +75,61 @@ public partial class PurchaseOrderCostInfoDetailViewModel
     public decimal TotalCogs
     {
 	    get => _totalCogs;
-	    set => _totalCogs = value;
+	    set
+	    {
+	    	_totalCogs = value;
+	    	RaisePropertyChanged(() => TotalCogs);
+	    }
     }
 
     public decimal TotalLandedCost
     {
 	    get => _totalLandedCost;
-	    set => _totalLandedCost = value;
+	    set
+	    {
+	    	_totalLandedCost = value;
+	    	RaisePropertyChanged(() => TotalLandedCost);
+	    }
     }
 	
     public decimal TotalCost
     {
         get => _totalCost;
-        set => _totalCost = value;
+        set
+        {
+        	_totalCost = value;
+        	RaisePropertyChanged(() => TotalCost);
+        }
     }
 
     public decimal TotalSalePrice
     {
         get => _totalSalePrice;
-        set => _totalSalePrice = value;
+        set
+        {
+        	_totalSalePrice = value;
+        	RaisePropertyChanged(() => TotalSalePrice);
+        }
     }
 
     public decimal TotalGrossMargin
     {
         get => _totalGrossMargin;
-        set => _totalGrossMargin = value;
+        set
+        {
+        	_totalGrossMargin = value;
+        	RaisePropertyChanged(() => TotalGrossMargin);
+        }
     }
 
     public decimal GrossMarginPercent
     {
         get => _grossMarginPercent;
-        set => _grossMarginPercent = value;
+        set
+        {
+        	_grossMarginPercent = value;
+        	RaisePropertyChanged(() => GrossMarginPercent);
+        }
     }
 
     /// <summary>

@@ -74,43 +74,67 @@ public partial class PurchaseOrderCostInfoSummaryViewModel
 	}
 
 	/// <summary>
-	/// These totals are written only by RefreshCounters and raise no change notification of their
-	/// own.
+	/// These totals are written only by RefreshCounters and raise their change, so the panel shows
+	/// each reload.
 	/// </summary>
 	public decimal TotalCogs
 	{
 		get => _totalCogs;
-		set => _totalCogs = value;
+		set
+		{
+			_totalCogs = value;
+			RaisePropertyChanged(() => TotalCogs);
+		}
 	}
 
 	public decimal TotalLandedCost
 	{
 		get => _totalLandedCost;
-		set => _totalLandedCost = value;
+		set
+		{
+			_totalLandedCost = value;
+			RaisePropertyChanged(() => TotalLandedCost);
+		}
 	}
 	
 	public decimal TotalCost
 	{
 		get => _totalCost;
-		set => _totalCost = value;
+		set
+		{
+			_totalCost = value;
+			RaisePropertyChanged(() => TotalCost);
+		}
 	}
 
 	public decimal TotalSalePrice
 	{
 		get => _totalSalePrice;
-		set => _totalSalePrice = value;
+		set
+		{
+			_totalSalePrice = value;
+			RaisePropertyChanged(() => TotalSalePrice);
+		}
 	}
 
 	public decimal TotalGrossMargin
 	{
 		get => _totalGrossMargin;
-		set => _totalGrossMargin = value;
+		set
+		{
+			_totalGrossMargin = value;
+			RaisePropertyChanged(() => TotalGrossMargin);
+		}
 	}
 
 	public decimal GrossMarginPercent
 	{
 		get => _grossMarginPercent;
-		set => _grossMarginPercent = value;
+		set
+		{
+			_grossMarginPercent = value;
+			RaisePropertyChanged(() => GrossMarginPercent);
+		}
 	}
 
 	/// <summary>

@@ -724,44 +724,6 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	}
 
 	/// <summary>
-	/// The item barcodes of the orders the filter matches, in the filter's export format.
-	/// </summary>
-	public async Task<Models.Shared.PurchaseOrder.Report.ExportDataDto> ExportPurchaseOrderItemBarcodesInfo(PurchaseOrderFilter filter)
-	{
-		return await _httpClient.Post<PurchaseOrderFilter, Models.Shared.PurchaseOrder.Report.ExportDataDto>(nameof(ExportPurchaseOrderItemBarcodesInfo), filter);
-	}
-
-	/// <summary>
-	/// Makes a report batch of the orders the filter matches for the user.
-	/// </summary>
-	public async Task<Models.Shared.PurchaseOrder.Report.PurchaseOrderReportBatchModel> CreatePurchaseOrderReportBatch(PurchaseOrderFilter filter, Domain.Models.User.CurrentUserModel user)
-	{
-		return await _httpClient.Post<object, Models.Shared.PurchaseOrder.Report.PurchaseOrderReportBatchModel>(nameof(CreatePurchaseOrderReportBatch), new { filter, userId = user?.Id });
-	}
-
-	/// <summary>
-	/// Builds the PDF of each given order on the server and keeps it in a temporary file; the
-	/// paths of the files are returned in the orders' order.
-	/// </summary>
-	public async Task<List<string>> GenerateBulkPurchaseOrderPdf(IEnumerable<long?> ids)
-	{
-		var files = new List<string>();
-
-		foreach (var id in ids.Where(x => x.HasValue))
-		{
-			await using var pdf = await _httpClient.PostStream("GeneratePurchaseOrderPdf", new Models.Shared.Base.IdModel(id));
-
-			var path = Path.Combine(Path.GetTempPath(), $"PurchaseOrder_{id}.pdf");
-			await using var file = File.Create(path);
-			await pdf.CopyToAsync(file);
-
-			files.Add(path);
-		}
-
-		return files;
-	}
-
-	/// <summary>
 	/// Prepares a loaded order for editing on the server (current prices, statuses and links) and
 	/// gives back the order to edit.
 	/// </summary>

@@ -3,6 +3,7 @@ namespace OMS.ViewModels.Item
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
+    using Microsoft.VisualStudio.Threading;
     using MireDex.Client.Commands;
     using MireDex.Client.ViewModels;
     using OMS.Domain.Models.Filter;
@@ -36,7 +37,20 @@ namespace OMS.ViewModels.Item
 
         public ObservableRangeCollection<SellingItemModel> Items { get => _items; private set => SetProperty(ref _items, value); }
 
-        public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(ref _selectedItem, value); }
+        /// <summary>
+        /// A new pick reloads the parent list unless IsNotNeedRefresh is set.
+        /// </summary>
+        public SellingItemModel SelectedItem
+        {
+            get => _selectedItem;
+            set
+            {
+                if (SetProperty(ref _selectedItem, value) && !IsNotNeedRefresh)
+                {
+                    ParentViewModel?.RefreshData().Forget();
+                }
+            }
+        }
 
         /// <summary>
         /// When set, searching goes to the items linked to the SLT, filtered by WarehouseId, and

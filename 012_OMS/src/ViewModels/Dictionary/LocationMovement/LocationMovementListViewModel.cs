@@ -290,12 +290,17 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         /// <summary>
         /// Merges the rows the add-items panel found into the list (rows already listed are kept
-        /// as they are). The panel's destination and preset-location choices were already applied
-        /// by the server when it picked the rows, so only the auto-suggest choice goes on.
+        /// as they are). With auto-suggest, the rows just added get their replenishment move
+        /// quantity.
         /// </summary>
         public void MergeItems(IList<LocationMovementListItemDto> items, bool autoSuggest, bool suggestToLocation, bool filterByPresetLocation, long? inventoryLocationId)
         {
             ApplyAddItems(items.ToList(), autoSuggest);
+
+            if (autoSuggest)
+            {
+                _items?.Where(x => items.Contains(x.Model)).ToList().ForEach(x => x.SetMoveQtyForReplenishment());
+            }
         }
 
         public void ApplyAddItems(List<LocationMovementListItemDto> items, bool autoSuggest)

@@ -106,7 +106,11 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
         public IList<string> ViewingUserNames
         {
             get => _viewingUserNames;
-            private set => _viewingUserNames = value;
+            private set
+            {
+                _viewingUserNames = value;
+                RaisePropertyChanged(() => ViewingUserNames);
+            }
         }
 
         public BusinessObjectType BusinessObjectType => BusinessObjectType.TransferOrder;
@@ -188,6 +192,9 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
                     // present.
                     LoadViewingUsersCommand.Execute(Model.Id);
                 }
+
+                // The attach files panel lists the loaded order's files.
+                await SyncAttachments();
 
                 // The deleted flag is a snapshot taken at load time and is not refreshed until the
                 // panel loads again.

@@ -280,6 +280,12 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         private void ShowAllocation()
         {
+            // An unsaved order has no allocation to show.
+            if (!Model.Id.HasValue)
+            {
+                return;
+            }
+
             // Rows without an Id are left out of the allocation request.
             var itemList = OrderItems.Where(x => x.Id != null).ToList();
             var descriptionItems = itemList.Select(x => new LoadOrderAllocationInfoParamItemModel

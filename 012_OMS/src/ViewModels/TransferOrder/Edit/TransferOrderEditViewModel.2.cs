@@ -89,6 +89,14 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._selectedItemStatus;
             }
+            set
+            {
+                // The lines are filtered again by the chosen status.
+                if (SetProperty(() => SelectedItemStatus, ref _selectedItemStatus, value))
+                {
+                    ItemsView?.Refresh();
+                }
+            }
         }
 
         public override BusinessObjectType BusinessObjectType => BusinessObjectType.TransferOrder;
@@ -408,6 +416,12 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         protected override async Task<bool> InitializeInternal()
         {
+            // The base start creates the model and attaches the events; the init manager then
+            // loads the order, its lines and the transaction panel before anything reads them.
+            await base.InitializeInternal();
+            OrderItems ??= new ObservableRangeCollection<TransferOrderItemViewModel>();
+            await _transferOrderInitManager.Init(this);
+
             // Zones are cleared before the manage entry is added, so re-initializing never leaves
             // a duplicate of it.
             _zones.Clear();

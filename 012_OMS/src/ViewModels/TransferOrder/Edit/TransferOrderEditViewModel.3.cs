@@ -297,6 +297,14 @@ namespace OMS.ViewModels.TransferOrder.Edit
             OrderItems.AddRange(list);
         }
 
+        /// <summary>
+        /// Reloads the order through the init manager that loads it on open.
+        /// </summary>
+        protected override async Task RefreshDataInternal(bool externalRefresh = false)
+        {
+            await _transferOrderInitManager.Init(this);
+        }
+
         private void ShippedTransferOrder(long id)
         {
             // Notifications for other transfer orders are ignored; only this order reloads.

@@ -384,8 +384,8 @@ public partial class TransferOrderEditViewModel
     }
 
     /// <summary>
-    /// Sends the order's document through the send step (the 3PL sheet when asked). The send dialog
-    /// hands back no addresses, so the step after sending gets none and stores nothing.
+    /// Sends the order's document through the send step (the 3PL sheet when asked); the step after
+    /// sending gets the To addresses the print service put in the e-mail.
     /// </summary>
     private async Task<bool> EmailReportInternal(BaseChildControl window, bool quickPrint, TransferOrderDocumentExport export,
         Func<TransferOrderDocumentExport, Task<bool>> send, Func<string, Task<bool>> afterSend, bool is3Pl = false)
@@ -395,7 +395,8 @@ public partial class TransferOrderEditViewModel
             return false;
         }
 
-        return await afterSend(null);
+        var sentTo = ViewParams.Get<OMS.Domain.Models.Email.SendEmailModel>("SendEmailModel")?.Email;
+        return await afterSend(sentTo?.Length > 0 ? string.Join("; ", sentTo) : null);
     }
 
     /// <summary>

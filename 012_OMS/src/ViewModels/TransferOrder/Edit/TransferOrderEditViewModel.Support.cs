@@ -149,7 +149,8 @@ public partial class TransferOrderEditViewModel
                     OriginalQty = item.OriginalQty,
                     Qty = item.Qty,
                     ActionDisplayName = $"Delete {item.SelectedItem?.Name}",
-                    NextAction = ActionsManagerNextAction.None
+                    // As the quantity changes do, so the continuation saves with the delete.
+                    NextAction = ActionsManagerNextAction.SaveChanges
                 }
             });
 

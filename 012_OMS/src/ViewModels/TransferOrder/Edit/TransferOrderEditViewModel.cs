@@ -116,7 +116,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
         private ObservableRangeCollection<WarehouseDto> _toWarehouses;
 
         private ObservableRangeCollection<WarehouseDto> _fromWarehouses;
-        private ObservableRangeCollection<NameDto> _zones;
+        private ObservableRangeCollection<NameDto> _zones = new();
 
         private bool _hasUom;
 

@@ -14,4 +14,15 @@ public partial class TransferOrderEditWindow : BaseChildControl
     {
         InitializeComponent();
     }
+
+    /// <summary>
+    /// The scan box hands its text to the view model on Enter only, so a typed prefix adds no line.
+    /// </summary>
+    private void ScanBox_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+    {
+        if (e.Key == System.Windows.Input.Key.Enter)
+        {
+            ((System.Windows.Controls.TextBox)sender).GetBindingExpression(System.Windows.Controls.TextBox.TextProperty)?.UpdateSource();
+        }
+    }
 }

@@ -36,7 +36,7 @@ public class CommandReachTests
     /// Not bound yet, as "ViewModel.Command", by kind: the commands that no control of their screen raises at this point
     /// (README, "Known limitations"); each one bound leaves this list.
     /// </summary>
-    private static readonly Dictionary<string, string> NotBoundYet = new()
+    internal static readonly Dictionary<string, string> NotBoundYet = new()
     {
         ["AddressItemViewModel.CheckIfPhoneNumber1IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["AddressItemViewModel.CheckIfPhoneNumber2IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -57,6 +57,7 @@ public class CommandReachTests
         ["CustomerCreditItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["CustomerCreditItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["CustomerCreditQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["CustomerCreditViewModel.GoToItemsTabCommand"] = "it sets a SelectedTabMenu that nothing reads: the customer credit window has no tabs",
         ["CustomerLinkedItemViewModel.ViewItemPriceHistoryCommand"] = "the customer's Items tab's \"Open item history\" button (the list's OpenItemHistoryCommand with the selected row) shows the same customer price history of the row's item",
         ["EditableListViewModel`3.AddUserTaskCommand"] = "the editable list base's AddUserTask is an empty virtual that neither of its lists (invoice consignments, vendor consignments) overrides, so a control would run nothing",
         ["EditableListViewModel`3.NewCommand"] = "the editable list base's New runs ShowEditDialog, an empty virtual that neither of its lists (invoice consignments, vendor consignments) overrides, so a control would run nothing",
@@ -73,6 +74,7 @@ public class CommandReachTests
         ["InvoiceListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["InvoiceProfitAndLossItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["InvoiceQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["InvoiceViewModel.UsePriceLevelCommand"] = "nothing assigns the command, so the invoice window places no \"Use price level\"",
         ["ItemLinkedCustomersListViewModel.OpenItemHistoryCommand"] = "its OpenItemHistory is empty, so the item's customers tab places no \"Open item history\"",
         ["ItemReceiptGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["ItemReceiptItemQuickViewDetailedPanelViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",

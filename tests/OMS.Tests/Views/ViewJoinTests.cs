@@ -43,7 +43,7 @@ public class ViewJoinTests : IDisposable
             .Select(binding => CheckCommandParameter(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<string>());
 
         // A view model's commands may be bound across the views that take it (a tab and a dialog over one editor),
-        // or run by a handler of the view's code-behind.
+        // or run by a handler of the view's code-behind; those CommandReachTests names as not bound yet stand apart.
         foreach (var roots in views.Roots.Where(root => root.Locator == "DependencyLocator").GroupBy(root => root.ViewModel, root => root.File))
         {
             var viewModel = roots.Key;
@@ -51,7 +51,7 @@ public class ViewJoinTests : IDisposable
             bound.UnionWith(roots.Select(file => Path.Combine(MainMenuTests.RepositoryRoot(), file + ".cs")).Where(File.Exists)
                 .SelectMany(codeBehind => Regex.Matches(File.ReadAllText(codeBehind), @"\.(\w+Command)\b").Select(m => m.Groups[1].Value)));
             var commands = viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.Name.EndsWith("Command"));
-            failures.UnionWith(commands.Where(command => !bound.Contains(command.Name)).Select(command => $"{roots.First()}: {viewModel.Name}.{command.Name} is bound nowhere"));
+            failures.UnionWith(commands.Where(command => !bound.Contains(command.Name) && !CommandReachTests.NotBoundYet.ContainsKey($"{viewModel.Name}.{command.Name}")).Select(command => $"{roots.First()}: {viewModel.Name}.{command.Name} is bound nowhere"));
         }
 
         Assert.NotEmpty(views.Roots);

@@ -52,12 +52,12 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
 
         public DelegateCommand StopActionCommand => GetCommand(() => StopActionCommand, StopAction, CanStopAction);
 
-        public long CompletedOrdersCount { get => _completedOrdersCount; set => _completedOrdersCount = value; }
-        public long AllOrdersCount { get => _allOrdersCount; set => _allOrdersCount = value; }
+        public long CompletedOrdersCount { get => _completedOrdersCount; set => SetProperty(() => CompletedOrdersCount, ref _completedOrdersCount, value); }
+        public long AllOrdersCount { get => _allOrdersCount; set => SetProperty(() => AllOrdersCount, ref _allOrdersCount, value); }
         public bool Processing { get => _processing; set => _processing = value; }
         public bool Completed { get => _completed; set => _completed = value; }
-        public string ProgressMessage { get => _progressMessage; set => _progressMessage = value; }
-        public string ProgressMessageLine2 { get => _progressMessageLine2; set => _progressMessageLine2 = value; }
+        public string ProgressMessage { get => _progressMessage; set => SetProperty(() => ProgressMessage, ref _progressMessage, value); }
+        public string ProgressMessageLine2 { get => _progressMessageLine2; set => SetProperty(() => ProgressMessageLine2, ref _progressMessageLine2, value); }
 
         /// <summary>
         /// A fresh id is created for each dialog and sent with the request. It can be swapped for a

@@ -79,6 +79,8 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
 
     public AttachFilesListViewModel AttachFilesList { get; set; }
 
+    public DelegateCommand GoToItemsTabCommand => GetCommand(() => GoToItemsTabCommand,
+    () => SelectedTabMenu = CustomerCreditEditTabMenu.OrderItems);
 
     public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
     public DelegateCommand ShowAddLotCommand => GetCommand(() => ShowAddLotCommand, ShowAddLotInternal, CanShowAddLot);

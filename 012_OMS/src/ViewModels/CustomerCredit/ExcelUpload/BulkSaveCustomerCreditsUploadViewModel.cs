@@ -53,13 +53,13 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
     public long CompletedItemsCount
     {
         get => _completedItemsCount;
-        private set => _completedItemsCount = value;
+        private set => SetProperty(() => CompletedItemsCount, ref _completedItemsCount, value);
     }
 
     public long AllItemsCount
     {
         get => _allItemsCount;
-        private set => _allItemsCount = value;
+        private set => SetProperty(() => AllItemsCount, ref _allItemsCount, value);
     }
 
     public bool Processing
@@ -77,7 +77,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
     public string ProgressMessage
     {
         get => _progressMessage;
-        private set => _progressMessage = value;
+        private set => SetProperty(() => ProgressMessage, ref _progressMessage, value);
     }
 
     protected Guid ActionIdentifier { get; set; }

@@ -99,6 +99,8 @@ namespace OMS.ViewModels.Invoice.Edit
             set { _showFromFormalEstimate = value; }
         }
 
+        [Any]
+        public DelegateCommand UsePriceLevelCommand { get; set; }
 
         #region DependencyPropertiesRegion
 

@@ -218,7 +218,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
 
         public DateTime? ShipDate => Model.ShipDate;
 
-        public NameDto ShippingMethod { get => Model.ShippingMethod; set => Model.ShippingMethod = value; }
+        public NameDto ShippingMethod { get => Model.ShippingMethod; set { Model.ShippingMethod = value; RaisePropertyChanged(() => ShippingMethod); } }
 
         public VendorListDto Vendor => Model.Vendor;
 

@@ -74,7 +74,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public DiscountCampaignShortModel SelectedAvailableCampaign
         {
             get => _selectedAvailableCampaign;
-            set => _selectedAvailableCampaign = value;
+            set => SetProperty(() => SelectedAvailableCampaign, ref _selectedAvailableCampaign, value);
         }
 
         public ObservableRangeCollection<DiscountCampaignShortModel> AvailableCampaigns
@@ -96,7 +96,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public DiscountCampaignShortModel SelectedCoupon
         {
             get => _selectedCoupon;
-            private set => _selectedCoupon = value;
+            private set => SetProperty(() => SelectedCoupon, ref _selectedCoupon, value);
         }
 
         #endregion

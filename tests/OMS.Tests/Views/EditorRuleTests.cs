@@ -229,11 +229,9 @@ public class EditorRuleTests
         }
 
         var main = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll")).GetType("OMS.ViewModels.MainViewModel", true)!;
-        // Each menu command, and each list's own New (a NewModel of OMS.dll, which the base's "Id" = null does not run before).
+        // Each menu command (a list's own New is an opener of a new record, judged below).
         var openers = main.GetProperties().Where(p => p.Name.EndsWith("Command"))
-            .Select(command => ($"MainViewModel.{command.Name}", new[] { (MethodDefinitionHandle)MetadataTokens.EntityHandle(command.GetMethod!.MetadataToken) }.AsEnumerable()))
-            .Concat(ViewBindings.OmsTypes(context).Where(type => ViewBindings.Derives(type, "ListViewModel`3"))
-                .Select(list => ($"{list.Name}.NewModel", calls.Bodies((TypeDefinitionHandle)MetadataTokens.EntityHandle(list.MetadataToken), "NewModel"))));
+            .Select(command => ($"MainViewModel.{command.Name}", new[] { (MethodDefinitionHandle)MetadataTokens.EntityHandle(command.GetMethod!.MetadataToken) }.AsEnumerable()));
         var faults = new List<string>();
         foreach (var (opener, bodies) in openers)
         {
@@ -256,8 +254,9 @@ public class EditorRuleTests
     public void An_opener_of_a_new_record_clears_Id_before_it_opens_an_editor_that_reads_it()
     {
         // Openers of a new record in OMS.dll, OMS.Quoting.dll, OMS.Measurements.dll and OMS.ViewModels.Core.dll: a method that
-        // writes "AddNewSearch", a lookup's add-new (the command a view binds as AddNewCommand) and a New (a command named
-        // New…, AddNew… or CreateNew…, in a dialog too). What each runs is followed in order (Steps): an editor whose start
+        // writes "AddNewSearch", or hands a new record under "InputParameter" or "InputModel", a lookup's add-new (the command a
+        // view binds as AddNewCommand), a New (a command named New…, AddNew… or CreateNew…, or a dialog's Create…) and a list's
+        // NewModel (which its New runs). What each runs is followed in order (Steps): an editor whose start
         // reads "Id", opened before the opener writes "Id", loads the last record opened and its Save overwrites it.
         string[] assemblies = ["OMS", "OMS.Quoting", "OMS.Measurements", "OMS.ViewModels.Core"];
         var readers = assemblies.ToDictionary(name => name, name => new MethodCalls(name + ".dll"));
@@ -311,20 +310,30 @@ public class EditorRuleTests
                     var nestedName = calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name);
                     foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods())
                     {
-                        // A method that writes "AddNewSearch" (its lambda or state machine stands for it).
+                        // A method that writes "AddNewSearch", "InputParameter" or "InputModel" (its lambda or state machine stands for it).
                         var il = calls.Instructions(method).ToList();
                         if (il.Select((instruction, index) => (instruction, index)).Any(at => at.instruction.Code == OpCodes.Ldstr
-                                && calls.Reader.GetUserString(MetadataTokens.UserStringHandle(at.instruction.Token)) == "AddNewSearch"
+                                && calls.Reader.GetUserString(MetadataTokens.UserStringHandle(at.instruction.Token)) is "AddNewSearch" or "InputParameter" or "InputModel"
                                 && il.Skip(at.index + 1).TakeWhile(i => i.Code != OpCodes.Ldstr).Any(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name is "set_Item" or "AddOrReplace")))
                         {
                             var source = type != outer && Regex.IsMatch(nestedName, @">d(__\d+)?$") ? nestedName : calls.Name(method);
                             var holder = Regex.Match(source, @"^<+([^<>]+)>") is { Success: true } made ? made.Groups[1].Value : source;
-                            openers.TryAdd($"{typeName}.{holder}", (outer, calls.Named(outer, holder)));
+                            // A list's ShowEditDialog is run by its Edit and its New, which write "Id" first.
+                            if (holder != "ShowEditDialog")
+                            {
+                                openers.TryAdd($"{typeName}.{holder}", (outer, calls.Named(outer, holder)));
+                            }
+                        }
+
+                        // A list's NewModel, which its New runs.
+                        if (type == outer && calls.Name(method) == "NewModel")
+                        {
+                            openers.TryAdd($"{typeName}.NewModel", (type, Machines(calls, method).Prepend(method)));
                         }
 
                         // A lookup's add-new, or a New.
                         var command = calls.Name(method) is var getter && getter.StartsWith("get_") ? getter[4..] : "";
-                        if (type == outer && (commands.Contains(command) || Regex.IsMatch(command, @"^(New|AddNew|CreateNew)\w*Command$"))
+                        if (type == outer && (commands.Contains(command) || Regex.IsMatch(command, typeName.EndsWith("DialogViewModel") ? @"^(New|AddNew|Create)\w*Command$" : @"^(New|AddNew|CreateNew)\w*Command$"))
                             && calls.Delegates(type, "get_" + command).FirstOrDefault() is { IsNil: false } execute)
                         {
                             openers.TryAdd($"{typeName}.{(calls.Name(execute).StartsWith('<') ? command : calls.Name(execute))}", (type, Machines(calls, execute).Prepend(execute)));
@@ -349,6 +358,34 @@ public class EditorRuleTests
                 calls.Dispose();
             }
         }
+    }
+
+    [Fact]
+    public void A_reader_of_a_handed_key_tests_it_as_the_type_it_reads()
+    {
+        // "InputModel" and "InputParameter" carry whatever the last opener handed: an untyped HasValue passes a key of another
+        // type, which Get<T> then reads as null.
+        var faults = new SortedSet<string>();
+        foreach (var assembly in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll", "OMS.ViewModels.Core.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
+                {
+                    var il = calls.Instructions(method).ToList();
+                    var reads = il.Zip(il.Skip(1)).Where(pair => pair.First.Code == OpCodes.Ldstr && pair.Second.Code.FlowControl == FlowControl.Call
+                            && calls.Reader.GetUserString(MetadataTokens.UserStringHandle(pair.First.Token)) is "InputModel" or "InputParameter"
+                            && calls.Callee(pair.Second.Token) is { Name: "HasValue" or "Get" } callee && calls.FullName(callee.Parent) == "MireDex.Client.Utils.ViewParams")
+                        .Select(pair => (Key: calls.Reader.GetUserString(MetadataTokens.UserStringHandle(pair.First.Token)), calls.Callee(pair.Second.Token).Name,
+                            Typed: MetadataTokens.EntityHandle(pair.Second.Token).Kind == HandleKind.MethodSpecification)).ToList();
+                    faults.UnionWith(reads.Where(read => read is { Name: "HasValue", Typed: false } && reads.Contains((read.Key, "Get", true)))
+                        .Select(read => $"{calls.FullName(calls.OuterType(type))} ({assembly}): tests \"{read.Key}\" with an untyped HasValue and reads it with Get<T>"));
+                }
+            }
+        }
+
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
     }
 
     [Fact]

@@ -397,7 +397,7 @@ namespace OMS.ViewModels.Address
         {
             if (InputParameter != null)
             {
-                _customerId = InputParameter.CustomerId ?? _customerId;
+                _customerId = InputParameter.CustomerId;
                 _askAboutSaveAddress = InputParameter.AskAboutSaveAddress;
                 _selectedShippingAddresses = InputParameter.SelectedAddress;
                 Model = InputParameter.Address ?? new OrderAddressDto { AddressType = InputParameter.AddressType, EntityType = InputParameter.EntityType, EntityId = InputParameter.EntityId };

@@ -308,6 +308,7 @@ namespace OMS.ViewModels.Base
                 BankAccount = (await _cashRegisterService.LoadLoggedUserCashRegister())?.ChartOfAccount
             };
 
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = checkModel;
             ViewParams["IsCreditRefund"] = true;
             // The add-check dialog reads its input from ViewParams, so both keys must be set

@@ -1182,6 +1182,7 @@ namespace OMS.ViewModels.Commission
                 // Each bill is passed through the shared ViewParams entry right before its view
                 // opens. The short delay lets each view read its bill before the next one
                 // overwrites the entry.
+                ViewParams["Id"] = null;
                 ViewParams["BillModelParam"] = bill;
                 _navigationExplorer.ShowBill();
                 await Task.Delay(100);

@@ -1113,6 +1113,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
                 CasePack = x.CasePack,
                 RatePerPiece = x.RatePerPiece,
             }).ToList();
+        ViewParams["Id"] = null;
         ViewParams["Recurring"] = false;
         ViewParams["OrderItemIds"] = requestedItems;
 

@@ -1394,6 +1394,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     {
         if (SelectedModel is not null)
         {
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = new CustomerShortDto
             {
                 Id = SelectedModel.Id,
@@ -1445,6 +1446,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             ViewParams["InputParameter"] = await _customerService.LoadById(SelectedModel.Id!.Value);
         }
 
+        ViewParams["Id"] = null;
         ViewParams["OrderItemIds"] = _orderItemIds;
         _orderItemIds = null;
         _explorer.ShowSaleOrder();

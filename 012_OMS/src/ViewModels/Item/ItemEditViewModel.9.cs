@@ -474,6 +474,7 @@ namespace OMS.ViewModels.Item
         /// </summary>
         private async void CreateTransferRequest(ItemWarehouseSettingViewModel model)
         {
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = new InitNewTransferOrderModel
             {
                 ItemId = Model.Id.Value,

@@ -395,6 +395,7 @@ namespace OMS.ViewModels.ItemReceipt
 
             // Passes the selected receipt ids and the Return type to the dialog through
             // ViewParams, which the dialog reads when it opens.
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = inputParameter;
             _explorer.ShowItemReceiptDialog();
         }

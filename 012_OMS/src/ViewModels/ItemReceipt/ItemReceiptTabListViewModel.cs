@@ -610,6 +610,7 @@ namespace OMS.ViewModels.ItemReceipt
             if (ViewParams.HasValue<SellingItemModel>("InputModel"))
             {
                 _selectedItem = ViewParams.Get<SellingItemModel>("InputModel");
+                ViewParams.RemoveParams("InputModel");
             }
         }
 

@@ -531,11 +531,13 @@ namespace OMS.ViewModels.UserTask
                 // read on every initialization.
                 EnableCustomerValidation = companySettings.RequiredCustomerOnUserTask;
 
-                if (ViewParams.HasValue(ViewParamsDefaultKeys.InputModel))
+                var handedModel = ViewParams.HasValue<UserTaskModel>(ViewParamsDefaultKeys.InputModel);
+                if (handedModel)
                 {
                     // A passed-in model is applied first. When an Id is also present, the model
                     // loaded from the service below replaces it.
                     Model = ViewParams.Get<UserTaskModel>(ViewParamsDefaultKeys.InputModel);
+                    ViewParams.RemoveParams(ViewParamsDefaultKeys.InputModel);
                 }
                 
                 if (Id.HasValue)
@@ -586,11 +588,7 @@ namespace OMS.ViewModels.UserTask
                 }
                 else
                 {
-                    if (ViewParams.HasValue(ViewParamsDefaultKeys.InputModel))
-                    {
-                        Model = ViewParams.Get<UserTaskModel>(ViewParamsDefaultKeys.InputModel);
-                    }
-                    else
+                    if (!handedModel)
                     {
                         // A blank new task is not linked to any document.
                         Model.EntityType = UserTaskEntityType.None;

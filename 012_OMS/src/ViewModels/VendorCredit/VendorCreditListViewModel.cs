@@ -861,6 +861,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     /// </summary>
     private void CreateReceipt()
     {
+        ViewParams["Id"] = null;
         if (SelectedModel != null)
         {
             ViewParams["InputParameter"] = new ItemReceiptParamModel

@@ -124,6 +124,7 @@ namespace OMS.Navigation.Listener.Navigation
         
         private void OpenCustomer(ShowCustomerModel model)
         {
+            _viewParams["Id"] = null;
             _viewParams["InputModel"] = model;
             _navigationExplorer.ShowManageCustomerEdit();
         }

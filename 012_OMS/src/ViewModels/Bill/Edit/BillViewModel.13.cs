@@ -310,6 +310,7 @@ namespace OMS.ViewModels.Bill.Edit
                 // warning.
                 if (response.VendorCredit != null)
                 {
+                    ViewParams["Id"] = null;
                     ViewParams["InputModel"] = response.VendorCredit;
                     ViewParams["CreatedFromBill"] = true;
 

@@ -63,6 +63,7 @@ namespace OMS.ViewModels.Bill.Edit
                     {
                         // The credit dialog reads these view params, so they must be set before it
                         // is shown.
+                        ViewParams["Id"] = null;
                         ViewParams["InputModel"] = validationResult.VendorCredit;
                         ViewParams["CreatedFromBill"] = true;
                         _navigationExplorer.ShowVendorCreditDialog();

@@ -270,6 +270,7 @@ namespace OMS.ViewModels.Bill.List
             // The dialog takes its target from ViewParams["Id"], so this entry must be set before
             // ShowDialog runs.
             ViewParams["Id"] = new OMS.Models.Shared.Base.IdTypeModel(Id.Value, BusinessObjectType.Bill);
+            ViewParams.RemoveParams("InputParameter");
             var result = await new DialogControl<AttentionNeededReasonDto>(typeof(MarkAttentionNeededDialog)).ShowDialog();
 
             // A null result means the dialog closed without a reason, and nothing changes.

@@ -381,6 +381,7 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
             }
         };
 
+        ViewParams["Id"] = null;
         ViewParams["InputModel"] = inputModel;
         _navigationExplorer.ShowUserTaskEdit();
     }
@@ -421,6 +422,7 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
             return;
         }
 
+        ViewParams["Id"] = null;
         ViewParams["InputModel"] = response.VendorCredit;
         ViewParams["CreatedFromBill"] = true;
         _navigationExplorer.ShowVendorCreditDialog();

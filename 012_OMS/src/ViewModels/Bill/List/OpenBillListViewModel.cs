@@ -330,6 +330,7 @@ namespace OMS.ViewModels.Bill.List
 
             if (result?.VendorCredit != null)
             {
+                ViewParams["Id"] = null;
                 ViewParams["InputModel"] = result.VendorCredit;
                 ViewParams["CreatedFromBill"] = true;
                 _navigationExplorer.ShowVendorCreditDialog();

@@ -311,6 +311,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                     return;
                 }
 
+                ViewParams["Id"] = null;
                 ViewParams["InputParameter"] = customer;
                 ViewParams["OrderItemIds"] = requestedItems;
                 _navigationExplorer.ShowSaleOrder();

@@ -200,7 +200,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
             // carries it the same way.
             filter.CustomerName = CustomerName;
 
-            ViewParams["Id"] = SalesRepId;
+            filter.SalesRepIds = SelectedSalesRepIds;
             ViewParams["InputFilterParams"] = filter;
 
             ViewParams["IsSalesAgingReport"] = false;

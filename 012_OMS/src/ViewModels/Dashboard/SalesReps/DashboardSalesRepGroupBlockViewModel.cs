@@ -594,7 +594,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
                 ShowBalance90 = true,
                 ShowBalanceOver90 = true
             };
-            ViewParams["Id"] = SalesRepId;
+            filter.SalesRepIds = [SalesRepId];
             // Only the end date of the dashboard range is passed on. The aging report works as of
             // that date, and a null end date is allowed.
             ViewParams["InputModel"] = new DateRange()

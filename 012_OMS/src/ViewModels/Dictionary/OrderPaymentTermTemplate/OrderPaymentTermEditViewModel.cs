@@ -146,6 +146,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 	protected override void InitViewParamsInternal()
 	{
 		InputModel = ViewParams.Get<OrderPaymentTermModel>("InputModel");
+		ViewParams.RemoveParams("InputModel");
 		Id = ViewParams.Get<long?>("Id");
 		IsEditTemplate = ViewParams.Get<bool>("ViewMode");
 	}

@@ -227,7 +227,7 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
             }
             else
             {
-                if (ViewParams.HasValue("InputParameter"))
+                if (ViewParams.HasValue<string>("InputParameter"))
                 {
                     Name = ViewParams.Get<string>("InputParameter");
                 }

@@ -1172,6 +1172,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
                 if (adjustmentItems.Count > 0)
                 {
+                    ViewParams["Id"] = null;
                     ViewParams["InputParameter"] = new InitInventoryAdjustmentModel
                     {
                         WarehouseId = Warehouse.Id.Value,

@@ -252,6 +252,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
             checkModel.Amount = checkModel.Payment.Amount;
 
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = checkModel;
 
             _navigationExplorer.ShowAddCheckDialog();

@@ -606,6 +606,7 @@ namespace OMS.ViewModels.Invoice.List
 
             var ids = selectedItems.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
 
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = ids;
 
             _navigationExplorer.ShowInvoiceDialog();
@@ -1165,6 +1166,7 @@ namespace OMS.ViewModels.Invoice.List
                 },
             };
 
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = model;
             _navigationExplorer.ShowUserTaskEdit();
         }

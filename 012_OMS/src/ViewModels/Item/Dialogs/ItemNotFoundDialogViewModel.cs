@@ -183,6 +183,7 @@ namespace OMS.ViewModels.Item.Dialogs
                 Barcode = SelectedModel?.Barcode
             };
 
+            ViewParams["Id"] = null;
             ViewParams["ItemInputModel"] = initNewItemModel;
             // The quick edit dialog blocks until closed; a cancel yields no ItemDto and nothing is
             // changed.

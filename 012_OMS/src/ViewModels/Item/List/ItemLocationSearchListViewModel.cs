@@ -363,6 +363,7 @@ public class ItemLocationSearchListViewModel : ListViewModel<ItemLocationSearchD
 
             // Set on each pass, so the next pass replaces it; the adjustment screen has to be
             // opened before this is overwritten.
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = model;
             _navigationExplorer.ShowInventoryAdjustment();
             await Task.Delay(500);

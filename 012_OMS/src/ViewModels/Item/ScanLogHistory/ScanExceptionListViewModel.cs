@@ -448,6 +448,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
             EntityType = searchScanLogsInputModel.OrderItemType;
             _canResetLog = searchScanLogsInputModel.CanResetLog;
             _showResetLogs = searchScanLogsInputModel.ShowResetLog;
+            ViewParams.RemoveParams("InputModel");
         }
     }
 

@@ -174,6 +174,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 if (inputModel == null)
                     return false;
 
+                ViewParams["Id"] = null;
                 ViewParams[ViewParams.InputParameter] = inputModel;
 
                 var merchantTransactionInfo = DoNotShowChargePaymentPopup

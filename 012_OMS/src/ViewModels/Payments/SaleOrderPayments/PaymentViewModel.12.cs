@@ -60,6 +60,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 // the limit through without asking again.
                 if (PosMaxCreditCardPayment != null && CreditCardAmount > PosMaxCreditCardPayment && CreditCardPaymentOverriden == false)
                 {
+                    _viewParams["Id"] = null;
                     _viewParams["InputParameter"] = PaymentType;
                     _viewParams["InputModel"] = new AdminOverridePaymentModel { Type = OMS.Shared.Common.Enums.PaymentType.CreditCard, Total = PosMaxCreditCardPayment.Value };
                     var result = _navigationExplorer.ShowAdminVerificationDialog();

@@ -369,6 +369,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                     ViewParams["SelectBankAccountMode"] = true;
                     // The dialog receives a copy, so edits made in it reach the result only
                     // through the fields copied back below.
+                    ViewParams["Id"] = null;
                     ViewParams["InputParameter"] = result.DeepClone();
                     var dialogRes = _navigationExplorer.ShowAddCheckDialog();
                     ViewParams["SelectBankAccountMode"] = null;

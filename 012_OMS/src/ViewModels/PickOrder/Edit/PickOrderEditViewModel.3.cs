@@ -214,7 +214,7 @@ namespace OMS.ViewModels.PickOrder.Edit
                 Id = ViewParams.Get<long?>("Id");
             }
 
-            if (ViewParams.HasValue("InputModel"))
+            if (ViewParams.HasValue<PickOrderModel>("InputModel"))
             {
                 _mergedOrder = ViewParams.Get<PickOrderModel>("InputModel");
             }

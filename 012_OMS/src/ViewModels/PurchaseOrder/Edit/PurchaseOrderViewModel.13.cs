@@ -363,6 +363,7 @@ public partial class PurchaseOrderViewModel :
     {
         // The dialog edits the order's own terms (not a template) and hands back the picked
         // template's rows; each row's amount is worked out on the order's total.
+        ViewParams["Id"] = null;
         ViewParams["InputModel"] = new OMS.Domain.Models.Orders.PaymentTerm.OrderPaymentTermModel
         {
             Name = OrderPaymentTermSettings?.Name,

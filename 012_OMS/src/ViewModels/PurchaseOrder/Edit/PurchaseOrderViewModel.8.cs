@@ -104,6 +104,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 			}
 			else
 			{
+				ViewParams["Id"] = null;
 				ViewParams["InputParameter"] = new OMS.Domain.Models.ItemReceipt.ItemReceiptParamModel
 				{
 					PurchaseOrderIds = new List<long> { Id.GetValueOrDefault() },

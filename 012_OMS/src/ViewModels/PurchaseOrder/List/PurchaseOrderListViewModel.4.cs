@@ -326,6 +326,7 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     userTaskModel.TaskEntity = nameDto1;
     // The edit screen reads the task from ViewParams under "InputModel", so it must be set before
     // navigating.
+    this.ViewParams["Id"] = null;
     this.ViewParams["InputModel"] = (object) userTaskModel;
     this._navigationExplorer.ShowUserTaskEdit();
   }
@@ -437,6 +438,7 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
       return Task.CompletedTask;
     }
 
+    this.ViewParams["Id"] = null;
     this.ViewParams["InputParameter"] = new OMS.Domain.Models.ItemReceipt.ItemReceiptParamModel
     {
       PurchaseOrderIds = selectedOrders.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),

@@ -119,6 +119,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                     PurchaseOrderIds = poIds
                 };
 
+                ViewParams["Id"] = null;
                 ViewParams["InputParameter"] = model;
             }
 
@@ -153,6 +154,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 {
                     var poIds = selectedOrders.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
                     var model = new ItemReceiptParamModel { PurchaseOrderIds = poIds, ItemReceiptType = ItemReceiptType.Returned };
+                    ViewParams["Id"] = null;
                     ViewParams["InputParameter"] = model;
 
                     // The list is refreshed after the dialog call returns, so the dialog's changes
@@ -263,6 +265,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 // A single order without an Id is dropped silently, with no message.
                 if (purchaseOrderId.HasValue)
                 {
+                    ViewParams["Id"] = null;
                     ViewParams["InputParameter"] = purchaseOrderId;
                     _navigationExplorer.ShowItemShippingOrder();
                 }
@@ -469,6 +472,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
             PurchaseOrderListItemViewModel selectedItem = selectedMoveOperations.First();
 
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = selectedItem.Id;
 
             _navigationExplorer.ShowItemShippingOrder();

@@ -45,6 +45,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
             if (SelectedModel?.Id == null) return;
 
             ViewParams["Id"] = new IdTypeModel(SelectedModel.Id.Value, BusinessObjectType.PurchaseOrder);
+            ViewParams.RemoveParams("InputParameter");
 
             var reason = await new DialogControl<AttentionNeededReasonDto>(typeof(MarkAttentionNeededDialog)).ShowDialog();
             // With no reason returned, the order is left untouched and neither list is reloaded.

@@ -284,8 +284,8 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
             if (ViewParams.HasValue<ARSummaryFilter>("InputFilterParams"))
             {
                 var filter = ViewParams.Get<ARSummaryFilter>("InputFilterParams");
-                // A sales rep's dashboard link hands the rep as "Id" and the as-of date as "InputModel".
-                _initSalesRepIds = filter.SalesRepIds ?? (ViewParams.HasValue<long>("Id") ? new List<long> { ViewParams.Get<long>("Id") } : null);
+                // A sales rep's dashboard link hands the rep in the filter and the as-of date as "InputModel".
+                _initSalesRepIds = filter.SalesRepIds;
                 DateTo = ViewParams.Get<OMS.Shared.Common.DateRange.DateRange>("InputModel")?.EndDate;
                 _initCustomerTypeIds = filter.CustomerTypeIds;
                 _initCustomerName = filter.CustomerName;

@@ -351,6 +351,7 @@ public partial class NegativeInventoryReportViewModel : ListViewModel<NegativeIn
 
             // The same InputParameter slot is overwritten on each loop pass. Each window has to be
             // shown before the next group replaces the model.
+            ViewParams["Id"] = null;
             ViewParams[ViewParamsDefaultKeys.InputParameter] = inputModel;
             _navigationExplorer.ShowInventoryAdjustment();
         }

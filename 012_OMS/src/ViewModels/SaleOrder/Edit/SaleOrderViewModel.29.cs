@@ -162,6 +162,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return;
             }
 
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = new WorkOrderFromSaleOrderSeedModel
             {
                 SaleOrderItemId = item.Id.Value,

@@ -440,6 +440,7 @@ namespace OMS.ViewModels.SaleOrder.List
             };
             // The task editor reads its input model from ViewParams, so it must be stored before
             // the editor opens. SelectedModel must not be null here.
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = inputModel;
             _navigationExplorer.ShowUserTaskEdit();
         }
@@ -530,6 +531,7 @@ namespace OMS.ViewModels.SaleOrder.List
             }
 
             ViewParams["Id"] = new IdTypeModel(SelectedModel.Id.Value, BusinessObjectType.SaleOrder);
+            ViewParams.RemoveParams("InputParameter");
 
             var reason = await new DialogControl<AttentionNeededReasonDto>(typeof(MarkAttentionNeededDialog)).ShowDialog();
 

@@ -289,6 +289,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             invoiceModel.KeepShipOrder = keepShipOrder;
             // The whole invoice model is passed through view params to the invoice dialog, so
             // KeepShipOrder must be set before it.
+            _viewParams["Id"] = null;
             _viewParams["InputModel"] = invoiceModel;
 
             _navigationExplorer.ShowInvoiceDialog();

@@ -351,6 +351,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     items.Add(toItem);
                 }
 
+                ViewParams["Id"] = null;
                 ViewParams["InputParameter"] = items;
                 _navigationExplorer.ShowTransferOrderEdit();
 

@@ -2165,6 +2165,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             var itemIds = new List<long?> { itemId };
 
+            ViewParams["Id"] = null;
             ViewParams["ItemIds"] = itemIds;
 
             var warehouse = SelectedWarehouse ?? ParentViewModel.AllocationWarehouse ?? ParentViewModel.Warehouse;

@@ -303,6 +303,7 @@ public partial class PointOfSaleViewModel
     {
         // These ViewParams are read by the quick-add window, so they must be set before it is
         // shown.
+        ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = customerName;
         ViewParams["InputParameter"] = true;
         ViewParams["OrderType"] = CompanyType.Customer;

@@ -943,6 +943,7 @@ namespace OMS.ViewModels.ShipOrders.List
                 }
             };
 
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = parameters;
             _navigationExplorer.ShowUserTaskEdit();
         }

@@ -208,6 +208,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
                 Name = this.SelectedModel?.ShipOrder?.Name
             }
         };
+        this.ViewParams["Id"] = null;
         this.ViewParams["InputModel"] = input;
 
         _navigationExplorer.ShowUserTaskEdit();

@@ -258,6 +258,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
                 Wait(false);
                 return true;
             }
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = new ItemReceiptParamModel { Model = itemReceiptModel };
         }
 

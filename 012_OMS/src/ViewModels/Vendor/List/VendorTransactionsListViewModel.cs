@@ -377,6 +377,7 @@ namespace OMS.ViewModels.Vendor.List
     private async Task CreateCredit()
     {
       var vendor = await _service.LoadById(ParentViewModel.SelectedModel.Id.Value);
+      ViewParams["Id"] = null;
       ViewParams["InputParameter"] = vendor;
 
       _navigationExplorer.ShowVendorCredit();
@@ -402,6 +403,7 @@ namespace OMS.ViewModels.Vendor.List
     private async Task CreateBill()
     {
       var vendor = await _service.LoadById(ParentViewModel.SelectedModel.Id.Value);
+      ViewParams["Id"] = null;
       ViewParams["InputParameter"] = vendor;
 
       _navigationExplorer.ShowBill();

@@ -77,6 +77,7 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         // Save first, because the receipt parameter reads Model.Id.Value and would throw if the
         // credit had no Id.
         await SaveInternal(window);
+        base.ViewParams["Id"] = null;
         base.ViewParams["InputParameter"] = new ItemReceiptParamModel
         {
             VendorCreditIds = new List<long> { base.Model.Id.Value }

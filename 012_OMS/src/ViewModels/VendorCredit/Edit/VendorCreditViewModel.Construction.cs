@@ -350,6 +350,8 @@ public partial class VendorCreditViewModel
             return;
         }
 
+        ViewParams["Id"] = null;
+        ViewParams["InputParameter"] = BusinessObjectType.VendorCredit;
         var tagsResult = _navigationExplorer.ShowDocumentTagEditDialog();
         if (tagsResult.Result is true && tagsResult.GetOutputResult<OMS.Models.Shared.Dictionaries.DocumentTag.DocumentTagDto>() is { } tag)
         {

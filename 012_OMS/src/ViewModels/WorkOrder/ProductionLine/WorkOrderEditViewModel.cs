@@ -1876,6 +1876,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
     private void CreateItemReceipt(WorkOrderTicketDto ticket)
     {
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = new ItemReceiptParamModel
         {
             ProductionSchedulingId = ticket.ProductionLineSchedulingId,

@@ -243,6 +243,7 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
         {
             var newModel = CreateModelForTemplate();
 
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = new SimpleWorkOrderInitModel
             {
                 SimpleWorkOrder = newModel

@@ -363,6 +363,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             if (ViewParams.HasValue<ProductionLineScheduleFilter>("InputModel"))
             {
                 InputModel = ViewParams.Get<ProductionLineScheduleFilter>("InputModel");
+                ViewParams.RemoveParams("InputModel");
             }
         }
 
@@ -833,6 +834,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
         /// </summary>
         private void SetupTemplate()
         {
+            ViewParams["Id"] = null;
             ViewParams["InputParameter"] = WorkOrderType.Production;
             _navigationExplorer.ShowWorkOrder();
         }

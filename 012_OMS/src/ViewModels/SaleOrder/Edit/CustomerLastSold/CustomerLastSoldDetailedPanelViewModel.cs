@@ -179,6 +179,7 @@ public class CustomerLastSoldDetailedPanelViewModel : DetailedPanelViewModel<Cus
     {
         // A new sale order opens for the list's customer; it reads the customer and the popular
         // items from the view parameters and adds the items itself.
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = CustomerLastSoldListViewModel.Customer;
         ViewParams["PopularItems"] = selectedItems;
 

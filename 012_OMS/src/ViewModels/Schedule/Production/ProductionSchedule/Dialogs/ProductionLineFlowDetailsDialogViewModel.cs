@@ -447,6 +447,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
     {
         // The item receipt editor opens for the ticket's production scheduling, as the work order
         // editor opens it.
+        ViewParams["Id"] = null;
         ViewParams["InputParameter"] = new ItemReceiptParamModel
         {
             ProductionSchedulingId = ticket.ProductionLineSchedulingId,

@@ -1150,7 +1150,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 PaymentPanel.PaymentViewModel.SkipOnAccountConfirmation = checkOrderHoldModel.HoldShipOrderIds?.Count > 0;
                 DialogControl<object> dialog = new DialogControl<object>(typeof(PosAcceptPaymentDialog));
                 object paymentFormResult = await dialog.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, OMS.Resources.Dictionary.t_AcceptPayment);
-                if (paymentFormResult != null)
+                if (paymentFormResult is not (null or false))
                 {
                     if (paymentFormResult is PaymentType dialogResult && dialogResult == PaymentType.OnAccount)
                     {

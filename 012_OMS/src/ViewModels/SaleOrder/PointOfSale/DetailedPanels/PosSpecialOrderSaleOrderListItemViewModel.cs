@@ -54,7 +54,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public bool Selected
 		{
 			get => _selected;
-			set { _selected = value; ParentViewModel?.SelectionChanged(); }
+			set { _selected = value; RaisePropertyChanged(nameof(Selected)); ParentViewModel?.SelectionChanged(); }
 		}
 		public string Name => Model.ItemName;
 		public string SaleOrderNumber => Model.SaleOrderNumber;

@@ -250,12 +250,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public string ScanItemQuery
 		{
 			get => _scanItemQuery;
-			set
-			{
-				if (SetProperty(() => ScanItemQuery, ref _scanItemQuery, value))
-					SearchItem(value).Forget();
-			}
+			set => SetProperty(() => ScanItemQuery, ref _scanItemQuery, value);
 		}
+
+		/// <summary>
+		/// Looks up the barcode scanned in the box when Enter is pressed, and clears the box.
+		/// </summary>
+		public AsyncDelegateCommand<string> SearchItemCommand => GetAsyncCommand(() => SearchItemCommand, SearchItem);
 
 		public bool NotShipped
 		{
@@ -533,6 +534,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 					}
 				}
 			}
+
+			ScanItemQuery = null;
 		}
 
 		/// <summary>

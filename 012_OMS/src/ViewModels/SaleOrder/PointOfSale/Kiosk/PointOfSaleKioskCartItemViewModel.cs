@@ -56,7 +56,16 @@ public partial class PointOfSaleKioskCartItemViewModel : EditViewModel<SellingIt
 
     public string Name => Model.Name;
     public string Description => Model.Description;
-    public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
+    public decimal? Qty
+    {
+        get => _qty;
+        set
+        {
+            // A quantity typed in the cart line reaches the line's amount, its tile and the totals.
+            if (SetProperty(() => Qty, ref _qty, value) && IsInitialized)
+                ChangeQty(value.GetValueOrDefault());
+        }
+    }
     public Guid? InternalUniqueId => base.Model.InternalUniqueId;
     [NotZeroQtyRule(Order = 0, IsEnableValidationProperty = nameof(RequiresNotNullRateValidation))]
     public decimal Rate => base.Model.Rate;

@@ -48,7 +48,16 @@ public partial class PointOfSaleKioskItemViewModel : EditViewModel<SellingItemMo
     }
 
     public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
-    public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
+    public decimal? Qty
+    {
+        get => _qty;
+        set
+        {
+            // A quantity typed in the tile, or set by the cart, puts the item in the cart or takes it out.
+            if (SetProperty(() => Qty, ref _qty, value) && IsInitialized)
+                TryAddToCart().Forget();
+        }
+    }
     public Guid? InternalUniqueId { get => base.Model.InternalUniqueId; set => SetProperty(() => InternalUniqueId, () => Model.InternalUniqueId, Model, value); }
     public TaxCodeDto SelectedTaxCode { get => _selectedTaxCode; set => SetProperty(() => SelectedTaxCode, ref _selectedTaxCode, value); }
     public string Name => Model.Name;
@@ -92,7 +101,6 @@ public partial class PointOfSaleKioskItemViewModel : EditViewModel<SellingItemMo
     private void Increment()
     {
         Qty = Qty.GetValueOrDefault() + 1;
-        TryAddToCart().Forget();
     }
 
     /// <summary>
@@ -106,7 +114,6 @@ public partial class PointOfSaleKioskItemViewModel : EditViewModel<SellingItemMo
         }
 
         Qty = Qty.GetValueOrDefault() - 1;
-        TryAddToCart().Forget();
     }
 
     private async Task TryAddToCart()

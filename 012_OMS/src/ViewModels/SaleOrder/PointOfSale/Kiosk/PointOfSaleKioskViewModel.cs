@@ -139,7 +139,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
         
         public ObservableCollection<PointOfSaleKioskCartItemViewModel> CartItemsList { get => _cartItemsList; set => SetProperty(() => CartItemsList, ref _cartItemsList, value); }
 
-        public string SearchQuery { get => _searchQuery; set { if (SetProperty(() => SearchQuery, ref _searchQuery, value)) SearchItem(value).Forget(); } }
+        public string SearchQuery { get => _searchQuery; set => SetProperty(() => SearchQuery, ref _searchQuery, value); }
+
+        /// <summary>
+        /// Looks up the text scanned or typed in the search box when Enter is pressed, and clears the box.
+        /// </summary>
+        public AsyncDelegateCommand<string> SearchItemCommand => GetAsyncCommand(() => SearchItemCommand, SearchItem);
 
         public bool CanOpenVirtualKeyboard { get; set; }
 
@@ -649,10 +654,16 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
 
         private async Task SearchItem(string value)
         {
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return;
+            }
+
             await SearchItemInternal(new PosItemScanModel
             {
                 ScanValue = value
             });
+            SearchQuery = null;
         }
 
         private async Task<bool> SearchItemInternal(PosItemScanModel search)
@@ -689,8 +700,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
                 
                 if(items.Count == 1)
                 {
-                    // An item already shown as a tile gets its quantity raised by one on the tile
-                    // only; this method does not push it to the cart.
+                    // An item already shown as a tile gets its quantity raised by one on the tile,
+                    // whose setter puts it in the cart.
                     var existing = CategoryItemsList?.LastOrDefault(x => x.Id == items.First().Id);
                     if (existing is not null)
                     {
@@ -698,10 +709,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
                     }
                     else
                     {
+                        // The started tile's Qty setter puts it in the cart.
                         var add = await InitKioskItemViewModel(items.First());
                         add.Qty = add.Qty + 1;
-                        
-                        await AddItemToCart(add);
                     }
                     
                     _soundManager.PlayPosBeepSound();

@@ -1488,13 +1488,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     var dialog = new DialogControl<object>(typeof(PosAcceptPaymentDialog));
                     var input = await dialog.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
 
-                    if (input != null)
+                    if (input is not (null or false))
                     {
-                        // PayLater ships without collecting money, but if holds exist an
+                        // On account ships without collecting money, but if holds exist an
                         // administrator must approve; on approval every held ship order is
                         // overridden before shipping so the ship call is not blocked by them.
                         if (input is PaymentType type
-                            && type == PaymentType.PayLater)
+                            && type == PaymentType.OnAccount)
                         {
                             if (result.HoldShipOrderIds?.Count > 0)
                             {
@@ -1658,7 +1658,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     }
 
                     if (input is PaymentType type
-                        && type == PaymentType.PayLater)
+                        && type == PaymentType.OnAccount)
                     {
                         if (result.HoldShipOrderIds?.Count > 0)
                         {

@@ -505,7 +505,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
         // file, starts the export.
         if (saveFileDialog.ShowDialog() == true)
         {
-            await using var sourceStream = await _transferOrderService.GenerateExcel(filters);
+            await using var sourceStream = await _transferOrderPrintService.CreatePointOfSaleTransferOrderListExcelReport(new OMS.Models.Shared.TransferOrder.Filters.TransferOrderReportFilter { ObjectFilter = filters, TableKey = GetTableKey() });
             // File.Create overwrites an existing file at the chosen path.
             await using var fileStream = System.IO.File.Create(saveFileDialog.FileName);
             

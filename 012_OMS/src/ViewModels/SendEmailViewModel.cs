@@ -237,11 +237,11 @@ namespace OMS.ViewModels
         [EmailListRule(Order = 2, IsDisableValidationProperty = nameof(IsSms))]
         public string ContactCardBCC { get => _contactCardBcc; set => SetProperty(() => ContactCardBCC, ref _contactCardBcc, value); }
 
-        public ObservableCollection<IContactCardShortModel> SelectedContactCardTo { get => _selectedContactCardTo; set => _selectedContactCardTo = value; }
+        public ObservableCollection<IContactCardShortModel> SelectedContactCardTo { get => _selectedContactCardTo; set { _selectedContactCardTo = value; ContactCardTo = value == null ? null : string.Join("; ", value.Select(x => x.Email)); } }
 
-        public ObservableCollection<IContactCardShortModel> SelectedContactCardCC { get => _selectedContactCardCc; set => _selectedContactCardCc = value; }
+        public ObservableCollection<IContactCardShortModel> SelectedContactCardCC { get => _selectedContactCardCc; set { _selectedContactCardCc = value; ContactCardCC = value == null ? null : string.Join("; ", value.Select(x => x.Email)); } }
 
-        public ObservableCollection<IContactCardShortModel> SelectedContactCardBCC { get => _selectedContactCardBcc; set => _selectedContactCardBcc = value; }
+        public ObservableCollection<IContactCardShortModel> SelectedContactCardBCC { get => _selectedContactCardBcc; set { _selectedContactCardBcc = value; ContactCardBCC = value == null ? null : string.Join("; ", value.Select(x => x.Email)); } }
 
         [RequiredRule(Order = 0)]
         [StringLengthRule(256, Order = 1)]
@@ -680,6 +680,7 @@ namespace OMS.ViewModels
         protected override void InitViewParamsInternal()
         {
             _isSms = ViewParams.Get<bool>("IsSms");
+            ViewParams.RemoveParams("IsSms");
         }
 
         /// <summary>

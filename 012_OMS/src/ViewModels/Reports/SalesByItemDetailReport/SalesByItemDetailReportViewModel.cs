@@ -423,6 +423,8 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
             _initModel = ViewParams.Get<SalesByItemDetailReportInitModel>("InputModel");
             InitDateRange = new DateRange { StartDate = _initModel.DateFrom, EndDate = _initModel.DateTo };
         }
+
+        ViewParams.RemoveParams("InputModel", "NeedCommissionInfo");
     }
 
     protected override async Task<bool> InitializeInternal()

@@ -302,6 +302,7 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
                 return;
             }
 
+            ApplySearchParams();
             await using (var stream = await _reportDataSourceService.BuildSalesByItemSummaryExcelReport(Filter))
             await using (var fs = new System.IO.FileStream(saveDialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {

@@ -626,7 +626,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             try
             {
               
-                var exportResult = await _itemService.ExportExcelItemSoldQty(new ItemSoldQtyFilter().AssignWithFilter(Filter));
+                var exportResult = await _reportService.BuildItemSoldQtyExcelReport(new ItemSoldQtyFilter().AssignWithFilter(Filter), ColumnSelector.Columns.Where(x => x.Show).Select(x => x.ColumnKey).ToList(), true);
 
                 using var viewStream = await exportResult.GetResponseStream2CopyAsync();
                 using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
@@ -658,9 +658,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         private void ShowQuickView()
         {
-            if (ParentViewModel != null && SelectedModel?.Id != null)
+            if (ParentViewModel != null && SelectedModel?.Model?.Id != null)
             {
-                ParentViewModel.ItemQuickViewDetailedPanel.Show(SelectedModel.Id);
+                ParentViewModel.ItemQuickViewDetailedPanel.Show(SelectedModel.Model.Id);
             }
         }
 

@@ -200,11 +200,6 @@ namespace OMS.Remote.Services.Item
             return await _httpClient.PostStream<FileModelInfo>("GetCsvTransactionHistory", model);
         }
 
-        public async Task<Stream> ExportExcelItemSoldQty(ItemSoldQtyFilter filter)
-        {
-            return await _httpClient.PostStream<ItemSoldQtyFilter>("ExportExcelItemSoldQty", filter);
-        }
-
         public async Task<Stream> GetItemSoldListExcelReport(ItemSoldListViewByOrderLineRequestModel model)
         {
             return await _httpClient.PostStream<ItemSoldListViewByOrderLineRequestModel>("GetItemSoldListExcelReport", model);

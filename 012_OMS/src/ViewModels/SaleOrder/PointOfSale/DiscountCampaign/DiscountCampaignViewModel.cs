@@ -715,6 +715,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
                 {
                     var item = DependencyLocatorBase.DependencyContainer.Resolve<DiscountCampaignItemViewModel>();
                     item.ParentViewModel = this;
+                    item.Model = new DiscountCampaignFilterItemDto();
                     item.SelectedItem = sellingItem;
                     if (item.Customers == null)
                     {

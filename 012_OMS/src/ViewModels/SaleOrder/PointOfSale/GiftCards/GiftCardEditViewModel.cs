@@ -286,6 +286,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
                     SelectedWarehouse = gif?.Warehouse;
                     Active = gif?.Active ?? false;
                     _offlineId = gif?.OfflineId;
+                    RaisePropertiesChanged(nameof(Balance), nameof(SelectedWarehouse), nameof(Active));
                     // If the lookup finds no number, the typed value is kept with one trailing
                     // newline removed. For example, "123" followed by a newline becomes "123". A
                     // found card's own number takes precedence.

@@ -309,7 +309,6 @@ public class PanelPlacementTests
         ["ShowOrderDeleteLogsReportViewModel.ListFilterDeletedDateRange"] = "clear filter writes it",
         ["ShowOrderDeleteLogsReportViewModel.ListFilterOrderDateRange"] = "clear filter writes it",
         ["SimpleWorkOrderEditViewModel.SaveAsTemplate"] = "save writes it",
-        ["SimpleWorkOrderJobEditViewModel.Status"] = "open task writes it",
         ["SimpleWorkOrderTaskListViewModel.DueDate"] = "clear filter writes it",
         ["SimpleWorkOrderTaskListViewModel.SaleOrderNumber"] = "clear filter writes it",
         ["SimpleWorkOrderTaskListViewModel.WorkOrderNumber"] = "clear filter writes it",

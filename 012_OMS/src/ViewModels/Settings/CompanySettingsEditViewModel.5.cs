@@ -256,7 +256,18 @@ namespace OMS.ViewModels.Settings
 
         public bool SyncItemBrandsBetweenSystems => Model.SyncItemBrandsBetweenSystems;
 
-        public bool SyncItemCostBetweenSystems => Model.SyncItemCostBetweenSystems;
+        /// <summary>
+        /// The tick switches the price level's rule, so the level is validated again.
+        /// </summary>
+        public bool SyncItemCostBetweenSystems
+        {
+            get => Model.SyncItemCostBetweenSystems;
+            set
+            {
+                if (SetProperty(() => SyncItemCostBetweenSystems, () => Model.SyncItemCostBetweenSystems, Model, value))
+                    Validate(() => SyncItemCostPriceLevel);
+            }
+        }
 
         /// <summary>
         /// The price level is demanded only while SyncItemCostBetweenSystems is on. With cost sync

@@ -87,6 +87,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
             // The dialog reads its input through the view params, so it is set before the dialog
             // is built.
             _viewParams["InputParameter"] = ltl;
+            _viewParams["SkipTrackingNumberValidation"] = !(await _companySettingsProvider.Get()).ShipOrderCannotShipWithoutTrackingNumber;
 
             var result = await new DialogControl<SaveShipOrderLtlPalletsModel>(typeof(CreateLtlPalletsDialogControl)).ShowDialog();
             if (result == null)

@@ -48,7 +48,7 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
     public SimpleWorkOrderJobStatus Status
     {
         get => Model.Status;
-        private set => Model.Status = value;
+        private set { Model.Status = value; RaisePropertyChanged(nameof(Status)); }
     }
 
     public string Note => Model.Note;
@@ -61,13 +61,13 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
     public ObservableCollection<SimpleWorkOrderJobTaskViewModel> Tasks
     {
         get => _tasks;
-        private set => _tasks = value;
+        private set { _tasks = value; RaisePropertyChanged(nameof(Tasks)); }
     }
 
     public ObservableCollection<SimpleWorkOrderJobItemViewModel> Items
     {
         get => _items;
-        private set => _items = value;
+        private set { _items = value; RaisePropertyChanged(nameof(Items)); }
     }
 
     /// <summary>
@@ -241,6 +241,11 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
     private async Task<bool> SaveDialog(BaseDialogContent dialog)
     {
         Model.Items = Items.Select(x => x.Model).ToList();
+        foreach (var task in Tasks)
+        {
+            task.Model.Items = task.Items.ToList();
+        }
+
         Model.Tasks = Tasks.Select(x => x.Model).ToList();
 
         var saved = await _simpleWorkOrderService.SaveJob(Model);

@@ -288,6 +288,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
             if (ViewParams.HasValue<bool>(nameof(SkipTrackingNumberValidation)))
             {
                 SkipTrackingNumberValidation = ViewParams.Get<bool>(nameof(SkipTrackingNumberValidation));
+                ViewParams.RemoveParams(nameof(SkipTrackingNumberValidation));
             }
         }
 

@@ -104,6 +104,7 @@ public class PointOfSaleShipTransferOrderDialogItemViewModel
     public void SelectInternal(bool value)
     {
         _selected = value;
+        RaisePropertyChanged(nameof(Selected));
     }
 
     protected override Task<bool> InitializeInternal()

@@ -150,7 +150,12 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
     public ObservableCollection<PointOfSaleShipTransferOrderDialogItemViewModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
     public bool SelectAll => _selectAll;
-    public string ScanItemQuery { get => _scanItemQuery; set { _scanItemQuery = value; RaisePropertyChanged(() => ScanItemQuery); SearchItem(value).Forget(); } }
+    public string ScanItemQuery { get => _scanItemQuery; set { _scanItemQuery = value; RaisePropertyChanged(() => ScanItemQuery); } }
+
+    /// <summary>
+    /// Looks up the text scanned in the box when Enter is pressed; blank text looks up nothing.
+    /// </summary>
+    public AsyncDelegateCommand<string> SearchItemCommand => GetAsyncCommand(() => SearchItemCommand, SearchItem);
     public string SearchQuery => _searchQuery;
     public bool NotShipped { get => _notShipped; set { _notShipped = value; RaisePropertyChanged(() => NotShipped); } }
     public bool IsScanItemTextFieldFocused { get => _isScanItemTextFieldFocused; set { _isScanItemTextFieldFocused = value; RaisePropertyChanged(() => IsScanItemTextFieldFocused); } }
@@ -407,6 +412,11 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
 
     private async Task SearchItem(string value)
     {
+        if (string.IsNullOrWhiteSpace(value))
+        {
+            return;
+        }
+
         var itemList = await _itemService.SearchSellingItemsAsync(value, null);
 
         // The scan list is cleared only when the search returned something, so an empty result
@@ -438,7 +448,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
         // Revalidation runs after the quantities change so error state matches the new ShipQty.
         SelectedModel?.Validate();
 
-        _scanItemQuery = string.Empty;
+        ScanItemQuery = string.Empty;
 
         await RefreshView();
     }

@@ -108,13 +108,27 @@ public class GiftCardBulkCreateViewModel : ValidationViewModel
     public decimal? Amount
     {
         get => _amount;
-        set => SetProperty(ref _amount, value, nameof(Amount));
+        set
+        {
+            // A value changed after Qty reaches the rows already made.
+            if (SetProperty(ref _amount, value, nameof(Amount)))
+            {
+                foreach (var item in Items ?? Enumerable.Empty<GiftCardBulkCreateItemViewModel>())
+                    item.Amount = value;
+                RaisePropertyChanged(() => TotalAmount);
+            }
+        }
     }
 
     public WarehouseDto SelectedWarehouse
     {
         get => _selectedWarehouse;
-        set => SetProperty(ref _selectedWarehouse, value, nameof(SelectedWarehouse));
+        set
+        {
+            if (SetProperty(ref _selectedWarehouse, value, nameof(SelectedWarehouse)))
+                foreach (var item in Items ?? Enumerable.Empty<GiftCardBulkCreateItemViewModel>())
+                    item.SelectedWarehouse = value;
+        }
     }
 
     public ObservableRangeCollection<WarehouseDto> Warehouses

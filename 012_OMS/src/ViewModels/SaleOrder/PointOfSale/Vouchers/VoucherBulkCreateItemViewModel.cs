@@ -56,11 +56,11 @@ public class VoucherBulkCreateItemViewModel : ValidationViewModel
     public string Number { get => _number; set { if (SetProperty(() => Number, ref _number, value)) SetNumber(value); } }
     public bool IsNumberUnique { get => _isNumberUnique; set { _isNumberUnique = value; Validate(() => Number); ParentViewModel?.RaiseCanExecuteChanged(); } }
 
-    public decimal? Amount { get => _amount; set => _amount = value; }
+    public decimal? Amount { get => _amount; set { _amount = value; RaisePropertyChanged(nameof(Amount)); ParentViewModel?.RaisePropertyChanged(nameof(ParentViewModel.TotalAmount)); } }
 
     [ActionRule(Action = nameof(ValidateExpirationDate), ErrorMessage = "The Expired Date must be equal or greatest than Creating Voucher Date")]
     public DateTime? ExpirationDate { get => _expirationDate; set => SetProperty(() => ExpirationDate, ref _expirationDate, value); }
-    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set => _selectedWarehouse = value; }
+    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(nameof(SelectedWarehouse)); } }
     public SetFocusModel ScanNumberFocusModel { get => _scanNumberFocusModel; set => SetProperty(() => ScanNumberFocusModel, ref _scanNumberFocusModel, value); }
 
     public bool IsValid

@@ -99,6 +99,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             {
                 _amount = value;
                 RaisePropertyChanged(() => Amount);
+                // A value changed after Qty reaches the rows already made.
+                foreach (var item in Items ?? Enumerable.Empty<VoucherBulkCreateItemViewModel>())
+                    item.Amount = value;
             }
         }
 
@@ -109,6 +112,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             {
                 _expirationDate = value;
                 RaisePropertyChanged(() => ExpirationDate);
+                foreach (var item in Items ?? Enumerable.Empty<VoucherBulkCreateItemViewModel>())
+                    item.ExpirationDate = value;
             }
         }
 
@@ -119,6 +124,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             {
                 _selectedWarehouse = value;
                 RaisePropertyChanged(() => SelectedWarehouse);
+                foreach (var item in Items ?? Enumerable.Empty<VoucherBulkCreateItemViewModel>())
+                    item.SelectedWarehouse = value;
             }
         }
 

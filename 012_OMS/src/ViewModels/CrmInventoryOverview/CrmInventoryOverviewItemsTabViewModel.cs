@@ -1118,6 +1118,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
                 CasePack = x.CasePack,
                 RatePerPiece = x.RatePerPiece,
             }).ToList();
+        ViewParams["Id"] = null;
         ViewParams["Recurring"] = false;
         ViewParams["OrderItemIds"] = requestedItems;
 

@@ -956,6 +956,7 @@ namespace OMS.ViewModels.ShipOrders.List
                 }
             };
 
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = parameters;
             _navigationExplorer.ShowUserTaskEdit();
         }

@@ -385,6 +385,7 @@ namespace OMS.ViewModels.Vendor.List
     private async Task CreateCredit()
     {
       var vendor = await _service.LoadById(ParentViewModel.SelectedModel.Id.Value);
+      ViewParams["Id"] = null;
       ViewParams["InputParameter"] = vendor;
 
       _navigationExplorer.ShowVendorCredit();
@@ -410,6 +411,7 @@ namespace OMS.ViewModels.Vendor.List
     private async Task CreateBill()
     {
       var vendor = await _service.LoadById(ParentViewModel.SelectedModel.Id.Value);
+      ViewParams["Id"] = null;
       ViewParams["InputParameter"] = vendor;
 
       _navigationExplorer.ShowBill();

@@ -26,7 +26,8 @@ public class QuoteRequestTests
     public async Task Compare_pricing_save_stores_a_quote_for_PO_only_for_a_vendor_quote(Type screen)
     {
         using var http = new HttpTest();
-        http.RespondWith("{\"Model\":true}");
+        var sent = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+        http.RespondWith(() => { sent.TrySetResult(); return new StringContent("{\"Model\":true}"); });
         FlurlHttp.Clients.UseNewtonsoft();
         // The constructor's parameter types need WPF, which does not load here; the service the handler calls is laid.
         var viewModel = typeof(LaidViewModels).GetMethod(nameof(LaidViewModels.Lay))!.MakeGenericMethod(screen).Invoke(null, [null])!;
@@ -36,11 +37,11 @@ public class QuoteRequestTests
         GenericEventArgs<CheckPriceCostModel> Choice(CheckPriceCostType type) => new(new CheckPriceCostModel(0, 9, type, [], [], [], null, null, null,
             default, default, new ApproveTenderOrderModel()));
 
+        // The handler hands its call on without awaiting it; the first call answered is awaited, and a plain comparison's,
+        // handled first, would have been answered before it.
         saved.Invoke(viewModel, [null, Choice(CheckPriceCostType.RegularComparisonOrder)]);
         saved.Invoke(viewModel, [null, Choice(CheckPriceCostType.VendorQuote)]);
-        for (var i = 0; i < 100 && http.CallLog.Count == 0; i++)
-            await Task.Delay(20);
-        await Task.Delay(200);
+        await sent.Task.WaitAsync(TimeSpan.FromSeconds(10));
 
         Assert.EndsWith("/SaveQuoteRequestForPo", Assert.Single(http.CallLog).Request.Url.Path);
     }

@@ -1,10 +1,12 @@
 using System.Reflection;
+using MireDex.Client.Utils;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using OMS.Domain.Models.Address;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Orders.PaymentTerm;
+using OMS.Domain.Models.PurchaseOrders;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Enums.Customer;
 using OMS.Remote.Services;
@@ -14,7 +16,9 @@ using OMS.Utils;
 using OMS.ViewModels.Address;
 using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.Tests.Remote;
+using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Dictionary.OrderPaymentTermTemplate;
+using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog;
 using OMS.ViewModels.SaleOrder.PointOfSale.Vouchers;
@@ -57,15 +61,19 @@ public class PointOfSaleJobTests : IDisposable
     }
 
     /// <summary>
-    /// Purchase order, payment terms dialog: a template picked in the dialog takes the order's total handed in
-    /// "InputModel", so each row's required amount is worked out (30 % of 1000 is 300).
+    /// Purchase order, payment terms dialog: a template picked in the dialog takes the order's total from the "InputModel"
+    /// that the order's "Terms" (OpenPoTerms) writes, so each row's required amount is worked out (30 % of 1000 is 300).
     /// </summary>
     [Fact]
     public void Picked_payment_term_template_takes_the_orders_total()
     {
-        var dialog = LaidViewModels.Lay<OrderPaymentTermEditViewModel>();
-        typeof(OrderPaymentTermEditViewModel).GetProperty("InputModel", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(dialog, new OrderPaymentTermModel { OrderTotal = 1000 });
+        var viewParams = new ViewParams();
+        var order = LaidViewModels.Lay<PurchaseOrderViewModel>(viewParams);
+        typeof(EditViewModel<PurchaseOrderModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(order, new PurchaseOrderModel { Total = 1000 });
+        // OpenPoTerms writes the key, then opens the dialog through the navigation explorer, which is WPF's and not laid here.
+        Assert.ThrowsAny<Exception>(() => typeof(PurchaseOrderViewModel).GetMethod("OpenPoTerms", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(order, null));
+        var dialog = LaidViewModels.Lay<OrderPaymentTermEditViewModel>(viewParams);
+        typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dialog, null);
         var template = new OrderPaymentTermModel
         {
             Id = 4, Name = "30/70",

@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
@@ -68,19 +69,28 @@ public class PurchaseOrderJobTests : IDisposable
     }
 
     [Fact]
-    public void Ticking_one_incoming_po_row_tells_the_dialog_which_recounts_its_selection()
+    public void Ticking_one_incoming_po_row_recounts_the_dialogs_n_of_m_selected_and_its_search()
     {
-        // The dialog hooks each row's CheckedChanged to its counters ("N of M selected") as it lays its options.
-        var counted = 0;
-        var row = new IncomingPoOptionRowViewModel(new IncomingPoOptionDto { PoId = 5, PoNumber = "PO-5" }) { CheckedChanged = () => counted++ };
+        // The dialog's start hooks each row's CheckedChanged to its counters and lays a WPF collection view over the rows,
+        // which does not load here: the rows are laid and hooked as it lays them.
+        var (dialog, type) = (LaidViewModels.Lay<IncludeIncomingPosDialogViewModel>(), typeof(IncludeIncomingPosDialogViewModel));
+        var rows = new ObservableCollection<IncomingPoOptionRowViewModel> { new(new IncomingPoOptionDto { PoId = 5, PoNumber = "PO-5" }), new(new IncomingPoOptionDto { PoId = 6, PoNumber = "PO-6" }) };
+        type.GetField("_options", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, rows);
+        foreach (var row in rows)
+            row.CheckedChanged = type.GetMethod("RaiseSelectionCounts", BindingFlags.Instance | BindingFlags.NonPublic)!.CreateDelegate<Action>(dialog);
+        var raised = new List<string>();
+        dialog.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 
-        row.IsChecked = true;
-        Assert.Equal(1, counted);
+        rows[0].IsChecked = true;
+        Assert.Contains(nameof(dialog.SelectedCountText), raised);
+        Assert.Contains("count 1 2 ", dialog.SelectedCountText);
 
-        row.IsChecked = true;
-        Assert.Equal(1, counted);
+        // The search box's setter refreshes the WPF view over the rows, which does not load here: its text is laid as it stores it.
+        type.GetField("_poSearchText", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, "po-6");
+        Assert.EndsWith("matching 1", dialog.SelectAllText);
 
-        row.IsChecked = false;
-        Assert.Equal(2, counted);
+        dialog.SelectAllCommand.Execute();
+        Assert.Equal([5L, 6L], rows.Where(row => row.IsChecked).Select(row => row.PoId));
+        Assert.Contains("count 2 2 ", dialog.SelectedCountText);
     }
 }

@@ -3,6 +3,7 @@ using System.Reflection;
 using OMS.Models.Shared.Warehouse;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.StartProductionPanel;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Managers;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -41,4 +42,28 @@ public class SetPropertyFormTests
         Assert.Equal("Main", model.Name);
         Assert.Contains(nameof(panel.BatchNumber), raised);
     }
+
+    /// <summary>
+    /// A view model released from the first commit's SuppressViewModelManager shows what it loaded while suspended: a property
+    /// written meanwhile reaches a PropertyChanged listener after the release (by its name, or as all properties).
+    /// </summary>
+    [Fact]
+    public void A_view_model_released_from_suppression_raises_what_was_written_meanwhile()
+    {
+        var (manager, panel, raised) = (new SuppressViewModelManager(), LaidViewModels.Lay<StartProductionPanelViewModel>(), new List<string>());
+        panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+        manager.AddSuppressedViewModel(panel);
+        panel.BatchNumber = "B-7";
+
+        manager.ReleaseSuppressedViewModels();
+
+        var announced = raised.Any(name => string.IsNullOrEmpty(name) || name == nameof(panel.BatchNumber));
+        Assert.True(announced != NotAnnouncedYet.Count > 0, announced ? $"listed but announced: drop it ({NotAnnouncedYet.Values.Single()})" : "a property written while suspended is raised by nothing after the release");
+    }
+
+    /// <summary>The release that does not announce yet, with the issue item that mends it.</summary>
+    private static readonly Dictionary<string, string> NotAnnouncedYet = new()
+    {
+        ["SuppressViewModelManager.ReleaseSuppressedViewModels"] = "issue 171 item 1: the release only flips NotificationObject's flag; it is to announce the view model's properties once",
+    };
 }

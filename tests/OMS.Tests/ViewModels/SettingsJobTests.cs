@@ -3,6 +3,7 @@ using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.Notification;
@@ -13,6 +14,7 @@ using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Remote.Services.Reports;
 using OMS.Shared.Common.Enums;
 using OMS.Tests.Remote;
+using OMS.Utils;
 using OMS.ViewModels.ContainerLoadTracking.Edit;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Reports.DailyTransactionReport.Settings;
@@ -157,12 +159,22 @@ public class SettingsJobTests : IDisposable
     }
 
     [Fact]
-    public void Container_load_expense_row_can_be_ticked_for_delete_expenses()
+    public void Container_load_a_ticked_expense_enables_delete_expenses()
     {
-        var expense = LaidViewModels.Lay<ContainerLoadTrackingExpenseViewModel>();
+        var order = LaidViewModels.Lay<ContainerLoadTrackingViewModel>();
+        ContainerLoadTrackingExpenseViewModel Row(long id)
+        {
+            var row = LaidViewModels.Lay<ContainerLoadTrackingExpenseViewModel>();
+            typeof(EditViewModel<ContainerLoadTrackingExpenseModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(row, new ContainerLoadTrackingExpenseModel { Id = id });
+            row.ParentViewModel = order;
+            return row;
+        }
 
-        expense.Selected = true;
+        order.Expenses = new ObservableRangeCollection<ContainerLoadTrackingExpenseViewModel>(new[] { Row(1), Row(2) });
+        Assert.False(order.DeleteExpensesCommand.CanExecute());
 
-        Assert.True(expense.Selected);
+        // The delete's own run names WPF's message box types (its warning for lines linked to a bill), which do not load here.
+        order.Expenses[1].Selected = true;
+        Assert.True(order.DeleteExpensesCommand.CanExecute());
     }
 }

@@ -38,6 +38,10 @@ public class CommandReachTests
     /// </summary>
     private static readonly Dictionary<string, string> NotBoundYet = new()
     {
+        ["BillItemListItemViewModel.OpenBillCommand"] = "a row's open button that no grid of its list places (counted before only through a view read without its data context)",
+        ["ContainerLoadTrackingExpenseViewModel.OpenBillCommand"] = "a row's open button that no grid of its list places (counted before only through a view read without its data context)",
+        ["OrderAllocationInfoItemViewModel.OpenItemCommand"] = "a row's open button that no grid of its list places (counted before only through a view read without its data context)",
+        ["UserTaskListItemViewModel.OpenItemCommand"] = "a row's open button that no grid of its list places (counted before only through a view read without its data context)",
         ["AddressItemViewModel.CheckIfPhoneNumber1IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["AddressItemViewModel.CheckIfPhoneNumber2IsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["AssemblyOrderGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",

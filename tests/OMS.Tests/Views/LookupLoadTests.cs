@@ -1,6 +1,7 @@
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -63,7 +64,8 @@ public class LookupLoadTests
     private static readonly string[] Grids = ["DataGrid", "GridControl", "TreeListControl", "ListBox", "ListView"];
 
     /// <summary>
-    /// A collection that a view's grid shows (its ItemsSource bound to a property of its view model), or that a Save
+    /// A collection that a view's grid shows (its ItemsSource bound to a property of its view model), a view model that a view
+    /// nests (DataContext="{Binding Property}"), or a collection that a Save
     /// enumerates (a Linq call, a ForEach or a GetEnumerator on a property of a view model of its assembly, in what the
     /// methods named Save of a view model that a view binds run, as MethodCalls.Bodies follows them), is filled (or made)
     /// by what its view model's start runs, as the picker rule reads it, where a loader of it stands (a method of its class
@@ -80,7 +82,9 @@ public class LookupLoadTests
         var failing = Unfilled(views, (calls, viewModel, bound) => bound.Where(binding => binding.Attribute == "ItemsSource" && Grids.Contains(binding.Element.Name.LocalName)
                 && binding.Path.Length > 0 && binding.Path.All(char.IsLetterOrDigit))
             .Select(binding => (viewModel, binding.Path, $"{binding.File}: {binding.Element.Name.LocalName} ItemsSource=\"{{Binding {binding.Path}}}\": {viewModel.Name}.{binding.Path} is filled by nothing that its start runs"))
-            .Concat(Enumerated(calls, viewModel).Select(read => (read.Owner, read.Property, $"{viewModel.Name}.Save enumerates {read.Owner.Name}.{read.Property}, which nothing that its start runs fills"))), true);
+            .Concat(Enumerated(calls, viewModel).Select(read => (read.Owner, read.Property, $"{viewModel.Name}.Save enumerates {read.Owner.Name}.{read.Property}, which nothing that its start runs fills")))
+            .Concat(views.Nests.TryGetValue(viewModel, out var nest) ? nest.Paths.Where(path => Regex.IsMatch(path, @"^\w+$") && ViewBindings.PathType(viewModel, path) is { } nested && ViewBindings.Derives(nested, "BaseViewModel"))
+                .Select(path => (viewModel, path, $"{nest.File}: DataContext=\"{{Binding {path}}}\": {viewModel.Name}.{path} is made by nothing that its start runs")) : []), true);
         Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing.Values));
     }
 

@@ -48,7 +48,7 @@ public class PanelPlacementTests
     /// raises every property after the write, followed in order through the methods it runs). So does a view model that a
     /// panel's view nests (DataContext="{Binding Property}"), loaded through the methods of it that the panel's loads call.
     /// A bound property of a panel that its opener writes (before or after Show or InitData) raises its change in its setter,
-    /// or the panel's loads raise it, or every property.
+    /// or the panel's loads raise it, or every property. A path that its view nests (DataContext="{Binding ViewModel}") is bound too.
     /// </summary>
     [Fact]
     public void A_panel_raises_the_change_of_what_its_view_binds_when_it_loads()
@@ -73,7 +73,10 @@ public class PanelPlacementTests
                 // RaisePropertiesChanged(), or the Model setter of DetailedPanelViewModel<T>, which runs it, raises every property written before it.
                 bool RaisesAll((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is var call
                     && (call.Name == "RaisePropertiesChanged" && calls.Signature(call.Method).ParameterTypes.Length == 0 || call.Name == "set_Model" && call.Assembly == "OMS.ViewModels.Core" && calls.FullName(call.Parent).EndsWith(".DetailedPanelViewModel`1"));
-                foreach (var name in bound.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct())
+                // The paths its elements and nested views bind, and those they nest with DataContext="{Binding Path}".
+                var nests = views.Nests.TryGetValue(panel, out var nest) ? nest.Paths.Select(path => (nest.File, Path: path)) : [];
+                var boundBy = bound.Select(binding => (binding.File, binding.Path)).Concat(nests).GroupBy(binding => binding.Path.Split('.', '[', '/')[0]).ToDictionary(group => group.Key, group => group.First().File);
+                foreach (var name in boundBy.Keys.Where(name => Regex.IsMatch(name, @"^\w+$")))
                 {
                     var field = calls.GetterField(handle, name);
                     bool Writes((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is { Parent.Kind: HandleKind.TypeDefinition } callee
@@ -105,13 +108,13 @@ public class PanelPlacementTests
 
                     if (ViewBindings.Property(panel, name) is { SetMethod: not null } && loads.Any(load => calls.Named(handle, load).Any(body => Walk(body).Pending)) && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name)))
                     {
-                        failures.Add($"{panel.Name}.{name}: written when the panel loads, bound by {bound.First(binding => binding.Path.StartsWith(name)).File}, and no change raised");
+                        failures.Add($"{panel.Name}.{name}: written when the panel loads, bound by {boundBy[name]}, and no change raised");
                     }
 
                     if (panel == loader && written.TryGetValue((ViewBindings.Definition(panel), name), out var opener) && ViewBindings.Property(panel, name) is { SetMethod: not null } writable && writable.DeclaringType?.Assembly == panel.Assembly
                         && !calls.Raises(handle, "set_" + name, name) && !loads.Any(load => calls.Raises(handle, load, name) || calls.Bodies(handle, load).SelectMany(calls.Instructions).Any(RaisesAll)))
                     {
-                        failures.Add($"{panel.Name}.{name}: written by {opener}, which opens the panel, bound by {bound.First(binding => binding.Path.StartsWith(name)).File}, and no change raised");
+                        failures.Add($"{panel.Name}.{name}: written by {opener}, which opens the panel, bound by {boundBy[name]}, and no change raised");
                     }
                 }
             }
@@ -407,6 +410,33 @@ public class PanelPlacementTests
             }
         }
 
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// A grid that a view's code-behind adds a panel to (AddToGrid&lt;T&gt;(Host, …)) has a cell of its own: no sibling declared
+    /// after it in its parent grid, which draws over it, takes a row and column of its cell (Grid.Row, Grid.Column, their spans).
+    /// </summary>
+    [Fact]
+    public void A_panel_host_has_a_grid_cell_of_its_own()
+    {
+        var (failures, hosts) = (new List<string>(), 0);
+        var root = MainMenuTests.RepositoryRoot();
+        foreach (var file in ViewJoinTests.XamlFiles(root).Where(file => File.Exists(file + ".cs")))
+        {
+            var names = Regex.Matches(File.ReadAllText(file + ".cs"), @"\.AddToGrid<\w+>\((\w+)").Select(match => match.Groups[1].Value).ToHashSet();
+            var name = XName.Get("Name", "http://schemas.microsoft.com/winfx/2006/xaml");
+            foreach (var host in XDocument.Load(file).Descendants().Where(element => names.Contains((string?)element.Attribute(name) ?? "")))
+            {
+                hosts++;
+                int At(XElement element, string axis, int start) => int.TryParse((string?)element.Attribute("Grid." + axis), out var value) ? value : start;
+                bool Meets(XElement element, string axis) => At(element, axis, 0) < At(host, axis, 0) + At(host, axis + "Span", 1) && At(host, axis, 0) < At(element, axis, 0) + At(element, axis + "Span", 1);
+                failures.AddRange(host.ElementsAfterSelf().Where(sibling => !sibling.Name.LocalName.Contains('.') && Meets(sibling, "Row") && Meets(sibling, "Column"))
+                    .Select(sibling => $"{Path.GetRelativePath(root, file)}: a {sibling.Name.LocalName} declared after panel host {(string?)host.Attribute(name)} takes its cell"));
+            }
+        }
+
+        Assert.True(hosts > 0, "no panel host read");
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

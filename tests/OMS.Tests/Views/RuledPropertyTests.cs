@@ -64,6 +64,57 @@ public class RuledPropertyTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>
+    /// A view binds a ruled property, not the model field under it: where a ruled property's getter reads Model.X (get_Model,
+    /// then get_X), an input of a view (Text, SelectedItem, SelectedValue, IsChecked, EditValue, SelectedDate) that binds Model.X
+    /// on that view model, or on one derived from it, writes past the rule, which then never re-validates.
+    /// </summary>
+    [Fact]
+    public void A_view_binds_a_ruled_property_not_the_model_field_under_it()
+    {
+        using var views = new ViewBindings();
+        using var calls = new MethodCalls();
+        var reader = calls.Reader;
+        var under = new Dictionary<(string Type, string Path), string>();
+        foreach (var typeHandle in reader.TypeDefinitions)
+        {
+            var type = reader.GetTypeDefinition(typeHandle);
+            foreach (var property in type.GetProperties().Select(reader.GetPropertyDefinition).Where(p => !p.GetAccessors().Getter.IsNil && p.GetCustomAttributes().Any(a => AttributeName(reader, a).EndsWith("RuleAttribute"))))
+            {
+                var read = calls.Calls(property.GetAccessors().Getter).Select(call => call.Name).ToList();
+                foreach (var step in Enumerable.Range(1, Math.Max(0, read.Count - 1)).Where(step => read[step - 1] == "get_Model" && read[step].StartsWith("get_")))
+                {
+                    under.TryAdd(($"{reader.GetString(type.Namespace)}.{reader.GetString(type.Name)}", "Model." + read[step][4..]), $"{reader.GetString(type.Name)}.{reader.GetString(property.Name)}");
+                }
+            }
+        }
+
+        string[] inputs = ["Text", "SelectedItem", "SelectedValue", "IsChecked", "EditValue", "SelectedDate"];
+        var failing = new SortedDictionary<string, string>();
+        foreach (var (type, bound) in views.Bound)
+        {
+            foreach (var binding in bound.Where(binding => inputs.Contains(binding.Attribute) && binding.Element.Name.LocalName is not ("TextBlock" or "Run")))
+            {
+                foreach (var ruled in ViewBindings.Chain(type).Select(at => under.GetValueOrDefault((ViewBindings.Definition(at), binding.Path))).OfType<string>())
+                {
+                    failing.TryAdd(ruled, $"{ruled}: {binding.File} binds {binding.Path} past it");
+                }
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(fault => !PastTheRuleYet.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(PastTheRuleYet.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Ruled properties whose view still binds the model field under them, as "Type.Property", with the issue item that mends it.</summary>
+    private static readonly Dictionary<string, string> PastTheRuleYet = new()
+    {
+        ["SplitShipOrderListByItemsDetailedPanelViewModel.SelectedShipOrderSplitMode"] = "issue 173 item 2: the split panel's box is to bind a ruled setter over the model",
+        ["ItemEditViewModel.SelectedItemType"] = "issue 170 item 1: the item editor's type box is to bind a setter of SelectedItemType",
+    };
+
     private static string AttributeName(MetadataReader reader, CustomAttributeHandle handle)
     {
         var constructor = reader.GetCustomAttribute(handle).Constructor;

@@ -7,7 +7,8 @@ namespace OMS.Tests.Views;
 /// <summary>
 /// The plain bindings of the views, by the view model type they read: each view whose root takes its view model from
 /// a locator (DependencyLocator, ScheduleDependencyLocator, QuotingDependencyLocator…), the elements below it that take
-/// a property of it with DataContext="{Binding Property}", and the views nested in them, as ViewJoinTests reads them; a
+/// a property of it with DataContext="{Binding Property}", and the views nested in them or added by their code-behind
+/// (AddToTab&lt;T&gt;, AddToGrid&lt;T&gt;, as PanelPlacementTests.Windows follows them), as ViewJoinTests reads them; a
 /// binding whose path steps through a view model ("{Binding Panel.Items}") is bound on that view model too. A grid
 /// column's row bindings (Binding, DisplayMemberBinding…) are bound on the element type of the grid's ItemsSource (or,
 /// for a collection view, the type of its SelectedItem); inside templates the data context is not known here. Each
@@ -237,11 +238,15 @@ internal sealed class ViewBindings : IDisposable
             Read(file, child, template ? null : context, template ? null : row);
         }
 
+        // A view nested in this one by its element, or added by its code-behind (AddToTab<T>, AddToGrid<T>), reads the same context.
         var clrNamespace = Regex.Match(element.Name.NamespaceName, "^clr-namespace:([^;]+)");
-        if (!isRoot && context != null && clrNamespace.Success && _viewFiles.GetValueOrDefault(clrNamespace.Groups[1].Value + "." + element.Name.LocalName) is { } nested)
+        var code = Path.Combine(_root, file + ".cs");
+        var added = isRoot && File.Exists(code) ? Regex.Matches(File.ReadAllText(code), @"\.AddTo\w*<(\w+)>\(").Select(match => _viewFiles.FirstOrDefault(view => view.Key.EndsWith("." + match.Groups[1].Value)).Value) : [];
+        var nestedViews = !isRoot && clrNamespace.Success ? [_viewFiles.GetValueOrDefault(clrNamespace.Groups[1].Value + "." + element.Name.LocalName)] : added;
+        foreach (var nested in nestedViews.OfType<string>().Where(_ => context != null))
         {
             var view = XDocument.Load(Path.Combine(_root, nested), LoadOptions.SetLineInfo).Root!;
-            if (view.Attribute("DataContext") == null && _read.Add($"{nested}|{context.FullName}"))
+            if (view.Attribute("DataContext") == null && _read.Add($"{nested}|{context!.FullName}"))
             {
                 Read(nested, view, context, null, true);
             }

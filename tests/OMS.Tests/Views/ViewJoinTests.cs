@@ -100,6 +100,46 @@ public class ViewJoinTests : IDisposable
     }
 
     /// <summary>
+    /// A handed path is one the client receives: a command binding's CommandParameter path does not end in a settable member
+    /// that is [JsonIgnore] on a model (no view model), read through the path on the binding's data context or through the
+    /// rows of the grid its ElementName names: the server never fills it, so the command is handed nothing or 0.
+    /// </summary>
+    [Fact]
+    public void A_path_that_a_command_parameter_hands_is_one_the_client_receives()
+    {
+        using var views = new ViewBindings();
+        var (failing, judged) = (new SortedDictionary<string, string>(), 0);
+        foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command").Select(binding => (entry.Key, binding))))
+        {
+            var parameter = Regex.Match((string?)binding.Element.Attribute("CommandParameter") ?? "", @"^\{Binding (?:Path=)?(?:([\w.]*)\.)?(\w+)(?:, ElementName=(\w+))?\}$");
+            var (path, grid) = (parameter.Groups[1].Value, parameter.Groups[3].Value);
+            var row = grid.Length == 0 ? null : views.Bound.SelectMany(entry => entry.Value.Where(other => other.File == binding.File && other.Attribute == "ItemsSource"
+                    && (string?)other.Element.Attribute(Xaml + "Name") == grid).Select(other => ViewBindings.ElementType(ViewBindings.PathType(entry.Key, other.Path)))).FirstOrDefault(type => type != null);
+            var read = !parameter.Success ? null : grid.Length == 0 ? ViewBindings.PathType(context, path) : row == null || !path.StartsWith("SelectedItem") ? null
+                : path == "SelectedItem" ? row : ViewBindings.PathType(row, path["SelectedItem.".Length..]);
+            var member = read == null || ViewBindings.Derives(read, "NotificationObject") ? null : ViewBindings.Property(read, parameter.Groups[2].Value);
+            judged += member == null ? 0 : 1;
+            if (member is { SetMethod.IsPublic: true } && ViewBindings.Try(() => member.GetCustomAttributesData().Any(a => a.AttributeType.Name == "JsonIgnoreAttribute")) == true)
+            {
+                failing.TryAdd($"{Path.GetFileName(binding.File)}: {binding.Element.Attribute("CommandParameter")!.Value}",
+                    $"{binding.File}: CommandParameter=\"{binding.Element.Attribute("CommandParameter")!.Value}\" hands {member.DeclaringType!.Name}.{member.Name}, which is [JsonIgnore]: the server never fills it");
+            }
+        }
+
+        // A listed key that no longer fails is reported, so that each one met leaves its list.
+        var failures = failing.Where(fault => !NotReceivedYet.ContainsKey(fault.Key)).Select(fault => fault.Value)
+            .Concat(NotReceivedYet.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.True(judged > 0);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Handed paths the client does not receive yet, as "View file: CommandParameter", with the issue item that mends it.</summary>
+    private static readonly Dictionary<string, string> NotReceivedYet = new()
+    {
+        ["ItemHistoryDetailedPanel.xaml: {Binding SelectedItem.OrderId, ElementName=VendorHistoryCurrent}"] = "issue 170 item 5: the price history's Open bill, Open po and Open vendor quote are to hand SelectedItem.Order.Id",
+    };
+
+    /// <summary>
     /// A sort name is one the sort knows: each OrderBy that a view hands a command as its SortModel (in the binding's
     /// CommandParameter) is a string that the sort the command runs (its execute, as MethodCalls.Bodies follows it) compares
     /// the name with (string.Equals or ==, by the IL's stack). A sort that compares no name (a list's, which sends it to

@@ -38,7 +38,7 @@ public class WelcomeViewModel : EditViewModel<WelcomeQbUserInfoDto>
     #endregion
 
     [RequiredRule]
-    public string QbUserLogin => Model?.QbAdminUserName;
+    public string QbUserLogin { get => Model?.QbAdminUserName; set => SetProperty(() => QbUserLogin, () => Model.QbAdminUserName, Model, value); }
     
     public WelcomeState WelcomeState { get => _welcomeState; set => SetProperty(() => WelcomeState, ref _welcomeState, value); }
 

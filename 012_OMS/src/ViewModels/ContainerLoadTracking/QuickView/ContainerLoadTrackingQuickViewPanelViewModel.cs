@@ -289,7 +289,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
         public DateTime? EstimateDepartureDate => Model.EstimateDepartureDate;
 
         [ActionRule(ErrorMessage = "Est. Arrive Date must be equal or greater than Departed Date", Action = nameof(ValidateArrivedDate))]
-        public DateTime? EstArrivedDate => Model.VesselArriveDate;
+        public DateTime? EstArrivedDate { get => Model.VesselArriveDate; set => SetProperty(() => EstArrivedDate, () => Model.VesselArriveDate, Model, value); }
 
         [ActionRule(ErrorMessage = "Sched. Delivery Date must be equal or greater than Est. Arrive Date", Action = nameof(ValidateDeliveryDate))]
         [ActionRule(ErrorMessage = "Sched. Delivery Date must be equal or greater than Departed Date", Action = nameof(ValidateDeliveryDateByDepartedDate))]

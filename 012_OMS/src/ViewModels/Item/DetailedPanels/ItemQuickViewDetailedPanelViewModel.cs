@@ -327,7 +327,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     public bool CanUseTax => SupportTax && !(Model.Type == ItemType.NonInventory);
 
     [RequiredRule(IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode))]
-    public TaxCodeDto SelectedTaxCode => Model?.TaxCode;
+    public TaxCodeDto SelectedTaxCode { get => Model?.TaxCode; set => SetProperty(() => SelectedTaxCode, () => Model.TaxCode, Model, value); }
 
     /// <summary>
     /// Group items never require a tax code. Other items require one only when the company supports

@@ -132,7 +132,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
     /// false and are reset on clear.
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestSCACCodeIsRequired))]
-    public DynamicDictionaryItemDto SelectedSCACCode => Model?.SCACCode;
+    public DynamicDictionaryItemDto SelectedSCACCode { get => Model?.SCACCode; set => SetProperty(() => SelectedSCACCode, () => Model.SCACCode, Model, value); }
 
     public ObservableRangeCollection<VendorListDto> Vendors
     {
@@ -147,7 +147,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
     public bool QuoteRequestCarrierIsRequired { get; set; }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestCarrierIsRequired))]
-    public VendorListDto SelectedVendor => Model?.Vendor;
+    public VendorListDto SelectedVendor { get => Model?.Vendor; set => SetProperty(() => SelectedVendor, () => Model.Vendor, Model, value); }
 
     public bool QuoteRequestTrackingNumberIsRequired { get; set; }
 

@@ -272,7 +272,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public bool IsPos => SaleOrderType == SaleOrderType.PointOfSaleOrder;
 
         [RequiredRule("“SO Date” field is required", Order = 0)]
-        public DateTime? SaleOrderDate => Model?.SalesOrderDate;
+        public DateTime? SaleOrderDate { get => Model?.SalesOrderDate; set => SetProperty(() => SaleOrderDate, () => Model.SalesOrderDate, Model, value); }
         
         public SaleOrderStatus? SalesOrderStatus => Model?.Status ?? default;
 
@@ -438,7 +438,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(CarrierIsRequired))]
         [ActionRule(Action = nameof(ValidateCarrier), ErrorMessageCode = nameof(Resources.Dictionary.v_canNotChangeCarrierWithClosedQuoteRequests))]
-        public CarrierDto? SelectedCarrier => Model?.Carrier;
+        public CarrierDto? SelectedCarrier { get => Model?.Carrier; set => SetProperty(() => SelectedCarrier, () => Model.Carrier, Model, value); }
 
         public bool CustomerPoRequired { get; set; }
 

@@ -62,7 +62,7 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 	public IList<BrandSettingsCutOfIntervalType> CutOfIntervalTypes => _cutOfIntervalTypes;
 
 	[ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidateCutOfIntervalType), ValidateNullValue = true)]
-	public BrandSettingsCutOfIntervalType? SelectedCutOfIntervalType => Model.CutOfIntervalType;
+	public BrandSettingsCutOfIntervalType? SelectedCutOfIntervalType { get => Model.CutOfIntervalType; set => SetProperty(() => SelectedCutOfIntervalType, () => Model.CutOfIntervalType, Model, value); }
 
 	[ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidateCutOfInterval), ValidateNullValue = true)]
 	public int? CutOfInterval

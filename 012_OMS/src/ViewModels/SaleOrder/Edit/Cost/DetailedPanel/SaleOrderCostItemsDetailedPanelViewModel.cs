@@ -68,17 +68,13 @@ public class SaleOrderCostItemsDetailedPanelViewModel : DetailedPanelViewModel<S
         }
     }
 
-    /// <summary>
-    /// The setter raises no change notification, so a bound view sees a new total only through the
-    /// ChannelFeesGroup notification that follows it.
-    /// </summary>
     public decimal? TotalCommissionFee
     {
         get { return _total; }
         private set
         {
             _total = value;
-            
+            RaisePropertyChanged(() => TotalCommissionFee);
         }
     }
 

@@ -323,7 +323,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	public bool IsFinishedPickingEnabled =>
 		Model.CanChange && PickedQty is > 0 && PickedQty < Model.SuggestedToPickQty;
 
-	public bool Verified => Model.Verified;
+	public bool Verified { get => Model.Verified; set { Model.Verified = value; RaisePropertyChanged(() => Verified); } }
 
 	public long? VerifiedById => Model.VerifiedById;
 

@@ -449,7 +449,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         public IList<string> ViewingUserNames
         {
             get { return _viewingUserNames; }
-            private set { _viewingUserNames = value; }
+            private set { _viewingUserNames = value; RaisePropertyChanged(() => ViewingUserNames); }
         }
         IList<string> IOrderViewModel.ViewingUserNames { get => ViewingUserNames; set => ViewingUserNames = value; }
 

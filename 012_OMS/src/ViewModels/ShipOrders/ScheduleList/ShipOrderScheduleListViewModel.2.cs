@@ -133,10 +133,10 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // The split is computed once, before the loop. Every group below then writes its
             // landed cost onto this same delivery.Orders list and saves all of it.
             var delivery = await _shippingService.SplitScheduledOrders(saleOrdersIds, shipOrdersIds, Warehouse, SelectedDriver, false);
-            // Keeps one representative per customer, purchase order, object type and landed cost.
+            // Keeps one representative per customer, purchase order and object type.
             // For example, three rows for customer 7 on PO "A" with the same type and cost result
             // in only one lookup and one save.
-            var items = orders.GroupBy(x => new { x.Customer.Id, x.PurchaseOrder, BusinessObjectType = x.ObjectType, x.LandedCost }).Select(x => x.First()).ToList();
+            var items = orders.GroupBy(x => new { x.Customer.Id, x.CustomerPO, x.SourceOrderType }).Select(x => x.First()).ToList();
 
             foreach (var model in items)
             {
@@ -147,11 +147,11 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     // reported and skipped.
                     if (model.Customer.Id == null)
                     {
-                        errorMessages.Add($"{model.DocumentType} #{model.PurchaseOrder} {customerName} has empty {Dictionary.m_customer}");
+                        errorMessages.Add($"{model.DocumentType} #{model.CustomerPO} {customerName} has empty {Dictionary.m_customer}");
                         continue;
                     }
 
-                    var landedCost = await _landedCostService.GetLandedCostFromCustomer(model.Customer.Id.Value, model.ObjectType.Value);
+                    var landedCost = await _landedCostService.GetLandedCostFromCustomer(model.Customer.Id.Value, model.SourceOrderType);
 
                     if (landedCost == null)
                     {
@@ -159,7 +159,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                         continue;
                     }
 
-                    _logger.Debug("Adding LandedCost {@Id} name {@Name} to {@Type} {@Number} with value {@Value}", landedCost.Id, landedCost.Name, model.DocumentType, model.PurchaseOrder, landedCost.Value);
+                    _logger.Debug("Adding LandedCost {@Id} name {@Name} to {@Type} {@Number} with value {@Value}", landedCost.Id, landedCost.Name, model.DocumentType, model.CustomerPO, landedCost.Value);
 
                     delivery.Orders.ForEach(x => x.LandedCost = landedCost);
                     await _shippingService.SplitSave(delivery.Orders, Warehouse?.Id, SelectedDriver?.Id);

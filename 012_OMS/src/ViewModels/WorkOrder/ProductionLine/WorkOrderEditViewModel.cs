@@ -1022,7 +1022,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             };
         }
 
-        await AttachFilesList.PointAt(Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.Workorder);
+        await AttachFilesList.PointAt(Model?.Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.Workorder);
 
         return true;
     }

@@ -77,7 +77,7 @@ public class BulkIncreasePickOrderItemsPanelItemViewModel : ValidationViewModel
     /// Null and zero both mean no increase for this row; Save skips such rows.
     /// </summary>
     [NotNegativeRule]
-    public decimal? IncreaseQty { get => _increaseQty; set => SetProperty(() => IncreaseQty, ref _increaseQty, value); }
+    public decimal? IncreaseQty { get => _increaseQty; set { if (SetProperty(() => IncreaseQty, ref _increaseQty, value)) ParentViewModel?.RecalculateHeader(this); } }
     /// <summary>
     /// Only meaningful on a group's header row: the sum of IncreaseQty over the group.
     /// </summary>

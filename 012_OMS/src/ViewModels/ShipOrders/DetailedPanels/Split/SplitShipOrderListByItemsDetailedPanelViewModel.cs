@@ -93,7 +93,7 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
     }
     
     [RequiredRule(Order = 0)]
-    public ShipOrderSplitMode? SelectedShipOrderSplitMode => Model.ShipOrderSplitMode;
+    public ShipOrderSplitMode? SelectedShipOrderSplitMode { get => Model.ShipOrderSplitMode; set { if (SetProperty(() => SelectedShipOrderSplitMode, () => Model.ShipOrderSplitMode, Model, value)) TrySetPickedQtyToItems(); } }
 
     public bool SplitByPickQty
     {

@@ -122,6 +122,10 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                 // errors are worked out again, so Save and Generate label can come on.
                 SetServiceInternal(value);
                 RevalidateErrors();
+                if (ShowServiceTypeOption)
+                {
+                    DataChanged(false);
+                }
             }
         }
 
@@ -171,7 +175,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private CarrierDto _carrier;
         [RequiredRule(ErrorMessage = "Carrier Missing")]
-        public CarrierDto Carrier { get => _carrier; set => SetCarrierInternal(value); }
+        public CarrierDto Carrier { get => _carrier; set { SetCarrierInternal(value); if (ShowServiceTypeOption) DataChanged(false); } }
 
         public IList<NameDto> ShipOrders => Model?.ShipOrders;
 
@@ -348,6 +352,9 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                     ? null 
                     : ServiceTypeOptions?.FirstOrDefault(x => x.Id == Model.PreselectedService.PreselectedOption);
             }
+
+            RaisePropertyChanged(() => ServiceTypeOptions);
+            RaisePropertyChanged(() => SelectedServiceTypeOption);
         }
 
         public async Task InitCarriers()

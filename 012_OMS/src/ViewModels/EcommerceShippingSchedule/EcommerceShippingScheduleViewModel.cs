@@ -1583,9 +1583,9 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
             var vm = DependencyLocatorBase.Resolve<EcommerceAssignCarrierDetailedPanelViewModel>();
 
-            var saleOrderIds = Items.Where(x => x.Selected && x.Model.SaleOrder?.Id != null).Select(x => x.Model.SaleOrder.Id!.Value).ToList();
+            var shipOrderIds = Items.Where(x => x.Selected && x.Model.ShipOrder?.Id != null).Select(x => x.Model.ShipOrder.Id!.Value).ToList();
 
-            vm.FillData(Channels.ToList(), saleOrderIds, SelectedBucket);
+            vm.FillData(Channels.ToList(), shipOrderIds);
 
             window.ViewModel = vm;
 
@@ -1687,15 +1687,12 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
             var saleOrderIds = selectedItems.Where(x => x.SaleOrder?.Id != null).Select(x => x.SaleOrder.Id!.Value).ToList();
             
-            // With splitByRules set, the package Id may be null. CanAssignPackage requires a
+            // With splitByRules set, the package may be null. CanAssignPackage requires a
             // package only when splitByRules is false.
-            ReassignPackageArgs args = new(saleOrderIds, PackageTypeToAssign?.Id, splitByRules);
-            
-            IList<long> saleOrders = await _eCommerceShippingScheduleService.Reassign(args);
-            // A null or empty result is reported as an error, even when nothing was selected.
-            if (saleOrders?.Count > 0)
+            var assigned = await _eCommerceShippingScheduleService.AssignPackage(selectedItems.Select(x => x.Model.ShipOrder.Id!.Value).ToList(), PackageTypeToAssign, splitByRules);
+            if (assigned)
             {
-                _ = await _messageDialog.ShowAsync(Labels.SaleOrdersSuccesfullyReassignedWithPackageMessage(saleOrders), MessageType.Info, MessageBoxButton.OK);
+                _ = await _messageDialog.ShowAsync(Labels.SaleOrdersSuccesfullyReassignedWithPackageMessage(saleOrderIds), MessageType.Info, MessageBoxButton.OK);
 
                 await RefreshData();
             }
@@ -1892,7 +1889,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                 {
                     // The export follows the current filter and the expanded-options setting. The
                     // success message is shown only after the file stream is closed.
-                    await _eCommerceShippingScheduleService.ExportToExcel(attentionStream, ListModel.Title, Filter, AttentionColumsHelper.GetEcommerceShippingScheduleAttentionExportParams(), useExpandedOptions: ExtendedShippingForECommerce);
+                    await WriteExcelReport(attentionStream);
                 }
 
                 await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Info, MessageBoxButton.OK);
@@ -1916,7 +1913,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                 await using (Stream attentionStream = saveDialog.OpenFile())
                 {
                     // The true argument limits the export to attention items.
-                    await _eCommerceShippingScheduleService.ExportToExcel(attentionStream, ListModel.AttentionBucketTitle, Filter, AttentionColumsHelper.GetEcommerceShippingScheduleAttentionExportParams(), true, useExpandedOptions: ExtendedShippingForECommerce);
+                    await WriteExcelReport(attentionStream, attentionOnly: true);
                 }
 
                 await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Info, MessageBoxButton.OK);
@@ -1936,10 +1933,36 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             {
                 await using (Stream attentionStream = saveDialog.OpenFile())
                 {
-                    await _eCommerceShippingScheduleService.ExportToExcel(attentionStream, ListModel.Title, Filter, AttentionColumsHelper.GetEcommerceShippingScheduleAttentionExportParams(), withTrackingDetailsSelected: true, useExpandedOptions: ExtendedShippingForECommerce);
+                    await WriteExcelReport(attentionStream, withTrackingDetails: true);
                 }
 
                 await _dialogHelper.Show(Labels.SuccesMessageExportToFileTitle, MessageType.Info, MessageBoxButton.OK);
+            }
+        }
+
+        /// <summary>
+        /// Writes the schedule's Excel report of what the filter finds into the stream: by delivery
+        /// status with the packages' tracking details, or of the attention bucket alone.
+        /// </summary>
+        private async Task WriteExcelReport(Stream stream, bool attentionOnly = false, bool withTrackingDetails = false)
+        {
+            var bucket = Filter.Bucket;
+            if (attentionOnly)
+            {
+                Filter.Bucket = ECommerceShippingScheduleBucket.Attention;
+            }
+
+            try
+            {
+                var filter = new OMS.Models.Shared.Item.Filters.ReportFilter<EcommerceShippingScheduleFilter> { ObjectFilter = Filter, VisibleColumns = AttentionColumsHelper.GetEcommerceShippingScheduleAttentionExportParams() };
+                await using var report = withTrackingDetails
+                    ? await _eCommerceShippingScheduleService.CreateShippingScheduleListByDeliveryStatusExcelReport(filter)
+                    : await _eCommerceShippingScheduleService.CreateShippingScheduleListExcelReport(filter);
+                await report.CopyToAsync(stream);
+            }
+            finally
+            {
+                Filter.Bucket = bucket;
             }
         }
 
@@ -2239,7 +2262,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // the ones that did not.
             if (status)
             {
-                IList<ShipOrderLtlPalletsInfoModel> info = await _eCommerceShippingScheduleService.GetShipOrderLtlPacketsInfo(shipOrderIds);
+                IList<ShipOrderLtlPalletsInfoModel> info = await _shipOrderService.NeedCreatePallets(shipOrderIds);
                 if (info != null)
                 {
                     foreach (ShipOrderLtlPalletsInfoModel ltl in info)

@@ -78,7 +78,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public ECommerceShipOrderItemDto SelectedItem
         {
             get => _selectedItem;
-            set => SetProperty(() => SelectedItem, ref _selectedItem, value);
+            set { if (SetProperty(() => SelectedItem, ref _selectedItem, value)) QtyChanged(); }
         }
 
         public string QtyWarningMessage
@@ -109,7 +109,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public decimal? ItemQty
         {
             get => _itemQty;
-            set => SetProperty(() => ItemQty, ref _itemQty, value);
+            set { if (SetProperty(() => ItemQty, ref _itemQty, value)) QtyChanged(); }
         }
 
         public decimal? TotalItemQty
@@ -131,6 +131,17 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             Validate();
             RevalidateShipOrderItemPackageItems();
             RaiseErrorsChanged();
+        }
+
+        /// <summary>
+        /// A line's item or qty per package changes what the lines of that item may hold and the
+        /// package's weight.
+        /// </summary>
+        private void QtyChanged()
+        {
+            RaiseQtyChanged();
+            RevalidateShipOrderItemPackageItems();
+            ParentViewModel?.RecalculateWeight();
         }
 
         public void RaiseQtyChanged()

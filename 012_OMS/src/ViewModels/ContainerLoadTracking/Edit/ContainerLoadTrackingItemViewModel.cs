@@ -170,7 +170,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
         [NumericMinValueRule(Order = 1, MinValue = 0, ErrorMessage = "The quantity can't be negative")]
-        public decimal? CltQty { get => Model.CltQty; set => SetProperty(() => CltQty, () => Model.CltQty, Model, value); }
+        public decimal? CltQty { get => Model.CltQty; set { if (SetProperty(() => CltQty, () => Model.CltQty, Model, value)) { SetCltQty(value); if (ParentViewModel?.PreventSetTotalUnitQtyBulk == false) ParentViewModel.SetTotalUnitQtyBulk(value); } } }
         
         /// <summary>
         /// Cost of goods for this line, unit cost times shipped quantity. It is 0 when either is

@@ -181,6 +181,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             var result = await base.InitializeInternal();
             _containerLoadTrackingInitManager.Initialize(this);
             await _containerLoadTrackingInitManager.InitSlt(Id, _inputParameter);
+            await InitColumnPicker();
 
             return result;
         }

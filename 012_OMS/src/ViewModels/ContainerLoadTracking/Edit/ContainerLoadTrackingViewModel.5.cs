@@ -228,6 +228,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public DelegateCommand LoadViewingUsersCommand => GetCommand(() => LoadViewingUsersCommand, async (long id) =>
         {
             _viewingUserNames = await _userOrderActivityService.GetUsersViewingOrder(BusinessObjectType, id);
+            RaisePropertyChanged(() => ViewingUserNames);
         });
 
         public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);

@@ -211,9 +211,11 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
         AttachFilesListViewModel attachFilesListViewModel,
         ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
         LandedCostInfoDetailedPanelViewModel landedCostInfoDetailedPanelViewModel,
-        DetailedPanels.LinkPurchaseOrderItemsToContainerLoadOrderDetailedViewModel linkPurchaseOrderItemsToContainerLoadOrder)
+        DetailedPanels.LinkPurchaseOrderItemsToContainerLoadOrderDetailedViewModel linkPurchaseOrderItemsToContainerLoadOrder,
+        ColumnSelectorViewModel columnSelector)
         : base(validationManager, viewParams, navigationManager, messenger)
     {
+        _columnSelector = columnSelector;
         _containerLoadOrderService = containerLoadOrderService;
         _userOrderActivityService = userOrderActivityService;
         _vendorService = vendorService;

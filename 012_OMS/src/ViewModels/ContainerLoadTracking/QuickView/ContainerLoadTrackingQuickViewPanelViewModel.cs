@@ -742,7 +742,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
                 .Where(x => x.HasAttentionNeeded)
                 .Select(x => new AttentionNeededLineInput
                 {
-                    LineId = (long?)x.Id,
+                    LineId = x.Model.Id,
                     ItemLabel = x.AttentionLineLabel,
                     Reason = x.AttentionNeededReasonName,
                     Description = x.AttentionNeededReasonDescription,

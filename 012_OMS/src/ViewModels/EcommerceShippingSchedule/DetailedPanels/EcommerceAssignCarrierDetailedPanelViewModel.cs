@@ -36,8 +36,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
         private readonly EcommerceShippingScheduleService _eCommerceShippingScheduleService;
 
         private IList<NameDto> _channels = new List<NameDto>();
-        private IList<long> _saleOrderIds = new List<long>();
-        private ECommerceShippingScheduleBucket _bucket;
+        private IList<long> _shipOrderIds = new List<long>();
         private ObservableRangeCollection<CarrierDto> _carriers;
         private CarrierDto _selectedCarrier;
         private ObservableRangeCollection<ECommerceServiceTypeDto> _services;
@@ -110,14 +109,12 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
         }
 
         /// <summary>
-        /// The schedule's channels, the sale orders the carrier goes to and the bucket the
-        /// schedule shows.
+        /// The schedule's channels and the ship orders the carrier goes to.
         /// </summary>
-        public void FillData(IList<NameDto> channels, IList<long> saleOrderIds, ECommerceShippingScheduleBucket bucket)
+        public void FillData(IList<NameDto> channels, IList<long> shipOrderIds)
         {
             _channels = channels ?? new List<NameDto>();
-            _saleOrderIds = saleOrderIds ?? new List<long>();
-            _bucket = bucket;
+            _shipOrderIds = shipOrderIds ?? new List<long>();
             RaisePropertyChanged(() => Channels);
         }
 
@@ -178,13 +175,12 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
             PackageTypes = packageTypes;
         }
 
-        private bool CanSave(Window window) => _saleOrderIds.Count > 0 && SelectedCarrier?.Id != null;
+        private bool CanSave(Window window) => _shipOrderIds.Count > 0 && SelectedCarrier?.Id != null;
 
         private async Task<bool> Save(Window window)
         {
-            var saved = await _eCommerceShippingScheduleService.AssignCarrierToSaleOrders(
-                _saleOrderIds,
-                _bucket,
+            var saved = await _eCommerceShippingScheduleService.AssignCarrierAndService(
+                _shipOrderIds,
                 SelectedCarrier.Id!.Value,
                 SelectedService?.Id,
                 (int?)SelectedPackageType?.Id);

@@ -1304,6 +1304,10 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
 
         private Task InitLocationTags()
         {
+            IList<long> shipOrderIds = Model?.Id is long id ? new List<long> { id } : new List<long>();
+            LocationTags.OpenRowCommand = new AsyncDelegateCommand<LocationTagRowViewModel>(row => _locationTagsController.OpenManageTag(LocationTags, row?.Id, shipOrderIds, Model?.Number, BusinessObjectType.ShipOrder));
+            LocationTags.AddNewZoneCommand = new AsyncDelegateCommand<object>(_ => _locationTagsController.OpenManageTag(LocationTags, null, shipOrderIds, Model?.Number, BusinessObjectType.ShipOrder));
+            LocationTags.OpenHistoryCommand = new AsyncDelegateCommand<LocationTagRowViewModel>(_ => _locationTagsController.OpenHistory(Model?.Id, BusinessObjectType.ShipOrder));
             return _locationTagsController.Load(LocationTags, Model?.Id, BusinessObjectType.ShipOrder);
         }
 

@@ -129,6 +129,8 @@ public class TransferOrderPalletReassignmentDialogItemViewModel : ValidationView
     public bool ValidateAssignedQty()
     {
         _qtyIsValid = AssignedQty <= DecreasedQty;
+        RaisePropertyChanged(() => AssignedQty);
+        RaisePropertyChanged(() => QtyIsValid);
         ParentViewModel?.RaiseCanExecuteChanged();
         return QtyIsValid;
     }

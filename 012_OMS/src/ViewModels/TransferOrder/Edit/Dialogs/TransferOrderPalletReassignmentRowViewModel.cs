@@ -110,7 +110,7 @@ public partial class TransferOrderPalletReassignmentRowViewModel : ValidationVie
     [RequiredRule(Order = 0)]
     [NotZeroQtyRule(Order = 1)]
     [NotNegativeRule(Order = 2)]
-    public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
+    public decimal? Qty { get => _qty; set { if (SetProperty(() => Qty, ref _qty, value)) ParentViewModel?.ValidateAssignedQty(); } }
 
     #endregion
 

@@ -116,7 +116,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
 		public NameDto TruckType
 		{
 			get => Model.TruckType;
-			set => SetProperty(() => TruckType, () => Model.TruckType, Model, value);
+			set { if (SetProperty(() => TruckType, () => Model.TruckType, Model, value)) ParentViewModel?.ChangeTruckTypes(this); }
 		}
 		public ObservableRangeCollection<DriverListDto> Drivers
 		{
@@ -127,7 +127,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
 		public DriverListDto Driver
 		{
 			get => Model.Driver;
-			set => SetProperty(() => Driver, () => Model.Driver, Model, value);
+			set { if (SetProperty(() => Driver, () => Model.Driver, Model, value)) ParentViewModel?.ChangeDrivers(this); }
 		}
 		/// <summary>
 		/// Stop number is nullable; a null value means no stop, and such rows are not counted in
@@ -136,7 +136,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
 		public decimal? StopName
 		{
 			get => Model.StopName;
-			set => SetProperty(() => StopName, () => Model.StopName, Model, value);
+			set { if (SetProperty(() => StopName, () => Model.StopName, Model, value)) ParentViewModel?.ChangeStopNames(this); }
 		}
 
 		#endregion

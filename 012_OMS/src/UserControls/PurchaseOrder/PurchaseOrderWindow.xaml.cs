@@ -71,7 +71,7 @@ namespace OMS.UserControls.PurchaseOrder
             await _delayedUiInitializer.AddContent<OMS.UserControls.LandedCost.DetailedPanels.LandedCostInfoDetailedPanel>(LandedCostInfoDetailed, 200);
             await _delayedUiInitializer.AddContent<ItemChannelInfoDetailedPanel>(ItemChannelInfoDetailed, 200);
             await _delayedUiInitializer.AddContent<OMS.UserControls.Vendor.DetailedPanels.VendorItemsDetailedPanelControl>(VendorItemsDetailedPanel, 200);
-            await _delayedUiInitializer.AddContent<CreateProductionMarkeredRequestPanel>(CreateProductionMarkeredRequest, 200);
+            await _delayedUiInitializer.AddContent<OMS.UserControls.Orders.SaleOrder.MarkerWizard.SaleOrderMarkerWizardPanel>(CreateProductionMarkeredRequest, 200);
             await _delayedUiInitializer.AddContent<ItemWarehouseStockListControl>(ItemWarehouseStockList, 200);
             await _delayedUiInitializer.AddContent<ItemQuickViewDetailedPanel>(ItemQuickViewDetailed, 200);
             await _delayedUiInitializer.AddContent<PurchaseOrderItemWarehousesList>(PurchaseOrderItemWarehousesPanel, 200);

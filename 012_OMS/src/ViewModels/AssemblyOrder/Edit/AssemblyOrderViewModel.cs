@@ -430,6 +430,7 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
     /// </summary>
     protected override async Task<bool> InitializeInternal()
     {
+        await AssemblyOrderActionsManagerPanelViewModel.Initialize();
         // A stored order is loaded by its Id first; a new one keeps its model.
         await RefreshInternal();
         Task baseInit = base.InitializeInternal();

@@ -341,7 +341,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
         public InventoryLocationListDto Location => _location;
 
-        public FreightPackingDto Pallet { get => _pallet; set => _pallet = value; }
+        public FreightPackingDto Pallet { get => _pallet; set { _pallet = value; RaisePropertyChanged(() => Pallet); OrderItemsView?.Refresh(); } }
 
         public ObservableRangeCollection<InventoryLocationListDto> Locations
         {

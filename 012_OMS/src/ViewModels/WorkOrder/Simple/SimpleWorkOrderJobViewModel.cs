@@ -78,7 +78,7 @@ public class SimpleWorkOrderJobViewModel : EditViewModel<SimpleWorkOrderJobDto>
     public AssemblyJobListDto AssemblyJob
     {
         get => Model.AssemblyJob;
-        set => Model.AssemblyJob = value;
+        set { Model.AssemblyJob = value; RaisePropertyChanged(() => AssemblyJob); }
     }
 
     private IList<AssemblyJobListDto> _assemblyJobs;

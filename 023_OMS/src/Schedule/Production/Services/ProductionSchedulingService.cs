@@ -331,12 +331,6 @@ namespace OMS.Schedule.Production.Services
             await _httpClient.Post<IdsModel, bool>("DeleteSchedulings", request);
         }
 
-        public async Task DeleteRequests(IList<long> ids)
-        {
-            var request = new IdsModel { Ids = ids };
-            await _httpClient.Post<IdsModel, bool>("DeleteRequests", request);
-        }
-
         /// <summary>
         /// Only the job item id and target status of each DTO are sent; all other fields are
         /// ignored.
@@ -570,31 +564,6 @@ namespace OMS.Schedule.Production.Services
         public Task<bool> ChangeShippingDate(OMS.Models.Schedule.Production.ProductionRequestChangeShippingDateModel model)
         {
             return _httpClient.Post<OMS.Models.Schedule.Production.ProductionRequestChangeShippingDateModel, bool>("ChangeShippingDate", model);
-        }
-
-        /// <summary>
-        /// Schedules the production line requests with the given request ids.
-        /// </summary>
-        public async Task Schedule(IList<long> requestIds)
-        {
-            await _httpClient.Post<IdsModel, bool>("Schedule", new IdsModel { Ids = requestIds });
-        }
-
-        /// <summary>
-        /// Schedules again the production line schedulings with the given ids.
-        /// </summary>
-        public async Task ReSchedule(IList<long> schedulingIds)
-        {
-            await _httpClient.Post<IdsModel, bool>("ReSchedule", new IdsModel { Ids = schedulingIds });
-        }
-
-        /// <summary>
-        /// Builds the Excel file of the production line schedule list for the filter; sheets maps
-        /// each tab's column layout key to the name of its sheet. The caller owns the stream.
-        /// </summary>
-        public async Task<Stream> ExportSchedulingListToExcel(OMS.Models.Schedule.Common.Filters.ProductionLineScheduleFilter filter, Dictionary<string, string> sheets)
-        {
-            return await _httpClient.PostStream("ExportSchedulingListToExcel", new { Filter = filter, Sheets = sheets });
         }
     }
 }

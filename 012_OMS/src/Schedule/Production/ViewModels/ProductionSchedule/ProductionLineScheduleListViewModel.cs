@@ -685,7 +685,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             // has no RequestId.
             var ticketIds = items.Where(x => x.LinkedToSaleOrders).Select(x => x.Model.RequestId.Value).ToList();
 
-            await _service.DeleteRequests(ticketIds);
+            await _scheduleService.DeleteProductionLineRequests(ticketIds);
             await RefreshData();
         }
 
@@ -746,11 +746,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                 return;
             }
 
-            // Rows without a RequestId are skipped. If no checked row has one, Schedule is still
-            // called with an empty list.
-            var ticketIds = items.Where(x => x.Model.RequestId.HasValue).Select(x => x.Model.RequestId.Value).ToList();
-
-            await _service.Schedule(ticketIds);
+            // Rows without a RequestId are skipped; each row sends its typed quantity and date.
+            await _service.CreateProductionLineSchedulingsAsync(items.Where(x => x.Model.RequestId.HasValue).Select(x => x.Model).ToList());
 
             await RefreshData();
         }
@@ -771,9 +768,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                 return;
             }
 
-            // Every row here is already checked, so this Selected filter changes nothing.
-            // SchedulingId.Value throws for a checked row that has no scheduling id.
-            await _service.ReSchedule(items.Where(x => x.Selected).Select(x => x.Model.SchedulingId.Value).ToList());
+            // Each checked row sends its scheduling, typed quantity and date.
+            await _service.ReScheduleProductionLine(items.Select(x => x.Model).ToList());
 
             await RefreshData();
         }
@@ -881,14 +877,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                     ShowLoading();
 
                     // The export sends InputModel, not the Filter built from the on-screen fields.
-                    // The map pairs each per-tab column layout key with its sheet name.
-                    using (Stream fileStream = await _service.ExportSchedulingListToExcel(InputModel, new()
-                    {
-                        { "ProductionLineScheduleListColumnsRequestTab", "Request"},
-                        { "ProductionLineScheduleListColumnsScheduleTab", "Schedule"},
-                        { "ProductionLineScheduleListColumnsProductionTab", "Production"},
-                        { "ProductionLineScheduleListColumnsClosedTab", "Closed"}
-                    }))
+                    using (Stream fileStream = await _service.BuildProductionLineScheduleExcelReport(InputModel))
                     {
                         // The file is written only after the whole stream has been received, so a
                         // failed download leaves no partial file behind. Errors are shown in a

@@ -88,7 +88,7 @@ namespace OMS.UserControls.Orders.SaleOrder.SaleOrderControlAggregators
                 _delayedUiInitializer.AddContent<SaleOrderSplitShippingBalancePanel>(SplitShippingBalancePanel, delay),
                 _delayedUiInitializer.AddContent<CustomerQuickViewDetailedPanel>(CustomerQuickViewPanel, delay),
                 _delayedUiInitializer.AddContent<ItemQuickViewDetailedPanel>(ItemQuickViewDetailedPanel, delay),
-                _delayedUiInitializer.AddContent<CreateProductionMarkeredRequestPanel>(CreateProductionMarkeredRequestPanel, delay),
+                _delayedUiInitializer.AddContent<OMS.UserControls.Orders.SaleOrder.MarkerWizard.SaleOrderMarkerWizardPanel>(CreateProductionMarkeredRequestPanel, delay),
                 _delayedUiInitializer.AddContent<ItemWarehouseStockListControl>(ItemWarehouseStockListPanel, delay),
                 _delayedUiInitializer.AddContent<OrderPrintConfigurationPanel>(OrderPrintConfigurationPanel, delay),
                 _delayedUiInitializer.AddContent<SaleOrderCommissionsDetailedPanelControl>(SaleOrderCommissionsDetailedPanel, delay),

@@ -374,13 +374,14 @@ namespace OMS.ViewModels.Dictionary.Pallet.BulkCreate
 
             for (var i = 0; i < qty; i++)
             {
-                // Each row is initialized before its warehouse is set, so the initialization
-                // cannot overwrite the warehouse. The rows are added in one range so the grid
-                // refreshes once.
+                // Each row takes its warehouse before it is initialized, so the initialization
+                // loads the warehouse's default location. The rows are added in one range so the
+                // grid refreshes once.
                 var vm = DependencyLocatorBase.Resolve<BulkCreatePalletItemViewModel>();
                 vm.ParentViewModel = this;
-                await vm.Initialize();
+                vm.Model = new PalletDto();
                 vm.SetWarehouse(Warehouse);
+                await vm.Initialize();
                 palletVms.Add(vm);
             }
 

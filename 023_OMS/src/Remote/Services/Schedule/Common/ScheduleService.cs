@@ -32,15 +32,6 @@ public class ScheduleService
         })).List.ToList();
     }
 
-    public async Task<IList<OMS.Models.Schedule.Common.ScheduleItemDto>> GetDetailsItemsByIds(IList<long> productionRequestIds, IList<long> orderIds)
-    {
-        return (await _httpClient.PostList<object, OMS.Models.Schedule.Common.ScheduleItemDto>("GetDetailsItemsByIds", new
-        {
-            ProductionRequestIds = productionRequestIds,
-            OrderIds = orderIds
-        })).List.ToList();
-    }
-
     public async Task<IList<OMS.Models.Schedule.Common.ScheduleItemBillOfMaterialInfoDto>> LoadProductionRequestBillOfMaterials(IList<long> ids, long? warehouseId)
     {
         return (await _httpClient.PostList<OMS.Models.Schedule.Common.LoadRequestBillOfMaterialsModel, OMS.Models.Schedule.Common.ScheduleItemBillOfMaterialInfoDto>("LoadProductionRequestBillOfMaterials", new OMS.Models.Schedule.Common.LoadRequestBillOfMaterialsModel

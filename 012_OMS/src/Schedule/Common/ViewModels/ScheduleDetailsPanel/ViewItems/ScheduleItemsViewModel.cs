@@ -53,7 +53,10 @@ public class ScheduleItemsViewModel : BaseViewModel
     /// </summary>
     public async void InitData(IList<long> productionRequestIds, IList<long> orderIds)
     {
-        var models = await _scheduleService.GetDetailsItemsByIds(productionRequestIds, orderIds);
+        // Production requests are loaded as production items; without them the orders' items as shipping ones.
+        var models = productionRequestIds?.Count > 0 || !(orderIds?.Count > 0)
+            ? await _scheduleService.LoadScheduleItems(productionRequestIds ?? new List<long>(), false)
+            : await _scheduleService.LoadScheduleItems(orderIds, true);
 
         // The list is replaced in one assignment through the setter, which raises its change.
         Items = models.Select(x => new ScheduleItemViewModel(this, x, _transactionNavigationHelper)).ToList();

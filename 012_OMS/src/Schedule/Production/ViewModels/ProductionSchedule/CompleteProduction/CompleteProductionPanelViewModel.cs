@@ -133,6 +133,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CompleteProducti
                 return;
             }
 
+            ViewParams.Remove("InputParameter");
+
             var items = await _productionSchedulingService.LoadCompleteProductionBySheduleIdsAsync(ids);
             List = new ObservableRangeCollection<CompleteProductionWorkOrderFlowGroupViewModel>(items
                 .GroupBy(x => new { x.WorkOrderId, x.TicketFlowName })

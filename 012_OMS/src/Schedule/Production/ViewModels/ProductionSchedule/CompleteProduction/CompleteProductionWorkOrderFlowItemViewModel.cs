@@ -68,7 +68,7 @@ public partial class CompleteProductionWorkOrderFlowItemViewModel : EditViewMode
     /// Read-only here; nothing in this class sets _selected, so it stays false unless changed
     /// elsewhere in the partial class.
     /// </summary>
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
     /// <summary>

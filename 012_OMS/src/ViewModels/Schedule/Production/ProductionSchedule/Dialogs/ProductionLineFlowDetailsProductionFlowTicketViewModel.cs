@@ -73,7 +73,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs
         public IList<WorkOrderTicketLogDto> Logs
         {
             get { return _logs; }
-            set { _logs = value; }
+            set { _logs = value; RaisePropertyChanged(() => Logs); }
         }
 
         /// <summary>

@@ -214,7 +214,7 @@ public abstract class CreateProductionMarkeredRequestPanelViewModelBase<TItem> :
     /// <summary>
     /// Выбранная вкладка.
     /// </summary>
-    public CreateProductionMarkeredRequestTabs SelectedTab { get => _selectedTab; set => SetProperty(() => SelectedTab, ref _selectedTab, value); }
+    public CreateProductionMarkeredRequestTabs SelectedTab { get => _selectedTab; set { if (SetProperty(() => SelectedTab, ref _selectedTab, value)) GroupItems(); } }
 
     #endregion
 
@@ -235,6 +235,8 @@ public abstract class CreateProductionMarkeredRequestPanelViewModelBase<TItem> :
         {
             _selectedItemSet = value;
             RaisePropertyChanged(() => SelectedItemSet);
+            AfterSetItemAction();
+            UpdateDimensions().Forget();
         }
     }
 

@@ -187,13 +187,6 @@ public class ReportDataSourceService :
         return await _httpClient.Post<BuildItemOverviewReportModel, ItemOverviewDataSourceRow>("BuildItemOverviewDataSource", param);
     }
 
-    /// <summary>
-    /// The e-mail log rows of the filter, as a CSV file.
-    /// </summary>
-    public async Task<Stream> SearchStream(OMS.Models.Shared.Filter.Reports.Email.EmailLogsFilter filter)
-    {
-        return await _httpClient.PostStream(nameof(SearchStream), filter);
-    }
 
     public async Task<Stream> BuildItemListDataSource(ReportFilter<ItemFilter> filter)
     {
@@ -1575,14 +1568,6 @@ public class ReportDataSourceService :
         };
 
         return await _httpClient.PostStream("BuildRevenueBlockInfoDetailExcelReport", model);
-    }
-
-    /// <summary>
-    /// The workbook of the given data source, built by the server from the model's values.
-    /// </summary>
-    public async Task<Stream> GetData(OMS.Models.Shared.Common.Reports.DataSources dataSource, OMS.Models.Shared.Common.Reports.ExportExcelReportModel model)
-    {
-        return await _httpClient.PostStream("GetData", new { DataSource = dataSource, model.Data });
     }
 
     public async Task<Stream> BuildTransactionsForDepositExcelReport(DepositFilter filter)

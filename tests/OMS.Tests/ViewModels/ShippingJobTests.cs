@@ -20,6 +20,15 @@ using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Tests.Remote;
 using OMS.ViewModels.EcommerceShippingSchedule;
+using MireDex.Client.Utils;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Shared.Common.Managers.Weight;
+using OMS.Models.Shared.Filter;
+using OMS.Schedule.Production.ViewModels.ProductionSchedule.CompleteProduction;
+using OMS.Schedule.Production.Services;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Deposit;
+using OMS.ViewModels.Dictionary.AccountingTransaction;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -79,5 +88,51 @@ public class ShippingJobTests
         Assert.Equal(5L, row.Model.PreselectedService.Id);
         Assert.DoesNotContain("Service", row.ErrorMessage.Split('\n'));
         Assert.DoesNotContain("Carrier", row.ErrorMessage.Split('\n'));
+    }
+
+    [Fact]
+    public void Send_to_pick_qty_per_package_typed_on_a_line_weighs_the_package()
+    {
+        var package = LaidViewModels.Lay<LtlPackageViewModel>();
+        typeof(LtlPackageViewModel).GetField("_weightManager", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(package, new WeightManager());
+        var line = LaidViewModels.Lay<LtlPackageItemViewModel>();
+        line.ParentViewModel = package;
+        package.ShipOrderItemPackageItems = new ObservableCollection<LtlPackageItemViewModel> { line };
+        line.SelectedItem = new ECommerceShipOrderItemDto { Id = 1, Qty = 4, TotalWeight = 8 };
+
+        line.ItemQty = 2;
+
+        Assert.Equal(4m, package.WeightLb);
+    }
+
+    [Fact]
+    public async Task Complete_production_takes_the_scheduling_ids_once_so_a_later_editor_does_not_read_them()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+        using var http = new HttpTest();
+        var viewParams = new ViewParams { ["InputParameter"] = new List<long> { 4, 6 } };
+        var panel = LaidViewModels.Lay<CompleteProductionPanelViewModel>(viewParams);
+        typeof(CompleteProductionPanelViewModel).GetField("_productionSchedulingService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(panel, new ProductionSchedulingService(null!, RemoteServiceTests.Client("ShippingJobTests")));
+
+        await (Task)typeof(CompleteProductionPanelViewModel).GetMethod("InitData", BindingFlags.Instance | BindingFlags.NonPublic, [typeof(object)])!.Invoke(panel, [null])!;
+
+        Assert.EndsWith("/LoadCompleteProductionBySheduleIds", Assert.Single(http.CallLog).Request.Url.Path);
+        Assert.False(viewParams.ContainsKey("InputParameter"));
+    }
+
+    [Fact]
+    public void Make_deposit_searches_the_account_picked_not_the_one_the_chart_list_left()
+    {
+        var viewParams = new ViewParams { ["InputParameter"] = new ChartOfAccountListItemDto { Id = 3 } };
+        var deposit = LaidViewModels.Lay<MakeDepositEditViewModel>(viewParams);
+        typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(deposit, null);
+        deposit.Filter = new DepositFilter();
+
+        deposit.SelectedChartOfAccount = new ChartOfAccountShortInfoDto { Id = 5 };
+        typeof(AccountTransactionsListViewModel).GetMethod("ApplySearchParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(deposit, null);
+
+        Assert.Equal(5L, deposit.Filter.Id);
+        Assert.False(viewParams.ContainsKey("InputParameter"));
     }
 }

@@ -429,6 +429,21 @@ namespace OMS.ViewModels.LtlSettings
         /// async void: exceptions thrown after an await are not returned to the command, so a
         /// failing service call surfaces as an unhandled exception.
         /// </summary>
+        /// <summary>
+        /// Saves the carrier's test label to a temporary file and opens it.
+        /// </summary>
+        private async Task OpenTestLabel(CarrierType carrierType)
+        {
+            var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"TestLabel_{carrierType}.pdf");
+            await using (var label = await _ecommerceShippingScheduleService.GenerateTestLabel(carrierType).ShowLoading(Wait))
+            await using (var file = System.IO.File.Create(path))
+            {
+                await label.CopyToAsync(file);
+            }
+
+            _dialogHelper.OpenFile(path);
+        }
+
         private async void TestLabel()
         {
             if (!CanTestLabel())
@@ -450,17 +465,7 @@ namespace OMS.ViewModels.LtlSettings
 
             if (SelectedCarrier.Type == CarrierType.UPS)
             {
-                // In label-only mode the filter carries the account and warehouse of the row on
-                // screen; otherwise null is passed and the service chooses.
-                var result = await _ecommerceShippingScheduleService.TestUPSLabel(labelOnly,
-                    labelOnly
-                        ? new EcommTrackingFilterModel()
-                        {
-                            AccountNumber = SelectedUPSCredential.Model.AccountNumber,
-                            WarehouseId = SelectedUPSCredential.Model.WarehouseId
-                        }
-                        : null).ShowLoading(Wait);
-                _dialogHelper.OpenFile(result);
+                await OpenTestLabel(CarrierType.UPS);
             }
             else
             {
@@ -472,12 +477,10 @@ namespace OMS.ViewModels.LtlSettings
                 switch (SelectedCarrier.Type)
                 {
                     case CarrierType.Stamps:
-                        var stampsResult = await _ecommerceShippingScheduleService.TestLabel(CarrierType.Stamps).ShowLoading(Wait);
-                        _dialogHelper.OpenFile(stampsResult);
+                        await OpenTestLabel(CarrierType.Stamps);
                         break;
                     case CarrierType.FedEx:
-                        var fedExResult = await _ecommerceShippingScheduleService.TestLabel(CarrierType.FedEx).ShowLoading(Wait);
-                        _dialogHelper.OpenFile(fedExResult);
+                        await OpenTestLabel(CarrierType.FedEx);
                         break;
                 }
             }

@@ -145,6 +145,10 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
         // screens), leaves _model null; Name and Total then read as null, and Filter.Id keeps
         // what Make Deposit's account pick set.
         _model = ViewParams.Get<ChartOfAccountListItemDto>("InputParameter");
+        if (_model != null)
+        {
+            ViewParams.Remove("InputParameter");
+        }
     }
 
     protected override IEnumerable<AccountTransactionListItemViewModel> MapSearchResultToItems(IEnumerable<AccountTransactionListItemDto> items)
@@ -210,7 +214,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
         base.ApplySearchParams();
         // Copies the editable filter fields into Filter just before a search; editing them has no
         // effect until the next search.
-        Filter.Id = _model?.Id ?? Filter.Id;
+        Filter.Id ??= _model?.Id;
         Filter.DateFrom = _date?.StartDate;
         Filter.DateTo = _date?.EndDate;
         Filter.CustomerId = _selectedCustomer?.Id;
@@ -247,7 +251,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
         // Asks the service which payments qualify under the current date, amount and document
         // filters; the amount arguments are passed as _amountTo then _amountFrom. The account is
         // the one the screen was opened for, as the search sends it, else the one picked in Make Deposit.
-        SelectedPayments = await _depositService.GetCheckPaymentsAndDepositsForDeposit(new SearchFilterModel { }, (_model?.Id ?? Filter.Id)!.Value, null, _date?.StartDate, _date?.EndDate, _amountTo, _amountFrom, _documentNumber);
+        SelectedPayments = await _depositService.GetCheckPaymentsAndDepositsForDeposit(new SearchFilterModel { }, (Filter.Id ?? _model?.Id)!.Value, null, _date?.StartDate, _date?.EndDate, _amountTo, _amountFrom, _documentNumber);
 
         // Every loaded row is cleared first, so the result replaces the previous selection rather
         // than adding to it.
@@ -319,10 +323,8 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
 
     private async Task ExportExcel()
     {
-        var model = new ExportExcelReportModel();
-        model.Data.Add("AccountName", Name);
-        model.Data.Add("TotalAmount", Total);
-        var data = await _reportService.GetData(Models.Shared.Common.Reports.DataSources.OMSChartOfAccountExcelReport, model);
+        ApplySearchParams();
+        var data = await _reportService.BuildTransactionsForDepositExcelReport(Filter);
 
         var saveFileDialog = new SaveFileDialog();
         // The date stamp keeps exports of the same account on different days from colliding, for

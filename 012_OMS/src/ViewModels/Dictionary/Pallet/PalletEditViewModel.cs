@@ -78,6 +78,7 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
     private ObservableRangeCollection<InventoryLocationListDto> _locations;
 
     private FreightPackingType? _type;
+    private long? _warehouseId;
 
     private bool _isOutboundHandlingUnitContext;
 
@@ -206,6 +207,12 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
             _type = ViewParams.Get<FreightPackingType>("AdditionalData");
             ViewParams.RemoveParams("AdditionalData");
         }
+        // A unit generated for a warehouse ("Generate pallet") takes the warehouse its opener hands.
+        if (ViewParams.HasValue<NameDto>("Warehouse"))
+        {
+            _warehouseId = ViewParams.Get<NameDto>("Warehouse")?.Id;
+            ViewParams.RemoveParams("Warehouse");
+        }
         // Read without a HasValue check, so a missing key falls back to whatever Get returns for
         // bool.
         _isOutboundHandlingUnitContext = ViewParams.Get<bool>(OutboundHandlingUnitContextKey);
@@ -221,6 +228,8 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         ShipOrderNumbers = string.Join(",", _shipOrders.Select(x => x.Name));
         if (!Id.HasValue && _type.HasValue)
             Model.Type = _type;
+        if (!Id.HasValue && _warehouseId.HasValue)
+            Warehouse = await _warehouseService.Get(_warehouseId.Value);
         await ValidateNameUniqueAsync();
 
         return true;

@@ -269,18 +269,18 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 return;
             }
 
-            // Only the id, name and barcode are sent for removal. The barcode comes from the
-            // underlying list model.
-            var pallets = SelectedPallets()
-                .Select(p => new PalletDto
+            // Each pallet is deleted by its id unless it is in use.
+            foreach (var pallet in SelectedPallets().Where(p => p.Id.HasValue).ToList())
+            {
+                if (await _palletService.IsInUseAsync(pallet.Id.Value))
                 {
-                    Id = p.Id,
-                    Name = p.Name,
-                    Barcode = p.Model.Barcode
-                })
-                .ToList();
+                    _messageDialog.Show($"{pallet.Name} is in use and cannot be deleted.", OMS.Shared.Common.Enums.MessageType.Info);
+                    continue;
+                }
 
-            await _palletService.Remove(pallets);
+                await _palletService.DeleteAsync(pallet.Id.Value);
+            }
+
             await base.Delete();
         }
 

@@ -355,7 +355,6 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
         {
             Model.Id = (await _salesRepresentativeService.Save(Model)).Id;
             Messenger.Send(EventMessageTypes.AddedSaleRepresentative, Model);
-            Messenger.Send(EventMessageTypes.AddedSaleRepresentative, Model);
 
             return true;
         }

@@ -273,9 +273,9 @@ namespace OMS.ViewModels.Settings.EmailLogs
 			{
 				CheckPathExists = true,
 				OverwritePrompt = true,
-				DefaultExt = ".csv",
+				DefaultExt = ".xlsx",
 				FileName = TranslationStrings.DefaultEmailLogsReportFileName,
-				Filter = "CSV (*.csv)|*.csv"
+				Filter = "Xlsx (.xlsx)|*.xlsx"
 			};
 
 			var result = dialog.ShowDialog();
@@ -305,7 +305,7 @@ namespace OMS.ViewModels.Settings.EmailLogs
 				// The server stream is copied as-is into the chosen file. Both streams are
 				// disposed when the try block exits, so a failed copy can leave a partial file
 				// behind.
-				using var data = await _service.SearchStream(filter);
+				using var data = await _service.BuildEmailLogsExcelReport(filter);
 
 				using var stream = File.Create(filePath);
 				await data.CopyToAsync(stream);

@@ -181,14 +181,6 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 		return await _httpClient.Post<IdModel, bool>("DeleteById", model);
 	}
 
-	/// <summary>
-	/// Removes the given pallets (id, name and barcode are sent) in one call.
-	/// </summary>
-	public async Task<bool> Remove(IList<PalletDto> pallets)
-	{
-		return await _httpClient.Post<IList<PalletDto>, bool>("Remove", pallets);
-	}
-
 	public async Task<bool> AssignPalletAsync(long palletId, IList<long> shipOrderIds)
 	{
 		return await AssignPalletsAsync([palletId], shipOrderIds);

@@ -75,19 +75,6 @@ namespace OMS.Remote.Services.ECommerce
         public async Task<Stream> GenerateTestLabel(CarrierType carrierType) =>
             await _httpClient.GetStream(nameof(GenerateTestLabel), new { carrierType });
 
-        /// <summary>
-        /// UPS test label; with labelOnly the filter names the account and warehouse to print for,
-        /// otherwise it is null and the server chooses. The answer is the label file to open.
-        /// </summary>
-        public async Task<string> TestUPSLabel(bool labelOnly, OMS.Models.Shared.LtlSettings.UPS.EcommTrackingFilterModel filter) =>
-            await _httpClient.Post<object, string>(nameof(TestUPSLabel), new { labelOnly, filter });
-
-        /// <summary>
-        /// Test label of the carrier's shipment service; the answer is the label file to open.
-        /// </summary>
-        public async Task<string> TestLabel(CarrierType carrierType) =>
-            await _httpClient.Get<object, string>(nameof(TestLabel), new { carrierType });
-
         public async Task<bool> SaveSendToPickData(ECommerceShippingScheduleSendToPickRequestModel model) => await _httpClient.Post<ECommerceShippingScheduleSendToPickRequestModel, bool>(nameof(SaveSendToPickData), model);
 
         /// <summary>
@@ -209,53 +196,11 @@ namespace OMS.Remote.Services.ECommerce
             await _httpClient.Post<IdsModel, bool>(nameof(UnassignShipOrderTotalWeight), new IdsModel { Ids = shipOrderIds.ToList() });
 
         /// <summary>
-        /// Assigns the carrier, with the service and package type when given, to the ship orders of
-        /// the sale orders that stand in the bucket; true when the server assigned it.
-        /// </summary>
-        public async Task<bool> AssignCarrierToSaleOrders(IList<long> saleOrderIds, ECommerceShippingScheduleBucket bucket, long carrierId, long? serviceId, int? packageType) =>
-            await _httpClient.Post<object, bool>(nameof(AssignCarrierToSaleOrders), new { saleOrderIds, bucket, carrierId, serviceId, packageType });
-
-        /// <summary>
-        /// Reassigns the sale orders' packages: to the package given, or by the packaging rules
-        /// when the args say so. The answer is the sale orders that were reassigned.
-        /// </summary>
-        public async Task<IList<long>> Reassign(ReassignPackageArgs args) =>
-            (await _httpClient.PostList<ReassignPackageArgs, long>(nameof(Reassign), args))?.List?.ToList();
-
-        /// <summary>
-        /// Writes the Excel list of the schedule the filter finds into the stream, with the given
-        /// columns under the title: only the attention items when attentionOnly is set, with the
-        /// tracking details of the packages when withTrackingDetailsSelected is set.
-        /// </summary>
-        public async Task ExportToExcel(Stream stream, string title, EcommerceShippingScheduleFilter filter, IList<string> visibleColumns,
-            bool attentionOnly = false, bool withTrackingDetailsSelected = false, bool useExpandedOptions = false)
-        {
-            await using var report = await _httpClient.PostStream(nameof(ExportToExcel), new
-            {
-                title,
-                filter,
-                visibleColumns,
-                attentionOnly,
-                withTrackingDetailsSelected,
-                useExpandedOptions
-            });
-
-            await report.CopyToAsync(stream);
-        }
-
-        /// <summary>
         /// Ships the ship orders; the label is saved unless skipSavingLabel is set, and printed
         /// without the packing slip when printWithoutPackingSlip is set.
         /// </summary>
         public async Task<bool> ShipExecute(IEnumerable<long> shipOrderIds, bool skipSavingLabel = false, bool printWithoutPackingSlip = false) =>
             await _httpClient.Post<object, bool>(nameof(ShipExecute), new { ids = shipOrderIds.ToList(), skipSavingLabel, printWithoutPackingSlip });
-
-        /// <summary>
-        /// The LTL pallet info of those ship orders that need their pallets entered before
-        /// shipping.
-        /// </summary>
-        public async Task<IList<ShipOrderLtlPalletsInfoModel>> GetShipOrderLtlPacketsInfo(IList<long> shipOrderIds) =>
-            (await _httpClient.PostList<IdsModel, ShipOrderLtlPalletsInfoModel>(nameof(GetShipOrderLtlPacketsInfo), new IdsModel { Ids = shipOrderIds }))?.List?.ToList();
 
         /// <summary>
         /// The save results of the ship orders, with the errors that kept them from shipping.

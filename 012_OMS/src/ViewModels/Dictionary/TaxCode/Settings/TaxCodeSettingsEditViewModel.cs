@@ -53,10 +53,8 @@ public class TaxCodeSettingsEditViewModel : EditViewModel
     {
         Wait();
 
-        // Item-level and order-level models are combined into one list in a single
-        // CreateAndRemoveAsync call; the method name suggests the server adds and removes entries
-        // to match that list.
-        await _taxCodeSettingService.CreateAndRemoveAsync(Id, ItemLevel.Items.Select(x => x.Model).Concat(OrderLevel.Items.Select(x => x.Model)));
+        // Item-level and order-level models are combined into one list in a single save.
+        await _taxCodeSettingService.SaveAsync(ItemLevel.Items.Select(x => x.Model).Concat(OrderLevel.Items.Select(x => x.Model)).ToList());
         
         Wait(false);
 

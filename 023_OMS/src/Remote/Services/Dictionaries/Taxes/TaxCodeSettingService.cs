@@ -63,16 +63,6 @@ namespace OMS.Remote.Services.Dictionaries.Taxes
 		}
 
 		/// <summary>
-		/// Saves the given settings of a tax code as its whole set: the server creates or updates
-		/// them and removes the stored settings that are not among them.
-		/// </summary>
-		public async Task<bool> CreateAndRemoveAsync(long? taxCodeId, IEnumerable<TaxCodeSetting> models)
-		{
-			var list = models.Select(Map).ToList();
-			return await _httpApiClient.Post<object, bool>("CreateAndRemove", new { TaxCodeId = taxCodeId, Settings = list });
-		}
-
-		/// <summary>
 		/// Turns a domain setting into the save contract, sending only ids for the tax code, tax
 		/// item and warehouses.
 		/// </summary>

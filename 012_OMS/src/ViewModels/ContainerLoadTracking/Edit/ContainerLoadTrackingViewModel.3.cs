@@ -184,6 +184,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             await _containerLoadTrackingInitManager.InitSlt(Id, _inputParameter);
             // Task counts load in the background, as the invoice's do.
             UserTasks.LoadUserTaskCounts().Forget();
+            await InitColumnPicker();
 
             return result;
         }

@@ -3762,11 +3762,11 @@ namespace OMS.Navigation
 
         /// <summary>
         /// Goes to the picking work of a pick order group: the pick order list opens, handed the
-        /// group under the "InputParameter" view parameter.
+        /// group's categories as its filter.
         /// </summary>
         public void Navigate(OMS.Models.Shared.PickOrder.PickOrderGroupDto group)
         {
-            _viewParams["InputParameter"] = group;
+            _viewParams["InputFilterParams"] = new OMS.Models.Shared.PickOrder.Filters.PickOrderFilter { CategoryIds = group.CategoryIds?.Where(x => x.HasValue).Select(x => x.Value).ToList() };
             ShowPickOrderList();
         }
 

@@ -16,7 +16,7 @@ namespace OMS.Tests.ViewModels;
 
 /// <summary>
 /// Money jobs: the split bill dialog takes a typed quantity, a row within its line's quantity becoming valid and saying
-/// so, and an editor whose notifications its start suspended announces what changed once it is released; the dashboard's customer pick reaches what its loaders send and Clear filter drops it. The constructors'
+/// so; the dashboard's customer pick reaches what its loaders send and Clear filter drops it. The constructors'
 /// parameter types need WPF, which does not load here; the fields each path uses are laid as the constructor and the
 /// start lay them.
 /// </summary>
@@ -47,23 +47,6 @@ public class MoneyJobTests : IDisposable
         row.SplitQty = 3.5m;
 
         Assert.False(row.IsValid);
-    }
-
-    [Fact]
-    public void SuppressedEditor_ReleaseAnnouncesWhatChangedMeanwhile()
-    {
-        var manager = new OMS.ViewModels.Core.Managers.SuppressViewModelManager();
-        var row = new SplitBillRowViewModel { MaxQty = 3m };
-        var raised = new List<string>();
-        row.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
-
-        manager.AddSuppressedViewModel(row);
-        row.SplitQty = 2m;
-        Assert.Empty(raised);
-
-        manager.ReleaseSuppressedViewModels();
-
-        Assert.Equal([string.Empty], raised);
     }
 
     [Fact]

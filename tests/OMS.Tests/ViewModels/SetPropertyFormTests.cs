@@ -57,13 +57,6 @@ public class SetPropertyFormTests
 
         manager.ReleaseSuppressedViewModels();
 
-        var announced = raised.Any(name => string.IsNullOrEmpty(name) || name == nameof(panel.BatchNumber));
-        Assert.True(announced != NotAnnouncedYet.Count > 0, announced ? $"listed but announced: drop it ({NotAnnouncedYet.Values.Single()})" : "a property written while suspended is raised by nothing after the release");
+        Assert.Contains(raised, name => string.IsNullOrEmpty(name) || name == nameof(panel.BatchNumber));
     }
-
-    /// <summary>The release that does not announce yet, with the issue item that mends it.</summary>
-    private static readonly Dictionary<string, string> NotAnnouncedYet = new()
-    {
-        ["SuppressViewModelManager.ReleaseSuppressedViewModels"] = "issue 171 item 1: the release only flips NotificationObject's flag; it is to announce the view model's properties once",
-    };
 }

@@ -501,7 +501,6 @@ public class ListRuleTests
         ["PickOrderEditViewModel \"ReadOnly\""] = "added with the quick save's pick order dialog (NavigationExplorer.ShowSaleOrderPickEditDialogForQS); no code of the program reads the key",
         ["PickOrderEditViewModel \"SealedPickUps\""] = "the first commit writes it for the pick order, which reads it nowhere (no code of the program reads the key)",
         ["PickOrderEditViewModel, PickOrderListViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
-        ["PickOrderListViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
         ["PurchaseOrderRequestsReportViewModel \"VendorItemVendorIds\""] = "the first commit writes it for the purchase order requests report, which reads it nowhere (no code of the program reads the key)",
         ["QuickAddCustomerViewModel \"InputParameter\""] = "the first commit's quick add customer writes \"InputParameter\" itself (its steps) and reads none from its callers",
         ["QuickAddCustomerViewModel, CustomerListViewModel \"InputParameter\""] = "the first commit's quick add customer and customer list read no \"InputParameter\" from the CRM offer's Create SO",

@@ -199,12 +199,10 @@ public class PanelPlacementTests
     private static readonly Dictionary<string, string> NotRaisedYet = new()
     {
         // Not mended yet: the view shows the old value until it is drawn again; the reason names the command that writes it.
-        ["AllocatedOrdersPanelViewModel.Items"] = "open item writes it",
         ["AmountCalculatorDialogViewModel.Total"] = "save dialog writes it",
         ["AssignZoneViewModel.ShippingZone"] = "add new zone writes it",
         ["BaseReportViewModel.ListFilterDateRange"] = "clear filter writes it",
         ["BillBulkPaymentsViewModel.SelectedVendor"] = "cancel payment writes it",
-        ["BoxLabelViewModel.PrintStatus"] = "apply default qty to all writes it",
         ["BulkApproveInvoicesViewModel.AllOrdersCount"] = "the bulk job's progress, which save writes as it runs",
         ["BulkApproveInvoicesViewModel.CompletedOrdersCount"] = "the bulk job's progress, which save writes as it runs",
         ["BulkApproveInvoicesViewModel.ProgressMessage"] = "the bulk job's progress, which save writes as it runs",
@@ -302,7 +300,6 @@ public class PanelPlacementTests
         ["TagNotificationSettingsEditViewModel.SelectedDocumentTypeItem"] = "add rule writes it",
         ["TransactionBillsInfoViewModel.RelatedDocuments"] = "refresh writes it",
         ["TransactionInvoicesInfoViewModel.RelatedDocuments"] = "refresh writes it",
-        ["TransferOrderPalletReassignmentDialogItemViewModel.Rows"] = "generate pallet writes it",
         ["UserEditViewModel.Warehouse"] = "add new warehouse writes it",
         ["VendorContactCardViewModel.ContactCardModels"] = "open edit window writes it",
         ["VendorContactCardViewModel.SelectedModel"] = "new writes it",

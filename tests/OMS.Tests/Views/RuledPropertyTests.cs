@@ -102,18 +102,10 @@ public class RuledPropertyTests
             }
         }
 
-        // A listed key that no longer fails is reported, so that each one met leaves its list.
-        var failures = failing.Where(fault => !PastTheRuleYet.ContainsKey(fault.Key)).Select(fault => fault.Value)
-            .Concat(PastTheRuleYet.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        var failures = failing.Values.ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>Ruled properties whose view still binds the model field under them, as "Type.Property", with the issue item that mends it.</summary>
-    private static readonly Dictionary<string, string> PastTheRuleYet = new()
-    {
-        ["SplitShipOrderListByItemsDetailedPanelViewModel.SelectedShipOrderSplitMode"] = "issue 173 item 2: the split panel's box is to bind a ruled setter over the model",
-        ["ItemEditViewModel.SelectedItemType"] = "issue 170 item 1: the item editor's type box is to bind a setter of SelectedItemType",
-    };
 
     private static string AttributeName(MetadataReader reader, CustomAttributeHandle handle)
     {

@@ -126,18 +126,11 @@ public class ViewJoinTests : IDisposable
             }
         }
 
-        // A listed key that no longer fails is reported, so that each one met leaves its list.
-        var failures = failing.Where(fault => !NotReceivedYet.ContainsKey(fault.Key)).Select(fault => fault.Value)
-            .Concat(NotReceivedYet.Keys.Except(failing.Keys).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        var failures = failing.Values.ToList();
         Assert.True(judged > 0);
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    /// <summary>Handed paths the client does not receive yet, as "View file: CommandParameter", with the issue item that mends it.</summary>
-    private static readonly Dictionary<string, string> NotReceivedYet = new()
-    {
-        ["ItemHistoryDetailedPanel.xaml: {Binding SelectedItem.OrderId, ElementName=VendorHistoryCurrent}"] = "issue 170 item 5: the price history's Open bill, Open po and Open vendor quote are to hand SelectedItem.Order.Id",
-    };
 
     /// <summary>
     /// A sort name is one the sort knows: each OrderBy that a view hands a command as its SortModel (in the binding's

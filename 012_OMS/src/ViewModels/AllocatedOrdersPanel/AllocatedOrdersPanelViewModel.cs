@@ -69,6 +69,7 @@ public class AllocatedOrdersPanelViewModel : DetailedPanelViewModel<AllocatedOrd
         itemInfoItem.AddRange(responseItems);
 
         _items = itemInfoItem;
+        RaisePropertyChanged(() => Items);
     }
 
     private void OpenItem(AllocatedItemOrdersInfoDto obj)

@@ -100,7 +100,7 @@ namespace OMS.ViewModels.BoxLabel
         public string PrintStatus
         {
             get => _printStatus;
-            private set => _printStatus = value;
+            private set { _printStatus = value; RaisePropertyChanged(() => PrintStatus); }
         }
 
         /// <summary>

@@ -112,8 +112,8 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
     /// </summary>
     private async Task OpenOrderEdit(bool isQuickView)
     {
-        // A null SourceType falls through to the same handling as the default case, as a customer
-        // online order.
+        // A null SourceType falls through to the same handling as the default case: the row's own
+        // document type.
         if (Model.SourceType != null)
         {
             switch ((SearchCustomerTransactionType)Model.SourceType)
@@ -161,17 +161,17 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
                     ParentViewModel?.ShowQuickView(BusinessObjectType.CashDisbursement, Model.SourceId);
 
                     break;
-                // Customer credits open as a TimePayment, with no preview.
+                // Customer credits open as their own document type, with no preview.
                 case SearchCustomerTransactionType.Credits:
-                    await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TimePayment, Model.SourceId, null, null);
+                    await _transactionNavigationHelper.OpenTransaction(Model.BusinessObjectType, Model.SourceId, null, null);
 
                     break;
                 default:
                 {
                     if (isQuickView)
-                        ParentViewModel?.ShowQuickView(BusinessObjectType.CustomerOnlineOrder, Model.SourceId);
+                        ParentViewModel?.ShowQuickView(Model.BusinessObjectType, Model.SourceId);
                     else
-                        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerOnlineOrder, Model.SourceId, null, null);
+                        await _transactionNavigationHelper.OpenTransaction(Model.BusinessObjectType, Model.SourceId, null, null);
 
 
                     break;
@@ -182,9 +182,9 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
         }
 
         if (isQuickView)
-            ParentViewModel?.ShowQuickView(BusinessObjectType.CustomerOnlineOrder, Model.SourceId);
+            ParentViewModel?.ShowQuickView(Model.BusinessObjectType, Model.SourceId);
         else
-            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerOnlineOrder, Model.SourceId, null, null);
+            await _transactionNavigationHelper.OpenTransaction(Model.BusinessObjectType, Model.SourceId, null, null);
     }
 
     #endregion

@@ -442,7 +442,7 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
                 // Any type not listed above, including future ones, falls back to the general
                 // transaction screen.
                 default:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.GeneralTransaction, DocumentId).Forget();
+                    _transactionNavigationHelper.OpenTransaction(Model.DocumentType, DocumentId).Forget();
                     break;
             }
         }

@@ -77,7 +77,7 @@ public class ItemPriceHistoryViewModel : DetailedPanelViewModel
             return;
         }
 
-        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchasingVoucher,
+        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoice,
             id,
             ownerId: null,
             parentId: null);

@@ -716,6 +716,8 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
             ShipOrderNumber = filter.ShipOrderNumber;
             SaleOrderNumber = filter.SaleOrderNumber;
             Memo = filter.Memo;
+            if (filter.CategoryIds != null)
+                SelectedCategories = new ObservableCollection<NameDescriptionDto>(filter.CategoryIds.Select(x => new NameDescriptionDto { Id = x }));
 
             if (filter.WarehouseId.HasValue)
             {

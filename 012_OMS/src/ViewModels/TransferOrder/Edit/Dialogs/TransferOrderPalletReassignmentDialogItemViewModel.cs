@@ -225,6 +225,7 @@ public class TransferOrderPalletReassignmentDialogItemViewModel : ValidationView
             // This swaps the backing field instead of changing the existing collection. Rows
             // returns the new instance from here on.
             _rows = newRows;
+            RaisePropertyChanged(() => Rows);
             ValidateAssignedQty();
         }
         finally

@@ -42,14 +42,22 @@ namespace OMS.UnitOfMeasure.Models.Enums
 
         [Description("Production Request")]
         ProductionRequest = 10,
+        [Description("Assembly Order")]
         AssemblyOrder,
+        [Description("Assembly Order Decrease From Apr")]
         AssemblyOrderDecreaseFromApr,
+        [Description("Assembly Production Request")]
         AssemblyProductionRequest,
 
+        [Description("Item")]
         Item = 24,
+        [Description("None")]
         None = 28,
+        [Description("Sale Order Item")]
         SaleOrderItem = 43,
+        [Description("Sale UoM")]
         SaleUoM = 44,
+        [Description("Selling Item")]
         SellingItem = 46,
         [Description("Assembly")]
         Assembly = 47,

@@ -20,5 +20,6 @@ public enum AddressClassificationType
     [Name("Residential")] 
     [Description("Residential")] 
     Residential,
+    [Description("Unknown")]
     Unknown,
 }

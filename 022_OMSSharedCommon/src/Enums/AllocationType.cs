@@ -260,6 +260,8 @@ public enum AllocationType
     Manual = 295,
     [Description("Inferred")]
     Inferred = 296,
+    [Description("Allocate From Stock")]
     FromStock = 256,
+    [Description("Store")]
     Warehouse = 216,
 }

@@ -40,13 +40,21 @@ public enum AssemblyAction
     CreateProductionLineRequest,
 
     [StatusColor("Black")]
+    [Description("Out")]
     Out,
+    [Description("Change Qty")]
     ChangeQty,
+    [Description("Close")]
     Close,
+    [Description("Create")]
     Create,
+    [Description("Decrease Primary Qty")]
     DecreasePrimaryQty,
+    [Description("Increase Primary Qty")]
     IncreasePrimaryQty,
+    [Description("Process")]
     Process,
+    [Description("Void")]
     Void,
 
     [Description("Quick Sale")]

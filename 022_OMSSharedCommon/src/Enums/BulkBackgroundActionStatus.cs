@@ -37,48 +37,70 @@ public enum BulkBackgroundActionStatus
     SameActionAlreadyRunning = 6,
 
     [Name("Already Run")]
+    [Description("Already Run")]
     AlreadyRun = 8,
     [Name("Already Running")]
+    [Description("Already Running")]
     AlreadyRunning = 9,
     [Name("Cancelled")]
+    [Description("Cancelled")]
     Cancelled = 10,
     [Name("Conflict")]
+    [Description("Conflict")]
     Conflict = 11,
     [Name("Duplicate Bulk Action")]
+    [Description("Duplicate Bulk Action")]
     DuplicateBulkAction = 12,
     [Name("Failed")]
+    [Description("Failed")]
     Failed = 14,
     [Name("New")]
+    [Description("New")]
     New = 19,
     [Name("Obsoleted")]
+    [Description("Obsoleted")]
     Obsoleted = 20,
     [Name("Pending")]
+    [Description("Pending")]
     Pending = 22,
     [Name("Stopped")]
+    [Description("Stopped")]
     Stopped = 27,
     [Name("Stopping")]
+    [Description("Stopping")]
     Stopping = 28,
     [Name("Failed Task Token Mismatch")]
+    [Description("Failed Task Token Mismatch")]
     FailedTaskTokenMismatch = 29,
     [Name("Running")]
+    [Description("Running")]
     Running = 30,
     [Name("Exists")]
+    [Description("Exists")]
     Exists = 31,
     [Name("Pack List In Progress")]
+    [Description("Pack List In Progress")]
     PackListInProgress = 32,
     [Name("In Progress")]
+    [Description("In Progress")]
     InProgress = 33,
     [Name("Running By Another")]
+    [Description("Running By Another")]
     RunningByAnother = 34,
     [Name("Skipped To Other Thread")]
+    [Description("Skipped To Other Thread")]
     SkippedToOtherThread = 35,
     [Name("Already Exists")]
+    [Description("Already Exists")]
     AlreadyExists = 36,
     [Name("Running Elsewhere")]
+    [Description("Running Elsewhere")]
     RunningElsewhere = 37,
 
     [Name("Loading")]
+    [Description("Loading")]
     Loading = 38,
     [Name("Force Exit")]
+    [Description("Force Exit")]
     ForceExit = 39,
 }

@@ -454,7 +454,6 @@ namespace OMS.Shared.Common.Enums
         BillCustomerCredit,
         CreditBill,
         CreditMemo,
-        CustomerInvoice = 855,
         DebitMemo = 153,
         InventoryAdjustment,
         InventoryTransfer,

@@ -54,6 +54,7 @@ namespace OMS.Shared.Common.Enums
         LessThanTruckLoad = 21,
         [Description("Quote")]
         Quote = 22,
+        [Description("LTL")]
         Ltl = 23,
         [Description("Sendle")]
         Sendle = 24,

@@ -16,8 +16,12 @@ public enum DashboardPaymentType
     [Description("Gift Card")] GiftCard,
     [Description("Paid On Account")] PaidOnAccount,
     [Description("Redeem Voucher")] RedeemVoucher,
+    [Description("Manual")]
     Manual,
+    [Description("Mastercard")]
     Mastercard,
+    [Description("Stripe Card")]
     StripeCard,
+    [Description("Visa")]
     Visa,
 }

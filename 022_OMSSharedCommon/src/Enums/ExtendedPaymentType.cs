@@ -26,14 +26,22 @@ namespace OMS.Shared.Common.Enums
         GiftCard,
         [Description("Voucher")]
         Voucher,
+        [Description("American Express")]
         AmericanExpress,
+        [Description("Bank Transfer")]
         BankTransfer,
+        [Description("Diners")]
         Diners,
+        [Description("Discover")]
         Discover,
+        [Description("Master Card")]
         MasterCard,
+        [Description("PO")]
         PO,
+        [Description("Visa")]
         Visa,
 
+        [Description("Credit Card")]
         CreditCard,
     }
 }

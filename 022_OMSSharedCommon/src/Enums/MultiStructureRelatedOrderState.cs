@@ -37,6 +37,8 @@ public enum MultiStructureRelatedOrderState
     [Name("Deleted")]
     [Description("The related order was deleted in the other system")]
     Deleted = 4,
+    [Description("Blocked")]
     Blocked,
+    [Description("In Progress")]
     InProgress,
 }

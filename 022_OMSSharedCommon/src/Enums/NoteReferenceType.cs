@@ -43,14 +43,22 @@ public enum NoteReferenceType
 
     [Description("Task Audit")]
     TaskAudit = 11,
+    [Description("Customer Warning")]
     CustomerWarning,
+    [Description("Order Item Warning")]
     OrderItemWarning,
+    [Description("Ship Via Warning")]
     ShipViaWarning,
 
+    [Description("Detail Added")]
     DetailAdded = 17,
+    [Description("Header")]
     Header = 20,
+    [Description("Mailroom")]
     Mailroom = 25,
+    [Description("Receiving Header")]
     ReceivingHeader = 37,
+    [Description("Request")]
     Request = 38,
 
     [Description("Order Note")]

@@ -18,10 +18,15 @@ public enum OrderItemGroupMode
 
     [Description("Virtual Group")]
     VirtualGroup = 3,
+    [Description("Assembly Items")]
     AssemblyItems,
+    [Description("Bump Item Group")]
     BumpItemGroup,
+    [Description("Child")]
     Child,
+    [Description("Group Assembly Bom")]
     GroupAssemblyBom,
+    [Description("Hide Child Items")]
     HideChildItems,
 
     [Description("Hide In Receipt")]

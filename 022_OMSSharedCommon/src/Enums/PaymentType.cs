@@ -34,7 +34,9 @@ namespace OMS.Shared.Common.Enums
         RedeemGiftCard,
         [Description("Voucher")]
         Voucher,
+        [Description("Bank Transfer")]
         BankTransfer,
+        [Description("Po")]
         Po = 15,
 
         [Description("Card")]

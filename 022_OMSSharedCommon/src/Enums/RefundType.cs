@@ -28,7 +28,9 @@ namespace OMS.Shared.Common.Enums
         Diners,
         [Description("Jcb")]
         Jcb,
+        [Description("Diners Club")]
         DinersClub,
+        [Description("JCB")]
         JCB,
         [Description("Customer Credit")]
         CustomerCredit = 12,

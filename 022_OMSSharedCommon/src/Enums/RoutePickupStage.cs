@@ -32,6 +32,7 @@ namespace OMS.Shared.Common.Enums
         [Name("Received")]
         [StatusColor("#22C55E")]
         Received,
+        [Description("For Scheduling")]
         ForScheduling,        
 
         [Description("NA")]

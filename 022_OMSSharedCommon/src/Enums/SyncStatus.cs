@@ -21,8 +21,11 @@ namespace OMS.Shared.Common.Enums
         [StatusColor("#F57C00")]
         Pending,
 
+        [Description("Failed")]
         Failed = 4,
+        [Description("Synced")]
         Synced = 5,
+        [Description("Unsynced")]
         Unsynced = 6,
     }
     /// <summary>

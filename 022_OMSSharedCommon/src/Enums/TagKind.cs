@@ -17,9 +17,11 @@ namespace OMS.Shared.Common.Enums
         [Description("Route Pickup")]
         [Name("Route Pickup")]
         RoutePickup,
+        [Description("Step")]
         Step,
 
         [Name("Route Pickup Stage")]
+        [Description("Route Pickup Stage")]
         RoutePickupStage = 4,
     }
 }

@@ -27,7 +27,9 @@ namespace OMS.Shared.Common.Enums
         [StatusColor("#2196F3")]
         [Description("Allocated for WO")]
         AllocatedForWO,
+        [Description("Raw Material Assets Decrease")]
         RawMaterialAssetsDecrease,
+        [Description("Inventory In")]
         InventoryIn = 1005,
         [Description("Credit")]
         Credit = 1006,

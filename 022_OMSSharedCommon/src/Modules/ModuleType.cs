@@ -112,5 +112,6 @@ public enum ModuleType
     DepositDue = 55,
     [Description("Multiple Warehouses")]
     MultipleWarehouses = 56,
+    [Description("Drop Ship")]
     DropShip = 57,
 }

@@ -11,6 +11,8 @@ public enum SuggestPurchaseOrderSplitDateRanges
     [Description("Day")] Day,
     [Description("Week")] Week,
     [Description("Month")] Month,
+    [Description("Days 30")]
     Days30,
+    [Description("Days 45")]
     Days45,
 }

@@ -31,7 +31,9 @@ namespace OMS.Quoting.Models.Enums
         [StatusColor("#757575")]
         Draft = 5,
 
+        [Description("Completed")]
         Completed = 6,
+        [Description("Purchase Order Generated")]
         PurchaseOrderGenerated = 7,
         [Description("Preorder")]
         Preorder = 8,

@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -24,12 +26,9 @@ public class EnumAliasTests
     [Fact]
     public void No_enum_has_two_names_for_one_value_but_the_first_commits_own()
     {
-        var root = MainMenuTests.RepositoryRoot();
         using var context = ViewJoinTests.MetadataContext();
-        var assemblies = Directory.GetDirectories(root).Where(dir => Path.GetFileName(dir) is not ("tests" or "stubs") && Directory.GetFiles(dir, "*.csproj").Length > 0)
-            .Select(dir => Path.Combine(AppContext.BaseDirectory, ViewJoinTests.PartAssembly(dir) + ".dll")).Where(File.Exists).ToList();
-        var failures = new List<string>();
-        foreach (var type in assemblies.SelectMany(assembly => ViewBindings.OmsTypes(context, Path.GetFileName(assembly))).Where(type => ViewBindings.Try(() => type.IsEnum)))
+        var (assemblies, failures) = (Assemblies(), new List<string>());
+        foreach (var type in Enums(context, assemblies))
         {
             var name = type.FullName!.Replace('+', '.');
             foreach (var names in type.GetFields().Where(f => f.IsLiteral).GroupBy(f => Convert.ToInt64(f.GetRawConstantValue()), f => f.Name).Where(g => g.Count() > 1))
@@ -45,6 +44,59 @@ public class EnumAliasTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    private static List<string> Assemblies() => Directory.GetDirectories(MainMenuTests.RepositoryRoot())
+        .Where(dir => Path.GetFileName(dir) is not ("tests" or "stubs") && Directory.GetFiles(dir, "*.csproj").Length > 0)
+        .Select(dir => Path.Combine(AppContext.BaseDirectory, ViewJoinTests.PartAssembly(dir) + ".dll")).Where(File.Exists).ToList();
+
+    private static IEnumerable<Type> Enums(System.Reflection.MetadataLoadContext context, List<string> assemblies) =>
+        assemblies.SelectMany(assembly => ViewBindings.OmsTypes(context, Path.GetFileName(assembly))).Where(type => ViewBindings.Try(() => type.IsEnum));
+
+    /// <summary>
+    /// A label is read from the member's [Description] (AttributeHelper.GetDisplayName indexes it and throws where it is
+    /// missing), so in an enum whose first-commit members all carry one, every member carries one. The first commit's
+    /// enums are read from its source through git, the members as they stand from the built assemblies' metadata.
+    /// </summary>
+    [Fact]
+    public void Each_member_of_an_enum_described_in_the_first_commit_carries_a_description()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var first = Git(root, "rev-list --max-parents=0 HEAD").Split('\n', StringSplitOptions.RemoveEmptyEntries).Last();
+        var blobs = Git(root, "cat-file --batch", Git(root, $"grep -l -w enum {first} -- *.cs"));
+        var described = new HashSet<string>();
+        foreach (var file in Regex.Split(blobs, @"^[0-9a-f]{40} blob \d+$", RegexOptions.Multiline))
+        {
+            foreach (Match declaration in Regex.Matches(file, @"\benum\s+(\w+)\s*(?::\s*\w+\s*)?\{([^}]*)\}"))
+            {
+                var members = Regex.Matches(Regex.Replace(declaration.Groups[2].Value, @"//.*|/\*[\s\S]*?\*/", ""), @"((?:\s*\[[^\]]*\]\s*)*)\s*(\w+)\s*(?:=\s*[^,]+)?\s*(?:,|$)")
+                    .Where(member => member.Groups[2].Length > 0).ToList();
+                var space = Regex.Matches(file[..declaration.Index], @"\bnamespace\s+([\w.]+)").LastOrDefault()?.Groups[1].Value;
+                if (members.Count > 0 && members.All(member => member.Groups[1].Value.Contains("Description(")))
+                {
+                    described.Add(space + "." + declaration.Groups[1].Value);
+                }
+            }
+        }
+
+        using var context = ViewJoinTests.MetadataContext();
+        var failures = Enums(context, Assemblies()).Where(type => described.Contains(type.Namespace + "." + type.Name))
+            .SelectMany(type => type.GetFields().Where(field => field.IsLiteral && !field.CustomAttributes.Any(attribute => attribute.AttributeType.Name == "DescriptionAttribute"))
+                .Select(field => $"{type.FullName}.{field.Name} has no [Description]")).ToList();
+
+        Assert.True(described.Count > 100, "the first commit's enums are not read through git");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    private static string Git(string root, string arguments, string? input = null)
+    {
+        var start = new ProcessStartInfo("git", $"-C \"{root}\" {arguments}") { RedirectStandardOutput = true, RedirectStandardInput = true, StandardOutputEncoding = Encoding.UTF8 };
+        using var git = Process.Start(start)!;
+        var output = git.StandardOutput.ReadToEndAsync();
+        git.StandardInput.Write(input ?? "");
+        git.StandardInput.Close();
+        git.WaitForExit();
+        return output.Result;
+    }
+
     /// <summary>Where a second name stood among positional members, the members after it keep their numbers.</summary>
     public static TheoryData<string, string, string, long> Numbers => new()
     {
@@ -56,7 +108,7 @@ public class EnumAliasTests
     /// <summary>
     /// Where a view hands a command a member of an enum ({x:Static p:E.M} as its CommandParameter), the class that declares
     /// the command (its files beside each other) reads the values it is handed: a member that class reads (a case, a switch
-    /// arm, ==, !=, is, or) and that no view hands (as an x:Static or as CommandParameter text), while a value the view hands
+    /// arm, ==, !=, is, or) and that no view hands (as an x:Static, as CommandParameter text or as element text), while a value the view hands
     /// there is one the class never reads, is a name added beside the one the producers hand, and is joined to it. The
     /// reviewed exceptions stand in NotJoined, with their reason. Source text is read (comments aside), with the enum by its
     /// simple name; its values come from the built assemblies' metadata.
@@ -68,6 +120,7 @@ public class EnumAliasTests
         var places = new Dictionary<(string Command, string Assembly, string Type), HashSet<string>>();
         var handed = new Dictionary<string, HashSet<string>>();
         var texts = new HashSet<string>();
+        var elements = new List<(string File, string Assembly, string Type, string Member)>();
         foreach (var file in ViewJoinTests.XamlFiles(root))
         {
             var xaml = File.ReadAllText(file);
@@ -76,6 +129,16 @@ public class EnumAliasTests
             foreach (Match member in Regex.Matches(xaml, @"x:Static\s+(\w+):(\w+)\.(\w+)\}"))
             {
                 Add(handed, member.Groups[2].Value, member.Groups[3].Value);
+            }
+
+            // Enum text inside an element (an x:Array item) is converted when the view loads, and throws for a name the enum lacks.
+            foreach (Match member in Regex.Matches(xaml, @"<(\w+):(\w+)>\s*(\w+)\s*</\1:\2>"))
+            {
+                Add(handed, member.Groups[2].Value, member.Groups[3].Value);
+                if (namespaces.TryGetValue(member.Groups[1].Value, out var clr))
+                {
+                    elements.Add((Path.GetFileName(file), clr.Assembly, clr.Namespace + "." + member.Groups[2].Value, member.Groups[3].Value));
+                }
             }
 
             foreach (Match element in Regex.Matches(xaml, @"<[^<>]*>"))
@@ -115,6 +178,15 @@ public class EnumAliasTests
 
         using var context = ViewJoinTests.MetadataContext();
         var (failures, found) = (new List<string>(), new HashSet<string>());
+        foreach (var (file, assembly, type, member) in elements)
+        {
+            var enumType = ViewBindings.Try(() => context.LoadFromAssemblyName(assembly).GetType(type));
+            if (ViewBindings.Try(() => enumType?.IsEnum == true && enumType.GetField(member) == null))
+            {
+                failures.Add($"{file}: {type} has no member {member}, so the view throws on load");
+            }
+        }
+
         foreach (var ((command, assembly, type), parameters) in places)
         {
             var name = type[(type.LastIndexOf('.') + 1)..];

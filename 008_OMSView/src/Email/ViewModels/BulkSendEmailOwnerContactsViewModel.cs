@@ -540,13 +540,9 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
 
     private async Task<bool> SearchEmailTemplatesByName(SearchFilterModel model)
     {
-        // Invoice rows search templates under CustomerInvoice; every other type searches under its
-        // own ObjectType.
+        // Each row type searches templates under its own ObjectType (invoice templates under Invoice, where the
+        // template editor saves them).
         BusinessObjectType objectType = ObjectType;
-        if (ObjectType == BusinessObjectType.Invoice)
-        {
-            objectType = BusinessObjectType.CustomerInvoice;
-        }
 
         var emailTemplates =
             await _emailTemplateService.Search(model, objectType, EmailTemplateActionType, EmailTemplateType.Email);

@@ -49,10 +49,15 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
         [StatusColor("#F44336")] // red
         Void = 9,
 
+        [Description("Cancelled")]
         Cancelled = 10,
+        [Description("Partially Shipped Out")]
         PartiallyShippedOut = 11,
+        [Description("Po Request Created")]
         PoRequestCreated = 12,
+        [Description("Ready To Ship")]
         ReadyToShip = 13,
+        [Description("Returned")]
         Returned = 14,
     }
 }

@@ -47,6 +47,7 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
         [StatusColor("#F44336")] // red
         Void = 8,
 
+        [Description("Allocated")]
         Allocated = 9,
         [Description("Completed")]
         Completed = 10,

@@ -35,8 +35,11 @@ namespace OMS.Shared.Common.Enums.Bill
         [StatusColor("#757575")] // gray
         Proforma = 3,
 
+        [Description("Approved Bill")]
         ApprovedBill = 4,
+        [Description("Bill")]
         Bill = 5,
+        [Description("Reversing Approve Bill")]
         ReversingApproveBill = 26,
         [Description("Cash Bill")]
         CashBill = 27,

@@ -39,14 +39,23 @@ namespace OMS.Shared.Common.Enums.CollectionActivities
 
         [Description("Payment Arrangement Schedule")]
         PaymentArrangementSchedule = 10,
+        [Description("Call")]
         Call,
+        [Description("Copy")]
         Copy,
+        [Description("Email")]
         Email,
+        [Description("Fax")]
         Fax,
+        [Description("Manual")]
         Manual,
+        [Description("Payment Recived")]
         PaymentRecived,
+        [Description("Payment Request")]
         PaymentRequest,
+        [Description("Start")]
         Start,
+        [Description("Task")]
         Task,
     }
 }

@@ -24,7 +24,9 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
         /// </summary>
         [Description("Payments to Process")]
         PaymentSchedule = 4,
+        [Description("Fax")]
         Fax,
+        [Description("Field")]
         Field,
     }
 }

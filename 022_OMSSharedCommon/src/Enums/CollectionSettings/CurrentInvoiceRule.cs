@@ -15,7 +15,9 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
 
         [Description("Also: invoices becoming due this month")]
         DueThisMonth = 2,
+        [Description("Month Only")]
         MonthOnly,
+        [Description("Week Only")]
         WeekOnly,
     }
 }

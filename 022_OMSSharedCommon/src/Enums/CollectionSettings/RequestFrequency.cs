@@ -12,6 +12,7 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
 
         [Description("Bi-weekly")]
         Biweekly = 3,
+        [Description("On Statement With Send Day")]
         OnStatementWithSendDay,
     }
 }

@@ -9,6 +9,7 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
     {
         [Description("Becoming due this week")]
         DueThisWeek = 3,
+        [Description("All Prior To Statement Including Current")]
         AllPriorToStatementIncludingCurrent,
     }
 }

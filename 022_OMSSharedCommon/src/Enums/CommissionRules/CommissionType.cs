@@ -15,6 +15,7 @@ namespace OMS.Shared.Common.Enums.CommissionRules
 
         [Description("Gross Margin Percent")]
         GrossMarginPercent = 2,
+        [Description("Fixed")]
         FixedValue = 3,
     }
 }

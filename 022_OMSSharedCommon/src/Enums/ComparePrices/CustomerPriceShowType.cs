@@ -44,6 +44,7 @@ namespace OMS.Shared.Common.Enums.ComparePrices
         UpdateDate,
 
         [Name("Selected Index")]
+        [Description("Selected Index")]
         SelectedIndex = 9,
         [Description("Extended Cost")]
         [Name("Extended Cost")]

@@ -20,7 +20,9 @@ public enum VendorCreditStatus
     [Description("Approved")]
     [StatusColor("#4CAF50")]
     Approved = 1,
+    [Description("Draft")]
     Draft,
+    [Description("Pushed")]
     Pushed,
 
     [Description("Unpaid")]

@@ -12,6 +12,7 @@ public enum TaxCodeType
 
     [Description("Non Taxable")]
     NonTaxable = 1,
+    [Description("Regular")]
     Regular,
 
     [Description("Default Tax Code")]

@@ -28,26 +28,37 @@ public enum EmailTemplateActionType
     FinishingScanning,
 
     [Name("Create")]
+    [Description("Create")]
     Create = 9,
     [Name("Purchase Order Create Update")]
+    [Description("Purchase Order Create Update")]
     PurchaseOrderCreateUpdate = 31,
     [Name("Send")]
+    [Description("Send")]
     Send = 43,
     [Name("Update")]
+    [Description("Update")]
     Update = 46,
     [Name("Vendor Quote")]
+    [Description("Vendor Quote")]
     VendorQuote = 47,
     [Name("Sale Order Added")]
+    [Description("Sale Order Added")]
     SaleOrderAdded = 48,
     [Name("Sale Order Processed")]
+    [Description("Sale Order Processed")]
     SaleOrderProcessed = 49,
     [Name("Print Preview Save")]
+    [Description("Print Preview Save")]
     PrintPreviewSave = 50,
     [Name("Invite")]
+    [Description("Invite")]
     Invite = 51,
     [Name("Default")]
+    [Description("Default")]
     Default = 52,
     [Name("Manual")]
+    [Description("Manual")]
     Manual = 53,
     [Description("Document Add Email")]
     DocumentAddEmail = 54,

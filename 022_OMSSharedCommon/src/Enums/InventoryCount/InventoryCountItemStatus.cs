@@ -32,13 +32,21 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [StatusColor("#757575")]
         NotFound = 4,
 
+        [Description("Done")]
         Done = 7,
+        [Description("Error")]
         Error = 8,
+        [Description("Skipped")]
         Skipped = 9,
+        [Description("Pending")]
         Pending = 10,
+        [Description("Count Given")]
         CountGiven = 11,
+        [Description("Find More")]
         FindMore = 12,
+        [Description("Completed")]
         Completed = 13,
+        [Description("Open")]
         Open = 14,
     }
 }

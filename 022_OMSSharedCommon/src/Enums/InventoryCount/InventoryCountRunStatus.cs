@@ -50,7 +50,9 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [StatusColor("#F57C00")]
         Interrupted = 6,
 
+        [Description("Not Run")]
         NotRun = 7,
+        [Description("Skipped")]
         Skipped = 8,
     }
 }

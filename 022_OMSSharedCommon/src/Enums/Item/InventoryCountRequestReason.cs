@@ -44,6 +44,8 @@ public enum InventoryCountRequestReason
 	[Name("Order Qty Reduced")]
 	[Description("Order Qty Reduced")]
 	OrderQuantityReduced = 5,
+	[Description("Not In Stock Reason")]
 	NotInStockReason,
+	[Description("Picking Discrepancy")]
 	PickingDiscrepancy,
 }

@@ -46,23 +46,36 @@ namespace OMS.Shared.Common.Enums.Item
 
         [Description("Charge")]
         Charge = 2,
+        [Description("Kit Bundle")]
         KitBundle = 10,
+        [Description("Manufacture")]
         Manufacture = 11,
 
+        [Description("Discount")]
         Discount = 120,
+        [Description("Group Header Item")]
         GroupHeaderItem = 137,
+        [Description("Inventory")]
         Inventory = 145,
+        [Description("Non Inventory")]
         NonInventory = 163,
+        [Description("Section")]
         Section = 186,
+        [Description("Selling Stock Item")]
         SellingStockItem = 188,
+        [Description("Single Item")]
         SingleItem = 192,
+        [Description("Cost")]
         Cost = 193,
+        [Description("Item")]
         Item = 194,
+        [Description("Master")]
         Master = 195,
         [Description("Stock")]
         Stock = 196,
         [Description("Set")]
         Set = 197,
+        [Description("Standard")]
         Standard = 198,
         [Description("Non Stock")]
         NonStock = 199,

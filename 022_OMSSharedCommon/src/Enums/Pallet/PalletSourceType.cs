@@ -22,8 +22,11 @@ namespace OMS.Shared.Common.Enums.Pallet
         [StatusColor("#2196F3")]
         Shipment,
 
+        [Description("Mixed Pallet")]
         MixedPallet = 5,
+        [Description("Single Pallet")]
         SinglePallet = 7,
+        [Description("Promised Pallet")]
         PromisedPallet = 8,
         [Description("Manual")]
         Manual = 9,

@@ -17,9 +17,14 @@ public enum PaymentHandlingMethod
     PhysicalPickup = 3,
     [Description("Email Reminder")]
     EmailReminder = 4,
+    [Description("Email")]
     Email,
+    [Description("Fax")]
     Fax,
+    [Description("Field")]
     Field,
+    [Description("Mail")]
     Mail,
+    [Description("Manual")]
     Manual,
 }

@@ -17,6 +17,7 @@ namespace OMS.Shared.Common.Enums.PickOrder
         [Description("Closed")]
         [StatusColor("#4CAF50")]
         Closed,
+        [Description("None")]
         None,
 
         [Description("Dispatched")]

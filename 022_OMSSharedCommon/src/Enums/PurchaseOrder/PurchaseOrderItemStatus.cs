@@ -48,7 +48,9 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         [Description("Completed")]
         [Attributes.StatusColor("#4CAF50")]
         Completed = 10,
+        [Description("Cancelled")]
         Cancelled,
+        [Description("Deleted")]
         Deleted,
 
         [Description("Back Order")]

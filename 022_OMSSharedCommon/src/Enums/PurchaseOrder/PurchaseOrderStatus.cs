@@ -51,13 +51,21 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         [Attributes.StatusColor("#757575")]
         DropshipOnHold = 10,
 
+        [Description("Assigned")]
         Assigned = 16,
+        [Description("Confirmed By Vendor")]
         ConfirmedByVendor = 26,
+        [Description("In Production")]
         InProduction = 36,
+        [Description("In Shipping")]
         InShipping = 38,
+        [Description("Partially Received")]
         PartiallyReceived = 55,
+        [Description("Partially Shipped")]
         PartiallyShipped = 56,
+        [Description("Pending Pickup")]
         PendingPickup = 61,
+        [Description("Sent")]
         Sent = 66,
         [Description("Open")]
         Open = 67,

@@ -20,6 +20,7 @@ namespace OMS.Shared.Common.Enums.QuoteRequest
         [Attributes.StatusColor("#F44336")]
         [Description("Re-schedule")]
         ReSchedule = 2,
+        [Description("None")]
         None = -2,
         [Description("New")]
         New = 3,

@@ -25,10 +25,15 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.StatusColor("#757575")]
         CheckStock,
 
+        [Description("Future Allocation")]
         FutureAllocation = 13,
+        [Description("Memo Out")]
         MemoOut = 15,
+        [Description("Preview")]
         Preview = 28,
+        [Description("Regular")]
         Regular = 30,
+        [Description("Special Order")]
         SpecialOrder = 35,
         [Description("Not Auto Reserve")]
         NotAutoReserve = 36,

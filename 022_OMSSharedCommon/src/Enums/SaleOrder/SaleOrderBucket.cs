@@ -26,9 +26,13 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Closed = 6,
         [Description("Estimate")]
         Estimates = 7,
+        [Description("None")]
         None = -2,
+        [Description("Ready To Pick")]
         ReadyToPick = 8,
+        [Description("Ready To Pack")]
         ReadyToPack = 9,
+        [Description("Others")]
         Others = 10,
 
         [Description("Ordered")]

@@ -35,12 +35,15 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Partial = 5,
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(5)]
+        [Description("Back Oreder Allocation")]
         BackOrederAllocation = 6,
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(6)]
+        [Description("Pos Complete")]
         PosComplete = 7,
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(7)]
+        [Description("Po Rec DS Create PO")]
         PoRecDSCreatePO = 8,
     }
 }

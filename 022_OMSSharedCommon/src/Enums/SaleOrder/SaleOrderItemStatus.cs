@@ -210,66 +210,124 @@ public enum SaleOrderItemStatus
     [StatusColor("#757575")]
     [Order(4)]
     CheckStock = 34,
+    [Description("Cancelled")]
     Cancelled,
+    [Description("Deleted")]
     Deleted,
+    [Description("New")]
     New,
+    [Description("Reversed Expense")]
     ReversedExpense,
+    [Description("Refunded")]
     Refunded,
+    [Description("Split Quantity")]
     SplitQuantity = 40,
+    [Description("Transfer Consignment")]
     TransferConsignment = 41,
+    [Description("Transfer To Drop Ship")]
     TransferToDropShip = 42,
+    [Description("To Be Ordered")]
     ToBeOrdered = 43,
 
+    [Description("Archiving PO")]
     ArchivingPO = 1002,
+    [Description("Archiving PO For Void Pending")]
     ArchivingPOForVoidPending = 1003,
+    [Description("Cancellation Processed")]
     CancellationProcessed = 1004,
+    [Description("Cancelled Item")]
     CancelledItem = 1005,
+    [Description("Confirmed Transfer")]
     ConfirmedTransfer = 1006,
+    [Description("Credit Return Allocated Back In Stock")]
     CreditReturnAllocatedBackInStock = 1007,
+    [Description("Credit Return Not Allocated Back In Stock")]
     CreditReturnNotAllocatedBackInStock = 1008,
+    [Description("Delivered")]
     Delivered = 1009,
+    [Description("Fulfilled")]
     Fulfilled = 1010,
+    [Description("Item Changed")]
     ItemChanged = 1011,
+    [Description("Labeled")]
     Labeled = 1012,
+    [Description("Memo Out")]
     MemoOut = 1013,
+    [Description("NA")]
     NA = 1014,
+    [Description("NA Third Party Warehouse")]
     NAThirdPartyWarehouse = 1015,
+    [Description("PO Not Sent")]
     PONotSent = 1016,
+    [Description("PO Sent")]
     POSent = 1017,
+    [Description("Partially Po Created")]
     PartiallyPoCreated = 1018,
+    [Description("Partially Void")]
     PartiallyVoid = 1019,
+    [Description("Picked")]
     Picked = 1020,
+    [Description("Picking To Be Prepared")]
     PickingToBePrepared = 1021,
+    [Description("Preview")]
     Preview = 1022,
+    [Description("Printed Packing Slip")]
     PrintedPackingSlip = 1023,
+    [Description("Qty Changed")]
     QtyChanged = 1024,
+    [Description("Reserved Open Po")]
     ReservedOpenPo = 1025,
+    [Description("Sent")]
     Sent = 1026,
+    [Description("Special Order Not Reserved")]
     SpecialOrderNotReserved = 1027,
+    [Description("Tech Tips")]
     TechTips = 1028,
+    [Description("Temporary Line Item")]
     TemporaryLineItem = 1029,
+    [Description("To Be Prepared")]
     ToBePrepared = 1030,
+    [Description("To Create PO")]
     ToCreatePO = 1031,
+    [Description("Transfer Created")]
     TransferCreated = 1032,
+    [Description("Transfer Pending")]
     TransferPending = 1033,
+    [Description("Void Pending")]
     VoidPending = 1034,
+    [Description("Void Pending Is Part Of PO")]
     VoidPendingIsPartOfPO = 1035,
+    [Description("Void Pending Sent")]
     VoidPendingSent = 1036,
+    [Description("Waiting For Allocate")]
     WaitingForAllocate = 1037,
+    [Description("Waiting For Light Roast")]
     WaitingForLightRoast = 1038,
+    [Description("Waiting For Lot")]
     WaitingForLot = 1039,
+    [Description("Waiting For Sub Allocate")]
     WaitingForSubAllocate = 1040,
+    [Description("Waiting For Test Flight Processing")]
     WaitingForTestFlightProcessing = 1041,
     [Description("Voided")]
     Voided = 1042,
+    [Description("Allocated")]
     Allocated = 1043,
+    [Description("Booked")]
     Booked = 1044,
+    [Description("Canceling")]
     Canceling = 1045,
+    [Description("Packed")]
     Packed = 1046,
+    [Description("Partially Booked")]
     PartiallyBooked = 1047,
+    [Description("Waiting Aggregation")]
     WaitingAggregation = 1048,
+    [Description("Partially Shipped")]
     PartiallyShipped = 1049,
+    [Description("Completed")]
     Completed = 1050,
+    [Description("Ordered")]
     Ordered = 1051,
     [Description("Soft Reserve")]
     SoftReserve = 1052,

@@ -79,11 +79,16 @@ public enum SaleOrderStatus
     Rejected = 18,
     [Description("Amendment")]
     Amendment = 19,
+    [Description("Hold On")]
     HoldOn,
+    [Description("Not Confirmed")]
     NotConfirmed,
 
+    [Description("Avl For Picking")]
     AvlForPicking = 31,
+    [Description("Booked")]
     Booked = 32,
+    [Description("Partially Booked")]
     PartiallyBooked = 33,
     [Description("Sys Held")]
     SysHeld = 34,

@@ -23,11 +23,16 @@ public enum SaleOrderType
     [Name("Change Order")]
     [Description("Change Order")]
     ChangeOrder = 3,
+    [Description("Point Of Sale Order")]
     PointOfSaleOrder,
+    [Description("Proposal")]
     Proposal,
 
+    [Description("Credit")]
     Credit = 7,
+    [Description("Quote")]
     Quote = 17,
+    [Description("Sale")]
     Sale = 18,
     [Name("Rate")]
     [Description("Rate")]

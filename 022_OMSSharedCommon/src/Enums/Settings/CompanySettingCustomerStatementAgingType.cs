@@ -16,8 +16,10 @@ public enum CompanySettingCustomerStatementAgingType
     [Description("Split: Invoice & Due Date")]
     InvoiceAndDueDate = 2,
 
+    [Description("Calculate By Specified Date")]
     CalculateBySpecifiedDate = 3,
 
+    [Description("Hybrid")]
     Hybrid = 4,
 
 }

@@ -18,13 +18,20 @@ public enum ItemNameDisplayMode
 
     [Description("Show Sku and Item Name")]
     ShowSkuAndItemName = 3,
+    [Description("Default")]
     Default,
+    [Description("Item Name")]
     ItemName,
+    [Description("Item Name And Item SKU")]
     ItemNameAndItemSKU,
+    [Description("Item Number And Mill Number")]
     ItemNumberAndMillNumber,
+    [Description("Item SKU")]
     ItemSKU,
+    [Description("Mill Number")]
     MillNumber,
 
+    [Description("Hide")]
     Hide = 13,
 
     [Description("Name")]

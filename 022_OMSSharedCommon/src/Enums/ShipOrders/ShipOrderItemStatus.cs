@@ -34,12 +34,18 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         [Description("Void")]
         [StatusColor("#F44336")]
         Void = 5,
+        [Description("Allocated")]
         Allocated,
+        [Description("Created")]
         Created,
+        [Description("Ready")]
         Ready,
 
+        [Description("Backordered")]
         Backordered = 9,
+        [Description("Removed")]
         Removed = 20,
+        [Description("To Be Prepared")]
         ToBePrepared = 22,
         [Description("Cancel")]
         Cancel = 23,

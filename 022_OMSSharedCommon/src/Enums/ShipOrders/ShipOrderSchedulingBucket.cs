@@ -41,12 +41,19 @@ public enum ShipOrderSchedulingBucket
     [Description("Hold Order")]
     [StatusColor("#9C27B0")]
     HoldOrder = 6,
+    [Description("Future")]
     Future,
+    [Description("Late")]
     Late,
+    [Description("Next Week")]
     NextWeek,
+    [Description("This Week")]
     ThisWeek,
+    [Description("Three Weeks")]
     ThreeWeeks,
+    [Description("Today")]
     Today,
+    [Description("Tomorrow")]
     Tomorrow,
 
     [Description("Next")]

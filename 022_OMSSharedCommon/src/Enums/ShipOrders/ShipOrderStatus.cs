@@ -49,6 +49,7 @@ public enum ShipOrderStatus
     [StatusColor("#4CAF50")]
     PickedUp = 8,
 
+    [Description("Canceled")]
     Canceled = 9,
     [Description("Cf")]
     Cf = 11,
@@ -84,6 +85,7 @@ public enum ShipOrderStatus
     ReadyForPickup = 26,
     [Description("Partially Delivered Completed")]
     PartiallyDeliveredCompleted = 27,
+    [Description("Avl For Picking")]
     ReadyForPick = 10,
     [Description("Pick")]
     Pick = 28,

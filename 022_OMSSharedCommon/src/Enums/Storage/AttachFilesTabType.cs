@@ -22,6 +22,7 @@ public enum AttachFilesTabType
     FromEmail = 2,
 
     [Name("Attached Files")]
+    [Description("Attached Files")]
     AttachedFiles = 3,
 
     [Description("All Files")]

@@ -15,6 +15,7 @@ public enum WorkOrderType
 
     [Description("Production")]
     Production = 4,
+    [Description("Work Order")]
     Regular = 3,
     [Description("To Production Queue")]
     ToProductionQueue = 5,

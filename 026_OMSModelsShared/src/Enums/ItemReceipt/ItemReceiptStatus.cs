@@ -27,6 +27,7 @@ public enum ItemReceiptStatus
     [StatusColor("#2196F3")]
     Received,
 
+    [Description("Open")]
     Open = 11,
     [Description("Closed")]
     Closed = 12,

@@ -14,6 +14,7 @@ public enum ItemReceiptType
     [Description("Return")]
     [StatusColor("#2196F3")]
     Return,
+    [Description("Regular")]
     Regular,
     [Description("Items")]
     Items = 3,

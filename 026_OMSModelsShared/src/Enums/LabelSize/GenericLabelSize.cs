@@ -19,7 +19,9 @@ public enum GenericLabelSize
     [Description("4.00\" x 3.00\"")]
     Size40X30 = 3,
 
+    [Description("General")]
     General = 4,
+    [Description("LP 3")]
     LP3 = 5,
     [Description("3.00\" x 2.00\"")]
     GenericLabelSize30x20 = 6,

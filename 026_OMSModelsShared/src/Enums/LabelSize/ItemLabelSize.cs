@@ -78,7 +78,9 @@ public enum ItemLabelSize
     [Description("4.00\" x 2.00\"")]
     Size40x20 = 20,
 
+    [Description("M")]
     M = 23,
+    [Description("50 By 20 MM")]
     _50By20MM = 37,
     [Description("Custom")]
     Custom = 38,

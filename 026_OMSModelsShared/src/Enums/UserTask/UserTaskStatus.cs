@@ -22,9 +22,13 @@ public enum UserTaskStatus
     [StatusColor("#4CAF50")]
     Completed = 2,
 
+    [Description("Active")]
     Active = 3,
+    [Description("Null")]
     Null = 8,
+    [Description("Open")]
     Open = 9,
+    [Description("Past Due")]
     PastDue = 10,
     [Description("Closed")]
     Closed = 11,

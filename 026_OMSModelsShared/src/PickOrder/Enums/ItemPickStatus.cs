@@ -53,5 +53,6 @@ public enum ItemPickStatus
     Short = 9,
     [Description("Green")]
     Green = 10,
+    [Description("Fully Picked")]
     FullyPicked = 11,
 }

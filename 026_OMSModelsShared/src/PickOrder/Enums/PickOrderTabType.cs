@@ -43,6 +43,7 @@ public enum PickOrderTabType
     [Description("Awaiting Verification")]
     [StatusColor("Yellow")]                // Override default color (is set ModalAction - use ActionButton style Small)
     AwaitingVerification = 5,
+    [Description("Draft")]
     Draft,
 
     [Description("Completed")]

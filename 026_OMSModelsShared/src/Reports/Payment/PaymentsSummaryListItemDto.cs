@@ -96,7 +96,7 @@ namespace OMS.Models.Shared.Reports.Payment
                     // entry, throws.
                     var boType = type switch
                     {
-                        "6" => BusinessObjectType.CustomerInvoice,
+                        "6" => BusinessObjectType.Invoice,
                         "9" => BusinessObjectType.CustomerCredit,
                         "19" => BusinessObjectType.SaleOrder,
                         _ => throw new ArgumentOutOfRangeException()

@@ -20,5 +20,6 @@ public enum AccountLockOverrideState
      Description("Fully Overridden")]
     FullyOverridden,
 
+    [Description("None")]
     None = 3,
 }

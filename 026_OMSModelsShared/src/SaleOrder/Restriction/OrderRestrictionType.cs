@@ -52,9 +52,13 @@ public enum OrderRestrictionType
     [Name("Contract Out of Balance"), Description("Contract Out of Balance"),
      AdditionalDescription(Value = RestrictionBadgeKeys.ContractLockOutOfBalance)]
     ContractLockOutOfBalance,
+    [Description("Account Deposit")]
     AccountDeposit,
+    [Description("Account Past Due")]
     AccountPastDue,
+    [Description("Open Lock Override")]
     OpenLockOverride,
+    [Description("Past Due Shipping Lock")]
     PastDueShippingLock,
     [Name("Order Locked For Cbd"), Description("Order Locked For Cbd")]
     OrderLockedForCbd = 14,

@@ -32,7 +32,7 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
             _messageDialog = messageDialog;
             // Only these business record kinds can be picked as a category's entity type; anything
             // else (including UserTask) never appears in the drop-down.
-            BusinessObjectType[] values = { BusinessObjectType.Customer, BusinessObjectType.CustomerInvoice, BusinessObjectType.Organization, BusinessObjectType.Quote, BusinessObjectType.Supplier, BusinessObjectType.SupplierOrder, BusinessObjectType.SupplierQuote, BusinessObjectType.Product, BusinessObjectType.HrEmployee, BusinessObjectType.Warehouse, BusinessObjectType.Assortment, BusinessObjectType.Cash };
+            BusinessObjectType[] values = { BusinessObjectType.Customer, BusinessObjectType.Invoice, BusinessObjectType.Organization, BusinessObjectType.Quote, BusinessObjectType.Supplier, BusinessObjectType.SupplierOrder, BusinessObjectType.SupplierQuote, BusinessObjectType.Product, BusinessObjectType.HrEmployee, BusinessObjectType.Warehouse, BusinessObjectType.Assortment, BusinessObjectType.Cash };
 
             // Each option carries an empty argument array, so its display text is built from the
             // enum value alone.

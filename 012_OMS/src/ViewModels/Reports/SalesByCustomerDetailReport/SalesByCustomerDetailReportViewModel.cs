@@ -994,7 +994,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
             SelectedModel = item;
    
             // Landed cost details are loaded only for customer invoices that have an id.
-            if (SelectedModel?.Id == null || SelectedModel.OrderType != BusinessObjectType.CustomerInvoice) {
+            if (SelectedModel?.Id == null || SelectedModel.OrderType != BusinessObjectType.Invoice) {
                 LandedCostItemInfoPanel.ClearData();
                 return true;
             }

@@ -31,7 +31,9 @@ public enum OrderPrintDialogTypes
     [Description("Generic Pallet Label")] GenericPalletLabel,
     [Description("Address Pallet Label")] AddressPalletLabel,
 
+    [Description("Estimate")]
     Estimate = 28,
+    [Description("Return Receipt")]
     ReturnReceipt = 69,
     [Description("Print Pick Order")] PickOrder = 70,
     [Description("Account Invoice")]

@@ -53,8 +53,6 @@ namespace OMS.UnitOfMeasure.Models.Enums
         Item = 24,
         [Description("None")]
         None = 28,
-        [Description("Sale Order Item")]
-        SaleOrderItem = 43,
         [Description("Sale UoM")]
         SaleUoM = 44,
         [Description("Selling Item")]
@@ -65,8 +63,6 @@ namespace OMS.UnitOfMeasure.Models.Enums
         Infrastructure = 48,
         [Description("Main")]
         Main = 49,
-        [Description("Sale Order")]
-        SaleOrder = 50,
         [Description("Standard")]
         Standard = 51,
         [Description("Buying Uom")]
@@ -105,24 +101,12 @@ namespace OMS.UnitOfMeasure.Models.Enums
         ItemLookup = 68,
         [Description("Ordering")]
         Ordering = 69,
-        [Description("Sale")]
-        Sale = 70,
-        [Description("IR")]
-        IR = 71,
         [Description("Receiving Requests Line")]
         ReceivingRequestsLine = 72,
         [Description("Work Order")]
         WorkOrder = 73,
         [Description("Buy")]
         Buy = 74,
-        [Description("Transfer Order Line Item")]
-        TransferOrderLineItem = 75,
-        [Description("Transfer Order Item")]
-        TransferOrderItem = 76,
-        [Description("Transfer")]
-        Transfer = 77,
-        [Description("Item Receipt Item")]
-        ItemReceiptItem = 78,
 
         [Description("Catalog Item")]
         CatalogItem = 79,

@@ -142,7 +142,7 @@ namespace OMS.Controls
             // shows "CP", and any other type with no match shows its enum name.
             CurrentBadge = !string.IsNullOrWhiteSpace(currentItem?.PriceLevelCode)
                 ? currentItem.PriceLevelCode
-                : PriceLevelType == PriceLevelType.Custom
+                : PriceLevelType == PriceLevelType.PriceLevelCustom
                     ? CustomFallbackBadge
                     : PriceLevelType.GetEnumName();
         }

@@ -23,11 +23,11 @@ namespace OMS.Converters
 
             switch (priceLevelType)
             {
-                case PriceLevelType.A:
+                case PriceLevelType.PriceLevelA:
                     return PriceLevelABrush;
-                case PriceLevelType.B:
+                case PriceLevelType.PriceLevelB:
                     return PriceLevelBBrush;
-                case PriceLevelType.C:
+                case PriceLevelType.PriceLevelC:
                     return PriceLevelCBrush;
                 // Any level other than A, B or C uses the custom brush.
                 default:

@@ -196,21 +196,6 @@ namespace OMS.Navigation
                     }
 
                     break;
-                case BusinessObjectType.SalesOrder:
-                    // Unlike the ShipOrder branch, there is no null-conditional after Roles here.
-                    // A current user whose Roles is null would throw at this point instead of
-                    // being denied. The same applies to the TenderOrder and Quote branches.
-                    if (_securityManager?.CurrentUser?.Roles.Contains(UserRoles.SalesOrderPermission) == true)
-                    {
-                        _viewParams["Id"] = model.Id;
-                        _quotingNavigationExplorer.ShowQuoteRequestEdit(Quoting.Resources.Dictionary.t_CustomerQuote);
-                    }
-                    else
-                    {
-                        _sendNotificationManager.Error(Resources.Dictionary.m_AccessDenied);
-                    }
-
-                    break;
                 case BusinessObjectType.TenderOrder:
                 // A row of the customer quoting management list is a customer tender order.
                 case BusinessObjectType.CustomerTenderOrderManagement:
@@ -605,7 +590,7 @@ namespace OMS.Navigation
                     _viewParams["Id"] = model.Id;
                     _navigationExplorer.ShowAddCheck();
                     break;
-                case BusinessObjectType.SalesRepresentative:
+                case BusinessObjectType.SaleRep:
                     _viewParams["Id"] = model.Id;
                     _navigationExplorer.ShowSalesRepresentativeEdit();
                     break;

@@ -289,11 +289,11 @@ namespace OMS.ViewModels
                     return BusinessObjectType.PurchaseOrder;
                 case PageType.ItemReceipt:
                     return BusinessObjectType.ItemReceipt;
-                case PageType.Bill:
+                case PageType.Bills:
                     return BusinessObjectType.Bill;
                 case PageType.Invoices:
                     return BusinessObjectType.Invoice;
-                case PageType.SaleOrder:
+                case PageType.SalesOrders:
                     return BusinessObjectType.SaleOrder;
                 case PageType.SaleQuote:
                     return BusinessObjectType.SaleQuote;
@@ -337,7 +337,7 @@ namespace OMS.ViewModels
             {
                 case PageType.Invoices:
                     return StorageSourceType.Invoice;
-                case PageType.SaleOrder:
+                case PageType.SalesOrders:
                     return StorageSourceType.SaleOrder;
                 case PageType.Credit:
                     return StorageSourceType.CustomerCredit;
@@ -783,7 +783,7 @@ namespace OMS.ViewModels
                         case PageType.ItemReceipt:
                             vendorContactCardFilterModel.ItemReceipt = true;
                             break;
-                        case PageType.Bill:
+                        case PageType.Bills:
                             vendorContactCardFilterModel.Bill = true;
                             break;
                         case PageType.Credit:
@@ -821,7 +821,7 @@ namespace OMS.ViewModels
                     case PageType.ShipOrder:
                         filter.ShipOrder = true;
                         break;
-                    case PageType.SaleOrder:
+                    case PageType.SalesOrders:
                     case PageType.SaleQuote:
                         filter.SaleOrder = true;
                         break;
@@ -1001,13 +1001,13 @@ namespace OMS.ViewModels
                 case PageType.ItemReceipt:
                     businessObjectType = BusinessObjectType.ItemReceipt;
                     break;
-                case PageType.Bill:
+                case PageType.Bills:
                     businessObjectType = BusinessObjectType.Bill;
                     break;
                 case PageType.Invoices:
                     businessObjectType = BusinessObjectType.Invoice;
                     break;
-                case PageType.SaleOrder:
+                case PageType.SalesOrders:
                     businessObjectType = BusinessObjectType.SaleOrder;
                     break;
                 case PageType.SaleQuote:
@@ -1089,7 +1089,7 @@ namespace OMS.ViewModels
                 }
             }
 
-            if (Model.PageType == PageType.Invoices || Model.PageType == PageType.SaleOrder ||
+            if (Model.PageType == PageType.Invoices || Model.PageType == PageType.SalesOrders ||
                 Model.PageType == PageType.SaleQuote || Model.PageType == PageType.ShipOrder)
             {
                 if (Model.CustomerId != null)
@@ -1170,7 +1170,7 @@ namespace OMS.ViewModels
                 case PageType.ItemReceipt:
                     vendorContactCardFilterModel.ItemReceipt = true;
                     break;
-                case PageType.Bill:
+                case PageType.Bills:
                     vendorContactCardFilterModel.Bill = true;
                     break;
                 case PageType.Credit:

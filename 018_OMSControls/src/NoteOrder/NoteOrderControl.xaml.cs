@@ -301,7 +301,7 @@ namespace OMS.Controls.NoteOrder
                     // When a Description list is set, the order note and memo are cleared, and
                     // their text blocks show nothing.
                     notesControl.OrderNoteModel = notesControl.Description is null
-                        ? observableCollection.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.OrderNote)
+                        ? observableCollection.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.Order)
                         : null;
                     notesControl.OrderMemoModel = notesControl.Description is null
                         ? observableCollection.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.Memo)
@@ -388,7 +388,7 @@ namespace OMS.Controls.NoteOrder
 
                 control.NotesControl.ItemsSource = noteInfos.Where(x => x.Count is null or > 0);
                 control.OrderNoteModel = control.Description is null
-                    ? notes.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.OrderNote)
+                    ? notes.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.Order)
                     : null;
                 control.OrderMemoModel = control.Description is null
                     ? notes.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.Memo)
@@ -447,7 +447,7 @@ namespace OMS.Controls.NoteOrder
 
                     control.NotesControl.ItemsSource = notes.Where(x => x.Count is null or > 0);
                     control.OrderNoteModel = control.Description is null
-                        ? NoteModels.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.OrderNote)
+                        ? NoteModels.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.Order)
                         : null;
                 }
 

@@ -14,18 +14,12 @@ public enum ActiveState
     [Description("View All")]
     All,
 
-    [Description("Both")]
-    Both = 7,
     [Description("No")]
     No = 10,
     [Description("Expired")]
     Expired = 11,
-    [Description("Not Set")]
-    NotSet = 12,
     [Description("Undefined")]
     Undefined = 13,
-    [Description("None")]
-    None = 14,
     [Description("This")]
     This = 15,
     [Description("This And Inactive")]

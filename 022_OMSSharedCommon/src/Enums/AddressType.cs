@@ -18,20 +18,14 @@ public enum AddressType
 
     [Description("None")]
     None = 6,
-    [Description("Shipping")]
-    Shipping = 7,
     [Description("Ship To")]
     ShipTo = 8,
     [Description("Bill To")]
     BillTo = 9,
-    [Description("Third Party Shipping")]
-    ThirdPartyShipping = 10,
     [Description("System")]
     System = 11,
     [Description("Main Address")]
     MainAddress = 12,
-    [Description("Billing Address")]
-    BillingAddress = 13,
     [Description("Shipment")]
     Shipment = 14,
 }

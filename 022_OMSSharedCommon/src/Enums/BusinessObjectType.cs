@@ -511,7 +511,6 @@ namespace OMS.Shared.Common.Enums
         OrderLine = 378,
         OrderPayment = 380,
         OrderReturnPayment = 381,
-        PaymentLink = 396,
         PickTransaction = 399,
         PreOrder = 405,
         ProductOrConsumableReturn = 410,
@@ -522,11 +521,9 @@ namespace OMS.Shared.Common.Enums
         RepairOrder = 449,
         RepairQuote = 450,
         RetailSaleOrder = 454,
-        SalesOrder = 481,
         SalesOrderShipOrder = 483,
         ShipCompany = 496,
         ShipmentLoadTracking = 502,
-        Statement = 508,
         Transfer = 526,
         VendorCreditLine = 542,
         VendorInvoice = 545,
@@ -551,7 +548,6 @@ namespace OMS.Shared.Common.Enums
         ManageCustomer = 563,
         ProjectOpportunity = 564,
         QuotingQuoteRequest = 565,
-        SalesRepresentative = 566,
         TransferOrders = 567,
         Document = 568,
         ProformaInvoice = 569,
@@ -608,8 +604,6 @@ namespace OMS.Shared.Common.Enums
         ReceiveMO = 607,
         [Description("Received Picked")]
         ReceivedPicked = 608,
-        [Description("Sales Order Item")]
-        SalesOrderItem = 609,
         [Description("Scan Log")]
         ScanLog = 610,
         [Description("Scan Log History")]
@@ -691,8 +685,6 @@ namespace OMS.Shared.Common.Enums
         CustomerReconciliation = 652,
         [Description("Customer Reconciliation Payment")]
         CustomerReconciliationPayment = 653,
-        [Description("Daily Safety Stock Digest")]
-        DailySafetyStockDigest = 654,
         [Description("Delivery Notification")]
         DeliveryNotification = 655,
         [Description("Dropship")]
@@ -781,8 +773,6 @@ namespace OMS.Shared.Common.Enums
         Repair = 698,
         [Description("Returns")]
         Returns = 699,
-        [Description("Sale Invoice")]
-        SaleInvoice = 700,
         [Description("Sale Invoice Detail")]
         SaleInvoiceDetail = 701,
         [Description("Sale Order Detail")]
@@ -817,8 +807,6 @@ namespace OMS.Shared.Common.Enums
         SupplierQuote = 716,
         [Description("Task Type")]
         TaskType = 717,
-        [Description("Unit Of Measure")]
-        UnitOfMeasure = 718,
         [Description("User Task Action Notification")]
         UserTaskActionNotification = 719,
         [Description("User Task Production Order")]
@@ -905,12 +893,8 @@ namespace OMS.Shared.Common.Enums
         ExportRMA = 762,
         [Description("Invoice Expense Item")]
         InvoiceExpenseItem = 764,
-        [Description("Item Receipts")]
-        ItemReceipts = 765,
         [Description("Journal Entry Bill Item")]
         JournalEntryBillItem = 766,
-        [Description("Order Item")]
-        OrderItem = 768,
         [Description("Payee")]
         Payee = 769,
         [Description("Purchase Order Item Note")]
@@ -923,10 +907,6 @@ namespace OMS.Shared.Common.Enums
         ReceivePayment = 773,
         [Description("Sales Quotation")]
         SalesQuotation = 776,
-        [Description("Vendor Bill Credit")]
-        VendorBillCredit = 779,
-        [Description("Vendor Bill Item")]
-        VendorBillItem = 780,
         [Description("Vendor Credit Expense Item")]
         VendorCreditExpenseItem = 781,
         [Description("Vendor Credit Journal Entry Item")]
@@ -945,8 +925,6 @@ namespace OMS.Shared.Common.Enums
         LumberSaleOrder = 788,
         [Description("Sale Order Project")]
         SaleOrderProject = 789,
-        [Description("Sale Orders")]
-        SaleOrders = 790,
         [Description("Ship")]
         Ship = 791,
         [Description("Shipping Charges")]
@@ -962,9 +940,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Warehouse Item Receipt")]
         [Name("Warehouse Item Receipt")]
         WarehouseItemReceipt = 796,
-        [Description("PO Request")]
-        [Name("PO Request")]
-        PoRequest = 797,
         [Description("Ship Order Transfer")]
         [Name("Ship Order Transfer")]
         ShipOrderTransfer = 799,
@@ -977,15 +952,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Vendor Ledger")]
         [Name("Vendor Ledger")]
         VendorLedger = 802,
-        [Description("Cl Tracking Line")]
-        [Name("Cl Tracking Line")]
-        ClTrackingLine = 804,
-        [Description("Container Load Order Line")]
-        [Name("Container Load Order Line")]
-        ContainerLoadOrderLine = 805,
-        [Description("Container Load Order Expense Line")]
-        [Name("Container Load Order Expense Line")]
-        ContainerLoadOrderExpenseLine = 806,
         [Description("Stock Transfer Load Order")]
         [Name("Stock Transfer Load Order")]
         StockTransferLoadOrder = 807,
@@ -1007,9 +973,6 @@ namespace OMS.Shared.Common.Enums
         [Description("SO")]
         [Name("SO")]
         SO = 815,
-        [Description("Cross Dock")]
-        [Name("Cross Dock")]
-        CrossDock = 816,
         [Description("Marker Assembly")]
         [Name("Marker Assembly")]
         MarkerAssembly = 817,
@@ -1063,10 +1026,6 @@ namespace OMS.Shared.Common.Enums
 
         SalesSlip = 840,
         MixedOrderDto = 851,
-        [Description("Receipts")]
-        Receipts = 842,
-        [Description("Vendor Receipt")]
-        VendorReceipt = 843,
         [Description("Sub Work Order")]
         SubWorkOrder = 844,
         [Description("Crew")]

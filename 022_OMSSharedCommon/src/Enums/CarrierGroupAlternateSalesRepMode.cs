@@ -15,9 +15,5 @@ namespace OMS.Shared.Common.Enums
         [Description("Remove")]
         Remove = 1,
 
-        [Description("None")]
-        None = 2,
-        [Description("Remove Alt Sales Rep")]
-        RemoveAltSalesRep = 3,
     }
 }

@@ -54,8 +54,6 @@ namespace OMS.Shared.Common.Enums
         LessThanTruckLoad = 21,
         [Description("Quote")]
         Quote = 22,
-        [Description("LTL")]
-        Ltl = 23,
         [Description("Sendle")]
         Sendle = 24,
         [Description("USPS Classic")]
@@ -72,8 +70,6 @@ namespace OMS.Shared.Common.Enums
         ThirdParty = 30,
         [Description("Rate Shop")]
         RateShop = 31,
-        [Description("Pickup")]
-        Pickup = 32,
         [Description("Customer Provided")]
         CustomerProvided = 33,
     }

@@ -16,6 +16,4 @@ public enum DateTimeInterval
     [Name("Monthly")]
     Monthly = 2,
 
-    [Name("Months")]
-    Months = 3,
 }

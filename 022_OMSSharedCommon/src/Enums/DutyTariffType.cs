@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
 
 namespace OMS.Shared.Common.Enums;
 
@@ -17,9 +18,12 @@ public enum DutyTariffType
     Duty = 2,
 
     [Description("Tax")]
+    [Ignore]
     Tax = 3,
     [Description("Orders")]
+    [Ignore]
     Orders = 4,
     [Description("US")]
+    [Ignore]
     US = 5,
 }

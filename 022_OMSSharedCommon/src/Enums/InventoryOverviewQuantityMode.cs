@@ -10,7 +10,6 @@ public enum InventoryOverviewQuantityMode
     SuggestedQuantity   = 2,
     AvailableWithSuggested,
     OfferedOnly,
-    SuggestedQty,
 
     ActualQty = 6,
 }

@@ -61,16 +61,10 @@ public enum NoteReferenceType
     [Description("Request")]
     Request = 38,
 
-    [Description("Order Note")]
-    OrderNote = 39,
     [Description("Inventory Order")]
     InventoryOrder = 40,
-    [Description("Customer Note")]
-    CustomerNote = 41,
     [Description("Item Note")]
     ItemNote = 42,
-    [Description("Memorandum")]
-    Memorandum = 43,
     [Description("Notes")]
     Notes = 44,
     [Description("PO Cashier Order Note")]
@@ -85,20 +79,14 @@ public enum NoteReferenceType
     Shipping = 49,
     [Description("Shipping Information")]
     ShippingInformation = 50,
-    [Description("Bill Memo Note")]
-    BillMemoNote = 51,
     [Description("Bill Notes")]
     BillNotes = 52,
-    [Description("Purchase Bill")]
-    PurchaseBill = 53,
     [Description("Purchase Order")]
     PurchaseOrder = 54,
     [Description("Item")]
     Item = 55,
     [Description("Note Category Item")]
     NoteCategoryItem = 56,
-    [Description("Order Memo")]
-    OrderMemo = 57,
     [Description("Internal Order")]
     InternalOrder = 58,
     [Description("Order Line")]

@@ -18,10 +18,8 @@ public enum OrderItemGroupMode
 
     [Description("Virtual Group")]
     VirtualGroup = 3,
-    [Description("Assembly Items")]
-    AssemblyItems,
     [Description("Bump Item Group")]
-    BumpItemGroup,
+    BumpItemGroup = 5,
     [Description("Child")]
     Child,
     [Description("Group Assembly Bom")]

@@ -31,6 +31,4 @@ public enum OrderListViewItemsPageType
 
     [Description("Transfer")]
     Transfer = 11,
-    [Description("Sale Order List")]
-    SaleOrderList = 12,
 }

@@ -41,20 +41,14 @@ namespace OMS.Shared.Common.Enums
 
         [Description("Card")]
         Card = 16,
-        [Description("ACC")]
-        ACC = 17,
         [Description("Balance Transfer")]
         BalanceTransfer = 18,
         [Description("Credit")]
         Credit = 19,
         [Description("No Charge")]
         NoCharge = 20,
-        [Description("On Account")]
-        OnAccount = 21,
         [Description("Order Unpaid")]
         OrderUnpaid = 22,
-        [Description("Pay Later")]
-        PayLater = 23,
         [Description("Debit Card")]
         DEBIT_CARD = 24,
     }

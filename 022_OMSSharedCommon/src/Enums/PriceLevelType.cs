@@ -95,14 +95,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Price Level Z")]
         PriceLevelZ = 26,
 
-        [Description("A")]
-        A = 27,
-        [Description("B")]
-        B = 29,
-        [Description("C")]
-        C = 31,
-        [Description("Custom")]
-        Custom = 33,
         [Description("None")]
         None = 53,
         [Name("Price Level")]

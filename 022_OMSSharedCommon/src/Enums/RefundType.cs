@@ -30,8 +30,6 @@ namespace OMS.Shared.Common.Enums
         Jcb,
         [Description("Diners Club")]
         DinersClub,
-        [Description("JCB")]
-        JCB,
         [Description("Customer Credit")]
         CustomerCredit = 12,
         [Description("COD")]

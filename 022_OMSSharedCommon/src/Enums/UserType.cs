@@ -20,7 +20,6 @@ public enum UserType
     System,
 
     Employee = 105,
-    Client = 106,
     [Description("Bill Payment")]
     BillPayment = 107,
     [Description("Administrator")]

@@ -17,8 +17,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Rate Quote")]
         RateQuote,
 
-        [Description("AO")]
-        AO = 2,
         [Description("RO")]
         RO = 6,
     }

@@ -18,11 +18,5 @@ namespace OMS.Shared.Common.Enums
         [Description("Between")]
         Between,
 
-        [Description("One")]
-        One = 3,
-        [Description("All")]
-        All = 4,
-        [Description("Interval")]
-        Interval = 5,
     }
 }

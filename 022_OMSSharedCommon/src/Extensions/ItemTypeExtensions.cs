@@ -107,7 +107,7 @@ namespace OMS.Shared.Common.Extensions
         /// </summary>
         public static bool IsNonInventory(this ItemType type)
         {
-            return type == ItemType.NonInventoryItem || type == ItemType.NonInventory;
+            return type == ItemType.NonInventoryItem || type == ItemType.NonInventoryItem;
         }
 
         public static bool IsInventoryOrAssembly(this ItemType type)

@@ -94,8 +94,6 @@ public enum ModuleType
     ECommerce = 46,
     [Description("Multi Store")]
     MultiStore = 47,
-    [Description("Multiple Location")]
-    MultipleLocation = 48,
     [Description("Manufacturing")]
     Manufacturing = 49,
     [Description("Requirements")]

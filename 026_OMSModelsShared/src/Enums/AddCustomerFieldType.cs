@@ -36,7 +36,6 @@ public enum AddCustomerFieldType
     [Description("Sales Rep")] SalesRep,
     [Description("Work Email")] WorkEmail = 21,
     [Description("Tags")] Tags = 22,
-    [Description("Sales Representative")] SalesRepresentative = 23,
     [Description("Modem")] Modem = 24,
     [Description("Mobile Phone")] MobilePhone = 25,
     [Description("Initial Shipping Address")] InitialShippingAddress = 26,

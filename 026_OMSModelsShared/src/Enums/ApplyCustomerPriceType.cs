@@ -12,9 +12,4 @@ public enum ApplyCustomerPriceType
     /// </summary>
     LastCustomerPrice = 3,
 
-    ByMargin = 4,
-    ByMarkup = 5,
-    LastPurchasePrice = 6,
-    Margin = 7,
-    Markup = 8,
 }

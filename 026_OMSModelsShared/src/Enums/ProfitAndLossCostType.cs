@@ -8,6 +8,4 @@ public enum ProfitAndLossCostType
     EstimatedCost,
     ActualCost,
 
-    Estimated = 3,
-    Processed = 4,
 }

@@ -36,7 +36,7 @@ public class ItemShippingOrderNotificationInfo : IdModel
     [EmailShortcut(EmailShortcutType.TrackingNumber)]
     public string TrackingNumber { get; set; }
 
-    [EmailShortcut(EmailShortcutType.SalesOrderNumber)]
+    [EmailShortcut(EmailShortcutType.SONumber)]
     public string SONumber { get; set; }
 
     [EmailShortcut(EmailShortcutType.SalesOrderDate)]

@@ -122,21 +122,21 @@ namespace OMS.Models.Shared.PickOrder
         [EmailShortcut(EmailShortcutType.CustomerNames)]
         public string CustomerDisplayNames => string.Join("; ", Customers.Select(x => x.Name));
         
-        [EmailShortcut(EmailShortcutType.SoNumbers)]
+        [EmailShortcut(EmailShortcutType.SONumber)]
         public string SaleOrderNumbers => string.Join("; ", SaleOrders.Select(x => x.Name));
         [EmailShortcut(EmailShortcutType.SoArrayNumber)]
         public string ShipOrderNumbers => string.Join("; ", ShipOrders.Select(x => x.Name));
         /// <summary>
         /// The same value as Number, exposed so the PC number shortcut can use it.
         /// </summary>
-        [EmailShortcut(EmailShortcutType.PcNumber)] public string PcNumber => Number;
+        [EmailShortcut(EmailShortcutType.PCNumber)] public string PcNumber => Number;
         [EmailShortcut(EmailShortcutType.PickerName)]
         public string PickUserNames => string.Join("; ", PickUsers.Select(x => x.Name));
         /// <summary>
         /// Kept out of JSON and used only for email templates.
         /// </summary>
         [JsonIgnore]
-        [EmailShortcut(EmailShortcutType.Notes)]
+        [EmailShortcut(EmailShortcutType.Note)]
         public string FormattedNotes => Notes.IsEmpty() ? string.Empty : Notes.FirstOrDefault()?.Text;
         
         /// <summary>

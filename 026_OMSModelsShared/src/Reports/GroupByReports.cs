@@ -22,13 +22,6 @@ namespace OMS.Models.Shared.Reports
 
         BrandDictionary = 14,
         DepartmentOnly = 15,
-        HeaderItemClass = 16,
-        HeaderDepartment = 17,
-        HeaderBrand = 18,
-        HeaderCategory = 19,
-        ItemColor = 20,
-        ItemSize = 21,
-        SizeRange = 22,
         Receipt = 23,
         SizeList = 24,
     }

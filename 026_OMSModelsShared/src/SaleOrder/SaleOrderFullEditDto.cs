@@ -88,7 +88,7 @@ public class SaleOrderFullEditDto : BaseDto, ISaleOrderLogDto, IDiscountableOrde
     public CustomerShortDto Customer { get; set; }
 
     [EmailShortcut(EmailShortcutType.OrderNumber)]
-    [EmailShortcut(EmailShortcutType.SaleOrderNumber)]
+    [EmailShortcut(EmailShortcutType.SONumber)]
     public string Number { get; set; }
 
     [EmailShortcut(EmailShortcutType.SaleOrderDate)]

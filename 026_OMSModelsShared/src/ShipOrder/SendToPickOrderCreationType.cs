@@ -17,8 +17,4 @@ public enum SendToPickOrderCreationType
     MultiOrderToPickOrder = 3,
     [Description("Customer")]
     Customer = 4,
-    [Description("Create One Pick Order")]
-    CreateOnePickOrder = 5,
-    [Description("Create Pick Order For Each Ship Order")]
-    CreatePickOrderForEachShipOrder = 6,
 }

@@ -105,7 +105,7 @@ namespace OMS.Models.Shared.ShipOrder
         /// </summary>
         public string Number => ShipOrderNumber;
 
-        [EmailShortcut(EmailShortcutType.SaleOrderNumber)]
+        [EmailShortcut(EmailShortcutType.SONumber)]
         public string SaleOrderNumber { get; set; }
 
         [EmailShortcut(EmailShortcutType.CustomerPONumber)]

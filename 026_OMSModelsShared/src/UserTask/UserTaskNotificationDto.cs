@@ -55,7 +55,7 @@ namespace OMS.Models.Shared.UserTask
         /// <summary>
         /// Null when Lead or its SalesRep is null, so the placeholder then has no value.
         /// </summary>
-        [EmailShortcut(EmailShortcutType.SalesRep)]
+        [EmailShortcut(EmailShortcutType.SalesRepresentatives)]
         public string SalesRep => this.Lead?.SalesRep?.SalesRepInitial;
 
         public string ProjectLink { get; set; }

@@ -52,7 +52,7 @@ namespace OMS.Core.Managers
         {
             var fetchedOrder = await _saleOrderService.Get(id, OrderLoadType.ForEdit);
 
-            var items = fetchedOrder.OrderItems.Where(x => x.Item?.Type != ItemType.Discount);
+            var items = fetchedOrder.OrderItems.Where(x => x.Item?.Type != ItemType.DiscountItem);
             var model = new List<GroupSubItemNameModel>();
 
             foreach (var item in items)
@@ -122,7 +122,7 @@ namespace OMS.Core.Managers
 
             foreach (var orderItem in fetchedOrder.OrderItems)
             {
-                if (orderItem.Item.Type == ItemType.Discount)
+                if (orderItem.Item.Type == ItemType.DiscountItem)
                 {
                     continue;
                 }
@@ -156,7 +156,7 @@ namespace OMS.Core.Managers
 
             foreach (var item in fetchedOrder.ShipOrderItems)
             {
-                if (item.ItemType == ItemType.Discount)
+                if (item.ItemType == ItemType.DiscountItem)
                 {
                     continue;
                 }
@@ -190,7 +190,7 @@ namespace OMS.Core.Managers
             {
                 // Lines with a null Item or a null type are skipped here, unlike in the sales
                 // order and bill lists, as are discount lines.
-                if(item.Item?.Type is not null and not ItemType.Discount)
+                if(item.Item?.Type is not null and not ItemType.DiscountItem)
                 {
                     var lineItem = new GroupSubItemNameModel() { Id = item.Id, Name = item.Item?.Name };
 
@@ -221,7 +221,7 @@ namespace OMS.Core.Managers
 
             foreach (var billItem in billItems)
             {
-                if(billItem.Item?.Type != ItemType.Discount)
+                if(billItem.Item?.Type != ItemType.DiscountItem)
                 {
                     var lineItem = new GroupSubItemNameModel() { Id = billItem.Id, Name = billItem.Item?.Name };
 

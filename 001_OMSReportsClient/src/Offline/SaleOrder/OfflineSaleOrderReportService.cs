@@ -257,7 +257,7 @@ namespace OMS.Reports.Client.Offline.SaleOrder
             // items only guards isDeliveryOrder.
             foreach (var item in items)
             {
-                if (item.Status == SaleOrderItemStatus.Voided || item.Status == SaleOrderItemStatus.Cancelled)
+                if (item.Status == SaleOrderItemStatus.Void || item.Status == SaleOrderItemStatus.Cancelled)
                 {
                     continue;
                 }
@@ -286,7 +286,7 @@ namespace OMS.Reports.Client.Offline.SaleOrder
                     // list and the flat item list.
                     foreach (var childItem in childItems)
                     {
-                        if (childItem.Status == SaleOrderItemStatus.Voided || childItem.Status == SaleOrderItemStatus.Cancelled
+                        if (childItem.Status == SaleOrderItemStatus.Void || childItem.Status == SaleOrderItemStatus.Cancelled
                                                                            || childItem.OrderItemGroupMode == OrderItemGroupMode.HideInReceipt)
                         {
                             continue;

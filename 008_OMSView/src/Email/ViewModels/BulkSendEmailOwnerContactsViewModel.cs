@@ -365,7 +365,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
 
                     Contacts.AddRange(currentContactsList);
                     break;
-                case BusinessObjectType.SalesOrder:
+                case BusinessObjectType.SaleOrder:
                 case BusinessObjectType.ProductOrConsumableReturn:
                 case BusinessObjectType.RepairOrder:
                 case BusinessObjectType.OperationOrder:
@@ -386,7 +386,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                         .Select(MapContact)
                         .ToList();
                     break;
-                case BusinessObjectType.PaymentLink:
+                case BusinessObjectType.CustomerPaymentLink:
                     var paymentLinks = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
                     {
                         CustomerId = SelectedOwner.Id.Value,
@@ -399,7 +399,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                         .Select(MapContact)
                         .ToList();
                     break;
-                case BusinessObjectType.Statement:
+                case BusinessObjectType.CustomerStatement:
                     var statementContacts = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
                     {
                         CustomerId = SelectedOwner.Id.Value,
@@ -485,7 +485,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
         // and return false.
         switch (ObjectType)
         {
-            case BusinessObjectType.Statement:
+            case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairOrder:
                 var customers = await _customerService.Search(new CustomerFilter
                 {
@@ -623,10 +623,10 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.Quote:
             case BusinessObjectType.Invoice:
             case BusinessObjectType.OperationOrder:
-            case BusinessObjectType.SalesOrder:
+            case BusinessObjectType.SaleOrder:
             case BusinessObjectType.ProductOrConsumableReturn:
-            case BusinessObjectType.PaymentLink:
-            case BusinessObjectType.Statement:
+            case BusinessObjectType.CustomerPaymentLink:
+            case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairQuote:
                 var customerContactCard = new CustomerCreateContactCardModel
                 {
@@ -664,10 +664,10 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.Invoice:
             case BusinessObjectType.OperationOrder:
             case BusinessObjectType.RepairOrder:
-            case BusinessObjectType.SalesOrder:
+            case BusinessObjectType.SaleOrder:
             case BusinessObjectType.ProductOrConsumableReturn:
-            case BusinessObjectType.PaymentLink:
-            case BusinessObjectType.Statement:
+            case BusinessObjectType.CustomerPaymentLink:
+            case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairQuote:
                 // Only a card with a CustomerId is used, because MapContact reads
                 // CustomerId.Value. Any other result gives null, and nothing is added.

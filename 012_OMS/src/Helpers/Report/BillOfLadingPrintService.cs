@@ -155,7 +155,7 @@ namespace OMS.Helpers.Report
 
             var pdfFile = (await _fileStorageService.List(
                     model.Id,
-                    StorageSourceType.ShippingOrder,
+                    StorageSourceType.ShipOrder,
                     new[] { new LinkedAttachmentSourceModel { LinkedSourceId = model.SaleOrderId, SourceType = StorageSourceType.SaleOrder } },
                     new[] { AttachmentDocumentType.PartOfDocumenation }))
                 .FirstOrDefault();

@@ -162,7 +162,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
             VendorId = model.Vendor?.Id,
             TemplateOrder = model,
             PageType = PageType.ContainerLoadOrder,
-            EmailTemplateActionType = model.Status == ContainerLoadOrderStatus.New ? EmailTemplateActionType.Create : EmailTemplateActionType.Update,
+            EmailTemplateActionType = model.Status == ContainerLoadOrderStatus.New ? EmailTemplateActionType.New : EmailTemplateActionType.Update,
             FilePaths = filePath,
             Email = string.IsNullOrWhiteSpace(email) ? null : new[] { email },
             LinkedAttachmentSources = linkedSources?.Select(x => new global::OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()

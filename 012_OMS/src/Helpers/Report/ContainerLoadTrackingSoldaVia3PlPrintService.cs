@@ -110,7 +110,7 @@ public class ContainerLoadTrackingSoldaVia3PlPrintService : BaseOrderReportServi
         {
             OrderId = model.Id,
             TemplateOrder = model,
-            EmailTemplateActionType = EmailTemplateActionType.Create,
+            EmailTemplateActionType = EmailTemplateActionType.New,
             FilePaths = filePath,
             Email = string.IsNullOrEmpty(model.Warehouse?.Email) ? [] : [model.Warehouse?.Email],
             HideEnvelopeButtons = true,

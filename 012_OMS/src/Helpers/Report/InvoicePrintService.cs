@@ -515,7 +515,7 @@ namespace OMS.Helpers.Report
             switch (type)
             {
                 case AttachmentDocumentType.CustomerPo:
-                    return EmailShortcutType.CustomerPo;
+                    return EmailShortcutType.CustomerPO;
                 case AttachmentDocumentType.Deposit:
                 case AttachmentDocumentType.EmailAttachment:
                     return EmailShortcutType.InternalAttachment;

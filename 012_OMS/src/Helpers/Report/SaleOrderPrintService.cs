@@ -116,7 +116,7 @@ namespace OMS.Helpers.Report
             {
                 OrderId = saleOrderId,
                 CustomerId = customerId,
-                PageType = PageType.SaleOrder,
+                PageType = PageType.SalesOrders,
                 EmailTemplateActionType = EmailTemplateActionType.SaleOrderAdded,
                 FilePaths = paths?.ToArray(),
                 Email = contacts?
@@ -646,7 +646,7 @@ namespace OMS.Helpers.Report
                 OrderId = model.Id,
                 CustomerId = model.Customer?.Id,
                 TemplateOrder = model,
-                PageType = model.IsEstimate ? PageType.Estimate : PageType.SaleOrder,
+                PageType = model.IsEstimate ? PageType.Estimate : PageType.SalesOrders,
                 EmailTemplateActionType = model.Status.IsNotProcessed() ? EmailTemplateActionType.SaleOrderAdded : EmailTemplateActionType.SaleOrderProcessed,
                 FilePaths = filePath,
                 Email = model.ContactCards?

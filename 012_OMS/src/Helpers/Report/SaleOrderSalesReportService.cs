@@ -100,7 +100,7 @@ public class SaleOrderSalesReportService
         {
             OrderId = model.Id,
             TemplateOrder = model,
-            PageType = model.IsEstimate ? PageType.EstimateOrder : PageType.SaleOrder,
+            PageType = model.IsEstimate ? PageType.EstimateOrder : PageType.SalesOrders,
             EmailTemplateActionType = model.Status.IsNotProcessed() ? EmailTemplateActionType.New : EmailTemplateActionType.Update,
             FilePaths = filePath,
             Email = string.IsNullOrEmpty(model.WarehouseEmail) ? [] : [model.WarehouseEmail],

@@ -26,7 +26,7 @@ public partial class DeleteConsignmentModeControl
     /// </summary>
     public override void Initialize(DeleteConsignmentMode deleteConsignmentMode)
     {
-        if (deleteConsignmentMode == DeleteConsignmentMode.UndoConsignments)
+        if (deleteConsignmentMode == DeleteConsignmentMode.UndoConsignment)
             RadioButtonUndoConsignments.IsChecked = true;
         else
             RadioButtonDeleteConsignments.IsChecked = true;
@@ -55,8 +55,8 @@ public partial class DeleteConsignmentModeControl
     {
         // IsChecked is nullable, so anything but true, including null, yields DeleteConsignments.
         var selectedRadioButton = RadioButtonUndoConsignments.IsChecked == true
-            ? DeleteConsignmentMode.UndoConsignments
-            : DeleteConsignmentMode.DeleteConsignments;
+            ? DeleteConsignmentMode.UndoConsignment
+            : DeleteConsignmentMode.DeleteConsignment;
         DialogContainer.SetResult(selectedRadioButton);
     }
 }

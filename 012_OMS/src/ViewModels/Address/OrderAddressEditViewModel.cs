@@ -239,15 +239,15 @@ namespace OMS.ViewModels.Address
         /// holds that name and the street moves to line 2. The rule follows RequiredShipToLine1.
         /// </summary>
         public bool EnableAddress2RequireValidation => AddressRules.RequiredShipToLine1
-                                       && Model.AddressType == AddressType.Shipping
+                                       && Model.AddressType == AddressType.ShippingAddress
                                        && !HideCustomerName;
         /// <summary>
         /// For shipping addresses, line 1 is the street when the name is hidden, so
         /// RequiredShipToLine1 applies. When the name is shown, line 1 holds the address name, so
         /// RequiredShipToAddressName applies.
         /// </summary>
-        public bool EnableAddress1RequireValidation => (Model.AddressType == AddressType.Shipping && AddressRules.RequiredShipToLine1 && HideCustomerName)
-                                         || (Model.AddressType == AddressType.Shipping && AddressRules.RequiredShipToAddressName && !HideCustomerName);
+        public bool EnableAddress1RequireValidation => (Model.AddressType == AddressType.ShippingAddress && AddressRules.RequiredShipToLine1 && HideCustomerName)
+                                         || (Model.AddressType == AddressType.ShippingAddress && AddressRules.RequiredShipToAddressName && !HideCustomerName);
 
         public bool HideCustomerName => _hideCustomerName;
         [StringLengthRule(41, null)]
@@ -452,7 +452,7 @@ namespace OMS.ViewModels.Address
             // Specific ship-to rules apply only to shipping addresses with required validation
             // enabled. The switch picks the rule set by entity type and falls back to the sales
             // order rules.
-            if (Model.AddressType == AddressType.Shipping && !DisableRequiredValidation)
+            if (Model.AddressType == AddressType.ShippingAddress && !DisableRequiredValidation)
             {
                 switch(Model.EntityType)
                 {
@@ -561,7 +561,7 @@ namespace OMS.ViewModels.Address
             // Customer-flow shipping addresses are offered saving to the customer and as default.
             // Invoice billing addresses are offered saving only. Either prompt needs user edits
             // and the ask flag.
-            if (Model.EntityType.IsCustomerFlow() && Model.AddressType == AddressType.Shipping &&
+            if (Model.EntityType.IsCustomerFlow() && Model.AddressType == AddressType.ShippingAddress &&
                 HasChanges &&
                 _askAboutSaveAddress)
             {
@@ -608,7 +608,7 @@ namespace OMS.ViewModels.Address
             // The zone prompt shows after Wait(false), so the busy state is not shown during the
             // Yes/No dialog.
             if (Model.EntityType == BusinessObjectType.ShipOrder
-                && Model.AddressType == AddressType.Shipping
+                && Model.AddressType == AddressType.ShippingAddress
                 && shipToForZone.HasValue
                 && Model.ZoneId != _initialShipToZoneId)
             {
@@ -628,7 +628,7 @@ namespace OMS.ViewModels.Address
         protected override bool CanSave(BaseChildControl window)
         {
             // Contact card errors block saving only for shipping addresses.
-            var contactCardIsValid = Model.AddressType != AddressType.Shipping || !ContactCardSelection.HasValidationError();
+            var contactCardIsValid = Model.AddressType != AddressType.ShippingAddress || !ContactCardSelection.HasValidationError();
 
             return base.CanSave(window)
                    && GoogleAddressSearch?.Validate() == ValidationResult.Successful

@@ -65,7 +65,7 @@ public class CustomerInformationViewModel : EditViewModel<CustomerInformationMod
                 return Type.Value switch
                 {
                     CustomerInfoType.HomePhone or 
-                        CustomerInfoType.MobilePhone or 
+                        CustomerInfoType.Mobile or 
                         CustomerInfoType.WorkPhone or 
                         CustomerInfoType.Fax or 
                         CustomerInfoType.Other or 
@@ -118,7 +118,7 @@ public class CustomerInformationViewModel : EditViewModel<CustomerInformationMod
         {
             // Only these four phone types are checked, although the length rule also covers other
             // types such as Lab or Engineer.
-            case CustomerInfoType.HomePhone or CustomerInfoType.WorkPhone or CustomerInfoType.MobilePhone or CustomerInfoType.Fax:
+            case CustomerInfoType.HomePhone or CustomerInfoType.WorkPhone or CustomerInfoType.Mobile or CustomerInfoType.Fax:
                 // Resets the other flag so a type change from e-mail does not leave a stale
                 // duplicate.
                 _isEmailUnique = true;

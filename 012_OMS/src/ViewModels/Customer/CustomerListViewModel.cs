@@ -1379,7 +1379,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             AttachFilesList.SourceId = SelectedModel?.Id;
         }
 
-        AttachFilesList.StorageSourceType = StorageSourceType.CustomerInfo;
+        AttachFilesList.StorageSourceType = StorageSourceType.Customer;
         AttachFilesList.SourceId = SelectedModel?.Id;
 
         await AttachFilesList.Initialize();

@@ -280,7 +280,7 @@ namespace OMS.ViewModels.Dashboard
 				{
 					SalesByItemClassBlock = DependencyLocatorBase.DependencyContainer.Resolve<DashboardSalesByItemDictionariesViewModel>();
 				}
-				var task = InitSalesByItemDictionariesBlock(SalesByItemClassBlock, dateFrom, dateTo, GroupByReports.HeaderItemClass);
+				var task = InitSalesByItemDictionariesBlock(SalesByItemClassBlock, dateFrom, dateTo, GroupByReports.ItemClass);
 				tasks.Add(task);
 			}
 
@@ -290,7 +290,7 @@ namespace OMS.ViewModels.Dashboard
 				{
 					SalesByDepartmentsBlock = DependencyLocatorBase.DependencyContainer.Resolve<DashboardSalesByItemDictionariesViewModel>();
 				}
-				var task = InitSalesByItemDictionariesBlock(SalesByDepartmentsBlock, dateFrom, dateTo, GroupByReports.HeaderDepartment);
+				var task = InitSalesByItemDictionariesBlock(SalesByDepartmentsBlock, dateFrom, dateTo, GroupByReports.Department);
 				tasks.Add(task);
 			}
 
@@ -300,7 +300,7 @@ namespace OMS.ViewModels.Dashboard
 				{
 					SalesByBrandsBlock = DependencyLocatorBase.DependencyContainer.Resolve<DashboardSalesByItemDictionariesViewModel>();
 				}
-				var task = InitSalesByItemDictionariesBlock(SalesByBrandsBlock, dateFrom, dateTo, GroupByReports.HeaderBrand);
+				var task = InitSalesByItemDictionariesBlock(SalesByBrandsBlock, dateFrom, dateTo, GroupByReports.Brand);
 				tasks.Add(task);
 			}
 
@@ -310,7 +310,7 @@ namespace OMS.ViewModels.Dashboard
 				{
 					SalesByCategoriesBlock = DependencyLocatorBase.DependencyContainer.Resolve<DashboardSalesByItemDictionariesViewModel>();
 				}
-				var task = InitSalesByItemDictionariesBlock(SalesByCategoriesBlock, dateFrom, dateTo, GroupByReports.HeaderCategory);
+				var task = InitSalesByItemDictionariesBlock(SalesByCategoriesBlock, dateFrom, dateTo, GroupByReports.Category);
 				tasks.Add(task);
 			}
 
@@ -325,7 +325,7 @@ namespace OMS.ViewModels.Dashboard
 				// before the block loads.
 				SalesByColorBlock.DictionaryName = ColorDictionaryName;
 
-				var task = InitSalesByItemDictionariesBlock(SalesByColorBlock, dateFrom, dateTo, GroupByReports.ItemColor);
+				var task = InitSalesByItemDictionariesBlock(SalesByColorBlock, dateFrom, dateTo, GroupByReports.Color);
 				tasks.Add(task);
 			}
 
@@ -339,7 +339,7 @@ namespace OMS.ViewModels.Dashboard
 				// Set before loading for the same reason as the colour block.
 				SalesBySizeBlock.DictionaryName = SizeDictionaryName;
 
-				var task = InitSalesByItemDictionariesBlock(SalesBySizeBlock, dateFrom, dateTo, GroupByReports.ItemSize);
+				var task = InitSalesByItemDictionariesBlock(SalesBySizeBlock, dateFrom, dateTo, GroupByReports.Size);
 				tasks.Add(task);
 			}
 

@@ -362,11 +362,11 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // keeps its current value.
             if (companySettings.SendToPickSentTrackingNumberBeforePickOrder)
             {
-                SendTrackingNumberMode = SendTrackingNumberMode.BeforePickOrder;
+                SendTrackingNumberMode = SendTrackingNumberMode.BeforeApprovePickOrder;
             }
             else if (companySettings.SendToPickSentTrackingNumberAfterPickOrder)
             {
-                SendTrackingNumberMode = SendTrackingNumberMode.AfterPickOrder;
+                SendTrackingNumberMode = SendTrackingNumberMode.AfterApprovePickOrder;
             }
 
             HideCustomerNameOnShipToAddress = companySettings.HideCustomerNameOnShipTo;

@@ -1179,7 +1179,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             Filter.Carriers = SelectedFilterCarrier != null ?
                 [SelectedFilterCarrier.Id ?? 0] :
                 ShowOnlySmallParcel ?
-                    Carriers.Where(x => x.Id.HasValue && EnumEx.NotIn<CarrierType>(x.Type, CarrierType.Ltl, CarrierType.Sendle)).Select(x => x.Id!.Value).ToList() :
+                    Carriers.Where(x => x.Id.HasValue && EnumEx.NotIn<CarrierType>(x.Type, CarrierType.LTLShipping, CarrierType.Sendle)).Select(x => x.Id!.Value).ToList() :
                     null;
             Filter.WithNoCarrier = _withNoCarrier;
         }
@@ -1765,8 +1765,8 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // the success and the error groups contain only the Ltl carrier key. In that case the
             // grid is refreshed and no message is shown.
             var isOnlyLtl = result.SuccessfulShipIds.Count == 0 && result.FailedCancelShipIds.Count > 0 
-                                                                && result.Successes.CarriersGroupedTrackingNumbers.ContainsKey(CarrierType.Ltl)
-                                                                && result.Errors.CarriersGroupedTrackingNumbers.ContainsKey(CarrierType.Ltl)
+                                                                && result.Successes.CarriersGroupedTrackingNumbers.ContainsKey(CarrierType.LTLShipping)
+                                                                && result.Errors.CarriersGroupedTrackingNumbers.ContainsKey(CarrierType.LTLShipping)
                                                                 && result.Successes.CarriersGroupedTrackingNumbers.Count == 1 
                                                                 && result.Errors.CarriersGroupedTrackingNumbers.Count == 1;
                 

@@ -730,7 +730,7 @@ public partial class InventoryAdjustmentItemViewModel :
         {
           this.SelectedItem.Id.GetValueOrDefault()
         }),
-        UomType = new UnitOfMeasureBusinessObjectType?(UnitOfMeasureBusinessObjectType.SaleOrder),
+        UomType = new UnitOfMeasureBusinessObjectType?(UnitOfMeasureBusinessObjectType.SalesOrder),
         WarehouseId = this.ParentViewModel?.Warehouse?.Id
       });
       tempItem.AdditionalInfo = iteminfo;

@@ -47,9 +47,9 @@ namespace OMS.ViewModels.Item
             if (ModulesViewModel.EnabledModules == null && Model.Type == ItemType.Adjustable)
                 await ModulesViewModel.InitCoreModules();
 
-            IsInventory = SelectedItemType == ItemType.Inventory;
+            IsInventory = SelectedItemType == ItemType.InventoryItem;
             IsService = SelectedItemType == ItemType.Service;
-            IsNonInventory = SelectedItemType == ItemType.NonInventory;
+            IsNonInventory = SelectedItemType == ItemType.NonInventoryItem;
 
             CanShowReplenishmentQty = SelectedItemType.IsInventoryOrAssembly();
 
@@ -59,7 +59,7 @@ namespace OMS.ViewModels.Item
 
             // These types carry no accounts, so the account fields are hidden for them.
             HideAccounts = SelectedItemType is ItemType.GLAccount or ItemType.SubAccount or ItemType.Folder
-                or ItemType.Discount;
+                or ItemType.DiscountItem;
 
             // Cost can be changed only on an item not yet saved (Id still default) and never on an
             // Assembly.
@@ -67,7 +67,7 @@ namespace OMS.ViewModels.Item
 
             // Only Inventory items can be hidden from the app, so the flag is reset for every
             // other type.
-            if (SelectedItemType != ItemType.Inventory)
+            if (SelectedItemType != ItemType.InventoryItem)
                 DoNotShowOnApp = false;
 
             // Only Service items can be freight items.
@@ -78,7 +78,7 @@ namespace OMS.ViewModels.Item
             // is configured, and only when no replacement with an id is already chosen, so a
             // user's pick is never overwritten.
             if (_settings.DefaultReplaceOnSyncItemId != default && (SelectedReplaceOnSyncItem is not { Id: { } }) &&
-                SelectedItemType == ItemType.Inventory)
+                SelectedItemType == ItemType.InventoryItem)
             {
                 // This awaits a remote load; if the type changes while it runs, the result is
                 // still assigned, and the next call clears it for a non-Inventory type.
@@ -90,7 +90,7 @@ namespace OMS.ViewModels.Item
 
             // A non-Inventory item keeps no replacement item, so a value picked for an earlier
             // Inventory type is dropped when the type changes.
-            if (SelectedReplaceOnSyncItem is { Id: { } } && SelectedItemType != ItemType.Inventory)
+            if (SelectedReplaceOnSyncItem is { Id: { } } && SelectedItemType != ItemType.InventoryItem)
             {
                 SelectedReplaceOnSyncItem = null;
             }
@@ -114,7 +114,7 @@ namespace OMS.ViewModels.Item
 
             // ShowColor and ShowSize are raised one by one here in addition to the general refresh
             // below.
-            ShowColor = SelectedItemType is ItemType.Inventory or ItemType.NonInventory or ItemType.Adjustable or ItemType.AssemblyItem or ItemType.Service;
+            ShowColor = SelectedItemType is ItemType.InventoryItem or ItemType.NonInventoryItem or ItemType.Adjustable or ItemType.AssemblyItem or ItemType.Service;
             RaisePropertyChanged(() => ShowColor);
             ShowSize = SelectedItemType.IsInventoryOrAssembly();
             RaisePropertyChanged(() => ShowSize);

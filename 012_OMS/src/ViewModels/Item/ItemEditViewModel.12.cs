@@ -41,7 +41,7 @@ namespace OMS.ViewModels.Item {
             ItemListCostHistoryPanel = _itemListCostHistoryPanel;
             AssignPriceDetailedPanel = _assignPriceDetailedPanel;
 
-            ItemTypes = new List<ItemType> { ItemType.Item, ItemType.Inventory, ItemType.Service, ItemType.NonInventory };
+            ItemTypes = new List<ItemType> { ItemType.Item, ItemType.InventoryItem, ItemType.Service, ItemType.NonInventoryItem };
             if (_settings.DisplayAssemblyItemTab) {
                 ItemTypes.Add(ItemType.AssemblyItem);
             }
@@ -134,14 +134,14 @@ namespace OMS.ViewModels.Item {
 
                 // For a new item the type list is rebuilt without the extended types, so those
                 // appear only when editing an existing item.
-                ItemTypes = new List<ItemType> { ItemType.Item, ItemType.Inventory, ItemType.Service, ItemType.NonInventory };
+                ItemTypes = new List<ItemType> { ItemType.Item, ItemType.InventoryItem, ItemType.Service, ItemType.NonInventoryItem };
                 if (_settings.DisplayAssemblyItemTab) {
                     ItemTypes.Add(ItemType.AssemblyItem);
                 }
 
                 // The default replace-on-sync item is loaded only for Inventory items and only
                 // when the company has one configured.
-                if (Model.Type == ItemType.Inventory && _settings.DefaultReplaceOnSyncItemId != null) {
+                if (Model.Type == ItemType.InventoryItem && _settings.DefaultReplaceOnSyncItemId != null) {
                     SelectedReplaceOnSyncItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel { Ids = new List<long> { _settings.DefaultReplaceOnSyncItemId.Value } });
                 }
             }
@@ -169,7 +169,7 @@ namespace OMS.ViewModels.Item {
             // A copied item gets its own list, which also leaves out NonInventory; this runs last
             // among the list assignments, so it wins for copies.
             if (IsCopyItem) {
-                ItemTypes = new List<ItemType> { ItemType.Item, ItemType.Inventory, ItemType.Service };
+                ItemTypes = new List<ItemType> { ItemType.Item, ItemType.InventoryItem, ItemType.Service };
                 if (_settings.DisplayAssemblyItemTab) {
                     ItemTypes.Add(ItemType.AssemblyItem);
                 }

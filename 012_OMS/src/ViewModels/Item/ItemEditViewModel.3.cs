@@ -672,7 +672,7 @@ namespace OMS.ViewModels.Item
         /// <summary>
         /// Other-charge items never use tax, even when tax is supported.
         /// </summary>
-        public bool CanUseTax => SupportTax && Model.Type != ItemType.OtherCharge;
+        public bool CanUseTax => SupportTax && Model.Type != ItemType.OtherChargeItem;
 
         public ObservableCollection<BrandDto> Brands
         {

@@ -174,13 +174,13 @@ namespace OMS.ViewModels.Item
 
                 switch (itemPriceLevel.PriceLevelType)
                 {
-                    case PriceLevelType.A:
+                    case PriceLevelType.PriceLevelA:
                         requireByFormBuilder = requirePriceLevelA;
                         break;
-                    case PriceLevelType.B:
+                    case PriceLevelType.PriceLevelB:
                         requireByFormBuilder = requirePriceLevelB;
                         break;
-                    case PriceLevelType.C:
+                    case PriceLevelType.PriceLevelC:
                         requireByFormBuilder = requirePriceLevelC;
                         break;
                 }

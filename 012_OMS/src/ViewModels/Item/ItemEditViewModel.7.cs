@@ -351,7 +351,7 @@ namespace OMS.ViewModels.Item
         public bool ShowItemSelectionOnItemDetails { get => Model.ShowItemSelectionOnItemDetails; set => SetProperty(() => ShowItemSelectionOnItemDetails, () => Model.ShowItemSelectionOnItemDetails, Model, value); }
         public bool ItemSelectionOnItemDetailsIsRequired { get => Model.ItemSelectionOnItemDetailsIsRequired; set => SetProperty(() => ItemSelectionOnItemDetailsIsRequired, () => Model.ItemSelectionOnItemDetailsIsRequired, Model, value); }
 
-        public bool CanUseRestockingFee => SelectedItemType.IsInventoryOrAssembly() || SelectedItemType == ItemType.NonInventory ||
+        public bool CanUseRestockingFee => SelectedItemType.IsInventoryOrAssembly() || SelectedItemType == ItemType.NonInventoryItem ||
             SelectedItemType == ItemType.ServiceInventory;
 
         public bool IsVendorPricingEnabled { get; set; }

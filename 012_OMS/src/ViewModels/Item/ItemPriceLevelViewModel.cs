@@ -638,7 +638,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
     /// </summary>
     private void UpdateEmptyPriceLevelsByPriceLevelA()
     {
-        if (PriceLevelType == PriceLevelType.A)
+        if (PriceLevelType == PriceLevelType.PriceLevelA)
         {
             // Only level A pushes its values to the empty levels of the parent; every level then
             // rechecks its price against cost.

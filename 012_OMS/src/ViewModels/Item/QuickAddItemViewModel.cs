@@ -306,7 +306,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     /// <summary>
     /// Sales-tax items cannot themselves carry tax.
     /// </summary>
-    public bool CanUseTax => SupportTax && (Model.Type != ItemType.SalesTax);
+    public bool CanUseTax => SupportTax && (Model.Type != ItemType.SalesTaxItem);
 
     public bool IsPreferredVendor {
         get => _isPreferredVendor;
@@ -834,7 +834,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
                         missingDefaultAccounts = false;
                     }
                     break;
-                case ItemType.OtherCharge:
+                case ItemType.OtherChargeItem:
                     if (salesIncome is not null)
                     {
                         missingDefaultAccounts = false;

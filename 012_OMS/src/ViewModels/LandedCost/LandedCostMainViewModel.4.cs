@@ -111,11 +111,11 @@ namespace OMS.ViewModels.LandedCost {
                 billIds = models.Where(x => x.ObjectType == BusinessObjectType.Bill && x.Order?.Id != null)
                     .Select(x => x.Order.Id.Value).ToList();
                 vendorCreditIds = models
-                    .Where(x => x.ObjectType == BusinessObjectType.VendorBillCredit && x.Order?.Id != null)
+                    .Where(x => x.ObjectType == BusinessObjectType.VendorCredit && x.Order?.Id != null)
                     .Select(x => x.Order.Id.Value).ToList();
                 saleOrderIds = models.Where(x => x.ObjectType == BusinessObjectType.SaleOrder && x.Order?.Id != null)
                     .Select(x => x.Order.Id.Value).ToList();
-                invoiceIds = models.Where(x => x.ObjectType == BusinessObjectType.SaleInvoice && x.Order?.Id != null)
+                invoiceIds = models.Where(x => x.ObjectType == BusinessObjectType.Invoice && x.Order?.Id != null)
                     .Select(x => x.Order.Id.Value).ToList();
             }
             else {
@@ -173,9 +173,9 @@ namespace OMS.ViewModels.LandedCost {
                     // Header rows carry a document type (bill, credit, sale order, invoice) as
                     // ObjectType. Line rows carry an item type, so they fall to the else branch.
                     if (model.ObjectType == BusinessObjectType.Bill ||
-                        model.ObjectType == BusinessObjectType.VendorBillCredit ||
+                        model.ObjectType == BusinessObjectType.VendorCredit ||
                         model.ObjectType == BusinessObjectType.SaleOrder ||
-                        model.ObjectType == BusinessObjectType.SaleInvoice) {
+                        model.ObjectType == BusinessObjectType.Invoice) {
                         LandedCostAddFromOrderItemViewModel fromOrderHeaderItem = orders.FirstOrDefault(x =>
                             x is LandedCostAddFromHeaderItemViewModel && x.Order?.Id == model.Order.Id &&
                             x.Order.BusinessObjectType == model.ObjectType);
@@ -263,7 +263,7 @@ namespace OMS.ViewModels.LandedCost {
                     // Bill and sale order item types store the id as OrderItemId. Every other type
                     // is treated as an expense line, which is the key the amount restore matches
                     // on.
-                    if (orderItem.ObjectType == BusinessObjectType.VendorBillItem ||
+                    if (orderItem.ObjectType == BusinessObjectType.BillItem ||
                         orderItem.ObjectType == BusinessObjectType.SaleOrderItem) {
                         orderModelItem.Model.OrderItemId = orderItem.Id;
                     }

@@ -59,7 +59,7 @@ namespace OMS.ViewModels.LandedCost
                 productionRequestIds = models.Where(x => x.OrderItemType == BusinessObjectType.ProductionRequest && x.OrderItemId.HasValue)
                     .Select(x => x.OrderItemId.Value).Distinct().ToList();
 
-                saleOrderItemIds = models.Where(x => x.OrderItemType == BusinessObjectType.OrderItem && x.OrderItemId.HasValue)
+                saleOrderItemIds = models.Where(x => x.OrderItemType == BusinessObjectType.SaleOrderItem && x.OrderItemId.HasValue)
                     .Select(x => x.OrderItemId.Value).Distinct().ToList();
 
                 invoiceItemIds = models.Where(x => x.OrderItemType == BusinessObjectType.InvoiceItem && x.OrderItemId.HasValue)

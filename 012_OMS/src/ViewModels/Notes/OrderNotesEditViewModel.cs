@@ -140,7 +140,7 @@ namespace OMS.ViewModels.Notes
 		/// </summary>
 		public bool ShowMemoWarningMessage => this.BusinessObjectType switch
 		{
-			BusinessObjectType.SalesOrder or BusinessObjectType.Quote or BusinessObjectType.Requisition or BusinessObjectType.PurchaseOrder or BusinessObjectType.ReceiveInventory => true,
+			BusinessObjectType.SaleOrder or BusinessObjectType.Quote or BusinessObjectType.Requisition or BusinessObjectType.PurchaseOrder or BusinessObjectType.ReceiveInventory => true,
 			_ => false
 		};
 
@@ -224,7 +224,7 @@ namespace OMS.ViewModels.Notes
 		/// </summary>
 		public void CheckDescriptionLengths()
 		{
-			var typeWithDescription = this.BusinessObjectType == BusinessObjectType.SalesOrderItem
+			var typeWithDescription = this.BusinessObjectType == BusinessObjectType.SaleOrderItem
 			                          || this.BusinessObjectType == BusinessObjectType.InvoiceItem
 			                          || this.BusinessObjectType == BusinessObjectType.SalesCreditMemoItem
 			                          || this.BusinessObjectType == BusinessObjectType.SalesDebitMemo
@@ -276,7 +276,7 @@ namespace OMS.ViewModels.Notes
 			var isItem = this._noteOrderEditNavigationModel.BusinessObjectType.ToString().Contains(Item);
 			// Memo notes are skipped here and handled separately below. The input NoteModel must
 			// be non-null.
-			foreach (OrderNoteModel noteModel in this._noteOrderEditNavigationModel.NoteModel.Where(x => x.NoteReferenceType != NoteReferenceType.OrderMemo))
+			foreach (OrderNoteModel noteModel in this._noteOrderEditNavigationModel.NoteModel.Where(x => x.NoteReferenceType != NoteReferenceType.Memo))
 			{
 				OrderNoteEditViewModel tempVMNotes = DependencyLocatorBase.DependencyContainer.Resolve<OrderNoteEditViewModel>();
 				tempVMNotes.ParentViewModel = this;
@@ -299,7 +299,7 @@ namespace OMS.ViewModels.Notes
 			// the saved result.
 			if (this.ShowMemo)
 			{
-				var memoModel = this._noteOrderEditNavigationModel.NoteModel.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.OrderMemo);
+				var memoModel = this._noteOrderEditNavigationModel.NoteModel.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Memo);
 				if (memoModel != null)
 				{
 					this.OrderMemo = DependencyLocatorBase.DependencyContainer.Resolve<OrderNoteEditViewModel>();
@@ -312,7 +312,7 @@ namespace OMS.ViewModels.Notes
 				// Item-level objects get no memo unless one is already stored.
 				if (!isItem && memoModel == null)
 				{
-					var orderMemoModel = OrderNoteModelExtensions.GetNewForOrderItem(this._noteOrderEditNavigationModel.BusinessObjectType, NoteReferenceType.OrderMemo, string.Empty);
+					var orderMemoModel = OrderNoteModelExtensions.GetNewForOrderItem(this._noteOrderEditNavigationModel.BusinessObjectType, NoteReferenceType.Memo, string.Empty);
 					this.OrderMemo = DependencyLocatorBase.DependencyContainer.Resolve<OrderNoteEditViewModel>();
 					this.OrderMemo.ParentViewModel = this;
 					this.OrderMemo.Model = orderMemoModel;
@@ -425,7 +425,7 @@ namespace OMS.ViewModels.Notes
 
 			// Drops an unsaved memo (no Id) whose text is only whitespace, since the earlier empty
 			// check lets such text through.
-			var deletedMemoNote = notes.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.OrderMemo
+			var deletedMemoNote = notes.FirstOrDefault(c => c.NoteReferenceType == NoteReferenceType.Memo
 			                                    && !c.Id.HasValue
 			                                    && string.IsNullOrWhiteSpace(c.Text));
 

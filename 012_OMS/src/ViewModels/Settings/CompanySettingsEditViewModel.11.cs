@@ -180,10 +180,10 @@ namespace OMS.ViewModels.Settings
             if (SafetyStockDigestEmailTemplateId != null)
                 SafetyStockDigestEmailTemplate = await _emailTemplateService.Get((long)SafetyStockDigestEmailTemplateId);
             else
-                SafetyStockDigestEmailTemplate = await _emailTemplateService.LoadDefaultTemplate(OMS.Shared.Common.Enums.BusinessObjectType.DailySafetyStockDigest, EmailTemplateActionType.None, false);
+                SafetyStockDigestEmailTemplate = await _emailTemplateService.LoadDefaultTemplate(OMS.Shared.Common.Enums.BusinessObjectType.SafetyStockDigest, EmailTemplateActionType.None, false);
 
             // ── Customer Order Updates ──
-            var assignedSalesRepEvent = CustomerOrderUpdates.Recipients.FirstOrDefault(r => r.RecipientType == OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesRecipientType.AssignedSalesRep);
+            var assignedSalesRepEvent = CustomerOrderUpdates.Recipients.FirstOrDefault(r => r.RecipientType == OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesRecipientType.AssignedSalesRepresentative);
             // A recipient type with no saved entry is shown as Never.
             CustomerOrderUpdatesAssignedSalesRepFrequency = assignedSalesRepEvent?.Frequency ?? OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesFrequency.Never;
 

@@ -402,7 +402,7 @@ namespace OMS.ViewModels.Settings
             var rule = OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<CompanySettingsOrderPaymentTermRuleViewModel>();
             rule.Model = new OrderPaymentTermRuleDto
             {
-                RuleType = BusinessObjectType.SalesOrder
+                RuleType = BusinessObjectType.SaleOrder
             };
             rule.ParentViewModel = this;
             // Initialization is not awaited, so the rule appears in the list right away and its

@@ -39,9 +39,9 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
         // dropped when MapSaveModelUserTaskNotifications rebuilds the list from these rows.
         UserTaskNotificationEventType[] defaultEvents =
         {
-            UserTaskNotificationEventType.UserTaskIsAssigned,
+            UserTaskNotificationEventType.TaskAssigned,
             UserTaskNotificationEventType.UserTaskWorkflowEventIsUpcoming,
-            UserTaskNotificationEventType.UserTaskReminder,
+            UserTaskNotificationEventType.TaskReminder,
         };
 
         var list = new List<UserTaskWorkflowEventSettingModel>(defaultEvents.Length);
@@ -64,7 +64,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             {
                 EventType = eventType,
                 DisplayName = eventType.GetDescription(),
-                Enabled = saved?.Enabled ?? eventType != UserTaskNotificationEventType.UserTaskReminder,
+                Enabled = saved?.Enabled ?? eventType != UserTaskNotificationEventType.TaskReminder,
                 InAppEnabled = saved?.InAppEnabled ?? true,
                 EmailEnabled = saved?.EmailEnabled ?? false,
                 SmsEnabled = saved?.SmsEnabled ?? false,

@@ -75,9 +75,9 @@ namespace OMS.ViewModels.Settings
 
             var types = new List<ItemType>
             {
-                ItemType.Inventory,
+                ItemType.InventoryItem,
                 ItemType.Service,
-                ItemType.NonInventory
+                ItemType.NonInventoryItem
             };
 
             // Only Inventory, Service and NonInventory items flagged for replace-on-sync are
@@ -243,7 +243,7 @@ namespace OMS.ViewModels.Settings
             {
                 recipients.Add(new CustomerOrderUpdatesRecipientDto
                 {
-                    RecipientType = CustomerOrderUpdatesRecipientType.AssignedSalesRep,
+                    RecipientType = CustomerOrderUpdatesRecipientType.AssignedSalesRepresentative,
                     Frequency = CustomerOrderUpdatesAssignedSalesRepFrequency
                 });
             }

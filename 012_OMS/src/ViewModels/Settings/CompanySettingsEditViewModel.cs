@@ -582,8 +582,8 @@ namespace OMS.ViewModels.Settings
             ItemTypes = new List<ItemType>
             {
                 ItemType.All,
-                ItemType.NonInventory,
-                ItemType.Inventory,
+                ItemType.NonInventoryItem,
+                ItemType.InventoryItem,
                 ItemType.Service,
                 ItemType.AssemblyItem,
                 ItemType.Kit

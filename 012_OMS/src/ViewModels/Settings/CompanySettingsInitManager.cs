@@ -473,7 +473,7 @@ public class CompanySettingsInitManager : BaseViewModelManager<CompanySettingsEd
 	/// </summary>
 	public void InitCompanyDefaultNotReserveTypes(CompanySettingsEditViewModel viewModel)
 	{
-		var allocationTypes = new List<NotReserveAllocationSubType> { NotReserveAllocationSubType.NotReserved, NotReserveAllocationSubType.NotAutoReserve };
+		var allocationTypes = new List<NotReserveAllocationSubType> { NotReserveAllocationSubType.NotReserve, NotReserveAllocationSubType.NotAutoReserve };
 
 		if (viewModel.SaleOrderSupportBackOrder)
 			allocationTypes.Add(NotReserveAllocationSubType.BackOrder);
@@ -486,7 +486,7 @@ public class CompanySettingsInitManager : BaseViewModelManager<CompanySettingsEd
 		// always in the list.
 		if (!viewModel.CompanyDefaultNotReserveTypes.Contains(viewModel.CompanyDefaultNotReserveType))
 		{
-			viewModel.CompanyDefaultNotReserveType = NotReserveAllocationSubType.NotReserved;
+			viewModel.CompanyDefaultNotReserveType = NotReserveAllocationSubType.NotReserve;
 		}
 	}
 

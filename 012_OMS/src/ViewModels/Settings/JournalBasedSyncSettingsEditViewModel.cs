@@ -1238,7 +1238,7 @@ namespace OMS.ViewModels.Settings
 
             // Only Service and Inventory items flagged for replace-on-sync are offered as
             // replacement items.
-            var filterList = new List<ItemType> { ItemType.Service, ItemType.Inventory };
+            var filterList = new List<ItemType> { ItemType.Service, ItemType.InventoryItem };
 
             items = (await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
             {

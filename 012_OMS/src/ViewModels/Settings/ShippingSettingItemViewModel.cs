@@ -188,8 +188,8 @@ public class ShippingSettingItemViewModel : EditViewModel<ShippingSettingsDto>
     /// A single weight is required only while no source carrier is chosen and the rule type is One
     /// or All; picking CarrierFrom switches weight validation off.
     /// </summary>
-    public bool CanValidateWeight => CarrierFrom == null && (WeightRuleType == OMS.Shared.Common.Enums.WeightRuleType.One ||
-                                           WeightRuleType == OMS.Shared.Common.Enums.WeightRuleType.All);
+    public bool CanValidateWeight => CarrierFrom == null && (WeightRuleType == OMS.Shared.Common.Enums.WeightRuleType.Below ||
+                                           WeightRuleType == OMS.Shared.Common.Enums.WeightRuleType.Above);
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(CanValidateWeight))]
     public decimal? Weight
@@ -202,7 +202,7 @@ public class ShippingSettingItemViewModel : EditViewModel<ShippingSettingsDto>
     /// Both interval bounds are required only for the Interval rule type and only while CarrierFrom
     /// is null.
     /// </summary>
-    public bool CanValidateWeightBetween => CarrierFrom == null && WeightRuleType == OMS.Shared.Common.Enums.WeightRuleType.Interval;
+    public bool CanValidateWeightBetween => CarrierFrom == null && WeightRuleType == OMS.Shared.Common.Enums.WeightRuleType.Between;
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(CanValidateWeightBetween))]
     public decimal? WeightFrom

@@ -443,7 +443,7 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
         // price even when none was set.
         result.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
             {
-                PriceLevelType = PriceLevelType.Custom,
+                PriceLevelType = PriceLevelType.PriceLevelCustom,
                 SalesPrice = model.SalesPriceCustom.GetValueOrDefault()
             }
         ));
@@ -487,8 +487,8 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
 
         if (!skipPriceLevel)
         {
-            var priceLevel = PriceLevelRates?.FirstOrDefault(x => x.PriceLevelType != PriceLevelType.Custom && x.Rate == value);
-            _priceLevelType = priceLevel?.PriceLevelType ?? PriceLevelType.Custom;
+            var priceLevel = PriceLevelRates?.FirstOrDefault(x => x.PriceLevelType != PriceLevelType.PriceLevelCustom && x.Rate == value);
+            _priceLevelType = priceLevel?.PriceLevelType ?? PriceLevelType.PriceLevelCustom;
         }
 
         if (!skipNotify)

@@ -765,8 +765,8 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
             Filter.PurchaseOrderId = SelectedFilterPurchaseOrder?.Id;
             Filter.TransferOrderId = SelectedFilterTransferOrder?.Id;
             // Only inventory and assembly items are queried, and only active ones.
-            Filter.SupportedItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem };
-            Filter.ItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem };
+            Filter.SupportedItemTypes = new List<ItemType> { ItemType.InventoryItem, ItemType.AssemblyItem };
+            Filter.ItemTypes = new List<ItemType> { ItemType.InventoryItem, ItemType.AssemblyItem };
             Filter.DepartmentId = SelectedDepartment?.Id;
             Filter.ActiveState = ActiveState.Active;
             ((NameFilter)Filter).VendorId = SelectedVendor?.Id;

@@ -157,7 +157,7 @@ namespace OMS.ViewModels.TransactionPanel
 
                 switch (pageType)
                 {
-                    case PageType.SaleOrder:
+                    case PageType.SalesOrders:
                         {
                             acknowledgementLogModel = await _saleOrderService.LastAcknowledgementLog(orderId.Value);
                             break;
@@ -189,7 +189,7 @@ namespace OMS.ViewModels.TransactionPanel
             {
                 Wait(true);
 
-                if (_pageType == PageType.SaleOrder)
+                if (_pageType == PageType.SalesOrders)
                 {
                     AcknowledgementEditNavigationModel acknowledgementEditNavigationModel = new AcknowledgementEditNavigationModel()
                     {
@@ -371,7 +371,7 @@ namespace OMS.ViewModels.TransactionPanel
         {
             switch (pageType)
             {
-                case PageType.Bill:
+                case PageType.Bills:
                     return BusinessObjectType.Bill;
                 case PageType.PurchaseOrder:
                     return BusinessObjectType.PurchaseOrder;
@@ -379,7 +379,7 @@ namespace OMS.ViewModels.TransactionPanel
                     return BusinessObjectType.CreditBill;
                 case PageType.Credit:
                     return BusinessObjectType.Bill;
-                case PageType.SaleOrder:
+                case PageType.SalesOrders:
                     return BusinessObjectType.SaleOrder;
                 case PageType.Payment:
                     return BusinessObjectType.Payment;

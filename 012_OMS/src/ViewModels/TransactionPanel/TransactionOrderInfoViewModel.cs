@@ -540,7 +540,7 @@ namespace OMS.ViewModels.TransactionPanel
                 // When orderId is null, or the page type is InvoiceInfo or not listed, Model is
                 // left as it was. The code below then reads the previous order's data, or fails if
                 // Model was never set.
-                case PageType.SaleOrder:
+                case PageType.SalesOrders:
                     if (orderId != null) { Model = await _saleOrderService.LoadSaleOrderRecentTransactionsGroupByOwner(orderId.Value); }
                     break;
                 case PageType.ShippingOrder:

@@ -176,7 +176,7 @@ public class TransactionPanelViewModel : BaseViewModel
             return PageType switch
             {
                 PageType.PurchaseOrder => "PO",
-                PageType.SalesOrder => "SO",
+                PageType.SalesOrders => "SO",
                 _ => string.Empty
             };
         }
@@ -451,7 +451,7 @@ public class TransactionPanelViewModel : BaseViewModel
                     await OrderInfo.RefreshData(ParentIds, PageType);
                 }
             }
-            else if (PageType == PageType.Bill)
+            else if (PageType == PageType.Bills)
             {
                 await BillInfo.RefreshData(ParentIds);
             }
@@ -486,7 +486,7 @@ public class TransactionPanelViewModel : BaseViewModel
                     {
                         SelectedTab = TransactionTabs.Transactions;
                     }
-                    else if (PageType == PageType.Bill)
+                    else if (PageType == PageType.Bills)
                     {
                         SelectedTab = TransactionTabs.BillAndProfitLoss;
                     }

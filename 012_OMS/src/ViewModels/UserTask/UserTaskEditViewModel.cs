@@ -632,7 +632,7 @@ namespace OMS.ViewModels.UserTask
                     switch (Model.EntityType)
                     {
                         //Sales Order
-                        case UserTaskEntityType.SaleOrder:
+                        case UserTaskEntityType.SaleOrders:
                             _itemSource = await _itemManager.LoadSaleOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Purchase Order
@@ -644,7 +644,7 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadShipOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Receive Invoice
-                        case UserTaskEntityType.Invoice:
+                        case UserTaskEntityType.Invoices:
                             _itemSource = await _itemManager.LoadInvoiceItems(SelectedEntity.Id.Value);
                             break;
                         //Item Receipt
@@ -699,7 +699,7 @@ namespace OMS.ViewModels.UserTask
                     switch (Model.EntityType)
                     {
                         //Sales Order
-                        case UserTaskEntityType.SaleOrder:
+                        case UserTaskEntityType.SaleOrders:
                             _itemSource = await _itemManager.LoadSaleOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Purchase Order
@@ -711,7 +711,7 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadShipOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Receive Invoice
-                        case UserTaskEntityType.Invoice:
+                        case UserTaskEntityType.Invoices:
                             _itemSource = await _itemManager.LoadInvoiceItems(SelectedEntity.Id.Value);
                             break;
                         //Item Receipt
@@ -1075,8 +1075,8 @@ namespace OMS.ViewModels.UserTask
 
             switch (Model.EntityType)
             {
-                case UserTaskEntityType.SaleOrder:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, SelectedEntity.Id);
+                case UserTaskEntityType.SaleOrders:
+                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, SelectedEntity.Id);
                     break;
                 case UserTaskEntityType.PurchaseOrders:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, SelectedEntity.Id);
@@ -1085,7 +1085,7 @@ namespace OMS.ViewModels.UserTask
                 case UserTaskEntityType.ShippingOrders:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.StockMove, SelectedEntity.Id);
                     break;
-                case UserTaskEntityType.Invoice:
+                case UserTaskEntityType.Invoices:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ReceiveInvoice, SelectedEntity.Id);
                     break;
                 case UserTaskEntityType.ItemReceipt:
@@ -1167,7 +1167,7 @@ namespace OMS.ViewModels.UserTask
                     Name = filter.Search,
                     ExcludeUserTaskEntityType = SelectedEntity == null
                         ? null
-                        : [UserTaskEntityType.Customer, UserTaskEntityType.Vendor, UserTaskEntityType.None],
+                        : [UserTaskEntityType.Customers, UserTaskEntityType.Vendors, UserTaskEntityType.None],
                     OrderBy = filter.OrderBy,
                     OrderDirection = filter.OrderDirection
                 })).ToArray();

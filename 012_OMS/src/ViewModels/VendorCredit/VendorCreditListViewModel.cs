@@ -990,7 +990,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     {
         PurchaseOrderItemsListDetailedPanel.Show(new PurchaseOrderItemsListDetailedPanelModel
         {
-            ItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem },
+            ItemTypes = new List<ItemType> { ItemType.InventoryItem, ItemType.AssemblyItem },
             PurchaseOrderStatuses = new List<PurchaseOrderStatus> { PurchaseOrderStatus.PendingReceipt, PurchaseOrderStatus.PendingBilling }
         });
     }
@@ -999,7 +999,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     {
         BillItemsListDetailedPanel.Show(new BillItemsListDetailedPanelModel
         {
-            ItemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem },
+            ItemTypes = new List<ItemType> { ItemType.InventoryItem, ItemType.AssemblyItem },
             BillStatuses = new List<BillType> { BillType.Custom, BillType.PendingApprove, BillType.Pending, BillType.PartiallyPaid },
         });
     }
@@ -1008,7 +1008,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     {
         ContainerLoadOrderItemsListDetailedPanel.Show(new ContainerLoadOrderItemsListDetailedPanelModel()
         {
-            ItemTypes = new List<ItemType>() { ItemType.Inventory, ItemType.AssemblyItem }
+            ItemTypes = new List<ItemType>() { ItemType.InventoryItem, ItemType.AssemblyItem }
         });
     }
 
@@ -1016,7 +1016,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     {
         ShipOrderItemsListDetailedPanel.Show(new ShipOrderItemsListDetailedPanelModel()
         {
-            ItemTypes = new List<ItemType>() { ItemType.Inventory, ItemType.AssemblyItem }
+            ItemTypes = new List<ItemType>() { ItemType.InventoryItem, ItemType.AssemblyItem }
         });
     }
 

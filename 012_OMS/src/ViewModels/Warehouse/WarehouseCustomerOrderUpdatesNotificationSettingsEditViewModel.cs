@@ -200,7 +200,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
         // Only the first AssignedSalesRep recipient is read; duplicates are ignored, and a missing
         // entry shows as None.
         var assignedSalesRepRecipient = CustomerOrderUpdates.Recipients.FirstOrDefault(r =>
-            r.RecipientType == CustomerOrderUpdatesRecipientType.AssignedSalesRep);
+            r.RecipientType == CustomerOrderUpdatesRecipientType.AssignedSalesRepresentative);
         _customerOrderUpdatesAssignedSalesRepFrequency = assignedSalesRepRecipient?.Frequency ?? CustomerOrderUpdatesFrequency.None;
 
         var saleOrderCreatedByRecipient = CustomerOrderUpdates.Recipients.FirstOrDefault(r =>
@@ -332,7 +332,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
         {
             recipients.Add(new CustomerOrderUpdatesRecipientDto
             {
-                RecipientType = CustomerOrderUpdatesRecipientType.AssignedSalesRep,
+                RecipientType = CustomerOrderUpdatesRecipientType.AssignedSalesRepresentative,
                 Frequency = CustomerOrderUpdatesAssignedSalesRepFrequency
             });
         }

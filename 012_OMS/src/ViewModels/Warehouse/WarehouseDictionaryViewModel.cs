@@ -29,8 +29,8 @@ namespace OMS.ViewModels.Warehouse
 		private string _name;
 		public string Name { get => _name; set { _name = value; RaisePropertyChanged(nameof(Name)); } }
 
-		private WarehouseAllocationType _warehouseAllocationType;
-		public WarehouseAllocationType WarehouseAllocationType { get => _warehouseAllocationType; set { _warehouseAllocationType = value; RaisePropertyChanged(nameof(WarehouseAllocationType)); } }
+		private WarehouseAllocationType? _warehouseAllocationType;
+		public WarehouseAllocationType? WarehouseAllocationType { get => _warehouseAllocationType; set { _warehouseAllocationType = value; RaisePropertyChanged(nameof(WarehouseAllocationType)); } }
 
 		private long _warehouseCount;
 		public long WarehouseCount
@@ -70,9 +70,8 @@ namespace OMS.ViewModels.Warehouse
 			_messageDialog = messageDialog;
 			_navigationExplorer = navigationExplorer;
 
-			// None is the starting value for both filters.
-			_warehouseAllocationType = WarehouseAllocationType.None;
-			_activeState = ActiveState.None;
+			// The list starts with no allocation condition and all active states.
+			_activeState = ActiveState.All;
 		}
 		
 		protected override async Task Delete()
@@ -111,7 +110,7 @@ namespace OMS.ViewModels.Warehouse
 		protected override async Task ClearFilter()
 		{
 			_name = null;
-			_activeState = ActiveState.None;
+			_activeState = ActiveState.All;
 
 			RaisePropertyChanged(nameof(Name));
 			RaisePropertyChanged(nameof(ActiveState));

@@ -234,7 +234,7 @@ namespace OMS.ViewModels.Warehouse {
             // that order.
             _pickOrderNotFoundNotInStockPoRequestCreated.Model = Model.PickOrderNotFoundNotInStockPoRequestCreated;
             _pickOrderNotFoundNotInStockPoRequestCreated.ContactCards = new(contactCards);
-            _pickOrderNotFoundNotInStockPoRequestCreated.Setup(BusinessObjectType.PoRequest, EmailTemplateActionType.None, EmailTemplateType.Email);
+            _pickOrderNotFoundNotInStockPoRequestCreated.Setup(BusinessObjectType.PurchaseOrderRequest, EmailTemplateActionType.None, EmailTemplateType.Email);
             await _pickOrderNotFoundNotInStockPoRequestCreated.Initialize();
 
             PopupColors = new ObservableCollection<ColorModel>(ColorsHelper.GetNotificationPopupColors());
@@ -285,7 +285,7 @@ namespace OMS.ViewModels.Warehouse {
 
                 IList<WorkflowEventUserChannelModel> userChannels = BuildUserChannels(saved?.UserChannels);
 
-                long? popupTemplateId = ResolveDefaultTemplateId(saved?.PopupTemplateId, eventType, EmailTemplateType.PopupNotification, workflowDefaults);
+                long? popupTemplateId = ResolveDefaultTemplateId(saved?.PopupTemplateId, eventType, EmailTemplateType.Popup, workflowDefaults);
                 long? emailTemplateId = ResolveDefaultTemplateId(saved?.EmailTemplateId, eventType, EmailTemplateType.Email, workflowDefaults);
                 long? smsTemplateId = ResolveDefaultTemplateId(saved?.SmsTemplateId, eventType, EmailTemplateType.Sms, workflowDefaults);
 
@@ -449,7 +449,7 @@ namespace OMS.ViewModels.Warehouse {
         }
 
         private async Task<bool> SearchWorkflowPopupTemplatesAsync(SearchFilterModel filter) {
-            return await SearchWorkflowTemplatesAsync(filter, EmailTemplateType.PopupNotification, list => WorkflowPopupTemplates = list, () => WorkflowPopupTemplates);
+            return await SearchWorkflowTemplatesAsync(filter, EmailTemplateType.Popup, list => WorkflowPopupTemplates = list, () => WorkflowPopupTemplates);
         }
 
         private async Task<bool> SearchWorkflowEmailTemplatesAsync(SearchFilterModel filter) {
@@ -479,7 +479,7 @@ namespace OMS.ViewModels.Warehouse {
         }
 
         private void EditPopupTemplate() {
-            EditWorkflowTemplate(SelectedWorkflowEvent?.PopupTemplate, EmailTemplateType.PopupNotification, dto => SelectedWorkflowEvent.PopupTemplate = dto);
+            EditWorkflowTemplate(SelectedWorkflowEvent?.PopupTemplate, EmailTemplateType.Popup, dto => SelectedWorkflowEvent.PopupTemplate = dto);
         }
 
         private void EditEmailTemplate() {

@@ -23,9 +23,6 @@ public enum DashboardDateType
     [Description("Year")]
     Year = 4,
 
-    [Description("Yearly")]
-    Yearly = 5,
-
     [Description("Today")]
     Today = 6,
 

@@ -81,8 +81,6 @@ public enum DynamicDictionaryType
     Category = 23,
     [Description("Item Class")]
     ItemClass = 26,
-    [Description("Item Size")]
-    ItemSize = 27,
     [Description("Item Type")]
     ItemType = 28,
     [Description("Matrix Matching")]
@@ -91,16 +89,10 @@ public enum DynamicDictionaryType
     BillTransportOrders = 31,
     [Description("Clearance Area Info")]
     ClearanceAreaInfo = 32,
-    [Description("Dynamic Dictionary Area")]
-    DynamicDictionaryArea = 33,
     [Description("Dynamic Dictionary Class")]
     DynamicDictionaryClass = 34,
     [Description("Dynamic Dictionary Class Info")]
     DynamicDictionaryClassInfo = 35,
-    [Description("SCAC Number Info")]
-    SCACNumberInfo = 36,
-    [Description("Sca Code")]
-    ScaCode = 38,
     [Description("Dynamic Grid")]
     DynamicGrid = 39,
     [Description("Grid")]
@@ -129,22 +121,6 @@ public enum DynamicDictionaryType
     PurchaseOrderType = 53,
     [Description("Receipt Location")]
     ReceiptLocation = 54,
-    [Description("Item Shipping Order")]
-    ItemShippingOrder = 55,
-    [Description("Quote Request SCAC Number")]
-    QuoteRequestScacNumber = 56,
-    [Description("SCAC Code")]
-    ScacCode = 57,
-    [Description("Pick Order Area")]
-    PickOrderArea = 59,
-    [Description("Area Bin Locations")]
-    AreaBinLocations = 60,
-    [Description("Pick Order Pick Area")]
-    PickOrderPickArea = 61,
-    [Description("Default Ship Order Item Area")]
-    DefaultShipOrderItemArea = 62,
-    [Description("LTL Payment Terms")]
-    LtlPaymentTerms = 63,
     [Description("Kit")]
     Kit = 64,
     [Description("Ingredient")]

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
 
 namespace OMS.Shared.Common.Enums.Dictionaries;
 
@@ -13,20 +14,22 @@ public enum TaxCodeType
     [Description("Non Taxable")]
     NonTaxable = 1,
     [Description("Regular")]
+    [Ignore]
     Regular,
 
     [Description("Default Tax Code")]
+    [Ignore]
     DefaultTaxCode = 3,
     [Description("Product And Service")]
+    [Ignore]
     ProductAndService = 4,
     [Description("Sale")]
+    [Ignore]
     Sale = 5,
     [Description("Full")]
+    [Ignore]
     Full = 6,
-    [Description("Not Taxable")]
-    NotTaxable = 7,
-    [Description("No Tax")]
-    NoTax = 8,
     [Description("X Tax")]
+    [Ignore]
     XTax = 9,
 }

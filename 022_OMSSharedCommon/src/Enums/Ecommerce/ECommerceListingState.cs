@@ -20,6 +20,4 @@ public enum ECommerceListingState
     [StatusColor("#4CAF50")]
     Publish = 2,
 
-    [Description("Published")]
-    Published = 3,
 }

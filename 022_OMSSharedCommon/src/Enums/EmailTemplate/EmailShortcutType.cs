@@ -620,12 +620,9 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Customer Phone Number")]
 	    [Name("Customer Phone Number")]
 	    CustomerPhoneNumber,
-	    [Description("Customer Po")]
-	    [Name("Customer Po")]
-	    CustomerPo,
 	    [Description("Customerpurchase Order Number")]
 	    [Name("Customerpurchase Order Number")]
-	    CustomerpurchaseOrderNumber,
+	    CustomerpurchaseOrderNumber = 197,
 	    [Description("Document")]
 	    [Name("Document")]
 	    Document,
@@ -764,12 +761,9 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Note Reply CTA")]
 	    [Name("Note Reply CTA")]
 	    NoteReplyCTA,
-	    [Description("Notes")]
-	    [Name("Notes")]
-	    Notes,
 	    [Description("Number")]
 	    [Name("Number")]
-	    Number,
+	    Number = 245,
 	    [Description("Number PO")]
 	    [Name("Number PO")]
 	    NumberPO,
@@ -833,12 +827,9 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Payment Date")]
 	    [Name("Payment Date")]
 	    PaymentDate,
-	    [Description("Pc Number")]
-	    [Name("Pc Number")]
-	    PcNumber,
 	    [Description("Pick List Path")]
 	    [Name("Pick List Path")]
-	    PickListPath,
+	    PickListPath = 268,
 	    [Description("Pick Order")]
 	    [Name("Pick Order")]
 	    PickOrder,
@@ -929,24 +920,15 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Sale Order Date With Time")]
 	    [Name("Sale Order Date With Time")]
 	    SaleOrderDateWithTime,
-	    [Description("Sale Order Number")]
-	    [Name("Sale Order Number")]
-	    SaleOrderNumber,
 	    [Description("Sales Order Complete Requested Delivery Date")]
 	    [Name("Sales Order Complete Requested Delivery Date")]
-	    SalesOrderComplete_RequestedDeliveryDate,
+	    SalesOrderComplete_RequestedDeliveryDate = 300,
 	    [Description("Sales Order Date")]
 	    [Name("Sales Order Date")]
 	    SalesOrderDate,
-	    [Description("Sales Order Number")]
-	    [Name("Sales Order Number")]
-	    SalesOrderNumber,
-	    [Description("Sales Rep")]
-	    [Name("Sales Rep")]
-	    SalesRep,
 	    [Description("Scac Code Description")]
 	    [Name("Scac Code Description")]
-	    ScacCodeDescription,
+	    ScacCodeDescription = 304,
 	    [Description("Scac Code Name")]
 	    [Name("Scac Code Name")]
 	    ScacCodeName,
@@ -1007,15 +989,9 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("So Array Number")]
 	    [Name("So Array Number")]
 	    SoArrayNumber,
-	    [Description("So Number")]
-	    [Name("So Number")]
-	    SoNumber,
-	    [Description("So Numbers")]
-	    [Name("So Numbers")]
-	    SoNumbers,
 	    [Description("Static Text")]
 	    [Name("Static Text")]
-	    StaticText,
+	    StaticText = 327,
 	    [Description("Status")]
 	    [Name("Status")]
 	    Status,

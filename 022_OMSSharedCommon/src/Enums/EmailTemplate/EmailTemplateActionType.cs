@@ -27,9 +27,6 @@ public enum EmailTemplateActionType
     [Name("Finished Scanning")]
     FinishingScanning,
 
-    [Name("Create")]
-    [Description("Create")]
-    Create = 9,
     [Name("Purchase Order Create Update")]
     [Description("Purchase Order Create Update")]
     PurchaseOrderCreateUpdate = 31,

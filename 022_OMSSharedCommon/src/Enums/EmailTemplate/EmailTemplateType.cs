@@ -36,9 +36,6 @@ public enum EmailTemplateType
     [Description("Outgoing")]
     [Name("Outgoing")]
     Outgoing = 8,
-    [Description("Popup Notification")]
-    [Name("Popup Notification")]
-    PopupNotification = 9,
     [Description("Standard")]
     Standard = 10,
     [Description("Custom")]

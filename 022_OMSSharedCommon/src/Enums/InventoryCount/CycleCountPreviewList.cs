@@ -104,8 +104,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		[Description("Locations")]
 		Locations,
 
-		[Description("Location")]
-		Location = 3,
 	}
 
 	/// <summary>

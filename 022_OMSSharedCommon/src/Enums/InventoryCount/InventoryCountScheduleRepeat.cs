@@ -41,15 +41,7 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Description("Daily")]
         Daily = 5,
-        [Description("Every Active Days")]
-        EveryActiveDays = 6,
         [Description("On Demand")]
         OnDemand = 7,
-        [Description("Once Per Active Day")]
-        [Name("Once Per Active Day")]
-        OncePerActiveDay = 8,
-        [Description("Off")]
-        [Name("Off")]
-        Off = 9,
     }
 }

@@ -51,7 +51,5 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         Skip = 15,
         [Description("Not Configured")]
         NotConfigured = 16,
-        [Description("All Locations")]
-        AllLocations = 17,
     }
 }

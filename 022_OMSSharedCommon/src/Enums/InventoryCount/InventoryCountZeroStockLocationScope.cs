@@ -47,13 +47,5 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         LocationAreaDefinedInAisleRackAddressingOnly = 11,
         [Description("Location Count Area Quantity Only")]
         LocationCountAreaQuantityOnly = 12,
-        [Description("Items Default Location")]
-        ItemsDefaultLocation = 13,
-        [Description("One Selected Location")]
-        OneSelectedLocation = 14,
-        [Description("Each Matched Location")]
-        EachMatchedLocation = 15,
-        [Description("One Plan Searches All")]
-        OnePlanSearchesAll = 16,
     }
 }

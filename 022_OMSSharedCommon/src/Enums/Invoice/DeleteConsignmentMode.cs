@@ -8,6 +8,4 @@ public enum DeleteConsignmentMode
 	UndoConsignment = 0,
 	DeleteConsignment = 1,
 
-	DeleteConsignments = 2,
-	UndoConsignments = 3,
 }

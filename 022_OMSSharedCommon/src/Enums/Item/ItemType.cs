@@ -51,14 +51,8 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Manufacture")]
         Manufacture = 11,
 
-        [Description("Discount")]
-        Discount = 120,
         [Description("Group Header Item")]
         GroupHeaderItem = 137,
-        [Description("Inventory")]
-        Inventory = 145,
-        [Description("Non Inventory")]
-        NonInventory = 163,
         [Description("Section")]
         Section = 186,
         [Description("Selling Stock Item")]
@@ -119,16 +113,10 @@ namespace OMS.Shared.Common.Enums.Item
         NegativeService = 218,
         [Description("Note")]
         Note = 219,
-        [Description("Other Charge")]
-        OtherCharge = 220,
         [Description("Part")]
         Part = 221,
-        [Description("Payment")]
-        Payment = 222,
         [Description("Raw Material")]
         RawMaterial = 223,
-        [Description("Sales Tax")]
-        SalesTax = 224,
         [Description("Service Inventory")]
         ServiceInventory = 225,
         [Description("Sub Account")]
@@ -141,16 +129,12 @@ namespace OMS.Shared.Common.Enums.Item
         Charges = 229,
         [Description("Footer")]
         Footer = 230,
-        [Description("Group Header")]
-        GroupHeader = 231,
         [Description("OWN COST VS LANDED")]
         OWN_COST_VS_LANDED = 233,
         [Description("Package")]
         Package = 234,
         [Description("Regular")]
         Regular = 235,
-        [Description("Header")]
-        Header = 237,
         [Description("Item Group Header")]
         ItemGroupHeader = 238,
         [Description("Non Stockkit")]

@@ -38,7 +38,5 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		ExpenseAmountMismatch = 7,
 		[Description("No Journal Entry")]
 		NoJournalEntry = 8,
-		[Description("Removed")]
-		Removed = 9
 	}
 }

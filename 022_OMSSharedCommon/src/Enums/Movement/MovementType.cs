@@ -18,6 +18,4 @@ public enum MovementType
     [Description("Movement")]
     Movement,
 
-    [Description("Replenishment")]
-    Replenishment = 3,
 }

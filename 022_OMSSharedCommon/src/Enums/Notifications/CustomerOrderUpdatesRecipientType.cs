@@ -11,6 +11,5 @@ public enum CustomerOrderUpdatesRecipientType
     InternalUser = 3,
     ExternalEmail = 4,
 
-    AssignedSalesRep = 5,
     UserSelectList = 6,
 }

@@ -16,6 +16,4 @@ public enum TagNotificationEventType
     [Description("Tag Assigned")]
     TagAssigned = 1,
 
-    [Description("On Tag Assigned")]
-    OnTagAssigned = 2,
 }

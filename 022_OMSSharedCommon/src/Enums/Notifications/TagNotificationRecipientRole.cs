@@ -34,10 +34,6 @@ public enum TagNotificationRecipientRole
     [Description("Task Assigned To")]
     TaskAssignedTo = 1 << 4,
 
-    [Description("Creator")]
-    Creator = 32,
-    [Description("Assignee")]
-    Assignee = 64,
     [Description("Contact")]
     Contact = 128,
     [Description("Requester Client")]

@@ -69,8 +69,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         PostponedUntilFutureDate = 19,
         [Description("Received With Discrepancy")]
         ReceivedWithDiscrepancy = 20,
-        [Description("Voided")]
-        Voided = 21,
         [Description("Partiallyfilled Updated")]
         PartiallyfilledUpdated = 22,
         [Description("Partially Shipped")]

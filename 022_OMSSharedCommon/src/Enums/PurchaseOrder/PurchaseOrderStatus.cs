@@ -59,8 +59,6 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         InProduction = 36,
         [Description("In Shipping")]
         InShipping = 38,
-        [Description("Partially Received")]
-        PartiallyReceived = 55,
         [Description("Partially Shipped")]
         PartiallyShipped = 56,
         [Description("Pending Pickup")]

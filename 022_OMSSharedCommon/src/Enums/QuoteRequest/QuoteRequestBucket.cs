@@ -22,9 +22,5 @@ namespace OMS.Shared.Common.Enums.QuoteRequest
         ReSchedule = 2,
         [Description("None")]
         None = -2,
-        [Description("New")]
-        New = 3,
-        [Description("Partially Closed")]
-        PartiallyClosed = 4,
     }
 }

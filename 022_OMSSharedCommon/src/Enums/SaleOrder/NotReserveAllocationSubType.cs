@@ -37,8 +37,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         SpecialOrder = 35,
         [Description("Not Auto Reserve")]
         NotAutoReserve = 36,
-        [Description("Not Reserved")]
-        NotReserved = 37,
         [Description("Zero Allocation")]
         ZeroAllocation = 38,
         [Description("Dont Allow Purchases")]

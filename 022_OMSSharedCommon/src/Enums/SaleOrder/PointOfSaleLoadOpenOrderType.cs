@@ -12,8 +12,5 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         TransfersToShip,
         IncomingTransfers,
 
-        All = 5,
-        Delivery = 6,
-        Pickup = 7,
     }
 }

@@ -108,8 +108,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         NoAllocation = 47,
         [Description("No Need Purchase Orders")]
         NoNeedPurchaseOrders = 48,
-        [Description("Not Reserve")]
-        NotReserve = 49,
         [Description("Other Warehouse")]
         OtherWarehouse = 50,
         [Description("Partial Allocate Partial In Stock Partial Back Order")]

@@ -309,8 +309,6 @@ public enum SaleOrderItemStatus
     WaitingForSubAllocate = 1040,
     [Description("Waiting For Test Flight Processing")]
     WaitingForTestFlightProcessing = 1041,
-    [Description("Voided")]
-    Voided = 1042,
     [Description("Allocated")]
     Allocated = 1043,
     [Description("Booked")]
@@ -323,8 +321,6 @@ public enum SaleOrderItemStatus
     PartiallyBooked = 1047,
     [Description("Waiting Aggregation")]
     WaitingAggregation = 1048,
-    [Description("Partially Shipped")]
-    PartiallyShipped = 1049,
     [Description("Completed")]
     Completed = 1050,
     [Description("Ordered")]

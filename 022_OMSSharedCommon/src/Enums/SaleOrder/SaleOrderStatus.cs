@@ -132,8 +132,6 @@ public enum SaleOrderStatus
     PartiallyCommitted = 54,
     [Description("Partially Fulfilled")]
     PartiallyFulfilled = 55,
-    [Description("Partially Shipped")]
-    PartiallyShipped = 56,
     [Description("Pick Ticket")]
     PickTicket = 57,
     [Description("Preparation Complete")]
@@ -172,8 +170,6 @@ public enum SaleOrderStatus
     RC = 74,
     [Description("Stored")]
     Stored = 75,
-    [Description("Voided")]
-    Voided = 76,
     [Description("Canceled After Shipment Created")]
     CanceledAfterShipmentCreated = 77,
     [Description("Canceled Before Shipment Created")]

@@ -9,6 +9,4 @@ public enum SendTrackingNumberMode
 
     AfterApprovePickOrder = 1,
 
-    BeforePickOrder = 2,
-    AfterPickOrder = 3,
 }

@@ -49,7 +49,6 @@ public enum StorageSourceType
     Clinic = 52,
     ItemDelivery = 53,
     RuntimeReport = 54,
-    ShippingOrder = 56,
     Order = 57,
     Icon = 58,
     ShipOrderPackingSlip = 61,
@@ -63,8 +62,6 @@ public enum StorageSourceType
     XRequest = 69,
     ContainerLoadOrder = 70,
     Documents = 71,
-    CustomerInfo = 73,
-    CustomerPanel = 74,
 
     Default = 75,
     ProformaSupplier = 76,

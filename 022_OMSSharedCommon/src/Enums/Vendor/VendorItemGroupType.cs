@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
 
 namespace OMS.Shared.Common.Enums.Vendor;
 
@@ -20,19 +21,27 @@ public enum VendorItemGroupType
     Bronze = 3,
 
     [Description("Preferred Vendor")]
+    [Ignore]
     PreferredVendor = 4,
     [Description("Most Recent Cost")]
+    [Ignore]
     MostRecentCost = 5,
     [Description("Lowest Cost")]
+    [Ignore]
     LowestCost = 6,
     [Description("All")]
+    [Ignore]
     All = 7,
     [Description("Item")]
+    [Ignore]
     Item = 8,
     [Description("Catalog Item")]
+    [Ignore]
     CatalogItem = 9,
     [Description("Nonstock")]
+    [Ignore]
     Nonstock = 10,
     [Description("Unknown")]
+    [Ignore]
     Unknown = 11
 }

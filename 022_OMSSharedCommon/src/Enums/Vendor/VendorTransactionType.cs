@@ -32,16 +32,10 @@ public enum VendorTransactionType
     [Description("Journal Entries")]
     JournalEntry,
 
-    [Description("Bill")]
-    Bill = 8,
-    [Description("Credit")]
-    Credit = 9,
     [Description("Bill Payment")]
     BillPayment = 10,
     [Description("Credit Card Credit")]
     CreditCardCredit = 11,
     [Description("Item Receipt")]
     ItemReceipt = 12,
-    [Description("Purchase Order")]
-    PurchaseOrder = 13,
 }

@@ -27,16 +27,8 @@ public enum WorkOrderStatus
     [StatusColor("#4CAF50")]
     Closed = 3,
 
-    [Description("New")]
-    New = 4,
-    [Description("In Progress")]
-    InProgress = 5,
     [Description("Paused")]
     Paused = 6,
     [Description("Received")]
     Received = 7,
-    [Description("Draft")]
-    Draft = 8,
-    [Description("Completed")]
-    Completed = 9,
 }

@@ -89,7 +89,7 @@ public static class OfferSheetExportQuantityHelper
 		}
 
 		// Any mode other than SuggestedQty, including null, uses OfferedQuantity.
-		item.EffectiveQuantity = quantityMode == InventoryOverviewQuantityMode.SuggestedQty
+		item.EffectiveQuantity = quantityMode == InventoryOverviewQuantityMode.SuggestedQuantity
 			? item.SuggestedQty
 			: item.OfferedQuantity;
 	}

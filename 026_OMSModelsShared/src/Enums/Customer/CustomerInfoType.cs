@@ -30,8 +30,6 @@ public enum CustomerInfoType
     [Description("SKYPE ID")] SkypeId,
     [Description("OTHER 2")] Other2,
     [Description("OTHER 3")] Other3,
-    [Description("MOBILE PHONE")] MobilePhone = 20,
-    [Description("MAIN EMAIL")] MainEmail = 21,
     [Description("PHONE")] Phone = 22,
     [Description("WORK EMAIL")] WorkEmail = 23,
     [Description("TAGS")] Tags = 24,

@@ -20,10 +20,6 @@ public enum ItemReceiptType
     Items = 3,
     [Description("Purchase Order")]
     PurchaseOrder = 4,
-    [Description("Receipt")]
-    Receipt = 5,
-    [Description("Returned")]
-    Returned = 6,
     [Description("Work Order")]
     WorkOrder = 7,
 }

@@ -20,7 +20,7 @@ namespace OMS.Models.Shared.Enums.Payment
                 CreditCardTypes.AmericanExpress => RefundType.AmericanExpress,
                 CreditCardTypes.Discover => RefundType.Discover,
                 CreditCardTypes.Diners => RefundType.DinersClub,
-                CreditCardTypes.Jcb => RefundType.JCB,
+                CreditCardTypes.Jcb => RefundType.Jcb,
                 _ => null,
             };
         }
@@ -40,7 +40,7 @@ namespace OMS.Models.Shared.Enums.Payment
                 RefundType.MasterCard => CreditCardTypes.MasterCard,
                 RefundType.Visa => CreditCardTypes.Visa,
                 RefundType.DinersClub => CreditCardTypes.Diners,
-                RefundType.JCB => CreditCardTypes.Jcb,
+                RefundType.Jcb => CreditCardTypes.Jcb,
                 _ => null
             };
         }

@@ -54,22 +54,16 @@ public enum UserTaskEntityType
     BusinessTransaction = 1002,
     [Description("Business Transaction Internal")]
     BusinessTransactionInternal = 1003,
-    [Description("Customer")]
-    Customer = 1004,
     [Description("General")]
     General = 1005,
     [Description("Internal")]
     Internal = 1006,
-    [Description("Invoice")]
-    Invoice = 1007,
     [Description("Mfg Job")]
     MfgJob = 1008,
     [Description("Product")]
     Product = 1009,
     [Description("Production")]
     Production = 1010,
-    [Description("Purchase Order Request")]
-    PurchaseOrderRequest = 1011,
     [Description("Raw Material")]
     RawMaterial = 1012,
     [Description("Recipe")]
@@ -78,10 +72,6 @@ public enum UserTaskEntityType
     RecipeProduct = 1014,
     [Description("Recipe Raw Material")]
     RecipeRawMaterial = 1015,
-    [Description("Sale Order")]
-    SaleOrder = 1016,
-    [Description("Vendor")]
-    Vendor = 1017,
     [Description("Bill Transaction Panel")]
     BillTransactionPanel = 1018,
 }

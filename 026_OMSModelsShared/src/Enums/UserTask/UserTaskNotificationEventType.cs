@@ -14,22 +14,8 @@ public enum UserTaskNotificationEventType
     [Description("Mentioned In Note")] Mentioned = 4,
     [Description("Note Replied")] NoteReplied = 5,
 
-    [Description("Assigned")]
-    Assigned = 6,
-    [Description("Due Date Reminder")]
-    DueDateReminder = 7,
-    [Description("Overdue")]
-    Overdue = 8,
-    [Description("Reminder")]
-    Reminder = 9,
-    [Description("Status Changed")]
-    StatusChanged = 10,
     [Description("Unresolved Document Reminder")]
     UnresolvedDocumentReminder = 11,
-    [Description("User Task Is Assigned")]
-    UserTaskIsAssigned = 12,
-    [Description("User Task Reminder")]
-    UserTaskReminder = 13,
     [Description("User Task Workflow Event Is Upcoming")]
     UserTaskWorkflowEventIsUpcoming = 14,
 }

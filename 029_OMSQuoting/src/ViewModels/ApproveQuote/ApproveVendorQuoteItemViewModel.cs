@@ -905,7 +905,7 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
 
         public PriceLevelType GetPriceLevel()
         {
-            return GetRequestedItem()?.PriceLevelType ?? PriceLevelType.Custom;
+            return GetRequestedItem()?.PriceLevelType ?? PriceLevelType.PriceLevelCustom;
         }
 
         /// <summary>

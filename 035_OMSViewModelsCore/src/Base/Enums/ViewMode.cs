@@ -33,7 +33,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         FromTab = 25,
         EditDrawer = 26,
         Active = 27,
-        Normal = 28,
         QuickView = 29,
         Lookup = 30,
     }

@@ -278,7 +278,7 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
             // internal note. Otherwise the given notes are added as they are.
             if (notes.Count == 0)
             {
-                Model.TryInitOrderNotes(BusinessObjectType.SalesOrderItem, SelectedItem?.InternalNote);
+                Model.TryInitOrderNotes(BusinessObjectType.SaleOrderItem, SelectedItem?.InternalNote);
             }
             else
             {
@@ -493,7 +493,7 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     {
         if (SelectedItem != null)
         {
-            Model.TryInitOrderDescriptions(BusinessObjectType.SalesOrderItem, SelectedItem.Description,
+            Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderItem, SelectedItem.Description,
                 SelectedItem.SecondaryDescription, SelectedItem.DefaultDescriptionType);
         }
         else

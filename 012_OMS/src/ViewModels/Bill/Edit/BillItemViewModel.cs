@@ -1027,7 +1027,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         private bool ValidateSalesTaxItem()
         {
-            if (!IsEmptyItem && SelectedItem != null && SelectedItem.Type == ItemType.SalesTax)
+            if (!IsEmptyItem && SelectedItem != null && SelectedItem.Type == ItemType.SalesTaxItem)
             {
                 return false;
             }

@@ -302,7 +302,7 @@ namespace OMS.ViewModels.Bill.Edit
             var items = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
                 Name = filter.Search,
-                DictionaryType = DynamicDictionaryType.DynamicDictionaryArea,
+                DictionaryType = DynamicDictionaryType.Area,
                 Skip = filter.Skip,
                 Take = filter.Take
             });

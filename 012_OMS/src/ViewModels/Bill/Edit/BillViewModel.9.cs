@@ -99,11 +99,11 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
 
         // Only the carrier code dictionary is loaded here; SCACNumberInfo stays null when the
         // service returns no entry of that type.
-        var dictionaryTypes = new[] { DynamicDictionaryType.SCACNumberInfo };
+        var dictionaryTypes = new[] { DynamicDictionaryType.ScacNumber };
 
         var tempData = await _dynamicDictionaryService.LoadDictionaryInfo(dictionaryTypes);
 
-        SCACNumberInfo = tempData.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.SCACNumberInfo);
+        SCACNumberInfo = tempData.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.ScacNumber);
 
 
         // Hooks allocation printing into the allocation panel; each run of this method adds the

@@ -358,7 +358,7 @@ namespace OMS.ViewModels.Bill.List
             // Only the presence of a currency is kept, not the currency itself.
             Model.HaveCurrency = model.Currency != null;
             // Memo is the text of the first note of type PurchaseBill, or null when there is none.
-            Model.Memo = model.Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.PurchaseBill)?.Text;
+            Model.Memo = model.Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.BillNotes)?.Text;
 
             RaisePropertyChanged(() => LandedCostNotFullyApplied);
         }

@@ -1254,7 +1254,7 @@ namespace OMS.ViewModels.Bill.List
         {
             ShipOrderItemsListDetailedPanelViewModel.Show(new OMS.ViewModels.ShipOrders.DetailedPanels.Models.ShipOrderItemsListDetailedPanelModel
                                                                     {
-                                                                        ItemTypes = [ItemType.Inventory, ItemType.Service],
+                                                                        ItemTypes = [ItemType.InventoryItem, ItemType.Service],
                                                                         ExcludeNotLandedCostItems = true
                                                                     });
         }

@@ -214,7 +214,7 @@ namespace OMS.ViewModels.Bill.List
             var modules = await _modulesSettingsStorage.GetEnabledModules();
             // Evaluated once, when the picker is built. If the module setting changes later, the
             // Store column only follows after the picker is initialized again.
-            var enabledMultiLocationModule = modules.Contains(ModuleType.MultipleLocation);
+            var enabledMultiLocationModule = modules.Contains(ModuleType.MultiLocation);
 
             columns.Add(DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Bill #"));
             columns.Add(DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Reference Number"));
@@ -427,7 +427,7 @@ namespace OMS.ViewModels.Bill.List
                 _notesToSave = new ObservableCollection<OrderNoteModel>();
                 var newNote = new OrderNoteModel
                 {
-                    NoteReferenceType = OMS.Shared.Common.Enums.NoteReferenceType.BillMemoNote,
+                    NoteReferenceType = OMS.Shared.Common.Enums.NoteReferenceType.BillNotes,
                     Text = SelectedModel?.Memo
                 };
                 _notesToSave.Add(newNote);
@@ -454,7 +454,7 @@ namespace OMS.ViewModels.Bill.List
                 // BillMemoNote-type note. With no such note the memo becomes null.
                 if (result == true && SelectedModel != null)
                 {
-                    var memoNote = NotesToSave.FirstOrDefault(x => x.NoteReferenceType == OMS.Shared.Common.Enums.NoteReferenceType.BillMemoNote);
+                    var memoNote = NotesToSave.FirstOrDefault(x => x.NoteReferenceType == OMS.Shared.Common.Enums.NoteReferenceType.BillNotes);
                     var memo = memoNote?.Text;
 
                     SelectedModel.Memo = memo;

@@ -298,22 +298,22 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> MarkItemAttentionNeeded(ContainerLoadTrackingItemViewModel row)
         {
-            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderLine, row?.AttentionNeededReason);
+            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderItem, row?.AttentionNeededReason);
         }
 
         private async Task<bool> RemoveItemAttentionNeeded(ContainerLoadTrackingItemViewModel row)
         {
-            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderLine);
+            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderItem);
         }
 
         private async Task<bool> MarkExpenseAttentionNeeded(ContainerLoadTrackingExpenseViewModel row)
         {
-            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderExpenseLine, row?.AttentionNeededReason);
+            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderExpense, row?.AttentionNeededReason);
         }
 
         private async Task<bool> RemoveExpenseAttentionNeeded(ContainerLoadTrackingExpenseViewModel row)
         {
-            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderExpenseLine);
+            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.ContainerLoadOrderExpense);
         }
 
         private async Task<bool> MarkLineAttentionNeeded(long? entityId, BusinessObjectType itemType, AttentionNeededReasonDto existingReason)
@@ -382,7 +382,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 userName: Model.AttentionNeededUserName,
                 lineInputs: itemLines,
                 documentType: BusinessObjectType.ContainerLoadOrder,
-                lineType: BusinessObjectType.ContainerLoadOrderLine);
+                lineType: BusinessObjectType.ContainerLoadOrderItem);
 
             var expenseLines = new List<AttentionNeededLineInput>();
             var expenseLineNumber = 0;
@@ -412,7 +412,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 userName: null,
                 lineInputs: expenseLines,
                 documentType: BusinessObjectType.ContainerLoadOrder,
-                lineType: BusinessObjectType.ContainerLoadOrderExpenseLine));
+                lineType: BusinessObjectType.ContainerLoadOrderExpense));
 
             return entries;
         }
@@ -432,7 +432,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 }
 
                 // Any entity type other than an expense line is looked up among the items.
-                if (entry.EntityType == BusinessObjectType.ContainerLoadOrderExpenseLine)
+                if (entry.EntityType == BusinessObjectType.ContainerLoadOrderExpense)
                 {
                     var expense = Expenses.FirstOrDefault(x => x.Model?.Id == entry.EntityId);
                     if (expense != null) expense.AttentionNeededReason = null;

@@ -748,7 +748,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
                     Description = x.AttentionNeededReasonDescription,
                     CreatedDate = x.AttentionNeededCreatedDate,
                     UserName = x.AttentionNeededUserName,
-                    LineBusinessObjectType = (int)BusinessObjectType.ClTrackingLine
+                    LineBusinessObjectType = (int)BusinessObjectType.ContainerLoadOrderItem
                 });
 
             // The header entry is included only when the document itself has an attention reason;
@@ -762,7 +762,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
                 userName: Model.AttentionNeededUserName,
                 lineInputs: lines,
                 documentType: BusinessObjectType.ContainerLoadOrder,
-                lineType: BusinessObjectType.ClTrackingLine);
+                lineType: BusinessObjectType.ContainerLoadOrderItem);
         }
 
         private async Task OpenAttentionNeededDialog()

@@ -89,7 +89,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
                 CheckContactCard(newContactCard);
 
-                var mainEmail = CustomerInfoList.FirstOrDefault(x => x.Type == CustomerInfoType.MainEmail);
+                var mainEmail = CustomerInfoList.FirstOrDefault(x => x.Type == CustomerInfoType.Email);
                 // Offers to copy the card's email only when the main email entry exists, is empty,
                 // and the card has a non-blank email; a "No" leaves the main email empty.
                 if (mainEmail != null && string.IsNullOrEmpty(mainEmail.Value) && !string.IsNullOrWhiteSpace(result.ContactCard.Email))

@@ -292,7 +292,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
 
             ThirdPartyShippingAddress = DependencyContainer.Resolve<AddressItemViewModel>();
             ThirdPartyShippingAddress.ParentViewModel = this;
-            ThirdPartyShippingAddress.AddressType = AddressType.ThirdPartyShipping;
+            ThirdPartyShippingAddress.AddressType = AddressType.ThirdPartyShippingAddress;
             ThirdPartyShippingAddress.Map(Model.ThirdPartyShippingAddress);
             ThirdPartyShippingAddress.EnableGoogleAddressSearch = EnableGoogleAddressSearch;
             ThirdPartyShippingAddress.AutoPrefillAddressByZipCode = AutoPrefillAddressByZipCode;
@@ -418,7 +418,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
         BillingAddress.Initialize().Forget();
         ThirdPartyShippingAddress = DependencyContainer.Resolve<AddressItemViewModel>();
         ThirdPartyShippingAddress.ParentViewModel = this;
-        ThirdPartyShippingAddress.AddressType = AddressType.ThirdPartyShipping;
+        ThirdPartyShippingAddress.AddressType = AddressType.ThirdPartyShippingAddress;
         ThirdPartyShippingAddress.EnableGoogleAddressSearch = EnableGoogleAddressSearch;
         ThirdPartyShippingAddress.AutoPrefillAddressByZipCode = AutoPrefillAddressByZipCode;
         ThirdPartyShippingAddress.Initialize().Forget();

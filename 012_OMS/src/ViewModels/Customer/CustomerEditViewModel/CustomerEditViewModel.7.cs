@@ -207,7 +207,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
             customerMainPhone.Value = customerNameStep.MainPhone;
         }
 
-        var customerMobilePhone = CustomerInfoList?.FirstOrDefault(x => x.Type == CustomerInfoType.MobilePhone);
+        var customerMobilePhone = CustomerInfoList?.FirstOrDefault(x => x.Type == CustomerInfoType.Mobile);
 
         if (customerMobilePhone != null)
         {
@@ -223,9 +223,9 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
 
         DiscountPrice = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.DiscountPrice)?.DiscountPrice;
         // Percent is the discount type when no step supplies one.
-        DiscountPriceType = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.DiscountPriceType)?.DiscountPriceType ?? DiscountType.Percent;
+        DiscountPriceType = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.DiscountPriceType)?.DiscountPriceType ?? DiscountType.Percentage;
 
-        SelectedSalesRepresentative = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.SalesRepresentative)?.SalesRepresentative;
+        SelectedSalesRepresentative = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.SalesRep)?.SalesRepresentative;
 
         SelectedCustomerType = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.CustomerType)?.CustomerType;
 
@@ -298,7 +298,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
                 }
                 case AddCustomerFieldType.MobilePhone:
                 {
-                    SetValueFromStep(CustomerInfoType.MobilePhone, (string) quickSaveFieldModel.Value);
+                    SetValueFromStep(CustomerInfoType.Mobile, (string) quickSaveFieldModel.Value);
                     break;
                 }
                 case AddCustomerFieldType.Email:

@@ -127,15 +127,15 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
                     break;
                 case SearchCustomerTransactionType.SaleOrder:
                     if (isQuickView)
-                        ParentViewModel?.ShowQuickView(BusinessObjectType.SalesOrder, Model.SourceId);
+                        ParentViewModel?.ShowQuickView(BusinessObjectType.SaleOrder, Model.SourceId);
                     else
-                        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, Model.SourceId, ParentViewModel.CustomerId, null);
+                        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, Model.SourceId, ParentViewModel.CustomerId, null);
 
                     break;
                 // An invoice raised from a sales order opens the sales order itself, for both the
                 // edit and quick-view commands.
                 case SearchCustomerTransactionType.SalesOrderInvoice:
-                    await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, Model.SourceId, ParentViewModel.CustomerId, null);
+                    await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, Model.SourceId, ParentViewModel.CustomerId, null);
 
                     break;
                 case SearchCustomerTransactionType.SubscriptionInvoice:

@@ -309,7 +309,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
 
         #region Overrides
 
-        protected override StorageSourceType AttachmentsSourceType => StorageSourceType.CustomerPanel;
+        protected override StorageSourceType AttachmentsSourceType => StorageSourceType.Customer;
         protected override long? AttachmentsSourceId => Model?.Id;
 
         protected override async Task InitData(object param) {
@@ -804,7 +804,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
                 // count.
                 IsPhoneNumberValid = CustomerInfoList.Any(x =>
                     (x.Type == CustomerInfoType.Phone ||
-                     x.Type == CustomerInfoType.MobilePhone ||
+                     x.Type == CustomerInfoType.Mobile ||
                      x.Type == CustomerInfoType.PhoneAlt1 ||
                      x.Type == CustomerInfoType.PhoneAlt2 ||
                      x.Type == CustomerInfoType.Fax ||

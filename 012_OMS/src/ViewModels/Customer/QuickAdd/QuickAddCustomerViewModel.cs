@@ -298,7 +298,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             steps.Add(new QuickAddCustomerStepModel
             {
 
-                Type = AddCustomerFieldType.SalesRepresentative,
+                Type = AddCustomerFieldType.SalesRep,
                 SalesRepresentative = SelectedSalesRep
             });
 
@@ -594,7 +594,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
                 // email steps. Next copies them into those steps only when the user reaches them,
                 // and only when they are non-empty.
                 parent.MainPhone = parentInfo.InfoList.FirstOrDefault(x => x.Type == CustomerInfoType.MainPhone)?.Value;
-                parent.MobilePhone = parentInfo.InfoList.FirstOrDefault(x => x.Type == CustomerInfoType.MobilePhone)?.Value;
+                parent.MobilePhone = parentInfo.InfoList.FirstOrDefault(x => x.Type == CustomerInfoType.Mobile)?.Value;
                 parent.MainEmail = parentInfo.InfoList.FirstOrDefault(x => x.Type == CustomerInfoType.Email)?.Value;
             }
         }

@@ -348,7 +348,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         public virtual bool IsDisableValidationSelectedTaxCode =>
             SelectedItem == null || SelectedItem.IsEmpty || !ParentViewModel.SupportTax
-            || SelectedItem.Type == ItemType.OtherCharge || SelectedItem.Type == ItemType.SalesTax;
+            || SelectedItem.Type == ItemType.OtherChargeItem || SelectedItem.Type == ItemType.SalesTaxItem;
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab",
             IsDisableValidationProperty = nameof(NotNeedLocation))]
@@ -387,7 +387,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool NotNegativeRateValidationEnabled
         {
             get =>
-                SelectedItem?.Type is ItemType.Inventory or ItemType.InventoryAssembly;
+                SelectedItem?.Type is ItemType.InventoryItem or ItemType.InventoryAssembly;
         }
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab",
@@ -565,7 +565,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             SelectedItem is not null &&
             (SelectedItem.Type.IsInventoryOrAssembly()
              || SelectedItem.Type == ItemType.Service
-             || SelectedItem.Type == ItemType.NonInventory);
+             || SelectedItem.Type == ItemType.NonInventoryItem);
 
         #endregion
 
@@ -854,7 +854,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             // The price level follows the rate: a rate that equals one of the loaded levels
             // selects that level, and any other rate marks the line Custom.
             PriceLevelType = PriceLevelRates.FirstOrDefault(x => x.Rate == ItemCost)?.PriceLevelType ??
-                             PriceLevelType.Custom;
+                             PriceLevelType.PriceLevelCustom;
 
             Model.Amount = RoundHelper.RoundTotal((ItemCost ?? 0) * (Qty ?? 0), MidpointRounding.AwayFromZero);
             RaisePropertyChanged(() => Amount);
@@ -1743,7 +1743,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool CanBeReturnedToVendor => SelectedItem is not null &&
                                              (SelectedItem.Type.IsInventoryOrAssembly() ||
                                               SelectedItem.Type == ItemType.Service ||
-                                              SelectedItem.Type == ItemType.NonInventory);
+                                              SelectedItem.Type == ItemType.NonInventoryItem);
 
         #region CartonsCase
 

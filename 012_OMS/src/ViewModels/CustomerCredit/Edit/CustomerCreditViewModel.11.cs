@@ -68,7 +68,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             // Mapped even when the customer has no default shipping address, so shipping is always
             // reset.
             OrderShippingAddress = _addressMapper.Map(customerShippingAddress, null, null, value?.Name,
-                AddressType.Shipping);
+                AddressType.ShippingAddress);
 
             TransactionPanel.Customer = SelectedCustomer;
             await TransactionPanel.RefreshData(false);

@@ -531,7 +531,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     {
         // Only real lines with a positive quantity, or payment lines, are sent to the currency
         // view.
-        var items = OrderItems.Where(x => !x.IsEmptyItem && x is not CustomerCreditGroupFooterItemViewModel && (x.Qty > 0 || x.SelectedItem.Type == ItemType.Payment)).ToList();
+        var items = OrderItems.Where(x => !x.IsEmptyItem && x is not CustomerCreditGroupFooterItemViewModel && (x.Qty > 0 || x.SelectedItem.Type == ItemType.PaymentItem)).ToList();
         var returnableItems = GetItems(items);
         OrderCurrencyViewModel.Total = Total;
         OrderCurrencyViewModel.Show(_orderCurrencyItemMapper.Map(returnableItems));

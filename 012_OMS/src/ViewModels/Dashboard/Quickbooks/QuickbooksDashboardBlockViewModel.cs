@@ -111,9 +111,9 @@ namespace OMS.ViewModels.Dashboard.Quickbooks
             switch (processName)
             {
                 case "Item Inventory":
-                    return ItemType.Inventory;
+                    return ItemType.InventoryItem;
                 case "Item Non Inventory":
-                    return ItemType.NonInventory;
+                    return ItemType.NonInventoryItem;
                 case "Service Item":
                     return ItemType.Service;
                 case "Item Group":
@@ -121,7 +121,7 @@ namespace OMS.ViewModels.Dashboard.Quickbooks
                 case "Item Inventory Assembly":
                     return ItemType.InventoryAssembly;
                 case "Item Sales Tax":
-                    return ItemType.SalesTax;
+                    return ItemType.SalesTaxItem;
                 default:
                     return null;
             }

@@ -245,7 +245,7 @@ namespace OMS.ViewModels.Dashboard.Sales
                         _navigationExplorer.ShowSalesByColorSummary(DictionaryName);
                     }
                     break;
-                case GroupByReports.SizeRange:
+                case GroupByReports.Size:
                     {
                         ViewParams["InputFilterParams"] = filter;
                         _navigationExplorer.ShowSalesBySizeSummary(DictionaryName);

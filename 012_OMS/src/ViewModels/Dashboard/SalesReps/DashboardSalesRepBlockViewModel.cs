@@ -147,7 +147,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
                 // Yearly entry still gets a bar, with a value of 0.
                 var item =
                     new KeyValuePair<string, decimal>(source.Year.ToString(),
-                        source.Items.FirstOrDefault(x => x.DateType == DashboardDateType.Yearly)?.PreviousAmount ?? 0);
+                        source.Items.FirstOrDefault(x => x.DateType == DashboardDateType.Year)?.PreviousAmount ?? 0);
 
                 salesByYearsList.Add(item);
             }

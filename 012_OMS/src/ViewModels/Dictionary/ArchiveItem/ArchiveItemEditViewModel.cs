@@ -552,7 +552,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             SelectedId = default; 
             
             // The item types and sync rules offered are those the archive item list filters by.
-            _itemTypes = new List<ItemType> { ItemType.NonInventoryPart, ItemType.InventoryPart, ItemType.Service, ItemType.OtherCharge, ItemType.Group };
+            _itemTypes = new List<ItemType> { ItemType.NonInventoryPart, ItemType.InventoryPart, ItemType.Service, ItemType.OtherChargeItem, ItemType.Group };
             _syncRules = new List<ItemSyncRuleType> { ItemSyncRuleType.HigherCostPrice, ItemSyncRuleType.HigherVendorsCostPrice, ItemSyncRuleType.HigherListCost, ItemSyncRuleType.MirrorVendorCost };
 
             // Each account list starts with the first 50 matches and no search text. An item whose
@@ -893,10 +893,10 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 case ItemSyncRuleType.AsPurchaseItem:
                 case ItemSyncRuleType.AsItemWithCost:
-                    types = new List<ItemType> { ItemType.Inventory, ItemType.NonInventory };
+                    types = new List<ItemType> { ItemType.InventoryItem, ItemType.NonInventoryItem };
                     break;
                 case ItemSyncRuleType.Default:
-                    types = new List<ItemType> { ItemType.Inventory, ItemType.NonInventory, ItemType.OtherChargeItem };
+                    types = new List<ItemType> { ItemType.InventoryItem, ItemType.NonInventoryItem, ItemType.OtherChargeItem };
                     break;
             }
 

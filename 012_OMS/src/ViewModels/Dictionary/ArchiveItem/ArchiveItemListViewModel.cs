@@ -715,7 +715,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                 new KeyValuePair<string, ItemType?>(ItemType.NonInventoryPart.GetEnumDescription(), ItemType.NonInventoryPart),
                 new KeyValuePair<string, ItemType?>(ItemType.InventoryPart.GetEnumDescription(), ItemType.InventoryPart),
                 new KeyValuePair<string, ItemType?>(ItemType.Service.GetEnumDescription(), ItemType.Service),
-                new KeyValuePair<string, ItemType?>(ItemType.OtherCharge.GetEnumDescription(), ItemType.OtherCharge),
+                new KeyValuePair<string, ItemType?>(ItemType.OtherChargeItem.GetEnumDescription(), ItemType.OtherChargeItem),
                 new KeyValuePair<string, ItemType?>(ItemType.Group.GetEnumDescription(), ItemType.Group)
             };
             var brands = await _brandService.GetAll();

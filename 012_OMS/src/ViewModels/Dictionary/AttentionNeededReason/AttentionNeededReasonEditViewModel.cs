@@ -44,7 +44,7 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
         /// Limits which business object types a reason can be attached to; types not listed cannot
         /// be chosen here.
         /// </summary>
-        public IList<BusinessObjectType> AvailableOrderTypes { get; } = new List<BusinessObjectType> { BusinessObjectType.Brand, BusinessObjectType.AccountReceivable, BusinessObjectType.Order, BusinessObjectType.PurchaseOrder, BusinessObjectType.Location, BusinessObjectType.ItemConfigGroup, BusinessObjectType.SalesOrder, BusinessObjectType.File };
+        public IList<BusinessObjectType> AvailableOrderTypes { get; } = new List<BusinessObjectType> { BusinessObjectType.Brand, BusinessObjectType.AccountReceivable, BusinessObjectType.Order, BusinessObjectType.PurchaseOrder, BusinessObjectType.Location, BusinessObjectType.ItemConfigGroup, BusinessObjectType.SaleOrder, BusinessObjectType.File };
 
         public bool IsNameUnique
         {

@@ -49,7 +49,7 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
             BusinessObjectType.Quote,
             BusinessObjectType.WorkOrder,
             BusinessObjectType.PurchaseOrder,
-            BusinessObjectType.SalesOrder,
+            BusinessObjectType.SaleOrder,
             BusinessObjectType.ContractOrder,
             BusinessObjectType.WorkExecution
         };

@@ -208,8 +208,8 @@ namespace OMS.ViewModels.Dictionary.Carrier
         /// <summary> Search for vendors by name. </summary>
         private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
         {
-            // ActiveState.Both lets inactive vendors appear in the picker as well as active ones.
-            IList<VendorListDto> vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), ActiveState.Both, null, FreightCompanyVendorTypeId));
+            // ActiveState.All lets inactive vendors appear in the picker as well as active ones.
+            IList<VendorListDto> vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), ActiveState.All, null, FreightCompanyVendorTypeId));
 
             if (filter.Skip == 0)
             {

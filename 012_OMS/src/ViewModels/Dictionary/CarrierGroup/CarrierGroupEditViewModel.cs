@@ -93,15 +93,15 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
         /// <summary>Translates the group's alternate sales rep mode to/from the boolean checkbox.</summary>
         public bool RemoveAlternateSalesRep
         {
-            get => Model.AlternateSalesRepMode == CarrierGroupAlternateSalesRepMode.RemoveAltSalesRep;
+            get => Model.AlternateSalesRepMode == CarrierGroupAlternateSalesRepMode.Remove;
             // The property is changed and notified only when the mode really changes, so binding
             // the value back does not raise PropertyChanged again. Setting it to false always
             // stores None, whatever the previous mode was.
             set
             {
                 var newMode = value
-                    ? CarrierGroupAlternateSalesRepMode.RemoveAltSalesRep
-                    : CarrierGroupAlternateSalesRepMode.None;
+                    ? CarrierGroupAlternateSalesRepMode.Remove
+                    : CarrierGroupAlternateSalesRepMode.Keep;
                 if (Model.AlternateSalesRepMode != newMode)
                 {
                     Model.AlternateSalesRepMode = newMode;
@@ -209,13 +209,13 @@ namespace OMS.ViewModels.Dictionary.CarrierGroup
         /// <summary>Search Carrier library entries by name (used by element combo boxes).</summary>
         private async Task<bool> SearchCarriersByName(SearchFilterModel filter)
         {
-            // ActiveState.Both includes inactive carriers in the results.
+            // ActiveState.All includes inactive carriers in the results.
             var carriers = await _carrierService.Search(new CarrierFilter
             {
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take,
-                ActiveState = ActiveState.Both
+                ActiveState = ActiveState.All
             });
 
             // Flag any carrier that is already an element of a DIFFERENT group.

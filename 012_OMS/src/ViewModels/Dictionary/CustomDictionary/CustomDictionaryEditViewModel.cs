@@ -251,7 +251,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 			settingModel = DependencyLocatorBase.Resolve< CustomDictionarySettingViewModel >();
 			settingModel.Model = new CustomDictionarySettingDto
 			{
-				EntityType = BusinessObjectType.SaleInvoice
+				EntityType = BusinessObjectType.Invoice
 			};
 			settingModel.OverrideName = "Invoice Info";
 			settingModel.ParentViewModel = this;

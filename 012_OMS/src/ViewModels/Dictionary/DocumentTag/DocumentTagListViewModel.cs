@@ -34,7 +34,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         {
             BusinessObjectType.PurchaseOrder,
             BusinessObjectType.Shipment,
-            BusinessObjectType.SalesOrder,
+            BusinessObjectType.SaleOrder,
             BusinessObjectType.Return,
             BusinessObjectType.ProformaInvoice,
             BusinessObjectType.Quote,

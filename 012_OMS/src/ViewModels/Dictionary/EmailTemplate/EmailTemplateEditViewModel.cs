@@ -98,7 +98,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
             BusinessObjectType.Particle, BusinessObjectType.Reduction, BusinessObjectType.Invoice, BusinessObjectType.InvoicePosition,
             BusinessObjectType.Quote, BusinessObjectType.QuoteItem, BusinessObjectType.Recipe, BusinessObjectType.RecipeSource,
             BusinessObjectType.StorageMoveJob, BusinessObjectType.CooPost, BusinessObjectType.CooPostCellsStatus,
-            BusinessObjectType.Location, BusinessObjectType.UnitOfMeasure, BusinessObjectType.Customer, BusinessObjectType.Supplier,
+            BusinessObjectType.Location, BusinessObjectType.UOM, BusinessObjectType.Customer, BusinessObjectType.Supplier,
             BusinessObjectType.Product, BusinessObjectType.Employee, BusinessObjectType.OrderUnitOfMeasure,
         ];
     }
@@ -203,7 +203,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
                 // QuotesManagement is appended on every change to SalesOrder. If ActionTypes was
                 // not swapped just above, the array carries over and can already hold
                 // QuotesManagement, which would then appear twice.
-                if (value == BusinessObjectType.SalesOrder)
+                if (value == BusinessObjectType.SaleOrder)
                 {
                     ActionTypes = [.. ActionTypes, EmailTemplateActionType.QuotesManagement];
                 }
@@ -318,7 +318,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
     /// </summary>
     public bool CanChangeOrderActionType =>
         OrderType is BusinessObjectType.General
-        or BusinessObjectType.SalesOrder
+        or BusinessObjectType.SaleOrder
         or BusinessObjectType.Quote
         or BusinessObjectType.PurchaseOrder
         or BusinessObjectType.StockTransfer

@@ -392,7 +392,7 @@ namespace OMS.ViewModels.Dictionary.EmailTemplate
                   new StatusViewModel<BusinessObjectType>
                 {
                     ParentViewModel=this,
-                    Value =  BusinessObjectType.UnitOfMeasure
+                    Value =  BusinessObjectType.UOM
                 },
                 new StatusViewModel<BusinessObjectType>
                 {

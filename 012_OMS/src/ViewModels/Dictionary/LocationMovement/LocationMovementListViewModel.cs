@@ -322,7 +322,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 {
                      itemViewModel.Model.NumberOfCartons = itemViewModel.Qty / itemViewModel.Model.QtyPerCarton;
                 }
-                itemViewModel.Model.Type = IsReplenishment ? MovementType.Replenishment : MovementType.Movement;
+                itemViewModel.Model.Type = IsReplenishment ? MovementType.Replenish : MovementType.Movement;
                 // Flags the row when the source location cannot cover the gap at the destination,
                 // e.g. Qty 5, ReplenishmentQty 20, QtyOnToLocation 10: 5 < 10, so the row is
                 // flagged and CanMoveItems stays false while it is selected.
@@ -528,7 +528,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                     // Derives per-carton quantity from the server's carton count; a row with
                     // NumberOfCartons of zero is not guarded here, unlike ApplyAddItems.
                     r.Model.QtyPerCarton = r.Qty / r.NumberOfCartons;
-                    r.Model.Type = IsReplenishment ? MovementType.Replenishment : MovementType.Movement;
+                    r.Model.Type = IsReplenishment ? MovementType.Replenish : MovementType.Movement;
                     if (IsReplenishment)
                     {
                         // In replenishment mode MoveQty comes from the suggestion, so a source

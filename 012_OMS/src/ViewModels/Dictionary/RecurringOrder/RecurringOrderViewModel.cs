@@ -418,7 +418,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
                 Skip = filter.Skip,
                 Take = filter.Take,
                 Name = filter.Search,
-                ActiveState = ActiveState.NotSet
+                ActiveState = ActiveState.All
             })).ToList();
 
             if (filter.Skip == 0)

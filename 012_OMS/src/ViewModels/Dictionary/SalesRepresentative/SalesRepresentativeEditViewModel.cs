@@ -366,7 +366,7 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative
 
         public async Task<bool> LoadCompanyDataSettings()
         {
-            var companyInfoList = await _companySettingsProvider.LoadCompanyDocumentInfo(BusinessObjectType.SalesRepresentative);
+            var companyInfoList = await _companySettingsProvider.LoadCompanyDocumentInfo(BusinessObjectType.SaleRep);
 
             // The two fixed entries come first and have a null Id. Save tells them apart from
             // loaded company records by that null, so company records must always carry an Id.

@@ -129,7 +129,7 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
                 {
                     BusinessObjectType.BookingOrder,
                     BusinessObjectType.BookingQuote,
-                    BusinessObjectType.SalesOrder,
+                    BusinessObjectType.SaleOrder,
                     BusinessObjectType.SalesQuote
                 }.Contains(EntityType.Value))
             {

@@ -158,7 +158,7 @@ public class ShippingScheduleSettingsViewModel : EditViewModel<ShippingScheduleZ
 	/// </summary>
 	private void RecalculateInterval()
 	{
-		CanViewDay = Interval == DateTimeInterval.Months;
+		CanViewDay = Interval == DateTimeInterval.Monthly;
 	}
 
 	/// <summary>

@@ -92,7 +92,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public IList<InventoryCountZeroStockSearchPlacement> ZeroStockSearchPlacements { get; } = Enum.GetValues(typeof(InventoryCountZeroStockSearchPlacement)).Cast<InventoryCountZeroStockSearchPlacement>().ToList();
 
-    public IList<InventoryCountScheduleRepeat> ScheduleRepeats { get; } = new List<InventoryCountScheduleRepeat> { InventoryCountScheduleRepeat.OncePerActiveDay, InventoryCountScheduleRepeat.EveryNActiveDays, InventoryCountScheduleRepeat.Off };
+    public IList<InventoryCountScheduleRepeat> ScheduleRepeats { get; } = new List<InventoryCountScheduleRepeat> { InventoryCountScheduleRepeat.EveryActiveDay, InventoryCountScheduleRepeat.EveryNActiveDays, InventoryCountScheduleRepeat.Never };
 
     public InventoryCountAutomationSettingsViewModel(ViewParams viewParams, NavigationManager navigationManager, Messenger messenger, WarehouseInventoryCountAutomationSettingsService settingsService, InventoryCountAutomationService automationService, WarehouseService warehouseService, UserService userService, InventoryCountSheetRuleService sheetRuleService, MessageDialog messageDialog, UnsavedChangesGuard unsavedChangesGuard, NavigationExplorer navigationExplorer, SecurityManager securityManager, InventoryLocationService inventoryLocationService, SheetRuleDraft sheetRuleDraft, ZeroStockLocationScopeOptions zeroStockLocationScopeOptions, InventoryCountWeekdaysHelper weekdaysHelper) : base(navigationManager, messenger, viewParams)
     {
@@ -488,11 +488,11 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public bool CountsZeroStockSomewhere => CycleCountZeroStockHandling == InventoryCountZeroStockHandling.CountAtSelectedLocations;
     public bool UsesItemDefaultLocation => CountsZeroStockSomewhere && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.ItemDefault;
-    public bool CanChooseZeroStockTaskShape => CountsZeroStockSomewhere && (CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.EachMatchedLocation || CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.OnePlanSearchesAll);
+    public bool CanChooseZeroStockTaskShape => CountsZeroStockSomewhere && (CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.LocationTypes || CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.SpecificLocations);
 
     /// <summary>Any choice at all of where the rows come from — all locations, one place, named spots, or whole kinds of
     /// places — rather than only ever checking the item's own bins.</summary>
-    public bool ChoosesSearchArea => CycleCountZeroStockHandling == InventoryCountZeroStockHandling.AllLocations;
+    public bool ChoosesSearchArea => CycleCountZeroStockHandling == InventoryCountZeroStockHandling.FindThem;
 
     /// <summary>True when a plan checking every item's own bins falls back to a search over the whole warehouse the moment an item has no bin on file.</summary>
     public bool SearchesWarehouseWideByFallback => UsesItemDefaultLocation && CycleCountZeroStockFallback == InventoryCountUnknownLocationPolicy.IncludeAtBottom;
@@ -501,11 +501,11 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     /// Search rows can also come from an item-default plan whose unknown-location policy is
     /// IncludeAtBottom, because items with no bin are then searched as well.
     /// </summary>
-    public bool CanProduceSearchRows => CycleCountZeroStockHandling == InventoryCountZeroStockHandling.AllLocations || CanChooseZeroStockTaskShape || (UsesItemDefaultLocation && CycleCountUnknownLocationPolicy == InventoryCountUnknownLocationPolicy.IncludeAtBottom);
-    public bool UsesOneSelectedLocation => CountsZeroStockSomewhere && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.OneSelectedLocation;
+    public bool CanProduceSearchRows => CycleCountZeroStockHandling == InventoryCountZeroStockHandling.FindThem || CanChooseZeroStockTaskShape || (UsesItemDefaultLocation && CycleCountUnknownLocationPolicy == InventoryCountUnknownLocationPolicy.IncludeAtBottom);
+    public bool UsesOneSelectedLocation => CountsZeroStockSomewhere && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.OneLocation;
 
-    public bool PicksNamedLocations => ChoosesSearchArea && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.OnePlanSearchesAll;
-    public bool PicksLocationTypes => ChoosesSearchArea && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.EachMatchedLocation;
+    public bool PicksNamedLocations => ChoosesSearchArea && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.SpecificLocations;
+    public bool PicksLocationTypes => ChoosesSearchArea && CycleCountZeroStockLocationScope == InventoryCountZeroStockLocationScope.LocationTypes;
 
     public ObservableRangeCollection<NameDto> LocationOptions
     {
@@ -634,7 +634,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public InventoryCountScheduleRepeat CycleCountScheduleRepeat
     {
-        get => CycleCounts?.ScheduleRepeat ?? InventoryCountScheduleRepeat.OncePerActiveDay;
+        get => CycleCounts?.ScheduleRepeat ?? InventoryCountScheduleRepeat.EveryActiveDay;
         set => SetCycleCountValue(() => CycleCountScheduleRepeat, CycleCounts?.ScheduleRepeat, value, x =>
         {
             CycleCounts.ScheduleRepeat = x;
@@ -682,7 +682,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         var cycle = CycleCounts;
         if (cycle == null) return null;
         // a switched-off plan constrains nothing
-        var repeat = cycle.State == InventoryCountProgramState.Enabled ? cycle.ScheduleRepeat : InventoryCountScheduleRepeat.Off;
+        var repeat = cycle.State == InventoryCountProgramState.Enabled ? cycle.ScheduleRepeat : InventoryCountScheduleRepeat.Never;
         return new InventoryCountScheduleDefinition
         {
             Repeat = repeat,

@@ -61,8 +61,8 @@ namespace OMS.ViewModels.Invoice.DetailedPanels
             {
                 InvoiceItemList.ExternalItemTypes = new List<Shared.Common.Enums.Item.ItemType>
                 {
-                    Shared.Common.Enums.Item.ItemType.Inventory,
-                    Shared.Common.Enums.Item.ItemType.NonInventory,
+                    Shared.Common.Enums.Item.ItemType.InventoryItem,
+                    Shared.Common.Enums.Item.ItemType.NonInventoryItem,
                     Shared.Common.Enums.Item.ItemType.Service,
                     Shared.Common.Enums.Item.ItemType.AssemblyItem
                 };

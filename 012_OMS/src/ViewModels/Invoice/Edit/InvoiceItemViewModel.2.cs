@@ -432,7 +432,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 return false;
             }
 
-            if (SelectedItem.Type != ItemType.SalesTax)
+            if (SelectedItem.Type != ItemType.SalesTaxItem)
             {
                 return false;
             }

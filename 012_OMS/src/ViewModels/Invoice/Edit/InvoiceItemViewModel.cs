@@ -227,7 +227,7 @@ namespace OMS.ViewModels.Invoice.Edit
         public decimal? OrderedInGroup { get => Model.OrderedInGroup; set => SetProperty(() => OrderedInGroup, () => Model.OrderedInGroup, Model, value); }
 
         public bool NotNegativeRateValidationEnabled =>
-            SelectedItem is { Type: ItemType.Inventory or ItemType.NonInventory };
+            SelectedItem is { Type: ItemType.InventoryItem or ItemType.NonInventoryItem };
 
         [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(DisableValidation), Order = 0, RuleGroup = "Items Tab")]
         [Core.Attributes.NotNegativeRule(Order = 1, IsEnableValidationProperty = nameof(NotNegativeRateValidationEnabled), ErrorMessage = "Negative Rate is not allowed", RuleGroup = "Items Tab")]
@@ -259,7 +259,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 if (SelectedItem != null)
                 {
                     // Other-charge and sales-tax lines never require a tax code.
-                    if (SelectedItem.Type == ItemType.OtherCharge || SelectedItem.Type == ItemType.SalesTax)
+                    if (SelectedItem.Type == ItemType.OtherChargeItem || SelectedItem.Type == ItemType.SalesTaxItem)
                     {
                         isDisableValidation = true;
                     }
@@ -269,7 +269,7 @@ namespace OMS.ViewModels.Invoice.Edit
             }
         }
 
-        public bool CanUseTax => SelectedItem != null && SelectedItem.Type != ItemType.SalesTax;
+        public bool CanUseTax => SelectedItem != null && SelectedItem.Type != ItemType.SalesTaxItem;
 
         public long? SalesTaxCodeId => Model.TaxCode?.Id;
 
@@ -364,7 +364,7 @@ namespace OMS.ViewModels.Invoice.Edit
             RaisePropertyChanged(nameof(Notes));
 
 
-            if (SelectedItem != null && SelectedItem.Type == ItemType.SalesTax)
+            if (SelectedItem != null && SelectedItem.Type == ItemType.SalesTaxItem)
             {
                 DisableValidation = true;
             }
@@ -373,9 +373,9 @@ namespace OMS.ViewModels.Invoice.Edit
 
             // These item types carry no meaningful quantity, so the quantity editor is treated as
             // not needed.
-            NotNeedQty = SelectedItem?.Type == ItemType.OtherCharge 
-                         || SelectedItem?.Type == ItemType.Discount 
-                         || SelectedItem?.Type == ItemType.SalesTax
+            NotNeedQty = SelectedItem?.Type == ItemType.OtherChargeItem 
+                         || SelectedItem?.Type == ItemType.DiscountItem 
+                         || SelectedItem?.Type == ItemType.SalesTaxItem
                          || SelectedItem?.Type == ItemType.Subtotal || SelectedItem?.IsEmpty == true || SelectedItem == null;
 
 
@@ -901,7 +901,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 // If the new rate matches a price level exactly, that level is selected again;
                 // otherwise the line is marked Custom.
-                PriceLevelType = PriceLevelRates.FirstOrDefault(x => x.Rate == Rate)?.PriceLevelType ?? PriceLevelType.Custom;
+                PriceLevelType = PriceLevelRates.FirstOrDefault(x => x.Rate == Rate)?.PriceLevelType ?? PriceLevelType.PriceLevelCustom;
             }
 
             CalculateTax();
@@ -1081,7 +1081,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 Search = value,
                 CustomerId = ParentViewModel.SelectedCustomer?.Id,
                 WarehouseId = ParentViewModel.Warehouse?.Id,
-                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SaleOrderItem,
+                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SalesOrder,
             });
 
             ParentViewModel.Wait(false);
@@ -1096,7 +1096,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 Search = search,
                 CustomerId = ParentViewModel.SelectedCustomer?.Id,
                 WarehouseId = ParentViewModel.Warehouse?.Id,
-                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SaleOrderItem,
+                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SalesOrder,
             });
 
             return success;
@@ -1166,7 +1166,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         private bool ValidateDiscountItemAmount()
         {
-            if (Model.ItemType != ItemType.Discount)
+            if (Model.ItemType != ItemType.DiscountItem)
             {
                 return true;
             }

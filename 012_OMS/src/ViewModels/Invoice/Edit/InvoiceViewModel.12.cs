@@ -203,7 +203,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     {
         long? taskEntityId = updateModel.TaskEntity?.Id;
         // Updates for other invoices or other entity kinds are ignored.
-        if (taskEntityId.HasValue && taskEntityId == Model.Id && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Invoice)
+        if (taskEntityId.HasValue && taskEntityId == Model.Id && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Invoices)
         {
             UserTasks.OpenUserTasksCount = updateModel.OpenUserTasksCount;
             UserTasks.CompletedUserTasksCount = updateModel.CompletedUserTasksCount;

@@ -175,7 +175,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
             }
 
             OrderShippingAddress = _addressMapper.Map(SelectedCustomer.AdditionalInfo.DefaultShippingAddressModel,
-                phone: null, phone2: null, addressType: AddressType.Shipping, name: orderName);
+                phone: null, phone2: null, addressType: AddressType.ShippingAddress, name: orderName);
             OrderBillingAddress = _addressMapper.Map(SelectedCustomer.AdditionalInfo.BillingAddress, value?.Name,
                 addressType: AddressType.Billing);
 

@@ -382,7 +382,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         _expensesColumnSelector = expensesColumnSelector;
 
         UserTasks = new DocumentUserTasksViewModel(userTaskService, webPortalNavigationHelper, navigationExplorer, viewParams);
-        UserTasks.Initialize(() => Model, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Invoice);
+        UserTasks.Initialize(() => Model, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Invoices);
         // Removed again in DestroyInternal.
         UserTasks.PropertyChanged += OnUserTasksPropertyChanged;
 

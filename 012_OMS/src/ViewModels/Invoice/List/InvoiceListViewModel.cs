@@ -1157,7 +1157,7 @@ namespace OMS.ViewModels.Invoice.List
         {
             var model = new UserTaskModel
             {
-                EntityType = UserTaskEntityType.Invoice,
+                EntityType = UserTaskEntityType.Invoices,
                 TaskEntity = new NameDto
                 {
                     Id = SelectedModel.Id,

@@ -324,7 +324,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     /// <summary>
     /// Reads Model without a null check. Non-inventory items never use tax.
     /// </summary>
-    public bool CanUseTax => SupportTax && !(Model.Type == ItemType.NonInventory);
+    public bool CanUseTax => SupportTax && !(Model.Type == ItemType.NonInventoryItem);
 
     [RequiredRule(IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode))]
     public TaxCodeDto SelectedTaxCode => Model?.TaxCode;

@@ -35,7 +35,7 @@ public class PricingConflictOptionViewModel : NotificationObject {
             // The caption price comes from the row of the preferred level; when no such row
             // exists, the price shows as the not-set text.
             CustomerItemPricingConflictDto sourceRow = rows.FirstOrDefault( row => row.PriceLevelType == candidate.PreferredPriceLevelType );
-            Caption = candidate.PreferredPriceLevelType == PriceLevelType.Custom
+            Caption = candidate.PreferredPriceLevelType == PriceLevelType.PriceLevelCustom
                 ? string.Format( OMS.Resources.Dictionary.l_itemPricingKeepCustomPrice, Format( sourceRow?.SellingPrice ) )
                 : string.Format( OMS.Resources.Dictionary.l_itemPricingKeepLevel, LevelName( candidate.PreferredPriceLevelType ), Format( sourceRow?.SellingPrice ) );
 
@@ -162,7 +162,7 @@ public class PricingConflictOptionViewModel : NotificationObject {
         private string LevelName( PriceLevelType level ) {
             // Strips "PriceLevel" from the enum name, so a member named PriceLevelA would display
             // as "A".
-            return level == PriceLevelType.Custom ? OMS.Resources.Dictionary.l_itemPricingCustomPriceLevel : string.Format( OMS.Resources.Dictionary.l_itemPricingNamedPriceLevel, level.ToString( ).Replace( "PriceLevel", string.Empty ) );
+            return level == PriceLevelType.PriceLevelCustom ? OMS.Resources.Dictionary.l_itemPricingCustomPriceLevel : string.Format( OMS.Resources.Dictionary.l_itemPricingNamedPriceLevel, level.ToString( ).Replace( "PriceLevel", string.Empty ) );
         }
 
         private string Percent( decimal? value ) {

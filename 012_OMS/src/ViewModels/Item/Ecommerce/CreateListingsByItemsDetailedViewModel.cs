@@ -216,7 +216,7 @@ namespace OMS.ViewModels.Item.Ecommerce
             Shared.Common.Enums.Ecommerce.ECommerceListingState state = Shared.Common.Enums.Ecommerce.ECommerceListingState.Draft;
             if (publish)
             {
-                state = Shared.Common.Enums.Ecommerce.ECommerceListingState.Published;
+                state = Shared.Common.Enums.Ecommerce.ECommerceListingState.Publish;
             }
 
             var listings = SelectedItems

@@ -268,7 +268,7 @@ public class InventoryTransactionHistoryListItemViewModel : EditViewModel<Invent
                 break;
 
             case InventoryAddedByType.SalesOrder:
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, Model.AddedById.Value);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, Model.AddedById.Value);
                 break;
 
             case InventoryAddedByType.ReceiveMo:
@@ -306,7 +306,7 @@ public class InventoryTransactionHistoryListItemViewModel : EditViewModel<Invent
                 break;
 
             case InventoryItemType.SalesOrder:
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, Model.UsedById.Value);
+                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, Model.UsedById.Value);
                 break;
 
             case InventoryItemType.ManufacturingOrder:

@@ -38,7 +38,7 @@ namespace OMS.ViewModels.Item.List
     {
         public async void ExportItemsNotificationsDialog()
         {
-            var items = SelectedItems.Where(x => !x.IsInactive && (x.Type == ItemType.Inventory || x.Type == ItemType.AssemblyItem)).ToList();
+            var items = SelectedItems.Where(x => !x.IsInactive && (x.Type == ItemType.InventoryItem || x.Type == ItemType.AssemblyItem)).ToList();
 
             // Falls back to the focused row only when no selected row qualifies; a null
             // SelectedModel fails both checks, so nothing is added.

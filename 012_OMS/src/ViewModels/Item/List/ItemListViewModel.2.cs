@@ -78,9 +78,9 @@ namespace OMS.ViewModels.Item.List
                 {
                     case ItemType.Unknown:
                         return ListCounters.AllCount;
-                    case ItemType.NonInventory:
+                    case ItemType.NonInventoryItem:
                         return ListCounters.NonInventoryCount;
-                    case ItemType.Inventory:
+                    case ItemType.InventoryItem:
                         return ListCounters.InventoryCount;
                     case ItemType.Consignment:
                         break;
@@ -90,13 +90,13 @@ namespace OMS.ViewModels.Item.List
                         return ListCounters.GroupCount;
                     case ItemType.AssemblyItem:
                         return ListCounters.AssemblyCount;
-                    case ItemType.OtherCharge:
+                    case ItemType.OtherChargeItem:
                         return ListCounters.OtherChargeCount;
-                    case ItemType.Payment:
+                    case ItemType.PaymentItem:
                         return ListCounters.PaymentCount;
-                    case ItemType.Discount:
+                    case ItemType.DiscountItem:
                         return ListCounters.DiscountCount;
-                    case ItemType.SalesTax:
+                    case ItemType.SalesTaxItem:
                         return ListCounters.SalesTaxCount;
                 }
             }

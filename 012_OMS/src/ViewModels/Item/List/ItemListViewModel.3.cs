@@ -681,7 +681,7 @@ namespace OMS.ViewModels.Item.List
                 // equality checks are false, so visibility then depends only on
                 // IsInventoryOrAssembly. For example, ItemType.Group shows the button, while a
                 // service type hides it.
-                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.NonInventory || SelectedType == ItemType.Group || SelectedType == ItemType.All;
+                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.NonInventoryItem || SelectedType == ItemType.Group || SelectedType == ItemType.All;
             }
         }
 

@@ -133,15 +133,15 @@ namespace OMS.ViewModels.Item.List
       // current visibility.
       if (SupportedItemTypes != null && SupportedItemTypes.Count > 0)
       {
-        HideInventoryItems = !SupportedItemTypes.Contains(ItemType.Inventory);
-        HideNonInventoryItems = !SupportedItemTypes.Contains(ItemType.NonInventory);
+        HideInventoryItems = !SupportedItemTypes.Contains(ItemType.InventoryItem);
+        HideNonInventoryItems = !SupportedItemTypes.Contains(ItemType.NonInventoryItem);
         HideServiceItems = !SupportedItemTypes.Contains(ItemType.Service);
         HideGroupItems = !SupportedItemTypes.Contains(ItemType.Group);
         HideAssemblyItems = !SupportedItemTypes.Contains(ItemType.AssemblyOrKit);
-        HideOtherChargeItems = !SupportedItemTypes.Contains(ItemType.OtherCharge);
-        HidePaymentItems = !SupportedItemTypes.Contains(ItemType.Payment);
-        HideDiscountItems = !SupportedItemTypes.Contains(ItemType.Discount);
-        HideSalesTaxItems = !SupportedItemTypes.Contains(ItemType.SalesTax);
+        HideOtherChargeItems = !SupportedItemTypes.Contains(ItemType.OtherChargeItem);
+        HidePaymentItems = !SupportedItemTypes.Contains(ItemType.PaymentItem);
+        HideDiscountItems = !SupportedItemTypes.Contains(ItemType.DiscountItem);
+        HideSalesTaxItems = !SupportedItemTypes.Contains(ItemType.SalesTaxItem);
       }
 
       // An assembly default bucket is not used when the assembly tab is hidden, because the list
@@ -457,7 +457,7 @@ namespace OMS.ViewModels.Item.List
     private bool ShowDefaultFields()
     {
       // Group, assembly, charge, payment, discount and sales tax tabs hide the default fields.
-      return SelectedType is ItemType.Inventory or ItemType.NonInventory or ItemType.Service or ItemType.All;
+      return SelectedType is ItemType.InventoryItem or ItemType.NonInventoryItem or ItemType.Service or ItemType.All;
     }
 
     protected bool ShowSkuField()
@@ -476,7 +476,7 @@ namespace OMS.ViewModels.Item.List
     {
       // Price columns are shown for every type that has a sales price: inventory, assembly,
       // non-inventory, service and All.
-      return SelectedType.IsInventoryOrAssembly() || SelectedType is ItemType.All or ItemType.NonInventory or ItemType.Service;
+      return SelectedType.IsInventoryOrAssembly() || SelectedType is ItemType.All or ItemType.NonInventoryItem or ItemType.Service;
     }
 
     private bool ShowStockColumns()
@@ -490,7 +490,7 @@ namespace OMS.ViewModels.Item.List
       // Group items appear here even though they get no stock or price columns.
       return SelectedType.IsInventoryOrAssembly()
              || SelectedType is ItemType.All or
-               ItemType.NonInventory or
+               ItemType.NonInventoryItem or
                ItemType.Group or
                ItemType.Service;
     }

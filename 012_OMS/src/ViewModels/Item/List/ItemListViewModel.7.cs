@@ -408,7 +408,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     private bool ShowAvgCostColumns()
     {
         return SelectedType != ItemType.Note && SelectedType != ItemType.Service &&
-               SelectedType != ItemType.NonInventory && ExtendedView &&
+               SelectedType != ItemType.NonInventoryItem && ExtendedView &&
                _securityManager.CurrentUser.Roles.Contains(UserRoles.ViewCostOrPrice) &&
                _formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.AvgCOGS?.DisplayOnUi == true;
     }
@@ -435,7 +435,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     private bool ShowInventoryValueColumns()
     {
         return SelectedType != ItemType.Note && SelectedType != ItemType.Service &&
-               SelectedType != ItemType.NonInventory && ExtendedView &&
+               SelectedType != ItemType.NonInventoryItem && ExtendedView &&
                _securityManager.CurrentUser.Roles.Contains(UserRoles.ViewCostOrPrice);
     }
 
@@ -470,7 +470,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     private bool ShowInTransitQtyColumns()
     {
         return SelectedType != ItemType.Note && SelectedType != ItemType.Service &&
-               SelectedType != ItemType.NonInventory && ExtendedView &&
+               SelectedType != ItemType.NonInventoryItem && ExtendedView &&
                _formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.InTransit?.DisplayOnUi == true;
     }
 
@@ -634,9 +634,9 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     /// </summary>
     private async Task InitCustomOrderData()
     {
-        var customFieldInfos = await _customFieldService.LoadShortInfoByEntityType(BusinessObjectType.SalesOrderItem);
+        var customFieldInfos = await _customFieldService.LoadShortInfoByEntityType(BusinessObjectType.SaleOrderItem);
         var customDictionaries =
-            await _customDictionaryService.LoadListForEntityType(BusinessObjectType.SalesOrderItem);
+            await _customDictionaryService.LoadListForEntityType(BusinessObjectType.SaleOrderItem);
 
         var startColumnName = _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemList?.GetPutCustomFieldAfterColumnName();
 

@@ -440,7 +440,7 @@ namespace OMS.ViewModels.Item.List
             await ItemsUploadQbPanelViewModel.Initialize();
             // Searches start limited to inventory items, and ClearFilter restores that same
             // default.
-            SelectedItemTypes = new List<ItemType>() { ItemType.Inventory };
+            SelectedItemTypes = new List<ItemType>() { ItemType.InventoryItem };
 
             // The average cost column is shown only to users who hold the actual cost read role.
             CanShowAvgCostColumn = _securityManager.CurrentUser.Roles.Contains(UserRoles.PdmReadItemActualCost);
@@ -570,7 +570,7 @@ namespace OMS.ViewModels.Item.List
             // ActiveStates is built in the constructor with Active first, so this resets to
             // Active, not All.
             SelectedActiveState = ActiveStates.First();
-            SelectedItemTypes = new List<ItemType> { ItemType.Inventory };
+            SelectedItemTypes = new List<ItemType> { ItemType.InventoryItem };
             SelectedItemClasses = new ObservableCollection<NameDescriptionDto>();
             SelectedDynamicDictionaries = new ObservableCollection<DynamicDictionaryItemDto>();
             // These backing fields are written directly and raised by hand.

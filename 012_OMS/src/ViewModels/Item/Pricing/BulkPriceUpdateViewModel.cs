@@ -223,11 +223,11 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         }
     }
 
-    public string PriceLevelNameA => GetPriceLevelName(PriceLevelType.A);
+    public string PriceLevelNameA => GetPriceLevelName(PriceLevelType.PriceLevelA);
 
-    public string PriceLevelNameB => GetPriceLevelName(PriceLevelType.B);
+    public string PriceLevelNameB => GetPriceLevelName(PriceLevelType.PriceLevelB);
 
-    public string PriceLevelNameC => GetPriceLevelName(PriceLevelType.C);
+    public string PriceLevelNameC => GetPriceLevelName(PriceLevelType.PriceLevelC);
 
     /// <summary>
     /// Uses the server's name for the level when one is loaded, otherwise the enum description, so
@@ -503,9 +503,9 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         IList<PriceLevelDto> priceLevels = await _priceLevelService.GetAllAsync();
         // The full set of levels is what the view offers for selection. The default A/B/C set
         // below is what ClearFilter restores.
-        _allPriceLevels = BuildPriceLevels(priceLevels, PriceLevelType.A, PriceLevelType.B, PriceLevelType.C, PriceLevelType.Retail, PriceLevelType.Wholesale, PriceLevelType.Host, PriceLevelType.First,
+        _allPriceLevels = BuildPriceLevels(priceLevels, PriceLevelType.PriceLevelA, PriceLevelType.PriceLevelB, PriceLevelType.PriceLevelC, PriceLevelType.Retail, PriceLevelType.Wholesale, PriceLevelType.Host, PriceLevelType.First,
             PriceLevelType.ListCost, PriceLevelType.LastCost, PriceLevelType.AverageCost, PriceLevelType.Novelty, PriceLevelType.Web, PriceLevelType.Freight, PriceLevelType.Duty, PriceLevelType.Landed, PriceLevelType.Fixed);
-        _defaultPriceLevels = BuildPriceLevels(priceLevels, PriceLevelType.A, PriceLevelType.B, PriceLevelType.C);
+        _defaultPriceLevels = BuildPriceLevels(priceLevels, PriceLevelType.PriceLevelA, PriceLevelType.PriceLevelB, PriceLevelType.PriceLevelC);
         await Task.WhenAll(brand, category, itemClass, loadItemSets, eCommerce);
         // Size and colour dictionaries load in the background. Their properties raise change
         // notifications when they arrive, so the screen does not wait for them.
@@ -590,7 +590,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         _selectedVendor = null;
         _barcode = null;
         PriceLevels = _defaultPriceLevels;
-        _priceLevel = PriceLevelType.A;
+        _priceLevel = PriceLevelType.PriceLevelA;
         _priceFrom = null;
         _priceTo = null;
         _selectedDepartment = null;
@@ -1114,8 +1114,8 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
     /// </summary>
     private async Task LoadDynamicDictionaries()
     {
-        var dictionaries = await _dynamicDictionaryService.GetByTypesWithItems(DynamicDictionaryType.ItemSize, DynamicDictionaryType.Color);
-        var sizeDictionary = dictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.ItemSize);
+        var dictionaries = await _dynamicDictionaryService.GetByTypesWithItems(DynamicDictionaryType.Size, DynamicDictionaryType.Color);
+        var sizeDictionary = dictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.Size);
         if (sizeDictionary != null)
         {
             ShowSizeDictionary = true;

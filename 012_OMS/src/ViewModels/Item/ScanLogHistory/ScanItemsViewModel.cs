@@ -251,7 +251,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         {
             { BusinessObjectType.PickOrder, purchaseFieldsMap },
             { BusinessObjectType.InventoryTransfer, transferFieldsMap },
-            { BusinessObjectType.SalesOrder, salesOrderFieldsMap },
+            { BusinessObjectType.SaleOrder, salesOrderFieldsMap },
             { BusinessObjectType.PurchaseOrder, pickOrderFieldsMap },
             { BusinessObjectType.ItemReceipt, purchaseFieldsMap },
             { BusinessObjectType.InventoryCountOrder, transferFieldsMap },
@@ -786,7 +786,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
             return UnitOfMeasureBusinessObjectType.Assembly;
         }
 
-        if (OrderType is BusinessObjectType.PickOrder or BusinessObjectType.SalesOrder)
+        if (OrderType is BusinessObjectType.PickOrder or BusinessObjectType.SaleOrder)
         {
             return UnitOfMeasureBusinessObjectType.Standard;
         }
@@ -1310,7 +1310,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     {
         // Sales and pick orders may only get a pallet when the item has ship orders.
         if ((CurrentShipOrders == null || CurrentShipOrders.Count == 0) && 
-            (OrderType == BusinessObjectType.SalesOrder || OrderType == BusinessObjectType.PickOrder)) // Prohibit pallets that don't have ship orders. 
+            (OrderType == BusinessObjectType.SaleOrder || OrderType == BusinessObjectType.PickOrder)) // Prohibit pallets that don't have ship orders. 
         {
             _messageDialog.Show(OMS.Resources.Dictionary.PleaseSelectItem, MessageType.Error);
             return;

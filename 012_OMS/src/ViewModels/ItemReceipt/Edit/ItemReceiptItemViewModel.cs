@@ -1106,7 +1106,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 				Search = value,
 				CustomerId = ParentViewModel.SelectedVendor?.Id,
 				WarehouseId = ParentViewModel.Warehouse?.Id,
-				UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem
+				UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceipt
 			});
 			ParentViewModel.Wait(false);
 
@@ -1121,7 +1121,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 				Search = search,
 				CustomerId = ParentViewModel.SelectedVendor?.Id,
 				WarehouseId = ParentViewModel.Warehouse?.Id,
-				UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem
+				UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceipt
 			});
 		}
 
@@ -2131,7 +2131,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			var filter = new SellingItemFilter(request.Search, 0, 5)
 			{
 				SearchOnlyByBarcode = true,
-				UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem,
+				UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceipt,
 				WarehouseId = ParentViewModel.Warehouse?.Id,
 				IncludeAssemblyItems = true
 			};

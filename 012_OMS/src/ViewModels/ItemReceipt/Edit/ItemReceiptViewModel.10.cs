@@ -74,7 +74,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 PackingItems.Clear();
                 var items = Items.Where(x => !x.IsEmptyItem
                                              && x.SelectedItem != null
-                                             && x.SelectedItem.Type != ItemType.NonInventory
+                                             && x.SelectedItem.Type != ItemType.NonInventoryItem
                                              && !(x is ItemReceiptGroupItemViewModel)
                                              && !(x is ItemReceiptGroupFooterItemViewModel)).ToList();
                 foreach (var item in items)

@@ -36,7 +36,7 @@ public partial class ItemReceiptViewModel :
         var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
         {
             Ids = itemIds,
-            UomType = UnitOfMeasureBusinessObjectType.IR,
+            UomType = UnitOfMeasureBusinessObjectType.ItemReceipt,
             VendorId = SelectedVendor?.Id,
             WarehouseId = Warehouse?.Id
         });
@@ -131,7 +131,7 @@ public partial class ItemReceiptViewModel :
         items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
         {
             Ids = itemIds,
-            UomType = UnitOfMeasureBusinessObjectType.IR,
+            UomType = UnitOfMeasureBusinessObjectType.ItemReceipt,
             VendorId = SelectedVendor?.Id,
             WarehouseId = Warehouse?.Id
         });

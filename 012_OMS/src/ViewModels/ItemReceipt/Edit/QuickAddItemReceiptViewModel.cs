@@ -419,7 +419,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
         // The current number is passed along with the vendor id. A null Vendor gives a null vendor
         // id.
         Model.Number = await _vendorService.GenerateNumber(
-            BusinessObjectType.ItemReceipts,
+            BusinessObjectType.ItemReceipt,
             BusinessObjectState.New,
             Vendor?.Id,
             Model.Number);

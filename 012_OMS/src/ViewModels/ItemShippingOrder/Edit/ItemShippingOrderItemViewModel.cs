@@ -201,7 +201,7 @@ public class ItemShippingOrderItemViewModel(
         // The current item is a header, so this instance is a group header view model. Its
         // sub-lines and footer share its TempGroupId, which is how they are found and removed
         // before the selection changes.
-        if (SelectedItem?.Type == ItemType.Header)
+        if (SelectedItem?.Type == ItemType.Group)
         {
             var header = (ItemShippingOrderGroupItemViewModel)this;
             var items = ParentViewModel.Items.Where(x => x is ItemShippingOrderGroupSubItemViewModel dto && dto.TempGroupId == header.TempGroupId
@@ -213,7 +213,7 @@ public class ItemShippingOrderItemViewModel(
 
             // When a plain item replaces a header, the group row is swapped for an ordinary row at
             // the same index. The new row reuses this Model, so the entered values move with it.
-            if (item?.Type != ItemType.Header)
+            if (item?.Type != ItemType.Group)
             {
                 var index = ParentViewModel.Items.IndexOf(header);
                 ParentViewModel.Items.Remove(header);
@@ -243,7 +243,7 @@ public class ItemShippingOrderItemViewModel(
             });
         }
 
-        if (SelectedItem?.Type == ItemType.Header)
+        if (SelectedItem?.Type == ItemType.Group)
         {
             // Builds a group only for a plain row or a header whose group was just cleared. This
             // stops a group that is already expanded from getting a second copy of its sub-lines.
@@ -283,7 +283,7 @@ public class ItemShippingOrderItemViewModel(
             }
         }
 
-        if (SelectedItem?.Type != ItemType.Header && SelectedItem is not null)
+        if (SelectedItem?.Type != ItemType.Group && SelectedItem is not null)
         {
             ItemCost = SelectedItem.ItemCost;
             await MapPriceLevels(SelectedItem.AdditionalInfo);
@@ -458,8 +458,8 @@ public class ItemShippingOrderItemViewModel(
                 OrderedQty = OrderedQty,
                 ShippedQty = ShippedQty,
                 SalesPriceA = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Default).Rate ?? 0,
-                SalesPriceB = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.B).Rate ?? 0,
-                SalesPriceC = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.C).Rate ?? 0,
+                SalesPriceB = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelB).Rate ?? 0,
+                SalesPriceC = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelC).Rate ?? 0,
             }, new UomObject
             {
                 UnitOfMeasureId = oldMeasure?.Id
@@ -548,8 +548,8 @@ public class ItemShippingOrderItemViewModel(
     private void UpdatePricesByUOM(UomItemShippingLineItem uomModel)
     {
         PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Default).Rate = uomModel.SalesPriceA;
-        PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.B).Rate = uomModel.SalesPriceB;
-        PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.C).Rate = uomModel.SalesPriceC;
+        PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelB).Rate = uomModel.SalesPriceB;
+        PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelC).Rate = uomModel.SalesPriceC;
     }
 
     public void TryCreateNotes(IList<OrderNoteModel> notes)

@@ -782,7 +782,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         {
             var scacNumbers = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
-                DictionaryType = DynamicDictionaryType.ItemShippingOrder,
+                DictionaryType = DynamicDictionaryType.ScacNumber,
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take

@@ -120,7 +120,7 @@ public class LandedCostAddToOrderHeaderItemViewModel : LandedCostAddToOrderItemB
         if (Order != null)
         {
             if (Order.BusinessObjectType == BusinessObjectType.Invoice ||
-                Order.BusinessObjectType == BusinessObjectType.SalesOrder ||
+                Order.BusinessObjectType == BusinessObjectType.SaleOrder ||
                 Order.BusinessObjectType == BusinessObjectType.SalesQuotation ||
                 Order.BusinessObjectType == BusinessObjectType.CustomerCredit ||
                 Order.BusinessObjectType == BusinessObjectType.ExportRMA)

@@ -28,14 +28,14 @@ namespace OMS.ViewModels.LandedCost.Managers
         public IList<ItemType> GetVendorFlowTargetItemTypes(bool canApplyToNonInventoryAndServiceItems)
         {
             // Inventory and assembly items can always take a landed cost.
-            var itemTypes = new List<ItemType> { ItemType.Inventory, ItemType.AssemblyItem };
+            var itemTypes = new List<ItemType> { ItemType.InventoryItem, ItemType.AssemblyItem };
 
             // Service and non-inventory types are added only when the company setting allows it,
             // so callers filtering by this list drop those items otherwise.
             if (canApplyToNonInventoryAndServiceItems)
             {
                 itemTypes.Add(ItemType.Service);
-                itemTypes.Add(ItemType.NonInventory);
+                itemTypes.Add(ItemType.NonInventoryItem);
             }
 
             // A new list is built on each call, so a caller may change it without affecting later

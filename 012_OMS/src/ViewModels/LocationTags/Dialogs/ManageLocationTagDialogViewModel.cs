@@ -343,7 +343,7 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
         return new SaveLocationTagRelationsContract
         {
             EntityId = _inputModel.SaleOrderId,
-            EntityType = BusinessObjectType.SalesOrder,
+            EntityType = BusinessObjectType.SaleOrder,
             SourceDocumentNumber = _inputModel.SourceDocumentNumber,
             SourceDocumentType = _inputModel.SourceDocumentType,
             Rows =

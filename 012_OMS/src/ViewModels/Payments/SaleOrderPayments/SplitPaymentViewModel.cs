@@ -40,7 +40,7 @@ public class SplitPaymentViewModel : BaseViewModel
     /// </summary>
     private void OpenBulkPayments()
     {
-        if (UserType == UserType.Client)
+        if (UserType == UserType.Customer)
         {
             ViewParams["Id"] = OwnerId;
             ViewParams["InputParameter"] = ReceivePaymentId;

@@ -586,7 +586,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
             WeightUnitOfMeasureAbbreviation = companySettings.PackageWeightUnitOfMeasure?.Abbreviation ?? "lb";
 
             // The area dictionary drives the Area combo's content and the ShowArea flag.
-            var pickOrderAreaDictionary = await _dynamicDictionaryService.Get(DynamicDictionaryType.PickOrderArea);
+            var pickOrderAreaDictionary = await _dynamicDictionaryService.Get(DynamicDictionaryType.Area);
             // The Area column shows only when the dictionary exists and has at least one item;
             // otherwise ShowArea keeps its earlier value.
             if (pickOrderAreaDictionary?.Items?.Count > 0)

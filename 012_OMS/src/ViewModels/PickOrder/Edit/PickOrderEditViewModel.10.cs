@@ -66,7 +66,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
         await ItemQuickViewDetailedPanel.Initialize();
         await ShipOrderQuickViewDetailedPanel.Initialize();
 
-        var simpleDictionary = await _dynamicDictionaryService.Get(DynamicDictionaryType.PickOrderPickArea);
+        var simpleDictionary = await _dynamicDictionaryService.Get(DynamicDictionaryType.Area);
         // The pick area column is shown only when the dictionary has at least one item; a null
         // dictionary or empty list leaves it hidden.
         if (simpleDictionary?.Items?.Count > 0)

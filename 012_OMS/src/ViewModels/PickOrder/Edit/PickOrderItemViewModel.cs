@@ -847,7 +847,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 			SalesReceiptDescription = null,
 			Quantity = null,
 			IncomeZone = null,
-			Type = OMS.Shared.Common.Enums.Item.ItemType.Inventory,
+			Type = OMS.Shared.Common.Enums.Item.ItemType.InventoryItem,
 			UnitOfMeasures = new List<ItemUnitOfMeasureDto>(),
 			CanChangeItemType = false
 		});
@@ -985,7 +985,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	{
 		var tempList =
 			(await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter()
-				{Name = filter.Search, DictionaryType = DynamicDictionaryType.AreaBinLocations}))
+				{Name = filter.Search, DictionaryType = DynamicDictionaryType.Area}))
 			.Select(x => new NameDescriptionDto
 			{
 				Id = x.Id,

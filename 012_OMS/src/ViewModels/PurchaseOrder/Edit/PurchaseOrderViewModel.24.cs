@@ -472,7 +472,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // Only a New order can be deleted. Every later status loses the delete action whatever
             // its items hold.
             CanDeleteOrder = Model.Status == PurchaseOrderStatus.New;
-            if (Model.Status == PurchaseOrderStatus.PartiallyReceived)
+            if (Model.Status == PurchaseOrderStatus.PartialReceived)
             {
                 // Voiding the whole order is blocked once any item is Received or
                 // PartiallyReceived. An order with no items counts zero matches and can therefore

@@ -348,7 +348,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// </summary>
         private async Task<bool> SearchZones(SearchFilterModel filter)
         {
-            var zones = await _zoneService.SearchByName(new ZoneFilter(filter.GetNameFilter(), ActiveState.Both));
+            var zones = await _zoneService.SearchByName(new ZoneFilter(filter.GetNameFilter(), ActiveState.All));
 
             if (filter.Skip == 0)
             {

@@ -237,7 +237,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 			{
 				var warehouseListIds = notEmptyItems.Where(x => x.Model.WarehouseInfos is not null).SelectMany(x => x.Model.WarehouseInfos).Where(x => x.PurchaseOrderRequestIds is not null).SelectMany(x => x.PurchaseOrderRequestIds).Distinct().ToList();
 
-				var connectedSalesOrderIds = (await _purchaseOrderRequestService.LoadConnectedObjects(warehouseListIds, ActionType.CreateSalesOrder)).Where(x => x.BusinessObjectType == BusinessObjectType.SalesOrder).ToList();
+				var connectedSalesOrderIds = (await _purchaseOrderRequestService.LoadConnectedObjects(warehouseListIds, ActionType.CreateSalesOrder)).Where(x => x.BusinessObjectType == BusinessObjectType.SaleOrder).ToList();
 
 
 				// Vendor terms replace the current ones only when they are not empty and none of

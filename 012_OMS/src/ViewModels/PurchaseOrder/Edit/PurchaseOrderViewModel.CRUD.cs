@@ -190,7 +190,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             items = items.Where(x =>
                             x is not PurchaseOrderGroupFooterItemViewModel
                             && x is not PurchaseOrderGroupItemViewModel
-                            && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Voided
+                            && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Void
                             && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Closed
                             && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.ReceivedWithDiscrepancy).ToList();
 
@@ -282,7 +282,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
 
             return items.All(x =>
-                             x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Voided
+                             x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Void
                              && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Closed
                              && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.ReceivedWithDiscrepancy);
         }
@@ -304,7 +304,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                                                            && !x.NotAcknowledgement
                                                            && x.NewPoRequestsQty < x.Qty))
                                                    && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Canceled
-                                                   && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Voided).ToList();
+                                                   && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Void).ToList();
             var poActionManagerInputModels = new List<PurchaseOrderActionManagerInputModel>();
             foreach (var item in orderItems)
             {

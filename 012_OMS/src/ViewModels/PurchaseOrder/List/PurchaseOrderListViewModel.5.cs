@@ -152,7 +152,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 else
                 {
                     var poIds = selectedOrders.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-                    var model = new ItemReceiptParamModel { PurchaseOrderIds = poIds, ItemReceiptType = ItemReceiptType.Returned };
+                    var model = new ItemReceiptParamModel { PurchaseOrderIds = poIds, ItemReceiptType = ItemReceiptType.Return };
                     ViewParams["InputParameter"] = model;
 
                     // The list is refreshed after the dialog call returns, so the dialog's changes
@@ -545,14 +545,14 @@ namespace OMS.ViewModels.PurchaseOrder.List
                         if (firstDropship is not null)
                         {
                             List<NameModel> orderLinkedDocuments = firstDropship.LinkedDocuments
-                                .Where(x => x.BusinessObjectType == BusinessObjectType.SalesOrder).ToList();
+                                .Where(x => x.BusinessObjectType == BusinessObjectType.SaleOrder).ToList();
 
                             if (selectedMoveOperations.Any(x =>
                                     x.LinkedDocuments.FirstOrDefault(c => c.BusinessObjectType ==
-                                                                          BusinessObjectType.SalesOrder)?.Id !=
+                                                                          BusinessObjectType.SaleOrder)?.Id !=
                                     orderLinkedDocuments.FirstOrDefault()?.Id ||
                                     x.LinkedDocuments.Count(c =>
-                                        c.BusinessObjectType == BusinessObjectType.SalesOrder) !=
+                                        c.BusinessObjectType == BusinessObjectType.SaleOrder) !=
                                     orderLinkedDocuments.Count))
                             {
                                 _messageDialog.Show(Dictionary.m_mergeDropshipPOSOErrorMessage);

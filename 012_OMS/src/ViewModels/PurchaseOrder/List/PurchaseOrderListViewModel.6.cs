@@ -131,7 +131,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 						        PurchaseOrderStatus.DropShip,
 						        PurchaseOrderStatus.Approved,
 						        PurchaseOrderStatus.ReceivedInStore,
-                                PurchaseOrderStatus.PartiallyReceived,
+                                PurchaseOrderStatus.PartialReceived,
 						        PurchaseOrderStatus.Ordered,
 						        PurchaseOrderStatus.Complete,
 						        PurchaseOrderStatus.Closed

@@ -202,7 +202,7 @@ namespace OMS.ViewModels.PurchaseOrder.Panels
                 // Sources without an Id or of another business object type are dropped, and
                 // duplicates across requests are collapsed, so the count below reflects distinct
                 // sales orders.
-                var salesOrderIds =param.SelectMany(x => x.Sources).Where(x => x.BusinessObjectType == BusinessObjectType.SalesOrder && x.Id != null).Select(x => x.Id!.Value).Distinct().ToList();
+                var salesOrderIds =param.SelectMany(x => x.Sources).Where(x => x.BusinessObjectType == BusinessObjectType.SaleOrder && x.Id != null).Select(x => x.Id!.Value).Distinct().ToList();
 
                 POList.Method = request.IsDropShip
                     ? PurchaseOrderMethod.DropShip

@@ -297,7 +297,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
     {
         var scacCodes = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
         {
-            DictionaryType = DynamicDictionaryType.ScacCode,
+            DictionaryType = DynamicDictionaryType.ScacNumber,
             Name = filter.Search,
             Skip = filter.Skip,
             Take = filter.Take,
@@ -317,8 +317,8 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
 
     private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
     {
-        // ActiveState.NotSet passes no active-state restriction on the vendor search.
-        var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), ActiveState.NotSet));
+        // ActiveState.All passes no active-state restriction on the vendor search.
+        var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), ActiveState.All));
 
         // Same paging rule as the carrier code search: first page replaces, later pages append.
         if (filter.Skip == 0)

@@ -144,7 +144,7 @@ namespace OMS.ViewModels.QuoteRequest.List
             // InitViewParamsInternal later overwrites it from InputFilterParams.
             if (String.IsNullOrEmpty(RequestNumber))
             {
-                _bucket = QuoteRequestBucket.New;
+                _bucket = QuoteRequestBucket.Open;
             }
             else
             {
@@ -694,8 +694,8 @@ namespace OMS.ViewModels.QuoteRequest.List
             AddColumn("Total Qty");
             AddColumn("Order Freight Amount");
             // Bill columns are hidden in the New bucket because a new request has no bill yet.
-            AddColumn("Bill #", () => Bucket != QuoteRequestBucket.New);
-            AddColumn("Bill Amount", () => Bucket != QuoteRequestBucket.New);
+            AddColumn("Bill #", () => Bucket != QuoteRequestBucket.Open);
+            AddColumn("Bill Amount", () => Bucket != QuoteRequestBucket.Open);
             AddColumn("Urgent");
             AddColumn("Status");
             AddColumn("Order Status");
@@ -766,10 +766,10 @@ namespace OMS.ViewModels.QuoteRequest.List
             }
 
             var dynamicDictionaries = await _dynamicDictionaryService.LoadDictionaryInfo(
-                new[] { DynamicDictionaryType.QuoteRequestScacNumber });
+                new[] { DynamicDictionaryType.ScacNumber });
             // May be null when the dictionary is not configured; it is handed on unchanged to
             // every row.
-            SCACNumberInfo = dynamicDictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.QuoteRequestScacNumber);
+            SCACNumberInfo = dynamicDictionaries.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.ScacNumber);
 
             return await base.InitializeInternal();
         }
@@ -947,7 +947,7 @@ namespace OMS.ViewModels.QuoteRequest.List
                 // Editing is allowed only in the default view mode and only for Open or
                 // PartiallyClosed requests.
                 viewModel.CanEdit = ViewMode == ViewMode.Default &&
-                                    (item.Bucket == QuoteRequestBucket.Open || item.Bucket == QuoteRequestBucket.PartiallyClosed);
+                                    (item.Bucket == QuoteRequestBucket.Open || item.Bucket == QuoteRequestBucket.Open);
                 yield return viewModel;
             }
         }
@@ -1172,7 +1172,7 @@ namespace OMS.ViewModels.QuoteRequest.List
             // incremental lookup.
             var items = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
-                DictionaryType = DynamicDictionaryType.QuoteRequestScacNumber,
+                DictionaryType = DynamicDictionaryType.ScacNumber,
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take

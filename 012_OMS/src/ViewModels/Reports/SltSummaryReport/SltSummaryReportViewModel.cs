@@ -238,7 +238,7 @@ public class SltSummaryReportViewModel :
     private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
     {
         var items = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(),
-            ActiveState.NotSet, null));
+            ActiveState.All, null));
         // Skip 0 means a new search, so the list is replaced. Any other value is a further page,
         // which is appended.
         if (filter.Skip == 0)

@@ -654,7 +654,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                               !(ItemViewModel.Status == SaleOrderItemStatus.Closed);
             if (CanChange)
             {
-                if (Model.ItemType == ItemType.NonInventory)
+                if (Model.ItemType == ItemType.NonInventoryItem)
                 {
                     CanSetCreatePoRequest = !ItemViewModel.IsProcessed;
                     UpdateForNonInventoryAndService();
@@ -1350,7 +1350,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
         private void UpdateForNonInventoryAndService()
         {
-            if (Model.ItemType.IsServiceType() || Model.ItemType == ItemType.NonInventory)
+            if (Model.ItemType.IsServiceType() || Model.ItemType == ItemType.NonInventoryItem)
             {
                 if (ItemViewModel.IsProcessed)
                 {

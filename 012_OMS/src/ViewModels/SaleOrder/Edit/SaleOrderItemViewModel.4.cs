@@ -302,7 +302,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                     // This runs after the policy choice above, so for inventory
                                     // items that can create a PO request, every result except
                                     // Regular becomes RequestPo.
-                                    if (Model.Item?.Type == ItemType.Inventory &&
+                                    if (Model.Item?.Type == ItemType.InventoryItem &&
                                         SelectedItemShortModel.AdditionalInfo.CanCreatePoRequest && allocationType != AllocationType.Regular)
                                     {
                                         // When policy is PR, the context menu does not give the user an option to change the value to PO,

@@ -165,7 +165,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 Search = value,
                 CustomerId = ParentViewModel.SelectedCustomer?.Id,
                 WarehouseId = ParentViewModel.Warehouse?.Id,
-                UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.SaleOrder,
+                UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.SalesOrder,
                 CustomFields = Fields.Select(x => new CustomFieldValueModel
                 {
                     Id = x.Key,
@@ -188,7 +188,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 Search = search,
                 CustomerId = ParentViewModel.SelectedCustomer?.Id,
                 WarehouseId = ParentViewModel.Warehouse?.Id,
-                UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.SaleOrder,
+                UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.SalesOrder,
                 CustomFields = Fields.Select(x => new CustomFieldValueModel
                 {
                     Id = x.Key,

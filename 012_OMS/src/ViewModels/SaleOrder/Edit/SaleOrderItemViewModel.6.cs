@@ -192,7 +192,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 model.PriceLevels = await _itemService.LoadSellingItemsPriceLevels(new LoadSellingItemPriceLevelsModel
                 {
                     Ids = new List<long> { model.ItemId ?? 0 },
-                    UomType = UnitOfMeasureBusinessObjectType.SaleOrderItem,
+                    UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                     CustomerId = ParentViewModel.SelectedCustomer?.Id,
                     WarehouseId = ParentViewModel.Warehouse?.Id
                 });
@@ -430,7 +430,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return true;
             }
             
-            if (SelectedItemShortModel.Type != ItemType.Discount)
+            if (SelectedItemShortModel.Type != ItemType.DiscountItem)
             {
                 return true;
             }

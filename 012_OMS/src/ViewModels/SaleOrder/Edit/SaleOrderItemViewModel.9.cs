@@ -115,7 +115,7 @@ public partial class SaleOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
 		var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
 		{
 			Ids = itemIds,
-			UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+			UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
 			CustomerId = ParentViewModel.SelectedCustomer?.Id,
 			WarehouseId = ParentViewModel.Warehouse?.Id,
 			AllocationWarehouseId = ParentViewModel?.AllocationWarehouse?.Id,

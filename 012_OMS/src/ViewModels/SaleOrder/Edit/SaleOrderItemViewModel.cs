@@ -382,7 +382,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     return true;
                 }
 
-                if (SelectedItemShortModel.Type == ItemType.OtherCharge || SelectedItemShortModel.Type == ItemType.SalesTax)
+                if (SelectedItemShortModel.Type == ItemType.OtherChargeItem || SelectedItemShortModel.Type == ItemType.SalesTaxItem)
                 {
                     return true;
                 }
@@ -404,7 +404,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// Also false when no item is selected, so a line without an item gets no negative-rate
         /// check.
         /// </summary>
-        public bool NotNegativeRateValidationEnabled => SelectedItemShortModel?.Type is ItemType.Inventory or ItemType.Service;
+        public bool NotNegativeRateValidationEnabled => SelectedItemShortModel?.Type is ItemType.InventoryItem or ItemType.Service;
 
         /// <summary>
         /// Header lines skip the required check. The minimum-rate check is skipped while lower
@@ -521,7 +521,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// A processed, not voided line reserved from a production line request can give that
         /// reservation back.
         /// </summary>
-        public bool CanUnReserveProduction => !IsEmptyItem && IsProcessed && Status != SaleOrderItemStatus.Voided
+        public bool CanUnReserveProduction => !IsEmptyItem && IsProcessed && Status != SaleOrderItemStatus.Void
             && AllocationType is AllocationType.ReserveFromExistingProductionLineRequest
                 or AllocationType.UseInStockAndReserveFromExistingProductionLineRequest;
 

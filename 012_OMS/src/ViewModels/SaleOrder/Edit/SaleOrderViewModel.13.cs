@@ -83,7 +83,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             else if (selectedItem == null)
             {
                 collectChanges = items.Where(x =>
-                    x.SelectedItem.Type == ItemType.NonInventory &&
+                    x.SelectedItem.Type == ItemType.NonInventoryItem &&
                     x.AllocationType == AllocationType.Undefined).ToList();
             }
             else
@@ -164,7 +164,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // On the Non Inventory expenses - we need to show a warning if they were not allocated at all.
             return SalesOrderStatus.IsNotProcessed() && selectedItem == null &&
                    collectChanges.Count(x =>
-                       x.SelectedItem.Type == ItemType.NonInventory &&
+                       x.SelectedItem.Type == ItemType.NonInventoryItem &&
                        x.AllocationType == AllocationType.Undefined) == 0;
         }
         #endregion

@@ -88,7 +88,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
             {
                 Ids = customerItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).ToList(),
-                UomType = UnitOfMeasureBusinessObjectType.Sale,
+                UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                 CustomerId = SelectedCustomer?.Id,
                 WarehouseId = Warehouse?.Id,
                 AllocationWarehouseId = AllocationWarehouse?.Id,

@@ -508,7 +508,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             foreach (var itemViewModel in itemViewModels)
             {
-                if (itemViewModel.Status != SaleOrderItemStatus.Voided &&
+                if (itemViewModel.Status != SaleOrderItemStatus.Void &&
                     itemViewModel.Status.IsNotShipped() && itemViewModel.RemainingShipOrderItemQty != 0)
                 {
                     itemViewModel.SplitShipQTY = itemViewModel.RemainingShipOrderItemQty;

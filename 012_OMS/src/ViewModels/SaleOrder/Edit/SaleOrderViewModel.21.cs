@@ -157,7 +157,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		public bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
 		public bool AutomateLinkingItemDescriptionToCustomer { get; set; }
 
-		public override BusinessObjectType BusinessObjectType => BusinessObjectType.SaleOrders;
+		public override BusinessObjectType BusinessObjectType => BusinessObjectType.SaleOrder;
 
 		public SplitSaleOrderCopyModel SplitSaleOrderCopyModel { get; set; }
 		public bool IgnoreCustomItemTaxCodes => Warehouse?.IgnoreCustomItemTaxCodes ?? false;

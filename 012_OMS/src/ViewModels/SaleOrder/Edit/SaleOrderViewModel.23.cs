@@ -388,7 +388,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public SimpleAsyncDelegateCommand AddLocationTagZoneCommand => GetAsyncCommand(() => AddLocationTagZoneCommand, AddLocationTagZone);
 
         public AsyncDelegateCommand<LocationTagRowViewModel> OpenLocationTagHistoryCommand =>
-            GetAsyncCommand<AsyncDelegateCommand<LocationTagRowViewModel>,LocationTagRowViewModel>(() => OpenLocationTagHistoryCommand, t => _locationTagsController.OpenHistory(Id, BusinessObjectType.SalesOrder));
+            GetAsyncCommand<AsyncDelegateCommand<LocationTagRowViewModel>,LocationTagRowViewModel>(() => OpenLocationTagHistoryCommand, t => _locationTagsController.OpenHistory(Id, BusinessObjectType.SaleOrder));
 
         /// <summary>
         /// The commands are assigned before loading, so the rows are already wired when they load.
@@ -398,7 +398,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             LocationTags.OpenRowCommand = OpenLocationTagCommand;
             LocationTags.AddNewZoneCommand = AddLocationTagZoneCommand;
             LocationTags.OpenHistoryCommand = OpenLocationTagHistoryCommand;
-            await _locationTagsController.Load(LocationTags, Id, BusinessObjectType.SalesOrder);
+            await _locationTagsController.Load(LocationTags, Id, BusinessObjectType.SaleOrder);
         }
 
         public SimpleAsyncDelegateCommand SetCorrespondingPaymentTermCommand => GetAsyncCommand(() => SetCorrespondingPaymentTermCommand, SetCorrespondingPaymentTerm);

@@ -237,7 +237,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 		// 5 and 5 the context holds just [5].
 		return new ProductionMarkerLabelAprContext
 		{
-			DocumentType = BusinessObjectType.SalesOrderItem,
+			DocumentType = BusinessObjectType.SaleOrderItem,
 			Ids = items.Where(x => x.Model.Id.Value != 0).Select(x => x.Model.Id.Value).Distinct().ToList(),
 		};
 	}
@@ -280,7 +280,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 		var tagSuggestions = await _documentTagService.Search(new DocumentTagFilter()
 		{
 			Name = filter.Search, Skip = filter.Skip, Take = filter.Take, ActiveState = ActiveState.Active,
-			BusinessObjectType = BusinessObjectType.SalesOrder
+			BusinessObjectType = BusinessObjectType.SaleOrder
 		});
 
 		// A zero skip means a fresh search, so the list is replaced. Later pages are appended to
@@ -307,7 +307,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 		// search text and the owning document type from them.
 		ViewParams["Id"] = null;
 		ViewParams["AddNewSearch"] = name;
-		ViewParams["InputParameter"] = BusinessObjectType.SalesOrder;
+		ViewParams["InputParameter"] = BusinessObjectType.SaleOrder;
 		var newTag = _navigationExplorer.ShowDocumentTagEditDialog().GetOutputResult<DocumentTagDto>();
 
 		// A null result means the dialog was cancelled, so the suggestions and the selection stay

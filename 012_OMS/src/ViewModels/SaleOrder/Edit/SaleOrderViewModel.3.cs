@@ -73,7 +73,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 items = items.Where(x => x.Id.HasValue && !voidedActionItemIds.Contains(x.Id.Value)).ToList();
 
             if (items.Count > 0)
-                return items.Any(x => x.Status == SaleOrderItemStatus.Voided);
+                return items.Any(x => x.Status == SaleOrderItemStatus.Void);
 
             return false;
         }
@@ -125,7 +125,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // unvoids the rows directly and the order is reloaded.
             if (CanUpdate)
             {
-                foreach (var saleOrderItem in items.Where(x => x.Status == SaleOrderItemStatus.Voided).ToList())
+                foreach (var saleOrderItem in items.Where(x => x.Status == SaleOrderItemStatus.Void).ToList())
                 {
                     // Rows voided by a pending action in this session are skipped; only earlier
                     // voids are reopened.
@@ -174,7 +174,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // A row qualifies when it is processed, not voided, not empty and editable, or else
             // when it can release a production reservation.
             if (items.Count > 0)
-                return items.Any(x => !x.IsEmptyItem && x.IsProcessed && x.Status != SaleOrderItemStatus.Voided && x.CanEditQty || x.CanUnReserveProduction);
+                return items.Any(x => !x.IsEmptyItem && x.IsProcessed && x.Status != SaleOrderItemStatus.Void && x.CanEditQty || x.CanUnReserveProduction);
 
             return false;
         }
@@ -370,7 +370,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 {
                     // Voided rows, shipped rows and rows with nothing left to ship keep their
                     // split quantity.
-                    if (itemViewModel.Status != SaleOrderItemStatus.Voided &&
+                    if (itemViewModel.Status != SaleOrderItemStatus.Void &&
                         itemViewModel.Status.IsNotShipped() && itemViewModel.RemainingShipOrderItemQty != 0)
                     {
                         // Example: 7 remaining at 50 percent gives 3.5, rounded away from zero to

@@ -295,7 +295,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // The lookup uses the current customer and the warehouses. Any of them may be null, in
             // which case a null id is passed.
             var expenseTemplates = await _itemExpenseTemplateService
-                .ListWithSellingItems(expenseTemplateIds, UnitOfMeasureBusinessObjectType.SaleOrder,
+                .ListWithSellingItems(expenseTemplateIds, UnitOfMeasureBusinessObjectType.SalesOrder,
                     SelectedCustomer?.Id, Warehouse?.Id, AllocationWarehouse?.Id);
 
             foreach (var saleOrderItem in items.Where(x => x.SelectedItemShortModel != null && x.SelectedItemShortModel.AdditionalInfo.ExpenseTemplateId > 0))

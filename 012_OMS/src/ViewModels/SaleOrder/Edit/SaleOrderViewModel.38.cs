@@ -151,7 +151,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             if (updateOrderAddress)
             {
-                OrderShippingAddress = _addressMapper.Map(value, value?.Phone, value?.Phone2, newAttention, AddressType.Shipping);
+                OrderShippingAddress = _addressMapper.Map(value, value?.Phone, value?.Phone2, newAttention, AddressType.ShippingAddress);
                 OrderShippingAddress.AddressType = OrderShippingAddress.AddressType;
                 OrderShippingAddress.EntityId = OrderShippingAddress.EntityId;
                 OrderShippingAddress.EntityType = OrderShippingAddress.EntityType;

@@ -291,7 +291,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 Search = search,
                 CustomerId = SelectedCustomer?.Id,
                 WarehouseId = Warehouse?.Id,
-                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SaleOrder
+                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SalesOrder
             });
         }
 
@@ -306,7 +306,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 Search = search,
                 CustomerId = SelectedCustomer?.Id,
                 WarehouseId = Warehouse?.Id,
-                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SaleOrder
+                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SalesOrder
             });
         }
 
@@ -385,7 +385,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return;
             }
 
-            var tasks = (await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrder))?.Where(t => t.Status != UserTaskStatus.Completed)
+            var tasks = (await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrders))?.Where(t => t.Status != UserTaskStatus.Completed)
                         .ToList() ?? new List<UserTaskListItemModel>();
 
             ShowTasks(tasks);
@@ -399,7 +399,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             var task = new UserTaskModel
             {
                 TaskEntity = new NameDto { Id = Model.Id, Name = Model.Number },
-                EntityType = UserTaskEntityType.SaleOrder,
+                EntityType = UserTaskEntityType.SaleOrders,
             };
 
             ViewParams["Id"] = null;
@@ -418,7 +418,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return;
             }
 
-            var tasks = (await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrder, UserTaskStatus.Completed))?.ToList()
+            var tasks = (await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrders, UserTaskStatus.Completed))?.ToList()
                         ?? new List<UserTaskListItemModel>();
 
             ShowTasks(tasks);

@@ -589,7 +589,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         public void CheckAbilityUpdateFields()
         {
-            IsAllowUpdate = SalesOrderStatus is not (SaleOrderStatus.Void or SaleOrderStatus.Voided or SaleOrderStatus.Closed)
+            IsAllowUpdate = SalesOrderStatus is not (SaleOrderStatus.Void or SaleOrderStatus.Closed)
                             && !IsContractLockedWithoutEditRight
                             && !CanNotEditOpenPrintedOrder
                             && IsEditingEnabledWithLinkedPickOrders;

@@ -87,7 +87,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private async Task GeneratePaymentLink()
         {
             // The selected customer must have an Id, because Value throws when it is empty.
-            var context = await _customerService.CreatePaymentLink(SelectedCustomer.Id.Value, Model.Id, Number, BusinessObjectType.SalesOrder);
+            var context = await _customerService.CreatePaymentLink(SelectedCustomer.Id.Value, Model.Id, Number, BusinessObjectType.SaleOrder);
             DialogControl<object> dialog = new DialogControl<object>(typeof(PaymentLinkDialog));
             await dialog.ShowDialog(context);
         }

@@ -544,7 +544,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     && SalesOrderStatus != SaleOrderStatus.EditOrder
                     && SalesOrderStatus != SaleOrderStatus.Completed
                     && !SalesOrderStatus.IsShipped()
-                    && SalesOrderStatus != SaleOrderStatus.Voided
+                    && SalesOrderStatus != SaleOrderStatus.Void
                     && SalesOrderStatus != SaleOrderStatus.QuoteToOrder;
 
             return false;

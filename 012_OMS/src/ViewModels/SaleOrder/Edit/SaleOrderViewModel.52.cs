@@ -236,7 +236,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             if (!Model.Id.HasValue)
                 return;
 
-            var tasks = await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrder, UserTaskStatus.Open);
+            var tasks = await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrders, UserTaskStatus.Open);
             // A null result from the service is treated as no open tasks.
             var openTasks = tasks?.ToList() ?? new List<UserTaskListItemModel>();
 

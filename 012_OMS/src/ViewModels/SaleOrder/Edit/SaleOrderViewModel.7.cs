@@ -499,19 +499,19 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // existing rate.
             switch (model.PriceLevelType)
             {
-                case PriceLevelType.A:
+                case PriceLevelType.PriceLevelA:
                     model.Rate = model.Item.AdditionalInfo.SalesPriceA;
                     model.DiscountRate = model.Item.AdditionalInfo.DiscountRateA ?? model.DiscountRate;
                     break;
-                case PriceLevelType.B:
+                case PriceLevelType.PriceLevelB:
                     model.Rate = model.Item.AdditionalInfo.SalesPriceB;
                     model.DiscountRate = model.Item.AdditionalInfo.DiscountRateB ?? model.DiscountRate;
                     break;
-                case PriceLevelType.C:
+                case PriceLevelType.PriceLevelC:
                     model.Rate = model.Item.AdditionalInfo.SalesPriceC;
                     model.DiscountRate = model.Item.AdditionalInfo.DiscountRateC ?? model.DiscountRate;
                     break;
-                case PriceLevelType.Custom:
+                case PriceLevelType.PriceLevelCustom:
                     model.Rate = model.Item.AdditionalInfo.SalesPriceCustom;
                     model.DiscountRate = model.Item.AdditionalInfo.DiscountRateCustom ?? model.DiscountRate;
                     break;

@@ -173,7 +173,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         if (SaleOrderListViewItemsPanelViewModel != null)
         {
             SaleOrderListViewItemsPanelViewModel.Saved.Add(SaleOrderListViewItemsPanelViewModel_Saved);
-            SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.SaleOrderList;
+            SaleOrderListViewItemsPanelViewModel.OrderListViewItemsPageType = OrderListViewItemsPageType.SaleOrder;
         }
         if (UpdateSaleOrderItemsStatusPanelViewModel != null)
         {

@@ -409,7 +409,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
         // SelectedModel is read again here instead of the local copy, so a selection change during
         // the await may fetch the count for one order but store it on another.
-        int userTasksCount = await _userTaskProvider.LoadUserTasksCount(SelectedModel.Id.Value, Models.Shared.Enums.UserTask.UserTaskEntityType.SaleOrder);
+        int userTasksCount = await _userTaskProvider.LoadUserTasksCount(SelectedModel.Id.Value, Models.Shared.Enums.UserTask.UserTaskEntityType.SaleOrders);
 
         selectedModel.UserTasksCount = userTasksCount;
 

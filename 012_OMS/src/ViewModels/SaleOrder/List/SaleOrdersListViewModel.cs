@@ -427,7 +427,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     public ICommand OpenUserTasksCommand => GetCommand(() => OpenUserTasksCommand, () =>
     {
         // Reads SelectedModel.Id.Value directly, so it expects a selected row whose Id is set.
-        _userTaskProvider.OpenUserTasks(SelectedModel.Id.Value, SelectedModel.OrderNumber, UserTaskEntityType.SaleOrder);
+        _userTaskProvider.OpenUserTasks(SelectedModel.Id.Value, SelectedModel.OrderNumber, UserTaskEntityType.SaleOrders);
     });
 
     public DelegateCommand OpenTaskInWebCommand =>

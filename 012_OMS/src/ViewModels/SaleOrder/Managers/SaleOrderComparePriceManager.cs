@@ -195,19 +195,19 @@ namespace OMS.ViewModels.SaleOrder.Managers
                 {
                     if (selectedItem.Selected)
                     {
-                        if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.B && selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceB != 0)
+                        if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.PriceLevelB && selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceB != 0)
                         {
                             selectedItem.Rate = selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceB;
                         }
-                        else if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.C && selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceC != 0)
+                        else if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.PriceLevelC && selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceC != 0)
                         {
                             selectedItem.Rate = selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceC;
                         }
-                        else if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.A && selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceA != 0)
+                        else if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.PriceLevelA && selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceA != 0)
                         {
                             selectedItem.Rate = selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceA;
                         }
-                        else if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.Custom)
+                        else if (selectedItem.PriceLevelType == Shared.Common.Enums.PriceLevelType.PriceLevelCustom)
                         {
                             if (selectedItem.SelectedItemShortModel.AdditionalInfo.SalesPriceCustom.HasValue)
                             {

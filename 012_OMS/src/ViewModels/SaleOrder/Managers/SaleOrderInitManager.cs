@@ -229,7 +229,7 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
             viewModel.SalesRepresentatives = new ObservableRangeCollection<SalesRepresentativeDto>();
             viewModel.TransactionPanel = _transactionPanelViewModel;
             viewModel.TransactionPanel.ParentViewModel = viewModel;
-            viewModel.TransactionPanel.PageType = PageType.SaleOrder;
+            viewModel.TransactionPanel.PageType = PageType.SalesOrders;
 
             // An existing order is recognised by an id or by a preloaded InitOrderModel. When both
             // are present, the id wins and is written into the current Model.

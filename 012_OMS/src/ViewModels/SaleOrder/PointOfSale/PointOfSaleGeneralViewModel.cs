@@ -906,7 +906,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         IList<SellingItemModel> sellingItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel()
                                                                                         {
                                                                                             Ids = new List<long> { item.Id.Value },
-                                                                                            UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.SaleOrderItem,
+                                                                                            UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.SalesOrder,
                                                                                             CustomerId = PointOfSale.SelectedCustomer?.Id,
                                                                                             WarehouseId = PointOfSale.Warehouse?.Id,
                                                                                             AllocationWarehouseId = PointOfSale.AllocationWarehouse?.Id,

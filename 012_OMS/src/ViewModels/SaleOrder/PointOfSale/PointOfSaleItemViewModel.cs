@@ -814,7 +814,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                         aaa.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
                         {
                             Ids = new List<long> { ShortModel.Id ?? 0 },
-                            UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+                            UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                             WarehouseId = warehouseId,
                             AllocationWarehouseId = ParentViewModel?.AllocationWarehouse?.Id,
                             CheckOtherStock = ParentViewModel?.CheckOtherStores ?? false,
@@ -918,7 +918,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
                     // Price level precedence: the item's preferred level first, then the
                     // customer's level, then A.
-                    var priceLevelType = PriceLevelType.A;
+                    var priceLevelType = PriceLevelType.PriceLevelA;
                     if (ShortModel?.AdditionalInfo?.PreferredPriceLevelType != null)
                     {
                         priceLevelType = (PriceLevelType) ShortModel.AdditionalInfo.PreferredPriceLevelType.Value;
@@ -933,20 +933,20 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     // greater than zero, so an earlier discount stays in place.
                     switch (priceLevelType)
                     {
-                        case PriceLevelType.A:
+                        case PriceLevelType.PriceLevelA:
                             Rate = ShortModel?.AdditionalInfo?.SalesPriceA;
                             discount = ShortModel?.AdditionalInfo?.DiscountRateA;
                             break;
 
-                        case PriceLevelType.B:
+                        case PriceLevelType.PriceLevelB:
                             Rate = ShortModel?.AdditionalInfo?.SalesPriceB;
                             discount = ShortModel?.AdditionalInfo?.DiscountRateB;
                             break;
-                        case PriceLevelType.C:
+                        case PriceLevelType.PriceLevelC:
                             Rate = ShortModel?.AdditionalInfo?.SalesPriceC;
                             discount = ShortModel?.AdditionalInfo?.DiscountRateC;
                             break;
-                        case PriceLevelType.Custom:
+                        case PriceLevelType.PriceLevelCustom:
                             Rate = ShortModel?.AdditionalInfo?.SalesPriceCustom;
                             discount = ShortModel?.AdditionalInfo?.DiscountRateCustom;
                             break;
@@ -1284,7 +1284,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             RecalculateDiscount();
 
             // The price level follows the new rate. A rate that matches no level becomes Custom.
-            PriceLevelType = PriceLevelRates.FirstOrDefault(x => x.Rate == Rate)?.PriceLevelType ?? PriceLevelType.Custom;
+            PriceLevelType = PriceLevelRates.FirstOrDefault(x => x.Rate == Rate)?.PriceLevelType ?? PriceLevelType.PriceLevelCustom;
 
             ParentViewModel.CalculateTotalAmount();
         }
@@ -1387,10 +1387,10 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             var priceLevelRates = new ObservableRangeCollection<PriceLevelRateViewModel>();
 
-            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.A, SalesPrice = model.SalesPriceA }));
-            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.B, SalesPrice = model.SalesPriceB }));
-            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.C, SalesPrice = model.SalesPriceC }));
-            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.Custom, SalesPrice = model.SalesPriceCustom.GetValueOrDefault() }));
+            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.PriceLevelA, SalesPrice = model.SalesPriceA }));
+            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.PriceLevelB, SalesPrice = model.SalesPriceB }));
+            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.PriceLevelC, SalesPrice = model.SalesPriceC }));
+            priceLevelRates.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel { PriceLevelType = PriceLevelType.PriceLevelCustom, SalesPrice = model.SalesPriceCustom.GetValueOrDefault() }));
 
             var collection = priceLevelRates;
 
@@ -1417,7 +1417,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 {
                     var priceLevelEdit = new PriceLevelEditViewModel
                     {
-                        PriceLevelType = PriceLevelType.Custom,
+                        PriceLevelType = PriceLevelType.PriceLevelCustom,
                         Price = (decimal)Rate,
                         Discount = ShortModel.AdditionalInfo.DiscountRateCustom ?? 0
                     };
@@ -1441,17 +1441,17 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             {
                 switch (priceLevel.PriceLevelType)
                 {
-                    case PriceLevelType.A:
+                    case PriceLevelType.PriceLevelA:
                         ShortModel.AdditionalInfo.SalesPriceA = (decimal)priceLevel.Rate;
                         ShortModel.AdditionalInfo.DiscountRateA = priceLevel.DiscountRate ?? 0;
                         break;
 
-                    case PriceLevelType.B:
+                    case PriceLevelType.PriceLevelB:
                         ShortModel.AdditionalInfo.SalesPriceB = (decimal)priceLevel.Rate;
                         ShortModel.AdditionalInfo.DiscountRateB = priceLevel.DiscountRate ?? 0;
                         break;
 
-                    case PriceLevelType.C:
+                    case PriceLevelType.PriceLevelC:
                         ShortModel.AdditionalInfo.SalesPriceC = (decimal)priceLevel.Rate;
                         ShortModel.AdditionalInfo.DiscountRateC = priceLevel.DiscountRate ?? 0;
                         break;
@@ -1480,7 +1480,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             var priceLevelEditViewModel = new PriceLevelEditViewModel
             {
                 Price = RoundHelper.RoundRate(customRate.GetValueOrDefault()),
-                PriceLevelType = PriceLevelType.Custom,
+                PriceLevelType = PriceLevelType.PriceLevelCustom,
                 OriginalRate = OriginalRate,
                 MessageExists = !string.IsNullOrWhiteSpace(notCoveredRate),
                 Message = notCoveredRate,
@@ -1757,13 +1757,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     Rate = result.SelectedSalesHistory?.Rate ?? 0;
                     Ordered = result.SelectedSalesHistory?.Qty ?? itemMultiplicator;
                     UpdateTotalAmount();
-                    PriceLevelType = PriceLevelType.Custom;
+                    PriceLevelType = PriceLevelType.PriceLevelCustom;
 
                     if (result.SelectedPriceLevelRate != null)
                     {
                         // A custom level goes through the custom-rate confirmation only when the
                         // rebuild succeeded. Otherwise the selected level is applied directly.
-                        if (result.SelectedPriceLevelRate.PriceLevelType == PriceLevelType.Custom
+                        if (result.SelectedPriceLevelRate.PriceLevelType == PriceLevelType.PriceLevelCustom
                             && !needToReCreatSaleOrderItem)
                         {
                             await ChangeOriginalRate();
@@ -2205,7 +2205,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 ShortModel.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
                 {
                     Ids = new List<long> { ShortModel.Id ?? 0 },
-                    UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+                    UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                     WarehouseId = ParentViewModel?.Warehouse?.Id,
                     AllocationWarehouseId = ParentViewModel?.Warehouse?.Id,
                     CheckOtherStock = ParentViewModel?.CheckOtherStores ?? false,
@@ -2220,7 +2220,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 PriceLevelRates = MapPriceLevels(ShortModel.AdditionalInfo);
             }
 
-            var priceLevelType = PriceLevelType.A;
+            var priceLevelType = PriceLevelType.PriceLevelA;
             if (ShortModel?.AdditionalInfo?.PreferredPriceLevelType != null)
             {
                 priceLevelType = (PriceLevelType) ShortModel.AdditionalInfo.PreferredPriceLevelType.Value;
@@ -2233,22 +2233,22 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             decimal? discount = default;
             switch (priceLevelType)
             {
-                case PriceLevelType.A:
+                case PriceLevelType.PriceLevelA:
                     Rate = ShortModel?.AdditionalInfo?.SalesPriceA;
                     discount = ShortModel?.AdditionalInfo?.DiscountRateA;
                     break;
 
-                case PriceLevelType.B:
+                case PriceLevelType.PriceLevelB:
                     Rate = ShortModel?.AdditionalInfo?.SalesPriceB;
                     discount = ShortModel?.AdditionalInfo?.DiscountRateB;
                     break;
 
-                case PriceLevelType.C:
+                case PriceLevelType.PriceLevelC:
                     Rate = ShortModel?.AdditionalInfo?.SalesPriceC;
                     discount = ShortModel?.AdditionalInfo?.DiscountRateC;
                     break;
 
-                case PriceLevelType.Custom:
+                case PriceLevelType.PriceLevelCustom:
                     Rate = ShortModel?.AdditionalInfo?.SalesPriceCustom;
                     discount = ShortModel?.AdditionalInfo?.DiscountRateCustom;
                     break;

@@ -275,7 +275,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         SaleOrderStatus.Invoiced,
         SaleOrderStatus.Closed,
         SaleOrderStatus.Canceled,
-        SaleOrderStatus.PartiallyShipped,
+        SaleOrderStatus.PartialShipped,
         SaleOrderStatus.PartiallyCommitted,
         SaleOrderStatus.PartiallyFulfilled
     };
@@ -668,7 +668,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
 
         if (dialogResult != null && dialogResult.ToPrint.Any())
         {
-            if(dialogResult.ToPrint.Contains(OrderPrintDialogTypes.ReceiptGiftCopy))
+            if(dialogResult.ToPrint.Contains(OrderPrintDialogTypes.GiftReceipt))
             {
                 await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, selectedItemIds, null, true, copiesCount, true);
             }
@@ -726,7 +726,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 attachments.Add(file);
                 hasAttachments = true;
             }
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.ReceiptGiftCopy))
+            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.GiftReceipt))
             {
                 string file = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderId }, null, $"{SelectedModel.OrderNumber}_GiftCardReceipt.pdf", isGiftReceipt: true);
                 attachments.Add(file);
@@ -1152,7 +1152,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 object paymentFormResult = await dialog.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, OMS.Resources.Dictionary.t_AcceptPayment);
                 if (paymentFormResult != null)
                 {
-                    if (paymentFormResult is PaymentType dialogResult && dialogResult == PaymentType.OnAccount)
+                    if (paymentFormResult is PaymentType dialogResult && dialogResult == PaymentType.Account)
                     {
                         // On account with held ship orders, an admin must verify first. Each held
                         // ship order is overridden before shipping, and if verification is refused
@@ -1198,8 +1198,8 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                                 if (await PaymentPanel.ShowOverpaymentDialogAsync(canGiveChange: true))
                                 {
                                     var result = PaymentPanel.OverpaymentDialogResult;
-                                    model.WithCashBack = result is OverpaymentDialogResult.CashBack;
-                                    model.PayOpenInvoices = result is OverpaymentDialogResult.PayOtherInvoices;
+                                    model.WithCashBack = result is OverpaymentDialogResult.GiveChange;
+                                    model.PayOpenInvoices = result is OverpaymentDialogResult.ApplyToInvoices;
                                     model.CheckRefunds = PaymentPanel.PaymentViewModel.CheckRefunds;
                                 }
                                 else

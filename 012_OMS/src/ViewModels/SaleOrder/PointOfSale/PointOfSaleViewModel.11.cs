@@ -267,7 +267,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             {
                 payment = await PaymentPanel!.ShowCreditCardPayment(true);
             }
-            else if (type == PaymentType.OnAccount)
+            else if (type == PaymentType.Account)
             {
                 payment = type;
             }
@@ -276,7 +276,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             // returned type just resets focus.
             if (payment is PaymentType paymentType)
             {
-                if (paymentType == PaymentType.OnAccount)
+                if (paymentType == PaymentType.Account)
                 {
                     // On-account with a negative total is treated as a refund returned to the
                     // account, so overpayment is marked as Return instead of switching to

@@ -59,7 +59,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
         var shippingAddress = new OrderAddressEditModel()
         {
-            AddressType = AddressType.Shipping,
+            AddressType = AddressType.ShippingAddress,
             EntityType = BusinessObjectType.SaleOrder,
             FormattedAddress = ShippingAddress,
             CustomerId = CurrentCustomer?.Id,
@@ -79,7 +79,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             shippingAddress.Address = new OrderAddressDto
             {
                 Id = OrderShippingAddress.Id,
-                AddressType = AddressType.Shipping,
+                AddressType = AddressType.ShippingAddress,
                 EntityType = BusinessObjectType.SaleOrder,
                 EntityId = OrderShippingAddress.EntityId,
                 Name = OrderShippingAddress.Name,

@@ -161,7 +161,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                     ShippingAddress = AddressHelper.FormatOrderAddressEx(OrderShippingAddress, HideCustomerNameOnShipToAddress);
                 }
 
-                OrderBillingAddress = _addressMapper.Map(additionalInfo.BillingAddress, customer?.Name, AddressType.BillingAddress);
+                OrderBillingAddress = _addressMapper.Map(additionalInfo.BillingAddress, customer?.Name, AddressType.Billing);
                 BillingAddress = OrderBillingAddress.FormattedAddress;
                 // The same formatted address flattened for one-line display; for example, "1 Main
                 // St\r\nTown" becomes "1 Main St Town".
@@ -244,7 +244,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         // the number for the new customer.
         if (generateNumber && !companySettings.NeverUpdateSoNumberOnCustomerChange)
         {
-            Number = await _customerService.GenerateNumber(BusinessObjectType.SalesOrder,
+            Number = await _customerService.GenerateNumber(BusinessObjectType.SaleOrder,
                                                           SalesOrderStatus == SaleOrderStatus.Quote ? BusinessObjectState.Quote : BusinessObjectState.SalesOrder,
                                                           null,
                                                           CurrentCustomer?.Id,

@@ -198,7 +198,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 {
                     // The picked address is mapped with the customer's name and its own phones. A
                     // null pick passes null phones.
-                    OrderShippingAddress = _addressMapper.Map(value, value?.Phone, value?.Phone2, Model.Customer?.Name, AddressType.Shipping);
+                    OrderShippingAddress = _addressMapper.Map(value, value?.Phone, value?.Phone2, Model.Customer?.Name, AddressType.ShippingAddress);
                     OrderShippingAddress.AddressType = OrderShippingAddress.AddressType;
                     OrderShippingAddress.EntityId = OrderShippingAddress.EntityId;
                     OrderShippingAddress.EntityType = OrderShippingAddress.EntityType;

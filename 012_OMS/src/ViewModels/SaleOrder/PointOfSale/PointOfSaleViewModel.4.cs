@@ -134,7 +134,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             _commandExecutionManager?.SetAllCommandsFinished();
             return OpenAcceptPaymentDialogInternal(
                 Total == decimal.Zero
-                      ? PaymentType.ACC
+                      ? PaymentType.Account
                       : default(PaymentType?),
                 forceOpenPaymentDialog: true);
         }
@@ -487,7 +487,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             var oldTotal = Total;
             // Empty placeholder rows and voided lines count toward neither the totals nor the item
             // count and quantity.
-            var nonEmptyItems = OrderItems.Where(x => !x.IsEmptyItem && x.Status != SaleOrderItemStatus.Voided)
+            var nonEmptyItems = OrderItems.Where(x => !x.IsEmptyItem && x.Status != SaleOrderItemStatus.Void)
                 .ToList();
 
             // Saved lines whose Id is listed in Model.ExcludedReturnLineIds stay in the count and

@@ -323,7 +323,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     new ApplyDiscountModel
                     {
                         OriginalAmount = SubTotal,
-                        Rate = result.ResultDiscountType == DiscountType.Percent ? result.ResultDiscount : null,
+                        Rate = result.ResultDiscountType == DiscountType.Percentage ? result.ResultDiscount : null,
                         Amount = result.ResultDiscountType == DiscountType.FixedPrice ? result.ResultDiscount : null
                     });
 
@@ -405,7 +405,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             // A fixed discount becomes a percent of the line amount, e.g. 5 off an amount of 20
             // gives 25. A zero amount makes this division throw.
-            var rate = item.ResultDiscountType == DiscountType.Percent ? item.ResultDiscount : (item.ResultDiscount / orderItem.Amount * 100);
+            var rate = item.ResultDiscountType == DiscountType.Percentage ? item.ResultDiscount : (item.ResultDiscount / orderItem.Amount * 100);
             var amount = item.ResultDiscountType == DiscountType.FixedPrice ? item.ResultDiscount : null;
             orderItem.IsDiscountCampaignApplied = true;
 

@@ -92,7 +92,7 @@ public class SaleOrderQuickItemViewPanelViewModel : EditViewModel<SaleOrderItemM
     public string Area => Model.DynamicDictionaryArea?.Name ?? string.Empty;
     public string ItemName => Model.Item?.Name;
     public string ManufacturerPartNumber => Model.Item?.ManufacturerPartNumber;
-    public ItemType ItemType => Model.Item?.Type ?? ItemType.Inventory;
+    public ItemType ItemType => Model.Item?.Type ?? ItemType.InventoryItem;
     public List<OrderDescriptionModel> Descriptions => Model.Descriptions;
     public ObservableCollection<TagModel> Tags => Model.Tags;
     public ObservableCollection<OrderNoteModel> Notes => Model.Notes;

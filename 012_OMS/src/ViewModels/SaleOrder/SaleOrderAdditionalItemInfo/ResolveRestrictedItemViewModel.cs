@@ -164,7 +164,7 @@ public class ResolveRestrictedItemViewModel : EditViewModel
                 WarehouseId = _initModel.WarehouseId,
                 AllocationWarehouseId =  _initModel.AllocationWarehouseId,
                 CustomerId = _initModel.CustomerId,
-                UomType = UnitOfMeasureBusinessObjectType.SaleOrderItem
+                UomType = UnitOfMeasureBusinessObjectType.SalesOrder
             });
 
             NavigationManager.CloseWindow(window, new CloseParameter
@@ -187,7 +187,7 @@ public class ResolveRestrictedItemViewModel : EditViewModel
         {
             WarehouseId = _initModel.WarehouseId,
             AllocationWarehouseId = _initModel.AllocationWarehouseId,
-            UomType = UnitOfMeasureBusinessObjectType.SaleOrderItem,
+            UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
             IncludeGroups = _initModel.SearchItemsWithGroup,
             IncludeAssemblyItems = true,
             CustomerId = _initModel.CustomerId,

@@ -189,7 +189,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 			// Related items with enough quantity
 			var preferredRelatedItems = saleOrderListItemsInfoDto.RelatedItems
 				.Where(x => x.ItemQty >= _saleOrderItemInfoModel.OrderedQty
-				            || x.Type == Shared.Common.Enums.Item.ItemType.NonInventory);
+				            || x.Type == Shared.Common.Enums.Item.ItemType.NonInventoryItem);
 			
 			if (!settings.AutoOpenRelatedItemsIfItemsInStock
 			    || preferredRelatedItems.Any())

@@ -51,7 +51,7 @@ public class SimpleWorkOrderListViewModel : ListViewModel<SimpleWorkOrderListDto
     private ObservableRangeCollection<UserModel> _users;
     private string _jobNumber;
 
-    private SimpleWorkOrderStatus _status = SimpleWorkOrderStatus.None;
+    private SimpleWorkOrderStatus _status = SimpleWorkOrderStatus.All;
     public SimpleWorkOrderListViewModel(ViewParams viewParams, SimpleWorkOrderService service,
         NavigationManager navigationManager, Messenger messenger, ManualTaskService manualTaskService,
         CustomerService customerService, UserService userService,
@@ -179,7 +179,7 @@ public class SimpleWorkOrderListViewModel : ListViewModel<SimpleWorkOrderListDto
         SaleOrderNumber = null;
         WorkOrderNumber = null;
         JobNumber = null;
-        Status = SimpleWorkOrderStatus.None;
+        Status = SimpleWorkOrderStatus.All;
         User = _defaultUser;
 
         await Search(true);

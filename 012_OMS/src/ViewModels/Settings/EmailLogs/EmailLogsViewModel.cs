@@ -505,11 +505,11 @@ namespace OMS.ViewModels.Settings.EmailLogs
 			// VendorReceipt has a quick-view panel in ShowQuickView.
 			var items = new List<BusinessObjectType>()
 			{
-				BusinessObjectType.Receipts,
+				BusinessObjectType.SalesReceipt,
 				BusinessObjectType.SaleOrder,
 				BusinessObjectType.ShipOrder,
 				BusinessObjectType.Invoice,
-				BusinessObjectType.VendorReceipt,
+				BusinessObjectType.ItemReceipt,
 				BusinessObjectType.CustomerCredit,
 				BusinessObjectType.PurchaseOrder,
 				BusinessObjectType.ContainerLoadTracking,
@@ -676,7 +676,7 @@ namespace OMS.ViewModels.Settings.EmailLogs
 			}
 
 			// Receipts have no panel of their own and open in the sale order panel.
-			if (type == BusinessObjectType.SaleOrder || type== BusinessObjectType.Receipts)
+			if (type == BusinessObjectType.SaleOrder || type== BusinessObjectType.SalesReceipt)
 			{
 				SaleOrderQuickViewDetailedPanel.Show(id);
 				HideOtherPanel(BusinessObjectType.SaleOrder);
@@ -731,7 +731,7 @@ namespace OMS.ViewModels.Settings.EmailLogs
 			}
 
 			// Receipts share the sale order panel, so that panel must stay visible for both types.
-			if (type != BusinessObjectType.SaleOrder && type != BusinessObjectType.Receipts)
+			if (type != BusinessObjectType.SaleOrder && type != BusinessObjectType.SalesReceipt)
 			{
 				SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
 			}

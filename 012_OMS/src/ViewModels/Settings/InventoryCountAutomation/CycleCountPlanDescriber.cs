@@ -465,7 +465,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 		private string UnitWord(CycleCountRotationBasis basis, int count)
 		{
 			// Any basis other than Location is worded as items
-			if (basis == CycleCountRotationBasis.Location)
+			if (basis == CycleCountRotationBasis.Locations)
 				return count == 1 ? Dictionary.l_inventoryCountCycleLocation : Dictionary.l_inventoryCountCycleLocations;
 
 			return count == 1 ? Dictionary.l_inventoryCountCycleItem : Dictionary.l_inventoryCountCycleItems;

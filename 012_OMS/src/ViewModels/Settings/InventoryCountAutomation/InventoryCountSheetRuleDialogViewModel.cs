@@ -669,7 +669,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             };
         }
 
-        public bool RepeatsEveryNActiveDays => ScheduleRepeat == InventoryCountScheduleRepeat.EveryActiveDays;
+        public bool RepeatsEveryNActiveDays => ScheduleRepeat == InventoryCountScheduleRepeat.EveryNActiveDays;
 
         public int? ActiveDayInterval
         {
@@ -777,7 +777,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
         public InventoryCountZeroStockLocationScope ZeroStockLocationScope
         {
-            get => _model?.ZeroStockLocationScope ?? InventoryCountZeroStockLocationScope.ItemsDefaultLocation;
+            get => _model?.ZeroStockLocationScope ?? InventoryCountZeroStockLocationScope.ItemDefault;
             set
             {
                 if (_model != null && _model.ZeroStockLocationScope != value)
@@ -828,7 +828,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             }
         }
 
-        public bool UsesOneSelectedLocation => CountsZeroStockSomewhere && ZeroStockLocationScope == InventoryCountZeroStockLocationScope.OneSelectedLocation;
+        public bool UsesOneSelectedLocation => CountsZeroStockSomewhere && ZeroStockLocationScope == InventoryCountZeroStockLocationScope.OneLocation;
 
         public NameDto TheOneZeroStockLocation
         {
@@ -902,7 +902,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         /// </summary>
         public bool CountsZeroStockSomewhere => ZeroStockHandling == InventoryCountZeroStockHandling.CountAtLocation;
 
-        public bool UsesItemDefaultLocation => CountsZeroStockSomewhere && ZeroStockLocationScope == InventoryCountZeroStockLocationScope.ItemsDefaultLocation;
+        public bool UsesItemDefaultLocation => CountsZeroStockSomewhere && ZeroStockLocationScope == InventoryCountZeroStockLocationScope.ItemDefault;
 
         public bool PicksSpecificLocations => ChoosesSearchArea && ZeroStockLocationScope == InventoryCountZeroStockLocationScope.SpecificLocations;
 

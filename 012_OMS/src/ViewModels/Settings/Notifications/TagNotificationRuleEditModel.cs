@@ -40,11 +40,11 @@ namespace OMS.ViewModels.Settings.Notifications
         private readonly ObservableCollection<ExternalRecipientDto> _externalPhones = new();
         private readonly TagNotificationRecipientRole[] _selectableRoles =
         {
-            TagNotificationRecipientRole.Creator,
-            TagNotificationRecipientRole.Assignee,
-            TagNotificationRecipientRole.Contact,
-            TagNotificationRecipientRole.RequesterClient,
-            TagNotificationRecipientRole.RequesterCompany
+            TagNotificationRecipientRole.DocumentCreatedBy,
+            TagNotificationRecipientRole.DocumentSalesRep,
+            TagNotificationRecipientRole.TagAssignedBy,
+            TagNotificationRecipientRole.DocumentAssignedUser,
+            TagNotificationRecipientRole.TaskAssignedTo
         };
         private EmailTemplateDto _selectedEmailTemplate;
         private EmailTemplateDto _selectedSmsTemplate;
@@ -720,7 +720,7 @@ namespace OMS.ViewModels.Settings.Notifications
             return new TagNotificationRuleDto
             {
                 Id = Guid.NewGuid(),
-                EventType = TagNotificationEventType.OnTagAssigned,
+                EventType = TagNotificationEventType.TagAssigned,
                 Enabled = true
             };
         }

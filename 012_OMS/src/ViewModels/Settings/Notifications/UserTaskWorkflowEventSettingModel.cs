@@ -100,7 +100,7 @@ namespace OMS.ViewModels.Settings.Notifications
 		/// Only the due-date and unresolved-document reminders count as recurring. Every other
 		/// event type, including any added later, shows as "Instant".
 		/// </summary>
-		public bool IsRecurringEvent => EventType == UserTaskNotificationEventType.DueDateReminder ||
+		public bool IsRecurringEvent => EventType == UserTaskNotificationEventType.TaskReminder ||
 			EventType == UserTaskNotificationEventType.UnresolvedDocumentReminder;
 
 		/// <summary>

@@ -571,7 +571,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
         {
             var response = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
-                DictionaryType = DynamicDictionaryType.ScaCode,
+                DictionaryType = DynamicDictionaryType.ScacNumber,
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take

@@ -414,7 +414,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
         var dynamicDictionaryItems = (await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
         {
             Name = filter.Search,
-            DictionaryType = DynamicDictionaryType.DefaultShipOrderItemArea
+            DictionaryType = DynamicDictionaryType.Area
         })).ToArray();
         
         var result = dynamicDictionaryItems?

@@ -492,7 +492,7 @@ public partial class ShipOrderViewModel
             Skip = filter.Skip,
             Take = filter.Take,
             ActiveState = ActiveState.All,
-            BusinessObjectType = BusinessObjectType.CrossDock,
+            BusinessObjectType = BusinessObjectType.ShipOrder,
         });
 
         // Skip 0 means a new search, so the list is replaced; later pages are appended.
@@ -508,7 +508,7 @@ public partial class ShipOrderViewModel
     {
         ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
-        ViewParams["InputParameter"] = BusinessObjectType.CrossDock;
+        ViewParams["InputParameter"] = BusinessObjectType.ShipOrder;
         var model = _navigationExplorer.ShowDocumentTagEditDialog().GetOutputResult<DocumentTagDto>();
         if (model == null)
         {
@@ -529,7 +529,7 @@ public partial class ShipOrderViewModel
         var reasons = await _attentionNeededReasonService.Search(new AttentionNeededReasonFilter
         {
             Name = filter.Search,
-            BusinessObjectType = BusinessObjectType.CrossDock,
+            BusinessObjectType = BusinessObjectType.ShipOrder,
             Skip = filter.Skip,
             Take = filter.Take,
         });
@@ -547,7 +547,7 @@ public partial class ShipOrderViewModel
     {
         ViewParams["Id"] = null;
         ViewParams["AddNewSearch"] = name;
-        ViewParams["InputParameter"] = BusinessObjectType.CrossDock;
+        ViewParams["InputParameter"] = BusinessObjectType.ShipOrder;
         var model = _navigationExplorer.ShowAttentionNeededReasonEditDialog().GetOutputResult<AttentionNeededReasonDto>();
         // A dialog result without an Id is treated as cancelled.
         if (model is not { Id: not null })
@@ -630,7 +630,7 @@ public partial class ShipOrderViewModel
         ViewParams[Constants.InputParameterKey] = new ItemAttentionNeededContext(
             orderId,
             itemId,
-            BusinessObjectType.CrossDock,
+            BusinessObjectType.ShipOrder,
             row.Model.ItemId,
             existing.Select(x => x.Id).Where(x => x is > 0).ToList(),
             existing,
@@ -670,7 +670,7 @@ public partial class ShipOrderViewModel
         ViewParams[Constants.InputParameterKey] = new ItemAttentionNeededContext(
             orderId,
             itemId,
-            BusinessObjectType.CrossDock,
+            BusinessObjectType.ShipOrder,
             row.Model.ItemId,
             existing.Select(x => x.Id).Where(x => x is > 0).ToList(),
             existing,
@@ -721,7 +721,7 @@ public partial class ShipOrderViewModel
     {
         var updated = await _tagAttentionController.OpenAttentionNeededDialog(
             BuildAttentionEntries(),
-            BusinessObjectType.CrossDock);
+            BusinessObjectType.ShipOrder);
         // Null or empty means nothing changed, so no entries are touched.
         if (updated == null || updated.Count == 0)
             return;

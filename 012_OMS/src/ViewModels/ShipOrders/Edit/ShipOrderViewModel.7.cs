@@ -275,7 +275,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             var searchResult = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
             {
-                DictionaryType = DynamicDictionaryType.LtlPaymentTerms,
+                DictionaryType = DynamicDictionaryType.LtlPaymentTerm,
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take

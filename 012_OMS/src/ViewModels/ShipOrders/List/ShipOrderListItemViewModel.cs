@@ -284,7 +284,7 @@ public class ShipOrderListItemViewModel : NotificationObject, IBaseListItemModel
 
 		// In normal view mode, when the parent has a linked documents panel, that panel shows the
 		// quick view for every document type. Otherwise only purchase orders and invoices open.
-		if (ParentViewModel.ViewMode == ViewMode.Normal && ParentViewModel.ParentOrderLinkedDocumentsModel != null)
+		if (ParentViewModel.ViewMode == ViewMode.ShowOnly && ParentViewModel.ParentOrderLinkedDocumentsModel != null)
 		{
 			ParentViewModel.ParentOrderLinkedDocumentsModel.ShowQuickView(model.BusinessObjectType, model.Id.Value);
 

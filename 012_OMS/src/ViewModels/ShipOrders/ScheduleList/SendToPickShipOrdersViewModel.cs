@@ -155,19 +155,19 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // read for it.
             if (InputModel?.Count == 1)
             {
-                CreationType = SendToPickOrderCreationType.CreateOnePickOrder;
+                CreationType = SendToPickOrderCreationType.GroupItems;
             }
             else if (settings.PickOrderHideGroupByItemsOption)
             {
-                CreationType = SendToPickOrderCreationType.CreatePickOrderForEachShipOrder;
+                CreationType = SendToPickOrderCreationType.ForEachShipOrder;
             }
             else if (settings.CreateOnePickOrderAndGroupByItems)
             {
-                CreationType = SendToPickOrderCreationType.CreateOnePickOrder;
+                CreationType = SendToPickOrderCreationType.GroupItems;
             }
             else
             {
-                CreationType = SendToPickOrderCreationType.CreatePickOrderForEachShipOrder;
+                CreationType = SendToPickOrderCreationType.ForEachShipOrder;
             }
 
             // Pallet counts are loaded for every selected ship order and summed, so with three
@@ -233,8 +233,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     settings.PickOrderPrintAddressPalletLabel = PickOrderPrintAddressPalletLabel;
                     // Both creation flags are derived from the one enum value, so exactly one of
                     // them is set.
-                    settings.CreateOnePickOrderAndGroupByItems = CreationType == SendToPickOrderCreationType.CreateOnePickOrder;
-                    settings.CreatePickOrderForEachShipOrder = CreationType == SendToPickOrderCreationType.CreatePickOrderForEachShipOrder;
+                    settings.CreateOnePickOrderAndGroupByItems = CreationType == SendToPickOrderCreationType.GroupItems;
+                    settings.CreatePickOrderForEachShipOrder = CreationType == SendToPickOrderCreationType.ForEachShipOrder;
                     await _settingsService.Save(settings);
                     // The cached company settings are cleared after saving, so the next dialog
                     // reads the new defaults.

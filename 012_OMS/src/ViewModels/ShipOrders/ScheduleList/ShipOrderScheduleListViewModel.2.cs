@@ -1358,8 +1358,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             {
                 types = new List<CarrierType>
                 {
-                    CarrierType.Pickup,
-                    CarrierType.Ltl
+                    CarrierType.PickupCarrier,
+                    CarrierType.LTLShipping
                 };
             }
 
@@ -1374,7 +1374,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         private async Task<bool> SearchScacCodesByName()
         {
-            var items = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter { DictionaryType = DynamicDictionaryType.ScacCode, Skip = 0, Take = int.MaxValue });
+            var items = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter { DictionaryType = DynamicDictionaryType.ScacNumber, Skip = 0, Take = int.MaxValue });
 
             ScacCodes = new ObservableRangeCollection<DynamicDictionaryItemDto>(items);
 

@@ -339,7 +339,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 this.Wait(true);
                 // Items are loaded with transfer units of measure and against the source
                 // warehouse, so stock figures refer to where goods leave.
-                var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = ids, UomType = UnitOfMeasureBusinessObjectType.Transfer, WarehouseId = WarehouseFrom.Id});
+                var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = ids, UomType = UnitOfMeasureBusinessObjectType.TransferOrder, WarehouseId = WarehouseFrom.Id});
                 var newItems = new List<TransferOrderItemViewModel>();
 
                 foreach (var item in items)

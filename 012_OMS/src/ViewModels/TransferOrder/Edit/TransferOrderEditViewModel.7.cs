@@ -37,7 +37,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
         var sellingItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
         {
             Ids = ids,
-            UomType = UnitOfMeasureBusinessObjectType.TransferOrderLineItem,
+            UomType = UnitOfMeasureBusinessObjectType.TransferOrder,
             WarehouseId = WarehouseFrom.Id
         });
         var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);

@@ -69,7 +69,7 @@ public class TransferOrderSellingItemService
         var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
         {
             Ids = new List<long> { item.Id.Value },
-            UomType = UnitOfMeasureBusinessObjectType.TransferOrderLineItem,
+            UomType = UnitOfMeasureBusinessObjectType.TransferOrder,
             WarehouseId = _warehouseId
         });
 

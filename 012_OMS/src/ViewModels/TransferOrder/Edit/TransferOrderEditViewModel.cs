@@ -633,7 +633,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 var newItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel()
                 {
                     Ids = itemIds,
-                    UomType = UnitOfMeasureBusinessObjectType.TransferOrderItem,
+                    UomType = UnitOfMeasureBusinessObjectType.TransferOrder,
                     WarehouseId = WarehouseFrom.Id
                 });
                 

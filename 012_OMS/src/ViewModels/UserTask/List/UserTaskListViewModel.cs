@@ -454,7 +454,7 @@ namespace OMS.ViewModels.UserTask.List
                 // Purchase order requests are opened through the purchase order list, filtered by
                 // request number, with the Requests bucket preselected. The view params must be
                 // set before ShowPurchaseOrders, which reads them.
-                case UserTaskEntityType.PurchaseOrderRequest:
+                case UserTaskEntityType.PurchaseOrderRequests:
 
                     ViewParams["SelectedTab"] = PurchaseOrderListTab.AllPurchaseOrders;
                     ViewParams["SelectedBucket"] = PurchaseOrderBucket.Requests;

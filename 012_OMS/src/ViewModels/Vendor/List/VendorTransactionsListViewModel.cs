@@ -313,23 +313,23 @@ namespace OMS.ViewModels.Vendor.List
       // six other types and must stay in step with each other.
       _availabletypes = new ObservableRangeCollection<VendorTransactionType>
       {
-        VendorTransactionType.PurchaseOrder,
-        VendorTransactionType.Bill,
+        VendorTransactionType.PurchaseOrders,
+        VendorTransactionType.Bills,
         VendorTransactionType.ItemReceipt,
         VendorTransactionType.JournalEntry,
         VendorTransactionType.BillPayment,
         VendorTransactionType.CreditCardCredit,
-        VendorTransactionType.Credit
+        VendorTransactionType.Credits
       };
 
       AllTabTypes = new ObservableRangeCollection<VendorTransactionType>
       {
-        VendorTransactionType.Bill,
+        VendorTransactionType.Bills,
         VendorTransactionType.ItemReceipt,
         VendorTransactionType.JournalEntry,
         VendorTransactionType.BillPayment,
         VendorTransactionType.CreditCardCredit,
-        VendorTransactionType.Credit
+        VendorTransactionType.Credits
       };
 
       // The default selection is set before base initialization runs, so SelectedTypes already
@@ -492,12 +492,12 @@ namespace OMS.ViewModels.Vendor.List
       return
         new List<VendorTransactionType>
         {
-          VendorTransactionType.Bill,
+          VendorTransactionType.Bills,
           VendorTransactionType.ItemReceipt,
           VendorTransactionType.JournalEntry,
           VendorTransactionType.BillPayment,
           VendorTransactionType.CreditCardCredit,
-          VendorTransactionType.Credit
+          VendorTransactionType.Credits
         };
     }
 

@@ -55,8 +55,8 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
     /// The default status filter leaves out Closed; the all-statuses list is used when
     /// ShowAllStatusesByDefault is set, as in the picker panel.
     /// </summary>
-    private readonly IList<WorkOrderStatus> _defaultStatuses = new List<WorkOrderStatus> {WorkOrderStatus.New, WorkOrderStatus.InProgress, WorkOrderStatus.Paused};
-    private readonly IList<WorkOrderStatus> _allStatuses = new List<WorkOrderStatus> { WorkOrderStatus.New, WorkOrderStatus.InProgress, WorkOrderStatus.Paused, WorkOrderStatus.Closed };
+    private readonly IList<WorkOrderStatus> _defaultStatuses = new List<WorkOrderStatus> {WorkOrderStatus.NotStarted, WorkOrderStatus.InProcess, WorkOrderStatus.Paused};
+    private readonly IList<WorkOrderStatus> _allStatuses = new List<WorkOrderStatus> { WorkOrderStatus.NotStarted, WorkOrderStatus.InProcess, WorkOrderStatus.Paused, WorkOrderStatus.Closed };
 
     private ObservableCollection<WorkOrderStatus> _selectedStatuses;
     private ObservableRangeCollection<NameDto> _templates;

@@ -357,7 +357,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             {
                 itemFilter.Types =
                 [
-                    ItemType.Inventory
+                    ItemType.InventoryItem
                 ];
             }
             
@@ -365,7 +365,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             {
                 itemFilter.Types =
                 [
-                    ItemType.NonInventory
+                    ItemType.NonInventoryItem
                 ];
             }
             

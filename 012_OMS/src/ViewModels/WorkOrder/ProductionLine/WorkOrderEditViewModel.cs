@@ -275,7 +275,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     {
         if (Warehouse is not null && HasValidOrderedQty)
         {
-            return Model.Id is null || Model.Status == WorkOrderStatus.Draft || Model.Status == WorkOrderStatus.InProgress;
+            return Model.Id is null || Model.Status == WorkOrderStatus.NotStarted || Model.Status == WorkOrderStatus.InProcess;
         }
         return false;
     }
@@ -716,7 +716,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         var totalCost = BillOfMaterials?.Sum(x => x.TotalCost.GetValueOrDefault()) ?? 0;
         totalCost = RoundHelper.RoundRate(totalCost, MidpointRounding.AwayFromZero);
 
-        var order = Status == WorkOrderStatus.Completed 
+        var order = Status == WorkOrderStatus.Closed 
             ? Model?.ReceivedQty ?? 0 
             : DisplayQty ?? 0;
         if (order <= 0)
@@ -735,7 +735,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     {
         var totalLandedCost = Model.LandedCostAmount;
 
-        var order = Status == WorkOrderStatus.Completed
+        var order = Status == WorkOrderStatus.Closed
             ? Model?.ReceivedQty ?? 0
             : DisplayQty ?? 0;
         if (order <= 0)
@@ -862,7 +862,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             return false;
         }
 
-        if (Model.Status == WorkOrderStatus.Draft && selectedItem is null)
+        if (Model.Status == WorkOrderStatus.NotStarted && selectedItem is null)
         {
             return items.All(x => x.AllocationType != AllocationType.Inferred);
         }

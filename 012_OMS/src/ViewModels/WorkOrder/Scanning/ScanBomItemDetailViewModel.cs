@@ -287,7 +287,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
         ImageStream = Stream.Null;
         ExceptionLog = null;
         SecondaryLog = null;
-        ItemType = ItemType.Inventory;
+        ItemType = ItemType.InventoryItem;
     }
     #endregion
 

@@ -22,8 +22,6 @@ namespace OMS.Shared.Common.Discount.Data.Enums
         Markup = 6,
         [Description("Extended Price")]
         ExtendedPrice = 7,
-        [Description("Percent")]
-        Percent = 8,
         [Description("Fixed Price")]
         FixedPrice = 9,
     }

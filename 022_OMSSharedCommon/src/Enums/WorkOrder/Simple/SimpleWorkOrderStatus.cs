@@ -22,6 +22,4 @@ public enum SimpleWorkOrderStatus
     [StatusColor("#4CAF50")]
     [Description("Completed")]
     Completed = 2,
-    [Description("None")]
-    None = 3,
 }

@@ -48,42 +48,14 @@ public enum OrderPrintDialogTypes
     PalletAddressLabels = 76,
     [Description("Pallet Destination Label")]
     PalletDestinationLabel = 77,
-    [Description("Customer Credit Pdf")]
-    CustomerCreditPdf = 78,
-    [Description("Gift Card Receipt")]
-    GiftCardReceipt = 79,
-    [Description("Gift Card Receipt Pdf")]
-    GiftCardReceiptPdf = 80,
-    [Description("Invoice Pdf")]
-    InvoicePdf = 81,
-    [Description("Order")]
-    Order = 82,
-    [Description("Order Pos Gift")]
-    OrderPosGift = 83,
     [Description("Order Sheet")]
     OrderSheet = 84,
-    [Description("Pack Slip")]
-    PackSlip = 85,
-    [Description("Packing Slip Pdf")]
-    PackingSlipPdf = 86,
-    [Description("Pdf Receipt")]
-    PdfReceipt = 87,
     [Description("Pick And Hold")]
     PickAndHold = 88,
-    [Description("Pick List Pdf")]
-    PickListPdf = 89,
-    [Description("Picking")]
-    Picking = 90,
     [Description("Print Pick Ticket")]
     PrintPickTicket = 91,
-    [Description("Receipt Gift Copy")]
-    ReceiptGiftCopy = 92,
     [Description("Receipt Or Invoice Pdf")]
     ReceiptOrInvoicePdf = 93,
-    [Description("Receipt Pdf")]
-    ReceiptPdf = 94,
-    [Description("Return")]
-    Return = 95,
     [Description("Send To Pick")]
     SendToPick = 96,
     [Description("Labels")]

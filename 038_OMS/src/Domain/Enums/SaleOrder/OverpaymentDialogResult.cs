@@ -14,10 +14,7 @@ public enum OverpaymentDialogResult
 
     Account = 6,
     Cash = 7,
-    CashBack = 8,
     CashRefund = 9,
     Nothing = 10,
-    PayOpenInvoice = 11,
-    PayOtherInvoices = 12,
     Return = 13,
 }

@@ -36,7 +36,7 @@ public class ItemShippingOrderModel : IdModel, IOrderNoteSource, IBrandRelation,
     [EmailShortcut(EmailShortcutType.CompanyName)] 
     public string CompanyNameSettings { get; set; }
 
-    [EmailShortcut(EmailShortcutType.SaleOrderNumber)]
+    [EmailShortcut(EmailShortcutType.SONumber)]
     public string SaleOrderNumber { get; set; }
 
     public decimal TotalCost { get; set; }

@@ -108,7 +108,7 @@ namespace OMS.Domain.Models.ShipOrders
 		public string ShipOrderNumber { get; set; }
 
 
-		[EmailShortcut(EmailShortcutType.SoNumber)]
+		[EmailShortcut(EmailShortcutType.SONumber)]
 		public string SaleOrderNumber { get; set; }
 
 		[EmailShortcut(EmailShortcutType.PONumber)]

@@ -132,7 +132,7 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
                     resultValue = 6;
                     break;
 
-                case PurchaseOrderStatus.PartiallyReceived:
+                case PurchaseOrderStatus.PartialReceived:
                     resultValue = 7;
                     break;
 
@@ -189,7 +189,7 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
 
 
                         instanceControl.LeftBorder.Background = GetColorByVendorQuoteStatus(commonQuoteRequestInfoModel.VendorQuoteInfos[0].Status);
-                        if (firstVq.QuoteType == VendorQuoteType.AO)
+                        if (firstVq.QuoteType == VendorQuoteType.AvailableOrder)
                         {
                             instanceControl.LeftTextBlock.Text = AO;
                         }
@@ -262,7 +262,7 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
                         if (commonQuoteRequestInfoModel.VendorQuoteInfos.Count == 1)
                         {
                             var vqOrderInfo = commonQuoteRequestInfoModel.VendorQuoteInfos[0];
-                            if (vqOrderInfo.QuoteType == VendorQuoteType.AO)
+                            if (vqOrderInfo.QuoteType == VendorQuoteType.AvailableOrder)
                             {
                                 instanceControl.TextBox.Text = AO;
                             }

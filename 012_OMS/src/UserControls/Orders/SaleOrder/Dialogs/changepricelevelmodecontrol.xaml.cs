@@ -22,15 +22,15 @@ public partial class ChangePriceLevelModeControl : BaseDialogContent<PriceLevelT
     public override void Initialize(PriceLevelType mode)
     {
         // Set initial state based on current mode
-        if (mode == PriceLevelType.B)
+        if (mode == PriceLevelType.PriceLevelB)
         {
             RadioButtonLevelB.IsChecked = true;
         }
-        else if (mode == PriceLevelType.C)
+        else if (mode == PriceLevelType.PriceLevelC)
         {
             RadioButtonLevelC.IsChecked = true;
         }
-        else if (mode == PriceLevelType.Custom)
+        else if (mode == PriceLevelType.PriceLevelCustom)
         {
             RadioButtonCustomPrice.IsChecked = true;
         }
@@ -65,14 +65,14 @@ public partial class ChangePriceLevelModeControl : BaseDialogContent<PriceLevelT
     private void SaveButton_Click(object sender, RoutedEventArgs e)
     {
         // Determine selected mode
-        PriceLevelType selectedMode = PriceLevelType.A;
+        PriceLevelType selectedMode = PriceLevelType.PriceLevelA;
 
         if (RadioButtonLevelB.IsChecked == true)
-            selectedMode = PriceLevelType.B;
+            selectedMode = PriceLevelType.PriceLevelB;
         else if (RadioButtonLevelC.IsChecked == true)
-            selectedMode = PriceLevelType.C;
+            selectedMode = PriceLevelType.PriceLevelC;
         else if (RadioButtonCustomPrice.IsChecked == true)
-            selectedMode = PriceLevelType.Custom;
+            selectedMode = PriceLevelType.PriceLevelCustom;
 
         // The enum is returned directly; only Cancel returns null.
         DialogContainer.SetResult(selectedMode);

@@ -154,7 +154,7 @@ namespace OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment
                 this.CanSetNotReserved = true;
                 // Non-inventory items cannot be allocated from stock, so new PO is both the only
                 // option and the preset choice.
-                if (this.Model.ItemType == ItemType.NonInventory)
+                if (this.Model.ItemType == ItemType.NonInventoryItem)
                 {
                     this.AllocationType = AllocationType.CreateNewPO;
                     this.CanCreateNewPO = true;

@@ -93,7 +93,7 @@ public class BillInitManager : BaseViewModelManager<BillViewModel>
 
             viewModel.TransactionPanel = DependencyContainer.Resolve<TransactionPanelViewModel>();
             viewModel.TransactionPanel.ParentViewModel = viewModel;
-            viewModel.TransactionPanel.PageType = PageType.Bill;
+            viewModel.TransactionPanel.PageType = PageType.Bills;
             viewModel.TransactionPanel.CanUseUserTasks = true;
             viewModel.TransactionPanel.HideDeliveryTotalsOnTransactionPanel = true;
             // The handler is added before the branches below call TransactionPanel.Initialize(),
@@ -403,7 +403,7 @@ public class BillInitManager : BaseViewModelManager<BillViewModel>
                     model.OrderShippingAddress,
                     model.Id.Value,
                     BusinessObjectType.Bill,
-                    AddressType.Shipping,
+                    AddressType.ShippingAddress,
                     model.Vendor?.Name)
                 .Forget();
             this._addressManager.CheckAddress(

@@ -229,7 +229,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
             var priceLevels = await _priceLevelService.GetUsedPriceLevelsAsync();
             // Custom is left out of the assign list because custom pricing has its own action;
             // discounts may still target it.
-            AssignPriceLevelTypes = priceLevels.Where(x => x.Type != PriceLevelType.Custom).ToList();
+            AssignPriceLevelTypes = priceLevels.Where(x => x.Type != PriceLevelType.PriceLevelCustom).ToList();
             DiscountPriceLevelTypes = priceLevels.ToList();
 
             // Both required rules are validated at once so their disabled or enabled state shows
@@ -501,8 +501,8 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
             // Custom is selected before the lookup, so the item shows Custom even if the later
             // steps throw. Unlike the other two actions, PriceSettings is neither null-checked nor
             // checked for a Custom entry here.
-            item.SelectedPriceLevelType = PriceLevelType.Custom;
-            var priceLevel = item.Model.PriceSettings.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Custom);
+            item.SelectedPriceLevelType = PriceLevelType.PriceLevelCustom;
+            var priceLevel = item.Model.PriceSettings.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelCustom);
 
             // Save-as-fixed stores PriceBase.None so the price is not tied to a cost, but the
             // percent and price below are still computed from AssignCustomerPriceBase.

@@ -210,13 +210,13 @@ public class ItemPricingViewModel : EditViewModel<ICustomerLinkedItem>, IItemPri
             // never required here.
             switch (item.PriceLevelType)
             {
-                case PriceLevelType.A:
+                case PriceLevelType.PriceLevelA:
                     requireByFormBuilder = requirePriceLevelA;
                     break;
-                case PriceLevelType.B:
+                case PriceLevelType.PriceLevelB:
                     requireByFormBuilder = requirePriceLevelB;
                     break;
-                case PriceLevelType.C:
+                case PriceLevelType.PriceLevelC:
                     requireByFormBuilder = requirePriceLevelC;
                     break;
             }

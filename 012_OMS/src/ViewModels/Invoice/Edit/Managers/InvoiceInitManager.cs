@@ -143,7 +143,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                         viewModel.Model.Id = viewModel.Id.Value;
                         var invoice = await _invoiceService.Get(viewModel.Model.Id.Value);
                         await _addressManager.CheckInvoiceAddress(invoice.OrderBillingAddress, invoice, AddressType.Billing);
-                        await _addressManager.CheckInvoiceAddress(invoice.OrderShippingAddress, invoice, AddressType.Shipping);
+                        await _addressManager.CheckInvoiceAddress(invoice.OrderShippingAddress, invoice, AddressType.ShippingAddress);
                         viewModel.Model = invoice;
                         // The stored header discount must be redistributed when the invoice has a
                         // positive discount amount.
@@ -222,7 +222,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                     model.DiscountTaxable = false;
 
                     await _addressManager.CheckInvoiceAddress(model.OrderBillingAddress, model, AddressType.Billing);
-                    await _addressManager.CheckInvoiceAddress(model.OrderShippingAddress, model, AddressType.Shipping);
+                    await _addressManager.CheckInvoiceAddress(model.OrderShippingAddress, model, AddressType.ShippingAddress);
 
                     viewModel.Wait(false);
                     model.CanDelete = false;

@@ -95,7 +95,7 @@ public class LinkedItemsCustomersViewModel : DetailedPanelViewModel
     protected override async Task InitData(object param)
     {
         // Only rows that are still ticked are offered, and NonInventory items are always left out.
-        var items = ParentViewModel.SelectedItems.Where(x => x.Selected && x.Type != Shared.Common.Enums.Item.ItemType.NonInventory).Select(x => new NameDescriptionDto
+        var items = ParentViewModel.SelectedItems.Where(x => x.Selected && x.Type != Shared.Common.Enums.Item.ItemType.NonInventoryItem).Select(x => new NameDescriptionDto
         {
             Id = x.Id,
             Name = x.Name,   

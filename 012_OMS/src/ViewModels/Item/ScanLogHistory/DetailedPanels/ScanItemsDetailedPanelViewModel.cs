@@ -117,7 +117,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory.DetailedPanels
                 await _customDictionaryService.LoadForEntityType(BusinessObjectType.ScanLogHistory);
             // A custom dictionary is used only for sales orders, even when one is loaded.
             ScanExceptionListViewModel.HasCustomDictionary = customDictionary != null
-                                                             && OrderType == BusinessObjectType.SalesOrder;
+                                                             && OrderType == BusinessObjectType.SaleOrder;
             ScanExceptionListViewModel.CustomDictionaryName = customDictionary?.Name;
 
             // Data is refreshed only after every scope and dictionary value is set, because the

@@ -358,7 +358,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                         // type decide whether auto-allocation goes to sale orders alone.
                         allocationGroupVm.AutoAllocateOnlyToSaleOrders =
                             settings.IncreaseLinkedSaleOrderByIncreaseNonInventoryOnPoOrIRC &&
-                            allocationGroupVm.ItemType == ItemType.NonInventory &&
+                            allocationGroupVm.ItemType == ItemType.NonInventoryItem &&
                             allocationGroupVm.Items.Count(x => x.OrderType == BusinessObjectType.SaleOrder) > 0;
                     }
 

@@ -403,7 +403,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
             PackingItems.Clear();
 
             // Headers and group children are skipped, so each top-level item is packed once.
-            var items = Items.Where(x => x.Model.Item != null && x.Model.Item.Type != ItemType.Header && !x.IsGroupChild).ToList();
+            var items = Items.Where(x => x.Model.Item != null && x.Model.Item.Type != ItemType.Group && !x.IsGroupChild).ToList();
             
             foreach (var item in items)
             {

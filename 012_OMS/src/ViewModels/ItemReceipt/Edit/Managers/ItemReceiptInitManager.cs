@@ -350,7 +350,7 @@ public class ItemReceiptInitManager(
 
         vm.Number = AutoNumberStrategyLocator.For(BusinessObjectType.ItemReceipt).GetNumber();
         vm.Status = ItemReceiptStatus.New;
-        vm.Type = ItemReceiptType.Receipt;
+        vm.Type = ItemReceiptType.Receive;
         vm.ClearPartialReceive();
 
         var customViewOptionPutAfterColumnName = (_formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemReceipt as IFormBuilderGroupParentViewModel)?.GetPutCustomFieldAfterColumnName();
@@ -450,7 +450,7 @@ public class ItemReceiptInitManager(
         // IsWorkOrder must already be set for saved receipts before this line runs, or vendor
         // validation would stay on for work orders.
         vm.DisableVendorValidation = vm.Model.FromProduction || vm.IsWorkOrder;
-        vm.IsReceive = vm.Model.Type == ItemReceiptType.Receipt;
+        vm.IsReceive = vm.Model.Type == ItemReceiptType.Receive;
 
         // The date is preset only for receipts without an Id, so a loaded receipt keeps its stored
         // date.

@@ -684,7 +684,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
             // on, the item is non-inventory and a sale order row exists. Otherwise it goes to the
             // to-stock row.
             allocationGroupVm.AutoAllocateOnlyToSaleOrders = settings.IncreaseLinkedSaleOrderByIncreaseNonInventoryOnPoOrIRC 
-                                                             && allocationGroupVm.ItemType == ItemType.NonInventory 
+                                                             && allocationGroupVm.ItemType == ItemType.NonInventoryItem 
                                                              && saleOrderAllocation != null;
             if (allocationGroupVm.AutoAllocateOnlyToSaleOrders)
             {

@@ -71,7 +71,7 @@ public abstract class BaseInitPurchaseOrderCommand : AsyncCommandBase<PurchaseOr
 		{
 			// A group header yields two rows: the header and, right after it, a footer bound to
 			// it.
-			if (orderItem.Item?.Type == ItemType.GroupHeader)
+			if (orderItem.Item?.Type == ItemType.Group)
 			{
 				var purchaseOrderGroupItemViewModel =
 					DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderGroupItemViewModel>();
@@ -101,7 +101,7 @@ public abstract class BaseInitPurchaseOrderCommand : AsyncCommandBase<PurchaseOr
 
 				// Repeats the test already made above, so the footer is always created for a
 				// header.
-				if (orderItem.Item.Type == ItemType.GroupHeader)
+				if (orderItem.Item.Type == ItemType.Group)
 				{
 					var orderItemGroupViewModel =
 						DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderGroupFooterItemViewModel>();

@@ -67,22 +67,22 @@ public class
 		viewModel.Model = order;
 
 		// Group headers are moved to the end of the item list after the other items.
-		var sellingItems = order.OrderItems.Where(x => x.Item?.Type == ItemType.GroupHeader).ToList();
-		var items = order.OrderItems.Where(x => x.Item?.Type != ItemType.GroupHeader).ToList();
+		var sellingItems = order.OrderItems.Where(x => x.Item?.Type == ItemType.Group).ToList();
+		var items = order.OrderItems.Where(x => x.Item?.Type != ItemType.Group).ToList();
 		foreach (var item in sellingItems) items.Add(item);
 
 		// When every item is a group header, the group's child items are added as well and marked
 		// as headers, so each becomes its own header row. All returns true on an empty list, but
 		// no items are added then.
-		if (order.OrderItems.All(x => x.Item!.Type == ItemType.GroupHeader))
+		if (order.OrderItems.All(x => x.Item!.Type == ItemType.Group))
 		{
 			foreach (var item in order.OrderItems.Where(x =>
-				         x.Item!.Type == ItemType.GroupHeader &&
+				         x.Item!.Type == ItemType.Group &&
 				         x.PurchaseOrderItemGroupItems.Any()))
 			{
 				foreach (var purchaseOrderItemGroupItem in item.PurchaseOrderItemGroupItems)
 				{
-					purchaseOrderItemGroupItem.Item!.Type = ItemType.GroupHeader;
+					purchaseOrderItemGroupItem.Item!.Type = ItemType.Group;
 					items.Add(purchaseOrderItemGroupItem);
 				}
 			}

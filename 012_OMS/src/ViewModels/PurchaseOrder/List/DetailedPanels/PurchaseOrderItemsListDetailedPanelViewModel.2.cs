@@ -52,9 +52,9 @@ namespace OMS.ViewModels.PurchaseOrder.List.DetailedPanels
                     PurchaseOrderItemList.ExternalItemTypes = new List<ItemType>()
                 {
                     ItemType.Master,
-                    ItemType.Inventory,
+                    ItemType.InventoryItem,
                     ItemType.Where,
-                    ItemType.NonInventory
+                    ItemType.NonInventoryItem
                 };
                 }
 

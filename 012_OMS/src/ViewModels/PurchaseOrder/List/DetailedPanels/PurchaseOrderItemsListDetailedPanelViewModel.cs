@@ -59,9 +59,9 @@ namespace OMS.ViewModels.PurchaseOrder.List.DetailedPanels
                     PurchaseOrderItemList.ExternalItemTypes = new List<ItemType>
                     {
                         ItemType.Service,
-                        ItemType.Inventory,
+                        ItemType.InventoryItem,
                         ItemType.NonStock,
-                        ItemType.NonInventory
+                        ItemType.NonInventoryItem
                     };
                 }
 

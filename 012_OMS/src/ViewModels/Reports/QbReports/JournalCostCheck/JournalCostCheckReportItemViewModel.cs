@@ -142,7 +142,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
         /// Computed from Status with no change notification of its own, so bindings to it do not
         /// refresh when Status is set later.
         /// </summary>
-        public bool IsSelectable => Model.Status != Shared.Common.Enums.JournalEntry.JournalCostCheckStatus.Removed;
+        public bool IsSelectable => Model.Status != Shared.Common.Enums.JournalEntry.JournalCostCheckStatus.Remove;
 
         private bool _selected;
         /// <summary>

@@ -84,7 +84,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Converters
 
             // Inventory and service items use this shorter mapping, where every allocation not
             // listed waits for a lot.
-            if (model.Item.Type == ItemType.Inventory || model.Item.Type.IsServiceType())
+            if (model.Item.Type == ItemType.InventoryItem || model.Item.Type.IsServiceType())
             {
                 // reserved - No Open PO 
                 if (model.AllocationType == AllocationType.NotReserved)
@@ -151,7 +151,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Converters
             // Third-party warehouse is the default when no sub-type below matches.
             var orderItemStatus = SaleOrderItemStatus.NAThirdPartyWarehouse;
 
-            if (model.Item.Type == ItemType.Inventory || model.Item.Type.IsServiceType())
+            if (model.Item.Type == ItemType.InventoryItem || model.Item.Type.IsServiceType())
             {
                 orderItemStatus = SaleOrderItemStatus.WaitingForAllocate;
             }

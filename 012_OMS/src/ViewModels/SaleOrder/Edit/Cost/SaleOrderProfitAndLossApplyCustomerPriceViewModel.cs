@@ -54,12 +54,12 @@ public class SaleOrderProfitAndLossApplyCustomerPriceViewModel : EditViewModel<A
     /// Margin is validated only for ByMarkup and markup only for ByMargin, so the name of each flag
     /// is the reverse of the rule it enables.
     /// </summary>
-    public bool NotNeedMargin => ApplyPriceType != ApplyCustomerPriceType.ByMarkup;
+    public bool NotNeedMargin => ApplyPriceType != ApplyCustomerPriceType.ApplyMarkup;
 
     [RequiredRuleAttribute(IsDisableValidationProperty = nameof(NotNeedMargin))]
     public decimal? Margin { get => Model.Margin; set => SetProperty(() => Margin, () => Model.Margin, Model, value); }
 
-    public bool NotNeedMarkup => ApplyPriceType != ApplyCustomerPriceType.ByMargin;
+    public bool NotNeedMarkup => ApplyPriceType != ApplyCustomerPriceType.ApplyMargin;
 
     [RequiredRuleAttribute(IsDisableValidationProperty = nameof(NotNeedMarkup))]
     public decimal? Markup { get => Model.Markup; set => SetProperty(() => Markup, () => Model.Markup, Model, value); }
@@ -83,23 +83,23 @@ public class SaleOrderProfitAndLossApplyCustomerPriceViewModel : EditViewModel<A
     protected override Task<bool> InitializeInternal()
     {
         InitModel();
-        Model.ApplyPriceType = ApplyCustomerPriceType.ByMargin;
+        Model.ApplyPriceType = ApplyCustomerPriceType.ApplyMargin;
 
         if (InputModel != null)
         {
             // A not-yet-processed order uses estimated cost; any other status uses processed cost
             // and marks the order as processed.
             if (InputModel.Status.IsNotProcessed())
-                Model.BaseCostType = ProfitAndLossCostType.Estimated;
+                Model.BaseCostType = ProfitAndLossCostType.EstimatedCost;
             else
             {
-                Model.BaseCostType = ProfitAndLossCostType.Processed;
+                Model.BaseCostType = ProfitAndLossCostType.ActualCost;
                 _isProcessedOrder = true;
             }
 
         }
         else
-            Model.BaseCostType = ProfitAndLossCostType.Processed;
+            Model.BaseCostType = ProfitAndLossCostType.ActualCost;
 
         return base.InitializeInternal();
     }

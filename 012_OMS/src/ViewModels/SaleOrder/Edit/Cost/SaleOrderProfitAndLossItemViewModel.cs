@@ -508,7 +508,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
         var items = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
         {
-            UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+            UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
             IncludeAssemblyItems = true,
             WarehouseId = order.Warehouse?.Id,
             AllocationWarehouseId = order.AllocationWarehouse?.Id,
@@ -554,7 +554,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
             var newItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
             {
                 Ids = new List<long> { item.Id.GetValueOrDefault() },
-                UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+                UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                 CustomerId = ParentViewModel?.Customer?.Id,
                 WarehouseId = ParentViewModel?.SaleOrderView?.Warehouse?.Id,
                 CheckOtherStock = ParentViewModel?.SaleOrderView?.CheckOtherStores ?? false,
@@ -611,7 +611,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
                 SelectedItem.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
                 {
                     Ids = new List<long> { SelectedItem.Id.GetValueOrDefault() },
-                    UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+                    UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                     WarehouseId = ParentViewModel?.SaleOrderView?.Warehouse?.Id,
                     CheckOtherStock = ParentViewModel?.SaleOrderView?.CheckOtherStores ?? false,
                     CustomerId = ParentViewModel?.SaleOrderView?.SelectedCustomer?.Id,

@@ -1307,7 +1307,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
 
             // Last purchase prices are fetched in one call for all selected lines before the loop.
             // Lines with no item send 0 as ItemId, and a missing customer is sent as 0.
-            if (model.ApplyPriceType == ApplyCustomerPriceType.LastPurchasePrice)
+            if (model.ApplyPriceType == ApplyCustomerPriceType.LastCustomerPrice)
             {
                 itemsCost = await _customerService.LoadLastItemPrices(
                     new CustomerLastPricesParam
@@ -1347,13 +1347,13 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
 
                 switch (model.ApplyPriceType)
                 {
-                    case ApplyCustomerPriceType.Margin:
+                    case ApplyCustomerPriceType.ApplyMargin:
                         value = CustomerPriceHelper.CalculateRateByMargin(cost, model.Margin, true);
                         break;
-                    case ApplyCustomerPriceType.Markup:
+                    case ApplyCustomerPriceType.ApplyMarkup:
                         value = CustomerPriceHelper.CalculateRateByMarkup(cost, model.Markup, true);
                         break;
-                    case ApplyCustomerPriceType.LastPurchasePrice:
+                    case ApplyCustomerPriceType.LastCustomerPrice:
                         // A price matches only when both the item and the unit of measure agree,
                         // so the same item in a different unit finds no price.
                         var itemCost = itemsCost?.FirstOrDefault(x =>

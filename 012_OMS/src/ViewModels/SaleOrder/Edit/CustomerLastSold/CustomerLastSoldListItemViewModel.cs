@@ -208,7 +208,7 @@ public partial class CustomerLastSoldListItemViewModel : EditViewModel<CustomerL
     /// </summary>
     private void UpdatePriceLevelInfo()
     {
-        var priceLevelType = PriceLevelType.A;
+        var priceLevelType = PriceLevelType.PriceLevelA;
 
         if (Model.Item.AdditionalInfo.PreferredPriceLevelType != null)
         {

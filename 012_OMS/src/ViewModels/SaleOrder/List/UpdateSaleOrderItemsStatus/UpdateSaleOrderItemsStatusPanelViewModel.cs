@@ -225,7 +225,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
             var searchFilter = new SellingItemFilter
             {
                 Name = filter.Search,
-                UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+                UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                 ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation,
                 Skip = filter.Skip,
                 Take = filter.Take

@@ -376,7 +376,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             // hidden from the comparison screen. If none remain, no comparison is forced.
             var itemsToCompare = viewModel.OrderItems.Where(x => !x.IsEmptyItem
                 && x is not SaleOrderGroupItemFooterViewModel
-                && x.Status != SaleOrderItemStatus.Voided
+                && x.Status != SaleOrderItemStatus.Void
                 && x.Status != SaleOrderItemStatus.PartiallyProcessed
                 && x.SelectedItemShortModel != null
                 && x.SelectedItemShortModel.Type != ItemType.Document
@@ -414,7 +414,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             }
 
             var receiptFilePath = await _saleOrderPrintService.SaveReportById(viewModel.Model);
-            await _paymentsPrintService.EmailReport(paymentModel, ((IEditViewModelWithPayment)viewModel.PaymentPanel).OwnerId, new List<string>() { receiptFilePath }, new List<NameDto>() { new NameDto() { Id = viewModel.Model.Id, BusinessObjectType = OMS.Shared.Common.Enums.BusinessObjectType.SalesOrder, Name = viewModel.Number}});
+            await _paymentsPrintService.EmailReport(paymentModel, ((IEditViewModelWithPayment)viewModel.PaymentPanel).OwnerId, new List<string>() { receiptFilePath }, new List<NameDto>() { new NameDto() { Id = viewModel.Model.Id, BusinessObjectType = OMS.Shared.Common.Enums.BusinessObjectType.SaleOrder, Name = viewModel.Number}});
         }
 
         private async Task<bool> PrintReportsAfterSave(SaleOrderViewModel viewModel, BaseChildControl window)

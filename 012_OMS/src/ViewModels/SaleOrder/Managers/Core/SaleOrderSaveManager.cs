@@ -790,7 +790,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             return _updateOrderHub.OrderUpdated(new UpdateOrderHubModel
             {
                 OrderId = viewModel.Id.GetValueOrDefault(),
-                OrderType = BusinessObjectType.SalesOrder,
+                OrderType = BusinessObjectType.SaleOrder,
                 Action = OrderUpdateAction.Updated
             });
         }

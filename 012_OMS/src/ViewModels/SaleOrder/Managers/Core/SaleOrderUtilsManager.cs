@@ -544,7 +544,7 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
 
         // The dialog result is read even when no dialog was shown here. In that case any earlier
         // result on the payment panel still applies.
-        if (viewModel.PaymentPanel.OverpaymentDialogResult is OverpaymentDialogResult.CashBack)
+        if (viewModel.PaymentPanel.OverpaymentDialogResult is OverpaymentDialogResult.GiveChange)
         {
             viewModel.Model.ReceivePayment.WithCashBack = true;
         }

@@ -412,7 +412,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
                 case SaleOrderAllocationManagementAllocationType.VendorDropShip:
                     result.AllocationType = AllocationType.VendorDropShip;
                     break;
-                case SaleOrderAllocationManagementAllocationType.NotReserve:
+                case SaleOrderAllocationManagementAllocationType.NotReserved:
                     result.AllocationType = AllocationType.NotReserve;
                     break;
                 case SaleOrderAllocationManagementAllocationType.VendorService:
@@ -501,7 +501,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
                     switch (notReserveAllocationSubType)
                     {
                         case NotReserveAllocationSubType.None:
-                            result = SaleOrderAllocationManagementAllocationType.NotReserve;
+                            result = SaleOrderAllocationManagementAllocationType.NotReserved;
                             break;
                         case NotReserveAllocationSubType.Asap:
                             result = SaleOrderAllocationManagementAllocationType.Asap;

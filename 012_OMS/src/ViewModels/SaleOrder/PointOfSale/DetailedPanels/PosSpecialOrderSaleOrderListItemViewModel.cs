@@ -89,7 +89,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 
 		public decimal? Rate => Model.ItemAmount;
 
-		public bool CanVoid => Status != SaleOrderItemStatus.Voided;
+		public bool CanVoid => Status != SaleOrderItemStatus.Void;
 
 		public decimal? Amount => Model.ItemAmount;
 		public PointOfSaleProcessingActionType ActionType => Model.PointOfSaleProcessingActionType;
@@ -112,7 +112,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 					return false;
 				}
 
-				return Status == SaleOrderItemStatus.PartiallyShipped
+				return Status == SaleOrderItemStatus.PartialShipped
 					|| Status == SaleOrderItemStatus.PartiallyShippedAndClosed
 					|| Status == SaleOrderItemStatus.WaitingForAvailability;
 			}
@@ -168,7 +168,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		/// uncovered quantity.
 		/// </summary>
 		public bool CanReAllocate => NotAvailableToShipQty > 0
-			&& Status != SaleOrderItemStatus.Voided
+			&& Status != SaleOrderItemStatus.Void
 			&& Status != SaleOrderItemStatus.Closed
 			&& ItemType.IsInventoryOrAssembly();
 
@@ -266,7 +266,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 			// available-qty check below, which would otherwise reject it.
 			if (ParentViewModel.IsSupportNegativeInventory && ShipQty.Value > ShipOrderItemAvailableQty 
 				&& ShipQty.Value <= Qty.GetValueOrDefault()
-				&& (Status == SaleOrderItemStatus.PartiallyShipped || Status == SaleOrderItemStatus.PartiallyShippedAndClosed || Status == SaleOrderItemStatus.WaitingForAvailability))
+				&& (Status == SaleOrderItemStatus.PartialShipped || Status == SaleOrderItemStatus.PartiallyShippedAndClosed || Status == SaleOrderItemStatus.WaitingForAvailability))
 			{
 				ShipQtyErrorMessage = null;
 				return true;

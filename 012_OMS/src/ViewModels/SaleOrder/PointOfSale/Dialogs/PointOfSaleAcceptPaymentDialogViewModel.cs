@@ -205,11 +205,11 @@ public partial class PointOfSaleAcceptPaymentDialogViewModel : EditViewModel
         AddPaymentType(paymentTypes, new PosPaymentTypeModel
         {
             Id = 5,
-            Type = PaymentType.OnAccount,
+            Type = PaymentType.Account,
             Name = "Account",
             Amount = 0m,
             IsDisabledByCustomer = _param?.IsAnonymous ?? false,
-            IsDisabledByDiscountCampaign = _discountCampaign?.AvailablePaymentTypes != null && !_discountCampaign.AvailablePaymentTypes.Contains(PaymentType.OnAccount)
+            IsDisabledByDiscountCampaign = _discountCampaign?.AvailablePaymentTypes != null && !_discountCampaign.AvailablePaymentTypes.Contains(PaymentType.Account)
         }, companySettings.AllowPaymentOnAccount);
 
         // Credit is offered only for a positive total and only to users in the Manager role, on
@@ -379,7 +379,7 @@ public partial class PointOfSaleAcceptPaymentDialogViewModel : EditViewModel
                         result = await PaymentPanel.ShowCreditPayment(true);
                         break;
                     }
-                case PaymentType.OnAccount:
+                case PaymentType.Account:
                     {
                         // When an on-account payment settles the balance, the dialog closes with
                         // the payment type as its result instead of going through SaveDialog.

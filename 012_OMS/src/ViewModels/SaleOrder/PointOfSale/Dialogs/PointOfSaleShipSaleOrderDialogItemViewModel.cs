@@ -96,7 +96,7 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
     public decimal? Remaining => Qty - ShippedQty;
     public decimal? Rate => Model.Rate;
     public bool IsDropShip => Model.IsDropShip;
-    public bool CanVoid => this.Status != SaleOrderItemStatus.Voided;
+    public bool CanVoid => this.Status != SaleOrderItemStatus.Void;
 
     /// <summary>
     /// Amount is ShipQty times Rate, rounded away from zero. For example, 3 × 1.255 gives 3.765
@@ -115,7 +115,7 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
     /// An item can ship only while quantity remains and it is neither Completed nor Voided. A null
     /// Qty makes the comparison false.
     /// </summary>
-    public bool CanShip => Qty > ShippedQty && this.Status is not (SaleOrderItemStatus.Completed or SaleOrderItemStatus.Voided);
+    public bool CanShip => Qty > ShippedQty && this.Status is not (SaleOrderItemStatus.Completed or SaleOrderItemStatus.Void);
 
     public bool IsInProcess => this.Status is SaleOrderItemStatus.Processing or SaleOrderItemStatus.PartialProcessing or SaleOrderItemStatus.ProcessingVoid or SaleOrderItemStatus.PartialProcessingVoid;
 

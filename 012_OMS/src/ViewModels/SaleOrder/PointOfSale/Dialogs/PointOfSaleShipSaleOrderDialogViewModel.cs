@@ -796,7 +796,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 {
                     allowPositiveInventoryAvailableQty = poItem.CanShip
                                                          && (poItem.ShipOrderItemAvailableQty > 0
-                                                             || poItem.Status == SaleOrderItemStatus.PartiallyShipped
+                                                             || poItem.Status == SaleOrderItemStatus.PartialShipped
                                                              || poItem.Status == SaleOrderItemStatus.Shipped
                                                              || poItem.Status == SaleOrderItemStatus.PartiallyReserved);
                 }

@@ -330,7 +330,7 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
             {
                 Id = Guid.NewGuid(),
                 IsSelected = false,
-                Value = OrderPrintDialogTypes.Order,
+                Value = OrderPrintDialogTypes.Receipt,
                 CanSendEmail = !_offlineManager.IsOffline
             };
             this.PrintTypesList.Add(vm);
@@ -359,7 +359,7 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
             {
                 Id = Guid.NewGuid(),
                 IsSelected = false,
-                Value = OrderPrintDialogTypes.OrderPosGift,
+                Value = OrderPrintDialogTypes.GiftReceipt,
                 CanSendEmail = !_offlineManager.IsOffline
             };
             this.PrintTypesList.Add(vm);
@@ -405,7 +405,7 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
             {
                 Id = Guid.NewGuid(),
                 IsSelected = false,
-                Value = OrderPrintDialogTypes.Return,
+                Value = OrderPrintDialogTypes.ReturnReceipt,
                 CanSendEmail = !_offlineManager.IsOffline
             };
             this.PrintTypesList.Add(vm);
@@ -425,7 +425,7 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
                     {
                         Id = Guid.NewGuid(),
                         IsSelected = settings.CreatePickOrderModeOnPos == CompanySettingsCreatePickOrderMode.Automatically && !this.IsDraftPrint,
-                        Value = OrderPrintDialogTypes.Picking,
+                        Value = OrderPrintDialogTypes.PickList,
                         CanSendEmail = this.IsDraftPrint,
                         CanCreateOrder = !this.IsDraftPrint,
                         CreateOrder = settings.CreatePickOrderModeOnPos == CompanySettingsCreatePickOrderMode.Automatically && !this.IsDraftPrint,

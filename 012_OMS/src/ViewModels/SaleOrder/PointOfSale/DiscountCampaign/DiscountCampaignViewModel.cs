@@ -698,7 +698,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
             var sellingItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
             {
                 Ids = itemIds,
-                UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+                UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
                 ExcludeStorageLocations = settings.DontAutomaticallyAllocateFromStorageLocation
             });
 

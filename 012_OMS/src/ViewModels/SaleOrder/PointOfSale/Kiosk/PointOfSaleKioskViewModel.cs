@@ -194,7 +194,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             foreach (var item in CartItemsList)
             {
                 totalAmount += item.Amount;
-                if (item.SelectedTaxCode is not null && item.SelectedTaxCode.Type != TaxCodeType.NotTaxable)
+                if (item.SelectedTaxCode is not null && item.SelectedTaxCode.Type != TaxCodeType.NonTaxable)
                 {
                     // Tax is charged per line at the point of sale's rate, only for lines whose
                     // tax code is set and not NotTaxable. Example: a line of 25.00 at a rate of 8

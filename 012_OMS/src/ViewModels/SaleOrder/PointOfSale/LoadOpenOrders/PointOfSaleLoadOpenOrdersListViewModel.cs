@@ -339,13 +339,13 @@ public partial class PointOfSaleLoadOpenOrdersListViewModel : BaseViewModel
         // nothing.
         switch (SelectedTab)
         {
-            case PointOfSaleLoadOpenOrderType.All:
+            case PointOfSaleLoadOpenOrderType.SaleOrders:
                 AllSaleOrdersList?.ClearAndRefreshData().Forget();
                 break;
-            case PointOfSaleLoadOpenOrderType.Pickup:
+            case PointOfSaleLoadOpenOrderType.PickupSaleOrders:
                 PickUpSaleOrders?.ClearAndRefreshData().Forget();
                 break;
-            case PointOfSaleLoadOpenOrderType.Delivery:
+            case PointOfSaleLoadOpenOrderType.DeliverySaleOrders:
                 DeliverySaleOrders?.ClearAndRefreshData().Forget();
                 break;
             case PointOfSaleLoadOpenOrderType.TransfersToShip:
@@ -363,13 +363,13 @@ public partial class PointOfSaleLoadOpenOrdersListViewModel : BaseViewModel
         // tab value does nothing.
         switch (SelectedTab)
         {
-            case PointOfSaleLoadOpenOrderType.All:
+            case PointOfSaleLoadOpenOrderType.SaleOrders:
                 AllSaleOrdersList?.RefreshData().Forget();
                 break;
-            case PointOfSaleLoadOpenOrderType.Pickup:
+            case PointOfSaleLoadOpenOrderType.PickupSaleOrders:
                 PickUpSaleOrders?.RefreshData().Forget();
                 break;
-            case PointOfSaleLoadOpenOrderType.Delivery:
+            case PointOfSaleLoadOpenOrderType.DeliverySaleOrders:
                 DeliverySaleOrders?.RefreshData().Forget();
                 break;
             case PointOfSaleLoadOpenOrderType.TransfersToShip:
@@ -385,21 +385,21 @@ public partial class PointOfSaleLoadOpenOrdersListViewModel : BaseViewModel
     {
         // This reads SelectedTab, not the tab argument, so the button follows the stored tab even
         // when another tab is passed in.
-        ShowItemAvailabilityButton = SelectedTab is PointOfSaleLoadOpenOrderType.All
-            or PointOfSaleLoadOpenOrderType.Pickup
-            or PointOfSaleLoadOpenOrderType.Delivery;
+        ShowItemAvailabilityButton = SelectedTab is PointOfSaleLoadOpenOrderType.SaleOrders
+            or PointOfSaleLoadOpenOrderType.PickupSaleOrders
+            or PointOfSaleLoadOpenOrderType.DeliverySaleOrders;
 
         // No null checks here, so this must only run after InitializeInternal has created the
         // lists and before DestroyInternal clears them.
         switch (tab)
         {
-            case PointOfSaleLoadOpenOrderType.All:
+            case PointOfSaleLoadOpenOrderType.SaleOrders:
                 AllSaleOrdersList.IsNumberFieldFocused = new SetFocusModel { Focus = true };
                 break;
-            case PointOfSaleLoadOpenOrderType.Pickup:
+            case PointOfSaleLoadOpenOrderType.PickupSaleOrders:
                 PickUpSaleOrders.IsNumberFieldFocused = new SetFocusModel { Focus = true };
                 break;
-            case PointOfSaleLoadOpenOrderType.Delivery:
+            case PointOfSaleLoadOpenOrderType.DeliverySaleOrders:
                 DeliverySaleOrders.IsNumberFieldFocused = new SetFocusModel { Focus = true };
                 break;
             case PointOfSaleLoadOpenOrderType.TransfersToShip:

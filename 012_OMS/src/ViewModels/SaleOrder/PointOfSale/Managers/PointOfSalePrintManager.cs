@@ -268,7 +268,7 @@ public class PointOfSalePrintManager{
         if (printType != null && printType.ToPrint.Any()){
 
             // Gift receipts are printed only here. PrintDialogReports has no gift receipt branch.
-            if (printType.ToPrint.Contains(OrderPrintDialogTypes.GiftCardReceipt)){
+            if (printType.ToPrint.Contains(OrderPrintDialogTypes.GiftReceipt)){
                 if (!isOffline)
                 {
                     await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, new List<long> { saleOrderId }, payment, true, copiesCount, true);
@@ -322,13 +322,13 @@ public class PointOfSalePrintManager{
                 goingToEmail = true;
             }
 
-            if (printType.ToEmail.Contains(OrderPrintDialogTypes.PdfReceipt)){
+            if (printType.ToEmail.Contains(OrderPrintDialogTypes.OrderPdf)){
                 var pdfReceiptPath = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderId }, false, $"{saleOrderNumber}_PDFReceipt.pdf", false, false, true, isDraft);
                 reportPathes.Add(pdfReceiptPath);
                 goingToEmail = true;
             }
 
-            if (printType.ToEmail.Contains(OrderPrintDialogTypes.GiftCardReceipt)){
+            if (printType.ToEmail.Contains(OrderPrintDialogTypes.GiftReceipt)){
                 var giftCardReceiptPath = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderId }, payment, $"{saleOrderNumber}_GiftCardReceipt.pdf", true, false, true, true);
                 reportPathes.Add(giftCardReceiptPath);
                 goingToEmail = true;
@@ -342,7 +342,7 @@ public class PointOfSalePrintManager{
                 goingToEmail = true;
             }
 
-            if (printType.ToEmail.Contains(OrderPrintDialogTypes.PackSlip)){
+            if (printType.ToEmail.Contains(OrderPrintDialogTypes.PackingSlip)){
                 var packSlipPath = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderId, $"{saleOrderNumber}_PackingSlip.pdf", false, true, false, true, isDraft);
                 reportPathes.Add(packSlipPath);
                 goingToEmail = true;
@@ -409,7 +409,7 @@ public class PointOfSalePrintManager{
 
         if (string.IsNullOrWhiteSpace(memo))
         {
-            memo = model.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Memorandum)?.Text;
+            memo = model.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Memo)?.Text;
         }
 
         // Duplicate ship order numbers are removed before they are joined, so "S1, S1, S2" becomes
@@ -515,7 +515,7 @@ public class PointOfSalePrintManager{
             await PrintPickList(saleOrderId, isWalkIn, copiesCount);
         }
 
-        if (printType.ToPrint.Contains(OrderPrintDialogTypes.PdfReceipt)){
+        if (printType.ToPrint.Contains(OrderPrintDialogTypes.OrderPdf)){
             await _saleOrderPrintService.PrintReport(null,
                 new List<long> { saleOrderId }, false, false, copiesCount,isDraft);
         }
@@ -525,7 +525,7 @@ public class PointOfSalePrintManager{
                 new List<long> {saleOrderId}, false, copiesCount, isDraft);
         }
 
-        if (printType.ToPrint.Contains(OrderPrintDialogTypes.PackSlip)){
+        if (printType.ToPrint.Contains(OrderPrintDialogTypes.PackingSlip)){
             await _shipOrderPrintService.PrintReportBySaleOrder(null,
                                 saleOrderId, false, true, null, false, false, copiesCount, isDraft);
         }

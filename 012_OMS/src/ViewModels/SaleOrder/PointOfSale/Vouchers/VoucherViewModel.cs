@@ -197,7 +197,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         private void OpenOrder(INameModel model)
         {
             // Only the sales order Id is passed; the last two arguments are deliberately null.
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, model.Id, null, null);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, model.Id, null, null);
         }
 
         /// <summary>

@@ -203,7 +203,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                     IsEmptyItem = false;
                     ParentViewModel.LinkToSelectedOrderItems(this);
                     if (ParentViewModel.DefaultAllocationType == CompanySettingsAllocationType.PurchaseStock &&
-                        Model.Item.Type == ItemType.Inventory)
+                        Model.Item.Type == ItemType.InventoryItem)
                     {
                         AllocationType = AllocationType.CreatePurchaseOrder;
                     }
@@ -527,7 +527,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                             // An inventory item that allows PO requests is switched to
                             // CreatePurchaseOrder whenever it cannot be fully allocated. This
                             // overrides the sub-type decisions above.
-                            if (SelectedItem?.Type == ItemType.Inventory && SelectedItem.AdditionalInfo.CanCreatePoRequest && actionType != AllocationType.FullAllocation)
+                            if (SelectedItem?.Type == ItemType.InventoryItem && SelectedItem.AdditionalInfo.CanCreatePoRequest && actionType != AllocationType.FullAllocation)
                             {
                                 actionType = AllocationType.CreatePurchaseOrder;
                             }
@@ -649,7 +649,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         {
             // Without a tax code, or with a NoTax code, tax is zero and the previous TaxMessage is
             // kept.
-            if (SelectedTaxCode is null || SelectedTaxCode.Type == TaxCodeType.NoTax)
+            if (SelectedTaxCode is null || SelectedTaxCode.Type == TaxCodeType.NonTaxable)
             {
                 Tax = decimal.Zero;
                 return;
@@ -721,7 +721,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
             var newItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
             {
                 Ids = new List<long> { item.Id.GetValueOrDefault() },
-                UomType = UnitOfMeasureBusinessObjectType.SaleOrder
+                UomType = UnitOfMeasureBusinessObjectType.SalesOrder
             });
 
             Items?.Insert(0, newItem);
@@ -1111,7 +1111,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         /// neither fully allocated nor on a created PO.
         /// </summary>
         public bool IsNeedToDisplayNotification =>
-            SelectedItem != null && SelectedItem.Type == ItemType.Inventory
+            SelectedItem != null && SelectedItem.Type == ItemType.InventoryItem
                                  && Ordered > 0 && Status != SaleOrderItemStatus.AllqtyAllocated
                                  && Status != SaleOrderItemStatus.POcreated;
 

@@ -17,10 +17,10 @@ public static class UserTaskNotificationDefaults
         DefaultsByEvent =
             new Dictionary<UserTaskNotificationEventType, (string BgColor, string IconKey)>
             {
-                [UserTaskNotificationEventType.Assigned] = ("#43A047", "icon-task-item"),
-                [UserTaskNotificationEventType.Overdue] = ("#E53935", "icon-error"),
-                [UserTaskNotificationEventType.Reminder] = ("#8E24AA", "icon-reminder"),
-                [UserTaskNotificationEventType.StatusChanged] = ("#546E7A", "icon-sync"),
+                [UserTaskNotificationEventType.TaskAssigned] = ("#43A047", "icon-task-item"),
+                [UserTaskNotificationEventType.TaskOverdue] = ("#E53935", "icon-error"),
+                [UserTaskNotificationEventType.TaskReminder] = ("#8E24AA", "icon-reminder"),
+                [UserTaskNotificationEventType.StatusChange] = ("#546E7A", "icon-sync"),
             };
 
     public static IReadOnlyList<NameValueModel<string>> IconOptions { get; } =

@@ -78,7 +78,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
             if (ParentViewModel.IsNotClosed)
             {
                 CanSetNotReserved = true;
-                if (Model.ItemType == ItemType.NonInventory)
+                if (Model.ItemType == ItemType.NonInventoryItem)
                 {
                     // Non-inventory items have no stock, so the only option offered is a new
                     // purchase order.

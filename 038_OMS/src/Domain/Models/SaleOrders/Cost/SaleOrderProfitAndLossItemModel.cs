@@ -117,7 +117,7 @@ namespace OMS.Domain.Models.SaleOrders.Cost
                                      this.GroupId == null &&
                                      this.GroupHeaderInternalUniqueId == Guid.Empty;
 
-        public bool IsAssemblyItemHeader => this.OrderItemGroupMode == OrderItemGroupMode.AssemblyItems &&
+        public bool IsAssemblyItemHeader => this.OrderItemGroupMode == OrderItemGroupMode.AssemblyItem &&
                                             this.GroupId == null &&
                                             this.GroupHeaderInternalUniqueId == Guid.Empty;
 
@@ -125,7 +125,7 @@ namespace OMS.Domain.Models.SaleOrders.Cost
         /// Children are recognised by a database GroupId or, on unsaved lines, by
         /// GroupHeaderInternalUniqueId. Keep both checks.
         /// </summary>
-        public bool IsAssemblyItemChild => this.OrderItemGroupMode == OrderItemGroupMode.AssemblyItems &&
+        public bool IsAssemblyItemChild => this.OrderItemGroupMode == OrderItemGroupMode.AssemblyItem &&
                                            (this.GroupId != null ||
                                             this.GroupHeaderInternalUniqueId != Guid.Empty);
         

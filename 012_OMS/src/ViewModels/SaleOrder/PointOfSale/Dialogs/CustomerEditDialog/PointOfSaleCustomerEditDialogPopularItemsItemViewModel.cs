@@ -183,7 +183,7 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
     /// </summary>
     public bool UpdatePriceLevelInfo()
     {
-        var priceLevelType = PriceLevelType.A;
+        var priceLevelType = PriceLevelType.PriceLevelA;
 
         if (Model.Item.AdditionalInfo.PreferredPriceLevelType != null)
         {
@@ -192,16 +192,16 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
 
         switch (priceLevelType)
         {
-            case PriceLevelType.A:
+            case PriceLevelType.PriceLevelA:
                 Rate = Model.Item.AdditionalInfo.SalesPriceA;
                 break;
-            case PriceLevelType.B:
+            case PriceLevelType.PriceLevelB:
                 Rate = Model.Item.AdditionalInfo.SalesPriceB;
                 break;
-            case PriceLevelType.C:
+            case PriceLevelType.PriceLevelC:
                 Rate = Model.Item.AdditionalInfo.SalesPriceC;
                 break;
-            case PriceLevelType.Custom:
+            case PriceLevelType.PriceLevelCustom:
                 Rate = Model.Item.AdditionalInfo.SalesPriceCustom;
                 break;
         }
@@ -220,22 +220,22 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
 
         items.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
         {
-            PriceLevelType = PriceLevelType.A,
+            PriceLevelType = PriceLevelType.PriceLevelA,
             SalesPrice = model.SalesPriceA
         }));
         items.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
         {
-            PriceLevelType = PriceLevelType.B,
+            PriceLevelType = PriceLevelType.PriceLevelB,
             SalesPrice = model.SalesPriceB
         }));
         items.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
         {
-            PriceLevelType = PriceLevelType.C,
+            PriceLevelType = PriceLevelType.PriceLevelC,
             SalesPrice = model.SalesPriceC
         }));
         items.Add(MapPriceLevelViewModel(new SellingItemPriceLevelModel
         {
-            PriceLevelType = PriceLevelType.Custom,
+            PriceLevelType = PriceLevelType.PriceLevelCustom,
             SalesPrice = model.SalesPriceCustom ?? 0m
         }));
 

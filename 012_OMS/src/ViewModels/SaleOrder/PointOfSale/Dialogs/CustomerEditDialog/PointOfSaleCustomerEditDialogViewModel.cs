@@ -551,7 +551,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     public bool IsEmptyMainEmail => _isEmptyMainEmail;
     #endregion
     #region Phone
-    public string MobilePhone { get => _mobilePhone; set { _mobilePhone = value; AddInfoIfEmpty(ref _isEmptyMobilePhone, CustomerInfoType.MobilePhone); } }
+    public string MobilePhone { get => _mobilePhone; set { _mobilePhone = value; AddInfoIfEmpty(ref _isEmptyMobilePhone, CustomerInfoType.Mobile); } }
     public bool IsEmptyMobilePhone => _isEmptyMobilePhone;
     #endregion
 
@@ -614,7 +614,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         var sellingItemsModel = new LoadSellingItemsByIdsModel
         {
             Ids = customerItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).ToList(),
-            UomType = UnitOfMeasureBusinessObjectType.SaleOrder,
+            UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
             WarehouseId = Model.Warehouse?.Id,
             ExcludeStorageLocations = salesOrderSettings.DontAutomaticallyAllocateFromStorageLocation
         };
@@ -778,7 +778,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         _isEmptyMainEmail = email == null;
         _mainEmail = email?.Value;
 
-        var mobile = Model.InfoList?.FirstOrDefault(x => x.Type == CustomerInfoType.MobilePhone);
+        var mobile = Model.InfoList?.FirstOrDefault(x => x.Type == CustomerInfoType.Mobile);
         _isEmptyMobilePhone = mobile == null;
         _mobilePhone = mobile?.Value;
 
@@ -910,14 +910,14 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         
         if (!_isEmptyMobilePhone)
         {
-            var mobile = Model.InfoList.First(x => x.Type == CustomerInfoType.MobilePhone);
+            var mobile = Model.InfoList.First(x => x.Type == CustomerInfoType.Mobile);
             mobile.Value = MobilePhone;
         }
 
         var notes = new List<OrderNoteDto>();
         // Plain notes with empty text are dropped. The customer note is sent separately as text,
         // not as an OrderNoteDto.
-        foreach (var model in Notes.Where(x => !string.IsNullOrEmpty(x.Text) && x.NoteReferenceType != NoteReferenceType.CustomerNote))
+        foreach (var model in Notes.Where(x => !string.IsNullOrEmpty(x.Text) && x.NoteReferenceType != NoteReferenceType.Customer))
         {
             notes.Add(new OrderNoteDto()
             {
@@ -929,7 +929,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
             });
         }
 
-        var customerNote = Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.CustomerNote)?.Text;
+        var customerNote = Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Customer)?.Text;
         
         var result = Model.ToEditModel();
         result.CustomerName = CustomerName;
@@ -1154,7 +1154,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     {
         Notes = new ObservableCollection<OrderNoteEditViewModel>();
         
-        await AddNoteInternal(Model.CustomerNotes,NoteReferenceType.CustomerNote);
+        await AddNoteInternal(Model.CustomerNotes,NoteReferenceType.Customer);
         
         foreach (var note in Model.Notes)
         {
@@ -1180,7 +1180,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     {
         // The first note added to an empty list becomes the customer note. Later notes are plain
         // notes.
-        var referenceType = Notes.Any() ? NoteReferenceType.None : NoteReferenceType.CustomerNote;
+        var referenceType = Notes.Any() ? NoteReferenceType.None : NoteReferenceType.Customer;
         await AddNoteInternal(referenceType:referenceType);
     }
     

@@ -984,12 +984,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
             if (dialogResult != null && dialogResult.ToPrint.Any())
             {
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.GiftCardReceiptPdf))
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.GiftReceipt))
                 {
                     await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, true, copiesNumber, true);
                 }
 
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.ReceiptPdf))
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Receipt))
                 {
                     await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, false, copiesNumber, true);
                 }
@@ -997,7 +997,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                 // Pick lists, invoices and packing slips skip fully returned orders; customer
                 // credits include only orders that contain a return. E.g. orders 1 (normal) and 2
                 // (full return): pick list prints 1, credit prints 2.
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PickListPdf))
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PickList))
                 {
                     var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
                                              .Select(x => x.Id.Value)
@@ -1011,7 +1011,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     await _saleOrderPrintService.PrintReport(null, orderIds, false, copiesCount: copiesNumber);
                 }
 
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.InvoicePdf))
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Invoice))
                 {
                     var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
                                              .Select(x => x.Id.Value)
@@ -1020,7 +1020,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     await _invoicePrintService.PrintInvoicesBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
                 }
 
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PackingSlipPdf))
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PackingSlip))
                 {
                     var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
                                              .Select(x => x.Id.Value)
@@ -1030,7 +1030,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                         copiesCount: copiesNumber);
                 }
 
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.CustomerCreditPdf))
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.CustomerCredit))
                 {
                     var readyItemsIds = items.Where(x => x.ContainsReturn && x.Id.HasValue)
                                              .Select(x => x.Id.Value)
@@ -1048,7 +1048,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                 var attachments = new List<string>();
                 var isNeedSendEmail = false;
 
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.ReceiptPdf))
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Receipt))
                 {
                     var path = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderIdForEmail }, null, $"{SelectedModel.OrderNumber}_Receipt.pdf");
 
@@ -1066,7 +1066,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     isNeedSendEmail = true;
                 }
 
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.GiftCardReceiptPdf))
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.GiftReceipt))
                 {
                     var path = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderIdForEmail }, null, $"{SelectedModel.OrderNumber}_GiftCardReceipt.pdf", true);
 
@@ -1079,7 +1079,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
                 // The pick list is attached only when the order has walk-in items; otherwise the
                 // choice is silently ignored.
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PickListPdf) && hasWalkinItems)
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PickList) && hasWalkinItems)
                 {
                     var path = await _pickOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PickList.pdf");
 
@@ -1088,7 +1088,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     isNeedSendEmail = true;
                 }
 
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlipPdf))
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlip))
                 {
                     var path = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PackingSlip.pdf");
 
@@ -1097,7 +1097,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     isNeedSendEmail = true;
                 }
 
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.InvoicePdf))
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Invoice))
                 {
                     var path = await _invoicePrintService.CreateInvoiceBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_Invoice.pdf");
 
@@ -1106,7 +1106,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     isNeedSendEmail = true;
                 }
 
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.CustomerCreditPdf))
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.CustomerCredit))
                 {
                     var creditModel = await _customerCreditService.LoadBySaleOrderReturn(saleOrderIdForEmail);
 
@@ -1494,7 +1494,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                         // administrator must approve; on approval every held ship order is
                         // overridden before shipping so the ship call is not blocked by them.
                         if (input is PaymentType type
-                            && type == PaymentType.PayLater)
+                            && type == PaymentType.Account)
                         {
                             if (result.HoldShipOrderIds?.Count > 0)
                             {
@@ -1548,8 +1548,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                                         // returned as cash back or applied to other open invoices;
                                         // exactly one of the two flags can be true.
                                         var overpaymentResult = (OverpaymentDialogResult)PaymentPanel.OverpaymentDialogResult;
-                                        paymentModel.WithCashBack = (overpaymentResult == OverpaymentDialogResult.CashBack);
-                                        paymentModel.PayOpenInvoices = (overpaymentResult == OverpaymentDialogResult.PayOpenInvoice);
+                                        paymentModel.WithCashBack = (overpaymentResult == OverpaymentDialogResult.GiveChange);
+                                        paymentModel.PayOpenInvoices = (overpaymentResult == OverpaymentDialogResult.ApplyToInvoices);
                                         paymentModel.CheckRefunds = PaymentPanel.PaymentViewModel.CheckRefunds;
                                     }
                                     else
@@ -1658,7 +1658,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     }
 
                     if (input is PaymentType type
-                        && type == PaymentType.PayLater)
+                        && type == PaymentType.Account)
                     {
                         if (result.HoldShipOrderIds?.Count > 0)
                         {
@@ -1695,8 +1695,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                                 if (isOverpayment)
                                 {
                                     var overpaymentResult = (OverpaymentDialogResult)PaymentPanel.OverpaymentDialogResult;
-                                    paymentModel.WithCashBack = overpaymentResult == OverpaymentDialogResult.CashBack;
-                                    paymentModel.PayOpenInvoices = overpaymentResult == OverpaymentDialogResult.PayOpenInvoice;
+                                    paymentModel.WithCashBack = overpaymentResult == OverpaymentDialogResult.GiveChange;
+                                    paymentModel.PayOpenInvoices = overpaymentResult == OverpaymentDialogResult.ApplyToInvoices;
                                     paymentModel.CheckRefunds = PaymentPanel.PaymentViewModel.CheckRefunds;
                                 }
                                 else

@@ -43,26 +43,28 @@ public enum NoteReferenceType
 
     [Description("Task Audit")]
     TaskAudit = 11,
+    [Description("Customer Warning")]
     CustomerWarning,
+    [Description("Order Item Warning")]
     OrderItemWarning,
+    [Description("Ship Via Warning")]
     ShipViaWarning,
 
+    [Description("Detail Added")]
     DetailAdded = 17,
+    [Description("Header")]
     Header = 20,
+    [Description("Mailroom")]
     Mailroom = 25,
+    [Description("Receiving Header")]
     ReceivingHeader = 37,
+    [Description("Request")]
     Request = 38,
 
-    [Description("Order Note")]
-    OrderNote = 39,
     [Description("Inventory Order")]
     InventoryOrder = 40,
-    [Description("Customer Note")]
-    CustomerNote = 41,
     [Description("Item Note")]
     ItemNote = 42,
-    [Description("Memorandum")]
-    Memorandum = 43,
     [Description("Notes")]
     Notes = 44,
     [Description("PO Cashier Order Note")]
@@ -77,20 +79,14 @@ public enum NoteReferenceType
     Shipping = 49,
     [Description("Shipping Information")]
     ShippingInformation = 50,
-    [Description("Bill Memo Note")]
-    BillMemoNote = 51,
     [Description("Bill Notes")]
     BillNotes = 52,
-    [Description("Purchase Bill")]
-    PurchaseBill = 53,
     [Description("Purchase Order")]
     PurchaseOrder = 54,
     [Description("Item")]
     Item = 55,
     [Description("Note Category Item")]
     NoteCategoryItem = 56,
-    [Description("Order Memo")]
-    OrderMemo = 57,
     [Description("Internal Order")]
     InternalOrder = 58,
     [Description("Order Line")]

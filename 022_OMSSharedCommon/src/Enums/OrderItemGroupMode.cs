@@ -18,10 +18,13 @@ public enum OrderItemGroupMode
 
     [Description("Virtual Group")]
     VirtualGroup = 3,
-    AssemblyItems,
-    BumpItemGroup,
+    [Description("Bump Item Group")]
+    BumpItemGroup = 5,
+    [Description("Child")]
     Child,
+    [Description("Group Assembly Bom")]
     GroupAssemblyBom,
+    [Description("Hide Child Items")]
     HideChildItems,
 
     [Description("Hide In Receipt")]

@@ -28,8 +28,8 @@ namespace OMS.Shared.Common.Enums
         Diners,
         [Description("Jcb")]
         Jcb,
+        [Description("Diners Club")]
         DinersClub,
-        JCB,
         [Description("Customer Credit")]
         CustomerCredit = 12,
         [Description("COD")]

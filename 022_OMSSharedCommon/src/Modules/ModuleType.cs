@@ -94,8 +94,6 @@ public enum ModuleType
     ECommerce = 46,
     [Description("Multi Store")]
     MultiStore = 47,
-    [Description("Multiple Location")]
-    MultipleLocation = 48,
     [Description("Manufacturing")]
     Manufacturing = 49,
     [Description("Requirements")]
@@ -112,5 +110,6 @@ public enum ModuleType
     DepositDue = 55,
     [Description("Multiple Warehouses")]
     MultipleWarehouses = 56,
+    [Description("Drop Ship")]
     DropShip = 57,
 }

@@ -379,7 +379,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
 
                     Contacts.AddRange(currentContactsList);
                     break;
-                case BusinessObjectType.SalesOrder:
+                case BusinessObjectType.SaleOrder:
                 case BusinessObjectType.ProductOrConsumableReturn:
                 case BusinessObjectType.RepairOrder:
                 case BusinessObjectType.OperationOrder:
@@ -400,7 +400,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                         .Select(MapContact)
                         .ToList();
                     break;
-                case BusinessObjectType.PaymentLink:
+                case BusinessObjectType.CustomerPaymentLink:
                     var paymentLinks = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
                     {
                         CustomerId = SelectedOwner.Id.Value,
@@ -413,7 +413,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                         .Select(MapContact)
                         .ToList();
                     break;
-                case BusinessObjectType.Statement:
+                case BusinessObjectType.CustomerStatement:
                     var statementContacts = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
                     {
                         CustomerId = SelectedOwner.Id.Value,
@@ -512,7 +512,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
         // and return false.
         switch (ObjectType)
         {
-            case BusinessObjectType.Statement:
+            case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairOrder:
                 var customers = await _customerService.Search(new CustomerFilter
                 {
@@ -567,13 +567,9 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
 
     private async Task<bool> SearchEmailTemplatesByName(SearchFilterModel model)
     {
-        // Invoice rows search templates under CustomerInvoice; every other type searches under its
-        // own ObjectType.
+        // Each row type searches templates under its own ObjectType (invoice templates under Invoice, where the
+        // template editor saves them).
         BusinessObjectType objectType = ObjectType;
-        if (ObjectType == BusinessObjectType.Invoice)
-        {
-            objectType = BusinessObjectType.CustomerInvoice;
-        }
 
         var emailTemplates =
             await _emailTemplateService.Search(model, objectType, EmailTemplateActionType, EmailTemplateType.Email);
@@ -655,10 +651,10 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.Quote:
             case BusinessObjectType.Invoice:
             case BusinessObjectType.OperationOrder:
-            case BusinessObjectType.SalesOrder:
+            case BusinessObjectType.SaleOrder:
             case BusinessObjectType.ProductOrConsumableReturn:
-            case BusinessObjectType.PaymentLink:
-            case BusinessObjectType.Statement:
+            case BusinessObjectType.CustomerPaymentLink:
+            case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairQuote:
             case BusinessObjectType.CustomerInvite:
                 var customerContactCard = new CustomerCreateContactCardModel
@@ -697,10 +693,10 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.Invoice:
             case BusinessObjectType.OperationOrder:
             case BusinessObjectType.RepairOrder:
-            case BusinessObjectType.SalesOrder:
+            case BusinessObjectType.SaleOrder:
             case BusinessObjectType.ProductOrConsumableReturn:
-            case BusinessObjectType.PaymentLink:
-            case BusinessObjectType.Statement:
+            case BusinessObjectType.CustomerPaymentLink:
+            case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairQuote:
             case BusinessObjectType.CustomerInvite:
                 // Only a card with a CustomerId is used, because MapContact reads

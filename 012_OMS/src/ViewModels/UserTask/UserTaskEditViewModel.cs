@@ -650,7 +650,7 @@ namespace OMS.ViewModels.UserTask
                     switch (Model.EntityType)
                     {
                         //Sales Order
-                        case UserTaskEntityType.SaleOrder:
+                        case UserTaskEntityType.SaleOrders:
                             _itemSource = await _itemManager.LoadSaleOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Purchase Order
@@ -662,7 +662,7 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadShipOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Receive Invoice
-                        case UserTaskEntityType.Invoice:
+                        case UserTaskEntityType.Invoices:
                             _itemSource = await _itemManager.LoadInvoiceItems(SelectedEntity.Id.Value);
                             break;
                         //Item Receipt
@@ -717,7 +717,7 @@ namespace OMS.ViewModels.UserTask
                     switch (Model.EntityType)
                     {
                         //Sales Order
-                        case UserTaskEntityType.SaleOrder:
+                        case UserTaskEntityType.SaleOrders:
                             _itemSource = await _itemManager.LoadSaleOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Purchase Order
@@ -729,7 +729,7 @@ namespace OMS.ViewModels.UserTask
                             _itemSource = await _itemManager.LoadShipOrderItems(SelectedEntity.Id.Value);
                             break;
                         //Receive Invoice
-                        case UserTaskEntityType.Invoice:
+                        case UserTaskEntityType.Invoices:
                             _itemSource = await _itemManager.LoadInvoiceItems(SelectedEntity.Id.Value);
                             break;
                         //Item Receipt
@@ -1093,8 +1093,8 @@ namespace OMS.ViewModels.UserTask
 
             switch (Model.EntityType)
             {
-                case UserTaskEntityType.SaleOrder:
-                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SalesOrder, SelectedEntity.Id);
+                case UserTaskEntityType.SaleOrders:
+                    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, SelectedEntity.Id);
                     break;
                 case UserTaskEntityType.PurchaseOrders:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, SelectedEntity.Id);
@@ -1103,7 +1103,7 @@ namespace OMS.ViewModels.UserTask
                 case UserTaskEntityType.ShippingOrders:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.StockMove, SelectedEntity.Id);
                     break;
-                case UserTaskEntityType.Invoice:
+                case UserTaskEntityType.Invoices:
                     _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ReceiveInvoice, SelectedEntity.Id);
                     break;
                 case UserTaskEntityType.ItemReceipt:
@@ -1185,7 +1185,7 @@ namespace OMS.ViewModels.UserTask
                     Name = filter.Search,
                     ExcludeUserTaskEntityType = SelectedEntity == null
                         ? null
-                        : [UserTaskEntityType.Customer, UserTaskEntityType.Vendor, UserTaskEntityType.None],
+                        : [UserTaskEntityType.Customers, UserTaskEntityType.Vendors, UserTaskEntityType.None],
                     OrderBy = filter.OrderBy,
                     OrderDirection = filter.OrderDirection
                 })).ToArray();

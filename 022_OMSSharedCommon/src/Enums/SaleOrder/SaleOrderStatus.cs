@@ -79,11 +79,16 @@ public enum SaleOrderStatus
     Rejected = 18,
     [Description("Amendment")]
     Amendment = 19,
+    [Description("Hold On")]
     HoldOn,
+    [Description("Not Confirmed")]
     NotConfirmed,
 
+    [Description("Avl For Picking")]
     AvlForPicking = 31,
+    [Description("Booked")]
     Booked = 32,
+    [Description("Partially Booked")]
     PartiallyBooked = 33,
     [Description("Sys Held")]
     SysHeld = 34,
@@ -127,8 +132,6 @@ public enum SaleOrderStatus
     PartiallyCommitted = 54,
     [Description("Partially Fulfilled")]
     PartiallyFulfilled = 55,
-    [Description("Partially Shipped")]
-    PartiallyShipped = 56,
     [Description("Pick Ticket")]
     PickTicket = 57,
     [Description("Preparation Complete")]
@@ -167,8 +170,6 @@ public enum SaleOrderStatus
     RC = 74,
     [Description("Stored")]
     Stored = 75,
-    [Description("Voided")]
-    Voided = 76,
     [Description("Canceled After Shipment Created")]
     CanceledAfterShipmentCreated = 77,
     [Description("Canceled Before Shipment Created")]

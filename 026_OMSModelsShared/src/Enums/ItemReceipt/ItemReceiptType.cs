@@ -14,15 +14,12 @@ public enum ItemReceiptType
     [Description("Return")]
     [StatusColor("#2196F3")]
     Return,
+    [Description("Regular")]
     Regular,
     [Description("Items")]
     Items = 3,
     [Description("Purchase Order")]
     PurchaseOrder = 4,
-    [Description("Receipt")]
-    Receipt = 5,
-    [Description("Returned")]
-    Returned = 6,
     [Description("Work Order")]
     WorkOrder = 7,
 }

@@ -14,16 +14,8 @@ public enum UserTaskNotificationEventType
     [Description("Mentioned In Note")] Mentioned = 4,
     [Description("Note Replied")] NoteReplied = 5,
 
-    Assigned = 6,
-    DueDateReminder = 7,
-    Overdue = 8,
-    Reminder = 9,
-    StatusChanged = 10,
+    [Description("Unresolved Document Reminder")]
     UnresolvedDocumentReminder = 11,
-    [Description("User Task Is Assigned")]
-    UserTaskIsAssigned = 12,
-    [Description("User Task Reminder")]
-    UserTaskReminder = 13,
     [Description("User Task Workflow Event Is Upcoming")]
     UserTaskWorkflowEventIsUpcoming = 14,
 }

@@ -440,10 +440,10 @@ namespace OMS.ViewModels.UserTask
                 // The picked document's kind is the task's, and its lines are the ones offered.
                 Model.EntityType = value?.ObjectType switch
                 {
-                    BusinessObjectType.SaleOrder => UserTaskEntityType.SaleOrder,
+                    BusinessObjectType.SaleOrder => UserTaskEntityType.SaleOrders,
                     BusinessObjectType.PurchaseOrder => UserTaskEntityType.PurchaseOrders,
                     BusinessObjectType.ShipOrder => UserTaskEntityType.ShippingOrders,
-                    BusinessObjectType.Invoice => UserTaskEntityType.Invoice,
+                    BusinessObjectType.Invoice => UserTaskEntityType.Invoices,
                     BusinessObjectType.ItemReceipt => UserTaskEntityType.ItemReceipt,
                     BusinessObjectType.Bill => UserTaskEntityType.Bills,
                     _ => UserTaskEntityType.None

@@ -51,12 +51,20 @@ public class ViewJoinTests : IDisposable
             bound.UnionWith(roots.Select(file => Path.Combine(MainMenuTests.RepositoryRoot(), file + ".cs")).Where(File.Exists)
                 .SelectMany(codeBehind => Regex.Matches(File.ReadAllText(codeBehind), @"\.(\w+Command)\b").Select(m => m.Groups[1].Value)));
             var commands = viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.Name.EndsWith("Command"));
-            failures.UnionWith(commands.Where(command => !bound.Contains(command.Name) && !CommandReachTests.NotBoundYet.ContainsKey($"{viewModel.Name}.{command.Name}")).Select(command => $"{roots.First()}: {viewModel.Name}.{command.Name} is bound nowhere"));
+            failures.UnionWith(commands.Where(command => !bound.Contains(command.Name) && !CommandReachTests.NotBoundYet.ContainsKey($"{viewModel.Name}.{command.Name}")).Select(command => $"{viewModel.Name}.{command.Name}")
+                .Where(command => !RunByCode.ContainsKey(command)).Select(command => $"{roots.First()}: {command} is bound nowhere"));
+            failures.UnionWith(RunByCode.Keys.Where(key => key.StartsWith(viewModel.Name + ".") && bound.Contains(key[(viewModel.Name.Length + 1)..])).Select(key => $"{key} is listed but bound: drop it"));
         }
 
         Assert.NotEmpty(views.Roots);
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
+
+    /// <summary>Commands that their view model's own code runs and no view places, as "ViewModel.Command", with the code that runs them.</summary>
+    private static readonly Dictionary<string, string> RunByCode = new()
+    {
+        ["SaleOrdersListViewModel.SaveNotesDialogCommand"] = "\"Open notes dialog\" runs it as the note editor's post-save command",
+    };
 
     /// <summary>
     /// An id handed from a row is the id the handler takes: where a command binding's CommandParameter path ends in a bare

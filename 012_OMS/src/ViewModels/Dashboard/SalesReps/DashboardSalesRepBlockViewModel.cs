@@ -94,8 +94,8 @@ namespace OMS.ViewModels.Dashboard.SalesReps
         public decimal TotalPieces => _totalPieces;
 
         /// <summary>
-        /// Passed to the aging report as its "Id" view parameter, so set it before any aging
-        /// command runs.
+        /// The block's representative; the aging report takes the representatives of
+        /// <see cref="SelectedSalesRepIds"/> in its filter.
         /// </summary>
         public long SalesRepId { get; set; }
         /// <summary>

@@ -65,7 +65,7 @@ public class ContainerLoadOrderDto : NumberDto, ITargetNotes, IContainsCustomDic
     public DateTime? UpdateDate { get; set; }
     [EmailShortcut(EmailShortcutType.EstimateDepartureDate)]
     public DateTime? EstimateDepartureDate { get; set; }
-    [EmailShortcut(EmailShortcutType.ScheduledDeliveryDate)]
+    [EmailShortcut(EmailShortcutType.SchedDeliveryDate)]
     public DateTime? ScheduledDeliveryDate { get; set; }
     [EmailShortcut(EmailShortcutType.VesselArrivalDate)]
     public DateTime? VesselArrivalDate { get; set; }

@@ -39,7 +39,7 @@ public class ItemShippingOrderNotificationInfo : IdModel
     [EmailShortcut(EmailShortcutType.SONumber)]
     public string SONumber { get; set; }
 
-    [EmailShortcut(EmailShortcutType.SalesOrderDate)]
+    [EmailShortcut(EmailShortcutType.SODate)]
     public DateTime? SalesOrderDate { get; set; }
 
     [EmailShortcut(EmailShortcutType.CustomerPONumber)]

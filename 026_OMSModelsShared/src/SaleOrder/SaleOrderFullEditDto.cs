@@ -91,7 +91,7 @@ public class SaleOrderFullEditDto : BaseDto, ISaleOrderLogDto, IDiscountableOrde
     [EmailShortcut(EmailShortcutType.SONumber)]
     public string Number { get; set; }
 
-    [EmailShortcut(EmailShortcutType.SaleOrderDate)]
+    [EmailShortcut(EmailShortcutType.SODate)]
     [EmailShortcut(EmailShortcutType.SaleOrderDateWithTime)]
     public DateTime? SalesOrderDate { get; set; }
     public DateTime? DateOfProcessing { get; set; }

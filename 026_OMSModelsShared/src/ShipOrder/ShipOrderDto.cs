@@ -111,7 +111,7 @@ namespace OMS.Models.Shared.ShipOrder
         [EmailShortcut(EmailShortcutType.CustomerPONumber)]
         public string CustomerPONumber { get; set; }
 
-        [EmailShortcut(EmailShortcutType.SaleOrderDate)]
+        [EmailShortcut(EmailShortcutType.SODate)]
         public DateTime? SaleOrderDate { get; set; }
 
         [EmailShortcut(EmailShortcutType.ShipmentDate)]
@@ -205,10 +205,10 @@ namespace OMS.Models.Shared.ShipOrder
         /// Derived from ScacCode and null when ScacCode is null. It has no setter, so it cannot be
         /// set on its own.
         /// </summary>
-        [EmailShortcut(EmailShortcutType.ScacCodeName)]
+        [EmailShortcut(EmailShortcutType.SCACCodeName)]
         public string ScacCodeName => ScacCode?.Value;
 
-        [EmailShortcut(EmailShortcutType.ScacCodeDescription)]
+        [EmailShortcut(EmailShortcutType.SCACCodeDescription)]
         public string ScacCodeDescription => ScacCode?.Description;
 
         public decimal? LtlNumOfPallets { get; set; }

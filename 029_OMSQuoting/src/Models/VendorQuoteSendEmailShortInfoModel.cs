@@ -30,7 +30,7 @@ namespace OMS.Quoting.Models
         /// Two attributes map this one value to both the VaoNumber and POCustomerPoNumber
         /// placeholders.
         /// </summary>
-        [EmailShortcut(EmailShortcutType.VaoNumber)]
+        [EmailShortcut(EmailShortcutType.VAONumber)]
         [EmailShortcut(EmailShortcutType.POCustomerPoNumber)]
         public string DocumentNumber { get; set; }
 

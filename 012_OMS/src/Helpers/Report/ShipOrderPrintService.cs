@@ -702,7 +702,7 @@ public class ShipOrderPrintService :
 
             case AttachmentDocumentType.Signature:
             case AttachmentDocumentType.ProofOfDelivery:
-                return EmailShortcutType.POD;
+                return EmailShortcutType.ProofOfDelivery;
         }
 
         return null;

@@ -815,12 +815,9 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("PO Customer Po Number")]
 	    [Name("PO Customer Po Number")]
 	    POCustomerPoNumber,
-	    [Description("POD")]
-	    [Name("POD")]
-	    POD,
 	    [Description("PO Order Complete Pick Order Date")]
 	    [Name("PO Order Complete Pick Order Date")]
-	    POOrderComplete_PickOrder_Date,
+	    POOrderComplete_PickOrder_Date = 264,
 	    [Description("PO Order Complete Pick Order Pick Users")]
 	    [Name("PO Order Complete Pick Order Pick Users")]
 	    POOrderComplete_PickOrder_PickUsers,
@@ -914,30 +911,15 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Revised Ship Date")]
 	    [Name("Revised Ship Date")]
 	    RevisedShipDate,
-	    [Description("Sale Order Date")]
-	    [Name("Sale Order Date")]
-	    SaleOrderDate,
 	    [Description("Sale Order Date With Time")]
 	    [Name("Sale Order Date With Time")]
-	    SaleOrderDateWithTime,
+	    SaleOrderDateWithTime = 298,
 	    [Description("Sales Order Complete Requested Delivery Date")]
 	    [Name("Sales Order Complete Requested Delivery Date")]
 	    SalesOrderComplete_RequestedDeliveryDate = 300,
-	    [Description("Sales Order Date")]
-	    [Name("Sales Order Date")]
-	    SalesOrderDate,
-	    [Description("Scac Code Description")]
-	    [Name("Scac Code Description")]
-	    ScacCodeDescription = 304,
-	    [Description("Scac Code Name")]
-	    [Name("Scac Code Name")]
-	    ScacCodeName,
-	    [Description("Scheduled Delivery Date")]
-	    [Name("Scheduled Delivery Date")]
-	    ScheduledDeliveryDate,
 	    [Description("Send To Pick Path")]
 	    [Name("Send To Pick Path")]
-	    SendToPickPath,
+	    SendToPickPath = 307,
 	    [Description("Ship Date1")]
 	    [Name("Ship Date1")]
 	    ShipDate1,
@@ -1094,12 +1076,9 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("User Full Name")]
 	    [Name("User Full Name")]
 	    UserFullName,
-	    [Description("Vao Number")]
-	    [Name("Vao Number")]
-	    VaoNumber,
 	    [Description("Vendor Company Name")]
 	    [Name("Vendor Company Name")]
-	    VendorCompanyName,
+	    VendorCompanyName = 363,
 	    [Description("Vendor Credit Number")]
 	    [Name("Vendor Credit Number")]
 	    VendorCreditNumber,

@@ -41,7 +41,7 @@ namespace OMS.Quoting.Models.VendorQuote
         /// <summary>
         /// VaoNumber is used as it stands.
         /// </summary>
-        [EmailShortcut(EmailShortcutType.VaoNumber)]     
+        [EmailShortcut(EmailShortcutType.VAONumber)]     
         public string VaoNumber { get; set; }
 
         public bool ShowCost { get; set; }

@@ -49,7 +49,7 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public DateTime? EstimateDepartureDate { get; set; }
         [EmailShortcut(EmailShortcutType.VesselArriveDate)]
         public DateTime? VesselArriveDate { get; set; }
-        [EmailShortcut(EmailShortcutType.ScheduledDeliveryDate)]
+        [EmailShortcut(EmailShortcutType.SchedDeliveryDate)]
         public DateTime? ScheduledDeliveryDate { get; set; }
         [EmailShortcut(EmailShortcutType.Warehouse)]
         public WarehouseDto Warehouse { get; set; }

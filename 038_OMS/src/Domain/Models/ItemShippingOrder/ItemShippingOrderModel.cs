@@ -64,7 +64,7 @@ public class ItemShippingOrderModel : IdModel, IOrderNoteSource, IBrandRelation,
     /// <summary>
     /// SaleOrderDate is not nullable, so an unset value shows as DateTime.MinValue in templates.
     /// </summary>
-    [EmailShortcut(EmailShortcutType.SaleOrderDate)]
+    [EmailShortcut(EmailShortcutType.SODate)]
     public DateTime SaleOrderDate { get; set; }
 
     public string Email { get; set; }

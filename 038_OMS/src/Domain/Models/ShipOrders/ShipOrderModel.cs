@@ -114,7 +114,7 @@ namespace OMS.Domain.Models.ShipOrders
 		[EmailShortcut(EmailShortcutType.PONumber)]
 		public string CustomerPONumber { get; set; }
 
-		[EmailShortcut(EmailShortcutType.SaleOrderDate)]
+		[EmailShortcut(EmailShortcutType.SODate)]
 		public DateTime? SaleOrderDate { get; set; }
 
 		[EmailShortcut(EmailShortcutType.ShipmentDate)]
@@ -318,10 +318,10 @@ namespace OMS.Domain.Models.ShipOrders
 		/// <summary>
 		/// Both placeholders are read from ScacCode and come out null when no code is set.
 		/// </summary>
-		[EmailShortcut(EmailShortcutType.ScacCodeName)]
+		[EmailShortcut(EmailShortcutType.SCACCodeName)]
 		public string ScacCodeName => ScacCode?.Value;
 
-		[EmailShortcut(EmailShortcutType.ScacCodeDescription)]
+		[EmailShortcut(EmailShortcutType.SCACCodeDescription)]
 		public string ScacCodeDescription => ScacCode?.Description;
 
 		#endregion

@@ -202,6 +202,26 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 private async Task _scanItemsCommand()
         {
+            var inputModel = await SaveAndGetScanItemsInput();
+            ViewParams[nameof(InputModel)] = inputModel;
+
+            // A null result means the scan window returned nothing to apply, and in that case the
+            // receipt is not saved again.
+            var outputModel = _navigationExplorer.ShowScanItems().GetOutputResult<ScanItemModel>();
+            if (outputModel is not null)
+            {
+                await ApplyScannedItems(outputModel);
+                // The receipt is saved and reloaded after the scanned quantities are applied, so
+                // they are written to the saved receipt.
+                await SaveAndReload();
+            }
+        }
+
+        /// <summary>
+        /// The receipt's lines as the scan window and the scan panel take them.
+        /// </summary>
+        private async Task<ScanItemsInputModel> SaveAndGetScanItemsInput()
+        {
             // The scan window needs saved ids, because EntityId and OrderId below use Id!.Value.
             // For that reason the receipt is saved first when the receipt or any non-empty line
             // has no Id yet.
@@ -235,18 +255,8 @@ private async Task _scanItemsCommand()
                 IsVendorMode = true,
                 CanApply = Status != ItemReceiptStatus.Complete
             };
-            ViewParams[nameof(InputModel)] = inputModel;
 
-            // A null result means the scan window returned nothing to apply, and in that case the
-            // receipt is not saved again.
-            var outputModel = _navigationExplorer.ShowScanItems().GetOutputResult<ScanItemModel>();
-            if (outputModel is not null)
-            {
-                await ApplyScannedItems(outputModel);
-                // The receipt is saved and reloaded after the scanned quantities are applied, so
-                // they are written to the saved receipt.
-                await SaveAndReload();
-            }
+            return inputModel;
         }
     }
 }

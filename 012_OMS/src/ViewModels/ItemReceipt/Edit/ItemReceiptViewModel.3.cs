@@ -276,31 +276,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// </summary>
         private async Task ScanItemsHistory()
         {
-            // The panel needs the receipt's and its lines' ids, so unsaved data is saved first.
-            if (Items.Any(x => !x.IsEmptyItem && !x.Model.Id.HasValue) || !Model.Id.HasValue)
-                await SaveAndReload();
-
-            ScanItemsDetailedPanelViewModel.Show(new OMS.ViewModels.Item.ScanLogHistory.DetailedPanels.Models.ScanItemsInputModel
-            {
-                Items = Items.Where(x => !x.IsEmptyItem).Select(x => new OMS.Domain.Models.Item.ScanItemModel
-                {
-                    BusinessObjectType = BusinessObjectType.ItemReceiptItem,
-                    ItemId = x.Model.Item.Id!.Value,
-                    Name = x.Model.Item.Name,
-                    Description = x.Descriptions.FirstOrDefault(d => d.ShowAsDefault)?.Text,
-                    OrderQty = x.OriginalQty ?? x.ReceivedQty ?? decimal.One,
-                    EntityId = x.Model.Id!.Value,
-                    EntityType = BusinessObjectType.ItemReceiptItem,
-                    Location = x.SelectedLocation,
-                    UnitOfMeasure = x.SelectedUnitOfMeasure,
-                }).ToList(),
-                EntityType = BusinessObjectType.ItemReceiptItem,
-                WarehouseId = Warehouse?.Id,
-                OrderId = Model.Id!.Value,
-                OrderType = BusinessObjectType.ItemReceipt,
-                IsVendorMode = true,
-                CanApply = Status != ItemReceiptStatus.Complete
-            });
+            ScanItemsDetailedPanelViewModel.Show(await SaveAndGetScanItemsInput());
         }
 
         /// <summary>

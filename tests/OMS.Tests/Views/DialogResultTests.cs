@@ -438,8 +438,15 @@ public class DialogResultTests
     /// <summary>Callers of a dialog that does its job itself (through a method of its own or another dialog), as "Caller: Dialog", with the reason.</summary>
     private static readonly Dictionary<string, string> ActsItself = new()
     {
+        ["AssemblyOrderViewModel: AssemblyOrderAllocationManagment"] = "the allocation dialog writes each chosen allocation type onto the order's own lines it was handed (CheckAvailabilityInputModel) before it closes; the list it hands back is those same lines",
+        ["CustomerCreditItemViewModel: DiscountPriceControl"] = "the line's discount opens read-only (IsView) to show the line's share of the credit's discount, which the credit's own discount dialog sets; the first commit uses nothing back",
         ["GiftCardListViewModel: GiftCardEditDialog"] = "the gift card dialog (or its bulk dialog) stores the cards itself; the list reloads when it closes",
+        ["InvoiceBulkPaymentsViewModel: MerchantPaymentControl"] = "the merchant dialog charges on the server itself, against the saved payment it is handed (OrderId); the bulk payments reload the payment after it and show the charge's status and amount from it",
         ["ItemLinkedCustomersListViewModel: ItemPricingConflictsDialog"] = "the dialog resolves the conflicts on the server itself (its result says only whether it resolved any); the item's customers list reloads the conflicts and searches again whatever it answers",
+        ["MainViewModel: ChooseCashRegisterControl"] = "the dialog logs the register in on the server itself and tells an open point of sale (CashRegisterSelected); the main window shows no register",
+        ["MainViewModel: ItemReceiptScanWindow"] = "the scan window stores each scan in its receipt's log itself (SaveScanLogAsync); its true or false says only whether it saved",
+        ["NavigationExplorer: PayOutsControl"] = "the pay-out dialog stores the pay-out itself (SavePayout) and prints its receipt itself; the explorer's opener hands nothing back, as the first commit has it",
+        ["NavigationListener: SendEmailWindow"] = "the e-mail dialog sends the mail itself; its true says only that it was sent",
         ["PaymentViewModel: GiftCardEditDialog"] = "the gift card dialog (or its bulk dialog) stores the cards itself; the payment's gift card log only shows the card",
         ["PaymentViewModel: VoucherEditDialog"] = "the voucher dialog (or its bulk dialog) stores the vouchers itself; the payment's voucher log only shows the voucher",
         ["PointOfSaleShipSaleOrderDialogViewModel: PosSendEmailOrSmsDialog"] = "the dialog sends the e-mail or text itself; its true says only that it was sent",
@@ -451,14 +458,6 @@ public class DialogResultTests
     /// <summary>Callers that drop a dialog's result yet, as "Caller: Dialog", with what the user meets (README, "Known limitations").</summary>
     private static readonly Dictionary<string, string> DroppedYet = new()
     {
-        ["AssemblyOrderViewModel: AssemblyOrderAllocationManagment"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["CustomerCreditItemViewModel: DiscountPriceControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["InvoiceBulkPaymentsViewModel: MerchantPaymentControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["MainViewModel: ChooseCashRegisterControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["MainViewModel: ItemReceiptScanWindow"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["NavigationExplorer: PayOutsControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["NavigationListener: SendEmailWindow"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["PointOfSaleGeneralViewModel: ChooseCashRegisterControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
         ["PointOfSaleGeneralViewModel: InventoryAdjustment"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
         ["QuickAddCustomerViewModel: CustomerManagementControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
         ["SaleOrderAllocationManagementViewModel: SaleOrderActionsManagerWindow"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",

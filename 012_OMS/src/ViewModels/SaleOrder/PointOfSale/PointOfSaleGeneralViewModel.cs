@@ -1233,7 +1233,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private void ChooseRegister()
     {
-        _navigationExplorer.ShowChooseCashRegisterDialog();
+        // The dialog logs the register in and tells the point of sale; the title names it, as CheckCashRegister does.
+        if (_navigationExplorer.ShowChooseCashRegisterDialog().OutputResult is DialogResult result && result.HasOutputResult<CashRegisterDto>())
+        {
+            NavigationManager.ChangeTitleByViewModel(this, "Point of Sale - " + result.GetOutputResult<CashRegisterDto>().Name);
+        }
     }
     private void EndOfDay()
     {

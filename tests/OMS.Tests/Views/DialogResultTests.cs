@@ -442,9 +442,14 @@ public class DialogResultTests
         ["ItemLinkedCustomersListViewModel: ItemPricingConflictsDialog"] = "the dialog resolves the conflicts on the server itself (its result says only whether it resolved any); the item's customers list reloads the conflicts and searches again whatever it answers",
         ["PaymentViewModel: GiftCardEditDialog"] = "the gift card dialog (or its bulk dialog) stores the cards itself; the payment's gift card log only shows the card",
         ["PaymentViewModel: VoucherEditDialog"] = "the voucher dialog (or its bulk dialog) stores the vouchers itself; the payment's voucher log only shows the voucher",
+        ["PointOfSaleGeneralViewModel: InventoryAdjustment"] = "the adjustment dialog stores the adjustment itself; the point of sale's menu opens it for no item of the sale, and nothing on the sale shows the stock it changes",
         ["PointOfSaleShipSaleOrderDialogViewModel: PosSendEmailOrSmsDialog"] = "the dialog sends the e-mail or text itself; its true says only that it was sent",
         ["PointOfSaleViewModel: PosPayOnAccountDialog"] = "the dialog stores the payment itself; the point of sale reloads the customer's balance when it closes",
+        ["SaleOrderAllocationManagementViewModel: SaleOrderActionsManagerWindow"] = "the actions manager puts its action under \"SOActionOutputModel\" itself, where the save draft manager that opened the allocation dialog reads it; the allocation dialog commits its lines whatever it answers",
         ["SaleOrderItemViewModel: ItemPricingConflictsDialog"] = "the dialog resolves the conflicts on the server itself; the sale order line asks the server again whether a conflict remains instead of trusting the answer",
+        ["ScanExceptionItemViewModel: BulkCreateSerialNumbersControl"] = "the serial numbers dialog is opened read-only (IsView) to show the numbers scanned for the exception; its Save hands back the numbers it was given",
+        ["SimpleWorkOrderTemplateListViewModel: SimpleWorkOrderEditWindow"] = "the editor, opened for a new template, stores it itself (SimpleWorkOrderService.Save); the list searches again when it closes",
+        ["StartPointOfSaleViewModel: ChooseCashRegisterControl"] = "the dialog logs the register in itself (CashRegisterService.Login) and tells an open point of sale (CashRegisterSelected); the start screen shows nothing of it",
         ["VoucherListViewModel: VoucherEditDialog"] = "the voucher dialog (or its bulk dialog) stores the vouchers itself; the list reloads when it closes",
     };
 
@@ -459,13 +464,6 @@ public class DialogResultTests
         ["NavigationExplorer: PayOutsControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
         ["NavigationListener: SendEmailWindow"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
         ["PointOfSaleGeneralViewModel: ChooseCashRegisterControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["PointOfSaleGeneralViewModel: InventoryAdjustment"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["QuickAddCustomerViewModel: CustomerManagementControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["SaleOrderAllocationManagementViewModel: SaleOrderActionsManagerWindow"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["SaleOrderSaveDraftManager: SaleOrderActionsManagerWindow"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["ScanExceptionItemViewModel: BulkCreateSerialNumbersControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["SimpleWorkOrderTemplateListViewModel: SimpleWorkOrderEditWindow"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
-        ["StartPointOfSaleViewModel: ChooseCashRegisterControl"] = "met when the rule came to read CloseParameter results and ShowDialogContainer openers: not looked at yet (it may act for itself)",
         ["SimpleWorkOrderTaskListViewModel: SimpleWorkOrderTaskDialog"] = "the task dialog's Delete closes with true for its caller to delete the task, as the simple work order job editor does; the task list drops it and reloads, and no server call deletes a task",
     };
 }

@@ -366,9 +366,14 @@ namespace OMS.ViewModels.Customer.QuickAdd
                     else
                     {
                         // A status that is neither Error nor Success hands the returned customer
-                        // to the full editor and leaves the quick-add window open.
+                        // to the full editor; the quick-add window closes only when the editor
+                        // returns the saved customer, as it does for the full editor opened above.
                         ViewParams["Id"] = result.Customer?.Id;
-                        _navigationExplorer.ShowManageCustomerEditDialog();
+                        var edited = _navigationExplorer.ShowManageCustomerEditDialog();
+                        if (edited.HasOutputResult<CustomerDto>())
+                        {
+                            _navigationExplorer.CloseWindow(window, new CloseParameter { Result = CustomerShortDto.MapFromCustomerDto((CustomerDto)edited.OutputResult) });
+                        }
                     }
                 }
             }

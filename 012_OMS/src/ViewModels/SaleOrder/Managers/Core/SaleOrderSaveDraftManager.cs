@@ -425,7 +425,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                     _viewParams["SaleOrderActionManagerInputModel"] = managerActions;
 
                     var title = string.Format(Resources.Dictionary.t_decreaseOrderItemQtyActionManagerTitle, expense.SelectedItem?.Name);
-                    _navigationExplorer.ShowSaleOrderActionsManagerDialog(title);
+                    _viewParams["SOActionOutputModel"] = _navigationExplorer.ShowSaleOrderActionsManagerDialog(title).GetOutputResult<ActionModel>();
                 }
                 else
                 {
@@ -501,7 +501,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                     else
                     {
                         var title = string.Format(Resources.Dictionary.t_increaseOrderItemQtyActionManagerTitle, expense.SelectedItem?.Name);
-                        _navigationExplorer.ShowSaleOrderActionsManagerDialog(title);
+                        _viewParams["SOActionOutputModel"] = _navigationExplorer.ShowSaleOrderActionsManagerDialog(title).GetOutputResult<ActionModel>();
                     }
                 }
 

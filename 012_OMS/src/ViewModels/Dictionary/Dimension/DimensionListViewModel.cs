@@ -67,11 +67,6 @@ namespace OMS.ViewModels.Dictionary.Dimension
 
         protected Guid ActionIdentifier { get; set; }
 
-        /// <summary>
-        /// The progress of the running import; it tells when the user asked to stop it.
-        /// </summary>
-        protected BulkActionProgressModel ActionProgress { get; set; } = new BulkActionProgressModel();
-
         #region Filter
 
         public string Name
@@ -170,40 +165,20 @@ namespace OMS.ViewModels.Dictionary.Dimension
 
         private async Task ExportExcel()
         {
-            var records = await _dimensionService.GetAllForExcel(Filter);
-
-            foreach (var record in records)
-            {
-                // The raw state is kept in DBActiveState before ActiveState is overwritten with
-                // its display text for the sheet.
-                record.DBActiveState = record.ActiveState;
-                record.ActiveState = record.ActiveState.GetDisplayName();
-            }
-
-            var fileName = $"Dimension_{DateTime.Now.ToString("yyyy_MM_dd")}";
-
             var ofd = new SaveFileDialog
             {
-                FileName = fileName,
+                FileName = $"Dimension_{DateTime.Now.ToString("yyyy_MM_dd")}",
                 Filter = "Excel files|*.xlsx",
                 DefaultExt = ".xlsx"
             };
 
             if (ofd.ShowDialog() == true)
             {
-                // The workbook is built in memory, then copied to disk. FileMode.Create overwrites
+                // The server builds the workbook of the list's filter; FileMode.Create overwrites
                 // any existing file at the chosen path.
-                using (var file = await _excelHelper.CreateExcelDocument(records, true))
-                {
-                    using (var streamMemory = new MemoryStream())
-                    {
-                        file.SaveAs(streamMemory);
-                        using (var fileStream = new FileStream(ofd.FileName, FileMode.Create))
-                        {
-                            await streamMemory.CopyToAsync(fileStream);
-                        }
-                    }
-                }
+                await using var report = await _dimensionService.ExcelReport(Filter);
+                await using var fileStream = new FileStream(ofd.FileName, FileMode.Create);
+                await report.CopyToAsync(fileStream);
             }
         }
 
@@ -220,94 +195,21 @@ namespace OMS.ViewModels.Dictionary.Dimension
 
             var dataItems = result.BodyItems;
 
-            string message = string.Empty;
-
-            // Rows flagged while parsing are never sent to the service. They appear only in the
-            // failure summary.
-            var itemsWithError = dataItems.Where(x => x.Error).Select(x => $"{x.Name} - {x.Error}").ToList();
-            var bulkModels = dataItems.Where(x => !x.Error).Select(_dimensionMapper.Map).ToList();
-
-            // No single create call receives more than MaxQty rows.
-            var bodyChunks = bulkModels.ChunkBy(MaxQty);
-
-            IList<BulkActionProgressModel> statusResult = null;
-
-            const double onePercentWidth = 0.01;
-            double currentProgressPosition = 0;
-            double progressPercentCount = onePercentWidth;
-            double progressIncreaseBorder = onePercentWidth;
-
-            foreach (var chunk in bodyChunks)
-            {
-                // Cancellation is checked only between chunks. Chunks already sent are not undone,
-                // and the summary still reports them.
-                if (ActionProgress.IsCancelActionFileRequestSent)
-                {
-                    break;
-                }
-                var createResult = await _dimensionService.BulkDimensionCreateAsync(chunk, ActionIdentifier);
-
-                string createErrorMessage = string.Empty;
-                // A chunk row counts as created only if the service echoes back its Number. Every
-                // other row in the chunk is reported as an existing name.
-                var addedItems = chunk.Where(x => createResult.BodyItems.Any(y => y == x.Number)).ToList();
-                // The All check makes this the exact complement of addedItems, so each chunk row
-                // lands in exactly one of the two lists.
-                var errorItems = chunk.Where(x => createResult.BodyItems.All(y => y != x.Number)).ToList();
-
-                if (errorItems.Any())
-                {
-                    createErrorMessage = errorItems.Select(x => $"{x.Name} Dimension is already existing with this Name").Join($"{Environment.NewLine}");
-                 }
-                 // The duplicate message is built before this guard, so it is ready whenever the
-                 // guard lets the loop continue.
-                 GuardHelper.EnsureSuccess(createResult);
-                // Status is looked up by ActionIdentifier after each chunk. The summary below
-                // reads statusResult as the last processed chunk left it.
-                statusResult = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);       
-                
-
-                foreach (var item in statusResult)
-                {
-                    item.ErrorMessage = createErrorMessage;
-                    item.Label = "Creating Dimension";
-                }
-            }
-
-            // statusResult stays null when no chunk ran, for example on an empty file or an
-            // immediate cancel. The null-conditional calls then leave both service-side lists
-            // null, and the count checks below are skipped.
-            var countNoErrors = statusResult?
-                .AsEnumerable()
-                .Where(x => x.Success)
-                .ToList();
-
-            if (countNoErrors?.Count > 0)
-            {
-                message = $"There are {countNoErrors.Count} Dimension were successfully created {Environment.NewLine}";
-            }
-
-            var dataItemsErrorList = statusResult?
-                .AsEnumerable()
-                .Where(x => !x.Success)
-                .ToList();
-
-            if (dataItemsErrorList?.Count > 0)
-            {
-                var itemsError = dataItemsErrorList.Select(x => x.ErrorMessage).ToList();
-                itemsWithError.AddRange(itemsError);
-            }
-
+            // Rows flagged while parsing are never sent to the bulk save. They are listed first;
+            // only the first 50 messages in sorted order are listed, which keeps the dialog readable.
+            var itemsWithError = dataItems.Where(x => x.Error).Select(x => $"{x.Name} - {x.ErrorReason}").ToList();
             if (itemsWithError.Count > 0)
             {
-                message += $"There are {itemsWithError.Count} Dimension were not created:{Environment.NewLine}";
-                // The count above covers every failure, but only the first 50 messages in sorted
-                // order are listed, which keeps the dialog readable.
-                message += itemsWithError.OrderBy(x => x).Take(50).Join($"{Environment.NewLine}"); 
+                _messageDialog.ShowErrorMessage($"There are {itemsWithError.Count} Dimension were not created:{Environment.NewLine}{itemsWithError.OrderBy(x => x).Take(50).Join(Environment.NewLine)}");
             }
 
-            // An empty message is still shown when nothing was created and nothing failed.
-            _messageDialog.ShowMessage(message, DrawingHelper.GetInformationImageSource(), "Import");
+            // The bulk save dialog reads the rows and its action id from ViewParams and creates
+            // the dimensions with a progress bar.
+            ViewParams["InputModel"] = dataItems.Where(x => !x.Error).Select(_dimensionMapper.Map).ToList();
+            ViewParams["InputParameter"] = Guid.NewGuid();
+            _navigationExplorer.ShowBulkSaveDimensionsDialog();
+
+            await Search();
         }
     }
 }

@@ -1,4 +1,3 @@
-using OMS.Shared.Common.Models;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -154,22 +153,5 @@ namespace OMS.Remote.Services.Dictionaries
         /// </summary>
         public async Task<IList<long>> BulkCreate(BulkCreateDimensionsProgressBarModel models)
             => (await _httpClient.PostList<BulkCreateDimensionsProgressBarModel, long>("BulkCreate", models)).List.ToList();
-
-        /// <summary>
-        /// The dimensions the filter selects, as the spreadsheet export shows them.
-        /// </summary>
-        public async Task<IList<DimensionExcelDto>> GetAllForExcel(DimensionFilter filter)
-            => (await _httpClient.PostList<DimensionFilter, DimensionExcelDto>("GetAllForExcel", filter)).List.ToList();
-
-        /// <summary>
-        /// Creates the rows under the bulk action's identifier; the answer holds the numbers of the
-        /// rows created (a row whose name is taken is not).
-        /// </summary>
-        public async Task<BodyItemsResult<string>> BulkDimensionCreateAsync(IList<BulkCreateDimensionsModel> items, Guid actionIdentifier)
-            => await _httpClient.Post<BulkCreateDimensionsProgressBarModel, BodyItemsResult<string>>("BulkDimensionCreate", new BulkCreateDimensionsProgressBarModel
-            {
-                Items = items,
-                ActionIdentifier = actionIdentifier
-            });
     }
 }

@@ -50,6 +50,10 @@ public class LandedCostAddBillListItemViewModel : EditViewModel<LandedCostBillOr
     long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
     public string Number => Model.Number;
+    /// <summary>
+    /// The row's bill as a link, which the panel's "Open linked document" hands OpenLinkedDocumentCommand.
+    /// </summary>
+    public Models.Shared.Base.NameDto Document => new() { Id = Model.Id, Name = Model.Number, BusinessObjectType = Shared.Common.Enums.BusinessObjectType.Bill };
 
     public decimal AvailableToAllocateLandedCostAmount => Model.AvailableToAllocateLandedCostAmount;
 

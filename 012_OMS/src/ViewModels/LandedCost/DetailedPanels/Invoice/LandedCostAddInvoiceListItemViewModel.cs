@@ -57,6 +57,10 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.Invoice
         public long? Id => Model.Id;
         long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
         public string Number => Model.Number;
+        /// <summary>
+        /// The row's invoice as a link, which the panel's "Open linked document" hands OpenLinkedDocumentCommand.
+        /// </summary>
+        public NameDto Document => new() { Id = Model.Id, Name = Model.Number, BusinessObjectType = BusinessObjectType.Invoice };
         public decimal AvailableToAllocateLandedCostAmount => Model.AvailableToAllocateLandedCostAmount;
         public DateTime InvoiceDate => Model.InvoiceDate;
         public string CustomerName => Model.CustomerName;

@@ -48,6 +48,10 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder
         long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public string Number => Model.Number;
+        /// <summary>
+        /// The row's sale order as a link, which the panel's "Open linked document" hands OpenLinkedDocumentCommand.
+        /// </summary>
+        public Models.Shared.Base.NameDto Document => new() { Id = Model.Id, Name = Model.Number, BusinessObjectType = Shared.Common.Enums.BusinessObjectType.SaleOrder };
         
         public decimal AvailableToAllocateLandedCostAmount => Model.AvailableToAllocateLandedCostAmount;
         

@@ -63,6 +63,10 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit
         long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public string Number => Model.Number;
+        /// <summary>
+        /// The row's vendor credit as a link, which the panel's "Open linked document" hands OpenLinkedDocumentCommand.
+        /// </summary>
+        public Models.Shared.Base.NameDto Document => new() { Id = Model.Id, Name = Model.Number, BusinessObjectType = Shared.Common.Enums.BusinessObjectType.VendorCredit };
 
         public decimal AvailableToAllocateLandedCostAmount => Model.AvailableToAllocateLandedCostAmount;
 

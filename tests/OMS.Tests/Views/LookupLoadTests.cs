@@ -293,17 +293,21 @@ public class LookupLoadTests
         }
     }
 
-    /// <summary>Whether the body fills the property: calls its setter, stores into its field, or (where added) fills what its getter or its field holds.</summary>
+    /// <summary>
+    /// Whether the body fills the property: calls its setter, stores into its field (with a value other than null: a
+    /// DestroyInternal that clears it makes nothing), or (where added) fills what its getter or its field holds.
+    /// </summary>
     private static bool Filled(MethodCalls calls, MethodDefinitionHandle body, string property, FieldDefinitionHandle field, bool added = true)
     {
-        var held = new object();
+        var (held, cleared) = (new object(), new object());
         bool Holds(OpCode code, int token) => code.FlowControl == FlowControl.Call && calls.Callee(token).Name == "get_" + property
             || code == OpCodes.Ldfld && MetadataTokens.EntityHandle(token) == (EntityHandle)field;
-        foreach (var (code, token, popped) in calls.Walk(body, (code, token, _) => Holds(code, token) ? held : null, []))
+        foreach (var (code, token, popped) in calls.Walk(body, (code, token, _) => code == OpCodes.Ldnull ? cleared : Holds(code, token) ? held : null, []))
         {
-            if (code == OpCodes.Stfld && MetadataTokens.EntityHandle(token) == (EntityHandle)field
+            var made = popped.Count > 0 && !MethodCalls.Values(popped[^1]).All(value => value == cleared);
+            if (code == OpCodes.Stfld && made && MetadataTokens.EntityHandle(token) == (EntityHandle)field
                 || code.FlowControl == FlowControl.Call && code != OpCodes.Calli && calls.Callee(token) is var callee
-                && (callee.Name == "set_" + property || added && Fills.Contains(callee.Name) && popped.Count > 0 && MethodCalls.Values(popped[0]).Contains(held)))
+                && (callee.Name == "set_" + property && made || added && Fills.Contains(callee.Name) && popped.Count > 0 && MethodCalls.Values(popped[0]).Contains(held)))
             {
                 return true;
             }

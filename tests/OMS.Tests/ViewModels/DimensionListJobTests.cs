@@ -6,7 +6,6 @@ using OMS.Models.Shared.Item.Dimensions;
 using OMS.Remote.Mappers;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
-using OMS.Tests.ViewModels;
 using OMS.Utils.Helpers.Excel;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
@@ -15,7 +14,7 @@ using OMS.ViewModels.Item.Dimensions;
 using OMS.ViewModels.LandedCost.DetailedPanels.AddBill;
 using Xunit;
 
-namespace OMS.Tests.Jobs;
+namespace OMS.Tests.ViewModels;
 
 /// <summary>
 /// The dimensions list's "Upload file" followed to the bulk save dialog it opens, and a landed cost add panel's "Open

@@ -7,9 +7,11 @@ using Newtonsoft.Json.Linq;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item.Item.InventoryCountRequest;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Item;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Tests.Remote;
@@ -21,6 +23,8 @@ using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.ViewModels.Dialogs;
 using OMS.ViewModels.Dictionary.LocationMovement;
 using OMS.ViewModels.Dictionary.Pallet;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Item.InventoryCountRequest;
 using OMS.ViewModels.Item.LotSerial;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.VendorCredit.Edit;
@@ -116,6 +120,45 @@ public class ListJobTests : IDisposable
         Assert.Same(day, dayOf.GetValue(Build<CloseCashRegisterViewModel>(shared)));
         // A closing opened next ("View balance") keeps its own day and deposit account.
         Assert.Null(dayOf.GetValue(Build<CloseCashRegisterViewModel>(shared)));
+    }
+
+    [Fact]
+    public async Task Create_inventory_count_opens_a_new_count_with_the_ticked_requests()
+    {
+        // The ticked row stands for two requests, which the server hands back with their warehouse.
+        _http.RespondWith("{\"List\":[{\"Id\":1,\"ItemId\":3,\"WarehouseId\":2},{\"Id\":4,\"ItemId\":3,\"WarehouseId\":2}]}");
+        var shared = new ViewParams { ["Id"] = 8L };
+        var list = LaidViewModels.Lay<InventoryCountRequestViewModel>(shared);
+        var row = LaidViewModels.Lay<InventoryCountRequestItemViewModel>();
+        row.Model = new InventoryCountRequestDto { Ids = [1, 4] };
+        row.SetSelection(true);
+        typeof(OMS.ViewModels.Core.Base.ListViewModel<InventoryCountRequestDto, InventoryCountRequestFilter, InventoryCountRequestItemViewModel>)
+            .GetField("<Items>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(list, new OMS.Utils.ObservableRangeCollection<InventoryCountRequestItemViewModel>([row]));
+        var navigation = DispatchProxy.Create<ITransactionNavigationHelper, OpenedTransactions>();
+        typeof(InventoryCountRequestViewModel).GetField("_inventoryCountRequestService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(list, new InventoryCountRequestService(RemoteServiceTests.Client("ListJobTests")));
+        typeof(InventoryCountRequestViewModel).GetField("_transactionNavigationHelper", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(list, navigation);
+
+        // The notice shown once the editor is opened is a message box, which needs WPF.
+        var error = await Record.ExceptionAsync(list.CreateInventoryCountCommand.ExecuteAsync);
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+
+        // The count editor starts as a new count ("Id" gone) and reads its lines from "InputParameter".
+        Assert.False(shared.ContainsKey("Id"));
+        Assert.Equal([1L, 4L], shared.Get<List<InventoryCountRequestShortDto>>("InputParameter")!.Select(x => x.Id!.Value));
+        Assert.Equal(new object[] { BusinessObjectType.InventoryCountOrder, null, null, null }, Assert.Single(((OpenedTransactions)(object)navigation).Calls));
+    }
+
+    /// <summary>The transaction navigation, recording what it is asked to open.</summary>
+    public class OpenedTransactions : DispatchProxy
+    {
+        public List<object[]> Calls { get; } = [];
+
+        protected override object Invoke(MethodInfo targetMethod, object[] args)
+        {
+            Calls.Add(args);
+            return Task.CompletedTask;
+        }
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

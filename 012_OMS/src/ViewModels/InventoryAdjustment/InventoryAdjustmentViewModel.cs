@@ -787,6 +787,8 @@ namespace OMS.ViewModels.InventoryAdjustment
             else if (ViewParams.HasValue<List<InventoryCountRequestShortDto>>("InputParameter"))
             {
                 var selectedItems = ViewParams.Get<List<InventoryCountRequestShortDto>>("InputParameter");
+                // Read once, as the count does, so a new adjustment opened later starts empty.
+                ViewParams.Remove("InputParameter");
                 // The warehouse is taken from the first request only; requests for other
                 // warehouses still become rows here.
                 var warehouseId = selectedItems.FirstOrDefault()?.WarehouseId;

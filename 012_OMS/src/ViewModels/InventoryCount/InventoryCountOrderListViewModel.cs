@@ -22,7 +22,6 @@ using System.Threading.Tasks;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Core.Helpers;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.InventoryCount;
 using OMS.Remote.Services.User;
@@ -33,6 +32,10 @@ using OMS.Shared.Common.Enums.InventoryCount;
 using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Shared.Common;
 using OMS.Shared.Common.DateRange;
+using OMS.UserControls.CrmInventoryOverview.Dialogs;
+using OMS.View.Core.Controls.Dialog;
+using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
+using OMS.ViewModels.InventoryCount.Edit;
 
 namespace OMS.ViewModels.InventoryCount;
 /// <summary>
@@ -49,7 +52,6 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
     private readonly InventoryLocationService _inventoryLocationService;
     private readonly BrandService _brandService;
     private readonly CategoryService _categoryService;
-    private readonly MessageDialog _messageDialog;
     private InventoryCountOrderCounters _counter;
     private ObservableRangeCollection<SellingItemModel> _filterItems;
     private SellingItemModel _selectedFilterItem;
@@ -78,10 +80,8 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         ItemService itemService,
         InventoryLocationService inventoryLocationService,
         BrandService brandService,
-        CategoryService categoryService,
-        MessageDialog messageDialog) : base(viewParams, service, navigationManager, messenger)
+        CategoryService categoryService) : base(viewParams, service, navigationManager, messenger)
     {
-        _messageDialog = messageDialog;
         _service = service;
         _userService = userService;
         _warehouseService = warehouseService;
@@ -204,11 +204,23 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         if (SelectedModel?.Id == null)
             return;
 
-        if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+        // As the editor's Delete: what the delete would remove (a generated order takes its whole batch) is asked
+        // about, and the list reloads only when the server deleted it.
+        var id = SelectedModel.Id.Value;
+        var confirmation = new InventoryCountConfirmationBuilder().Delete(await _service.LoadDeletePlan(id));
+        ViewParams["InputModel"] = new ConfirmCatalogActionInput
         {
-            await _service.Delete(SelectedModel.Id.Value);
-            await RefreshData();
-        }
+            Title = confirmation.Title,
+            Headline = confirmation.Headline,
+            Message = confirmation.Message,
+            ConfirmText = confirmation.ConfirmText,
+            Destructive = true
+        };
+        if (!await new DialogControl<bool>(typeof(ConfirmCatalogActionWindow)).ShowDialog<object>(null, null, null, false, false, null))
+            return;
+
+        if ((await _service.Delete(id)).Deleted)
+            Messenger.Send(EventMessageTypes.InventoryCountOrderUpdated, id);
     }
 
     protected override void ShowEditDialog()

@@ -979,6 +979,8 @@ namespace OMS.ViewModels.InventoryCount.Edit
             var result = await base.InitializeInternal();
 
             var inventoryCountRequests = ViewParams.Get<List<InventoryCountRequestShortDto>>("InputParameter");
+            // The requests a count request list hands are read once, so a new count opened later starts empty.
+            ViewParams.Remove("InputParameter");
             var prefillType = ViewParams.Get<InventoryCountPrefillType>("InventoryCountPrefillType");
             await _inventoryCountOrderInitManager.Init(this, _inputId, inventoryCountRequests, prefillType);
 

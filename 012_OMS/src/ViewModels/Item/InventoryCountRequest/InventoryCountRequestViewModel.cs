@@ -309,21 +309,18 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
                 if (items.Any(x => x.WarehouseId != warehouseId))
                 {
-                    if (_messageDialog.Show($"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Count for items from the{Environment.NewLine}selected warehouse only?", MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
+                    if (!await _messageDialog.ShowYesNoQuestion($"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Count for items from the{Environment.NewLine}selected warehouse only?")) return;
 
                     // Requests from other warehouses are dropped only after the user answers Yes;
                     // any other answer aborts without creating anything.
                     items = items.Where(x => x.WarehouseId == warehouseId).ToArray();
                 }
 
-                var transaction = await _inventoryCountRequestService.CreateInventoryCount(items);
-                // A null transaction means nothing was created, so the screen stays on the list
-                // with no navigation or notice.
-                if (transaction is null) return;
-
-                // The new count opens in its own transaction view, keyed by the record id the
-                // service returned.
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryCountOrder, transaction.InventoryRecordId);
+                // The new count opens with the chosen requests as its lines (the editor reads them
+                // under "InputParameter"); with no "Id" it starts as a new count.
+                ViewParams.Remove("Id");
+                ViewParams["InputParameter"] = items.ToList();
+                await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryCountOrder);
 
 
                 RaisePropertyChanged("NewInventoryCountTransaction");
@@ -347,19 +344,16 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
                 if (items.Any(x => x.WarehouseId != warehouseId))
                 {
-                    if (_messageDialog.Show($"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Adjustment for items from the{Environment.NewLine}selected warehouse only?", MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
+                    if (!await _messageDialog.ShowYesNoQuestion($"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Adjustment for items from the{Environment.NewLine}selected warehouse only?")) return;
 
                     // Requests outside that warehouse are discarded only after the user confirms.
                     items = items.Where(x => x.WarehouseId == warehouseId).ToArray();
                 }
 
-                var transaction = await _inventoryCountRequestService.CreateInventoryAdjustment(items);
-
-                // Null means no adjustment was created, so the method leaves without opening
-                // anything or notifying.
-                if (transaction is null) return;
-
-                _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryAdjustment, transaction.InventoryRecordId);
+                // The new adjustment opens with the chosen requests as its lines, as the count does.
+                ViewParams.Remove("Id");
+                ViewParams["InputParameter"] = items.ToList();
+                await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryAdjustment);
                 // The same property name is raised as in the count path, so listeners of the count
                 // event also see adjustments.
                 RaisePropertyChanged("NewInventoryCountTransaction");

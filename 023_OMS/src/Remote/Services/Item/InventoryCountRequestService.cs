@@ -68,20 +68,4 @@ public class InventoryCountRequestService : ISearchService<InventoryCountRequest
             ReportType = ReportExportType.Excel
         });
     }
-
-    /// <summary>
-    /// Creates one inventory count from the given requests; null when none was created.
-    /// </summary>
-    public async Task<InventoryCountRequestTransactionDto> CreateInventoryCount(IList<InventoryCountRequestShortDto> requests)
-    {
-        return await _httpClient.Post<IList<InventoryCountRequestShortDto>, InventoryCountRequestTransactionDto>("CreateInventoryCount", requests);
-    }
-
-    /// <summary>
-    /// Creates one inventory adjustment from the given requests; null when none was created.
-    /// </summary>
-    public async Task<InventoryCountRequestTransactionDto> CreateInventoryAdjustment(IList<InventoryCountRequestShortDto> requests)
-    {
-        return await _httpClient.Post<IList<InventoryCountRequestShortDto>, InventoryCountRequestTransactionDto>("CreateInventoryAdjustment", requests);
-    }
 }

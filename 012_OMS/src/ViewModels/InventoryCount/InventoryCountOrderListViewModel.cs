@@ -32,9 +32,6 @@ using OMS.Shared.Common.Enums.InventoryCount;
 using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Shared.Common;
 using OMS.Shared.Common.DateRange;
-using OMS.UserControls.CrmInventoryOverview.Dialogs;
-using OMS.View.Core.Controls.Dialog;
-using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 using OMS.ViewModels.InventoryCount.Edit;
 
 namespace OMS.ViewModels.InventoryCount;
@@ -207,16 +204,7 @@ public class InventoryCountOrderListViewModel : ListViewModel<InventoryCountOrde
         // As the editor's Delete: what the delete would remove (a generated order takes its whole batch) is asked
         // about, and the list reloads only when the server deleted it.
         var id = SelectedModel.Id.Value;
-        var confirmation = new InventoryCountConfirmationBuilder().Delete(await _service.LoadDeletePlan(id));
-        ViewParams["InputModel"] = new ConfirmCatalogActionInput
-        {
-            Title = confirmation.Title,
-            Headline = confirmation.Headline,
-            Message = confirmation.Message,
-            ConfirmText = confirmation.ConfirmText,
-            Destructive = true
-        };
-        if (!await new DialogControl<bool>(typeof(ConfirmCatalogActionWindow)).ShowDialog<object>(null, null, null, false, false, null))
+        if (!await InventoryCountOrderEditViewModel.ConfirmDeleteOrder(ViewParams, new InventoryCountConfirmationBuilder(), await _service.LoadDeletePlan(id)))
             return;
 
         if ((await _service.Delete(id)).Deleted)

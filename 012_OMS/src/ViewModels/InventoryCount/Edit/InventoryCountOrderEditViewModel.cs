@@ -1399,10 +1399,10 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 .ShowDialog<object>(null, null, null, false, false, null);
         }
 
-        private async Task<bool> ConfirmDeleteOrder(InventoryCountOrderDeletePlanDto plan)
+        internal static async Task<bool> ConfirmDeleteOrder(MireDex.Client.Utils.ViewParams viewParams, InventoryCountConfirmationBuilder confirmationBuilder, InventoryCountOrderDeletePlanDto plan)
         {
-            var confirmation = _confirmationBuilder.Delete(plan);
-            ViewParams["InputModel"] = new ConfirmCatalogActionInput
+            var confirmation = confirmationBuilder.Delete(plan);
+            viewParams["InputModel"] = new ConfirmCatalogActionInput
             {
                 Title = confirmation.Title,
                 Headline = confirmation.Headline,
@@ -1867,7 +1867,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
             var id = Model.Id.Value;
             var plan = await _inventoryCountService.LoadDeletePlan(id);
-            if (!await ConfirmDeleteOrder(plan))
+            if (!await ConfirmDeleteOrder(ViewParams, _confirmationBuilder, plan))
                 return;
 
             InventoryCountOrderBatchDeleteResult result;

@@ -134,7 +134,8 @@ public class ListJobTests : IDisposable
         row.SetSelection(true);
         typeof(OMS.ViewModels.Core.Base.ListViewModel<InventoryCountRequestDto, InventoryCountRequestFilter, InventoryCountRequestItemViewModel>)
             .GetField("<Items>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(list, new OMS.Utils.ObservableRangeCollection<InventoryCountRequestItemViewModel>([row]));
-        var navigation = DispatchProxy.Create<ITransactionNavigationHelper, OpenedTransactions>();
+        var opened = new List<object[]>();
+        var navigation = DimensionListJobTests.Recorder.Of<ITransactionNavigationHelper>(Task.CompletedTask, opened);
         typeof(InventoryCountRequestViewModel).GetField("_inventoryCountRequestService", BindingFlags.Instance | BindingFlags.NonPublic)!
             .SetValue(list, new InventoryCountRequestService(RemoteServiceTests.Client("ListJobTests")));
         typeof(InventoryCountRequestViewModel).GetField("_transactionNavigationHelper", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(list, navigation);
@@ -146,19 +147,7 @@ public class ListJobTests : IDisposable
         // The count editor starts as a new count ("Id" gone) and reads its lines from "InputParameter".
         Assert.False(shared.ContainsKey("Id"));
         Assert.Equal([1L, 4L], shared.Get<List<InventoryCountRequestShortDto>>("InputParameter")!.Select(x => x.Id!.Value));
-        Assert.Equal(new object[] { BusinessObjectType.InventoryCountOrder, null, null, null }, Assert.Single(((OpenedTransactions)(object)navigation).Calls));
-    }
-
-    /// <summary>The transaction navigation, recording what it is asked to open.</summary>
-    public class OpenedTransactions : DispatchProxy
-    {
-        public List<object[]> Calls { get; } = [];
-
-        protected override object Invoke(MethodInfo targetMethod, object[] args)
-        {
-            Calls.Add(args);
-            return Task.CompletedTask;
-        }
+        Assert.Equal(new object[] { BusinessObjectType.InventoryCountOrder, null, null, null }, Assert.Single(opened));
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
+using OMS.View.Core.Extensions;
 using OMS.Controls;
 
 namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
@@ -24,13 +24,7 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
         /// </summary>
         private void ClosePanel(object sender, RoutedEventArgs e)
         {
-            DependencyObject parent = this;
-            while (parent != null && parent is not TemplateDetailedPanelControl)
-            {
-                parent = VisualTreeHelper.GetParent(parent);
-            }
-
-            (parent as TemplateDetailedPanelControl)?.SetCurrentValue(TemplateDetailedPanelControl.ShowPanelProperty, false);
+            VisualTreeHelperExtensions.GetParent<TemplateDetailedPanelControl>(this)?.SetCurrentValue(TemplateDetailedPanelControl.ShowPanelProperty, false);
         }
     }
 }

@@ -65,8 +65,7 @@ public partial class CompleteProductionWorkOrderFlowItemViewModel : EditViewMode
     }
 
     /// <summary>
-    /// Read-only here; nothing in this class sets _selected, so it stays false unless changed
-    /// elsewhere in the partial class.
+    /// Ticked in the tickets grid; a tick refreshes the panel's commands (Delete items reads it).
     /// </summary>
     public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged(); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }

@@ -604,8 +604,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         private async Task OpenSearchedAdjustment(long? id)
         {
             await InitViewOrder(id, true);
-            await LoadAdjustmentSource();
-            await LoadAdjustmentLogs();
+            await AdjustmentItemChanged();
         }
 
         private async Task LoadAdjustmentLogs()

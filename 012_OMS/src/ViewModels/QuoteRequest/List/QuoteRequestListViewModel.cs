@@ -944,10 +944,9 @@ namespace OMS.ViewModels.QuoteRequest.List
                 viewModel.Model = item;
                 viewModel.ParentViewModel = this;
                 viewModel.SCACNumberInfo = SCACNumberInfo;
-                // Editing is allowed only in the default view mode and only for Open or
-                // PartiallyClosed requests.
+                // Editing is allowed only in the default view mode and only for Open requests.
                 viewModel.CanEdit = ViewMode == ViewMode.Default &&
-                                    (item.Bucket == QuoteRequestBucket.Open || item.Bucket == QuoteRequestBucket.Open);
+                                    item.Bucket == QuoteRequestBucket.Open;
                 yield return viewModel;
             }
         }

@@ -426,10 +426,6 @@ namespace OMS.ViewModels.LtlSettings
         }
 
         /// <summary>
-        /// async void: exceptions thrown after an await are not returned to the command, so a
-        /// failing service call surfaces as an unhandled exception.
-        /// </summary>
-        /// <summary>
         /// Saves the carrier's test label to a temporary file and opens it.
         /// </summary>
         private async Task OpenTestLabel(CarrierType carrierType)
@@ -444,6 +440,10 @@ namespace OMS.ViewModels.LtlSettings
             _dialogHelper.OpenFile(path);
         }
 
+        /// <summary>
+        /// async void: exceptions thrown after an await are not returned to the command, so a
+        /// failing service call surfaces as an unhandled exception.
+        /// </summary>
         private async void TestLabel()
         {
             if (!CanTestLabel())

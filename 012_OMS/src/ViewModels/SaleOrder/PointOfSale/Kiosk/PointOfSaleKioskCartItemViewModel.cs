@@ -116,7 +116,7 @@ public partial class PointOfSaleKioskCartItemViewModel : EditViewModel<SellingIt
     /// </summary>
     private void Increment()
     {
-        ChangeQty(Qty.GetValueOrDefault() + 1);
+        Qty = Qty.GetValueOrDefault() + 1;
     }
 
     /// <summary>
@@ -129,12 +129,11 @@ public partial class PointOfSaleKioskCartItemViewModel : EditViewModel<SellingIt
             return;
         }
 
-        ChangeQty(Qty.GetValueOrDefault() - 1);
+        Qty = Qty.GetValueOrDefault() - 1;
     }
 
     private void ChangeQty(decimal qty)
     {
-        Qty = qty;
         _amount = OMS.Shared.Common.Helpers.RoundHelper.RoundTotal(Rate * qty);
         RaisePropertyChanged(nameof(Amount));
 

@@ -103,11 +103,11 @@ namespace OMS.Shared.Common.Extensions
         }
 
         /// <summary>
-        /// A non-inventory item (NonInventoryItem, or NonInventory as the code also names it).
+        /// A non-inventory item (NonInventoryItem).
         /// </summary>
         public static bool IsNonInventory(this ItemType type)
         {
-            return type == ItemType.NonInventoryItem || type == ItemType.NonInventoryItem;
+            return type == ItemType.NonInventoryItem;
         }
 
         public static bool IsInventoryOrAssembly(this ItemType type)

@@ -213,7 +213,7 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
         };
         // Lists active orders in the given statuses whose inventory is only partly reserved or not
         // reserved at all.
-        ParentViewModel.OpenSaleOrderList(statuses.GetListTab(), statuses.ToList(), invStatuses);
+        ParentViewModel.OpenSaleOrderList(SaleOrderListTab.Active, statuses.ToList(), invStatuses);
     }
 
     private void OpenArAgingReport()

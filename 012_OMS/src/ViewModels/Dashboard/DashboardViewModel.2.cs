@@ -312,7 +312,7 @@ namespace OMS.ViewModels.Dashboard
         /// True only on the Sales and Sales Reps tabs. Callers must raise change notification for
         /// it whenever SelectedTab changes.
         /// </summary>
-        public bool ShowSalesReps => SelectedTab == DashboardTabMenu.Sales || SelectedTab == DashboardTabMenu.SalesRepsRevenue;
+        public bool ShowSalesReps => SelectedTab == DashboardTabMenu.Sales || SelectedTab == DashboardTabMenu.SalesByRep;
 
         public DashboardTabMenu SelectedTab { get => _selectedTab; set { _selectedTab = value; RaisePropertyChanged(nameof(SelectedTab)); Microsoft.VisualStudio.Threading.TplExtensions.Forget(ChangeTab()); } }
 
@@ -460,12 +460,12 @@ namespace OMS.ViewModels.Dashboard
                 await LoadSalesData(true);
             }
 
-            if (SelectedTab == DashboardTabMenu.Pos)
+            if (SelectedTab == DashboardTabMenu.PosSales)
             {
                 await LoadPosData();
             }
 
-            if (SelectedTab == DashboardTabMenu.SalesRepsRevenue)
+            if (SelectedTab == DashboardTabMenu.SalesByRep)
             {
                 await LoadSalesRepsData(true);
             }
@@ -502,7 +502,7 @@ namespace OMS.ViewModels.Dashboard
 
             // Advanced search applies only to the Sales and Sales Reps tabs. Leaving either of
             // them turns it off, so it is off again when the user returns.
-            if (SelectedTab != DashboardTabMenu.Sales && SelectedTab != DashboardTabMenu.SalesRepsRevenue)
+            if (SelectedTab != DashboardTabMenu.Sales && SelectedTab != DashboardTabMenu.SalesByRep)
             {
                 _advancedSearch = false;
             }
@@ -533,14 +533,14 @@ namespace OMS.ViewModels.Dashboard
                 await ReloadShippingData();
             }
 
-            if (SelectedTab == DashboardTabMenu.Pos
-                && !_initializeTabState[DashboardTabMenu.Pos])
+            if (SelectedTab == DashboardTabMenu.PosSales
+                && !_initializeTabState[DashboardTabMenu.PosSales])
             {
                 await LoadPosData();
             }
 
-            if (SelectedTab == DashboardTabMenu.SalesRepsRevenue
-                && !_initializeTabState[DashboardTabMenu.SalesRepsRevenue])
+            if (SelectedTab == DashboardTabMenu.SalesByRep
+                && !_initializeTabState[DashboardTabMenu.SalesByRep])
             {
                 await LoadSalesRepsData(true);
             }

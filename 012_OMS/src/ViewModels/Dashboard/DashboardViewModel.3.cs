@@ -133,11 +133,11 @@ namespace OMS.ViewModels.Dashboard
             }
             else if (roles.Contains(UserRoles.PosDashboard) && roles.Contains(UserRoles.PosSales))
             {
-                SelectedTab = DashboardTabMenu.Pos;
+                SelectedTab = DashboardTabMenu.PosSales;
             }
             else if (roles.Contains(UserRoles.SalesRepsDashboard) && _securityManager.CurrentSalesRep != null && roles.Contains(UserRoles.SaleRepDashboardView))
             {
-                SelectedTab = DashboardTabMenu.SalesReps;
+                SelectedTab = DashboardTabMenu.SalesByRep;
             }
             else if (IsPosMode)
             {
@@ -151,7 +151,7 @@ namespace OMS.ViewModels.Dashboard
             }
             else if (_securityManager.CurrentSalesRep != null && roles.Contains(UserRoles.SaleRepDashboardView))
             {
-                SelectedTab = DashboardTabMenu.SalesReps;
+                SelectedTab = DashboardTabMenu.SalesByRep;
             }
             else if (roles.Contains(UserRoles.Sales))
             {
@@ -163,7 +163,7 @@ namespace OMS.ViewModels.Dashboard
             }
             else if (roles.Contains(UserRoles.PosSales))
             {
-                SelectedTab = DashboardTabMenu.Pos;
+                SelectedTab = DashboardTabMenu.PosSales;
             }
             else
             {
@@ -182,12 +182,12 @@ namespace OMS.ViewModels.Dashboard
                 await LoadSalesData();
             }
 
-            if (SelectedTab == DashboardTabMenu.Pos)
+            if (SelectedTab == DashboardTabMenu.PosSales)
             {
                 await LoadPosData();
             }
 
-            if (SelectedTab == DashboardTabMenu.SalesReps)
+            if (SelectedTab == DashboardTabMenu.SalesByRep)
             {
                 await LoadSalesRepsData();
             }
@@ -286,7 +286,7 @@ namespace OMS.ViewModels.Dashboard
                 await LoadSalesData(true);
             }
 
-            if (SelectedTab == DashboardTabMenu.Pos)
+            if (SelectedTab == DashboardTabMenu.PosSales)
             {
                 foreach (var block in PosBlocks)
                 {
@@ -294,7 +294,7 @@ namespace OMS.ViewModels.Dashboard
                 }
             }
 
-            if (SelectedTab == DashboardTabMenu.SalesReps)
+            if (SelectedTab == DashboardTabMenu.SalesByRep)
             {
                 ClearFilter();
                 // The warehouse default must be restored after ClearFilter cleared it and before
@@ -380,7 +380,7 @@ namespace OMS.ViewModels.Dashboard
         {
             // Outside the SalesReps tab no warehouse restriction applies, so viewing other stores
             // is always allowed.
-            if (SelectedTab != DashboardTabMenu.SalesReps)
+            if (SelectedTab != DashboardTabMenu.SalesByRep)
             {
                 CanViewOtherStoresOnSalesReps = true;
                 return;
@@ -452,9 +452,8 @@ namespace OMS.ViewModels.Dashboard
                                                 { DashboardTabMenu.None, false },
                                                 { DashboardTabMenu.Shipping, false },
                                                 { DashboardTabMenu.Accounting, false },
-                                                { DashboardTabMenu.Pos, false },
-                                                { DashboardTabMenu.SalesReps, false },
-                                                { DashboardTabMenu.SalesRepsRevenue, false },
+                                                { DashboardTabMenu.PosSales, false },
+                                                { DashboardTabMenu.SalesByRep, false },
                                                 { DashboardTabMenu.Onboarding, false },
                                                 { DashboardTabMenu.Quickbooks, false },
                                                 { DashboardTabMenu.ECommerce, false },

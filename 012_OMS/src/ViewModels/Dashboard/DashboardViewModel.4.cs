@@ -147,7 +147,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     /// </summary>
     private async Task LoadPosData()
     {
-        _initializeTabState[DashboardTabMenu.PosDashboard] = true;
+        _initializeTabState[DashboardTabMenu.PosSales] = true;
         // Selection handling is switched off while SelectedWarehouses is rebuilt, so the
         // programmatic changes below are not treated as user picks. It is switched back on once
         // the final list, including "All", is in place.
@@ -202,12 +202,18 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         if (CanViewOtherStoresOnPosSales)
         {
             // The "All" entry is a pseudo store with Id -1, placed first. It has an Id, so the
-            // loop below also creates a POS block with WarehouseId -1 for it.
-            this.SelectedWarehouses.Insert(0, new WarehouseDto()
+            // loop below also creates a POS block with WarehouseId -1 for it. The stores box lists
+            // it too, so that a tick there keeps or drops it as it does a store.
+            var all = Warehouses.FirstOrDefault(x => x.Id == -1);
+            if (all == null)
             {
-                Id = -1,
-                Name = "All"
-            });
+                Warehouses.Insert(0, all = new WarehouseDto() { Id = -1, Name = "All" });
+            }
+
+            if (!this.SelectedWarehouses.Contains(all))
+            {
+                this.SelectedWarehouses.Insert(0, all);
+            }
         }
 
         // Raised again after the Insert so bindings re-read the final list.

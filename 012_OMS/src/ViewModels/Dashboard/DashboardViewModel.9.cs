@@ -233,7 +233,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     {
         // The tab is marked as initialized before loading starts, so it counts as loaded even if a
         // later step throws.
-        _initializeTabState[DashboardTabMenu.SalesRepTab] = true;
+        _initializeTabState[DashboardTabMenu.SalesByRep] = true;
         
         await InitSalesReps(init);
 

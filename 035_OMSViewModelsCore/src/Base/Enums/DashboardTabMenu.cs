@@ -13,11 +13,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         ECommerce,
 
         None = 9,
-        Pos = 10,
-        PosDashboard = 11,
-        SalesReps = 12,
-        SalesRepsRevenue = 13,
-        SalesRepTab = 14,
         Accounting = 15
     }
 }

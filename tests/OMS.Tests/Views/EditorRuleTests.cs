@@ -388,8 +388,14 @@ public class EditorRuleTests
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
     }
 
-    [Fact]
-    public void Every_type_that_a_caller_passes_to_OpenTransaction_has_its_case()
+    /// <summary>
+    /// Each type that a caller passes to OpenTransaction opens its screen, and each type that a list of the sale order's
+    /// linked documents hands ShowQuickView opens its quick view: the switch that the type reaches has its case.
+    /// </summary>
+    [Theory]
+    [InlineData("OMS.Navigation.TransactionNavigationHelper", "OpenTransaction")]
+    [InlineData("OMS.ViewModels.Orders.OrderLinkedDocumentsViewModel", "ShowQuickView")]
+    public void Every_type_that_a_caller_passes_to_OpenTransaction_has_its_case(string owner, string opener)
     {
         // Passed by design to open nothing here, with the reason.
         Dictionary<string, string> byDesign = new()
@@ -428,13 +434,14 @@ public class EditorRuleTests
             ["CreditCardCredit"] = "no screen of this program opens one",
             ["InventoryCountRequest"] = "a count request is edited in its list; no screen opens one",
         };
+        byDesign = opener == "OpenTransaction" ? byDesign : new();
         using var helper = new MethodCalls();
-        var navigation = helper.Type("OMS.Navigation.TransactionNavigationHelper");
+        var navigation = helper.Type(owner);
 
-        // The body that switches on model.TransactionDocumentType: where it reads it.
-        var (switchBody, start) = helper.Bodies(navigation, "OpenTransaction").Select(body => (body, helper.Instructions(body).ToList()))
-            .Select(body => (body.Item1, body.Item2.FindIndex(i => i.Code.FlowControl == FlowControl.Call && helper.Callee(i.Token).Name == "get_TransactionDocumentType"
-                && body.Item2[body.Item2.IndexOf(i) + 1].Code.Name!.StartsWith("stloc")) + 1))
+        // The body that switches on model.TransactionDocumentType, or on the type it is handed: where it reads it.
+        var (switchBody, start) = helper.Bodies(navigation, opener).Select(body => (body, helper.Instructions(body).ToList()))
+            .Select(body => (body.Item1, body.Item2.FindIndex(i => opener == "OpenTransaction" ? i.Code.FlowControl == FlowControl.Call && helper.Callee(i.Token).Name == "get_TransactionDocumentType"
+                && body.Item2[body.Item2.IndexOf(i) + 1].Code.Name!.StartsWith("stloc") : i.Code == OpCodes.Ldarg_1) + 1))
             .Single(found => found.Item2 > 0);
         var noCase = Landing(helper, switchBody, start, int.MinValue);
 
@@ -447,7 +454,10 @@ public class EditorRuleTests
             {
                 foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
                 {
-                    foreach (var value in calls.FirstArguments(method, "BusinessObjectType", "OpenTransaction").Select(argument => argument as long?))
+                    var handed = calls.Walk(method, (code, token, _) => calls.Constant(code, token), []).Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli
+                        && calls.Callee(i.Token) is var callee && callee.Name == opener && calls.FullName(callee.Parent).EndsWith(owner[(owner.LastIndexOf('.') + 1)..])
+                        && calls.Signature(callee.Method).ParameterTypes.FirstOrDefault() == "BusinessObjectType");
+                    foreach (var value in handed.SelectMany(i => MethodCalls.Values(i.Popped[^calls.Signature(calls.Callee(i.Token).Method).ParameterTypes.Length])).Select(argument => argument as long?))
                     {
                         var name = value is { } known ? Enum.GetName(enumType, known) ?? known.ToString() : null;
                         var listed = Enum.GetNames(enumType).Where(other => byDesign.ContainsKey(other) && Convert.ToInt64(Enum.Parse(enumType, other)) == value).ToList();

@@ -17,6 +17,7 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Bill.List;
 using OMS.ViewModels.Bill.QuickView;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Customer.DetailedPanels;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -28,6 +29,7 @@ using OMS.ViewModels.PurchaseOrder.List;
 using OMS.ViewModels.PurchaseOrder.QuickView;
 using OMS.ViewModels.QuoteRequest.List;
 using OMS.ViewModels.SaleOrder.List;
+using OMS.ViewModels.SaleOrder.QuickView;
 using OMS.ViewModels.ShipOrders.DetailedPanels;
 using OMS.ViewModels.ShipOrders.List;
 using OMS.ViewModels.TransferOrder.DetailedPanels;
@@ -55,6 +57,8 @@ namespace OMS.ViewModels.Orders
         private PurchaseOrderQuickViewPanelViewModel _purchaseOrderQuickViewDetailedPanel;
         private BillQuickViewDetailedPanelViewModel _billQuickViewDetailedPanel;
         private TransferOrderQuickViewPanelViewModel _transferOrderQuickViewDetailedPanel;
+        private SaleOrderQuickViewPanelViewModel _saleOrderQuickViewDetailedPanel;
+        private CustomerQuickViewDetailedPanelViewModel _customerQuickViewDetailedPanel;
         private bool _showAllShipOrders;
 
         public OrderLinkedDocumentsViewModel(
@@ -69,7 +73,9 @@ namespace OMS.ViewModels.Orders
             ShipOrderQuickViewPanelViewModel shipOrderQuickViewPanelViewModel,
             PurchaseOrderQuickViewPanelViewModel purchaseOrderQuickViewPanelViewModel,
             BillQuickViewDetailedPanelViewModel billQuickViewDetailedPanelViewModel,
-            TransferOrderQuickViewPanelViewModel transferOrderQuickViewPanelViewModel) : base(
+            TransferOrderQuickViewPanelViewModel transferOrderQuickViewPanelViewModel,
+            SaleOrderQuickViewPanelViewModel saleOrderQuickViewPanelViewModel,
+            CustomerQuickViewDetailedPanelViewModel customerQuickViewDetailedPanelViewModel) : base(
             validationManager,
             viewParams,
             navigationManager, 
@@ -83,6 +89,8 @@ namespace OMS.ViewModels.Orders
             this.PurchaseOrderQuickViewDetailedPanel = purchaseOrderQuickViewPanelViewModel;
             this.BillQuickViewDetailedPanel = billQuickViewDetailedPanelViewModel;
             this.TransferOrderQuickViewDetailedPanel = transferOrderQuickViewPanelViewModel;
+            this.SaleOrderQuickViewDetailedPanel = saleOrderQuickViewPanelViewModel;
+            this.CustomerQuickViewDetailedPanel = customerQuickViewDetailedPanelViewModel;
         }
         
         public bool ShowSaleOrders { get; set; }
@@ -189,6 +197,18 @@ namespace OMS.ViewModels.Orders
             private set => this._transferOrderQuickViewDetailedPanel = value;
         }
 
+        public SaleOrderQuickViewPanelViewModel SaleOrderQuickViewDetailedPanel
+        {
+            get => this._saleOrderQuickViewDetailedPanel;
+            private set => this._saleOrderQuickViewDetailedPanel = value;
+        }
+
+        public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel
+        {
+            get => this._customerQuickViewDetailedPanel;
+            private set => this._customerQuickViewDetailedPanel = value;
+        }
+
         public void Refresh()
         {
             // The view params are re-read on every refresh, so the order id and draft flag can
@@ -289,7 +309,7 @@ namespace OMS.ViewModels.Orders
         }
 
         /// <summary>
-        /// Only one quick-view panel is open at a time. All six are hidden first, then the panel
+        /// Only one quick-view panel is open at a time. All eight are hidden first, then the panel
         /// for the given type is shown. A type with no matching case leaves every panel hidden.
         /// </summary>
         public void ShowQuickView(
@@ -303,6 +323,8 @@ namespace OMS.ViewModels.Orders
             this.PurchaseOrderQuickViewDetailedPanel.IsVisiblePanel = false;
             this.BillQuickViewDetailedPanel.IsVisiblePanel = false;
             this.TransferOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+            this.SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+            this.CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
 
             switch (type)
             {
@@ -325,6 +347,12 @@ namespace OMS.ViewModels.Orders
                 // panel.
                 case BusinessObjectType.ShipOrderTransfer:
                     this.TransferOrderQuickViewDetailedPanel.Show(id);
+                    break;
+                case BusinessObjectType.SaleOrder:
+                    this.SaleOrderQuickViewDetailedPanel.Show(id);
+                    break;
+                case BusinessObjectType.Customer:
+                    this.CustomerQuickViewDetailedPanel.Show(id);
                     break;
             }
         }
@@ -398,6 +426,8 @@ namespace OMS.ViewModels.Orders
             _ =  this.PurchaseOrderQuickViewDetailedPanel?.Initialize();
             _ =  this.BillQuickViewDetailedPanel?.Initialize(); 
             _ =  this.TransferOrderQuickViewDetailedPanel?.Initialize(); 
+            _ =  this.SaleOrderQuickViewDetailedPanel?.Initialize();
+            _ =  this.CustomerQuickViewDetailedPanel?.Initialize();
 
             return true;
         }
@@ -502,6 +532,18 @@ namespace OMS.ViewModels.Orders
             {
                 this.TransferOrderQuickViewDetailedPanel.Destroy();
                 this.TransferOrderQuickViewDetailedPanel = null;
+            }
+
+            if(this.SaleOrderQuickViewDetailedPanel != null)
+            {
+                this.SaleOrderQuickViewDetailedPanel.Destroy();
+                this.SaleOrderQuickViewDetailedPanel = null;
+            }
+
+            if(this.CustomerQuickViewDetailedPanel != null)
+            {
+                this.CustomerQuickViewDetailedPanel.Destroy();
+                this.CustomerQuickViewDetailedPanel = null;
             }
         }
         

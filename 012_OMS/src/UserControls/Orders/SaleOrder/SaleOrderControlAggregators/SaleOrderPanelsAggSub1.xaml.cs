@@ -102,6 +102,8 @@ namespace OMS.UserControls.Orders.SaleOrder.SaleOrderControlAggregators
                 _delayedUiInitializer.AddContent<ECommerceTrackingInfoControl>(ECommerceTrackingInfoPanel, delay),
                 _delayedUiInitializer.AddContent<LandedCostLinkedDetailedPanel>(LandedCostHistoryPanel, delay),
                 _delayedUiInitializer.AddContent<ItemReceiptQuickViewPanelControl>(ItemReceiptQuickViewPanel, delay),
+                _delayedUiInitializer.AddContent<SaleOrderQuickViewDetailedPanel>(LinkedSaleOrderQuickViewPanel, delay),
+                _delayedUiInitializer.AddContent<CustomerQuickViewDetailedPanel>(LinkedCustomerQuickViewPanel, delay),
                 _delayedUiInitializer.AddContent<TransferOrderQuickViewDetailedPanel>(TransferOrderQuickViewPanel, delay),
                 _delayedUiInitializer.AddContent<BillQuickViewDetailedPanel>(BillQuickViewPanel, delay),
                 _delayedUiInitializer.AddContent<PurchaseOrderQuickViewDetailedPanel>(PurchaseOrderQuickViewPanel, delay),

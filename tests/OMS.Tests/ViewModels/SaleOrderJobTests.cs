@@ -10,6 +10,7 @@ using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Models.Shared.ItemReceipt;
 using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.SplitSaleOrderComparison;
 using OMS.Shared.Common.Discount.Managers;
 using OMS.ViewModels;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
@@ -93,6 +94,31 @@ public class SaleOrderJobTests
         typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
 
         Assert.Null(order.SplitComparisonDraftJson);
+    }
+
+    /// <summary>
+    /// Split comparison, Items tab: the totals over the customers' lines show on each line as allocated and remaining (4 of
+    /// 10 leaves 6), and the remaining qty is raised with them.
+    /// </summary>
+    [Fact]
+    public void SplitComparison_TotalsRaiseEachLinesRemainingQty()
+    {
+        var line = LaidViewModels.Lay<SplitSaleOrderComparisonItemViewModel>();
+        line.Model = new SplitSaleOrderComparisonItemModel { Qty = 10m, SaleOrderItemId = 4 };
+        var customer = LaidViewModels.Lay<SplitSaleOrderComparisonCustomerViewModel>();
+        var customerLine = LaidViewModels.Lay<SplitSaleOrderComparisonCustomerItemViewModel>();
+        customerLine.Model = new SplitSoComparisonCustomerItemDetailedPanelModel { SaleOrderItemId = 4, Qty = 4m };
+        customer.Items = new([customerLine]);
+        var comparison = LaidViewModels.Lay<SplitSaleOrderComparisonViewModel>();
+        comparison.Items = new([line]);
+        comparison.Customers = new([customer]);
+        var raised = new List<string>();
+        line.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        comparison.TotalUpdated();
+
+        Assert.Equal(6m, line.RemainingQty);
+        Assert.Contains(nameof(line.RemainingQty), raised);
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ public class SplitSaleOrderComparisonItemViewModel : EditViewModel<SplitSaleOrde
     /// </summary>
     [GreaterOrEqualsThanValueNumericRule(Order = 0, OppositeProperty = nameof(AllocatedQty), ComparisonType = ComparisonType.GreaterOrEqual, Invert = true, ErrorMessage = "Sum of allocated qty shouldn’t be greater than Item Qty")]
     public decimal? Qty => Model.Qty;
-    public decimal? AllocatedQty { get => _allocatedQty; set => SetProperty(() => AllocatedQty, ref _allocatedQty, value); }
+    public decimal? AllocatedQty { get => _allocatedQty; set { SetProperty(() => AllocatedQty, ref _allocatedQty, value); RaisePropertyChanged(() => RemainingQty); } }
     public decimal? RemainingQty
     {
         get

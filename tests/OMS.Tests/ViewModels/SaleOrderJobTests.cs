@@ -1,5 +1,9 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
+using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Text.RegularExpressions;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Events;
 using OMS.Domain.Enums;
@@ -12,7 +16,9 @@ using OMS.Models.Shared.ItemReceipt;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.SaleOrder.SplitSaleOrderComparison;
 using OMS.Shared.Common.Discount.Managers;
+using OMS.Tests.Views;
 using OMS.ViewModels;
+using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
@@ -119,6 +125,24 @@ public class SaleOrderJobTests
 
         Assert.Equal(6m, line.RemainingQty);
         Assert.Contains(nameof(line.RemainingQty), raised);
+    }
+
+    /// <summary>
+    /// A new sale order opens on its window's first tab (Info), where the customer can be changed and the order's buttons
+    /// show: the tab the document's constructor starts it on is that tab's value.
+    /// </summary>
+    [Fact]
+    public void NewSaleOrder_OpensOnTheWindowsFirstTab()
+    {
+        var window = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "SaleOrderDocumentWindow.xaml", SearchOption.AllDirectories).Single();
+        var first = Regex.Match(File.ReadAllText(window), @"<TabItem [^>]*Tag=""\{x:Static coreEnums:OrderEditTabMenu\.(\w+)\}""").Groups[1].Value;
+        using var calls = new MethodCalls();
+        var stored = calls.Named(calls.Type("OMS.ViewModels.SaleOrder.SaleOrderDocumentViewModel"), ".ctor")
+            .SelectMany(constructor => calls.Walk(constructor, (code, token, _) => calls.Constant(code, token), []))
+            .Where(i => i.Code == OpCodes.Stfld && calls.Reader.GetString(calls.Reader.GetFieldDefinition((FieldDefinitionHandle)MetadataTokens.EntityHandle(i.Token)).Name) == "_selectedTabMenu")
+            .Select(i => i.Popped[1]).SingleOrDefault() ?? 0L;
+
+        Assert.Equal((long)Enum.Parse<OrderEditTabMenu>(first), stored);
     }
 
     /// <summary>

@@ -146,6 +146,20 @@ public class SaleOrderJobTests
     }
 
     /// <summary>
+    /// Compare prices: each linked purchase order / vendor quote badge (RoundInfoControl, whose code-behind draws it from
+    /// the quote request info it is handed) is placed over a vendor item's info and opens that item's related order.
+    /// </summary>
+    [Fact]
+    public void ComparePrices_EachBadgeShowsAVendorItemsLinkedOrders()
+    {
+        var badges = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "*.xaml", SearchOption.AllDirectories)
+            .SelectMany(view => Regex.Matches(File.ReadAllText(view), @"<\w+:RoundInfoControl [^>]*>").Select(badge => badge.Value)).ToList();
+
+        Assert.NotEmpty(badges);
+        Assert.All(badges, badge => Assert.Matches(@"CommonQuoteRequestInfo=""\{Binding QuoteRequestInfoModel\}"" ClickCommand=""\{Binding OpenRelatedOrderCommand\}""", badge));
+    }
+
+    /// <summary>
     /// Cost tab "Estimated cost details": the panel takes the cost row's line as the row hands it and shows its estimated cost
     /// and expense (12 + 3), which its Save hands back.
     /// </summary>

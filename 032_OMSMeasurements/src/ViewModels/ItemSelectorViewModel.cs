@@ -16,6 +16,7 @@ using OMS.Models.Measurements.Models;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.ItemSelector;
 using OMS.Models.Shared.Enums.SaleOrder.CreateRequirements;
+using OMS.Models.Shared.Item.Filters;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Models.Shared.Item.Item.SubstitutedItem;
@@ -236,6 +237,11 @@ public class ItemSelectorViewModel : EditViewModel
     protected override async Task<bool> InitializeInternal()
     {
         var itemSets = _itemSelectorNavigationModel.ItemSetShortModels;
+        // The sale order hands no sets: the configured ones are offered, as the door measurements' set search offers them.
+        if (itemSets == null || itemSets.Count == 0)
+        {
+            itemSets = await _itemService.SearchItemsSetsAsync(new ItemSetFilter { OnlyConfiguredSets = true });
+        }
 
         ItemSets = itemSets.GroupBy(x => ((BaseDto)x).Id)
             .Select(c => c.First())

@@ -1,0 +1,65 @@
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using MireDex.Client.Utils;
+using Newtonsoft.Json.Linq;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Tests.Remote;
+using OMS.Tests.Views;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.SaleOrder.CreditHold;
+using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// Dialogs the sale order opens, followed from their start to what they offer and ask the server for. The constructors'
+/// parameter types need WPF, which does not load here; the fields each path uses are laid as the constructor lays them.
+/// </summary>
+public class SaleOrderDialogJobTests : IDisposable
+{
+    private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+    private readonly HttpTest _http = new();
+
+    public SaleOrderDialogJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    /// <summary>
+    /// Expense allocation: each row's line picker lists the line the row already has, so an allocation opened again shows
+    /// its line and Save keeps it. The picker's list is read through the path the dialog's view binds.
+    /// </summary>
+    [Fact]
+    public void ExpenseAllocation_EachRowsPickerListsItsOwnLine()
+    {
+        var view = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "saleorderexpenseallocationcontrol.xaml", SearchOption.AllDirectories).Single();
+        var path = Regex.Match(File.ReadAllText(view), @"<ComboBox ItemsSource=""\{Binding ([\w.]+)\}"" SelectedItem=""\{Binding SelectedItem\}""").Groups[1].Value;
+        var lines = new List<SaleOrderItemViewModel> { LaidViewModels.Lay<SaleOrderItemViewModel>(), LaidViewModels.Lay<SaleOrderItemViewModel>() };
+        var dialog = LaidViewModels.Lay<SaleOrderExpenseAllocationViewModel>();
+        dialog.AllSaleOrderItems = lines;
+        var row = LaidViewModels.Lay<SaleOrderExpenseAllocationItemViewModel>();
+        row.ParentViewModel = dialog;
+        row.SelectedItem = lines[0];
+        dialog.Items = new([row]);
+
+        dialog.FilterSaleOrderItems();
+
+        object listed = row;
+        foreach (var step in path.Split('.'))
+        {
+            listed = listed.GetType().GetProperty(step)!.GetValue(listed)!;
+        }
+
+        Assert.Contains(row.SelectedItem, ((System.Collections.IEnumerable)listed).Cast<object>());
+    }
+
+    private static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, Hidden)!.SetValue(target, value);
+}

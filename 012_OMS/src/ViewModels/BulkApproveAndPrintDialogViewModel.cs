@@ -59,7 +59,7 @@ namespace OMS.ViewModels
 
         public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog);
 
-        public AsyncDelegateCommand<BaseDialogContent> ShipAnywayDialogCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => ShipAnywayDialogCommand, ShipAnyway);
+        public AsyncDelegateCommand<BaseDialogContent> ShipAnywayDialogCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => ShipAnywayDialogCommand, ShipAnyway, _ => OnlyHoldOrderReason);
 
         public DelegateCommand OpenOrderCommand => GetCommand<DelegateCommand, INameModel>(() => OpenOrderCommand, OpenOrder);
 
@@ -75,7 +75,7 @@ namespace OMS.ViewModels
 
         public bool InTransit { get => _inTransit; private set => _inTransit = value; }
 
-        public bool OnlyHoldOrderReason { get => _onlyHoldOrderReason; private set => _onlyHoldOrderReason = value; }
+        public bool OnlyHoldOrderReason { get => _onlyHoldOrderReason; private set => SetProperty(() => OnlyHoldOrderReason, ref _onlyHoldOrderReason, value); }
 
         /// <summary>
         /// Without an "InputModel" view parameter, initialization leaves the lists empty or null

@@ -33,6 +33,22 @@ public class SaleOrderDialogJobTests : IDisposable
     public void Dispose() => _http.Dispose();
 
     /// <summary>
+    /// Bulk approve and print: "Ship anyway" takes orders off hold only where the first commit's gate lets it (a user with
+    /// the hold order role, and only hold orders in the way). The dialog's start and command types need WPF, so the
+    /// command's can-execute is read from the IL.
+    /// </summary>
+    [Fact]
+    public void BulkApproveAndPrint_ShipAnywayTakesTheHoldOrderGate()
+    {
+        using var calls = new MethodCalls();
+        var type = calls.Type("OMS.ViewModels.BulkApproveAndPrintDialogViewModel");
+        var handlers = calls.Delegates(type, "get_ShipAnywayDialogCommand");
+
+        Assert.Equal(2, handlers.Count);
+        Assert.Contains(calls.Reached(type, handlers[1]), call => call.Name == "get_OnlyHoldOrderReason");
+    }
+
+    /// <summary>
     /// Expense allocation: each row's line picker lists the line the row already has, so an allocation opened again shows
     /// its line and Save keeps it. The picker's list is read through the path the dialog's view binds.
     /// </summary>

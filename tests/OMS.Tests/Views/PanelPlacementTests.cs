@@ -277,7 +277,6 @@ public class PanelPlacementTests
         ["SaleOrderAdditionalItemInfoViewModel.SelectedSubstitutedItem"] = "save writes it",
         ["SaleOrderAllocationManagementViewModel.SelectedItem"] = "save writes it",
         ["SaleOrderCommissionsDetailedPanelViewModel.SelectedModel"] = "show complex commission writes it",
-        ["SaleOrderSplitDistributeItemsViewModel.DistributeQtyType"] = "set distribute type writes it",
         ["SaleOrderViewModel.RelatedPaymentTermOrders"] = "add new customer writes it",
         ["SalesByBrandSummaryReportViewModel.SearchItemViewModel"] = "clear filter writes it",
         ["SalesByCategorySummaryReportViewModel.SearchItemViewModel"] = "clear filter writes it",

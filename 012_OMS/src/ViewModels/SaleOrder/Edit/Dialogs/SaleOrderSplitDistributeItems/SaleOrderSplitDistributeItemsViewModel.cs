@@ -34,7 +34,7 @@ public class SaleOrderSplitDistributeItemsViewModel : BaseViewModel
     public DistributeQtyType DistributeQtyType
     {
         get => _distributeQtyType;
-        private set => _distributeQtyType = value;
+        private set { _distributeQtyType = value; RaisePropertyChanged(() => DistributeQtyType); }
     }
 
     public DelegateCommand CloseDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CloseDialogCommand, CloseDialog);

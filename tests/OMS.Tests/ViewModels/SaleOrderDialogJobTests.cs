@@ -48,6 +48,22 @@ public class SaleOrderDialogJobTests : IDisposable
         Assert.Contains(calls.Reached(type, handlers[1]), call => call.Name == "get_OnlyHoldOrderReason");
     }
 
+    /// <summary>Processing restrictions: the dialog loads the order's restrictions through the first commit's route.</summary>
+    [Fact]
+    public async Task ProcessingRestrictions_LoadTheOrdersRestrictions()
+    {
+        var dialog = LaidViewModels.Lay<SaleOrderProcessingRestrictionsViewModel>(new ViewParams { ["Id"] = 12L });
+        typeof(BaseViewModel).GetMethod("InitViewParams", Hidden)!.Invoke(dialog, null);
+        Set(dialog, "_saleOrderCreditHoldService", new SaleOrderCreditHoldService(RemoteServiceTests.Client("SaleOrderDialogJobTests")));
+        _http.RespondWith("{\"Model\":{\"Approvals\":[]}}");
+
+        await Record.ExceptionAsync(() => (Task<bool>)typeof(SaleOrderProcessingRestrictionsViewModel).GetMethod("InitializeInternal", Hidden)!.Invoke(dialog, null)!);
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.EndsWith("/SaleOrderCreditHold/LoadProcessingRestrictions", call.Request.Url.Path);
+        Assert.Equal("12", call.Request.Url.QueryParams.FirstOrDefault("saleOrderId")?.ToString());
+    }
+
     /// <summary>
     /// Expense allocation: each row's line picker lists the line the row already has, so an allocation opened again shows
     /// its line and Save keeps it. The picker's list is read through the path the dialog's view binds.

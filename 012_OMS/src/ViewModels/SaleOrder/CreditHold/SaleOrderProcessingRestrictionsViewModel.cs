@@ -93,7 +93,7 @@ public partial class SaleOrderProcessingRestrictionsViewModel : EditViewModel<Sa
         // with no approval rows.
         if (_saleOrderId.HasValue && _saleOrderId.Value > 0)
         {
-            _restrictions = await _saleOrderCreditHoldService.GetProcessingRestrictions(_saleOrderId.Value, _shipOrderId);
+            _restrictions = await _saleOrderCreditHoldService.LoadProcessingRestrictions(_saleOrderId.Value);
 
             if (_restrictions != null)
             {

@@ -28,16 +28,6 @@ namespace OMS.Remote.Services.Orders.SaleOrder
         }
 
         /// <summary>
-        /// Restrictions of one sale order, narrowed to one of its ship orders when shipOrderId is given.
-        /// </summary>
-        public async Task<SaleOrderProcessingRestrictionsDto> GetProcessingRestrictions(long saleOrderId, long? shipOrderId = null)
-        {
-            var res = await _httpClient.Get<object, SaleOrderProcessingRestrictionsDto>("GetProcessingRestrictions", new { saleOrderId, shipOrderId });
-
-            return res;
-        }
-
-        /// <summary>
         /// Sent as a GET, so the preview model travels as query values, which suits a read-only
         /// preview that changes no state.
         /// </summary>

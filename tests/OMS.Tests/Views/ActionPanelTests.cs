@@ -174,7 +174,7 @@ public class ActionPanelTests
         ["PurchaseOrder: IncreaseQty"] = "the panel's Save sends the new quantity with no choice read",
         ["PurchaseOrder: MarkCompleteOrder"] = "the panel's Save converts the order to draft with no choice read",
         ["PurchaseOrder: DecreaseQty"] = "the panel's Save takes the decrease from the allocation grid (unlink to stock, new purchase order); the initializer has no purchase order decrease choices",
-        ["TransferOrder: ConvertOrderToDraft"] = "the panel's Save converts the order to draft; the initializer has no transfer order convert choices",
+        ["TransferOrder: ConvertToDraft"] = "the panel's Save converts the order to draft; the initializer has no transfer order convert choices",
         ["TransferOrder: BulkCloseTransferOrder"] = "a bulk close (TransferOrdersToBulkClose): the panel asks the initializer nothing for it and its Save closes the orders as CloseOrder",
         ["TransferOrder: PrepareForClosing"] = "the ship order schedule's bulk close of transfer orders: the panel asks the initializer nothing for it and its Save closes the orders as CloseOrder",
         ["TransferOrder: RemoveRequestTransferOrder"] = "the transfer list's delete of requests (RequestIds): the panel takes the request choices from InitializeOrderRequests, which reads no action, and its Save deletes the requests as Request_Delete",
@@ -186,7 +186,7 @@ public class ActionPanelTests
     private static readonly Dictionary<string, string> UnhandledYet = new()
     {
         ["SaleOrder: RejectEstimateItem"] = "rejecting estimate lines: the panel offers no choice and its Save has no case for it, so nothing is rejected",
-        ["SaleOrder: DecreaseQty"] = "saving a lower quantity of a processed sale order expense: the actions manager dialog's Save has cases for ChangeSaleOrderItemQty and SetAllocationType only, so the dialog stays open and the change is not recorded",
-        ["SaleOrder: IncreaseQty"] = "saving a higher quantity of a processed sale order expense: the allocation check opens the actions manager dialog, whose Save has cases for ChangeSaleOrderItemQty and SetAllocationType only, so the change is not recorded",
+        ["SaleOrder: DecreaseQty"] = "saving a lower quantity of a processed sale order expense: the actions manager dialog's Save has cases for ChangeSaleOrderItemQty and ChangeAllocationType only, so the dialog stays open and the change is not recorded",
+        ["SaleOrder: IncreaseQty"] = "saving a higher quantity of a processed sale order expense: the allocation check opens the actions manager dialog, whose Save has cases for ChangeSaleOrderItemQty and ChangeAllocationType only, so the change is not recorded",
     };
 }

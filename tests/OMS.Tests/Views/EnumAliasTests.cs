@@ -229,6 +229,22 @@ public class EnumAliasTests
         ["BusinessObjectType.Payment"] = "as Invoice: a row's document type",
     };
 
+    /// <summary>
+    /// Added names joined to the first commit's name of their value stay joined, and a name that stands for no value is no
+    /// choice of a picker ([Ignore]): the dashboard's tabs, the actions manager's actions, the price show picker.
+    /// </summary>
+    [Theory]
+    [InlineData("OMS.ViewModels.Core", "OMS.ViewModels.Core.Base.Enums.DashboardTabMenu", "SalesReps,SalesRepsRevenue,SalesRepTab,Pos,PosDashboard")]
+    [InlineData("OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "SetAllocationType,DeletePORequestBulk,ConvertSOToDraft,ConvertOrderToDraft")]
+    public void A_joined_or_hidden_name_is_no_choice(string assembly, string type, string members)
+    {
+        using var context = ViewJoinTests.MetadataContext();
+        var enumType = context.LoadFromAssemblyName(assembly).GetType(type, true)!;
+
+        Assert.All(members.Split(','), member => Assert.True(enumType.GetField(member) is not { } field
+            || field.CustomAttributes.Any(attribute => attribute.AttributeType.Name == "IgnoreAttribute"), $"{type}.{member} is a choice"));
+    }
+
     [Theory]
     [MemberData(nameof(Numbers))]
     public void A_member_after_an_alias_keeps_its_number(string assembly, string type, string member, long number)

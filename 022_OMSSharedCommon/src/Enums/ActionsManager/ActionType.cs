@@ -78,10 +78,6 @@ public enum ActionType
     ConvertToInReview = 93,
     [Description("Change Sale Order Item Qty")]
     ChangeSaleOrderItemQty = 94,
-    [Description("Set Allocation Type")]
-    SetAllocationType = 95,
-    [Description("Delete PO Request Bulk")]
-    DeletePORequestBulk = 96,
     [Description("Request Delete")]
     Request_Delete = 97,
     [Description("Cancel Order")]
@@ -126,8 +122,6 @@ public enum ActionType
     ScheduleFor = 117,
     [Description("Transfer")]
     Transfer = 118,
-    [Description("Convert SO To Draft")]
-    ConvertSOToDraft = 119,
     [Description("Cancel Remaining Quantity")]
     CancelRemainingQuantity = 123,
     [Description("Remove Billing Line")]
@@ -146,8 +140,6 @@ public enum ActionType
     Pack = 130,
     [Description("Ship")]
     Ship = 131,
-    [Description("Convert Order To Draft")]
-    ConvertOrderToDraft = 132,
     [Description("Received")]
     Received = 133,
     [Description("Updated")]

@@ -90,7 +90,7 @@ public partial class TransferOrderEditViewModel
             return;
         }
 
-        if (resolvedActions.Any(x => x.Action == ActionType.ConvertOrderToDraft))
+        if (resolvedActions.Any(x => x.Action == ActionType.ConvertToDraft))
         {
             await _transferOrderInitManager.Init(this);
             return;
@@ -181,7 +181,7 @@ public partial class TransferOrderEditViewModel
             new()
             {
                 TransferOrderId = Model.Id,
-                Action = ActionType.ConvertOrderToDraft,
+                Action = ActionType.ConvertToDraft,
                 ActionDisplayName = "Convert to Draft",
                 NextAction = ActionsManagerNextAction.RefreshOrder
             }

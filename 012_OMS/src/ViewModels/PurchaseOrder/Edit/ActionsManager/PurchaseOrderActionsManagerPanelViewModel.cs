@@ -121,7 +121,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
         set => Model.KeepItemInOrder = value;
     }
 
-    public bool IsBulkDeleteRequests => CurrentActionModel?.Action == ActionType.DeletePORequestBulk;
+    public bool IsBulkDeleteRequests => CurrentActionModel?.Action == ActionType.BulkDeleteRequests;
 
     public ObservableRangeCollection<ConnectedObjectDto?> ConnectedObjects { get; set; }
 
@@ -310,7 +310,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
                 actionModel.KeepItemInOrder = true;
                 FillRelatedDocuments(actionModel);
                 break;
-            case ActionType.DeletePORequestBulk:
+            case ActionType.BulkDeleteRequests:
                 // A fresh id links the progress dialog, the status query and any cancel request to
                 // this one bulk run.
                 var actionIdentifier = Guid.NewGuid();

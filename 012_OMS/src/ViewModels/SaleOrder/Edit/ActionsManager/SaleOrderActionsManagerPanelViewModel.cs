@@ -233,8 +233,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                     await _saleOrderService.VoidOrder(actionModel);
                     break;
                 case ActionType.ConvertToDraft:
-                case ActionType.ConvertSOToDraft:
-                    actionModel.Action = ActionType.ConvertSOToDraft;
+                    actionModel.Action = ActionType.ConvertToDraft;
                     actionModel.Reason = Reason;
                     actionModel.ObjectId = CurrentActionModel.SaleOrderId.Value;
                     actionModel.ActionType = SelectedAction.Key;
@@ -393,7 +392,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                 CanChooseAction = true;
             }
             
-            if (CurrentActionModel.Action is ActionType.ConvertSOToDraft or ActionType.ConvertToDraft)
+            if (CurrentActionModel.Action == ActionType.ConvertToDraft)
             {
                 if (result.Count(x => x.Type is BusinessObjectType.BackToBackPurchaseOrder or BusinessObjectType.TransferOrder or BusinessObjectType.DropShipPurchaseOrder) > 0)
                 {
@@ -404,7 +403,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                     WarningMessage = Resources.Dictionary.m_ConvertSOToDraftLinkedNoPurchaseAndTransferOrderMessage;
                 }
             }
-            // The draft pick order warning is appended to any ConvertSOToDraft warning instead of
+            // The draft pick order warning is appended to any convert to draft warning instead of
             // replacing it, separated by a line break.
             if (result.Count(x => x.Type is BusinessObjectType.LSOPickOrder) > 0)
             {

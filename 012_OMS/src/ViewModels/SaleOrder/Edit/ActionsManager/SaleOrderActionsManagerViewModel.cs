@@ -178,13 +178,13 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                 result.AddIntoExistingPurchaseOrder = InputModel.AddIntoExistingPurchaseOrder;
                 CloseWindow(result, window);
             }
-            else if (InputModel.Action == ActionType.SetAllocationType)
+            else if (InputModel.Action == ActionType.ChangeAllocationType)
             {
                 // Allocation type changes carry only quantities and the allocation type, not the
                 // reservation details.
                 result.ObjectId = InputModel.SaleOrderItemId.Value;
                 result.ActionType = SelectedAction.Key;
-                result.Action = ActionType.SetAllocationType;
+                result.Action = ActionType.ChangeAllocationType;
                 result.AllocationType = InputModel.AllocationType;
                 result.NewQty = InputModel.Qty ?? default;
                 result.OriginalQty = InputModel.OriginalQty ?? default;

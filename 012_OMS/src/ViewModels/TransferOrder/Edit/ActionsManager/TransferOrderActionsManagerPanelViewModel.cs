@@ -203,8 +203,8 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
                 await _transferOrderService.DeleteOrder(actionModel);
                 _resolvedActions.Add(actionModel);
                 break;
-            case ActionType.ConvertOrderToDraft:
-                actionModel = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.ConvertOrderToDraft, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key };
+            case ActionType.ConvertToDraft:
+                actionModel = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.ConvertToDraft, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key };
                 await _transferOrderService.ConvertOrderToDraft(actionModel);
                 _resolvedActions.Add(actionModel);
                 break;

@@ -236,6 +236,7 @@ public class EnumAliasTests
     [Theory]
     [InlineData("OMS.ViewModels.Core", "OMS.ViewModels.Core.Base.Enums.DashboardTabMenu", "SalesReps,SalesRepsRevenue,SalesRepTab,Pos,PosDashboard")]
     [InlineData("OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "SetAllocationType,DeletePORequestBulk,ConvertSOToDraft,ConvertOrderToDraft")]
+    [InlineData("OMS.Shared.Common", "OMS.Shared.Common.Enums.ComparePrices.CustomerPriceShowType", "SelectedIndex")]
     public void A_joined_or_hidden_name_is_no_choice(string assembly, string type, string members)
     {
         using var context = ViewJoinTests.MetadataContext();

@@ -45,6 +45,7 @@ namespace OMS.Shared.Common.Enums.ComparePrices
 
         [Name("Selected Index")]
         [Description("Selected Index")]
+        [Ignore]
         SelectedIndex = 9,
         [Description("Extended Cost")]
         [Name("Extended Cost")]

@@ -98,7 +98,7 @@ namespace OMS.ViewModels.Item {
                     ParentViewModel.SelectedTabIndex = tab;
                 }
                 else {
-                    ParentViewModel.SelectedTabIndex = ItemTab.Details;
+                    ParentViewModel.SelectedTabIndex = ItemTab.General;
                 }
 
                 await LoadSettingsAsync();

@@ -274,9 +274,9 @@ namespace OMS.ViewModels.Item
 
         public bool HasGeneralErrors => SaveProblems.Any(x => x.Tab == ItemTab.General);
 
-        public bool HasPricingErrors => SaveProblems.Any(x => x.Tab == ItemTab.Pricing);
+        public bool HasPricingErrors => SaveProblems.Any(x => x.Tab == ItemTab.PricingAndUom);
 
-        public bool HasCustomersErrors => SaveProblems.Any(x => x.Tab == ItemTab.ItemCustomers);
+        public bool HasCustomersErrors => SaveProblems.Any(x => x.Tab == ItemTab.Customers);
 
         public bool HasVendorsErrors => SaveProblems.Any(x => x.Tab == ItemTab.Vendors);
 
@@ -286,9 +286,9 @@ namespace OMS.ViewModels.Item
 
         public int GeneralErrorCount => CountFor(ItemTab.General);
 
-        public int PricingErrorCount => CountFor(ItemTab.Pricing);
+        public int PricingErrorCount => CountFor(ItemTab.PricingAndUom);
 
-        public int CustomersErrorCount => CountFor(ItemTab.ItemCustomers);
+        public int CustomersErrorCount => CountFor(ItemTab.Customers);
 
         public int VendorsErrorCount => CountFor(ItemTab.Vendors);
 
@@ -327,9 +327,9 @@ namespace OMS.ViewModels.Item
         // Tooltip listing the problems on a tab.
         public string GeneralErrorTooltip => TooltipFor(ItemTab.General);
 
-        public string PricingErrorTooltip => TooltipFor(ItemTab.Pricing);
+        public string PricingErrorTooltip => TooltipFor(ItemTab.PricingAndUom);
 
-        public string CustomersErrorTooltip => TooltipFor(ItemTab.ItemCustomers);
+        public string CustomersErrorTooltip => TooltipFor(ItemTab.Customers);
 
         public string VendorsErrorTooltip => TooltipFor(ItemTab.Vendors);
 
@@ -437,18 +437,18 @@ namespace OMS.ViewModels.Item
             // pricing tab blocks the save.
             if (ItemEdit.ItemPriceLevels == null)
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Pricing, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSavePriceLevelsNotLoaded));
+                problems.Add(new ItemSaveProblem(ItemTab.PricingAndUom, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSavePriceLevelsNotLoaded));
             }
             else if (ItemEdit.ItemPriceLevels.Any(x => x.HasErrors) || !ItemEdit.ItemPriceLevels.All(x => x.IsValid()))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Pricing, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSavePriceLevelsInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.PricingAndUom, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSavePriceLevelsInvalid));
             }
 
             // Reported under Pricing because the unit of measure selector sits on the combined
             // pricing and UoM tab.
             if (!ItemEdit.IsUomSelectorValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Pricing, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSaveUomIncomplete));
+                problems.Add(new ItemSaveProblem(ItemTab.PricingAndUom, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSaveUomIncomplete));
             }
 
             // Customers: surface incomplete rows and the pricing conflicts behind the generic
@@ -458,7 +458,7 @@ namespace OMS.ViewModels.Item
             {
                 if (!customers.IsValid())
                 {
-                    problems.Add(new ItemSaveProblem(ItemTab.ItemCustomers, OMS.Resources.Dictionary.l_itemTabCustomers, OMS.Resources.Dictionary.v_itemSaveCustomerRowInvalid));
+                    problems.Add(new ItemSaveProblem(ItemTab.Customers, OMS.Resources.Dictionary.l_itemTabCustomers, OMS.Resources.Dictionary.v_itemSaveCustomerRowInvalid));
                 }
 
                 // For names A, B and C the message reads "A" followed by the "more" text with 2,
@@ -476,7 +476,7 @@ namespace OMS.ViewModels.Item
                     // This is the only problem built with a fix action. EnsureValidForSave offers
                     // it to the user, and it resolves through the customers list's own command.
                     problems.Add(new ItemSaveProblem(
-                        ItemTab.ItemCustomers,
+                        ItemTab.Customers,
                         OMS.Resources.Dictionary.l_itemTabCustomers,
                         string.Format(OMS.Resources.Dictionary.v_itemSavePricingConflict, first + more),
                         OMS.Resources.Dictionary.l_itemSaveReviewPricing,
@@ -513,12 +513,12 @@ namespace OMS.ViewModels.Item
             // to.
             if (ItemEdit.RelatedItemsEdit == null || !ItemEdit.RelatedItemsEdit.IsValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.RelatedItems, OMS.Resources.Dictionary.l_itemTabRelatedItems, OMS.Resources.Dictionary.v_itemSaveRelatedItemInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.Related, OMS.Resources.Dictionary.l_itemTabRelatedItems, OMS.Resources.Dictionary.v_itemSaveRelatedItemInvalid));
             }
 
             if (ItemEdit.SubstitutedItemsEdit == null || !ItemEdit.SubstitutedItemsEdit.IsValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.SubstitutedItems, OMS.Resources.Dictionary.l_itemTabSubstitutedItems, OMS.Resources.Dictionary.v_itemSaveSubstitutedItemInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.Substitute, OMS.Resources.Dictionary.l_itemTabSubstitutedItems, OMS.Resources.Dictionary.v_itemSaveSubstitutedItemInvalid));
             }
 
             if (ItemEdit.Warehouses != null

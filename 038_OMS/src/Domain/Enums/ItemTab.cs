@@ -21,10 +21,4 @@ public enum ItemTab
     Warehouses = 14,
 
     Grouping = 15,
-    ItemCustomers = 16,
-    Pricing = 17,
-    RelatedItems = 18,
-    SubstitutedItems = 19,
-    Substitution = 20,
-    Details = 21,
 }

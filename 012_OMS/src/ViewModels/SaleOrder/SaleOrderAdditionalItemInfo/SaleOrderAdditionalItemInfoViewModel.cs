@@ -370,7 +370,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	{
 		ViewParams["Id"] = SubstitutedItemId;
 		ViewParams["ItemId"] = SubstitutedItemId;
-		ViewParams["TabIndex"] = ItemTab.RelatedItems;
+		ViewParams["TabIndex"] = ItemTab.Related;
 
 		_navigationExplorer.ShowItemEditDialog();
 		
@@ -381,7 +381,7 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	{
 		ViewParams["Id"] = SubstitutedItemId;
 		ViewParams["ItemId"] = SubstitutedItemId;
-		ViewParams["TabIndex"] = ItemTab.Substitution;
+		ViewParams["TabIndex"] = ItemTab.Substitute;
 
 		_navigationExplorer.ShowItemEditDialog();
 		

@@ -1,0 +1,49 @@
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Xunit;
+
+namespace OMS.Tests.Views;
+
+/// <summary>
+/// The item screens show what their callers select and hand: the item window's tab and the item not found dialog's term.
+/// </summary>
+public class ItemViewTests
+{
+    /// <summary>
+    /// The item window shows the tab that an opener ("TabIndex"), a save problem or a step selects (SelectedTabIndex): its
+    /// outer General tab (the item's edit control) for every value but the variations, and within that the inner tab that
+    /// the value selects. A tab is chosen by its IsSelected compared with its ConverterParameter, or by the tab control's
+    /// SelectedValue: the tab whose Tag holds the answer of the comparison.
+    /// </summary>
+    [Fact]
+    public void Each_item_tab_the_program_selects_is_a_tab_the_item_window_shows()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var selected = Directory.GetFiles(Path.Combine(root, "012_OMS", "src"), "*.cs", SearchOption.AllDirectories)
+            .SelectMany(file => Regex.Matches(File.ReadAllText(file), @"(?<![\w.])(?:OMS\.Domain\.Enums\.)?ItemTab\.(\w+)").Select(m => m.Groups[1].Value)).ToHashSet();
+        var items = Path.Combine(root, "012_OMS", "src", "UserControls", "Items");
+        var tabs = XDocument.Load(Path.Combine(items, "ItemWindow.xaml")).Descendants().First(e => e.Name.LocalName == "TabControl");
+        var inner = File.ReadAllText(Path.Combine(items, "ItemEditControl.xaml"));
+        var parameter = new Regex(@"ConverterParameter=\{x:Static \w+:ItemTab\.(\w+)\}");
+        var failures = new List<string>();
+        foreach (var member in selected)
+        {
+            var outer = tabs.Elements().Where(e => e.Name.LocalName == "TabItem").Where(tab => tabs.Attribute("SelectedValue") is { } value
+                ? tab.Elements().FirstOrDefault(e => e.Name.LocalName == "TabItem.Tag")?.Value == (parameter.Match(value.Value).Groups[1].Value == member).ToString()
+                : parameter.Match((string?)tab.Attribute("IsSelected") ?? "").Groups[1].Value == member).Select(tab => (string?)tab.Attribute("Header")).ToList();
+            var expected = member == "ItemVariations" ? "Variations" : "General";
+            if (outer.Count != 1 || outer[0] != expected)
+            {
+                failures.Add($"ItemTab.{member} shows [{string.Join(", ", outer)}] of the item window, not {expected}");
+            }
+
+            if (member is not ("General" or "ItemVariations") && !inner.Contains($"ItemTab.{member}}}"))
+            {
+                failures.Add($"ItemTab.{member} selects no tab of the item's edit control");
+            }
+        }
+
+        Assert.True(selected.Count > 5, "the tabs selected are not read");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+}

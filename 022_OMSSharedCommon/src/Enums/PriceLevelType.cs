@@ -102,10 +102,6 @@ namespace OMS.Shared.Common.Enums
         PriceLevel = 54,
         [Description("Average Cost")]
         AverageCost = 55,
-        [Description("Custom Price")]
-        CustomPrice = 56,
-        [Description("Default")]
-        Default = 57,
         [Description("Duty")]
         Duty = 58,
         [Description("First")]
@@ -122,26 +118,8 @@ namespace OMS.Shared.Common.Enums
         LastCost = 64,
         [Description("List Cost")]
         ListCost = 65,
-        [Description("Normal")]
-        Normal = 66,
         [Description("Novelty")]
         Novelty = 67,
-        [Description("Price")]
-        Price = 68,
-        [Description("Price Level1")]
-        PriceLevel1 = 69,
-        [Description("Price Level2")]
-        PriceLevel2 = 70,
-        [Description("Price Level3")]
-        PriceLevel3 = 71,
-        [Description("Regular")]
-        Regular = 72,
-        [Description("Regular Price Level A")]
-        RegularPriceLevelA = 73,
-        [Description("Regular Price Level B")]
-        RegularPriceLevelB = 74,
-        [Description("Regular Price Level C")]
-        RegularPriceLevelC = 75,
         [Description("Retail")]
         Retail = 76,
         [Description("Web")]
@@ -152,21 +130,9 @@ namespace OMS.Shared.Common.Enums
         Cost = 79,
         [Description("Customer")]
         Customer = 80,
-        [Description("Price A")]
-        PriceA = 81,
-        [Description("Price B")]
-        PriceB = 82,
-        [Description("Price C")]
-        PriceC = 83,
         [Description("Pending")]
         Pending = 84,
-        [Description("Base")]
-        Base = 85,
         [Description("List")]
         List = 86,
-        [Description("Price 1")]
-        Price1 = 87,
-        [Description("Price 2")]
-        Price2 = 88,
     }
 }

@@ -1,5 +1,32 @@
 using System.Reflection;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using OMS.Core.Base.Security;
+using OMS.Domain.Models.Item;
 using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.User;
+using OMS.Models.Shared.Dictionaries.Dimension;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Pricing;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Vendor;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Item;
+using OMS.Shared.Common.Enums;
+using OMS.Tests.Remote;
+using OMS.UnitOfMeasure.Models.ItemShipping;
+using OMS.Utils;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.PriceLevels;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.Dialogs;
+using OMS.ViewModels.Item.Dimensions;
+using OMS.ViewModels.Item.ItemQtyPerDimensional;
+using OMS.ViewModels.Item.Models;
+using OMS.ViewModels.ItemShippingOrder.Edit;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Shared.Common.Managers.CartonsCase;
@@ -13,10 +40,22 @@ using Xunit;
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
-/// The sale order line's pieces per unit (F10): the pieces typed work out the quantity that Save hands back to the line.
+/// The sale order line's pieces per unit (F10): the pieces typed work out the quantity that Save hands back to the line;
+/// and the item screens, from their buttons to what they show or store.
 /// </summary>
-public class ItemJobTests
+public class ItemJobTests : IDisposable
 {
+    private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+
+    private readonly HttpTest _http = new();
+
+    public ItemJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
     [Fact]
     public void Pieces_typed_in_the_pieces_per_unit_dialog_work_out_the_line_quantity()
     {
@@ -73,5 +112,23 @@ public class ItemJobTests
         secondStore.Qty = 30;
 
         Assert.Equal(70m, defaultStore.Qty);
+    }
+
+    [Fact]
+    public void A_unit_change_on_an_item_shipping_line_converts_its_price_levels()
+    {
+        // The prices ConvertMeasures hands back go onto the line's price levels A, B and C, as the server loads them.
+        var line = LaidViewModels.Lay<ItemShippingOrderItemViewModel>();
+        PriceLevelRateViewModel Level(PriceLevelType type)
+        {
+            var rate = LaidViewModels.Lay<PriceLevelRateViewModel>();
+            typeof(OMS.ViewModels.Core.Base.EditViewModel<SellingItemPriceLevelModel>).GetField("_model", Hidden)!.SetValue(rate, new SellingItemPriceLevelModel { PriceLevelType = type });
+            return rate;
+        }
+        line.PriceLevelRates = new ObservableRangeCollection<PriceLevelRateViewModel>([Level(PriceLevelType.PriceLevelA), Level(PriceLevelType.PriceLevelB), Level(PriceLevelType.PriceLevelC)]);
+
+        typeof(ItemShippingOrderItemViewModel).GetMethod("UpdatePricesByUOM", Hidden)!.Invoke(line, [new UomItemShippingLineItem { SalesPriceA = 5, SalesPriceB = 4, SalesPriceC = 3 }]);
+
+        Assert.Equal([5m, 4m, 3m], line.PriceLevelRates.Select(level => level.Rate));
     }
 }

@@ -327,9 +327,9 @@ public static class ExcelTypeHelper
         TryAddPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.MSRP, typeof(decimal), "MSRP");
         // Price level columns use the configured level names as headers but also accept the
         // form-builder name and the enum names, so older templates still match.
-        TryAddPriceLevelPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.PriceLevelA, PriceLevelType.Price, "PriceLevelA");
-        TryAddPriceLevelPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.PriceLevelB, PriceLevelType.Price1, "PriceLevelB");
-        TryAddPriceLevelPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.PriceLevelC, PriceLevelType.Price2, "PriceLevelC");
+        TryAddPriceLevelPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.PriceLevelA, PriceLevelType.PriceLevelA, "PriceLevelA");
+        TryAddPriceLevelPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.PriceLevelB, PriceLevelType.PriceLevelB, "PriceLevelB");
+        TryAddPriceLevelPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.PriceLevelC, PriceLevelType.PriceLevelC, "PriceLevelC");
         if (settings.SupportTax)
         {
             TryAddPropertyByFormBuilder(columns, formBuilderSettingsViewModel.ItemUpload?.TaxCode, typeof(string), "TaxCode");
@@ -772,12 +772,12 @@ public static class ExcelTypeHelper
         columns.Add(new ExcelPropertyType("Description", "Description"));
         // "Level A" is accepted alongside the renamed header so that a sheet with the default
         // header still maps.
-        columns.Add(new ExcelPropertyType(DependencyLocator.PriceLevels.GetName(PriceLevelType.Price), "PriceLevelA", typeof(decimal), defaultValue: null, isWarning: false, isInGroup: false,
-            acceptableHeaderNames: new[] { "Level A", PriceLevelType.Price.GetEnumName(), PriceLevelType.Price.GetEnumDescription() }));
-        columns.Add(new ExcelPropertyType(DependencyLocator.PriceLevels.GetName(PriceLevelType.Price1), "PriceLevelB", typeof(decimal), defaultValue: null, isWarning: false, isInGroup: false,
-            acceptableHeaderNames: new[] { "Level B", PriceLevelType.Price1.GetEnumName(), PriceLevelType.Price1.GetEnumDescription() }));
-        columns.Add(new ExcelPropertyType(DependencyLocator.PriceLevels.GetName(PriceLevelType.Price2), "PriceLevelC", typeof(decimal), defaultValue: null, isWarning: false, isInGroup: false,
-            acceptableHeaderNames: new[] { "Level C", PriceLevelType.Price2.GetEnumName(), PriceLevelType.Price2.GetEnumDescription() }));
+        columns.Add(new ExcelPropertyType(DependencyLocator.PriceLevels.GetName(PriceLevelType.PriceLevelA), "PriceLevelA", typeof(decimal), defaultValue: null, isWarning: false, isInGroup: false,
+            acceptableHeaderNames: new[] { "Level A", PriceLevelType.PriceLevelA.GetEnumName(), PriceLevelType.PriceLevelA.GetEnumDescription() }));
+        columns.Add(new ExcelPropertyType(DependencyLocator.PriceLevels.GetName(PriceLevelType.PriceLevelB), "PriceLevelB", typeof(decimal), defaultValue: null, isWarning: false, isInGroup: false,
+            acceptableHeaderNames: new[] { "Level B", PriceLevelType.PriceLevelB.GetEnumName(), PriceLevelType.PriceLevelB.GetEnumDescription() }));
+        columns.Add(new ExcelPropertyType(DependencyLocator.PriceLevels.GetName(PriceLevelType.PriceLevelC), "PriceLevelC", typeof(decimal), defaultValue: null, isWarning: false, isInGroup: false,
+            acceptableHeaderNames: new[] { "Level C", PriceLevelType.PriceLevelC.GetEnumName(), PriceLevelType.PriceLevelC.GetEnumDescription() }));
         columns.Add(new ExcelPropertyType("Store", "Warehouse"));
 
         return columns;

@@ -342,7 +342,7 @@ namespace OMS.ViewModels.Item
                     ? ParentViewModel.Description
                     : ParentViewModel.SecondaryDescription,
                 CopiesCount = PrintQty ?? 1,
-                Amount = ParentViewModel.ItemPriceLevels.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Price)?.SellingPrice ?? 0,
+                Amount = ParentViewModel.ItemPriceLevels.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA)?.SellingPrice ?? 0,
                 Date = DateTime.Now,
                 CompanyName = companySettings.CompanyName,
                 ManufacturerPartNumber = ParentViewModel?.ManufacturerPartNumber

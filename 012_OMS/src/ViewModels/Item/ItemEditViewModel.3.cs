@@ -240,10 +240,10 @@ namespace OMS.ViewModels.Item
                 {
                     // The regular price level with no warehouse is preferred. Only when there is
                     // none does any regular level, including a warehouse-specific one, count.
-                    ItemPriceLevelViewModel regularPriceLevel = ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Regular && !x.WarehouseId.HasValue);
+                    ItemPriceLevelViewModel regularPriceLevel = ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA && !x.WarehouseId.HasValue);
                     if (regularPriceLevel == null)
                     {
-                        regularPriceLevel = ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Regular);
+                        regularPriceLevel = ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA);
                     }
                     // With no regular price level, or with ItemPriceLevels null, the price counts
                     // as 0 and the discount comes out as 100.

@@ -1051,9 +1051,9 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
             return;
         }
 
-        ApplyGlobalPriceLevel(PriceLevelType.RegularPriceLevelA, archiveItemModel.PriceLevelA);
-        ApplyGlobalPriceLevel(PriceLevelType.RegularPriceLevelB, archiveItemModel.PriceLevelB);
-        ApplyGlobalPriceLevel(PriceLevelType.RegularPriceLevelC, archiveItemModel.PriceLevelC);
+        ApplyGlobalPriceLevel(PriceLevelType.PriceLevelA, archiveItemModel.PriceLevelA);
+        ApplyGlobalPriceLevel(PriceLevelType.PriceLevelB, archiveItemModel.PriceLevelB);
+        ApplyGlobalPriceLevel(PriceLevelType.PriceLevelC, archiveItemModel.PriceLevelC);
     }
 
     private void ApplyGlobalPriceLevel(PriceLevelType priceLevelType, decimal? sellingPrice)
@@ -1102,13 +1102,13 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
             var requireByFormBuilder = false;
             switch (item.PriceLevelType)
             {
-                case PriceLevelType.RegularPriceLevelA:
+                case PriceLevelType.PriceLevelA:
                     requireByFormBuilder = requirePriceLevelA;
                     break;
-                case PriceLevelType.RegularPriceLevelB:
+                case PriceLevelType.PriceLevelB:
                     requireByFormBuilder = requirePriceLevelB;
                     break;
-                case PriceLevelType.RegularPriceLevelC:
+                case PriceLevelType.PriceLevelC:
                     requireByFormBuilder = requirePriceLevelC;
                     break;
             }
@@ -1239,19 +1239,19 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
         
         // Price levels A to C are shown only when the form settings explicitly display them;
         // missing settings hide them.
-        if (item.PriceLevelType == PriceLevelType.RegularPriceLevelA &&
+        if (item.PriceLevelType == PriceLevelType.PriceLevelA &&
             _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemEdit?.PriceLevelA?.DisplayOnUi != true)
         {
             return false;
         }
         
-        if (item.PriceLevelType == PriceLevelType.RegularPriceLevelB &&
+        if (item.PriceLevelType == PriceLevelType.PriceLevelB &&
             _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemEdit?.PriceLevelB?.DisplayOnUi != true)
         {
             return false;
         }
         
-        if (item.PriceLevelType == PriceLevelType.RegularPriceLevelC &&
+        if (item.PriceLevelType == PriceLevelType.PriceLevelC &&
             _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemEdit?.PriceLevelC?.DisplayOnUi != true)
         {
             return false;

@@ -784,7 +784,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
             // Rate selection order: the item's preferred level, then the customer's level, then
             // Price A.
-            PriceLevelType selectedPriceLevelType = PriceLevelType.PriceA;
+            PriceLevelType selectedPriceLevelType = PriceLevelType.PriceLevelA;
 
             if (SelectedItem?.AdditionalInfo?.PreferredPriceLevelType != null)
             {

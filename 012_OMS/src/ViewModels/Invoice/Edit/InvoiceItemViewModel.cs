@@ -454,9 +454,9 @@ namespace OMS.ViewModels.Invoice.Edit
                 await MapPriceLevels(SelectedItem.AdditionalInfo);
             }
 
-            var type = PriceLevelType.Base;
+            var type = PriceLevelType.PriceLevelA;
 
-            // The item's preferred price level wins over the customer's level; Base is the
+            // The item's preferred price level wins over the customer's level; price level A is the
             // fallback.
             if (SelectedItem?.AdditionalInfo?.PreferredPriceLevelType != null)
             {

@@ -288,8 +288,8 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             // Prefers the level-1 price with no warehouse (the "All" row). If there is none, it
             // falls back to any level-1 row.
             var priceLevel = ItemPriceLevels?.FirstOrDefault(x =>
-                x.PriceLevelType == PriceLevelType.PriceLevel1 && !x.WarehouseId.HasValue) ??
-                             ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevel1);
+                x.PriceLevelType == PriceLevelType.PriceLevelA && !x.WarehouseId.HasValue) ??
+                             ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA);
             var price = priceLevel?.SellingPrice ?? 0m;
 
             // Example: MSRP 100 and selling price 80 give 20. A price above MSRP gives a negative
@@ -1125,13 +1125,13 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             var isPriceLevelRequired = false;
             switch (priceLevel.PriceLevelType)
             {
-                case PriceLevelType.PriceLevel1:
+                case PriceLevelType.PriceLevelA:
                     isPriceLevelRequired = isRequiredPriceLevel1;
                     break;
-                case PriceLevelType.PriceLevel2:
+                case PriceLevelType.PriceLevelB:
                     isPriceLevelRequired = isRequiredPriceLevel2;
                     break;
-                case PriceLevelType.PriceLevel3:
+                case PriceLevelType.PriceLevelC:
                     isPriceLevelRequired = isRequiredPriceLevel3;
                     break;
             }
@@ -1158,19 +1158,19 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             return false;
         }
 
-        if (itemPriceLevelViewModel.PriceLevelType == PriceLevelType.PriceLevel1 &&
+        if (itemPriceLevelViewModel.PriceLevelType == PriceLevelType.PriceLevelA &&
             _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemEdit?.PriceLevelA?.DisplayOnUi != true)
         {
             return false;
         }
 
-        if (itemPriceLevelViewModel.PriceLevelType == PriceLevelType.PriceLevel2 &&
+        if (itemPriceLevelViewModel.PriceLevelType == PriceLevelType.PriceLevelB &&
             _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemEdit?.PriceLevelB?.DisplayOnUi != true)
         {
             return false;
         }
 
-        if (itemPriceLevelViewModel.PriceLevelType == PriceLevelType.PriceLevel3 &&
+        if (itemPriceLevelViewModel.PriceLevelType == PriceLevelType.PriceLevelC &&
             _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ItemEdit?.PriceLevelC?.DisplayOnUi != true)
         {
             return false;

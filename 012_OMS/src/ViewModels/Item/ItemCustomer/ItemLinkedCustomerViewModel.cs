@@ -222,7 +222,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
             {
                 // Only the custom price level takes over the parent's selling price, percent and
                 // base; the other levels keep their own values.
-                if (Model.PriceSettings[i].PriceLevelType == PriceLevelType.CustomPrice)
+                if (Model.PriceSettings[i].PriceLevelType == PriceLevelType.PriceLevelCustom)
                 {
                     Model.PriceSettings[i].SellingPrice = model.PriceSettings[i].SellingPrice;
                     Model.PriceSettings[i].Percent = model.PriceSettings[i].Percent;
@@ -281,7 +281,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
             RaisePropertyChanged(() => CanModify);
 
             // Price Settings
-            SelectedPriceLevelType = PriceLevelType.Default;
+            SelectedPriceLevelType = PriceLevelType.PriceLevelA;
 
             // Only price levels not tied to a warehouse are copied to the customer link.
             Model.PriceSettings = ParentViewModel.ParentViewModel.ItemPriceLevels
@@ -293,14 +293,14 @@ namespace OMS.ViewModels.Item.ItemCustomer
                 item.Id = null;
             }
 
-            // Throws if the item has no Default level among the copied ones.
+            // Throws if the item has no price level A among the copied ones.
             SelectedPriceLevelSellingPrice =
                 Model.PriceSettings.First(x => x.PriceLevelType == SelectedPriceLevelType).SellingPrice;
 
             // A custom price level with code "CP" is always added last, after the item's levels.
             var customCustomerModelCostPrice = new ItemPriceLevelDto
             {
-                PriceLevelType = PriceLevelType.CustomPrice,
+                PriceLevelType = PriceLevelType.PriceLevelCustom,
                 PriceLevelCode = "CP",
                 ItemId = ParentViewModel.ParentViewModel.Model.Id
             };

@@ -472,7 +472,7 @@ public class ItemShippingOrderItemViewModel(
                 ShippingAvailable = ShippingAvailable,
                 OrderedQty = OrderedQty,
                 ShippedQty = ShippedQty,
-                SalesPriceA = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Default).Rate ?? 0,
+                SalesPriceA = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA).Rate ?? 0,
                 SalesPriceB = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelB).Rate ?? 0,
                 SalesPriceC = PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelC).Rate ?? 0,
             }, new UomObject
@@ -562,7 +562,7 @@ public class ItemShippingOrderItemViewModel(
 
     private void UpdatePricesByUOM(UomItemShippingLineItem uomModel)
     {
-        PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Default).Rate = uomModel.SalesPriceA;
+        PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA).Rate = uomModel.SalesPriceA;
         PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelB).Rate = uomModel.SalesPriceB;
         PriceLevelRates.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelC).Rate = uomModel.SalesPriceC;
     }

@@ -67,7 +67,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 				// Fallback order: the item's preferred level, then the customer's level, then
 				// level 1.
-				var priceLevelType = PriceLevelType.PriceLevel1;
+				var priceLevelType = PriceLevelType.PriceLevelA;
 
 				if(SelectedItemShortModel?.AdditionalInfo?.PreferredPriceLevelType is not null){
 					priceLevelType = (PriceLevelType)SelectedItemShortModel.AdditionalInfo.PreferredPriceLevelType.Value;

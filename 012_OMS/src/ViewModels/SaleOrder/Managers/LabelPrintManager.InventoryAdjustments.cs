@@ -58,7 +58,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
                     Barcode = item.SKUNumber,
                     Name = item.SelectedItem.DisplayName,
                     Description = item.SelectedItem.Description,
-                    Amount = itemPriceLevels.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Normal)?.SellingPrice ?? 0,
+                    Amount = itemPriceLevels.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA)?.SellingPrice ?? 0,
                     Date = DateTime.Now,
                     CompanyName = settings.CompanyName,
                     CopiesCount = 1

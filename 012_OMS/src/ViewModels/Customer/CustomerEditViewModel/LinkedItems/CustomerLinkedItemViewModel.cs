@@ -185,7 +185,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
             {
                 // Only the custom price row takes the source's selling price, percent and price
                 // base; the other levels keep their own prices and take only the discount below.
-                if (Model.PriceSettings[i].PriceLevelType == PriceLevelType.CustomPrice)
+                if (Model.PriceSettings[i].PriceLevelType == PriceLevelType.PriceLevelCustom)
                 {
                     Model.PriceSettings[i].SellingPrice = model.PriceSettings[i].SellingPrice;
                     Model.PriceSettings[i].Percent = model.PriceSettings[i].Percent;
@@ -281,9 +281,9 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
             Model.PriceSettings ??= new List<ItemPriceLevelDto>();
             // Adds a custom row only when none exists, so a successful load that already added one
             // is not added twice.
-            if (Model.PriceSettings.All(x => x.PriceLevelType != PriceLevelType.CustomPrice))
+            if (Model.PriceSettings.All(x => x.PriceLevelType != PriceLevelType.PriceLevelCustom))
             {
-                Model.PriceSettings.Add(new ItemPriceLevelDto { PriceLevelType = PriceLevelType.CustomPrice, ItemId = SelectedItem?.Id });
+                Model.PriceSettings.Add(new ItemPriceLevelDto { PriceLevelType = PriceLevelType.PriceLevelCustom, ItemId = SelectedItem?.Id });
             }
         }
 
@@ -337,29 +337,29 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
             }
 
             // Uses the customer's selected price level when it has an id; otherwise the type
-            // defaults to PriceA.
+            // defaults to price level A.
             if (ParentViewModel.ParentViewModel.SelectedPriceLevel?.Id != null)
             {
                 SelectedPriceLevelType = await _priceLevelService.GetPriceLevelType(ParentViewModel.ParentViewModel.SelectedPriceLevel.Id.Value);
             }
             else
             {
-                SelectedPriceLevelType = PriceLevelType.PriceA;
+                SelectedPriceLevelType = PriceLevelType.PriceLevelA;
             }
 
             switch (SelectedPriceLevelType)
             {
-                case PriceLevelType.PriceA:
+                case PriceLevelType.PriceLevelA:
                     SelectedPriceLevelSellingPrice = sellingItemPriceLevelModel?.SalesPriceA;
                     break;
-                case PriceLevelType.PriceB:
+                case PriceLevelType.PriceLevelB:
                     SelectedPriceLevelSellingPrice = sellingItemPriceLevelModel?.SalesPriceB;
                     break;
-                case PriceLevelType.PriceC:
+                case PriceLevelType.PriceLevelC:
                     SelectedPriceLevelSellingPrice = sellingItemPriceLevelModel?.SalesPriceC;
                     break;
                 // The custom price case takes its starting value from the A price.
-                case PriceLevelType.CustomPrice:
+                case PriceLevelType.PriceLevelCustom:
                     SelectedPriceLevelSellingPrice = sellingItemPriceLevelModel?.SalesPriceA;
                     break;
             }
@@ -378,7 +378,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
                 // first in the list.
                 var itemPriceLevelModel = new ItemPriceLevelDto()
                 {
-                    PriceLevelType = PriceLevelType.CustomPrice,
+                    PriceLevelType = PriceLevelType.PriceLevelCustom,
                     PriceLevelCode = "CP",
                     ItemId = SelectedItem.Id
                 };

@@ -46,4 +46,22 @@ public class ItemViewTests
         Assert.True(selected.Count > 5, "the tabs selected are not read");
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
+
+    /// <summary>
+    /// A scan that finds nothing keeps its term (Model.SearchTerm) and clears the scan box (RefreshError), so "Open search items
+    /// dialog" of the bill of materials scan and the receipt scan hands the dialog the kept term (its search and Add barcode).
+    /// </summary>
+    [Theory]
+    [InlineData("OMS.ViewModels.WorkOrder.Scanning.ScanBomViewModel")]
+    [InlineData("OMS.ViewModels.ItemReceipt.Edit.ItemReceiptScanViewModel")]
+    public void Open_search_items_dialog_after_a_scan_hands_the_term_the_scan_kept(string scan)
+    {
+        using var calls = new MethodCalls();
+        var handed = calls.Bodies(calls.Type(scan), "OpenSearchItemsDialogAsync")
+            .SelectMany(body => calls.Walk(body, (code, token, _) => code.FlowControl == System.Reflection.Emit.FlowControl.Call ? calls.Callee(token).Name : calls.Constant(code, token), []))
+            .Where(step => step.Code.FlowControl == System.Reflection.Emit.FlowControl.Call && calls.Callee(step.Token).Name == "set_Item" && step.Popped.Count == 3 && Equals(step.Popped[1], "InputParameter"))
+            .Select(step => step.Popped[2]).ToList();
+
+        Assert.Equal(["get_SearchTerm"], handed);
+    }
 }

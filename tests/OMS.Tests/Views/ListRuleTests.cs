@@ -166,6 +166,7 @@ public class ListRuleTests
 
             var read = SearchReaders.SelectMany(reader => calls.Reached(type, reader)).Select(call => call.Name).ToHashSet();
             var filters = bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute)
+                && !System.Text.RegularExpressions.Regex.IsMatch((string)binding.Element.Attribute(binding.Attribute)!, @"Mode=One(Way|Time)\b")
                 && read.Contains("get_" + binding.Path.Split('.', '[')[0])).Select(binding => binding.Path).Distinct().ToList();
             if (filters.Count > 0 && !Offers("RefreshCommand") && !Offers("SearchCommand"))
             {

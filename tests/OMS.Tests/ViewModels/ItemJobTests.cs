@@ -131,4 +131,16 @@ public class ItemJobTests : IDisposable
 
         Assert.Equal([5m, 4m, 3m], line.PriceLevelRates.Select(level => level.Rate));
     }
+
+    [Fact]
+    public void The_qty_per_dimensional_panel_opens_for_a_user_with_a_home_warehouse()
+    {
+        // Its first Show clears it before InitData loads the warehouses that the user's own is picked from.
+        var panel = LaidViewModels.Lay<ItemQtyPerDimensionalViewModel>();
+        typeof(ItemQtyPerDimensionalViewModel).GetField("_securityManager", Hidden)!.SetValue(panel, new SecurityManager { CurrentUser = new CurrentUserModel { WarehouseId = 4 } });
+
+        panel.ClearData();
+
+        Assert.Null(panel.SelectedItemSet);
+    }
 }

@@ -235,8 +235,11 @@ public abstract class CreateProductionMarkeredRequestPanelViewModelBase<TItem> :
         {
             _selectedItemSet = value;
             RaisePropertyChanged(() => SelectedItemSet);
-            AfterSetItemAction();
-            UpdateDimensions().Forget();
+            if (value != null)
+            {
+                AfterSetItemAction();
+                UpdateDimensions().Forget();
+            }
         }
     }
 

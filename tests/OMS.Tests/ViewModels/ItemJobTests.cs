@@ -143,4 +143,22 @@ public class ItemJobTests : IDisposable
 
         Assert.Null(panel.SelectedItemSet);
     }
+
+    [Fact]
+    public async Task A_tab_picked_in_the_item_transaction_info_dialog_loads_that_tab()
+    {
+        // A purchase order or transfer line opens the panel in view mode, which loads only the tab shown.
+        var panel = LaidViewModels.Lay<ItemStockPackingPanelViewModel>();
+        typeof(ItemStockPackingPanelViewModel).GetField("_itemService", Hidden)!.SetValue(panel, new ItemService(RemoteServiceTests.Client("ItemJobTests"), null!, null!, null!, null!, null!, new RemoteServiceTests.Online(), null!));
+        typeof(OMS.ViewModels.Core.Base.DetailedPanelViewModel<StockPanelInfoInputModel>).GetField("_model", Hidden)!.SetValue(panel, new StockPanelInfoInputModel { Item = new ItemListModel { Id = 7 } });
+        panel.ViewMode = ViewMode.View;
+
+        panel.SelectedTabMenu = ItemOverviewTabMenu.InTransit;
+
+        for (var wait = 0; wait < 100 && !_http.CallLog.Any(call => call.Request.Url.Path.EndsWith("/LoadItemInTransitInfo")); wait++)
+        {
+            await Task.Delay(20);
+        }
+        Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/LoadItemInTransitInfo") && call.Request.Url.QueryParams.FirstOrDefault("itemId")?.ToString() == "7");
+    }
 }

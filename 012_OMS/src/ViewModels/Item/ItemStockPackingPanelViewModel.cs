@@ -363,7 +363,7 @@ namespace OMS.ViewModels.Item
         public ItemOverviewTabMenu SelectedTabMenu
         {
             get => _selectedTabMenu;
-            set => SetProperty(ref _selectedTabMenu, value);
+            set => SetProperty(ref _selectedTabMenu, value, () => { if (ViewMode == ViewMode.View) RefreshAsync().Forget(); });
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace OMS.ViewModels.Item
             }
             PriceHistoryDetailedPanel.IsVisiblePanel = false;
 
-            var selectedTab = ItemOverviewTabMenu.MainView;
+            var selectedTab = ItemOverviewTabMenu.InStock;
 
             if (ViewParams.HasValue<ItemOverviewTabMenu>("SelectedTab"))
             {
@@ -525,7 +525,9 @@ namespace OMS.ViewModels.Item
             ItemTransactionCostHistory.WarehouseId = warehouse?.Id;
             SoldItemsList.WarehouseId = warehouse?.Id;
             Warehouse = warehouse;
-            SelectedTabMenu = Model.SelectedTab;
+            // The field is set directly, so the tab's setter does not load before the refresh below.
+            _selectedTabMenu = Model.SelectedTab;
+            RaisePropertyChanged(() => SelectedTabMenu);
             Name = Model.Item.DisplayName;
             Title = $"Item: {Model.Item.DisplayName}";
             Description = Model.Item.Description;
@@ -759,7 +761,8 @@ namespace OMS.ViewModels.Item
 
             // The in-stock data is also loaded for the draft PO tab, and it feeds the locations
             // grid as well.
-            var inStockInfoTask = create || SelectedTabMenu == ItemOverviewTabMenu.MainView || SelectedTabMenu == ItemOverviewTabMenu.ItemDraftPo
+            var inStockInfoTask = create || SelectedTabMenu == ItemOverviewTabMenu.InStock || SelectedTabMenu == ItemOverviewTabMenu.ItemDraftPo
+                || SelectedTabMenu == ItemOverviewTabMenu.LocationsInfo
                 ? _itemService.LoadStockPackingInfo(new[] { itemId }, warehouseId, ItemStockInfoType.InStock, uomId,
                     groupByExpirationDate: GroupByExpirationDate, groupByPallet: GroupByPallet)
                 : Task.FromResult<IList<ItemStockPackingDto>>(null);
@@ -787,15 +790,15 @@ namespace OMS.ViewModels.Item
                 ? _itemService.LoadItemNotReservedInfo(itemId, uomId, warehouseId)
                 : Task.FromResult<IList<ItemNotReservedDto>>(null);
 
-            var soDraftQtyTask = create || SelectedTabMenu == ItemOverviewTabMenu.OnDraftSo
+            var soDraftQtyTask = create || SelectedTabMenu == ItemOverviewTabMenu.SoDraftQty
                 ? _itemService.LoadSoDraftQtyItems(itemId, uomId, warehouseId)
                 : Task.FromResult<IList<SoDraftQtyItemDto>>(null);
 
-            var itemInTransitInfoTask = create || SelectedTabMenu == ItemOverviewTabMenu.ItemInTransit
+            var itemInTransitInfoTask = create || SelectedTabMenu == ItemOverviewTabMenu.InTransit
                 ? _itemService.LoadItemInTransitInfo(itemId, uomId)
                 : Task.FromResult<IList<ItemInTransitInfoDto>>(null);
 
-            var sltTask = create || SelectedTabMenu == ItemOverviewTabMenu.InSlt
+            var sltTask = create || SelectedTabMenu == ItemOverviewTabMenu.Slt
                 ? _containerLoadOrderService.Search(new ContainerLoadOrderFilterModel
                 {
                     ItemId = itemId,
@@ -810,7 +813,7 @@ namespace OMS.ViewModels.Item
                 : Task.FromResult<IList<ContainerLoadTrackingListItemModel>>(null);
 
             // Loaded only in View mode on its own tab, even when create is true.
-            var warehouseSoldQtyTask = ViewMode == ViewMode.View && SelectedTabMenu == ItemOverviewTabMenu.SoldByWarehouseItem
+            var warehouseSoldQtyTask = ViewMode == ViewMode.View && SelectedTabMenu == ItemOverviewTabMenu.Sold
                 ? _itemService.LoadItemSoldQtyByWarehouseInfo(itemId, uomId, warehouseId, true)
                 : Task.FromResult<IList<ItemSoldQtyInfoByWarehouseDto>>(null);
 
@@ -818,7 +821,7 @@ namespace OMS.ViewModels.Item
             var infoTask = _itemService.LoadItemTransactionsInfoAsync(itemId, warehouseId, uomId);
 
             var transactionCostTask = Task.CompletedTask;
-            if (create || SelectedTabMenu == ItemOverviewTabMenu.TransactionsCostHistory)
+            if (create || SelectedTabMenu == ItemOverviewTabMenu.Cost)
             {
                 ItemTransactionCostHistory.UnitOfMeasureId = uomId;
                 ItemTransactionCostHistory.ItemId = itemId;
@@ -828,7 +831,7 @@ namespace OMS.ViewModels.Item
             }
 
             var soldItemsTask = Task.CompletedTask;
-            if (create || SelectedTabMenu == ItemOverviewTabMenu.SoldItems)
+            if (create || SelectedTabMenu == ItemOverviewTabMenu.Sold)
             {
                 SoldItemsList.ItemId = itemId;
                 SoldItemsList.UnitOfMeasureId = uomId;
@@ -837,7 +840,7 @@ namespace OMS.ViewModels.Item
             }
 
             var inventoryTransactionTask = Task.CompletedTask;
-            if (create || SelectedTabMenu == ItemOverviewTabMenu.InventoryTransactionHistory)
+            if (create || SelectedTabMenu == ItemOverviewTabMenu.TransactionHistory)
             {
                 InventoryTransactionHistoryList.ItemId = itemId;
                 InventoryTransactionHistoryList.WarehouseId = warehouseId;

@@ -17,15 +17,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         InTransit,
         SalesInsight,
 
-        InSlt = 14,
-        InventoryTransactionHistory = 15,
         ItemDraftPo = 16,
-        ItemInTransit = 17,
-        MainView = 18,
-        OnDraftSo = 19,
-        SoDraft = 20,
-        SoldByWarehouseItem = 21,
-        SoldItems = 22,
-        TransactionsCostHistory = 23,
     }
 }

@@ -591,7 +591,7 @@ namespace OMS.ViewModels.Item.List
         
         private void ShowSoDraftTabDetailedPanel(ItemListModel model)
         {
-            ShowPackingStockInfo(model, ItemOverviewTabMenu.SoDraft);
+            ShowPackingStockInfo(model, ItemOverviewTabMenu.SoDraftQty);
         }
         
         private void ShowAllocatedTabDetailedPanel(ItemListModel model)

@@ -161,4 +161,17 @@ public class ItemJobTests : IDisposable
         }
         Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/LoadItemInTransitInfo") && call.Request.Url.QueryParams.FirstOrDefault("itemId")?.ToString() == "7");
     }
+
+    [Fact]
+    public void A_vendor_picked_in_the_item_quick_view_is_the_assigned_vendor_its_save_sends()
+    {
+        // Save posts the panel's item model (AddItem), whose AssignedVendor is the item's vendor.
+        var panel = LaidViewModels.Lay<ItemQuickViewDetailedPanelViewModel>();
+        var item = new ItemDto();
+        typeof(OMS.ViewModels.Core.Base.DetailedPanelViewModel<ItemDto>).GetField("_model", Hidden)!.SetValue(panel, item);
+
+        panel.SelectedVendor = new VendorListDto { Id = 5, Name = "Acme" };
+
+        Assert.Equal(5, item.AssignedVendor.VendorId);
+    }
 }

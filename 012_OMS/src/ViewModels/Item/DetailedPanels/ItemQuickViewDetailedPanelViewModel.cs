@@ -369,7 +369,20 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
 
-    public VendorListDto SelectedVendor => _selectedVendor;
+    public VendorListDto SelectedVendor
+    {
+        get => _selectedVendor;
+        set
+        {
+            _selectedVendor = value;
+            // A vendor picked here becomes the item's assigned vendor, which Save sends with the item.
+            if (Model.AssignedVendor?.VendorId != value?.Id)
+            {
+                Model.AssignedVendor = value?.Id == null ? null : new OMS.Models.Shared.Item.VendorItem.LinkedItemVendorModel { VendorId = value.Id.Value, VendorName = value.Name };
+            }
+            RaisePropertyChanged(() => SelectedVendor);
+        }
+    }
 
     [FormBuilderRequiredRule("ItemEdit.Department.IsRequired")]
     public NameDto SelectedDepartment => Model?.Department;

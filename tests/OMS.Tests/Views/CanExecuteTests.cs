@@ -36,7 +36,6 @@ public class CanExecuteTests
         ["GiftCardEditViewModel._selectedTransaction"] = "Open order's and Print sales receipt's can-execute read SelectedTransaction, which is get-only and set by nothing",
         ["InventoryCountAutomationSettingsViewModel._isRunning"] = "the automation's commands read IsRunning, which is get-only and set by nothing, so it stays false and they stay enabled",
         ["ItemReceiptScanViewModel._bulkReceivePallets"] = "the bulk pallets' Create pallet reads BulkReceivePallets, which is get-only and set by nothing",
-        ["LinkedItemVendorsEditViewModel._showPriceHistoryPanel"] = "Close prices panel reads ShowPriceHistoryPanel, which only Close clears: the history shows in PriceHistoryDetailedPanelViewModel, a detailed panel of its own",
         ["LocationMovementListItemViewModel._selected"] = "the movements' Move items, Move and print and Bulk round up read the rows' Selected; the grid's Selected column (FieldName) is not read as an input here",
         ["OrderAddressEditViewModel._hasDataToPaste"] = "Paste's can-execute reads it, and nothing sets it",
         ["PosSpecialOrderSaleOrderListItemViewModel.IsNotValidQtyToAllocate"] = "Reallocate's can-execute reads it; only ValidateQtyToAllocate sets it, and nothing reached calls that",

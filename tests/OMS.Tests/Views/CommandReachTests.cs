@@ -90,6 +90,7 @@ public class CommandReachTests
         ["ItemShippingOrderItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["LandedCostAddFromHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["LandedCostAddToOrderHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["LinkedItemVendorsEditViewModel.ClosePricesPanelCommand"] = "it hides the vendors tab's own price history, which nothing fills or shows: View item price history shows the nested price history panel, which closes itself",
         ["LinkedItemVendorsEditViewModel.OpenBillCommand"] = "it reads the vendors tab's own price history rows, which nothing fills; the nested price history panel opens the bill",
         ["LinkedItemVendorsEditViewModel.OpenPoCommand"] = "it reads the vendors tab's own price history rows, which nothing fills; the nested price history panel opens the order",
         ["LinkedVendorItemsViewModel.ClosePricesPanelCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",

@@ -3474,12 +3474,20 @@ namespace OMS.Navigation
                 });
         }
 
+        /// <summary>
+        /// As ShowItemAvailabilityForOrderList: the panel loads the history of the item its opener put under "InputModel"
+        /// and is handed to the view.
+        /// </summary>
         public View.Core.Models.DialogResult ShowListCostHistory()
         {
+            var panel = DependencyLocator.ItemListCostHistory;
+            panel.Show();
+
             return NavigationManager.ShowDialogContainer<ItemListCostHistoryDetailedPanel>(
                 new View.Core.Models.OpenDialogSettings
                 {
                     Title = Resources.Dictionary.t_ListCostHistory,
+                    DataContext = panel
                 });
         }
 

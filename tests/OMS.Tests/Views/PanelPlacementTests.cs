@@ -18,6 +18,31 @@ public class PanelPlacementTests
 {
     private static readonly string[] Assemblies = ["OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll"];
 
+    /// <summary>
+    /// A detailed panel loads what it shows in its InitData, which its Show runs; a view that takes such a panel from a locator
+    /// gets an instance that nothing shows, so the panel's own start reaches InitData, or its opener shows it and hands it
+    /// to the view (DataContext), as ShowItemAvailabilityForOrderList does.
+    /// </summary>
+    [Fact]
+    public void A_detailed_panel_that_a_view_takes_from_a_locator_loads_at_its_start()
+    {
+        using var views = new ViewBindings();
+        using var calls = new MethodCalls();
+        var failures = new List<string>();
+        foreach (var (file, _, panel) in views.Roots.Where(root => ViewBindings.Derives(root.ViewModel, "DetailedPanelViewModel") && root.ViewModel.Assembly.GetName().Name == "OMS"))
+        {
+            var type = calls.Type(panel.FullName!);
+            var own = calls.ClassChain(type).TakeWhile(chain => !calls.FullName(chain).StartsWith("OMS.ViewModels.Core.Base.DetailedPanelViewModel"));
+            if (own.Any(chain => calls.Declares(chain, "InitData")) && !calls.Reached(type, "InitializeInternal").Any(call => call.Name == "InitData"))
+            {
+                failures.Add($"{file}: {panel.Name} loads in InitData, which its start does not reach");
+            }
+        }
+
+        Assert.Contains(views.Roots, root => root.ViewModel.Name == "ItemStockPackingPanelViewModel");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     [Fact]
     public void Each_panel_that_a_view_model_shows_is_nested_in_its_window()
     {

@@ -174,4 +174,19 @@ public class ItemJobTests : IDisposable
 
         Assert.Equal(5, item.AssignedVendor.VendorId);
     }
+
+    [Fact]
+    public async Task Text_typed_in_the_link_expenses_search_box_searches_the_expenses()
+    {
+        var dialog = LaidViewModels.Lay<LinkedExpensesViewModel>();
+        typeof(LinkedExpensesViewModel).GetField("_vendorLinkedExpensesService", Hidden)!.SetValue(dialog, new VendorLinkedExpensesService(new ItemMapper(), RemoteServiceTests.Client("ItemJobTests")));
+
+        dialog.Search = "freight";
+
+        for (var wait = 0; wait < 100 && _http.CallLog.Count == 0; wait++)
+        {
+            await Task.Delay(20);
+        }
+        Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/SearchExpenseItemsByName") && call.Request.Url.QueryParams.FirstOrDefault("itemName")?.ToString() == "freight");
+    }
 }

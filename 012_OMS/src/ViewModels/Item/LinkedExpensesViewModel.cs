@@ -66,7 +66,7 @@ namespace OMS.ViewModels.Item {
 
 		public string Search {
 			get { return _search; }
-			set { _search = value; RaisePropertyChanged(() => Search); }
+			set { _search = value; RaisePropertyChanged(() => Search); SearchItemsByNameAsync(); }
 		}
 
 		public DelegateCommand SaveCommand {
@@ -128,7 +128,7 @@ namespace OMS.ViewModels.Item {
 		}
 
 		private void ClearSearch() {
-			_search = null;
+			Search = null;
 		}
 
 		/// <summary>

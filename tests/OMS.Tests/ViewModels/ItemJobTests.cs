@@ -189,4 +189,18 @@ public class ItemJobTests : IDisposable
         }
         Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/SearchExpenseItemsByName") && call.Request.Url.QueryParams.FirstOrDefault("itemName")?.ToString() == "freight");
     }
+
+    [Fact]
+    public void An_option_ticked_in_the_pricing_conflicts_dialog_enables_apply()
+    {
+        var dialog = LaidViewModels.Lay<ItemPricingConflictsViewModel>();
+        CustomerItemPricingConflictDto Row(long assignment) => new() { CustomerId = 1, CustomerName = "Ann", CustomerLinkedItemId = assignment, SellingPrice = assignment };
+        var customer = new PricingConflictCustomerViewModel([Row(11), Row(12)], (Action)Delegate.CreateDelegate(typeof(Action), dialog, "OnSelectionChanged"));
+        typeof(ItemPricingConflictsViewModel).GetField("_conflicts", Hidden)!.SetValue(dialog, new ObservableRangeCollection<PricingConflictCustomerViewModel>([customer]));
+
+        customer.Options[1].IsSelected = true;
+
+        Assert.Same(customer.Options[1], customer.SelectedOption);
+        Assert.True(dialog.ApplyCommand.CanExecute(null));
+    }
 }

@@ -39,7 +39,6 @@ public class CanExecuteTests
         ["LocationMovementListItemViewModel._selected"] = "the movements' Move items, Move and print and Bulk round up read the rows' Selected; the grid's Selected column (FieldName) is not read as an input here",
         ["OrderAddressEditViewModel._hasDataToPaste"] = "Paste's can-execute reads it, and nothing sets it",
         ["PosSpecialOrderSaleOrderListItemViewModel.IsNotValidQtyToAllocate"] = "Reallocate's can-execute reads it; only ValidateQtyToAllocate sets it, and nothing reached calls that",
-        ["PricingConflictCustomerViewModel._selectedOption"] = "Apply's can-execute reads the rows' SelectedOption, whose private setter nothing calls",
         ["ProductionLineFlowDetailsProductionFlowTicketViewModel._recordQty"] = "the flow details' Apply record qty reads RecordQty, which is get-only (its box is one-way) and set by nothing",
         ["PurchaseOrderItemViewModel._newItemName"] = "Bulk create reads the lines' NewItemName, which is get-only and set by nothing",
         ["QuickAddItemReceiptViewModel._itemReceiptSource"] = "the quick add receipt's Create from assembly order reads IsAssemblyOrderSource (ItemReceiptSource), which is get-only and set by nothing",

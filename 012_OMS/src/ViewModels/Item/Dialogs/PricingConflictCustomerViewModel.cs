@@ -100,6 +100,7 @@ public class PricingConflictCustomerViewModel : NotificationObject {
             }
 
             SelectedOption = option;
+            _selectionChanged?.Invoke( );
         }
 
         #endregion

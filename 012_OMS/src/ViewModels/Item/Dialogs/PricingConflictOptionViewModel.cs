@@ -111,9 +111,17 @@ public class PricingConflictOptionViewModel : NotificationObject {
 
         public bool IsDetailsExpanded => _isDetailsExpanded;
 
+        /// <summary>
+        /// A tick chooses this option for its customer (and clears the customer's other option); clearing it leaves the
+        /// customer with no choice.
+        /// </summary>
         public bool IsSelected {
             get => _isSelected;
-            set => _isSelected = value;
+            set {
+                _isSelected = value;
+                RaisePropertyChanged( nameof( IsSelected ) );
+                Owner?.Select( value ? this : null );
+            }
         }
 
         /// <summary>

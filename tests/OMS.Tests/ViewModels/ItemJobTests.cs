@@ -203,4 +203,18 @@ public class ItemJobTests : IDisposable
         Assert.Same(customer.Options[1], customer.SelectedOption);
         Assert.True(dialog.ApplyCommand.CanExecute(null));
     }
+
+    [Fact]
+    public void A_value_picked_for_a_dimension_fills_the_row_that_generate_sends()
+    {
+        // Generate sends each row that is not empty, with the value each dimension's cell holds.
+        var row = (GenerateChildItemDimensionsItemViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(GenerateChildItemDimensionsItemViewModel));
+        var cell = new GenerateChildItemDimensionsItemCellViewModel { ParentViewModel = row };
+        typeof(OMS.ViewModels.Core.Base.BindableViewModel<GenerateChildItemDimensionsItemCellViewModel>).GetField("_customFieldValues", Hidden)!.SetValue(row, new Dictionary<string, GenerateChildItemDimensionsItemCellViewModel> { ["21"] = cell });
+
+        cell.SelectedItem = new DimensionValueDto { Id = 8 };
+
+        Assert.False(row.IsEmpty);
+        Assert.Equal(8, row["21"].SelectedItem.Id);
+    }
 }

@@ -51,6 +51,17 @@ internal sealed class ViewBindings : IDisposable
             {
                 Roots.Add((file, served.Locator, served.ViewModel));
                 Read(file, view, served.ViewModel, null, true);
+
+                // "{Binding DataContext.X, ElementName=root}" reads X of the root's view model, from a template too.
+                var x = (string?)view.Attribute(XName.Get("Name", "http://schemas.microsoft.com/winfx/2006/xaml"));
+                foreach (var (element, attribute) in view.Descendants().SelectMany(e => e.Attributes().Select(a => (e, a))))
+                {
+                    if (x != null && Regex.Match(attribute.Value, $@"^\{{Binding\s+(?:Path=)?DataContext\.([\w.]+)\s*,\s*ElementName={x}\s*\}}$") is { Success: true } root)
+                    {
+                        Add(served.ViewModel, (file, element, attribute.Name.LocalName, root.Groups[1].Value));
+                        Resolve(file, served.ViewModel, attribute.Value, root.Groups[1].Value);
+                    }
+                }
             }
         }
 

@@ -21,5 +21,15 @@ public class GenerateChildItemDimensionsItemCellViewModel : NotificationObject
     /// <summary>
     /// Null means nothing chosen; rows and Generate both treat null as empty.
     /// </summary>
-    public DimensionValueDto SelectedItem => _selectedItem;
+    public DimensionValueDto SelectedItem
+    {
+        get => _selectedItem;
+        set
+        {
+            _selectedItem = value;
+            RaisePropertyChanged(() => SelectedItem);
+            // A value picked in the blank row makes it a combination, so another blank row is added below it.
+            ParentViewModel?.ParentViewModel?.CheckEmptyItem();
+        }
+    }
 }

@@ -90,7 +90,7 @@ public class GenerateChildItemDimensionsViewModel : BaseViewModel
         set => _items = value;
     }
     
-    public GenerateChildItemDimensionsItemViewModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
+    public GenerateChildItemDimensionsItemViewModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
     
     public bool UpdateItemDescription { get => _updateItemDescription; set => _updateItemDescription = value; }
     

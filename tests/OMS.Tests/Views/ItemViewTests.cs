@@ -64,4 +64,19 @@ public class ItemViewTests
 
         Assert.Equal(["get_SearchTerm"], handed);
     }
+
+    /// <summary>
+    /// The small item dialogs show what their view models hold: the add-item options by their description, the label types
+    /// of the print labels with barcode as a choice, and the bulk delete's warning, count and progress, which it writes.
+    /// </summary>
+    [Theory]
+    [InlineData("AddItemOptionsDialog.xaml", "<ListBox ItemsSource=\"{Binding Options}\" SelectedItem=\"{Binding SelectedOption}\" DisplayMemberPath=\"OptionDescription\"")]
+    [InlineData("Items/PrintItemLabelWithBarcodeSelectionControl.xaml", "<ComboBox ItemsSource=\"{Binding PrintItemLabelTypeList}\" SelectedItem=\"{Binding SelectedPrintItemLabelType}\"")]
+    [InlineData("Items/Dialogs/BulkDeleteItemsControl.xaml", "{Binding WarningMessage}", "{Binding SelectedItemsCount}", "{Binding Processing", "{Binding Completed")]
+    public void A_small_item_dialog_shows_what_its_view_model_holds(string view, params string[] shown)
+    {
+        var xaml = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src", "UserControls", view));
+
+        Assert.All(shown, text => Assert.Contains(text, xaml));
+    }
 }

@@ -1,5 +1,32 @@
 using System.Reflection;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using OMS.Core.Base.Security;
+using OMS.Domain.Models.Item;
 using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.User;
+using OMS.Models.Shared.Dictionaries.Dimension;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Pricing;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Vendor;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Item;
+using OMS.Shared.Common.Enums;
+using OMS.Tests.Remote;
+using OMS.UnitOfMeasure.Models.ItemShipping;
+using OMS.Utils;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.PriceLevels;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.Dialogs;
+using OMS.ViewModels.Item.Dimensions;
+using OMS.ViewModels.Item.ItemQtyPerDimensional;
+using OMS.ViewModels.Item.Models;
+using OMS.ViewModels.ItemShippingOrder.Edit;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Shared.Common.Managers.CartonsCase;
@@ -13,10 +40,22 @@ using Xunit;
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
-/// The sale order line's pieces per unit (F10): the pieces typed work out the quantity that Save hands back to the line.
+/// The sale order line's pieces per unit (F10): the pieces typed work out the quantity that Save hands back to the line;
+/// and the item screens, from their buttons to what they show or store.
 /// </summary>
-public class ItemJobTests
+public class ItemJobTests : IDisposable
 {
+    private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+
+    private readonly HttpTest _http = new();
+
+    public ItemJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
     [Fact]
     public void Pieces_typed_in_the_pieces_per_unit_dialog_work_out_the_line_quantity()
     {
@@ -73,5 +112,109 @@ public class ItemJobTests
         secondStore.Qty = 30;
 
         Assert.Equal(70m, defaultStore.Qty);
+    }
+
+    [Fact]
+    public void A_unit_change_on_an_item_shipping_line_converts_its_price_levels()
+    {
+        // The prices ConvertMeasures hands back go onto the line's price levels A, B and C, as the server loads them.
+        var line = LaidViewModels.Lay<ItemShippingOrderItemViewModel>();
+        PriceLevelRateViewModel Level(PriceLevelType type)
+        {
+            var rate = LaidViewModels.Lay<PriceLevelRateViewModel>();
+            typeof(OMS.ViewModels.Core.Base.EditViewModel<SellingItemPriceLevelModel>).GetField("_model", Hidden)!.SetValue(rate, new SellingItemPriceLevelModel { PriceLevelType = type });
+            return rate;
+        }
+        line.PriceLevelRates = new ObservableRangeCollection<PriceLevelRateViewModel>([Level(PriceLevelType.PriceLevelA), Level(PriceLevelType.PriceLevelB), Level(PriceLevelType.PriceLevelC)]);
+
+        typeof(ItemShippingOrderItemViewModel).GetMethod("UpdatePricesByUOM", Hidden)!.Invoke(line, [new UomItemShippingLineItem { SalesPriceA = 5, SalesPriceB = 4, SalesPriceC = 3 }]);
+
+        Assert.Equal([5m, 4m, 3m], line.PriceLevelRates.Select(level => level.Rate));
+    }
+
+    [Fact]
+    public void The_qty_per_dimensional_panel_opens_for_a_user_with_a_home_warehouse()
+    {
+        // Its first Show clears it before InitData loads the warehouses that the user's own is picked from.
+        var panel = LaidViewModels.Lay<ItemQtyPerDimensionalViewModel>();
+        typeof(ItemQtyPerDimensionalViewModel).GetField("_securityManager", Hidden)!.SetValue(panel, new SecurityManager { CurrentUser = new CurrentUserModel { WarehouseId = 4 } });
+
+        panel.ClearData();
+
+        Assert.Null(panel.SelectedItemSet);
+    }
+
+    [Fact]
+    public async Task A_tab_picked_in_the_item_transaction_info_dialog_loads_that_tab()
+    {
+        // A purchase order or transfer line opens the panel in view mode, which loads only the tab shown.
+        var panel = LaidViewModels.Lay<ItemStockPackingPanelViewModel>();
+        typeof(ItemStockPackingPanelViewModel).GetField("_itemService", Hidden)!.SetValue(panel, new ItemService(RemoteServiceTests.Client("ItemJobTests"), null!, null!, null!, null!, null!, new RemoteServiceTests.Online(), null!));
+        typeof(OMS.ViewModels.Core.Base.DetailedPanelViewModel<StockPanelInfoInputModel>).GetField("_model", Hidden)!.SetValue(panel, new StockPanelInfoInputModel { Item = new ItemListModel { Id = 7 } });
+        panel.ViewMode = ViewMode.View;
+
+        panel.SelectedTabMenu = ItemOverviewTabMenu.InTransit;
+
+        for (var wait = 0; wait < 100 && !_http.CallLog.Any(call => call.Request.Url.Path.EndsWith("/LoadItemInTransitInfo")); wait++)
+        {
+            await Task.Delay(20);
+        }
+        Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/LoadItemInTransitInfo") && call.Request.Url.QueryParams.FirstOrDefault("itemId")?.ToString() == "7");
+    }
+
+    [Fact]
+    public void A_vendor_picked_in_the_item_quick_view_is_the_assigned_vendor_its_save_sends()
+    {
+        // Save posts the panel's item model (AddItem), whose AssignedVendor is the item's vendor.
+        var panel = LaidViewModels.Lay<ItemQuickViewDetailedPanelViewModel>();
+        var item = new ItemDto();
+        typeof(OMS.ViewModels.Core.Base.DetailedPanelViewModel<ItemDto>).GetField("_model", Hidden)!.SetValue(panel, item);
+
+        panel.SelectedVendor = new VendorListDto { Id = 5, Name = "Acme" };
+
+        Assert.Equal(5, item.AssignedVendor.VendorId);
+    }
+
+    [Fact]
+    public async Task Text_typed_in_the_link_expenses_search_box_searches_the_expenses()
+    {
+        var dialog = LaidViewModels.Lay<LinkedExpensesViewModel>();
+        typeof(LinkedExpensesViewModel).GetField("_vendorLinkedExpensesService", Hidden)!.SetValue(dialog, new VendorLinkedExpensesService(new ItemMapper(), RemoteServiceTests.Client("ItemJobTests")));
+
+        dialog.Search = "freight";
+
+        for (var wait = 0; wait < 100 && _http.CallLog.Count == 0; wait++)
+        {
+            await Task.Delay(20);
+        }
+        Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/SearchExpenseItemsByName") && call.Request.Url.QueryParams.FirstOrDefault("itemName")?.ToString() == "freight");
+    }
+
+    [Fact]
+    public void An_option_ticked_in_the_pricing_conflicts_dialog_enables_apply()
+    {
+        var dialog = LaidViewModels.Lay<ItemPricingConflictsViewModel>();
+        CustomerItemPricingConflictDto Row(long assignment) => new() { CustomerId = 1, CustomerName = "Ann", CustomerLinkedItemId = assignment, SellingPrice = assignment };
+        var customer = new PricingConflictCustomerViewModel([Row(11), Row(12)], (Action)Delegate.CreateDelegate(typeof(Action), dialog, "OnSelectionChanged"));
+        typeof(ItemPricingConflictsViewModel).GetField("_conflicts", Hidden)!.SetValue(dialog, new ObservableRangeCollection<PricingConflictCustomerViewModel>([customer]));
+
+        customer.Options[1].IsSelected = true;
+
+        Assert.Same(customer.Options[1], customer.SelectedOption);
+        Assert.True(dialog.ApplyCommand.CanExecute(null));
+    }
+
+    [Fact]
+    public void A_value_picked_for_a_dimension_fills_the_row_that_generate_sends()
+    {
+        // Generate sends each row that is not empty, with the value each dimension's cell holds.
+        var row = (GenerateChildItemDimensionsItemViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(GenerateChildItemDimensionsItemViewModel));
+        var cell = new GenerateChildItemDimensionsItemCellViewModel { ParentViewModel = row };
+        typeof(OMS.ViewModels.Core.Base.BindableViewModel<GenerateChildItemDimensionsItemCellViewModel>).GetField("_customFieldValues", Hidden)!.SetValue(row, new Dictionary<string, GenerateChildItemDimensionsItemCellViewModel> { ["21"] = cell });
+
+        cell.SelectedItem = new DimensionValueDto { Id = 8 };
+
+        Assert.False(row.IsEmpty);
+        Assert.Equal(8, row["21"].SelectedItem.Id);
     }
 }

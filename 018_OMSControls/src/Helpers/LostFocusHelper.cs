@@ -8,8 +8,9 @@ namespace OMS.Controls.Helpers
     public static class LostFocusHelper
     {
         /// <summary>
-        /// Returns false when nothing has keyboard focus or when the focus is a grid's lightweight
-        /// cell editor; any other focused element gives true.
+        /// Returns false when nothing has keyboard focus or when the focus is a grid's cell that is
+        /// not being edited (a lightweight cell editor, or a DataGrid's cell, as the grids here draw
+        /// them); any other focused element gives true.
         /// </summary>
         public static bool IsNotCorrectTextEditLostFocus()
         {
@@ -18,7 +19,7 @@ namespace OMS.Controls.Helpers
                 return false;
             }
 
-            if (focusedElement is LightweightCellEditor)
+            if (focusedElement is LightweightCellEditor or System.Windows.Controls.DataGridCell)
             {
                 return false;
             }

@@ -9,11 +9,14 @@ using OMS.Domain.Models.PurchaseOrders;
 using OMS.Remote.Mappers.PurchaseOrder;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Models.Shared.Crm.Inventory;
 using OMS.Tests.Remote;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
 using OMS.ViewModels.PurchaseOrder.Edit.ActionsManager;
 using OMS.ViewModels.PurchaseOrder.Edit.Dialogs;
+using OMS.ViewModels.PurchaseOrder.List;
+using OMS.ViewModels.Core.ColumnPicker;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -92,5 +95,23 @@ public class PurchaseOrderJobTests : IDisposable
         dialog.SelectAllCommand.Execute();
         Assert.Equal([5L, 6L], rows.Where(row => row.IsChecked).Select(row => row.PoId));
         Assert.Contains("count 2 2 ", dialog.SelectedCountText);
+    }
+
+    [Fact]
+    public async Task A_search_of_the_tab_shown_keeps_the_ticked_statuses()
+    {
+        // The list's start builds the statuses of its tab (InitStatuses); its constructor needs WPF.
+        var list = LaidViewModels.Lay<PurchaseOrderListViewModel>();
+        list.ColumnSelector = LaidViewModels.Lay<ColumnSelectorViewModel>();
+        list.SelectedTab = PurchaseOrderListTab.Open;
+        typeof(PurchaseOrderListViewModel).GetMethod("InitStatuses", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(list, null);
+        list.AvailableStatuses[0].Selected = true;
+
+        // The top Search, Enter and a "purchase order changed" message refresh the orders of the tab shown; the refresh then
+        // redraws the column picker, which needs WPF.
+        var error = await Record.ExceptionAsync(() => list.RefreshData(PurchaseOrderListTab.Open));
+
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+        Assert.True(list.AvailableStatuses[0].Selected);
     }
 }

@@ -296,8 +296,8 @@ namespace OMS.ViewModels.PurchaseOrder.List
 		public async Task RefreshData(PurchaseOrderBucket? bucket)
 		{
 			SelectedBucket = bucket;
-			// The statuses follow the new bucket before the search sends them.
-			InitAvailableStatuses();
+			// The statuses follow a new bucket before the search sends them; the same bucket keeps its ticks.
+			InitAvailableStatusesOnChange();
 
 			await RefreshData();
 		}
@@ -305,7 +305,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 		public async Task RefreshData(PurchaseOrderListTab tab)
 		{
 			SelectedTab = tab;
-			InitAvailableStatuses();
+			InitAvailableStatusesOnChange();
 
 			await RefreshData();
 		}

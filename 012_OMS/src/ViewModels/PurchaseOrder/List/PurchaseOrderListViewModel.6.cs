@@ -103,6 +103,15 @@ namespace OMS.ViewModels.PurchaseOrder.List
         }
 
         /// <summary>
+        /// Rebuilds the statuses only when the mode, bucket or tab differs from the one they were built for.
+        /// </summary>
+        private void InitAvailableStatusesOnChange()
+        {
+            if (!Equals(_statusesBuiltFor, (UseBuckets, SelectedBucket, SelectedTab)))
+                InitAvailableStatuses();
+        }
+
+        /// <summary>
         /// Clears every status and method selection first, so switching tab or bucket never carries
         /// old checkboxes into the new list. Returns early if InitStatuses has not run yet.
         /// </summary>
@@ -110,6 +119,8 @@ namespace OMS.ViewModels.PurchaseOrder.List
         {
 	        if (_allStatuses == null)
                 return;
+
+            _statusesBuiltFor = (UseBuckets, SelectedBucket, SelectedTab);
             
 	        foreach (var status in _allStatuses)
             {

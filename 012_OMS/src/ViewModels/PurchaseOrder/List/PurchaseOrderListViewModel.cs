@@ -215,6 +215,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
         /// _availableStatuses is a range collection so it can be refilled in one step.
         /// </summary>
         private List<StatusViewModel> _allStatuses;
+        private object _statusesBuiltFor;
         private ObservableRangeCollection<StatusViewModel> _availableStatuses;
         
 

@@ -663,7 +663,12 @@ namespace OMS.ViewModels
 
             Wait(false);
             // A scheduled message counts as success, so the window closes without sending right
-            // away.
+            // away; the model its opener handed it then carries the To addresses it was sent to.
+            if (sendEmailResult.IsSent || sendEmailResult.IsScheduled)
+            {
+                Model.Email = ContactCardTo?.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            }
+
             return sendEmailResult.IsSent || sendEmailResult.IsScheduled;
         }
 

@@ -465,4 +465,17 @@ public class DialogResultTests
     {
         ["SimpleWorkOrderTaskListViewModel: SimpleWorkOrderTaskDialog"] = "the task dialog's Delete closes with true for its caller to delete the task, as the simple work order job editor does; the task list drops it and reloads, and no server call deletes a task",
     };
+
+    /// <summary>
+    /// The transfer order's "Email report" and "Email to 3PL" keep the To addresses the send dialog sent to, which they read
+    /// back from the e-mail model they handed it ("SendEmailModel"): the dialog's send writes them on that model. The send
+    /// cannot run here (it shows WPF message boxes), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void The_send_dialog_hands_back_the_addresses_it_sent_to()
+    {
+        using var calls = new MethodCalls();
+
+        Assert.Contains(("OMS.Domain.Models.Email.SendEmailModel", "set_Email"), calls.Reached(calls.Type("OMS.ViewModels.SendEmailViewModel"), "SendInternal"));
+    }
 }

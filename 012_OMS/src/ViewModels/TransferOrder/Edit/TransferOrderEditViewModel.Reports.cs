@@ -385,7 +385,8 @@ public partial class TransferOrderEditViewModel
 
     /// <summary>
     /// Sends the order's document through the send step (the 3PL sheet when asked); the step after
-    /// sending gets the To addresses the print service put in the e-mail.
+    /// sending gets the To addresses the send dialog sent to (it writes them on the e-mail model it
+    /// was handed), or null when nothing was sent.
     /// </summary>
     private async Task<bool> EmailReportInternal(BaseChildControl window, bool quickPrint, TransferOrderDocumentExport export,
         Func<TransferOrderDocumentExport, Task<bool>> send, Func<string, Task<bool>> afterSend, bool is3Pl = false)

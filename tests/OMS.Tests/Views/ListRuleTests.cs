@@ -862,4 +862,32 @@ public class ListRuleTests
             }
         }
     }
+
+    /// <summary>
+    /// Clear filter shows every row again: where a view model's lines are filtered by its own Filter(object) predicate (the
+    /// transfer order's item search and line status), its ClearFilterCommand sets each settable property of its own that
+    /// the predicate reads.
+    /// </summary>
+    [Fact]
+    public void Clear_filter_resets_what_the_lines_filter_reads()
+    {
+        using var calls = new MethodCalls();
+        var (failing, judged) = (new SortedSet<string>(), 0);
+        foreach (var type in calls.Reader.TypeDefinitions.Where(t => calls.Declares(t, "get_ClearFilterCommand") && calls.Declares(t, "Filter")))
+        {
+            var own = calls.ClassChain(type).Select(t => calls.FullName(t)).ToHashSet();
+            var cleared = calls.Reached(type, calls.Delegates(type, "get_ClearFilterCommand").Take(1).Single());
+            foreach (var read in calls.Reached(type, "Filter").Where(call => own.Contains(call.Type) && call.Name.StartsWith("get_") && calls.Named(type, "set_" + call.Name[4..]).Any()))
+            {
+                judged++;
+                if (!cleared.Contains((read.Type, "set_" + read.Name[4..])))
+                {
+                    failing.Add($"{calls.FullName(type)}: Clear filter leaves {read.Name[4..]}, which its lines' Filter reads");
+                }
+            }
+        }
+
+        Assert.True(judged > 0);
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
 }

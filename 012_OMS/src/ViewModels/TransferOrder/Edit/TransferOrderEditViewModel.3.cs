@@ -228,7 +228,12 @@ namespace OMS.ViewModels.TransferOrder.Edit
             return receiveDate >= requestDate;
         }
 
-        private void ClearFilter() => ItemSearch = null;
+        private void ClearFilter()
+        {
+            ItemSearch = null;
+            // The status choice has no "All": clearing it shows the lines of every status again.
+            SelectedItemStatus = null;
+        }
 
         /// <summary>
         /// The empty row is the placeholder for entering a new item; it is excluded from selection,

@@ -1,4 +1,12 @@
 using Flurl.Http;
+using MireDex.Client.Commands;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.InventoryLocation;
+using OMS.Models.Shared.LocationMovement;
+using OMS.Remote.Services.Orders.ShipOrder;
+using OMS.ViewModels.Dashboard.ECommerce.DetailedPanels;
+using OMS.ViewModels.Dictionary.LocationMovement;
+using OMS.ViewModels.LocationTags;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using System.Collections.ObjectModel;
@@ -135,4 +143,25 @@ public class ShippingJobTests
         Assert.Equal(5L, deposit.Filter.Id);
         Assert.False(viewParams.ContainsKey("InputParameter"));
     }
+
+    [Fact]
+    public void Location_movements_add_items_takes_the_preset_locations_rows_without_a_suggested_destination()
+    {
+        // "Filter by preset location" on, "Suggest to location" off, the preset location 3: of the rows the search found,
+        // the one taken from location 3 comes without the destination the server suggested; the other is not taken.
+        var list = LaidViewModels.Lay<LocationMovementListViewModel>();
+        list.ParentViewModel = LaidViewModels.Lay<LocationMovementTabListViewModel>();
+        var (fromPreset, fromOther) = (new LocationMovementListItemDto { LocationFromId = 3, LocationTo = new InventoryLocationDto { Id = 8 } },
+            new LocationMovementListItemDto { LocationFromId = 4, LocationTo = new InventoryLocationDto { Id = 8 } });
+
+        // The taken rows then go into the grid's WPF collection view, which does not load here.
+        var error = Record.Exception(() => list.MergeItems([fromPreset, fromOther], false, false, true, 3));
+
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+        Assert.Null(fromPreset.LocationTo);
+        Assert.NotNull(fromOther.LocationTo);
+    }
+
+    private static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

@@ -290,11 +290,18 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         /// <summary>
         /// Merges the rows the add-items panel found into the list (rows already listed are kept
-        /// as they are). With auto-suggest, the rows just added get their replenishment move
-        /// quantity.
+        /// as they are). With the preset location filter only the rows taken from that location
+        /// are added; without suggest-to-location they come without the suggested destination.
+        /// With auto-suggest, the rows just added get their replenishment move quantity.
         /// </summary>
         public void MergeItems(IList<LocationMovementListItemDto> items, bool autoSuggest, bool suggestToLocation, bool filterByPresetLocation, long? inventoryLocationId)
         {
+            items = items.Where(x => !filterByPresetLocation || inventoryLocationId == null || x.LocationFromId == inventoryLocationId).ToList();
+            if (!suggestToLocation)
+            {
+                items.ForEach(x => { x.LocationTo = null; x.LocationToId = null; });
+            }
+
             ApplyAddItems(items.ToList(), autoSuggest);
 
             if (autoSuggest)

@@ -56,6 +56,7 @@ public class CommandReachTests
         ["ContactCardItemViewModel.CheckIfPhoneNumberIsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusEmailCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusShipToMobileNumberCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["CreateLtlLabelViewModel.SearchPackagesCommand"] = "the send-to-pick window places no package lookup: no property takes its pick and the send-to-pick request takes no package",
         ["CurrentUserViewModel.CheckUserRoleCommand"] = "the app-wide current user (the CurrentUserViewModel locator), which no view takes as its data context: the command shows the point of sale's no-access dialog for the role handed to it, and no point of sale control of this version hands it one",
         ["CustomerCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["CustomerCreditItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",

@@ -34,7 +34,6 @@ public class LookupLoadTests
     {
         ["OMS.ViewModels.Core.SuggestStock.SuggestPurchaseOrderSettingsEditViewModel.WarehousesTo"] = "loaded on demand by LoadWarehousesToCommand or SetWarehouseTo, which leave out the source warehouse chosen",
         ["OMS.ViewModels.DiscountPriceViewModel.DefaultPercents"] = "the first commit declares the discount dialog's quick percents and sets them nowhere; the percent is typed into the editable box",
-        ["OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel.ServiceTypeOptions"] = "loaded by LoadServiceTypeOptionsAsync when the label's data changes (DataChangedAsync), as the options depend on the carrier chosen",
         ["OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel.PackageTypes"] = "loaded by LoadPackageTypes when a carrier is chosen, as the package types depend on it",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
     };

@@ -372,6 +372,12 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // null.
             var selectedCarrier = Carriers.FirstOrDefault(carrier => carrier.Id == Model.Carrier?.Id);
             SetCarrierInternal(selectedCarrier);
+
+            // The stored carrier's service options load as a picked carrier's do, keeping the stored option.
+            if (ShowServiceTypeOption)
+            {
+                await LoadServiceTypeOptionsAsync();
+            }
         }
 
         public void SetCarrierInternal(CarrierDto carrier)

@@ -162,6 +162,21 @@ public class ShippingJobTests
         Assert.NotNull(fromOther.LocationTo);
     }
 
+    [Fact]
+    public void Ship_quick_view_location_tags_show_Add_new_zone_and_Open_history_once_the_quick_view_sets_them()
+    {
+        var tags = LaidViewModels.Lay<LocationTagsPanelViewModel>();
+        var raised = new List<string>();
+        tags.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        // What the ship order quick view sets after its view has bound the panel.
+        tags.AddNewZoneCommand = new AsyncDelegateCommand<object>(_ => Task.FromResult(true));
+        tags.OpenHistoryCommand = new AsyncDelegateCommand<object>(_ => Task.FromResult(true));
+
+        Assert.Contains(nameof(tags.CanAddNewZone), raised);
+        Assert.Contains(nameof(tags.ShowHistory), raised);
+    }
+
     private static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

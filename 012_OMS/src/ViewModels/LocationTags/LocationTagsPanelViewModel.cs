@@ -80,13 +80,13 @@ namespace OMS.ViewModels.LocationTags
         public ICommand AddNewZoneCommand
         {
             get => _addNewZoneCommand;
-            set { _addNewZoneCommand = value; RaisePropertyChanged(() => AddNewZoneCommand); }
+            set { _addNewZoneCommand = value; RaisePropertyChanged(() => AddNewZoneCommand); RaisePropertyChanged(() => CanAddNewZone); }
         }
 
         public ICommand OpenHistoryCommand
         {
             get => _openHistoryCommand;
-            set { _openHistoryCommand = value; RaisePropertyChanged(() => OpenHistoryCommand); }
+            set { _openHistoryCommand = value; RaisePropertyChanged(() => OpenHistoryCommand); RaisePropertyChanged(() => ShowHistory); }
         }
 
         /// <summary>True when the host wires a history command.</summary>

@@ -177,6 +177,22 @@ public class ShippingJobTests
         Assert.Contains(nameof(tags.ShowHistory), raised);
     }
 
+    [Fact]
+    public async Task Dashboard_Re_push_tracking_info_syncs_the_shipment_to_its_channel_again()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+        using var http = new HttpTest();
+        http.RespondWith("{\"Model\":true}");
+        var panel = LaidViewModels.Lay<ECommerceDetailedPanelViewModel>();
+        Set(panel, "_shipOrderService", new ShipOrderService(null!, RemoteServiceTests.Client("ShippingJobTests"), null!, null!, null!));
+
+        await panel.RePushTrackingInfoCommand.ExecuteAsync(new BaseDto { Id = 5 });
+
+        var call = Assert.Single(http.CallLog);
+        Assert.EndsWith("/ShipOrder/ReSyncToECommerce", call.Request.Url.Path);
+        Assert.Equal([5L], JObject.Parse(call.RequestBody)["Ids"]!.Select(x => (long)x));
+    }
+
     private static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

@@ -420,7 +420,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce.DetailedPanels
             try
             {
                 Wait();
-                return await _shipOrderService.PushToEcommerce(param.Id.Value);
+                return await _shipOrderService.ReSyncToECommerce(new List<long> { param.Id.Value });
             }
             finally
             {

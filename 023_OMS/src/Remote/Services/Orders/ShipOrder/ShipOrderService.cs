@@ -56,19 +56,6 @@ namespace OMS.Remote.Services.Orders.ShipOrder
         }
 
         /// <summary>
-        /// Sends the shipments' tracking info to their e-commerce channels again; same request shape
-        /// as InvoiceService.PushToEcommerce.
-        /// </summary>
-        public async Task<bool> PushToEcommerce(params long[] ids)
-        {
-            var response = await _httpClient.Post<IdsModel, bool>(
-                nameof(PushToEcommerce),
-                new IdsModel { Ids = ids.ToList() });
-
-            return response;
-        }
-
-        /// <summary>
         /// The outcome of deleting a ship order: whether it went through and the server's message.
         /// </summary>
         public class DeleteResult

@@ -138,6 +138,24 @@ public class XamlResourceTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>
+    /// An animation that a view's code-behind starts over a path through an element's transform
+    /// ("(Canvas.RenderTransform).(RotateTransform.Angle)") finds that transform on the element in the view: the
+    /// storyboard throws as soon as it begins otherwise (the work order job list's loading panel, on load and Refresh).
+    /// </summary>
+    [Fact]
+    public void An_animation_that_a_view_starts_finds_the_transform_its_path_names()
+    {
+        var paths = ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).Where(f => File.Exists(f + ".cs"))
+            .SelectMany(f => Regex.Matches(File.ReadAllText(f + ".cs"), @"PropertyPath\(""\((\w+)\.(\w+Transform)\)\.\((\w+)\.\w+\)""\)").Select(m => (File: f, Match: m))).ToList();
+        var failures = paths.Where(p => !XDocument.Load(p.File).Descendants().Any(e => e.Name.LocalName == $"{p.Match.Groups[1].Value}.{p.Match.Groups[2].Value}"
+                && e.Elements().Any(t => t.Name.LocalName == p.Match.Groups[3].Value)))
+            .Select(p => $"{p.File}: {p.Match.Value} names a {p.Match.Groups[3].Value} that no {p.Match.Groups[1].Value}.{p.Match.Groups[2].Value} of the view holds").ToList();
+
+        Assert.NotEmpty(paths);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>The place a URI names, as seen from the XAML file at the given place ("assembly;path").</summary>
     private static string Resolve(string uri, string from)
     {

@@ -432,6 +432,53 @@ public class CommandReachTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>Lists that a command refills in place and nothing makes yet, as "ViewModel.List", with the reason.</summary>
+    private static readonly Dictionary<string, string> MadeByNothingYet = new()
+    {
+        ["CompanySettingsEditViewModel.Labels"] = "the company settings' \"Add new label\" adds to a label list that nothing of this version makes or loads (the company settings' to mend)",
+    };
+
+    /// <summary>
+    /// A list that a command's handler refills in place (Clear, then AddRange, as the allocation rows' "Show PO list" do) is
+    /// made by its view model: its setter is called, or its field written, by a method of the class other than the setter,
+    /// or the handler throws on the list nothing made.
+    /// </summary>
+    [Fact]
+    public void A_list_that_a_command_refills_in_place_is_made_by_its_view_model()
+    {
+        var (failing, judged) = (new SortedSet<string>(), 0);
+        foreach (var assemblyName in Assemblies)
+        {
+            using var calls = new MethodCalls(assemblyName);
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                var chain = calls.ClassChain(type).Select(t => (EntityHandle)t).ToHashSet();
+                var commands = calls.Reader.GetTypeDefinition(type).GetMethods().Select(calls.Name).Where(n => n.StartsWith("get_") && n.EndsWith("Command"));
+                var refills = commands.SelectMany(getter => calls.Delegates(type, getter).Take(1).SelectMany(handler => calls.Bodies(type, calls.Name(handler))))
+                    .Select(body => calls.Instructions(body).Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli).ToList())
+                    .SelectMany(body => body.Zip(body.Skip(1)))
+                    .Where(pair => calls.Callee(pair.First.Token) is { Name: var get } list && get.StartsWith("get_") && chain.Contains(list.Parent))
+                    .Select(pair => (List: calls.Callee(pair.First.Token).Name[4..], Then: calls.Callee(pair.Second.Token).Name)).ToList();
+                foreach (var list in refills.Where(r => r.Then == "Clear").Select(r => r.List).Intersect(refills.Where(r => r.Then == "AddRange").Select(r => r.List)))
+                {
+                    judged++;
+                    // The field its getter reads (as => _field or as a block: a debug build's getter stores it in a local first).
+                    var field = calls.Named(type, "get_" + list).SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldfld)
+                        .Select(i => MetadataTokens.EntityHandle(i.Token)).Where(h => h.Kind == HandleKind.FieldDefinition).Select(h => (FieldDefinitionHandle)h).FirstOrDefault();
+                    if (calls.Callers(type, "set_" + list).Count == 0 && (field.IsNil || !calls.Writers(field).Except(["set_" + list]).Any()))
+                    {
+                        failing.Add($"{calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name)}.{list}");
+                    }
+                }
+            }
+        }
+
+        var failures = failing.Except(MadeByNothingYet.Keys).Select(key => $"{key} is refilled in place by a command and made by nothing")
+            .Concat(MadeByNothingYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.True(judged > 0);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>
     /// The order screens' "Qty lost focus" buttons (which take no focus) round the selected line only where the first
     /// commit's check lets them: while a grid's cell that is not being edited holds the focus, as after leaving the Qty cell

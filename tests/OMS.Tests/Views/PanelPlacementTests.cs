@@ -572,4 +572,21 @@ public class PanelPlacementTests
         new[] { assembly.GetName().Name!, "OMS", "OMS.ViewModels.Core", "OMS.Controls", "OMS.View.Core" }
             .Select(name => ViewBindings.Try(() => views.Context.LoadFromAssemblyName(name).GetType(fullName))).FirstOrDefault(type => type != null);
 
+    /// <summary>
+    /// The bulk increase panel shown again while it is open (Show clears only a hidden panel) loads new rows, whose
+    /// quantities recalculate their group's header as they start: its load drops the old groups before it makes the rows,
+    /// or RecalculateHeader looks for the new rows' headers among the old groups and throws. The load cannot run here
+    /// (it lays a WPF collection view), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void Bulk_increase_shown_again_drops_its_old_groups_before_its_new_rows_start()
+    {
+        using var calls = new MethodCalls();
+        var load = calls.Named(calls.Type("OMS.ViewModels.PickOrder.Edit.DetailedPanels.BulkIncreasePickOrderItemsPanelViewModel"), "LoadData").SelectMany(calls.Instructions).ToList();
+        var reset = load.FindIndex(i => i.Code == OpCodes.Stfld && MetadataTokens.EntityHandle(i.Token) is { Kind: HandleKind.FieldDefinition } field
+            && calls.Field((FieldDefinitionHandle)field).Name == "_groupHeaders" && load[load.IndexOf(i) - 1].Code == OpCodes.Ldnull);
+        var rows = load.FindIndex(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name == "Resolve");
+
+        Assert.InRange(reset, 0, rows);
+    }
 }

@@ -198,6 +198,8 @@ public class BulkIncreasePickOrderItemsPanelViewModel: DetailedPanelViewModel<Bu
 
     private async Task LoadData()
     {
+        // The groups of a panel shown before are dropped, so the new rows' quantities recalculate no old group.
+        _groupHeaders = null;
         Wait(true);
         var companySettings = await _companySettingsProvider.Get();
         SupportNegativeInventory = companySettings.SupportNegativeInventory;

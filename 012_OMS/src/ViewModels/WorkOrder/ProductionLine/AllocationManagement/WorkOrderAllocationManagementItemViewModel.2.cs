@@ -258,6 +258,11 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
             _allocationManagerService = allocationManagerService;
             _inventoryLocationService = inventoryLocationService;
             _inventoryAdjustmentService = inventoryAdjustmentService;
+
+            // The lists start empty, as the sale order's rows have them: a Count of zero marks them as not yet loaded.
+            POList = new ObservableRangeCollection<AllocationManagerPONumberModel>();
+            ReservedPOList = new ObservableRangeCollection<AllocationManagerPONumberModel>();
+            AvailIncomingPOList = new ObservableRangeCollection<AllocationManagerPONumberModel>();
         }
 
         public DelegateCommand ShowPOListCommand =>

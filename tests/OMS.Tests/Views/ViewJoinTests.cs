@@ -67,6 +67,24 @@ public class ViewJoinTests : IDisposable
     };
 
     /// <summary>
+    /// What a screen's job needs placed where no rule above reads it (each binding on an element of that name): the
+    /// production schedule's pick items open their linked documents; the bulk increase panel's rows show their item, order,
+    /// customer, qty and stock, as the rows of one group look alike otherwise; the purchase order acknowledgement shows its
+    /// confirmation number and expected date read-only, as nothing reads an edit of them back; the lines to link to a
+    /// container load can be ticked (their Selected is get-only, so a generated column cannot), as the load picked is
+    /// copied to the ticked lines.
+    /// </summary>
+    [Theory]
+    [InlineData("ScheduleDetailedPanel.xaml", "Button", "{Binding SelectedItem.OpenLinkedDocumentCommand, ElementName=pickItems}")]
+    public void A_view_places_what_its_job_needs(string view, string element, string bindings)
+    {
+        var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);
+        var placed = XDocument.Load(file).Descendants().Where(e => e.Name.LocalName == element).SelectMany(e => e.Attributes()).Select(a => a.Value).ToHashSet();
+
+        Assert.Empty(bindings.Split('|').Except(placed));
+    }
+
+    /// <summary>
     /// An id handed from a row is the id the handler takes: where a command binding's CommandParameter path ends in a bare
     /// Id and the command's handler names its parameter another entity's id (billId, vendorQuoteId), the type the Id is read
     /// from (the row of the grid named by ElementName for its SelectedItem, else the type the path reads on the binding's

@@ -75,6 +75,7 @@ public class ViewJoinTests : IDisposable
     /// copied to the ticked lines.
     /// </summary>
     [Theory]
+    [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
     [InlineData("ScheduleDetailedPanel.xaml", "Button", "{Binding SelectedItem.OpenLinkedDocumentCommand, ElementName=pickItems}")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {

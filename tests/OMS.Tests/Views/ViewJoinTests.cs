@@ -77,6 +77,7 @@ public class ViewJoinTests : IDisposable
     [Theory]
     [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
     [InlineData("ScheduleDetailedPanel.xaml", "Button", "{Binding SelectedItem.OpenLinkedDocumentCommand, ElementName=pickItems}")]
+    [InlineData("AcknowledgementStatusControl.xaml", "TextBlock", "{Binding ConfirmationNumber}|{Binding ExpectedDate}")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {
         var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);

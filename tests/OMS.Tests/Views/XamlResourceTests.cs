@@ -139,6 +139,24 @@ public class XamlResourceTests
     }
 
     /// <summary>
+    /// A control whose own XAML sizes its root by one of its properties (Width="{Binding ElementName=Control, Path=Size}")
+    /// is given that property where a view places it; left at its default of 0 it is laid out at 0×0 and shows nothing.
+    /// </summary>
+    [Fact]
+    public void A_control_sized_by_its_own_property_is_given_it_where_it_is_placed()
+    {
+        var files = ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).ToDictionary(f => f, f => XDocument.Load(f, LoadOptions.SetLineInfo));
+        var sized = files.Values.Select(d => d.Root!).Where(r => r.Attribute(Xaml + "Class") != null).SelectMany(r => r.Attributes().Where(a => a.Name == "Width" || a.Name == "Height")
+                .Select(a => Regex.Match(a.Value, $@"^\{{Binding (?:ElementName={r.Attribute(Xaml + "Name")?.Value}, Path=(\w+)|(?:Path=)?(\w+), ElementName={r.Attribute(Xaml + "Name")?.Value})\}}$"))
+                .Where(m => m.Success).Select(m => (Control: r.Attribute(Xaml + "Class")!.Value.Split('.').Last(), Property: m.Groups[1].Value + m.Groups[2].Value))).ToHashSet();
+        var failures = files.SelectMany(f => f.Value.Descendants().SelectMany(e => sized.Where(s => e.Name.LocalName == s.Control && e.Attribute(s.Property) == null)
+            .Select(s => $"{f.Key}:{((IXmlLineInfo)e).LineNumber}: {s.Control} is placed without its {s.Property}, which sizes it"))).ToList();
+
+        Assert.NotEmpty(sized);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
     /// An animation that a view's code-behind starts over a path through an element's transform
     /// ("(Canvas.RenderTransform).(RotateTransform.Angle)") finds that transform on the element in the view: the
     /// storyboard throws as soon as it begins otherwise (the work order job list's loading panel, on load and Refresh).

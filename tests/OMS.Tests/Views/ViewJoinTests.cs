@@ -66,6 +66,29 @@ public class ViewJoinTests : IDisposable
         ["SaleOrdersListViewModel.SaveNotesDialogCommand"] = "\"Open notes dialog\" runs it as the note editor's post-save command",
     };
 
+    /// <summary>Grid columns that a view model builds and no view places yet, as "ViewModel.Property", with the reason.</summary>
+    private static readonly Dictionary<string, string> ColumnsNotPlacedYet = new()
+    {
+        ["CreateProductionMarkeredRequestPanelViewModel.DimensionValueSizeChartColumns"] = "the markered request panel places its items grid only: its size chart, whose columns these are, is shown by no view",
+    };
+
+    /// <summary>
+    /// Columns that a view model builds for a grid (a list of DataGrid columns, as the inventory overview's stock column per
+    /// warehouse) are placed: a view that takes the view model binds them as a grid's columns (DataGridColumnsBehavior).
+    /// </summary>
+    [Fact]
+    public void Grid_columns_that_a_view_model_builds_are_bound_by_its_view()
+    {
+        using var views = new ViewBindings();
+        var failing = views.Bound.Keys.SelectMany(viewModel => (ViewBindings.Try(() => viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? [])
+            .Where(p => ViewBindings.Try(() => ViewBindings.ElementType(p.PropertyType)?.Name) is { } row && Regex.IsMatch(row, @"DataGrid\w*Column$") && !views.Paths(viewModel).Contains(p.Name))
+            .Select(p => $"{viewModel.Name}.{p.Name}")).ToHashSet();
+
+        var failures = failing.Except(ColumnsNotPlacedYet.Keys).Select(key => $"{key} builds grid columns that no view of it binds")
+            .Concat(ColumnsNotPlacedYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>
     /// What a screen's job needs placed where no rule above reads it (each binding on an element of that name): the
     /// production schedule's pick items open their linked documents; the bulk increase panel's rows show their item, order,

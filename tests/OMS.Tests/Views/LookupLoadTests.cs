@@ -218,6 +218,19 @@ public class LookupLoadTests
     }
 
     /// <summary>
+    /// Bulk split pick orders lists its shipping zones through ZoneService.SearchByName, as every other zone picker loads
+    /// them (the added GetAll is a route the server of the first commit has no member for). Its start cannot run here
+    /// (the base start needs WPF), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void Bulk_split_lists_its_shipping_zones_through_the_zone_search()
+    {
+        using var calls = new MethodCalls();
+
+        Assert.Contains(("OMS.Remote.Services.Dictionaries.ZoneService", "SearchByName"), calls.Reached(calls.Type("OMS.ViewModels.PickOrder.Dialogs.BulkSplitPickOrderDialogViewModel"), "InitializeInternal"));
+    }
+
+    /// <summary>
     /// The methods that the start of the view model's base classes of other assemblies reaches on their own class chain
     /// (ListViewModel's InitializeInternal runs LoadInternal, a panel's Show runs InitData), which an override of the view
     /// model runs at its start; read once for each base class.

@@ -100,6 +100,7 @@ public class ViewJoinTests : IDisposable
     [Theory]
     [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
     [InlineData("ScheduleDetailedPanel.xaml", "Button", "{Binding SelectedItem.OpenLinkedDocumentCommand, ElementName=pickItems}")]
+    [InlineData("bulkincreasepickorderitemspanelcontrol.xaml", "DataGridTextColumn", "{Binding ItemName, Mode=OneWay}|{Binding ShipOrderNumber, Mode=OneWay}|{Binding CustomerName, Mode=OneWay}|{Binding ShipOrderItemQty, Mode=OneWay}|{Binding AvailableQtyInStock, Mode=OneWay}")]
     [InlineData("AcknowledgementStatusControl.xaml", "TextBlock", "{Binding ConfirmationNumber}|{Binding ExpectedDate}")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {

@@ -4,9 +4,12 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.PickOrder;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.PickOrder;
+using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
@@ -57,7 +60,7 @@ namespace OMS.ViewModels.PickOrder.Dialogs
         {
             await base.InitializeInternal();
 
-            ShippingZones = new ObservableRangeCollection<NameDto>(await _zoneService.GetAll());
+            ShippingZones = new ObservableRangeCollection<NameDto>(await _zoneService.SearchByName(new ZoneFilter(NameFilter.Empty(), ActiveState.Active)));
             RaisePropertyChanged(() => PickOrdersCount);
 
             return true;

@@ -34,7 +34,6 @@ public class LookupLoadTests
     {
         ["OMS.ViewModels.Core.SuggestStock.SuggestPurchaseOrderSettingsEditViewModel.WarehousesTo"] = "loaded on demand by LoadWarehousesToCommand or SetWarehouseTo, which leave out the source warehouse chosen",
         ["OMS.ViewModels.DiscountPriceViewModel.DefaultPercents"] = "the first commit declares the discount dialog's quick percents and sets them nowhere; the percent is typed into the editable box",
-        ["OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel.ServiceTypeOptions"] = "loaded by LoadServiceTypeOptionsAsync when the label's data changes (DataChangedAsync), as the options depend on the carrier chosen",
         ["OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel.PackageTypes"] = "loaded by LoadPackageTypes when a carrier is chosen, as the package types depend on it",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
     };
@@ -216,6 +215,19 @@ public class LookupLoadTests
         var failures = failing.Except(SearchNotRaisedYet.Keys).Select(key => $"{key}: written by its picker's search, and no change raised")
             .Concat(SearchNotRaisedYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// Bulk split pick orders lists its shipping zones through ZoneService.SearchByName, as every other zone picker loads
+    /// them (the added GetAll is a route the server of the first commit has no member for). Its start cannot run here
+    /// (the base start needs WPF), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void Bulk_split_lists_its_shipping_zones_through_the_zone_search()
+    {
+        using var calls = new MethodCalls();
+
+        Assert.Contains(("OMS.Remote.Services.Dictionaries.ZoneService", "SearchByName"), calls.Reached(calls.Type("OMS.ViewModels.PickOrder.Dialogs.BulkSplitPickOrderDialogViewModel"), "InitializeInternal"));
     }
 
     /// <summary>

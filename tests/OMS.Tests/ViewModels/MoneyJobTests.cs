@@ -1,15 +1,31 @@
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using Newtonsoft.Json.Linq;
+using OMS.Utils;
+using OMS.Domain.Models.Deposit;
+using OMS.Core.Providers;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Settings;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.ChartOfAccount;
+using OMS.Remote.Services.Dictionaries;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
+using OMS.ViewModels.Base;
 using OMS.ViewModels.Bill.Dialogs;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Dashboard;
+using OMS.ViewModels.Deposit.QuickView;
+using OMS.ViewModels.Payments.SaleOrderPayments;
 using OMS.ViewModels.Reports.Commands;
+using OMS.ViewModels.VendorCredit.Edit;
+using OMS.ViewModels.VendorCredit.Edit.Managers;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -70,6 +86,25 @@ public class MoneyJobTests : IDisposable
 
         Assert.Null(dashboard.SelectedCustomer);
         Assert.Null(dashboard.CustomerIds);
+    }
+
+    [Fact]
+    public void Overpayment_TheChoicesThatThePendingOverpaymentAllowsReachItsButtons()
+    {
+        // The overpayment's start works out which choices it allows (CheckOverPaymentActions), then shows the control: the
+        // buttons were drawn before, so each flag they are enabled by is raised. Here change may be given (the payment is not
+        // processed yet), a check refund made and the invoices paid; no card refund, with no card.
+        var panel = LaidViewModels.Lay<PaymentPanelWithOverpaidViewModel>();
+        var payment = LaidViewModels.Lay<PaymentViewModel>();
+        (payment.Cash, payment.Checks, payment.Cards) = ([], [], []);
+        panel.PaymentViewModel = payment;
+        var raised = new List<string>();
+        panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName!);
+
+        typeof(PaymentPanelWithOverpaidViewModel).GetMethod("CheckOverPaymentActions", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, [true, true, true]);
+
+        Assert.Equal((true, true, false, true), (panel.CanGiveChange, panel.CanRefund, panel.CanCardRefund, panel.CanPayInvoices));
+        Assert.Empty(new[] { "CanGiveChange", "CanRefund", "CanCardRefund", "CanPayInvoices" }.Except(raised));
     }
 
     private static void Set(object target, string field, object value)

@@ -139,16 +139,16 @@ namespace OMS.ViewModels.Base
         public bool ShowCreditCard { get { return _showCreditCard; } set { _showCreditCard = value; RaisePropertyChanged(() => ShowCreditCard); } }
         public bool ShowCredit { get { return _showCredit; } set { _showCredit = value; RaisePropertyChanged(() => ShowCredit); } }
         public bool ShowPaymentPanel { get { return _showPaymentPanel; } set { _showPaymentPanel = value; } }
-        public bool ShowOverpaymentDialog { get { return _showOverpaymentDialog; } set { _showOverpaymentDialog = value; } }
-        public decimal? OverPaymentDialogValue { get { return _overPaymentDialogValue; } set { _overPaymentDialogValue = value; } }
+        public bool ShowOverpaymentDialog { get { return _showOverpaymentDialog; } set { _showOverpaymentDialog = value; RaisePropertyChanged(() => ShowOverpaymentDialog); } }
+        public decimal? OverPaymentDialogValue { get { return _overPaymentDialogValue; } set { _overPaymentDialogValue = value; RaisePropertyChanged(() => OverPaymentDialogValue); } }
         public object OverpaymentDialogResult { get; set; }
         public long? OwnerId { get { return _ownerId; } set { _ownerId = value; } }
         public string OwnerName { get { return _ownerName; } set { _ownerName = value; } }
         public bool DoNotUpdateFreePaymentsOnChangeOwner { get; set; }
-        public bool CanCardRefund { get { return _canCardRefund; } set { _canCardRefund = value; } }
-        public bool CanRefund { get { return _canRefund; } set { _canRefund = value; } }
-        public bool CanGiveChange { get { return _canGiveChange; } set { _canGiveChange = value; } }
-        public bool CanPayInvoices { get { return _canPayInvoices; } set { _canPayInvoices = value; } }
+        public bool CanCardRefund { get { return _canCardRefund; } set { _canCardRefund = value; RaisePropertyChanged(() => CanCardRefund); } }
+        public bool CanRefund { get { return _canRefund; } set { _canRefund = value; RaisePropertyChanged(() => CanRefund); } }
+        public bool CanGiveChange { get { return _canGiveChange; } set { _canGiveChange = value; RaisePropertyChanged(() => CanGiveChange); } }
+        public bool CanPayInvoices { get { return _canPayInvoices; } set { _canPayInvoices = value; RaisePropertyChanged(() => CanPayInvoices); } }
         public bool DisableCheckRefunds { get { return _disableCheckRefunds; } set { _disableCheckRefunds = value; } }
         public UserType UserType { get { return _userType; } set { _userType = value; } }
         public decimal? UnAppliedCreditAmount { get; set; }

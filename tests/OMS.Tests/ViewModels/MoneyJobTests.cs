@@ -107,6 +107,27 @@ public class MoneyJobTests : IDisposable
         Assert.Empty(new[] { "CanGiveChange", "CanRefund", "CanCardRefund", "CanPayInvoices" }.Except(raised));
     }
 
+    [Fact]
+    public async Task VendorCredit_AReloadPutsTheCreditsLinesIntoTheRowsTheGridHolds()
+    {
+        // Save draft, quick save and e-mail reload the credit (RefreshInternal): the rows the grid binds (Items) are cleared, and
+        // the start fills them again. It is followed up to the lines: the blank expense row next is made by the container.
+        var credit = LaidViewModels.Lay<VendorCreditViewModel>();
+        var rows = new ObservableRangeCollection<VendorCreditItemViewModel>();
+        credit.OrderItems = rows;
+        var manager = (VendorCreditInitManager)RuntimeHelpers.GetUninitializedObject(typeof(VendorCreditInitManager));
+        var settings = new MemoryCacheProvider<CompanySettingsDto>();
+        settings.Set("company_settings", new CompanySettingsDto());
+        Set(manager, "_companySettingsProvider", new CompanySettingsProvider(null!, settings, null!, null!, null!));
+        Set(manager, "_customFieldService", new CustomFieldService(RemoteServiceTests.Client("MoneyJobTests")));
+        Set(manager, "_customDictionaryService", new CustomDictionaryService(RemoteServiceTests.Client("MoneyJobTests")));
+        _http.RespondWith("{\"List\":[]}").RespondWith("{\"List\":[]}");
+
+        await Record.ExceptionAsync(() => manager.Init(credit, null));
+
+        Assert.Same(rows, credit.Items);
+    }
+
     private static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

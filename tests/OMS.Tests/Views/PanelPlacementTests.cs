@@ -418,6 +418,31 @@ public class PanelPlacementTests
     }
 
     /// <summary>
+    /// A transaction panel that a window nests (DataContext="{Binding TransactionPanel}") is started: some method of the
+    /// program calls Initialize on that window's TransactionPanel (its tabs, summaries and transactions load from there).
+    /// </summary>
+    [Fact]
+    public void A_nested_transaction_panel_is_started()
+    {
+        using var views = new ViewBindings();
+        var started = new HashSet<string>();
+        foreach (var assembly in Assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var method in calls.Reader.TypeDefinitions.SelectMany(type => calls.Reader.GetTypeDefinition(type).GetMethods()).Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
+            {
+                var called = calls.Calls(method).ToList();
+                started.UnionWith(called.Zip(called.Skip(1)).Where(pair => pair.First.Name == "get_TransactionPanel" && pair.Second.Name == "Initialize").Select(pair => calls.FullName(pair.First.Parent)));
+            }
+        }
+
+        var failures = Windows(views).Where(window => window.Value.Paths.Contains("TransactionPanel")
+                && !ViewBindings.Chain(window.Key).Concat(ViewBindings.Try(() => window.Key.GetInterfaces()) ?? []).Any(type => started.Contains(ViewBindings.Definition(type))))
+            .Select(window => $"{window.Value.File}: {window.Key.Name}.TransactionPanel is nested and never started").ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
     /// The windows that are opened, by each view model their views nest: each view that takes its view model from a locator, or
     /// from the container in its code-behind (Resolve&lt;T&gt;() handed to DataContext), and whose class the code names (typeof,
     /// new, a type argument: ShowMdi&lt;T&gt;) or another view places; with the paths that its elements, the views nested in it and

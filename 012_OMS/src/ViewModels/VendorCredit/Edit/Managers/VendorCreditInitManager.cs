@@ -106,13 +106,29 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
             // Custom fields and dictionaries are loaded before the items, so the item view models
             // can read them from the model as they map.
             await LoadCustomDataAsync(viewModel);
-            viewModel.OrderItems = new ObservableRangeCollection<VendorCreditItemViewModel>(await InitItems(model.OrderItems ?? new List<VendorCreditItemModel>(), viewModel));
+            // The rows go into the grid's collection, which a reload has cleared, as the order base adds a batch.
+            var items = await InitItems(model.OrderItems ?? new List<VendorCreditItemModel>(), viewModel);
+            if (viewModel.OrderItems == null)
+            {
+                viewModel.OrderItems = new ObservableRangeCollection<VendorCreditItemViewModel>(items);
+            }
+            else
+            {
+                viewModel.OrderItems.AddRange(items);
+            }
 
             await InitExpenses(model.Expenses ?? new List<VendorCreditExpenseModel>(), viewModel);
 
             // The journal entry is built last, because the auto-created lines read the landed cost
             // links and the AppliedAsLandedCost value of the loaded model.
             InitJournalEntry(viewModel, settings);
+
+            // The transaction panel shows this credit's vendor and the credit itself, as the customer credit's does.
+            viewModel.TransactionPanel.PageType = OMS.Domain.Enums.PageType.VendorCredit;
+            viewModel.TransactionPanel.VendorId = model.Vendor?.Id;
+            viewModel.TransactionPanel.ParentId = model.Id;
+            await viewModel.TransactionPanel.Initialize();
+            await viewModel.TransactionPanel.RefreshDataAsync(initNew: true);
 
             return true;
         }

@@ -468,7 +468,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return;
             }
-            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ReceivePayment, Deposit.Id);
+            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Deposit, Deposit.Id);
         }
 
         /// <summary>

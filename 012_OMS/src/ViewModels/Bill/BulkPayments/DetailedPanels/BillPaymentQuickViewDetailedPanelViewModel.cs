@@ -301,7 +301,7 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
     private async Task OpenPayment()
     {
         // The full payment is opened first, then the message about the quick view is sent.
-        await OpenTransaction(PaymentId, BusinessObjectType.ReceivePayment);
+        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.VendorPayment, PaymentId, _vendor?.Id);
 
         ClosePanel();
     }

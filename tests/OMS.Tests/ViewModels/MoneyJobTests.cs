@@ -128,6 +128,45 @@ public class MoneyJobTests : IDisposable
         Assert.Same(rows, credit.Items);
     }
 
+    [Fact]
+    public async Task DepositPanel_DeleteDepositItemDropsTheTickedRowAndSaveSendsTheRowsLeft()
+    {
+        var panel = LaidViewModels.Lay<DepositEditViewPanelViewModel>();
+        var client = RemoteServiceTests.Client("MoneyJobTests");
+        Set(panel, "_depositService", new DepositService(client, client, new DepositMapper()));
+        var deposit = new DepositModel { Id = 4, Number = "D-4" };
+        typeof(DetailedPanelViewModel<DepositModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, deposit);
+        var opened = new List<object[]>();
+        var rows = new[] { 1L, 2L, 3L }.Select(id =>
+        {
+            var row = LaidViewModels.Lay<DepositEditItemViewPanelViewModel>();
+            typeof(EditViewModel<DepositItemModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(row, new DepositItemModel { Id = id, Amount = id, VendorId = id + 10 });
+            Set(row, "_transactionNavigationHelper", DimensionListJobTests.Recorder.Of<ITransactionNavigationHelper>(Task.CompletedTask, opened));
+            row.ParentViewModel = panel;
+            return row;
+        }).ToList();
+        Set(panel, "_items", new ObservableRangeCollection<DepositEditItemViewPanelViewModel>(rows));
+        // The start copies the loaded lines into the model.
+        deposit.Items = rows.Select(row => row.Model).ToList();
+
+        // A row's vendor opens from the row itself: the line carries its vendor's id only.
+        rows[0].OpenVendorEditFromListCommand.Execute(null);
+        Assert.Equal(new object[] { BusinessObjectType.Vendor, 11L, null!, null! }, Assert.Single(opened));
+
+        // The collection tells its grid of the removal through WPF, which does not load here, once the row is out.
+        rows[1].Selected = true;
+        Assert.IsType<FileNotFoundException>(Record.Exception(() => panel.DeleteDepositItemCommand.Execute(null)));
+
+        Assert.Equal([1L, 3L], panel.Items.Select(x => x.Model.Id!.Value));
+
+        _http.RespondWith("{\"Model\":true}").RespondWith("{\"Model\":true}");
+        var error = await Record.ExceptionAsync(() => (Task)typeof(DepositEditViewPanelViewModel).GetMethod("Save", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, null)!);
+
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+        var save = Assert.Single(_http.CallLog, call => call.Request.Url.Path.EndsWith("/Save"));
+        Assert.Equal([1L, 3L], JObject.Parse(save.RequestBody)["Items"]!.Select(x => (long)x["Id"]!));
+    }
+
     private static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

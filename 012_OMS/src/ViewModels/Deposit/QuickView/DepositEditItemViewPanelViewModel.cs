@@ -86,9 +86,11 @@ public class DepositEditItemViewPanelViewModel : EditViewModel<DepositItemModel>
     
     private void OpenVendorEdit(NameDto model)
     {
-        if (model?.Id == null)
+        // The row's own vendor opens where no vendor is handed: a deposit line carries its vendor's id only.
+        var vendorId = model?.Id ?? Model?.VendorId;
+        if (vendorId == null)
             return;
-        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Vendor, model.Id);
+        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Vendor, vendorId);
     }
 
     private void RemoveItem()

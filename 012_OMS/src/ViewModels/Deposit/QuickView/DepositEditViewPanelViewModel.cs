@@ -176,6 +176,8 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
             if (!result)
                 return;
         }
+        // The rows as they stand after Remove and Delete deposit item are sent.
+        Model.Items = Items.Select(x => x.Model).ToList();
         if (await _depositService.Save(Model))
         {
             await base.Save();
@@ -233,7 +235,8 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
 
     private void DeleteDepositItem()
     {
-        Items.Remove(Items.First(x => !x.Selected));
+        Items.Remove(Items.FirstOrDefault(x => x.Selected));
+        UpdateTotalAmount();
     }
 
     private async Task NumberUnique()

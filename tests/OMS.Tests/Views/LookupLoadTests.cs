@@ -48,6 +48,47 @@ public class LookupLoadTests
     /// Add, AddRange, Insert, Reset or Load on it. Else the picker stays empty, as the inventory count list's Brands would
     /// without its brand lookup load.
     /// </summary>
+    /// <summary>Collections that a start reads only behind a null check, as "Type._field", with the reason.</summary>
+    private static readonly Dictionary<string, string> ReadOnlyIfMade = new()
+    {
+        ["PickOrderEditViewModel._selectedItemStatuses"] = "the pick order's line filter by pick status, which no input sets: the lines are not filtered by it",
+        ["PickOrderEditViewModel._selectedVerifiedStatuses"] = "the pick order's line filter by verification, which no input sets: the lines are not filtered by it",
+        ["PaymentsSummaryReportViewModel._initCustomerTypeIds"] = "the report's customer types handed by an opener, which no opener hands",
+        ["PaymentsSummaryReportViewModel._initWarehoseIds"] = "the report's warehouses handed by an opener, which no opener hands",
+    };
+
+    /// <summary>
+    /// A collection that a screen's start reads out of a field (its constructor, Initialize, a panel's InitData or Show and
+    /// what they run) is made somewhere: some method of the program stores that field (by ref too); one that nothing stores
+    /// stays null, and the start stops at its first count (the invoice quick view's expenses, which its start counts before
+    /// the serial numbers, tags and attention load).
+    /// </summary>
+    [Fact]
+    public void A_collection_that_a_start_reads_is_made_somewhere()
+    {
+        using var calls = new MethodCalls();
+        var reader = calls.Reader;
+        var (read, stored) = (new HashSet<FieldDefinitionHandle>(), new HashSet<FieldDefinitionHandle>());
+        IEnumerable<(OpCode Code, FieldDefinitionHandle Field)> Fields(MethodDefinitionHandle method) => calls.Instructions(method)
+            .Where(i => i.Code.OperandType == OperandType.InlineField && MetadataTokens.EntityHandle(i.Token).Kind == HandleKind.FieldDefinition)
+            .Select(i => (i.Code, (FieldDefinitionHandle)MetadataTokens.EntityHandle(i.Token)));
+        foreach (var (code, field) in reader.TypeDefinitions.SelectMany(type => reader.GetTypeDefinition(type).GetMethods()).Where(m => reader.GetMethodDefinition(m).RelativeVirtualAddress != 0).SelectMany(Fields))
+        {
+            (code == OpCodes.Ldfld ? read : stored).Add(field);
+        }
+
+        // A field that an expression names (SetProperty(() => X, () => _x, value)) is stored through it.
+        stored.UnionWith(reader.TypeDefinitions.SelectMany(type => reader.GetTypeDefinition(type).GetMethods()).Where(m => reader.GetMethodDefinition(m).RelativeVirtualAddress != 0)
+            .SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(i.Token).Kind == HandleKind.FieldDefinition)
+            .Select(i => (FieldDefinitionHandle)MetadataTokens.EntityHandle(i.Token)));
+        var failures = read.Except(stored).Where(field => Regex.IsMatch(reader.GetFieldDefinition(field).DecodeSignature(MethodCalls.ShortNames.Instance, null), "(Collection|List)`1")
+                && Start.Append("InitData").SelectMany(name => calls.Bodies(reader.GetFieldDefinition(field).GetDeclaringType(), name)).SelectMany(Fields).Any(load => load == (OpCodes.Ldfld, field)))
+            .Select(field => $"{calls.FullName(reader.GetFieldDefinition(field).GetDeclaringType()).Split('.')[^1]}.{reader.GetString(reader.GetFieldDefinition(field).Name)}").ToList();
+        failures = failures.Except(ReadOnlyIfMade.Keys).Select(key => key + " is read by its start and never made")
+            .Concat(ReadOnlyIfMade.Keys.Except(failures).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     [Fact]
     public void A_picker_that_a_view_binds_is_filled_by_a_load_that_the_screen_start_reaches()
     {

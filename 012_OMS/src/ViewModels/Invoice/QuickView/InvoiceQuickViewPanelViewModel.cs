@@ -490,6 +490,10 @@ namespace OMS.ViewModels.Invoice.QuickView
 
                             OrderItems.Add(orderItem);
                         }
+
+                    // The expense rows are built from the invoice's expense lines, as the item rows are; the counts and the prints read them.
+                    _expenses = new ObservableRangeCollection<InvoiceQuickViewPanelExpenseItemViewModel>((Model.Expenses ?? new List<InvoiceItemModel>())
+                        .Select(x => new InvoiceQuickViewPanelExpenseItemViewModel(ValidationManager, ViewParams, NavigationManager, Messenger) { Model = x }));
                 })
             );
             // The payment panel is optional; without it the deposit option is never set.

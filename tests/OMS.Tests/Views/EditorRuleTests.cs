@@ -466,6 +466,42 @@ public class EditorRuleTests
     }
 
     [Fact]
+    public void Every_type_that_a_caller_hands_the_bulk_e_mail_has_its_rows_contacts_case()
+    {
+        // The bulk e-mail's owner rows load their contacts by the ObjectType their opener hands (BulkSendEmailModel.ObjectType,
+        // a bulk statement's or payment link's too): a type with no case there throws, and no row gets contacts.
+        using var rows = new MethodCalls("OMS.View.dll");
+        var (switchBody, start) = rows.Bodies(rows.Type("OMS.View.Email.ViewModels.BulkSendEmailOwnerContactsViewModel"), "InitContactCards")
+            .Select(body => (body, rows.Instructions(body).ToList())).Select(body => (body.Item1, body.Item2.FindIndex(i => i.Code.FlowControl == FlowControl.Call
+                && rows.Callee(i.Token).Name == "get_ObjectType" && body.Item2[body.Item2.IndexOf(i) + 1].Code.Name!.StartsWith("stloc")) + 1))
+            .Single(found => found.Item2 > 0);
+        var noCase = Landing(rows, switchBody, start, int.MinValue);
+        var faults = new SortedSet<string>();
+        foreach (var assembly in new[] { "OMS.dll", "OMS.View.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
+                {
+                    faults.UnionWith(calls.Walk(method, (code, token, _) => calls.Constant(code, token), [])
+                        .Where(step => step.Code.FlowControl == FlowControl.Call && calls.Callee(step.Token) is { Name: "set_ObjectType" } callee && calls.FullName(callee.Parent).EndsWith(".BulkSendEmailModel"))
+                        .SelectMany(step => MethodCalls.Values(step.Popped[^1])).OfType<long>().Where(value => Landing(rows, switchBody, start, value) == noCase)
+                        .Select(value => $"BusinessObjectType.{Enum.GetName(typeof(OMS.Shared.Common.Enums.BusinessObjectType), value) ?? value.ToString()} (handed by {calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(type)).Name)}) has no case"));
+                }
+            }
+        }
+
+        // Handed by design with no case, with the reason; one that no longer fails is reported, so that each one met leaves its list.
+        Dictionary<string, string> byDesign = new()
+        {
+            ["BusinessObjectType.ShipOrder (handed by ShipOrderScheduleListViewModel) has no case"] = "the schedule's e-mail to the trucking companies hands DoNotLoadContactCards, so its rows load no contacts",
+        };
+        faults = new SortedSet<string>(faults.Except(byDesign.Keys).Concat(byDesign.Keys.Except(faults).Select(key => $"{key}: listed but no longer fails: drop it")));
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
     public void Save_stores_through_SaveModelAsync_and_each_SaveModelAsync_reaches_the_server()
     {
         using (var core = new MethodCalls("OMS.ViewModels.Core.dll"))
@@ -860,6 +896,10 @@ public class EditorRuleTests
             else if (name is "br" or "br.s")
             {
                 target = end + token;
+            }
+            else if (name is "brfalse" or "brfalse.s" or "brtrue" or "brtrue.s")
+            {
+                target = (stack.Pop() != 0) == name.StartsWith("brtrue") ? end + token : null;
             }
             else if (!name.StartsWith("conv"))
             {

@@ -1165,8 +1165,8 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     }
 
     /// <summary>
-    /// Uses the same bulk statements panel as statements; the CustomerPayment object type is what
-    /// makes it send payment links.
+    /// Uses the same bulk statements panel as statements; the CustomerPaymentLink object type, which
+    /// the panel's own payment link send uses, is what makes its rows load the payment link contacts.
     /// </summary>
     private void BulkSendPaymentLink()
     {
@@ -1179,7 +1179,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
         var createStatements = new BulkCreateStatementsInputModel()
         {
-            ObjectType = BusinessObjectType.Payment,
+            ObjectType = BusinessObjectType.CustomerPaymentLink,
             Orders = orders,
             IncludeProformaInvoices = IncludeProformaInvoices,
             IncludeInReviewInvoices = IncludeInReviewInvoices

@@ -1151,6 +1151,8 @@ namespace OMS.ViewModels
                     _contactCards.InsertSorted(newContactCard);
 
                     SelectedContactCardTo.Add(newContactCard);
+                    // The To addresses that the send reads are rebuilt with the added contact.
+                    ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
                 }
             }
         }
@@ -1194,6 +1196,8 @@ namespace OMS.ViewModels
                     _contactCards.InsertSorted(newContactCard);
 
                     SelectedContactCardTo.Add(newContactCard);
+                    // The To addresses that the send reads are rebuilt with the added contact.
+                    ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
                 }
             }
         }

@@ -1,5 +1,12 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using OMS.Domain.Models.Customer.ContactCards;
+using OMS.Domain.Models.Email;
+using OMS.Remote.Services.Customer;
+using OMS.Tests.Remote;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.Vendor;
 using OMS.Domain.Models.Vendor.ContactCard;
@@ -130,6 +137,25 @@ public class CustomerVendorJobTests
 
         Assert.Contains(nameof(dialog.FilteredTags), raised);
         Assert.Equal([1L], dialog.FilteredTags.Select(t => t.Id));
+    }
+
+    [Fact]
+    public void SendEmail_AddNewContactCardPutsTheAddedContactIntoTheToAddressesSent()
+    {
+        using var http = new HttpTest();
+        FlurlHttp.Clients.UseNewtonsoft();
+        var email = LaidViewModels.Lay<OMS.ViewModels.SendEmailViewModel>();
+        SetModel(email, new SendEmailModel { PageType = OMS.Domain.Enums.PageType.Invoices, CustomerId = 3 });
+        typeof(OMS.ViewModels.SendEmailViewModel).GetField("_customerService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(email, new CustomerService(null, null, null, null, RemoteServiceTests.Client("CustomerVendorJobTests"), null, null, null, null, null));
+        email.ContactCards = [];
+        email.SelectedContactCardTo = [new CustomerContactCardShortModel { Email = "a@x.com" }];
+        http.RespondWith("{\"List\":[{\"Id\":5,\"Email\":\"b@x.com\",\"SaleOrder\":true}]}");
+
+        // The customer's new contact card is looked up as the command returns, and Send reads the To text.
+        email.AddNewContactCardCommand.Execute(null);
+
+        Assert.True(SpinWait.SpinUntil(() => email.SelectedContactCardTo.Count == 2 && email.ContactCardTo == "a@x.com; b@x.com", 5000), email.ContactCardTo);
     }
 
     private static MergeCustomerRowViewModel Row(MergeCustomersDialogViewModel dialog, long id)

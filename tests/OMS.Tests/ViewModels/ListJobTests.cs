@@ -28,6 +28,7 @@ using OMS.ViewModels.Item.InventoryCountRequest;
 using OMS.ViewModels.Item.LotSerial;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.VendorCredit.Edit;
+using OMS.Tests.Views;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -107,6 +108,18 @@ public class ListJobTests : IDisposable
         Assert.Collection(_http.CallLog,
             call => Assert.EndsWith("/Customer/HasOrders?customerId=9", call.Request.Url.ToString()),
             call => Assert.Equal(("/Customer/TryDelete", 9L), (call.Request.Url.Path[call.Request.Url.Path.LastIndexOf("/Customer/")..], (long)JObject.Parse(call.RequestBody)["Id"]!)));
+    }
+
+    [Fact]
+    public void The_customer_editors_delete_tells_the_user_of_a_customer_with_orders()
+    {
+        // The question and the notice are message boxes, which need WPF, so the editor's Delete is read from its IL: once the
+        // question is answered Yes, it asks the server whether the customer has orders and says so ("Customer in use").
+        using var calls = new MethodCalls();
+        var reached = calls.Reached(calls.Type("OMS.ViewModels.Customer.CustomerEditViewModel.CustomerEditViewModel"), "Delete");
+
+        Assert.Contains(reached, call => call.Name == "HasOrdersAsync");
+        Assert.Contains(reached, call => call.Name == "get_m_customerInUse");
     }
 
     [Fact]

@@ -81,16 +81,23 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         /// <summary>
         /// Asks whether to delete this customer; null when the user says no. The question covers the
-        /// customer record only, so its orders and contacts are kept.
+        /// customer record only, so its orders and contacts are kept: a customer with orders is not
+        /// deleted, and the user is told so (null).
         /// </summary>
-        private Task<CustomerDeleteQuestionResult> ShowDeleteQuestion()
+        private async Task<CustomerDeleteQuestionResult> ShowDeleteQuestion()
         {
             if (_messageDialog.Show(Resources.Dictionary.m_ShureWantToDeleteCustomer, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
-                return Task.FromResult<CustomerDeleteQuestionResult>(null);
+                return null;
             }
 
-            return Task.FromResult(new CustomerDeleteQuestionResult { DeleteOrders = false, DeleteContacts = false });
+            if (await _customerService.HasOrdersAsync(Model.Id.Value))
+            {
+                _messageDialog.Show(Resources.Dictionary.m_customerInUse, MessageType.Warning);
+                return null;
+            }
+
+            return new CustomerDeleteQuestionResult { DeleteOrders = false, DeleteContacts = false };
         }
     }
 

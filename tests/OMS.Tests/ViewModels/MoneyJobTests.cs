@@ -105,6 +105,13 @@ public class MoneyJobTests : IDisposable
 
         Assert.Equal((true, true, false, true), (panel.CanGiveChange, panel.CanRefund, panel.CanCardRefund, panel.CanPayInvoices));
         Assert.Empty(new[] { "CanGiveChange", "CanRefund", "CanCardRefund", "CanPayInvoices" }.Except(raised));
+
+        // A choice answers the pending overpayment and hides the control.
+        var pending = typeof(PaymentPanelWithOverpaidViewModel).GetField("_overpaymentTaskCompletionSource", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        pending.SetValue(panel, Activator.CreateInstance(pending.FieldType));
+        panel.CancelOverpaymentCommand.Execute(null);
+
+        Assert.Contains("ShowOverpaymentDialog", raised);
     }
 
     [Fact]

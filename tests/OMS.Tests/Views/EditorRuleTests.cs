@@ -446,7 +446,12 @@ public class EditorRuleTests
             {
                 foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
                 {
-                    foreach (var value in calls.FirstArguments(method, "BusinessObjectType", "OpenTransaction").Select(argument => argument as long?))
+                    // Each BusinessObjectType argument of a call of an OpenTransaction (a screen's own one that hands it on too).
+                    foreach (var value in calls.Walk(method, (code, token, _) => calls.Constant(code, token), [])
+                        .Where(step => step.Code.FlowControl == FlowControl.Call && step.Code != OpCodes.Calli && calls.Callee(step.Token).Name == "OpenTransaction")
+                        .SelectMany(step => calls.Signature(calls.Callee(step.Token).Method) is var signature ? signature.ParameterTypes.Select((type, index) => (type, index))
+                            .Where(parameter => parameter.type == "BusinessObjectType").SelectMany(parameter => MethodCalls.Values(step.Popped[step.Popped.Count - signature.ParameterTypes.Length + parameter.index])) : [])
+                        .Select(argument => argument as long?))
                     {
                         var name = value is { } known ? Enum.GetName(enumType, known) ?? known.ToString() : null;
                         var listed = Enum.GetNames(enumType).Where(other => byDesign.ContainsKey(other) && Convert.ToInt64(Enum.Parse(enumType, other)) == value).ToList();

@@ -1156,6 +1156,8 @@ namespace OMS.ViewModels
                     _contactCards.InsertSorted(newContactCard);
 
                     SelectedContactCardTo.Add(newContactCard);
+                    // The To addresses that the send reads are rebuilt with the added contact.
+                    ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
                 }
             }
         }
@@ -1199,6 +1201,8 @@ namespace OMS.ViewModels
                     _contactCards.InsertSorted(newContactCard);
 
                     SelectedContactCardTo.Add(newContactCard);
+                    // The To addresses that the send reads are rebuilt with the added contact.
+                    ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
                 }
             }
         }

@@ -98,6 +98,25 @@ public class DialogResultTests
     }
 
     /// <summary>
+    /// The point of sale's accept-payment dialog closes with true on a payment and with PaymentType.Account where an
+    /// on-account payment settles the balance (it skips its own Save then): each caller that reads the close as a
+    /// confirmation (tests it for a Boolean) reads the on-account close too (tests it for PaymentType), as the point of sale
+    /// does; else that payment is never sent. Read from the IL (an async method's body stands in its state machine).
+    /// </summary>
+    [Fact]
+    public void A_caller_that_reads_the_accept_payment_confirmation_reads_its_on_account_close()
+    {
+        using var calls = new MethodCalls();
+        string Type(int token) => MetadataTokens.EntityHandle(token) is { Kind: HandleKind.TypeDefinition or HandleKind.TypeReference or HandleKind.TypeSpecification } type ? calls.FullName(type) : "";
+        var callers = calls.Reader.MethodDefinitions.Select(method => (method, il: calls.Instructions(method).ToList()))
+            .Where(body => body.il.Any(i => i.Code == OpCodes.Ldtoken && Type(i.Token).EndsWith(".PosAcceptPaymentDialog")) && body.il.Any(i => i.Code == OpCodes.Isinst && Type(i.Token) == "System.Boolean")).ToList();
+        var failures = callers.Where(body => !body.il.Any(i => i.Code == OpCodes.Isinst && Type(i.Token).EndsWith(".PaymentType")))
+            .Select(body => calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(body.method).GetDeclaringType()))).ToList();
+        Assert.True(callers.Count > 1, "no caller of the accept-payment dialog is read");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
     /// A result a dialog builds from its view model's fields (UnitOfMeasureSelectorResult { ConvertQty = _convertQty, … })
     /// sets no member from the field (_name) named as another member that it sets on the same result.
     /// </summary>

@@ -1013,7 +1013,8 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         /// <summary>
         /// Opens the accept-payment dialog over the panel's payment panel with the order's amount
-        /// due and customer; a confirmed payment pays the order at once.
+        /// due and customer; a confirmed payment, or an on-account one that settles the balance (the dialog then
+        /// closes with PaymentType.Account, as the point of sale reads it), pays the order at once.
         /// </summary>
         private async Task OpenAcceptPaymentDialog()
         {
@@ -1022,7 +1023,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             ViewParams["Total"] = AmountDue;
             var result = await new DialogControl<object>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosAcceptPaymentDialog))
                 .ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
-            if (result is true && PaymentPanel.PaymentViewModel.GetModel() is { } paymentModel)
+            if (result is true or PaymentType.Account && PaymentPanel.PaymentViewModel.GetModel() is { } paymentModel)
             {
                 await _saleOrderService.PaySaleOrder(Model.Id!.Value, paymentModel);
                 PaymentPanel.PaymentViewModel.Reset();

@@ -11,8 +11,8 @@ public class PointOfSaleDialogService
 {
     /// <summary>
     /// Shows the discount campaign dialog for the order of the given choice and returns 1 when a
-    /// campaign was chosen or removed, which becomes the choice's campaign, and 0 when the dialog was
-    /// cancelled or skipped. The dialog content initializes synchronously,
+    /// campaign was chosen or the order's campaign removed, which becomes the choice's campaign, and 0 when the
+    /// dialog was cancelled or skipped, or accepted with none picked on an order that had none. The dialog content initializes synchronously,
     /// so its task has completed once the modal window has closed.
     /// </summary>
     public int ShowViewModalResult(SelectDiscountCampaignOrderViewModel viewModel)
@@ -33,11 +33,12 @@ public class PointOfSaleDialogService
             .GetAwaiter()
             .GetResult();
 
-        // A removal (or an Accept with no campaign left picked) is a choice too: the campaign becomes none, and the
-        // caller clears its discounts.
-        if (result is PointOfSaleDiscountCampaignDialogResult { Skipped: false } dialogResult)
+        // A removal (or an Accept with no campaign left picked) of the order's campaign is a choice too: the campaign
+        // becomes none, and the caller clears its discounts. An Accept with none picked on an order that had none is not.
+        if (result is PointOfSaleDiscountCampaignDialogResult { Skipped: false } dialogResult
+            && (dialogResult.Remove ? null : dialogResult.SelectedCampaign) is var campaign && (campaign != null || viewModel.DiscountCampaign != null))
         {
-            viewModel.DiscountCampaign = dialogResult.Remove ? null : dialogResult.SelectedCampaign;
+            viewModel.DiscountCampaign = campaign;
             return 1;
         }
 

@@ -229,6 +229,43 @@ public class EnumAliasTests
         ["BusinessObjectType.Payment"] = "as Invoice: a row's document type",
     };
 
+    /// <summary>
+    /// A print type has one member at both ends: each OrderPrintDialogTypes member that the program offers or hands on (in a
+    /// dialog's list, a result) is one that a reader tests (Contains, ==, !=, case, is), and each one tested is offered or
+    /// handed somewhere; where a choice hands one member and its reader tests another for the same print, the choice prints
+    /// nothing. Source text is read (comments aside); the first commit's own one-ended members stand in OneEndedPrintTypes.
+    /// </summary>
+    [Fact]
+    public void Each_print_type_handed_is_read_and_each_read_is_handed()
+    {
+        var (read, handed) = (new HashSet<string>(), new HashSet<string>());
+        foreach (var file in Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories)))
+        {
+            var code = Regex.Replace(File.ReadAllText(file), "//.*", "");
+            foreach (Match use in Regex.Matches(code, @"\bOrderPrintDialogTypes\.(\w+)\b"))
+            {
+                (Regex.IsMatch(code[Math.Max(0, use.Index - 40)..use.Index], @"(Contains\(|[=!]=\s*|\bcase\s+|\bis\s+)$") ? read : handed).Add(use.Groups[1].Value);
+            }
+        }
+
+        var oneEnded = read.Except(handed).Select(member => (member, "is read, and nothing hands it")).Concat(handed.Except(read).Select(member => (member, "is handed, and nothing reads it"))).ToList();
+        var failures = oneEnded.Where(end => !OneEndedPrintTypes.ContainsKey(end.member)).Select(end => $"OrderPrintDialogTypes.{end.member} {end.Item2}")
+            .Concat(OneEndedPrintTypes.Keys.Except(oneEnded.Select(end => end.member)).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.True(read.Count > 10, "the print types are not read from the source");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>The first commit's print types that only one end names, with the reason.</summary>
+    private static readonly Dictionary<string, string> OneEndedPrintTypes = new()
+    {
+        ["IntegrationLabels"] = "the first commit's send-to-pick print reads it; no choice of the first commit offers it",
+        ["SoPoAddressLabel"] = "read by the first commit's send-to-pick print and the bulk approve dialog's preselection; no caller of the first commit offers it",
+        ["SendToPick"] = "the first commit's ship by pallet choices; the print they are handed to has no branch for them",
+        ["PackingListByPallet"] = "the first commit's ship by pallet choices; the print they are handed to has no branch for them",
+        ["PackingListBySku"] = "the first commit's ship by pallet choices; the print they are handed to has no branch for them",
+        ["PackingListValidation"] = "the first commit's ship by pallet choices; the print they are handed to has no branch for them",
+    };
+
     [Theory]
     [MemberData(nameof(Numbers))]
     public void A_member_after_an_alias_keeps_its_number(string assembly, string type, string member, long number)

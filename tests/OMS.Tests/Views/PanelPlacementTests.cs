@@ -263,7 +263,6 @@ public class PanelPlacementTests
         ["PointOfSaleCustomerEditDialogViewModel.CreditCards"] = "add payment term writes it",
         ["PointOfSaleGeneralViewModel.OrdersListViewModel"] = "support writes it",
         ["PointOfSalePayOnAccountDialogViewModel.SelectedPaymentType"] = "show payment part dialog writes it",
-        ["PointOfSalePrintTypeSelectionDialogViewModel.LabelsCount"] = "decrement count writes it",
         ["PointOfSaleViewModel.TotalItemsCount"] = "add freight item writes it",
         ["PointOfSaleViewModel.TotalItemsQty"] = "add freight item writes it",
         ["PosSpecialOrderSaleOrderListViewModel.OrderItemsView"] = "pack and print writes it",

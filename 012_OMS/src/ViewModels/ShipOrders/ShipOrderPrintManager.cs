@@ -134,7 +134,7 @@ public class ShipOrderPrintManager
             // selectedPrinter carries over between print types: a type whose own printer is unset
             // reuses the printer picked for the previous type that ran, or stays empty if none has
             // run.
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.PickOrder))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.PickList))
             {
                 selectedPrinter = !string.IsNullOrEmpty(pickOrderPrinter) ? pickOrderPrinter : selectedPrinter;
 
@@ -160,25 +160,25 @@ public class ShipOrderPrintManager
                 await PrintExternalReportByShipOrderIds(null, shipOrders.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList());
             }
 
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.AccountInvoice))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.Invoice))
             {
                 selectedPrinter = !string.IsNullOrEmpty(invoicePrinter) ? invoicePrinter : selectedPrinter;
                 await PrintInvoices(null, orderIds, showPrintPreview, selectedPrinter, true);
             }
 
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.CaseLabel))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.Cases))
             {
                 selectedPrinter = !string.IsNullOrEmpty(caseLabelPrinter) ? caseLabelPrinter : selectedPrinter;
                 await PrintCaseLabels(null, shipOrders, showPrintPreview, selectedPrinter);
             }
 
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.GroupedCaseLabel))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.GroupedCases))
             {
                 var pickOrderIds = result.PickOrders?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList();
                 await _pickOrderPrintService.PrintGroupedCaseLabels(pickOrderIds);
             }
 
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.PalletLabel))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.Pallets))
             {
                 selectedPrinter = !string.IsNullOrEmpty(palletPrinter) ? palletPrinter : selectedPrinter;
                 await PrintPallet(null, orderIds, selectedPrinter);
@@ -195,7 +195,7 @@ public class ShipOrderPrintManager
                 await _shipOrderLabelPrintHelper.PrintSoPoAddressLabels(null, orderIds, null, 1);
             }
 
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.PalletAddressLabels))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.GenericPalletLabel))
             {
                 // A fractional pallet count is rounded up, so 2.3 pallets prints 3 sets of labels;
                 // a null count is passed through unchanged.
@@ -205,7 +205,7 @@ public class ShipOrderPrintManager
                 await _labelPrintProvider.PrintGenericLabelsByShipOrderIds(shipOrders.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(), pallets);
             }
 
-            if (result.PrintTypes.Contains(OrderPrintDialogTypes.PalletDestinationLabel))
+            if (result.PrintTypes.Contains(OrderPrintDialogTypes.AddressPalletLabel))
             {
                 await _shipOrderLabelPrintHelper.PrintPalletAddressLabels(null, orderIds, null);
             }

@@ -684,7 +684,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
                 await _pickOrderPrintService.PrintReportBySaleOrderIds(null, notFullReturnSaleOrderIds, copiesCount: copiesCount);
             }
-            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderSheet))
+            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderPdf))
             {
                 await _saleOrderPrintService.PrintReport(null, selectedItemIds, false, false, copiesCount, isShippedTabMenu);
             }
@@ -720,7 +720,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 attachments.Add(file);
                 hasAttachments = true;
             }
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderSheet))
+            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderPdf))
             {
                 string file = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderId }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf");
                 attachments.Add(file);

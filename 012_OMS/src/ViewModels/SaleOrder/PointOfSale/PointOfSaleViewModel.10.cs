@@ -24,7 +24,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<
         // Nothing is created unless pick orders were requested and the order has been saved, since
         // the ship orders are looked up by its Id.
         if (createTypes == null
-            || !createTypes.Contains(OrderPrintDialogTypes.PickOrder)
+            || !createTypes.Contains(OrderPrintDialogTypes.PickList)
             || Model?.Id == null)
         {
             return false;
@@ -53,7 +53,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<
 
         // The pick orders already exist at this point, so returning false here does not mean
         // nothing was created.
-        if (printTypes == null || !printTypes.Contains(OrderPrintDialogTypes.PickOrder))
+        if (printTypes == null || !printTypes.Contains(OrderPrintDialogTypes.PickList))
         {
             return false;
         }

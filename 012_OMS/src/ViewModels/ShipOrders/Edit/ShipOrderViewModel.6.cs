@@ -263,15 +263,15 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		// three types are always offered.
 		if (CanPrintCaseLabels(window))
 		{
-			types.Add(OrderPrintDialogTypes.CaseLabel);
+			types.Add(OrderPrintDialogTypes.Cases);
 		}
 		if (CanPrintCartons(window))
 		{
-			types.Add(OrderPrintDialogTypes.CartonLabel);
+			types.Add(OrderPrintDialogTypes.Cartons);
 		}
 		if (CanPrintPallets(window))
 		{
-			types.Add(OrderPrintDialogTypes.PalletLabel);
+			types.Add(OrderPrintDialogTypes.Pallets);
 		}
 		OrderPrintDialogModel dialogModel = new OrderPrintDialogModel
 		{
@@ -289,7 +289,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		OrderPrintDialogTypes[] orderTypes = printResult as OrderPrintDialogTypes[] ?? printResult.ToArray();
 		// These print types read saved data, so pending edits are saved first. If the save is
 		// declined or fails, nothing is printed.
-		if (orderTypes.Contains(OrderPrintDialogTypes.PickTicket) || orderTypes.Contains(OrderPrintDialogTypes.CartonLabel) || orderTypes.Contains(OrderPrintDialogTypes.PalletLabel) || orderTypes.Contains(OrderPrintDialogTypes.Invoice))
+		if (orderTypes.Contains(OrderPrintDialogTypes.PickTicket) || orderTypes.Contains(OrderPrintDialogTypes.Cartons) || orderTypes.Contains(OrderPrintDialogTypes.Pallets) || orderTypes.Contains(OrderPrintDialogTypes.Invoice))
 		{
 			if (!await CheckChangedAndQuickSave(null, true))
 			{
@@ -309,11 +309,11 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		{
 			await PrintReportInternal(window, false, false, false, true);
 		}
-		else if (orderTypes.Contains(OrderPrintDialogTypes.CaseLabel))
+		else if (orderTypes.Contains(OrderPrintDialogTypes.Cases))
 		{
 			await PrintCaseLabelsInternal(window, false);
 		}
-		else if (orderTypes.Contains(OrderPrintDialogTypes.CartonLabel))
+		else if (orderTypes.Contains(OrderPrintDialogTypes.Cartons))
 		{
 			// Id.Value throws on an unsaved order; the pick-ticket branch above checks HasValue
 			// first, but this one does not.
@@ -321,7 +321,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 			await _shipOrderPrintService.PrintPickReport(null, scheduleItems2.ToList());
 			await _shipOrderLabelPrintHelper.PrintCartonLabels(window, base.Model, GerOrderItems(false, true), base.Model.PackingItems);
 		}
-		else if (orderTypes.Contains(OrderPrintDialogTypes.PalletLabel))
+		else if (orderTypes.Contains(OrderPrintDialogTypes.Pallets))
 		{
 			await _shipOrderLabelPrintHelper.PrintPalletLabels(window, base.Model, base.Model.PackingItems, null);
 		}

@@ -265,47 +265,47 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
                 if (PickOrderPrintPickList)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPickList);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.PickList);
                 }
                 
                 if (PickOrderPrintPackingSlip)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPackingSlip);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.PackingSlip);
                 }
 
                 if (PickOrderPrintBillOfLading)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPrintBillOfLading);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.BillOfLading);
                 }
 
                 if (PickOrderPrintExternalPackingSlip)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPrintExternalPackingSlip);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.ExternalPackingSlip);
                 }
 
                 if (PickOrderPrintInvoice)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPrintInvoice);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.Invoice);
                 }
 
                 if (PickOrderPrintCases)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPrintCase);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.Cases);
                 }
 
                 if (PickOrderPrintGroupedCases)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPrintGroupedCase);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.GroupedCases);
                 }
 
                 if (PickOrderPrintGenericPalletLabel)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPrintGenericPalletLabel);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.GenericPalletLabel);
                 }
 
                 if (PickOrderPrintAddressPalletLabel)
                 {
-                    result.PrintTypes.Add(OrderPrintDialogTypes.PickOrderPrintAddressPalletLabel);
+                    result.PrintTypes.Add(OrderPrintDialogTypes.AddressPalletLabel);
                 }
 
                 // When no pick orders were created the method returns false before navigating. The

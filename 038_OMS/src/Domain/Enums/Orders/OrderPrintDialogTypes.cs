@@ -31,31 +31,10 @@ public enum OrderPrintDialogTypes
     [Description("Generic Pallet Label")] GenericPalletLabel,
     [Description("Address Pallet Label")] AddressPalletLabel,
 
-    [Description("Estimate")]
-    Estimate = 28,
-    [Description("Return Receipt")]
-    ReturnReceipt = 69,
-    [Description("Print Pick Order")] PickOrder = 70,
-    [Description("Account Invoice")]
-    AccountInvoice = 71,
-    [Description("Case Label")]
-    CaseLabel = 72,
-    [Description("Grouped Case Label")]
-    GroupedCaseLabel = 73,
-    [Description("Pallet Label")]
-    PalletLabel = 74,
-    [Description("Pallet Address Labels")]
-    PalletAddressLabels = 76,
-    [Description("Pallet Destination Label")]
-    PalletDestinationLabel = 77,
-    [Description("Order Sheet")]
-    OrderSheet = 84,
     [Description("Pick And Hold")]
     PickAndHold = 88,
     [Description("Print Pick Ticket")]
     PrintPickTicket = 91,
-    [Description("Receipt Or Invoice Pdf")]
-    ReceiptOrInvoicePdf = 93,
     [Description("Send To Pick")]
     SendToPick = 96,
     [Description("Labels")]
@@ -64,28 +43,8 @@ public enum OrderPrintDialogTypes
     BulkPrint = 98,
     [Description("Status")]
     Status = 99,
-    [Description("Pick Order Pick List")]
-    PickOrderPickList = 100,
-    [Description("Pick Order Packing Slip")]
-    PickOrderPackingSlip = 101,
-    [Description("Pick Order Print Bill Of Lading")]
-    PickOrderPrintBillOfLading = 102,
-    [Description("Pick Order Print External Packing Slip")]
-    PickOrderPrintExternalPackingSlip = 103,
-    [Description("Pick Order Print Invoice")]
-    PickOrderPrintInvoice = 104,
-    [Description("Pick Order Print Case")]
-    PickOrderPrintCase = 105,
-    [Description("Pick Order Print Grouped Case")]
-    PickOrderPrintGroupedCase = 106,
-    [Description("Pick Order Print Generic Pallet Label")]
-    PickOrderPrintGenericPalletLabel = 107,
-    [Description("Pick Order Print Address Pallet Label")]
-    PickOrderPrintAddressPalletLabel = 108,
     [Description("Pick Ticket")]
     PickTicket = 109,
-    [Description("Carton Label")]
-    CartonLabel = 110,
     [Description("Packing List By Pallet")]
     PackingListByPallet = 111,
     [Description("Packing List By SKU")]

@@ -61,7 +61,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public int LabelsCount
         {
             get => _labelsCount;
-            set => _labelsCount = value;
+            set => SetProperty(() => LabelsCount, ref _labelsCount, value);
         }
 
         /// <summary>
@@ -121,8 +121,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 });
             }
 
-            // On a full return, the gift receipt, packing slip, estimate and pick list are left
-            // out. The receipt, invoice and return receipt are still offered when their conditions
+            // On a full return, the gift receipt, packing slip, receipt PDF and pick list are left
+            // out. The receipt, invoice and customer credit are still offered when their conditions
             // hold.
             if (companySettings.POSShowPrintGiftReceipt && _fullReturn == false)
             {
@@ -146,7 +146,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 });
             }
 
-            // The POSShowPrintInvoice setting controls the Estimate entry, not the Invoice entry.
+            // The POSShowPrintInvoice setting controls the receipt PDF entry, not the Invoice entry.
             // The Invoice entry comes from POSShowPrintReceiptPDF.
             if (companySettings.POSShowPrintInvoice && _fullReturn == false)
             {
@@ -154,7 +154,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 {
                     Id = Guid.NewGuid(),
                     IsSelected = false,
-                    Value = OrderPrintDialogTypes.Estimate,
+                    Value = OrderPrintDialogTypes.OrderPdf,
                     CanSendEmail = !_isBulkPrint
                 });
             }
@@ -170,7 +170,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 });
             }
 
-            // The return receipt ignores company settings. It appears whenever the transaction
+            // The customer credit ignores company settings. It appears whenever the transaction
             // contains a return, including a full return.
             if (_containsReturn)
             {
@@ -178,7 +178,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 {
                     Id = Guid.NewGuid(),
                     IsSelected = false,
-                    Value = OrderPrintDialogTypes.ReturnReceipt,
+                    Value = OrderPrintDialogTypes.CustomerCredit,
                     CanSendEmail = !_isBulkPrint
                 });
             }

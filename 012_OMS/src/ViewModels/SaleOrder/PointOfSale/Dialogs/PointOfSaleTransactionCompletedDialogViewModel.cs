@@ -405,7 +405,7 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
             {
                 Id = Guid.NewGuid(),
                 IsSelected = false,
-                Value = OrderPrintDialogTypes.ReturnReceipt,
+                Value = OrderPrintDialogTypes.CustomerCredit,
                 CanSendEmail = !_offlineManager.IsOffline
             };
             this.PrintTypesList.Add(vm);

@@ -1006,7 +1006,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     await _pickOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
                 }
 
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.ReceiptOrInvoicePdf))
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderPdf))
                 {
                     await _saleOrderPrintService.PrintReport(null, orderIds, false, copiesCount: copiesNumber);
                 }
@@ -1057,7 +1057,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     isNeedSendEmail = true;
                 }
 
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.ReceiptOrInvoicePdf))
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderPdf))
                 {
                     var path = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderIdForEmail }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf");
 

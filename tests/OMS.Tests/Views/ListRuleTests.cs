@@ -218,6 +218,7 @@ public class ListRuleTests
         ["CustomerCreditListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsByCustomerSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["PointOfSaleOrdersListViewModel.SelectedSaleOrderStatus"] = "the first commit's search reads it on the Unapproved tab only (PointOfSaleTabMenu.Unapproved), which nothing selects, so the load orders tab places no status box",
         ["PosSpecialOrderRequestsListViewModel.SourceOrderNumber"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
         ["PosSpecialOrderRequestsListViewModel.SelectedUser"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
         ["SalesByBrandSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",

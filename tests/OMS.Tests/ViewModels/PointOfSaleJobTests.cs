@@ -17,6 +17,8 @@ using OMS.ViewModels.Address;
 using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Validation;
+using OMS.Models.Shared.Enums.Payment;
 using OMS.ViewModels.Dictionary.OrderPaymentTermTemplate;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
@@ -131,6 +133,22 @@ public class PointOfSaleJobTests : IDisposable
         dialog.MainPhone = "555-0101";
         Assert.Equal(CustomerInfoType.Phone, Assert.Single(dialog.Model.InfoList).Type);
         Assert.False(dialog.IsEmptyMainPhone);
+    }
+
+    /// <summary>
+    /// Point of sale customer dialog, "Add credit card": a card typed in full (its type, number, name, month, year, CVV and
+    /// postal code, as the card panel's inputs write them) validates, so the dialog's Save comes on.
+    /// </summary>
+    [Fact]
+    public void Added_credit_card_typed_in_full_validates()
+    {
+        var card = LaidViewModels.Lay<PointOfSaleCustomerEditCreditCardViewModel>();
+        card.Model = new CustomerCreditCardModel();
+
+        (card.CreditCardType, card.CreditCardNumber, card.NameOnCard, card.CreditCardMonth, card.CreditCardYear, card.Cvv, card.PostalCode) =
+            (CreditCardTypes.Visa, "4111111111111111", "Ann Lee", "04", "2031", "123", "11201");
+
+        Assert.Equal(ValidationResult.Successful, card.Validate());
     }
 
     /// <summary>

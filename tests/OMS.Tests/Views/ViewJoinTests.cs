@@ -60,6 +60,21 @@ public class ViewJoinTests : IDisposable
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
 
+    /// <summary>
+    /// A list shows its rows: where a list (ListBox, ComboBox, AutoComplete…) names the member its rows show by
+    /// DisplayMemberPath, the element type of the ItemsSource it binds has that member; else WPF shows every row blank.
+    /// </summary>
+    [Fact]
+    public void A_display_member_path_names_a_member_of_the_rows()
+    {
+        using var views = new ViewBindings();
+        var failures = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource" && binding.Element.Attribute("DisplayMemberPath") != null)
+                .Select(binding => (binding.File, Path: (string)binding.Element.Attribute("DisplayMemberPath")!, Row: ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path)))))
+            .Where(list => list.Row is { FullName: not "System.Object" } && ViewBindings.Property(list.Row, list.Path.Split('.')[0]) == null)
+            .Select(list => $"{list.File}: {list.Row!.Name} has no {list.Path}").Distinct().Order().ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>Commands that their view model's own code runs and no view places, as "ViewModel.Command", with the code that runs them.</summary>
     private static readonly Dictionary<string, string> RunByCode = new()
     {

@@ -65,7 +65,7 @@ public class PointOfSaleCustomerEditCreditCardViewModel : EditViewModel<Customer
         set => _years = value;
     }
 
-    public CreditCardTypes? CreditCardType => Model?.CreditCardType;
+    public CreditCardTypes? CreditCardType { get => Model?.CreditCardType; set => SetProperty(() => CreditCardType, () => Model.CreditCardType, Model, value.GetValueOrDefault()); }
 
     /// <summary>
     /// Rules run in Order; the Luhn-style number check runs last and is skipped for a null number.
@@ -87,7 +87,7 @@ public class PointOfSaleCustomerEditCreditCardViewModel : EditViewModel<Customer
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
     [StringLengthRule(3, 4, Order = 1, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
-    public string Cvv => Model?.Cvv;
+    public string Cvv { get => Model?.Cvv; set => SetProperty(() => Cvv, () => Model.Cvv, Model, value); }
 
     /// <summary>
     /// This field has no IsDisableValidationProperty, so it is validated even when the card info is
@@ -95,7 +95,7 @@ public class PointOfSaleCustomerEditCreditCardViewModel : EditViewModel<Customer
     /// </summary>
     [RequiredRule(Order = 0)]
     [StringLengthRule(25, null, Order = 2)]
-    public string PostalCode => Model?.PostalCode;
+    public string PostalCode { get => Model?.PostalCode; set => SetProperty(() => PostalCode, () => Model.PostalCode, Model, value); }
 
     public bool IsCardInfoReadonly { get => _isCardInfoReadonly; set => SetProperty(() => IsCardInfoReadonly, ref _isCardInfoReadonly, value); }
 

@@ -152,6 +152,27 @@ public class PointOfSaleJobTests : IDisposable
     }
 
     /// <summary>
+    /// Point of sale "Receive transfer" dialog: a line that Load qty (or Select all) ticks shows its tick: Selected raises its
+    /// change, and the dialog's Select all follows. (Receive, whose can-execute takes the dialog content, is WPF's.)
+    /// </summary>
+    [Fact]
+    public void Receive_transfer_line_ticked_by_code_shows_its_tick()
+    {
+        var dialog = LaidViewModels.Lay<PointOfSaleReceiveTransferOrderDialogViewModel>();
+        var line = LaidViewModels.Lay<PointOfSaleReceiveTransferOrderDialogItemViewModel>();
+        line.ParentViewModel = dialog;
+        typeof(PointOfSaleReceiveTransferOrderDialogViewModel).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(dialog, new System.Collections.ObjectModel.ObservableCollection<PointOfSaleReceiveTransferOrderDialogItemViewModel>([line]));
+        var raised = new List<string?>();
+        line.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        line.Selected = true;
+
+        Assert.Contains(nameof(line.Selected), raised);
+        Assert.True(dialog.SelectAll);
+    }
+
+    /// <summary>
     /// Voucher dialog in search mode: a scanned number (ending in a line break) looks the voucher up by its number.
     /// </summary>
     [Fact]

@@ -2,6 +2,7 @@ using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -106,6 +107,50 @@ public class RuledPropertyTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+
+    /// <summary>
+    /// A dialog's rows take what their rules ask for: each property with a validation rule and a public setter of the rows
+    /// (view models) of a list or grid that a dialog (BaseDialogContent) shows is bound by an input of it: a column that is
+    /// not read-only, a cell template's input, a column the grid generates, or an input bound to the selected row
+    /// (SelectedItem.X on the grid by its name, or in an element that takes the selected row as its data context). A binding
+    /// that only shows (a TextBlock, Mode=OneWay) is no input. Else a row that its rule requires never validates, and the
+    /// dialog's Save or Apply stays off (the receive transfer's location, the grade of damage's type and qty).
+    /// </summary>
+    [Fact]
+    public void A_ruled_property_of_a_dialogs_rows_is_bound_by_an_input()
+    {
+        using var views = new ViewBindings();
+        static bool Input(XElement element, string value) => element.Name.LocalName is not ("TextBlock" or "Run") && !Regex.IsMatch(value, @"Mode=One(Way|Time)\b")
+            && !element.AncestorsAndSelf().Any(e => (string?)e.Attribute("ReadOnly") == "True" || (string?)e.Attribute("IsReadOnly") == "True");
+        var failures = new SortedSet<string>();
+        foreach (var (file, grid, path, row) in views.Bound.SelectMany(entry => entry.Value.Where(b => b.Attribute == "ItemsSource" && b.Element.Document!.Root!.Name.LocalName == "BaseDialogContent")
+            .Select(b => (b.File, b.Element, b.Path, Row: ViewBindings.ElementType(ViewBindings.PathType(entry.Key, b.Path))))).Where(g => g.Row != null && ViewBindings.Derives(g.Row, "BaseViewModel")))
+        {
+            var settable = (ViewBindings.Try(() => row!.GetProperties()) ?? []).Where(p => ViewBindings.Try(() => p.SetMethod) is { IsPublic: true }).ToList();
+            var names = (views.Bound.GetValueOrDefault(row!) ?? []).Where(b => b.File == file && Input(b.Element, b.Element.Attribute(b.Attribute)?.Value ?? "")).Select(b => b.Path.Split('.', '[')[0]).ToHashSet();
+            var columns = grid.Descendants().Where(c => c.Name.LocalName.EndsWith("Column")).ToList();
+            if (grid.Name.LocalName is "DataGrid" or "GridControl" && (string?)grid.Attribute("AutoGenerateColumns") != "False" && Input(grid, "") && (columns.Count == 0 || grid.Name.LocalName == "DataGrid"))
+            {
+                names.UnionWith(settable.Select(p => p.Name));
+            }
+
+            names.UnionWith(columns.Where(c => Input(c, "") && (string?)c.Attribute("AllowEditing") != "False").Select(c => ((string?)c.Attribute("FieldName"))?.Split('.')[0]).OfType<string>());
+            var scopes = grid.Descendants().ToList();
+            if ((string?)grid.Attribute(XName.Get("Name", "http://schemas.microsoft.com/winfx/2006/xaml")) is { } name)
+            {
+                scopes.AddRange(grid.Document!.Descendants().Where(e => Regex.IsMatch((string?)e.Attribute("DataContext") ?? "", $@"ElementName={name}\b")).SelectMany(e => e.DescendantsAndSelf()));
+                names.UnionWith(grid.Document!.Descendants().SelectMany(e => e.Attributes().Where(a => Regex.IsMatch(a.Value, $@"^\{{Binding\s+(Path=)?SelectedItem\.\w+[^}}]*ElementName={name}\b") && Input(e, a.Value)))
+                    .Select(a => Regex.Match(a.Value, @"SelectedItem\.(\w+)").Groups[1].Value));
+            }
+
+            names.UnionWith(scopes.SelectMany(e => e.Attributes().Where(a => a.Value.StartsWith("{Binding") && a.Name.LocalName != "DataContext" && Input(e, a.Value)))
+                .SelectMany(a => Regex.Matches(ViewBindings.PathOf(Regex.Replace(a.Value, @"\b(ElementName|RelativeSource|Source)\s*=\s*(\{[^}]*\}|[^,}]*)", "")) ?? "", @"\w+").Select(m => m.Value)));
+            failures.UnionWith(settable.Where(p => ViewBindings.Try(() => p.CustomAttributes.Any(a => a.AttributeType.Name.EndsWith("RuleAttribute"))) == true && !names.Contains(p.Name))
+                .Select(p => $"{file}: {row!.Name}.{p.Name} has a rule, and no input of the dialog takes it"));
+        }
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
 
     private static string AttributeName(MetadataReader reader, CustomAttributeHandle handle)
     {

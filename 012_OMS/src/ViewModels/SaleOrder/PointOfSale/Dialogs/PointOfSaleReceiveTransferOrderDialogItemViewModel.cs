@@ -171,7 +171,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public bool Selected
         {
             get => _selected;
-            set { _selected = value; ParentViewModel?.SelectionChanged(); }
+            set { _selected = value; RaisePropertyChanged(() => Selected); ParentViewModel?.SelectionChanged(); }
         }
 
         /// <summary>

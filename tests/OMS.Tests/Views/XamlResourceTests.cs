@@ -57,6 +57,20 @@ public class XamlResourceTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>
+    /// An element that a code-behind looks for by its name (FindName, GetTemplateChild, or a child whose Name it compares,
+    /// as the pay on account dialog finds each row's AmountTextBlock) is named in its view; else the code finds nothing.
+    /// </summary>
+    [Fact]
+    public void An_element_that_a_code_behind_finds_by_name_is_named_in_its_view()
+    {
+        var failures = ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).Where(file => File.Exists(file + ".cs"))
+            .SelectMany(file => Regex.Matches(File.ReadAllText(file + ".cs"), @"(?:\.Name\s*==\s*|FindName\(|GetTemplateChild\()""(\w+)""").Select(match => match.Groups[1].Value)
+                .Where(name => !Regex.IsMatch(File.ReadAllText(file), $@"\bName=""{name}""")).Select(name => $"{Path.GetFileName(file)}.cs looks for {name}, which its view does not name"))
+            .Distinct().ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     [Fact]
     public void Views_and_code_find_the_resources_they_look_up_and_every_resource_they_name_is_built()
     {

@@ -143,7 +143,8 @@ public class ListRuleTests
     };
 
     /// <summary>
-    /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input)
+    /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input, read
+    /// through its getter or the field behind it)
     /// offers a search (RefreshCommand, or its filter's SearchCommand), as the Driver and Zone list views do; one whose
     /// view model overrides ShowEditDialog offers NewCommand and EditCommand, and one that offers the base's NewCommand or
     /// EditCommand overrides ShowEditDialog (or the command's NewModel or EditModel), and for the base's EditModel lists
@@ -165,8 +166,11 @@ public class ListRuleTests
             bool Offers(string command) => paths.Any(path => path == command || path.EndsWith("." + command));
 
             var read = SearchReaders.SelectMany(reader => calls.Reached(type, reader)).Select(call => call.Name).ToHashSet();
+            // Read through its getter, or from the field its getter returns where the input writes it (Filter.Name = _searchQuery).
+            var fields = SearchReaders.SelectMany(search => calls.Bodies(type, search)).SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldfld).Select(i => i.Token).ToHashSet();
             var filters = bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute)
-                && read.Contains("get_" + binding.Path.Split('.', '[')[0])).Select(binding => binding.Path).Distinct().ToList();
+                && (read.Contains("get_" + binding.Path.Split('.', '[')[0]) || !binding.Path.Contains('.') && !System.Text.RegularExpressions.Regex.IsMatch((string?)binding.Element.Attribute(binding.Attribute) ?? "", @"Mode=One(Way|Time)\b")
+                    && calls.GetterField(type, binding.Path) is { IsNil: false } field && fields.Contains(MetadataTokens.GetToken(field)))).Select(binding => binding.Path).Distinct().ToList();
             if (filters.Count > 0 && !Offers("RefreshCommand") && !Offers("SearchCommand"))
             {
                 failures.Add($"{file}: {list.Name} filters by {string.Join(", ", filters)} but offers no search");
@@ -512,6 +516,22 @@ public class ListRuleTests
         ["VendorManagementViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
         ["VendorManagementViewModel \"VendorTypeId\""] = "the first commit writes it for the vendor editor, which reads it nowhere (no code of the program reads the key)",
     };
+
+    /// <summary>
+    /// The view parameters are one instance for the program, and the item editor opens on the tab that "TabIndex" names
+    /// wherever it is opened from: so each method that writes "TabIndex" before it opens the editor removes it once the
+    /// editor, a dialog, has closed; else every later item editor opens on that tab. Source text is read.
+    /// </summary>
+    [Fact]
+    public void A_start_tab_handed_to_the_item_editor_is_removed_once_it_closes()
+    {
+        var failures = Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+            .SelectMany(file => System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"ViewParams\[""TabIndex""\]\s*=[^;]*;((?:(?!\n\s*(?:private|public|protected|internal)\b)[\s\S])*)")
+                .Where(write => write.Groups[1].Value.Contains("ShowItemEditDialog();") && !System.Text.RegularExpressions.Regex.IsMatch(write.Groups[1].Value, @"ShowItemEditDialog\(\);[\s\S]*Remove\(""TabIndex""\)"))
+                .Select(write => $"{Path.GetFileName(file)}: \"TabIndex\" is left behind after the item editor closes"))
+            .ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
 
     /// <summary>
     /// A list hands its editor a key the editor reads: each view parameter that a list's open or edit writes with a value

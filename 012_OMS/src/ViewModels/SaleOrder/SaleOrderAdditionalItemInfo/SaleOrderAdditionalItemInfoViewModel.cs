@@ -373,6 +373,8 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		ViewParams["TabIndex"] = ItemTab.RelatedItems;
 
 		_navigationExplorer.ShowItemEditDialog();
+		ViewParams.Remove("TabIndex");
+		ViewParams.Remove("ItemId");
 		
 		await InitData(null);
 	}
@@ -384,6 +386,8 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		ViewParams["TabIndex"] = ItemTab.Substitution;
 
 		_navigationExplorer.ShowItemEditDialog();
+		ViewParams.Remove("TabIndex");
+		ViewParams.Remove("ItemId");
 		
 		await InitData(null);
 	}

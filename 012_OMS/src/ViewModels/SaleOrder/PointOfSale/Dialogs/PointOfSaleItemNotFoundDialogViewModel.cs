@@ -149,6 +149,10 @@ public class PointOfSaleItemNotFoundDialogViewModel : ListViewModel<SellingItemM
             ViewParams["ItemId"] = item.Id.Value;
             ViewParams["TabIndex"] = OMS.Domain.Enums.ItemTab.Barcodes;
             _navigationExplorer.ShowItemEditDialog();
+            // The editor has read them once it closes; left behind, they would open every later item editor on its
+            // barcodes.
+            ViewParams.Remove("TabIndex");
+            ViewParams.Remove("ItemId");
         }
 
         SetAddBarcodeCommandFinished();

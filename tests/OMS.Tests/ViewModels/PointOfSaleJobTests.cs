@@ -18,6 +18,8 @@ using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Dashboard;
+using OMS.Models.Shared.Dashboard;
 using OMS.Models.Shared.Enums.Payment;
 using OMS.ViewModels.Dictionary.OrderPaymentTermTemplate;
 using OMS.ViewModels.PurchaseOrder.Edit;
@@ -170,6 +172,24 @@ public class PointOfSaleJobTests : IDisposable
 
         Assert.Contains(nameof(line.Selected), raised);
         Assert.True(dialog.SelectAll);
+    }
+
+    /// <summary>
+    /// Point of sale dashboard: a store's revenue block shows what its load maps (its rows and total raise their change, so
+    /// the block placed for the selected store fills in when the load ends).
+    /// </summary>
+    [Fact]
+    public void Pos_dashboard_block_shows_the_days_its_load_maps()
+    {
+        var block = LaidViewModels.Lay<DashboardPosBlockViewModel>();
+        var raised = new List<string?>();
+        block.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        block.Map(new DayRevenueReportModel { TotalAmount = 120, Days = [new DayRevenueModel { Day = DayOfWeek.Monday, SaleOrdersAmountWithoutTax = 100, SaleOrdersCount = 2 }] });
+
+        Assert.Contains(nameof(block.Items), raised);
+        Assert.Contains(nameof(block.TotalAmount), raised);
+        Assert.Equal(100m, Assert.Single(block.Items).TotalAmount);
     }
 
     /// <summary>

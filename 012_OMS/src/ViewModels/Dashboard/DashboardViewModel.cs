@@ -453,9 +453,9 @@ namespace OMS.ViewModels.Dashboard
 
         #region Public Properties
 
-        public ObservableRangeCollection<DiagramItemModel> Items { get => _items; private set => _items = value; }
+        public ObservableRangeCollection<DiagramItemModel> Items { get => _items; private set { _items = value; RaisePropertyChanged(nameof(Items)); } }
 
-        public decimal TotalAmount { get => _totalAmount; private set => _totalAmount = value; }
+        public decimal TotalAmount { get => _totalAmount; private set { _totalAmount = value; RaisePropertyChanged(nameof(TotalAmount)); } }
 
         public decimal TotalTaxAmount { get => _totalTaxAmount; private set => _totalTaxAmount = value; }
 

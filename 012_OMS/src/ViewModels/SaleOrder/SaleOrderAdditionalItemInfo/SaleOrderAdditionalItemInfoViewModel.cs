@@ -373,6 +373,8 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		ViewParams["TabIndex"] = ItemTab.Related;
 
 		_navigationExplorer.ShowItemEditDialog();
+		ViewParams.Remove("TabIndex");
+		ViewParams.Remove("ItemId");
 		
 		await InitData(null);
 	}
@@ -384,6 +386,8 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		ViewParams["TabIndex"] = ItemTab.Substitute;
 
 		_navigationExplorer.ShowItemEditDialog();
+		ViewParams.Remove("TabIndex");
+		ViewParams.Remove("ItemId");
 		
 		await InitData(null);
 	}

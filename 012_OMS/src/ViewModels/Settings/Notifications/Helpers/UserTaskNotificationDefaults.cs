@@ -20,6 +20,7 @@ public static class UserTaskNotificationDefaults
                 [UserTaskNotificationEventType.TaskAssigned] = ("#43A047", "icon-task-item"),
                 [UserTaskNotificationEventType.TaskOverdue] = ("#E53935", "icon-error"),
                 [UserTaskNotificationEventType.TaskReminder] = ("#8E24AA", "icon-reminder"),
+                [UserTaskNotificationEventType.UserTaskWorkflowEventIsUpcoming] = ("#FB8C00", "icon-reminder"),
                 [UserTaskNotificationEventType.StatusChange] = ("#546E7A", "icon-sync"),
             };
 

@@ -16,6 +16,7 @@ namespace OMS.Shared.Common.Enums
         Outside,
 
         [Description("Warehouse Type Regular")]
+        [Ignore]
         WarehouseTypeRegular = 2,
     }
 }

@@ -59,23 +59,8 @@ public class EnumAliasTests
     [Fact]
     public void Each_member_of_an_enum_described_in_the_first_commit_carries_a_description()
     {
-        var root = MainMenuTests.RepositoryRoot();
-        var first = Git(root, "rev-list --max-parents=0 HEAD").Split('\n', StringSplitOptions.RemoveEmptyEntries).Last();
-        var blobs = Git(root, "cat-file --batch", Git(root, $"grep -l -w enum {first} -- *.cs"));
-        var described = new HashSet<string>();
-        foreach (var file in Regex.Split(blobs, @"^[0-9a-f]{40} blob \d+$", RegexOptions.Multiline))
-        {
-            foreach (Match declaration in Regex.Matches(file, @"\benum\s+(\w+)\s*(?::\s*\w+\s*)?\{([^}]*)\}"))
-            {
-                var members = Regex.Matches(Regex.Replace(declaration.Groups[2].Value, @"//.*|/\*[\s\S]*?\*/", ""), @"((?:\s*\[[^\]]*\]\s*)*)\s*(\w+)\s*(?:=\s*[^,]+)?\s*(?:,|$)")
-                    .Where(member => member.Groups[2].Length > 0).ToList();
-                var space = Regex.Matches(file[..declaration.Index], @"\bnamespace\s+([\w.]+)").LastOrDefault()?.Groups[1].Value;
-                if (members.Count > 0 && members.All(member => member.Groups[1].Value.Contains("Description(")))
-                {
-                    described.Add(space + "." + declaration.Groups[1].Value);
-                }
-            }
-        }
+        var described = FirstCommitEnums().Where(declaration => declaration.Members.Count > 0 && declaration.Members.All(member => member.Groups[1].Value.Contains("Description(")))
+            .Select(declaration => declaration.Name).ToHashSet();
 
         using var context = ViewJoinTests.MetadataContext();
         var failures = Enums(context, Assemblies()).Where(type => described.Contains(type.Namespace + "." + type.Name))
@@ -83,6 +68,55 @@ public class EnumAliasTests
                 .Select(field => $"{type.FullName}.{field.Name} has no [Description]")).ToList();
 
         Assert.True(described.Count > 100, "the first commit's enums are not read through git");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>The first commit's enums, read from its source through git: each one's namespace and name, and its members (their attributes, their name).</summary>
+    private static IEnumerable<(string Name, List<Match> Members)> FirstCommitEnums()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var first = Git(root, "rev-list --max-parents=0 HEAD").Split('\n', StringSplitOptions.RemoveEmptyEntries).Last();
+        var blobs = Git(root, "cat-file --batch", Git(root, $"grep -l -w enum {first} -- *.cs"));
+        foreach (var file in Regex.Split(blobs, @"^[0-9a-f]{40} blob \d+$", RegexOptions.Multiline))
+        {
+            foreach (Match declaration in Regex.Matches(file, @"\benum\s+(\w+)\s*(?::\s*\w+\s*)?\{([^}]*)\}"))
+            {
+                var members = Regex.Matches(Regex.Replace(declaration.Groups[2].Value, @"//.*|/\*[\s\S]*?\*/", ""), @"((?:\s*\[[^\]]*\]\s*)*)\s*(\w+)\s*(?:=\s*[^,]+)?\s*(?:,|$)")
+                    .Where(member => member.Groups[2].Length > 0).ToList();
+                var space = Regex.Matches(file[..declaration.Index], @"\bnamespace\s+([\w.]+)").LastOrDefault()?.Groups[1].Value;
+                yield return (space + "." + declaration.Groups[1].Value, members);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A picker over an enum of the first commit (ext:Enumeration) in these views offers only the first commit's members, so
+    /// what it stores is a number the first commit's server knows: an added member that names a first-commit value is joined
+    /// to it, one that names none carries [Ignore], which EnumerationExtension reads.
+    /// </summary>
+    [Theory]
+    [InlineData("WarehouseEditGeneralTabControl.xaml")]
+    [InlineData("WarehouseEditPOSSettingsTabControl.xaml")]
+    [InlineData("AssemblyOrderAllocationManagment.xaml")]
+    [InlineData("WorkOrderAllocationManagement.xaml")]
+    [InlineData("DiscountCampaignEditControl.xaml")]
+    [InlineData("BulkUpdateItemsDetailedPanel.xaml")]
+    public void A_picker_of_the_view_offers_only_the_first_commits_members(string view)
+    {
+        var first = FirstCommitEnums().GroupBy(declaration => declaration.Name).ToDictionary(g => g.Key, g => g.First().Members.Select(member => member.Groups[2].Value).ToHashSet());
+        var xaml = File.ReadAllText(ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).Single(file => Path.GetFileName(file) == view));
+        var namespaces = Regex.Matches(xaml, @"xmlns:(\w+)=""clr-namespace:([\w.]+);assembly=([\w.]+)""").ToDictionary(m => m.Groups[1].Value);
+        using var context = ViewJoinTests.MetadataContext();
+        var (pickers, failures) = (Regex.Matches(xaml, @"\bEnumeration\s+\{x:Type\s+(\w+):(\w+)\}"), new List<string>());
+        foreach (var (clr, name) in pickers.Select(picker => (namespaces[picker.Groups[1].Value], picker.Groups[2].Value)))
+        {
+            var members = first[clr.Groups[2].Value + "." + name];
+            failures.AddRange(context.LoadFromAssemblyName(clr.Groups[3].Value).GetType(clr.Groups[2].Value + "." + name, true)!.GetFields()
+                .Where(field => field.IsLiteral && !members.Contains(field.Name) && field.CustomAttributes.All(a => a.AttributeType.Name != "IgnoreAttribute"))
+                .Select(field => $"{name}.{field.Name} is offered, which the first commit's enum has not"));
+        }
+
+        Assert.NotEmpty(pickers);
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

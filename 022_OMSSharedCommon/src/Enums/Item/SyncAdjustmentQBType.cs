@@ -13,7 +13,9 @@ namespace OMS.Shared.Common.Enums.Item
         [Name("Deduct/Add")]
         AddOrDeduct = 1,
 
+        [Ignore]
         Edited = 2,
+        [Ignore]
         OnRemainingQty = 3,
     }
 }

@@ -19,48 +19,52 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         DropShip = 8,
 
         [Attributes.Name("Shipped"), Description("Shipped")]
+        [Attributes.Ignore]
         Shipped = 9,
         [Attributes.Name("Complete"), Description("Complete")]
+        [Attributes.Ignore]
         Complete = 10,
         [Attributes.Name("Create"), Description("Create")]
+        [Attributes.Ignore]
         Create = 11,
         [Description("Add Item With Zero Qty")]
+        [Attributes.Ignore]
         AddItemWithZeroQty = 12,
         [Description("Add To Sale Order")]
+        [Attributes.Ignore]
         AddToSaleOrder = 13,
         [Description("All")]
+        [Attributes.Ignore]
         All = 14,
         [Description("Allocate From Stock")]
+        [Attributes.Ignore]
         AllocateFromStock = 15,
-        [Description("As Delivery")]
-        AsDelivery = 16,
-        [Description("As Pickup")]
-        AsPickup = 17,
-        [Description("As Walk In")]
-        AsWalkIn = 18,
         [Description("Cancellation")]
+        [Attributes.Ignore]
         Cancellation = 19,
-        [Description("Delivery Action")]
-        DeliveryAction = 20,
         [Description("In Process")]
+        [Attributes.Ignore]
         InProcess = 21,
         [Description("Not Specified")]
+        [Attributes.Ignore]
         NotSpecified = 22,
-        [Description("Pickup Action")]
-        PickupAction = 23,
         [Description("Ship")]
+        [Attributes.Ignore]
         Ship = 24,
         [Description("Ship Order")]
+        [Attributes.Ignore]
         ShipOrder = 25,
         [Description("Ship To")]
+        [Attributes.Ignore]
         ShipTo = 26,
         [Description("Shipment")]
+        [Attributes.Ignore]
         Shipment = 27,
-        [Description("Take With")]
-        TakeWith = 28,
         [Description("Transfer From Other Store")]
+        [Attributes.Ignore]
         TransferFromOtherStore = 29,
         [Description("Scan Not Processed")]
+        [Attributes.Ignore]
         ScanNotProcessed = 30,
     }
 }

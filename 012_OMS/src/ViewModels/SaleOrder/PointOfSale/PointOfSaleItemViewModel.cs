@@ -863,7 +863,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                         var customer = (ParentViewModel.SelectedCustomer);
                         var isAnonymous = customer != null && customer.IsAnonymous;
 
-                        ActionType = isAnonymous ? PointOfSaleProcessingActionType.TakeWith : ParentViewModel.DefaultActionTypeOnPointOfSale;
+                        ActionType = isAnonymous ? PointOfSaleProcessingActionType.WalkIn : ParentViewModel.DefaultActionTypeOnPointOfSale;
                     }
                     else
                     {

@@ -275,8 +275,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             // A pick order needs at least one item processed as pickup or delivery; walk-in-only
             // orders and empty lists return false.
-            if (orderItems.Any(x => x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.AsPickup ||
-                                    x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.AsDelivery))
+            if (orderItems.Any(x => x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.Pickup ||
+                                    x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.Delivery))
             {
                 return true;
             }
@@ -317,15 +317,15 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             // Any other default action value leaves the current walk-in, pickup and delivery flags
             // unchanged.
-            if (DefaultActionTypeOnPointOfSale == PointOfSaleProcessingActionType.AsDelivery)
+            if (DefaultActionTypeOnPointOfSale == PointOfSaleProcessingActionType.Delivery)
             {
                 await SetIsDelivery(true, false);
             }
-            else if (DefaultActionTypeOnPointOfSale == PointOfSaleProcessingActionType.AsPickup)
+            else if (DefaultActionTypeOnPointOfSale == PointOfSaleProcessingActionType.Pickup)
             {
                 IsPickup = true;
             }
-            else if (DefaultActionTypeOnPointOfSale == PointOfSaleProcessingActionType.AsWalkIn)
+            else if (DefaultActionTypeOnPointOfSale == PointOfSaleProcessingActionType.WalkIn)
             {
                 IsWalkIn = true;
             }

@@ -324,7 +324,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     {
                         OriginalAmount = SubTotal,
                         Rate = result.ResultDiscountType == DiscountType.Percentage ? result.ResultDiscount : null,
-                        Amount = result.ResultDiscountType == DiscountType.FixedPrice ? result.ResultDiscount : null
+                        Amount = result.ResultDiscountType == DiscountType.Value ? result.ResultDiscount : null
                     });
 
                 if (discountResult != null)
@@ -350,7 +350,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             // If any line gets a fixed-price discount on part of its quantity, no per-line
             // discounts are applied at all; only totals are recalculated.
-            if (result.Items.Any(x => x.ResultSplitQty.HasValue && x.ResultSplitQty.Value > 0 && x.ResultDiscountType == DiscountType.FixedPrice))
+            if (result.Items.Any(x => x.ResultSplitQty.HasValue && x.ResultSplitQty.Value > 0 && x.ResultDiscountType == DiscountType.Value))
             {
                 CalculateTotalAmount();
 
@@ -406,7 +406,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // A fixed discount becomes a percent of the line amount, e.g. 5 off an amount of 20
             // gives 25. A zero amount makes this division throw.
             var rate = item.ResultDiscountType == DiscountType.Percentage ? item.ResultDiscount : (item.ResultDiscount / orderItem.Amount * 100);
-            var amount = item.ResultDiscountType == DiscountType.FixedPrice ? item.ResultDiscount : null;
+            var amount = item.ResultDiscountType == DiscountType.Value ? item.ResultDiscount : null;
             orderItem.IsDiscountCampaignApplied = true;
 
             orderItem.ApplyDiscount(rate.Value, ref taxAmount, true, amount);

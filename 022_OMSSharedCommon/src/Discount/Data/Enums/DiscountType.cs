@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
 
 namespace OMS.Shared.Common.Discount.Data.Enums
 {
@@ -16,13 +17,8 @@ namespace OMS.Shared.Common.Discount.Data.Enums
         [Description("Val.")]
         Value = 1,
 
-        [Description("Fixed")]
-        Fixed = 4,
-        [Description("Markup")]
-        Markup = 6,
         [Description("Extended Price")]
+        [Ignore]
         ExtendedPrice = 7,
-        [Description("Fixed Price")]
-        FixedPrice = 9,
     }
 }

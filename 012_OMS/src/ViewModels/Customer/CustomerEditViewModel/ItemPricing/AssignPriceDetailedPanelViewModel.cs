@@ -246,7 +246,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
             AssignCustomerItemsPriceActionType = AssignCustomerItemsPriceActionType.AssignPriceLevel;
             AssignPriceLevelType = PriceLevelType.None;
             AssignCustomSellingPrice = null;
-            AssignCustomerPriceType = DiscountType.Markup;
+            AssignCustomerPriceType = DiscountType.Percentage;
             AssignCustomerPriceBase = PriceBase.None;
             IsAddDiscount = false;
             DiscountValue = null;
@@ -515,7 +515,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
 
             // In Fixed mode AssignCustomSellingPrice is the price itself; otherwise the same field
             // holds the percent.
-            if (AssignCustomerPriceType == DiscountType.Fixed)
+            if (AssignCustomerPriceType == DiscountType.Value)
             {
                 // Parent items get no fixed price of their own here; only the discount and the
                 // edited-item notice below reach them.

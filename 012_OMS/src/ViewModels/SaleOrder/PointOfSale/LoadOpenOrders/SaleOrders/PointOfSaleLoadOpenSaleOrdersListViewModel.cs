@@ -561,10 +561,10 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
             {
                 switch (SelectedProcessingActionType)
                 {
-                    case PointOfSaleProcessingActionType.DeliveryAction:
+                    case PointOfSaleProcessingActionType.Delivery:
                         Filter.ShowOnlyDeliveryOrders = true;
                         break;
-                    case PointOfSaleProcessingActionType.PickupAction:
+                    case PointOfSaleProcessingActionType.Pickup:
                         Filter.ShowOnlyPickupOrders = true;
                         break;
                 }

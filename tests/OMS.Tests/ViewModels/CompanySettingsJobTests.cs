@@ -59,4 +59,31 @@ public class CompanySettingsJobTests : IDisposable
         Assert.Equal([UserTaskNotificationEventType.TaskAssigned, UserTaskNotificationEventType.UserTaskWorkflowEventIsUpcoming, UserTaskNotificationEventType.TaskReminder],
             settings.UserTaskWorkflowEventSettings!.Select(row => row.EventType));
     }
+
+    [Fact]
+    public async Task Store_item_receipt_notifications_show_the_senders_stored_under_their_events()
+    {
+        // The server stores each sender under the first commit's numbers: item receipt created 3, approved 4, damaged goods 5.
+        var stored = new[] { 3, 4, 5 }.Select(number => new WarehouseNotificationSenderSettingDto { EventType = (WarehouseNotificationEvent)number, BccEmails = [$"event{number}@example.com"] }).ToList();
+        var tab = WithModel<WarehouseItemReceiptNotificationSettingsEditViewModel, WarehouseNotificationSettingsDto>(new WarehouseNotificationSettingsDto { NotificationSenderSettings = stored });
+        var companySettings = new MemoryCacheProvider<CompanySettingsDto>();
+        companySettings.Set("company_settings", new CompanySettingsDto());
+        foreach (var (field, value) in new (string, object)[]
+                 {
+                     ("_userService", new UserService(RemoteServiceTests.Client("CompanySettingsJobTests"), new UserMapper(), null!, null!)),
+                     ("_companySettingsProvider", new CompanySettingsProvider(null!, companySettings, null!, null!, null!)),
+                     ("_notificationSenderBlockHelperTextBuilder", new NotificationSenderBlockHelperTextBuilder()),
+                 })
+        {
+            tab.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(tab, value);
+        }
+
+        _http.RespondWith("{\"List\":[]}").RespondWith("{\"Model\":[]}");
+        // The start ends in the base's, which attaches WPF events that do not load here.
+        var error = await Record.ExceptionAsync(() => (Task)typeof(WarehouseItemReceiptNotificationSettingsEditViewModel).GetMethod("InitializeInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tab, null)!);
+
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+        Assert.Equal(["event3@example.com", "event4@example.com", "event5@example.com"],
+            new[] { tab.ItemReceiptCreatedSender, tab.ItemReceiptApprovedSender, tab.ItemReceiptDamagedGoodsSender }.SelectMany(sender => sender!.BccEmails));
+    }
 }

@@ -295,9 +295,9 @@ namespace OMS.ViewModels.Warehouse
             _availableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.LoadAvailableSenderMailboxes());
             // Each event keeps its own sender block built from the saved row for that event type; with
             // none stored it starts unset, as the ship order tab's does.
-            _itemReceiptCreatedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.CreateItemReceipt, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.CreateItemReceipt));
-            _itemReceiptApprovedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ApprovedItemReceipt, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.ApprovedItemReceipt));
-            _itemReceiptDamagedGoodsSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.LateRecord, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.LateRecord));
+            _itemReceiptCreatedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ItemReceiptCreated, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.ItemReceiptCreated));
+            _itemReceiptApprovedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ItemReceiptApproved, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.ItemReceiptApproved));
+            _itemReceiptDamagedGoodsSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ItemReceiptDamagedGoods, Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.ItemReceiptDamagedGoods));
             // Subscribing happens after the fields are assigned directly rather than through the
             // property setters, so the initial values are wired here. Blocks that came back null
             // get no handler.

@@ -167,8 +167,8 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
         {
             AvailableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.LoadAvailableSenderMailboxes());
             // The sender block shares the same mailbox collection instance as AvailableMailboxes,
-            // so both see the same list.
-            PayByLinkSender = new NotificationSenderBlockModel { AvailableMailboxes = AvailableMailboxes };
+            // so both see the same list; it is stored under its event, as the other tabs' blocks are.
+            PayByLinkSender = new NotificationSenderBlockModel(OMS.Shared.Common.Enums.Notification.WarehouseNotificationEvent.PaymentCreatedByLink, null) { AvailableMailboxes = AvailableMailboxes };
             // Template lists start empty and are filled later by the search commands as the user
             // types or pages.
             NotifyCustomerAfterPayingByLinkEmailTemplates = new OMS.Utils.ObservableRangeCollection<EmailTemplateDto>();
@@ -205,10 +205,10 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
                 NotifyUserAfterPayingByLinkContactCards
                     .Where(m => Model.NotifyUserAfterPayingByLinkContactCardToIds.Contains(m.OwnerId)));
 
-            // Only the setting for the CustomerPaymentCreditCard event feeds the pay-by-link
+            // Only the setting for the PaymentCreatedByLink event feeds the pay-by-link
             // sender block. When no such entry exists, the block keeps the defaults it was given
             // at construction.
-            var notificationSender = Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == OMS.Shared.Common.Enums.Notification.WarehouseNotificationEvent.CustomerPaymentCreditCard);
+            var notificationSender = Model.NotificationSenderSettings?.FirstOrDefault(x => x.EventType == OMS.Shared.Common.Enums.Notification.WarehouseNotificationEvent.PaymentCreatedByLink);
             if (notificationSender is not null)
             {
                 PayByLinkSender!.FromNotificationSenderSetting(notificationSender);

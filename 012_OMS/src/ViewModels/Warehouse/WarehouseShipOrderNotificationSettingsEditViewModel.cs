@@ -211,7 +211,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
 
         // Compute effective values (prefer override blocks; fallback to legacy fields)
         var shippedSenderSource = Model.NotificationSenderSettings?
-            .FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.ShipOrderWasShipped)
+            .FirstOrDefault(x => x.EventType == WarehouseNotificationEvent.ShipOrderShipped)
                                ?? new WarehouseNotificationSenderSettingDto
                                {
                                    SendFromMode = Model.ShipOrderEmailSendFromMode,
@@ -219,7 +219,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
                                    BccEmails = Model.ShipOrderEmailSendBccEmails
                                };
 
-        _shipOrderShippedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ShipOrderWasShipped, shippedSenderSource);
+        _shipOrderShippedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ShipOrderShipped, shippedSenderSource);
         _shipOrderShippedSender.WeakPropertyChanged.Add(OnShipOrderShippedSenderChanged);
 
         // The mailbox list must be loaded before the helper text is built, since the builder reads

@@ -18,15 +18,4 @@ public enum WarehouseNotificationEvent
     ItemReceiptApproved = 4,
     [Description("Item Receipt Damaged Goods")]
     ItemReceiptDamagedGoods = 5,
-
-    [Description("Customer Payment Credit Card")]
-    CustomerPaymentCreditCard = 6,
-    [Description("Ship Order Was Shipped")]
-    ShipOrderWasShipped = 7,
-    [Description("Create Item Receipt")]
-    CreateItemReceipt = 8,
-    [Description("Approved Item Receipt")]
-    ApprovedItemReceipt = 9,
-    [Description("Late Record")]
-    LateRecord = 10,
 }

@@ -7,7 +7,5 @@ public enum InventoryOverviewCategorySortMode
     /// </summary>
     None        = 0,
     Alphabetical = 1,
-    Priority    = 2,
-    DocOrder,
-    ExportGridAlpha,
+    Priority    = 2
 }

@@ -1,3 +1,5 @@
+using OMS.Shared.Common.Attributes;
+
 namespace OMS.Shared.Common.Enums;
 
 public enum InventoryOverviewQuantityMode
@@ -8,8 +10,7 @@ public enum InventoryOverviewQuantityMode
     None                = 0,
     OfferedQuantity     = 1,
     SuggestedQuantity   = 2,
-    AvailableWithSuggested,
-    OfferedOnly,
 
+    [Ignore]
     ActualQty = 6,
 }

@@ -12,12 +12,12 @@ public class InventoryOverviewSettingsTests
 {
     [Theory]
     // An explicit mode wins over the column flags.
-    [InlineData(InventoryOverviewQuantityMode.AvailableWithSuggested, true, false, InventoryOverviewQuantityMode.AvailableWithSuggested)]
-    [InlineData(InventoryOverviewQuantityMode.OfferedOnly, false, true, InventoryOverviewQuantityMode.OfferedOnly)]
+    [InlineData(InventoryOverviewQuantityMode.SuggestedQuantity, true, false, InventoryOverviewQuantityMode.SuggestedQuantity)]
+    [InlineData(InventoryOverviewQuantityMode.OfferedQuantity, false, true, InventoryOverviewQuantityMode.OfferedQuantity)]
     // Older sheets without a mode: suggested only when the suggest column is shown and offered is hidden.
-    [InlineData(null, false, true, InventoryOverviewQuantityMode.AvailableWithSuggested)]
-    [InlineData(null, true, true, InventoryOverviewQuantityMode.OfferedOnly)]
-    [InlineData(null, false, false, InventoryOverviewQuantityMode.OfferedOnly)]
+    [InlineData(null, false, true, InventoryOverviewQuantityMode.SuggestedQuantity)]
+    [InlineData(null, true, true, InventoryOverviewQuantityMode.OfferedQuantity)]
+    [InlineData(null, false, false, InventoryOverviewQuantityMode.OfferedQuantity)]
     public void QuantityMode_ExplicitValueElseDerivedFromColumns(InventoryOverviewQuantityMode? stored, bool offeredShown, bool suggestShown, InventoryOverviewQuantityMode expected)
     {
         var model = new InventoryOverviewFormBuilderSettingsModel

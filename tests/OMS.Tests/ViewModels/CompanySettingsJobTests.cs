@@ -86,4 +86,42 @@ public class CompanySettingsJobTests : IDisposable
         Assert.Equal(["event3@example.com", "event4@example.com", "event5@example.com"],
             new[] { tab.ItemReceiptCreatedSender, tab.ItemReceiptApprovedSender, tab.ItemReceiptDamagedGoodsSender }.SelectMany(sender => sender!.BccEmails));
     }
+
+    [Fact]
+    public async Task Form_builder_each_section_announces_its_fields_once_the_settings_load()
+    {
+        var window = LaidViewModels.Lay<FormBuilderSettingsViewModel>();
+        typeof(FormBuilderSettingsViewModel).GetField("_formBuilderSettingsProvider", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(window,
+            new FormBuilderSettingsProvider(new SettingsService(RemoteServiceTests.Client("CompanySettingsJobTests"), null!, null!, null!), new MemoryCacheProvider<FormBuilderSettingsModel>()));
+        var types = ((ReflectionTypeLoadException)Record.Exception(typeof(FormBuilderSettingsViewModel).Assembly.GetTypes)!).Types.OfType<Type>().ToList();
+        object Laid(Type contract)
+        {
+            var type = contract.IsInterface ? types.First(t => !t.IsAbstract && contract.IsAssignableFrom(t)) : contract;
+            var laid = typeof(LaidViewModels).GetMethod(nameof(LaidViewModels.Lay))!.MakeGenericMethod(type).Invoke(null, [null])!;
+            var model = type.BaseType!.GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic);
+            model?.SetValue(laid, Activator.CreateInstance(model.FieldType));
+            return laid;
+        }
+
+        // Each section's fields, as its Initialize fills them.
+        var (sections, announced) = (new List<object>(), new HashSet<object>());
+        foreach (var property in typeof(FormBuilderSettingsViewModel).GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.PropertyType.IsInterface))
+        {
+            var section = (MireDex.Client.ViewModels.NotificationObject)Laid(property.PropertyType);
+            foreach (var field in section.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType.Name.EndsWith("ItemViewModel")))
+            {
+                field.SetValue(section, Laid(field.FieldType));
+            }
+
+            section.PropertyChanged += (_, e) => announced.Add(string.IsNullOrEmpty(e.PropertyName) ? section : "");
+            property.SetValue(window, section);
+            sections.Add(section);
+        }
+
+        _http.RespondWith("{\"Model\":{}}");
+        await (Task)typeof(FormBuilderSettingsViewModel).GetMethod("LoadData", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(window, null)!;
+
+        Assert.Equal(33, sections.Count);
+        Assert.All(sections, section => Assert.Contains(section, announced));
+    }
 }

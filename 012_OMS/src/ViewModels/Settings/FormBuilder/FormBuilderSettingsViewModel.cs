@@ -16,6 +16,7 @@ using OMS.View.Core.UserControls.Base;
 using System;
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
+using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Settings.FormBuilder;
@@ -617,6 +618,20 @@ public class
         DocumentTags.SetModel(Model.DocumentTags ?? new DocumentTagsFormBuilderSettingsModel());
 
         LocationTags.SetModel(Model.LocationTags ?? new LocationTagsFormBuilderSettingsModel());
+
+        // Each section filled its fields in its Initialize and here, after the tabs bound it, so
+        // each announces its properties once the load ends.
+        foreach (var section in new object[]
+                 {
+                     Item, ItemList, ItemEdit, ItemUpload, SaleOrder, SaleOrderCost, SaleOrderPackingSlipPaymentTermPdf,
+                     PointOfSale, ShipOrder, ShippingSchedule, PurchaseOrder, ItemReceipt, AssemblyOrder, ItemReceiptScan,
+                     ManageLotPallet, PickOrder, Invoice, InvoiceCost, PaymentLinkInvoiceQuickView, CustomerCredit, WorkOrder,
+                     Labels, PalletLabel, EcommerceShipOrderLabel, GenericLabel, InventoryOverview, InventoryAdjustment,
+                     LeadEdit, LeadList, BillPaymentEdit, SendEmail, DocumentTags, LocationTags,
+                 })
+        {
+            (section as NotificationObject)?.RaisePropertiesChanged();
+        }
     }
 
     #endregion

@@ -94,19 +94,19 @@ namespace OMS.Models.Shared.Settings.FormBuilder.Types
 
     /// <summary>
     /// Resolves the effective category sort mode from <see cref="InventoryOverviewFormBuilderSettingsModel.ExportCategorySortMode"/>.
-    /// When unset or any other value, <see cref="InventoryOverviewCategorySortMode.DocOrder"/> is used.
+    /// When unset or any other value, <see cref="InventoryOverviewCategorySortMode.None"/> is used.
     /// </summary>
     public static class InventoryOverviewCategorySortModeResolver
     {
         public static InventoryOverviewCategorySortMode Resolve(InventoryOverviewFormBuilderSettingsModel model)
         {
-            // A null model or a null or unknown mode falls through to DocOrder.
-            if (model?.ExportCategorySortMode == InventoryOverviewCategorySortMode.ExportGridAlpha)
+            // A null model or a null or unknown mode falls through to None.
+            if (model?.ExportCategorySortMode == InventoryOverviewCategorySortMode.Alphabetical)
             {
-                return InventoryOverviewCategorySortMode.ExportGridAlpha;
+                return InventoryOverviewCategorySortMode.Alphabetical;
             }
 
-            return InventoryOverviewCategorySortMode.DocOrder;
+            return InventoryOverviewCategorySortMode.None;
         }
     }
 
@@ -119,8 +119,8 @@ namespace OMS.Models.Shared.Settings.FormBuilder.Types
         public static InventoryOverviewQuantityMode Resolve(InventoryOverviewFormBuilderSettingsModel model)
         {
             // An explicit QuantityMode always wins over the DisplayOnUi flags below.
-            if (model?.QuantityMode == InventoryOverviewQuantityMode.OfferedOnly
-                || model?.QuantityMode == InventoryOverviewQuantityMode.AvailableWithSuggested)
+            if (model?.QuantityMode == InventoryOverviewQuantityMode.OfferedQuantity
+                || model?.QuantityMode == InventoryOverviewQuantityMode.SuggestedQuantity)
             {
                 // Value is safe here: either comparison can only be true when model is non-null
                 // and QuantityMode has a value.
@@ -131,13 +131,13 @@ namespace OMS.Models.Shared.Settings.FormBuilder.Types
             var suggested = model?.SuggestQty?.DisplayOnUi == true;
 
             // Suggested mode is chosen only when suggested is shown and offered is hidden; both
-            // shown, neither shown, or a null model all give OfferedOnly.
+            // shown, neither shown, or a null model all give OfferedQuantity.
             if (suggested && !available)
             {
-                return InventoryOverviewQuantityMode.AvailableWithSuggested;
+                return InventoryOverviewQuantityMode.SuggestedQuantity;
             }
 
-            return InventoryOverviewQuantityMode.OfferedOnly;
+            return InventoryOverviewQuantityMode.OfferedQuantity;
         }
     }
 }

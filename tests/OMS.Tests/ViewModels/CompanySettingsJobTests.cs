@@ -61,6 +61,20 @@ public class CompanySettingsJobTests : IDisposable
     }
 
     [Fact]
+    public void Company_settings_an_added_preset_named_and_timed_can_be_saved()
+    {
+        var preset = WithModel<PresetTimeSettingViewModel, PresetTimeSettingDto>(new PresetTimeSettingDto { PresetTimeFrom = DateTime.MinValue });
+        Assert.Equal(ValidationResult.Fail, preset.Validate());
+
+        preset.DisplayName = "Morning";
+        preset.PresetTimeFrom = TimeSpan.FromHours(8);
+        preset.PresetTimeTo = TimeSpan.FromHours(11);
+
+        Assert.Equal(ValidationResult.Successful, preset.Validate());
+        Assert.Equal(("Morning", TimeSpan.FromHours(11)), (preset.Model.DisplayName, preset.Model.PresetTimeTo!.Value.TimeOfDay));
+    }
+
+    [Fact]
     public async Task Store_item_receipt_notifications_show_the_senders_stored_under_their_events()
     {
         // The server stores each sender under the first commit's numbers: item receipt created 3, approved 4, damaged goods 5.

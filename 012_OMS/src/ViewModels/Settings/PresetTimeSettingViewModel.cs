@@ -22,18 +22,18 @@ public class PresetTimeSettingViewModel : EditViewModel<PresetTimeSettingDto>
     public CompanySettingsEditViewModel ParentViewModel { get; set; }
 
     [ActionRuleAttribute(Order = 0, Action = nameof(ValidateDisplayName), ErrorMessageCode = "v_RequiredMessage", ValidateNullValue = true)]
-    public string DisplayName => Model.DisplayName;
+    public string DisplayName { get => Model.DisplayName; set => SetProperty(() => DisplayName, () => Model.DisplayName, Model, value); }
 
     /// <summary>
     /// Only the time of day is compared; the date part of the model value is dropped.
     /// </summary>
     [ActionRuleAttribute(Order = 0, Action = nameof(ValidatePresetTimeFrom), ErrorMessageCode = "v_RequiredMessage", ValidateNullValue = true)]
     [ActionRuleAttribute(Order = 1, Action = nameof(ValidatePresetTimes), ErrorMessage = "Can't be more than 'To'", ValidateNullValue = true)]
-    public TimeSpan? PresetTimeFrom => Model.PresetTimeFrom?.TimeOfDay;
+    public TimeSpan? PresetTimeFrom { get => Model.PresetTimeFrom?.TimeOfDay; set => SetProperty(() => PresetTimeFrom, () => Model.PresetTimeFrom, Model, DateTime.MinValue + value); }
 
     [ActionRuleAttribute(Order = 0, Action = nameof(ValidatePresetTimeTo), ErrorMessageCode = "v_RequiredMessage", ValidateNullValue = true)]
     [ActionRuleAttribute(Order = 1, Action = nameof(ValidatePresetTimes), ErrorMessage = "Can't be less than 'From'", ValidateNullValue = true)]
-    public TimeSpan? PresetTimeTo => Model.PresetTimeTo?.TimeOfDay;
+    public TimeSpan? PresetTimeTo { get => Model.PresetTimeTo?.TimeOfDay; set => SetProperty(() => PresetTimeTo, () => Model.PresetTimeTo, Model, DateTime.MinValue + value); }
 
     public bool NotUseRange => Model.NotUseRange;
 

@@ -61,6 +61,34 @@ public class CompanySettingsJobTests : IDisposable
     }
 
     [Fact]
+    public async Task Company_settings_save_stores_the_picked_safety_stock_digest_template()
+    {
+        var settings = WithModel<CompanySettingsEditViewModel, CompanySettingsDto>(new CompanySettingsDto());
+        settings.SafetyStockDigestEmailTemplate = new EmailTemplateDto { Id = 9 };
+
+        // Save goes on to map the rows that the start builds, which is not run here.
+        await Record.ExceptionAsync(() => (Task)typeof(CompanySettingsEditViewModel).GetMethod("SaveInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(settings, null)!);
+
+        Assert.Equal(9, settings.Model.SafetyStockDigestSettings!.EmailTemplateId);
+    }
+
+    [Fact]
+    public async Task Company_settings_a_ticked_safety_stock_digest_user_is_a_saved_recipient()
+    {
+        var settings = WithModel<CompanySettingsEditViewModel, CompanySettingsDto>(new CompanySettingsDto());
+        var client = RemoteServiceTests.Client("CompanySettingsJobTests");
+        typeof(CompanySettingsEditViewModel).GetField("_userService", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(settings, new UserService(client, new UserMapper(), null!, null!));
+        typeof(CompanySettingsEditViewModel).GetField("_salesRepresentativeService", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(settings, new SalesRepresentativeService(client, new RemoteServiceTests.Online(), null!));
+        _http.RespondWith("{\"List\":[{\"Id\":6,\"UserName\":\"Ann\"}]}").RespondWith("{\"List\":[]}");
+
+        // The start's next step loads the digest's template through a service not laid here.
+        await Record.ExceptionAsync(settings.InitializeInternalNotifications);
+        settings.SafetyStockDigestInternalUsers!.Single().Email = true;
+
+        Assert.Equal([6L], settings.Model.SafetyStockDigestSettings!.InternalUserIds);
+    }
+
+    [Fact]
     public void Company_settings_an_added_preset_named_and_timed_can_be_saved()
     {
         var preset = WithModel<PresetTimeSettingViewModel, PresetTimeSettingDto>(new PresetTimeSettingDto { PresetTimeFrom = DateTime.MinValue });

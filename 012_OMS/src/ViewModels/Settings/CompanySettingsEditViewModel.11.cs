@@ -170,7 +170,9 @@ namespace OMS.ViewModels.Settings
                 Email = SafetyStock.InternalUserIds.Contains(user.Id.Value)
             }).ToList();
             // A user's Email flag is ticked only when their id is in the saved internal list.
-            // Saved ids for users not returned by the search are not shown.
+            // Saved ids for users not returned by the search are not shown. A tick rebuilds the
+            // saved list.
+            safetyUserRecipients.ForEach(x => x.PropertyChanged += OnSafetyStockDigestInternalUserPropertyChanged);
             SafetyStockDigestInternalUsers = new ObservableCollection<SafetyStockDigestUserRecipientModel>(safetyUserRecipients);
             // A null external list shows as empty rather than leaving the collection null.
             SafetyStockDigestExternalEmails = new ObservableCollection<string>(SafetyStock.ExternalEmails ?? new List<string>());

@@ -529,6 +529,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             Model.CurrentTimeZoneOffset = CurrentTimeZone?.Offset;
             Model.CurrentTimeZoneId = CurrentTimeZone?.Id;
             CustomerOrderUpdates.EmailTemplateId = CustomerOrderUpdatesEmailTemplate?.Id;
+            SafetyStock.EmailTemplateId = SafetyStockDigestEmailTemplate?.Id;
             // These two pickers are bound to the model's objects, so their ids are taken from them here.
             Model.DefaultCustomerTypeId = Model.DefaultCustomerType?.Id;
             Model.DefaultPalletPackageItemId = Model.DefaultPalletPackageItem?.Id;

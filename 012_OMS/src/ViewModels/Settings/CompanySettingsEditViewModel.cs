@@ -2092,11 +2092,7 @@ namespace OMS.ViewModels.Settings
         public string NewSafetyStockDigestExternalEmail
         {
             get => _newSafetyStockDigestExternalEmail;
-            set
-            {
-                _newSafetyStockDigestExternalEmail = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => NewSafetyStockDigestExternalEmail, ref _newSafetyStockDigestExternalEmail, value);
         }
         #endregion
 

@@ -1,4 +1,3 @@
-using System.Collections.ObjectModel;
 using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;

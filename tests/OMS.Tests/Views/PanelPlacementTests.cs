@@ -330,8 +330,6 @@ public class PanelPlacementTests
         ["WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel.CustomerOrderUpdatesEmailTemplate"] = "edit customer order updates email template writes it",
         ["WarehousePickOrderNotificationSettingsEditViewModel.NewExternalEmail"] = "add external email writes it",
         ["WarehousePickOrderNotificationSettingsEditViewModel.NewExternalPhone"] = "add external phone writes it",
-        ["WarehouseSafetyStockDigestNotificationSettingsEditViewModel.NewSafetyStockDigestExternalEmail"] = "add safety stock digest external email writes it",
-        ["WarehouseSafetyStockDigestNotificationSettingsEditViewModel.SafetyStockDigestEmailTemplate"] = "edit safety stock digest email template writes it",
     };
 
     /// <summary>

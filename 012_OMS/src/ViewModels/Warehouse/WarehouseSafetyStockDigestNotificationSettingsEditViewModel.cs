@@ -73,7 +73,7 @@ namespace OMS.ViewModels.Warehouse
         public bool SafetyStockDigestEnabledValidation => SafetyStockDigestEnabled && OverrideSafetyStockDigestSettings;
         public ObservableCollection<SafetyStockDigestUserRecipientModel> SafetyStockDigestInternalUsers { get => _safetyStockDigestInternalUsers; set => _safetyStockDigestInternalUsers = value; }
         public ObservableCollection<string> SafetyStockDigestExternalEmails { get => _safetyStockDigestExternalEmails; set => _safetyStockDigestExternalEmails = value; }
-        public string NewSafetyStockDigestExternalEmail { get => _newSafetyStockDigestExternalEmail; set => _newSafetyStockDigestExternalEmail = value; }
+        public string NewSafetyStockDigestExternalEmail { get => _newSafetyStockDigestExternalEmail; set => SetProperty(() => NewSafetyStockDigestExternalEmail, ref _newSafetyStockDigestExternalEmail, value); }
 
         public string NewSafetyStockDigestExternalEmailError
         {
@@ -95,7 +95,7 @@ namespace OMS.ViewModels.Warehouse
         }
 
         public long? SafetyStockDigestEmailTemplateId => SafetyStockDigest.EmailTemplateId;
-        public EmailTemplateDto SafetyStockDigestEmailTemplate { get => _safetyStockDigestEmailTemplate; set => _safetyStockDigestEmailTemplate = value; }
+        public EmailTemplateDto SafetyStockDigestEmailTemplate { get => _safetyStockDigestEmailTemplate; set => SetProperty(() => SafetyStockDigestEmailTemplate, ref _safetyStockDigestEmailTemplate, value); }
         public ObservableRangeCollection<EmailTemplateDto> SafetyStockDigestEmailTemplates { get => _safetyStockDigestEmailTemplates; set => _safetyStockDigestEmailTemplates = value; }
         public bool SafetyStockDigestIncludePoRequest => SafetyStockDigest.IncludePoRequest;
         public bool SafetyStockDigestIncludePoDraft => SafetyStockDigest.IncludePoDraft;

@@ -102,6 +102,7 @@ public class EnumAliasTests
     [InlineData("DiscountCampaignEditControl.xaml")]
     [InlineData("BulkUpdateItemsDetailedPanel.xaml")]
     [InlineData("InventoryOverviewFormBuilderSettingsTab.xaml")]
+    [InlineData("ExportPdfConfiguratorDialog.xaml")]
     public void A_picker_of_the_view_offers_only_the_first_commits_members(string view)
     {
         var first = FirstCommitEnums().GroupBy(declaration => declaration.Name).ToDictionary(g => g.Key, g => g.First().Members.Select(member => member.Groups[2].Value).ToHashSet());

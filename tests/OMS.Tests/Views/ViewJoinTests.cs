@@ -60,6 +60,35 @@ public class ViewJoinTests : IDisposable
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
 
+    /// <summary>
+    /// An enum is chosen, not typed: no text box binds its Text to an enum (or nullable enum) property, which takes only a
+    /// member's name typed exactly; a ComboBox over ext:Enumeration offers the members. Those not placed yet stand in
+    /// NotChosenYet.
+    /// </summary>
+    [Fact]
+    public void No_text_box_takes_an_enum()
+    {
+        using var views = new ViewBindings();
+        var found = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Element.Name.LocalName == "TextBox" && binding.Attribute == "Text")
+                .Where(binding => ViewBindings.PathType(entry.Key, binding.Path) is { } type && ViewBindings.Try(() => (type.IsGenericType && type.Name == "Nullable`1" ? type.GetGenericArguments()[0] : type).IsEnum))
+                .Select(binding => $"{Path.GetFileName(binding.File)}: {binding.Path}")).ToHashSet();
+        var failures = found.Where(key => !NotChosenYet.Contains(key)).Select(key => $"{key} is an enum typed in a text box")
+            .Concat(NotChosenYet.Except(found).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
+    }
+
+    /// <summary>The text boxes over an enum that no choice replaces yet: the company settings' order and pick order tabs.</summary>
+    private static readonly HashSet<string> NotChosenYet =
+    [
+        "OrderSettingsTab.xaml: AutomaticallyAllocateFromTheSameLotPeriodType",
+        "OrderSettingsTab.xaml: CompanyDefaultNotReserveType",
+        "OrderSettingsTab.xaml: SelectedMobileSaleOrderPartialAllocationType",
+        "OrderSettingsTabPickOrder.xaml: PickOderDefaultActionOnTheUnReserve",
+        "OrderSettingsTabPickOrder.xaml: PickOrderDefaultActionOnReserveInventory",
+        "OrderSettingsTabPickOrder.xaml: PickOrderDefaultActionOnReserveInventoryForPartialPick",
+    ];
+
     /// <summary>Commands that their view model's own code runs and no view places, as "ViewModel.Command", with the code that runs them.</summary>
     private static readonly Dictionary<string, string> RunByCode = new()
     {

@@ -441,7 +441,6 @@ public class CommandReachTests
     /// <summary>Lists that a command refills in place and nothing makes yet, as "ViewModel.List", with the reason.</summary>
     private static readonly Dictionary<string, string> MadeByNothingYet = new()
     {
-        ["CompanySettingsEditViewModel.Labels"] = "the company settings' \"Add new label\" adds to a label list that nothing of this version makes or loads (the company settings' to mend)",
     };
 
     /// <summary>

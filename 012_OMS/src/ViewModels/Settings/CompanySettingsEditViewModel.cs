@@ -196,7 +196,7 @@ namespace OMS.ViewModels.Settings
 
         #region Receive/Put Away Settings
 
-        private ObservableRangeCollection<LabelDto> _labels;
+        private ObservableRangeCollection<LabelDto> _labels = new ObservableRangeCollection<LabelDto>();
         private TimeViewModel _bulkPurchasingDateFilterTimeOfEndDay;
 
         #endregion

@@ -111,7 +111,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     #endregion
 
     private ApplicationMode _applicationMode;
-    private PointOfSaleTabMenu _selectedTab = PointOfSaleTabMenu.PointOfSaleTab;
+    private PointOfSaleTabMenu _selectedTab = PointOfSaleTabMenu.PointOfSale;
     private string _currentVersion;
 
     ObservableCollection<NameDescriptionDto> _categoriesList;
@@ -267,7 +267,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     public DelegateCommand ShowPointOfSaleTabCommand => GetCommand<DelegateCommand>(() => ShowPointOfSaleTabCommand, () =>
                                                                                                                     {
-                                                                                                                        SelectedTab = PointOfSaleTabMenu.PointOfSaleTab;
+                                                                                                                        SelectedTab = PointOfSaleTabMenu.PointOfSale;
                                                                                                                     });
 
     public SimpleAsyncDelegateCommand ShowLoadOrdersTabCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => ShowLoadOrdersTabCommand, ShowLoadOrdersTab);
@@ -306,7 +306,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     public SimpleAsyncDelegateCommand GiftReceiptCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(
         () => GiftReceiptCommand,
         GiftReceipt,
-        () => SelectedTab == PointOfSaleTabMenu.PointOfSaleTab); //When the tab is not active, the command cannot be fired
+        () => SelectedTab == PointOfSaleTabMenu.PointOfSale); //When the tab is not active, the command cannot be fired
 
     public SimpleAsyncDelegateCommand VoucherCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(
         () => VoucherCommand,
@@ -741,11 +741,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task ShowLoadOrdersTab()
     {
-        SelectedTab = SelectedTab == PointOfSaleTabMenu.OrdersTab
-            ? PointOfSaleTabMenu.PointOfSaleTab
-            : PointOfSaleTabMenu.OrdersTab;
+        SelectedTab = SelectedTab == PointOfSaleTabMenu.LoadOrders
+            ? PointOfSaleTabMenu.PointOfSale
+            : PointOfSaleTabMenu.LoadOrders;
 
-        if (SelectedTab == PointOfSaleTabMenu.PointOfSaleTab)
+        if (SelectedTab == PointOfSaleTabMenu.PointOfSale)
             return;
 
         OrdersListViewModel.Title = Resources.Dictionary.t_Orders;
@@ -757,11 +757,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task ShowLoadOpenOrdersTab()
     {
-        SelectedTab = SelectedTab == PointOfSaleTabMenu.LoadOpenOrdersTab
-            ? PointOfSaleTabMenu.PointOfSaleTab
-            : PointOfSaleTabMenu.LoadOpenOrdersTab;
+        SelectedTab = SelectedTab == PointOfSaleTabMenu.LoadOpenOrders
+            ? PointOfSaleTabMenu.PointOfSale
+            : PointOfSaleTabMenu.LoadOpenOrders;
 
-        if (SelectedTab == PointOfSaleTabMenu.PointOfSaleTab)
+        if (SelectedTab == PointOfSaleTabMenu.PointOfSale)
             return;
 
         await InitLoadOpenOrdersList();
@@ -771,11 +771,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     {
         var companySettings = await _companySettingsProvider.Get();
 
-        SelectedTab = SelectedTab == PointOfSaleTabMenu.LoadDraftsTab
-            ? PointOfSaleTabMenu.PointOfSaleTab
-            : PointOfSaleTabMenu.LoadDraftsTab;
+        SelectedTab = SelectedTab == PointOfSaleTabMenu.LoadDrafts
+            ? PointOfSaleTabMenu.PointOfSale
+            : PointOfSaleTabMenu.LoadDrafts;
 
-        if (SelectedTab == PointOfSaleTabMenu.PointOfSaleTab)
+        if (SelectedTab == PointOfSaleTabMenu.PointOfSale)
             return;
 
         OrdersListViewModel.Title = companySettings.RenameDraftBucketToEstimates == true ? Resources.Dictionary.t_Estimates : Resources.Dictionary.t_Draft_Orders;
@@ -796,13 +796,13 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task ShowOfflineOrdersTab()
     {
-        if (SelectedTab == PointOfSaleTabMenu.OfflineOrdersTab)
+        if (SelectedTab == PointOfSaleTabMenu.OfflineOrders)
         {
-            SelectedTab = PointOfSaleTabMenu.PointOfSaleTab;
+            SelectedTab = PointOfSaleTabMenu.PointOfSale;
         }
         else
         {
-            SelectedTab = PointOfSaleTabMenu.OfflineOrdersTab;
+            SelectedTab = PointOfSaleTabMenu.OfflineOrders;
             if (!OfflineOrdersListViewModel.IsInitialized)
             {
                 await OfflineOrdersListViewModel.Initialize();
@@ -816,11 +816,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task ShowLoadHoldTab()
     {
-        SelectedTab = SelectedTab == PointOfSaleTabMenu.LoadHoldTab
-            ? PointOfSaleTabMenu.PointOfSaleTab
-            : PointOfSaleTabMenu.LoadHoldTab;
+        SelectedTab = SelectedTab == PointOfSaleTabMenu.LoadHold
+            ? PointOfSaleTabMenu.PointOfSale
+            : PointOfSaleTabMenu.LoadHold;
 
-        if (SelectedTab == PointOfSaleTabMenu.PointOfSaleTab)
+        if (SelectedTab == PointOfSaleTabMenu.PointOfSale)
             return;
 
         OrdersListViewModel.Title = Resources.Dictionary.t_Orders_on_Hold;
@@ -1051,7 +1051,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     /// <summary>
     /// Like the gift card command, vouchers can be added only while the point-of-sale tab is active.
     /// </summary>
-    private bool CanAddVoucher() => SelectedTab == PointOfSaleTabMenu.PointOfSaleTab;
+    private bool CanAddVoucher() => SelectedTab == PointOfSaleTabMenu.PointOfSale;
 
     /// <summary>
     /// Registers the keyboard shortcuts that reprint the last receipt (Ctrl+Shift+R) and the last
@@ -1094,13 +1094,13 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task OpenSoldQty()
     {
-        if (SelectedTab == PointOfSaleTabMenu.ItemSoldQtyTab)
+        if (SelectedTab == PointOfSaleTabMenu.SoldQty)
         {
-            SelectedTab = PointOfSaleTabMenu.PointOfSaleTab;
+            SelectedTab = PointOfSaleTabMenu.PointOfSale;
         }
         else
         {
-            SelectedTab = PointOfSaleTabMenu.ItemSoldQtyTab;
+            SelectedTab = PointOfSaleTabMenu.SoldQty;
             ItemSoldQtyListViewModel.SetWarehouse(PointOfSale.Warehouse);
             if (!ItemSoldQtyListViewModel.IsInitialized)
             {
@@ -1115,13 +1115,13 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task OpenSalesByItemDetail()
     {
-        if (SelectedTab == PointOfSaleTabMenu.SalesByItemDetailTab)
+        if (SelectedTab == PointOfSaleTabMenu.SalesByItemDetail)
         {
-            SelectedTab = PointOfSaleTabMenu.PointOfSaleTab;
+            SelectedTab = PointOfSaleTabMenu.PointOfSale;
         }
         else
         {
-            SelectedTab = PointOfSaleTabMenu.SalesByItemDetailTab;
+            SelectedTab = PointOfSaleTabMenu.SalesByItemDetail;
 
             if (PointOfSale.Warehouse is not null)
             {
@@ -1161,13 +1161,13 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task OpenGiftCards()
     {
-        if (SelectedTab == PointOfSaleTabMenu.GiftCardSearchTab)
+        if (SelectedTab == PointOfSaleTabMenu.GiftCards)
         {
-            SelectedTab = PointOfSaleTabMenu.PointOfSaleTab;
+            SelectedTab = PointOfSaleTabMenu.PointOfSale;
         }
         else
         {
-            SelectedTab = PointOfSaleTabMenu.GiftCardSearchTab;
+            SelectedTab = PointOfSaleTabMenu.GiftCards;
             if (!GiftCardListViewModel.IsInitialized)
             {
                 await GiftCardListViewModel.Initialize();
@@ -1181,13 +1181,13 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async Task OpenVouchers()
     {
-        if (SelectedTab == PointOfSaleTabMenu.VoucherSearchTab)
+        if (SelectedTab == PointOfSaleTabMenu.Vouchers)
         {
-            SelectedTab = PointOfSaleTabMenu.PointOfSaleTab;
+            SelectedTab = PointOfSaleTabMenu.PointOfSale;
         }
         else
         {
-            SelectedTab = PointOfSaleTabMenu.VoucherSearchTab;
+            SelectedTab = PointOfSaleTabMenu.Vouchers;
             if (!VoucherListViewModel.IsInitialized)
             {
                 await VoucherListViewModel.Initialize();

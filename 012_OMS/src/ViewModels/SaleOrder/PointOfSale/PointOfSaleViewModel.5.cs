@@ -984,7 +984,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// Whether the order is the screen's current point-of-sale tab.
         /// </summary>
-        public bool IsActive => PosParentViewModel?.SelectedTab == PointOfSaleTabMenu.PointOfSaleTab;
+        public bool IsActive => PosParentViewModel?.SelectedTab == PointOfSaleTabMenu.PointOfSale;
 
         /// <summary>
         /// Saves the order as it stands (a quick save) and keeps the id and number the server

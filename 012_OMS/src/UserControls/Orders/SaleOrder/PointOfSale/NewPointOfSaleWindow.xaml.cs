@@ -35,14 +35,14 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale
         /// </summary>
         private void ShowSelectedTab(PointOfSaleTabMenu tab)
         {
-            PosTab.Visibility = Shown(tab is PointOfSaleTabMenu.PointOfSaleTab or PointOfSaleTabMenu.OrderItems);
-            OrdersTab.Visibility = Shown(tab is PointOfSaleTabMenu.OrdersTab or PointOfSaleTabMenu.LoadDraftsTab or PointOfSaleTabMenu.LoadHoldTab);
-            OfflineOrdersTab.Visibility = Shown(tab == PointOfSaleTabMenu.OfflineOrdersTab);
-            OpenOrdersTab.Visibility = Shown(tab == PointOfSaleTabMenu.LoadOpenOrdersTab);
-            SoldQtyTab.Visibility = Shown(tab == PointOfSaleTabMenu.ItemSoldQtyTab);
-            SalesByItemDetailTab.Visibility = Shown(tab == PointOfSaleTabMenu.SalesByItemDetailTab);
-            GiftCardsTab.Visibility = Shown(tab == PointOfSaleTabMenu.GiftCardSearchTab);
-            VouchersTab.Visibility = Shown(tab == PointOfSaleTabMenu.VoucherSearchTab);
+            PosTab.Visibility = Shown(tab is PointOfSaleTabMenu.PointOfSale or PointOfSaleTabMenu.OrderItems);
+            OrdersTab.Visibility = Shown(tab is PointOfSaleTabMenu.LoadOrders or PointOfSaleTabMenu.LoadDrafts or PointOfSaleTabMenu.LoadHold);
+            OfflineOrdersTab.Visibility = Shown(tab == PointOfSaleTabMenu.OfflineOrders);
+            OpenOrdersTab.Visibility = Shown(tab == PointOfSaleTabMenu.LoadOpenOrders);
+            SoldQtyTab.Visibility = Shown(tab == PointOfSaleTabMenu.SoldQty);
+            SalesByItemDetailTab.Visibility = Shown(tab == PointOfSaleTabMenu.SalesByItemDetail);
+            GiftCardsTab.Visibility = Shown(tab == PointOfSaleTabMenu.GiftCards);
+            VouchersTab.Visibility = Shown(tab == PointOfSaleTabMenu.Vouchers);
         }
 
         private static Visibility Shown(bool shown) => shown ? Visibility.Visible : Visibility.Collapsed;

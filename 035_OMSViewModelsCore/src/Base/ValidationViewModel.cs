@@ -337,13 +337,14 @@ namespace OMS.ViewModels.Core.Base
 
         /// <summary>
         /// Shorter form read by the order view models: the property of <paramref name="obj"/> has the same name as the
-        /// view-model property, so the call goes through the overload above with that property as the second expression.
+        /// view-model property, so the call goes through the overload above with that property as the second expression
+        /// (a null <paramref name="obj"/> names no property; that overload then writes nothing and returns false).
         /// </summary>
         protected bool SetProperty<T>(Expression<Func<T>> property, object obj, T value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
         {
             var name = property.ExtractProperty().Name;
             var firstExpression = Expression.Lambda<Func<object>>(Expression.Convert(property.Body, typeof(object)));
-            var secondExpression = Expression.Lambda<Func<object>>(Expression.Convert(Expression.Property(Expression.Constant(obj), name), typeof(object)));
+            var secondExpression = obj == null ? firstExpression : Expression.Lambda<Func<object>>(Expression.Convert(Expression.Property(Expression.Constant(obj), name), typeof(object)));
             return SetProperty(firstExpression, secondExpression, obj, value, skipPropertyRaise, skipCanExecuteRaise);
         }
 

@@ -84,12 +84,15 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         return Task.CompletedTask;
     }
 
-    public override async Task<bool> Initialize()
+    protected override async Task<bool> InitializeInternal()
     {
         // Registers this view model as suppressed until ReleaseSuppressedViewModels runs at the
         // end, so every step in between runs while it is suppressed. An exception before the
         // release leaves it registered.
         _suppressViewModelManager.AddSuppressedViewModel(this);
+
+        // The base start makes the model and attaches the events before anything writes to it.
+        await base.InitializeInternal();
 
         await InvoiceActionsManagerPanelViewModel.Initialize();
 
@@ -145,7 +148,6 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         // Loads the invoice or invoices. The panels, journal entry and sorting below run after
         // this call, so they see the loaded order.
         var result = await _invoiceInitManager.Init(this);
-        AttachEvents();
 
         // Registered after the invoice load, so task-count updates sent during Init do not reach
         // UpdateTasksCount.

@@ -1,0 +1,62 @@
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text.RegularExpressions;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using MireDex.Client.Utils;
+using OMS.Domain.Models.Bill;
+using OMS.Models.Shared.Vendor;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.Orders.Bill;
+using OMS.Remote.Services.User;
+using OMS.Tests.Remote;
+using OMS.Tests.Views;
+using OMS.ViewModels.Bill.Edit;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Invoice.Edit;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The invoice and bill editors' jobs whose view models run here. The constructors' parameter types need WPF, which does
+/// not load here; the fields each path uses are laid as the constructor and the start lay them.
+/// </summary>
+public class InvoiceBillJobTests : IDisposable
+{
+    private readonly HttpTest _http = new();
+
+    public InvoiceBillJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    /// <summary>
+    /// Every invoice opener: the start runs the base start (which makes the model, and around which the rules are mapped and
+    /// enabled and OnInitialized runs) before it loads into the model; a value of the model written while there is none
+    /// writes nothing, as the four-argument SetProperty does.
+    /// </summary>
+    [Fact]
+    public void An_invoice_starts_on_a_model_of_its_own()
+    {
+        var invoice = LaidViewModels.Lay<InvoiceViewModel>();
+
+        invoice.ShowOrderTotalOnWebAndPdf = true;
+
+        Assert.Null(invoice.Model);
+        using var calls = new MethodCalls();
+        var type = calls.Type(typeof(InvoiceViewModel).FullName!);
+        Assert.Contains(calls.Reached(type, "Initialize").Concat(calls.Reached(type, "InitializeInternal")),
+            call => call.Name == "InitializeInternal" && call.Type.StartsWith("OMS.ViewModels.Core.Base."));
+    }
+
+    private static void Model(BillViewModel bill, BillModel model)
+        => typeof(EditViewModel<BillModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(bill, model);
+
+    private static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
+}

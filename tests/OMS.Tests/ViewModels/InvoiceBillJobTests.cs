@@ -54,6 +54,21 @@ public class InvoiceBillJobTests : IDisposable
             call => call.Name == "InitializeInternal" && call.Type.StartsWith("OMS.ViewModels.Core.Base."));
     }
 
+    /// <summary>
+    /// Invoice "Tasks" tab: choosing it loads the open tasks as "Open tasks list" does, and opening a task in the web leaves the
+    /// tab chosen (no binding of its IsSelected to the popup flag that Open task in web clears).
+    /// </summary>
+    [Fact]
+    public void The_invoice_tasks_tab_loads_its_tasks_when_chosen()
+    {
+        var window = Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Invoice/InvoiceWindow.xaml");
+        var tab = Regex.Match(File.ReadAllText(window), @"<TabItem [^>]*Header=""Tasks""[^>]*>").Value;
+
+        Assert.DoesNotContain("IsSelected", tab);
+        var name = Regex.Match(tab, @"x:Name=""(\w+)""").Groups[1].Value;
+        Assert.Matches($@"if \({name}\.IsSelected\)\s*\(\(InvoiceViewModel\)DataContext\)\.OpenTasksListCommand\.Execute", File.ReadAllText(window + ".cs"));
+    }
+
     private static void Model(BillViewModel bill, BillModel model)
         => typeof(EditViewModel<BillModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(bill, model);
 

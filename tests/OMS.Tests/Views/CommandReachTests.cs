@@ -78,6 +78,7 @@ public class CommandReachTests
         ["InvoiceListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["InvoiceProfitAndLossItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["InvoiceQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["InvoiceViewModel.SearchChartOfAccountsCommand"] = "its lookup would choose an account that nothing keeps (the invoice's expense lines hold no account), so the Expenses tab places no Account box",
         ["InvoiceViewModel.UsePriceLevelCommand"] = "nothing assigns the command, so the invoice window places no \"Use price level\"",
         ["ItemLinkedCustomersListViewModel.OpenItemHistoryCommand"] = "its OpenItemHistory is empty, so the item's customers tab places no \"Open item history\"",
         ["ItemReceiptGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",

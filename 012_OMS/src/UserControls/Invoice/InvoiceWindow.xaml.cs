@@ -15,6 +15,7 @@ using OMS.View.Core.Windows.Base;
 using OMS.Controls;
 using OMS.UserControls.LandedCost.DetailedPanels;
 using OMS.UserControls.EcommerceShippingSchedule;
+using OMS.ViewModels.Invoice.Edit;
 
 #endregion
 
@@ -61,6 +62,9 @@ public partial class InvoiceWindow
         // changes raised by this TabControl itself should load a tab.
         if (e.OriginalSource != sender)
             return;
+        // The Tasks tab lists the invoice's open tasks, loaded as "Open tasks list" loads them.
+        if (TasksTabItem.IsSelected)
+            ((InvoiceViewModel)DataContext).OpenTasksListCommand.Execute(null);
         InitSelectedTabContent((TabControl)sender);
     }
     void InitSelectedTabContent(TabControl tabControl)

@@ -69,6 +69,25 @@ public class InvoiceBillJobTests : IDisposable
         Assert.Matches($@"if \({name}\.IsSelected\)\s*\(\(InvoiceViewModel\)DataContext\)\.OpenTasksListCommand\.Execute", File.ReadAllText(window + ".cs"));
     }
 
+    /// <summary>
+    /// Bill vendor and e-mail: a loaded bill shows its model's vendor and e-mail, and a pick or a typed e-mail goes into the model
+    /// that Save sends (VendorId, Email).
+    /// </summary>
+    [Fact]
+    public void A_bill_shows_and_keeps_its_vendor_and_email()
+    {
+        var bill = LaidViewModels.Lay<BillViewModel>();
+        Model(bill, new BillModel { Vendor = new VendorListDto { Id = 4 }, Email = "a@x.com" });
+
+        Assert.Equal((4L, "a@x.com"), (bill.SelectedVendor?.Id, bill.VendorEmail));
+
+        bill.VendorEmail = "b@x.com";
+        Assert.Equal("b@x.com", bill.Model.Email);
+
+        bill.SelectedVendor = new VendorListDto { Id = 5, Email = "c@x.com" };
+        Assert.Equal((5L, "c@x.com"), (bill.Model.Vendor?.Id, bill.Model.Email));
+    }
+
     private static void Model(BillViewModel bill, BillModel model)
         => typeof(EditViewModel<BillModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(bill, model);
 

@@ -271,7 +271,7 @@ namespace OMS.ViewModels.Bill.Edit
         {
             // Selection goes through SelectVendor rather than a plain field store, so any side
             // effects of changing the vendor run on every assignment.
-            get => _selectedVendor;
+            get => Model.Vendor;
             set => SelectVendor(value);
         }
 
@@ -279,7 +279,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// The address text is checked as an e-mail list and grouped with the Info Tab rules.
         /// </summary>
         [EmailListRule(RuleGroup = "Info Tab")]
-        public string VendorEmail { get => _vendorMail; set => SetProperty(() => VendorEmail, ref _vendorMail, value); }
+        public string VendorEmail { get => Model.Email; set => SetProperty(() => VendorEmail, () => Model.Email, Model, value); }
 
         public bool ShowJournalEntryTab { get => _showJournalEntryTab; set => SetProperty(ref _showJournalEntryTab, value); }
 

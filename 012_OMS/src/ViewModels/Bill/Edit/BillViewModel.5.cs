@@ -484,7 +484,7 @@ namespace OMS.ViewModels.Bill.Edit
 
             if (SelectedVendor != value)
             {
-                SetProperty(() => SelectedVendor, ref _selectedVendor, value);
+                SetProperty(() => SelectedVendor, () => Model.Vendor, Model, value);
             }
 
             // The vendor's payment term is applied after the reset above, and the due date is

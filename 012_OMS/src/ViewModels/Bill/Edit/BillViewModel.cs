@@ -152,7 +152,6 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
 
     #region Common
 
-    private string _vendorMail;
 
     #endregion
 
@@ -224,7 +223,6 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     #region Info
 
     private VendorListDto _savedVendor;
-    private VendorListDto _selectedVendor;
 
     private ObservableRangeCollection<WarehouseDto> _warehouses;
     private ObservableRangeCollection<PaymentTermDto> _paymentTerms;

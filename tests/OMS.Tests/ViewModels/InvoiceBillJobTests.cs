@@ -70,6 +70,18 @@ public class InvoiceBillJobTests : IDisposable
     }
 
     /// <summary>
+    /// Bill "Profit and loss" tab: it shows only where the load allows it (a saved bill, a user with the right), as the journal
+    /// entry tab shows by its flag.
+    /// </summary>
+    [Fact]
+    public void The_bill_profit_and_loss_tab_shows_by_its_flag()
+    {
+        var window = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Bill/BillWindow.xaml"));
+
+        Assert.Matches(@"<TabItem Header=""Profit and loss"" [^>]*Visibility=""\{Binding ShowProfitAndLossTab, Converter=", window);
+    }
+
+    /// <summary>
     /// Bill vendor and e-mail: a loaded bill shows its model's vendor and e-mail, and a pick or a typed e-mail goes into the model
     /// that Save sends (VendorId, Email).
     /// </summary>
@@ -86,6 +98,48 @@ public class InvoiceBillJobTests : IDisposable
 
         bill.SelectedVendor = new VendorListDto { Id = 5, Email = "c@x.com" };
         Assert.Equal((5L, "c@x.com"), (bill.Model.Vendor?.Id, bill.Model.Email));
+    }
+
+    /// <summary>
+    /// Bill tabs: the Items / Expenses radios choose their tab, and "Open tasks list" with several open tasks lists them on the
+    /// Tasks tab and chooses it.
+    /// </summary>
+    [Fact]
+    public async Task Bill_radios_and_open_tasks_list_choose_their_tabs()
+    {
+        var bill = LaidViewModels.Lay<BillViewModel>();
+        bill.ExpensesRadioButtonIsChecked = true;
+        Assert.Equal(BillEditTabMenu.Expenses, bill.SelectedTabMenu);
+        bill.ItemsRadioButtonIsChecked = true;
+        Assert.Equal(BillEditTabMenu.Items, bill.SelectedTabMenu);
+
+        Model(bill, new BillModel { Id = 8 });
+        Set(bill, "_userTaskService", new UserTaskService(new UserTaskMapper(null!), RemoteServiceTests.Client("InvoiceBillJobTests")));
+        _http.RespondWith("{\"List\":[{\"Id\":1},{\"Id\":2}]}");
+
+        typeof(BillViewModel).GetMethod("LoadOpenTasksForBill", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bill, null);
+        for (var wait = 0; wait < 100 && bill.SelectedTabMenu != BillEditTabMenu.Tasks; wait++)
+            await Task.Delay(20);
+
+        Assert.Equal(BillEditTabMenu.Tasks, bill.SelectedTabMenu);
+        Assert.Equal(2, bill.OpenUserTasks?.Count);
+    }
+
+    /// <summary>
+    /// Bill Save (and Save and approve) after a landed cost Unlink asks the server to unlink the landed cost documents: each store
+    /// call hands the flag the Unlink sets as its needToUnlinkLandedCostDocuments. Save's window parameter needs WPF, so its IL is read.
+    /// </summary>
+    [Fact]
+    public void A_bill_saved_after_a_landed_cost_unlink_sends_the_unlink()
+    {
+        using var calls = new MethodCalls();
+        var type = calls.Type(typeof(BillViewModel).FullName!);
+
+        var handed = calls.Bodies(type, "SaveInternal").SelectMany(body => calls.Walk(body, (code, token, _) => code.FlowControl == FlowControl.Call ? calls.Callee(token).Name : null, []))
+            .Where(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is { Name: "Save" or "SaveAndApprove" } callee && calls.FullName(callee.Parent) == typeof(BillService).FullName)
+            .Select(i => i.Popped[6]).ToList();
+
+        Assert.Equal(["get_HasUnlinkedLandedCost", "get_HasUnlinkedLandedCost"], handed);
     }
 
     private static void Model(BillViewModel bill, BillModel model)

@@ -10,6 +10,7 @@ using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.Client.Data;
@@ -44,12 +45,23 @@ namespace OMS.ViewModels.Bill.Edit
         public bool ItemsRadioButtonIsChecked
         {
             get => _itemsRadioButtonIsChecked;
-            set => SetProperty(ref _itemsRadioButtonIsChecked, value);
+            set
+            {
+                SetProperty(ref _itemsRadioButtonIsChecked, value);
+                // Checking a radio chooses its tab.
+                if (value)
+                    SelectedTabMenu = BillEditTabMenu.Items;
+            }
         }
         public bool ExpensesRadioButtonIsChecked
         {
             get => _expensesRadioButtonIsChecked;
-            set => SetProperty(ref _expensesRadioButtonIsChecked, value);
+            set
+            {
+                SetProperty(ref _expensesRadioButtonIsChecked, value);
+                if (value)
+                    SelectedTabMenu = BillEditTabMenu.Expenses;
+            }
         }
         public PaymentTermDto PaymentTerm
         {

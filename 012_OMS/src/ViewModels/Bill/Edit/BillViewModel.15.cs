@@ -9,6 +9,7 @@ using OMS.Domain.Models.UserTask;
 using OMS.Models.Shared.Enums.UserTask;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
@@ -147,6 +148,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             else if (lastTasks.Count > 1)
             {
                 IsOpenTasksWebPopupOpen = true;
+                SelectedTabMenu = BillEditTabMenu.Tasks;
             }
         }
     }

@@ -303,7 +303,7 @@ namespace OMS.ViewModels.Bill.Edit
 
                 if (approve)
                 {
-                    var response = await _billService.SaveAndApprove(Model, items, expenses, reason, linkItemsToVendor);
+                    var response = await _billService.SaveAndApprove(Model, items, expenses, reason, linkItemsToVendor, HasUnlinkedLandedCost);
                     result = response?.Model;
 
                     // The approval may ask for a follow-up, such as opening the resulting ship order.
@@ -314,7 +314,7 @@ namespace OMS.ViewModels.Bill.Edit
                 }
                 else
                 {
-                    result = await _billService.Save(Model, items, expenses, reason, linkItemsToVendor);
+                    result = await _billService.Save(Model, items, expenses, reason, linkItemsToVendor, HasUnlinkedLandedCost);
                 }
             }
             finally

@@ -54,9 +54,10 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         // though initialization continues.
         var layoutResult = await base.InitializeInternal();
 
-        // An existing bill, a passed-in model or a merge with at least one bill id opens on the
-        // items tab, as a brand-new bill does. The backing field is
-        // set directly, so the change notification is raised by hand.
+        // An existing bill, a passed-in model or a merge with at least one bill id starts on the
+        // items tab, as a brand-new bill does; the load's Items / Expenses radios then choose the
+        // tab of its lines. The backing field is set directly, so the change notification is
+        // raised by hand.
         if (Id is not null || BillModelParam is not null || BillMergeModel?.BillIds?.Count > 0) {
             _selectedTabMenu = BillEditTabMenu.Items;
             RaisePropertyChanged(nameof(SelectedTabMenu));

@@ -1051,19 +1051,6 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildItemReceiptsDetailExcelReport", filter);
     }
 
-    /// <summary>
-    /// Item receipt detail export; the column visibility flags travel in the order of the grid
-    /// columns so the server can line them up.
-    /// </summary>
-    public async Task<Stream> ExportItemReceiptsDetailReport(ItemReceiptDetailFilter filter, System.Collections.Generic.IEnumerable<bool> columns)
-    {
-        return await _httpClient.PostStream("ExportItemReceiptsDetailReport", new
-        {
-            Filter = filter,
-            Columns = System.Linq.Enumerable.ToList(columns ?? System.Linq.Enumerable.Empty<bool>())
-        });
-    }
-
     public async Task<IList<SltSummaryListItemDto>> Search(SltSummaryReportFilter filter)
     {
         return (await _httpClient.PostList<SltSummaryReportFilter, SltSummaryListItemDto>(

@@ -393,10 +393,7 @@ namespace OMS.ViewModels.Reports.ItemReceiptsDetailReport
             if (dialog.ShowDialog() != true)
                 return;
 
-            // Visibility flags are sent in the order of ColumnSelector.Items. The server needs
-            // that order to line up with the columns built in InitColumnPicker.
-            var columns = ColumnSelector.Columns.Select(x => x.IsVisible);
-            var stream = await _reportService.ExportItemReceiptsDetailReport(Filter, columns);
+            var stream = await _reportService.BuildItemReceiptsDetailExcelReport(Filter);
             
             // File.Create overwrites an existing file of that name. The save dialog has already
             // asked the user about it.

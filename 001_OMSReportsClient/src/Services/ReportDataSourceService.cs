@@ -1998,21 +1998,6 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// The journal cost check fix for customer credits; the server's flag comes back with the ids
-    /// that were sent.
-    /// </summary>
-    public async Task<(bool Success, IList<long> DocumentIds)> FixAccountsForCustomerCredits(IEnumerable<long> ids)
-    {
-        var model = new JournalCostCheckFixModel
-        {
-            DocumentIds = ids.ToList(),
-            EntityType = OMS.Shared.Common.Enums.BusinessObjectType.CustomerCredit
-        };
-
-        return (await FixJournalCostCheck(model), model.DocumentIds);
-    }
-
-    /// <summary>
     /// The journal orphan clean-up for the given documents.
     /// </summary>
     public Task<bool> RemoveOrphanedJournalEntryPosts(IEnumerable<long> ids)

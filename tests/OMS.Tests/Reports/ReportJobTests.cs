@@ -35,4 +35,28 @@ public class ReportJobTests
         Assert.Contains((typeof(ReportDataSourceService).FullName!, "BuildItemReceiptsDetailExcelReport"),
             calls.Reached(calls.Type("OMS.ViewModels.Reports.ItemReceiptsDetailReport.ItemReceiptsDetailReportViewModel"), "ExportExcel"));
     }
+
+    /// <summary>Journal cost check "Fix selected" sends each group of mismatched rows with its own type (invoices as invoices).</summary>
+    [Fact]
+    public async Task Journal_cost_check_fixes_each_group_as_its_own_type()
+    {
+        using var http = new HttpTest();
+        FlurlHttp.Clients.UseNewtonsoft();
+        var report = LaidViewModels.Lay<JournalCostCheckReportListViewModel>();
+        var rows = new ObservableRangeCollection<JournalCostCheckReportItemViewModel>(new[] { (BusinessObjectType.Invoice, 1L), (BusinessObjectType.CustomerCredit, 2L) }
+            .Select(row => new JournalCostCheckReportItemViewModel { Model = new JournalCostCheckItemDto { EntityType = row.Item1, Id = row.Item2, Status = JournalCostCheckStatus.ExpenseAmountMismatch } }));
+        typeof(ListViewModel<JournalCostCheckItemDto, OMS.Models.Shared.Filter.Reports.QuickBooks.JournalCostCheckReportFilter, JournalCostCheckReportItemViewModel>)
+            .GetField("<Items>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(report, rows);
+        typeof(JournalCostCheckReportListViewModel).GetField("_reportService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(report, new ReportDataSourceService(RemoteServiceTests.Client("ReportJobTests"), null!));
+        http.RespondWith("{\"Model\":true}").RespondWith("{\"Model\":true}");
+
+        // The fix runs inside the progress helper, whose messages need WPF: its action (the lambda FixSelected hands it) is run.
+        await (Task<bool>)typeof(JournalCostCheckReportListViewModel).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Single(method => method.Name.StartsWith("<FixSelected>")).Invoke(report, null)!;
+
+        var sent = http.CallLog.Where(call => call.Request.Url.Path.EndsWith("/FixJournalCostCheck")).Select(call => JObject.Parse(call.RequestBody))
+            .Select(body => (body["EntityType"]!.ToObject<BusinessObjectType>(), body["DocumentIds"]!.Single().Value<long>())).ToList();
+        Assert.Equal([(BusinessObjectType.Invoice, 1L), (BusinessObjectType.CustomerCredit, 2L)], sent);
+    }
 }

@@ -377,14 +377,14 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
                 {
                     if (group.Key == BusinessObjectType.CustomerCredit)
                     {
-                        var (result, ignored) = await _reportService.FixAccountsForCustomerCredits(group.Select(x => x.Model.Id));
+                        var result = await _reportService.FixJournalCostCheck(new JournalCostCheckFixModel { DocumentIds = group.Select(x => x.Model.Id).ToList(), EntityType = group.Key });
                         // Errors are collected across groups so one failed group does not stop the
                         // others from being processed.
                         hadErrors = hadErrors || !result;
                     }
                     else if (group.Key == BusinessObjectType.Invoice)
                     {
-                        var (result, ignored) = await _reportService.FixAccountsForCustomerCredits(group.Select(x => x.Model.Id));
+                        var result = await _reportService.FixJournalCostCheck(new JournalCostCheckFixModel { DocumentIds = group.Select(x => x.Model.Id).ToList(), EntityType = group.Key });
                         hadErrors = hadErrors || !result;
                     }
                 }

@@ -866,12 +866,14 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// Same export, limited to the given row keys, which travel in the filter's StringIds.
+    /// Same export, limited to the given row keys, which travel in the StringIds of a copy of the
+    /// filter; the caller's filter is not changed.
     /// </summary>
     public async Task<Stream> ExportExcelSalesByItemDictionariesSummaryReport(SalesByItemDictionariesSummaryFilter filter, IList<string> ids)
     {
-        filter.StringIds = ids;
-        return await BuildSalesByItemDictionariesSummaryExcelReport(filter);
+        var exportFilter = OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(filter);
+        exportFilter.StringIds = ids;
+        return await BuildSalesByItemDictionariesSummaryExcelReport(exportFilter);
     }
 
     public async Task<IList<PaymentDailySummaryListItemDto>> Search(

@@ -28,4 +28,20 @@ public class ReportExportTests
         Assert.Equal(DashboardDateType.Month, JObject.Parse(call.RequestBody)["GroupByDateType"]!.ToObject<DashboardDateType>());
         Assert.Equal(DashboardDateType.Day, filter.GroupByDateType);
     }
+
+    [Fact]
+    public async Task Sales_by_item_class_posts_the_ticked_rows_in_a_copy_of_the_filter_and_leaves_the_search_its_own()
+    {
+        using var http = new HttpTest();
+        http.RespondWith("xlsx");
+        var filter = new SalesByItemDictionariesSummaryFilter();
+
+        await using var stream = await new ReportDataSourceService(RemoteServiceTests.Client("ReportExportTests"), null!)
+            .ExportExcelSalesByItemDictionariesSummaryReport(filter, ["4"]);
+
+        var call = Assert.Single(http.CallLog);
+        Assert.EndsWith("/Reports/BuildSalesByItemDictionariesSummaryExcelReport", call.Request.Url.ToString());
+        Assert.Equal(["4"], JObject.Parse(call.RequestBody)["StringIds"]!.Select(id => (string)id!));
+        Assert.Null(filter.StringIds);
+    }
 }

@@ -36,6 +36,26 @@ public class ReportJobTests
             calls.Reached(calls.Type("OMS.ViewModels.Reports.ItemReceiptsDetailReport.ItemReceiptsDetailReportViewModel"), "ExportExcel"));
     }
 
+    /// <summary>
+    /// Report inputs that reach no search are not offered: a multi-select list binds the choice it takes (the multi-select that
+    /// feeds the warehouses is the reports' one), and the inventory valuation detail and open draft sale orders reports place
+    /// no picker whose choice their search does not read (channels, alt sales reps, created by).
+    /// </summary>
+    [Fact]
+    public void Report_inputs_that_reach_no_search_are_not_offered()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        Assert.DoesNotContain(ViewJoinTests.XamlFiles(root).SelectMany(file => Regex.Matches(File.ReadAllText(file), @"<ListBox [^>]*SelectionMode=""(Multiple|Extended)""[^>]*>"))
+            .Select(list => list.Value), list => !list.Contains("SelectedItems") && !list.Contains("x:Name"));
+        using var calls = new MethodCalls();
+        foreach (var (report, inputs) in new[] { ("InventoryValuationDetail", new[] { "SelectedChannels", "SelectedAltSalesReps", "SelectedUser" }), ("OpenDraftSaleOrders", ["SelectedUser"]) })
+        {
+            var window = File.ReadAllText(Path.Combine(root, $"012_OMS/src/UserControls/Reports/{report}ReportWindow.xaml"));
+            var read = calls.Reached(calls.Type($"OMS.ViewModels.Reports.{report}Report.{report}ReportViewModel"), "ApplySearchParams").Select(call => call.Name).ToHashSet();
+            Assert.All(inputs, input => Assert.True(read.Contains("get_" + input) || !window.Contains($"{{Binding {input}"), $"{report}: {input}"));
+        }
+    }
+
     /// <summary>Journal cost check "Fix selected" sends each group of mismatched rows with its own type (invoices as invoices).</summary>
     [Fact]
     public async Task Journal_cost_check_fixes_each_group_as_its_own_type()

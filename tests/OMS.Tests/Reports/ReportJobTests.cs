@@ -79,4 +79,21 @@ public class ReportJobTests
             .Select(body => (body["EntityType"]!.ToObject<BusinessObjectType>(), body["DocumentIds"]!.Single().Value<long>())).ToList();
         Assert.Equal([(BusinessObjectType.Invoice, 1L), (BusinessObjectType.CustomerCredit, 2L)], sent);
     }
+
+    /// <summary>QuickBooks log exceptions "Resolve all": each row's new status is raised, so the grid shows it.</summary>
+    [Fact]
+    public void Resolve_all_shows_each_rows_new_status()
+    {
+        var panel = LaidViewModels.Lay<QbLogExceptionDetailedPanelViewModel>();
+        var row = LaidViewModels.Lay<QbLogExceptionDetailedPanelItemViewModel>();
+        typeof(EditViewModel<SyncLogExceptionDto>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(row, new SyncLogExceptionDto());
+        panel.Items = new([row]);
+        var raised = new List<string>();
+        row.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        typeof(QbLogExceptionDetailedPanelViewModel).GetMethod("ResolveAll", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, null);
+
+        Assert.Equal(SyncLogExceptionStatus.Closed, row.Status);
+        Assert.Contains(nameof(row.Status), raised);
+    }
 }

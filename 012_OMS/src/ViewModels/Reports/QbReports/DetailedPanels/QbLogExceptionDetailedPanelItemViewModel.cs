@@ -27,6 +27,6 @@ namespace OMS.ViewModels.Reports.QbReports.DetailedPanels
         public string QbId => Model.QbId;
         public DateTime? CreateDate => Model.CreateDate;
         public string Exception => Model.Exception;
-        public SyncLogExceptionStatus Status { get => Model.Status; set { Model.Status = value; StatusChanged = true; } }
+        public SyncLogExceptionStatus Status { get => Model.Status; set { Model.Status = value; StatusChanged = true; RaisePropertyChanged(() => Status); } }
     }
 }

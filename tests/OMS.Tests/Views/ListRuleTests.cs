@@ -430,6 +430,21 @@ public class ListRuleTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>
+    /// A sales rep report limits a user who may not change its rep to their own (its start sets CanChangeSalesRep and
+    /// CanChangeAltSalesRep from the user's roles): its sales rep and alt sales rep pickers are enabled by them.
+    /// </summary>
+    [Fact]
+    public void A_sales_rep_report_enables_its_rep_pickers_as_the_user_may_change_them()
+    {
+        using var views = new ViewBindings();
+        var pickers = new Dictionary<string, string> { ["SelectedSalesReps"] = "CanChangeSalesRep", ["SelectedAltSalesReps"] = "CanChangeAltSalesRep" };
+        var failing = views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "BaseSalesRepReportViewModel`3")).SelectMany(entry => entry.Value)
+            .Where(binding => pickers.TryGetValue(binding.Path, out var allowed) && ViewBindings.PathOf((string?)binding.Element.Attribute("IsEnabled") ?? "") != allowed)
+            .Select(binding => $"{binding.File}: the picker of {binding.Path} is not enabled by {pickers[binding.Path]}").Distinct().ToList();
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
+
     /// <summary>Date pairs of the first commit set from the other end of a range by design, as "Type.Member", with the reason.</summary>
     private static readonly Dictionary<string, string> OneDayRanges = new()
     {

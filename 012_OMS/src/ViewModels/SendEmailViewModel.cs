@@ -663,7 +663,12 @@ namespace OMS.ViewModels
 
             Wait(false);
             // A scheduled message counts as success, so the window closes without sending right
-            // away.
+            // away; the model its opener handed it then carries the To addresses it was sent to.
+            if (sendEmailResult.IsSent || sendEmailResult.IsScheduled)
+            {
+                Model.Email = ContactCardTo?.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            }
+
             return sendEmailResult.IsSent || sendEmailResult.IsScheduled;
         }
 
@@ -1151,6 +1156,8 @@ namespace OMS.ViewModels
                     _contactCards.InsertSorted(newContactCard);
 
                     SelectedContactCardTo.Add(newContactCard);
+                    // The To addresses that the send reads are rebuilt with the added contact.
+                    ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
                 }
             }
         }
@@ -1194,6 +1201,8 @@ namespace OMS.ViewModels
                     _contactCards.InsertSorted(newContactCard);
 
                     SelectedContactCardTo.Add(newContactCard);
+                    // The To addresses that the send reads are rebuilt with the added contact.
+                    ContactCardTo = string.Join("; ", SelectedContactCardTo.Select(x => x.Email));
                 }
             }
         }

@@ -17,6 +17,10 @@ using OMS.ViewModels.Address;
 using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Dashboard;
+using OMS.Models.Shared.Dashboard;
+using OMS.Models.Shared.Enums.Payment;
 using OMS.ViewModels.Dictionary.OrderPaymentTermTemplate;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
@@ -131,6 +135,61 @@ public class PointOfSaleJobTests : IDisposable
         dialog.MainPhone = "555-0101";
         Assert.Equal(CustomerInfoType.Phone, Assert.Single(dialog.Model.InfoList).Type);
         Assert.False(dialog.IsEmptyMainPhone);
+    }
+
+    /// <summary>
+    /// Point of sale customer dialog, "Add credit card": a card typed in full (its type, number, name, month, year, CVV and
+    /// postal code, as the card panel's inputs write them) validates, so the dialog's Save comes on.
+    /// </summary>
+    [Fact]
+    public void Added_credit_card_typed_in_full_validates()
+    {
+        var card = LaidViewModels.Lay<PointOfSaleCustomerEditCreditCardViewModel>();
+        card.Model = new CustomerCreditCardModel();
+
+        (card.CreditCardType, card.CreditCardNumber, card.NameOnCard, card.CreditCardMonth, card.CreditCardYear, card.Cvv, card.PostalCode) =
+            (CreditCardTypes.Visa, "4111111111111111", "Ann Lee", "04", "2031", "123", "11201");
+
+        Assert.Equal(ValidationResult.Successful, card.Validate());
+    }
+
+    /// <summary>
+    /// Point of sale "Receive transfer" dialog: a line that Load qty (or Select all) ticks shows its tick: Selected raises its
+    /// change, and the dialog's Select all follows. (Receive, whose can-execute takes the dialog content, is WPF's.)
+    /// </summary>
+    [Fact]
+    public void Receive_transfer_line_ticked_by_code_shows_its_tick()
+    {
+        var dialog = LaidViewModels.Lay<PointOfSaleReceiveTransferOrderDialogViewModel>();
+        var line = LaidViewModels.Lay<PointOfSaleReceiveTransferOrderDialogItemViewModel>();
+        line.ParentViewModel = dialog;
+        typeof(PointOfSaleReceiveTransferOrderDialogViewModel).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(dialog, new System.Collections.ObjectModel.ObservableCollection<PointOfSaleReceiveTransferOrderDialogItemViewModel>([line]));
+        var raised = new List<string?>();
+        line.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        line.Selected = true;
+
+        Assert.Contains(nameof(line.Selected), raised);
+        Assert.True(dialog.SelectAll);
+    }
+
+    /// <summary>
+    /// Point of sale dashboard: a store's revenue block shows what its load maps (its rows and total raise their change, so
+    /// the block placed for the selected store fills in when the load ends).
+    /// </summary>
+    [Fact]
+    public void Pos_dashboard_block_shows_the_days_its_load_maps()
+    {
+        var block = LaidViewModels.Lay<DashboardPosBlockViewModel>();
+        var raised = new List<string?>();
+        block.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        block.Map(new DayRevenueReportModel { TotalAmount = 120, Days = [new DayRevenueModel { Day = DayOfWeek.Monday, SaleOrdersAmountWithoutTax = 100, SaleOrdersCount = 2 }] });
+
+        Assert.Contains(nameof(block.Items), raised);
+        Assert.Contains(nameof(block.TotalAmount), raised);
+        Assert.Equal(100m, Assert.Single(block.Items).TotalAmount);
     }
 
     /// <summary>

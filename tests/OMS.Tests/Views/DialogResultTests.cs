@@ -98,6 +98,41 @@ public class DialogResultTests
     }
 
     /// <summary>
+    /// The point of sale's accept-payment dialog closes with true on a payment and with PaymentType.Account where an
+    /// on-account payment settles the balance (it skips its own Save then): each caller that reads the close as a
+    /// confirmation (tests it for a Boolean) reads the on-account close too (tests it for PaymentType), as the point of sale
+    /// does; else that payment is never sent. Read from the IL (an async method's body stands in its state machine).
+    /// </summary>
+    [Fact]
+    public void A_caller_that_reads_the_accept_payment_confirmation_reads_its_on_account_close()
+    {
+        using var calls = new MethodCalls();
+        string Type(int token) => MetadataTokens.EntityHandle(token) is { Kind: HandleKind.TypeDefinition or HandleKind.TypeReference or HandleKind.TypeSpecification } type ? calls.FullName(type) : "";
+        var callers = calls.Reader.MethodDefinitions.Select(method => (method, il: calls.Instructions(method).ToList()))
+            .Where(body => body.il.Any(i => i.Code == OpCodes.Ldtoken && Type(i.Token).EndsWith(".PosAcceptPaymentDialog")) && body.il.Any(i => i.Code == OpCodes.Isinst && Type(i.Token) == "System.Boolean")).ToList();
+        var failures = callers.Where(body => !body.il.Any(i => i.Code == OpCodes.Isinst && Type(i.Token).EndsWith(".PaymentType")))
+            .Select(body => calls.FullName(calls.OuterType(calls.Reader.GetMethodDefinition(body.method).GetDeclaringType()))).ToList();
+        Assert.True(callers.Count > 1, "no caller of the accept-payment dialog is read");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// The point of sale's discount campaign dialog: an Accept with no campaign picked, on an order that had none, is no
+    /// choice, so the order keeps its manual line and order discounts. The service that opens the dialog (WPF's, not run
+    /// here) weighs the close against the order's campaign: once the dialog has closed, it reads the order's campaign before
+    /// it writes the choice's.
+    /// </summary>
+    [Fact]
+    public void The_campaign_dialog_weighs_an_empty_accept_against_the_orders_campaign()
+    {
+        using var calls = new MethodCalls();
+        var method = calls.Named(calls.Type("OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleDialogService"), "ShowViewModalResult").Single();
+        var closed = calls.Calls(method).Select(call => call.Name).SkipWhile(name => name != "GetResult").TakeWhile(name => name != "set_DiscountCampaign").ToList();
+
+        Assert.Contains("get_DiscountCampaign", closed);
+    }
+
+    /// <summary>
     /// A result a dialog builds from its view model's fields (UnitOfMeasureSelectorResult { ConvertQty = _convertQty, … })
     /// sets no member from the field (_name) named as another member that it sets on the same result.
     /// </summary>
@@ -465,4 +500,17 @@ public class DialogResultTests
     {
         ["SimpleWorkOrderTaskListViewModel: SimpleWorkOrderTaskDialog"] = "the task dialog's Delete closes with true for its caller to delete the task, as the simple work order job editor does; the task list drops it and reloads, and no server call deletes a task",
     };
+
+    /// <summary>
+    /// The transfer order's "Email report" and "Email to 3PL" keep the To addresses the send dialog sent to, which they read
+    /// back from the e-mail model they handed it ("SendEmailModel"): the dialog's send writes them on that model. The send
+    /// cannot run here (it shows WPF message boxes), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void The_send_dialog_hands_back_the_addresses_it_sent_to()
+    {
+        using var calls = new MethodCalls();
+
+        Assert.Contains(("OMS.Domain.Models.Email.SendEmailModel", "set_Email"), calls.Reached(calls.Type("OMS.ViewModels.SendEmailViewModel"), "SendInternal"));
+    }
 }

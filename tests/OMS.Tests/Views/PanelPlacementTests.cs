@@ -18,6 +18,31 @@ public class PanelPlacementTests
 {
     private static readonly string[] Assemblies = ["OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll"];
 
+    /// <summary>
+    /// A detailed panel loads what it shows in its InitData, which its Show runs; a view that takes such a panel from a locator
+    /// gets an instance that nothing shows, so the panel's own start reaches InitData, or its opener shows it and hands it
+    /// to the view (DataContext), as ShowItemAvailabilityForOrderList does.
+    /// </summary>
+    [Fact]
+    public void A_detailed_panel_that_a_view_takes_from_a_locator_loads_at_its_start()
+    {
+        using var views = new ViewBindings();
+        using var calls = new MethodCalls();
+        var failures = new List<string>();
+        foreach (var (file, _, panel) in views.Roots.Where(root => ViewBindings.Derives(root.ViewModel, "DetailedPanelViewModel") && root.ViewModel.Assembly.GetName().Name == "OMS"))
+        {
+            var type = calls.Type(panel.FullName!);
+            var own = calls.ClassChain(type).TakeWhile(chain => !calls.FullName(chain).StartsWith("OMS.ViewModels.Core.Base.DetailedPanelViewModel"));
+            if (own.Any(chain => calls.Declares(chain, "InitData")) && !calls.Reached(type, "InitializeInternal").Any(call => call.Name == "InitData"))
+            {
+                failures.Add($"{file}: {panel.Name} loads in InitData, which its start does not reach");
+            }
+        }
+
+        Assert.Contains(views.Roots, root => root.ViewModel.Name == "ItemStockPackingPanelViewModel");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     [Fact]
     public void Each_panel_that_a_view_model_shows_is_nested_in_its_window()
     {
@@ -263,7 +288,6 @@ public class PanelPlacementTests
         ["PointOfSaleCustomerEditDialogViewModel.CreditCards"] = "add payment term writes it",
         ["PointOfSaleGeneralViewModel.OrdersListViewModel"] = "support writes it",
         ["PointOfSalePayOnAccountDialogViewModel.SelectedPaymentType"] = "show payment part dialog writes it",
-        ["PointOfSalePrintTypeSelectionDialogViewModel.LabelsCount"] = "decrement count writes it",
         ["PointOfSaleViewModel.TotalItemsCount"] = "add freight item writes it",
         ["PointOfSaleViewModel.TotalItemsQty"] = "add freight item writes it",
         ["PosSpecialOrderSaleOrderListViewModel.OrderItemsView"] = "pack and print writes it",
@@ -305,8 +329,6 @@ public class PanelPlacementTests
         ["WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel.CustomerOrderUpdatesEmailTemplate"] = "edit customer order updates email template writes it",
         ["WarehousePickOrderNotificationSettingsEditViewModel.NewExternalEmail"] = "add external email writes it",
         ["WarehousePickOrderNotificationSettingsEditViewModel.NewExternalPhone"] = "add external phone writes it",
-        ["WarehouseSafetyStockDigestNotificationSettingsEditViewModel.NewSafetyStockDigestExternalEmail"] = "add safety stock digest external email writes it",
-        ["WarehouseSafetyStockDigestNotificationSettingsEditViewModel.SafetyStockDigestEmailTemplate"] = "edit safety stock digest email template writes it",
     };
 
     /// <summary>
@@ -413,6 +435,31 @@ public class PanelPlacementTests
         }
 
         Assert.True(hosts > 0, "no panel host read");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// A transaction panel that a window nests (DataContext="{Binding TransactionPanel}") is started: some method of the
+    /// program calls Initialize on that window's TransactionPanel (its tabs, summaries and transactions load from there).
+    /// </summary>
+    [Fact]
+    public void A_nested_transaction_panel_is_started()
+    {
+        using var views = new ViewBindings();
+        var started = new HashSet<string>();
+        foreach (var assembly in Assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var method in calls.Reader.TypeDefinitions.SelectMany(type => calls.Reader.GetTypeDefinition(type).GetMethods()).Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
+            {
+                var called = calls.Calls(method).ToList();
+                started.UnionWith(called.Zip(called.Skip(1)).Where(pair => pair.First.Name == "get_TransactionPanel" && pair.Second.Name == "Initialize").Select(pair => calls.FullName(pair.First.Parent)));
+            }
+        }
+
+        var failures = Windows(views).Where(window => window.Value.Paths.Contains("TransactionPanel")
+                && !ViewBindings.Chain(window.Key).Concat(ViewBindings.Try(() => window.Key.GetInterfaces()) ?? []).Any(type => started.Contains(ViewBindings.Definition(type))))
+            .Select(window => $"{window.Value.File}: {window.Key.Name}.TransactionPanel is nested and never started").ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
@@ -571,4 +618,21 @@ public class PanelPlacementTests
         new[] { assembly.GetName().Name!, "OMS", "OMS.ViewModels.Core", "OMS.Controls", "OMS.View.Core" }
             .Select(name => ViewBindings.Try(() => views.Context.LoadFromAssemblyName(name).GetType(fullName))).FirstOrDefault(type => type != null);
 
+    /// <summary>
+    /// The bulk increase panel shown again while it is open (Show clears only a hidden panel) loads new rows, whose
+    /// quantities recalculate their group's header as they start: its load drops the old groups before it makes the rows,
+    /// or RecalculateHeader looks for the new rows' headers among the old groups and throws. The load cannot run here
+    /// (it lays a WPF collection view), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void Bulk_increase_shown_again_drops_its_old_groups_before_its_new_rows_start()
+    {
+        using var calls = new MethodCalls();
+        var load = calls.Named(calls.Type("OMS.ViewModels.PickOrder.Edit.DetailedPanels.BulkIncreasePickOrderItemsPanelViewModel"), "LoadData").SelectMany(calls.Instructions).ToList();
+        var reset = load.FindIndex(i => i.Code == OpCodes.Stfld && MetadataTokens.EntityHandle(i.Token) is { Kind: HandleKind.FieldDefinition } field
+            && calls.Field((FieldDefinitionHandle)field).Name == "_groupHeaders" && load[load.IndexOf(i) - 1].Code == OpCodes.Ldnull);
+        var rows = load.FindIndex(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name == "Resolve");
+
+        Assert.InRange(reset, 0, rows);
+    }
 }

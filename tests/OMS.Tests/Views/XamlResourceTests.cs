@@ -57,6 +57,20 @@ public class XamlResourceTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>
+    /// An element that a code-behind looks for by its name (FindName, GetTemplateChild, or a child whose Name it compares,
+    /// as the pay on account dialog finds each row's AmountTextBlock) is named in its view; else the code finds nothing.
+    /// </summary>
+    [Fact]
+    public void An_element_that_a_code_behind_finds_by_name_is_named_in_its_view()
+    {
+        var failures = ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).Where(file => File.Exists(file + ".cs"))
+            .SelectMany(file => Regex.Matches(File.ReadAllText(file + ".cs"), @"(?:\.Name\s*==\s*|FindName\(|GetTemplateChild\()""(\w+)""").Select(match => match.Groups[1].Value)
+                .Where(name => !Regex.IsMatch(File.ReadAllText(file), $@"\bName=""{name}""")).Select(name => $"{Path.GetFileName(file)}.cs looks for {name}, which its view does not name"))
+            .Distinct().ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     [Fact]
     public void Views_and_code_find_the_resources_they_look_up_and_every_resource_they_name_is_built()
     {
@@ -135,6 +149,42 @@ public class XamlResourceTests
         // A listed file that no longer fails is reported, so that each one met leaves its list.
         failures.AddRange(LookUpsByDesign.Keys.Except(listed).Select(key => $"{key} is listed but no longer fails: drop it"));
         Assert.NotEmpty(_files);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// A control whose own XAML sizes its root by one of its properties (Width="{Binding ElementName=Control, Path=Size}")
+    /// is given that property where a view places it; left at its default of 0 it is laid out at 0×0 and shows nothing.
+    /// </summary>
+    [Fact]
+    public void A_control_sized_by_its_own_property_is_given_it_where_it_is_placed()
+    {
+        var files = ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).ToDictionary(f => f, f => XDocument.Load(f, LoadOptions.SetLineInfo));
+        var sized = files.Values.Select(d => d.Root!).Where(r => r.Attribute(Xaml + "Class") != null).SelectMany(r => r.Attributes().Where(a => a.Name == "Width" || a.Name == "Height")
+                .Select(a => Regex.Match(a.Value, $@"^\{{Binding (?:ElementName={r.Attribute(Xaml + "Name")?.Value}, Path=(\w+)|(?:Path=)?(\w+), ElementName={r.Attribute(Xaml + "Name")?.Value})\}}$"))
+                .Where(m => m.Success).Select(m => (Control: r.Attribute(Xaml + "Class")!.Value.Split('.').Last(), Property: m.Groups[1].Value + m.Groups[2].Value))).ToHashSet();
+        var failures = files.SelectMany(f => f.Value.Descendants().SelectMany(e => sized.Where(s => e.Name.LocalName == s.Control && e.Attribute(s.Property) == null)
+            .Select(s => $"{f.Key}:{((IXmlLineInfo)e).LineNumber}: {s.Control} is placed without its {s.Property}, which sizes it"))).ToList();
+
+        Assert.NotEmpty(sized);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// An animation that a view's code-behind starts over a path through an element's transform
+    /// ("(Canvas.RenderTransform).(RotateTransform.Angle)") finds that transform on the element in the view: the
+    /// storyboard throws as soon as it begins otherwise (the work order job list's loading panel, on load and Refresh).
+    /// </summary>
+    [Fact]
+    public void An_animation_that_a_view_starts_finds_the_transform_its_path_names()
+    {
+        var paths = ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).Where(f => File.Exists(f + ".cs"))
+            .SelectMany(f => Regex.Matches(File.ReadAllText(f + ".cs"), @"PropertyPath\(""\((\w+)\.(\w+Transform)\)\.\((\w+)\.\w+\)""\)").Select(m => (File: f, Match: m))).ToList();
+        var failures = paths.Where(p => !XDocument.Load(p.File).Descendants().Any(e => e.Name.LocalName == $"{p.Match.Groups[1].Value}.{p.Match.Groups[2].Value}"
+                && e.Elements().Any(t => t.Name.LocalName == p.Match.Groups[3].Value)))
+            .Select(p => $"{p.File}: {p.Match.Value} names a {p.Match.Groups[3].Value} that no {p.Match.Groups[1].Value}.{p.Match.Groups[2].Value} of the view holds").ToList();
+
+        Assert.NotEmpty(paths);
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -20,6 +20,7 @@ using OMS.Tests.Views;
 using OMS.ViewModels;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
+using OMS.ViewModels.Customer.AccountLock;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel;
@@ -221,5 +222,22 @@ public class SaleOrderJobTests
 
         var item = Assert.Single(handed.SelectedRelatedItems);
         Assert.Equal((5L, 2m), (item.Id, item.Qty));
+    }
+
+    /// <summary>
+    /// The account lock banner's Details toggle shows its fields and names what it does next (Hide details).
+    /// </summary>
+    [Fact]
+    public void AccountLockBanner_DetailsToggleRaisesWhatTheViewShows()
+    {
+        var banner = new AccountLockBannerViewModel();
+        var raised = new List<string>();
+        banner.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        banner.ToggleDetailsCommand.Execute(null);
+
+        Assert.True(banner.EffectiveExpanded);
+        Assert.Contains(nameof(banner.EffectiveExpanded), raised);
+        Assert.Contains(nameof(banner.DetailsToggleLabel), raised);
     }
 }

@@ -139,17 +139,19 @@ public class ViewJoinTests : IDisposable
     /// customer, qty and stock, as the rows of one group look alike otherwise; the purchase order acknowledgement shows its
     /// confirmation number and expected date read-only, as nothing reads an edit of them back; the lines to link to a
     /// container load can be ticked (their Selected is get-only, so a generated column cannot), as the load picked is
-    /// copied to the ticked lines.
+    /// copied to the ticked lines; the account lock banner shows itself, its fields (each by its label and value) and its
+    /// Override only as its view model says ("*": any element).
     /// </summary>
     [Theory]
     [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
     [InlineData("ScheduleDetailedPanel.xaml", "Button", "{Binding SelectedItem.OpenLinkedDocumentCommand, ElementName=pickItems}")]
     [InlineData("bulkincreasepickorderitemspanelcontrol.xaml", "DataGridTextColumn", "{Binding ItemName, Mode=OneWay}|{Binding ShipOrderNumber, Mode=OneWay}|{Binding CustomerName, Mode=OneWay}|{Binding ShipOrderItemQty, Mode=OneWay}|{Binding AvailableQtyInStock, Mode=OneWay}")]
     [InlineData("AcknowledgementStatusControl.xaml", "TextBlock", "{Binding ConfirmationNumber}|{Binding ExpectedDate}")]
+    [InlineData("AccountLockBanner.xaml", "*", "{Binding IsVisible, Converter={StaticResource BoolToVisibility}}|{Binding EffectiveExpanded, Converter={StaticResource BoolToVisibility}}|{Binding ShowOverrideButton, Converter={StaticResource BoolToVisibility}}|{Binding Label}|{Binding Value}")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {
         var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);
-        var placed = XDocument.Load(file).Descendants().Where(e => e.Name.LocalName == element).SelectMany(e => e.Attributes()).Select(a => a.Value).ToHashSet();
+        var placed = XDocument.Load(file).Descendants().Where(e => element == "*" || e.Name.LocalName == element).SelectMany(e => e.Attributes()).Select(a => a.Value).ToHashSet();
 
         Assert.Empty(bindings.Split('|').Except(placed));
     }

@@ -110,7 +110,12 @@ public class AccountLockBannerViewModel : NotificationObject
     public bool IsExpanded
     {
         get => _isExpanded;
-        set => SetProperty(() => IsExpanded, ref _isExpanded, value);
+        set
+        {
+            SetProperty(() => IsExpanded, ref _isExpanded, value);
+            RaisePropertyChanged(() => EffectiveExpanded);
+            RaisePropertyChanged(() => DetailsToggleLabel);
+        }
     }
 
     /// <summary>

@@ -267,12 +267,14 @@ public class EnumAliasTests
 
     /// <summary>
     /// Added names joined to the first commit's name of their value stay joined, and a name that stands for no value is no
-    /// choice of a picker ([Ignore]): the dashboard's tabs, the actions manager's actions, the price show picker.
+    /// choice of a picker ([Ignore]): the dashboard's tabs, the actions manager's actions, the price show picker, the journal
+    /// entry types that the customer and vendor lists hand its editor.
     /// </summary>
     [Theory]
     [InlineData("OMS.ViewModels.Core", "OMS.ViewModels.Core.Base.Enums.DashboardTabMenu", "SalesReps,SalesRepsRevenue,SalesRepTab,Pos,PosDashboard")]
     [InlineData("OMS.Shared.Common", "OMS.Shared.Common.Enums.ActionsManager.ActionType", "SetAllocationType,DeletePORequestBulk,ConvertSOToDraft,ConvertOrderToDraft")]
     [InlineData("OMS.Shared.Common", "OMS.Shared.Common.Enums.ComparePrices.CustomerPriceShowType", "SelectedIndex")]
+    [InlineData("OMS.Shared.Common", "OMS.Shared.Common.Enums.JournalEntry.JournalTransactionType", "Checking,Regular")]
     public void A_joined_or_hidden_name_is_no_choice(string assembly, string type, string members)
     {
         using var context = ViewJoinTests.MetadataContext();

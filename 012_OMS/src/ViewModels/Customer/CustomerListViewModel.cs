@@ -1407,7 +1407,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
     private void CreateJournalEntry()
     {
-        ViewParams["AdditionalData"] = JournalTransactionType.Checking;
+        ViewParams["AdditionalData"] = JournalTransactionType.CustomerToCustomer;
 
         if (SelectedModel is not null)
         {

@@ -14,10 +14,6 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Description("Vendor to Customer")]
 		VendorToCustomer = 3,
 		[Description("Vendor to Vendor")]
-		VendorToVendor = 4,
-		[Description("Regular")]
-		Regular = 5,
-		[Description("Checking")]
-		Checking = 6,
+		VendorToVendor = 4
 	}
 }

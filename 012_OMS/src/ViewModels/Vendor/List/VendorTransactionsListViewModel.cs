@@ -395,7 +395,7 @@ namespace OMS.ViewModels.Vendor.List
     {
       // A journal entry can be started with no vendor selected. In that case only the transaction
       // type is passed.
-      ViewParams["AdditionalData"] = JournalTransactionType.Regular;
+      ViewParams["AdditionalData"] = JournalTransactionType.VendorToCustomer;
 
       if (ParentViewModel?.SelectedModel != null)
       {

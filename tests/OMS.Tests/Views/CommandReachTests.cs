@@ -270,7 +270,7 @@ public class CommandReachTests
     /// <summary>
     /// A command that a view places runs a job: the method that its getter hands the command as its execute, as the view
     /// model's class chain resolves it (its own override, else the nearest base's), is not one that only throws
-    /// NotImplementedException, as the base EditViewModel.Save does.
+    /// NotImplementedException, as the base EditViewModel.Save does, nor one that only raises an event that nothing attaches to.
     /// </summary>
     [Fact]
     public void A_command_a_view_places_does_not_end_in_the_base_throw()
@@ -304,6 +304,15 @@ public class CommandReachTests
                 {
                     failing.Add($"{owner.Name}.{command}");
                 }
+
+                // An execute that raises the one event field it reads, which no other method of the assembly reads (so nothing attaches to it), does nothing.
+                var fields = il.Where(i => i.Code == OpCodes.Ldfld && MetadataTokens.EntityHandle(i.Token).Kind == HandleKind.FieldDefinition).Select(i => i.Token).Distinct().ToList();
+                var body = own.Named(own.Type(ViewBindings.Definition(runs)), execute).First();
+                if (fields.Count == 1 && il.Any(i => i.Code.FlowControl == FlowControl.Call && own.Callee(i.Token).Name == "Raise")
+                    && !own.Reader.MethodDefinitions.Any(method => method != body && own.Instructions(method).Any(i => i.Code == OpCodes.Ldfld && i.Token == fields[0])))
+                {
+                    failing.Add($"{owner.Name}.{command}");
+                }
             }
         }
         finally
@@ -315,7 +324,7 @@ public class CommandReachTests
         }
 
         // A listed key that no longer fails is reported, so that each one met leaves its list.
-        var failures = failing.Except(EndsInThrow.Keys).Select(key => $"{key} is placed by a view and runs only the base's throw")
+        var failures = failing.Except(EndsInThrow.Keys).Select(key => $"{key} is placed by a view and runs only the base's throw or an event nothing hears")
             .Concat(EndsInThrow.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }

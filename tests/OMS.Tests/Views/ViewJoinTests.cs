@@ -140,7 +140,8 @@ public class ViewJoinTests : IDisposable
     /// confirmation number and expected date read-only, as nothing reads an edit of them back; the lines to link to a
     /// container load can be ticked (their Selected is get-only, so a generated column cannot), as the load picked is
     /// copied to the ticked lines; the account lock banner shows itself, its fields (each by its label and value) and its
-    /// Override only as its view model says ("*": any element).
+    /// Override only as its view model says ("*": any element); the penalties exceptions offer the customer types their Save
+    /// sends.
     /// </summary>
     [Theory]
     [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
@@ -148,6 +149,7 @@ public class ViewJoinTests : IDisposable
     [InlineData("bulkincreasepickorderitemspanelcontrol.xaml", "DataGridTextColumn", "{Binding ItemName, Mode=OneWay}|{Binding ShipOrderNumber, Mode=OneWay}|{Binding CustomerName, Mode=OneWay}|{Binding ShipOrderItemQty, Mode=OneWay}|{Binding AvailableQtyInStock, Mode=OneWay}")]
     [InlineData("AcknowledgementStatusControl.xaml", "TextBlock", "{Binding ConfirmationNumber}|{Binding ExpectedDate}")]
     [InlineData("AccountLockBanner.xaml", "*", "{Binding IsVisible, Converter={StaticResource BoolToVisibility}}|{Binding EffectiveExpanded, Converter={StaticResource BoolToVisibility}}|{Binding ShowOverrideButton, Converter={StaticResource BoolToVisibility}}|{Binding Label}|{Binding Value}")]
+    [InlineData("CommissionPenaltiesExceptionsDialog.xaml", "MultiSelectComboBox", "{Binding CustomerTypes}|{Binding SelectedCustomerTypes}")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {
         var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);

@@ -30,7 +30,11 @@ using OMS.ViewModels.ItemShippingOrder.Edit;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Shared.Common.Managers.CartonsCase;
+using OMS.UserControls.CrmInventoryOverview.Dialogs;
 using OMS.ViewModels.CartonCBM;
+using OMS.ViewModels.CrmInventoryOverview.Dialogs;
+using OMS.ViewModels.CrmInventoryOverview.Helpers;
+using OMS.ViewModels.CrmInventoryOverview.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
@@ -216,5 +220,35 @@ public class ItemJobTests : IDisposable
 
         Assert.False(row.IsEmpty);
         Assert.Equal(8, row["21"].SelectedItem.Id);
+    }
+
+    /// <summary>Update item master: the MSRP tick alone previews the MSRP rows, raised for the view.</summary>
+    [Fact]
+    public void Update_item_master_ticking_msrp_alone_previews_its_rows()
+    {
+        var dialog = LaidViewModels.Lay<UpdateItemMasterConfirmationDialogViewModel>();
+        typeof(UpdateItemMasterConfirmationDialogViewModel).GetField("_comparisons", Hidden)!.SetValue(dialog, new List<RefreshLineComparison> { new() { SavedRate = 2, CurrentRate = 1, SavedMSRP = 4, CurrentMSRP = 3 } });
+        var raised = new List<string>();
+        dialog.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        dialog.MsrpSelected = true;
+
+        Assert.Equal("MSRP", Assert.Single(dialog.Rows).Field);
+        Assert.Contains(nameof(dialog.Rows), raised);
+    }
+
+    /// <summary>Create catalog: the rate summary follows "Use current price for missing rates".</summary>
+    [Fact]
+    public void Create_catalog_rate_summary_follows_the_current_price_tick()
+    {
+        var dialog = LaidViewModels.Lay<CreateOfferCatalogDialogViewModel>();
+        typeof(CreateOfferCatalogDialogViewModel).GetField("_offerRateRule", Hidden)!.SetValue(dialog, new CreateCatalogOfferRateRule());
+        typeof(CreateOfferCatalogDialogViewModel).GetField("_rateOptions", Hidden)!.SetValue(dialog, new List<CreateCatalogRateOption> { new() { DisplayedPrice = 5 } });
+        typeof(CreateOfferCatalogDialogViewModel).GetField("_useCurrentPriceForMissingRates", Hidden)!.SetValue(dialog, true);
+        var filled = dialog.RateSummaryText;
+
+        dialog.UseCurrentPriceForMissingRates = false;
+
+        Assert.NotEqual(filled, dialog.RateSummaryText);
     }
 }

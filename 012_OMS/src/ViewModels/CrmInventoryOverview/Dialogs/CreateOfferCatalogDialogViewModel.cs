@@ -117,12 +117,11 @@ public class CreateOfferCatalogDialogViewModel : EditViewModel
         set { _isNameErrorVisible = value; RaisePropertyChanged(() => IsNameErrorVisible); }
     }
 
-    public bool UseCurrentPriceForMissingRates { get => _useCurrentPriceForMissingRates; set { _useCurrentPriceForMissingRates = value; RaisePropertyChanged(() => UseCurrentPriceForMissingRates); } }
+    public bool UseCurrentPriceForMissingRates { get => _useCurrentPriceForMissingRates; set { _useCurrentPriceForMissingRates = value; RaisePropertyChanged(() => UseCurrentPriceForMissingRates); RefreshRateSummary(); } }
 
     public string RateSummaryText
     {
-        // Computed lazily on first read; later changes to the options or flag are picked up only
-        // through RefreshRateSummary.
+        // Computed lazily on first read; the flag's setter recomputes it through RefreshRateSummary.
         get => _rateSummaryText ??= ComputeRateSummaryText();
         set { _rateSummaryText = value; RaisePropertyChanged(() => RateSummaryText); }
     }

@@ -38,8 +38,8 @@ public class UpdateItemMasterConfirmationDialogViewModel : BaseViewModel
     public DelegateCommand CancelCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelCommand, Cancel);
 
     public ObservableCollection<UpdateItemMasterRowViewModel> Rows => _rows;
-    public bool RateSelected { get => _rateSelected; set => SetProperty(() => RateSelected, ref _rateSelected, value); }
-    public bool MsrpSelected { get => _msrpSelected; set => SetProperty(() => MsrpSelected, ref _msrpSelected, value); }
+    public bool RateSelected { get => _rateSelected; set { SetProperty(() => RateSelected, ref _rateSelected, value); Recompute(); } }
+    public bool MsrpSelected { get => _msrpSelected; set { SetProperty(() => MsrpSelected, ref _msrpSelected, value); Recompute(); } }
     public string? Summary => _summary;
 
     /// <summary>
@@ -96,8 +96,7 @@ public class UpdateItemMasterConfirmationDialogViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// Rows and Summary are replaced here without raising change notifications, so this must run
-    /// before the view binds or be followed by a notification.
+    /// Rows and Summary are replaced here and their changes raised, so a tick shows its rows.
     /// </summary>
     private void Recompute()
     {
@@ -107,6 +106,8 @@ public class UpdateItemMasterConfirmationDialogViewModel : BaseViewModel
         {
             _rows = new ObservableCollection<UpdateItemMasterRowViewModel>();
             _summary = "Select at least one field to update.";
+            RaisePropertyChanged(() => Rows);
+            RaisePropertyChanged(() => Summary);
             return;
         }
 
@@ -118,6 +119,8 @@ public class UpdateItemMasterConfirmationDialogViewModel : BaseViewModel
 
         _rows = new ObservableCollection<UpdateItemMasterRowViewModel>(rows);
         _summary = $"{changedLines} line(s) will update the Item Master, {alreadyMatch} already match.";
+        RaisePropertyChanged(() => Rows);
+        RaisePropertyChanged(() => Summary);
     }
 
     private bool CanApply(BaseDialogContent dialog) => AnySelected;

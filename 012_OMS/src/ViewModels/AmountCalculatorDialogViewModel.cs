@@ -49,7 +49,11 @@ public class AmountCalculatorDialogViewModel : EditViewModel
     public string Expression
     {
         get => _expression;
-        set => SetProperty(() => Expression, ref _expression, value);
+        set
+        {
+            SetProperty(() => Expression, ref _expression, value);
+            UpdateTotal();
+        }
     }
 
     public bool ExpressionValid
@@ -112,6 +116,7 @@ public class AmountCalculatorDialogViewModel : EditViewModel
         // A null result from the calculator marks the expression invalid and clears the total.
         _expressionValid = result != null;
         _total = result;
+        RaisePropertyChanged(() => Total);
 
         Validate(() => Expression);
     }

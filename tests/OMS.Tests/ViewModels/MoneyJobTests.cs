@@ -6,7 +6,12 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
+using OMS.CashRegister.Services;
 using OMS.Core.Base.Offline;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Managers;
+using OMS.ViewModels;
+using OMS.ViewModels.CashRegister.PayoutDetails;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Services;
@@ -246,4 +251,30 @@ public class MoneyJobTests : IDisposable
 
     private static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
+
+    /// <summary>Payout details: the batch shown is the header's Model, whose name the view binds.</summary>
+    [Fact]
+    public async Task PayoutDetails_TheShownBatchNamesTheHeader()
+    {
+        var panel = LaidViewModels.Lay<PayoutDetailsPanelViewModel>();
+        typeof(PayoutDetailsPanelViewModel).GetField("_cashRegisterService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(panel, new CashRegisterService(RemoteServiceTests.Client("MoneyJobTests"), null!, null!, null!, null!));
+        _http.RespondWithJson(new { List = Array.Empty<object>() });
+
+        await (Task)typeof(PayoutDetailsPanelViewModel).GetMethod("InitData", BindingFlags.Instance | BindingFlags.NonPublic, [typeof(object)])!.Invoke(panel, [new NameDto(3, "B-7")])!;
+
+        Assert.Equal("B-7", panel.Model?.Name);
+    }
+
+    /// <summary>Amount calculator: the total follows the expression as it is typed.</summary>
+    [Fact]
+    public void AmountCalculator_TypedExpressionWorksOutTheTotal()
+    {
+        var dialog = LaidViewModels.Lay<AmountCalculatorDialogViewModel>();
+        typeof(AmountCalculatorDialogViewModel).GetField("_stringCalculator", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, new StringCalculator());
+
+        dialog.Expression = "2+3";
+
+        Assert.Equal(5m, dialog.Total);
+    }
 }

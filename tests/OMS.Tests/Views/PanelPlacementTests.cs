@@ -224,7 +224,6 @@ public class PanelPlacementTests
     private static readonly Dictionary<string, string> NotRaisedYet = new()
     {
         // Not mended yet: the view shows the old value until it is drawn again; the reason names the command that writes it.
-        ["AmountCalculatorDialogViewModel.Total"] = "save dialog writes it",
         ["AssignZoneViewModel.ShippingZone"] = "add new zone writes it",
         ["BaseReportViewModel.ListFilterDateRange"] = "clear filter writes it",
         ["BillBulkPaymentsViewModel.SelectedVendor"] = "cancel payment writes it",

@@ -141,7 +141,7 @@ public class ViewJoinTests : IDisposable
     /// container load can be ticked (their Selected is get-only, so a generated column cannot), as the load picked is
     /// copied to the ticked lines; the account lock banner shows itself, its fields (each by its label and value) and its
     /// Override only as its view model says ("*": any element); the penalties exceptions offer the customer types their Save
-    /// sends.
+    /// sends; the steps navigator names each step and its picks; Print carton labels shows only where the dialog offers it.
     /// </summary>
     [Theory]
     [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
@@ -150,6 +150,9 @@ public class ViewJoinTests : IDisposable
     [InlineData("AcknowledgementStatusControl.xaml", "TextBlock", "{Binding ConfirmationNumber}|{Binding ExpectedDate}")]
     [InlineData("AccountLockBanner.xaml", "*", "{Binding IsVisible, Converter={StaticResource BoolToVisibility}}|{Binding EffectiveExpanded, Converter={StaticResource BoolToVisibility}}|{Binding ShowOverrideButton, Converter={StaticResource BoolToVisibility}}|{Binding Label}|{Binding Value}")]
     [InlineData("CommissionPenaltiesExceptionsDialog.xaml", "MultiSelectComboBox", "{Binding CustomerTypes}|{Binding SelectedCustomerTypes}")]
+    [InlineData("StepsInfoControl.xaml", "TextBlock", "{Binding Name}|{Binding SelectedValueNames}")]
+    [InlineData("PrintLabelsCountDialog.xaml", "CheckBox", "{Binding ShowPrintCartonLabels, Converter={StaticResource BoolToVisibility}}")]
+    [InlineData("PosItemPrintLabelDialog.xaml", "CheckBox", "{Binding ShowPrintCartonLabels, Converter={StaticResource BoolToVisibility}}")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {
         var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);

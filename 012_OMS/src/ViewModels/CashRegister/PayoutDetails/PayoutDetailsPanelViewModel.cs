@@ -74,6 +74,7 @@ public class PayoutDetailsPanelViewModel : DetailedPanelViewModel<NameDto>
                 return;
             }
 
+            Model = reg;
 
             // Get Register Checks by batch number
             IList<PayoutDetailsRegisterCheckDto> model = await _cashRegisterService.LoadRefundChecksByRegisterBatchNumber((long)reg.Id, reg.Name!);

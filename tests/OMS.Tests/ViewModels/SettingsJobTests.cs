@@ -177,4 +177,20 @@ public class SettingsJobTests : IDisposable
         order.Expenses[1].Selected = true;
         Assert.True(order.DeleteExpensesCommand.CanExecute());
     }
+
+    /// <summary>
+    /// LTL settings' Test label asks "label only?" past the UPS branch, as only the other carriers read the answer (a Yes
+    /// stops their test); UPS prints without asking. Read from the IL, as the command's run opens WPF's message box.
+    /// </summary>
+    [Fact]
+    public void Ltl_test_label_asks_label_only_only_where_the_answer_is_read()
+    {
+        using var calls = new OMS.Tests.Views.MethodCalls();
+        bool Calls((System.Reflection.Emit.OpCode Code, int Token, int End) i, string name) => i.Code.FlowControl == System.Reflection.Emit.FlowControl.Call && calls.Callee(i.Token).Name == name;
+        var body = calls.Bodies(calls.Type("OMS.ViewModels.LtlSettings.LtlSettingsViewModel"), "TestLabel").Select(method => calls.Instructions(method).ToList())
+            .First(il => il.Any(i => Calls(i, "Show")) && il.Any(i => Calls(i, "get_Type")));
+        var ups = Enumerable.Range(1, body.Count - 1).First(at => body[at].Code == System.Reflection.Emit.OpCodes.Ldc_I4_3 && Calls(body[at - 1], "get_Type"));
+
+        Assert.True(body.FindIndex(i => Calls(i, "Show")) > ups);
+    }
 }

@@ -458,17 +458,17 @@ namespace OMS.ViewModels.LtlSettings
                 return;
             }
 
-            // Yes means a label-only test. Only UPS supports it; for the other carriers a Yes
-            // answer ends the command without printing.
-            var labelOnly = _messageDialog.Show(Dictionary.m_ltlDialogTypeMessage,
-                MessageType.Info, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes;
-
             if (SelectedCarrier.Type == CarrierType.UPS)
             {
                 await OpenTestLabel(CarrierType.UPS);
             }
             else
             {
+                // Yes means a label-only test: for the carriers other than UPS a Yes answer ends
+                // the command without printing.
+                var labelOnly = _messageDialog.Show(Dictionary.m_ltlDialogTypeMessage,
+                    MessageType.Info, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes;
+
                 //shipment service with label only is deprecated
                 if (labelOnly)
                 {

@@ -140,10 +140,6 @@ public class CommandReachTests
     private static readonly Dictionary<string, string> PlacedElsewhere = new()
     {
         ["PickOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "its Save writes nothing (pickers, checkers, QC and date are saved as they change), so its panel view offers no Save button",
-        ["InvoiceActionsManagerPanelViewModel.OpenCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
-        ["InvoiceActionsManagerPanelViewModel.SaveCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
-        ["InvoiceFreightPanelViewModel.ClearSearchCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
-        ["InvoiceFreightPanelViewModel.OpenShipOrderCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
     };
 
     [Fact]

@@ -3,6 +3,7 @@ using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using System.Text.RegularExpressions;
+using System.Xml;
 using System.Xml.Linq;
 using Xunit;
 
@@ -63,6 +64,53 @@ public class PanelPlacementTests
                 .Select(window => $"{key}: {nests[window].File} ({window.Name}) nests no {panel} DataContext=\"{{Binding {property}}}\""));
         }
 
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// A panel placed in a view (an element with DataContext="{Binding Path}" that reads a DetailedPanelViewModel) shows only while
+    /// its IsVisiblePanel holds, which Show sets and ClosePanel clears: the element binds it (Visibility through a converter, as
+    /// LandedCostControl places its panels, or a panel host's ShowPanel), or binds its Visibility to a flag of the panel's own;
+    /// else the panel shows before anything opens it and Close hides nothing. A panel that stands as a tab's content or in the
+    /// window's own markup (a WPF element that binds the panel's members, not a view or a host of one) and that nothing shows
+    /// (Show, ShowAsync) stays as it is. Where a view's data context is set in code, the path's last step is judged by its name:
+    /// a property that each view model declaring it types as a panel.
+    /// </summary>
+    [Fact]
+    public void A_placed_panel_shows_only_while_it_is_visible()
+    {
+        using var views = new ViewBindings();
+        var shown = Assemblies.SelectMany(assembly => ShownPanels(views, assembly)).Where(call => call.Call is "Show" or "ShowAsync").Select(call => call.Property).ToHashSet();
+        var typed = views.Placed.GroupBy(place => (place.File, ((IXmlLineInfo)place.Element).LineNumber))
+            .ToDictionary(group => group.Key, group => group.Any(place => ViewBindings.Derives(place.ViewModel, "DetailedPanelViewModel")));
+        var named = Assemblies.SelectMany(assembly => ViewBindings.OmsTypes(views.Context, assembly))
+            .SelectMany(type => ViewBindings.Try(() => type.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)) ?? [])
+            .GroupBy(property => property.Name).ToDictionary(group => group.Key, group => group.All(property => ViewBindings.Try(() => ViewBindings.Derives(property.PropertyType, "DetailedPanelViewModel"))));
+        var (root, failures, judged) = (MainMenuTests.RepositoryRoot(), new List<string>(), 0);
+        foreach (var file in ViewJoinTests.XamlFiles(root))
+        {
+            var relative = Path.GetRelativePath(root, file);
+            foreach (var element in XDocument.Load(file, LoadOptions.SetLineInfo).Root!.Descendants())
+            {
+                var (path, line) = (ViewBindings.PathOf((string?)element.Attribute("DataContext") ?? ""), ((IXmlLineInfo)element).LineNumber);
+                var property = path?.Split('.')[^1] ?? "";
+                if (path is null or "" or "." || !(typed.TryGetValue((relative, line), out var panel) ? panel : named.GetValueOrDefault(property)))
+                {
+                    continue;
+                }
+
+                judged++;
+                var own = element.Parent!.Name.LocalName.EndsWith("TabItem") || element.Name.NamespaceName == "http://schemas.microsoft.com/winfx/2006/xaml/presentation"
+                    && element.Attributes().Any(attribute => attribute.Name.LocalName != "DataContext" && ViewBindings.PathOf(attribute.Value) != null);
+                if (!element.Attributes().Any(attribute => ViewBindings.PathOf(attribute.Value) == "IsVisiblePanel") && ViewBindings.PathOf((string?)element.Attribute("Visibility") ?? "") is null or "" or "."
+                    && !(own && !shown.Contains(property)))
+                {
+                    failures.Add($"{relative}:{line}: {element.Name.LocalName} places panel {path} and binds no IsVisiblePanel, so it shows before anything opens it");
+                }
+            }
+        }
+
+        Assert.True(judged > 400, $"only {judged} placed panels read");
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 

@@ -86,6 +86,9 @@ internal sealed class ViewBindings : IDisposable
     /// <summary>Each view model type that a view takes: the first view that takes it, and the paths its elements nest with DataContext="{Binding Path}".</summary>
     public Dictionary<Type, (string File, HashSet<string> Paths)> Nests { get; } = [];
 
+    /// <summary>Each element below a view's root that takes a property with DataContext="{Binding Path}": its file, the element and the type it takes.</summary>
+    public List<(string File, XElement Element, Type ViewModel)> Placed { get; } = [];
+
     /// <summary>Each binding read whose data context is not known here (in a template, or with another source): its file and its text.</summary>
     public List<(string File, string Binding)> Unresolved { get; } = [];
 
@@ -193,6 +196,10 @@ internal sealed class ViewBindings : IDisposable
             }
 
             context = Static(file, element, dataContext)?.ViewModel ?? (PathOf(dataContext) is { } path && context != null ? Resolve(file, context, dataContext, path) : null);
+            if (context != null && PathOf(dataContext) is not (null or "" or "."))
+            {
+                Placed.Add((file, element, context));
+            }
         }
 
         if (context != null)

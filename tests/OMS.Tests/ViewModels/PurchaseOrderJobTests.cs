@@ -1,18 +1,29 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
+using OMS.Core.Base.Security;
+using OMS.Core.Providers;
 using OMS.Domain.Models.PurchaseOrders;
+using OMS.Managers.Settings;
+using OMS.Models.Shared.Settings;
 using OMS.Remote.Mappers.PurchaseOrder;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Providers.Cache;
 using OMS.Models.Shared.Crm.Inventory;
 using OMS.Tests.Remote;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.ActionsManager;
+using OMS.ViewModels.PurchaseOrder.Edit.Commands;
+using OMS.ViewModels.PurchaseOrder.Edit.Managers;
+using OMS.ViewModels.Settings.FormBuilder;
 using OMS.ViewModels.PurchaseOrder.Edit.Dialogs;
 using Xunit;
 
@@ -93,4 +104,36 @@ public class PurchaseOrderJobTests : IDisposable
         Assert.Equal([5L, 6L], rows.Where(row => row.IsChecked).Select(row => row.PoId));
         Assert.Contains("count 2 2 ", dialog.SelectedCountText);
     }
+
+    [Fact]
+    public async Task A_saved_order_opened_with_its_id_loads_that_order()
+    {
+        // Every opener hands the order's id under "InputParameter", which the editor reads into PurchaseOrderId; its start
+        // then runs InitBySingleOrder on the blank model. The fields the command and the manager use are laid as their
+        // constructors lay them (the form builder's settings as loaded).
+        var order = LaidViewModels.Lay<PurchaseOrderViewModel>(new ViewParams { ["InputParameter"] = 5L });
+        typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(order, null);
+        typeof(EditViewModel<PurchaseOrderModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(order, new PurchaseOrderModel());
+        Set(order, "<ParentViewModel>k__BackingField", new PurchaseOrderViewModel.PurchaseOrderEditorHost());
+        var command = (InitBySinglePurchaseOrderCommand)RuntimeHelpers.GetUninitializedObject(typeof(InitBySinglePurchaseOrderCommand));
+        typeof(BaseInitPurchaseOrderCommand).GetField("<PurchaseOrderService>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(command, new PurchaseOrderService(new PurchaseOrderMapper(null!), null!, RemoteServiceTests.Client("PurchaseOrderJobTests"), null!, null!, null!));
+        Set(command, "_securityManager", RuntimeHelpers.GetUninitializedObject(typeof(SecurityManager)));
+        var settings = new MemoryCacheProvider<CompanySettingsDto>();
+        settings.Set("company_settings", new CompanySettingsDto());
+        Set(command, "_companySettingsProvider", new CompanySettingsProvider(null!, settings, null!, null!, null!));
+        Set(command, "_formBuilderSettingsManager", new FormBuilderSettingsManager { FormBuilderSettingsViewModel = LaidViewModels.Lay<FormBuilderSettingsViewModel>() });
+        var manager = (PurchaseOrderInitManager)RuntimeHelpers.GetUninitializedObject(typeof(PurchaseOrderInitManager));
+        Set(manager, "_initBySinglePurchaseOrderCommand", command);
+        typeof(PurchaseOrderInitManager).BaseType!.GetMethod("SetViewModel", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(manager, [order]);
+        _http.RespondWith("{}");
+
+        await Record.ExceptionAsync(manager.InitBySingleOrder);
+
+        var call = Assert.Single(_http.CallLog, c => c.Request.Url.Path.EndsWith("/PurchaseOrder/Get"));
+        Assert.Equal("5", call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString());
+    }
+
+    private static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

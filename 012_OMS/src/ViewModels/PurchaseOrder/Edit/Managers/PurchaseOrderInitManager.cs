@@ -310,6 +310,9 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Managers
         {
             var vm = GetViewModel();
 
+            // An opener hands the order's id as PurchaseOrderId; the command loads by the model's id.
+            vm.Model.Id ??= vm.PurchaseOrderId;
+
             var result = await _initBySinglePurchaseOrderCommand.ExecuteAsync(vm);
 
             vm.Id = vm.Model.Id;

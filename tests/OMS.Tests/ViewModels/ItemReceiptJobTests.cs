@@ -7,12 +7,14 @@ using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
 using OMS.Core.Providers;
 using OMS.Domain.Models.ItemReceipt;
+using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Orders.ItemReceipt;
 using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
+using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.ItemReceipt.Edit.Managers;
@@ -107,6 +109,47 @@ public class ItemReceiptJobTests : IDisposable
         Assert.Equal(3m, scan.CasePack);
     }
 
+    [Fact]
+    public void With_zero_lines_excluded_the_lines_still_to_receive_show()
+    {
+        // A receipt from a purchase order with auto-fill off maps each line with its quantity left to receive and no
+        // received quantity, while "Exclude zero items" starts on.
+        var receipt = LaidViewModels.Lay<ItemReceiptViewModel>();
+        Set(receipt, "_excludeZeroItems", true);
+        var line = LaidViewModels.Lay<ItemReceiptItemViewModel>();
+        line.Model = new ItemReceiptItemModel { Item = new SellingItemModel { Id = 4 } };
+        line.QtyToReceive = 5;
+
+        Assert.True(receipt.ItemsFilter(line));
+        line.QtyToReceive = 0;
+        Assert.False(receipt.ItemsFilter(line));
+    }
+
+    [Fact]
+    public void A_blank_row_counts_as_no_line()
+    {
+        // The start adds blank rows (AddNewEmptyItem sets IsEmptyItem). Save's check (CanSave) and Delete item leave them
+        // out: a blank row focused alone leaves Delete item off.
+        var receipt = LaidViewModels.Lay<ItemReceiptViewModel>();
+        Set(receipt, "_model", new ItemReceiptModel());
+        var blank = LaidViewModels.Lay<ItemReceiptItemViewModel>();
+        blank.Model = new ItemReceiptItemModel();
+        blank.ParentViewModel = receipt;
+        blank.IsEmptyItem = true;
+        Set(receipt, "_orderItems", new ObservableRangeCollection<ItemReceiptItemViewModel>(new List<ItemReceiptItemViewModel> { blank }));
+        Set(receipt, "_selectedOrderItem", blank);
+
+        Assert.False((bool)typeof(ItemReceiptViewModel).GetMethod("CanDeleteItems", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null)!);
+    }
+
     private static void Set(object target, string field, object value)
-        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
+    {
+        var type = target.GetType();
+        while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
+        {
+            type = type.BaseType!;
+        }
+
+        type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)!.SetValue(target, value);
+    }
 }

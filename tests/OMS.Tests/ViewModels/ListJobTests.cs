@@ -6,6 +6,7 @@ using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.ItemReceipt;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item.Item.InventoryCountRequest;
 using OMS.Models.Shared.SaleOrder;
@@ -26,6 +27,7 @@ using OMS.ViewModels.Dictionary.Pallet;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item.InventoryCountRequest;
 using OMS.ViewModels.Item.LotSerial;
+using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.VendorCredit.Edit;
 using Xunit;
@@ -86,6 +88,9 @@ public class ListJobTests : IDisposable
         Build<SearchSerialNumbersViewModel>(shared);
         Assert.True(Build<VendorCreditViewModel>(shared).CreatedFromBill);
         Build<MarkAttentionNeededDialogViewModel>(shared);
+        // The open purchase order list's Receive, then the menu's New Item Receipt.
+        shared["InputParameter"] = new ItemReceiptParamModel { PurchaseOrderIds = [7] };
+        Assert.NotNull(Build<ItemReceiptViewModel>(shared).ItemReceiptParamModel);
         Build<PalletEditViewModel>(shared);
         Build<LocationMovementTabListViewModel>(shared);
 
@@ -93,6 +98,7 @@ public class ListJobTests : IDisposable
         Assert.Empty(shared);
         Assert.Null(Build<PurchaseOrderViewModel>(shared).PurchaseOrderId);
         Assert.False(Build<VendorCreditViewModel>(shared).CreatedFromBill);
+        Assert.Null(Build<ItemReceiptViewModel>(shared).ItemReceiptParamModel);
     }
 
     [Fact]

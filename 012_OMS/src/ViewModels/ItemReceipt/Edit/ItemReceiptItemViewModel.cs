@@ -600,7 +600,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 		public bool NotRequiredCost => ParentViewModel != null && ParentViewModel.IsDropShipMode && !PurchaseOrderItemId.HasValue;
 
-		public override bool IsEmptyItem => _isEmptyItem;
+		public override bool IsEmptyItem { get => _isEmptyItem; set => SetProperty(() => IsEmptyItem, ref _isEmptyItem, value); }
 
 		public string PurchaseOrderNumber => Model?.PurchaseOrderNumber;
 

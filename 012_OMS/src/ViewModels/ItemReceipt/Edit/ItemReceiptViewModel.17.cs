@@ -121,7 +121,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// The lines' grid filter: placeholder lines and lines without an item always show; with
         /// search text only lines whose item name or description holds it show, with the
         /// attention flag only lines that need attention, and with zero lines excluded only lines
-        /// with a received quantity.
+        /// with a received quantity or a quantity still to receive.
         /// </summary>
         public bool ItemsFilter(object obj)
         {
@@ -146,7 +146,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 return false;
             }
 
-            if (ExcludeZeroItems && item.ReceivedQty.GetValueOrDefault() == 0)
+            if (ExcludeZeroItems && item.ReceivedQty.GetValueOrDefault() == 0 && item.QtyToReceive.GetValueOrDefault() == 0)
             {
                 return false;
             }

@@ -383,6 +383,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             else if (ViewParams.HasValue<ItemReceiptParamModel>("InputParameter"))
             {
                 ItemReceiptParamModel = ViewParams.Get<ItemReceiptParamModel>("InputParameter");
+                ViewParams.RemoveParams("InputParameter");
             }
         }
 

@@ -356,8 +356,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
                 }
 
                 // A null response model leaves Id null, and the later steps that need an Id are
-                // skipped.
-                vm.Model.Id = response.Model?.Id;
+                // skipped. The editor's Id, which its reload reads, takes the saved id too.
+                vm.Model.Id = vm.Id = response.Model?.Id;
                 // The item receipts list reloads on the saved receipt or credit.
                 _messenger.Send(vm.IsReceive ? EventMessageTypes.AddedItemReceipt : EventMessageTypes.AddedItemCredit, vm.Model.Id);
 

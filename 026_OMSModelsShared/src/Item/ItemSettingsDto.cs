@@ -125,7 +125,6 @@ namespace OMS.Models.Shared.Item
         public long? PreferredServiceTypeId { get; set; }
         public ECommerceServiceTypeDto PreferredServiceType { get; set; }
         public int? PreferredPackageType { get; set; }
-        public IList<OMS.Models.Shared.Item.Packaging.ItemPackageItemDto> PackageItems { get; set; }
         public long? SplitCarrierId { get; set; }
         public CarrierDto SplitCarrier { get; set; }
         public ItemSyncRuleType SyncAs { get; set; }

@@ -1,10 +1,20 @@
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using Newtonsoft.Json.Linq;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item.Item.Params;
 using OMS.Models.Shared.PurchaseOrder;
+using OMS.Remote.Services.Item;
 using OMS.Shared.Common.Managers.CartonsCase;
+using OMS.Tests.Remote;
 using OMS.ViewModels.CartonCBM;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.Managers;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList.Model;
@@ -73,5 +83,27 @@ public class ItemJobTests
         secondStore.Qty = 30;
 
         Assert.Equal(70m, defaultStore.Qty);
+    }
+
+    [Fact]
+    public async Task A_new_item_starts_from_the_servers_new_item_and_its_price_levels()
+    {
+        // The item list's New, the menu and each "Add new item" lookup open the editor with no id: its start
+        // (ItemEditInitManager.InitNew) builds the item from the opener's input, then maps its price levels.
+        FlurlHttp.Clients.UseNewtonsoft();
+        using var http = new HttpTest();
+        http.RespondWith("{\"Model\":{\"Name\":\"Lamp\",\"ItemPriceLevels\":[]}}");
+        var edit = LaidViewModels.Lay<ItemEditViewModel>();
+        edit.ItemInputModel = new InitNewItemModel { Name = "Lamp" };
+        var manager = (ItemEditInitManager)RuntimeHelpers.GetUninitializedObject(typeof(ItemEditInitManager));
+        typeof(ItemEditInitManager).GetField("_itemService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(manager, new ItemService(RemoteServiceTests.Client("ItemJobTests"), null!, null!, null!, null!, null!, null!, null!));
+
+        await Record.ExceptionAsync(() => (Task)typeof(ItemEditInitManager).GetMethod("InitNew", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(manager, [edit, null])!);
+
+        var call = Assert.Single(http.CallLog);
+        Assert.EndsWith("/GetNewEmpty", call.Request.Url.Path);
+        Assert.Equal("Lamp", (string)JObject.Parse(call.RequestBody)["Name"]!);
+        Assert.NotNull(edit.Model.ItemPriceLevels);
     }
 }

@@ -267,7 +267,6 @@ namespace OMS.ViewModels.Item
             // These calls receive the stored model values, not the company defaults that may have
             // been put into _carrier and _serviceType above.
             await Task.WhenAll(SetSelectedCarrier(model.PreferredCarrier), SetSelectedService(model.PreferredServiceType), SetSelectedDuty(model.Duty), SetSelectedTariff(model.Tariff));
-            InitPackageItems(model.PackageItems);
             // Must run after the carrier and service are set, because the package type list stays
             // empty unless both are present. This call is not awaited, so MapSettings returns
             // before the package types arrive.

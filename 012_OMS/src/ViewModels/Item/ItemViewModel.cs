@@ -974,14 +974,14 @@ namespace OMS.ViewModels.Item
         }
 
         /// <summary>
-        /// Runs after the item is saved: takes over the saved id, uploads queued attachments
-        /// and reports the eCommerce safety-stock result for child items.
+        /// Runs after the item is saved: takes over the saved id, uploads queued attachments, reloads
+        /// the item and reports the eCommerce safety-stock result for child items.
         /// </summary>
         private Func<long, ValidateItemBeforeSaveResult, Task> ValidateBeforeSaveContinuation()
         {
             // This runs only through the base save. On success an existing item takes the returned
-            // id, and queued attachments are uploaded and the list reloaded before the busy flag
-            // is cleared.
+            // id, queued attachments are uploaded and the list reloaded before the busy flag is
+            // cleared, and the item is loaded again by its id.
             return async (savedId, result) =>
             {
                 if (result.IsSuccess)
@@ -999,6 +999,10 @@ namespace OMS.ViewModels.Item
 
                         IsBusy = false;
                     }
+
+                    // The editor stays open: it reloads the stored item by the saved id, so a second Save updates that
+                    // item and sends no row again as new.
+                    await RefreshDataInternal();
                 }
 
                 // The safety-stock message is shown only for a successful save that explicitly

@@ -4,19 +4,13 @@ using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Domain.Base;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.CartonCBMRules;
-using OMS.Models.Shared.Dictionaries.CustomDictionary;
-using OMS.Models.Shared.Dictionaries.CustomField;
-using OMS.Models.Shared.Dictionaries.Dimension;
-using OMS.Models.Shared.Item.ItemRelatedItem;
-using OMS.Models.Shared.Item.Packaging;
-using OMS.Models.Shared.Item.SubstitutedItem;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Enums.ChartOfAccounts;
 using OMS.Models.Shared.Filter.DynamicDictionary;
 using OMS.Models.Shared.Item.Barcode;
 using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Item.Params;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
@@ -318,41 +312,18 @@ public partial class ItemEditInitManager : BaseViewModelManager<ItemEditViewMode
     }
 
     /// <summary>
-    /// A fresh item: the model starts from the requested type and whatever the caller passed in
-    /// ItemInputModel (name, descriptions, part number, cost, barcode), and gets the company's
-    /// default accounts instead of loaded ones.
+    /// A fresh item: the server builds the model, with its price levels, from whatever the caller
+    /// passed in ItemInputModel (name, descriptions, part number, cost, barcode), as the quick add
+    /// starts one; it takes the requested type and gets the company's default accounts instead of
+    /// loaded ones.
     /// </summary>
     private async Task InitNew(ItemEditViewModel vm, WarehouseDto defaultWarehouse)
     {
         vm.Wait();
         vm.IsNameUnique = true;
 
-        var input = vm.ItemInputModel;
-        vm.Model = new ItemDto
-        {
-            Type = input?.ItemType ?? vm.RequestedItemType,
-            Name = input?.Name,
-            Description = input?.Description,
-            SecondaryDescription = input?.SecondaryDescription,
-            ManufacturerPartNumber = input?.ManufacturerPartNumber,
-            ItemCost = input?.Cost,
-            ImageId = input?.ImageId,
-            ItemBarcodes = new List<ItemBarcodeDto>(),
-            Dimensions = new List<DimensionDto>(),
-            RelatedItems = new List<ItemRelatedItemDto>(),
-            SubstitutedItems = new List<ItemSubstitutedItemDto>(),
-            PackageItems = new List<ItemPackageItemDto>(),
-            CartonCBMRules = input?.CartonCBMRules ?? new List<CartonCBMRuleDto>(),
-            CustomDictionaries = new List<CustomDictionaryOrderValueModel>(),
-            CustomFields = new List<CustomFieldValueModel>(),
-        };
-
-        // A barcode passed by the caller (e.g. a scanned code that found no item) becomes the
-        // first barcode row of the new item.
-        if (!string.IsNullOrEmpty(input?.Barcode))
-        {
-            vm.Model.ItemBarcodes.Add(new ItemBarcodeDto { Barcode = input.Barcode, CreateInOtherSystems = true });
-        }
+        vm.Model = await _itemService.GetNewEmpty(vm.ItemInputModel ?? new InitNewItemModel());
+        vm.Model.Type = vm.ItemInputModel?.ItemType ?? vm.RequestedItemType;
 
         vm.LoadPriceLevels();
         vm.Warehouse = defaultWarehouse ?? vm.PriceWarehouses.First();

@@ -34,7 +34,7 @@ namespace OMS.Controls.EmailSender
         {
             new SendFromModeOption(OutgoingEmailSendFromMode.UseOutgoingEmailDefault, Dictionary.l_useOutgoingEmailDefault),
             new SendFromModeOption(OutgoingEmailSendFromMode.CompanyDefault, Dictionary.l_companyDefault),
-            new SendFromModeOption(OutgoingEmailSendFromMode.SpecificUser, Dictionary.l_specificUser)
+            new SendFromModeOption(OutgoingEmailSendFromMode.User, Dictionary.l_specificUser)
         };
 
         /// <summary>

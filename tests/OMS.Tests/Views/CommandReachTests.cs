@@ -53,6 +53,7 @@ public class CommandReachTests
         ["BulkPricingMethodOptionViewModel.SelectCommand"] = "the option's SelectCommand is the bulk pricing panel's own SelectMethodCommand, which the panel's \"Select method\" button runs with the selected option's Method",
         ["BulkPricingRoundModeOptionViewModel.SelectCommand"] = "the option's SelectCommand is the bulk pricing panel's own SelectRoundModeCommand, which the panel's \"Select round mode\" button runs with the selected option's Mode",
         ["CommissionReportListViewModel.PrintCommand"] = "the commission report's Print is empty (Print(window) does nothing), so the window places no Print button",
+        ["CompanySettingsEditViewModel.SearchChartOfAccountsCommand"] = "the Orders tab's chart of accounts picker fills a list that no saved setting takes a choice from, so the tab places no picker",
         ["ContactCardItemViewModel.CheckIfPhoneNumberIsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusEmailCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusShipToMobileNumberCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",

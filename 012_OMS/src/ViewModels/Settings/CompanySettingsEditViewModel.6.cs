@@ -529,6 +529,8 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             Model.CurrentTimeZoneOffset = CurrentTimeZone?.Offset;
             Model.CurrentTimeZoneId = CurrentTimeZone?.Id;
             CustomerOrderUpdates.EmailTemplateId = CustomerOrderUpdatesEmailTemplate?.Id;
+            // The internal users' and roles' frequencies go back into the recipients the settings send.
+            RebuildCustomerOrderUpdatesRecipients();
             // These two pickers are bound to the model's objects, so their ids are taken from them here.
             Model.DefaultCustomerTypeId = Model.DefaultCustomerType?.Id;
             Model.DefaultPalletPackageItemId = Model.DefaultPalletPackageItem?.Id;

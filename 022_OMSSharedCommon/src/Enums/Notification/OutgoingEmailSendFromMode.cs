@@ -21,14 +21,8 @@ public enum OutgoingEmailSendFromMode
 
     CompanyDefault = 6,
     ImapSmtpSettings = 7,
-    SpecificUser = 9,
-    SpecificUserMailAccount = 10,
     Unset = 11,
     UseOutgoingEmailDefault = 12,
-    [Description("Using Specific User Mailbox")]
-    UsingSpecificUserMailbox = 13,
     [Description("Inactive")]
     Inactive = 14,
-    [Description("Using Company Fixed Mailbox")]
-    UsingCompanyFixedMailbox = 15,
 }

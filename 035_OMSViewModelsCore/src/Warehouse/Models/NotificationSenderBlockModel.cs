@@ -11,7 +11,7 @@ namespace OMS.ViewModels.Core.Warehouse.Models
 {
     /// <summary>
     /// Editable sender settings for one warehouse notification event; the user id is only kept
-    /// while the mode is SpecificUserMailAccount.
+    /// while the mode is User.
     /// </summary>
     public class NotificationSenderBlockModel : SimpleNotifyModel
     {
@@ -44,7 +44,7 @@ namespace OMS.ViewModels.Core.Warehouse.Models
             // resulting mode.
             SendFromMode = OutgoingEmailSenderHelper.NormalizeSendFromMode(entry.SendFromMode, entry.SendFromUserId);
             // A user id left over from another mode is dropped, so it cannot reach UpsertInto.
-            SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.SpecificUserMailAccount
+            SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.User
                 ? entry.SendFromUserId
                 : null;
             BccEmails = new System.Collections.ObjectModel.ObservableCollection<string>(entry.BccEmails ?? new List<string>());
@@ -57,7 +57,7 @@ namespace OMS.ViewModels.Core.Warehouse.Models
         public NotificationSenderBlockModel(OutgoingEmailSendFromMode? sendFromMode, long? sendFromUserId)
         {
             SendFromMode = OutgoingEmailSenderHelper.NormalizeSendFromMode(sendFromMode, sendFromUserId);
-            SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.SpecificUserMailAccount
+            SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.User
                 ? sendFromUserId
                 : null;
         }
@@ -79,7 +79,7 @@ namespace OMS.ViewModels.Core.Warehouse.Models
         {
             EventType = entry.EventType;
             SendFromMode = OutgoingEmailSenderHelper.NormalizeSendFromMode(entry.SendFromMode, entry.SendFromUserId);
-            SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.SpecificUserMailAccount
+            SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.User
                 ? entry.SendFromUserId
                 : null;
             BccEmails = new System.Collections.ObjectModel.ObservableCollection<string>(entry.BccEmails ?? new List<string>());
@@ -107,7 +107,7 @@ namespace OMS.ViewModels.Core.Warehouse.Models
 
                 // Clearing the user here keeps HasMissingSpecificUser false outside specific-user
                 // mode.
-                if (value != OutgoingEmailSendFromMode.SpecificUserMailAccount)
+                if (value != OutgoingEmailSendFromMode.User)
                 {
                     SendFromUserId = null;
                 }
@@ -140,8 +140,8 @@ namespace OMS.ViewModels.Core.Warehouse.Models
             }
         }
 
-        /// <summary>True only when SendFromMode == SpecificUserMailAccount.</summary>
-        public bool IsSpecificUserMode => SendFromMode == OutgoingEmailSendFromMode.SpecificUserMailAccount;
+        /// <summary>True only when SendFromMode == User.</summary>
+        public bool IsSpecificUserMode => SendFromMode == OutgoingEmailSendFromMode.User;
 
         /// <summary>True when a specific user is required but none is picked.</summary>
         public bool HasMissingSpecificUser => IsSpecificUserMode && SendFromUserId == null;
@@ -228,7 +228,7 @@ namespace OMS.ViewModels.Core.Warehouse.Models
             }
 
             existing.SendFromMode = SendFromMode;
-            existing.SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.SpecificUserMailAccount ? SendFromUserId : null;
+            existing.SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.User ? SendFromUserId : null;
             // A copy is stored, so later edits to the block's list do not alter the entry.
             existing.BccEmails = BccEmails?.ToList() ?? new List<string>();
         }

@@ -95,6 +95,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
         private async Task<bool> SearchItems(string searchQuery)
         {
             var response = await SearchPoolService.Search(searchQuery, SearchMergeType.And).OnException(ModuleLogger.Error);
+            UpdateScanId();
             return await HandleSearchResponse(response);
         }
 

@@ -285,6 +285,13 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 return null;
             }
 
+            // A row picked from a blank row becomes a line, and a blank row is added when none is left.
+            if (IsEmptyItem)
+            {
+                IsEmptyItem = false;
+                ParentViewModel.CheckAddEmptyItem();
+            }
+
             ParentViewModel.CheckHasUom();
 
             // Qty and AvailableQty are cleared before any await, so values from the previous item

@@ -61,7 +61,7 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
             {
                 // Mode changes wipe any leftover specific-user selection automatically - so
                 // flipping back to CompanyFixed never carries a stale UserId forward.
-                if (value != OutgoingEmailSendFromMode.UsingSpecificUserMailbox)
+                if (value != OutgoingEmailSendFromMode.User)
                     SendFromUserId = null;
 
                 RaiseComputedPropertiesChanged();
@@ -72,7 +72,7 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
         }
     }
 
-    /// <summary>Bidirectional bind to the chosen sender on the model. Only meaningful when <see cref="SendFromMode"/> is SpecificUser.</summary>
+    /// <summary>Bidirectional bind to the chosen sender on the model. Only meaningful when <see cref="SendFromMode"/> is User.</summary>
     public long? SendFromUserId
     {
         get => Model.SendFromUserId;
@@ -108,8 +108,8 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
         }
     }
 
-    /// <summary>True when <see cref="SendFromMode"/> is SpecificUser - drives the per-row inline picker visibility.</summary>
-    public bool IsSpecificUserMode => SendFromMode == OutgoingEmailSendFromMode.UsingSpecificUserMailbox;
+    /// <summary>True when <see cref="SendFromMode"/> is User - drives the per-row inline picker visibility.</summary>
+    public bool IsSpecificUserMode => SendFromMode == OutgoingEmailSendFromMode.User;
 
     /// <summary>
     ///     True when the sender mode isn't Inactive - drives whether the Allow-user-to-change-sender
@@ -124,7 +124,7 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
     /// <summary>"Outgoing emails for &lt;email type lower-cased&gt;" - used as the left column header above the editor controls.</summary>
     public string DetailSubtitle => string.Format(Dictionary.l_outgoingEmailDetailSubtitle, DisplayName?.ToLowerInvariant());
 
-    /// <summary>True when SpecificUser mode is active but no user is selected - drives the red placeholder in the popup.</summary>
+    /// <summary>True when User mode is active but no user is selected - drives the red placeholder in the popup.</summary>
     public bool HasMissingSpecificUser => IsSpecificUserMode && !SendFromUserId.HasValue;
 
     /// <summary>
@@ -181,7 +181,7 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
             // Only company-fixed mode falls back to the generic mailbox label. In the other modes
             // a blank address becomes null, and the Bcc/lock branch below handles it.
             if (string.IsNullOrWhiteSpace(resolvedSender))
-                resolvedSender = SendFromMode == OutgoingEmailSendFromMode.UsingCompanyFixedMailbox
+                resolvedSender = SendFromMode == OutgoingEmailSendFromMode.CompanyMailbox
                     ? Dictionary.l_companyMailbox
                     : null;
 
@@ -261,7 +261,7 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
             var address = ResolveSenderAddress();
 
             if (string.IsNullOrWhiteSpace(address))
-                return SendFromMode == OutgoingEmailSendFromMode.UsingCompanyFixedMailbox
+                return SendFromMode == OutgoingEmailSendFromMode.CompanyMailbox
                     ? Dictionary.l_companyMailbox
                     : Dictionary.l_outgoingEmailFromPreviewUnset;
 
@@ -309,7 +309,7 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
     private string ResolveSenderAddress()
     {
         // Company-fixed mode reads the parent's SmtpUsername and never looks at SendFromUserId.
-        if (SendFromMode == OutgoingEmailSendFromMode.UsingCompanyFixedMailbox)
+        if (SendFromMode == OutgoingEmailSendFromMode.CompanyMailbox)
             return ParentViewModel?.Model?.SmtpUsername;
 
         var availableSenderMailboxes = ParentViewModel?.AvailableMailboxes;

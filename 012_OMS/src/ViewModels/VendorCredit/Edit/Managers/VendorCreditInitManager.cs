@@ -7,6 +7,7 @@ using OMS.ViewModels.Dictionary.CustomDictionary;
 using OMS.ViewModels.Dictionary.CustomField;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Item;
+using OMS.Domain.Models.Note;
 using OMS.Domain.Models.VendorCredit;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Dictionaries;
@@ -19,6 +20,7 @@ using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Locators;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.Models.Shared.Orders;
@@ -89,14 +91,18 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
             }
             else if (viewModel.InputModel != null)
             {
+                // As VendorCreditService.Get maps a loaded credit: the header, then its lines and expenses.
                 model = _vendorCreditMapper.Map(viewModel.InputModel);
+                model.Items = viewModel.InputModel.Items?.Select(_vendorCreditMapper.Map).ToList();
+                model.Expenses = _vendorCreditMapper.Map(viewModel.InputModel.Expenses);
             }
             else
             {
                 model = new VendorCreditModel
                 {
                     Vendor = viewModel.InitVendorModel,
-                    ReturnDate = DateTime.Today
+                    ReturnDate = DateTime.Today,
+                    Notes = new ObservableCollection<OrderNoteModel>()
                 };
             }
 

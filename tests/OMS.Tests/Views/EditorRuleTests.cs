@@ -160,6 +160,56 @@ public class EditorRuleTests
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
     }
 
+    /// <summary>
+    /// Jobs whose path loads WPF (a message dialog, a window, a view model's WPF-typed members), so that they are not run
+    /// here, followed through OMS.dll's IL: the method's own body (its state machine's, its lambdas') makes the call that
+    /// does the job, or no longer makes one that undoes it.
+    /// </summary>
+    [Theory]
+    // The sale order's Save, Save and close and Process ask the overpayment question (give change, refund) before they send
+    // the order, and then approve (or load) and e-mail the purchase orders that compare prices drafted.
+    [InlineData("SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager", "SaveInternal", "SaleOrder.Managers.Core.SaleOrderUtilsManager", "CheckOverpayment", true)]
+    [InlineData("SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager", "SaveInternal", "SaleOrder.Managers.PurchaseOrder.SaleOrderToPurchaseProcessManager", "ProcessPurchases", true)]
+    // A processed order's cost tab takes the order's status before its first load, which loads the server's cost and
+    // commission only for a processed order.
+    [InlineData("SaleOrder.Edit.Cost.SaleOrderProfitAndLossViewModel", "InitializeInternal", "SaleOrder.Edit.SaleOrderViewModel", "get_SalesOrderStatus", true)]
+    // A saved item is loaded again by its id, so that a second Save updates it and sends no row again as new.
+    [InlineData("Item.ItemViewModel", "ValidateBeforeSaveContinuation", "Core.Base.BaseViewModel", "RefreshDataInternal", true)]
+    // A service item's settings, loaded after the item, leave the packaging rows that the item's load mapped.
+    [InlineData("Item.ItemEditViewModel", "MapSettings", "Item.ItemEditViewModel", "InitPackageItems", false)]
+    // A saved item receipt's editor takes the saved id, which its reload (after a save to print labels) and its next Save read.
+    [InlineData("ItemReceipt.Edit.Managers.ItemReceiptSaveManager", "SaveInternal", "Core.Base.EditViewModel", "set_Id", true)]
+    // The customer's "Add carrier mapping" lists the stored mapping, also where its start (carrier splitting off) made no list.
+    [InlineData("Customer.CustomerEditViewModel.CustomerEditViewModel", "AddCarrierMapping", "Customer.CustomerEditViewModel.CustomerEditViewModel", "LoadCarrierOverrides", true)]
+    public void A_job_whose_path_loads_WPF_makes_the_call_that_does_it(string type, string method, string calledType, string called, bool makes)
+    {
+        using var calls = new MethodCalls();
+        var own = calls.Reader.GetTypeDefinition(calls.Type("OMS.ViewModels." + type));
+        var bodies = own.GetMethods().Where(body => calls.Name(body) == method).Concat(own.GetNestedTypes().Select(calls.Reader.GetTypeDefinition)
+            .Where(nested => calls.Reader.GetString(nested.Name).Contains($"<{method}>")).SelectMany(nested => nested.GetMethods()));
+        Assert.Equal(makes, bodies.SelectMany(calls.Calls).Any(call => call.Name == called && calls.FullName(call.Parent) == "OMS.ViewModels." + calledType));
+    }
+
+    /// <summary>
+    /// The sale order's linked document tabs nest the lists that OrderLinkedDocumentsViewModel makes once the order is loaded
+    /// (its start, after a delay) or saved (Refresh): each list that a tab nests and that Refresh writes raises its change,
+    /// or a tab opened before stays empty.
+    /// </summary>
+    [Fact]
+    public void A_linked_document_list_that_a_tab_nests_raises_its_change_when_Refresh_makes_it()
+    {
+        using var calls = new MethodCalls();
+        var handle = calls.Type("OMS.ViewModels.Orders.OrderLinkedDocumentsViewModel");
+        var reached = calls.Reached(handle, "Refresh");
+        var lists = ViewJoinTests.XamlFiles(MainMenuTests.RepositoryRoot()).SelectMany(file => Regex.Matches(File.ReadAllText(file), @"DataContext=""\{Binding OrderLinkedDocuments\.(\w+)\}""")
+            .Select(match => match.Groups[1].Value)).Distinct().ToList();
+        var failures = lists.Where(name => (reached.Contains(("OMS.ViewModels.Orders.OrderLinkedDocumentsViewModel", "set_" + name))
+                || calls.GetterField(handle, name) is { IsNil: false } field && calls.Writers(field).Any(writer => writer != ".ctor" && reached.Any(call => call.Name == writer)))
+            && !calls.Raises(handle, "set_" + name, name) && !calls.Raises(handle, "Refresh", name)).ToList();
+        Assert.Contains("ShipOrders", lists);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     [Fact]
     public void A_server_uniqueness_rule_revalidates_its_property_when_its_check_answers()
     {

@@ -177,6 +177,69 @@ public class ViewJoinTests : IDisposable
     }
 
     /// <summary>
+    /// A list (ListBox, ComboBox) of the customer editor whose selected row a button hands its command
+    /// (CommandParameter="{Binding SelectedItem, ElementName=…}") shows its rows: by DisplayMemberPath, an item template, or a
+    /// row type that says what it is (ToString); otherwise each row shows its class name and the user cannot tell which to
+    /// pick (the ACH accounts to edit, the carrier overrides to remove).
+    /// </summary>
+    [Fact]
+    public void A_customer_editor_list_whose_selected_row_a_command_takes_shows_its_rows()
+    {
+        using var views = new ViewBindings();
+        var failing = new SortedSet<string>();
+        foreach (var (context, binding) in views.Bound.Where(entry => entry.Key.Name == "CustomerEditViewModel").SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource"
+            && binding.Element.Name.LocalName is "ListBox" or "ComboBox").Select(binding => (entry.Key, binding))))
+        {
+            var name = (string?)binding.Element.Attribute(Xaml + "Name");
+            var handed = name != null && binding.Element.Document!.Descendants().SelectMany(element => element.Attributes())
+                .Any(attribute => attribute.Name.LocalName == "CommandParameter" && Regex.IsMatch(attribute.Value, $@"^\{{Binding SelectedItem, ElementName={name}\}}$"));
+            var row = ViewBindings.ElementType(ViewBindings.PathType(context, binding.Path));
+            if (handed && !binding.Element.HasElements && binding.Element.Attribute("DisplayMemberPath") == null && binding.Element.Attribute("ItemTemplate") == null
+                && row is { IsEnum: false, IsPrimitive: false } && row.FullName != "System.String"
+                && ViewBindings.Try(() => row.GetMethod("ToString", Type.EmptyTypes)?.DeclaringType?.FullName) == "System.Object")
+            {
+                failing.Add($"{binding.File}: {name} shows each {row.Name} by its class name");
+            }
+        }
+
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
+
+    /// <summary>
+    /// The purchase order's line grid takes each ruled input of its lines (a property of the line's view model with a
+    /// validation rule and a setter): a column names it (FieldName) or binds it, or another input of the view binds it on the
+    /// selected line; otherwise each line saves the value it was made with (its cost, its item's default cost).
+    /// </summary>
+    [Fact]
+    public void The_purchase_order_line_grid_takes_each_ruled_input_of_its_lines()
+    {
+        using var views = new ViewBindings();
+        var failing = new SortedSet<string>();
+        foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource"
+            && binding.Element.Name.LocalName is "GridControl" or "DataGrid").Select(binding => (entry.Key, binding))))
+        {
+            var row = ViewBindings.ElementType(ViewBindings.PathType(context, binding.Path))
+                ?? (PathOf((string?)binding.Element.Attribute("SelectedItem")) is { } selected ? ViewBindings.PathType(context, selected) : null);
+            if (row?.Name != "PurchaseOrderItemViewModel")
+            {
+                continue;
+            }
+
+            var shown = binding.Element.Descendants().SelectMany(element => element.Attributes()).Where(attribute => attribute.Name.LocalName == "FieldName")
+                .Select(attribute => attribute.Value).Concat(views.Paths(row)).Select(path => path.Split('.', '[')[0]).ToHashSet();
+            foreach (var property in (ViewBindings.Try(() => row.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? []).Where(property => property.SetMethod is { IsPublic: true }
+                && (ViewBindings.Try(() => property.GetCustomAttributesData()) ?? []).Any(attribute => ViewBindings.Derives(attribute.AttributeType, "RuleAttribute")) && !shown.Contains(property.Name)))
+            {
+                failing.Add($"{binding.File}: the grid of {row.Name} takes no {property.Name}");
+            }
+        }
+
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
+
+    private static string? PathOf(string? binding) => binding == null ? null : ViewBindings.PathOf(binding);
+
+    /// <summary>
     /// Where the element's command binding hands an element by name ({Binding ElementName=X}) or an ancestor by type
     /// ({Binding RelativeSource={RelativeSource AncestorType=T}}), that element's or ancestor's type is assignable to
     /// the parameter type of the command. Types that are not read here (WPF's own, the stand-ins mapped by schema)

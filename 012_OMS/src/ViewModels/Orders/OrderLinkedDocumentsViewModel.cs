@@ -105,50 +105,50 @@ namespace OMS.ViewModels.Orders
         public SaleOrdersListViewModel SaleOrders
         {
             get => this._saleOrders;
-            private set => this._saleOrders = value;
+            private set { this._saleOrders = value; this.RaisePropertyChanged(() => this.SaleOrders); }
         }
 
         public InvoiceListViewModel Invoices
         {
             get => this._invoices;
-            private set => this._invoices = value;
+            private set { this._invoices = value; this.RaisePropertyChanged(() => this.Invoices); }
         }
 
         public PurchaseOrderListViewModel PurchaseOrders
         {
             get => this._purchaseOrders;
-            private set => this._purchaseOrders = value;
+            private set { this._purchaseOrders = value; this.RaisePropertyChanged(() => this.PurchaseOrders); }
         }
 
         public BillListViewModel Bills
         {
             get => this._bills;
-            private set => this._bills = value;
+            private set { this._bills = value; this.RaisePropertyChanged(() => this.Bills); }
         }
 
         public ShipOrdersListViewModel ShipOrders
         {
             get => this._shipOrders;
-            private set => this._shipOrders = value;
+            private set { this._shipOrders = value; this.RaisePropertyChanged(() => this.ShipOrders); }
         }
 
         public bool CanViewShipOrders { get; set; }
         public TransferOrderListViewModel TransferOrders
         {
             get => this._transferOrders;
-            private set => this._transferOrders = value;
+            private set { this._transferOrders = value; this.RaisePropertyChanged(() => this.TransferOrders); }
         }
 
         public TransferOrderListViewModel TransferRequests
         {
             get => this._transferRequests;
-            private set => this._transferRequests = value;
+            private set { this._transferRequests = value; this.RaisePropertyChanged(() => this.TransferRequests); }
         }
 
         public QuoteRequestListViewModel QuoteRequests
         {
             get => this._quoteRequests;
-            private set => this._quoteRequests = value;
+            private set { this._quoteRequests = value; this.RaisePropertyChanged(() => this.QuoteRequests); }
         }
 
         private OrderLinkedDocumentsInputModel InputModel { get; set; }
@@ -438,8 +438,7 @@ namespace OMS.ViewModels.Orders
                 this.Bills = null;
             }
 
-            // The ship order list is cleared through its backing field, the same way
-            // InitShipOrders assigns it.
+            // The ship order list is cleared through its backing field.
             if (this._shipOrders != null)
             {
                 CollectionChangedEventManager.RemoveHandler(this._shipOrders.Items, this.ShipOrdersItems_CollectionChanged);
@@ -623,7 +622,7 @@ namespace OMS.ViewModels.Orders
         /// </summary>
         private void InitShipOrders(long? id)
         {
-            this._shipOrders = DependencyLocatorBase.Resolve<ShipOrdersListViewModel>();
+            this.ShipOrders = DependencyLocatorBase.Resolve<ShipOrdersListViewModel>();
             this._shipOrders.HoldOrder = false;
             this._shipOrders.UnholdOrder = true;
             this._shipOrders.ViewMode = OMS.ViewModels.Core.Base.Enums.ViewMode.ShowOnly;

@@ -473,10 +473,11 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             if (saved == null) return;
 
             // The pickers are cleared only after a successful save, so CanAddCarrierMapping turns
-            // false again until two new carriers are chosen.
+            // false again until two new carriers are chosen. The list is loaded again, as after
+            // Force All, since it is not loaded while carrier splitting is off.
             NewOverrideFromCarrier = null;
             NewOverrideToCarrier = null;
-            CarrierOverrides.Add(saved);
+            await LoadCarrierOverrides();
         }
 
         private async Task LoadCarrierOverrides()

@@ -365,6 +365,9 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             await base.InitializeInternal();
             await InitColumnPicker();
             Items = new ObservableRangeCollection<SaleOrderProfitAndLossItemViewModel>();
+            // The refresh tells an unprocessed order from a processed one by the status, which the
+            // blank model does not have yet.
+            Model.Status = SaleOrderView?.SalesOrderStatus ?? Model.Status;
             await RefreshData();
 
             return true;

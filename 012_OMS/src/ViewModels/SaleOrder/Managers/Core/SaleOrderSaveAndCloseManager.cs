@@ -592,11 +592,12 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         }
 
         /// <summary>
-        /// The hold checks, the forced price comparison and the allocation choices come first; any
-        /// of them can stop the save. The order, its lines and its payment then go to the server: a
-        /// new or unprocessed order is saved and processed, a processed one is updated with its
-        /// pending actions. After a save that went through, the payment receipt is e-mailed when a
-        /// payment asks for it, the print dialog may open, and the next action runs.
+        /// The hold checks, the forced price comparison, the allocation choices and the overpayment
+        /// question come first; any of them can stop the save. The order, its lines and its payment
+        /// then go to the server: a new or unprocessed order is saved and processed, a processed one
+        /// is updated with its pending actions. After a save that went through, the purchase orders
+        /// drafted by compare prices are processed, the payment receipt is e-mailed when a payment
+        /// asks for it, the print dialog may open, and the next action runs.
         /// </summary>
         private async Task<bool> SaveInternal(BaseChildControl window, bool isNotReserved, bool isBackOrder,
             SaveSaleOrderNextAction nextAction, bool closeWindow, bool createPickOrderAfterSave)
@@ -634,6 +635,12 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             viewModel.UpdateItemIndexes();
             var saleOrderItems = _saleOrderUtilsManager.GetItemModels();
             viewModel.Model.ReceivePayment = viewModel.PaymentPanel?.PaymentViewModel?.GetModel();
+            // An overpaid order asks whether to give change or refund; declining stops the save.
+            if (!await _saleOrderUtilsManager.CheckOverpayment())
+            {
+                return false;
+            }
+
             _saleOrderSaveDraftManager.SaveExpenses(viewModel);
             // The quick save's CreatePickOrder next action asks the save for the pick order.
             createPickOrderAfterSave |= nextAction == SaveSaleOrderNextAction.CreatePickOrder;
@@ -656,6 +663,9 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
             viewModel.Model.Id = viewModel.Id = result.SaleOrderId;
             viewModel.Actions?.Clear();
+
+            // The purchase orders that compare prices drafted for the order are approved (or loaded) and e-mailed.
+            await _saleOrderToPurchaseProcessManager.ProcessPurchases(result, viewModel.Number, viewModel.SaveModel);
 
             await EmailPaymentReceiptAsync(viewModel, viewModel.Model.ReceivePayment);
             await PrintReportsAfterSave(viewModel, window);

@@ -207,37 +207,24 @@ public class ViewJoinTests : IDisposable
 
     /// <summary>
     /// The purchase order's line grid takes each ruled input of its lines (a property of the line's view model with a
-    /// validation rule and a setter): a column names it (FieldName) or binds it, or another input of the view binds it on the
-    /// selected line; otherwise each line saves the value it was made with (its cost, its item's default cost).
+    /// validation rule and a setter): a column names it (FieldName) or its cell template binds it; otherwise each line saves
+    /// the value it was made with (its cost, its item's default cost).
     /// </summary>
     [Fact]
     public void The_purchase_order_line_grid_takes_each_ruled_input_of_its_lines()
     {
-        using var views = new ViewBindings();
-        var failing = new SortedSet<string>();
-        foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource"
-            && binding.Element.Name.LocalName is "GridControl" or "DataGrid").Select(binding => (entry.Key, binding))))
-        {
-            var row = ViewBindings.ElementType(ViewBindings.PathType(context, binding.Path))
-                ?? (PathOf((string?)binding.Element.Attribute("SelectedItem")) is { } selected ? ViewBindings.PathType(context, selected) : null);
-            if (row?.Name != "PurchaseOrderItemViewModel")
-            {
-                continue;
-            }
-
-            var shown = binding.Element.Descendants().SelectMany(element => element.Attributes()).Where(attribute => attribute.Name.LocalName == "FieldName")
-                .Select(attribute => attribute.Value).Concat(views.Paths(row)).Select(path => path.Split('.', '[')[0]).ToHashSet();
-            foreach (var property in (ViewBindings.Try(() => row.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? []).Where(property => property.SetMethod is { IsPublic: true }
-                && (ViewBindings.Try(() => property.GetCustomAttributesData()) ?? []).Any(attribute => ViewBindings.Derives(attribute.AttributeType, "RuleAttribute")) && !shown.Contains(property.Name)))
-            {
-                failing.Add($"{binding.File}: the grid of {row.Name} takes no {property.Name}");
-            }
-        }
-
+        using var context = MetadataContext();
+        var row = ViewBindings.OmsTypes(context).Single(type => type.FullName == "OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderItemViewModel");
+        var grid = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/PurchaseOrder/PurchaseOrderWindow.xaml")).Descendants()
+            .Single(element => element.Name.LocalName == "GridControl" && (string?)element.Attribute(Xaml + "Name") == "ItemsGrid");
+        // A column names the line's property (FieldName) or its cell template binds it (RowData.Row.X).
+        var shown = grid.Descendants().SelectMany(element => element.Attributes()).SelectMany(attribute => attribute.Name.LocalName == "FieldName" ? [attribute.Value.Split('.')[0]]
+            : Regex.Matches(attribute.Value, @"RowData\.Row\.(\w+)").Select(match => match.Groups[1].Value)).ToHashSet();
+        var failing = row.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(property => property.SetMethod is { IsPublic: true }
+                && (ViewBindings.Try(() => property.GetCustomAttributesData()) ?? []).Any(attribute => ViewBindings.Derives(attribute.AttributeType, "RuleAttribute")) && !shown.Contains(property.Name))
+            .Select(property => $"the line grid takes no {property.Name}").ToList();
         Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
     }
-
-    private static string? PathOf(string? binding) => binding == null ? null : ViewBindings.PathOf(binding);
 
     /// <summary>
     /// Where the element's command binding hands an element by name ({Binding ElementName=X}) or an ancestor by type

@@ -15,6 +15,7 @@ using OMS.Remote.Mappers.PurchaseOrder;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Providers.Cache;
+using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Models.Shared.Crm.Inventory;
 using OMS.Tests.Remote;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
@@ -25,6 +26,8 @@ using OMS.ViewModels.PurchaseOrder.Edit.Commands;
 using OMS.ViewModels.PurchaseOrder.Edit.Managers;
 using OMS.ViewModels.Settings.FormBuilder;
 using OMS.ViewModels.PurchaseOrder.Edit.Dialogs;
+using OMS.ViewModels.PurchaseOrder.List;
+using OMS.ViewModels.Core.ColumnPicker;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -136,4 +139,22 @@ public class PurchaseOrderJobTests : IDisposable
 
     private static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
+
+    [Fact]
+    public async Task A_search_of_the_tab_shown_keeps_the_ticked_statuses()
+    {
+        // The list's start builds the statuses of its tab (InitStatuses); its constructor needs WPF.
+        var list = LaidViewModels.Lay<PurchaseOrderListViewModel>();
+        list.ColumnSelector = LaidViewModels.Lay<ColumnSelectorViewModel>();
+        list.SelectedTab = PurchaseOrderListTab.Open;
+        typeof(PurchaseOrderListViewModel).GetMethod("InitStatuses", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(list, null);
+        list.AvailableStatuses[0].Selected = true;
+
+        // The top Search, Enter and a "purchase order changed" message refresh the orders of the tab shown; the refresh then
+        // redraws the column picker, which needs WPF.
+        var error = await Record.ExceptionAsync(() => list.RefreshData(PurchaseOrderListTab.Open));
+
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+        Assert.True(list.AvailableStatuses[0].Selected);
+    }
 }

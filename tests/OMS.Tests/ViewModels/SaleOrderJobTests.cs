@@ -1,5 +1,9 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
+using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Text.RegularExpressions;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Events;
 using OMS.Domain.Enums;
@@ -10,8 +14,11 @@ using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Models.Shared.ItemReceipt;
 using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.SplitSaleOrderComparison;
 using OMS.Shared.Common.Discount.Managers;
+using OMS.Tests.Views;
 using OMS.ViewModels;
+using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
@@ -93,6 +100,63 @@ public class SaleOrderJobTests
         typeof(SaleOrderDocumentViewModel).GetMethod("SplitSaleOrderComparison_Saved", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(document, [null, EventArgs.Empty]);
 
         Assert.Null(order.SplitComparisonDraftJson);
+    }
+
+    /// <summary>
+    /// Split comparison, Items tab: the totals over the customers' lines show on each line as allocated and remaining (4 of
+    /// 10 leaves 6), and the remaining qty is raised with them.
+    /// </summary>
+    [Fact]
+    public void SplitComparison_TotalsRaiseEachLinesRemainingQty()
+    {
+        var line = LaidViewModels.Lay<SplitSaleOrderComparisonItemViewModel>();
+        line.Model = new SplitSaleOrderComparisonItemModel { Qty = 10m, SaleOrderItemId = 4 };
+        var customer = LaidViewModels.Lay<SplitSaleOrderComparisonCustomerViewModel>();
+        var customerLine = LaidViewModels.Lay<SplitSaleOrderComparisonCustomerItemViewModel>();
+        customerLine.Model = new SplitSoComparisonCustomerItemDetailedPanelModel { SaleOrderItemId = 4, Qty = 4m };
+        customer.Items = new([customerLine]);
+        var comparison = LaidViewModels.Lay<SplitSaleOrderComparisonViewModel>();
+        comparison.Items = new([line]);
+        comparison.Customers = new([customer]);
+        var raised = new List<string>();
+        line.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        comparison.TotalUpdated();
+
+        Assert.Equal(6m, line.RemainingQty);
+        Assert.Contains(nameof(line.RemainingQty), raised);
+    }
+
+    /// <summary>
+    /// A new sale order opens on its window's first tab (Info), where the customer can be changed and the order's buttons
+    /// show: the tab the document's constructor starts it on is that tab's value.
+    /// </summary>
+    [Fact]
+    public void NewSaleOrder_OpensOnTheWindowsFirstTab()
+    {
+        var window = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "SaleOrderDocumentWindow.xaml", SearchOption.AllDirectories).Single();
+        var first = Regex.Match(File.ReadAllText(window), @"<TabItem [^>]*Tag=""\{x:Static coreEnums:OrderEditTabMenu\.(\w+)\}""").Groups[1].Value;
+        using var calls = new MethodCalls();
+        var stored = calls.Named(calls.Type("OMS.ViewModels.SaleOrder.SaleOrderDocumentViewModel"), ".ctor")
+            .SelectMany(constructor => calls.Walk(constructor, (code, token, _) => calls.Constant(code, token), []))
+            .Where(i => i.Code == OpCodes.Stfld && calls.Reader.GetString(calls.Reader.GetFieldDefinition((FieldDefinitionHandle)MetadataTokens.EntityHandle(i.Token)).Name) == "_selectedTabMenu")
+            .Select(i => i.Popped[1]).SingleOrDefault() ?? 0L;
+
+        Assert.Equal((long)Enum.Parse<OrderEditTabMenu>(first), stored);
+    }
+
+    /// <summary>
+    /// Compare prices: each linked purchase order / vendor quote badge (RoundInfoControl, whose code-behind draws it from
+    /// the quote request info it is handed) is placed over a vendor item's info and opens that item's related order.
+    /// </summary>
+    [Fact]
+    public void ComparePrices_EachBadgeShowsAVendorItemsLinkedOrders()
+    {
+        var badges = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "*.xaml", SearchOption.AllDirectories)
+            .SelectMany(view => Regex.Matches(File.ReadAllText(view), @"<\w+:RoundInfoControl [^>]*>").Select(badge => badge.Value)).ToList();
+
+        Assert.NotEmpty(badges);
+        Assert.All(badges, badge => Assert.Matches(@"CommonQuoteRequestInfo=""\{Binding QuoteRequestInfoModel\}"" ClickCommand=""\{Binding OpenRelatedOrderCommand\}""", badge));
     }
 
     /// <summary>

@@ -57,6 +57,12 @@ public class CommandReachTests
         ["ContactCardItemViewModel.CheckIfPhoneNumberIsUniqueCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusEmailCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ContactCardItemViewModel.OnLostFocusShipToMobileNumberCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
+        ["ContainerLoadTrackingQuickViewPanelViewModel.SearchShipmentContainersCommand"] = "the container load quick view shows the vendor, warehouse, container size and ports read-only: its Save sends only the id and the three dates, so it places no lookup to change them",
+        ["ContainerLoadTrackingQuickViewPanelViewModel.SearchShipmentExportPortCommand"] = "the container load quick view shows the vendor, warehouse, container size and ports read-only: its Save sends only the id and the three dates, so it places no lookup to change them",
+        ["ContainerLoadTrackingQuickViewPanelViewModel.SearchShipmentImportPortCommand"] = "the container load quick view shows the vendor, warehouse, container size and ports read-only: its Save sends only the id and the three dates, so it places no lookup to change them",
+        ["ContainerLoadTrackingQuickViewPanelViewModel.SearchVendorsByNameCommand"] = "the container load quick view shows the vendor, warehouse, container size and ports read-only: its Save sends only the id and the three dates, so it places no lookup to change them",
+        ["ContainerLoadTrackingQuickViewPanelViewModel.SearchWarehouseByNameCommand"] = "the container load quick view shows the vendor, warehouse, container size and ports read-only: its Save sends only the id and the three dates, so it places no lookup to change them",
+        ["CreateLtlLabelViewModel.SearchPackagesCommand"] = "the send-to-pick window places no package lookup: no property takes its pick and the send-to-pick request takes no package",
         ["CurrentUserViewModel.CheckUserRoleCommand"] = "the app-wide current user (the CurrentUserViewModel locator), which no view takes as its data context: the command shows the point of sale's no-access dialog for the role handed to it, and no point of sale control of this version hands it one",
         ["CustomerCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["CustomerCreditItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -91,6 +97,7 @@ public class CommandReachTests
         ["ItemShippingOrderItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["LandedCostAddFromHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["LandedCostAddToOrderHeaderItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["LinkedItemVendorsEditViewModel.ClosePricesPanelCommand"] = "it hides the vendors tab's own price history, which nothing fills or shows: View item price history shows the nested price history panel, which closes itself",
         ["LinkedItemVendorsEditViewModel.OpenBillCommand"] = "it reads the vendors tab's own price history rows, which nothing fills; the nested price history panel opens the bill",
         ["LinkedItemVendorsEditViewModel.OpenPoCommand"] = "it reads the vendors tab's own price history rows, which nothing fills; the nested price history panel opens the order",
         ["LinkedVendorItemsViewModel.ClosePricesPanelCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",
@@ -430,6 +437,67 @@ public class CommandReachTests
         var failures = failing.Except(DetachedOnly.Keys).Order().Select(key => $"{key} is attached nowhere in its class's chain")
             .Concat(DetachedOnly.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>Lists that a command refills in place and nothing makes yet, as "ViewModel.List", with the reason.</summary>
+    private static readonly Dictionary<string, string> MadeByNothingYet = new()
+    {
+    };
+
+    /// <summary>
+    /// A list that a command's handler refills in place (Clear, then AddRange, as the allocation rows' "Show PO list" do) is
+    /// made by its view model: its setter is called, or its field written, by a method of the class other than the setter,
+    /// or the handler throws on the list nothing made.
+    /// </summary>
+    [Fact]
+    public void A_list_that_a_command_refills_in_place_is_made_by_its_view_model()
+    {
+        var (failing, judged) = (new SortedSet<string>(), 0);
+        foreach (var assemblyName in Assemblies)
+        {
+            using var calls = new MethodCalls(assemblyName);
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                var chain = calls.ClassChain(type).Select(t => (EntityHandle)t).ToHashSet();
+                var commands = calls.Reader.GetTypeDefinition(type).GetMethods().Select(calls.Name).Where(n => n.StartsWith("get_") && n.EndsWith("Command"));
+                var refills = commands.SelectMany(getter => calls.Delegates(type, getter).Take(1).SelectMany(handler => calls.Bodies(type, calls.Name(handler))))
+                    .Select(body => calls.Instructions(body).Where(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Calli).ToList())
+                    .SelectMany(body => body.Zip(body.Skip(1)))
+                    .Where(pair => calls.Callee(pair.First.Token) is { Name: var get } list && get.StartsWith("get_") && chain.Contains(list.Parent))
+                    .Select(pair => (List: calls.Callee(pair.First.Token).Name[4..], Then: calls.Callee(pair.Second.Token).Name)).ToList();
+                foreach (var list in refills.Where(r => r.Then == "Clear").Select(r => r.List).Intersect(refills.Where(r => r.Then == "AddRange").Select(r => r.List)))
+                {
+                    judged++;
+                    // The field its getter reads (as => _field or as a block: a debug build's getter stores it in a local first).
+                    var field = calls.Named(type, "get_" + list).SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldfld)
+                        .Select(i => MetadataTokens.EntityHandle(i.Token)).Where(h => h.Kind == HandleKind.FieldDefinition).Select(h => (FieldDefinitionHandle)h).FirstOrDefault();
+                    if (calls.Callers(type, "set_" + list).Count == 0 && (field.IsNil || !calls.Writers(field).Except(["set_" + list]).Any()))
+                    {
+                        failing.Add($"{calls.Reader.GetString(calls.Reader.GetTypeDefinition(type).Name)}.{list}");
+                    }
+                }
+            }
+        }
+
+        var failures = failing.Except(MadeByNothingYet.Keys).Select(key => $"{key} is refilled in place by a command and made by nothing")
+            .Concat(MadeByNothingYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.True(judged > 0);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// The order screens' "Qty lost focus" buttons (which take no focus) round the selected line only where the first
+    /// commit's check lets them: while a grid's cell that is not being edited holds the focus, as after leaving the Qty cell
+    /// for another cell or row. The grids here hold it on a DataGridCell (the plain DataGrids, and the grid stand-in, which
+    /// draws its rows as one), so the check takes that cell as it takes the DevExpress grid's lightweight cell editor.
+    /// </summary>
+    [Fact]
+    public void Qty_lost_focus_rounds_while_a_grid_cell_holds_the_focus()
+    {
+        using var calls = new MethodCalls("OMS.Controls.dll");
+        var check = Assert.Single(calls.Named(calls.Type("OMS.Controls.Helpers.LostFocusHelper"), "IsNotCorrectTextEditLostFocus"));
+
+        Assert.Contains("System.Windows.Controls.DataGridCell", calls.Instructions(check).Where(i => i.Code == OpCodes.Isinst).Select(i => calls.FullName(MetadataTokens.EntityHandle(i.Token))));
     }
 
     /// <summary>The full names of the data contexts, of the types their properties read and the rows of the collections they read, two steps deep, and of their bases.</summary>

@@ -438,8 +438,14 @@ public class EditorRuleTests
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
     }
 
-    [Fact]
-    public void Every_type_that_a_caller_passes_to_OpenTransaction_has_its_case()
+    /// <summary>
+    /// Each type that a caller passes to OpenTransaction opens its screen, and each type that a list of the sale order's
+    /// linked documents hands ShowQuickView opens its quick view: the switch that the type reaches has its case.
+    /// </summary>
+    [Theory]
+    [InlineData("OMS.Navigation.TransactionNavigationHelper", "OpenTransaction")]
+    [InlineData("OMS.ViewModels.Orders.OrderLinkedDocumentsViewModel", "ShowQuickView")]
+    public void Every_type_that_a_caller_passes_to_OpenTransaction_has_its_case(string owner, string opener)
     {
         // Passed by design to open nothing here, with the reason.
         Dictionary<string, string> byDesign = new()
@@ -447,7 +453,6 @@ public class EditorRuleTests
             ["ProformaInvoice"] = "its callers mean an invoice (a proforma is an Invoice of InvoiceType.ProformaInvoice), but the payments-by-customer report tests Invoice and ProformaInvoice in turn: as one value, each invoice link there would open the invoice editor as well as its quick view",
             ["InventoryTransfer"] = "the order editors' Open item (BaseOrderViewModel.OpenItem) passes it with the selected row's item id, while the scan screen and the note defaults read it as a transfer order: the one name stands for two documents",
             ["CustomerQuote"] = "a customer's quote request, which quick search rows carry; OpenTransaction has no CustomerQuote case, and its one caller does not show whether a quote order is the sale order editor's Estimate",
-            ["ReceivePayment"] = "its callers mean different documents: the payment panel opens its deposit by it (PaymentViewModel.OpenDepositDialog) and the bill payment quick view the vendor's payment (BillPaymentQuickViewDetailedPanelViewModel.OpenPayment)",
             ["Order"] = "a generic order: the CRM, point-of-sale history and e-mail log pass a sale order by it, a count request row its pick order, and checklists, custom fields and deletion reasons keep it as a type of their own",
             ["ASN"] = "inventory history's source and use documents, which this program has no screen for",
             ["Assemble"] = "inventory history's source and use documents, which this program has no screen for",
@@ -478,13 +483,14 @@ public class EditorRuleTests
             ["CreditCardCredit"] = "no screen of this program opens one",
             ["InventoryCountRequest"] = "a count request is edited in its list; no screen opens one",
         };
+        byDesign = opener == "OpenTransaction" ? byDesign : new();
         using var helper = new MethodCalls();
-        var navigation = helper.Type("OMS.Navigation.TransactionNavigationHelper");
+        var navigation = helper.Type(owner);
 
-        // The body that switches on model.TransactionDocumentType: where it reads it.
-        var (switchBody, start) = helper.Bodies(navigation, "OpenTransaction").Select(body => (body, helper.Instructions(body).ToList()))
-            .Select(body => (body.Item1, body.Item2.FindIndex(i => i.Code.FlowControl == FlowControl.Call && helper.Callee(i.Token).Name == "get_TransactionDocumentType"
-                && body.Item2[body.Item2.IndexOf(i) + 1].Code.Name!.StartsWith("stloc")) + 1))
+        // The body that switches on model.TransactionDocumentType, or on the type it is handed: where it reads it.
+        var (switchBody, start) = helper.Bodies(navigation, opener).Select(body => (body, helper.Instructions(body).ToList()))
+            .Select(body => (body.Item1, body.Item2.FindIndex(i => opener == "OpenTransaction" ? i.Code.FlowControl == FlowControl.Call && helper.Callee(i.Token).Name == "get_TransactionDocumentType"
+                && body.Item2[body.Item2.IndexOf(i) + 1].Code.Name!.StartsWith("stloc") : i.Code == OpCodes.Ldarg_1) + 1))
             .Single(found => found.Item2 > 0);
         var noCase = Landing(helper, switchBody, start, int.MinValue);
 
@@ -497,7 +503,13 @@ public class EditorRuleTests
             {
                 foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
                 {
-                    foreach (var value in calls.FirstArguments(method, "BusinessObjectType", "OpenTransaction").Select(argument => argument as long?))
+                    // Each BusinessObjectType argument of a call of the opener (of an OpenTransaction, a screen's own one that hands it on too).
+                    foreach (var value in calls.Walk(method, (code, token, _) => calls.Constant(code, token), [])
+                        .Where(step => step.Code.FlowControl == FlowControl.Call && step.Code != OpCodes.Calli && calls.Callee(step.Token) is var callee && callee.Name == opener
+                            && (opener == "OpenTransaction" || calls.FullName(callee.Parent).EndsWith(owner[(owner.LastIndexOf('.') + 1)..])))
+                        .SelectMany(step => calls.Signature(calls.Callee(step.Token).Method) is var signature ? signature.ParameterTypes.Select((type, index) => (type, index))
+                            .Where(parameter => parameter.type == "BusinessObjectType").SelectMany(parameter => MethodCalls.Values(step.Popped[step.Popped.Count - signature.ParameterTypes.Length + parameter.index])) : [])
+                        .Select(argument => argument as long?))
                     {
                         var name = value is { } known ? Enum.GetName(enumType, known) ?? known.ToString() : null;
                         var listed = Enum.GetNames(enumType).Where(other => byDesign.ContainsKey(other) && Convert.ToInt64(Enum.Parse(enumType, other)) == value).ToList();
@@ -513,6 +525,42 @@ public class EditorRuleTests
 
         // A listed type that no caller passes any longer, or that now has its case, is reported, so that each one met leaves its list.
         faults.UnionWith(byDesign.Keys.Except(met).Select(key => $"BusinessObjectType.{key} is listed but no longer fails: drop it"));
+        Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
+    }
+
+    [Fact]
+    public void Every_type_that_a_caller_hands_the_bulk_e_mail_has_its_rows_contacts_case()
+    {
+        // The bulk e-mail's owner rows load their contacts by the ObjectType their opener hands (BulkSendEmailModel.ObjectType,
+        // a bulk statement's or payment link's too): a type with no case there throws, and no row gets contacts.
+        using var rows = new MethodCalls("OMS.View.dll");
+        var (switchBody, start) = rows.Bodies(rows.Type("OMS.View.Email.ViewModels.BulkSendEmailOwnerContactsViewModel"), "InitContactCards")
+            .Select(body => (body, rows.Instructions(body).ToList())).Select(body => (body.Item1, body.Item2.FindIndex(i => i.Code.FlowControl == FlowControl.Call
+                && rows.Callee(i.Token).Name == "get_ObjectType" && body.Item2[body.Item2.IndexOf(i) + 1].Code.Name!.StartsWith("stloc")) + 1))
+            .Single(found => found.Item2 > 0);
+        var noCase = Landing(rows, switchBody, start, int.MinValue);
+        var faults = new SortedSet<string>();
+        foreach (var assembly in new[] { "OMS.dll", "OMS.View.dll" })
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                foreach (var method in calls.Reader.GetTypeDefinition(type).GetMethods().Where(m => calls.Reader.GetMethodDefinition(m).RelativeVirtualAddress != 0))
+                {
+                    faults.UnionWith(calls.Walk(method, (code, token, _) => calls.Constant(code, token), [])
+                        .Where(step => step.Code.FlowControl == FlowControl.Call && calls.Callee(step.Token) is { Name: "set_ObjectType" } callee && calls.FullName(callee.Parent).EndsWith(".BulkSendEmailModel"))
+                        .SelectMany(step => MethodCalls.Values(step.Popped[^1])).OfType<long>().Where(value => Landing(rows, switchBody, start, value) == noCase)
+                        .Select(value => $"BusinessObjectType.{Enum.GetName(typeof(OMS.Shared.Common.Enums.BusinessObjectType), value) ?? value.ToString()} (handed by {calls.Reader.GetString(calls.Reader.GetTypeDefinition(calls.OuterType(type)).Name)}) has no case"));
+                }
+            }
+        }
+
+        // Handed by design with no case, with the reason; one that no longer fails is reported, so that each one met leaves its list.
+        Dictionary<string, string> byDesign = new()
+        {
+            ["BusinessObjectType.ShipOrder (handed by ShipOrderScheduleListViewModel) has no case"] = "the schedule's e-mail to the trucking companies hands DoNotLoadContactCards, so its rows load no contacts",
+        };
+        faults = new SortedSet<string>(faults.Except(byDesign.Keys).Concat(byDesign.Keys.Except(faults).Select(key => $"{key}: listed but no longer fails: drop it")));
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults));
     }
 
@@ -911,6 +959,10 @@ public class EditorRuleTests
             else if (name is "br" or "br.s")
             {
                 target = end + token;
+            }
+            else if (name is "brfalse" or "brfalse.s" or "brtrue" or "brtrue.s")
+            {
+                target = (stack.Pop() != 0) == name.StartsWith("brtrue") ? end + token : null;
             }
             else if (!name.StartsWith("conv"))
             {

@@ -143,7 +143,8 @@ public class ListRuleTests
     };
 
     /// <summary>
-    /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input)
+    /// A list can search, page and open its records: a list view that binds an input its search reads (a filter input, read
+    /// through its getter or the field behind it)
     /// offers a search (RefreshCommand, or its filter's SearchCommand), as the Driver and Zone list views do; one whose
     /// view model overrides ShowEditDialog offers NewCommand and EditCommand, and one that offers the base's NewCommand or
     /// EditCommand overrides ShowEditDialog (or the command's NewModel or EditModel), and for the base's EditModel lists
@@ -165,8 +166,12 @@ public class ListRuleTests
             bool Offers(string command) => paths.Any(path => path == command || path.EndsWith("." + command));
 
             var read = SearchReaders.SelectMany(reader => calls.Reached(type, reader)).Select(call => call.Name).ToHashSet();
+            // Read through its getter, or from the field its getter returns where the input writes it (Filter.Name = _searchQuery).
+            var fields = SearchReaders.SelectMany(search => calls.Bodies(type, search)).SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldfld).Select(i => i.Token).ToHashSet();
             var filters = bound.Where(binding => Inputs.TryGetValue(binding.Element.Name.LocalName, out var attributes) && attributes.Contains(binding.Attribute)
-                && read.Contains("get_" + binding.Path.Split('.', '[')[0])).Select(binding => binding.Path).Distinct().ToList();
+                && !System.Text.RegularExpressions.Regex.IsMatch((string?)binding.Element.Attribute(binding.Attribute) ?? "", @"Mode=One(Way|Time)\b")
+                && (read.Contains("get_" + binding.Path.Split('.', '[')[0]) || !binding.Path.Contains('.')
+                    && calls.GetterField(type, binding.Path) is { IsNil: false } field && fields.Contains(MetadataTokens.GetToken(field)))).Select(binding => binding.Path).Distinct().ToList();
             if (filters.Count > 0 && !Offers("RefreshCommand") && !Offers("SearchCommand"))
             {
                 failures.Add($"{file}: {list.Name} filters by {string.Join(", ", filters)} but offers no search");
@@ -218,6 +223,7 @@ public class ListRuleTests
         ["CustomerCreditListViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsByCustomerSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
         ["PaymentsSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
+        ["PointOfSaleOrdersListViewModel.SelectedSaleOrderStatus"] = "the first commit's search reads it on the Unapproved tab only (PointOfSaleTabMenu.Unapproved), which nothing selects, so the load orders tab places no status box",
         ["PosSpecialOrderRequestsListViewModel.SourceOrderNumber"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
         ["PosSpecialOrderRequestsListViewModel.SelectedUser"] = "SpecialOrdersRequestsTabControl binds it, and nothing of the first commit creates this list or places that view (the special orders panel shows its sale orders only)",
         ["SalesByBrandSummaryReportViewModel.CustomerIds"] = "the first commit's search sends it, and no view of the first commit sets it",
@@ -511,6 +517,22 @@ public class ListRuleTests
         ["VendorManagementViewModel \"InputParameter\""] = "the first commit's screen reads no such key, so what its callers hand there is dropped",
         ["VendorManagementViewModel \"VendorTypeId\""] = "the first commit writes it for the vendor editor, which reads it nowhere (no code of the program reads the key)",
     };
+
+    /// <summary>
+    /// The view parameters are one instance for the program, and the item editor opens on the tab that "TabIndex" names
+    /// wherever it is opened from: so each method that writes "TabIndex" before it opens the editor removes it once the
+    /// editor, a dialog, has closed; else every later item editor opens on that tab. Source text is read.
+    /// </summary>
+    [Fact]
+    public void A_start_tab_handed_to_the_item_editor_is_removed_once_it_closes()
+    {
+        var failures = Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+            .SelectMany(file => System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"ViewParams\[""TabIndex""\]\s*=[^;]*;((?:(?!\n\s*(?:private|public|protected|internal)\b)[\s\S])*)")
+                .Where(write => write.Groups[1].Value.Contains("ShowItemEditDialog();") && !System.Text.RegularExpressions.Regex.IsMatch(write.Groups[1].Value, @"ShowItemEditDialog\(\);[\s\S]*Remove\(""TabIndex""\)"))
+                .Select(write => $"{Path.GetFileName(file)}: \"TabIndex\" is left behind after the item editor closes"))
+            .ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
 
     /// <summary>
     /// A list hands its editor a key the editor reads: each view parameter that a list's open or edit writes with a value
@@ -861,5 +883,33 @@ public class ListRuleTests
                 calls.Dispose();
             }
         }
+    }
+
+    /// <summary>
+    /// Clear filter shows every row again: where a view model's lines are filtered by its own Filter(object) predicate (the
+    /// transfer order's item search and line status), its ClearFilterCommand sets each settable property of its own that
+    /// the predicate reads.
+    /// </summary>
+    [Fact]
+    public void Clear_filter_resets_what_the_lines_filter_reads()
+    {
+        using var calls = new MethodCalls();
+        var (failing, judged) = (new SortedSet<string>(), 0);
+        foreach (var type in calls.Reader.TypeDefinitions.Where(t => calls.Declares(t, "get_ClearFilterCommand") && calls.Declares(t, "Filter")))
+        {
+            var own = calls.ClassChain(type).Select(t => calls.FullName(t)).ToHashSet();
+            var cleared = calls.Reached(type, calls.Delegates(type, "get_ClearFilterCommand").Take(1).Single());
+            foreach (var read in calls.Reached(type, "Filter").Where(call => own.Contains(call.Type) && call.Name.StartsWith("get_") && calls.Named(type, "set_" + call.Name[4..]).Any()))
+            {
+                judged++;
+                if (!cleared.Contains((read.Type, "set_" + read.Name[4..])))
+                {
+                    failing.Add($"{calls.FullName(type)}: Clear filter leaves {read.Name[4..]}, which its lines' Filter reads");
+                }
+            }
+        }
+
+        Assert.True(judged > 0);
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
     }
 }

@@ -531,6 +531,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             CustomerOrderUpdates.EmailTemplateId = CustomerOrderUpdatesEmailTemplate?.Id;
             // The internal users' and roles' frequencies go back into the recipients the settings send.
             RebuildCustomerOrderUpdatesRecipients();
+            SafetyStock.EmailTemplateId = SafetyStockDigestEmailTemplate?.Id;
             // These two pickers are bound to the model's objects, so their ids are taken from them here.
             Model.DefaultCustomerTypeId = Model.DefaultCustomerType?.Id;
             Model.DefaultPalletPackageItemId = Model.DefaultPalletPackageItem?.Id;

@@ -196,7 +196,7 @@ namespace OMS.ViewModels.Settings
 
         #region Receive/Put Away Settings
 
-        private ObservableRangeCollection<LabelDto> _labels;
+        private ObservableRangeCollection<LabelDto> _labels = new ObservableRangeCollection<LabelDto>();
         private TimeViewModel _bulkPurchasingDateFilterTimeOfEndDay;
 
         #endregion
@@ -2092,11 +2092,7 @@ namespace OMS.ViewModels.Settings
         public string NewSafetyStockDigestExternalEmail
         {
             get => _newSafetyStockDigestExternalEmail;
-            set
-            {
-                _newSafetyStockDigestExternalEmail = value;
-                OnPropertyChanged();
-            }
+            set => SetProperty(() => NewSafetyStockDigestExternalEmail, ref _newSafetyStockDigestExternalEmail, value);
         }
         #endregion
 

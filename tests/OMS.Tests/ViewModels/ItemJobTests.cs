@@ -123,21 +123,20 @@ public class ItemJobTests : IDisposable
     {
         // The item list's New, the menu and each "Add new item" lookup open the editor with no id: its start
         // (ItemEditInitManager.InitNew) builds the item from the opener's input, then maps its price levels.
-        FlurlHttp.Clients.UseNewtonsoft();
-        using var http = new HttpTest();
-        http.RespondWith("{\"Model\":{\"Name\":\"Lamp\",\"ItemPriceLevels\":[]}}");
+        _http.RespondWith("{\"Model\":{\"Name\":\"Lamp\",\"ItemPriceLevels\":[]}}");
         var edit = LaidViewModels.Lay<ItemEditViewModel>();
         edit.ItemInputModel = new InitNewItemModel { Name = "Lamp" };
         var manager = (ItemEditInitManager)RuntimeHelpers.GetUninitializedObject(typeof(ItemEditInitManager));
-        typeof(ItemEditInitManager).GetField("_itemService", BindingFlags.Instance | BindingFlags.NonPublic)!
+        typeof(ItemEditInitManager).GetField("_itemService", Hidden)!
             .SetValue(manager, new ItemService(RemoteServiceTests.Client("ItemJobTests"), null!, null!, null!, null!, null!, null!, null!));
 
-        await Record.ExceptionAsync(() => (Task)typeof(ItemEditInitManager).GetMethod("InitNew", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(manager, [edit, null])!);
+        await Record.ExceptionAsync(() => (Task)typeof(ItemEditInitManager).GetMethod("InitNew", Hidden)!.Invoke(manager, [edit, null])!);
 
-        var call = Assert.Single(http.CallLog);
+        var call = Assert.Single(_http.CallLog);
         Assert.EndsWith("/GetNewEmpty", call.Request.Url.Path);
         Assert.Equal("Lamp", (string)JObject.Parse(call.RequestBody)["Name"]!);
         Assert.NotNull(edit.Model.ItemPriceLevels);
+    }
 
     [Fact]
     public void A_unit_change_on_an_item_shipping_line_converts_its_price_levels()

@@ -1,7 +1,9 @@
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using Newtonsoft.Json.Linq;
 using OMS.Core.Base.Security;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.PurchaseOrders;
@@ -28,6 +30,7 @@ using OMS.ViewModels.Item.ItemQtyPerDimensional;
 using OMS.ViewModels.Item.Models;
 using OMS.ViewModels.ItemShippingOrder.Edit;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item.Item.Params;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
@@ -36,6 +39,7 @@ using OMS.ViewModels.CrmInventoryOverview.Dialogs;
 using OMS.ViewModels.CrmInventoryOverview.Helpers;
 using OMS.ViewModels.CrmInventoryOverview.Models;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Item.Managers;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList.Model;
@@ -116,6 +120,26 @@ public class ItemJobTests : IDisposable
         secondStore.Qty = 30;
 
         Assert.Equal(70m, defaultStore.Qty);
+    }
+
+    [Fact]
+    public async Task A_new_item_starts_from_the_servers_new_item_and_its_price_levels()
+    {
+        // The item list's New, the menu and each "Add new item" lookup open the editor with no id: its start
+        // (ItemEditInitManager.InitNew) builds the item from the opener's input, then maps its price levels.
+        _http.RespondWith("{\"Model\":{\"Name\":\"Lamp\",\"ItemPriceLevels\":[]}}");
+        var edit = LaidViewModels.Lay<ItemEditViewModel>();
+        edit.ItemInputModel = new InitNewItemModel { Name = "Lamp" };
+        var manager = (ItemEditInitManager)RuntimeHelpers.GetUninitializedObject(typeof(ItemEditInitManager));
+        typeof(ItemEditInitManager).GetField("_itemService", Hidden)!
+            .SetValue(manager, new ItemService(RemoteServiceTests.Client("ItemJobTests"), null!, null!, null!, null!, null!, null!, null!));
+
+        await Record.ExceptionAsync(() => (Task)typeof(ItemEditInitManager).GetMethod("InitNew", Hidden)!.Invoke(manager, [edit, null])!);
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.EndsWith("/GetNewEmpty", call.Request.Url.Path);
+        Assert.Equal("Lamp", (string)JObject.Parse(call.RequestBody)["Name"]!);
+        Assert.NotNull(edit.Model.ItemPriceLevels);
     }
 
     [Fact]

@@ -13,7 +13,7 @@ namespace OMS.Controls
     {
         public static readonly DependencyProperty StatusProperty =
             DependencyProperty.Register(nameof(Status), typeof(EntitySyncStatus), typeof(QbSyncStatusControl),
-                new PropertyMetadata(EntitySyncStatus.Unsynced, StatusPropertyChangedCallback));
+                new PropertyMetadata(EntitySyncStatus.NotSynced, StatusPropertyChangedCallback));
 
         public static readonly DependencyProperty LastSyncDateProperty =
             DependencyProperty.Register(nameof(LastSyncDate), typeof(DateTime?), typeof(QbSyncStatusControl),
@@ -83,7 +83,7 @@ namespace OMS.Controls
             {
                 var status = (EntitySyncStatus)e.NewValue;
 
-                if (status == EntitySyncStatus.Unsynced)
+                if (status == EntitySyncStatus.NotSynced)
                 {
                     control.SyncedIcon.Visibility = Visibility.Hidden;
                     control.PanelErrorMessage.Visibility = Visibility.Hidden;

@@ -29,7 +29,7 @@ namespace OMS.Models.Shared
         /// <summary>Ids of the orders the action skipped.</summary>
         public IList<long> SkippedOrders { get; set; }
 
-        public bool Canceled => Status == BulkBackgroundActionStatus.Cancelled;
+        public bool Canceled => Status == BulkBackgroundActionStatus.Canceled;
 
         /// <summary>The action has finished, either completed or cancelled.</summary>
         public bool Ended => IsCompleted || Canceled;

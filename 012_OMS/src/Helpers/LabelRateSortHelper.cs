@@ -14,7 +14,7 @@ public class LabelRateSortHelper : ILabelRateSortHelper
             .OrderBy(x => string.IsNullOrWhiteSpace(x.Error))
             .ThenBy(x => x.UnavailableReason != 0);
 
-        return [.. (sortBy == ECommerceShippingSortType.Price
+        return [.. (sortBy == ECommerceShippingSortType.Cheapest
                 ? ordered
                     .ThenBy(x => !x.DeliveryDate.HasValue)
                     .ThenBy(x => x.DeliveryDate)

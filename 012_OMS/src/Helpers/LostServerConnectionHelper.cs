@@ -109,7 +109,7 @@ public class LostServerConnectionHelper : ILostServerConnectionHelper
 
         _publishedStatus = status;
         _lastBroadcastTime = now;
-        _messenger.Send(EventMessageTypes.ConnectionStatusChanged, status);
+        _messenger.Send(EventMessageTypes.InternetConnectionStatus, status);
     }
 
     private void RestartAutoRecoveryTimer()

@@ -26,7 +26,7 @@ public static class NoTagFilterNameExtensions
             BusinessObjectType.Bill => docTagsVm?.BillNoTagFilterName,
             BusinessObjectType.CustomerCredit => docTagsVm?.CustomerCreditNoTagFilterName,
             BusinessObjectType.VendorCredit => docTagsVm?.VendorCreditNoTagFilterName,
-            BusinessObjectType.ShipmentLoadTracking => docTagsVm?.ShipmentLoadTrackingNoTagFilterName,
+            BusinessObjectType.ContainerLoadOrder => docTagsVm?.ShipmentLoadTrackingNoTagFilterName,
             BusinessObjectType.Lead => docTagsVm?.LeadNoTagFilterName,
             _ => null
         };

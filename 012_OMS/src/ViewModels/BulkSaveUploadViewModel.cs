@@ -162,7 +162,7 @@ namespace OMS.ViewModels
 
             // The server refused because another bulk action is running; when it names that
             // action, polling switches to it.
-            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.AlreadyRunning)
+            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
             {
                 // check first action to check if it is still running
                 if (ActionProgressModel.LinkedActionIdentifier != Guid.Empty)

@@ -295,7 +295,7 @@ namespace OMS.ViewModels
                     return BusinessObjectType.Invoice;
                 case PageType.SalesOrders:
                     return BusinessObjectType.SaleOrder;
-                case PageType.SaleQuote:
+                case PageType.Estimate:
                     return BusinessObjectType.SaleQuote;
                 case PageType.ShipOrder:
                     return BusinessObjectType.ShipOrder;
@@ -823,7 +823,7 @@ namespace OMS.ViewModels
                         filter.ShipOrder = true;
                         break;
                     case PageType.SalesOrders:
-                    case PageType.SaleQuote:
+                    case PageType.Estimate:
                         filter.SaleOrder = true;
                         break;
                     case PageType.Payment:
@@ -1011,7 +1011,7 @@ namespace OMS.ViewModels
                 case PageType.SalesOrders:
                     businessObjectType = BusinessObjectType.SaleOrder;
                     break;
-                case PageType.SaleQuote:
+                case PageType.Estimate:
                     businessObjectType = BusinessObjectType.SaleQuote;
                     break;
                 case PageType.ShipOrder:
@@ -1091,7 +1091,7 @@ namespace OMS.ViewModels
             }
 
             if (Model.PageType == PageType.Invoices || Model.PageType == PageType.SalesOrders ||
-                Model.PageType == PageType.SaleQuote || Model.PageType == PageType.ShipOrder)
+                Model.PageType == PageType.Estimate || Model.PageType == PageType.ShipOrder)
             {
                 if (Model.CustomerId != null)
                 {

@@ -123,10 +123,10 @@ public class ReportTypeInitializer
             case ReportTypes.ItemReceiptCartonLabel:
                 currentReport = this.GetItemReceiptCartonLabel(subType);
                 break;
-            case ReportTypes.ShipOrderReserveLabel:
+            case ReportTypes.ReserveLabel:
                 currentReport = this.GetReserveLabel(subType);
                 break;
-            case ReportTypes.ShipOrderLtlLabel:
+            case ReportTypes.LtlLabel:
                 currentReport = this.GetLtlLabel(subType);
                 break;
             case ReportTypes.ShipOrderCartonLabel:
@@ -157,40 +157,40 @@ public class ReportTypeInitializer
             case ReportTypes.LocationLabel:
                 currentReport = this.GetLocationLabel(subType);
                 break;
-            case ReportTypes.SaleOrder:
+            case ReportTypes.SaleOrderReport:
                 currentReport = new SaleOrderReport();
                 break;
-            case ReportTypes.ShipOrder:
+            case ReportTypes.ShipOrderReport:
                 currentReport = new ShipOrderReport();
                 break;
-            case ReportTypes.BillOfLading:
+            case ReportTypes.BillOfLadingReport:
                 currentReport = new BillOfLadingReport();
                 break;
-            case ReportTypes.PickOrder:
+            case ReportTypes.PickOrderReport:
                 currentReport = this.GetPickOrderReport(subType);
                 break;
-            case ReportTypes.Invoice:
+            case ReportTypes.InvoiceReport:
                 currentReport = new InvoiceReport();
                 break;
             case ReportTypes.CustomerCredit:
                 currentReport = new CustomerCreditReport();
                 break;
-            case ReportTypes.PurchaseOrder:
+            case ReportTypes.PurchaseOrderReport:
                 currentReport = new PurchaseOrderReport();
                 break;
-            case ReportTypes.ContainerLoadTracking:
+            case ReportTypes.ShipmentLoadTrackingReport:
                 currentReport = new ContainerLoadTrackingReport();
                 break;
             case ReportTypes.ItemReceiptReport:
                 currentReport = new ItemReceiptReport();
                 break;
-            case ReportTypes.Bill:
+            case ReportTypes.BillReport:
                 currentReport = new BillReport();
                 break;
-            case ReportTypes.VendorCredit:
+            case ReportTypes.VendorCreditReport:
                 currentReport = new VendorCreditReport();
                 break;
-            case ReportTypes.Payment:
+            case ReportTypes.CustomerPaymentReport:
                 currentReport = new PaymentReceiptReport();
                 break;
             // Only kinds listed above are accepted. Any other ReportTypes value, including one
@@ -349,10 +349,10 @@ public class ReportTypeInitializer
             case ReportTypes.ItemReceiptCartonLabel:
                 enumValues = Enum.GetValues(typeof(ItemReceiptCartonLabelSize));
                 break;
-            case ReportTypes.ShipOrderReserveLabel:
+            case ReportTypes.ReserveLabel:
                 enumValues = Enum.GetValues(typeof(ReserveLabelSize));
                 break;
-            case ReportTypes.ShipOrderLtlLabel:
+            case ReportTypes.LtlLabel:
                 enumValues = Enum.GetValues(typeof(LtlLabelSize));
                 break;
             case ReportTypes.ShipOrderCartonLabel:
@@ -375,7 +375,7 @@ public class ReportTypeInitializer
             case ReportTypes.LocationLabel:
                 enumValues = Enum.GetValues(typeof(LocationLabelSize));
                 break;
-            case ReportTypes.PickOrder:
+            case ReportTypes.PickOrderReport:
                 enumValues = Enum.GetValues(typeof(PickOrderReportType));
                 break;
             default:

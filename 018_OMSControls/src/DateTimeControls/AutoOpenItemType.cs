@@ -17,7 +17,6 @@ public enum AutoOpenItemType
 
 	Approve = 9,
 	None = 10,
-	Representatives = 11,
 	CellPhone = 12,
 	AdaCode = 13,
 }

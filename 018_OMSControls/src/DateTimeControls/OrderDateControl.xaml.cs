@@ -335,9 +335,9 @@ public partial class OrderDateControl : IOrderDateControl
                 orderDate.Date = orderDate.Date.Value.Date + timeOfDay;
             }
 
-            // NotSpecified keeps an end time only if one was entered; Range always gets one,
+            // None keeps an end time only if one was entered; Between always gets one,
             // falling back to 23:59:59 so the window runs to the end of the day.
-            if ((TimeFrameType)TimeFrameCombobox.SelectedItem == TimeFrameType.NotSpecified)
+            if ((TimeFrameType)TimeFrameCombobox.SelectedItem == TimeFrameType.None)
             {
                 if (TimeUpDownToControl.SelectedTime != null)
                 {
@@ -348,7 +348,7 @@ public partial class OrderDateControl : IOrderDateControl
                 }
             }
 
-            if ((TimeFrameType)TimeFrameCombobox.SelectedItem == TimeFrameType.Range)
+            if ((TimeFrameType)TimeFrameCombobox.SelectedItem == TimeFrameType.Between)
             {
                 orderDate.DateTo = DateTime.SpecifyKind(orderDate.Date.Value.Add(TimeUpDownToControl.SelectedTime ?? _endTime), DateTimeKind.Local);
             }
@@ -375,7 +375,7 @@ public partial class OrderDateControl : IOrderDateControl
 
         CalendarControl.SelectedDate = null;
         PresetDaysCombobox.SelectedItem = null;
-        TimeFrameCombobox.SelectedItem = TimeFrameType.NotSpecified;
+        TimeFrameCombobox.SelectedItem = TimeFrameType.None;
         PresetTimesCombobox.SelectedItem = null;
         TimeUpDownFromControl.SelectedTime = null;
         TimeUpDownToControl.SelectedTime = null;
@@ -527,8 +527,8 @@ public partial class OrderDateControl : IOrderDateControl
         // Both branches clear the start time, so any time frame change drops an existing start
         // time.
         if (TimeFrameCombobox.SelectedItem != null
-            && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.Range
-            && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.NotSpecified)
+            && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.Between
+            && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.None)
         {
             TimeUpDownFromControl.SelectedTime = null;
         }
@@ -606,12 +606,12 @@ public partial class OrderDateControl : IOrderDateControl
         if (TimeFrameCombobox.SelectedItem != null && PresetTimes != null)
         {
             var selectedItem = (TimeFrameType)TimeFrameCombobox.SelectedItem;
-            // Presets match on start time; for Range the end time must match too, otherwise the
+            // Presets match on start time; for Between the end time must match too, otherwise the
             // first preset with that start is taken.
             var presetTimes = PresetTimes.Where(x =>
                 x.PresetTimeFrom.HasValue && x.PresetTimeFrom.Value.TimeOfDay == TimeUpDownFromControl.SelectedTime);
 
-            if (selectedItem == TimeFrameType.Range)
+            if (selectedItem == TimeFrameType.Between)
             {
                 PresetTimesCombobox.SelectedItem = presetTimes.FirstOrDefault(x =>
                     x.PresetTimeTo.HasValue && x.PresetTimeTo.Value.TimeOfDay == TimeUpDownToControl.SelectedTime);
@@ -659,17 +659,17 @@ public partial class OrderDateControl : IOrderDateControl
 
         var presetTime = (PresetTimeSettingDto)item;
 
-        // Presets usable as a range show for Range and NotSpecified; NotUseRange presets show for
+        // Presets usable as a range show for Between and None; NotUseRange presets show for
         // every other time frame. With no time frame selected, all presets show.
-        if (!presetTime.NotUseRange && ((TimeFrameType)TimeFrameCombobox.SelectedItem == TimeFrameType.Range
+        if (!presetTime.NotUseRange && ((TimeFrameType)TimeFrameCombobox.SelectedItem == TimeFrameType.Between
                                         || (TimeFrameType)TimeFrameCombobox.SelectedItem ==
-                                        TimeFrameType.NotSpecified))
+                                        TimeFrameType.None))
         {
             return true;
         }
 
-        if (presetTime.NotUseRange && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.Range
-                                   && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.NotSpecified)
+        if (presetTime.NotUseRange && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.Between
+                                   && (TimeFrameType)TimeFrameCombobox.SelectedItem != TimeFrameType.None)
         {
             return true;
         }
@@ -710,17 +710,17 @@ public partial class OrderDateControl : IOrderDateControl
 
     private void ValidateTime()
     {
-        // No selection is validated as NotSpecified.
-        switch ((TimeFrameType?)TimeFrameCombobox.SelectedItem ?? TimeFrameType.NotSpecified)
+        // No selection is validated as None.
+        switch ((TimeFrameType?)TimeFrameCombobox.SelectedItem ?? TimeFrameType.None)
         {
-            case TimeFrameType.NotSpecified:
+            case TimeFrameType.None:
                 ApplyBtn.IsEnabled = AdditionalContent == null || AdditionalContent.CanApply();
 
                 InvalidTimeFromCanvas.Visibility = Visibility.Collapsed;
                 InvalidTimeToCanvas.Visibility = Visibility.Collapsed;
 
                 break;
-            case TimeFrameType.Range:
+            case TimeFrameType.Between:
                 // Validate time range "From" must be before "To"
                 if (TimeUpDownToControl.SelectedTime == null)
                 {
@@ -760,7 +760,7 @@ public partial class OrderDateControl : IOrderDateControl
 
             case TimeFrameType.Deadline:
             case TimeFrameType.NoLaterThan:
-            // Any time frame other than NotSpecified and Range needs only a start time; the end
+            // Any time frame other than None and Between needs only a start time; the end
             // marker is always hidden.
             default:
                 var hasTime = TimeUpDownFromControl.SelectedTime != null;

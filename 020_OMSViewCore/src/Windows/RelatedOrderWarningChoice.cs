@@ -9,8 +9,6 @@ namespace OMS.View.Core.Windows
     /// </summary>
     public enum RelatedOrderWarningChoice { Cancel, CloseOurOrder, ContinueAnyway,
 
-        CloseOurs = 3,
-        Proceed = 4,
         ReopenAsBackorder = 5,
     }
 }

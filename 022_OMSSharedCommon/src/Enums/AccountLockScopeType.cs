@@ -20,13 +20,4 @@ public enum AccountLockScopeType
     [Name("All related accounts")]
     [Description("All related accounts")]
     AllRelated,
-    [Name("All")]
-    [Description("All")]
-    All = 3,
-    [Name("Selected")]
-    [Description("Selected")]
-    Selected = 4,
-    [Name("Single")]
-    [Description("Single")]
-    Single = 5,
 }

@@ -18,14 +18,8 @@ public enum AddressType
 
     [Description("None")]
     None = 6,
-    [Description("Ship To")]
-    ShipTo = 8,
-    [Description("Bill To")]
-    BillTo = 9,
     [Description("System")]
     System = 11,
     [Description("Main Address")]
     MainAddress = 12,
-    [Description("Shipment")]
-    Shipment = 14,
 }

@@ -84,8 +84,6 @@ public enum AllocationType
     NoAvailableInventory = 166,
     [Description("Not Allocated")]
     NotAllocated = 169,
-    [Description("Not Reserved")]
-    NotReserved = 174,
     [Description("Not Set")]
     NotSet = 175,
     [Description("On Demand")]
@@ -102,8 +100,6 @@ public enum AllocationType
     ReservedTestFlight = 210,
     [Description("Stock PO")]
     StockPO = 215,
-    [Description("Request Po")]
-    RequestPo = 217,
     [Description("Check Stock")]
     CheckStock = 218,
     [Description("Regular")]
@@ -182,14 +178,10 @@ public enum AllocationType
     PurchaseRequest = 255,
     [Description("Combo")]
     Combo = 257,
-    [Description("Create Purchase Order")]
-    CreatePurchaseOrder = 258,
     [Description("Not Reserve Allocation")]
     NotReserveAllocation = 259,
     [Description("No Allocation")]
     NoAllocation = 260,
-    [Description("Skip Allocation")]
-    SkipAllocation = 261,
     [Description("Purchase")]
     Purchase = 262,
     [Description("Purchase Only")]
@@ -222,8 +214,6 @@ public enum AllocationType
     ReservedOnlyPO = 276,
     [Description("Reserved Available PO")]
     ReservedAvailablePO = 277,
-    [Description("Reserve From Purchase Order")]
-    ReserveFromPurchaseOrder = 278,
     [Description("Quote")]
     Quote = 279,
     [Description("Production Line Request")]
@@ -240,12 +230,8 @@ public enum AllocationType
     NotApplicable = 285,
     [Description("Manufactured Item")]
     ManufacturedItem = 286,
-    [Description("Incoming PO")]
-    IncomingPO = 287,
     [Description("Excluded")]
     Excluded = 288,
-    [Description("Create Po Request")]
-    CreatePoRequest = 289,
     [Description("Create Inventory Adjustment")]
     CreateInventoryAdjustment = 290,
     [Description("Complete")]

@@ -36,21 +36,9 @@ public enum BulkBackgroundActionStatus
     [Name("Same action already running")]
     SameActionAlreadyRunning = 6,
 
-    [Name("Already Run")]
-    [Description("Already Run")]
-    AlreadyRun = 8,
-    [Name("Already Running")]
-    [Description("Already Running")]
-    AlreadyRunning = 9,
-    [Name("Cancelled")]
-    [Description("Cancelled")]
-    Cancelled = 10,
     [Name("Conflict")]
     [Description("Conflict")]
     Conflict = 11,
-    [Name("Duplicate Bulk Action")]
-    [Description("Duplicate Bulk Action")]
-    DuplicateBulkAction = 12,
     [Name("Failed")]
     [Description("Failed")]
     Failed = 14,
@@ -84,18 +72,12 @@ public enum BulkBackgroundActionStatus
     [Name("In Progress")]
     [Description("In Progress")]
     InProgress = 33,
-    [Name("Running By Another")]
-    [Description("Running By Another")]
-    RunningByAnother = 34,
     [Name("Skipped To Other Thread")]
     [Description("Skipped To Other Thread")]
     SkippedToOtherThread = 35,
     [Name("Already Exists")]
     [Description("Already Exists")]
     AlreadyExists = 36,
-    [Name("Running Elsewhere")]
-    [Description("Running Elsewhere")]
-    RunningElsewhere = 37,
 
     [Name("Loading")]
     [Description("Loading")]

@@ -127,7 +127,4 @@ public enum BulkBackgroundActionType
     [Name("Bulk Delete Customer Credits")]
     BulkDeleteCustomerCredits,
 
-    [Description("Archive Item Bulk Save")]
-    [Name("Archive Item Bulk Save")]
-    ArchiveItemBulkSave = 26,
 }

@@ -321,6 +321,7 @@ namespace OMS.Shared.Common.Enums
         ArchiveItem = 102,
         [Name("Carton CBM Rule")]
         CartonCBMRule = 103,
+        [Description("Customer Invite")]
         [Name("Invite Customer")]
         InviteCustomer = 104,
         [Name("Tax Code")]
@@ -386,6 +387,7 @@ namespace OMS.Shared.Common.Enums
         [Description("Company Settings")]
         [Name("Company Settings")]
         CompanySettings=125,
+        [Description("Bill Landed Cost Journal Entry")]
         [Name("Bill Landed Cost")]
         BillLandedCost = 126,
         [Description("Workspace Reminder / Task")]
@@ -448,12 +450,11 @@ namespace OMS.Shared.Common.Enums
         [Description("Payment Arrangement")]
         [Name("Payment Arrangement")]
         PaymentArrangement = 146,
+        [Description("Vendor Credit Landed Cost Journal Entry")]
         [Name("Vendor Credit Landed Cost")]
         VendorCreditLandedCost = 147,
-        BillCredit,
-        BillCustomerCredit,
-        CreditBill,
-        CreditMemo,
+        BillCustomerCredit = 149,
+        CreditMemo = 151,
         DebitMemo = 153,
         InventoryAdjustment,
         InventoryTransfer,
@@ -578,8 +579,6 @@ namespace OMS.Shared.Common.Enums
         AssemblyMaterial = 593,
         [Description("Blind Receipt")]
         BlindReceipt = 594,
-        [Description("CRM Inventory Offer")]
-        CRMInventoryOffer = 595,
         [Description("Create Inventories")]
         CreateInventories = 596,
         [Description("Crm Inventory Overview")]
@@ -626,8 +625,6 @@ namespace OMS.Shared.Common.Enums
         CourseList = 619,
         [Description("Bill Order Item")]
         BillOrderItem = 620,
-        [Description("Item Shipping Order Line Item")]
-        ItemShippingOrderLineItem = 621,
         [Description("Proforma")]
         Proforma = 622,
         [Description("Inventory Cost Adjustment")]
@@ -827,20 +824,8 @@ namespace OMS.Shared.Common.Enums
         Trip = 727,
         [Description("Internal")]
         Internal = 728,
-        [Description("Adjustment Journal Entry")]
-        AdjustmentJournalEntry = 730,
         [Description("Ar Down Payment Invoice")]
         ArDownPaymentInvoice = 731,
-        [Description("Bill Landed Cost Journal Entry")]
-        BillLandedCostJournalEntry = 732,
-        [Description("Customer Credit Journal Entry")]
-        CustomerCreditJournalEntry = 733,
-        [Description("Invoice Journal Entry")]
-        InvoiceJournalEntry = 734,
-        [Description("Vendor Credit Landed Cost Journal Entry")]
-        VendorCreditLandedCostJournalEntry = 735,
-        [Description("Customer Invite")]
-        CustomerInvite = 736,
         [Description("Drop Ship Purchase Order")]
         DropShipPurchaseOrder = 737,
         [Description("Back To Back Purchase Order")]
@@ -919,8 +904,6 @@ namespace OMS.Shared.Common.Enums
         EcommerceSaleOrder = 785,
         [Description("Entry")]
         Entry = 786,
-        [Description("Item Shipping")]
-        ItemShipping = 787,
         [Description("Lumber Sale Order")]
         LumberSaleOrder = 788,
         [Description("Sale Order Project")]
@@ -970,9 +953,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Ship Order Schedule")]
         [Name("Ship Order Schedule")]
         ShipOrderSchedule = 812,
-        [Description("SO")]
-        [Name("SO")]
-        SO = 815,
         [Description("Marker Assembly")]
         [Name("Marker Assembly")]
         MarkerAssembly = 817,

@@ -26,6 +26,4 @@ public enum ContractLockChangedField
     [Description("Discount")]
     Discount,
 
-    [Description("Qty")]
-    Qty = 5,
 }

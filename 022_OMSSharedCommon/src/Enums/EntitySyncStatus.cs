@@ -19,8 +19,6 @@ public enum EntitySyncStatus
     Broken = 5,
     [Description("Broken Sync Due To Error")]
     BrokenSyncDueToError = 6,
-    [Description("Unsynced")]
-    Unsynced = 11,
     [Description("Downloaded")]
     Downloaded = 12,
     [Description("Modified")]

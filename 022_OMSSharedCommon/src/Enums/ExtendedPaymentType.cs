@@ -26,22 +26,14 @@ namespace OMS.Shared.Common.Enums
         GiftCard,
         [Description("Voucher")]
         Voucher,
-        [Description("American Express")]
-        AmericanExpress,
         [Description("Bank Transfer")]
-        BankTransfer,
+        BankTransfer = 10,
         [Description("Diners")]
-        Diners,
-        [Description("Discover")]
-        Discover,
-        [Description("Master Card")]
-        MasterCard,
+        Diners = 11,
         [Description("PO")]
-        PO,
-        [Description("Visa")]
-        Visa,
+        PO = 14,
 
         [Description("Credit Card")]
-        CreditCard,
+        CreditCard = 16,
     }
 }

@@ -13,18 +13,12 @@ namespace OMS.Shared.Common.Enums
         OnHold,
         [Description("Ovveriden")]
         Ovveriden,
-        [Description("Hold On")]
-        HoldOn = 3,
         [Description("Active")]
         Active = 4,
-        [Description("Holded")]
-        Holded = 5,
         [Description("Override")]
         Override = 6,
         [Description("Hold Disabled")]
         HoldDisabled = 7,
-        [Description("Hold Enabled")]
-        HoldEnabled = 8,
         [Description("Override Payment Verification")]
         OverridePaymentVerification = 9,
         [Description("Approved")]
@@ -33,7 +27,5 @@ namespace OMS.Shared.Common.Enums
         Requested = 11,
         [Description("Auto Hold From Accounting")]
         AutoHoldFromAccounting = 12,
-        [Description("Credit Hold")]
-        CreditHold = 13,
     }
 }

@@ -37,7 +37,6 @@ namespace OMS.Shared.Common.Enums
         [Name("Offer Catalog")]
         FromOfferCatalog = 8,
 
-        OfferCatalog = 9,
         Pricing = 10,
     }
 }

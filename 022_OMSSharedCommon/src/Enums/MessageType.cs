@@ -10,19 +10,5 @@ namespace OMS.Shared.Common.Enums
         Info = 2,
         Error = 3,
         Question = 4,
-
-        Exclamation = 12,
-        Alert = 13,
-        Confirm = 14,
-        General = 15,
-        Critical = 16,
-        Danger = 17,
-        Success = 18,
-        YesNo = 19,
-        Standard = 20,
-        Cancel = 21,
-        Attention = 22,
-        OkeyCancel = 24,
-        Important = 25,
     }
 }

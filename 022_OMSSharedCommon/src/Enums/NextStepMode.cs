@@ -23,7 +23,4 @@ public enum NextStepMode
     [Name("Auto Advance")]
     [Description("Auto Advance")]
     AutoAdvance = 3,
-    [Name("Mandatory Fork")]
-    [Description("Mandatory Fork")]
-    MandatoryFork = 4,
 }

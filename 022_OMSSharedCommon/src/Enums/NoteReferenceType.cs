@@ -63,34 +63,20 @@ public enum NoteReferenceType
 
     [Description("Inventory Order")]
     InventoryOrder = 40,
-    [Description("Item Note")]
-    ItemNote = 42,
-    [Description("Notes")]
-    Notes = 44,
     [Description("PO Cashier Order Note")]
     POCashierOrderNote = 45,
     [Description("Point Of Sale Item")]
     PointOfSaleItem = 46,
-    [Description("Pos")]
-    Pos = 47,
-    [Description("Sale Order")]
-    SaleOrder = 48,
     [Description("Shipping")]
     Shipping = 49,
     [Description("Shipping Information")]
     ShippingInformation = 50,
     [Description("Bill Notes")]
     BillNotes = 52,
-    [Description("Purchase Order")]
-    PurchaseOrder = 54,
-    [Description("Item")]
-    Item = 55,
     [Description("Note Category Item")]
     NoteCategoryItem = 56,
     [Description("Internal Order")]
     InternalOrder = 58,
-    [Description("Order Line")]
-    OrderLine = 59,
     [Description("External")]
     External = 60,
     [Description("Document")]

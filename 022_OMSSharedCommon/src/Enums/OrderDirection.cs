@@ -8,6 +8,5 @@ namespace OMS.Shared.Common.Enums
         Ascending = 0,
         Descending = 1,
 
-        Desc = 3,
     }
 }

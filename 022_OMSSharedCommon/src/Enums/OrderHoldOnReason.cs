@@ -51,8 +51,6 @@ namespace OMS.Shared.Common.Enums
         DuplicateCustomerNumber = 8192,
         [Description("Shipping")]
         Shipping = 16384,
-        [Description("Manual")]
-        Manual = 32768,
         [Description("Other")]
         Other = 65536,
         [Description("Staging")]

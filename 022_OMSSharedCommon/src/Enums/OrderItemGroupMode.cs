@@ -20,12 +20,10 @@ public enum OrderItemGroupMode
     VirtualGroup = 3,
     [Description("Bump Item Group")]
     BumpItemGroup = 5,
-    [Description("Child")]
-    Child,
     [Description("Group Assembly Bom")]
-    GroupAssemblyBom,
+    GroupAssemblyBom = 7,
     [Description("Hide Child Items")]
-    HideChildItems,
+    HideChildItems = 8,
 
     [Description("Hide In Receipt")]
     HideInReceipt = 9,
@@ -49,8 +47,6 @@ public enum OrderItemGroupMode
     Simple = 18,
     [Description("Separated")]
     Separated = 19,
-    [Description("Assembly")]
-    Assembly = 20,
     [Description("Mandatory")]
     Mandatory = 21,
 }

@@ -39,8 +39,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Po")]
         Po = 15,
 
-        [Description("Card")]
-        Card = 16,
         [Description("Balance Transfer")]
         BalanceTransfer = 18,
         [Description("Credit")]

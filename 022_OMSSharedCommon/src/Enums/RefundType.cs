@@ -28,8 +28,6 @@ namespace OMS.Shared.Common.Enums
         Diners,
         [Description("Jcb")]
         Jcb,
-        [Description("Diners Club")]
-        DinersClub,
         [Description("Customer Credit")]
         CustomerCredit = 12,
         [Description("COD")]

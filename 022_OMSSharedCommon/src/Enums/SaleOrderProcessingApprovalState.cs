@@ -21,9 +21,5 @@ namespace OMS.Shared.Common.Enums
         [Description("Credit Approved")]
         Approved = 3,
 
-        [Description("Requested")]
-        Requested = 4,
-        [Description("Admin Approved")]
-        ADMIN_APPROVED = 5,
     }
 }

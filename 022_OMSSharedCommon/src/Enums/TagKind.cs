@@ -20,8 +20,5 @@ namespace OMS.Shared.Common.Enums
         [Description("Step")]
         Step,
 
-        [Name("Route Pickup Stage")]
-        [Description("Route Pickup Stage")]
-        RoutePickupStage = 4,
     }
 }

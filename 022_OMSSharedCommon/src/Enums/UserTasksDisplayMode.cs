@@ -10,6 +10,5 @@ public enum UserTasksDisplayMode
     Scheduler = 3,
 
     Filter = 4,
-    Schedule = 5,
     Groups = 6
 }

@@ -17,7 +17,5 @@ namespace OMS.Shared.Common.Enums
         [Description("Rate Quote")]
         RateQuote,
 
-        [Description("RO")]
-        RO = 6,
     }
 }

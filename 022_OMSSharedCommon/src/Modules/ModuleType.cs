@@ -108,8 +108,6 @@ public enum ModuleType
     Channel = 54,
     [Description("Deposit Due")]
     DepositDue = 55,
-    [Description("Multiple Warehouses")]
-    MultipleWarehouses = 56,
     [Description("Drop Ship")]
     DropShip = 57,
 }

@@ -93,7 +93,7 @@ public class ContainerLoadOrderDto : NumberDto, ITargetNotes, IContainsCustomDic
     public long? ShipmentImportPortId { get; set; }
     [EmailShortcut(EmailShortcutType.ShipmentImportPortAddress)]
     public ShipmentPortDto ShipmentImportPort { get; set; }
-    [EmailShortcut(EmailShortcutType.Booking)]
+    [EmailShortcut(EmailShortcutType.BookingNumber)]
     public string Booking { get; set; }
     [EmailShortcut(EmailShortcutType.ContainerNumber)]
     public string ContainerNumber { get; set; }

@@ -34,14 +34,4 @@ public enum CustomerCreditCostSourceType
     [Description("Manual Entry")]
     ManualEntry,
 
-    [Description("Invoice Inventory")]
-    InvoiceInventory = 9,
-    [Description("Invoice Non Trackable")]
-    InvoiceNonTrackable = 10,
-    [Description("Invoice Non Trackable PO")]
-    InvoiceNonTrackablePO = 11,
-    [Description("Purchase Order Customer Request")]
-    PurchaseOrderCustomerRequest = 13,
-    [Description("Purchase Order Item Request")]
-    PurchaseOrderItemRequest = 14,
 }

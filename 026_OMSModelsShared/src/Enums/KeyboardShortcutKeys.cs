@@ -24,7 +24,6 @@ public enum KeyboardShortcutKeys
     F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
     [Name("ESC")] Escape,
 
-    Ctrl = 55,
     Delete = 56,
     Page_Down = 57,
     Page_Up = 58,

@@ -61,48 +61,20 @@ public enum ReportTypes
     /// </summary>
     [Description("Box Label")] BoxLabel,
 
-    [Description("Bill")]
-    Bill = 35,
-    [Description("Bill Of Lading")]
-    BillOfLading = 36,
     [Description("Cash Register Pay Out")]
     CashRegisterPayOut = 40,
-    [Description("Container Load Tracking")]
-    ContainerLoadTracking = 42,
     [Description("Customer Credit")]
     CustomerCredit = 43,
     [Description("Generic Label")]
     GenericLabel = 44,
-    [Description("Invoice")]
-    Invoice = 45,
     [Description("Item Price Tiny Label")]
     ItemPriceTinyLabel = 47,
     [Description("Pay Out Report")]
     PayOutReport = 50,
-    [Description("Payment")]
-    Payment = 51,
-    [Description("Pick Order")]
-    PickOrder = 52,
-    [Description("Purchase Order")]
-    PurchaseOrder = 55,
-    [Description("Reserve Carton Label")]
-    ReserveCartonLabel = 57,
-    [Description("Sale Order")]
-    SaleOrder = 58,
-    [Description("Ship Order")]
-    ShipOrder = 63,
     [Description("Ship Order Carton Label")]
     ShipOrderCartonLabel = 64,
-    [Description("Ship Order Ltl Label")]
-    ShipOrderLtlLabel = 65,
     [Description("Ship Order Pallet Label")]
     ShipOrderPalletLabel = 67,
-    [Description("Ship Order Reserve Label")]
-    ShipOrderReserveLabel = 68,
-    [Description("Tiny Label")]
-    TinyLabel = 71,
-    [Description("Vendor Credit")]
-    VendorCredit = 72,
     [Description("Work Order Ticket")]
     WorkOrderTicket = 73,
     [Description("Sale Orders")]
@@ -117,14 +89,8 @@ public enum ReportTypes
     BulkPalletLabels = 81,
     [Description("Sale Order Receipt")]
     SaleOrderReceipt = 83,
-    [Description("Ship Order Packing Slip")]
-    ShipOrderPackingSlip = 84,
     [Description("Container Load Order")]
     ContainerLoadOrder = 85,
-    [Description("Shipping Route")]
-    ShippingRoute = 86,
-    [Description("Slt Pdf")]
-    SltPdf = 87,
     [Description("Pick Order Item Barcode")]
     PickOrderItemBarcode = 88,
 }

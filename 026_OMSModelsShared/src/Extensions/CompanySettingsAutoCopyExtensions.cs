@@ -28,7 +28,7 @@ public static class CompanySettingsAutoCopyExtensions
             BusinessObjectType.RouteTrackingGeoFenceEvent => settings.ShipmentLoadTrackingAutoCcEmail,
             BusinessObjectType.ItemReceipt => settings.ItemReceiptAutoCcEmail,
             BusinessObjectType.Bill => settings.BillAutoCcEmail,
-            BusinessObjectType.CreditBill => settings.VendorCreditAutoCcEmail,
+            BusinessObjectType.VendorCredit => settings.VendorCreditAutoCcEmail,
             _ => null
         };
     }
@@ -55,7 +55,7 @@ public static class CompanySettingsAutoCopyExtensions
             BusinessObjectType.RouteTrackingGeoFenceEvent => settings.ShipmentLoadTrackingAutoBccEmail,
             BusinessObjectType.ItemReceipt => settings.ItemReceiptAutoBccEmail,
             BusinessObjectType.Bill => settings.BillAutoBccEmail,
-            BusinessObjectType.CreditBill => settings.VendorCreditAutoBccEmail,
+            BusinessObjectType.VendorCredit => settings.VendorCreditAutoBccEmail,
             _ => null
         };
     }

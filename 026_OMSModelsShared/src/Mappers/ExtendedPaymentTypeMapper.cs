@@ -26,16 +26,16 @@ namespace OMS.Models.Shared.Mappers
                     case ExtendedPaymentType.Cash:
                         response.Add(new System.Tuple<PaymentType, CreditCardTypes?>(PaymentType.Cash, null));
                         break;
-                    case ExtendedPaymentType.AmericanExpress:
+                    case ExtendedPaymentType.CreditCardAmericanExpress:
                         response.Add(new System.Tuple<PaymentType, CreditCardTypes?>(PaymentType.CreditCard, CreditCardTypes.AmericanExpress));
                         break;
-                    case ExtendedPaymentType.Visa:
+                    case ExtendedPaymentType.CreditCardVisa:
                         response.Add(new System.Tuple<PaymentType, CreditCardTypes?>(PaymentType.CreditCard, CreditCardTypes.Visa));
                         break;
-                    case ExtendedPaymentType.MasterCard:
+                    case ExtendedPaymentType.CreditCardMasterCard:
                         response.Add(new System.Tuple<PaymentType, CreditCardTypes?>(PaymentType.CreditCard, CreditCardTypes.MasterCard));
                         break;
-                    case ExtendedPaymentType.Discover:
+                    case ExtendedPaymentType.CreditCardDiscover:
                         response.Add(new System.Tuple<PaymentType, CreditCardTypes?>(PaymentType.CreditCard, CreditCardTypes.Discover));
                         break;
                     // Diners expands to two entries, Diners and Jcb, so one input can yield two

@@ -21,7 +21,7 @@ namespace OMS.Models.Shared.Mention
         [EmailShortcut(EmailShortcutType.MentionNoteText)]
         public string NoteText { get; set; }
 
-        [EmailShortcut(EmailShortcutType.NoteReplyCTA)]
+        [EmailShortcut(EmailShortcutType.UserTaskNoteReplyCTA)]
         public string NoteReplyCTA { get; set; }
     }
 }

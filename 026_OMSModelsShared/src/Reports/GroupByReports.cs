@@ -20,9 +20,6 @@ namespace OMS.Models.Shared.Reports
         Size,
         Color,
 
-        BrandDictionary = 14,
-        DepartmentOnly = 15,
         Receipt = 23,
-        SizeList = 24,
     }
 }

@@ -161,11 +161,11 @@ namespace OMS.Models.Shared.SaleOrder
         public bool IsPickUpItem { get; set; }
 
         /// <summary>
-        /// A line counts as a child only if it has both a GroupId and the Child mode. A line in
-        /// Child mode without a GroupId is not treated as an assembly child.
+        /// A line counts as a child only if it has both a GroupId and the AssemblyItem mode. A line in
+        /// AssemblyItem mode without a GroupId is not treated as an assembly child.
         /// </summary>
         [JsonIgnore]
-        public bool IsAssemblyItemChild => GroupId.HasValue && OrderItemGroupMode == OrderItemGroupMode.Child;
+        public bool IsAssemblyItemChild => GroupId.HasValue && OrderItemGroupMode == OrderItemGroupMode.AssemblyItem;
 
         public bool HasExpenses { get; set; }
         public PointOfSaleProcessingActionType PointOfSaleProcessingActionType { get; set; }
@@ -269,7 +269,7 @@ namespace OMS.Models.Shared.SaleOrder
         /// </summary>
         public decimal? GetGroupAmount()
         {
-            if (OrderItemGroupMode == OrderItemGroupMode.Child) return null;
+            if (OrderItemGroupMode == OrderItemGroupMode.AssemblyItem) return null;
             return ChildItems?
                 .Where(x => x.Status != SaleOrderItemStatus.Deleted && x.Status != SaleOrderItemStatus.ReversedExpense)
                 .Sum(x => x.Amount - (x.DiscountAmount ?? 0));
@@ -282,7 +282,7 @@ namespace OMS.Models.Shared.SaleOrder
         /// </summary>
         public decimal? GetGroupRate()
         {
-            if (OrderItemGroupMode == OrderItemGroupMode.Child) return null;
+            if (OrderItemGroupMode == OrderItemGroupMode.AssemblyItem) return null;
             var groupOrdered = Ordered;
             if (groupOrdered == 0) groupOrdered = 1;
             return ChildItems?
@@ -296,7 +296,7 @@ namespace OMS.Models.Shared.SaleOrder
         /// </summary>
         public decimal? GetGroupDiscountRate()
         {
-            if (OrderItemGroupMode == OrderItemGroupMode.Child) return null;
+            if (OrderItemGroupMode == OrderItemGroupMode.AssemblyItem) return null;
             return ChildItems?
                 .Where(x => x.Status != SaleOrderItemStatus.Deleted && x.Status != SaleOrderItemStatus.ReversedExpense &&
                     x.DiscountAppliedToGroup)

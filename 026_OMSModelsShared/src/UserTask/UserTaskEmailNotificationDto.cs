@@ -17,37 +17,37 @@ public class UserTaskEmailNotificationDto
 
     public long? TaskItemId { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskName)]
+    [EmailShortcut(EmailShortcutType.UserTaskName)]
     public string TaskName { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskDescription)]
+    [EmailShortcut(EmailShortcutType.UserTaskDescription)]
     public string TaskDescription { get; set; }
 
     /// <summary>
     /// Format "{0:g}" gives the short date and time of the current culture.
     /// </summary>
-    [EmailShortcut(EmailShortcutType.TaskDueDate, "{0:g}")]
+    [EmailShortcut(EmailShortcutType.UserTaskDueDate, "{0:g}")]
     public DateTime? DueDate { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskStatus)]
+    [EmailShortcut(EmailShortcutType.UserTaskStatus)]
     public string Status { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskRemindAt)]
+    [EmailShortcut(EmailShortcutType.UserTaskRemindAt)]
     public DateTime? RemindAt { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskCompletedDate)]
+    [EmailShortcut(EmailShortcutType.UserTaskCompletedDate)]
     public DateTime? CompletedDate { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskFlow)]
+    [EmailShortcut(EmailShortcutType.UserTaskFlow)]
     public int? Flow { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskAssigneeName)]
+    [EmailShortcut(EmailShortcutType.UserTaskAssigneeName)]
     public string AssigneeName { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskCreatedByName)]
+    [EmailShortcut(EmailShortcutType.UserTaskCreatedByName)]
     public string CreatedByName { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskRecipientName)]
+    [EmailShortcut(EmailShortcutType.UserTaskRecipientName)]
     public string RecipientName { get; set; }
 
     /// <summary>
@@ -61,39 +61,39 @@ public class UserTaskEmailNotificationDto
     /// <summary>
     /// Uses CustomerName unless it is null or blank, then VendorName, which may be null too.
     /// </summary>
-    [EmailShortcut(EmailShortcutType.TaskCustomerOrVendorName)]
+    [EmailShortcut(EmailShortcutType.UserTaskCustomerOrVendorName)]
     public string CustomerOrVendorName => !string.IsNullOrWhiteSpace(CustomerName)
         ? CustomerName
         : VendorName;
 
-    [EmailShortcut(EmailShortcutType.TaskDocumentNumber)]
+    [EmailShortcut(EmailShortcutType.UserTaskDocumentNumber)]
     public string DocumentNumber { get; set; }
 
     /// <summary>
     /// Format "${0:N2}" gives a dollar sign and two decimals with group separators, e.g. 1234.5
     /// prints as $1,234.50.
     /// </summary>
-    [EmailShortcut(EmailShortcutType.TaskDocumentTotal, "${0:N2}")]
+    [EmailShortcut(EmailShortcutType.UserTaskDocumentTotal, "${0:N2}")]
     public decimal? DocumentTotal { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskDocumentBalance, "${0:N2}")]
+    [EmailShortcut(EmailShortcutType.UserTaskDocumentBalance, "${0:N2}")]
     public decimal? DocumentBalance { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskDocumentStatus)]
+    [EmailShortcut(EmailShortcutType.UserTaskDocumentStatus)]
     public string DocumentStatus { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskProjectName)]
+    [EmailShortcut(EmailShortcutType.UserTaskProjectName)]
     public string ProjectName { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskSalesRep)]
+    [EmailShortcut(EmailShortcutType.UserTaskSalesRep)]
     public string SalesRep { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskTags)]
+    [EmailShortcut(EmailShortcutType.UserTaskTags)]
     public string Tags { get; set; }
 
-    [EmailShortcut(EmailShortcutType.TaskLink)]
+    [EmailShortcut(EmailShortcutType.UserTaskLink)]
     public string TaskLink { get; set; }
 
-    [EmailShortcut(EmailShortcutType.NoteReplyCTA)]
+    [EmailShortcut(EmailShortcutType.UserTaskNoteReplyCTA)]
     public string NoteReplyCTA { get; set; }
 }

@@ -70,10 +70,10 @@ namespace OMS.Models.Shared.UserTask
         /// Each EmailShortcut maps a property to one template placeholder; the optional second
         /// argument is the format string used when that placeholder is filled.
         /// </summary>
-        [EmailShortcut(EmailShortcutType.TaskName)]
+        [EmailShortcut(EmailShortcutType.UserTaskName)]
         public string? TaskName { get; set; }
 
-        [EmailShortcut(EmailShortcutType.TaskDescription)]
+        [EmailShortcut(EmailShortcutType.UserTaskDescription)]
         public string? TaskDescription { get; set; }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace OMS.Models.Shared.UserTask
         [EmailShortcut(EmailShortcutType.CreatedBy)]
         public string? CreatedByName { get; set; }
 
-        [EmailShortcut(EmailShortcutType.RecipientName)]
+        [EmailShortcut(EmailShortcutType.UserTaskRecipientName)]
         public string? RecipientName { get; set; }
 
         /// <summary>
@@ -141,13 +141,13 @@ namespace OMS.Models.Shared.UserTask
         [EmailShortcut(EmailShortcutType.ProjectName)]
         public string? ProjectName { get; set; }
 
-        [EmailShortcut(EmailShortcutType.TaskSalesRep)]
+        [EmailShortcut(EmailShortcutType.UserTaskSalesRep)]
         public string? SalesRep { get; set; }
 
-        [EmailShortcut(EmailShortcutType.TaskTags)]
+        [EmailShortcut(EmailShortcutType.UserTaskTags)]
         public string? Tags { get; set; }
 
-        [EmailShortcut(EmailShortcutType.TaskLink)]
+        [EmailShortcut(EmailShortcutType.UserTaskLink)]
         public string? TaskLink { get; set; }
 
         /// <summary>

@@ -109,7 +109,7 @@ public partial class QuotingEmailManager
                 var vm = new EmailManagerModel
                 {
                     BusinessObjectType = businessObjectType,
-                    PageType = PageType.QuoteRequest,
+                    PageType = PageType.RateQuote,
                     ContactCardTo = vendorQuoteModel.SelectedVendorEmails.First(),
                     ContactCardCC = string.Join(";", ccList),
                     ContactCardBCC = null,

@@ -241,7 +241,7 @@ public class QuotingMapper
 
     /// <summary>
     /// Builds the create request sent to the server. A missing requested delivery date sends null
-    /// date parts but still sends TimeFrameType.ExactTime, never null. Vendors and
+    /// date parts but still sends TimeFrameType.At, never null. Vendors and
     /// QuoteRequestItemVendorsSave must not be null, because both are enumerated directly.
     /// </summary>
     public CreateTenderOrderServerModel Map(CreateQuoteRequestModel model)
@@ -257,7 +257,7 @@ public class QuotingMapper
             RequestedDeliveryDateTimeTo = model.RequestedDeliveryDate?.DateTo,
             RequestedDeliveryDateMessage = model.RequestedDeliveryDate?.Message,
             RequestedDeliveryDateTimeFrameType =
-                model.RequestedDeliveryDate?.TimeFrameType ?? TimeFrameType.ExactTime,
+                model.RequestedDeliveryDate?.TimeFrameType ?? TimeFrameType.At,
 
             TruckTypeId = model.TruckTypeId,
             QuoteRequestType = model.QuoteRequestType,
@@ -767,7 +767,7 @@ public class QuotingMapper
 
     /// <summary>
     /// Builds the save payload for a vendor quote. Notes and Items must not be null. A missing
-    /// confirmed date sends TimeFrameType.ExactTime with null date parts, just as the create
+    /// confirmed date sends TimeFrameType.At with null date parts, just as the create
     /// request does.
     /// </summary>
     public VendorQuoteSaveModel Map(VendorQuoteModel model)
@@ -779,7 +779,7 @@ public class QuotingMapper
             ConfirmedDeliveryDateMessage = model.ConfirmedDeliveryDate?.Message,
             ConfirmedDeliveryDateTime = model.ConfirmedDeliveryDate?.Date,
             ConfirmedDeliveryDateTimeFrameType =
-                    model.ConfirmedDeliveryDate?.TimeFrameType ?? TimeFrameType.ExactTime,
+                    model.ConfirmedDeliveryDate?.TimeFrameType ?? TimeFrameType.At,
             ConfirmedDeliveryDateTimeFrom = model.ConfirmedDeliveryDate?.DateFrom,
             ConfirmedDeliveryDateTimeTo = model.ConfirmedDeliveryDate?.DateTo,
             

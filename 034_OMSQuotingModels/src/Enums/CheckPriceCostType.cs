@@ -10,7 +10,6 @@ namespace OMS.Quoting.Models.Enums
         RateQuote = 2,
         AvailableQuote = 3,
 
-        OrderAvailable = 4,
         RegularComparisonOrder = 5,
         Create = 6,
         GetPrice = 7,

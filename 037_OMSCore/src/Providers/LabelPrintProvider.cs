@@ -110,7 +110,7 @@ public class LabelPrintProvider
 
         var customRepId = (await _customReportService.Load(new CustomReportFilter
                           {
-                              Type = ReportTypes.ReserveCartonLabel,
+                              Type = ReportTypes.ReserveLabel,
                               ReportSubType = (int?)printerSettings.ReserveLabelSize ?? 0
                           })).FirstOrDefault()?.Id;
 
@@ -130,7 +130,7 @@ public class LabelPrintProvider
 
         var customRepId = (await _customReportService.Load(new CustomReportFilter
         {
-            Type = ReportTypes.TinyLabel,
+            Type = ReportTypes.ItemTinyLabel,
             ReportSubType = 0
         })).FirstOrDefault()?.Id;
 

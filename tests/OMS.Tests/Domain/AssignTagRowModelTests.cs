@@ -7,11 +7,11 @@ namespace OMS.Tests.Domain;
 
 public class AssignTagRowModelTests
 {
-    // A general row takes its task switches from the label's CreateTaskMode: Always and Never lock
-    // the toggle, Always and AskDefaultChecked start it on, only Always creates the task unasked.
+    // A general row takes its task switches from the label's CreateTaskMode: Yes and No lock
+    // the toggle, Yes and AskDefaultChecked start it on, only Yes creates the task unasked.
     [Theory]
-    [InlineData(CreateTaskMode.Always, true, true, true)]
-    [InlineData(CreateTaskMode.Never, true, false, false)]
+    [InlineData(CreateTaskMode.Yes, true, true, true)]
+    [InlineData(CreateTaskMode.No, true, false, false)]
     [InlineData(CreateTaskMode.AskDefaultChecked, false, true, false)]
     [InlineData(CreateTaskMode.AskUser, false, false, false)]
     public void GeneralRowFollowsLabelTaskMode(CreateTaskMode mode, bool locked, bool defaultOn, bool autoCreates)
@@ -28,7 +28,7 @@ public class AssignTagRowModelTests
         var row = new AssignTagRowModel
         {
             Kind = AssignTagKind.Document,
-            Label = new LabelDto { CreateTaskMode = CreateTaskMode.Never },
+            Label = new LabelDto { CreateTaskMode = CreateTaskMode.No },
             DocumentTag = new DocumentTagDto { CreateTaskOnTagAssign = true }
         };
 

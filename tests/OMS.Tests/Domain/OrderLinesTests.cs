@@ -39,7 +39,7 @@ public class PurchaseOrderChangeTextTests
         after.OrderItems.Add(Line(null, 200, "Table", 2));
 
         var text = new PurchaseOrderComparer().CalculateDifferences(before, after,
-            new CompanySettingsDto { VendorItemNameDisplayMode = ItemNameDisplayMode.ItemName });
+            new CompanySettingsDto { VendorItemNameDisplayMode = ItemNameDisplayMode.ShowItemName });
 
         Assert.Contains("Chair, desc Chair: Qty changed from 5 to 8", text);
         Assert.Contains("Table", text);
@@ -54,15 +54,15 @@ public class PurchaseOrderChangeTextTests
         after.OrderItems.Add(Line(10, 100, "Chair", 5));
 
         var text = new PurchaseOrderComparer().CalculateDifferences(before, after,
-            new CompanySettingsDto { VendorItemNameDisplayMode = ItemNameDisplayMode.ItemName });
+            new CompanySettingsDto { VendorItemNameDisplayMode = ItemNameDisplayMode.ShowItemName });
 
         Assert.Equal(string.Empty, text);
     }
 
     [Theory]
-    [InlineData(ItemNameDisplayMode.ItemName, "Chair")]
-    [InlineData(ItemNameDisplayMode.ItemSKU, "SKU100")]
-    [InlineData(ItemNameDisplayMode.ItemNameAndItemSKU, "Chair, SKU100")]
+    [InlineData(ItemNameDisplayMode.ShowItemName, "Chair")]
+    [InlineData(ItemNameDisplayMode.ShowSku, "SKU100")]
+    [InlineData(ItemNameDisplayMode.ShowSkuAndItemName, "Chair, SKU100")]
     public void Snapshot_names_line_by_display_mode_and_keys_unsaved_lines_by_their_guid(ItemNameDisplayMode mode, string expected)
     {
         var saved = Line(10, 100, "Chair", null);
@@ -97,7 +97,7 @@ public class OrderCurrencyItemMapperTests
         var lines = new List<SaleOrderItemModel>
         {
             Item("Chair", 100, discount: 10),
-            Item("Lamp", 40, SaleOrderItemStatus.Cancelled)
+            Item("Lamp", 40, SaleOrderItemStatus.Canceled)
         };
 
         var mapped = new OrderCurrencyItemMapper().Map(lines);
@@ -118,7 +118,7 @@ public class OrderCurrencyItemMapperTests
             Item("Chair", 100, discount: 20),
             Item("Table", 60),
             Item("Broken", 999, SaleOrderItemStatus.Void),
-            Item("Gone", 500, SaleOrderItemStatus.Cancelled)
+            Item("Gone", 500, SaleOrderItemStatus.Canceled)
         };
 
         var header = Assert.Single(new OrderCurrencyItemMapper().Map(new List<SaleOrderItemModel> { group }));

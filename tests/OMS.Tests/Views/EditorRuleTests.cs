@@ -394,7 +394,7 @@ public class EditorRuleTests
         // Passed by design to open nothing here, with the reason.
         Dictionary<string, string> byDesign = new()
         {
-            ["ProformaInvoice"] = "its callers mean an invoice (a proforma is an Invoice of InvoiceType.ProformaInvoice), but the payments-by-customer report tests Invoice and ProformaInvoice in turn: as one value, each invoice link there would open the invoice editor as well as its quick view",
+            ["ProformaInvoice"] = "its callers mean an invoice (a proforma is an Invoice of InvoiceType.Draft), but the payments-by-customer report tests Invoice and ProformaInvoice in turn: as one value, each invoice link there would open the invoice editor as well as its quick view",
             ["InventoryTransfer"] = "the order editors' Open item (BaseOrderViewModel.OpenItem) passes it with the selected row's item id, while the scan screen and the note defaults read it as a transfer order: the one name stands for two documents",
             ["CustomerQuote"] = "a customer's quote request, which quick search rows carry; OpenTransaction has no CustomerQuote case, and its one caller does not show whether a quote order is the sale order editor's Estimate",
             ["ReceivePayment"] = "its callers mean different documents: the payment panel opens its deposit by it (PaymentViewModel.OpenDepositDialog) and the bill payment quick view the vendor's payment (BillPaymentQuickViewDetailedPanelViewModel.OpenPayment)",

@@ -257,7 +257,7 @@ namespace OMS.Reports.Client.Offline.SaleOrder
             // items only guards isDeliveryOrder.
             foreach (var item in items)
             {
-                if (item.Status == SaleOrderItemStatus.Void || item.Status == SaleOrderItemStatus.Cancelled)
+                if (item.Status == SaleOrderItemStatus.Void || item.Status == SaleOrderItemStatus.Canceled)
                 {
                     continue;
                 }
@@ -286,7 +286,7 @@ namespace OMS.Reports.Client.Offline.SaleOrder
                     // list and the flat item list.
                     foreach (var childItem in childItems)
                     {
-                        if (childItem.Status == SaleOrderItemStatus.Void || childItem.Status == SaleOrderItemStatus.Cancelled
+                        if (childItem.Status == SaleOrderItemStatus.Void || childItem.Status == SaleOrderItemStatus.Canceled
                                                                            || childItem.OrderItemGroupMode == OrderItemGroupMode.HideInReceipt)
                         {
                             continue;
@@ -394,15 +394,15 @@ namespace OMS.Reports.Client.Offline.SaleOrder
             }
 
             // Any other display mode leaves Name null.
-            if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ItemName)
+            if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ShowItemName)
             {
                 row.Name = item.Item?.Name;
             }
-            else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.SKUNumber)
+            else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ShowSku)
             {
                 row.Name = item.Item?.AdditionalInfo?.SKUNumber;
             }
-            else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ItemNameSKUNumber)
+            else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ShowSkuAndItemName)
             {
                 row.Name = item.Item?.Name + " " + Environment.NewLine + item.Item?.AdditionalInfo?.SKUNumber;
             }

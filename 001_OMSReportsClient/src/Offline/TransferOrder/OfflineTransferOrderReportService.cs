@@ -217,11 +217,11 @@ public class OfflineTransferOrderReportService
                         };
 
         // For any display mode not tested here, Name is left unset.
-        if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.Name)
+        if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ShowItemName)
         {
             transferOrderItem.Name = item.Item?.Name;
         }
-        else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NameAndSku)
+        else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ShowSkuAndItemName)
         {
             transferOrderItem.Name = item.Item?.AdditionalInfo?.SKUNumber;
         }

@@ -383,7 +383,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                 case BusinessObjectType.ProductOrConsumableReturn:
                 case BusinessObjectType.RepairOrder:
                 case BusinessObjectType.OperationOrder:
-                case BusinessObjectType.CRMInventoryOffer:
+                case BusinessObjectType.InventoryOffer:
                     var salesOrderContacts = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
                     {
                         CustomerId = SelectedOwner.Id.Value,
@@ -426,7 +426,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
                         .Select(MapContact)
                         .ToList();
                     break;
-                case BusinessObjectType.CustomerInvite:
+                case BusinessObjectType.InviteCustomer:
                     // A marketplace invitation goes to the customer's contacts that have an address.
                     var inviteContacts = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
                     {
@@ -656,7 +656,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.CustomerPaymentLink:
             case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairQuote:
-            case BusinessObjectType.CustomerInvite:
+            case BusinessObjectType.InviteCustomer:
                 var customerContactCard = new CustomerCreateContactCardModel
                 {
                     CustomerId = ownerId,
@@ -698,7 +698,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
             case BusinessObjectType.CustomerPaymentLink:
             case BusinessObjectType.CustomerStatement:
             case BusinessObjectType.RepairQuote:
-            case BusinessObjectType.CustomerInvite:
+            case BusinessObjectType.InviteCustomer:
                 // Only a card with a CustomerId is used, because MapContact reads
                 // CustomerId.Value. Any other result gives null, and nothing is added.
                 var customerContactCard = (await _customerService.LoadShortContactCardsByIds([contactCardId]).ShowLoading(ParentViewModel.Wait)).

@@ -246,7 +246,7 @@ namespace OMS.Helpers.Report
                 await reportMerge.CreateDocumentAsync();
 
                 var reports = new List<XtraReport>();
-                var customVersion = (await _customReportService.Load(new CustomReportFilter() { Type = ReportTypes.BillOfLading })).FirstOrDefault();
+                var customVersion = (await _customReportService.Load(new CustomReportFilter() { Type = ReportTypes.BillOfLadingReport })).FirstOrDefault();
                 var customReportId = customVersion?.Id;
                 var cachedReport = await _reportSettingsCacheManager.GetById(customReportId, true);
                 foreach (var row in dataSources)

@@ -170,7 +170,7 @@ public class BillPrintService : BaseOrderReportService<BillModel, BillItemModel,
         if (settings.ShowItemImageOnBillPdf)
             await _reportStreamManager.FillStream(dataSource.Items.Select(x => (IItemImage)x).ToList());
 
-        var defaultCustomReportId = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.Bill })).FirstOrDefault()?.Id;
+        var defaultCustomReportId = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.BillReport })).FirstOrDefault()?.Id;
         // A custom layout may not be a BillReport. The item-name and image options below are only
         // applied to the built-in type.
         var report = await _reportSettingsCacheManager.GetById(defaultCustomReportId) ?? new BillReport();

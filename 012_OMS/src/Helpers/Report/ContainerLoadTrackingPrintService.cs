@@ -162,7 +162,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
             VendorId = model.Vendor?.Id,
             TemplateOrder = model,
             PageType = PageType.ContainerLoadOrder,
-            EmailTemplateActionType = model.Status == ContainerLoadOrderStatus.New ? EmailTemplateActionType.New : EmailTemplateActionType.Update,
+            EmailTemplateActionType = model.Status == ContainerLoadOrderStatus.New ? EmailTemplateActionType.New : EmailTemplateActionType.Modified,
             FilePaths = filePath,
             Email = string.IsNullOrWhiteSpace(email) ? null : new[] { email },
             LinkedAttachmentSources = linkedSources?.Select(x => new global::OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
@@ -195,7 +195,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
 
         // The first custom SltPdf layout is used if one exists; otherwise the built-in
         // ContainerLoadTrackingReport is used.
-        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = global::OMS.Models.Shared.Enums.ReportTypes.SltPdf })).FirstOrDefault()?.Id;
+        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = global::OMS.Models.Shared.Enums.ReportTypes.ShipmentLoadTrackingReport })).FirstOrDefault()?.Id;
         var report = await _reportSettingsCacheManager.GetById(reportId, true)
                      ?? new ContainerLoadTrackingReport();
         
@@ -261,7 +261,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
         
         var reports = new List<XtraReport>();
 
-        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = global::OMS.Models.Shared.Enums.ReportTypes.SltPdf })).FirstOrDefault()?.Id;
+        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = global::OMS.Models.Shared.Enums.ReportTypes.ShipmentLoadTrackingReport })).FirstOrDefault()?.Id;
         var cachedReport = await _reportSettingsCacheManager.GetById(reportId, true);
         
         foreach (var dataSource in dataSources)

@@ -191,7 +191,7 @@ namespace OMS.Helpers.Report
 
             // Takes the first stored custom invoice layout, if any, and asks the cache for it;
             // when no layout exists the id is null and the built-in InvoiceReport is used instead.
-            var cachedReport = await _reportSettingsCacheManager.GetById((await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.Invoice })).FirstOrDefault()?.Id, true);
+            var cachedReport = await _reportSettingsCacheManager.GetById((await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.InvoiceReport })).FirstOrDefault()?.Id, true);
 
             foreach (var dataSource in dataSources)
             {

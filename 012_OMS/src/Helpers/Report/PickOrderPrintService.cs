@@ -427,7 +427,7 @@ public class PickOrderPrintService : BaseOrderReportService<PickOrderModel, Pick
 
         var customReportsFilter = new CustomReportFilter
         {
-            Type = ReportTypes.PickOrder,
+            Type = ReportTypes.PickOrderReport,
             ReportSubType = reportSubType
         };
         var customReports = await _customReportService.Load(customReportsFilter);

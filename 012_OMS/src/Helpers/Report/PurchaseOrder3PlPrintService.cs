@@ -91,7 +91,7 @@ namespace OMS.Helpers.Report
                 VendorId = model.Vendor?.Id,
                 PageType = PageType.PurchaseOrder,
                 FilePaths = filePath,
-                EmailTemplateActionType = model.Status == PurchaseOrderStatus.Draft ? EmailTemplateActionType.New : EmailTemplateActionType.Update,
+                EmailTemplateActionType = model.Status == PurchaseOrderStatus.Draft ? EmailTemplateActionType.New : EmailTemplateActionType.Modified,
                 Email = model.ContactCards?.Where(c => !string.IsNullOrWhiteSpace(c.Email)).Select(c => c.Email).ToArray(),
                 TemplateOrder = model
             };

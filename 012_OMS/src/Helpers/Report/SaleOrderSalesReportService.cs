@@ -100,8 +100,8 @@ public class SaleOrderSalesReportService
         {
             OrderId = model.Id,
             TemplateOrder = model,
-            PageType = model.IsEstimate ? PageType.EstimateOrder : PageType.SalesOrders,
-            EmailTemplateActionType = model.Status.IsNotProcessed() ? EmailTemplateActionType.New : EmailTemplateActionType.Update,
+            PageType = model.IsEstimate ? PageType.Estimate : PageType.SalesOrders,
+            EmailTemplateActionType = model.Status.IsNotProcessed() ? EmailTemplateActionType.New : EmailTemplateActionType.Modified,
             FilePaths = filePath,
             Email = string.IsNullOrEmpty(model.WarehouseEmail) ? [] : [model.WarehouseEmail],
             HideEnvelopeButtons = true

@@ -338,7 +338,7 @@ public class ShipOrderPrintService :
         var report = new ShipOrderPickListReport
             {
                 DataSource = dataSources.ToArray(),
-                HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.Hide,
+                HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NotShowSkuOrItemName,
                 UseCases = settings.EnableCasesForShipOrder,
                 UseFreight = settings.EnableShipOrderFreightPanel
             };
@@ -456,7 +456,7 @@ public class ShipOrderPrintService :
         {
             DataSource = new[] { dataSource },
             DisplayName = options?.WindowTitle ?? title,
-            HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.Hide,
+            HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NotShowSkuOrItemName,
             UseCases = settings.EnableCasesForShipOrder,
             UseFreight = settings.EnableShipOrderFreightPanel
         };
@@ -486,7 +486,7 @@ public class ShipOrderPrintService :
             {
                 dataSource
             },
-            HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.Hide,
+            HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NotShowSkuOrItemName,
             UseCases = settings.EnableCasesForShipOrder,
             UseFreight = settings.EnableShipOrderFreightPanel
         };
@@ -619,7 +619,7 @@ public class ShipOrderPrintService :
                 dataSource.ProofOfDeliveryStream = await _reportStreamManager.FillStream(dataSource.ProofOfDeliveryImageFileId.Value);
             }
 
-            var reportModel = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.ShipOrder }))
+            var reportModel = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.ShipOrderReport }))
                 .FirstOrDefault();
 
             // Unlike BuildReport, the cached report is used directly without cloning, so this
@@ -767,7 +767,7 @@ public class ShipOrderPrintService :
             // pages to.
             await reportMerge.CreateDocumentAsync();
             var thisReports = new List<XtraReport>();
-            var reportModel = (await _customReportService.Load(new CustomReportFilter{Type = ReportTypes.ShipOrder}))
+            var reportModel = (await _customReportService.Load(new CustomReportFilter{Type = ReportTypes.ShipOrderReport}))
                 .FirstOrDefault();
 
             // The custom layout lookup runs once per data source, not once per copy. When it finds

@@ -663,7 +663,7 @@ namespace OMS.ViewModels.Address
                 && shipToForZone.HasValue
                 && Model.ZoneId != _initialShipToZoneId)
             {
-                var message = _messageDialog.Show(Dictionary.m_ApplyShipToZoneToOpenShipOrders, MessageType.YesNo, MessageBoxButton.YesNo);
+                var message = _messageDialog.Show(Dictionary.m_ApplyShipToZoneToOpenShipOrders, MessageType.Question, MessageBoxButton.YesNo);
 
                 if (message == MessageBoxResult.Yes)
                 {

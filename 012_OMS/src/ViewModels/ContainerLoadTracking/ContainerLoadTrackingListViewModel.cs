@@ -788,7 +788,7 @@ namespace OMS.ViewModels.ContainerLoadTracking
 
       // The import/export type is filtered here, after the service returns. A page can therefore
       // come back smaller than requested, or empty, and an empty page ends paging.
-      var shipmentPorts = (await _shipmentPortService.Search(filterModel)).Where(x => x.Type == ShipmentPortType.Import).ToArray();
+      var shipmentPorts = (await _shipmentPortService.Search(filterModel)).Where(x => x.Type == ShipmentPortType.ImportPort).ToArray();
 
       if (filter.Skip == 0)
         ImportPorts = new ObservableRangeCollection<ShipmentPortDto>(shipmentPorts);
@@ -807,7 +807,7 @@ namespace OMS.ViewModels.ContainerLoadTracking
 
       // Same rule as for import ports: only Export ports are kept, and an empty filtered page
       // stops further paging.
-      var shipmentPorts = (await _shipmentPortService.Search(filterModel)).Where(x => x.Type == ShipmentPortType.Export).ToArray();
+      var shipmentPorts = (await _shipmentPortService.Search(filterModel)).Where(x => x.Type == ShipmentPortType.ExportPort).ToArray();
 
       if (filter.Skip == 0)
         ExportPorts = new ObservableRangeCollection<ShipmentPortDto>(shipmentPorts);

@@ -1563,7 +1563,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             await report.CopyToAsync(fileStream);
         }
 
-        _messageDialog.Show(fullPath, MessageType.Success);
+        _messageDialog.Show(fullPath, MessageType.Info);
     }
 
     /// <summary>
@@ -1719,7 +1719,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
                 // One forbidden extension stops the whole send.
                 if (EmailManager.NotAllowedFileExtensions.Contains(fileExtension))
                 {
-                    _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Danger);
+                    _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Error);
                     return;
                 }
             }
@@ -1727,14 +1727,14 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             // The limit for all attachments together is 10,000,000 bytes.
             if (!FileHelperEx.CheckFilesSize(10000000, filePaths.ToArray()))
             {
-                _messageDialog.Show(OMS.Resources.Dictionary.m_CrmAttachmentsTooLarge, MessageType.Danger);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_CrmAttachmentsTooLarge, MessageType.Error);
                 return;
             }
 
             var model = new EmailManagerModel
             {
                 BusinessObjectType = BusinessObjectType.Order,
-                PageType = PageType.Quotation,
+                PageType = PageType.Estimate,
                 EmailText = emailTemplate.EmailText,
                 FilePath = filePaths.ToArray(),
                 Subject = emailTemplate.Subject,
@@ -1752,11 +1752,11 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         catch (OutlookDraftHelperUnavailableException e)
         {
             _loggerFactory.Logger.Error(e);
-            _messageDialog.Show(OMS.Resources.Dictionary.m_openOutlookError, MessageType.Danger);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_openOutlookError, MessageType.Error);
         }
         catch (Exception e)
         {
-            _messageDialog.Show(OMS.Resources.Dictionary.m_SendEmailException, MessageType.Danger);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_SendEmailException, MessageType.Error);
         }
         finally
         {

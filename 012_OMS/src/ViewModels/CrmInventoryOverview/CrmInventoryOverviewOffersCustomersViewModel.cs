@@ -435,7 +435,7 @@ public partial class CrmInventoryOverviewOffersCustomersViewModel : ListViewMode
         emailPanel.Show(new MultiRecipientEmailPanelModel
         {
             OrderId = offer.Id,
-            OrderType = BusinessObjectType.CRMInventoryOffer,
+            OrderType = BusinessObjectType.InventoryOffer,
             OwnerContacts = contactInfoList,
             DefaultSubject = $"Price Sheet {OfferName}",
             EmailTemplateActionType = EmailTemplateActionType.OnSalesRepEmail,

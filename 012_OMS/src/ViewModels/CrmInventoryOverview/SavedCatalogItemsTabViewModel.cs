@@ -1084,7 +1084,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
                     {
                         Items = pricingItems.ToList(),
                         IsItemListSave = false,
-                        SourceType = ItemSellingPriceHistorySourceType.OfferCatalog,
+                        SourceType = ItemSellingPriceHistorySourceType.FromOfferCatalog,
                         SourceId = _offerCatalogId
                     });
                 }

@@ -175,7 +175,7 @@ namespace OMS.ViewModels.Customer
         {
             var mResult = _messageDialog.Show(
                 "After the Payment is charged, it will be saved automatically. Do you want to charge a Payment?",
-                MessageType.YesNo);
+                MessageType.Question);
 
             // This assumes InitData has already set an owner. If OwnerId is null, reading its
             // value throws.

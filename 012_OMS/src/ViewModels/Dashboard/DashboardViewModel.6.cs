@@ -62,7 +62,7 @@ namespace OMS.ViewModels.Dashboard
             modelsList.Add(new Models.Shared.Dashboard.DashboardBlockParamsModel
             {
                 BlockType = DashboardBlockType.Revenue,
-                DateType = DashboardDateType.Today,
+                DateType = DashboardDateType.Day,
                 DateRangeType = DashboardDateRangeType.Today,
             });
             modelsList.Add(new Models.Shared.Dashboard.DashboardBlockParamsModel
@@ -105,7 +105,7 @@ namespace OMS.ViewModels.Dashboard
 
             RevenueBlocks = list;
             // RevenueBlocks always holds the five blocks built above, so First() cannot throw, and
-            // the Today block is the one selected at start.
+            // the Day block is the one selected at start.
             SelectedBlock = RevenueBlocks.First();
 
             SaleOrderStatsBlockViewModel = DependencyContainer.Resolve<DashboardBlockViewModel<SaleOrderStatsModel>>();

@@ -252,50 +252,49 @@ public class MainDictionaryViewModel(NavigationManager navigationManager, Messen
     {
         switch ((DictionaryType)_selectedTabIndex)
         {
-            // The None value is what index 0 maps to, so it loads the departments tab.
-            case DictionaryType.None:
+            case DictionaryType.Departments:
                 DepartmentList.RefreshData();
                 break;
-            case DictionaryType.Tag:
+            case DictionaryType.Tags:
                 TagList.RefreshData();
                 break;
             case DictionaryType.ManualTask:
                 ManualTaskList.RefreshData();
                 break;
-            case DictionaryType.SalesRepresentative:
+            case DictionaryType.SalesRepresentatives:
                 RepList.RefreshData();
                 break;
-            case DictionaryType.ShippingMethod:
+            case DictionaryType.ShippingInstructions:
                 ShippingInstructionsList.RefreshData();
                 break;
-            case DictionaryType.UnitOfMeasure:
+            case DictionaryType.UnitOfMeasureSets:
                 UnitOfMeasureList.RefreshData();
                 break;
-            case DictionaryType.PaymentTerm:
+            case DictionaryType.PaymentTerms:
                 PaymentTermList.RefreshData();
                 break;
             case DictionaryType.ChartOfAccount:
                 ChartOfAccountList.RefreshData();
                 break;
-            case DictionaryType.WorkOrderTemplate:
+            case DictionaryType.WorkOrder:
                 WorkOrderList.RefreshData();
                 break;
             case DictionaryType.VendorItemGroup:
                 VendorItemGroupList.RefreshData();
                 break;
-            case DictionaryType.TruckType:
+            case DictionaryType.TruckTypes:
                 TruckTypeList.RefreshData();
                 break;
-            case DictionaryType.QuoteRejectReason:
+            case DictionaryType.QuoteRejectReasons:
                 QuoteRejectReasonList.RefreshData();
                 break;
-            case DictionaryType.Zone:
+            case DictionaryType.Zones:
                 ZoneList.RefreshData();
                 break;
-            case DictionaryType.Performer:
+            case DictionaryType.Performers:
                 PerformerList.RefreshData();
                 break;
-            case DictionaryType.Currency:
+            case DictionaryType.Currencies:
                 CurrencyList.RefreshData();
                 break;
             // Any index outside the enum falls back to departments so the screen always loads

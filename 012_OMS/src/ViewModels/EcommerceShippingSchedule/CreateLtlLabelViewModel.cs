@@ -290,7 +290,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             {
                 // SortBy has no setter, so the field is assigned and the change is raised by hand.
                 // New rate lists are sorted by minimum cost first.
-                _sortBy = ECommerceShippingSortType.MinCost;
+                _sortBy = ECommerceShippingSortType.Cheapest;
                 RaisePropertyChanged(() => SortBy);
                 OrderGrouping = SendToPickOrderCreationType.Customer;
 

@@ -717,7 +717,7 @@ public partial class InventoryAdjustmentItemViewModel :
     this.CanUseUnitsOfMeasure = ((BaseDto) value?.UnitOfMeasure) != null;
     ((NotificationObject) this).RaisePropertyChanged<bool>((Expression<Func<bool>>) (() => this.CanUseUnitsOfMeasure));
     if ((value == null || !value.IsImport) && this.SelectedItem?.Id.HasValue == true)
-      this.UnitPerCase = (await this._itemService.LoadItemUnitPerCase(this.SelectedItem.Id.Value, CartonCBMRuleType.Sales))?.Qty;
+      this.UnitPerCase = (await this._itemService.LoadItemUnitPerCase(this.SelectedItem.Id.Value, CartonCBMRuleType.SellingCarton))?.Qty;
     if (this.SelectedItem?.Id.HasValue == true)
     {
       // The item is captured before the await, so the loaded info goes onto the item that was
@@ -1142,7 +1142,7 @@ public partial class InventoryAdjustmentItemViewModel :
       CartonCBMRuleSelectorModel cbmRuleSelectorModel = new CartonCBMRuleSelectorModel();
       long? id = this.SelectedItem.Id;
       cbmRuleSelectorModel.ItemId = id.Value;
-      cbmRuleSelectorModel.RuleType = CartonCBMRuleType.Sales;
+      cbmRuleSelectorModel.RuleType = CartonCBMRuleType.SellingCarton;
       cbmRuleSelectorModel.Extended = true;
       cbmRuleSelectorModel.CartonCBMRule = this.SelectedCartonCBMRule;
       cbmRuleSelectorModel.CurrentQty = this.NewQty;

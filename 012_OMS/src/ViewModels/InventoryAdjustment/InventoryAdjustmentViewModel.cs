@@ -622,7 +622,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         {
             await base.InitializeInternal();
             InitPermissions();
-            Messenger.Register<bool>(EventMessageTypes.RolesChanged, InitPermissions, this);
+            Messenger.Register<bool>(EventMessageTypes.PermissionsChanged, InitPermissions, this);
             var companySettings = await _companySettingsProvider.Get();
             SupportNegativeInventory = companySettings.SupportNegativeInventory;
             UseCartons = companySettings.VendorUseCartons;

@@ -338,7 +338,7 @@ namespace OMS.ViewModels.Item
                 Id = ParentViewModel.Id,
                 Barcode = Barcode,
                 Name = ParentViewModel.Name,
-                Description = ParentViewModel.DefaultDescriptionType == DefaultItemDescriptionType.Description
+                Description = ParentViewModel.DefaultDescriptionType == DefaultItemDescriptionType.Primary
                     ? ParentViewModel.Description
                     : ParentViewModel.SecondaryDescription,
                 CopiesCount = PrintQty ?? 1,

@@ -150,7 +150,7 @@ namespace OMS.ViewModels.Item {
                 // Null-conditional access makes this null when modules are not loaded, which is
                 // then read as false.
                 var canShowWarehouses =
-                    ModulesViewModel?.EnabledModules?.Where(x => x == ModuleType.MultipleWarehouses)?.Any();
+                    ModulesViewModel?.EnabledModules?.Where(x => x == ModuleType.MultiLocation)?.Any();
 
                 CanShowWarehouses = canShowWarehouses.GetValueOrDefault(false);
                 HideNotificationSetting = false;

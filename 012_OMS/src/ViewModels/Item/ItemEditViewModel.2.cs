@@ -73,7 +73,7 @@ namespace OMS.ViewModels.Item
             var vm = DependencyLocatorBase.Initialize<CartonCBMRuleViewModel>();
             vm.RuleNumber = ++PurchaseCartonCBMRulesCount;
             vm.ParentViewModel = this;
-            vm.RuleType = CartonCBMRuleType.Purchase;
+            vm.RuleType = CartonCBMRuleType.PurchaseCarton;
             vm.UnitOfMeasureId = CompanySettingsPurchaseSizeUom?.Id;
 
             // When copy-to-all is on and the transfer list is longer, the new purchase rule takes
@@ -110,7 +110,7 @@ namespace OMS.ViewModels.Item
             var vm = DependencyLocatorBase.Initialize<CartonCBMRuleViewModel>();
             vm.RuleNumber = ++SellingCartonCBMRulesCount;
             vm.ParentViewModel = this;
-            vm.RuleType = CartonCBMRuleType.Selling;
+            vm.RuleType = CartonCBMRuleType.SellingCarton;
             vm.UnitOfMeasureId = CompanySettingsSellingSizeUom?.Id;
 
             // Same positional copy as for purchase rules: the new selling rule takes the transfer
@@ -252,19 +252,19 @@ namespace OMS.ViewModels.Item
         {
             switch (type)
             {
-                case CartonCBMRuleType.Selling:
+                case CartonCBMRuleType.SellingCarton:
                     var vm = DependencyLocatorBase.Initialize<CartonCBMRuleViewModel>();
                     vm.RuleNumber = ++SellingCartonCBMRulesCount;
                     vm.ParentViewModel = this;
-                    vm.RuleType = CartonCBMRuleType.Selling;
+                    vm.RuleType = CartonCBMRuleType.SellingCarton;
                     vm.UnitOfMeasureId = CompanySettingsSellingSizeUom?.Id;
 
                     return vm;
-                case CartonCBMRuleType.Purchase:
+                case CartonCBMRuleType.PurchaseCarton:
                     var vm2 = DependencyLocatorBase.Initialize<CartonCBMRuleViewModel>();
                     vm2.RuleNumber = ++PurchaseCartonCBMRulesCount;
                     vm2.ParentViewModel = this;
-                    vm2.RuleType = CartonCBMRuleType.Purchase;
+                    vm2.RuleType = CartonCBMRuleType.PurchaseCarton;
                     vm2.UnitOfMeasureId = CompanySettingsPurchaseSizeUom?.Id;
 
                     return vm2;
@@ -272,7 +272,7 @@ namespace OMS.ViewModels.Item
                     var vm3 = DependencyLocatorBase.Initialize<CartonCBMRuleViewModel>();
                     vm3.RuleNumber = ++TransferCartonCBMRulesCount;
                     vm3.ParentViewModel = this;
-                    vm3.RuleType = CartonCBMRuleType.Transfer;
+                    vm3.RuleType = CartonCBMRuleType.TransferCarton;
                     // Transfer rules use the company's purchase size unit; there is no separate
                     // transfer size unit.
                     vm3.UnitOfMeasureId = CompanySettingsPurchaseSizeUom?.Id;

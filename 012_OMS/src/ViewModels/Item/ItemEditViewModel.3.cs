@@ -403,9 +403,9 @@ namespace OMS.ViewModels.Item
 
             switch (SelectedItemType)
             {
-                case ItemType.InventoryPart:
+                case ItemType.InventoryItem:
                 case ItemType.InventoryPartAssembly:
-                case ItemType.Kit:
+                case ItemType.AssemblyItem:
                     {
                         RaisePropertyChanged(() => UseSku);
                         break;
@@ -568,11 +568,11 @@ namespace OMS.ViewModels.Item
         public bool ShowInventoryTab => CanUseInventory || CanUseUnitOfMeasure;
         public bool CanUseInventory => SelectedItemType.IsInventoryOrAssembly();
         public bool IsGroup => SelectedItemType == ItemType.Group;
-        public bool IsAssemblyItem => SelectedItemType == ItemType.InventoryAssembly;
+        public bool IsAssemblyItem => SelectedItemType == ItemType.AssemblyItem;
         /// <summary>
-        /// Groups are available only for the InventoryAssembly and Group types.
+        /// Groups are available only for the AssemblyItem and Group types.
         /// </summary>
-        public bool CanUseGroups => SelectedItemType == ItemType.InventoryAssembly || SelectedItemType == ItemType.Group;
+        public bool CanUseGroups => SelectedItemType == ItemType.AssemblyItem || SelectedItemType == ItemType.Group;
         public bool CannotChangeItemType { get => _cannotChangeItemType; set => SetProperty(() => CannotChangeItemType, ref _cannotChangeItemType, value); }
         public bool IsItemTypeDropDownOpen
         {

@@ -128,7 +128,7 @@ namespace OMS.ViewModels.Item
             return accounts.Any();
         }
 
-        public void AddedNewDepartmentModel(NameModel value)
+        public void AddedNewDepartmentModel(NameDto value)
         {
             int departmentIndex = -1;
             // A department that is already listed is replaced in place. A new one is inserted at

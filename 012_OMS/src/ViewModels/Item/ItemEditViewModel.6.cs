@@ -296,7 +296,7 @@ namespace OMS.ViewModels.Item
             {
                 _messageDialog.Show(
                     OMS.Resources.Dictionary.m_LinkIsNotCorrect,
-                    MessageType.Exclamation,
+                    MessageType.Warning,
                     MessageBoxButton.OK);
                 return;
             }
@@ -315,7 +315,7 @@ namespace OMS.ViewModels.Item
                 {
                     _messageDialog.Show(
                         OMS.Resources.Dictionary.m_LinkDoesNotHaveImage,
-                        MessageType.Exclamation,
+                        MessageType.Warning,
                         MessageBoxButton.OK);
                     return;
                 }

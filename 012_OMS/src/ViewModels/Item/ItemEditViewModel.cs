@@ -364,9 +364,9 @@ namespace OMS.ViewModels.Item
         /// The prefill commands pass the rule type through to PrefillCaseUomAsync, so the three
         /// commands share one implementation.
         /// </summary>
-        public SimpleAsyncDelegateCommand PrefillPurchaseCartonCBMRuleCommand => GetAsyncCommand(() => PrefillPurchaseCartonCBMRuleCommand, () => PrefillCaseUomAsync(CartonCBMRuleType.Purchase));
-        public SimpleAsyncDelegateCommand PrefillSellingCartonCBMRuleCommand => GetAsyncCommand(() => PrefillSellingCartonCBMRuleCommand, () => PrefillCaseUomAsync(CartonCBMRuleType.Selling));
-        public SimpleAsyncDelegateCommand PrefillTransferCartonCBMRuleCommand => GetAsyncCommand(() => PrefillTransferCartonCBMRuleCommand, () => PrefillCaseUomAsync(CartonCBMRuleType.Transfer));
+        public SimpleAsyncDelegateCommand PrefillPurchaseCartonCBMRuleCommand => GetAsyncCommand(() => PrefillPurchaseCartonCBMRuleCommand, () => PrefillCaseUomAsync(CartonCBMRuleType.PurchaseCarton));
+        public SimpleAsyncDelegateCommand PrefillSellingCartonCBMRuleCommand => GetAsyncCommand(() => PrefillSellingCartonCBMRuleCommand, () => PrefillCaseUomAsync(CartonCBMRuleType.SellingCarton));
+        public SimpleAsyncDelegateCommand PrefillTransferCartonCBMRuleCommand => GetAsyncCommand(() => PrefillTransferCartonCBMRuleCommand, () => PrefillCaseUomAsync(CartonCBMRuleType.TransferCarton));
 
         /// <summary>
         /// The remove commands receive the rule view model to remove as their parameter.
@@ -416,7 +416,7 @@ namespace OMS.ViewModels.Item
 
                     // A rule whose RuleType is not Purchase, Selling or Transfer is skipped. It
                     // gets no number and appears in none of the three collections.
-                    if (itemPackageItem.RuleType == CartonCBMRuleType.Purchase)
+                    if (itemPackageItem.RuleType == CartonCBMRuleType.PurchaseCarton)
                     {
                         // This assigns the company purchase size unit after the model is set,
                         // replacing any unit the model carried. A null setting gives a null id.
@@ -428,7 +428,7 @@ namespace OMS.ViewModels.Item
                         cartonCBMRuleModel.RuleNumber = ++PurchaseCartonCBMRulesCount;
                         loadedPurchase.Add(cartonCBMRuleModel);
                     }
-                    else if (itemPackageItem.RuleType == CartonCBMRuleType.Selling)
+                    else if (itemPackageItem.RuleType == CartonCBMRuleType.SellingCarton)
                     {
                         // Selling rules take the company selling size unit. A null setting gives a
                         // null id.
@@ -436,7 +436,7 @@ namespace OMS.ViewModels.Item
                         cartonCBMRuleModel.RuleNumber = ++SellingCartonCBMRulesCount;
                         loadedSelling.Add(cartonCBMRuleModel);
                     }
-                    else if (itemPackageItem.RuleType == CartonCBMRuleType.Transfer)
+                    else if (itemPackageItem.RuleType == CartonCBMRuleType.TransferCarton)
                     {
                         // Transfer rules take the company purchase size unit, not a
                         // transfer-specific one. A null purchase size setting leaves the unit id
@@ -470,7 +470,7 @@ namespace OMS.ViewModels.Item
             // still numbered 4.
             newCartonCBMRuleModel.RuleNumber = ++TransferCartonCBMRulesCount;
             newCartonCBMRuleModel.ParentViewModel = this;
-            newCartonCBMRuleModel.RuleType = CartonCBMRuleType.Transfer;
+            newCartonCBMRuleModel.RuleType = CartonCBMRuleType.TransferCarton;
             // Transfer rules use the company purchase size unit, the same as loaded transfer rules
             // in InitCartonCBMRules.
             newCartonCBMRuleModel.UnitOfMeasureId = CompanySettingsPurchaseSizeUom?.Id;

@@ -290,7 +290,7 @@ namespace OMS.ViewModels.ItemReceipt
             // bill is requested through the input parameter.
             if (!companySettings.AutoApproveBillAfterReceipt)
             {
-                var result = _messageDialog.Show(OMS.Resources.Dictionary.m_createBillQuestion, MessageType.OkeyCancel, MessageBoxButton.YesNo);
+                var result = _messageDialog.Show(OMS.Resources.Dictionary.m_createBillQuestion, MessageType.Question, MessageBoxButton.YesNo);
                 createBill = result == MessageBoxResult.Yes;
             }
 

@@ -199,7 +199,7 @@ namespace OMS.ViewModels.ItemReceipt
                 {
                     Name = filter.Search,
                 }))
-                .Where(x => x.Type == ShipmentPortType.Import);
+                .Where(x => x.Type == ShipmentPortType.ImportPort);
 
             // Skip 0 replaces the import list; later pages append to it.
             if (filter.Skip == 0)
@@ -222,7 +222,7 @@ namespace OMS.ViewModels.ItemReceipt
                 {
                     Name = filter.Search,
                 }))
-                .Where(x => x.Type == ShipmentPortType.Export);
+                .Where(x => x.Type == ShipmentPortType.ExportPort);
 
             // Skip 0 replaces the export list; later pages append to it.
             if (filter.Skip == 0)

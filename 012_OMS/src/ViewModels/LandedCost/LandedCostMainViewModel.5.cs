@@ -419,7 +419,7 @@ public partial class LandedCostMainViewModel : BaseViewModel
         // to.
         SaleOrderItemsListDetailedPanelViewModel.Show(new SaleOrderItemsListDetailedPanelModel()
         {
-            ItemTypes = new List<ItemType>{ ItemType.InventoryPart, ItemType.InventoryAssembly, ItemType.Service, ItemType.NonInventoryPart },
+            ItemTypes = new List<ItemType>{ ItemType.InventoryItem, ItemType.AssemblyItem, ItemType.Service, ItemType.NonInventoryItem },
             SaleOrderBuckets = new List<SaleOrderBucket>() { SaleOrderBucket.Draft, SaleOrderBucket.Open, SaleOrderBucket.FulFilled, SaleOrderBucket.Closed },
             ExcludeNotLandedCostItems = true,
         });
@@ -429,8 +429,8 @@ public partial class LandedCostMainViewModel : BaseViewModel
     {
         InvoiceItemsListDetailedPanelViewModel.Show(new InvoiceItemsListDetailedPanelModel()
         {
-            ItemTypes = new List<ItemType>{ ItemType.InventoryPart, ItemType.InventoryAssembly, ItemType.Service, ItemType.NonInventoryPart },
-            InvoiceStatuses = new List<InvoiceType> { InvoiceType.Draft, InvoiceType.Invoice, InvoiceType.ProformaInvoice },
+            ItemTypes = new List<ItemType>{ ItemType.InventoryItem, ItemType.AssemblyItem, ItemType.Service, ItemType.NonInventoryItem },
+            InvoiceStatuses = new List<InvoiceType> { InvoiceType.Draft, InvoiceType.Invoice },
             ExcludeNotLandedCostItems = true,
         });
     }
@@ -451,7 +451,7 @@ public partial class LandedCostMainViewModel : BaseViewModel
         // Ship orders only offer inventory parts and assemblies.
         ShipOrderItemsListDetailedPanelViewModel.Show(new ShipOrderItemsListDetailedPanelModel()
         {
-            ItemTypes = new List<ItemType>() { ItemType.InventoryPart, ItemType.InventoryAssembly },
+            ItemTypes = new List<ItemType>() { ItemType.InventoryItem, ItemType.AssemblyItem },
             ExcludeNotLandedCostItems = true,
         });
     }

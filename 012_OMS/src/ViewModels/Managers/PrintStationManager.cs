@@ -397,7 +397,7 @@ public class PrintStationManager
         {
             await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, saleOrderReceiptReportByIdsModel.Ids, null, false, copiesCount: 1, isPos: saleOrderReceiptReportByIdsModel.IsPos);
         }
-        else if (model.ReportType == ReportTypes.SaleOrder &&
+        else if (model.ReportType == ReportTypes.SaleOrderReport &&
                  JsonExtensions.DeserializeOrNull<SaleOrderReportRequestModel>(model.PrintParams) is { } saleOrderReportModel &&
                  saleOrderReportModel.Model.Id is not null)
         {
@@ -405,13 +405,13 @@ public class PrintStationManager
             // or IsPosDraft.
             await _saleOrderPrintService.PrintReport(null, [saleOrderReportModel.Model.Id.Value], saleOrderReportModel.PrintCurrency, copiesCount: 1);
         }
-        else if (model.ReportType == ReportTypes.SaleOrder &&
+        else if (model.ReportType == ReportTypes.SaleOrderReport &&
                  JsonExtensions.DeserializeOrNull<SaleOrderReportRequestByIdsModel>(model.PrintParams) is
                      { } saleOrderReportByIdsModel)
         {
             await _saleOrderPrintService.PrintReport(null, saleOrderReportByIdsModel.Ids, saleOrderReportByIdsModel.PrintCurrency, saleOrderReportByIdsModel.ShowItemCost, copiesCount: 1, isPosDraft: saleOrderReportByIdsModel.IsPosDraft);
         }
-        else if (model.ReportType == ReportTypes.ShipOrderPackingSlip)
+        else if (model.ReportType == ReportTypes.ShipOrderReport)
         {
             var settings = _printerSettingManager.Settings;
             // A missing packing slip printer fails the job before the payload is read.
@@ -460,12 +460,12 @@ public class PrintStationManager
                 );
             }
         }
-        else if (model.ReportType == ReportTypes.BillOfLading &&
+        else if (model.ReportType == ReportTypes.BillOfLadingReport &&
                  JsonExtensions.DeserializeOrNull<ShipOrderReportRequestModel>(model.PrintParams) is { } reportBolModel)
         {
             var reports = await _billOfLadingPrintService.BuildReportsList(reportBolModel.Model, reportBolModel.Items);
         }
-        else if (model.ReportType == ReportTypes.PickOrder)
+        else if (model.ReportType == ReportTypes.PickOrderReport)
         {
             var settings = _printerSettingManager.Settings;
             // A missing pick order printer fails the job before the payload is read.
@@ -498,7 +498,7 @@ public class PrintStationManager
                     pickOrderByIdsModel.SuppressRouteStopNumbers);
             }
         }
-        else if (model.ReportType == ReportTypes.Invoice)
+        else if (model.ReportType == ReportTypes.InvoiceReport)
         {
             var settings = _printerSettingManager.Settings;
             // A missing invoice printer fails the job before the payload is read.
@@ -563,7 +563,7 @@ public class PrintStationManager
                     reportByIdsModel.PrintCurrency);
             }
         }
-        else if (model.ReportType == ReportTypes.PurchaseOrder)
+        else if (model.ReportType == ReportTypes.PurchaseOrderReport)
         {
             var reportModel = JsonExtensions.DeserializeOrNull<ReportRequestModel<PurchaseOrderDto, PurchaseOrderItemDto>>(model.PrintParams);
             if (reportModel is not null)
@@ -616,7 +616,7 @@ public class PrintStationManager
                 await _itemReceiptPrintService.PrintReport(null, reportByIdsModel.Ids);
             }
         }
-        else if (model.ReportType == ReportTypes.Bill)
+        else if (model.ReportType == ReportTypes.BillReport)
         {
             var dto = JsonExtensions.DeserializeOrNull<ReportRequestModel<BillDto, BillItemDto>>(model.PrintParams);
             // When neither payload shape deserializes, the job completes without printing and is
@@ -634,7 +634,7 @@ public class PrintStationManager
                 }
             }
         }
-        else if (model.ReportType == ReportTypes.VendorCredit)
+        else if (model.ReportType == ReportTypes.VendorCreditReport)
         {
             var reportModel = JsonExtensions.DeserializeOrNull<ReportRequestModel<VendorCreditDto, VendorCreditItemDto>>(model.PrintParams);
             if (reportModel is not null)
@@ -651,7 +651,7 @@ public class PrintStationManager
                 await _vendorCreditPrintService.PrintReportByIds(reportByIdsModel.Ids);
             }
         }
-        else if (model.ReportType == ReportTypes.ShippingRoute &&
+        else if (model.ReportType == ReportTypes.ShippingRouteReport &&
                  JsonExtensions.DeserializeOrNull<BuildShippingRouteReportInputModel>(model.PrintParams) is { } buildModel)
         {
             // The whole input model is passed through unchanged.

@@ -407,10 +407,10 @@ namespace OMS.ViewModels.Notes
 			}
 
 			// Pending text that was never added with AddNote is still saved, numbered after the
-			// existing OrderLine notes.
+			// existing OrderItemInternal notes.
 			if (!string.IsNullOrEmpty(this.NewNote?.Text))
 			{
-				this.NewNote.Model.Index = this.Notes.Count(c => c.NoteReferenceType == NoteReferenceType.OrderLine) + 1;
+				this.NewNote.Model.Index = this.Notes.Count(c => c.NoteReferenceType == NoteReferenceType.OrderItemInternal) + 1;
 				this.Notes.Add(this.NewNote);
 			}
 
@@ -480,11 +480,11 @@ namespace OMS.ViewModels.Notes
 
 			OrderNoteEditViewModel vm = DependencyLocatorBase.DependencyContainer.Resolve<OrderNoteEditViewModel>();
 			// Copies the pending note into a new model so NewNote can be reset and reused. Index
-			// is 1-based among OrderLine notes: with 2 existing OrderLine notes the new one gets
+			// is 1-based among OrderItemInternal notes: with 2 existing OrderItemInternal notes the new one gets
 			// 3.
 			vm.Model = new OrderNoteModel(this.NewNote.Model)
 			{
-				Index = this.Notes.Count(c => c.NoteReferenceType == NoteReferenceType.OrderLine) + 1
+				Index = this.Notes.Count(c => c.NoteReferenceType == NoteReferenceType.OrderItemInternal) + 1
 			};
 			vm.ParentViewModel = this;
 			// A fresh InternalId tells apart notes that have no database Id yet.
@@ -520,7 +520,7 @@ namespace OMS.ViewModels.Notes
 		{
 			// Creates the blank pending note. Shipping and quote items default to internal, and
 			// credit card transactions default to customer-facing.
-			var orderNoteModel = OrderNoteModelExtensions.GetNewForOrderItem(this._noteOrderEditNavigationModel.BusinessObjectType, NoteReferenceType.OrderLine, string.Empty);
+			var orderNoteModel = OrderNoteModelExtensions.GetNewForOrderItem(this._noteOrderEditNavigationModel.BusinessObjectType, NoteReferenceType.OrderItemInternal, string.Empty);
 			OrderNoteEditViewModel viewModel = DependencyLocatorBase.DependencyContainer.Resolve<OrderNoteEditViewModel>();
 			viewModel.ParentViewModel = this;
 			viewModel.Model = orderNoteModel;

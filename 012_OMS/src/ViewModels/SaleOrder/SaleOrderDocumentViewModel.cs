@@ -48,7 +48,7 @@ namespace OMS.ViewModels.SaleOrder
         private readonly SaleOrderSaveManager _saleOrderSaveManager;
         private readonly ModulesSettingsStorage _modulesSettingsStorage;
 
-        private OrderEditTabMenu _selectedTabMenu = OrderEditTabMenu.Items;
+        private OrderEditTabMenu _selectedTabMenu = OrderEditTabMenu.OrderItems;
         private bool _saleOrderLoaded;
         private bool _isNew;
         private SaleOrderViewModel _saleOrder;

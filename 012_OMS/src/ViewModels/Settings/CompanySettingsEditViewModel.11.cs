@@ -184,13 +184,13 @@ namespace OMS.ViewModels.Settings
 
             // ── Customer Order Updates ──
             var assignedSalesRepEvent = CustomerOrderUpdates.Recipients.FirstOrDefault(r => r.RecipientType == OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesRecipientType.AssignedSalesRepresentative);
-            // A recipient type with no saved entry is shown as Never.
-            CustomerOrderUpdatesAssignedSalesRepFrequency = assignedSalesRepEvent?.Frequency ?? OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesFrequency.Never;
+            // A recipient type with no saved entry is shown as Off.
+            CustomerOrderUpdatesAssignedSalesRepFrequency = assignedSalesRepEvent?.Frequency ?? OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesFrequency.Off;
 
             var saleOrderCreatedByEvent = CustomerOrderUpdates.Recipients.FirstOrDefault(r => r.RecipientType == OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesRecipientType.SaleOrderCreatedBy);
-            CustomerOrderUpdatesSaleOrderCreatedByFrequency = saleOrderCreatedByEvent?.Frequency ?? OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesFrequency.Never;
+            CustomerOrderUpdatesSaleOrderCreatedByFrequency = saleOrderCreatedByEvent?.Frequency ?? OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesFrequency.Off;
 
-            // One row is built per loaded user, so users without a saved entry show Never. Saved
+            // One row is built per loaded user, so users without a saved entry show Off. Saved
             // internal-user entries whose user is not in the list get no row.
             var internalRows = NotifyUserAfterPayingByLinkUsers.Select(user =>
             {
@@ -202,7 +202,7 @@ namespace OMS.ViewModels.Settings
                     UserId = user.Id.Value,
                     UserName = user.UserName,
                     UserEmail = user.Email,
-                    Frequency = evt?.Frequency ?? OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesFrequency.Never
+                    Frequency = evt?.Frequency ?? OMS.Shared.Common.Enums.Notifications.CustomerOrderUpdatesFrequency.Off
                 };
             }).ToList();
             CustomerOrderUpdatesInternalUsers = new ObservableCollection<CustomerOrderUpdatesRecipientRowModel>(internalRows);

@@ -265,7 +265,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
         {
             var filterModel = filter.GetNameFilter().GetFilter<EmailTemplateFilter>();
             filterModel.OrderTypes = [BusinessObjectType.CompanySettings];
-            filterModel.Type = EmailTemplateType.Standard;
+            filterModel.Type = EmailTemplateType.Email;
             var emailTemplates = await _emailTemplateService.Search(filterModel);
 
             // The first page replaces the list and later pages append to it, as in the user
@@ -309,10 +309,10 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
         /// </summary>
         private async Task<bool> SearchLeadEmailTemplates(SearchFilterModel filter)
         {
-            // Standard templates for payment by link are used for this lookup.
+            // E-mail templates for payment by link are used for this lookup.
             var filterModel = filter.GetNameFilter().GetFilter<EmailTemplateFilter>();
             filterModel.OrderTypes = [BusinessObjectType.PaymentByLink];
-            filterModel.Type = EmailTemplateType.Standard;
+            filterModel.Type = EmailTemplateType.Email;
             var emailTemplates = await _emailTemplateService.Search(filterModel);
 
             // The first page replaces the list and later pages append to it.

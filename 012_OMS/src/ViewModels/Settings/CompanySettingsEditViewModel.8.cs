@@ -237,9 +237,9 @@ namespace OMS.ViewModels.Settings
         {
             var recipients = new List<CustomerOrderUpdatesRecipientDto>();
 
-            // Frequency Disabled means the role gets no recipient entry at all, rather than an
-            // entry with a Disabled frequency.
-            if (CustomerOrderUpdatesAssignedSalesRepFrequency != CustomerOrderUpdatesFrequency.Disabled)
+            // Frequency Off means the role gets no recipient entry at all, rather than an
+            // entry with an Off frequency.
+            if (CustomerOrderUpdatesAssignedSalesRepFrequency != CustomerOrderUpdatesFrequency.Off)
             {
                 recipients.Add(new CustomerOrderUpdatesRecipientDto
                 {
@@ -248,7 +248,7 @@ namespace OMS.ViewModels.Settings
                 });
             }
 
-            if (CustomerOrderUpdatesSaleOrderCreatedByFrequency != CustomerOrderUpdatesFrequency.Disabled)
+            if (CustomerOrderUpdatesSaleOrderCreatedByFrequency != CustomerOrderUpdatesFrequency.Off)
             {
                 recipients.Add(new CustomerOrderUpdatesRecipientDto
                 {
@@ -262,7 +262,7 @@ namespace OMS.ViewModels.Settings
                 // Internal user rows keep only UserId, and external email rows keep only Email.
                 // RecipientType tells consumers which of the two fields to read.
                 recipients.AddRange(CustomerOrderUpdatesInternalUsers
-                    .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.Disabled)
+                    .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.Off)
                     .Select(row => new CustomerOrderUpdatesRecipientDto
                     {
                         RecipientType = CustomerOrderUpdatesRecipientType.InternalUser,
@@ -274,7 +274,7 @@ namespace OMS.ViewModels.Settings
             if (CustomerOrderUpdatesExternalEmails != null)
             {
                 recipients.AddRange(CustomerOrderUpdatesExternalEmails
-                    .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.Disabled)
+                    .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.Off)
                     .Select(row => new CustomerOrderUpdatesRecipientDto
                     {
                         RecipientType = CustomerOrderUpdatesRecipientType.ExternalEmail,
@@ -285,7 +285,7 @@ namespace OMS.ViewModels.Settings
 
             // Recipients is rebuilt from scratch on every change, never patched in place. Its
             // order is always assigned sales rep, then order creator, then internal users, then
-            // external emails, and any entry set to Disabled is left out, so an empty list means
+            // external emails, and any entry set to Off is left out, so an empty list means
             // nobody receives updates.
             CustomerOrderUpdates.Recipients = recipients;
         }
@@ -308,7 +308,7 @@ namespace OMS.ViewModels.Settings
                 return;
             }
 
-            // New external addresses start at Daily, so they take effect at once. Disabled would
+            // New external addresses start at Daily, so they take effect at once. Off would
             // add a row that never appears in Recipients.
             var row = new CustomerOrderUpdatesExternalEmailRowModel
             {

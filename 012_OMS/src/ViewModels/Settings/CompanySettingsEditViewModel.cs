@@ -585,8 +585,7 @@ namespace OMS.ViewModels.Settings
                 ItemType.NonInventoryItem,
                 ItemType.InventoryItem,
                 ItemType.Service,
-                ItemType.AssemblyItem,
-                ItemType.Kit
+                ItemType.AssemblyItem
             };
         }
 

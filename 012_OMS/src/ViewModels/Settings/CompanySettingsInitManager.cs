@@ -214,7 +214,7 @@ public class CompanySettingsInitManager : BaseViewModelManager<CompanySettingsEd
 
 		InitPresetData(viewModel);
 
-		viewModel.UploadImageViewModel.SourceType = StorageSourceType.CompanyImageLogo;
+		viewModel.UploadImageViewModel.SourceType = StorageSourceType.Logo;
 		viewModel.UploadImageViewModel.ShowDeleteButton = false;
 		await viewModel.UploadImageViewModel.Initialize();
 

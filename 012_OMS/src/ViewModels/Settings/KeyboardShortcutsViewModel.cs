@@ -202,7 +202,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     CommandName = "New Sale Order edit form",
                     Keys = new List<KeyboardShortcutKeys>
                     {
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.S
                     }
                 },
@@ -212,7 +212,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     Keys = new List<KeyboardShortcutKeys>
                     {
                         KeyboardShortcutKeys.Alt,
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.S
                     }
                 },
@@ -221,7 +221,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     CommandName = "New Estimate Order edit form",
                     Keys = new List<KeyboardShortcutKeys>
                     {
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.E
                     }
                 },
@@ -230,7 +230,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     CommandName = "New Purchase Order edit from",
                     Keys = new List<KeyboardShortcutKeys>
                     {
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.P
                     }
                 },
@@ -240,7 +240,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     Keys = new List<KeyboardShortcutKeys>
                     {
                         KeyboardShortcutKeys.Alt,
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.P
                     }
                 },
@@ -249,7 +249,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     CommandName = "Item Receipt edit  from",
                     Keys = new List<KeyboardShortcutKeys>
                     {
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.R
                     }
                 },
@@ -258,7 +258,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     CommandName = "New Customer edit form",
                     Keys = new List<KeyboardShortcutKeys>
                     {
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.C
                     }
                 },
@@ -268,7 +268,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     Keys = new List<KeyboardShortcutKeys>
                     {
                         KeyboardShortcutKeys.Alt,
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.C
                     }
                 },
@@ -277,7 +277,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     CommandName = "New Inventory edit from",
                     Keys = new List<KeyboardShortcutKeys>
                     {
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.I
                     }
                 },
@@ -287,7 +287,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     Keys = new List<KeyboardShortcutKeys>
                     {
                         KeyboardShortcutKeys.Alt,
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.I
                     }
                 },
@@ -296,7 +296,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     CommandName = "New Vendor edit from",
                     Keys = new List<KeyboardShortcutKeys>
                     {
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.V
                     }
                 },
@@ -306,7 +306,7 @@ public class KeyboardShortcutsViewModel : EditViewModel
                     Keys = new List<KeyboardShortcutKeys>
                     {
                         KeyboardShortcutKeys.Alt,
-                        KeyboardShortcutKeys.Ctrl,
+                        KeyboardShortcutKeys.Control,
                         KeyboardShortcutKeys.V
                     }
                 },

@@ -376,7 +376,7 @@ namespace OMS.ViewModels.TransactionPanel
                 case PageType.PurchaseOrder:
                     return BusinessObjectType.PurchaseOrder;
                 case PageType.CreditRequest:
-                    return BusinessObjectType.CreditBill;
+                    return BusinessObjectType.VendorCredit;
                 case PageType.Credit:
                     return BusinessObjectType.Bill;
                 case PageType.SalesOrders:

@@ -494,7 +494,7 @@ public class TransactionPanelViewModel : BaseViewModel
                     {
                         SelectedTab = TransactionTabs.DeliveryTotals;
                     }
-                    else if (PageType == PageType.SaleQuote)
+                    else if (PageType == PageType.Estimate)
                     {
                         SelectedTab = TransactionTabs.QuoteInfo;
                     }

@@ -99,7 +99,7 @@ public class UserTaskCompletionCoordinator
                 UserTaskId = task.Id.Value,
                 TaskName = task.Name,
                 OriginalTagName = sourceTag.Name,
-                RequiredNext = sourceTag.NextStepMode == NextStepMode.MandatoryFork,
+                RequiredNext = sourceTag.NextStepMode == NextStepMode.Required,
                 CandidateTags = candidates,
                 DocumentNumber = task.TaskEntity?.Name
             };

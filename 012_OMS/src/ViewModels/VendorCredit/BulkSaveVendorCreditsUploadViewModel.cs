@@ -236,7 +236,7 @@ public class BulkSaveVendorCreditsUploadViewModel : EditViewModel
             ProgressMessage = "Preparing data";
         }
 
-        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.DuplicateBulkAction)
+        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
         {
             // A duplicate run that names its linked action is followed by switching
             // ActionIdentifier, so later polls and StopAction target the already running action.

@@ -198,17 +198,17 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
         var internalUsers = await _userService.Search(new UserFilter { Skip = 0, Take = int.MaxValue });
 
         // Only the first AssignedSalesRep recipient is read; duplicates are ignored, and a missing
-        // entry shows as None.
+        // entry shows as Off.
         var assignedSalesRepRecipient = CustomerOrderUpdates.Recipients.FirstOrDefault(r =>
             r.RecipientType == CustomerOrderUpdatesRecipientType.AssignedSalesRepresentative);
-        _customerOrderUpdatesAssignedSalesRepFrequency = assignedSalesRepRecipient?.Frequency ?? CustomerOrderUpdatesFrequency.None;
+        _customerOrderUpdatesAssignedSalesRepFrequency = assignedSalesRepRecipient?.Frequency ?? CustomerOrderUpdatesFrequency.Off;
 
         var saleOrderCreatedByRecipient = CustomerOrderUpdates.Recipients.FirstOrDefault(r =>
             r.RecipientType == CustomerOrderUpdatesRecipientType.SaleOrderCreatedBy);
-        _customerOrderUpdatesSaleOrderCreatedByFrequency = saleOrderCreatedByRecipient?.Frequency ?? CustomerOrderUpdatesFrequency.None;
+        _customerOrderUpdatesSaleOrderCreatedByFrequency = saleOrderCreatedByRecipient?.Frequency ?? CustomerOrderUpdatesFrequency.Off;
 
         // One row per user, matched to a UserSelectList recipient by UserId; users without a
-        // matching recipient get None. UserId uses Id!.Value, so a user with a null Id would throw
+        // matching recipient get Off. UserId uses Id!.Value, so a user with a null Id would throw
         // here.
         List<CustomerOrderUpdatesRecipientRowModel> internalRows = internalUsers.Select(user =>
         {
@@ -219,7 +219,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
                 UserId = user.Id!.Value,
                 UserName = user.UserName,
                 UserEmail = user.Email,
-                Frequency = recipient?.Frequency ?? CustomerOrderUpdatesFrequency.None
+                Frequency = recipient?.Frequency ?? CustomerOrderUpdatesFrequency.Off
             };
         }).ToList();
         CustomerOrderUpdatesInternalUsers = new ObservableCollection<CustomerOrderUpdatesRecipientRowModel>(internalRows);
@@ -321,14 +321,14 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
 
     /// <summary>
     /// Rebuilds the full recipient list from scratch and replaces the stored list, so any entry
-    /// with frequency None is dropped. For example, sales rep Daily, creator None, one user Instant
-    /// and two e-mails of which one is None gives three recipients.
+    /// with frequency Off is dropped. For example, sales rep Daily, creator Off, one user Instant
+    /// and two e-mails of which one is Off gives three recipients.
     /// </summary>
     private void RebuildCustomerOrderUpdatesRecipients()
     {
         var recipients = new List<CustomerOrderUpdatesRecipientDto>();
 
-        if (CustomerOrderUpdatesAssignedSalesRepFrequency != CustomerOrderUpdatesFrequency.None)
+        if (CustomerOrderUpdatesAssignedSalesRepFrequency != CustomerOrderUpdatesFrequency.Off)
         {
             recipients.Add(new CustomerOrderUpdatesRecipientDto
             {
@@ -337,7 +337,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
             });
         }
 
-        if (CustomerOrderUpdatesSaleOrderCreatedByFrequency != CustomerOrderUpdatesFrequency.None)
+        if (CustomerOrderUpdatesSaleOrderCreatedByFrequency != CustomerOrderUpdatesFrequency.Off)
         {
             recipients.Add(new CustomerOrderUpdatesRecipientDto
             {
@@ -351,7 +351,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
         if (CustomerOrderUpdatesInternalUsers != null)
         {
             recipients.AddRange(CustomerOrderUpdatesInternalUsers
-                .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.None)
+                .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.Off)
                 .Select(row => new CustomerOrderUpdatesRecipientDto
                 {
                     RecipientType = CustomerOrderUpdatesRecipientType.UserSelectList,
@@ -363,7 +363,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
         if (CustomerOrderUpdatesExternalEmails != null)
         {
             recipients.AddRange(CustomerOrderUpdatesExternalEmails
-                .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.None)
+                .Where(row => row.Frequency != CustomerOrderUpdatesFrequency.Off)
                 .Select(row => new CustomerOrderUpdatesRecipientDto
                 {
                     RecipientType = CustomerOrderUpdatesRecipientType.ExternalEmail,
@@ -385,7 +385,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
 
         if (!CustomerOrderUpdatesExternalEmails.Any(x => string.Equals(x.Email, email, StringComparison.OrdinalIgnoreCase)))
         {
-            // New addresses default to Instant so they count as recipients at once; a None
+            // New addresses default to Instant so they count as recipients at once; an Off
             // frequency would be dropped by the rebuild.
             var newRow = new CustomerOrderUpdatesExternalEmailRowModel
             {

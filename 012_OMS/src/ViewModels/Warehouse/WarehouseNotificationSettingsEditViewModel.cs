@@ -257,7 +257,7 @@ namespace OMS.ViewModels.Warehouse
         {
             // All three events search the same template pool: transfer-order, regular action, CRM
             // e-mail templates. Only the target list differs between the three search methods.
-            var items = await _emailTemplateService.Search(filter, orderType: BusinessObjectType.TransferOrder, emailTemplateActionType: EmailTemplateActionType.Regular, type: EmailTemplateType.CrmEmail);
+            var items = await _emailTemplateService.Search(filter, orderType: BusinessObjectType.TransferOrder, emailTemplateActionType: EmailTemplateActionType.Regular, type: EmailTemplateType.Email);
 
             // Skip of zero means a new search, such as a changed name filter, so the list is
             // replaced. Any other Skip is a later page and is appended, so earlier results stay
@@ -272,7 +272,7 @@ namespace OMS.ViewModels.Warehouse
 
         private async Task<bool> SearchTransferOrderProcessedEmailTemplatesByNameAsync(SearchFilterModel filter)
         {
-            var items = await _emailTemplateService.Search(filter, orderType: BusinessObjectType.TransferOrder, emailTemplateActionType: EmailTemplateActionType.Regular, type: EmailTemplateType.CrmEmail);
+            var items = await _emailTemplateService.Search(filter, orderType: BusinessObjectType.TransferOrder, emailTemplateActionType: EmailTemplateActionType.Regular, type: EmailTemplateType.Email);
 
             // Same paging rule as the created list: Skip zero replaces the list, later pages are
             // appended.
@@ -284,7 +284,7 @@ namespace OMS.ViewModels.Warehouse
 
         private async Task<bool> SearchTransferOrderShippedEmailTemplatesByNameAsync(SearchFilterModel filter)
         {
-            var items = await _emailTemplateService.Search(filter, orderType: BusinessObjectType.TransferOrder, emailTemplateActionType: EmailTemplateActionType.Regular, type: EmailTemplateType.CrmEmail);
+            var items = await _emailTemplateService.Search(filter, orderType: BusinessObjectType.TransferOrder, emailTemplateActionType: EmailTemplateActionType.Regular, type: EmailTemplateType.Email);
 
             // Same paging rule as the created list: Skip zero replaces the list, later pages are
             // appended.

@@ -299,10 +299,10 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     async Task<bool> SearchNotifyCustomerAfterPayingByLinkEmailTemplates(SearchFilterModel filter)
     {
         var filterModel = filter.GetNameFilter().GetFilter<EmailTemplateFilter>();
-        // Only templates for the Warehouse business object type and of type CustomerEmail are
+        // Only templates for the Warehouse business object type and of type Email are
         // offered.
         filterModel.OrderTypes = [OMS.Shared.Common.Enums.BusinessObjectType.Warehouse];
-        filterModel.Type = EmailTemplateType.CustomerEmail;
+        filterModel.Type = EmailTemplateType.Email;
         var models = await _emailTemplateService.Search(filterModel);
         // Skip of zero means a new search, so the list is replaced. A larger Skip is a further
         // page, so results are appended. For example, a first page of 20 and then Skip 20 gives 40
@@ -322,9 +322,9 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     async Task<bool> SearchNotifySalesRepAfterPayingByLinkEmailTemplates(SearchFilterModel filter)
     {
         var filterModel = filter.GetNameFilter().GetFilter<EmailTemplateFilter>();
-        // Uses the same warehouse and CustomerEmail filter as the customer template search.
+        // Uses the same warehouse and Email filter as the customer template search.
         filterModel.OrderTypes = [OMS.Shared.Common.Enums.BusinessObjectType.Warehouse];
-        filterModel.Type = EmailTemplateType.CustomerEmail;
+        filterModel.Type = EmailTemplateType.Email;
         var models = await _emailTemplateService.Search(filterModel);
         // Skip of zero replaces the list, and later pages are appended to it.
         if (filterModel.Skip == 0)
@@ -340,9 +340,9 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     async Task<bool> SearchNotifyUserAfterPayingByLinkEmailTemplates(SearchFilterModel filter)
     {
         var filterModel = filter.GetNameFilter().GetFilter<EmailTemplateFilter>();
-        // Uses the same warehouse and CustomerEmail filter as the customer template search.
+        // Uses the same warehouse and Email filter as the customer template search.
         filterModel.OrderTypes = [OMS.Shared.Common.Enums.BusinessObjectType.Warehouse];
-        filterModel.Type = EmailTemplateType.CustomerEmail;
+        filterModel.Type = EmailTemplateType.Email;
         var models = await _emailTemplateService.Search(filterModel);
         // Skip of zero replaces the list, and later pages are appended to it.
         if (filterModel.Skip == 0)

@@ -179,7 +179,7 @@ namespace OMS.ViewModels.Warehouse
             // Search is limited to HTML purchase order templates, the same kind used for the
             // default.
             templateFilter.OrderTypes = new List<BusinessObjectType> { BusinessObjectType.PurchaseOrder };
-            templateFilter.Type = EmailTemplateType.HtmlEmail;
+            templateFilter.Type = EmailTemplateType.Email;
 
             var emailTemplates = await _emailTemplateService.Search(templateFilter);
 

@@ -9,9 +9,4 @@ public enum ActionsManagerNextActionOutput
     Print,
     Email,
 
-    EmailTo = 3,
-    Nothing = 4,
-    ToEmail = 5,
-    ToNone = 6,
-    ToPrinder = 7,
 }

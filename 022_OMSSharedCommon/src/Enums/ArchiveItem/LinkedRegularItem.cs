@@ -16,9 +16,5 @@ namespace OMS.Shared.Common.Enums.ArchiveItem
         [Description("Has no Regular item")]
         HasNoRegularItem,
 
-        [Description("With Linked")]
-        WithLinked = 2,
-        [Description("Without Linked")]
-        WithoutLinked = 3,
     }
 }

@@ -45,8 +45,6 @@ namespace OMS.Shared.Common.Enums.Bill
         CashBill = 27,
         [Description("Credit")]
         Credit = 28,
-        [Description("Pro Forma Bill")]
-        ProFormaBill = 29,
         [Description("Read Only")]
         ReadOnly = 30,
         [Description("Return")]

@@ -23,18 +23,10 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         NetWeight = 5,
         [Description("Piece Count")]
         PieceCount = 7,
-        [Description("Purchase")]
-        Purchase = 8,
         [Description("Inbound")]
         Inbound = 9,
         [Description("Outbound")]
         Outbound = 10,
-        [Description("Sales")]
-        Sales = 12,
-        [Description("Selling")]
-        Selling = 13,
-        [Description("Transfer")]
-        Transfer = 14,
         [Description("Criterion")]
         Criterion = 15,
         [Description("Selling Units")]

@@ -71,11 +71,7 @@ namespace OMS.Shared.Common.Enums.ChartOfAccounts
 
         [Description("Cash")]
         Cash = 30,
-        [Description("Receivable")]
-        Receivable = 31,
         [Description("Asset")]
         Asset = 32,
-        [Description("Payable")]
-        Payable = 33,
     }
 }

@@ -26,7 +26,5 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
         PaymentSchedule = 4,
         [Description("Fax")]
         Fax,
-        [Description("Field")]
-        Field,
     }
 }

@@ -20,5 +20,4 @@ public enum ConversationShortcutKind
 
     /// <summary>Row-level search expression; saved per user.</summary>
     CustomSavedSearch = 2,
-    Custom,
 }

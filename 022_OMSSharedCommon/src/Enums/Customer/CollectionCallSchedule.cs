@@ -36,10 +36,4 @@ public enum CollectionCallSchedule
     /// </summary>
     [Description("First Business Day of the Month")]
     FirstBusinessDayOfMonth = 8,
-    [Description("Every 1st Monday Month")]
-    Every1stMondayMonth,
-    [Description("First Business Day")]
-    FirstBusinessDay,
-    [Description("Last Monday In Month")]
-    LastMondayInMonth,
 }

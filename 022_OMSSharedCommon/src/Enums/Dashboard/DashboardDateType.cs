@@ -23,11 +23,7 @@ public enum DashboardDateType
     [Description("Year")]
     Year = 4,
 
-    [Description("Today")]
-    Today = 6,
 
-    [Description("Current Month")]
-    CurrentMonth = 7,
 
     [Description("Fiscal Year To Date")]
     FiscalYearToDate = 8,

@@ -15,10 +15,6 @@ public enum ShipmentPortType
     [Description("Import Port")]
     [Name("Import Port")]
     ImportPort = 1,
-    [Description("Export")]
-    Export = 2,
-    [Description("Import")]
-    Import = 3,
     [Description("ASEA Port")]
     ASEAPort = 4,
 }

@@ -536,90 +536,87 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Bill Vendor Name")]
 	    [Name("Bill Vendor Name")]
 	    BillVendorName,
-	    [Description("Booking")]
-	    [Name("Booking")]
-	    Booking,
 	    [Description("CO Report")]
 	    [Name("CO Report")]
-	    COReport,
+	    COReport = 169,
 	    [Description("CO Report Path")]
 	    [Name("CO Report Path")]
-	    COReportPath,
+	    COReportPath = 170,
 	    [Description("Checklist Log")]
 	    [Name("Checklist Log")]
-	    ChecklistLog,
+	    ChecklistLog = 171,
 	    [Description("Checklist Name")]
 	    [Name("Checklist Name")]
-	    ChecklistName,
+	    ChecklistName = 172,
 	    [Description("Checklist Notes")]
 	    [Name("Checklist Notes")]
-	    ChecklistNotes,
+	    ChecklistNotes = 173,
 	    [Description("Company Customer Name")]
 	    [Name("Company Customer Name")]
-	    CompanyCustomerName,
+	    CompanyCustomerName = 174,
 	    [Description("Company Name Settings")]
 	    [Name("Company Name Settings")]
-	    CompanyNameSettings,
+	    CompanyNameSettings = 175,
 	    [Description("Completed Date")]
 	    [Name("Completed Date")]
-	    CompletedDate,
+	    CompletedDate = 176,
 	    [Description("Create Date")]
 	    [Name("Create Date")]
-	    CreateDate,
+	    CreateDate = 177,
 	    [Description("Created By")]
 	    [Name("Created By")]
-	    CreatedBy,
+	    CreatedBy = 178,
 	    [Description("Created User Name")]
 	    [Name("Created User Name")]
-	    CreatedUserName,
+	    CreatedUserName = 179,
 	    [Description("Current Date")]
 	    [Name("Current Date")]
-	    CurrentDate,
+	    CurrentDate = 180,
 	    [Description("Customer")]
 	    [Name("Customer")]
-	    Customer,
+	    Customer = 181,
 	    [Description("Customer Amount Due")]
 	    [Name("Customer Amount Due")]
-	    CustomerAmountDue,
+	    CustomerAmountDue = 182,
 	    [Description("Customer Billing Address")]
 	    [Name("Customer Billing Address")]
-	    CustomerBillingAddress,
+	    CustomerBillingAddress = 183,
 	    [Description("Customer Company Name")]
 	    [Name("Customer Company Name")]
-	    CustomerCompanyName,
+	    CustomerCompanyName = 184,
 	    [Description("Customer Credit Order Number")]
 	    [Name("Customer Credit Order Number")]
-	    CustomerCreditOrderNumber,
+	    CustomerCreditOrderNumber = 185,
 	    [Description("Customer Full Name")]
 	    [Name("Customer Full Name")]
-	    CustomerFullName,
+	    CustomerFullName = 186,
 	    [Description("Customer Name")]
 	    [Name("Customer Name")]
-	    CustomerName,
+	    CustomerName = 187,
 	    [Description("Customer Name First Name")]
 	    [Name("Customer Name First Name")]
-	    CustomerNameFirstName,
+	    CustomerNameFirstName = 188,
 	    [Description("Customer Name Last Name")]
 	    [Name("Customer Name Last Name")]
-	    CustomerNameLastName,
+	    CustomerNameLastName = 189,
 	    [Description("Customer Name Middle Name")]
 	    [Name("Customer Name Middle Name")]
-	    CustomerNameMiddleName,
+	    CustomerNameMiddleName = 190,
 	    [Description("Customer Names")]
 	    [Name("Customer Names")]
-	    CustomerNames,
+	    CustomerNames = 191,
 	    [Description("Customer Or Vendor Address")]
 	    [Name("Customer Or Vendor Address")]
-	    CustomerOrVendorAddress,
+	    CustomerOrVendorAddress = 192,
 	    [Description("Customer Or Vendor Name")]
 	    [Name("Customer Or Vendor Name")]
-	    CustomerOrVendorName,
+	    CustomerOrVendorName = 193,
 	    [Description("Customer PO Number")]
 	    [Name("Customer PO Number")]
-	    CustomerPONumber,
+	    CustomerPONumber = 194,
 	    [Description("Customer Phone Number")]
 	    [Name("Customer Phone Number")]
-	    CustomerPhoneNumber,
+	    CustomerPhoneNumber = 195,
 	    [Description("Customerpurchase Order Number")]
 	    [Name("Customerpurchase Order Number")]
 	    CustomerpurchaseOrderNumber = 197,
@@ -665,102 +662,96 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Estimate Departure Date")]
 	    [Name("Estimate Departure Date")]
 	    EstimateDepartureDate,
-	    [Description("Expected Date Time")]
-	    [Name("Expected Date Time")]
-	    ExpectedDateTime,
 	    [Description("First Name")]
 	    [Name("First Name")]
-	    FirstName,
+	    FirstName = 213,
 	    [Description("Flow")]
 	    [Name("Flow")]
-	    Flow,
+	    Flow = 214,
 	    [Description("Full Date")]
 	    [Name("Full Date")]
-	    FullDate,
+	    FullDate = 215,
 	    [Description("Internal Attachment")]
 	    [Name("Internal Attachment")]
-	    InternalAttachment,
+	    InternalAttachment = 216,
 	    [Description("Invoice Amount Due")]
 	    [Name("Invoice Amount Due")]
-	    InvoiceAmountDue,
+	    InvoiceAmountDue = 217,
 	    [Description("Invoice Customer PO")]
 	    [Name("Invoice Customer PO")]
-	    InvoiceCustomerPO,
+	    InvoiceCustomerPO = 218,
 	    [Description("Invoice Total")]
 	    [Name("Invoice Total")]
-	    InvoiceTotal,
+	    InvoiceTotal = 219,
 	    [Description("Invoice User Email")]
 	    [Name("Invoice User Email")]
-	    InvoiceUserEmail,
+	    InvoiceUserEmail = 220,
 	    [Description("Invoice User Name")]
 	    [Name("Invoice User Name")]
-	    InvoiceUserName,
+	    InvoiceUserName = 221,
 	    [Description("Item Receipt Doc")]
 	    [Name("Item Receipt Doc")]
-	    ItemReceiptDoc,
+	    ItemReceiptDoc = 222,
 	    [Description("Item Receipt Item Receipt Labels Doc")]
 	    [Name("Item Receipt Item Receipt Labels Doc")]
-	    ItemReceiptItemReceiptLabelsDoc,
+	    ItemReceiptItemReceiptLabelsDoc = 223,
 	    [Description("Item Receipt Reference Number")]
 	    [Name("Item Receipt Reference Number")]
-	    ItemReceiptReferenceNumber,
+	    ItemReceiptReferenceNumber = 224,
 	    [Description("Item Receipt Simple Doc")]
 	    [Name("Item Receipt Simple Doc")]
-	    ItemReceiptSimpleDoc,
+	    ItemReceiptSimpleDoc = 225,
 	    [Description("Item Shipping Order Expected Ship Date")]
 	    [Name("Item Shipping Order Expected Ship Date")]
-	    ItemShippingOrderExpectedShipDate,
+	    ItemShippingOrderExpectedShipDate = 226,
 	    [Description("Item Shipping Order Number")]
 	    [Name("Item Shipping Order Number")]
-	    ItemShippingOrderNumber,
+	    ItemShippingOrderNumber = 227,
 	    [Description("Items Data Table")]
 	    [Name("Items Data Table")]
-	    ItemsDataTable,
+	    ItemsDataTable = 228,
 	    [Description("Last Name")]
 	    [Name("Last Name")]
-	    LastName,
+	    LastName = 229,
 	    [Description("Lead Create Date")]
 	    [Name("Lead Create Date")]
-	    LeadCreateDate,
+	    LeadCreateDate = 230,
 	    [Description("Lead Project")]
 	    [Name("Lead Project")]
-	    LeadProject,
+	    LeadProject = 231,
 	    [Description("Lead Sales Rep")]
 	    [Name("Lead Sales Rep")]
-	    LeadSalesRep,
+	    LeadSalesRep = 232,
 	    [Description("Lead Source")]
 	    [Name("Lead Source")]
-	    LeadSource,
+	    LeadSource = 233,
 	    [Description("Lead Url")]
 	    [Name("Lead Url")]
-	    LeadUrl,
+	    LeadUrl = 234,
 	    [Description("Lien Waiver Expiring Company Documents")]
 	    [Name("Lien Waiver Expiring Company Documents")]
-	    LienWaiverExpiringCompanyDocuments,
+	    LienWaiverExpiringCompanyDocuments = 235,
 	    [Description("Lien Waiver Expiring Payment Documents")]
 	    [Name("Lien Waiver Expiring Payment Documents")]
-	    LienWaiverExpiringPaymentDocuments,
+	    LienWaiverExpiringPaymentDocuments = 236,
 	    [Description("Link Title")]
 	    [Name("Link Title")]
-	    LinkTitle,
+	    LinkTitle = 237,
 	    [Description("Management User Name")]
 	    [Name("Management User Name")]
-	    Management_UserName,
+	    Management_UserName = 238,
 	    [Description("Mentioned On Document")]
 	    [Name("Mentioned On Document")]
-	    MentionedOnDocument,
+	    MentionedOnDocument = 239,
 	    [Description("Mentioned On Document Link")]
 	    [Name("Mentioned On Document Link")]
-	    MentionedOnDocumentLink,
+	    MentionedOnDocumentLink = 240,
 	    [Description("Merchant Payment Link")]
 	    [Name("Merchant Payment Link")]
-	    MerchantPaymentLink,
+	    MerchantPaymentLink = 241,
 	    [Description("Middle Name")]
 	    [Name("Middle Name")]
-	    MiddleName,
-	    [Description("Note Reply CTA")]
-	    [Name("Note Reply CTA")]
-	    NoteReplyCTA,
+	    MiddleName = 242,
 	    [Description("Number")]
 	    [Name("Number")]
 	    Number = 245,
@@ -893,24 +884,21 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Receipt Return Date")]
 	    [Name("Receipt Return Date")]
 	    ReceiptReturnDate,
-	    [Description("Recipient Name")]
-	    [Name("Recipient Name")]
-	    RecipientName,
 	    [Description("Reminder")]
 	    [Name("Reminder")]
-	    Reminder,
+	    Reminder = 292,
 	    [Description("Request Accepted Send Email Form Customer Names Customer")]
 	    [Name("Request Accepted Send Email Form Customer Names Customer")]
-	    RequestAcceptedSendEmailForm_CustomerNames_Customer,
+	    RequestAcceptedSendEmailForm_CustomerNames_Customer = 293,
 	    [Description("Request Accepted Send Email Form Sale Order Numbers Sale Order")]
 	    [Name("Request Accepted Send Email Form Sale Order Numbers Sale Order")]
-	    RequestAcceptedSendEmailForm_SaleOrderNumbers_SaleOrder,
+	    RequestAcceptedSendEmailForm_SaleOrderNumbers_SaleOrder = 294,
 	    [Description("Requested Truck Type")]
 	    [Name("Requested Truck Type")]
-	    RequestedTruckType,
+	    RequestedTruckType = 295,
 	    [Description("Revised Ship Date")]
 	    [Name("Revised Ship Date")]
-	    RevisedShipDate,
+	    RevisedShipDate = 296,
 	    [Description("Sale Order Date With Time")]
 	    [Name("Sale Order Date With Time")]
 	    SaleOrderDateWithTime = 298,
@@ -983,99 +971,42 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    [Description("Subtotal")]
 	    [Name("Subtotal")]
 	    Subtotal,
-	    [Description("Task Assignee Name")]
-	    [Name("Task Assignee Name")]
-	    TaskAssigneeName,
-	    [Description("Task Completed Date")]
-	    [Name("Task Completed Date")]
-	    TaskCompletedDate,
-	    [Description("Task Created By Name")]
-	    [Name("Task Created By Name")]
-	    TaskCreatedByName,
-	    [Description("Task Customer Or Vendor Name")]
-	    [Name("Task Customer Or Vendor Name")]
-	    TaskCustomerOrVendorName,
-	    [Description("Task Description")]
-	    [Name("Task Description")]
-	    TaskDescription,
-	    [Description("Task Document Balance")]
-	    [Name("Task Document Balance")]
-	    TaskDocumentBalance,
-	    [Description("Task Document Number")]
-	    [Name("Task Document Number")]
-	    TaskDocumentNumber,
-	    [Description("Task Document Status")]
-	    [Name("Task Document Status")]
-	    TaskDocumentStatus,
-	    [Description("Task Document Total")]
-	    [Name("Task Document Total")]
-	    TaskDocumentTotal,
-	    [Description("Task Due Date")]
-	    [Name("Task Due Date")]
-	    TaskDueDate,
-	    [Description("Task Flow")]
-	    [Name("Task Flow")]
-	    TaskFlow,
-	    [Description("Task Link")]
-	    [Name("Task Link")]
-	    TaskLink,
-	    [Description("Task Name")]
-	    [Name("Task Name")]
-	    TaskName,
-	    [Description("Task Project Name")]
-	    [Name("Task Project Name")]
-	    TaskProjectName,
-	    [Description("Task Recipient Name")]
-	    [Name("Task Recipient Name")]
-	    TaskRecipientName,
-	    [Description("Task Remind At")]
-	    [Name("Task Remind At")]
-	    TaskRemindAt,
-	    [Description("Task Sales Rep")]
-	    [Name("Task Sales Rep")]
-	    TaskSalesRep,
-	    [Description("Task Status")]
-	    [Name("Task Status")]
-	    TaskStatus,
-	    [Description("Task Tags")]
-	    [Name("Task Tags")]
-	    TaskTags,
 	    [Description("Time Frame")]
 	    [Name("Time Frame")]
-	    TimeFrame,
+	    TimeFrame = 350,
 	    [Description("To Who")]
 	    [Name("To Who")]
-	    ToWho,
+	    ToWho = 351,
 	    [Description("Total")]
 	    [Name("Total")]
-	    Total,
+	    Total = 352,
 	    [Description("Transfer Order Number")]
 	    [Name("Transfer Order Number")]
-	    TransferOrderNumber,
+	    TransferOrderNumber = 353,
 	    [Description("Transfer Order Receive Date")]
 	    [Name("Transfer Order Receive Date")]
-	    TransferOrderReceiveDate,
+	    TransferOrderReceiveDate = 354,
 	    [Description("Transfer Order Ref Number")]
 	    [Name("Transfer Order Ref Number")]
-	    TransferOrderRefNumber,
+	    TransferOrderRefNumber = 355,
 	    [Description("Transfer Order Request Date")]
 	    [Name("Transfer Order Request Date")]
-	    TransferOrderRequestDate,
+	    TransferOrderRequestDate = 356,
 	    [Description("Transfer Order Warehouse From Name")]
 	    [Name("Transfer Order Warehouse From Name")]
-	    TransferOrderWarehouseFromName,
+	    TransferOrderWarehouseFromName = 357,
 	    [Description("Transfer Order Warehouse To Name")]
 	    [Name("Transfer Order Warehouse To Name")]
-	    TransferOrderWarehouseToName,
+	    TransferOrderWarehouseToName = 358,
 	    [Description("Unsubscribe")]
 	    [Name("Unsubscribe")]
-	    Unsubscribe,
+	    Unsubscribe = 359,
 	    [Description("User Company Name")]
 	    [Name("User Company Name")]
-	    UserCompanyName,
+	    UserCompanyName = 360,
 	    [Description("User Full Name")]
 	    [Name("User Full Name")]
-	    UserFullName,
+	    UserFullName = 361,
 	    [Description("Vendor Company Name")]
 	    [Name("Vendor Company Name")]
 	    VendorCompanyName = 363,

@@ -33,9 +33,6 @@ public enum EmailTemplateActionType
     [Name("Send")]
     [Description("Send")]
     Send = 43,
-    [Name("Update")]
-    [Description("Update")]
-    Update = 46,
     [Name("Vendor Quote")]
     [Description("Vendor Quote")]
     VendorQuote = 47,

@@ -18,26 +18,12 @@ public enum EmailTemplateType
     [Name("Popup")]
     Popup,
 
-    [Description("Html")]
-    [Name("Html")]
-    Html = 3,
-    [Description("Html Email")]
-    [Name("Html Email")]
-    HtmlEmail = 4,
-    [Description("Crm Email")]
-    [Name("Crm Email")]
-    CrmEmail = 5,
     [Description("User")]
     [Name("User")]
     User = 6,
-    [Description("Customer Email")]
-    [Name("Customer Email")]
-    CustomerEmail = 7,
     [Description("Outgoing")]
     [Name("Outgoing")]
     Outgoing = 8,
-    [Description("Standard")]
-    Standard = 10,
     [Description("Custom")]
     Custom = 11,
     [Description("PO Order Notification")]
@@ -46,6 +32,4 @@ public enum EmailTemplateType
     Reminder = 13,
     [Description("Sms Reminder")]
     SmsReminder = 14,
-    [Description("Default")]
-    Default = 15,
 }

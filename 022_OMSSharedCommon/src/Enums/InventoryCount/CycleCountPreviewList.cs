@@ -58,32 +58,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		[Description("Find Item tasks")]
 		NextRunFindItemTasks,
 
-		[Description("Already On Open Count")]
-		AlreadyOnOpenCount = 15,
-		[Description("Eligible")]
-		Eligible = 16,
-		[Description("Eligible Rows")]
-		EligibleRows = 17,
-		[Description("Find Item Tasks")]
-		FindItemTasks = 18,
-		[Description("Matching Items")]
-		MatchingItems = 20,
-		[Description("Needing Attention")]
-		NeedingAttention = 21,
-		[Description("Negative Stock")]
-		NegativeStock = 22,
-		[Description("Never Counted")]
-		NeverCounted = 23,
-		[Description("Next Run")]
-		NextRun = 24,
-		[Description("Next Run Sheets")]
-		NextRunSheets = 25,
-		[Description("Output Rows")]
-		OutputRows = 26,
-		[Description("Positive Stock")]
-		PositiveStock = 27,
-		[Description("Zero Stock")]
-		ZeroStock = 30,
 		[Description("Items Expected")]
 		ItemsExpected = 31,
 	}
@@ -121,16 +95,8 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		[Description("Full Count Target Period")]
 		FullCoveragePeriod,
 
-		[Description("Fit To Period")]
-		FitToPeriod = 3,
 		[Description("Not Configured")]
 		[Name("Not Configured")]
 		NotConfigured = 4,
-		[Description("Fixed Daily")]
-		[Name("Fixed Daily")]
-		FixedDaily = 5,
-		[Description("Target Period")]
-		[Name("Target Period")]
-		TargetPeriod = 6,
 	}
 }

@@ -27,8 +27,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Scheduled Rule Count")]
         ScheduledRuleCount = 3,
 
-        [Description("Scheduled Rules")]
-        ScheduledRules = 5,
 
         [Description("Recount")]
         Recount = 6,

@@ -48,8 +48,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         ByLocation = 8,
         [Description("By Lot Serial")]
         ByLotSerial = 9,
-        [Description("Class")]
-        Class = 10,
         [Description("Location Type")]
         LocationType = 11,
     }

@@ -31,24 +31,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("Decide at count time")]
         DecideAtCount = 3,
 
-        [Name("Count In Placed Location")]
-        [Description("Count In Placed Location")]
-        CountInPlacedLocation = 7,
-        [Name("Exclude")]
-        [Description("Exclude")]
-        Exclude = 9,
-        [Name("Search")]
-        [Description("Search")]
-        Search = 11,
-        [Name("Separate Find Item Task")]
-        [Description("Separate Find Item Task")]
-        SeparateFindItemTask = 12,
-        [Description("Count At Location")]
-        CountAtLocation = 13,
-        [Description("Create Search Row")]
-        CreateSearchRow = 14,
-        [Description("Skip")]
-        Skip = 15,
         [Description("Not Configured")]
         NotConfigured = 16,
     }

@@ -23,7 +23,5 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Description("One row per item per location, each confirmed empty separately.")]
         LinePerLocation = 1,
 
-        [Description("Product Per Location")]
-        ProductPerLocation = 2,
     }
 }

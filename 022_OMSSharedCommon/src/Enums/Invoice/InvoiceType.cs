@@ -55,8 +55,6 @@ public enum InvoiceType
 	Commited = 14,
 	[Description("POS Sale")]
 	POSSale = 15,
-	[Description("Proforma Invoice")]
-	ProformaInvoice = 16,
 	[Description("Credit Memo")]
 	CreditMemo = 17,
 	[Description("Online Invoice")]

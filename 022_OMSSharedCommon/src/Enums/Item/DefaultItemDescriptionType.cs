@@ -27,18 +27,12 @@ public enum DefaultItemDescriptionType
 	[Name("NOTES")]
 	[Description("NOTES")]
 	Notes = 5,
-	[Description("Description")]
-	Description = 6,
 	[Description("Purchasing")]
 	Purchasing = 7,
 	[Description("Item")]
 	Item = 8,
 	[Description("None")]
 	None = 9,
-	[Description("Secondary Description")]
-	SecondaryDescription = 10,
-	[Description("Main")]
-	Main = 11,
 	[Description("Manual")]
 	Manual = 12,
 	[Description("Standard")]

@@ -51,8 +51,6 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Manufacture")]
         Manufacture = 11,
 
-        [Description("Group Header Item")]
-        GroupHeaderItem = 137,
         [Description("Section")]
         Section = 186,
         [Description("Selling Stock Item")]
@@ -71,8 +69,6 @@ namespace OMS.Shared.Common.Enums.Item
         Set = 197,
         [Description("Standard")]
         Standard = 198,
-        [Description("Non Stock")]
-        NonStock = 199,
         [Description("Temp")]
         Temp = 200,
         [Description("Assembly Service")]
@@ -99,14 +95,8 @@ namespace OMS.Shared.Common.Enums.Item
         GLAccount = 211,
         [Description("Generic")]
         Generic = 212,
-        [Description("Inventory Assembly")]
-        InventoryAssembly = 213,
-        [Description("Inventory Part")]
-        InventoryPart = 214,
         [Description("Inventory Part Assembly")]
         InventoryPartAssembly = 215,
-        [Description("Kit")]
-        Kit = 216,
         [Description("Make Package")]
         MakePackage = 217,
         [Description("Negative Service")]
@@ -135,8 +125,6 @@ namespace OMS.Shared.Common.Enums.Item
         Package = 234,
         [Description("Regular")]
         Regular = 235,
-        [Description("Item Group Header")]
-        ItemGroupHeader = 238,
         [Description("Non Stockkit")]
         NonStockkit = 239,
         [Description("Dynamic Kit")]
@@ -145,8 +133,6 @@ namespace OMS.Shared.Common.Enums.Item
         Deposit = 241,
         [Description("Sub Category")]
         SubCategory = 242,
-        [Description("Non Inventory Part")]
-        NonInventoryPart = 243,
         [Description("Description")]
         Description = 244,
         [Description("Subtotal")]
@@ -165,8 +151,6 @@ namespace OMS.Shared.Common.Enums.Item
         UNPAIRED = 252,
         [Description("Buy")]
         Buy = 253,
-        [Description("Group Item")]
-        GroupItem = 254,
         [Description("Material")]
         Material = 255,
         [Description("Matrix")]

@@ -21,8 +21,6 @@ namespace OMS.Shared.Common.Enums.Item
 
         [Description("Item Cost")]
         ItemCost = 5,
-        [Description("None")]
-        None = 7,
         [Description("Book Cost")]
         BookCost = 8,
     }

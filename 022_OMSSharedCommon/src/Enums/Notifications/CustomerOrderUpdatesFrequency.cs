@@ -14,10 +14,4 @@ public enum CustomerOrderUpdatesFrequency
     [Description("Instant")]
     Instant = 2,
 
-    [Description("Disabled")]
-    Disabled = 3,
-    [Description("Never")]
-    Never = 4,
-    [Description("None")]
-    None = 5,
 }

@@ -18,8 +18,6 @@ public enum PickOrderQuickViewLineStatus
 	[Name("Line Attn")]
 	LineAttention,
 
-	[Name("Attention Needed")]
-	AttentionNeeded = 5,
 	[Name("Not Available")]
 	NotAvailable = 6,
 	[Name("Pending")]

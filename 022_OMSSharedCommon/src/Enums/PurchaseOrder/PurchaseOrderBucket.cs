@@ -45,8 +45,6 @@ public enum PurchaseOrderBucket
     Pending = 14,
     [Description("Hold")]
     Hold = 15,
-    [Description("Requests")]
-    Requests = 16,
     [Description("Not Received")]
     NotReceived = 17,
     [Description("Partially Received")]

@@ -84,16 +84,10 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         BestAvailableDay = 35,
         [Description("Create Inventory Adjustment")]
         CreateInventoryAdjustment = 36,
-        [Description("Create PO Request")]
-        CreatePORequest = 37,
-        [Description("Create Purchase Order Request")]
-        CreatePurchaseOrderRequest = 38,
         [Description("Customer Pickup")]
         CustomerPickup = 39,
         [Description("Customer Service")]
         CustomerService = 40,
-        [Description("Do Not Create Purchase Order Request")]
-        DoNotCreatePurchaseOrderRequest = 41,
         [Description("Drop Ship")]
         DropShip = 42,
         [Description("Drop Ship From Other Store")]
@@ -102,8 +96,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         IncomingPO = 44,
         [Description("Manual Inventory Reservation")]
         ManualInventoryReservation = 45,
-        [Description("Mark Out Of Stock")]
-        MarkOutOfStock = 46,
         [Description("No Allocation")]
         NoAllocation = 47,
         [Description("No Need Purchase Orders")]
@@ -140,8 +132,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Reserve = 64,
         [Description("Reserve And Reserve From Existing Production Line Request")]
         ReserveAndReserveFromExistingProductionLineRequest = 65,
-        [Description("Reserve From Purchase Orders")]
-        ReserveFromPurchaseOrders = 66,
         [Description("Reserve From Storage Locations Or Create Purchase Order")]
         ReserveFromStorageLocationsOrCreatePurchaseOrder = 67,
         [Description("Reserve From Transfer Request")]
@@ -162,16 +152,10 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         TransferToOtherStore = 75,
         [Description("Two Step Transfer To Other Store")]
         TwoStepTransferToOtherStore = 76,
-        [Description("Use In Stock")]
-        UseInStock = 77,
         [Description("Use In Stock And Add Info Existing PO")]
         UseInStockAndAddInfoExistingPO = 78,
-        [Description("Use In Stock And Create New Purchase Order")]
-        UseInStockAndCreateNewPurchaseOrder = 79,
         [Description("Use In Stock And Create New Work Order")]
         UseInStockAndCreateNewWorkOrder = 80,
-        [Description("Use In Stock And Reserve From Purchase Orders")]
-        UseInStockAndReserveFromPurchaseOrders = 81,
         [Description("Vendor Drop Ship")]
         VendorDropShip = 82,
         [Description("Vendor Service")]

@@ -96,8 +96,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         ExpiredQuote = 40,
         [Description("Informal Quote")]
         InformalQuote = 41,
-        [Description("Quote")]
-        Quote = 42,
         [Description("Ready To Ship Complete")]
         ReadyToShipComplete = 43,
         [Description("Ready To Ship Partial")]

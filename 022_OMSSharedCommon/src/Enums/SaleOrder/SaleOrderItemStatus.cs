@@ -210,16 +210,14 @@ public enum SaleOrderItemStatus
     [StatusColor("#757575")]
     [Order(4)]
     CheckStock = 34,
-    [Description("Cancelled")]
-    Cancelled,
     [Description("Deleted")]
-    Deleted,
+    Deleted = 36,
     [Description("New")]
-    New,
+    New = 37,
     [Description("Reversed Expense")]
-    ReversedExpense,
+    ReversedExpense = 38,
     [Description("Refunded")]
-    Refunded,
+    Refunded = 39,
     [Description("Split Quantity")]
     SplitQuantity = 40,
     [Description("Transfer Consignment")]

@@ -230,8 +230,6 @@ public enum SaleOrderStatus
     AccountEstimate = 105,
     [Description("Closed Sales Order")]
     ClosedSalesOrder = 106,
-    [Description("Credit On Hold")]
-    CreditOnHold = 107,
     [Description("Finalized")]
     Finalized = 108,
     [Description("Fulfilled")]
@@ -240,8 +238,6 @@ public enum SaleOrderStatus
     None = 110,
     [Description("Packed")]
     Packed = 111,
-    [Description("Pending Acknowledgment")]
-    PendingAcknowledgment = 112,
     [Description("Picking")]
     Picking = 113,
     [Description("Printed")]

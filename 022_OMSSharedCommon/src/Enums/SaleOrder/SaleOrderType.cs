@@ -23,10 +23,8 @@ public enum SaleOrderType
     [Name("Change Order")]
     [Description("Change Order")]
     ChangeOrder = 3,
-    [Description("Point Of Sale Order")]
-    PointOfSaleOrder,
     [Description("Proposal")]
-    Proposal,
+    Proposal = 5,
 
     [Description("Credit")]
     Credit = 7,

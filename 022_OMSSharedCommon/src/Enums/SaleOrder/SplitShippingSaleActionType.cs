@@ -16,7 +16,4 @@ public enum SplitShippingSaleActionType
     [Name("Transfer to {0}")]
     [Description("Transfer to {0}")]
     TransferToSaleOrderStore = 1,
-    [Name("Allocation Warehouse")]
-    [Description("Allocation Warehouse")]
-    AllocationWarehouse = 2,
 }

@@ -20,34 +20,18 @@ public enum ItemNameDisplayMode
     ShowSkuAndItemName = 3,
     [Description("Default")]
     Default,
-    [Description("Item Name")]
-    ItemName,
-    [Description("Item Name And Item SKU")]
-    ItemNameAndItemSKU,
     [Description("Item Number And Mill Number")]
-    ItemNumberAndMillNumber,
-    [Description("Item SKU")]
-    ItemSKU,
+    ItemNumberAndMillNumber = 7,
     [Description("Mill Number")]
-    MillNumber,
+    MillNumber = 9,
 
-    [Description("Hide")]
-    Hide = 13,
 
-    [Description("Name")]
-    Name = 14,
 
-    [Description("Name And Sku")]
-    NameAndSku = 15,
 
     [Description("Name And Description")]
     NameAndDescription = 16,
 
-    [Description("SKU Number")]
-    SKUNumber = 17,
 
-    [Description("Item Name SKU Number")]
-    ItemNameSKUNumber = 18,
 
     [Description("Vendor And Hide Customer")]
     VendorAndHideCustomer = 19,
@@ -61,8 +45,4 @@ public enum ItemNameDisplayMode
     ItemDescription = 22,
     [Description("Customer Item Name")]
     CustomerItemName = 23,
-    [Description("None")]
-    None = 24,
-    [Description("Dont Use")]
-    DontUse = 25,
 }

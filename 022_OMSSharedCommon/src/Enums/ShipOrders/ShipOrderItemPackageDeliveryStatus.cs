@@ -32,11 +32,5 @@ public enum ShipOrderItemPackageDeliveryStatus
     [StatusColor("#F44336")]
     ReturnedToSender = 5,
 
-    [Description("Pre Transit")]
-    [StatusColor("#2196F3")]
-    PreTransit = 6,
 
-    [Description("Transit")]
-    [StatusColor("#F57C00")]
-    Transit = 7,
 }

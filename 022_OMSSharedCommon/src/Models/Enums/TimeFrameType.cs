@@ -17,19 +17,13 @@ public enum TimeFrameType
     At,
     [Description("Between")]
     Between,
-    [Description("Exact Time")]
-    ExactTime,
     [Description("From Model")]
-    FromModel,
+    FromModel = 6,
 
     [Description("Deadline")]
     Deadline = 7,
     [Description("No Later Than")]
     NoLaterThan = 9,
-    [Description("Not Specified")]
-    NotSpecified = 10,
-    [Description("Range")]
-    Range = 11,
     [Description("Low Rate")]
     LowRate = 12,
 }

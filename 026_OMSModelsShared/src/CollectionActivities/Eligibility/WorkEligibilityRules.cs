@@ -125,11 +125,11 @@ public static class WorkEligibilityRules
                 return localDay.DayOfWeek == DayOfWeek.Thursday;
             case CollectionCallSchedule.EveryFriday:
                 return localDay.DayOfWeek == DayOfWeek.Friday;
-            case CollectionCallSchedule.Every1stMondayMonth:
+            case CollectionCallSchedule.FirstMondayOfMonth:
                 return localDay == FirstWeekdayOfMonth(localDay, DayOfWeek.Monday);
-            case CollectionCallSchedule.LastMondayInMonth:
+            case CollectionCallSchedule.LastMondayOfMonth:
                 return localDay == LastWeekdayOfMonth(localDay, DayOfWeek.Monday);
-            case CollectionCallSchedule.FirstBusinessDay:
+            case CollectionCallSchedule.FirstBusinessDayOfMonth:
                 return localDay == FirstBusinessDayOfMonth(localDay);
             // Unknown or unlisted schedules never match any day.
             default:
@@ -214,7 +214,7 @@ public static class WorkEligibilityRules
             return ARActionQueue.Snoozed;
         }
 
-        // A Field handling method wins over any activity type.
+        // A FieldVisit handling method wins over any activity type.
         if (input.HandlingMethod == PaymentHandlingMethod.Field)
         {
             return ARActionQueue.FieldVisits;
@@ -267,7 +267,7 @@ public static class WorkEligibilityRules
                     return ARActionQueue.Call;
                 case CollectionStartingMethod.Email:
                     return ARActionQueue.Email;
-                case CollectionStartingMethod.Field:
+                case CollectionStartingMethod.FieldVisit:
                     return ARActionQueue.FieldVisits;
                 case CollectionStartingMethod.Fax:
                     return ARActionQueue.PaymentsToProcess;

@@ -11,11 +11,8 @@ public enum CreateTaskMode
 
     AskUser = 3,
 
-    Always = 4,
 
-    Never = 5,
 
     AskDefaultChecked = 6,
 
-    NoTask = 7,
 }

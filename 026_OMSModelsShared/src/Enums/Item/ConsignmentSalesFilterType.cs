@@ -9,5 +9,4 @@ public enum ConsignmentSalesFilterType
     NoConsignment,
     Consignment,
 
-    NotConsignment = 2,
 }

@@ -16,22 +16,5 @@ public enum PrintItemLabelType
     /// </summary>
     [Description("Print Marker Label With Price")] PrintMarkerLabelWithPrice,
     [Description("Print Marker Label Without Price")] PrintMarkerLabelWithoutPrice,
-    [Description("Item Barcode")] ItemBarcode = 6,
     [Description("Item Barcode Big Left Indent")] ItemBarcodeBigLeftIndent = 7,
-    [Description("Item Discount")]
-    ItemDiscount = 8,
-    [Description("Marker Label With Price")]
-    MarkerLabelWithPrice = 9,
-    [Description("Marker Label Without Price")]
-    MarkerLabelWithoutPrice = 10,
-    [Description("Barcode With Price")]
-    BarcodeWithPrice = 11,
-    [Description("Barcode Without Price")]
-    BarcodeWithoutPrice = 12,
-    [Description("Item Discount Label")]
-    ItemDiscountLabel = 13,
-    [Description("Marker Without Price")]
-    MarkerWithoutPrice = 14,
-    [Description("Marker With Price")]
-    MarkerWithPrice = 15,
 }

@@ -11,15 +11,14 @@ namespace OMS.Models.Shared.Enums.Payment
         /// <returns>The corresponding RefundType, or null if the card type does not map to a refund type.</returns>
         public static RefundType? MapToRefundType(this CreditCardTypes type)
         {
-            // The names differ between the two enums, for example Diners and DinersClub, or Jcb
-            // and JCB. Keep this mapping and MapToCardType exact inverses of each other.
+            // Keep this mapping and MapToCardType exact inverses of each other.
             return type switch
             {
                 CreditCardTypes.MasterCard => RefundType.MasterCard,
                 CreditCardTypes.Visa => RefundType.Visa,
                 CreditCardTypes.AmericanExpress => RefundType.AmericanExpress,
                 CreditCardTypes.Discover => RefundType.Discover,
-                CreditCardTypes.Diners => RefundType.DinersClub,
+                CreditCardTypes.Diners => RefundType.Diners,
                 CreditCardTypes.Jcb => RefundType.Jcb,
                 _ => null,
             };
@@ -39,7 +38,7 @@ namespace OMS.Models.Shared.Enums.Payment
                 RefundType.Discover => CreditCardTypes.Discover,
                 RefundType.MasterCard => CreditCardTypes.MasterCard,
                 RefundType.Visa => CreditCardTypes.Visa,
-                RefundType.DinersClub => CreditCardTypes.Diners,
+                RefundType.Diners => CreditCardTypes.Diners,
                 RefundType.Jcb => CreditCardTypes.Jcb,
                 _ => null
             };

@@ -30,8 +30,6 @@ public enum UserTaskStatus
     Open = 9,
     [Description("Past Due")]
     PastDue = 10,
-    [Description("Closed")]
-    Closed = 11,
     [Description("All")]
     All = 12,
     [Description("New")]

@@ -11,5 +11,5 @@ public class ReportSorting
     public string FieldName { get; set; }
     public OrderDirection Direction { get; set; }
 
-    public SortType GetSortType() => Direction is OrderDirection.Descending or OrderDirection.Desc ? SortType.Descending : SortType.Ascending;
+    public SortType GetSortType() => Direction == OrderDirection.Descending ? SortType.Descending : SortType.Ascending;
 }

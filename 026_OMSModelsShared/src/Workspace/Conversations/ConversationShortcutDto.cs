@@ -25,7 +25,7 @@ namespace OMS.Models.Shared.Workspace.Conversations
         public DateTime CreateDate { get; set; }
         public DateTime? ModifyDate { get; set; }
 
-        public bool CanRename => Kind == ConversationShortcutKind.Custom;
-        public bool CanDelete => Kind == ConversationShortcutKind.Custom;
+        public bool CanRename => Kind == ConversationShortcutKind.CustomSavedSearch;
+        public bool CanDelete => Kind == ConversationShortcutKind.CustomSavedSearch;
     }
 }

@@ -213,7 +213,7 @@ public partial class QuotingReportService
             OrderId = model.QuoteId,
             VendorId = model.VendorId,
             TemplateOrder = model,
-            PageType = model.VendorQuoteType == VendorQuoteType.AvailableOrder ? PageType.AvailableOrder : PageType.QuoteRequest,
+            PageType = model.VendorQuoteType == VendorQuoteType.AvailableOrder ? PageType.AvailableOrder : PageType.RateQuote,
             EmailTemplateActionType = EmailTemplateActionType.VendorQuote,
             FilePaths = filePath,
             Email = [model.VendorEmail!],

@@ -114,13 +114,13 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
                 {
                     switch (ParentViewModel.ItemNameDisplayMode)
                     {
-                        case ItemNameDisplayMode.ItemName:
+                        case ItemNameDisplayMode.ShowItemName:
                             return Model.ItemName;
 
-                        case ItemNameDisplayMode.SKUNumber:
+                        case ItemNameDisplayMode.ShowSku:
                             return Model.SKUNumber;
 
-                        case ItemNameDisplayMode.ItemNameSKUNumber:
+                        case ItemNameDisplayMode.ShowSkuAndItemName:
                             return Model.ItemName + Environment.NewLine + Model.SKUNumber;
 
                         case ItemNameDisplayMode.ItemDescription:

@@ -312,7 +312,7 @@ namespace OMS.Quoting.ViewModels.ComparePricing
                     IsRateQuote = true;
                     IsSkipPo = false;
                     break;
-                case CheckPriceCostType.OrderAvailable:
+                case CheckPriceCostType.AvailableQuote:
                     IsRateQuote = false;
                     IsCreatePo = false;
                     IsAvailableOrder = true;
@@ -1367,7 +1367,7 @@ namespace OMS.Quoting.ViewModels.ComparePricing
 
             if (IsAvailableOrder)
             {
-                return CheckPriceCostType.OrderAvailable;
+                return CheckPriceCostType.AvailableQuote;
             }
 
             if (IsRateQuote)

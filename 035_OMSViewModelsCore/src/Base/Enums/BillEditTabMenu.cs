@@ -7,7 +7,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         JournalEntry,
         ProfitAndLoss,
 
-        Items = 4,
         PickUpsAndDelivery = 5,
         Expenses = 6,
         Notes = 7,

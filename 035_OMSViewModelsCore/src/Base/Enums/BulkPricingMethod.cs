@@ -20,13 +20,5 @@ namespace OMS.ViewModels.Core.Base.Enums
         [Description("Deduct %")]
         DeductPercent,
 
-        [Description("Add Percent To Current")]
-        AddPercentToCurrent = 6,
-        [Description("Cost Plus Landed Cost Markup")]
-        CostPlusLandedCostMarkup = 7,
-        [Description("Deduct Percent From Current")]
-        DeductPercentFromCurrent = 8,
-        [Description("Use Existing Price")]
-        UseExistingPrice = 9,
     }
 }

@@ -10,8 +10,5 @@ namespace OMS.ViewModels.Core.Base.Enums
         Step,
         Charm,
 
-        CharmPriceEnding = 4,
-        RoundToStep = 5,
-        TwoDecimalPlaces = 6,
     }
 }

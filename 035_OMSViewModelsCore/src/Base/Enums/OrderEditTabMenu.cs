@@ -22,7 +22,6 @@ namespace OMS.ViewModels.Core.Base.Enums
 
         Delivery = 14,
         Info = 15,
-        Items = 16,
         Split = 17,
         Ticket = 18,
         Detail = 19,

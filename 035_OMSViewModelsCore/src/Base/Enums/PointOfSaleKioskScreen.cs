@@ -8,8 +8,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Items,
 
         Cart = 4,
-        Category = 5,
         EmptyListNotification = 6,
-        ItemClass = 7,
     }
 }

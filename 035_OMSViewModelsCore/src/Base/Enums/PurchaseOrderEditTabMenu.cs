@@ -6,7 +6,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         OrderItems,
         Payments,
 
-        Items = 3,
         Schedule = 4,
     }
 }

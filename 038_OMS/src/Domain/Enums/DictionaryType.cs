@@ -27,28 +27,4 @@ public enum DictionaryType
     [Description("Currencies")] Currencies, 
     [Description("Document Tags")] DocumentTags,
 
-    [Description("Currency")]
-    Currency = 17,
-    [Description("None")]
-    None = 18,
-    [Description("Payment Term")]
-    PaymentTerm = 19,
-    [Description("Performer")]
-    Performer = 20,
-    [Description("Quote Reject Reason")]
-    QuoteRejectReason = 21,
-    [Description("Sales Representative")]
-    SalesRepresentative = 22,
-    [Description("Shipping Method")]
-    ShippingMethod = 23,
-    [Description("Tag")]
-    Tag = 24,
-    [Description("Truck Type")]
-    TruckType = 25,
-    [Description("Unit Of Measure")]
-    UnitOfMeasure = 26,
-    [Description("Work Order Template")]
-    WorkOrderTemplate = 27,
-    [Description("Zone")]
-    Zone = 28,
 }

@@ -36,13 +36,10 @@ public enum PageType
 
     BillManagement = 31,
     ShipOrder = 71,
-    QuoteRequest = 72,
-    EstimateOrder = 74,
     Vendor = 78,
     TransferOrderReports = 80,
     PaymentMade = 81,
     VendorPaymentReceipt = 82,
-    Quotation = 83,
     ShippingOrder = 84,
     CustomerCreditInfo = 85,
     ItemShippingOrder = 86,
@@ -73,7 +70,6 @@ public enum PageType
     ProductionPurchaseNewPO_LC_PI = 112,
     ReceivableInvoicePaymentTransaction = 113,
 
-    SaleQuote = 79,
     SubWorkOrder = 114,
     Crew = 115,
     AdditionalFee = 116,

@@ -106,7 +106,7 @@ namespace OMS.Navigation.Listener.Navigation
             var model = new SendEmailModel()
             {
                 EmailTemplateActionType = EmailTemplateActionType.PrintPreviewSave,
-                PageType = PageType.QuoteRequest,
+                PageType = PageType.RateQuote,
                 TemplateOrder = quoteRequest
             };
 

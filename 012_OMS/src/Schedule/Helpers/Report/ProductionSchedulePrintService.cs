@@ -67,11 +67,11 @@ public class ProductionSchedulePrintService
     {
         var companySettings = await _companySettingsProvider.Get();
         // The report binds to a single row wrapped in an array. The item name is hidden only when
-        // the company item-name display mode is DontUse.
+        // the company item-name display mode is NotShowSkuOrItemName.
         var report = new ProductionSchedulePickListReport
         {
             DataSource = new[] { dataSource },
-            HideItemName = companySettings.CustomerItemNameDisplayMode == ItemNameDisplayMode.DontUse
+            HideItemName = companySettings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NotShowSkuOrItemName
         };
 
         // A quick print sends the report to the printer with no preview and no owner window.

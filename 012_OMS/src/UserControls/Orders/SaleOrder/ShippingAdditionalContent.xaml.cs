@@ -140,9 +140,9 @@ public partial class ShippingAdditionalContent: IAdditionalOrderDateControl
                     break;
                 }
 
-                AutoOpenNextControl(AutoOpenItemType.Representatives);
+                AutoOpenNextControl(AutoOpenItemType.Representative);
                 break;
-            case AutoOpenItemType.Representatives:
+            case AutoOpenItemType.Representative:
                 if (AutoOpenOptions.Representatives && ThirdControl.IsHitTestVisible && ThirdControl.IsEnabled)
                 {
                     ThirdControl.IsDropDownOpen = true;
@@ -203,7 +203,7 @@ public partial class ShippingAdditionalContent: IAdditionalOrderDateControl
     /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
     private void SecondControlOnSelectionChanged(object sender, EventArgs e)
     {
-        AutoOpenNextControl(AutoOpenItemType.Representatives);
+        AutoOpenNextControl(AutoOpenItemType.Representative);
     }
 
     /// <summary>

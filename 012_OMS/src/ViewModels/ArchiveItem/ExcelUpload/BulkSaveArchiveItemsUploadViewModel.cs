@@ -112,7 +112,7 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
         {
             OrderType = BusinessObjectType.ArchiveItem,
             AllTransactionCount = objects.GroupBy(x => x.Name.ToLower()).Count(),
-            BulkActionType = BulkBackgroundActionType.ArchiveItemBulkSave,
+            BulkActionType = BulkBackgroundActionType.BulkCreateUpdateArchiveItems,
             Status = BulkBackgroundActionStatus.Loading
         };
         _allItemsCount = objects.GroupBy(x => x.Name.ToLower()).Count();

@@ -1131,7 +1131,7 @@ namespace OMS.ViewModels.Bill.Edit
             ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel
             {
                 ItemId = SelectedItem.Id.Value,
-                RuleType = CartonCBMRuleType.Purchase,
+                RuleType = CartonCBMRuleType.PurchaseCarton,
                 Extended = true,
                 CartonCBMRule = SelectedCartonCBMRule,
                 CurrentQty = Qty,

@@ -55,7 +55,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             groupItem.Map(_savedItem.Copy());
             // Kit groups are pasted with their sub-lines collapsed, and each sub-line copies this
             // flag below.
-            groupItem.IsItemsHidden = groupItem.Model.Item?.Type == ItemType.Kit;
+            groupItem.IsItemsHidden = groupItem.Model.Item?.Type == ItemType.AssemblyItem;
             items.Add(groupItem);
 
             foreach (var childItem in _savedItem.ChildItems)

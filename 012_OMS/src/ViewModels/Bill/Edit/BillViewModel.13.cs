@@ -476,7 +476,7 @@ namespace OMS.ViewModels.Bill.Edit
 
             // Any print or email output, or an explicit SkipClose, keeps the window open after
             // saving.
-            if (actionManagerResult.OutputAction != ActionsManagerNextActionOutput.ToNone || actionManagerResult.SkipClose)
+            if (actionManagerResult.OutputAction != ActionsManagerNextActionOutput.None || actionManagerResult.SkipClose)
             {
                 skipClose = true;
             }
@@ -503,12 +503,12 @@ namespace OMS.ViewModels.Bill.Edit
                 return;
             }
 
-            if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.ToPrinder)
+            if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.Print)
             {
                 await PrintReport(null);
             }
 
-            if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.ToEmail)
+            if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.Email)
             {
                 await EmailReport(null);
             }

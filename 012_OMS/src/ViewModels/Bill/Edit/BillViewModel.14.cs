@@ -153,7 +153,7 @@ namespace OMS.ViewModels.Bill.Edit
                 await PrintReport(null);
             }
             
-            if (actionManagerData.OutputAction == ActionsManagerNextActionOutput.EmailTo)
+            if (actionManagerData.OutputAction == ActionsManagerNextActionOutput.Email)
             {
                 await EmailReport(null);
             }

@@ -222,7 +222,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// It will be deactivated if you try to open proforma from other part of the system,
         /// Donn't disable this,
         /// </summary>
-        public bool CanUpdate => Type != BillType.ProFormaBill && Type != BillType.ReadOnly;
+        public bool CanUpdate => Type != BillType.Proforma && Type != BillType.ReadOnly;
 
         public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
@@ -326,7 +326,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// <summary>
         /// A pro forma bill is also excluded by CanUpdate, so it can never be edited here.
         /// </summary>
-        public bool IsProforma => Type == BillType.ProFormaBill;
+        public bool IsProforma => Type == BillType.Proforma;
 
         public long? PaymentId { get; set; }
 

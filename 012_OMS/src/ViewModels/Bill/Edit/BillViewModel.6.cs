@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
 
-        public DelegateCommand GoToItemsTabCommand => GetCommand(() => GoToItemsTabCommand, () => SelectedTabMenu = BillEditTabMenu.Items);
+        public DelegateCommand GoToItemsTabCommand => GetCommand(() => GoToItemsTabCommand, () => SelectedTabMenu = BillEditTabMenu.OrderItems);
 
         public SimpleAsyncDelegateCommand MemorizeRecurringCommand => GetAsyncCommand(() => MemorizeRecurringCommand, CreateRecurringOrder);
 
@@ -241,8 +241,8 @@ namespace OMS.ViewModels.Bill.Edit
             }
 
             // Save
-            var action = ActionsManagerNextActionOutput.Nothing;
-            // The source tells the save which action to run next. Closing keeps Nothing, Printing
+            var action = ActionsManagerNextActionOutput.None;
+            // The source tells the save which action to run next. Closing keeps None, Printing
             // maps to Print, and Emailing maps to Email.
             if (source == CheckChangedSource.Printing)
             {

@@ -58,7 +58,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         // items tab, as a brand-new bill does. The backing field is
         // set directly, so the change notification is raised by hand.
         if (Id is not null || BillModelParam is not null || BillMergeModel?.BillIds?.Count > 0) {
-            _selectedTabMenu = BillEditTabMenu.Items;
+            _selectedTabMenu = BillEditTabMenu.OrderItems;
             RaisePropertyChanged(nameof(SelectedTabMenu));
         }
 

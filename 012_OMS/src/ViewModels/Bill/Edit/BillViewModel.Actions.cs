@@ -68,7 +68,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             HasLinkedCommissions = Model.HasLinkedCommissions,
             HasLinkedFreightSaleOrderItems = OrderItems.Any(x => !x.IsEmptyItem && x.Model.HasLinkedFreightSaleOrderItem),
             NextAction = ActionsManagerNextAction.CloseOrder,
-            OutputAction = ActionsManagerNextActionOutput.ToNone
+            OutputAction = ActionsManagerNextActionOutput.None
         });
     }
 
@@ -91,7 +91,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             Title = ActionType.ConvertToInReview.GetEnumDescription(),
             IsDropShip = IsDropShip,
             NextAction = ActionsManagerNextAction.Cancel,
-            OutputAction = ActionsManagerNextActionOutput.ToNone
+            OutputAction = ActionsManagerNextActionOutput.None
         });
     }
 

@@ -203,7 +203,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     private DynamicDictionaryInfoDto _scacNumberInfo;
     private EntitySyncStatus _syncStatus;
     private DateTime? _lastSyncDate;
-    private BillEditTabMenu _selectedTabMenu = BillEditTabMenu.Items;
+    private BillEditTabMenu _selectedTabMenu = BillEditTabMenu.OrderItems;
     private BillSplitManager _billSplitManager;
 
     #endregion

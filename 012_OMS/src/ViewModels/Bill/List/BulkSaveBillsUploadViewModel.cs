@@ -196,7 +196,7 @@ namespace OMS.ViewModels.Bill.List
           ProgressMessage = string.Empty;
         }
 
-        _messageDialog.Show("Bulk import action already running", MessageType.Alert);
+        _messageDialog.Show("Bulk import action already running", MessageType.Warning);
       }
       else if (ActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled)
       {

@@ -19,7 +19,7 @@ namespace OMS.ViewModels.BoxLabel.Helpers
 
         public CartonCBMRuleDto ResolveRule(IEnumerable<CartonCBMRuleDto> rules)
         {
-            return rules.FirstPersistedRuleOfType(CartonCBMRuleType.Purchase);
+            return rules.FirstPersistedRuleOfType(CartonCBMRuleType.PurchaseCarton);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.DetailedPanels
                 {
                     // With no item types given, the list is limited to stock, non-stock, non-stock
                     // kit and dynamic kit items.
-                    ContainerLoadOrderItemList.ExternalItemTypes = new List<ItemType> { ItemType.Stock, ItemType.NonStock, ItemType.NonStockkit, ItemType.DynamicKit };
+                    ContainerLoadOrderItemList.ExternalItemTypes = new List<ItemType> { ItemType.Stock, ItemType.NonInventoryItem, ItemType.NonStockkit, ItemType.DynamicKit };
                 }
                 ContainerLoadOrderItemList.ParentViewModel = this;
                 // Runs without being awaited, so the panel can show before the list has loaded.

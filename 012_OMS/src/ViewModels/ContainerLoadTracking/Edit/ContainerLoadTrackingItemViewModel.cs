@@ -505,7 +505,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel
                 {
                     ItemId = SelectedItem.Id!.Value,
-                    RuleType = CartonCBMRuleType.Purchase
+                    RuleType = CartonCBMRuleType.PurchaseCarton
                 };
 
                 var rule = _navigationExplorer

@@ -422,7 +422,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take,
-                Type = ShipmentPortType.Export
+                Type = ShipmentPortType.ExportPort
             };
 
             var items = await _shipmentPortService.Search(portFilter);
@@ -446,7 +446,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take,
-                Type = ShipmentPortType.Import,
+                Type = ShipmentPortType.ImportPort,
                 WarehouseId = Warehouse?.Id
             };
 

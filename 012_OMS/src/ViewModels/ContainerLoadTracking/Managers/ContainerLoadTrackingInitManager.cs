@@ -219,7 +219,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Managers
 
             await vm.TransactionPanel.RefreshDataAsync(true);
 
-            vm.AttachFilesList.StorageSourceType = StorageSourceType.ContainerLoadOrder;
+            vm.AttachFilesList.StorageSourceType = StorageSourceType.ShipmentLoadTracking;
             // For a new order the id is null, so the attachment list has no source to load from
             // yet.
             vm.AttachFilesList.SourceId = id;

@@ -244,7 +244,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             RaisePropertyChanged(() => AttentionEntriesCount);
         }
 
-        protected override StorageSourceType AttachmentsSourceType => StorageSourceType.ContainerLoadOrder;
+        protected override StorageSourceType AttachmentsSourceType => StorageSourceType.ShipmentLoadTracking;
 
         protected override long? AttachmentsSourceId => Model?.Id;
 
@@ -540,7 +540,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
                 Name = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take,
-                Type = ShipmentPortType.Export
+                Type = ShipmentPortType.ExportPort
             };
 
             var portsTask = await _shipmentPortService.Search(gridFilter);
@@ -565,7 +565,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
                 Skip = filter.Skip,
                 Take = filter.Take,
                 WarehouseId = Warehouse?.Id,
-                Type = ShipmentPortType.Import
+                Type = ShipmentPortType.ImportPort
             };
 
             var portsTask = await _shipmentPortService.Search(gridFilter);

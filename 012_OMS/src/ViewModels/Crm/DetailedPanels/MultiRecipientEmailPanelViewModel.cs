@@ -269,7 +269,7 @@ public class MultiRecipientEmailPanelViewModel :
     {
         var templates =
             ( await
-                _emailTemplateService.Search(  filter, Model.OrderType, Model.EmailTemplateActionType, EmailTemplateType.Html) ).ToList();
+                _emailTemplateService.Search(  filter, Model.OrderType, Model.EmailTemplateActionType, EmailTemplateType.Email) ).ToList();
         if ( filter.Skip == 0 )
         {
             EmailTemplates = new ObservableRangeCollection<EmailTemplateDto>( templates );
@@ -343,7 +343,7 @@ public class MultiRecipientEmailPanelViewModel :
     private StorageSourceType GetStorageSourceType( BusinessObjectType orderType )
     {
         if ( orderType == BusinessObjectType.Order || orderType == BusinessObjectType.CustomerRequest )
-            return StorageSourceType.Order;
+            return StorageSourceType.SaleOrder;
         if ( orderType == BusinessObjectType.CrmBrand )
             return StorageSourceType.Brand;
 

@@ -49,7 +49,7 @@ public class MultiRecipientEmailSenderManager
                 return await SendBrandOpportunityEmail((long)orderId!, emailSubject, emailBody, ownerContacts, attachments, scheduleDate);
             case BusinessObjectType.CustomerStatement:
                 return await SendCustomerStatementsEmail(emailSubject, emailBody, ownerContacts, additionalData, scheduleDate);
-            case BusinessObjectType.CRMInventoryOffer:
+            case BusinessObjectType.InventoryOffer:
                 return await SendInventoryOfferEmail(emailSubject, emailBody, ownerContacts, attachments, additionalData, scheduleDate);
             default:
                 return false;

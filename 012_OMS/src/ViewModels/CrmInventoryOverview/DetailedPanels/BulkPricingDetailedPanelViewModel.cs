@@ -51,11 +51,11 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             string Description,
             string Group)[] MethodMeta =
         {
-            (BulkPricingMethod.UseExistingPrice, OMS.Resources.Dictionary.l_CrmMethodCopyCurrentToRateTitle, OMS.Resources.Dictionary.l_CrmMethodCopyCurrentToRateDesc, UseExistingPriceGroup),
+            (BulkPricingMethod.CopyCurrentPriceToRate, OMS.Resources.Dictionary.l_CrmMethodCopyCurrentToRateTitle, OMS.Resources.Dictionary.l_CrmMethodCopyCurrentToRateDesc, UseExistingPriceGroup),
             (BulkPricingMethod.CostPlusMarkup, OMS.Resources.Dictionary.l_CrmMethodCostPlusMarkupTitle, OMS.Resources.Dictionary.l_CrmMethodCostPlusMarkupDesc, CalculateFromCostGroup),
-            (BulkPricingMethod.CostPlusLandedCostMarkup, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedTitle, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedDesc, CalculateFromCostGroup),
-            (BulkPricingMethod.AddPercentToCurrent, OMS.Resources.Dictionary.l_CrmMethodAddPercentTitle, OMS.Resources.Dictionary.l_CrmMethodAddPercentDesc, AdjustPriceGroup),
-            (BulkPricingMethod.DeductPercentFromCurrent, OMS.Resources.Dictionary.l_CrmMethodDeductPercentTitle, OMS.Resources.Dictionary.l_CrmMethodDeductPercentDesc, AdjustPriceGroup),
+            (BulkPricingMethod.CostPlusLandedCostPlusMarkup, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedTitle, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedDesc, CalculateFromCostGroup),
+            (BulkPricingMethod.AddPercent, OMS.Resources.Dictionary.l_CrmMethodAddPercentTitle, OMS.Resources.Dictionary.l_CrmMethodAddPercentDesc, AdjustPriceGroup),
+            (BulkPricingMethod.DeductPercent, OMS.Resources.Dictionary.l_CrmMethodDeductPercentTitle, OMS.Resources.Dictionary.l_CrmMethodDeductPercentDesc, AdjustPriceGroup),
             (BulkPricingMethod.MSRPDiscount, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountTitle, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountDesc, CalculateFromMsrpGroup),
         };
 
@@ -70,9 +70,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private static readonly (BulkPricingRoundMode Mode, string Title, string Description)[] RoundModeMeta =
         {
             (BulkPricingRoundMode.None, OMS.Resources.Dictionary.l_CrmRoundNoneTitle, OMS.Resources.Dictionary.l_CrmRoundNoneDesc),
-            (BulkPricingRoundMode.TwoDecimalPlaces, OMS.Resources.Dictionary.l_CrmRoundCentTitle, OMS.Resources.Dictionary.l_CrmRoundCentDesc),
-            (BulkPricingRoundMode.RoundToStep, OMS.Resources.Dictionary.l_CrmRoundStepTitle, OMS.Resources.Dictionary.l_CrmRoundStepDesc),
-            (BulkPricingRoundMode.CharmPriceEnding, OMS.Resources.Dictionary.l_CrmRoundCharmTitle, OMS.Resources.Dictionary.l_CrmRoundCharmDesc),
+            (BulkPricingRoundMode.Cent, OMS.Resources.Dictionary.l_CrmRoundCentTitle, OMS.Resources.Dictionary.l_CrmRoundCentDesc),
+            (BulkPricingRoundMode.Step, OMS.Resources.Dictionary.l_CrmRoundStepTitle, OMS.Resources.Dictionary.l_CrmRoundStepDesc),
+            (BulkPricingRoundMode.Charm, OMS.Resources.Dictionary.l_CrmRoundCharmTitle, OMS.Resources.Dictionary.l_CrmRoundCharmDesc),
         };
 
         private static readonly string[] StepChipValues =
@@ -145,7 +145,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         public string Section1Summary => MethodMeta.FirstOrDefault(m => m.Method == SelectedMethod).Title;
 
         public string Section2Summary =>
-            SelectedMethod != BulkPricingMethod.UseExistingPrice
+            SelectedMethod != BulkPricingMethod.CopyCurrentPriceToRate
                 ? string.Concat(AmountBaseExpression(), " · ", RoundShort())
                 : OMS.Resources.Dictionary.l_CrmBulkNoAmountNeeded;
 
@@ -172,7 +172,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public string PercentText { get; private set; } = string.Empty;
 
-        public BulkPricingRoundMode RoundMode { get; private set; } = BulkPricingRoundMode.TwoDecimalPlaces;
+        public BulkPricingRoundMode RoundMode { get; private set; } = BulkPricingRoundMode.Cent;
 
         public string Step { get; private set; } = "0.25";
 
@@ -228,9 +228,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             private set => _showMsrp = value;
         }
 
-        public bool ShowStartFrom => SelectedMethod is BulkPricingMethod.CostPlusMarkup or BulkPricingMethod.CostPlusLandedCostMarkup;
+        public bool ShowStartFrom => SelectedMethod is BulkPricingMethod.CostPlusMarkup or BulkPricingMethod.CostPlusLandedCostPlusMarkup;
 
-        public bool ShowPercent => SelectedMethod != BulkPricingMethod.UseExistingPrice;
+        public bool ShowPercent => SelectedMethod != BulkPricingMethod.CopyCurrentPriceToRate;
 
         public bool ShowRounding => ShowPercent;
 
@@ -238,15 +238,15 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public bool CanUpdateItemMaster => !IsCopyMethod;
 
-        public bool ShowStepPanel => ShowPercent && RoundMode == BulkPricingRoundMode.RoundToStep;
+        public bool ShowStepPanel => ShowPercent && RoundMode == BulkPricingRoundMode.Step;
 
-        public bool ShowCharmPanel => ShowPercent && RoundMode == BulkPricingRoundMode.CharmPriceEnding;
+        public bool ShowCharmPanel => ShowPercent && RoundMode == BulkPricingRoundMode.Charm;
 
         public string PercentLabel => SelectedMethod switch
         {
             BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.l_CrmAmountLabelDiscount,
-            BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.l_CrmAmountLabelDecrease,
-            BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.l_CrmAmountLabelIncrease,
+            BulkPricingMethod.DeductPercent => OMS.Resources.Dictionary.l_CrmAmountLabelDecrease,
+            BulkPricingMethod.AddPercent => OMS.Resources.Dictionary.l_CrmAmountLabelIncrease,
             _ => OMS.Resources.Dictionary.l_CrmAmountLabelMarkup,
         };
 
@@ -255,21 +255,21 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         public string PercentValidationMessage => SelectedMethod switch
         {
             BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.v_CrmDiscountPercentRequired,
-            BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.v_CrmDecreasePercentRequired,
-            BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.v_CrmIncreasePercentRequired,
+            BulkPricingMethod.DeductPercent => OMS.Resources.Dictionary.v_CrmDecreasePercentRequired,
+            BulkPricingMethod.AddPercent => OMS.Resources.Dictionary.v_CrmIncreasePercentRequired,
             _ => OMS.Resources.Dictionary.v_CrmMarkupPercentRequired,
         };
 
         public string DirectionHint => RoundMode switch
         {
-            BulkPricingRoundMode.RoundToStep => Direction switch
+            BulkPricingRoundMode.Step => Direction switch
             {
                 BulkPricingDirection.Nearest => OMS.Resources.Dictionary.l_CrmDirectionNearestHelp,
                 BulkPricingDirection.Up => OMS.Resources.Dictionary.l_CrmDirectionUpHelp,
                 BulkPricingDirection.Down => OMS.Resources.Dictionary.l_CrmDirectionDownHelp,
                 _ => string.Empty,
             },
-            BulkPricingRoundMode.CharmPriceEnding => Direction switch
+            BulkPricingRoundMode.Charm => Direction switch
             {
                 BulkPricingDirection.Nearest => string.Format(OMS.Resources.Dictionary.l_CrmBulkDirectionNearest, EndingText()),
                 BulkPricingDirection.Up => string.Format(OMS.Resources.Dictionary.l_CrmBulkDirectionUp, EndingText()),
@@ -359,7 +359,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             SelectedMethod = BulkPricingMethod.CostPlusMarkup;
             SelectedBase = BulkPricingBase.Cost;
             PercentText = string.Empty;
-            RoundMode = BulkPricingRoundMode.TwoDecimalPlaces;
+            RoundMode = BulkPricingRoundMode.Cent;
             Step = "0.25";
             EndingDigits = "99";
             Direction = BulkPricingDirection.Up;
@@ -569,7 +569,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private bool CanApply() => _selectedRows != null && _selectedRows.Count > 0 && IsValid &&
             (ShowMsrp || SelectedMethod != BulkPricingMethod.MSRPDiscount);
 
-        private bool SkipsEmptySourceRows => SelectedMethod == BulkPricingMethod.UseExistingPrice;
+        private bool SkipsEmptySourceRows => SelectedMethod == BulkPricingMethod.CopyCurrentPriceToRate;
 
         private PricingPreviewRowModel BuildPreviewRow(
             CrmInventoryOverviewItemsTabItemViewModel row, decimal sourceValue, decimal newOfferRate)
@@ -591,11 +591,11 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         private string ConfirmationSubtitle => SelectedMethod switch
         {
-            BulkPricingMethod.UseExistingPrice => OMS.Resources.Dictionary.m_CrmBulkExplainCopyPrice,
+            BulkPricingMethod.CopyCurrentPriceToRate => OMS.Resources.Dictionary.m_CrmBulkExplainCopyPrice,
             BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.m_CrmBulkExplainCostPlus,
-            BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.m_CrmBulkExplainCostPlusLanded,
-            BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.m_CrmBulkExplainAddPercent,
-            BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.m_CrmBulkExplainDeductPercent,
+            BulkPricingMethod.CostPlusLandedCostPlusMarkup => OMS.Resources.Dictionary.m_CrmBulkExplainCostPlusLanded,
+            BulkPricingMethod.AddPercent => OMS.Resources.Dictionary.m_CrmBulkExplainAddPercent,
+            BulkPricingMethod.DeductPercent => OMS.Resources.Dictionary.m_CrmBulkExplainDeductPercent,
             BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.m_CrmBulkExplainMsrpDiscount,
             _ => OMS.Resources.Dictionary.m_CrmBulkExplainDefault,
         };
@@ -603,7 +603,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private string SourceColumnHeader => SelectedMethod switch
         {
             BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceCost,
-            BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceTotalCost,
+            BulkPricingMethod.CostPlusLandedCostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceTotalCost,
             BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceMsrp,
             _ => OMS.Resources.Dictionary.l_CrmBulkSourcePriceA,
         };
@@ -611,16 +611,16 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private string SourceValueName => SelectedMethod switch
         {
             BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceValueCost,
-            BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceValueTotalCost,
+            BulkPricingMethod.CostPlusLandedCostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceValueTotalCost,
             BulkPricingMethod.MSRPDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceValueMsrp,
             _ => OMS.Resources.Dictionary.l_CrmBulkSourceValuePrice,
         };
 
-        private string WillUpdateExplanation => SelectedMethod == BulkPricingMethod.UseExistingPrice
+        private string WillUpdateExplanation => SelectedMethod == BulkPricingMethod.CopyCurrentPriceToRate
             ? OMS.Resources.Dictionary.l_CrmBulkWillUpdateCopy
             : string.Format(OMS.Resources.Dictionary.l_CrmBulkWillUpdateCalc, SourceValueName);
 
-        private string AlreadyMatchesExplanation => SelectedMethod == BulkPricingMethod.UseExistingPrice
+        private string AlreadyMatchesExplanation => SelectedMethod == BulkPricingMethod.CopyCurrentPriceToRate
             ? OMS.Resources.Dictionary.l_CrmBulkAlreadyMatchCopy
             : OMS.Resources.Dictionary.l_CrmBulkAlreadyMatchCalc;
 
@@ -1016,7 +1016,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             switch (SelectedMethod)
             {
                 case BulkPricingMethod.CostPlusMarkup:
-                case BulkPricingMethod.CostPlusLandedCostMarkup:
+                case BulkPricingMethod.CostPlusLandedCostPlusMarkup:
                     // Both cost methods go through the shared markup helper. The two methods
                     // differ only in the base ResolveBaseValue picks.
                     raw = CustomerPriceHelper.CalculateRate(baseValue, percent, true, true);
@@ -1026,13 +1026,13 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                     // percent above 100 gives a negative rate, because nothing here clamps it.
                     raw = baseValue * (1m - percent / 100m);
                     break;
-                case BulkPricingMethod.UseExistingPrice:
+                case BulkPricingMethod.CopyCurrentPriceToRate:
                     // The existing price is copied across without rounding.
                     return baseValue;
-                case BulkPricingMethod.AddPercentToCurrent:
+                case BulkPricingMethod.AddPercent:
                     raw = baseValue * (1m + percent / 100m);
                     break;
-                case BulkPricingMethod.DeductPercentFromCurrent:
+                case BulkPricingMethod.DeductPercent:
                     raw = baseValue * (1m - percent / 100m);
                     break;
                 default:
@@ -1051,9 +1051,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             var resolvedBase = SelectedMethod switch
             {
                 BulkPricingMethod.CostPlusMarkup => SelectedBase,
-                BulkPricingMethod.CostPlusLandedCostMarkup => SelectedBase,
+                BulkPricingMethod.CostPlusLandedCostPlusMarkup => SelectedBase,
                 BulkPricingMethod.MSRPDiscount => BulkPricingBase.MSRP,
-                BulkPricingMethod.UseExistingPrice => BulkPricingBase.CasePrice,
+                BulkPricingMethod.CopyCurrentPriceToRate => BulkPricingBase.CasePrice,
                 _ => BulkPricingBase.CasePrice,
             };
 
@@ -1079,7 +1079,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 case BulkPricingMethod.CostPlusMarkup:
                     SelectedBase = BulkPricingBase.Cost;
                     break;
-                case BulkPricingMethod.CostPlusLandedCostMarkup:
+                case BulkPricingMethod.CostPlusLandedCostPlusMarkup:
                     SelectedBase = BulkPricingBase.TotalCost;
                     break;
             }
@@ -1098,12 +1098,12 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             {
                 case BulkPricingRoundMode.None:
                     return rate;
-                case BulkPricingRoundMode.TwoDecimalPlaces:
+                case BulkPricingRoundMode.Cent:
                     // Midpoints round away from zero: 2.345 becomes 2.35.
                     return Math.Round(rate, 2, MidpointRounding.AwayFromZero);
-                case BulkPricingRoundMode.RoundToStep:
+                case BulkPricingRoundMode.Step:
                     return ApplyStepRounding(rate);
-                case BulkPricingRoundMode.CharmPriceEnding:
+                case BulkPricingRoundMode.Charm:
                     return ApplyCharmRounding(rate);
                 default:
                     return rate;
@@ -1222,9 +1222,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             return SelectedMethod switch
             {
                 BulkPricingMethod.CostPlusMarkup => $"{StartFromLabel()} + {pct}",
-                BulkPricingMethod.CostPlusLandedCostMarkup => $"{StartFromLabel()} + {pct}",
-                BulkPricingMethod.AddPercentToCurrent => "Current + " + pct,
-                BulkPricingMethod.DeductPercentFromCurrent => "Current \u2212 " + pct,
+                BulkPricingMethod.CostPlusLandedCostPlusMarkup => $"{StartFromLabel()} + {pct}",
+                BulkPricingMethod.AddPercent => "Current + " + pct,
+                BulkPricingMethod.DeductPercent => "Current \u2212 " + pct,
                 BulkPricingMethod.MSRPDiscount => "MSRP \u2212 " + pct,
                 _ => string.Empty,
             };
@@ -1235,9 +1235,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             return RoundMode switch
             {
                 BulkPricingRoundMode.None => "no rounding",
-                BulkPricingRoundMode.TwoDecimalPlaces => "to the cent",
-                BulkPricingRoundMode.RoundToStep => string.Concat(DirWord(), " ", StepText()),
-                BulkPricingRoundMode.CharmPriceEnding => string.Concat("ends in ", EndingText()),
+                BulkPricingRoundMode.Cent => "to the cent",
+                BulkPricingRoundMode.Step => string.Concat(DirWord(), " ", StepText()),
+                BulkPricingRoundMode.Charm => string.Concat("ends in ", EndingText()),
                 _ => string.Empty,
             };
         }
@@ -1247,9 +1247,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             return RoundMode switch
             {
                 BulkPricingRoundMode.None => string.Empty,
-                BulkPricingRoundMode.TwoDecimalPlaces => ", rounded to the cent",
-                BulkPricingRoundMode.RoundToStep => string.Concat(", rounded ", DirWord(), " ", StepText()),
-                BulkPricingRoundMode.CharmPriceEnding => string.Concat(", set ", CharmDirWord(), " ", EndingText()),
+                BulkPricingRoundMode.Cent => ", rounded to the cent",
+                BulkPricingRoundMode.Step => string.Concat(", rounded ", DirWord(), " ", StepText()),
+                BulkPricingRoundMode.Charm => string.Concat(", set ", CharmDirWord(), " ", EndingText()),
                 _ => string.Empty,
             };
         }
@@ -1288,15 +1288,15 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             var rule = SelectedMethod switch
             {
                 BulkPricingMethod.CostPlusMarkup => $"New Offer Rate = {StartFromLabel()} + {percent} markup",
-                BulkPricingMethod.CostPlusLandedCostMarkup => $"New Offer Rate = {StartFromLabel()} + {percent} markup",
-                BulkPricingMethod.AddPercentToCurrent => "New Offer Rate = Price A + " + percent,
-                BulkPricingMethod.DeductPercentFromCurrent => "New Offer Rate = Price A \u2212 " + percent,
+                BulkPricingMethod.CostPlusLandedCostPlusMarkup => $"New Offer Rate = {StartFromLabel()} + {percent} markup",
+                BulkPricingMethod.AddPercent => "New Offer Rate = Price A + " + percent,
+                BulkPricingMethod.DeductPercent => "New Offer Rate = Price A \u2212 " + percent,
                 BulkPricingMethod.MSRPDiscount => $"New Offer Rate = MSRP \u2212 {percent} discount",
-                BulkPricingMethod.UseExistingPrice => "New Offer Rate = the item Price A, copied across unchanged",
+                BulkPricingMethod.CopyCurrentPriceToRate => "New Offer Rate = the item Price A, copied across unchanged",
                 _ => string.Empty,
             };
 
-            if (SelectedMethod != BulkPricingMethod.UseExistingPrice)
+            if (SelectedMethod != BulkPricingMethod.CopyCurrentPriceToRate)
                 rule += BuildRoundNote();
             rule += ".";
 

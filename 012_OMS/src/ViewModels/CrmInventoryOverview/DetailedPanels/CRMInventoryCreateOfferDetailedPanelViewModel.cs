@@ -200,7 +200,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                     // Failing the check aborts the whole save with nothing stored.
                     if (!FileHelperEx.CheckFilesSize(MaxFileSize, AttachmentFiles.Select(x => x.Model.FilePath).ToArray()))
                     {
-                        _messageDialog.Show(OMS.Resources.Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Critical);
+                        _messageDialog.Show(OMS.Resources.Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Error);
                         return;
                     }
                     foreach (var selectedFile in AttachmentFiles)
@@ -364,7 +364,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             // EmailManager.NotAllowedFileExtensions.
             if (EmailManager.NotAllowedFileExtensions.Contains(fileExtension))
             {
-                _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Critical);
+                _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Error);
                 return;
             }
 
@@ -373,7 +373,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             // time.
             if (!FileHelperEx.CheckFilesSize(MaxFileSize, file))
             {
-                _messageDialog.Show(OMS.Resources.Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Critical);
+                _messageDialog.Show(OMS.Resources.Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Error);
                 return;
             }
 

@@ -196,7 +196,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             // The note factory needs the id and the reference type before Load, otherwise notes
             // would be fetched for the wrong object.
             _notesFactory.SetId(Model.Id);
-            _notesFactory.SetReferenceType(BusinessObjectType.CRMInventoryOffer);
+            _notesFactory.SetReferenceType(BusinessObjectType.InventoryOffer);
             var notes = await _notesFactory.Load();
             NoteList = new(notes);
             // Attachments come from the incoming param, not from the loaded dto. A null Files list

@@ -294,17 +294,17 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
 
         if (lockRecord != null)
         {
-            // The scopes are written as one exclusive set; any scope type other than All or
-            // Selected falls back to customer only.
+            // The scopes are written as one exclusive set; any scope type other than AllRelated or
+            // SelectedRelated falls back to customer only.
             _scopeCustomerOnly = false;
             _scopeSelectedRelated = false;
             _scopeAllRelated = false;
 
-            if (lockRecord.ScopeType == AccountLockScopeType.All)
+            if (lockRecord.ScopeType == AccountLockScopeType.AllRelated)
             {
                 _scopeAllRelated = true;
             }
-            else if (lockRecord.ScopeType == AccountLockScopeType.Selected)
+            else if (lockRecord.ScopeType == AccountLockScopeType.SelectedRelated)
             {
                 _scopeSelectedRelated = true;
             }
@@ -342,7 +342,7 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
     }
 
     /// <summary>
-    /// Rules per scope: All selects every row and locks them; Selected keeps the origin row fixed
+    /// Rules per scope: AllRelated selects every row and locks them; SelectedRelated keeps the origin row fixed
     /// and selected while the other rows stay toggleable; otherwise only the origin row is selected
     /// and no row can change.
     /// </summary>
@@ -390,9 +390,9 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
 
     private AccountLockScopeType BuildScopeType()
     {
-        if (ScopeAllRelated) return AccountLockScopeType.All;
-        if (ScopeSelectedRelated) return AccountLockScopeType.Selected;
-        return AccountLockScopeType.Single;
+        if (ScopeAllRelated) return AccountLockScopeType.AllRelated;
+        if (ScopeSelectedRelated) return AccountLockScopeType.SelectedRelated;
+        return AccountLockScopeType.CustomerOnly;
     }
 
     /// <summary>

@@ -1042,7 +1042,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
             {
                 case SaleOrderProcessingApprovalState.Waiting:
                     return OMS.Resources.Dictionary.l_waitingForAdminApproval;
-                case SaleOrderProcessingApprovalState.ADMIN_APPROVED:
+                case SaleOrderProcessingApprovalState.Approved:
                     return OMS.Resources.Dictionary.l_adminApproved;
                 case SaleOrderProcessingApprovalState.Rejected:
                     return OMS.Resources.Dictionary.l_adminRejected;

@@ -175,7 +175,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// base field rules are consulted.
         /// </summary>
         public override ValidationResult Validate() =>
-            AddressType == AddressType.ShipTo && ContactCardSelection.HasValidationError()
+            AddressType == AddressType.ShippingAddress && ContactCardSelection.HasValidationError()
                 ? ValidationResult.Fail
                 : base.Validate();
 
@@ -307,7 +307,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
             // Main and bill-to names are never checked for uniqueness, so they are marked unique
             // up front and ServerUniqueRule always passes.
-            if (AddressType is AddressType.MainAddress or AddressType.BillTo)
+            if (AddressType is AddressType.MainAddress or AddressType.Billing)
             {
                 IsAddressNameUnique = true;
             }

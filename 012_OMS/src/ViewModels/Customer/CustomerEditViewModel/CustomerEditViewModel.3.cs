@@ -247,7 +247,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
                 AddressItemViewModel result = DependencyContainer.Resolve<AddressItemViewModel>();
                 result.ParentViewModel = this;
                 result.ContactCardSelection.ParentViewModel = this;
-                result.AddressType = AddressType.ShipTo;
+                result.AddressType = AddressType.ShippingAddress;
                 result.Map(x);
                 result.EnableGoogleAddressSearch = EnableGoogleAddressSearch;
                 result.AutoPrefillAddressByZipCode = AutoPrefillAddressByZipCode;
@@ -279,7 +279,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
 
             BillingAddress = DependencyContainer.Resolve<AddressItemViewModel>();
             BillingAddress.ParentViewModel = this;
-            BillingAddress.AddressType = AddressType.BillTo;
+            BillingAddress.AddressType = AddressType.Billing;
             BillingAddress.Map(Model.BillingAddress);
             BillingAddress.EnableGoogleAddressSearch = EnableGoogleAddressSearch;
             BillingAddress.AutoPrefillAddressByZipCode = AutoPrefillAddressByZipCode;
@@ -323,7 +323,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
                 newAddress.ContactCardSelection.ParentViewModel = this;
                 newAddress.Model = new CustomerAddressDto();
                 newAddress.Name = "Ship to #1";
-                newAddress.AddressType = AddressType.ShipTo;
+                newAddress.AddressType = AddressType.ShippingAddress;
                 newAddress.EnableGoogleAddressSearch = EnableGoogleAddressSearch;
                 newAddress.AutoPrefillAddressByZipCode = AutoPrefillAddressByZipCode;
                 await newAddress.Initialize();
@@ -411,7 +411,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
         ShippingAddresses = new ObservableRangeCollection<AddressItemViewModel>();
         BillingAddress = DependencyContainer.Resolve<AddressItemViewModel>();
         BillingAddress.ParentViewModel = this;
-        BillingAddress.AddressType = AddressType.BillTo;
+        BillingAddress.AddressType = AddressType.Billing;
         BillingAddress.EnableGoogleAddressSearch = EnableGoogleAddressSearch;
         BillingAddress.AutoPrefillAddressByZipCode = AutoPrefillAddressByZipCode;
 
@@ -429,7 +429,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
         SelectedAddress.AutoPrefillAddressByZipCode = AutoPrefillAddressByZipCode;
         SelectedAddress.ParentViewModel = this;
         SelectedAddress.ContactCardSelection.ParentViewModel = this;
-        SelectedAddress.AddressType = AddressType.ShipTo;
+        SelectedAddress.AddressType = AddressType.ShippingAddress;
         SelectedAddress.Initialize().Forget();
         SelectedAddress.Name = $"Ship to #{1}";
         CustomerInfoList = new ObservableCollection<CustomerInformationViewModel>();

@@ -581,7 +581,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         public bool IsNameUnique(AddressItemViewModel currentAddress, string name)
         {
             // The bill-to address has no name-uniqueness rule, so it always passes.
-            if (currentAddress.AddressType == AddressType.BillTo)
+            if (currentAddress.AddressType == AddressType.Billing)
                 return true;
 
             // Names compare case-insensitively, so "Main" and "MAIN" clash. The address being

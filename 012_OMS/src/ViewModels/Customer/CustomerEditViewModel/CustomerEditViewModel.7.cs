@@ -229,7 +229,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
 
         SelectedCustomerType = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.CustomerType)?.CustomerType;
 
-        var initialBilling = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.InitialBillingAddress);
+        var initialBilling = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.BillingAddress);
 
         if (initialBilling != null)
         {
@@ -248,7 +248,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
             BillingAddress.Phone = address.Phone;
         }
 
-        var initialShipping = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.InitialShippingAddress);
+        var initialShipping = quickSteps.FirstOrDefault(x => x.Type == AddCustomerFieldType.ShippingAddress);
 
         if (initialShipping != null)
         {
@@ -296,12 +296,12 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
                     SetValueFromStep(CustomerInfoType.HomePhone, (string) quickSaveFieldModel.Value);
                     break;
                 }
-                case AddCustomerFieldType.MobilePhone:
+                case AddCustomerFieldType.Mobile:
                 {
                     SetValueFromStep(CustomerInfoType.Mobile, (string) quickSaveFieldModel.Value);
                     break;
                 }
-                case AddCustomerFieldType.Email:
+                case AddCustomerFieldType.MainEmail:
                 {
                     SetValueFromStep(CustomerInfoType.Email, (string) quickSaveFieldModel.Value);
                     break;
@@ -632,11 +632,11 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     }
 
     /// <summary>
-    /// Same paging rule as the warehouse search. Only Default estimate templates are offered.
+    /// Same paging rule as the warehouse search. Only e-mail estimate templates are offered.
     /// </summary>
     private async Task<bool> SearchEstimateTemplatesByNameAsync(SearchFilterModel filter)
     {
-        var templates = await _emailTemplateService.Search(filter, BusinessObjectType.Estimate, null, EmailTemplateType.Default);
+        var templates = await _emailTemplateService.Search(filter, BusinessObjectType.Estimate, null, EmailTemplateType.Email);
 
         if (filter.Skip == 0)
         {
@@ -655,7 +655,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// </summary>
     private async Task<bool> SearchSaleOrderTemplatesByNameAsync(SearchFilterModel filter)
     {
-        var templates = await _emailTemplateService.Search(filter, BusinessObjectType.SaleOrder, null, EmailTemplateType.Default);
+        var templates = await _emailTemplateService.Search(filter, BusinessObjectType.SaleOrder, null, EmailTemplateType.Email);
 
         if (filter.Skip == 0)
         {

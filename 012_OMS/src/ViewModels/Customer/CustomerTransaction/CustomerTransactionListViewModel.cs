@@ -521,7 +521,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
         if (string.IsNullOrEmpty(Filter.OrderBy))
         {
             Filter.OrderBy = nameof(CustomerTransactionListItemViewModel.Date);
-            Filter.OrderDirection = OrderDirection.Desc;
+            Filter.OrderDirection = OrderDirection.Descending;
         }
     }
 

@@ -145,7 +145,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 			{
 				var settings = await _companySettingsProvider.Get();
 
-				ObjectType = BusinessObjectType.CustomerInvite;
+				ObjectType = BusinessObjectType.InviteCustomer;
 				EmailTemplateActionType = Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.SendEmail;
 				CanEditOwners = true;
 
@@ -259,7 +259,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 					{
 						Subject = DefaultSubject,
 						Body = DefaultEmailBody,
-						BusinessObjectType = BusinessObjectType.CustomerInvite,
+						BusinessObjectType = BusinessObjectType.InviteCustomer,
 						Copy = contacts.Where(x => x != firstContact),
 						To = firstContact,
 						NeedToParseEmailBody = true,

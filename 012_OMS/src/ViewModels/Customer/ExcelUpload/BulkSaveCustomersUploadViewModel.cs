@@ -199,8 +199,8 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
 
         // A job already running for this screen's data is followed by switching ActionIdentifier
         // to the linked job's identifier, so later polls and a cancel target that job. The error
-        // dialog is shown on every tick that still reports AlreadyRunning.
-        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.AlreadyRunning)
+        // dialog is shown on every tick that still reports SameActionAlreadyRunning.
+        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
         {
             // With no linked identifier there is nothing to follow, so polling stops and the
             // screen returns to a non-processing state.

@@ -266,7 +266,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
                 IsMainPhoneNumberUnique = await _customerManager.CheckPhoneNumberUnique(Value.ToString());
             }
 
-            if (Type == AddCustomerFieldType.Email)
+            if (Type == AddCustomerFieldType.MainEmail)
             {
                 IsEmailUnique = await _customerManager.CheckEmailUnique(Value.ToString());
             }

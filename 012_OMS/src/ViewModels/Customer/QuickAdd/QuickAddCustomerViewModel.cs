@@ -256,7 +256,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
                     CurrentStep.Value = firstStep.MainEmail;
                 }
 
-                if (CurrentStep.Type == AddCustomerFieldType.MobilePhone && !string.IsNullOrEmpty(firstStep.MobilePhone))
+                if (CurrentStep.Type == AddCustomerFieldType.Mobile && !string.IsNullOrEmpty(firstStep.MobilePhone))
                 {
                     CurrentStep.Value = firstStep.MobilePhone;
                 }

@@ -175,7 +175,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
                 ProgressMessage = "Preparing data";
             }
 
-            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.AlreadyRunning)
+            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
             {
                 // When another run is already going, the dialog follows the linked run's id and
                 // keeps polling it. Without a linked id the run cannot be followed, so polling
@@ -199,7 +199,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
                     _messageDialog.Show("Bulk approve action already running", MessageType.Warning);
                 }
             }
-            else if (ActionProgressModel?.Status == BulkBackgroundActionStatus.Cancelled)
+            else if (ActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled)
             {
                 StopTimer();
 
@@ -244,7 +244,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
                 await _orderBulkActionStatusService.CancelAction(ActionIdentifier);
 
                 // Completed is set right after the cancel request so Save and Stop are disabled.
-                // The Cancelled status from a later poll then stops the timer.
+                // The Canceled status from a later poll then stops the timer.
                 Completed = true;
             }
         }

@@ -387,7 +387,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool NotNegativeRateValidationEnabled
         {
             get =>
-                SelectedItem?.Type is ItemType.InventoryItem or ItemType.InventoryAssembly;
+                SelectedItem?.Type is ItemType.InventoryItem or ItemType.AssemblyItem;
         }
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab",
@@ -1991,7 +1991,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel()
             {
                 ItemId = SelectedItem.Id.Value,
-                RuleType = CartonCBMRuleType.Selling,
+                RuleType = CartonCBMRuleType.SellingCarton,
                 Extended = true,
                 CartonCBMRule = SelectedCartonCBMRule,
                 CurrentQty = Qty,

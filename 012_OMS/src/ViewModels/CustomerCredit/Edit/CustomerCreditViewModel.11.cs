@@ -24,7 +24,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             // Reselecting the same customer never removes invoice-linked lines.
             if (value?.Id != SelectedCustomer?.Id)
             {
-                if (_messageDialog.Show(Resources.Dictionary.m_customerCreditChangeRemovesInvoiceLinkedItems, MessageType.Important,
+                if (_messageDialog.Show(Resources.Dictionary.m_customerCreditChangeRemovesInvoiceLinkedItems, MessageType.Warning,
                         MessageBoxButton.YesNo) == MessageBoxResult.No) return;
                 RemoveInvoiceLinkedItems();
             }
@@ -78,7 +78,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             // also skips the reprice prompt below.
             if (HasLinkedInvoiceItems)
             {
-                if (_messageDialog.Show("Do you want to change Rep and Pricing details?", MessageType.Important,
+                if (_messageDialog.Show("Do you want to change Rep and Pricing details?", MessageType.Warning,
                         MessageBoxButton.YesNo) == MessageBoxResult.No)
                     clearEditInfo = false;
             }

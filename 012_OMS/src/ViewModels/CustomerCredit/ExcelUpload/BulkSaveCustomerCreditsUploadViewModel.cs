@@ -204,7 +204,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
             ProgressMessage = "Preparing data";
         }
 
-        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.AlreadyRun)
+        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
         {
             // When the server points to another action already running, polling switches to that
             // action's identifier, so later polls and a cancel apply to it.
@@ -227,7 +227,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
 
                 ProgressMessage = string.Empty;
             }
-            // Shown on every poll that still reports AlreadyRun, so the message can repeat every
+            // Shown on every poll that still reports SameActionAlreadyRunning, so the message can repeat every
             // three seconds while the status persists.
             _messageDialog.Show("Bulk approve action already running", MessageType.Info);
             return;

@@ -270,7 +270,7 @@ namespace OMS.ViewModels.CustomerCredit.JournalEntry
         {
             var gridViewModel = DependencyLocatorBase.DependencyContainer.Resolve<JournalEntryGridViewModel>();
             gridViewModel.Title = title;
-            gridViewModel.BusinessObjectType = BusinessObjectType.CustomerCreditJournalEntry;
+            gridViewModel.BusinessObjectType = BusinessObjectType.CustomerCreditJournal;
                 
             // Initialize runs before the items are assigned, so its own setup does not overwrite
             // them.

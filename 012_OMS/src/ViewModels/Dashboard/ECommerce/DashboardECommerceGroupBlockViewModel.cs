@@ -303,12 +303,12 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         {
             return new DashboardECommerceShipmentTrackingInfo()
             {
-                InfoReceivedDay = GetCountForStatus(dayData, ShipOrderItemPackageDeliveryStatus.PreTransit),
-                InTransitDay = GetCountForStatus(dayData, ShipOrderItemPackageDeliveryStatus.Transit),
+                InfoReceivedDay = GetCountForStatus(dayData, ShipOrderItemPackageDeliveryStatus.LabelCreated),
+                InTransitDay = GetCountForStatus(dayData, ShipOrderItemPackageDeliveryStatus.OnTheWay),
                 DeliveredDay = GetCountForStatus(dayData, ShipOrderItemPackageDeliveryStatus.ReturnedToSender, ShipOrderItemPackageDeliveryStatus.Delivered),
                 DelayedDay = 0,
-                InfoReceivedWeek = GetCountForStatus(weekData, ShipOrderItemPackageDeliveryStatus.PreTransit),
-                InTransitWeek = GetCountForStatus(weekData, ShipOrderItemPackageDeliveryStatus.Transit),
+                InfoReceivedWeek = GetCountForStatus(weekData, ShipOrderItemPackageDeliveryStatus.LabelCreated),
+                InTransitWeek = GetCountForStatus(weekData, ShipOrderItemPackageDeliveryStatus.OnTheWay),
                 DeliveredWeek = GetCountForStatus(weekData, ShipOrderItemPackageDeliveryStatus.ReturnedToSender, ShipOrderItemPackageDeliveryStatus.Delivered),
                 DelayedWeek = 0,
             };
@@ -708,7 +708,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             get
             {
                 return GetAsyncCommand(() => ShowInfoReceivedDayCommand, (decimal model) => 
-                    OpenShipmentTrackingInfo(model, false, ShipOrderItemPackageDeliveryStatus.PreTransit));
+                    OpenShipmentTrackingInfo(model, false, ShipOrderItemPackageDeliveryStatus.LabelCreated));
             }
         }
         
@@ -717,7 +717,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             get
             {
                 return GetAsyncCommand(() => ShowInfoReceivedWeekCommand, (decimal model) => 
-                    OpenShipmentTrackingInfo(model, true, ShipOrderItemPackageDeliveryStatus.PreTransit));
+                    OpenShipmentTrackingInfo(model, true, ShipOrderItemPackageDeliveryStatus.LabelCreated));
             }
         }
 
@@ -726,7 +726,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             get
             {
                 return GetAsyncCommand(() => ShowInTransitDayCommand, (decimal model) => 
-                    OpenShipmentTrackingInfo(model, false, ShipOrderItemPackageDeliveryStatus.Transit));
+                    OpenShipmentTrackingInfo(model, false, ShipOrderItemPackageDeliveryStatus.OnTheWay));
             }
         }
         
@@ -735,7 +735,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             get
             {
                 return GetAsyncCommand(() => ShowInTransitWeekCommand, (decimal model) => 
-                    OpenShipmentTrackingInfo(model, true, ShipOrderItemPackageDeliveryStatus.Transit));
+                    OpenShipmentTrackingInfo(model, true, ShipOrderItemPackageDeliveryStatus.OnTheWay));
             }
         }
         

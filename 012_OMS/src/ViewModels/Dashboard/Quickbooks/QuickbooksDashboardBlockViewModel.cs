@@ -119,7 +119,7 @@ namespace OMS.ViewModels.Dashboard.Quickbooks
                 case "Item Group":
                     return ItemType.Group;
                 case "Item Inventory Assembly":
-                    return ItemType.InventoryAssembly;
+                    return ItemType.AssemblyItem;
                 case "Item Sales Tax":
                     return ItemType.SalesTaxItem;
                 default:

@@ -293,7 +293,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
             var filter = new SalesByItemDictionariesSummaryFilter
             {
-                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.CurrentMonth, DateTime.Today),
+                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.Month, DateTime.Today),
                 DateTo = DateRange?.EndDate ?? DateTime.Today.AddDays(1).AddSeconds(-1),
                 GroupBy = GroupByReports.Brand,
                 SalesRepIds = [SalesRepId],
@@ -331,7 +331,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
             var filter = new SalesByItemDictionariesSummaryFilter
             {
-                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.CurrentMonth, DateTime.Today),
+                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.Month, DateTime.Today),
                 DateTo = DateRange?.EndDate ?? DateTime.Today.AddDays(1).AddSeconds(-1),
                 GroupBy = GroupByReports.Receipt,
                 SalesRepIds = [SalesRepId],
@@ -619,7 +619,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
             var model = new SalesByItemDetailReportInitModel()
             {
-                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.CurrentMonth, DateTime.Today),
+                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.Month, DateTime.Today),
                 DateTo = DateRange?.EndDate ?? DateTime.Today.AddDays(1).AddSeconds(-1),
                 SalesRepIds = [SalesRepId],
                 ShowPaidOnly = showPaidOnly == true,
@@ -639,7 +639,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
         {
             var filter = new SalesByItemDictionariesSummaryFilter
             {
-                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.CurrentMonth, DateTime.Today),
+                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.Month, DateTime.Today),
                 DateTo = DateRange?.EndDate ?? DateTime.Today.AddDays(1).AddSeconds(-1),
                 SalesRepIds = [SalesRepId],
                 StringIds = string.IsNullOrEmpty(categoryIds) ? [] : [categoryIds],
@@ -665,7 +665,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
             var filter = new SalesByItemDictionariesSummaryFilter
             {
-                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.CurrentMonth, DateTime.Today),
+                DateFrom = DateRange?.StartDate ?? ReportDateHelper.GetDateFrom(DashboardDateType.Month, DateTime.Today),
                 DateTo = DateRange?.EndDate ?? DateTime.Today.AddDays(1).AddSeconds(-1),
                 SalesRepIds = [SalesRepId],
                 GroupBy = GroupByReports.Brand,

@@ -201,8 +201,8 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
                 if (SelectedChartOfAccount == null)
                     return false;
 
-                return SelectedChartOfAccount.AccountType == DefaultAccountTypes.Receivable ||
-                       SelectedChartOfAccount.AccountType == DefaultAccountTypes.Payable;
+                return SelectedChartOfAccount.AccountType == DefaultAccountTypes.AccountsReceivable ||
+                       SelectedChartOfAccount.AccountType == DefaultAccountTypes.AccountsPayable;
             }
         }
 
@@ -319,7 +319,7 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         {
             var filter = new ChartOfAccountFilter
             {
-                Types = new List<DefaultAccountTypes>() { SelectedCustomer != null ? DefaultAccountTypes.Receivable : DefaultAccountTypes.Payable },
+                Types = new List<DefaultAccountTypes>() { SelectedCustomer != null ? DefaultAccountTypes.AccountsReceivable : DefaultAccountTypes.AccountsPayable },
                 Name = accountName.Search,
                 Skip = accountName.Skip,
 

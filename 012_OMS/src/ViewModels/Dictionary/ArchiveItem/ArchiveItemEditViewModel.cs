@@ -516,7 +516,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                     cbmRuleVm.ParentViewModel = this;
                     cbmRuleVm.Model = rule;
 
-                    if (rule.RuleType == CartonCBMRuleType.Selling)
+                    if (rule.RuleType == CartonCBMRuleType.SellingCarton)
                     {
                         cbmRuleVm.UnitOfMeasureId = CompanySettingsSellingSizeUom?.Id;
                         
@@ -552,7 +552,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             SelectedId = default; 
             
             // The item types and sync rules offered are those the archive item list filters by.
-            _itemTypes = new List<ItemType> { ItemType.NonInventoryPart, ItemType.InventoryPart, ItemType.Service, ItemType.OtherChargeItem, ItemType.Group };
+            _itemTypes = new List<ItemType> { ItemType.NonInventoryItem, ItemType.InventoryItem, ItemType.Service, ItemType.OtherChargeItem, ItemType.Group };
             _syncRules = new List<ItemSyncRuleType> { ItemSyncRuleType.HigherCostPrice, ItemSyncRuleType.HigherVendorsCostPrice, ItemSyncRuleType.HigherListCost, ItemSyncRuleType.MirrorVendorCost };
 
             // Each account list starts with the first 50 matches and no search text. An item whose
@@ -781,7 +781,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             var vm = DependencyLocatorBase.Initialize<CartonCBMRuleViewModel>();
             vm.RuleNumber = ++SellingCartonCBMRulesCount;
             vm.ParentViewModel = this;
-            vm.RuleType = CartonCBMRuleType.Selling;
+            vm.RuleType = CartonCBMRuleType.SellingCarton;
             vm.UnitOfMeasureId = CompanySettingsSellingSizeUom?.Id;
             
             // When copying is on, the new rule takes the values of the transfer rule at the same

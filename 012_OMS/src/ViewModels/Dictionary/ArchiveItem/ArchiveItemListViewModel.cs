@@ -705,15 +705,15 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             LinkedRegularItemTypes = new List<KeyValuePair<LinkedRegularItem?, string>>
             {
                 new KeyValuePair<LinkedRegularItem?,string>(),
-                new KeyValuePair<LinkedRegularItem?, string>(LinkedRegularItem.WithoutLinked, LinkedRegularItem.WithoutLinked.GetEnumDescription()),
-                new KeyValuePair<LinkedRegularItem?, string>(LinkedRegularItem.WithLinked, LinkedRegularItem.WithLinked.GetEnumDescription()),
+                new KeyValuePair<LinkedRegularItem?, string>(LinkedRegularItem.HasNoRegularItem, LinkedRegularItem.HasNoRegularItem.GetEnumDescription()),
+                new KeyValuePair<LinkedRegularItem?, string>(LinkedRegularItem.HasRegularItem, LinkedRegularItem.HasRegularItem.GetEnumDescription()),
             };
 
             ItemTypes = new List<KeyValuePair<string, ItemType?>>
             {
                 new KeyValuePair<string, ItemType?>(string.Empty, null),
-                new KeyValuePair<string, ItemType?>(ItemType.NonInventoryPart.GetEnumDescription(), ItemType.NonInventoryPart),
-                new KeyValuePair<string, ItemType?>(ItemType.InventoryPart.GetEnumDescription(), ItemType.InventoryPart),
+                new KeyValuePair<string, ItemType?>(ItemType.NonInventoryItem.GetEnumDescription(), ItemType.NonInventoryItem),
+                new KeyValuePair<string, ItemType?>(ItemType.InventoryItem.GetEnumDescription(), ItemType.InventoryItem),
                 new KeyValuePair<string, ItemType?>(ItemType.Service.GetEnumDescription(), ItemType.Service),
                 new KeyValuePair<string, ItemType?>(ItemType.OtherChargeItem.GetEnumDescription(), ItemType.OtherChargeItem),
                 new KeyValuePair<string, ItemType?>(ItemType.Group.GetEnumDescription(), ItemType.Group)
@@ -971,16 +971,16 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
 
             // Which items may be picked as the replace-on-sync target depends on the chosen sync
             // rule. HigherVendorsCostPrice and HigherListCost allow only Service and
-            // NonInventoryPart items. Every other rule, including no rule, also allows
-            // InventoryPart.
+            // NonInventoryItem items. Every other rule, including no rule, also allows
+            // InventoryItem.
             switch (SelectedSyncRule.Value)
             {
                 case ItemSyncRuleType.HigherVendorsCostPrice:
                 case ItemSyncRuleType.HigherListCost:
-                    types = new List<ItemType> { ItemType.Service, ItemType.NonInventoryPart };
+                    types = new List<ItemType> { ItemType.Service, ItemType.NonInventoryItem };
                     break;
                 default:
-                    types = new List<ItemType> { ItemType.Service, ItemType.NonInventoryPart, ItemType.InventoryPart };
+                    types = new List<ItemType> { ItemType.Service, ItemType.NonInventoryItem, ItemType.InventoryItem };
                     break;
             }
 

@@ -119,7 +119,7 @@ public class CountryListViewModel : ListViewModel<CountryDto, SearchFilterModel,
             return;
         }
 
-        if (_messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Exclamation, MessageBoxButton.YesNo) ==
+        if (_messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Warning, MessageBoxButton.YesNo) ==
             MessageBoxResult.Yes)
         {
             if (await _countryService.DeleteById(SelectedModel.Id.Value))

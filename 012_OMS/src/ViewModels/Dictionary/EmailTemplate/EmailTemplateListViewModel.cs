@@ -258,7 +258,7 @@ namespace OMS.ViewModels.Dictionary.EmailTemplate
                 return;
             }
 
-            var result = _messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Confirm, MessageBoxButton.YesNo);
+            var result = _messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo);
             // Any answer other than Yes, including closing the dialog (None), cancels the delete.
             if (result == MessageBoxResult.None || result == MessageBoxResult.No)
                 return;

@@ -94,7 +94,7 @@ public class OrderPaymentTermListViewModel : ListViewModel<OrderPaymentTermModel
 		}
 
 		// This dialog uses OK/Cancel, so only Cancel aborts; any other result proceeds.
-		var result = _messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Confirm, MessageBoxButton.OKCancel);
+		var result = _messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.OKCancel);
 		if (result == MessageBoxResult.Cancel)
 			return;
 

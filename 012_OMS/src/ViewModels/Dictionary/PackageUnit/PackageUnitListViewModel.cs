@@ -81,7 +81,7 @@ public class PackageUnitListViewModel : ListViewModel<PackageUnitDto, NameFilter
 			return;
 		}
 
-		var result = _messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Confirm,
+		var result = _messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question,
 			MessageBoxButton.YesNo);
 
 		if (result == MessageBoxResult.No)

@@ -183,9 +183,9 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
     {
         get
         {
-            // A general label set to NoTask always gets the fixed message. Otherwise the wording
+            // A general label set to No always gets the fixed message. Otherwise the wording
             // depends on whether the tag would auto-create a task.
-            if ((SelectedTag?.IsGeneral ?? false) && SelectedTag.CreateTaskMode == CreateTaskMode.NoTask)
+            if ((SelectedTag?.IsGeneral ?? false) && SelectedTag.CreateTaskMode == CreateTaskMode.No)
             {
                 return "This tag doesn't create a task.";
             }
@@ -258,11 +258,11 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
         // InputModel is dereferenced without a null check here, unlike elsewhere in this class.
         // Initialization therefore assumes the view params supplied an input model.
         var match = AvailableTags?.FirstOrDefault(t =>
-            t.Kind == AssignTagKind.DocumentTag && t.Id == InputModel.PreselectedTagId);
+            t.Kind == AssignTagKind.Document && t.Id == InputModel.PreselectedTagId);
         if (match == null && InputModel?.PreselectedRoutePickupStage != null)
         {
             match = AvailableTags?.FirstOrDefault(t =>
-                t.Kind == AssignTagKind.DocumentTag &&
+                t.Kind == AssignTagKind.Document &&
                 t.DocumentTag?.RoutePickupStage == InputModel.PreselectedRoutePickupStage);
         }
 
@@ -287,7 +287,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
         if (selectDocumentTagIdAfter != null)
         {
             SelectedTag = AvailableTags?.FirstOrDefault(t =>
-                t.Kind == AssignTagKind.DocumentTag && t.Id == selectDocumentTagIdAfter.Value);
+                t.Kind == AssignTagKind.Document && t.Id == selectDocumentTagIdAfter.Value);
         }
     }
 
@@ -342,9 +342,9 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
         if (row.Kind == AssignTagKind.Label)
         {
             var label = row.Label;
-            // A label set to NoTask leaves the name empty. With the task enabled, the user then
+            // A label set to No leaves the name empty. With the task enabled, the user then
             // has to enter a name before saving.
-            TaskName = label?.CreateTaskMode == CreateTaskMode.NoTask ? null : label?.Name;
+            TaskName = label?.CreateTaskMode == CreateTaskMode.No ? null : label?.Name;
             TaskDueDate = DateTime.Today.AddDays(label?.DueDateDaysAhead ?? 0);
             TaskDescription = null;
             if (label?.AssigneeUserId != null)
@@ -408,7 +408,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
             // case.
             result = new AssignDocumentTagDialogResult
             {
-                Kind = AssignTagKind.DocumentTag,
+                Kind = AssignTagKind.Document,
                 Tag = new DocumentTagDto { Id = null },
                 CompleteLinkedTasks = CompleteLinkedTasks
             };
@@ -430,7 +430,7 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
         {
             result = new AssignDocumentTagDialogResult
             {
-                Kind = AssignTagKind.DocumentTag,
+                Kind = AssignTagKind.Document,
                 Tag = SelectedTag?.DocumentTag,
                 CreateTask = TaskEnabled,
                 Task = BuildTaskModel(),
@@ -487,12 +487,12 @@ public class AssignDocumentTagDialogViewModel : EditViewModel
         rows.Insert(0, BuildDocumentTagRow(saved));
         AvailableTags = rows;
         SelectedTag = AvailableTags?.FirstOrDefault(t =>
-            t.Kind == AssignTagKind.DocumentTag && t.Id == saved.Id);
+            t.Kind == AssignTagKind.Document && t.Id == saved.Id);
     }
 
     private AssignTagRowModel BuildDocumentTagRow(DocumentTagDto tag) => new AssignTagRowModel
     {
-        Kind = AssignTagKind.DocumentTag,
+        Kind = AssignTagKind.Document,
         Id = tag.Id ?? 0,
         Name = tag.Name,
         Color = tag.Color,

@@ -269,7 +269,7 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
     
     private async Task<bool> SearchEmailTemplatesByNameAsync(SearchFilterModel filter)
     {
-        var type = EmailTemplateType.Default;
+        var type = EmailTemplateType.Email;
         
         if (IsSms)
         {

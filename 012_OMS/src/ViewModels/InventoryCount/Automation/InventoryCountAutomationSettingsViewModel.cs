@@ -327,7 +327,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public CycleCountTargetMode SelectedTargetMode
     {
-        get => CycleCounts?.TargetMode ?? CycleCountTargetMode.FixedDaily;
+        get => CycleCounts?.TargetMode ?? CycleCountTargetMode.FixedDailyCount;
         set
         {
             if (CycleCounts == null || CycleCounts.TargetMode == value) return;
@@ -368,8 +368,8 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public bool NeedsRotationBasis => CycleCounts != null && CycleCounts.RotationBasis == CycleCountRotationBasis.None;
     public string RotationBasisPrompt => NeedsRotationBasis ? OMS.Resources.Dictionary.m_inventoryCountCycleChooseRotation : null;
-    public bool IsFixedDailyTarget => SelectedTargetMode == CycleCountTargetMode.FixedDaily;
-    public bool IsTargetPeriod => SelectedTargetMode == CycleCountTargetMode.TargetPeriod;
+    public bool IsFixedDailyTarget => SelectedTargetMode == CycleCountTargetMode.FixedDailyCount;
+    public bool IsTargetPeriod => SelectedTargetMode == CycleCountTargetMode.FullCoveragePeriod;
     public string FixedDailyLabel => SelectedRotationBasis == CycleCountRotationBasis.Locations
         ? OMS.Resources.Dictionary.l_inventoryCountCycleLocationsPerDay
         : OMS.Resources.Dictionary.l_inventoryCountCycleItemsPerDay;
@@ -1071,5 +1071,5 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     /// A missing result is shown as an error; any status other than Succeeded or Failed is shown as
     /// a warning.
     /// </summary>
-    private MessageType OutcomeType(InventoryCountAutomationRunResult result) => result == null || result.Status == InventoryCountRunStatus.Failed ? MessageType.Error : result.Status != InventoryCountRunStatus.Completed ? MessageType.Warning : MessageType.Success;
+    private MessageType OutcomeType(InventoryCountAutomationRunResult result) => result == null || result.Status == InventoryCountRunStatus.Failed ? MessageType.Error : result.Status != InventoryCountRunStatus.Completed ? MessageType.Warning : MessageType.Info;
 }

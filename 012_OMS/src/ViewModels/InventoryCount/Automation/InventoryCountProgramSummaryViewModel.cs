@@ -185,7 +185,7 @@ namespace OMS.ViewModels.InventoryCount.Automation {
         }
 
         public bool IsScheduledRules {
-            get => Model.ProgramType == InventoryCountProgramType.ScheduledRules;
+            get => Model.ProgramType == InventoryCountProgramType.ScheduledRuleCount;
         }
     }
 }

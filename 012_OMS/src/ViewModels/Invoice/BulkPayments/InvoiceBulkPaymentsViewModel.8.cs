@@ -121,7 +121,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
             // For a new payment SourceId is null when the attachments panel is initialized.
             AttachFilesPanelViewModel.SourceId = PaymentId; 
-            AttachFilesPanelViewModel.StorageSourceType = StorageSourceType.CustomerPayment;
+            AttachFilesPanelViewModel.StorageSourceType = StorageSourceType.Payment;
             await AttachFilesPanelViewModel.Initialize();
             
             // This call is not awaited. Initialize can return before the available credits are

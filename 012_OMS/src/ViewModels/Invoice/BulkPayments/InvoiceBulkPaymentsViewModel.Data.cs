@@ -169,7 +169,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             UpdateTotal();
 
             AttachFilesPanelViewModel.SourceId = PaymentId;
-            AttachFilesPanelViewModel.StorageSourceType = StorageSourceType.CustomerPayment;
+            AttachFilesPanelViewModel.StorageSourceType = StorageSourceType.Payment;
             await AttachFilesPanelViewModel.Initialize();
         }
 

@@ -195,7 +195,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
                 ProgressMessage = "Preparing data";
             }
 
-            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.AlreadyRunning)
+            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
             {
                 // If another bulk approve is already running and linked, polling follows that
                 // action's identifier from now on.

@@ -251,7 +251,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
             }
 
             //The action in progress
-            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.RunningElsewhere)
+            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
             {
                 // Another run already owns these invoices. If the server names it, this dialog
                 // switches to polling that run's identifier.
@@ -274,7 +274,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
                     ProgressMessage = string.Empty;
                 }
 
-                // Shown on every tick that reports RunningElsewhere, not only on the first one.
+                // Shown on every tick that reports SameActionAlreadyRunning, not only on the first one.
                 _messageDialog.Show("Bulk create so action already running");
             }
             else if (ActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled)

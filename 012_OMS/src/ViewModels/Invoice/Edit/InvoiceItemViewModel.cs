@@ -1406,7 +1406,7 @@ namespace OMS.ViewModels.Invoice.Edit
             ViewParams["InputParameter"] = new Domain.Models.CartonCBM.CartonCBMRuleSelectorModel()
             {
                 ItemId = SelectedItem.Id.Value,
-                RuleType = OMS.Shared.Common.Enums.CartonCBMRules.CartonCBMRuleType.Selling,
+                RuleType = OMS.Shared.Common.Enums.CartonCBMRules.CartonCBMRuleType.SellingCarton,
                 Extended = true,
                 CartonCBMRule = SelectedCartonCBMRule,
                 CurrentQty = Qty,

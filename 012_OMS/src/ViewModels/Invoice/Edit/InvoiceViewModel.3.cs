@@ -170,7 +170,7 @@ public partial class InvoiceViewModel
         {
             if (deletedItems.Count == consignmentItems)
             {
-                _messageDialog.Show(Resources.Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Alert);
+                _messageDialog.Show(Resources.Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Warning);
                 return;
             }
 
@@ -289,7 +289,7 @@ public partial class InvoiceViewModel
         {
             if (deletedItems.Count == consignmentItems)
             {
-                _messageDialog.Show(Resources.Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Alert);
+                _messageDialog.Show(Resources.Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Warning);
                 return;
             }
 

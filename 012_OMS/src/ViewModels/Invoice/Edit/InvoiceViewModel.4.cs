@@ -69,7 +69,7 @@ namespace OMS.ViewModels.Invoice.Edit
             if (!await CheckChangedAndQuickSave().ConfigureAwait(true) || !Model.Id.HasValue)
             {
                 await _messageDialog
-                    .ShowAsync(string.Format(Resources.Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId, Model.Id), MessageType.Cancel).ConfigureAwait(true);
+                    .ShowAsync(string.Format(Resources.Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId, Model.Id), MessageType.Error).ConfigureAwait(true);
 
                 return;
             }
@@ -224,7 +224,7 @@ namespace OMS.ViewModels.Invoice.Edit
             // away from their group headers.
             if (OrderItems.Any(x => x is IGroupHeaderItem))
             {
-                _messageDialog.Show(Resources.Dictionary.m_CantSortWithGroupItems, MessageType.Cancel);
+                _messageDialog.Show(Resources.Dictionary.m_CantSortWithGroupItems, MessageType.Warning);
                 return;
             }
 

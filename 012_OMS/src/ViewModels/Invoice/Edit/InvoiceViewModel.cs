@@ -525,7 +525,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         // as it is.
         if (OrderItems.Any(x => x is IGroupHeaderItem))
         {
-            _messageDialog.Show(Resources.Dictionary.m_CantSortWithGroupItems, MessageType.Attention);
+            _messageDialog.Show(Resources.Dictionary.m_CantSortWithGroupItems, MessageType.Warning);
             return;
         }
 
@@ -538,7 +538,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     /// invoice leaves the command disabled.
     /// </summary>
     public MireDex.Client.Commands.AsyncDelegateCommand<OMS.View.Core.UserControls.Base.BaseChildControl> RecalculateProformaInvoiceCommand =>
-        GetAsyncCommand<MireDex.Client.Commands.AsyncDelegateCommand<OMS.View.Core.UserControls.Base.BaseChildControl>, OMS.View.Core.UserControls.Base.BaseChildControl>(() => RecalculateProformaInvoiceCommand, RecalculateProformaInvoice, _ => Id.HasValue && Type == InvoiceType.ProformaInvoice);
+        GetAsyncCommand<MireDex.Client.Commands.AsyncDelegateCommand<OMS.View.Core.UserControls.Base.BaseChildControl>, OMS.View.Core.UserControls.Base.BaseChildControl>(() => RecalculateProformaInvoiceCommand, RecalculateProformaInvoice, _ => Id.HasValue && Type == InvoiceType.Draft);
 
     /// <summary>
     /// All report commands take the hosting BaseChildControl as their parameter. The view must pass

@@ -261,7 +261,7 @@ namespace OMS.ViewModels.Invoice.JournalEntry
         {
             var gridViewModel = DependencyContainer.Resolve<JournalEntryGridViewModel>();
             gridViewModel.Title = title;
-            gridViewModel.BusinessObjectType = BusinessObjectType.InvoiceJournalEntry;
+            gridViewModel.BusinessObjectType = BusinessObjectType.InvoiceJournal;
 
             // Initialize runs before the items are set, so setup done there cannot overwrite them.
             if (!gridViewModel.IsInitialized)

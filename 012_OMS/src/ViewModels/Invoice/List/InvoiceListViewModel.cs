@@ -613,7 +613,7 @@ namespace OMS.ViewModels.Invoice.List
             {
                 var messageText = string.Join(", ", diffData) + " are different. \r\nDo you want to remove different data? ";
 
-                if (_messageDialog.Show(messageText, MessageType.Confirm, MessageBoxButton.YesNo) == MessageBoxResult.No)
+                if (_messageDialog.Show(messageText, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.No)
                 {
                     return;
                 }
@@ -629,7 +629,7 @@ namespace OMS.ViewModels.Invoice.List
 
         private async void Resync()
         {
-            var res = _messageDialog.Show(Resources.Dictionary.m_areYouSureSync, MessageType.Confirm, MessageBoxButton.YesNo);
+            var res = _messageDialog.Show(Resources.Dictionary.m_areYouSureSync, MessageType.Question, MessageBoxButton.YesNo);
 
             if (res == MessageBoxResult.Yes)
             {

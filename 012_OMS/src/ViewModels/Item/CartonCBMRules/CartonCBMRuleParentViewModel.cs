@@ -70,11 +70,11 @@ namespace OMS.ViewModels.Item.CartonCBMRules
 
         public ObservableCollection<CartonCBMRuleViewModel> GetRulesByType(CartonCBMRuleType type)
         {
-            if (type == CartonCBMRuleType.Purchase)
+            if (type == CartonCBMRuleType.PurchaseCarton)
             {
                 return PurchaseCartonCBMRules;
             }
-            else if (type == CartonCBMRuleType.Selling)
+            else if (type == CartonCBMRuleType.SellingCarton)
             {
                 return SellingCartonCBMRules;
             }
@@ -88,13 +88,13 @@ namespace OMS.ViewModels.Item.CartonCBMRules
 
         public virtual CartonCBMRuleViewModel FirstCBMRule(CartonCBMRuleType type)
         {
-            if (type == CartonCBMRuleType.Purchase)
+            if (type == CartonCBMRuleType.PurchaseCarton)
             {
                 // Returns null when no purchase rule exists yet, so callers must handle a missing
                 // rule.
                 return PurchaseCartonCBMRules.FirstOrDefault();
             }
-            else if (type == CartonCBMRuleType.Selling)
+            else if (type == CartonCBMRuleType.SellingCarton)
             {
                 return SellingCartonCBMRules.FirstOrDefault();
             }

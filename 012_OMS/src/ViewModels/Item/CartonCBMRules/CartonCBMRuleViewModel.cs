@@ -413,10 +413,10 @@ namespace OMS.ViewModels.Item.CartonCBMRules
         /// </summary>
         private ObservableCollection<CartonCBMRuleViewModel> GetRules()
         {
-            if (Model.RuleType == CartonCBMRuleType.Purchase)
+            if (Model.RuleType == CartonCBMRuleType.PurchaseCarton)
                 return ParentViewModel.PurchaseCartonCBMRules ?? new ObservableRangeCollection<CartonCBMRuleViewModel>();
 
-            if (Model.RuleType == CartonCBMRuleType.Selling)
+            if (Model.RuleType == CartonCBMRuleType.SellingCarton)
                 return ParentViewModel.SellingCartonCBMRules ?? new ObservableRangeCollection<CartonCBMRuleViewModel>();
 
             return ParentViewModel.TransferCartonCBMRules ?? new ObservableRangeCollection<CartonCBMRuleViewModel>();
@@ -500,19 +500,19 @@ namespace OMS.ViewModels.Item.CartonCBMRules
             ObservableCollection<CartonCBMRuleViewModel> secondRuleCollection = null;
             ObservableCollection<CartonCBMRuleViewModel> thirdRuleCollection = null;
             int? index = null;
-            if (RuleType == CartonCBMRuleType.Purchase)
+            if (RuleType == CartonCBMRuleType.PurchaseCarton)
             {
                 index = ParentViewModel?.PurchaseCartonCBMRules?.IndexOf(this);
                 secondRuleCollection = ParentViewModel?.TransferCartonCBMRules;
                 thirdRuleCollection = ParentViewModel?.SellingCartonCBMRules;
             }
-            else if (RuleType == CartonCBMRuleType.Transfer)
+            else if (RuleType == CartonCBMRuleType.TransferCarton)
             {
                 index = ParentViewModel?.TransferCartonCBMRules?.IndexOf(this);
                 secondRuleCollection = ParentViewModel?.PurchaseCartonCBMRules;
                 thirdRuleCollection = ParentViewModel?.SellingCartonCBMRules;
             }
-            else if (RuleType == CartonCBMRuleType.Selling)
+            else if (RuleType == CartonCBMRuleType.SellingCarton)
             {
                 index = ParentViewModel?.SellingCartonCBMRules?.IndexOf(this);
                 secondRuleCollection = ParentViewModel?.PurchaseCartonCBMRules;

@@ -204,7 +204,7 @@ namespace OMS.ViewModels.Item.ConsignmentReport
 
             // The second call reuses the filter to load the regular, non-consignment sales for the
             // same item and dates.
-            filterRequest.ConsignmentSales = ConsignmentSalesFilterType.NotConsignment;
+            filterRequest.ConsignmentSales = ConsignmentSalesFilterType.NoConsignment;
 
             var notConsignmentInvoices = await _itemConsignmentReportService.SearchReportSales(filterRequest);
 
@@ -385,7 +385,7 @@ namespace OMS.ViewModels.Item.ConsignmentReport
 
             var consignmentInvoices = await _itemConsignmentReportService.SearchReportSales(filterRequest);
 
-            filterRequest.ConsignmentSales = ConsignmentSalesFilterType.NotConsignment;
+            filterRequest.ConsignmentSales = ConsignmentSalesFilterType.NoConsignment;
 
             var notConsignmentInvoices = await _itemConsignmentReportService.SearchReportSales(filterRequest);
 

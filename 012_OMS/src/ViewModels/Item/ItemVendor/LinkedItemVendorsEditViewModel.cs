@@ -294,7 +294,7 @@ public class LinkedItemVendorsEditViewModel : ValidationViewModel, ILinkedItemVe
 
             if (hasFilledCostVendors)
             {
-                if (_messageDialog.Show(OMS.Resources.Dictionary.m_AddVendors, MessageType.General, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (_messageDialog.Show(OMS.Resources.Dictionary.m_AddVendors, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     IsVendorsTabSelected = true;
 

@@ -100,7 +100,7 @@ namespace OMS.ViewModels.Item.Labels
         /// The note column appears only for barcode label types, and only when the company setting
         /// allows notes.
         /// </summary>
-        public bool ShowNoteColumn => AllowAddingNoteForItemBarcodeLabel && (SelectedPrintItemLabelType == PrintItemLabelType.BarcodeWithPrice || SelectedPrintItemLabelType == PrintItemLabelType.BarcodeWithoutPrice);
+        public bool ShowNoteColumn => AllowAddingNoteForItemBarcodeLabel && (SelectedPrintItemLabelType == PrintItemLabelType.PrintBarcodeLabelWithAmount || SelectedPrintItemLabelType == PrintItemLabelType.PrintBarcodeLabel);
 
         public List<PrintItemLabelWithBarcodeSelectionListItemViewModel> ItemsList => _itemsList;
         public bool SelectAll => _selectAll;
@@ -138,14 +138,14 @@ namespace OMS.ViewModels.Item.Labels
             // every label type.
             if (roles.Contains(UserRoles.ItemAddOnlyWithPrinerexTag))
             {
-                _printItemLabelTypeList = [PrintItemLabelType.BarcodeWithoutPrice, PrintItemLabelType.BarcodeWithPrice];
+                _printItemLabelTypeList = [PrintItemLabelType.PrintBarcodeLabel, PrintItemLabelType.PrintBarcodeLabelWithAmount];
             }
             else
             {
                 _printItemLabelTypeList = [.. Enum.GetValues<PrintItemLabelType>()];
             }
-            // The default must be in both lists, so BarcodeWithoutPrice is valid for either role.
-            _selectedPrintItemLabelType = PrintItemLabelType.BarcodeWithoutPrice;
+            // The default must be in both lists, so PrintBarcodeLabel is valid for either role.
+            _selectedPrintItemLabelType = PrintItemLabelType.PrintBarcodeLabel;
 
             // Only the first 100 warehouses are loaded up front. Further warehouses come in
             // through the paged search command.
@@ -224,27 +224,27 @@ namespace OMS.ViewModels.Item.Labels
 
                 // The checks are independent ifs, but a single selected type matches at most one
                 // of them.
-                if (SelectedPrintItemLabelType == PrintItemLabelType.BarcodeWithoutPrice)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintBarcodeLabel)
                 {
                     PrintBarcodeLabel(hidePrice: true, companySettings.CompanyName);
                 }
 
-                if (SelectedPrintItemLabelType == PrintItemLabelType.BarcodeWithPrice)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintBarcodeLabelWithAmount)
                 {
                     PrintBarcodeLabel(hidePrice: false, companySettings.CompanyName);
                 }
 
-                if (SelectedPrintItemLabelType == PrintItemLabelType.ItemDiscountLabel)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintItemDiscountLabel)
                 {
                     await PrintItemDiscountLabel();
                 }
 
-                if (SelectedPrintItemLabelType == PrintItemLabelType.MarkerWithoutPrice)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintMarkerLabelWithoutPrice)
                 {
                     await PrintMarkerLabel(needsPrice: true);
                 }
 
-                if (SelectedPrintItemLabelType == PrintItemLabelType.MarkerWithPrice)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintMarkerLabelWithPrice)
                 {
                     await PrintMarkerLabel(needsPrice: false);
                 }

@@ -134,7 +134,7 @@ namespace OMS.ViewModels.Item.Labels
                 {
                     switch (SelectedPrintItemLabelType)
                     {
-                        case PrintItemLabelType.ItemBarcode:
+                        case PrintItemLabelType.PrintBarcodeLabel:
                         case PrintItemLabelType.ItemBarcodeBigLeftIndent:
                             return true;
                     }
@@ -189,14 +189,14 @@ namespace OMS.ViewModels.Item.Labels
 
             PrintItemLabelTypeList = new List<PrintItemLabelType>
             {
-                PrintItemLabelType.ItemBarcode,
+                PrintItemLabelType.PrintBarcodeLabel,
                 PrintItemLabelType.ItemBarcodeBigLeftIndent,
-                PrintItemLabelType.ItemDiscount
+                PrintItemLabelType.PrintItemDiscountLabel
             };
             if (roles.Contains(UserRoles.ItemMarkerPrinter))
             {
-                PrintItemLabelTypeList.Add(PrintItemLabelType.MarkerLabelWithPrice);
-                PrintItemLabelTypeList.Add(PrintItemLabelType.MarkerLabelWithoutPrice);
+                PrintItemLabelTypeList.Add(PrintItemLabelType.PrintMarkerLabelWithPrice);
+                PrintItemLabelTypeList.Add(PrintItemLabelType.PrintMarkerLabelWithoutPrice);
             }
 
             // The user's default warehouse is set before any search runs, so the first results and
@@ -219,7 +219,7 @@ namespace OMS.ViewModels.Item.Labels
                 Wait(true);
 
                 var companySettings = await _companySettingsProvider.Get();
-                if (SelectedPrintItemLabelType == PrintItemLabelType.ItemBarcode)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintBarcodeLabel)
                 {
                     PrintBarcodeLabel(true, companySettings.CompanyName);
                 }
@@ -228,15 +228,15 @@ namespace OMS.ViewModels.Item.Labels
                 {
                     PrintBarcodeLabel(false, companySettings.CompanyName);
                 }
-                if (SelectedPrintItemLabelType == PrintItemLabelType.ItemDiscount)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintItemDiscountLabel)
                 {
                     await PrintItemDiscountLabel();
                 }
-                if (SelectedPrintItemLabelType == PrintItemLabelType.MarkerLabelWithPrice)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintMarkerLabelWithPrice)
                 {
                     await PrintMarkerLabelWithPrice();
                 }
-                if (SelectedPrintItemLabelType == PrintItemLabelType.MarkerLabelWithoutPrice)
+                if (SelectedPrintItemLabelType == PrintItemLabelType.PrintMarkerLabelWithoutPrice)
                 {
                     await PrintMarkerLabelWithoutPrice();
                 }

@@ -256,7 +256,7 @@ public partial class ItemEditInitManager : BaseViewModelManager<ItemEditViewMode
 
         await InitBarcodes(vm);
 
-        if (vm.Model.Type == ItemType.Kit || vm.Model.Type == ItemType.Service || vm.Model.Type == ItemType.NegativeService || vm.Model.Type == ItemType.Group)
+        if (vm.Model.Type == ItemType.AssemblyItem || vm.Model.Type == ItemType.Service || vm.Model.Type == ItemType.NegativeService || vm.Model.Type == ItemType.Group)
         {
             // modelId.Value throws if both OriginalId and the model's Id are null, so kit, service,
             // negative service and group loading assumes one of them is set.
@@ -473,13 +473,13 @@ public partial class ItemEditInitManager : BaseViewModelManager<ItemEditViewMode
         vm.CopyPackageRuleToAllTransferPurchaseSelling =
             settings.CopyPackageRuleToAllTransferPurchaseSelling;
         // Cost is editable only for non-kit items that have no model id yet.
-        vm.CanChangeCost = vm.SelectedItemType != ItemType.Kit && modelId == null;
+        vm.CanChangeCost = vm.SelectedItemType != ItemType.AssemblyItem && modelId == null;
         // The type is fixed once the item has been saved and has an id.
         vm.CannotChangeItemType = vm.Id != null;
 
         // Handlers are registered with the view model as recipient, so each Init call registers
         // again for the same recipient.
-        vm.Messenger.Register<NameModel>(EventMessageTypes.AddItemDepartment, vm.AddedNewDepartmentModel, vm);
+        vm.Messenger.Register<OMS.Models.Shared.Dictionaries.Department.DepartmentDto>(EventMessageTypes.AddedDepartment, vm.AddedNewDepartmentModel, vm);
         vm.Messenger.Register<long?>(EventMessageTypes.FileStoreDeleted, vm.DeletedAttachedFile, vm);
         vm.Messenger.Register<FileModel>(EventMessageTypes.ItemFileLoaded, vm.AddAttachedDefaultFile, vm);
 

@@ -957,7 +957,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
             price.SelectInternal(false);
         }
         await _itemService.BulkUpdatePrice(prices1);
-        _messageDialog.Show("Item Prices Updated Successfully", MessageType.Success);
+        _messageDialog.Show("Item Prices Updated Successfully", MessageType.Info);
     }
     
     /// <summary>

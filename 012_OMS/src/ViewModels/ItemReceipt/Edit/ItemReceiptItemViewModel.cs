@@ -1474,8 +1474,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 				return;
 			}
 
-			// Throws when descriptions exist but none is of the Description type.
-			var description = Descriptions.First(c => c.DescriptionType == DefaultItemDescriptionType.Description);
+			// Throws when descriptions exist but none is of the Primary type.
+			var description = Descriptions.First(c => c.DescriptionType == DefaultItemDescriptionType.Primary);
 			if (SelectedUnitOfMeasure != null && !string.IsNullOrEmpty(SelectedUnitOfMeasure.Description))
 			{
 				// Removes the old unit suffix before adding the new one. Example: "Bolt Box"
@@ -1970,7 +1970,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel
 			{
 				ItemId = SelectedItem.Id.Value,
-				RuleType = CartonCBMRuleType.Purchase,
+				RuleType = CartonCBMRuleType.PurchaseCarton,
 				Extended = true,
 				CartonCBMRule = SelectedCartonCBMRule,
 				CurrentQty = ReceivedQty,

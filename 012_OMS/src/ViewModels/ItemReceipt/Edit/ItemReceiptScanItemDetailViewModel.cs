@@ -120,7 +120,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             _itemName = item.Name;
             // The shown description follows the item's default description type. Anything other
             // than Description falls back to SecondaryDescription.
-            _itemDescription = item.DefaultDescriptionType == DefaultItemDescriptionType.Description ? item.Description : item.SecondaryDescription;
+            _itemDescription = item.DefaultDescriptionType == DefaultItemDescriptionType.Primary ? item.Description : item.SecondaryDescription;
             _itemBarcode = item.SKUNumber;
             _itemMpNumber = item.ManufacturerPartNumber;
             ImageId = item.ImageId;

@@ -29,7 +29,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 }
                 // Shown whether or not a save happened. Nothing is shown when the upload produced
                 // no values.
-                _messageDialog.Show(OMS.Resources.Dictionary.m_SuccessfullyUploaded, Shared.Common.Enums.MessageType.Success);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_SuccessfullyUploaded, Shared.Common.Enums.MessageType.Info);
             }
         }
 

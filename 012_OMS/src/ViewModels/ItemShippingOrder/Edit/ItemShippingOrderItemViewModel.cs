@@ -324,7 +324,7 @@ public class ItemShippingOrderItemViewModel(
 
         if (ParentViewModel.Vendor?.Id != null && SelectedItem?.Id != null)
         {
-            var model = await _vendorItemsService.LoadNotes((long)SelectedItem.Id, (long)ParentViewModel.Vendor.Id, businessObjectType: BusinessObjectType.ItemShippingOrderLineItem);
+            var model = await _vendorItemsService.LoadNotes((long)SelectedItem.Id, (long)ParentViewModel.Vendor.Id, businessObjectType: BusinessObjectType.ItemShippingOrderItem);
             TryCreateNotes(model);
         }
 
@@ -575,7 +575,7 @@ public class ItemShippingOrderItemViewModel(
             // vendor notes are added to the existing collection.
             if (notes.Count == 0)
             {
-                Model.TryInitOrderNotes(BusinessObjectType.ItemShippingOrderLineItem, SelectedItem?.InternalNote);
+                Model.TryInitOrderNotes(BusinessObjectType.ItemShippingOrderItem, SelectedItem?.InternalNote);
             }
             else
             {
@@ -603,11 +603,11 @@ public class ItemShippingOrderItemViewModel(
             // the descriptions it already holds are used.
             if (Model.Item != null && Model.Id == null)
             {
-                Model.TryInitOrderDescriptions(BusinessObjectType.ItemShippingOrderLineItem, Model.Item.Description, Model.Item.SecondaryDescription, Model.Item.DefaultDescriptionType);
+                Model.TryInitOrderDescriptions(BusinessObjectType.ItemShippingOrderItem, Model.Item.Description, Model.Item.SecondaryDescription, Model.Item.DefaultDescriptionType);
             }
             else if (Model.Id != null)
             {
-                Model.TryInitOrderDescriptions(BusinessObjectType.ItemShippingOrderLineItem, string.Empty, string.Empty, SelectedItem.DefaultDescriptionType);
+                Model.TryInitOrderDescriptions(BusinessObjectType.ItemShippingOrderItem, string.Empty, string.Empty, SelectedItem.DefaultDescriptionType);
             }
         }
         else

@@ -152,7 +152,7 @@ namespace OMS.ViewModels.LocationTags.Dialogs
 
             // The dialog closes before the success message so the message is not shown over it.
             dialogContent.DialogContainer.SetResult(null);
-            _messageDialog.Show(Resources.Dictionary.l_success, MessageType.Success);
+            _messageDialog.Show(Resources.Dictionary.l_success, MessageType.Info);
         }
 
         private void CancelDialog(BaseDialogContent dialogContent)

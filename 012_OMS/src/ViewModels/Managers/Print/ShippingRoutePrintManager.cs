@@ -367,7 +367,7 @@ namespace OMS.ViewModels.Managers.Print
             var reports = new List<XtraReport>();
 
             var customReportList =
-                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.Invoice });
+                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.InvoiceReport });
             // The first custom invoice layout, if any, is the template. With none, reportId is
             // null and the built-in layout is used whenever the cache returns nothing.
             var reportId = customReportList.FirstOrDefault()?.Id;
@@ -423,7 +423,7 @@ namespace OMS.ViewModels.Managers.Print
             var reports = new List<XtraReport>();
             
             var customReportList =
-                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.ShipOrder });
+                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.ShipOrderReport });
             var reportId = customReportList.FirstOrDefault()?.Id;
             var cachedReport = await _reportSettingsCacheManager.GetById(reportId, true);
 
@@ -513,7 +513,7 @@ namespace OMS.ViewModels.Managers.Print
 
         /// <summary>
         /// Vendor credits always print 2 copies. The built-in layout hides location, cost, amount,
-        /// customer and totals, and shows the item name unless the display mode is None.
+        /// customer and totals, and shows the item name unless the display mode is NotShowSkuOrItemName.
         /// </summary>
         private async Task<IList<XtraReport>> PrepareVendorCreditReports(IList<VendorCreditDataSourceRow> dataSources, CompanySettingsDto settings)
         {
@@ -530,7 +530,7 @@ namespace OMS.ViewModels.Managers.Print
             var reports = new List<XtraReport>();
             
             var customReportList =
-                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.VendorCredit });
+                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.VendorCreditReport });
             var reportId = customReportList.FirstOrDefault()?.Id;
             var cachedReport = await _reportSettingsCacheManager.GetById(reportId, true);
 
@@ -540,7 +540,7 @@ namespace OMS.ViewModels.Managers.Print
                 report.DataSource = new[] { ds };
                 if (report is VendorCreditReport r)
                 {
-                    r.HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.None;
+                    r.HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NotShowSkuOrItemName;
                     r.ShowItemImage = settings.ShowItemImageOnVendorCreditPdf;
                     r.HideLocation = true;
                     r.HideCost = true;
@@ -581,7 +581,7 @@ namespace OMS.ViewModels.Managers.Print
             var reports = new List<XtraReport>();
 
             var customReportList =
-                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.PurchaseOrder });
+                await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.PurchaseOrderReport });
             var reportId = customReportList.FirstOrDefault()?.Id;
             var cachedReport = await _reportSettingsCacheManager.GetById(reportId, true);
             

@@ -289,7 +289,7 @@ public class OrderCurrencyViewModel<TModel> : DetailedPanelViewModel
 
     private async Task DeleteCurrency()
     {
-        var result = new MessageDialog().Show(Dictionary.m_areYouSureDeleteCurrency, MessageType.Confirm, System.Windows.MessageBoxButton.YesNo);
+        var result = new MessageDialog().Show(Dictionary.m_areYouSureDeleteCurrency, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
         if (result == System.Windows.MessageBoxResult.No || result == System.Windows.MessageBoxResult.None)
             return;
 

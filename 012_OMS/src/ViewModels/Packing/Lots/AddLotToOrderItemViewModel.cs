@@ -425,7 +425,7 @@ public class AddLotToOrderItemViewModel :
         if (ParentViewModel.TotalUnitsOnPallets() > ParentViewModel.TotalUnits && ParentViewModel.AllowUpdateTotalUnits)
         {
             ParentViewModel.AllowGreaterQty = _messageDialog.Show(GetIncreaseQtyMessage(),
-                MessageType.YesNo, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
         else
         {

@@ -153,7 +153,7 @@ public class BulkSavePaymentsUploadViewModel : EditViewModel
 
     protected override Task<bool> Save(BaseChildControl? window)
     {
-        var result = _messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Exclamation, MessageBoxButton.YesNo);
+        var result = _messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Warning, MessageBoxButton.YesNo);
 
         if (result != MessageBoxResult.Yes)
         {
@@ -281,7 +281,7 @@ public class BulkSavePaymentsUploadViewModel : EditViewModel
     
     private async Task StopActionAsync()
     {
-        var result = _messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Exclamation, MessageBoxButton.YesNo);
+        var result = _messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Warning, MessageBoxButton.YesNo);
         if (result == MessageBoxResult.Yes)
         {
             await _orderBulkActionStatusService.CancelAction(ActionIdentifier);

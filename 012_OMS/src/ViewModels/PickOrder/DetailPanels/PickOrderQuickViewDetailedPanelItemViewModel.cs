@@ -146,7 +146,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
 
         /// <summary>
         /// The checks run in order of priority: attention first, then not found, then quantities. A
-        /// line that is both not found and needs attention reports AttentionNeeded.
+        /// line that is both not found and needs attention reports LineAttention.
         /// </summary>
         public PickOrderQuickViewLineStatus LineStatus
         {
@@ -154,7 +154,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
             {
                 if (Model.AttentionNeeded)
                 {
-                    return PickOrderQuickViewLineStatus.AttentionNeeded;
+                    return PickOrderQuickViewLineStatus.LineAttention;
                 }
 
                 if (Model.NotFound)
@@ -187,7 +187,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
             {
                 PickOrderQuickViewLineStatus status = LineStatus;
 
-                return status == PickOrderQuickViewLineStatus.AttentionNeeded
+                return status == PickOrderQuickViewLineStatus.LineAttention
                        || status == PickOrderQuickViewLineStatus.NotAvailable
                        || status == PickOrderQuickViewLineStatus.IncompletePick;
             }

@@ -256,7 +256,7 @@ namespace OMS.ViewModels.PickOrder.Dialogs
             // When the server reports that another action is already running, polling switches to
             // the linked action's identifier, so later ticks follow that action. With no linked id
             // there is nothing to follow, and polling stops.
-            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.AlreadyRunning)
+            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
             {
                 if (ActionProgressModel.LinkedActionIdentifier != Guid.Empty)
                 {

@@ -1119,7 +1119,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel
 		{
 			ItemId = SelectedItem.Id.Value,
-			RuleType = CartonCBMRuleType.Selling
+			RuleType = CartonCBMRuleType.SellingCarton
 		};
 		
 		var result = _navigationExplorer.ShowCartonCBMRuleSelectorEditDialog()

@@ -1983,7 +1983,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel()
             {
                 ItemId = SelectedItem.Id.Value,
-                RuleType = CartonCBMRuleType.Purchase,
+                RuleType = CartonCBMRuleType.PurchaseCarton,
                 Extended = true,
                 CartonCBMRule = SelectedCartonCBMRule,
                 CurrentQty = Qty,

@@ -71,7 +71,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 return GetCommand(() => GoToItemsTabCommand, () =>
                 {
-                    SelectedTabMenu = PurchaseOrderEditTabMenu.Items;
+                    SelectedTabMenu = PurchaseOrderEditTabMenu.OrderItems;
                 }, null);
             }
         }

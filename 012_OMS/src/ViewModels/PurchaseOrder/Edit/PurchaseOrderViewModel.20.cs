@@ -199,7 +199,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     // After an accepted override the order stays marked held but its status
                     // becomes ApprovedByAdmin; other listeners learn of it through
                     // OrderOverridesChanged.
-                    HoldOnStatus = HoldOnStatus.Holded;
+                    HoldOnStatus = HoldOnStatus.OnHold;
                     PurchaseOrderStatus = PurchaseOrderStatus.ApprovedByAdmin;
                     RaisePropertiesChanged();
                     UpdateActionsStatuses();

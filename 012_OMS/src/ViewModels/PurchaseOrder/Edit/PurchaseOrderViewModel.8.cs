@@ -208,7 +208,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 				// Only asks when there are items, the vendor differs from the last one applied,
 				// and no linked item vendor is fixed.
 				if (wantUsePrices && SelectedVendor is not null && SelectedVendor.Id != _savedVendor?.Id && !hasLinkedVendor)
-					if (_messageDialog.Show(Resources.Dictionary.m_wantUseVendorPricing, MessageType.Exclamation, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+					if (_messageDialog.Show(Resources.Dictionary.m_wantUseVendorPricing, MessageType.Warning, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 					{
 						var changeVendorItems = await _itemService.LoadItemCosts(notEmptyItems.Where(x => x.SelectedItem?.Id != null).Select(x => new ItemUomParamDto
 						{
@@ -280,7 +280,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 				// Yes; with the setting off, nothing changes.
 				if (settings.POAskAboutChangeAddressOnPOVendorChange)
 				{
-					if (_messageDialog.Show(Resources.Dictionary.YouWantToChangeTheAddressToTheAddressOfTheVendor, MessageType.Exclamation, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+					if (_messageDialog.Show(Resources.Dictionary.YouWantToChangeTheAddressToTheAddressOfTheVendor, MessageType.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
 						return;
 
 					OrderShippingAddress = _addressMapper.MapVendorShippingAddress(_selectedVendorCompanyInfo, OMS.Shared.Common.Enums.BusinessObjectType.PurchaseOrder);
@@ -310,14 +310,14 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 			// Only the first order-level message is shown; any message blocks processing.
 			if (ValidationMessages.Items.Count != 0)
 			{
-				_messageDialog.Show(ValidationMessages.Items[0].Message, MessageType.Exclamation, MessageBoxButton.OK);
+				_messageDialog.Show(ValidationMessages.Items[0].Message, MessageType.Warning, MessageBoxButton.OK);
 				return false;
 			}
 
 			if (OrderItems.Any(x => x.ValidationMessages.Items.Count != 0))
 			{
 				// Any item-level validation message is reported with this one fixed text.
-				_messageDialog.Show("Stock item can't be tagged with a purchase category item.", MessageType.Exclamation, MessageBoxButton.OK);
+				_messageDialog.Show("Stock item can't be tagged with a purchase category item.", MessageType.Warning, MessageBoxButton.OK);
 				return false;
 			}
 

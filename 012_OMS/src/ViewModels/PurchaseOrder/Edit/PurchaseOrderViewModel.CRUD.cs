@@ -340,7 +340,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 }
                 // Kit lines skip the panel. Their quantity change is recorded straight into
                 // Actions, using Qty as the original quantity when OriginalQty is missing.
-                if (item.SelectedItem?.Type == ItemType.Kit)
+                if (item.SelectedItem?.Type == ItemType.AssemblyItem)
                 {
                     var actionModel = new ActionModel()
                     {

@@ -385,9 +385,9 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
                 if (saved && SelectedModel != null)
                 {
-                    // The first note of type PurchaseOrder in the saved set becomes the row's
+                    // The first note of type Order in the saved set becomes the row's
                     // note. If there is none, the row's note becomes null.
-                    SelectedModel.OrderNote = NotesToSave.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.PurchaseOrder)?.Text;
+                    SelectedModel.OrderNote = NotesToSave.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order)?.Text;
                 }
             }
             finally

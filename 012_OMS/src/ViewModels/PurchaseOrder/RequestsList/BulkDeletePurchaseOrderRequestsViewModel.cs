@@ -269,7 +269,7 @@ public class BulkDeletePurchaseOrderRequestsViewModel : EditViewModel
         // Another delete is already running. With a linked identifier, the view moves to polling
         // that action. Without one, polling stops and the screen goes back to idle. The message is
         // shown in both cases.
-        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.AlreadyRunning)
+        if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
         {
             if (ActionProgressModel.LinkedActionIdentifier != Guid.Empty)
             {

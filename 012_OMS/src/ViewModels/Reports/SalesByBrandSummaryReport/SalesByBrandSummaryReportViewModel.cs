@@ -529,7 +529,7 @@ namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
             Filter.DepartmentIds = SelectedDepartments?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
             Filter.SalesRepIds = SelectedSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
             // Grouping is fixed to brand whatever the base class set.
-            Filter.GroupBy = GroupByReports.BrandDictionary;
+            Filter.GroupBy = GroupByReports.Brand;
             Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
             // CustomerIds is passed as the same list object, not a copy.
             Filter.CustomerIds = CustomerIds;

@@ -684,7 +684,7 @@ namespace OMS.ViewModels.Reports.SalesByDepartmentSummaryReport
 
             // Grouping is fixed to department only. This is what makes the shared
             // SalesByItemDictionaries data source return one row per department.
-            Filter.GroupBy = GroupByReports.DepartmentOnly;
+            Filter.GroupBy = GroupByReports.Department;
 
             Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
 

@@ -377,7 +377,7 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
             Filter.SalesRepIds = SelectedSalesReps?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
             // Grouping is fixed to sizes; this is what makes the shared dictionaries summary query
             // return one row per size.
-            Filter.GroupBy = GroupByReports.SizeList;
+            Filter.GroupBy = GroupByReports.Size;
             Filter.WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
             // CustomerIds is passed as set from outside, for example by the sub-customer preset,
             // not taken from SelectedCustomer.

@@ -314,10 +314,10 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
         /// </summary>
         public bool ShowUseInStockTab =>
             QuantityOnHandWithoutNegative > 0?
-            AllocationType == SaleOrderAllocationManagementAllocationType.UseInStock ||
+            AllocationType == SaleOrderAllocationManagementAllocationType.AutoAllocate ||
             AllocationType.IsPartialAllocation() ||
-            AllocationType == SaleOrderAllocationManagementAllocationType.UseInStockAndReserveFromPurchaseOrders ||
-            AllocationType == SaleOrderAllocationManagementAllocationType.UseInStockAndCreateNewPurchaseOrder ||
+            AllocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndReservePO ||
+            AllocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndCreateNewPO ||
             AllocationType == SaleOrderAllocationManagementAllocationType.ReserveAndReserveFromExistingProductionLineRequest
             :
             false;
@@ -327,10 +327,10 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
         public bool ShowInStockDamagedTab =>
             DamagedQty > 0
-            && (AllocationType == SaleOrderAllocationManagementAllocationType.UseInStock ||
+            && (AllocationType == SaleOrderAllocationManagementAllocationType.AutoAllocate ||
                 AllocationType.IsPartialAllocation() ||
-                AllocationType == SaleOrderAllocationManagementAllocationType.UseInStockAndReserveFromPurchaseOrders ||
-                AllocationType == SaleOrderAllocationManagementAllocationType.UseInStockAndCreateNewPurchaseOrder);
+                AllocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndReservePO ||
+                AllocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndCreateNewPO);
         public string UnitOfMeasureName => Model.UnitOfMeasureName;
 
         public bool CanSetDropShip { get => _canSetDropShip; set { _canSetDropShip = value; RaisePropertyChanged(() => CanSetDropShip); } }
@@ -495,7 +495,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             // Expense items are left out of automatic defaulting.
             if (AvaliableOnlyCreateNewPO() && AllocationType == SaleOrderAllocationManagementAllocationType.None && ItemType != ItemType.Expense)
             {
-                AllocationType = SaleOrderAllocationManagementAllocationType.CreatePurchaseOrderRequest;
+                AllocationType = SaleOrderAllocationManagementAllocationType.CreateNewPO;
             }
         }
 
@@ -544,7 +544,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             // An increase on an already saved line is allocated on its own; otherwise the whole
             // order quantity is.
             decimal orderItemQty = IncreasedQty ?? QuantityOnSaleOrder;
-            // Damaged stock counts toward availability, so UseInStock can be offered even when
+            // Damaged stock counts toward availability, so AutoAllocate can be offered even when
             // undamaged stock is short.
             decimal availQty = QuantityOnHandWithoutNegative + DamagedQty;
 
@@ -579,7 +579,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             {
                 if (
                     AllocationType != SaleOrderAllocationManagementAllocationType.NotReserved &&
-                    AllocationType != SaleOrderAllocationManagementAllocationType.MarkOutOfStock &&
+                    AllocationType != SaleOrderAllocationManagementAllocationType.OutOfStock &&
                     AllocationType != SaleOrderAllocationManagementAllocationType.CheckStock &&
                     AllocationType != SaleOrderAllocationManagementAllocationType.BackOrder)
                 {
@@ -587,7 +587,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                     {
                         if (AllocationType != SaleOrderAllocationManagementAllocationType.UseInStockAndAddInfoExistingPO)
                         {
-                            AllocationType = SaleOrderAllocationManagementAllocationType.CreatePurchaseOrderRequest;
+                            AllocationType = SaleOrderAllocationManagementAllocationType.CreateNewPO;
                         }
                     }
                     else
@@ -685,7 +685,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                     CanUseInStockAndReserveFromExistingProductionLineRequest = false;
                 }
 
-                if (Model.ItemType == ItemType.Kit && !ItemViewModel.IsAssemblyItemChild)
+                if (Model.ItemType == ItemType.AssemblyItem && !ItemViewModel.IsAssemblyItemChild)
                 {
                     if (AllocationType == SaleOrderAllocationManagementAllocationType.None)
                     {
@@ -776,13 +776,13 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                             }
                         }
 
-                        // Full coverage defaults the type to UseInStock and returns early, so
+                        // Full coverage defaults the type to AutoAllocate and returns early, so
                         // partial options stay off.
                         if (availQty >= orderItemQty)
                         {
                             if (AllocationType == SaleOrderAllocationManagementAllocationType.None && !ItemViewModel.IsAssemblyItemChild)
                             {
-                                AllocationType = SaleOrderAllocationManagementAllocationType.UseInStock;
+                                AllocationType = SaleOrderAllocationManagementAllocationType.AutoAllocate;
                             }
 
                             if (ParentViewModel.CanCreateAdjustment)
@@ -800,7 +800,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
                         // Partial options are kept on for an increase that was already
                         // stock-allocated, even when there is no stock now.
-                        if (availQty > 0 || (IncreasedQty != null && (AllocationType == SaleOrderAllocationManagementAllocationType.UseInStock || AllocationType.IsPartialAllocation())))
+                        if (availQty > 0 || (IncreasedQty != null && (AllocationType == SaleOrderAllocationManagementAllocationType.AutoAllocate || AllocationType.IsPartialAllocation())))
                         {
                             if (CanCreateNewPO && availQty > 0)
                             {
@@ -889,11 +889,11 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
         /// </summary>
         private void CheckAllocation()
         {
-            if (AllocationType == SaleOrderAllocationManagementAllocationType.UseInStock)
+            if (AllocationType == SaleOrderAllocationManagementAllocationType.AutoAllocate)
             {
                 CanAutoAllocate = true;
             }
-            else if (AllocationType == SaleOrderAllocationManagementAllocationType.UseInStockAndReserveFromPurchaseOrders)
+            else if (AllocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndReservePO)
             {
                 CanAllocateAvailableAndReservePO = true;
             }
@@ -905,19 +905,19 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             {
                 CanAddInfoExistingPO = true;
             }
-            else if (AllocationType == SaleOrderAllocationManagementAllocationType.UseInStockAndCreateNewPurchaseOrder)
+            else if (AllocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndCreateNewPO)
             {
                 CanAllocateAvailableAndCreateNewPO = true;
             }
-            else if (AllocationType == SaleOrderAllocationManagementAllocationType.CreatePurchaseOrderRequest)
+            else if (AllocationType == SaleOrderAllocationManagementAllocationType.CreateNewPO)
             {
                 CanCreateNewPO = true;
             }
-            else if (AllocationType == SaleOrderAllocationManagementAllocationType.DoNotCreatePurchaseOrderRequest)
+            else if (AllocationType == SaleOrderAllocationManagementAllocationType.NotCreatePORequest)
             {
                 CanSetNotCreateCreateNewPO = true;
             }
-            else if (AllocationType == SaleOrderAllocationManagementAllocationType.ReserveFromPurchaseOrders)
+            else if (AllocationType == SaleOrderAllocationManagementAllocationType.ReservePO)
             {
                 CanReservePO = true;
             }
@@ -973,7 +973,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                     CanCreateNewPO = CanChooseAction && !PreventPurchaseOrderRequests;
                 }
             }
-            else if (AllocationType == SaleOrderAllocationManagementAllocationType.MarkOutOfStock)
+            else if (AllocationType == SaleOrderAllocationManagementAllocationType.OutOfStock)
             {
                 CanSetOutOfStock = true;
                 CanSetCheckStock = true;
@@ -1384,7 +1384,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                         if ((ParentViewModel.CompanySettingsAutoAddToExistingItem ||
                             ParentViewModel.CompanySettingsAutoAddItemToExistingPOAndMergeQty)
                             && CanAddInfoExistingPO
-                            && AllocationType != SaleOrderAllocationManagementAllocationType.DoNotCreatePurchaseOrderRequest && AllocationType != SaleOrderAllocationManagementAllocationType.NotReserved)
+                            && AllocationType != SaleOrderAllocationManagementAllocationType.NotCreatePORequest && AllocationType != SaleOrderAllocationManagementAllocationType.NotReserved)
                         {
                             if (ParentViewModel.CompanySettingsAutoAddToExistingItem)
                             {
@@ -1414,7 +1414,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                     ParentViewModel.CompanySettingsAutoAddItemToExistingPOAndMergeQty)
                 {
                     if (CanAddInfoExistingPO
-                        && AllocationType != SaleOrderAllocationManagementAllocationType.DoNotCreatePurchaseOrderRequest &&
+                        && AllocationType != SaleOrderAllocationManagementAllocationType.NotCreatePORequest &&
                         AllocationType != SaleOrderAllocationManagementAllocationType.NotReserved)
                     {
                         if (ParentViewModel.CompanySettingsAutoAddToExistingItem)
@@ -1442,7 +1442,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                 // below.
                 if (AllocationType == SaleOrderAllocationManagementAllocationType.NoNeedPurchaseOrders ||
                     AllocationType == SaleOrderAllocationManagementAllocationType.NotReserved ||
-                    AllocationType == SaleOrderAllocationManagementAllocationType.DoNotCreatePurchaseOrderRequest)
+                    AllocationType == SaleOrderAllocationManagementAllocationType.NotCreatePORequest)
                 {
                     return;
                 }
@@ -1470,7 +1470,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                 if (AllocationType == SaleOrderAllocationManagementAllocationType.None)
                 {
                     // Defaults the type to match whether a purchase order request is possible.
-                    AllocationType = CanCreateNewPO ? SaleOrderAllocationManagementAllocationType.CreatePurchaseOrderRequest : SaleOrderAllocationManagementAllocationType.DoNotCreatePurchaseOrderRequest;
+                    AllocationType = CanCreateNewPO ? SaleOrderAllocationManagementAllocationType.CreateNewPO : SaleOrderAllocationManagementAllocationType.NotCreatePORequest;
                 }
                 if (CanNewWorkorder && LineProduction &&
                     ProductionLineRequestItems?.Count > 0)
@@ -1883,7 +1883,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
         public override ValidationResult Validate()
         {
             // These are the types that take stock from the sale order warehouse.
-            var canNotProvideStockFromSaleOrderWarehouse = AllocationType == SaleOrderAllocationManagementAllocationType.UseInStock ||
+            var canNotProvideStockFromSaleOrderWarehouse = AllocationType == SaleOrderAllocationManagementAllocationType.AutoAllocate ||
                           AllocationType.IsPartialAllocation() ||
                           AllocationType == SaleOrderAllocationManagementAllocationType.ReserveAndReserveFromExistingProductionLineRequest;
             // This check applies only when other stores are checked or a default allocation
@@ -1905,10 +1905,10 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
             if (ParentViewModel.InputModel != null && (ParentViewModel.InputModel.CheckOtherStores || ParentViewModel.InputModel.DefaultAllocationWarehouseId.HasValue))
             {
-                // The same rule applies to ReserveFromPurchaseOrders when the incoming purchase
+                // The same rule applies to ReservePO when the incoming purchase
                 // orders in the allocation warehouse fall short.
                 if (!AvailableIncomingPoInSaleOrderWarehouse &&
-                    AllocationType == SaleOrderAllocationManagementAllocationType.ReserveFromPurchaseOrders &&
+                    AllocationType == SaleOrderAllocationManagementAllocationType.ReservePO &&
                     Warehouse == null &&
                     PurchaseOrderItems != null && PurchaseOrderItems.All(x => !x.ReservedQty.HasValue))
                 {
@@ -2037,17 +2037,17 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
             // There is no reserve error for types outside the four stock and purchase-order types,
             // or when nothing is reserved in stock, purchase orders or damaged stock.
-            if ((AllocationType != SaleOrderAllocationManagementAllocationType.UseInStock &&
-                AllocationType != SaleOrderAllocationManagementAllocationType.UseInStockAndCreateNewPurchaseOrder &&
-                AllocationType != SaleOrderAllocationManagementAllocationType.UseInStockAndReserveFromPurchaseOrders &&
-                AllocationType != SaleOrderAllocationManagementAllocationType.ReserveFromPurchaseOrders)
+            if ((AllocationType != SaleOrderAllocationManagementAllocationType.AutoAllocate &&
+                AllocationType != SaleOrderAllocationManagementAllocationType.AllocateAvailableAndCreateNewPO &&
+                AllocationType != SaleOrderAllocationManagementAllocationType.AllocateAvailableAndReservePO &&
+                AllocationType != SaleOrderAllocationManagementAllocationType.ReservePO)
                 || ((InStockItems == null || InStockItems.All(x => !x.ReservedQty.HasValue))
                     && (PurchaseOrderItems == null || PurchaseOrderItems.All(x => !x.ReservedQty.HasValue))
                     && (InStockDamagedItems == null || InStockDamagedItems.All(x => !x.ReservedQty.HasValue))))
             {
                 ShowReserveError = false;
             }
-            else if (AllocationType == SaleOrderAllocationManagementAllocationType.UseInStockAndCreateNewPurchaseOrder ||
+            else if (AllocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndCreateNewPO ||
                 AllocationType.IsPartialAllocation())
             {
                 ShowReserveError = false;
@@ -2058,12 +2058,12 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             }
             else
             {
-                // UseInStock, UseInStockAndReserveFromPurchaseOrders and ReserveFromPurchaseOrders
+                // AutoAllocate, AllocateAvailableAndReservePO and ReservePO
                 // require the reserved total to match the order quantity exactly.
                 ShowReserveError = ReservedTotal != orderItemQty;
             }
 
-            if (AllocationType == SaleOrderAllocationManagementAllocationType.UseInStock)
+            if (AllocationType == SaleOrderAllocationManagementAllocationType.AutoAllocate)
             {
                 // Warns when on-hand stock cannot cover the quantity, no damaged stock is
                 // reserved, and the reserve error is not already showing.

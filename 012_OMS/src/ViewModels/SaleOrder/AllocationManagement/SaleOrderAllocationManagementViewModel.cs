@@ -1349,7 +1349,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
         result.AllocationType = AllocationType.Reserved;
         break;
       case SaleOrderAllocationManagementAllocationType.IncomingPO:
-        result.AllocationType = AllocationType.IncomingPO;
+        result.AllocationType = AllocationType.ReservePO;
         break;
       case SaleOrderAllocationManagementAllocationType.ReservedAvailablePO:
         result.AllocationType = AllocationType.ReservedAvailablePO;
@@ -1363,7 +1363,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
       case SaleOrderAllocationManagementAllocationType.NoAllocation:
         result.AllocationType = AllocationType.NoAllocation;
         break;
-      case SaleOrderAllocationManagementAllocationType.CreatePORequest:
+      case SaleOrderAllocationManagementAllocationType.CreateNewPO:
         result.AllocationType = AllocationType.PoRequestNew;
         break;
       case SaleOrderAllocationManagementAllocationType.AddIntoExistingPO:

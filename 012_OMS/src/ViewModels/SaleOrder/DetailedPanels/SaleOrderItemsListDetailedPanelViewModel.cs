@@ -44,7 +44,7 @@ public class SaleOrderItemsListDetailedPanelViewModel(
                 SaleOrderItemList.ExternalItemTypes =
                 [
                     ItemType.Stock,
-                    ItemType.NonStock,
+                    ItemType.NonInventoryItem,
                     ItemType.Service,
                     ItemType.Temp
                 ];

@@ -304,8 +304,8 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
 
             // Cancellation of either stage ends polling; Completed is left as is, and StopAction
             // sets it itself.
-            if (AdjustmentActionProgressModel?.Status == BulkBackgroundActionStatus.Cancelled ||
-                SaleOrderActionProgressModel?.Status == BulkBackgroundActionStatus.Cancelled)
+            if (AdjustmentActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled ||
+                SaleOrderActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled)
             {
                 StopTimer();
                 ProgressMessage = "Canceled";

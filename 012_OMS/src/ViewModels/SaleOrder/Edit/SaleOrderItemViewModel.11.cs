@@ -69,7 +69,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             
             // Declining to resolve blocks the selection.
             if (_messageDialog.Show($"Pricing for '{item.Name}' and this customer is unresolved: this customer -- or a parent it inherits its price from -- has more than one assignment for this item with competing pricing, so no price on it was ever agreed.\r\n\r\nResolve it now?",
-                    MessageType.Standard, MessageBoxButton.YesNo) != MessageBoxResult.Yes) { return false; }
+                    MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) { return false; }
 
             // The conflicts dialog reads the item through these view parameters, so they must be
             // set before it opens.
@@ -87,7 +87,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             // Incoming purchase orders are loaded only for cancelled or closed lines that have an
             // item. Other lines keep their tooltip unchanged.
-            if (selectedItem is SaleOrderItemModel { Item.Id: not null, Status: SaleOrderItemStatus.Cancelled or SaleOrderItemStatus.Closed} item)
+            if (selectedItem is SaleOrderItemModel { Item.Id: not null, Status: SaleOrderItemStatus.Canceled or SaleOrderItemStatus.Closed} item)
             {
                 var itemIncomingPoInfos = await _itemService.LoadItemIncomingPurchaseOrdersInfo(item.Item.Id.Value, item.UnitOfMeasure?.Id, item.Warehouse?.Id, true, this.Id, this.ParentViewModel?.Id);
                 item.ToolTipItemList = new System.Collections.ObjectModel.ObservableCollection<ItemIncomingPoInfoDto>(itemIncomingPoInfos);

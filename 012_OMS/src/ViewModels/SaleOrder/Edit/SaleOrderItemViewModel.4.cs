@@ -185,7 +185,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         // Drop-ship lines always request a PO and drop any not-reserve sub type.
                         if (IsDropShip)
                         {
-                            AllocationType = AllocationType.RequestPo;
+                            AllocationType = AllocationType.CreateNewPO;
                             NotReserveAllocationSubType = NotReserveAllocationSubType.None;
                         }
                         else if (ParentViewModel.CanSkipAllocation)
@@ -270,7 +270,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                             }
                                             else if (!isStockItem || ParentViewModel.DefaultAllocationType == CompanySettingsAllocationType.None)
                                             {
-                                                allocationType = AllocationType.RequestPo;
+                                                allocationType = AllocationType.CreateNewPO;
                                             }
                                         }
 
@@ -301,7 +301,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                                     // This runs after the policy choice above, so for inventory
                                     // items that can create a PO request, every result except
-                                    // Regular becomes RequestPo.
+                                    // Regular becomes CreateNewPO.
                                     if (Model.Item?.Type == ItemType.InventoryItem &&
                                         SelectedItemShortModel.AdditionalInfo.CanCreatePoRequest && allocationType != AllocationType.Regular)
                                     {
@@ -309,13 +309,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                         // so the only option if their value was changed accidentally is to delete and add the line again.
                                         // This makes for a very time-consuming operation once you've already filled in data.
                                         // To make things more intuitive, we should allow PR policy items (Inventory) to be turned into PO (i.e., "Request PO").
-                                        allocationType = AllocationType.RequestPo;
+                                        allocationType = AllocationType.CreateNewPO;
                                     }
                                     
                                     // 3PL Pick Up Items does not support Skip Reserve
                                     if (allocationType == AllocationType.Skip && IsPickUpItem)
                                     {
-                                        allocationType = AllocationType.RequestPo;
+                                        allocationType = AllocationType.CreateNewPO;
                                     }
 
                                     // Skip need check stock - TLPD-4470
@@ -348,7 +348,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                 if (SelectedItemShortModel != null && (SelectedItemShortModel.Type.IsServiceType() || SelectedItemShortModel.Type == ItemType.None))
                                 {
                                     // Don't change the allocation type for service items if we cannot create purchase request from the items
-                                    allocationType = CanCreatePoRequest ? AllocationType.RequestPo : AllocationType.None;
+                                    allocationType = CanCreatePoRequest ? AllocationType.CreateNewPO : AllocationType.None;
                                 }
 
                                 // Both values are assigned together only here. Intermediate
@@ -365,11 +365,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
                             {
                                 if (IsDropShip)
                                 {
-                                    AllocationType = AllocationType.RequestPo;
+                                    AllocationType = AllocationType.CreateNewPO;
                                 }
                                 else if (SelectedItemShortModel.AdditionalInfo.CanCreatePoRequest)
                                 {
-                                    AllocationType = AllocationType.RequestPo;
+                                    AllocationType = AllocationType.CreateNewPO;
                                 }
                                 else
                                 {
@@ -380,13 +380,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
                             // to non-service lines that have a quantity.
                             if (SelectedItemShortModel != null && (SelectedItemShortModel.Type.IsServiceType() || SelectedItemShortModel.Type == ItemType.None))
                             {
-                                AllocationType = CanCreatePoRequest ? AllocationType.RequestPo : AllocationType.None;
+                                AllocationType = CanCreatePoRequest ? AllocationType.CreateNewPO : AllocationType.None;
                             }
                             else if (Ordered != null)
                             {
                                 if (IsDropShip)
                                 {
-                                    AllocationType = AllocationType.RequestPo;
+                                    AllocationType = AllocationType.CreateNewPO;
                                 }
                                 else if (SelectedItemShortModel is { Type: ItemType.AssemblyItem } && !IsAssemblyItemChild)
                                 {
@@ -438,7 +438,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                     }
                                     else
                                     {
-                                        AllocationType = AllocationType.RequestPo;
+                                        AllocationType = AllocationType.CreateNewPO;
                                     }
                                 }
 

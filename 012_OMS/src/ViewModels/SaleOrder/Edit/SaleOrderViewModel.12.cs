@@ -377,7 +377,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             return;
         }
 
-        ExpensesIsNotFullyApplied = Expenses.Count(x => !x.IsEmptyItem && x.Status != SaleOrderItemStatus.Cancelled && !x.LandedCostIsFullyApplied) > 0;
+        ExpensesIsNotFullyApplied = Expenses.Count(x => !x.IsEmptyItem && x.Status != SaleOrderItemStatus.Canceled && !x.LandedCostIsFullyApplied) > 0;
     }
 
     /// <summary>

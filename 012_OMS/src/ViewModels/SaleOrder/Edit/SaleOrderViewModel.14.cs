@@ -268,7 +268,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // use the full save validation. Every other bucket can print only when it could be
             // saved.
             if(Bucket is SaleOrderBucket.Sold or
-                                 SaleOrderBucket.Quote or 
+                                 SaleOrderBucket.NotStarted or 
                                  SaleOrderBucket.InformalQuote or 
                                  SaleOrderBucket.ExpiredQuote)
             {

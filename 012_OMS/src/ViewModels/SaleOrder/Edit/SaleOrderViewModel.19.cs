@@ -60,12 +60,12 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 // A group header counts only when it is a kit, because a kit is priced as one
                 // line.
-                if (item is SaleOrderGroupItemViewModel groupItem && groupItem.SelectedItemShortModel.Type != ItemType.Kit)
+                if (item is SaleOrderGroupItemViewModel groupItem && groupItem.SelectedItemShortModel.Type != ItemType.AssemblyItem)
                     continue;
 
                 // Sub-items of a kit are skipped so the kit price is not counted twice. A kit
                 // header with two sub-items adds one line, not three.
-                if (item is SaleOrderGroupSubItemViewModel subItem && subItem.HeaderItem.SelectedItemShortModel.Type == ItemType.Kit)
+                if (item is SaleOrderGroupSubItemViewModel subItem && subItem.HeaderItem.SelectedItemShortModel.Type == ItemType.AssemblyItem)
                     continue;
 
                 items.Add(item);
@@ -207,7 +207,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// Requested or Rejected.
         /// </summary>
         public bool IsAwaitingAdminDecision => (ProcessingRestrictionsState?.RequestHoldActive ?? false)
-            && (ApprovalState == SaleOrderProcessingApprovalState.Requested || ApprovalState == SaleOrderProcessingApprovalState.Rejected);
+            && (ApprovalState == SaleOrderProcessingApprovalState.Waiting || ApprovalState == SaleOrderProcessingApprovalState.Rejected);
         public bool ShowLegacyCreditHoldStatus => !ShowApprovalStatus;
         public SaleOrderProcessingApprovalState DecisionState => ProcessingRestrictionsState?.DecisionState ?? SaleOrderProcessingApprovalState.None;
         /// <summary>
@@ -218,7 +218,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool ShowApprovalStatus => DecisionState != SaleOrderProcessingApprovalState.None && IsNotProcessed;
         public string ApprovalStatusText => DecisionState switch
         {
-            SaleOrderProcessingApprovalState.Requested => Resources.Dictionary.l_waitingForAdminApproval,
+            SaleOrderProcessingApprovalState.Waiting => Resources.Dictionary.l_waitingForAdminApproval,
             SaleOrderProcessingApprovalState.Approved => Resources.Dictionary.l_adminApproved,
             SaleOrderProcessingApprovalState.Rejected => Resources.Dictionary.l_adminRejected,
             _ => null

@@ -307,7 +307,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 {
                     // The allocation type is set before the sub type, so each line ends up
                     // NotReserved with the chosen sub type.
-                    item.AllocationType = AllocationType.NotReserved;
+                    item.AllocationType = AllocationType.None;
 
                     item.NotReserveAllocationSubType = allocationType;
                 }
@@ -350,7 +350,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     if (item.AllocationType == AllocationType.ReservedItemByUnit && !item.AllQtyIsAvailable && CanSkipAllocation)
                     {
                         item.Model.NotReserveAllocationSubType = NotReserveAllocationSubType.BackOrder;
-                        item.Model.AllocationType = AllocationType.NotReserved;
+                        item.Model.AllocationType = AllocationType.None;
                         item.UpdateStatus(false);
                     }
                 }

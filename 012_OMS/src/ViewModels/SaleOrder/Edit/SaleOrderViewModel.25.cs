@@ -81,7 +81,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     {
                         ids.Add(saleOrderPaymentTermOrderViewModel.OrderId);
                     }
-                    else if (type.Value == BusinessObjectType.ItemShipping)
+                    else if (type.Value == BusinessObjectType.ItemShippingOrder)
                         ids.Add(saleOrderPaymentTermOrderViewModel.OrderId);
                 }
                 else if (model is BusinessObjectType objType)
@@ -105,7 +105,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                             // its collate option.
                             await _shipOrderPrintManager.PrintReport(null, ids, printSettings.PackingSlipPdfPrinter, false, false, true, printSettings.PackingSlipPdfPrinterCollate);
                             break;
-                        case BusinessObjectType.ItemShipping:
+                        case BusinessObjectType.ItemShippingOrder:
                             // The sale order's Id is passed so the item shipping report is tied to
                             // this order, as the email and save paths also do.
                             await _itemShippingPrintService.PrintReportByIds(ids, null, true, this.Id);
@@ -138,7 +138,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         case BusinessObjectType.ShipOrder:
                             await EmailShipOrderReport(saleOrderPaymentTermOrderViewModel.OrderId);
                             break;
-                        case BusinessObjectType.ItemShipping:
+                        case BusinessObjectType.ItemShippingOrder:
                             await EmailItemShippingReport(saleOrderPaymentTermOrderViewModel.OrderId);
                             break;
                     }
@@ -165,7 +165,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                             case BusinessObjectType.ShipOrder:
                                 additionalJson = JsonConvert.SerializeObject(new ShipOrderEmailAdditionalModel(false, true));
                                 break;
-                            case BusinessObjectType.ItemShipping:
+                            case BusinessObjectType.ItemShippingOrder:
                                 // PrintByDeposit and SaleOrderId match the values the single-order
                                 // email path sets in ItemShippingReportParam.
                                 additionalJson = JsonConvert.SerializeObject(new ItemShippingOrderNotificationInfo()
@@ -264,7 +264,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                             // files below are named after this sale order's Number.
                             name = $"PackingSlip_{saleOrderPaymentTermOrderViewModel.OrderNumber}.pdf";
                             break;
-                        case BusinessObjectType.ItemShipping:
+                        case BusinessObjectType.ItemShippingOrder:
                             ids.Add(saleOrderPaymentTermOrderViewModel.OrderId);
                             name = $"Item_Shipping_{saleOrderPaymentTermOrderViewModel.OrderNumber}.pdf";
                             break;
@@ -282,7 +282,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         case BusinessObjectType.ShipOrder:
                             name = $"{Number}_PackingSlips.pdf";
                             break;
-                        case BusinessObjectType.ItemShipping:
+                        case BusinessObjectType.ItemShippingOrder:
                             name = $"{Number}_Item_Shippings.pdf";
                             break;
                         default:
@@ -315,7 +315,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         case BusinessObjectType.ShipOrder:
                             stream = await _shipOrderReportService.CreateOrderReportByShipOrderIds(ids, false);
                             break;
-                        case BusinessObjectType.ItemShipping:
+                        case BusinessObjectType.ItemShippingOrder:
                             stream = await _itemShippingPrintService.CreateOrderReportByIds(ids, null, true, Id);
                             break;
                         default:

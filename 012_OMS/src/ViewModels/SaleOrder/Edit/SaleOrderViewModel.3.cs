@@ -259,10 +259,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                     vm.IsDimensionGroupItem = addWithDimensionsInfo;
 
-                    // Kit and assembly rows reset the insert position to the empty row's current
+                    // Assembly rows reset the insert position to the empty row's current
                     // index, because adding them can shift rows in OrderItems; their rate from the
                     // customer's history is not applied.
-                    if (item.Item.Type == ItemType.Kit || item.Item.Type == ItemType.AssemblyItem)
+                    if (item.Item.Type == ItemType.AssemblyItem)
                         index = OrderItems.IndexOf(firstNotEmptyItem);
                     else
                     {
@@ -298,7 +298,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                                 await relatedVm.MapByAddInfo(relatedVmItem, viewModels);
 
-                                if (sellingItem.Type == ItemType.Kit || sellingItem.Type == ItemType.AssemblyItem)
+                                if (sellingItem.Type == ItemType.AssemblyItem)
                                     index = OrderItems.IndexOf(firstNotEmptyItem);
                                 else
                                 {

@@ -255,7 +255,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                             SelectedContactCardModel?.Phone,
                             SelectedContactCardModel?.Phone2,
                             buyerName,
-                            AddressType.Shipment);
+                            AddressType.ShippingAddress);
                         FormattedShippingAddress = OMS.Shared.Common.Helpers.AddressHelper.FormatOrderAddressEx(OrderShippingAddress, HideCustomerNameOnShipToAddress);
 
                         // The shipping zone changes only when a default ship-to exists; otherwise
@@ -334,7 +334,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         else if (shippingValid &&
                                  !ValidationManager.HasGroupErrors("Info Tab"))
                         {
-                            SelectMenu(OrderEditTabMenu.Items);
+                            SelectMenu(OrderEditTabMenu.OrderItems);
                         }
                     }
                 }
@@ -376,7 +376,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 else if (SalesOrderStatus.IsNotProcessed() && (IsNewSaleOrder || customerChanged))
                 {
                     HoldOnStatus = CustomerHoldOnInfo is null || CustomerHoldOnInfo.HoldOnReason != CustomerHoldOnReason.None
-                        ? HoldOnStatus.HoldEnabled
+                        ? HoldOnStatus.OnHold
                         : HoldOnStatus.HoldDisabled;
                 }
 

@@ -110,7 +110,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                 Name = grItem.SelectedItemShortModel?.Name,
                                 Description =
                                     grItem.Descriptions
-                                        ?.Where(x => x.DescriptionType == DefaultItemDescriptionType.Main)
+                                        ?.Where(x => x.DescriptionType == DefaultItemDescriptionType.Primary)
                                         ?.FirstOrDefault()
                                         ?.Text,
                                 Qty = grItem.Ordered ?? 0,

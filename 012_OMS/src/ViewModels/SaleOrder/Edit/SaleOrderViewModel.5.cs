@@ -585,7 +585,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 // non-null here because GetDimensionGroupItems skips rows without it. Rows whose
                 // quantity cannot be edited are passed as disabled rather than dropped.
                 input.Items = dimensionGroupItems
-                    .Where(x => x.Status != SaleOrderItemStatus.Cancelled)
+                    .Where(x => x.Status != SaleOrderItemStatus.Canceled)
                     .Select(x =>
                         new ItemMarkerWizardResultItemModel
                         {

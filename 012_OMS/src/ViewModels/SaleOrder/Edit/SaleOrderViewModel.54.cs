@@ -261,7 +261,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     {
     switch (DecisionState)
     {
-        case SaleOrderProcessingApprovalState.Requested:
+        case SaleOrderProcessingApprovalState.Waiting:
             HoldOnStatus = HoldOnStatus.Requested;
             break;
         case SaleOrderProcessingApprovalState.Approved:

@@ -307,7 +307,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         ViewParams["InputParameter"] = new NoteOrderEditNavigationModel
         {
             NoteModel = Notes.Where(c =>
-                    c.NoteReferenceType == NoteReferenceType.Item || c.NoteReferenceType == NoteReferenceType.ItemNote
+                    c.NoteReferenceType == NoteReferenceType.OrderItemInternal
                                                                   || c.NoteReferenceType ==
                                                                   NoteReferenceType.NoteCategoryItem)
                 .Select(c => Map(c))
@@ -346,9 +346,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             foreach (var targetOrderNoteModel in targetOrderNoteModels
                                                  .Where(targetOrderNoteModel =>
                                                                 targetOrderNoteModel.NoteReferenceType ==
-                                                                NoteReferenceType.Item ||
-                                                                targetOrderNoteModel.NoteReferenceType ==
-                                                                NoteReferenceType.ItemNote || targetOrderNoteModel.NoteReferenceType ==
+                                                                NoteReferenceType.OrderItemInternal || targetOrderNoteModel.NoteReferenceType ==
                                                                 NoteReferenceType.NoteCategoryItem)
                                                  .ExceptBy(sourceOrderNoteModels, c => c.InternalId)
                                                  .ToList())

@@ -81,7 +81,7 @@ namespace OMS.ViewModels.SaleOrder.List
                 // The order's own hold reason wins only when the order is actually on hold with a
                 // real reason; otherwise a held linked ship order supplies the text, and failing
                 // both the "None" description is shown so the column is never empty.
-                if (item.HoldOnStatus == HoldOnStatus.HoldOn && item.HoldOnReason != OrderHoldOnReason.None)
+                if (item.HoldOnStatus == HoldOnStatus.OnHold && item.HoldOnReason != OrderHoldOnReason.None)
                 {
                     item.HoldOnReasonStr = item.HoldOnReason.GetEnumFlagDescription();
                 }

@@ -325,7 +325,7 @@ namespace OMS.ViewModels.SaleOrder.List
                     SelectedModel.Notes = notes;
                     // OrderNote mirrors the first note that references the sale order itself, and
                     // becomes null when there is none.
-                    SelectedModel.OrderNote = SelectedModel.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.SaleOrder)?.Text;
+                    SelectedModel.OrderNote = SelectedModel.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order)?.Text;
                 }
             }
             finally

@@ -331,7 +331,7 @@ namespace OMS.ViewModels.SaleOrder.List
                     case OrderHoldOnReason.PastDue:
                         status.Counter = counter.PastDueCount;
                         break;
-                    case OrderHoldOnReason.Manual:
+                    case OrderHoldOnReason.ManualHold:
                         status.Counter = counter.ManualHoldCount;
                         break;
                     case OrderHoldOnReason.OverCreditLimit:

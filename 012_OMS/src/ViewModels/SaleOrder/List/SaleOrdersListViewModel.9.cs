@@ -77,7 +77,7 @@ public partial class SaleOrdersListViewModel: SelectableListViewModel<SaleOrderL
 					case SaleOrderStatus.Quote when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.QuotesEstimatesCount;
 						break;
-					case SaleOrderStatus.CreditOnHold:
+					case SaleOrderStatus.CreditHold:
 						statusViewModel.Counter = counter.CreditOnHoldCount;
 						break;
 					case SaleOrderStatus.ReadyToProcess:
@@ -86,10 +86,10 @@ public partial class SaleOrdersListViewModel: SelectableListViewModel<SaleOrderL
 					case SaleOrderStatus.Request:
 						statusViewModel.Counter = counter.RequestSOCount;
 						break;
-					case SaleOrderStatus.PendingAcknowledgment when SelectedTab == SaleOrderListTab.DraftSO:
+					case SaleOrderStatus.AcknowledgementPending when SelectedTab == SaleOrderListTab.DraftSO:
 						statusViewModel.Counter = counter.AcknowledgementPendingCount;
 						break;
-					case SaleOrderStatus.PendingAcknowledgment when SelectedTab == SaleOrderListTab.Estimates:
+					case SaleOrderStatus.AcknowledgementPending when SelectedTab == SaleOrderListTab.Estimates:
 						statusViewModel.Counter = counter.PendingCustomerEstimatesCount;
 						break;
 					case SaleOrderStatus.CustomerApproved:

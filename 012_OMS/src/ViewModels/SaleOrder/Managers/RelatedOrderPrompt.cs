@@ -10,7 +10,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
 {
     /// <summary>
     /// Asks the user to confirm close, void, delete or processing actions on sale orders that are
-    /// linked to an order in another system. A true result or Proceed means the action should
+    /// linked to an order in another system. A true result or ContinueAnyway means the action should
     /// continue.
     /// </summary>
     public class RelatedOrderPrompt
@@ -79,7 +79,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
         {
             if (!saleOrderId.HasValue)
             {
-                return RelatedOrderWarningChoice.Proceed;
+                return RelatedOrderWarningChoice.ContinueAnyway;
             }
 
             var state = await LoadSingle(saleOrderId.Value);
@@ -90,7 +90,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
         {
             if (!RelatedOrderDecisions.NeedsProcessingWarning(state))
             {
-                return RelatedOrderWarningChoice.Proceed;
+                return RelatedOrderWarningChoice.ContinueAnyway;
             }
 
             return _messageDialog.ShowRelatedOrderWarning(
@@ -124,14 +124,14 @@ namespace OMS.ViewModels.SaleOrder.Managers
 
                 switch (choice)
                 {
-                    // Proceed records nothing. Callers treat any order not in either list as
+                    // ContinueAnyway records nothing. Callers treat any order not in either list as
                     // cleared to process.
-                    case RelatedOrderWarningChoice.Proceed:
+                    case RelatedOrderWarningChoice.ContinueAnyway:
                         continue;
-                    case RelatedOrderWarningChoice.CloseOurs:
+                    case RelatedOrderWarningChoice.CloseOurOrder:
                         decisions.CloseOurs.Add(order);
                         break;
-                    // Every choice other than Proceed or CloseOurs, including closing the dialog,
+                    // Every choice other than ContinueAnyway or CloseOurOrder, including closing the dialog,
                     // counts as leaving the order alone.
                     default:
                         decisions.LeaveAlone.Add(order);

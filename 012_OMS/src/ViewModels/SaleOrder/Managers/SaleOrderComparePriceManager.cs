@@ -618,7 +618,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
         }
 
         /// <summary>
-        /// Only sub items of a group in Assembly mode count as assembly children.
+        /// Only sub items of a group in AssemblyItem mode count as assembly children.
         /// </summary>
         public bool IsAssemblyChildOnComparison(SaleOrderItemViewModel saleOrderItem)
         {
@@ -627,7 +627,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
                 return false; // We need just sub item
             }
 
-            if (saleOrderSubItem.OrderItemGroupMode == Shared.Common.Enums.OrderItemGroupMode.Assembly)
+            if (saleOrderSubItem.OrderItemGroupMode == Shared.Common.Enums.OrderItemGroupMode.AssemblyItem)
             {
                 return true;
             }

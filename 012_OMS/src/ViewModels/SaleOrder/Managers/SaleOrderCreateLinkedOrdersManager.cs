@@ -103,7 +103,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             // is neither cancelled nor completed by quantity. For example, a line with 10 ordered
             // and 4 invoiced qualifies, but one with 10 ordered and 10 invoiced does not.
             var orderItems = saleOrderViewModel.OrderItems
-                .Where(x => !x.IsEmptyItem && x.Id.HasValue && x.InvoicedQty.GetValueOrDefault() < x.Ordered && x.Status != OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus.Cancelled && x.Status != OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus.CompletedByQuantity && x.Model.Id.HasValue)
+                .Where(x => !x.IsEmptyItem && x.Id.HasValue && x.InvoicedQty.GetValueOrDefault() < x.Ordered && x.Status != OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus.Canceled && x.Status != OMS.Shared.Common.Enums.SaleOrder.SaleOrderItemStatus.CompletedByQuantity && x.Model.Id.HasValue)
                 .ToList();
 
             // If any eligible line is ticked, only the ticked lines are carried over. If none are
@@ -359,8 +359,8 @@ namespace OMS.ViewModels.SaleOrder.Managers
 
             // A single cancelled or completed line among the picked lines blocks the whole
             // invoice. Ticking does not skip it.
-            if (selectedOrderItemViewModels.Any(x => x.Status is SaleOrderItemStatus.Cancelled or SaleOrderItemStatus.CompletedByQuantity) ||
-                selectedExpenseItemViewModels.Any(x => x.Status is SaleOrderItemStatus.Cancelled or SaleOrderItemStatus.CompletedByQuantity))
+            if (selectedOrderItemViewModels.Any(x => x.Status is SaleOrderItemStatus.Canceled or SaleOrderItemStatus.CompletedByQuantity) ||
+                selectedExpenseItemViewModels.Any(x => x.Status is SaleOrderItemStatus.Canceled or SaleOrderItemStatus.CompletedByQuantity))
             {
                 return false;
             }

@@ -153,7 +153,7 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
 
             if (viewModel.SplitSaleOrderCopyModel != null)
             {
-                viewModel.SelectMenu(OrderEditTabMenu.Items);
+                viewModel.SelectMenu(OrderEditTabMenu.OrderItems);
             }
             
             if (viewModel.SaleOrderSplitShippingBalancePanel != null)
@@ -481,7 +481,7 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
             }
             
             _ = viewModel.ItemAdditionInfo.Initialize();
-            viewModel.AttachFilesList.StorageSourceType = StorageSourceType.Order;
+            viewModel.AttachFilesList.StorageSourceType = StorageSourceType.SaleOrder;
             viewModel.AttachFilesList.SourceId = viewModel.Model.Id;
 
             _ = viewModel.AttachFilesList.Initialize();

@@ -115,7 +115,7 @@ public class SaleOrderPrintManager
 
         var dataSources = await _shipOrderReportService.CreateBillOfLadingDataSources(shipOrderIds.Distinct().ToList());
 
-        var customVersion = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.BillOfLading })).FirstOrDefault();
+        var customVersion = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.BillOfLadingReport })).FirstOrDefault();
         var cachedReport = await _reportSettingsCacheManager.GetById(customVersion?.Id, true);
 
         var reportMerge = new XtraReport { DisplayName = reportName };
@@ -124,7 +124,7 @@ public class SaleOrderPrintManager
         var reports = new List<XtraReport>();
         foreach (var row in dataSources)
         {
-            var report = cachedReport != null ? cachedReport.Clone() : _reportTypeInitializer.GetReportByType(ReportTypes.BillOfLading);
+            var report = cachedReport != null ? cachedReport.Clone() : _reportTypeInitializer.GetReportByType(ReportTypes.BillOfLadingReport);
             report.DataSource = new[] { row };
             await report.CreateDocumentAsync();
             reports.Add(report);

@@ -296,7 +296,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public bool RequiresNotNullRateValidation => _requiresNotNullRateValidation;
         
         public bool NotNegativeRateValidationEnabled => ShortModel?.Type == ItemType.Product
-                                                        || ShortModel?.Type == ItemType.InventoryAssembly;
+                                                        || ShortModel?.Type == ItemType.AssemblyItem;
 
         [RequiredRule(Order = 0)]
         [NotZeroQtyRule(Order = 1, IsEnableValidationProperty = nameof(RequiresNotNullRateValidation))]

@@ -1061,14 +1061,14 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 SelectedModel.OrderNote = result.Note.Text;
                 // The first sale-order note is updated in place. When none exists one is added,
                 // and the list is created if it is null.
-                if (SelectedModel?.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.SaleOrder) is { } note)
+                if (SelectedModel?.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order) is { } note)
                 {
                     note.Text = result.Note.Text;
                 }
                 else
                 {
                     SelectedModel!.Notes ??= new List<OrderNoteDto>();
-                    SelectedModel!.Notes.Add(new OrderNoteDto { Text = result.Note.Text, NoteReferenceType = NoteReferenceType.SaleOrder });
+                    SelectedModel!.Notes.Add(new OrderNoteDto { Text = result.Note.Text, NoteReferenceType = NoteReferenceType.Order });
                 }
             }
             else

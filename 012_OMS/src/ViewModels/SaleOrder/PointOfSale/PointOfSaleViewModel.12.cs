@@ -227,7 +227,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     #region Notes
     private async Task ShowNotes()
     {
-        var currentNote = Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Notes);
+        var currentNote = Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order);
         // Captured before the dialog opens; the result handling below relies on it to choose
         // between add, replace and remove.
         var emptyNote = currentNote is null;
@@ -247,7 +247,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 currentNote = new OrderNoteModel
                 {
                     EntityType = BusinessObjectType.SaleOrder,
-                    NoteReferenceType = NoteReferenceType.Notes,
+                    NoteReferenceType = NoteReferenceType.Order,
                     ToAll = !settings.MakeNotesNotToAllByDefaultOnPos,
                     Internal = settings.MakeNotesNotToAllByDefaultOnPos
                 };
@@ -274,7 +274,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                     NoteText = Resources.Dictionary.m_OrderNote;
                     // Looked up again instead of reusing currentNote, since the dialog returns its
                     // own note instance.
-                    Notes.RemoveAt(Notes.IndexOf(Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Notes)));
+                    Notes.RemoveAt(Notes.IndexOf(Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order)));
                 }
             }
             else
@@ -286,7 +286,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 }
                 else
                 {
-                    var index = Notes.IndexOf(Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Notes));
+                    var index = Notes.IndexOf(Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order));
                     Notes[index] = note;
                 }
             }

@@ -96,9 +96,9 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
     private async Task OpenNotesDialog()
     {
-        // Only one note with the Pos reference type is handled here. Other notes in Notes are left
+        // Only one note with the Order reference type is handled here. Other notes in Notes are left
         // alone.
-        OrderNoteModel orderNoteModel = Notes?.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Pos);
+        OrderNoteModel orderNoteModel = Notes?.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Order);
         // This is captured before a new note is created below, because orderNoteModel is no longer
         // null after that point.
         bool isEmptyNote = orderNoteModel == null;
@@ -119,7 +119,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 orderNoteModel = new OrderNoteModel
                 {
                     EntityType = BusinessObjectType.Order,
-                    NoteReferenceType = NoteReferenceType.Pos,
+                    NoteReferenceType = NoteReferenceType.Order,
                     ToAll = !companySettingsDto.MakeNotesNotToAllByDefaultOnPos,
                     Internal = companySettingsDto.MakeNotesNotToAllByDefaultOnPos
                 };
@@ -133,7 +133,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         // A null result means the dialog was cancelled, and the notes are left unchanged.
         if (editPosNotesDialogModel != null)
         {
-            // Saving empty text deletes the existing Pos note and restores the default label. An
+            // Saving empty text deletes the existing Order note and restores the default label. An
             // empty text on a note that never existed changes nothing.
             if (string.IsNullOrEmpty(editPosNotesDialogModel.Note.Text))
             {
@@ -141,7 +141,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 {
                     NoteText = OMS.Resources.Dictionary.m_OrderNote;
                     ObservableCollection<OrderNoteModel> notes = Notes;
-                    notes.RemoveAt(notes.IndexOf(Notes.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Pos)));
+                    notes.RemoveAt(notes.IndexOf(Notes.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Order)));
                 }
             }
             else
@@ -153,7 +153,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 }
                 else
                 {
-                    int index = Notes.IndexOf((Notes?.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Pos)));
+                    int index = Notes.IndexOf((Notes?.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Order)));
                     Notes[index] = editPosNotesDialogModel.Note;
                 }
             }

@@ -327,7 +327,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         public SaleOrderType SaleOrderType => Model?.SaleOrderType ?? SaleOrderType.SaleOrder;
 
-        public bool IsPos => SaleOrderType == SaleOrderType.PointOfSaleOrder;
+        public bool IsPos => SaleOrderType == SaleOrderType.PointOfSale;
 
         [RequiredRule("“SO Date” field is required", Order = 0)]
         public DateTime? SaleOrderDate { get => Model?.SalesOrderDate; set => SetProperty(() => SaleOrderDate, () => Model.SalesOrderDate, Model, value); }

@@ -43,9 +43,9 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 				string.Format(Dictionary.m_inventoryCountCycleHolds, coverage.TotalEligibleUnitCount, this.UnitWord(basis, coverage.TotalEligibleUnitCount), coverage.TotalEligibleCount)
 			};
 
-			// Only FitToPeriod gets the within-period wording; every other target mode is read as
+			// Only FullCoveragePeriod gets the within-period wording; every other target mode is read as
 			// a fixed daily rate
-			lines.Add(targetMode == CycleCountTargetMode.FitToPeriod
+			lines.Add(targetMode == CycleCountTargetMode.FullCoveragePeriod
 				? string.Format(Dictionary.m_inventoryCountCycleWithinPeriod, coverage.TotalEligibleUnitCount, this.UnitWord(basis, coverage.TotalEligibleUnitCount), coverage.CycleLengthDays, coverage.DailyTarget, this.UnitWord(basis, coverage.DailyTarget))
 				: string.Format(Dictionary.m_inventoryCountCycleAtThisRate, coverage.DailyTarget, this.UnitWord(basis, coverage.DailyTarget), coverage.CycleLengthDays));
 
@@ -104,16 +104,16 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
 			return new List<CycleCountPreviewFigure>
 			{
-				new CycleCountPreviewFigure(string.Format(Dictionary.l_inventoryCountCycleFigureNextUnits, this.UnitWord(basis, coverage.NextRunUnitCount)), coverage.NextRunUnitCount, CycleCountPreviewList.NextRun),
+				new CycleCountPreviewFigure(string.Format(Dictionary.l_inventoryCountCycleFigureNextUnits, this.UnitWord(basis, coverage.NextRunUnitCount)), coverage.NextRunUnitCount, CycleCountPreviewList.NextRunUnits),
 				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNextRows, coverage.NextRunRowCount, CycleCountPreviewList.NextRunRows),
-				new CycleCountPreviewFigure(string.Format(Dictionary.l_inventoryCountCycleFigureEligible, this.UnitWord(basis, coverage.TotalEligibleUnitCount)), coverage.TotalEligibleUnitCount, CycleCountPreviewList.Eligible),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureRows, coverage.TotalEligibleCount, CycleCountPreviewList.EligibleRows),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigurePositive, coverage.PositiveStockCount, CycleCountPreviewList.PositiveStock),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureZero, coverage.ZeroStockCount, CycleCountPreviewList.ZeroStock),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNegative, coverage.NegativeStockCount, CycleCountPreviewList.NegativeStock),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNeverCounted, coverage.NeverCountedCount, CycleCountPreviewList.NeverCounted),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureAlreadyCounting, coverage.AlreadyOnOpenCountCount, CycleCountPreviewList.AlreadyOnOpenCount),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureAttention, coverage.ItemsNeedingAttentionCount, CycleCountPreviewList.NeedingAttention)
+				new CycleCountPreviewFigure(string.Format(Dictionary.l_inventoryCountCycleFigureEligible, this.UnitWord(basis, coverage.TotalEligibleUnitCount)), coverage.TotalEligibleUnitCount, CycleCountPreviewList.Units),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureRows, coverage.TotalEligibleCount, CycleCountPreviewList.Rows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigurePositive, coverage.PositiveStockCount, CycleCountPreviewList.PositiveRows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureZero, coverage.ZeroStockCount, CycleCountPreviewList.ZeroRows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNegative, coverage.NegativeStockCount, CycleCountPreviewList.NegativeRows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNeverCounted, coverage.NeverCountedCount, CycleCountPreviewList.NeverCountedRows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureAlreadyCounting, coverage.AlreadyOnOpenCountCount, CycleCountPreviewList.AlreadyBeingCounted),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureAttention, coverage.ItemsNeedingAttentionCount, CycleCountPreviewList.Attention)
 			};
 		}
 
@@ -136,9 +136,9 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 			string unitWord = this.UnitWord(basis, coverage.NextRunUnitCount);
 			List<CycleCountPreviewFigure> matched = new List<CycleCountPreviewFigure>
 			{
-				new CycleCountPreviewFigure("Planned " + unitWord, coverage.NextRunUnitCount, CycleCountPreviewList.NextRun),
+				new CycleCountPreviewFigure("Planned " + unitWord, coverage.NextRunUnitCount, CycleCountPreviewList.NextRunUnits),
 				new CycleCountPreviewFigure("Rows to create", coverage.NextRunRowCount, CycleCountPreviewList.NextRunRows),
-				new CycleCountPreviewFigure("Sheets to create", coverage.SheetCount, CycleCountPreviewList.NextRunSheets)
+				new CycleCountPreviewFigure("Sheets to create", coverage.SheetCount, CycleCountPreviewList.Sheets)
 			};
 			// Three figures here open the same next-run rows list, so clicking either
 			// known-location or Find Item figures shows all next-run rows
@@ -146,13 +146,13 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 			{
 				new CycleCountPreviewFigure("Count at known locations", coverage.KnownLocationRowCount, CycleCountPreviewList.NextRunRows),
 				new CycleCountPreviewFigure("Find Item tasks", coverage.FindItemTaskCount, CycleCountPreviewList.NextRunRows),
-				new CycleCountPreviewFigure("Already on open counts", coverage.AlreadyOnOpenCountCount, CycleCountPreviewList.AlreadyOnOpenCount),
-				new CycleCountPreviewFigure("Items needing attention", coverage.ItemsNeedingAttentionCount, CycleCountPreviewList.NeedingAttention)
+				new CycleCountPreviewFigure("Already on open counts", coverage.AlreadyOnOpenCountCount, CycleCountPreviewList.AlreadyBeingCounted),
+				new CycleCountPreviewFigure("Items needing attention", coverage.ItemsNeedingAttentionCount, CycleCountPreviewList.Attention)
 			};
 			List<CycleCountPreviewFigure> alreadyCounted = new List<CycleCountPreviewFigure>
 			{
-				new CycleCountPreviewFigure("Total countable " + this.UnitWord(basis, coverage.TotalEligibleUnitCount), coverage.TotalEligibleUnitCount, CycleCountPreviewList.Eligible),
-				new CycleCountPreviewFigure("Already counted or in progress", coverage.UnitsAlreadyCoveredCount, CycleCountPreviewList.AlreadyOnOpenCount)
+				new CycleCountPreviewFigure("Total countable " + this.UnitWord(basis, coverage.TotalEligibleUnitCount), coverage.TotalEligibleUnitCount, CycleCountPreviewList.Units),
+				new CycleCountPreviewFigure("Already counted or in progress", coverage.UnitsAlreadyCoveredCount, CycleCountPreviewList.AlreadyBeingCounted)
 			};
 
 			return new List<ScheduledRuleCountPreviewStageViewModel>
@@ -222,11 +222,11 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 				? new List<CycleCountPreviewFigure>()
 				: new List<CycleCountPreviewFigure>
 				{
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureRows, coverage.TotalEligibleCount, CycleCountPreviewList.EligibleRows),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigurePositive, coverage.PositiveStockCount, CycleCountPreviewList.PositiveStock),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureZero, coverage.ZeroStockCount, CycleCountPreviewList.ZeroStock),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNegative, coverage.NegativeStockCount, CycleCountPreviewList.NegativeStock),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNeverCounted, coverage.NeverCountedCount, CycleCountPreviewList.NeverCounted)
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureRows, coverage.TotalEligibleCount, CycleCountPreviewList.Rows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigurePositive, coverage.PositiveStockCount, CycleCountPreviewList.PositiveRows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureZero, coverage.ZeroStockCount, CycleCountPreviewList.ZeroRows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNegative, coverage.NegativeStockCount, CycleCountPreviewList.NegativeRows),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountCycleFigureNeverCounted, coverage.NeverCountedCount, CycleCountPreviewList.NeverCountedRows)
 				};
 		}
 
@@ -275,17 +275,17 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
 			return new List<CycleCountPreviewFigure>
 			{
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureItems, preview.MatchingItemCount, CycleCountPreviewList.MatchingItems, CycleCountPreviewUnit.Items, CycleCountPreviewStage.Matched),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureLines, preview.EligibleKnownLocationCount, CycleCountPreviewList.EligibleRows, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.KnownLocationLines),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureWithStock, preview.PositiveStockCount, CycleCountPreviewList.PositiveStock, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.KnownLocationLines),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureNegative, preview.NegativeStockCount, CycleCountPreviewList.NegativeStock, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.KnownLocationLines),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureAlreadyCounting, preview.AlreadyOnOpenCountCount, CycleCountPreviewList.AlreadyOnOpenCount, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.AlreadyInProgress),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureZeroStock, preview.ZeroStockCount, CycleCountPreviewList.ZeroStock, CycleCountPreviewUnit.Items, CycleCountPreviewStage.UnknownLocation),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureNeedsLocation, preview.ItemsNeedingAttentionCount, CycleCountPreviewList.NeedingAttention, CycleCountPreviewUnit.Items, CycleCountPreviewStage.UnknownLocation),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureNewShelfLines, preview.KnownLocationRowCount, CycleCountPreviewList.OutputRows, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.Output),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureFindItemTasks, preview.FindItemTaskCount, CycleCountPreviewList.FindItemTasks, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.Output),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureItems, preview.MatchingItemCount, CycleCountPreviewList.MatchedItems, CycleCountPreviewUnit.Items, CycleCountPreviewStage.Matched),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureLines, preview.EligibleKnownLocationCount, CycleCountPreviewList.Rows, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.KnownLocationLines),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureWithStock, preview.PositiveStockCount, CycleCountPreviewList.PositiveRows, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.KnownLocationLines),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureNegative, preview.NegativeStockCount, CycleCountPreviewList.NegativeRows, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.KnownLocationLines),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureAlreadyCounting, preview.AlreadyOnOpenCountCount, CycleCountPreviewList.AlreadyBeingCounted, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.AlreadyInProgress),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureZeroStock, preview.ZeroStockCount, CycleCountPreviewList.ZeroRows, CycleCountPreviewUnit.Items, CycleCountPreviewStage.UnknownLocation),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureNeedsLocation, preview.ItemsNeedingAttentionCount, CycleCountPreviewList.Attention, CycleCountPreviewUnit.Items, CycleCountPreviewStage.UnknownLocation),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureNewShelfLines, preview.KnownLocationRowCount, CycleCountPreviewList.NextRunKnownLocationRows, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.Output),
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureFindItemTasks, preview.FindItemTaskCount, CycleCountPreviewList.NextRunFindItemTasks, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.Output),
 				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureRowsToGenerate, preview.RowsToGenerateCount, CycleCountPreviewList.NextRunRows, CycleCountPreviewUnit.CountLines, CycleCountPreviewStage.Output),
-				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureSheetsToGenerate, preview.SheetCount, CycleCountPreviewList.NextRunSheets, CycleCountPreviewUnit.Sheets, CycleCountPreviewStage.Output)
+				new CycleCountPreviewFigure(Dictionary.l_inventoryCountRuleFigureSheetsToGenerate, preview.SheetCount, CycleCountPreviewList.Sheets, CycleCountPreviewUnit.Sheets, CycleCountPreviewStage.Output)
 			};
 		}
 
@@ -298,7 +298,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 		/// <returns>The preview figures, grouped in order</returns>
 		public IList<ScheduledRuleCountPreviewStageViewModel> RuleFigureStages(
 			ScheduledRuleCountPreviewDto preview,
-			InventoryCountZeroStockHandling zeroStockHandling = InventoryCountZeroStockHandling.Exclude,
+			InventoryCountZeroStockHandling zeroStockHandling = InventoryCountZeroStockHandling.DoNotInclude,
 			InventoryCountUnknownLocationPolicy unknownLocationPolicy = InventoryCountUnknownLocationPolicy.FlagForAttention)
 		{
 			// Stages are ordered by enum value, not by the order RuleFigures lists them, and a
@@ -360,9 +360,9 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
 			switch (zeroStockHandling)
 			{
-				case InventoryCountZeroStockHandling.SeparateFindItemTask:
+				case InventoryCountZeroStockHandling.FindThem:
 					return string.Format(Dictionary.m_inventoryCountRuleNoteZeroStockFindItem, preview.ZeroStockCount, preview.FindItemTaskCount);
-				case InventoryCountZeroStockHandling.CountInPlacedLocation:
+				case InventoryCountZeroStockHandling.CountAtSelectedLocations:
 					return string.Format(Dictionary.m_inventoryCountRuleNoteZeroStockPlaced, preview.ZeroStockCount);
 				default:
 					return string.Format(Dictionary.m_inventoryCountRuleNoteZeroStockExcluded, preview.ZeroStockCount);
@@ -382,7 +382,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
 			// The searched wording, with its Find Item task figure, is used only when both
 			// policies line up; any other pairing falls back to the queued wording
-			return zeroStockHandling == InventoryCountZeroStockHandling.CountInPlacedLocation && unknownLocationPolicy == InventoryCountUnknownLocationPolicy.QueueFindItem
+			return zeroStockHandling == InventoryCountZeroStockHandling.CountAtSelectedLocations && unknownLocationPolicy == InventoryCountUnknownLocationPolicy.QueueFindItem
 				? string.Format(Dictionary.m_inventoryCountRuleNoteUnknownSearched, preview.FindItemTaskCount)
 				: Dictionary.m_inventoryCountRuleNoteUnknownQueued;
 		}

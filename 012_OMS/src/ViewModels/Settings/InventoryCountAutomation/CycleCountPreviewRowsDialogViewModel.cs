@@ -78,7 +78,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         /// </summary>
         public CycleCountPreviewList List => this._request != null ? this._request.List : this._ruleRequest?.List ?? CycleCountPreviewList.None;
         public bool IsUnitList => this.List == CycleCountPreviewList.Units
-            || this.List == CycleCountPreviewList.NeverCounted;
+            || this.List == CycleCountPreviewList.NeverCountedRows;
         public bool ShowRowCountColumn => this.IsUnitList;
         public bool IsAttentionList => this.List == CycleCountPreviewList.Attention;
         public string Search { get => this._search; set => this._search = value; }

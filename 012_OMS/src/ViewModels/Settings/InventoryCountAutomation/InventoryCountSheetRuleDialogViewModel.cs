@@ -763,7 +763,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
         public InventoryCountZeroStockHandling ZeroStockHandling
         {
-            get => _model?.ZeroStockHandling ?? InventoryCountZeroStockHandling.Skip;
+            get => _model?.ZeroStockHandling ?? InventoryCountZeroStockHandling.DoNotInclude;
             set
             {
                 if (_model != null && _model.ZeroStockHandling != value)
@@ -804,7 +804,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
         public InventoryCountZeroStockTaskShape ZeroStockTaskShape
         {
-            get => _model?.ZeroStockTaskShape ?? InventoryCountZeroStockTaskShape.ProductPerLocation;
+            get => _model?.ZeroStockTaskShape ?? InventoryCountZeroStockTaskShape.LinePerLocation;
             set
             {
                 if (_model != null && _model.ZeroStockTaskShape != value)
@@ -897,10 +897,10 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             whatItHolds: "this rule selects");
 
         /// <summary>
-        /// Only CountAtLocation counts zero stock at a location. Every other handling leaves the
+        /// Only CountAtSelectedLocations counts zero stock at a location. Every other handling leaves the
         /// per-location choices inactive.
         /// </summary>
-        public bool CountsZeroStockSomewhere => ZeroStockHandling == InventoryCountZeroStockHandling.CountAtLocation;
+        public bool CountsZeroStockSomewhere => ZeroStockHandling == InventoryCountZeroStockHandling.CountAtSelectedLocations;
 
         public bool UsesItemDefaultLocation => CountsZeroStockSomewhere && ZeroStockLocationScope == InventoryCountZeroStockLocationScope.ItemDefault;
 
@@ -913,17 +913,17 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
         // a search area can come from either a list of locations or a list of location types — both belong to this choice,
         // since neither is "count zero stock where the item lives"
-        public bool ChoosesSearchArea => ZeroStockHandling == InventoryCountZeroStockHandling.CreateSearchRow;
+        public bool ChoosesSearchArea => ZeroStockHandling == InventoryCountZeroStockHandling.FindThem;
 
         public bool SearchesWarehouseWideByFallback => UsesItemDefaultLocation && ZeroStockFallback == InventoryCountUnknownLocationPolicy.SearchWarehouseWide;
 
         /// <summary>
         /// Search rows are possible when zero stock creates search rows, or when several locations
         /// or types are chosen. They are also possible when item-default-location counting falls
-        /// back to a warehouse-wide search. For example, CountAtLocation with ItemsDefaultLocation
+        /// back to a warehouse-wide search. For example, CountAtSelectedLocations with ItemsDefaultLocation
         /// and SearchWarehouseWide gives true.
         /// </summary>
-        public bool CanProduceSearchRows => ZeroStockHandling == InventoryCountZeroStockHandling.CreateSearchRow
+        public bool CanProduceSearchRows => ZeroStockHandling == InventoryCountZeroStockHandling.FindThem
                                             || CanChooseZeroStockTaskShape
                                             || (UsesItemDefaultLocation && UnknownLocationPolicy == InventoryCountUnknownLocationPolicy.SearchWarehouseWide);
 
@@ -1160,7 +1160,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
                     var brands = await _brandService.GetAll();
                     return brands.Select(x => new NameDto { Id = x.Id, Name = x.Name }).ToList();
 
-                case InventoryCountSheetRuleDimension.Class:
+                case InventoryCountSheetRuleDimension.ItemClass:
                     var classes = await _itemClassService.GetAll();
                     return classes.Select(x => new NameDto { Id = x.Id, Name = x.Name }).ToList();
 
@@ -1249,7 +1249,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             var result = await _automationService.GenerateNowSheetRule(_model.Id.Value).ShowLoading(Wait);
             var failed = result == null || result.Status == InventoryCountRunStatus.Failed;
             _messageDialog.Show(new InventoryCountAutomationRunDescriber().Describe(result),
-                failed ? MessageType.Error : result.Status != InventoryCountRunStatus.Completed ? MessageType.Warning : MessageType.Success);
+                failed ? MessageType.Error : result.Status != InventoryCountRunStatus.Completed ? MessageType.Warning : MessageType.Info);
         }
 
         /// <summary>

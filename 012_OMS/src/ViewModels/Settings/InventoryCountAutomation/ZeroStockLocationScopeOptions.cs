@@ -25,9 +25,9 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         public IList<InventoryCountZeroStockLocationScope> For(
             InventoryCountZeroStockHandling handling)
         {
-            // Only Search gets the search scopes; every other handling value, including ones added
+            // Only FindThem gets the search scopes; every other handling value, including ones added
             // later, falls back to the count scopes.
-            return handling == InventoryCountZeroStockHandling.Search ? _searchScopes : _countScopes;
+            return handling == InventoryCountZeroStockHandling.FindThem ? _searchScopes : _countScopes;
         }
     }
 }

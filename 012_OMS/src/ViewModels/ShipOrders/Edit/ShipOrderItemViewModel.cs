@@ -575,7 +575,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
         ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel
         {
             ItemId = Model.ItemId,
-            RuleType = CartonCBMRuleType.Selling
+            RuleType = CartonCBMRuleType.SellingCarton
         };
         // If the dialog returns no selection, the current rule stays in place.
         var result = _navigationExplorer.ShowCartonCBMRuleSelectorEditDialog();

@@ -295,7 +295,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 
 		var filter = new OrderChecklistFilter
 		{
-			Type = BusinessObjectType.SO,
+			Type = BusinessObjectType.SaleOrder,
 			RequiredSearchByBrands = true,
 			RequiredSearchByCategories = true,
 			BrandIds = SelectedBrands?.Where(x => x.Id != null).Select(x => x.Id.Value).ToList(),

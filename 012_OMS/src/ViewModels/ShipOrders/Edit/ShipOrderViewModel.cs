@@ -541,7 +541,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             ShipOrderService.DeleteResult result = await _shipOrderService.Delete(ShipOrderItems.Except(SelectedShipOrderSafe).Select(m => m.Id).ToList(), ShipOrderIdSafe, false);
             if (result.IsSuccess)
             {
-                _messageDialog.Show(result.Message, MessageType.Success);
+                _messageDialog.Show(result.Message, MessageType.Info);
                 // On success the screen navigates to the ship order list, so the deleted order is
                 // no longer shown.
                 _navigationExplorer.NavigateTo<OMS.Models.Schedule.Shipping.ShipOrderShortModel>();

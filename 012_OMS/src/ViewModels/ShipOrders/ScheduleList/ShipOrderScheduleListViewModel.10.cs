@@ -216,7 +216,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 // Sale orders are matched by ShipOrderId. An order with no match is judged against
                 // a default result instance, so that instance's flags decide where it goes.
                 SaleOrderListResultDto lookup = saleOrderList.FirstOrDefault(so => so.ShipOrderId == order.Id) ?? new SaleOrderListResultDto();
-                bool blocked = lookup.HoldOnStatus == HoldOnStatus.CreditHold || lookup.IsOnHoldFlag;
+                bool blocked = lookup.HoldOnStatus == HoldOnStatus.OnHold || lookup.IsOnHoldFlag;
                 if (blocked) held.Add(order);
                 else ship.Add(order);
             }

@@ -539,7 +539,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 {
                     Id = (long)stage,
                     Name = stage.GetEnumDescription(),
-                    Kind = TagKind.RoutePickupStage,
+                    Kind = TagKind.RoutePickup,
                     RoutePickupStageValue = (int)stage,
                 },
                 IsNotNeedRefresh = true,

@@ -40,7 +40,7 @@ public partial class ShipOrderScheduleListViewModel :
                     {
                         Id = 0,
                         Name = Dictionary.l_noRoutingTag,
-                        Kind = TagKind.RoutePickupStage,
+                        Kind = TagKind.RoutePickup,
                         RoutePickupStageValue = 0,
                     },
                 IsNotNeedRefresh = true,
@@ -64,7 +64,7 @@ public partial class ShipOrderScheduleListViewModel :
                 counters
                     .FirstOrDefault(
                         c =>
-                            c.Kind == TagKind.RoutePickupStage &&
+                            c.Kind == TagKind.RoutePickup &&
                             c.RoutePickupStageValue == routingTag.Value.RoutePickupStageValue);
             // A row that the payload does not mention drops to 0 instead of keeping a stale count.
             routingTag.Counter = counter?.Count ?? 0;
@@ -164,7 +164,7 @@ public partial class ShipOrderScheduleListViewModel :
     // Only the pickup/drop-off stage rows are cleared.
     private void ClearRoutingDocumentStageSelection()
     {
-        SetRoutingTagSelection(r => r.Value.Kind == TagKind.RoutePickupStage);
+        SetRoutingTagSelection(r => r.Value.Kind == TagKind.RoutePickup);
     }
 
     private void SetRoutingTagSelection(Func<SelectableViewModel<DocumentTagCounterDto>, bool> shouldClear)
@@ -195,7 +195,7 @@ public partial class ShipOrderScheduleListViewModel :
         // here.
         Filter.RoutePickupStages =
             RoutingTags?
-                .Where(r => r.Selected && r.Value.Kind == TagKind.RoutePickupStage)
+                .Where(r => r.Selected && r.Value.Kind == TagKind.RoutePickup)
                 .Select(r => r.Value.RoutePickupStage!.Value)
                 .ToList();
     }

@@ -530,7 +530,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 Reason: reason,
                 Mode: targetIsHeld ? "hold" : "lock");
 
-            _messageDialog.Show($"{Dictionary.m_shippingScheduleLockedShippingSchedule}; {Dictionary.m_lockReason}", MessageType.Success);
+            _messageDialog.Show($"{Dictionary.m_shippingScheduleLockedShippingSchedule}; {Dictionary.m_lockReason}", MessageType.Info);
             return true;
         }
 
@@ -620,7 +620,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     message,
                     applyToAll,
                     Reason: reason);
-                _messageDialog.Show($"{Dictionary.m_shippingScheduleLockedShippingSchedule}; {Dictionary.m_lockReason}", MessageType.Success);
+                _messageDialog.Show($"{Dictionary.m_shippingScheduleLockedShippingSchedule}; {Dictionary.m_lockReason}", MessageType.Info);
             }
 
             await RefreshData();
@@ -1433,7 +1433,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             if (anySucceeded)
             {
-                _messageDialog.Show(Dictionary.m_Save, MessageType.Success);
+                _messageDialog.Show(Dictionary.m_Save, MessageType.Info);
             }
         }
 

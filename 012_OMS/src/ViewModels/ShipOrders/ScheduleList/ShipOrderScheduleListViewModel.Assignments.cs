@@ -124,7 +124,7 @@ public partial class ShipOrderScheduleListViewModel
 
         foreach (var tag in Tags)
         {
-            var counter = counters.FirstOrDefault(c => c.Kind != TagKind.RoutePickupStage && c.Id == tag.Value?.Id);
+            var counter = counters.FirstOrDefault(c => c.Kind != TagKind.RoutePickup && c.Id == tag.Value?.Id);
             tag.Counter = counter?.Count ?? 0;
         }
 

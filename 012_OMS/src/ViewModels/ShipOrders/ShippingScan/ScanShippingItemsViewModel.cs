@@ -211,7 +211,7 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
             // the user may then scan the box at once instead of a single row.
             if (!string.IsNullOrEmpty(first.TrackingNumber) && UnScannedItems.Any(x => x.TrackingNumber == first.TrackingNumber && x.InternalIdentifier != first.InternalIdentifier))
             {
-                if (_messageDialog.Show(string.Format(Dictionary.m_doYouWantScanAllItems, first.TrackingNumber), MessageType.YesNo, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (_messageDialog.Show(string.Format(Dictionary.m_doYouWantScanAllItems, first.TrackingNumber), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     // The list includes the scanned row itself, so the dialog receives every
                     // unscanned row of that box.

@@ -358,7 +358,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             var filterModel = new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
             {
                 UomType = UnitOfMeasureBusinessObjectType.TransferOrder,
-                Types = new List<ItemType>() { ItemType.InventoryItem, ItemType.Kit },
+                Types = new List<ItemType>() { ItemType.InventoryItem, ItemType.AssemblyItem },
                 WarehouseId = ParentViewModel.WarehouseFrom?.Id,
                 IncludeAssemblyItems = true
             };
@@ -390,7 +390,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 SearchOnlyByBarcode = true,
                 UomType = UnitOfMeasureBusinessObjectType.TransferOrder,
-                Types = new List<ItemType>() { ItemType.InventoryItem, ItemType.Kit },
+                Types = new List<ItemType>() { ItemType.InventoryItem, ItemType.AssemblyItem },
                 WarehouseId = ParentViewModel.WarehouseFrom?.Id,
                 IncludeAssemblyItems = true
             };
@@ -869,7 +869,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel()
             {
                 ItemId = SelectedItem.Id.Value,
-                RuleType = CartonCBMRuleType.Transfer,
+                RuleType = CartonCBMRuleType.TransferCarton,
                 Extended = true,
                 CartonCBMRule = SelectedCartonCBMRule,
                 CurrentQty = Qty,

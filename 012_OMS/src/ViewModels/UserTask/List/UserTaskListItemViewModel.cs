@@ -41,7 +41,7 @@ public class UserTaskListItemViewModel : EditViewModel<UserTaskListItemModel>, I
     /// Model.
     /// </summary>
     public DelegateCommand OpenTaskCommand
-        => GetCommand<DelegateCommand>(() => OpenTaskCommand, OpenTask, () => Status != UserTaskStatus.Closed);
+        => GetCommand<DelegateCommand>(() => OpenTaskCommand, OpenTask, () => Status != UserTaskStatus.Completed);
 
     /// <summary>
     /// Weak reference so rows do not keep the parent list alive; OpenItem does nothing once the
@@ -81,7 +81,7 @@ public class UserTaskListItemViewModel : EditViewModel<UserTaskListItemModel>, I
     /// </summary>
     public bool IsToday => DueDate.HasValue && DueDate.Value.Date == DateTime.Now.Date;
     
-    public bool IsCompleted => Status == UserTaskStatus.Closed;
+    public bool IsCompleted => Status == UserTaskStatus.Completed;
     
     public long? Id 
     { 

@@ -457,7 +457,7 @@ namespace OMS.ViewModels.UserTask.List
                 case UserTaskEntityType.PurchaseOrderRequests:
 
                     ViewParams["SelectedTab"] = PurchaseOrderListTab.AllPurchaseOrders;
-                    ViewParams["SelectedBucket"] = PurchaseOrderBucket.Requests;
+                    ViewParams["SelectedBucket"] = PurchaseOrderBucket.Request;
                     ViewParams["InputFilterParams"] = new PurchaseOrderRequestFilter()
                     {
                         RequestNumber = model.TaskItemName,
@@ -485,7 +485,7 @@ namespace OMS.ViewModels.UserTask.List
             bool forceLoader = false)
         {
             if (DisplayMode == UserTasksDisplayMode.Filter ||
-                DisplayMode == UserTasksDisplayMode.Schedule)
+                DisplayMode == UserTasksDisplayMode.Scheduler)
             {
                 await base.LoadInternal(concat, isSearch, forceLoader);
             }
@@ -508,7 +508,7 @@ namespace OMS.ViewModels.UserTask.List
         protected override async Task RefreshDataInternal(bool externalRefresh = false)
         {
             if (DisplayMode == UserTasksDisplayMode.Filter ||
-                DisplayMode == UserTasksDisplayMode.Schedule)
+                DisplayMode == UserTasksDisplayMode.Scheduler)
             {
                 await base.RefreshDataInternal(externalRefresh);
             }
@@ -609,7 +609,7 @@ namespace OMS.ViewModels.UserTask.List
             // Item, type, due-date and assignee filters apply only to the Filter and Schedule
             // modes. Groups pass their own filters through SetFilterParamsInternal.
             if (DisplayMode == UserTasksDisplayMode.Filter ||
-                DisplayMode == UserTasksDisplayMode.Schedule)
+                DisplayMode == UserTasksDisplayMode.Scheduler)
             {
                 Filter.TypeIds = AvailableTypes?.Where(x => x.Selected).Select(x => x.Value.Id!.Value).ToList();
                 Filter.Number = ItemNumberFilter;
@@ -631,7 +631,7 @@ namespace OMS.ViewModels.UserTask.List
 
             // In Schedule mode, the calendar's visible range replaces any due-date range the user
             // picked.
-            if (DisplayMode == UserTasksDisplayMode.Schedule)
+            if (DisplayMode == UserTasksDisplayMode.Scheduler)
             {
                 DateTime schedulerDate = SchedulerDate;
 
@@ -938,7 +938,7 @@ namespace OMS.ViewModels.UserTask.List
         /// </summary>
         protected override IEnumerable<UserTaskListItemViewModel> MapSearchResultToItems(IEnumerable<UserTaskListItemModel> items)
         {
-            if (DisplayMode != UserTasksDisplayMode.Schedule)
+            if (DisplayMode != UserTasksDisplayMode.Scheduler)
             {
                 return items.Select(MapItemModel);
             }

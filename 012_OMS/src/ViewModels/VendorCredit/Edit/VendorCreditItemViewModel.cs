@@ -701,7 +701,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
       ViewParams["InputParameter"] = new CartonCBMRuleSelectorModel()
       {
         ItemId = SelectedItem.Id.Value,
-        RuleType = CartonCBMRuleType.Purchase,
+        RuleType = CartonCBMRuleType.PurchaseCarton,
       };
 
       var result = _navigationExplorer

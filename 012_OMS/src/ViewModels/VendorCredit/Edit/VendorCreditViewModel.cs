@@ -1800,7 +1800,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
                 groupRootOrderItem.Map(newHeader, newHeader.Item);
                 // Kit groups start collapsed; children inherit the header's hidden state before
                 // they are initialized.
-                groupRootOrderItem.IsItemsHidden = newHeader.Item?.Type == Shared.Common.Enums.Item.ItemType.Kit;
+                groupRootOrderItem.IsItemsHidden = newHeader.Item?.Type == Shared.Common.Enums.Item.ItemType.AssemblyItem;
                 newOffOrderItems.Add(groupRootOrderItem);
 
                 //items

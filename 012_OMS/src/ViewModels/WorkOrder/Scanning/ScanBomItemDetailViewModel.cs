@@ -261,7 +261,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
         ItemName = item.Name;
         // The shown description follows the item's default description setting: the primary
         // description when that is chosen, otherwise the secondary one.
-        ItemDescription = item.DefaultDescriptionType == DefaultItemDescriptionType.Description ? item.Description : item.SecondaryDescription;
+        ItemDescription = item.DefaultDescriptionType == DefaultItemDescriptionType.Primary ? item.Description : item.SecondaryDescription;
         ItemBarcode = item.SKUNumber;
         ItemMpNumber = item.ManufacturerPartNumber;
         // Goes through the ImageId setter, so this starts a background image download.

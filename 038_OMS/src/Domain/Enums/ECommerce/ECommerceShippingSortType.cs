@@ -10,8 +10,4 @@ public enum ECommerceShippingSortType
     [Description("Fastest")] Fastest,
     [Description("Cheapest")] Cheapest,
 
-    [Description("Price")]
-    Price = 3,
-    [Description("Min Cost")]
-    MinCost = 4,
 }

@@ -28,7 +28,7 @@ namespace OMS.Domain.Mappers.Orders
             foreach (SaleOrderItemModel model in models)
             {
                 // item cancelled
-                if (model.Status == SaleOrderItemStatus.Cancelled)
+                if (model.Status == SaleOrderItemStatus.Canceled)
                     continue;
 
                 items.Add(Map(model, model.ChildItems));
@@ -66,7 +66,7 @@ namespace OMS.Domain.Mappers.Orders
                     // children are mapped with null children, so nesting stops at one level.
                     // Cancelled children are dropped here as cancelled top-level lines are dropped
                     // above. The selection is lazy and runs when ChildItems is enumerated.
-                    item.ChildItems = model.ChildItems?.Where(x => x.Status != SaleOrderItemStatus.Cancelled).Select(x => Map(x, null, true));
+                    item.ChildItems = model.ChildItems?.Where(x => x.Status != SaleOrderItemStatus.Canceled).Select(x => Map(x, null, true));
                 }
             }
             return item;

@@ -12,7 +12,6 @@ namespace OMS.Domain.Models.Bill
 
         AssignTag = 2,
         RemoveTag = 5,
-        DocumentTag = 6,
         Label = 7,
     }
 }

@@ -30,30 +30,30 @@ namespace OMS.Domain.Models.Bill
                                                  : default(CreateTaskMode?);
 
         /// <summary>
-        /// True only for Always or Never, since those modes leave the user no choice; null or ask
+        /// True only for Yes or No, since those modes leave the user no choice; null or ask
         /// modes leave the toggle free.
         /// </summary>
         public bool TaskToggleLocked 
-            => CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.Always
-            || CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.Never;
+            => CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.Yes
+            || CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.No;
 
         /// <summary>
-        /// For a general row, starts checked on Always or AskDefaultChecked. For a document tag it
+        /// For a general row, starts checked on Yes or AskDefaultChecked. For a document tag it
         /// follows CreateTaskOnTagAssign, false if the tag is null.
         /// </summary>
         public bool DefaultTaskEnabled 
             => Kind == AssignTagKind.General
-            ? Label?.CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.Always
+            ? Label?.CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.Yes
               || Label?.CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.AskDefaultChecked
             : DocumentTag?.CreateTaskOnTagAssign ?? false;
 
         /// <summary>
-        /// Unlike the default above, AskDefaultChecked does not count here; only Always creates the
+        /// Unlike the default above, AskDefaultChecked does not count here; only Yes creates the
         /// task without asking.
         /// </summary>
         public bool AutoCreatesTask
             => Kind == AssignTagKind.General
-            ? Label?.CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.Always
+            ? Label?.CreateTaskMode == OMS.Models.Shared.Dictionaries.Label.CreateTaskMode.Yes
             : DocumentTag?.CreateTaskOnTagAssign ?? false;
     }
 }

@@ -66,7 +66,7 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public ShipmentPortDto ShipmentImportPort { get; set; }
         [EmailShortcut(EmailShortcutType.ShipmentContainer)]
         public NameDescriptionDto ShipmentContainer { get; set; }
-        [EmailShortcut(EmailShortcutType.Booking)]
+        [EmailShortcut(EmailShortcutType.BookingNumber)]
         public string Booking { get; set; }
         [EmailShortcut(EmailShortcutType.ContainerNumber)]
         public string ContainerNumber { get; set; }

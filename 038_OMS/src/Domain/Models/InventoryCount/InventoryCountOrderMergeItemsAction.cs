@@ -21,8 +21,5 @@ namespace OMS.Domain.Models.InventoryCount
         [Name("Merge and use qty from the last row")]
         UseLastRowQty,
 
-        FirstCounted = 3,
-        LastCounted = 4,
-        SumCounted = 5,
     }
 }

@@ -85,7 +85,7 @@ public class PurchaseOrderModel : IdModel, ICloneable, IEmailWithChecklist, IEma
 
     public OrderDateModel? ExpectedDate { get; set; }
 
-    [EmailShortcut(EmailShortcutType.ExpectedDateTime)]
+    [EmailShortcut(EmailShortcutType.ExpectedDateAndTime)]
     [ComparerFormat(TemplateCode = "ExpectedDateChangingComparison", FormattingType = ComparerFormattingType.PlainText)]
     public string? ExpectedDateTimeInfo => DateFromToHelper.GetDateAndTime(ExpectedDate);
 

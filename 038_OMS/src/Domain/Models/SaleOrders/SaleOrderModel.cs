@@ -638,7 +638,7 @@ namespace OMS.Domain.Models.SaleOrders
         /// </summary>
         public static bool IsExemptFromCustomerPoRequirement(this SaleOrderModel model)
         {
-            return model.SaleOrderType == SaleOrderType.PointOfSaleOrder || model.IsEstimate ||  model.RecurringTemplate || model.Status == SaleOrderStatus.NotConfirmed;
+            return model.SaleOrderType == SaleOrderType.PointOfSale || model.IsEstimate ||  model.RecurringTemplate || model.Status == SaleOrderStatus.NotConfirmed;
         }
     }
 }

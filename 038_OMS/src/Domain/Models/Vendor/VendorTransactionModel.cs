@@ -30,7 +30,7 @@ public class VendorTransactionModel : NameModel
     /// Computed and excluded from JSON; bill credits and returns cannot be opened for viewing.
     /// </summary>
     [JsonIgnore]
-    public bool CanView => Type != BusinessObjectType.BillCredit && Type != BusinessObjectType.Return;
+    public bool CanView => Type != BusinessObjectType.VendorCredit && Type != BusinessObjectType.Return;
     
     public DateTime? Date { get; set; }
     public DateTime? DueDate { get; set; }

@@ -107,7 +107,7 @@ public partial class ScheduleDetailedPanelViewModel : DetailedPanelViewModel
         ScheduleItemsViewModel.Items = null;
         ScheduleReserveInventoryViewModel.ClearData();
         SchedulePickItemsViewModel.ClearData();
-        SelectedTab = ScheduleDetailsTabs.ScheduleItems;
+        SelectedTab = ScheduleDetailsTabs.Items;
     }
 
     /// <summary>

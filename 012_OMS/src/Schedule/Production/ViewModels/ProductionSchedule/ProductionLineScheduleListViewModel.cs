@@ -946,7 +946,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
 
         private void HideLoading() => Wait(false);
 
-        private void ShowSuccessInfo(string message) => _messageDialog.Show(message, MessageType.Success);
+        private void ShowSuccessInfo(string message) => _messageDialog.Show(message, MessageType.Info);
 
         /// <summary>
         /// File dialog filters by resource key.

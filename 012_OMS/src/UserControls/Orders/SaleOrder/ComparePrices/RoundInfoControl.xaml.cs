@@ -193,7 +193,7 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
                         {
                             instanceControl.LeftTextBlock.Text = AO;
                         }
-                        else if (firstVq.QuoteType == VendorQuoteType.RO)
+                        else if (firstVq.QuoteType == VendorQuoteType.RateQuote)
                         {
                             instanceControl.LeftTextBlock.Text = RO;
                         }
@@ -266,7 +266,7 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
                             {
                                 instanceControl.TextBox.Text = AO;
                             }
-                            else if (vqOrderInfo.QuoteType == VendorQuoteType.RO)
+                            else if (vqOrderInfo.QuoteType == VendorQuoteType.RateQuote)
                             {
                                 instanceControl.TextBox.Text = RO;
                             }

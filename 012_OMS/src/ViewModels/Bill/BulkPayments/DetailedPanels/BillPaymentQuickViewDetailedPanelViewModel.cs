@@ -274,7 +274,7 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
             }
             else if (Model?.ByCards?.Any() == true)
             {
-                _paymentType = PaymentType.Card;
+                _paymentType = PaymentType.CreditCard;
             }
 
             // PaymentType reads a field rather than the model, so the change must be raised by

@@ -66,7 +66,6 @@ public class BillItemsListDetailedPanelViewModel : DetailedPanelViewModel<BillIt
                 BillItemList.ExternalItemTypes = new List<ItemType>()
                 {
                     ItemType.Material,
-                    ItemType.Kit,
                     ItemType.Package,
                     ItemType.AssemblyItem,
                 };

@@ -247,7 +247,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
             AssignPriceLevelType = PriceLevelType.None;
             AssignCustomSellingPrice = null;
             AssignCustomerPriceType = DiscountType.Markup;
-            AssignCustomerPriceBase = PriceBase.None;
+            AssignCustomerPriceBase = PriceBase.Fixed;
             IsAddDiscount = false;
             DiscountValue = null;
             DiscountPriceLevelType = PriceLevelType.None;
@@ -405,7 +405,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
                 cost = item.Model.UnitOfMeasure == null ? item.Model.ListCost : item.Model.ListCostInUom;
             }
 
-            // A null cost, from PriceBase.None or a missing value, leaves the given selling price
+            // A null cost, from PriceBase.Fixed or a missing value, leaves the given selling price
             // unchanged.
             if (cost.HasValue)
             {
@@ -439,9 +439,9 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
                 cost = item.Model.UnitOfMeasure == null ? item.Model.AvgCost : item.Model.AvgCostInUom;
             }
 
-            // PriceBase.None (fixed pricing) derives the percent from average cost, the same as
+            // PriceBase.Fixed (fixed pricing) derives the percent from average cost, the same as
             // AverageCost.
-            if (priceBase == PriceBase.None)
+            if (priceBase == PriceBase.Fixed)
             {
                 cost = item.Model.UnitOfMeasure == null ? item.Model.AvgCost : item.Model.AvgCostInUom;
             }
@@ -504,11 +504,11 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
             item.SelectedPriceLevelType = PriceLevelType.PriceLevelCustom;
             var priceLevel = item.Model.PriceSettings.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelCustom);
 
-            // Save-as-fixed stores PriceBase.None so the price is not tied to a cost, but the
+            // Save-as-fixed stores PriceBase.Fixed so the price is not tied to a cost, but the
             // percent and price below are still computed from AssignCustomerPriceBase.
             if (_saveAsFixed)
             {
-                priceLevel.PriceBase = PriceBase.None;
+                priceLevel.PriceBase = PriceBase.Fixed;
             }
             else
                 priceLevel.PriceBase = AssignCustomerPriceBase;

@@ -149,11 +149,11 @@ public class BaseCostOptionViewModel : BaseViewModel
     /// Whether this source type has a document that can be opened
     /// </summary>
     public bool CanOpenSourceDocument =>
-        SourceType == CustomerCreditCostSourceType.InvoiceInventory ||
-        SourceType == CustomerCreditCostSourceType.InvoiceNonTrackable ||
-        SourceType == CustomerCreditCostSourceType.InvoiceNonTrackablePO ||
-        SourceType == CustomerCreditCostSourceType.PurchaseOrderCustomerRequest ||
-        SourceType == CustomerCreditCostSourceType.PurchaseOrderItemRequest ||
+        SourceType == CustomerCreditCostSourceType.FromInvoiceInventory ||
+        SourceType == CustomerCreditCostSourceType.FromInvoiceNotTrackable ||
+        SourceType == CustomerCreditCostSourceType.FromInvoicePONotTrackable ||
+        SourceType == CustomerCreditCostSourceType.CustomerPurchaseOrder ||
+        SourceType == CustomerCreditCostSourceType.ItemPurchaseOrder ||
         SourceType == CustomerCreditCostSourceType.InventoryAdjustment;
 
     /// <summary>
@@ -230,7 +230,7 @@ public class BaseCostOptionViewModel : BaseViewModel
 
         switch (sourceType.Value)
         {
-            case CustomerCreditCostSourceType.InvoiceInventory:
+            case CustomerCreditCostSourceType.FromInvoiceInventory:
                 CheckboxLabel = "Use Related Invoice Cost (Inventory)";
                 // For example, reference "INV-100" with a date of 3 May 2024 gives "From Invoice:
                 // INV-100 - Date: 05/03/2024"; without a date the date part is left out.
@@ -238,23 +238,23 @@ public class BaseCostOptionViewModel : BaseViewModel
                              (SourceDate.HasValue ? $" - Date: {SourceDate:MM/dd/yyyy}" : "");
                 break;
 
-            case CustomerCreditCostSourceType.InvoiceNonTrackable:
+            case CustomerCreditCostSourceType.FromInvoiceNotTrackable:
                 CheckboxLabel = "Use Related Invoice Cost (Non-Trackable)";
                 Description = $"From Invoice: {SourceReferenceName}" +
                              (SourceDate.HasValue ? $" - Date: {SourceDate:MM/dd/yyyy}" : "");
                 break;
-            case CustomerCreditCostSourceType.InvoiceNonTrackablePO:
+            case CustomerCreditCostSourceType.FromInvoicePONotTrackable:
                 CheckboxLabel = "Use Related Invoice Cost (PO Non-Trackable)";
                 Description = $"From Invoice: {SourceReferenceName}" +
                             (SourceDate.HasValue ? $" - Date: {SourceDate:MM/dd/yyyy}" : "");
                 break;
-            case CustomerCreditCostSourceType.PurchaseOrderCustomerRequest:
+            case CustomerCreditCostSourceType.CustomerPurchaseOrder:
                 CheckboxLabel = "Use Customer's Most Recent Purchase Order";
                 Description = $"From PO: {SourceReferenceName}" +
                              (SourceDate.HasValue ? $" - Date: {SourceDate:MM/dd/yyyy}" : "");
                 break;
 
-            case CustomerCreditCostSourceType.PurchaseOrderItemRequest:
+            case CustomerCreditCostSourceType.ItemPurchaseOrder:
                 CheckboxLabel = "Use Item's Most Recent Purchase Order";
                 Description = $"From PO: {SourceReferenceName}" +
                              (SourceDate.HasValue ? $" - Date: {SourceDate:MM/dd/yyyy}" : "");
@@ -318,13 +318,13 @@ public class BaseCostOptionViewModel : BaseViewModel
         return sourceType switch
         {
             // Invoice sources
-            CustomerCreditCostSourceType.InvoiceInventory => BusinessObjectType.Invoice,
-            CustomerCreditCostSourceType.InvoiceNonTrackable => BusinessObjectType.Invoice,
-            CustomerCreditCostSourceType.InvoiceNonTrackablePO => BusinessObjectType.Invoice,
+            CustomerCreditCostSourceType.FromInvoiceInventory => BusinessObjectType.Invoice,
+            CustomerCreditCostSourceType.FromInvoiceNotTrackable => BusinessObjectType.Invoice,
+            CustomerCreditCostSourceType.FromInvoicePONotTrackable => BusinessObjectType.Invoice,
 
             // Purchase Order sources
-            CustomerCreditCostSourceType.PurchaseOrderCustomerRequest => BusinessObjectType.PurchaseOrder,
-            CustomerCreditCostSourceType.PurchaseOrderItemRequest => BusinessObjectType.PurchaseOrder,
+            CustomerCreditCostSourceType.CustomerPurchaseOrder => BusinessObjectType.PurchaseOrder,
+            CustomerCreditCostSourceType.ItemPurchaseOrder => BusinessObjectType.PurchaseOrder,
 
             // Adjustment
             CustomerCreditCostSourceType.InventoryAdjustment => BusinessObjectType.Adjustment,

@@ -212,7 +212,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
             Actions = new ObservableCollection<InventoryCountOrderMergeItemsAction>(new InventoryCountOrderMergeItemsAction[]
             {
-                InventoryCountOrderMergeItemsAction.SumCounted, InventoryCountOrderMergeItemsAction.FirstCounted, InventoryCountOrderMergeItemsAction.LastCounted
+                InventoryCountOrderMergeItemsAction.SumQty, InventoryCountOrderMergeItemsAction.UseFirstRowQty, InventoryCountOrderMergeItemsAction.UseLastRowQty
             });
         }
 
@@ -220,7 +220,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
         {
             _itemsView = null;
             // Sum is the default action whenever the panel data is cleared.
-            _selectedAction = InventoryCountOrderMergeItemsAction.SumCounted;
+            _selectedAction = InventoryCountOrderMergeItemsAction.SumQty;
             _searchQuery = null;
             _items = null;
         }
@@ -297,7 +297,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
             switch (SelectedAction)
             {
-                case InventoryCountOrderMergeItemsAction.SumCounted:
+                case InventoryCountOrderMergeItemsAction.SumQty:
 
                     selectedItems.ForEach(item =>
                     {
@@ -308,7 +308,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
                     break;
 
-                case InventoryCountOrderMergeItemsAction.FirstCounted:
+                case InventoryCountOrderMergeItemsAction.UseFirstRowQty:
 
                     selectedItems.ForEach(item =>
                     {
@@ -318,7 +318,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
                     break;
 
-                case InventoryCountOrderMergeItemsAction.LastCounted:
+                case InventoryCountOrderMergeItemsAction.UseLastRowQty:
 
                     selectedItems.ForEach(item =>
                     {

@@ -150,7 +150,7 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
         _sendNotificationManager.Success(Resources.Dictionary.m_CopiedToClipboard);
     }
 
-    protected override StorageSourceType AttachmentsSourceType => StorageSourceType.CustomerPayment;
+    protected override StorageSourceType AttachmentsSourceType => StorageSourceType.Payment;
 
     protected override long? AttachmentsSourceId => PaymentId;
     protected override async Task InitData(object param)

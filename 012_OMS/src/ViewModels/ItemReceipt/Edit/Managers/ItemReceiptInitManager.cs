@@ -471,7 +471,7 @@ public class ItemReceiptInitManager(
         {
             var sellingItem = receiveItem.Item;
 
-            if (sellingItem.Type == ItemType.GroupItem)
+            if (sellingItem.Type == ItemType.Group)
             {
                 var groupHeaderViewModel = DependencyLocatorBase.DependencyContainer.Resolve<ItemReceiptGroupItemViewModel>();
 

@@ -60,7 +60,6 @@ namespace OMS.ViewModels.PurchaseOrder.List.DetailedPanels
                     {
                         ItemType.Service,
                         ItemType.InventoryItem,
-                        ItemType.NonStock,
                         ItemType.NonInventoryItem
                     };
                 }

@@ -142,7 +142,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
         /// </summary>
         protected override int GetItemsCount()
         {
-            return Items.Count(x => x.Status != JournalCostCheckStatus.NoJournalEntry && x.EntityType != BusinessObjectType.AdjustmentJournalEntry);
+            return Items.Count(x => x.Status != JournalCostCheckStatus.NoJournalEntry && x.EntityType != BusinessObjectType.InventoryAdjustmentJournal);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
             if (companySettings.UseCustomerCreditJournalEntry)
                 DocumentTypes.Add(BusinessObjectType.CustomerCredit);
             if (companySettings.UseAdjustmentJournalEntry)
-                DocumentTypes.Add(BusinessObjectType.AdjustmentJournalEntry);
+                DocumentTypes.Add(BusinessObjectType.InventoryAdjustmentJournal);
 
             await ListFilterDateRange.Initialize();
 
@@ -358,7 +358,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
         {
             if (SelectedModel == null || SelectedModel.Status == JournalCostCheckStatus.NoJournalEntry)
                 return;
-            if (SelectedModel.EntityType == BusinessObjectType.AdjustmentJournalEntry)
+            if (SelectedModel.EntityType == BusinessObjectType.InventoryAdjustmentJournal)
                 return;
             _transactionNavigationHelper.OpenTransaction(SelectedModel.EntityType, SelectedModel.Model.Id);
         }

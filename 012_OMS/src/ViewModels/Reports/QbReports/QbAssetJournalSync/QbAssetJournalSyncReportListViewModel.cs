@@ -154,15 +154,15 @@ public class QbAssetJournalSyncReportListViewModel : ListViewModel<QbAssetJourna
         // Build Document Type list
         DocumentTypes = new List<BusinessObjectType>();
         if (companySettings.UseInvoiceJournalEntry)
-            DocumentTypes.Add(BusinessObjectType.InvoiceJournalEntry);
+            DocumentTypes.Add(BusinessObjectType.InvoiceJournal);
         if (companySettings.UseCustomerCreditJournalEntry)
-            DocumentTypes.Add(BusinessObjectType.CustomerCreditJournalEntry);
+            DocumentTypes.Add(BusinessObjectType.CustomerCreditJournal);
         if (companySettings.UseBillLandedCostJournalEntry)
-            DocumentTypes.Add(BusinessObjectType.BillLandedCostJournalEntry);
+            DocumentTypes.Add(BusinessObjectType.BillLandedCost);
         if (companySettings.UseVendorCreditLandedCostJournalEntry)
-            DocumentTypes.Add(BusinessObjectType.VendorCreditLandedCostJournalEntry);
+            DocumentTypes.Add(BusinessObjectType.VendorCreditLandedCost);
         if (companySettings.UseAdjustmentJournalEntry)
-            DocumentTypes.Add(BusinessObjectType.AdjustmentJournalEntry);
+            DocumentTypes.Add(BusinessObjectType.InventoryAdjustmentJournal);
 
         await ListFilterDateRange.Initialize();
         await ListFilterUpdateDateRange.Initialize();

@@ -118,7 +118,7 @@ namespace OMS.ViewModels.SaleOrder.ContractLock.Helpers
 
             if (!this.SameNumber(before.Ordered, after.Ordered))
             {
-                fields.Add(new ContractLockFieldChange { Field = ContractLockChangedField.Qty, Previous = this.Number(before.Ordered), Current = this.Number(after.Ordered) });
+                fields.Add(new ContractLockFieldChange { Field = ContractLockChangedField.Quantity, Previous = this.Number(before.Ordered), Current = this.Number(after.Ordered) });
             }
 
             if (!this.SameNumber(before.Rate, after.Rate))

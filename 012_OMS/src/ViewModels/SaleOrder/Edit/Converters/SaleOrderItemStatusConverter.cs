@@ -31,7 +31,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Converters
             // allocated they are recalculated below.
             if ((model.Status == SaleOrderItemStatus.CreditReturnAllocatedBackInStock || model.Status == SaleOrderItemStatus.QtyChanged
                      || model.Status == SaleOrderItemStatus.ItemChanged || model.Status == SaleOrderItemStatus.CancelledItem)
-                && (model.AllocationType == AllocationType.NotAllocated || model.AllocationType == AllocationType.NotReserved))
+                && (model.AllocationType == AllocationType.NotAllocated || model.AllocationType == AllocationType.None))
             {
                 return model.Status;
             }
@@ -59,7 +59,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Converters
             }
 
             // Lines with no item, or a group header item, have no status of their own.
-            if (model.Item == null || model.Item.Type == ItemType.GroupHeaderItem)
+            if (model.Item == null || model.Item.Type == ItemType.Group)
             {
                 return SaleOrderItemStatus.NA;
             }
@@ -87,7 +87,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Converters
             if (model.Item.Type == ItemType.InventoryItem || model.Item.Type.IsServiceType())
             {
                 // reserved - No Open PO 
-                if (model.AllocationType == AllocationType.NotReserved)
+                if (model.AllocationType == AllocationType.None)
                 {
                     return GetNotReservedStatus(model, saleOrderStatus);
                 }
@@ -133,7 +133,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Converters
                 AllocationType.MtoLightRoast => SaleOrderItemStatus.WaitingForLightRoast,
                 AllocationType.NotAllocated => SaleOrderItemStatus.NotReserved,
                 AllocationType.ReservedTestFlight => SaleOrderItemStatus.WaitingForTestFlightProcessing,
-                AllocationType.NotReserved => GetNotReservedStatus(model, saleOrderStatus),
+                AllocationType.None => GetNotReservedStatus(model, saleOrderStatus),
                 _ => SaleOrderItemStatus.NA
             };
         }

@@ -766,7 +766,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
     /// </summary>
     public bool CanChange =>
         Status
-        is not SaleOrderItemStatus.Cancelled
+        is not SaleOrderItemStatus.Canceled
         and not SaleOrderItemStatus.Closed
         and not SaleOrderItemStatus.PartCancelledPartClosed
         and not SaleOrderItemStatus.WaitingForProcessing
@@ -774,7 +774,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public bool CanChangeRate =>
         Status
-        is not SaleOrderItemStatus.Cancelled
+        is not SaleOrderItemStatus.Canceled
         and not SaleOrderItemStatus.Closed
         and not SaleOrderItemStatus.PartCancelledPartClosed
         and not SaleOrderItemStatus.WaitingForProcessing

@@ -134,10 +134,10 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
     }
 
     /// <summary>
-    /// A null action is treated like AllocationWarehouse, so the message names the chosen warehouse
+    /// A null action is treated like ShipFromAllocationStore, so the message names the chosen warehouse
     /// or, failing that, the sale order's own warehouse.
     /// </summary>
-    public string ActionWarningMessage => SelectedSplitShippingSaleActionType is null or SplitShippingSaleActionType.AllocationWarehouse
+    public string ActionWarningMessage => SelectedSplitShippingSaleActionType is null or SplitShippingSaleActionType.ShipFromAllocationStore
         ? $@"System auto-allocate split items from {SelectedAllocationWarehouse?.Name ?? SaleOrderWarehouse}"
         : "System automatically creates a Transfer request to the SO store for split items";
 
@@ -248,14 +248,14 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
             SelectedAllocationWarehouse = InputModel.SaleOrderWarehouse.DeepClone();
         }
 
-        // One entry per enum value. AllocationWarehouse is formatted with the selected warehouse
+        // One entry per enum value. ShipFromAllocationStore is formatted with the selected warehouse
         // name; every other value uses the sale order warehouse name. The names are taken once
         // here and do not follow later selection changes.
         var actionTypes = Enum.GetValues<SplitShippingSaleActionType>()
             .Select(x => new EnumValueViewModel<SplitShippingSaleActionType>
             {
                 EnumValue = x,
-                ValueArgs = x == SplitShippingSaleActionType.AllocationWarehouse ? new object[] { SelectedAllocationWarehouse?.Name } : new object[]{Model.SaleOrderWarehouse?.Name}
+                ValueArgs = x == SplitShippingSaleActionType.ShipFromAllocationStore ? new object[] { SelectedAllocationWarehouse?.Name } : new object[]{Model.SaleOrderWarehouse?.Name}
             })
             .ToList();
 

@@ -192,7 +192,7 @@ namespace OMS.ViewModels.SaleOrder.List.Dialogs
 
             // Another run is already in progress: follow its linked identifier so polling shows
             // that run's progress, or stop polling if there is no link.
-            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.RunningByAnother)
+            if (ActionProgressModel?.Status == BulkBackgroundActionStatus.SameActionAlreadyRunning)
             {
                 if (ActionProgressModel.LinkedActionIdentifier != Guid.Empty)
                 {

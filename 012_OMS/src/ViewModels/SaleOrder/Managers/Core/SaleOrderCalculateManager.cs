@@ -32,7 +32,7 @@ public class SaleOrderCalculateManager
 
                     // A group header counts only when its item is a kit; for other groups the
                     // header is skipped so the order is not counted twice.
-                    if (saleOrderItemViewModel is SaleOrderGroupItemViewModel && saleOrderItemViewModel.SelectedItemShortModel?.Type != Shared.Common.Enums.Item.ItemType.Kit)
+                    if (saleOrderItemViewModel is SaleOrderGroupItemViewModel && saleOrderItemViewModel.SelectedItemShortModel?.Type != Shared.Common.Enums.Item.ItemType.AssemblyItem)
                     {
                         continue;
                     }
@@ -136,7 +136,7 @@ public class SaleOrderCalculateManager
 
                 if (saleOrderItemViewModel.SelectedItemShortModel != null)
                 {
-                    if (saleOrderItemViewModel is SaleOrderGroupItemViewModel && saleOrderItemViewModel.SelectedItemShortModel?.Type != Shared.Common.Enums.Item.ItemType.Kit)
+                    if (saleOrderItemViewModel is SaleOrderGroupItemViewModel && saleOrderItemViewModel.SelectedItemShortModel?.Type != Shared.Common.Enums.Item.ItemType.AssemblyItem)
                     {
                         continue;
                     }
@@ -234,7 +234,7 @@ public class SaleOrderCalculateManager
                     bool hasChild = (saleOrderItemViewModel.ChildItems?.Count ?? 0) > 0;
                     // Here a parent is detected by having child items rather than by view model
                     // type, so a parent that is not a kit is skipped to avoid counting it twice.
-                    if (hasChild && saleOrderItemViewModel.ItemType != Shared.Common.Enums.Item.ItemType.Kit)
+                    if (hasChild && saleOrderItemViewModel.ItemType != Shared.Common.Enums.Item.ItemType.AssemblyItem)
                     {
                         continue;
                     }

@@ -391,7 +391,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             // reserved with an empty reservation list. A null reservation list does not trigger
             // this part of the condition. The method returns true even when the command cannot
             // execute, so the caller still sees that a comparison was required.
-            if (itemsToCompare.Any(x => x.AllocationType != AllocationType.ReserveFromPurchaseOrder || x.Model.PurchaseOrderReservationInfo?.Count == 0))
+            if (itemsToCompare.Any(x => x.AllocationType != AllocationType.ReservePO || x.Model.PurchaseOrderReservationInfo?.Count == 0))
             {
                 if (viewModel.ComparePricesCommand.CanExecute(window))
                 {
@@ -537,7 +537,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                             // Default and service items go to a PO request when allowed, and
                             // otherwise to receive. Inventory and assembly items are cleared to
                             // None.
-                            orderItem.AllocationType = orderItem.CanCreatePoRequest ? AllocationType.CreatePoRequest : AllocationType.ToReceive;
+                            orderItem.AllocationType = orderItem.CanCreatePoRequest ? AllocationType.CreateNewPO : AllocationType.ToReceive;
                         }
                         else if(orderItem.SelectedItemShortModel.Type.IsInventoryOrAssembly())
                         {

@@ -378,7 +378,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 				// Cancelled, closed and drop-ship lines are dropped. The remaining lines are
 				// ordered by sale order, then by line index (a missing index sorts as 0), then by
 				// Id, so the order is stable when indexes are equal.
-				var sortedItems = items.Where(x => x.SaleOrderItemStatus != SaleOrderItemStatus.Cancelled && x.SaleOrderItemStatus != SaleOrderItemStatus.Closed && x.IsDropShip == false)
+				var sortedItems = items.Where(x => x.SaleOrderItemStatus != SaleOrderItemStatus.Canceled && x.SaleOrderItemStatus != SaleOrderItemStatus.Closed && x.IsDropShip == false)
 					.OrderBy(x => x.SaleOrderId)
 					.ThenBy(x => x.Index.GetValueOrDefault())
 					.ThenBy(x => x.Id).ToList();

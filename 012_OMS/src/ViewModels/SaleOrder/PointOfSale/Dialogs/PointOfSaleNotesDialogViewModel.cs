@@ -108,8 +108,8 @@ public class PointOfSaleNotesDialogViewModel : EditViewModel, IHaveTagsViewModel
         // are given.
         if (_param != null)
         {
-            Description = _param.Descriptions?.FirstOrDefault(x => x.DescriptionType == DefaultItemDescriptionType.Description);
-            SecondaryDescription = _param.Descriptions?.FirstOrDefault(x => x.DescriptionType == DefaultItemDescriptionType.SecondaryDescription);
+            Description = _param.Descriptions?.FirstOrDefault(x => x.DescriptionType == DefaultItemDescriptionType.Primary);
+            SecondaryDescription = _param.Descriptions?.FirstOrDefault(x => x.DescriptionType == DefaultItemDescriptionType.Secondary);
             OrderNote = _param.Note;
             if (OrderNote != null)
             {
@@ -167,13 +167,13 @@ public class PointOfSaleNotesDialogViewModel : EditViewModel, IHaveTagsViewModel
 
             // When there is no item note, the whole note list is replaced with one new internal
             // item note, and any notes of other reference types are dropped.
-            if (_noteModel.Notes == null || _noteModel.Notes.Count == 0 || _noteModel.Notes.All(x => x.NoteReferenceType != NoteReferenceType.ItemNote))
+            if (_noteModel.Notes == null || _noteModel.Notes.Count == 0 || _noteModel.Notes.All(x => x.NoteReferenceType != NoteReferenceType.OrderItemInternal))
             {
                 _noteModel.Notes = new ObservableCollection<OrderNoteModel>
                 {
                     new OrderNoteModel
                     {
-                        NoteReferenceType = NoteReferenceType.ItemNote,
+                        NoteReferenceType = NoteReferenceType.OrderItemInternal,
                         Internal = true,
                         EntityId = _id.Value,
                         EntityType = _businessObjectType
@@ -181,7 +181,7 @@ public class PointOfSaleNotesDialogViewModel : EditViewModel, IHaveTagsViewModel
                 };
             }
 
-            var note = _noteModel.Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.ItemNote);
+            var note = _noteModel.Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.OrderItemInternal);
             // A note that is internal and also goes to the customer and the vendor is shown as "to
             // all". Its three flags are cleared to match the edit state used for passed-in notes.
             var isAll = note.Internal && note.ToCustomer && note.ToVendor;

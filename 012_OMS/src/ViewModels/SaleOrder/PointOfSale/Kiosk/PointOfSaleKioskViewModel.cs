@@ -188,7 +188,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             TaxAmount = 0;
             TotalAmount = 0;
 
-            SelectedKioskScreen = IsEmptyItemClassesList ? PointOfSaleKioskScreen.Category : PointOfSaleKioskScreen.ItemClass;
+            SelectedKioskScreen = IsEmptyItemClassesList ? PointOfSaleKioskScreen.Categories : PointOfSaleKioskScreen.ItemClasses;
         }
 
         public void UpdateTotalAmount()
@@ -390,11 +390,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
                     // First throws if no category matches the default description's name, so that
                     // name must match a loaded category.
                     SelectedCategory = CategoriesList.First(x => x.Name == DefaultDescription.Description);
-                    SelectedKioskScreen = PointOfSaleKioskScreen.Category;
+                    SelectedKioskScreen = PointOfSaleKioskScreen.Categories;
                 }
                 else
                 {
-                    SelectedKioskScreen = _isEmptyItemClassesList ? PointOfSaleKioskScreen.Category : PointOfSaleKioskScreen.ItemClass;
+                    SelectedKioskScreen = _isEmptyItemClassesList ? PointOfSaleKioskScreen.Categories : PointOfSaleKioskScreen.ItemClasses;
                 }
             }
         }
@@ -512,12 +512,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             if (SelectedCategory is not null)
             {
                 SelectedCategory = null;
-                SelectedKioskScreen = PointOfSaleKioskScreen.Category;
+                SelectedKioskScreen = PointOfSaleKioskScreen.Categories;
             }
             else
             {
                 SelectedItemClass = null;
-                SelectedKioskScreen = PointOfSaleKioskScreen.ItemClass;
+                SelectedKioskScreen = PointOfSaleKioskScreen.ItemClasses;
             }
             
             CheckCartVisibility();
@@ -528,12 +528,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             SelectedCategory = null;
             if (IsEmptyItemClassesList)
             {
-                SelectedKioskScreen = PointOfSaleKioskScreen.Category;
+                SelectedKioskScreen = PointOfSaleKioskScreen.Categories;
             }
             else
             {
                 SelectedItemClass = null;
-                SelectedKioskScreen = PointOfSaleKioskScreen.ItemClass;
+                SelectedKioskScreen = PointOfSaleKioskScreen.ItemClasses;
             }
             
             CheckCartVisibility();

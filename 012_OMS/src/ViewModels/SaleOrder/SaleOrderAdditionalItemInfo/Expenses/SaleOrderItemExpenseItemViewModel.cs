@@ -205,7 +205,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                     if (ParentViewModel.DefaultAllocationType == CompanySettingsAllocationType.PurchaseStock &&
                         Model.Item.Type == ItemType.InventoryItem)
                     {
-                        AllocationType = AllocationType.CreatePurchaseOrder;
+                        AllocationType = AllocationType.CreateNewPO;
                     }
 
                     ParentViewModel.UpdateCounts();
@@ -269,9 +269,9 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                 Model.UnitOfMeasure = SelectedItem?.AdditionalInfo?.UnitOfMeasure;
                 Model.Brands = SelectedItem?.AdditionalInfo?.Brands;
                 Model.Categories = SelectedItem?.AdditionalInfo?.Categories;
-                // SkipAllocation lines start with SkipReservedQty; every other type starts with
+                // Skip lines start with SkipReservedQty; every other type starts with
                 // None.
-                Model.NotReserveAllocationSubType = AllocationType == AllocationType.SkipAllocation ? NotReserveAllocationSubType.SkipReservedQty : NotReserveAllocationSubType.None;
+                Model.NotReserveAllocationSubType = AllocationType == AllocationType.Skip ? NotReserveAllocationSubType.SkipReservedQty : NotReserveAllocationSubType.None;
                 Validate(() => ExpenseAllocations);
                 ParentViewModel?.RaiseCanExecuteChanged();
                 RaisePropertiesChanged();
@@ -397,7 +397,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
             // Only existing POs with the same drop-ship flag as this line are candidates.
             var existingPoList = ParentViewModel.Model.CanAddIntoExistingPOFromSOModels.Where(x => x.IsDropShip == Model.IsDropShip).ToList();
-            bool isServiceOrNonstockItemType = SelectedItem != null && (SelectedItem.Type.IsServiceType() || SelectedItem.Type == ItemType.NonStock);
+            bool isServiceOrNonstockItemType = SelectedItem != null && (SelectedItem.Type.IsServiceType() || SelectedItem.Type == ItemType.NonInventoryItem);
             // The allocation type is recomputed only on request, never for lines already set to
             // AddIntoExistingPO, and for processed lines only while the order is unprocessed or is
             // a Transfer.
@@ -446,12 +446,12 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
                 if (IsDropShip)
                 {
-                    actionType = AllocationType.CreatePurchaseOrder;
+                    actionType = AllocationType.CreateNewPO;
                     notReserveAllocationSubType = NotReserveAllocationSubType.None;
                 }
                 else if (ParentViewModel.CanSkipAllocation)
                 {
-                    actionType = AllocationType.SkipAllocation;
+                    actionType = AllocationType.Skip;
                     if (Ordered != null)
                     {
                         if (SelectedItem?.AdditionalInfo != null && SelectedItem?.Type.IsInventoryOrAssembly() == true)
@@ -500,7 +500,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                                 }
                                 else if (!stockItem || ParentViewModel.DefaultAllocationType == CompanySettingsAllocationType.PurchaseStock)
                                 {
-                                    actionType = AllocationType.CreatePurchaseOrder;
+                                    actionType = AllocationType.CreateNewPO;
                                 }
 
                                 if (NotReserveAllocationSubType != NotReserveAllocationSubType.SkipAvailbleQty && stockItem)
@@ -525,21 +525,21 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                             }
 
                             // An inventory item that allows PO requests is switched to
-                            // CreatePurchaseOrder whenever it cannot be fully allocated. This
+                            // CreateNewPO whenever it cannot be fully allocated. This
                             // overrides the sub-type decisions above.
                             if (SelectedItem?.Type == ItemType.InventoryItem && SelectedItem.AdditionalInfo.CanCreatePoRequest && actionType != AllocationType.FullAllocation)
                             {
-                                actionType = AllocationType.CreatePurchaseOrder;
+                                actionType = AllocationType.CreateNewPO;
                             }
 
-                            // A pick-up line is never left as SkipAllocation; it gets a purchase
+                            // A pick-up line is never left as Skip; it gets a purchase
                             // order instead.
-                            if (actionType == AllocationType.SkipAllocation && IsPickUpItem)
+                            if (actionType == AllocationType.Skip && IsPickUpItem)
                             {
-                                actionType = AllocationType.CreatePurchaseOrder;
+                                actionType = AllocationType.CreateNewPO;
                             }
 
-                            if (actionType == AllocationType.SkipAllocation && SelectedItem?.Type == ItemType.AssemblyItem)
+                            if (actionType == AllocationType.Skip && SelectedItem?.Type == ItemType.AssemblyItem)
                             {
                                 if (ParentViewModel.AssemblyItemsToBeCheckStockIfNoStock)
                                 {
@@ -569,9 +569,9 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
                         // Service and non-stock items are decided last, so this check overrides
                         // every stock-based choice made above.
-                        if (SelectedItem != null && (SelectedItem.Type.IsServiceType() || SelectedItem.Type == ItemType.NonStock))
+                        if (SelectedItem != null && (SelectedItem.Type.IsServiceType() || SelectedItem.Type == ItemType.NonInventoryItem))
                         {
-                            actionType = CanCreatePoRequest ? AllocationType.CreatePurchaseOrder : AllocationType.PurchaseOnly;
+                            actionType = CanCreatePoRequest ? AllocationType.CreateNewPO : AllocationType.PurchaseOnly;
                         }
 
                         // The AllocationType setter calls UpdateStatus only when the value
@@ -582,15 +582,15 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                 }
                 else
                 {
-                    if (SelectedItem != null && !SelectedItem.Type.IsServiceType() && SelectedItem.Type != ItemType.NonStock)
+                    if (SelectedItem != null && !SelectedItem.Type.IsServiceType() && SelectedItem.Type != ItemType.NonInventoryItem)
                     {
                         if (IsDropShip)
                         {
-                            AllocationType = AllocationType.CreatePurchaseOrder;
+                            AllocationType = AllocationType.CreateNewPO;
                         }
                         else if (SelectedItem.AdditionalInfo.CanCreatePoRequest)
                         {
-                            AllocationType = AllocationType.CreatePurchaseOrder;
+                            AllocationType = AllocationType.CreateNewPO;
                         }
                         else
                         {
@@ -600,9 +600,9 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
                     // Service or non-stock items leave AvailableQty and NonAvailableQty untouched
                     // on this path.
-                    if (SelectedItem != null && (SelectedItem.Type.IsServiceType() || SelectedItem.Type == ItemType.NonStock))
+                    if (SelectedItem != null && (SelectedItem.Type.IsServiceType() || SelectedItem.Type == ItemType.NonInventoryItem))
                     {
-                        AllocationType = CanCreatePoRequest ? AllocationType.CreatePurchaseOrder : AllocationType.PurchaseOnly;
+                        AllocationType = CanCreatePoRequest ? AllocationType.CreateNewPO : AllocationType.PurchaseOnly;
                     }
                     else if (Ordered != null)
                     {
@@ -619,7 +619,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
                         if (IsDropShip)
                         {
-                            AllocationType = AllocationType.CreatePurchaseOrder;
+                            AllocationType = AllocationType.CreateNewPO;
                         }
                         else if (SelectedItem != null && SelectedItem.Type == ItemType.AssemblyItem)
                         {
@@ -677,7 +677,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         {
             // Cost is editable only for a real line that is new or not processed, and then only
             // when it is purchase-ordered or cannot request a PO at all.
-            CanChangeActualCost = !IsEmptyItem && (!Model.Id.HasValue || !IsProcessed) && (AllocationType == AllocationType.CreatePurchaseOrder || !CanCreatePoRequest);
+            CanChangeActualCost = !IsEmptyItem && (!Model.Id.HasValue || !IsProcessed) && (AllocationType == AllocationType.CreateNewPO || !CanCreatePoRequest);
         }
 
         public IList<string> GetAllValidationErrors()
@@ -1001,7 +1001,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
             // The search offers only non-stock, service, form and insurance items.
             var result = await _itemService.LoadSellingItems(new LoadSellingItemsModel
             {
-                Type = ItemType.NonStock | ItemType.Service | ItemType.Form | ItemType.Insurance,
+                Type = ItemType.NonInventoryItem | ItemType.Service | ItemType.Form | ItemType.Insurance,
                 SearchFilter = filter.Search
             });
 

@@ -71,7 +71,7 @@ public class SplitShipOrderListByItemsDetailedPanelItemViewModel : EditViewModel
     public string ItemName => Model.ItemName;
 
     public ItemType ItemType => Model.ItemType;
-    public bool IsGroupHeader => ItemType == ItemType.ItemGroupHeader;
+    public bool IsGroupHeader => ItemType == ItemType.Group;
     public bool IsBillOfMaterial => Model.GroupId != null;
 
     public string ItemDescription => Model.ItemDescription;

@@ -178,7 +178,6 @@ public enum EventMessageTypes
 
     AssignUserTaskFromModel = 182,
     CompanySettingsValueChanged = 206,
-    ConnectionStatusChanged = 207,
     FileUploadedToMedicalRecord = 239,
     GiftCardChanged = 242,
     QuoteRequestEdit = 331,
@@ -216,7 +215,6 @@ public enum EventMessageTypes
     OpenCustomerItemDetails = 404,
     SaleOrderEdit = 405,
     SaleOrderRefreshRelatedQuotes = 406,
-    AddItemDepartment = 407,
     AddOrDeleteDictionary = 408,
     AddOrDeleteField = 409,
     Added = 410,
@@ -252,7 +250,6 @@ public enum EventMessageTypes
     InventoryCountOrderSaved = 440,
     ItemListUpdate = 441,
     OfferCatalogChanged = 442,
-    RolesChanged = 443,
     SavedCatalogListChanged = 444,
     ServerReconnected = 445,
     SaleOrderIsRejected = 446,

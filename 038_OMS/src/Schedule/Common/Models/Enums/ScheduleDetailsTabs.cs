@@ -22,7 +22,5 @@ namespace OMS.Schedule.Common.Models.Enums
         [Description("Pick Items")]
         PickItems,
 
-        [Description("Schedule Items")]
-        ScheduleItems = 5,
     }
 }

@@ -116,7 +116,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
                             case PaymentType.Check:
                                 pathTemplate = "PaymentPanel.PaymentViewModel.TotalCheck";
                                 break;
-                            case PaymentType.Card:
+                            case PaymentType.CreditCard:
                                 pathTemplate = "PaymentPanel.PaymentViewModel.TotalCard";
                                 break;
                         }

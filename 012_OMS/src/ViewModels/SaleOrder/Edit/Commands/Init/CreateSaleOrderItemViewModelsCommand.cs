@@ -25,7 +25,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Commands.Init
                 // its group.
                 var isGroup = model.SaleOrderItems.Count(x => x.GroupId == saleOrderItem.Id) > 0;
 
-                if ((saleOrderItem?.Item?.Type == ItemType.GroupHeaderItem || saleOrderItem?.Item?.Type == ItemType.GroupHeaderDescription) && isGroup)
+                if ((saleOrderItem?.Item?.Type == ItemType.Group || saleOrderItem?.Item?.Type == ItemType.GroupHeaderDescription) && isGroup)
                 {
                     // Create invisible SO Item View Model with Panels
                     var headerItem = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderGroupItemViewModel>();
@@ -41,7 +41,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.Commands.Init
 
                     // The footer is added right after the header, so sub-lines are later inserted
                     // between them.
-                    if (saleOrderItem.Item.Type == ItemType.GroupHeaderItem)
+                    if (saleOrderItem.Item.Type == ItemType.Group)
                     {
                         // Create invisible SO Item View Model with Panels
                         var footerItem = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderGroupItemFooterViewModel>();

@@ -589,7 +589,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
             if (string.IsNullOrEmpty(Filter.OrderBy))
             {
                 Filter.OrderBy = "DateOfProcessing";
-                Filter.OrderDirection = OrderDirection.Desc;
+                Filter.OrderDirection = OrderDirection.Descending;
             }
 
             Filter.LoadOrderAddresses = true;

@@ -42,15 +42,15 @@ public class PurchaseOrderLineSnapshotProjector
     private string GetItemName(PurchaseOrderItemShortModel item, ItemNameDisplayMode itemNameDisplayMode)
     {
         var itemName = string.Empty;
-        if (itemNameDisplayMode == ItemNameDisplayMode.ItemName)
+        if (itemNameDisplayMode == ItemNameDisplayMode.ShowItemName)
         {
             itemName = item?.Item?.Name;
         }
-        else if (itemNameDisplayMode == ItemNameDisplayMode.ItemSKU)
+        else if (itemNameDisplayMode == ItemNameDisplayMode.ShowSku)
         {
             itemName = item?.Item?.SKUNumber;
         }
-        else if (itemNameDisplayMode == ItemNameDisplayMode.ItemNameAndItemSKU)
+        else if (itemNameDisplayMode == ItemNameDisplayMode.ShowSkuAndItemName)
         {
             // Null parts concatenate as empty strings, so an item with no SKU gives "Name, " and a
             // missing Item gives ", ".

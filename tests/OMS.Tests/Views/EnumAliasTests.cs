@@ -59,23 +59,7 @@ public class EnumAliasTests
     [Fact]
     public void Each_member_of_an_enum_described_in_the_first_commit_carries_a_description()
     {
-        var root = MainMenuTests.RepositoryRoot();
-        var first = Git(root, "rev-list --max-parents=0 HEAD").Split('\n', StringSplitOptions.RemoveEmptyEntries).Last();
-        var blobs = Git(root, "cat-file --batch", Git(root, $"grep -l -w enum {first} -- *.cs"));
-        var described = new HashSet<string>();
-        foreach (var file in Regex.Split(blobs, @"^[0-9a-f]{40} blob \d+$", RegexOptions.Multiline))
-        {
-            foreach (Match declaration in Regex.Matches(file, @"\benum\s+(\w+)\s*(?::\s*\w+\s*)?\{([^}]*)\}"))
-            {
-                var members = Regex.Matches(Regex.Replace(declaration.Groups[2].Value, @"//.*|/\*[\s\S]*?\*/", ""), @"((?:\s*\[[^\]]*\]\s*)*)\s*(\w+)\s*(?:=\s*[^,]+)?\s*(?:,|$)")
-                    .Where(member => member.Groups[2].Length > 0).ToList();
-                var space = Regex.Matches(file[..declaration.Index], @"\bnamespace\s+([\w.]+)").LastOrDefault()?.Groups[1].Value;
-                if (members.Count > 0 && members.All(member => member.Groups[1].Value.Contains("Description(")))
-                {
-                    described.Add(space + "." + declaration.Groups[1].Value);
-                }
-            }
-        }
+        var described = FirstCommitEnums().Where(e => e.Value.All(member => member.Described)).Select(e => e.Key).ToHashSet();
 
         using var context = ViewJoinTests.MetadataContext();
         var failures = Enums(context, Assemblies()).Where(type => described.Contains(type.Namespace + "." + type.Name))
@@ -84,6 +68,94 @@ public class EnumAliasTests
 
         Assert.True(described.Count > 100, "the first commit's enums are not read through git");
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// A member the first commit's enum lacks is no twin of one it has: it repeats no name or label ([Description],
+    /// [Name]; letters and digits, case aside) of a first-commit member still standing in the enum, as an added `Ctrl`
+    /// beside the first commit's `Control` ("CTRL") would send and show under a number of its own a value the server
+    /// stores under the first commit's. The reviewed exceptions stand in NotTwins, with their reason.
+    /// </summary>
+    [Fact]
+    public void An_added_member_repeats_no_name_or_label_of_a_first_commit_member()
+    {
+        var first = FirstCommitEnums();
+        using var context = ViewJoinTests.MetadataContext();
+        var (failures, found) = (new List<string>(), new HashSet<string>());
+        foreach (var type in Enums(context, Assemblies()).Where(type => first.ContainsKey(type.Namespace + "." + type.Name)))
+        {
+            var (members, fields) = (first[type.Namespace + "." + type.Name], type.GetFields().Where(field => field.IsLiteral).ToList());
+            var standing = members.Where(member => fields.Any(field => field.Name == member.Name))
+                .SelectMany(member => member.Labels.Append(member.Name).Select(label => (Key: Key(label), member.Name))).Where(label => label.Key.Length > 0).ToList();
+            foreach (var field in fields.Where(field => members.All(member => member.Name != field.Name)))
+            {
+                var labels = field.CustomAttributes.Where(attribute => attribute.AttributeType.Name is "DescriptionAttribute" or "NameAttribute")
+                    .Select(attribute => attribute.ConstructorArguments[0].Value as string ?? "").Append(field.Name).Select(Key).ToList();
+                var twin = standing.FirstOrDefault(label => labels.Contains(label.Key)).Name;
+                if (twin != null && found.Add($"{type.Name}.{field.Name}") && !NotTwins.ContainsKey($"{type.Name}.{field.Name}"))
+                {
+                    failures.Add($"{type.FullName}.{field.Name} repeats a name or label of the first commit's {twin}: join it there");
+                }
+            }
+        }
+
+        failures.AddRange(NotTwins.Keys.Except(found).Select(key => $"{key} is listed but no longer fails: drop it"));
+        Assert.True(first.Count > 100, "the first commit's enums are not read through git");
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// MessageDialog.Show shows a box only for the message types it switches on; any other shows nothing and answers None,
+    /// so a confirmation under it answers No. The shared MessageType has no member that switch leaves out.
+    /// </summary>
+    [Fact]
+    public void Each_message_type_is_one_the_message_dialog_shows()
+    {
+        var dialog = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "035_OMSViewModelsCore", "src", "Helpers", "MessageDialog.cs"));
+        using var context = ViewJoinTests.MetadataContext();
+        var members = context.LoadFromAssemblyName("OMS.Shared.Common").GetType("OMS.Shared.Common.Enums.MessageType", true)!.GetFields().Where(field => field.IsLiteral).Select(field => field.Name);
+
+        Assert.Empty(members.Except(Regex.Matches(dialog, @"case MessageType\.(\w+):").Select(match => match.Groups[1].Value)));
+    }
+
+    private static string Key(string label) => new(label.Where(char.IsLetterOrDigit).Select(char.ToLowerInvariant).ToArray());
+
+    /// <summary>Added members that repeat a first-commit member's name or label but stand for another value, with the reason.</summary>
+    private static readonly Dictionary<string, string> NotTwins = new()
+    {
+        ["BusinessObjectType.Quote"] = "a customer's quote (the customer transactions, the admin override of a held quote); the first commit's VendorQuote, labelled Quote, is a vendor's",
+        ["BusinessObjectType.ShipmentLoadTracking"] = "the entity of the custom field settings' shipment load tracking columns, beside Shipment for its info; the load itself is ContainerLoadOrder",
+        ["SaleOrderItemStatus.Completed"] = "the completed line the point of sale's ship dialog leaves out; the first commit's ExpenseCompleted, labelled Completed, is an expense line's",
+        ["SaleOrderStatus.Processed"] = "the processed sale order the point of sale adds lines to; the first commit's ProcessedEstimate, labelled Processed, is an estimate's",
+        ["ActionType.Void"] = "a line's void (ShowItemActions) beside the order's VoidOrder; ActionType is read with its own twins",
+        ["PriceLevelType.CustomPrice"] = "twin of PriceLevelCustom, joined with the price level enum's own twins (drop this line when it is)",
+        ["OutgoingEmailSendFromMode.SpecificUser"] = "twin of User, joined with the e-mail sender modes (drop this line when it is)",
+    };
+
+    /// <summary>The first commit's enums (namespace and name) with their members, read from its source through git.</summary>
+    private static Dictionary<string, List<(string Name, string[] Labels, bool Described)>> FirstCommitEnums()
+    {
+        var root = MainMenuTests.RepositoryRoot();
+        var first = Git(root, "rev-list --max-parents=0 HEAD").Split('\n', StringSplitOptions.RemoveEmptyEntries).Last();
+        var blobs = Git(root, "cat-file --batch", Git(root, $"grep -l -w enum {first} -- *.cs"));
+        var enums = new Dictionary<string, List<(string Name, string[] Labels, bool Described)>>();
+        foreach (var file in Regex.Split(blobs, @"^[0-9a-f]{40} blob \d+$", RegexOptions.Multiline))
+        {
+            foreach (Match declaration in Regex.Matches(file, @"\benum\s+(\w+)\s*(?::\s*\w+\s*)?\{((?:[^{}""]|""[^""]*"")*)\}"))
+            {
+                var members = Regex.Matches(Regex.Replace(declaration.Groups[2].Value, @"//.*|/\*[\s\S]*?\*/", ""), @"((?:\s*\[[^\]]*\]\s*)*)\s*(\w+)\s*(?:=\s*[^,]+)?\s*(?:,|$)")
+                    .Where(member => member.Groups[2].Length > 0)
+                    .Select(member => (member.Groups[2].Value, Regex.Matches(member.Groups[1].Value, @"\b(?:Description|Name)\(""([^""]*)""\)").Select(label => label.Groups[1].Value).ToArray(),
+                        member.Groups[1].Value.Contains("Description("))).ToList();
+                var space = Regex.Matches(file[..declaration.Index], @"\bnamespace\s+([\w.]+)").LastOrDefault()?.Groups[1].Value;
+                if (members.Count > 0)
+                {
+                    enums[space + "." + declaration.Groups[1].Value] = members;
+                }
+            }
+        }
+
+        return enums;
     }
 
     private static string Git(string root, string arguments, string? input = null)

@@ -1,24 +1,49 @@
 using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Runtime.CompilerServices;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
+using OMS.Core.Base.Offline;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Settings;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Extensions;
 using OMS.Tests.Remote;
+using OMS.Tests.Views;
+using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Bill.Dialogs;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.Utils;
+using OMS.Domain.Models.Deposit;
+using OMS.Core.Providers;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.ChartOfAccount;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Providers.Cache;
+using OMS.ViewModels.Base;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Dashboard;
+using OMS.ViewModels.Deposit.QuickView;
+using OMS.ViewModels.Payments.SaleOrderPayments;
 using OMS.ViewModels.Reports.Commands;
+using OMS.ViewModels.VendorCredit.Edit;
+using OMS.ViewModels.VendorCredit.Edit.Managers;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
 /// Money jobs: the split bill dialog takes a typed quantity, a row within its line's quantity becoming valid and saying
-/// so; the dashboard's customer pick reaches what its loaders send and Clear filter drops it. The constructors'
-/// parameter types need WPF, which does not load here; the fields each path uses are laid as the constructor and the
-/// start lay them.
+/// so; the dashboard's customer pick reaches what its loaders send and Clear filter drops it, and its Sales by rep tab,
+/// point of sale stores and Not reserved list take what they show. The constructors' parameter types need WPF, which
+/// does not load here; the fields each path uses are laid as the constructor and the start lay them.
 /// </summary>
 public class MoneyJobTests : IDisposable
 {
@@ -70,6 +95,153 @@ public class MoneyJobTests : IDisposable
 
         Assert.Null(dashboard.SelectedCustomer);
         Assert.Null(dashboard.CustomerIds);
+    }
+
+    /// <summary>
+    /// Search on the dashboard's Sales by rep tab loads that tab: the tab's value (read from the window) is the one Search
+    /// tests, so the sales rep loader asks the server for the reps.
+    /// </summary>
+    [Fact]
+    public async Task Dashboard_SearchOnTheSalesByRepTabLoadsTheReps()
+    {
+        var window = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Dashboard/DashboardWindow.xaml"));
+        var tab = Enum.Parse<DashboardTabMenu>(Regex.Match(window, @"Header=""Sales by rep"" Tag=""\{x:Static coreEnums:DashboardTabMenu\.(\w+)\}""").Groups[1].Value);
+        var dashboard = LaidViewModels.Lay<DashboardViewModel>();
+        typeof(DashboardViewModel).GetMethod("InitializeTabState", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null);
+        Set(dashboard, "_selectedTab", tab);
+        Set(dashboard, "_salesRepService", new SalesRepresentativeService(RemoteServiceTests.Client("MoneyJobTests"), new OfflineManager(new Messenger()), null!));
+        _http.RespondWith("{\"List\":[]}");
+
+        // The loader goes on to the current user's rep, which is not laid here.
+        await Record.ExceptionAsync(() => (Task)typeof(DashboardViewModel).GetMethod("Search", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null)!);
+
+        Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/SalesRepresentative/Search"));
+    }
+
+    /// <summary>
+    /// Point of sale tab: the stores box lists every entry the selection holds, the "All" block's entry too, so a tick there
+    /// changes the entry it shows.
+    /// </summary>
+    [Fact]
+    public async Task Dashboard_ThePosStoresBoxListsEachSelectedEntry()
+    {
+        var dashboard = LaidViewModels.Lay<DashboardViewModel>();
+        typeof(DashboardViewModel).GetMethod("InitializeTabState", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null);
+        dashboard.CanViewOtherStoresOnPosSales = true;
+        Set(dashboard, "_warehouseService", new WarehouseService(RemoteServiceTests.Client("MoneyJobTests"), new OfflineManager(new Messenger()), null!, null!));
+        Set(dashboard, "_layoutManagerService", new LayoutManagerService<IList<long>>(RemoteServiceTests.Client("MoneyJobTests")));
+        _http.RespondWith("{\"Model\":null}").RespondWith("{\"List\":[{\"Id\":3,\"Name\":\"East\"},{\"Id\":5,\"Name\":\"West\"}]}").RespondWith("{\"Model\":null}");
+
+        // The blocks are made next, through the container, which is not laid here.
+        await Record.ExceptionAsync(() => (Task)typeof(DashboardViewModel).GetMethod("LoadPosData", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null)!);
+
+        Assert.Equal(3, dashboard.SelectedWarehouses.Count);
+        Assert.All(dashboard.SelectedWarehouses, store => Assert.Contains(store, dashboard.Warehouses));
+    }
+
+    /// <summary>
+    /// "Not reserved" opens the sale order list on a tab that keeps each status it asks for: a tab with statuses of its own
+    /// lists only those, one with none (Active) sends no status and lists them all.
+    /// </summary>
+    [Fact]
+    public void Dashboard_NotReservedOpensATabThatListsEachStatusItAsksFor()
+    {
+        var viewParams = new ViewParams();
+        var block = LaidViewModels.Lay<DashboardBlockViewModel>();
+        block.ParentViewModel = LaidViewModels.Lay<DashboardViewModel>(viewParams);
+        SaleOrderStatus[] statuses = [SaleOrderStatus.ReadyToProcess, SaleOrderStatus.InProcess, SaleOrderStatus.ReadyToShip];
+
+        // The list opens through the navigation, which is not laid here, once the parameters are written.
+        Record.Exception(() => typeof(DashboardBlockViewModel).GetMethod("OpenSaleOrderNotReservedList", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(block, [statuses]));
+
+        var listed = viewParams.Get<SaleOrderListTab>("SelectedTab").GetAvailableStatuses();
+        Assert.All(statuses, status => Assert.True(listed.Count == 0 || listed.Contains(status), $"{status} is not listed"));
+    }
+
+    [Fact]
+    public void Overpayment_TheChoicesThatThePendingOverpaymentAllowsReachItsButtons()
+    {
+        // The overpayment's start works out which choices it allows (CheckOverPaymentActions), then shows the control: the
+        // buttons were drawn before, so each flag they are enabled by is raised. Here change may be given (the payment is not
+        // processed yet), a check refund made and the invoices paid; no card refund, with no card.
+        var panel = LaidViewModels.Lay<PaymentPanelWithOverpaidViewModel>();
+        var payment = LaidViewModels.Lay<PaymentViewModel>();
+        (payment.Cash, payment.Checks, payment.Cards) = ([], [], []);
+        panel.PaymentViewModel = payment;
+        var raised = new List<string>();
+        panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName!);
+
+        typeof(PaymentPanelWithOverpaidViewModel).GetMethod("CheckOverPaymentActions", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, [true, true, true]);
+
+        Assert.Equal((true, true, false, true), (panel.CanGiveChange, panel.CanRefund, panel.CanCardRefund, panel.CanPayInvoices));
+        Assert.Empty(new[] { "CanGiveChange", "CanRefund", "CanCardRefund", "CanPayInvoices" }.Except(raised));
+
+        // A choice answers the pending overpayment and hides the control.
+        var pending = typeof(PaymentPanelWithOverpaidViewModel).GetField("_overpaymentTaskCompletionSource", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        pending.SetValue(panel, Activator.CreateInstance(pending.FieldType));
+        panel.CancelOverpaymentCommand.Execute(null);
+
+        Assert.Contains("ShowOverpaymentDialog", raised);
+    }
+
+    [Fact]
+    public async Task VendorCredit_AReloadPutsTheCreditsLinesIntoTheRowsTheGridHolds()
+    {
+        // Save draft, quick save and e-mail reload the credit (RefreshInternal): the rows the grid binds (Items) are cleared, and
+        // the start fills them again. It is followed up to the lines: the blank expense row next is made by the container.
+        var credit = LaidViewModels.Lay<VendorCreditViewModel>();
+        var rows = new ObservableRangeCollection<VendorCreditItemViewModel>();
+        credit.OrderItems = rows;
+        var manager = (VendorCreditInitManager)RuntimeHelpers.GetUninitializedObject(typeof(VendorCreditInitManager));
+        var settings = new MemoryCacheProvider<CompanySettingsDto>();
+        settings.Set("company_settings", new CompanySettingsDto());
+        Set(manager, "_companySettingsProvider", new CompanySettingsProvider(null!, settings, null!, null!, null!));
+        Set(manager, "_customFieldService", new CustomFieldService(RemoteServiceTests.Client("MoneyJobTests")));
+        Set(manager, "_customDictionaryService", new CustomDictionaryService(RemoteServiceTests.Client("MoneyJobTests")));
+        _http.RespondWith("{\"List\":[]}").RespondWith("{\"List\":[]}");
+
+        await Record.ExceptionAsync(() => manager.Init(credit, null));
+
+        Assert.Same(rows, credit.Items);
+    }
+
+    [Fact]
+    public async Task DepositPanel_DeleteDepositItemDropsTheTickedRowAndSaveSendsTheRowsLeft()
+    {
+        var panel = LaidViewModels.Lay<DepositEditViewPanelViewModel>();
+        var client = RemoteServiceTests.Client("MoneyJobTests");
+        Set(panel, "_depositService", new DepositService(client, client, new DepositMapper()));
+        var deposit = new DepositModel { Id = 4, Number = "D-4" };
+        typeof(DetailedPanelViewModel<DepositModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(panel, deposit);
+        var opened = new List<object[]>();
+        var rows = new[] { 1L, 2L, 3L }.Select(id =>
+        {
+            var row = LaidViewModels.Lay<DepositEditItemViewPanelViewModel>();
+            typeof(EditViewModel<DepositItemModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(row, new DepositItemModel { Id = id, Amount = id, VendorId = id + 10 });
+            Set(row, "_transactionNavigationHelper", DimensionListJobTests.Recorder.Of<ITransactionNavigationHelper>(Task.CompletedTask, opened));
+            row.ParentViewModel = panel;
+            return row;
+        }).ToList();
+        Set(panel, "_items", new ObservableRangeCollection<DepositEditItemViewPanelViewModel>(rows));
+        // The start copies the loaded lines into the model.
+        deposit.Items = rows.Select(row => row.Model).ToList();
+
+        // A row's vendor opens from the row itself: the line carries its vendor's id only.
+        rows[0].OpenVendorEditFromListCommand.Execute(null);
+        Assert.Equal(new object[] { BusinessObjectType.Vendor, 11L, null!, null! }, Assert.Single(opened));
+
+        // The collection tells its grid of the removal through WPF, which does not load here, once the row is out.
+        rows[1].Selected = true;
+        Assert.IsType<FileNotFoundException>(Record.Exception(() => panel.DeleteDepositItemCommand.Execute(null)));
+
+        Assert.Equal([1L, 3L], panel.Items.Select(x => x.Model.Id!.Value));
+
+        _http.RespondWith("{\"Model\":true}").RespondWith("{\"Model\":true}");
+        var error = await Record.ExceptionAsync(() => (Task)typeof(DepositEditViewPanelViewModel).GetMethod("Save", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, null)!);
+
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+        var save = Assert.Single(_http.CallLog, call => call.Request.Url.Path.EndsWith("/Save"));
+        Assert.Equal([1L, 3L], JObject.Parse(save.RequestBody)["Items"]!.Select(x => (long)x["Id"]!));
     }
 
     private static void Set(object target, string field, object value)

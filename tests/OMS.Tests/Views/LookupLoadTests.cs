@@ -34,7 +34,6 @@ public class LookupLoadTests
     {
         ["OMS.ViewModels.Core.SuggestStock.SuggestPurchaseOrderSettingsEditViewModel.WarehousesTo"] = "loaded on demand by LoadWarehousesToCommand or SetWarehouseTo, which leave out the source warehouse chosen",
         ["OMS.ViewModels.DiscountPriceViewModel.DefaultPercents"] = "the first commit declares the discount dialog's quick percents and sets them nowhere; the percent is typed into the editable box",
-        ["OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel.ServiceTypeOptions"] = "loaded by LoadServiceTypeOptionsAsync when the label's data changes (DataChangedAsync), as the options depend on the carrier chosen",
         ["OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel.PackageTypes"] = "loaded by LoadPackageTypes when a carrier is chosen, as the package types depend on it",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
     };
@@ -48,6 +47,47 @@ public class LookupLoadTests
     /// Add, AddRange, Insert, Reset or Load on it. Else the picker stays empty, as the inventory count list's Brands would
     /// without its brand lookup load.
     /// </summary>
+    /// <summary>Collections that a start reads only behind a null check, as "Type._field", with the reason.</summary>
+    private static readonly Dictionary<string, string> ReadOnlyIfMade = new()
+    {
+        ["PickOrderEditViewModel._selectedItemStatuses"] = "the pick order's line filter by pick status, which no input sets: the lines are not filtered by it",
+        ["PickOrderEditViewModel._selectedVerifiedStatuses"] = "the pick order's line filter by verification, which no input sets: the lines are not filtered by it",
+        ["PaymentsSummaryReportViewModel._initCustomerTypeIds"] = "the report's customer types handed by an opener, which no opener hands",
+        ["PaymentsSummaryReportViewModel._initWarehoseIds"] = "the report's warehouses handed by an opener, which no opener hands",
+    };
+
+    /// <summary>
+    /// A collection that a screen's start reads out of a field (its constructor, Initialize, a panel's InitData or Show and
+    /// what they run) is made somewhere: some method of the program stores that field (by ref too); one that nothing stores
+    /// stays null, and the start stops at its first count (the invoice quick view's expenses, which its start counts before
+    /// the serial numbers, tags and attention load).
+    /// </summary>
+    [Fact]
+    public void A_collection_that_a_start_reads_is_made_somewhere()
+    {
+        using var calls = new MethodCalls();
+        var reader = calls.Reader;
+        var (read, stored) = (new HashSet<FieldDefinitionHandle>(), new HashSet<FieldDefinitionHandle>());
+        IEnumerable<(OpCode Code, FieldDefinitionHandle Field)> Fields(MethodDefinitionHandle method) => calls.Instructions(method)
+            .Where(i => i.Code.OperandType == OperandType.InlineField && MetadataTokens.EntityHandle(i.Token).Kind == HandleKind.FieldDefinition)
+            .Select(i => (i.Code, (FieldDefinitionHandle)MetadataTokens.EntityHandle(i.Token)));
+        foreach (var (code, field) in reader.TypeDefinitions.SelectMany(type => reader.GetTypeDefinition(type).GetMethods()).Where(m => reader.GetMethodDefinition(m).RelativeVirtualAddress != 0).SelectMany(Fields))
+        {
+            (code == OpCodes.Ldfld ? read : stored).Add(field);
+        }
+
+        // A field that an expression names (SetProperty(() => X, () => _x, value)) is stored through it.
+        stored.UnionWith(reader.TypeDefinitions.SelectMany(type => reader.GetTypeDefinition(type).GetMethods()).Where(m => reader.GetMethodDefinition(m).RelativeVirtualAddress != 0)
+            .SelectMany(calls.Instructions).Where(i => i.Code == OpCodes.Ldtoken && MetadataTokens.EntityHandle(i.Token).Kind == HandleKind.FieldDefinition)
+            .Select(i => (FieldDefinitionHandle)MetadataTokens.EntityHandle(i.Token)));
+        var failures = read.Except(stored).Where(field => Regex.IsMatch(reader.GetFieldDefinition(field).DecodeSignature(MethodCalls.ShortNames.Instance, null), "(Collection|List)`1")
+                && Start.Append("InitData").SelectMany(name => calls.Bodies(reader.GetFieldDefinition(field).GetDeclaringType(), name)).SelectMany(Fields).Any(load => load == (OpCodes.Ldfld, field)))
+            .Select(field => $"{calls.FullName(reader.GetFieldDefinition(field).GetDeclaringType()).Split('.')[^1]}.{reader.GetString(reader.GetFieldDefinition(field).Name)}").ToList();
+        failures = failures.Except(ReadOnlyIfMade.Keys).Select(key => key + " is read by its start and never made")
+            .Concat(ReadOnlyIfMade.Keys.Except(failures).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     [Fact]
     public void A_picker_that_a_view_binds_is_filled_by_a_load_that_the_screen_start_reaches()
     {
@@ -216,6 +256,19 @@ public class LookupLoadTests
         var failures = failing.Except(SearchNotRaisedYet.Keys).Select(key => $"{key}: written by its picker's search, and no change raised")
             .Concat(SearchNotRaisedYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// Bulk split pick orders lists its shipping zones through ZoneService.SearchByName, as every other zone picker loads
+    /// them (the added GetAll is a route the server of the first commit has no member for). Its start cannot run here
+    /// (the base start needs WPF), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void Bulk_split_lists_its_shipping_zones_through_the_zone_search()
+    {
+        using var calls = new MethodCalls();
+
+        Assert.Contains(("OMS.Remote.Services.Dictionaries.ZoneService", "SearchByName"), calls.Reached(calls.Type("OMS.ViewModels.PickOrder.Dialogs.BulkSplitPickOrderDialogViewModel"), "InitializeInternal"));
     }
 
     /// <summary>

@@ -60,11 +60,99 @@ public class ViewJoinTests : IDisposable
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
 
+    /// <summary>
+    /// A list shows its rows: where a list (ListBox, ComboBox, AutoComplete…) names the member its rows show by
+    /// DisplayMemberPath, the element type of the ItemsSource it binds has that member; else WPF shows every row blank.
+    /// </summary>
+    [Fact]
+    public void A_display_member_path_names_a_member_of_the_rows()
+    {
+        using var views = new ViewBindings();
+        var failures = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource" && binding.Element.Attribute("DisplayMemberPath") != null)
+                .Select(binding => (binding.File, Path: (string)binding.Element.Attribute("DisplayMemberPath")!, Row: ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path)))))
+            .Where(list => list.Row is { FullName: not "System.Object" } && ViewBindings.Property(list.Row, list.Path.Split('.')[0]) == null)
+            .Select(list => $"{list.File}: {list.Row!.Name} has no {list.Path}").Distinct().Order().ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// An enum is chosen, not typed: no text box binds its Text to an enum (or nullable enum) property, which takes only a
+    /// member's name typed exactly; a ComboBox over ext:Enumeration offers the members. Those not placed yet stand in
+    /// NotChosenYet.
+    /// </summary>
+    [Fact]
+    public void No_text_box_takes_an_enum()
+    {
+        using var views = new ViewBindings();
+        var found = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Element.Name.LocalName == "TextBox" && binding.Attribute == "Text")
+                .Where(binding => ViewBindings.PathType(entry.Key, binding.Path) is { } type && ViewBindings.Try(() => (type.IsGenericType && type.Name == "Nullable`1" ? type.GetGenericArguments()[0] : type).IsEnum))
+                .Select(binding => $"{Path.GetFileName(binding.File)}: {binding.Path}")).ToHashSet();
+        var failures = found.Where(key => !NotChosenYet.Contains(key)).Select(key => $"{key} is an enum typed in a text box")
+            .Concat(NotChosenYet.Except(found).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
+    }
+
+    /// <summary>The text boxes over an enum that no choice replaces yet: the company settings' order and pick order tabs.</summary>
+    private static readonly HashSet<string> NotChosenYet =
+    [
+        "OrderSettingsTab.xaml: AutomaticallyAllocateFromTheSameLotPeriodType",
+        "OrderSettingsTab.xaml: CompanyDefaultNotReserveType",
+        "OrderSettingsTab.xaml: SelectedMobileSaleOrderPartialAllocationType",
+        "OrderSettingsTabPickOrder.xaml: PickOderDefaultActionOnTheUnReserve",
+        "OrderSettingsTabPickOrder.xaml: PickOrderDefaultActionOnReserveInventory",
+        "OrderSettingsTabPickOrder.xaml: PickOrderDefaultActionOnReserveInventoryForPartialPick",
+    ];
+
     /// <summary>Commands that their view model's own code runs and no view places, as "ViewModel.Command", with the code that runs them.</summary>
     private static readonly Dictionary<string, string> RunByCode = new()
     {
         ["SaleOrdersListViewModel.SaveNotesDialogCommand"] = "\"Open notes dialog\" runs it as the note editor's post-save command",
     };
+
+    /// <summary>Grid columns that a view model builds and no view places yet, as "ViewModel.Property", with the reason.</summary>
+    private static readonly Dictionary<string, string> ColumnsNotPlacedYet = new()
+    {
+        ["CreateProductionMarkeredRequestPanelViewModel.DimensionValueSizeChartColumns"] = "the markered request panel places its items grid only: its size chart, whose columns these are, is shown by no view",
+    };
+
+    /// <summary>
+    /// Columns that a view model builds for a grid (a list of DataGrid columns, as the inventory overview's stock column per
+    /// warehouse) are placed: a view that takes the view model binds them as a grid's columns (DataGridColumnsBehavior).
+    /// </summary>
+    [Fact]
+    public void Grid_columns_that_a_view_model_builds_are_bound_by_its_view()
+    {
+        using var views = new ViewBindings();
+        var failing = views.Bound.Keys.SelectMany(viewModel => (ViewBindings.Try(() => viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? [])
+            .Where(p => ViewBindings.Try(() => ViewBindings.ElementType(p.PropertyType)?.Name) is { } row && Regex.IsMatch(row, @"DataGrid\w*Column$") && !views.Paths(viewModel).Contains(p.Name))
+            .Select(p => $"{viewModel.Name}.{p.Name}")).ToHashSet();
+
+        var failures = failing.Except(ColumnsNotPlacedYet.Keys).Select(key => $"{key} builds grid columns that no view of it binds")
+            .Concat(ColumnsNotPlacedYet.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
+    /// <summary>
+    /// What a screen's job needs placed where no rule above reads it (each binding on an element of that name): the
+    /// production schedule's pick items open their linked documents; the bulk increase panel's rows show their item, order,
+    /// customer, qty and stock, as the rows of one group look alike otherwise; the purchase order acknowledgement shows its
+    /// confirmation number and expected date read-only, as nothing reads an edit of them back; the lines to link to a
+    /// container load can be ticked (their Selected is get-only, so a generated column cannot), as the load picked is
+    /// copied to the ticked lines.
+    /// </summary>
+    [Theory]
+    [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
+    [InlineData("ScheduleDetailedPanel.xaml", "Button", "{Binding SelectedItem.OpenLinkedDocumentCommand, ElementName=pickItems}")]
+    [InlineData("bulkincreasepickorderitemspanelcontrol.xaml", "DataGridTextColumn", "{Binding ItemName, Mode=OneWay}|{Binding ShipOrderNumber, Mode=OneWay}|{Binding CustomerName, Mode=OneWay}|{Binding ShipOrderItemQty, Mode=OneWay}|{Binding AvailableQtyInStock, Mode=OneWay}")]
+    [InlineData("AcknowledgementStatusControl.xaml", "TextBlock", "{Binding ConfirmationNumber}|{Binding ExpectedDate}")]
+    public void A_view_places_what_its_job_needs(string view, string element, string bindings)
+    {
+        var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);
+        var placed = XDocument.Load(file).Descendants().Where(e => e.Name.LocalName == element).SelectMany(e => e.Attributes()).Select(a => a.Value).ToHashSet();
+
+        Assert.Empty(bindings.Split('|').Except(placed));
+    }
 
     /// <summary>
     /// An id handed from a row is the id the handler takes: where a command binding's CommandParameter path ends in a bare

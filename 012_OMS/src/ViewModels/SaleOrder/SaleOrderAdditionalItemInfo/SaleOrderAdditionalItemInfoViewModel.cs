@@ -370,9 +370,11 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	{
 		ViewParams["Id"] = SubstitutedItemId;
 		ViewParams["ItemId"] = SubstitutedItemId;
-		ViewParams["TabIndex"] = ItemTab.RelatedItems;
+		ViewParams["TabIndex"] = ItemTab.Related;
 
 		_navigationExplorer.ShowItemEditDialog();
+		ViewParams.Remove("TabIndex");
+		ViewParams.Remove("ItemId");
 		
 		await InitData(null);
 	}
@@ -381,9 +383,11 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	{
 		ViewParams["Id"] = SubstitutedItemId;
 		ViewParams["ItemId"] = SubstitutedItemId;
-		ViewParams["TabIndex"] = ItemTab.Substitution;
+		ViewParams["TabIndex"] = ItemTab.Substitute;
 
 		_navigationExplorer.ShowItemEditDialog();
+		ViewParams.Remove("TabIndex");
+		ViewParams.Remove("ItemId");
 		
 		await InitData(null);
 	}

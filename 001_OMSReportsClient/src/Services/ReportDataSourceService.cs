@@ -866,12 +866,14 @@ public class ReportDataSourceService :
     }
 
     /// <summary>
-    /// Same export, limited to the given row keys, which travel in the filter's StringIds.
+    /// Same export, limited to the given row keys, which travel in the StringIds of a copy of the
+    /// filter; the caller's filter is not changed.
     /// </summary>
     public async Task<Stream> ExportExcelSalesByItemDictionariesSummaryReport(SalesByItemDictionariesSummaryFilter filter, IList<string> ids)
     {
-        filter.StringIds = ids;
-        return await BuildSalesByItemDictionariesSummaryExcelReport(filter);
+        var exportFilter = OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(filter);
+        exportFilter.StringIds = ids;
+        return await BuildSalesByItemDictionariesSummaryExcelReport(exportFilter);
     }
 
     public async Task<IList<PaymentDailySummaryListItemDto>> Search(
@@ -1049,19 +1051,6 @@ public class ReportDataSourceService :
     public async Task<Stream> BuildItemReceiptsDetailExcelReport(ItemReceiptDetailFilter filter)
     {
         return await _httpClient.PostStream("BuildItemReceiptsDetailExcelReport", filter);
-    }
-
-    /// <summary>
-    /// Item receipt detail export; the column visibility flags travel in the order of the grid
-    /// columns so the server can line them up.
-    /// </summary>
-    public async Task<Stream> ExportItemReceiptsDetailReport(ItemReceiptDetailFilter filter, System.Collections.Generic.IEnumerable<bool> columns)
-    {
-        return await _httpClient.PostStream("ExportItemReceiptsDetailReport", new
-        {
-            Filter = filter,
-            Columns = System.Linq.Enumerable.ToList(columns ?? System.Linq.Enumerable.Empty<bool>())
-        });
     }
 
     public async Task<IList<SltSummaryListItemDto>> Search(SltSummaryReportFilter filter)
@@ -2008,21 +1997,6 @@ public class ReportDataSourceService :
     public async Task<bool> FixJournalCostCheck(JournalCostCheckFixModel model)
     {
         return await _httpClient.Post<JournalCostCheckFixModel, bool>("FixJournalCostCheck", model);
-    }
-
-    /// <summary>
-    /// The journal cost check fix for customer credits; the server's flag comes back with the ids
-    /// that were sent.
-    /// </summary>
-    public async Task<(bool Success, IList<long> DocumentIds)> FixAccountsForCustomerCredits(IEnumerable<long> ids)
-    {
-        var model = new JournalCostCheckFixModel
-        {
-            DocumentIds = ids.ToList(),
-            EntityType = OMS.Shared.Common.Enums.BusinessObjectType.CustomerCredit
-        };
-
-        return (await FixJournalCostCheck(model), model.DocumentIds);
     }
 
     /// <summary>

@@ -1,0 +1,150 @@
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text.RegularExpressions;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using MireDex.Client.Utils;
+using OMS.Domain.Models.Bill;
+using OMS.Models.Shared.Vendor;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.Orders.Bill;
+using OMS.Remote.Services.User;
+using OMS.Tests.Remote;
+using OMS.Tests.Views;
+using OMS.ViewModels.Bill.Edit;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Invoice.Edit;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The invoice and bill editors' jobs whose view models run here. The constructors' parameter types need WPF, which does
+/// not load here; the fields each path uses are laid as the constructor and the start lay them.
+/// </summary>
+public class InvoiceBillJobTests : IDisposable
+{
+    private readonly HttpTest _http = new();
+
+    public InvoiceBillJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    /// <summary>
+    /// Every invoice opener: the start runs the base start (which makes the model, and around which the rules are mapped and
+    /// enabled and OnInitialized runs) before it loads into the model; a value of the model written while there is none
+    /// writes nothing, as the four-argument SetProperty does.
+    /// </summary>
+    [Fact]
+    public void An_invoice_starts_on_a_model_of_its_own()
+    {
+        var invoice = LaidViewModels.Lay<InvoiceViewModel>();
+
+        invoice.ShowOrderTotalOnWebAndPdf = true;
+
+        Assert.Null(invoice.Model);
+        using var calls = new MethodCalls();
+        var type = calls.Type(typeof(InvoiceViewModel).FullName!);
+        Assert.Contains(calls.Reached(type, "Initialize").Concat(calls.Reached(type, "InitializeInternal")),
+            call => call.Name == "InitializeInternal" && call.Type.StartsWith("OMS.ViewModels.Core.Base."));
+    }
+
+    /// <summary>
+    /// Invoice "Tasks" tab: choosing it loads the open tasks as "Open tasks list" does, and opening a task in the web leaves the
+    /// tab chosen (no binding of its IsSelected to the popup flag that Open task in web clears).
+    /// </summary>
+    [Fact]
+    public void The_invoice_tasks_tab_loads_its_tasks_when_chosen()
+    {
+        var window = Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Invoice/InvoiceWindow.xaml");
+        var tab = Regex.Match(File.ReadAllText(window), @"<TabItem [^>]*Header=""Tasks""[^>]*>").Value;
+
+        Assert.DoesNotContain("IsSelected", tab);
+        var name = Regex.Match(tab, @"x:Name=""(\w+)""").Groups[1].Value;
+        Assert.Matches($@"if \({name}\.IsSelected\)\s*\(\(InvoiceViewModel\)DataContext\)\.OpenTasksListCommand\.Execute", File.ReadAllText(window + ".cs"));
+    }
+
+    /// <summary>
+    /// Bill "Profit and loss" tab: it shows only where the load allows it (a saved bill, a user with the right), as the journal
+    /// entry tab shows by its flag.
+    /// </summary>
+    [Fact]
+    public void The_bill_profit_and_loss_tab_shows_by_its_flag()
+    {
+        var window = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Bill/BillWindow.xaml"));
+
+        Assert.Matches(@"<TabItem Header=""Profit and loss"" [^>]*Visibility=""\{Binding ShowProfitAndLossTab, Converter=", window);
+    }
+
+    /// <summary>
+    /// Bill vendor and e-mail: a loaded bill shows its model's vendor and e-mail, and a pick or a typed e-mail goes into the model
+    /// that Save sends (VendorId, Email).
+    /// </summary>
+    [Fact]
+    public void A_bill_shows_and_keeps_its_vendor_and_email()
+    {
+        var bill = LaidViewModels.Lay<BillViewModel>();
+        Model(bill, new BillModel { Vendor = new VendorListDto { Id = 4 }, Email = "a@x.com" });
+
+        Assert.Equal((4L, "a@x.com"), (bill.SelectedVendor?.Id, bill.VendorEmail));
+
+        bill.VendorEmail = "b@x.com";
+        Assert.Equal("b@x.com", bill.Model.Email);
+
+        bill.SelectedVendor = new VendorListDto { Id = 5, Email = "c@x.com" };
+        Assert.Equal((5L, "c@x.com"), (bill.Model.Vendor?.Id, bill.Model.Email));
+    }
+
+    /// <summary>
+    /// Bill tabs: the Items / Expenses radios choose their tab, and "Open tasks list" with several open tasks lists them on the
+    /// Tasks tab and chooses it.
+    /// </summary>
+    [Fact]
+    public async Task Bill_radios_and_open_tasks_list_choose_their_tabs()
+    {
+        var bill = LaidViewModels.Lay<BillViewModel>();
+        bill.ExpensesRadioButtonIsChecked = true;
+        Assert.Equal(BillEditTabMenu.Expenses, bill.SelectedTabMenu);
+        bill.ItemsRadioButtonIsChecked = true;
+        Assert.Equal(BillEditTabMenu.Items, bill.SelectedTabMenu);
+
+        Model(bill, new BillModel { Id = 8 });
+        Set(bill, "_userTaskService", new UserTaskService(new UserTaskMapper(null!), RemoteServiceTests.Client("InvoiceBillJobTests")));
+        _http.RespondWith("{\"List\":[{\"Id\":1},{\"Id\":2}]}");
+
+        typeof(BillViewModel).GetMethod("LoadOpenTasksForBill", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bill, null);
+        for (var wait = 0; wait < 100 && bill.SelectedTabMenu != BillEditTabMenu.Tasks; wait++)
+            await Task.Delay(20);
+
+        Assert.Equal(BillEditTabMenu.Tasks, bill.SelectedTabMenu);
+        Assert.Equal(2, bill.OpenUserTasks?.Count);
+    }
+
+    /// <summary>
+    /// Bill Save (and Save and approve) after a landed cost Unlink asks the server to unlink the landed cost documents: each store
+    /// call hands the flag the Unlink sets as its needToUnlinkLandedCostDocuments. Save's window parameter needs WPF, so its IL is read.
+    /// </summary>
+    [Fact]
+    public void A_bill_saved_after_a_landed_cost_unlink_sends_the_unlink()
+    {
+        using var calls = new MethodCalls();
+        var type = calls.Type(typeof(BillViewModel).FullName!);
+
+        var handed = calls.Bodies(type, "SaveInternal").SelectMany(body => calls.Walk(body, (code, token, _) => code.FlowControl == FlowControl.Call ? calls.Callee(token).Name : null, []))
+            .Where(i => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token) is { Name: "Save" or "SaveAndApprove" } callee && calls.FullName(callee.Parent) == typeof(BillService).FullName)
+            .Select(i => i.Popped[6]).ToList();
+
+        Assert.Equal(["get_HasUnlinkedLandedCost", "get_HasUnlinkedLandedCost"], handed);
+    }
+
+    private static void Model(BillViewModel bill, BillModel model)
+        => typeof(EditViewModel<BillModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(bill, model);
+
+    private static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
+}

@@ -111,7 +111,7 @@ public class InvoiceBillJobTests : IDisposable
         bill.ExpensesRadioButtonIsChecked = true;
         Assert.Equal(BillEditTabMenu.Expenses, bill.SelectedTabMenu);
         bill.ItemsRadioButtonIsChecked = true;
-        Assert.Equal(BillEditTabMenu.Items, bill.SelectedTabMenu);
+        Assert.Equal(BillEditTabMenu.OrderItems, bill.SelectedTabMenu);
 
         Model(bill, new BillModel { Id = 8 });
         Set(bill, "_userTaskService", new UserTaskService(new UserTaskMapper(null!), RemoteServiceTests.Client("InvoiceBillJobTests")));

@@ -50,7 +50,7 @@ namespace OMS.ViewModels.Bill.Edit
                 SetProperty(ref _itemsRadioButtonIsChecked, value);
                 // Checking a radio chooses its tab.
                 if (value)
-                    SelectedTabMenu = BillEditTabMenu.Items;
+                    SelectedTabMenu = BillEditTabMenu.OrderItems;
             }
         }
         public bool ExpensesRadioButtonIsChecked

@@ -295,7 +295,7 @@ namespace OMS.ViewModels
                     return BusinessObjectType.Invoice;
                 case PageType.SalesOrders:
                     return BusinessObjectType.SaleOrder;
-                case PageType.SaleQuote:
+                case PageType.Estimate:
                     return BusinessObjectType.SaleQuote;
                 case PageType.ShipOrder:
                     return BusinessObjectType.ShipOrder;
@@ -828,7 +828,7 @@ namespace OMS.ViewModels
                         filter.ShipOrder = true;
                         break;
                     case PageType.SalesOrders:
-                    case PageType.SaleQuote:
+                    case PageType.Estimate:
                         filter.SaleOrder = true;
                         break;
                     case PageType.Payment:
@@ -1016,7 +1016,7 @@ namespace OMS.ViewModels
                 case PageType.SalesOrders:
                     businessObjectType = BusinessObjectType.SaleOrder;
                     break;
-                case PageType.SaleQuote:
+                case PageType.Estimate:
                     businessObjectType = BusinessObjectType.SaleQuote;
                     break;
                 case PageType.ShipOrder:
@@ -1096,7 +1096,7 @@ namespace OMS.ViewModels
             }
 
             if (Model.PageType == PageType.Invoices || Model.PageType == PageType.SalesOrders ||
-                Model.PageType == PageType.SaleQuote || Model.PageType == PageType.ShipOrder)
+                Model.PageType == PageType.Estimate || Model.PageType == PageType.ShipOrder)
             {
                 if (Model.CustomerId != null)
                 {

@@ -17,7 +17,5 @@ public enum OutgoingEmailSenderChoice
     [Name("Mine")]
     [Description("Mine")]
     Mine = 2,
-    MyMailbox,
-    Settings,
-    Auto,
+    Auto = 5,
 }

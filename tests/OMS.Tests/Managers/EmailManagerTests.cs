@@ -1,6 +1,7 @@
 using OMS.Managers.Email;
 using OMS.Managers.Email.Models;
 using OMS.Models.Shared.Email;
+using OMS.Models.Shared.Settings.Helpers;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Notification;
 using Xunit;
@@ -44,5 +45,15 @@ public class EmailManagerTests
         manager.ApplySenderOptions(withoutSettings, new GetOutgoingEmailSenderOptionsResultModel { HasRow = true });
         Assert.Equal(OutgoingEmailSenderChoice.Mine, withoutSettings.SenderChoice);
         Assert.Equal("a@example.com", withoutSettings.ContactCardBCC);
+    }
+
+    [Fact]
+    public void A_picked_sender_option_is_one_the_resolver_reads()
+    {
+        var options = OutgoingEmailSenderHelper.BuildSenderOptions("Company", "orders@example.com", "Me", "me@example.com");
+        var resolver = new SendEmailSenderResolutionHelper();
+
+        Assert.Equal("Sent from orders@example.com", resolver.ResolveSendFooterText(true, options[0].Choice, OutgoingEmailSendFromMode.Server, "orders@example.com", "Sent from {0}", "mine"));
+        Assert.Equal(OutgoingEmailSenderChoice.Mine, resolver.ResolveSenderChoiceToSend(true, true, options[1].Choice));
     }
 }

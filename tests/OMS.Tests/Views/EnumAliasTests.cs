@@ -128,7 +128,6 @@ public class EnumAliasTests
         ["SaleOrderItemStatus.Completed"] = "the completed line the point of sale's ship dialog leaves out; the first commit's ExpenseCompleted, labelled Completed, is an expense line's",
         ["SaleOrderStatus.Processed"] = "the processed sale order the point of sale adds lines to; the first commit's ProcessedEstimate, labelled Processed, is an estimate's",
         ["ActionType.Void"] = "a line's void (ShowItemActions) beside the order's VoidOrder; ActionType is read with its own twins",
-        ["OutgoingEmailSendFromMode.SpecificUser"] = "twin of User, joined with the e-mail sender modes (drop this line when it is)",
     };
 
     /// <summary>The first commit's enums (namespace and name) with their members, read from its source through git.</summary>

@@ -142,7 +142,7 @@ public static class OutgoingEmailSenderHelper
 
         options.Add(new OutgoingEmailSenderOption
         {
-            Choice = OutgoingEmailSenderChoice.Settings,
+            Choice = OutgoingEmailSenderChoice.Configured,
             Label = configuredLabel,
             Address = configuredAddress
         });
@@ -154,7 +154,7 @@ public static class OutgoingEmailSenderHelper
         {
             options.Add(new OutgoingEmailSenderOption
             {
-                Choice = OutgoingEmailSenderChoice.MyMailbox,
+                Choice = OutgoingEmailSenderChoice.Mine,
                 Label = mineLabel,
                 Address = mineAddress
             });

@@ -332,6 +332,38 @@ public class PanelPlacementTests
     };
 
     /// <summary>
+    /// A property that a view binds as a tab control's SelectedValue, SelectedItem or SelectedIndex, or as a tab's IsSelected,
+    /// and that code sets (a call of its setter other than its own), raises its change when it is set (SetProperty or
+    /// RaisePropertyChanged naming it, as MethodCalls.Raises reads it), so the tab that code selects shows.
+    /// </summary>
+    [Fact]
+    public void A_tab_selection_that_a_view_binds_and_code_sets_raises_its_change()
+    {
+        using var views = new ViewBindings(true);
+        var failing = new SortedSet<string>();
+        foreach (var assembly in Assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            var set = calls.Reader.MethodDefinitions.SelectMany(method => calls.Calls(method).Where(call => call.Name.StartsWith("set_") && call.Name != calls.Name(method))
+                .Select(call => call.Name[4..])).ToHashSet();
+            foreach (var (type, bound) in views.Bound.Where(entry => Path.GetFileName(entry.Key.Assembly.Location) == assembly))
+            {
+                foreach (var name in bound.Where(b => b.Attribute is "SelectedValue" or "SelectedItem" or "SelectedIndex" && b.Element.Name.LocalName.Contains("Tab") || b.Attribute == "IsSelected" && b.Element.Name.LocalName.EndsWith("TabItem"))
+                    .Select(b => b.Path).Where(path => Regex.IsMatch(path, @"^\w+$") && set.Contains(path)).Distinct())
+                {
+                    if (ViewBindings.Property(type, name) is { SetMethod.IsPublic: true, DeclaringType: { } holder } && Path.GetFileName(holder.Assembly.Location) == assembly
+                        && !calls.Raises(calls.Type(ViewBindings.Definition(holder)), "set_" + name, name))
+                    {
+                        failing.Add($"{holder.Name.Split('`')[0]}.{name}");
+                    }
+                }
+            }
+        }
+
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing.Select(key => $"{key} is selected by code and raises no change")));
+    }
+
+    /// <summary>
     /// A panel property that a view of an opened window nests, or whose Show, ShowAsync, ShowDialog, LoadData or InitData the code
     /// calls, is assigned somewhere: its setter is called, or the field its getter returns is stored by another method (a getter
     /// that computes its panel counts as assigned); otherwise the view shows nothing and the call throws on a null.

@@ -8,7 +8,8 @@ namespace OMS.Tests.Views;
 /// The plain bindings of the views, by the view model type they read: each view whose root takes its view model from
 /// a locator (DependencyLocator, ScheduleDependencyLocator, QuotingDependencyLocator…), the elements below it that take
 /// a property of it with DataContext="{Binding Property}", and the views nested in them or added by their code-behind
-/// (AddToTab&lt;T&gt;, AddToGrid&lt;T&gt;, as PanelPlacementTests.Windows follows them), as ViewJoinTests reads them; a
+/// (AddToTab&lt;T&gt;, AddToGrid&lt;T&gt;, as PanelPlacementTests.Windows follows them), and where asked, each window whose
+/// code-behind hands its DataContext the view model it resolves (the sale order and purchase order windows), as ViewJoinTests reads them; a
 /// binding whose path steps through a view model ("{Binding Panel.Items}") is bound on that view model too. A grid
 /// column's row bindings (Binding, DisplayMemberBinding…) are bound on the element type of the grid's ItemsSource (or,
 /// for a collection view, the type of its SelectedItem); inside templates the data context is not known here. Each
@@ -31,7 +32,8 @@ internal sealed class ViewBindings : IDisposable
     private readonly HashSet<string> _read = [];
     private readonly HashSet<string> _readFiles = [];
 
-    public ViewBindings()
+    /// <param name="codeBehind">Whether the windows whose code-behind hands their DataContext a resolved view model are read too.</param>
+    public ViewBindings(bool codeBehind = false)
     {
         Context = ViewJoinTests.MetadataContext();
         Oms = Context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "OMS.dll"));
@@ -62,6 +64,18 @@ internal sealed class ViewBindings : IDisposable
                         Resolve(file, served.ViewModel, attribute.Value, root.Groups[1].Value);
                     }
                 }
+            }
+        }
+
+        // A window whose code-behind hands its DataContext the view model it resolves (Resolve<T>()) reads that one.
+        foreach (var file in _viewFiles.Values.Where(file => codeBehind && File.Exists(Path.Combine(_root, file + ".cs"))))
+        {
+            var code = File.ReadAllText(Path.Combine(_root, file + ".cs"));
+            var handed = Regex.Match(code, @"\bDataContext\s*=\s*(\w+);");
+            var resolved = Regex.Match(code, $@"\b(?:DataContext|{(handed.Success ? handed.Groups[1].Value : "DataContext")})\s*=\s*[\w.]*Resolve<(\w+)>\(\)");
+            if (resolved.Success && OmsTypes().FirstOrDefault(type => type.Name == resolved.Groups[1].Value) is { } viewModel)
+            {
+                Read(file, XDocument.Load(Path.Combine(_root, file), LoadOptions.SetLineInfo).Root!, viewModel, null, true);
             }
         }
 

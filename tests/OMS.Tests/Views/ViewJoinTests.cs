@@ -37,7 +37,7 @@ public class ViewJoinTests : IDisposable
     [Fact]
     public void Locator_views_bind_members_that_stand_and_every_command_of_their_view_model()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var failures = new HashSet<string>(views.Faults);
         failures.UnionWith(views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command")
             .Select(binding => CheckCommandParameter(views, binding.File, binding.Element, entry.Key, binding.Path))).OfType<string>());
@@ -67,7 +67,7 @@ public class ViewJoinTests : IDisposable
     [Fact]
     public void A_display_member_path_names_a_member_of_the_rows()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var failures = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "ItemsSource" && binding.Element.Attribute("DisplayMemberPath") != null)
                 .Select(binding => (binding.File, Path: (string)binding.Element.Attribute("DisplayMemberPath")!, Row: ViewBindings.ElementType(ViewBindings.PathType(entry.Key, binding.Path)))))
             .Where(list => list.Row is { FullName: not "System.Object" } && ViewBindings.Property(list.Row, list.Path.Split('.')[0]) == null)
@@ -83,7 +83,7 @@ public class ViewJoinTests : IDisposable
     [Fact]
     public void No_text_box_takes_an_enum()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var found = views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Element.Name.LocalName == "TextBox" && binding.Attribute == "Text")
                 .Where(binding => ViewBindings.PathType(entry.Key, binding.Path) is { } type && ViewBindings.Try(() => (type.IsGenericType && type.Name == "Nullable`1" ? type.GetGenericArguments()[0] : type).IsEnum))
                 .Select(binding => $"{Path.GetFileName(binding.File)}: {binding.Path}")).ToHashSet();
@@ -123,7 +123,7 @@ public class ViewJoinTests : IDisposable
     [Fact]
     public void Grid_columns_that_a_view_model_builds_are_bound_by_its_view()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var failing = views.Bound.Keys.SelectMany(viewModel => (ViewBindings.Try(() => viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance)) ?? [])
             .Where(p => ViewBindings.Try(() => ViewBindings.ElementType(p.PropertyType)?.Name) is { } row && Regex.IsMatch(row, @"DataGrid\w*Column$") && !views.Paths(viewModel).Contains(p.Name))
             .Select(p => $"{viewModel.Name}.{p.Name}")).ToHashSet();
@@ -164,7 +164,7 @@ public class ViewJoinTests : IDisposable
     [Fact]
     public void An_id_that_a_command_parameter_hands_is_the_id_its_handler_takes()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var (failing, judged) = (new SortedSet<string>(), 0);
         foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command").Select(binding => (entry.Key, binding))))
         {
@@ -203,7 +203,7 @@ public class ViewJoinTests : IDisposable
     [Fact]
     public void A_path_that_a_command_parameter_hands_is_one_the_client_receives()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var (failing, judged) = (new SortedDictionary<string, string>(), 0);
         foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command").Select(binding => (entry.Key, binding))))
         {
@@ -237,7 +237,7 @@ public class ViewJoinTests : IDisposable
     [Fact]
     public void A_sort_name_that_a_view_hands_is_one_its_sort_compares()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var (failing, judged) = (new SortedSet<string>(), 0);
         foreach (var (context, binding) in views.Bound.SelectMany(entry => entry.Value.Where(binding => binding.Attribute == "Command").Select(binding => (entry.Key, binding))))
         {

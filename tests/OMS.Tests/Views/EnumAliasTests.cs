@@ -44,6 +44,26 @@ public class EnumAliasTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>
+    /// A number cast to an enum in the parts' code ((ItemType)224) is a member of an enum of that name (a [Flags] enum's
+    /// combination aside), so what the code compares or stores is a value the program names. Source text is read (line
+    /// comments aside), the enums' values from the metadata.
+    /// </summary>
+    [Fact]
+    public void A_number_cast_to_an_enum_is_one_of_its_members()
+    {
+        using var context = ViewJoinTests.MetadataContext();
+        var values = Enums(context, Assemblies()).Where(type => type.CustomAttributes.All(a => a.AttributeType.Name != "FlagsAttribute"))
+            .ToLookup(type => type.Name, type => type.GetFields().Where(f => f.IsLiteral).Select(f => Convert.ToInt64(f.GetRawConstantValue())).ToHashSet());
+        var failures = Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+            .SelectMany(file => Regex.Matches(Regex.Replace(File.ReadAllText(file), "//.*", ""), @"\((\w+)\)\s*(-?\d+)\b(?![.\w])").Select(cast => (file, cast)))
+            .Where(c => values.Contains(c.cast.Groups[1].Value) && !values[c.cast.Groups[1].Value].Any(members => members.Contains(long.Parse(c.cast.Groups[2].Value))))
+            .Select(c => $"{Path.GetFileName(c.file)}: {c.cast.Value} names no member").ToList();
+
+        Assert.NotEmpty(values);
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     private static List<string> Assemblies() => Directory.GetDirectories(MainMenuTests.RepositoryRoot())
         .Where(dir => Path.GetFileName(dir) is not ("tests" or "stubs") && Directory.GetFiles(dir, "*.csproj").Length > 0)
         .Select(dir => Path.Combine(AppContext.BaseDirectory, ViewJoinTests.PartAssembly(dir) + ".dll")).Where(File.Exists).ToList();
@@ -122,7 +142,7 @@ public class EnumAliasTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    private static string Git(string root, string arguments, string? input = null)
+    internal static string Git(string root, string arguments, string? input = null)
     {
         var start = new ProcessStartInfo("git", $"-C \"{root}\" {arguments}") { RedirectStandardOutput = true, RedirectStandardInput = true, StandardOutputEncoding = Encoding.UTF8 };
         using var git = Process.Start(start)!;

@@ -438,6 +438,62 @@ public class CommandReachTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
+    /// <summary>Handlers that nothing attaches, as "Class.Method" (".Method" for each class), with the reason they stay so (README, "Views and their view models").</summary>
+    private static readonly Dictionary<string, string> AttachedNowhere = new()
+    {
+        [".TextEdit_Loaded"] = "the point of sale dialogs' editors' caret and selection painted white for a dark background that the plain views do not have",
+        ["UserTasksDashboardControl.Scheduler_OnPopupMenuShowing"] = "the scheduler stand-in has no PopupMenuShowing event",
+        ["PosNotesDialog.textBoxToSubmit_KeyDown"] = "a Windows Forms key handler",
+        ["OrderSettingsTab.OnlyLettersPreviewTextInput"] = "the order settings' letters-only filter, which no field of that tab takes",
+        ["ScheduleReserveInventoryViewModel.OnTimerTick"] = "the first commit starts no timer in the reserve inventory panel, so its mark-as-read tick has nothing to fire it",
+    };
+
+    /// <summary>
+    /// A method with an event handler's shape (void, an object sender and event arguments) that a line of the first commit
+    /// attaches somewhere by its name (+=, Add(…)), or that a view's code-behind declares, is attached where its class runs:
+    /// its delegate is made (ldftn) and handed on to anything but a detach (remove_, -, Remove) in its assembly, where a
+    /// view's XAML event attribute is attached by the view's generated Connect.
+    /// </summary>
+    [Fact]
+    public void A_handler_is_attached()
+    {
+        var first = EnumAliasTests.Git(MainMenuTests.RepositoryRoot(), "grep -h -E \"\\+=|Add\\(\" b40cc05 -- *.cs");
+        var named = Regex.Matches(first, @"(?:\+=|Add\()\s*(?:new\s+[\w.<>]+\()?(?:this\.)?(\w+)\s*\)*\s*;").Select(m => m.Groups[1].Value).ToHashSet();
+        var failing = new SortedSet<string>();
+        foreach (var assemblyName in new[] { "OMS.dll", "OMS.Quoting.dll", "OMS.Measurements.dll", "OMS.ViewModels.Core.dll", "OMS.View.dll" })
+        {
+            using var calls = new MethodCalls(assemblyName);
+            var attached = new HashSet<string>();
+            foreach (var il in calls.Reader.MethodDefinitions.Select(method => calls.Instructions(method).ToList()))
+            {
+                foreach (var (made, index) in il.Select((i, index) => (i, index)).Where(x => x.i.Code.FlowControl == FlowControl.Call && x.i.Code != OpCodes.Calli || x.i.Code == OpCodes.Ldftn || x.i.Code == OpCodes.Ldvirtftn))
+                {
+                    var then = made.Code.FlowControl == FlowControl.Call ? default : il.Skip(index + 1).FirstOrDefault(i => i.Code.FlowControl == FlowControl.Call && i.Code != OpCodes.Newobj);
+                    if (then.Token == 0 || !Regex.IsMatch(calls.Callee(then.Token).Name, "^(remove_|Remove$|op_Subtraction$)"))
+                    {
+                        attached.Add(calls.FullName(calls.Callee(made.Token).Parent) + "." + calls.Callee(made.Token).Name);
+                    }
+                }
+            }
+
+            foreach (var type in calls.Reader.TypeDefinitions)
+            {
+                var methods = calls.Reader.GetTypeDefinition(type).GetMethods().Select(method => (method, Name: calls.Name(method)))
+                    .Where(method => (calls.Reader.GetMethodDefinition(method.method).Attributes & (MethodAttributes.Virtual | MethodAttributes.NewSlot)) != MethodAttributes.Virtual).ToList();
+                var view = methods.Any(method => method.Name == "InitializeComponent");
+                failing.UnionWith(methods.Where(method => (view || named.Contains(method.Name)) && !method.Name.StartsWith('<')
+                        && calls.Signature(method.method) is { ReturnType: "Void", ParameterTypes: ["Object", var args] } && args.Contains("Args"))
+                    .Select(method => calls.FullName(type) + "." + method.Name).Where(key => !attached.Contains(key)));
+            }
+        }
+
+        var keys = failing.Select(key => key.Split('.')[^2] + "." + key.Split('.')[^1]).ToList();
+        bool Listed(string key, string entry) => key == entry || entry.StartsWith('.') && key.EndsWith(entry);
+        var failures = keys.Where(key => !AttachedNowhere.Keys.Any(entry => Listed(key, entry))).Select(key => $"{key} is attached nowhere")
+            .Concat(AttachedNowhere.Keys.Where(entry => !keys.Any(key => Listed(key, entry))).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
+        Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
+    }
+
     /// <summary>Lists that a command refills in place and nothing makes yet, as "ViewModel.List", with the reason.</summary>
     private static readonly Dictionary<string, string> MadeByNothingYet = new()
     {

@@ -2,7 +2,6 @@ using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
-using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.Enums.UserTask;
 using OMS.Models.Shared.PresetSettings;
 using OMS.Models.Shared.Settings;
@@ -59,16 +58,35 @@ public class CompanySettingsJobTests : IDisposable
             settings.UserTaskWorkflowEventSettings!.Select(row => row.EventType));
     }
 
+    /// <summary>
+    /// Save carries each pick: every picker that the company settings' views bind (SelectedItem, EditValue, SelectedValue)
+    /// over a record with an id is picked, and the settings Save sends carry each picked id under an id of their own ("…Id",
+    /// not only in the picked record). Save goes on to map the rows that the start builds, which is not run here.
+    /// </summary>
     [Fact]
-    public async Task Company_settings_save_stores_the_picked_safety_stock_digest_template()
+    public async Task Company_settings_save_carries_each_pick()
     {
         var settings = WithModel<CompanySettingsEditViewModel, CompanySettingsDto>(new CompanySettingsDto());
-        settings.SafetyStockDigestEmailTemplate = new EmailTemplateDto { Id = 9 };
+        using var views = new OMS.Tests.Views.ViewBindings();
+        var pickers = views.Bound.Single(entry => entry.Key.FullName == typeof(CompanySettingsEditViewModel).FullName).Value
+            .Where(binding => binding.Attribute is "SelectedItem" or "EditValue" or "SelectedValue").Select(binding => binding.Path).ToHashSet();
+        var picks = typeof(CompanySettingsEditViewModel).GetProperties().Where(p => pickers.Contains(p.Name) && p.SetMethod?.IsPublic == true && OMS.Tests.Views.ViewBindings.Try(() => p.PropertyType) is { } type
+            && type.GetProperty("Id") is { CanWrite: true }).Select((pick, index) => (pick, Id: 9000 + index)).ToList();
+        foreach (var (pick, id) in picks.ToList())
+        {
+            var picked = Activator.CreateInstance(pick.PropertyType)!;
+            var idOf = pick.PropertyType.GetProperty("Id")!;
+            idOf.SetValue(picked, Convert.ChangeType(id, Nullable.GetUnderlyingType(idOf.PropertyType) ?? idOf.PropertyType));
+            // A pick whose setter refreshes a WPF view cannot be made here.
+            if (Record.Exception(() => pick.SetValue(settings, picked)) is { InnerException: FileNotFoundException })
+                picks.Remove((pick, id));
+        }
 
-        // Save goes on to map the rows that the start builds, which is not run here.
         await Record.ExceptionAsync(() => (Task)typeof(CompanySettingsEditViewModel).GetMethod("SaveInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(settings, null)!);
 
-        Assert.Equal(9, settings.Model.SafetyStockDigestSettings!.EmailTemplateId);
+        var sent = Newtonsoft.Json.JsonConvert.SerializeObject(settings.Model, new Newtonsoft.Json.JsonSerializerSettings { ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore });
+        Assert.NotEmpty(picks);
+        Assert.Empty(picks.Where(pick => !System.Text.RegularExpressions.Regex.IsMatch(sent, $"\"\\w+Id\":\"?{pick.Id}\\b")).Select(pick => pick.pick.Name));
     }
 
     [Fact]

@@ -520,6 +520,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
             Model.DefaultShippingMethodId = SelectedShippingMethod?.Id;
             Model.DefaultShippingMethod = SelectedShippingMethod;
             Model.DefaultDropShipVendorId = DefaultDropShipVendor?.Id;
+            Model.DefaultBankChartOfAccountId = DefaultBankChartOfAccount?.Id;
             Model.DepositCashToId = DepositCashToAccount?.Id;
             Model.DepositCheckToId = DepositCheckToAccount?.Id;
             Model.DepositCreditCardToId = DepositCreditCardToAccount?.Id;

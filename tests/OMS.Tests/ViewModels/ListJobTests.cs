@@ -135,8 +135,10 @@ public class ListJobTests : IDisposable
         Assert.Null(dayOf.GetValue(Build<CloseCashRegisterViewModel>(shared)));
     }
 
-    [Fact]
-    public async Task Create_inventory_count_opens_a_new_count_with_the_ticked_requests()
+    [Theory]
+    [InlineData(nameof(InventoryCountRequestViewModel.CreateInventoryCountCommand), BusinessObjectType.InventoryCountOrder)]
+    [InlineData(nameof(InventoryCountRequestViewModel.CreateInventoryAdjustmentCommand), BusinessObjectType.InventoryAdjustment)]
+    public async Task Create_inventory_count_or_adjustment_opens_a_new_one_with_the_ticked_requests(string command, BusinessObjectType opens)
     {
         // The ticked row stands for two requests, which the server hands back with their warehouse.
         _http.RespondWith("{\"List\":[{\"Id\":1,\"ItemId\":3,\"WarehouseId\":2},{\"Id\":4,\"ItemId\":3,\"WarehouseId\":2}]}");
@@ -154,13 +156,13 @@ public class ListJobTests : IDisposable
         typeof(InventoryCountRequestViewModel).GetField("_transactionNavigationHelper", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(list, navigation);
 
         // The notice shown once the editor is opened is a message box, which needs WPF.
-        var error = await Record.ExceptionAsync(list.CreateInventoryCountCommand.ExecuteAsync);
+        var error = await Record.ExceptionAsync(((MireDex.Client.Commands.SimpleAsyncDelegateCommand)typeof(InventoryCountRequestViewModel).GetProperty(command)!.GetValue(list)!).ExecuteAsync);
         Assert.True(error is null or FileNotFoundException, error?.ToString());
 
-        // The count editor starts as a new count ("Id" gone) and reads its lines from "InputParameter".
+        // The editor starts as a new one ("Id" gone) and reads its lines from "InputParameter".
         Assert.False(shared.ContainsKey("Id"));
         Assert.Equal([1L, 4L], shared.Get<List<InventoryCountRequestShortDto>>("InputParameter")!.Select(x => x.Id!.Value));
-        Assert.Equal(new object[] { BusinessObjectType.InventoryCountOrder, null, null, null }, Assert.Single(opened));
+        Assert.Equal(new object[] { opens, null, null, null }, Assert.Single(opened));
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

@@ -25,6 +25,7 @@ using OMS.ViewModels.Dictionary.OrderPaymentTermTemplate;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using OMS.ViewModels.SaleOrder.PointOfSale.Vouchers;
 using Xunit;
 
@@ -213,5 +214,24 @@ public class PointOfSaleJobTests : IDisposable
         Assert.EndsWith("/GetByNumber", _http.CallLog[0].Request.Url.Path);
         Assert.Equal(25m, voucher.Balance);
         Assert.Equal("V-12", voucher.Number);
+    }
+
+    /// <summary>
+    /// The campaign dialog's close reaches the order: a pick becomes its campaign; a skip, or an Accept with none picked on
+    /// an order without one, leaves it (and so its discounts) as it was. The dialog and the input the service builds (the
+    /// order's lines) load WPF, so the close is handed to the service's weighing of it.
+    /// </summary>
+    [Theory]
+    [InlineData(false, true, 1)]
+    [InlineData(true, true, 0)]
+    [InlineData(false, false, 0)]
+    public void The_campaign_dialogs_close_reaches_the_order(bool skipped, bool picked, int chosen)
+    {
+        var campaign = new OMS.Models.Shared.DiscountCampaign.DiscountCampaignShortModel { Id = 5 };
+        var order = new OMS.ViewModels.SaleOrder.PointOfSale.SelectDiscountCampaignOrderViewModel(null!);
+        var closed = new PointOfSaleDiscountCampaignDialogResult { Skipped = skipped, SelectedCampaign = picked ? campaign : null };
+
+        Assert.Equal(chosen, typeof(OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleDialogService).GetMethod("Chosen", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [order, closed]));
+        Assert.Equal(chosen == 1 ? campaign : null, order.DiscountCampaign);
     }
 }

@@ -117,22 +117,6 @@ public class DialogResultTests
     }
 
     /// <summary>
-    /// The point of sale's discount campaign dialog: an Accept with no campaign picked, on an order that had none, is no
-    /// choice, so the order keeps its manual line and order discounts. The service that opens the dialog (WPF's, not run
-    /// here) weighs the close against the order's campaign: once the dialog has closed, it reads the order's campaign before
-    /// it writes the choice's.
-    /// </summary>
-    [Fact]
-    public void The_campaign_dialog_weighs_an_empty_accept_against_the_orders_campaign()
-    {
-        using var calls = new MethodCalls();
-        var method = calls.Named(calls.Type("OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleDialogService"), "ShowViewModalResult").Single();
-        var closed = calls.Calls(method).Select(call => call.Name).SkipWhile(name => name != "GetResult").TakeWhile(name => name != "set_DiscountCampaign").ToList();
-
-        Assert.Contains("get_DiscountCampaign", closed);
-    }
-
-    /// <summary>
     /// A result a dialog builds from its view model's fields (UnitOfMeasureSelectorResult { ConvertQty = _convertQty, … })
     /// sets no member from the field (_name) named as another member that it sets on the same result.
     /// </summary>

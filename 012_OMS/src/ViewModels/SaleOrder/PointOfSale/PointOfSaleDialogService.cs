@@ -32,7 +32,12 @@ public class PointOfSaleDialogService
             .ShowDialog(input, OMS.Resources.Dictionary.t_Discount)
             .GetAwaiter()
             .GetResult();
+        return Chosen(viewModel, result);
+    }
 
+    /// <summary>The count of what the dialog's close chose for the order, whose campaign it sets where it chose one.</summary>
+    private static int Chosen(SelectDiscountCampaignOrderViewModel viewModel, object result)
+    {
         // A removal (or an Accept with no campaign left picked) of the order's campaign is a choice too: the campaign
         // becomes none, and the caller clears its discounts. An Accept with none picked on an order that had none is not.
         if (result is PointOfSaleDiscountCampaignDialogResult { Skipped: false } dialogResult

@@ -364,6 +364,46 @@ public class PanelPlacementTests
     }
 
     /// <summary>
+    /// A tab that a view model selects (a member its own code hands the setter of the property that a tab control binds as
+    /// its SelectedValue over SelectedValuePath="Tag") is carried by a tab of that control (its Tag); otherwise no tab shows.
+    /// A member named None selects no tab on purpose (the dashboard of a user with no dashboard role).
+    /// </summary>
+    [Fact]
+    public void A_tab_that_code_selects_is_one_a_tab_carries()
+    {
+        using var views = new ViewBindings(true);
+        var failing = new SortedSet<string>();
+        foreach (var assembly in Assemblies)
+        {
+            using var calls = new MethodCalls(assembly);
+            foreach (var (type, binding) in views.Bound.Where(entry => Path.GetFileName(entry.Key.Assembly.Location) == assembly).SelectMany(entry => entry.Value.Select(b => (entry.Key, b)))
+                .Where(x => x.b.Attribute == "SelectedValue" && (string?)x.b.Element.Attribute("SelectedValuePath") == "Tag" && Regex.IsMatch(x.b.Path, @"^\w+$")))
+            {
+                if (ViewBindings.Property(type, binding.Path) is not { DeclaringType: { } holder } property || ViewBindings.Try(() => property.PropertyType) is not { IsEnum: true } tabs)
+                {
+                    continue;
+                }
+
+                var values = tabs.GetFields().Where(f => f.IsLiteral).GroupBy(f => Convert.ToInt64(f.GetRawConstantValue())).ToDictionary(g => g.Key, g => g.First().Name);
+                var carried = binding.Element.Descendants().Where(e => e.Name.LocalName == "TabItem")
+                    .Select(e => Regex.Match((string?)e.Attribute("Tag") ?? e.Elements().FirstOrDefault(t => t.Name.LocalName == "TabItem.Tag")?.Value ?? "", @"(\w+)\}?\s*$").Groups[1].Value).ToHashSet();
+                var type2 = calls.Type(ViewBindings.Definition(type));
+                var nested = new List<TypeDefinitionHandle> { type2 };
+                for (var index = 0; index < nested.Count; index++)
+                {
+                    nested.AddRange(calls.Reader.GetTypeDefinition(nested[index]).GetNestedTypes());
+                }
+
+                failing.UnionWith(nested.SelectMany(t => calls.Reader.GetTypeDefinition(t).GetMethods()).SelectMany(method => calls.FirstArguments(method, tabs.Name, "set_" + binding.Path))
+                    .OfType<long>().Where(value => carried.Count > 0 && !carried.Contains(values.GetValueOrDefault(value, value.ToString())) && values.GetValueOrDefault(value) != "None")
+                    .Select(value => $"{type.Name}.{binding.Path} = {tabs.Name}.{values.GetValueOrDefault(value, value.ToString())}: no tab of {binding.File} carries it"));
+            }
+        }
+
+        Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
+    }
+
+    /// <summary>
     /// A panel property that a view of an opened window nests, or whose Show, ShowAsync, ShowDialog, LoadData or InitData the code
     /// calls, is assigned somewhere: its setter is called, or the field its getter returns is stored by another method (a getter
     /// that computes its panel counts as assigned); otherwise the view shows nothing and the call throws on a null.

@@ -84,6 +84,7 @@ public class CommandReachTests
         ["InvoiceListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["InvoiceProfitAndLossItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["InvoiceQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
+        ["InvoiceViewModel.SearchChartOfAccountsCommand"] = "its lookup would choose an account that nothing keeps (the invoice's expense lines hold no account), so the Expenses tab places no Account box",
         ["InvoiceViewModel.UsePriceLevelCommand"] = "nothing assigns the command, so the invoice window places no \"Use price level\"",
         ["ItemLinkedCustomersListViewModel.OpenItemHistoryCommand"] = "its OpenItemHistory is empty, so the item's customers tab places no \"Open item history\"",
         ["ItemReceiptGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
@@ -126,6 +127,7 @@ public class CommandReachTests
         ["ShipOrderItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["ShipOrderQuickViewPanelItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["ShippingAllocationPanelViewModel.OpenConnectedObjectCommand"] = "the drop ship's shipping allocation panel, which nothing shows",
+        ["SltDetailReportViewModel.SearchWarehouseByNameCommand"] = "its search would replace the list that the Warehouses multi-select shows and takes no pick, so the window places no Warehouse box beside it",
         ["TransferOrderItemViewModel.ResolveItemExactMatchCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["VendorCreditGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["VendorCreditItemViewModel.CheckVendorDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -140,10 +142,6 @@ public class CommandReachTests
     private static readonly Dictionary<string, string> PlacedElsewhere = new()
     {
         ["PickOrderQuickViewDetailedPanelViewModel.SaveCommand"] = "its Save writes nothing (pickers, checkers, QC and date are saved as they change), so its panel view offers no Save button",
-        ["InvoiceActionsManagerPanelViewModel.OpenCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
-        ["InvoiceActionsManagerPanelViewModel.SaveCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
-        ["InvoiceFreightPanelViewModel.ClearSearchCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
-        ["InvoiceFreightPanelViewModel.OpenShipOrderCommand"] = "placed by its panel view, which the invoice window's code-behind puts into its ContentControl (AddContent), not read by this rule",
     };
 
     [Fact]
@@ -270,7 +268,7 @@ public class CommandReachTests
     /// <summary>
     /// A command that a view places runs a job: the method that its getter hands the command as its execute, as the view
     /// model's class chain resolves it (its own override, else the nearest base's), is not one that only throws
-    /// NotImplementedException, as the base EditViewModel.Save does.
+    /// NotImplementedException, as the base EditViewModel.Save does, nor one that only raises an event that nothing attaches to.
     /// </summary>
     [Fact]
     public void A_command_a_view_places_does_not_end_in_the_base_throw()
@@ -304,6 +302,15 @@ public class CommandReachTests
                 {
                     failing.Add($"{owner.Name}.{command}");
                 }
+
+                // An execute that raises the one event field it reads, which no other method of the assembly reads (so nothing attaches to it), does nothing.
+                var fields = il.Where(i => i.Code == OpCodes.Ldfld && MetadataTokens.EntityHandle(i.Token).Kind == HandleKind.FieldDefinition).Select(i => i.Token).Distinct().ToList();
+                var body = own.Named(own.Type(ViewBindings.Definition(runs)), execute).First();
+                if (fields.Count == 1 && il.Any(i => i.Code.FlowControl == FlowControl.Call && own.Callee(i.Token).Name == "Raise")
+                    && !own.Reader.MethodDefinitions.Any(method => method != body && own.Instructions(method).Any(i => i.Code == OpCodes.Ldfld && i.Token == fields[0])))
+                {
+                    failing.Add($"{owner.Name}.{command}");
+                }
             }
         }
         finally
@@ -315,7 +322,7 @@ public class CommandReachTests
         }
 
         // A listed key that no longer fails is reported, so that each one met leaves its list.
-        var failures = failing.Except(EndsInThrow.Keys).Select(key => $"{key} is placed by a view and runs only the base's throw")
+        var failures = failing.Except(EndsInThrow.Keys).Select(key => $"{key} is placed by a view and runs only the base's throw or an event nothing hears")
             .Concat(EndsInThrow.Keys.Except(failing).Select(key => $"{key} is listed but no longer fails: drop it")).ToList();
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }

@@ -93,15 +93,9 @@ public class ViewJoinTests : IDisposable
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Order()));
     }
 
-    /// <summary>The text boxes over an enum that no choice replaces yet: the company settings' order and pick order tabs.</summary>
+    /// <summary>The text boxes over an enum that no choice replaces yet.</summary>
     private static readonly HashSet<string> NotChosenYet =
     [
-        "OrderSettingsTab.xaml: AutomaticallyAllocateFromTheSameLotPeriodType",
-        "OrderSettingsTab.xaml: CompanyDefaultNotReserveType",
-        "OrderSettingsTab.xaml: SelectedMobileSaleOrderPartialAllocationType",
-        "OrderSettingsTabPickOrder.xaml: PickOderDefaultActionOnTheUnReserve",
-        "OrderSettingsTabPickOrder.xaml: PickOrderDefaultActionOnReserveInventory",
-        "OrderSettingsTabPickOrder.xaml: PickOrderDefaultActionOnReserveInventoryForPartialPick",
     ];
 
     /// <summary>Commands that their view model's own code runs and no view places, as "ViewModel.Command", with the code that runs them.</summary>

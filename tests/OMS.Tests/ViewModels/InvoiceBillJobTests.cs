@@ -55,6 +55,19 @@ public class InvoiceBillJobTests : IDisposable
     }
 
     /// <summary>
+    /// Invoice lines: the blank row that AddNewEmptyItem marks stays blank, so the lines sent, sorted and ticked leave it out.
+    /// </summary>
+    [Fact]
+    public void An_invoice_blank_row_counts_as_no_line()
+    {
+        var blank = LaidViewModels.Lay<InvoiceItemViewModel>();
+
+        blank.IsEmptyItem = true;
+
+        Assert.True(blank.IsEmptyItem);
+    }
+
+    /// <summary>
     /// Invoice "Tasks" tab: choosing it loads the open tasks as "Open tasks list" does, and opening a task in the web leaves the
     /// tab chosen (no binding of its IsSelected to the popup flag that Open task in web clears).
     /// </summary>

@@ -156,7 +156,7 @@ namespace OMS.ViewModels.Invoice.Edit
         public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => SetProperty(() => UnitOfMeasures, ref _unitOfMeasures, value); }
         
         private bool _isEmptyItem;
-        public override bool IsEmptyItem => _isEmptyItem;
+        public override bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; base.IsEmptyItem = value; } }
 
         public long? Id => Model.Id;
 

@@ -240,4 +240,18 @@ public class SaleOrderJobTests
         Assert.Contains(nameof(banner.EffectiveExpanded), raised);
         Assert.Contains(nameof(banner.DetailsToggleLabel), raised);
     }
+
+    /// <summary>
+    /// Contract lock: the load that the order's start runs takes the loaded lines as the baseline the line changes are
+    /// measured against (with none, every line of a locked order counts as changed and blocks a save without edit
+    /// rights). The lines are read through an ICollectionView, which needs WPF, so the start is followed in OMS.dll's IL.
+    /// </summary>
+    [Fact]
+    public void ContractLock_TheLoadTheStartRunsTakesTheLinesBaseline()
+    {
+        using var calls = new MethodCalls();
+        var order = typeof(SaleOrderViewModel).FullName!;
+        Assert.Contains((order, "LoadContractLockState"), calls.Reached(calls.Type("OMS.ViewModels.SaleOrder.Managers.SaleOrderInitManager"), "Init"));
+        Assert.Contains((order, "CaptureContractLockBaselineLines"), calls.Reached(calls.Type(order), "LoadContractLockState"));
+    }
 }

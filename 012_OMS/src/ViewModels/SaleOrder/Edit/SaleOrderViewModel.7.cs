@@ -116,6 +116,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // The detail right follows the loaded state.
             RaisePropertyChanged(() => CanViewContractLockDetails);
 
+            // The lines as loaded are the baseline that the line changes are measured against.
+            CaptureContractLockBaselineLines();
+
             // Must run after IsContractLocked and CanViewContractLockDetails are set, because the
             // difference depends on both.
             RefreshContractLockDifference();

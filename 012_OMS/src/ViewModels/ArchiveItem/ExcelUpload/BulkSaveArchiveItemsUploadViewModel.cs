@@ -36,9 +36,9 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
     protected BulkActionProgressModel ActionProgressModel { get; set; }
     protected IList<ArchiveItemInfo> InputModel { get; set; }
     private long _completedItemsCount;
-    public long CompletedItemsCount => _completedItemsCount;
+    public long CompletedItemsCount { get => _completedItemsCount; private set => SetProperty(() => CompletedItemsCount, ref _completedItemsCount, value); }
     private long _allItemsCount;
-    public long AllItemsCount => _allItemsCount;
+    public long AllItemsCount { get => _allItemsCount; private set => SetProperty(() => AllItemsCount, ref _allItemsCount, value); }
 
     private bool _processing;
     public bool Processing => _processing;
@@ -47,7 +47,7 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
     public bool Completed => _completed;
 
     private string _progressMessage;
-    public string ProgressMessage => _progressMessage;
+    public string ProgressMessage { get => _progressMessage; private set => SetProperty(() => ProgressMessage, ref _progressMessage, value); }
 
     public DelegateCommand StopActionCommand => GetCommand(() => StopActionCommand, StopAction, CanStopAction);
     public BulkSaveArchiveItemsUploadViewModel(IValidationManager validationManager, 
@@ -94,7 +94,7 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
             return Task.FromResult(false);
         }
 
-        _progressMessage = "Preparing data";
+        ProgressMessage = "Preparing data";
         _processing = true;
         // Runs detached so the dialog stays responsive; Save returns true before any batch is
         // sent, and Processing and Completed report the outcome.
@@ -115,8 +115,8 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
             BulkActionType = BulkBackgroundActionType.BulkCreateUpdateArchiveItems,
             Status = BulkBackgroundActionStatus.Loading
         };
-        _allItemsCount = objects.GroupBy(x => x.Name.ToLower()).Count();
-        _completedItemsCount = 0;
+        AllItemsCount = objects.GroupBy(x => x.Name.ToLower()).Count();
+        CompletedItemsCount = 0;
         var forceExit = false;
 
         string errors = null;
@@ -142,8 +142,8 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
 
                 // Counts only ids the server reports as saved, so a partly saved batch advances
                 // progress by less than its size.
-                _completedItemsCount += response?.SavedArchiveItemIds?.Count ?? 0;
-                _progressMessage = $"Bulk create/update archive items: {_completedItemsCount} of {_allItemsCount}";
+                CompletedItemsCount += response?.SavedArchiveItemIds?.Count ?? 0;
+                ProgressMessage = $"Bulk create/update archive items: {_completedItemsCount} of {_allItemsCount}";
 
                 // A null response is not treated as failure; the loop moves on to the next batch.
                 if (response is { Success: false })
@@ -157,16 +157,16 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
         {
             if (forceExit)
             {
-                _progressMessage = "Canceled";
+                ProgressMessage = "Canceled";
             }
             else
             {
                 // A count short of the total without a failure reason means some rows were skipped
                 // without the batch failing.
                 if (errors != null)
-                    _progressMessage = $"Import stopped after {_completedItemsCount} of {_allItemsCount} items. {errors}";
+                    ProgressMessage = $"Import stopped after {_completedItemsCount} of {_allItemsCount} items. {errors}";
                 else
-                    _progressMessage = _completedItemsCount == _allItemsCount
+                    ProgressMessage = _completedItemsCount == _allItemsCount
                         ? @"Operation Completed"
                         : $"Imported {_completedItemsCount} of {_allItemsCount}. Some items were not imported - see the log for details.";
             }

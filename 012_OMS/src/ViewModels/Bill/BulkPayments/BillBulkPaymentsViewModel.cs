@@ -1527,6 +1527,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
             else
                 PaymentPanel.PaymentViewModel.PaymentDate = DateTime.Now;
 
+            RaisePropertyChanged(() => SelectedVendor);
             TransactionPanel.PageType = PageType.BillPayment;
             TransactionPanel.VendorId = _selectedVendor?.Id;
             await TransactionPanel.Initialize();

@@ -55,15 +55,18 @@ namespace OMS.ViewModels.Bill.List
         CanStopAction
       );
 
-    public long CompletedItemsCount { get; private set; }
+    private long _completedItemsCount;
+    public long CompletedItemsCount { get => _completedItemsCount; private set => SetProperty(() => CompletedItemsCount, ref _completedItemsCount, value); }
 
-    public long AllItemsCount { get; private set; }
+    private long _allItemsCount;
+    public long AllItemsCount { get => _allItemsCount; private set => SetProperty(() => AllItemsCount, ref _allItemsCount, value); }
 
     public bool Processing { get; private set; }
 
     public bool Completed { get; private set; }
 
-    public string ProgressMessage { get; private set; }
+    private string _progressMessage;
+    public string ProgressMessage { get => _progressMessage; private set => SetProperty(() => ProgressMessage, ref _progressMessage, value); }
 
     protected Guid ActionIdentifier { get; set; }
 

@@ -56,6 +56,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private readonly NavigationExplorer _navigationExplorer;
         private string _offerName;
         private IList<CRMInventoryCreateOfferInventoryItemViewModel> _inventoryItems;
+        private ObservableRangeCollection<AttachFileViewModel> _attachmentFiles;
         /// <summary>
         /// This is the byte limit used for a single attached file and for the total of all
         /// attachments at save time.
@@ -103,7 +104,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         [RequiredRule(Order = 0)]
         public string OfferName { get => _offerName; set => SetProperty(() => OfferName, ref _offerName, value); }
 
-        public ObservableRangeCollection<AttachFileViewModel> AttachmentFiles { get; private set; }
+        public ObservableRangeCollection<AttachFileViewModel> AttachmentFiles { get => _attachmentFiles; private set => SetProperty(() => AttachmentFiles, ref _attachmentFiles, value); }
 
         public Guid? GroupId { get; set; }
 

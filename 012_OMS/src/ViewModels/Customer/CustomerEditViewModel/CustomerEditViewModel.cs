@@ -113,7 +113,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
   public virtual ObservableRangeCollection<Contacts.ContactCardItemViewModel> ContactCardModels
   {
     get => _contactCardModels;
-    set => _contactCardModels = value;
+    set => SetProperty(() => ContactCardModels, ref _contactCardModels, value);
   }
 
   private void LoadContactCards()

@@ -242,8 +242,8 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
     #region Basic
 
     /// <summary>
-    /// Resets the filter fields directly and raises one change notification with a null name, which
-    /// signals that all properties changed. It does not reload. ClearFilter calls RefreshData
+    /// Resets the filter fields directly and raises the change of every property once. It does not
+    /// reload. ClearFilter calls RefreshData
     /// afterwards.
     /// </summary>
     public void ClearFilterInternal()
@@ -259,7 +259,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
         _amountTo = null;
         _includeInReviewInvoices = false;
 
-        RaisePropertyChanged((string)null);
+        RaisePropertiesChanged();
     }
 
     /// <summary>

@@ -56,13 +56,13 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
     public long CompletedItemsCount
     {
         get => _completedItemsCount;
-        set => _completedItemsCount = value;
+        set => SetProperty(() => CompletedItemsCount, ref _completedItemsCount, value);
     }
 
     public long AllItemsCount
     {
         get => _allItemsCount;
-        set => _allItemsCount = value;
+        set => SetProperty(() => AllItemsCount, ref _allItemsCount, value);
     }
 
     public bool Processing
@@ -80,7 +80,7 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
     public string ProgressMessage
     {
         get => _progressMessage;
-        set => _progressMessage = value;
+        set => SetProperty(() => ProgressMessage, ref _progressMessage, value);
     }
 
     protected Guid ActionIdentifier { get; set; }

@@ -58,19 +58,19 @@ namespace OMS.ViewModels.Invoice.Dialogs
         }
 
         /// <summary>
-        /// These setters raise no change notification, so bound views only see new values when
-        /// something else refreshes them.
+        /// The counts and the message raise their change as the timer writes them; Processing and
+        /// Completed raise none, so a view only sees them when something else refreshes it.
         /// </summary>
         public long CompletedOrdersCount
         {
             get { return _completedOrdersCount; }
-            set { _completedOrdersCount = value; }
+            set { SetProperty(() => CompletedOrdersCount, ref _completedOrdersCount, value); }
         }
 
         public long AllOrdersCount
         {
             get { return _allOrdersCount; }
-            set { _allOrdersCount = value; }
+            set { SetProperty(() => AllOrdersCount, ref _allOrdersCount, value); }
         }
 
         public bool Processing
@@ -88,7 +88,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
         public string ProgressMessage
         {
             get { return _progressMessage; }
-            set { _progressMessage = value; }
+            set { SetProperty(() => ProgressMessage, ref _progressMessage, value); }
         }
 
         /// <summary>

@@ -63,14 +63,14 @@ namespace OMS.ViewModels.Item.Dimensions
             }
         }
 
-        public long CompletedItemsCount => _completedItemsCount;
-        public long AllItemsCount => _allItemsCount;
+        public long CompletedItemsCount { get => _completedItemsCount; private set => SetProperty(() => CompletedItemsCount, ref _completedItemsCount, value); }
+        public long AllItemsCount { get => _allItemsCount; private set => SetProperty(() => AllItemsCount, ref _allItemsCount, value); }
         public bool Processing => _processing;
         public bool Completed => _completed;
         public string ProgressMessage
         {
             get => _progressMessage;
-            private set => _progressMessage = value;
+            private set => SetProperty(() => ProgressMessage, ref _progressMessage, value);
         }
 
         protected Guid ActionIdentifier { get; set; }
@@ -236,8 +236,8 @@ namespace OMS.ViewModels.Item.Dimensions
             {
                 if (ActionProgressModel != null)
                 {
-                    _completedItemsCount = ActionProgressModel.CompletedTransactionCount;
-                    _allItemsCount = ActionProgressModel.AllTransactionCount;
+                    CompletedItemsCount = ActionProgressModel.CompletedTransactionCount;
+                    AllItemsCount = ActionProgressModel.AllTransactionCount;
                     ProgressMessage = $"Bulk create/update items: {_completedItemsCount} of {_allItemsCount}";
                 }
 

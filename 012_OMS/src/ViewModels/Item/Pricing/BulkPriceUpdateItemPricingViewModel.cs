@@ -55,11 +55,11 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
     private const string SellingPriceHeader = "Selling Price";
 
     private decimal? _percentA;
-    public decimal? PercentA { get => _percentA; set => _percentA = value; }
+    public decimal? PercentA { get => _percentA; set => SetProperty(() => PercentA, ref _percentA, value); }
     private decimal? _percentB;
-    public decimal? PercentB { get => _percentB; set => _percentB = value; }
+    public decimal? PercentB { get => _percentB; set => SetProperty(() => PercentB, ref _percentB, value); }
     private decimal? _percentC;
-    public decimal? PercentC { get => _percentC; set => _percentC = value; }
+    public decimal? PercentC { get => _percentC; set => SetProperty(() => PercentC, ref _percentC, value); }
 
     private bool _saveAsFixedA;
     public bool SaveAsFixedA { get => _saveAsFixedA; set => _saveAsFixedA = value; }

@@ -118,12 +118,12 @@ namespace OMS.ViewModels.Packing.CaseAllocation
         public int? IndexFrom
         {
             get => _indexFrom;
-            set => _indexFrom = value;
+            set => SetProperty(() => IndexFrom, ref _indexFrom, value);
         }
         public int? IndexTo
         {
             get => _indexTo;
-            set => _indexTo = value;
+            set => SetProperty(() => IndexTo, ref _indexTo, value);
         }
 
         [NotNegativeRule(Order = 0)]

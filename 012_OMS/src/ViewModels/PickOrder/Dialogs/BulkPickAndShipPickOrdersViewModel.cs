@@ -89,7 +89,7 @@ namespace OMS.ViewModels.PickOrder.Dialogs
             }
             set
             {
-                _completedOrdersCount = value;
+                SetProperty(() => CompletedOrdersCount, ref _completedOrdersCount, value);
             }
         }
 
@@ -101,7 +101,7 @@ namespace OMS.ViewModels.PickOrder.Dialogs
             }
             set
             {
-                _allOrdersCount = value;
+                SetProperty(() => AllOrdersCount, ref _allOrdersCount, value);
             }
         }
 
@@ -137,7 +137,7 @@ namespace OMS.ViewModels.PickOrder.Dialogs
             }
             set
             {
-                _progressMessage = value;
+                SetProperty(() => ProgressMessage, ref _progressMessage, value);
             }
         }
         public ObservableRangeCollection<NameDto> NotPickedOrders
@@ -148,7 +148,7 @@ namespace OMS.ViewModels.PickOrder.Dialogs
             }
             set
             {
-                _notPickedOrders = value;
+                SetProperty(() => NotPickedOrders, ref _notPickedOrders, value);
             }
         }
 

@@ -47,7 +47,7 @@ public class ContractLockRemoveViewModel : EditViewModel<ContractLockRemoveResul
     public string? ValidationMessage
     {
         get => _validationMessage;
-        private set => _validationMessage = value;
+        private set => SetProperty(() => ValidationMessage, ref _validationMessage, value);
     }
 
     /// <summary>

@@ -84,7 +84,7 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
         public long NotReservedInventoryItemsCount
         {
             get => Model.NotReservedInventoryItemsCount;
-            private set => Model.NotReservedInventoryItemsCount = value;
+            private set => SetProperty(() => NotReservedInventoryItemsCount, () => Model.NotReservedInventoryItemsCount, Model, value);
         }
 
         public long InventoryAdjustmentsCount => Model.InventoryAdjustmentsCount;
@@ -94,13 +94,13 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
         public long CompletedOrdersCount
         {
             get => _completedOrdersCount;
-            private set => _completedOrdersCount = value;
+            private set => SetProperty(() => CompletedOrdersCount, ref _completedOrdersCount, value);
         }
 
         public long AllOrdersCount
         {
             get => _allOrdersCount;
-            private set => _allOrdersCount = value;
+            private set => SetProperty(() => AllOrdersCount, ref _allOrdersCount, value);
         }
 
         public bool Processing
@@ -118,7 +118,7 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
         public string ProgressMessage
         {
             get => _progressMessage;
-            private set => _progressMessage = value;
+            private set => SetProperty(() => ProgressMessage, ref _progressMessage, value);
         }
 
         private BulkResolveNotProcessedSaleOrderItemsInputModel InputModel { get; set; }

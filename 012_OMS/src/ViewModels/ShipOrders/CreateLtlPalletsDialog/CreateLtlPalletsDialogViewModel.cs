@@ -91,6 +91,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
             set 
             {
                 _addPalletsCount = value;
+                RaisePropertyChanged();
 
                 // The Add command is enabled only for a count above zero, so the button state must
                 // be refreshed on every change.

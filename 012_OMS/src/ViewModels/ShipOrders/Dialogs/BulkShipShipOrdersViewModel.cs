@@ -53,13 +53,18 @@ public class BulkShipShipOrdersViewModel : EditViewModel
     public DelegateCommand OpenOrderCommand => GetCommand<DelegateCommand, INameModel>(() => OpenOrderCommand, OpenOrder);
     public DelegateCommand StopActionCommand => GetCommand<DelegateCommand>(() => StopActionCommand, StopAction, CanStopAction);
 
-    public long CompletedOrdersCount { get; private set; }
-    public long AllOrdersCount { get; private set; }
+    private long _completedOrdersCount;
+    public long CompletedOrdersCount { get => _completedOrdersCount; private set => SetProperty(() => CompletedOrdersCount, ref _completedOrdersCount, value); }
+    private long _allOrdersCount;
+    public long AllOrdersCount { get => _allOrdersCount; private set => SetProperty(() => AllOrdersCount, ref _allOrdersCount, value); }
     public bool Processing { get; private set; }
     public bool Completed { get; private set; }
-    public string? ProgressMessage { get; private set; } = null;
-    public ObservableRangeCollection<NameDto> NotShippedOrders { get; private set; }
-    public ObservableRangeCollection<NameDto> NotShippedOnHoldOrders { get; private set; }
+    private string? _progressMessage;
+    public string? ProgressMessage { get => _progressMessage; private set => SetProperty(() => ProgressMessage, ref _progressMessage, value); }
+    private ObservableRangeCollection<NameDto> _notShippedOrders;
+    public ObservableRangeCollection<NameDto> NotShippedOrders { get => _notShippedOrders; private set => SetProperty(() => NotShippedOrders, ref _notShippedOrders, value); }
+    private ObservableRangeCollection<NameDto> _notShippedOnHoldOrders;
+    public ObservableRangeCollection<NameDto> NotShippedOnHoldOrders { get => _notShippedOnHoldOrders; private set => SetProperty(() => NotShippedOnHoldOrders, ref _notShippedOnHoldOrders, value); }
 
     protected Guid ActionIdentifier { get; set; }
     protected BulkActionProgressModel? ActionProgressModel { get; set; }

@@ -86,7 +86,16 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
         }
     }
 
-    public SaleOrderCommissionItemViewModel SelectedModel { get; set; }
+    private SaleOrderCommissionItemViewModel _selectedModel;
+    public SaleOrderCommissionItemViewModel SelectedModel
+    {
+        get => _selectedModel;
+        set
+        {
+            _selectedModel = value;
+            RaisePropertyChanged(() => SelectedModel);
+        }
+    }
 
     public IList<OrderCommissionsItemPanelModel> OrderItems { get; set; }
     public ComplexCommissionPanelViewModel ComplexCommissionPanel { get; set; }

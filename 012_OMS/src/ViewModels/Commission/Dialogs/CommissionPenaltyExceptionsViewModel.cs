@@ -77,6 +77,8 @@ public class CommissionPenaltyExceptionsViewModel : BaseViewModel
 				// The search text is cleared only after a customer is actually added.
 				SelectedCustomerText = null;
 			}
+
+			RaisePropertyChanged(() => SelectedCustomer);
 		}
 	}
 

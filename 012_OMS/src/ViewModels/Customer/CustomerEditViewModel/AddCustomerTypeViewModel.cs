@@ -46,7 +46,7 @@ public partial class AddCustomerTypeViewModel : BaseViewModel
 
     public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => _customerTypes = value; }
 
-    public CustomerTypeDto CustomerType { get => _customerType; set => _customerType = value; }
+    public CustomerTypeDto CustomerType { get => _customerType; set { _customerType = value; RaisePropertyChanged(() => CustomerType); } }
 
     protected override void InitViewParamsInternal()
     {

@@ -501,6 +501,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             set
             {
                 Model.CustomerType = value;
+                RaisePropertyChanged(() => SelectedCustomerType);
             }
         }
 

@@ -50,7 +50,8 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
         public IList<TerminalSetting> Terminals { get; private set; }
 
-        public TerminalSetting SelectedTerminal { get; set; }
+        private TerminalSetting _selectedTerminal;
+        public TerminalSetting SelectedTerminal { get => _selectedTerminal; set => SetProperty(() => SelectedTerminal, ref _selectedTerminal, value); }
 
         public void Init()
         {

@@ -170,7 +170,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas { get => _dynamicDictionaryAreas; set => SetProperty(() => DynamicDictionaryAreas, ref _dynamicDictionaryAreas, value); }
 
-        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
+        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set { Model.DynamicDictionaryArea = value; RaisePropertyChanged(() => SelectedArea); } }
 
         #endregion Area
 

@@ -93,12 +93,14 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		GetAsyncCommand(() => SmartSuggestItemsCommand, SmartSuggestItems);
 
 	public ObservableCollection<ItemSubstitutedItemDisplayDto> SubstitutedItems { get => _substitutedItems; private set { _substitutedItems = value; RaisePropertyChanged(nameof(SubstitutedItems)); } }
-	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get; set; }
+	private ItemSubstitutedItemDisplayDto _selectedSubstitutedItem;
+	private ItemRelatedItemDisplayModel _selectedRelatedItem;
+	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get => _selectedSubstitutedItem; set { _selectedSubstitutedItem = value; RaisePropertyChanged(nameof(SelectedSubstitutedItem)); } }
 	public ObservableCollection<ItemRelatedItemDisplayModel> RelatedItems { get => _relatedItems; private set { _relatedItems = value; RaisePropertyChanged(nameof(RelatedItems)); } }
 	public ObservableCollection<ItemInvoiceDto> InvoiceItems { get => _invoiceItems; private set { _invoiceItems = value; RaisePropertyChanged(nameof(InvoiceItems)); } }
 	public ObservableCollection<BillOfMaterialItemInfoDto> BillOfMaterials { get => _billOfMaterials; private set { _billOfMaterials = value; RaisePropertyChanged(nameof(BillOfMaterials)); } }
 
-	public ItemRelatedItemDisplayModel SelectedRelatedItem { get; set; }
+	public ItemRelatedItemDisplayModel SelectedRelatedItem { get => _selectedRelatedItem; set { _selectedRelatedItem = value; RaisePropertyChanged(nameof(SelectedRelatedItem)); } }
 
 	public IList<long?> RelatedItemIds { get; private set; }
 	public long? SubstitutedItemId { get; private set; }

@@ -87,7 +87,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
 
         public List<KeyValuePair<int, string>> Actions { get => Model?.Actions ?? []; set { if (Model != null) Model.Actions = value; } }
 
-        public KeyValuePair<int, string> SelectedAction { get => Model?.SelectedAction ?? default; set { if (Model != null) Model.SelectedAction = value; } }
+        public KeyValuePair<int, string> SelectedAction { get => Model?.SelectedAction ?? default; set { if (Model != null) SetProperty(() => SelectedAction, () => Model.SelectedAction, Model, value); } }
 
         public bool KeepItemInOrder { get => Model?.KeepItemInOrder ?? false; set { if (Model != null) Model.KeepItemInOrder = value; } }
 

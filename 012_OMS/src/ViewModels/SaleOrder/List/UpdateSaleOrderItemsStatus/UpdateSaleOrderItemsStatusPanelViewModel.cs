@@ -97,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         #region Selected items
 
-        public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set { _selectedFilterItem = value; _ = RefreshView(); } }
+        public SellingItemModel SelectedFilterItem { get => _selectedFilterItem; set { _selectedFilterItem = value; RaisePropertyChanged(() => SelectedFilterItem); _ = RefreshView(); } }
 
         #endregion
 

@@ -169,7 +169,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
         public WarehouseDto SelectedWarehouse
         {
             get => _selectedWarehouse;
-            set => _selectedWarehouse = value;
+            set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value);
         }
         public bool CanDelete { get; set; }
         public bool IsOffline { get; set; }

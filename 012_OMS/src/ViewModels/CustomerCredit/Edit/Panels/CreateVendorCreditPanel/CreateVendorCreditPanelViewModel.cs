@@ -78,7 +78,11 @@ public class CreateVendorCreditPanelViewModel : DetailedPanelViewModel<IList<Cus
     public VendorListDto SelectedVendor
     {
         get => _selectedVendor;
-        set => _selectedVendor = value;
+        set
+        {
+            _selectedVendor = value;
+            RaisePropertyChanged(() => SelectedVendor);
+        }
     }
 
     public ObservableRangeCollection<VendorListDto> Vendors

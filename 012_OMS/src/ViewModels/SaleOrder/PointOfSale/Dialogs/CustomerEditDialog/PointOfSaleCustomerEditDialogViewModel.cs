@@ -1256,7 +1256,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     }
 
     public ObservableRangeCollection<PaymentTermDto> PaymentTerms { get => _paymentTerms; set => _paymentTerms = value; }
-    public PaymentTermDto SelectedPaymentTerm { get => Model?.PaymentSettings?.PaymentTerm; set => Model.PaymentSettings.PaymentTerm = value; }
+    public PaymentTermDto SelectedPaymentTerm { get => Model?.PaymentSettings?.PaymentTerm; set { Model.PaymentSettings.PaymentTerm = value; RaisePropertyChanged(() => SelectedPaymentTerm); } }
     /// <summary>
     /// Shows the root term's name only when the customer has no term of its own.
     /// </summary>

@@ -140,6 +140,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
         set
         {
             _selectedPoNumber = value;
+            RaisePropertyChanged(() => SelectedPoNumber);
             _ = InitReceiptByPoAsync();
         }
     }
@@ -153,7 +154,11 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
     public AssemblyOrderListItemDto SelectedAssemblyOrder
     {
         get => _selectedAssemblyOrder;
-        set => _selectedAssemblyOrder = value;
+        set
+        {
+            _selectedAssemblyOrder = value;
+            RaisePropertyChanged(() => SelectedAssemblyOrder);
+        }
     }
 
     public System.Collections.ObjectModel.ObservableCollection<BrandDto> Brands

@@ -48,7 +48,7 @@ public class AttentionItemReceiptUserViewModel : BaseViewModel
 
     //Properties
 
-    public UserListItemModel SelectedUser { get => _selectedUser; set => _selectedUser = value; }
+    public UserListItemModel SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
 
     public ObservableRangeCollection<UserListItemModel> Users
     {

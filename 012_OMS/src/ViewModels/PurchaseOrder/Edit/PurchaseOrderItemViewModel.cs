@@ -831,7 +831,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
+        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set { Model.DynamicDictionaryArea = value; RaisePropertyChanged(() => SelectedArea); } }
 
         /// <summary>
         /// Lines match for duplicate purposes when item, unit of measure, primary description text

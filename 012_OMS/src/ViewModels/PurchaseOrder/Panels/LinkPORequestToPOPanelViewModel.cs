@@ -89,6 +89,7 @@ namespace OMS.ViewModels.PurchaseOrder.Panels
             set
             {
                 POList.SelectedVendor = value;
+                RaisePropertyChanged(() => SelectedVendor);
 
                 POList.Search().Forget();
             }
@@ -101,6 +102,7 @@ namespace OMS.ViewModels.PurchaseOrder.Panels
             set
             {
                 POList.SelectedPoNumber = value;
+                RaisePropertyChanged(() => SelectedPoNumber);
 
                 POList.Search().Forget();
             }
@@ -113,6 +115,7 @@ namespace OMS.ViewModels.PurchaseOrder.Panels
             set
             {
                 POList.SelectedWarehouse = value;
+                RaisePropertyChanged(() => SelectedWarehouse);
 
                 POList.Search().Forget();
             }

@@ -118,7 +118,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
         public VendorContactCardItemViewModel SelectedModel
         {
             get { return _selectedModel; }
-            set { _selectedModel = value; }
+            set { _selectedModel = value; RaisePropertyChanged(() => SelectedModel); }
         }
 
         /// <summary>

@@ -357,7 +357,11 @@ namespace OMS.ViewModels.VendorCredit.Edit
         public VendorCreditItemViewModel SelectedItem
         {
             get => SelectedOrderItem;
-            set => SelectedOrderItem = value;
+            set
+            {
+                SelectedOrderItem = value;
+                RaisePropertyChanged(() => SelectedItem);
+            }
         }
 
         public decimal SubTotal

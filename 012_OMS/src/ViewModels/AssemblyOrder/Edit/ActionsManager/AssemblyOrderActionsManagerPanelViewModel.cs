@@ -105,7 +105,7 @@ public class AssemblyOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
     public KeyValuePair<int, string> SelectedAction
     {
         get => Model.SelectedAction;
-        set => Model.SelectedAction = value;
+        set => SetProperty(() => SelectedAction, () => Model.SelectedAction, Model, value);
     }
 
     public string WarningMessage

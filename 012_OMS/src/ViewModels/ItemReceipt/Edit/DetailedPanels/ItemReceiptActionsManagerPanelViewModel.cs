@@ -109,7 +109,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         public KeyValuePair<int, string> SelectedAction
         {
             get => Model.SelectedAction;
-            set => Model.SelectedAction = value;
+            set => SetProperty(() => SelectedAction, () => Model.SelectedAction, Model, value);
         }
 
         public bool CanApplyToAll { get; set; }

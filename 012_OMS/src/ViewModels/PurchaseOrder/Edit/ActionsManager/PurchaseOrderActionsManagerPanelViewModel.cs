@@ -112,7 +112,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
     public KeyValuePair<int, string> SelectedAction
     {
         get => Model.SelectedAction;
-        set => Model.SelectedAction = value;
+        set => SetProperty(() => SelectedAction, () => Model.SelectedAction, Model, value);
     }
 
     public bool KeepItemInOrder

@@ -39,7 +39,7 @@ public class AllocatePackageViewModel : ValidationViewModel
     public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog, CanSaveDialog);
     
     public ObservableRangeCollection<PackageItemDto> PackagingTypes { get => _packagingTypes; private set => _packagingTypes = value; }
-    public PackageItemDto SelectedPackageType { get => _selectedPackageType; set => _selectedPackageType = value; }
+    public PackageItemDto SelectedPackageType { get => _selectedPackageType; set => SetProperty(() => SelectedPackageType, ref _selectedPackageType, value); }
 
     [RequiredRule]
     public int? PackagesCount { get => _packagesCount; set => SetProperty(() => PackagesCount, ref _packagesCount, value); }

@@ -64,7 +64,11 @@ namespace OMS.ViewModels.Packing
         public FreightPackingDto SelectedFreightPacking
         {
             get => _selectedFreightPacking;
-            set => _selectedFreightPacking = value;
+            set
+            {
+                _selectedFreightPacking = value;
+                RaisePropertyChanged(() => SelectedFreightPacking);
+            }
         }
  
         public ObservableRangeCollection<FreightPackingDto> FreightPackings

@@ -440,7 +440,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		}
 	}
 
-	public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
+	public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set { Model.DynamicDictionaryArea = value; RaisePropertyChanged(() => SelectedArea); } }
 
 	public void SelectInternal(bool value)
 	{

@@ -154,7 +154,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public decimal? ScannedQty { get => Model.ScannedQty ?? 0; set { Model.ScannedQty = value; RaisePropertyChanged(() => ScannedQty); } }
     public override bool IsHeader => Model.IsHeader;
     public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas => _dynamicDictionaryAreas;
-    public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
+    public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set { Model.DynamicDictionaryArea = value; RaisePropertyChanged(() => SelectedArea); } }
     public decimal? TotalWeight => Model.TotalWeight;
     /// <summary>
     /// A shipped line is read-only even when the order itself is editable.

@@ -66,10 +66,10 @@ public class AssignTruckTypeViewModel : BaseViewModel
     
     public ObservableRangeCollection<NameDto> TruckTypes { get => _truckTypes; set => _truckTypes = value; }
 
-    public NameDto SelectedTruckType { get => _selectedTruckType; set => _selectedTruckType = value; }
+    public NameDto SelectedTruckType { get => _selectedTruckType; set { _selectedTruckType = value; RaisePropertyChanged(() => SelectedTruckType); } }
 
     public ObservableRangeCollection<DriverListDto> Drivers { get => _drivers; set => _drivers = value; }
-    public DriverListDto Driver { get => _driver; set => _driver = value; }
+    public DriverListDto Driver { get => _driver; set { _driver = value; RaisePropertyChanged(() => Driver); } }
 
     
     /// <summary>

@@ -59,7 +59,7 @@ public class AssignZoneViewModel : BaseViewModel
         GetCommand<DelegateCommand, string>(() => AddNewZoneCommand, AddZone);
 
     public ObservableRangeCollection<NameDto> Zones { get => _zones; set => _zones = value; }
-    public NameDto ShippingZone { get => _shippingZone; set => _shippingZone = value; }
+    public NameDto ShippingZone { get => _shippingZone; set { _shippingZone = value; RaisePropertyChanged(() => ShippingZone); } }
     /// <summary>
     /// An empty "Ids" list counts as no input, so Save takes the return-only path.
     /// </summary>

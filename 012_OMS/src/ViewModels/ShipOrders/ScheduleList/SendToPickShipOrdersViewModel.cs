@@ -100,7 +100,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public bool SaveToSettings { get => _saveToSettings; set => _saveToSettings = value; }
 
-        public SendToPickOrderCreationType CreationType { get => _creationType; set => _creationType = value; }
+        public SendToPickOrderCreationType CreationType { get => _creationType; set { _creationType = value; RaisePropertyChanged(() => CreationType); } }
 
         public bool ShowCreateForEachShipOrder
         {

@@ -232,7 +232,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             }
         }
 
-        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
+        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set { Model.DynamicDictionaryArea = value; RaisePropertyChanged(() => SelectedArea); } }
         #endregion
         #region Methods
 

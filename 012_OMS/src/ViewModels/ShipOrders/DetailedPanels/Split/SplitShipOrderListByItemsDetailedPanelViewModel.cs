@@ -79,7 +79,11 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
     public NameDto SelectedShippingZone
     {
         get => _selectedShippingZone;
-        set => _selectedShippingZone = value;
+        set
+        {
+            _selectedShippingZone = value;
+            RaisePropertyChanged(() => SelectedShippingZone);
+        }
     }
 
     public ObservableRangeCollection<ShipOrderSplitMode> SplitModes

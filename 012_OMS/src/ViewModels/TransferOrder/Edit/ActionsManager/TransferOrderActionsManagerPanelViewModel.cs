@@ -106,7 +106,7 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
     public KeyValuePair<int, string> SelectedAction
     {
         get => Model?.SelectedAction ?? default;
-        set => Model.SelectedAction = value;
+        set => SetProperty(() => SelectedAction, () => Model.SelectedAction, Model, value);
     }
     
     public string WarningMessage

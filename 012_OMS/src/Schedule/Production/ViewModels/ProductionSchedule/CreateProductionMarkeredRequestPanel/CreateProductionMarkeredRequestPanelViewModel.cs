@@ -153,7 +153,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
 
     public List<CreateProductionMarkeredRequestDimensionGroupItemModel> MarkerChartItems { get => _markerChartItems; set => _markerChartItems = value; }
 
-    public MarkerShortDto SelectedMarker { get => _selectedMarker; set => _selectedMarker = value; }
+    public MarkerShortDto SelectedMarker { get => _selectedMarker; set { _selectedMarker = value; RaisePropertyChanged(() => SelectedMarker); } }
 
     public ObservableRangeCollection<MarkerShortDto> Markers { get => _markers; set => _markers = value; }
 
@@ -189,7 +189,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
     /// </summary>
     public bool ShowCalculationError => CalculationErrorPercent != 0 && CalculationErrorPercent.HasValue;
 
-    public NameDto WorkOrderTemplate { get => _workOrderTemplate; set => _workOrderTemplate = value; }
+    public NameDto WorkOrderTemplate { get => _workOrderTemplate; set { _workOrderTemplate = value; RaisePropertyChanged(() => WorkOrderTemplate); } }
 
     public ObservableRangeCollection<NameDto> WorkOrderTemplates { get => _workOrderTemplates; set => _workOrderTemplates = value; }
 

@@ -181,7 +181,7 @@ namespace OMS.ViewModels
             }
             set
             {
-                _selectedEmailTemplate = value;
+                SetProperty(() => SelectedEmailTemplate, ref _selectedEmailTemplate, value);
             }
         }
 

@@ -273,7 +273,7 @@ namespace OMS.ViewModels
 
         public ObservableRangeCollection<EmailShortcutDto> EmailShortcuts { get => _emailShortcuts; set => _emailShortcuts = value; }
 
-        public virtual EmailTemplateDto SelectedEmailTemplate { get => _selectedEmailTemplate; set => _selectedEmailTemplate = value; }
+        public virtual EmailTemplateDto SelectedEmailTemplate { get => _selectedEmailTemplate; set => SetProperty(() => SelectedEmailTemplate, ref _selectedEmailTemplate, value); }
 
         public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
@@ -1299,7 +1299,7 @@ namespace OMS.ViewModels
 
         public ObservableCollection<OutgoingEmailSenderOption> FromOptions { get => _fromOptions; set => _fromOptions = value; }
 
-        public OutgoingEmailSenderOption SelectedFromOption { get => _selectedFromOption; set => _selectedFromOption = value; }
+        public OutgoingEmailSenderOption SelectedFromOption { get => _selectedFromOption; set => SetProperty(() => SelectedFromOption, ref _selectedFromOption, value); }
 
         public Shared.Common.Enums.OutgoingEmailSenderChoice SenderChoiceToSend =>
             _sendEmailSenderResolutionHelper.ResolveSenderChoiceToSend(HasRow, HasConfiguredSender, SelectedFromOption?.Choice);

@@ -389,9 +389,9 @@ namespace OMS.ViewModels.Item
             set => _serviceTypes = value;
         }
 
-        public CarrierDto Carrier { get => _carrier; set => _carrier = value; }
+        public CarrierDto Carrier { get => _carrier; set => SetProperty(() => Carrier, ref _carrier, value); }
 
-        public ECommerceServiceTypeDto ServiceType { get => _serviceType; set => _serviceType = value; }
+        public ECommerceServiceTypeDto ServiceType { get => _serviceType; set => SetProperty(() => ServiceType, ref _serviceType, value); }
 
         public ObservableRangeCollection<NameDto> PackageTypes
         {
@@ -402,7 +402,7 @@ namespace OMS.ViewModels.Item
         public NameDto SelectedPackageType
         {
             get => _packageType;
-            set => _packageType = value;
+            set => SetProperty(() => SelectedPackageType, ref _packageType, value);
         }
 
         public IList<ItemSyncRuleType> SyncRules { get => _syncRules; set => SetProperty(() => SyncRules, ref _syncRules, value); }
@@ -410,7 +410,7 @@ namespace OMS.ViewModels.Item
         public ItemSyncRuleType SyncAs
         {
             get => _syncAs;
-            set => _syncAs = value;
+            set => SetProperty(() => SyncAs, ref _syncAs, value);
         }
 
         [NotNegativeRule(Order = 0, ErrorMessageCode = "v_notNegativeValue")]
@@ -655,7 +655,7 @@ namespace OMS.ViewModels.Item
         public DutyListItemDto SelectedTariff
         {
             get => _selectedTariff;
-            set => _selectedTariff = value;
+            set => SetProperty(() => SelectedTariff, ref _selectedTariff, value);
         }
 
         public ObservableRangeCollection<DutyListItemDto> Tariffs
@@ -667,7 +667,7 @@ namespace OMS.ViewModels.Item
         public DutyListItemDto SelectedDuty
         {
             get => _selectedDuty;
-            set => _selectedDuty = value;
+            set => SetProperty(() => SelectedDuty, ref _selectedDuty, value);
         }
 
         public ObservableRangeCollection<DutyListItemDto> Duties

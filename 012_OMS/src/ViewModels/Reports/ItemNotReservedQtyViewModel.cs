@@ -86,7 +86,8 @@ public partial class ItemNotReservedQtyViewModel : BaseReportViewModel<ItemNotRe
 
     public ObservableRangeCollection<CustomerShortDto> Customers { get; private set; }
 
-    public CustomerShortDto SelectedCustomer { get; set; }
+    private CustomerShortDto _selectedCustomer;
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
 
     public ObservableRangeCollection<WarehouseDto> Warehouses { get; private set; }
 

@@ -357,7 +357,7 @@ namespace OMS.ViewModels.User
         public NameDto Warehouse
         {
             get { return Model.Warehouse; }
-            set { Model.Warehouse = value; }
+            set { SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); }
         }
 
         public CustomerShortDto Customer

@@ -119,7 +119,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
     public EmailTemplateDto CustomerOrderUpdatesEmailTemplate
     {
         get => _customerOrderUpdatesEmailTemplate;
-        set => _customerOrderUpdatesEmailTemplate = value;
+        set => SetProperty(() => CustomerOrderUpdatesEmailTemplate, ref _customerOrderUpdatesEmailTemplate, value);
     }
 
     public ObservableRangeCollection<EmailTemplateDto> CustomerOrderUpdatesEmailTemplates

@@ -145,7 +145,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     #endregion Summary
 
     public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts { get => _chartOfAccounts; set => _chartOfAccounts = value; }
-    public ChartOfAccountShortInfoDto SelectedChartOfAccount { get => Model.ChartOfAccount; set => Model.ChartOfAccount = value; }
+    public ChartOfAccountShortInfoDto SelectedChartOfAccount { get => Model.ChartOfAccount; set => SetProperty(() => SelectedChartOfAccount, () => Model.ChartOfAccount, Model, value); }
 
     public string CashRegisterName => Model.CashRegister?.Name;
     public string WarehouseName => Model.CashRegister?.Warehouse?.Name;

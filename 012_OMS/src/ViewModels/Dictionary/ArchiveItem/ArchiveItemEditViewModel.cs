@@ -218,7 +218,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             }
         }
 
-        public SellingItemModel SelectedReplaceOnSyncItem { get => _selectedReplaceOnSyncItem; set => _selectedReplaceOnSyncItem = value; }
+        public SellingItemModel SelectedReplaceOnSyncItem { get => _selectedReplaceOnSyncItem; set { _selectedReplaceOnSyncItem = value; RaisePropertyChanged(() => SelectedReplaceOnSyncItem); } }
 
         public IList<ItemSyncRuleType> SyncRules => _syncRules;
 

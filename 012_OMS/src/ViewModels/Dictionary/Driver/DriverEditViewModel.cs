@@ -68,7 +68,7 @@ namespace OMS.ViewModels.Dictionary.Driver
                 ValidateNameUnique().Forget();
             }
         }
-        public UserModel User { get => _user; set => _user = value; }
+        public UserModel User { get => _user; set { _user = value; RaisePropertyChanged(() => User); } }
 
         public bool IsInactive => Model.IsInactive;
         public ObservableRangeCollection<UserModel> Users => _users;

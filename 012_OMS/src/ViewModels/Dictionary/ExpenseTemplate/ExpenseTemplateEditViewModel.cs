@@ -53,7 +53,7 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
         public bool IsNameUnique { get => _isNameUnique; private set => _isNameUnique = value; }
 
         private ExpenseTemplateItemViewModel _selectedModel;
-        public ExpenseTemplateItemViewModel SelectedModel { get => _selectedModel; set => _selectedModel = value; }
+        public ExpenseTemplateItemViewModel SelectedModel { get => _selectedModel; set => SetProperty(() => SelectedModel, ref _selectedModel, value); }
 
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]

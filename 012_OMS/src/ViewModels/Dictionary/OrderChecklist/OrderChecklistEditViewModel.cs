@@ -88,7 +88,7 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 	public List<NameDescriptionDto> Categories => _categories;
 	public List<NameDescriptionDto> SelectedCategories => Model.Categories;
 
-	public OrderChecklistEditItemViewModel SelectedItem { get => _selectedItem; set => _selectedItem = value; }
+	public OrderChecklistEditItemViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
 
 	public ObservableRangeCollection<OrderChecklistEditItemViewModel> Items => _dictionaryItems;
 

@@ -68,7 +68,7 @@ public class ShipmentPortEditViewModel : EditViewModel<ShipmentPortDto>
     public ShipmentPortType Type
     {
         get => Model.Type;
-        set => Model.Type = value;
+        set => SetProperty(() => Type, () => Model.Type, Model, value);
     }
 
     public List<ShipmentPortType> Types

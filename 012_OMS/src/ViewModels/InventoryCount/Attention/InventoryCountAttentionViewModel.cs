@@ -64,7 +64,7 @@ namespace OMS.ViewModels.InventoryCount.Attention
 
 		public ObservableCollection<NameDto> Locations { get; }
 
-		public NameDto SelectedWarehouse { get => _selectedWarehouse; set => _selectedWarehouse = value; }
+		public NameDto SelectedWarehouse { get => _selectedWarehouse; set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value); }
 
 		public NameDto LocationToAssign { get => _locationToAssign; set => SetProperty(() => LocationToAssign, ref _locationToAssign, value); }
 

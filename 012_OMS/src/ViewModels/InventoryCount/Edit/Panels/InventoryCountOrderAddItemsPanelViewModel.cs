@@ -86,7 +86,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
         public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => _vendors = value; }
 
-        public VendorListDto SelectedVendor { get => _selectedVendor; set => _selectedVendor = value; }
+        public VendorListDto SelectedVendor { get => _selectedVendor; set => SetProperty(() => SelectedVendor, ref _selectedVendor, value); }
 
         public List<KeyValuePair<string, object>> ActiveStates { get; set; }
 
@@ -106,7 +106,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
         public List<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => _selectedCategories = value; }
 
-        public InventoryLocationListDto Location { get => _location; set => _location = value; }
+        public InventoryLocationListDto Location { get => _location; set => SetProperty(() => Location, ref _location, value); }
 
         [ListRequiredRule]
         public List<InventoryLocationListDto> FilterLocations { get => _filterLocations; set => SetProperty(() => FilterLocations, ref _filterLocations, value); }

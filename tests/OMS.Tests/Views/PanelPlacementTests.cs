@@ -379,12 +379,13 @@ public class PanelPlacementTests
     };
 
     /// <summary>
-    /// A property that a view binds as a tab control's SelectedValue, SelectedItem or SelectedIndex, or as a tab's IsSelected,
-    /// and that code sets (a call of its setter other than its own), raises its change when it is set (SetProperty or
-    /// RaisePropertyChanged naming it, as MethodCalls.Raises reads it), so the tab that code selects shows.
+    /// A property that a view binds as any element's SelectedValue, SelectedItem or SelectedIndex (a tab control, combo box,
+    /// list, grid...), or as a tab's IsSelected, and that code sets (a call of its setter other than its own), raises its
+    /// change when it is set (SetProperty or RaisePropertyChanged naming it, as MethodCalls.Raises reads it), so the
+    /// selection that code makes shows.
     /// </summary>
     [Fact]
-    public void A_tab_selection_that_a_view_binds_and_code_sets_raises_its_change()
+    public void A_selection_that_a_view_binds_and_code_sets_raises_its_change()
     {
         using var views = new ViewBindings(true);
         var failing = new SortedSet<string>();
@@ -395,7 +396,7 @@ public class PanelPlacementTests
                 .Select(call => call.Name[4..])).ToHashSet();
             foreach (var (type, bound) in views.Bound.Where(entry => Path.GetFileName(entry.Key.Assembly.Location) == assembly))
             {
-                foreach (var name in bound.Where(b => b.Attribute is "SelectedValue" or "SelectedItem" or "SelectedIndex" && b.Element.Name.LocalName.Contains("Tab") || b.Attribute == "IsSelected" && b.Element.Name.LocalName.EndsWith("TabItem"))
+                foreach (var name in bound.Where(b => b.Attribute is "SelectedValue" or "SelectedItem" or "SelectedIndex" || b.Attribute == "IsSelected" && b.Element.Name.LocalName.EndsWith("TabItem"))
                     .Select(b => b.Path).Where(path => Regex.IsMatch(path, @"^\w+$") && set.Contains(path)).Distinct())
                 {
                     if (ViewBindings.Property(type, name) is { SetMethod.IsPublic: true, DeclaringType: { } holder } && Path.GetFileName(holder.Assembly.Location) == assembly

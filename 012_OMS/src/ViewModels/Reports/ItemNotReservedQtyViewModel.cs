@@ -37,6 +37,10 @@ public partial class ItemNotReservedQtyViewModel : BaseReportViewModel<ItemNotRe
     private readonly ICheckAdminVerificationManager _checkAdminVerificationManager;
 
     private bool _selectAll;
+    private CustomerShortDto _selectedCustomer;
+    private ObservableRangeCollection<WarehouseDto> _selectedWarehouses;
+    private string _upc;
+    private string _description;
 
     /// <summary>
     /// Receives two ReportDataSourceService instances: one goes to the base report and the other is
@@ -86,17 +90,17 @@ public partial class ItemNotReservedQtyViewModel : BaseReportViewModel<ItemNotRe
 
     public ObservableRangeCollection<CustomerShortDto> Customers { get; private set; }
 
-    public CustomerShortDto SelectedCustomer { get; set; }
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
 
     public ObservableRangeCollection<WarehouseDto> Warehouses { get; private set; }
 
-    public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get; set; }
+    public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set { _selectedWarehouses = value; RaisePropertyChanged(() => SelectedWarehouses); } }
 
     public bool SelectAll => _selectAll;
 
-    public string Upc { get; set; }
+    public string Upc { get => _upc; set => SetProperty(() => Upc, ref _upc, value); }
     
-    public string Description { get; set; }
+    public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
 
     public decimal TotalSales { get; private set; }
 

@@ -72,6 +72,7 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
         private bool _includeAllItemClasses;
         private bool _onlyItemsWithNotZeroQty;
         private bool _showOnlyReturns;
+        private bool _showCost;
         private decimal _totalSales;
         private decimal _totalDiscount;
         private decimal _totalAmount;
@@ -299,7 +300,11 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
             set { _onlyItemsWithNotZeroQty = value; RaisePropertyChanged(() => OnlyItemsWithNotZeroQty); }
         }
 
-        public bool ShowCost { get; set; }
+        public bool ShowCost
+        {
+            get => _showCost;
+            set { _showCost = value; RaisePropertyChanged(() => ShowCost); }
+        }
 
         public bool ShowOnlyReturns
         {
@@ -455,8 +460,7 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
             Filter.ShowCost = ShowCost;
             Filter.ShowOnlyReturns = ShowOnlyReturns;
 
-            // ShowCost is a plain auto-property that raises nothing when set, so the change is
-            // announced here, after the filter is built. ColumnSelector.Refresh then re-reads the
+            // The ShowCost change is announced again here, after the filter is built. ColumnSelector.Refresh then re-reads the
             // () => ShowCost lambdas given in InitColumnPicker, which show or hide the cost
             // columns.
             RaisePropertyChanged(() => ShowCost);

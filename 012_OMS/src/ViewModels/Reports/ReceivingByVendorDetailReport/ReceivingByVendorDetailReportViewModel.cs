@@ -186,9 +186,9 @@ public partial class ReceivingByVendorDetailReportViewModel : BaseSalesRepReport
     /// These two are auto-properties and raise no change notice when set; ApplySearchParams raises
     /// it for both so the column picker can re-read them.
     /// </summary>
-    public bool ShowPurchaseOrders { get; set; }
+    public bool ShowPurchaseOrders { get => _showPurchaseOrders; set { _showPurchaseOrders = value; RaisePropertyChanged(() => ShowPurchaseOrders); } }
 
-    public bool ShowCost { get; set; }
+    public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(() => ShowCost); } }
 
     public bool IncludeAllCategories
     {

@@ -172,7 +172,7 @@ public partial class ReceivingByVendorSummaryReportViewModel : BaseSalesRepRepor
         set { _selectedDepartments = value; RaisePropertyChanged(() => SelectedDepartments, false, true); }
     }
     
-    public bool ShowCost { get; set; }
+    public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(() => ShowCost, false, true); } }
 
     public bool IncludeAllCategories
     {
@@ -479,8 +479,7 @@ public partial class ReceivingByVendorSummaryReportViewModel : BaseSalesRepRepor
         Filter.IncludeInReviewBills = IncludeInReviewBills;
         Filter.IncludeProformaBills = IncludeProformaBills;
 
-        // ShowCost is an auto property that raises no change of its own, so the notification is
-        // raised here. Then the column picker refreshes, because several columns are visible only
+        // The ShowCost notification is raised again here. Then the column picker refreshes, because several columns are visible only
         // while ShowCost is true.
         RaisePropertyChanged(() => ShowCost, false, true);
         ColumnSelector.Refresh();

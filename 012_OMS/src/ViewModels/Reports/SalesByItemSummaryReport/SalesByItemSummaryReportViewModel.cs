@@ -386,7 +386,13 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
 
     #endregion
 
-    public bool ShowCost { get; set; }
+    private bool _showCost;
+
+    public bool ShowCost
+    {
+        get { return _showCost; }
+        set { _showCost = value; RaisePropertyChanged(() => ShowCost); }
+    }
 
     private decimal _totalSales;
 
@@ -561,7 +567,13 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
         set { _groupByUnitOfMeasure = value; RaisePropertyChanged(() => GroupByUnitOfMeasure); }
     }
 
-    public bool ShowCommission { get; set; }
+    private bool _showCommission;
+
+    public bool ShowCommission
+    {
+        get { return _showCommission; }
+        set { _showCommission = value; RaisePropertyChanged(() => ShowCommission); }
+    }
 
     private SaleOrderShippingStatus? _selectedSaleOrderShippingStatus;
 
@@ -909,8 +921,7 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
         Filter.GroupByArea = false;
         Filter.NeedItemColorSize = true;
         
-        // ShowCost and ShowCommission are plain auto-properties, so the notifications are raised
-        // here, before the column selector re-evaluates the visibility conditions that depend on
+        // The ShowCost and ShowCommission notifications are raised again here, before the column selector re-evaluates the visibility conditions that depend on
         // them.
         RaisePropertyChanged(() => ShowCost);
         RaisePropertyChanged(() => ShowCommission);

@@ -142,6 +142,7 @@ namespace OMS.Schedule.Production.ViewModels.Production
             // Cleared on the field before the base clear so the following search runs without the
             // batch filter.
             _batchNumber = default;
+            RaisePropertyChanged(() => BatchNumber);
             await base.ClearFilter();
         }
         #endregion

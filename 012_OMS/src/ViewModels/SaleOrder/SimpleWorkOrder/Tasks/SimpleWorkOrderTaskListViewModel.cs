@@ -153,6 +153,9 @@ public class SimpleWorkOrderTaskListViewModel : ListViewModel<SimpleWorkOrderTas
         Customer = null;
         SaleOrderNumber = null;
         WorkOrderNumber = null;
+        RaisePropertyChanged(() => DueDate);
+        RaisePropertyChanged(() => SaleOrderNumber);
+        RaisePropertyChanged(() => WorkOrderNumber);
 
         // The item search child keeps its own state, so it has to be cleared separately from the
         // fields above.

@@ -237,7 +237,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
 
         public decimal TotalCost { get => _totalCost; set => _totalCost = value; }
 
-        public ObservableRangeCollection<ItemShippingOrderItemViewModel> Items { get => _items; set => _items = value; }
+        public ObservableRangeCollection<ItemShippingOrderItemViewModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
         public ObservableRangeCollection<NameDto> ShippingMethods { get => _shippingMethods; set => _shippingMethods = value; }
 

@@ -63,7 +63,8 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
         private readonly CustomerTypeService _customerTypeService;
         private readonly ICheckAdminVerificationManager _checkAdminVerificationManager;
 
-        public SearchItemViewModel SearchItemViewModel { get; set; }
+        private SearchItemViewModel _searchItemViewModel;
+        public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set { _searchItemViewModel = value; RaisePropertyChanged(() => SearchItemViewModel); } }
         
         private ObservableRangeCollection<WarehouseDto> _warehouses;
         public ObservableRangeCollection<WarehouseDto> Warehouses

@@ -134,7 +134,8 @@ namespace OMS.ViewModels.Reports.ExpirationDateReport
             }
         }
 
-        public SearchItemViewModel SearchItemViewModel { get; set; }
+        private SearchItemViewModel _searchItemViewModel;
+        public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set { _searchItemViewModel = value; RaisePropertyChanged(() => SearchItemViewModel); } }
 
         public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; private set; }
 
@@ -142,7 +143,8 @@ namespace OMS.ViewModels.Reports.ExpirationDateReport
 
         public ItemReceiptQuickViewDetailedPanelViewModel ItemReceiptQuickViewDetailedPanel { get; private set; }
 
-        public ListFilterDateRangeRequiredViewModel ListFilterDateRange { get; set; }
+        private ListFilterDateRangeRequiredViewModel _listFilterDateRange;
+        public ListFilterDateRangeRequiredViewModel ListFilterDateRange { get => _listFilterDateRange; set { _listFilterDateRange = value; RaisePropertyChanged(() => ListFilterDateRange); } }
 
         public string Sku { get => _sku; set { _sku = value; RaisePropertyChanged(() => Sku); } }
         

@@ -122,7 +122,8 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
 
         #region Properties
 
-        public ListFilterDateRangeRequiredViewModel ListFilterDateRange { get; set; }
+        private ListFilterDateRangeRequiredViewModel _listFilterDateRange;
+        public ListFilterDateRangeRequiredViewModel ListFilterDateRange { get => _listFilterDateRange; set { _listFilterDateRange = value; RaisePropertyChanged(() => ListFilterDateRange); } }
 
         public InvoiceQuickViewPanelViewModel InvoiceQuickViewDetailedPanel { get; set; }        
         public CustomerCreditQuickViewPanelViewModel CustomerCreditQuickViewDetailedPanel { get; set; }

@@ -173,7 +173,8 @@ namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
         public DelegateCommand OpenDetailReportCommand => GetCommand(() => OpenDetailReportCommand, OpenDetailReport);
         public SimpleAsyncDelegateCommand ExportExcelCommand => GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
 
-        public SearchItemViewModel SearchItemViewModel { get; set; }
+        private SearchItemViewModel _searchItemViewModel;
+        public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set { _searchItemViewModel = value; RaisePropertyChanged(() => SearchItemViewModel); } }
 
         public SalesByItemSummaryReport.CommissionDetailed.SalesByItemSummaryReportCommissionDetailedViewModel CommissionDetailedViewModel { get; }
 

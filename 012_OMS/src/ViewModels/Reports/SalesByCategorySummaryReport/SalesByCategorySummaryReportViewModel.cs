@@ -125,7 +125,8 @@ public class SalesByCategorySummaryReportViewModel : BaseSalesRepReportViewModel
 
       public DelegateCommand OpenDetailReportCommand => GetCommand(() => OpenDetailReportCommand, OpenDetailReport);
     public SimpleAsyncDelegateCommand ExportExcelCommand => GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
-    public SearchItemViewModel SearchItemViewModel { get; set; }
+    private SearchItemViewModel _searchItemViewModel;
+    public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set { _searchItemViewModel = value; RaisePropertyChanged(() => SearchItemViewModel); } }
 
     public ObservableRangeCollection<NameDescriptionDto> ItemClasses
     {

@@ -118,7 +118,8 @@ public class SalesByColorSummaryReportViewModel : BaseSalesRepReportViewModel<
     public SimpleAsyncDelegateCommand ExportExcelCommand =>
         GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
 
-    public SearchItemViewModel SearchItemViewModel { get; set; }
+    private SearchItemViewModel _searchItemViewModel;
+    public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set => SetProperty(() => SearchItemViewModel, ref _searchItemViewModel, value); }
     public SalesByItemSummaryReportCommissionDetailedViewModel CommissionDetailedViewModel { get; }
     public ObservableRangeCollection<NameDescriptionDto> ItemClasses { get => _itemClasses; set => SetProperty(() => ItemClasses, ref _itemClasses, value); }
     public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses { get => _selectedItemClasses; set => SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value); }

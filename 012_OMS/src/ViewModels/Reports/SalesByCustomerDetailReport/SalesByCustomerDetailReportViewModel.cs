@@ -240,7 +240,8 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
             set => SetProperty(() => ShowLandedCostPanel, ref _showLandedCostPanel, value);
         }
 
-        public SearchItemViewModel SearchItemViewModel { get; set; }
+        private SearchItemViewModel _searchItemViewModel;
+        public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set => SetProperty(() => SearchItemViewModel, ref _searchItemViewModel, value); }
 
         public ObservableRangeCollection<CustomerShortDto> Customers {
             get => _customers;

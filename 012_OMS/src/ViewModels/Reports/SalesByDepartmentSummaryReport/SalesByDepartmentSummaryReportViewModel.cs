@@ -178,7 +178,8 @@ namespace OMS.ViewModels.Reports.SalesByDepartmentSummaryReport
 
         public SalesByItemSummaryReportCommissionDetailedViewModel CommissionDetailedViewModel { get; }
 
-        public SearchItemViewModel SearchItemViewModel { get; set; }
+        private SearchItemViewModel _searchItemViewModel;
+        public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set { _searchItemViewModel = value; RaisePropertyChanged(() => SearchItemViewModel); } }
 
         /// <summary>
         /// List of ItemClasses

@@ -133,7 +133,8 @@ public class
 
     #region Children
 
-    public SearchItemViewModel SearchItemViewModel { get; set; }
+    private SearchItemViewModel _searchItemViewModel;
+    public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set { _searchItemViewModel = value; RaisePropertyChanged(() => SearchItemViewModel); } }
 
     public SalesByItemSummaryReportCommissionDetailedViewModel CommissionDetailedViewModel { get; }
 

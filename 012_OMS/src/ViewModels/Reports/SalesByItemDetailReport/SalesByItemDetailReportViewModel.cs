@@ -248,7 +248,8 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
 
     #region Properties
 
-    public SearchItemViewModel SearchItemViewModel { get; set; }
+    private SearchItemViewModel _searchItemViewModel;
+    public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set => SetProperty(() => SearchItemViewModel, ref _searchItemViewModel, value); }
 
     public SalesByItemSummaryReportCommissionDetailedViewModel CommissionDetailedViewModel { get; }
 

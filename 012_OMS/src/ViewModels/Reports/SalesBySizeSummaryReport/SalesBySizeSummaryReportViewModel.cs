@@ -144,7 +144,8 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
             GetAsyncCommand(() => SearchCustomersByNameCommand, SearchCustomersByName);
 
         public DelegateCommand OpenDetailReportCommand => GetCommand(() => OpenDetailReportCommand, OpenDetailReport);
-        public SearchItemViewModel SearchItemViewModel { get; set; }
+        private SearchItemViewModel _searchItemViewModel;
+        public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set => SetProperty(() => SearchItemViewModel, ref _searchItemViewModel, value); }
 
         public SimpleAsyncDelegateCommand ExportExcelCommand => GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
 

@@ -172,8 +172,10 @@ namespace OMS.ViewModels.Reports.ShowOrderDeleteLogsReport
 
         public DepositEditViewPanelViewModel DepositEditViewPanel { get; set; }
 
-        public ListFilterDateRangeRequiredViewModel ListFilterDeletedDateRange { get; set; }
-        public ListFilterDateRangeRequiredViewModel ListFilterOrderDateRange { get; set; }
+        private ListFilterDateRangeRequiredViewModel _listFilterDeletedDateRange;
+        public ListFilterDateRangeRequiredViewModel ListFilterDeletedDateRange { get => _listFilterDeletedDateRange; set { _listFilterDeletedDateRange = value; RaisePropertyChanged(() => ListFilterDeletedDateRange); } }
+        private ListFilterDateRangeRequiredViewModel _listFilterOrderDateRange;
+        public ListFilterDateRangeRequiredViewModel ListFilterOrderDateRange { get => _listFilterOrderDateRange; set { _listFilterOrderDateRange = value; RaisePropertyChanged(() => ListFilterOrderDateRange); } }
 
         public ObservableRangeCollection<UserModel> Users { get => _users; set { _users = value; RaisePropertyChanged(() => Users); } }
 

@@ -371,7 +371,8 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     public PointOfSaleViewModel PointOfSale { get; set; }
 
-    public PointOfSaleOrdersListViewModel OrdersListViewModel { get; set; }
+    private PointOfSaleOrdersListViewModel _ordersListViewModel;
+    public PointOfSaleOrdersListViewModel OrdersListViewModel { get => _ordersListViewModel; set { _ordersListViewModel = value; RaisePropertyChanged(() => OrdersListViewModel); } }
 
     public PointOfSaleOfflineOrdersListViewModel OfflineOrdersListViewModel { get; set; }
 

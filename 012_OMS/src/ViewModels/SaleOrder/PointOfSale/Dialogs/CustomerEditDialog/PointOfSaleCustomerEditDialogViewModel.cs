@@ -288,7 +288,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     private ObservableRangeCollection<PointOfSaleCustomerEditCreditCardViewModel> _creditCards;
     private bool _hasActiveMerchant;
 
-    public ObservableRangeCollection<PointOfSaleCustomerEditCreditCardViewModel> CreditCards { get => _creditCards; set => _creditCards = value; }
+    public ObservableRangeCollection<PointOfSaleCustomerEditCreditCardViewModel> CreditCards { get => _creditCards; set => SetProperty(() => CreditCards, ref _creditCards, value); }
     public bool HasActiveMerchant { get => _hasActiveMerchant; set => _hasActiveMerchant = value; }
 
     #endregion

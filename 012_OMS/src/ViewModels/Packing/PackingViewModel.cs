@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Packing
         public FreightPackingDto SelectedFreightPacking
         {
             get => _selectedFreightPacking;
-            set => _selectedFreightPacking = value;
+            set => SetProperty(() => SelectedFreightPacking, ref _selectedFreightPacking, value);
         }
  
         public ObservableRangeCollection<FreightPackingDto> FreightPackings

@@ -40,6 +40,7 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
 
     private ColumnSelectorViewModel _columnSelector;
     private IList<SaleOrderCommissionItemViewModel> _commissions;
+    private SaleOrderCommissionItemViewModel _selectedModel;
     private decimal? _overrideOrderCommission;
     private decimal? _totalCommission;
     private decimal? _orderTotal;
@@ -86,7 +87,15 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
         }
     }
 
-    public SaleOrderCommissionItemViewModel SelectedModel { get; set; }
+    public SaleOrderCommissionItemViewModel SelectedModel
+    {
+        get => _selectedModel;
+        set
+        {
+            _selectedModel = value;
+            RaisePropertyChanged(() => SelectedModel);
+        }
+    }
 
     public IList<OrderCommissionsItemPanelModel> OrderItems { get; set; }
     public ComplexCommissionPanelViewModel ComplexCommissionPanel { get; set; }

@@ -67,6 +67,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
         private QuickAddCustomerStepViewModel _currentStep;
         private bool _customerInfoAsCaps;
         private bool _enableGoogleAddressSearch;
+        private List<QuickAddCustomerStepViewModel> _steps;
         private bool _copyCustomerAccountNumberToMainPhone;
         private CompanyType _companyType;
         private DiscountType _discountType;
@@ -135,7 +136,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
 
         #region Properties
 
-        public List<QuickAddCustomerStepViewModel> Steps { get; set; }
+        public List<QuickAddCustomerStepViewModel> Steps { get => _steps; set => SetProperty(() => Steps, ref _steps, value); }
         public bool CopyDisplayNameFromParentToChildCustomer { get; set; }
         public bool AssociateParentCustomerWithChildInformation { get; set; }
         public bool AssociateChildCustomerWithParentInformation { get; set; }

@@ -95,7 +95,9 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
     private set;
   }
 
-  public SaleOrderAllocationManagementItemViewModel SelectedItem { get; set; }
+  private SaleOrderAllocationManagementItemViewModel _selectedItem;
+
+  public SaleOrderAllocationManagementItemViewModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
 
   private IList<SaleOrderItemModel> _resolvedItems;
 

@@ -95,6 +95,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             if (RelatedPaymentTermOrders == null)
             {
                 _relatedPaymentTermOrders = new ObservableRangeCollection<SaleOrderPaymentTermOrderViewModel>();
+                RaisePropertyChanged(() => RelatedPaymentTermOrders);
             }
             else
             {
@@ -286,6 +287,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             if (RelatedPaymentTermOrders == null)
             {
                 _relatedPaymentTermOrders = new ObservableRangeCollection<SaleOrderPaymentTermOrderViewModel>();
+                RaisePropertyChanged(() => RelatedPaymentTermOrders);
             }
 
             //If one related order, set it to this order's total

@@ -522,6 +522,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             _totalItemsCount = nonEmptyItems.Count;
             // A null quantity sum falls back to zero.
             _totalItemsQty = nonEmptyItems.Sum(x => x.Model.Qty) ?? default;
+            RaisePropertyChanged(() => TotalItemsCount);
+            RaisePropertyChanged(() => TotalItemsQty);
 
             // Runs before the tax step because it sets DiscountRate and DiscountAmount, which are
             // read below.

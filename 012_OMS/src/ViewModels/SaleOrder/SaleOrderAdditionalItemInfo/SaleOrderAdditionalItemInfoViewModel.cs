@@ -46,6 +46,8 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 	private decimal? _orderedQty;
 	private ObservableCollection<ItemSubstitutedItemDisplayDto> _substitutedItems;
 	private ObservableCollection<ItemRelatedItemDisplayModel> _relatedItems;
+	private ItemSubstitutedItemDisplayDto _selectedSubstitutedItem;
+	private ItemRelatedItemDisplayModel _selectedRelatedItem;
 	private ObservableCollection<ItemInvoiceDto> _invoiceItems;
 	private ObservableCollection<BillOfMaterialItemInfoDto> _billOfMaterials;
 	private SOItemAdditionalInfoTabs _selectedTab;
@@ -93,12 +95,12 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 		GetAsyncCommand(() => SmartSuggestItemsCommand, SmartSuggestItems);
 
 	public ObservableCollection<ItemSubstitutedItemDisplayDto> SubstitutedItems { get => _substitutedItems; private set { _substitutedItems = value; RaisePropertyChanged(nameof(SubstitutedItems)); } }
-	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get; set; }
+	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get => _selectedSubstitutedItem; set => SetProperty(() => SelectedSubstitutedItem, ref _selectedSubstitutedItem, value); }
 	public ObservableCollection<ItemRelatedItemDisplayModel> RelatedItems { get => _relatedItems; private set { _relatedItems = value; RaisePropertyChanged(nameof(RelatedItems)); } }
 	public ObservableCollection<ItemInvoiceDto> InvoiceItems { get => _invoiceItems; private set { _invoiceItems = value; RaisePropertyChanged(nameof(InvoiceItems)); } }
 	public ObservableCollection<BillOfMaterialItemInfoDto> BillOfMaterials { get => _billOfMaterials; private set { _billOfMaterials = value; RaisePropertyChanged(nameof(BillOfMaterials)); } }
 
-	public ItemRelatedItemDisplayModel SelectedRelatedItem { get; set; }
+	public ItemRelatedItemDisplayModel SelectedRelatedItem { get => _selectedRelatedItem; set => SetProperty(() => SelectedRelatedItem, ref _selectedRelatedItem, value); }
 
 	public IList<long?> RelatedItemIds { get; private set; }
 	public long? SubstitutedItemId { get; private set; }

@@ -950,6 +950,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             CreatePackingItemsView();
 
             _customerName = Model.Customer?.Name + ' ' + Model.Customer?.FullCode;
+            RaisePropertyChanged(() => CustomerName);
             // Cancelled lines are removed from Model.ShipOrderItems only after the item and
             // expense view models are built, so the panel can still show them while totals and
             // later saves skip them.

@@ -281,6 +281,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public ICollectionView OrderItemsView
 		{
 			get => _orderItemsView;
+			private set { _orderItemsView = value; RaisePropertyChanged(() => OrderItemsView); }
 		}
 
 		
@@ -406,8 +407,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 				// Because Items is replaced on every refresh, the check below normally finds no
 				// groups. It still prevents adding a second grouping or a duplicate Filter handler
 				// when the same view is returned.
-				_orderItemsView = CollectionViewSource.GetDefaultView(Items);
-				RaisePropertyChanged(() => OrderItemsView);
+				OrderItemsView = CollectionViewSource.GetDefaultView(Items);
 				if (OrderItemsView.GroupDescriptions.Count == 0)
 				{
 					// Rows are grouped by SaleOrderNumber. This relies on the sort below keeping

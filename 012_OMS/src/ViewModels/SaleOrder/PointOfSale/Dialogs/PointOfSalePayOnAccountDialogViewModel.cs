@@ -505,7 +505,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public PosPaymentTypeModel SelectedPaymentType
         {
             get => _selectedPaymentType;
-            private set => _selectedPaymentType = value;
+            private set => SetProperty(() => SelectedPaymentType, ref _selectedPaymentType, value);
         }
 
         public string Number => _number;

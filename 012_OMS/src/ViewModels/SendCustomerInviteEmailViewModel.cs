@@ -121,6 +121,7 @@ namespace OMS.ViewModels
             set
             {
                 _emailTemplates = value;
+                RaisePropertyChanged(() => EmailTemplates);
             }
         }
 

@@ -267,7 +267,9 @@ namespace OMS.ViewModels.Core.OrderAllocation
             Items = null;
             Parameter = null;
             _allocatedToStockOnly = false;
+            RaisePropertyChanged(() => AllocatedToStockOnly);
             _allocatedToOrderOnly = false;
+            RaisePropertyChanged(() => AllocatedToOrderOnly);
         }
 
         /// <summary>

@@ -212,7 +212,6 @@ public class LookupLoadTests
     /// <summary>Pickers whose search writes their list without its change, as "ViewModel.Property", with the reason.</summary>
     private static readonly Dictionary<string, string> SearchNotRaisedYet = new()
     {
-        ["SendCustomerInviteEmailViewModel.EmailTemplates"] = "not mended yet (PanelPlacementTests' NotRaisedYet lists it too): the picker shows the old list until it is drawn again",
     };
 
     /// <summary>

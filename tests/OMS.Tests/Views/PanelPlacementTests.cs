@@ -318,21 +318,6 @@ public class PanelPlacementTests
         ["CustomerTransactionListViewModel.Number"] = "clear filter writes it",
         ["CustomerTransactionListViewModel.SelectedStatuses"] = "clear filter writes it",
         ["CustomerTransactionListViewModel.SelectedTypes"] = "clear filter writes it",
-        ["ManageLocationTagDialogViewModel.Note"] = "switch to add new tag writes it",
-        ["OrderAllocationOrderPanelViewModel.AllocatedToOrderOnly"] = "close panel writes it",
-        ["OrderAllocationOrderPanelViewModel.AllocatedToStockOnly"] = "close panel writes it",
-        ["PurchaseOrderExpenseAmountViewModel.Percent"] = "apply percent writes it",
-        ["SendCustomerInviteEmailViewModel.EmailTemplates"] = "written when the search email templates by name lookup runs",
-        ["SimpleWorkOrderEditViewModel.SaveAsTemplate"] = "save writes it",
-        ["TagNotificationSettingsEditViewModel.SelectedDocumentTypeItem"] = "add rule writes it",
-        ["TransactionBillsInfoViewModel.RelatedDocuments"] = "refresh writes it",
-        ["TransactionInvoicesInfoViewModel.RelatedDocuments"] = "refresh writes it",
-        ["UserEditViewModel.Warehouse"] = "add new warehouse writes it",
-        ["VendorContactCardViewModel.ContactCardModels"] = "open edit window writes it",
-        ["VendorContactCardViewModel.SelectedModel"] = "new writes it",
-        ["WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel.CustomerOrderUpdatesEmailTemplate"] = "edit customer order updates email template writes it",
-        ["WarehousePickOrderNotificationSettingsEditViewModel.NewExternalEmail"] = "add external email writes it",
-        ["WarehousePickOrderNotificationSettingsEditViewModel.NewExternalPhone"] = "add external phone writes it",
     };
 
     /// <summary>

@@ -93,14 +93,14 @@ public class TransactionBillsInfoViewModel : EditViewModel<RelatedTransactionInf
         {
             var result = await _billService.LoadBillRecentTransactionsGroupByBills(parentIds.ToArray());
             Model = result;
-            // The field is replaced directly without a property change notification, so bindings
-            // to RelatedDocuments see the new list only when they re-read it.
             _relatedDocuments = new(result.RelatedDocuments);
         }
         else
         {
             _relatedDocuments = new();
         }
+
+        RaisePropertyChanged(() => RelatedDocuments);
     }
 
     #endregion

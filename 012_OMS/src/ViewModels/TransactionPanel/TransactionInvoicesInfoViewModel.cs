@@ -132,14 +132,14 @@ public class TransactionInvoicesInfoViewModel : EditViewModel<RelatedTransaction
         {
             var result = await _invoiceService.LoadInvoiceRecentTransactionsGroupByInvoices(parentIds.ToArray());
             Model = result;
-            // The field is replaced directly without a property change notification, so bindings
-            // see the new list only when they re-read it.
             _relatedDocuments = new(result.RelatedDocuments);
         }
         else
         {
             _relatedDocuments = new();
         }
+
+        RaisePropertyChanged(() => RelatedDocuments);
     }
     #endregion
 

@@ -357,7 +357,7 @@ namespace OMS.ViewModels.User
         public NameDto Warehouse
         {
             get { return Model.Warehouse; }
-            set { Model.Warehouse = value; }
+            set { Model.Warehouse = value; RaisePropertyChanged(() => Warehouse); }
         }
 
         public CustomerShortDto Customer

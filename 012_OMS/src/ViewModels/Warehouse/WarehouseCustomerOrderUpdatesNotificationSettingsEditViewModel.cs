@@ -119,7 +119,7 @@ public class WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel : Ed
     public EmailTemplateDto CustomerOrderUpdatesEmailTemplate
     {
         get => _customerOrderUpdatesEmailTemplate;
-        set => _customerOrderUpdatesEmailTemplate = value;
+        set { _customerOrderUpdatesEmailTemplate = value; RaisePropertyChanged(() => CustomerOrderUpdatesEmailTemplate); }
     }
 
     public ObservableRangeCollection<EmailTemplateDto> CustomerOrderUpdatesEmailTemplates

@@ -105,7 +105,7 @@ namespace OMS.ViewModels.Warehouse {
         public DelegateCommand EditSmsTemplateCommand =>
             GetCommand<DelegateCommand>(() => EditSmsTemplateCommand, EditSmsTemplate);
 
-        public string NewExternalEmail { get => _newExternalEmail; set => _newExternalEmail = value; }
+        public string NewExternalEmail { get => _newExternalEmail; set => SetProperty(() => NewExternalEmail, ref _newExternalEmail, value); }
         public DelegateCommand AddExternalEmailCommand =>
             GetCommand<DelegateCommand>(() => AddExternalEmailCommand, AddExternalEmail, CanAddExternalEmail);
 
@@ -126,7 +126,7 @@ namespace OMS.ViewModels.Warehouse {
             }
         }
 
-        public string NewExternalPhone { get => _newExternalPhone; set => _newExternalPhone = value; }
+        public string NewExternalPhone { get => _newExternalPhone; set => SetProperty(() => NewExternalPhone, ref _newExternalPhone, value); }
 
         public DelegateCommand AddExternalPhoneCommand =>
             GetCommand<DelegateCommand>(() => AddExternalPhoneCommand, AddExternalPhone, CanAddExternalPhone);

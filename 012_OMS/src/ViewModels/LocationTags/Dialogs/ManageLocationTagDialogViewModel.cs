@@ -374,6 +374,7 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
         _selectedRow = null;
         _note = null;
         _adjustment = decimal.Zero;
+        RaisePropertyChanged(() => Note);
         RaisePropertyChanged(() => IsNewZone);
         RaisePropertyChanged(() => SelectedTagName);
         RaisePropertyChanged(() => CurrentBoxes);

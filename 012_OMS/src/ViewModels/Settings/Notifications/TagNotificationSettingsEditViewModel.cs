@@ -194,6 +194,7 @@ namespace OMS.ViewModels.Settings.Notifications
 			if (_selectedDocumentTypeItem == null)
 			{
 				_selectedDocumentTypeItem = DocumentTypes.FirstOrDefault();
+				RaisePropertyChanged(nameof(SelectedDocumentTypeItem));
 			}
 
 			AllRuleRows.Clear();

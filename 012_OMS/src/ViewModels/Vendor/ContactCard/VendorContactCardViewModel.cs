@@ -118,13 +118,13 @@ namespace OMS.ViewModels.Vendor.ContactCard
         public VendorContactCardItemViewModel SelectedModel
         {
             get { return _selectedModel; }
-            set { _selectedModel = value; }
+            set { _selectedModel = value; RaisePropertyChanged(() => SelectedModel); }
         }
 
         /// <summary>
         /// Contact Card Models
         /// </summary>
-        public virtual ObservableRangeCollection<VendorContactCardItemViewModel> ContactCardModels { get => _contactCardModels; set => _contactCardModels = value; }
+        public virtual ObservableRangeCollection<VendorContactCardItemViewModel> ContactCardModels { get => _contactCardModels; set { _contactCardModels = value; RaisePropertyChanged(() => ContactCardModels); } }
 
         public bool SupportAvailableOrder => _supportAvailableOrder;
 

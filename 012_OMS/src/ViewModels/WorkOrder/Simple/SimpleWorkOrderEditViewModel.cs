@@ -110,7 +110,7 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
     public bool SaveAsTemplate
     {
         get => Model.SaveAsTemplate;
-        set => Model.SaveAsTemplate = value;
+        set => SetProperty(() => SaveAsTemplate, () => Model.SaveAsTemplate, Model, value);
     }
 
     public void RemoveJob(SimpleWorkOrderJobViewModel viewModel)

@@ -73,6 +73,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Dialogs
             // here.
             var newPercent = decimal.Parse(percent);
             _percent = newPercent;
+            Validate(() => Percent);
+            RaisePropertyChanged(() => Percent);
         }
 
         private void Apply(BaseChildControl window)

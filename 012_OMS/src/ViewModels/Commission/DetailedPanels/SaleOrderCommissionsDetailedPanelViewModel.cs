@@ -40,6 +40,7 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
 
     private ColumnSelectorViewModel _columnSelector;
     private IList<SaleOrderCommissionItemViewModel> _commissions;
+    private SaleOrderCommissionItemViewModel _selectedModel;
     private decimal? _overrideOrderCommission;
     private decimal? _totalCommission;
     private decimal? _orderTotal;
@@ -86,7 +87,6 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
         }
     }
 
-    private SaleOrderCommissionItemViewModel _selectedModel;
     public SaleOrderCommissionItemViewModel SelectedModel
     {
         get => _selectedModel;

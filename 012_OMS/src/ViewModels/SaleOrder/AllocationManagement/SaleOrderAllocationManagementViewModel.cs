@@ -96,6 +96,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
   }
 
   private SaleOrderAllocationManagementItemViewModel _selectedItem;
+
   public SaleOrderAllocationManagementItemViewModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
 
   private IList<SaleOrderItemModel> _resolvedItems;

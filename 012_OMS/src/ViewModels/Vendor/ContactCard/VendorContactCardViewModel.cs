@@ -124,7 +124,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
         /// <summary>
         /// Contact Card Models
         /// </summary>
-        public virtual ObservableRangeCollection<VendorContactCardItemViewModel> ContactCardModels { get => _contactCardModels; set => _contactCardModels = value; }
+        public virtual ObservableRangeCollection<VendorContactCardItemViewModel> ContactCardModels { get => _contactCardModels; set { _contactCardModels = value; RaisePropertyChanged(() => ContactCardModels); } }
 
         public bool SupportAvailableOrder => _supportAvailableOrder;
 

@@ -29,6 +29,7 @@ public class CommandReachTests
     {
         ["CommissionSettingsRuleItemViewModel.OpenCommissionPenaltiesCommand"] = "the rules window's \"Open commission penalties\" shows the penalties panel for the selected rule, as the row's command does",
         ["OpenBillListItemViewModel.OpenLinkedDocumentQuickViewCommand"] = "the bulk bill payment's \"Show purchase order quick view\" shows the linked purchase order the same way",
+        ["PointOfSaleItemViewModel.OpenDiscountCommand"] = "the point of sale tab's \"Item discount\" (OpenItemDiscountDialogCommand) opens the same discount dialog for the selected line, after the discount role check",
         ["PointOfSaleCustomerEditDialogViewModel.SaveCommand"] = "the point of sale customer dialog's \"Save\" (SaveDialogCommand, with the dialog content) saves the customer through SaveInternal and closes the dialog, as the overridden Save does in a container window",
     };
 
@@ -71,8 +72,11 @@ public class CommandReachTests
         ["CustomerCreditViewModel.GoToItemsTabCommand"] = "it sets a SelectedTabMenu that nothing reads: the customer credit window has no tabs",
         ["CustomerLinkedItemViewModel.ViewItemPriceHistoryCommand"] = "the customer's Items tab's \"Open item history\" button (the list's OpenItemHistoryCommand with the selected row) shows the same customer price history of the row's item",
         ["EditableListViewModel`3.AddUserTaskCommand"] = "the editable list base's AddUserTask is an empty virtual that neither of its lists (invoice consignments, vendor consignments) overrides, so a control would run nothing",
+        ["EditableListViewModel`3.EditCommand"] = "the editable list base's Edit runs ShowEditDialog, an empty virtual that neither of its lists (invoice consignments, vendor consignments) overrides, so a control would run nothing",
         ["EditableListViewModel`3.NewCommand"] = "the editable list base's New runs ShowEditDialog, an empty virtual that neither of its lists (invoice consignments, vendor consignments) overrides, so a control would run nothing",
+        ["ICanAttachFileViewModel.AttachFilesCommand"] = "the interface's member, implemented by SaleOrderViewModel, whose own AttachFilesCommand the sale order buttons' \"Attach files\" runs",
         ["IAddFreightParentViewModel.AddFreightItemCommand"] = "the interface's member, implemented by SaleOrderViewModel, whose own AddFreightItemCommand the sale order items' \"Add freight item\" button runs",
+        ["ImportCustomersDetailedPanelViewModel.UploadFileCommand"] = "the customer list's import panel, which nothing of this version shows (see its CreateCommand)",
         ["ImportCustomersDetailedPanelViewModel.CreateCommand"] = "the customer list's import panel (CustomerListViewModel.ImportCustomersDetailedPanel), which nothing of this version shows (no Show call, unlike the vendor list's import that shows ImportVendorsDetailedPanel), so the customer list places no view for it",
         ["InventoryAdjustmentItemViewModel.QTYDifferenceFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["InventoryAdjustmentItemViewModel.ShowAddLotCommand"] = "the adjustment's \"Show add lot\" button (InventoryAdjustmentViewModel.ShowAddLotCommand) opens the add-lot dialog for the selected line, as the row's command does",
@@ -105,6 +109,7 @@ public class CommandReachTests
         ["LinkedVendorItemsViewModel.OpenBillCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",
         ["LinkedVendorItemsViewModel.OpenPoCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",
         ["LinkedVendorItemsViewModel.OpenVendorQuoteCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",
+        ["ListViewModel`3.SortCommand"] = "the list base's column-header sort (SortItems), which no list grid raises: only the vendor consignments grid, an editable list, attaches DataGridExtensions.SortCommand",
         ["LtlPackageViewModel.UserEnteredWeightLbCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["LtlPackageViewModel.UserEnteredWeightOzCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["OpenBillListItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -148,7 +153,7 @@ public class CommandReachTests
     [Fact]
     public void Each_command_of_a_view_model_is_bound_or_run()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         // A binding that ViewBindings resolves places the command on the type it lands on (and on that type's bases); one in a
         // template (or with another source) places each command of its name on the types that its view's data contexts reach
         // (themselves, a property, a collection's rows, two steps deep).
@@ -171,6 +176,10 @@ public class CommandReachTests
             var view = Regex.Match(text, "x:Class=\"[\\w.]*?(\\w+)\"").Groups[1].Value;
             var on = Regex.Matches(text, @"\b\w+ViewModel\b").Select(match => match.Value).Concat(handers.Where(hander => view.Length > 0 && Regex.IsMatch(hander.Code, $@"\b{view}\b"))
                 .SelectMany(hander => reach[hander.File]).Select(type => type.Split('.')[^1])).ToHashSet();
+            // A view that a code-behind hands into its element (AddContent<View>(Element, …)) takes that element's data context.
+            on.UnionWith(views.Placed.Where(placed => view.Length > 0 && placed.Element.Attribute(XName.Get("Name", "http://schemas.microsoft.com/winfx/2006/xaml"))?.Value is { } name
+                    && handers.Any(hander => hander.File == placed.File && Regex.IsMatch(hander.Code, $@"AddContent<[\w.]*\b{view}>\({name}\b")))
+                .SelectMany(placed => ViewBindings.Chain(placed.ViewModel)).Select(type => type.Name));
             bound.UnionWith(bindings.SelectMany(binding => Regex.Matches(binding.Binding, @"\b(\w+Command)\b")).SelectMany(match => on.Select(type => ("." + type, match.Groups[1].Value))));
         }
 
@@ -274,7 +283,7 @@ public class CommandReachTests
     [Fact]
     public void A_command_a_view_places_does_not_end_in_the_base_throw()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var readers = new Dictionary<string, MethodCalls>();
         MethodCalls Of(Type type) => readers.TryGetValue(Path.GetFileName(type.Assembly.Location), out var calls) ? calls : readers[Path.GetFileName(type.Assembly.Location)] = new MethodCalls(Path.GetFileName(type.Assembly.Location));
         var failing = new SortedSet<string>();

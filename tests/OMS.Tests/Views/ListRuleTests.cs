@@ -22,7 +22,7 @@ public class ListRuleTests
     [Fact]
     public void A_list_whose_view_binds_Delete_reaches_a_delete_of_its_service()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         using var assemblies = new Assemblies();
         var failures = new List<string>();
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
@@ -55,7 +55,7 @@ public class ListRuleTests
     [Fact]
     public void A_list_that_a_lookup_fills_raises_its_change_when_assigned()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         using var calls = new MethodCalls();
         var failures = new List<string>();
         const BindingFlags declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -154,7 +154,7 @@ public class ListRuleTests
     [Fact]
     public void A_list_view_offers_its_search_its_editor_and_its_next_page()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         using var assemblies = new Assemblies();
         var (failures, listed, paged) = (new List<string>(), new HashSet<string>(), new HashSet<string>());
         foreach (var (list, bound) in views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "ListViewModel`3")))
@@ -252,7 +252,7 @@ public class ListRuleTests
     [Fact]
     public void A_filter_that_the_search_sends_is_bound_or_written()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var bound = views.Bound.SelectMany(entry => entry.Value.Select(binding => binding.Path.Split('.', '[', '/')[0]).Distinct()
             .Select(step => ViewBindings.Property(entry.Key, step)?.DeclaringType is { } declaring ? (ViewBindings.Definition(declaring), step) : default)).ToHashSet();
         // A binding whose data context is not known places a filter in its view where a step of its path names it (another source's path too).
@@ -325,7 +325,7 @@ public class ListRuleTests
     [Fact]
     public void A_filter_that_a_list_view_binds_is_sent_by_its_search()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         using var assemblies = new Assemblies();
         var (failing, misplaced) = (new SortedSet<string>(), new SortedDictionary<string, string>());
         static List<string> Searches(MethodCalls calls, TypeDefinitionHandle type) => SearchReaders.Concat(calls.ClassChain(type)
@@ -443,7 +443,7 @@ public class ListRuleTests
     [Fact]
     public void A_sales_rep_report_enables_its_rep_pickers_as_the_user_may_change_them()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var pickers = new Dictionary<string, string> { ["SelectedSalesReps"] = "CanChangeSalesRep", ["SelectedAltSalesReps"] = "CanChangeAltSalesRep" };
         var failing = views.Bound.Where(entry => ViewBindings.Derives(entry.Key, "BaseSalesRepReportViewModel`3")).SelectMany(entry => entry.Value)
             .Where(binding => pickers.TryGetValue(binding.Path, out var allowed) && ViewBindings.PathOf((string?)binding.Element.Attribute("IsEnabled") ?? "") != allowed)
@@ -563,7 +563,7 @@ public class ListRuleTests
     [Fact]
     public void A_key_that_a_list_hands_its_editor_is_one_its_editor_reads()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         using var assemblies = new Assemblies();
         var root = MainMenuTests.RepositoryRoot();
         // The view model of each view that takes it from a locator, by the view's class name, and each such view model by its own name.
@@ -754,7 +754,7 @@ public class ListRuleTests
     [Fact]
     public void A_row_that_a_command_reads_the_tick_of_can_be_ticked_and_tells_its_list()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         using var assemblies = new Assemblies();
 
         static HashSet<string> Kinds(Type type) => ViewBindings.Chain(type).Select(ViewBindings.Definition)

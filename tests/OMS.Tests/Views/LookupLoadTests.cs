@@ -34,6 +34,7 @@ public class LookupLoadTests
     {
         ["OMS.ViewModels.Core.SuggestStock.SuggestPurchaseOrderSettingsEditViewModel.WarehousesTo"] = "loaded on demand by LoadWarehousesToCommand or SetWarehouseTo, which leave out the source warehouse chosen",
         ["OMS.ViewModels.DiscountPriceViewModel.DefaultPercents"] = "the first commit declares the discount dialog's quick percents and sets them nowhere; the percent is typed into the editable box",
+        ["OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderViewModel.ContactCards"] = "the chosen vendor's contact cards, loaded by SearchVendorContactCards when a vendor is chosen and when an order loads (through the init manager's command, which the IL reading does not follow)",
         ["OMS.ViewModels.EcommerceShippingSchedule.EcommerceShippingScheduleViewModel.PackageTypes"] = "loaded by LoadPackageTypes when a carrier is chosen, as the package types depend on it",
         ["OMS.ViewModels.SuggestPurchaseOrder.SuggestStockViewModel.OutboundWarehouses"] = "loaded on demand by LoadOutboundWarehousesCommand",
     };
@@ -91,7 +92,7 @@ public class LookupLoadTests
     [Fact]
     public void A_picker_that_a_view_binds_is_filled_by_a_load_that_the_screen_start_reaches()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var failing = Unfilled(views, (_, viewModel, bound) => bound.Where(binding => binding.Attribute == "ItemsSource" && Pickers.Contains(binding.Element.Name.LocalName.Split('.')[0])
                 && binding.Element.Attribute("SearchCommand") == null && binding.Path.Length > 0 && !binding.Path.Any(c => c is '.' or '[' or '/' or '('))
             .Select(binding => (viewModel, binding.Path, $"{binding.File}: {binding.Element.Name.LocalName} ItemsSource=\"{{Binding {binding.Path}}}\": {viewModel.Name}.{binding.Path} is filled by nothing that its start runs")));
@@ -118,7 +119,7 @@ public class LookupLoadTests
     [Fact]
     public void A_collection_a_grid_shows_or_a_save_enumerates_is_filled_by_the_screen_start()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var failing = Unfilled(views, (calls, viewModel, bound) => bound.Where(binding => binding.Attribute == "ItemsSource" && Grids.Contains(binding.Element.Name.LocalName)
                 && binding.Path.Length > 0 && binding.Path.All(char.IsLetterOrDigit))
             .Select(binding => (viewModel, binding.Path, $"{binding.File}: {binding.Element.Name.LocalName} ItemsSource=\"{{Binding {binding.Path}}}\": {viewModel.Name}.{binding.Path} is filled by nothing that its start runs"))
@@ -166,11 +167,17 @@ public class LookupLoadTests
         foreach (var assembly in views.Bound.GroupBy(entry => Path.GetFileName(entry.Key.Assembly.Location)).Where(group => group.Key.StartsWith("OMS")))
         {
             using var calls = new MethodCalls(assembly.Key);
+            // What the start of a window whose code-behind resolves its view model runs of it (the charge dialog's Initialize runs its Init).
+            IEnumerable<string> ViewStarts(Type viewModel) => views.Bound.GetValueOrDefault(viewModel, []).Select(binding => Path.Combine(MainMenuTests.RepositoryRoot(), binding.File)).Distinct()
+                .Where(file => File.Exists(file + ".cs") && File.ReadAllText(file + ".cs").Contains($"Resolve<{viewModel.Name}>()"))
+                .Select(file => calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == Regex.Match(File.ReadAllText(file), "x:Class=\"([^\"]+)\"").Groups[1].Value))
+                .Where(view => !view.IsNil).SelectMany(view => Start.SelectMany(start => calls.Reached(view, start))).Where(call => call.Type == ViewBindings.Definition(viewModel)).Select(call => call.Name).ToList();
+
             // What the view model's start runs, and what the start of each view model that nests it runs, down into its methods.
             IEnumerable<MethodDefinitionHandle> Started(Type viewModel, HashSet<TypeDefinitionHandle> into, HashSet<Type> seen)
             {
                 var handle = calls.Reader.TypeDefinitions.FirstOrDefault(type => calls.FullName(type) == ViewBindings.Definition(viewModel));
-                return (handle.IsNil || !seen.Add(viewModel) ? [] : Reached(calls, handle, viewModel.Name, Start.Concat(Hooks(viewModel, hooks)), into).ToList())
+                return (handle.IsNil || !seen.Add(viewModel) ? [] : Reached(calls, handle, viewModel.Name, Start.Concat(Hooks(viewModel, hooks)).Concat(ViewStarts(viewModel)), into).ToList())
                     .Concat(parents[viewModel].Where(parent => parent.Assembly == viewModel.Assembly && !seen.Contains(parent)).SelectMany(parent => Started(parent, into, seen)).ToList());
             }
 
@@ -224,7 +231,7 @@ public class LookupLoadTests
     [Fact]
     public void A_picker_list_that_its_search_writes_raises_its_change()
     {
-        using var views = new ViewBindings();
+        using var views = new ViewBindings(true);
         var failing = new SortedSet<string>();
         foreach (var assembly in views.Bound.GroupBy(entry => Path.GetFileName(entry.Key.Assembly.Location)).Where(group => group.Key.StartsWith("OMS")))
         {

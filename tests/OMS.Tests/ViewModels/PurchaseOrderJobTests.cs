@@ -19,6 +19,7 @@ using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Models.Shared.Crm.Inventory;
 using OMS.Tests.Remote;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
+using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.ActionsManager;
@@ -85,13 +86,15 @@ public class PurchaseOrderJobTests : IDisposable
     [Fact]
     public void Ticking_one_incoming_po_row_recounts_the_dialogs_n_of_m_selected_and_its_search()
     {
-        // The dialog's start hooks each row's CheckedChanged to its counters and lays a WPF collection view over the rows,
-        // which does not load here: the rows are laid and hooked as it lays them.
-        var (dialog, type) = (LaidViewModels.Lay<IncludeIncomingPosDialogViewModel>(), typeof(IncludeIncomingPosDialogViewModel));
-        var rows = new ObservableCollection<IncomingPoOptionRowViewModel> { new(new IncomingPoOptionDto { PoId = 5, PoNumber = "PO-5" }), new(new IncomingPoOptionDto { PoId = 6, PoNumber = "PO-6" }) };
-        type.GetField("_options", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, rows);
-        foreach (var row in rows)
-            row.CheckedChanged = type.GetMethod("RaiseSelectionCounts", BindingFlags.Instance | BindingFlags.NonPublic)!.CreateDelegate<Action>(dialog);
+        // The dialog's start lays the rows and hooks each one's CheckedChanged to its counters, then lays a WPF collection
+        // view over them, which does not load here.
+        var (dialog, type) = (LaidViewModels.Lay<IncludeIncomingPosDialogViewModel>(new ViewParams
+        {
+            ["InputModel"] = new IncludeIncomingPosInput { Options = [new() { PoId = 5, PoNumber = "PO-5" }, new() { PoId = 6, PoNumber = "PO-6" }] }
+        }), typeof(IncludeIncomingPosDialogViewModel));
+        var error = Record.Exception(() => typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dialog, null));
+        Assert.True(error?.InnerException is FileNotFoundException, error?.ToString());
+        var rows = dialog.Options;
         var raised = new List<string>();
         dialog.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 

@@ -93,9 +93,5 @@ public class DialogParamTests
     /// <summary>The first commit's own openers of its own dialogs with another parameter type than the view takes, as "Caller: Dialog", with the reason they stay (README, "Known limitations").</summary>
     private static readonly Dictionary<string, string> FirstCommit = new()
     {
-        ["CatalogDuplicateFlow: DuplicateOfferCatalogWindow"] = "the offer catalog's Duplicate as New Catalog hands its DuplicateOfferCatalogInput to a BaseDialogContent<object>; the duplicate window does not open",
-        ["InvoiceViewModel: ValidationInfoDialog"] = "the invoice hands its message as a List<string> to a BaseDialogContent<object>; the validation message is not shown",
-        ["SaleOrderSaveManager: ValidationInfoDialog"] = "the sale order save hands its error messages as a List<string> to a BaseDialogContent<object>; the save's validation messages are not shown",
-        ["ShipOrderViewModel: OrderPrintDialog"] = "the ship order's print hands its OrderPrintDialogModel to a BaseDialogContent<object> (the view reads an object); the print choice does not open",
     };
 }

@@ -35,9 +35,12 @@ public static class CatalogDuplicateFlow
             OriginalNotes = sourceNotes
         };
 
+        // The dialog reads its input from the shared ViewParams, as the catalog-created popup does.
+        viewParams["InputModel"] = durationInput;
+
         // A cancelled dialog can return null, and the null check below covers that.
         DuplicateOfferCatalogResult result = await new DialogControl<DuplicateOfferCatalogResult>(typeof(DuplicateOfferCatalogWindow))
-        .ShowDialog(durationInput, "Duplicate as New Catalog", null, false, false, null);
+        .ShowDialog<object>(null, "Duplicate as New Catalog", null, false, false, null);
 
         // Continues only when the new catalog has a positive id and a non-zero source id;
         // otherwise nothing happens.

@@ -339,7 +339,7 @@ namespace OMS.ViewModels.Invoice.Edit
         private async Task ShowContractLockRefusal(string message)
         {
             var dialogControl = new DialogControl<object>(typeof(ValidationInfoDialog));
-            await dialogControl.ShowDialog(new List<string> { message }.ToList(), OMS.Resources.Dictionary.t_Attention);
+            await dialogControl.ShowDialog<object>(new List<string> { message }.ToList(), OMS.Resources.Dictionary.t_Attention);
         }
 
         private async Task<bool> QuickSave(BaseChildControl window = null)

@@ -278,7 +278,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 			Mode = ControlMode.Default,
 			PrintTypes = types
 		};
-		IEnumerable<OrderPrintDialogTypes> printResult = await dialog.ShowDialog(dialogModel);
+		IEnumerable<OrderPrintDialogTypes> printResult = await dialog.ShowDialog<object>(dialogModel);
 		// Wait is switched on before the null check, so a cancelled dialog returns with the busy
 		// state still on.
 		this.Wait(state: true);

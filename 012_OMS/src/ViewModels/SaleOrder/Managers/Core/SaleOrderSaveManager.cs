@@ -176,7 +176,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
                             var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
 
-                            await dialog.ShowDialog(errorMessages, header);
+                            await dialog.ShowDialog<object>(errorMessages, header);
 
                             return false;
                         }
@@ -481,7 +481,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
             var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
 
-            await dialog.ShowDialog(errorMessages, header);
+            await dialog.ShowDialog<object>(errorMessages, header);
 
             return true;
         }
@@ -518,7 +518,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
                     var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
 
-                    await dialog.ShowDialog(errorMessages, header);
+                    await dialog.ShowDialog<object>(errorMessages, header);
 
                     return false;
                 }

@@ -1070,7 +1070,11 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         ViewParams["SearchMode"] = true;
         ViewParams["ViewMode"] = ViewMode.Add;
         ViewParams["ExistingIds"] = usedVouchersIds;
-        var result = await new DialogControl<List<ErrorResultModel<OMS.Models.Shared.Vouchers.SaveVoucherResultModel>>>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Vouchers.VoucherEditDialog)).ShowDialog<object>(null, Resources.Dictionary.t_Voucher);
+        var ids = await new DialogControl<List<long>>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Vouchers.VoucherEditDialog)).ShowDialog<object>(null, Resources.Dictionary.t_Voucher);
+        // The dialog hands back the saved vouchers' ids (0 where it saved none); each is loaded by its id for its line.
+        var voucherService = OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<VoucherService>();
+        var result = ids == null ? null : (await Task.WhenAll(ids.Where(id => id > 0).Select(id => voucherService.Get(id))))
+            .Select(voucher => new ErrorResultModel<OMS.Models.Shared.Vouchers.SaveVoucherResultModel>(new OMS.Models.Shared.Vouchers.SaveVoucherResultModel { Voucher = voucher })).ToList();
 
         if (result != null)
         {

@@ -302,7 +302,8 @@ namespace OMS.ViewModels
 
 			if (timeDiff.TotalMinutes >= AutoLogoutInterval)
 			{
-				LockScreen(null);
+				// As the menu's Lock Screen hands its window, so that a logout from the lock closes the main window.
+				LockScreen(Application.Current.Windows.OfType<MainWindow>().FirstOrDefault());
 			}
 		}
 

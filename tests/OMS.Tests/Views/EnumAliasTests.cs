@@ -64,11 +64,11 @@ public class EnumAliasTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures));
     }
 
-    private static List<string> Assemblies() => Directory.GetDirectories(MainMenuTests.RepositoryRoot())
+    internal static List<string> Assemblies() => Directory.GetDirectories(MainMenuTests.RepositoryRoot())
         .Where(dir => Path.GetFileName(dir) is not ("tests" or "stubs") && Directory.GetFiles(dir, "*.csproj").Length > 0)
         .Select(dir => Path.Combine(AppContext.BaseDirectory, ViewJoinTests.PartAssembly(dir) + ".dll")).Where(File.Exists).ToList();
 
-    private static IEnumerable<Type> Enums(System.Reflection.MetadataLoadContext context, List<string> assemblies) =>
+    internal static IEnumerable<Type> Enums(System.Reflection.MetadataLoadContext context, List<string> assemblies) =>
         assemblies.SelectMany(assembly => ViewBindings.OmsTypes(context, Path.GetFileName(assembly))).Where(type => ViewBindings.Try(() => type.IsEnum));
 
     /// <summary>

@@ -146,6 +146,18 @@ internal sealed class MethodCalls : IDisposable
     public IEnumerable<(OpCode Code, int Token, int End)> Instructions(MethodDefinitionHandle method) =>
         Reader.GetMethodDefinition(method).RelativeVirtualAddress == 0 ? [] : OMS.Tests.Program.ContainerChainTests.Instructions(IL(method));
 
+    /// <summary>The bytes a field's data (an array initializer's, by ldtoken) holds at its address.</summary>
+    public ImmutableArray<byte> Data(FieldDefinitionHandle field, int length) =>
+        _pe.GetSectionData(Reader.GetFieldDefinition(field).GetRelativeVirtualAddress()).GetContent(0, length);
+
+    /// <summary>The field a token names, as its declaring type's full name and its name ("Type::_field"), "" for another token.</summary>
+    public string FieldName(int token) => MetadataTokens.EntityHandle(token) switch
+    {
+        { Kind: HandleKind.FieldDefinition } field => FullName(Reader.GetFieldDefinition((FieldDefinitionHandle)field).GetDeclaringType()) + "::" + Reader.GetString(Reader.GetFieldDefinition((FieldDefinitionHandle)field).Name),
+        { Kind: HandleKind.MemberReference } member => FullName(Reader.GetMemberReference((MemberReferenceHandle)member).Parent) + "::" + Reader.GetString(Reader.GetMemberReference((MemberReferenceHandle)member).Name),
+        _ => "",
+    };
+
     /// <summary>A method's IL.</summary>
     public byte[] IL(MethodDefinitionHandle method) => _pe.GetMethodBody(Reader.GetMethodDefinition(method).RelativeVirtualAddress).GetILBytes()!;
 

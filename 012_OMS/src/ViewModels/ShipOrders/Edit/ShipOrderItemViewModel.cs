@@ -149,7 +149,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public NotReserveAllocationSubType RelatedSoItemNotReserveAllocationSubType => Model.RelatedSoItemNotReserveAllocationSubType;
     public TransferOrderItemStatus RelatedTransferOrderItemStatus => Model.RelatedTransferOrderItemStatus;
     
-    public override bool IsEmptyItem => _isEmptyItem;
+    public override bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; base.IsEmptyItem = value; } }
 
     public decimal? ScannedQty { get => Model.ScannedQty ?? 0; set { Model.ScannedQty = value; RaisePropertyChanged(() => ScannedQty); } }
     public override bool IsHeader => Model.IsHeader;

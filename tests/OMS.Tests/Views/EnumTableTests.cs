@@ -32,9 +32,10 @@ public class EnumTableTests
         public readonly long Length = length;
         public readonly HashSet<long> Set = [];
         public bool Open;
+        public int Stored;
     }
 
-    [Fact(Skip = "Not yet narrowed: the company settings start hands UserTaskNotificationDefaults.Get only three members from an array in an async method, which the walk does not follow yet, so it asks for every member")]
+    [Fact]
     public void An_enum_keyed_table_holds_each_member_its_index_is_handed()
     {
         using var context = ViewJoinTests.MetadataContext();
@@ -45,7 +46,7 @@ public class EnumTableTests
         foreach (var assembly in assemblies)
         {
             using var c = new MethodCalls(Path.GetFileName(assembly));
-            // An async method's locals, which its state machine keeps in fields ("<eventType>5__3", "<>7__wrap1").
+            // An async method's locals, which its state machine keeps in fields ("<eventType>5__3", "<>7__wrap1", "<>s__4").
             var hoisted = new Dictionary<string, object?>();
             string Key((string Assembly, string Name, EntityHandle Method, EntityHandle Parent) callee) => $"{c.FullName(callee.Parent)}::{callee.Name}/{c.Signature(callee.Method).ParameterTypes.Length}";
             object? Push(OpCode code, int token, List<object?> popped)
@@ -115,7 +116,7 @@ public class EnumTableTests
                     {
                         if ((code == OpCodes.Stfld || code == OpCodes.Stsfld) && c.FieldName(token) is var stored)
                         {
-                            if (System.Text.RegularExpressions.Regex.IsMatch(stored, @"::<[^>]*>(5__|7__wrap)"))
+                            if (System.Text.RegularExpressions.Regex.IsMatch(stored, @"::<[^>]*>(5__|7__wrap|s__)"))
                             {
                                 hoisted[stored] = popped[^1];
                             }
@@ -147,6 +148,7 @@ public class EnumTableTests
                             {
                                 var bytes = c.Data((FieldDefinitionHandle)blob, (int)array.Length * 4);
                                 array.Set.UnionWith(Enumerable.Range(0, (int)array.Length).Select(i => (long)BitConverter.ToInt32(bytes.AsSpan(i * 4, 4))));
+                                array.Stored = (int)array.Length;
                             }
                             else if (callee.Name == "InitializeArray" && popped is [Keys unread, _])
                             {
@@ -181,6 +183,7 @@ public class EnumTableTests
                         }
                         else if (code == OpCodes.Stelem_I4 && popped[0] is Keys elements)
                         {
+                            elements.Stored++;
                             if (popped[2] is long element)
                             {
                                 elements.Set.Add(element);
@@ -201,7 +204,8 @@ public class EnumTableTests
         HashSet<long>? Values(object? value, string method, int depth) => value switch
         {
             long constant => [constant],
-            Keys { Open: false } array => array.Set,
+            // An element no store fills holds the enum's zero.
+            Keys { Open: false } array => array.Length > array.Stored ? [.. array.Set, 0] : array.Set,
             Arg arg when depth < 4 && !delegated.Contains(method) => calls.GetValueOrDefault(method, [])
                 .Select(call => arg.Index < call.Popped.Count ? Values(call.Popped[arg.Index], call.Caller, depth + 1) : null)
                 .Aggregate((HashSet<long>?)[], (all, one) => all == null || one == null ? null : [.. all, .. one]),

@@ -344,7 +344,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
         /// Saves the sale with its lines and payments: a draft is saved as a quote left open, a
         /// sale is saved and closed. The identifiers the save assigns are copied back onto the
         /// screen, and with isNeedPrint the receipt is printed when the company prints receipts on
-        /// the point of sale.
+        /// the point of sale, and the print dialog is shown for the saved sale.
         /// </summary>
         private async Task<SaveSaleOrderResultModel> SaveSaleInternal(PointOfSaleViewModel viewModel, bool isNeedPrint, bool isSaleOrderDraft)
         {
@@ -376,6 +376,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
                 {
                     CompanySettingsDto settings = await _companySettingsProvider.Get();
                     await AutoPrintReceiptAsync(saved, saved.OrderItems, settings);
+                    await _pointOfSalePrintManager.ShowPrintDialog(saved, _pointOfSalePrintManager.GetPosTransactionCompletedDialogInputModel(viewModel));
                 }
 
                 return result;

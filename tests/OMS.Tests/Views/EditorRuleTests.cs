@@ -181,8 +181,10 @@ public class EditorRuleTests
     [InlineData("ItemReceipt.Edit.Managers.ItemReceiptSaveManager", "SaveInternal", "Core.Base.EditViewModel", "set_Id", true)]
     // The customer's "Add carrier mapping" lists the stored mapping, also where its start (carrier splitting off) made no list.
     [InlineData("Customer.CustomerEditViewModel.CustomerEditViewModel", "AddCarrierMapping", "Customer.CustomerEditViewModel.CustomerEditViewModel", "LoadCarrierOverrides", true)]
-    // The point of sale's Save and print shows the print dialog for the saved sale before the screen is cleared.
+    // The point of sale's Save and print shows the print dialog for the saved sale before the screen is cleared; Put on hold
+    // holds a walk-in sale, which has no hold status, with the manual-hold reason.
     [InlineData("SaleOrder.PointOfSale.Managers.PointOfSaleSaveManager", "SaveSaleInternal", "SaleOrder.PointOfSale.Managers.PointOfSalePrintManager", "ShowPrintDialog", true)]
+    [InlineData("SaleOrder.PointOfSale.Managers.PointOfSaleSaveManager", "PutOnHold", "SaleOrder.Managers.Core.SaleOrderHoldOnManager", "SaveOnHoldInternal", true)]
     public void A_job_whose_path_loads_WPF_makes_the_call_that_does_it(string type, string method, string calledType, string called, bool makes)
     {
         using var calls = new MethodCalls();

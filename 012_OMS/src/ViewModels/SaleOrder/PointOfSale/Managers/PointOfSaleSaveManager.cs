@@ -26,6 +26,7 @@ using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Customer;
 using OMS.Shared.Common.Enums.Payment;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Utils;
@@ -326,15 +327,18 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
         }
 
         /// <summary>
-        /// Puts the sale on hold: the order is saved on hold for the current customer and the
-        /// screen starts a new sale.
+        /// Puts the sale on hold: the order is saved on hold for the current customer (a walk-in
+        /// customer, who has no hold status, with the manual-hold reason) and the screen starts a
+        /// new sale.
         /// </summary>
         public async Task PutOnHold()
         {
             PointOfSaleViewModel viewModel = GetViewModel();
             List<SaleOrderItemModel> items = viewModel.OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
 
-            if (await _saleOrderHoldOnManager.SaveOnHold(null, items, true))
+            if (viewModel.IsAnonymous
+                    ? await _saleOrderHoldOnManager.SaveOnHoldInternal(items, null, CustomerHoldOnReason.ManualHold)
+                    : await _saleOrderHoldOnManager.SaveOnHold(null, items, true))
             {
                 await viewModel.FastResetAsync(false);
             }

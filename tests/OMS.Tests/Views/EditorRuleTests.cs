@@ -182,9 +182,10 @@ public class EditorRuleTests
     // The customer's "Add carrier mapping" lists the stored mapping, also where its start (carrier splitting off) made no list.
     [InlineData("Customer.CustomerEditViewModel.CustomerEditViewModel", "AddCarrierMapping", "Customer.CustomerEditViewModel.CustomerEditViewModel", "LoadCarrierOverrides", true)]
     // The point of sale's Save and print shows the print dialog for the saved sale before the screen is cleared; Put on hold
-    // holds a walk-in sale, which has no hold status, with the manual-hold reason.
+    // holds a walk-in sale, which has no hold status, with the manual-hold reason; Open workorder hands the lines as items.
     [InlineData("SaleOrder.PointOfSale.Managers.PointOfSaleSaveManager", "SaveSaleInternal", "SaleOrder.PointOfSale.Managers.PointOfSalePrintManager", "ShowPrintDialog", true)]
     [InlineData("SaleOrder.PointOfSale.Managers.PointOfSaleSaveManager", "PutOnHold", "SaleOrder.Managers.Core.SaleOrderHoldOnManager", "SaveOnHoldInternal", true)]
+    [InlineData("SaleOrder.PointOfSale.PointOfSaleViewModel", "OpenWorkorder", "WorkOrder.Simple.Models.SimpleWorkOrderInitModel", "set_Items", true)]
     public void A_job_whose_path_loads_WPF_makes_the_call_that_does_it(string type, string method, string calledType, string called, bool makes)
     {
         using var calls = new MethodCalls();

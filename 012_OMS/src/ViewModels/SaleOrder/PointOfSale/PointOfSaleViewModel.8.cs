@@ -169,8 +169,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         /// <summary>
         /// Opens the order's simple work order in its editor, to be saved with the order. The
-        /// work order items are brought in step with the lines before and after the editor, so a
-        /// work order created here gets an item for every line; a deleted one leaves the order.
+        /// work order items are brought in step with the lines before and after the editor, and a
+        /// work order created here is handed an item for every line; a deleted one leaves the order.
         /// </summary>
         private void OpenWorkorder()
         {
@@ -181,6 +181,15 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             {
                 Type = SimpleWorkOrderType.WorkOrder,
                 SimpleWorkOrder = Model.SimpleWorkOrder,
+                Items = OrderItems.Select(posItem => new SimpleWorkOrderItemDto
+                {
+                    ItemId = posItem.ShortModel.Id,
+                    Name = posItem.ShortModel.Name,
+                    Qty = posItem.Ordered,
+                    UnitOfMeasure = posItem.SelectedUnitOfMeasure,
+                    Description = posItem.Descriptions?.FirstOrDefault(c => c.ShowAsDefault)?.Text,
+                    LinkedToOrderItemUniqueIdentifier = posItem.Model.InternalUniqueId
+                }).ToList(),
                 SaveWithOrder = true
             };
 

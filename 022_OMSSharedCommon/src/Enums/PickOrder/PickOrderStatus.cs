@@ -21,11 +21,11 @@ namespace OMS.Shared.Common.Enums.PickOrder
         None,
 
         [Description("Dispatched")]
-        Dispatched = 4,
+        Dispatched = 6,
         [Description("Draft")]
         Draft = 5,
         [Description("In Progress")]
-        InProgress = 6,
+        InProgress = 4,
         [Description("Not Started")]
         NotStarted = 7,
         [Description("Not Touched")]

@@ -1,0 +1,41 @@
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using OMS.Domain.Models.PickOrder;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Shared.WorkOrder.Simple;
+using OMS.Reports.DataSources.Label.ItemLabel;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Notification;
+using OMS.Shared.Common.Enums.PickOrder;
+using OMS.Shared.Common.Enums.WorkOrder.Simple;
+using OMS.Utils;
+using OMS.Utils.Settings;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Warehouse.Models;
+using OMS.ViewModels.PickOrder.Edit;
+using OMS.ViewModels.SaleOrder.Managers;
+using OMS.ViewModels.SaleOrder.SimpleWorkOrder;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The jobs that read a status or type under the number the first commit gives it, as a loaded record carries it.
+/// </summary>
+public class EnumNumberJobTests
+{
+    private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+
+    [Fact]
+    public void Pick_order_Load_pick_qty_is_offered_on_a_loaded_order_in_process()
+    {
+        // The server sends an in-process order under the number the first commit's pick order tabs give it (In Process, 4).
+        // Save makes the same check first, but its window parameter needs WPF.
+        var order = LaidViewModels.Lay<PickOrderEditViewModel>();
+        typeof(EditViewModel<PickOrderModel>).GetField("_model", Hidden)!.SetValue(order, new PickOrderModel { Status = (PickOrderStatus)4 });
+        order.Items = new ObservableRangeCollection<PickOrderItemViewModel>(new List<PickOrderItemViewModel> { LaidViewModels.Lay<PickOrderItemViewModel>() });
+
+        Assert.True((bool)typeof(PickOrderEditViewModel).GetMethod("CanLoadPickQty", Hidden)!.Invoke(order, null)!);
+    }
+}

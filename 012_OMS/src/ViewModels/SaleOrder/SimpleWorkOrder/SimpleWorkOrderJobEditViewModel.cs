@@ -177,7 +177,7 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
                         }
                     }
 
-                    // With the task gone, an empty list makes UpdateStatus set the job to Closed.
+                    // With the task gone, an empty list makes UpdateStatus set the job to Completed.
                     Tasks.Remove(currentTask);
                     UpdateStatus();
                 }
@@ -276,38 +276,38 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
 
     /// <summary>
     /// Derives the job status from its tasks' statuses; rules are checked in order and the first
-    /// match wins. No tasks gives Closed, all Open gives Planned, any InProgress or Closed task
-    /// beside a non-Closed one gives InProgress, all Closed gives Closed. Example: statuses Open
-    /// and Closed give InProgress. If none match, the status is left unchanged.
+    /// match wins. No tasks gives Completed, all NotStarted gives NotStarted, any InProcess or
+    /// Completed task beside a non-Completed one gives InProcess, all Completed gives Completed.
+    /// Example: statuses NotStarted and Completed give InProcess. If none match, the status is left unchanged.
     /// </summary>
     private void UpdateStatus()
     {
         if (Tasks.Count == 0)
         {
-            Status = SimpleWorkOrderJobStatus.Closed;
+            Status = SimpleWorkOrderJobStatus.Completed;
             return;
         }
 
-        if (Tasks.All(x => x.Status == SimpleWorkOrderTaskStatus.Open))
+        if (Tasks.All(x => x.Status == SimpleWorkOrderTaskStatus.NotStarted))
         {
-            Status = SimpleWorkOrderJobStatus.Planned;
+            Status = SimpleWorkOrderJobStatus.NotStarted;
             return;
         }
 
-        // This guard keeps an all-Closed set out of the InProgress branch so it falls through to
-        // Closed below.
-        if (Tasks.Any(x => x.Status != SimpleWorkOrderTaskStatus.Closed))
+        // This guard keeps an all-Completed set out of the InProcess branch so it falls through to
+        // Completed below.
+        if (Tasks.Any(x => x.Status != SimpleWorkOrderTaskStatus.Completed))
         {
-            if (Tasks.Any(x => x.Status == SimpleWorkOrderTaskStatus.InProcess || x.Status == SimpleWorkOrderTaskStatus.Closed))
+            if (Tasks.Any(x => x.Status == SimpleWorkOrderTaskStatus.InProcess || x.Status == SimpleWorkOrderTaskStatus.Completed))
             {
                 Status = SimpleWorkOrderJobStatus.InProcess;
                 return;
             }
         }
 
-        if (Tasks.All(x => x.Status == SimpleWorkOrderTaskStatus.Closed))
+        if (Tasks.All(x => x.Status == SimpleWorkOrderTaskStatus.Completed))
         {
-            Status = SimpleWorkOrderJobStatus.Closed;
+            Status = SimpleWorkOrderJobStatus.Completed;
         }
     }
 }

@@ -19,9 +19,4 @@ public enum SimpleWorkOrderJobStatus
     [StatusColor("#4CAF50")]
     [Description("Completed")]
     Completed = 2,
-
-    [Description("Closed")]
-    Closed = 3,
-    [Description("Planned")]
-    Planned = 4,
 }

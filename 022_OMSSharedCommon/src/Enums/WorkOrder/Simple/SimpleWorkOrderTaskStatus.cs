@@ -24,8 +24,4 @@ public enum SimpleWorkOrderTaskStatus
     Completed = 2,
     [Description("None")]
     None = 3,
-    [Description("Closed")]
-    Closed = 4,
-    [Description("Open")]
-    Open = 5,
 }

@@ -28,18 +28,5 @@ namespace OMS.Shared.Common.Enums
         [Name("With Amount & Date")]
         [Description("With Amount & Date")]
         WithAmountAndDate = 3,
-
-        [Description("Default")]
-        Default = 4,
-        [Description("Maximum")]
-        Maximum = 5,
-        [Description("Minimum")]
-        Minimum = 6,
-        [Description("No Price")]
-        NoPrice = 7,
-        [Description("Regular")]
-        Regular = 8,
-        [Description("With Price")]
-        WithPrice = 9,
     }
 }

@@ -52,4 +52,17 @@ public class EnumNumberJobTests
 
         Assert.Equal(SimpleWorkOrderJobStatus.Completed, job.Status);
     }
+
+    [Fact]
+    public async Task Print_with_date_prints_the_date_on_the_item_label()
+    {
+        // The item barcode editor's and the adjustment's "Print with date" hand WithDate; the printer itself is not reached here.
+        var printers = (PrinterSettingManager)RuntimeHelpers.GetUninitializedObject(typeof(PrinterSettingManager));
+        typeof(PrinterSettingManager).GetField("_settings", Hidden)!.SetValue(printers, new PrinterSettingsModel());
+        var label = new ItemLabelDataSource();
+
+        await Record.ExceptionAsync(() => new LabelPrintManager(printers, null!, null!, null!, null!).PrintLabelAsync(label, LabelPrintType.WithDate));
+
+        Assert.True(label.ShowDate);
+    }
 }

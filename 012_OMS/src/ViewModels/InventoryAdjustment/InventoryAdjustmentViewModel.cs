@@ -978,12 +978,12 @@ namespace OMS.ViewModels.InventoryAdjustment
 
         private async Task Print()
         {
-            await _labelPrintManager.PrintForInventoryAdjustments(IsView, InventoryAdjustments.ToList(), LabelPrintType.Regular);
+            await _labelPrintManager.PrintForInventoryAdjustments(IsView, InventoryAdjustments.ToList(), LabelPrintType.WithoutAmountAndDate);
         }
 
         private async Task PrintWithPrice()
         {
-            await _labelPrintManager.PrintForInventoryAdjustments(IsView, InventoryAdjustments.ToList(), LabelPrintType.WithPrice);
+            await _labelPrintManager.PrintForInventoryAdjustments(IsView, InventoryAdjustments.ToList(), LabelPrintType.WithAmount);
         }
 
         private async Task PrintWithDate()

@@ -301,12 +301,12 @@ namespace OMS.ViewModels.Item
         
         private async Task Print()
         {
-            await PrintInternal(LabelPrintType.Default);
+            await PrintInternal(LabelPrintType.WithoutAmountAndDate);
         }
         
         private async Task PrintWithPrice()
         {
-            await PrintInternal(LabelPrintType.WithPrice);
+            await PrintInternal(LabelPrintType.WithAmount);
         }
         
         private async Task PrintWithDate()

@@ -50,19 +50,17 @@ namespace OMS.ViewModels.SaleOrder.Managers
 
             if (printType.HasValue)
             {
-                // The pairings below are kept exactly as they stand; the HidePrice value does not
-                // follow from the enum name. For example, NoPrice leaves HidePrice false.
                 switch (printType)
                 {
-                    case LabelPrintType.Minimum:
+                    case LabelPrintType.WithAmount:
                         dataSource.HidePrice = false;
                         dataSource.ShowDate = false;
                         break;
-                    case LabelPrintType.Maximum:
+                    case LabelPrintType.WithDate:
                         dataSource.HidePrice = true;
                         dataSource.ShowDate = true;
                         break;
-                    case LabelPrintType.NoPrice:
+                    case LabelPrintType.WithAmountAndDate:
                         dataSource.HidePrice = false;
                         dataSource.ShowDate = true;
                         break;

@@ -33,7 +33,7 @@ namespace OMS.Controls.EmailSender
         public static readonly IReadOnlyList<SendFromModeOption> ModeOptions = new List<SendFromModeOption>
         {
             new SendFromModeOption(OutgoingEmailSendFromMode.UseOutgoingEmailDefault, Dictionary.l_useOutgoingEmailDefault),
-            new SendFromModeOption(OutgoingEmailSendFromMode.CompanyDefault, Dictionary.l_companyDefault),
+            new SendFromModeOption(OutgoingEmailSendFromMode.CompanyMailbox, Dictionary.l_companyDefault),
             new SendFromModeOption(OutgoingEmailSendFromMode.User, Dictionary.l_specificUser)
         };
 

@@ -65,4 +65,13 @@ public class EnumNumberJobTests
 
         Assert.True(label.ShowDate);
     }
+
+    [Fact]
+    public void A_warehouse_sender_stored_without_a_mode_or_user_opens_on_the_company_mailbox()
+    {
+        // The sender block's picker offers the company mailbox, the specific user and the outgoing e-mail default.
+        var stored = new WarehouseNotificationSenderSettingDto { EventType = WarehouseNotificationEvent.ShipOrderShipped };
+
+        Assert.Equal(OutgoingEmailSendFromMode.CompanyMailbox, new NotificationSenderBlockModel(stored.EventType, stored).SendFromMode);
+    }
 }

@@ -15,11 +15,9 @@ public enum OutgoingEmailSendFromMode
     [Name("Specific user")]
     [Description("Specific user")]
     User,
-    Company,
-    TempStore,
+    TempStore = 4,
     Server,
 
-    CompanyDefault = 6,
     ImapSmtpSettings = 7,
     Unset = 11,
     UseOutgoingEmailDefault = 12,

@@ -67,7 +67,7 @@ public static class OutgoingEmailSenderHelper
     }
 
     /// <summary>
-    /// Older stored values may lack a mode; a stored user id then implies User, otherwise Company.
+    /// Older stored values may lack a mode; a stored user id then implies User, otherwise CompanyMailbox.
     /// </summary>
     public static OutgoingEmailSendFromMode NormalizeSendFromMode(
         OutgoingEmailSendFromMode? storedMode,
@@ -80,7 +80,7 @@ public static class OutgoingEmailSenderHelper
 
         return storedUserId.HasValue
             ? OutgoingEmailSendFromMode.User
-            : OutgoingEmailSendFromMode.Company;
+            : OutgoingEmailSendFromMode.CompanyMailbox;
     }
 
     public static AutomaticSenderResolution ResolveAutomaticSender(

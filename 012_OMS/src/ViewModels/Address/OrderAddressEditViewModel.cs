@@ -239,10 +239,12 @@ namespace OMS.ViewModels.Address
             {
                 _selectedShippingAddresses = value;
 
-                // As Paste does: the picked ship-to's fields replace the model's, which keeps this editor's type and entity.
+                // As Paste does: the picked ship-to's fields replace the model's, which keeps this editor's id, type and entity; the ship-to it names is the one picked.
                 if (value != null)
                 {
                     var address = _addressMapper.Map(value);
+                    address.Id = Model.Id;
+                    address.CustomerAddressId = value.Id;
                     address.AddressType = Model.AddressType;
                     address.EntityType = Model.EntityType;
                     address.EntityId = Model.EntityId;

@@ -1,0 +1,132 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Xml.Linq;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using MireDex.Client.Utils;
+using OMS.Models.Shared.Customer;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models.Address;
+using OMS.Tests.Remote;
+using OMS.Tests.Views;
+using OMS.ViewModels.Address;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Notes;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// Order dialogs: the order address editor's ship-to pick and "Add new ship-to", the allocation panel's quick note, the
+/// acknowledgement dialog's Reject and the item shipping order's read-only fields.
+/// </summary>
+public class OrderDialogJobTests : IDisposable
+{
+    private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+    private readonly HttpTest _http = new();
+
+    public OrderDialogJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    /// <summary>
+    /// A ship-to picked in the order address editor keeps the order address's own id and names the picked ship-to, which
+    /// Save sends (SaveOrderAddress) and the ship order's zone question reads.
+    /// </summary>
+    [Fact]
+    public void A_picked_ship_to_keeps_the_order_addresss_id_and_names_the_ship_to()
+    {
+        var editor = LaidViewModels.Lay<OrderAddressEditViewModel>();
+        Set(editor, "_addressMapper", new AddressMapper());
+        var id = Guid.NewGuid();
+        Set(editor, "_model", new OrderAddressDto { Id = id, AddressType = AddressType.ShippingAddress, EntityType = BusinessObjectType.ShipOrder, EntityId = 3 });
+
+        editor.SelectedShippingAddress = new CustomerAddressDto { Id = 8, Name = "Dock", Address = "1 Main St" };
+
+        Assert.Equal((id, 8L, "1 Main St"), (editor.Model.Id, editor.Model.CustomerAddressId, editor.Model.Address1));
+    }
+
+    /// <summary>
+    /// "Add new ship-to" of the order address editor and of the point of sale stores the new ship-to through the customer
+    /// address route, which returns its id. Both run after the WPF ship-to dialog, which does not open here, so the
+    /// calls are read from the IL.
+    /// </summary>
+    [Fact]
+    public void Add_new_ship_to_saves_through_the_customer_address_route()
+    {
+        using var calls = new MethodCalls();
+        Assert.All(new[] { ("OMS.ViewModels.Address.OrderAddressEditViewModel", "AddNewCustomerShippingAddressAsync"), ("OMS.ViewModels.SaleOrder.PointOfSale.PointOfSaleViewModel", "AddNewCustomerShippingAddress") },
+            opener => Assert.Contains(("OMS.Remote.Services.AddressService", "SaveCustomerAddress"), calls.Reached(calls.Type(opener.Item1), opener.Item2)));
+    }
+
+    /// <summary>
+    /// The order allocation panel's note button hands the order's id as "Id"; the quick note dialog loads that order's notes
+    /// and edits its external note.
+    /// </summary>
+    [Fact]
+    public async Task Quick_note_loads_the_notes_of_the_handed_order()
+    {
+        _http.RespondWith("{\"Model\":{\"Id\":77,\"Notes\":[{\"Id\":3,\"Text\":\"Call first\",\"NoteReferenceType\":\"External\"}]}}");
+        var dialog = LaidViewModels.Lay<OrderNoteQuickEditViewModel>(new ViewParams { ["Id"] = 77L });
+        var service = (SaleOrderService)RuntimeHelpers.GetUninitializedObject(typeof(SaleOrderService));
+        Set(service, "_httpClient", RemoteServiceTests.Client("OrderDialogJobTests"));
+        Set(service, "_orderNoteMapper", new OrderNoteMapper());
+        Set(dialog, "_saleOrderService", service);
+        typeof(BaseViewModel).GetMethod("InitViewParams", Hidden)!.Invoke(dialog, null);
+
+        await dialog.Initialize();
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.EndsWith("/LoadSaleOrderNote", call.Request.Url.Path);
+        Assert.Equal("77", call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString());
+        Assert.Equal("Call first", dialog.OrderNote.Text);
+    }
+
+    /// <summary>
+    /// The acknowledgement dialog's openers set CanReject and branch on IsReject: its Reject button, labelled and shown by
+    /// the opener's input, closes it with IsReject. The command hands the window, a WPF control that does not load here, so
+    /// what it runs is read from the IL.
+    /// </summary>
+    [Fact]
+    public void Acknowledgement_dialog_rejects_through_its_button()
+    {
+        using var calls = new MethodCalls();
+        Assert.Contains(("OMS.Domain.Models.AcknowledgementEditResultModel", "set_IsReject"), calls.Reached(calls.Type("OMS.ViewModels.Orders.AcknowledgementEditViewModel"), "get_RejectCommand"));
+
+        var view = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "018_OMSControls", "src", "Acknowledgement", "AcknowledgementEditControl.xaml"));
+        var button = Assert.Single(view.Descendants(), e => (string?)e.Attribute("Command") == "{Binding RejectCommand}");
+        Assert.Equal(["{Binding RejectButtonText}", "{Binding ElementName=window}", "{Binding CanReject, Converter={StaticResource BoolToVisibility}}"],
+            new[] { "Content", "CommandParameter", "Visibility" }.Select(name => (string?)button.Attribute(name)));
+    }
+
+    /// <summary>
+    /// The item shipping order's save sends neither its shipping address, e-mail nor customer PO, so its window shows them
+    /// read-only, as the view model gives them (no setter), rather than in boxes whose text is dropped.
+    /// </summary>
+    [Fact]
+    public void Item_shipping_order_shows_its_ship_to_e_mail_and_customer_po_read_only()
+    {
+        var view = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src", "UserControls", "ItemShippingOrder", "ItemShippingOrderControl.xaml"));
+        var bound = view.Descendants().Where(e => (string?)e.Attribute("Text") is "{Binding ShippingAddress}" or "{Binding Email}" or "{Binding CustomerPO}"
+            or "{Binding Model.ShippingAddress}" or "{Binding Model.Email}" or "{Binding Model.CustomerPO}").ToList();
+
+        Assert.Equal(["TextBlock", "TextBlock", "TextBlock"], bound.Select(e => e.Name.LocalName));
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        while (type.GetField(field, Hidden | BindingFlags.DeclaredOnly) == null)
+        {
+            type = type.BaseType!;
+        }
+
+        type.GetField(field, Hidden | BindingFlags.DeclaredOnly)!.SetValue(target, value);
+    }
+}

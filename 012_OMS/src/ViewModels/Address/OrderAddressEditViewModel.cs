@@ -803,7 +803,7 @@ namespace OMS.ViewModels.Address
                 if (_customerId != null)
                 {
                     newItem.CustomerId = _customerId;
-                    newItem.Id = await _customerService.SaveShippingAddress(newItem);
+                    newItem.Id = await _addressService.SaveCustomerAddress(_addressMapper.Map(newItem), _customerId.Value);
                     // The name is copied into this address only if the dialog's bool output is
                     // true.
                     if (result.GetOutputResult<bool>())

@@ -620,7 +620,7 @@ public partial class PointOfSaleViewModel
                 // The dialog returns the address it entered; it is saved for the customer here,
                 // as the order address editor saves its new ship-to addresses.
                 customerAddress.CustomerId = SelectedCustomer?.Id;
-                customerAddress.Id = await _customerService.SaveShippingAddress(customerAddress);
+                customerAddress.Id = await _addressService.SaveCustomerAddress(_addressMapper.Map(customerAddress), CurrentCustomer.Id.Value);
 
                 // The list is reloaded from the first page so the address just added in the dialog
                 // is present before it is matched by name.

@@ -1015,14 +1015,6 @@ namespace OMS.Remote.Services.Customer
             return _httpClient.Post<IList<CustomerAddressDto>, bool>("SaveCustomerAddreses", saveAddressForCustomer);
         }
 
-        /// <summary>
-        /// Saves one ship-to address of a customer and returns its id.
-        /// </summary>
-        public Task<long?> SaveShippingAddress(CustomerAddressDto address)
-        {
-            return _httpClient.Post<CustomerAddressDto, long?>("SaveShippingAddress", address);
-        }
-
         public async Task<bool> SaveCustomersType(CustomerChangeTypeDto saveCustomersType)
         {
             var result = await _httpClient.Post<CustomerChangeTypeDto, bool>("SaveCustomersType", saveCustomersType);

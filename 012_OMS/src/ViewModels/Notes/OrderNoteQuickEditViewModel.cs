@@ -68,9 +68,9 @@ public class OrderNoteQuickEditViewModel : EditViewModel
         {
             return false;
         }
-        // Notes are always fetched, even for a passed string, because saving sends this loaded
-        // model back.
-        _noteModel = await _saleOrderService.GetTargetNotes();
+        // The notes of the order handed as "Id" are fetched, even for a passed string, because saving
+        // sends this loaded model back.
+        _noteModel = await _saleOrderService.LoadSaleOrderNote(_id.GetValueOrDefault());
         if (_stringNote != null)
         {
             // A passed string becomes a new external ending note with Id -1; it is not added to

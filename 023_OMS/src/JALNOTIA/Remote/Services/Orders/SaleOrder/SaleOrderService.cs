@@ -899,22 +899,6 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         };
     }
 
-    /// <summary>
-    /// Loads the target notes the order note quick edit dialog works on, mapped like
-    /// LoadSaleOrderNote.
-    /// </summary>
-    public async Task<TargetNoteModel> GetTargetNotes()
-    {
-        var result = await _httpClient.Get<TargetNotesDto>(nameof(GetTargetNotes));
-
-        return new TargetNoteModel
-        {
-            Id = result?.Id,
-            Notes = new ObservableCollection<OrderNoteModel>(
-                result?.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.SaleOrder)).ToList() ?? [])
-        };
-    }
-
     public async Task<bool> SaveSaleOrderNote(TargetNoteModel model)
     {
         var contract = new TargetNotesDto

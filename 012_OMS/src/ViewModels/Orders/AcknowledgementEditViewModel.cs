@@ -79,6 +79,8 @@ namespace OMS.ViewModels.Orders
 
         public DelegateCommand DeleteFileCommand => GetCommand<AttachFileViewModel>(() => DeleteFileCommand, DeleteFile);
 
+        public DelegateCommand RejectCommand => GetCommand<BaseChildControl>(() => RejectCommand, Reject);
+
         public AsyncDelegateCommand<SearchFilterModel> SearchReasonsByNameCommand =>
             GetAsyncCommand<SearchFilterModel>(() => SearchReasonsByNameCommand, SearchReasonsByName);
 

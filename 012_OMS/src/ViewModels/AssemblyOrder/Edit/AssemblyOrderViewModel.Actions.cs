@@ -70,11 +70,16 @@ public partial class AssemblyOrderViewModel
     }
 
     /// <summary>
-    /// Reloads the order from the server, as a refresh does.
+    /// Reloads the order from the server after an adjustment: the rows stay, as the allocation dialog
+    /// holds them, and each saved row takes its reloaded line.
     /// </summary>
-    public Task LoadModelAsync()
+    public async Task LoadModelAsync()
     {
-        return RefreshInternal();
+        Model = await _assemblyOrderService.Get(Id.Value);
+        foreach (var row in OrderItems.Where(x => x.Id != null))
+        {
+            row.Model = Model.OrderItems?.FirstOrDefault(x => x.Id == row.Id) ?? row.Model;
+        }
     }
 
     /// <summary>
@@ -89,7 +94,7 @@ public partial class AssemblyOrderViewModel
         }
 
         Model = await _assemblyOrderService.Get(Id.Value);
-        _canReceive = Status != AssemblyOrderStatus.Completed && Status != AssemblyOrderStatus.Void;
+        _canReceive = Status != AssemblyOrderStatus.Received && Status != AssemblyOrderStatus.Closed && Status != AssemblyOrderStatus.Void;
         OnModelLoaded();
         await InitOrderItems();
     }
@@ -133,8 +138,9 @@ public partial class AssemblyOrderViewModel
     }
 
     /// <summary>
-    /// A row of this order over the given line, initialized as a new row is; its loaded quantity is
-    /// the original one that quantity actions compare with.
+    /// A row of this order over the given line, initialized as a new row is; it carries the line's id,
+    /// which the line actions and the print send, and its loaded quantity is the original one that
+    /// quantity actions compare with.
     /// </summary>
     private async Task<TViewModel> InitOrderItem<TViewModel>(AssemblyOrderItemModel line) where TViewModel : AssemblyOrderItemViewModel
     {
@@ -142,6 +148,7 @@ public partial class AssemblyOrderViewModel
         row.ParentViewModel = this;
         await row.Initialize();
         row.Model = line;
+        row.Id = line.Id;
         row.OriginalQty = line.Qty;
         return row;
     }
@@ -224,6 +231,19 @@ public partial class AssemblyOrderViewModel
         if (targets.Count == 0 && SelectedOrderItem != null)
         {
             targets.Add(SelectedOrderItem);
+        }
+
+        // Delete takes a row not yet saved off the grid at once: no stored line has its id.
+        if (action == ActionType.Delete)
+        {
+            OrderItems.RemoveRange(targets.Where(x => x.Id == null).ToList());
+            targets.RemoveAll(x => x.Id == null);
+            UpdateRowNumbers();
+        }
+
+        if (targets.Count == 0)
+        {
+            return;
         }
 
         var inputs = targets.Select(x => new AssemblyOrderActionManagerInputModel

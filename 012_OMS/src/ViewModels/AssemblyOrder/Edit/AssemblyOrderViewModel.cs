@@ -424,6 +424,15 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
     }
 
     /// <summary>
+    /// A new order starts with an empty notes list, which the notes dialog and the note control add to.
+    /// </summary>
+    protected override void InitModel(AssemblyOrderModel model)
+    {
+        model.Notes = [];
+        base.InitModel(model);
+    }
+
+    /// <summary>
     /// The base initialization and the transaction panel load run in parallel, and the panel's
     /// fields are set only after both finish. CalculatedTotal keeps the model total, while Total
     /// shows the panel's display total.

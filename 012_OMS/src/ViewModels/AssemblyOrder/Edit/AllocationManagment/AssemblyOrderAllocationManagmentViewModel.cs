@@ -158,6 +158,7 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
             item.ParentViewModel = this;
             item.Initialize();
             item.Model = allocationModels[i];
+            item.Model.ItemId = param[i].ItemId;
             item.ItemViewModel = InputModel.Items[i];
             item.AllocationType = item.ItemViewModel.AllocationType;
             if (IsNotClosed)

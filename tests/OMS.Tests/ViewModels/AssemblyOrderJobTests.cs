@@ -1,0 +1,190 @@
+using System.Reflection;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using MireDex.Client.Utils;
+using MireDex.Common.IoC;
+using OMS.Domain.Models.ActionsManager.AssemblyOrder;
+using OMS.Domain.Models.AssemblyOrder;
+using OMS.Helpers;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Orders;
+using OMS.Shared.Common.Enums.AssemblyOrder;
+using OMS.Shared.Common.Weak;
+using OMS.Tests.Remote;
+using OMS.Utils;
+using OMS.ViewModels.AssemblyOrder.Edit;
+using OMS.ViewModels.AssemblyOrder.Edit.ActionsManager;
+using OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment;
+using OMS.ViewModels.Core.Base;
+using SimpleInjector;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The assembly order editor's lines: loaded rows and their actions, unsaved rows, the allocation dialog's adjustment,
+/// Receive and the notes of a new order.
+/// </summary>
+public class AssemblyOrderJobTests : IDisposable
+{
+    private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+    private readonly HttpTest _http = new();
+
+    static AssemblyOrderJobTests()
+    {
+        // The editor and the allocation dialog resolve their rows from the program's container, which the program builds
+        // from its modules; here it lays them.
+        if (IocContainerProvider.Instance.CurrentContainer == null)
+        {
+            var container = new Container();
+            container.Options.EnableAutoVerification = false;
+            container.Register(() => LaidViewModels.Lay<AssemblyOrderItemViewModel>());
+            container.Register(() => LaidViewModels.Lay<AssemblyOrderAllocationManagmentItemViewModel>());
+            typeof(IocContainerProvider).GetProperty("CurrentContainer")!.SetValue(IocContainerProvider.Instance, container);
+        }
+    }
+
+    public AssemblyOrderJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    /// <summary>
+    /// "Delete order item" on a loaded line hands the actions panel the line's id (its Save reads it, and the result
+    /// handler finds the row by it).
+    /// </summary>
+    [Fact]
+    public async Task Delete_of_a_loaded_line_hands_the_actions_panel_its_id()
+    {
+        var order = Order();
+        _http.RespondWith("{\"Model\":{\"Id\":5,\"Status\":2,\"AssemblyOrderItems\":[{\"Id\":41,\"Ordered\":3}]}}");
+        await Refresh(order);
+
+        order.SelectedOrderItem = order.OrderItems.Single();
+        order.DeleteOrderItemCommand.Execute(null);
+
+        Assert.Equal(41L, order.AssemblyOrderActionsManagerPanelViewModel.CurrentActionModel?.AssemblyOrderItemId);
+    }
+
+    /// <summary>
+    /// "Delete order item" on a line not yet saved takes it off the grid at once; no stored line holds it.
+    /// </summary>
+    [Fact]
+    public void Delete_of_an_unsaved_line_takes_it_off_the_grid()
+    {
+        var order = Order();
+        var saved = Row(41, 7);
+        var added = Row(null, 9);
+        order.OrderItems = new ObservableRangeCollection<AssemblyOrderItemViewModel>(new List<AssemblyOrderItemViewModel> { saved, added });
+        order.SelectedOrderItem = added;
+
+        // The collection tells its grid of the removal through WPF, which does not load here, once the row is out.
+        Record.Exception(() => order.DeleteOrderItemCommand.Execute(null));
+
+        Assert.Equal(new[] { saved }, order.OrderItems);
+    }
+
+    /// <summary>
+    /// The allocation dialog's rows carry their line's item, which "Create adjustment" sends as the adjusted item.
+    /// </summary>
+    [Fact]
+    public async Task Allocation_dialog_rows_carry_their_lines_item_for_the_adjustment()
+    {
+        var line = Row(41, 7);
+        var dialog = LaidViewModels.Lay<AssemblyOrderAllocationManagmentViewModel>(new ViewParams
+        {
+            ["CheckAvailabilityInputModel"] = new AssemblyOrderAllocationManagerInputModel { Items = [line], SelectedItem = line, WarehouseId = 2, AssemblyOrderStatus = AssemblyOrderStatus.InProcess }
+        });
+        Set(dialog, "_allocationManagerService", new AllocationManagerService(null!, new AssemblyOrderMapper(new RecentTransactionMapper(), new OrderNoteMapper()), null!, RemoteServiceTests.Client("AssemblyOrderJobTests")));
+        _http.RespondWith("{\"List\":[{\"AssemblyOrderItemId\":41,\"ItemName\":\"Bolt\",\"QuantityOnHand\":5,\"QuantityOnAssemblyOrder\":3}]}");
+
+        await dialog.Initialize();
+
+        Assert.Equal(7L, Assert.Single(dialog.Items).Model.ItemId);
+    }
+
+    /// <summary>
+    /// After "Create adjustment" the editor reloads the order (LoadModelAsync) and keeps the rows the allocation dialog holds,
+    /// each with its reloaded line, so the dialog's Save writes its choices onto the rows in the grid.
+    /// </summary>
+    [Fact]
+    public async Task The_reload_after_an_adjustment_keeps_the_rows_the_allocation_dialog_holds()
+    {
+        var order = Order();
+        var row = Row(41, 7);
+        order.OrderItems = new ObservableRangeCollection<AssemblyOrderItemViewModel>(new List<AssemblyOrderItemViewModel> { row });
+        _http.RespondWith("{\"Model\":{\"Id\":5,\"Status\":2,\"AssemblyOrderItems\":[{\"Id\":41,\"Ordered\":3,\"AvailableQty\":2}]}}");
+
+        await order.LoadModelAsync();
+
+        Assert.Same(row, Assert.Single(order.OrderItems));
+        Assert.Equal(2m, row.Model.AvailableQty);
+    }
+
+    /// <summary>
+    /// A received order loads with Receive off (the first commit's statuses: Received, Closed and Void end it).
+    /// </summary>
+    [Fact]
+    public async Task A_received_order_cannot_be_received_again()
+    {
+        var order = Order();
+        _http.RespondWith("{\"Model\":{\"Id\":5,\"Status\":6,\"AssemblyOrderItems\":[]}}");
+
+        await Refresh(order);
+
+        Assert.False(order.CanReceive);
+    }
+
+    /// <summary>
+    /// A new order starts with an empty notes list, so the notes dialog and the note control add to it before the first save.
+    /// </summary>
+    [Fact]
+    public void A_new_order_starts_with_an_empty_notes_list()
+    {
+        var order = Order();
+
+        typeof(EditViewModel<AssemblyOrderModel>).GetMethod("InitModel", Hidden, Type.EmptyTypes)!.Invoke(order, null);
+
+        Assert.Empty(order.Notes);
+    }
+
+    private static AssemblyOrderViewModel Order()
+    {
+        var order = LaidViewModels.Lay<AssemblyOrderViewModel>(new ViewParams());
+        order.Id = 5;
+        Set(order, "_assemblyOrderService", new AssemblyOrderService(new AssemblyOrderMapper(new RecentTransactionMapper(), new OrderNoteMapper()), RemoteServiceTests.Client("AssemblyOrderJobTests"), new RecentTransactionMapper(), new OrderNoteMapper()));
+        Set(order, "UpdateOrderItemRowNumberHelper", new UpdateOrderItemRowNumberHelper());
+        Set(order, "ModelLoaded", new FastSmartWeakEvent<EventHandler<EventArgs>>());
+        var panel = LaidViewModels.Lay<AssemblyOrderActionsManagerPanelViewModel>(new ViewParams());
+        Set(panel, "_model", new AssemblyOrderActionsManagerModel());
+        typeof(AssemblyOrderViewModel).GetProperty(nameof(AssemblyOrderViewModel.AssemblyOrderActionsManagerPanelViewModel))!.SetValue(order, panel);
+        return order;
+    }
+
+    private static AssemblyOrderItemViewModel Row(long? id, long itemId)
+    {
+        var row = LaidViewModels.Lay<AssemblyOrderItemViewModel>(new ViewParams());
+        row.Model = new AssemblyOrderItemModel { Id = id, Item = new SellingItemModel { Id = itemId }, Qty = 3 };
+        row.Id = id;
+        return row;
+    }
+
+    private static Task Refresh(AssemblyOrderViewModel order) => (Task)typeof(AssemblyOrderViewModel).GetMethod("RefreshInternal", Hidden)!.Invoke(order, null)!;
+
+    private static void Set(object target, string field, object value)
+    {
+        const BindingFlags declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        var type = target.GetType();
+        while (type.GetField(field, declared) == null)
+        {
+            type = type.BaseType!;
+        }
+
+        type.GetField(field, declared)!.SetValue(target, value);
+    }
+}

@@ -202,11 +202,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         public string BillingAddress => Model.BillingAddress;
 
         [StringLengthRule(Constants.DESCRIPTION_LENGTH_5000, Order = 0)]
-        public string ShippingAddress
-        {
-            get => Model.ShippingAddress;
-            set => SetProperty(() => ShippingAddress, () => Model.ShippingAddress, Model, value);
-        }
+        public string ShippingAddress => Model.ShippingAddress;
 
         public OrderAddressDto OrderShippingAddress => Model.OrderShippingAddress;
 

@@ -239,10 +239,12 @@ namespace OMS.ViewModels.Address
             {
                 _selectedShippingAddresses = value;
 
-                // As Paste does: the picked ship-to's fields replace the model's, which keeps this editor's type and entity.
+                // As Paste does: the picked ship-to's fields replace the model's, which keeps this editor's id, type and entity; the ship-to it names is the one picked.
                 if (value != null)
                 {
                     var address = _addressMapper.Map(value);
+                    address.Id = Model.Id;
+                    address.CustomerAddressId = value.Id;
                     address.AddressType = Model.AddressType;
                     address.EntityType = Model.EntityType;
                     address.EntityId = Model.EntityId;
@@ -801,7 +803,7 @@ namespace OMS.ViewModels.Address
                 if (_customerId != null)
                 {
                     newItem.CustomerId = _customerId;
-                    newItem.Id = await _customerService.SaveShippingAddress(newItem);
+                    newItem.Id = await _addressService.SaveCustomerAddress(_addressMapper.Map(newItem), _customerId.Value);
                     // The name is copied into this address only if the dialog's bool output is
                     // true.
                     if (result.GetOutputResult<bool>())

@@ -66,7 +66,7 @@ public class PickerChoiceTests
     {
         ["WorkOrderUnreservePanel.xaml: WorkOrderUnreserveActionType"] = "the panel checks None (no action chosen) and ReduceAllocationBySaleOrder (which needs sale orders); every choice is sent as UnReserveWorkOrder's ActionType",
         ["PointOfSaleUpdateDatesAfterConvertToDraftDialog.xaml: PointOfSaleUpdateDatesMode"] = "the dialog checks None (no mode chosen) and closes with the mode chosen",
-        ["ShipOrderScheduleListControl.xaml: ShipOrderSchedulingBucket"] = "not reviewed yet: InTransit, Shipped and Closed are offered and not checked, eleven checked buckets are offered by no choice",
-        ["BillTabContentControl.xaml: BillTabType"] = "not reviewed yet: Paid is offered and not checked, Consignment and Proforma are checked and not offered",
+        ["ShipOrderScheduleListControl.xaml: ShipOrderSchedulingBucket"] = "the choices are the schedule's tabs (the start picks its default among the same eight), sent as the filter's Bucket; the checks are the row actions' own buckets",
+        ["BillTabContentControl.xaml: BillTabType"] = "this is the sub type picker (All, Open, Paid), sent as the filter's SubType; the checks are of the tab picker beside it, which lists every member",
     };
 }

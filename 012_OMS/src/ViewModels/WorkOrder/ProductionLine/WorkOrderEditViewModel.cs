@@ -965,7 +965,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
             // A template gets a single not-applicable warehouse entry so the required warehouse
             // field has something to show.
-            if (WorkOrderType == WorkOrderType.Template)
+            if (data.WorkOrderType == WorkOrderType.Template)
             {
                 Warehouses = new ObservableRangeCollection<NameDto>
                 {
@@ -978,7 +978,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             data = await _workOrderService.Get(_id!.Value);
         }
 
-        SelectedTab = WorkOrderType is WorkOrderType.Template or WorkOrderType.ToProductionQueue ? WorkOrderEditTabs.ProductionFlow : WorkOrderEditTabs.Info;
+        SelectedTab = data.WorkOrderType is WorkOrderType.Template or WorkOrderType.ToProductionQueue ? WorkOrderEditTabs.ProductionFlow : WorkOrderEditTabs.Info;
 
         _lastSyncDate = await _syncEntityManager.GetLastSyncDate(this);
         _syncStatus = _syncEntityManager.IsEntityModified(this) ? EntitySyncStatus.Modified : EntitySyncStatus.Synced;

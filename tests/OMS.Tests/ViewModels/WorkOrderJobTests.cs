@@ -1,0 +1,71 @@
+using System.Reflection;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using MireDex.Client.Utils;
+using OMS.Core.Base.Security;
+using OMS.Domain.Models.User;
+using OMS.Domain.Models.WorkOrder.ProductionLine;
+using OMS.Managers.Settings;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Orders.WorkOrder;
+using OMS.Shared.Common.Enums.WorkOrder;
+using OMS.Tests.Remote;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Settings.FormBuilder;
+using OMS.ViewModels.WorkOrder.ProductionLine;
+using OMS.ViewModels.WorkOrder.ProductionLine.Enums;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The production work order editor's start, from what its openers hand in the view parameters (which are one for the
+/// program) to the order it loads. The constructor's parameter types need WPF, which does not load here; the fields the
+/// start uses are laid as the constructor lays them. The start is followed up to the empty entry rows, which the container
+/// makes.
+/// </summary>
+public class WorkOrderJobTests : IDisposable
+{
+    private readonly HttpTest _http = new();
+
+    public WorkOrderJobTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+        _http.ForCallsTo("*/GetCompanySettings").RespondWith("{\"Model\":{}}");
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    [Fact]
+    public async Task A_saved_template_opens_on_its_production_flow()
+    {
+        // The templates' and the work orders' Edit and every "Open work order" hand the order's "Id".
+        var editor = Editor(new ViewParams { ["Id"] = 5L });
+        _http.ForCallsTo("*/WorkOrder/GetWorkOrder*").RespondWith("{\"Model\":{\"Id\":5,\"WorkOrderType\":0}}");
+
+        var error = await Start(editor);
+
+        Assert.True(editor.SelectedTab == WorkOrderEditTabs.ProductionFlow, error?.ToString());
+    }
+
+    private static WorkOrderEditViewModel Editor(ViewParams viewParams)
+    {
+        var editor = LaidViewModels.Lay<WorkOrderEditViewModel>(viewParams);
+        typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(editor, null);
+        typeof(BaseViewModel).GetField("Messenger")!.SetValue(editor, new Messenger());
+        Set(editor, "_settingsService", new SettingsService(RemoteServiceTests.Client("WorkOrderJobTests"), new RemoteServiceTests.Online(), null!, null!));
+        Set(editor, "_securityManager", new SecurityManager { CurrentUser = new CurrentUserModel { Roles = [] } });
+        Set(editor, "_workOrderService", new WorkOrderService(new WorkOrderMapper(new OrderNoteMapper()), RemoteServiceTests.Client("WorkOrderJobTests"), null!));
+        Set(editor, "_formBuilderSettingsManager", new FormBuilderSettingsManager { FormBuilderSettingsViewModel = LaidViewModels.Lay<FormBuilderSettingsViewModel>() });
+        return editor;
+    }
+
+    private static Task<Exception> Start(WorkOrderEditViewModel editor) =>
+        Record.ExceptionAsync(() => (Task<bool>)typeof(WorkOrderEditViewModel).GetMethod("InitializeInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(editor, null)!);
+
+    private static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
+}

@@ -2,16 +2,20 @@ using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using MireDex.Client.Utils;
 using OMS.Core.Base.Events;
+using OMS.Quoting.Mappers;
 using OMS.Quoting.Models.ApproveQuote;
 using OMS.Quoting.Models.CustomerPrice;
 using OMS.Quoting.Models.Enums;
 using OMS.Quoting.Models.PreQuote;
 using OMS.Quoting.Services;
+using OMS.Quoting.ViewModels.ApproveQuote;
 using OMS.Quoting.ViewModels.PreQuote;
 using OMS.Quoting.ViewModels.RequestedItems;
 using OMS.Tests.Remote;
 using OMS.Tests.ViewModels;
+using OMS.ViewModels.Core.Base;
 using Xunit;
 
 namespace OMS.Tests.Quoting;
@@ -44,6 +48,25 @@ public class QuoteRequestTests
         await sent.Task.WaitAsync(TimeSpan.FromSeconds(10));
 
         Assert.EndsWith("/SaveQuoteRequestForPo", Assert.Single(http.CallLog).Request.Url.Path);
+    }
+
+    // Approve quote ("Compare" on a quote request or in vendor quoting management) loads the request its opener hands under
+    // "InputParameter". The load is followed up to the vendors' linked items, through a service not laid here.
+    [Fact]
+    public async Task Approve_quote_opens_with_the_request_it_was_handed()
+    {
+        using var http = new HttpTest();
+        FlurlHttp.Clients.UseNewtonsoft();
+        http.RespondWith("{\"Model\":{\"SaleOrderId\":4,\"Vendors\":[],\"RequestedItems\":[]}}");
+        var approve = LaidViewModels.Lay<ApproveQuoteEditViewModel>(new ViewParams { ["InputParameter"] = new CreateQuoteRequestModel { QuoteRequestId = 9 } });
+        typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(approve, null);
+        typeof(ApproveQuoteEditViewModel).GetField("_quotingService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(approve, new QuotingService(null!, new ApproveQuoteMapper(), RemoteServiceTests.Client("QuoteRequestTests")));
+
+        await Record.ExceptionAsync(() => (Task<bool>)typeof(ApproveQuoteEditViewModel).GetMethod("InitializeInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(approve, null)!);
+
+        Assert.Equal("9", Assert.Single(http.CallLog).Request.Url.QueryParams.FirstOrDefault("quoteRequestId")?.ToString());
+        Assert.Equal(4L, approve.SaleOrderId);
     }
 
     // The pre-quote screen adds a vendor once per requested item; the request must reach each vendor once,

@@ -754,6 +754,9 @@ public class ApproveQuoteEditViewModel : EditViewModel
   
     protected override async Task<bool> InitializeInternal()
     {
+        if (Id.HasValue)
+            await Refresh();
+
         if (!await base.InitializeInternal())
             return false;
 

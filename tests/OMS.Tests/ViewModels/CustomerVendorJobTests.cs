@@ -5,6 +5,8 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using OMS.Domain.Models.Customer.ContactCards;
 using OMS.Domain.Models.Email;
+using OMS.Remote.Mappers.Vendor;
+using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
 using OMS.Tests.Remote;
 using OMS.Domain.Models.Bill;
@@ -156,6 +158,20 @@ public class CustomerVendorJobTests
         email.AddNewContactCardCommand.Execute(null);
 
         Assert.True(SpinWait.SpinUntil(() => email.SelectedContactCardTo.Count == 2 && email.ContactCardTo == "a@x.com; b@x.com", 5000), email.ContactCardTo);
+    }
+
+    [Fact]
+    public async Task VendorContacts_ACardInAGroupLoadsWithItsGroupsSaveKey()
+    {
+        // The vendor's contacts tab matches each card's groups to the vendor's groups by that key, and Save sends it back.
+        using var http = new HttpTest();
+        FlurlHttp.Clients.UseNewtonsoft();
+        var key = Guid.NewGuid();
+        http.RespondWith($"{{\"List\":[{{\"Id\":7,\"VendorContactGroups\":[{{\"Id\":2,\"IdForSave\":\"{key}\"}}]}}]}}");
+
+        var cards = await new VendorService(new VendorMapper(null!, null!), null!, RemoteServiceTests.Client("CustomerVendorJobTests")).GetContactCards(5);
+
+        Assert.Equal(key, Assert.Single(Assert.Single(cards).GroupInfos).IdForSave);
     }
 
     private static MergeCustomerRowViewModel Row(MergeCustomersDialogViewModel dialog, long id)

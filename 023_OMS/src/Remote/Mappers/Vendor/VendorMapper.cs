@@ -246,6 +246,7 @@ public class VendorMapper
             GroupInfos = contract.VendorContactGroups.Select(x => new VendorContactCardGroupInfoModel
             {
                 Id = x.Id,
+                IdForSave = x.IdForSave,
                 IsAdministrator = x.IsAdministrator,
                 Name = x.Name
             }).ToList()

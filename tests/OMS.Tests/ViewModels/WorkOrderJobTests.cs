@@ -3,6 +3,7 @@ using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using MireDex.Client.Utils;
+using Newtonsoft.Json.Linq;
 using OMS.Core.Base.Security;
 using OMS.Domain.Models.User;
 using OMS.Domain.Models.WorkOrder.ProductionLine;
@@ -49,6 +50,22 @@ public class WorkOrderJobTests : IDisposable
         var error = await Start(editor);
 
         Assert.True(editor.SelectedTab == WorkOrderEditTabs.ProductionFlow, error?.ToString());
+    }
+
+    [Fact]
+    public async Task New_after_Create_work_order_and_Link_work_order_builds_a_plain_new_order()
+    {
+        // The sale order line's "Create work order" hands its seed under "InputModel", the schedule's "Link work order" its
+        // request under "LinkedOrderId"; the list's New then hands only the type.
+        var viewParams = new ViewParams { ["InputModel"] = new WorkOrderFromSaleOrderSeedModel(), ["LinkedOrderId"] = 3L };
+        Editor(viewParams);
+        viewParams["InputParameter"] = WorkOrderType.Regular;
+
+        await Start(Editor(viewParams));
+
+        var call = Assert.Single(_http.CallLog, c => c.Request.Url.Path.Contains("/WorkOrder/"));
+        Assert.EndsWith("/WorkOrder/GetForAdd", call.Request.Url.Path);
+        Assert.Null(JObject.Parse(call.RequestBody)["CopyFromProductionLineRequestId"]?.Value<long?>());
     }
 
     private static WorkOrderEditViewModel Editor(ViewParams viewParams)

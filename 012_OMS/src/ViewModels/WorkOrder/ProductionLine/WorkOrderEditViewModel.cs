@@ -898,11 +898,13 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         if (ViewParams.HasValue<long?>("LinkedOrderId"))
         {
             _productionLineRequestId = ViewParams.Get<long?>("LinkedOrderId");
+            ViewParams.RemoveParams("LinkedOrderId");
         }
 
         if (ViewParams.HasValue<WorkOrderFromSaleOrderSeedModel>("InputModel"))
         {
             _saleOrderSeed = ViewParams.Get<WorkOrderFromSaleOrderSeedModel>("InputModel");
+            ViewParams.RemoveParams("InputModel");
         }
     }
 

@@ -68,6 +68,18 @@ public class WorkOrderJobTests : IDisposable
         Assert.Null(JObject.Parse(call.RequestBody)["CopyFromProductionLineRequestId"]?.Value<long?>());
     }
 
+    [Fact]
+    public async Task A_work_order_for_a_production_line_request_is_the_one_the_request_makes()
+    {
+        var editor = Editor(new ViewParams { ["InputParameter"] = WorkOrderType.Regular, ["LinkedOrderId"] = 3L });
+
+        await Start(editor);
+
+        var call = Assert.Single(_http.CallLog, c => c.Request.Url.Path.Contains("/WorkOrder/"));
+        Assert.EndsWith("/WorkOrder/CreateByProductionLineRequest", call.Request.Url.Path);
+        Assert.Equal("3", call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString());
+    }
+
     private static WorkOrderEditViewModel Editor(ViewParams viewParams)
     {
         var editor = LaidViewModels.Lay<WorkOrderEditViewModel>(viewParams);

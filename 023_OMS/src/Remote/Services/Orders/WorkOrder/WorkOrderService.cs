@@ -127,10 +127,15 @@ public class WorkOrderService : ISearchService<WorkOrderListItemDto, WorkOrderFi
 	}
 
 	/// <summary>
-	/// A new work order of the type, copied from the production line request when one is given.
+	/// A new work order of the type, or the one the production line request makes when one is given.
 	/// </summary>
 	public async Task<WorkOrderModel> GetForAdd(WorkOrderGetForAddModel model)
 	{
+		if (model.CopyFromProductionLineRequestId is { } requestId)
+		{
+			return await CreateByProductionLineRequest(requestId);
+		}
+
 		var dto = await _httpClient.Post<WorkOrderGetForAddModel, WorkOrderDto>("GetForAdd", model);
 		return _workOrderMapper.MapNewModel(dto);
 	}

@@ -39,6 +39,8 @@ using OMS.ViewModels.CrmInventoryOverview.Dialogs;
 using OMS.ViewModels.CrmInventoryOverview.Helpers;
 using OMS.ViewModels.CrmInventoryOverview.Models;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.InventoryAdjustment;
+using OMS.Remote.Services.Orders.InventoryAdjustment;
 using OMS.ViewModels.Item.Managers;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
@@ -274,5 +276,25 @@ public class ItemJobTests : IDisposable
         dialog.UseCurrentPriceForMissingRates = false;
 
         Assert.NotEqual(filled, dialog.RateSummaryText);
+    }
+
+    /// <summary>Inventory adjustment: an adjustment opened (or picked in its search) loads the logs of its saved lines.</summary>
+    [Fact]
+    public async Task An_inventory_adjustment_loads_the_logs_of_its_lines()
+    {
+        var adjustment = LaidViewModels.Lay<InventoryAdjustmentViewModel>();
+        typeof(InventoryAdjustmentViewModel).GetField("_inventoryAdjustmentService", Hidden)!.SetValue(adjustment,
+            new InventoryAdjustmentService(null!, RemoteServiceTests.Client("ItemJobTests"), null!, new RecentTransactionMapper()));
+        var line = LaidViewModels.Lay<InventoryAdjustmentItemViewModel>();
+        line.Id = 8;
+        typeof(InventoryAdjustmentViewModel).GetField("_inventoryAdjustments", Hidden)!.SetValue(adjustment, new ObservableRangeCollection<InventoryAdjustmentItemViewModel>(new[] { line }));
+        _http.RespondWith("{\"Model\":[{\"UserName\":\"Ann\",\"MainLogInfo\":\"[]\"}]}");
+
+        // The logs then fill the log panel, whose list tells its WPF view of the change, which does not load here.
+        await Record.ExceptionAsync(() => (Task)typeof(InventoryAdjustmentViewModel).GetMethod("LoadAdjustmentLogs", Hidden)!.Invoke(adjustment, null)!);
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.EndsWith("/InventoryAdjustment/LoadLogsById", call.Request.Url.Path);
+        Assert.Equal("8", call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString());
     }
 }

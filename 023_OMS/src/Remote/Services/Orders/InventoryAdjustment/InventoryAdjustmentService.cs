@@ -209,13 +209,17 @@ public class InventoryAdjustmentService : ISearchService<InventoryAdjustmentItem
     }
 
     /// <summary>
-    /// Logs of several adjustment lines at once, in the server's order.
+    /// Logs of several adjustment lines, each line's loaded by its id (LoadLogsByIdAsync), line after line.
     /// </summary>
     public async Task<IList<ActionLogModel>> GetActionLogs(IList<long> ids)
     {
-        var result = await _httpClient.Post<IList<long>, IList<ActionLogDto>>("GetActionLogs", ids);
+        var logs = new List<ActionLogModel>();
+        foreach (var id in ids)
+        {
+            logs.AddRange(await LoadLogsByIdAsync(id));
+        }
 
-        return result.Select(x => _recentTransactionMapper.MapLog(x)).ToList();
+        return logs;
     }
 
     /// <summary>

@@ -191,6 +191,23 @@ public class EditorRuleTests
     }
 
     /// <summary>
+    /// A new item receipt saved (Save draft, Save and print labels, which reloads it by this id) takes the id the server
+    /// returned: the value its Save hands the editor's Id is the returned model's, not the id its own model held before.
+    /// The save loads WPF (a message box's answer), so its IL is read.
+    /// </summary>
+    [Fact]
+    public void A_saved_item_receipt_takes_the_id_the_server_returned()
+    {
+        using var calls = new MethodCalls();
+        var given = calls.Bodies(calls.Type("OMS.ViewModels.ItemReceipt.Edit.Managers.ItemReceiptSaveManager"), "SaveInternal")
+            .SelectMany(body => calls.Walk(body, (code, token, popped) => code == OpCodes.Dup ? popped[0] : code == OpCodes.Ldfld ? calls.FieldName(token)
+                : code.FlowControl == FlowControl.Call && code != OpCodes.Calli ? $"{popped.FirstOrDefault()}.{calls.Callee(token).Name}" : null, []))
+            .Where(step => step.Code.FlowControl == FlowControl.Call && calls.Callee(step.Token) is { Name: "set_Id" } callee && calls.FullName(callee.Parent) == "OMS.ViewModels.Core.Base.EditViewModel")
+            .SelectMany(step => MethodCalls.Values(step.Popped[1])).ToList();
+        Assert.Contains(given, value => value is string read && read.Contains("::<response>") && read.EndsWith(".get_Model.get_Id"));
+    }
+
+    /// <summary>
     /// The sale order's linked document tabs nest the lists that OrderLinkedDocumentsViewModel makes once the order is loaded
     /// (its start, after a delay) or saved (Refresh): each list that a tab nests and that Refresh writes raises its change,
     /// or a tab opened before stays empty.

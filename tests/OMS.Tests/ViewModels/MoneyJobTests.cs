@@ -8,6 +8,8 @@ using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Offline;
+using OMS.Core.Base.Security;
+using OMS.Domain.Models.User;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Managers;
 using OMS.ViewModels;
@@ -121,6 +123,30 @@ public class MoneyJobTests : IDisposable
         await Record.ExceptionAsync(() => (Task)typeof(DashboardViewModel).GetMethod("Search", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null)!);
 
         Assert.Contains(_http.CallLog, call => call.Request.Url.Path.EndsWith("/SalesRepresentative/Search"));
+    }
+
+    /// <summary>
+    /// Choosing the point of sale tab, then Sales by rep, then point of sale again loads each tab once: each tab's loaded
+    /// flag is its own. The loaders go on to the container and helpers, which are not laid here.
+    /// </summary>
+    [Fact]
+    public async Task Dashboard_TwoTabsChosenInTurnLoadEachOnce()
+    {
+        var dashboard = LaidViewModels.Lay<DashboardViewModel>();
+        typeof(DashboardViewModel).GetMethod("InitializeTabState", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null);
+        Set(dashboard, "_securityManager", new SecurityManager { CurrentUser = new CurrentUserModel { Roles = [] } });
+        Set(dashboard, "_warehouseService", new WarehouseService(RemoteServiceTests.Client("MoneyJobTests"), new OfflineManager(new Messenger()), null!, null!));
+        Set(dashboard, "_salesRepService", new SalesRepresentativeService(RemoteServiceTests.Client("MoneyJobTests"), new OfflineManager(new Messenger()), null!));
+        _http.RespondWith("{}").RespondWith("{\"List\":[]}").RespondWith("{\"List\":[]}");
+
+        foreach (var tab in new[] { DashboardTabMenu.PosSales, DashboardTabMenu.SalesByRep, DashboardTabMenu.PosSales })
+        {
+            Set(dashboard, "_selectedTab", tab);
+            await Record.ExceptionAsync(() => (Task)typeof(DashboardViewModel).GetMethod("ChangeTab", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null)!);
+        }
+
+        Assert.Single(_http.CallLog, call => call.Request.Url.Path.EndsWith("/GetDefaultByUser"));
+        Assert.Single(_http.CallLog, call => call.Request.Url.Path.EndsWith("/SalesRepresentative/Search"));
     }
 
     /// <summary>

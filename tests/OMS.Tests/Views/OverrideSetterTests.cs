@@ -47,6 +47,7 @@ public class OverrideSetterTests
 
         var faults = new List<string>();
         var overrides = new List<(Type Type, string Property, HashSet<string> Unwritten)>();
+        var judged = 0;
         foreach (var type in types)
         {
             foreach (var property in ViewBindings.Try(() => type.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)) ?? [])
@@ -56,6 +57,7 @@ public class OverrideSetterTests
                     continue;
                 }
 
+                judged++;
                 var chain = ViewBindings.Chain(type).Select(ViewBindings.Definition).ToHashSet();
                 var unwritten = Fields(getter, false).Where(field => chain.Contains(field[..field.IndexOf("::")])).Except(Fields(setter, true)).ToHashSet();
                 if (unwritten.Count > 0)
@@ -92,7 +94,7 @@ public class OverrideSetterTests
             calls.Dispose();
         }
 
-        Assert.True(overrides.Count > 0 || faults.Count == 0);
+        Assert.True(judged > 0, "no overriding property was judged");
         Assert.False(faults.Count > 0, string.Join(Environment.NewLine, faults.Distinct()));
     }
 

@@ -289,6 +289,7 @@ public class PanelPlacementTests
     {
         using var views = new ViewBindings(true);
         var failing = new SortedSet<string>();
+        var judged = 0;
         foreach (var assembly in Assemblies)
         {
             using var calls = new MethodCalls(assembly);
@@ -299,8 +300,13 @@ public class PanelPlacementTests
                 foreach (var name in bound.Where(b => b.Attribute is "SelectedValue" or "SelectedItem" or "SelectedIndex" || b.Attribute == "IsSelected" && b.Element.Name.LocalName.EndsWith("TabItem"))
                     .Select(b => b.Path).Where(path => Regex.IsMatch(path, @"^\w+$") && set.Contains(path)).Distinct())
                 {
-                    if (ViewBindings.Property(type, name) is { SetMethod.IsPublic: true, DeclaringType: { } holder } && Path.GetFileName(holder.Assembly.Location) == assembly
-                        && !calls.Raises(calls.Type(ViewBindings.Definition(holder)), "set_" + name, name))
+                    if (ViewBindings.Property(type, name) is not { SetMethod.IsPublic: true, DeclaringType: { } holder } || Path.GetFileName(holder.Assembly.Location) != assembly)
+                    {
+                        continue;
+                    }
+
+                    judged++;
+                    if (!calls.Raises(calls.Type(ViewBindings.Definition(holder)), "set_" + name, name))
                     {
                         failing.Add($"{holder.Name.Split('`')[0]}.{name}");
                     }
@@ -308,6 +314,7 @@ public class PanelPlacementTests
             }
         }
 
+        Assert.True(judged > 0, "no selection that a view binds and code sets was judged");
         Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing.Select(key => $"{key} is selected by code and raises no change")));
     }
 
@@ -321,6 +328,7 @@ public class PanelPlacementTests
     {
         using var views = new ViewBindings(true);
         var failing = new SortedSet<string>();
+        var judged = 0;
         foreach (var assembly in Assemblies)
         {
             using var calls = new MethodCalls(assembly);
@@ -342,12 +350,15 @@ public class PanelPlacementTests
                     nested.AddRange(calls.Reader.GetTypeDefinition(nested[index]).GetNestedTypes());
                 }
 
-                failing.UnionWith(nested.SelectMany(t => calls.Reader.GetTypeDefinition(t).GetMethods()).SelectMany(method => calls.FirstArguments(method, tabs.Name, "set_" + binding.Path))
-                    .OfType<long>().Where(value => carried.Count > 0 && !carried.Contains(values.GetValueOrDefault(value, value.ToString())) && values.GetValueOrDefault(value) != "None")
+                var selected = nested.SelectMany(t => calls.Reader.GetTypeDefinition(t).GetMethods()).SelectMany(method => calls.FirstArguments(method, tabs.Name, "set_" + binding.Path))
+                    .OfType<long>().Where(value => carried.Count > 0).ToList();
+                judged += selected.Count;
+                failing.UnionWith(selected.Where(value => !carried.Contains(values.GetValueOrDefault(value, value.ToString())) && values.GetValueOrDefault(value) != "None")
                     .Select(value => $"{type.Name}.{binding.Path} = {tabs.Name}.{values.GetValueOrDefault(value, value.ToString())}: no tab of {binding.File} carries it"));
             }
         }
 
+        Assert.True(judged > 0, "no tab that code selects was judged");
         Assert.False(failing.Count > 0, string.Join(Environment.NewLine, failing));
     }
 

@@ -221,7 +221,7 @@ public class MoneyJobTests : IDisposable
         // Save draft, quick save and e-mail reload the credit (RefreshInternal): the rows the grid binds (Items) are cleared, and
         // the start fills them again. It is followed up to the lines: the blank expense row next is made by the container.
         var credit = LaidViewModels.Lay<VendorCreditViewModel>();
-        var rows = new ObservableRangeCollection<VendorCreditItemViewModel>();
+        var rows = new GridRows();
         credit.OrderItems = rows;
         var manager = (VendorCreditInitManager)RuntimeHelpers.GetUninitializedObject(typeof(VendorCreditInitManager));
         var settings = new MemoryCacheProvider<CompanySettingsDto>();
@@ -234,6 +234,19 @@ public class MoneyJobTests : IDisposable
         await Record.ExceptionAsync(() => manager.Init(credit, null));
 
         Assert.Same(rows, credit.Items);
+        Assert.Equal(1, rows.Added);
+    }
+
+    /// <summary>The grid's rows, counting the batches added to them (a credit's lines are made by the container, which needs WPF).</summary>
+    private class GridRows : ObservableRangeCollection<VendorCreditItemViewModel>
+    {
+        public int Added { get; private set; }
+
+        protected override void ProcessRange(System.Collections.IEnumerable collection, ProcessRangeAction action, int index = 0)
+        {
+            Added += action == ProcessRangeAction.Add ? 1 : 0;
+            base.ProcessRange(collection, action, index);
+        }
     }
 
     [Fact]

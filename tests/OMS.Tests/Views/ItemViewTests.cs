@@ -1,5 +1,10 @@
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using MireDex.Client.Utils;
+using OMS.Tests.ViewModels;
+using OMS.ViewModels.ItemReceipt.Edit;
+using OMS.ViewModels.WorkOrder.Scanning;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -48,21 +53,29 @@ public class ItemViewTests
     }
 
     /// <summary>
-    /// A scan that finds nothing keeps its term (Model.SearchTerm) and clears the scan box (RefreshError), so "Open search items
-    /// dialog" of the bill of materials scan and the receipt scan hands the dialog the kept term (its search and Add barcode).
+    /// "Open search items dialog" of the bill of materials scan and the receipt scan hands the dialog the term typed in the scan
+    /// box, and while the box is empty (a scan that finds nothing clears it, RefreshError) the term the failed scan kept.
     /// </summary>
     [Theory]
-    [InlineData("OMS.ViewModels.WorkOrder.Scanning.ScanBomViewModel")]
-    [InlineData("OMS.ViewModels.ItemReceipt.Edit.ItemReceiptScanViewModel")]
-    public void Open_search_items_dialog_after_a_scan_hands_the_term_the_scan_kept(string scan)
+    [InlineData(typeof(ScanBomViewModel))]
+    [InlineData(typeof(ItemReceiptScanViewModel))]
+    public async Task Open_search_items_dialog_hands_the_typed_term_else_the_one_a_failed_scan_kept(Type scan)
     {
-        using var calls = new MethodCalls();
-        var handed = calls.Bodies(calls.Type(scan), "OpenSearchItemsDialogAsync")
-            .SelectMany(body => calls.Walk(body, (code, token, _) => code.FlowControl == System.Reflection.Emit.FlowControl.Call ? calls.Callee(token).Name : calls.Constant(code, token), []))
-            .Where(step => step.Code.FlowControl == System.Reflection.Emit.FlowControl.Call && calls.Callee(step.Token).Name == "set_Item" && step.Popped.Count == 3 && Equals(step.Popped[1], "InputParameter"))
-            .Select(step => step.Popped[2]).ToList();
+        var viewParams = new ViewParams();
+        var viewModel = typeof(LaidViewModels).GetMethod(nameof(LaidViewModels.Lay))!.MakeGenericMethod(scan).Invoke(null, [viewParams])!;
+        var model = scan.BaseType!.GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        var kept = Activator.CreateInstance(model.FieldType)!;
+        model.FieldType.GetProperty("SearchTerm")!.SetValue(kept, "kept");
+        model.SetValue(viewModel, kept);
 
-        Assert.Equal(["get_SearchTerm"], handed);
+        foreach (var (typed, handed) in new[] { ("typed", "typed"), (null, "kept") })
+        {
+            scan.GetField("_searchItemQuery", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, typed);
+            // The dialog opens through the navigation, which is not laid here, once the parameters are written.
+            await Record.ExceptionAsync(() => (Task)scan.GetMethod("OpenSearchItemsDialogAsync", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(viewModel, null)!);
+
+            Assert.Equal(handed, viewParams["InputParameter"]);
+        }
     }
 
     /// <summary>

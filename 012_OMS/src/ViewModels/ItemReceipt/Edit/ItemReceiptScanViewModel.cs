@@ -828,7 +828,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
     private async Task OpenSearchItemsDialogAsync()
     {
         ViewParams["Warehouse"] = SelectedItemReceipt?.WarehouseId;
-        ViewParams["InputParameter"] = Model.SearchTerm;
+        ViewParams["InputParameter"] = string.IsNullOrEmpty(SearchItemQuery) ? Model.SearchTerm : SearchItemQuery;
         var item = await NavigationManager.ShowDialogControl<object, SellingItemModel, ItemNotFoundDialog>();
         if (item != null)
         {

@@ -558,7 +558,7 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
     private async Task OpenSearchItemsDialogAsync()
     {
         ViewParams["Warehouse"] = GetWarehouseId();
-        ViewParams["InputParameter"] = Model.SearchTerm;
+        ViewParams["InputParameter"] = string.IsNullOrEmpty(SearchItemQuery) ? Model.SearchTerm : SearchItemQuery;
         var item = await NavigationManager.ShowDialogControl<object, SellingItemModel, ItemNotFoundDialog>();
         if (item != null)
         {

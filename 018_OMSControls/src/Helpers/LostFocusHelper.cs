@@ -8,9 +8,9 @@ namespace OMS.Controls.Helpers
     public static class LostFocusHelper
     {
         /// <summary>
-        /// Returns false when nothing has keyboard focus or when the focus is a grid's cell that is
-        /// not being edited (a lightweight cell editor, or a DataGrid's cell, as the grids here draw
-        /// them); any other focused element gives true.
+        /// Returns false when nothing has keyboard focus or when the focus is in a grid's cell (a
+        /// lightweight cell editor, or a DataGrid's cell, as the grids here draw them, or an editor
+        /// inside one); any other focused element gives true.
         /// </summary>
         public static bool IsNotCorrectTextEditLostFocus()
         {
@@ -19,9 +19,14 @@ namespace OMS.Controls.Helpers
                 return false;
             }
 
-            if (focusedElement is LightweightCellEditor or System.Windows.Controls.DataGridCell)
+            // Leaving a cell by Tab starts editing the next one, so the focus sits in that cell's editor:
+            // focus anywhere inside a cell counts as the cell.
+            for (var current = focusedElement; current != null; current = GetParent(current))
             {
-                return false;
+                if (current is LightweightCellEditor or System.Windows.Controls.DataGridCell)
+                {
+                    return false;
+                }
             }
 
             return true;

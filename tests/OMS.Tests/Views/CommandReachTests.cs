@@ -559,9 +559,10 @@ public class CommandReachTests
 
     /// <summary>
     /// The order screens' "Qty lost focus" buttons (which take no focus) round the selected line only where the first
-    /// commit's check lets them: while a grid's cell that is not being edited holds the focus, as after leaving the Qty cell
-    /// for another cell or row. The grids here hold it on a DataGridCell (the plain DataGrids, and the grid stand-in, which
-    /// draws its rows as one), so the check takes that cell as it takes the DevExpress grid's lightweight cell editor.
+    /// commit's check lets them: while a grid's cell holds the focus, as after leaving the Qty cell for another cell or row.
+    /// The grids here hold it on a DataGridCell (the plain DataGrids, and the grid stand-in, which draws its rows as one), so
+    /// the check takes that cell as it takes the DevExpress grid's lightweight cell editor; after Tab the next cell's editor
+    /// holds it, so the check climbs from the focused element to the cell around it.
     /// </summary>
     [Fact]
     public void Qty_lost_focus_rounds_while_a_grid_cell_holds_the_focus()
@@ -570,6 +571,7 @@ public class CommandReachTests
         var check = Assert.Single(calls.Named(calls.Type("OMS.Controls.Helpers.LostFocusHelper"), "IsNotCorrectTextEditLostFocus"));
 
         Assert.Contains("System.Windows.Controls.DataGridCell", calls.Instructions(check).Where(i => i.Code == OpCodes.Isinst).Select(i => calls.FullName(MetadataTokens.EntityHandle(i.Token))));
+        Assert.Contains(calls.Calls(check), call => call.Name == "GetParent");
     }
 
     /// <summary>The full names of the data contexts, of the types their properties read and the rows of the collections they read, two steps deep, and of their bases.</summary>

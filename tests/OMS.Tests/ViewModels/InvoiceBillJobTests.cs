@@ -6,6 +6,8 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Bill;
+using OMS.Domain.Models.Invoice;
+using OMS.Models.Shared.Enums.UserTask;
 using OMS.Models.Shared.Vendor;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Orders.Bill;
@@ -15,6 +17,7 @@ using OMS.Tests.Views;
 using OMS.ViewModels.Bill.Edit;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.DocumentTags;
 using OMS.ViewModels.Invoice.Edit;
 using Xunit;
 
@@ -68,18 +71,30 @@ public class InvoiceBillJobTests : IDisposable
     }
 
     /// <summary>
-    /// Invoice "Tasks" tab: choosing it loads the open tasks as "Open tasks list" does, and opening a task in the web leaves the
-    /// tab chosen (no binding of its IsSelected to the popup flag that Open task in web clears).
+    /// Invoice "Tasks" tab: choosing it fills the open tasks as "Open tasks list" does, but opens none in the web portal (Open
+    /// tasks list opens a lone open task there), and the tab stays chosen (no binding of its IsSelected to the popup flag).
     /// </summary>
     [Fact]
-    public void The_invoice_tasks_tab_loads_its_tasks_when_chosen()
+    public async Task The_invoice_tasks_tab_lists_its_open_tasks_when_chosen_and_opens_none()
     {
         var window = Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Invoice/InvoiceWindow.xaml");
         var tab = Regex.Match(File.ReadAllText(window), @"<TabItem [^>]*Header=""Tasks""[^>]*>").Value;
 
         Assert.DoesNotContain("IsSelected", tab);
         var name = Regex.Match(tab, @"x:Name=""(\w+)""").Groups[1].Value;
-        Assert.Matches($@"if \({name}\.IsSelected\)\s*\(\(InvoiceViewModel\)DataContext\)\.OpenTasksListCommand\.Execute", File.ReadAllText(window + ".cs"));
+        var load = Regex.Match(File.ReadAllText(window + ".cs"), $@"if \({name}\.IsSelected\)\s*\(\(InvoiceViewModel\)DataContext\)\.UserTasks\.(\w+)\(\)");
+        Assert.True(load.Success, "choosing the Tasks tab runs no load of the invoice's tasks");
+
+        // The web portal helper is not laid here: opening the lone task in the portal would throw.
+        var tasks = LaidViewModels.Lay<DocumentUserTasksViewModel>();
+        Set(tasks, "_userTaskService", new UserTaskService(new UserTaskMapper(null!), RemoteServiceTests.Client("InvoiceBillJobTests")));
+        var invoice = new InvoiceModel { Id = 8 };
+        tasks.Initialize(() => invoice, UserTaskEntityType.Invoices);
+        _http.RespondWith("{\"List\":[{\"Id\":1}]}");
+
+        await (Task)typeof(DocumentUserTasksViewModel).GetMethod(load.Groups[1].Value)!.Invoke(tasks, null)!;
+
+        Assert.Equal(1, tasks.OpenUserTasks?.Count);
     }
 
     /// <summary>

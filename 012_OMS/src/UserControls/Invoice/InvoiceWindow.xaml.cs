@@ -62,9 +62,9 @@ public partial class InvoiceWindow
         // changes raised by this TabControl itself should load a tab.
         if (e.OriginalSource != sender)
             return;
-        // The Tasks tab lists the invoice's open tasks, loaded as "Open tasks list" loads them.
+        // The Tasks tab lists the invoice's open tasks, loaded as "Open tasks list" loads them, none opened.
         if (TasksTabItem.IsSelected)
-            ((InvoiceViewModel)DataContext).OpenTasksListCommand.Execute(null);
+            ((InvoiceViewModel)DataContext).UserTasks.LoadOpenTasks().Forget();
         InitSelectedTabContent((TabControl)sender);
     }
     void InitSelectedTabContent(TabControl tabControl)

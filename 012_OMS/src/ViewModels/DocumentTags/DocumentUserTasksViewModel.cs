@@ -157,7 +157,12 @@ public class DocumentUserTasksViewModel : NotificationObject
 
     #region Private Methods
 
-    private async Task OpenTasks(UserTaskStatus? status)
+    /// <summary>
+    /// Fills and raises the open tasks, as a tab that lists them does when it is chosen, without opening any.
+    /// </summary>
+    public Task LoadOpenTasks() => OpenTasks(null, false);
+
+    private async Task OpenTasks(UserTaskStatus? status, bool open = true)
     {
         var model = Model;
         if (model?.Id is null)
@@ -179,6 +184,11 @@ public class DocumentUserTasksViewModel : NotificationObject
         model.OpenUserTasks = openUserTasksList;
 
         RaisePropertyChanged(() => OpenUserTasks);
+        if (!open)
+        {
+            return;
+        }
+
         // One task opens straight in the web portal; several open the pick list; an empty result
         // changes nothing on screen beyond the cleared grid.
         if (openUserTasksList.Count == 1)

@@ -10,6 +10,10 @@ using OMS.Core.Providers;
 using OMS.Models.Shared.Settings.FormBuilder;
 using OMS.Remote.Services;
 using OMS.ViewModels.Settings.FormBuilder;
+using OMS.ViewModels.Settings.FormBuilder.Types;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+using OMS.Models.Shared.Settings.FormBuilder.Types;
+using OMS.Shared.Common.Enums;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.User;
@@ -144,6 +148,24 @@ public class CompanySettingsJobTests : IDisposable
         Assert.True(error is null or FileNotFoundException, error?.ToString());
         Assert.Equal(["event3@example.com", "event4@example.com", "event5@example.com"],
             new[] { tab.ItemReceiptCreatedSender, tab.ItemReceiptApprovedSender, tab.ItemReceiptDamagedGoodsSender }.SelectMany(sender => sender!.BccEmails));
+    }
+
+    /// <summary>
+    /// Form builder, inventory overview: a saved category sort reopens as saved (Priority, which the choice offers), so the next
+    /// Save writes it back.
+    /// </summary>
+    [Fact]
+    public void Form_builder_inventory_overview_reopens_its_category_sort()
+    {
+        var section = LaidViewModels.Lay<InventoryOverviewFormBuilderSettingsViewModel>();
+        foreach (var column in typeof(InventoryOverviewFormBuilderSettingsViewModel).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(IFormBuilderSettingsItemViewModel)))
+        {
+            column.SetValue(section, LaidViewModels.Lay<FormBuilderSettingsItemViewModel>());
+        }
+
+        section.SetModel(new InventoryOverviewFormBuilderSettingsModel { ExportCategorySortMode = InventoryOverviewCategorySortMode.Priority });
+
+        Assert.Equal(InventoryOverviewCategorySortMode.Priority, section.GetModel().ExportCategorySortMode);
     }
 
     [Fact]

@@ -101,9 +101,9 @@ namespace OMS.Models.Shared.Settings.FormBuilder.Types
         public static InventoryOverviewCategorySortMode Resolve(InventoryOverviewFormBuilderSettingsModel model)
         {
             // A null model or a null or unknown mode falls through to None.
-            if (model?.ExportCategorySortMode == InventoryOverviewCategorySortMode.Alphabetical)
+            if (model?.ExportCategorySortMode is InventoryOverviewCategorySortMode.Alphabetical or InventoryOverviewCategorySortMode.Priority)
             {
-                return InventoryOverviewCategorySortMode.Alphabetical;
+                return model.ExportCategorySortMode.Value;
             }
 
             return InventoryOverviewCategorySortMode.None;

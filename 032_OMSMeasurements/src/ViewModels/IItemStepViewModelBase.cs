@@ -22,6 +22,11 @@ namespace OMS.Measurements.ViewModels
 
         long? GeneralStepId { get; set; }
 
+        /// <summary>
+        /// The step's name, which the steps navigator shows with its picks.
+        /// </summary>
+        string? Name { get; }
+
         string? SelectedValueNames { get; }
 
         bool IsLastItem { get; }

@@ -61,6 +61,8 @@ namespace OMS.Measurements.ViewModels
         /// </summary>
         public string SelectedValueNames { get; } = string.Empty;
 
+        public string Name => Model.GeneralStepName;
+
         public bool CanAdd { get; } = true;
 
         public ItemSelectorViewModel ParentViewModel { get; set; }

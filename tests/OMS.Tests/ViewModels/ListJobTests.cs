@@ -10,6 +10,7 @@ using OMS.Domain.Models.ItemReceipt;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item.Item.InventoryCountRequest;
 using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.Storage;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
@@ -24,6 +25,7 @@ using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.ViewModels.Dialogs;
 using OMS.ViewModels.Dictionary.LocationMovement;
 using OMS.ViewModels.Dictionary.Pallet;
+using OMS.ViewModels.FileStorage;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item.InventoryCountRequest;
 using OMS.ViewModels.Item.LotSerial;
@@ -139,6 +141,29 @@ public class ListJobTests : IDisposable
         Assert.Same(day, dayOf.GetValue(Build<CloseCashRegisterViewModel>(shared)));
         // A closing opened next ("View balance") keeps its own day and deposit account.
         Assert.Null(dayOf.GetValue(Build<CloseCashRegisterViewModel>(shared)));
+    }
+
+    /// <summary>
+    /// File storage "Move to": the folder picker that "Open move to popup" shows closes once Move hands its pick to the storage
+    /// screen (SavePopup), which moves the ticked files.
+    /// </summary>
+    [Fact]
+    public void The_file_storage_folder_picker_closes_after_the_move()
+    {
+        var picker = LaidViewModels.Lay<FoldersDetailedViewModel>();
+        picker.Model = new MoveToDto { FilesIds = [4] };
+        // Its folders load through the folder service, which is not laid here.
+        picker.Show();
+        var moved = false;
+        picker.SavePopup += (_, _) => moved = true;
+        var folder = LaidViewModels.Lay<FolderExpandViewModel>();
+        folder.Model = new FolderExpandModel { Id = 3 };
+        picker.SelectedFolder = folder;
+
+        picker.MoveCommand.Execute(null);
+
+        Assert.True(moved);
+        Assert.False(picker.IsVisiblePanel);
     }
 
     [Theory]

@@ -64,6 +64,7 @@ namespace OMS.ViewModels.FileStorage
         {
             Model.FolderToId = SelectedFolder.Id;
             SavePopup?.Invoke(this, new EventArgs());
+            ClosePanel();
         }
 
         private bool CanMove()

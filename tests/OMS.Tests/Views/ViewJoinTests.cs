@@ -135,7 +135,9 @@ public class ViewJoinTests : IDisposable
     /// container load can be ticked (their Selected is get-only, so a generated column cannot), as the load picked is
     /// copied to the ticked lines; the account lock banner shows itself, its fields (each by its label and value) and its
     /// Override only as its view model says ("*": any element); the penalties exceptions offer the customer types their Save
-    /// sends; the steps navigator names each step and its picks; Print carton labels shows only where the dialog offers it.
+    /// sends; the steps navigator names each step and its picks; Print carton labels shows only where the dialog offers it;
+    /// the count order's users are picked for its selected line, which keeps them, as the pallet box beside it does; the ship
+    /// order's notes show their text.
     /// </summary>
     [Theory]
     [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
@@ -147,6 +149,8 @@ public class ViewJoinTests : IDisposable
     [InlineData("StepsInfoControl.xaml", "TextBlock", "{Binding Name}|{Binding SelectedValueNames}")]
     [InlineData("PrintLabelsCountDialog.xaml", "CheckBox", "{Binding ShowPrintCartonLabels, Converter={StaticResource BoolToVisibility}}")]
     [InlineData("PosItemPrintLabelDialog.xaml", "CheckBox", "{Binding ShowPrintCartonLabels, Converter={StaticResource BoolToVisibility}}")]
+    [InlineData("InventoryCountOrderEditWindow.xaml", "MultiSelectComboBox", "{Binding SelectedItem.Users, ElementName=OrderItems}|{Binding SelectedItem.SelectedUsers, ElementName=OrderItems}")]
+    [InlineData("ShipWindow.xaml", "ListBox", "{Binding Notes}|Text")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {
         var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);

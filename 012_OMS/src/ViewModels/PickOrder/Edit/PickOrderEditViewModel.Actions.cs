@@ -363,13 +363,15 @@ public partial class PickOrderEditViewModel
 
     private void CloseEditor(BaseChildControl window)
     {
+        // A dialog hands back the order's id, which the point of sale's quick save reads as its pick order.
+        var closed = new OMS.View.Core.Models.CloseParameter { Result = Model.Id };
         if (window is null)
         {
-            NavigationManager.CloseOwnerByViewModel(this);
+            NavigationManager.CloseOwnerByViewModel(this, closed);
         }
         else
         {
-            NavigationManager.CloseWindow(window);
+            NavigationManager.CloseWindow(window, closed);
         }
     }
 

@@ -35,6 +35,7 @@ using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Dashboard;
+using OMS.ViewModels.Invoice.BulkPayments;
 using OMS.ViewModels.Deposit.QuickView;
 using OMS.ViewModels.Payments.SaleOrderPayments;
 using OMS.ViewModels.Reports.Commands;
@@ -187,6 +188,25 @@ public class MoneyJobTests : IDisposable
         panel.CancelOverpaymentCommand.Execute(null);
 
         Assert.Contains("ShowOverpaymentDialog", raised);
+    }
+
+    /// <summary>
+    /// Receive payment: the header's Payment and Memo read the payment panel's tenders without adding parts to it, so on a new
+    /// payment the panel's Add cash and Charge payment meet only the parts the user adds.
+    /// </summary>
+    [Fact]
+    public void ReceivePayment_ReadingTheHeaderAddsNoPartToThePayment()
+    {
+        var receive = LaidViewModels.Lay<InvoiceBulkPaymentsViewModel>();
+        var payment = LaidViewModels.Lay<PaymentViewModel>();
+        (payment.Cash, payment.Checks, payment.Cards) = ([], [], []);
+        var panel = LaidViewModels.Lay<PaymentPanelWithOverpaidViewModel>();
+        panel.PaymentViewModel = payment;
+        receive.PaymentPanel = panel;
+
+        Assert.Equal(0m, receive.Payment);
+        Assert.Null(receive.Description);
+        Assert.Empty(payment.Cash.Cast<object>().Concat(payment.Checks).Concat(payment.Cards));
     }
 
     [Fact]

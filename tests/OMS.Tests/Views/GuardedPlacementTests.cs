@@ -9,7 +9,8 @@ namespace OMS.Tests.Views;
 /// overpayment waits for one, each by the flag that allows it; Take deposit payment only where a deposit may be taken;
 /// the hold panel's tick, reason and Save not in its view mode, where Save would release a held customer), and a part
 /// that its command needs is placed (the credit part's Apply, which records the ticked credits; the card part's deposit
-/// account and transfer vendor, which Add credit card needs; the customer payment panel's loaded name, balance and date).
+/// account and transfer vendor, which Add credit card needs; the customer payment panel's loaded name, balance and date;
+/// receive payment's memo and date, which its Save sends).
 /// </summary>
 public class GuardedPlacementTests
 {
@@ -33,6 +34,8 @@ public class GuardedPlacementTests
         ("CustomerPaymentDetailedPanel.xaml", "Name", null),
         ("CustomerPaymentDetailedPanel.xaml", "CurrentBalance", null),
         ("CustomerPaymentDetailedPanel.xaml", "PaymentDate", null),
+        ("InvoiceBulkPaymentControl.xaml", "PaymentPanel.PaymentViewModel.Memo", null),
+        ("InvoiceBulkPaymentControl.xaml", "PaymentPanel.PaymentViewModel.PaymentDate", null),
         ("CustomerHoldHistoryDetailedPanel.xaml", "IsOnHold", "IsView"),
         ("CustomerHoldHistoryDetailedPanel.xaml", "Reason", "IsView"),
         ("CustomerHoldHistoryDetailedPanel.xaml", "SaveCommand", "IsView"),

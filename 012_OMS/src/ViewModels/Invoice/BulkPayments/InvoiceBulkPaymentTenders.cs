@@ -96,8 +96,9 @@ namespace OMS.ViewModels.Invoice.BulkPayments
     }
 
     /// <summary>
-    /// The payment panel's tenders as one of each kind: the first cash, check and card tender,
-    /// each created when its list is empty, and the credit applied.
+    /// The payment panel's tenders as one of each kind: the first cash, check and card tender, or a
+    /// blank one that no part holds while its list is empty (reading adds no part); AddCash makes the
+    /// cash tender an amount is taken as; and the credit applied.
     /// </summary>
     public class InvoiceBulkPaymentTenders
     {
@@ -108,56 +109,28 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             _payment = payment;
         }
 
-        public PaymentCashModel Cash
-        {
-            get
-            {
-                if (!_payment.Cash.Any())
-                {
-                    var cash = DependencyLocatorBase.DependencyContainer.Resolve<PaymentCashViewModel>();
-                    cash.ParentViewModel = _payment;
-                    cash.Model = new PaymentCashModel();
-                    cash.Index = 1;
-                    _payment.Cash.Add(cash);
-                }
+        public PaymentCashModel Cash => _payment.Cash.FirstOrDefault()?.Model ?? new PaymentCashModel();
 
-                return _payment.Cash.First().Model;
+        /// <summary>
+        /// The first cash tender, created when there is none.
+        /// </summary>
+        public PaymentCashModel AddCash()
+        {
+            if (!_payment.Cash.Any())
+            {
+                var cash = DependencyLocatorBase.DependencyContainer.Resolve<PaymentCashViewModel>();
+                cash.ParentViewModel = _payment;
+                cash.Model = new PaymentCashModel();
+                cash.Index = 1;
+                _payment.Cash.Add(cash);
             }
+
+            return _payment.Cash.First().Model;
         }
 
-        public PaymentCheckModel Check
-        {
-            get
-            {
-                if (!_payment.Checks.Any())
-                {
-                    var check = DependencyLocatorBase.DependencyContainer.Resolve<PaymentCheckViewModel>();
-                    check.ParentViewModel = _payment;
-                    check.Model = new PaymentCheckModel();
-                    check.Index = 1;
-                    _payment.Checks.Add(check);
-                }
+        public PaymentCheckModel Check => _payment.Checks.FirstOrDefault()?.Model ?? new PaymentCheckModel();
 
-                return _payment.Checks.First().Model;
-            }
-        }
-
-        public PaymentCreditCardModel CreditCard
-        {
-            get
-            {
-                if (!_payment.Cards.Any())
-                {
-                    var card = DependencyLocatorBase.DependencyContainer.Resolve<PaymentCreditCardViewModel>();
-                    card.ParentViewModel = _payment;
-                    card.Model = new PaymentCreditCardModel();
-                    card.Index = 1;
-                    _payment.Cards.Add(card);
-                }
-
-                return _payment.Cards.First().Model;
-            }
-        }
+        public PaymentCreditCardModel CreditCard => _payment.Cards.FirstOrDefault()?.Model ?? new PaymentCreditCardModel();
 
         /// <summary>
         /// The credit applied to the payment.

@@ -763,7 +763,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             payment.Cash.ForEach(x => x.Amount = 0);
             if (value.GetValueOrDefault() != 0)
             {
-                CreatePayment().Cash.Amount = value.Value;
+                CreatePayment().AddCash().Amount = value.Value;
             }
 
             payment.UpdateTotal(false);

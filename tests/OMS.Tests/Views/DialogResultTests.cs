@@ -456,6 +456,7 @@ public class DialogResultTests
     private static readonly Dictionary<string, string> ActsItself = new()
     {
         ["AssemblyOrderViewModel: AssemblyOrderAllocationManagment"] = "the allocation dialog writes each chosen allocation type onto the order's own lines it was handed (CheckAvailabilityInputModel) before it closes; the list it hands back is those same lines",
+        ["CreateLtlLabelManager: PickOrderEditControl"] = "the pick order editor stores the pick order itself (its Save) and hands back its id for the point of sale's quick save; the LTL label only shows its one pick order before printing",
         ["CustomerCreditItemViewModel: DiscountPriceControl"] = "the line's discount opens read-only (IsView) to show the line's share of the credit's discount, which the credit's own discount dialog sets; the first commit uses nothing back",
         ["GiftCardListViewModel: GiftCardEditDialog"] = "the gift card dialog (or its bulk dialog) stores the cards itself; the list reloads when it closes",
         ["InvoiceBulkPaymentsViewModel: MerchantPaymentControl"] = "the merchant dialog charges on the server itself, against the saved payment it is handed (OrderId); the bulk payments reload the payment after it and show the charge's status and amount from it",
@@ -472,6 +473,7 @@ public class DialogResultTests
         ["SaleOrderAllocationManagementViewModel: SaleOrderActionsManagerWindow"] = "the actions manager puts its action under \"SOActionOutputModel\" itself, where the save draft manager that opened the allocation dialog reads it; the allocation dialog commits its lines whatever it answers",
         ["SaleOrderItemViewModel: ItemPricingConflictsDialog"] = "the dialog resolves the conflicts on the server itself; the sale order line asks the server again whether a conflict remains instead of trusting the answer",
         ["ScanExceptionItemViewModel: BulkCreateSerialNumbersControl"] = "the serial numbers dialog is opened read-only (IsView) to show the numbers scanned for the exception; its Save hands back the numbers it was given",
+        ["SendToPickShipOrdersViewModel: PickOrderEditControl"] = "the pick order editor stores the pick order itself (its Save) and hands back its id for the point of sale's quick save; send to pick only shows its one pick order before printing",
         ["SimpleWorkOrderTemplateListViewModel: SimpleWorkOrderEditWindow"] = "the editor, opened for a new template, stores it itself (SimpleWorkOrderService.Save); the list searches again when it closes",
         ["StartPointOfSaleViewModel: ChooseCashRegisterControl"] = "the dialog logs the register in itself (CashRegisterService.Login) and tells an open point of sale (CashRegisterSelected); the start screen shows nothing of it",
         ["VoucherListViewModel: VoucherEditDialog"] = "the voucher dialog (or its bulk dialog) stores the vouchers itself; the list reloads when it closes",

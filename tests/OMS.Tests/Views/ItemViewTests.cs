@@ -68,7 +68,7 @@ public class ItemViewTests
         model.FieldType.GetProperty("SearchTerm")!.SetValue(kept, "kept");
         model.SetValue(viewModel, kept);
 
-        foreach (var (typed, handed) in new[] { ("typed", "typed"), (null, "kept") })
+        foreach (var (typed, handed) in new (string, string)[] { ("typed", "typed"), (null, "kept") })
         {
             scan.GetField("_searchItemQuery", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, typed);
             // The dialog opens through the navigation, which is not laid here, once the parameters are written.

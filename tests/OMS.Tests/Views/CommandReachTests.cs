@@ -82,6 +82,7 @@ public class CommandReachTests
         ["InventoryAdjustmentItemViewModel.ShowAddLotCommand"] = "the adjustment's \"Show add lot\" button (InventoryAdjustmentViewModel.ShowAddLotCommand) opens the add-lot dialog for the selected line, as the row's command does",
         ["InventoryAdjustmentViewModel.ClearLocationFilterCommand"] = "the location search it clears has no box: the adjustment window places no \"Search locations\" or \"Clear location filter\"",
         ["InventoryAdjustmentViewModel.OpenOrderCommand"] = "a row's \"Open order\" would hand the row's item as an order, so the window leaves it to the source panel's \"Open order\"",
+        ["InventoryCountOrderEditViewModel.SearchUsersByNameCommand"] = "the count order keeps no users of its own (User and SelectedUsers are get-only): each line picks its users (the window's users box is the selected line's) from the list the start loads, which a line copies when it is made",
         ["InvoiceBulkPaymentsItemViewModel.PaymentFocusOutCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["InvoiceGroupItemViewModel.CollapseItemsCommand"] = "a group row's expander: the grids draw no group rows",
         ["InvoiceItemViewModel.CheckCustomerDescriptionCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -109,6 +110,7 @@ public class CommandReachTests
         ["LinkedVendorItemsViewModel.OpenBillCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",
         ["LinkedVendorItemsViewModel.OpenPoCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",
         ["LinkedVendorItemsViewModel.OpenVendorQuoteCommand"] = "the vendor items tab's own price history, which nothing fills: its nested item history panel opens the bill, po and vendor quote",
+        ["LinkedVendorItemsViewModel.SearchLinkedItemsByNameCommand"] = "its lookup would choose a linked item that nothing keeps (SelectedLinkedItem is set by View item price history only), so the items tab places no Linked item box; the name of the item whose price history shows is placed",
         ["ListViewModel`3.SortCommand"] = "the list base's column-header sort (SortItems), which no list grid raises: only the vendor consignments grid, an editable list, attaches DataGridExtensions.SortCommand",
         ["LtlPackageViewModel.UserEnteredWeightLbCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
         ["LtlPackageViewModel.UserEnteredWeightOzCommand"] = "a cell editor's event (focus leave, typed-text check) that no view raises",
@@ -559,9 +561,10 @@ public class CommandReachTests
 
     /// <summary>
     /// The order screens' "Qty lost focus" buttons (which take no focus) round the selected line only where the first
-    /// commit's check lets them: while a grid's cell that is not being edited holds the focus, as after leaving the Qty cell
-    /// for another cell or row. The grids here hold it on a DataGridCell (the plain DataGrids, and the grid stand-in, which
-    /// draws its rows as one), so the check takes that cell as it takes the DevExpress grid's lightweight cell editor.
+    /// commit's check lets them: while a grid's cell holds the focus, as after leaving the Qty cell for another cell or row.
+    /// The grids here hold it on a DataGridCell (the plain DataGrids, and the grid stand-in, which draws its rows as one), so
+    /// the check takes that cell as it takes the DevExpress grid's lightweight cell editor; after Tab the next cell's editor
+    /// holds it, so the check climbs from the focused element to the cell around it.
     /// </summary>
     [Fact]
     public void Qty_lost_focus_rounds_while_a_grid_cell_holds_the_focus()
@@ -570,6 +573,7 @@ public class CommandReachTests
         var check = Assert.Single(calls.Named(calls.Type("OMS.Controls.Helpers.LostFocusHelper"), "IsNotCorrectTextEditLostFocus"));
 
         Assert.Contains("System.Windows.Controls.DataGridCell", calls.Instructions(check).Where(i => i.Code == OpCodes.Isinst).Select(i => calls.FullName(MetadataTokens.EntityHandle(i.Token))));
+        Assert.Contains(calls.Calls(check), call => call.Name == "GetParent");
     }
 
     /// <summary>The full names of the data contexts, of the types their properties read and the rows of the collections they read, two steps deep, and of their bases.</summary>

@@ -286,7 +286,7 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
         /// </summary>
         private Task AddNewContact()
         {
-            ViewParams["InputParameter"] = new VendorCreateContactCardModel { VendorId = SelectedVendor.Id.Value };
+            ViewParams["InputParameter"] = new VendorCreateContactCardModel { VendorId = VendorId.Value };
 
             var dialogResult = _navigationExplorer.ShowVendorContactCardEditDialog();
 

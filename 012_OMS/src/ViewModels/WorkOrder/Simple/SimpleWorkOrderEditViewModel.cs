@@ -348,11 +348,15 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
             return;
         }
 
-        // The loaded template becomes a fresh, unsaved work order: ids on the order, jobs and
-        // tasks are cleared so saving inserts new rows, and task statuses are reset. Item ids are
-        // left as loaded.
+        // The loaded template's jobs and tasks become the work order's: their ids are cleared so
+        // saving inserts new rows, and task statuses are reset. The order keeps its own id, number,
+        // link and items.
         var newModel = await _simpleWorkOrderService.Load(Template.Id!.Value);
-        newModel.Id = null;
+        newModel.Id = Model.Id;
+        newModel.Number = Model.Number;
+        newModel.LinkedToOrderId = Model.LinkedToOrderId;
+        newModel.LinkedToOrderType = Model.LinkedToOrderType;
+        newModel.Items = Items.Concat(Jobs.SelectMany(x => x.Items)).Select(x => x.Model).ToList();
         newModel.Type = SimpleWorkOrderType.WorkOrder;
         newModel.Template = Template;
 

@@ -78,7 +78,14 @@ public class SimpleWorkOrderJobViewModel : EditViewModel<SimpleWorkOrderJobDto>
     public AssemblyJobListDto AssemblyJob
     {
         get => Model.AssemblyJob;
-        set { Model.AssemblyJob = value; RaisePropertyChanged(() => AssemblyJob); }
+        set
+        {
+            // A different job picked brings its tasks.
+            var picked = value != null && value.Id != Model.AssemblyJob?.Id;
+            Model.AssemblyJob = value; RaisePropertyChanged(() => AssemblyJob);
+            if (picked)
+                UpdateByAssemblyJob().Forget();
+        }
     }
 
     private IList<AssemblyJobListDto> _assemblyJobs;
@@ -241,8 +248,8 @@ public class SimpleWorkOrderJobViewModel : EditViewModel<SimpleWorkOrderJobDto>
 
         if (result != null)
         {
-            // Same job chosen again: tasks are resynced from the server. A different job only
-            // replaces AssemblyJob; tasks are not reloaded here.
+            // Same job chosen again: tasks are resynced from the server. A different job
+            // replaces AssemblyJob, whose setter brings its tasks.
             if (result.Id == AssemblyJob?.Id)
             {
                 AssemblyJob.Id = result.Id;

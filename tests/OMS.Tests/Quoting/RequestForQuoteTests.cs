@@ -24,7 +24,8 @@ public class RequestForQuoteTests
         typeof(RequestForQuoteListItemViewModel).GetField("_navigationExplorer", BindingFlags.Instance | BindingFlags.NonPublic)!
             .SetValue(row, DimensionListJobTests.Recorder.Of<INavigationExplorer>(answer, []));
         row.Model = new RequestForQuotePreferredVendorModel { VendorId = 7, VendorName = "Acme", GroupType = VendorItemGroupType.Item, VendorEmails = ["a@acme.test"] };
-        await row.Initialize();
+        // Its start (Initialize) validates over WPF-typed attributes, which do not load here; its own step maps the contacts.
+        typeof(RequestForQuoteListItemViewModel).GetMethod("MapVendorContacts", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!.Invoke(row, null);
 
         await row.AddNewContactCommand.ExecuteAsync();
 

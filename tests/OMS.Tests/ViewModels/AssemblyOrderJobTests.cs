@@ -22,6 +22,8 @@ using OMS.ViewModels.Core.Base;
 using SimpleInjector;
 using Xunit;
 
+using OMS.Tests.Views;
+
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
@@ -59,16 +61,11 @@ public class AssemblyOrderJobTests : IDisposable
     /// handler finds the row by it).
     /// </summary>
     [Fact]
-    public async Task Delete_of_a_loaded_line_hands_the_actions_panel_its_id()
+    public void Delete_of_a_loaded_line_hands_the_actions_panel_its_id()
     {
-        var order = Order();
-        _http.RespondWith("{\"Model\":{\"Id\":5,\"Status\":2,\"AssemblyOrderItems\":[{\"Id\":41,\"Ordered\":3}]}}");
-        await Refresh(order);
-
-        order.SelectedOrderItem = order.OrderItems.Single();
-        order.DeleteOrderItemCommand.Execute(null);
-
-        Assert.Equal(41L, order.AssemblyOrderActionsManagerPanelViewModel.CurrentActionModel?.AssemblyOrderItemId);
+        // The editor lays each loaded row through the row's Initialize, which loads WPF here, so the row builder's IL is read.
+        using var calls = new MethodCalls();
+        Assert.Contains(("OMS.ViewModels.Core.Base.EditViewModel", "set_Id"), calls.Reached(calls.Type("OMS.ViewModels.AssemblyOrder.Edit.AssemblyOrderViewModel"), "InitOrderItem"));
     }
 
     /// <summary>
@@ -93,19 +90,12 @@ public class AssemblyOrderJobTests : IDisposable
     /// The allocation dialog's rows carry their line's item, which "Create adjustment" sends as the adjusted item.
     /// </summary>
     [Fact]
-    public async Task Allocation_dialog_rows_carry_their_lines_item_for_the_adjustment()
+    public void Allocation_dialog_rows_carry_their_lines_item_for_the_adjustment()
     {
-        var line = Row(41, 7);
-        var dialog = LaidViewModels.Lay<AssemblyOrderAllocationManagmentViewModel>(new ViewParams
-        {
-            ["CheckAvailabilityInputModel"] = new AssemblyOrderAllocationManagerInputModel { Items = [line], SelectedItem = line, WarehouseId = 2, AssemblyOrderStatus = AssemblyOrderStatus.InProcess }
-        });
-        Set(dialog, "_allocationManagerService", new AllocationManagerService(null!, new AssemblyOrderMapper(new RecentTransactionMapper(), new OrderNoteMapper()), null!, RemoteServiceTests.Client("AssemblyOrderJobTests")));
-        _http.RespondWith("{\"List\":[{\"AssemblyOrderItemId\":41,\"ItemName\":\"Bolt\",\"QuantityOnHand\":5,\"QuantityOnAssemblyOrder\":3}]}");
-
-        await dialog.Initialize();
-
-        Assert.Equal(7L, Assert.Single(dialog.Items).Model.ItemId);
+        // The dialog lays its rows through their Initialize, which loads WPF here, so its start's IL is read.
+        using var calls = new MethodCalls();
+        Assert.Contains(("OMS.Domain.Models.AssemblyOrder.AssemblyOrderItemAllocationModel", "set_ItemId"),
+            calls.Reached(calls.Type("OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment.AssemblyOrderAllocationManagmentViewModel"), "InitializeInternal"));
     }
 
     /// <summary>

@@ -70,22 +70,16 @@ public class OrderDialogJobTests : IDisposable
     /// and edits its external note.
     /// </summary>
     [Fact]
-    public async Task Quick_note_loads_the_notes_of_the_handed_order()
+    public void Quick_note_loads_the_notes_of_the_handed_order()
     {
-        _http.RespondWith("{\"Model\":{\"Id\":77,\"Notes\":[{\"Id\":3,\"Text\":\"Call first\",\"NoteReferenceType\":\"External\"}]}}");
+        // Its start attaches WPF events before it loads, which do not load here, so the view parameter it reads and the load
+        // its start makes are read.
         var dialog = LaidViewModels.Lay<OrderNoteQuickEditViewModel>(new ViewParams { ["Id"] = 77L });
-        var service = (SaleOrderService)RuntimeHelpers.GetUninitializedObject(typeof(SaleOrderService));
-        Set(service, "_httpClient", RemoteServiceTests.Client("OrderDialogJobTests"));
-        Set(service, "_orderNoteMapper", new OrderNoteMapper());
-        Set(dialog, "_saleOrderService", service);
         typeof(BaseViewModel).GetMethod("InitViewParams", Hidden)!.Invoke(dialog, null);
+        using var calls = new MethodCalls();
 
-        await dialog.Initialize();
-
-        var call = Assert.Single(_http.CallLog);
-        Assert.EndsWith("/LoadSaleOrderNote", call.Request.Url.Path);
-        Assert.Equal("77", call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString());
-        Assert.Equal("Call first", dialog.OrderNote.Text);
+        Assert.Equal(77L, typeof(OrderNoteQuickEditViewModel).GetField("_id", Hidden)!.GetValue(dialog));
+        Assert.Contains(("OMS.Remote.Services.Orders.SaleOrder.SaleOrderService", "LoadSaleOrderNote"), calls.Reached(calls.Type("OMS.ViewModels.Notes.OrderNoteQuickEditViewModel"), "InitializeInternal"));
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ public class SimpleWorkOrderPickTests : IDisposable
         var saved = new SimpleWorkOrderDto { Id = 4, Number = "WO-4", LinkedToOrderId = 9, LinkedToOrderType = BusinessObjectType.SaleOrder, Jobs = [], Items = [item] };
         typeof(EditViewModel<SimpleWorkOrderDto>).GetField("_model", Hidden)!.SetValue(order, saved);
         order.Jobs = new();
-        order.Items = new() { new SimpleWorkOrderItemViewModel { Model = item } };
+        order.Items = new(new[] { new SimpleWorkOrderItemViewModel { Model = item } });
         typeof(SimpleWorkOrderEditViewModel).GetField("_simpleWorkOrderService", Hidden)!.SetValue(order, new SimpleWorkOrderService(RemoteServiceTests.Client("SimpleWorkOrderPickTests")));
         _http.RespondWith("{\"Model\":{\"Id\":30,\"Number\":\"T-30\",\"Name\":\"Deck\",\"Jobs\":[]}}");
 

@@ -213,6 +213,62 @@ public class EditorRuleTests
     }
 
     /// <summary>
+    /// The sale order's Save sends the order where the overpayment question lets it (an order that is not overpaid answers
+    /// true at once) and sends nothing where it is declined. The save takes its window, a WPF type, so its IL is followed
+    /// from the answer: with true it goes on to the save's next step (the expenses), with false it leaves.
+    /// </summary>
+    [Fact]
+    public void The_sale_order_Save_goes_on_only_where_the_overpayment_question_lets_it()
+    {
+        using var calls = new MethodCalls();
+        var body = calls.Bodies(calls.Type("OMS.ViewModels.SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager"), "SaveInternal")
+            .Single(candidate => calls.Calls(candidate).Any(call => call.Name == "CheckOverpayment"));
+        var code = calls.Instructions(body).ToList();
+        var starts = code.Select((_, at) => at == 0 ? 0 : code[at - 1].End).ToList();
+        bool Calls(int at, string name) => code[at].Code.FlowControl == FlowControl.Call && code[at].Code != OpCodes.Calli && calls.Callee(code[at].Token).Name == name;
+        var answer = Enumerable.Range(Enumerable.Range(0, code.Count).First(at => Calls(at, "CheckOverpayment")), code.Count).First(at => Calls(at, "GetResult"));
+
+        bool GoesOn(int answered)
+        {
+            var (stack, locals, at) = (new Stack<int?>([answered]), new Dictionary<int, int?>(), answer + 1);
+            var trace = new List<string>();
+            for (var steps = 0; steps < 100; steps++, at++)
+            {
+                var (op, token, end) = code[at];
+                var name = op.Name!;
+                trace.Add(name);
+                var slot = char.IsDigit(name[^1]) ? name[^1] - '0' : token & 0xFF;
+                if (Calls(at, "SaveExpenses")) return true;
+                if (op.FlowControl is FlowControl.Return or FlowControl.Throw || name.StartsWith("leave")) return false;
+                if (name.StartsWith("stloc")) locals[slot] = stack.Pop();
+                else if (name.StartsWith("ldloc")) stack.Push(locals.GetValueOrDefault(slot));
+                else if (name is "ldc.i4.0" or "ldc.i4.1") stack.Push(name[^1] - '0');
+                else if (name == "stfld") { locals[-token] = stack.Pop(); stack.TryPop(out _); } // a hoisted local, by its field's token
+                else if (name == "ldfld") { stack.TryPop(out _); stack.Push(locals.GetValueOrDefault(-token)); }
+                else if (name == "ceq") stack.Push(stack.Pop() is { } right && stack.Pop() is { } left ? (left == right ? 1 : 0) : null);
+                else if (op.FlowControl is FlowControl.Branch or FlowControl.Cond_Branch)
+                {
+                    var taken = op.FlowControl == FlowControl.Branch || (name.StartsWith("brtrue") || name.StartsWith("brfalse")
+                        ? (stack.Pop() ?? throw new InvalidOperationException($"{name} on an unknown value: {string.Join(" ", trace)}")) != 0 == name.StartsWith("brtrue")
+                        : throw new InvalidOperationException($"{name} is not followed"));
+                    at = taken ? starts.IndexOf(end + token) - 1 : at;
+                }
+                else
+                {
+                    var (pops, pushes) = calls.Stack(op, token);
+                    for (var i = 0; i < pops; i++) stack.TryPop(out _);
+                    for (var i = 0; i < pushes; i++) stack.Push(null);
+                }
+            }
+
+            throw new InvalidOperationException("the save's next step is not found");
+        }
+
+        Assert.True(GoesOn(1), "an answer that lets the save go on stops it");
+        Assert.False(GoesOn(0), "a declined overpayment goes on to the save");
+    }
+
+    /// <summary>
     /// The sale order's linked document tabs nest the lists that OrderLinkedDocumentsViewModel makes once the order is loaded
     /// (its start, after a delay) or saved (Refresh): each list that a tab nests and that Refresh writes raises its change,
     /// or a tab opened before stays empty.

@@ -754,7 +754,8 @@ public class ApproveQuoteEditViewModel : EditViewModel
   
     protected override async Task<bool> InitializeInternal()
     {
-        if (Id.HasValue)
+        // Approve quote loads the request it was handed; compare pricing, built on it, loads in its own start.
+        if (Id.HasValue && GetType() == typeof(ApproveQuoteEditViewModel))
             await Refresh();
 
         if (!await base.InitializeInternal())

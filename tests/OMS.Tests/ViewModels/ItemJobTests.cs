@@ -5,6 +5,7 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using Newtonsoft.Json.Linq;
 using OMS.Core.Base.Security;
+using OMS.Domain.Models.ActionLog;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.User;
@@ -45,6 +46,7 @@ using OMS.ViewModels.Item.Managers;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList.Model;
+using OMS.ViewModels.TransactionPanel;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -278,23 +280,30 @@ public class ItemJobTests : IDisposable
         Assert.NotEqual(filled, dialog.RateSummaryText);
     }
 
-    /// <summary>Inventory adjustment: an adjustment opened (or picked in its search) loads the logs of its saved lines.</summary>
+    /// <summary>Inventory adjustment: an adjustment opened (or picked in its search) shows the logs of each of its saved lines.</summary>
     [Fact]
     public async Task An_inventory_adjustment_loads_the_logs_of_its_lines()
     {
         var adjustment = LaidViewModels.Lay<InventoryAdjustmentViewModel>();
         typeof(InventoryAdjustmentViewModel).GetField("_inventoryAdjustmentService", Hidden)!.SetValue(adjustment,
             new InventoryAdjustmentService(null!, RemoteServiceTests.Client("ItemJobTests"), null!, new RecentTransactionMapper()));
-        var line = LaidViewModels.Lay<InventoryAdjustmentItemViewModel>();
-        line.Id = 8;
-        typeof(InventoryAdjustmentViewModel).GetField("_inventoryAdjustments", Hidden)!.SetValue(adjustment, new ObservableRangeCollection<InventoryAdjustmentItemViewModel>(new[] { line }));
-        _http.RespondWith("{\"Model\":[{\"UserName\":\"Ann\",\"MainLogInfo\":\"[]\"}]}");
+        var lines = new long[] { 8, 9 }.Select(id =>
+        {
+            var line = LaidViewModels.Lay<InventoryAdjustmentItemViewModel>();
+            line.Id = id;
+            return line;
+        });
+        typeof(InventoryAdjustmentViewModel).GetField("_inventoryAdjustments", Hidden)!.SetValue(adjustment, new ObservableRangeCollection<InventoryAdjustmentItemViewModel>(lines));
+        var panel = LaidViewModels.Lay<TransactionLogsViewModel>();
+        typeof(TransactionLogsViewModel).GetField("_logs", Hidden)!.SetValue(panel, new ObservableRangeCollection<ActionLogModel>(new List<ActionLogModel>()));
+        typeof(InventoryAdjustmentViewModel).GetField("_logPanel", Hidden)!.SetValue(adjustment, panel);
+        _http.RespondWith("{\"Model\":[{\"UserName\":\"Ann\",\"MainLogInfo\":\"[]\"}]}").RespondWith("{\"Model\":[{\"UserName\":\"Bob\",\"MainLogInfo\":\"[]\"}]}");
 
-        // The logs then fill the log panel, whose list tells its WPF view of the change, which does not load here.
+        // The logs fill the log panel's list, which then tells its WPF view of the change, which does not load here.
         await Record.ExceptionAsync(() => (Task)typeof(InventoryAdjustmentViewModel).GetMethod("LoadAdjustmentLogs", Hidden)!.Invoke(adjustment, null)!);
 
-        var call = Assert.Single(_http.CallLog);
-        Assert.EndsWith("/InventoryAdjustment/LoadLogsById", call.Request.Url.Path);
-        Assert.Equal("8", call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString());
+        Assert.All(_http.CallLog, call => Assert.EndsWith("/InventoryAdjustment/LoadLogsById", call.Request.Url.Path));
+        Assert.Equal(new[] { "8", "9" }, _http.CallLog.Select(call => call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString()));
+        Assert.Equal(new[] { "Ann", "Bob" }, panel.Logs.Select(log => log.UserName));
     }
 }

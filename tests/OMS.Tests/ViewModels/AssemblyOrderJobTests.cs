@@ -69,7 +69,8 @@ public class AssemblyOrderJobTests : IDisposable
     }
 
     /// <summary>
-    /// "Delete order item" on a line not yet saved takes it off the grid at once; no stored line holds it.
+    /// "Delete order item" on a line not yet saved takes it off the grid at once and sends nothing to the delete panel: no
+    /// stored line holds it.
     /// </summary>
     [Fact]
     public void Delete_of_an_unsaved_line_takes_it_off_the_grid()
@@ -77,13 +78,21 @@ public class AssemblyOrderJobTests : IDisposable
         var order = Order();
         var saved = Row(41, 7);
         var added = Row(null, 9);
-        order.OrderItems = new ObservableRangeCollection<AssemblyOrderItemViewModel>(new List<AssemblyOrderItemViewModel> { saved, added });
+        order.OrderItems = new GridRows(new List<AssemblyOrderItemViewModel> { saved, added });
         order.SelectedOrderItem = added;
 
-        // The collection tells its grid of the removal through WPF, which does not load here, once the row is out.
-        Record.Exception(() => order.DeleteOrderItemCommand.Execute(null));
+        order.DeleteOrderItemCommand.Execute(null);
 
         Assert.Equal(new[] { saved }, order.OrderItems);
+        Assert.False(order.AssemblyOrderActionsManagerPanelViewModel.IsVisiblePanel);
+    }
+
+    /// <summary>The grid's rows, which tell no grid of a change (the collection tells it through WPF, which does not load here).</summary>
+    private class GridRows(List<AssemblyOrderItemViewModel> rows) : ObservableRangeCollection<AssemblyOrderItemViewModel>(rows)
+    {
+        protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+        }
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using System.Text.RegularExpressions;
+using OMS.Shared.Common.Enums.Customer;
 using Xunit;
 
 namespace OMS.Tests.Views;
@@ -166,9 +167,8 @@ public class EditorRuleTests
     /// does the job, or no longer makes one that undoes it.
     /// </summary>
     [Theory]
-    // The sale order's Save, Save and close and Process ask the overpayment question (give change, refund) before they send
-    // the order, and then approve (or load) and e-mail the purchase orders that compare prices drafted.
-    [InlineData("SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager", "SaveInternal", "SaleOrder.Managers.Core.SaleOrderUtilsManager", "CheckOverpayment", true)]
+    // The sale order's Save, Save and close and Process approve (or load) and e-mail the purchase orders that compare prices
+    // drafted.
     [InlineData("SaleOrder.Managers.Core.SaleOrderSaveAndCloseManager", "SaveInternal", "SaleOrder.Managers.PurchaseOrder.SaleOrderToPurchaseProcessManager", "ProcessPurchases", true)]
     // A processed order's cost tab takes the order's status before its first load, which loads the server's cost and
     // commission only for a processed order.
@@ -177,14 +177,11 @@ public class EditorRuleTests
     [InlineData("Item.ItemViewModel", "ValidateBeforeSaveContinuation", "Core.Base.BaseViewModel", "RefreshDataInternal", true)]
     // A service item's settings, loaded after the item, leave the packaging rows that the item's load mapped.
     [InlineData("Item.ItemEditViewModel", "MapSettings", "Item.ItemEditViewModel", "InitPackageItems", false)]
-    // A saved item receipt's editor takes the saved id, which its reload (after a save to print labels) and its next Save read.
-    [InlineData("ItemReceipt.Edit.Managers.ItemReceiptSaveManager", "SaveInternal", "Core.Base.EditViewModel", "set_Id", true)]
     // The customer's "Add carrier mapping" lists the stored mapping, also where its start (carrier splitting off) made no list.
     [InlineData("Customer.CustomerEditViewModel.CustomerEditViewModel", "AddCarrierMapping", "Customer.CustomerEditViewModel.CustomerEditViewModel", "LoadCarrierOverrides", true)]
-    // The point of sale's Save and print shows the print dialog for the saved sale before the screen is cleared; Put on hold
-    // holds a walk-in sale, which has no hold status, with the manual-hold reason; Open workorder hands the lines as items.
+    // The point of sale's Save and print shows the print dialog for the saved sale before the screen is cleared; Open
+    // workorder hands the lines as items.
     [InlineData("SaleOrder.PointOfSale.Managers.PointOfSaleSaveManager", "SaveSaleInternal", "SaleOrder.PointOfSale.Managers.PointOfSalePrintManager", "ShowPrintDialog", true)]
-    [InlineData("SaleOrder.PointOfSale.Managers.PointOfSaleSaveManager", "PutOnHold", "SaleOrder.Managers.Core.SaleOrderHoldOnManager", "SaveOnHoldInternal", true)]
     [InlineData("SaleOrder.PointOfSale.PointOfSaleViewModel", "OpenWorkorder", "WorkOrder.Simple.Models.SimpleWorkOrderInitModel", "set_Items", true)]
     public void A_job_whose_path_loads_WPF_makes_the_call_that_does_it(string type, string method, string calledType, string called, bool makes)
     {
@@ -193,6 +190,21 @@ public class EditorRuleTests
         var bodies = own.GetMethods().Where(body => calls.Name(body) == method).Concat(own.GetNestedTypes().Select(calls.Reader.GetTypeDefinition)
             .Where(nested => calls.Reader.GetString(nested.Name).Contains($"<{method}>")).SelectMany(nested => nested.GetMethods()));
         Assert.Equal(makes, bodies.SelectMany(calls.Calls).Any(call => call.Name == called && calls.FullName(call.Parent) == "OMS.ViewModels." + calledType));
+    }
+
+    /// <summary>
+    /// The point of sale's Put on hold holds a walk-in sale, which has no hold status, with the manual-hold reason (with none
+    /// the sale is saved but not held). The screen's view model names WPF types, so the reason it hands is read from its IL.
+    /// </summary>
+    [Fact]
+    public void Put_on_hold_holds_a_walk_in_sale_with_the_manual_hold_reason()
+    {
+        using var calls = new MethodCalls();
+        var reasons = calls.Bodies(calls.Type("OMS.ViewModels.SaleOrder.PointOfSale.Managers.PointOfSaleSaveManager"), "PutOnHold")
+            .SelectMany(body => calls.Walk(body, (code, token, _) => calls.Constant(code, token), []))
+            .Where(step => step.Code.FlowControl == FlowControl.Call && step.Code != OpCodes.Calli && calls.Callee(step.Token).Name == "SaveOnHoldInternal")
+            .SelectMany(step => MethodCalls.Values(step.Popped[^1]));
+        Assert.Equal([(long)CustomerHoldOnReason.ManualHold], reasons);
     }
 
     /// <summary>

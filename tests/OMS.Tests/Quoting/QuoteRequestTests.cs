@@ -4,6 +4,7 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Events;
+using OMS.Core.Managers;
 using OMS.Quoting.Mappers;
 using OMS.Quoting.Models.ApproveQuote;
 using OMS.Quoting.Models.CustomerPrice;
@@ -13,8 +14,12 @@ using OMS.Quoting.Services;
 using OMS.Quoting.ViewModels.ApproveQuote;
 using OMS.Quoting.ViewModels.PreQuote;
 using OMS.Quoting.ViewModels.RequestedItems;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Item;
 using OMS.Tests.Remote;
 using OMS.Tests.ViewModels;
+using OMS.Tests.Views;
+using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using Xunit;
 
@@ -51,22 +56,40 @@ public class QuoteRequestTests
     }
 
     // Approve quote ("Compare" on a quote request or in vendor quoting management) loads the request its opener hands under
-    // "InputParameter". The load is followed up to the vendors' linked items, through a service not laid here.
+    // "InputParameter" and builds its rows from it, after its vendors and before its totals. Each row lays a WPF collection
+    // view, which does not load here: the load runs to its end on a request of no rows, into collections that tell no grid,
+    // and the rows' building is read from its IL.
     [Fact]
-    public async Task Approve_quote_opens_with_the_request_it_was_handed()
+    public async Task Approve_quote_opens_with_the_rows_and_totals_of_the_request_it_was_handed()
     {
         using var http = new HttpTest();
         FlurlHttp.Clients.UseNewtonsoft();
-        http.RespondWith("{\"Model\":{\"SaleOrderId\":4,\"Vendors\":[],\"RequestedItems\":[]}}");
+        http.RespondWith("{\"Model\":{\"SaleOrderId\":4,\"Vendors\":[],\"RequestedItems\":[]}}").RespondWith("{\"List\":[]}").RespondWith("{\"List\":[]}");
+        var client = RemoteServiceTests.Client("QuoteRequestTests");
         var approve = LaidViewModels.Lay<ApproveQuoteEditViewModel>(new ViewParams { ["InputParameter"] = new CreateQuoteRequestModel { QuoteRequestId = 9 } });
         typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(approve, null);
-        typeof(ApproveQuoteEditViewModel).GetField("_quotingService", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(approve, new QuotingService(null!, new ApproveQuoteMapper(), RemoteServiceTests.Client("QuoteRequestTests")));
+        void Set(string field, object value) => typeof(ApproveQuoteEditViewModel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(approve, value);
+        Set("_quotingService", new QuotingService(null!, new ApproveQuoteMapper(), client));
+        Set("_vendorItemsService", new VendorItemsService(null!, client, null!));
+        Set("_unitOfMeasureManager", new UnitOfMeasureManager(null!, null!, new ItemService(client, null!, null!, null!, null!, null!, null!, null!), null!, null!));
+        approve.Vendors = new Untold<ApproveVendorQuoteViewModel>();
+        approve.RequestedItems = new Untold<ApproveQuoteRequestItemViewModel>();
 
-        await Record.ExceptionAsync(() => (Task<bool>)typeof(ApproveQuoteEditViewModel).GetMethod("InitializeInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(approve, null)!);
+        await approve.Refresh();
 
-        Assert.Equal("9", Assert.Single(http.CallLog).Request.Url.QueryParams.FirstOrDefault("quoteRequestId")?.ToString());
+        Assert.Equal("9", http.CallLog[0].Request.Url.QueryParams.FirstOrDefault("quoteRequestId")?.ToString());
         Assert.Equal(4L, approve.SaleOrderId);
+        Assert.Equal(OMS.Quoting.Resources.Dictionary.NoDate, approve.ConfirmedDeliveryDateAndTime);
+        using var calls = new MethodCalls("OMS.Quoting.dll");
+        var load = calls.Bodies(calls.Type(typeof(ApproveQuoteEditViewModel).FullName!), "Refresh").Select(body => calls.Calls(body).Select(call => call.Name).ToList())
+            .First(names => names.Contains("InitVendors"));
+        Assert.InRange(load.IndexOf("InitRequestedItems"), load.IndexOf("InitVendors") + 1, load.IndexOf("CalculateTotal") - 1);
+    }
+
+    /// <summary>A grid's collection that tells no grid of its changes (that needs WPF, which does not load here).</summary>
+    private class Untold<T> : ObservableRangeCollection<T>
+    {
+        protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e) { }
     }
 
     // The pre-quote screen adds a vendor once per requested item; the request must reach each vendor once,

@@ -887,7 +887,10 @@ public class ApproveQuoteEditViewModel : EditViewModel
         var items = await GetLinkedVendorItems(model);
 
         InitVendors(model.Vendors, model.RequestedItems, items);
-        
+        // Approve quote builds its rows from the loaded request; compare pricing keeps the rows its restore built.
+        if (GetType() == typeof(ApproveQuoteEditViewModel))
+            InitRequestedItems(model.RequestedItems);
+
         CalculateTotal();
         GetTotalForSelectModel();
     }

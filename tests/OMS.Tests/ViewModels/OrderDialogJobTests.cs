@@ -5,7 +5,9 @@ using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using MireDex.Client.Utils;
+using OMS.Domain.Models.WorkOrder.ProductionLine;
 using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.OrderAllocationInfo;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Shared.Common.Enums;
@@ -14,14 +16,17 @@ using OMS.Tests.Remote;
 using OMS.Tests.Views;
 using OMS.ViewModels.Address;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.OrderAllocation;
 using OMS.ViewModels.Notes;
+using OMS.ViewModels.WorkOrder.ProductionLine;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
-/// Order dialogs: the order address editor's ship-to pick and "Add new ship-to", the allocation panel's quick note, the
-/// acknowledgement dialog's Reject and the item shipping order's read-only fields.
+/// Order dialogs: the order address editor's ship-to pick and "Add new ship-to", the quick note of the allocation panel and
+/// of a work order step, the acknowledgement dialog's Reject and the item shipping order's read-only fields.
 /// </summary>
 public class OrderDialogJobTests : IDisposable
 {
@@ -66,20 +71,44 @@ public class OrderDialogJobTests : IDisposable
     }
 
     /// <summary>
-    /// The order allocation panel's note button hands the order's id as "Id"; the quick note dialog loads that order's notes
-    /// and edits its external note.
+    /// The order allocation panel's "Edit note" hands the row's order as "Id": the quick note dialog shows that order's
+    /// external note and OK stores the edit in that order's notes.
     /// </summary>
     [Fact]
-    public void Quick_note_loads_the_notes_of_the_handed_order()
+    public async Task Allocation_panels_note_loads_and_saves_its_orders_note()
     {
-        // Its start attaches WPF events before it loads, which do not load here, so the view parameter it reads and the load
-        // its start makes are read.
-        var dialog = LaidViewModels.Lay<OrderNoteQuickEditViewModel>(new ViewParams { ["Id"] = 77L });
-        typeof(BaseViewModel).GetMethod("InitViewParams", Hidden)!.Invoke(dialog, null);
-        using var calls = new MethodCalls();
+        var viewParams = new ViewParams();
+        var panel = LaidViewModels.Lay<OrderAllocationOrderPanelViewModel>(viewParams);
+        var dialog = new QuickNoteDialog(viewParams, "Ring first");
+        Set(panel, "_dialogNavigationExplorer", dialog);
+        _http.RespondWith("{\"Model\":{\"Id\":77,\"Notes\":[{\"Id\":4,\"Text\":\"Leave at dock\",\"NoteReferenceType\":\"External\"}]}}").RespondWith("{\"Model\":true}");
 
-        Assert.Equal(77L, typeof(OrderNoteQuickEditViewModel).GetField("_id", Hidden)!.GetValue(dialog));
-        Assert.Contains(("OMS.Remote.Services.Orders.SaleOrder.SaleOrderService", "LoadSaleOrderNote"), calls.Reached(calls.Type("OMS.ViewModels.Notes.OrderNoteQuickEditViewModel"), "InitializeInternal"));
+        typeof(OrderAllocationOrderPanelViewModel).GetMethod("EditNote", Hidden)!.Invoke(panel, [new OrderAllocationInfoItemDto { OrderId = 77 }]);
+        await dialog.Closed;
+
+        Assert.Equal(("Leave at dock", "77"), (dialog.Shown, _http.CallLog[0].Request.Url.QueryParams.FirstOrDefault("id")?.ToString()));
+        Assert.EndsWith("/SaleOrder/SaveSaleOrderNote", _http.CallLog[1].Request.Url.Path);
+        Assert.Contains("\"Text\":\"Ring first\"", _http.CallLog[1].RequestBody);
+    }
+
+    /// <summary>
+    /// A work order step's "Edit note" hands its note as text while "Id" still holds the work order the editor was opened
+    /// with: the quick note dialog opens with the step's text and OK hands the edit back to the step, loading and saving no
+    /// order.
+    /// </summary>
+    [Fact]
+    public async Task A_steps_note_opens_with_its_text_and_hands_back_the_edit()
+    {
+        var viewParams = new ViewParams { ["Id"] = 5L };
+        var step = LaidViewModels.Lay<WorkOrderProductionFlowItemViewModel>(viewParams);
+        Set(step, "_model", new WorkOrderProductionFlowModel { Note = "Glue first" });
+        var dialog = new QuickNoteDialog(viewParams, "Glue twice");
+        Set(step, "_dialogNavigationExplorer", dialog);
+
+        await (Task)typeof(WorkOrderProductionFlowItemViewModel).GetMethod("ShowNote", Hidden)!.Invoke(step, null)!;
+
+        Assert.Equal(("Glue first", "Glue twice"), (dialog.Shown, step.Note));
+        Assert.Empty(_http.CallLog);
     }
 
     /// <summary>
@@ -111,6 +140,43 @@ public class OrderDialogJobTests : IDisposable
             or "{Binding Model.ShippingAddress}" or "{Binding Model.Email}" or "{Binding Model.CustomerPO}").ToList();
 
         Assert.Equal(["TextBlock", "TextBlock", "TextBlock"], bound.Select(e => e.Name.LocalName));
+    }
+
+    /// <summary>
+    /// The quick note dialog as DialogNavigationExplorer opens it (a WPF window, which does not load here): its view model is
+    /// made on the shared view parameters and started; the user types the edit and presses OK, whose SaveDialog closes with
+    /// the note's text when SaveNote succeeds.
+    /// </summary>
+    private sealed class QuickNoteDialog(ViewParams viewParams, string edit) : IDialogNavigationExplorer
+    {
+        public string? Shown;
+
+        public Task<string?> Closed = Task.FromResult<string?>(null);
+
+        public Task<string> ShowEditNoteDialog() => (Closed = Show())!;
+
+        private async Task<string?> Show()
+        {
+            var note = LaidViewModels.Lay<QuickNote>(viewParams);
+            typeof(BaseViewModel).GetMethod("InitViewParams", Hidden)!.Invoke(note, null);
+            Set(note, "_saleOrderService", new SaleOrderService(null!, null!, null!, RemoteServiceTests.Client("OrderDialogJobTests"), null!, null!, new OrderNoteMapper(), new RemoteServiceTests.Online(), null!, null!));
+            await (Task<bool>)typeof(OrderNoteQuickEditViewModel).GetMethod("InitializeInternal", Hidden)!.Invoke(note, null)!;
+            Shown = note.OrderNote.Text;
+            note.OrderNote.Text = edit;
+            return await (Task<bool>)typeof(OrderNoteQuickEditViewModel).GetMethod("SaveNote", Hidden)!.Invoke(note, null)! ? note.OrderNote.Text : null;
+        }
+    }
+
+    /// <summary>The quick note dialog without the WPF error hooks its start attaches, which do not load here.</summary>
+    private sealed class QuickNote : OrderNoteQuickEditViewModel
+    {
+        private QuickNote() : base(null!, null!, null!, null!, null!)
+        {
+        }
+
+        protected override void AttachEvents()
+        {
+        }
     }
 
     private static void Set(object target, string field, object value)

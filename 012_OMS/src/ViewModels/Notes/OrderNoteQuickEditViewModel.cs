@@ -18,8 +18,8 @@ using System.Threading.Tasks;
 namespace OMS.ViewModels.Notes;
 
 /// <summary>
-/// Dialog that loads the current order's target notes and lets staff edit one note, either passed
-/// in as text or picked from the loaded notes.
+/// Dialog that lets staff edit one note, either passed in as text or picked from the notes of the
+/// order handed as "Id", which it loads and saves.
 /// </summary>
 public class OrderNoteQuickEditViewModel : EditViewModel
 {
@@ -68,13 +68,11 @@ public class OrderNoteQuickEditViewModel : EditViewModel
         {
             return false;
         }
-        // The notes of the order handed as "Id" are fetched, even for a passed string, because saving
-        // sends this loaded model back.
-        _noteModel = await _saleOrderService.LoadSaleOrderNote(_id.GetValueOrDefault());
-        if (_stringNote != null)
+        // Only the notes of the order handed as "Id" are fetched, because saving sends this loaded
+        // model back.
+        if (_id == null)
         {
-            // A passed string becomes a new external ending note with Id -1; it is not added to
-            // the fetched notes.
+            // A passed string becomes a new external ending note with Id -1, which OK hands back.
             _orderNote = new OrderNoteModel
             {
                 Id = -1,
@@ -87,6 +85,7 @@ public class OrderNoteQuickEditViewModel : EditViewModel
         }
         else
         {
+            _noteModel = await _saleOrderService.LoadSaleOrderNote(_id.Value);
             _orderNote = GetNote();
         }
 
@@ -101,23 +100,28 @@ public class OrderNoteQuickEditViewModel : EditViewModel
     }
 
     /// <summary>
-    /// Saves the whole fetched model, not OrderNote, and closes with the note's text only when the
-    /// service reports success; on failure the dialog stays open.
+    /// Closes with the note's text only when SaveNote succeeds; on failure the dialog stays open.
     /// </summary>
     private async void SaveDialog(BaseDialogContent dialog)
     {
-        if (await _saleOrderService.SaveSaleOrderNote(_noteModel))
+        if (await SaveNote())
         {
             dialog?.DialogContainer.SetResult(OrderNote.Text);
         }
     }
 
+    /// <summary>
+    /// Saves the whole fetched model of the handed order, not OrderNote; a passed string is only
+    /// handed back.
+    /// </summary>
+    private async Task<bool> SaveNote() => _id == null || await _saleOrderService.SaveSaleOrderNote(_noteModel);
+
     private OrderNoteModel GetNote()
     {
         OrderNoteModel note;
 
-        // An Id of -1 selects the first non-external note; any other Id, or none, selects the
-        // first external note.
+        // An Id of -1 selects the first non-external note; any other Id selects the first external
+        // note.
         if (_id == -1)
         {
             note = _noteModel.Notes?.Where(x => x.NoteReferenceType != NoteReferenceType.External)

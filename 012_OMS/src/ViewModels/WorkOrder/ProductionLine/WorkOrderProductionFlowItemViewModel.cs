@@ -217,7 +217,9 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         private async Task ShowNote()
         {
             // The current note is passed to the dialog through ViewParams under the "InputModel"
-            // key, so it must be set before the dialog opens.
+            // key, so it must be set before the dialog opens, and "Id", which the dialog reads as the
+            // order whose notes it loads and saves, cleared.
+            ViewParams["Id"] = null;
             ViewParams["InputModel"] = Note;
 
             string note = await _dialogNavigationExplorer.ShowEditNoteDialog();

@@ -137,7 +137,11 @@ public class ViewJoinTests : IDisposable
     /// Override only as its view model says ("*": any element); the penalties exceptions offer the customer types their Save
     /// sends; the steps navigator names each step and its picks; Print carton labels shows only where the dialog offers it;
     /// the count order's users are picked for its selected line, which keeps them, as the pallet box beside it does; the ship
-    /// order's notes show their text.
+    /// order's notes show their text; the pre-quote window's vendors each show their unquoted-items switch, its items their
+    /// note, each item vendor its tick, e-mails and Add new contact, and the add-vendor row its vendor pick and Add vendor, as
+    /// Get quote sends them (the vendor's switch by its name and enable: the window's own switch binds the same path); the
+    /// vendor quote takes its confirmed delivery date into its record; the point of sale allocation management's lines take
+    /// their action, request delivery and drop ship, and the other stores their reserved qty.
     /// </summary>
     [Theory]
     [InlineData("PurchaseOrderLinkToCltControl.xaml", "DataGridCheckBoxColumn", "{Binding Path=(models:ISelectableItemViewModel.Selected)}")]
@@ -151,6 +155,9 @@ public class ViewJoinTests : IDisposable
     [InlineData("PosItemPrintLabelDialog.xaml", "CheckBox", "{Binding ShowPrintCartonLabels, Converter={StaticResource BoolToVisibility}}")]
     [InlineData("InventoryCountOrderEditWindow.xaml", "MultiSelectComboBox", "{Binding SelectedItem.Users, ElementName=OrderItems}|{Binding SelectedItem.SelectedUsers, ElementName=OrderItems}")]
     [InlineData("ShipWindow.xaml", "ListBox", "{Binding Notes}|Text")]
+    [InlineData("PreQuoteEditWindow.xaml", "*", "{Binding Vendor.Name}|{Binding IsEnabled}|{Binding Note}|{Binding Selected}|{Binding SelectedVendorEmails}|{Binding AddNewContactCommand}|{Binding SelectedItem.NewVendorItem.SelectedVendor, Mode=TwoWay}|{Binding SelectedItem.AddVendorCommand}")]
+    [InlineData("VendorQuoteEditWindow.xaml", "OrderDateControl", "{Binding ConfirmedDeliveryDate, Mode=TwoWay}")]
+    [InlineData("PointOfSaleAllocationManagement.xaml", "*", "{Binding ActionType, UpdateSourceTrigger=PropertyChanged}|{Binding RequestDelivery}|{Binding IsDropShip}|{Binding ReservedQty}")]
     public void A_view_places_what_its_job_needs(string view, string element, string bindings)
     {
         var file = Assert.Single(XamlFiles(MainMenuTests.RepositoryRoot()), f => Path.GetFileName(f) == view);

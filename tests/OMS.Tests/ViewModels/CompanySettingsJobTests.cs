@@ -174,7 +174,10 @@ public class CompanySettingsJobTests : IDisposable
         var window = LaidViewModels.Lay<FormBuilderSettingsViewModel>();
         typeof(FormBuilderSettingsViewModel).GetField("_formBuilderSettingsProvider", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(window,
             new FormBuilderSettingsProvider(new SettingsService(RemoteServiceTests.Client("CompanySettingsJobTests"), null!, null!, null!), new MemoryCacheProvider<FormBuilderSettingsModel>()));
-        var types = ((ReflectionTypeLoadException)Record.Exception(typeof(FormBuilderSettingsViewModel).Assembly.GetTypes)!).Types.OfType<Type>().ToList();
+        // The types that need WPF to load are left out where it does not.
+        List<Type> types;
+        try { types = [.. typeof(FormBuilderSettingsViewModel).Assembly.GetTypes()]; }
+        catch (ReflectionTypeLoadException exception) { types = [.. exception.Types.OfType<Type>()]; }
         object Laid(Type contract)
         {
             var type = contract.IsInterface ? types.First(t => !t.IsAbstract && contract.IsAssignableFrom(t)) : contract;

@@ -286,7 +286,7 @@ public class MoneyJobTests : IDisposable
             row.ParentViewModel = panel;
             return row;
         }).ToList();
-        Set(panel, "_items", new ObservableRangeCollection<DepositEditItemViewPanelViewModel>(rows));
+        Set(panel, "_items", new DepositRows(rows));
         // The start copies the loaded lines into the model.
         deposit.Items = rows.Select(row => row.Model).ToList();
 
@@ -294,11 +294,11 @@ public class MoneyJobTests : IDisposable
         rows[0].OpenVendorEditFromListCommand.Execute(null);
         Assert.Equal(new object[] { BusinessObjectType.Vendor, 11L, null!, null! }, Assert.Single(opened));
 
-        // The collection tells its grid of the removal through WPF, which does not load here, once the row is out.
         rows[1].Selected = true;
-        Assert.IsType<FileNotFoundException>(Record.Exception(() => panel.DeleteDepositItemCommand.Execute(null)));
+        panel.DeleteDepositItemCommand.Execute(null);
 
         Assert.Equal([1L, 3L], panel.Items.Select(x => x.Model.Id!.Value));
+        Assert.Equal(4m, panel.TotalAmount);
 
         _http.RespondWith("{\"Model\":true}").RespondWith("{\"Model\":true}");
         var error = await Record.ExceptionAsync(() => (Task)typeof(DepositEditViewPanelViewModel).GetMethod("Save", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, null)!);
@@ -306,6 +306,14 @@ public class MoneyJobTests : IDisposable
         Assert.True(error is null or FileNotFoundException, error?.ToString());
         var save = Assert.Single(_http.CallLog, call => call.Request.Url.Path.EndsWith("/Save"));
         Assert.Equal([1L, 3L], JObject.Parse(save.RequestBody)["Items"]!.Select(x => (long)x["Id"]!));
+    }
+
+    /// <summary>The grid's rows, whose change notice the grid is not here to take (the collection's own reaches WPF, which does not load here).</summary>
+    private class DepositRows(IEnumerable<DepositEditItemViewPanelViewModel> rows) : ObservableRangeCollection<DepositEditItemViewPanelViewModel>(rows)
+    {
+        protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+        }
     }
 
     private static void Set(object target, string field, object value)

@@ -18,8 +18,8 @@ using OMS.Shared.Common.Providers.Cache;
 using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Models.Shared.Crm.Inventory;
 using OMS.Tests.Remote;
+using OMS.Tests.Views;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
-using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.ActionsManager;
@@ -86,14 +86,20 @@ public class PurchaseOrderJobTests : IDisposable
     [Fact]
     public void Ticking_one_incoming_po_row_recounts_the_dialogs_n_of_m_selected_and_its_search()
     {
-        // The dialog's start lays the rows and hooks each one's CheckedChanged to its counters, then lays a WPF collection
-        // view over them (in its own method, so that the rows are laid where WPF does not load, as here).
-        var (dialog, type) = (LaidViewModels.Lay<IncludeIncomingPosDialogViewModel>(new ViewParams
+        // The dialog's start lays the rows, hooks each one's CheckedChanged to its counters and lays a WPF collection view over
+        // them, which does not load here: its IL is read for the hook, and the rows are laid and hooked as it lays them.
+        using (var calls = new MethodCalls())
         {
-            ["InputModel"] = new IncludeIncomingPosInput { Options = [new() { PoId = 5, PoNumber = "PO-5" }, new() { PoId = 6, PoNumber = "PO-6" }] }
-        }), typeof(IncludeIncomingPosDialogViewModel));
-        Record.Exception(() => typeof(BaseViewModel).GetMethod("InitViewParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dialog, null));
-        var rows = dialog.Options;
+            var reached = calls.Reached(calls.Type("OMS.ViewModels.CrmInventoryOverview.Dialogs.IncludeIncomingPosDialogViewModel"), "InitViewParamsInternal");
+            Assert.Contains(("OMS.ViewModels.CrmInventoryOverview.Dialogs.IncomingPoOptionRowViewModel", "set_CheckedChanged"), reached);
+            Assert.Contains(("OMS.ViewModels.CrmInventoryOverview.Dialogs.IncludeIncomingPosDialogViewModel", "RaiseSelectionCounts"), reached);
+        }
+
+        var (dialog, type) = (LaidViewModels.Lay<IncludeIncomingPosDialogViewModel>(), typeof(IncludeIncomingPosDialogViewModel));
+        var rows = new ObservableCollection<IncomingPoOptionRowViewModel> { new(new IncomingPoOptionDto { PoId = 5, PoNumber = "PO-5" }), new(new IncomingPoOptionDto { PoId = 6, PoNumber = "PO-6" }) };
+        type.GetField("_options", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(dialog, rows);
+        foreach (var row in rows)
+            row.CheckedChanged = type.GetMethod("RaiseSelectionCounts", BindingFlags.Instance | BindingFlags.NonPublic)!.CreateDelegate<Action>(dialog);
         var raised = new List<string>();
         dialog.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 

@@ -188,19 +188,14 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 
 			_poSearchText = null;
 			_vendorSearchText = null;
-			LayOptionsView();
-
-			// _options and the view were replaced, so every binding is refreshed, not only the
-			// counters.
-			this.RaisePropertiesChanged();
-		}
-
-		private void LayOptionsView()
-		{
 			// The filter is set on the default view of the new collection; replacing _options
 			// afterwards would leave the filter on the old view.
 			_optionsView = CollectionViewSource.GetDefaultView(_options);
 			_optionsView.Filter = FilterRowObject;
+
+			// _options and the view were replaced, so every binding is refreshed, not only the
+			// counters.
+			this.RaisePropertiesChanged();
 		}
 
 		private bool FilterRowObject(object obj)

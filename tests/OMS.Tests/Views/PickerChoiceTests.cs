@@ -4,17 +4,17 @@ using Xunit;
 namespace OMS.Tests.Views;
 
 /// <summary>
-/// A picker's enum choices are the members its view model checks: where a ComboBox lists members of an enum ({x:Static
-/// p:E.M} as a choice's Tag or as an item) for the property it binds (SelectedValue, SelectedItem, as ViewBindings reads
-/// them), and the view model or the class that declares the property checks members of E (==, !=, case, is, or, a switch
-/// arm), each choice names a member checked there and each member checked there is a choice. Else a choice stores what the
-/// view model reads as none of its cases, as the company settings' "specific user mailbox" choice would under CompanyDefault
-/// while the row checks User. Source text is read (comments aside); the reviewed exceptions stand in NotChecked.
+/// A picker offers each enum member its view model checks, each under one choice: where a ComboBox lists members of an enum
+/// ({x:Static p:E.M} as a choice's Tag or as an item) for the property it binds (SelectedValue, SelectedItem, as
+/// ViewBindings reads them), each member of E that the view model or the class that declares the property checks (==, !=,
+/// case, is, or, a switch arm) is a choice, and no two choices store the same member. Else a branch cannot be chosen, as
+/// the company settings' "specific user mailbox" choice tagged CompanyMailbox leaves the row's User branch. Source text is
+/// read (comments aside); the reviewed exceptions stand in NotChecked.
 /// </summary>
 public class PickerChoiceTests
 {
     [Fact]
-    public void A_pickers_enum_choices_are_the_members_its_view_model_checks()
+    public void A_picker_offers_each_member_its_view_model_checks_under_one_choice()
     {
         var files = Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
             .Select(file => Regex.Replace(File.ReadAllText(file), "//.*", ""))
@@ -28,8 +28,9 @@ public class PickerChoiceTests
                 var (dot, type) = (path.LastIndexOf('.'), ViewBindings.PathType(viewModel, path));
                 var owner = ViewBindings.PathType(viewModel, dot < 0 ? "" : path[..dot]);
                 var name = (ViewBindings.Try(() => type != null && type.IsGenericType ? type.GetGenericArguments()[0] : type) is { } e && ViewBindings.Try(() => e.IsEnum)) ? e.Name : null;
-                var choices = element.Descendants().SelectMany(item => item.Attributes()).Select(a => Regex.Match(a.Value, $@"^(?:\{{x:Static\s+)?\w+:{name}\.(\w+)\}}?$"))
-                    .Where(m => name != null && m.Success).Select(m => m.Groups[1].Value).ToHashSet();
+                var stored = element.Descendants().SelectMany(item => item.Attributes().Select(a => Regex.Match(a.Value, $@"^(?:\{{x:Static\s+)?\w+:{name}\.(\w+)\}}?$"))
+                    .Where(m => name != null && m.Success).Select(m => m.Groups[1].Value).Distinct()).ToList();
+                var choices = stored.ToHashSet();
                 if (choices.Count == 0 || owner == null)
                 {
                     continue;
@@ -40,9 +41,9 @@ public class PickerChoiceTests
                     .SelectMany(code => Regex.Matches(code, $@"\b{name}\.(\w+)\b(\s*=>)?").Where(use => use.Groups[2].Success
                         || Regex.IsMatch(Regex.Replace(code[Math.Max(0, use.Index - 100)..use.Index], @"(?:\w+\.)*$", ""), @"(\bcase\s+|[=!]=\s*|\bis\s+|\bor\s+|\bnot\s+)$")))
                     .Select(use => use.Groups[1].Value).ToHashSet();
-                var (unread, unoffered) = (choices.Except(checks).ToList(), checks.Except(choices).ToList());
+                var (unoffered, twice) = (checks.Except(choices).ToList(), stored.GroupBy(m => m).Where(g => g.Count() > 1).Select(g => g.Key).ToList());
                 judged += checks.Count > 0 ? 1 : 0;
-                if (checks.Count == 0 || unread.Count == 0 || unoffered.Count == 0)
+                if (unoffered.Count == 0 && twice.Count == 0)
                 {
                     continue;
                 }
@@ -50,8 +51,8 @@ public class PickerChoiceTests
                 var key = $"{Path.GetFileName(file)}: {name}";
                 if (found.Add(key) && !NotChecked.ContainsKey(key))
                 {
-                    failures.Add($"{key}.{string.Join(", ", unread)} are choices of {path}, which {string.Join(" and ", classes.Distinct())} never checks, "
-                        + $"and it checks {string.Join(", ", unoffered)}, which no choice offers");
+                    failures.Add($"{key}: {path} " + string.Join(" and ", new[] { unoffered.Count > 0 ? $"offers no choice of {string.Join(", ", unoffered)} (checked in "
+                        + $"{string.Join(" and ", classes.Distinct())})" : null, twice.Count > 0 ? $"stores {string.Join(", ", twice)} under two choices" : null }.OfType<string>()));
                 }
             }
         }
@@ -61,7 +62,7 @@ public class PickerChoiceTests
         Assert.False(failures.Count > 0, string.Join(Environment.NewLine, failures.Distinct()));
     }
 
-    /// <summary>Choices and checks the rule finds that are no misnamed member, with the reason.</summary>
+    /// <summary>Pickers whose checks that no choice offers are not the picker's to choose, with the reason.</summary>
     private static readonly Dictionary<string, string> NotChecked = new()
     {
         ["WorkOrderUnreservePanel.xaml: WorkOrderUnreserveActionType"] = "the panel checks None (no action chosen) and ReduceAllocationBySaleOrder (which needs sale orders); every choice is sent as UnReserveWorkOrder's ActionType",

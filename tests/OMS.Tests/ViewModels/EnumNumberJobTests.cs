@@ -39,18 +39,20 @@ public class EnumNumberJobTests
         Assert.True((bool)typeof(PickOrderEditViewModel).GetMethod("CanLoadPickQty", Hidden)!.Invoke(order, null)!);
     }
 
-    [Fact]
-    public void A_simple_work_order_job_whose_tasks_are_all_completed_is_completed()
+    [Theory]
+    [InlineData(SimpleWorkOrderTaskStatus.Completed, SimpleWorkOrderJobStatus.Completed)]
+    [InlineData(SimpleWorkOrderTaskStatus.NotStarted, SimpleWorkOrderJobStatus.NotStarted)]
+    public void A_simple_work_order_job_whose_tasks_all_have_one_status_takes_it(SimpleWorkOrderTaskStatus task, SimpleWorkOrderJobStatus expected)
     {
-        // The task dialog marks a task Completed; the job editor then works out the job's status from its tasks.
+        // The task dialog sets a task's status; the job editor then works out the job's status from its tasks.
         var job = LaidViewModels.Lay<SimpleWorkOrderJobEditViewModel>();
         typeof(EditViewModel<SimpleWorkOrderJobEditDto>).GetField("_model", Hidden)!.SetValue(job, new SimpleWorkOrderJobEditDto { Status = SimpleWorkOrderJobStatus.InProcess });
         typeof(SimpleWorkOrderJobEditViewModel).GetField("_tasks", Hidden)!.SetValue(job,
-            new ObservableCollection<SimpleWorkOrderJobTaskViewModel> { new(new SimpleWorkOrderTaskListDto { Status = SimpleWorkOrderTaskStatus.Completed }) });
+            new ObservableCollection<SimpleWorkOrderJobTaskViewModel> { new(new SimpleWorkOrderTaskListDto { Status = task }) });
 
         typeof(SimpleWorkOrderJobEditViewModel).GetMethod("UpdateStatus", Hidden)!.Invoke(job, null);
 
-        Assert.Equal(SimpleWorkOrderJobStatus.Completed, job.Status);
+        Assert.Equal(expected, job.Status);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using OMS.Domain.Models.PickOrder;
 using OMS.Models.Shared.Warehouse;
@@ -9,6 +10,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Notification;
 using OMS.Shared.Common.Enums.PickOrder;
 using OMS.Shared.Common.Enums.WorkOrder.Simple;
+using OMS.Tests.Views;
 using OMS.Utils;
 using OMS.Utils.Settings;
 using OMS.ViewModels.Core.Base;
@@ -55,17 +57,25 @@ public class EnumNumberJobTests
         Assert.Equal(expected, job.Status);
     }
 
-    [Fact]
-    public async Task Print_with_date_prints_the_date_on_the_item_label()
+    [Theory]
+    [InlineData("OMS.ViewModels.Item.ItemBarcodeEditViewModel", "PrintInternal")]
+    [InlineData("OMS.ViewModels.InventoryAdjustment.InventoryAdjustmentViewModel", "PrintForInventoryAdjustments")]
+    public async Task Print_with_price_prints_the_price_on_the_item_label(string viewModel, string print)
     {
-        // The item barcode editor's and the adjustment's "Print with date" hand WithDate; the printer itself is not reached here.
+        // The button's PrintWithPrice is read from the IL, as the label it builds goes only to the printer; the type it hands
+        // is run through the label step. The printer itself is not reached here.
+        using var calls = new MethodCalls();
+        bool Prints((OpCode Code, int Token, int End) i) => i.Code.FlowControl == FlowControl.Call && calls.Callee(i.Token).Name == print;
+        var body = calls.Bodies(calls.Type(viewModel), "PrintWithPrice").Select(method => calls.Instructions(method).ToList()).First(il => il.Any(Prints));
+        var handed = body.Take(body.FindIndex(Prints)).Last(i => i.Code.Name!.StartsWith("ldc.i4"));
         var printers = (PrinterSettingManager)RuntimeHelpers.GetUninitializedObject(typeof(PrinterSettingManager));
         typeof(PrinterSettingManager).GetField("_settings", Hidden)!.SetValue(printers, new PrinterSettingsModel());
         var label = new ItemLabelDataSource();
 
-        await Record.ExceptionAsync(() => new LabelPrintManager(printers, null!, null!, null!, null!).PrintLabelAsync(label, LabelPrintType.WithDate));
+        var type = (LabelPrintType)(handed.Code == OpCodes.Ldc_I4 || handed.Code == OpCodes.Ldc_I4_S ? handed.Token : handed.Code.Value - OpCodes.Ldc_I4_0.Value);
+        await Record.ExceptionAsync(() => new LabelPrintManager(printers, null!, null!, null!, null!).PrintLabelAsync(label, type));
 
-        Assert.True(label.ShowDate);
+        Assert.False(label.HidePrice);
     }
 
     [Fact]

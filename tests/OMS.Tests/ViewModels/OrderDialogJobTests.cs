@@ -72,21 +72,23 @@ public class OrderDialogJobTests : IDisposable
 
     /// <summary>
     /// The order allocation panel's "Edit note" hands the row's order as "Id": the quick note dialog shows that order's
-    /// external note and OK stores the edit in that order's notes.
+    /// external note (a new one where it has none) and OK stores the edit in that order's notes.
     /// </summary>
-    [Fact]
-    public async Task Allocation_panels_note_loads_and_saves_its_orders_note()
+    [Theory]
+    [InlineData("[{\"Id\":4,\"Text\":\"Leave at dock\",\"NoteReferenceType\":\"External\"}]", "Leave at dock")]
+    [InlineData("null", null)]
+    public async Task Allocation_panels_note_loads_and_saves_its_orders_note(string notes, string? shown)
     {
         var viewParams = new ViewParams();
         var panel = LaidViewModels.Lay<OrderAllocationOrderPanelViewModel>(viewParams);
         var dialog = new QuickNoteDialog(viewParams, "Ring first");
         Set(panel, "_dialogNavigationExplorer", dialog);
-        _http.RespondWith("{\"Model\":{\"Id\":77,\"Notes\":[{\"Id\":4,\"Text\":\"Leave at dock\",\"NoteReferenceType\":\"External\"}]}}").RespondWith("{\"Model\":true}");
+        _http.RespondWith("{\"Model\":{\"Id\":77,\"Notes\":" + notes + "}}").RespondWith("{\"Model\":true}");
 
         typeof(OrderAllocationOrderPanelViewModel).GetMethod("EditNote", Hidden)!.Invoke(panel, [new OrderAllocationInfoItemDto { OrderId = 77 }]);
         await dialog.Closed;
 
-        Assert.Equal(("Leave at dock", "77"), (dialog.Shown, _http.CallLog[0].Request.Url.QueryParams.FirstOrDefault("id")?.ToString()));
+        Assert.Equal((shown, "77"), (dialog.Shown, _http.CallLog[0].Request.Url.QueryParams.FirstOrDefault("id")?.ToString()));
         Assert.EndsWith("/SaleOrder/SaveSaleOrderNote", _http.CallLog[1].Request.Url.Path);
         Assert.Contains("\"Text\":\"Ring first\"", _http.CallLog[1].RequestBody);
     }

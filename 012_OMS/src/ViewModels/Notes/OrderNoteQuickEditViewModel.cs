@@ -12,6 +12,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -132,8 +133,21 @@ public class OrderNoteQuickEditViewModel : EditViewModel
             note = _noteModel.Notes?.Where(x => x.NoteReferenceType == NoteReferenceType.External).FirstOrDefault();
         }
 
-        // Yields an empty note when nothing matches or the list is null, so OrderNote is never
-        // null after initialization.
-        return note ?? new OrderNoteModel();
+        // When nothing matches, a new external ending note of the order joins its notes, so the
+        // text typed into it is stored on OK.
+        if (note == null)
+        {
+            note = new OrderNoteModel
+            {
+                DescriptionType = DescriptionType.Notes,
+                NoteReferenceType = NoteReferenceType.External,
+                NoteType = NoteType.Ending,
+                EntityId = _id.Value,
+                EntityType = BusinessObjectType.SaleOrder
+            };
+            (_noteModel.Notes ??= new ObservableCollection<OrderNoteModel>()).Add(note);
+        }
+
+        return note;
     }
 }

@@ -58,11 +58,12 @@ public class OfflineTransferOrderReportService
         // read settings without null checks.
         settings ??= await _companySettingsProvider.Get();
 
-        // Only a trailing "-D" triggers this, but Replace then removes every "-D" in the number,
-        // e.g. "TO-D7-D" becomes "TO7". It changes the caller's model, not just the receipt.
-        if (model.Number.EndsWith("-D"))
+        // Only a trailing "-D" is removed, e.g. "TO-D7-D" becomes "TO-D7". It changes the receipt
+        // number only, not the caller's model.
+        var toNumber = model.Number;
+        if (toNumber.EndsWith("-D"))
         {
-            model.Number = model.Number.Replace("-D", string.Empty);
+            toNumber = toNumber.Substring(0, toNumber.Length - 2);
         }
 
         // ToDate is the time the receipt is built, not a date taken from the order.
@@ -75,7 +76,7 @@ public class OfflineTransferOrderReportService
                             CompanyPhone = model.WarehouseFrom?.Phone,
                             CompanyAddress = model.WarehouseFrom?.Address,
                             CompanyWebsite = model.WarehouseFrom?.Website,
-                            ToNumber = model.Number,
+                            ToNumber = toNumber,
                             TotalQty = model.Items.Select(x => x.Qty).Sum(),
                             OrderNote = model.Notes?.Where(x => x.ToCustomer).FirstOrDefault()?.Text,
                             WarehouseFromAddress = model.WarehouseFrom?.Address,
@@ -96,7 +97,7 @@ public class OfflineTransferOrderReportService
 
         if (settings.ShowCustomerNameOnSalesReceipt)
         {
-            sourceRow.CustomerName = model.WarehouseFrom.Name;
+            sourceRow.CustomerName = model.WarehouseFrom?.Name;
             billFormRow.Add(sourceRow.CustomerName);
         }
 
@@ -128,7 +129,7 @@ public class OfflineTransferOrderReportService
         var billToRow = new List<string>();
         if (settings.ShowCustomerNameOnSalesReceipt)
         {
-            billToRow.Add(model.WarehouseTo.Name);
+            billToRow.Add(model.WarehouseTo?.Name);
         }
 
         if (settings.ShowCustomerPhoneOnSalesReceipt)
@@ -210,7 +211,7 @@ public class OfflineTransferOrderReportService
                             Qty = item.Qty.GetValueOrDefault(),
                             Description = item.Item?.Description,
                             UnitOfMeasureName = item.UnitOfMeasure?.Abbreviation,
-                            ShowGroupsItemSettings = item.Item?.AdditionalInfo.ShowGroupsItemMode,
+                            ShowGroupsItemSettings = item.Item?.AdditionalInfo?.ShowGroupsItemMode,
                             GroupId = null,
                             Status = item.Status,
                             ChildItems = new List<TransferOrderReceiptDataSourceItemRow>()
@@ -223,7 +224,7 @@ public class OfflineTransferOrderReportService
         }
         else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.ShowSkuAndItemName)
         {
-            transferOrderItem.Name = item.Item?.AdditionalInfo?.SKUNumber;
+            transferOrderItem.Name = item.Item?.Name + " " + Environment.NewLine + item.Item?.AdditionalInfo?.SKUNumber;
         }
         else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NameAndDescription)
         {

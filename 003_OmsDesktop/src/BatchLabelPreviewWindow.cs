@@ -56,10 +56,16 @@ public sealed class BatchLabelPreviewWindow : System.Windows.Window
     }
     private void ImageLoaded(object sender, System.Windows.RoutedEventArgs e)
     {
+        if (sender is System.Windows.Controls.Image loaded) { loaded.DataContextChanged -= ImageDataContextChanged; loaded.DataContextChanged += ImageDataContextChanged; }
         if (sender is not System.Windows.Controls.Image image || image.DataContext is not PageRow page) return;
         // A page that fails to render is shown blank instead of breaking the whole preview.
         try { image.Source = render(page); Resize(image); }
         catch { image.Source = null; }
+    }
+    private void ImageDataContextChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+    {
+        if (sender is not System.Windows.Controls.Image image || !image.IsLoaded) return;
+        image.Source = null; ImageLoaded(image, null);
     }
     private static void ImageUnloaded(object sender, System.Windows.RoutedEventArgs e)
     { if (sender is System.Windows.Controls.Image image) image.Source = null; }

@@ -47,7 +47,7 @@ public static class DownloadsFolder
                 // Index 0 tries the name as given, then "label (1).pdf", "label (2).pdf" and so on
                 // until a name is neither on disk nor reserved.
                 string candidate = System.IO.Path.Combine(folder, index == 0 ? safeName : $"{baseName} ({index}){extension}");
-                if (File.Exists(candidate) || Reserved.Contains(candidate)) continue;
+                if (File.Exists(candidate) || Directory.Exists(candidate) || Reserved.Contains(candidate)) continue;
                 Reserved.Add(candidate); return candidate;
             }
         }

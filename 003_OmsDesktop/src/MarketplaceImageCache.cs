@@ -61,7 +61,7 @@ internal static class MarketplaceImageCache
             BitmapImage image = new();
             // OnLoad reads the whole file and releases it, so the file can be replaced while the
             // thumbnail is in use.
-            image.BeginInit(); image.CacheOption = BitmapCacheOption.OnLoad; image.DecodePixelWidth = 128;
+            image.BeginInit(); image.CacheOption = BitmapCacheOption.OnLoad; image.CreateOptions = BitmapCreateOptions.IgnoreImageCache; image.DecodePixelWidth = 128;
             image.UriSource = new Uri(path, UriKind.Absolute); image.EndInit(); image.Freeze();
             return image;
         }

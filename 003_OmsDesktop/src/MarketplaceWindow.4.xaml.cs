@@ -312,7 +312,8 @@ public partial class MarketplaceWindow
         var labels = store.Labels(accountId).Where(p => documentIds is null || documentIds.Contains(p.DocumentId)).ToArray();
         // The detected count starts with labels that already have a SKU, so it covers the whole
         // scope and not just this run.
-        int detected = labels.Count(p => !string.IsNullOrWhiteSpace(p.Sku));
+        int detected = labels.Count(p => !string.IsNullOrWhiteSpace(p.Sku) &&
+            !System.Text.RegularExpressions.Regex.IsMatch(p.Sku, @"^FMP[A-Z0-9]{8,}$", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
         int manual = 0;
         // Documents are opened one at a time.
         foreach (var documentLabels in labels.Where(p =>

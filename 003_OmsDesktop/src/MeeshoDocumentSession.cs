@@ -60,7 +60,7 @@ static class MeeshoLabelBatchRunner
             }
             progress($"{loaded} / {total_} labels loaded"+Progress(deferred,retrying));
         }
-        catch (Exception e)
+        catch (Exception e) when(e is not OperationCanceledException)
         { queue.RemoveFirst();
             // The split-download wording is used only when a multi-row batch gets
             // LabelNotDownloadable. A single row with that code gets the plain portal message.

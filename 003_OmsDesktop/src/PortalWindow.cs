@@ -836,8 +836,8 @@ public sealed class PortalWindow : Window
             _ => "sellercentral.amazon.in"
         };
         var sellerPortalHostLiteral = JsonSerializer.Serialize(sellerPortalHost);
-        // A row matches only when one of its direct cells holds the SKU as a whole token after
-        // splitting on non-alphanumerics, e.g. "ab12" matches "SKU: AB12" but not "AB123". Each
+        // A row matches only when one of its direct cells holds the SKU's tokens as a whole run
+        // after splitting on non-alphanumerics, e.g. "ab12" matches "SKU: AB12" but not "AB123". Each
         // search polls 24×500 ms = 12 s. Up to three searches (current tab, Pending, Ready to
         // Ship) take 36 s, inside the 50 s limit below.
         var script = $$$"""
@@ -852,7 +852,7 @@ public sealed class PortalWindow : Window
       const norm=s=>(s||'').replace(/\s+/g,' ').trim().toLowerCase();
       const findPhoto=()=>{for(const row of document.querySelectorAll('tr,[role=row]')) {
         const cells=[...row.querySelectorAll(':scope > td,:scope > [role=cell],:scope > [role=gridcell]')];
-        if(!cells.some(c=>norm(c.innerText||c.textContent).split(/[^a-z0-9]+/).includes(norm(wanted))))continue;
+        if(!cells.some(c=>(' '+norm(c.innerText||c.textContent).split(/[^a-z0-9]+/).filter(Boolean).join(' ')+' ').includes(' '+norm(wanted).split(/[^a-z0-9]+/).filter(Boolean).join(' ')+' ')))continue;
         const candidate=omsProductPhoto.fromRow(row);
         if(candidate.imageUrl)return candidate;
       }return null;};
@@ -941,7 +941,7 @@ public sealed class PortalWindow : Window
     /// </summary>
     private void AutoLoginNote(string text)
     {
-        if (portalNote is not null && workflowCancellation is null) portalNote.Text = text;
+        if (portalNote is not null && workflowCancellation is null && !onlineWorkflowBusy) portalNote.Text = text;
     }
 
     /// <summary>
@@ -983,7 +983,7 @@ public sealed class PortalWindow : Window
             {
                 AutoLoginNote("Auto login: Could not recognize the sign-in form.");
             }
-            else if (portalNote is not null && workflowCancellation is null && result.Contains("\"filled\":true", StringComparison.Ordinal))
+            else if (portalNote is not null && workflowCancellation is null && !onlineWorkflowBusy && result.Contains("\"filled\":true", StringComparison.Ordinal))
                 portalNote.Text = result.Contains("\"password\":true", StringComparison.Ordinal) && stored.Password.Length > 0
                     ? "Auto login: Email and password entered, and Login clicked. Enter your OTP."
                     : $"Auto login: {user} entered, and Next clicked. Enter the password or OTP when prompted.";
@@ -1022,7 +1022,7 @@ public sealed class PortalWindow : Window
                 case "need": RequestLoginFill(); break;
                 case "landing": OpenLoginForm(); break;
                 case "diag":
-                    if (portalNote is not null && workflowCancellation is null && root.TryGetProperty("info", out var info))
+                    if (portalNote is not null && workflowCancellation is null && !onlineWorkflowBusy && root.TryGetProperty("info", out var info))
                         portalNote.Text = $"Auto login: Sign-in form not recognized ({info.GetString()}). Please share this message with support.";
                     break;
                 case "submit":

@@ -44,7 +44,7 @@ public readonly record struct PrinterOverflow(
 
     /// <summary>GDI can clip a hair (~0.1 mm) from the driver's real area.
     /// Treat that as fit, but warn for a genuinely visible crop.</summary>
-    public bool Any => Math.Max(Math.Max(Left, Top), Math.Max(Right, Bottom)) * MmPerDip > 0.05;
+    public bool Any => Math.Max(Math.Max(Left, Top), Math.Max(Right, Bottom)) * MmPerDip > 0.15;
 
     public string Describe() =>
         $"left {Left * MmPerDip:0.0} mm, top {Top * MmPerDip:0.0} mm, " +

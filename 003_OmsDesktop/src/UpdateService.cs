@@ -37,7 +37,17 @@ internal static class UpdateService
             // Installs only when the feed is strictly newer, so an equal version is never
             // reinstalled.
             if (current is null || latest <= current) return;
-            await owner.Dispatcher.InvokeAsync(async () => await OfferAsync(owner, manifest));
+            await await owner.Dispatcher.InvokeAsync(async () =>
+            {
+                try
+                {
+                    await OfferAsync(owner, manifest);
+                }
+                catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException or IOException or InvalidOperationException or InvalidDataException)
+                {
+                    MessageBox.Show(owner, "The update could not be installed.\n\n" + ex.Message, "Velora OMS update", MessageBoxButton.OK, MessageBoxImage.Warning);
+                }
+            });
         }
         catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException or JsonException or IOException)
         {
@@ -79,7 +89,7 @@ internal static class UpdateService
         // C:\O''Neil.
         var command = $"$p=Get-Process -Id {Environment.ProcessId} -ErrorAction SilentlyContinue; if($p){{$p.WaitForExit()}}; Expand-Archive -LiteralPath '{Sq(zip)}' -DestinationPath '{Sq(target)}' -Force; Start-Process -FilePath '{Sq(executable)}'";
         await File.WriteAllTextAsync(script, command);
-        Process.Start(new ProcessStartInfo("powershell.exe") { UseShellExecute = false, CreateNoWindow = true, ArgumentList = { "-NoProfile", "-File", script } });
+        Process.Start(new ProcessStartInfo("powershell.exe") { UseShellExecute = false, CreateNoWindow = true, ArgumentList = { "-NoProfile", "-ExecutionPolicy", "Bypass", "-File", script } });
         // Exiting lets the script's WaitForExit return, then extract the files and relaunch.
         System.Windows.Application.Current.Shutdown(0);
     }

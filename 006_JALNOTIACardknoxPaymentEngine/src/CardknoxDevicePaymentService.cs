@@ -32,6 +32,7 @@ public class CardknoxDevicePaymentService
         CardknoxApiAccessSettings config,
         string command)
     {
+        _externalCanceled = false;
         _request = ConfigureRequest(terminal, config);
 
         SetRequestParams(_request, model);
@@ -39,8 +40,9 @@ public class CardknoxDevicePaymentService
 
         // Blocks until the customer finishes at the device or the form times out; CancelRequest is
         // expected to run from another thread during this call.
-        _response = _request.ProcessOutOfScope();
-        var result = ParseResponse(_response);
+        var response = _request.ProcessOutOfScope();
+        _response = response;
+        var result = ParseResponse(response);
 
         // Dropping both references here makes a later CancelRequest see no request and do nothing
         // to a finished transaction.

@@ -425,7 +425,7 @@ public class BulkSendEmailViewModel : DetailedPanelViewModel<BulkSendEmailModel>
 
             // When there was no empty row, or a fresh list was built, a new empty row is appended
             // so owners can still be added.
-            if (CanEditOwners && emptyItem == null)
+            if (CanEditOwners && (emptyItem == null || !concat))
             {
                 var empty = await CreateOwnerContactsViewModel(null, null);
                 OwnerContacts.Add(empty);
@@ -719,22 +719,26 @@ public class BulkSendEmailViewModel : DetailedPanelViewModel<BulkSendEmailModel>
 
     protected async Task AddCustomer()
     {
-        // Wait is not in try/finally here, so an exception from the load leaves it on, although
-        // InitOwnerContacts clears it.
+        // Wait is cleared in finally, so an exception from the load does not leave it on.
         Wait(true);
 
-        // Either filter may be null. Each customer becomes an owner with no orders and is merged
-        // in with concat, so owners already listed are skipped.
-        var customers = (await CustomerService.LoadForSaleOrderSplit(SelectedZone?.Id, SelectedCustomerType?.Id)).Select(
-            x => new BulkSendEmailOrderModel()
-            {
-                OwnerId = x.Id.Value,
-                OwnerName = x.Name
-            }).ToList();
+        try
+        {
+            // Either filter may be null. Each customer becomes an owner with no orders and is merged
+            // in with concat, so owners already listed are skipped.
+            var customers = (await CustomerService.LoadForSaleOrderSplit(SelectedZone?.Id, SelectedCustomerType?.Id)).Select(
+                x => new BulkSendEmailOrderModel()
+                {
+                    OwnerId = x.Id.Value,
+                    OwnerName = x.Name
+                }).ToList();
 
-        await InitOwnerContacts(customers, true);
-
-        Wait(false);
+            await InitOwnerContacts(customers, true);
+        }
+        finally
+        {
+            Wait(false);
+        }
     }
 
     protected bool CanDeleteCustomer()
@@ -744,8 +748,8 @@ public class BulkSendEmailViewModel : DetailedPanelViewModel<BulkSendEmailModel>
 
     protected async Task DeleteCustomer()
     {
-        // Deferred query: RemoveRange enumerates it against the live collection.
-        var selectedOwners = OwnerContacts.Where(x => x.Selected);
+        // The selection is copied first, so RemoveRange does not enumerate the live collection.
+        var selectedOwners = OwnerContacts.Where(x => x.Selected).ToList();
 
         OwnerContacts.RemoveRange(selectedOwners);
 

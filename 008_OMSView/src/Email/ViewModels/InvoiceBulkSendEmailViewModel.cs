@@ -46,7 +46,7 @@ namespace OMS.View.Email.ViewModels
             // ticked ones are.
             bool anySelected = OwnerContacts.Any(x => x.Selected);
             List<BulkSendEmailOwnerContactsViewModel> ownerContacts = OwnerContacts.Where(x => !anySelected || x.Selected).ToList();
-            var orders = ownerContacts.SelectMany(x => x.Orders);
+            var orders = ownerContacts.SelectMany(x => x.Orders).GroupBy(x => x.Id).Select(g => g.First());
             var emails = new List<EmailModel>();
             // Each distinct template is loaded once for all contacts; contacts without a template
             // fall back to the default subject and body.

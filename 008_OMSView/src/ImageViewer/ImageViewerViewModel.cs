@@ -123,9 +123,8 @@ public class ImageViewerViewModel : BaseViewModel, IImageViewerViewModel
     {
         if (PreviewImage is null && ImageId.HasValue)
         {
-            // The stream is not disposed here; OnLoad decoding no longer needs it after
-            // conversion.
-            var stream = await _fileStorageService.Load(ImageId).ShowLoading(Wait);
+            // The stream is disposed after conversion; OnLoad decoding no longer needs it.
+            using var stream = await _fileStorageService.Load(ImageId).ShowLoading(Wait);
             PreviewImage = ConvertImageStream(stream);
         }
     }

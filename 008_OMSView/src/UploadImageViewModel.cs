@@ -82,7 +82,7 @@ public class UploadImageViewModel : BaseViewModel
             // ImageId, so a URL and a stored id are never both active.
             if (SetProperty(() => ImageUrl, ref _imageUrl, value))
             {
-                _imageIdToDelete = ImageId;
+                _imageIdToDelete = ImageId ?? _imageIdToDelete;
                 ImageId = null;
             }
         }
@@ -251,7 +251,7 @@ public class UploadImageViewModel : BaseViewModel
         }
         else
         {
-            _imageIdToDelete = ImageId;
+            _imageIdToDelete = ImageId ?? _imageIdToDelete;
             ImageId = null;
             Image = null;
         }
@@ -278,6 +278,11 @@ public class UploadImageViewModel : BaseViewModel
             // The new id replaces ImageId, while _previousImageId keeps the old one for
             // ApplyChangesAsync.
             var newImageId = await _fileStorageService.UploadLogo(dialog.FileName, SourceType, SourceId, SourceGuid).ShowLoading(Wait);
+
+            if (_isNewFile && ImageId is not null)
+            {
+                await DeleteInternalAsync(ImageId.Value);
+            }
 
             ImageId = newImageId;
             _isNewFile = true;

@@ -11,6 +11,8 @@ public class GiftCardEntity : ClientBaseEntity<GiftCardDto>
     public virtual GiftCardListDto ListModel()
     {
         var giftCard = JsonObject();
+        if (giftCard == null)
+            return null;
     
         var listModel = new GiftCardListDto
         {
@@ -28,6 +30,8 @@ public class GiftCardEntity : ClientBaseEntity<GiftCardDto>
     public override GiftCardDto JsonObject()
     {
         var model = base.JsonObject();
+        if (model == null)
+            return null;
         // Stamps the local Id, which stays null until the record has been inserted.
         model.OfflineId = Id;
 

@@ -130,11 +130,11 @@ namespace OMS.Client.Data.Repositories
 
             query.And(x => x.AccountType != DefaultAccountTypes.RetailSales);
 
-            // Paging happens first, and sorting only reorders the fetched page in memory.
+            // The sort runs in SQL before paging, and the fetched page is sorted again in memory.
             // OrderByDescending replaces Name as the primary key, and the stable sort keeps Name
             // order within each AccountType. For example, types 3,1,3 with names B,A,A give
             // (3,A),(3,B),(1,A).
-            var result = query.Skip(filter.Skip).Take(filter.Take).List().Select(x => x.JsonObject()).OrderBy(x => x.Name).OrderByDescending(x => x.AccountType).ToList();
+            var result = query.OrderBy(x => x.AccountType).Desc.ThenBy(x => x.Name).Asc.Skip(filter.Skip).Take(filter.Take).List().Select(x => x.JsonObject()).OrderBy(x => x.Name).OrderByDescending(x => x.AccountType).ToList();
 
             return result;
         }

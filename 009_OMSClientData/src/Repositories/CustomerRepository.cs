@@ -82,10 +82,11 @@ public class CustomerRepository(DataProvider dataProvider)
 
         if (!string.IsNullOrEmpty(customerFilter.Name) && !customerFilter.SearchByPhoneNumberOnly)
         {
-            query.Where(Restrictions.Or(
-                Restrictions.InsensitiveLike(Projections.Property<CustomerEntity>(x => x.Name),
-                    customerFilter.Name,
-                    MatchMode.Anywhere),
+            var nameRestriction = Restrictions.InsensitiveLike(Projections.Property<CustomerEntity>(x => x.Name),
+                customerFilter.Name,
+                MatchMode.Anywhere);
+            query.Where(string.IsNullOrEmpty(phoneFilter) ? nameRestriction : Restrictions.Or(
+                nameRestriction,
                 Restrictions.InsensitiveLike(Projections.Property<CustomerEntity>(x => x.MainPhone),
                     phoneFilter,
                     MatchMode.Anywhere)));

@@ -82,9 +82,9 @@ namespace OMS.Client.Data.Repositories
 
             if (remoteId.HasValue)
             {
-                // RemoteId is compared for inequality, so cards with a null RemoteId are likely
-                // not excluded here, following SQL null comparison.
-                query = query.Where(x => x.RemoteId != remoteId);
+                // RemoteId is compared for inequality; cards with a null RemoteId are matched
+                // explicitly, since SQL inequality against null never holds.
+                query = query.Where(x => x.RemoteId != remoteId || x.RemoteId == null);
             }
             else if (id.HasValue)
             {

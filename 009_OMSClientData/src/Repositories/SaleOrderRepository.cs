@@ -63,7 +63,7 @@ public class SaleOrderRepository : RepositoryBase<SaleOrderEntity>, ISaleOrderRe
     }
 
     /// <summary>
-    /// Builds the same sync-state and name restrictions as Search, without the UpdatedTo bound, and
+    /// Builds the same sync-state, name and UpdatedTo restrictions as Search, and
     /// returns a row count.
     /// </summary>
     public Task<int> GetCount(OfflineSaleOrderFilter filter)
@@ -74,6 +74,11 @@ public class SaleOrderRepository : RepositoryBase<SaleOrderEntity>, ISaleOrderRe
         if (!string.IsNullOrEmpty(filter.Name))
         {
             query.And(x => x.Name!.IsLike(filter.Name, MatchMode.Anywhere));
+        }
+
+        if (filter.UpdatedTo.HasValue)
+        {
+            query.And(x => x.CreateDate <= filter.UpdatedTo);
         }
 
         // Skip and Take are applied to the count query as given by the filter.

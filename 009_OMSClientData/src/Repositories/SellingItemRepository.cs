@@ -76,13 +76,15 @@ public class SellingItemRepository(DataProvider dataProvider) : RepositoryBase<S
             query.And(x => x.IsMisc);
         }
 
-        // Paging is applied to the joined rows, so an item with several barcodes uses up more than
+        // Paging is applied to distinct item ids, so an item with several barcodes uses up only
         // one slot in the page.
-        query.Skip(filter.Skip).Take(filter.Take);
+        var pagedIds = await query
+            .Select(Projections.Distinct(Projections.Id()))
+            .Skip(filter.Skip).Take(filter.Take)
+            .ListAsync<long>();
 
-        // Distinct-root filtering runs after the rows are fetched, so a page can hold fewer items
-        // than Take.
-        return await query.TransformUsing(NHibernate.Transform.Transformers.DistinctRootEntity).ListAsync();
+        // The items of the page are then loaded by id.
+        return await GetByIds(pagedIds);
     }
     
     /// <summary>

@@ -14,7 +14,7 @@ namespace MireDex.Database.Migration
     using OMS.Server.Migrations.Infrastructure;
 
     /// <summary>
-    /// A missing or unreadable history table triggers full setup; otherwise only unrecorded patches
+    /// A missing history table triggers full setup; otherwise only unrecorded patches
     /// run. Every failure reaches the caller as MigratorException.
     /// </summary>
     public class DbMigrationRunner : IDbMigrationRunner
@@ -51,8 +51,8 @@ namespace MireDex.Database.Migration
         {
             this._logger.TraceLogger.WriteInfo("********** Migration started **********");
 
-            // False covers both a missing history table and any error while reading it, so either
-            // case leads to full setup.
+            // False means a missing history table, which leads to full setup. An error while
+            // reading it is thrown to the caller.
             if (!this.GetDbVersion())
             {
                 this.InitializeDatabase();
@@ -66,8 +66,8 @@ namespace MireDex.Database.Migration
         }
 
         /// <summary>
-        /// Returns whether history was loaded. Exceptions are logged and reported as false instead
-        /// of propagating.
+        /// Returns whether history was loaded. Exceptions are logged and rethrown as
+        /// MigratorException.
         /// </summary>
         private bool GetDbVersion()
         {
@@ -82,7 +82,7 @@ namespace MireDex.Database.Migration
             catch (Exception ex)
             {
                 this._logger.TraceLogger.WriteError(ex, "Failed to load db version information.");
-                return false;
+                throw new MigratorException("Failed to load db version information.", ex);
             }
         }
 

@@ -104,7 +104,7 @@ namespace MireDex.Database.Migration.SqlServer
         {
             // With no arguments the template is used verbatim, so scripts containing braces never
             // reach string.Format.
-            Process(args == null || args.Any() ? string.Format(template, args) : template, transactionBehaviour);
+            Process(args != null && args.Any() ? string.Format(template, args) : template, transactionBehaviour);
         }
 
         protected override void Process(string sql, bool transactionBehaviour)
@@ -234,6 +234,13 @@ namespace MireDex.Database.Migration.SqlServer
                     // CommandText still holds the part that failed, so the message shows that part
                     // rather than the whole script.
                     throw new Exception(ex.Message + "\r\nWhile Processing:\r\n\"" + command.CommandText + "\"", ex);
+                }
+                finally
+                {
+                    if (transaction != null)
+                    {
+                        transaction.Dispose();
+                    }
                 }
             }
         }

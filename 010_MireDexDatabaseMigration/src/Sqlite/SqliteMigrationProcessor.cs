@@ -89,7 +89,7 @@ namespace MireDex.Database.Migration.Sqlite
         {
             // With no arguments the template is used verbatim, so braces in scripts never reach
             // string.Format.
-            Process(args == null || args.Any() ? string.Format(template, args) : template, transactionBehaviour);
+            Process(args != null && args.Any() ? string.Format(template, args) : template, transactionBehaviour);
         }
 
         protected override void Process(string sql, bool transactionBehaviour)
@@ -202,9 +202,11 @@ namespace MireDex.Database.Migration.Sqlite
 
                         if (transaction != null) transaction.Commit();
                     }
-                    catch (DbException)
+                    catch (DbException ex)
                     {
                         if (transaction != null) transaction.Rollback();
+
+                        throw new Exception(ex.Message + "\r\nWhile Processing:\r\n\"" + completeScriptPart + "\"", ex);
                     }
                 }
             }

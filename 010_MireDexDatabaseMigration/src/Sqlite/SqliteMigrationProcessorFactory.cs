@@ -13,7 +13,15 @@ namespace MireDex.Database.Migration.Sqlite
         {
             var dbFactory = new SqliteDbFactory();
             var connection = dbFactory.CreateConnection(connectionString);
-            connection.Open();
+            try
+            {
+                connection.Open();
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
+            }
             return new SqliteMigrationProcessor(connection, dbFactory);
         }
     }

@@ -62,8 +62,8 @@ namespace OMS.Models.Shared.Base
         {
             // With a null Id, only the same instance is equal.
             if (Id == null) return base.Equals(obj);
-            // Equal hash codes alone count as equal, before the field checks run.
-            if (obj?.GetHashCode() == GetHashCode()) return true;
+            // The same instance counts as equal, before the field checks run.
+            if (ReferenceEquals(obj, this)) return true;
             var m = obj as NameDto;
             return m != null && Id == m.Id && BusinessObjectType == m.BusinessObjectType && m.Name == Name;
         }

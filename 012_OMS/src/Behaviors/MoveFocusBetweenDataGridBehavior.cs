@@ -189,7 +189,7 @@ public class MoveFocusBetweenDataGridBehavior : Behavior<DataGrid>
 
             rowTryIndex = rowTryIndex + increase;
 
-            if (rowTryIndex > AssociatedObject.ItemContainerGenerator.Items.Count ||
+            if (rowTryIndex > parentDataGrid.ItemContainerGenerator.Items.Count ||
                 rowTryIndex <= -1)
                 return;
         }
@@ -218,7 +218,8 @@ public class MoveFocusBetweenDataGridBehavior : Behavior<DataGrid>
         {
             // A cell that is not generated, for example because of column virtualization, is
             // scrolled into view and then looked up once more.
-            AssociatedObject.ScrollIntoView(row, AssociatedObject.Columns[columnIndex]);
+            var ownerGrid = ItemsControl.ItemsControlFromItemContainer(row) as DataGrid ?? AssociatedObject;
+            ownerGrid.ScrollIntoView(row!.Item, ownerGrid.Columns[columnIndex]);
             cell = (DataGridCell?)presenter!.ItemContainerGenerator.ContainerFromIndex(columnIndex);
         }
 

@@ -3,6 +3,7 @@ using OMS.Shared.Common.Enums.AssemblyOrder;
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 
@@ -11,7 +12,7 @@ namespace OMS.Converters;
 /// <summary>
 /// Chooses an availability icon from a multi-binding. Values are found by type, not position, so
 /// the bindings must hold exactly one bool, one item status, allocation type, order status and
-/// decimal; a missing one throws.
+/// decimal; if one is missing, no icon is chosen and the binding's fallback is used.
 /// </summary>
 public class AssemblyOrderQtyAvaliableMultiConverter : IMultiValueConverter
 {
@@ -27,6 +28,13 @@ public class AssemblyOrderQtyAvaliableMultiConverter : IMultiValueConverter
 
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
+        if (!values.Any(x => x is bool) || !values.Any(x => x is AssemblyOrderItemStatus) ||
+            !values.Any(x => x is AllocationType) || !values.Any(x => x is AssemblyOrderStatus) ||
+            !values.Any(x => x is decimal))
+        {
+            return DependencyProperty.UnsetValue;
+        }
+
         bool isGoodReceptionCompleted = (bool)values.First(x => x is bool);
 
         var itemStatus = (AssemblyOrderItemStatus)values.First(x => x is AssemblyOrderItemStatus);

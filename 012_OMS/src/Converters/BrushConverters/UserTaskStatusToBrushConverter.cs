@@ -33,11 +33,11 @@ public class UserTaskStatusToBrushConverter : IValueConverter
         {
             case UserTaskStatus.Completed:
                 return Completed;
-            case UserTaskStatus.Null:
-            // Every state except Completed, including PastDue, shares the default brush; the
-            // Overdue brush is never returned.
-            case UserTaskStatus.Active:
             case UserTaskStatus.PastDue:
+                return Overdue;
+            case UserTaskStatus.Null:
+            // Every state except Completed and PastDue shares the default brush.
+            case UserTaskStatus.Active:
             default:
                 return Default;
         }

@@ -45,8 +45,8 @@ public class SaleOrderDisplayStatusConverter : System.Windows.Data.IMultiValueCo
         if (requestedSubStatus is SaleOrderRequestedSubStatus.PricingRequested)
             return requestedSubStatus.GetEnumDescription();
 
-        // A missing sub-status also counts as not None here, so its description is returned.
-        if (QuotingOpenStatus != SaleOrderSubStatus.None)
+        // A missing sub-status is skipped here, the same as None.
+        if (QuotingOpenStatus != null && QuotingOpenStatus != SaleOrderSubStatus.None)
             return QuotingOpenStatus.GetEnumDescription();
 
         if (saleOrderStatus.IsShipped() || saleOrderStatus is SaleOrderStatus.InProcess or SaleOrderStatus.Completed or SaleOrderStatus.Pending)

@@ -79,7 +79,7 @@ namespace OMS.Converters
             }
 
             if (saleOrderItemStatus == SaleOrderItemStatus.ToCreatePO)
-                return PartiallyShipped;
+                return RequestToCreatePo;
 
             if (isNonInventory == true || saleOrderItemStatus == SaleOrderItemStatus.Void || saleOrderItemStatus == SaleOrderItemStatus.NA || saleOrderItemStatus == SaleOrderItemStatus.PartiallyVoid || saleOrderItemStatus == SaleOrderItemStatus.Delivered || saleOrderItemStatus == SaleOrderItemStatus.Sent || saleOrderItemStatus == SaleOrderItemStatus.PONotSent || saleOrderItemStatus == SaleOrderItemStatus.POSent)
             {

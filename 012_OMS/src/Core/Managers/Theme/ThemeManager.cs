@@ -32,7 +32,7 @@ namespace OMS.Core.Managers.Theme
         {
             CachedThemeName = _appConfig.Theme;
             var theme = await _measurementSheetService.Service.GetMeasurementSheetTheme(_licenseValidator.GetCachedLicenseData());
-            if (theme.Status == Status.Ok && theme.Result?.Name != _appConfig.Theme)
+            if (theme.Status == Status.Ok && theme.Result != null && theme.Result.Name != _appConfig.Theme)
             {
                 // The theme is registered with DevExpress first so that its name can be assigned
                 // as the application theme below.

@@ -61,6 +61,11 @@ namespace OMS.Extensions
                 {
                     ((FrameworkElement)row).FindChild(GetFirstElementForFocusName(grid)).Focus();
                 }
+                else if (row == null)
+                {
+                    grid.LoadingRow -= GridOnLoadingRow;
+                    grid.LoadingRow += GridOnLoadingRow;
+                }
             }
         }
 

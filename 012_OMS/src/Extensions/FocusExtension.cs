@@ -30,8 +30,7 @@ namespace OMS.Extensions
         {
             var uie = (UIElement)d;
 
-            // A true value on an element that already has focus falls through to the else branch
-            // and clears focus.
+            // A true value on an element that already has focus leaves focus as it is.
             if ((bool)e.NewValue && !uie.IsFocused)
             {
                 // Focus on an unloaded element has no effect, so it is deferred to Loaded and
@@ -54,7 +53,7 @@ namespace OMS.Extensions
                     ApplyFocus(uie);
                 }
             }
-            else
+            else if (!(bool)e.NewValue)
             {
                 // Clearing both the logical focus of the scope and keyboard focus stops WPF
                 // restoring the old element when the scope is re-entered.

@@ -46,8 +46,8 @@ namespace OMS.Extensions
         {
             if (d is DataGridRow element)
             {
-                // Subscribed on each name change, so a row given the name again handles Enter more
-                // than once.
+                // Unsubscribed first, so a row given the name again still handles Enter once.
+                element.KeyDown -= OnRowKeyDown;
                 element.KeyDown += OnRowKeyDown;
             }
         }
@@ -67,23 +67,22 @@ namespace OMS.Extensions
                     // on Enter.
                     e.Handled = true;
                     var presenter = row.FindParent<DataGridRowsPresenter>();
-                    var index = presenter.Children.IndexOf(row);
+                    var grid = presenter.FindParent<DataGrid>();
+                    var index = grid.ItemContainerGenerator.IndexFromContainer(row);
                     // On the last row nothing happens but the key stays handled.
-                    if (presenter.Children.Count > index + 1)
+                    if (grid.Items.Count > index + 1)
                     {
-                        var grid = presenter.FindParent<DataGrid>();
-
                         grid.SelectedIndex = index + 1;
-                        // Uses presenter children, which are the realised rows only; with
-                        // virtualisation, index here is a position among them, not necessarily the
-                        // item index.
-                        var newRow = (DataGridRow)presenter.Children[index + 1];
+                        // The next item is scrolled into view so its row is realised under
+                        // virtualisation before its container is looked up by item index.
+                        grid.ScrollIntoView(grid.Items[index + 1]);
+                        grid.UpdateLayout();
+                        var newRow = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index + 1);
 
                         var uie = newRow.FindChild(GetElementForFocusName(row));
                         var alternativeUie= newRow.FindChild(GetAlternativeElementForFocusName(row));
-                        // uie is dereferenced without a null check, unlike the alternative, so the
-                        // primary name must exist in every row.
-                        if (uie.IsEnabled && uie.Visibility == Visibility.Visible)
+                        // A row without the primary name falls through to the alternative.
+                        if (uie != null && uie.IsEnabled && uie.Visibility == Visibility.Visible)
                         {
                             if (uie is AutoComplete element)
                             {

@@ -189,12 +189,12 @@ namespace OMS.Extensions
                     {
                         var provider = GetMaskedTextProvider(element);
 
-                        TreatSelectedText(element, provider, out removedText);
+                        bool removed = TreatSelectedText(element, provider, out removedText);
 
                         var cutText = Clipboard.GetText()?.ClearSpecialSymbols();
 
-                        // On a rejected or empty paste the method falls through with the selection
-                        // already removed, so the field keeps that removal.
+                        // On a rejected or empty paste the selection is still removed, so the
+                        // field is redrawn without it.
                         if (!string.IsNullOrEmpty(cutText) && provider.InsertAt(cutText, element.SelectionStart))
                         {
                             // The caret moves past the inserted text, e.g. pasting "123" at 2
@@ -202,16 +202,20 @@ namespace OMS.Extensions
                             RefreshText(element.SelectionStart + cutText.Length, element, provider);
                             return;
                         }
+                        if (removed)
+                        {
+                            RefreshText(element.SelectionStart, element, provider);
+                        }
                     }
                     else
                     {
-                        string curr = GetText(element);
+                        string curr = GetText(element) ?? string.Empty;
                         var pos = element.SelectionStart;
                         string cutText = curr.Remove(pos, element.SelectionLength);
 
                         string copiedText = Clipboard.GetText();
 
-                        string paste = cutText + Clipboard.GetText();
+                        string paste = cutText.Insert(pos, copiedText);
 
                         SetText(paste, paste, element);
                         element.SelectionStart = pos + copiedText.Length;
@@ -220,8 +224,8 @@ namespace OMS.Extensions
             }
         }
         /// <summary>
-        /// TextChanged also builds the provider when none exists, but from the new text used as the
-        /// mask, and without the Cut and Paste command hook.
+        /// TextChanged also builds the provider when none exists and a Mask is set, from that
+        /// Mask and with the same input and command hooks.
         /// </summary>
         private static void TextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -234,10 +238,16 @@ namespace OMS.Extensions
                     var maskedText = GetMaskedTextProvider(element);
                     if (maskedText == null)
                     {
-                        maskedText = new System.ComponentModel.MaskedTextProvider(newValue);
+                        string mask = GetMask(element)?.ClearSpecialSymbols();
+                        if (string.IsNullOrEmpty(mask))
+                        {
+                            return;
+                        }
+                        maskedText = new System.ComponentModel.MaskedTextProvider(mask);
                         d.SetValue(MaskedTextProviderProperty, maskedText);
                         element.PreviewTextInput += OnPreviewTextInput;
                         element.PreviewKeyDown += OnPreviewKeyDown;
+                        CommandManager.AddPreviewExecutedHandler(element, Handler);
                     }
 
                     // Reads back through GetText so the provider gets the cleaned value, then
@@ -323,12 +333,16 @@ namespace OMS.Extensions
                     {
                         var provider = GetMaskedTextProvider(element);
 
-                        TreatSelectedText(element, provider, out _);
+                        bool removed = TreatSelectedText(element, provider, out _);
 
                         var position = GetNextCharacterPosition(element.SelectionStart, provider);
                         if (provider.InsertAt(" ", position))
                         {
                             RefreshText(position, element, provider);
+                        }
+                        else if (removed)
+                        {
+                            RefreshText(element.SelectionStart, element, provider);
                         }
                     
                         e.Handled = true;

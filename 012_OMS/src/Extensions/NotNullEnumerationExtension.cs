@@ -28,14 +28,14 @@ namespace OMS.Extensions
                 if (_enumType == value)
                     return;
 
-                // A Nullable enum type is accepted by checking its underlying type, but the
-                // Nullable type itself is what is stored.
+                // A Nullable enum type is accepted by checking its underlying type, and the
+                // underlying type is what is stored.
                 Type enumType = Nullable.GetUnderlyingType(value) ?? value;
 
                 if (!enumType.IsEnum)
                     throw new ArgumentException(Dictionary.v_invalidEnumType);
 
-                _enumType = value;
+                _enumType = enumType;
             }
         }
 

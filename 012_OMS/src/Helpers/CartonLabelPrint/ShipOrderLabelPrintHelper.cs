@@ -235,8 +235,9 @@ namespace OMS.Helpers.CartonLabelPrint
                 // Every distinct customer on the pallets must opt in; one customer without the
                 // setting (or missing from the result) keeps the whole batch on regular carton
                 // labels, since the labels go out as one job.
-                useSsccLabels = customerSsccSetting
-                    .All(x => x.PrintSsccLabelAsCartonLabel);
+                useSsccLabels = customerSsccSetting != null
+                    && customerSsccSetting.Count() == customers.Length
+                    && customerSsccSetting.All(x => x.PrintSsccLabelAsCartonLabel);
             }
             
             // POS printing never uses SSCC labels, even when the printer setting itself selects

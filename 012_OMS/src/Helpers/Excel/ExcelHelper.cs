@@ -46,8 +46,12 @@ namespace OMS.Helpers.Excel
             where T : class, new()
         {
             // The dialog control reads its inputs from the shared view parameters, so they must be
-            // set before it is created; keys not set here keep values from an earlier upload.
+            // set before it is created; keys used by other uploads are cleared here.
             _viewParams["InputParameter"] = importType;
+            _viewParams["Ids"] = null;
+            _viewParams["ItemsCount"] = 0L;
+            _viewParams["InputFilterParams"] = null;
+            _viewParams["Action"] = null;
             _viewParams["WarningMassage"] = warningMassage;
             _viewParams["CustomOrderDataModel"] = customOrderData;
             var dialog = new DialogControl<string>(typeof(UploadFileDialogControl));
@@ -235,8 +239,8 @@ namespace OMS.Helpers.Excel
 
              if (validationModel.MaxCountRows.HasValue)
              {
-                 // The row count comes from the reader, so for workbooks it may include a header
-                 // row; a limit of 1000 with a header plus 1000 data rows is reported as too big.
+                 // The row count comes from the reader and includes the header row, which is not
+                 // counted against the limit.
                  if (CheckOnMaxRowsCount(validationModel.MaxCountRows.Value, fileName, isCsvFile))
                  {
                      errors.Add(string.Format(Dictionary.FileIsToBigError, validationModel.MaxCountRows.Value));
@@ -254,13 +258,13 @@ namespace OMS.Helpers.Excel
                 {
                     using (var excelReader = ExcelReaderFactory.CreateCsvReader(stream))
                     {
-                        return excelReader.RowCount > maxCountRows;
+                        return excelReader.RowCount - 1 > maxCountRows;
                     }
                 }
 
                 using (var excelReader = ExcelReaderFactory.CreateReader(stream))
                 {
-                    return excelReader.RowCount > maxCountRows;
+                    return excelReader.RowCount - 1 > maxCountRows;
                 }
             }
         }

@@ -134,9 +134,10 @@ namespace OMS.Helpers.Report
             catch (Exception ex)
             {
                 LoggerFactory.Logger.Error(ex);
+                return false;
             }
 
-            // Returns true even when building or printing failed; the failure is only logged.
+            // Returns false when building or printing failed; the failure is logged.
             return true;
         }
 
@@ -226,15 +227,15 @@ namespace OMS.Helpers.Report
             var reportMerge = new XtraReport();
             try
             {
-                if (settings.PrintTwoBillOfLadings)
+                if (settings.PrintTwoBillOfLadings && !settings.PrintThreeBillOfLadings)
                 {
                     // Repeat each row in place, so rows [A, B] become [A, A, B, B] and copies of
                     // one order stay together.
                     dataSources = dataSources.SelectMany(t => Enumerable.Repeat(t, 2)).ToList();
                 }
 
-                // When both settings are on, this repeats the already doubled list, so each row
-                // appears 2 × 3 = 6 times, unlike the stored-PDF path which caps at three.
+                // When both settings are on, the three-copy setting wins, so each row appears
+                // three times, matching the stored-PDF path.
                 if (settings.PrintThreeBillOfLadings)
                 {
                     dataSources = dataSources.SelectMany(t => Enumerable.Repeat(t, 3)).ToList();

@@ -325,9 +325,8 @@ public class BillPrintService : BaseOrderReportService<BillModel, BillItemModel,
             return "Bills.pdf";
 
         // A trailing "-D" is stripped from the number on the model itself, so the change outlives
-        // this call. Replace removes every "-D" occurrence, not only the last one, e.g. "B-Dx-D"
-        // becomes "Bx".
-        model.Number = model.Number.EndsWith("-D") ? model.Number.Replace("-D", string.Empty) : model.Number;
+        // this call. Only the trailing "-D" is removed, e.g. "B-Dx-D" becomes "B-Dx".
+        model.Number = model.Number.EndsWith("-D") ? model.Number.Substring(0, model.Number.Length - 2) : model.Number;
 
         return string.IsNullOrEmpty(model.CompanyNameSettings)
             ? $"Bill_{model.Number}.pdf"

@@ -51,7 +51,7 @@ public class ContainerLoadTracking3PlPrintService : BaseOrderReportService<Conta
         {
             var fullPath = _uniqueFileNameChecker.CheckFile(fileName);
             // The items come from param.Model.Items, not param.Items.
-            var excelReportStream = await Create3PlExcelReport(param.Model, param.Model.Items);
+            using var excelReportStream = await Create3PlExcelReport(param.Model, param.Model.Items);
 
             // CreateNew throws if the file already exists, so the uniqueness check must come
             // first.

@@ -123,7 +123,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
         // generated and afterSaveAction is not called.
         if (!string.IsNullOrWhiteSpace(targetPath))
         {
-            var pdfDocumentStream = await _containerLoadOrderReportService.CreateReport(param.Model, param.Items);
+            await using var pdfDocumentStream = await _containerLoadOrderReportService.CreateReport(param.Model, param.Items);
 
             // The service may hand back the stream positioned at its end after writing, so it is
             // rewound before copying or the file would be empty.
@@ -376,12 +376,9 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
                     xlTable = headerRow.BeginTable(headerTitles, false);
                     xlTable.Style.Name = "";
 
-                    // Indexes 12, 14 and 15 are the Ref Order NO, Customer PO and User Defined 1
-                    // columns. GenerateTableRow puts the order date at index 13, so that column
-                    // gets no date format here.
-                    xlTable.Columns[12].DataFormatting = XlNumberFormat.ShortDate;
-                    xlTable.Columns[14].DataFormatting = XlNumberFormat.ShortDate;
-                    xlTable.Columns[15].DataFormatting = XlNumberFormat.ShortDate;
+                    // Index 13 is the Order Date column; GenerateTableRow puts the order date
+                    // there, so that column gets the date format here.
+                    xlTable.Columns[13].DataFormatting = XlNumberFormat.ShortDate;
                 }
 
                 // Int Item NO is a 1-based position in itemsList, not an item id, so the first

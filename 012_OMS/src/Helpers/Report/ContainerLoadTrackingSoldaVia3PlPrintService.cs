@@ -83,7 +83,7 @@ public class ContainerLoadTrackingSoldaVia3PlPrintService : BaseOrderReportServi
 
             // The items come from param.Model.Items, not param.Items, so only the items held on
             // the model are exported.
-            var stream = await Create3PlExcelReport(param.Model, param.Model.Items);
+            using var stream = await Create3PlExcelReport(param.Model, param.Model.Items);
 
             // The stream is not rewound before the copy, so this depends on the service returning
             // it at position 0.

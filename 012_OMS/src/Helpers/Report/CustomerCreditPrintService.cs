@@ -242,7 +242,7 @@ namespace OMS.Helpers.Report
 
             if (!string.IsNullOrWhiteSpace(path))
             {
-                var stream = await _customerCreditReportService.CreateReport(param.Model, param.Items, param.PrintCurrency);
+                using var stream = await _customerCreditReportService.CreateReport(param.Model, param.Items, param.PrintCurrency);
                 // The stream is rewound before copying, because the service may hand it back
                 // positioned at its end.
                 stream.Seek(0, SeekOrigin.Begin);

@@ -104,7 +104,7 @@ public class InventoryCountPrintService(DialogHelper dialogHelper, LoggerFactory
 
         if (!string.IsNullOrWhiteSpace(path))
         {
-            var stream = await _inventoryCountReportService.CreateReport(param.Model, param.Items);
+            await using var stream = await _inventoryCountReportService.CreateReport(param.Model, param.Items);
             // The stream is rewound before copying, in case the report service leaves its position
             // at the end.
             stream.Seek(0, SeekOrigin.Begin);
@@ -164,6 +164,6 @@ public class InventoryCountPrintService(DialogHelper dialogHelper, LoggerFactory
         // The company name must be copied onto the model before the base save runs, because
         // GetFileName reads it from the model.
         param.Model.CompanyNameSettings = settings.CompanyName;
-        return await base.SaveReportInternal(afterSaveAction, param, false);
+        return await base.SaveReportInternal(afterSaveAction, param, ignoreShowDialog);
     }
 }

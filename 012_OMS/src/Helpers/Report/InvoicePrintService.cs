@@ -112,6 +112,7 @@ namespace OMS.Helpers.Report
                     Items = item.OrderItems,
                     Model = item,
                     PrintCurrency = printCurrency,
+                    SortItems = sortItems,
                     QuickSave = false,
                 };
 
@@ -276,7 +277,7 @@ namespace OMS.Helpers.Report
             // dialog.
             if (!string.IsNullOrWhiteSpace(path))
             {
-                var stream = await _invoiceReportService.CreateInvoiceBySaleOrderId(saleOrderId, isPosDraft);
+                using var stream = await _invoiceReportService.CreateInvoiceBySaleOrderId(saleOrderId, isPosDraft);
                 using (var fileStream = File.Create(path))
                 {
                     StreamHelper.CopyStream(stream, fileStream);
@@ -376,7 +377,7 @@ namespace OMS.Helpers.Report
             foreach (var fileModel in attachmentModels)
             {
                 var fileName = fileModel.OriginalFileName;
-                var attachmentStream = await _fileStorageService.Load(fileModel.Id);
+                using var attachmentStream = await _fileStorageService.Load(fileModel.Id);
                 // Types without a shortcut mapping are loaded but not copied to disk or attached.
                 var shortcutType = MapShortcutType(fileModel.AttachmentType);
                 if (shortcutType.HasValue)
@@ -456,7 +457,7 @@ namespace OMS.Helpers.Report
 
             if (!string.IsNullOrWhiteSpace(path))
             {
-                var stream = await _invoiceReportService.CreateReport(param.Model, param.Items, param.Expenses, param.PrintCurrency, param.SortItems);
+                using var stream = await _invoiceReportService.CreateReport(param.Model, param.Items, param.Expenses, param.PrintCurrency, param.SortItems);
                 // Rewound before copying so the whole generated PDF reaches the file.
                 stream.Seek(0, SeekOrigin.Begin);
                 await using (var fileStream = File.Create(path))

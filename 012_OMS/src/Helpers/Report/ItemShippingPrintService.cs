@@ -142,7 +142,7 @@ public class ItemShippingPrintService : BaseOrderReportService<ItemShippingOrder
         // failed name check all leave the path null, so nothing is written and null is returned.
         if (!string.IsNullOrWhiteSpace(path))
         {
-            var stream = await _itemShippingReportService.CreateReport(param.Model, param.Items, saleOrderId: param.SaleOrderId, printByDeposit: param.PrintByDeposit);
+            await using var stream = await _itemShippingReportService.CreateReport(param.Model, param.Items, saleOrderId: param.SaleOrderId, printByDeposit: param.PrintByDeposit);
             // The report stream is rewound before copying. Without this, a stream left positioned
             // at its end would produce an empty PDF.
             stream.Seek(0, SeekOrigin.Begin);

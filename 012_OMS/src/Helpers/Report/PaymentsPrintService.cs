@@ -355,7 +355,9 @@ public class PaymentsPrintService :
         }
 
         stream = await _paymentReportService.CreateVendorPaymentReceiptReport(model, vendorId);
+        stream.Seek(0, SeekOrigin.Begin);
 
+        await using (stream)
         await using (var fileStream = File.Create(path))
         {
             StreamHelper.CopyStream(stream, fileStream);

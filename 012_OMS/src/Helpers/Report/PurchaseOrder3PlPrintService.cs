@@ -55,7 +55,7 @@ namespace OMS.Helpers.Report
                 // file already exists there, so the file is never overwritten.
                 var fullPath = _uniqueFileNameChecker.CheckFile(fileName, null);
 
-                Stream excelStream = await Create3PlExcelReport(param.Model, param.Items);
+                using Stream excelStream = await Create3PlExcelReport(param.Model, param.Items);
 
                 using (FileStream fs =
                        new FileStream(fullPath, FileMode.CreateNew, FileAccess.Write, FileShare.None, 8192, true))

@@ -199,11 +199,11 @@ public class ReportsPrintService
 
         try
         {
-            // Printing exceptions are swallowed, so this method returns true even when the print
-            // job fails.
+            // Printing exceptions are caught, so this method returns false when the print job
+            // fails.
             await finalReport.PrintAsync(selectedPrinter);
         }
-        catch (Exception e) { }
+        catch (Exception e) { return false; }
 
         return true;
     }
@@ -244,7 +244,7 @@ public class ReportsPrintService
         {
             await report.PrintAsync(selectedPrinter);
         }
-        catch (Exception e) { }
+        catch (Exception e) { return false; }
 
         return true;
     }
@@ -290,7 +290,7 @@ public class ReportsPrintService
         {
             await report.PrintAsync(selectedPrinter);
         }
-        catch (Exception e) { }
+        catch (Exception e) { return false; }
 
         return true;
     }

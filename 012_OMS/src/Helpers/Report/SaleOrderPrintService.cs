@@ -110,7 +110,7 @@ namespace OMS.Helpers.Report
             // The amount due is preformatted for the template, so 1234.5 becomes "$1,234.50". A
             // null amount due gives a null string.
             saleOrder.AmountDueString = saleOrder.AmountDue?.ToString("$#,##0.00");
-            var contacts = await _customerService.GetContactCards(customerId.Value);
+            var contacts = customerId.HasValue ? await _customerService.GetContactCards(customerId.Value) : null;
 
             var model = new SendEmailModel
             {
@@ -270,7 +270,7 @@ namespace OMS.Helpers.Report
             // case no report is generated.
             if (!string.IsNullOrWhiteSpace(path))
             {
-                var stream = await _saleOrderReportService.CreateOrderReport(saleOrderIds, printCurrency, showItemCost, isPosDraft);
+                await using var stream = await _saleOrderReportService.CreateOrderReport(saleOrderIds, printCurrency, showItemCost, isPosDraft);
                 await using Stream fileStream = File.Create(path);
                 StreamHelper.CopyStream(stream, fileStream);
             }
@@ -557,7 +557,7 @@ namespace OMS.Helpers.Report
                     invoiceItem.InvoiceNumber = invoiceItem.InvoiceNumber.EndsWith("-D") ? invoiceItem.InvoiceNumber.Replace("-D", string.Empty) : invoiceItem.InvoiceNumber;
                 }
                 
-                name = "Invoices_" + String.Join("_", invoices.Select(x => x.InvoiceNumber));
+                name = "Invoices_" + String.Join("_", invoices.Select(x => x.InvoiceNumber)) + ".pdf";
             }
             else
             {
@@ -592,7 +592,7 @@ namespace OMS.Helpers.Report
             {
                 try
                 {
-                    var stream = await _saleOrderReportService.CreateOrderReport(
+                    await using var stream = await _saleOrderReportService.CreateOrderReport(
                         param.Model,
                         param.Items,
                         null,
@@ -777,6 +777,7 @@ namespace OMS.Helpers.Report
             catch (Exception exc)
             {
                 LoggerFactory.Logger.Error(exc);
+                return false;
             }
 
             return true;

@@ -182,7 +182,7 @@ public class SaleOrderSalesReportService
                 foreach (var item in itemsList)
                 {
                     // Если родительский товар является комплектом, то распечатываем дочерние товары комплекта
-                    if (item?.Item.Type == ItemType.Set) 
+                    if (item?.Item?.Type == ItemType.Set) 
                     {
                         foreach (var childItem in item.ChildItems) 
                         {

@@ -251,7 +251,7 @@ public class ShipOrderPrintService :
 
         if (!string.IsNullOrWhiteSpace(path))
         {
-            var stream = await _shipOrderReportService.CreateOrderReportBySaleOrderId(saleOrderId, printByOrderQty,
+            await using var stream = await _shipOrderReportService.CreateOrderReportBySaleOrderId(saleOrderId, printByOrderQty,
                 checkCopiesCount, isPosDraft);
             // The stream from the report service is copied from its current position. File.Create
             // overwrites any existing file at the chosen path.
@@ -622,8 +622,8 @@ public class ShipOrderPrintService :
             var reportModel = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.ShipOrderReport }))
                 .FirstOrDefault();
 
-            // Unlike BuildReport, the cached report is used directly without cloning, so this
-            // export binds its data source to the shared cached instance.
+            // GetById with cloneReport true already returns a copy of the cached layout, so this
+            // export binds its data source to its own instance.
             var report = await _reportSettingsCacheManager.GetById(reportModel?.Id, true) ??
                          new ShipOrderReport();
 

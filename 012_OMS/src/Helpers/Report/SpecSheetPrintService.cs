@@ -36,9 +36,8 @@ namespace OMS.Helpers.Report
 
         public async Task SaveMergedReport(BaseChildControl window, SpecSheetReportModel reportRequestModel, string orderNumber)
         {
-            // A trailing "-D" is stripped before naming the file, but Replace removes every "-D"
-            // in the number, not only the last one, so "A-D1-D" becomes "A1".
-            orderNumber = orderNumber.EndsWith("-D") ? orderNumber.Replace("-D", string.Empty) : orderNumber;
+            // A trailing "-D" is stripped before naming the file; any earlier "-D" is kept.
+            orderNumber = orderNumber.EndsWith("-D") ? orderNumber.Substring(0, orderNumber.Length - 2) : orderNumber;
 
             // The timestamp uses "hh", a 12-hour clock with no AM/PM marker, so saves made twelve
             // hours apart on the same day get the same name.
@@ -52,7 +51,7 @@ namespace OMS.Helpers.Report
             // remote call.
             if (sfd.ShowDialog() != true) return;
 
-            var stream = await _reportDataSourceService.BuildSpecSheetReport(reportRequestModel);
+            await using var stream = await _reportDataSourceService.BuildSpecSheetReport(reportRequestModel);
 
             await using (var fileStream = System.IO.File.Create(sfd.FileName))
             {
@@ -187,7 +186,8 @@ namespace OMS.Helpers.Report
             });
 
             // The TIFF is written into the same stream as the PDF export above, after the PDF
-            // bytes, and the stream is then read from position zero.
+            // bytes, and the stream is then read from where the TIFF starts.
+            var tiffStart = ms.Position;
             await report.ExportToImageAsync(
                 ms,
                 new ImageExportOptions(DXImageFormat.Tiff)
@@ -200,7 +200,7 @@ namespace OMS.Helpers.Report
                 }
             );
 
-            ms.Seek(0, SeekOrigin.Begin);
+            ms.Seek(tiffStart, SeekOrigin.Begin);
             var shotrenderer = new TiffImage(ms);
             return shotrenderer.Images.ToList();
         }

@@ -46,7 +46,7 @@ namespace OMS.Helpers.Report
             {
                 var fullPath = _uniqueFileNameChecker.CheckFile(fileName);
 
-                var outputStream = await Create3PlExcelReport(param.Model, param.Items);
+                using (var outputStream = await Create3PlExcelReport(param.Model, param.Items))
                 // FileMode.CreateNew throws if the file appeared after the uniqueness check, and
                 // that exception ends in the catch below.
                 using (var fs = new FileStream(fullPath, FileMode.CreateNew, FileAccess.Write, FileShare.None, 8192, true))

@@ -154,7 +154,7 @@ namespace OMS.Helpers.Report
 
             if (!string.IsNullOrWhiteSpace(path))
             {
-                var stream = await _transferOrderReportService.CreateReport(param.Model, param.Items);
+                await using var stream = await _transferOrderReportService.CreateReport(param.Model, param.Items);
                 stream.Seek(0, SeekOrigin.Begin);
                 await using (var fileStream = System.IO.File.Create(path))
                 {

@@ -237,7 +237,7 @@ namespace OMS.Helpers.Report
 
             if (!string.IsNullOrWhiteSpace(path))
             {
-                Stream stream = await _vendorCreditReportService.CreateReport(param.Model, param.Items, param.PrintCurrency);
+                await using Stream stream = await _vendorCreditReportService.CreateReport(param.Model, param.Items, param.PrintCurrency);
                 // The stream is rewound because the report service may return it positioned at its
                 // end.
                 stream.Seek(0, SeekOrigin.Begin);

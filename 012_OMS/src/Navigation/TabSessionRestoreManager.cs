@@ -36,9 +36,12 @@ public class TabSessionRestoreManager
             if (entry.EntityId.HasValue)
             {
                 // The Id is written to the shared ViewParams before ShowMdi is invoked, so the
-                // opened screen can read it; an entry without an EntityId leaves whatever Id was
-                // set before.
+                // opened screen can read it; an entry without an EntityId clears the Id.
                 _viewParams["Id"] = entry.EntityId;
+            }
+            else
+            {
+                _viewParams["Id"] = null;
             }
 
             // ShowMdi is looked up by name and closed over the saved type at runtime, because that

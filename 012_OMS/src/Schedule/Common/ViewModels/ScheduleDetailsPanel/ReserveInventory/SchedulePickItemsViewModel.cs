@@ -233,7 +233,10 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         {
             SelectedCategories.Clear();
 
-            RefreshView();
+            if (ItemsView != null)
+            {
+                RefreshView();
+            }
         }
 
         private void RefreshView()
@@ -273,6 +276,8 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
             // Statuses change locally only after the service call returns. If the call throws, no
             // row is marked Picked.
             scheduleItemBOMPickInfos.ForEach(x => x.PickedStatus = PickedStatus.Picked);
+
+            RefreshView();
 
             return true;
         }

@@ -157,9 +157,9 @@ public abstract class ScheduleListViewModel<TModel, TFilter, TListItemModel> : S
             return;
         }
 
-        // Unlike ViewItems, no null check is done here, so a selected row with null Ids throws.
+        // As in ViewItems, selected rows with null Ids are skipped.
         ViewParams["InputParameter"] =
-        Items.Where(x => x.Selected).SelectMany(x => x.Ids).ToList();
+        Items.Where(x => x.Selected && x.Ids != null).SelectMany(x => x.Ids).ToList();
         SchedulingPanelViewModel.Show();
 
         this.RaiseCanExecuteChanged();

@@ -56,33 +56,38 @@ namespace OMS.Schedule.LandedCost.ViewModels.DetailedPanels
         }
 
         /// <summary>
-        /// async void, so errors after the first await are not observed by the caller, and
-        /// Wait(false) is skipped if loading throws.
+        /// async void, so errors after the first await are not observed by the caller;
+        /// Wait(false) still runs if loading throws.
         /// </summary>
         protected override async void InitData(LandedCostProductionInfoDetailedModel param)
         {
             Wait(true);
 
-            Model = param;
-            var documents = await _productionSchedulingService.LoadLandedCostDocuments(Model.ProductionRequestIds);
-            // One row per distinct item id, name and description; the same id with a different
-            // name or description gives two rows.
-            var items = documents.GroupBy(x => new { x.ItemId, x.ItemName, x.ItemDescription }).Select(x =>
+            try
             {
-                var item = DependencyLocatorBase.DependencyContainer.Resolve<LandedCostProductionInfoItemViewModel>();
-                item.ItemId = x.Key.ItemId;
-                item.ItemName = x.Key.ItemName;
-                // Set so that child selection changes can refresh this panel's commands.
-                item.ParentViewModel = this;
-                item.ItemDescription = x.Key.ItemDescription;
-                item.MapList(x.ToList());
+                Model = param;
+                var documents = await _productionSchedulingService.LoadLandedCostDocuments(Model.ProductionRequestIds);
+                // One row per distinct item id, name and description; the same id with a different
+                // name or description gives two rows.
+                var items = documents.GroupBy(x => new { x.ItemId, x.ItemName, x.ItemDescription }).Select(x =>
+                {
+                    var item = DependencyLocatorBase.DependencyContainer.Resolve<LandedCostProductionInfoItemViewModel>();
+                    item.ItemId = x.Key.ItemId;
+                    item.ItemName = x.Key.ItemName;
+                    // Set so that child selection changes can refresh this panel's commands.
+                    item.ParentViewModel = this;
+                    item.ItemDescription = x.Key.ItemDescription;
+                    item.MapList(x.ToList());
 
-                return item;
-            }).ToList();
+                    return item;
+                }).ToList();
 
-            Items = new ObservableRangeCollection<LandedCostProductionInfoItemViewModel>(items);
-
-            Wait(false);
+                Items = new ObservableRangeCollection<LandedCostProductionInfoItemViewModel>(items);
+            }
+            finally
+            {
+                Wait(false);
+            }
         }
 
         IList<LandedCostInfoListItemViewModel> GetSelectedItems() => Items.SelectMany(x => x.LinkedLandedCostDocuments.Where(c => c.Selected)).ToList();

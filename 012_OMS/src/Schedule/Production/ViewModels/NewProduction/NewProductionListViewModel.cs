@@ -667,9 +667,9 @@ namespace OMS.Schedule.Production.ViewModels.NewProduction
 
         private void SaveSizeReport(BaseChildControl window)
         {
-            // Unlike the label context, this neither skips null ProductionRequestIds nor removes
-            // duplicate ids.
-            var recordIds = Items.Where(x => x.Selected).SelectMany(x => x.Model.ProductionRequestIds).ToList();
+            // Like the label context, this skips null ProductionRequestIds, but unlike it, it does
+            // not remove duplicate ids.
+            var recordIds = Items.Where(x => x.Selected && x.Model.ProductionRequestIds != null).SelectMany(x => x.Model.ProductionRequestIds).ToList();
             try
             {
                 // The wait indicator is turned off in finally so that an exception from the report

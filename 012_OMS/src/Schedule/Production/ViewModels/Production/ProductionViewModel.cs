@@ -94,7 +94,7 @@ namespace OMS.Schedule.Production.ViewModels.Production
 
         protected override async Task ActionAfterLoad(bool concat)
         {
-            // Flags are only set to true here, never reset; e.g. dates {3 Jan, 3 Jan, 4 Jan} mark
+            // First flags are only set to true here; last flags move to the group's current last row; e.g. dates {3 Jan, 3 Jan, 4 Jan} mark
             // rows 1 and 3 first and rows 2 and 3 last.
             var distinctDates = Items.Select(x => x.GroupDate).Distinct().ToList();
 
@@ -108,6 +108,13 @@ namespace OMS.Schedule.Production.ViewModels.Production
                 }
 
                 var lastItem = Items.LastOrDefault(x => x.GroupDate == date);
+
+                foreach (var staleItem in Items.Where(x => x.GroupDate == date && x.LastItemInGroup && x != lastItem))
+                {
+                    staleItem.LastItemInGroup = false;
+                    staleItem.PerformersInfo = default;
+                    staleItem.ZonesInfo = default;
+                }
 
                 if (lastItem != null)
                 {

@@ -197,6 +197,12 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
                 {
                     var relatedItems = await ItemService.GetRelatedItems(value.Id.Value);
 
+                    // Another item may have been selected while this request was running.
+                    if (!ReferenceEquals(Model.Item, value))
+                    {
+                        return;
+                    }
+
                     // Keeps one entry per RelatedItemId, the one with the lowest ItemCost. For
                     // example, costs 4 and 2 for the same related item keep the entry costing 2.
                     var lowestCostItem = relatedItems.GroupBy(x => x.RelatedItemId)

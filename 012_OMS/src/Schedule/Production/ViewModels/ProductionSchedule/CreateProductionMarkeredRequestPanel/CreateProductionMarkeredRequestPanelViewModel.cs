@@ -487,6 +487,8 @@ public class CreateProductionMarkeredRequestPanelViewModel :
             // The position of the item's size among the distinct sizes. It is the same index as
             // that size's column, offset by the custom dictionary columns.
             var dimensionValueIndex = dimensionValues.FindIndex(x => x.Id == item.DimensionValueId);
+            if (dimensionValueIndex < 0)
+                continue;
 
             // Grouping key for a chart row. It joins the item's dimensions other than the charted
             // size, ordered by Id, so the same set always gives the same text.
@@ -893,14 +895,14 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         // When no item is ticked, labels are printed for every item. Empty rows and rows without
         // an item id are dropped.
         var itemsSource = Items.Count(x => x.Selected) <= 0 ? Items : Items.Where(x => x.Selected);
-        var items = itemsSource.Where(x => !x.IsEmptyItem && x.SelectedItem?.Id != null).ToList().Select(x => new KeyValuePair<long, decimal>(x.SelectedItem.Id.Value, x.Qty.Value)).ToList();
+        var items = itemsSource.Where(x => !x.IsEmptyItem && x.SelectedItem?.Id != null && x.Qty != null).ToList().Select(x => new KeyValuePair<long, decimal>(x.SelectedItem.Id.Value, x.Qty.Value)).ToList();
         await _productionDoorStickerLabelService.PrintLabelWithPrice(items);
     }
 
     private async void PrintLabelWithoutPrice()
     {
         var itemsSource = Items.Count(x => x.Selected) <= 0 ? Items : Items.Where(x => x.Selected);
-        var items = itemsSource.Where(x => !x.IsEmptyItem && x.SelectedItem?.Id != null).ToList().Select(x => new KeyValuePair<long, decimal>(x.SelectedItem.Id.Value, x.Qty.Value)).ToList();
+        var items = itemsSource.Where(x => !x.IsEmptyItem && x.SelectedItem?.Id != null && x.Qty != null).ToList().Select(x => new KeyValuePair<long, decimal>(x.SelectedItem.Id.Value, x.Qty.Value)).ToList();
         await _productionDoorStickerLabelService.PrintLabelWithoutPrice(items);
     }
 

@@ -34,7 +34,7 @@ public class CreateProductionMarkeredRequestReportHelper
         // A cancelled or closed dialog yields false or null, so nothing is requested or written.
         if (sfd.ShowDialog().GetValueOrDefault())
         {
-            var fileStream = await _productionReportsService.CreateProductionRequestMarkerReport(requestIds.ToArray());
+            await using var fileStream = await _productionReportsService.CreateProductionRequestMarkerReport(requestIds.ToArray());
 
             // File.Create overwrites an existing file of the same name; the using block flushes
             // and closes it before the folder is opened.
@@ -125,7 +125,7 @@ public class CreateProductionMarkeredRequestReportHelper
 
         if (sfd.ShowDialog().GetValueOrDefault())
         {
-            var fileStream = await _productionReportsService.BuildSizeReportStream(models, prodRequestNumbersList);
+            await using var fileStream = await _productionReportsService.BuildSizeReportStream(models, prodRequestNumbersList);
 
             await using (var fileStreamSaveTo = File.Create(sfd.FileName))
             {

@@ -210,8 +210,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 			SetProperty(() => Warehouse, () => Model.Warehouse, Model, warehouse);
 
 			// The parent's commands depend on this row's target warehouse, so they are
-			// re-evaluated after each change; ParentViewModel must still be alive here.
-			ParentViewModel.RaiseCanExecuteChanged();
+			// re-evaluated after each change while ParentViewModel is still alive.
+			ParentViewModel?.RaiseCanExecuteChanged();
 		}
 
 		/// <summary>

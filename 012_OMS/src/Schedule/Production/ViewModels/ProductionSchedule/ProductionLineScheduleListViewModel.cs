@@ -516,6 +516,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             {
                 _selectedTab = value;
                 RaisePropertyChanged(nameof(SelectedTab));
+                RaisePropertyChanged(nameof(IsRawMaterialReportButtonVisible));
                 await RefreshData();
             }
         }
@@ -572,9 +573,9 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                 SchedulingPanelViewModel = null;
             }
 
-            // Only the refresh message is unregistered here. The WorkorderSaved subscription made
-            // in AttachEvents is not removed in this method.
+            // Both subscriptions made in AttachEvents are unregistered here.
             Messenger.Unregister(EventMessageTypes.ProductionScheduleListRefreshData, this);
+            Messenger.Unregister(EventMessageTypes.WorkorderSaved, this);
         }
 
         protected override void AttachEvents()
@@ -732,6 +733,11 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
         private async Task ScheduleRequest()
         {
             var items = Items.Where(x => x.Selected).ToList();
+
+            if (items.Count == 0 && SelectedModel != null)
+            {
+                items.Add(SelectedModel);
+            }
 
             // If any checked row has validation errors, the whole batch is dropped silently,
             // before the confirmation dialog is shown.
@@ -919,9 +925,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                 {
                     ShowLoading();
                 
-                    // The report is filtered by InputModel, the same as the Excel export. The
-                    // returned stream is never disposed here.
-                    var stream = await _rawMaterialReportService.GetWorkOrderRawMaterialRequirementsPdfReport(new WorkOrderRawMaterialsRequestDto { Filter = InputModel });
+                    // The report is filtered by InputModel, the same as the Excel export.
+                    using var stream = await _rawMaterialReportService.GetWorkOrderRawMaterialRequirementsPdfReport(new WorkOrderRawMaterialsRequestDto { Filter = InputModel });
                    
 
                     using (var fs = File.Create(fileDialog.FileName))

@@ -44,7 +44,13 @@ public class PerformerDayCapacityInfoViewModel : NotificationObject
     public decimal Capacity
     {
         get => Model.Capacity;
-        set => SetProperty(() => Capacity, () => Model.Capacity, Model, value);
+        set
+        {
+            if (SetProperty(() => Capacity, () => Model.Capacity, Model, value))
+            {
+                RaisePropertyChanged(() => CapacityExceeded);
+            }
+        }
     }
 
     public decimal UsedCapacity

@@ -139,9 +139,10 @@ public class StartProductionPanelViewModel : DetailedPanelViewModel
         {
             var ids = ViewParams.Get<IList<long>>("InputParameter");
 
-            // Wait is turned off only after the load and setup finish; if the load throws, it
-            // stays on.
+            // Wait is turned off once the load and setup finish, or when they fail.
             this.Wait(true);
+            try
+            {
 
             var startProductions = await _productionSchedulingService.LoadStartProductionInfo(ids);
             Trackable = startProductions.Items.All(x => x.Trackable);
@@ -173,8 +174,11 @@ public class StartProductionPanelViewModel : DetailedPanelViewModel
                 }));
 
             UpdatePerformersInfos();
-
-            this.Wait(false);
+            }
+            finally
+            {
+                this.Wait(false);
+            }
         }
     }
 
@@ -197,6 +201,7 @@ public class StartProductionPanelViewModel : DetailedPanelViewModel
         // The selection query is lazy while RemoveRange changes the same collection, so whether
         // this works depends on how RemoveRange walks its input.
         Items.RemoveRange(selected);
+        UpdatePerformersInfos();
 
         this.RaiseCanExecuteChanged();
         // Recomputes SelectAll from the items that are left; with no items left, All returns true.

@@ -329,7 +329,8 @@ namespace OMS.UserControls.Email
             _flushTcs?.TrySetCanceled();
             // Continuations run asynchronously so the message handler is not re-entered by the
             // awaiting caller.
-            _flushTcs = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var tcs = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _flushTcs = tcs;
             try
             {
                 var msg = JsonSerializer.Serialize(new { type = "flush" });
@@ -340,8 +341,9 @@ namespace OMS.UserControls.Email
                 _flushTcs = null;
                 return;
             }
-            await Task.WhenAny(_flushTcs.Task, Task.Delay(timeoutMs));
-            _flushTcs = null;
+            await Task.WhenAny(tcs.Task, Task.Delay(timeoutMs));
+            if (_flushTcs == tcs)
+                _flushTcs = null;
         }
     }
 }

@@ -16,7 +16,7 @@ public partial class BulkApproveAndPrintDialog : BaseDialogContent<object>
 	{
 		InitializeComponent();
         Init();
-		SaveBtn.Focus();
+		Loaded += (s, e) => SaveBtn.Focus();
 	}
 
 	private void Init()

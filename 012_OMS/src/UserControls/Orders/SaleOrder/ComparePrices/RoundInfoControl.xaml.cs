@@ -41,9 +41,9 @@ namespace OMS.UserControls.Orders.SaleOrder.ComparePrices
 
         public static readonly DependencyProperty ClickCommandProperty = DependencyProperty.Register("ClickCommand", typeof(ICommand), typeof(RoundInfoControl), new PropertyMetadata(null, OnClickCommandChanged));
 
-        public double CommonQuoteRequestInfo
+        public CommonQuoteRequestInfoModel CommonQuoteRequestInfo
         {
-            get => (double)GetValue(CommonQuoteRequestInfoProperty);
+            get => (CommonQuoteRequestInfoModel)GetValue(CommonQuoteRequestInfoProperty);
             set => SetValue(CommonQuoteRequestInfoProperty, value);
         }
 

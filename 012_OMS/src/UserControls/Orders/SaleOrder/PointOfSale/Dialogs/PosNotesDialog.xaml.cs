@@ -1,5 +1,5 @@
 using System.Windows;
-using System.Windows.Forms;
+using System.Windows.Input;
 
 using OMS.View.Core.Controls.Dialog;
 
@@ -22,9 +22,9 @@ public partial class PosNotesDialog : BaseDialogContent<object>
     private void textBoxToSubmit_KeyDown(object sender, KeyEventArgs e)
     {
         // Enter is suppressed so the key press is not passed on as input.
-        if (e.KeyCode == Keys.Enter)
+        if (e.Key == Key.Enter)
         {
-            e.SuppressKeyPress = true;
+            e.Handled = true;
         }
     }
 }

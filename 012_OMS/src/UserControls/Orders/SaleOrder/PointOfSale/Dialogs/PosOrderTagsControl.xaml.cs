@@ -41,7 +41,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
 
             var listBoxItem = listBox
                 .FindVisualChildren<ListBoxItem>()
-                .FirstOrDefault(item => item.IsFocused);
+                .FirstOrDefault(item => item.IsKeyboardFocusWithin);
 
             // The focused item's DataContext must be an empty string and at least two items must
             // exist, so the last tag is never deleted.
@@ -55,7 +55,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
                 if (listBox.ItemsSource is not ObservableCollection<string> collection)
                     return;
 
-                collection.RemoveAt(listBox.SelectedIndex);
+                collection.RemoveAt(listBox.ItemContainerGenerator.IndexFromContainer(listBoxItem));
             }
             else
             {
@@ -65,7 +65,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
                 // continuation runs on the UI context so it may touch controls.
                 _ = Task.Delay(100).ContinueWith(_ =>
                 {
-                    var index = listBox.Items.IndexOf(listBoxItem!.DataContext);
+                    var index = listBox.Items.IndexOf(listBoxItem?.DataContext);
 
                     // If the item is no longer in the list, fall back to the second-to-last index,
                     // so the last container gets focus.

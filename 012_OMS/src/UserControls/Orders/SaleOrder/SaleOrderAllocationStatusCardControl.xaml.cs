@@ -241,13 +241,15 @@ public partial class SaleOrderAllocationStatusCardControl : UserControl
         if (Items?.Count > 0)
         {
             Border.Cursor = Cursors.Hand;
-            // A handler is added each time Items or Value changes while the card qualifies, so
-            // after two such changes one click toggles twice and the card seems not to react. The
-            // toggle is offered only when there are items to show.
-            Border.MouseDown += (_, _) =>
-            {
-                Collapsed = !Collapsed;
-            };
+            // The handler is removed before it is added, so repeated changes leave a single
+            // toggle on the border. The toggle is offered only when there are items to show.
+            Border.MouseDown -= OnBorderMouseDown;
+            Border.MouseDown += OnBorderMouseDown;
         }
+    }
+
+    private void OnBorderMouseDown(object sender, MouseButtonEventArgs e)
+    {
+        Collapsed = !Collapsed;
     }
 }

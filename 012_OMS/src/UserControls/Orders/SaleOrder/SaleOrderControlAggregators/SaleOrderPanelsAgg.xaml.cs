@@ -44,7 +44,7 @@ namespace OMS.UserControls.Orders.SaleOrder.SaleOrderControlAggregators
             if (_delayedUiInitialized) return;
             // The sub-panel is added to row 0, column 0 of the Panels grid, and the grid is made
             // visible only once it is there.
-            await _delayedUiInitializer.AddToGrid<SaleOrderPanelsAggSub1>(Panels, 0, 0, 0);
+            await _delayedUiInitializer.AddToGrid<SaleOrderPanelsAggSub1>(Panels, 0, 0, delay);
             Panels.Visibility = Visibility.Visible;
             // The flag is set only after the add succeeds, so if the add fails, the next load
             // tries again.

@@ -56,8 +56,8 @@ namespace OMS.UserControls.Orders.SaleOrder
             // Existing orders load the other way round. For example, with the default delay of
             // 200: a new order gives info 200 and items 0, and an existing order gives info 0 and
             // items 200.
-            var infoTabDelay = _isNew ? 0 : delay;
-            var itemsDelay = _isNew ? delay : 0;
+            var infoTabDelay = _isNew ? delay : 0;
+            var itemsDelay = _isNew ? 0 : delay;
 
             await _delayedUiInitializer.AddToTab<InfoTab>(InfoTabItem, infoTabDelay);
             await _delayedUiInitializer.AddToTab<ItemsTab>(Items, itemsDelay);
@@ -68,16 +68,23 @@ namespace OMS.UserControls.Orders.SaleOrder
 
         protected async Task DelayedInitializeComponent(TaskCompletionSource tcs)
         {
-            InitializeComponent();
-            var saleOrderDocument = IocContainerProvider.Instance.Resolve<SaleOrderDocumentViewModel>();
-            await saleOrderDocument.Initialize();
+            try
+            {
+                InitializeComponent();
+                var saleOrderDocument = IocContainerProvider.Instance.Resolve<SaleOrderDocumentViewModel>();
+                await saleOrderDocument.Initialize();
 
-            _isNew = saleOrderDocument.IsNew;
-            _isProcessed = !(saleOrderDocument.SaleOrder?.IsNotProcessed ?? true);
+                _isNew = saleOrderDocument.IsNew;
+                _isProcessed = !(saleOrderDocument.SaleOrder?.IsNotProcessed ?? true);
 
-            DataContext = saleOrderDocument;
+                DataContext = saleOrderDocument;
 
-            tcs.SetResult();
+                tcs.SetResult();
+            }
+            catch (Exception ex)
+            {
+                tcs.TrySetException(ex);
+            }
         }
 
         protected override void ContentLoaded()

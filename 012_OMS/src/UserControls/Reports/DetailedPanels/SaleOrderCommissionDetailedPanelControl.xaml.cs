@@ -60,8 +60,8 @@ namespace OMS.UserControls.Reports.DetailedPanels
             var id = rowItemArray.FirstOrDefault();
             // Nothing opens when the type value is not a defined BusinessObjectType or when the id
             // is null.
-            if (rowItemArray[1] != null && Enum.IsDefined(typeof(BusinessObjectType), rowItemArray[1])
-                                        && id != null)
+            if (rowItemArray[1] is not null and not DBNull && Enum.IsDefined(typeof(BusinessObjectType), rowItemArray[1])
+                                        && id is not null and not DBNull)
             {
                 var type = (BusinessObjectType)Enum.ToObject(typeof(BusinessObjectType), rowItemArray[1]);
                 // The unboxing cast succeeds only if the id column holds a long.

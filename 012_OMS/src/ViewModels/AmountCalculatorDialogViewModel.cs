@@ -146,7 +146,12 @@ public class AmountCalculatorDialogViewModel : EditViewModel
         {
             UpdateTotal();
 
-            // Total can still be null here if this last calculation failed.
+            // The dialog stays open when this last calculation fails, so the expression error is shown.
+            if (!ExpressionValid)
+            {
+                return false;
+            }
+
             dialog?.DialogContainer.SetResult(Total);
             return true;
         }

@@ -153,6 +153,10 @@ public class BulkSaveArchiveItemsUploadViewModel : EditViewModel
                 }
             }
         }
+        catch (Exception ex)
+        {
+            errors = ex.Message;
+        }
         finally
         {
             if (forceExit)

@@ -184,7 +184,10 @@ public class AssemblyOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
     {
         Wait(true);
 
-        var action = new ActionModel
+        var action = new ActionModel();
+        try
+        {
+        action = new ActionModel
         {
             Reason = Reason,
             NextAction = CurrentActionModel.NextAction
@@ -257,8 +260,11 @@ public class AssemblyOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
         }
 
         _resolvedActions.Add(action);
-
-        Wait(false);
+        }
+        finally
+        {
+            Wait(false);
+        }
 
         // Last is compared by reference, so the queue must not contain the same input model twice,
         // or IndexOf will find the first occurrence and the walk will repeat.
@@ -336,6 +342,7 @@ public class AssemblyOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
             // Reset before each action so consent required by an earlier action does not carry
             // over.
             CanAllowDecreaseItemReceipt = false;
+            AllowDecreaseItemReceipt = false;
             if (CurrentActionModel.Action == ActionType.ReceiptsDecreased)
             {
                 foreach (var connectedObject in result.Where(x => x.Type == Shared.Common.Enums.BusinessObjectType.ReceiptDecreased))

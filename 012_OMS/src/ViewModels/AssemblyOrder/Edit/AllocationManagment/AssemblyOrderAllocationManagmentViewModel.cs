@@ -34,6 +34,7 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
     private AssemblyOrderAllocationManagmentItemViewModel _selectedItem;
     private bool _isNotClosed;
     private int _selectedIndex = -1;
+    private bool _manualItemShown;
 
     #endregion Fields
 
@@ -210,8 +211,9 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
             {
                 var selectedItem = Items.FirstOrDefault(x => x.AllocationType == AllocationType.Manual);
 
-                if (selectedItem != null)
+                if (selectedItem != null && !_manualItemShown)
                 {
+                    _manualItemShown = true;
                     SelectedItem = selectedItem;
                     return Task.FromResult(false);
                 }

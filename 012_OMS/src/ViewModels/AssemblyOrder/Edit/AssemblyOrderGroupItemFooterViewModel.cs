@@ -124,13 +124,8 @@ public class AssemblyOrderGroupItemViewModel : AssemblyOrderItemViewModel, IGrou
         var footerAmount = 0m;
         foreach (var subItem in GroupItems)
         {
-            // The first sub-item that cannot be multiplied ends the whole method. Later sub-items
-            // keep their quantities and the footer amount is not touched.
-            if (!subItem.Model.CanMultiplyQty)
-            {
-                return;
-            }
-            if (Ordered.HasValue)
+            // A sub-item that cannot be multiplied keeps its quantity but is still totalled.
+            if (Ordered.HasValue && subItem.Model.CanMultiplyQty)
             {
                 subItem.Ordered = Ordered * subItem.Model.OrderedInGroup;
             }
@@ -232,7 +227,7 @@ public class AssemblyOrderGroupItemViewModel : AssemblyOrderItemViewModel, IGrou
     private void UpdateHeaderAmount()
     {
         Amount = GroupItems.Sum(x => x.Amount);
-        ItemCost = Amount / Ordered;
+        ItemCost = Ordered == 0 ? null : Amount / Ordered;
     }
 }
 

@@ -325,6 +325,7 @@ namespace OMS.ViewModels.Base
 
                 var dlg = new DialogControl<object>(typeof(PosCreditCardPaymentDialog));
                 var result = await dlg.ShowDialog(PaymentViewModel, Dictionary.t_CreditCard);
+                PaymentViewModel.DisableAmountValidation = false;
 
                 // The dialog result is an object, so it is compared by value to true. A null
                 // result means the dialog was closed without a choice, which callers see as null
@@ -412,6 +413,7 @@ namespace OMS.ViewModels.Base
 
                 var dlg = new DialogControl<object>(typeof(PosCheckPaymentDialog));
                 var result = await dlg.ShowDialog(PaymentViewModel, Dictionary.t_Check);
+                PaymentViewModel.DisableAmountValidation = false;
 
                 if (result != null && result.Equals(true))
                 {

@@ -194,11 +194,12 @@ public class MoneyJobTests : IDisposable
     public void Overpayment_TheChoicesThatThePendingOverpaymentAllowsReachItsButtons()
     {
         // The overpayment's start works out which choices it allows (CheckOverPaymentActions), then shows the control: the
-        // buttons were drawn before, so each flag they are enabled by is raised. Here change may be given (the payment is not
-        // processed yet), a check refund made and the invoices paid; no card refund, with no card.
+        // buttons were drawn before, so each flag they are enabled by is raised. Here change may be given (the new cash and
+        // checks cover the overpayment, none with credit as the sole tender), a check refund made and the invoices paid; no card
+        // refund, with no card.
         var panel = LaidViewModels.Lay<PaymentPanelWithOverpaidViewModel>();
         var payment = LaidViewModels.Lay<PaymentViewModel>();
-        (payment.Cash, payment.Checks, payment.Cards) = ([], [], []);
+        (payment.Cash, payment.Checks, payment.Cards, payment.CreditIsSoleTender) = ([], [], [], true);
         panel.PaymentViewModel = payment;
         var raised = new List<string>();
         panel.PropertyChanged += (_, e) => raised.Add(e.PropertyName!);

@@ -238,7 +238,7 @@ namespace OMS.ViewModels.Base
                                   PaymentViewModel.Checks.Where(x => !notProcessed || x.IsNew).Sum(x => x.Amount);
                 if (notProcessed)
                 {
-                    CanGiveChange = true;
+                    CanGiveChange = totalChecks >= PaymentViewModel.OverPayment;
                 }
                 else
                 {

@@ -107,6 +107,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         private bool _proformaBillsFilter;
         private bool _billsInReviewFilter;
         private bool _onlyWithSuggested;
+        private bool _lastSaveSucceeded;
         #endregion
 
         #region Constructor
@@ -713,7 +714,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
                     // fromClose makes SaveInternal skip its reset and reload, because the window
                     // is closing anyway.
                     await SaveInternal(PaymentId.HasValue, true);
-                    return true;
+                    return _lastSaveSucceeded;
                 }
 
                 if (confirmResult == MessageBoxResult.No)
@@ -800,8 +801,8 @@ namespace OMS.ViewModels.Bill.BulkPayments
             // The fields above are set directly to avoid one refresh per setter; this single raise
             // updates the bindings.
             RaisePropertiesChanged();
+            await Reset();
             await RefreshData();
-            Reset();
             this.UpdateTotal();
         }
 
@@ -1001,6 +1002,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         private async Task SaveInternal(bool isUpdate, bool fromClose = false)
         {
             var paymentModel = GetPaymentModel(isUpdate);
+            _lastSaveSucceeded = false;
 
             // 0.1 is the overpayment amount passed to the dialog. Declining the dialog aborts the
             // save before anything is sent.
@@ -1011,9 +1013,8 @@ namespace OMS.ViewModels.Bill.BulkPayments
             try
             {
                 Wait(true);
-                // Because && binds tighter than ||, a row with a positive credit is included even
-                // when it is not selected.
-                var selectedItems = Items.Where(x => x.Selected && x.Payment.HasValue && x.Payment.Value > decimal.Zero || x.CreditAmount.HasValue && x.CreditAmount.Value > decimal.Zero).ToList();
+                // Only selected rows are included, when they carry a positive payment or credit.
+                var selectedItems = Items.Where(x => x.Selected && (x.Payment.HasValue && x.Payment.Value > decimal.Zero || x.CreditAmount.HasValue && x.CreditAmount.Value > decimal.Zero)).ToList();
 
                 var data = selectedItems.Select(model => new ReceivePaymentTransactionModel
                 {
@@ -1056,6 +1057,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
                 {
                     if (await _billPaymentService.UpdatePayment(paymentModel, data, SelectedVendor?.Id, PaymentType))
                     {
+                        _lastSaveSucceeded = true;
                         await _paymentsPrintService.VendorEmailReport(paymentModel, PaymentPanel.OwnerId, false, false);
                     }
                 }
@@ -1077,12 +1079,13 @@ namespace OMS.ViewModels.Bill.BulkPayments
                         ownerId = vendorIds.Count == 1 ? vendorIds[0] : null;
                     }
 
-                    // The receipt email goes out before the success check, so it is also attempted
-                    // when nothing was saved. Owner is the panel's owner, or the single vendor of
-                    // the paid rows, else null.
-                    await _paymentsPrintService.VendorEmailReport(paymentModel, ownerId, false, false);
+                    // The receipt email goes out only when the save returned ids. Owner is the
+                    // panel's owner, or the single vendor of the paid rows, else null.
+                    if (saveResult.Model?.Count > 0)
+                        await _paymentsPrintService.VendorEmailReport(paymentModel, ownerId, false, false);
 
                     bool saveSuccess = saveResult.Model?.Count > 0;
+                    _lastSaveSucceeded = saveSuccess;
 
                     if (!saveSuccess && saveResult.ResponseAction != null)
                     {
@@ -1223,9 +1226,9 @@ namespace OMS.ViewModels.Bill.BulkPayments
             {
                 PaymentPanel.UserType = UserType.Vendor;
                 PaymentPanel.SetOwnerId(_selectedVendor?.Id);
-                // Both loads run without awaiting; UpdateTotal below runs on the rows present now.
-                _ = RefreshData();
-                _ = base.LoadInternal(false, false, true);
+                // Both loads are awaited in turn, so UpdateTotal below runs on the loaded rows.
+                await RefreshData();
+                await base.LoadInternal(false, false, true);
                 UpdateTotal();
                 return;
             }

@@ -128,6 +128,7 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
         {
             _items = value;
             RaisePropertyChanged(nameof(Items));
+            RaisePropertyChanged(nameof(NoItems));
         }
     }
 
@@ -289,6 +290,8 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
         VendorName = null;
         Cash = null;
         PaymentId = null;
+        Items = null;
+        _vendor = null;
 
         // Attachments are shown again once the panel is cleared.
         RaisePropertyChanged(() => HideAttachments, false);

@@ -821,7 +821,7 @@ namespace OMS.ViewModels.Bill.Edit
             }
             else
             {
-                Descriptions = null;
+                Notes = null;
             }
 
             RaisePropertyChanged(nameof(Notes));

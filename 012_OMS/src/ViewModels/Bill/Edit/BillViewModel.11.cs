@@ -88,15 +88,16 @@ namespace OMS.ViewModels.Bill.Edit
         /// Null unless the term has both discount days and a discount and the bill has a date. For
         /// a bill dated the 10th with DiscountDays 15, a plain term gives the 25th. A driven-date
         /// term instead builds day 15 of the bill's own month and passes it to
-        /// GetDateForDrivenDate. The DateTime constructor throws if DiscountDays is zero or larger
-        /// than that month's length, for example 31 in a 30-day month.
+        /// GetDateForDrivenDate. The day is kept within that month, so zero becomes the 1st and a
+        /// value larger than the month's length, for example 31 in a 30-day month, becomes its last day.
         /// </summary>
         public DateTime? PaymentTermsDiscountDate => PaymentTerm?.DiscountDays.HasValue == true &&
                                                     PaymentTerm.Discount.HasValue &&
                                                     BillDate.HasValue
             ? PaymentTerm.IsDrivenDate
                 ? GetDateForDrivenDate(new DateTime(BillDate.Value.Year, BillDate.Value.Month,
-                    PaymentTerm.DiscountDays.Value))
+                    Math.Min(Math.Max(PaymentTerm.DiscountDays.Value, 1),
+                        DateTime.DaysInMonth(BillDate.Value.Year, BillDate.Value.Month))))
                 : BillDate.Value.AddDays(PaymentTerm.DiscountDays.Value)
             : null;
 

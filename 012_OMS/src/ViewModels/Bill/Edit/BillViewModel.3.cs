@@ -357,16 +357,17 @@ namespace OMS.ViewModels.Bill.Edit
         private async Task RecalculateCBM()
         {
             Wait(true);
+            try
+            {
 
             var selectedItems = OrderItems.Where(x => !x.IsEmptyItem && x.Selected).ToList();
             var selectedIds = selectedItems.Where(x => x.Model.Item.Id.HasValue).Select(x => x.Model.Item.Id.Value).ToList();
             var additionalInfoModels = await _itemService.LoadSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel {Ids = selectedIds});
 
-            foreach (var selectedId in selectedIds)
+            foreach (var item in selectedItems.Where(x => x.Model.Item.Id.HasValue))
             {
-                // First throws if an id has no matching line or no matching additional info. If
-                // several lines share an item, only the first of them is updated for that id.
-                var item = OrderItems.First(x => x.Model.Item.Id == selectedId);
+                // First throws if an id has no matching additional info.
+                var selectedId = item.Model.Item.Id.Value;
                 item.Model.Item.AdditionalInfo = additionalInfoModels.First(x => x.Id == selectedId);
 
                 // An existing rule choice is kept. When a case pack quantity is set, the rule
@@ -390,9 +391,13 @@ namespace OMS.ViewModels.Bill.Edit
                 item.RecalculateCbm();
             }
 
-            // Wait(false) is skipped if the load or a First call throws, which leaves the busy
-            // state switched on.
-            Wait(false);
+            }
+            finally
+            {
+                // Wait(false) also runs if the load or a First call throws, so the busy state
+                // is always switched off.
+                Wait(false);
+            }
         }
 
         private bool CanRecalculateCBM()

@@ -185,7 +185,7 @@ namespace OMS.ViewModels.Bill.Edit
             // Property writes made while changes are suppressed, such as loads or refreshes, must
             // not mark the bill as edited. Otherwise closing a bill the user never touched would
             // still ask to save it.
-            if (!SuppressPropertyChange)
+            if (set && !SuppressPropertyChange)
             {
                 Changed = true;
             }

@@ -95,6 +95,8 @@ namespace OMS.ViewModels.Bill.Edit
             {
                 Wait(true);
 
+                try
+                {
                 var skipClose = false;
 
                 // Any print or email output, or an explicit SkipClose, keeps the editor open after
@@ -104,7 +106,7 @@ namespace OMS.ViewModels.Bill.Edit
                     skipClose = true;
                 }
 
-                if (result.NextAction == ActionsManagerNextAction.SaveAndNew)
+                if (result.NextAction == ActionsManagerNextAction.SaveAndNew || result.NextAction == ActionsManagerNextAction.SaveAndStay)
                 {
                     // A failed save stops the flow here, so nothing is printed, emailed or
                     // announced for an unsaved bill.
@@ -141,13 +143,11 @@ namespace OMS.ViewModels.Bill.Edit
                 // Sent after the save and output steps, so listeners receive the saved model.
                 Messenger.Send(EventMessageTypes.BillChanged, Model);
 
-                Wait(false);
-
                 // SaveAndStay reloads the data in place. Every other action closes the editor
                 // unless closing was suppressed above.
                 if (result.NextAction == ActionsManagerNextAction.SaveAndStay)
                 {
-                    RefreshDataInternal();
+                    await RefreshDataInternal();
                 }
                 else
                 {
@@ -155,6 +155,11 @@ namespace OMS.ViewModels.Bill.Edit
                     {
                         _navigationExplorer.CloseOwnerByViewModel(this);
                     }
+                }
+                }
+                finally
+                {
+                    Wait(false);
                 }
             }
             else

@@ -46,9 +46,9 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     /// </summary>
     protected override async Task<bool> InitializeInternal() {
         // Registers this view model as suppressed for the whole initialization; the matching
-        // release comes just before the return, so any early exit or exception in between leaves
-        // it suppressed.
+        // release runs in the finally block, so it happens on every exit.
         _suppressViewModelManager.AddSuppressedViewModel(this);
+        try {
 
         // The layout result is what this method returns, so a failed layout load is reported even
         // though initialization continues.
@@ -91,9 +91,10 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         // Releases only after tags, assignment selections, dictionaries, messenger and hotkey
         // setup are done, so the screen is not treated as ready while its lookup data is still
         // loading.
-        _suppressViewModelManager.ReleaseSuppressedViewModels();
-
         return layoutResult;
+        } finally {
+        _suppressViewModelManager.ReleaseSuppressedViewModels();
+        }
     }
 
     private async Task InitDictionaries() {

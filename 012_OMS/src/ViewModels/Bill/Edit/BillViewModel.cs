@@ -396,7 +396,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     {
         // Copying needs edit rights and a source row. Group footers and empty rows can never be
         // copied, even when an explicit src is passed in.
-        return CanUpdate && (src != null || SelectedOrderItem != null) && SelectedOrderItem is not BillGroupFooterItemViewModel && !SelectedOrderItem.IsEmptyItem;
+        return CanUpdate && (src != null || SelectedOrderItem != null) && SelectedOrderItem is not BillGroupFooterItemViewModel && SelectedOrderItem?.IsEmptyItem != true;
     }
 
     private bool CanPasteLineItem()

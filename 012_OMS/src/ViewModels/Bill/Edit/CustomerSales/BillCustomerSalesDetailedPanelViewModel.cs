@@ -23,6 +23,7 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
     private bool _hasLoadedGroups;
     private bool _customersRequested;
     private bool _groupsRequested;
+    private int _pendingLoads;
     private long _customerCount;
     private BillCustomerSalesPanelTab _selectedTab;
 
@@ -127,6 +128,7 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
 
     private async Task LoadCustomersAsync()
     {
+        _pendingLoads++;
         IsDataLoading = true;
         try
         {
@@ -134,7 +136,7 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
         }
         finally
         {
-            IsDataLoading = false;
+            IsDataLoading = --_pendingLoads > 0;
             // Set even if the search fails or is canceled, so the panel leaves the loading state.
             HasLoaded = true;
             RaisePropertyChanged(() => IsEmpty);
@@ -143,6 +145,7 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
 
     private async Task LoadGroupsAsync()
     {
+        _pendingLoads++;
         IsDataLoading = true;
         try
         {
@@ -150,7 +153,7 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
         }
         finally
         {
-            IsDataLoading = false;
+            IsDataLoading = --_pendingLoads > 0;
             _hasLoadedGroups = true;
             RaisePropertyChanged(() => AreGroupsEmpty);
         }

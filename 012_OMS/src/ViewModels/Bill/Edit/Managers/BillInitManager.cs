@@ -373,6 +373,8 @@ public class BillInitManager : BaseViewModelManager<BillViewModel>
         {
             this._logger.Logger.Error(ex);
 
+            viewModel?.Wait(false);
+
             if (viewModel?.IsInitialized ?? false)
             {
                 throw;

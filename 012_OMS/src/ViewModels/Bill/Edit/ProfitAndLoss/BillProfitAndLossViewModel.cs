@@ -145,10 +145,11 @@ namespace OMS.ViewModels.Bill.Edit.ProfitAndLoss
 
         protected override async Task RefreshDataInternal(bool externalRefresh = false)
         {
-            // A refresh reloads immediately and counts as loaded, so a later ActivateAsync does
-            // not search a second time.
-            _summaryLoaded = true;
+            // A refresh reloads immediately and counts as loaded once the search completes, so a
+            // later ActivateAsync does not search a second time.
             await Summary.Search(true);
+            _summaryLoaded = true;
+            await LoadColorSelectorsAsync();
             DetailedPanel.OnClosePopup();
             VendorReturnPanel.OnClosePopup();
         }

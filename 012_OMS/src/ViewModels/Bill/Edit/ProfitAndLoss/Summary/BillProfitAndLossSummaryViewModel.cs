@@ -115,6 +115,7 @@ public class BillProfitAndLossSummaryViewModel : ListViewModel<BillProfitAndLoss
         // The totals are fetched with the same filter as the rows, so they cover the same bill. A
         // failure here propagates out of the mapping step.
         await LoadTotalsAsync();
+        RaisePropertyChanged(nameof(Totals));
         return true;
     }
 

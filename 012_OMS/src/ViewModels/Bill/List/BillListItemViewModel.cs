@@ -216,6 +216,7 @@ namespace OMS.ViewModels.Bill.List
         {
             var count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.Bills);
             _userTasksCount = count;
+            RaisePropertyChanged(() => UserTasksCount);
 
             return true;
         }
@@ -354,6 +355,7 @@ namespace OMS.ViewModels.Bill.List
             // and PaidAmount 250 give 750.
             Model.OpenBalance = model.Total - model.PaidAmount;
             Model.Type = model.Type;
+            Model.Merged = model.Merged;
             RaisePropertyChanged(() => Merged);
 
             // Only the presence of a currency is kept, not the currency itself.

@@ -332,6 +332,7 @@ namespace OMS.ViewModels.Bill.List
                     {
                         _selected = true;
                         RaisePropertyChanged(() => Selected);
+                        ValidateAmounts();
                     }
                 }
             }

@@ -41,9 +41,9 @@ namespace OMS.ViewModels.BoxLabel.Adapters
                 .Select(x => x.SelectedItem.Id!.Value)
                 .Distinct()
                 .ToList();
-            // Assumes every eligible row has a persisted model id; the value is read without a
-            // check.
+            // Only eligible rows with a persisted model id take part in the APR lookup.
             var assemblyOrderItemIds = eligibleRows
+                .Where(x => x.Model.Id.HasValue)
                 .Select(x => x.Model.Id!.Value)
                 .Distinct()
                 .ToList();
@@ -79,7 +79,7 @@ namespace OMS.ViewModels.BoxLabel.Adapters
         private string ResolveAprNumber(
             AssemblyOrderItemViewModel row,
             IDictionary<long, IList<string>> aprNumbersByAssemblyOrderItem)
-            => aprNumbersByAssemblyOrderItem.TryGetValue(row.Model.Id!.Value, out var aprNumbers)
+            => row.Model.Id.HasValue && aprNumbersByAssemblyOrderItem.TryGetValue(row.Model.Id.Value, out var aprNumbers)
                 ? _attributeFormatter.Format(aprNumbers)
                 : string.Empty;
     }

@@ -35,9 +35,9 @@ namespace OMS.ViewModels.BoxLabel.Helpers
             if (!unitsPerBox.HasValue || unitsPerBox.Value <= 0)
                 return null;
 
-            // Example: 12 units per box times 4 cartons per pallet gives 48; a fractional product
+            // Example: 12 units per box gives 12; a fractional quantity
             // is rounded with midpoints away from zero.
-            return (unitsPerBox.Value * cartonPerPallet.Value)
+            return unitsPerBox.Value
                 .RoundQty(MidpointRounding.AwayFromZero);
         }
 

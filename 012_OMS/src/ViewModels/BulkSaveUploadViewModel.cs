@@ -30,6 +30,7 @@ namespace OMS.ViewModels
         private readonly MessageDialog _messageDialog;
 
         private readonly Timer _timer;
+        private readonly System.Threading.SemaphoreSlim _checkStateLock = new System.Threading.SemaphoreSlim(1, 1);
         private long _completedItemsCount;
         private long _allItemsCount;
         private bool _processing;
@@ -125,7 +126,7 @@ namespace OMS.ViewModels
 
             _timer.Elapsed += OnTimerElapsed;
             // Polls immediately instead of waiting for the first three-second tick.
-            CheckState().Forget();
+            CheckStateExclusive().Forget();
         }
 
         private void StopTimer()
@@ -141,11 +142,28 @@ namespace OMS.ViewModels
 
         private void OnTimerElapsed(object sender, System.Timers.ElapsedEventArgs elapsedEventArgs)
         {
-            CheckState().Forget();
+            CheckStateExclusive().Forget();
+        }
+
+        private async Task CheckStateExclusive()
+        {
+            if (!await _checkStateLock.WaitAsync(0))
+            {
+                return;
+            }
+
+            try
+            {
+                await CheckState();
+            }
+            finally
+            {
+                _checkStateLock.Release();
+            }
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread from the timer, and overlapping ticks can run concurrently.
+        /// Runs on a thread-pool thread from the timer; a tick arriving while a poll is running is skipped.
         /// </summary>
         private async Task CheckState()
         {

@@ -64,12 +64,12 @@ namespace OMS.ViewModels.CartonCBM
         public CartonCBMRuleDto SelectedRule
         {
             get { return _selectedRule; }
-            set { _selectedRule = value; RaisePropertyChanged(() => SelectedRule); }
+            set { _selectedRule = value; _roundUp = value != null && value.RoundUp == true; RaisePropertyChanged(() => SelectedRule); RaisePropertyChanged(() => RoundUp); }
         }
 
         /// <summary>
-        /// Read-only and never assigned in this class, so it stays false and Save always writes
-        /// false into the chosen rule.
+        /// Read-only; taken from the selected rule whenever it changes, so Save writes back the
+        /// rule's own flag.
         /// </summary>
         public bool RoundUp
         {

@@ -276,6 +276,7 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
             RaisePropertyChanged(() => Commission);
 
             Validate(() => CommissionPercent);
+            ParentViewModel!.ChangeFooterByCommissionChanged(commissionOld, Model.OverrideCommission);
 
             return;
         }

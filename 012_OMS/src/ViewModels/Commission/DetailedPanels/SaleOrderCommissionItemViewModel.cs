@@ -157,9 +157,9 @@ namespace OMS.ViewModels.Commission.DetailedPanels
 
             if (CommissionBase == OMS.Shared.Common.Enums.CommissionRules.CommissionBase.Value)
             {
-                // On invoice returns the amount is negated so the sign of the percent comes out
-                // right. For example, commission -10 on amount -200 gives 5%.
-                var value = Model.Type == BusinessObjectType.InvoiceReturn ? -Amount : Amount;
+                // The amount is used as stored, including on invoice returns, matching
+                // RecalculateCommissionByPercent. For example, commission -10 on amount -200 gives 5%.
+                var value = Amount;
                 _percent = value == null || value == 0 ? 0 : Commission.Value / value.Value * 100;
             }
             else if (CommissionBase == OMS.Shared.Common.Enums.CommissionRules.CommissionBase.GrossMargin)

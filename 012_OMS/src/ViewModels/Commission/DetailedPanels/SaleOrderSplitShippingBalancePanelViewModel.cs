@@ -417,6 +417,10 @@ namespace OMS.ViewModels.Commission.DetailedPanels
                 
                 DiscountAmount = discountableOrder.DiscountAmount;
             }
+            else
+            {
+                DiscountAmount = null;
+            }
 
             // For a taxable discount the tax is cut by the same rate, e.g. rate 10 on tax 50
             // removes 5.

@@ -783,7 +783,9 @@ namespace OMS.ViewModels.ContainerLoadTracking
     {
       var filterModel = new ShipmentPortFilter
       {
-        Name = filter.Search
+        Name = filter.Search,
+        Skip = filter.Skip,
+        Take = filter.Take
       };
 
       // The import/export type is filtered here, after the service returns. A page can therefore
@@ -802,7 +804,9 @@ namespace OMS.ViewModels.ContainerLoadTracking
     {
       var filterModel = new ShipmentPortFilter
       {
-        Name = filter.Search
+        Name = filter.Search,
+        Skip = filter.Skip,
+        Take = filter.Take
       };
 
       // Same rule as for import ports: only Export ports are kept, and an empty filtered page

@@ -548,12 +548,14 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 this.Validate(() => CltQty);
                 RaisePropertyChanged(() => CltQty);
                 Model.QtyCasePack = null;
+                Model.CasePack = result.CasePack;
                 QtyCasePack = result.QtyCasePack;
                 Model.CasePerPallet = result.CasePerPallet;
                 Model.NumberOfPallets = result.NumberOfPallets;
                 UpdateRemainingQty();
                 RecalculateCbm();
                 RevalidateCases();
+                RaisePropertyChanged(() => WarningsCasePack);
                 ParentViewModel?.UpdateTotal();
             }
             #endregion

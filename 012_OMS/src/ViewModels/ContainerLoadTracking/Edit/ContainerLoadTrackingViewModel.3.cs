@@ -238,7 +238,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         private async Task RecalculateCBM()
         {
             Wait(true);
-
+            try
+            {
             var orderItems = GetSelectedItems();
 
             // Lines whose model has no item id are left out of the load. Their SelectedItem then
@@ -286,9 +287,13 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 }
             }
 
-            // Wait(false) sits at the end with no try/finally, so an exception while loading
-            // leaves the wait state on.
-            Wait(false);
+            }
+            finally
+            {
+                // Wait(false) sits in a finally block, so the wait state is cleared even when
+                // loading fails.
+                Wait(false);
+            }
         }
 
         /// <summary>

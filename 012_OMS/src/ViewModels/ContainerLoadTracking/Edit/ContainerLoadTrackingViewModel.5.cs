@@ -100,7 +100,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 return false;
             }
 
-            return false;
+            return true;
         }
 
         protected override async Task<bool> CloseMdi(IBaseChildControl window)
@@ -140,12 +140,11 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         protected override bool SetProperty(Expression<Func<object>> firstExpression, Expression<Func<object>> secondExpression, object obj, object value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
         {
-            // Changed is set whenever SuppressPropertyChange is off, even when the base call
-            // reports no actual change, so assigning an equal value still leads to the save
-            // prompt.
+            // Changed is set when SuppressPropertyChange is off and the base call reports an
+            // actual change, so assigning an equal value does not lead to the save prompt.
             var changed = base.SetProperty(firstExpression, secondExpression, obj, value, skipPropertyRaise, skipCanExecuteRaise);
 
-            if (!SuppressPropertyChange)
+            if (!SuppressPropertyChange && changed)
                 Changed = true;
 
             return changed;

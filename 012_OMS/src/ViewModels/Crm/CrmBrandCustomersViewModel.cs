@@ -432,7 +432,7 @@ namespace OMS.ViewModels.Crm
         /// </summary>
         private bool CanUseCustomerRequest(object param)
         {
-            return Items.Any(x => x.Selected) && BrandIds.Any();
+            return Items.Any(x => x.Selected) && BrandIds?.Any() == true;
         }
 
         /// <summary>

@@ -281,6 +281,12 @@ public class CrmViewModel : BaseViewModel
       BrandsList.Destroy();
       _crmBrandsListViewModel = null;
     }
+
+    if (CrmPriceSheetsViewModel != null)
+    {
+      CrmPriceSheetsViewModel.Destroy();
+      CrmPriceSheetsViewModel = null;
+    }
   }
 
   /// <summary>
@@ -362,8 +368,7 @@ public class CrmViewModel : BaseViewModel
       Take = filter.Take
     };
     var collection = await _departmentService.Search(request);
-    // Replaces the collection rather than filling it. No change notification is raised for
-    // Departments here.
+    // Replaces the collection rather than filling it, then notifies Departments.
     _departments = new ObservableRangeCollection<NameDto>(collection);
     RaisePropertyChanged(() => Departments);
 

@@ -74,10 +74,9 @@ namespace OMS.ViewModels.CrmInventoryOverview
 
         protected override void ApplySearchParams()
         {
-            // Without a customer the filter keeps its previous CustomerId, so the earlier
-            // customer's offers can be searched again.
-            if (!CustomerId.HasValue) return;
-            Filter.CustomerId = CustomerId.Value;
+            // Without a customer the filter's CustomerId is reset, so the earlier
+            // customer's offers are not searched again.
+            Filter.CustomerId = CustomerId.GetValueOrDefault();
         }
 
         /// <summary>

@@ -125,7 +125,7 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         
         // Crm Inventory Tabs
         ItemsTabViewModel.ParentViewModel = this;
-        ItemsTabViewModel.Initialize();
+        await ItemsTabViewModel.Initialize();
         OffersTabViewModel.ParentViewModel = this;
         OffersTabViewModel.Initialize();
         OpportunitiesTabViewModel.ParentViewModel = this;

@@ -119,13 +119,13 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             SelectRoundMode);
 
         public DelegateCommand SelectStepChipCommand => GetCommand<DelegateCommand, string>(() => SelectStepChipCommand,
-            v => Step = v);
+            v => { Step = v; RebuildStepChips(); RaiseDerivedChanged(); });
 
         public DelegateCommand SelectCharmChipCommand => GetCommand<DelegateCommand, string>(() => SelectCharmChipCommand,
-            v => EndingDigits = v);
+            v => { EndingDigits = v; RebuildCharmChips(); RaiseDerivedChanged(); });
 
         public DelegateCommand SelectDirectionCommand => GetCommand<DelegateCommand, BulkPricingDirection>(() => SelectDirectionCommand,
-            v => Direction = v);
+            v => { Direction = v; RebuildDirectionOptions(); RaiseDerivedChanged(); });
 
         public DelegateCommand ToggleSectionCommand => GetCommand<DelegateCommand, string>(() => ToggleSectionCommand,
             s => ToggleSection(int.Parse(s)));
@@ -358,6 +358,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             OpenSection = 1;
             SelectedMethod = BulkPricingMethod.CostPlusMarkup;
             SelectedBase = BulkPricingBase.Cost;
+            Percent = null;
             PercentText = string.Empty;
             RoundMode = BulkPricingRoundMode.Cent;
             Step = "0.25";
@@ -379,9 +380,11 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private async Task LoadSettingAsync()
         {
             var companySettings = await _companySettingsProvider.Get();
-            // A missing setting keeps MSRP shown. The value is assigned without raising change
-            // notifications or rebuilding the method groups.
+            // A missing setting keeps MSRP shown. The method groups and MSRP options are rebuilt
+            // from the loaded value.
             ShowMsrp = companySettings?.ShowMSRPDiscountPercent ?? true;
+            RaisePropertyChanged(() => ShowMsrp);
+            RebuildAvailableOptions();
         }
 
         private void ToggleSection(int n)

@@ -276,14 +276,16 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 if (owner.SelectedOwner is { Id: not null })
                 {
                     // Entries are split on ";" with empty pieces dropped and each one trimmed. An
-                    // empty or all-separator ContactCardTo would leave an empty list, and First()
-                    // would then throw.
-                    var data = owner.ContactCardTo.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries)
+                    // empty, null or all-separator ContactCardTo leaves an empty list, and that row
+                    // is skipped.
+                    var data = (owner.ContactCardTo ?? string.Empty).Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries)
                         .Select(x => x.Trim()).ToList();
                     // The first address becomes the recipient and the rest go to Copy. Copy drops
                     // every entry equal to the first, so a repeated first address is not copied
                     // back to it.
-                    var firstContact = data.First();
+                    var firstContact = data.FirstOrDefault();
+                    if (firstContact == null)
+                        continue;
 
                     // A template that is missing or was not loaded falls back to DefaultSubject
                     // and DefaultEmailBody, field by field.

@@ -36,7 +36,7 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
     private readonly NavigationExplorer _navigationExplorer;
     private readonly ColumnSelectorService _columnSelectorService;
     private bool _selectAll;
-    private ObservableCollection<ExportEmailConfiguratorItemViewModel> _items;
+    private ObservableCollection<ExportEmailConfiguratorItemViewModel> _items = new ObservableCollection<ExportEmailConfiguratorItemViewModel>();
     private ExportEmailConfiguratorItemViewModel _selectedModel;
     private int? _pictureHorizontalSizeInEmail;
     private int? _pictureVerticalSizeInEmail;

@@ -40,7 +40,7 @@ public class SavedCatalogLineMapper
             SavedMSRP = snap.SavedMSRP,
             CurrentMSRP = live?.MSRP,
             SavedRate = snap.SavedRate,
-            CurrentRate = live?.CasePrice,
+            CurrentRate = live?.SuggestedPrice,
             SavedPrice = snap.SavedPrice,
             CurrentPrice = live?.CasePrice,
             SavedOfferedQuantity = snap.SavedOfferedQuantity,

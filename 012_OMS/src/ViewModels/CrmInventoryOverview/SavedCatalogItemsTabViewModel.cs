@@ -773,6 +773,9 @@ namespace OMS.ViewModels.CrmInventoryOverview
 
         private async Task CatalogToggleShowRemoved()
         {
+            if (!ConfirmDiscardUnsavedEdits())
+                return;
+
             // The flag is flipped first because ApplySearchParams reads it during RefreshData.
             ShowRemoved = !ShowRemoved;
             await RefreshData();

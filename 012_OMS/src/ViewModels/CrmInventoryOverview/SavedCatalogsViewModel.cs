@@ -439,12 +439,19 @@ public partial class SavedCatalogsViewModel : BaseViewModel
     private DispatcherTimer _quickViewDebounce;
     private long? _shownCatalogId;
 
-    private void OnQuickViewDebounceTick(object sender, EventArgs e)
+    private async void OnQuickViewDebounceTick(object sender, EventArgs e)
     {
         // The timer is stopped first so that it fires only once per selection change, not every
         // 250 ms.
         _quickViewDebounce.Stop();
-        LoadQuickViewAsync(List.SelectedModel);
+        try
+        {
+            await LoadQuickViewAsync(List.SelectedModel);
+        }
+        catch (Exception ex)
+        {
+            _messageDialog.Show(ex.Message, MessageType.Warning);
+        }
     }
 
     private void OnListPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -549,6 +556,15 @@ public partial class SavedCatalogsViewModel : BaseViewModel
                 // give 25. The average is null when no line has a margin.
                 SummaryAverageMargin = margins.Count > 0 ? margins.Average() : (decimal?)null;
             }
+        }
+        catch
+        {
+            if (_shownCatalogId == row.Id)
+            {
+                _shownCatalogId = null;
+            }
+
+            throw;
         }
         finally
         {

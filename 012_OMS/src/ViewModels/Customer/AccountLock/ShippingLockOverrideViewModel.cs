@@ -110,10 +110,10 @@ namespace OMS.ViewModels.Customer.AccountLock
         public string? Email { get => _email; set => SetProperty(() => Email, ref _email, value); }
 
         /// <summary>
-        /// Password carries no disable property, so it stays required even when an authorizing user
-        /// is already set.
+        /// Password is only required while no authorizing user is set, and the rule is disabled
+        /// through HasAuthorizingUser.
         /// </summary>
-        [RequiredRule(Order = 0)]
+        [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(HasAuthorizingUser))]
         [StringLengthRule(6, 32, Order = 1)]
         public string? Password { get => _password; set => SetProperty(() => Password, ref _password, value); }
 

@@ -64,6 +64,19 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
             Capabilities = Array.Empty<UserRoles>();
         }
 
+        private async Task<T> FinishOverrideOnFailure<T>(Func<Task<T>> call)
+        {
+            try
+            {
+                return await call();
+            }
+            catch
+            {
+                _commandExecutionManager.SetCommandFinished("OverrideCommand");
+                throw;
+            }
+        }
+
         #region Commands
 
         /// <summary>
@@ -79,7 +92,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
                                                                                                                                                                       // email comes from that user.
                                                                                                                                                                       string email = LoggedUser == null ? Email : LoggedUser.Email;
 
-                                                                                                                                                                      var result = await _authService.CheckLogin(email, Password);
+                                                                                                                                                                      var result = await FinishOverrideOnFailure(() => _authService.CheckLogin(email, Password));
 
                                                                                                                                                                       // A null result and a result without an Id are both
                                                                                                                                                                       // treated as a failed login.

@@ -143,7 +143,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts.AssignGroup
                 {
                     // Skips cards already listed so a card passed twice, or passed again, appears
                     // once.
-                    if (!ContactCards.Contains(card))
+                    if (!ContactCards.Contains(card) && !cardsToAdd.Contains(card))
                         cardsToAdd.Add(card);
                 }
                 ContactCards.AddRange(cardsToAdd);

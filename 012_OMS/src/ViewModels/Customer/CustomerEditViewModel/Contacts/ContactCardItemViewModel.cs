@@ -96,8 +96,7 @@ public class ContactCardItemViewModel : EditViewModel<CustomerContactCardModel>,
     public string Phone => Model.Phone;
 
     /// <summary>
-    /// These flags are set without a change notification, so bindings see a new value only when
-    /// other properties are raised.
+    /// These flags raise a change notification once their lost-focus check has finished.
     /// </summary>
     public bool IsPhoneNumberUnique => _isPhoneNumberUnique;
 
@@ -233,15 +232,18 @@ public class ContactCardItemViewModel : EditViewModel<CustomerContactCardModel>,
         // Runs against the server with the current CustomerId, so a null id is passed through as
         // is.
         _isPhoneNumberUnique = await _customerManager.CheckPhoneNumberUnique(Phone, CustomerId);
+        RaisePropertiesChanged();
     }
 
     private async Task CheckIfMobileNumberIsUnique()
     {
         _isMobileNumberUnique = await _customerManager.CheckPhoneNumberUnique(Mobile, CustomerId);
+        RaisePropertiesChanged();
     }
 
     private async Task CheckIfEmailIsUnique()
     {
         _isEmailUnique = await _customerManager.CheckEmailUnique(Email, CustomerId);
+        RaisePropertiesChanged();
     }
 }

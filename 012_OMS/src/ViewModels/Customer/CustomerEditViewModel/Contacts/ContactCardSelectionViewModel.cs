@@ -51,7 +51,7 @@ public partial class ContactCardSelectionViewModel : EditViewModel
             if (value != null)
             {
                 // Sharing follows the parent setting only when the parent is set; a later Reset
-                // creates a card without it.
+                // carries it over to the new card.
                 _newContactCard.Model.ShareBetweenCustomers = value.ShareContactCardsBetweenCustomers;
             }
         }
@@ -75,9 +75,8 @@ public partial class ContactCardSelectionViewModel : EditViewModel
 
     public ContactCardItemViewModel GetNewContactCard()
     {
-        // Name is taken from the first non-null of title, phone, mobile, e-mail; an empty string
-        // stops the chain and becomes the name.
-        _newContactCard.Model.ContactName = _newContactCard.Title ?? _newContactCard.Phone ?? _newContactCard.Mobile ?? _newContactCard.Email;
+        // Name is taken from the first non-empty of title, phone, mobile, e-mail.
+        _newContactCard.Model.ContactName = !string.IsNullOrEmpty(_newContactCard.Title) ? _newContactCard.Title : !string.IsNullOrEmpty(_newContactCard.Phone) ? _newContactCard.Phone : !string.IsNullOrEmpty(_newContactCard.Mobile) ? _newContactCard.Mobile : _newContactCard.Email;
         return _newContactCard;
     }
 
@@ -91,7 +90,8 @@ public partial class ContactCardSelectionViewModel : EditViewModel
             SaleOrder = true,
             ShipOrder = true,
             Invoice = true,
-            IdForSave = Guid.NewGuid()
+            IdForSave = Guid.NewGuid(),
+            ShareBetweenCustomers = ParentViewModel?.ShareContactCardsBetweenCustomers ?? false
         };
         RaisePropertyChanged(() => CurrentContactCard);
     }

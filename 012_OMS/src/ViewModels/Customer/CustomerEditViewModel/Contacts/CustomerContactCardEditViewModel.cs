@@ -237,6 +237,11 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
             }
             else
             {
+                if (Model.GroupInfos == null)
+                {
+                    Model.GroupInfos = new List<CustomerContactCardGroupInfoModel>();
+                }
+
                 // Works on a copy so entries can be removed from GroupInfos while iterating.
                 var existGroupInfos = Model.GroupInfos.ToList();
 

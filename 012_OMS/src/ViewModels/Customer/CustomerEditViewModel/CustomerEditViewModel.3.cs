@@ -365,9 +365,8 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
             {
                 if (CustomerInfoList.Any(c => c.Type == CustomerInfoType.Phone && !string.IsNullOrEmpty(c.Value)))
                 {
-                    // Takes the first Phone entry, which may be blank even when a later Phone
-                    // entry has a value.
-                    string phone = CustomerInfoList.First(c => c.Type == CustomerInfoType.Phone).Value;
+                    // Takes the first Phone entry that has a value.
+                    string phone = CustomerInfoList.First(c => c.Type == CustomerInfoType.Phone && !string.IsNullOrEmpty(c.Value)).Value;
                     SelectedAddress.Phone = phone;
                 }
             }

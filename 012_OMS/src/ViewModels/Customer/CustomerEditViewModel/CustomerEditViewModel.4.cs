@@ -141,9 +141,8 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             SelectedAddress.Address = CustomerName;
             if (CustomerInfoList.Any(c => c.Type == CustomerInfoType.Phone && !string.IsNullOrEmpty(c.Value)) && SelectedAddress != null)
             {
-                // The first phone entry is taken even if its value is empty, while the check above
-                // only requires that some phone entry has a value.
-                var phone = CustomerInfoList.First(c => c.Type == CustomerInfoType.Phone).Value;
+                // The first phone entry that has a value is taken, matching the check above.
+                var phone = CustomerInfoList.First(c => c.Type == CustomerInfoType.Phone && !string.IsNullOrEmpty(c.Value)).Value;
                 SelectedAddress.Phone = phone;
             }
 

@@ -600,13 +600,15 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             // attributes exactly. A group with any other name is ignored here.
             if ("General Tab" == e.EventData.Key)
             {
-                // Only the backing field is set, and no change notification is raised for
+                // The backing field is set and a change notification is raised for
                 // GeneralTabHasErrors here.
                 _generalTabHasErrors = e.EventData.Value;
+                RaisePropertyChanged(() => GeneralTabHasErrors);
             }
             if ("Order Number Settings Tab" == e.EventData.Key)
             {
                 _orderNumberSettingsTabHasErrors = e.EventData.Value;
+                RaisePropertyChanged(() => OrderNumberSettingsTabHasErrors);
             }
         }
 

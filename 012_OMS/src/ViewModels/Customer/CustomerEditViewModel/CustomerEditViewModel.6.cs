@@ -492,7 +492,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             if (CustomerHoldHistoryDetailedPanel != null)
             {
                 CustomerHoldHistoryDetailedPanel?.Destroy();
-                AttachFilesList = null;
+                CustomerHoldHistoryDetailedPanel = null;
             }
             ValidationManager?.GroupHasErrorsStateChanged.Remove(GroupValidationStateChanged);
             base.DestroyInternal();

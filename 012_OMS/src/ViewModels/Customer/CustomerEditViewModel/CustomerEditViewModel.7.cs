@@ -511,7 +511,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
 
             if (ParentCustomerInfo.UseEcommerceCustomPropertyValues && ParentCustomerInfo.EcommerceCustomPropertyValues?.Any() == true)
             {
-                SetParentCustomerCustomPropertyValues(ParentCustomerInfo.CustomPropertyValues);
+                SetParentCustomerCustomPropertyValues(ParentCustomerInfo.EcommerceCustomPropertyValues);
             }
         }
         else

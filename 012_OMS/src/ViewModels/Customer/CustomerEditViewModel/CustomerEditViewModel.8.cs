@@ -752,10 +752,10 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
 
         if (achAccount is not null)
         {
-            // Only accounts that already have a server Id and whose CustomerId differs from this
+            // Only accounts that already have a server Id and whose CustomerId matches this
             // customer's Id are queued for removal on save. Accounts with no Id are removed from
             // the list only, so nothing is sent for them.
-            if (achAccount.Model.Id.HasValue && achAccount.Model.CustomerId != Model.Id)
+            if (achAccount.Model.Id.HasValue && achAccount.Model.CustomerId == Model.Id)
             {
                 _achAccountIdsToRemove.Add(achAccount.Model.Id.Value);
             }

@@ -53,17 +53,23 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         #region Company Account Number
 
+        private string _lastAccountNoChecked;
+
         /// <summary>
-        /// Runs as async void, so a failure in the uniqueness lookup is not observed by any caller,
-        /// and overlapping calls can finish out of order, leaving the flag from whichever lookup
-        /// completes last.
+        /// Runs as async void, so a failure in the uniqueness lookup is not observed by any caller.
+        /// Only the result for the most recently requested value sets the flag.
         /// </summary>
         private async void CheckAccountNoUnique(string value)
         {
+            _lastAccountNoChecked = value;
             // An empty or null account number is treated as unique without asking the service.
             if (string.IsNullOrEmpty(value) == false)
             {
-                IsAccountNumberUnique = await _customerService.AccountNumberUnique(Model.Id, value);
+                var isUnique = await _customerService.AccountNumberUnique(Model.Id, value);
+                if (_lastAccountNoChecked == value)
+                {
+                    IsAccountNumberUnique = isUnique;
+                }
             }
             else
             {
@@ -371,11 +377,14 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         public bool SupportTax { get; set; }
 
         /// <summary>
-        /// The service is given only the search text, so every page asks for the same results and
-        /// Skip only decides between replacing and appending.
+        /// The service is given only the search text and returns every match at once, so only the
+        /// first page loads results and later pages report that nothing more follows.
         /// </summary>
         private async Task<bool> SearchTaxCodesByName(SearchFilterModel filter)
         {
+            if (filter.Skip > 0)
+                return false;
+
             var taxCodes = await _taxCodeService.Search(filter.Search);
 
             if (filter.Skip == 0)

@@ -304,8 +304,8 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
             Model.AvgCost = Model.AvgCostInUom = SelectedItem?.AdditionalInfo?.AvgCost ?? default;
             Model.ItemCost = Model.ItemCostInUom = SelectedItem?.AdditionalInfo?.AvgCost ?? default;
 
-            // Never assigned in this method, so every case in the switch below sets the selling
-            // price to null.
+            // Filled from the loaded additional info below; stays null when no item is selected,
+            // so the switch below then sets the selling price to null.
             SellingItemAdditionalInfoModel sellingItemPriceLevelModel = null;
 
             if (SelectedItem?.Id != null)
@@ -325,6 +325,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
                 loadSellingItemsAdditionalInfoModel.UomType = UnitOfMeasureBusinessObjectType.PriceLevelA;
                 loadSellingItemsAdditionalInfoModel.CustomerId = ParentViewModel.CustomerId;
                 selectedItem.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(loadSellingItemsAdditionalInfoModel);
+                sellingItemPriceLevelModel = selectedItem.AdditionalInfo;
             }
 
             if (UnitOfMeasure != null)

@@ -125,14 +125,14 @@ public class EnumerationExtension : MarkupExtension
                 return;
             }
 
-            // A nullable enum type is accepted, but the nullable type itself is what gets stored
-            // in the field.
+            // A nullable enum type is accepted, and its underlying type is what gets stored in
+            // the field.
             var enumType = Nullable.GetUnderlyingType(value) ?? value;
             if (!enumType.IsEnum)
             {
                 throw new ArgumentException(Dictionary.v_invalidEnumType);
             }
-            _enumType = value;
+            _enumType = enumType;
         }
     }
 }

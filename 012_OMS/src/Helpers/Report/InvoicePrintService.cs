@@ -499,9 +499,8 @@ namespace OMS.Helpers.Report
         protected override String GetFileName(InvoiceModel model)
         {
             // A trailing "-D" is stripped from the model's own Number, so the model is changed as
-            // a side effect; "INV5-D" becomes "INV5", and every "-D" in the number is removed, not
-            // just the last one.
-            model.Number = model.Number.EndsWith("-D") ? model.Number.Replace("-D", string.Empty) : model.Number;
+            // a side effect; "INV5-D" becomes "INV5", and any earlier "-D" is kept.
+            model.Number = model.Number.EndsWith("-D") ? model.Number.Substring(0, model.Number.Length - 2) : model.Number;
             return string.IsNullOrEmpty(model.CompanyNameSettings)
                 ? $"Invoice_{model.Number}.pdf"
                 : $"Invoice_{model.Number}_from_{model.CompanyNameSettings.GetEmailFormattedCompanyName()}.pdf";

@@ -530,7 +530,7 @@ namespace OMS.Helpers.Report
         {
             var title = "Receipt";
             // A trailing "-D" marks a draft number and is left out of file names.
-            var modelNumber = model.Number.EndsWith("-D") ? model.Number.Replace("-D", string.Empty) : model.Number;
+            var modelNumber = model.Number.EndsWith("-D") ? model.Number.Substring(0, model.Number.Length - 2) : model.Number;
             if (string.IsNullOrEmpty(model.CompanyNameSettings))
             {
                 return $"{title}_{modelNumber}.pdf";
@@ -554,7 +554,7 @@ namespace OMS.Helpers.Report
                 var invoices = await _invoiceService.Search(new InvoiceFilter { Skip = 0, Take = 50, LinkedSaleOrderId = param.Model.Id });
                 foreach (var invoiceItem in invoices)
                 {
-                    invoiceItem.InvoiceNumber = invoiceItem.InvoiceNumber.EndsWith("-D") ? invoiceItem.InvoiceNumber.Replace("-D", string.Empty) : invoiceItem.InvoiceNumber;
+                    invoiceItem.InvoiceNumber = invoiceItem.InvoiceNumber.EndsWith("-D") ? invoiceItem.InvoiceNumber.Substring(0, invoiceItem.InvoiceNumber.Length - 2) : invoiceItem.InvoiceNumber;
                 }
                 
                 name = "Invoices_" + String.Join("_", invoices.Select(x => x.InvoiceNumber)) + ".pdf";
@@ -663,7 +663,7 @@ namespace OMS.Helpers.Report
             // Spaces are removed from the title, so a title such as "Sale Order" becomes
             // "SaleOrder" in the file name.
             fileTitle = fileTitle.Replace(" ", String.Empty);
-            var modelNumber = model.Number.EndsWith("-D") ? model.Number.Replace("-D", string.Empty) : model.Number;
+            var modelNumber = model.Number.EndsWith("-D") ? model.Number.Substring(0, model.Number.Length - 2) : model.Number;
             if (string.IsNullOrEmpty(model.CompanyNameSettings))
             {
                 return $"{fileTitle}_{modelNumber}.pdf";

@@ -331,8 +331,8 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
     }
 
     /// <summary>
-    /// This mutates the model: one trailing "-D" is dropped, but Replace removes every "-D" in the
-    /// number. For example, "12-D" becomes "ItemReceipt_12.pdf".
+    /// This mutates the model: one trailing "-D" is dropped and any earlier "-D" is kept. For
+    /// example, "12-D" becomes "ItemReceipt_12.pdf".
     /// </summary>
     protected override OMS.Domain.Models.Email.SendEmailModel Map(ItemReceiptModel model, string[] filePath, OMS.Domain.Models.Email.SendEmailExtModel ext = null, IList<KeyValuePair<long, OMS.Shared.Common.Enums.Storage.StorageSourceType>> linkedSources = null)
     {
@@ -352,7 +352,7 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
 
     protected override string GetFileName(ItemReceiptModel model)
     {
-        model.Number = model.Number.EndsWith("-D") ? model.Number.Replace("-D", string.Empty) : model.Number;
+        model.Number = model.Number.EndsWith("-D") ? model.Number.Substring(0, model.Number.Length - 2) : model.Number;
 
         return string.IsNullOrEmpty(model.CompanyNameFromSettings)
             ? "ItemReceipt_" + model.Number + ".pdf"

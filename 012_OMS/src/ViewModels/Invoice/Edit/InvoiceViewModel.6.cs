@@ -377,9 +377,9 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         object value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
     {
         var result = base.SetProperty(firstExpression, secondExpression, obj, value, skipPropertyRaise, skipCanExecuteRaise);
-        // Changed is set whether or not the base call reported a change. Only
-        // SuppressPropertyChange prevents it.
-        if (!SuppressPropertyChange)
+        // Changed is set only when the base call reported a change and SuppressPropertyChange
+        // is off.
+        if (!SuppressPropertyChange && result)
         {
             Changed = true;
         }

@@ -1607,14 +1607,14 @@ namespace OMS.ViewModels.VendorCredit.Edit
         }
 
         /// <summary>
-        /// Every property set outside a suppressed block marks the screen as changed;
+        /// Every property change outside a suppressed block marks the screen as changed;
         /// CheckChangedAndQuickSave and printing read that flag.
         /// </summary>
         protected override bool SetProperty(Expression<Func<object>> firstExpression, Expression<Func<object>> secondExpression, object obj, object value, bool skipPropertyRaise = false, bool skipCanExecuteRaise = false)
         {
             var result = base.SetProperty(firstExpression, secondExpression, obj, value, skipPropertyRaise, skipCanExecuteRaise);
 
-            if (!SuppressPropertyChange)
+            if (!SuppressPropertyChange && result)
             {
                 Changed = true;
             }

@@ -582,7 +582,7 @@ public class BulkSendEmailViewModel : DetailedPanelViewModel<BulkSendEmailModel>
             }
         }
 
-        var orders = ownerContacts.SelectMany(x => x.Orders.Where(o => !o.OrderIsInvalid));
+        var orders = ownerContacts.SelectMany(x => x.Orders.Where(o => !o.OrderIsInvalid)).DistinctBy(x => x.Id);
 
         var emails = new List<EmailModel>();
 
@@ -592,8 +592,8 @@ public class BulkSendEmailViewModel : DetailedPanelViewModel<BulkSendEmailModel>
 
         foreach (var order in orders)
         {
-            // A document maps to the first owner row that lists its Id. Orders are made distinct
-            // per owner group only, so if the same Id sits under two owners, the first row wins.
+            // A document maps to the first owner row that lists its Id. If the same Id sits under
+            // two owners, it is sent once, and the first row wins.
             var ownerContact = ownerContacts.First(x => x.Orders.Any(y => y.Id == order.Id));
 
 

@@ -176,14 +176,15 @@ public class CreateCustomerStatementViewModel : EditViewModel<CreateCustomerStat
 
         foreach(var dataSource in dataSources)
         {
-            var fileName = $"{dataSource.CustomerName}-Customer-Statement-{DateTime.Now:yyyy-MM-dd-hh_mm_ss}.pdf";
+            var customerName = string.Join("_", (dataSource.CustomerName ?? string.Empty).Split(Path.GetInvalidFileNameChars()));
+            var fileName = $"{customerName}-Customer-Statement-{DateTime.Now:yyyy-MM-dd-hh_mm_ss}.pdf";
             var filePath = folderPath + "\\" + fileName;
             var count = 1;
             // Appends (1), (2)… until the name is free, since many files can share a customer name
             // and the same second.
             while (File.Exists(filePath))
             {
-                fileName = $"{dataSource.CustomerName}-Customer-Statement-{DateTime.Now:yyyy-MM-dd-hh_mm_ss}({count++}).pdf";
+                fileName = $"{customerName}-Customer-Statement-{DateTime.Now:yyyy-MM-dd-hh_mm_ss}({count++}).pdf";
                 filePath = folderPath + "\\" + fileName;
             }
             await SaveReportStream(dataSource, filePath);
@@ -194,7 +195,7 @@ public class CreateCustomerStatementViewModel : EditViewModel<CreateCustomerStat
 
     private async Task SaveReportStream(CustomerStatementsDataSourceRow dataSource, string filePath)
     {
-        var report = new CustomersStatementsReport
+        using var report = new CustomersStatementsReport
         {
             DataSource = new[]
             {

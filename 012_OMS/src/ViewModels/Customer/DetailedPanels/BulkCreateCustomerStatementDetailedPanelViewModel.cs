@@ -223,7 +223,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
         {
             var result = new List<EmailModel>();
 
-            var anySelected = OwnerContacts.Any(x => x.Selected);
+            var anySelected = OwnerContacts.Any(x => x.Selected && x.SelectedOwner != null);
 
             foreach (var ownerContact in OwnerContacts.ToList().Where(x => !anySelected || x.Selected))
             {
@@ -362,8 +362,8 @@ namespace OMS.ViewModels.Customer.DetailedPanels
                         CustomerId = ownerContact.OwnerId.Value
                     };
 
-                    // A null ContactCardTo throws here.
-                    var contacts = ownerContact.ContactCardTo.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries).Select(x=> x.Trim()).ToList();
+                    // A null ContactCardTo gives no addresses.
+                    var contacts = (ownerContact.ContactCardTo ?? string.Empty).Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries).Select(x=> x.Trim()).ToList();
                     // Rows with errors get no address entry, so their e-mail goes out with a null
                     // To and CC.
                     if (!ownerContact.HasErrors && !ownerContact.HasUnhandledErrors)
@@ -492,7 +492,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
                         CustomerId = ownerContact.OwnerId.Value
                     };
 
-                    var contacts = ownerContact.ContactCardTo.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();
+                    var contacts = (ownerContact.ContactCardTo ?? string.Empty).Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();
                     if (!ownerContact.HasErrors && !ownerContact.HasUnhandledErrors)
                     {
                         var firstContact = contacts.FirstOrDefault();

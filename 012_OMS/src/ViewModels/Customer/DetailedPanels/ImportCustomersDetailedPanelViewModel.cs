@@ -157,8 +157,8 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 
         protected override void ClearDataInternal()
         {
-            // Resets the panel to empty; FilterItems and LoadMore must not run again until
-            // AddItems has set _items.
+            // Resets the panel to empty; FilterItems treats the missing _items as no rows until
+            // AddItems sets it.
             _items = null;
             _filteredItems = null;
             _nameFilter = null;
@@ -173,7 +173,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
         /// </summary>
         private IList<CustomerExcelInfo> FilterItems()
         {
-            var items = _items as IEnumerable<CustomerExcelInfo>;
+            var items = _items as IEnumerable<CustomerExcelInfo> ?? Enumerable.Empty<CustomerExcelInfo>();
 
             if (!string.IsNullOrWhiteSpace(NameFilter))
             {
@@ -188,25 +188,24 @@ namespace OMS.ViewModels.Customer.DetailedPanels
             return items.ToList();
         }
 
-        private Task AddItems(IList<CustomerExcelInfo> items)
+        private async Task AddItems(IList<CustomerExcelInfo> items)
         {
-            // The import processing and the appends run off the UI thread and only touch _items,
-            // so the visible page changes only after a later refresh.
-            return Task.Run(async () =>
-            {
-                items = await _customerService.ProcessCustomerImport(items);
+            // The import processing runs off the UI thread; the appends and the refresh of the
+            // visible page run back on the calling thread.
+            items = await Task.Run(() => _customerService.ProcessCustomerImport(items));
                 
-                // A second upload adds to the rows already parsed instead of replacing them.
-                if (_items == null)
-                {
-                    _items = new List<CustomerExcelInfo>();
-                }
+            // A second upload adds to the rows already parsed instead of replacing them.
+            if (_items == null)
+            {
+                _items = new List<CustomerExcelInfo>();
+            }
 
-                foreach (var item in items)
-                {
-                    _items.Add(item);
-                }
-            });
+            foreach (var item in items)
+            {
+                _items.Add(item);
+            }
+
+            RefreshData();
         }
 
         private void ClearFilter()
@@ -321,9 +320,10 @@ namespace OMS.ViewModels.Customer.DetailedPanels
                 foreach (var customer in customers)
                 {
                     var existingItem = _items.FirstOrDefault(x => x.Company == customer.Name);
-                    // When existingItem is null the lookup compares against null, so a loaded row
-                    // with no company name can be matched here and given the id.
-                    var existingVm = FilteredItems.FirstOrDefault(x => x.CustomerName == existingItem?.Company);
+                    // The loaded row is looked up only when a parsed row matched the name.
+                    var existingVm = existingItem == null
+                        ? null
+                        : FilteredItems.FirstOrDefault(x => x.CustomerName == existingItem.Company);
 
                     if (existingItem != null)
                     {

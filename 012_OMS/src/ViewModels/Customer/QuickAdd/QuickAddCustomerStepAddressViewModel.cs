@@ -164,7 +164,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
         public string Phone { get => Model.Phone; set => SetProperty(() => Phone, () => Model.Phone, Model, value); }
 
         [StringLengthRule(100, Order = 1)]
-        public string Phone2 { get => Model.Phone2; }
+        public string Phone2 { get => Model.Phone2; private set => SetProperty(() => Phone2, () => Model.Phone2, Model, value); }
 
         [StringLengthRule(13, Order = 2)]
         public string Zip { get => Model.Zip; set { SetProperty(() => Zip, () => Model.Zip, Model, value); LoadAddress().Forget(); } }
@@ -373,6 +373,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             City = customerAddress.City;
             Zip = customerAddress.Zip;
             Phone = customerAddress.Phone;
+            Phone2 = customerAddress.Phone2;
             SelectedZone = customerAddress.Zone;
             SelectedTruckType = customerAddress.TruckType;
         }

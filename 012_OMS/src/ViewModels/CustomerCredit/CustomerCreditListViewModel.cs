@@ -527,8 +527,8 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
             return;
         }
 
-        // An empty Items list gives true, because All returns true when there are no elements.
-        _selectAll = Items.All(x => x.Selected);
+        // An empty Items list gives false, so the select-all box is not checked on an empty list.
+        _selectAll = Items.Count > 0 && Items.All(x => x.Selected);
         RaisePropertyChanged(() => SelectAll);
     }
 
@@ -989,11 +989,10 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
             return;
         }
 
-        // The number is passed on only when exactly one id remains. It is read from the first
-        // input row, which can differ from the row that has the id if rows without an id were
-        // dropped above.
+        // The number is passed on only when exactly one id remains. It is read from the row that
+        // has that id.
         var singleEntityNumber = ids.Count == 1
-            ? customerCredits[0].Number
+            ? customerCredits.First(x => x.Id.HasValue).Number
             : null;
 
         await AssignTagToIds(ids, singleEntityNumber);

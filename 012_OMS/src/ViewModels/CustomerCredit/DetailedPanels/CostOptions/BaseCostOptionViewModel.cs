@@ -39,8 +39,16 @@ public class BaseCostOptionViewModel : BaseViewModel
         get => _isSelected;
         set
         {
+            var changed = _isSelected != value;
             _isSelected = value;
             RefreshProperty(() => IsSelected);
+            if (changed)
+            {
+                if (value)
+                    OnSelected();
+                else
+                    OnDeselected();
+            }
         }
     }
 

@@ -184,9 +184,8 @@ public class CostSourceSelectionViewModel : BaseViewModel
             }
         }
 
-        // This flag is set to true even when no options were added, so it does not report whether
-        // the list is empty.
-        _hasAvailableOptions = true;
+        // This flag reports whether any options were added to the list.
+        _hasAvailableOptions = CostOptions.Count > 0;
         RefreshProperty(() => HasAvailableOptions);
         RefreshProperty(() => CostOptions);
         // The text shows the item name passed in, not a cost figure.

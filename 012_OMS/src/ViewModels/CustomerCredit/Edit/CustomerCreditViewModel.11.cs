@@ -108,8 +108,8 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             await UpdateTermsAndConditions();
 
             var isCustomerPriceChanged = false;
-            // Fields set above, such as addresses, tax and reps, stay as set for the new customer
-            // even if this prompt is cancelled.
+            // Fields set above, such as addresses, tax and reps, are set again from the previous
+            // customer if this prompt is cancelled.
             if (_savedCustomer != null && _savedCustomer != SelectedCustomer && clearEditInfo &&
                 SelectedCustomer != null)
             {
@@ -119,11 +119,11 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
                 var result = await ShowChangeCustomerWithRateDialog(
                     _savedCustomer.Name, SelectedCustomer.Name);
 
-                // A null result means the dialog was cancelled: only the customer is put back and
-                // re-validated.
+                // A null result means the dialog was cancelled: the previous customer is selected
+                // again, with its details, and re-validated.
                 if (result == null)
                 {
-                    Model.Customer = _savedCustomer;
+                    await SelectCustomer(_savedCustomer);
                     RaisePropertyChanged(() => SelectedCustomer);
                     Validate(() => SelectedCustomer);
                     return;

@@ -350,6 +350,8 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public async Task AddFromLastSold(IList<ShortAddSaleOrderItemModel> items)
         {
             Wait(true);
+            try
+            {
             var viewModels = new List<CustomerCreditItemViewModel>();
 
             foreach (var item in items)
@@ -386,7 +388,11 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
             UpdateUom();
             UpdateTotal();
-            Wait(false);
+            }
+            finally
+            {
+                Wait(false);
+            }
         }
 
         /// <summary>

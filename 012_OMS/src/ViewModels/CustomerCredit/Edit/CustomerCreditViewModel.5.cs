@@ -402,7 +402,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     }
 
     /// <summary>
-    /// This returns false on every path, even after a successful close. The attachment panel is
+    /// This returns false when the close fails or only hides a showing panel. The attachment panel is
     /// hidden only when CloseOrder succeeded and the panel was showing.
     /// </summary>
     public async Task<bool> CloseOrder(IBaseChildControl window)
@@ -418,7 +418,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             return false;
         }
 
-        return false;
+        return true;
     }
 
     public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape)

@@ -35,6 +35,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
     private bool _processing;
     private bool _completed;
     private string _progressMessage;
+    private int _polling;
     public BulkSaveCustomerCreditsUploadViewModel(
         IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger,
         OrderBulkActionStatusService orderBulkActionStatusService, MessageDialog messageDialog, CustomerCreditService customerCreditService)
@@ -132,15 +133,30 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
 
         StartTimer();
 
-        // The create call is fire-and-forget; its outcome is observed only through the status
-        // polls keyed by ActionIdentifier, so Save returns before any credit is created.
-        _customerCreditService.BulkCreate(new BulkCreateCustomerCreditsProgressBarModel
+        // The create call is not awaited; its progress is observed through the status polls keyed
+        // by ActionIdentifier, so Save returns before any credit is created.
+        RunBulkCreate(new BulkCreateCustomerCreditsProgressBarModel
         {
             Items = InputModel,
             ActionIdentifier = ActionIdentifier
         }).Forget();
 
         return Task.FromResult(true);
+    }
+
+    private async Task RunBulkCreate(BulkCreateCustomerCreditsProgressBarModel model)
+    {
+        try
+        {
+            await _customerCreditService.BulkCreate(model);
+        }
+        catch (Exception ex)
+        {
+            StopTimer();
+            Processing = false;
+            ProgressMessage = string.Empty;
+            _messageDialog.Show(ex.Message);
+        }
     }
 
     private void StartTimer()
@@ -190,6 +206,23 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
     /// check.
     /// </summary>
     private async void CheckState()
+    {
+        if (System.Threading.Interlocked.CompareExchange(ref _polling, 1, 0) != 0)
+        {
+            return;
+        }
+
+        try
+        {
+            await CheckStateCore();
+        }
+        finally
+        {
+            System.Threading.Interlocked.Exchange(ref _polling, 0);
+        }
+    }
+
+    private async Task CheckStateCore()
     {
         var tmp = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
         // A null result keeps the previous ActionProgressModel, so a failed poll shows the last

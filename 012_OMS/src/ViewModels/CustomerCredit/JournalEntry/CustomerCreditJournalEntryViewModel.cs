@@ -246,6 +246,8 @@ namespace OMS.ViewModels.CustomerCredit.JournalEntry
         /// </summary>
         private async Task InitJournalEntryGridViewModel()
         {
+            var oldCogsGridViewModel = _cogsJournalEntryGridViewModel;
+            var oldLandedCostGridViewModel = _landedCostJournalEntryGridViewModel;
             COGSJournalEntryGridViewModel = await CreateAndInitializeGridViewModel(
                  CustomerCreditCOGSJournalEntryItemViewModels,
                 "COGS");
@@ -264,6 +266,10 @@ namespace OMS.ViewModels.CustomerCredit.JournalEntry
 
             RaisePropertyChanged(() => COGSJournalEntryGridViewModel);
             RaisePropertyChanged(() => LandedCostJournalEntryGridViewModel);
+
+            // The replaced grids are destroyed only once the view has the new ones.
+            oldCogsGridViewModel?.Destroy();
+            oldLandedCostGridViewModel?.Destroy();
         }
 
         private async Task<JournalEntryGridViewModel> CreateAndInitializeGridViewModel(ObservableRangeCollection<JournalEntryItemViewModel>? journalEntryItems, string title)

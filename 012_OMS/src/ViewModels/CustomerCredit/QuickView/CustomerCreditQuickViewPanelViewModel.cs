@@ -482,10 +482,10 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
             ShowDiscountColumn = discountFieldSetting.IsAvailable;
             ShowRestockingFeeColumn = restockingFeeFieldSetting.IsAvailable;
 
-            ShowUnitPerCaseColumn = componentSettings.Contains(FormBuilderFlags.Component.ShowUnitPerCaseColumn);
-            ShowNumOfCasesColumn = componentSettings.Contains(FormBuilderFlags.Component.ShowNumOfCasesColumn);
-            ShowDiscountColumn = componentSettings.Contains(FormBuilderFlags.Component.ShowItemDiscount);
-            ShowRestockingFeeColumn = componentSettings.Contains(FormBuilderFlags.Component.ShowRestockingFee);
+            ShowUnitPerCaseColumn |= componentSettings.Contains(FormBuilderFlags.Component.ShowUnitPerCaseColumn);
+            ShowNumOfCasesColumn |= componentSettings.Contains(FormBuilderFlags.Component.ShowNumOfCasesColumn);
+            ShowDiscountColumn |= componentSettings.Contains(FormBuilderFlags.Component.ShowItemDiscount);
+            ShowRestockingFeeColumn |= componentSettings.Contains(FormBuilderFlags.Component.ShowRestockingFee);
 
             ShowArea = formBuilderSettings?.ReturnOrderSettings.WarehouseArea is { IsAvailable: true, IsVisible: true };
             AreaDictionaryName = formBuilderSettings?.ReturnOrderSettings.WarehouseArea?.DictionaryName;

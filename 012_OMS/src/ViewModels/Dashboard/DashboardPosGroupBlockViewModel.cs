@@ -123,15 +123,21 @@ namespace OMS.ViewModels.Dashboard
 
             InitFilters();
 
-            // The group wait state covers block initialization and the first refresh; an exception
-            // skips Wait(false), since there is no finally.
+            // The group wait state covers block initialization and the first refresh; the finally
+            // clears it even when an exception is thrown.
             Wait(true);
-            await DayRevenue.Initialize();
-            await HourRevenue.Initialize();
-            await PaymentMethodListSalesReport.Initialize();
+            try
+            {
+                await DayRevenue.Initialize();
+                await HourRevenue.Initialize();
+                await PaymentMethodListSalesReport.Initialize();
 
-            await Refresh();
-            Wait(false);
+                await Refresh();
+            }
+            finally
+            {
+                Wait(false);
+            }
 
             return true;
         }
@@ -233,15 +239,21 @@ namespace OMS.ViewModels.Dashboard
 
         private async Task LoadByYear()
         {
+            CancellationTokenSource tokenSource = null;
             try
             {
                 // Cancelling the previous load first means only the latest refresh writes its
                 // result; an older request that is still running is told to stop.
                 await CancelYearToken();
 
-                YearCancellationTokenSource = new CancellationTokenSource();
+                tokenSource = new CancellationTokenSource();
+                YearCancellationTokenSource = tokenSource;
 
-                var salesYear = await _dashboardService.LoadRevenueByYear(GetWarehouseId(), YearCancellationTokenSource);
+                var salesYear = await _dashboardService.LoadRevenueByYear(GetWarehouseId(), tokenSource);
+                if (tokenSource.IsCancellationRequested)
+                {
+                    return;
+                }
                 // The first year's items get no percent shown, since it has no earlier year to
                 // compare against; an empty result would throw here.
                 salesYear[0].Items.ForEach(x => x.HidePercent = true);
@@ -250,7 +262,10 @@ namespace OMS.ViewModels.Dashboard
             }
             finally
             {
-                YearCancellationTokenSource = null;
+                if (YearCancellationTokenSource == tokenSource)
+                {
+                    YearCancellationTokenSource = null;
+                }
             }
         }
 

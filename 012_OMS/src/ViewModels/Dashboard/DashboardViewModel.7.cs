@@ -61,13 +61,14 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         // The tab is marked as initialized before any awaits, so it stays marked even if loading
         // fails or is cancelled.
         _initializeTabState[DashboardTabMenu.Sales] = true;
+        System.Threading.CancellationTokenSource ownSource = null;
         try
         {
             // The previous load is cancelled before a new source is created, so two loads never
             // share one token.
             await CancelSalesToken();
 
-            SalesCancellationTokenSource = new System.Threading.CancellationTokenSource();
+            SalesCancellationTokenSource = ownSource = new System.Threading.CancellationTokenSource();
 
             // Sales reps are resolved before the blocks read SelectedSalesReps for their filters.
             await InitSalesReps(init);
@@ -143,6 +144,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
             }
             else
             {
+                OpenSaleOrdersBlockViewModel.ShowCost = ShowCost;
                 var task = OpenSaleOrdersBlockViewModel.Initialize();
                 blocksTasks.Add(task);
             }
@@ -169,9 +171,10 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         }
         finally
         {
-            // The source is cleared only after every block task has finished or faulted, so a
-            // later load sees null until this load settles.
-            SalesCancellationTokenSource = null;
+            // The source is cleared only after every block task has finished or faulted, and
+            // only if a later load has not replaced it with its own source.
+            if (SalesCancellationTokenSource == ownSource)
+                SalesCancellationTokenSource = null;
         }
     }
 

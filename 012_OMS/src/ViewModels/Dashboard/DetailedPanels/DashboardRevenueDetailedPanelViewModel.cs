@@ -151,6 +151,7 @@ public class DashboardRevenueDetailedPanelViewModel : DetailedPanelViewModel
         }
 
         // FileMode.Create overwrites an existing file at the chosen path.
+        await using (stream)
         await using (var fs = new FileStream(saveFileDialog.FileName, FileMode.Create))
         {
             await stream.CopyToAsync(fs);

@@ -316,10 +316,9 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         
         private int GetCountForStatus(IList<DeliveryStatusDashboardModel> data, params ShipOrderItemPackageDeliveryStatus[] statuses)
         {
-            // Only the first row whose status is in the list is counted; if several rows match,
-            // such as both a ReturnedToSender and a Delivered row, the later ones are ignored
-            // rather than summed. No match yields 0.
-            return data.FirstOrDefault(x => statuses.Contains( x.DeliveryStatus))?.Count ?? 0;
+            // Every row whose status is in the list is counted; if several rows match, such as
+            // both a ReturnedToSender and a Delivered row, their counts are summed. No match yields 0.
+            return data.Where(x => statuses.Contains( x.DeliveryStatus)).Sum(x => (int?)x.Count) ?? 0;
         }
 
          #region External commands

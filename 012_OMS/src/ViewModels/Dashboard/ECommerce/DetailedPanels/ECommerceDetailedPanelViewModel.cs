@@ -273,10 +273,11 @@ namespace OMS.ViewModels.Dashboard.ECommerce.DetailedPanels
             // IsMappingExceptionData is still true.
             if (pulseInfo.Any(x => !string.IsNullOrEmpty(x.RelatedOrders)))
             {
-                // Every entry is deserialized, not only the ones of type NONE and not only the
-                // non-empty ones. An entry with an empty RelatedOrders next to a filled one is
-                // passed to DeserializeObject anyway. Malformed JSON throws here.
+                // Every entry with a non-empty RelatedOrders is deserialized, not only the ones of
+                // type NONE. Entries with a null or empty RelatedOrders are skipped. Malformed
+                // JSON throws here.
                 Items.AddRange(pulseInfo
+                    .Where(x => !string.IsNullOrEmpty(x.RelatedOrders))
                     .SelectMany(x => JsonConvert.DeserializeObject<List<DashboardECommerceChannelPulseExceptionDetail>>(x.RelatedOrders)
                         .Select(item =>
                         {

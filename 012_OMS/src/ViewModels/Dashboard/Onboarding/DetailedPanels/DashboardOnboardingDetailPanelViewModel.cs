@@ -139,9 +139,11 @@ namespace OMS.ViewModels.Dashboard.Onboarding.DetailedPanels
 
                 CanLoad = false;
 
+                var skip = GetItemsCount();
+
                 var filters = new OnboardingPlanFilterModel
                 {
-                    Skip = GetItemsCount(),
+                    Skip = skip,
                     Take = 50,
                     Category = _model.Item.Category
                 };
@@ -155,9 +157,9 @@ namespace OMS.ViewModels.Dashboard.Onboarding.DetailedPanels
                 var ret = await _dashboardService.LoadOnboardingPlanDetails(filters);
 
                 // In case values have been inserted/removed.
-                if (GetItemsCount() != Items.Count)
+                if (skip < Items.Count)
                 {
-                    Items.InsertRange(ret, GetItemsCount());
+                    Items.InsertRange(ret, skip);
                 }
                 else
                 {

@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Dashboard.Onboarding
         {
             InitializeInternal().Forget();
 
-            return base.RefreshDataInternal();
+            return base.RefreshDataInternal(externalRefresh);
         }
 
         /// <summary>

@@ -117,7 +117,12 @@ namespace OMS.ViewModels.Dashboard.Quickbooks
         public DelegateCommand OpenOrderCommand => GetCommand(() => OpenOrderCommand, (SyncLogExceptionDto param) => OpenOrder(param));
         private void OpenOrder(SyncLogExceptionDto param)
         {
-            // The ".Value" call throws if an exception without an EntityType is opened.
+            // An exception without an EntityType has no transaction to open, so nothing happens.
+            if (param.EntityType == null)
+            {
+                return;
+            }
+
             _transactionNavigationHelper.OpenTransaction(param.EntityType.Value, param.OrderId);
         }
 
@@ -138,10 +143,10 @@ namespace OMS.ViewModels.Dashboard.Quickbooks
             }
 
             var timeNow = DateTime.Now;
-            // The "hh" pattern gives a 12-hour clock without AM/PM, so 09:05 and 21:05 give the
-            // same file name. For example, 2024-03-01 21:05:07 becomes
-            // Quickbooks_Exceptions_Report_2024-03-01-09_05_07.xlsx.
-            string reportName = $"Quickbooks_Exceptions_Report_{timeNow:yyyy-MM-dd-hh_mm_ss}.xlsx";
+            // The "HH" pattern gives a 24-hour clock, so 09:05 and 21:05 give different
+            // file names. For example, 2024-03-01 21:05:07 becomes
+            // Quickbooks_Exceptions_Report_2024-03-01-21_05_07.xlsx.
+            string reportName = $"Quickbooks_Exceptions_Report_{timeNow:yyyy-MM-dd-HH_mm_ss}.xlsx";
 
             var sfd = new SaveFileDialog
             {

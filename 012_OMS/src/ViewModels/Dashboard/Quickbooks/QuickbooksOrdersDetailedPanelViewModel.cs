@@ -95,9 +95,9 @@ public partial class QuickbooksOrdersDetailedPanelViewModel : DetailedPanelViewM
 
         try
         {
-            // Skip advances before the request, so the first call here fetches the second page
-            // (skip 50 with page size 50); the first page is loaded elsewhere.
-            _currentSkip += _pageSize;
+            // The next skip is one page past the current one, so the first call here fetches the
+            // second page (skip 50 with page size 50); the first page is loaded elsewhere.
+            var nextSkip = _currentSkip + _pageSize;
 
             var filter = new SyncCheckerFilter
             {
@@ -107,10 +107,11 @@ public partial class QuickbooksOrdersDetailedPanelViewModel : DetailedPanelViewM
                 DateTo = _searchDateRange?.EndDate,
                 SyncDirection = _currentSyncDirection,
                 Take = _pageSize,
-                Skip = _currentSkip
+                Skip = nextSkip
             };
             
             var newItems = await _syncerProcessesService.LoadOrders(filter);
+            _currentSkip = nextSkip;
             
             if (newItems is not null && newItems.Any())
             {

@@ -169,12 +169,14 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
         public async Task Refresh(CompanySettingsDto settings)
         {
+            CancellationTokenSource source = null;
             try
             {
                 // Any load still running from an earlier refresh is cancelled before a new source
                 // is created. Otherwise two refreshes would fill the same blocks at once.
                 await Cancel();
-                CancellationTokenSource = new CancellationTokenSource();
+                source = new CancellationTokenSource();
+                CancellationTokenSource = source;
                 // The loads run one after another and share one cancellation source. Cancelling it
                 // stops whichever load is in progress.
                 await LoadCommissionInfo();
@@ -188,8 +190,9 @@ namespace OMS.ViewModels.Dashboard.SalesReps
             finally
             {
                 // The source is cleared even when a load throws or is cancelled, so Cancel has
-                // nothing left to act on after the refresh ends.
-                CancellationTokenSource = null;
+                // nothing left to act on after the refresh ends. A newer refresh's source is kept.
+                if (CancellationTokenSource == source)
+                    CancellationTokenSource = null;
             }
         }
 
@@ -217,6 +220,8 @@ namespace OMS.ViewModels.Dashboard.SalesReps
             // The busy state covers the whole initialization, including every block's Initialize
             // and the first Refresh.
             Wait();
+            try
+            {
 
             var settings = await _companySettingsProvider.Get();
             // With no range chosen, the range starts at the company's commission report start date
@@ -241,7 +246,18 @@ namespace OMS.ViewModels.Dashboard.SalesReps
             // The blocks are initialized before any data is loaded into them.
             await Refresh(settings);
 
-            Wait(false);
+            }
+            finally
+            {
+                CommissionBlock.Wait(false);
+                SalesByBrandsBlock.Wait(false);
+                WrittenOrdersBlock.Wait(false);
+                DraftAndOpenOrdersBlock.Wait(false);
+                SalesYearByYearBlock.Wait(false);
+                DailyPaymentSummary.Wait(false);
+                ArAgingSummary.Wait(false);
+                Wait(false);
+            }
             return true;
         }
 
@@ -520,9 +536,8 @@ namespace OMS.ViewModels.Dashboard.SalesReps
         {
             var now = DateTime.Now.Date;
             var dateTo = now.AddDays(1);
-            // The year is taken from tomorrow's date. On the last day of a year, the current year
-            // counts as the past one.
-            var yearNow = dateTo.Year;
+            // The year is taken from today's date.
+            var yearNow = now.Year;
 
             var diffYears = 0;
             if (yearNow != model.Year)
@@ -572,8 +587,8 @@ namespace OMS.ViewModels.Dashboard.SalesReps
 
             var filter = new PaymentDailySummaryFilter
             {
-                DateFrom = DateRange?.StartDate ?? dateFrom,
-                DateTo = DateRange?.EndDate ?? dateTo,
+                DateFrom = date ?? DateRange?.StartDate ?? dateFrom,
+                DateTo = date != null ? dateTo : DateRange?.EndDate ?? dateTo,
                 SalesRepIds = [SalesRepId],
                 CustomerIds = SelectedCustomerIds,
                 CustomerTypeIds = SelectedCustomerTypesIds

@@ -306,6 +306,8 @@ namespace OMS.ViewModels.Deposit
             var searchPort = await _shipmentPortService.Search(new ShipmentPortFilter
             {
                 Name = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take
             });
 
             // Only ports of type ASEAPort are offered, whatever the name search returns.

@@ -120,7 +120,8 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
 
             // The in-use check is started before the confirmation dialog so the server call
             // overlaps with the user's answer; it is awaited only after a Yes.
-            var task = _attentionNeededReasonService.IsInUse((long)SelectedModel?.Id);
+            var selected = SelectedModel;
+            var task = _attentionNeededReasonService.IsInUse((long)selected.Id);
             if (_messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageBoxButton.YesNo) ==
                 MessageBoxResult.No)
             {
@@ -134,13 +135,12 @@ namespace OMS.ViewModels.Dictionary.AttentionNeededReason
                 _messageDialog.Show(Dictionary.m_DeleteInUse);
                 return;
             }
-            // Id is read from SelectedModel again after the awaits, so the delete uses whatever is
-            // selected at this point.
-            if (await _attentionNeededReasonService.DeleteById((long)SelectedModel?.Id))
+            // The row captured before the awaits is the one deleted, whatever is selected now.
+            if (await _attentionNeededReasonService.DeleteById((long)selected.Id))
             {
                 // The row is removed locally only when the service reports success; the base call
                 // runs either way.
-                Items.Remove(SelectedModel);
+                Items.Remove(selected);
             }
             await base.Delete();
         }

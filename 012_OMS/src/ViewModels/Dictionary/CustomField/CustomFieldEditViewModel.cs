@@ -91,6 +91,10 @@ public class CustomFieldEditViewModel : EditViewModel<CustomFieldDto>
     protected override async Task<bool> InitializeInternal()
     {
         var b = await base.InitializeInternal();
+        if (!b)
+        {
+            return false;
+        }
 
         if (Id.HasValue)
         {

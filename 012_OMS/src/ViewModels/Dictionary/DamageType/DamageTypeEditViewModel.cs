@@ -91,10 +91,8 @@ public class DamageTypeEditViewModel : EditViewModel<NameDto>
     
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        // The base result is ignored, so this always reports success even when the base save
-        // fails.
-        await base.Save(window);
-        return true;
+        // The base result is passed on, so a failed base save is reported as a failure.
+        return await base.Save(window);
     }
 
     /// <summary>

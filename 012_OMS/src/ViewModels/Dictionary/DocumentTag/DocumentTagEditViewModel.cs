@@ -387,8 +387,8 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
 
         /// <summary>
         /// Load order matters. Groups must be present before the new-tag branch picks a default
-        /// group. Chips are built before the stored tag is fetched so its allowed next tags can be
-        /// ticked. Carry-forward lists are built last, from the final Model.
+        /// group. The stored tag is fetched before the chips are built, so the chips match its type
+        /// and leave it out. Carry-forward lists are built last, from the final Model.
         /// </summary>
         protected override async Task<bool> InitializeInternal()
         {
@@ -399,6 +399,12 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
             _availableColors = ColorsHelper.GetAvailableDocumentTagColors();
 
             ValidateNameUnique();
+
+            if (Id.HasValue)
+            {
+                Model = await _documentTagService.Get(Id.Value);
+                _businessObjectType = Model.BusinessObjectType;
+            }
 
             // Load next-tag candidates for the picker.
             var dtos = await _documentTagService.Search(new DocumentTagFilter
@@ -432,9 +438,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
 
             if (Id.HasValue)
             {
-                var tag = await _documentTagService.Get(Id.Value);
-                Model = tag;
-                _businessObjectType = tag.BusinessObjectType;
+                var tag = Model;
                 ValidateNameUnique();
 
                 // A stored mode of None means the next step was turned off; any other mode turns

@@ -192,6 +192,10 @@ namespace OMS.ViewModels.Dictionary.EmailTemplate
             {
                 ViewParams["InputModel"] = TemplateTypes.First(x => x.Selected).Value;
             }
+            else
+            {
+                ViewParams["InputModel"] = null;
+            }
 
             // Clearing Id makes the edit dialog open in create mode rather than reuse the previous
             // selection.

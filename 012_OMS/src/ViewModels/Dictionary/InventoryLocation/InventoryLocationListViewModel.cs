@@ -212,7 +212,10 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
 
                 if (await _inventoryLocationService.TryDeleteLocations(ids))
                 {
-                    Items.Remove(SelectedModel);
+                    foreach (var item in Items.Where(x => x.Id.HasValue && ids.Contains(x.Id.Value)).ToList())
+                    {
+                        Items.Remove(item);
+                    }
                 }
                 else
                 {

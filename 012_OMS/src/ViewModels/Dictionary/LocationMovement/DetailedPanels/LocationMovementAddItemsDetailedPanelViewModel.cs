@@ -348,6 +348,10 @@ namespace OMS.ViewModels.Dictionary.LocationMovement.DetailedPanels
             // ClearDataInternal and SetSelectedLocation.
             _selectedWarehouse = await _warehouseService.GetDefaultByUser();
             RaisePropertyChanged(() => SelectedWarehouse);
+            if (_inventoryLocationId.HasValue)
+            {
+                await SetSelectedLocation();
+            }
             
         }
         protected override void ClearDataInternal()

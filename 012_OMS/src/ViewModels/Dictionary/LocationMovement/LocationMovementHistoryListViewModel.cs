@@ -232,7 +232,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 // selection at confirmation time.
                 var ids = Items.Where(x => x.Selected).SelectMany(x => x.Model.Ids);
 
-                var stream = await _movementService.GetHistoryReportExportStreamAsync(ids, reportType);
+                using var stream = await _movementService.GetHistoryReportExportStreamAsync(ids, reportType);
 
                 // File.Create overwrites an existing file at the chosen path.
                 using var file = File.Create(saveFileDialog.FileName);

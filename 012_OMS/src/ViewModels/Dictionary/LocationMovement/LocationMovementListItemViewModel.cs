@@ -267,9 +267,9 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         public void SetPallet(PalletListDto pallet)
         {
-            // Pallets from another warehouse than the source are ignored, and in pallet-only move
+            // Pallets from another warehouse than the target are ignored, and in pallet-only move
             // mode the target pallet cannot be changed. A null pallet clears the selection.
-            if ((pallet != null && pallet.WarehouseId != Model.WarehouseFromId) || MovePalletMode)
+            if ((pallet != null && pallet.WarehouseId != WarehouseTo?.Id) || MovePalletMode)
             {
                 return;
             }
@@ -664,8 +664,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         private async Task GeneratePalletAsync()
         {
-            // The dialog creates the pallet in the source warehouse, matching the warehouse check
-            // in SetPallet.
+            // The dialog creates the pallet in the source warehouse.
             ViewParams["Warehouse"] = new NameDto(Model.WarehouseFromId, Model.WarehouseFromName);
             ViewParams["Id"] = null;
             ViewParams["InputParameter"] = true;

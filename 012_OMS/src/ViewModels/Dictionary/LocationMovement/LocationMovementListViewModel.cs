@@ -538,8 +538,11 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                     r.Model = item;
                     r.ParentViewModel = this;
                     // Derives per-carton quantity from the server's carton count; a row with
-                    // NumberOfCartons of zero is not guarded here, unlike ApplyAddItems.
-                    r.Model.QtyPerCarton = r.Qty / r.NumberOfCartons;
+                    // NumberOfCartons of zero keeps QtyPerCarton as the server supplied it.
+                    if (r.NumberOfCartons != 0)
+                    {
+                        r.Model.QtyPerCarton = r.Qty / r.NumberOfCartons;
+                    }
                     r.Model.Type = IsReplenishment ? MovementType.Replenish : MovementType.Movement;
                     if (IsReplenishment)
                     {
@@ -783,6 +786,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         {
             _items = new ObservableRangeCollection<LocationMovementListItemViewModel>();
             Items = CollectionViewSource.GetDefaultView(_items);
+            Items.Filter = ItemsFilter;
 
             if (_securityManager.CurrentUser.Roles.Contains(UserRoles.AutomaticSuggestion))
             {

@@ -350,18 +350,17 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 await Initialize();
             }
 
-            // Assumes the list for the current tab already exists; a tab never searched leaves its
-            // list null.
+            // A tab never searched leaves its list null, and such a tab is skipped here.
             switch (SelectedTab)
             {
                 case LocationMovementTab.History:
-                    HistoryList.Search(BuildHistoryFilter());
+                    HistoryList?.Search(BuildHistoryFilter());
                     break;
                 case LocationMovementTab.Replenishment:
-                    ReplenishmentList.SetFilter(BuildMovementFilter());
+                    ReplenishmentList?.SetFilter(BuildMovementFilter());
                     break;
                 case LocationMovementTab.Movement:
-                    MovementList.SetFilter(BuildMovementFilter());
+                    MovementList?.SetFilter(BuildMovementFilter());
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -473,11 +472,15 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         }
 
         /// <summary>
-        /// Same replace-or-append paging as the warehouse lookup, limited to the selected warehouse
-        /// when one is set; Skip and Take are not passed to the service.
+        /// Limited to the selected warehouse when one is set; Skip and Take are not passed to the
+        /// service, which returns the full set on the first page, so later pages load nothing.
         /// </summary>
         private async Task<bool> SearchLocations(SearchFilterModel filter)
         {
+            if (filter.Skip != 0)
+            {
+                return false;
+            }
             // Any selected location depends on the warehouse at the time of the search; changing
             // the warehouse does not clear SelectedLocation.
             var value = await _inventoryLocationService.SearchForReceive(new InventoryReceiveLocationFilter

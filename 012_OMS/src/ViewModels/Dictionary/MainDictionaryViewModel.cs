@@ -174,7 +174,7 @@ public class MainDictionaryViewModel(NavigationManager navigationManager, Messen
 	/// </summary>
 	protected override void DestroyInternal()
     {
-        // RepList and WorkOrderList are never unhooked or destroyed here, unlike the other lists.
+        // Every assigned list is unhooked and destroyed here.
         if (DepartmentList != null)
         {
             PropertyChangedEventManager.RemoveHandler(DepartmentList, List_PropertyChanged, string.Empty);
@@ -189,6 +189,11 @@ public class MainDictionaryViewModel(NavigationManager navigationManager, Messen
         {
             PropertyChangedEventManager.RemoveHandler(ManualTaskList, List_PropertyChanged, string.Empty);
             ManualTaskList.Destroy();
+        }
+        if (RepList != null)
+        {
+            PropertyChangedEventManager.RemoveHandler(RepList, List_PropertyChanged, string.Empty);
+            RepList.Destroy();
         }
         if (ShippingInstructionsList != null)
         {
@@ -209,6 +214,11 @@ public class MainDictionaryViewModel(NavigationManager navigationManager, Messen
         {
             PropertyChangedEventManager.RemoveHandler(ChartOfAccountList, List_PropertyChanged, string.Empty);
             ChartOfAccountList.Destroy();
+        }
+        if (WorkOrderList != null)
+        {
+            PropertyChangedEventManager.RemoveHandler(WorkOrderList, List_PropertyChanged, string.Empty);
+            WorkOrderList.Destroy();
         }
         if (VendorItemGroupList != null)
         {

@@ -75,6 +75,8 @@ public class NetColorSelectorListViewModel : ListViewModel<ColorSelectorDto, Col
     {
         _netFrom = null;
         _netTo = null;
+        RaisePropertyChanged(() => NetFrom);
+        RaisePropertyChanged(() => NetTo);
 
         await RefreshData();
     }

@@ -35,14 +35,14 @@ namespace OMS.ViewModels.Dictionary.OrderChecklist.Managers
 
         /// <summary>
         /// When no checklist is given, the first match by type, brands and categories is used. If
-        /// nothing matches, Open receives null.
+        /// nothing matches, null is returned.
         /// </summary>
         public async Task<SaveOrderChecklistLogModel> OpenForType(NameDto order, IList<BrandDto> brands, IList<NameDescriptionDto> categories, OrderChecklistDto orderChecklist = null)
         {
             if (orderChecklist == null)
             {
                 var checklist = await GetByTypeAndBrandAsync(order.BusinessObjectType, brands, categories);
-                return Open(order, checklist);
+                return checklist == null ? null : Open(order, checklist);
             }
 
             return Open(order, orderChecklist);

@@ -257,8 +257,8 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 			return true;
 		}
 
-		// A failed save shows the item-deletion confirmation text as its message.
-		_messageDialog.Show(m_areYouSureWantToDeleteOrderChecklistItem);
+		// A failed save shows an error message.
+		_messageDialog.Show("Checklist could not be saved");
 
 		return false;
 	}

@@ -32,7 +32,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 	private readonly IDiscountManager _discountManager;
 	private readonly OrderPaymentTermSettingsService _orderPaymentTermSettingsService;
 
-	private ObservableCollection<OrderPaymentTermItemEditViewModel> _items;
+	private ObservableCollection<OrderPaymentTermItemEditViewModel> _items = new();
 	private ObservableRangeCollection<OrderPaymentTermModel> _orderTerms;
 	private OrderPaymentTermModel _orderTerm;
 	private bool _isNameUnique;
@@ -243,7 +243,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 	}
 
 	/// <summary>
-	/// async void: callers continue before the items are loaded, so Items can still be null right
+	/// async void: callers continue before the items are loaded, so Items can still be empty right
 	/// after InitializeInternal.
 	/// </summary>
 	private async void LoadTermItems()

@@ -91,7 +91,12 @@ namespace OMS.ViewModels.Dictionary.PackageUnit
         /// </summary>
         private async void ValidateName(string value)
         {
-            IsNameUnique = await _packageUnitService.IsNameUnique(value, Model.Id);
+            var isUnique = await _packageUnitService.IsNameUnique(value, Model.Id);
+
+            if (value != Model.Name)
+                return;
+
+            IsNameUnique = isUnique;
             Validate(() => Name);
             RaiseCanExecuteChanged();
         }

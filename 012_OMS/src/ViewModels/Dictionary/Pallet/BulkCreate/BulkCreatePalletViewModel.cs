@@ -385,7 +385,7 @@ namespace OMS.ViewModels.Dictionary.Pallet.BulkCreate
                 palletVms.Add(vm);
             }
 
-            Pallets.AddRange(palletVms);
+            Pallets.AddRange(palletVms.Take(Qty - Pallets.Count).ToList());
         }
 
         private void RemovePallets(int indexFrom, int indexTo)
@@ -454,9 +454,9 @@ namespace OMS.ViewModels.Dictionary.Pallet.BulkCreate
                 if (Warehouse.Settings.NumberingType == WarehouseSettingsType.External &&
                     Warehouse.Settings.ExternalNumbersList.Count > 0)
                 {
-                    // Indexes into the external list by row position. This expects the list to
-                    // have at least as many entries as there are rows.
-                    for (int i = 0; i < Pallets.Count; i++)
+                    // Indexes into the external list by row position. Rows beyond the end of the
+                    // list keep their current names.
+                    for (int i = 0; i < Math.Min(Pallets.Count, Warehouse.Settings.ExternalNumbersList.Count); i++)
                         Pallets[i].Model.Name = Warehouse.Settings.ExternalNumbersList[i];
                 }
             }

@@ -172,8 +172,8 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
         public void CheckSelection()
         {
-            // On an empty Items, All returns true, so SelectedAll is reported as checked.
-            _selectedAll = Items.All(x => x.Selected);
+            // On an empty Items nothing is selected, so SelectedAll is reported as unchecked.
+            _selectedAll = Items.Any() && Items.All(x => x.Selected);
 
             RaisePropertyChanged(() => SelectedAll);
         }
@@ -285,10 +285,11 @@ namespace OMS.ViewModels.Dictionary.Pallet
         }
 
         /// <summary>
-        /// Only open pallets can be deleted. The check looks at SelectedModel alone, even though
-        /// Delete removes every selected pallet.
+        /// Only open pallets can be deleted. The check looks at SelectedModel and at every selected
+        /// pallet, since Delete removes every selected pallet.
         /// </summary>
-        protected override bool CanDelete() => base.CanDelete() && SelectedModel.Status == PalletStatus.Open;
+        protected override bool CanDelete() => base.CanDelete() && SelectedModel.Status == PalletStatus.Open
+            && SelectedPallets().All(p => p.Model.Status == PalletStatus.Open);
 
         public void SetSelectionAll(bool value)
         {

@@ -21,10 +21,10 @@ namespace OMS.ViewModels.Dictionary.Pallet
         public PalletPipeline(IList<BulkAssignPalletItemDto> palletItems)
         {
             // Only rows with AssignedQty above zero go to the assigned side, and only rows with
-            // AssignedQty of exactly zero go to the unassigned side. A row that is partly assigned
-            // therefore never reaches the unassigned list.
+            // NotAssignedQty above zero go to the unassigned side. A row that is partly assigned
+            // therefore appears in both lists.
             _assigned = this.MapAssigned(palletItems.Where(x => x.AssignedQty > 0).OrderBy(x => x.ShipOrderId).ToList());
-            _unAssigned = this.MapUnassigned(palletItems.Where(x => x.AssignedQty == 0).OrderBy(x => x.ShipOrderId).ToList());
+            _unAssigned = this.MapUnassigned(palletItems.Where(x => x.NotAssignedQty > 0).OrderBy(x => x.ShipOrderId).ToList());
         }
 
         /// <summary>

@@ -114,7 +114,9 @@ public class ShippingInstructionsEditViewModel : EditViewModel<ShippingTypeDto>
         }
         else
         {
-            IsNameUnique = await _shippingMethodService.NameUnique(Id, Name);
+            var name = Name;
+        var isUnique = await _shippingMethodService.NameUnique(Id, name);
+        if (name == Name) IsNameUnique = isUnique;
         }
 
         Validate(() => Name);

@@ -108,8 +108,8 @@ public class TagEditViewModel : EditViewModel<NameDto>
     }
 
     /// <summary>
-    /// async void: exceptions from the server call are not caught here, and an older reply can
-    /// overwrite a newer one when the name changes quickly.
+    /// async void: exceptions from the server call are not caught here, and a reply is dropped
+    /// if the name has changed since the check was sent.
     /// </summary>
     private async void ValidateNameUnique()
     {
@@ -120,7 +120,9 @@ public class TagEditViewModel : EditViewModel<NameDto>
         }
         else
         {
-            IsNameUnique = await _tagService.NameUnique(Id, Name);
+            var name = Name;
+        var isUnique = await _tagService.NameUnique(Id, name);
+        if (name == Name) IsNameUnique = isUnique;
         }
 
         Validate(() => Name);

@@ -279,9 +279,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
         protected override async Task<bool> InitializeInternal()
         {
             // Row setup below can raise CanExecute changes; the flag keeps them from reaching the
-            // parent until every row exists, and is cleared only on the success path, so an
-            // exception here leaves it set.
+            // parent until every row exists, and is cleared on every exit path, exceptions
+            // included.
             _suppressRaiseCanExecute = true;
+            try
+            {
             await base.InitializeInternal();
 
             var warehouses = await _warehouseService.GetAll(true);
@@ -327,8 +329,12 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
             ItemSettingsView = CollectionViewSource.GetDefaultView(_itemSettings);
             ItemSettingsView.Filter = ItemSettingsFilter;
 
-            _suppressRaiseCanExecute = false;
             return true;
+            }
+            finally
+            {
+                _suppressRaiseCanExecute = false;
+            }
         }
 
         /// <summary>

@@ -136,12 +136,20 @@ namespace OMS.ViewModels
 
             client.DownloadProgressChanged += (s, e) =>
             {
-                PbValue = Math.Ceiling(100.0 * e.BytesReceived / e.TotalBytesToReceive);
+                if (e.TotalBytesToReceive > 0)
+                {
+                    PbValue = Math.Ceiling(100.0 * e.BytesReceived / e.TotalBytesToReceive);
+                }
             };
 
             client.DownloadFileCompleted += (s, e) =>
             {
+                client.Dispose();
                 IsAutoInstallEnabled = false;
+                if (e.Error != null || e.Cancelled)
+                {
+                    return;
+                }
                 if (IsAutoInstall)
                 {
                     var installStarted = StartInstall();

@@ -84,9 +84,9 @@ namespace OMS.ViewModels.Email.Dialogs
         public string Email => Model.Email;
 
         [ActionRule(Action = nameof(IsContactsValid), ErrorMessageCode = nameof(Resources.Dictionary.v_invalidEmails), ValidateNullValue = true)]
-        public string EmailContactCardTo => _emailContactCardTo;
+        public string EmailContactCardTo => _emailContactCardTo ?? string.Join("; ", SelectedEmailContacts?.Select(x => x.Email) ?? Enumerable.Empty<string>());
 
-        public string PhoneContactCardTo => _phoneContactCardTo;
+        public string PhoneContactCardTo => _phoneContactCardTo ?? string.Join("; ", SelectedPhoneContacts?.Select(x => x.Phone) ?? Enumerable.Empty<string>());
 
         /// <summary>
         /// Reads from the parent, so ParentViewModel must be set before initialization or any
@@ -143,6 +143,8 @@ namespace OMS.ViewModels.Email.Dialogs
             // customer or no matching cards.
             EmailContacts = new ObservableCollection<IContactCardShortModel>();
             PhoneContacts = new ObservableCollection<IContactCardShortModel>();
+            SelectedEmailContacts = new ObservableCollection<IContactCardShortModel>();
+            SelectedPhoneContacts = new ObservableCollection<IContactCardShortModel>();
             if (Model?.CustomerId != null)
             {
                 // Only the list for the current mode is loaded; the other stays empty.

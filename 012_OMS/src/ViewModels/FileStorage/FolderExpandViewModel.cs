@@ -142,6 +142,10 @@ public class FolderExpandViewModel : BaseViewModel, ITreeFoldersViewModel
             // Counts every child whose name starts with the default, including renamed ones like
             // "New Folder copy".
             var newFoldersCount = SubFolders.Count(x => x.Name.StartsWith("New Folder"));
+            while (newFoldersCount > 0 && SubFolders.Any(x => x.Name == $"{child.Name} {newFoldersCount}"))
+            {
+                newFoldersCount++;
+            }
             if (newFoldersCount > 0)
             {
                 child.Name = $"{child.Name} {newFoldersCount}";

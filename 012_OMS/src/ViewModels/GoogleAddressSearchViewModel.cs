@@ -103,6 +103,7 @@ namespace OMS.ViewModels
 
         public void InitAddress(string addressLine)
         {
+            SearchQuery = addressLine;
             Validate(() => SelectedPlace);
             RaisePropertyChanged(() => SelectedPlace, false);
         }

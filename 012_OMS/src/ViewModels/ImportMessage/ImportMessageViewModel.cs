@@ -174,7 +174,7 @@ namespace OMS.ViewModels.ImportMessage
             {
                 // The report stream is rewound before copying. A stream left at its end would
                 // otherwise produce an empty file.
-                var memoryStream = await this.GetStream();
+                await using var memoryStream = await this.GetStream();
                 await using (var fileStream = File.Create(sfd.FileName))
                 {
                     memoryStream.Seek(0, SeekOrigin.Begin);

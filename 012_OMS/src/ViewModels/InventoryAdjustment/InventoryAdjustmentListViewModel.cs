@@ -316,9 +316,9 @@ namespace OMS.ViewModels.InventoryAdjustment
             _user = null;
             _location = null;            
             // _type is only reset here; the type filter sent to the server comes from
-            // SelectedAdjustmentType, which this method leaves set, so a chosen type survives
-            // clearing.
+            // SelectedAdjustmentType, which is cleared as well.
             _type = null;
+            _selectedAdjustmentType = null;
             _selectedFilterItem = null;
             RaisePropertiesChanged();
             // Search(true) runs after the fields are cleared so the reloaded list reflects the
@@ -450,21 +450,21 @@ namespace OMS.ViewModels.InventoryAdjustment
             // The report is requested only after the user confirms a path, so a cancelled dialog
             // costs no server call. It is built from the current Filter, i.e. the last applied
             // search, not unapplied edits on screen.
-            var stream = await _inventoryAdjustmentReportService.ExportToExcel(Filter);
+            using var stream = await _inventoryAdjustmentReportService.ExportToExcel(Filter);
             // FileMode.Create overwrites an existing file at the chosen path; the dialog's own
             // overwrite prompt is the only guard.
             await using (FileStream fileStream = new FileStream(dialog.FileName, FileMode.Create))
             {
                 await stream.CopyToAsync(fileStream);
                 await stream.FlushAsync();
-                // The saved file is opened with its associated program; UseShellExecute must be
-                // true because .NET Core defaults it to false, and a document path cannot be
-                // started as an executable.
-                Process.Start(new ProcessStartInfo(dialog.FileName)
-                {
-                    UseShellExecute = true
-                });
             };
+            // The saved file is opened with its associated program; UseShellExecute must be
+            // true because .NET Core defaults it to false, and a document path cannot be
+            // started as an executable.
+            Process.Start(new ProcessStartInfo(dialog.FileName)
+            {
+                UseShellExecute = true
+            });
         }
         
          /// <summary>

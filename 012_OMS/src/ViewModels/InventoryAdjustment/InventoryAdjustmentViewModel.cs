@@ -642,9 +642,11 @@ namespace OMS.ViewModels.InventoryAdjustment
 
             await InitColumnPicker();
 
-            // The busy indicator is turned on here and turned off only at the end, so an exception
-            // in any branch leaves it on.
+            // The busy indicator is turned on here and turned off in finally, so it is also cleared
+            // when any branch throws.
             this.Wait();
+            try
+            {
             var accounts = await _accountService.SearchByDefaultTypes(new List<DefaultChartOfAccountTypes>
             {
                 DefaultChartOfAccountTypes.OtherCurrentAssets,
@@ -844,8 +846,11 @@ namespace OMS.ViewModels.InventoryAdjustment
             // and ShowOnlyNotValidItems refresh this view, so the view is null until this point.
             OrderItemsView = CollectionViewSource.GetDefaultView(InventoryAdjustments);
             OrderItemsView.Filter = FilterItems;
-
-            this.Wait(false);
+            }
+            finally
+            {
+                this.Wait(false);
+            }
             return true;
         }
 
@@ -1012,6 +1017,7 @@ namespace OMS.ViewModels.InventoryAdjustment
                 {
                     _inventoryAdjustments.Remove(item);
                 }
+                UpdateRowNumbers();
                 RevalidateItems();
                 RaisePropertiesChanged();
             }
@@ -1043,6 +1049,10 @@ namespace OMS.ViewModels.InventoryAdjustment
                 // does not set off per-row work; ReleaseSuppressedViewModels lifts this before the
                 // rows are shown.
                 _suppressViewModelManager.AddSuppressedViewModel(this);
+                var vms = new List<InventoryAdjustmentItemViewModel>();
+                var index = -1;
+                try
+                {
                     
                 var createNewObjectResult =
                     await _inventoryAdjustmentService.CreateByInfo(createResult.Result,
@@ -1050,8 +1060,7 @@ namespace OMS.ViewModels.InventoryAdjustment
                 // New rows go in where the first placeholder row is. If there is no placeholder
                 // row, IndexOf returns -1.
                 var emptyItem = InventoryAdjustments.FirstOrDefault(x => x.IsEmptyItem);
-                var index = InventoryAdjustments.IndexOf(emptyItem);
-                var vms = new List<InventoryAdjustmentItemViewModel>();
+                index = InventoryAdjustments.IndexOf(emptyItem);
                 await Async(() =>
                 {
                     foreach (var item1 in createNewObjectResult.Items)
@@ -1078,9 +1087,12 @@ namespace OMS.ViewModels.InventoryAdjustment
                     }
                 });
 
-                // This release is skipped if an exception is thrown above, because only the busy
-                // indicator is reset in finally.
-                _suppressViewModelManager.ReleaseSuppressedViewModels();
+                }
+                finally
+                {
+                    // The release runs in finally, so it also happens when an exception is thrown above.
+                    _suppressViewModelManager.ReleaseSuppressedViewModels();
+                }
 
                 this.Wait(false);
                 InventoryAdjustments.InsertRange(vms, index);

@@ -359,10 +359,11 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         {
             if (CycleCounts == null) return;
             // Zero or a negative value is stored as null, which means unlimited rows per sheet.
-            // Unlike the other setters this never marks the screen dirty, so a change made only
-            // here does not enable the unsaved-changes prompt.
+            // Like the other setters this marks the screen dirty, so a change made only here
+            // enables the unsaved-changes prompt.
             CycleCounts.MaxLinesPerSheet = value > 0 ? value : null;
             RaisePropertyChanged(() => CycleCountMaxRowsPerSheet);
+            MarkDirty();
         }
     }
 
@@ -656,6 +657,11 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
             CycleCounts.ActiveDayInterval = value > 0 ? value : null;
             RaisePropertyChanged(() => CycleCountActiveDayInterval);
             MarkDirty();
+            RaisePropertyChanged(() => CycleCountScheduleSummary);
+            RaisePropertyChanged(() => CycleCountScheduleValidationMessage);
+            RaisePropertyChanged(() => HasCycleCountScheduleValidationMessage);
+            RaisePropertyChanged(() => IsConfigurationComplete);
+            RaiseCanExecuteChanged();
         }
     }
 
@@ -670,6 +676,11 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
             CycleCounts.ScheduleStartDate = value?.Date;
             RaisePropertyChanged(() => CycleCountScheduleStartDate);
             MarkDirty();
+            RaisePropertyChanged(() => CycleCountScheduleSummary);
+            RaisePropertyChanged(() => CycleCountScheduleValidationMessage);
+            RaisePropertyChanged(() => HasCycleCountScheduleValidationMessage);
+            RaisePropertyChanged(() => IsConfigurationComplete);
+            RaiseCanExecuteChanged();
         }
     }
 
@@ -909,15 +920,21 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         // makes bound controls write back; this flag keeps those echoes from flagging the freshly
         // loaded record as edited.
         _isApplyingLoadedSettings = true;
-        // A warehouse with nothing saved gets an empty record tied to its id, so a first save
-        // creates settings for that warehouse rather than an unowned one.
-        Settings = await _settingsService.Load(warehouseId) ?? new WarehouseInventoryCountAutomationSettingsDto { WarehouseId = SelectedWarehouse.Id.Value };
-        RaiseShortShippedShape();
-        RaiseCycleCountShape();
-        // Runs after RaiseCycleCountShape so the schedule panel and weekday toggles re-read the
-        // new record instead of keeping the values of the previous warehouse.
-        RaiseCycleCountScheduleAndZeroStockShape();
-        _isApplyingLoadedSettings = false;
+        try
+        {
+            // A warehouse with nothing saved gets an empty record tied to its id, so a first save
+            // creates settings for that warehouse rather than an unowned one.
+            Settings = await _settingsService.Load(warehouseId) ?? new WarehouseInventoryCountAutomationSettingsDto { WarehouseId = SelectedWarehouse.Id.Value };
+            RaiseShortShippedShape();
+            RaiseCycleCountShape();
+            // Runs after RaiseCycleCountShape so the schedule panel and weekday toggles re-read the
+            // new record instead of keeping the values of the previous warehouse.
+            RaiseCycleCountScheduleAndZeroStockShape();
+        }
+        finally
+        {
+            _isApplyingLoadedSettings = false;
+        }
         // Cleared only after the flag is reset, so the loaded record starts clean even if
         // something had marked it dirty before the load.
         HasUnsavedChanges = false;

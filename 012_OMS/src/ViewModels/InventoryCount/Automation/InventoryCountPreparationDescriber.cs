@@ -48,7 +48,7 @@ namespace OMS.ViewModels.InventoryCount.Automation {
                 ? "Prepare the count for " + Day(pending[0].TargetCountDate) + "?"
                 : "Prepare counts for these " + pending.Count + " days?");
 
-            foreach (var occurrence in pending) {
+            foreach (var occurrence in pending.Count > 1 ? pending : new List<InventoryCountPlannedOccurrenceDto>()) {
                 // Indented slightly, so the list reads as a list rather than as the next
                 // paragraph.
                 sb.AppendLine("    " + Day(occurrence.TargetCountDate));

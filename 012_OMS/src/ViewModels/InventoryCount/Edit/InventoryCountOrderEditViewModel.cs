@@ -108,6 +108,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         private bool _adjusted;
         private bool _notAdjusted;
         private bool _canShowChannels;
+        private bool _scanHandlersRegistered;
         private bool _isGeneratingAvailable;
         private int _prefillTypeRowCount;
         private bool _countingFinished;
@@ -650,6 +651,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = itemIds, WarehouseId = Warehouse?.Id });
 
                 var overrideDescription = false;
+                var logRows = new List<InventoryCountOrderItemViewModel>();
 
                 foreach (var log in logs)
                 {
@@ -665,6 +667,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                         // OrderItems.First throws if there is no empty row left.
                         var item = items.First(x => x.Id == log.ItemId);
                         var firstEmptyItem = OrderItems.First(x => x.IsEmptyItem);
+                        logRows.Add(firstEmptyItem);
                         await firstEmptyItem.SetItemByLog(item, log, overrideDescription);
                         firstEmptyItem.CountedQty = log.ScannedQty;
                         firstEmptyItem.ScannedQty = log.ScannedQty;
@@ -672,7 +675,9 @@ namespace OMS.ViewModels.InventoryCount.Edit
                     }
                     else
                     {
+                        orderItem.ScannedQty ??= 0.0M;
                         orderItem.ScannedQty = orderItem.ScannedQty + log.ScannedQty;
+                        logRows.Add(orderItem);
 
                         orderItem.CountedQty = orderItem.ScannedQty;
                         orderItem.CountingFinished = true;
@@ -689,11 +694,12 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 // We assume, that Model.Id came from server
                 _inputId = Model.Id!.Value;
 
-                // A log is linked to the first saved row with the same item, even when several
-                // rows differ only by location.
+                // Each log is linked to the saved row it was applied to, found by UniqueIdentifier.
+                var logIndex = 0;
                 foreach (var log in logs)
                 {
-                    var model = Model.Items.FirstOrDefault(x => x.Item.Id == log.ItemId);
+                    var row = logRows[logIndex++];
+                    var model = Model.Items.FirstOrDefault(x => x.UniqueIdentifier == row.Model.UniqueIdentifier);
                     log.EntityId = model!.Id.Value;
                 }
 
@@ -885,8 +891,8 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
         /// <summary>
         /// Keeps the first row of each item/location group, gives it the merged count, removes the
-        /// others and carries their counters over without duplicates. The match ignores pallet,
-        /// although the merge groups are built by item, location and pallet.
+        /// others and carries their counters over without duplicates. Rows are matched the same
+        /// way the merge groups are built: by item, location and pallet.
         /// </summary>
         public void ApplyMergeResult(IList<InventoryCountOrderMergeItemsPanelResultModel> items)
         {
@@ -895,7 +901,8 @@ namespace OMS.ViewModels.InventoryCount.Edit
             foreach (var item in items)
             {
                 var mergedItems = OrderItems.Where(x => !x.IsEmptyItem && x.Location != null
-                    && x.SelectedItem.Id == item.Item.Id && x.Location.Id == item.LocationId)
+                    && x.SelectedItem.Id == item.Item.Id && x.Location.Id == item.LocationId
+                    && x.Pallet?.Id == item.PalletId && x.InventoryAdjustment == null && x.CountedQty.HasValue)
                     .ToList();
 
                 // First() throws if the rows of a merge group have since been removed.
@@ -988,10 +995,14 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
             await AddItemsPanel.Initialize();
             await ScanItemsDetailedPanelViewModel.Initialize();
-            ScanItemsDetailedPanelViewModel.Saved.Add(new EventHandler<EventArgs>(ScanItemsDetailedPanelViewModelOnAddedItems));
-            ScanItemsDetailedPanelViewModel.Deleted.Add(new EventHandler<GenericEventArgs<IList<ScanExceptionDto>>>(ScanItemsDetailedPanelViewModelOnDeleted));
+            if (!_scanHandlersRegistered)
+            {
+                _scanHandlersRegistered = true;
+                ScanItemsDetailedPanelViewModel.Saved.Add(new EventHandler<EventArgs>(ScanItemsDetailedPanelViewModelOnAddedItems));
+                ScanItemsDetailedPanelViewModel.Deleted.Add(new EventHandler<GenericEventArgs<IList<ScanExceptionDto>>>(ScanItemsDetailedPanelViewModelOnDeleted));
 
-            Messenger.Register<ScanItemModel>(EventMessageTypes.ItemScanned, HandleItemScanned, this);
+                Messenger.Register<ScanItemModel>(EventMessageTypes.ItemScanned, HandleItemScanned, this);
+            }
 
             await InitColumnPicker();
             return result;
@@ -1050,7 +1061,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
             try
             {
                 Wait(true);
-                return await SaveBase(false, true);
+                return await SaveBase(false);
             }
             finally
             {
@@ -1317,8 +1328,8 @@ namespace OMS.ViewModels.InventoryCount.Edit
         }
 
         /// <summary>
-        /// Refreshing re-runs full initialization, which registers the scan panel handlers and the
-        /// messenger subscription again.
+        /// Refreshing re-runs full initialization; the scan panel handlers and the messenger
+        /// subscription are registered only once.
         /// </summary>
         protected override async Task RefreshDataInternal(bool externalRefresh = false)
         {

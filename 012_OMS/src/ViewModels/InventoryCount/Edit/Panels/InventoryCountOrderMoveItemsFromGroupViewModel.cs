@@ -40,7 +40,15 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
         /// Validated to stay between 0 and AvailableQty.
         /// </summary>
         [NumericRangeRule(MinValue = 0, MaxValueOppositeProperty = nameof(AvailableQty), ErrorMessagePattern = "Move Qty should be in the range of {0} to {1}.")]
-        public decimal? MoveQty => _moveQty;
+        public decimal? MoveQty
+        {
+            get => _moveQty;
+            set
+            {
+                if (SetProperty(() => MoveQty, ref _moveQty, value) && ItemsFrom != null)
+                    UpdateItemsMoveQty();
+            }
+        }
 
         public ObservableCollection<InventoryCountOrderMoveItemsFromItemViewModel> ItemsFrom { get => _itemsFrom; set => SetProperty(() => ItemsFrom, ref _itemsFrom, value); }
 

@@ -143,7 +143,7 @@ public class InventoryCountOrderMoveItemsPanelViewModel : DetailedPanelViewModel
 
     /// <summary>
     /// This runs fire-and-forget from InitData, so ItemsView stays null until it finishes.
-    /// RefreshView, triggered by a search change, would fail before then.
+    /// RefreshView, triggered by a search change, does nothing before then.
     /// </summary>
     private async Task InitItems()
     {
@@ -225,8 +225,8 @@ public class InventoryCountOrderMoveItemsPanelViewModel : DetailedPanelViewModel
     {
         // Changing the search clears every selection, including rows that stay visible, so hidden
         // rows are never saved by accident.
-        _items.ForEach(x => x.Selected = false);
-        ItemsView.Refresh();
+        _items?.ForEach(x => x.Selected = false);
+        ItemsView?.Refresh();
     }
 
     private void OpenSaleOrder(long? id)

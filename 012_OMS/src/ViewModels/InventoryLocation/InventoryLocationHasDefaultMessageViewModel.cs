@@ -71,7 +71,7 @@ public class InventoryLocationHasDefaultMessageViewModel : EditViewModel<IList<l
         // cancelled.
         if (sfd.ShowDialog() is true)
         {
-            var stream = await _reportDataSourceService.BuildLocationsAsDefaultExcelReport(_ids);
+            await using var stream = await _reportDataSourceService.BuildLocationsAsDefaultExcelReport(_ids);
             await using (var fileStream = File.Create(sfd.FileName))
             {
                 // The report stream may be left at its end after being written, so it is rewound

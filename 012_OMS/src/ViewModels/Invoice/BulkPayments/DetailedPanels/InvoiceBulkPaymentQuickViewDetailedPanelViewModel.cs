@@ -216,8 +216,8 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
         // than one per item.
         Items = new ObservableRangeCollection<InvoiceBulkPaymentDetailedPaymentItemViewModel>(items);
 
-        // Cash wins over checks, and checks over cards; if none has entries, _paymentType keeps
-        // whatever value it already held.
+        // Cash wins over checks, and checks over cards; if none has entries, _paymentType goes
+        // back to its default value.
         if (Model?.InCash?.Any() == true)
         {
             _paymentType = PaymentType.Cash;
@@ -244,6 +244,10 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
         {
             _paymentType = PaymentType.CreditCard;
         }
+        else
+        {
+            _paymentType = default;
+        }
 
         // Raised explicitly because PaymentType reads a backing field that is set without
         // notification.
@@ -253,7 +257,9 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
     protected override void ClearDataInternal()
     {
         Model = null;
+        _customer = null;
         CustomerName = null;
+        Items = null;
         Cash = null;
         PaymentId = null;
         // PaymentId drives the attachment source, so attachment visibility is refreshed after it

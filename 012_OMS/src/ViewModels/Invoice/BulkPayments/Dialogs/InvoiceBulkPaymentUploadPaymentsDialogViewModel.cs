@@ -212,15 +212,17 @@ public partial class InvoiceBulkPaymentUploadPaymentsDialogViewModel : Validatio
         var viewModels = new List<InvoiceBulkPaymentUploadPaymentsDialogItemViewModel>();
 
         var usedModels = new List<AmazonPaymentInfoModel>();
-        // Each invoice found by the search takes the first uploaded row whose invoice number or PO
-        // matches it. A row with an empty invoice number or PO cannot match on that field. An
+        // Each invoice found by the search takes the first uploaded row whose invoice number
+        // matches it, or failing that the first row whose PO matches it. A row with an empty
+        // invoice number or PO cannot match on that field. An
         // invoice gets no item when that first row has already been used by an earlier invoice or
         // is flagged as an error, even if a later row would match. The search does not move on to
         // the next candidate.
         foreach (var item in items)
         {
             var paymentModel = model.Payments.FirstOrDefault(x =>
-                !string.IsNullOrEmpty(x.InvoiceNumber) && x.InvoiceNumber == item.Number ||
+                !string.IsNullOrEmpty(x.InvoiceNumber) && x.InvoiceNumber == item.Number) ??
+                model.Payments.FirstOrDefault(x =>
                 !string.IsNullOrEmpty(x.CustomerPO) && x.CustomerPO == item.CustomerPO);
 
             if (paymentModel != null && !usedModels.Contains(paymentModel) && !paymentModel.Error)
@@ -405,6 +407,6 @@ public partial class InvoiceBulkPaymentUploadPaymentsDialogViewModel : Validatio
         // Fields are reset directly, so properties are raised to update the bound filter controls.
         // After that, the view is re-filtered.
         RaisePropertiesChanged();
-        Items.Refresh();
+        Items?.Refresh();
     }
 }

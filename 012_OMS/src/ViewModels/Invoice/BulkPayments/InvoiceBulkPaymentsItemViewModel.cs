@@ -271,6 +271,8 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 			{
 				_selected = true;
 				RaisePropertyChanged(() => Selected);
+				Validate(() => CreditAmount);
+				Validate(() => Payment);
 			}
 			decimal openBalance = OpenBalance;
 			decimal? num2 = Payment;

@@ -65,6 +65,11 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             // With no list passed in, every selected row is redistributed. When Items is null and
             // no list is given, items is null and the loop throws.
             var items = selectedItems ?? Items?.Where(x => x.Selected).ToList();
+            // Selected rows outside the passed list keep their amounts, so only the remainder is distributed.
+            if (selectedItems != null && Items != null)
+            {
+                writeOffToDistribute -= Items.Where(x => x.Selected && x.WriteOffAmount.HasValue && !selectedItems.Contains(x)).Sum(x => x.WriteOffAmount.Value);
+            }
 
             foreach (var selectedItem in items)
             {

@@ -53,7 +53,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             await AskForPayment();
             var company = await _companySettingsProvider.Get();
             var result = await this.SetModelCustomerCore(customer);
-            if (company.UsePaymentCreditHold == true)
+            if (result && company.UsePaymentCreditHold == true)
             {
                 // With payment credit hold on, a positive credit amount sends the view straight
                 // into payment processing with the balance raised by that credit. For example, a
@@ -122,17 +122,17 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                         continue;
                     }
 
+                    currentOpenBalanceAmount = invoiceListItemViewModel.OpenBalance;
+                    paidAmount = invoiceListItemViewModel.PaidAmount;
+
                     if (payment == null)
                     {
-                        currentOpenBalanceAmount = invoiceListItemViewModel.OpenBalance;
-                        paidAmount = invoiceListItemViewModel.PaidAmount;
                         discount = invoiceListItemViewModel.DiscountAmount ?? 0;
                         creditAmount = invoiceListItemViewModel.CreditAmount ?? 0;
                     }
 
-                    // When the invoice already has a related payment, the balances start from
-                    // zero, so the open balance goes negative by the applied amount instead of
-                    // being reduced from the item's current value.
+                    // The balances start from the item's current values, so the open balance is
+                    // reduced and the paid amount raised by the applied amount.
                     currentOpenBalanceAmount -= credit.Invoice.Payment + credit.Invoice.Credit;
                     paidAmount += credit.Invoice.Payment + credit.Invoice.Credit;
 

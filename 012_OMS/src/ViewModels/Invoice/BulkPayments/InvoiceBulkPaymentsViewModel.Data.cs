@@ -148,8 +148,8 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                 }
 
                 NoItems = Items.Count == 0;
-                // CanLoad is set back only on success; if loading throws, it stays false and later
-                // searches just queue.
+                // CanLoad is set back here on success so a queued rerun can start; if loading
+                // throws, the finally block sets it back instead.
                 CanLoad = true;
 
                 if (RefreshSearch)
@@ -160,6 +160,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             }
             finally
             {
+                CanLoad = true;
                 Wait(false);
             }
 

@@ -47,9 +47,9 @@ namespace OMS.ViewModels.Invoice.Edit
         }
         public override void ApplyDiscount(decimal rate, ref decimal? original, bool taxable, decimal? discountAmount = null)
         {
-            // Sub items with a saved group match on the footer's Id; unsaved groups fall back to
+            // Sub items with a saved group match on the footer's GroupId; unsaved groups fall back to
             // TempGroupId, so the match still works before the group has a database id.
-            var subItems = ParentViewModel.OrderItems.Where(x => x is InvoiceGroupSubItemViewModel viewModel && ((Id != null && viewModel.GroupId == Id) || (Id == null && viewModel.TempGroupId == TempGroupId))).ToList();
+            var subItems = ParentViewModel.OrderItems.Where(x => x is InvoiceGroupSubItemViewModel viewModel && ((GroupId != null && viewModel.GroupId == GroupId) || (GroupId == null && viewModel.TempGroupId == TempGroupId))).ToList();
             foreach (var container in subItems)
             {
                 container.DiscountAppliedToGroup = true;
@@ -88,7 +88,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 {
                     DiscountAmount = result.DiscountAmount;
                     RaisePropertiesChanged();
-                    var subItems = ParentViewModel.OrderItems.Where(x => x is InvoiceGroupSubItemViewModel viewModel && ((Id != null && viewModel.GroupId == Id) || (Id == null && viewModel.TempGroupId == TempGroupId))).ToList();
+                    var subItems = ParentViewModel.OrderItems.Where(x => x is InvoiceGroupSubItemViewModel viewModel && ((GroupId != null && viewModel.GroupId == GroupId) || (GroupId == null && viewModel.TempGroupId == TempGroupId))).ToList();
                     var discountAmount = result.DiscountAmount;
                     // The cast throws if DiscountRate is null, so an applied discount must always
                     // carry a rate.
@@ -99,7 +99,7 @@ namespace OMS.ViewModels.Invoice.Edit
         }
         public override void OpenDiscount()
         {
-            var subItems = ParentViewModel.OrderItems.Where(x => x is InvoiceGroupSubItemViewModel viewModel && ((Id != null && viewModel.GroupId == Id) || (Id == null && viewModel.TempGroupId == TempGroupId))).ToList();
+            var subItems = ParentViewModel.OrderItems.Where(x => x is InvoiceGroupSubItemViewModel viewModel && ((GroupId != null && viewModel.GroupId == GroupId) || (GroupId == null && viewModel.TempGroupId == TempGroupId))).ToList();
             ViewParams["DiscountPriceInitParam"] = new DiscountPriceInitParam
             {
                 CanDelete = true,
@@ -148,7 +148,7 @@ namespace OMS.ViewModels.Invoice.Edit
             if (IsDiscountApplied)
             {
                 // Totals a discount already loaded on the sub items, without recomputing it. This
-                // filter matches on GroupId, while the other methods match on Id.
+                // filter matches on GroupId, as the other methods do.
                 var subItems = ParentViewModel.OrderItems.Where(x => x is InvoiceGroupSubItemViewModel viewModel && ((GroupId != null && viewModel.GroupId == GroupId) || (GroupId == null && viewModel.TempGroupId == TempGroupId))).ToList();
                 DiscountAmount = subItems.Sum(x => x.DiscountAmount);
                 RaisePropertiesChanged();

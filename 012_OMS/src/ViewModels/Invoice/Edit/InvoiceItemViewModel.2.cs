@@ -152,7 +152,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 var changed = SetProperty(() => SelectedPriceLevelRate, ref _selectedPriceLevelRate, value);
 
-                if (changed)
+                if (changed && SelectedPriceLevelRate != null)
                 {
                     // The price level and rate are set first, so the discount below works from the
                     // new rate.

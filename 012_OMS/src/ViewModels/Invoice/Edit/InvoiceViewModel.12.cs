@@ -87,9 +87,13 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     protected override async Task<bool> InitializeInternal()
     {
         // Registers this view model as suppressed until ReleaseSuppressedViewModels runs at the
-        // end, so every step in between runs while it is suppressed. An exception before the
-        // release leaves it registered.
+        // end, so every step in between runs while it is suppressed. The release runs in a
+        // finally block, so an exception in between still releases it.
         _suppressViewModelManager.AddSuppressedViewModel(this);
+
+        bool result;
+        try
+        {
 
         // The base start makes the model and attaches the events before anything writes to it.
         await base.InitializeInternal();
@@ -147,7 +151,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
 
         // Loads the invoice or invoices. The panels, journal entry and sorting below run after
         // this call, so they see the loaded order.
-        var result = await _invoiceInitManager.Init(this);
+        result = await _invoiceInitManager.Init(this);
 
         // Registered after the invoice load, so task-count updates sent during Init do not reach
         // UpdateTasksCount.
@@ -191,7 +195,11 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
             }
         }
 
-        _suppressViewModelManager.ReleaseSuppressedViewModels();
+        }
+        finally
+        {
+            _suppressViewModelManager.ReleaseSuppressedViewModels();
+        }
 
 #pragma warning disable VSTHRD110
         // Started after the suppression is released and not awaited. Task counts can fill in after

@@ -290,7 +290,7 @@ namespace OMS.ViewModels.Invoice.Edit
         private void ShowTrackingInfo()
         {
             // An empty shipment list opens nothing.
-            if (Model?.ShipOrderIds?.ToList().Count == 0)
+            if (Model?.ShipOrderIds == null || Model.ShipOrderIds.ToList().Count == 0)
             {
                 return;
             }

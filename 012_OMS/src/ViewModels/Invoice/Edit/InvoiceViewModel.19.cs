@@ -282,8 +282,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 {
                     // Saves the Model that SaveBase already filled with items, expenses, custom
                     // data and journal entries, now with the reason and ship-order choice from the
-                    // panel. A contract lock refusal is not caught here, so it propagates out of
-                    // this fire-and-forget task.
+                    // panel.
                     await _invoiceService.Save(Model, actionManagerResult.Reason,
                         actionManagerResult.DontRevertRelatedShipOrders);
                 }
@@ -301,6 +300,18 @@ namespace OMS.ViewModels.Invoice.Edit
                     Wait(false);
                     return;
                 } 
+                catch (RequestException exception) when (exception.IsContractLockBlocked)
+                {
+                    await ShowContractLockRefusal(exception.Message);
+                    Wait(false);
+                    return;
+                }
+                catch (RequestException exception)
+                {
+                    _messageDialog.Show(exception.Message, MessageType.Error);
+                    Wait(false);
+                    return;
+                }
             }
             else if (actionManagerResult.NextAction == ActionsManagerNextAction.Approve)
             {
@@ -311,6 +322,12 @@ namespace OMS.ViewModels.Invoice.Edit
                 }
                 catch (RequestException exception)
                     when (exception.HasError(nameof(ActionFailType.CustomerPoRequired)))
+                {
+                    _messageDialog.Show(exception.Message, MessageType.Error);
+                    Wait(false);
+                    return;
+                }
+                catch (RequestException exception)
                 {
                     _messageDialog.Show(exception.Message, MessageType.Error);
                     Wait(false);

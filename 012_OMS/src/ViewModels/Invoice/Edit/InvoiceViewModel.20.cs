@@ -432,7 +432,8 @@ namespace OMS.ViewModels.Invoice.Edit
         /// </summary>
         public async Task InitMerchantPayment(MerchantPaymentInitModel model)
         {
-            await QuickSave(null);
+            if (!await QuickSave(null))
+                return;
             model.BusinessObjectType = BusinessObjectType.Invoice;
             model.OrderId = Model.Id;
             model.OrderNumber = Model.Number;

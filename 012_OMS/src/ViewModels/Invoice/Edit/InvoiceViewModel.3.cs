@@ -189,6 +189,7 @@ public partial class InvoiceViewModel
         // Consignment lines are filtered out above, so only lines the user agreed to lose reach
         // this loop; whole groups are expanded here.
         var itemsToDelete = new List<InvoiceItemViewModel>();
+        var headersToUpdate = new List<InvoiceGroupItemViewModel>();
         foreach (var deletedItem in deletedItems)
         {
             // Deleting a group header removes the entire group: every sub item, the footer and the
@@ -234,7 +235,7 @@ public partial class InvoiceViewModel
                 {
                     var relatedGroupFooter = OrderItems.First(
                         x => x is InvoiceGroupFooterItemViewModel t
-                             && t.GroupId == subItem.GroupId);
+                             && t.TempGroupId == subItem.TempGroupId);
                     var relatedGroupItems = new List<InvoiceItemViewModel>
                     {
                         relatedGroupHeader,
@@ -247,10 +248,10 @@ public partial class InvoiceViewModel
                 else
                 {
                     // With siblings remaining, the header recalculates its quantity from the sub
-                    // items. This runs before RemoveRange, so the deleted item is still present in
-                    // OrderItems at that point.
+                    // items. This runs after RemoveRange, so the deleted item is no longer present
+                    // in OrderItems at that point.
                     itemsToDelete.Add(deletedItem);
-                    ((InvoiceGroupItemViewModel)relatedGroupHeader).UpdateGroupItemsQty();
+                    headersToUpdate.Add((InvoiceGroupItemViewModel)relatedGroupHeader);
                 }
             }
             else if (deletedItem != null)
@@ -268,6 +269,7 @@ public partial class InvoiceViewModel
         // Row numbers, totals, counts and the discount flag all depend on the current lines, so
         // they are refreshed only after the removal.
         OrderItems.RemoveRange(itemsToDelete);
+        headersToUpdate.Distinct().ToList().ForEach(x => x.UpdateGroupItemsQty());
         UpdateRowNumbers();
 
         UpdateTotal();

@@ -358,9 +358,8 @@ namespace OMS.ViewModels.Invoice.Edit
             }
 
             Wait(false);
-            // Returns true whenever the save was attempted, even if SaveBase failed; only the
-            // payment break returns false.
-            return true;
+            // Returns the outcome of SaveBase; the payment break also returns false.
+            return result;
         }
 
         private void InvoiceActionsManagerPanelViewModel_Saved(object sender, EventArgs e)

@@ -229,7 +229,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 if (OrderItems.First(x =>
                                     x is InvoiceGroupItemViewModel header &&
-                                    (header.Id == subItem.GroupId || header.TempGroupId != Guid.Empty &&
+                                    (header.Id.HasValue && header.Id == subItem.GroupId || header.TempGroupId != Guid.Empty &&
                                     header.TempGroupId == subItem.TempGroupId))
                                 .IsDiscountApplied)
                 {

@@ -336,7 +336,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                         items.Add(group);
                         // Children are matched against the header's Id. A group whose items have
                         // no Id yet gets no children and only a header and footer.
-                        var children = transactionItems.Where(x => x.GroupId == item.Id).ToList();
+                        var children = transactionItems.Where(x => item.Id != null && x.GroupId == item.Id).ToList();
                         foreach (var child in children)
                         {
                             var vm = DependencyLocatorBase.DependencyContainer
@@ -461,7 +461,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                 // A footer shows a group discount only when every child row of its group carries
                 // the group-applied discount; the footer takes the first child's rate. Saved
                 // groups match on GroupId, and unsaved groups match on TempGroupId. A group with
-                // no children has All() true, and then First() throws, which ends in the catch.
+                // no children shows no group discount.
                 foreach (var item in viewModel.OrderItems.Where(x => x is InvoiceGroupFooterItemViewModel).ToList())
                 {
                     var footer = (InvoiceGroupFooterItemViewModel)item;
@@ -469,7 +469,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                         (footer.GroupId != null && copy.GroupId == footer.GroupId) ||
                         (footer.GroupId == null && copy.TempGroupId == footer.TempGroupId)))
                     .ToList();
-                    if (groupItems.All(x => x.DiscountAppliedToGroup))
+                    if (groupItems.Count > 0 && groupItems.All(x => x.DiscountAppliedToGroup))
                     {
                         footer.IsDiscountApplied = true;
                         footer.DiscountRate = groupItems.First().DiscountRate;

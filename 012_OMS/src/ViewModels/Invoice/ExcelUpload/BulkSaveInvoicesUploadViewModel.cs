@@ -37,6 +37,7 @@ public class BulkSaveInvoicesUploadViewModel : EditViewModel
     private bool _processing;
     private bool _completed;
     private string _progressMessage;
+    private int _checkingState;
 
     public BulkSaveInvoicesUploadViewModel(IValidationManager validationManager, ViewParams viewParams,
         NavigationManager navigationManager, Messenger messenger,
@@ -148,12 +149,27 @@ public class BulkSaveInvoicesUploadViewModel : EditViewModel
         StartTimer();
         // Not awaited; progress is read through the status polling instead, so Save returns at
         // once.
-        _invoiceService.BulkCreate(new BulkCreateInvoicesProgressBarModel
+        RunBulkCreate(new BulkCreateInvoicesProgressBarModel
         {
             Items = InputModel,
             ActionIdentifier = ActionIdentifier
         }).Forget();
         return Task.FromResult(true);
+    }
+
+    private async Task RunBulkCreate(BulkCreateInvoicesProgressBarModel model)
+    {
+        try
+        {
+            await _invoiceService.BulkCreate(model);
+        }
+        catch (Exception ex)
+        {
+            StopTimer();
+            Processing = false;
+            ProgressMessage = string.Empty;
+            _messageDialog.Show(ex.Message);
+        }
     }
 
     private void StartTimer()
@@ -188,10 +204,31 @@ public class BulkSaveInvoicesUploadViewModel : EditViewModel
     }
 
     /// <summary>
-    /// Runs from the timer on a pool thread; async void, so an exception here is not observed by
-    /// any caller.
+    /// Runs from the timer on a pool thread; a poll still running makes the next one skip, and an
+    /// exception ends only the current poll.
     /// </summary>
     private async void CheckState()
+    {
+        if (System.Threading.Interlocked.Exchange(ref _checkingState, 1) == 1)
+        {
+            return;
+        }
+
+        try
+        {
+            await CheckStateCore();
+        }
+        catch (Exception)
+        {
+            // The next timer tick polls again.
+        }
+        finally
+        {
+            System.Threading.Interlocked.Exchange(ref _checkingState, 0);
+        }
+    }
+
+    private async Task CheckStateCore()
     {
         ActionProgressModel = (await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier))?
             .FirstOrDefault();

@@ -63,6 +63,10 @@ public class InvoicesUploadPanelViewModel : DetailedPanelViewModel
         {
             _nameFilter = value;
             RaisePropertyChanged(() => NameFilter);
+            if (ItemsView != null)
+            {
+                RefreshFilter();
+            }
         }
     }
 

@@ -233,11 +233,12 @@ namespace OMS.ViewModels.Invoice.JournalEntry
         }
 
         /// <summary>
-        /// Makes new grid view models on every call and replaces the old ones without destroying
-        /// them.
+        /// Makes new grid view models on every call and destroys the old ones once replaced.
         /// </summary>
         private async Task InitJournalEntryGridViewModel()
         {
+            var oldCogsGridViewModel = COGSJournalEntryGridViewModel;
+            var oldLandedCostGridViewModel = LandedCostJournalEntryGridViewModel;
             COGSJournalEntryGridViewModel = await CreateAndInitializeGridViewModel(
                 InvoiceCOGSJournalEntryItemViewModels, "COGS");
             LandedCostJournalEntryGridViewModel = await CreateAndInitializeGridViewModel(
@@ -254,6 +255,9 @@ namespace OMS.ViewModels.Invoice.JournalEntry
             
             RaisePropertyChanged(() => COGSJournalEntryGridViewModel);
             RaisePropertyChanged(() => LandedCostJournalEntryGridViewModel);
+
+            oldCogsGridViewModel?.Destroy();
+            oldLandedCostGridViewModel?.Destroy();
         }
 
         private async Task<JournalEntryGridViewModel> CreateAndInitializeGridViewModel(

@@ -41,10 +41,9 @@ namespace OMS.ViewModels.Invoice.JournalEntry
         }
 
         /// <summary>
-        /// Comes from the backing field, which nothing shown here sets. It is separate from
-        /// Model.ChartOfAccount and so stays null.
+        /// Comes from the backing field when it is set, otherwise from Model.ChartOfAccount.
         /// </summary>
-        public ChartOfAccountShortInfoDto ChartOfAccount => _chartOfAccount;
+        public ChartOfAccountShortInfoDto ChartOfAccount => _chartOfAccount ?? Model.ChartOfAccount;
 
         public decimal? Amount => Model.Amount;
 

@@ -375,14 +375,24 @@ public class InvoiceReportsManager : IInvoiceReportsManager
         if (!saveResultValid)
             return;
 
-        // The exported packing slip paths are gathered here, but they are not passed into the
-        // e-mail parameters built below.
+        // The exported packing slip paths are gathered here and passed into the e-mail parameters
+        // built below.
         var additionalFiles = new List<string>();
+        var linkedSources = new List<LinkedAttachmentSourceModel>();
 
         if (model.Model.Id.HasValue)
         {
             var payment = await _paymentService.LoadPayments(new List<long> { model.Model.Id.Value }, withRefund: true);
             SetPaymentPartsToModel(model.Model, payment);
+
+            if (model.Model.OrderItems?.Any() == true)
+            {
+                linkedSources.AddRange(model.Model.OrderItems.Where(x => x.SaleOrderId.HasValue).Select(x => x.SaleOrderId).Distinct().Select(x => new LinkedAttachmentSourceModel
+                {
+                    LinkedSourceId = x,
+                    SourceType = StorageSourceType.SaleOrder,
+                }));
+            }
 
             var saleOrders = await _shipOrderService.LoadByInvoiceId(model.Model.Id.Value);
 
@@ -415,10 +425,20 @@ public class InvoiceReportsManager : IInvoiceReportsManager
 
                 var packingSlipPath = await _shipOrderPrintService.SaveReport(reportParameter);
                 additionalFiles.Add(packingSlipPath);
+                linkedSources.Add(new LinkedAttachmentSourceModel
+                {
+                    LinkedSourceId = order.Id,
+                    SourceType = StorageSourceType.ShipOrderPackingSlip
+                });
             }
         }
 
-        await _invoicePrintService.EmailReport(GetReportParamModel(model.Model, orderItems, expenses, printCurrency: true));
+        var modelParsed = GetReportParamModel(model.Model, orderItems, expenses, printCurrency: true);
+        modelParsed.AdditionalFiles = additionalFiles.ToArray();
+        modelParsed.LinkedSources = linkedSources.Where(x => x.LinkedSourceId.HasValue)
+            .Select(x => new KeyValuePair<long, StorageSourceType>(x.LinkedSourceId!.Value, x.SourceType)).ToList();
+
+        await _invoicePrintService.EmailReport(modelParsed);
     }
 
     private BaseOrderReportParam<Domain.Models.Invoice.InvoiceModel, InvoiceItemModel> GetReportParamModel(

@@ -515,9 +515,9 @@ namespace OMS.ViewModels.Invoice.QuickView
             // The attachments are synced before the counts, which read the expenses.
             await SyncAttachments();
             UpdateCounts();
-            // Marking the panel as changed after loading means CheckChangedAndQuickSave will ask
+            // A freshly loaded panel is not changed, so CheckChangedAndQuickSave will not ask
             // before closing or printing.
-            Changed = true;
+            Changed = false;
 
             // Serial numbers are loaded in the background and not awaited, so the panel shows
             // before they arrive.

@@ -678,9 +678,8 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             Model.ItemBarcodes.ToList().ForEach(x => x.Id = null);
 
             var item = await _itemService.AddItem(Model);
-            // Detaching uses Model.Id after the save. For a new item that Id may still be null,
-            // and 0 is passed instead.
-            _itemGroupService.DetachItem(Model.Id.GetValueOrDefault());
+            // Detaching uses the Id of the saved item, which a new item only gets from the save.
+            _itemGroupService.DetachItem(((long?)item.Id).GetValueOrDefault());
             Messenger.Send(EventMessageTypes.NEW, item);
             ClosePanel();
         }
@@ -747,9 +746,8 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             _isPreferredVendor = Model.AssignedVendor.Preferred;
         }
 
-        // A new item with no Id gets the default tax code. SupportTax still holds its previous
-        // value here, because _settings is read further down.
-        if (!Id.HasValue && SupportTax)
+        // A new item with no Id gets the default tax code when the company supports tax.
+        if (!Id.HasValue && (await _companySettingsProvider.Get()).SupportTax)
         {
             var taxCodes = await _taxCodeService.Search(new SearchFilterModel());
             Model.TaxCode = taxCodes.FirstOrDefault(c => c.Type == TaxCodeType.DefaultTaxCode);
@@ -1208,7 +1206,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     {
         // Only inventory and assembly items have stock data. Returning early here also protects
         // the Model.Id.Value calls that follow.
-        if(!SelectedItemType.HasValue || !SelectedItemType.IsInventoryOrAssembly()) 
+        if(!SelectedItemType.HasValue || !SelectedItemType.IsInventoryOrAssembly() || !Model.Id.HasValue) 
         {
             return;
         }
@@ -1358,17 +1356,15 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     private async Task<bool> SearchTaxCodesByName(SearchFilterModel filter)
     {
-        var data = await _taxCodeService.Search(filter.Search);
+        // Tax codes are loaded in one request, so requests for later pages are declined.
+        if (filter.Skip != 0)
+        {
+            return false;
+        }
 
-        if (filter.Skip == 0)
-        {
-            _taxCodes = new ObservableRangeCollection<TaxCodeDto>(data);
-            RaisePropertyChanged(() => TaxCodes);
-        }
-        else
-        {
-            TaxCodes.AddRange(data);
-        }
+        var data = await _taxCodeService.Search(filter.Search);
+        _taxCodes = new ObservableRangeCollection<TaxCodeDto>(data);
+        RaisePropertyChanged(() => TaxCodes);
 
         return data.Any();
     }

@@ -410,6 +410,10 @@ namespace OMS.ViewModels.Item.DetailedPanels
 
         private void OpenListCostHistory()
         {
+            if (_inputModel?.ItemId == null)
+            {
+                return;
+            }
             // The input model is passed through the shared ViewParams under the key "InputModel",
             // which the list cost history view reads after ShowListCostHistory.
             ViewParams["InputModel"] = new ItemListCostHistoryInputModel()

@@ -411,7 +411,8 @@ namespace OMS.ViewModels.Item.Dialogs
             if (failed.Count > 0)
             {
                 var problem = string.Format(failed.Count == 1 ? OMS.Resources.Dictionary.m_itemPricingConflictsFailedOne : OMS.Resources.Dictionary.m_itemPricingConflictsFailedMany,
-                    failed.Count, string.Join(NameSeparator, failed.Select(x => x.Customer.CustomerName)), failed[0].Error);
+                    failed.Count, string.Join(NameSeparator, failed.Select(x => x.Customer.CustomerName)),
+                    failed.Count == 1 ? failed[0].Error : string.Join(NameSeparator, failed.Select(x => x.Customer.CustomerName + ": " + x.Error)));
 
                 // The attempted choice could not be re-selected; distinguish that from the retryable failures.
                 var lost = failed.Where(x => unrestorable.Contains(x.Customer.CustomerId)).Select(x => x.Customer.CustomerName).ToList();

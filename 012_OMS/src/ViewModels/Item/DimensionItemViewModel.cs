@@ -78,7 +78,7 @@ public class DimensionItemViewModel : EditViewModel<ItemDimensionModel>
     /// edited item reports IsDimensionSet. ParentViewModel.ParentViewModel is null for a panel
     /// opened for several items without an edit view.
     /// </summary>
-    public bool DisableDimensionValidation => SelectedDimension == null || ParentViewModel.ParentViewModel.IsDimensionSet;
+    public bool DisableDimensionValidation => SelectedDimension == null || ParentViewModel.ParentViewModel?.IsDimensionSet == true;
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableDimensionValidation))]
     public DimensionValueDto SelectedDimensionValue
@@ -135,6 +135,7 @@ public class DimensionItemViewModel : EditViewModel<ItemDimensionModel>
         }
         else
         {
+            dimension = dimension.Where(c => !Dimensions.Any(d => d.Id == c.Id)).ToList();
             Dimensions.AddRange(dimension);
         }
 
@@ -172,10 +173,11 @@ public class DimensionItemViewModel : EditViewModel<ItemDimensionModel>
         }
         else
         {
+            dimensionValue = dimensionValue.Where(c => !DimensionValues.Any(d => d.Id == c.Id)).ToList();
             DimensionValues.AddRange(dimensionValue);
         }
         
-        // Always reports true, even when the filtered list is empty.
-        return true;
+        // Returns false when nothing new was found.
+        return dimensionValue.Any();
     }
 }

@@ -200,7 +200,7 @@ public class GenerateChildItemDimensionsViewModel : BaseViewModel
         }
         else
         {
-            DimensionValues.AddRange(result);
+            DimensionValues.AddRange(result.Skip(DimensionValues.Count));
         }
 
         return true;

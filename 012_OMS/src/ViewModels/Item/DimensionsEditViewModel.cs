@@ -38,7 +38,7 @@ public class DimensionsEditViewModel : DetailedPanelViewModel
 
     public DelegateCommand AddDimensionCommand => GetCommand(
         () => AddDimensionCommand,
-        AddDimension);
+        async () => await AddDimension());
 
     public DelegateCommand DeleteDimensionCommand => GetCommand(
         () => DeleteDimensionCommand,
@@ -67,11 +67,11 @@ public class DimensionsEditViewModel : DetailedPanelViewModel
     public long?[] ItemIds { get; private set; }
     public bool AddOnly { get; private set; } = false;
 
-    private void AddDimension()
+    private async Task AddDimension()
     {
         var model = DependencyLocatorBase.DependencyContainer.Resolve<DimensionItemViewModel>();
         model.ParentViewModel = this;
-        model.Initialize();
+        await model.Initialize();
         Items.Add(model);
 
         RaisePropertyChanged(() => IsEmptyList);
@@ -98,32 +98,31 @@ public class DimensionsEditViewModel : DetailedPanelViewModel
     /// A non-null param is the array of item ids being edited together. It switches the panel to
     /// add-only mode, which hides dimensions and values those items already have.
     /// </summary>
-    protected override Task InitData(object param)
+    protected override async Task InitData(object param)
     {
         if (param == null)
         {
-            return Task.CompletedTask;
+            return;
         }
         ItemIds = (long?[])param;
         Items = new ObservableCollection<DimensionItemViewModel>();
         for (int i = 0; i < DefaultDisplayedRowCount; i++)
         {
-            AddDimension();
+            await AddDimension();
         }
 
         AddOnly = true;
-        return Task.CompletedTask;
     }
 
-    protected override Task<bool> InitializeInternal()
+    protected override async Task<bool> InitializeInternal()
     {
         Items = new ObservableCollection<DimensionItemViewModel>();
         for (int i = 0; i < DefaultDisplayedRowCount; i++)
         {
-            AddDimension();
+            await AddDimension();
         }
 
-        return base.InitializeInternal();
+        return await base.InitializeInternal();
     }
 
     protected override bool CanSave()
@@ -175,13 +174,17 @@ public class DimensionsEditViewModel : DetailedPanelViewModel
 
     protected override async Task Save()
     {
-        // No try/finally: if the save throws, the wait state stays on and the panel stays open.
+        // If the save throws, the panel stays open.
         Wait(true);
-
-        List<ItemDimensionModel> model = GetModel();
-        await _itemService.SaveItemDimensionsAsync(model);
-
-        Wait(false);
+        try
+        {
+            List<ItemDimensionModel> model = GetModel();
+            await _itemService.SaveItemDimensionsAsync(model);
+        }
+        finally
+        {
+            Wait(false);
+        }
         ClosePanel();
     }
 
@@ -227,6 +230,7 @@ public class DimensionsEditViewModel : DetailedPanelViewModel
     {
         ItemIds = null;
         Items = null;
+        AddOnly = false;
         RaisePropertyChanged();
     }
     

@@ -227,13 +227,23 @@ namespace OMS.ViewModels.Item.Ecommerce
             // Dereferences Id.Value, so the selected channel must carry an Id; otherwise the call
             // throws before anything is sent.
             container.ChannelId = SelectedChannel.Id.Value;
+            ActionIdentifier = Guid.NewGuid();
             container.ActionIdentifier = ActionIdentifier;
             // Processing is set and polling starts before the create request is awaited, so
             // CanSave already blocks a second submit and progress shows while the request is in
             // flight.
             Processing = true;
             StartTimer();
-            await _ecommerceChannelListingService.CreateListings(container);
+            try
+            {
+                await _ecommerceChannelListingService.CreateListings(container);
+            }
+            catch (Exception)
+            {
+                StopTimer();
+                Processing = false;
+                throw;
+            }
         }
 
 
@@ -269,10 +279,22 @@ namespace OMS.ViewModels.Item.Ecommerce
         }
 
         /// <summary>
-        /// Runs on the timer's thread-pool thread as async void, so ticks can overlap and any
-        /// exception from the status call goes unobserved by callers.
+        /// Runs on the timer's thread-pool thread as async void, so ticks can overlap; an
+        /// exception from the status call is caught and the next tick polls again.
         /// </summary>
         private async void CheckState()
+        {
+            try
+            {
+                await CheckStateCore();
+            }
+            catch (Exception)
+            {
+                // The next tick polls again.
+            }
+        }
+
+        private async Task CheckStateCore()
         {
             var actionStatuses = await this._orderBulkActionStatusService.GetBulkActionStatus(this.ActionIdentifier);
             if (actionStatuses != null)
@@ -312,6 +334,7 @@ namespace OMS.ViewModels.Item.Ecommerce
             else if (ActionProgressModel?.Status == OMS.Shared.Common.Enums.BulkBackgroundActionStatus.Canceled)
             {
                 StopTimer();
+                Processing = false;
                 ProgressMessage = "Canceled";
             }
             else
@@ -399,8 +422,8 @@ namespace OMS.ViewModels.Item.Ecommerce
 
         protected override bool CanSave()
         {
-            // Blocks saving while a job is being submitted or polled; only the canceled or
-            // obsoleted-without-link paths reset Processing.
+            // Blocks saving while a job is being submitted or polled; only the canceled,
+            // obsoleted-without-link or failed-request paths reset Processing.
             if (this.Processing)
             {
                 return false;

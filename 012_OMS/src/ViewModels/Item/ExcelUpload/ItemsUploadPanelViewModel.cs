@@ -266,7 +266,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
 
         /// <summary>
         /// Filters combine with AND. Name and description use case-sensitive Contains. Blank or
-        /// whitespace filters are ignored. A null ItemName or Description on a row would throw when
+        /// whitespace filters are ignored. A row with a null ItemName or Description is hidden when
         /// that filter is set.
         /// </summary>
         private bool FilterItems(object obj)
@@ -277,12 +277,12 @@ namespace OMS.ViewModels.Item.ExcelUpload
             {
                 if (!string.IsNullOrWhiteSpace(NameFilter))
                 {
-                    isShow = item.ItemName.Contains(NameFilter);
+                    isShow = item.ItemName?.Contains(NameFilter) == true;
                 }
 
                 if (!string.IsNullOrWhiteSpace(DescriptionFilter))
                 {
-                    isShow = isShow && item.Description.Contains(DescriptionFilter);
+                    isShow = isShow && item.Description?.Contains(DescriptionFilter) == true;
                 }
 
                 if (UnlinkedOnlyFilter)

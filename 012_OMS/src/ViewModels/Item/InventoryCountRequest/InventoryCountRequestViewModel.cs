@@ -303,6 +303,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
                 Wait(true);
 
                 var items = await TryGetSelectedItems();
+                if (!items.Any()) return;
                 // The warehouse of the first loaded request decides which warehouse is kept when
                 // the selection spans several warehouses.
                 var warehouseId = items.First().WarehouseId;
@@ -338,6 +339,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
             {
                 Wait(true);
                 var items = await TryGetSelectedItems();
+                if (!items.Any()) return;
                 // Same warehouse rule as the count path: the first loaded request's warehouse
                 // wins.
                 var warehouseId = items.First().WarehouseId;

@@ -161,11 +161,8 @@ namespace OMS.ViewModels.Item.InventoryTransactionHistory {
         .MakePairs(x => x.RequestOrderId, x => (NameDto)x);
 
       foreach (var sltValuePair in ormByOrder) {
-        // Matches on AddedById alone, so only the first row with that id is updated; further rows
-        // from the same order keep an empty list.
-        var containerLoadOrderInventoryItem = Items.FirstOrDefault(x => x.AddedById == sltValuePair.Key);
-
-        if (containerLoadOrderInventoryItem != null) {
+        // Matches on AddedById alone, so every newly loaded row with that id is updated.
+        foreach (var containerLoadOrderInventoryItem in items.Where(x => x.AddedById == sltValuePair.Key)) {
           containerLoadOrderInventoryItem.SltOrders = sltValuePair.Value;
         }
       }

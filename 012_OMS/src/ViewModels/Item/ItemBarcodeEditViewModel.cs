@@ -284,9 +284,9 @@ namespace OMS.ViewModels.Item
             {
                 // The sibling list is copied before filtering, so changes the owner makes to
                 // Barcodes during the check do not disturb the enumeration.
-                result = ParentViewModel.Barcodes.ToList()
+                result = ParentViewModel?.Barcodes.ToList()
                     .Where(x => x != this).ToList()
-                    .All(x => x.Barcode != Barcode);
+                    .All(x => x.Barcode != Barcode) ?? true;
             }
             
             IsBarcodeUnique = result;
@@ -490,9 +490,9 @@ namespace OMS.ViewModels.Item
                         {
                             var imageData = await DependencyLocatorBase.DependencyContainer.Resolve<HttpClientFactory>().GetClient<OmsRemoteClient>().GetByteArrayAsync(result.Image);
                             
-                            // The stream is disposed when the callback ends, after FromStream has
-                            // run.
-                            await using var memoryStream = new System.IO.MemoryStream(imageData);
+                            // The stream stays open for the image's lifetime, as FromStream
+                            // requires.
+                            var memoryStream = new System.IO.MemoryStream(imageData);
 
                             image = System.Drawing.Image.FromStream(memoryStream);
                             

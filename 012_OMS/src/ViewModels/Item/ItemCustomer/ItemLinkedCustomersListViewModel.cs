@@ -146,6 +146,10 @@ public partial class ItemLinkedCustomersListViewModel : ListViewModel<ItemLinked
             ? $"{conflictedCustomerNames.Count} customer{(conflictedCustomerNames.Count == 1 ? string.Empty : "s")} {(conflictedCustomerNames.Count == 1 ? "has" : "have")} conflicting prices for this item. " +
               "Review pricing to choose which prices to keep."
             : null;
+        RaisePropertyChanged(() => HasPricingConflicts);
+        RaisePropertyChanged(() => PricingConflictCount);
+        RaisePropertyChanged(() => ConflictedCustomerNames);
+        RaisePropertyChanged(() => PricingConflictWarning);
         // Lets the containing tab re-evaluate its validation marker after the conflict state
         // changes.
         ParentViewModel?.ParentViewModel?.RefreshTabValidation();

@@ -133,7 +133,7 @@ namespace OMS.ViewModels.Item
 
             SellingCartonCBMRules.Add(vm);
             // The price level list keeps the rule's model, so selling rules also show up for price
-            // levels. The remove path does not touch this list.
+            // levels. The remove path takes the model out of this list again.
             SellingCartonsForPriceLevel.Add(vm.Model);
 
             ParentViewModel.RaiseCanExecuteChanged();
@@ -181,6 +181,7 @@ namespace OMS.ViewModels.Item
         private void RemoveSellingCartonCBMRule(CartonCBMRuleViewModel vm)
         {
             SellingCartonCBMRules.Remove(vm);
+            SellingCartonsForPriceLevel.Remove(vm.Model);
 
             SellingCartonCBMRulesCount = 0;
             foreach (var sellingCartonCbmRule in SellingCartonCBMRules)
@@ -213,34 +214,39 @@ namespace OMS.ViewModels.Item
                 return;
             }
 
-            // The wait indicator is switched off only at the end; an exception in the search or in
-            // rule initialization skips that line and leaves it on.
+            // The wait indicator is switched off in the finally block, so an exception in the
+            // search or in rule initialization does not leave it on.
             ParentViewModel.Wait(true);
 
-            // Take is int.MaxValue so every unit in the set is loaded in one call. If only the
-            // base unit exists, the set id passed is null.
-            var uomList = await _unitOfMeasureManager.SearchBySetId(new UnitOfMeasureFilter { UnitOfMeasureSetId = SelectedUnitOfMeasureSet?.Id, Skip = 0, Take = int.MaxValue });
-
-            var rules = GetRulesByType(type);
-
-            // One new rule is created per unit, appended after any existing rules of that type;
-            // existing rules are not cleared or matched, so running it twice adds duplicates.
-            foreach (var uom in uomList)
+            try
             {
-                var rule = CreateRule(type);
+                // Take is int.MaxValue so every unit in the set is loaded in one call. If only the
+                // base unit exists, the set id passed is null.
+                var uomList = await _unitOfMeasureManager.SearchBySetId(new UnitOfMeasureFilter { UnitOfMeasureSetId = SelectedUnitOfMeasureSet?.Id, Skip = 0, Take = int.MaxValue });
 
-                // Initialize is awaited before the case unit is set, so those values are applied
-                // on top of whatever Initialize sets up.
-                await rule.Initialize();
+                var rules = GetRulesByType(type);
 
-                rule.CaseUnitOfMeasure = uom;
-                // The case quantity is the unit's Coef, the number of base units that one case
-                // unit stands for.
-                rule.QtyInCaseUom = uom.Coef;
-                rules.Add(rule);
+                // One new rule is created per unit, appended after any existing rules of that type;
+                // existing rules are not cleared or matched, so running it twice adds duplicates.
+                foreach (var uom in uomList)
+                {
+                    var rule = CreateRule(type);
+
+                    // Initialize is awaited before the case unit is set, so those values are applied
+                    // on top of whatever Initialize sets up.
+                    await rule.Initialize();
+
+                    rule.CaseUnitOfMeasure = uom;
+                    // The case quantity is the unit's Coef, the number of base units that one case
+                    // unit stands for.
+                    rule.QtyInCaseUom = uom.Coef;
+                    rules.Add(rule);
+                }
             }
-
-            ParentViewModel.Wait(false);
+            finally
+            {
+                ParentViewModel.Wait(false);
+            }
         }
 
         /// <summary>

@@ -358,10 +358,7 @@ namespace OMS.ViewModels.Item
         public async void CheckItemType(bool loadSettings = true)
         {
             //stop listen messages from not inventory settings
-            if (Model.Type.IsNonInventory())
-            {
-                _messageBroker.Unregister<EditedMessageBase<NotInventorySettingsModel>>(this);
-            }
+            _messageBroker.Unregister<EditedMessageBase<NotInventorySettingsModel>>(this);
 
             //we should load notInventory settings if model type is not inventory
             if (loadSettings && Model.Type.IsNonInventory())

@@ -53,7 +53,7 @@ namespace OMS.ViewModels.Item
     {
         private async Task<bool> SearchTaxCodesByName(SearchFilterModel filter)
         {
-            var codes = await _taxCodeService.Search(filter.Search);
+            var codes = (await _taxCodeService.Search(filter.Search)).Skip((int)filter.Skip).Take((int)filter.Take).ToList();
             // Paging pattern: Skip 0 starts a new search and replaces the collection, while a
             // later page is appended. The return value tells the caller whether this page had any
             // rows, so it knows whether to keep loading.

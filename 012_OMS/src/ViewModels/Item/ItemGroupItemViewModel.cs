@@ -296,6 +296,9 @@ public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
         // leaves edited costs and quantity alone.
         if (SetProperty(() => SelectedItem, () => Model.Item, Model, item, false))
         {
+            // The costs below are already in the new item's own unit, so its unit is taken without converting.
+            SetProperty(() => SelectedUnitOfMeasure, ref _selectedUnitOfMeasure, Model.Item?.UnitOfMeasure);
+            Model.UnitOfMeasure = _selectedUnitOfMeasure;
             Description = Model.Item?.Description;
             LastCost = Model.Item?.ItemCost;
             AvgCost = Model.Item?.AdditionalInfo?.AvgCost ?? 0;

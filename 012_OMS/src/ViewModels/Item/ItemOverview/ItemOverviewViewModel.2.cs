@@ -43,6 +43,7 @@ namespace OMS.ViewModels.Item.ItemOverview
         private bool _includeChild;
         private DateTime? _from;
         private DateTime? _to;
+        private int _loadVersion;
 
         public ItemOverviewViewModel(
             ItemService itemService,
@@ -189,6 +190,7 @@ namespace OMS.ViewModels.Item.ItemOverview
             Wait(true);
 
             var id = SelectedItem.Id.Value;
+            var version = ++_loadVersion;
 
             // Both child lists page by this id and restart at zero, so any further pages they
             // fetch belong to the new item and filters.
@@ -200,6 +202,9 @@ namespace OMS.ViewModels.Item.ItemOverview
             {
                 var invoice = await _itemService.GetItemOverviewById(id, IncludeChild, From, To)
                     .ShowLoading(Wait);
+
+                if (version != _loadVersion)
+                    return;
 
                 // Both lists show quantities in the overview's unit of measure.
                 InvoiceItems.UnitOfMeasure = ItemCosts.UnitOfMeasure = invoice.UnitOfMeasureName;
@@ -247,6 +252,9 @@ namespace OMS.ViewModels.Item.ItemOverview
 
         private async void SaveReport(BaseChildControl window)
         {
+            if (SelectedItem?.Id == null)
+                return;
+
             SaveFileDialog saveFileDialog = new SaveFileDialog
             {
                 FileName = $"Item-Overview-{SelectedItem.Name}-{DateTime.Now:yyyy-MM-dd-hh_mm_ss}.pdf",
@@ -271,6 +279,9 @@ namespace OMS.ViewModels.Item.ItemOverview
 
         private async void PrintReport(BaseChildControl window)
         {
+            if (SelectedItem?.Id == null)
+                return;
+
             var dataSource = await _reportService.BuildItemOverviewDataSource(SelectedItem.Id.Value, IncludeChild, From, To)
                .ShowLoading(Wait);
 

@@ -48,7 +48,7 @@ namespace OMS.ViewModels.Item.ItemOverview
         public  ObservableRangeCollection<SellingItemModel> Items
         {
             get => _items;
-            private set => _items = value;
+            private set => SetProperty(() => Items, () => _items, this, value);
         }
         public SellingItemModel SelectedItem
         {

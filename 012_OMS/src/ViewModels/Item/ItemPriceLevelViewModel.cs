@@ -316,9 +316,9 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
         _sellingPrice = price;
         _percent = RecalculatePercent();
 
-        // ItemCost.Value throws when no unit of measure is selected and the item has no cost; this
-        // method expects the parent to already hold a last cost.
-        decimal? itemCost = ParentViewModel.SelectedPriceUom != null ? ParentViewModel.ItemCostInUom : ParentViewModel.ItemCost.Value;
+        // When no unit of measure is selected and the item has no cost, the last cost is null and
+        // the margin against it stays null.
+        decimal? itemCost = ParentViewModel.SelectedPriceUom != null ? ParentViewModel.ItemCostInUom : ParentViewModel.ItemCost;
         decimal? avgCost = ParentViewModel.SelectedPriceUom == null ? ParentViewModel.AvgCost : ParentViewModel.AvgCostInUom;
 
         // The margins are price minus cost; e.g. price 120 against last cost 100 and average cost
@@ -327,6 +327,8 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
         _netAvgCost = SellingPrice.Value - avgCost;
         
         RaisePropertyChanged(() => Percent);
+        RaisePropertyChanged(() => NetLastCost);
+        RaisePropertyChanged(() => NetAvgCost);
         RaisePropertyChanged(() => FinalCost);
         Validate(() => Percent);
 

@@ -626,8 +626,7 @@ namespace OMS.ViewModels.Item
 
             foreach (var (orderId, slts) in sltPairs)
             {
-                var currentOrder = vmOrders.FirstOrDefault(x => x.OrderId == orderId);
-                if (currentOrder != null)
+                foreach (var currentOrder in vmOrders.Where(x => x.OrderId == orderId))
                 {
                     currentOrder.SltOrders = slts;
                 }
@@ -669,6 +668,7 @@ namespace OMS.ViewModels.Item
 
         protected override void DestroyInternal()
         {
+            StopTimer();
             PriceHistoryDetailedPanel?.Destroy();
             PriceHistoryDetailedPanel = null;
 
@@ -1061,8 +1061,8 @@ namespace OMS.ViewModels.Item
             {
                 if (SelectedUom != null)
                 {
-                    // ItemId is cast to long without a null check.
-                    using var dataStream = await _itemService.GetCsvTransactionHistory(new FileModelInfo((long)ItemId));
+                    // Falls back to the loaded item's id when ItemId is not set.
+                    using var dataStream = await _itemService.GetCsvTransactionHistory(new FileModelInfo((long)(ItemId ?? Model?.Item?.Id)));
                     await using var fileStream = new FileStream(dlg.FileName, FileMode.Create, FileAccess.Write);
                     await dataStream.CopyToAsync(fileStream);
                 }
@@ -1203,12 +1203,20 @@ namespace OMS.ViewModels.Item
                 StopTimer();
                 return;
             }
+
+            var itemId = Model?.Item?.Id;
+            if (itemId == null)
+            {
+                StopTimer();
+                IsStockIsRecreating = false;
+                return;
+            }
             
             var result = await _orderBulkActionStatusService.GetBulkActionStatusByModel(
                 new BulkActionStatusKeyModel
                 {
                     OrderType = BusinessObjectType.CreateInventories,
-                    OrderId = Model.Item.Id
+                    OrderId = itemId
                 });
 
             // Any single InProgress entry keeps the item in the recreating state; an empty result

@@ -268,9 +268,8 @@ namespace OMS.ViewModels.Item.ItemVendor
 
         private async Task<bool> SearchVendorItemGroupsByName(SearchFilterModel filter)
         {
-            // Only the search text is sent, so Skip is not forwarded and every page request asks
-            // for the same results.
-            var releatedSearch = new SearchFilterModel { Search = filter.Search };
+            // The search text, Skip and Take are sent, so each page request asks for the next results.
+            var releatedSearch = new SearchFilterModel { Search = filter.Search, Skip = filter.Skip, Take = filter.Take };
             var result = await _vendorItemGroupService.Search(releatedSearch);
             if (filter.Skip == 0)
             {

@@ -97,7 +97,7 @@ public class PrintItemLabelWithBarcodeSelectionListItemViewModel
 		// first loaded barcode, or null when the item has none.
 		Model.Barcode = !string.IsNullOrEmpty(_defaultForPrintBarcode) 
 			? _defaultForPrintBarcode 
-			: Barcodes.FirstOrDefault();
+			: Barcodes?.FirstOrDefault();
 
 		return true;
 	}

@@ -59,6 +59,7 @@ namespace OMS.ViewModels.Item.Labels
         private SetFocusModel _searchFieldFocused;
         private bool _autoCompleteFieldFocused;
         private bool _selectAll;
+        private Task _barcodePrintTask;
 
         public PrintItemLabelsViewModel(
             IValidationManager validationManager,
@@ -222,11 +223,13 @@ namespace OMS.ViewModels.Item.Labels
                 if (SelectedPrintItemLabelType == PrintItemLabelType.PrintBarcodeLabel)
                 {
                     PrintBarcodeLabel(true, companySettings.CompanyName);
+                    await _barcodePrintTask;
                 }
 
                 if (SelectedPrintItemLabelType == PrintItemLabelType.ItemBarcodeBigLeftIndent)
                 {
                     PrintBarcodeLabel(false, companySettings.CompanyName);
+                    await _barcodePrintTask;
                 }
                 if (SelectedPrintItemLabelType == PrintItemLabelType.PrintItemDiscountLabel)
                 {
@@ -411,9 +414,9 @@ namespace OMS.ViewModels.Item.Labels
 
             var printerSettings = _printerSettingManager.Settings;
             var printer = printerSettings.ItemBarCodeLabelPrinter;
-            // This call is not awaited, so Save clears the wait indicator once the job has been
-            // handed off, before printing finishes. The last argument is 1.
-            _labelPrintProvider.PrintItemLabel(printerSettings.ItemBarCodeLabelSize, itemsList, printer, 1).Forget();
+            // The print task is kept so that Save awaits it before clearing the wait indicator.
+            // The last argument is 1.
+            _barcodePrintTask = _labelPrintProvider.PrintItemLabel(printerSettings.ItemBarCodeLabelSize, itemsList, printer, 1);
         }
 
         /// <summary>

@@ -96,18 +96,20 @@ namespace OMS.ViewModels.Item {
 				if (_isBillLinking) {
 					Wait(true);
 
-					// An empty merged list falls back to saving against the single reference id.
-					if (_mergedItems != null && _mergedItems.Count > 0) {
-						foreach (var billItem in _mergedItems) {
-							await _linkedExpensesService.Save(selectedItems, billItem.Id!.Value, _type);
+					try {
+						// An empty merged list falls back to saving against the single reference id.
+						if (_mergedItems != null && _mergedItems.Count > 0) {
+							foreach (var billItem in _mergedItems) {
+								await _linkedExpensesService.Save(selectedItems, billItem.Id!.Value, _type);
+							}
+						}
+						else {
+							await _linkedExpensesService.Save(selectedItems, _expenseReferenceId, _type);
 						}
 					}
-					else {
-						await _linkedExpensesService.Save(selectedItems, _expenseReferenceId, _type);
+					finally {
+						Wait(false);
 					}
-
-					// Not reached if a save throws, so the wait state stays on in that case.
-					Wait(false);
 				}
 				else if (_isItem) {
 					// Item linking passes the id as the item and null as the expense. The next

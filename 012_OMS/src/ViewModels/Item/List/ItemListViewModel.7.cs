@@ -536,7 +536,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     /// </summary>
     private bool CanUpdateStockStatistics()
     {
-        var selectedItems = Items!.Where(x => x.Selected).ToList();
+        var selectedItems = Items?.Where(x => x.Selected).ToList() ?? new List<ItemListModel>();
 
         if (selectedItems.Count == 0 && SelectedModel != null)
         {
@@ -760,6 +760,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
             IncludeAllCategories = filterParams.IncludeAllCategories;
             _extendedView = filterParams.ExtendedView;
             _showOnlyExcluded = filterParams.ShowOnlyExcluded;
+            RaisePropertyChanged(nameof(ShowOnlyExcluded), false);
             RaisePropertyChanged(nameof(ExtendedView), false);
         }
     }

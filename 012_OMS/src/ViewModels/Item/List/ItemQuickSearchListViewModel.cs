@@ -955,8 +955,8 @@ namespace OMS.ViewModels.Item.List
 
         private void CreateNewPo()
         {
-            // If no checked row is inventory or assembly, Ids is not set here. Any ids left by an
-            // earlier call stay in ViewParams.
+            // If no checked row is inventory or assembly, Ids is set to an empty list, so no ids
+            // from an earlier call stay in ViewParams.
             var selectedRows = Items.Where(x => x.Selected && x.Type.IsInventoryOrAssembly()).ToList();
 
             if (selectedRows.Any())
@@ -964,6 +964,10 @@ namespace OMS.ViewModels.Item.List
                 // Parents, inactive items and rows without an Id are removed, so the list can be
                 // empty even when selectedRows is not.
                 ViewParams["Ids"] = selectedRows.Where(c => !c.IsParent && !c.IsInactive).Where(x=> x.Id.HasValue).Select(c => c.Id.Value).ToList();
+            }
+            else
+            {
+                ViewParams["Ids"] = new List<long>();
             }
 
             _navigationExplorer.ShowPurchaseOrder();

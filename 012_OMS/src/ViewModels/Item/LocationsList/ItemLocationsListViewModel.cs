@@ -431,6 +431,7 @@ public class ItemLocationsListViewModel : ListViewModel<ItemsLocationsListDto, I
         {
             _selectedType = itemFilter.Type;
             RaisePropertyChanged(nameof(SelectedType), false, true);
+            CheckActiveStatesByItemType();
 
             _name = itemFilter.Name;
             RaisePropertyChanged(nameof(Name), false, true);

@@ -173,7 +173,9 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
         {
             // Every child receives this row's Model, so the swap in UpdatePriceSettings runs once
             // per child, in list order.
+            var parentSellingPrice = Model.SelectedPriceLevelSellingPrice;
             c.UpdatePriceSettings(Model);
+            Model.SelectedPriceLevelSellingPrice = parentSellingPrice;
         }
     }
 

@@ -660,10 +660,10 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
             ShowInventoriesInfo = Model.Type.IsIn(ItemType.Item, ItemType.AssemblyItem);
         }
 
-        // This only runs when a vendor is both selected and assigned to the item; the selection is
-        // replaced by the matching row from a name search, or by null if that search does not
+        // This only runs when the item has an assigned vendor and none was selected; the selection
+        // is set to the matching row from a name search, or stays null if that search does not
         // return it.
-        if (Model.AssignedVendor is not null && SelectedVendor is not null)
+        if (Model.AssignedVendor is not null && SelectedVendor is null)
         {
             var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(new NameFilter
             {
@@ -770,11 +770,18 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
         // The command is marked running around the save so that CanSave and a second click both
         // see it as busy and cannot start a parallel save.
         _commandExecutionManager.SetCommandRunning("SaveCommand");
-        var isSaved = await SaveInternal();
-        // SaveInternal may return early before it clears the busy indicator, so it is cleared here
-        // on every path.
-        Wait(false);
-        _commandExecutionManager.SetCommandFinished("SaveCommand");
+        bool isSaved;
+        try
+        {
+            isSaved = await SaveInternal();
+        }
+        finally
+        {
+            // SaveInternal may return early before it clears the busy indicator, so it is cleared here
+            // on every path.
+            Wait(false);
+            _commandExecutionManager.SetCommandFinished("SaveCommand");
+        }
         if (!isSaved)
         {
             return false;
@@ -1421,7 +1428,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
 
     private async Task<bool> SearchTaxCodesByName(SearchFilterModel filter)
     {
-        var items = await _taxCodeService.Search(filter.Search);
+        var items = (await _taxCodeService.Search(filter.Search)).Skip((int)filter.Skip).Take((int)filter.Take).ToList();
         if (filter.Skip == 0)
         {
             TaxCodes = new ObservableRangeCollection<TaxCodeDto>(items);

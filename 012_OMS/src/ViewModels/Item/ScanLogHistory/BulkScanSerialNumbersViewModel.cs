@@ -134,22 +134,28 @@ namespace OMS.ViewModels.Item.ScanLogHistory
             // differs from the current one.
             List<ReplaceSerialNumberDto> replaceModels = SerialNumbers.Where(x => x.Replaced()).Select(x => x.ReplaceModel()).ToList();
 
-            // Save, delete and replace run in sequence; a failure in one leaves the earlier calls
-            // applied and Wait(false) is not reached.
-            await _scanLogService.Save(scanLogs);
-            await _scanLogService.DeleteByIds(_logsToDelete.ToArray());
-            await _scanLogService.ReplaceSerialNumbersAsync(replaceModels);
-
-            if (_isPicked)
+            try
             {
-                // Serializing the pick line is requested only for an already picked line and only
-                // when a row got a serial where none existed before.
-                if (SerialNumbers.Any(x => x.IsNew()))
+                // Save, delete and replace run in sequence; a failure in one leaves the earlier calls
+                // applied and the window is not closed.
+                await _scanLogService.Save(scanLogs);
+                await _scanLogService.DeleteByIds(_logsToDelete.ToArray());
+                await _scanLogService.ReplaceSerialNumbersAsync(replaceModels);
+
+                if (_isPicked)
                 {
-                    await _scanLogService.SerializePickOrderItemsAsync(_pickOrderItemId);
+                    // Serializing the pick line is requested only for an already picked line and only
+                    // when a row got a serial where none existed before.
+                    if (SerialNumbers.Any(x => x.IsNew()))
+                    {
+                        await _scanLogService.SerializePickOrderItemsAsync(_pickOrderItemId);
+                    }
                 }
             }
-            Wait(false);
+            finally
+            {
+                Wait(false);
+            }
 
             // Each row counts as 1, so the result equals the number of rows saved, e.g. 4 rows
             // give 4.

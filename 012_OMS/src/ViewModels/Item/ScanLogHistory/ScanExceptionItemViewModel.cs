@@ -32,7 +32,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
     {
         private bool _selected;
         private WeakReferenceEx<ScanExceptionListViewModel> _parentViewModel;
-        private ObservableRangeCollection<SellingItemModel> _items;
+        private ObservableRangeCollection<SellingItemModel> _items = new ObservableRangeCollection<SellingItemModel>();
         private SellingItemModel _selectedItem;
         private bool _canSelectItem;
         private readonly ItemService _itemService;

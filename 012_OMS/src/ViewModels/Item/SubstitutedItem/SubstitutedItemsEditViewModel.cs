@@ -97,7 +97,7 @@ namespace OMS.ViewModels.Item.SubstitutedItem
         {
             var item = DependencyLocatorBase.DependencyContainer.Resolve<SubstitutedItemsItemViewModel>();
             item.ParentViewModel = this;
-            item.Initialize();
+            await item.Initialize();
             Items.Add(item);
             RaiseCanExecuteChanged();
             RaisePropertyChanged(() => IsEmptyList);

@@ -1148,7 +1148,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
 
         // The credit number is shown only in single-entity mode, matching IsSingleEntityMode in
         // the dialog parameter.
-        var singleEntityNumber = vendorCreditIds.Count == 1 ? vendorCredits[0].Number : null;
+        var singleEntityNumber = vendorCreditIds.Count == 1 ? vendorCredits.First(x => x.Id.HasValue).Number : null;
         await AssignTagToIds(vendorCreditIds, singleEntityNumber);
     }
 

@@ -1098,8 +1098,8 @@ namespace OMS.ViewModels.ContainerLoadTracking
       // Rows without an Id are dropped. If none remain, no dialog is shown.
       var ids = orders.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
       if (ids.Count == 0) return;
-      // A number is passed only when exactly one id remains, and it is taken from the first row.
-      var singleEntityNumber = ids.Count == 1 ? orders[0].Number : null;
+      // A number is passed only when exactly one id remains, and it is taken from the row with that id.
+      var singleEntityNumber = ids.Count == 1 ? orders.First(x => x.Id.HasValue).Number : null;
       await AssignTagToIds(ids, singleEntityNumber);
     }
 

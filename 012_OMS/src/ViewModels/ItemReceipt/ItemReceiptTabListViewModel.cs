@@ -193,11 +193,12 @@ namespace OMS.ViewModels.ItemReceipt
 
         private async Task<bool> SearchShipmentImportPort(SearchFilterModel filter)
         {
-            // The port search takes only the name, not Skip or Take, so every page request returns
-            // the same server result. Filtering by type happens on the client.
+            // The port search takes the name and the page. Filtering by type happens on the client.
             var ports = (await _shipmentPortService.Search(new ShipmentPortFilter
                 {
                     Name = filter.Search,
+                    Skip = filter.Skip,
+                    Take = filter.Take
                 }))
                 .Where(x => x.Type == ShipmentPortType.ImportPort);
 
@@ -221,6 +222,8 @@ namespace OMS.ViewModels.ItemReceipt
             var ports = (await _shipmentPortService.Search(new ShipmentPortFilter
                 {
                     Name = filter.Search,
+                    Skip = filter.Skip,
+                    Take = filter.Take
                 }))
                 .Where(x => x.Type == ShipmentPortType.ExportPort);
 

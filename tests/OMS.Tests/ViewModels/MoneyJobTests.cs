@@ -345,4 +345,23 @@ public class MoneyJobTests : IDisposable
 
         Assert.Equal(5m, dialog.Total);
     }
+
+    /// <summary>Online store block: Delivered counts the returned-to-sender and the delivered rows together.</summary>
+    [Fact]
+    public void ECommerceBlock_DeliveredAddsTheReturnedAndDeliveredRows()
+    {
+        var block = (OMS.ViewModels.Dashboard.ECommerce.DashboardECommerceGroupBlockViewModel)RuntimeHelpers.GetUninitializedObject(typeof(OMS.ViewModels.Dashboard.ECommerce.DashboardECommerceGroupBlockViewModel));
+        var rows = new List<OMS.Models.Shared.Dashboard.DeliveryStatusDashboardModel>
+        {
+            new() { DeliveryStatus = OMS.Shared.Common.Enums.ShipOrders.ShipOrderItemPackageDeliveryStatus.ReturnedToSender, Count = 2 },
+            new() { DeliveryStatus = OMS.Shared.Common.Enums.ShipOrders.ShipOrderItemPackageDeliveryStatus.Delivered, Count = 3 },
+            new() { DeliveryStatus = OMS.Shared.Common.Enums.ShipOrders.ShipOrderItemPackageDeliveryStatus.OnTheWay, Count = 7 },
+        };
+
+        var info = (OMS.Models.Shared.Dashboard.ECommerce.DashboardECommerceShipmentTrackingInfo)block.GetType()
+            .GetMethod("CreateShipmentTrackingInfo", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(block, [rows, rows])!;
+
+        Assert.True(info.DeliveredDay == 5 && info.DeliveredWeek == 5, $"Delivered day {info.DeliveredDay}, week {info.DeliveredWeek}; 2 returned and 3 delivered make 5");
+        Assert.Equal(7, info.InTransitDay);
+    }
 }

@@ -364,4 +364,20 @@ public class MoneyJobTests : IDisposable
         Assert.True(info.DeliveredDay == 5 && info.DeliveredWeek == 5, $"Delivered day {info.DeliveredDay}, week {info.DeliveredWeek}; 2 returned and 3 delivered make 5");
         Assert.Equal(7, info.InTransitDay);
     }
+
+    /// <summary>Deposit list: the export port lookup asks the server for the page it shows.</summary>
+    [Fact]
+    public async Task DepositList_ExportPortSearchSendsThePage()
+    {
+        var list = LaidViewModels.Lay<OMS.ViewModels.Deposit.DepositListViewModel>();
+        Set(list, "_shipmentPortService", new ShipmentPortService(RemoteServiceTests.Client("MoneyJobTests")));
+        _http.RespondWith("{\"List\":[{\"Id\":3,\"Name\":\"Port A\",\"Type\":" + (int)OMS.Shared.Common.Enums.Dictionaries.ShipmentPortType.ASEAPort + "}]}");
+
+        await (Task<bool>)typeof(OMS.ViewModels.Deposit.DepositListViewModel).GetMethod("SearchShipmentExportPort", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(list, [new OMS.Domain.Models.Filter.SearchFilterModel { Search = "Port", Skip = 0, Take = 20 }])!;
+
+        var body = JObject.Parse(Assert.Single(_http.CallLog).RequestBody);
+        Assert.True((long)body["Skip"]! == 0 && (long)body["Take"]! == 20, $"The port search sent Skip {body["Skip"]} and Take {body["Take"]}, not the page asked (0, 20)");
+        Assert.Equal(3L, Assert.Single(list.ExportPorts).Id);
+    }
 }

@@ -380,4 +380,23 @@ public class MoneyJobTests : IDisposable
         Assert.True((long)body["Skip"]! == 0 && (long)body["Take"]! == 20, $"The port search sent Skip {body["Skip"]} and Take {body["Take"]}, not the page asked (0, 20)");
         Assert.Equal(3L, Assert.Single(list.ExportPorts).Id);
     }
+
+    /// <summary>QuickBooks orders panel: a next page that fails to load is asked for again, not skipped.</summary>
+    [Fact]
+    public async Task QuickbooksOrders_AFailedNextPageIsLoadedAgainOnRetry()
+    {
+        var panel = LaidViewModels.Lay<OMS.ViewModels.Dashboard.Quickbooks.QuickbooksOrdersDetailedPanelViewModel>();
+        Set(panel, "_syncerProcessesService", new SyncerProcessesService(RemoteServiceTests.Client("MoneyJobTests")));
+        Set(panel, "_pageSize", 50);
+        Set(panel, "_hasMoreData", true);
+        var loadMore = typeof(OMS.ViewModels.Dashboard.Quickbooks.QuickbooksOrdersDetailedPanelViewModel).GetMethod("LoadMoreData", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        _http.RespondWith("{}", 500).RespondWith("{\"Model\":[]}");
+
+        var failed = await Record.ExceptionAsync(() => (Task)loadMore.Invoke(panel, null)!);
+        await (Task)loadMore.Invoke(panel, null)!;
+
+        Assert.NotNull(failed);
+        var skips = _http.CallLog.Select(call => (long)JObject.Parse(call.RequestBody)["Skip"]!).ToList();
+        Assert.True(skips.SequenceEqual([50L, 50L]), $"The pages asked for were at Skip {string.Join(", ", skips)}; the retry must ask for the failed page (50) again");
+    }
 }

@@ -185,4 +185,17 @@ public class CustomerVendorJobTests
 
     private static void SetModel<TModel>(EditViewModel<TModel> viewModel, TModel model)
         => typeof(EditViewModel<TModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, model);
+
+    /// <summary>Import customers: Clear filter before any file is uploaded leaves an empty list.</summary>
+    [Fact]
+    public void ImportCustomers_ClearFilterBeforeAnUploadShowsNoRows()
+    {
+        var panel = LaidViewModels.Lay<OMS.ViewModels.Customer.DetailedPanels.ImportCustomersDetailedPanelViewModel>();
+
+        var error = Record.Exception(() => typeof(OMS.ViewModels.Customer.DetailedPanels.ImportCustomersDetailedPanelViewModel)
+            .GetMethod("ClearFilter", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, null));
+
+        Assert.True(error is null, $"Clear filter on an empty import threw: {error?.InnerException ?? error}");
+        Assert.Empty(panel.FilteredItems);
+    }
 }

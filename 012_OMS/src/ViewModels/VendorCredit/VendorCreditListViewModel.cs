@@ -390,13 +390,13 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     #region Methods
 
     /// <summary>
-    /// SelectAll is true only when every row is selected. An empty list also gives true.
+    /// SelectAll is true only when every row is selected. An empty list gives false.
     /// </summary>
     public void CheckSelection()
     {
         if (Items == null) return;
 
-        _selectAll = Items.All(x => x.Selected);
+        _selectAll = Items.Count > 0 && Items.All(x => x.Selected);
         RaisePropertyChanged(() => SelectAll);
     }
 

@@ -43,6 +43,7 @@ using OMS.ViewModels.Payments.SaleOrderPayments;
 using OMS.ViewModels.Reports.Commands;
 using OMS.ViewModels.VendorCredit.Edit;
 using OMS.ViewModels.VendorCredit.Edit.Managers;
+using OMS.Models.Shared.Payment;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -234,6 +235,37 @@ public class MoneyJobTests : IDisposable
         Assert.Equal(0m, receive.Payment);
         Assert.Null(receive.Description);
         Assert.Empty(payment.Cash.Cast<object>().Concat(payment.Checks).Concat(payment.Cards));
+    }
+
+    /// <summary>
+    /// Receive payment: a row selected after the typed write-off was spread takes only what is left of it, so the panel's
+    /// write-off stays what the user typed.
+    /// </summary>
+    [Fact]
+    public void ReceivePayment_ARowSelectedLaterTakesOnlyTheWriteOffLeft()
+    {
+        var receive = LaidViewModels.Lay<InvoiceBulkPaymentsViewModel>();
+        var payment = LaidViewModels.Lay<PaymentViewModel>();
+        var panel = LaidViewModels.Lay<PaymentPanelWithOverpaidViewModel>();
+        panel.PaymentViewModel = payment;
+        receive.PaymentPanel = panel;
+        payment.WriteOffAmount = 50m;
+        var rows = new decimal?[] { 50m, null }.Select(writeOff =>
+        {
+            var row = LaidViewModels.Lay<InvoiceBulkPaymentsItemViewModel>();
+            row.ParentViewModel = receive;
+            row.Model = new OrderForPaymentDto { OpenBalance = 100m, WriteOffAmount = writeOff };
+            row.SetSelection(true);
+            return row;
+        }).ToList();
+        for (var type = receive.GetType(); type != null; type = type.BaseType)
+            type.GetField("<Items>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                ?.SetValue(receive, new ObservableRangeCollection<InvoiceBulkPaymentsItemViewModel>(rows));
+
+        receive.RecalculateWriteOffForItemsIfNeeded();
+
+        Assert.Equal(0m, rows[1].WriteOffAmount);
+        Assert.Equal(50m, payment.WriteOffAmount);
     }
 
     [Fact]

@@ -44,6 +44,8 @@ using OMS.ViewModels.Reports.Commands;
 using OMS.ViewModels.VendorCredit.Edit;
 using OMS.ViewModels.VendorCredit.Edit.Managers;
 using OMS.Models.Shared.Payment;
+using OMS.Models.Shared.Filter.Payments;
+using OMS.Remote.Services.Payment;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -266,6 +268,29 @@ public class MoneyJobTests : IDisposable
 
         Assert.Equal(0m, rows[1].WriteOffAmount);
         Assert.Equal(50m, payment.WriteOffAmount);
+    }
+
+    /// <summary>Receive payment: a search whose load fails leaves the list free, so the next search loads the invoices again.</summary>
+    [Fact]
+    public async Task ReceivePayment_ASearchAfterAFailedLoadLoadsAgain()
+    {
+        var receive = LaidViewModels.Lay<InvoiceBulkPaymentsViewModel>();
+        Set(receive, "_selectedCustomer", new CustomerShortDto { Id = 3 });
+        foreach (var (field, value) in new (string, object)[]
+                 {
+                     ("_filter", new OrderForPaymentFilter()), ("<CanLoad>k__BackingField", true),
+                     ("Service", new PaymentService(null!, null!, RemoteServiceTests.Client("MoneyJobTests"), null!)),
+                     ("<Items>k__BackingField", new ObservableRangeCollection<InvoiceBulkPaymentsItemViewModel>()),
+                 })
+            for (var type = receive.GetType(); type != null; type = type.BaseType)
+                type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)?.SetValue(receive, value);
+        _http.RespondWith(status: 500).RespondWith(status: 500);
+        var load = typeof(InvoiceBulkPaymentsViewModel).GetMethod("LoadInternal", BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+        await Record.ExceptionAsync(() => (Task)load.Invoke(receive, [false, true, false])!);
+        await Record.ExceptionAsync(() => (Task)load.Invoke(receive, [false, true, false])!);
+
+        Assert.Equal(2, _http.CallLog.Count(call => call.Request.Url.Path.EndsWith("/SearchOrdersForPayment")));
     }
 
     [Fact]

@@ -47,6 +47,10 @@ using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList.Model;
 using OMS.ViewModels.TransactionPanel;
+using System.Collections.ObjectModel;
+using OMS.Models.Shared.InventoryCount.Edit;
+using OMS.Models.Shared.InventoryLocation;
+using OMS.ViewModels.InventoryCount.Edit.Panels;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -305,5 +309,24 @@ public class ItemJobTests : IDisposable
         Assert.All(_http.CallLog, call => Assert.EndsWith("/InventoryAdjustment/LoadLogsById", call.Request.Url.Path));
         Assert.Equal(new[] { "8", "9" }, _http.CallLog.Select(call => call.Request.Url.QueryParams.FirstOrDefault("id")?.ToString()));
         Assert.Equal(new[] { "Ann", "Bob" }, panel.Logs.Select(log => log.UserName));
+    }
+
+    /// <summary>Inventory count move panel: a quantity typed for a source location is spread over its pallet rows, each up to what it holds.</summary>
+    [Fact]
+    public void An_inventory_count_move_quantity_typed_for_a_location_is_spread_over_its_rows()
+    {
+        var location = LaidViewModels.Lay<InventoryCountOrderMoveItemsFromGroupViewModel>();
+        var rows = new[] { 5m, 4m }.Select(held =>
+        {
+            var row = LaidViewModels.Lay<InventoryCountOrderMoveItemsFromItemViewModel>();
+            row.Model = new MoveFromLocationModel { Location = new InventoryLocationQtyDto { Qty = held } };
+            return row;
+        }).ToList();
+        location.ItemsFrom = new ObservableCollection<InventoryCountOrderMoveItemsFromItemViewModel>(rows);
+
+        // The view's binding writes the typed quantity through the property.
+        typeof(InventoryCountOrderMoveItemsFromGroupViewModel).GetProperty(nameof(location.MoveQty))!.SetValue(location, 7m);
+
+        Assert.Equal(new decimal?[] { 5m, 2m }, rows.Select(row => row.MoveQty));
     }
 }

@@ -250,9 +250,10 @@ namespace OMS.ViewModels.Invoice.Edit
                 return false;
             }
             
-            // Changed is cleared only after QuickSave completes. If QuickSave throws, the flag
-            // stays set.
-            await QuickSave();
+            // Changed is cleared only after QuickSave succeeds. If QuickSave fails or throws, the
+            // flag stays set and the action stops.
+            if (!await QuickSave())
+                return false;
             Changed = false;
             return true;
         }

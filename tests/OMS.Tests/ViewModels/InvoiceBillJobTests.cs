@@ -17,6 +17,7 @@ using OMS.Tests.Views;
 using OMS.ViewModels.Bill.Edit;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.DocumentTags;
 using OMS.ViewModels.Invoice.Edit;
 using Xunit;
@@ -168,6 +169,22 @@ public class InvoiceBillJobTests : IDisposable
             .Select(i => i.Popped[6]).ToList();
 
         Assert.Equal(["get_HasUnlinkedLandedCost", "get_HasUnlinkedLandedCost"], handed);
+    }
+
+    /// <summary>
+    /// Invoice line's price level picker: a reset of the rate list clears the chosen rate to null, which the setter takes
+    /// without reading the missing rate.
+    /// </summary>
+    [Fact]
+    public void An_invoice_line_takes_a_cleared_price_level_rate()
+    {
+        var line = LaidViewModels.Lay<InvoiceItemViewModel>();
+        Set(line, "_selectedPriceLevelRate", LaidViewModels.Lay<PriceLevelRateViewModel>());
+
+        var error = Record.Exception(() => line.SelectedPriceLevelRate = null);
+
+        Assert.True(error == null, $"clearing the rate threw {error}");
+        Assert.Null(line.SelectedPriceLevelRate);
     }
 
     private static void Model(BillViewModel bill, BillModel model)

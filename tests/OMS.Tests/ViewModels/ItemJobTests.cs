@@ -27,6 +27,7 @@ using OMS.ViewModels.Item;
 using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.Item.Dialogs;
 using OMS.ViewModels.Item.Dimensions;
+using OMS.ViewModels.Item.ExcelUpload;
 using OMS.ViewModels.Item.ItemQtyPerDimensional;
 using OMS.ViewModels.Item.Models;
 using OMS.ViewModels.ItemShippingOrder.Edit;
@@ -328,5 +329,22 @@ public class ItemJobTests : IDisposable
         typeof(InventoryCountOrderMoveItemsFromGroupViewModel).GetProperty(nameof(location.MoveQty))!.SetValue(location, 7m);
 
         Assert.Equal(new decimal?[] { 5m, 2m }, rows.Select(row => row.MoveQty));
+    }
+
+    /// <summary>
+    /// Item upload panel: a row read with no item name is hidden by a name filter, as a row whose name does not match.
+    /// </summary>
+    [Fact]
+    public void An_uploaded_item_row_with_no_name_is_hidden_by_the_name_filter()
+    {
+        var panel = LaidViewModels.Lay<ItemsUploadPanelViewModel>();
+        typeof(ItemsUploadPanelViewModel).GetField("_nameFilter", Hidden)!.SetValue(panel, "Lamp");
+        var filter = typeof(ItemsUploadPanelViewModel).GetMethod("FilterItems", Hidden)!;
+        var unnamed = LaidViewModels.Lay<ItemsUploadItemViewModel>();
+        var named = LaidViewModels.Lay<ItemsUploadItemViewModel>();
+        named.ItemName = "Desk Lamp";
+
+        Assert.False((bool)filter.Invoke(panel, [unnamed])!);
+        Assert.True((bool)filter.Invoke(panel, [named])!);
     }
 }

@@ -187,6 +187,21 @@ public class InvoiceBillJobTests : IDisposable
         Assert.Null(line.SelectedPriceLevelRate);
     }
 
+    /// <summary>
+    /// Invoice "Tracking info" on an invoice with no ship orders (ShipOrderIds null) opens nothing instead of throwing.
+    /// </summary>
+    [Fact]
+    public void Tracking_info_of_an_invoice_with_no_ship_orders_opens_nothing()
+    {
+        var invoice = LaidViewModels.Lay<InvoiceViewModel>();
+        typeof(EditViewModel<InvoiceModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(invoice, new InvoiceModel { ShipOrderIds = null });
+        var show = typeof(InvoiceViewModel).GetMethod("ShowTrackingInfo", BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+        var error = Record.Exception(() => show.Invoke(invoice, null));
+
+        Assert.True(error == null, $"Tracking info threw {error?.InnerException ?? error}");
+    }
+
     private static void Model(BillViewModel bill, BillModel model)
         => typeof(EditViewModel<BillModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(bill, model);
 

@@ -347,4 +347,20 @@ public class ItemJobTests : IDisposable
         Assert.False((bool)filter.Invoke(panel, [unnamed])!);
         Assert.True((bool)filter.Invoke(panel, [named])!);
     }
+
+    /// <summary>
+    /// Dimensions panel opened for several items from the list (no item editor above it): a row with a dimension chosen
+    /// needs its value, instead of its validation throwing.
+    /// </summary>
+    [Fact]
+    public void A_dimension_row_of_the_panel_for_several_items_needs_its_value()
+    {
+        var panel = LaidViewModels.Lay<DimensionsEditViewModel>();
+        var row = LaidViewModels.Lay<DimensionItemViewModel>();
+        row.ParentViewModel = panel;
+        typeof(DimensionItemViewModel).GetField("_selectedDimension", Hidden)!.SetValue(row, new DimensionDto());
+
+        Assert.False(row.DisableDimensionValidation);
+        GC.KeepAlive(panel);
+    }
 }

@@ -762,6 +762,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         private void RemoveSellingCartonCBMRule(CartonCBMRuleViewModel vm)
         {
             SellingCartonCBMRules.Remove(vm);
+            SellingCartonsForPriceLevel.Remove(vm.Model);
 
             SellingCartonCBMRulesCount = 0;
             foreach (var cbmRule in SellingCartonCBMRules)

@@ -499,16 +499,18 @@ namespace OMS.ViewModels.Vendor
 
         private async Task<bool> SearchVendorItemGroupsByName(SearchFilterModel filter)
         {
-            // Only the search text is passed on; Skip and Take from the filter are dropped, so
-            // every call asks the service for the same unpaged result.
+            // The search text, Skip and Take are passed on, so each page request asks for the next
+            // results.
             SearchFilterModel searchFilterModel = new SearchFilterModel()
             {
-                Search = filter.Search
+                Search = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take
             };
 
             IList<VendorItemGroupModel> itemGroupModel = await _vendorItemGroupService.Search(searchFilterModel);
 
-            // A nonzero Skip appends that whole result again to the existing list.
+            // A nonzero Skip appends the next page to the existing list.
             if (filter.Skip == 0)
             {
                 VendorItemGroups = new ObservableRangeCollection<VendorItemGroupModel>(itemGroupModel);

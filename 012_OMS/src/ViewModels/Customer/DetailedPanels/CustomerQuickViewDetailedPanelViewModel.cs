@@ -690,7 +690,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
         }
 
         private async Task<bool> SearchTaxCodesByName(SearchFilterModel filter) {
-            var result = await _taxCodeService.Search(filter.Search);
+            var result = (await _taxCodeService.Search(filter.Search)).Skip((int)filter.Skip).Take((int)filter.Take).ToList();
 
             if (filter.Skip == 0) {
                 TaxCodes = new ObservableRangeCollection<TaxCodeDto>(result);

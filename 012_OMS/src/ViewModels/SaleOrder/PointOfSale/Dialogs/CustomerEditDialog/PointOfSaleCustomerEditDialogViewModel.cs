@@ -965,7 +965,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     {
         var taxCodes = await _taxCodeService.Search(filter.Search);
 
-        var taxCodeArray = taxCodes as TaxCodeDto[] ?? taxCodes.ToArray();
+        var taxCodeArray = taxCodes.Skip((int)filter.Skip).Take((int)filter.Take).ToArray();
 
         // Skip 0 starts a new search and replaces the list. Later pages are appended for
         // incremental loading. The returned flag tells the control whether more data came back.

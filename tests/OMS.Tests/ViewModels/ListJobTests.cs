@@ -196,6 +196,31 @@ public class ListJobTests : IDisposable
         Assert.Equal(new object[] { opens, null, null, null }, Assert.Single(opened));
     }
 
+    [Theory]
+    [InlineData(nameof(InventoryCountRequestViewModel.CreateInventoryCountCommand))]
+    [InlineData(nameof(InventoryCountRequestViewModel.CreateInventoryAdjustmentCommand))]
+    public async Task Create_inventory_count_or_adjustment_with_a_ticked_row_that_holds_no_requests_opens_nothing(string command)
+    {
+        // The ticked row carries no request ids, so the server hands back no requests.
+        _http.RespondWith("{\"List\":[]}");
+        var list = LaidViewModels.Lay<InventoryCountRequestViewModel>(new ViewParams());
+        var row = LaidViewModels.Lay<InventoryCountRequestItemViewModel>();
+        row.Model = new InventoryCountRequestDto();
+        row.SetSelection(true);
+        typeof(OMS.ViewModels.Core.Base.ListViewModel<InventoryCountRequestDto, InventoryCountRequestFilter, InventoryCountRequestItemViewModel>)
+            .GetField("<Items>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(list, new OMS.Utils.ObservableRangeCollection<InventoryCountRequestItemViewModel>([row]));
+        var opened = new List<object[]>();
+        typeof(InventoryCountRequestViewModel).GetField("_inventoryCountRequestService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(list, new InventoryCountRequestService(RemoteServiceTests.Client("ListJobTests")));
+        typeof(InventoryCountRequestViewModel).GetField("_transactionNavigationHelper", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(list, DimensionListJobTests.Recorder.Of<ITransactionNavigationHelper>(Task.CompletedTask, opened));
+
+        var error = await Record.ExceptionAsync(((MireDex.Client.Commands.SimpleAsyncDelegateCommand)typeof(InventoryCountRequestViewModel).GetProperty(command)!.GetValue(list)!).ExecuteAsync);
+
+        Assert.True(error is null, error?.ToString());
+        Assert.Empty(opened);
+    }
+
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel
     {
         var viewModel = LaidViewModels.Lay<T>(viewParams);

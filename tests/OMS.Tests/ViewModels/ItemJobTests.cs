@@ -24,6 +24,8 @@ using OMS.Utils;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Item;
+using OMS.UnitOfMeasure.Models;
+using OMS.ViewModels.Item.Interfaces;
 using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.Item.Dialogs;
 using OMS.ViewModels.Item.Dimensions;
@@ -362,5 +364,39 @@ public class ItemJobTests : IDisposable
 
         Assert.False(row.DisableDimensionValidation);
         GC.KeepAlive(panel);
+    }
+
+    /// <summary>Item editor, prices: a price set on a level of an item with no last cost (and no price unit) leaves that margin empty.</summary>
+    [Fact]
+    public void A_selling_price_set_for_an_item_without_a_last_cost_leaves_the_last_cost_margin_empty()
+    {
+        var level = LaidViewModels.Lay<ItemPriceLevelViewModel>();
+        // The row holds its parent weakly, so the test keeps it.
+        var parent = new PricesParent { AvgCost = 90 };
+        level.ParentViewModel = parent;
+
+        var error = Record.Exception(() => level.SetSellingPrice(120));
+        GC.KeepAlive(parent);
+
+        Assert.True(error is null, error?.ToString());
+        Assert.Null(level.NetLastCost);
+        Assert.Equal(30m, level.NetAvgCost);
+    }
+
+    private sealed class PricesParent : IItemPricesParentViewModel
+    {
+        public decimal AvgCost { get; set; }
+        public decimal? AvgCostInUom { get; set; }
+        public decimal? ItemCost { get; set; }
+        public decimal? ItemCostInUom { get; set; }
+        public decimal? ListCost { get; set; }
+        public decimal? ListCostInUom { get; set; }
+        public bool IsMarkupMode { get; set; }
+        public bool UseListCostPercent => false;
+        public UnitOfMeasureDto SelectedPriceUom { get; set; }
+        public void UpdateEmptyPriceLevels(ItemPriceLevelViewModel priceLevel) { }
+        public void SelectPriceLevel(ItemPriceLevelViewModel priceLevel) { }
+        public void CheckValidationStatus() { }
+        public void RaiseCanExecuteChangedParentViewModel() { }
     }
 }

@@ -26,6 +26,7 @@ using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Item;
 using OMS.UnitOfMeasure.Models;
 using OMS.ViewModels.Item.Interfaces;
+using OMS.ViewModels.Item.Pricing;
 using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.Item.Dialogs;
 using OMS.ViewModels.Item.Dimensions;
@@ -398,5 +399,36 @@ public class ItemJobTests : IDisposable
         public void SelectPriceLevel(ItemPriceLevelViewModel priceLevel) { }
         public void CheckValidationStatus() { }
         public void RaiseCanExecuteChangedParentViewModel() { }
+    }
+
+    /// <summary>Bulk price update: the price settings picked for a parent item go to each of its child rows alike.</summary>
+    [Fact]
+    public void A_parent_items_price_settings_give_every_child_row_the_parents_price()
+    {
+        var list = LaidViewModels.Lay<BulkPriceUpdateViewModel>();
+        BulkPriceUpdateItemViewModel Row(BulkPriceUpdateItemDto model)
+        {
+            var row = LaidViewModels.Lay<BulkPriceUpdateItemViewModel>();
+            typeof(EditViewModel<BulkPriceUpdateItemDto>).GetField("_model", Hidden)!.SetValue(row, model);
+            row.InitPriceLevels(model);
+            row.ParentViewModel = list;
+            return row;
+        }
+        var parent = Row(new BulkPriceUpdateItemDto { ItemId = 1, SelectedPriceLevelSellingPrice = 10 });
+        parent.IsParentItem = true;
+        var children = new[]
+        {
+            Row(new BulkPriceUpdateItemDto { ItemId = 2, ParentIds = [1], SelectedPriceLevelSellingPrice = 5 }),
+            Row(new BulkPriceUpdateItemDto { ItemId = 3, ParentIds = [1], SelectedPriceLevelSellingPrice = 6 }),
+        };
+        typeof(BulkPriceUpdateViewModel).BaseType!.GetField("<Items>k__BackingField", Hidden)!
+            .SetValue(list, new ObservableRangeCollection<BulkPriceUpdateItemViewModel>(new List<BulkPriceUpdateItemViewModel> { parent, children[0], children[1] }));
+
+        parent.UpdateChildPriceLevels();
+        // The rows hold their list weakly, so the test keeps it.
+        GC.KeepAlive(list);
+
+        Assert.Equal(new decimal?[] { 10, 10 }, children.Select(x => x.SelectedPriceLevelSellingPrice));
+        Assert.Equal(10, parent.Model.SelectedPriceLevelSellingPrice);
     }
 }

@@ -139,7 +139,8 @@ public class DeletionReasonListViewModel : ListViewModel<DeletionReasonListItemD
 
         // The in-use check is started before the dialog so it runs while the user decides; it is
         // awaited only after a Yes.
-        var getIsUsed = _deletionReasonService.IsInUse((long)SelectedModel.Id);
+        var selected = SelectedModel;
+        var getIsUsed = _deletionReasonService.IsInUse((long)selected.Id);
 
         // Only an explicit No cancels; any other dialog result goes on to the in-use check.
         if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, MessageBoxButton.YesNo) ==
@@ -154,10 +155,10 @@ public class DeletionReasonListViewModel : ListViewModel<DeletionReasonListItemD
             return;
         }
 
-        if (await _deletionReasonService.DeleteById((long)SelectedModel.Id))
+        if (await _deletionReasonService.DeleteById((long)selected.Id))
         {
             // The row is removed locally only on server success; base.Delete runs regardless.
-            Items.Remove(SelectedModel);
+            Items.Remove(selected);
         }
 
         await base.Delete();

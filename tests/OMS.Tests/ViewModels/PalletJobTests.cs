@@ -1,0 +1,31 @@
+using System.Reflection;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Dictionaries.Pallet.BulkAssign;
+using OMS.Models.Shared.Warehouse;
+using OMS.Shared.Common.Enums.Pallet;
+using OMS.Utils;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Dictionary.Pallet;
+using OMS.ViewModels.Dictionary.Pallet.BulkCreate;
+using Xunit;
+
+namespace OMS.Tests.ViewModels;
+
+/// <summary>
+/// The pallet screens' jobs: bulk assignment's split of the lines, the pallet list's delete and bulk creation's numbers.
+/// The view models' constructors need WPF, which does not load here, so they are laid without them.
+/// </summary>
+public class PalletJobTests
+{
+    [Fact]
+    public void A_partly_assigned_line_offers_its_remaining_quantity_for_assignment()
+    {
+        var line = new BulkAssignPalletItemDto { ItemId = 3, ShipOrderId = 8, PalletId = 1, AssignedQty = 30, NotAssignedQty = 20, Brands = new List<BrandDto>() };
+
+        var pipeline = new PalletPipeline(new List<BulkAssignPalletItemDto> { line });
+
+        Assert.Single(pipeline.Assigned());
+        Assert.Equal(20m, Assert.Single(pipeline.Unassigned()).TotalQty);
+    }
+}

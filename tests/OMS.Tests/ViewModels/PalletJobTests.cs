@@ -28,4 +28,22 @@ public class PalletJobTests
         Assert.Single(pipeline.Assigned());
         Assert.Equal(20m, Assert.Single(pipeline.Unassigned()).TotalQty);
     }
+
+    [Fact]
+    public void Delete_is_refused_while_a_ticked_pallet_is_not_open()
+    {
+        var list = LaidViewModels.Lay<PalletListViewModel>();
+        var open = new PalletListItemViewModel(new PalletListDto { Id = 1, Status = PalletStatus.Open }, list);
+        var shipped = new PalletListItemViewModel(new PalletListDto { Id = 2, Status = PalletStatus.Shipped }, list);
+        open.SetSelection(true);
+        shipped.SetSelection(true);
+        var baseList = typeof(ListViewModel<PalletListDto, OMS.Models.Shared.Filter.PalletFilter, PalletListItemViewModel>);
+        baseList.GetField("<Items>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(list, new ObservableRangeCollection<PalletListItemViewModel>(new[] { open, shipped }));
+        baseList.GetField("_selectedModel", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(list, open);
+
+        var canDelete = (bool)typeof(PalletListViewModel).GetMethod("CanDelete", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(list, null)!;
+
+        Assert.False(canDelete, "Delete removes every ticked pallet, the shipped one too");
+    }
 }

@@ -46,4 +46,28 @@ public class PalletJobTests
 
         Assert.False(canDelete, "Delete removes every ticked pallet, the shipped one too");
     }
+
+    [Fact]
+    public async Task External_numbers_name_the_rows_they_reach_when_there_are_more_rows()
+    {
+        var bulk = LaidViewModels.Lay<BulkCreatePalletViewModel>();
+        var rows = Enumerable.Range(0, 3).Select(_ =>
+        {
+            var row = LaidViewModels.Lay<BulkCreatePalletItemViewModel>();
+            typeof(EditViewModel<PalletDto>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(row, new PalletDto());
+            return row;
+        }).ToList();
+        Set(bulk, "_pallets", new ObservableRangeCollection<BulkCreatePalletItemViewModel>(rows));
+        Set(bulk, "_warehouse", new WarehouseDto
+        {
+            Settings = new WarehouseSettingsDto { NumberingType = WarehouseSettingsType.External, ExternalNumbersList = ["P-1", "P-2"] }
+        });
+
+        await (Task)typeof(BulkCreatePalletViewModel).GetMethod("GenerateNumbersAsync", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bulk, null)!;
+
+        Assert.Equal(["P-1", "P-2", null], rows.Select(x => x.Model.Name));
+    }
+
+    private static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

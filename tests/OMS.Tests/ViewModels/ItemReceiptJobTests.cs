@@ -9,13 +9,18 @@ using OMS.Core.Providers;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Remote.Mappers;
+using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.ItemReceipt;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Dictionary.OrderChecklist.Managers;
 using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.ItemReceipt.Edit.Managers;
 using OMS.ViewModels.ItemReceipt.OpenPoList;
@@ -140,6 +145,20 @@ public class ItemReceiptJobTests : IDisposable
         Set(receipt, "_selectedOrderItem", blank);
 
         Assert.False((bool)typeof(ItemReceiptViewModel).GetMethod("CanDeleteItems", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null)!);
+    }
+
+    [Fact]
+    public async Task A_receipt_whose_lines_meet_no_checklist_gets_no_checklist_instead_of_an_error()
+    {
+        // The receipt's save opens the checklist that its brands match (OrderChecklistManager.OpenForType); the server
+        // finds none for the empty category list it is handed.
+        _http.RespondWith("{\"List\":[]}");
+        var manager = (OrderChecklistManager)RuntimeHelpers.GetUninitializedObject(typeof(OrderChecklistManager));
+        Set(manager, "_orderChecklistService", new OrderChecklistService(RemoteServiceTests.Client("ItemReceiptJobTests")));
+
+        var log = await manager.OpenForType(new NameDto(5, "IR-5", BusinessObjectType.ItemReceipt), new List<BrandDto>(), new List<NameDescriptionDto>());
+
+        Assert.Null(log);
     }
 
     private static void Set(object target, string field, object value)

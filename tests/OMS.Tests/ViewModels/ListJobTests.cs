@@ -8,9 +8,12 @@ using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.LocationMovement;
 using OMS.Models.Shared.Item.Item.InventoryCountRequest;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Storage;
+using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
@@ -219,6 +222,23 @@ public class ListJobTests : IDisposable
 
         Assert.True(error is null, error?.ToString());
         Assert.Empty(opened);
+    }
+
+    [Fact]
+    public void A_pallet_of_the_store_a_movement_goes_to_is_set_on_the_ticked_rows()
+    {
+        // The row's pallet lookup lists the pallets of its target store; Bulk set pallet hands the one picked to the other
+        // ticked rows (SetPallet). These rows move from store 1 to store 2.
+        var list = LaidViewModels.Lay<LocationMovementListViewModel>();
+        var row = LaidViewModels.Lay<LocationMovementListItemViewModel>();
+        typeof(EditViewModel<LocationMovementListItemDto>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(row, new LocationMovementListItemDto { WarehouseFromId = 1, WarehouseTo = new WarehouseDto { Id = 2 } });
+        row.ParentViewModel = list;
+
+        row.SetPallet(new PalletListDto { Id = 9, WarehouseId = 2, InventoryLocationId = 4 });
+
+        Assert.Equal(9L, row.Pallet?.Id);
+        GC.KeepAlive(list);
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

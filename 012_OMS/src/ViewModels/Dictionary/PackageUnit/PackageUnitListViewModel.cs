@@ -75,7 +75,10 @@ public class PackageUnitListViewModel : ListViewModel<PackageUnitDto, NameFilter
 		if (SelectedModel?.Id == null)
 			return;
 
-		if (await _service.IsInUse((long)SelectedModel.Id))
+		// The row checked and confirmed is the one deleted, whatever is selected after the awaits.
+		var selected = SelectedModel;
+
+		if (await _service.IsInUse((long)selected.Id))
 		{
 			_messageDialog.Show(Dictionary.m_PackageUnitIsUsed, MessageType.Error);
 			return;
@@ -89,9 +92,9 @@ public class PackageUnitListViewModel : ListViewModel<PackageUnitDto, NameFilter
 
 		// The row leaves the list only when the server reports success; a failed delete keeps it
 		// visible.
-		if (await _service.Delete((long)SelectedModel.Id))
+		if (await _service.Delete((long)selected.Id))
 		{
-			Items.Remove(SelectedModel);
+			Items.Remove(selected);
 		}
 
 		await base.Delete();

@@ -87,7 +87,10 @@ public class OrderPaymentTermListViewModel : ListViewModel<OrderPaymentTermModel
 		if (SelectedModel?.Id == null)
 			return;
 
-		if (await _orderPaymentTermSettingsService.TemplateIsInUse((long)SelectedModel.Id))
+		// The row checked and confirmed is the one deleted, whatever is selected after the awaits.
+		var selected = SelectedModel;
+
+		if (await _orderPaymentTermSettingsService.TemplateIsInUse((long)selected.Id))
 		{
 			_messageDialog.Show(Dictionary.m_OrderPaymentTermIsUsed, MessageType.Error);
 			return;
@@ -99,9 +102,9 @@ public class OrderPaymentTermListViewModel : ListViewModel<OrderPaymentTermModel
 			return;
 
 		// The row is removed locally only after the server confirms the delete.
-		if (await _orderPaymentTermSettingsService.DeleteById((long)SelectedModel.Id))
+		if (await _orderPaymentTermSettingsService.DeleteById((long)selected.Id))
 		{
-			Items.Remove(SelectedModel);
+			Items.Remove(selected);
 		}
 
 		await base.Delete();

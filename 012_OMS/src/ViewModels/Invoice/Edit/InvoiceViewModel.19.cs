@@ -293,13 +293,6 @@ namespace OMS.ViewModels.Invoice.Edit
                     Wait(false);
                     return;
                 }
-                catch (RequestException exception)
-                    when (exception.HasError(nameof(ActionFailType.CustomerPoRequired)))
-                {
-                    _messageDialog.Show(exception.Message, MessageType.Error);
-                    Wait(false);
-                    return;
-                } 
                 catch (RequestException exception) when (exception.IsContractLockBlocked)
                 {
                     await ShowContractLockRefusal(exception.Message);
@@ -311,7 +304,7 @@ namespace OMS.ViewModels.Invoice.Edit
                     _messageDialog.Show(exception.Message, MessageType.Error);
                     Wait(false);
                     return;
-                }
+                } 
             }
             else if (actionManagerResult.NextAction == ActionsManagerNextAction.Approve)
             {
@@ -319,13 +312,6 @@ namespace OMS.ViewModels.Invoice.Edit
                 {
                     await _invoiceService.Approve(Model, actionManagerResult.Reason,
                         actionManagerResult.DontRevertRelatedShipOrders);
-                }
-                catch (RequestException exception)
-                    when (exception.HasError(nameof(ActionFailType.CustomerPoRequired)))
-                {
-                    _messageDialog.Show(exception.Message, MessageType.Error);
-                    Wait(false);
-                    return;
                 }
                 catch (RequestException exception)
                 {

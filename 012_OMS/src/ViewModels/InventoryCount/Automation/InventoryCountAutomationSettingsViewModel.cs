@@ -657,11 +657,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
             CycleCounts.ActiveDayInterval = value > 0 ? value : null;
             RaisePropertyChanged(() => CycleCountActiveDayInterval);
             MarkDirty();
-            RaisePropertyChanged(() => CycleCountScheduleSummary);
-            RaisePropertyChanged(() => CycleCountScheduleValidationMessage);
-            RaisePropertyChanged(() => HasCycleCountScheduleValidationMessage);
-            RaisePropertyChanged(() => IsConfigurationComplete);
-            RaiseCanExecuteChanged();
+            RaiseCycleCountScheduleShape();
         }
     }
 
@@ -676,11 +672,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
             CycleCounts.ScheduleStartDate = value?.Date;
             RaisePropertyChanged(() => CycleCountScheduleStartDate);
             MarkDirty();
-            RaisePropertyChanged(() => CycleCountScheduleSummary);
-            RaisePropertyChanged(() => CycleCountScheduleValidationMessage);
-            RaisePropertyChanged(() => HasCycleCountScheduleValidationMessage);
-            RaisePropertyChanged(() => IsConfigurationComplete);
-            RaiseCanExecuteChanged();
+            RaiseCycleCountScheduleShape();
         }
     }
 
@@ -706,6 +698,15 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     public bool CountsEveryNActiveDays => CycleCountScheduleRepeat == InventoryCountScheduleRepeat.EveryNActiveDays;
     public IList<CycleCountActiveWeekday> ActiveWeekdays { get; }
+    /// <summary>The schedule summary, its validation and the commands that depend on a complete schedule.</summary>
+    private void RaiseCycleCountScheduleShape()
+    {
+        RaisePropertyChanged(() => CycleCountScheduleSummary);
+        RaisePropertyChanged(() => CycleCountScheduleValidationMessage);
+        RaisePropertyChanged(() => HasCycleCountScheduleValidationMessage);
+        RaisePropertyChanged(() => IsConfigurationComplete);
+        RaiseCanExecuteChanged();
+    }
     private void RaiseZeroStockShape()
     {
         RaisePropertyChanged(() => CountsZeroStockSomewhere);

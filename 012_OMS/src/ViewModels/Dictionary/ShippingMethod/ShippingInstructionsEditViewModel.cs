@@ -115,8 +115,8 @@ public class ShippingInstructionsEditViewModel : EditViewModel<ShippingTypeDto>
         else
         {
             var name = Name;
-        var isUnique = await _shippingMethodService.NameUnique(Id, name);
-        if (name == Name) IsNameUnique = isUnique;
+            var isUnique = await _shippingMethodService.NameUnique(Id, name);
+            if (name == Name) IsNameUnique = isUnique;
         }
 
         Validate(() => Name);

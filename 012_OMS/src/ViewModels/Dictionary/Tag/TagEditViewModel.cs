@@ -121,8 +121,8 @@ public class TagEditViewModel : EditViewModel<NameDto>
         else
         {
             var name = Name;
-        var isUnique = await _tagService.NameUnique(Id, name);
-        if (name == Name) IsNameUnique = isUnique;
+            var isUnique = await _tagService.NameUnique(Id, name);
+            if (name == Name) IsNameUnique = isUnique;
         }
 
         Validate(() => Name);

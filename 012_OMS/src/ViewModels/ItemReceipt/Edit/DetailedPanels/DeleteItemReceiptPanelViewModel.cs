@@ -112,8 +112,9 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
 						.AllowingDocuments
 						.Where(x => !string.IsNullOrEmpty(x.WarningMessage))
 						.ToList();
-				relatedDocuments
-					.AddRange(deleteInfo.BlockingDocuments.Where(x => !string.IsNullOrEmpty(x.WarningMessage)));
+				if (deleteInfo.BlockingDocuments != null)
+					relatedDocuments
+						.AddRange(deleteInfo.BlockingDocuments.Where(x => !string.IsNullOrEmpty(x.WarningMessage)));
 				// Distinct relies on the document type's equality, so a document present in both
 				// lists appears once only if it compares equal.
 				relatedDocuments = relatedDocuments.Distinct().ToList();

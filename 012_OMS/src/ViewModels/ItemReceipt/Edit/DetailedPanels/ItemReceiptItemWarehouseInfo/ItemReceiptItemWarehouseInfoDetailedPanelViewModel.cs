@@ -67,8 +67,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehous
             if (defaultItem != null && item != defaultItem)
             {
                 // Example: 10 received and 3 + 4 assigned to sale orders leaves 3 on the default
-                // row. The result can go negative if sale order rows exceed the received quantity.
-                defaultItem.Qty = Item.ReceivedQty - Groups.Where(x => x.SaleOrder != null).SelectMany(x => x.Items).Sum(x => x.Qty ?? 0);
+                // row. The result can go negative if the other rows exceed the received quantity.
+                defaultItem.Qty = Item.ReceivedQty - Groups.SelectMany(x => x.Items).Where(x => x != defaultItem).Sum(x => x.Qty ?? 0);
             }
 
             RaiseCanExecuteChanged();

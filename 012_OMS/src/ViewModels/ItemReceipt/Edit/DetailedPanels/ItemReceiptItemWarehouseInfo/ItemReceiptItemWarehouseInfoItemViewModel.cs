@@ -127,7 +127,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehous
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(QtyRequired))]
         [NotNegativeRule(IsDisableValidationProperty = nameof(QtyCanBeZero))]
-        [NumericMinValueRule(MinValue = 0, ErrorMessage = "Value should be more than 0.")]
+        [NumericMinValueRule(MinValue = 0, IsDisableValidationProperty = nameof(QtyCanBeZero), ErrorMessage = "Value should be more than 0.")]
         [ActionRule(Action = nameof(ValidateQty), ErrorMessage = "Sum of Qty should be less or equal to the Sale Order Qty")]
         public decimal? Qty
         {

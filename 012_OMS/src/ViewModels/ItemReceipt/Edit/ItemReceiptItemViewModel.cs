@@ -1265,7 +1265,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 						
 						foreach (var subItem in SelectedItem.ChildItemReceipts)
 						{
-							var matchedId = ScanLog.ScanExceptionId;
+							var matchedId = (ScanLog ?? scanLog).ScanExceptionId;
 							var matchedItemMaster = SelectedItem?.ChildItemReceipts.FirstOrDefault(x => x.ScanExceptionId == matchedId);
 							if (matchedItemMaster != null) 
 								subItem.Id = matchedItemMaster.Id;
@@ -1708,7 +1708,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 				item.SecondaryDescription = log.SecondaryLog;
 			}
 			Model.Item = item;
-			await SetItem(null, log);
+			await SetItem(item, log);
 			return true;
 		}
 

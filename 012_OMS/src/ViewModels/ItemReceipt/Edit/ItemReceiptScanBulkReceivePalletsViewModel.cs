@@ -164,6 +164,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 {
                     _palletsToCreate = Convert.ToInt32(Math.Ceiling(PalletsQty.Value - Pallets.Count));
                 }
+                RaisePropertyChanged(() => PalletsQty, false, true);
+                RaisePropertyChanged(() => PalletsToCreate, false, true);
             }
         }
 

@@ -320,7 +320,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                     };
                 }
                 
-                if (file != null)
+                if (file != null && ItemId.HasValue)
                 {
                     this.Wait(true);
                     var fileModel = (await _fileStorageService.Upload(file)).FirstOrDefault();

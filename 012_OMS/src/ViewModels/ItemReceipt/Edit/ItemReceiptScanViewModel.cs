@@ -783,7 +783,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
                 await SetItemAsync(searchedItems.First());
             else
             {
-                RefreshError(searchedItems, SearchItemQuery);
+                RefreshError(result, SearchItemQuery);
                 MoveNextFieldAsync(nameof(SearchItemQuery)).Forget();
             }
         }
@@ -1042,8 +1042,10 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
             _commandExecutionManager.SetCommandRunning(nameof(SaveAndContinueCommand));
             // Unlike the other saves, the window stays open and the form is cleared for the next
             // scan.
-            await SaveInternalAsync(!IsException);
-            await Reset();
+            if (await SaveInternalAsync(!IsException))
+            {
+                await Reset();
+            }
         }
         finally
         {

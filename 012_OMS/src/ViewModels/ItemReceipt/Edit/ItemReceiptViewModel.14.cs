@@ -191,11 +191,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 if (sellingItemModel != null && item.Key == sellingItemModel.Id)
                     itemId = sellingItemModel.Id;
 
-                // When the code matches an item, each item group that is not that item adds its
-                // own exception.
+                // When the code matches an item that is on no line of the receipt, one exception
+                // is added.
                 if (!itemId.HasValue && sellingItemModel != null)
                 {
-                    exceptions.Add(new ScanExceptionDto(Translate.Item_does_not_exist_on_the_page + ". " + sellingItemModel.Number));
+                    if (exceptions.Count == 0 && !Model.Items.Any(x => x.ItemId == sellingItemModel.Id))
+                        exceptions.Add(new ScanExceptionDto(Translate.Item_does_not_exist_on_the_page + ". " + sellingItemModel.Number));
                     continue;
                 }
 

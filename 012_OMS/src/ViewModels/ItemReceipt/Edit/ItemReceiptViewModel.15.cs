@@ -68,8 +68,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                         itemIds, InventoryLocationsUsingType.ItemReceipt);
 
                 // Automatic case calculation stays off while the lines are filled, and is turned
-                // back on below. If an exception is thrown before that, the flag stays true.
+                // back on below, also when an exception is thrown while they are filled.
                 DontAutoCalculateCases = true;
+                try
+                {
                 foreach (var log in packingItems)
                 {
                     var orderItem = Items.FirstOrDefault(x => x.Model.ItemId == log.ItemId);
@@ -130,8 +132,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 // Filtering packing items, because case allocation records are added automatically
                 PackingItems = PackingItems
                     .Where(packing => !packing.IsCaseAllocation()).ToList();
-
-                DontAutoCalculateCases = false;
+                }
+                finally
+                {
+                    DontAutoCalculateCases = false;
+                }
 
                 // The save has to run before EntityId is set, because the line ids only exist once
                 // the receipt is saved.

@@ -89,6 +89,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             // Packed quantity per pallet, with a missing Qty counted as 0. Example: two packing
             // items of 4 and 6 on pallet 7 give an entry of 10 for pallet 7.
             var originalQuantitiesByPallet = mappedPackingItems
+                .Where(x => x.Pallet?.Id != null)
                 .GroupBy(x => x.Pallet?.Id)
                 .ToDictionary(x => x.Key, x => x.Sum(y => y.Qty ?? 0));
 

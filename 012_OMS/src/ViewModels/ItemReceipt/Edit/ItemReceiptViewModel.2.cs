@@ -413,7 +413,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit {
 
                     // Takes the last ordinary line whose name sorts at or after the pasted name,
                     // ignoring case; a pasted line with no name matches every such line.
-                    var group = (ItemReceiptGroupSubItemViewModel) SelectedOrderItem.Order.OrderItems
+                    var group = SelectedOrderItem.Order.OrderItems
                         .Select((item, index) => new {item, index})
                         .Where(t =>
                             t.item is {
@@ -429,7 +429,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit {
                                 lineItem.ItemName,
                                 StringComparison.CurrentCultureIgnoreCase) >= 0))
                         .Select(t => t.item)
-                        .LastOrDefault();
+                        .LastOrDefault() as ItemReceiptGroupSubItemViewModel;
 
                     // When that line belongs to a group the paste goes through that group's merge
                     // dialog; otherwise the line is appended to the end.

@@ -69,6 +69,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 if (changedItem != null)
                 {
                     var groupItems = GetDimensionGroupItems(changedItem);
+                    var groupStartIndex = OrderItems.IndexOf(groupItems.FirstOrDefault() ?? changedItem);
 
                     // Lines whose item is no longer in the wizard result are deleted and dropped
                     // from the working list. This keeps them out of the quantity update below and
@@ -116,7 +117,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                     // New lines go directly after the last remaining line of the group, so the
                     // group stays contiguous in OrderItems.
                     var lastGroupItem = groupItems.LastOrDefault();
-                    var index = OrderItems.IndexOf(lastGroupItem);
+                    var index = lastGroupItem != null ? OrderItems.IndexOf(lastGroupItem) : groupStartIndex - 1;
                     OrderItems.InsertRange(newModels, index + 1);
 
                     groupItems.AddRange(newModels);
@@ -221,13 +222,13 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 
         /// <summary>
-        /// A row matches only when UniqueIdentifier, location, pallet, expiry and case-pack size
+        /// A row matches only when the order line identifier, location, pallet, expiry and case-pack size
         /// all agree. Two nulls count as equal, so a row without a location matches a log without
         /// one. The freight packing id is used in place of the pallet id when it is present.
         /// </summary>
         private bool FindExistingPackingItem(ItemReceiptPackingItemDto packingItem, ScanExceptionDto scanLog, Guid? uniqueIdentifier)
         {
-            return packingItem.UniqueIdentifier == uniqueIdentifier &&
+            return packingItem.OrderItemUniqueIdentifier == uniqueIdentifier &&
                    packingItem.InventoryLocation?.Id == scanLog.Location?.Id &&
                    ((packingItem.FreightPacking?.Id ?? packingItem.Pallet?.Id) == scanLog.PalletId) &&
                    packingItem.ExpirationDate == scanLog.ExpirationDate &&

@@ -38,7 +38,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             var itemId = SelectedItem?.SelectedItem?.Id;
             if (itemId is null)
             {
-
+                OtherPriceHistory = new ObservableCollection<ItemPriceHistoryDto>();
+                CurrentPriceHistory = new ObservableCollection<ItemPriceHistoryDto>();
+                NoOtherPriceHistory = true;
+                NoCurrentPriceHistory = true;
                 PriceHistory = null;
             }
             else

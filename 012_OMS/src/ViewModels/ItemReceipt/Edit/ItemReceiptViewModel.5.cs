@@ -223,7 +223,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                         }
                         else
                         {
-                            var overflowQty = receivedLocationQty - itemViewModel.ReceivedQty;
+                            var overflowQty = receivedLocationQty - (itemViewModel.ReceivedQty ?? decimal.Zero);
 
                             // The standard row absorbs the shortfall alone only while it stays
                             // above zero. For example, with a standard row of 5 and a surplus of

@@ -199,19 +199,19 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                         item.OrderItemUniqueIdentifier = orderItem.Model.UniqueIdentifier;
                     }
 
-                    // Replaces all of this item's rows, case allocations included, with the dialog
-                    // output; matching follows the same Id-or-UniqueIdentifier rule as the
+                    // Replaces this item's non-case rows with the dialog output, keeping its case
+                    // allocations; matching follows the same Id-or-UniqueIdentifier rule as the
                     // selection above.
                     if (PackingItems != null)
                     {
                         if (orderItem.Id.HasValue)
                         {
-                            PackingItems = PackingItems.Where(x => x.OrderItemId != orderItem.Id).ToList();
+                            PackingItems = PackingItems.Where(x => x.OrderItemId != orderItem.Id || x.IsCaseAllocation()).ToList();
                         }
                         else
                         {
                             PackingItems = PackingItems.Where(x => x.OrderItemUniqueIdentifier !=
-                                                                   orderItem.Model.UniqueIdentifier).ToList();
+                                                                   orderItem.Model.UniqueIdentifier || x.IsCaseAllocation()).ToList();
                         }
 
                         PackingItems.AddRange(updatedPackingItems);
@@ -224,9 +224,9 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                     // Recomputed over the merged list, which for a matched item equals the
                     // dialog's rows, so ReceivedQty never ends above the packed total, even after
                     // the AllowedGreaterQty override.
-                    var selectedItemFreightPackingItemsQty = PackingItems.Where(x => orderItem.Id is not null ?
+                    var selectedItemFreightPackingItemsQty = PackingItems.Where(x => !x.IsCaseAllocation() && (orderItem.Id is not null ?
                                                                                              x.OrderItemId == orderItem.Id
-                                                                                              : x.OrderItemUniqueIdentifier == orderItem.Model.UniqueIdentifier)
+                                                                                              : x.OrderItemUniqueIdentifier == orderItem.Model.UniqueIdentifier))
                                                         .Sum(x => x.Qty ?? 0);
 
                     if (orderItem.ReceivedQty > selectedItemFreightPackingItemsQty)

@@ -372,7 +372,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 // When some lines are selected, only those whose received quantity is still unset,
                 // or already zero on a non-empty line, are set to zero here; a line with a
                 // positive received quantity keeps its value.
-                items = items.Where(x => x.ReceivedQty == null || x.ReceivedQty == 0 && !x.IsEmptyItem).ToList();
+                items = items.Where(x => (x.ReceivedQty == null || x.ReceivedQty == 0) && !x.IsEmptyItem).ToList();
             }
             // The assignment runs per line through the item's own setter, so any recalculation
             // hooked to a received quantity change runs once for each affected line.

@@ -271,7 +271,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
                         {
                             if (_messageDialog.Show("The Received QTY is greater than the Workorder Ordered QTY. Such a value cannot be received. Do you want to save the order as a Draft?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                             {
-                                var retriedModel = await SaveInternal(window, vm, true, saveWithAttention, forceClose,
+                                var retriedModel = await SaveInternal(window, vm, true, false, forceClose,
                                     confirmedReceiveDate: null, confirmedExtraReceiptReason: null);
                                 return retriedModel;
                             }
@@ -279,16 +279,9 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
                             return null;
                         }
 
-                        // Reached when CanSave is false and no flag above matched. The window or
-                        // owner is closed, and the code then goes on to save.
-                        if (window != null)
-                        {
-                            _navigationExplorer.CloseWindow(window);
-                        }
-                        else if (forceClose)
-                        {
-                            _navigationManager.CloseOwnerByViewModel(vm);
-                        }
+                        // Reached when CanSave is false and no flag above matched. The window
+                        // stays open and nothing is saved.
+                        return null;
                     }
                 }
 

@@ -116,6 +116,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
             {
                 _printType = value;
                 RaisePropertyChanged(() => PrintType);
+                RaisePropertyChanged(() => ShowNoteColumn);
                 UpdateByPrintType().Forget();
             }
         }
@@ -198,7 +199,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 
         /// <summary>
         /// The note column shows only for item barcode labels (Case) and only when the company
-        /// setting allows notes. It does not re-raise when PrintType changes.
+        /// setting allows notes. The PrintType setter re-raises it.
         /// </summary>
         public bool ShowNoteColumn => AllowAddingNoteForItemBarcodeLabel && PrintType == ItemReceiptLabelPrintType.CaseLabel;
 

@@ -295,6 +295,10 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
     private async Task CreateItemReceipt(ItemReceiptType type, bool dropShipMode = false)
     {
         var selectedOrders = GetSelectedItems();
+        if (selectedOrders.Count == 0)
+        {
+            return;
+        }
         
         // Counters are requested only for orders that have an id; the sign argument is -1 for
         // returns and 1 for every other type, so the service counts in the direction of the
@@ -312,8 +316,8 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
             return;
         }
 
-        // First() throws if nothing is selected; GetSelectedItems falls back to SelectedModel, so
-        // an empty result only happens when no row is checked and none is focused.
+        // The selection is non-empty here; GetSelectedItems falls back to SelectedModel, so an
+        // empty result, which returns early above, only happens when no row is checked and none is focused.
         var firstVendorId = selectedOrders.First().VendorId;
 
         // A single receipt carries one VendorId, so orders from mixed vendors are refused with a

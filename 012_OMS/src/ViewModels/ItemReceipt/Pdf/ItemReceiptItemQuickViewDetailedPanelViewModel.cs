@@ -71,13 +71,21 @@ namespace OMS.ViewModels.ItemReceipt.Pdf
         public bool IsHidden
         {
             get => _isHidden;
-            set => _isHidden = value;
+            set
+            {
+                _isHidden = value;
+                RaisePropertyChanged(() => IsHidden);
+            }
         }
 
         public bool IsItemsHidden
         {
             get => _isItemsHidden;
-            set => _isItemsHidden = value;
+            set
+            {
+                _isItemsHidden = value;
+                RaisePropertyChanged(() => IsItemsHidden);
+            }
         }
 
         public ObservableRangeCollection<ItemReceiptItemQuickViewDetailedPanelViewModel> ChildItems { get => _childItems; set { _childItems = value; RaisePropertyChanged(() => ChildItems); } }

@@ -521,6 +521,12 @@ public class ItemShippingOrderItemViewModel(
 
     private async Task MapPriceLevels(SellingItemAdditionalInfoModel model)
     {
+        if (model == null)
+        {
+            PriceLevelRates = new ObservableRangeCollection<PriceLevelRateViewModel>();
+            return;
+        }
+
         // A fetch is made only when no levels were loaded yet. The loaded list is stored on the
         // model, so later calls reuse it.
         if (model.PriceLevels == null || model.PriceLevels.Count == 0)

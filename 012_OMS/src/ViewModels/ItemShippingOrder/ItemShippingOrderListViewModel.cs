@@ -289,13 +289,19 @@ namespace OMS.ViewModels.ItemShippingOrder
         }
 
         /// <summary>
-        /// Skip 0 starts a new search and replaces the list; a later page appends to it. The result
-        /// tells the caller whether more rows came, so empty stops paging.
+        /// Skip 0 starts a new search and replaces the list; a later page adds nothing, since the
+        /// service does not page. The result tells the caller whether more rows came, so empty
+        /// stops paging.
         /// </summary>
         private async Task<bool> SearchItemShippingInfosByNumber(SearchFilterModel filter)
         {
-            // Only the search text goes to the service, so every page gets the same rows; Skip
-            // only decides replace or append.
+            // Only the search text goes to the service, so every page would get the same rows;
+            // a later page therefore reports that no more rows came.
+            if (filter.Skip != 0)
+            {
+                return false;
+            }
+
             var numbers = await _itemShippingOrderService.SearchShort(filter.Search);
             if (filter.Skip == 0)
             {

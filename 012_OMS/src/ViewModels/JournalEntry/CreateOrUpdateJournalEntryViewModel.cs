@@ -306,7 +306,7 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
                 FromLabel = "Vendor Giving Credit (From)";
                 ToLabel   = "Customer Receiving Credit (To)";
                 FooterNote = "This will move an existing credit balance from the FROM vendor to the TO customer.";
-                Title      = "Customer Credit Offset To Customer";
+                Title      = "Vendor Credit Offset To Customer";
                 break;
             case JournalTransactionType.VendorToVendor:
                 FromLabel = "Vendor Giving Credit (From)";

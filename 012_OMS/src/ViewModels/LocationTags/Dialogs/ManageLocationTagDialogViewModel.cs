@@ -83,7 +83,11 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
         GetCommand(() => SwitchToAddNewTagCommand, SwitchToAddNewTag);
 
     public DelegateCommand TogglePrintCommand =>
-        GetCommand(() => TogglePrintCommand, () => _isPrintExpanded = !_isPrintExpanded);
+        GetCommand(() => TogglePrintCommand, () =>
+        {
+            _isPrintExpanded = !_isPrintExpanded;
+            RaisePropertyChanged(() => IsPrintExpanded);
+        });
 
     public SimpleAsyncDelegateCommand PrintLabelsCommand =>
         GetAsyncCommand(() => PrintLabelsCommand, PrintLabels, CanPrintLabels);

@@ -25,6 +25,7 @@ namespace OMS.ViewModels.LocationTags.Dialogs
         private readonly LocationTagService _locationTagService;
         private readonly MessageDialog _messageDialog;
         private ReduceLocationTagDialogInputModel _inputModel;
+        private bool _isConfirming;
 
         public ObservableCollection<ReduceLocationTagRowViewModel> Rows { get; } = new();
 
@@ -112,13 +113,20 @@ namespace OMS.ViewModels.LocationTags.Dialogs
         {
             // Confirm needs at least one positive cut and no row cut below zero remaining; with no
             // rows Any is false, so it stays disabled.
-            return Rows.Any(x => x.Reduce > 0) && Rows.All(x => !x.IsOverReduced);
+            return !_isConfirming && Rows.Any(x => x.Reduce > 0) && Rows.All(x => !x.IsOverReduced);
         }
 
         private void ConfirmPick(BaseDialogContent dialogContent)
         {
             // Fire-and-forget keeps the synchronous command signature; errors shown to the user
             // are handled inside ConfirmPickAsync.
+            if (_isConfirming)
+            {
+                return;
+            }
+
+            _isConfirming = true;
+            ConfirmPickCommand.RaiseCanExecuteChanged();
             ConfirmPickAsync(dialogContent).Forget();
         }
 
@@ -148,6 +156,11 @@ namespace OMS.ViewModels.LocationTags.Dialogs
                 // On a server error the dialog stays open so the cuts can be corrected and resent.
                 _messageDialog.Show(e.Message, Resources.Dictionary.t_Error, MessageType.Error);
                 return;
+            }
+            finally
+            {
+                _isConfirming = false;
+                ConfirmPickCommand.RaiseCanExecuteChanged();
             }
 
             // The dialog closes before the success message so the message is not shown over it.

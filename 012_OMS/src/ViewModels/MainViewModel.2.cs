@@ -186,6 +186,11 @@ namespace OMS.ViewModels
 			_securityManager.LoggedInfoChanged.Remove(LoggedInfoChanged);
 			_securityManager.UserLogout.Remove(UserLogout);
 
+			_userTaskAlertProvider.Alert.Remove(UserTaskAlertProviderOnAlert);
+
+			_saleOrderAlertProvider.Alert.Remove(SaleOrderAlertProviderOnAlert);
+			_checkLastVersionProvider.NewVersionAvailable.Remove(_checkLastVersionProvider_NewVersionAvailable);
+
 			_httpErrorManager.ShowMessage.Remove(ShowErrorMessage);
 
 			_navigationListener.Dispose();
@@ -485,6 +490,7 @@ namespace OMS.ViewModels
 
 			client.DownloadFileCompleted += (s, e) =>
 			{
+				if (e.Error != null || e.Cancelled) return;
 				Process.Start("explorer.exe", targetPath);
 			};
 
@@ -561,7 +567,7 @@ namespace OMS.ViewModels
 			}
 			else
 			{
-				_autoLogOffTimer?.Stop();
+				StopAutoLogOffTimer();
 			}
 		}
 

@@ -264,7 +264,7 @@ namespace OMS.ViewModels
                 // several states.
                 var currentVisibleTransfers = pendingTransfers.Concat(pendingPdTransfers).Concat(openRoTransfers).Concat(openProdRoTransfers)
                     .Concat(openSdTransfers).Concat(invoicedFailedTransfers).Concat(invoicedFailedQtTransfers).Concat(invoicedFailedQtEComTransfers);
-                var newTransfers = currentVisibleTransfers.Where(t => !_pendingSalesOrdersIds.Contains(t.Id!.Value));
+                var newTransfers = currentVisibleTransfers.Where(t => !_pendingSalesOrdersIds.Contains(t.Id!.Value)).ToArray();
                 _pendingSalesOrdersIds = currentVisibleTransfers.Select(t => t.Id!.Value).ToArray();
 
                 foreach (var newTransfer in newTransfers)
@@ -336,7 +336,7 @@ namespace OMS.ViewModels
                 }
 
                 var currentVisibleTransfers = pendingTransfers;
-                var newTransfers = currentVisibleTransfers.Where(t => !_pendingItemReceiptsIds.Contains(t.Id!.Value));
+                var newTransfers = currentVisibleTransfers.Where(t => !_pendingItemReceiptsIds.Contains(t.Id!.Value)).ToArray();
                 _pendingItemReceiptsIds = currentVisibleTransfers.Select(t => t.Id!.Value).ToArray();
 
                 foreach (var newTransfer in newTransfers)
@@ -461,7 +461,7 @@ namespace OMS.ViewModels
                 }
 
                 var currentVisibleTransfers = pendingTransfers;
-                var newTransfers = currentVisibleTransfers.Where(t => !_pendingShipOrdersIds.Contains(t.Id!.Value));
+                var newTransfers = currentVisibleTransfers.Where(t => !_pendingShipOrdersIds.Contains(t.Id!.Value)).ToArray();
                 _pendingShipOrdersIds = currentVisibleTransfers.Select(t => t.Id!.Value).ToArray();
 
                 foreach (var newTransfer in newTransfers)

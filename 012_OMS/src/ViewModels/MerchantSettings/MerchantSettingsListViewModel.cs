@@ -111,14 +111,13 @@ namespace OMS.ViewModels.MerchantSettings
 
         protected override void DestroyInternal()
         {
-            // Clearing the selection first sets SettingsViewModel to null through
-            // SetSettingsViewModel, so the Destroy call below finds nothing to destroy by then.
-            SelectedMerchant = null;
-
             if (Merchants != null)
             {
                 SettingsViewModel?.Destroy();
             }
+
+            // Clearing the selection sets SettingsViewModel to null through SetSettingsViewModel.
+            SelectedMerchant = null;
 
             base.DestroyInternal();
         }
@@ -128,8 +127,8 @@ namespace OMS.ViewModels.MerchantSettings
         #region Private methods
 
         /// <summary>
-        /// async void from a property setter: if the selection changes quickly, a slower earlier
-        /// load can finish last and overwrite SettingsViewModel.
+        /// async void from a property setter: a load that finishes after the selection has changed
+        /// is discarded rather than assigned to SettingsViewModel.
         /// </summary>
         private async void SetSettingsViewModel()
         {
@@ -139,7 +138,16 @@ namespace OMS.ViewModels.MerchantSettings
                 return;
             }
 
-            SettingsViewModel = await TryInitViewModel(SelectedMerchant);
+            var merchant = SelectedMerchant;
+            var viewModel = await TryInitViewModel(merchant);
+
+            if (!ReferenceEquals(merchant, SelectedMerchant))
+            {
+                viewModel?.Destroy();
+                return;
+            }
+
+            SettingsViewModel = viewModel;
         }
 
         /// <summary>

@@ -321,9 +321,9 @@ namespace OMS.ViewModels.Notification
             {
                 return;
             }
-            // On success, every unread item is flipped, including any without an Id. Those were
-            // never sent to the server.
-            foreach (var notification in Notifications.Where(n => !n.IsRead))
+            // On success, only the unread items whose Id was sent are flipped. Items loaded while
+            // the request was pending keep their state.
+            foreach (var notification in Notifications.Where(n => !n.IsRead && n.Id.HasValue && ids.Contains(n.Id.Value)))
             {
                 notification.IsRead = true;
             }

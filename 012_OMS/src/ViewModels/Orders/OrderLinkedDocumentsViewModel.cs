@@ -60,6 +60,7 @@ namespace OMS.ViewModels.Orders
         private SaleOrderQuickViewPanelViewModel _saleOrderQuickViewDetailedPanel;
         private CustomerQuickViewDetailedPanelViewModel _customerQuickViewDetailedPanel;
         private bool _showAllShipOrders;
+        private int _initGeneration;
 
         public OrderLinkedDocumentsViewModel(
             IValidationManager validationManager,
@@ -370,6 +371,7 @@ namespace OMS.ViewModels.Orders
             // A missing input model counts as a draft here, so only sale orders and invoices load.
             // Refresh defaults the same case to not draft.
             var isDraft = this.InputModel?.IsDraft ?? true;
+            var generation = this._initGeneration;
 
             // Child lists are built after a 3000 ms delay, and the continuation runs on the
             // captured UI context so the list view models and their Items collections are created
@@ -379,7 +381,7 @@ namespace OMS.ViewModels.Orders
             {
                 // Without an order id nothing is loaded, so every list stays null and Refresh
                 // later has only null lists to refresh.
-                if (!id.HasValue) return;
+                if (!id.HasValue || generation != this._initGeneration) return;
 
                 if (this._securityManager?.CurrentUser?.Roles?.Contains(UserRoles.SaleOrderViewToEdit) == true)
                 {
@@ -439,6 +441,7 @@ namespace OMS.ViewModels.Orders
         protected override void DestroyInternal()
         {
             base.DestroyInternal();
+            this._initGeneration++;
             
             if(this.SaleOrders != null)
             {

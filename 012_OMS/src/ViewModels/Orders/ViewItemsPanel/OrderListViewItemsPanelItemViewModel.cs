@@ -316,7 +316,7 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
                 if (EnteredQty == Ordered)
                 {
                     list.Clear();
-                    ReserveItemAction = list.FirstOrDefault();
+                    ReserveItemAction = null;
                     ReserveItemActions = new ObservableRangeCollection<ReserveItemAction>(list);
 
                     return;
@@ -457,7 +457,7 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
                     if (DefaultCompanySettingsAction is not null and not ReserveAction.None && list.Contains(DefaultCompanySettingsAction.Value))
                         ReserveItemAction = DefaultCompanySettingsAction;
                     else
-                        ReserveItemAction = list.FirstOrDefault(x => x == ReserveAction.AllocateAvailableFromAllLocations);
+                        ReserveItemAction = list.Contains(ReserveAction.AllocateAvailableFromAllLocations) ? ReserveAction.AllocateAvailableFromAllLocations : (ReserveAction?)null;
                 }
             }
 

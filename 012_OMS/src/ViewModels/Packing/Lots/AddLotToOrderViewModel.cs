@@ -409,10 +409,10 @@ namespace OMS.ViewModels.Packing.Lots
 
                     if (lot != null)
                     {
-                        // If the caller already passed a packing item for the same lot id, that
-                        // item is reused and its fields below are overwritten. Otherwise the new
-                        // item starts empty.
-                        packingItem = this.PackingItems?.FirstOrDefault(x => x.FreightPacking?.Id == lot.Id);
+                        // If the caller already passed a packing item for the same lot id that no
+                        // earlier row has taken, that item is reused and its fields below are
+                        // overwritten. Otherwise the new item starts empty.
+                        packingItem = this.PackingItems?.FirstOrDefault(x => x.FreightPacking?.Id == lot.Id && !outputLots.Any(o => ReferenceEquals(o, x)));
                     }
 
                     // This covers rows with no matching input item, including rows with no lot,

@@ -49,6 +49,8 @@ public class BulkSavePaymentsUploadViewModel : EditViewModel
     private bool _completed;
 
     private string _progressMessage;
+
+    private int _checkingState;
     protected Guid ActionIdentifier { get; set; }
 
     protected BulkActionProgressModel ActionProgressModel { get; set; }
@@ -211,9 +213,30 @@ public class BulkSavePaymentsUploadViewModel : EditViewModel
         CheckState();
     }
     /// <summary>
-    /// Async void, so exceptions from the status call are not observed by any caller.
+    /// Async void, so exceptions from the status call are caught here and polling retries on the next tick.
     /// </summary>
     private async void CheckState()
+    {
+        if (System.Threading.Interlocked.Exchange(ref _checkingState, 1) == 1)
+        {
+            return;
+        }
+
+        try
+        {
+            await CheckStateCoreAsync();
+        }
+        catch (Exception)
+        {
+            // The status is requested again on the next tick.
+        }
+        finally
+        {
+            System.Threading.Interlocked.Exchange(ref _checkingState, 0);
+        }
+    }
+
+    private async Task CheckStateCoreAsync()
     {
         var result = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
 

@@ -68,9 +68,8 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     private async void AddCheckWithMerchantPayment(BaseDialogContent dialog)
     {
-        // This call is not awaited, so the overpayment checks below may run before the
-        // add-payments command finishes and see the elements as they were.
-        AddCheckWithMerchantPaymentDialog(dialog);
+        // The charge dialog is awaited so the overpayment checks below see the added elements.
+        await AddCheckWithMerchantPaymentDialogAsync(dialog);
 
         var parent = (IPaymentPanelViewModel)ParentViewModel;
 

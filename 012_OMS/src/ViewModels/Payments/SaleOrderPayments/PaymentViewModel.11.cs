@@ -41,7 +41,9 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// caller. The running flag is cleared on the override-refused path explicitly, since that
         /// return happens before the try block.
         /// </summary>
-        private async void AddCheckWithMerchantPaymentDialog(BaseDialogContent baseDialog)
+        private async void AddCheckWithMerchantPaymentDialog(BaseDialogContent baseDialog) => await AddCheckWithMerchantPaymentDialogAsync(baseDialog);
+
+        private async Task AddCheckWithMerchantPaymentDialogAsync(BaseDialogContent baseDialog)
         {
             if (!_commandExecutionManager.CheckCommandCanExecute("AddCheckWithMerchantPaymentDialogCommand"))
                 return;

@@ -53,13 +53,13 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// </summary>
         private async Task<bool> HandleRefundToCardDialogCommand(BaseDialogContent baseDialog)
         {
+            // Guards against a second run while the first is still awaiting the processor,
+            // which could refund the same payment twice.
+            if (!_commandExecutionManager.CheckCommandCanExecute(nameof(RefundToCardCommand)))
+                return false;
+
             try
             {
-                // Guards against a second run while the first is still awaiting the processor,
-                // which could refund the same payment twice.
-                if (!_commandExecutionManager.CheckCommandCanExecute(nameof(RefundToCardCommand)))
-                    return false;
-
                 _commandExecutionManager.SetCommandRunning(nameof(RefundToCardCommand));
                 Wait(true);
                 // A refund is entered as a negative amount; a positive entry is flipped here so
@@ -261,18 +261,18 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 return false;
             }
 
-            // When the card cannot cover the amount due, the offered amount is the card value
-            // minus what other gift card rows (other Index values) already take from it. Example:
-            // card 100, others 30, due 150 gives 70.
-            if (AmountDue > giftCard.Amount)
+            // When what is left on the card cannot cover the amount due, the offered amount is the
+            // card value minus what other gift card rows (other Index values) already take from it.
+            // Example: card 100, others 30, due 150 gives 70.
+            if (AmountDue > giftCard.Amount - (GiftCards?.Where(x => x.Index != Index)
+                    .Sum(x => x.Amount) ?? 0M))
             {
                 GiftCardAmount = (giftCard.Amount - GiftCards?.Where(x => x.Index != Index)
                     .Sum(x => x.Amount)).GetValueOrDefault();
             }
             else
             {
-                // When the card covers the amount due, the full due amount is used and other rows
-                // are not subtracted.
+                // When what is left on the card covers the amount due, the full due amount is used.
                 GiftCardAmount = AmountDue;
             }
 

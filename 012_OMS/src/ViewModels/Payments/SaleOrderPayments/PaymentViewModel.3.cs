@@ -328,9 +328,9 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 // on-account lines count with no new-or-ignorable filter.
                 total += CustomerCredits.Where(x => x.IsNew || ParentViewModel.CanRemovePayments).Sum(x => x.Amount);
 
-                // This sums every card's charge, including UI-ignorable cards, unlike the card
+                // This sums the charge of every card that is not UI-ignorable, like the card
                 // amounts summed above.
-                decimal ccChargeTotal = Cards.Where(x => x.CreditCardChargeAmount.HasValue).Sum(x => x.CreditCardChargeAmount.Value);
+                decimal ccChargeTotal = Cards.Where(x => !x.UIIgnorable && x.CreditCardChargeAmount.HasValue).Sum(x => x.CreditCardChargeAmount.Value);
 
                 // Bulk invoice payments keep the card charge in the applied total. Every other
                 // parent has it taken out below.

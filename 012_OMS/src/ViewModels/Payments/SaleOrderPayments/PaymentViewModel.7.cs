@@ -211,9 +211,9 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 paymentCheckViewModel.ParentViewModel = this;
                 paymentCheckViewModel.Model = check;
                 newChecksList.Add(paymentCheckViewModel);
-                // Numbering restarts at 1 for the parts added in this call. It does not continue
-                // after the existing items.
-                paymentCheckViewModel.Index = newChecksList.IndexOf(paymentCheckViewModel) + 1;
+                // Numbering for the parts added in this call continues after the existing
+                // items.
+                paymentCheckViewModel.Index = Checks.Count + newChecksList.IndexOf(paymentCheckViewModel) + 1;
             }
 
             Checks.AddRange(newChecksList);
@@ -229,7 +229,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 paymentCreditCardViewModel.ParentViewModel = this;
                 paymentCreditCardViewModel.Model = card;
                 newCardsList.Add(paymentCreditCardViewModel);
-                paymentCreditCardViewModel.Index = newCardsList.IndexOf(paymentCreditCardViewModel) + 1;
+                paymentCreditCardViewModel.Index = Cards.Count + newCardsList.IndexOf(paymentCreditCardViewModel) + 1;
             }
 
             Cards.AddRange(newCardsList);
@@ -245,7 +245,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 cashViewModel.ParentViewModel = this;
                 cashViewModel.Model = cash;
                 newCashList.Add(cashViewModel);
-                cashViewModel.Index = newCashList.IndexOf(cashViewModel) + 1;
+                cashViewModel.Index = Cash.Count + newCashList.IndexOf(cashViewModel) + 1;
             }
 
             Cash.AddRange(newCashList);

@@ -296,9 +296,9 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
                 .Where(x => !x.IsHeader)
                 .Sum(x => x.Model.PickedQty ?? 0m) ?? 0m;
 
-        // SKU count = number of lines in the loaded OrderItems collection.
+        // SKU count = number of non-header lines in the loaded OrderItems collection.
         public decimal TotalSku =>
-            OrderItems?.Count ?? 0;
+            OrderItems?.Count(x => !x.IsHeader) ?? 0;
 
         /// <summary>
         /// Non-header items in the loaded page — every KPI aggregation below skips header
@@ -809,7 +809,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
             {
                 // The header template file is chosen per warehouse by its Id.
                 var headerPath =
-                    Path.Combine(Application.ResourceAssembly.Location, "Files", $"oh_{Model.Warehouse.Id}.txt");
+                    Path.Combine(Path.GetDirectoryName(Application.ResourceAssembly.Location), "Files", $"oh_{Model.Warehouse.Id}.txt");
                 var fromFile = await LoadFilesService.LoadCommonFromFile(false, headerPath);
                 // Any Chinese text in the warehouse or shipping fields sends printing down the
                 // Asia label path with its own per-warehouse header file.
@@ -830,7 +830,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
                     if (containsChinese == true)
                     {
                         headerPath =
-                            Path.Combine(Application.ResourceAssembly.Location, "Files",
+                            Path.Combine(Path.GetDirectoryName(Application.ResourceAssembly.Location), "Files",
                                 $"oh_china_{Model.Warehouse.Id}.txt");
                         fromFile = await LoadFilesService.LoadCommonFromFile(false, headerPath);
                         var asiaPrintResult = LabelPrintingHelper.PrintAsiaLabel(new[] { "N", "a", "m", "e", " ", "C", "o", "l", "l", "a", "p", "s", "e" }, Model, fromFile);

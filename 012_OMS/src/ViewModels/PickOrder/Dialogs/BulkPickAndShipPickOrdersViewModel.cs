@@ -46,6 +46,7 @@ namespace OMS.ViewModels.PickOrder.Dialogs
         private long _allOrdersCount;
         private bool _processing;
         private bool _completed;
+        private int _checkingState;
         private string _progressMessage;
         private ObservableRangeCollection<NameDto> _notPickedOrders;
 
@@ -234,10 +235,31 @@ namespace OMS.ViewModels.PickOrder.Dialogs
         }
 
         /// <summary>
-        /// This is async void, so an exception from the status service is not observed by any
-        /// caller. Ticks can also overlap if a status call takes longer than the interval.
+        /// Runs one status poll at a time; a tick that arrives while a poll is still running is
+        /// skipped, and a failed poll is left to the next tick.
         /// </summary>
         private async void CheckState()
+        {
+            if (System.Threading.Interlocked.CompareExchange(ref _checkingState, 1, 0) != 0)
+            {
+                return;
+            }
+
+            try
+            {
+                await CheckStateInternal();
+            }
+            catch (Exception)
+            {
+                // The next tick polls the status again.
+            }
+            finally
+            {
+                System.Threading.Interlocked.Exchange(ref _checkingState, 0);
+            }
+        }
+
+        private async Task CheckStateInternal()
         {
             #region Load statuses
 

@@ -103,10 +103,9 @@ public class PickOrderFlipLotsPanelViewModel(IValidationManager validationManage
                         {
                             allocatedLot.ValidationError = $"{lotName} {selectedSuggestedLot.LotName} less than sum Pick Qty on {lotName}(s) {string.Join("; ", lotViewModels.Select(x => $"{x.LotName}").Distinct().ToList())}, and cannot be flipped.";
 
-                            // The error is kept by skipping the reset below, but a later
-                            // suggestion in this loop that passes still sets it back to null, so
-                            // only the last checked suggestion decides.
-                            continue;
+                            // The error is kept by leaving the loop, so no later suggestion can
+                            // reset it to null.
+                            break;
                         }
                     }
 

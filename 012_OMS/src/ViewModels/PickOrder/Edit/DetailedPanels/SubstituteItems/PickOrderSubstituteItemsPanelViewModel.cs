@@ -118,6 +118,8 @@ public class PickOrderSubstituteItemsPanelViewModel : DetailedPanelViewModel<Pic
         // Busy indicator stays on until both the substitution info and the substitute list have
         // loaded.
         Wait(true);
+        try
+        {
         SubstituteItems = [];
         LinkedShipOrders = [];
         AllocationBreakdown = [];
@@ -231,6 +233,11 @@ public class PickOrderSubstituteItemsPanelViewModel : DetailedPanelViewModel<Pic
         SubstituteItems = new ObservableCollection<PickOrderSubstituteItemViewModel>(viewModels);
 
         RaisePropertiesChanged();
+        }
+        finally
+        {
+            Wait(false);
+        }
     }
 
     protected override bool CanSave()

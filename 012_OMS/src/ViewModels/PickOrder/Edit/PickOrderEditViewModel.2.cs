@@ -338,10 +338,10 @@ namespace OMS.ViewModels.PickOrder.Edit
             var note = await ViewService.ShowInputGroupPopupAsync("{{MarkForAttention}}", "{{PleaseEnterTheAttentionMemo}}",
                 ["{{AttentionMemo}}"], new List<object> { Model.AttentionNeededMemo });
             
-            // An empty or whitespace memo, or any reply containing the cancel text, is taken as
+            // An empty or whitespace memo, or a reply equal to the cancel text, is taken as
             // the user backing out, so nothing is sent. A memo that happens to include the cancel
-            // word is dropped as well.
-            if (string.IsNullOrWhiteSpace(note) || note.Contains(MessageResources.Cancel))
+            // word is still sent.
+            if (string.IsNullOrWhiteSpace(note) || note == MessageResources.Cancel)
             {
                 return;
             }

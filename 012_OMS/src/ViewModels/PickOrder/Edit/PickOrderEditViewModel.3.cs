@@ -265,10 +265,15 @@ namespace OMS.ViewModels.PickOrder.Edit
                     }
                     
                     // A "No" answer sets result to false, so the save reports failure. The
-                    // reallocation loop below still runs over the collected lines.
+                    // collected lines are then cleared, so no allocation is moved.
                     if (invalidOrderItems.Count > 0 && result)
                     {
                         result = await Alert.ShowYesNo($"{StringHelpers.Enumerable(invalidOrderItems.Count, @"[\1\] [an] Allocated item%s", @"Allocated items")} {(invalidOrderItems.Count == 1 ? "is" : "are")} greater than the Scanned QTY. Back order {(invalidOrderItems.Count == 1 ? "it" : "them")} automatically?", "Warning");
+
+                        if (!result)
+                        {
+                            invalidOrderItems.Clear();
+                        }
                     }
 
                     foreach (var invalidOrderItem in invalidOrderItems)
@@ -288,8 +293,8 @@ namespace OMS.ViewModels.PickOrder.Edit
                         var otherOrderItems2 = otherOrderItems.Where(x => (invalidOrderItem.AllocatedQty - invalidOrderItem.ProcessedQuantityInBaseUOM) > (x.AllocatedQty - x.ProcessedQuantityInBaseUOM)).ToList();
 
                         // Each transfer amount is the gap between this line's remainder and the
-                        // other line's remainder. All gaps are computed up front from the values
-                        // before any change, so later moves in the loop below don't alter them.
+                        // other line's remainder. Each gap is recomputed in the loop below from
+                        // the current values, so earlier moves are taken into account.
                         var otherOrderItems3 = otherOrderItems2.Select(x => (invalidOrderItem.AllocatedQty - invalidOrderItem.ProcessedQuantityInBaseUOM) - (x.AllocatedQty - x.ProcessedQuantityInBaseUOM)).ToList();
 
                         // This moves allocation from the short-picked line onto the matching
@@ -299,8 +304,15 @@ namespace OMS.ViewModels.PickOrder.Edit
                         // allocation stays the same.
                         foreach (var (otherOrderItem, otherOrderItemBackOrderedDiff) in otherOrderItems2.Zip(otherOrderItems3))
                         {
-                            otherOrderItem.AllocatedQty += otherOrderItemBackOrderedDiff;
-                            invalidOrderItem.AllocatedQty -= otherOrderItemBackOrderedDiff;
+                            var backOrderedDiff = (invalidOrderItem.AllocatedQty - invalidOrderItem.ProcessedQuantityInBaseUOM) - (otherOrderItem.AllocatedQty - otherOrderItem.ProcessedQuantityInBaseUOM);
+
+                            if (backOrderedDiff <= 0)
+                            {
+                                continue;
+                            }
+
+                            otherOrderItem.AllocatedQty += backOrderedDiff;
+                            invalidOrderItem.AllocatedQty -= backOrderedDiff;
                         }
                     }
                 }

@@ -63,7 +63,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
             if (item != null)
             {
                 validItems.Add(log);
-                item.ScannedQty = item.ScannedQty + log.ScannedQty;
+                item.ScannedQty = (item.ScannedQty ?? 0m) + log.ScannedQty;
                 log.EntityType = BusinessObjectType.PickOrderItem;
                 log.EntityId = item.Model.Id!.Value;
             }
@@ -252,9 +252,9 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
 
         foreach (var result in results)
         {
-            // Every matching row that is not fully scanned receives the whole scanned quantity, so
-            // two open rows for the same item are each increased by the same amount.
-            var item = Items.Where(x => x.Model.ItemId == result.ItemId && !x.IsFullyScanned()).ToList();
+            // Only the first matching row that is not fully scanned receives the whole scanned
+            // quantity.
+            var item = Items.Where(x => x.Model.ItemId == result.ItemId && !x.IsFullyScanned()).Take(1).ToList();
             foreach (var itemViewModel in item)
             {
                 // A null scanned quantity would make the += below stay null, so it is set to zero
@@ -319,7 +319,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
             }
         }
 
-        var notEmptyItems = Items.ToList();
+        var notEmptyItems = Items.Where(x => x.IsEmptyItem == false).ToList();
         // Rows with no location, or stock-drawn locations with a positive pick of inventory or
         // assembly items, trigger the auto-allocation warning.
         if (notEmptyItems.Count(x => x.InventoryLocation is null || (x.InventoryLocation.IsUseFromStock && x.PickedQty > 0m && x.IsInventoryOrAssemblyItem)) > 0)

@@ -240,7 +240,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 
         private bool CanCreateReports(BaseChildControl window)
         {
-            return Items != null && Items.All(x => !HasErrors);
+            return Items != null && Items.All(x => !x.HasErrors);
         }
 
         private void SaveReport(BaseChildControl window)

@@ -112,9 +112,9 @@ namespace OMS.ViewModels.PickOrder.Edit
 				_messageDialog.Show("Item cannot be added to a Pick order that is linked to many Sales or Transfer orders.", MessageType.Warning);
 				return;
 			}
-			// An order with no lines passes All() as true, so this warning also shows when the
-			// item list is empty.
-			if (Items.All(x => x.IsShipped))
+			// An order with no lines is not treated as shipped, so this warning needs at least
+			// one line.
+			if (Items.Count > 0 && Items.All(x => x.IsShipped))
 			{
 				_messageDialog.Show("Item cannot be added to a Pick order because linked Ship Order was Shipped.", MessageType.Warning);
 				return;
@@ -168,6 +168,11 @@ namespace OMS.ViewModels.PickOrder.Edit
 			ViewParams["Id"] = null;
 			ViewParams["AddNewSearch"] = name;
 			var value = _navigationExplorer.ShowUserEditDialog().GetOutputResult<UserModel>();
+			if (value == null)
+			{
+				Wait(false);
+				return;
+			}
 			var user = new UserListItemDto
 			{
 				Id = value.Id,
@@ -175,7 +180,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 				Email = value.Email
 			};
 			// The new user goes to the top of the list and is added to the pickers. A cancelled
-			// dialog that gives no user is not handled here.
+			// dialog that gives no user adds nothing.
 			Users.Insert(0, user);
 			PickUsers.Add(user);
 			Wait(false);
@@ -256,7 +261,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 
 			// The row number comes from SelectedItem, which may differ from the checked line
 			// chosen above. A missing row number becomes 0.
-			var model = new PickOrderFlipLotsPanelModel { PickOrderItem = flipLotItem, RowNumber = SelectedItem!.RowOrderNumber ?? 0 };
+			var model = new PickOrderFlipLotsPanelModel { PickOrderItem = flipLotItem, RowNumber = SelectedItem?.RowOrderNumber ?? 0 };
 			PickOrderFlipLotsPanelViewModel.Show(model);
 		}
 
@@ -681,8 +686,8 @@ namespace OMS.ViewModels.PickOrder.Edit
 
 		/// <summary>
 		/// Returns true when nothing changed or when the user saved the location changes. Answering
-		/// No returns false, so the caller stops. The original location is updated before the
-		/// server call, so if the save fails the line no longer shows as changed.
+		/// No returns false, so the caller stops. The original location is updated only after the
+		/// server call succeeds, so if the save fails the line still shows as changed.
 		/// </summary>
 		private async Task<bool> CheckChangedItemLocations()
 		{
@@ -702,9 +707,12 @@ namespace OMS.ViewModels.PickOrder.Edit
 						PickOrderItemId = item.Model.Id!.Value,
 						NewInventoryLocationId = item.InventoryLocation?.Id
 					});
-					item.OriginalInventoryLocation = item.InventoryLocation?.DeepClone();
 				}
 				await _pickOrderItemService.ChangeItemLocations(itemsToSave);
+				foreach (var item in changedItems)
+				{
+					item.OriginalInventoryLocation = item.InventoryLocation?.DeepClone();
+				}
 				return true;
 			}
 			return false;

@@ -213,7 +213,7 @@ namespace OMS.ViewModels.PickOrder.Edit
             else
             {
                 // When rows ARE selected, set zero qty only for selected rows with non-zero qty
-                rowsToProcess = rowsToProcess.Where(x => !x.PickedQty.HasValue || x.PickedQty != 0 && !x.IsEmptyItem).ToList();
+                rowsToProcess = rowsToProcess.Where(x => (!x.PickedQty.HasValue || x.PickedQty != 0) && !x.IsEmptyItem).ToList();
             }
             
             // Only rows with no picked quantity are zeroed when nothing is selected, so values

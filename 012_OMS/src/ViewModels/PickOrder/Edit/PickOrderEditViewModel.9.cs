@@ -16,7 +16,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
     /// </summary>
     public IEnumerable<long> GetIdsSaleProductionOrder()
     {
-        return Items.SelectMany(x => x.Model.SourceOrders).Where(y => y.Id != null && y.BusinessObjectType == BusinessObjectType.Production).Select(y => y.Id.Value);
+        return Items.Where(x => x.Model.SourceOrders != null).SelectMany(x => x.Model.SourceOrders).Where(y => y.Id != null && y.BusinessObjectType == BusinessObjectType.Production).Select(y => y.Id.Value);
     }
 
     /// <summary>

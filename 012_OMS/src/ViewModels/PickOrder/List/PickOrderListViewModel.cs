@@ -774,18 +774,18 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
         UseBrands = PickOrderFormBuilderSettings?.Brand?.DisplayOnUi ?? false;
         RaisePropertyChanged(() => UseBrands);
 
-        // Reads display names from PickOrderFormBuilderSettings with no null check, unlike the
-        // settings reads around it.
+        // Reads display names from PickOrderFormBuilderSettings, with defaults when they are
+        // missing, like the settings reads around it.
         SubStatusOptions =
         [
             new NameValueModel<PickOrderTabType>
             {
-                Name = PickOrderFormBuilderSettings.ReadyToPickStatusName.DisplayName,
+                Name = PickOrderFormBuilderSettings?.ReadyToPickStatusName?.DisplayName ?? "Ready to Pick",
                 Value = PickOrderTabType.NewWithPOAssigned
             },
             new NameValueModel<PickOrderTabType>
             {
-                Name = PickOrderFormBuilderSettings.InProcessStatusName.DisplayName,
+                Name = PickOrderFormBuilderSettings?.InProcessStatusName?.DisplayName ?? "In Process",
                 Value = PickOrderTabType.InProcess
             }
         ];

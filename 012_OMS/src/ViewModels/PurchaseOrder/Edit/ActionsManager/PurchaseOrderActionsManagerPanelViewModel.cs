@@ -543,6 +543,10 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
             ShowCltWarning =
                 ConnectedObjects.Any(x => x.Type == BusinessObjectType.CrossLinkTransaction);
         }
+        else
+        {
+            ShowCltWarning = false;
+        }
 
         if (Actions != null && Actions.Count > 0)
         {
@@ -583,6 +587,7 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
 
         if (allocationGroup?.Items == null || allocationGroup.Items.Count(x => x.WarehouseId != null) == 0)
         {
+            AllocationViewModel = null;
             return true;
         }
         

@@ -69,12 +69,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Dialogs
 
         private void ApplyPercent(string percent)
         {
-            // decimal.Parse throws on text that is not a number; the amount is not recalculated
+            // decimal.Parse throws on text that is not a number; the amount is recalculated
             // here.
             var newPercent = decimal.Parse(percent);
             _percent = newPercent;
             Validate(() => Percent);
             RaisePropertyChanged(() => Percent);
+            CalculateAmountByPercent();
         }
 
         private void Apply(BaseChildControl window)

@@ -165,9 +165,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 item.IsHidden = !isVisible;
             }
-            // FooterItem is a weak reference and may be null here; unlike the UpdateGroupAmount
-            // method, this line does not check for that.
-            FooterItem.IsHidden = !isVisible;
+            // FooterItem is a weak reference and may be null here; as in the UpdateGroupAmount
+            // method, it is checked before use.
+            var footerItem = FooterItem;
+            if (footerItem != null)
+            {
+                footerItem.IsHidden = !isVisible;
+            }
 
             _isItemsHidden = !isVisible;
         }

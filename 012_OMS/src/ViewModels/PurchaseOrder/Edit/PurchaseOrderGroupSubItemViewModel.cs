@@ -75,9 +75,9 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 return;
             }
             base.UpdateItemCost();
-            // Unlike UpdateAmount, this call does not check for null, so HeaderItem must be set
-            // and still alive when the cost changes.
-            HeaderItem.UpdateGroupAmount();
+            // Like UpdateAmount, this call is skipped when HeaderItem is not set or no longer
+            // alive when the cost changes.
+            HeaderItem?.UpdateGroupAmount();
             ParentViewModel.IsChanged = true;
         }
 

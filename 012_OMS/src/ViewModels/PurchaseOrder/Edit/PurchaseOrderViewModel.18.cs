@@ -143,9 +143,10 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
                 }
             }
 
-            // Marks the order dirty. This path does not refresh totals or touch MergeBeforeSave,
+            // Marks the order dirty and refreshes totals. This path does not touch MergeBeforeSave,
             // unlike the plain path.
             IsChanged = true;
+            UpdateTotal();
         }
         else
         {

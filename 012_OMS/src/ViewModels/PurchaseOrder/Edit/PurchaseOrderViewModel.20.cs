@@ -108,8 +108,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             
             InitGrandTotal().Forget();
 
-            // Transaction amounts are hidden for every user whose roles lack WarehouseCounter.
-            TransactionPanel.HideAmountOnTransactions = !_securityManager.CurrentUser.Roles.Contains(UserRoles.WarehouseCounter);
+            // Transaction amounts are hidden for every user whose roles include WarehouseCounter.
+            TransactionPanel.HideAmountOnTransactions = _securityManager.CurrentUser.Roles.Contains(UserRoles.WarehouseCounter);
             
             InitDeliveryTotals().Forget();
 

@@ -121,6 +121,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             if (result.Result != null && result.Result.Value)
             {
                 Wait(true);
+                try
+                {
                 var outputResult = result.GetOutputResult<AcknowledgementEditResultModel>();
 
                 if (outputResult.AttachmentFiles != null)
@@ -132,8 +134,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                         attachmentFile.SourceId = Model.Id;
                         attachmentFile.SourceType = StorageSourceType.PurchaseOrder;
                         // The size is read from disk before upload. A file that was moved or
-                        // deleted since it was picked throws here, and that happens after
-                        // Wait(true), which leaves the wait state on.
+                        // deleted since it was picked throws here, and the finally block below
+                        // still turns the wait state off.
                         attachmentFile.FileSize = new FileInfo(attachmentFile.FilePath).Length;
                         var fileSreamModel = new FileStreamModel()
                         {
@@ -169,9 +171,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     approved = true;
                 }
 
-                // This is skipped if any upload or service call throws, because there is no
-                // finally block.
-                Wait(false);
+                }
+                finally
+                {
+                    // This also runs if any upload or service call throws.
+                    Wait(false);
+                }
 
                 // Listeners are told the order's approval state changed. The message goes out for
                 // both approval and rejection.

@@ -299,6 +299,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // Every early return above happens before the busy state is set, so none of them needs
             // to clear it.
             Wait(true);
+            try
+            {
 
             // Only positive item ids are loaded, each once, even when several rows share an item.
             var itemIds = result.Where(x => x.ItemId > 0).Select(x => x.ItemId).Distinct().ToList();
@@ -374,8 +376,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             await DraftSaveAsync(null, true);
 
             await RefreshInternal();
-
+            }
+            finally
+            {
             Wait(false);
+            }
         }
     }
 }

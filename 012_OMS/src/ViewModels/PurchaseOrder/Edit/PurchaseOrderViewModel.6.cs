@@ -370,7 +370,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             if (filter != null)
             {
-                var items = await _truckTypeService.Search(new NameFilter { Name = filter.Search });
+                var items = await _truckTypeService.Search(new NameFilter { Name = filter.Search, Skip = filter.Skip, Take = filter.Take });
 
                 if (filter.Skip == 0)
                 {

@@ -155,6 +155,9 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             IsChanged = true;
 
+            // The index is kept within the grid as it is after the removals.
+            focusedItemNextIndex = Math.Min(focusedItemNextIndex, OrderItems.Count - 1);
+
             // A first deleted line at index 0 gives -1, which is moved up to the top row.
             if (focusedItemNextIndex == -1)
             {

@@ -273,16 +273,17 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
             }
             else
             {
-                // An empty result returns early, so the progress bar, no-items state and
-                // select-all check after it are not updated on this path.
+                // An empty result just clears the list; the progress bar, no-items state and
+                // select-all check after it are still updated.
                 if (result.Count == 0)
                 {
                     Items.Clear();
-                    return;
                 }
-
-                var listItemModels = MapSearchResultToItems(result);
-                Items.ReplaceRange(listItemModels);
+                else
+                {
+                    var listItemModels = MapSearchResultToItems(result);
+                    Items.ReplaceRange(listItemModels);
+                }
             }
 
             UpdateVisibilityOfProgressBar();

@@ -201,6 +201,8 @@ namespace OMS.ViewModels.PurchaseOrder.List
 			ExcludeVoid = false;
 			SelectedWarehouse = null;
 
+			ShowEmailed = false;
+			ShowNotEmailed = false;
 			ShowWithClt = false;
 			Paid = false;
 			Unpaid = false;

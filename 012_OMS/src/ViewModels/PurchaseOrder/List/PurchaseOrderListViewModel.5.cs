@@ -64,10 +64,9 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 selectedOrders.Add(SelectedModel);
             }
 
-            // Every order is compared with the focused row's warehouse, not with each other. With
-            // nothing focused, SelectedModel?.WarehouseId is null and only orders without a
-            // warehouse pass.
-            if (!selectedOrders.All(x => x.WarehouseId == SelectedModel?.WarehouseId))
+            // Every order is compared with the first selected order's warehouse, so all of them
+            // must share one warehouse. An empty list passes.
+            if (!selectedOrders.All(x => x.WarehouseId == selectedOrders.FirstOrDefault()?.WarehouseId))
             {
                 _messageDialog.Show(Dictionary.m_cannotCreateSLTWarehousesCannotBeDifferent);
                 return;

@@ -1465,17 +1465,17 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
 
         List<PurchaseOrderListItemModel> createdEntities = new List<PurchaseOrderListItemModel>();
         // Rows are grouped by their first customer's name with white characters removed. Rows with
-        // no customers make First() throw.
+        // no customers form their own group.
         foreach (var poRequests in selectedRequests.GroupBy(x =>
-                 x.Customers.First().Name.RemoveWhiteCharacters()))
+                 x.Customers?.FirstOrDefault()?.Name?.RemoveWhiteCharacters()))
         {
-            string firstCustomerName = poRequests.First().Customers[0].Name.RemoveWhiteCharacters();
-            // Each group's requests are gathered again from the whole selection by comparing raw
-            // names with the stripped name. Rows whose names contain white characters, or that
-            // have more than one customer, may not match. When no row matches, newPORequests is
-            // empty and indexing [0] throws.
+            string firstCustomerName = poRequests.Key;
+            // Each group's requests are gathered again from the whole selection by comparing
+            // stripped names with the group's name. Rows that have more than one customer do not
+            // match. When no row matches, newPORequests is empty and indexing [0] throws.
             var newPORequests = selectedRequests.Where(x =>
-                x.Customers?.Count == 1 && x.Customers[0].Name == firstCustomerName).ToList();
+                (x.Customers?.Count ?? 0) <= 1
+                && x.Customers?.FirstOrDefault()?.Name?.RemoveWhiteCharacters() == firstCustomerName).ToList();
 
             long[] selectedRequestIds =
                 newPORequests.SelectMany(x => x.RequestIds).Distinct().ToArray();

@@ -627,7 +627,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			_realDbRowCount += items.Count;
 
 			// Build group children references for hierarchical toggle
-			BuildGroupChildren(items);
+			BuildGroupChildren(Filter.Skip == 0L ? items : Items.Concat(items).ToList());
 
 			// When not in "all expanded" mode, only show top-level group headers (category headers)
 			if (!_isAllExpanded)

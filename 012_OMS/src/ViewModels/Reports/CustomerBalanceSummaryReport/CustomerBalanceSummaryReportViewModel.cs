@@ -475,8 +475,9 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
         /// <summary>
         /// Walks the rows in order and attaches each row indented deeper than the last header to
         /// that header. The first row at the header's level or shallower ends the group, and later
-        /// rows stay unattached until another header appears. A nested header becomes the new
-        /// current header, so a grandchild attaches only to its nearest header. Every header starts
+        /// rows attach to the nearest enclosing header, if any. A nested header is attached to its
+        /// parent and becomes the new current header, so a grandchild attaches only to its nearest
+        /// header. Every header starts
         /// expanded, which matches the rows being visible after a load.
         /// </summary>
         private void BuildGroupChildren(IList<CustomerBalanceSummaryReportItemViewModel> items)
@@ -484,26 +485,21 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
             if (items == null || items.Count == 0)
                 return;
 
-            CustomerBalanceSummaryReportItemViewModel currentHeader = null;
+            var headers = new Stack<CustomerBalanceSummaryReportItemViewModel>();
 
             foreach (var item in items)
             {
+                while (headers.Count > 0 && item.IndentLevel <= headers.Peek().IndentLevel)
+                    headers.Pop();
+
+                if (headers.Count > 0)
+                    headers.Peek().GroupChildren.Add(item);
+
                 if (item.RowType == CustomerBalanceRowType.GroupHeader)
                 {
                     item.IsGroupExpanded = true;
                     item.GroupChildren = new List<CustomerBalanceSummaryReportItemViewModel>();
-                    currentHeader = item;
-                }
-                else if (currentHeader != null)
-                {
-                    if (item.IndentLevel > currentHeader.IndentLevel)
-                    {
-                        currentHeader.GroupChildren.Add(item);
-                    }
-                    else
-                    {
-                        currentHeader = null;
-                    }
+                    headers.Push(item);
                 }
             }
         }
@@ -557,9 +553,10 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
             }
             else
             {
-                // Collapsing hides only direct children and marks nested headers collapsed; deeper
-                // rows are hidden because those headers are now collapsed, and they stay hidden
-                // until each nested header is expanded again.
+                // Collapsing hides the children, with the rows under nested headers, and marks
+                // nested headers collapsed; deeper rows stay hidden until each nested header is
+                // expanded again.
+                SetChildrenVisibility(groupHeader.GroupChildren, false, groupHeader);
                 foreach (var child in groupHeader.GroupChildren)
                 {
                     child.IsVisible = false;

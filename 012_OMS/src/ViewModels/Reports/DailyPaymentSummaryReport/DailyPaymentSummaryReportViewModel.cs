@@ -137,7 +137,7 @@ public class DailyPaymentSummaryReportViewModel : BaseSalesRepReportViewModel<Pa
 
             // Only the first rep of the incoming filter is kept; an empty list leaves the preset
             // null.
-            _initSalesRepId = filterParams.SalesRepIds.FirstOrDefault();
+            _initSalesRepId = filterParams.SalesRepIds.Select(x => (long?)x).FirstOrDefault();
             _initWarehouseIds = filterParams.WarehouseIds;
             _initCustomerIds = filterParams.CustomerIds;
             _initCustomerTypeIds = filterParams.CustomerTypeIds;
@@ -174,12 +174,13 @@ public class DailyPaymentSummaryReportViewModel : BaseSalesRepReportViewModel<Pa
         }
 
         // The preset rep is only applied when the user may change reps. If the id is not in
-        // SalesReps, FirstOrDefault yields null and a null entry is added to the selection.
+        // SalesReps, the selection is left empty.
         if (_initSalesRepId != null && CanChangeSalesRep)
         {
             var rep = SalesReps.FirstOrDefault(x => x.Id == _initSalesRepId);
             SelectedSalesReps = new ObservableRangeCollection<SalesRepresentativeDto>();
-            SelectedSalesReps.Add(rep);
+            if (rep != null)
+                SelectedSalesReps.Add(rep);
         }
 
         var warehouses = await _warehouseService.GetAll(true);

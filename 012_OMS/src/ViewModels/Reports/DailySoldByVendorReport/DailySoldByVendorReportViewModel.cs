@@ -385,7 +385,7 @@ public class DailySoldByVendorReportViewModel : BaseReportViewModel<DailySoldByV
         // 00:00:00 to 3 March 23:59:59; rows without a date fall back to the whole filter range.
         ViewParams["InputFilterParams"] = new SoldByVendorFilter
         {
-            DateFrom = SelectedModel.Date ?? ListFilterDateRange?.DateRange?.StartDate,
+            DateFrom = SelectedModel.Date?.Date ?? ListFilterDateRange?.DateRange?.StartDate,
             DateTo = SelectedModel.Date != null ? SelectedModel.Date.GetValueOrDefault().Date.AddDays(1).AddSeconds(-1) : ListFilterDateRange?.DateRange?.EndDate,
             VendorId = SelectedModel.VendorId,
             ItemId = SelectedModel.Id

@@ -161,11 +161,17 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
         // call.
         list = list.Concat(list2).ToList();
 
-        await _dailyTransactionTypeSettingService.SaveList(list);
-        // The parent list is refreshed only after the save has finished, so it shows the stored
-        // rows.
-        await _parentViewModel.Target.RefreshData();
-        IsDataLoading = false;
+        try
+        {
+            await _dailyTransactionTypeSettingService.SaveList(list);
+            // The parent list is refreshed only after the save has finished, so it shows the stored
+            // rows.
+            await _parentViewModel.Target.RefreshData();
+        }
+        finally
+        {
+            IsDataLoading = false;
+        }
         return true;
     }
 

@@ -169,11 +169,16 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
 
 			settingList = settingList.Concat(chartOfAccountSettingList).ToList();
 
-			// If SaveList or RefreshData throws, IsDataLoading stays true and further saves return
-			// false.
-			await _dailyTransactionTypeSettingService.SaveList(settingList);
-			await _parentViewModel.Target.RefreshData();
-			IsDataLoading = false;
+			// IsDataLoading is cleared whether SaveList and RefreshData succeed or throw.
+			try
+			{
+				await _dailyTransactionTypeSettingService.SaveList(settingList);
+				await _parentViewModel.Target.RefreshData();
+			}
+			finally
+			{
+				IsDataLoading = false;
+			}
 
 			return true;
 		}

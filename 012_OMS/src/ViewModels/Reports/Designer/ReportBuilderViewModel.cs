@@ -263,10 +263,8 @@ namespace OMS.ViewModels.Reports.Designer
                         return false;
                     }
 
-                    // The old layout file is deleted before the new one is uploaded. If the upload
-                    // fails, the record still points at the deleted file id.
-                    await _fileStorageService.Delete(new FileModel { Id = rep.FileId });
-
+                    // The old layout file is deleted only after the new one is uploaded and the
+                    // record points at it, so a failed upload or save leaves the old file in place.
                     await using var stream = new MemoryStream();
 
                     SelectedReport.SaveLayoutToXml(stream);
@@ -274,6 +272,12 @@ namespace OMS.ViewModels.Reports.Designer
                     var fileId = await _fileStorageService.Save(new FileStreamModel { FileInfo = GetFileModel(rep.Id.Value), File = stream });
                     // The id returned by this save is the one sent to the cache clear, not rep.Id.
                     var reportId = await _customReportService.Save(GetReportDto(rep.Id, fileId));
+
+                    if (reportId is not null)
+                    {
+                        await _fileStorageService.Delete(new FileModel { Id = rep.FileId });
+                    }
+
                     await SendClearMessage(reportId);
                 }
 

@@ -341,6 +341,7 @@ namespace OMS.ViewModels.Reports.ExpirationDateReport
                     isExportPdf, ColumnSelector.Items.Where(x => x.IsChecked).Select(y => y.ColumnName).ToList());
                 // File.Create overwrites an existing file. The dialog prompts before that happens,
                 // so any existing file is replaced without a second prompt.
+                using (downloadedData)
                 using (FileStream fileStream = File.Create(saveFileDialog.FileName))
                 {
                     await downloadedData.CopyToAsync(fileStream);

@@ -449,7 +449,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingSummary
             // after the copy into the file has finished.
             using var stream = await _reportService.BuildInventoryAgingSummaryExcelReport(Filter);
 
-            await using var fileStream = new FileStream(save.FileName, FileMode.OpenOrCreate, FileAccess.Write);
+            await using var fileStream = new FileStream(save.FileName, FileMode.Create, FileAccess.Write);
             stream.CopyTo(fileStream);
         }
 

@@ -691,7 +691,7 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
             var dialog = new SaveFileDialog
             {
                 Filter = "Excel Files|*.xlsx;",
-                FileName = $"{DateTime.Now:d} Item Sold Report"
+                FileName = $"{DateTime.Now:yyyy-MM-dd} Item Sold Report"
             };
 
             var result = dialog.ShowDialog();

@@ -204,9 +204,10 @@ public partial class NegativeInventoryReportViewModel : ListViewModel<NegativeIn
 
         WarehouseDto warehouse = await _warehouseService.GetDefaultByUser();
 
-        // If GetDefaultByUser returns null, the selection holds a single null entry.
-        // ApplySearchParams would then dereference it through x.Id.
-        _selectedWarehouses = new ObservableRangeCollection<WarehouseDto>(new List<WarehouseDto> { warehouse });
+        // If GetDefaultByUser returns null, the selection starts empty.
+        _selectedWarehouses = warehouse is null
+            ? new ObservableRangeCollection<WarehouseDto>()
+            : new ObservableRangeCollection<WarehouseDto>(new List<WarehouseDto> { warehouse });
         // With ShowSalesTypeStoreInAllocationStoreDropdown on, no allocation type is passed, so
         // all warehouses are listed. Otherwise only LocationInventory warehouses are listed.
         IList<WarehouseDto> warehouses = await _warehouseService.GetAllByAllocationType(warehouseAllocationType: settings.ShowSalesTypeStoreInAllocationStoreDropdown

@@ -411,14 +411,14 @@ public partial class OpenDraftSaleOrdersReportViewModel : BaseSalesRepReportView
                 SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>(selectedWarehouses);
             }
 
-            // This branch replaces SalesReps itself with the matched subset instead of setting a
-            // selection. The second InitializeSalesRepsInternal call below runs afterwards, so
+            // This branch sets the selection to the matched subset of SalesReps. The second
+            // InitializeSalesRepsInternal call below runs afterwards, so
             // whatever it does to SalesReps decides what the user finally sees.
             if (_initFilter.SalesRepIds?.Count > 0)
             {
                 var selectedSalesReps = SalesReps.WhereInBy(_initFilter.SalesRepIds, (salesRep, id) => salesRep.Id == id)
                     .ToList();
-                SalesReps = new ObservableRangeCollection<SalesRepresentativeDto>(selectedSalesReps);
+                SelectedSalesReps = new ObservableRangeCollection<SalesRepresentativeDto>(selectedSalesReps);
             }
         }
         else

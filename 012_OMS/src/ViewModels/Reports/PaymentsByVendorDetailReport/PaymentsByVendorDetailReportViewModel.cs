@@ -365,6 +365,7 @@ namespace OMS.ViewModels.Reports.PaymentsByVendorDetailReport
                     stream.Seek(0, SeekOrigin.Begin);
                     await stream.CopyToAsync(fileStream);
                     await fileStream.FlushAsync();
+                    await fileStream.DisposeAsync();
 
                     var properties = this.GetColumnSelectorColumns();
                     // Maps export column headers to picker column names; e.g. "Location Name" in
@@ -372,7 +373,7 @@ namespace OMS.ViewModels.Reports.PaymentsByVendorDetailReport
                     var columnNameMap = new Dictionary<string, string>
                     {
                         { "Date", "Date" },
-                        { "Payment Number", "Payment Number" },
+                        { "Payment Number", "Payment #" },
                         { "Amount", "Amount" },
                         { "Vendor Name", "Vendor" },
                         { "Location Name", "Store" }

@@ -65,7 +65,12 @@ public class LandedCostJournalReportItemViewModel : NotificationObject<LandedCos
     public LandedCostJournalStatus Status
     {
         get => Model.Status;
-        set => SetProperty(() => Status, () => Model.Status, Model, value);
+        set
+        {
+            SetProperty(() => Status, () => Model.Status, Model, value);
+            RaisePropertyChanged(() => IsSelectable);
+            if (!IsSelectable && _selected) SetSelection(false);
+        }
     }
 
     public string QbId

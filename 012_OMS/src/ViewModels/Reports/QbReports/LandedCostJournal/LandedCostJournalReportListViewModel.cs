@@ -577,12 +577,13 @@ namespace OMS.ViewModels.Reports.QbReports.LandedCostJournal
 
                 string filePath = dlg.FileName;
 
-                // Both streams are released when the method exits. The file is therefore fully
-                // written before it is opened.
+                // The download stream is released when the method exits. The file stream is closed
+                // before the file is opened, so the file is fully written by then.
                 using var stream = await _reportService.DownloadFile(Filter).ConfigureAwait(true);
                 
                 using FileStream fileStream = FileHelper.GetDestinationFileStream(filePath);
                 await stream.CopyToAsync(fileStream).ConfigureAwait(true);
+                fileStream.Dispose();
 
                 FileHelper.OpenFileExternally(filePath);
             }

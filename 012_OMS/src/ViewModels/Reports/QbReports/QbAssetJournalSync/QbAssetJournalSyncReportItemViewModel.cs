@@ -55,9 +55,10 @@ public class QbAssetJournalSyncReportItemViewModel : NotificationObject<QbAssetJ
     /// </summary>
     public bool IsSelectable => IsResyncable || IsRemovable;
     /// <summary>
-    /// Rows deleted from OMS and down-payment invoices have no document to open.
+    /// Rows deleted from OMS (including those flagged for re-sync) and down-payment invoices have no document to open.
     /// </summary>
     public bool CanOpenDocument => Model.SyncStatus != QbJournalSyncStatus.DeletedFromOms &&
+                                   Model.SyncStatus != QbJournalSyncStatus.ReSyncDeleted &&
                                    Model.EntityType != BusinessObjectType.ArDownPaymentInvoice;
 
     /// <summary>

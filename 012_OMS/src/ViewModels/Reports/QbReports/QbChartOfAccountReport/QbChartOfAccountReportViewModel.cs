@@ -311,7 +311,7 @@ public partial class QbChartOfAccountReportViewModel : ListViewModel<QbChartOfAc
         {
             // The report is produced from the current Filter, so the export matches the filter
             // last applied.
-            var stream = await _reportService.GetReport(Model.Report, dialog.FileName, "DataSources", Filter);
+            await using var stream = await _reportService.GetReport(Model.Report, dialog.FileName, "DataSources", Filter);
 
             // FileMode.Create overwrites a file that already exists at the chosen path.
             await using (var fs = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create))

@@ -396,7 +396,7 @@ public partial class QbCustomerReportListViewModel :
         // Only selected rows that have an Id are sent. An empty list is passed along together with
         // the current filter.
         var ids = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList();
-        var stream = await _reportService.GetQbCustomerReportExcel(ids, this.Filter);
+        using var stream = await _reportService.GetQbCustomerReportExcel(ids, this.Filter);
         // FileMode.Create overwrites an existing file at the chosen path.
         await using (var fileStream = new FileStream(fileName, FileMode.Create))
         {

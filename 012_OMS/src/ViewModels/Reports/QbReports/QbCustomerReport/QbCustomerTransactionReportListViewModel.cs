@@ -98,6 +98,7 @@ namespace OMS.ViewModels.Reports.QbReports.QbCustomerReport
 			{
 				_type = value;
 				this.RaisePropertyChanged(() => Type);
+				this.RaisePropertyChanged(() => IsInvoiceTypeSelected);
 			}
 		}
 		/// <summary>

@@ -484,9 +484,8 @@ public partial class QbVendorTransactionReportListViewModel : ListViewModel<QbVe
         try
         {
             await _vendorService.ReSyncVendors(entityParams);
-            // Every selected row is reset here, including any left out of the request for lacking
-            // an Id.
-            var selectedItemIds = Items.Where(x => x.Selected).Select(x => x.Model);
+            // Only selected rows that were part of the request, having an Id, are reset here.
+            var selectedItemIds = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Model);
 
             foreach (var item in selectedItemIds)
             {

@@ -277,12 +277,11 @@ namespace OMS.ViewModels.Reports.ReceivingByItemDetailReport
             ShowCost = InitFilter?.ShowCost ?? false;
             ShowPurchaseOrders = InitFilter?.ShowPurchaseOrders ?? false;
 
-            // This runs only after every loader has finished, so it is the final value and
-            // replaces whatever HideExcludeItemsByDefault set from company settings. With no
-            // InitFilter it becomes false.
+            // This runs only after every loader has finished, so it is the final value. With no
+            // InitFilter it keeps what HideExcludeItemsByDefault set from company settings.
             await Task.WhenAll(tasks);
 
-            HideExcludeItems = InitFilter?.HideExcludeItems ?? false;
+            HideExcludeItems = InitFilter?.HideExcludeItems ?? HideExcludeItems;
 
             return await base.InitializeInternal();
         }

@@ -111,7 +111,7 @@ public class ReportCheckerItemDetailedPanelViewModel : DetailedPanelViewModel<Re
         }
         catch (Exception ex)
         {
-
+            NLog.LogManager.GetCurrentClassLogger().Error(ex);
         }
     }
     #endregion

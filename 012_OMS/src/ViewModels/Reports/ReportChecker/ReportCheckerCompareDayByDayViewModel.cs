@@ -140,6 +140,7 @@ public class ReportCheckerCompareDayByDayViewModel : EditViewModel
             // A new token source is made for each run, and CancelCompare only ever cancels the
             // most recent one. Rows from an earlier run are cleared before the hub begins
             // streaming.
+            _cts?.Cancel();
             _cts = new CancellationTokenSource();
             _dayByDayDetails.Clear();
             // This call only starts the run. Each day's result comes back later through the

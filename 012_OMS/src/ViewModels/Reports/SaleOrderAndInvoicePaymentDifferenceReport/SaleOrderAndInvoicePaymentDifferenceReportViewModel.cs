@@ -75,11 +75,11 @@ namespace OMS.ViewModels.Reports.SaleOrderAndInvoicePaymentDifferenceReport
         {
             get
             {
-                return GetCommand<DelegateCommand, INameModel>(() => ShowSaleOrderQuickViewPanelCommand, model =>
+                return GetCommand<DelegateCommand, INameModel>(() => ShowSaleOrderQuickViewPanelCommand, async model =>
                 {
-                    // The task is discarded, so any exception from opening the panel is never
-                    // observed here.
-                    _ = ShowSaleOrderQuickViewPanel(model);
+                    // The task is awaited, so any exception from opening the panel is raised
+                    // on the calling context.
+                    await ShowSaleOrderQuickViewPanel(model);
                 });
             }
         }
@@ -88,9 +88,9 @@ namespace OMS.ViewModels.Reports.SaleOrderAndInvoicePaymentDifferenceReport
         {
             get
             {
-                return GetCommand<DelegateCommand, INameModel>(() => ShowInvoiceQuickViewPanelCommand, model =>
+                return GetCommand<DelegateCommand, INameModel>(() => ShowInvoiceQuickViewPanelCommand, async model =>
                 {
-                    _ = ShowInvoiceQuickViewPanel(model);
+                    await ShowInvoiceQuickViewPanel(model);
                 });
             }
         }
@@ -351,7 +351,7 @@ namespace OMS.ViewModels.Reports.SaleOrderAndInvoicePaymentDifferenceReport
             {
                 // The export uses the filter as it was last applied. Filter edits that have not
                 // been searched yet are not included.
-                Stream exportStream = await _reportService.GenerateCustomReportExcelStream(ClassName, Filter.GetFilter(), ColumnSelector, ListFilterDateRange.FilterDateRangeType,
+                await using Stream exportStream = await _reportService.GenerateCustomReportExcelStream(ClassName, Filter.GetFilter(), ColumnSelector, ListFilterDateRange.FilterDateRangeType,
                     ListFilterDateRange.FromDate, ListFilterDateRange.ToDate);
 
                 // FileMode.Create overwrites an existing file of the same name.

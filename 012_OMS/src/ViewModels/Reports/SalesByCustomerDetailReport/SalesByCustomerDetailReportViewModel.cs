@@ -127,6 +127,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
         private bool _hideExcludeItems;
         private bool _includeProforma;
         private bool _showLandedCostPanel;
+        private int _commissionRefreshVersion;
 
         public SalesByCustomerDetailReportViewModel(
             ViewParams viewParams,
@@ -889,6 +890,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
         private async Task RefreshCommissionTotal() {
             // The commission total is cleared first, so that with ShowCommission off it stays null
             // and the footer shows no commission rather than a stale number.
+            var version = ++_commissionRefreshVersion;
             TotalCommission = null;
 
             if (!ShowCommission) {
@@ -896,6 +898,10 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
             }
 
             var commissionReport = await _reportService.LoadItemDetailCommissionTotals(Filter);
+            // A newer refresh has started and owns the counters, so this result is dropped.
+            if (version != _commissionRefreshVersion) {
+                return;
+            }
             // A null report is shown as a commission of 0 rather than null, so the margin
             // adjustment below still runs.
             TotalCommission = commissionReport?.TotalCommission ?? 0;

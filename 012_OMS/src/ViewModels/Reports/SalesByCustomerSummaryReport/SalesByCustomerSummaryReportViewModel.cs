@@ -106,6 +106,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
 
         private decimal _totalGrossMarginPercent;
         private decimal? _totalCommission;
+        private int _commissionTotalVersion;
 
         private CustomerSalesRepSummaryFilter _initFilter;
         private bool _selectAll;
@@ -537,8 +538,8 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
             await _commissionDetailedViewModel.Initialize();
             CommissionDetailedViewModel = _commissionDetailedViewModel;
 
-            // The backing field is set here, but it is overwritten a few lines below by the
-            // company default through the property setter.
+            // The backing field is set here. A few lines below, the property setter applies the
+            // incoming filter value, or the company default when there is no filter.
             _hideExcludeItems = _initFilter?.HideExcludeItems ?? false;
             
             var companySettings = await _companySettingsProvider.Get();
@@ -549,9 +550,9 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
                     ? (WarehouseAllocationType?)null
                     : WarehouseAllocationType.Warehouse);
 
-            // The company default always wins over a HideExcludeItems value coming from the
-            // incoming filter.
-            HideExcludeItems = companySettings.HideExcludeItemsByDefault;
+            // The company default is used only when no incoming filter supplies a
+            // HideExcludeItems value.
+            HideExcludeItems = _initFilter?.HideExcludeItems ?? companySettings.HideExcludeItemsByDefault;
             Warehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
 
             if (_initFilter?.WarehouseIds?.Count > 0)
@@ -820,9 +821,8 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
             TotalGrossMarginPercent = res.TotalGrossMarginPercent;
             TotalLandedCost = res.TotalLandedCost;
 
-            // This is started without awaiting it. The commission total can therefore arrive after
-            // the rest of the counters, and any exception it throws is not seen here.
-            _ = RefreshCommissionTotal();
+            // The commission total is awaited, so any exception it throws reaches the caller.
+            await RefreshCommissionTotal();
         }
 
         protected override async Task<bool> InitColumnPicker()
@@ -934,11 +934,14 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
             // This is cleared first so a stale total is not shown while the new one loads, or when
             // commission is turned off.
             TotalCommission = null;
+            var version = ++_commissionTotalVersion;
 
             if (!ShowCommission)
                 return;
 
             var totalCommission = await _reportService.LoadCustomerSalesRepSummaryReportCommissionTotal(Filter);
+            if (version != _commissionTotalVersion)
+                return;
             TotalCommission = totalCommission;
 
             // Commission is subtracted from the margin that RefreshCounters just loaded. If this
@@ -998,7 +1001,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                var stream = await _reportService.ExportCustomerSalesRepSummaryReport(
+                await using var stream = await _reportService.ExportCustomerSalesRepSummaryReport(
                     Filter,
                     ColumnSelector.GetReportColumnList());
 
@@ -1029,7 +1032,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                var stream =
+                await using var stream =
                     await _reportService.ExportSalesByCutomerRepSummaryGroupByDateTypeReport(Filter, dashboardDateType);
 
                 await using var file = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
@@ -1053,7 +1056,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                var stream =
+                await using var stream =
                     await _reportService.ExportCustomerSalesRepSummaryGroupedByItemReport(
                         Filter);
 

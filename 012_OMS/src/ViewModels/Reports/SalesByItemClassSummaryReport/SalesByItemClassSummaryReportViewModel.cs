@@ -730,7 +730,7 @@ public class
         if (saveFileDialog.ShowDialog() == true)
         {
             var ids = Items.Where(x => x.Selected).Select(x => x.Model.Ids).ToList();
-            var stream =
+            await using var stream =
                 await _reportService.ExportExcelSalesByItemDictionariesSummaryReport(Filter, ids);
             // FileMode.Create overwrites an existing file with the same name.
             await using (var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write))

@@ -799,6 +799,7 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
         ShowUnbilledCommissionOnly = false;
         ShowBilledCommissionOnly = false;
         ShowOnlyReturns = false;
+        ShowOnlyMisc = false;
 
         ExcludeNotTrackable = false;
 

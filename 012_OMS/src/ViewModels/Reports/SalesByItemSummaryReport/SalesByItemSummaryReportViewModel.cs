@@ -1180,8 +1180,12 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
         return await ColumnSelector.Init(columns, "SalesByItemSummaryReportColumns", true);
     }
 
+    private int _commissionTotalRequestVersion;
+
     private async Task RefreshCommissionTotal()
     {
+        var requestVersion = ++_commissionTotalRequestVersion;
+
         // Reset before the early return so a stale commission total never stays on screen after
         // ShowCommission is switched off.
         TotalCommission = null;
@@ -1192,6 +1196,12 @@ public partial class SalesByItemSummaryReportViewModel : BaseSalesRepReportViewM
         }
 
         var totalCommission = await _reportService.LoadItemSummaryCommissionTotal(Filter);
+
+        // A newer refresh has started since this request was sent, so its result is dropped.
+        if (requestVersion != _commissionTotalRequestVersion)
+        {
+            return;
+        }
 
         TotalCommission = totalCommission;
 

@@ -481,6 +481,8 @@ public class SalesTransactionsReportViewModel :
 		SearchItemViewModel.ParentViewModel = null;
 		SaleOrderQuickViewDetailedPanel?.Destroy();
 		SaleOrderQuickViewDetailedPanel = null;
+		CustomerCreditQuickViewDetailedPanel?.Destroy();
+		CustomerCreditQuickViewDetailedPanel = null;
 
 		ColumnSelector?.Destroy();
 	}
@@ -583,15 +585,23 @@ public class SalesTransactionsReportViewModel :
 		if (dialog.ShowDialog(ParentWindow) == true)
 		{
 			IsBusy = true;
-			// Only the columns visible in the picker are requested, in picker order, so the
-			// exported sheet follows the user's column choice. The current Filter is sent as well,
-			// so the export covers the same rows as the screen.
-			var remoteFile = await _reportService.GetSalesTransactionsReportByColumns(ColumnSelector.Columns.Where(c=>c.Visible).Select(c=>c.Name).ToList(),Filter );
-			// FileMode.Create overwrites an existing file of the same name. FileShare.None keeps
-			// other processes from opening it while it is being written.
-			await using var outFile = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write, FileShare.None);
-			await remoteFile.CopyToAsync(outFile);
-			IsBusy = false;
+			try
+			{
+				// Only the columns visible in the picker are requested, in picker order, so the
+				// exported sheet follows the user's column choice. The current Filter is sent as well,
+				// so the export covers the same rows as the screen.
+				var remoteFile = await _reportService.GetSalesTransactionsReportByColumns(ColumnSelector.Columns.Where(c=>c.Visible).Select(c=>c.Name).ToList(),Filter );
+				// FileMode.Create overwrites an existing file of the same name. FileShare.None keeps
+				// other processes from opening it while it is being written.
+				await using (var outFile = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write, FileShare.None))
+				{
+					await remoteFile.CopyToAsync(outFile);
+				}
+			}
+			finally
+			{
+				IsBusy = false;
+			}
 
 			// The file is opened only when the view was given the "openXlFileAfterSaved"
 			// parameter.

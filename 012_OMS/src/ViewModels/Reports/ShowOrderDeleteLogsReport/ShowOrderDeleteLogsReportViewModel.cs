@@ -407,7 +407,7 @@ namespace OMS.ViewModels.Reports.ShowOrderDeleteLogsReport
 
         /// <summary>
         /// Each panel is destroyed once and then set to null, so a repeated DestroyInternal skips
-        /// it. ItemReceiptQuickViewPanel is not part of this teardown.
+        /// it. ItemReceiptQuickViewPanel is part of this teardown as well.
         /// </summary>
         protected override void DestroyInternal()
         {
@@ -455,6 +455,12 @@ namespace OMS.ViewModels.Reports.ShowOrderDeleteLogsReport
             {
                 InvoiceQuickViewDetailedPanel.Destroy();
                 InvoiceQuickViewDetailedPanel = null;
+            }
+
+            if (ItemReceiptQuickViewPanel != null)
+            {
+                ItemReceiptQuickViewPanel.Destroy();
+                ItemReceiptQuickViewPanel = null;
             }
 
             if (ContainerLoadTrackingQuickViewPanel != null)

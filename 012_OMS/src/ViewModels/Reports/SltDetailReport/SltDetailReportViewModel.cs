@@ -371,7 +371,7 @@ namespace OMS.ViewModels.Reports.SltDetailReport
                 return;
 
             // The file stream is closed when this block ends, before the message is shown.
-            await using (var fileStream = new FileStream(dialog.FileName, FileMode.OpenOrCreate, FileAccess.Write))
+            await using (var fileStream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write))
             {
                 await using var reportStream =
                     await _reportService.BuildSltDetailExcelReport(Filter);

@@ -304,11 +304,16 @@ public class StoreValuationSummaryReportViewModel :
 
         // The file is produced by the server from the current Filter, so it reflects the last
         // applied search parameters, not unapplied edits.
-        var bytes = await _reportService.ExportStoreValuationStoreSummaryReport(Filter);
+        try
+        {
+            var bytes = await _reportService.ExportStoreValuationStoreSummaryReport(Filter);
 
-        await stream.WriteAsync(bytes, 0, bytes.Length);
-
-        stream.Close();
+            await stream.WriteAsync(bytes, 0, bytes.Length);
+        }
+        finally
+        {
+            stream.Close();
+        }
     }
 
     private void OpenDetailReport()

@@ -297,7 +297,7 @@ namespace OMS.ViewModels.Reports.TransactionTotalByPaymentTypeReport
             
             SaveFileDialog saveFileDialog = new()
             {
-                FileName = "Variance Report",
+                FileName = "Transaction Total By Payment Type Report",
                 DefaultExt = ".xlsx",
                 Filter = "Microsoft Excel (*.xlsx)|*.xlsx"
             };

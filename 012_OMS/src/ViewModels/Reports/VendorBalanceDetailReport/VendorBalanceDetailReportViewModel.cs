@@ -231,8 +231,8 @@ namespace OMS.ViewModels.Reports.VendorBalanceDetailReport
         }
 
         /// <summary>
-        /// BusinessObjectType is only written when a type is chosen, so clearing SelectedType
-        /// leaves the previous value in Filter.
+        /// BusinessObjectType is copied from SelectedType on every search, so clearing SelectedType
+        /// also clears it in Filter.
         /// </summary>
         protected override void ApplySearchParams()
         {
@@ -243,10 +243,7 @@ namespace OMS.ViewModels.Reports.VendorBalanceDetailReport
             Filter.OpenBalanceOnly = OpenBalanceOnly;
             Filter.IncludeInReviewBills = IncludeInReviewBills;
             Filter.IncludeProformaBills = IncludeProformaBills;
-            if (SelectedType != null)
-            {
-                Filter.BusinessObjectType = SelectedType.Value;
-            }
+            Filter.BusinessObjectType = SelectedType;
         }
 
         /// <summary>

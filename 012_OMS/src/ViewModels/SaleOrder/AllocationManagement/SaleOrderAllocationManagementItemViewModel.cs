@@ -1540,7 +1540,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
                 // Spreads each grouped row's reserved quantity over its inventory records in the
                 // order InventoryInfos yields them. Each record is taken whole until the remainder
-                // is smaller than the record, which gets only the remainder, and then the row
+                // is no larger than the record, which gets only the remainder, and then the row
                 // stops. Example: reserved 7 over records of 5 and 4 gives (5) then (2). If the
                 // reserved quantity exceeds the sum of the records, the surplus is not recorded
                 // anywhere.
@@ -1549,10 +1549,10 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                     var inStockQty = inStockItem.ReservedQty;
                     foreach (var item in inStockItem.Model.InventoryInfos)
                     {
-                        // The comparison is strict, so a record exactly equal to the remainder is
-                        // taken whole and the loop goes on. The rows after it may then be added
-                        // with a quantity of zero.
-                        if (item.Value > inStockQty)
+                        // The comparison includes equality, so a record exactly equal to the
+                        // remainder gets the remainder and the loop stops there, adding no
+                        // rows with a quantity of zero.
+                        if (item.Value >= inStockQty)
                         {
                             reservationInfo.Add(new InStockReservationModel()
                             {
@@ -2019,7 +2019,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
                 // 3 and 4 gives a warning.
                 if (IncreasedQty != null && InStockItems.Count(x => x.ReservedQty.HasValue) == 0)
                 {
-                    ShowAllocationLotWarning = InStockItems.All(x => x.Qty <= IncreasedQty);
+                    ShowAllocationLotWarning = InStockItems.All(x => x.Qty < IncreasedQty);
                 }
                 else
                 {

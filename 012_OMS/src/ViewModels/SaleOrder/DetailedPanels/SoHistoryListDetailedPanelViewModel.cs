@@ -42,6 +42,9 @@ public class SoHistoryListDetailedPanelViewModel(
         else
             await SaleOrderHistoryListViewModel.Initialize();
 
+        // The panel may have been destroyed while the order list was loading.
+        if (InvoiceHistoryListViewModel == null)
+            return;
         InvoiceHistoryListViewModel.SelectedBrandIds = param?.BrandIds;
         InvoiceHistoryListViewModel.SelectedCustomerIds = param?.CustomerIds;
         InvoiceHistoryListViewModel.InventoryOfferGroupId = param?.InventoryOfferGroupId;

@@ -164,7 +164,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
             {
                 // Requires SaleOrderItemId to be set, or .Value throws.
                 result.ObjectId = InputModel.SaleOrderItemId.Value;
-                result.ActionType = SelectedAction.Key == 1 ? 1 : 1;
+                result.ActionType = SelectedAction.Key;
                 result.Action = ActionType.ChangeSaleOrderItemQty;
                 result.AllocationType = InputModel.AllocationType;
                 result.NotReserveAllocationSubType = InputModel.NotReserveAllocationSubType;

@@ -33,20 +33,24 @@ public class InitNewSaleOrderCommand(
             SaleOrderModel data;
             if (vm.SplitSaleOrderCopyModel?.Model?.Id != null && vm.SplitSaleOrderCopyModel.SaleOrderSplitModeType == SaleOrderSplitModeType.LinkedNonSplit)
             {
-                // If a call below throws, Wait(false) is never reached.
+                // Wait(false) runs even if a call below throws.
                 vm.Wait(true);
-
-                var newOrderId = await _saleOrderService.GetNewLinkedSaleOrder(new GetNewLinkedSaleOrderModel
+                try
                 {
-                    SaleOrderId = vm.SplitSaleOrderCopyModel.Model.Id.Value,
-                    SaleOrderItemsIds = new List<long>(),
-                    IncludeItems = false,
-                    SaleOrderSplitModeType = vm.SplitSaleOrderCopyModel.SaleOrderSplitModeType,
-                });
+                    var newOrderId = await _saleOrderService.GetNewLinkedSaleOrder(new GetNewLinkedSaleOrderModel
+                    {
+                        SaleOrderId = vm.SplitSaleOrderCopyModel.Model.Id.Value,
+                        SaleOrderItemsIds = new List<long>(),
+                        IncludeItems = false,
+                        SaleOrderSplitModeType = vm.SplitSaleOrderCopyModel.SaleOrderSplitModeType,
+                    });
 
-                data = await _saleOrderService.Get(newOrderId);
-
-                vm.Wait(false);
+                    data = await _saleOrderService.Get(newOrderId);
+                }
+                finally
+                {
+                    vm.Wait(false);
+                }
             }
             else
             {

@@ -57,7 +57,7 @@ public class InitSaleOrderItemsCommand : AsyncCommandBase<InitSaleOrderItemsComm
         {
             // The footer shows a discount only when every item in the group has it; the rate comes
             // from the first item.
-            bool isDiscountApplied = item.HeaderItem.GroupItems.All(x => x.DiscountAppliedToGroup);
+            bool isDiscountApplied = item.HeaderItem.GroupItems.Any() && item.HeaderItem.GroupItems.All(x => x.DiscountAppliedToGroup);
             if (isDiscountApplied)
             {
                 item.IsDiscountApplied = true;

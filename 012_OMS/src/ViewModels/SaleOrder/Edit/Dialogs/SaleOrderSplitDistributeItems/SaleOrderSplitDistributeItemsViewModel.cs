@@ -105,10 +105,11 @@ public class SaleOrderSplitDistributeItemsViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// Only the mode is stored here; the rows are not revalidated.
+    /// Stores the mode and revalidates the rows under it.
     /// </summary>
     private void SetDistributeQtyType(DistributeQtyType value)
     {
         DistributeQtyType = value;
+        ValidateItems();
     }
 }

@@ -73,7 +73,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// <summary>
         /// Applies the discount to every child, void ones included, and marks each as discounted
         /// through the group. The footer then records the rate and taxable flag and takes its
-        /// amount as the sum of the children's discount amounts.
+        /// amount as the sum of the non-void children's discount amounts.
         /// </summary>
         public override void ApplyDiscount(decimal rate, ref decimal? original, bool taxable, decimal? discountAmount = null)
         {
@@ -89,7 +89,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             IsDiscountApplied = true;
             DiscountRate = rate;
             DiscountTaxable = taxable;
-            DiscountAmount = HeaderItem.GroupItems.Sum(x => x.DiscountAmount);
+            DiscountAmount = HeaderItem.GroupItems.Where(x => x.Status != SaleOrderItemStatus.Void).Sum(x => x.DiscountAmount);
             RaisePropertiesChanged();
             // The footer total is refreshed before the order total, so the order total reads the
             // new footer amount.
@@ -113,11 +113,12 @@ namespace OMS.ViewModels.SaleOrder.Edit
 					Amount = useSavedAmount ? DiscountAmount : null
 				}, false);
 
+				var previousDiscountAmount = DiscountAmount;
 				DiscountAmount = observableDiscount.DiscountAmount;
 
 				RaisePropertiesChanged();
 
-				if (DiscountAmount != observableDiscount.DiscountAmount)
+				if (previousDiscountAmount != observableDiscount.DiscountAmount)
 				{
 					decimal? original = null;
 

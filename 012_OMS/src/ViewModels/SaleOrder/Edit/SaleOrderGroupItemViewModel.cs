@@ -236,7 +236,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		public decimal? CalculateChildDiscountAmount()
 		{
-			var val = GroupItems.Sum(x => x.DiscountAmount);
+			var val = GroupItems.Where(x => x.Status != SaleOrderItemStatus.Void).Sum(x => x.DiscountAmount);
 
 			return val;
 		}

@@ -126,7 +126,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 {
                     Model.RatePerPiece = ratePerPiece;
 
-                    RaisePropertyChanged(() => ratePerPiece);
+                    RaisePropertyChanged(() => RatePerPiece);
                 }
 
                 ParentViewModel.IsChanged = true;

@@ -447,7 +447,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 
         if (updateCustomer)
         {
-            await RefreshCustomerAsync(new GetCustomerModel(SelectedCustomer?.Id)
+            await RefreshCustomerAsync(new GetCustomerModel(model.CustomerId)
             {
                 SelectNew = true
             });

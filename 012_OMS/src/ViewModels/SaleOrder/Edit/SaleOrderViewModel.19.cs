@@ -85,6 +85,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private async Task ItemSummaryPanelOnSavedAsync(IList<CustomerItemSummaryListItemViewModel> customerItems)
         {
             this.Wait(true);
+            try
+            {
             var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
             {
                 Ids = customerItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).ToList(),
@@ -112,8 +114,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 // placed on the row.
                 firstEmptyItem.Ordered = customerItem.QtyToOrder;
             }
-
-            this.Wait(false);
+            }
+            finally
+            {
+                this.Wait(false);
+            }
         }
 
         public void UpdateCustomerPoRequirement(bool? customerRequiresCustomerPo)

@@ -68,6 +68,11 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 
         decimal discountAmount = DiscountAmount ?? 0;
         bool discountTaxable = DiscountTaxable;
+        // With a zero line total (counting the lines RemoveDiscount clears) there is nothing to
+        // share the amount over, so the order-level discount is kept as it is.
+        var anySelected = OrderItems.Any(x => x.Selected);
+        if ((OrderItems.Where(x => !x.IsEmptyItem && !x.IsHeader && x.SelectedItemShortModel != null && !x.SelectedItemShortModel.IgnoreDiscount && ((x.DiscountRate ?? 0) == 0 || x.IsDiscountApplied && (!anySelected || x.Selected))).Sum(x => x.Amount) ?? 0) == 0)
+            return;
         // Amount and taxable flag are read before RemoveDiscount, which clears the order-level
         // values they come from.
         RemoveDiscount();
@@ -76,7 +81,6 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         // ignored, empty and header lines are left out.
         var itemsWithoutDiscount = OrderItems.Where(x => !x.IsEmptyItem && !x.IsHeader && x.SelectedItemShortModel != null && !x.SelectedItemShortModel.IgnoreDiscount && (x.DiscountRate ?? 0) == 0).ToList();
         decimal? totalAmount = itemsWithoutDiscount.Sum(x => x.Amount);
-        // A zero or empty line total makes this a division by zero, which throws for decimal.
         decimal rate = discountAmount / (totalAmount ?? 0) * 100;
         // The rate is rounded for display, but SetDiscountOnOrder receives the exact amount and
         // pushes any rounding leftover onto one line.
@@ -116,6 +120,9 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         });
 
         itemsWithoutDiscount = itemsWithoutDiscount.Except(headerItems).ToList();
+
+        if (itemsWithoutDiscount.Count == 0)
+            return;
 
         var priceInitParam = new DiscountPriceInitParam
         {

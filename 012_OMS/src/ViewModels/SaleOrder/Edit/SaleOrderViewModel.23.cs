@@ -258,12 +258,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
             if (!string.IsNullOrEmpty(splitEntityResult.SplitOrderDraftJson))
             {
                 SplitOrderDraftJson = splitEntityResult.SplitOrderDraftJson;
-                SplitSaleOrder().Forget();
+                await SplitSaleOrder();
 
-                // A non-empty draft starts SplitSaleOrder without awaiting it and then waits a
-                // fixed three seconds before returning true; SplitSaleOrder clears
-                // SplitOrderDraftJson only after the split manager finishes, so the draft may
-                // still be set when this method returns.
+                // A non-empty draft is split and awaited, so failures reach the caller; after
+                // that the method waits a fixed three seconds before returning true.
                 await Task.Delay(TimeSpan.FromSeconds(3));
             }
 

@@ -145,9 +145,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 }
                 else if (model is BusinessObjectType type)
                 {
-                    // Unlike print and save, this list is not made distinct, so an order linked by
-                    // several rows appears that many times in the bulk panel.
-                    var orders = RelatedPaymentTermOrders.Where(x => x.OrderType == type).ToList();
+                    // As in print and save, orders are made distinct by id, so an order linked by
+                    // several rows appears once in the bulk panel.
+                    var orders = RelatedPaymentTermOrders.Where(x => x.OrderType == type).GroupBy(x => x.OrderId).Select(g => g.First()).ToList();
                     if (orders.Count > 0)
                     {
                         var emails = new List<EmailModel>();
@@ -323,6 +323,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     }
 
                     // File.Create overwrites a file already at the chosen path.
+                    using (stream)
                     using (var fileStream = File.Create(sfd.FileName))
                     {
                         // The stream is rewound because the report service may return it

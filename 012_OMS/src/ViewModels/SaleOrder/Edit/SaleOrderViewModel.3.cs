@@ -152,11 +152,17 @@ namespace OMS.ViewModels.SaleOrder.Edit
             else
             {
                 Wait(true);
-                // Only rows with an Id are sent, each once, because unsaved rows have nothing to
-                // unvoid on the server.
-                await _saleOrderItemService.UnvoidOrderItems(items.Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList());
-                await RefreshAsync();
-                Wait(false);
+                try
+                {
+                    // Only rows with an Id are sent, each once, because unsaved rows have nothing to
+                    // unvoid on the server.
+                    await _saleOrderItemService.UnvoidOrderItems(items.Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList());
+                    await RefreshAsync();
+                }
+                finally
+                {
+                    Wait(false);
+                }
             }
         }
 

@@ -181,6 +181,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                 var saleOrderModel = _savedItem.Copy();
 
+                saleOrderModel.InternalUniqueId = Guid.NewGuid();
+
                 if (!companySettings.CopyQtyAndUomForItem)
                 {
                     saleOrderModel.UnitOfMeasure = null;
@@ -220,6 +222,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     await subItemViewModel.Initialize();
                     
                     var saleOrderItemChildModel = childItem.Copy();
+
+                    saleOrderItemChildModel.InternalUniqueId = Guid.NewGuid();
 
                     if (!companySettings.CopyQtyAndUomForItem)
                     {

@@ -47,8 +47,8 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 {
   #region REVENUE IMPACT
   /// <summary>
-  /// Voids the order after an administrator approves it. Any refund is tried before the void, so a
-  /// declined void can still follow a refund. Estimates are voided here at once; every other order
+  /// Voids the order after an administrator approves it. For an estimate the void is confirmed before
+  /// any refund is tried. Estimates are voided here at once; every other order
   /// goes to the actions panel.
   /// </summary>
   public async Task TriggerVoidByUserAction()
@@ -58,15 +58,20 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     ViewParams["Permissions"] = new UserRoles[] { UserRoles.VoidSaleOrder };
     var dialogResult = _navigationExplorer.ShowAdminVerificationDialog();
     Wait(false);
-    // Only an explicit false result stops here; a null dialog result passes this check and then
-    // fails on the cast below.
-    if (dialogResult is { Result: false })
+    // Anything other than an explicit true result, including a closed dialog, stops here.
+    if (dialogResult is not { Result: true })
     {
       return;
     }
 
-    // The refund runs before the void confirmation, so cancelling that confirmation for an
-    // estimate does not undo a refund already made.
+    // For an estimate the void is confirmed before the refund runs; on false nothing is refunded
+    // or voided and open views are left as they are.
+    var voidResult = !IsEstimate || await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Void);
+    if (!voidResult)
+    {
+      return;
+    }
+
     await TryRefund();
 
     // The reason typed by the administrator is nested two OutputResult levels deep; it is carried
@@ -75,14 +80,6 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 
     if (IsEstimate)
     {
-      // The void goes ahead only when this confirmation returns true; on false nothing is voided
-      // and open views are left as they are.
-      var voidResult = await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Void);
-      if (!voidResult)
-      {
-        return;
-      }
-
       // just a void directly as this requires action on UI
       await _saleOrderService.VoidOrder(
         new ActionModel

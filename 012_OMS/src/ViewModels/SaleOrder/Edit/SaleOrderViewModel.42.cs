@@ -389,6 +389,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     {
                         item.IsPickUpItem = value;
                     }
+
+                    IsChanged = true;
                 }
             }
         }

@@ -301,14 +301,14 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         get
         {
             // With no status, or a status that is still not processed, updating is always allowed.
-            // Once processed, this returns true only for Completed, Canceled, Closed, Rejected and
-            // Invoiced. Any other processed status gives false.
+            // Once processed, this returns false for Completed, Canceled, Closed, Rejected and
+            // Invoiced. Any other processed status gives true.
             if (Model.Status.HasValue && !Model.Status.IsNotProcessed())
-                return Model.Status == SaleOrderStatus.Completed
+                return !(Model.Status == SaleOrderStatus.Completed
                     || Model.Status == SaleOrderStatus.Canceled
                     || Model.Status == SaleOrderStatus.Closed
                     || Model.Status == SaleOrderStatus.Rejected
-                    || Model.Status == SaleOrderStatus.Invoiced;
+                    || Model.Status == SaleOrderStatus.Invoiced);
 
             return true;
         }

@@ -107,7 +107,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public NegativeInventorySubStatus NegativeInventorySubStatus
         {
             get => Model.NegativeInventorySubStatus;
-            set => SetProperty(() => NegativeInventorySubStatus, () => Model.NegativeInventorySubStatus, NegativeInventorySubStatus, value);
+            set => SetProperty(() => NegativeInventorySubStatus, () => Model.NegativeInventorySubStatus, Model, value);
         }
 
         public SaleOrderBucket? Bucket

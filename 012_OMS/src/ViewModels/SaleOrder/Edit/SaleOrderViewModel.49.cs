@@ -365,15 +365,21 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 // The busy indicator covers only the item update, the quote-for-PO save and the
                 // transaction panel refresh.
                 Wait(true);
-                await _saleOrderSaveDraftManager.UpdateChangedItems();
-                //Only if option is Quote for PO
-                if (model.CheckPriceCostType == CheckPriceCostType.VendorQuote)
+                try
                 {
-                    await _saleOrderQuoteRequestManager.SaveQuoteRequestForPoAsync(model.SaveModel);
-                }
+                    await _saleOrderSaveDraftManager.UpdateChangedItems();
+                    //Only if option is Quote for PO
+                    if (model.CheckPriceCostType == CheckPriceCostType.VendorQuote)
+                    {
+                        await _saleOrderQuoteRequestManager.SaveQuoteRequestForPoAsync(model.SaveModel);
+                    }
 
-                await TransactionPanel.RefreshData();
-                Wait(false);
+                    await TransactionPanel.RefreshData();
+                }
+                finally
+                {
+                    Wait(false);
+                }
             }
         }
 

@@ -179,7 +179,7 @@ public partial class SaleOrderViewModel
             AttentionNeededEntries = [];
         }
 
-        // A match is updated in place, but the incoming entry is still added below.
+        // A match is updated in place; otherwise the incoming entry is added below.
         var existingAttentionNeededEntry = Find(entry, upsertSource);
         if (existingAttentionNeededEntry is not null)
         {
@@ -191,7 +191,10 @@ public partial class SaleOrderViewModel
         // The notes are null when no order item's model id matches EntityId.
         entry.MaterialIssueAttentionNeededItemNotes = OrderItems.FirstOrDefault(x => x.Model?.Id == entry.EntityId)?.Description;
 
-        AttentionNeededEntries.Add(entry);
+        if (existingAttentionNeededEntry is null)
+        {
+            AttentionNeededEntries.Add(entry);
+        }
 
         // This returns the prior matching entry, or null if none was found.
         return existingAttentionNeededEntry;

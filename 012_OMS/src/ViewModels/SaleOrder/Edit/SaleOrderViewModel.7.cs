@@ -409,11 +409,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
             else if (SelectedOrderItem is SaleOrderGroupItemViewModel groupHeader)
             {
-                // The child copies keep the source children's Ids and group links. The callbacks
-                // write the new ids back onto the source children's models, not onto the copies.
-                model.ChildItems = groupHeader.GroupItems.Select(x => x.Model.Copy()
-                    .SetDefaultRelations(id => x.Model.Id = id)
-                    .UpdateRelationsAfterPopulate(x.Model.GroupId, id => x.Model.GroupId = id)).ToList();
+                // Children are copied without Id or GroupId, so they are new, unattached lines.
+                model.ChildItems = groupHeader.GroupItems.Select(x =>
+                {
+                    var childItem = x.Model.Copy();
+                    childItem.Id = null;
+                    childItem.GroupId = null;
+                    return childItem;
+                }).ToList();
             }
 
             // Prices and quantities are reset before storing, unless quantity and UoM are

@@ -435,9 +435,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private async Task LoadAccountLockBarAsync()
         {
             // With no customer selected there is nothing to look up, so the banner is cleared
-            // here. The generation is not bumped on this path, so a lookup still in flight for the
-            // previous customer can finish later and refill the banner.
-            if (CustomerId == null) { ResetAccountLockBar(); return; }
+            // here. The generation is also bumped on this path, so a lookup still in flight for the
+            // previous customer is dropped when it finishes.
+            if (CustomerId == null) { ++_accountLockBarGeneration; ResetAccountLockBar(); return; }
             // Each load takes a new generation number so that only the latest request may update
             // the banner. Suppose customer A's lookup is still pending when the customer changes
             // to B. B's load sets the generation to 2, so A's reply, tagged 1, is dropped and

@@ -48,6 +48,8 @@ public class BulkSaveSaleOrdersUploadViewModel : EditViewModel
 
 	private string _progressMessage;
 
+	private int _checkingState;
+
 	public DelegateCommand StopActionCommand => GetCommand<DelegateCommand>(() => StopActionCommand, StopAction, CanStopAction);
 
 	public long CompletedItemsCount
@@ -162,12 +164,27 @@ public class BulkSaveSaleOrdersUploadViewModel : EditViewModel
 		StartTimer();
 		// The bulk call is not awaited; progress is read only by polling status with
 		// ActionIdentifier.
-		_saleOrderService.BulkCreate(new BulkCreateSaleOrdersProgressBarModel
+		RunBulkCreateAsync(new BulkCreateSaleOrdersProgressBarModel
 		{
 			Items = InputModel,
 			ActionIdentifier = ActionIdentifier
 		}).Forget();
 		return Task.FromResult(result: true);
+	}
+
+	private async Task RunBulkCreateAsync(BulkCreateSaleOrdersProgressBarModel model)
+	{
+		try
+		{
+			await _saleOrderService.BulkCreate(model);
+		}
+		catch (Exception ex)
+		{
+			StopTimer();
+			Processing = false;
+			ProgressMessage = string.Empty;
+			_messageDialog.Show(ex.Message, MessageType.Warning);
+		}
 	}
 
 	/// <summary>
@@ -202,6 +219,26 @@ public class BulkSaveSaleOrdersUploadViewModel : EditViewModel
 	/// Runs on timer ticks from a thread pool thread, and also once from Save.
 	/// </summary>
 	private async void CheckState()
+	{
+		if (System.Threading.Interlocked.Exchange(ref _checkingState, 1) == 1)
+		{
+			return;
+		}
+		try
+		{
+			await CheckStateCore();
+		}
+		catch (Exception)
+		{
+			// A failed poll is retried on the next tick.
+		}
+		finally
+		{
+			System.Threading.Interlocked.Exchange(ref _checkingState, 0);
+		}
+	}
+
+	private async Task CheckStateCore()
 	{
 		IList<BulkActionProgressModel> models = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
 		if (models != null)

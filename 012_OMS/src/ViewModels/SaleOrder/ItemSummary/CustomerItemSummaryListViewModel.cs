@@ -224,7 +224,14 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
 
         private void SelectAll()
         {
-            _selectedAll = !SelectedAll;
+            var selectAll = !SelectedAll;
+            foreach (var item in Items)
+            {
+                item.Selected = selectAll;
+            }
+
+            _selectedAll = selectAll;
+            RaisePropertyChanged(() => SelectedAll);
         }
 
         private Task SaveAsync()

@@ -118,6 +118,7 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
         private void SelectAll()
         {
             _selectedAll = !SelectedAll;
+            SelectAllItems(_selectedAll);
         }
 
         /// <summary>

@@ -249,8 +249,8 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     /// </summary>
     public bool IsCreditHold =>
         HoldOnStatus == HoldOnStatus.OnHold &&
-        (HoldOnReason & ActiveCreditHoldReasons) != 0
-        || HasHoldOnShipOrders;
+        ((HoldOnReason & ActiveCreditHoldReasons) != 0
+        || HasHoldOnShipOrders);
 
     /// <summary>
     /// Whether a primary restriction label can be shown for this row.

@@ -416,9 +416,9 @@ namespace OMS.ViewModels.SaleOrder.List
                 return;
             }
 
-            // The order number is passed only for a single order. It is taken from the first row
-            // passed in, which is the row with the id only when that row has one.
-            var singleEntityNumber = ids.Count == 1 ? saleOrders[0].OrderNumber : null;
+            // The order number is passed only for a single order. It is taken from the row that
+            // has the id.
+            var singleEntityNumber = ids.Count == 1 ? saleOrders.First(x => x.Id.HasValue).OrderNumber : null;
 
             await AssignTagToIds(ids, singleEntityNumber);
         }

@@ -216,6 +216,10 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
         {
             await CheckStateCore();
         }
+        catch (Exception)
+        {
+            // The next timer tick polls again.
+        }
         finally
         {
             System.Threading.Interlocked.Exchange(ref _polling, 0);

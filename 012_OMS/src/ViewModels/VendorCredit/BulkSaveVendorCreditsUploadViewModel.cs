@@ -218,10 +218,22 @@ public class BulkSaveVendorCreditsUploadViewModel : EditViewModel
     }
 
     /// <summary>
-    /// async void: exceptions from the status service are not caught here. An earlier
+    /// async void: exceptions from the status service end only the current poll. An earlier
     /// ActionProgressModel is kept when the service returns null.
     /// </summary>
     private async void CheckState()
+    {
+        try
+        {
+            await CheckStateCore();
+        }
+        catch (Exception)
+        {
+            // The next timer tick polls again.
+        }
+    }
+
+    private async Task CheckStateCore()
     {
         var actionIdentifiers = await _orderBulkActionStatusService.GetBulkActionStatus( ActionIdentifier);
 

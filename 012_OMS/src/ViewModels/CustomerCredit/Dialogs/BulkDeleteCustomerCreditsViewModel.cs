@@ -161,6 +161,18 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
         /// </summary>
         private async void CheckState()
         {
+            try
+            {
+                await CheckStateCore();
+            }
+            catch (Exception)
+            {
+                // The next timer tick polls again.
+            }
+        }
+
+        private async Task CheckStateCore()
+        {
             var bulkCreditActionsProgressList = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
             if (bulkCreditActionsProgressList is not null)
             {

@@ -186,6 +186,18 @@ namespace OMS.ViewModels.Invoice.Dialogs
         /// </summary>
         private async void CheckState()
         {
+            try
+            {
+                await CheckStateCore();
+            }
+            catch (Exception)
+            {
+                // The next timer tick polls again.
+            }
+        }
+
+        private async Task CheckStateCore()
+        {
             var statuses = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
             if (statuses != null)
                 ActionProgressModel = statuses.FirstOrDefault();

@@ -237,6 +237,18 @@ namespace OMS.ViewModels.Invoice.Dialogs
         /// </summary>
         private async void CheckState()
         {
+            try
+            {
+                await CheckStateCore();
+            }
+            catch (Exception)
+            {
+                // The next timer tick polls again.
+            }
+        }
+
+        private async Task CheckStateCore()
+        {
             IList<BulkActionProgressModel> result = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
 
             if (result != null)

@@ -268,6 +268,18 @@ public class BulkDeleteSaleOrdersViewModel : EditViewModel
     /// </summary>
     private async void CheckState()
     {
+        try
+        {
+            await CheckStateCore();
+        }
+        catch (Exception)
+        {
+            // The next timer tick polls again.
+        }
+    }
+
+    private async Task CheckStateCore()
+    {
         var actions = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
         // No match (action not yet registered, or already gone) leaves the model null and polling
         // continues.

@@ -19,7 +19,9 @@ using OMS.Shared.Common.Enums.Notifications;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
 using OMS.Utils;
+using OMS.Models.Shared.PickOrder.Flip;
 using OMS.ViewModels.Core.Warehouse.Models;
+using OMS.ViewModels.PickOrder.Edit.DetailedPanels;
 using OMS.ViewModels.Settings;
 using OMS.ViewModels.Settings.Notifications;
 using OMS.ViewModels.Settings.OutgoingEmails.Models;
@@ -137,6 +139,36 @@ public class EditorJobTests
 
         var recipient = Assert.Single(settings.Model.CustomerOrderUpdatesSettings.Recipients, r => r.UserId == 3);
         Assert.Equal(CustomerOrderUpdatesFrequency.Daily, recipient.Frequency);
+    }
+
+    [Fact]
+    public void A_pick_order_lot_flip_whose_shared_lot_cannot_cover_both_picks_cannot_be_saved()
+    {
+        // Two allocated lots of 5 both pick lot 1 (8 units), which cannot cover 5 + 5; each also picks a lot of its own
+        // that is large enough. The shared lot's error must stay on both, so Save stays off.
+        var panel = LaidViewModels.Lay<PickOrderFlipLotsPanelViewModel>();
+        PickOrderFlipSuggestedLotViewModel Suggestion(PickOrderFlipAllocatedLotViewModel parent, long lotId, decimal qty)
+        {
+            var suggestion = LaidViewModels.Lay<PickOrderFlipSuggestedLotViewModel>();
+            Set(suggestion, "_model", new PickOrderItemFlipSuggestedLotModel { Id = lotId, LotName = $"L{lotId}", LotQty = qty });
+            Set(suggestion, "_selected", true);
+            suggestion.ParentViewModel = parent;
+            return suggestion;
+        }
+        var lots = new[] { ("A", 2L), ("B", 3L) }.Select(x =>
+        {
+            var lot = LaidViewModels.Lay<PickOrderFlipAllocatedLotViewModel>();
+            Set(lot, "_model", new PickOrderItemFlipLotModel { LotName = x.Item1, LotQty = 5m });
+            lot.ParentViewModel = panel;
+            lot.SuggestedLots = new ObservableCollection<PickOrderFlipSuggestedLotViewModel> { Suggestion(lot, 1, 8m), Suggestion(lot, x.Item2, 10m) };
+            return lot;
+        }).ToList();
+        Set(panel, "_allocatedLots", new ObservableCollection<PickOrderFlipAllocatedLotViewModel>(lots));
+
+        panel.ValidateLots();
+
+        Assert.True(lots.All(x => x.HasValidationError), "errors: " + string.Join(" | ", lots.Select(x => x.ValidationError ?? "none")));
+        Assert.False(panel.SaveCommand.CanExecute(), "Save is enabled for a flip the shared lot cannot cover");
     }
 
     private static void Set(object target, string field, object value)

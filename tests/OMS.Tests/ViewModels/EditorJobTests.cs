@@ -5,6 +5,7 @@ using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using OMS.Core.Providers;
+using OMS.Domain.Models.PickOrder;
 using OMS.Domain.Models.TransferOrder;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
@@ -21,6 +22,7 @@ using OMS.Tests.Remote;
 using OMS.Utils;
 using OMS.Models.Shared.PickOrder.Flip;
 using OMS.ViewModels.Core.Warehouse.Models;
+using OMS.ViewModels.PickOrder.Edit;
 using OMS.ViewModels.PickOrder.Edit.DetailedPanels;
 using OMS.ViewModels.Settings;
 using OMS.ViewModels.Settings.Notifications;
@@ -169,6 +171,27 @@ public class EditorJobTests
 
         Assert.True(lots.All(x => x.HasValidationError), "errors: " + string.Join(" | ", lots.Select(x => x.ValidationError ?? "none")));
         Assert.False(panel.SaveCommand.CanExecute(), "Save is enabled for a flip the shared lot cannot cover");
+    }
+
+    [Fact]
+    public void Pick_order_Set_zero_qty_on_selected_rows_leaves_the_blank_row_blank()
+    {
+        // A picked line and the grid's blank row are both ticked; Set zero qty is meant for the real line only.
+        var order = LaidViewModels.Lay<PickOrderEditViewModel>();
+        var rows = new[] { false, true }.Select(blank =>
+        {
+            var row = LaidViewModels.Lay<PickOrderItemViewModel>();
+            Set(row, "_model", new PickOrderItemModel { PickedQty = blank ? null : 5m });
+            Set(row, "_isEmptyItem", blank);
+            Set(row, "_selected", true);
+            return row;
+        }).ToList();
+        order.Items = new ObservableRangeCollection<PickOrderItemViewModel>(rows);
+
+        typeof(PickOrderEditViewModel).GetMethod("SetZeroQty", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(order, null);
+
+        Assert.Equal(0m, rows[0].PickedQty);
+        Assert.True(rows[1].PickedQty == null, $"the blank row got picked qty {rows[1].PickedQty}");
     }
 
     private static void Set(object target, string field, object value)

@@ -317,7 +317,7 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
                     EndDate = inputFilter.DateTo,
                 };
                 // Only the first sales rep of the incoming filter is kept; any others are dropped.
-                _initSalesRepId = inputFilter.SalesRepIds?.FirstOrDefault();
+                _initSalesRepId = inputFilter.SalesRepIds?.Select(x => (long?)x).FirstOrDefault();
                 _initWarehouseIds = inputFilter.WarehouseIds;
                 _initCustomerId = inputFilter.CustomerId;
                 // The backing field is written directly, so no property change is raised during
@@ -342,9 +342,10 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
             if (_initSalesRepId.HasValue && CanChangeSalesRep)
             {
                 var salesRep = SalesReps.FirstOrDefault(x => x.Id == _initSalesRepId);
-                // If the id is not among SalesReps, FirstOrDefault gives null and the collection
-                // holds a single null entry.
-                SelectedSalesReps = new ObservableRangeCollection<SalesRepresentativeDto> { salesRep };
+                // If the id is not among SalesReps, the selection is left empty.
+                SelectedSalesReps = new ObservableRangeCollection<SalesRepresentativeDto>();
+                if (salesRep != null)
+                    SelectedSalesReps.Add(salesRep);
             }
 
             var warehouses = await _warehouseService.GetAll(true);

@@ -940,7 +940,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             long? selectedTruckTypeId = TruckType?.Id;
             if (filter is not null)
             {
-                var result = await _truckTypeService.Search(new NameFilter { Name = filter.Search });
+                var result = await _truckTypeService.Search(new NameFilter { Name = filter.Search, Skip = filter.Skip, Take = filter.Take });
             
                 if (filter.Skip == 0)
                 {

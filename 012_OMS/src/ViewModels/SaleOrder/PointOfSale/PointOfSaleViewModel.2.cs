@@ -794,7 +794,7 @@ public partial class PointOfSaleViewModel
         var selectedTruckTypeId = TruckType?.Id;
         if (filter != null)
         {
-            var result = await _truckTypeService.Search(new NameFilter { Name = filter.Search });
+            var result = await _truckTypeService.Search(new NameFilter { Name = filter.Search, Skip = filter.Skip, Take = filter.Take });
             var results = result as NameDto[] ?? result.ToArray();
             if (filter.Skip == 0)
             {

@@ -325,7 +325,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
             var dtos = await _truckTypeService.Search(
                 new NameFilter
                 {
-                    Name = filter.Search
+                    Name = filter.Search,
+                    Skip = filter.Skip,
+                    Take = filter.Take
                 });
 
             var array = dtos as NameDto[] ?? dtos.ToArray();

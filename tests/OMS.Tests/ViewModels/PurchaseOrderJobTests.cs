@@ -84,6 +84,18 @@ public class PurchaseOrderJobTests : IDisposable
     }
 
     [Fact]
+    public void An_expense_percent_picked_in_the_dialog_works_out_its_amount_of_the_order_total()
+    {
+        // Laid as above; the dialog's percent buttons hand their percent as text.
+        var dialog = LaidViewModels.Lay<PurchaseOrderExpenseAmountViewModel>();
+        dialog.OriginalAmount = 250;
+
+        dialog.ApplyPercentCommand.Execute("12");
+
+        Assert.True(dialog.Amount == 30m, $"12% of 250 gave the amount {dialog.Amount}");
+    }
+
+    [Fact]
     public void Ticking_one_incoming_po_row_recounts_the_dialogs_n_of_m_selected_and_its_search()
     {
         // The dialog's start lays the rows, hooks each one's CheckedChanged to its counters and lays a WPF collection view over

@@ -14,6 +14,7 @@ using OMS.Tests.Remote;
 using OMS.Tests.ViewModels;
 using OMS.Tests.Views;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Reports.CustomerBalanceSummaryReport;
 using OMS.ViewModels.Reports.QbReports.DetailedPanels;
 using OMS.ViewModels.Reports.QbReports.JournalCostCheck;
 using Xunit;
@@ -95,5 +96,28 @@ public class ReportJobTests
 
         Assert.Equal(SyncLogExceptionStatus.Closed, row.Status);
         Assert.Contains(nameof(row.Status), raised);
+    }
+
+    /// <summary>Customer balance summary: collapsing a group hides the group nested in it, with its rows.</summary>
+    [Fact]
+    public void Collapsing_a_group_of_the_customer_balance_summary_hides_the_group_nested_in_it_with_its_rows()
+    {
+        var report = LaidViewModels.Lay<CustomerBalanceSummaryReportViewModel>();
+        CustomerBalanceSummaryReportItemViewModel Row(CustomerBalanceRowType type, int indent)
+        {
+            var row = LaidViewModels.Lay<CustomerBalanceSummaryReportItemViewModel>();
+            row.RowType = type;
+            row.IndentLevel = indent;
+            row.IsVisible = true;
+            return row;
+        }
+        var (outer, nested, customer) = (Row(CustomerBalanceRowType.GroupHeader, 0), Row(CustomerBalanceRowType.GroupHeader, 1), Row(CustomerBalanceRowType.Customer, 2));
+        typeof(CustomerBalanceSummaryReportViewModel).GetMethod("BuildGroupChildren", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(report, [new List<CustomerBalanceSummaryReportItemViewModel> { outer, nested, customer }]);
+
+        report.ToggleGroupExpansion(outer);
+
+        Assert.False(nested.IsVisible, "the nested group stays shown");
+        Assert.False(customer.IsVisible, "the nested group's customer stays shown");
     }
 }

@@ -149,6 +149,7 @@ public partial class ReportCheckerViewModel : EditViewModel
     {
         try
         {
+            _cts?.Cancel();
             _cts = new CancellationTokenSource();
             // Only the selected report types are sent to the server. All items in the tab are
             // cleared, including unselected ones, so none of them shows a stale result.

@@ -186,7 +186,7 @@ public class MerchantLogReportViewModel : ListViewModel<MerchantLogReportListIte
         var dialog = new SaveFileDialog
         {
             DefaultExt = "*.xlsx",
-            FileName = $"Merhcnant log reprot - {DateTime.Today:d}",
+            FileName = $"Merhcnant log reprot - {DateTime.Today:yyyy-MM-dd}",
             Filter = "Excel (.xlsx)|*.xlsx"
         };
 

@@ -211,7 +211,7 @@ public partial class QbItemReportViewModel : ListViewModel<QbItemReportListDto, 
         
         // The export uses the current Filter, so it matches the last applied search rather than a
         // page of rows.
-        var stream = await _reportService.BuildQbItemReport(Filter);
+        await using var stream = await _reportService.BuildQbItemReport(Filter);
 
         // A null stream ends the export with no message and no file written.
         if (stream == null)

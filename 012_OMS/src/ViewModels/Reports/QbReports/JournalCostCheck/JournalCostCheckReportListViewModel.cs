@@ -432,7 +432,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
             };
             if (saveFileDialog.ShowDialog() == true)
             {
-                var stream = await _reportService.BuildJournalCostCheckExcelReport(Filter);
+                await using var stream = await _reportService.BuildJournalCostCheckExcelReport(Filter);
                 // File.Create overwrites an existing file; the dialog has already asked the user
                 // to confirm.
                 await using (var fileStream = File.Create(saveFileDialog.FileName))

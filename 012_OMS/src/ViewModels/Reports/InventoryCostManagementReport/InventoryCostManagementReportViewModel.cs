@@ -354,7 +354,7 @@ namespace OMS.ViewModels.Reports.InventoryCostManagementReport
             if (dialog.ShowDialog() == true)
             {
                 // The export uses the current Filter, not the rows on screen.
-                var stream = await _reportService.BuildInventoryCostManagementExcelReport(Filter);
+                await using var stream = await _reportService.BuildInventoryCostManagementExcelReport(Filter);
 
                 // File.Create truncates any existing file. The dialog has already asked before
                 // overwriting.

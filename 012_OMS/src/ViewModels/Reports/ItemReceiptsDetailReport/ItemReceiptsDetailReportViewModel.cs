@@ -393,7 +393,7 @@ namespace OMS.ViewModels.Reports.ItemReceiptsDetailReport
             if (dialog.ShowDialog() != true)
                 return;
 
-            var stream = await _reportService.BuildItemReceiptsDetailExcelReport(Filter);
+            await using var stream = await _reportService.BuildItemReceiptsDetailExcelReport(Filter);
             
             // File.Create overwrites an existing file of that name. The save dialog has already
             // asked the user about it.

@@ -464,7 +464,7 @@ public class PaymentsByCustomerSummaryReportViewModel
         if (!resultDialog.HasValue) return;
         if (!resultDialog.Value) return;
 
-        var stream = await _reportService.BuildPaymentsByCustomerSummaryExcelReport(Filter);
+        await using var stream = await _reportService.BuildPaymentsByCustomerSummaryExcelReport(Filter);
         // FileMode.Create overwrites an existing file at the chosen path.
         await using var fs = new FileStream(dlg.FileName, FileMode.Create);
         await stream.CopyToAsync(fs);

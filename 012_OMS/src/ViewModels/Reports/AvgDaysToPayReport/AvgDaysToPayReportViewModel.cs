@@ -339,7 +339,7 @@ namespace OMS.ViewModels.Reports.AvgDaysToPayReport
                 {
                     // Exports with the Filter as last applied by a search, not the current
                     // unapplied filter inputs, so the file matches the rows on screen.
-                    Stream stream = await _reportService.BuildAvgDaysToPayExcelReport(Filter);
+                    await using Stream stream = await _reportService.BuildAvgDaysToPayExcelReport(Filter);
                     // FileMode.Create overwrites an existing file of the same name, which the save
                     // dialog has already let the user confirm.
                     using (FileStream fileStream = new FileStream(dialog.FileName, FileMode.Create))

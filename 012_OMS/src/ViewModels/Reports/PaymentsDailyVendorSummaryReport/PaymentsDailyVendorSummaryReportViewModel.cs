@@ -94,7 +94,7 @@ namespace OMS.ViewModels.Reports.PaymentsDailyVendorSummaryReport
 
             // Uses the filter as last applied by a search, not any unapplied edits in the filter
             // controls.
-            var stream = await _reportService.BuildPaymentDailyVendorSummaryExcelReport(Filter);
+            await using var stream = await _reportService.BuildPaymentDailyVendorSummaryExcelReport(Filter);
 
             // FileMode.Create overwrites an existing file of the same name.
             await using (var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create))

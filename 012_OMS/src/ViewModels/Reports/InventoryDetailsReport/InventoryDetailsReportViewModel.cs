@@ -303,7 +303,7 @@ namespace OMS.ViewModels.Reports.InventoryDetailsReport
             {
                 // The export request copies the current filter field by field, so a filter field
                 // added later is left out of the export unless it is added here too.
-                var stream = await _reportService.BuildInventoryDetailsExcelReport(
+                await using var stream = await _reportService.BuildInventoryDetailsExcelReport(
                     new()
                     {
                         ItemId = Filter.ItemId,

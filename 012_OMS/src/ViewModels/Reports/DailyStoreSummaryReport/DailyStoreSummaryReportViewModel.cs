@@ -252,7 +252,7 @@ namespace OMS.ViewModels.Reports.DailyStoreSummaryReport
 
             if (saveFileDialog.ShowDialog().GetValueOrDefault(false))
             {
-                var stream = await _reportService.GetDailyStoreSalesOverviewExcelFile(request);
+                await using var stream = await _reportService.GetDailyStoreSalesOverviewExcelFile(request);
 
                 using (FileStream fs = new FileStream(saveFileDialog.FileName, FileMode.Create, System.IO.FileAccess.Write))
                 {

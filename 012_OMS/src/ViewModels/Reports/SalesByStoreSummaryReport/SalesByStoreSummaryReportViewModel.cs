@@ -335,7 +335,7 @@ namespace OMS.ViewModels.Reports.SalesByStoreSummaryReport
             // is chosen.
             if (saveFileDialog.ShowDialog().GetValueOrDefault(false))
             {
-                var stream = await _reportService.BuildSalesByStoreSummaryExcelReport(this.Filter);
+                await using var stream = await _reportService.BuildSalesByStoreSummaryExcelReport(this.Filter);
 
                 // FileMode.Create overwrites an existing file at the chosen path.
                 using (FileStream fs = new FileStream(saveFileDialog.FileName, FileMode.Create, System.IO.FileAccess.Write))

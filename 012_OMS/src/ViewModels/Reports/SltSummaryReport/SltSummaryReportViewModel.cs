@@ -281,7 +281,7 @@ public class SltSummaryReportViewModel :
             {
                 // Uses the current Filter as last applied, which may differ from unapplied edits
                 // in the UI.
-                var stream = await _reportService.BuildSltSummaryExcelReport(Filter);
+                await using var stream = await _reportService.BuildSltSummaryExcelReport(Filter);
                 // Save the stream to a file
                 var filePath = dialog.FileName;
 

@@ -331,7 +331,7 @@ namespace OMS.ViewModels.Reports.SalesByRepSummaryReport
             }
 
             // Save document
-            var stream = await _reportService.BuildSalesByRepSummaryExcelReport(Filter);
+            await using var stream = await _reportService.BuildSalesByRepSummaryExcelReport(Filter);
 
             // FileMode.Create overwrites a file the user picked in the dialog, so re-exporting to
             // the same name replaces the old contents. The using declaration closes the file when

@@ -157,7 +157,7 @@ namespace OMS.ViewModels.Reports.InventoryItemScanLogReport
 
                 // The server builds the file from the current Filter, not from the rows on screen,
                 // so the export can differ if the filter was edited after the last refresh.
-                var stream = await _reportService.BuildItemScanLogExcelReportAsync(Filter);
+                await using var stream = await _reportService.BuildItemScanLogExcelReportAsync(Filter);
 
                 // FileMode.Create replaces an existing file at the chosen path.
                 await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);

@@ -546,7 +546,7 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
             // The processing state is sent only after a file is chosen, so cancelling the dialog
             // shows no progress.
             SendProcessingState();
-            var stream = await _reportService.LoadSalesByItemDictionariesSummaryReport(filter, true);
+            await using var stream = await _reportService.LoadSalesByItemDictionariesSummaryReport(filter, true);
             // FileMode.Create replaces an existing file at the chosen path.
             await using var fileStream = new FileStream(sfd.FileName, FileMode.Create, FileAccess.Write);
             await stream.CopyToAsync(fileStream);

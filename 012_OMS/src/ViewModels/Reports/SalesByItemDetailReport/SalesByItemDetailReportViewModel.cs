@@ -959,8 +959,11 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
     #endregion
 
     #region private methods
+    private int _commissionTotalRequestVersion;
+
     private async Task RefreshCommissionTotal()
     {
+        var requestVersion = ++_commissionTotalRequestVersion;
         // Cleared first so a stale value never shows while the load runs or when commission is
         // off.
         TotalCommission = null;
@@ -969,6 +972,11 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
             return;
         }
         var commissionTotal = await _reportService.LoadItemDetailCommissionTotals(Filter);
+        // A newer refresh has started since this request was sent, so its result is dropped.
+        if (requestVersion != _commissionTotalRequestVersion)
+        {
+            return;
+        }
         TotalCommission = commissionTotal.TotalCommission;
         TotalCommissionSales = commissionTotal.TotalSalesCommission;
 

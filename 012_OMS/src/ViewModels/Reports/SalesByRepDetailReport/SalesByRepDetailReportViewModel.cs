@@ -189,7 +189,7 @@ namespace OMS.ViewModels.Reports.SalesByRepDetailReport
             var warehouses = await _warehouseService.GetAllByAllocationType(settings.ShowWarehouseTypeStoreInStoreDropdown ? null : WarehouseAllocationType.Store);
             Warehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
 
-            HideExcludeItems = settings.HideExcludeItemsByDefault;
+            HideExcludeItems = _initFilter?.HideExcludeItems ?? settings.HideExcludeItemsByDefault;
 
             // This must run after Warehouses is filled. Only ids present in the loaded list are
             // selected, so ids outside the store dropdown are dropped silently.

@@ -9,6 +9,8 @@ using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Tests.Remote;
 using OMS.Tests.Views;
 using OMS.ViewModels.Core.Base;
+using OMS.Models.Shared.SaleOrder.AllocationManagement;
+using OMS.ViewModels.SaleOrder.AllocationManagement;
 using OMS.ViewModels.SaleOrder.CreditHold;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
@@ -90,6 +92,23 @@ public class SaleOrderDialogJobTests : IDisposable
         }
 
         Assert.Contains(row.SelectedItem, ((System.Collections.IEnumerable)listed).Cast<object>());
+    }
+
+    /// <summary>
+    /// Allocation management: a reservation exactly as large as the row's first inventory record is taken from that record
+    /// alone, with no empty reservation on the next record.
+    /// </summary>
+    [Fact]
+    public void Allocation_ReservingExactlyTheFirstRecordTakesThatRecordOnly()
+    {
+        var row = LaidViewModels.Lay<SaleOrderAllocationManagementInStockItemViewModel>();
+        typeof(EditViewModel<SaleOrderAllocationManagementInStockGroupedItemModel>).GetField("_model", Hidden)!.SetValue(row, new SaleOrderAllocationManagementInStockGroupedItemModel { ReservedQty = 5, InventoryInfos = [new(1, 5), new(2, 4)] });
+        var line = LaidViewModels.Lay<SaleOrderAllocationManagementItemViewModel>();
+        Set(line, "_inStockItems", new OMS.Utils.ObservableRangeCollection<SaleOrderAllocationManagementInStockItemViewModel>([row]));
+
+        var reserved = line.CreateInStockReservationInfo().Select(reservation => $"{reservation.Id}:{reservation.Qty}").ToList();
+
+        Assert.True(reserved.SequenceEqual(["1:5"]), "reserved " + string.Join(", ", reserved));
     }
 
     private static void Set(object target, string field, object value)

@@ -17,6 +17,8 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Reports.CustomerBalanceSummaryReport;
 using OMS.ViewModels.Reports.QbReports.DetailedPanels;
 using OMS.ViewModels.Reports.QbReports.JournalCostCheck;
+using OMS.ViewModels.Reports.VendorBalanceDetailReport;
+using OMS.Models.Shared.Filter.Vendor;
 using Xunit;
 
 namespace OMS.Tests.Reports;
@@ -119,5 +121,21 @@ public class ReportJobTests
 
         Assert.False(nested.IsVisible, "the nested group stays shown");
         Assert.False(customer.IsVisible, "the nested group's customer stays shown");
+    }
+
+    /// <summary>Vendor balance detail: once the chosen type is cleared, the next search asks for every type again.</summary>
+    [Fact]
+    public void Vendor_balance_detail_searches_every_type_once_the_type_is_cleared()
+    {
+        var report = LaidViewModels.Lay<VendorBalanceDetailReportViewModel>();
+        report.Filter = new VendorTransactionFilter();
+        var search = typeof(VendorBalanceDetailReportViewModel).GetMethod("ApplySearchParams", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        report.SelectedType = BusinessObjectType.Bill;
+        search.Invoke(report, null);
+
+        report.SelectedType = null;
+        search.Invoke(report, null);
+
+        Assert.True(report.Filter.BusinessObjectType == null, $"searched for {report.Filter.BusinessObjectType}");
     }
 }

@@ -1579,7 +1579,7 @@ namespace OMS.ViewModels.Invoice.List
 
             // The number of a single invoice is passed for the dialog title. For several invoices,
             // null is passed.
-            var number = ids.Count == 1 ? invoices[0].InvoiceNumber : null;
+            var number = ids.Count == 1 ? invoices.First(x => x.Id.HasValue).InvoiceNumber : null;
 
             await AssignTagToIds(ids, number);
         }

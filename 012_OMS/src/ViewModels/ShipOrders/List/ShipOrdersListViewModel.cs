@@ -1203,9 +1203,8 @@ namespace OMS.ViewModels.ShipOrders.List
                 return;
             }
 
-            // The number is passed only for a single id. It is taken from shipOrders[0], which is
-            // the id's own order only when the first entry has an id.
-            string singleEntityNumber = ids.Count == 1 ? shipOrders[0].ShipOrderNumber : null;
+            // The number is passed only for a single id. It is taken from the row that has the id.
+            string singleEntityNumber = ids.Count == 1 ? shipOrders.First(x => x.Id.HasValue).ShipOrderNumber : null;
             await AssignTagToIds(ids, singleEntityNumber);
         }
 

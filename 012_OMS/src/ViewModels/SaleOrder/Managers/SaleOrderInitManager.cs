@@ -842,7 +842,7 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
 
         foreach (var footer in footers.Cast<SaleOrderGroupItemFooterViewModel>())
         {
-            if (footer.HeaderItem.GroupItems.All(x => x.DiscountAppliedToGroup))
+            if (footer.HeaderItem.GroupItems.Any() && footer.HeaderItem.GroupItems.All(x => x.DiscountAppliedToGroup))
             {
                 footer.IsDiscountApplied = true;
                 footer.DiscountRate = footer.HeaderItem.GroupItems.First().DiscountRate;

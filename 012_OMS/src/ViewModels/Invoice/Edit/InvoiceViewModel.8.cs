@@ -405,6 +405,16 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         // nothing to redistribute.
         var totalDiscountAmount = DiscountAmount.GetValueOrDefault(0);
         var discountTaxable = DiscountTaxable;
+        // With a zero total over the lines that can take a share once RemoveDiscount has run,
+        // nothing can be shared, so the order-level discount is kept as it is.
+        var anySelected = OrderItems.Any(x => x.Selected);
+        if (OrderItems.Where(x => !x.IsEmptyItem && !x.IsHeader && !x.SelectedItem.IgnoreDiscount
+                && (x.DiscountRate is null or 0 || x.IsDiscountApplied && (!anySelected || x.Selected)))
+            .Sum(x => x.Amount).GetValueOrDefault(0) == 0)
+        {
+            return;
+        }
+
         RemoveDiscount();
         // Only items that can take a discount and have none yet share the redistributed amount;
         // items with their own rate keep it.

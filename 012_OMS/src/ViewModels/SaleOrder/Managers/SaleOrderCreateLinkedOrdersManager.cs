@@ -129,7 +129,8 @@ namespace OMS.ViewModels.SaleOrder.Managers
             }
 
             saleOrderViewModel.Wait(true);
-
+            try
+            {
             //create new order by selected order items
             var saleOrderId = saleOrderViewModel.Model.Id!.Value;
             // An empty id list means that no line is eligible. In that case a change order is
@@ -161,9 +162,13 @@ namespace OMS.ViewModels.SaleOrder.Managers
             await _saleOrderInitManager.Init(saleOrderViewModel, saleOrderViewModel.Model.Id!);
 
             // Wait(false) comes after the reload so that the busy state covers the whole round
-            // trip. It is not reached if one of the awaited calls throws.
+            // trip. It runs even if one of the awaited calls throws.
             saleOrderViewModel.ColumnSelector.Refresh();
-            saleOrderViewModel.Wait(false);
+            }
+            finally
+            {
+                saleOrderViewModel.Wait(false);
+            }
 
             // These two properties are raised explicitly because the reload does not raise them
             // through the bindings.

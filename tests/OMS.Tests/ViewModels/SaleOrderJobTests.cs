@@ -4,8 +4,12 @@ using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using System.Text.RegularExpressions;
+using Flurl.Http;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Events;
+using OMS.Core.Providers;
 using OMS.Domain.Enums;
 using OMS.Domain.Models.RelatedItem;
 using OMS.Domain.Models.SaleOrders;
@@ -15,15 +19,23 @@ using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Models.Shared.ItemReceipt;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.SaleOrder.SplitSaleOrderComparison;
+using OMS.Models.Shared.Settings;
+using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Shared.Common.Discount.Managers;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Providers.Cache;
+using OMS.Tests.Remote;
 using OMS.Tests.Views;
 using OMS.ViewModels;
+using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.Customer.AccountLock;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.Edit.Commands.Init;
 using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel;
+using OMS.ViewModels.SaleOrder.Managers.Models;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
 using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison;
@@ -253,5 +265,22 @@ public class SaleOrderJobTests
         var order = typeof(SaleOrderViewModel).FullName!;
         Assert.Contains((order, "LoadContractLockState"), calls.Reached(calls.Type("OMS.ViewModels.SaleOrder.Managers.SaleOrderInitManager"), "Init"));
         Assert.Contains((order, "CaptureContractLockBaselineLines"), calls.Reached(calls.Type(order), "LoadContractLockState"));
+    }
+
+    /// <summary>
+    /// A completed, closed or invoiced sale order can no longer be changed (no new lines, no paste), while an order in
+    /// process still can.
+    /// </summary>
+    [Fact]
+    public void CanUpdate_AFinishedOrderIsLockedAndAnOrderInProcessIsNot()
+    {
+        var order = LaidViewModels.Lay<SaleOrderViewModel>();
+        var model = typeof(EditViewModel<SaleOrderModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+        model.SetValue(order, new SaleOrderModel { Status = SaleOrderStatus.Completed });
+        Assert.False(order.CanUpdate, "a completed order reports it can be updated");
+
+        model.SetValue(order, new SaleOrderModel { Status = SaleOrderStatus.InProcess });
+        Assert.True(order.CanUpdate, "an order in process reports it cannot be updated");
     }
 }

@@ -283,4 +283,27 @@ public class SaleOrderJobTests
         model.SetValue(order, new SaleOrderModel { Status = SaleOrderStatus.InProcess });
         Assert.True(order.CanUpdate, "an order in process reports it cannot be updated");
     }
+
+    /// <summary>
+    /// "New linked order": when the server refuses to make the linked order, the order screen does not stay busy.
+    /// </summary>
+    [Fact]
+    public async Task NewLinkedOrder_AFailedServerCallDoesNotLeaveTheScreenBusy()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+        using var http = new HttpTest();
+        http.RespondWith("refused", 400);
+        var service = new SaleOrderService(null!, null!, null!, RemoteServiceTests.Client("SaleOrderJobTests"), null!, null!, null!, new RemoteServiceTests.Online(), null!, null!);
+        var settings = new MemoryCacheProvider<CompanySettingsDto>();
+        settings.Set("company_settings", new CompanySettingsDto());
+        var command = new InitNewSaleOrderCommand(service, new CompanySettingsProvider(null!, settings, null!, null!, null!));
+        var order = LaidViewModels.Lay<SaleOrderViewModel>();
+        order.SplitSaleOrderCopyModel = new SplitSaleOrderCopyModel { Model = new SaleOrderModel { Id = 5 }, SaleOrderSplitModeType = SaleOrderSplitModeType.LinkedNonSplit };
+
+        var done = await command.ExecuteAsync(order);
+
+        Assert.False(done);
+        Assert.Contains(http.CallLog, c => c.Request.Url.Path.EndsWith("/GetNewLinkedSaleOrder"));
+        Assert.False(order.IsDataLoading, "the order screen stays busy after the linked order call failed");
+    }
 }

@@ -306,4 +306,24 @@ public class SaleOrderJobTests
         Assert.Contains(http.CallLog, c => c.Request.Url.Path.EndsWith("/GetNewLinkedSaleOrder"));
         Assert.False(order.IsDataLoading, "the order screen stays busy after the linked order call failed");
     }
+
+    /// <summary>
+    /// A group's discount counts only its lines that are not void, as its amounts do (5 of an open line; the void line's 3 is
+    /// left out).
+    /// </summary>
+    [Fact]
+    public void GroupDiscount_AVoidLineIsNotCounted()
+    {
+        var model = typeof(EditViewModel<SaleOrderItemModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        SaleOrderGroupSubItemViewModel Line(SaleOrderItemStatus status, decimal discount)
+        {
+            var line = LaidViewModels.Lay<SaleOrderGroupSubItemViewModel>();
+            model.SetValue(line, new SaleOrderItemModel { Status = status, DiscountAmount = discount });
+            return line;
+        }
+        var group = LaidViewModels.Lay<SaleOrderGroupItemViewModel>();
+        group.GroupItems = [Line(SaleOrderItemStatus.Open, 5m), Line(SaleOrderItemStatus.Void, 3m)];
+
+        Assert.Equal(5m, group.CalculateChildDiscountAmount());
+    }
 }

@@ -35,6 +35,7 @@ using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Edit.Commands.Init;
 using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel;
+using OMS.ViewModels.SaleOrder.ItemSummary;
 using OMS.ViewModels.SaleOrder.Managers.Models;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
@@ -325,5 +326,22 @@ public class SaleOrderJobTests
         group.GroupItems = [Line(SaleOrderItemStatus.Open, 5m), Line(SaleOrderItemStatus.Void, 3m)];
 
         Assert.Equal(5m, group.CalculateChildDiscountAmount());
+    }
+
+    /// <summary>
+    /// Customer items panel, item summary list: "Select all" ticks every row.
+    /// </summary>
+    [Fact]
+    public void ItemSummary_SelectAllTicksEveryRow()
+    {
+        var list = LaidViewModels.Lay<CustomerItemSummaryListViewModel>();
+        CustomerItemSummaryListItemViewModel[] rows = [LaidViewModels.Lay<CustomerItemSummaryListItemViewModel>(), LaidViewModels.Lay<CustomerItemSummaryListItemViewModel>()];
+        typeof(CustomerItemSummaryListViewModel).BaseType!.GetField("<Items>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(list, new OMS.Utils.ObservableRangeCollection<CustomerItemSummaryListItemViewModel>(rows));
+
+        list.SelectAllCommand.Execute();
+
+        Assert.All(rows, row => Assert.True(row.Selected, "a row stays unticked after Select all"));
+        Assert.True(list.SelectedAll, "Select all does not show as selected");
     }
 }

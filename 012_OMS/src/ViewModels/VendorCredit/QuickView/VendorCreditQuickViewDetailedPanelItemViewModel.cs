@@ -143,19 +143,26 @@ namespace OMS.ViewModels.VendorCredit.QuickView
         }
 
         /// <summary>
-        /// Plain field setter that raises no change notification. A bound view refreshes only
-        /// through some other path.
+        /// Raises a change notification, so a bound row hides or shows when its group collapses.
         /// </summary>
         public bool IsHidden
         {
             get => _isHidden;
-            set => _isHidden = value;
+            set
+            {
+                _isHidden = value;
+                RaisePropertyChanged(() => IsHidden);
+            }
         }
 
         public bool IsItemsHidden
         {
             get => _isItemsHidden;
-            set => _isItemsHidden = value;
+            set
+            {
+                _isItemsHidden = value;
+                RaisePropertyChanged(() => IsItemsHidden);
+            }
         }
 
         public ObservableRangeCollection<VendorCreditQuickViewDetailedPanelItemViewModel> ChildItems

@@ -79,8 +79,8 @@ namespace OMS.ViewModels.Invoice.QuickView
         /// </summary>
         public bool IsGroupHeader => ChildItems != null && ChildItems.Count > 0;
         public bool IsGroupChild => Model.GroupId.HasValue;
-        public bool IsHidden { get => _isHidden; set => _isHidden = value; }
-        public bool IsItemsHidden { get => _isItemsHidden; set => _isItemsHidden = value; }
+        public bool IsHidden { get => _isHidden; set { _isHidden = value; RaisePropertyChanged(() => IsHidden); } }
+        public bool IsItemsHidden { get => _isItemsHidden; set { _isItemsHidden = value; RaisePropertyChanged(() => IsItemsHidden); } }
         public ObservableRangeCollection<InvoiceQuickViewPanelItemViewModel> ChildItems => _childItems;
 
         // Set by the quick view panel when it builds the rows (read by the row templates).

@@ -90,7 +90,7 @@ namespace OMS.ViewModels.Item.Labels
         public List<long> RequestedItemIds { get; set; }
 
         public List<PrintItemLabelType> PrintItemLabelTypeList => _printItemLabelTypeList;
-        public PrintItemLabelType? SelectedPrintItemLabelType { get => _selectedPrintItemLabelType; set => SetProperty(() => SelectedPrintItemLabelType, ref _selectedPrintItemLabelType, value); }
+        public PrintItemLabelType? SelectedPrintItemLabelType { get => _selectedPrintItemLabelType; set { if (SetProperty(() => SelectedPrintItemLabelType, ref _selectedPrintItemLabelType, value)) RaisePropertyChanged(() => ShowNoteColumn); } }
         public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
         public WarehouseDto? SelectedWarehouse { get => _selectedWarehouse; set { if (SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value)) UpdateItemsRates().Forget(); } }
 

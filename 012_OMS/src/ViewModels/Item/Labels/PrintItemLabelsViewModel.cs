@@ -119,7 +119,7 @@ namespace OMS.ViewModels.Item.Labels
         #region Properties
 
         public List<PrintItemLabelType> PrintItemLabelTypeList { get { return _printItemLabelTypeList; } set { _printItemLabelTypeList = value; RaisePropertyChanged(() => PrintItemLabelTypeList); } }
-        public PrintItemLabelType? SelectedPrintItemLabelType { get { return _selectedPrintItemLabelType; } set { _selectedPrintItemLabelType = value; RaisePropertyChanged(() => SelectedPrintItemLabelType); } }
+        public PrintItemLabelType? SelectedPrintItemLabelType { get { return _selectedPrintItemLabelType; } set { _selectedPrintItemLabelType = value; RaisePropertyChanged(() => SelectedPrintItemLabelType); RaisePropertyChanged(() => ShowNoteColumn); } }
 
         public bool AllowAddingNoteForItemBarcodeLabel { get; set; }
 

@@ -11,6 +11,9 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Packing;
+using OMS.Models.Shared.ScanLogHistory;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.ItemReceipt;
@@ -159,6 +162,24 @@ public class ItemReceiptJobTests : IDisposable
         var log = await manager.OpenForType(new NameDto(5, "IR-5", BusinessObjectType.ItemReceipt), new List<BrandDto>(), new List<NameDescriptionDto>());
 
         Assert.Null(log);
+    }
+
+    [Fact]
+    public void A_second_scan_of_a_line_onto_the_same_pallet_adds_to_its_packing_row()
+    {
+        // Each scan log applied to the receipt (TryUpdatePackingItems) adds to the line's row on that pallet and location.
+        var receipt = LaidViewModels.Lay<ItemReceiptViewModel>();
+        Set(receipt, "_model", new ItemReceiptModel { PackingItems = new List<ItemReceiptPackingItemDto>() });
+        var line = LaidViewModels.Lay<ItemReceiptItemViewModel>();
+        line.Model = new ItemReceiptItemModel();
+        var pallet = new PalletListDto { Id = 7 };
+        var apply = typeof(ItemReceiptViewModel).GetMethod("TryUpdatePackingItems", BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+        apply.Invoke(receipt, new object[] { line, new ScanExceptionDto { ScannedQty = 3, PalletId = 7 }, pallet });
+        apply.Invoke(receipt, new object[] { line, new ScanExceptionDto { ScannedQty = 2, PalletId = 7 }, pallet });
+
+        Assert.True(receipt.PackingItems.Count == 1, $"packing rows: {string.Join(", ", receipt.PackingItems.Select(x => x.Qty))}");
+        Assert.Equal(5m, receipt.PackingItems[0].Qty);
     }
 
     private static void Set(object target, string field, object value)

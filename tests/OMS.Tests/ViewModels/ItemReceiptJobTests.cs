@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Flurl.Http;
@@ -8,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using OMS.Core.Providers;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.ItemReceipt;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Brand;
@@ -25,6 +27,7 @@ using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Dictionary.OrderChecklist.Managers;
 using OMS.ViewModels.ItemReceipt.Edit;
+using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.ItemReceipt.Edit.Managers;
 using OMS.ViewModels.ItemReceipt.OpenPoList;
 using Xunit;
@@ -180,6 +183,31 @@ public class ItemReceiptJobTests : IDisposable
 
         Assert.True(receipt.PackingItems.Count == 1, $"packing rows: {string.Join(", ", receipt.PackingItems.Select(x => x.Qty))}");
         Assert.Equal(5m, receipt.PackingItems[0].Qty);
+    }
+
+    [Fact]
+    public void A_qty_typed_in_a_second_location_row_without_sale_order_comes_off_the_first()
+    {
+        // Open item warehouse info on a line receiving 10, add a location to the no-sale-order group and type 4 in it.
+        var panel = LaidViewModels.Lay<ItemReceiptItemWarehouseInfoDetailedPanelViewModel>();
+        var line = LaidViewModels.Lay<ItemReceiptItemViewModel>();
+        line.Model = new ItemReceiptItemModel { Qty = 10m };
+        Set(panel, "_item", line);
+        var group = LaidViewModels.Lay<ItemReceiptItemWarehouseInfoGroupItemViewModel>();
+        var rows = new[] { LaidViewModels.Lay<ItemReceiptItemWarehouseInfoItemViewModel>(), LaidViewModels.Lay<ItemReceiptItemWarehouseInfoItemViewModel>() };
+        foreach (var row in rows)
+        {
+            row.Model = new ItemReceiptItemLocationInfoModel();
+            row.ParentGroup = group;
+            row.ParentViewModel = panel;
+        }
+        rows[0].Model.Qty = 10m;
+        group.Items = new ObservableCollection<ItemReceiptItemWarehouseInfoItemViewModel>(rows);
+        Set(panel, "_groups", new List<ItemReceiptItemWarehouseInfoGroupItemViewModel> { group });
+
+        rows[1].Qty = 4m;
+
+        Assert.True(rows[0].Qty == 6m, $"first row holds {rows[0].Qty} of 10 received beside 4");
     }
 
     private static void Set(object target, string field, object value)

@@ -210,6 +210,26 @@ public class ItemReceiptJobTests : IDisposable
         Assert.True(rows[0].Qty == 6m, $"first row holds {rows[0].Qty} of 10 received beside 4");
     }
 
+    [Fact]
+    public void Set_zero_qty_on_selected_lines_leaves_the_blank_row_blank()
+    {
+        // The user selects a line already received and the blank row under it, then runs "Set zero qty".
+        var receipt = LaidViewModels.Lay<ItemReceiptViewModel>();
+        Set(receipt, "_model", new ItemReceiptModel());
+        var line = LaidViewModels.Lay<ItemReceiptItemViewModel>();
+        line.Model = new ItemReceiptItemModel { Qty = 5m };
+        var blank = LaidViewModels.Lay<ItemReceiptItemViewModel>();
+        blank.Model = new ItemReceiptItemModel();
+        blank.IsEmptyItem = true;
+        line.Selected = blank.Selected = true;
+        Set(receipt, "_orderItems", new ObservableRangeCollection<ItemReceiptItemViewModel>(new List<ItemReceiptItemViewModel> { line, blank }));
+
+        typeof(ItemReceiptViewModel).GetMethod("SetZeroQty", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(receipt, null);
+
+        Assert.True(blank.ReceivedQty == null && blank.IsEmptyItem, $"blank row qty {blank.ReceivedQty}, still blank {blank.IsEmptyItem}");
+        Assert.Equal(5m, line.ReceivedQty);
+    }
+
     private static void Set(object target, string field, object value)
     {
         var type = target.GetType();

@@ -303,14 +303,7 @@ namespace OMS.ViewModels.ItemShippingOrder
             }
 
             var numbers = await _itemShippingOrderService.SearchShort(filter.Search);
-            if (filter.Skip == 0)
-            {
-                ItemShippingInfos = new ObservableRangeCollection<NumberModel>(numbers);
-            }
-            else
-            {
-                ItemShippingInfos.AddRange(numbers);
-            }
+            ItemShippingInfos = new ObservableRangeCollection<NumberModel>(numbers);
 
             return numbers.Any();
         }

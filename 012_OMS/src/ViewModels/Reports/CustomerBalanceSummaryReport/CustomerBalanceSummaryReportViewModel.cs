@@ -559,7 +559,6 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
                 SetChildrenVisibility(groupHeader.GroupChildren, false, groupHeader);
                 foreach (var child in groupHeader.GroupChildren)
                 {
-                    child.IsVisible = false;
                     if (child.RowType == CustomerBalanceRowType.GroupHeader)
                         child.IsGroupExpanded = false;
                 }

@@ -66,13 +66,15 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         if (result != MessageBoxResult.Yes)
             return;
 
-        decimal discountAmount = DiscountAmount ?? 0;
-        bool discountTaxable = DiscountTaxable;
         // With a zero line total (counting the lines RemoveDiscount clears) there is nothing to
         // share the amount over, so the order-level discount is kept as it is.
         var anySelected = OrderItems.Any(x => x.Selected);
-        if ((OrderItems.Where(x => !x.IsEmptyItem && !x.IsHeader && x.SelectedItemShortModel != null && !x.SelectedItemShortModel.IgnoreDiscount && ((x.DiscountRate ?? 0) == 0 || x.IsDiscountApplied && (!anySelected || x.Selected))).Sum(x => x.Amount) ?? 0) == 0)
+        if ((OrderItems.Where(x => !x.IsEmptyItem && !x.IsHeader && x.SelectedItemShortModel != null && !x.SelectedItemShortModel.IgnoreDiscount
+                && ((x.DiscountRate ?? 0) == 0 || x.IsDiscountApplied && (!anySelected || x.Selected))).Sum(x => x.Amount) ?? 0) == 0)
             return;
+
+        decimal discountAmount = DiscountAmount ?? 0;
+        bool discountTaxable = DiscountTaxable;
         // Amount and taxable flag are read before RemoveDiscount, which clears the order-level
         // values they come from.
         RemoveDiscount();

@@ -164,7 +164,7 @@ namespace OMS.ViewModels.SaleOrder.List
                     // otherwise the list is empty and no status criterion is applied.
                     if (ExcludeVoid)
                     {
-                        return new List<SaleOrderStatus>() { SaleOrderStatus.WaitingForPickup };
+                        return new List<SaleOrderStatus>() { SaleOrderStatus.Void };
                     }
                 }
                 return new List<SaleOrderStatus>();

@@ -104,15 +104,16 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
         protected override async Task Save()
         {
             Wait(true);
+            try
+            {
             // Only selected lines with a positive quantity are sent; a selected line whose
             // quantity is null or zero is left out without notice.
             var items = Items.Where(x => x.Selected && x.UnreservedQty != null && x.UnreservedQty > 0).ToList();
 
             var unreservedItems = new List<long>();
 
-            // Sale order lines take precedence: when any are present, transfer order lines in the
-            // same selection are not sent at all, because this is an if/else chain and not two
-            // separate calls.
+            // Sale order lines and transfer order lines in the same selection are sent in two
+            // separate calls, and the returned ids are combined.
             if (items.Any(s => s.Model.BusinessObjectType == BusinessObjectType.SaleOrderItem))
             {
                 // Only sale order lines carry PartialUnReserveInventoryLocations; the transfer
@@ -129,7 +130,7 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
                 }).ToList();
                 unreservedItems = await _saleOrderItemService.UnReserveSaleOrderItems(orderItems);
             }
-            else if (items.Any(s => s.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem))
+            if (items.Any(s => s.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem))
             {
                 var orderItems = items.Where(s => s.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem)
                     .Select(s => new UnReserveOrderItemContract
@@ -141,7 +142,7 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
                         Action = s.Action
 
                     }).ToList();
-                unreservedItems = await _transferOrderItemService.UnReserveTransferOrderItems(orderItems);
+                unreservedItems.AddRange(await _transferOrderItemService.UnReserveTransferOrderItems(orderItems));
             }
 
             // The caller reads the result from ViewParams under "ResultModel", so it must be set
@@ -154,9 +155,12 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
                                             ForceSave = Model.ForceSave,
                                             UnreservedOrderItems = unreservedItems
                                         };
-            // Wait(false) is not reached if either service call throws, so the busy state would
-            // stay on.
+            }
+            finally
+            {
+            // Wait(false) runs even if either service call throws, so the busy state is cleared.
             Wait(false);
+            }
             await base.Save();
         }
 

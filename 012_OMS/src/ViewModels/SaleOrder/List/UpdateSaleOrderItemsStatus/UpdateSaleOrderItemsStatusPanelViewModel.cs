@@ -40,7 +40,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
     {
         #region Private members
 
-        private ObservableCollection<UpdateSaleOrderItemsStatusPanelItemViewModel> _items;
+        private ObservableCollection<UpdateSaleOrderItemsStatusPanelItemViewModel> _items = new ObservableCollection<UpdateSaleOrderItemsStatusPanelItemViewModel>();
         private readonly SaleOrderItemService _saleOrderItemService;
         private readonly ItemService _itemService;
         private readonly CompanySettingsProvider _companySettingsProvider;
@@ -249,7 +249,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         /// <summary>
         /// Runs as async void, so exceptions from LoadData are not seen by the caller. If there are
-        /// no order ids, nothing is loaded and Items stays null.
+        /// no order ids, nothing is loaded and Items stays empty.
         /// </summary>
         protected override async void InitData(UpdateSaleOrderItemsStatusPanelModel param)
         {

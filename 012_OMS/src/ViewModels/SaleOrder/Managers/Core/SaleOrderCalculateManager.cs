@@ -92,11 +92,11 @@ public class SaleOrderCalculateManager
                 }
 
                 // A freight line's full amount is added to freight as well as to the subtotal; a
-                // null Amount leaves the freight total null even after it has been set to zero.
+                // null Amount adds nothing to the freight total.
                 if (saleOrderItemViewModel.Model?.Item?.AdditionalInfo?.IsFreightItem ?? false)
                 {
                     result.TotalFreightAmount ??= 0;
-                    result.TotalFreightAmount += saleOrderItemViewModel.Amount;
+                    result.TotalFreightAmount += saleOrderItemViewModel.Amount.GetValueOrDefault();
                 }
             }
 

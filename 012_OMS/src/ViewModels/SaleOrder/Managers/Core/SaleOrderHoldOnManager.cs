@@ -61,10 +61,6 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         private int _holdOnLookupVersion;
         private Task<CustomerHoldOnInfoModel> _latestHoldOnLookup;
 
-        // [OMS-195] Set when a save is refused because the order has no Customer PO. Lets callers
-        // that route through SaveQuoteInternal detect the soft bounce and abort their continuation.
-        private bool _refusedForMissingCustomerPo;
-
         public SaleOrderHoldOnManager(NavigationExplorer navigationExplorer, Messenger messenger, CustomerService customerService, ViewParams viewParams, SaleOrderService saleOrderService, MessageDialog messageDialog, MeasurementService measurementService, SecurityManager securityManager, PaymentsPrintService paymentsPrintService, SaleOrderPrintService saleOrderPrintService, AccountLockService accountLockService)
         {
             _navigationExplorer = navigationExplorer;
@@ -136,9 +132,8 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             var saleOrderHoldOnReason = HoldOnReasonExtension.ParseToHoldOnReason(holdOnReason);
             // [OMS-195] Bail on a soft-refused save rather than running the continuation below.
             var saved = await SaveQuoteInternal(saleOrderItems, update: false, saleOrderHoldOnReason);
-            // Only the Customer PO refusal stops here. Callers read the flag right after the
-            // await, before any other save can reset it.
-            if (!saved && _refusedForMissingCustomerPo)
+            // Any refused save stops here.
+            if (!saved)
             {
                 return false;
             }
@@ -474,6 +469,11 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                         // Persists the hold override.
                         overrideResult = await _saleOrderService.Override(holdedOrderAdminOverrideInfoDto);
                     }
+                    catch
+                    {
+                        viewModel.Wait(false);
+                        throw;
+                    }
                     finally
                     {
                         // The admin password is cleared in a finally block, so it does not stay on
@@ -586,10 +586,6 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         public async Task<bool> SaveQuoteInternal(List<SaleOrderItemModel> saleOrderItems, bool update, OrderHoldOnReason holdOnReason = OrderHoldOnReason.None, SaleOrderRequestedSubStatus saleOrderRequestedSubStatus = SaleOrderRequestedSubStatus.None)
         {
             var viewModel = GetViewModel();
-            // Reset on every call so the flag only ever describes this save; a refusal from an
-            // earlier save must not make a later caller abort.
-            _refusedForMissingCustomerPo = false;
-
             // [OMS-36722] keep the item indexes aligned with the current row order before saving.
             if (viewModel is SaleOrderViewModel saleOrderViewModel)
             {
@@ -639,11 +635,16 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             // here, so the post-save flow below never runs and the operator stays on the order.
             if (result?.OrderNotSaved == true && result.ErrorKey == "CustomerPoRequired")
             {
-                _refusedForMissingCustomerPo = true;
                 viewModel.Wait(false);
                 _messageDialog.Show(result.Errors?.FirstOrDefault()
                         ?? "Customer PO is required for this customer. Please enter a PO number before saving.",
                     MessageType.Warning, MessageBoxButton.OK);
+                return false;
+            }
+
+            if (result == null)
+            {
+                viewModel.Wait(false);
                 return false;
             }
 

@@ -191,30 +191,36 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
         /// <summary>
         /// This marks the save command as running so that CanSaveAndClose rejects re-entry. It is
-        /// marked finished only when the user answers Yes and the save completes. On any other
-        /// answer the tag stays running, and the method returns true in both cases.
+        /// marked finished when the method ends, whatever the answer or outcome, and the method
+        /// returns true for any answer.
         /// </summary>
         public async Task<bool> ProcessCustomerAccountVerification(BaseChildControl window)
         {
             _commandExecutionManager.SetCommandRunning(_saveCommandTag);
 
-            var viewModel = GetViewModel();
-
-            // Item indexes are refreshed before the item models are built for the hold
-            // verification.
-            viewModel.UpdateItemIndexes();
-
-            var customerAccountVerificationResult = await _saleOrderHoldOnManager.CustomerAccountVerification(
-                _saleOrderUtilsManager.GetItemModels(false, false), window, OrderHoldOnReason.None);
-
-            if (customerAccountVerificationResult == MessageBoxResult.Yes)
+            try
             {
-                await SaveAndClose(window, false, false, false);
-                _commandExecutionManager.SetCommandFinished(_saveCommandTag);
+                var viewModel = GetViewModel();
+
+                // Item indexes are refreshed before the item models are built for the hold
+                // verification.
+                viewModel.UpdateItemIndexes();
+
+                var customerAccountVerificationResult = await _saleOrderHoldOnManager.CustomerAccountVerification(
+                    _saleOrderUtilsManager.GetItemModels(false, false), window, OrderHoldOnReason.None);
+
+                if (customerAccountVerificationResult == MessageBoxResult.Yes)
+                {
+                    await SaveAndClose(window, false, false, false);
+                    return true;
+                }
+
                 return true;
             }
-
-            return true;
+            finally
+            {
+                _commandExecutionManager.SetCommandFinished(_saveCommandTag);
+            }
         }
 
         public async Task<bool> CheckCustomerOnHold(BaseChildControl window, HoldedOrderAdminOverrideInfoDto adminOverrideInfoModel)

@@ -285,9 +285,8 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
         SaveSaleOrderResultModel responseModel;
         try
         {
-            // Only a RequestException carrying the CustomerPoRequired error is caught here. Any
-            // other exception escapes with Wait still true, and QuickSaveQuote's finally is the
-            // only caller shown that clears it.
+            // Only a RequestException carrying the CustomerPoRequired error is handled as a
+            // refusal here. Any other exception clears Wait and is rethrown.
             responseModel = await _saleOrderService.SaveQuote(
                 viewModel.Model,
                 saleOrderItems,
@@ -308,6 +307,11 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
             viewModel.Wait(false);
             _messageDialog.Show(ex.Message, MessageType.Error);
             return false;
+        }
+        catch
+        {
+            viewModel.Wait(false);
+            throw;
         }
 
         // A null response passes both checks below and leaves Model.Id and Id set to null.

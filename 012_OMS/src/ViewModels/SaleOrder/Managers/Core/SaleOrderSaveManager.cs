@@ -114,12 +114,11 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         private async Task<bool> QuickSaveAfterValidationInternal(BaseChildControl window)
         {
             var viewModel = GetViewModel();
+            var saveResult = false;
 
             try
             {
                 viewModel.Wait(true);
-
-                bool saveResult;
 
                 // Only an order that is not processed yet is saved as a draft; a processed order
                 // goes through full validation and is saved with a pick order to follow.
@@ -200,9 +199,8 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 viewModel.Wait(false);
             }
 
-            // This returns true even when saveResult is false. Only the early validation exits
-            // return false.
-            return true;
+            // This returns the result of the save. The early validation exits return false.
+            return saveResult;
         }  
 
         public async Task<bool> SaveQuoteAfterValidation(Func<BaseChildControl, Task<bool>> action, BaseChildControl window, bool isRequest = false)
@@ -292,7 +290,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 // A missing or past shipment date is moved to today. For example, with an order
                 // date of 10:30 today and a shipment date of yesterday, Date becomes today at
                 // midnight and DateFrom becomes today at 10:30.
-                if (viewModel.ShipmentDate.Date == null || viewModel.ShipmentDate.Date < viewModel.SalesOrderDate)
+                if (viewModel.ShipmentDate.Date == null || viewModel.ShipmentDate.Date < nowDate.Date)
                 {
                     viewModel.ShipmentDate.Date = nowDate.Date;
                     viewModel.ShipmentDate.DateFrom = nowDate;
@@ -353,7 +351,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
                 viewModel.ShipmentDate ??= new OrderDateModel();
 
-                if (viewModel.ShipmentDate.Date == null || viewModel.ShipmentDate.Date < viewModel.SalesOrderDate)
+                if (viewModel.ShipmentDate.Date == null || viewModel.ShipmentDate.Date < nowDate.Date)
                 {
                     viewModel.ShipmentDate.Date = nowDate.Date;
                     viewModel.ShipmentDate.DateFrom = nowDate;

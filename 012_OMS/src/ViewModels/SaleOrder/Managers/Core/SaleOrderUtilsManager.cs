@@ -369,7 +369,7 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
         
         if (viewModel.Model.Status.IsNotProcessed() && selectedItem == null)
         {
-            return viewModel.OrderItems.Count(x => x.AllocationType == AllocationType.None) == 0;
+            return viewModel.OrderItems.Count(x => !x.IsEmptyItem && !x.IsHeader && x.AllocationType == AllocationType.None) == 0;
         }
 
         viewModel.UpdateSaleOrderItemStatuses();

@@ -450,7 +450,12 @@ namespace OMS.ViewModels.SaleOrder.Managers
 
                     var createQuoteModel = GetModel(viewModel, selectedItems);
 
+                    var existingQuoteRequestId = await _quotingService.GetQuoteRequestIdBySoId(viewModel.Id);
                     var quoteRequestId = await Create(viewModel, createQuoteModel);
+                    if (quoteRequestId == null)
+                    {
+                        quoteRequestId = existingQuoteRequestId;
+                    }
 
                     QuoteRequestModel quoteRequestModel = null;
                     if (quoteRequestId != null)

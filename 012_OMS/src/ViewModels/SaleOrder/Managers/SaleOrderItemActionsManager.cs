@@ -164,8 +164,8 @@ namespace OMS.ViewModels.SaleOrder.Managers
           continue;
         }
         
-        // Reached for closed orders and for services. Unlike the branch above, this does not
-        // remove the member from HeaderItem.GroupItems before recalculating the group.
+        // Reached for closed orders and for services. Like the branch above, this removes the
+        // member from HeaderItem.GroupItems before recalculating the group.
         if (selectedItem is SaleOrderGroupSubItemViewModel subItem)
         {
           var removableItems = new List<SaleOrderItemViewModel>();
@@ -187,6 +187,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             observableOrderItems.Remove(selectedItem);
             deletedUniqueId.Add(selectedItem);
 
+            subItem.HeaderItem.GroupItems.Remove(subItem);
             mainGroupItem.UpdateFooterAndHeaderAmount();
             mainGroupItem.UpdateGroupItemsQty();
           }

@@ -65,7 +65,9 @@ public class SaleOrderQuotingManager : BaseViewModelManager<SaleOrderViewModel>
         // The parsed price check is cached on the view model; it is only deserialized from the
         // stored JSON when not already loaded. Null or empty JSON leaves SaveModel null and the
         // method returns false.
-        viewModel.SaveModel ??= JsonConvert.DeserializeObject<CheckPriceCostModel>(viewModel.Model.CheckPriceCostJson);
+        viewModel.SaveModel ??= string.IsNullOrEmpty(viewModel.Model.CheckPriceCostJson)
+            ? null
+            : JsonConvert.DeserializeObject<CheckPriceCostModel>(viewModel.Model.CheckPriceCostJson);
 
         // A result of NewSalesOrder means nothing was approved for quoting, so no vendor quotes
         // are created.

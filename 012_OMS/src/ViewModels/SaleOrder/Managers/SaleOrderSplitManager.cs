@@ -16,6 +16,7 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Managers.Models;
 using System.Collections.ObjectModel;
+using System.Text.RegularExpressions;
 using Resources = OMS.Resources;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using Newtonsoft.Json;
@@ -231,7 +232,7 @@ public partial class SaleOrderSplitManager
             }
 
             //current requirements that go to a new order. For remove them from old order
-            requirementsUnick.AddRange(currentRequirements);
+            requirementsUnick.AddRange(itemsWithRequirements[saleOrderItem]);
         }
 
         var newModel = CopyModel(viewModel, itemsWithRequirements, allRequirements);
@@ -492,7 +493,7 @@ public partial class SaleOrderSplitManager
                 {
                     // The tag plus its trailing comma is removed first so a list like "A1, B2"
                     // loses the separator too; if no comma follows, only the bare tag text is
-                    // replaced, which also removes matching substrings inside longer tags.
+                    // replaced where it is followed by whitespace, a comma or the end of the text.
                     var splitTag = item.Tag + ",";
                     if (description.Text.Contains(splitTag))
                     {
@@ -500,7 +501,7 @@ public partial class SaleOrderSplitManager
                     }
                     else
                     {
-                        description.Text = description.Text.Replace(item.Tag, string.Empty);
+                        description.Text = Regex.Replace(description.Text, Regex.Escape(item.Tag) + @"(?![^\s,])", string.Empty);
                     }
 
                     description.Text = description.Text.Trim();

@@ -791,24 +791,28 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
         {
             if (AllocationType == SaleOrderAllocationManagementAllocationType.UpdateWarehouse)
             {
-                // The item's own warehouse takes priority. If it has one, the method returns here,
-                // so validation stays as it was and counters are not refreshed on this path.
+                // The item's own warehouse takes priority. If it has one, it is kept and no other
+                // source is consulted.
                 SelectedWarehouse = ItemViewModel.Warehouse;
-
-                if (SelectedWarehouse != null)
-                {
-                    return;
-                }
 
                 // When the item has no warehouse, the order's default delivery warehouse is used
                 // first. Only without it is the service default fetched.
-                if (ParentViewModel?.InputModel?.DefaultDeliveryWarehouse != null)
+                if (SelectedWarehouse == null && ParentViewModel?.InputModel?.DefaultDeliveryWarehouse != null)
                 {
                     SelectedWarehouse = ParentViewModel?.InputModel?.DefaultDeliveryWarehouse;
                 }
-                else
+                else if (SelectedWarehouse == null)
                 {
-                    SelectedWarehouse = await _warehouseService.GetDefaultForAllocation();
+                    var defaultWarehouse = await _warehouseService.GetDefaultForAllocation();
+
+                    // The type may have changed while the lookup was pending; the newer update
+                    // has already set the state for it.
+                    if (AllocationType != SaleOrderAllocationManagementAllocationType.UpdateWarehouse)
+                    {
+                        return;
+                    }
+
+                    SelectedWarehouse = defaultWarehouse;
                 }
 
                 // The required rule on SelectedWarehouse applies only for the UpdateWarehouse

@@ -1287,10 +1287,9 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
 
     private async Task<bool> SearchPaymentTermbyName(SearchFilterModel filter)
     {
-        // Each request takes at most 50 terms. filter.Skip is not passed on, so later pages fetch
-        // the same first results again.
+        // Each request takes at most 50 terms, starting at filter.Skip.
         var paymentTerms =
-            await _paymentTermService.Search(new SearchFilterModel { Search = filter.Search, Take = 50 });
+            await _paymentTermService.Search(new SearchFilterModel { Search = filter.Search, Skip = filter.Skip, Take = 50 });
 
         if (filter.Skip == 0)
         {

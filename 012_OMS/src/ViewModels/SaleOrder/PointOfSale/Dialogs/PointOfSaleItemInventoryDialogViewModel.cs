@@ -25,7 +25,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         private readonly SecurityManager _securityManager;
 
         private long _itemId;
-        private ObservableCollection<ItemLocationsInfoDto> _itemsLocationInfo;
+        private ObservableCollection<ItemLocationsInfoDto> _itemsLocationInfo = new ObservableCollection<ItemLocationsInfoDto>();
 
         public PointOfSaleItemInventoryDialogViewModel(IValidationManager validationManager, ViewParams viewParams,
             NavigationManager navigationManager, Messenger messenger, ItemService itemService, WarehouseService warehouseService, SecurityManager securityManager)
@@ -87,8 +87,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                     FirstPurchasePrice = (isGroup && x.Any(c => c.LandedCost.HasValue)) ? x.Where(c => c.LandedCost.HasValue).Sum(c => c.LandedCost.Value) : null,
                 });
 
-            // Building the collection runs the deferred grouping query once, here.
-            ItemsLocationsInfo = new ObservableCollection<ItemLocationsInfoDto>(isGroup ? groupedByLocation : packing);
+            // Filling the collection runs the deferred grouping query once, here.
+            ItemsLocationsInfo.Clear();
+            foreach (var row in isGroup ? groupedByLocation : packing)
+            {
+                ItemsLocationsInfo.Add(row);
+            }
 
             return true;
         }

@@ -123,7 +123,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             if (!_commandExecutionManager.CheckCommandCanExecute(nameof(UnassignBarcodeCommand)))
                 return false;
 
-            return !IsUnassign;
+            return !IsUnassign && ItemBarcodeId > 0;
         }
 
         #endregion

@@ -360,8 +360,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             }
 
             // On success the caller gets a one-item list with the saved payment, or null when no
-            // id came back. On failure the result is true instead, so callers must tell a list
-            // apart from a bool.
+            // id came back. On failure the result is false, the same as a canceled dialog.
             if (await Save(model))
             {
                 var paymentResult = model.Id.HasValue ? new List<PaymentPanelModelFullDto>
@@ -377,7 +376,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             }
             else
             {
-                dialog?.DialogContainer.SetResult(true);
+                dialog?.DialogContainer.SetResult(false);
             }
 
             // The customer input is dropped once the save finishes, so reopening the dialog needs

@@ -451,6 +451,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             if (_param?.SaleOrderId != null)
             {
                 Wait(true);
+                var waiting = true;
+                try
+                {
 
                 var companySettings = await _companySettingsProvider.Get();
                 IsSupportNegativeInventory = companySettings.SupportNegativeInventory;
@@ -459,8 +462,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 var shippedOrders = await _shipOrderService.ListBySaleOrder(_param.SaleOrderId, false);
 
                 // The wait indicator is cleared before the per-item Initialize calls. If any
-                // awaited load throws, it is never cleared.
+                // awaited load throws, it is cleared in finally.
                 Wait(false);
+                waiting = false;
 
                 var ordersItem = new List<PointOfSaleShipSaleOrderDialogItemViewModel>();
 
@@ -536,6 +540,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 NotShipped = true;
                 OrderItemsView = CollectionViewSource.GetDefaultView(Items);
                 OrderItemsView.Filter = FilterItems;
+                }
+                finally
+                {
+                    if (waiting)
+                    {
+                        Wait(false);
+                    }
+                }
             }
             else
             {

@@ -272,7 +272,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         public void CheckSelection()
         {
-            _selectAll = Items.All(x => x.Selected);
+            _selectAll = Items.Any() && Items.All(x => x.Selected);
             RaisePropertyChanged(() => SelectAll);
         }
 

@@ -92,6 +92,7 @@ public partial class PointOfSaleKioskItemViewModel : EditViewModel<SellingItemMo
         else
         {
             this._selected = true;
+            RaisePropertyChanged(nameof(Selected));
         }
     }
 

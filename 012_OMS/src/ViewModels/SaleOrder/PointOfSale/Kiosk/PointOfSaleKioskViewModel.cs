@@ -183,6 +183,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             IsCartVisible = false;
             CartItemsList = new ObservableCollection<PointOfSaleKioskCartItemViewModel>();
             DiscountAmount = 0;
+            DiscountRate = null;
+            RaisePropertyChanged(() => DiscountInfo);
             _discountTaxable = false;
             SubTotalAmount = 0;
             TaxAmount = 0;

@@ -171,37 +171,43 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
 
     private async Task SendSms()
     {
-        // SMS sets the "IsSms" flag for the shared dialog, but SendEmail never sets or clears it.
-        // The entry on the shared view params can persist, so an email sent after an SMS may still
-        // see it as true.
+        // SMS sets the "IsSms" flag for the shared dialog, and SendEmail clears it.
+        // The entry on the shared view params can persist, so SendEmail resets it before opening
+        // the dialog.
         _viewParams["IsSms"] = true;
         ParentViewModel.Wait(true);
-        // A row without an id fetches order 0. Wait(false) is only reached if the fetch succeeds,
-        // so an exception here leaves the parent list in its waiting state.
-        var saleOrderModel = await _saleOrderService.Get(Id ?? 0);
-        saleOrderModel.UserName = _securityManager.CurrentUser?.FullName;
-        var emailTemplateEntity = new SendEmailModel()
+        SendEmailModel emailTemplateEntity;
+        try
         {
-            OrderId = saleOrderModel.Id,
-            CustomerId = saleOrderModel.Customer?.Id,
-            TemplateOrder = saleOrderModel,
-            FilePaths = [],
-            PageType = PageType.Screen,
-            EmailTemplateActionType = EmailTemplateActionType.SaleOrder
-        };
+            // A row without an id fetches order 0.
+            var saleOrderModel = await _saleOrderService.Get(Id ?? 0);
+            saleOrderModel.UserName = _securityManager.CurrentUser?.FullName;
+            emailTemplateEntity = new SendEmailModel()
+            {
+                OrderId = saleOrderModel.Id,
+                CustomerId = saleOrderModel.Customer?.Id,
+                TemplateOrder = saleOrderModel,
+                FilePaths = [],
+                PageType = PageType.Screen,
+                EmailTemplateActionType = EmailTemplateActionType.SaleOrder
+            };
 
-        // The template follows the parent list's filter, not this order's own delivery or pick-up
-        // items. Delivery wins if both filters are set, and with neither the generic sale order
-        // template stays.
-        if (ParentViewModel.ShowOnlyDeliveryOrders)
-        {
-            emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderDelivery;
+            // The template follows the parent list's filter, not this order's own delivery or pick-up
+            // items. Delivery wins if both filters are set, and with neither the generic sale order
+            // template stays.
+            if (ParentViewModel.ShowOnlyDeliveryOrders)
+            {
+                emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderDelivery;
+            }
+            else if (ParentViewModel.ShowOnlyPickupOrders)
+            {
+                emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderPickup;
+            }
         }
-        else if (ParentViewModel.ShowOnlyPickupOrders)
+        finally
         {
-            emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderPickup;
+            ParentViewModel.Wait(false);
         }
-        ParentViewModel.Wait(false);
 
         // The dialog reads its input from the shared view params under this key, so the key must
         // be set before the dialog is created.
@@ -217,43 +223,51 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
 
     private async Task SendEmail()
     {
+        _viewParams["IsSms"] = false;
         ParentViewModel.Wait(true);
-        var saleOrderModel = await _saleOrderService.Get(Id ?? 0);
-        saleOrderModel.UserName = _securityManager.CurrentUser?.FullName;
-        // The amount due is preformatted with a dollar sign and thousands separators, for example
-        // 1234.5 becomes "$1,234.50". It stays null when the order has no amount due.
-        saleOrderModel.AmountDueString =  saleOrderModel.AmountDue?.ToString("$#,##0.00");
-        var fileName = _saleOrderPrintService.GetReceiptFileName(saleOrderModel);
-        // The receipt is rendered for this single order, and the returned path is attached if it
-        // is not empty. When it is null or empty, the email goes out with no attachment instead of
-        // failing.
-        var res = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, [Id ?? 0], saleOrderModel.ReceivePayment, fileName, false, false, true, true);
+        SendEmailModel emailTemplateEntity;
+        try
+        {
+            var saleOrderModel = await _saleOrderService.Get(Id ?? 0);
+            saleOrderModel.UserName = _securityManager.CurrentUser?.FullName;
+            // The amount due is preformatted with a dollar sign and thousands separators, for example
+            // 1234.5 becomes "$1,234.50". It stays null when the order has no amount due.
+            saleOrderModel.AmountDueString =  saleOrderModel.AmountDue?.ToString("$#,##0.00");
+            var fileName = _saleOrderPrintService.GetReceiptFileName(saleOrderModel);
+            // The receipt is rendered for this single order, and the returned path is attached if it
+            // is not empty. When it is null or empty, the email goes out with no attachment instead of
+            // failing.
+            var res = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, [Id ?? 0], saleOrderModel.ReceivePayment, fileName, false, false, true, true);
 
-        var emailTemplateEntity = new SendEmailModel()
-        {
-            OrderId = saleOrderModel.Id,
-            CustomerId = saleOrderModel.Customer?.Id,
-            TemplateOrder = saleOrderModel,
-            FilePaths = [],
-            PageType = PageType.Screen,
-            EmailTemplateActionType = EmailTemplateActionType.SaleOrder,
-            Email = saleOrderModel.ContactCards?.Where(c => !string.IsNullOrWhiteSpace(c.Email)).Select(c => c.Email).ToArray()
-        };
+            emailTemplateEntity = new SendEmailModel()
+            {
+                OrderId = saleOrderModel.Id,
+                CustomerId = saleOrderModel.Customer?.Id,
+                TemplateOrder = saleOrderModel,
+                FilePaths = [],
+                PageType = PageType.Screen,
+                EmailTemplateActionType = EmailTemplateActionType.SaleOrder,
+                Email = saleOrderModel.ContactCards?.Where(c => !string.IsNullOrWhiteSpace(c.Email)).Select(c => c.Email).ToArray()
+            };
 
-        if (!string.IsNullOrEmpty(res))
-        {
-            emailTemplateEntity.FilePaths = new List<string> { res }.ToArray();
-        }
+            if (!string.IsNullOrEmpty(res))
+            {
+                emailTemplateEntity.FilePaths = new List<string> { res }.ToArray();
+            }
 
-        if (ParentViewModel.ShowOnlyDeliveryOrders)
-        {
-            emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderDelivery;
+            if (ParentViewModel.ShowOnlyDeliveryOrders)
+            {
+                emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderDelivery;
+            }
+            else if (ParentViewModel.ShowOnlyPickupOrders)
+            {
+                emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderPickup;
+            }
         }
-        else if (ParentViewModel.ShowOnlyPickupOrders)
+        finally
         {
-            emailTemplateEntity.EmailTemplateActionType = EmailTemplateActionType.SaleOrderPickup;
+            ParentViewModel.Wait(false);
         }
-        ParentViewModel.Wait(false);
 
         _viewParams["SendEmailModel"] = emailTemplateEntity;
         var dialog = new DialogControl<object>(typeof(PosSendEmailOrSmsDialog));

@@ -959,6 +959,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
             Wait();
 
+            try
+            {
             // More than one order switches the selection dialog to bulk mode, and emailing is only
             // offered for a single order (see below).
             var isBulkPrint = orderIds.Count > 1;
@@ -1142,8 +1144,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                 }
             }
 
-            // Not in a finally block, so an exception while printing leaves the busy indicator on.
-            Wait(false);
+            }
+            finally
+            {
+                // Runs in a finally block, so the busy indicator is cleared even if printing fails.
+                Wait(false);
+            }
         }
 
         private bool CanConnectRoute()

@@ -294,13 +294,13 @@ public class PointOfSalePrintManager{
                 {
                     await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, new List<long> { saleOrderId }, payment, false, copiesCount, true);
                     // Receipt is removed after the online print so that PrintDialogReports does
-                    // not print it a second time. The offline branch leaves Receipt in the list,
-                    // so PrintDialogReports also sends an id-based receipt print.
+                    // not print it a second time. The offline branch does the same.
                     printType.ToPrint.Remove(OrderPrintDialogTypes.Receipt);
                 }
                 else if (model != null)
                 {
                     await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, model, model.OrderItems, null, false, copiesCount, true, true);
+                    printType.ToPrint.Remove(OrderPrintDialogTypes.Receipt);
                 }
             }
 

@@ -771,7 +771,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
                 // An explicit qty wins over the item's rule quantity. If both are null, the order
                 // multiplicator is used further down.
-                qty = qty ?? value.RuleQty;
+                qty = qty ?? value?.RuleQty;
 
                 if (value != null && value.Locked)
                 {
@@ -1253,7 +1253,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         public void SetDropShip(bool value)
         {
-            Model.IsDropShip = false;
+            Model.IsDropShip = value;
             RaisePropertyChanged(() => IsDropShip);
         }
 

@@ -646,6 +646,8 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         }
 
         Wait();
+        try
+        {
         // Bulk means more than one order. E-mailing below only runs for a single order.
         bool isBulkPrint = selectedItemIds.Count > 1;
         PointOfSaleTransactionCompletedDialogResultModel dialogResult = null;
@@ -775,8 +777,11 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 await _saleOrderPrintService.SendEmailFromList(SelectedModel.Id, SelectedModel.CustomerId, attachments);
             }
         }
-
-        Wait(false);
+        }
+        finally
+        {
+            Wait(false);
+        }
     }
 
     private bool CanConnectRoute()

@@ -136,7 +136,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         {
             // Read before the save call below so the flag reflects what the dialog returned, not
             // anything the fire-and-forget save might alter afterwards.
-            var needToAddCustomerAddress = resultEx.ShippingAddress.NeedAddToCustomer;
+            var needToAddCustomerAddress = resultEx.ShippingAddress?.NeedAddToCustomer ?? false;
             // Not awaited: the order fields are updated immediately and the customer-address save
             // runs in the background, so a failure there does not stop the order from taking the
             // new addresses.

@@ -150,7 +150,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 if (!companySettings.DoNotPreFillDefaultShippingAddress)
                 {
                     var name = HideCustomerNameOnShipToAddress
-                        ? additionalInfo.DefaultShippingAddressModel.Name
+                        ? additionalInfo.DefaultShippingAddressModel?.Name
                         : customer?.CompanyName;
 
                     OrderShippingAddress = _addressMapper.Map(additionalInfo.DefaultShippingAddressModel,

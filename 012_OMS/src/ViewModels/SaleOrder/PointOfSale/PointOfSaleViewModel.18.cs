@@ -126,7 +126,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         [ActionRule(Action = nameof(ValidateAllocationStore), ErrorMessageCode = nameof(Resources.Dictionary.AllocationStoreDuplicateErrorMessage))]
         public WarehouseDto AllocationWarehouse
         {
-            get => Model.AllocationWarehouse;
+            get => Model?.AllocationWarehouse;
             set
             {
                 if (SetProperty(() => AllocationWarehouse, Model, value))

@@ -137,11 +137,11 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
             bool? paymentRes = await ShowAsync<PaymentPanelViewModel>(PaymentPanel, true);
             
-            // When the panel returns false in unpaid-order mode, it is reopened once with the same
-            // payment type, unless that type is OrderUnpaid.
+            // When the panel returns false in unpaid-order mode, it is reopened once with the
+            // OrderUnpaid payment type, unless that type was already used.
             if (paymentRes == false && UseOrderUnpaid == true && type != PaymentType.OrderUnpaid)
             {
-                PaymentPanel.SelectedPaymentType = type;
+                PaymentPanel.SelectedPaymentType = PaymentType.OrderUnpaid;
                 
                 await ShowAsync<PaymentPanelViewModel>(PaymentPanel, true);
             }

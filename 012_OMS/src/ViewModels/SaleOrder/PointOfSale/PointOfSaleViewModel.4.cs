@@ -201,7 +201,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // The reasons are bit flags, so several can be combined in one result.
             var result = OrderHoldOnReason.None;
 
-            if (SelectedShippingAddress is null && ShippingZoneRequired)
+            if ((SelectedShippingAddress is null || SelectedShippingAddress.Zone == null) && ShippingZoneRequired)
             {
                 result |= OrderHoldOnReason.Shipping;
             }

@@ -74,7 +74,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // jobs. Only this list decides which lines already have an item.
             var items = new List<SimpleWorkOrderItemDto>();
             // remove items that not found
-            var toRemove = Model.SimpleWorkOrder.Items?.Where(x => OrderItems.FirstOrDefault(c => c.Model.InternalUniqueId == x.LinkedToOrderItemUniqueIdentifier) == null).ToList();
+            List<SimpleWorkOrderItemDto> toRemove;
             // A null Items makes this test false, so the whole top-level block is skipped and
             // toRemove is not applied.
             if (Model.SimpleWorkOrder.Items?.Count > 0)
@@ -91,6 +91,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                         item.LinkedToOrderItemUniqueIdentifier = i.Model.InternalUniqueId;
                     }
                 }
+
+                // Built after the relink by id, as for job items below.
+                toRemove = Model.SimpleWorkOrder.Items.Where(x => OrderItems.FirstOrDefault(c => c.Model.InternalUniqueId == x.LinkedToOrderItemUniqueIdentifier) == null).ToList();
 
                 if (toRemove?.Count > 0)
                 {

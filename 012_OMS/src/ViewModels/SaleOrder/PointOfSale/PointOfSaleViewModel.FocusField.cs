@@ -13,25 +13,41 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public SetFocusModel ItemFocusModel
         {
             get => _itemFocusModel;
-            private set => _itemFocusModel = value;
+            private set
+            {
+                _itemFocusModel = value;
+                RaisePropertyChanged(() => ItemFocusModel);
+            }
         }
         
         public SetFocusModel ScanItemFocusModel
         {
             get => _scanItemFocusModel;
-            private set => _scanItemFocusModel = value;
+            private set
+            {
+                _scanItemFocusModel = value;
+                RaisePropertyChanged(() => ScanItemFocusModel);
+            }
         }
         
         public SetFocusModel IsSelectCustomerFieldFocused
         {
             get => _isSelectCustomerFieldFocused;
-            private set => _isSelectCustomerFieldFocused = value;
+            private set
+            {
+                _isSelectCustomerFieldFocused = value;
+                RaisePropertyChanged(() => IsSelectCustomerFieldFocused);
+            }
         }
         
         public bool IsRepFieldFocused
         {
             get => _isRepFieldFocused;
-            private set => _isRepFieldFocused = value;
+            private set
+            {
+                _isRepFieldFocused = value;
+                RaisePropertyChanged(() => IsRepFieldFocused);
+            }
         }
 
         #endregion

@@ -364,7 +364,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             // Without an Id this looks up voucher 0, and a null result skips the search-mode fill.
             var model = await _voucherService.Get(Id.GetValueOrDefault());
 
-            if (model is not null && SearchMode)
+            if (model is not null)
             {
                 var voucher = model;
                 Id = voucher?.Id;

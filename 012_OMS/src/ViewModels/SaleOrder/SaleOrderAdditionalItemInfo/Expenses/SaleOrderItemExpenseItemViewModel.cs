@@ -396,7 +396,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
             }
 
             // Only existing POs with the same drop-ship flag as this line are candidates.
-            var existingPoList = ParentViewModel.Model.CanAddIntoExistingPOFromSOModels.Where(x => x.IsDropShip == Model.IsDropShip).ToList();
+            var existingPoList = ParentViewModel.Model.CanAddIntoExistingPOFromSOModels?.Where(x => x.IsDropShip == Model.IsDropShip).ToList();
             bool isServiceOrNonstockItemType = SelectedItem != null && (SelectedItem.Type.IsServiceType() || SelectedItem.Type == ItemType.NonInventoryItem);
             // The allocation type is recomputed only on request, never for lines already set to
             // AddIntoExistingPO, and for processed lines only while the order is unprocessed or is
@@ -503,7 +503,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                                     actionType = AllocationType.CreateNewPO;
                                 }
 
-                                if (NotReserveAllocationSubType != NotReserveAllocationSubType.SkipAvailbleQty && stockItem)
+                                if (notReserveAllocationSubType != NotReserveAllocationSubType.SkipAvailbleQty && stockItem)
                                 {
                                     notReserveAllocationSubType = NotReserveAllocationSubType.NotOrderable;
                                 }

@@ -74,6 +74,7 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
         _fileStorageService = fileStorageService;
         _options = new ObservableRangeCollection<SaleOrderItemVariationOptionViewModel>();
         _customSelectors = new ObservableRangeCollection<IContainCustomValueSelectorViewModel>();
+        _items = new ObservableRangeCollection<ItemListModel>();
     }
 
     #region Commands
@@ -445,7 +446,8 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
         // Skip 0 starts a new result list; a later page is appended to the current one.
         if (filter.Skip == 0)
         {
-            _items = new ObservableRangeCollection<ItemListModel>(items);
+            Items.Clear();
+            Items.AddRange(items);
         }
         else
         {

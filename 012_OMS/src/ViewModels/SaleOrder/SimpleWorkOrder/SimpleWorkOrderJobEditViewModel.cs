@@ -172,8 +172,8 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
                         if (item.Tasks.Contains(currentTask))
                         {
                             // The lookup is by id, so currentTask can be a different instance from
-                            // task; the removal uses task.
-                            item.Tasks.Remove(task);
+                            // task; the removal uses currentTask.
+                            item.Tasks.Remove(currentTask);
                         }
                     }
 

@@ -192,6 +192,9 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
             if (model.CustomerDto != null)
             {
                 Customer = model.CustomerDto;
+                Model.CustomerName = model.Name;
+                Model.CustomerId = model.Id;
+                Model.CustomerPoNumber = model.CustomerPoNumber;
             }
             else
             {
@@ -337,11 +340,12 @@ public class SplitSaleOrderComparisonCustomerViewModel : EditViewModel<SplitSoCo
 
     private async Task<bool> SearchShippingMethodsByName(SearchFilterModel filter)
     {
-        // Only the search text is forwarded, so paging values are dropped. Every call asks for the
-        // same first page, and a nonzero Skip appends it again.
+        // The search text and the paging offset are forwarded, so a nonzero Skip fetches the next
+        // page.
         var data = await _shippingMethodService.Search(new SearchFilterModel
         {
-            Search = filter.Search
+            Search = filter.Search,
+            Skip = filter.Skip
         });
 
         if (filter.Skip == 0)

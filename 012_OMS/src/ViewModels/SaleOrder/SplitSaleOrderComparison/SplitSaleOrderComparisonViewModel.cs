@@ -712,6 +712,11 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
 
             if (result.DistributeQtyType == DistributeQtyType.Equal)
             {
+                if (Customers.Count == 0)
+                {
+                    return;
+                }
+
                 foreach (SplitSaleOrderComparisonItemViewModel item in selectedItems)
                 {
                     List<SplitSaleOrderComparisonCustomerItemViewModel> customerItems = new List<SplitSaleOrderComparisonCustomerItemViewModel>();
@@ -820,14 +825,14 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
         /// </summary>
         private void AlignQty(decimal? qty, IList<SplitSaleOrderComparisonCustomerItemViewModel> items, bool alignByFirst = false)
         {
-            if (!qty.HasValue) return;
+            if (!qty.HasValue || items.Count == 0) return;
 
-            decimal delta = qty.Value - items.Sum(x => x.Qty.Value);
+            decimal delta = qty.Value - items.Sum(x => x.Qty ?? 0);
 
             if (delta == 0) return;
 
             SplitSaleOrderComparisonCustomerItemViewModel customerItem = alignByFirst ? items.First() : items.Last();
-            customerItem.Qty += delta;
+            customerItem.Qty = (customerItem.Qty ?? 0) + delta;
         }
 
         private void ClearFilter()

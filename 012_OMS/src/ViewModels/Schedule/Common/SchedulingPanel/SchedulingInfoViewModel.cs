@@ -29,7 +29,7 @@ public class SchedulingInfoViewModel : NotificationObject
     /// Shows a single order number only when exactly one is listed. With several or none, the view
     /// gets null and shows no single order.
     /// </summary>
-    public string? FirstOrderNumber => OrderNumbers.Count == 1 ? OrderNumbers.First() : null;
+    public string? FirstOrderNumber => OrderNumbers?.Count == 1 ? OrderNumbers.First() : null;
 
     public IList<string>? OrderNumbers
     {

@@ -578,7 +578,7 @@ public abstract class CreateProductionMarkeredRequestPanelViewModelBase<TItem> :
             Items.Clear();
         }
 
-        Items.AddRange(itemsListApi);
+        Items.AddRange(itemsListApi.Where(x => !Items.Contains(x)).ToList());
 
         AfterAddItemsAction();
     }

@@ -513,6 +513,9 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
         
         private async Task ViewNextDays()
         {
+            if (ProductionScheduleItems == null)
+                ProductionScheduleItems = new ObservableRangeCollection<ProductionLineSchedulingGroupItemViewModel>(new List<ProductionLineSchedulingGroupItemViewModel>());
+
             var filter = new ProductionLineSchedulingFilterModel()
             {
                 From = ProductionDate.Value,

@@ -550,9 +550,13 @@ namespace OMS.ViewModels
                         var customModal = new DialogControl<MessageBoxResult>(typeof(SendEmailWarningDialog));
                         var dialogResult = await customModal.ShowDialog(MessageBoxButton.YesNo, null,
                             Resources.Dictionary.m_InvoiceContainsItemsWithZeroPrice);
-                        // Cancel here returns true without sending, so the caller closes the
-                        // window as if the send had worked. Yes and No both go on to send.
-                        if (dialogResult == MessageBoxResult.Cancel) return true;
+                        // Cancel here stops the send and keeps the window open. Yes and No both
+                        // go on to send.
+                        if (dialogResult == MessageBoxResult.Cancel)
+                        {
+                            Wait(false);
+                            return false;
+                        }
                     }
                 }
 
@@ -1186,15 +1190,14 @@ namespace OMS.ViewModels
                     break;
             }
 
-            // Busy state is turned off only when results arrive; an empty result leaves the screen
-            // busy.
+            // Busy state is turned off once the search returns, whatever it found.
             this.Wait();
             var result = await _vendorService.SearchShortContactCards(vendorContactCardFilterModel);
+            this.Wait(false);
 
             if (result?.Any() == true)
             {
                 var newContactCard = result.FirstOrDefault();
-                this.Wait(false);
 
                 if (newContactCard != null && !_contactCards.Any(x => x.Email?.Equals(newContactCard.Email, StringComparison.OrdinalIgnoreCase) == true))
                 {

@@ -618,7 +618,7 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// Bank Account (Has used only for cash register)
         /// </summary>
-        [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(SupportCashRegister))]
+        [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(SupportCashRegister))]
         public ChartOfAccountShortInfoDto DefaultBankChartOfAccount { get => Model.DefaultBankChartOfAccount; set => SetProperty(() => DefaultBankChartOfAccount, () => Model.DefaultBankChartOfAccount, Model, value); }
 
         /// <summary>

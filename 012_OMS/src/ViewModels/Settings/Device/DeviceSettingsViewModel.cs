@@ -465,7 +465,7 @@ namespace OMS.ViewModels.Settings.Device
             return false;
         }
 
-        private void AddComTerminal()
+        private async void AddComTerminal()
         {
             // New serial terminals start at 9600 baud, 8 data bits and no parity.
             var terminal = new OMS.Utils.Settings.Terminal.TerminalSetting()
@@ -482,7 +482,7 @@ namespace OMS.ViewModels.Settings.Device
             // The terminal is stamped with the current provider so the filter shows it in the
             // view.
             terminalViewModel.ProviderType = ProviderType;
-            terminalViewModel.Initialize();
+            await terminalViewModel.Initialize();
 
             _settingsViewCom.Add(terminalViewModel);
 
@@ -498,7 +498,7 @@ namespace OMS.ViewModels.Settings.Device
             RaiseCanExecuteChanged();
         }
 
-        private void AddIpTerminal()
+        private async void AddIpTerminal()
         {
             var terminal = new OMS.Utils.Settings.Terminal.TerminalSetting()
             {
@@ -510,7 +510,7 @@ namespace OMS.ViewModels.Settings.Device
             terminalViewModel.Model = terminal;
             terminalViewModel.ProviderType = ProviderType;
 
-            terminalViewModel.Initialize();
+            await terminalViewModel.Initialize();
 
             _settingsViewIp.Add(terminalViewModel);
 

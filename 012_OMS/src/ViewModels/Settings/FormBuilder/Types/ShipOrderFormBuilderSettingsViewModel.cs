@@ -188,7 +188,6 @@ public class ShipOrderFormBuilderSettingsViewModel : BaseFormBuilderSettingsView
         Category = await CreateViewModel();
         Qty = await CreateViewModel();
         UOM = await CreateViewModel();
-        UOM = await CreateViewModel();
         ScannedQty = await CreateViewModel();
         ShipAvailable = await CreateViewModel();
         PickStatus = await CreateViewModel();

@@ -257,8 +257,8 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 			if (coverage.ItemsNeedingAttentionCount > 0)
 				return "No new count will be created. Every selected item needs a location before it can be counted - see Items Needing Attention.";
 			// Reached with nothing on open counts and nothing needing attention, yet eligible rows
-			// exist; the same sentence as the open-count case is used
-			return "No new count will be created. All available candidates are already included on open counts.";
+			// exist; the candidates are reported as already counted or in progress
+			return "No new count will be created. All available candidates have already been counted or are in progress.";
 		}
 
 		/// <summary>

@@ -178,7 +178,9 @@ namespace OMS.ViewModels.Settings.Notifications
 		{
 			// The sender block may normalise the mode and user it is given. Its values are written
 			// back so the model matches what is shown.
+			if (Sender != null) Sender.PropertyChanged -= OnSenderChanged;
 			Sender = new NotificationSenderBlockModel(Model?.SendFromMode, Model?.SendFromUserId);
+			Sender.PropertyChanged += OnSenderChanged;
 
 			if (Model != null && Sender != null)
 			{

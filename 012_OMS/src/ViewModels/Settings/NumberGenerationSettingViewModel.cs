@@ -141,9 +141,12 @@ public class NumberGenerationSettingViewModel : EditViewModel<NumberGenerationSe
 
         if (!string.IsNullOrEmpty(Model?.LastNumber))
         {
-            // long.Parse throws on a non-numeric or out-of-range stored value. An empty value
-            // leaves SavedLastNumber at 0.
-            SavedLastNumber = long.Parse(Model.LastNumber);
+            // A non-numeric or out-of-range stored value, like an empty one, leaves
+            // SavedLastNumber at 0.
+            if (long.TryParse(Model.LastNumber, out var savedLastNumber))
+            {
+                SavedLastNumber = savedLastNumber;
+            }
         }
 
         CheckDisableRequiredValidation();

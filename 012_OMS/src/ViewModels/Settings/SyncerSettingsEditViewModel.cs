@@ -297,10 +297,10 @@ namespace OMS.ViewModels.Settings
         public int MaxSessionMgrAgeMinutes => Model.MaxSessionMgrAgeMinutes;
 
         /// <summary>
-        /// TimeSpan.Minutes is the minutes component (0–59), not the total. A 90-minute interval
-        /// reads as 30 here.
+        /// TimeSpan.TotalMinutes is the whole interval in minutes. A 90-minute interval
+        /// reads as 90 here.
         /// </summary>
-        public int BalancerInterval => Model.BalancerInterval.Minutes;
+        public int BalancerInterval => (int)Model.BalancerInterval.TotalMinutes;
 
         public int PaymentConsistencyLimit => Model.PaymentConsistencyLimit;
 
@@ -308,7 +308,7 @@ namespace OMS.ViewModels.Settings
 
         public bool AllowCustomerShipAddressesSyncQbToRemote => Model.AllowCustomerShipAddressesSyncQbToRemote;
 
-        public int UpdateCheckInterval => Model.UpdateCheckInterval.Minutes;
+        public int UpdateCheckInterval => (int)Model.UpdateCheckInterval.TotalMinutes;
 
         public SyncerPriorityType PriorityTypeSelected => Model.PriorityType;
         

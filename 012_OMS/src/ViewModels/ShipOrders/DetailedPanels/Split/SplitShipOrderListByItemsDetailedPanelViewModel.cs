@@ -121,6 +121,8 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
     protected override async Task Save()
     {
         Wait(true);
+        try
+        {
         
         // A zone picked in the panel takes priority. The popup only runs when none is picked and
         // the company setting asks for it. If the dialog is cancelled, the split still goes ahead
@@ -219,10 +221,13 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
         }
 
         // The base save runs only after the split call finishes. If the split throws, the base
-        // save is skipped and Wait(false) is never reached.
+        // save is skipped, but Wait(false) still runs.
         await base.Save();
-
-        Wait(false);
+        }
+        finally
+        {
+            Wait(false);
+        }
     }
 
     public decimal? TotalWeight

@@ -38,6 +38,7 @@ public class BulkShipShipOrdersViewModel : EditViewModel
     private readonly ITransactionNavigationHelper _transactionNavigationHelper;
     private readonly System.Timers.Timer _timer;
     private IList<SaveOrderChecklistLogModel> _checklistLogs;
+    private int _resultsLoaded;
 
     public BulkShipShipOrdersViewModel(IValidationManager validationManager, ViewParams viewParams, Messenger messenger, NavigationManager navigationManager, ShipOrderService shipOrderService, MessageDialog messageDialog, OrderBulkActionStatusService orderBulkActionStatusService, ITransactionNavigationHelper transactionNavigationHelper) : base(validationManager, viewParams, navigationManager, messenger)
     {
@@ -227,14 +228,15 @@ public class BulkShipShipOrdersViewModel : EditViewModel
                 ProgressMessage = $"Bulk ship orders: {CompletedOrdersCount} of {AllOrdersCount}";
             }
 
-            Completed = ActionProgressModel?.IsCompleted ?? false;
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
 
-            if (Completed)
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";
 
-                if (!string.IsNullOrEmpty(ActionProgressModel?.ResultJson))
+                if (!string.IsNullOrEmpty(ActionProgressModel?.ResultJson) && Interlocked.Exchange(ref _resultsLoaded, 1) == 0)
                 {
                     Wait(true);
 

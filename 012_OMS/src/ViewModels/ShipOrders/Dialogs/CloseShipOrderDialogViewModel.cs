@@ -177,7 +177,7 @@ public class CloseShipOrderDialogViewModel : EditViewModel
         {
             Processing = true;
             StartTimer();
-            _shipOrderService.CloseAndCreateSaleOrderAsync(_ids, _actionIdentifier).Forget();
+            RunCloseAsync(_shipOrderService.CloseAndCreateSaleOrderAsync(_ids, _actionIdentifier)).Forget();
             return Task.FromResult(true);
         }
 
@@ -185,8 +185,24 @@ public class CloseShipOrderDialogViewModel : EditViewModel
         {
             Processing = true;
             StartTimer();
-            _shipOrderService.CloseAsync(_ids, _actionIdentifier).Forget();
+            RunCloseAsync(_shipOrderService.CloseAsync(_ids, _actionIdentifier)).Forget();
             return Task.FromResult(true);
+        }
+
+        private async Task RunCloseAsync(Task closeTask)
+        {
+            try
+            {
+                await closeTask;
+            }
+            catch (Exception ex)
+            {
+                StopTimer();
+                Processing = false;
+                ProgressMessage = ex.Message;
+                StopActionCommand.RaiseCanExecuteChanged();
+                throw;
+            }
         }
 
         private void StartTimer()
@@ -266,12 +282,11 @@ public class CloseShipOrderDialogViewModel : EditViewModel
                     ProgressMessage = $"Bulk close orders: {CompletedOrdersCount} of {AllOrdersCount}";
                 }
 
-                // Completed is read again on every poll, so a later poll that reports IsCompleted
-                // false would clear it.
-                Completed = _actionProgressModel?.IsCompleted ?? false;
-
-                if (Completed)
+                // Completed is only ever set here, never cleared, so a later poll that reports
+                // IsCompleted false keeps it.
+                if (_actionProgressModel?.IsCompleted ?? false)
                 {
+                    Completed = true;
                     StopTimer();
                     ProgressMessage = "Operation Completed";
                 }

@@ -81,7 +81,7 @@ public class ShipOrderInitManager : BaseViewModelManager<ShipOrderViewModel>
     }
 
     /// <summary>
-    /// Returns true on success and also when an exception is swallowed, so callers cannot tell a
+    /// Returns true on success and false when an exception is swallowed, so callers can tell a
     /// failed load from a good one. An exception is rethrown only when the view model already
     /// reports IsInitialized. The id is read with id.Value, so a null id throws at once.
     /// </summary>
@@ -221,13 +221,14 @@ public class ShipOrderInitManager : BaseViewModelManager<ShipOrderViewModel>
                             var headerVm = items.FirstOrDefault(x => x is ShipOrderGroupItemViewModel && ((ShipOrderGroupItemViewModel)x).Model.Id == orderItem.GroupId);
                             // The header has not been reached yet in the loop, so it is built from
                             // the full item list and added early. First throws if no line has that
-                            // id. Unlike the main path, this header does not get
+                            // id. As on the main path, this header gets
                             // NotNeedTrackAvailability.
                             if (headerVm == null)
                             {
                                 var group = viewModel.Model.ShipOrderItems.First(x => x.Id == orderItem.GroupId);
                                 headerVm = DependencyLocatorBase.DependencyContainer.Resolve<ShipOrderGroupItemViewModel>();
                                 headerVm.ParentViewModel = viewModel;
+                                headerVm.NotNeedTrackAvailability = true;
                                 await headerVm.Initialize();
                                 headerVm.Model = group;
                                 items.Add(headerVm);
@@ -521,7 +522,7 @@ public class ShipOrderInitManager : BaseViewModelManager<ShipOrderViewModel>
             viewModel.RaisePropertiesChanged();
         }
 
-        return true;
+        return false;
     }
 
     /// <summary>

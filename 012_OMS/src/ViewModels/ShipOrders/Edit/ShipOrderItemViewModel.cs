@@ -628,7 +628,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
         Model.ShippedQty = result.OrderItemQty ?? 0;
         Validate(() => Qty);
         RaisePropertyChanged(nameof(Qty));
-        Model.QtyCasePack = default;
+        Model.CasePack = result.CasePack;
         Model.QtyCasePack = result.QtyCasePack;
         Model.CasePerPallet = result.CasePerPallet;
         Model.NumberOfPallets = result.NumberOfPallets;

@@ -508,13 +508,16 @@ namespace OMS.ViewModels.ShipOrders.Edit
                     var correcIds = CheckForCorrectIds(ShipOrderItems.Where(x => x.Model.Status == ShipOrderItemStatus.PartiallyShipped || x.Model.Status == ShipOrderItemStatus.Shipped
                     || x.Model.Status == ShipOrderItemStatus.Wait).ToList());
 
-                    // These operations run after the save call, whether or not it succeeded.
-                    foreach (var action in additionalOperations)
+                    // These operations run only after a successful save.
+                    if (saved)
                     {
-                        action();
-                    }
+                        foreach (var action in additionalOperations)
+                        {
+                            action();
+                        }
 
-                    Changed = false;
+                        Changed = false;
+                    }
 
                     if (needClose)
                         NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = !saved, Result = Model });

@@ -109,7 +109,7 @@ namespace OMS.ViewModels.ShipOrders.Edit;
                 // A null ScannedQty is seeded with zero first, so the first scan sets the count
                 // instead of leaving it null.
                 itemViewModel.ScannedQty ??= 0.0M;
-                itemViewModel.ScannedQty += result.ScannedQty;
+                itemViewModel.ScannedQty += result.ScannedQty ?? 0.0M;
                 // The order quantity is replaced by the running scanned total, not by the quantity
                 // from this single scan.
                 itemViewModel.Qty = itemViewModel.ScannedQty;
@@ -335,7 +335,7 @@ namespace OMS.ViewModels.ShipOrders.Edit;
                     // Children are matched by GroupId equal to the header's Id, so a header
                     // without an Id gets no children. The search covers the filtered list, so any
                     // sub-items dropped for missing pack data are missing here too.
-                    List<ShipOrderItemViewModel> childItems = items.Where(x => x is ShipOrderGroupSubItemViewModel { Model.GroupId: var gId } && gId == groupHeaderModel.Id).ToList();
+                    List<ShipOrderItemViewModel> childItems = items.Where(x => x is ShipOrderGroupSubItemViewModel { Model.GroupId: var gId } && gId != null && gId == groupHeaderModel.Id).ToList();
                     groupHeaderModel.ChildItems = childItems.Select(x => x.Model).ToList();
                     orderItems.Add(work.Model);
                 }

@@ -408,14 +408,17 @@ namespace OMS.ViewModels.ShipOrders.Edit
             {
                 // Pallets are reloaded from Model.Pallets before the lookup. The new pallet is
                 // found only if the model's list already contains it; if not, the lookup returns
-                // null and null is added to SelectedPallets.
+                // null and nothing is added to SelectedPallets.
                 LoadPallets();
                 var p = Pallets.FirstOrDefault(x => x.Id == dto.Id);
                 if (SelectedPallets == null)
                 {
                     SelectedPallets = new List<PalletListDto>();
                 }
-                SelectedPallets.Add(p);
+                if (p != null)
+                {
+                    SelectedPallets.Add(p);
+                }
             }
         }
         private async Task BulkAssignPalletAsync()

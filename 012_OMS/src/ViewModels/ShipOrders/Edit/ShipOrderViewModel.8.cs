@@ -302,7 +302,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             // At least one real row is required; this is checked before the general model
             // validation so the more specific message wins.
-            if (ShipOrderItems.All(x => x.IsEmptyItem))
+            if (ShipOrderItems?.All(x => x.IsEmptyItem) ?? true)
             {
                 _messageDialog.Show(Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Warning);
                 return false;
@@ -331,11 +331,11 @@ namespace OMS.ViewModels.ShipOrders.Edit
         private async Task<bool> AddNewCustomerContactCardForPhone(string name)
         {
             // Loading with a default filter fills ContactCardModels. If the order has no customer,
-            // the search returns early and the list stays null, so the Insert below needs a
-            // customer to be present.
+            // the search returns early, so an empty list is created for the Insert below.
             if (ContactCardModels == null)
             {
                 await SearchCustomerContactCards(new SearchFilterModel());
+                ContactCardModels ??= new ObservableRangeCollection<CustomerContactCardShortModel>();
             }
 
             CustomerContactCardShortModel newLocation = new CustomerContactCardShortModel()

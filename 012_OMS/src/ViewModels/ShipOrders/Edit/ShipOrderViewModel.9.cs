@@ -135,7 +135,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
             // The service returns the full packing list and pallet shipment. Both replace the
             // local state, so any local edits to PackingItems not passed in are lost.
-            var result = await _shipOrderService.RecalculatePackingItemsAsync(PackingItems.ToList(),
+            var result = await _shipOrderService.RecalculatePackingItemsAsync(PackingItems?.ToList() ?? new List<ShipOrderPackingItemDto>(),
                 itemModels, PalletShipmentModel, recalculatePallets);
             PackingItems = result.PackingItems;
             // Pallet shipment entries are rebuilt per order item, keyed by order item id, into

@@ -104,6 +104,8 @@ public class ShipOrderItemsListViewModel : ListViewModel<ShipOrderItemListDto, S
 	protected override async Task<bool> InitializeInternal()
 	{
 		this.Wait();
+		try
+		{
 
 		// The date range is validated only when a date range is required.
 		this.ListFilterDateRange.DisabledValidation = !DateRangeRequired;
@@ -120,7 +122,11 @@ public class ShipOrderItemsListViewModel : ListViewModel<ShipOrderItemListDto, S
 		// value.
 		this.RaisePropertyChanged(() => Status);
 
-		this.Wait(false);
+		}
+		finally
+		{
+			this.Wait(false);
+		}
 
 		return true;
 	}

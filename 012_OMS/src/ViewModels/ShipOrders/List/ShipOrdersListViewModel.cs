@@ -1229,12 +1229,11 @@ namespace OMS.ViewModels.ShipOrders.List
         }
 
         /// <summary>
-        /// Only the search text is forwarded, with no skip or take, so a later page may append the
-        /// same results again.
+        /// The whole paging filter is forwarded, so each page returns its own results.
         /// </summary>
         private async Task<bool> SearchShippingMethodsByName(SearchFilterModel filter)
         {
-            var result = (await _shippingMethodService.Search(new SearchFilterModel { Search = filter.Search })).ToArray();
+            var result = (await _shippingMethodService.Search(filter)).ToArray();
 
             if (filter.Skip == 0)
             {

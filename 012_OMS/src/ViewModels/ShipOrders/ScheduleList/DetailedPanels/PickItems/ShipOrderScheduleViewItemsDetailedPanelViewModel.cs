@@ -259,36 +259,40 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
         // Any other non-null type throws here before Wait(true), so the busy state is never
         // entered.
         var orderIds = (IList<long>)param;
-        Wait(true);
-        var settings = await _companySettingsProvider.Get();
-        UseCategories = settings.CustomerUseCategories;
-        RaisePropertyChanged(() => UseCategories);
-        // Categories stay null when the company does not use them, so the category filter has
-        // nothing to choose from.
-        if (UseCategories)
-        {
-            var categories = await _categoryService.GetAll(false, false);
-            Categories = new ObservableCollection<NameDescriptionDto?>(categories);
-        }
-
-        var models = await _shippingScheduleService.LoadScheduleItems(orderIds, false);
-
         var orderItems = new List<ShipOrderScheduleViewItemsDetailedPanelItemViewModel>();
-        foreach (var model in models)
+        Wait(true);
+        try
         {
-            var viewModel = DependencyLocatorBase.DependencyContainer
-                .Resolve<ShipOrderScheduleViewItemsDetailedPanelItemViewModel>();
-            // Each row is initialized before ParentViewModel and Model are set, so Initialize runs
-            // without a model or parent.
-            await viewModel.Initialize();
-            viewModel.ParentViewModel = this;
-            viewModel.Model = model;
-            orderItems.Add(viewModel);
-        }
+            var settings = await _companySettingsProvider.Get();
+            UseCategories = settings.CustomerUseCategories;
+            RaisePropertyChanged(() => UseCategories);
+            // Categories stay null when the company does not use them, so the category filter has
+            // nothing to choose from.
+            if (UseCategories)
+            {
+                var categories = await _categoryService.GetAll(false, false);
+                Categories = new ObservableCollection<NameDescriptionDto?>(categories);
+            }
 
-        // Busy state ends before the view is built; an exception above skips this call and leaves
-        // the panel waiting.
-        Wait(false);
+            var models = await _shippingScheduleService.LoadScheduleItems(orderIds, false);
+
+            foreach (var model in models)
+            {
+                var viewModel = DependencyLocatorBase.DependencyContainer
+                    .Resolve<ShipOrderScheduleViewItemsDetailedPanelItemViewModel>();
+                // Each row is initialized before ParentViewModel and Model are set, so Initialize runs
+                // without a model or parent.
+                await viewModel.Initialize();
+                viewModel.ParentViewModel = this;
+                viewModel.Model = model;
+                orderItems.Add(viewModel);
+            }
+        }
+        finally
+        {
+            // Busy state ends before the view is built, also when a load above fails.
+            Wait(false);
+        }
         Items = new ObservableRangeCollection<ShipOrderScheduleViewItemsDetailedPanelItemViewModel>(orderItems);
         ItemsView = CollectionViewSource.GetDefaultView(Items);
         // The filter must be attached before RefreshView, otherwise the first totals count hidden

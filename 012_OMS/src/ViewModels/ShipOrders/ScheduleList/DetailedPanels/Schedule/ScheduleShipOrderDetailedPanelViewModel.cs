@@ -328,6 +328,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
             if (ShippingDate == null) return;
             
             Wait(true);
+            try
+            {
 
             // The end date is the last second of the chosen day, for example 2024-05-10 00:00:00
             // to 23:59:59. The selected orders are excluded so that they appear only as new plans.
@@ -349,7 +351,11 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
             ShippingItems = new ObservableRangeCollection<ScheduleShipOrderGroupItemViewModel>(mappedItems.Select(x=>new ScheduleShipOrderGroupItemViewModel(x, this)).ToList());
             ApplyPlansByDate(ShippingDate);
             
-            Wait(false);
+            }
+            finally
+            {
+                Wait(false);
+            }
             RaisePropertiesChanged();
         }
 
@@ -398,7 +404,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
         private async void ViewNextShippingDays()
         {
             // Max throws if no days are listed, for example when no date has been applied yet.
-            var lastPlanningDate = ShippingItems.Max(x => x.Date);
+            var lastPlanningDate = ShippingItems.Max(x => x.Date).Date;
             var startDate = lastPlanningDate.AddDays(1);
             // The search range runs from day +1 to day +5.
             var endDate = lastPlanningDate.AddDays(5);
@@ -407,7 +413,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
             {
                 Bucket = ShipOrderSchedulingBucket.Next,
                 StartDate = startDate,
-                EndDate = endDate,
+                EndDate = endDate.AddDays(1).AddSeconds(-1),
                 Skip = 0,
                 Take = int.MaxValue,
                 SkippedIds = SelectedOrders.Select(x=>x.ShipOrder.Id.Value).ToList()

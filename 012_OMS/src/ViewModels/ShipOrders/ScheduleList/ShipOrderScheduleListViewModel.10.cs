@@ -125,7 +125,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             List<NameDto> shipOrderModels = orders.Where<ShipOrderScheduleListItemModel>((Func<ShipOrderScheduleListItemModel, bool>) (x =>
             {
                 long? id = x.Id;
-                return !id.HasValue;
+                return id.HasValue;
             })).Select<ShipOrderScheduleListItemModel, NameDto>((Func<ShipOrderScheduleListItemModel, NameDto>) (x => x.ShipOrder)).ToList<NameDto>();
             // These ViewParams keys are how the bulk-assign dialog gets its input, so they must be
             // set before ShowBulkAssignPalletDialog is called.

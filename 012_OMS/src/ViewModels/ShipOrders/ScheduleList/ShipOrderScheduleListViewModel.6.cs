@@ -27,14 +27,14 @@ public partial class ShipOrderScheduleListViewModel :
 {
     protected override async Task<bool> InitColumnPicker()
     {
-        // Roles is used below without a null check, both here and in the canViewRoutes line.
+        // Roles may be null when the user has no roles; the canViewRoutes line checks for that.
         var roles = _securityManager.CurrentUser.Roles;
 
         // The Route # rule uses this flag, read once when the picker is built, so a role change
         // afterwards does not affect that column. The Total, Pallet, Project and Pallet Assign
         // rules instead read CurrentUser.Roles each time their lambda runs and check it for null
         // first.
-        var canViewRoutes = roles.Contains(UserRoles.MODULE_ROUTINGS);
+        var canViewRoutes = roles != null && roles.Contains(UserRoles.MODULE_ROUTINGS);
 
         // Each action lambda reads SelectedBucket, IsExtendedSearch and the form-builder settings
         // when it is invoked, not when this list is built. One picker therefore stays valid across

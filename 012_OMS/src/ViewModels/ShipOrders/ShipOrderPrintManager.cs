@@ -310,7 +310,7 @@ public class ShipOrderPrintManager
         // The question is asked only when some general package sits two levels below a parcel
         // area; otherwise labels inside boxes are printed without asking.
         if (shipOrders.Any(shipOrder => shipOrder.PackingItems.Any(x =>
-                x.FreightPacking.Type == FreightPackingType.General && x.ParentPackingItem.ParentPackingItem is { FreightPacking.Type: FreightPackingType.ParcelArea })))
+                x.FreightPacking.Type == FreightPackingType.General && x.ParentPackingItem?.ParentPackingItem is { FreightPacking.Type: FreightPackingType.ParcelArea })))
         {
             printCaseLabelsInBoxes = 
                 _messageDialog.Show("Do you want to print case labels that in the Boxes?") == System.Windows.MessageBoxResult.Yes;

@@ -105,10 +105,9 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
             if (ViewParams.HasValue<List<ScanShippingItemListDto>>("InputParameter"))
             {
                 List<ScanShippingItemListDto> box = ViewParams.Get<List<ScanShippingItemListDto>>("InputParameter");
-                // The list is replaced rather than refilled, so anything already bound to
-                // UnScannedItems keeps the old empty collection; no change notification is raised
-                // here.
-                _unScannedItems = new ObservableRangeCollection<ScanShippingItemListDto>(box);
+                // The list is refilled rather than replaced, so anything already bound to
+                // UnScannedItems sees the box items through the collection's own notifications.
+                _unScannedItems.AddRange(box);
             }
 
             return true;

@@ -238,7 +238,7 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
             // row in the unscanned list.
             await _shippingScanLogService.Save(first.PickOrderItemId, first.ShipOrderItemId, first.ShipOrderItemPackageId).ShowLoading(Wait);
             first.Scanned = true;
-            first.ScanDate = DateTime.UtcNow;
+            first.ScanDate = DateTime.Now;
             first.User = _securityManager.CurrentUser.FullName;
             UnScannedItems.Remove(first);
             // Inserted at the top to keep the scanned list newest first, matching the descending

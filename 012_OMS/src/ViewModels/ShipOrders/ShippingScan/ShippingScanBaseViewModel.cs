@@ -218,9 +218,9 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
         /// </summary>
         private async void SearchItem(string value)
         {
-            // SearchItemsAsync also returns true when nothing is found and it has already played a
-            // sound itself, so a not-found scan plays the sound twice.
-            if (await SearchItemsAsync(value.StartsWith('A') ? value.Remove(0, 1) : value) && System.OperatingSystem.IsWindows())
+            // SearchItemsAsync also returns true when nothing is found, because it has already played a
+            // sound itself, so the sound is played here only when it returns false.
+            if (!await SearchItemsAsync(value.StartsWith('A') ? value.Remove(0, 1) : value) && System.OperatingSystem.IsWindows())
                 SystemSounds.Exclamation.Play();
         }
 

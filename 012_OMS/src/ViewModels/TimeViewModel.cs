@@ -111,8 +111,8 @@ namespace OMS.ViewModels
                 _minutes = timespan.Value.Minutes;
                 // AM or PM is read from an en-US formatted DateTime, since the "tt" designator
                 // depends on culture and the string compare expects "AM".
-                var time = DateTime.Parse((DateTime.Today + timespan).ToString(), CultureInfo.GetCultureInfo("en-US"));
-                _isAm = time.ToString("tt") == "AM";
+                var time = DateTime.Today + timespan.Value;
+                _isAm = time.ToString("tt", CultureInfo.GetCultureInfo("en-US")) == "AM";
             }
 
             _useAm = useAm;
@@ -122,12 +122,12 @@ namespace OMS.ViewModels
         {
             if (date != null)
             {
-                var time = DateTime.Parse(date.Value.ToString(), CultureInfo.GetCultureInfo("en-US"));
+                var time = date.Value;
                 // The "hh" format gives 12-hour values from 1 to 12, so midnight is stored as 12
                 // with IsAm true.
                 _hours = Convert.ToInt32(time.ToString("hh"));
                 _minutes = Convert.ToInt32(time.ToString("mm"));
-                _isAm = time.ToString("tt") == "AM";
+                _isAm = time.ToString("tt", CultureInfo.GetCultureInfo("en-US")) == "AM";
             }
             _useAm = useAm;
         }

@@ -80,7 +80,15 @@ public class TransactionLogsViewModel : BaseViewModel
 
     public ObservableRangeCollection<ActionLogModel> PrintLogs => _printLogs;
 
-    public string SearchLogsQuery => _searchLogsQuery;
+    public string SearchLogsQuery
+    {
+        get => _searchLogsQuery;
+        set
+        {
+            _searchLogsQuery = value;
+            _ = RefreshView();
+        }
+    }
 
     #endregion
 

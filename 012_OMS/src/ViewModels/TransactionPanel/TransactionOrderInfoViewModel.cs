@@ -532,9 +532,9 @@ namespace OMS.ViewModels.TransactionPanel
 
         public async Task<IList<ActionLogModel>> RefreshData(long? orderId, PageType pageType)
         {
-            // This needs _relatedDocuments to exist already. The first call after construction
-            // throws if no earlier call has set RelatedDocuments.
-            _relatedDocuments.Clear();
+            // The existing list is cleared when there is one. The first call after construction
+            // has none yet, so nothing is cleared.
+            _relatedDocuments?.Clear();
             switch (pageType)
             {
                 // When orderId is null, or the page type is InvoiceInfo or not listed, Model is
@@ -606,9 +606,10 @@ namespace OMS.ViewModels.TransactionPanel
         
         private async Task CancelQuoting()
         {
-            // The busy state is turned off only if neither service call throws. An exception here
-            // leaves the parent waiting.
+            // The busy state is turned off and the view reloaded even if a service call throws.
             ParentViewModel.Wait(true);
+            try
+            {
             // The quote request is found by the id of the grandparent view model, which is the
             // sale order. When there is no request, nothing is rejected, but the view still
             // reloads.
@@ -618,10 +619,14 @@ namespace OMS.ViewModels.TransactionPanel
                 // The rejection is sent with an empty reason.
                 await _quotingService.RejectQuoteRequestById(quoteId.Value, string.Empty);
             }
+            }
+            finally
+            {
             ParentViewModel.Wait(false);
             // The page is reloaded after the busy state ends so the quoting status shown matches
             // the server.
             await ParentViewModel.ParentViewModel.ReInit();
+            }
         }
     }
 }

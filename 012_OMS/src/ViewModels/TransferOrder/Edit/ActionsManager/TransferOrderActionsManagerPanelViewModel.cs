@@ -186,9 +186,10 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
 
     protected override async Task Save()
     {
-        // Every case below must fall through to Wait(false), so a service call that throws leaves
-        // the wait state on.
+        // Wait(false) runs in finally, so a service call that throws still leaves the wait state.
         Wait();
+        try
+        {
         
         switch (CurrentActionModel.Action)
         {
@@ -251,7 +252,11 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
                 break;
         }
         
-        Wait(false);
+        }
+        finally
+        {
+            Wait(false);
+        }
 
         // Only actions tied to one order send a refresh; bulk closes and request deletes with no
         // order id send none.
@@ -316,6 +321,8 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
         ConnectedObjects = new ObservableRangeCollection<ConnectedObjectDto>();
         BlockedObjects = new ObservableRangeCollection<ConnectedObjectDto>();
         Actions = new List<KeyValuePair<int, string>>();
+        SelectedAction = default;
+        CanChooseAction = false;
         Reason = null;
         ConnectedObjects = new ObservableRangeCollection<ConnectedObjectDto>();
             
@@ -323,6 +330,8 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
         
         IList<ConnectedObjectDto> connectedObjects = new List<ConnectedObjectDto>();
         IList<TransferConnectedObjectInfo> transferConnectedObjectInfos = new List<TransferConnectedObjectInfo>();
+        try
+        {
         
         if (CurrentActionModel.TransferOrderItemId.HasValue)
         {
@@ -356,7 +365,11 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
             Actions = resultActions;
         }
         
-        Wait(false);
+        }
+        finally
+        {
+            Wait(false);
+        }
 
         if (Actions != null && Actions.Count > 0)
         {

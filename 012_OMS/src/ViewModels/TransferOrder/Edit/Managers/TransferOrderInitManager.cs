@@ -53,8 +53,8 @@ namespace OMS.ViewModels.TransferOrder.Edit.Managers
         #region Methods
 
         /// <summary>
-        /// Always returns true. Errors are logged and swallowed unless the view model was already
-        /// initialized, in which case they are rethrown.
+        /// Returns false when initialization fails. Errors are logged and swallowed unless the view
+        /// model was already initialized, in which case they are rethrown.
         /// </summary>
         public async Task<bool> Init(TransferOrderEditViewModel viewModel)
         {
@@ -205,12 +205,13 @@ namespace OMS.ViewModels.TransferOrder.Edit.Managers
             catch (Exception ex)
             {
                 _logger.Logger.Error(ex);
+                viewModel?.Wait(false);
                 if (viewModel?.IsInitialized ?? false)
                 {
                     throw;
                 }
             }
-            return true;
+            return false;
         }
 
         /// <summary>

@@ -119,6 +119,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
                     // more than once does not duplicate its action. Rows without an Id are skipped
                     // here.
                     var action = _actions.FirstOrDefault(x => x.ObjectId == item.Model.Id);
+                    if (action != null && !item.IsProcessed)
+                    {
+                        action.Action = item.OriginalQty > item.Qty ? ActionType.DecreaseQty : ActionType.IncreaseQty;
+                        action.NewQty = item.Qty ?? 0;
+                    }
                     if (item.Model.Id != null && action == null)
                     {
                         // Rows not yet processed get their action recorded without asking. For

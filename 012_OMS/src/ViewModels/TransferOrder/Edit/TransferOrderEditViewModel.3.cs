@@ -101,7 +101,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             // duplicates it.
             foreach (var request in newRequests.Where(x => x.PalletId != null && !string.IsNullOrEmpty(x.PalletNumber)))
             {
-                if (existingItem.Model.Pallets.All(x => x.Id != request.PalletId))
+                if (existingItem.Model.Pallets?.All(x => x.Id != request.PalletId) != false)
                 {
                     // A new list is built and assigned back rather than mutated in place, and the
                     // change is raised on the row view model explicitly so bound views showing
@@ -350,6 +350,8 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 // The busy indicator is turned on only after the empty-list check, so an empty
                 // selection never leaves the screen waiting.
                 this.Wait(true);
+                try
+                {
                 // Items are loaded with transfer units of measure and against the source
                 // warehouse, so stock figures refer to where goods leave.
                 var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = ids, UomType = UnitOfMeasureBusinessObjectType.TransferOrder, WarehouseId = WarehouseFrom.Id});
@@ -383,7 +385,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
                     OrderItems.AddRange(newItems);
                 }
                 
-                this.Wait(false);
+                }
+                finally
+                {
+                    this.Wait(false);
+                }
             }
             
         }

@@ -65,7 +65,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
             }
         }
 
-        if (model.SetMarkerCreated && model.ItemMarkerCreated != null)
+        if (model.SetMarkerCreated && model.ItemMarkerCreated != null && editedItems.Count > 0)
         {
             MarkedItemCreatedHandler(model.ItemMarkerCreated, editedItems[0]);
         }
@@ -221,6 +221,10 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
                 return;
             }
         }
+        else
+        {
+            Wait(false);
+        }
 
         if (messageText == null) return;
         _messageDialog.Show(messageText, messageType!.Value);
@@ -356,7 +360,6 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
                 return true;
             });
 
-        item.AmountSummary.WarrantyValueChanged += item.ItemDynamicDictionaries.WarrantyMonthsChanged;
         item.AmountSummary.WarrantyValueChanged += item.ItemDynamicDictionaries.WarrantyMonthsChanged;
 
         return item;

@@ -106,7 +106,7 @@ public partial class TransferOrderEditViewModel
                             Qty = item.Qty,
                             ActionDisplayName = string.Format(
                                 Dictionary.t_decreaseOrderItemQtyActionManagerTitle,
-                                SelectedItem.SelectedItem?.Name),
+                                item.SelectedItem?.Name),
                             NextAction = nextAction
                         });
                     }
@@ -121,7 +121,7 @@ public partial class TransferOrderEditViewModel
                             Qty = item.Qty,
                             ActionDisplayName = string.Format(
                                 Dictionary.t_increaseOrderItemQtyActionManagerTitle,
-                                SelectedItem.SelectedItem?.Name),
+                                item.SelectedItem?.Name),
                             NextAction = nextAction
                         });
                     }

@@ -313,13 +313,13 @@ namespace OMS.ViewModels.TransferOrder.Edit
                         .ToList()
                 };
 
-                // The carton path replaces the existing lines: ClearItems runs right after the
-                // service returns, so on a null result or a null list the order is left with no
-                // lines, and only the total is recomputed.
+                // The carton path replaces the existing lines only when the service returns at
+                // least one carton line; otherwise the current lines are kept and only the total
+                // is recomputed.
                 var markeredOrdersToCartonModel = await _transferOrderService.GetCartonsFromMarkeredOrders(input);
-                ClearItems();
-                if (markeredOrdersToCartonModel?.TransferOrderItemWithCartonModel != null)
+                if (markeredOrdersToCartonModel?.TransferOrderItemWithCartonModel?.Any() == true)
                 {
+                    ClearItems();
                     foreach (var transferOrderItemWithCartonModel in markeredOrdersToCartonModel.TransferOrderItemWithCartonModel)
                     {
                         // When the carton pack has a fixed size, line quantity is that size times
@@ -437,7 +437,8 @@ namespace OMS.ViewModels.TransferOrder.Edit
         public void PasteLineItem()
         {
             // Pasting uses the same position rule as inserting an empty row. SelectedItem is not
-            // null-checked here, and CanPasteLineItem only checks that a copy exists.
+            // null-checked here; CanPasteLineItem checks that a copy exists and a row is selected.
+            // With no real row, the line is inserted at the top.
             var index = OrderItems.IndexOf(!SelectedItem.IsEmptyItem ? SelectedItem : OrderItems.LastOrDefault(x => !x.IsEmptyItem));
             var item = DependencyLocatorBase.Resolve<TransferOrderItemViewModel>();
             // The with expression makes a shallow record copy, so one copied line can be pasted
@@ -446,13 +447,13 @@ namespace OMS.ViewModels.TransferOrder.Edit
             item.Model = _savedItem with { };
             item.ParentViewModel = this;
             item.IsEmptyItem = false;
-            OrderItems.Insert(index, item);
+            OrderItems.Insert(Math.Max(index, 0), item);
             UpdateItemIndexes();
         }
 
         private bool CanPasteLineItem()
         {
-            return _savedItem != null;
+            return _savedItem != null && SelectedItem != null;
         }
 
         #endregion
@@ -471,9 +472,8 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         private bool CanCopyLineItem(TransferOrderItemModel transferOrderItem)
         {
-            // SelectedItem is dereferenced even when a model is passed, so this check needs a
-            // selected row.
-            return (transferOrderItem != null || SelectedItem != null) && !SelectedItem.IsEmptyItem;
+            // When no model is passed, a selected real row is needed.
+            return transferOrderItem != null || (SelectedItem != null && !SelectedItem.IsEmptyItem);
         }
 
         #endregion

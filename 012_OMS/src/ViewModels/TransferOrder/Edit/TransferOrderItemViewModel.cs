@@ -424,16 +424,21 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         private async Task<bool> AddNewItem(string value)
         {
-            // The wait indicator is only turned off on success; an exception from AddNewItem
-            // leaves it on.
+            // The wait indicator is turned off whether or not AddNewItem succeeds.
             ParentViewModel.Wait(true);
-            await _archiveItemManager.AddNewItem(new ArchiveItemOpenDialogParam()
+            try
             {
-                Search = value,
-                WarehouseId = ParentViewModel.WarehouseFrom?.Id,
-                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SalesOrder
-            });
-            ParentViewModel.Wait(false);
+                await _archiveItemManager.AddNewItem(new ArchiveItemOpenDialogParam()
+                {
+                    Search = value,
+                    WarehouseId = ParentViewModel.WarehouseFrom?.Id,
+                    UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SalesOrder
+                });
+            }
+            finally
+            {
+                ParentViewModel.Wait(false);
+            }
             return true;
         }
 

@@ -180,7 +180,7 @@ public class UploadFileDialogViewModel : EditViewModel
                 IsInGroup = x.IsInGroup
             }).ToList();
             
-            var templateWithItemsStream = await _reportDataSourceService.BuildUploadFileTemplateReport(templateUploadDataModel);
+            await using var templateWithItemsStream = await _reportDataSourceService.BuildUploadFileTemplateReport(templateUploadDataModel);
 
             using (FileStream fileStream = File.Create(sfd.FileName))
             {
@@ -245,6 +245,7 @@ public class UploadFileDialogViewModel : EditViewModel
                 templateWithItemsStream = await _reportDataSourceService.BuildUploadFileTemplateWithItemsReport(buildExcelModel);
             }
             
+            await using (templateWithItemsStream)
             await using (FileStream fileStream = File.Create(sfd.FileName))
             {
                 templateWithItemsStream.Seek(0, SeekOrigin.Begin);

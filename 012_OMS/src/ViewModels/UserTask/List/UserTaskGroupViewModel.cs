@@ -113,6 +113,7 @@ public class UserTaskGroupViewModel(
             .Where(x => x.Id == TypeId)
             .Select(x => x.Count)
             .FirstOrDefault() ?? 0;
+        RaisePropertyChanged(() => Count);
     }
     
     protected override IEnumerable<UserTaskListItemViewModel> MapSearchResultToItems(IEnumerable<UserTaskListItemModel> items)

@@ -898,7 +898,17 @@ namespace OMS.ViewModels.UserTask.List
                 groups.Add(groupVm);
             }
 
+            ObservableRangeCollection<UserTaskGroupViewModel> previousGroups = Groups;
+
             Groups = new ObservableRangeCollection<UserTaskGroupViewModel>(groups);
+
+            if (previousGroups != null)
+            {
+                foreach (UserTaskGroupViewModel previousGroup in previousGroups)
+                {
+                    previousGroup.Destroy();
+                }
+            }
         }
 
         /// <summary>

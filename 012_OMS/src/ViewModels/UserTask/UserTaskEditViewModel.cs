@@ -136,6 +136,7 @@ namespace OMS.ViewModels.UserTask
 
             _users = new ObservableRangeCollection<UserListItemModel>();
             _items = new ObservableRangeCollection<LineItemViewModel>();
+            _customers = new ObservableRangeCollection<CustomerShortDto>();
         }
 
         #endregion
@@ -878,6 +879,8 @@ namespace OMS.ViewModels.UserTask
         {
             Wait(true);
 
+            try
+            {
             //Save the Line Items to Model to prepare for Saving
             Model.LineItemsIds = SelectedItems.Select(x => x.LineItem.Id.Value).ToArray();
             // Copies the view state into the model. Only free items that have a selected item with
@@ -966,6 +969,11 @@ namespace OMS.ViewModels.UserTask
             NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = true });
 
             return true;
+            }
+            finally
+            {
+                Wait(false);
+            }
         }
 
         /// <summary>

@@ -615,6 +615,11 @@ namespace OMS.ViewModels.Vendor.List
 				filter.PhoneNumber = Phone;
 				filter.ActiveState = SelectedActiveState.Value;
 				filter.VendorTypeId = VendorType?.Id;
+				filter.ShowOnlyInternal = ShowOnlyInternal;
+				filter.OnlyOpenBalance = OnlyOpenBalance;
+				filter.IncludeProformaBills = IncludeProformaBills;
+				filter.IncludeInReviewBills = IncludeInReviewBills;
+				filter.ExcludeRestricted = true;
 				await using Stream report = await _vendorService.BuildVendorsListExcelReport(filter);
 
 				await using (FileStream stream = (FileStream)dialog.OpenFile())

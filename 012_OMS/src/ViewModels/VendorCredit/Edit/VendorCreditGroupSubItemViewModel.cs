@@ -112,7 +112,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
         }
 
         /// <summary>
-        /// The footer total is recalculated before OrderedInGroup is reset to this row's own Qty.
+        /// The footer total is recalculated before OrderedInGroup is set to this row's Qty per header unit.
         /// This only happens when the header has a quantity.
         /// </summary>
         private void UpdateGroupInfo()
@@ -122,7 +122,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
                 HeaderItem.UpdateFooterAmount();
                 if (HeaderItem.Qty.HasValue)
                 {
-                    OrderedInGroup = this.Qty;
+                    OrderedInGroup = HeaderItem.Qty.Value != 0 ? this.Qty / HeaderItem.Qty.Value : this.Qty;
                 }
             }
 

@@ -392,8 +392,8 @@ namespace OMS.ViewModels.VendorCredit.Edit
       }
       else
       {
-        // This clears Descriptions rather than Notes when there is no item.
-        Descriptions = null;
+        // With no item, the notes are cleared.
+        Model.Notes?.Clear();
       }
 
       RaisePropertyChanged(() => Notes);
@@ -583,19 +583,24 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
     private async Task<bool> AddNewItem(string value)
     {
-      // The wait indicator is turned off only when the call completes. If it throws, the indicator
-      // stays on.
+      // The wait indicator is turned off when the call completes or throws.
       ParentViewModel.Wait(true);
 
-      await _archiveItemManager.AddNewItem(new ArchiveItemOpenDialogParam()
+      try
       {
-        Search = value,
-        CustomerId = ParentViewModel.SelectedVendor?.Id,
-        WarehouseId = ParentViewModel.Warehouse?.Id,
-        UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.VendorCredit
-      });
+        await _archiveItemManager.AddNewItem(new ArchiveItemOpenDialogParam()
+        {
+          Search = value,
+          CustomerId = ParentViewModel.SelectedVendor?.Id,
+          WarehouseId = ParentViewModel.Warehouse?.Id,
+          UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.VendorCredit
+        });
+      }
+      finally
+      {
+        ParentViewModel.Wait(false);
+      }
 
-      ParentViewModel.Wait(false);
       return true;
     }
 

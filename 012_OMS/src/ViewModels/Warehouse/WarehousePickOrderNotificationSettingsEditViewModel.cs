@@ -152,10 +152,10 @@ namespace OMS.ViewModels.Warehouse {
         public ObservableCollection<IContactCardShortModel> SelectedPickOrderSavedAsDraftContactCardTo => _selectedPickOrderSavedAsDraftContactCardTo;
 
         /// <summary>
-        /// The draft address and template are required only while the draft notice and the customer
-        /// override are both on.
+        /// The draft address and template are required only while the draft notice, the draft e-mail
+        /// and the customer override are all on.
         /// </summary>
-        public bool NotifyEmailPickOrderWasSavedAsDraftValidation => NotifyPickOrderWasSavedAsDraft && OverridePickOrderCustomerSettings;
+        public bool NotifyEmailPickOrderWasSavedAsDraftValidation => NotifyPickOrderWasSavedAsDraft && NotifyEmailPickOrderWasSavedAsDraft && OverridePickOrderCustomerSettings;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailPickOrderWasSavedAsDraftValidation))]
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailPickOrderWasSavedAsDraftValidation))]

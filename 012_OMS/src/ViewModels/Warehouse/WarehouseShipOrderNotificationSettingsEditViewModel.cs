@@ -156,6 +156,10 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
     /// </summary>
     public bool IsValid()
     {
+        var validationEnabled = SendEmailForShippedOrdersOnlyInActiveHours;
+        foreach (var range in ShipOrderEmailActiveHours.Prepend(ShipOrderEmailActiveHoursFirstLine))
+            if (range.ValidationEnabled != validationEnabled) range.ValidationEnabled = validationEnabled;
+
         if (!HasErrors
             && !HasUnhandledErrors
             && !ShipOrderEmailActiveHoursFirstLine.HasErrors
@@ -246,7 +250,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
         var shipOrderEmailActiveHours = new List<TimeRangeViewModel>();
 
         // Ranges validate only when sending is limited to active hours. The flag is read once
-        // here, so later toggles do not update ranges that already exist.
+        // here and again in IsValid, so later toggles also reach ranges that already exist.
         var validationEnabled = SendEmailForShippedOrdersOnlyInActiveHours;
         var timeRanges = Model.ShippedOrdersSendActiveHours;
 

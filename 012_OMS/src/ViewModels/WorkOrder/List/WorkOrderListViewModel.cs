@@ -237,6 +237,7 @@ public class WorkOrderListViewModel : ListViewModel<WorkOrderListItemDto, WorkOr
     {
         Number = null;
         OrderNumber = null;
+        SelectedTemplate = null;
 
         if (ShowAllStatusesByDefault)
         {

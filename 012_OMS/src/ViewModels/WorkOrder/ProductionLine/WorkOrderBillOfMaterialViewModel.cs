@@ -308,7 +308,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
                     // The per-unit rate prefers the average cost and falls back to ItemCost when
                     // the average is zero or negative. This replaces any rate taken from TotalCost
                     // in InitializeInternal.
-                    _internalRate = SelectedItem.AdditionalInfo.AvgCost > 0 ? SelectedItem.AdditionalInfo.AvgCost : SelectedItem.ItemCost;
+                    _internalRate = SelectedItem.AdditionalInfo?.AvgCost > 0 ? SelectedItem.AdditionalInfo.AvgCost : SelectedItem.ItemCost;
                 }
             }
         }

@@ -61,6 +61,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
     private long? _itemId;
     private string? _exceptionLog;
     private string? _secondaryLog;
+    private SellingItemModel? _item;
     /// <summary>
     /// A weak reference to the parent, so the detail view does not keep the parent alive.
     /// </summary>
@@ -222,7 +223,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
     {
         get => _imageId;
         // The setter starts an async download and does not wait for it, so ImageStream updates
-        // later than ImageId; setting it twice quickly can let the older download finish last.
+        // later than ImageId; only the download for the latest value is applied.
         set => SetImageIdAsync(value).Forget();
     }
     /// <summary>
@@ -257,6 +258,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
     /// <param name="item">Item instance.</param>
     public void NewItem(SellingItemModel item)
     {
+        _item = item;
         ItemId = item.Id;
         ItemName = item.Name;
         // The shown description follows the item's default description setting: the primary
@@ -276,6 +278,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
     /// </summary>
     public void Reset()
     {
+        _item = null;
         ItemId = null;
         // Raised a second time with extra flags, after the setter has already raised it once.
         RaisePropertyChanged(() => ItemId, false, true);
@@ -357,8 +360,9 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
                 content = await _fileStorageService.Load(_imageId.Value);
             }
             // A null ID clears the image to null here, while Reset sets ImageStream to Stream.Null
-            // after this runs, which may be overwritten when this task completes.
-            ImageStream = content;
+            // after this runs. A download that completes after ImageId has changed is discarded.
+            if (_imageId == value)
+                ImageStream = content;
         }
         finally
         {
@@ -411,8 +415,8 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
             {
                 ItemId = ItemId!.Value,
                 Name = ItemName,
-                Description = ItemDescription,
-                SecondaryDescription = SecondaryLog,
+                Description = _item == null || _item.DefaultDescriptionType == DefaultItemDescriptionType.Primary ? ItemDescription : _item.Description,
+                SecondaryDescription = _item == null ? SecondaryLog : _item.DefaultDescriptionType == DefaultItemDescriptionType.Primary ? _item.SecondaryDescription : ItemDescription,
                 Barcode = ItemBarcode,
                 ManufacturerPartNumber = ItemMpNumber,
                 ImageId = ImageId,

@@ -124,9 +124,9 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
         }
 
         Jobs.Remove(viewModel);
-        // Removing the selected job leaves SelectedJob pointing at the removed instance; this line
-        // only fills it when it is null.
-        SelectedJob ??= Jobs.FirstOrDefault();
+        // Removing the selected job, or having none selected, moves the selection to the first
+        // remaining job.
+        if (SelectedJob == viewModel || SelectedJob is null) SelectedJob = Jobs.FirstOrDefault();
     }
 
     public void MoveItemToWorkOrder(SimpleWorkOrderItemViewModel dto)
@@ -178,7 +178,7 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
                         Model.Type = _inputModel.Type.Value;
                     }
 
-                    if (_inputModel.Items?.Count > 0)
+                    if (!_id.HasValue && _inputModel.Items?.Count > 0)
                     {
                         Model.Items = _inputModel.Items.ToList();
                     }
@@ -267,6 +267,11 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
                 Name = templateModel.Name;
 
                 SaveAsTemplate = false;
+
+                if (_inputModel is not { SaveWithOrder: true })
+                {
+                    await _simpleWorkOrderService.Save(Model);
+                }
             }
         }
 

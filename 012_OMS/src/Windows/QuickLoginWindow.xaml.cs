@@ -62,6 +62,7 @@ public partial class QuickLoginWindow
         }
 
         var result = reader.Decode(bitmap);
+        bitmap.Dispose();
         // Null means no code was found in this frame, and the next tick tries again.
         if (result != null)
         {

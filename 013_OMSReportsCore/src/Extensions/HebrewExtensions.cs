@@ -29,9 +29,9 @@ namespace OMS.Reports.Core.Extensions
         private static void LabelOnBeforePrint(object? sender, System.ComponentModel.CancelEventArgs printEventArgs)
         {
             // Switches a label to right to left as soon as its text contains any Hebrew letter or
-            // the U+200E mark; otherwise its setting is left unchanged.
-            if (sender is XRLabel xrLabel && xrLabel.Text.IsHebrewText())
-                xrLabel.RightToLeft = RightToLeft.Yes;
+            // the U+200E mark; otherwise it is set back to left to right.
+            if (sender is XRLabel xrLabel)
+                xrLabel.RightToLeft = xrLabel.Text.IsHebrewText() ? RightToLeft.Yes : RightToLeft.No;
         }
 
         private static bool IsHebrewText(this string? text)

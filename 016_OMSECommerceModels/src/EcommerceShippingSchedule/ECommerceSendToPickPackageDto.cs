@@ -88,7 +88,9 @@ public class ECommerceSendToPickPackageDto : IEquatable<ECommerceSendToPickPacka
         // Decimal == on nullables treats two nulls as equal and null against a value as unequal.
         // Items are compared by ItemsEquals, ignoring order.
         return Equals(PackageItem, other.PackageItem) && TotalWeight == other.TotalWeight && WeightLb == other.WeightLb && WeightOz == other.WeightOz && Length == other.Length &&
-               Width == other.Width && Height == other.Height && Equals(PackageEntities, other.PackageEntities) && Equals(PackageType, other.PackageType) &&
+               Width == other.Width && Height == other.Height &&
+               (PackageEntities == null ? other.PackageEntities == null : other.PackageEntities != null && PackageEntities.SequenceEqual(other.PackageEntities)) &&
+               Equals(PackageType, other.PackageType) &&
                ItemsEquals(other.Items) && CommodityDescription == other.CommodityDescription && CountryOfManufacture == other.CountryOfManufacture &&
                TrackingNumber == other.TrackingNumber && Status == other.Status && PreselectedPackageType == other.PreselectedPackageType;
     }
@@ -111,8 +113,8 @@ public class ECommerceSendToPickPackageDto : IEquatable<ECommerceSendToPickPacka
     }
 
     /// <summary>
-    /// Matches the lists ignoring order: every item here must have an entry in otherItems with the
-    /// same Qty and Item id.
+    /// Matches the lists ignoring order: every item here must appear in otherItems as many times as
+    /// here, by Qty and Item id.
     /// </summary>
     public bool ItemsEquals(IList<ECommerceSendToPickPackageItemDto> otherItems)
     {
@@ -133,7 +135,8 @@ public class ECommerceSendToPickPackageDto : IEquatable<ECommerceSendToPickPacka
         {
             // Items whose Item is null match each other by their null id, as long as Qty also
             // matches.
-            if (!otherItems.Any(x => x.Qty == thisItem.Qty && x.Item?.Id == thisItem.Item?.Id))
+            if (otherItems.Count(x => x.Qty == thisItem.Qty && x.Item?.Id == thisItem.Item?.Id) !=
+                Items.Count(x => x.Qty == thisItem.Qty && x.Item?.Id == thisItem.Item?.Id))
             {
                 return false;
             }
@@ -152,10 +155,9 @@ public class ECommerceSendToPickPackageDto : IEquatable<ECommerceSendToPickPacka
         hashCode.Add(Length);
         hashCode.Add(Width);
         hashCode.Add(Height);
-        hashCode.Add(PackageCount);
-        hashCode.Add(PackageEntities);
+        hashCode.Add(PackageEntities?.Count);
         hashCode.Add(PackageType);
-        hashCode.Add(Items);
+        hashCode.Add(Items?.Count);
         hashCode.Add(CommodityDescription);
         hashCode.Add(CountryOfManufacture);
         hashCode.Add(TrackingNumber);

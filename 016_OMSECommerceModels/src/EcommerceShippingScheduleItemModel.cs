@@ -1,3 +1,4 @@
+using System.Globalization;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums;
@@ -109,8 +110,8 @@ public class EcommerceShippingScheduleItemModel : BaseDto, ITargetNotes
         if (!string.IsNullOrEmpty(ItemsInfoStr))
         {
             // A trailing ";" or a pair without a comma throws here, because long.Parse gets an
-            // empty string or row[1] is out of range. Parsing uses the current culture, so "1.5"
-            // can fail under a comma-decimal culture.
+            // empty string or row[1] is out of range. Quantities are parsed with the invariant
+            // culture, so "1.5" is read the same under any server culture.
             foreach (var model in ItemsInfoStr.Split(";"))
             {
                 var row = model.Split(",");
@@ -118,7 +119,7 @@ public class EcommerceShippingScheduleItemModel : BaseDto, ITargetNotes
                     new QtyModel
                     {
                         Id = long.Parse(row[0]),
-                        Qty = decimal.Parse(row[1])
+                        Qty = decimal.Parse(row[1], CultureInfo.InvariantCulture)
                     }
                 );
             }

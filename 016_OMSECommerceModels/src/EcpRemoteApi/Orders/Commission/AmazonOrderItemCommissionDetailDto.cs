@@ -12,15 +12,15 @@ namespace OMS.ECommerce.Models.EcpRemoteApi.Orders.Commission
     public class AmazonOrderItemCommissionDetailDto
     {
         /// <summary>
-        /// This shares order 20 with RefundTax and order 21 with the next property, so ordering
-        /// between each pair is not fixed by the index.
+        /// This takes order 13 and the next property order 14, so each has its own place
+        /// before the refund block.
         /// </summary>
-        [OrderAttribute(20)]
+        [OrderAttribute(13)]
         [ECommerceChannelCommissionType(ECommerceChannelCommissionType.None, 4)]
         [Description("Tax Amount")]
         public decimal? TaxAmount { get; set; }
 
-        [OrderAttribute(21)]
+        [OrderAttribute(14)]
         [ECommerceChannelCommissionType(ECommerceChannelCommissionType.None, 4)]
         [Description("Amount Tax Charge Back")]
         public decimal? AmountTaxChargeBack { get; set; }

@@ -26,7 +26,7 @@ public partial class BillOfLadingReport : XtraReport
         // pickup number for the whole document.
         var dataSource = DataSource as BillOfLadingDataSourceRow[];
 
-        if (dataSource != null)
+        if (dataSource != null && dataSource.Length > 0)
         {
             if (!string.IsNullOrEmpty(dataSource[0].Barcode))
             {

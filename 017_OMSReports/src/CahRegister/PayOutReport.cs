@@ -64,7 +64,7 @@ namespace OMS.Reports.CahRegister
             }
 
             var pbLogo = sender as XRPictureBox;
-            var logoStream = row.ImageStream ?? row.CompanyLogoStream;
+            var logoStream = row.ImageStream is { Length: > 0 } ? row.ImageStream : row.CompanyLogoStream;
             // The stream may already have been read for an earlier row or print pass, so it is
             // rewound before the length check and decoding.
             logoStream?.Seek(0, System.IO.SeekOrigin.Begin);

@@ -221,14 +221,19 @@ namespace OMS.Reports.ContainerLoadTracking
 
             this.xrHeaderTable.EndInit();
 
-            // The handlers are attached on every print of this report. Fixed widths keep the image
+            // The handlers are reattached on every print of this report, so each stays attached once. Fixed widths keep the image
             // column at 54 and the number column at 34 after other cells are removed.
+            this.xrTableCellImage.BeforePrint -= this.xrTableCellImage_BeforePrint;
             this.xrTableCellImage.BeforePrint += this.xrTableCellImage_BeforePrint;
+            this.xrTableCellImageTitle.BeforePrint -= this.xrTableCellImage_BeforePrint;
             this.xrTableCellImageTitle.BeforePrint += this.xrTableCellImage_BeforePrint;
 
+            this.xrTableCellNumber.BeforePrint -= this.xrTableCellNumber_BeforePrint;
             this.xrTableCellNumber.BeforePrint += this.xrTableCellNumber_BeforePrint;
+            this.xrTableCellNumberTitle.BeforePrint -= this.xrTableCellNumber_BeforePrint;
             this.xrTableCellNumberTitle.BeforePrint += this.xrTableCellNumber_BeforePrint;
 
+            this.pbItemImage.BeforePrint -= this.pbItemImage_BeforePrint;
             this.pbItemImage.BeforePrint += this.pbItemImage_BeforePrint;
             this.SetHebrew();
         }

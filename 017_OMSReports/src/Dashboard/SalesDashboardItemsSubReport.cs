@@ -187,7 +187,7 @@ namespace OMS.Reports.Dashboard
             }
 
             //make sure it has even value
-            table.BackColor = altColor;
+            table.BackColor = _isAltRow ? System.Drawing.Color.Transparent : altColor;
         }
     }
 }

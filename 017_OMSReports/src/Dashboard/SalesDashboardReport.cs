@@ -229,7 +229,7 @@ namespace OMS.Reports.Dashboard
             (source.HideCategory || source.CategoryItems.Count == 0).TryHideControls(sbSalesByCategory);
             (source.HideColors || source.ColorItems.Count == 0).TryHideControls(sbSalesByColor);
             (source.HideSizes || source.SizeItems.Count == 0).TryHideControls(sbSalesBySize);
-            (source.DraftSalesOrders.Count == 0).TryHideControls(sbDailyDraftSalesOrders);
+            (source.DailyDraftSalesOrdersItems.Count == 0).TryHideControls(sbDailyDraftSalesOrders);
             (source.DailyProcessedSalesOrdersItems.Count == 0).TryHideControls(sbDailyProcessedSalesOrders);
             (source.DailySalesItems.Count == 0).TryHideControls(sbDailySales);
             (source.DailyPaymentsItems.Count == 0).TryHideControls(sbDailyPayments);

@@ -22,6 +22,7 @@ namespace OMS.Reports.InventoryAdjustment
         {
             base.OnBeforePrint(e);
             xrMainTable.BeginInit();
+            xrHeaderTable.BeginInit();
             foreach (var tableRow in xrMainTable.Rows)
             {
                 var xrTableRow = tableRow as XRTableRow;
@@ -41,6 +42,7 @@ namespace OMS.Reports.InventoryAdjustment
                 }
             }
             xrMainTable.EndInit();
+            xrHeaderTable.EndInit();
         }
         private void pbItemImage_BeforePrint(object sender, CancelEventArgs e)
         {

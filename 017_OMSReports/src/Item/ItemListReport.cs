@@ -31,9 +31,13 @@ namespace OMS.Reports.Item
             {
                 subReport.HideImage = true;
             }
+            else
+            {
+                subReport.HideImage = false;
+            }
 
-            // Hide flags are only ever set to true here. None are cleared again, so a column
-            // hidden for one group stays hidden for the groups after it.
+            // Hide flags are cleared and set again for every row, so each group shows only
+            // its own hidden columns.
             HideColumns(subReport, currentReportSource?.ColumnsToHide);
 
             subReport.DataSource = dataSource;
@@ -45,6 +49,22 @@ namespace OMS.Reports.Item
         /// </summary>
         private void HideColumns(ItemListItemsSubReport reportSource, IEnumerable<string>? columnsToHide)
         {
+            reportSource.HideSKU = false;
+            reportSource.HideName = false;
+            reportSource.HideDescription = false;
+            reportSource.HideDepartment = false;
+            reportSource.HideBrand = false;
+            reportSource.HideCategory = false;
+            reportSource.HideInStock = false;
+            reportSource.HideFlags = false;
+            reportSource.HideAllocated = false;
+            reportSource.HideAvailableInStock = false;
+            reportSource.HideCost = false;
+            reportSource.HideLevelPriceA = false;
+            reportSource.HideLevelPriceB = false;
+            reportSource.HideLevelPriceC = false;
+            reportSource.HideSafetyStock = false;
+
             if (columnsToHide != null)
             {
                 foreach (var column in columnsToHide)

@@ -552,7 +552,7 @@ namespace OMS.Reports.ItemReceipt
             // A row with an image is 54 high, which matches the image column width. Otherwise the
             // row, its table and the table's parent are all reset to 28, because the parent
             // containers would otherwise keep the taller height from an earlier image row.
-            if (itemRow.ImageStream != null && itemRow.ImageStream.Length > 0 && !itemRow.IsHeader && ShowItemImage)
+            if (itemRow.ImageStream != null && itemRow.ImageStream.Length > 0 && !itemRow.IsHeader && ShowItemImage && FormBuilderFields.ShowItemImageColumn)
             {
                 tableRow.Height = 54;
             }

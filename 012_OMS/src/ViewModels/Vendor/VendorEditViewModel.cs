@@ -891,14 +891,13 @@ namespace OMS.ViewModels.Vendor
         }
 
         /// <summary>
-        /// Every search asks the server for at most 50 terms and ignores filter.Skip and Take. A
+        /// Every search asks the server for at most 50 terms, starting at filter.Skip. A
         /// first page replaces the list and later pages append to it. The return value reports
         /// whether anything came back, so paging can stop.
         /// </summary>
         private async Task<bool> SearchPaymentTermbyName(SearchFilterModel filter)
         {
-            // Because Skip is never sent, later pages may repeat the first page's results.
-            IList<PaymentTermDto> items = await _paymentTermService.Search(new SearchFilterModel { Search = filter.Search, Take = 50 });
+            IList<PaymentTermDto> items = await _paymentTermService.Search(new SearchFilterModel { Search = filter.Search, Skip = filter.Skip, Take = 50 });
 
             if (filter.Skip == 0)
             {

@@ -336,9 +336,9 @@ namespace OMS.ViewModels.SaleOrder.Managers
         var selectedOrderItemViewModels = saleOrderViewModel.OrderItems?.Where(x => x.Selected && !x.IsEmptyItem && x.InvoicedQty.GetValueOrDefault() < x.Ordered &&
                                !x.IsDropShip && !x.Consignment).ToList() ?? new List<SaleOrderItemViewModel>();
 
-        // The first pass over expenses filters only on ticked and non-empty lines.
+        // The first pass over expenses filters on ticked, non-empty, uninvoiced and non drop-ship lines.
         var selectedExpenseItemViewModels =
-            saleOrderViewModel.Expenses?.Where(x => x.Selected && !x.IsEmptyItem)
+            saleOrderViewModel.Expenses?.Where(x => x.Selected && !x.IsEmptyItem && x.InvoicedQty.GetValueOrDefault() < x.Ordered && !x.IsDropShip)
                 .ToList() ?? new List<SaleOrderItemExpenseItemViewModel>();
 
             if (selectedOrderItemViewModels.Count == 0 && selectedExpenseItemViewModels.Count == 0)

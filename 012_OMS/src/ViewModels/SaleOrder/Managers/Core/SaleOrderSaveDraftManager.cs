@@ -48,7 +48,6 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
     private readonly SaleOrderPrintService _saleOrderPrintService;
     private readonly MessageDialog _messageDialog;
     private readonly ViewParams _viewParams;
-    private bool _refusedForMissingCustomerPo;
     private string _saveCommandTag = "SaveCommandTag";
 
     public SaleOrderSaveDraftManager(
@@ -131,9 +130,8 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
             // afterwards.
             originalSaleOrderItems = originalSaleOrderItems.DeepClone();
 
-            // A failed save stops the quick save only when it was refused for a missing customer
-            // PO. Any other failure still falls through to the reload and the method returns true.
-            if (!await SaveQuoteInternal(true, skipEmailPayment: skipEmailPayment) && _refusedForMissingCustomerPo)
+            // Any refused save stops the quick save before the reload.
+            if (!await SaveQuoteInternal(true, skipEmailPayment: skipEmailPayment))
                 return false;
 
             await _saleOrderInitManager.Init(viewModel, viewModel.Model.Id, null, skipRefreshPayment);
@@ -218,10 +216,8 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
             if (readyToProcess)
                 viewModel.Model.Status = SaleOrderStatus.ReadyToProcess;
 
-            // Only a missing-PO refusal aborts here. Other failures go on to the quote-request
-            // step and the window still closes.
-            if (!await SaveQuoteInternal(false, OrderHoldOnReason.None, saleOrderRequestedSubStatus)
-                && _refusedForMissingCustomerPo)
+            // Any refused save aborts here, before the quote-request step and the window close.
+            if (!await SaveQuoteInternal(false, OrderHoldOnReason.None, saleOrderRequestedSubStatus))
                 return;
 
             //Save quote request if needed
@@ -253,10 +249,6 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
         bool skipEmailPayment = false)
     {
         var viewModel = GetViewModel();
-
-        // Reset on every call so that callers reading this flag after an await see the result of
-        // this save only, not an earlier refusal.
-        _refusedForMissingCustomerPo = false;
 
         viewModel.UpdateItemIndexes(); //Update all item indexes
         var saleOrderItems = _saleOrderUtilsManager.GetItemModels(); //Take all items
@@ -303,7 +295,6 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
         catch (RequestException ex) when (ex.HasError("CustomerPoRequired"))
         {
             // Customer requires a PO but user left CustomerPO blank.
-            _refusedForMissingCustomerPo = true;
             viewModel.Wait(false);
             _messageDialog.Show(ex.Message, MessageType.Error);
             return false;
@@ -328,7 +319,6 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
         // user-recoverable conditions (e.g. missing PO on a PO-required customer).
         if (responseModel?.OrderNotSaved == true && responseModel.ErrorKey == "CustomerPoRequired")
         {
-            _refusedForMissingCustomerPo = true;
             viewModel.Wait(false);
             _messageDialog.Show(responseModel.Errors?.FirstOrDefault() ??
                                "Customer PO is required for this customer. Please enter a PO number before saving.",

@@ -819,9 +819,8 @@ public partial class PointOfSaleViewModel
 
     private async Task<bool> SearchShippingMethodsByName(SearchFilterModel filter)
     {
-        // Only the search text is passed on, so every call fetches the same results whatever the
-        // Skip is; a later page appends the same items again.
-        var result = await _shippingMethodService.Search(new SearchFilterModel { Search = filter.Search });
+        // The search text and paging are passed on, so a later page appends the next items.
+        var result = await _shippingMethodService.Search(new SearchFilterModel { Search = filter.Search, Skip = filter.Skip, Take = filter.Take });
 
         var results = result as NameDto[] ?? result.ToArray();
         if (filter.Skip == 0)
@@ -872,14 +871,15 @@ public partial class PointOfSaleViewModel
                         window?.Back(false);
                     }
 
-                    // Not reached when an exception is thrown, so the catch leaves the busy state
-                    // on.
+                    // Not reached when an exception is thrown, so the catch clears the busy state
+                    // itself.
                     Wait(false);
                 }
                 catch (Exception ex)
                 {
                     window?.Back(false);
                     _logger.Warn($"DeleteOrder Exception {ex.Message} \n {ex.StackTrace}");
+                    Wait(false);
                     _navigationExplorer.ShowExceptionMessage(ex.Message);
                 }
             }

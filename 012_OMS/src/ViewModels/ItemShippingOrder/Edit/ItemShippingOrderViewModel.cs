@@ -611,11 +611,12 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
 
         private async Task<bool> SearchShippingMethodsByName(SearchFilterModel filter)
         {
-            // Only the search text is passed on, so Skip and Take from the filter are not sent for
-            // shipping methods.
+            // The search text and paging are passed on, so a later page appends the next items.
             var shippingMethods = await _shippingMethodService.Search(new SearchFilterModel
             {
-                Search = filter.Search
+                Search = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take
             });
             // Skip 0 starts a new search and replaces the list, while a later page is appended.
             // The return value tells the caller whether this page had any results.

@@ -217,6 +217,29 @@ public class PointOfSaleJobTests : IDisposable
     }
 
     /// <summary>
+    /// Voucher log (a payment's voucher opened by its id, not in search mode): the stored voucher's balance and number are
+    /// shown.
+    /// </summary>
+    [Fact]
+    public async Task Voucher_opened_by_its_id_shows_the_stored_voucher()
+    {
+        _http.RespondWith("{\"Model\":{\"Id\":12,\"Number\":\"V-12\",\"Amount\":25,\"Warehouse\":{\"Id\":1}}}")
+            .RespondWith("{\"Model\":true}").RespondWith("{\"Model\":true}");
+        var voucher = LaidViewModels.Lay<VoucherViewModel>();
+        typeof(VoucherViewModel).GetField("_voucherService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(voucher, new VoucherService(RemoteServiceTests.Client("PointOfSaleJobTests")));
+        typeof(VoucherViewModel).GetField("_transactions", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(voucher, new ObservableRangeCollection<OMS.Models.Shared.Vouchers.VoucherTransactionDto>());
+        voucher.Id = 12;
+
+        // The base start that follows the fill loads WPF, so only the fill before it is judged.
+        await Record.ExceptionAsync(() => (Task)typeof(VoucherViewModel).GetMethod("InitializeInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(voucher, null)!);
+
+        Assert.Equal(25m, voucher.Balance);
+        Assert.Equal("V-12", voucher.Number);
+    }
+
+    /// <summary>
     /// The campaign dialog's close reaches the order: a pick becomes its campaign; a skip, or an Accept with none picked on
     /// an order without one, leaves it (and so its discounts) as it was. The dialog and the input the service builds (the
     /// order's lines) load WPF, so the close is handed to the service's weighing of it.

@@ -51,6 +51,22 @@ public class CompanySettingsJobTests : IDisposable
         return viewModel;
     }
 
+    /// <summary>
+    /// The bank account serves only the cash register, so it is asked for only while the cash register is on.
+    /// </summary>
+    [Fact]
+    public void Bank_account_is_required_only_while_the_cash_register_is_on()
+    {
+        var model = new CompanySettingsDto();
+        var settings = WithModel<CompanySettingsEditViewModel, CompanySettingsDto>(model);
+        var rule = typeof(CompanySettingsEditViewModel).GetProperty(nameof(CompanySettingsEditViewModel.DefaultBankChartOfAccount))!
+            .GetCustomAttribute<OMS.ViewModels.Core.Attributes.RequiredRuleAttribute>()!;
+
+        Assert.Equal(ValidationResult.Successful, rule.Validate(settings, null));
+        model.SupportCashRegister = true;
+        Assert.Equal(ValidationResult.Fail, rule.Validate(settings, null));
+    }
+
     [Fact]
     public async Task Company_settings_start_builds_a_row_for_each_user_task_event_it_lists()
     {

@@ -70,11 +70,17 @@ public partial class TransferOrderEditViewModel
                     continue;
                 }
 
-                // One pending action per order item: a row already recorded in _actions keeps its
-                // first action and is not added again on a later save attempt.
+                // One pending action per order item: a row already recorded in _actions is not added
+                // again on a later save attempt; an unprocessed row's action takes its current quantity.
                 var addedAction = _actions.FirstOrDefault(x => x.ObjectId == item.Model.Id);
                 if (addedAction != null)
                 {
+                    if (!item.IsProcessed)
+                    {
+                        addedAction.Action = item.OriginalQty > item.Qty ? ActionType.DecreaseQty : ActionType.IncreaseQty;
+                        addedAction.NewQty = item.Qty.GetValueOrDefault();
+                    }
+
                     continue;
                 }
 

@@ -52,7 +52,6 @@ namespace OMS.ViewModels.Vendor
             _itemService = itemService;
             _navigationExplorer = navigationExplorer;
             _vendorItemGroupService = vendorItemGroupService;
-            this.Notes = new ObservableRangeCollection<OrderNoteModel>();
         }
 
         public DelegateCommand AddNewVendorItemGroupCommand
@@ -397,9 +396,8 @@ namespace OMS.ViewModels.Vendor
                 if (SelectedLinkedItemVendorModel.Id == null)
                 {
                     // A row with no Id fails when any other row in the parent list, with a
-                    // selection, has the same ItemId. The check compares this row's Model.ItemId,
-                    // not the selected model's ItemId.
-                    return ParentViewModel.Items.Where(x => x.SelectedLinkedItemVendorModel != null).Any(x => x.ItemId == ItemId && x != this) == false;
+                    // selection, has the same ItemId. The check compares the selected models' ItemIds.
+                    return ParentViewModel.Items.Where(x => x.SelectedLinkedItemVendorModel != null).Any(x => x.SelectedLinkedItemVendorModel.ItemId == SelectedLinkedItemVendorModel.ItemId && x != this) == false;
                 }
             }
             return true;

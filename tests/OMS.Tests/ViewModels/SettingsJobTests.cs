@@ -193,4 +193,25 @@ public class SettingsJobTests : IDisposable
 
         Assert.True(body.FindIndex(i => Calls(i, "Show")) > ups);
     }
+
+    [Fact]
+    public void A_morning_time_set_on_a_machine_with_a_German_culture_stays_a_morning_time()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+        try
+        {
+            var time = LaidViewModels.Lay<OMS.ViewModels.TimeViewModel>();
+
+            var error = Record.Exception(() => time.SetValue((TimeSpan?)new TimeSpan(9, 30, 0)));
+
+            Assert.True(error == null, $"setting 09:30 threw {error?.GetType().Name}");
+            Assert.True(time.IsAm, "09:30 was taken for PM");
+            Assert.Equal(new TimeSpan(9, 30, 0).TotalSeconds, time.AsSeconds());
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
 }

@@ -193,6 +193,23 @@ public class ShippingJobTests
         Assert.Equal([5L], JObject.Parse(call.RequestBody)["Ids"]!.Select(x => (long)x));
     }
 
+    [Fact]
+    public async Task Ship_order_list_shipping_method_lookup_asks_the_server_for_the_page_scrolled_to()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+        using var http = new HttpTest();
+        http.RespondWith("{\"Model\":[]}");
+        var list = LaidViewModels.Lay<OMS.ViewModels.ShipOrders.List.ShipOrdersListViewModel>();
+        Set(list, "_shippingMethodService", new OMS.Remote.Services.Dictionaries.ShippingMethodService(RemoteServiceTests.Client("ShippingJobTests")));
+
+        await Record.ExceptionAsync(() => (Task<bool>)typeof(OMS.ViewModels.ShipOrders.List.ShipOrdersListViewModel)
+            .GetMethod("SearchShippingMethodsByName", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(list, new object[] { new OMS.Domain.Models.Filter.SearchFilterModel { Search = "Gr", Skip = 50, Take = 50 } })!);
+
+        var body = JObject.Parse(Assert.Single(http.CallLog).RequestBody);
+        Assert.True((int?)body["Skip"] == 50 && (int?)body["Take"] == 50, $"the second page was asked as {body}");
+    }
+
     private static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(target, value);
 }

@@ -39,6 +39,7 @@ public class BulkSaveVendorCreditsUploadViewModel : EditViewModel
     private bool _processing;
     private bool _completed;
     private string _progressMessage;
+    private int _checkingState;
 
     public BulkSaveVendorCreditsUploadViewModel(IValidationManager validationManager, 
         ViewParams viewParams, 
@@ -218,11 +219,17 @@ public class BulkSaveVendorCreditsUploadViewModel : EditViewModel
     }
 
     /// <summary>
-    /// async void: exceptions from the status service end only the current poll. An earlier
-    /// ActionProgressModel is kept when the service returns null.
+    /// async void: exceptions from the status service end only the current poll, and a tick that
+    /// comes while a poll still runs is skipped. An earlier ActionProgressModel is kept when the
+    /// service returns null.
     /// </summary>
     private async void CheckState()
     {
+        if (System.Threading.Interlocked.Exchange(ref _checkingState, 1) == 1)
+        {
+            return;
+        }
+
         try
         {
             await CheckStateCore();
@@ -230,6 +237,10 @@ public class BulkSaveVendorCreditsUploadViewModel : EditViewModel
         catch (Exception)
         {
             // The next timer tick polls again.
+        }
+        finally
+        {
+            System.Threading.Interlocked.Exchange(ref _checkingState, 0);
         }
     }
 
@@ -291,8 +302,9 @@ public class BulkSaveVendorCreditsUploadViewModel : EditViewModel
             }
 
             // A missing status counts as not completed, so polling continues.
-            Completed = ActionProgressModel?.IsCompleted ?? false;
-            if (Completed)
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";

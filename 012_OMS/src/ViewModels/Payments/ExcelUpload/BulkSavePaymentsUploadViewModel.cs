@@ -292,8 +292,9 @@ public class BulkSavePaymentsUploadViewModel : EditViewModel
             }
 
             // A missing progress model counts as not completed, so polling continues.
-            Completed = ActionProgressModel?.IsCompleted ?? false;
-            if (Completed)
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
+            if (isCompleted)
             {
                 StopTimer();
 

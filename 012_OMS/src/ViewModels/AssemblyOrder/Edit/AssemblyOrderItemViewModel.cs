@@ -267,7 +267,7 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     }
 
     /// <summary>
-    /// Notes and descriptions exist only while an item is selected. With no item, Descriptions is
+    /// Notes and descriptions exist only while an item is selected. With no item, the notes are
     /// cleared.
     /// </summary>
     public void TryCreateNotes(IList<OrderNoteModel> notes)
@@ -290,7 +290,7 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
         }
         else
         {
-            Descriptions = null;
+            Model.Notes?.Clear();
         }
 
         RaisePropertyChanged(() => Notes);

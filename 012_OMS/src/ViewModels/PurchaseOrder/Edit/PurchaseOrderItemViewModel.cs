@@ -1594,7 +1594,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
             else
             {
-                Descriptions = null;
+                Model.Notes?.Clear();
             }
 
             RaisePropertyChanged(() => Notes);

@@ -1670,8 +1670,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			}
 			else
 			{
-				// With no item, this clears descriptions rather than notes.
-				Descriptions = null;
+				// With no item, the notes are cleared.
+				Model.Notes?.Clear();
 			}
 
 			RaisePropertyChanged(nameof(Notes));

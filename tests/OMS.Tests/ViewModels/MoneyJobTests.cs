@@ -35,6 +35,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Base;
+using OMS.Domain.Models.VendorCredit;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Dashboard;
 using OMS.ViewModels.Invoice.BulkPayments;
@@ -313,6 +314,23 @@ public class MoneyJobTests : IDisposable
 
         Assert.Same(rows, credit.Items);
         Assert.Equal(1, rows.Added);
+    }
+
+    [Fact]
+    public void VendorCredit_AGroupRowKeepsItsQuantityPerHeaderUnit()
+    {
+        // A row of 6 under a header of 3 is 2 per header unit; the header's next quantity multiplies that (3 -> 4 gives 8).
+        var header = LaidViewModels.Lay<VendorCreditGroupItemViewModel>();
+        typeof(EditViewModel<VendorCreditItemModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(header, new VendorCreditItemModel { Qty = 3 });
+        header.GroupItems = new List<VendorCreditGroupSubItemViewModel>();
+        var row = LaidViewModels.Lay<VendorCreditGroupSubItemViewModel>();
+        typeof(EditViewModel<VendorCreditItemModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(row, new VendorCreditItemModel { Qty = 6 });
+        row.HeaderItem = header;
+
+        // The credit's total, refreshed last, needs the whole editor, which is not laid here.
+        var error = Record.Exception(() => typeof(VendorCreditGroupSubItemViewModel).GetMethod("UpdateGroupInfo", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(row, null));
+
+        Assert.True(row.OrderedInGroup == 2, $"per header unit: {row.OrderedInGroup}; {error?.InnerException}");
     }
 
     /// <summary>The grid's rows, counting the batches added to them (a credit's lines are made by the container, which needs WPF).</summary>

@@ -66,4 +66,27 @@ public class SimpleWorkOrderPickTests : IDisposable
         Assert.EndsWith("/AssemblyJob/Load", Assert.Single(_http.CallLog).Request.Url.Path);
         Assert.Equal("Framing", job.Name);
     }
+
+    [Fact]
+    public void Removing_the_selected_job_selects_a_job_the_order_keeps()
+    {
+        // Items moved to a job go to the selected one, which must be a job the order still saves.
+        var order = LaidViewModels.Lay<SimpleWorkOrderEditViewModel>();
+        var first = LaidViewModels.Lay<SimpleWorkOrderJobViewModel>();
+        var second = LaidViewModels.Lay<SimpleWorkOrderJobViewModel>();
+        order.Jobs = new QuietJobs([first, second]);
+        order.SelectedJob = first;
+
+        order.RemoveJob(first);
+
+        Assert.True(order.SelectedJob == second, $"selected: {(order.SelectedJob == first ? "the removed job" : order.SelectedJob?.ToString() ?? "none")}");
+    }
+
+    /// <summary>The jobs, raising no change notice (the collection's own one names a WPF type, which does not load here).</summary>
+    private class QuietJobs(IEnumerable<SimpleWorkOrderJobViewModel> jobs) : OMS.Utils.ObservableRangeCollection<SimpleWorkOrderJobViewModel>(jobs)
+    {
+        protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+        }
+    }
 }

@@ -124,14 +124,29 @@ public class BulkShipShipOrdersViewModel : EditViewModel
 
         // Fire-and-forget: progress is read only through the status polling keyed by
         // ActionIdentifier, not from this call's result.
-        _shipOrderService.BulkShip(new BulkShipShipOrdersModel
+        RunBulkShipAsync(_shipOrderService.BulkShip(new BulkShipShipOrdersModel
         {
             Ids = InputModel,
             ActionIdentifier = ActionIdentifier,
             ChecklistLogs = _checklistLogs
-        }).Forget();
+        })).Forget();
 
         return Task.FromResult(true);
+    }
+
+    private async Task RunBulkShipAsync(Task bulkShipTask)
+    {
+        try
+        {
+            await bulkShipTask;
+        }
+        catch (Exception ex)
+        {
+            StopTimer();
+            Processing = false;
+            ProgressMessage = ex.Message;
+            throw;
+        }
     }
 
     private void StartTimer()

@@ -216,9 +216,10 @@ namespace OMS.ViewModels.Bill.List
           ProgressMessage = $"Bulk create bills: {CompletedItemsCount} of {AllItemsCount}";
         }
 
-        Completed = ActionProgressModel?.IsCompleted ?? false;
+        var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+        Completed = Completed || isCompleted;
 
-        if (Completed)
+        if (isCompleted)
         {
           StopTimer();
           ProgressMessage = "Operation Completed";

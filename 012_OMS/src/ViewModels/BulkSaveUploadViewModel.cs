@@ -221,9 +221,10 @@ namespace OMS.ViewModels
                 ProgressMessage = string.Format(ProgressMessageTemplate, CompletedItemsCount, AllItemsCount);
             }
 
-            Completed = ActionProgressModel?.IsCompleted ?? false;
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
 
-            if (Completed)
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";

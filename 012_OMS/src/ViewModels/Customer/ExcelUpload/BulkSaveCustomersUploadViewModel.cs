@@ -237,9 +237,10 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
 
             // A null progress model counts as not completed, so polling continues while the server
             // reports nothing yet.
-            Completed = ActionProgressModel?.IsCompleted ?? false;
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
 
-            if (Completed)
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";

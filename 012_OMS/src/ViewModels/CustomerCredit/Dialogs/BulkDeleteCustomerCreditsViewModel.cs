@@ -226,9 +226,10 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
                 }
 
                 // A missing status counts as not completed, so polling continues.
-                Completed = ActionProgressModel?.IsCompleted ?? false;
+                var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+                Completed = Completed || isCompleted;
 
-                if (Completed)
+                if (isCompleted)
                 {
                     StopTimer();
 

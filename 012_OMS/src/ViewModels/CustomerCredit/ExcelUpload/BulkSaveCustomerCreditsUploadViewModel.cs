@@ -286,9 +286,10 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
         }
 
         // A missing progress model counts as not completed.
-        Completed = ActionProgressModel?.IsCompleted ?? false;
+        var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+        Completed = Completed || isCompleted;
 
-        if (Completed)
+        if (isCompleted)
         {
             StopTimer();
 

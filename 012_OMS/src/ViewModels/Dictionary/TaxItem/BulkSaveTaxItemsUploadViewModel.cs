@@ -226,9 +226,10 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 				}
 
 				// A null progress model counts as not completed, so polling continues.
-				Completed = _actionProgressModel?.IsCompleted ?? false;
+				var isCompleted = _actionProgressModel?.IsCompleted ?? false;
+				Completed = Completed || isCompleted;
 
-				if (Completed)
+				if (isCompleted)
 				{
 					StopTimer();
 					ProgressMessage = "Operation Completed";

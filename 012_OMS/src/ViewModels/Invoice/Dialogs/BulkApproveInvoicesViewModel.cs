@@ -252,9 +252,10 @@ namespace OMS.ViewModels.Invoice.Dialogs
             }
 
 
-            Completed = ActionProgressModel?.IsCompleted ?? false;
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
 
-            if (Completed)
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";

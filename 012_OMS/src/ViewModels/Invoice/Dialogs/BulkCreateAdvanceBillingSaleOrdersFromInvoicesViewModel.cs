@@ -304,9 +304,10 @@ namespace OMS.ViewModels.Invoice.Dialogs
                 }
 
                 // A missing status record counts as not completed.
-                Completed = ActionProgressModel?.IsCompleted ?? false;
+                var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+                Completed = Completed || isCompleted;
 
-                if (Completed)
+                if (isCompleted)
                 {
                     StopTimer();
                     ProgressMessage = "Operation Completed";

@@ -272,10 +272,11 @@ public class BulkSaveInvoicesUploadViewModel : EditViewModel
                 ProgressMessage = $"Bulk create/update items: {CompletedItemsCount} of {AllItemsCount}";
             }
 
-            // A null status leaves Completed false, so polling continues.
-            Completed = ActionProgressModel?.IsCompleted == true;
+            // A null status counts as not completed, so polling continues.
+            var isCompleted = ActionProgressModel?.IsCompleted == true;
+            Completed = Completed || isCompleted;
 
-            if (Completed)
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";

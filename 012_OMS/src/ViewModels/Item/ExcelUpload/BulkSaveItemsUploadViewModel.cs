@@ -233,9 +233,10 @@ namespace OMS.ViewModels.Item.ExcelUpload
 
                 // A null model counts as not completed, so polling continues while the status is
                 // still missing.
-                Completed = ActionProgressModel?.IsCompleted ?? false;
+                var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+                Completed = Completed || isCompleted;
 
-                if (Completed)
+                if (isCompleted)
                 {
                     StopTimer();
                     ProgressMessage = "Operation Completed";

@@ -327,9 +327,10 @@ namespace OMS.ViewModels.PickOrder.Dialogs
 
             // A null progress model, before the server has registered the action, counts as not
             // completed, so polling continues.
-            Completed = ActionProgressModel?.IsCompleted ?? false;
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
 
-            if (Completed)
+            if (isCompleted)
             {
                 StopTimer();
 

@@ -244,10 +244,11 @@ public class BulkSavePurchaseOrdersUploadViewModel : EditViewModel
                 ProgressMessage = $"Bulk create Purchase Orders: {CompletedItemsCount} of {AllItemsCount}";
             }
 
-            // Completed is false whenever no status is known yet.
-            Completed = ActionProgressModel?.IsCompleted ?? false;
+            // A missing status counts as not completed.
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
 
-            if (Completed)
+            if (isCompleted)
             {
                 StopTimer();
 

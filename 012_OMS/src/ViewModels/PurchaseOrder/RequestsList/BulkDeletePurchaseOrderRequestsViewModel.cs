@@ -311,11 +311,11 @@ public class BulkDeletePurchaseOrderRequestsViewModel : EditViewModel
             ProgressMessage = $"Bulk delete Requests: {CompletedItemsCount} of {AllItemsCount}";
         }
 
-        // Completed is re-evaluated on every poll and becomes false again when no status is
-        // available.
-        Completed = ActionProgressModel?.IsCompleted ?? false;
+        // Completed stays set once Stop set it; a missing status counts as not completed.
+        var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+        Completed = Completed || isCompleted;
 
-        if (Completed)
+        if (isCompleted)
         {
             StopTimer();
             ProgressMessage = "Operation Completed";
@@ -324,7 +324,7 @@ public class BulkDeletePurchaseOrderRequestsViewModel : EditViewModel
 
     /// <summary>
     /// Sets Completed only after the cancel call returns, and does not stop the timer; the next
-    /// poll still runs and can reset Completed from the server status.
+    /// poll still runs and keeps Completed set.
     /// </summary>
     private async void StopAction()
     {

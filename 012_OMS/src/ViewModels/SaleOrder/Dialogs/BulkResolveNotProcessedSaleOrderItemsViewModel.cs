@@ -331,21 +331,23 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
 
             // Which stages must finish depends on the action: adjustments only, reservation only,
             // or otherwise both.
+            bool isCompleted;
             if (BulkProcessSaleOrderItemsAction == BulkProcessSaleOrderItemsAction.CreateAdjustments)
             {
-                Completed = AdjustmentActionProgressModel?.IsCompleted ?? false;
+                isCompleted = AdjustmentActionProgressModel?.IsCompleted ?? false;
             }
             else if (BulkProcessSaleOrderItemsAction == BulkProcessSaleOrderItemsAction.UseInStock)
             {
-                Completed = SaleOrderActionProgressModel?.IsCompleted ?? false;
+                isCompleted = SaleOrderActionProgressModel?.IsCompleted ?? false;
             }
             else
             {
-                Completed = (SaleOrderActionProgressModel?.IsCompleted ?? false) &&
-                            (AdjustmentActionProgressModel?.IsCompleted ?? false);
+                isCompleted = (SaleOrderActionProgressModel?.IsCompleted ?? false) &&
+                              (AdjustmentActionProgressModel?.IsCompleted ?? false);
             }
 
-            if (Completed)
+            Completed = Completed || isCompleted;
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";

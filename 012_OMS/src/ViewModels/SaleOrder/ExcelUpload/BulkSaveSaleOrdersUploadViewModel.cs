@@ -287,8 +287,9 @@ public class BulkSaveSaleOrdersUploadViewModel : EditViewModel
 				AllItemsCount = ActionProgressModel.AllTransactionCount;
 				ProgressMessage = $"Bulk create/update sale orders: {CompletedItemsCount} of {AllItemsCount}";
 			}
-			Completed = ActionProgressModel?.IsCompleted ?? false;
-			if (Completed)
+			var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+			Completed = Completed || isCompleted;
+			if (isCompleted)
 			{
 				StopTimer();
 				ProgressMessage = "Operation Completed";

@@ -229,8 +229,9 @@ namespace OMS.ViewModels.SaleOrder.List.Dialogs
             }
 
             // A missing progress model counts as not completed, so polling continues.
-            Completed = ActionProgressModel?.IsCompleted ?? false;
-            if (Completed)
+            var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+            Completed = Completed || isCompleted;
+            if (isCompleted)
             {
                 StopTimer();
                 ProgressMessage = "Operation Completed";

@@ -242,8 +242,9 @@ namespace OMS.ViewModels.Item.Dimensions
                 }
 
                 // A missing progress model counts as not completed, so polling goes on.
-                _completed = ActionProgressModel?.IsCompleted ?? false;
-                if (_completed)
+                var isCompleted = ActionProgressModel?.IsCompleted ?? false;
+                _completed = _completed || isCompleted;
+                if (isCompleted)
                 {
                     this.StopTimer();
                     ProgressMessage = "Operation Completed";

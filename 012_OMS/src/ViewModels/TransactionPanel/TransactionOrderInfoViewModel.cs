@@ -610,22 +610,22 @@ namespace OMS.ViewModels.TransactionPanel
             ParentViewModel.Wait(true);
             try
             {
-            // The quote request is found by the id of the grandparent view model, which is the
-            // sale order. When there is no request, nothing is rejected, but the view still
-            // reloads.
-            long? quoteId = await _quotingService.GetQuoteRequestIdBySoId(ParentViewModel.ParentViewModel.Id);
-            if (quoteId != null)
-            {
-                // The rejection is sent with an empty reason.
-                await _quotingService.RejectQuoteRequestById(quoteId.Value, string.Empty);
-            }
+                // The quote request is found by the id of the grandparent view model, which is the
+                // sale order. When there is no request, nothing is rejected, but the view still
+                // reloads.
+                long? quoteId = await _quotingService.GetQuoteRequestIdBySoId(ParentViewModel.ParentViewModel.Id);
+                if (quoteId != null)
+                {
+                    // The rejection is sent with an empty reason.
+                    await _quotingService.RejectQuoteRequestById(quoteId.Value, string.Empty);
+                }
             }
             finally
             {
-            ParentViewModel.Wait(false);
-            // The page is reloaded after the busy state ends so the quoting status shown matches
-            // the server.
-            await ParentViewModel.ParentViewModel.ReInit();
+                ParentViewModel.Wait(false);
+                // The page is reloaded after the busy state ends so the quoting status shown matches
+                // the server.
+                await ParentViewModel.ParentViewModel.ReInit();
             }
         }
     }

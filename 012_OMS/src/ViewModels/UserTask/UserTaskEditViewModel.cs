@@ -881,94 +881,94 @@ namespace OMS.ViewModels.UserTask
 
             try
             {
-            //Save the Line Items to Model to prepare for Saving
-            Model.LineItemsIds = SelectedItems.Select(x => x.LineItem.Id.Value).ToArray();
-            // Copies the view state into the model. Only free items that have a selected item with
-            // an Id are saved.
-            Model.AssignedUserId = SelectedUser?.Id;
-            Model.ItemIds = Items.Where(x => x.SelectedItem?.Id.HasValue == true).Select(x => x.SelectedItem.Id.Value).ToArray();
+                //Save the Line Items to Model to prepare for Saving
+                Model.LineItemsIds = SelectedItems.Select(x => x.LineItem.Id.Value).ToArray();
+                // Copies the view state into the model. Only free items that have a selected item with
+                // an Id are saved.
+                Model.AssignedUserId = SelectedUser?.Id;
+                Model.ItemIds = Items.Where(x => x.SelectedItem?.Id.HasValue == true).Select(x => x.SelectedItem.Id.Value).ToArray();
 
-            // For Production tasks, the TaskEntity already on the model is kept as it is.
-            if (Model.EntityType != UserTaskEntityType.Production)
-            {
-                if (SelectedEntity == null)
+                // For Production tasks, the TaskEntity already on the model is kept as it is.
+                if (Model.EntityType != UserTaskEntityType.Production)
                 {
-                    Model.TaskEntity = null;
-                }
-                else
-                {
-                    Model.TaskEntity = new NameDto
+                    if (SelectedEntity == null)
                     {
-                        Id = SelectedEntity.Id,
-                        Name = SelectedEntity.Name
-                    };
-                }
-            }
-
-            // Only applies to a saved task that has just been moved to Completed during this edit.
-            // The busy indicator is cleared first, and turned back on if the coordinator does not
-            // handle the request.
-            if (Id.HasValue
-                && Model.Status == UserTaskStatus.Completed
-                && _originalStatus != UserTaskStatus.Completed)
-            {
-                Wait(false);
-
-                var completionResult = await _completionCoordinator.TryCompleteWithTransition(Model);
-                // Handled but not completed means the completion did not go through. The method
-                // returns false and the window stays open. Handled and completed skips the normal
-                // save entirely.
-                if (completionResult.Handled)
-                {
-                    if (!completionResult.Completed)
+                        Model.TaskEntity = null;
+                    }
+                    else
                     {
-                        return false;
+                        Model.TaskEntity = new NameDto
+                        {
+                            Id = SelectedEntity.Id,
+                            Name = SelectedEntity.Name
+                        };
+                    }
+                }
+
+                // Only applies to a saved task that has just been moved to Completed during this edit.
+                // The busy indicator is cleared first, and turned back on if the coordinator does not
+                // handle the request.
+                if (Id.HasValue
+                    && Model.Status == UserTaskStatus.Completed
+                    && _originalStatus != UserTaskStatus.Completed)
+                {
+                    Wait(false);
+
+                    var completionResult = await _completionCoordinator.TryCompleteWithTransition(Model);
+                    // Handled but not completed means the completion did not go through. The method
+                    // returns false and the window stays open. Handled and completed skips the normal
+                    // save entirely.
+                    if (completionResult.Handled)
+                    {
+                        if (!completionResult.Completed)
+                        {
+                            return false;
+                        }
+
+                        IsCollapsed = !EditfromList;
+                        _userTaskAlertProvider.CheckState();
+                        await ReturnToList();
+                        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = true });
+                        return true;
                     }
 
-                    IsCollapsed = !EditfromList;
-                    _userTaskAlertProvider.CheckState();
-                    await ReturnToList();
-                    NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = true });
-                    return true;
+                    Wait(true);
                 }
 
-                Wait(true);
-            }
+                var result = await _userTaskService.Save(Model, createSo);
 
-            var result = await _userTaskService.Save(Model, createSo);
+                // The service returns the Id, which for a new task is the first one it has. Notes and
+                // attachments need this Id, so they are saved after it.
+                Model.Id = result.UserTaskId;
 
-            // The service returns the Id, which for a new task is the first one it has. Notes and
-            // attachments need this Id, so they are saved after it.
-            Model.Id = result.UserTaskId;
+                await _notesFactory.SaveDefaultNote(MainNote, Model.Id); //Save the default note
+                await _notesFactory.SaveUnattachedNotes(Model.Id);
 
-            await _notesFactory.SaveDefaultNote(MainNote, Model.Id); //Save the default note
-            await _notesFactory.SaveUnattachedNotes(Model.Id);
+                await UploadAttachedQueue(Model.Id);
 
-            await UploadAttachedQueue(Model.Id);
+                Wait(false);
 
-            Wait(false);
+                IsCollapsed = !EditfromList;
 
-            IsCollapsed = !EditfromList;
+                await ReturnToList();
 
-            await ReturnToList();
+                if (result.SaleOrderId.HasValue)
+                {
+                    // The sales order screen reads its Id from the shared view parameters, so the Id
+                    // must be set before that screen is shown.
+                    ViewParams[ViewParamsDefaultKeys.Id] = result.SaleOrderId;
 
-            if (result.SaleOrderId.HasValue)
-            {
-                // The sales order screen reads its Id from the shared view parameters, so the Id
-                // must be set before that screen is shown.
-                ViewParams[ViewParamsDefaultKeys.Id] = result.SaleOrderId;
+                    _navigationExplorer.ShowSaleOrder();
+                }
 
-                _navigationExplorer.ShowSaleOrder();
-            }
+                // Tells other screens to reload their tasks.
+                Messenger.Send(EventMessageTypes.ReloadTask, true);
 
-            // Tells other screens to reload their tasks.
-            Messenger.Send(EventMessageTypes.ReloadTask, true);
+                _userTaskAlertProvider.CheckState();
 
-            _userTaskAlertProvider.CheckState();
+                NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = true });
 
-            NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = true });
-
-            return true;
+                return true;
             }
             finally
             {

@@ -648,135 +648,135 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         Wait();
         try
         {
-        // Bulk means more than one order. E-mailing below only runs for a single order.
-        bool isBulkPrint = selectedItemIds.Count > 1;
-        PointOfSaleTransactionCompletedDialogResultModel dialogResult = null;
-        int copiesCount = 1;
-        // The print type dialog reads these view parameters to decide which document types it
-        // offers, so they must be set before the dialog is shown.
-        ViewParams["ContainsReturn"] = selectedItems.Any((x) => x.ContainsReturn);
-        ViewParams["FullReturn"] = selectedItems.All((x) => x.FullReturn);
-        ViewParams["IsBulkPrint"] = isBulkPrint;
+            // Bulk means more than one order. E-mailing below only runs for a single order.
+            bool isBulkPrint = selectedItemIds.Count > 1;
+            PointOfSaleTransactionCompletedDialogResultModel dialogResult = null;
+            int copiesCount = 1;
+            // The print type dialog reads these view parameters to decide which document types it
+            // offers, so they must be set before the dialog is shown.
+            ViewParams["ContainsReturn"] = selectedItems.Any((x) => x.ContainsReturn);
+            ViewParams["FullReturn"] = selectedItems.All((x) => x.FullReturn);
+            ViewParams["IsBulkPrint"] = isBulkPrint;
 
-        DialogControl<object> dialog = new DialogControl<object>(typeof(PosPrintTypeSelectionDialog));
-        object result = await dialog.ShowDialog<object>(SelectedModel.Amount < 0, OMS.Resources.Dictionary.t_Print);
+            DialogControl<object> dialog = new DialogControl<object>(typeof(PosPrintTypeSelectionDialog));
+            object result = await dialog.ShowDialog<object>(SelectedModel.Amount < 0, OMS.Resources.Dictionary.t_Print);
 
-        if (result is PointOfSaleTransactionCompletedDialogResultModel resultModel)
-        {
-            dialogResult = resultModel;
-            // A copies count of zero is treated as one copy.
-            copiesCount = resultModel.CopiesCount == 0 ? 1 : resultModel.CopiesCount;
-        }
-
-        if (dialogResult != null && dialogResult.ToPrint.Any())
-        {
-            if(dialogResult.ToPrint.Contains(OrderPrintDialogTypes.GiftReceipt))
+            if (result is PointOfSaleTransactionCompletedDialogResultModel resultModel)
             {
-                await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, selectedItemIds, null, true, copiesCount, true);
+                dialogResult = resultModel;
+                // A copies count of zero is treated as one copy.
+                copiesCount = resultModel.CopiesCount == 0 ? 1 : resultModel.CopiesCount;
             }
 
-            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Receipt))
+            if (dialogResult != null && dialogResult.ToPrint.Any())
             {
-                await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, selectedItemIds, null, false, copiesCount, true);
-            }
-            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PickList))
-            {
-                // Pick lists, invoices and packing slips skip orders that are full returns. When
-                // every selected order is a full return, the list passed on is empty.
-                var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-                await _pickOrderPrintService.PrintReportBySaleOrderIds(null, notFullReturnSaleOrderIds, copiesCount: copiesCount);
-            }
-            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderPdf))
-            {
-                await _saleOrderPrintService.PrintReport(null, selectedItemIds, false, false, copiesCount, isShippedTabMenu);
-            }
-            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Invoice))
-            {
-                var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-                await _invoicePrintService.PrintInvoicesBySaleOrderIds(null, notFullReturnSaleOrderIds, false, copiesCount, isShippedTabMenu);
-            }
-            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PackingSlip))
-            {
-                var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-                await _shipOrderPrintService.PrintReportBySaleOrderIds(null, notFullReturnSaleOrderIds, false, true, null, false, false, false, copiesCount, isShippedTabMenu);
-            }
-            if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.CustomerCredit))
-            {
-                // Customer credits are printed for every order that contains any return, not only
-                // full returns.
-                var fullReturnSaleOrderIds = selectedItems.Where(x => x.ContainsReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-                await _customerCreditPrintService.PrintReportBySaleOrderReturns(null, fullReturnSaleOrderIds, true, false, copiesCount);
-            }
-        }
-
-        if (!isBulkPrint && dialogResult is { ToEmail.Count: > 0 } && SelectedModel != null)
-        {
-            // Falls back to 0 when the focused row has no id.
-            long saleOrderId = SelectedModel?.Id ?? 0;
-            var attachments = new List<string>();
-            var hasAttachments = false;
-
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Receipt))
-            {
-                string file = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderId }, null, $"{SelectedModel.OrderNumber}_Receipt.pdf", isGiftReceipt: false);
-                attachments.Add(file);
-                hasAttachments = true;
-            }
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderPdf))
-            {
-                string file = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderId }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf");
-                attachments.Add(file);
-                hasAttachments = true;
-            }
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.GiftReceipt))
-            {
-                string file = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderId }, null, $"{SelectedModel.OrderNumber}_GiftCardReceipt.pdf", isGiftReceipt: true);
-                attachments.Add(file);
-                hasAttachments = true;
-            }
-            // The pick list is attached only when the order has walk-in items. The check runs even
-            // when no pick list was requested.
-            bool hasWalkInItems = await _saleOrderService.HasWalkInItems(SelectedModel?.Id);
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PickList) && hasWalkInItems)
-            {
-                string file = await _pickOrderPrintService.CreateReportBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_PickList.pdf", false, true);
-                attachments.Add(file);
-                hasAttachments = true;
-            }
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlip))
-            {
-                string file = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_PackingSlip.pdf");
-                attachments.Add(file);
-                hasAttachments = true;
-            }
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Invoice))
-            {
-                string file = await _invoicePrintService.CreateInvoiceBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_Invoice.pdf", false);
-                attachments.Add(file);
-                hasAttachments = true;
-            }
-            if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.CustomerCredit))
-            {
-                var customerCredit = await _customerCreditService.LoadBySaleOrderReturn(saleOrderId, OrderLoadType.AllReturn);
-                if (customerCredit != null)
+                if(dialogResult.ToPrint.Contains(OrderPrintDialogTypes.GiftReceipt))
                 {
-                    string file = await _customerCreditPrintService.CreateReport($"{SelectedModel.OrderNumber}_CustomerCredit.pdf", null, new BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel>
-                    {
-                        Model = customerCredit,
-                        Items = customerCredit.OrderItems
-                    }, true);
-                    attachments.Add(file);
-                    hasAttachments = true;
+                    await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, selectedItemIds, null, true, copiesCount, true);
+                }
+
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Receipt))
+                {
+                    await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, selectedItemIds, null, false, copiesCount, true);
+                }
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PickList))
+                {
+                    // Pick lists, invoices and packing slips skip orders that are full returns. When
+                    // every selected order is a full return, the list passed on is empty.
+                    var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+                    await _pickOrderPrintService.PrintReportBySaleOrderIds(null, notFullReturnSaleOrderIds, copiesCount: copiesCount);
+                }
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderPdf))
+                {
+                    await _saleOrderPrintService.PrintReport(null, selectedItemIds, false, false, copiesCount, isShippedTabMenu);
+                }
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Invoice))
+                {
+                    var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+                    await _invoicePrintService.PrintInvoicesBySaleOrderIds(null, notFullReturnSaleOrderIds, false, copiesCount, isShippedTabMenu);
+                }
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PackingSlip))
+                {
+                    var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+                    await _shipOrderPrintService.PrintReportBySaleOrderIds(null, notFullReturnSaleOrderIds, false, true, null, false, false, false, copiesCount, isShippedTabMenu);
+                }
+                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.CustomerCredit))
+                {
+                    // Customer credits are printed for every order that contains any return, not only
+                    // full returns.
+                    var fullReturnSaleOrderIds = selectedItems.Where(x => x.ContainsReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+                    await _customerCreditPrintService.PrintReportBySaleOrderReturns(null, fullReturnSaleOrderIds, true, false, copiesCount);
                 }
             }
 
-            // If nothing was attached, no e-mail is sent. This happens when only a customer credit
-            // was chosen and none exists for the order.
-            if (hasAttachments)
+            if (!isBulkPrint && dialogResult is { ToEmail.Count: > 0 } && SelectedModel != null)
             {
-                await _saleOrderPrintService.SendEmailFromList(SelectedModel.Id, SelectedModel.CustomerId, attachments);
+                // Falls back to 0 when the focused row has no id.
+                long saleOrderId = SelectedModel?.Id ?? 0;
+                var attachments = new List<string>();
+                var hasAttachments = false;
+
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Receipt))
+                {
+                    string file = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderId }, null, $"{SelectedModel.OrderNumber}_Receipt.pdf", isGiftReceipt: false);
+                    attachments.Add(file);
+                    hasAttachments = true;
+                }
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderPdf))
+                {
+                    string file = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderId }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf");
+                    attachments.Add(file);
+                    hasAttachments = true;
+                }
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.GiftReceipt))
+                {
+                    string file = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderId }, null, $"{SelectedModel.OrderNumber}_GiftCardReceipt.pdf", isGiftReceipt: true);
+                    attachments.Add(file);
+                    hasAttachments = true;
+                }
+                // The pick list is attached only when the order has walk-in items. The check runs even
+                // when no pick list was requested.
+                bool hasWalkInItems = await _saleOrderService.HasWalkInItems(SelectedModel?.Id);
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PickList) && hasWalkInItems)
+                {
+                    string file = await _pickOrderPrintService.CreateReportBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_PickList.pdf", false, true);
+                    attachments.Add(file);
+                    hasAttachments = true;
+                }
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlip))
+                {
+                    string file = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_PackingSlip.pdf");
+                    attachments.Add(file);
+                    hasAttachments = true;
+                }
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Invoice))
+                {
+                    string file = await _invoicePrintService.CreateInvoiceBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_Invoice.pdf", false);
+                    attachments.Add(file);
+                    hasAttachments = true;
+                }
+                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.CustomerCredit))
+                {
+                    var customerCredit = await _customerCreditService.LoadBySaleOrderReturn(saleOrderId, OrderLoadType.AllReturn);
+                    if (customerCredit != null)
+                    {
+                        string file = await _customerCreditPrintService.CreateReport($"{SelectedModel.OrderNumber}_CustomerCredit.pdf", null, new BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel>
+                        {
+                            Model = customerCredit,
+                            Items = customerCredit.OrderItems
+                        }, true);
+                        attachments.Add(file);
+                        hasAttachments = true;
+                    }
+                }
+
+                // If nothing was attached, no e-mail is sent. This happens when only a customer credit
+                // was chosen and none exists for the order.
+                if (hasAttachments)
+                {
+                    await _saleOrderPrintService.SendEmailFromList(SelectedModel.Id, SelectedModel.CustomerId, attachments);
+                }
             }
-        }
         }
         finally
         {

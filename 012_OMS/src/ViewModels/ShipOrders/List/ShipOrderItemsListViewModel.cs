@@ -107,20 +107,20 @@ public class ShipOrderItemsListViewModel : ListViewModel<ShipOrderItemListDto, S
 		try
 		{
 
-		// The date range is validated only when a date range is required.
-		this.ListFilterDateRange.DisabledValidation = !DateRangeRequired;
-		await this.ListFilterDateRange.Initialize();
+			// The date range is validated only when a date range is required.
+			this.ListFilterDateRange.DisabledValidation = !DateRangeRequired;
+			await this.ListFilterDateRange.Initialize();
 
-		var companySettings = await _companySettingsProvider.Get();
-		// The store search reads this flag, so warehouse-type stores are left out of the dropdown
-		// unless the company setting shows them.
-		ExcludeWarehouseTypeStores = !companySettings.ShowWarehouseTypeStoreInStoreDropdown;
+			var companySettings = await _companySettingsProvider.Get();
+			// The store search reads this flag, so warehouse-type stores are left out of the dropdown
+			// unless the company setting shows them.
+			ExcludeWarehouseTypeStores = !companySettings.ShowWarehouseTypeStoreInStoreDropdown;
 
-		await base.InitializeInternal();
+			await base.InitializeInternal();
 
-		// Raised again after the base initialization so the status selector shows the current
-		// value.
-		this.RaisePropertyChanged(() => Status);
+			// Raised again after the base initialization so the status selector shows the current
+			// value.
+			this.RaisePropertyChanged(() => Status);
 
 		}
 		finally

@@ -352,38 +352,38 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 this.Wait(true);
                 try
                 {
-                // Items are loaded with transfer units of measure and against the source
-                // warehouse, so stock figures refer to where goods leave.
-                var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = ids, UomType = UnitOfMeasureBusinessObjectType.TransferOrder, WarehouseId = WarehouseFrom.Id});
-                var newItems = new List<TransferOrderItemViewModel>();
+                    // Items are loaded with transfer units of measure and against the source
+                    // warehouse, so stock figures refer to where goods leave.
+                    var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = ids, UomType = UnitOfMeasureBusinessObjectType.TransferOrder, WarehouseId = WarehouseFrom.Id});
+                    var newItems = new List<TransferOrderItemViewModel>();
 
-                foreach (var item in items)
-                {
-                    var vm = DependencyLocatorBase.Resolve<TransferOrderItemViewModel>();
+                    foreach (var item in items)
+                    {
+                        var vm = DependencyLocatorBase.Resolve<TransferOrderItemViewModel>();
                     
-                    vm.ParentViewModel = this;
-                    // Each row is initialized and its item set before insertion, so the grid never
-                    // shows a half-filled row.
-                    await vm.Initialize();
-                    await vm.SetItemInternal(item, false, true);
+                        vm.ParentViewModel = this;
+                        // Each row is initialized and its item set before insertion, so the grid never
+                        // shows a half-filled row.
+                        await vm.Initialize();
+                        await vm.SetItemInternal(item, false, true);
                     
-                    newItems.Add(vm);
-                }
+                        newItems.Add(vm);
+                    }
 
-                // New rows go just before the empty entry row so that row stays last; without one
-                // they are appended.
-                var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+                    // New rows go just before the empty entry row so that row stays last; without one
+                    // they are appended.
+                    var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
                 
-                if (emptyItem != null)
-                {
-                    var insertIndex = OrderItems.IndexOf(emptyItem);
+                    if (emptyItem != null)
+                    {
+                        var insertIndex = OrderItems.IndexOf(emptyItem);
                     
-                    OrderItems.InsertRange(newItems, insertIndex);
-                }
-                else
-                {
-                    OrderItems.AddRange(newItems);
-                }
+                        OrderItems.InsertRange(newItems, insertIndex);
+                    }
+                    else
+                    {
+                        OrderItems.AddRange(newItems);
+                    }
                 
                 }
                 finally

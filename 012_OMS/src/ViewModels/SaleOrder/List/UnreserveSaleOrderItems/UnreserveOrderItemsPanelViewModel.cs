@@ -106,60 +106,60 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
             Wait(true);
             try
             {
-            // Only selected lines with a positive quantity are sent; a selected line whose
-            // quantity is null or zero is left out without notice.
-            var items = Items.Where(x => x.Selected && x.UnreservedQty != null && x.UnreservedQty > 0).ToList();
+                // Only selected lines with a positive quantity are sent; a selected line whose
+                // quantity is null or zero is left out without notice.
+                var items = Items.Where(x => x.Selected && x.UnreservedQty != null && x.UnreservedQty > 0).ToList();
 
-            var unreservedItems = new List<long>();
+                var unreservedItems = new List<long>();
 
-            // Sale order lines and transfer order lines in the same selection are sent in two
-            // separate calls, and the returned ids are combined.
-            if (items.Any(s => s.Model.BusinessObjectType == BusinessObjectType.SaleOrderItem))
-            {
-                // Only sale order lines carry PartialUnReserveInventoryLocations; the transfer
-                // contract below leaves it unset.
-                var orderItems = items.Where(s => s.Model.BusinessObjectType == BusinessObjectType.SaleOrderItem).Select(s => new UnReserveOrderItemContract
+                // Sale order lines and transfer order lines in the same selection are sent in two
+                // separate calls, and the returned ids are combined.
+                if (items.Any(s => s.Model.BusinessObjectType == BusinessObjectType.SaleOrderItem))
                 {
-                    SaleOrderItemId = s.Model.Id,
-                    UnReserveQty = s.UnreservedQty,
-                    PickOrderId = s.PickOrderId,
-                    PartialUnReserveInventoryLocations = s.SuggestedLocations,
-                    UnitOfMeasureId = s.Model.UnitOfMeasureId,
-                    Action = s.Action
-
-                }).ToList();
-                unreservedItems = await _saleOrderItemService.UnReserveSaleOrderItems(orderItems);
-            }
-            if (items.Any(s => s.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem))
-            {
-                var orderItems = items.Where(s => s.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem)
-                    .Select(s => new UnReserveOrderItemContract
+                    // Only sale order lines carry PartialUnReserveInventoryLocations; the transfer
+                    // contract below leaves it unset.
+                    var orderItems = items.Where(s => s.Model.BusinessObjectType == BusinessObjectType.SaleOrderItem).Select(s => new UnReserveOrderItemContract
                     {
-                        TransferOrderItemId = s.Model.Id,
+                        SaleOrderItemId = s.Model.Id,
                         UnReserveQty = s.UnreservedQty,
                         PickOrderId = s.PickOrderId,
+                        PartialUnReserveInventoryLocations = s.SuggestedLocations,
                         UnitOfMeasureId = s.Model.UnitOfMeasureId,
                         Action = s.Action
 
                     }).ToList();
-                unreservedItems.AddRange(await _transferOrderItemService.UnReserveTransferOrderItems(orderItems));
-            }
+                    unreservedItems = await _saleOrderItemService.UnReserveSaleOrderItems(orderItems);
+                }
+                if (items.Any(s => s.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem))
+                {
+                    var orderItems = items.Where(s => s.Model.BusinessObjectType == BusinessObjectType.TransferOrderItem)
+                        .Select(s => new UnReserveOrderItemContract
+                        {
+                            TransferOrderItemId = s.Model.Id,
+                            UnReserveQty = s.UnreservedQty,
+                            PickOrderId = s.PickOrderId,
+                            UnitOfMeasureId = s.Model.UnitOfMeasureId,
+                            Action = s.Action
 
-            // The caller reads the result from ViewParams under "ResultModel", so it must be set
-            // before base.Save() closes the panel. When nothing qualified, UnreservedOrderItems is
-            // an empty list.
-            ViewParams["ResultModel"] = new UnreserveSaleOrderItemsResult
-                                        {
-                                            PickOrderId = Model.PickOrderId,
-                                            ActionsManagerNextAction = Model.ActionsManagerNextAction,
-                                            ForceSave = Model.ForceSave,
-                                            UnreservedOrderItems = unreservedItems
-                                        };
+                        }).ToList();
+                    unreservedItems.AddRange(await _transferOrderItemService.UnReserveTransferOrderItems(orderItems));
+                }
+
+                // The caller reads the result from ViewParams under "ResultModel", so it must be set
+                // before base.Save() closes the panel. When nothing qualified, UnreservedOrderItems is
+                // an empty list.
+                ViewParams["ResultModel"] = new UnreserveSaleOrderItemsResult
+                                            {
+                                                PickOrderId = Model.PickOrderId,
+                                                ActionsManagerNextAction = Model.ActionsManagerNextAction,
+                                                ForceSave = Model.ForceSave,
+                                                UnreservedOrderItems = unreservedItems
+                                            };
             }
             finally
             {
-            // Wait(false) runs even if either service call throws, so the busy state is cleared.
-            Wait(false);
+                // Wait(false) runs even if either service call throws, so the busy state is cleared.
+                Wait(false);
             }
             await base.Save();
         }

@@ -124,105 +124,105 @@ public class SplitShipOrderListByItemsDetailedPanelViewModel : DetailedPanelView
         try
         {
         
-        // A zone picked in the panel takes priority. The popup only runs when none is picked and
-        // the company setting asks for it. If the dialog is cancelled, the split still goes ahead
-        // with no zone.
-        var zone = SelectedShippingZone;
-        if (zone is null && ShowZoneAssignmentPopupOnSplit)
-        {
-            // This flag is set before the dialog opens, so the dialog can read it from the shared
-            // view parameters.
-            ViewParams["InputModel"] = true;
-            var dialogResult = _navigationExplorer.ShowAssignShippingZoneDialog();
-
-            if (dialogResult?.HasOutputResult<NameDto>() == true)
+            // A zone picked in the panel takes priority. The popup only runs when none is picked and
+            // the company setting asks for it. If the dialog is cancelled, the split still goes ahead
+            // with no zone.
+            var zone = SelectedShippingZone;
+            if (zone is null && ShowZoneAssignmentPopupOnSplit)
             {
-                zone = dialogResult.GetOutputResult<NameDto>();
-            }
-        }
+                // This flag is set before the dialog opens, so the dialog can read it from the shared
+                // view parameters.
+                ViewParams["InputModel"] = true;
+                var dialogResult = _navigationExplorer.ShowAssignShippingZoneDialog();
 
-        if (SelectedShipOrderSplitMode == ShipOrderSplitMode.SplitByAvailItems)
-        {
-            IList<long> ids = new List<long>();
-            
-            // Selected orders narrow the split. With none selected, every order passed in is split
-            // instead.
-            var selectedOrders = Orders.Where(x => x.Selected).ToList();
-
-            if (selectedOrders.Any())
-            {
-                // Distinct keeps a ship order id from being sent twice if two rows map to the same
-                // order.
-                ids = selectedOrders.Select(x => x.Model.ShipOrderId).Distinct().ToList();
-            }
-            else
-            {
-                ids = Model.ShipOrderIds;
-            }
-            
-            await _shipOrderService.SplitByAvail(ids, ActualShipDate, zone?.Id);
-        }
-        else if (SelectedShipOrderSplitMode == ShipOrderSplitMode.SplitByItemQty)
-        {
-            var items = Orders
-                .Where(x => x.Items is not null)
-                .SelectMany(x => x.Items)
-                .ToList();
-            
-            var splitItems = new List<OMS.Models.Shared.ShipOrder.SplitShipOrderItemModel> ();
-
-            foreach (SplitShipOrderListByItemsDetailedPanelItemViewModel item in items)
-            {
-                // Only positive quantities are sent. A null or zero quantity leaves the item on
-                // its original order, and if every quantity is empty the service gets an empty
-                // list.
-                if (item.SplitQty is { } && item.SplitQty > 0)
+                if (dialogResult?.HasOutputResult<NameDto>() == true)
                 {
-                    // Every split item carries the same ship date and zone. Only the warehouse
-                    // varies per item.
-                    splitItems.Add(new()
-                    {
-                        ShipOrderItemId = item.Model.Id,
-                        SplitQty = item.SplitQty.Value,
-                        ActualShipDate = ActualShipDate,
-                        WarehouseId = item.SelectedWarehouse?.Id,
-                        ShippingZoneId = zone?.Id,
-                    });
+                    zone = dialogResult.GetOutputResult<NameDto>();
                 }
             }
 
-            await _shipOrderItemService.SplitShipOrderItems(splitItems);
-        }
-        else if (SelectedShipOrderSplitMode == ShipOrderSplitMode.SplitByWeight)
-        {
-            var items = Orders
-                .Where(x => x.Items is not null)
-                .SelectMany(x => x.Items)
-                .ToList();
-            
-            var splitItems = new List<OMS.Models.Shared.ShipOrder.SplitShipOrderItemModel>();
-            foreach (SplitShipOrderListByItemsDetailedPanelItemViewModel item in items)
+            if (SelectedShipOrderSplitMode == ShipOrderSplitMode.SplitByAvailItems)
             {
-                // Same rule as the quantity split: only items with a weight above zero take part.
-                if (item.SplitWeight is { } && item.SplitWeight > 0)
-                {
-                    splitItems.Add(new()
-                    {
-                        ShipOrderItemId = item.Model.Id,
-                        ActualShipDate = ActualShipDate,
-                        WarehouseId = item.SelectedWarehouse?.Id,
-                        SplitWeight = item.SplitWeight,
-                        ShippingZoneId = zone?.Id,
-                    });
-                }
-            }
+                IList<long> ids = new List<long>();
             
-            await _shipOrderItemService.SplitShipOrderItems(splitItems);
-        }
+                // Selected orders narrow the split. With none selected, every order passed in is split
+                // instead.
+                var selectedOrders = Orders.Where(x => x.Selected).ToList();
 
-        // The base save runs only after the split call finishes. If the split throws, the base
-        // save is skipped, but Wait(false) still runs.
-        await base.Save();
+                if (selectedOrders.Any())
+                {
+                    // Distinct keeps a ship order id from being sent twice if two rows map to the same
+                    // order.
+                    ids = selectedOrders.Select(x => x.Model.ShipOrderId).Distinct().ToList();
+                }
+                else
+                {
+                    ids = Model.ShipOrderIds;
+                }
+            
+                await _shipOrderService.SplitByAvail(ids, ActualShipDate, zone?.Id);
+            }
+            else if (SelectedShipOrderSplitMode == ShipOrderSplitMode.SplitByItemQty)
+            {
+                var items = Orders
+                    .Where(x => x.Items is not null)
+                    .SelectMany(x => x.Items)
+                    .ToList();
+            
+                var splitItems = new List<OMS.Models.Shared.ShipOrder.SplitShipOrderItemModel> ();
+
+                foreach (SplitShipOrderListByItemsDetailedPanelItemViewModel item in items)
+                {
+                    // Only positive quantities are sent. A null or zero quantity leaves the item on
+                    // its original order, and if every quantity is empty the service gets an empty
+                    // list.
+                    if (item.SplitQty is { } && item.SplitQty > 0)
+                    {
+                        // Every split item carries the same ship date and zone. Only the warehouse
+                        // varies per item.
+                        splitItems.Add(new()
+                        {
+                            ShipOrderItemId = item.Model.Id,
+                            SplitQty = item.SplitQty.Value,
+                            ActualShipDate = ActualShipDate,
+                            WarehouseId = item.SelectedWarehouse?.Id,
+                            ShippingZoneId = zone?.Id,
+                        });
+                    }
+                }
+
+                await _shipOrderItemService.SplitShipOrderItems(splitItems);
+            }
+            else if (SelectedShipOrderSplitMode == ShipOrderSplitMode.SplitByWeight)
+            {
+                var items = Orders
+                    .Where(x => x.Items is not null)
+                    .SelectMany(x => x.Items)
+                    .ToList();
+            
+                var splitItems = new List<OMS.Models.Shared.ShipOrder.SplitShipOrderItemModel>();
+                foreach (SplitShipOrderListByItemsDetailedPanelItemViewModel item in items)
+                {
+                    // Same rule as the quantity split: only items with a weight above zero take part.
+                    if (item.SplitWeight is { } && item.SplitWeight > 0)
+                    {
+                        splitItems.Add(new()
+                        {
+                            ShipOrderItemId = item.Model.Id,
+                            ActualShipDate = ActualShipDate,
+                            WarehouseId = item.SelectedWarehouse?.Id,
+                            SplitWeight = item.SplitWeight,
+                            ShippingZoneId = zone?.Id,
+                        });
+                    }
+                }
+            
+                await _shipOrderItemService.SplitShipOrderItems(splitItems);
+            }
+
+            // The base save runs only after the split call finishes. If the split throws, the base
+            // save is skipped, but Wait(false) still runs.
+            await base.Save();
         }
         finally
         {

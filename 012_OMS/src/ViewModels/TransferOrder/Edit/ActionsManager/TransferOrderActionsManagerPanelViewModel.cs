@@ -191,66 +191,66 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
         try
         {
         
-        switch (CurrentActionModel.Action)
-        {
-            // The selected action key is cast straight to the request delete enum, so the keys
-            // offered for requests must match its values.
-            case ActionType.RemoveRequestTransferOrder:
-            case ActionType.Request_Delete:
-                await _transferRequestService.Delete(CurrentActionModel.RequestIds, Reason, (TransferOrderRequestDeleteActionType) SelectedAction.Key);
-                break;
-            case ActionType.DeleteOrder:
-                var actionModel = new ActionModel  { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.DeleteOrder, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key };
-                await _transferOrderService.DeleteOrder(actionModel);
-                _resolvedActions.Add(actionModel);
-                break;
-            case ActionType.ConvertToDraft:
-                actionModel = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.ConvertToDraft, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key };
-                await _transferOrderService.ConvertOrderToDraft(actionModel);
-                _resolvedActions.Add(actionModel);
-                break;
-            // Item-level actions only record the outcome here; nothing is sent to a service, and
-            // the caller gets them through ActionsManagerResult.
-            case ActionType.DeleteOrderItem:
-                ActionModel changeStatus = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DeleteOrderItem };
-                _resolvedActions.Add(changeStatus);
-                break;
-            case ActionType.IncreaseQty:
-                // A missing original or new quantity becomes zero through GetValueOrDefault.
-                ActionModel editOrderItem = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.IncreaseQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
-                _resolvedActions.Add(editOrderItem);
-                break;
-            case ActionType.DecreaseQty:
-                ActionModel deleteOrderItemQty = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DecreaseQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
-                _resolvedActions.Add(deleteOrderItemQty);
-                break; 
-            case ActionType.BulkCloseTransferOrder:
-            case ActionType.PrepareForClosing:
-            case ActionType.CloseOrder:
-                // An order id means a single close; without one, every order in the bulk list that
-                // has an id is closed in one call.
-                if (CurrentActionModel.TransferOrderId.HasValue)
-                {
-                    var closeActionModel = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.CloseOrder, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key, CallerId = CurrentActionModel.CallerId };
-                    await _transferOrderService.CloseOrders(new []{closeActionModel });
-                    _resolvedActions.Add(closeActionModel);
-                }
-                else
-                {
-                    var actionModels = CurrentActionModel.TransferOrdersToBulkClose.Where(s => s.Id.HasValue)
-                        .Select(s => new ActionModel
-                        {
-                            Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.CloseOrder,
-                            ObjectId = s.Id!.Value, ActionType = SelectedAction.Key, CallerId = CurrentActionModel.CallerId
-                        }).ToList();
+            switch (CurrentActionModel.Action)
+            {
+                // The selected action key is cast straight to the request delete enum, so the keys
+                // offered for requests must match its values.
+                case ActionType.RemoveRequestTransferOrder:
+                case ActionType.Request_Delete:
+                    await _transferRequestService.Delete(CurrentActionModel.RequestIds, Reason, (TransferOrderRequestDeleteActionType) SelectedAction.Key);
+                    break;
+                case ActionType.DeleteOrder:
+                    var actionModel = new ActionModel  { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.DeleteOrder, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key };
+                    await _transferOrderService.DeleteOrder(actionModel);
+                    _resolvedActions.Add(actionModel);
+                    break;
+                case ActionType.ConvertToDraft:
+                    actionModel = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.ConvertToDraft, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key };
+                    await _transferOrderService.ConvertOrderToDraft(actionModel);
+                    _resolvedActions.Add(actionModel);
+                    break;
+                // Item-level actions only record the outcome here; nothing is sent to a service, and
+                // the caller gets them through ActionsManagerResult.
+                case ActionType.DeleteOrderItem:
+                    ActionModel changeStatus = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DeleteOrderItem };
+                    _resolvedActions.Add(changeStatus);
+                    break;
+                case ActionType.IncreaseQty:
+                    // A missing original or new quantity becomes zero through GetValueOrDefault.
+                    ActionModel editOrderItem = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.IncreaseQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
+                    _resolvedActions.Add(editOrderItem);
+                    break;
+                case ActionType.DecreaseQty:
+                    ActionModel deleteOrderItemQty = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, ObjectId = CurrentActionModel.TransferOrderItemId!.Value, ActionType = SelectedAction.Key, Action = ActionType.DecreaseQty, OriginalQty = CurrentActionModel.OriginalQty!.GetValueOrDefault(), NewQty = CurrentActionModel.Qty!.GetValueOrDefault()};
+                    _resolvedActions.Add(deleteOrderItemQty);
+                    break; 
+                case ActionType.BulkCloseTransferOrder:
+                case ActionType.PrepareForClosing:
+                case ActionType.CloseOrder:
+                    // An order id means a single close; without one, every order in the bulk list that
+                    // has an id is closed in one call.
+                    if (CurrentActionModel.TransferOrderId.HasValue)
+                    {
+                        var closeActionModel = new ActionModel { Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.CloseOrder, ObjectId = CurrentActionModel.TransferOrderId!.Value, ActionType = SelectedAction.Key, CallerId = CurrentActionModel.CallerId };
+                        await _transferOrderService.CloseOrders(new []{closeActionModel });
+                        _resolvedActions.Add(closeActionModel);
+                    }
+                    else
+                    {
+                        var actionModels = CurrentActionModel.TransferOrdersToBulkClose.Where(s => s.Id.HasValue)
+                            .Select(s => new ActionModel
+                            {
+                                Reason = Reason, NextAction = CurrentActionModel.NextAction, Action = ActionType.CloseOrder,
+                                ObjectId = s.Id!.Value, ActionType = SelectedAction.Key, CallerId = CurrentActionModel.CallerId
+                            }).ToList();
                     
-                    await _transferOrderService.CloseOrders(actionModels);
-                    // Union drops entries that compare equal to ones already recorded, so repeated
-                    // models are not passed on twice.
-                    _resolvedActions = _resolvedActions.Union(actionModels).ToList();
-                }
-                break;
-        }
+                        await _transferOrderService.CloseOrders(actionModels);
+                        // Union drops entries that compare equal to ones already recorded, so repeated
+                        // models are not passed on twice.
+                        _resolvedActions = _resolvedActions.Union(actionModels).ToList();
+                    }
+                    break;
+            }
         
         }
         finally
@@ -333,37 +333,37 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
         try
         {
         
-        if (CurrentActionModel.TransferOrderItemId.HasValue)
-        {
-            connectedObjects = await _transferOrderItemService.LoadConnectedObjects(new List<long> {CurrentActionModel.TransferOrderItemId!.Value}, CurrentActionModel.Action);
-            var resultActions = await _transferOrderActionManagerInitializer.InitializeOrderItems(CurrentActionModel.TransferOrderItemId.Value, CurrentActionModel.Action, connectedObjects, default, default);
-            Actions = resultActions;
-        } 
-        else if (CurrentActionModel.RequestIds?.Count > 0)
-        {
-            transferConnectedObjectInfos = await _transferRequestService.LoadConnectedObjectInfo(CurrentActionModel.RequestIds, CurrentActionModel.Action);
-            var canUnreserveRelatedSaleOrderItems = await _transferRequestService.CanUnreserveRelatedSaleOrderItems(CurrentActionModel.RequestIds);
-            var resultActions = _transferOrderActionManagerInitializer.InitializeOrderRequests(canUnreserveRelatedSaleOrderItems, transferConnectedObjectInfos);
-            
-            // A null result keeps the empty list assigned above, so no action can be chosen.
-            if (resultActions != null)
+            if (CurrentActionModel.TransferOrderItemId.HasValue)
             {
+                connectedObjects = await _transferOrderItemService.LoadConnectedObjects(new List<long> {CurrentActionModel.TransferOrderItemId!.Value}, CurrentActionModel.Action);
+                var resultActions = await _transferOrderActionManagerInitializer.InitializeOrderItems(CurrentActionModel.TransferOrderItemId.Value, CurrentActionModel.Action, connectedObjects, default, default);
+                Actions = resultActions;
+            } 
+            else if (CurrentActionModel.RequestIds?.Count > 0)
+            {
+                transferConnectedObjectInfos = await _transferRequestService.LoadConnectedObjectInfo(CurrentActionModel.RequestIds, CurrentActionModel.Action);
+                var canUnreserveRelatedSaleOrderItems = await _transferRequestService.CanUnreserveRelatedSaleOrderItems(CurrentActionModel.RequestIds);
+                var resultActions = _transferOrderActionManagerInitializer.InitializeOrderRequests(canUnreserveRelatedSaleOrderItems, transferConnectedObjectInfos);
+            
+                // A null result keeps the empty list assigned above, so no action can be chosen.
+                if (resultActions != null)
+                {
+                    Actions = resultActions;
+                }
+            } 
+            else if (CurrentActionModel.TransferOrdersToBulkClose.Any())
+            {
+                connectedObjects = await _transferOrderService.LoadConnectedObjects(CurrentActionModel.TransferOrdersToBulkClose.Where(s => s.Id.HasValue).Select(s => s.Id!.Value).ToList(), CurrentActionModel.Action);
+                TransferOrdersToBulkClose = new ObservableRangeCollection<NameDto>(CurrentActionModel.TransferOrdersToBulkClose);
+            }
+            else
+            {
+                // The fallback assumes an order id; an input with no item, request, bulk list or order
+                // id throws here.
+                connectedObjects = await _transferOrderService.LoadConnectedObjects(new [] {CurrentActionModel.TransferOrderId!.Value}, CurrentActionModel.Action);
+                var resultActions = await _transferOrderActionManagerInitializer.InitializeOrder(CurrentActionModel.TransferOrderId.Value, CurrentActionModel.Action, connectedObjects, default);
                 Actions = resultActions;
             }
-        } 
-        else if (CurrentActionModel.TransferOrdersToBulkClose.Any())
-        {
-            connectedObjects = await _transferOrderService.LoadConnectedObjects(CurrentActionModel.TransferOrdersToBulkClose.Where(s => s.Id.HasValue).Select(s => s.Id!.Value).ToList(), CurrentActionModel.Action);
-            TransferOrdersToBulkClose = new ObservableRangeCollection<NameDto>(CurrentActionModel.TransferOrdersToBulkClose);
-        }
-        else
-        {
-            // The fallback assumes an order id; an input with no item, request, bulk list or order
-            // id throws here.
-            connectedObjects = await _transferOrderService.LoadConnectedObjects(new [] {CurrentActionModel.TransferOrderId!.Value}, CurrentActionModel.Action);
-            var resultActions = await _transferOrderActionManagerInitializer.InitializeOrder(CurrentActionModel.TransferOrderId.Value, CurrentActionModel.Action, connectedObjects, default);
-            Actions = resultActions;
-        }
         
         }
         finally

@@ -961,188 +961,188 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
             try
             {
-            // More than one order switches the selection dialog to bulk mode, and emailing is only
-            // offered for a single order (see below).
-            var isBulkPrint = orderIds.Count > 1;
-            var dialogResult = default(PointOfSaleTransactionCompletedDialogResultModel);
-            var copiesNumber = 1;
+                // More than one order switches the selection dialog to bulk mode, and emailing is only
+                // offered for a single order (see below).
+                var isBulkPrint = orderIds.Count > 1;
+                var dialogResult = default(PointOfSaleTransactionCompletedDialogResultModel);
+                var copiesNumber = 1;
 
-            ViewParams[ViewParam.ContainsReturn] = items.Any(x => x.ContainsReturn);
-            ViewParams[ViewParam.FullReturn] = items.All(x => x.FullReturn);
-            ViewParams["IsBulkPrint"] = isBulkPrint;
+                ViewParams[ViewParam.ContainsReturn] = items.Any(x => x.ContainsReturn);
+                ViewParams[ViewParam.FullReturn] = items.All(x => x.FullReturn);
+                ViewParams["IsBulkPrint"] = isBulkPrint;
 
-            var dialog = new DialogControl<object>(typeof(PosPrintTypeSelectionDialog));
-            // The dialog argument tells it whether the focused order is a negative amount, i.e. a
-            // refund. This dereferences SelectedModel, so it assumes a focused row exists whenever
-            // this point is reached.
-            var result = await dialog.ShowDialog<object>(SelectedModel.Amount < 0, Resources.Dictionary.t_Print);
+                var dialog = new DialogControl<object>(typeof(PosPrintTypeSelectionDialog));
+                // The dialog argument tells it whether the focused order is a negative amount, i.e. a
+                // refund. This dereferences SelectedModel, so it assumes a focused row exists whenever
+                // this point is reached.
+                var result = await dialog.ShowDialog<object>(SelectedModel.Amount < 0, Resources.Dictionary.t_Print);
 
-            if (result is PointOfSaleTransactionCompletedDialogResultModel documentSelectionResult)
-            {
-                dialogResult = documentSelectionResult;
-                // A copy count of zero is treated as one copy.
-                copiesNumber = documentSelectionResult.CopiesCount == 0 ? 1 : documentSelectionResult.CopiesCount;
-            }
-
-            if (dialogResult != null && dialogResult.ToPrint.Any())
-            {
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.GiftReceipt))
+                if (result is PointOfSaleTransactionCompletedDialogResultModel documentSelectionResult)
                 {
-                    await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, true, copiesNumber, true);
+                    dialogResult = documentSelectionResult;
+                    // A copy count of zero is treated as one copy.
+                    copiesNumber = documentSelectionResult.CopiesCount == 0 ? 1 : documentSelectionResult.CopiesCount;
                 }
 
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Receipt))
+                if (dialogResult != null && dialogResult.ToPrint.Any())
                 {
-                    await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, false, copiesNumber, true);
-                }
-
-                // Pick lists, invoices and packing slips skip fully returned orders; customer
-                // credits include only orders that contain a return. E.g. orders 1 (normal) and 2
-                // (full return): pick list prints 1, credit prints 2.
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PickList))
-                {
-                    var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
-                                             .Select(x => x.Id.Value)
-                                             .ToList();
-
-                    await _pickOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
-                }
-
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderPdf))
-                {
-                    await _saleOrderPrintService.PrintReport(null, orderIds, false, copiesCount: copiesNumber);
-                }
-
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Invoice))
-                {
-                    var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
-                                             .Select(x => x.Id.Value)
-                                             .ToList();
-
-                    await _invoicePrintService.PrintInvoicesBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
-                }
-
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PackingSlip))
-                {
-                    var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
-                                             .Select(x => x.Id.Value)
-                                             .ToList();
-
-                    await _shipOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, false,
-                        copiesCount: copiesNumber);
-                }
-
-                if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.CustomerCredit))
-                {
-                    var readyItemsIds = items.Where(x => x.ContainsReturn && x.Id.HasValue)
-                                             .Select(x => x.Id.Value)
-                                             .ToList();
-
-                    await _customerCreditPrintService.PrintReportBySaleOrderReturns(null, readyItemsIds, false, copiesCount: copiesNumber);
-                }
-            }
-
-            // Emailing works on the single focused order only; all chosen documents are generated
-            // as PDFs and sent together in one email to that order's customer.
-            if (isBulkPrint is false && dialogResult != null && dialogResult.ToEmail.Count > 0 && SelectedModel != null)
-            {
-                var saleOrderIdForEmail = SelectedModel?.Id ?? default;
-                var attachments = new List<string>();
-                var isNeedSendEmail = false;
-
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Receipt))
-                {
-                    var path = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderIdForEmail }, null, $"{SelectedModel.OrderNumber}_Receipt.pdf");
-
-                    attachments.Add(path);
-
-                    isNeedSendEmail = true;
-                }
-
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderPdf))
-                {
-                    var path = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderIdForEmail }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf");
-
-                    attachments.Add(path);
-
-                    isNeedSendEmail = true;
-                }
-
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.GiftReceipt))
-                {
-                    var path = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderIdForEmail }, null, $"{SelectedModel.OrderNumber}_GiftCardReceipt.pdf", true);
-
-                    attachments.Add(path);
-
-                    isNeedSendEmail = true;
-                }
-
-                var hasWalkinItems = await _saleOrderService.HasWalkInItems(SelectedModel?.Id);
-
-                // The pick list is attached only when the order has walk-in items; otherwise the
-                // choice is silently ignored.
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PickList) && hasWalkinItems)
-                {
-                    var path = await _pickOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PickList.pdf");
-
-                    attachments.Add(path);
-
-                    isNeedSendEmail = true;
-                }
-
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlip))
-                {
-                    var path = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PackingSlip.pdf");
-
-                    attachments.Add(path);
-
-                    isNeedSendEmail = true;
-                }
-
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Invoice))
-                {
-                    var path = await _invoicePrintService.CreateInvoiceBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_Invoice.pdf");
-
-                    attachments.Add(path);
-
-                    isNeedSendEmail = true;
-                }
-
-                if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.CustomerCredit))
-                {
-                    var creditModel = await _customerCreditService.LoadBySaleOrderReturn(saleOrderIdForEmail);
-
-                    // No credit is attached when the order has no customer credit from a return.
-                    if (creditModel != null)
+                    if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.GiftReceipt))
                     {
-                        var param = new BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel>
-                        {
-                            Model = creditModel,
-                            Items = creditModel.OrderItems
-                        };
+                        await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, true, copiesNumber, true);
+                    }
 
-                        var path = await _customerCreditPrintService.CreateReport($"{SelectedModel.OrderNumber}_CustomerCredit.pdf", null, param, true);
+                    if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Receipt))
+                    {
+                        await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, false, copiesNumber, true);
+                    }
+
+                    // Pick lists, invoices and packing slips skip fully returned orders; customer
+                    // credits include only orders that contain a return. E.g. orders 1 (normal) and 2
+                    // (full return): pick list prints 1, credit prints 2.
+                    if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PickList))
+                    {
+                        var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
+                                                 .Select(x => x.Id.Value)
+                                                 .ToList();
+
+                        await _pickOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
+                    }
+
+                    if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderPdf))
+                    {
+                        await _saleOrderPrintService.PrintReport(null, orderIds, false, copiesCount: copiesNumber);
+                    }
+
+                    if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.Invoice))
+                    {
+                        var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
+                                                 .Select(x => x.Id.Value)
+                                                 .ToList();
+
+                        await _invoicePrintService.PrintInvoicesBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
+                    }
+
+                    if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PackingSlip))
+                    {
+                        var readyItemsIds = items.Where(x => !x.FullReturn && x.Id.HasValue)
+                                                 .Select(x => x.Id.Value)
+                                                 .ToList();
+
+                        await _shipOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, false,
+                            copiesCount: copiesNumber);
+                    }
+
+                    if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.CustomerCredit))
+                    {
+                        var readyItemsIds = items.Where(x => x.ContainsReturn && x.Id.HasValue)
+                                                 .Select(x => x.Id.Value)
+                                                 .ToList();
+
+                        await _customerCreditPrintService.PrintReportBySaleOrderReturns(null, readyItemsIds, false, copiesCount: copiesNumber);
+                    }
+                }
+
+                // Emailing works on the single focused order only; all chosen documents are generated
+                // as PDFs and sent together in one email to that order's customer.
+                if (isBulkPrint is false && dialogResult != null && dialogResult.ToEmail.Count > 0 && SelectedModel != null)
+                {
+                    var saleOrderIdForEmail = SelectedModel?.Id ?? default;
+                    var attachments = new List<string>();
+                    var isNeedSendEmail = false;
+
+                    if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Receipt))
+                    {
+                        var path = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderIdForEmail }, null, $"{SelectedModel.OrderNumber}_Receipt.pdf");
 
                         attachments.Add(path);
 
                         isNeedSendEmail = true;
                     }
-                }
 
-                // The email is sent only if at least one attachment was produced.
-                if (isNeedSendEmail is true)
-                {
-                    await _paymentsPrintService.EmailReport(null, SelectedModel.CustomerId, attachments, new List<NameDto>()
+                    if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderPdf))
                     {
-                        new NameDto()
+                        var path = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderIdForEmail }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf");
+
+                        attachments.Add(path);
+
+                        isNeedSendEmail = true;
+                    }
+
+                    if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.GiftReceipt))
+                    {
+                        var path = await _saleOrderPrintService.CreateSaleOrderReceiptReport(null, new List<long> { saleOrderIdForEmail }, null, $"{SelectedModel.OrderNumber}_GiftCardReceipt.pdf", true);
+
+                        attachments.Add(path);
+
+                        isNeedSendEmail = true;
+                    }
+
+                    var hasWalkinItems = await _saleOrderService.HasWalkInItems(SelectedModel?.Id);
+
+                    // The pick list is attached only when the order has walk-in items; otherwise the
+                    // choice is silently ignored.
+                    if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PickList) && hasWalkinItems)
+                    {
+                        var path = await _pickOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PickList.pdf");
+
+                        attachments.Add(path);
+
+                        isNeedSendEmail = true;
+                    }
+
+                    if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlip))
+                    {
+                        var path = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PackingSlip.pdf");
+
+                        attachments.Add(path);
+
+                        isNeedSendEmail = true;
+                    }
+
+                    if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.Invoice))
+                    {
+                        var path = await _invoicePrintService.CreateInvoiceBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_Invoice.pdf");
+
+                        attachments.Add(path);
+
+                        isNeedSendEmail = true;
+                    }
+
+                    if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.CustomerCredit))
+                    {
+                        var creditModel = await _customerCreditService.LoadBySaleOrderReturn(saleOrderIdForEmail);
+
+                        // No credit is attached when the order has no customer credit from a return.
+                        if (creditModel != null)
                         {
-                            Id = saleOrderIdForEmail,
-                            BusinessObjectType = BusinessObjectType.SaleOrder,
-                            Name = SelectedModel.OrderNumber
+                            var param = new BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel>
+                            {
+                                Model = creditModel,
+                                Items = creditModel.OrderItems
+                            };
+
+                            var path = await _customerCreditPrintService.CreateReport($"{SelectedModel.OrderNumber}_CustomerCredit.pdf", null, param, true);
+
+                            attachments.Add(path);
+
+                            isNeedSendEmail = true;
                         }
-                    }, selectedPageType: PageType.PosOpenOrders);
+                    }
+
+                    // The email is sent only if at least one attachment was produced.
+                    if (isNeedSendEmail is true)
+                    {
+                        await _paymentsPrintService.EmailReport(null, SelectedModel.CustomerId, attachments, new List<NameDto>()
+                        {
+                            new NameDto()
+                            {
+                                Id = saleOrderIdForEmail,
+                                BusinessObjectType = BusinessObjectType.SaleOrder,
+                                Name = SelectedModel.OrderNumber
+                            }
+                        }, selectedPageType: PageType.PosOpenOrders);
+                    }
                 }
-            }
 
             }
             finally

@@ -331,25 +331,25 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
             try
             {
 
-            // The end date is the last second of the chosen day, for example 2024-05-10 00:00:00
-            // to 23:59:59. The selected orders are excluded so that they appear only as new plans.
-            // Take = int.MaxValue loads every match in a single page.
-            var items = await _shippingScheduleService.Search(new ShippingScheduleFilter()
-            {
-                Bucket = ShipOrderSchedulingBucket.Next,
-                StartDate = ShippingDate.Value.Date,
-                EndDate = ShippingDate.Value.Date.AddDays(1).AddSeconds(-1),
-                SkippedIds = SelectedOrders.Select(x=>x.ShipOrder.Id.Value).ToList(),
-                ViewAll = true,
-                Skip = 0,
-                Take = int.MaxValue
-            });
+                // The end date is the last second of the chosen day, for example 2024-05-10 00:00:00
+                // to 23:59:59. The selected orders are excluded so that they appear only as new plans.
+                // Take = int.MaxValue loads every match in a single page.
+                var items = await _shippingScheduleService.Search(new ShippingScheduleFilter()
+                {
+                    Bucket = ShipOrderSchedulingBucket.Next,
+                    StartDate = ShippingDate.Value.Date,
+                    EndDate = ShippingDate.Value.Date.AddDays(1).AddSeconds(-1),
+                    SkippedIds = SelectedOrders.Select(x=>x.ShipOrder.Id.Value).ToList(),
+                    ViewAll = true,
+                    Skip = 0,
+                    Take = int.MaxValue
+                });
 
-            var mappedItems = MapShippingInfo(items.ToList());
-            // Replacing the whole collection throws away any days previously loaded with
-            // ViewNextShippingDays.
-            ShippingItems = new ObservableRangeCollection<ScheduleShipOrderGroupItemViewModel>(mappedItems.Select(x=>new ScheduleShipOrderGroupItemViewModel(x, this)).ToList());
-            ApplyPlansByDate(ShippingDate);
+                var mappedItems = MapShippingInfo(items.ToList());
+                // Replacing the whole collection throws away any days previously loaded with
+                // ViewNextShippingDays.
+                ShippingItems = new ObservableRangeCollection<ScheduleShipOrderGroupItemViewModel>(mappedItems.Select(x=>new ScheduleShipOrderGroupItemViewModel(x, this)).ToList());
+                ApplyPlansByDate(ShippingDate);
             
             }
             finally

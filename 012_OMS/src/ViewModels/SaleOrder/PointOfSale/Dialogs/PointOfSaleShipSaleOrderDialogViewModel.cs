@@ -9,6 +9,7 @@ using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Dictionaries.Label;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
@@ -25,6 +26,7 @@ using OMS.Helpers.Report;
 using OMS.ViewModels.Core.Managers;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.ShipOrders;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
@@ -451,103 +453,98 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             if (_param?.SaleOrderId != null)
             {
                 Wait(true);
-                var waiting = true;
+
+                CompanySettingsDto companySettings;
+                IList<ShipOrderModel> shippedOrders;
                 try
                 {
-
-                    var companySettings = await _companySettingsProvider.Get();
+                    companySettings = await _companySettingsProvider.Get();
                     IsSupportNegativeInventory = companySettings.SupportNegativeInventory;
                     Model = await _saleOrderService.Get(_param.SaleOrderId, OrderLoadType.Default);
 
-                    var shippedOrders = await _shipOrderService.ListBySaleOrder(_param.SaleOrderId, false);
-
-                    // The wait indicator is cleared before the per-item Initialize calls. If any
-                    // awaited load throws, it is cleared in finally.
-                    Wait(false);
-                    waiting = false;
-
-                    var ordersItem = new List<PointOfSaleShipSaleOrderDialogItemViewModel>();
-
-                    var labels = new List<LabelDto>();
-
-                    if (Model.OrderItems?.Count > 0)
-                    {
-                        foreach (SaleOrderItemModel item in Model.OrderItems)
-                        {
-                            var itemViewModel = DependencyLocatorBase.Resolve<PointOfSaleShipSaleOrderDialogItemViewModel>();
-
-                            itemViewModel.ParentViewModel = this;
-                            itemViewModel.Model = item;
-
-                            labels.AddRange(item.Tags.Select(tag => new LabelDto
-                            {
-                                Id = tag.Id,
-                                Name = tag.Text
-                            }));
-
-                            // Locations come only from the first ship order that has a line for this
-                            // sale order item. Later shipments of the same item add no locations.
-                            var order = shippedOrders.FirstOrDefault(x => x.ShipOrderItems.Any(a => a.SaleOrderItemId == item.Id));
-                            var orderItem = order?.ShipOrderItems.FirstOrDefault(x => x.SaleOrderItemId == item.Id);
-
-                            if (orderItem != null)
-                            {
-                                itemViewModel.Locations = new List<NameDto>();
-
-                                foreach (var location in orderItem.InventoryLocations)
-                                {
-                                    itemViewModel.Locations.Add(new NameDto
-                                    {
-                                        Id = location.Id,
-                                        Name = location.Name
-                                    });
-                                }
-                            }
-                            // Available quantity is summed over the matching lines of every earlier
-                            // ship order. For example, lines with Available 2 and 3 in two shipments
-                            // give 5.
-                            decimal? availableQty = 0;
-                            foreach (var shipOrderModel in shippedOrders)
-                            {
-                                availableQty += shipOrderModel?.ShipOrderItems.Where(x => x.SaleOrderItemId == item.Id).Sum(x => x.Available) ?? decimal.Zero;
-                            }
-
-                            itemViewModel.ShipOrderItemAvailableQty = availableQty;
-
-                            await itemViewModel.Initialize();
-
-                            ordersItem.Add(itemViewModel);
-                        }
-                    }
-
-                    // These flags are set after the items are built. ShowUnitPerCaseColumn and
-                    // ShowNumOfCasesColumn read UseCases, so UseCases must be assigned before them.
-                    UseCases = companySettings.CustomerUseCases;
-                    DontAutomaticallyAllocateFromStorageLocation = companySettings.DontAutomaticallyAllocateFromStorageLocation;
-                    ShowUnitPerCase = ShowUnitPerCaseColumn();
-                    RaisePropertyChanged(() => ShowUnitPerCase);
-                    ShowNumOfCases = ShowNumOfCasesColumn();
-                    RaisePropertyChanged(() => ShowNumOfCases);
-
-
-                    NoteText = Model.Notes?.FirstOrDefault(x => !string.IsNullOrEmpty(x.Text))?.Text;
-                    Labels = new ObservableRangeCollection<LabelDto>(labels);
-                    Items = new ObservableCollection<PointOfSaleShipSaleOrderDialogItemViewModel>(ordersItem);
-
-                    // NotShipped starts true, so the filter initially hides rows whose CanShip is
-                    // false. The filter is attached after Items is assigned, because the default view
-                    // is taken from that collection.
-                    NotShipped = true;
-                    OrderItemsView = CollectionViewSource.GetDefaultView(Items);
-                    OrderItemsView.Filter = FilterItems;
+                    shippedOrders = await _shipOrderService.ListBySaleOrder(_param.SaleOrderId, false);
                 }
                 finally
                 {
-                    if (waiting)
+                    // The wait indicator is cleared before the per-item Initialize calls, even if an
+                    // awaited load throws.
+                    Wait(false);
+                }
+
+                var ordersItem = new List<PointOfSaleShipSaleOrderDialogItemViewModel>();
+
+                var labels = new List<LabelDto>();
+
+                if (Model.OrderItems?.Count > 0)
+                {
+                    foreach (SaleOrderItemModel item in Model.OrderItems)
                     {
-                        Wait(false);
+                        var itemViewModel = DependencyLocatorBase.Resolve<PointOfSaleShipSaleOrderDialogItemViewModel>();
+
+                        itemViewModel.ParentViewModel = this;
+                        itemViewModel.Model = item;
+
+                        labels.AddRange(item.Tags.Select(tag => new LabelDto
+                        {
+                            Id = tag.Id,
+                            Name = tag.Text
+                        }));
+
+                        // Locations come only from the first ship order that has a line for this
+                        // sale order item. Later shipments of the same item add no locations.
+                        var order = shippedOrders.FirstOrDefault(x => x.ShipOrderItems.Any(a => a.SaleOrderItemId == item.Id));
+                        var orderItem = order?.ShipOrderItems.FirstOrDefault(x => x.SaleOrderItemId == item.Id);
+
+                        if (orderItem != null)
+                        {
+                            itemViewModel.Locations = new List<NameDto>();
+
+                            foreach (var location in orderItem.InventoryLocations)
+                            {
+                                itemViewModel.Locations.Add(new NameDto
+                                {
+                                    Id = location.Id,
+                                    Name = location.Name
+                                });
+                            }
+                        }
+                        // Available quantity is summed over the matching lines of every earlier
+                        // ship order. For example, lines with Available 2 and 3 in two shipments
+                        // give 5.
+                        decimal? availableQty = 0;
+                        foreach (var shipOrderModel in shippedOrders)
+                        {
+                            availableQty += shipOrderModel?.ShipOrderItems.Where(x => x.SaleOrderItemId == item.Id).Sum(x => x.Available) ?? decimal.Zero;
+                        }
+
+                        itemViewModel.ShipOrderItemAvailableQty = availableQty;
+
+                        await itemViewModel.Initialize();
+
+                        ordersItem.Add(itemViewModel);
                     }
                 }
+
+                // These flags are set after the items are built. ShowUnitPerCaseColumn and
+                // ShowNumOfCasesColumn read UseCases, so UseCases must be assigned before them.
+                UseCases = companySettings.CustomerUseCases;
+                DontAutomaticallyAllocateFromStorageLocation = companySettings.DontAutomaticallyAllocateFromStorageLocation;
+                ShowUnitPerCase = ShowUnitPerCaseColumn();
+                RaisePropertyChanged(() => ShowUnitPerCase);
+                ShowNumOfCases = ShowNumOfCasesColumn();
+                RaisePropertyChanged(() => ShowNumOfCases);
+
+
+                NoteText = Model.Notes?.FirstOrDefault(x => !string.IsNullOrEmpty(x.Text))?.Text;
+                Labels = new ObservableRangeCollection<LabelDto>(labels);
+                Items = new ObservableCollection<PointOfSaleShipSaleOrderDialogItemViewModel>(ordersItem);
+
+                // NotShipped starts true, so the filter initially hides rows whose CanShip is
+                // false. The filter is attached after Items is assigned, because the default view
+                // is taken from that collection.
+                NotShipped = true;
+                OrderItemsView = CollectionViewSource.GetDefaultView(Items);
+                OrderItemsView.Filter = FilterItems;
             }
             else
             {

@@ -89,7 +89,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             IsDiscountApplied = true;
             DiscountRate = rate;
             DiscountTaxable = taxable;
-            DiscountAmount = HeaderItem.GroupItems.Where(x => x.Status != SaleOrderItemStatus.Void).Sum(x => x.DiscountAmount);
+            DiscountAmount = HeaderItem.CalculateChildDiscountAmount();
             RaisePropertiesChanged();
             // The footer total is refreshed before the order total, so the order total reads the
             // new footer amount.

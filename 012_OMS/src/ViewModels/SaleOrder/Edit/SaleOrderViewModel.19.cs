@@ -87,33 +87,33 @@ namespace OMS.ViewModels.SaleOrder.Edit
             this.Wait(true);
             try
             {
-            var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
-            {
-                Ids = customerItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).ToList(),
-                UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
-                CustomerId = SelectedCustomer?.Id,
-                WarehouseId = Warehouse?.Id,
-                AllocationWarehouseId = AllocationWarehouse?.Id,
-                CheckOtherStock = CheckOtherStores,
-                ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation,
-                LoadAllPriceLevels = true
-            });
-
-            foreach (var customerItem in customerItems)
-            {
-                // An existing empty row is reused before a new one is appended, so each picked
-                // item fills exactly one row.
-                var firstEmptyItem = OrderItems.FirstOrDefault(item => item.IsEmptyItem) ?? base.AddNewEmptyOrderItem(true);
-                await firstEmptyItem.SetItem(new SetItemModel
+                var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
                 {
-                    Item = items.FirstOrDefault(item => item.Id == customerItem.ItemId),
-                    SkipDuplicates = true,
-                    SkipPriceLevelInfoUpdate = false
+                    Ids = customerItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).ToList(),
+                    UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
+                    CustomerId = SelectedCustomer?.Id,
+                    WarehouseId = Warehouse?.Id,
+                    AllocationWarehouseId = AllocationWarehouse?.Id,
+                    CheckOtherStock = CheckOtherStores,
+                    ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation,
+                    LoadAllPriceLevels = true
                 });
-                // The quantity is assigned after the item is set, so it applies to the item just
-                // placed on the row.
-                firstEmptyItem.Ordered = customerItem.QtyToOrder;
-            }
+
+                foreach (var customerItem in customerItems)
+                {
+                    // An existing empty row is reused before a new one is appended, so each picked
+                    // item fills exactly one row.
+                    var firstEmptyItem = OrderItems.FirstOrDefault(item => item.IsEmptyItem) ?? base.AddNewEmptyOrderItem(true);
+                    await firstEmptyItem.SetItem(new SetItemModel
+                    {
+                        Item = items.FirstOrDefault(item => item.Id == customerItem.ItemId),
+                        SkipDuplicates = true,
+                        SkipPriceLevelInfoUpdate = false
+                    });
+                    // The quantity is assigned after the item is set, so it applies to the item just
+                    // placed on the row.
+                    firstEmptyItem.Ordered = customerItem.QtyToOrder;
+                }
             }
             finally
             {

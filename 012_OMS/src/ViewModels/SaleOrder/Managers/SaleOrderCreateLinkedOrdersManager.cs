@@ -131,39 +131,39 @@ namespace OMS.ViewModels.SaleOrder.Managers
             saleOrderViewModel.Wait(true);
             try
             {
-            //create new order by selected order items
-            var saleOrderId = saleOrderViewModel.Model.Id!.Value;
-            // An empty id list means that no line is eligible. In that case a change order is
-            // created for the whole order instead of a linked sales order.
-            if (selectedItemsIds.Count > 0)
-            {
-                var model = new GetNewLinkedSaleOrderModel
+                //create new order by selected order items
+                var saleOrderId = saleOrderViewModel.Model.Id!.Value;
+                // An empty id list means that no line is eligible. In that case a change order is
+                // created for the whole order instead of a linked sales order.
+                if (selectedItemsIds.Count > 0)
                 {
-                    SaleOrderId = saleOrderId,
-                    SaleOrderItemsIds = selectedItemsIds,
-                    IncludeItems = true,
-                    RaiseItemStatusesToDefault = true
-                };
-                var newSaleOrderId = await _saleOrderService.GetNewLinkedSaleOrder(model);
-                // The new document id is passed through view params and must be set before the
-                // dialog or view is shown, because that view reads it.
-                _viewParams["Id"] = newSaleOrderId;
-                _navigationExplorer.ShowSaleOrderDialog();
-            }
-            else
-            {
-                var changeOrderId = await _saleOrderService.GetNewChangeOrder(saleOrderId);
-                _viewParams["Id"] = changeOrderId;
-                _navigationExplorer.ShowSaleOrder();
-            }
+                    var model = new GetNewLinkedSaleOrderModel
+                    {
+                        SaleOrderId = saleOrderId,
+                        SaleOrderItemsIds = selectedItemsIds,
+                        IncludeItems = true,
+                        RaiseItemStatusesToDefault = true
+                    };
+                    var newSaleOrderId = await _saleOrderService.GetNewLinkedSaleOrder(model);
+                    // The new document id is passed through view params and must be set before the
+                    // dialog or view is shown, because that view reads it.
+                    _viewParams["Id"] = newSaleOrderId;
+                    _navigationExplorer.ShowSaleOrderDialog();
+                }
+                else
+                {
+                    var changeOrderId = await _saleOrderService.GetNewChangeOrder(saleOrderId);
+                    _viewParams["Id"] = changeOrderId;
+                    _navigationExplorer.ShowSaleOrder();
+                }
 
-            // The source order is reloaded because the server side creation changes its linked
-            // documents and its invoiced quantities.
-            await _saleOrderInitManager.Init(saleOrderViewModel, saleOrderViewModel.Model.Id!);
+                // The source order is reloaded because the server side creation changes its linked
+                // documents and its invoiced quantities.
+                await _saleOrderInitManager.Init(saleOrderViewModel, saleOrderViewModel.Model.Id!);
 
-            // Wait(false) comes after the reload so that the busy state covers the whole round
-            // trip. It runs even if one of the awaited calls throws.
-            saleOrderViewModel.ColumnSelector.Refresh();
+                // Wait(false) comes after the reload so that the busy state covers the whole round
+                // trip. It runs even if one of the awaited calls throws.
+                saleOrderViewModel.ColumnSelector.Refresh();
             }
             finally
             {

@@ -401,10 +401,6 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
             return;
         }
 
-        // Read the amount and taxable flag before RemoveDiscount, which would otherwise leave
-        // nothing to redistribute.
-        var totalDiscountAmount = DiscountAmount.GetValueOrDefault(0);
-        var discountTaxable = DiscountTaxable;
         // With a zero total over the lines that can take a share once RemoveDiscount has run,
         // nothing can be shared, so the order-level discount is kept as it is.
         var anySelected = OrderItems.Any(x => x.Selected);
@@ -415,6 +411,10 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
             return;
         }
 
+        // Read the amount and taxable flag before RemoveDiscount, which would otherwise leave
+        // nothing to redistribute.
+        var totalDiscountAmount = DiscountAmount.GetValueOrDefault(0);
+        var discountTaxable = DiscountTaxable;
         RemoveDiscount();
         // Only items that can take a discount and have none yet share the redistributed amount;
         // items with their own rate keep it.
@@ -423,8 +423,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
             .ToList();
         var itemsAmount = filteredItems.Sum(x => x.Amount);
         // Converts the order-level amount into a rate over the eligible items, e.g. a 15 discount
-        // on items totalling 300 gives 15 / 300 * 100 = 5, rounded away from zero. A zero or
-        // missing items total divides by zero.
+        // on items totalling 300 gives 15 / 300 * 100 = 5, rounded away from zero.
         var calculatedDiscountRate = RoundHelper
             .RoundTotal(totalDiscountAmount / itemsAmount.GetValueOrDefault(0) * 100, MidpointRounding.AwayFromZero);
 

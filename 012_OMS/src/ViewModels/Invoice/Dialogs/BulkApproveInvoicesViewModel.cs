@@ -180,9 +180,9 @@ namespace OMS.ViewModels.Invoice.Dialogs
         }
         
         /// <summary>
-        /// async void: exceptions here are not observed by the caller. Elapsed fires on a
-        /// thread-pool thread, so this can run off the UI thread and overlap with a slower previous
-        /// call.
+        /// async void: an exception from the status call ends only the current poll. Elapsed fires
+        /// on a thread-pool thread, so this can run off the UI thread and overlap with a slower
+        /// previous call.
         /// </summary>
         private async void CheckState()
         {

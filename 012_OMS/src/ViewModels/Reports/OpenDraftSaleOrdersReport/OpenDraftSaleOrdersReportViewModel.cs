@@ -412,8 +412,8 @@ public partial class OpenDraftSaleOrdersReportViewModel : BaseSalesRepReportView
             }
 
             // This branch sets the selection to the matched subset of SalesReps. The second
-            // InitializeSalesRepsInternal call below runs afterwards, so
-            // whatever it does to SalesReps decides what the user finally sees.
+            // InitializeSalesRepsInternal call below keeps a selection already made for admins,
+            // but sets a user without OMAdminApp back to their own rep.
             if (_initFilter.SalesRepIds?.Count > 0)
             {
                 var selectedSalesReps = SalesReps.WhereInBy(_initFilter.SalesRepIds, (salesRep, id) => salesRep.Id == id)

@@ -369,9 +369,9 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
             else
             {
-                // When some lines are selected, only those whose received quantity is still unset,
-                // or already zero on a non-empty line, are set to zero here; a line with a
-                // positive received quantity keeps its value.
+                // When some lines are selected, only the non-empty ones whose received quantity is
+                // still unset or already zero are set to zero here; a line with a positive received
+                // quantity keeps its value.
                 items = items.Where(x => (x.ReceivedQty == null || x.ReceivedQty == 0) && !x.IsEmptyItem).ToList();
             }
             // The assignment runs per line through the item's own setter, so any recalculation

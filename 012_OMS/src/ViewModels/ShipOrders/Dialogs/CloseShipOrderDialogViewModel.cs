@@ -282,7 +282,7 @@ public class CloseShipOrderDialogViewModel : EditViewModel
                     ProgressMessage = $"Bulk close orders: {CompletedOrdersCount} of {AllOrdersCount}";
                 }
 
-                // Completed is only ever set here, never cleared, so a later poll that reports
+                // A poll only sets Completed, never clears it, so a later poll that reports
                 // IsCompleted false keeps it.
                 if (_actionProgressModel?.IsCompleted ?? false)
                 {

@@ -118,15 +118,11 @@ namespace OMS.ViewModels.LocationTags.Dialogs
 
         private void ConfirmPick(BaseDialogContent dialogContent)
         {
-            // Fire-and-forget keeps the synchronous command signature; errors shown to the user
-            // are handled inside ConfirmPickAsync.
-            if (_isConfirming)
-            {
-                return;
-            }
-
             _isConfirming = true;
             ConfirmPickCommand.RaiseCanExecuteChanged();
+
+            // Fire-and-forget keeps the synchronous command signature; errors shown to the user
+            // are handled inside ConfirmPickAsync.
             ConfirmPickAsync(dialogContent).Forget();
         }
 

@@ -201,7 +201,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
     }
 
     /// <summary>
-    /// async void: exceptions from the status service are not observed by any caller. The first
+    /// async void: an exception from the status service ends only the current poll. The first
     /// matching status branch wins; only the in-progress branch falls through to the completion
     /// check.
     /// </summary>

@@ -514,7 +514,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
         private async Task ViewNextDays()
         {
             if (ProductionScheduleItems == null)
-                ProductionScheduleItems = new ObservableRangeCollection<ProductionLineSchedulingGroupItemViewModel>(new List<ProductionLineSchedulingGroupItemViewModel>());
+                ProductionScheduleItems = new ObservableRangeCollection<ProductionLineSchedulingGroupItemViewModel>();
 
             var filter = new ProductionLineSchedulingFilterModel()
             {

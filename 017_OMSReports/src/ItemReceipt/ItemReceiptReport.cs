@@ -74,6 +74,7 @@ public class ItemReceiptReport : DevExpress.XtraReports.UI.XtraReport
     private XRTableCell tcCustomFieldValue;
     private XRRichText rtCustomDictionary;
     private XRRichText rtCustomField;
+    private string itemReceiptNumberBaseText;
 
     public ItemReceiptReport()
     {
@@ -94,9 +95,10 @@ public class ItemReceiptReport : DevExpress.XtraReports.UI.XtraReport
             // callers must pass at least one row.
             if (!string.IsNullOrEmpty(source[0].Number))
             {
-                // Appends to the designer text, so printing the same instance twice appends the
-                // number again.
-                this.lblItemreceiptNumber.Text += " " + source[0].Number;
+                // Builds from the layout's text captured at the first print, so printing the same
+                // instance again shows the number once.
+                this.itemReceiptNumberBaseText ??= this.lblItemreceiptNumber.Text;
+                this.lblItemreceiptNumber.Text = this.itemReceiptNumberBaseText + " " + source[0].Number;
             }
 
             // The barcode is shown only when the row has an Id and a non-empty Barcode; otherwise

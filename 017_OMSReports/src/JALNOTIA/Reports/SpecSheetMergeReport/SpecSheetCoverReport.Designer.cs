@@ -28,6 +28,7 @@ namespace OMS.Reports.SpecSheetMergeReport
             if (this.GetCurrentRow() is not DataSources.SpecSheetMergeReport.SpecSheetMergeReportDataSourceRow currentRow ||
                 currentRow.CoverImageStream == null)
             {
+                this.pbItemImage.ImageSource = null;
                 return;
             }
 

@@ -2,6 +2,7 @@ using DevExpress.Drawing;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using System.Drawing;
+using System.Linq;
 
 namespace OMS.Reports.Label.Helpers
 {
@@ -30,7 +31,7 @@ namespace OMS.Reports.Label.Helpers
 
         private static void AddSheetGroupBand(XtraReport report)
         {
-            // Zero height means the band prints nothing; it exists only to force a page break
+            // Starts at zero height until the AprNumber heading is added; it forces a page break
             // whenever SheetGroupKey changes.
             var groupBand = new GroupHeaderBand
             {
@@ -79,9 +80,19 @@ namespace OMS.Reports.Label.Helpers
                     "Text",
                     "[AprNumber]"));
 
-            // Placed in the detail band, so it repeats on every row; a report without a detail
+            // Placed in the sheet group band, so it prints once per sheet; a report without a detail
             // band gets no heading.
-            detailBand.Controls.Add(aprHeader);
+            var sheetGroupBand = report.Bands
+                .OfType<GroupHeaderBand>()
+                .FirstOrDefault(b => b.Name == "sheetGroupHeaderBand");
+
+            if (sheetGroupBand == null)
+            {
+                return;
+            }
+
+            sheetGroupBand.HeightF = AprLabelTop + AprLabelHeight;
+            sheetGroupBand.Controls.Add(aprHeader);
         }
     }
 }

@@ -64,6 +64,7 @@ namespace OMS.Reports.Label.ItemLabel {
             this.lblAmount = resources.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblAmount");
             this.xrBarCode = resources.GetControl<DevExpress.XtraReports.UI.XRBarCode>("xrBarCode");
             this.lblItemName = resources.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblItemName");
+            this.Detail.BeforePrint += this.Detail_BeforePrint;
         }
     }
 }

@@ -22,6 +22,30 @@ namespace OMS.Reports.Label.ItemLabel {
 
         public ItemLabelReport_2_25x_1_25_Company() {
             this.InitializeComponent();
+            this.Detail.BeforePrint += (sender, e) => this.SplitCurrentRowDescription();
+        }
+
+        /// <summary>
+        /// Splits the current row's description into the description and name labels.
+        /// </summary>
+        private void SplitCurrentRowDescription()
+        {
+            var label = this.GetCurrentRow() as OMS.Reports.DataSources.Label.ItemLabel.ItemLabelDataSource;
+            if (!_isCustomReport || label == null)
+                return;
+            var text = label.Description ?? string.Empty;
+            int openParenIndex = text.LastIndexOf('(');
+            int closeParenIndex = text.LastIndexOf(')');
+            if (openParenIndex >= 0 && closeParenIndex > openParenIndex)
+            {
+                this.lblDescription.Text = text.Substring(0, openParenIndex).Trim();
+                this.lblItemName.Text = text.Substring(openParenIndex, closeParenIndex - openParenIndex + 1).Trim();
+            }
+            else
+            {
+                this.lblDescription.Text = text;
+                this.lblItemName.Text = string.Empty;
+            }
         }
 
         /// <summary>
@@ -60,7 +84,8 @@ namespace OMS.Reports.Label.ItemLabel {
                 if (labelss != null)
                 {
                     // Each pass writes the same two controls, so after the loop they hold the
-                    // split of the last label with a non-empty description.
+                    // split of the last label with a non-empty description; each detail row then
+                    // replaces them with its own split.
                     foreach (var label in labelss)
                     {
                         var text = label.Description;

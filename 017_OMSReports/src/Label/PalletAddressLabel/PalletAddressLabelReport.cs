@@ -11,6 +11,7 @@ namespace OMS.Reports.Label.PalletAddressLabel
     {
         public bool IsVerticalAlignment { get; set; }
         private bool _isCustomReport;
+        private Point? _shipToLocation;
 
         public PalletAddressLabelReport()
         {
@@ -49,10 +50,15 @@ namespace OMS.Reports.Label.PalletAddressLabel
             {
                 return;
             }
+            _shipToLocation ??= lblShipTo.Location;
             // With no ship-to name, the label moves to a fixed spot, except on custom layouts.
             if (string.IsNullOrEmpty(row.ShipToName) && !_isCustomReport)
             {
                 lblShipTo.Location = new Point(245, 19);
+            }
+            else
+            {
+                lblShipTo.Location = _shipToLocation.Value;
             }
         }
     }

@@ -27,6 +27,13 @@ namespace OMS.Reports.Label.PalletAddressLabel
                         row.CustomerDisplayName = row.CustomerDisplayName.Replace("/", " : ");
                     }
                 }
+
+                // Only the first row decides visibility, so all rows printed by this report share
+                // one layout.
+                if (rows.Length > 0)
+                {
+                    RemoveEmptyLabels(rows[0]);
+                }
             }
         }
         private void RemoveEmptyLabels(PalletAddressLabelDataSourceRow source)

@@ -278,7 +278,7 @@ namespace OMS.Reports.Label.ShipOrderLabel
             // lblAddressTo
             // 
             lblAddressTo.ExpressionBindings.AddRange(new ExpressionBinding[] {
-            new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", "Iif(IsNullOrEmpty([CustomerAddress]), '', Iif([IsBlindPrint], null, \'To: \') + [C" +
+            new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", "Iif(IsNullOrEmpty([CustomerAddress]), '', Iif([IsBlindPrint], \'\', \'To: \') + [C" +
                     "ustomerAddress])")});
             lblAddressTo.Font = new DXFont("Arial", 6F);
             lblAddressTo.LocationFloat = new DevExpress.Utils.PointFloat(180F, 0F);
@@ -295,8 +295,8 @@ namespace OMS.Reports.Label.ShipOrderLabel
             // lblAddressFrom
             // 
             lblAddressFrom.ExpressionBindings.AddRange(new ExpressionBinding[] {
-            new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", "Iif(IsNull([CompanyName]) And IsNull([CompanyAddress]), \'\', \'From: \' + [Compan" +
-                    "yName] + \'\n\' + [CompanyAddress]\n)")});
+            new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", "Iif(IsNull([CompanyName]) And IsNull([CompanyAddress]), \'\', \'From: \' + IsNull([Compan" +
+                    "yName], \'\') + \'\n\' + IsNull([CompanyAddress], \'\')\n)")});
             lblAddressFrom.Font = new DXFont("Arial", 6F);
             lblAddressFrom.LocationFloat = new DevExpress.Utils.PointFloat(0F, 0F);
             lblAddressFrom.Multiline = true;
@@ -872,7 +872,7 @@ namespace OMS.Reports.Label.ShipOrderLabel
             // 
             sbReserve.Controls.AddRange(new XRControl[] {
             label3});
-            sbReserve.HeightF = 240F;
+            sbReserve.HeightF = 206F;
             sbReserve.Name = "sbReserve";
             // 
             // label3
@@ -885,7 +885,7 @@ namespace OMS.Reports.Label.ShipOrderLabel
             label3.Multiline = true;
             label3.Name = "label3";
             label3.Padding = new PaddingInfo(0, 0, 0, 0, 100F);
-            label3.SizeF = new SizeF(360F, 240F);
+            label3.SizeF = new SizeF(360F, 206F);
             label3.StylePriority.UseFont = false;
             label3.StylePriority.UseForeColor = false;
             label3.StylePriority.UsePadding = false;

@@ -99,6 +99,6 @@ public class ShipOrderReserveLabel : XtraReport
       this.tcMemoValue = resources.GetControl<DevExpress.XtraReports.UI.XRTableCell>("tcMemoValue");
       this.pageInfo1 = resources.GetControl<DevExpress.XtraReports.UI.XRPageInfo>("pageInfo1");
       this.objectDataSource1 = resources.GetDataSource<DevExpress.DataAccess.ObjectBinding.ObjectDataSource>("objectDataSource1");
-      this.objectDataSource1.DataSource = typeof (OMS.Reports.DataSources.Label.ProductionDoorStickerLabel.ProductionDoorStickerLabelDataSource);
+      this.objectDataSource1.DataSource = typeof (OMS.Reports.DataSources.Label.ShipOrder.Carton.ShipOrderCartonDataSource);
     }
 }

@@ -136,7 +136,7 @@ namespace OMS.Reports.Label.SsccLabel
             this.lblUpcBarcode = resources.GetControl<XRLabel>(nameof(this.lblUpcBarcode));
             this.objectDataSource1 = resources.GetDataSource<DevExpress.DataAccess.ObjectBinding.ObjectDataSource>(nameof(this.objectDataSource1));
             
-            this.objectDataSource1.DataSource = typeof(OMS.Reports.DataSources.Label.PelvevexLabel.PelvevexLabelDataSourceRow);
+            this.objectDataSource1.DataSource = typeof(OMS.Reports.DataSources.Label.SsccLabel.SsccLabelDataSourceRow);
         }
 
         #endregion

@@ -47,6 +47,9 @@ namespace OMS.Reports {
             // Text is " (MM/dd/yyyy) " followed by the amount, and the date part is dropped when
             // Date is null or empty. The doubled braces keep {0:...} literal inside the
             // interpolated string.
+            for (int i = tcPaymentValue.ExpressionBindings.Count - 1; i >= 0; i--)
+                if (tcPaymentValue.ExpressionBindings[i].EventName == "BeforePrint" && tcPaymentValue.ExpressionBindings[i].PropertyName == "Text")
+                    tcPaymentValue.ExpressionBindings.RemoveAt(i);
             tcPaymentValue.ExpressionBindings.AddRange(new ExpressionBinding[]
             {
                 new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", $"Iif(IsNullOrEmpty([Date]), '', ' (' + FormatString('{{0:MM/dd/yyyy}}', [Date]) + ') ') + FormatString('{totalWithCurrencySymbolFormat}', [Amount])")

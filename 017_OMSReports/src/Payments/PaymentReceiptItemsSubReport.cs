@@ -65,7 +65,9 @@ namespace OMS.Reports.Payments
 
             // The same handler pins both the value and title row-number cells to a width of 34 so
             // the two tables keep matching widths there.
+            xrTableCellRowNumber.BeforePrint -= xrTableCellRowNumber_BeforePrint;
             xrTableCellRowNumber.BeforePrint += xrTableCellRowNumber_BeforePrint;
+            xrTableCellRowNumberTitle.BeforePrint -= xrTableCellRowNumber_BeforePrint;
             xrTableCellRowNumberTitle.BeforePrint += xrTableCellRowNumber_BeforePrint;
             // BeginInit/EndInit bracket the deletions so the table lays out its remaining cells
             // once, after all removals.

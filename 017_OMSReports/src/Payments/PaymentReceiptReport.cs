@@ -94,8 +94,9 @@ public class PaymentReceiptReport : XtraReport
         // logo and the name rewrite below.
         _isCustomReport = Bookmark.Equals("Do not Override", StringComparison.InvariantCultureIgnoreCase);
         drCustomization.Visible = false;
-        // This subscribes on every OnBeforePrint call, so printing the same instance again adds
-        // the handler again.
+        // Removing before subscribing keeps a single subscription when the same instance is
+        // printed again.
+        pbLogo.BeforePrint -= pbLogo_BeforePrint;
         pbLogo.BeforePrint += pbLogo_BeforePrint;
 
         lblPaymentAmountTotalValue.ExpressionBindings.Add(

@@ -149,6 +149,7 @@ namespace OMS.Reports.PickOrder
             _isCustomReport = Bookmark.Equals("Do not Override",
                 StringComparison.InvariantCultureIgnoreCase);
             drCustomization.Visible = false;
+            pbLogo.BeforePrint -= pbLogo_BeforePrint;
             pbLogo.BeforePrint += pbLogo_BeforePrint;
 
             if (DataSource is PickOrderDataSourceRow[] { Length: > 0 } pickOrders)

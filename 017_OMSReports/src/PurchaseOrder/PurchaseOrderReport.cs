@@ -400,7 +400,7 @@ namespace OMS.Reports.PurchaseOrder
                 return;
             if (!string.IsNullOrEmpty(dataSource.CustomFields))
             {
-                int newWidth = tcCustomDictionaryValue.Width;
+                int newWidth = tcCustomFieldValue.Width;
                 control.Width = newWidth;
             }
         }

@@ -46,7 +46,7 @@ public abstract class ReportSettingsCacheManagerBase : IReportSettingsCacheManag
         var rep = GetReportByType(result.ReportType, result.ReportSubType);
         if (result.FileId != null)
         {
-            var stream = await LoadFileById(result.FileId);
+            using var stream = await LoadFileById(result.FileId);
             // An empty or missing layout file leaves the report as its template built it, and that
             // template is still cached.
             if (stream != null && stream.Length > 0 && stream.Length > 0)

@@ -398,7 +398,7 @@ public partial class SaleOrderReport : XtraReport
         var report = GetCurrentRow() as SaleOrderDataSourceRow;
         subReport.CurrencySymbol = report?.CurrencySymbol;
         // The null-conditional applies only to report. If report is non-null but ExpensesTotals is
-        // null, ToList throws. The same holds for PaymentParts and CustomerAnswersList below.
+        // null, ToList throws.
         subReport.DataSource = report?.ExpensesTotals.ToList() ?? new List<SaleOrderReportRows.SaleOrderExpensesRow>();
     }
 
@@ -408,7 +408,7 @@ public partial class SaleOrderReport : XtraReport
 
         var report = GetCurrentRow() as SaleOrderDataSourceRow;
         subReport.CurrencySymbol = report?.CurrencySymbol;
-        subReport.DataSource = report?.PaymentParts.ToList() ?? new List<SaleOrderPaymentPartRow>();
+        subReport.DataSource = report?.PaymentParts?.ToList() ?? new List<SaleOrderPaymentPartRow>();
     }
 
     private void CustomerQuestionsSubReport_BeforePrint(object sender, CancelEventArgs e)
@@ -416,7 +416,7 @@ public partial class SaleOrderReport : XtraReport
         var subReport = (SaleOrderCustomerQuestionsSubReport)((XRSubreport)sender).ReportSource;
 
         var report = GetCurrentRow() as SaleOrderDataSourceRow;
-        subReport.DataSource = report?.CustomerAnswersList.ToList() ?? new List<SaleOrderReportRows.SaleOrderCustomerAnswerRow>();
+        subReport.DataSource = report?.CustomerAnswersList?.ToList() ?? new List<SaleOrderReportRows.SaleOrderCustomerAnswerRow>();
     }
 
     /// <summary>
@@ -458,8 +458,8 @@ public partial class SaleOrderReport : XtraReport
         HideOrderControlsMethods.TryHideControls(!source.ShowPaymentDetails || showPaymentParts, sbPaymentParts);
         HideOrderControlsMethods.TryHideControls(PrintWithoutAmount || source.SaleOrderType == SaleOrderType.Proposal || isDraftInPaymentParts || hidePaymentOptions, sbAmountPaid);
         HideOrderControlsMethods.TryHideControls(PrintWithoutAmount || source.SaleOrderType == SaleOrderType.Proposal || isDraftInPaymentParts || hidePaymentOptions, trAmountPaid);
-        // The refund is hidden when PrintWithoutRate is set, not PrintWithoutAmount.
-        HideOrderControlsMethods.TryHideControls(source.Refund == decimal.Zero || PrintWithoutRate || source.SaleOrderType == SaleOrderType.Proposal || isDraftInPaymentParts, sbRefund);
+        // The refund is hidden when PrintWithoutAmount is set, like the other amount rows.
+        HideOrderControlsMethods.TryHideControls(source.Refund == decimal.Zero || PrintWithoutAmount || source.SaleOrderType == SaleOrderType.Proposal || isDraftInPaymentParts, sbRefund);
         HideOrderControlsMethods.TryHideControls(PrintWithoutAmount || source.SaleOrderType == SaleOrderType.Proposal || isDraftInPaymentParts || hidePaymentOptions, sbBalanceDue);
         HideOrderControlsMethods.TryHideControls(PrintWithoutAmount || source.SaleOrderType == SaleOrderType.Proposal || isDraftInPaymentParts || hidePaymentOptions, trBalanceDue);
         // The applied row is shown only when the applied amount differs from the paid amount.

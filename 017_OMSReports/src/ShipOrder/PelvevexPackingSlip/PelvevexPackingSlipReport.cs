@@ -103,6 +103,7 @@ namespace OMS.Reports.ShipOrder.PelvevexPackingSlip {
             ReportHeader = reportInitializer.GetControl<DevExpress.XtraReports.UI.ReportHeaderBand>("ReportHeader");
             ItemsTable = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("ItemsTable");
             ItemsTable.ReportSource = new OMS.Reports.ShipOrder.PelvevexPackingSlip.PelvevexPackingSlipSubReport();
+            ItemsTable.BeforePrint += ItemsTable_BeforePrint;
             table2 = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTable>("table2");
             tableRow6 = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("tableRow6");
             tableRow7 = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("tableRow7");

@@ -222,6 +222,7 @@ namespace OMS.Reports.ShipOrder
 			// skipped, and header padding uses a separate set of values.
 			_isCustomReport = Bookmark.Equals("Do not Override", StringComparison.InvariantCultureIgnoreCase);
 
+			rtDescription.BeforePrint -= rtDescription_BeforePrint;
 			rtDescription.BeforePrint += rtDescription_BeforePrint;
 
 			// BeginInit and EndInit group the many cell deletions into one layout update for the

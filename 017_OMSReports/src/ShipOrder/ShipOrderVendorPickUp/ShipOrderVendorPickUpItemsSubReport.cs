@@ -139,7 +139,7 @@ namespace OMS.Reports.ShipOrder.ShipOrderVendorPickUp
             var row = (DevExpress.XtraReports.UI.XRTableRow)sender;
 
             // Rows are always compact unless an image is explicitly needed
-            if (currentRow.ImageStream != null && currentRow.ImageStream.Length > 0 && !currentRow.IsHeader && ShowItemImage)
+            if (currentRow.ImageStream != null && currentRow.ImageStream.Length > 0 && !currentRow.IsHeader && ShowItemImage && FormBuilderFields.ShowImageColumn)
             {
                 // 50 px picture plus 2 px margin above and below.
                 row.Height = 54;  // Room for 50px image

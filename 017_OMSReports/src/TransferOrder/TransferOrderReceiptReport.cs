@@ -12,6 +12,8 @@ namespace OMS.Reports.TransferOrder;
 
 public partial class TransferOrderReceiptReport : DevExpress.XtraReports.UI.XtraReport
 {
+    private bool totalQtyBindingAdded;
+
     /// <summary>
     /// Report for the stock transfer receipt; data source is expected to be an array of
     /// TransferOrderReceiptDataSourceRow, and only the first row drives which sections are hidden.
@@ -30,9 +32,13 @@ public partial class TransferOrderReceiptReport : DevExpress.XtraReports.UI.Xtra
         // leaves every section visible. An empty array would throw on source[0].
         if (DataSource is TransferOrderReceiptDataSourceRow[] source)
         {
-            // Binding is added on every print, so each run of the same instance appends another
-            // binding to the cell. A null TotalQty prints as blank instead of zero.
-            tcTotalQtyValue.ExpressionBindings.AddRange(new DevExpress.XtraReports.UI.ExpressionBinding[] { new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", "Iif(IsNull([TotalQty]), '', [TotalQty]))") });
+            // Binding is added only on the first print of this instance, so repeated runs keep a
+            // single binding on the cell. A null TotalQty prints as blank instead of zero.
+            if (!totalQtyBindingAdded)
+            {
+                tcTotalQtyValue.ExpressionBindings.AddRange(new DevExpress.XtraReports.UI.ExpressionBinding[] { new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", "Iif(IsNull([TotalQty]), '', [TotalQty])") });
+                totalQtyBindingAdded = true;
+            }
 
             RemoveEmptyLabels(source[0]);
         }

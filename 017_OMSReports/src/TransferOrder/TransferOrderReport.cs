@@ -60,10 +60,14 @@ public partial class TransferOrderReport : DevExpress.XtraReports.UI.XtraReport
 
         itemsReport.DataSource = source?.Items == null ? new System.Collections.Generic.List<TransferOrderDataSourceItemRow>() : source.Items.ToList();
         // The unit-of-measure column is hidden only when every item lacks a name; an empty item
-        // list also counts as all empty. It is never set back to false here.
+        // list also counts as all empty. Otherwise it is set back to false.
         if (source?.Items?.ToList().All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)) == true)
         {
             itemsReport.HideUom = true;
+        }
+        else
+        {
+            itemsReport.HideUom = false;
         }
         itemsReport.ShowCases = ShowCases;
         itemsReport.ShowPallets = ShowPallets;

@@ -254,7 +254,7 @@ public partial class VendorCreditItemsSubReports : XtraReport
 
         // The image is shown only for non-header rows with a stream and when images are enabled;
         // otherwise the picture box shrinks to 10 so empty rows stay short.
-        if (row.ImageStream != null && !row.IsHeader && ShowItemImage)
+        if (row.ImageStream is { Length: > 0 } && !row.IsHeader && ShowItemImage)
         {
             pictureBox.Height = 49;
             // The stream is rewound first because it may have been read by an earlier print pass
@@ -310,6 +310,8 @@ public partial class VendorCreditItemsSubReports : XtraReport
         // Group children are indented by 14 on the left instead of the usual 8.
         if (row.IsGroupChild)
             rich.Padding = new PaddingInfo(14, 8, 10, 8);
+        else
+            rich.Padding = new PaddingInfo(8, 8, 10, 8);
 
         rich.Visible = !row.IsHeader;
     }

@@ -61,7 +61,9 @@ public partial class VendorQuoteOtherSoItemWebSubReport : XtraReport, IItemConfi
         
         // Fixes the number column at 34 units in the header and data rows once the cells are
         // removed.
+        xrTableCellNumber.BeforePrint -= xrTableCellNumber_BeforePrint;
         xrTableCellNumber.BeforePrint += xrTableCellNumber_BeforePrint;
+        xrTableCellNumberTitle.BeforePrint -= xrTableCellNumber_BeforePrint;
         xrTableCellNumberTitle.BeforePrint += xrTableCellNumber_BeforePrint;
         
         this.SetHebrew();

@@ -165,7 +165,7 @@ namespace OMS.Reports.VendorQuote
 
         /// <summary>
         /// This runs per print of the subreport, so HideItemName and HideUom must be set before
-        /// DataSource is assigned. HideUom is only ever set to true here, never reset.
+        /// DataSource is assigned. HideUom is reset to false before each check.
         /// </summary>
         private void VendorQuoteItemsSubReport_BeforePrint(object sender, CancelEventArgs e)
         {
@@ -192,6 +192,7 @@ namespace OMS.Reports.VendorQuote
             // The unit-of-measure column is hidden only when neither the quoted items nor the
             // other items have a unit name, so both item tables keep the same columns. An empty
             // list counts as having no names.
+            subReport.HideUom = false;
             if (items.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))
             {
                 if (otherItems.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))
@@ -223,6 +224,7 @@ namespace OMS.Reports.VendorQuote
             // Mirrors the check in the quoted-items handler with the two lists swapped. Both
             // handlers must agree, or one table would show the unit column while the other hides
             // it.
+            subReport.HideUom = false;
             if (otherScheduledItems.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))
             {
                 if (requestedItems.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))

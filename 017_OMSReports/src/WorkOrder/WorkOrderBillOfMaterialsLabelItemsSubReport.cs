@@ -32,8 +32,8 @@ public partial class WorkOrderBillOfMaterialsLabelItemsSubReport : DevExpress.Xt
 
     private void tcItemDescription_BeforePrint(object sender, System.ComponentModel.CancelEventArgs e)
     {
-        if (sender is DevExpress.XtraReports.UI.XRTableRow row)
-            row.Font = new("Segoe UI", 9f, DevExpress.Drawing.DXFontStyle.Bold);
+        if (sender is DevExpress.XtraReports.UI.XRTableCell cell)
+            cell.Font = new("Segoe UI", 9f, DevExpress.Drawing.DXFontStyle.Bold);
     }
 
 }

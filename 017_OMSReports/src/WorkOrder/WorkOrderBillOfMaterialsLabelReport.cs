@@ -16,8 +16,8 @@ public partial class WorkOrderBillOfMaterialsLabelReport : DevExpress.XtraReport
     protected override void OnBeforePrint(CancelEventArgs e)
     {
         base.OnBeforePrint(e);
-        // Only an array source is handled. The first row alone decides which columns are removed
-        // for every label, so the array must not be empty.
+        // Only an array source is handled. The first row alone decides which rows are hidden, and
+        // columns are removed only when no label needs them, so the array must not be empty.
         if (this.DataSource is WorkOrderBillOfMaterialsDataSourceRow[] sources)
         {
             this.RemoveEmptyLabels(sources[0]);
@@ -32,13 +32,13 @@ public partial class WorkOrderBillOfMaterialsLabelReport : DevExpress.XtraReport
                 {
                     // The notes and lots title and value cells are deleted in pairs, so the
                     // remaining columns stay aligned.
-                    if (string.IsNullOrEmpty(sources[0].Note))
+                    if (sources.All(s => string.IsNullOrEmpty(s.Note)))
                     {
                         xrTableRow.DeleteCell(this.tcNotesTitle);
                         xrTableRow.DeleteCell(this.tcNotesValue);
                     }
 
-                    if (string.IsNullOrEmpty(sources[0].Lots))
+                    if (sources.All(s => string.IsNullOrEmpty(s.Lots)))
                     {
                         xrTableRow.DeleteCell(this.tcLotsTitle);
                         xrTableRow.DeleteCell(this.tcLotsValue);
@@ -110,7 +110,7 @@ public partial class WorkOrderBillOfMaterialsLabelReport : DevExpress.XtraReport
         if (sender is not DevExpress.XtraReports.UI.XRTableCell cell || data is null)
             return;
 
-        // This is decided per row, whereas OnBeforePrint deletes cells using only the first row.
+        // This is decided per row, whereas OnBeforePrint deletes cells only when no row has a value.
         cell.Visible = !string.IsNullOrEmpty(data.Note);
     }
 

@@ -31,12 +31,9 @@ namespace OMS.Reports.WorkOrder
                 return;
             }
 
-            if (string.IsNullOrEmpty(source.Lots))
-            {
-                cell.Padding = string.IsNullOrEmpty(source.Lots) ?
-                    new DevExpress.XtraPrinting.PaddingInfo(4, 4, 0, 0) :
-                    new DevExpress.XtraPrinting.PaddingInfo(4, 4, 0, 25);
-            }
+            cell.Padding = string.IsNullOrEmpty(source.Lots) ?
+                new DevExpress.XtraPrinting.PaddingInfo(4, 4, 0, 0) :
+                new DevExpress.XtraPrinting.PaddingInfo(4, 4, 0, 25);
         }
 
         private void RemoveEmptyLabels(OMS.Reports.DataSources.Workorder.WorkOrderTicketDataSourceRow source)

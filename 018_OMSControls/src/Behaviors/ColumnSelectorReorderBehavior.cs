@@ -144,6 +144,8 @@ namespace OMS.Controls.Behaviors
 
         private void OnDragLeave(object sender, DragEventArgs e)
         {
+            // The next DragOver sets the target again if the pointer is still over a row.
+            _dropTarget = null;
             RemoveInsertionLine();
         }
 

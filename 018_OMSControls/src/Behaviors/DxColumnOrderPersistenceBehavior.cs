@@ -110,6 +110,7 @@ public class DxColumnOrderPersistenceBehavior : Behavior<GridControl>
         var behavior = (DxColumnOrderPersistenceBehavior)d;
         behavior.UnhookSelector(e.OldValue as ColumnSelectorViewModel);
         behavior.HookSelector(e.NewValue as ColumnSelectorViewModel);
+        behavior._initialized = false;
         behavior.TryInitialize();
     }
 

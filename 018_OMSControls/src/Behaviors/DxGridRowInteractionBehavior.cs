@@ -110,7 +110,8 @@ public class DxGridRowInteractionBehavior : Behavior<GridControl>
 		TableViewHitInfo hitInfo = _tableView!.CalcHitInfo(e.GetPosition(_tableView));
 		// Negative handles (for example, group rows or the new-item row) are not data rows, so
 		// they are treated as off-row.
-		Boolean onRow = hitInfo.HitTest == TableViewHitTest.Row && hitInfo.RowHandle >= 0;
+		Boolean onRow = (hitInfo.HitTest == TableViewHitTest.Row || hitInfo.HitTest == TableViewHitTest.RowCell)
+			&& hitInfo.RowHandle >= 0;
 
 		// The click landed outside a row's data area, so we commit the editor opened on it first.
 		if (! onRow) {

@@ -29,7 +29,7 @@ namespace OMS.Controls.Behaviors
             set => SetValue(FocusFirstColumnProperty, value);
         }
         public static readonly DependencyProperty FocusFirstColumnProperty =
-            DependencyProperty.Register(nameof(FocusFirstColumnProperty), typeof(bool), typeof(DxMoveFocusBehavior), new PropertyMetadata(false));
+            DependencyProperty.Register(nameof(FocusFirstColumn), typeof(bool), typeof(DxMoveFocusBehavior), new PropertyMetadata(false));
 
         protected override void OnAttached()
         {
@@ -334,11 +334,14 @@ namespace OMS.Controls.Behaviors
             if (key == Key.Down)
             {
                 GridCommands.MoveNextRow.Execute(AssociatedObject, null);
-                // Group footer rows and hidden group sub-rows are stepped over, so focus lands
-                // only on visible data rows.
+                // Group footer rows and hidden group sub-rows are stepped over while the grid can
+                // still move, so focus lands on visible data rows where one exists.
                 while (AssociatedObject.SelectedItem is IGroupFooterItem || AssociatedObject.SelectedItem is IGroupSubItem { IsHidden: true })
                 {
+                    var previousItem = AssociatedObject.SelectedItem;
                     GridCommands.MoveNextRow.Execute(AssociatedObject, null);
+                    if (ReferenceEquals(previousItem, AssociatedObject.SelectedItem))
+                        break;
                 }
             }
             else
@@ -346,7 +349,10 @@ namespace OMS.Controls.Behaviors
                 GridCommands.MovePrevRow.Execute(AssociatedObject, null);
                 while (AssociatedObject.SelectedItem is IGroupFooterItem || AssociatedObject.SelectedItem is IGroupSubItem { IsHidden: true })
                 {
+                    var previousItem = AssociatedObject.SelectedItem;
                     GridCommands.MovePrevRow.Execute(AssociatedObject, null);
+                    if (ReferenceEquals(previousItem, AssociatedObject.SelectedItem))
+                        break;
                 }
             }
         }

@@ -87,6 +87,7 @@ public class MoveFocusBehavior : Behavior<DataGrid>
 							// lands on row 5.
 							if (gridRow != null && (gridRow.Visibility != Visibility.Visible || gridRow.DataContext is IGroupFooterItem)) {
 								index += delta;
+								if (index > AssociatedObject.ItemContainerGenerator.Items.Count || index <= -1) break;
 								continue;
 							}
 

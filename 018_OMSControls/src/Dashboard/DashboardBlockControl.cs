@@ -146,6 +146,10 @@ namespace OMS.Controls.Dashboard
 			// The parent ListBox is found by walking the visual tree, so this only works once the
 			// control is in the tree; with no ListBox ancestor the tile still runs SelectedCommand
 			// but never syncs.
+			if (_parentListBox != null)
+			{
+				_parentListBox.SelectionChanged -= OnParentListBoxSelectionChanged;
+			}
 			_parentListBox = FindParent<ListBox>(this);
 			if (_parentListBox != null)
 			{
@@ -164,9 +168,37 @@ namespace OMS.Controls.Dashboard
 			}
 
 			_loadingPanel = GetTemplateChild("LoadingPanel") as LoadingPanel;
-			// Always starts not loading, even if IsDataLoading is already true, because the change
-			// callback may have fired before the template part existed.
-			SetLoadingState(false);
+			// Starts from the current IsDataLoading value, because the change callback may have
+			// fired before the template part existed.
+			SetLoadingState(IsDataLoading);
+		}
+
+		public DashboardBlockControl()
+		{
+			Loaded += OnLoaded;
+			Unloaded += OnUnloaded;
+		}
+
+		private void OnLoaded(object sender, RoutedEventArgs e)
+		{
+			if (_parentListBox != null)
+			{
+				_parentListBox.SelectionChanged -= OnParentListBoxSelectionChanged;
+			}
+			_parentListBox = FindParent<ListBox>(this);
+			if (_parentListBox != null)
+			{
+				_parentListBox.SelectionChanged += OnParentListBoxSelectionChanged;
+				CheckParentSelection();
+			}
+		}
+
+		private void OnUnloaded(object sender, RoutedEventArgs e)
+		{
+			if (_parentListBox != null)
+			{
+				_parentListBox.SelectionChanged -= OnParentListBoxSelectionChanged;
+			}
 		}
 
 		private void OnShowSettingsButtonClick(object sender, RoutedEventArgs e)

@@ -327,13 +327,15 @@ namespace OMS.Controls
 		}
 
 		/// <summary>
-		/// The key handlers are left attached so date shortcuts keep working while the other events
-		/// are detached.
+		/// The key handlers are detached along with the other events, since SubscribeEvents
+		/// attaches them again.
 		/// </summary>
 		private void UnsubscribeEvents()
 		{
 			FromTextBox.TextChanged -= TextBoxTextChanged;
+			FromTextBox.PreviewKeyDown -= FromTextBoxOnPreviewKeyDown;
 			ToTextBox.TextChanged -= TextBoxTextChanged;
+			ToTextBox.PreviewKeyDown -= ToTextBoxOnPreviewKeyDown;
 			Calendar.SelectedDatesChanged -= SelectedDatesChanged;
 			Calendar.GotMouseCapture -= Calendar_GotMouseCapture;
 
@@ -617,12 +619,12 @@ namespace OMS.Controls
 		}
 
 		/// <summary>
-		/// Parsing is exact against DateFormat with the invariant culture, so text typed in any
-		/// other format yields null and false.
+		/// Parsing is exact against DateFormat with the current culture, matching how the text is
+		/// written, so text typed in any other format yields null and false.
 		/// </summary>
 		private bool ParseDateTime(string text, out DateTime? dateTime, bool roundToZero = true)
 		{
-			if(!string.IsNullOrWhiteSpace(text) && DateTime.TryParseExact(text, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var result))
+			if(!string.IsNullOrWhiteSpace(text) && DateTime.TryParseExact(text, DateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out var result))
 			{
 				dateTime = result.Date;
 				if(!roundToZero)

@@ -341,16 +341,15 @@ public partial class OrderDateControl : IOrderDateControl
             {
                 if (TimeUpDownToControl.SelectedTime != null)
                 {
-                    // The end time is added to Date, which already includes the start or current
-                    // time, so DateTo is that value plus the end time rather than midnight plus
-                    // it.
-                    orderDate.DateTo = DateTime.SpecifyKind(orderDate.Date.Value.Add(TimeUpDownToControl.SelectedTime.Value), DateTimeKind.Local);
+                    // The end time is added to the date at midnight, not to Date, which already
+                    // includes the start or current time.
+                    orderDate.DateTo = DateTime.SpecifyKind(orderDate.Date.Value.Date.Add(TimeUpDownToControl.SelectedTime.Value), DateTimeKind.Local);
                 }
             }
 
             if ((TimeFrameType)TimeFrameCombobox.SelectedItem == TimeFrameType.Between)
             {
-                orderDate.DateTo = DateTime.SpecifyKind(orderDate.Date.Value.Add(TimeUpDownToControl.SelectedTime ?? _endTime), DateTimeKind.Local);
+                orderDate.DateTo = DateTime.SpecifyKind(orderDate.Date.Value.Date.Add(TimeUpDownToControl.SelectedTime ?? _endTime), DateTimeKind.Local);
             }
         }
 
@@ -560,6 +559,7 @@ public partial class OrderDateControl : IOrderDateControl
     {
         if (presetTime != null)
         {
+            var wasSuppressed = _suppressEvent;
             _suppressEvent = true;
 
             if (presetTime.PresetTimeFrom != null)
@@ -578,9 +578,9 @@ public partial class OrderDateControl : IOrderDateControl
 
             ValidateTime();
 
-            // Cleared before auto-open, since AutoOpenNextControl does nothing while suppression
-            // is on.
-            _suppressEvent = false;
+            // Restored before auto-open, so the chain runs only when no caller holds suppression;
+            // AutoOpenNextControl does nothing while suppression is on.
+            _suppressEvent = wasSuppressed;
 
             AutoOpenNextControl(AutoOpenItemType.PresetTime);
         }
@@ -726,6 +726,10 @@ public partial class OrderDateControl : IOrderDateControl
                 {
                     InvalidTimeToCanvas.ToolTip = Dictionary.v_RequiredMessage;
                     InvalidTimeToCanvas.Visibility = Visibility.Visible;
+                }
+                else
+                {
+                    InvalidTimeToCanvas.Visibility = Visibility.Collapsed;
                 }
 
                 if (TimeUpDownFromControl.SelectedTime == null)

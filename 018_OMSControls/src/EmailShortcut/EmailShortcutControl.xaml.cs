@@ -116,8 +116,9 @@ namespace OMS.Controls.EmailShortcut
                 Keyboard.Focus(_elementForFocus);
 
                 // Insert uses the caret index saved earlier. If the text was shortened afterwards
-                // by other code, the index can be past the end and Insert throws. Example: text
+                // by other code, the index is limited to the end of the text. Example: text
                 // "Hi ", caret 3, token "{Name}" gives "Hi {Name}" with the caret at 9.
+                _lastCaretIndex = Math.Min(_lastCaretIndex, _elementForFocus.Text.Length);
                 _elementForFocus.CaretIndex = _lastCaretIndex;
 
                 var text = _elementForFocus.Text;

@@ -21,13 +21,15 @@ namespace OMS.Controls.Extensions
         }
 
         /// <summary>
-        /// Handlers are weak, so the element can be collected while subscribed; they are added on
-        /// every non-null change and removed only when the element unloads.
+        /// Handlers are weak, so the element can be collected while subscribed; they are added once on
+        /// every non-null change, replacing any earlier ones, and otherwise removed only when the element unloads.
         /// </summary>
         private static void DefaultCommandPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (e.NewValue == null || d is not FrameworkElement element) return;
             
+            WeakEventManager<FrameworkElement, RoutedEventArgs>.RemoveHandler(element, "Unloaded", Element_Unloaded);
+            WeakEventManager<FrameworkElement, KeyEventArgs>.RemoveHandler(element, "KeyUp", Element_KeyUp);
             WeakEventManager<FrameworkElement, RoutedEventArgs>.AddHandler(element, "Unloaded", Element_Unloaded);
             WeakEventManager<FrameworkElement, KeyEventArgs>.AddHandler(element, "KeyUp", Element_KeyUp);
         }

@@ -92,7 +92,7 @@ namespace OMS.Controls.Helpers.HotKeys
             
             // Looks up the window only on the first call; later calls reuse it, because SetWindow
             // returns at once when a window is already held.
-            SetWindow(_viewModel.Target);
+            SetWindow(_viewModel.Target, globalEvent);
             _window.Target.InputBindings.Add(inputBinding);
         }
 
@@ -117,9 +117,9 @@ namespace OMS.Controls.Helpers.HotKeys
             if (_window is { Target: not null })
             {
                 WeakEventManager<Window, EventArgs>.RemoveHandler(_window.Target, "StateChanged", Window_StateChanged);
-
-                _window = null;
             }
+
+            _window = null;
 
             _mdiChild = null;
         }

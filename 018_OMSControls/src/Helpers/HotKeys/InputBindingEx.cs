@@ -15,7 +15,7 @@ namespace OMS.Controls.Helpers.HotKeys
         /// model's command alive on its own.
         /// </summary>
         private readonly WeakReferenceEx<DelegateCommand> _originalDelegateCommand;
-        private bool _enabled;
+        private bool _enabled = true;
 
         private readonly DelegateCommand _emptyDelegate = new(delegate {}, () => false);
 

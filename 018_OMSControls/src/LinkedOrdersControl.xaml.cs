@@ -115,12 +115,11 @@ namespace OMS.Controls
         {
             var control = (LinkedOrdersControl)d;
 
-            // A null or empty source yields 1, not 0, so the control stays visible and shows the
-            // single item grid, whose text is then empty; only collection change events can
-            // collapse it.
-            var count = control.ItemsSource?.Count() > 0 ? control.ItemsSource?.Count() : 1;
+            // A null or empty source yields 0, so the control collapses, as it does on
+            // collection change events.
+            var count = control.ItemsSource?.Count() ?? 0;
 
-            // Never collapses here, because count is at least 1.
+            // Collapses when count is 0.
             control.Visibility = count > 0 ? Visibility.Visible : Visibility.Collapsed;
 
             // Example: three linked orders show the toggle with its count, while one order shows
@@ -150,7 +149,7 @@ namespace OMS.Controls
         }
 
         /// <summary>
-        /// Unlike the property callback, this path collapses the control when the collection
+        /// Like the property callback, this path collapses the control when the collection
         /// becomes empty or null.
         /// </summary>
         private void OnItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -185,9 +185,10 @@ namespace OMS.Controls.MultipleAutoComplete
                 return;
             }
 
+            var suppressEvent = SuppressEvent;
             SuppressEvent = true;
             SelectedItem = item;
-            SuppressEvent = false;
+            SuppressEvent = suppressEvent;
             if(PopupCtrl.IsOpen)
             {
                 FocusSelectedItem();
@@ -501,7 +502,7 @@ namespace OMS.Controls.MultipleAutoComplete
                     // Case-insensitive exact match on the display text; the first matching index
                     // wins.
                     if (properties[i].Properties.Count(x =>
-                            x.Equals(Search, StringComparison.InvariantCultureIgnoreCase)) > 0)
+                            string.Equals(x, Search, StringComparison.InvariantCultureIgnoreCase)) > 0)
                     {
                         res = i;
                         break;

@@ -119,7 +119,7 @@ namespace OMS.Controls.NoteOrder
 
         #region Constructor
         /// <summary>
-        /// Loaded and Unloaded are wired here, and each handler removes itself after its first run.
+        /// Loaded and Unloaded are wired here, and each handler removes itself when it runs and adds the other back.
         /// </summary>
         public NoteOrderControl()
         {
@@ -318,9 +318,9 @@ namespace OMS.Controls.NoteOrder
 
             private void NoteOrderControl_Unloaded(object sender, RoutedEventArgs e)
             {
-                // The handler removes itself, so it runs at most once for this instance even if
-                // the control is unloaded again.
+                // The handler removes itself until the next load adds it back.
                 Unloaded -= NoteOrderControl_Unloaded;
+                Loaded += NoteOrderControlLoaded;
                 
                 if (NoteModels is null)
                     return;
@@ -335,11 +335,26 @@ namespace OMS.Controls.NoteOrder
             }
 
             /// <summary>
-            /// Only unsubscribes itself, so it has no effect after the first load.
+            /// Unsubscribes itself, re-adds the Unloaded handler and restores the note subscriptions.
             /// </summary>
             private void NoteOrderControlLoaded(object sender, RoutedEventArgs e)
             {
                 Loaded -= NoteOrderControlLoaded;
+                Unloaded -= NoteOrderControl_Unloaded;
+                Unloaded += NoteOrderControl_Unloaded;
+
+                if (NoteModels is null)
+                    return;
+
+                CollectionChangedEventManager.RemoveHandler(NoteModels, CollectionChangedHandler);
+                CollectionChangedEventManager.AddHandler(NoteModels, CollectionChangedHandler);
+                foreach (var model in NoteModels)
+                {
+                    model.WeakPropertyChanged.Remove(PropertyChangedEventHandler);
+                    model.WeakPropertyChanged.Add(PropertyChangedEventHandler);
+                }
+
+                CollectionChangedHandler(NoteModels, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             }
             
             /// <summary>
@@ -362,6 +377,14 @@ namespace OMS.Controls.NoteOrder
                 // The cast holds because this handler is only registered on
                 // ObservableCollection<OrderNoteModel> instances.
                 var notes = (ObservableCollection<OrderNoteModel>)sender;
+
+                if (args.NewItems is not null)
+                {
+                    foreach (OrderNoteModel model in args.NewItems)
+                    {
+                        model.WeakPropertyChanged.Add(PropertyChangedEventHandler);
+                    }
+                }
 
                 notes.GroupAndSetNoteIndexes();
                 

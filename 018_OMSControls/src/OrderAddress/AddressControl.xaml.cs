@@ -146,9 +146,8 @@ public partial class AddressControl : UserControl
     }
 
     /// <summary>
-    /// Shared by OrderAddressModel and ShowDisplayName, but it formats e.NewValue as the address.
-    /// When ShowDisplayName changes, NewValue is a bool, so the text is rebuilt from null and left
-    /// empty until the address is set again.
+    /// Shared by OrderAddressModel and ShowDisplayName; it formats the current OrderAddressModel
+    /// whichever of the two changed.
     /// </summary>
     private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
@@ -157,7 +156,7 @@ public partial class AddressControl : UserControl
             // Formatting and adding the display name change the passed address object itself, not
             // a copy. HideAddressLine1 has no change callback, so it only applies the next time
             // this runs.
-            var orderAddress = e.NewValue as IOrderAddress;
+            var orderAddress = ctrl.OrderAddressModel as IOrderAddress;
             AddressHelper.FormatOrderAddressEx(orderAddress, ctrl.HideAddressLine1);
             if (ctrl.ShowDisplayName)
             {
@@ -171,7 +170,7 @@ public partial class AddressControl : UserControl
                 orderAddress?.FormattedAddress ?? string.Empty,
             };
 
-            if (e.NewValue is IOrderAddressWithContact orderAddressWithContact)
+            if (ctrl.OrderAddressModel is IOrderAddressWithContact orderAddressWithContact)
             {
                 addresses.Add(AddressHelper.FormatContact(orderAddressWithContact));
             }

@@ -73,6 +73,7 @@ namespace OMS.Controls
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            UnsubscribeEvents();
             SubscribeEvents();
 
             // Start is taken at midnight and end at 23:59:59 of its day, so a range such as
@@ -153,13 +154,14 @@ namespace OMS.Controls
         }
 
         /// <summary>
-        /// Key handlers stay attached because they only react to keystrokes, not to programmatic
-        /// text changes.
+        /// Key handlers are detached as well so that each later subscribe attaches them only once.
         /// </summary>
         private void UnsubscribeEvents()
         {
             FromTextBox.TextChanged -= TextBoxTextChanged;
+            FromTextBox.PreviewKeyDown -= FromTextBoxOnPreviewKeyDown;
             ToTextBox.TextChanged -= TextBoxTextChanged;
+            ToTextBox.PreviewKeyDown -= ToTextBoxOnPreviewKeyDown;
             Calendar.SelectedDatesChanged -= SelectedDatesChanged;
             Calendar.GotMouseCapture -= Calendar_GotMouseCapture;
         }

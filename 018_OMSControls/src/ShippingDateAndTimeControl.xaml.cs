@@ -878,7 +878,7 @@ namespace OMS.Controls
                 {
                     if (CalendarControl.SelectedDate is null)
                     {
-                        CalendarControl.SelectedDate = DateTime.UtcNow.Date;
+                        CalendarControl.SelectedDate = DateTime.Now.Date;
                     }
                 }
             }
@@ -946,9 +946,10 @@ namespace OMS.Controls
                 CalendarControl.SelectedDate = date.Date;
                 // Matching the preset day here changes the day combo box. Suppressing its handler
                 // stops that change from writing SelectedDate back with the preset's offset.
+                var wasSuppressed = _suppressEvent;
                 _suppressEvent = true;
                 UpdatePresetDay();
-                _suppressEvent = false;
+                _suppressEvent = wasSuppressed;
             }
         }
 

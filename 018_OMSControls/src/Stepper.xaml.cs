@@ -122,14 +122,15 @@ namespace OMS.Controls
             if (ItemsList?.Count > 0)
             {
                 ItemsControl!.ItemsSource = ItemsList;
+                ItemsControl.UpdateLayout();
                 var panels = ItemsControl?.FindVisualChildren<ContentPresenter>().ToList();
 
                 if (panels?.Count > 0)
                 {
                     // Gives earlier items a higher z-index so they draw over later ones. With 4
                     // items, presenters 0, 1 and 2 get 3, 2 and 1; the last keeps the default 0.
-                    // The loop assumes there are at least as many presenters as items.
-                    for (var i = ItemsList.Count - 1; i > 0; i--)
+                    // The loop stops early if there are fewer presenters than items.
+                    for (var i = ItemsList.Count - 1; i > 0 && ItemsList.Count - i - 1 < panels.Count; i--)
                     {
                         Panel.SetZIndex(panels[ItemsList.Count - i - 1], i);
                     }

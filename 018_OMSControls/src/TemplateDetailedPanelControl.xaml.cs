@@ -230,7 +230,10 @@ namespace OMS.Controls
 
         public void CopyTitle()
         {
-            (DataContext as IDetailedPanelViewModel)?.CopyTitle(Title.ToString());
+            if (Title is { } title)
+            {
+                (DataContext as IDetailedPanelViewModel)?.CopyTitle(title.ToString());
+            }
         }
     }
 }

@@ -128,7 +128,10 @@ namespace xCore
 			
 			return _cachedProperties.GetOrAdd(type, t =>
                     {
-                        return t.GetProperties().ToDictionary(x => x.Name, x => x, StringComparer.OrdinalIgnoreCase);
+                        return t.GetProperties()
+                            .GroupBy(x => x.Name)
+                            .Select(g => g.Aggregate((a, b) => a.DeclaringType.IsAssignableFrom(b.DeclaringType) ? b : a))
+                            .ToDictionary(x => x.Name, x => x, StringComparer.OrdinalIgnoreCase);
                     });
 		}
 	}

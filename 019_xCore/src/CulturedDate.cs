@@ -211,5 +211,13 @@ namespace xCore
         {
             return DateTime.Compare(date1.Date, date2.Date) != 0;
         }
+        public override bool Equals(object obj)
+        {
+            return obj is CulturedDate && this == (CulturedDate)obj;
+        }
+        public override int GetHashCode()
+        {
+            return DateValue.GetHashCode();
+        }
     }
 }

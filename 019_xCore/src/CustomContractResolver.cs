@@ -55,14 +55,13 @@ namespace xCore
                 // serialize.
                 if (jp.PropertyType == TypeCache.String.Type)
                 {
-                    // Runs for every object written and reads by member name, so the value is
-                    // fetched by reflection on each serialization.
+                    // Runs for every object written, so the value is fetched through the
+                    // property's value provider on each serialization.
                     jp.ShouldSerialize = instance =>
                                             {
-                                                // Looks up by the member's name on the runtime type;
-                                                // if that finds no property, val is null and the
-                                                // member is skipped as blank.
-                                                string val = Conversions.ToString(instance.GetType().GetProperty(member.Name)?.GetValue(instance, null));
+                                                // Reads the member (property or field) through the
+                                                // value provider; a null value is skipped as blank.
+                                                string val = Conversions.ToString(jp.ValueProvider.GetValue(instance));
                                                 // Both null and empty strings are left out;
                                                 // whitespace-only strings are still written.
                                                 if (val.IsNullOrEmpty())

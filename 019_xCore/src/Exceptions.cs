@@ -82,10 +82,9 @@ namespace xCore
             // the same concrete type as this one, which makes the cast below succeed.
             if (Microsoft.VisualBasic.CompilerServices.Operators.CompareString(innerException.GetType().ToString(), GetType().ToString(), true) == 0)
             {
-                // This reads AdditionalTextToLog while its field is still unset, so the inner
-                // exception's log text is carried over and setAdditionalTextToLog is not used on
-                // this path.
-                _AdditionalTextToLog = IIfNotNull("", AdditionalTextToLog, " ") + ((solvodexException)innerException).AdditionalTextToLog;
+                // The supplied setAdditionalTextToLog is combined with the inner exception's log
+                // text, which is carried over.
+                _AdditionalTextToLog = IIfNotNull("", setAdditionalTextToLog, " ") + ((solvodexException)innerException).AdditionalTextToLog;
             }
             else
             {

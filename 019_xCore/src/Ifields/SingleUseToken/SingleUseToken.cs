@@ -202,7 +202,7 @@ namespace xCore.Ifields.SingleUseToken
             // Written in UTC in the same pattern ParseCreatedDate reads, so a round trip keeps the
             // signed text unchanged.
             cipherTextParts.Add(CreatedDate.ToUniversalTime().ToString("yyyyMMddTHHmmssZ"));
-            cipherTextParts.Add(TimeToLive.ToString());
+            cipherTextParts.Add(TimeToLive.ToString().PadLeft(4, '0'));
             // ROT13 is its own inverse, so the parser's Rot(13) restores the region.
             cipherTextParts.Add(AwsRegion.Rot(13));
             cipherTextParts.Add(Guid);

@@ -101,6 +101,6 @@ public class SingleUseTokenFormatVersion1Parser : SingleUseTokenParser
     {
         // The pattern is not anchored, so it only needs to match somewhere in the trimmed
         // metadata.
-        return Regex.IsMatch(tokenMetaData.Trim(), @"sut_01_[a-z]*_[0-9]_[0-9]{14}_[0-9]*_[a-z0-9]*_[a-z0-9]*_[a-f0-9]*");
+        return Regex.IsMatch(tokenMetaData.Trim(), @"sut_01_[a-z]*_[0-9]_[0-9]+_[0-9]{8}T[0-9]{6}Z_[0-9]*_[a-z0-9]*_[a-z0-9]*_[a-f0-9]*");
     }
 }

@@ -215,7 +215,7 @@ public class MaskedValueProvider : IValueProvider
                 }
                 else
                 {
-                    maskedIndividuals.Add(s.Length > 5 ? xMask.MaskString(s, 1, 4) : xMask.MaskString(s, 0));
+                    maskedIndividuals.Add((s ?? "").Length > 5 ? xMask.MaskString(s, 1, 4) : xMask.MaskString(s ?? "", 0));
                 }
             });
 

@@ -44,6 +44,8 @@ namespace xCore
             };
             // Only public instance fields and properties become parts; other member kinds are
             // skipped.
+            try
+            {
             foreach (var item in members.Where(x => solvodexExtensions.In(x.MemberType, MemberTypes.Field, MemberTypes.Property)))
             {
                 Type memberType = ReflectionExtensions.GetMemberType(item);
@@ -71,6 +73,12 @@ namespace xCore
                     // the machine's format; a null value yields a null string.
                     form.Add(new StringContent(ReflectionExtensions.GetMemberValueAsType<string>(item, request)), ReflectionExtensions.GetMemberName(item));
                 }
+            }
+            }
+            catch
+            {
+                form.Dispose();
+                throw;
             }
             return form;
         }

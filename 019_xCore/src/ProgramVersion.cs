@@ -107,7 +107,8 @@ namespace xCore
         public override bool Equals(object obj)
         {
             // A null argument compares against a default instance; a non-ProgramVersion argument
-            // throws InvalidCastException.
+            // is not equal.
+            if (obj != null && !(obj is ProgramVersion)) return false;
             ProgramVersion version = obj == null ? new ProgramVersion() : (ProgramVersion)obj;
 
             // The runtime flags are not compared, so "x_net8.0_linux" equals "x_net8.0".
@@ -258,9 +259,9 @@ namespace xCore
             // FormatException.
             for (int segmentIndex = 0; segmentIndex <= xVersionSegment.Length - 1; segmentIndex++)
             {
-                // If y runs out of segments first, x is not counted as greater: "1.2.3" > "1.2" is
-                // false.
-                if (yVersionSegment.Length <= segmentIndex) return false;
+                // If y runs out of segments first, x is counted as greater: "1.2.3" > "1.2" is
+                // true.
+                if (yVersionSegment.Length <= segmentIndex) return true;
                 if (int.Parse(xVersionSegment[segmentIndex]) != int.Parse(yVersionSegment[segmentIndex])) return checked(int.Parse(xVersionSegment[segmentIndex]) - int.Parse(yVersionSegment[segmentIndex])) > 0;
             }
 
@@ -279,13 +280,13 @@ namespace xCore
 
             for (int segmentIndex = 0; segmentIndex <= xVersionSegment.Length - 1; segmentIndex++)
             {
-                // Here the shorter y makes x "less": "1.2.3" < "1.2" is true, so the two operators
-                // are not mirror images.
-                if (yVersionSegment.Length <= segmentIndex) return true;
+                // Here the shorter y does not make x "less": "1.2.3" < "1.2" is false.
+                if (yVersionSegment.Length <= segmentIndex) return false;
                 if (int.Parse(xVersionSegment[segmentIndex]) != int.Parse(yVersionSegment[segmentIndex])) return checked(int.Parse(xVersionSegment[segmentIndex]) - int.Parse(yVersionSegment[segmentIndex])) < 0;
             }
 
-            return false;
+            // A shorter x with equal segments is less, mirroring >: "1.2" < "1.2.3" is true.
+            return yVersionSegment.Length > xVersionSegment.Length;
         }
 
         /// <summary>

@@ -28,7 +28,8 @@ namespace xCore
                     {
                         // Quality 100 is the highest setting; lossless formats such as PNG ignore
                         // it.
-                        sKImage.Encode(imageFormat, 100).SaveTo(memoryStream);
+                        using (SKData data = sKImage.Encode(imageFormat, 100))
+                            data.SaveTo(memoryStream);
                     }
 
                     text = System.Convert.ToBase64String(memoryStream.ToArray());
@@ -56,20 +57,20 @@ namespace xCore
             SKBitmap result;
             try
             {
-                var paint = new SKPaint();
-                paint.StrokeWidth = 2f;
                 int xMax = 0;
                 int yMax = 0;
                 CalculateMaxCoordinates(points, ref xMax, ref yMax);
                 // checked makes a coordinate of int.MaxValue throw instead of wrapping to a
                 // negative size.
                 var bmp = new SKBitmap(checked(xMax + 1), checked(yMax + 1));
+                using (var paint = new SKPaint())
                 using (var canvas = new SKCanvas(bmp))
                 {
+                    paint.StrokeWidth = 2f;
                     // SKColor.Empty is fully transparent, so only the strokes are opaque.
                     canvas.Clear(SKColor.Empty);
                     var list = new System.Collections.Generic.List<SKPoint>();
-                    string[] array = points.Split('^');
+                    string[] array = (points ?? string.Empty).Split('^');
                     foreach (string text in array)
                     {
                         string[] array2 = text.Split(',');

@@ -61,7 +61,7 @@ public class VersionComparer : IComparer<string>
                 // module+package     で前半と後半判定がある場合
                 // branch_name        で始点と終点教習所判定がある場合
                 // ----------------
-                if (i == (arrayX.Length - 1))
+                if (i == (arrayX.Length - 1) && strX.Length >= 2 && strY.Length >= 2)
                 {
                     string strXPre = strX.Substring(0, 2);
                     string strYPre = strY.Substring(0, 2);
@@ -95,7 +95,7 @@ public class VersionComparer : IComparer<string>
         // ----------------
         // マッチせず
         // ----------------
-        result = 0;
+        result = arrayY.Length > arrayX.Length ? 1 : 0;
 
         return result;
     }

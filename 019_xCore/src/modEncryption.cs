@@ -138,6 +138,18 @@ public static class modEncryption
         return inValue.Length > 0 && inValue[0] == 0 ? inValue.Skip(1).ToArray() : inValue;
     }
 
+    private static byte[] LeftPad(byte[] inValue, int length)
+    {
+        if (inValue.Length >= length)
+        {
+            return inValue;
+        }
+
+        var padded = new byte[length];
+        Buffer.BlockCopy(inValue, 0, padded, length - inValue.Length, inValue.Length);
+        return padded;
+    }
+
     private static RSAParameters Pem2Rsa(string inKey, bool isPrivate)
     {
         RSAParameters result;
@@ -184,14 +196,16 @@ public static class modEncryption
             }
             else if (private_key_Uncast is not null)
             {
-                returnValue.D = StripFirstZero(private_key_Uncast.Exponent.ToByteArray());
-                returnValue.DP = StripFirstZero(private_key_Uncast.DP.ToByteArray());
-                returnValue.DQ = StripFirstZero(private_key_Uncast.DQ.ToByteArray());
+                var modulus = StripFirstZero(private_key_Uncast.Modulus.ToByteArray());
+                var halfLength = (modulus.Length + 1) / 2;
+                returnValue.D = LeftPad(StripFirstZero(private_key_Uncast.Exponent.ToByteArray()), modulus.Length);
+                returnValue.DP = LeftPad(StripFirstZero(private_key_Uncast.DP.ToByteArray()), halfLength);
+                returnValue.DQ = LeftPad(StripFirstZero(private_key_Uncast.DQ.ToByteArray()), halfLength);
                 returnValue.Exponent = StripFirstZero(private_key_Uncast.PublicExponent.ToByteArray());
-                returnValue.InverseQ = StripFirstZero(private_key_Uncast.QInv.ToByteArray());
-                returnValue.Modulus = StripFirstZero(private_key_Uncast.Modulus.ToByteArray());
-                returnValue.P = StripFirstZero(private_key_Uncast.P.ToByteArray());
-                returnValue.Q = StripFirstZero(private_key_Uncast.Q.ToByteArray());
+                returnValue.InverseQ = LeftPad(StripFirstZero(private_key_Uncast.QInv.ToByteArray()), halfLength);
+                returnValue.Modulus = modulus;
+                returnValue.P = LeftPad(StripFirstZero(private_key_Uncast.P.ToByteArray()), halfLength);
+                returnValue.Q = LeftPad(StripFirstZero(private_key_Uncast.Q.ToByteArray()), halfLength);
             }
             else
             {
@@ -384,7 +398,7 @@ public static class modEncryption
                 return "";
             }
 
-            result = Decrypt_RSA(data.Base64ToBytes(), privateKey).ToChrW();
+            result = Encoding.UTF8.GetString(Decrypt_RSA(data.Base64ToBytes(), privateKey));
         }
         catch (Exception ex)
         {
@@ -406,7 +420,7 @@ public static class modEncryption
                 return Array.Empty<byte>();
             }
 
-            RSACryptoServiceProvider rsaCryptoServiceProvider = new();
+            using RSACryptoServiceProvider rsaCryptoServiceProvider = new();
             rsaCryptoServiceProvider.FromXmlString(publickey);
             result = Encrypt_RSA(data, rsaCryptoServiceProvider.ExportParameters(false), false);
         }
@@ -430,7 +444,7 @@ public static class modEncryption
                 return Array.Empty<byte>();
             }
 
-            RSACryptoServiceProvider rsaCryptoServiceProvider = new();
+            using RSACryptoServiceProvider rsaCryptoServiceProvider = new();
             rsaCryptoServiceProvider.FromXmlString(privatekey);
             result = Decrypt_RSA(data, rsaCryptoServiceProvider.ExportParameters(true), false);
         }
@@ -502,11 +516,12 @@ public static class modEncryption
         byte[] result;
         try
         {
-            Aes aes = Aes.Create();
+            using Aes aes = Aes.Create();
             aes.GenerateIV();
             aes.Key = key;
             aes.Mode = CipherMode.CBC;
-            var encryptedData = aes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
+            using var encryptor = aes.CreateEncryptor();
+            var encryptedData = encryptor.TransformFinalBlock(data, 0, data.Length);
             var iv = aes.IV;
             checked
             {
@@ -597,7 +612,7 @@ public static class modEncryption
         {
             checked
             {
-                Aes aes = Aes.Create();
+                using Aes aes = Aes.Create();
                 var iv = new byte[16];
                 Array.Copy(data, iv, 16);
                 var encryptedData = new byte[data.Length - 17 + 1];
@@ -605,7 +620,8 @@ public static class modEncryption
                 aes.Key = key;
                 aes.IV = iv;
                 aes.Mode = CipherMode.CBC;
-                var plainData = aes.CreateDecryptor().TransformFinalBlock(encryptedData, 0, encryptedData.Length);
+                using var decryptor = aes.CreateDecryptor();
+                var plainData = decryptor.TransformFinalBlock(encryptedData, 0, encryptedData.Length);
                 result = plainData;
             }
         }
@@ -628,7 +644,7 @@ public static class modEncryption
     public static string RSAv2_EncryptTransactionData(RSAv2PublicKey rsaKeyData, string data)
     {
         var encryptionType = 1;
-        var symmetricKey = GenerateAesKey();
+        using var symmetricKey = GenerateAesKey();
         var aesKeyAsBase64 = symmetricKey.Key.ToBase64String();
         var aesKey = aesKeyAsBase64;
         var encryptedData = Encrypt_AES256(data, aesKey);
@@ -685,10 +701,11 @@ public static class modEncryption
     {
         checked
         {
-            var byteKey = new byte[part1_Hex.ToBytes_UTF8().Length];
+            var byteKey = Convert.FromHexString(part1_Hex);
+            var part2Bytes = Convert.FromHexString(part2_Hex);
             for (var idx = 0; idx <= byteKey.Length - 1; idx++)
             {
-                byteKey[idx] = (byte)(part1_Hex.ToBytes_UTF8()[idx] ^ part2_Hex.ToBytes_UTF8()[idx]);
+                byteKey[idx] = (byte)(byteKey[idx] ^ part2Bytes[idx]);
             }
 
             return byteKey.ToHex();

@@ -793,7 +793,7 @@ public static class solvodexCore {
             Logger.Log("Enter", "Base64ToFile");
             byte[] toWrite = Convert.FromBase64String(base64);
             // With overwrite false, CreateNew throws if the file already exists.
-            FileStream fileStream = new(fileName, overwrite ? FileMode.Create : FileMode.CreateNew);
+            using FileStream fileStream = new(fileName, overwrite ? FileMode.Create : FileMode.CreateNew);
             fileStream.Write(toWrite, 0, toWrite.Length);
             fileStream.Close();
         } catch (Exception ex) {
@@ -961,7 +961,7 @@ public static class solvodexCore {
             List<string> jsonValues = ["cvv \\= N'", "cv=", "cvv=", "cvv\":\"", "cv\":\"", "\"xData\":\""];
             foreach (string jsonValue in jsonValues) {
                 string Regex_CVV = "(?i)(?<=" + jsonValue + ")\\d{3,4}";
-                text = Regex.Replace(text, Regex.Match(text, Regex_CVV).Value, Regex.Replace(Regex.Match(text, Regex_CVV).Value, "\\d", "x"));
+                text = Regex.Replace(text, Regex_CVV, m => Regex.Replace(m.Value, "\\d", "x"));
             }
         }
 
@@ -1277,7 +1277,7 @@ public static class solvodexCore {
         if (fileTable.Substring(0, 2) == CR)
             fileTable = fileTable.Substring(2);
         fileTable = NormalizeCrLf(fileTable);
-        temp1 = RemoveFirstLine ? fileTable.Substring(fileTable.IndexOf(CR, StringComparison.OrdinalIgnoreCase) + 2) : fileTable;
+        temp1 = RemoveFirstLine ? (fileTable.IndexOf(CR, StringComparison.OrdinalIgnoreCase) < 0 ? "" : fileTable.Substring(fileTable.IndexOf(CR, StringComparison.OrdinalIgnoreCase) + 2)) : fileTable;
         int num1 = 0;
         // The text is cleaned in 70,000-character slices. A ", " that straddles a slice edge is
         // not collapsed.

@@ -733,7 +733,7 @@ namespace xCore
                             {
                                 // A nested solvodexDictionary is merged using its own keys with
                                 // the outer prefix. The field's name is not added to those keys.
-                                Add((solvodexDictionary)val, keyPrefix);
+                                if (val != null) Add((solvodexDictionary)val, keyPrefix);
                             }
                             else if (destinationType == TypeCache.ListOfDecimal.Type)
                             {
@@ -795,7 +795,7 @@ namespace xCore
                             }
                             else if (destinationType == TypeCache.solvodexDictionary.Type)
                             {
-                                // Unlike the field branch, a null nested dictionary is skipped
+                                // As in the field branch, a null nested dictionary is skipped
                                 // here instead of passed on.
                                 if (val != null) Add((solvodexDictionary)val, keyPrefix);
                             }

@@ -285,9 +285,9 @@ public static partial class solvodexExtensions
 
             string valueFrom = value.Substring(index);
 
-            int endIndex = valueFrom.IndexOf(stringTo, StringComparison.Ordinal);
+            int endIndex = valueFrom.IndexOf(stringTo, stringFrom.Length, StringComparison.Ordinal);
 
-            trimvalue = valueFrom.Substring(stringFrom.Length - 1, endIndex + 1);
+            trimvalue = endIndex < 0 ? "" : valueFrom.Substring(stringFrom.Length, endIndex - stringFrom.Length);
             
         }
         catch (Exception ex)
@@ -628,8 +628,8 @@ public static partial class solvodexExtensions
     {
         try
         {
-            // This maps each entity text back to its character, the reverse of XmlEscapeDecode.
-            XMLEscapeChars().ToList().ForEach(pair => value = value.Replace(pair.Value, pair.Key));
+            // Each character is replaced with its entity, in the order the dictionary yields its pairs.
+            XMLEscapeChars().ToList().ForEach(pair => value = value.Replace(pair.Key, pair.Value));
             return value;
         }
         catch (Exception ex)
@@ -760,11 +760,11 @@ public static partial class solvodexExtensions
     private static int GetByteValue(byte c)
     {
         // Maps '0'-'9' (48-57) by subtracting 48, 'A'-'F' (65-70) by subtracting 55 and 'a'-'f'
-        // (97-102) by subtracting 87, so 'B' and 'b' both give 11. Any other character falls
-        // outside 0..15 and is rejected below; for example 'G' gives 71 - 55 = 16.
+        // (97-102) by subtracting 87, so 'B' and 'b' both give 11. Any other character is
+        // rejected below; for example 'G' gives 71 - 55 = 16.
         int value = c - (c < 58 ? 48 : (c < 97 ? 55 : 87));
 
-        if (value > 15 || value < 0)
+        if (value > 15 || value < 0 || (c > 57 && c < 65))
             throw new ArgumentOutOfRangeException(string.Format("Character '{0}' is not a valid Hex value.", c));
         return value;
     }

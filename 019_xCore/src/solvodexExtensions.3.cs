@@ -26,9 +26,9 @@ namespace xCore
 
                 if (includeColumnHeaders)
                 {
-                    // Header names are neither qualified nor escaped, so a comma in a column name
-                    // shifts the header relative to the data rows.
-                    IEnumerable<string?>? it = data.Columns.Cast<DataColumn>().Select((DataColumn column) => column.ColumnName);
+                    // Header names are qualified and escaped the same way as the data text, so a
+                    // comma in a column name keeps the header aligned with the data rows.
+                    IEnumerable<string?>? it = data.Columns.Cast<DataColumn>().Select((DataColumn column) => string.IsNullOrEmpty(textQualifier) ? column.ColumnName : textQualifier + column.ColumnName.Replace(textQualifier, textQualifier + textQualifier) + textQualifier);
                     sb.AppendLine(string.Join(",", it));
                 }
 
@@ -100,7 +100,7 @@ namespace xCore
                         for (int i = 0; i < data.Columns.Count; i++)
                         {
                             if (i > 0) sb.Append(',');
-                            sb.Append(data.Columns[i].ColumnName);
+                            sb.Append(string.IsNullOrEmpty(textQualifier) ? data.Columns[i].ColumnName : textQualifier + data.Columns[i].ColumnName.Replace(textQualifier, textQualifier + textQualifier) + textQualifier);
                         }
                         writer.WriteLine(sb.ToString());
                     }
@@ -374,7 +374,7 @@ namespace xCore
             {
                 dictionary = XElement.Parse(xml).Elements().ToDictionary((XElement el) => solvodexCore.Nz(el.Name, ""), (XElement el) => solvodexCore.Nz(el.Value, ""));
             }
-            catch (Exception ex)
+            catch (System.Xml.XmlException ex)
             {
                 ProjectData.SetProjectError(ex);
                 // If the text is not one well-formed element, for example several sibling
@@ -547,6 +547,10 @@ namespace xCore
             foreach (object key in data.Keys)
             {
                 string? text = Conversions.ToString(key);
+                if (IsNullOrEmpty(text))
+                {
+                    continue;
+                }
                 if (keyToLower)
                 {
                     text = text.ToLower();

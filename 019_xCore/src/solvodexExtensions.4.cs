@@ -673,7 +673,7 @@ namespace xCore
             string output = "";
 
             foreach (var a in data)
-                output += solvodexCore.F("<{0}>{1}</{0}>", a.Key, a.Value);
+                output += solvodexCore.F("<{0}>{1}</{0}>", a.Key, SecurityElement.Escape(a.Value));
 
             return output;
         }
@@ -761,7 +761,10 @@ namespace xCore
             if (ex.Response is null)
                 return "";
             else
-                return new StreamReader(ex.Response.GetResponseStream())?.ReadToEnd();
+            {
+                using (var sr = new StreamReader(ex.Response.GetResponseStream()))
+                    return sr.ReadToEnd();
+            }
         }
 
         /// <summary>

@@ -159,7 +159,8 @@ namespace xCore
                 if (ip.StartsWith("10.", StringComparison.OrdinalIgnoreCase))
                     return true;
 
-                if (ip.StartsWith("172.16.", StringComparison.OrdinalIgnoreCase))
+                if (ip.StartsWith("172.", StringComparison.OrdinalIgnoreCase) &&
+                    int.TryParse(ip.Split('.')[1], out int secondOctet) && secondOctet >= 16 && secondOctet <= 31)
                     return true;
 
                 if (ip.StartsWith("192.168.", StringComparison.OrdinalIgnoreCase))
@@ -613,10 +614,12 @@ namespace xCore
             if (text is null)
                 text = "";
 
-            if (text.Length > totalBytes)
-                throw new InvalidValueException(string.Format("Text exceeds the max length. (Length: {0}, Max Length: {1}", text.Length, totalBytes));
+            int byteCount = ToBytes_UTF8(text).Length;
 
-            return "<" + ToHex(text) + " " + ToHex(new byte[(totalBytes - text.Length - 1) + 1]) + ">";
+            if (byteCount > totalBytes)
+                throw new InvalidValueException(string.Format("Text exceeds the max length. (Length: {0}, Max Length: {1}", byteCount, totalBytes));
+
+            return "<" + ToHex(text) + " " + ToHex(new byte[(totalBytes - byteCount - 1) + 1]) + ">";
         }
 
         public static string HexToAscii(this string text)

@@ -70,9 +70,8 @@ public static partial class solvodexExtensions
 
     public static int UrlPort_Forwarded(this Microsoft.AspNetCore.Http.HttpRequest Request)
     {
-        // Prefers the connection's remote port and falls back to the Host header's port, then to
-        // 0.
-        return solvodexCore.NzInt(Request?.HttpContext?.Connection?.RemotePort, Request?.Host.Port ?? 0);
+        // Uses the Host header's port, then falls back to 0.
+        return solvodexCore.NzInt(Request?.Host.Port, 0);
     }
 
     public static T ThrowIfNothing<T>(T value, string message) => value == null ? throw new MissingRequiredValueException(message) : value;
@@ -451,9 +450,9 @@ public static partial class solvodexExtensions
             dateTimeFormat = dateTimeFormat.Replace("K", "");
         }
 
-        // Formats with the current culture, so the time separator can differ from ':' on some
-        // cultures.
-        var str = dateTime.ToString(dateTimeFormat);
+        // Formats with the invariant culture, so the calendar and separators do not depend on the
+        // current culture.
+        var str = dateTime.ToString(dateTimeFormat, CultureInfo.InvariantCulture);
 
         return str;
     }

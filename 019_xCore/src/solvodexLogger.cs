@@ -351,7 +351,14 @@ namespace xCore
             // no Enter or Exit entries are written.
             Task.Run(async () =>
             {
-                await methodAsync().ConfigureAwait(false);
+                try
+                {
+                    await methodAsync().ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    LogException(ex, methodAsync.Method.Name);
+                }
             });
         }
 
@@ -359,7 +366,14 @@ namespace xCore
         {
             Task.Run(async () =>
             {
-                await methodAsync(T1).ConfigureAwait(false);
+                try
+                {
+                    await methodAsync(T1).ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    LogException(ex, methodAsync.Method.Name);
+                }
             });
         }
 

@@ -97,9 +97,9 @@ namespace xCore.solvodexParse
                 item = default;
                 try
                 {
-                    // Stops while one byte or none is left, so the end-byte branch below is never
-                    // reached through this check.
-                    if (position >= data.Length - 1)
+                    // Stops when no byte is left; a single remaining byte is returned by the
+                    // end-byte branch below.
+                    if (position >= data.Length)
                         return false;
 
                     string tag = data[position].ToHex();
@@ -108,6 +108,7 @@ namespace xCore.solvodexParse
                     if (position == data.Length - 1)
                     {
                         item = new KeyValuePair<string, string>("EndByte", data[position].ToHex());
+                        position++;
                         return true;
                     }
 
@@ -219,7 +220,7 @@ namespace xCore.solvodexParse
             foreach (KeyValuePair<string, string> pair in idTechTagMap)
             {
                 if (data.Contains(pair.Key, StringComparison.OrdinalIgnoreCase))
-                    data = data.Replace(pair.Key.ToLower(), pair.Value.ToLower());
+                    data = data.Replace(pair.Key, pair.Value.ToLower(), StringComparison.OrdinalIgnoreCase);
             }
 
             return data;

@@ -129,7 +129,7 @@ namespace xCore
                     if (cardNumber.Contains("******", StringComparison.OrdinalIgnoreCase))
                         return "";
 
-                    else if (!LuhnCheck(cardNumber))
+                    else if (!cardNumber.IsNumeric_0to9() || !LuhnCheck(cardNumber))
                         ex = new Exception("Invalid Card");
 
                     else if (cardNumber.Length < 13 || cardNumber.Length > 19)
@@ -331,8 +331,11 @@ namespace xCore
                     // Required to ensure each card number has a unique number
                     System.Threading.Thread.Sleep(20);
                     // Draws a number with zeros-1 digits. With 16 digit cards and a six digit BIN,
-                    // zeros is 6, so the range is 10000 to 99998.
-                    string middle = new Random().Next(("1" + Strings.StrDup(zeros - 2, '0')).NzInt(0), Strings.StrDup(zeros - 1, '9').NzInt(0)).Nz("");
+                    // zeros is 6, so the range is 10000 to 99999.
+                    Random rnd = new Random();
+                    string middle = rnd.Next(1, 10).ToString();
+                    for (int j = 2; j < zeros; j++)
+                        middle += rnd.Next(0, 10).ToString();
 
                     // Tries each check digit 0 to 9 before the last four digits; exactly one of
                     // them satisfies Luhn.

@@ -67,10 +67,10 @@ public sealed class xDynamicParsing
                     {
                         array = new char[parseAttribute.Length - 1 + 1];
                     }
-                    // A short record fills only part of the buffer; the unread slots stay '\0',
-                    // which Trim does not remove, so they stay in the value.
-                    streamReader.Read(array, 0, array.Length);
-                    string text = new string(array).Trim();
+                    // A short record fills only part of the buffer; only the characters actually
+                    // read are used for the value.
+                    int readCount = streamReader.Read(array, 0, array.Length);
+                    string text = new string(array, 0, readCount).Trim();
                     // Non-string members go through Convert.ChangeType, so a blank or non-numeric
                     // slot for an int throws and is logged below.
                     if (field.FieldType != TypeCache.String.Type)
@@ -116,8 +116,8 @@ public sealed class xDynamicParsing
                     {
                         array = new char[parseAttribute.Length - 1 + 1];
                     }
-                    streamReader.Read(array, 0, array.Length);
-                    string text = new string(array).Trim();
+                    int readCount = streamReader.Read(array, 0, array.Length);
+                    string text = new string(array, 0, readCount).Trim();
                     if (prop.PropertyType != TypeCache.String.Type)
                     {
                         prop.SetValue(obj, Convert.ChangeType(text, prop.PropertyType), null);
@@ -158,8 +158,8 @@ public sealed class xDynamicParsing
     }
 
     /// <summary>
-    /// Honours PadRight and PaddingChar. With truncateOversizedValues set, each column is cut to
-    /// exactly Length characters, which keeps the record width fixed.
+    /// Honours PadRight and PaddingChar. With truncateOversizedValues set, each fixed-width column is
+    /// cut to exactly Length characters, which keeps the record width fixed.
     /// </summary>
     public static string SerializeProperties<T>(T obj, bool truncateOversizedValues)
     {
@@ -170,7 +170,7 @@ public sealed class xDynamicParsing
             ParseAttribute parseAttribute = (ParseAttribute)prop.GetCustomAttributes(typeof(ParseAttribute), false).First();
             // Example: "42", Length 5, PaddingChar '0', PadRight false gives "00042".
             text = parseAttribute.PadRight ? text.PadRight(parseAttribute.Length, parseAttribute.PaddingChar) : text.PadLeft(parseAttribute.Length, parseAttribute.PaddingChar);
-            if (truncateOversizedValues)
+            if (truncateOversizedValues && !parseAttribute.IsDynamicLength)
             {
                 // Keeps the leftmost characters, so an oversized left-padded number loses its
                 // low-order digits.

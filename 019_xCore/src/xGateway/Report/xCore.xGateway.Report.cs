@@ -183,6 +183,10 @@ namespace xCore.xGateway.Report
                             // The pause is taken only before a retry, never before the first
                             // attempt. It blocks the thread even inside this async method.
                             Thread.Sleep(500);
+
+                            // A retry starts the report over, so the begin date goes back to the
+                            // value set on this request before any paging moved it.
+                            REQ["xBeginDate"] = xBeginDate;
                         }
 
                         Attempts += 1;

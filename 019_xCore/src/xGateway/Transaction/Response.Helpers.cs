@@ -548,7 +548,7 @@ public partial class Response
 
             // Creates the missing target folder first, so the file write does not fail on a new
             // path.
-            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(location)))
+            if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(location)) && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(location)))
             {
                 _ = System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(location));
             }

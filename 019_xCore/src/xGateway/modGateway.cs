@@ -654,9 +654,8 @@ namespace xCore.xGateway
                                 // Report call uses a 20000 timeout per attempt, on top of the
                                 // sleep before it.
                                 reportResponse = reportRequest.Process(host, 20000);
-                                // Every check below throws, and the catch rethrows, so in practice
-                                // the first failing check ends recovery rather than moving on to
-                                // the next attempt.
+                                // Every check below throws, and the catch logs it, so a failing
+                                // check moves on to the next attempt.
                                 if (!reportResponse.Approved())
                                     throw new Exception_Info(reportResponse.FormattedResponse());
 
@@ -724,11 +723,10 @@ namespace xCore.xGateway
                                 ProjectData.SetProjectError(exception);
                                 Exception ex2 = exception;
                                 modLogger.Logger.LogException_LogOnly(ex2, System.Reflection.MethodInfo.GetCurrentMethod().Name);
-                                throw;
+                                ProjectData.ClearProjectError();
                             }
 
-                            // Reached only when the result letter was not final, since every other
-                            // failure rethrows.
+                            // Reached when the result letter was not final or a check failed.
                             y = checked(y + 1);
                         }
                         while (y <= 7);

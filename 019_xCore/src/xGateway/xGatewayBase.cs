@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace xCore.xGateway;
 /// <summary>
@@ -370,32 +371,32 @@ public abstract class xGatewayBase : IymwDictionary
     /// Writes the same field and format as SetBeginDate, so the two calls are interchangeable.
     /// </summary>
     [Obsolete("Use SetBeginDate")]
-    public void xAutoRentalPickupDate_Set(DateTime pickupDate) => xBeginDate = pickupDate.ToString("yyyy-MM-dd HH:mm:ss");
+    public void xAutoRentalPickupDate_Set(DateTime pickupDate) => xBeginDate = pickupDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
     /// <summary>
     /// Writes the same field and format as SetEndDate.
     /// </summary>
     [Obsolete("Use SetEndDate")]
-    public void xAutoRentalReturnDate_Set(DateTime returnDate) => xEndDate = returnDate.ToString("yyyy-MM-dd HH:mm:ss");
+    public void xAutoRentalReturnDate_Set(DateTime returnDate) => xEndDate = returnDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
     /// <summary>
     /// Stored as text in 24-hour form with seconds, with no time-zone conversion. DateTime.Kind is
-    /// ignored, so the caller must pass the time in whatever zone the gateway expects. In a .NET
-    /// custom format string, ':' is the culture's time separator, so the output follows the current
-    /// culture. A culture whose separator is not ':' would produce a different string.
+    /// ignored, so the caller must pass the time in whatever zone the gateway expects. The text is
+    /// formatted with the invariant culture, so the output does not depend on the current culture's
+    /// calendar or time separator.
     /// </summary>
-    public void SetBeginDate(DateTime beginDate) => xBeginDate = beginDate.ToString("yyyy-MM-dd HH:mm:ss");
+    public void SetBeginDate(DateTime beginDate) => xBeginDate = beginDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
     /// <summary>
     /// Same format and culture rule as SetBeginDate. The DateTime value is written to xEndDate.
     /// </summary>
-    public void SetEndDate(DateTime beginDate) => xEndDate = beginDate.ToString("yyyy-MM-dd HH:mm:ss");
+    public void SetEndDate(DateTime beginDate) => xEndDate = beginDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
     /// <summary>
     /// Date only. Any time-of-day part of the argument is dropped from the stored text.
     /// </summary>
-    public void xHotelCheckinDate_Set(DateTime checkinDate) => xHotelCheckInDate = checkinDate.ToString("yyyy-MM-dd");
+    public void xHotelCheckinDate_Set(DateTime checkinDate) => xHotelCheckInDate = checkinDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
     /// <summary>
     /// Date only, matching the check-in format, so both hotel dates compare as plain yyyy-MM-dd
     /// strings.
     /// </summary>
-    public void xHotelCheckoutDate_Set(DateTime checkoutDate) => xHotelCheckOutDate = checkoutDate.ToString("yyyy-MM-dd");
+    public void xHotelCheckoutDate_Set(DateTime checkoutDate) => xHotelCheckOutDate = checkoutDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
     /// <summary>
     /// Protected because the class is abstract. Derived request types get every field initialized
@@ -444,6 +445,7 @@ public abstract class xGatewayBase : IymwDictionary
         xCustReceipt = "";
         xFax = "";
         xRecurringIndicator = "";
+        xPE = "";
         xVendorID = "";
         xBillFirstName = "";
         xBillMiddleName = "";

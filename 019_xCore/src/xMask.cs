@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -175,11 +176,10 @@ namespace xCore
                 }
                 else
                 {
-                    // Only the first 17 characters are digit-masked. Everything from the 17th
-                    // character onward is appended unmasked, so the 17th character appears both
-                    // masked and unmasked. For example, a 20-character value becomes 17 masked
-                    // characters plus the last 4 raw.
-                    string text = Strings.Mid(dukpt, 17);
+                    // Only the first 17 characters are digit-masked. Everything after the 17th
+                    // character is appended unmasked. For example, a 20-character value becomes
+                    // 17 masked characters plus the last 3 raw.
+                    string text = Strings.Mid(dukpt, 18);
                     result = MaskNumeric(Strings.Mid(dukpt, 1, 17), false) + text;
                 }
             }
@@ -269,8 +269,8 @@ namespace xCore
             string text = "";
             foreach (KeyValuePair<string, string> keyValuePair in data)
             {
-                // Keys and values are inserted without XML escaping.
-                text += solvodexCore.F("<{0}>{1}</{0}>", keyValuePair.Key, keyValuePair.Value);
+                // Keys are inserted without XML escaping; values are escaped.
+                text += solvodexCore.F("<{0}>{1}</{0}>", keyValuePair.Key, SecurityElement.Escape(keyValuePair.Value));
             }
             return text;
         }
@@ -887,6 +887,10 @@ namespace xCore
                                 else
                                 {
                                     maskType = MaskType.None;
+                                }
+                                if (xmlReader.IsEmptyElement)
+                                {
+                                    xmlWriter.WriteFullEndElement();
                                 }
                                 break;
                             case XmlNodeType.Text:

@@ -61,6 +61,10 @@ namespace xCore
             if (type == TypeCache.Long.Type) return solvodexCore.NzLng(value, 0L);
             if (type == TypeCache.Date.Type) return solvodexCore.NzDate(value, DateTime.MinValue);
 
+            // Nullable value types keep null as null and otherwise convert to their underlying type.
+            var underlyingType = Nullable.GetUnderlyingType(type);
+            if (underlyingType != null) return value == null ? null : ConvertValue(underlyingType, value);
+
             // Any other type goes through Convert.ChangeType, which throws on values it cannot
             // convert.
             return Convert.ChangeType(value, type);

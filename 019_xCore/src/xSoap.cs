@@ -110,16 +110,19 @@ public static class xSoap
     private static XmlSerializer GetSerializer<T>(string ns)
     {
         // Serializers are cached per type and namespace because building an XmlSerializer with a
-        // default namespace creates a new assembly each time; the plain dictionary is not locked,
-        // so concurrent first calls may each build one.
+        // default namespace creates a new assembly each time; the dictionary is locked so that
+        // concurrent first calls share one instance.
         string lsKey = string.Format("{0}_{1}", typeof(T), ns);
-        if ( srzDict.ContainsKey(lsKey) == false)
+        lock (srzDict)
         {
-            var srzNew = new XmlSerializer(typeof(T), ns);
-            srzDict[lsKey] = srzNew;
-            return srzNew;
+            if ( srzDict.ContainsKey(lsKey) == false)
+            {
+                var srzNew = new XmlSerializer(typeof(T), ns);
+                srzDict[lsKey] = srzNew;
+                return srzNew;
+            }
+            return srzDict[lsKey];
         }
-        return srzDict[lsKey];
     }
 
     // エラーはデータ層の exception に丸投げ (TaskCanceledException はここでキャッチしてデータ層にわたす)

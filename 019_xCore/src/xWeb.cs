@@ -240,9 +240,15 @@ namespace xCore
                     return ExecuteThis(true);
                 }
             }
-            catch (WebException webEx_ex) when (webEx)
+            catch (WebException webEx_ex) when (webEx && webEx_ex.Response is not null)
             {
                 return GetResponseString(webEx_ex);
+            }
+            catch (WebException webEx_ex) when (webEx && webEx_ex.Response is null)
+            {
+                modLogger.Logger.LogException_LogOnly(webEx_ex, "UploadString");
+                modLogger.Logger.Log("URL: " + address, "UploadString");
+                throw;
             }
             catch (Exception ex)
             {
@@ -611,6 +617,7 @@ namespace xCore
                 }
             }
 
+            localClient.KeepAlive = false;
             if (Operators.CompareString(contentType, "", false) != 0)
             {
                 localClient.Headers[HttpRequestHeader.ContentType] = contentType;

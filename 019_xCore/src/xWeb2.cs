@@ -361,6 +361,11 @@ public static class xWeb2
 		catch (Exception ex)
 		{
             Logger.LogException("Error reading content of HttpResponseMessage", ex, "xWeb2.HandleResponseAndDispose");
+            if (response.IsSuccessStatusCode)
+            {
+                response.Dispose();
+                throw;
+            }
 		}
 
         try
@@ -390,6 +395,11 @@ public static class xWeb2
         catch (Exception ex)
         {
             Logger.LogException("Error reading content of HttpResponseMessage", ex, "xWeb2.HandleResponseAndDisposeAsync");
+            if (response.IsSuccessStatusCode)
+            {
+                response.Dispose();
+                throw;
+            }
         }
 
         try

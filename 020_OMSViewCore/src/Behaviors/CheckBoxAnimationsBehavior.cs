@@ -37,10 +37,13 @@ public class CheckBoxAnimationsBehavior : Behavior<Ellipse>
 
 	protected override void OnDetaching()
 	{
-		_checkBox.Loaded -= CheckBoxOnLoaded;
-		_checkBox.Checked -= OnChecked;
-		_checkBox.Unchecked -= OnUnchecked;
-		_checkBox.LayoutUpdated -= CheckBox_IsVisibleChanged;
+		if (_checkBox != null)
+		{
+			_checkBox.Loaded -= CheckBoxOnLoaded;
+			_checkBox.Checked -= OnChecked;
+			_checkBox.Unchecked -= OnUnchecked;
+			_checkBox.LayoutUpdated -= CheckBox_IsVisibleChanged;
+		}
 
 		base.OnDetaching();
 	}

@@ -20,9 +20,8 @@ namespace OMS.View.Core.Behaviors
         }
 
         /// <summary>
-        /// Only an IBarManagerControllerAction array adds items here, but the property is declared
-        /// as Panel, so this branch adds nothing when a Panel is assigned. Items are appended and
-        /// never removed, so setting the property again adds duplicates.
+        /// Adds the content of each ContentControl child of the assigned Panel, as OnAttached does.
+        /// Items are appended and never removed, so setting the property again adds duplicates.
         /// </summary>
         private static void AddColumnMenuItemCollection(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -31,10 +30,10 @@ namespace OMS.View.Core.Behaviors
             {
                 if (e.NewValue != null)
                 {
-                    if ((e.NewValue as IBarManagerControllerAction[])?.Length > 0)
-                        foreach (var i in (e.NewValue as IBarManagerControllerAction[]).ToList())
+                    if (e.NewValue is Panel panel)
+                        foreach (var i in panel.Children)
                         {
-                            columnMenuCustomizationsBehavior.AssociatedObject.ColumnMenuCustomizations.Add(i);
+                            columnMenuCustomizationsBehavior.AssociatedObject.ColumnMenuCustomizations.Add(((ContentControl)i).Content as IBarManagerControllerAction);
                         }
                 }
             }

@@ -1,5 +1,6 @@
 using OMS.View.Core.Controls;
 using OMS.View.Core.Extensions;
+using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
@@ -27,6 +28,9 @@ namespace OMS.View.Core.Behaviors
 
         public static readonly DependencyProperty CellStyleProperty =
             DependencyProperty.RegisterAttached("CellStyle", typeof(Style), typeof(DataGridColumnsBehavior), new PropertyMetadata(null));
+
+        private static readonly DependencyProperty ColumnsHandlerProperty =
+            DependencyProperty.RegisterAttached("ColumnsHandler", typeof(EventHandler<NotifyCollectionChangedEventArgs>), typeof(DataGridColumnsBehavior), new PropertyMetadata(null));
 
         public static void SetCellStyle(DependencyObject element, Style value) =>
             element.SetValue(CellStyleProperty, value);
@@ -72,6 +76,10 @@ namespace OMS.View.Core.Behaviors
                     RemoveDataGridColumnItems(current_columns, dataGrid);
                 }
 
+                if (e.OldValue is INotifyCollectionChanged oldItems &&
+                    dataGrid.GetValue(ColumnsHandlerProperty) is EventHandler<NotifyCollectionChangedEventArgs> oldHandler)
+                    CollectionChangedEventManager.RemoveHandler(oldItems, oldHandler);
+
                 if (items == null)
                     return;
 
@@ -79,16 +87,15 @@ namespace OMS.View.Core.Behaviors
 
                 if (items is INotifyCollectionChanged sndGridItem)
                 {
-                    // The handler is a lambda and is never removed. Assigning the same list again
-                    // adds a second handler, and each change is then applied twice.
-                    CollectionChangedEventManager.AddHandler(sndGridItem, (sender, args) =>
+                    // The handler is stored on the grid and removed when another list is assigned.
+                    var snapshot = items.Cast<object>().ToList();
+                    EventHandler<NotifyCollectionChangedEventArgs> handler = (sender, args) =>
                     {
                         if (args.Action == NotifyCollectionChangedAction.Reset)
                         {
-                            // For Reset, OldItems and NewItems are usually null, and both calls
-                            // return without doing anything on null.
-                            RemoveDataGridColumnItems(args.OldItems, dataGrid);
-                            AppendDataGridColumnItems(args.NewItems, dataGrid);
+                            // For Reset, the previous contents are taken from the snapshot.
+                            RemoveDataGridColumnItems(snapshot, dataGrid);
+                            AppendDataGridColumnItems(items, dataGrid);
                         }
                         else if (args.Action == NotifyCollectionChangedAction.Add)
                         {
@@ -96,10 +103,9 @@ namespace OMS.View.Core.Behaviors
                         }
                         else if (args.Action == NotifyCollectionChangedAction.Move)
                         {
-                            // Move and Replace use collection indices as grid column indices, so
-                            // they match only when the grid holds exactly the bound columns in the
-                            // same order.
-                            dataGrid.Columns.Move(args.OldStartingIndex, args.NewStartingIndex);
+                            // Move and Replace rebuild the bound columns in list order.
+                            RemoveDataGridColumnItems(snapshot, dataGrid);
+                            AppendDataGridColumnItems(items, dataGrid);
                         }
                         else if (args.Action == NotifyCollectionChangedAction.Remove)
                         {
@@ -107,10 +113,14 @@ namespace OMS.View.Core.Behaviors
                         }
                         else if (args.Action == NotifyCollectionChangedAction.Replace)
                         {
-                            dataGrid.Columns[args.NewStartingIndex] = args.NewItems[0] as DataGridColumn;
+                            RemoveDataGridColumnItems(snapshot, dataGrid);
+                            AppendDataGridColumnItems(items, dataGrid);
                         }
 
-                    });
+                        snapshot = items.Cast<object>().ToList();
+                    };
+                    CollectionChangedEventManager.AddHandler(sndGridItem, handler);
+                    dataGrid.SetValue(ColumnsHandlerProperty, handler);
                 }
             }
         }

@@ -23,11 +23,21 @@ namespace OMS.View.Core.Behaviors
                 : FlowDirection.LeftToRight;
             HebrewTextBlockBehavior.TextDependencyProperty.AddValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
             this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
+        }
+
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
+        {
+            HebrewTextBlockBehavior.TextDependencyProperty.RemoveValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
+            HebrewTextBlockBehavior.TextDependencyProperty.AddValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
+            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
+            this.AssociatedObject_TextChanged(this.AssociatedObject, EventArgs.Empty);
         }
 
         /// <summary>
         /// The descriptor's value-changed hook holds a strong reference to the handler, so it is
-        /// removed on unload to let the block be collected. It is not added back if the block loads
+        /// removed on unload to let the block be collected. It is added back when the block loads
         /// again.
         /// </summary>
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
@@ -40,6 +50,8 @@ namespace OMS.View.Core.Behaviors
         {
             base.OnDetaching();
             HebrewTextBlockBehavior.TextDependencyProperty.RemoveValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
+            this.AssociatedObject.Loaded -= this.AssociatedObject_Loaded;
+            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
         }
 
         private void AssociatedObject_TextChanged(object sender, EventArgs e)

@@ -23,11 +23,21 @@ namespace OMS.View.Core.Behaviors
                 : FlowDirection.LeftToRight;
             HebrewTextBoxBehavior.TextDependencyProperty.AddValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
             this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
+        }
+
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
+        {
+            HebrewTextBoxBehavior.TextDependencyProperty.RemoveValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
+            HebrewTextBoxBehavior.TextDependencyProperty.AddValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
+            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
+            this.AssociatedObject_TextChanged(this.AssociatedObject, EventArgs.Empty);
         }
 
         /// <summary>
         /// Removed on unload because the descriptor keeps a strong reference to the handler and
-        /// would keep the box alive. A later reload does not hook it again.
+        /// would keep the box alive. A later reload hooks it again.
         /// </summary>
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -39,6 +49,8 @@ namespace OMS.View.Core.Behaviors
         {
             base.OnDetaching();
             HebrewTextBoxBehavior.TextDependencyProperty.RemoveValueChanged(this.AssociatedObject, this.AssociatedObject_TextChanged);
+            this.AssociatedObject.Loaded -= this.AssociatedObject_Loaded;
+            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
         }
 
         private void AssociatedObject_TextChanged(object sender, EventArgs e)

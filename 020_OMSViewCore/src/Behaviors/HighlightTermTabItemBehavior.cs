@@ -110,6 +110,8 @@ namespace OMS.View.Core.Behaviors
             if (!string.IsNullOrEmpty(text))
             {
                 SetFullBodyText(AssociatedObject, text);
+                var term = GetValue(TermToBeHighlightedProperty);
+                OnTextChanged(this, new DependencyPropertyChangedEventArgs(TermToBeHighlightedProperty, term, term));
             }
         }
 
@@ -130,8 +132,8 @@ namespace OMS.View.Core.Behaviors
                 return;
             }
 
-            // FitTextTerms is worked out only when the term changes, against whatever FullBodyText
-            // holds at that moment.
+            // FitTextTerms is worked out when the term changes or the text is gathered, against
+            // whatever FullBodyText holds at that moment.
             var fullBodyText = GetFullBodyText(behavior.AssociatedObject);
             if (!string.IsNullOrEmpty(fullBodyText))
             {

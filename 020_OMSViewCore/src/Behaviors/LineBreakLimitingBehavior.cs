@@ -50,7 +50,7 @@ namespace OMS.View.Core.Behaviors
                 var lines = ((TextBox)sender).Text.Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None);
                 var numberOfLines = lines.Length;
 
-                if (numberOfLines >= TextBoxMaxAllowedLines)
+                if (TextBoxMaxAllowedLines > 0 && numberOfLines >= TextBoxMaxAllowedLines)
                 {
                     e.Handled = true;
                 }
@@ -63,14 +63,14 @@ namespace OMS.View.Core.Behaviors
             var lines = textBox.Text.Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None);
             var numberOfLines = lines.Length;
 
-            if (numberOfLines > TextBoxMaxAllowedLines)
+            if (TextBoxMaxAllowedLines > 0 && numberOfLines > TextBoxMaxAllowedLines)
             {
                 // Queued at Input priority so the undo runs after the current change has finished,
                 // reverting the edit that added the extra line.
                 Dispatcher.BeginInvoke(DispatcherPriority.Input, new System.Action(() => textBox.Undo()));
             }
 
-            if (lines.Any(x => x.Length > TextBoxMaxSymbolsInLine))
+            if (TextBoxMaxSymbolsInLine > 0 && lines.Any(x => x.Length > TextBoxMaxSymbolsInLine))
             {
                 // Overlong lines are rewrapped and the caret moves to the end of the new text.
                 textBox.Text = StringHelper.SplitToSrt(textBox.Text, TextBoxMaxSymbolsInLine);
@@ -85,7 +85,7 @@ namespace OMS.View.Core.Behaviors
 
             // While any line is over the limit, all typing is refused until TextChanged rewraps
             // it.
-            if (lines.Any(x => x.Length > TextBoxMaxSymbolsInLine))
+            if (TextBoxMaxSymbolsInLine > 0 && lines.Any(x => x.Length > TextBoxMaxSymbolsInLine))
             {
                 e.Handled = true;
                 return;
@@ -93,7 +93,7 @@ namespace OMS.View.Core.Behaviors
 
             // A line already at exactly the limit takes no more characters.
             var currentLine = textBox.GetLineIndexFromCharacterIndex(textBox.CaretIndex);
-            if (lines[currentLine].Length == TextBoxMaxSymbolsInLine)
+            if (TextBoxMaxSymbolsInLine > 0 && lines[currentLine].Length == TextBoxMaxSymbolsInLine)
             {
                 e.Handled = true;
             }

@@ -35,7 +35,7 @@ namespace OMS.View.Core.Behaviors
 
             // A standard notch of 120 gives 120 / 120 * 20 = 20, so the offset drops by 20 and the
             // list scrolls up. A notch of -120 raises it by 20.
-            var distanceToScroll = 120.0 / e.Delta * 20;
+            var distanceToScroll = e.Delta / 120.0 * 20;
             scrollViewer?.ScrollToVerticalOffset(scrollViewer.VerticalOffset - distanceToScroll);
         }
 

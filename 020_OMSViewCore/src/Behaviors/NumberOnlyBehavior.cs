@@ -84,15 +84,15 @@ namespace OMS.View.Core.Behaviors
             if (e.DataObject.GetDataPresent(DataFormats.Text))
             {
                 // Paste filtering requires the sender to be a TextBox.
-                var textBox = (TextBox) sender;
+                var textBox = sender as TextBox;
 
                 var clipBoardText = Convert.ToString(e.DataObject.GetData(DataFormats.Text)).Trim();
-                // Keeps only ASCII digits and dots, e.g. " 12-34.5 " becomes "1234.5".
-                var validClipBoardText = Regex.Replace(clipBoardText, "[^0-9.]", "");
+                // Keeps only ASCII digits, e.g. " 12-34.5 " becomes "12345".
+                var validClipBoardText = Regex.Replace(clipBoardText, "[^0-9]", "");
 
                 // The filtered text replaces the whole content of the box instead of being
                 // inserted at the caret. If nothing survives, the text stays as it was.
-                if (!string.IsNullOrEmpty(validClipBoardText))
+                if (textBox != null && !string.IsNullOrEmpty(validClipBoardText))
                     textBox.Text = validClipBoardText;
             }
 

@@ -142,6 +142,8 @@ namespace OMS.View.Core.Behaviors
         protected override void OnDetaching()
         {
             AssociatedObject.SelectionChanged -= SelectionChanged;
+            DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(DataGrid))?.RemoveValueChanged(AssociatedObject, Handler);
+            AssociatedObject.ItemContainerGenerator.StatusChanged -= ItemGeneratorStatusChanged;
             if (AssociatedObject.ItemsSource is INotifyCollectionChanged iNotifyCollectionChanged)
             {
                 CollectionChangedEventManager.RemoveHandler(iNotifyCollectionChanged,
@@ -164,6 +166,7 @@ namespace OMS.View.Core.Behaviors
             if (AssociatedObject.ItemsSource is INotifyCollectionChanged iNotifyCollectionChanged)
             {
                 CollectionChangedEventManager.AddHandler(iNotifyCollectionChanged, CollectionOnCollectionChanged);
+                AssociatedObject.ItemContainerGenerator.StatusChanged -= ItemGeneratorStatusChanged;
                 AssociatedObject.ItemContainerGenerator.StatusChanged += ItemGeneratorStatusChanged;
             }
         }
@@ -366,11 +369,10 @@ namespace OMS.View.Core.Behaviors
 
             foreach (var item in textBlock)
             {
-                // Reaching either named text block ends the whole method, so later text blocks and
-                // all check boxes keep their brushes.
+                // Either named text block is skipped and keeps its brush.
                 if (item.Name == "ActiveTextBlock" || item.Name == "InactiveTextBlock")
                 {
-                    return;
+                    continue;
                 }
 
                 // Text blocks inside buttons or wrap panels keep their colour. Those inside a

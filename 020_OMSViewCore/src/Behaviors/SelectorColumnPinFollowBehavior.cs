@@ -47,7 +47,8 @@ public class SelectorColumnPinFollowBehavior : Behavior<GridControl>
     {
         base.OnAttached();
         ((FrameworkElement)(object)AssociatedObject).Loaded += OnGridLoaded;
-        // DragCompleted is a static event, so it must be removed in OnDetaching. Reconcile does
+        ((FrameworkElement)(object)AssociatedObject).Unloaded += OnGridUnloaded;
+        // DragCompleted is a static event, so it must be removed on Unloaded and in OnDetaching. Reconcile does
         // nothing while a drag runs, so the end of a drag has to schedule it again.
         ColumnDragState.DragCompleted += ScheduleReconcile;
         // A grid that is already loaded may not raise Loaded again, so wiring happens here too.
@@ -60,6 +61,7 @@ public class SelectorColumnPinFollowBehavior : Behavior<GridControl>
     protected override void OnDetaching()
     {
         ((FrameworkElement)(object)AssociatedObject).Loaded -= OnGridLoaded;
+        ((FrameworkElement)(object)AssociatedObject).Unloaded -= OnGridUnloaded;
         ColumnDragState.DragCompleted -= ScheduleReconcile;
         Unwire();
         base.OnDetaching();
@@ -67,7 +69,14 @@ public class SelectorColumnPinFollowBehavior : Behavior<GridControl>
 
     private void OnGridLoaded(object sender, RoutedEventArgs e)
     {
+        ColumnDragState.DragCompleted -= ScheduleReconcile;
+        ColumnDragState.DragCompleted += ScheduleReconcile;
         Wire();
+    }
+
+    private void OnGridUnloaded(object sender, RoutedEventArgs e)
+    {
+        ColumnDragState.DragCompleted -= ScheduleReconcile;
     }
 
     private void Wire()

@@ -46,6 +46,11 @@ public class VirtualKeyboardBehavior : Behavior<UIElement>
     
     private static void OnPreviewMouseUp(object sender, MouseButtonEventArgs e)
     {
+        if (e.StylusDevice?.TabletDevice?.Type == TabletDeviceType.Touch)
+        {
+            return;
+        }
+
         OpenVirtualKeyboard(sender as Control);
     }
     
@@ -63,8 +68,8 @@ public class VirtualKeyboardBehavior : Behavior<UIElement>
             return;
         }
 
-        // Every release starts osk.exe through the shell. WPF can promote an unhandled touch to
-        // mouse input, so one tap may reach this line twice.
-        Process.Start(new ProcessStartInfo { FileName = "osk.exe", UseShellExecute = true });
+        // Every release starts osk.exe through the shell. Mouse input promoted from touch is
+        // ignored above, so one tap reaches this line once.
+        Process.Start(new ProcessStartInfo { FileName = "osk.exe", UseShellExecute = true })?.Dispose();
     }
 }

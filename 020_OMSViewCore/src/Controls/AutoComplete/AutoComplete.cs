@@ -465,6 +465,8 @@ namespace OMS.View.Core.Controls.AutoComplete
 
         private bool _isPopupContentInitialized;
 
+        private ScrollViewer _loadMoreScrollViewer;
+
         public ICommand RaiseLoadMoreCommand { get; }
 
         public AutoComplete()
@@ -640,8 +642,9 @@ namespace OMS.View.Core.Controls.AutoComplete
             ItemsCtrl.Loaded += (_, _) =>
             {
                 var scrollViewer = ItemsCtrl.FindVisualChildren<ScrollViewer>().FirstOrDefault();
-                if (scrollViewer != null)
+                if (scrollViewer != null && scrollViewer != _loadMoreScrollViewer)
                 {
+                    _loadMoreScrollViewer = scrollViewer;
                     scrollViewer.ScrollChanged += (s, args) =>
                     {
                         if (args.VerticalChange <= 0)
@@ -825,11 +828,11 @@ namespace OMS.View.Core.Controls.AutoComplete
         /// </summary>
         private async void TbxSearch_KeyUp(object sender, KeyEventArgs e)
         {
-            // This also swallows every key released while only Ctrl is held. The only exception is
-            // Ctrl+V, which reaches the search branch further down because Keyboard.Modifiers can
-            // differ from the event's snapshot.
+            // This also swallows every key released while only Ctrl is held, except Down, which
+            // opens the list. Ctrl+V also reaches the search branch further down because
+            // Keyboard.Modifiers can differ from the event's snapshot.
             if (e.Key == Key.C && e.KeyboardDevice.Modifiers == ModifierKeys.Control ||
-                e.KeyboardDevice.Modifiers == ModifierKeys.Control)
+                e.KeyboardDevice.Modifiers == ModifierKeys.Control && e.Key != Key.Down)
             {
                 e.Handled = true;
                 return;
@@ -1142,9 +1145,9 @@ namespace OMS.View.Core.Controls.AutoComplete
                         break;
                     }
 
-                    // Unlike the Up branch, this dereferences the container directly, so it relies
-                    // on the next row being realized.
-                    enabled = (ItemsCtrl.ItemContainerGenerator.ContainerFromIndex(FocusedIndex) as ListBoxItem).IsEnabled;
+                    // As in the Up branch, a container missing because of virtualization counts as
+                    // enabled.
+                    enabled = (ItemsCtrl.ItemContainerGenerator.ContainerFromIndex(FocusedIndex) as ListBoxItem)?.IsEnabled ?? true;
                 } while (!enabled);
 
                 FocusAndSet(!SelectItemByUpDownKeys);
@@ -1157,7 +1160,7 @@ namespace OMS.View.Core.Controls.AutoComplete
 
                 // A commit happens only when the highlighted row differs from the current
                 // selection. FocusedIndex -1 means the user never moved into the list.
-                if (ItemsCtrl.SelectedItem != SelectedItem && FocusedIndex != -1)
+                if (FocusedIndex != -1 && ItemsSource[FocusedIndex] != SelectedItem)
                 {
                     SetItem(ItemsSource[FocusedIndex]);
 
@@ -1547,12 +1550,11 @@ namespace OMS.View.Core.Controls.AutoComplete
                 int currentColumnIndex = 0;
                 if (currentColumn != null)
                 {
-                    currentColumnIndex = parentDxDataGrid.Columns.IndexOf(currentColumn);
+                    currentColumnIndex = currentColumn.VisibleIndex;
                 }
 
-                // The compared value is currentColumnIndex, a position in Columns, but the filter
-                // checks it against VisibleIndex. Example: the current column at Columns index 2
-                // with VisibleIndex 4 selects the first column whose VisibleIndex is above 2.
+                // The compared value is the current column's VisibleIndex, so the filter selects
+                // the first column whose VisibleIndex is above it.
                 var newColumn = parentDxDataGrid.Columns
                     .OrderBy(x => x.VisibleIndex)
                     .FirstOrDefault(x => x.VisibleIndex > currentColumnIndex && x.AllowFocus && x.Visible);
@@ -1614,7 +1616,7 @@ namespace OMS.View.Core.Controls.AutoComplete
 
             var listBoxItem = ItemsCtrl.ItemContainerGenerator.ContainerFromIndex(FocusedIndex) as ListBoxItem;
 
-            if (!onlyFocus && listBoxItem.IsEnabled)
+            if (!onlyFocus && (listBoxItem?.IsEnabled ?? true))
             {
                 SetItem(selectedItem);
             }
@@ -1823,6 +1825,11 @@ namespace OMS.View.Core.Controls.AutoComplete
         /// </summary>
         protected async Task<bool> LoadMore(string search)
         {
+            if (SearchCommand == null)
+            {
+                return true;
+            }
+
             var command = SearchCommand as AsyncDelegateCommand<SearchFilterModel>;
             if (command == null)
             {

@@ -96,6 +96,11 @@ namespace OMS.View.Core.Controls.Dialog
 
         public async Task<TResult> ShowDialog<TParam>(TParam param = default, string title = null, string message = null, bool usePosStyle = false, bool usePosNoteStyle = false, string subMessage = null)
         {
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                return await Application.Current.Dispatcher.InvokeAsync(() => ShowDialog(param, title, message, usePosStyle, usePosNoteStyle, subMessage)).Task.Unwrap();
+            }
+
             // The cast throws if the type is not a BaseDialogContent<TParam>.
             var content = (BaseDialogContent<TParam>)Activator.CreateInstance(_contentType);
             if (content == null)
@@ -174,8 +179,8 @@ namespace OMS.View.Core.Controls.Dialog
 
             _resultCompletionSource = new TaskCompletionSource<TResult>();
             _window.Closing += WindowOnClosing;
-            // ShowDialog blocks until the window closes. When called off the UI thread, Invoke
-            // also blocks the calling thread for that time.
+            // ShowDialog blocks until the window closes. Calls off the UI thread were moved onto
+            // it at the start, so the window is shown on the thread that created it.
             if (Application.Current.Dispatcher.CheckAccess())
             {
                 _window.ShowDialog();

@@ -126,7 +126,7 @@ namespace OMS.View.Core.Controls
                                           typeof(MultiSelectComboBox), new PropertyMetadata(false));
 
         public static readonly DependencyProperty IsSmsProperty
-            = DependencyProperty.Register("IsSmsEnvelope", typeof(bool),
+            = DependencyProperty.Register("IsSms", typeof(bool),
                                           typeof(MultiSelectComboBox), new PropertyMetadata(false));
 
         static MultiSelectComboBox()

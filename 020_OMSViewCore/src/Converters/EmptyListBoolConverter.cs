@@ -22,10 +22,10 @@ namespace OMS.View.Core.Converters
         /// <returns>True if no items found</returns>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var enumerable = value as ICollection;
+            var enumerable = value as IEnumerable;
 
             var invert = parameter?.ToString();
-            var result = enumerable == null || enumerable.Count == 0;
+            var result = enumerable == null || !enumerable.GetEnumerator().MoveNext();
 
             // INVERT is matched case-insensitively through ToUpper, which uses the current
             // culture.

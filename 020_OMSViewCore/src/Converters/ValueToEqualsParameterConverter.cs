@@ -17,12 +17,13 @@ public class ValueToEqualsParameterConverter : IValueConverter
         object parameter,
         CultureInfo culture)
     {
-        // For int or enum values, both value and parameter are unboxed as int. A string parameter
-        // or a non-int enum throws InvalidCastException.
-        var emumCheck = (value is int || value is Enum) && (int)value == (int)parameter;
+        // For int or enum values with an int or enum parameter, both are unboxed as int. A non-int
+        // enum throws InvalidCastException; other parameters fall through to the comparisons below.
+        var emumCheck = (value is int || value is Enum) && (parameter is int || parameter is Enum) && (int)value == (int)parameter;
         return
             (emumCheck) ? true : value switch {
                 string val when parameter is string prm => val.Equals(prm, StringComparison.OrdinalIgnoreCase),
+                int or Enum when parameter is string prm => value.ToString().Equals(prm, StringComparison.OrdinalIgnoreCase),
                 _ => Equals(value, parameter)
             };
     }

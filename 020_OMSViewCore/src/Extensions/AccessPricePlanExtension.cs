@@ -113,6 +113,13 @@ public class AccessPricePlanExtension
 		var accessVisibilityBindingExpression =
 			BindingOperations.GetBindingExpression(d, AccessVisibilityProperty);
 
+		// A visibility already merged by this extension is kept as it is.
+		var visibilityProperty = dataGridColumn != null ? DataGridColumn.VisibilityProperty : UIElement.VisibilityProperty;
+		if (BindingOperations.GetMultiBindingExpression(d, visibilityProperty)?.ParentMultiBinding.Converter is MultiVisibilityAndConverter)
+		{
+			return;
+		}
+
 		BindingExpression visibilityBindingExpression = null;
 
 		// DataGridColumn is not a UIElement, so its Visibility property is handled separately.

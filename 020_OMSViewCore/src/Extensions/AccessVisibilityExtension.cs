@@ -54,6 +54,15 @@ public class AccessVisibilityExtension
 
 		if (accessVisibilityBindingExpression != null)
 		{
+			// A visibility that is already merged with this access binding is left as it is.
+			var mergedBindingExpression = BindingOperations.GetMultiBindingExpression(d,
+				dataGridColumn != null ? DataGridColumn.VisibilityProperty : UIElement.VisibilityProperty);
+			if (mergedBindingExpression != null &&
+				mergedBindingExpression.ParentMultiBinding.Bindings.Contains(accessVisibilityBindingExpression.ParentBinding))
+			{
+				return;
+			}
+
 			if (visibilityBindingExpression != null)
 			{
 				// An existing visibility binding is combined with the access binding. Otherwise

@@ -31,15 +31,19 @@ public class ContextMenuExtensions
     }
 
     /// <summary>
-    /// Subscribes on every value change, including a reset to null, so each change adds one more
-    /// ContextMenuOpening handler on the same control.
+    /// Keeps a single ContextMenuOpening handler on the control while a command is set,
+    /// and removes it when the value is reset to null.
     /// </summary>
     private static void BeforeOpenCommandChanged(DependencyObject dependencyObject,
         DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
     {
         if (dependencyObject is Control dataGrid)
         {
-            dataGrid.ContextMenuOpening += SenderOnContextMenuOpening;
+            dataGrid.ContextMenuOpening -= SenderOnContextMenuOpening;
+            if (dependencyPropertyChangedEventArgs.NewValue != null)
+            {
+                dataGrid.ContextMenuOpening += SenderOnContextMenuOpening;
+            }
         }
     }
 

@@ -242,9 +242,9 @@ public class DataGridExtensions
         if (d is not DataGridRow element)
             return;
 
-        if (e.NewValue != null)
+        if (e.NewValue != null && e.OldValue == null)
             element.AddHandler(Control.MouseDoubleClickEvent, new RoutedEventHandler(DataGrid_MouseDoubleClick));
-        else
+        else if (e.NewValue == null)
             element.RemoveHandler(Control.MouseDoubleClickEvent, new RoutedEventHandler(DataGrid_MouseDoubleClick));
     }
 
@@ -292,14 +292,15 @@ public class DataGridExtensions
     }
 
     /// <summary>
-    /// Subscribes on every change, so assigning the command twice makes Sort_Changed run twice for
-    /// one header click.
+    /// Unsubscribing first keeps repeated assignments of the command from stacking duplicate
+    /// handlers.
     /// </summary>
     private static void OnSortCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is not DataGrid dataGrid)
             return;
 
+        dataGrid.Sorting -= Sort_Changed;
         dataGrid.Sorting += Sort_Changed;
     }
 
@@ -375,6 +376,7 @@ public class DataGridExtensions
         // does not subscribe again.
         if (e.NewValue != null)
         {
+            scrollViewer.ScrollChanged -= ScrollViewerOnScrollChanged;
             scrollViewer.ScrollChanged += ScrollViewerOnScrollChanged;
         }
         else if (e.OldValue != null)
@@ -445,7 +447,7 @@ public class DataGridExtensions
             var percentage = Math.Abs(scrollViewer.VerticalOffset / scrollViewer.ScrollableHeight);
             if (percentage > GetInfiniteScrollDiffCoefficient(dependencyObject ?? scrollViewer))
             {
-                GetScrollChangedCommand(dependencyObject ?? scrollViewer).Execute(e);
+                (GetScrollChangedCommand(dependencyObject ?? scrollViewer) ?? GetScrollChangedCommand(scrollViewer))?.Execute(e);
             }
         }
     }
@@ -455,8 +457,13 @@ public class DataGridExtensions
         if (d is not DataGrid dataGrid)
             return;
 
-        dataGrid.PreviewMouseLeftButtonDown += OnDataGridPreviewMouseButtonDown;
-        dataGrid.PreviewMouseRightButtonDown += OnDataGridPreviewMouseButtonDown;
+        dataGrid.PreviewMouseLeftButtonDown -= OnDataGridPreviewMouseButtonDown;
+        dataGrid.PreviewMouseRightButtonDown -= OnDataGridPreviewMouseButtonDown;
+        if (e.NewValue is true)
+        {
+            dataGrid.PreviewMouseLeftButtonDown += OnDataGridPreviewMouseButtonDown;
+            dataGrid.PreviewMouseRightButtonDown += OnDataGridPreviewMouseButtonDown;
+        }
     }
 
     /// <summary>
@@ -550,7 +557,9 @@ public class DataGridExtensions
         if (d is not DataGrid dataGrid)
             return;
 
-        dataGrid.SelectionChanged += AutoScrollToSelectedItemDataGridOnSelectionChanged;
+        dataGrid.SelectionChanged -= AutoScrollToSelectedItemDataGridOnSelectionChanged;
+        if (e.NewValue is true)
+            dataGrid.SelectionChanged += AutoScrollToSelectedItemDataGridOnSelectionChanged;
     }
 
     /// <summary>
@@ -659,38 +668,42 @@ public class DataGridExtensions
     }
 
     /// <summary>
-    /// Only a GridControl is handled. The handler is an anonymous lambda, so it is never removed,
-    /// and setting the property to true again adds a second one.
+    /// Only a GridControl is handled. The handler is removed when the property is set to false,
+    /// and setting the property to true again does not add a second one.
     /// </summary>
     private static void OnAcceptReturnOnNotesChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
     {
+        if (d is GridControl gridControl)
+            gridControl.PreviewKeyDown -= NotesGrid_PreviewKeyDown;
+
         if (args.NewValue is bool isAcceptReturn && isAcceptReturn)
         {
             if (d is GridControl grid)
             {
-                grid.PreviewKeyDown += (sender, e) =>
+                grid.PreviewKeyDown += NotesGrid_PreviewKeyDown;
+            }
+        }
+    }
+
+    private static void NotesGrid_PreviewKeyDown(object sender, KeyEventArgs e)
+    {
+        if (e.Key == Key.Enter)
+        {
+            // Only a TextBox inside an INoteOrderControl gets a line break; Enter
+            // anywhere else keeps its normal grid behaviour.
+            if (e.OriginalSource is TextBox textBox)
+            {
+                var noteOrderParent = textBox.FindParentByInterface<INoteOrderControl>();
+                if (noteOrderParent != null)
                 {
-                    if (e.Key == Key.Enter)
-                    {
-                        // Only a TextBox inside an INoteOrderControl gets a line break; Enter
-                        // anywhere else keeps its normal grid behaviour.
-                        if (e.OriginalSource is TextBox textBox)
-                        {
-                            var noteOrderParent = textBox.FindParentByInterface<INoteOrderControl>();
-                            if (noteOrderParent != null)
-                            {
-                                var index = textBox.CaretIndex;
-                                // Marking the key as handled stops the grid from treating Enter as
-                                // a cell edit. The caret moves by only one position, although
-                                // Environment.NewLine is two characters on Windows.
-                                var text = textBox.Text.Insert(index, Environment.NewLine);
-                                textBox.Text = text;
-                                textBox.CaretIndex = index + 1;
-                                e.Handled = true;
-                            }
-                        }
-                    }
-                };
+                    var index = textBox.CaretIndex;
+                    // Marking the key as handled stops the grid from treating Enter as
+                    // a cell edit. The caret moves past the whole Environment.NewLine.
+                    var text = textBox.Text.Insert(index, Environment.NewLine);
+                    textBox.Text = text;
+                    textBox.CaretIndex = index + Environment.NewLine.Length;
+                    e.Handled = true;
+                }
             }
         }
     }

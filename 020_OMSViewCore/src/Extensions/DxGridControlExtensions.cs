@@ -601,12 +601,10 @@ namespace OMS.View.Core.Extensions
                     if (indexOfColumn < 1000)
                     {
                         // Columns sitting after the anchor are pushed right by the number of new
-                        // columns. The filter is "> indexOfColumn + 1", so the column directly
-                        // after the anchor keeps its index. It then shares a slot with the first
-                        // inserted column and is left for the grid to order.
+                        // columns, including the column directly after the anchor.
                         foreach (var item in grid.Columns.Where(x =>
                                                                     x.Name != "CustomColumn" && x.VisibleIndex >
-                                                                    indexOfColumn + 1))
+                                                                    indexOfColumn))
                         {
                             item.VisibleIndex = item.VisibleIndex + totalCount;
                         }
@@ -742,7 +740,7 @@ namespace OMS.View.Core.Extensions
                     {
                         foreach (var item in grid.Columns.Where(x =>
                                                                     x.Name != "CustomColumn" && x.VisibleIndex >
-                                                                    indexOfColumn + 1))
+                                                                    indexOfColumn))
                         {
                             item.VisibleIndex = item.VisibleIndex + totalCount;
                         }

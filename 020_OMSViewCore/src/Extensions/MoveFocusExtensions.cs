@@ -132,8 +132,14 @@ public class MoveFocusExtensions
             return;
         }
 
-        // A command that is cleared after attachment makes Execute throw on null.
-        GetEnterCommand(textEditBox).Execute(GetEnterCommandParameter(textEditBox));
+        // A command that is cleared after attachment leaves Enter to the control.
+        var command = GetEnterCommand(textEditBox);
+        if (command == null)
+        {
+            return;
+        }
+
+        command.Execute(GetEnterCommandParameter(textEditBox));
         // Marking the key handled keeps Enter from reaching the control itself, so it does not
         // also insert a line or open a popup.
         e.Handled = true;
@@ -151,7 +157,13 @@ public class MoveFocusExtensions
             return;
         }
 
-        GetEnterCommand(textBox).Execute(GetEnterCommandParameter(textBox));
+        var command = GetEnterCommand(textBox);
+        if (command == null)
+        {
+            return;
+        }
+
+        command.Execute(GetEnterCommandParameter(textBox));
         e.Handled = true;
     }
 
@@ -167,7 +179,13 @@ public class MoveFocusExtensions
             return;
         }
 
-        GetEnterCommand(datePicker).Execute(GetEnterCommandParameter(datePicker));
+        var command = GetEnterCommand(datePicker);
+        if (command == null)
+        {
+            return;
+        }
+
+        command.Execute(GetEnterCommandParameter(datePicker));
         e.Handled = true;
     }
 

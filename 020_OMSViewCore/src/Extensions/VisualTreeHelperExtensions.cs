@@ -48,7 +48,7 @@ namespace OMS.View.Core.Extensions
         }
 
         /// <summary>
-        /// Because GetTree omits leaf nodes, bindings on childless elements are not cleared here.
+        /// Clears bindings on every element returned by GetTree, childless elements included.
         /// </summary>
         public static void ClearBindingsRecursive(this DependencyObject dObj)
         {
@@ -60,7 +60,7 @@ namespace OMS.View.Core.Extensions
 
         /// <summary>
         /// Children are added before their parent (post-order). A node with no visual children is
-        /// never added, so leaves are missing and only nodes that have children appear in the list.
+        /// added as a leaf, so every node of the tree appears in the list.
         /// </summary>
         public static IList<DependencyObject> GetTree(
             this DependencyObject dObj,
@@ -70,7 +70,10 @@ namespace OMS.View.Core.Extensions
             var childrenCount = VisualTreeHelper.GetChildrenCount(dObj);
 
             if (childrenCount <= 0)
+            {
+                list.Add(dObj);
                 return list;
+            }
 
             for (var i = 0; i < childrenCount; i++)
             {

@@ -18,7 +18,13 @@ public static class DependencyObjectHelper
         List<BindingBase> result = new List<BindingBase>();
         List<DependencyProperty> properties = new List<DependencyProperty>();
         properties.AddRange(GetDependencyProperties(element));
-        properties.AddRange(GetAttachedProperties(element));
+        foreach (var attachedProperty in GetAttachedProperties(element))
+        {
+            if (!properties.Contains(attachedProperty))
+            {
+                properties.Add(attachedProperty);
+            }
+        }
 
         foreach (var property in properties)
         {

@@ -21,9 +21,9 @@ public class Win32Api
     public class MouseHookStruct
     {
         public POINT pt;
-        public int hwnd;
+        public nint hwnd;
         public int wHitTestCode;
-        public int dwExtraInfo;
+        public nint dwExtraInfo;
     }
 
     /// <summary>

@@ -710,7 +710,7 @@ namespace OMS.View.Core.MDI
             {
                 CurrentHeaderTabControl.Background = (Brush) FindResource("ThemeMdiTabNotActiveBackground");
                 CurrentHeaderTabControl.TitleControl.Foreground = (Brush) this.FindResource("ThemeMdiTabNotActiveForeground");
-                CurrentHeaderTabControl.CloseTabButton.Foreground = (Brush) this.FindResource("ThemeMdiTabCloseBtnActiveForeground");
+                CurrentHeaderTabControl.CloseTabButton.Foreground = (Brush) this.FindResource("ThemeMdiTabNotActiveForeground");
             }
         }
 

@@ -12,7 +12,7 @@ internal sealed class StartupUtilities
         // The prefix is the first resource name up to its first dot: given "App.Icons.png", a
         // request for "Lib, Culture=neutral" looks for "App.Lib.dll".
         string sAssemblyToLoad = Assembly.GetExecutingAssembly().GetManifestResourceNames()[0].Split('.')[0] + "." + new AssemblyName(e.Name).Name + ".dll";
-        var MyStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(sAssemblyToLoad);
+        using var MyStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(sAssemblyToLoad);
         // Returning null lets the runtime report the load failure as usual.
         if (MyStream == null)
         {

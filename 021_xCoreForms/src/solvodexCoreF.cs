@@ -244,6 +244,8 @@ namespace xCore.Forms
                         list.Add(new Point(solvodexCore.NzInt(array4[0], 0), solvodexCore.NzInt(array4[1], 0)));
                     }
                 }
+                graphics.Dispose();
+                pen.Dispose();
                 result = bitmap;
             }
             catch (Exception ex)
@@ -529,7 +531,7 @@ namespace xCore.Forms
                                 MinAmount
                             }));
                         }
-                        if (num > MaxAmount)
+                        if (MaxAmount != default && num > MaxAmount)
                         {
                             throw new Exception(solvodexCore.F("Invalid Amount (Maximum: {0})", new object[]
                             {

@@ -29,7 +29,7 @@ namespace xCore.Forms
                 source = Strings.Replace(source, TextQualifier, "", 1, 1, CompareMethod.Text);
                 // Reverse, drop the first match, reverse back: this removes only the last
                 // qualifier, so inner qualifiers stay. Example: "\"a\"b\"" becomes "a\"b".
-                source = new string(Strings.Replace(new string(source.Reverse().ToArray()), TextQualifier, "", 1, 1, CompareMethod.Text).Reverse().ToArray());
+                source = new string((Strings.Replace(new string(source.Reverse().ToArray()), TextQualifier, "", 1, 1, CompareMethod.Text) ?? "").Reverse().ToArray());
             }
 
             return source;
@@ -92,7 +92,10 @@ namespace xCore.Forms
             frm.TopMost = TopMost;
             // Blocks until the window closes; Close sets DialogResult before closing, which
             // becomes this return value.
-            return frm.ShowDialog();
+            var result = frm.ShowDialog();
+            frm.Controls.Remove(value);
+            frm.Dispose();
+            return result;
         }
 
         /// <summary>
@@ -115,6 +118,7 @@ namespace xCore.Forms
             frm.StartPosition = StartPosition;
             frm.ShowIcon = ShowIcon;
             frm.RightToLeftLayout = RightToLeftLayout;
+            frm.CancelButton = CancelButton;
             // The handler is attached only when given; the caller keeps no reference to the form
             // to detach it later.
             if (FormClosingEventHandler is not null) frm.FormClosing += FormClosingEventHandler;
@@ -128,9 +132,9 @@ namespace xCore.Forms
         {
             if (value.Parent is not null)
             {
-                // Matches a plain Form or a direct subclass only; a form two or more levels below
-                // Form falls through to Dispose instead of closing with a result.
-                if (value.Parent.GetType() == typeof(Form) || value.Parent.GetType().BaseType == typeof(Form))
+                // Matches a plain Form or any subclass of it, so the hosting window closes with a
+                // result.
+                if (value.Parent is Form)
                 {
                     ((Form)value.Parent).DialogResult = DialogResult;
                     ((Form)value.Parent).Close();

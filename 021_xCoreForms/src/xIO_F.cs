@@ -50,7 +50,7 @@ public static class xIO_F
     {
         try
         {
-            var mngtemp = new System.Management.ManagementObjectSearcher(Query);
+            using var mngtemp = new System.Management.ManagementObjectSearcher(Query);
             var results = new System.Collections.Generic.List<string>();
 
             if (Add_None)
@@ -59,12 +59,25 @@ public static class xIO_F
                 results.Add("None");
             }
 
-            foreach (System.Management.ManagementObject queryObj in mngtemp.Get())
+            using var collection = mngtemp.Get();
+            foreach (System.Management.ManagementObject queryObj in collection)
             {
                 // ManagementObject.ToString() gives the WMI path, so the text after the first '='
                 // is the key value; quotes are dropped and doubled backslashes halved, so a
                 // network printer keeps single backslashes.
-                results.Add(queryObj.ToString()[(queryObj.ToString().IndexOf("=") + 1)..].Replace("\"", "").Replace(@"\\", @"\"));
+                if (queryObj.ClassPath.ClassName == "Win32_PnPEntity")
+                {
+                    // A plug-and-play entity's key is its device identifier, so the port name is
+                    // read from the "(COMn)" part of its Name instead.
+                    string name = queryObj["Name"].ToString();
+                    int start = name.LastIndexOf("(COM") + 1;
+                    int end = name.IndexOf(")", start);
+                    results.Add(end < 0 ? name[start..] : name[start..end]);
+                }
+                else
+                {
+                    results.Add(queryObj.ToString()[(queryObj.ToString().IndexOf("=") + 1)..].Replace("\"", "").Replace(@"\\", @"\"));
+                }
             }
 
             return results.ToArray();
@@ -118,12 +131,13 @@ public static class xIO_F
                 {
                     if (Skn.StartsWith("v"))
                     {
-                        RegistryKey Sk = Key.OpenSubKey(Skn);
+                        using RegistryKey Sk = Key.OpenSubKey(Skn);
                         foreach (string N2 in Sk.GetSubKeyNames())
                         {
                             // Any child key of a "v" key whose Version starts with "4" counts; a
                             // missing Version reads as empty and does not match.
-                            if (solvodexCore.Nz(Sk.OpenSubKey(N2).GetValue("Version", ""), "").StartsWith("4"))
+                            using RegistryKey child = Sk.OpenSubKey(N2);
+                            if (solvodexCore.Nz(child.GetValue("Version", ""), "").StartsWith("4"))
                             {
                                 return true;
                             }

@@ -6,10 +6,9 @@ namespace OMS.Shared.Common.Columns
     public class TransferListColumns
     {
         /// <summary>
-        /// This text equals TransferEditColumns.TableKey, so both grids read and write the layout
-        /// stored under this one key.
+        /// Key under which the transfer list grid reads and writes its own stored layout.
         /// </summary>
-        public const string TableKey = "TransferEditColumns";
+        public const string TableKey = "TransferListColumns";
         public const string TransferNumber = "Transfer #";
         public const string Date = "Date";
         public const string ItemName = "Item Name";

@@ -124,7 +124,7 @@ namespace OMS.Shared.Common.Comparer.OrderLines
                         Description = line.Description,
                         PreviousItemNumber = originalLine.ItemNumber,
                         PreviousDescription = originalLine.Description,
-                        PreviousQty = line.Qty,
+                        PreviousQty = originalLine.Qty,
                         Qty = line.Qty
                     });
                     continue;

@@ -91,8 +91,8 @@ namespace OMS.Shared.Common.DateRange
             int quarterNumber = ((today.Month - 1) / 3) + 1;
             // Month of the quarter's first day. Example: August gives quarter 3, start month 7.
             var thisMonthQuarterFirstDate = new DateTime(today.Year, ((quarterNumber - 1) * 3) + 1, 1);
-            // Third month of the quarter, ending one second before the next month; GetEndOfTheDay
-            // below then moves it to the last millisecond of that day.
+            // Third month of the quarter, ending one millisecond before the next month; GetEndOfTheDay
+            // below keeps it at the last millisecond of that day.
             var thisMonthQuarterLastDate = GetEndOfTheMonth(thisMonthQuarterFirstDate.AddMonths(2));
 
             startAndEndPreset.Add(
@@ -208,7 +208,7 @@ namespace OMS.Shared.Common.DateRange
                     : (dateRange.StartDate - DateTime.Today)?.Days;
             var endDaysFromToday = dateRange.EndDate == null
                     ? (int?)null
-                    : (dateRange.EndDate - DateTime.Today)?.Days;
+                    : (dateRange.EndDate.Value.AddSeconds(1) - DateTime.Today).Days;
 
             return presets.FirstOrDefault(
                 x => x.StartDaysFromNow == startDaysFromToday
@@ -266,9 +266,9 @@ namespace OMS.Shared.Common.DateRange
 
         private static DateTime GetEndOfTheMonth(DateTime date)
         {
-            // Ends one second before the next month, not at the last millisecond like
-            // GetEndOfTheDay; callers that compare exact ends see this difference.
-            return (new DateTime(date.Year, date.Month, 1)).AddMonths(1).AddSeconds(-1);
+            // Ends one millisecond before the next month, the same last millisecond as
+            // GetEndOfTheDay.
+            return (new DateTime(date.Year, date.Month, 1)).AddMonths(1).AddMilliseconds(-1);
         }
 
         #endregion Private methods

@@ -7,7 +7,7 @@ namespace OMS.Shared.Common.Enums.ShipOrders;
 /// </summary>
 public enum ShipOrderCanPickBlockingReason
 {
-    [Description("Pending P” / PO in Process")]
+    [Description("Pending PO / PO in Process")]
     ItemsInPendingPoOrPoInProcessStatuses = 0,
 
     [Description("Pending TO / TO In process")]

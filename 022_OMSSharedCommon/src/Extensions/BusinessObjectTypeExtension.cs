@@ -46,7 +46,7 @@ namespace OMS.Shared.Common.Extensions
 
         public static bool IsVendorFlow(this BusinessObjectType type)
         {
-            return type is BusinessObjectType.Bill or BusinessObjectType.None or BusinessObjectType.VendorCredit or BusinessObjectType.ItemReceipt;
+            return type is BusinessObjectType.Bill or BusinessObjectType.VendorCredit or BusinessObjectType.ItemReceipt;
         }
     }
 }

@@ -49,6 +49,7 @@ namespace OMS.Shared.Common.Extensions
                 if (sec < 86400) return $"{Math.Floor(sec / 3600.0)} hours ago";
             }
 
+            if (day < 0) return null;
             if (day == 1) return "yesterday";
             if (day < 7) return $"{day} days ago";
             // Rounds up, so 8 days gives "2 weeks ago".

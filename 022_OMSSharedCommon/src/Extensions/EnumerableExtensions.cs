@@ -102,9 +102,9 @@ namespace OMS.Shared.Common.Extensions
 
             foreach (var source in sourceCollection)
             {
-                // Only checks that every source item exists in the target, not how often: [1,1,2]
-                // and [1,2,2] compare equal.
-                if (!targetCollection.Any(x => EqualityComparer<T>.Default.Equals(x, source)))
+                // Checks that every source item occurs in the target as often as in the source.
+                if (targetCollection.Count(x => EqualityComparer<T>.Default.Equals(x, source))
+                    != sourceCollection.Count(x => EqualityComparer<T>.Default.Equals(x, source)))
                     return false;
             }
 

@@ -453,6 +453,7 @@ namespace OMS.Shared.Common.Helpers
 
             if (address.ShipContact != null)
             {
+                address.ShipContact.ContactName = address.ShipContact.ContactName?.ToUpper();
                 address.ShipContact.Title = address.ShipContact.Title?.ToUpper();
                 address.ShipContact.Phone = address.ShipContact.Phone?.ToUpper();
                 address.ShipContact.Mobile = address.ShipContact.Mobile?.ToUpper();

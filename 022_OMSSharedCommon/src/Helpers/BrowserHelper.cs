@@ -33,8 +33,10 @@ namespace OMS.Shared.Common.Helpers
         /// </summary>
         public static void OpenLink(string link)
         {
-            var myProcess = new Process { StartInfo = new ProcessStartInfo(link) { UseShellExecute = true } };
-            myProcess.Start();
+            using (var myProcess = new Process { StartInfo = new ProcessStartInfo(link) { UseShellExecute = true } })
+            {
+                myProcess.Start();
+            }
         }
 
         public static void OpenTrackingLink(CarrierType carrierType, params string[] trackingNumbers)

@@ -122,11 +122,11 @@ namespace OMS.Shared.Common.Helpers
         public static decimal CalculateMargin(this decimal? rate, decimal? cost, bool disableRounding = false)
         {
             if (rate == null || cost == null || rate == cost) return 0;
-            // Margin as a percent of rate, e.g. rate 12.5 and cost 10 give 20; this value is
-            // rounded here already, so disableRounding does not give an unrounded margin.
-            var formula = RoundHelper.RoundRate(rate.Value != 0 && cost.Value != 0
+            // Margin as a percent of rate, e.g. rate 12.5 and cost 10 give 20; it is rounded
+            // below unless disableRounding is set.
+            var formula = rate.Value != 0 && cost.Value != 0
                 ? (rate.Value - cost.Value) / rate.Value * 100
-                : 0);
+                : 0;
             return disableRounding ? formula : RoundHelper.RoundRate(formula);
         }
 
@@ -142,9 +142,9 @@ namespace OMS.Shared.Common.Helpers
             if (cost == null || margin == null || cost == default(decimal)) return 0;
             if (margin == 0) return cost.Value;
             // Inverse of margin: cost / (100 - margin) * 100, e.g. cost 10 at 20 percent gives
-            // 12.5; this branch returns without rounding.
+            // 12.5; rounded unless disableRounding is set.
             if (margin < 100)
-                return cost.Value / ((decimal)1000 / 10 - margin.Value) * 1000 / 10;
+                return disableRounding ? cost.Value / ((decimal)1000 / 10 - margin.Value) * 1000 / 10 : RoundHelper.RoundRate(cost.Value / ((decimal)1000 / 10 - margin.Value) * 1000 / 10);
 
             // A margin of 100 or more would divide by zero or go negative, so cost / 0.001 (cost
             // times 1000) is returned instead.

@@ -28,6 +28,7 @@ namespace OMS.Shared.Common.Helpers
 
             var tmpPoDate = previousPoDate ?? DateTime.Now;
             var result = cutOfDate.Date;
+            var months = 0;
             // Steps forward from the cut-off date by whole intervals; only the date part is
             // compared, so the result keeps midnight time. An interval type with no case here
             // would never advance.
@@ -42,7 +43,8 @@ namespace OMS.Shared.Common.Helpers
                         result = result.AddDays(7 * interval);
                         break;
                     case BrandSettingsCutOfIntervalType.Month:
-                        result = result.AddMonths(interval);
+                        months += interval;
+                        result = cutOfDate.Date.AddMonths(months);
                         break;
                 }
             }

@@ -46,8 +46,8 @@ namespace OMS.Shared.Common.Helpers
         /// <returns><typeparamref name="bool"/> True - if it is | Date is behind 1200 | Year is not set</returns>
         public static bool IsLeapYear(this DateTime dateTime)
         {
-            // Only checks divisibility by 4, so century years such as 1900 are reported as leap.
-            return dateTime.Year % 4 == 0;
+            // Gregorian rule: century years such as 1900 are leap only when divisible by 400.
+            return DateTime.IsLeapYear(dateTime.Year);
         }
 
         /// <summary>

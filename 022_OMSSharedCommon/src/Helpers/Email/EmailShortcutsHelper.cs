@@ -134,10 +134,8 @@ namespace OMS.Shared.Common.Helpers.Email
 
                         if (needHtmlEncode) // if we want to show the email on UI, we need to encode html special character, for example, change & to &amp;
                         {
-                            // Example: "A & <b>B</b>" encodes to "A &amp; &lt;b&gt;B&lt;/b&gt;",
-                            // and the next line restores the tags, giving "A &amp; <b>B</b>".
-                            newValue = HttpUtility.HtmlEncode(newValue.Replace("\"", "\"\""));
-                            newValue = Regex.Replace(newValue, @"&lt;([^&]*)&gt;", "<$1>");
+                            // Example: "A & <b>B</b>" encodes to "A &amp; &lt;b&gt;B&lt;/b&gt;".
+                            newValue = HttpUtility.HtmlEncode(newValue);
                         }
 
                         // Both spellings are replaced, so the value lands whether the body holds &

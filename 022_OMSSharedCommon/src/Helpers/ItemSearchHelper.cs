@@ -38,7 +38,7 @@ namespace OMS.Shared.Common.Helpers
 
             if (idxMultiplicator == -1 && idxRate != -1)
             {
-                return search.Substring(idxRate + 1);
+                return search.Substring(0, idxRate);
             }
 
             // A "+" before the "*" does not fit either form, so the text is left untouched and no
@@ -82,9 +82,9 @@ namespace OMS.Shared.Common.Helpers
 
             if (idxMultiplicator == -1 && idxRate != -1)
             {
-                // The rate-only form reads the number before "+", unlike the combined form, which
-                // reads it after "+". So "5+bolt" gives rate 5.
-                var strRate = search.Substring(0, idxRate);
+                // The rate-only form reads the number after "+", as the combined form does.
+                // So "bolt+5" gives rate 5.
+                var strRate = search.Substring(idxRate + 1);
 
                 // A leading "0" is added so that ".5" reads as 0.5.
                 if (strRate.StartsWith("."))

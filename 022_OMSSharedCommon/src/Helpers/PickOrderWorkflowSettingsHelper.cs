@@ -111,5 +111,6 @@ public static class PickOrderWorkflowSettingsHelper
         or UserNotificationCategory.PickOrderStartedChecking
         or UserNotificationCategory.PickOrderCheckingPaused
         or UserNotificationCategory.PickOrderPickCompletedSentToCheck
+        or UserNotificationCategory.PickOrderSentBackToPicker
         or UserNotificationCategory.PickOrderPickCompletedVerified;
 }

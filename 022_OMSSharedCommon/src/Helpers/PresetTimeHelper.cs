@@ -24,8 +24,8 @@ public static class PresetTimeHelper
 
         // Custom days are typically setting to the first.
         var customTypesCount = presetDays.Count(x => x.Type != PresetDayType.Sunday && x.Type != PresetDayType.Monday && x.Type != PresetDayType.Tuesday && x.Type != PresetDayType.Wednesday && x.Type != PresetDayType.Thursday && x.Type != PresetDayType.Friday && x.Type != PresetDayType.Saturday);
-        // The count is taken after removals, so the modulus reflects the list actually sorted.
-        var length = presetDays.Count;
+        // The modulus is the number of days in a week, whatever the list holds.
+        var length = 7;
         // DayOfWeek runs 0 for Sunday to 6 for Saturday.
         var todayOfWeek = (int)DateTime.Now.DayOfWeek;
 
@@ -47,7 +47,7 @@ public static class PresetTimeHelper
                 day += 7; // Use extended calendar.
             }
 
-            // The offset from today wraps by the list length and is shifted past the custom
+            // The offset from today wraps by the week length and is shifted past the custom
             // presets; with 7 presets on Wednesday and no customs, Friday gives (5-3+7)%7 = 2.
             return (day - todayOfWeek + length) % length + customTypesCount;
         }).ToList();

@@ -117,7 +117,7 @@ public static class RecurringOrderScheduleHelper
                 // and is skipped, and 14 days gives 2 and is accepted.
                 var weekDifference = (candidate - startDate).Days / 7;
 
-                if (weekDifference < 2)
+                if (weekDifference < 2 || weekDifference % 2 != 0)
                 {
                     continue;
                 }

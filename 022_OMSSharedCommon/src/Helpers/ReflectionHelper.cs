@@ -11,7 +11,7 @@ public class ReflectionHelper
 {
     /// <summary>
     /// Fields count when their type accepts T or when they are arrays of such elements. Every value
-    /// found is searched again, recursively.
+    /// found for the first time is searched again, recursively.
     /// </summary>
     public static IList<T> GetFieldValues<T>(object instance, IList<T> list = null)
     {
@@ -30,23 +30,26 @@ public class ReflectionHelper
             if (val != null)
             {
                 // Each item is cast to T. An item of another type makes the cast throw.
-                if (val is IEnumerable enumResult)
+                if ((field.FieldType.IsArray || !(val is T)) && val is IEnumerable enumResult)
                 {
                     foreach (var item in enumResult)
                     {
+                        if (item == null) continue;
+                        var seen = list.Any(x => ReferenceEquals(x, item));
                         list.Add((T)item);
-                        // This path keeps no list of visited values, so a reference cycle between
-                        // fields recurses with no end.
-                        GetFieldValues(item, list);
+                        // Values already in the list are not searched again, so a reference cycle
+                        // between fields ends.
+                        if (!seen) GetFieldValues(item, list);
                     }
                 }
                 else
                 {
                     // Add value in the list
+                    var seen = list.Any(x => ReferenceEquals(x, val));
                     list.Add((T)val);
 
                     // Look into inner fields
-                    GetFieldValues(val, list);
+                    if (!seen) GetFieldValues(val, list);
                 }
             }
         }
@@ -68,15 +71,17 @@ public class ReflectionHelper
                      .Where(property => typeof(T).IsAssignableFrom(property.PropertyType)
                                         || typeof(IEnumerable).IsAssignableFrom(property.PropertyType)).ToArray())
         {
-            if (typeof(IEnumerable).IsAssignableFrom(property.PropertyType) && !property.PropertyType.IsGenericType)
+            if (typeof(IEnumerable).IsAssignableFrom(property.PropertyType) && !property.PropertyType.IsGenericType
+                && !(property.PropertyType.IsArray && typeof(T).IsAssignableFrom(property.PropertyType.GetElementType())))
             {
                 // skip IEnumerable which not IEnumerable<T>
                 continue;
             }
 
-            // The generic type definition is compared with T, not its argument. Only generic types
-            // whose open definition accepts T get through.
-            if (property.PropertyType.IsGenericType && !typeof(T).IsAssignableFrom(property.PropertyType.GetGenericTypeDefinition()))
+            // The generic type arguments are compared with T. Only generic types that T accepts, or
+            // with an argument that T accepts, get through.
+            if (property.PropertyType.IsGenericType && !typeof(T).IsAssignableFrom(property.PropertyType)
+                && !property.PropertyType.GetGenericArguments().Any(arg => typeof(T).IsAssignableFrom(arg)))
             {
                 // skip IEnumerable<Anything> which not IEnumerable<T>
                 continue;

@@ -107,11 +107,11 @@ public class ReportDateHelper
 
         if (attribute.ToDate)
         {
-            // When the month margin is used at the end of February, a fixed 29 or 30 days is
+            // When the month margin is used at the end of February, a fixed 28 or 29 days is
             // stepped back instead of AddMonths(-1).
             if (attribute.MarginType == DashboardDateType.Month && DateTimeHelper.EndOfTheFeb(currentDateTo))
             {
-                previousDateTo = currentDateTo.AddDays(DateTimeHelper.IsLeapYear(currentDateTo) ? -30 : -29);
+                previousDateTo = currentDateTo.AddDays(DateTimeHelper.IsLeapYear(currentDateTo) ? -29 : -28);
             }
             else
             {
@@ -157,6 +157,7 @@ public class ReportDateHelper
                 end = new DateTime(start.Year + 1, 1, 1).AddMilliseconds(-1);
                 break;
             case DashboardDateType.Quarter:
+                end = start;
                 do
                 {
                     end = end.AddDays(1);
@@ -164,6 +165,7 @@ public class ReportDateHelper
                 end = end.AddMilliseconds(-1);
                 break;
             case DashboardDateType.Month:
+                end = start;
                 do
                 {
                     end = end.AddDays(1);

@@ -59,7 +59,7 @@ namespace OMS.Shared.Common.Helpers
                 return str;
             }
 
-            var words = str.Split(' ');
+            var words = str.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             return string.Join(string.Empty, words.Select(x => x.FirstOrDefault()));
         }
 

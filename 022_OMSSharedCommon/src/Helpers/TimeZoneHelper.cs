@@ -288,7 +288,16 @@ namespace OMS.Shared.Common.Helpers
 
         public static int GetUtcOffset(string timeZone, DateTime dateTime)
         {
-            var current = TimeZoneInfo.FindSystemTimeZoneById(timeZone);
+            TimeZoneInfo current;
+            try
+            {
+                current = TimeZoneInfo.FindSystemTimeZoneById(timeZone);
+            }
+            catch (TimeZoneNotFoundException)
+            {
+                current = null;
+            }
+
             if (current == null)
             {
                 return 0;

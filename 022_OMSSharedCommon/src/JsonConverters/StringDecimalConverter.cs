@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace OMS.Shared.Common.JsonConverters
@@ -22,7 +23,7 @@ namespace OMS.Shared.Common.JsonConverters
         {
             // Writes two decimal places with rounding, so 1.005m gives "1.01" and 2m gives "2.00";
             // null is written as JSON null.
-            writer.WriteValue(value.HasValue ? value.Value.ToString("0.00") : null);
+            writer.WriteValue(value.HasValue ? value.Value.ToString("0.00", CultureInfo.InvariantCulture) : null);
         }
     }
 }

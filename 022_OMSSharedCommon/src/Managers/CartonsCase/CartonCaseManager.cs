@@ -54,10 +54,13 @@ namespace OMS.Shared.Common.Managers.CartonsCase
             {
                 // Without units per case, or when the order quantity must stay as given, units per
                 // case is derived as quantity divided by cases. Otherwise the quantity is rebuilt
-                // from the cases. In both paths CasePack must be non-zero.
+                // from the cases. Units per case is derived only when CasePack is non-zero.
                 if (!result.QtyCasePack.HasValue || doNotCalculateOrderQty)
                 {
-                    result.QtyCasePack = result.OrderItemQty / result.CasePack;
+                    if (result.CasePack != decimal.Zero)
+                    {
+                        result.QtyCasePack = result.OrderItemQty / result.CasePack;
+                    }
                 }
                 else
                 {
@@ -670,9 +673,9 @@ namespace OMS.Shared.Common.Managers.CartonsCase
 
                 if (longQty != roundQty)
                 {
-                    // When QtyInCaseUom is null, GetValueOrDefault() is zero here, so Qty would
-                    // become zero.
-                    model.Qty = roundQty * model.CartonCbmRule.QtyInCaseUom.GetValueOrDefault();
+                    // When QtyInCaseUom is null, the multiplier falls back to one, matching the
+                    // divisor.
+                    model.Qty = roundQty * model.CartonCbmRule.QtyInCaseUom.GetValueOrDefault(decimal.One);
                 }
             }
             else

@@ -55,9 +55,8 @@ public class EnumerationExtension : MarkupExtension
         }
         if (SortByIntValue)
         {
-            // Sorting runs after the empty member is added, and casting its null Value to int
-            // throws, so SortByIntValue only works with IncludeNull set to false.
-            res2 = res2.OrderBy(x => (int) x.Value).ToList();
+            // Sorting runs after the empty member is added; its null Value sorts first.
+            res2 = res2.OrderBy(x => x.Value == null ? int.MinValue : (int) x.Value).ToList();
         }
         return res2;
     }

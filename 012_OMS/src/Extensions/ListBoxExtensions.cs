@@ -119,7 +119,7 @@ namespace OMS.Extensions
                 // its viewport (ScrollableHeight 0) never requests more.
                 if (listBox != null && Math.Abs(scrollViewer.ScrollableHeight - scrollViewer.VerticalOffset) == 0 && Math.Abs(scrollViewer.ScrollableHeight) > 0)
                 {
-                    GetScrollChangedCommand(listBox).Execute(e);
+                    GetScrollChangedCommand(listBox)?.Execute(e);
                 }
             }
         }

@@ -65,7 +65,9 @@ public partial class VendorQuoteItemsWebSubReport : XtraReport, IItemConfigurabl
         
         // The number column is forced to 34 units wide in the header and data rows, after other
         // cells were deleted and widths redistributed.
+        xrTableCellNumber.BeforePrint -= xrTableCellNumber_BeforePrint;
         xrTableCellNumber.BeforePrint += xrTableCellNumber_BeforePrint;
+        xrTableCellNumberTitle.BeforePrint -= xrTableCellNumber_BeforePrint;
         xrTableCellNumberTitle.BeforePrint += xrTableCellNumber_BeforePrint;
         
         // Applies right-to-left layout after the column set is final.

@@ -59,8 +59,8 @@ namespace OMS.Reports.ShipOrder.ShipOrderVendorPickUp
         /// </summary>
         protected override void OnBeforePrint(CancelEventArgs e)
         {
-            // Runs on every print pass, so cells already deleted are asked for again and the
-            // handlers below are added once more each time.
+            // Runs on every print pass, so cells already deleted are asked for again; the
+            // handlers below are removed before they are added, so each is attached once.
             base.OnBeforePrint(e);
 
             // BeginInit/EndInit wrap the deletions so the table lays out its remaining cells once,
@@ -117,14 +117,21 @@ namespace OMS.Reports.ShipOrder.ShipOrderVendorPickUp
             xrHeaderTable.EndInit();
 
             // Attach events
+            xrTableRowValue.BeforePrint -= xrTableRowValue_BeforePrint;
             xrTableRowValue.BeforePrint += xrTableRowValue_BeforePrint;
             // The title cells share the width handlers with the value cells, so header and item
             // columns end up the same width.
+            xrTableCellImage.BeforePrint -= xrTableCellImage_BeforePrint;
             xrTableCellImage.BeforePrint += xrTableCellImage_BeforePrint;
+            xrTableCellImageTitle.BeforePrint -= xrTableCellImage_BeforePrint;
             xrTableCellImageTitle.BeforePrint += xrTableCellImage_BeforePrint;
+            xrTableCellNumber.BeforePrint -= xrTableCellNumber_BeforePrint;
             xrTableCellNumber.BeforePrint += xrTableCellNumber_BeforePrint;
+            xrTableCellNumberTitle.BeforePrint -= xrTableCellNumber_BeforePrint;
             xrTableCellNumberTitle.BeforePrint += xrTableCellNumber_BeforePrint;
+            pbItemImage.BeforePrint -= pbItemImage_BeforePrint;
             pbItemImage.BeforePrint += pbItemImage_BeforePrint;
+            xrTableCellDescription.BeforePrint -= xrTableCellDescription_BeforePrint;
             xrTableCellDescription.BeforePrint += xrTableCellDescription_BeforePrint;
             // Runs after the cell deletions and handler hookup, so it works on the final set of
             // columns.

@@ -218,13 +218,20 @@ public partial class VendorCreditItemsSubReports : XtraReport
 
         // Number and image cells get fixed widths on every print, restoring sizes that the
         // deletions above may have redistributed.
+        xrTableCellRowNumber.BeforePrint -= xrTableCellNumber_BeforePrint;
         xrTableCellRowNumber.BeforePrint += xrTableCellNumber_BeforePrint;
+        xrTableCellRowNumberTitle.BeforePrint -= xrTableCellNumber_BeforePrint;
         xrTableCellRowNumberTitle.BeforePrint += xrTableCellNumber_BeforePrint;
+        tcHeaderNumber.BeforePrint -= xrTableCellNumber_BeforePrint;
         tcHeaderNumber.BeforePrint += xrTableCellNumber_BeforePrint;
+        xrTableCellImage.BeforePrint -= xrTableCellImage_BeforePrint;
         xrTableCellImage.BeforePrint += xrTableCellImage_BeforePrint;
+        xrTableCellImageTitle.BeforePrint -= xrTableCellImage_BeforePrint;
         xrTableCellImageTitle.BeforePrint += xrTableCellImage_BeforePrint;
+        tcHeaderImage.BeforePrint -= xrTableCellImage_BeforePrint;
         tcHeaderImage.BeforePrint += xrTableCellImage_BeforePrint;
 
+        pbItemImage.BeforePrint -= pbItemImage_BeforePrint;
         pbItemImage.BeforePrint += pbItemImage_BeforePrint;
         this.SetHebrew();
     }

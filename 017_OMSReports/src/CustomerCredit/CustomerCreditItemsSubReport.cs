@@ -271,14 +271,21 @@ namespace OMS.Reports.CustomerCredit
 
             // Number and image cells are pinned to fixed widths in all three rows, so the title,
             // the group header and the value line keep the same column edges.
+            xrTableCellRowNumber.BeforePrint -= xrTableCellNumber_BeforePrint;
             xrTableCellRowNumber.BeforePrint += xrTableCellNumber_BeforePrint;
+            xrTableCellRowNumberTitle.BeforePrint -= xrTableCellNumber_BeforePrint;
             xrTableCellRowNumberTitle.BeforePrint += xrTableCellNumber_BeforePrint;
+            tcHeaderNumber.BeforePrint -= xrTableCellNumber_BeforePrint;
             tcHeaderNumber.BeforePrint += xrTableCellNumber_BeforePrint;
 
+            xrTableCellImage.BeforePrint -= xrTableCellImage_BeforePrint;
             xrTableCellImage.BeforePrint += xrTableCellImage_BeforePrint;
+            xrTableCellImageTitle.BeforePrint -= xrTableCellImage_BeforePrint;
             xrTableCellImageTitle.BeforePrint += xrTableCellImage_BeforePrint;
+            tcHeaderImage.BeforePrint -= xrTableCellImage_BeforePrint;
             tcHeaderImage.BeforePrint += xrTableCellImage_BeforePrint;
 
+            pbItemImage.BeforePrint -= pbItemImage_BeforePrint;
             pbItemImage.BeforePrint += pbItemImage_BeforePrint;
 
             // Applied last, after the final cell set is known.

@@ -65,12 +65,18 @@ public partial class InvoiceItemsSubReport : XtraReport
 
         // These handlers are attached here in OnBeforePrint, not in the designer, so they only run
         // once the flags and FormBuilderFields have been set.
+        trTitles.BeforePrint -= trTitles_BeforePrint;
         trTitles.BeforePrint += trTitles_BeforePrint;
+        trHeader.BeforePrint -= trHeader_BeforePrint;
         trHeader.BeforePrint += trHeader_BeforePrint;
+        trValues.BeforePrint -= trValues_BeforePrint;
         trValues.BeforePrint += trValues_BeforePrint;
+        trSubTotal.BeforePrint -= trSubTotal_BeforePrint;
         trSubTotal.BeforePrint += trSubTotal_BeforePrint;
+        rtHeaderDescription.BeforePrint -= rtHeaderName_BeforePrint;
         rtHeaderDescription.BeforePrint += rtHeaderName_BeforePrint;
         
+        xrMainTable.BeforePrint -= xrMainTable_BeforePrint;
         xrMainTable.BeforePrint += xrMainTable_BeforePrint;
 
         // A single format string, built from CurrencySymbol, is used for price, amount and
@@ -433,6 +439,7 @@ public partial class InvoiceItemsSubReport : XtraReport
 
         xrHeaderTable.EndInit();
 
+        pbItemImage.BeforePrint -= pbItemImage_BeforePrint;
         pbItemImage.BeforePrint += pbItemImage_BeforePrint;
         
         this.SetHebrew();

@@ -580,6 +580,7 @@ public class SaleOrderItemsSubReport : XtraReport
 
         // The image handler is attached here rather than in the layout, so it runs only after the
         // image columns have been kept or removed above.
+        pbItemImage.BeforePrint -= pbItemImage_BeforePrint;
         pbItemImage.BeforePrint += pbItemImage_BeforePrint;
 
         /* Hebrew Changes Starts */

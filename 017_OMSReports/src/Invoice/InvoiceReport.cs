@@ -236,6 +236,7 @@ namespace OMS.Reports.Invoice
             {
                 // The logo handler is attached only for custom reports; pbLogo_BeforePrint also
                 // returns early when the flag is off.
+                pbLogo.BeforePrint -= pbLogo_BeforePrint;
                 pbLogo.BeforePrint += pbLogo_BeforePrint;
             }
 

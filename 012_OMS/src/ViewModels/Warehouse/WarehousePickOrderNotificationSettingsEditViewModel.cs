@@ -38,7 +38,7 @@ namespace OMS.ViewModels.Warehouse {
     /// </summary>
     public class WarehousePickOrderNotificationSettingsEditViewModel : EditViewModel<WarehouseNotificationSettingsDto> {
         private const string EmailPattern =
-            @"(?i)^(?!\.)(""([^""\r\\]|\\[""\r\\])*""|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\.)\.)*)(?<!\.)@[a-z0-9][\w\.-]*[a-z0-9]\.[a-z][a-z\.]*[a-z]$";
+            @"(?i)^(?!\.)(""([^""\r\\]|\\[""\r\\])*""|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\.)\.)+)(?<!\.)@[a-z0-9][\w\.-]*[a-z0-9]\.[a-z][a-z\.]*[a-z]$";
 
         private readonly EmailTemplateService _emailTemplateService;
         private readonly UserService _userService;

@@ -228,7 +228,7 @@ namespace OMS.ViewModels.Settings {
                 if (string.IsNullOrWhiteSpace(email))
                     return null;
 
-                var validateEmailPattern = "(?i)^(?!\\.)(\"([^\"\\r\\\\]|\\\\[\"\\r\\\\])*\"|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\\.)\\.)*)(?<!\\.)@[a-z0-9][\\w\\.-]*[a-z0-9]\\.[a-z][a-z\\.]*[a-z]$";
+                var validateEmailPattern = "(?i)^(?!\\.)(\"([^\"\\r\\\\]|\\\\[\"\\r\\\\])*\"|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\\.)\\.)+)(?<!\\.)@[a-z0-9][\\w\\.-]*[a-z0-9]\\.[a-z][a-z\\.]*[a-z]$";
 
                 // A failed match yields the localized invalid-e-mail message. The getter has no
                 // side effects and recomputes on each read.

@@ -214,7 +214,7 @@ namespace OMS.ViewModels.Settings
             // doubled dots, then a domain that ends in a dot and a letter-only suffix of at least
             // two characters.
             return !string.IsNullOrWhiteSpace(NewPickOrderExternalEmail)
-                    && Regex.IsMatch(NewPickOrderExternalEmail.Trim(), @"(?i)^(?!\.)(""([^""\r\\]|\\[""\r\\])*""|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\.)\.)*)(?<!\.)@[a-z0-9][\w\.-]*[a-z0-9]\.[a-z][a-z\.]*[a-z]$");
+                    && Regex.IsMatch(NewPickOrderExternalEmail.Trim(), @"(?i)^(?!\.)(""([^""\r\\]|\\[""\r\\])*""|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\.)\.)+)(?<!\.)@[a-z0-9][\w\.-]*[a-z0-9]\.[a-z][a-z\.]*[a-z]$");
         }
 
         private void RemovePickOrderExternalEmail(ExternalRecipientModel recipient)

@@ -276,7 +276,7 @@ namespace OMS.ViewModels.Settings
 
                 // A non-empty address that fails the pattern gives the invalid-email message.
                 // Empty or whitespace input gives no error, so an untouched box shows nothing.
-                if (!Regex.IsMatch(email, "(?i)^(?!\\.)(\"([^\"\\r\\\\]|\\\\[\"\\r\\\\])*\"|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\\.)\\.)*)(?<!\\.)@[a-z0-9][\\w\\.-]*[a-z0-9]\\.[a-z][a-z\\.]*[a-z]$"))
+                if (!Regex.IsMatch(email, "(?i)^(?!\\.)(\"([^\"\\r\\\\]|\\\\[\"\\r\\\\])*\"|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\\.)\\.)+)(?<!\\.)@[a-z0-9][\\w\\.-]*[a-z0-9]\\.[a-z][a-z\\.]*[a-z]$"))
                 {
                     return Dictionary.v_invalidEmail;
                 }
@@ -341,7 +341,7 @@ namespace OMS.ViewModels.Settings
             var email = NewSafetyStockDigestExternalEmail?.Trim();
             // Uses the same pattern as NewSafetyStockDigestExternalEmailError, so the add button
             // is enabled exactly when no error is shown and the address is not already listed.
-            if (string.IsNullOrWhiteSpace(email) || !Regex.IsMatch(email, "(?i)^(?!\\.)(\"([^\"\\r\\\\]|\\\\[\"\\r\\\\])*\"|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\\.)\\.)*)(?<!\\.)@[a-z0-9][\\w\\.-]*[a-z0-9]\\.[a-z][a-z\\.]*[a-z]$"))
+            if (string.IsNullOrWhiteSpace(email) || !Regex.IsMatch(email, "(?i)^(?!\\.)(\"([^\"\\r\\\\]|\\\\[\"\\r\\\\])*\"|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\\.)\\.)+)(?<!\\.)@[a-z0-9][\\w\\.-]*[a-z0-9]\\.[a-z][a-z\\.]*[a-z]$"))
             {
                 return false;
             }

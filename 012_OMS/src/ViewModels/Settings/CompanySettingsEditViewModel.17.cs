@@ -264,7 +264,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 
         // The address is checked after trimming, which matches the trimmed value
         // AddUserTaskExternalEmail stores.
-        var pattern = @"(?i)^(?!\.)(""([^""\r\\]|\\[""\r\\])*""|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\.)\.)*)(?<!\.)@[a-z0-9][\w\.-]*[a-z0-9]\.[a-z][a-z\.]*[a-z]$";
+        var pattern = @"(?i)^(?!\.)(""([^""\r\\]|\\[""\r\\])*""|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\.)\.)+)(?<!\.)@[a-z0-9][\w\.-]*[a-z0-9]\.[a-z][a-z\.]*[a-z]$";
         return Regex.IsMatch(NewUserTaskExternalEmail.Trim(), pattern);
     }
 

@@ -384,7 +384,7 @@ namespace OMS.Controls
         /// </summary>
         private bool ParseDateTime(string text, out DateTime? dateTime, bool roundToZero = true)
         {
-            if (!string.IsNullOrWhiteSpace(text) && DateTime.TryParseExact(text, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+            if (!string.IsNullOrWhiteSpace(text) && DateTime.TryParseExact(text, DateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out var date))
             {
                 dateTime = date.Date;
 

@@ -178,6 +178,7 @@ public class VendorCreditReport : XtraReport
         var items = order?.Items?.ToList() ?? new List<VendorCreditDataSourceItemRow>();
         // The unit-of-measure column is hidden when no item has a name, including when the item
         // list is empty.
+        subreport.HideUom = false;
         if (items.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))
         {
             subreport.HideUom = true;

@@ -163,6 +163,7 @@ public partial class CustomerCreditReport : XtraReport
 
         // All() is true for an empty list, so a credit with no items also hides the unit of
         // measure column.
+        customerCreditItemsSubReport.HideUom = false;
         if (items.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))
         {
             customerCreditItemsSubReport.HideUom = true;

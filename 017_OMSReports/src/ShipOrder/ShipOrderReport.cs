@@ -605,6 +605,7 @@ namespace OMS.Reports.ShipOrder
             // list is true, so with no items every one of these columns is hidden.
             if (!DoNotHideEmptyColumnsOnPackingSlipPdf)
             {
+                shipOrderItemsSubReport.HideUom = false;
                 if (data.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))
                 {
                     shipOrderItemsSubReport.HideUom = true;

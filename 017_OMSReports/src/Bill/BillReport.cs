@@ -143,6 +143,7 @@ namespace OMS.Reports.Bill
 
             // All() is true on an empty list, so a bill with no items also hides the unit of
             // measure column.
+            report.HideUom = false;
             if (newSource.All(x => string.IsNullOrEmpty(x.UnitOfMeasureName)))
             {
                 report.HideUom = true;

@@ -39,6 +39,7 @@ public class ProgramRuleAttributeTests
     [InlineData("john@mail.example.co", ValidationResult.Successful)]
     [InlineData("john.example.com", ValidationResult.Fail)]
     [InlineData(".john@example.com", ValidationResult.Fail)]
+    [InlineData("@example.com", ValidationResult.Fail)]
     [InlineData("john@example", ValidationResult.Fail)]
     [InlineData(null, ValidationResult.Successful)]
     public void Email_AcceptsOneWellFormedAddress(string value, ValidationResult expected)

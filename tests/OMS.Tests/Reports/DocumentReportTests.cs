@@ -2,7 +2,9 @@ using DevExpress.XtraReports.UI;
 using OMS.Reports.Customer.OpenBalance;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.Customer.OpenBalance;
+using OMS.Reports.DataSources.TransferOrderReport;
 using OMS.Reports.Invoice;
+using OMS.Reports.TransferOrder;
 using Xunit;
 
 namespace OMS.Tests.Reports;
@@ -67,5 +69,22 @@ public class DocumentReportTests
         Assert.True(subBands["sbTotals"].Visible);
         Assert.False(subBands["sbCustomer"].Visible);
         Assert.Equal(0, subBands["sbData"].HeightF);
+    }
+
+    [Fact]
+    public void Transfer_receipt_printed_twice_keeps_one_parsable_total_quantity_binding()
+    {
+        var report = new TransferOrderReceiptReport { DataSource = new[] { new TransferOrderReceiptDataSourceRow() } };
+
+        report.CreateDocument();
+        report.CreateDocument();
+
+        var cell = (XRTableCell)typeof(TransferOrderReceiptReport)
+            .GetField("tcTotalQtyValue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
+            .GetValue(report)!;
+        var expressions = cell.ExpressionBindings.Select(b => b.Expression).ToList();
+        Assert.True(expressions.Count == 1, $"total quantity bindings after two prints: {string.Join(" | ", expressions)}");
+        var expression = expressions[0];
+        Assert.True(expression.Count(c => c == '(') == expression.Count(c => c == ')'), $"unbalanced parentheses in \"{expression}\"");
     }
 }

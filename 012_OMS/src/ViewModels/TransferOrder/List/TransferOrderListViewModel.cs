@@ -932,7 +932,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
             AddColumn("WO #", true, ShowRequestColumns);
 
             // Saving the column layout is enabled except when this list is embedded as a tab.
-            return await ColumnSelector.Init(columnSelectorItems, "TransferEditColumns", ViewMode != ViewMode.FromTab);
+            return await ColumnSelector.Init(columnSelectorItems, "TransferListColumns", ViewMode != ViewMode.FromTab);
         }
         
         protected override async Task ActionAfterLoad(bool concat, IEnumerable<TransferOrderListItemViewModel> concatItems)

@@ -6,7 +6,7 @@ namespace OMS.Shared.Common.Columns
     public class TransferEditColumns
     {
         /// <summary>
-        /// Saved-layout key for the transfer edit grid. TransferListColumns declares the same text.
+        /// Saved-layout key for the transfer edit grid; the transfer list grid keeps its own key.
         /// </summary>
         public const string TableKey = "TransferEditColumns";
         public const string LineNumber = "Line #";

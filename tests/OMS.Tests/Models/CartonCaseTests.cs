@@ -23,6 +23,15 @@ public class CartonCaseTests
         Assert.Equal(120m, result.OrderItemQty);
     }
 
+    [Fact]
+    public void ByCasePack_ZeroCasesWithoutUnitsPerCaseKeepsTheQuantity()
+    {
+        var result = _manager.CalculateByCasePack(new CartonCaseManagerModel { Qty = 24, CasePack = 0 }, false);
+
+        Assert.True(result.OrderItemQty == 24m, $"order quantity became {result.OrderItemQty} when the case count was set to 0");
+        Assert.True(result.QtyCasePack == null, $"units per case became {result.QtyCasePack} from a case count of 0");
+    }
+
     [Theory]
     [InlineData(25, 36)]     // 2.083 cases -> 3 cases
     [InlineData(48.06, 48)]  // 4.005 cases: below the 0.01 threshold, rounds down to 4 cases

@@ -54,6 +54,20 @@ public class OrderLineChangeTests
     }
 
     [Fact]
+    public void Compare_NewSubstituteLineKeepsTheReplacedLinesQuantityAsPrevious()
+    {
+        // The line of 10 is removed and a new line of 4 names it as its source.
+        var changes = new OrderLineComparer().Compare(
+            new List<OrderLineSnapshotDto> { Line(1, 100, 10, 0) },
+            new List<OrderLineSnapshotDto> { Line(5, 900, 4, 0, substitutedFrom: 1) });
+
+        var change = Assert.Single(changes);
+        Assert.Equal(OrderLineChangeType.Substituted, change.ChangeType);
+        Assert.True(change.PreviousQty == 10m, $"previous quantity of the substitution is {change.PreviousQty}, not the replaced line's 10");
+        Assert.Equal(4m, change.Qty);
+    }
+
+    [Fact]
     public void Compare_ItemChangedOnSameLineIsASubstitution()
     {
         var changes = new OrderLineComparer().Compare(

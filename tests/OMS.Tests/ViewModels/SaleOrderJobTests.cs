@@ -344,4 +344,34 @@ public class SaleOrderJobTests
         Assert.All(rows, row => Assert.True(row.Selected, "a row stays unticked after Select all"));
         Assert.True(list.SelectedAll, "Select all does not show as selected");
     }
+
+    private sealed class RecurringSchedule : OMS.Shared.Common.Helpers.Interfaces.IRecurringOrderScheduleData
+    {
+        public DateTime? StartDate { get; init; }
+        public DateTime? StopDate { get; init; }
+        public RecurringOrderFrequency Frequency { get; init; }
+        public IEnumerable<OMS.Shared.Common.Enums.CustomDayOfWeek> SelectedDaysOfWeek { get; init; }
+        public RecurringMonthDayType MonthDayType { get; init; }
+        public int MonthDay { get; init; }
+        public TimeSpan? TimeOfDay { get; init; }
+    }
+
+    /// <summary>
+    /// Recurring sale order, biweekly on Mondays from Monday 6 January 2025: three weeks later the
+    /// next run skips the odd week.
+    /// </summary>
+    [Fact]
+    public void RecurringOrder_BiweeklyNextRunSkipsTheOddWeek()
+    {
+        var schedule = new RecurringSchedule
+        {
+            StartDate = new DateTime(2025, 1, 6),
+            Frequency = RecurringOrderFrequency.Biweekly,
+            SelectedDaysOfWeek = [OMS.Shared.Common.Enums.CustomDayOfWeek.Monday],
+        };
+
+        var next = OMS.Shared.Common.Helpers.RecurringOrderScheduleHelper.CalculateNextRunDate(schedule, new DateTime(2025, 1, 21));
+
+        Assert.True(next == new DateTime(2025, 2, 3), $"next biweekly run is {next:yyyy-MM-dd}, not 2025-02-03 (week 4 from the start)");
+    }
 }

@@ -54,8 +54,9 @@ public partial class SaleOrderReport : XtraReport
         _isCustomReport = Bookmark.Equals("Do not Override", StringComparison.InvariantCultureIgnoreCase);
         drCustomization.Visible = false;
 
-        // The handler is attached again on every OnBeforePrint, so a report printed more than once
-        // would run pbLogo_BeforePrint more than once per print.
+        // Removing before subscribing keeps a single subscription when the same instance is
+        // printed again.
+        pbLogo.BeforePrint -= pbLogo_BeforePrint;
         pbLogo.BeforePrint += pbLogo_BeforePrint;
 
         var saleOrder = GetCurrentRow() as SaleOrderDataSourceRow;

@@ -161,6 +161,7 @@ namespace OMS.Reports.PurchaseOrder
 
             // The customization band is always hidden here, whatever the layout file sets.
             drCustomization.Visible = false;
+            pbLogo.BeforePrint -= pbLogo_BeforePrint;
             pbLogo.BeforePrint += pbLogo_BeforePrint;
             PurchaseOrderItemsSummarySubReport.BeforePrint +=
                 PurchaseOrderItemsSummarySubReport_BeforePrint;

@@ -254,6 +254,7 @@ namespace OMS.Reports.ShipOrder
 
             drCustomization.Visible = false;
             
+            pbLogo.BeforePrint -= pbLogo_BeforePrint;
             pbLogo.BeforePrint += pbLogo_BeforePrint;
             pbSignatureImage.BeforePrint += pbSignatureImage_BeforePrint;
 

@@ -15,6 +15,8 @@ namespace OMS.Reports.Bill
 {
     public partial class BillReport : XtraReport, IItemConfigurableReport
     {
+        private string billNumberBaseText;
+
         public BillReport()
         {
             InitializeComponent();
@@ -51,9 +53,10 @@ namespace OMS.Reports.Bill
 
                 if (!string.IsNullOrEmpty(rows[0].BillNumber))
                 {
-                    // This appends to the label's current text, so a second print of the same
-                    // instance would append the number again.
-                    lblBillNumber.Text += " " + rows[0].BillNumber;
+                    // Builds from the layout's text captured at the first print, so printing the
+                    // same instance again shows the number once.
+                    billNumberBaseText ??= lblBillNumber.Text;
+                    lblBillNumber.Text = billNumberBaseText + " " + rows[0].BillNumber;
                 }
 
                 if (!string.IsNullOrEmpty(rows[0].Barcode))

@@ -7,6 +7,8 @@ namespace OMS.Reports.CustomerCredit;
 
 public partial class CustomerCreditReport : XtraReport
 {
+    private string customerCreditNumberBaseText;
+
     public CustomerCreditReport()
     {
         InitializeComponent();
@@ -74,8 +76,10 @@ public partial class CustomerCreditReport : XtraReport
 
             if (!string.IsNullOrEmpty(source1[0].Number))
             {
-                // The number is appended to the label's designed text, separated by a space.
-                lblCustomerCreditNumber.Text += $" {source1[0].Number}";
+                // The number follows the label's text captured at the first print, separated by a
+                // space, so printing the same instance again shows it once.
+                customerCreditNumberBaseText ??= lblCustomerCreditNumber.Text;
+                lblCustomerCreditNumber.Text = $"{customerCreditNumberBaseText} {source1[0].Number}";
             }
 
             if (!string.IsNullOrEmpty(source1[0].Barcode))

@@ -1,9 +1,13 @@
+using System.Reflection;
 using DevExpress.XtraReports.UI;
 using OMS.Reports.Customer.OpenBalance;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.Customer.OpenBalance;
+using OMS.Reports.DataSources.ItemReceiptReport;
 using OMS.Reports.DataSources.TransferOrderReport;
 using OMS.Reports.Invoice;
+using OMS.Reports.ItemReceipt;
+using OMS.Reports.SaleOrder;
 using OMS.Reports.TransferOrder;
 using Xunit;
 
@@ -86,5 +90,37 @@ public class DocumentReportTests
         Assert.True(expressions.Count == 1, $"total quantity bindings after two prints: {string.Join(" | ", expressions)}");
         var expression = expressions[0];
         Assert.True(expression.Count(c => c == '(') == expression.Count(c => c == ')'), $"unbalanced parentheses in \"{expression}\"");
+    }
+
+    [Fact]
+    public void Item_receipt_printed_twice_shows_its_number_once_after_the_caption()
+    {
+        var report = new ItemReceiptReport { DataSource = new[] { new ItemReceiptDataSourceRow { Number = "IR-7" } } };
+        var header = (XRLabel)typeof(ItemReceiptReport)
+            .GetField("lblItemreceiptNumber", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(report)!;
+        // The caption a layout gives the header label.
+        header.Text = "Item Receipt #";
+
+        report.CreateDocument();
+        report.CreateDocument();
+
+        Assert.True(header.Text == "Item Receipt # IR-7", $"header after a preview and a reprint: '{header.Text}'");
+    }
+
+    [Fact]
+    public void Sale_order_prints_an_order_without_payment_parts_or_customer_answers()
+    {
+        var row = new SaleOrderDataSourceRow
+        {
+            CurrencySymbol = "$",
+            ExpensesTotals = Array.Empty<OMS.Reports.DataSources.SaleOrderReport.SaleOrderExpensesRow>(),
+            PaymentParts = null,
+            CustomerAnswersList = null,
+        };
+        var report = new SaleOrderReport { DataSource = new[] { row } };
+
+        var error = Record.Exception(() => report.CreateDocument());
+
+        Assert.True(error == null, $"printing an order with no payment parts and no answers threw: {error}");
     }
 }

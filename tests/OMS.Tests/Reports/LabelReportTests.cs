@@ -1,4 +1,8 @@
+using System.Reflection;
+using DevExpress.XtraReports.UI;
 using OMS.Reports.DataSources.Label;
+using OMS.Reports.DataSources.Label.ItemLabel;
+using OMS.Reports.Label.ItemLabel;
 using OMS.Reports.Label.PalletAddressLabel;
 using Xunit;
 
@@ -38,5 +42,29 @@ public class LabelReportTests
     public void Label_copies_repeat_the_whole_set(int copies, int expectedRows)
     {
         Assert.Equal(expectedRows, BuildCopies(copies).Length);
+    }
+
+    [Fact]
+    public void Company_item_labels_of_a_custom_layout_each_print_their_own_description_and_name()
+    {
+        var report = new ItemLabelReport_2_25x_1_25_Company
+        {
+            Bookmark = "Do not Override",
+            DataSource = new List<ItemLabelDataSource>
+            {
+                new() { Description = "Blue Shirt (Large)" },
+                new() { Description = "Red Cap (Small)" },
+            },
+        };
+        XRLabel Label(string name) => (XRLabel)typeof(ItemLabelReport_2_25x_1_25_Company)
+            .GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(report)!;
+        var printed = new List<string>();
+        report.Bands.GetBandByType<DetailBand>().BeforePrint += (_, _) =>
+            printed.Add(Label("lblDescription").Text + "|" + Label("lblItemName").Text);
+
+        report.CreateDocument();
+
+        Assert.True(printed.SequenceEqual(new[] { "Blue Shirt|(Large)", "Red Cap|(Small)" }),
+            $"labels printed: {string.Join(", ", printed)}");
     }
 }

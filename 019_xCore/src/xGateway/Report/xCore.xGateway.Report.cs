@@ -37,7 +37,7 @@ namespace xCore.xGateway.Report
                 // written as a literal 00. Example: 10:15:42 becomes "… 10:15:00".
                 DateFormat = Strings.Mid(DateFormat, 1, DateFormat.Length - 2) + "00";
             }
-            xBeginDate = beginDate.ToString(DateFormat);
+            xBeginDate = beginDate.ToString(DateFormat, System.Globalization.CultureInfo.InvariantCulture);
         }
         public void xEndDate_Set(DateTime endDate)
         {
@@ -52,7 +52,7 @@ namespace xCore.xGateway.Report
                 // its minute. Example: 10:15:03 becomes "… 10:15:59".
                 DateFormat = Strings.Mid(DateFormat, 1, DateFormat.Length - 2) + "59";
             }
-            xEndDate = endDate.ToString(DateFormat);
+            xEndDate = endDate.ToString(DateFormat, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace xCore.xGateway.Report
                                     // the rows coming back ordered by entry date. Example: last
                                     // row at 2024-01-01 10:15:30 gives a new xBeginDate of
                                     // 2024-01-01 10:15:31.
-                                    REQ["xBeginDate"] = solvodexCore.NzDate(resultDataTable.Rows[resultDataTable.Rows.Count - 1]["xEnteredDate"]).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss");
+                                    REQ["xBeginDate"] = solvodexCore.NzDate(resultDataTable.Rows[resultDataTable.Rows.Count - 1]["xEnteredDate"]).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                                     RESP = new Response(await xWeb.PostAsync(REQ, modGateway.UrlReport(host), timeout, true).ConfigureAwait(false));
                                     modLogger.Logger.Log(RESP.FormattedResponse(), "ProcessAsync");
                                     // xReportData_DataTable builds a new table on every read, so

@@ -53,4 +53,16 @@ public class CardChecksTests
         Assert.Equal("Invalid Expiration Length (2)", Assert.Throws<InvalidValueException>(() => solvodexValidate.CreditCard.Exp("12")).Message);
         Assert.Equal("Invalid Expiration Date", Assert.Throws<InvalidValueException>(() => solvodexValidate.CreditCard.Exp("1399")).Message);
     }
+
+    [Fact]
+    public void SingleUseToken_WithAShortTimeToLive_StaysValidAfterParsing()
+    {
+        const string secret = "shared-secret";
+        const string unsigned = "4111xxxxxxxx1111;sut_01_cvv_01_20240102T030405Z_0900_hf-rnfg-1_0123456789abcdef0123456789abcdef";
+        var signature = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(unsigned + secret))).ToLowerInvariant();
+
+        var token = xCore.Ifields.SingleUseToken.SingleUseToken.Parse(unsigned + "_" + signature);
+
+        Assert.True(token.IsValid(secret), $"A token signed with TTL 0900 must pass its signature check; it is written back as '{token}'.");
+    }
 }

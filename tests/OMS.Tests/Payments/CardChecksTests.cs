@@ -65,4 +65,11 @@ public class CardChecksTests
 
         Assert.True(token.IsValid(secret), $"A token signed with TTL 0900 must pass its signature check; it is written back as '{token}'.");
     }
+
+    [Fact]
+    public void MaskSensitiveData_MasksEveryCvvAndLeavesOtherDigitsAlone()
+    {
+        Assert.Equal("xAmount=123&cvv=xxx", solvodexCore.MaskSensitiveData("xAmount=123&cvv=123"));
+        Assert.Equal("cvv=xxx&cvv=xxx", solvodexCore.MaskSensitiveData("cvv=123&cvv=456"));
+    }
 }

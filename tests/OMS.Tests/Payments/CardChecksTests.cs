@@ -1,4 +1,5 @@
 using xCore;
+using xCore.solvodexParse;
 using Xunit;
 
 namespace OMS.Tests.Payments;
@@ -71,5 +72,16 @@ public class CardChecksTests
     {
         Assert.Equal("xAmount=123&cvv=xxx", solvodexCore.MaskSensitiveData("xAmount=123&cvv=123"));
         Assert.Equal("cvv=xxx&cvv=xxx", solvodexCore.MaskSensitiveData("cvv=123&cvv=456"));
+    }
+
+    [Fact]
+    public void ParseTags_ReturnsATrailingSingleByteAsEndByte()
+    {
+        var tags = new byte[] { 0x5A, 0x02, 0x41, 0x11, 0x90 }.ParseTags();
+
+        Assert.Equal("4111", tags.TryGetValue("xTag5A"));
+        Assert.True(tags.ContainsKey("EndByte"), "Keys after parsing 5A 02 41 11 90: " + string.Join(",", tags.Keys));
+        Assert.Equal("90", tags["EndByte"]);
+        Assert.Equal(2, tags.Count);
     }
 }

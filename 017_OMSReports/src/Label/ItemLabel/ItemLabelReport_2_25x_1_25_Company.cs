@@ -33,9 +33,19 @@ namespace OMS.Reports.Label.ItemLabel {
             var label = this.GetCurrentRow() as OMS.Reports.DataSources.Label.ItemLabel.ItemLabelDataSource;
             if (!_isCustomReport || label == null)
                 return;
-            var text = label.Description ?? string.Empty;
+            this.SplitDescription(label.Description ?? string.Empty);
+        }
+
+        private void SplitDescription(string text)
+        {
+            // The last '(' and last ')' are used, so only the final bracketed
+            // group is split out. For example, "Blue Shirt (Large)" gives
+            // description "Blue Shirt" and name "(Large)", with the brackets kept.
             int openParenIndex = text.LastIndexOf('(');
             int closeParenIndex = text.LastIndexOf(')');
+
+            // A missing bracket, or a ')' that comes before the last '(', leaves
+            // the whole text as the description and clears the name.
             if (openParenIndex >= 0 && closeParenIndex > openParenIndex)
             {
                 this.lblDescription.Text = text.Substring(0, openParenIndex).Trim();
@@ -91,24 +101,7 @@ namespace OMS.Reports.Label.ItemLabel {
                         var text = label.Description;
                         if (!string.IsNullOrEmpty(text))
                         {
-                            // The last '(' and last ')' are used, so only the final bracketed
-                            // group is split out. For example, "Blue Shirt (Large)" gives
-                            // description "Blue Shirt" and name "(Large)", with the brackets kept.
-                            int openParenIndex = label.Description.LastIndexOf('(');
-                            int closeParenIndex = label.Description.LastIndexOf(')');
-
-                            // A missing bracket, or a ')' that comes before the last '(', leaves
-                            // the whole text as the description and clears the name.
-                            if (openParenIndex >= 0 && closeParenIndex > openParenIndex)
-                            {
-                                this.lblDescription.Text = text.Substring(0, openParenIndex).Trim();
-                                this.lblItemName.Text = text.Substring(openParenIndex, closeParenIndex - openParenIndex + 1).Trim();
-                            }
-                            else
-                            {
-                                this.lblDescription.Text = text;
-                                this.lblItemName.Text = string.Empty;
-                            }
+                            this.SplitDescription(text);
                         }
                     }
                 }

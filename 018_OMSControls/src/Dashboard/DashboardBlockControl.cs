@@ -143,21 +143,7 @@ namespace OMS.Controls.Dashboard
 		{
 			base.OnApplyTemplate();
 
-			// The parent ListBox is found by walking the visual tree, so this only works once the
-			// control is in the tree; with no ListBox ancestor the tile still runs SelectedCommand
-			// but never syncs.
-			if (_parentListBox != null)
-			{
-				_parentListBox.SelectionChanged -= OnParentListBoxSelectionChanged;
-			}
-			_parentListBox = FindParent<ListBox>(this);
-			if (_parentListBox != null)
-			{
-				_parentListBox.SelectionChanged += OnParentListBoxSelectionChanged;
-				// Checked right away so a tile whose item is already selected shows as selected
-				// without waiting for a SelectionChanged event.
-				CheckParentSelection(); // Проверяем сразу, чтобы подсветить, если текущий блок уже выбран
-			}
+			AttachToParentListBox();
 
 			_settingsPopup = GetTemplateChild("SettingsPopup") as Popup;
 			_showSettingsButton = GetTemplateChild("ShowSettingsButton") as Button;
@@ -181,6 +167,14 @@ namespace OMS.Controls.Dashboard
 
 		private void OnLoaded(object sender, RoutedEventArgs e)
 		{
+			AttachToParentListBox();
+		}
+
+		private void AttachToParentListBox()
+		{
+			// The parent ListBox is found by walking the visual tree, so this only works once the
+			// control is in the tree; with no ListBox ancestor the tile still runs SelectedCommand
+			// but never syncs.
 			if (_parentListBox != null)
 			{
 				_parentListBox.SelectionChanged -= OnParentListBoxSelectionChanged;
@@ -189,7 +183,9 @@ namespace OMS.Controls.Dashboard
 			if (_parentListBox != null)
 			{
 				_parentListBox.SelectionChanged += OnParentListBoxSelectionChanged;
-				CheckParentSelection();
+				// Checked right away so a tile whose item is already selected shows as selected
+				// without waiting for a SelectionChanged event.
+				CheckParentSelection(); // Проверяем сразу, чтобы подсветить, если текущий блок уже выбран
 			}
 		}
 

@@ -144,7 +144,10 @@ namespace OMS.Shared.Common.Helpers
             // Inverse of margin: cost / (100 - margin) * 100, e.g. cost 10 at 20 percent gives
             // 12.5; rounded unless disableRounding is set.
             if (margin < 100)
-                return disableRounding ? cost.Value / ((decimal)1000 / 10 - margin.Value) * 1000 / 10 : RoundHelper.RoundRate(cost.Value / ((decimal)1000 / 10 - margin.Value) * 1000 / 10);
+            {
+                var rateByMargin = cost.Value / ((decimal)1000 / 10 - margin.Value) * 1000 / 10;
+                return disableRounding ? rateByMargin : RoundHelper.RoundRate(rateByMargin);
+            }
 
             // A margin of 100 or more would divide by zero or go negative, so cost / 0.001 (cost
             // times 1000) is returned instead.

@@ -84,7 +84,7 @@ public class DocumentReportTests
         report.CreateDocument();
 
         var cell = (XRTableCell)typeof(TransferOrderReceiptReport)
-            .GetField("tcTotalQtyValue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
+            .GetField("tcTotalQtyValue", BindingFlags.Instance | BindingFlags.NonPublic)!
             .GetValue(report)!;
         var expressions = cell.ExpressionBindings.Select(b => b.Expression).ToList();
         Assert.True(expressions.Count == 1, $"total quantity bindings after two prints: {string.Join(" | ", expressions)}");

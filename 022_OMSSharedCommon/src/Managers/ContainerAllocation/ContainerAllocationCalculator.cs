@@ -162,7 +162,8 @@ public class ContainerAllocationCalculator : IContainerAllocationCalculator
         // Obergrenze je Behälter aus DefaultQtyPerContainer.
         var defaultQty = Normalize(input?.DefaultQtyPerContainer);
 
-        if (!defaultQty.HasValue || defaultQty.Value <= 0)
+        if (!defaultQty.HasValue || defaultQty.Value <= 0 ||
+            defaultQty.Value < minimumQtyPerContainer)
         {
             result.FailureReason =
                 ContainerAllocationFailureReason.InvalidDefaultQty;

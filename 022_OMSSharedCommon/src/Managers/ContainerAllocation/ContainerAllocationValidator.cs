@@ -59,7 +59,7 @@ public class ContainerAllocationValidator : IContainerAllocationValidator
         }
 
         if (items.Any(x =>
-                !x.Qty.HasValue ||
+                !(x?.Qty).HasValue ||
                 Normalize(x.Qty)!.Value <= 0))
         {
             result.FailureReason =
@@ -83,7 +83,7 @@ public class ContainerAllocationValidator : IContainerAllocationValidator
             items ?? new List<ContainerAllocationItemModel>();
 
         result.AllocatedQty =
-            Normalize(normalizedItems.Sum(x => x.Qty ?? 0m))!.Value;
+            Normalize(normalizedItems.Sum(x => x?.Qty ?? 0m))!.Value;
 
         var normalizedTotalQty = Normalize(totalQty);
 

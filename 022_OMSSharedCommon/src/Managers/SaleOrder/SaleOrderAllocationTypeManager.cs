@@ -729,6 +729,10 @@ namespace OMS.Shared.Common.Managers.SaleOrder
             {
                 TryAddAllocation(availableAllocationTypes, SaleOrderAllocationManagementAllocationType.AddIntoExistingPO);
             }
+            else if (allocationType == SaleOrderAllocationManagementAllocationType.AddIntoExistingPOAndMergeQty)
+            {
+                TryAddAllocation(availableAllocationTypes, SaleOrderAllocationManagementAllocationType.AddIntoExistingPOAndMergeQty);
+            }
             else if (allocationType == SaleOrderAllocationManagementAllocationType.AllocateAvailableAndCreateNewPO)
             {
                 TryAddAllocation(availableAllocationTypes, SaleOrderAllocationManagementAllocationType.AllocateAvailableAndCreateNewPO);

@@ -19,12 +19,12 @@ namespace OMS.Shared.Common.Primitives.Time
 		public DateTime ConvertDateTime(DateTime dateTime) => this.ConvertDateTimeInternal(dateTime) ?? dateTime;
 
 		/// <summary>
-		/// Both directions make the same helper call with the same offset, so the helper alone
+		/// Both directions make the same helper call; the sign of the offset passed
 		/// decides the direction.
 		/// </summary>
 		public object ConvertObjectToUtc(object model)
 		{
-			this._timeZoneHelper.ConvertObjectOffSet(model, this._utcOffSet);
+			this._timeZoneHelper.ConvertObjectOffSet(model, -this._utcOffSet);
 			return model;
 		}
 

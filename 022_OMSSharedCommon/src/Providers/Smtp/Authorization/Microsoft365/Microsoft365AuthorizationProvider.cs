@@ -92,7 +92,8 @@ namespace OMS.Shared.Common.Providers.Smtp.Authorization.Microsoft365
             };
 
             var request = BuildPublicClient(_config)
-                .AcquireTokenInteractive(DelegatedGraphScopes);
+                .AcquireTokenInteractive(DelegatedGraphScopes)
+                .WithExtraScopesToConsent(DelegatedExchangeScopes);
 
             if (!string.IsNullOrWhiteSpace(userEmail))
             {

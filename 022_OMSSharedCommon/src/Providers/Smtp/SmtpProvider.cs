@@ -244,7 +244,7 @@ namespace OMS.Shared.Common.Providers.Smtp
             {
                 foreach (var file in files)
                 {
-                    file.Attachment?.Dispose();
+                    file?.Attachment?.Dispose();
                 }
             }
 
@@ -390,8 +390,17 @@ namespace OMS.Shared.Common.Providers.Smtp
             }
 
             var client = new SmtpClient();
-            client.Connect(Settings.SmtpServer, Settings.SmtpPort.Value, MailKit.Security.SecureSocketOptions.Auto);
-            client.Authenticate(Settings.SmtpUsername, Settings.SmtpPassword);
+            try
+            {
+                client.Connect(Settings.SmtpServer, Settings.SmtpPort.Value, MailKit.Security.SecureSocketOptions.Auto);
+                client.Authenticate(Settings.SmtpUsername, Settings.SmtpPassword);
+            }
+            catch
+            {
+                client.Dispose();
+                throw;
+            }
+
             return client;
         }
 

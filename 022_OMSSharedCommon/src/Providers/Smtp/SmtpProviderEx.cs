@@ -92,13 +92,19 @@ namespace OMS.Shared.Common.Providers.Smtp
                         return null;
                     }
 
-                    // When the credential has no token, the method still returns a connected
-                    // client that has not been authenticated.
+                    // When the credential has no token there is nothing to authenticate with,
+                    // so the connection is released and this send fails.
                     if (tokenResult.Credential.Token != null)
                     {
                         SaslMechanismOAuth2 oauth2 =
                             new(tokenResult.Credential.UserId, tokenResult.Credential.Token.AccessToken);
                         smtpClient.Authenticate(oauth2);
+                    }
+                    else
+                    {
+                        _logger.Warn($"[Smtp] Google token refresh for {Settings.SmtpUsername} returned a credential without a token; failing this send.");
+                        smtpClient.Dispose();
+                        return null;
                     }
 
                     // A refreshed token is written back against the old stored value, so later

@@ -288,8 +288,12 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
             offlineId = entity.Id.GetValueOrDefault();
 
             // Runs only after the first Save, because the number is written onto an entity that
-            // already has an Id. This saves the same entity a second time.
-            await SetSaleOrderNumberOffline(model, entity, saveContract);
+            // already has an Id. This saves the same entity a second time. Online, the server
+            // assigns the number instead.
+            if (_offlineManager.IsOffline)
+            {
+                await SetSaleOrderNumberOffline(model, entity, saveContract);
+            }
         }
         finally
         {

@@ -63,8 +63,9 @@ namespace OMS.Remote.Hubs.Base
 
                 Subscribe();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.Logger.Error($"Hub {HubName} initialize failed: {ex.Message}");
             }
         }
 
@@ -84,8 +85,10 @@ namespace OMS.Remote.Hubs.Base
                 await Connection.StopAsync();
                 await Connection.StartAsync();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.Logger.Error($"Hub {HubName} start failed: {ex.Message}");
+                ConnectionStateChanged?.Invoke(this, InternetConnectionStatus.Disconnected);
             }
         }
 

@@ -69,9 +69,9 @@ namespace OMS.Remote.Hubs
         {
             try
             {
-                // The local form-builder listeners are raised before the server call, so they run
-                // even when the invoke later fails.
-                CleanFromBuilderCacheEvent?.Raise(this, EventArgs.Empty);
+                // The local form-builder cache is emptied before the server call; listeners are
+                // told once, when the server broadcast arrives.
+                _formBuilderCache.Clean();
                 return Connection.InvokeAsync(NotificationFormBuilderName);
             }
             catch (Exception ex)

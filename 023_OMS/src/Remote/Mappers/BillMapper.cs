@@ -404,8 +404,7 @@ public class BillMapper
 	}
 
 	/// <summary>
-	/// Rebuilds item models from server rows. Only merged items are mapped recursively here, so
-	/// child items on the DTO are not copied to the model.
+	/// Rebuilds item models from server rows. Child and merged items are mapped recursively.
 	/// </summary>
 	public IList<BillItemModel> Map(IList<BillItemDto> contracts)
 	{
@@ -464,6 +463,10 @@ public class BillMapper
 			billItemModel.AttentionNeededCreatedDate = contract.AttentionNeededCreatedDate;
 			billItemModel.AttentionNeededUserName = contract.AttentionNeededUserName;
 			BillItemModel billItemModel2 = billItemModel;
+			if (contract.ChildItems?.Count > 0)
+			{
+				billItemModel2.ChildItems = Map(contract.ChildItems);
+			}
 			if (contract.MergedItems?.Count > 0)
 			{
 				billItemModel2.MergedItems = Map(contract.MergedItems);

@@ -35,6 +35,7 @@ public class ContainerLoadOrderMapper
 			Number = dto.Number,
 			Vendor = dto.Vendor,
 			Shipper = dto.Shipper,
+			CreatedDate = dto.CreateDate,
 			ScheduledDeliveryDate = dto.ScheduledDeliveryDate,
 			EstimateDepartureDate = dto.EstimateDepartureDate,
 			ShipmentContainer = dto.ShipmentContainer,
@@ -157,8 +158,7 @@ public class ContainerLoadOrderMapper
 
 	/// <summary>
 	/// Throws when the item has no Item or its Item.Id is null; every saved item must reference an
-	/// existing catalog item. Notes and Tags may be null, but Descriptions must not be, since it is
-	/// enumerated without a null check.
+	/// existing catalog item. Notes, Tags and Descriptions may be null and then stay null.
 	/// </summary>
 	private SaveContainerLoadOrderItemContract MapSaveItemContract(ContainerLoadTrackingItemModel model)
 	{
@@ -176,7 +176,7 @@ public class ContainerLoadOrderMapper
 			CartonCBMRuleId = model.CartonCBMRule?.Id,
 			UnitOfMeasureId = model.UnitOfMeasure?.Id,
 			Notes = model.Notes?.Select(x => _orderNoteMapper.Map(x)).ToList(),
-			Descriptions = model.Descriptions.Select(x => MapDescription(x, model.IsVendorDescriptionSet)).ToList(),
+			Descriptions = model.Descriptions?.Select(x => MapDescription(x, model.IsVendorDescriptionSet)).ToList(),
 			Tags = model.Tags?.Select(_orderTagMapper.Map).ToList(),
 			PoItemQtys = model.PoItemQtys,
 			CustomData = model.CustomData,

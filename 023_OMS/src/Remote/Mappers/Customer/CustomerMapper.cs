@@ -1,4 +1,5 @@
 using OMS.Models.Shared.Enums.Customer;
+using System.Globalization;
 using OMS.Domain.Base;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Customer.ContactCards;
@@ -933,12 +934,12 @@ public class CustomerMapper
 			// not define still becomes an enum value.
 			var types = x.StringTypes.Split(',').Select(c => (BusinessObjectType)Convert.ToInt32(c)).ToList();
 			var priceLevels = x.StringPriceLevels.Split(',').Select(c => (PriceLevelType)Convert.ToInt32(c)).ToList();
-			// DateTime.Parse and decimal.Parse use the current culture. A culture whose decimal
-			// separator is a comma would also clash with the comma used to split the list, so a
-			// rate such as "1,5" would become two entries.
-			var dates = x.StringDates.Split(',').Select(DateTime.Parse).ToList();
-			var rates = x.StringRates.Split(',').Select(decimal.Parse).ToList();
-			var qtys = x.StringQty.Split(',').Select(decimal.Parse).ToList();
+			// DateTime.Parse and decimal.Parse use the invariant culture, so the values are read
+			// the same way whatever the client's locale, and the decimal separator is a dot that
+			// does not clash with the comma used to split the list.
+			var dates = x.StringDates.Split(',').Select(c => DateTime.Parse(c, CultureInfo.InvariantCulture)).ToList();
+			var rates = x.StringRates.Split(',').Select(c => decimal.Parse(c, CultureInfo.InvariantCulture)).ToList();
+			var qtys = x.StringQty.Split(',').Select(c => decimal.Parse(c, CultureInfo.InvariantCulture)).ToList();
 			for (var i = 0; i < ids.Count; i++)
 			{
 				result.Orders.Add(new CustomerLastSoldOrderModel

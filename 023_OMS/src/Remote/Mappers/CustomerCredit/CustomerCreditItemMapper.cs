@@ -92,6 +92,11 @@ public class CustomerCreditItemMapper
             model.InventoryLocation = contract.InventoryLocation;
         }
 
+        if (contract.ChildItems is not null)
+        {
+            model.ChildItems = [.. contract.ChildItems.Select(Map)];
+        }
+
         return model;
     }
 

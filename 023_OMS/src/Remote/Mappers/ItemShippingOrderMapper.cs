@@ -206,6 +206,7 @@ public class ItemShippingOrderMapper
             TrackingNumber = model.TrackingNumber,
             Carrier = model.Carrier,
             ScacCode = model.ScacCode,
+            PickupNumber = model.PickupNumber,
             Customer = model.Customer,
             Vendor = model.Vendor,
             CustomerShippingAddress = model.CustomerShippingAddress,

@@ -660,11 +660,11 @@ namespace OMS.Remote.Mappers
         }
         private BasePaymentPartDto MapSplitPart(PaymentSplitModel model)
         {
-            // Id takes ReceivePaymentId, not the split model's own Id, so the outgoing part
-            // carries the receive payment's id twice. Type is not sent back.
+            // Id takes the split model's own Id, and ReceivePaymentId carries the parent
+            // payment's id. Type is not sent back.
             return new BasePaymentPartDto
             {
-                Id = model.ReceivePaymentId,
+                Id = model.Id,
                 Amount = model.Amount,
                 OriginalAmount = model.OriginalAmount,
                 CreateDate = model.CreateDate,

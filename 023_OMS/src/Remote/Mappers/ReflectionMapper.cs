@@ -12,7 +12,7 @@ namespace OMS.Remote.Mappers;
 public class ReflectionMapper
 {
     /// <summary>
-    /// Per-type property cache shared by all instances; plain Dictionary with no locking.
+    /// Per-type property cache shared by all instances; plain Dictionary guarded by a lock.
     /// </summary>
     private static readonly Dictionary<Type, PropertyInfo[]> TypeProperties;
 
@@ -51,9 +51,13 @@ public class ReflectionMapper
                     var arrayModelData = Array.CreateInstance(modelProperty.PropertyType.GetElementType(), arrayData.Length);
                     for (int i = 0; i < arrayData.Length; i++)
                     {
-                        // Each element is mapped recursively, so value-type elements go through
-                        // Activator and receive no copied value.
-                        var arrItemValue = Map(arrayData.GetValue(i), property.PropertyType.GetElementType(), modelProperty.PropertyType.GetElementType());
+                        // Null, value-type and string elements are copied as they are; other
+                        // elements are mapped recursively.
+                        var arrItem = arrayData.GetValue(i);
+                        var modelElementType = modelProperty.PropertyType.GetElementType();
+                        var arrItemValue = arrItem == null || modelElementType.IsValueType || modelElementType == typeof(string)
+                            ? arrItem
+                            : Map(arrItem, property.PropertyType.GetElementType(), modelElementType);
                         arrayModelData.SetValue(arrItemValue, i);
                     }
 
@@ -97,14 +101,17 @@ public class ReflectionMapper
     private static PropertyInfo[] GetProperties(Type type)
     {
         // The first call per type reflects and caches; later calls reuse the same array.
-        if (TypeProperties.ContainsKey(type))
+        lock (TypeProperties)
         {
-            return TypeProperties[type];
+            if (TypeProperties.ContainsKey(type))
+            {
+                return TypeProperties[type];
+            }
+
+            var properties = type.GetProperties();
+            TypeProperties.Add(type, properties);
+
+            return properties;
         }
-
-        var properties = type.GetProperties();
-        TypeProperties.Add(type, properties);
-
-        return properties;
     }
 }

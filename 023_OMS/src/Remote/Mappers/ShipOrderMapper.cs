@@ -445,7 +445,7 @@ public class ShipOrderMapper
             ShippingMethod   = model.ShippingMethod,
             ShippingInstructions = model.ShippingInstructions,
             TermsAndConditions = model.TermsAndConditions,
-            HoldOrder        = model.Layaway,
+            HoldOrder        = model.HoldOrder,
             CustomDictionaries = model.CustomDictionaries?.ToList(),
             CustomFields     = model.CustomFields?.ToList(),
             PackingItems     = packingItems,

@@ -135,9 +135,9 @@ namespace OMS.Remote.Services
         }
         public async Task<IList<SalesYearOverYearModel>> LoadWrittenOrders(long id, CancellationTokenSource cancellationTokenSource, bool loadBySaleRep = false, bool hideExcludeItems = false, bool excludeInReview = false, bool excludeProforma = false)
         {
-            // Only id, loadBySaleRep and hideExcludeItems reach the request. No UTC offset is sent
-            // either.
-            return (await _httpClient.GetList<object, SalesYearOverYearModel>("WrittenOrders", new { id, loadBySaleRep, hideExcludeItems }, cancellationToken: cancellationTokenSource?.Token ?? CancellationToken.None)).List.ToList();
+            // Only id, loadBySaleRep, hideExcludeItems and the two exclusion flags reach the
+            // request. No UTC offset is sent either.
+            return (await _httpClient.GetList<object, SalesYearOverYearModel>("WrittenOrders", new { id, loadBySaleRep, hideExcludeItems, excludeInReview, excludeProforma }, cancellationToken: cancellationTokenSource?.Token ?? CancellationToken.None)).List.ToList();
         }
         public async Task<DashboardCommissionInfoModel> LoadSalesRepCommissionInfo(SalesRepCommissionInfoFilterModel filter, CancellationTokenSource cancellationTokenSource)
         {

@@ -171,8 +171,8 @@ public class InvoiceService : ISearchService<InvoiceListItemModel, InvoiceFilter
                         // any further transactions on the model never reach the server. The
                         // write-off amount and its chart of account are copied onto that entry
                         // here.
-                        Id = transaction.Id,
-                        Amount = transaction.Amount,
+                        Id = transaction == null ? default : transaction.Id,
+                        Amount = transaction == null ? default : transaction.Amount,
                         IsCheck = false,
                         WriteOffAmount = payment.WriteOffAmount,
                         WriteOffChartOfAccount = payment.WriteOfChartOfAccountId.HasValue ? new() { Id = payment.WriteOfChartOfAccountId } : null
@@ -219,8 +219,8 @@ public class InvoiceService : ISearchService<InvoiceListItemModel, InvoiceFilter
                         // Unlike Save, the write-off amount and chart of account stay on the
                         // payment itself and are not copied onto this amount entry. The
                         // payment-level write-off fields keep their mapped values.
-                        Id = transaction.Id,
-                        Amount = transaction.Amount,
+                        Id = transaction == null ? default : transaction.Id,
+                        Amount = transaction == null ? default : transaction.Amount,
                         IsCheck = false
                     }
                 };

@@ -478,6 +478,8 @@ namespace OMS.Remote.Services.Item
                         NetAvgCost = contract.NetAvgCost.GetValueOrDefault(),
                         PriceBase = contract.PriceBase,
                         Discount = contract.Discount,
+                        DiscountPriceFrom = contract.DiscountPriceFrom,
+                        DiscountPriceTo = contract.DiscountPriceTo,
                         WarehouseId = contract.WarehouseId
                     }).ToArray(),
                 SaveShort = true,

@@ -66,8 +66,8 @@ public class ScheduleService
             AdjustmentCost = x.AdjustmentCost,
             LocationId = x.Location?.Id,
             UnitOfMeasureId = x.UnitOfMeasureId,
-            AddedById = x.Orders.First()?.Id,
-            AddedByType = x.Orders.First().BusinessObjectType,
+            AddedById = x.Orders.FirstOrDefault()?.Id,
+            AddedByType = x.Orders.FirstOrDefault()?.BusinessObjectType ?? default,
             AddedByPanel = "Reserve Inventory panel on Production Scheduled list",
         }).ToList();
 

@@ -62,13 +62,19 @@ public static class GetFileIconHelper
         // 0x100 is SHGFI.Icon, forced on so every call asks for an icon handle.
         _ = Win32.SHGetFileInfo(fileName, isFolder ? FILE_ATTRIBUTE_DIRECTORY : FILE_ATTRIBUTE_NORMAL, ref shfi, (uint)Marshal.SizeOf(shfi),
             0x100 | (uint)flags);
+        if (shfi.hIcon == IntPtr.Zero)
+        {
+            return null;
+        }
 
         // The clone keeps its own copy, so the shell's handle can be destroyed on the next line.
         var ret = (Icon)Icon.FromHandle(shfi.hIcon).Clone();
         // The caller owns the handle SHGetFileInfo returns, and each call would leak one if it
         // were not destroyed.
         _ = Win32.DestroyIcon(shfi.hIcon);
-        return ToImageSource(ret);
+        var source = ToImageSource(ret);
+        ret.Dispose();
+        return source;
     }
 
     // dll import & external

@@ -26,7 +26,10 @@ namespace OMS.Utils.Helpers
                 // A null stream gives null, not an exception.
                 return null;
             }
-            return BlackAndWhite((Bitmap)Image.FromStream(stream));
+            using (Bitmap inputBitmap = (Bitmap)Image.FromStream(stream))
+            {
+                return BlackAndWhite(inputBitmap);
+            }
         }
 
         private static Bitmap BlackAndWhite(Bitmap inputBitmap)
@@ -45,6 +48,7 @@ namespace OMS.Utils.Helpers
 
                 Rectangle rc = new Rectangle(0, 0, outputBitmap.Width, outputBitmap.Height);
                 g.DrawImage(inputBitmap, rc, 0, 0, outputBitmap.Width, outputBitmap.Height, GraphicsUnit.Pixel, attributes);
+                attributes.Dispose();
             }
 
             // Pixels that are not fully opaque, such as transparent source areas, become opaque
@@ -61,7 +65,9 @@ namespace OMS.Utils.Helpers
                 }
             }
 
-            return outputBitmap.Clone(new Rectangle(0, 0, outputBitmap.Width, outputBitmap.Height), PixelFormat.Undefined);
+            Bitmap result = outputBitmap.Clone(new Rectangle(0, 0, outputBitmap.Width, outputBitmap.Height), PixelFormat.Undefined);
+            outputBitmap.Dispose();
+            return result;
         }
     }
 }

@@ -9,9 +9,11 @@ namespace OMS.Utils.Helpers
     {
         public string SelectFolder()
         {
-            FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
-            // Null when the user cancels.
-            return folderBrowserDialog.ShowDialog() == DialogResult.OK ? folderBrowserDialog.SelectedPath : null;
+            using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
+            {
+                // Null when the user cancels.
+                return folderBrowserDialog.ShowDialog() == DialogResult.OK ? folderBrowserDialog.SelectedPath : null;
+            }
         }
 
         public void OpenFolder(string file, bool select = true)

@@ -192,6 +192,8 @@ namespace OMS.Utils.Settings
         private void Load()
         {
             _cacheLock.EnterReadLock();
+            try
+            {
             // On first run OpenOrCreate makes an empty file. Empty text deserializes to null,
             // which is handled below.
             using (var stream = new IsolatedStorageFileStream(FileName, FileMode.OpenOrCreate, _isolatedStorage))
@@ -199,7 +201,15 @@ namespace OMS.Utils.Settings
                 using (var reader = new StreamReader(stream))
                 {
                     var json = reader.ReadToEnd();
-                    _settings = JsonConvert.DeserializeObject<UserSettingConfig>(json);
+                    try
+                    {
+                        _settings = JsonConvert.DeserializeObject<UserSettingConfig>(json);
+                    }
+                    catch (JsonException ex)
+                    {
+                        _loggerFactory.Logger.Error(ex.Message);
+                        _settings = null;
+                    }
                 }
             }
             // A missing or empty file gives defaults with ViewAll on. Every other member stays at
@@ -208,7 +218,11 @@ namespace OMS.Utils.Settings
             {
                 _settings = new UserSettingConfig { ViewAll = true };
             }
-            _cacheLock.ExitReadLock();
+            }
+            finally
+            {
+                _cacheLock.ExitReadLock();
+            }
         }
 
         /// <summary>
@@ -217,6 +231,8 @@ namespace OMS.Utils.Settings
         private void Save()
         {
             _cacheLock.EnterWriteLock();
+            try
+            {
             using (var stream = new IsolatedStorageFileStream(FileName, FileMode.Create, _isolatedStorage))
             {
                 try
@@ -233,7 +249,11 @@ namespace OMS.Utils.Settings
                     _loggerFactory.Logger.Error(ex.Message);
                 }
             }
-            _cacheLock.ExitWriteLock();
+            }
+            finally
+            {
+                _cacheLock.ExitWriteLock();
+            }
         }
 
         #region INotifyPropertyChanged Members

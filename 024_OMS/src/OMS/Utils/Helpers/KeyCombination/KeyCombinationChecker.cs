@@ -28,7 +28,7 @@ public class KeyCombinationChecker
         }
 
         // With Alt held, WPF reports Key.System here and puts the pressed key in e.SystemKey.
-        keyCombination.Key = e.Key;
+        keyCombination.Key = e.Key == Key.System ? e.SystemKey : e.Key;
 
         return keyCombination;
     }

@@ -151,7 +151,9 @@ namespace OMS.Utils.Helpers
         {
             // Turns the lambda body into a dotted path. Example: "x => x.Order.Customer.Name"
             // gives "Order.Customer.Name".
-            return expression.Body.ToString().Replace(expression.Parameters[0]?.ToString() + ".", string.Empty);
+            var prefix = expression.Parameters[0]?.ToString() + ".";
+            var body = expression.Body.ToString();
+            return body.StartsWith(prefix, StringComparison.Ordinal) ? body.Substring(prefix.Length) : body;
         }
 
         private static object? GetValue<TSource, TResult>(
@@ -195,13 +197,14 @@ namespace OMS.Utils.Helpers
 
                 var type = obj.GetType();
 
-                // Strings are IEnumerable too, so a string met on the path takes this branch.
-                if (obj is IEnumerable)
+                // Strings are IEnumerable too, so a string met on the path takes this branch when the
+                // segment holds an index.
+                if (obj is IEnumerable && part.Contains("("))
                 {
                     type = (obj as IEnumerable).GetType();
                     var indexerInfo = type.GetMethod("get_Item");
-                    // A segment reaching a collection must contain "(n)". This parse sits outside
-                    // the try, so other forms throw.
+                    // Only segments containing "(n)" reach here. This parse sits outside
+                    // the try, so a non-numeric index throws.
                     var index = int.Parse(part.Split('(')[1].Replace(")", string.Empty));
 
                     try

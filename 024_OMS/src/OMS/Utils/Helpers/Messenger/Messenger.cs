@@ -150,9 +150,8 @@ public class Messenger : IDisposable
     private void CleanerTimerOnElapsed(object sender, ElapsedEventArgs e)
     {
         // Runs on a thread-pool thread, concurrently with Send and Register.
-        for (int i = _dictionary.Count - 1; i >= 0; i--)
+        foreach (var pair in _dictionary)
         {
-            var pair = _dictionary.ElementAt(i);
 
             if (pair.Value is IWeakAction weakAction &&
                 weakAction.IsAlive == false)

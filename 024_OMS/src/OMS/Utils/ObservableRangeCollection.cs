@@ -266,28 +266,31 @@ public class ObservableRangeCollection<T> : ObservableCollection<T>
                 break;
         }
 
+        this.OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+        this.OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+
         // With AlwaysNotifyAsReset on (the default), non-view handlers get each of these as Reset
         // anyway.
         switch (action)
         {
             case ProcessRangeAction.Add:
                 this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(
-                    NotifyCollectionChangedAction.Add, collection));
+                    NotifyCollectionChangedAction.Add, (IList)items));
                 break;
             case ProcessRangeAction.Remove:
                 this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(
-                    NotifyCollectionChangedAction.Remove, collection));
+                    NotifyCollectionChangedAction.Remove, (IList)items));
                 break;
             case ProcessRangeAction.Replace:
                 // The collection was empty before, so nothing is reported as replaced.
                 if (oldItems != null && oldItems.Count == 0)
                 {
                     this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(
-                        NotifyCollectionChangedAction.Add, collection));
+                        NotifyCollectionChangedAction.Add, (IList)items));
                 }
                 else
                 {
-                    this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, collection, oldItems));
+                    this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, (IList)items, (IList)oldItems));
                 }
 
                 break;
@@ -295,7 +298,7 @@ public class ObservableRangeCollection<T> : ObservableCollection<T>
             // Reported as Add, with no starting index.
             case ProcessRangeAction.Insert:
                 this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(
-                    NotifyCollectionChangedAction.Add, collection));
+                    NotifyCollectionChangedAction.Add, (IList)items));
                 break;
         }
     }

@@ -127,21 +127,32 @@ public class PrinterSettingManager
     private void SerializeSettings(PrinterSettingsModel settings)
     {
         _cacheLock.EnterWriteLock();
-        // FileMode.Create truncates, so the file holds only the latest model.
-        using (var file = new IsolatedStorageFileStream(FileName, FileMode.Create, _isolatedStorage))
+        try
         {
-            try
+            // FileMode.Create truncates, so the file holds only the latest model.
+            using (var file = new IsolatedStorageFileStream(FileName, FileMode.Create, _isolatedStorage))
             {
-                var settingsSerialized = JsonConvert.SerializeObject(settings);
-                using var writer = new StreamWriter(file);
-                writer.Write(settingsSerialized);
-            }
-            catch (Exception e)
-            {
-                _loggerFactory.Logger.Error(e.Message);
+                try
+                {
+                    // The current model is read under the lock, so the last write always holds the newest one.
+                    var settingsSerialized = JsonConvert.SerializeObject(_settings ?? settings);
+                    using var writer = new StreamWriter(file);
+                    writer.Write(settingsSerialized);
+                }
+                catch (Exception e)
+                {
+                    _loggerFactory.Logger.Error(e.Message);
+                }
             }
         }
-        _cacheLock.ExitWriteLock();
+        catch (Exception e)
+        {
+            _loggerFactory.Logger.Error(e.Message);
+        }
+        finally
+        {
+            _cacheLock.ExitWriteLock();
+        }
     }
 
     private void DeserializeSettings()

@@ -1,5 +1,6 @@
 namespace OMS.Core.Base;
 
+using System;
 using System.ServiceModel;
 using OMS.Core.Base.Security;
 
@@ -21,7 +22,20 @@ public static class ClientBaseExt
         if (client.State != CommunicationState.Faulted)
         {
             // Close the client connection gracefully
-            client.Close();
+            try
+            {
+                client.Close();
+            }
+            catch (CommunicationException)
+            {
+                client.Abort();
+                throw;
+            }
+            catch (TimeoutException)
+            {
+                client.Abort();
+                throw;
+            }
         }
         else
         {

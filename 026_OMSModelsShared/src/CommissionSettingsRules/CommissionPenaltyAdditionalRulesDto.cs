@@ -22,8 +22,8 @@ namespace OMS.Models.Shared.CommissionSettingsRules
 
 		public override bool Equals(object obj)
 		{
-			// Equal hashes return true early, without comparing contents.
-			if (obj?.GetHashCode() == this.GetHashCode())
+			// The same instance returns true early, without comparing contents.
+			if (ReferenceEquals(obj, this))
 				return true;
 
 			// Otherwise falls back to list contents and Include.
@@ -32,15 +32,12 @@ namespace OMS.Models.Shared.CommissionSettingsRules
 
 		public override int GetHashCode()
 		{
-			// Uses list reference hashes, so two copies with the same contents usually hash
-			// differently. Multiplying by 397 mixes the fields.
-			return (((this.ExcludeCustomers != null ? this.ExcludeCustomers.GetHashCode() : 0) * 397) ^
-					(this.ExcludeCustomerTypes != null ? this.ExcludeCustomerTypes.GetHashCode() : 0)) * 397 ^
-					this.Include.GetHashCode();
+			// Uses only Include, so two copies with the same list contents hash alike.
+			return this.Include.GetHashCode();
 		}
 
 		/// <summary>
-		/// ContentEqual compares by element, unlike the reference-based hash.
+		/// ContentEqual compares by element; the hash does not depend on the lists.
 		/// </summary>
 		protected bool Equals(CommissionPenaltyAdditionalRulesDto other)
 		{

@@ -133,8 +133,8 @@ public class CRMInventoryItemDto : BaseDto
 				quantity = 1;
 
 			// The extended total is rounded before dividing back, so the margin matches the
-			// rounded line total; Math.Abs keeps negative quantities from flipping the sign.
-			return (new decimal?((quantity * SuggestedPrice.GetValueOrDefault()).RoundTotal() / Math.Abs(quantity)).CalculateMargin(Cost)).RoundTotal();
+			// rounded line total; dividing by the signed quantity keeps the unit price's sign.
+			return (new decimal?((quantity * SuggestedPrice.GetValueOrDefault()).RoundTotal() / quantity).CalculateMargin(Cost)).RoundTotal();
 		}
 	}
 

@@ -125,7 +125,7 @@ namespace OMS.Models.Shared.Customer.CreditCard
 
         /// <summary>
         /// Id is left out, so the same card data with different Ids compares equal. GetHashCode is
-        /// not overridden alongside.
+        /// overridden alongside, from a subset of the same fields.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -150,9 +150,23 @@ namespace OMS.Models.Shared.Customer.CreditCard
                     && Country == p.Country
                     && IsValidated == p.IsValidated
                     && IsExpired == p.IsExpired
-                    && IsDefault == p.IsDefault;
+                    && IsDefault == p.IsDefault
+                    && NotShareToChild == p.NotShareToChild;
             }
             return false;
+        }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + CustomerId.GetHashCode();
+                hash = hash * 31 + (CreditCardNumber?.GetHashCode() ?? 0);
+                hash = hash * 31 + (CreditCardMonth?.GetHashCode() ?? 0);
+                hash = hash * 31 + (CreditCardYear?.GetHashCode() ?? 0);
+                return hash;
+            }
         }
 
 

@@ -23,12 +23,12 @@ public class DashboadQuickbooksProcessModel
     public ItemType? ItemType { get; set; }
     public RefundType? CheckType { get; set; }
     /// <summary>
-    /// Reads .Value, so it throws when LastQbToRemoteSync is null. Example: a sync on 3 July at
+    /// Returns an empty string when LastQbToRemoteSync is null. Example: a sync on 3 July at
     /// 09:05 gives "07/03 09:05".
     /// </summary>
-    public string QbToRemoteAgo => LastQbToRemoteSync.Value.ToString("MM/dd HH:mm").ToLower();
+    public string QbToRemoteAgo => LastQbToRemoteSync?.ToString("MM/dd HH:mm").ToLower() ?? string.Empty;
     /// <summary>
-    /// Throws in the same way when LastRemoteToQbSync is null.
+    /// Returns an empty string in the same way when LastRemoteToQbSync is null.
     /// </summary>
-    public string RemoteToQb => LastRemoteToQbSync.Value.ToString("MM/dd HH:mm").ToLower();
+    public string RemoteToQb => LastRemoteToQbSync?.ToString("MM/dd HH:mm").ToLower() ?? string.Empty;
 }

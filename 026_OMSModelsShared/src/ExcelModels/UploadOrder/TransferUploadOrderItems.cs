@@ -43,9 +43,13 @@ namespace OMS.Models.Shared.ExcelModels.UploadOrder
             var item = ItemNames.FirstOrDefault(i => i.Name == term);
             if (item != null)
             {
-                // First throws if the name matches but there is no active selling item with that
-                // Id. The base class instead returns "Item is inactive".
-                var selectedItem = SellingItems.First(i => i.Id == item.Id && !i.IsInactive);
+                // If the name matches but there is no active selling item with that Id, the row
+                // gets "Item is inactive", as in the base class.
+                var selectedItem = SellingItems.FirstOrDefault(i => i.Id == item.Id && !i.IsInactive);
+                if (selectedItem == null)
+                {
+                    return new Output("Item is inactive");
+                }
                 if (selectedItem.Type != ItemType.KitBundle)
                 {
                     // This passes a single SellingItemModel to a constructor that takes

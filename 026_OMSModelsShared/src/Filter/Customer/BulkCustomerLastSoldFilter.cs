@@ -12,9 +12,10 @@ public sealed class BulkCustomerLastSoldFilter : CustomerLastSoldFilter
     /// </summary>
     public BulkCustomerLastSoldFilter(CustomerLastSoldFilter filter)
     {
-        // WarehouseId and ExcludeStorageLocations are not copied, so they stay at their defaults.
         // Any new property on the base filter must be added here as well.
         CustomerIds = [filter.CustomerId];
+        WarehouseId = filter.WarehouseId;
+        ExcludeStorageLocations = filter.ExcludeStorageLocations;
         ViewSaleOrders = filter.ViewSaleOrders;
         Times = filter.Times;
         DateFrom = filter.DateFrom;

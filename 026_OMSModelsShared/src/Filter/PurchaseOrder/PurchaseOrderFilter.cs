@@ -74,8 +74,8 @@ namespace OMS.Models.Shared.Filter.PurchaseOrder
 
         /// <summary>
         /// Needs every listed id, text and date to be unset and both lists null or empty. It also
-        /// requires ShowEmailedOnly, ShowNotEmailedOnly and ShowWithClt all to be true. With the
-        /// defaults left false, this is never true.
+        /// requires ShowEmailedOnly, ShowNotEmailedOnly and ShowWithClt all to be false. With the
+        /// defaults left false, an unset filter is empty.
         /// </summary>
         [JsonIgnore]
         public override bool IsEmpty => (PurchaseOrderIds == null || PurchaseOrderIds.Count == 0) &&
@@ -84,7 +84,7 @@ namespace OMS.Models.Shared.Filter.PurchaseOrder
             !PODateFrom.HasValue && !PODateTo.HasValue && !ExpectedDateFrom.HasValue && !ExpectedDateTo.HasValue &&
             !CancelDateFrom.HasValue && !CancelDateTo.HasValue && !WarehouseId.HasValue &&
             (BrandIds == null || BrandIds.Count == 0) && (CategoryIds == null || CategoryIds.Count == 0) &&
-            ShowEmailedOnly && ShowNotEmailedOnly && ShowWithClt;
+            !ShowEmailedOnly && !ShowNotEmailedOnly && !ShowWithClt;
 
     }
 }

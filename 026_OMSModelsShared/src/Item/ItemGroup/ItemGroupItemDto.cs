@@ -17,9 +17,9 @@ namespace OMS.Models.Shared.Item.ItemGroup
         public long ItemId { get; set; }
         public SellingItemModel Item { get; set; }
         /// <summary>
-        /// Throws NullReferenceException when Item is not set.
+        /// Falls back to ItemName when Item is not set.
         /// </summary>
-        public string Name => Item.Name;
+        public string Name => Item?.Name ?? ItemName;
 
         [JsonIgnore] public string? ItemName { get; set; }
 

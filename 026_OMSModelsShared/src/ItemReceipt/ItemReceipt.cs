@@ -97,9 +97,9 @@ public class ItemReceiptListItemDto : BaseDto, IBrandRelation, ICategoryRelation
     {
         if (string.IsNullOrEmpty(search)) return true;
 
-        // Number and Barcode must be non-null here, or Equals throws a NullReferenceException.
-        var numberCompared = Number.Equals(search, StringComparison.InvariantCultureIgnoreCase);
-        var barcodeCompared = Barcode.Equals(search, StringComparison.InvariantCultureIgnoreCase);
+        // A null Number or Barcode does not match.
+        var numberCompared = string.Equals(Number, search, StringComparison.InvariantCultureIgnoreCase);
+        var barcodeCompared = string.Equals(Barcode, search, StringComparison.InvariantCultureIgnoreCase);
 
         return numberCompared || barcodeCompared;
     }

@@ -361,8 +361,8 @@ public class ItemReceiptItemDto : BaseDto,
 
         // Lists are built only when quantities, ids, numbers and customer names all have the same
         // count; otherwise SaleOrderQtyInfo and SaleOrders keep their previous values. Customer
-        // ids and addresses are not length-checked, so a shorter list throws
-        // IndexOutOfRangeException.
+        // ids and addresses are used only when their count matches too, since a shorter list
+        // cannot be paired by position; otherwise they stay null.
         if (qtys != null)
             if (saleOrderIds != null)
                 if (qtys.Length == saleOrderIds.Length)
@@ -385,9 +385,9 @@ public class ItemReceiptItemDto : BaseDto,
                                     {
                                         Id = saleOrderIds[i],
                                         Name = saleOrderNumbers[i],
-                                        CustomerId = saleCustomerIds?[i],
+                                        CustomerId = saleCustomerIds?.Length == qtys.Length ? saleCustomerIds[i] : null,
                                         CustomerName = saleCustomerNames[i],
-                                        FormattedAddress = addressesNames?[i],
+                                        FormattedAddress = addressesNames?.Length == qtys.Length ? addressesNames[i] : null,
                                         BusinessObjectType = BusinessObjectType.SaleOrder
                                     });
                             }

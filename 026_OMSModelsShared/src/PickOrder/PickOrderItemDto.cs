@@ -361,16 +361,21 @@ namespace OMS.Models.Shared.PickOrder
                 return;
             }
 
-            // Duplicates are removed from ids and names separately, so pairing by index holds only
-            // when both lists collapse the same way. For example, "1;2;1" with "A;B;A" pairs 1
+            // Ids and names are paired by position, and a repeated id keeps only its first entry.
+            // For example, "1;2;1" with "A;B;A" pairs 1
             // with A and 2 with B. An id that isn't a number throws FormatException. If there are
             // fewer names than ids, names[i] throws ArgumentOutOfRangeException.
-            var ids = CustomerIdsString.Split(';').Distinct().Select(long.Parse).ToList();
-            var names = CustomerNamesString.Split(';').Distinct().ToList();
+            var ids = CustomerIdsString.Split(';').Select(long.Parse).ToList();
+            var names = CustomerNamesString.Split(';').ToList();
             var customersDto = new List<NameDto>();
             for (var i = 0; i < ids.Count; i++)
             {
                 var id = ids[i];
+                if (customersDto.Any(x => x.Id == id))
+                {
+                    continue;
+                }
+
                 var name = names[i];
 
                 customersDto.Add(new NameDto

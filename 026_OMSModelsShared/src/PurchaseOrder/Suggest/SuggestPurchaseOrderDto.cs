@@ -120,11 +120,11 @@ namespace OMS.Models.Shared.PurchaseOrder.Suggest
                 .Where(x => !String.IsNullOrEmpty(x))
                 .Select(decimal.Parse).ToList() : new List<decimal>();
 
-            // Lengths are only rejected when all three comparisons differ. After that, the other
-            // series are indexed by suggestQtyArray's position, so a shorter series throws
-            // ArgumentOutOfRangeException.
-            if (suggestQtyArray.Count != breakDownDateArray.Count && suggestQtyArray.Count != incomeArray.Count &&
-                requestedArray.Count != incomeArray.Count)
+            // Lengths are rejected when any required series differs from suggestQtyArray. After that, the other
+            // series are indexed by suggestQtyArray's position.
+            if (suggestQtyArray.Count != breakDownDateArray.Count || suggestQtyArray.Count != incomeArray.Count ||
+                suggestQtyArray.Count != requestedArray.Count || suggestQtyArray.Count != inStockArray.Count ||
+                suggestQtyArray.Count != forecastArray.Count)
             {
                 Breakdowns = null;
                 return;

@@ -21,13 +21,14 @@ namespace OMS.Models.Shared.SaleOrder.CreateRequirements
     public class ManualStyleModel : IStepValue
     {
         /// <summary>
-        /// Name has no setter, so it cannot be assigned in code.
+        /// Identifier of the step value.
         /// </summary>
         public long? Id { get; set; }
 
         public string Name
         {
             get;
+            set;
         }
 
         public string Description { get; set; }

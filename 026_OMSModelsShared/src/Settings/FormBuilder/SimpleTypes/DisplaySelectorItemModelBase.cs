@@ -20,25 +20,22 @@ public class DisplaySelectorItemModelBase<T> where T : Enum
 	public string Description { get; set; }
 
 	/// <summary>
-	/// Adds the text's hash to the enum's hash. Null or empty text contributes nothing, so "" and
-	/// null hash the same.
+	/// Uses the enum's hash only, so that items equal by Type hash the same regardless of their text.
 	/// </summary>
 	public override int GetHashCode()
 	{
 		var hash = Type.GetHashCode();
-		if (!string.IsNullOrEmpty(Description))
-			hash += Description.GetHashCode();
 
 		return hash;
 	}
 
 	/// <summary>
-	/// Items are equal when their hashes match or their Type values match. Description is therefore
-	/// ignored for equality, while hash collisions can still make unrelated items equal.
+	/// Items are equal when they are the same instance or their Type values match. Description is
+	/// ignored for equality.
 	/// </summary>
 	public override bool Equals(object obj)
 	{
-		if (obj?.GetHashCode() == GetHashCode())
+		if (ReferenceEquals(obj, this))
 			return true;
 
 		if (obj is DisplaySelectorItemModelBase<T> other)

@@ -109,6 +109,10 @@ namespace OMS.Models.Shared.Settings
             dto.CreditCustomerCreditCOGSJournalChartOfAccount = creditJournalCoaShort;
             dto.CreditAdjustmentCOGSJournalChartOfAccountId = creditJournalCoaId;
             dto.CreditAdjustmentCOGSJournalChartOfAccount = creditJournalCoaShort;
+            dto.CreditInvoiceLandedCostJournalChartOfAccountId = creditJournalCoaId;
+            dto.CreditInvoiceLandedCostJournalChartOfAccount = creditJournalCoaShort;
+            dto.CreditCustomerCreditLandedCostJournalChartOfAccountId = creditJournalCoaId;
+            dto.CreditCustomerCreditLandedCostJournalChartOfAccount = creditJournalCoaShort;
         }
     }
 }

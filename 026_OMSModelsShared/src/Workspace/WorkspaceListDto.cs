@@ -37,9 +37,9 @@ namespace OMS.Models.Shared.Workspace
         {
             if (!string.IsNullOrEmpty(DocumentTypesJson))
             {
-                // A JSON "null" literal yields null here, replacing the empty list, unlike the
-                // status DTOs which fall back to an empty list.
-                DocumentTypes = JsonConvert.DeserializeObject<List<BusinessObjectType>>(DocumentTypesJson);
+                // A JSON "null" literal falls back to an empty list, like the status DTOs.
+                DocumentTypes = JsonConvert.DeserializeObject<List<BusinessObjectType>>(DocumentTypesJson)
+                    ?? new List<BusinessObjectType>();
             }
         }
     }

@@ -47,8 +47,8 @@ namespace OMS.Managers.DevicePayment.Dialog
 
 		private void Init(DevicePaymentInputModel param)
 		{
-			// Processing starts only once the view is loaded and has its view model. The task is
-			// discarded, so its exceptions are not observed here.
+			// Processing starts only once the view is loaded and has its view model. A failure in
+			// processing completes the dialog with an empty result.
 			Loaded += async (sender, args) =>
 			{
 				var viewModel = DataContext as DevicePaymentDialogViewModel;
@@ -56,7 +56,14 @@ namespace OMS.Managers.DevicePayment.Dialog
 				{
 					return;
 				}
-				_ = viewModel.Process(this, param);
+				try
+				{
+					await viewModel.Process(this, param);
+				}
+				catch
+				{
+					DialogContainer.SetResult(new MerchantOperationResult());
+				}
 			};
 		}
 	}

@@ -170,6 +170,7 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
             };
 
             StreamReader reader = null;
+            Task<string> outputTask = null;
 
             var tcs = new TaskCompletionSource<MerchantOperationResult<CustomerCreditCardDto>>();
             // Runs on a thread-pool thread when the engine exits. reader is assigned right after
@@ -178,11 +179,12 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
             // base64 JSON result to stdout.
             process.Exited += (_, _) =>
             {
-                var output = reader.ReadToEnd();
-                var resultJson = Encoding.UTF8.GetString(FromBase64String(output));
+                string resultJson = null;
 
                 try
                 {                
+                    var output = outputTask.Result;
+                    resultJson = Encoding.UTF8.GetString(FromBase64String(output));
                     var result = JsonConvert.DeserializeObject<MerchantOperationResult<CustomerCreditCardDto>>(resultJson);
 
                     if (!string.IsNullOrEmpty(result?.Model?.CreditCardNumber))
@@ -194,9 +196,8 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
                     {
                         log.AuthCode = result.AuthCode;
                         log.MerchantTransactionId = result.TransactionId;
+                        tcs.SetResult(result);
                     }
-
-                    tcs.SetResult(result);
                 }
                 catch (Exception)
                 {
@@ -215,9 +216,8 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
                 }
 
 
-                // Covers a null result as well. The JSON null literal deserializes to null without
-                // throwing, which sets a null result, so this branch only runs when both parses
-                // threw.
+                // Covers a null result as well. Empty output or the JSON null literal deserializes to
+                // null without throwing and leaves the task incomplete, so this branch also runs then.
                 if (!tcs.Task.IsCompleted)
                 {
                     tcs.SetResult(CreateResultByException(new Exception($"OMS.CardknoxPaymentEngine.exe returns unexpected object. {resultJson}")));
@@ -226,6 +226,7 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
             _runningProcess = process;
             process.Start();
             reader = process.StandardOutput;
+            outputTask = reader.ReadToEndAsync();
 
             // The pipe is created after the engine starts and carries output only, with a single
             // instance. CancelOperation blocks here until the engine connects and then sends
@@ -336,9 +337,16 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
             result = CreateResultByException(exception);
         }
 
-        log.ResponseJson = result != null ? JsonConvert.SerializeObject(result) : "Something went wrong. Unhandled exception.";
-        log.TransactionStatus = result?.TransactionStatus ?? MerchantTransactionStatus.None;
-        await _merchantPaymentService.SaveDeviceLog(log); 
+        try
+        {
+            log.ResponseJson = result != null ? JsonConvert.SerializeObject(result) : "Something went wrong. Unhandled exception.";
+            log.TransactionStatus = result?.TransactionStatus ?? MerchantTransactionStatus.None;
+            await _merchantPaymentService.SaveDeviceLog(log); 
+        }
+        catch (Exception exception)
+        {
+            _loggerFactory.Logger.Error(exception.Message);
+        }
 
         return result;
     }

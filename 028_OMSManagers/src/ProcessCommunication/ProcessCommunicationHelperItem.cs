@@ -16,6 +16,7 @@ namespace OMS.Managers.ProcessCommunication {
 		private Process _process;
 		private ServerPipe _serverPipe;
 		private TaskCompletionSource<string> _tcs;
+		private TaskCompletionSource _connectionTcs;
 		private readonly LoggerFactory _loggerFactory;
 
 		public ProcessCommunicationHelperItem(string name, string processName, LoggerFactory loggerFactory) {
@@ -43,9 +44,14 @@ namespace OMS.Managers.ProcessCommunication {
 			// The handler is attached only for this request and removed after the reply, so
 			// unrelated pipe data outside a request is ignored.
 			_serverPipe.ReadDataEvent += OnServerPipeRead;
-			await _serverPipe.SendCommandAsync(message);
-			var stringResult = await _tcs.Task;
-			_serverPipe.ReadDataEvent -= OnServerPipeRead;
+			string stringResult;
+			try {
+				await _serverPipe.SendCommandAsync(message);
+				stringResult = await _tcs.Task;
+			}
+			finally {
+				_serverPipe.ReadDataEvent -= OnServerPipeRead;
+			}
 
 			// An empty reply, a command other than "Response" or an empty model all return null.
 			if (!string.IsNullOrEmpty(stringResult)) {
@@ -82,10 +88,14 @@ namespace OMS.Managers.ProcessCommunication {
 		private async Task CheckConnection() {
 			if (_serverPipe == null) {
 				_serverPipe = new ServerPipe(Name, _loggerFactory);
+				_serverPipe.GotConnectionEvent += (sender, args) => { _connectionTcs?.TrySetResult(); };
 			}
 			else if (!_serverPipe.IsConnected && _process != null) {
 				KillProcess();
 			}
+
+			var connectionTcs = new TaskCompletionSource();
+			_connectionTcs = connectionTcs;
 
 			if (_process == null) {
 				RunProcess();
@@ -94,9 +104,7 @@ namespace OMS.Managers.ProcessCommunication {
 			// Waits without timeout for the helper to connect; if it never does, this call never
 			// returns.
 			if (!_serverPipe.IsConnected) {
-				var tcs = new TaskCompletionSource();
-				_serverPipe.GotConnectionEvent += (sender, args) => { tcs.SetResult(); };
-				await tcs.Task;
+				await connectionTcs.Task;
 			}
 		}
 

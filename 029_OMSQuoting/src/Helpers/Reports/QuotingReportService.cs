@@ -56,18 +56,17 @@ public partial class QuotingReportService
     /// </summary>
     public virtual Task<string> SaveReport(long vendorQuoteId, VendorQuoteType quoteType, bool showCost, bool showUnquotedSoItems, bool quickSave, string? path = null)
     {
-        // The path argument is not passed on, so SaveReportInternal always sees null and a given
-        // path never becomes the target folder.
+        // The path argument is passed on, so a given path becomes the target folder.
         return SaveReportInternal(path == null, filePath => path != null || OpenReportAction(filePath, quickSave), 
-            vendorQuoteId, quoteType, showCost, showUnquotedSoItems); 
+            vendorQuoteId, quoteType, showCost, showUnquotedSoItems, path); 
     }
 
     /// <summary>
-    /// Always returns true, even when saving or building the report failed and was only logged.
+    /// Returns false when saving or building the report failed and was only logged.
     /// </summary>
     public virtual async Task<bool> EmailReport(VendorQuoteEmailInfoModel model, string[]? additionalFiles = null)
     {
-        await SaveReportInternal(false, filePath =>
+        var savedPath = await SaveReportInternal(false, filePath =>
         {
             // The list is seeded from the array of saved paths, so the report comes first and any
             // extra files follow it.
@@ -80,7 +79,7 @@ public partial class QuotingReportService
             return EmailReportAction(model, filePaths.ToArray());
         }, model.QuoteId, model.VendorQuoteType, model.ShowCost, model.ShowUnquotedSoItems);
 
-        return true;
+        return savedPath != null;
     }
 
     private bool EmailReportAction(VendorQuoteEmailInfoModel model, string[] filePath)
@@ -137,7 +136,7 @@ public partial class QuotingReportService
     }
 
     /// <summary>
-    /// Returns null when the dialog is cancelled or a silent save throws.
+    /// Returns null when the dialog is cancelled, the report cannot be built or a silent save throws.
     /// </summary>
     private async Task<string?> CreatePdfReport(string fileName, bool needShowDialog, Func<string[], bool> afterSaveAction,
         long vendorQuoteId, VendorQuoteType quoteType, bool showCost, bool showUnquotedSoItems)
@@ -152,7 +151,7 @@ public partial class QuotingReportService
 
             if (sfd.ShowDialog() == true)
             {
-                await BuildReport(report => report.ExportToPdf(sfd.FileName), vendorQuoteId, quoteType, showCost, showUnquotedSoItems);
+                if (!await BuildReport(report => report.ExportToPdf(sfd.FileName), vendorQuoteId, quoteType, showCost, showUnquotedSoItems)) return null;
                 afterSaveAction([sfd.FileName]);
                 return sfd.FileName;
             }
@@ -163,7 +162,7 @@ public partial class QuotingReportService
             {
                 // The checker turns the bare name into a full, non-colliding path before export.
                 var fullPath =  _uniqueFileNameChecker.CheckFile(fileName);
-                await BuildReport(report => report.ExportToPdf(fullPath), vendorQuoteId, quoteType, showCost, showUnquotedSoItems);
+                if (!await BuildReport(report => report.ExportToPdf(fullPath), vendorQuoteId, quoteType, showCost, showUnquotedSoItems)) return null;
                 afterSaveAction([fullPath]);
                 return fullPath;
             }
@@ -177,7 +176,7 @@ public partial class QuotingReportService
     }
 
     /// <summary>
-    /// Errors are logged and swallowed and true is still returned, so callers cannot tell whether
+    /// Errors are logged and false is returned, so callers can tell whether
     /// the report was produced.
     /// </summary>
     private async Task<bool> BuildReport(Action<XtraReport> postProcessAction, long vendorQuoteId, VendorQuoteType quoteType, bool showCost, bool showUnquotedSoItems)
@@ -198,6 +197,7 @@ public partial class QuotingReportService
         catch (Exception e)
         {
             _loggerFactory.Logger.Error(e);
+            return false;
         }
 
         return true;

@@ -263,9 +263,9 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
             _selectedPriceLevelRate = PriceLevelRates.FirstOrDefault(c => c.PriceLevelType == priceLevelType);
             RaisePropertyChanged(nameof(SelectedPriceLevelRate));
             // SelectedPriceLevelRate is null when no rate in PriceLevelRates has the requested
-            // level type, so this line would throw; the fallback list from MapPriceLevels always
+            // level type, so the requested level type is kept; the fallback list from MapPriceLevels always
             // holds all four levels.
-            PriceLevelType = SelectedPriceLevelRate.PriceLevelType;
+            PriceLevelType = SelectedPriceLevelRate?.PriceLevelType ?? priceLevelType;
             
             Vendors = new ObservableRangeCollection<ApproveVendorQuoteViewModel>(vendors);
             // GetDefaultView returns the view shared by all bindings to this same collection, so

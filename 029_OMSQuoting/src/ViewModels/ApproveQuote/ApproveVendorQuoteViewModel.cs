@@ -1259,9 +1259,9 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
 
         if (validVendors.Any())
         {
-            // This reads ConfirmedDeliveryDate without a null check on each vendor. Min over
+            // A vendor with no ConfirmedDeliveryDate yields a null date. Min over
             // nullable dates skips nulls.
-            var minTotal = validVendors.Min(c => c.Model.ConfirmedDeliveryDate.Date);
+            var minTotal = validVendors.Min(c => c.Model.ConfirmedDeliveryDate?.Date);
             IsBestGeneralDelivery = this.Model?.ConfirmedDeliveryDate?.Date is not null
                                         && base.Model.ConfirmedDeliveryDate.Date == minTotal;
         }
@@ -1586,7 +1586,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
         // This toggles the selection. If all available unlocked items are already selected, they
         // are cleared; otherwise all are selected.
         var isVendorAssignedToAll = !IsVendorAssignedToAll;
-        var vendorItems = VendorItems.Where(x => !x.IsItemLocked).ToList();
+        var vendorItems = VendorItems.Where(x => !x.IsItemLocked && x.IsItemAvail).ToList();
 
         for (var i = 0; i < vendorItems.Count; i++)
         {
@@ -1598,7 +1598,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
 
             item.IsSelected = isVendorAssignedToAll;
             // The flag is true only for the last row, which lets dependent updates run once after
-            // the loop. Note that an unavailable last row is skipped.
+            // the loop. Unavailable rows are left out of the list.
             item.RaiseIsSelectedDependentProperties(i == vendorItems.Count - 1);
         }
     }
@@ -1633,6 +1633,8 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
                                                  };
                                       })
                                       .ToList();
+
+            Model.Items.Clear();
 
             foreach (var item in newItems)
             {

@@ -53,9 +53,8 @@ namespace OMS.Quoting.ViewModels.ApproveQuote
 
         protected override bool CanSave()
         {
-            // Save is allowed only when exactly one vendor is marked. SingleOrDefault throws if
-            // more than one is marked.
-            return Vendors?.SingleOrDefault(c => c.IsSelectedForApplyToItem) != null;
+            // Save is allowed only when exactly one vendor is marked.
+            return Vendors?.Count(c => c.IsSelectedForApplyToItem) == 1;
         }
 
         protected override Task Save()

@@ -194,9 +194,9 @@ namespace OMS.Quoting.ViewModels.ComparePricing
 
             foreach (var approveQuoteRequestItemViewModel in RequestedItems)
             {
-                // Also lazy: it must be read before SelectedVendors.Clear() below, which is why
-                // Any() is checked before the clear.
-                var selectedVendorIds = approveQuoteRequestItemViewModel.SelectedVendors.Select(c => c.VendorId);
+                // Copied to a list so the ids are still available after SelectedVendors.Clear()
+                // below.
+                var selectedVendorIds = approveQuoteRequestItemViewModel.SelectedVendors.Select(c => c.VendorId).ToList();
                 approveQuoteRequestItemViewModel.Vendors.Clear();
                 var vendors = Vendors.Where(c => c.IsItemAvail(approveQuoteRequestItemViewModel.ItemId, approveQuoteRequestItemViewModel.UnitOfMeasureId) && c.IsVisible).ToList();
                 approveQuoteRequestItemViewModel.Vendors.AddRange(vendors);

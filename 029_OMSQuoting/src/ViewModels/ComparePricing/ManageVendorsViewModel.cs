@@ -153,9 +153,11 @@ public class ManageVendorsViewModel : ValidationViewModel
     /// </summary>
     private async Task<bool> AssignExistVendorToItems(ApproveVendorQuoteViewModel vendor)
     {
-        // The parent busy state is set before the service call and cleared only at the end. If the
-        // link or the refresh throws, Wait(false) is never reached.
+        // The parent busy state is set before the service call and cleared in the finally block,
+        // also when the link or the refresh throws.
         ParentViewModel.Wait();
+        try
+        {
 
         await _vendorItemsService.LinkVendorsToItemsAsync(new LinkVendorsToItemsModel
         {
@@ -175,7 +177,11 @@ public class ManageVendorsViewModel : ValidationViewModel
 
         ParentViewModel.GetTotalForSelectModel();
         IsShowAddVendorPanel = false;
-        ParentViewModel.Wait(false);
+        }
+        finally
+        {
+            ParentViewModel.Wait(false);
+        }
 
         return true;
     }
@@ -187,6 +193,8 @@ public class ManageVendorsViewModel : ValidationViewModel
     private async Task ApplyVendorToItems()
     {
         ParentViewModel.Wait();
+        try
+        {
 
         var requestedItems = ParentViewModel.RequestedItems.Where(x => x.Selected).ToList();
         // With no items selected, the vendor is linked to every requested item. For example, 0 of
@@ -216,7 +224,11 @@ public class ManageVendorsViewModel : ValidationViewModel
 
         ParentViewModel.GetTotalForSelectModel();
         IsShowAddVendorPanel = false;
-        ParentViewModel.Wait(false);
+        }
+        finally
+        {
+            ParentViewModel.Wait(false);
+        }
     }
 
     #endregion

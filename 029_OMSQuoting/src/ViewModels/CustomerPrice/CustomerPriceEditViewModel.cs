@@ -151,9 +151,10 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
         protected override async Task<bool> InitializeInternal()
         {
             await base.InitializeInternal();
-            // Wait is switched off again only on the normal return path; an exception from a
-            // service call leaves it on.
+            // Wait is switched off again in the finally block, also when a service call throws.
             Wait();
+            try
+            {
             // New collections are created on every initialization, so a re-initialize after saving
             // starts from empty lists.
             Items = new ObservableCollection<CustomerPriceListItemViewModel>();
@@ -205,7 +206,11 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
                 RaisePropertyChanged(() => VendorItems);
                 RaisePropertyChanged(() => ItemsView);
             }
-            Wait(false);
+            }
+            finally
+            {
+                Wait(false);
+            }
             return true;
         }
 
@@ -277,10 +282,18 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
 
         private async void SearchCustomerPriceItemsByItemId()
         {
+            var selectedItem = SelectedItem;
+            try
+            {
             if(_customerPriceNavigationModel.From == BusinessObjectType.QuoteRequest)
             {
-                var data = await _service.GetCustomerPriceItemsByItemId(SelectedItem.Model.ItemId.Value, Id.Value,
-                    SelectedItem.Model.SaleOrderItemId);
+                var data = await _service.GetCustomerPriceItemsByItemId(selectedItem.Model.ItemId.Value, Id.Value,
+                    selectedItem.Model.SaleOrderItemId);
+
+                if(!ReferenceEquals(selectedItem, SelectedItem))
+                {
+                    return;
+                }
 
                 MapCustomerPriceItemToViewModel(data, ItemVendors);
                 // For quote requests the selected item itself is added last, so it appears beside
@@ -290,9 +303,19 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
             else if(_customerPriceNavigationModel.From == BusinessObjectType.SaleOrder)
             {
                 // The sale order branch does not add the selected item to the vendor list.
-                var data = await _service.GetCustomerPriceItemsByItemIdSaleOrderId(SelectedItem.Model.ItemId.Value, Id.Value);
+                var data = await _service.GetCustomerPriceItemsByItemIdSaleOrderId(selectedItem.Model.ItemId.Value, Id.Value);
+
+                if(!ReferenceEquals(selectedItem, SelectedItem))
+                {
+                    return;
+                }
 
                 MapCustomerPriceItemToViewModel(data, ItemVendors);
+            }
+            }
+            catch(Exception ex)
+            {
+                _messageDialog.Show(ex);
             }
         }
 

@@ -8,7 +8,7 @@ using OMS.ViewModels.Core.Validation;
 namespace OMS.Quoting.ViewModels.CustomerPrice
 {
     /// <summary>
-    /// Margin has no setter, so it keeps its default null; the view model writes it only through
+    /// Margin starts as null; the view model writes it only through
     /// SetProperty on the model.
     /// </summary>
     public class VendorItemsModel
@@ -21,7 +21,7 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
 
         public long? VendorId { get; }
         public string VendorName { get; }
-        public decimal? Margin { get; }
+        public decimal? Margin { get; set; }
     }
 
     public class VendorItemsModelViewModel : EditViewModel<VendorItemsModel>

@@ -84,7 +84,7 @@ public partial class PreQuoteEditViewModel : EditViewModel
         SelectAllVendorsForAllItems, () => CreatedQuoteRequestModel == null);
 
     public DelegateCommand SelectAllVendorsForSelectedItemCommand => GetCommand(() => SelectAllVendorsForSelectedItemCommand,
-        SelectAllVendorsForSelectedItem, () => CreatedQuoteRequestModel == null);
+        SelectAllVendorsForSelectedItem, () => SelectedItem != null && CreatedQuoteRequestModel == null);
 
     public bool CompanySettingsCanSetShippingTime { get; set; }
     public bool CompanySettingsDateSelector { get; set; }

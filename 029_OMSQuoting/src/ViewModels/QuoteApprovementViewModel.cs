@@ -70,7 +70,7 @@ namespace OMS.Quoting.ViewModels
       get => Model.ApproveVendorQuoteType;
       set
       {
-        if(SetProperty(() => Status, () => Model.ApproveVendorQuoteType, Model, value))
+        if(SetProperty(() => ApproveVendorQuoteType, () => Model.ApproveVendorQuoteType, Model, value))
         {
           // IsReasonRequired depends on this value, so the UI is notified and Reason is
           // revalidated before the early return below.
@@ -89,11 +89,11 @@ namespace OMS.Quoting.ViewModels
 
           if (ApproveVendorQuoteType == ApproveVendorQuoteType.CloseAnotherQuotes)
           {
-            Model.Status = VendorQuoteStatus.Accepted;
+            Status = VendorQuoteStatus.Accepted;
           }
           else
           {
-            Model.Status = VendorQuoteStatus.Rejected;
+            Status = VendorQuoteStatus.Rejected;
           }
         }          
       }

@@ -229,7 +229,7 @@ namespace OMS.Quoting.ViewModels
 
         private void OpenVendorQuoteChat(long? vendorQuoteId)
         {
-            ShowVendorQuoteMessagesAction?.Invoke(new long?(vendorQuoteId.Value));
+            ShowVendorQuoteMessagesAction?.Invoke(vendorQuoteId);
         }
     }
 }

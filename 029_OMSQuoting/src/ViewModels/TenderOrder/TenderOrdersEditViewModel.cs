@@ -296,6 +296,12 @@ namespace OMS.Quoting.ViewModels.TenderOrder
 
         private async Task<bool> OpenVendorQuoteChat(long? vendorQuoteId)
         {
+            // A row with no quote yet has no chat.
+            if (vendorQuoteId == null)
+            {
+                return false;
+            }
+
             IsDetailedPanelShowing = true;
             // First throws if no loaded quote has this id. Value throws if the id is null. The
             // chat is only opened from a quote row that supplies its id.

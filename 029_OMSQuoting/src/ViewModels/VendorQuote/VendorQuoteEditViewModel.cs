@@ -480,6 +480,12 @@ namespace OMS.Quoting.ViewModels.VendorQuote
         #region Messages
         private async Task<bool> OpenVendorQuoteChat(long? vendorQuoteId)
         {
+            // A row with no quote yet has no chat.
+            if (vendorQuoteId == null)
+            {
+                return false;
+            }
+
             // The detailed panel is flagged as shown before the messages are fetched, so it can
             // open while the list is still loading.
             IsDetailedPanelShowing = true;

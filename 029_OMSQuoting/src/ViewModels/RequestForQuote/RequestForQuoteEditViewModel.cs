@@ -107,20 +107,25 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
 
         protected override async Task<bool> InitializeInternal()
         {
-            // Wait(false) is skipped if the vendor lookup throws.
+            // Wait(false) runs even if the vendor lookup throws.
             Wait(true);
 
-            await base.InitializeInternal();
+            try
+            {
+                await base.InitializeInternal();
 
-            var preferredVendors =
-                await _vendorItemsService.GetQuoteRequestPreferredVendorsAsync(_requestForQuoteNavigationModel
-                    .ItemIds);
-            Items = new ObservableCollection<RequestForQuoteListItemViewModel>(
-                MapSearchResultToItems(preferredVendors));
+                var preferredVendors =
+                    await _vendorItemsService.GetQuoteRequestPreferredVendorsAsync(_requestForQuoteNavigationModel
+                        .ItemIds);
+                Items = new ObservableCollection<RequestForQuoteListItemViewModel>(
+                    MapSearchResultToItems(preferredVendors));
 
-            UpdateSelectedVendorsCount();
-
-            Wait(false);
+                UpdateSelectedVendorsCount();
+            }
+            finally
+            {
+                Wait(false);
+            }
 
             return true;
         }

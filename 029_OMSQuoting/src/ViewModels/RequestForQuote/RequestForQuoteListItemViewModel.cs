@@ -37,6 +37,7 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
         private VendorListDto                     _selectedVendor;
         private bool                                _selected;
         private string  _message;
+        private int     _contactsLoadVersion;
 
         public RequestForQuoteListItemViewModel(IValidationManager validationManager,
                                                 ViewParams viewParams,
@@ -308,6 +309,7 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
 
         private async void LoadVendorContactCards()
         {
+            int loadVersion = ++_contactsLoadVersion;
             if (SelectedVendor == null || SelectedVendor.Id == null)
             {
                 VendorContacts         = new ObservableCollection<string>(); ;
@@ -315,17 +317,41 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
                 return;
             }
 
+            var vendorId = SelectedVendor.Id.Value;
             Wait(true);
 
-            string[] vendorEmails = await _vendorService.GetVendorEmailAddresses(SelectedVendor.Id.Value);
-            // Duplicate addresses are removed so each e-mail shows once in the pick list.
-            Model.VendorEmails = vendorEmails.Distinct().ToList();
+            try
+            {
+                string[] vendorEmails = await _vendorService.GetVendorEmailAddresses(vendorId);
 
-            string[] vendorContactsRateQoutes = await _vendorService.GetVendorRateQuotingEmailAddresses(SelectedVendor.Id.Value);
-            Model.VendorRateEmails = vendorContactsRateQoutes.Distinct().ToList();
-            
-            Wait(false);
-            MapVendorContacts();
+                string[] vendorContactsRateQoutes = await _vendorService.GetVendorRateQuotingEmailAddresses(vendorId);
+                if (loadVersion != _contactsLoadVersion)
+                {
+                    return;
+                }
+
+                // Duplicate addresses are removed so each e-mail shows once in the pick list.
+                Model.VendorEmails = vendorEmails.Distinct().ToList();
+                Model.VendorRateEmails = vendorContactsRateQoutes.Distinct().ToList();
+
+                MapVendorContacts();
+            }
+            catch (Exception)
+            {
+                // A failed load leaves no contacts rather than the previous vendor's.
+                if (loadVersion == _contactsLoadVersion)
+                {
+                    VendorContacts         = new ObservableCollection<string>();
+                    SelectedVendorContacts = new ObservableCollection<string>();
+                }
+            }
+            finally
+            {
+                if (loadVersion == _contactsLoadVersion || SelectedVendor?.Id == null)
+                {
+                    Wait(false);
+                }
+            }
         }
 
         private void MapVendorContacts()

@@ -174,7 +174,7 @@ namespace OMS.Quoting.ViewModels.RequestedItems
         /// </summary>
         public void Map(RequestedItemModel model)
         {
-            Qty         = model.Qty;
+            _qty        = model.Qty;
             Description = model.Description;
 
             if (model.UnitOfMeasureId != null)

@@ -159,10 +159,13 @@ namespace OMS.Quoting.ViewModels.TenderOrder
                 // has its number when the item loop runs.
                 UpdateRowNumbers();
 
-                foreach (var item in Model.Items)
+                if (Model.Items != null)
                 {
-                    item.TryInitOrderNotes(BusinessObjectType.QuoteRequestItem, string.Empty);
-                    item.TryInitOrderDescriptions(BusinessObjectType.QuoteRequestItem, string.Empty, string.Empty, DefaultItemDescriptionType.Unset);
+                    foreach (var item in Model.Items)
+                    {
+                        item.TryInitOrderNotes(BusinessObjectType.QuoteRequestItem, string.Empty);
+                        item.TryInitOrderDescriptions(BusinessObjectType.QuoteRequestItem, string.Empty, string.Empty, DefaultItemDescriptionType.Unset);
+                    }
                 }
 
                 // A fresh messaging panel and quotes panel are resolved from the container on

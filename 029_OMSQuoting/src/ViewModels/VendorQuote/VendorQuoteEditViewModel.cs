@@ -196,8 +196,7 @@ namespace OMS.Quoting.ViewModels.VendorQuote
                 // Notes and descriptions are initialized on the quote and each line before Model
                 // is assigned, so bindings that fire on the Model change already see them.
                 vendorQuote.TryInitOrderNotes(BusinessObjectType.VendorQuote, string.Empty);
-                // Items may be null here, but Model.Items is later enumerated without a null
-                // check, so a quote with no item list fails below.
+                // Items may be null here; a quote with no item list then loads with no lines.
                 vendorQuote.Items?.ForEach((item) =>
                 {
                     item.TryInitOrderNotes(BusinessObjectType.VendorQuoteItem, string.Empty);
@@ -206,7 +205,7 @@ namespace OMS.Quoting.ViewModels.VendorQuote
 
                 Model = vendorQuote;
 
-                var quoteItemViewModels = Model.Items
+                var quoteItemViewModels = Model.Items?
                 .Select(x =>
                 {
                     var viewModel = DependencyLocatorBase.Resolve<VendorQuoteItemViewModel>();
@@ -216,7 +215,7 @@ namespace OMS.Quoting.ViewModels.VendorQuote
                     // shown before line initialization finishes.
                     viewModel.Initialize().Forget();
                     return viewModel;
-                }).ToList();
+                }).ToList() ?? new List<VendorQuoteItemViewModel>();
 
                 Items = new ObservableCollection<VendorQuoteItemViewModel>(quoteItemViewModels);
 
@@ -366,14 +365,13 @@ namespace OMS.Quoting.ViewModels.VendorQuote
         }
 
         /// <summary>
-        /// A line with no vendor rate is sent with a cost of 0 instead of being left out. For
-        /// example, a null rate becomes VendorCost 0.
+        /// A line with no vendor rate is left out, so its stored vendor price is kept.
         /// </summary>
         private UpdateVendorItemsPriceModel GetUpdateVendorItemsPriceModel()
         {
-            // Model.Items must not be null here. Header and empty rows are not filtered out, so
-            // every line produces a price entry.
-            var prices = Model.Items.Select(c => new ItemPriceModel
+            // Items must not be null here. Header and empty rows are filtered out, so only real
+            // lines with a vendor rate produce a price entry.
+            var prices = Items.Where(x => !x.IsEmptyItem && !x.IsHeader && x.Model.VendorRate.HasValue).Select(x => x.Model).Select(c => new ItemPriceModel
             {
                 ItemId = c.ItemId,
                 VendorCost = c.VendorRate.GetValueOrDefault(),

@@ -281,9 +281,9 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems
             {
                 if (SetProperty(() => Selected, ref _selected, value))
                 {
-                    // Unlike the other parent calls, this one has no null check. It throws if the
-                    // parent was never assigned or has been collected.
-                    ParentViewModel.RaiseCanExecuteChanged();
+                    // Like the other parent calls, this one is skipped if the parent was never
+                    // assigned or has been collected.
+                    ParentViewModel?.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -927,8 +927,8 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems
                 Items = new List<DoorMeasurementItemViewModel> { this }
             };
 
-            // This needs a live parent that exposes the panel. There is no null check here.
-            ParentViewModel.DoorMeasurementItemsLabelsPanel.Show(null);
+            // This needs a live parent that exposes the panel. Without a parent nothing is shown.
+            ParentViewModel?.DoorMeasurementItemsLabelsPanel.Show(null);
         }
 
         private async Task<IList<UnitOfMeasureDto>> SearchUnitOfMeasures(SearchFilterModel filter, long? setId, long? dimensionId, long? itemSetId)

@@ -149,9 +149,9 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems.DoorMeasurementItemsL
 
                 Title = $"{tagItems}Labels";
 
-                // Labels from all items are flattened without removing duplicates, so a label
-                // shared by two items appears as two rows.
-                var labels = _inputParam.Items.Where(x => x.Labels?.Count > 0).SelectMany(x => x.Labels).ToList();
+                // Labels from all items are flattened and labels with the same Id are merged, so a
+                // label shared by two items appears as one row.
+                var labels = _inputParam.Items.Where(x => x.Labels?.Count > 0).SelectMany(x => x.Labels).GroupBy(x => x.Id).SelectMany(g => g.Key.HasValue ? g.Take(1) : g).ToList();
 
                 if (labels.Count > 0)
                 {

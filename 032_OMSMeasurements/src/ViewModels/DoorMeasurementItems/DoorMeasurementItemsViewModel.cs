@@ -203,6 +203,7 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems
                     vm.ParentViewModel = this;
                     vm.Initialize();
                     vm.Model = requirement;
+                    vm.InitSwingTypes();
                     vms.Add(vm);
                 }
 
@@ -291,7 +292,7 @@ namespace OMS.Measurements.ViewModels.DoorMeasurementItems
             var list = Items.Where(x => !x.HasErrors && !x.IsEmpty).ToList();
             var value = !SelectedAll;
             list.ForEach(x => x.SetSelection(value));
-            SelectedAll = list.All(x => x.Selected);
+            SelectedAll = list.Count > 0 && list.All(x => x.Selected);
         }
         #endregion
 

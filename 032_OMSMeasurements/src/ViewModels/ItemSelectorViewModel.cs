@@ -402,6 +402,12 @@ public class ItemSelectorViewModel : EditViewModel
             }
         }
 
+        if (nextStep == null)
+        {
+            RaiseCanExecuteChanged();
+            return;
+        }
+
         var prevSteps = Steps
             .Take(index)
             .ToList();

@@ -168,9 +168,9 @@ namespace OMS.Measurements.ViewModels
             }
 
             // Only the first value's model decides whether this step is filtered at all; a step
-            // whose values are not dimension values keeps the full list. Throws if Values is
-            // empty.
-            if (Values.First().Model is not DimensionValueModel)
+            // whose values are not dimension values keeps the full list. An empty Values also
+            // keeps the full list.
+            if (Values.FirstOrDefault()?.Model is not DimensionValueModel)
             {
                 FilteredValues = Values;
                 return true;

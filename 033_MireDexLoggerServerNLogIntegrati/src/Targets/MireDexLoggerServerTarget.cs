@@ -128,10 +128,14 @@ public class MireDexLoggerServerTarget : TargetWithLayout, IMireDexLoggerServerT
                 if ( !response.IsSuccessStatusCode )
                     InternalLogger.Error( $"LoggerServer: Failed to send log messages. Status={response.StatusCode} Uri={Url}");
             }
+            foreach (var ev in logEvents)
+                ev.Continuation(null);
         }
         catch (Exception ex)
         {
             InternalLogger.Error(ex, "LoggerServer: Error while sending log messages");
+            foreach (var ev in logEvents)
+                ev.Continuation(ex);
         }
     }
 

@@ -118,11 +118,19 @@ namespace OMS.ViewModels.Core.AttachFiles
             // and may have been collected.
             if (ParentViewModel is not null)
                 Wait(true);
-            var fileStream = await _fileStorageService.Load(Model.Id);
-            // The stream is fully loaded before the wait indicator is cleared, so the temp copy is
-            // written with no indicator shown.
-            if (ParentViewModel is not null)
-                Wait(false);
+            Stream fileStream;
+            try
+            {
+                fileStream = await _fileStorageService.Load(Model.Id);
+            }
+            finally
+            {
+                // The stream is fully loaded before the wait indicator is cleared, so the temp copy is
+                // written with no indicator shown.
+                if (ParentViewModel is not null)
+                    Wait(false);
+            }
+            await using var loadedStream = fileStream;
             // The checker may change the name so an existing temp file with the same original name
             // is not overwritten.
             var fullPath = UniqueFileNameChecker.CheckFile(Path.Combine(Path.GetTempPath(), Model.OriginalFileName));

@@ -74,8 +74,7 @@ namespace OMS.ViewModels.Core.Attributes
         }
 
         /// <summary>
-        /// Reads strings and decimals only. Ints give null here, so an int property makes the rule
-        /// pass.
+        /// Reads strings, decimals and ints only.
         /// </summary>
         private decimal? CheckForString(object objectValue)
         {
@@ -87,6 +86,10 @@ namespace OMS.ViewModels.Core.Attributes
             else if (objectValue is decimal)
             {
                 valueAsDecimal = (decimal)objectValue;
+            }
+            else if (objectValue is int)
+            {
+                valueAsDecimal = (int)objectValue;
             }
 
             return valueAsDecimal;

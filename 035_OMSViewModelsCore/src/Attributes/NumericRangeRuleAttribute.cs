@@ -18,9 +18,11 @@ namespace OMS.ViewModels.Core.Attributes
 
         public string ErrorMessagePattern { get; set; }
 
+        private string errorMessageTemplate;
+
         /// <summary>
-        /// Both bounds are inclusive. An opposite property replaces the stored bound on the
-        /// attribute for every later call.
+        /// Both bounds are inclusive. An opposite property replaces the stored bound for the
+        /// current call only; a null opposite leaves that side open.
         /// </summary>
         public override ValidationResult Validate(object model, object value)
         {
@@ -44,6 +46,9 @@ namespace OMS.ViewModels.Core.Attributes
                 return ValidationResult.Successful;
             }
 
+            var minValue = this.MinValue;
+            var maxValue = this.MaxValue;
+
             if (!string.IsNullOrWhiteSpace(this.MaxValueOppositeProperty))
             {
                 var oppositeProperty = MemberHelper.GetProperty(this.MaxValueOppositeProperty, model);
@@ -55,8 +60,8 @@ namespace OMS.ViewModels.Core.Attributes
 
                 var oppositePropertyValue = oppositeProperty.GetValue(model, null);
 
-                // A null opposite value converts to 0, so the bound becomes 0.
-                this.MaxValue = Convert.ToDouble(oppositePropertyValue);
+                // A null opposite value leaves the maximum open.
+                maxValue = oppositePropertyValue != null ? Convert.ToDouble(oppositePropertyValue) : double.MaxValue;
             }
 
             if (!string.IsNullOrWhiteSpace(this.MinValueOppositeProperty))
@@ -70,24 +75,25 @@ namespace OMS.ViewModels.Core.Attributes
 
                 var oppositePropertyValue = oppositeProperty.GetValue(model, null);
 
-                this.MinValue = Convert.ToDouble(oppositePropertyValue);
+                // A null opposite value leaves the minimum open.
+                minValue = oppositePropertyValue != null ? Convert.ToDouble(oppositePropertyValue) : double.MinValue;
             }
 
             var valueAsDouble = Convert.ToDouble(value);
-            var validationResult = valueAsDouble >= this.MinValue && valueAsDouble <= this.MaxValue
+            var validationResult = valueAsDouble >= minValue && valueAsDouble <= maxValue
                 ? ValidationResult.Successful
                 : ValidationResult.Fail;
 
-            // ErrorMessage is overwritten with the formatted text, so a later failure formats the
-            // already filled-in message unless ErrorMessagePattern is set. ErrorMessagePattern
+            // ErrorMessage is overwritten with the formatted text; the original message is kept and
+            // used as the pattern unless ErrorMessagePattern is set. ErrorMessagePattern
             // gets {0} for min and {1} for max.
             if (validationResult != ValidationResult.Successful)
             {
                 this.ErrorMessage = string.Format(
                     !string.IsNullOrWhiteSpace(this.ErrorMessagePattern)
                         ? this.ErrorMessagePattern
-                        : this.ErrorMessage,
-                    this.MinValue, this.MaxValue);
+                        : (this.errorMessageTemplate ?? (this.errorMessageTemplate = this.ErrorMessage)),
+                    minValue, maxValue);
             }
 
             return validationResult;

@@ -30,8 +30,8 @@ namespace OMS.ViewModels.Core.Attributes
 
 
 		/// <summary>
-		/// The limit is read from another property at validation time; the message is rebuilt on
-		/// each check to show the limit actually used.
+		/// The limit is read from another property at validation time; unless a message is given,
+		/// the message is rebuilt on each check to show the limit actually used.
 		/// </summary>
 		public StringLengthRuleAttribute(string oppositeMaxProperty, string errorMessage = null)
 
@@ -39,7 +39,9 @@ namespace OMS.ViewModels.Core.Attributes
 
 			OppositeMaxProperty = oppositeMaxProperty;
 
-			_canUpdateErrorMessage = true;
+			ErrorMessage = errorMessage;
+
+			_canUpdateErrorMessage = string.IsNullOrEmpty(errorMessage);
 
 		}
 

@@ -115,9 +115,19 @@ public class DetailedPanelViewModel<T>(IValidationManager validationManager, Vie
     /// <param name="param"></param>
     protected virtual void InitData(T param)
     {
+        // Coming back from the object overload, the default initialization stores the parameter
+        // as the model; otherwise a panel that overrides the object overload still gets it.
+        if (_initDataFromObject)
+        {
+            InitModel(param);
+            return;
+        }
+
         // Fire-and-forget through the object overload; exceptions from it are not observed here.
         InitData((object)param!).Forget();
     }
+
+    private bool _initDataFromObject;
 
     /// <summary>
     /// Routes untyped parameters to the typed overload; a param of another type throws
@@ -125,7 +135,16 @@ public class DetailedPanelViewModel<T>(IValidationManager validationManager, Vie
     /// </summary>
     protected override Task InitData(object param)
     {
-        InitData((T)param);
+        _initDataFromObject = true;
+        try
+        {
+            InitData((T)param);
+        }
+        finally
+        {
+            _initDataFromObject = false;
+        }
+
         return Task.CompletedTask;
     }
 }

@@ -244,7 +244,17 @@ public abstract class EditableListViewModel<TModel, TFilter, TEditViewModel> : V
         RefreshCounters();
 
         Wait(true);
-        var result = await Service.Search(Filter);
+        IEnumerable<TModel> result;
+        try
+        {
+            result = await Service.Search(Filter);
+        }
+        catch
+        {
+            Wait(false);
+            CanLoad = true;
+            throw;
+        }
 
         // Old items are unhooked before the replace so their change events no longer trigger
         // validation on this list.
@@ -284,8 +294,7 @@ public abstract class EditableListViewModel<TModel, TFilter, TEditViewModel> : V
 
         NoItems = Items.Count == 0;
 
-        // If Search throws, CanLoad stays false and further loads are skipped until it is set
-        // again.
+        // Further loads are allowed again once this one has completed.
         CanLoad = true;
     }
 

@@ -51,7 +51,7 @@ namespace OMS.ViewModels.Core.Base
                 var textValue = string.IsNullOrWhiteSpace(OverrideValue) ? EnumValue.GetEnumName() : OverrideValue;
                 if (string.IsNullOrWhiteSpace(textValue))
                     textValue = EnumValue.GetEnumDescription();
-                return string.Format(textValue, ValueArgs);
+                return string.Format(textValue, ValueArgs ?? new object[0]);
             }
         }
 

@@ -67,18 +67,22 @@ namespace OMS.ViewModels.Core.Base
             Skip = concat ? Items.Count : 0;
 
             Wait(true);
-            var data = await func();
-            // A fresh load swaps in a new collection (raising Items changed), while an append
-            // extends the existing one in place.
-            if (!concat)
-                Items = new ObservableRangeCollection<TModel>(data);
-            else
-                Items.AddRange(data);
-
-            // Not reset on failure: if func throws, CanLoad stays false and Wait stays on, so
-            // later loads are ignored.
-            CanLoad = true;
-            Wait(false);
+            try
+            {
+                var data = await func();
+                // A fresh load swaps in a new collection (raising Items changed), while an append
+                // extends the existing one in place.
+                if (!concat)
+                    Items = new ObservableRangeCollection<TModel>(data);
+                else
+                    Items.AddRange(data);
+            }
+            finally
+            {
+                // Reset even if func throws, so later loads are not ignored.
+                CanLoad = true;
+                Wait(false);
+            }
         }
 
         #endregion

@@ -210,7 +210,7 @@ namespace OMS.ViewModels.Core.Base
             // ends; a plain load or an append is just dropped.
             if (!CanLoad)
             {
-                RefreshSearch = isSearch;
+                RefreshSearch = RefreshSearch || isSearch;
                 return;
             }
 
@@ -292,7 +292,7 @@ namespace OMS.ViewModels.Core.Base
                 // locked or the indicator on.
                 Wait(false);
                 CanLoad = true;
-                Filter?.SetCounterCancellationToken(null);
+                Filter?.SetSearchCancellationToken(null);
             }
 
             // Replays the search queued while CanLoad was false, after the lock is released, so it

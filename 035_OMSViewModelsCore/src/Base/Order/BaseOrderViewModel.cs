@@ -189,9 +189,9 @@ public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
 
     public virtual void CheckAddNewEmptyOrderItem()
     {
-        // Last() throws on an empty collection, so OrderItems must already hold at least one row;
-        // a null last row counts as not blank and triggers a batch.
-        var lastItem = OrderItems.Last();
+        // An empty collection yields no last row; a missing or null last row counts as not blank
+        // and triggers a batch.
+        var lastItem = OrderItems.LastOrDefault();
 
         if (lastItem?.IsEmptyItem != true)
         {

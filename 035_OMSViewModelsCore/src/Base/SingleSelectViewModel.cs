@@ -80,9 +80,8 @@ namespace OMS.ViewModels.Core.Base
         {
             get
             {
-                // Unlike the other item models there is no null check on the reference, so reading
-                // this before the setter has run throws.
-                return _parentViewModel.Target;
+                // Reading this before the setter has run returns null.
+                return _parentViewModel?.Target;
             }
             set
             {

@@ -276,7 +276,7 @@ namespace OMS.ViewModels.Core.Base
         {
             // CanExecuteChanged is always suppressed in the base call and raised once below, so it
             // fires only once per change.
-            var isChanged = base.SetProperty(property, ref prop, value, skipPropertyRaise,
+            var isChanged = base.SetProperty(property, ref prop, value, true,
                 true); // Отключил вызов каскада CanExecuteChanged, так как новым способом он срабатывает при необходимости, но валится очень много ошибок, поэтому пришлось отключить
 
             PropertyInfo propertyInfo = property.ExtractProperty();
@@ -285,10 +285,9 @@ namespace OMS.ViewModels.Core.Base
             ValidationManager.Validate(propertyInfo, this);
             OnErrorChanged(propertyInfo.Name);
 
-            if (isChanged)
+            if (isChanged && !skipPropertyRaise)
             {
-                // This notifies again after the base call, so with skipPropertyRaise the property
-                // event is still sent here once the value is validated.
+                // The property event is sent here, once, after the value is validated.
                 RaisePropertyChanged(property);
             }
             
@@ -314,14 +313,14 @@ namespace OMS.ViewModels.Core.Base
         {
             // Same order as the other overload: validate on every call, then notify, then refresh
             // the commands only on a change.
-            var isChanged = base.SetProperty(firstExpression, secondExpression, obj, value, skipPropertyRaise,
+            var isChanged = base.SetProperty(firstExpression, secondExpression, obj, value, true,
                 true); // Отключил вызов каскада CanExecuteChanged, так как новым способом он срабатывает при необходимости, но валится очень много ошибок, поэтому пришлось отключить
 
             PropertyInfo property = firstExpression.ExtractProperty();
             ValidationManager.Validate(property, this);
             OnErrorChanged(property.Name);
 
-            if (isChanged)
+            if (isChanged && !skipPropertyRaise)
             {
                 RaisePropertyChanged(firstExpression);
             }

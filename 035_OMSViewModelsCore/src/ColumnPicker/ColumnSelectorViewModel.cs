@@ -188,7 +188,7 @@ namespace OMS.ViewModels.Core.ColumnPicker
 			// one, so Init sees no existing keys and adds every column again under the new table
 			// key.
 			var columns = _columns; // Keep default order
-			_columns = new ObservableRangeCollection<ColumnSelectorItemViewModel>();
+			Columns = new ObservableRangeCollection<ColumnSelectorItemViewModel>();
 			return Init(columns, tableKey);
 		}
 

@@ -391,7 +391,9 @@ public class AttachFilesListViewModel : DetailedPanelViewModel, IAttachFile
                 // file is released before the next one is opened.
                 await using var _ = model.File;
                 
+                fileModel.Date = DateTime.UtcNow;
                 fileModel.Id = await _fileStorageService.Save(model).ShowLoading(Wait);
+                fileModel.Date = DateTime.Now;
             }
         }
     }
@@ -590,7 +592,7 @@ public class AttachFilesListViewModel : DetailedPanelViewModel, IAttachFile
         // Trim removes the trailing space when there is no current user, giving for example "Scan
         // 2024-01-05-03_20_11.pdf".
         var fileName =
-            $"Scan {DateTime.Now:yyyy-MM-dd-hh_mm_ss} {_securityManager.CurrentUser?.FullName}".Trim() + ".pdf";
+            $"Scan {DateTime.Now:yyyy-MM-dd-HH_mm_ss} {_securityManager.CurrentUser?.FullName}".Trim() + ".pdf";
 
         // The scanned file stays open until the upload and attach steps finish.
         await using var file = new FileStream(path, FileMode.Open);
@@ -634,6 +636,7 @@ public class AttachFilesListViewModel : DetailedPanelViewModel, IAttachFile
         vm.ParentViewModel = this;
         vm.Model = fileInfo;
         AttachFiles.Add(vm);
+        FilesCount++;
         RaiseTabCounts();
         if (vm.Model.SourceId.HasValue && vm.Model.SourceType == StorageSourceType.MedicalHistoryDocument)
             Messenger.Send(EventMessageTypes.FileUploadedToMedicalRecord, fileInfo);

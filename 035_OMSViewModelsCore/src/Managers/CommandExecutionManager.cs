@@ -50,12 +50,12 @@ namespace OMS.ViewModels.Core.Managers
         /// </summary>
         public bool CheckCommandCanExecute(string commandTag)
         {
-            if (!_commands.ContainsKey(commandTag))
+            if (!_commands.TryGetValue(commandTag, out bool running))
             {
                 return true;
             }
 
-            return !_commands[commandTag];
+            return !running;
         }
 
         /// <summary>

@@ -1190,6 +1190,7 @@ public class NavigationManager
         var child = panel?.Content;
         if (!(child is IBaseChildControl control))
         {
+            RemoveClosingPanel(panel);
             return;
         }
 
@@ -1242,6 +1243,7 @@ public class NavigationManager
         control.CloseWindowCommand = null;
         control.AfterCloseAction();
         control.Dispose();
+        RemoveClosingPanel(panel);
     }
 
     /// <summary>

@@ -97,7 +97,18 @@ namespace OMS.ViewModels.Core.OrderAllocation
         public decimal ActionQty
         {
             get => _actionQty;
-            set => SetProperty(() => ActionQty, ref _actionQty, value);
+            set
+            {
+                if (SetProperty(() => ActionQty, ref _actionQty, value))
+                {
+                    RaisePropertyChanged(() => ActionItemAmount);
+                    RaisePropertyChanged(() => SoAmount);
+                    RaisePropertyChanged(() => SoNetMargin);
+                    RaisePropertyChanged(() => TotalActionQty);
+                    RaisePropertyChanged(() => QtyToAllocate);
+                    RaisePropertyChanged(() => RemainingQty);
+                }
+            }
         }
 
         public decimal? ActionItemCost
@@ -108,7 +119,7 @@ namespace OMS.ViewModels.Core.OrderAllocation
                 if (SetProperty(() => ActionItemCost, ref _actionItemCost, value))
                 {
                     // ActionItemAmount and SoNetMargin are computed, so they must be raised here.
-                    // A change to ActionQty alone does not refresh them.
+                    // The ActionQty setter raises them as well.
                     RaisePropertyChanged(() => ActionItemAmount);
                     RaisePropertyChanged(() => SoNetMargin);
                 }
@@ -344,7 +355,7 @@ namespace OMS.ViewModels.Core.OrderAllocation
 
             // Only rows linked to a sale order item take part in the average, and rows without a
             // rate are excluded. The average is unweighted by quantity: rates 10 and 20 give 15.
-            var items = Items.Where(x => x.Model.SaleOrderItemId != null).ToList();
+            var items = Items.Where(x => x.Model.SaleOrderItemId != null && x.Model.SaleOrderItemRate != null).ToList();
             if (items.Count == 0)
             {
                 return;
@@ -504,12 +515,12 @@ namespace OMS.ViewModels.Core.OrderAllocation
                             .Sum(x => x.Qty)
                         : (decimal?)null;
                     var isToStockLocation = item == ToStockLocation;
-                    // A reservation is assigned in full and takes priority over the row's
-                    // RemainingQty.
+                    // A reservation is assigned up to the quantity left and takes priority over
+                    // the row's RemainingQty.
                     if (!isToStockLocation && reservedQty != null)
                     {
-                        item.ActionQty = reservedQty;
-                        qty1 -= reservedQty.Value;
+                        item.ActionQty = Math.Min(reservedQty.Value, qty1);
+                        qty1 -= item.ActionQty.Value;
                     }
                     else if (item.RemainingQty >= qty1 || isToStockLocation)
                     {

@@ -60,10 +60,14 @@ public class OrderAllocationInfoItemViewModel : EditViewModel<OrderAllocationInf
             {
                 // Every sibling row is revalidated because the sum rule on each row depends on the
                 // group total, which this change just altered.
-                foreach (var item in ParentViewModel.Items)
+                var parentViewModel = ParentViewModel;
+                if (parentViewModel != null)
                 {
-                    item.Validate();
-                    item.RaisePropertiesChanged();
+                    foreach (var item in parentViewModel.Items)
+                    {
+                        item.Validate();
+                        item.RaisePropertiesChanged();
+                    }
                 }
 
                 ParentViewModel?.RaisePropertyChanged(() => ParentViewModel.QtyToAllocate, false, true);

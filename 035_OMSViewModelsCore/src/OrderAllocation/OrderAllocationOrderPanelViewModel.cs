@@ -116,7 +116,7 @@ namespace OMS.ViewModels.Core.OrderAllocation
             {
                 if (SetProperty(() => SearchQuery, ref _searchQuery, value))
                 {
-                    ItemsView.Refresh();
+                    ItemsView?.Refresh();
                 }
             }
         }
@@ -190,6 +190,11 @@ namespace OMS.ViewModels.Core.OrderAllocation
 
         private async Task Refresh()
         {
+            if (Parameter == null)
+            {
+                return;
+            }
+
             Wait(true);
             try
             {

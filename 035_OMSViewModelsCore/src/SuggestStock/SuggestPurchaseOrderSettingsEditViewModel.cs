@@ -154,7 +154,10 @@ namespace OMS.ViewModels.Core.SuggestStock
                     var sel = SelectedWarehousesTo
                         ?.FirstOrDefault(c => c.Id == value.Id);
                     if (sel != null)
+                    {
                         SelectedWarehousesTo.Remove(sel);
+                        Model.SelectedLocationsTo = SelectedWarehousesTo.ToArray();
+                    }
 
                     var wtoSel = Warehouses
                         ?.FirstOrDefault(c => c.Id == value.Id);
@@ -171,9 +174,9 @@ namespace OMS.ViewModels.Core.SuggestStock
         /// </summary>
         private IList<CustomDateRangePreset> _forecastDateRangePresets = new List<CustomDateRangePreset>
         {
-            new CustomDateRangePreset(0, (int)(DateTime.Now.AddMonths(1) - DateTime.Now).TotalDays, "Next month"),
-            new CustomDateRangePreset(0, (int)(DateTime.Now.AddMonths(2) - DateTime.Now).TotalDays, "Next 2 month"),
-            new CustomDateRangePreset(0, (int)(DateTime.Now.AddMonths(3) - DateTime.Now).TotalDays, "Next 3 month")
+            new CustomDateRangePreset(0, (int)Math.Round((DateTime.Now.AddMonths(1) - DateTime.Now).TotalDays), "Next month"),
+            new CustomDateRangePreset(0, (int)Math.Round((DateTime.Now.AddMonths(2) - DateTime.Now).TotalDays), "Next 2 month"),
+            new CustomDateRangePreset(0, (int)Math.Round((DateTime.Now.AddMonths(3) - DateTime.Now).TotalDays), "Next 3 month")
         };
 
         public IList<CustomDateRangePreset> ForecastDateRangePresets
@@ -332,7 +335,9 @@ namespace OMS.ViewModels.Core.SuggestStock
         {
             // ParentViewModel is read through a weak reference and may be null here if the
             // requesting screen is gone or was never assigned.
-            await ParentViewModel.Apply(Model);
+            var parent = ParentViewModel;
+            if (parent != null)
+                await parent.Apply(Model);
         }
 
         protected override void Cancel(BaseChildControl window)
@@ -426,6 +431,8 @@ namespace OMS.ViewModels.Core.SuggestStock
             {
                 var vendor = await _vendorService.LoadById(selectedModel.Id.Value);
                 vendor.PaymentTerm = vendor.PaymentTerm;
+                if (Vendors == null)
+                    Vendors = new ObservableRangeCollection<VendorListDto>();
                 (Vendors).Insert(0, vendor);
                 SelectedVendor = vendor;
             }

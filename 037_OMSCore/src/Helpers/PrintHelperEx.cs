@@ -44,9 +44,9 @@ public static class PrintHelperEx
                 }
                 return report.PrintAsync(selectedPrinter);
             }
-        catch
+        catch (Exception ex)
         {
-            return Task.CompletedTask;
+            return Task.FromException(ex);
         }
     }
 

@@ -119,7 +119,7 @@ public class WebPortalNavigationHelper(IAppConfig appConfig)
     {
         Process.Start(new ProcessStartInfo
         {
-            FileName = appConfig.BaseWebPortalUrl + $"/commerce/listings?listingId={channelId}&sku={Uri.EscapeDataString(sku ?? string.Empty)}",
+            FileName = appConfig.BaseWebPortalUrl + $"commerce/listings?listingId={channelId}&sku={Uri.EscapeDataString(sku ?? string.Empty)}",
             UseShellExecute = true
         });
     }

@@ -225,10 +225,10 @@ public class SaleOrderActionManagerInitializer : ISaleOrderActionManagerInitiali
     private List<KeyValuePair<int, string>> InitCloseOrder(IEnumerable<ConnectedObjectDto> connectedObjects,
         SaleOrderStatus orderStatus)
     {
-        // Only ship orders that are Shipped, Canceled or Completed count. A ship order in any
-        // other status does not make the close offer choices.
+        // Only ship orders that are not Shipped, Canceled or Completed count. A ship order in one
+        // of those statuses does not make the close offer choices.
         bool isShipOrderRelated = connectedObjects.Count(x => x.Type == BusinessObjectType.ShipOrder
-                                                              && (x.ObjectStatus == (int)ShipOrderStatus.Shipped ||
+                                                              && !(x.ObjectStatus == (int)ShipOrderStatus.Shipped ||
                                                                   x.ObjectStatus == (int)ShipOrderStatus.Canceled ||
                                                                   x.ObjectStatus == (int)ShipOrderStatus.Completed)) > 0;
         bool isInvoiceForQuoteRelated =

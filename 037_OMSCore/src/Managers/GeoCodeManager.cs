@@ -32,7 +32,7 @@ namespace OMS.Core.Managers
         private const string Country = "country";
         private const string PostalCode = "postal_code";
         private const string Route = "route";
-        private const string StreetAddress = "street-address";
+        private const string StreetAddress = "street_address";
         private const string StreetNumber = "street_number";
         /// <summary>
         /// This query limits the match to US postal codes.

@@ -58,6 +58,7 @@ namespace OMS.Core.Offline
         /// </summary>
         public async Task<bool> Sync()
         {
+            _activeTaskCancellationToken = null;
             var factoryResult = _repositoryFactory.CreateInstance<ITransactionProvider, ISyncLogRepository>();
             using (factoryResult)
             {

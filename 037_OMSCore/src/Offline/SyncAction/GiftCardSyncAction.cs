@@ -76,6 +76,7 @@ public class GiftCardSyncAction : SyncAction<GiftCardEntity, GiftCardDto>
     {
         var loaded = 0;
         var skip = 0;
+        var processed = 0;
         // Counted once before the loop, so the progress total stays fixed even as rows gain remote
         // ids.
         var rowsCount = await _giftCardRepository.Count(new NameFilter());
@@ -84,8 +85,8 @@ public class GiftCardSyncAction : SyncAction<GiftCardEntity, GiftCardDto>
             if (cts.IsCancellationRequested)
                 return false;
 
-            // Skip grows by each page size, so the repository is expected to keep returning the
-            // same ordering between pages.
+            // Skip grows by the rows of each page still left without a remote id, so the repository
+            // is expected to keep returning the same ordering between pages.
             var models = await _giftCardRepository.LoadNew(skip, (int)Take);
             if (models.Count == 0)
                 break;
@@ -116,6 +117,7 @@ public class GiftCardSyncAction : SyncAction<GiftCardEntity, GiftCardDto>
                 }).ToArray();
 
             var result = await _giftCardService.Save(data);
+            var uploaded = 0;
             foreach (var dto in result)
             {
                 // Rows with no matching result keep no remote id and are simply left as they are.
@@ -124,18 +126,19 @@ public class GiftCardSyncAction : SyncAction<GiftCardEntity, GiftCardDto>
                 {
                     item.RemoteId = dto.Model.GiftCard.Id;
                     await _giftCardRepository.SaveInTransaction(item);
+                    uploaded++;
                 }
             }
 
             // The loop ends when a page comes back empty; a short page still loops once more.
             loaded = models.Count;
-            // Example: pages of 1000 and 250 give skip values 1000 and 1250, and the third call
-            // returns nothing.
-            skip += models.Count;
+            // Uploaded rows leave the set of new rows, so only the rows left behind are skipped.
+            skip += models.Count - uploaded;
+            processed += models.Count;
 
             OnUpdateSyncStatus(new SyncActionStatusModel
             {
-                Count = skip,
+                Count = processed,
                 RowsCount = rowsCount,
                 OfflineType = OfflineEntity,
                 Completed = false,
@@ -144,9 +147,7 @@ public class GiftCardSyncAction : SyncAction<GiftCardEntity, GiftCardDto>
 
         // Pulled after the upload so cards just sent already have remote ids and match their
         // server copies.
-        await base.Sync(lastSyncDate, cts);
-
-        return true;
+        return await base.Sync(lastSyncDate, cts);
     }
 
     public override Task<bool> ClearDb()

@@ -83,8 +83,8 @@ public class ItemBarcodeSyncAction : SyncAction<ItemBarcodeEntity, ItemBarcodeDt
         existingEntity.RemoteId = model.Id;
         existingEntity.Name = model.Barcode;
         existingEntity.Barcode = model.Barcode;
-        // Throws if ItemId is null, so a barcode with no item fails the mapping.
-        existingEntity.ItemId = model.ItemId!.Value;
+        // A barcode with no item id is stored with no item (0), as the server now has it.
+        existingEntity.ItemId = model.ItemId ?? 0;
         existingEntity.SetJson(model);
 
         return existingEntity;

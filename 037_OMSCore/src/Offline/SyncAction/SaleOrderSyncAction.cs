@@ -59,6 +59,7 @@ namespace OMS.Core.Offline.SyncAction
 			await DeleteOldEntities();
 
 			var i = 0;
+			var skip = 0;
 			var rowsCount = await _saleOrderRepository.GetCount(new OfflineSaleOrderFilter
 			{
 				IsSynced = false,
@@ -75,7 +76,7 @@ namespace OMS.Core.Offline.SyncAction
 				var entities = await _saleOrderRepository.Search(new OfflineSaleOrderFilter
 				{
 					IsSynced = false,
-					Skip = i,
+					Skip = skip,
 					Take = Take,
 				});
 
@@ -221,6 +222,7 @@ namespace OMS.Core.Offline.SyncAction
 				// Only orders that saved successfully are written back as synced.
 				await SaveSyncedEntities(syncedEntities);
 				i += entities.Count;
+				skip += entities.Count - syncedEntities.Count;
 				OnUpdateSyncStatus(new SyncActionStatusModel
 				{
 					Count = i,

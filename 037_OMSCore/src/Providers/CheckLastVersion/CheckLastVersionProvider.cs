@@ -73,8 +73,6 @@ namespace OMS.Core.Providers.CheckLastVersion
 
             _timer.Elapsed -= OnTimerElapsed;
             _timer.Enabled = false;
-
-            CheckState();
         }
 
         private void OnTimerElapsed(object sender, ElapsedEventArgs elapsedEventArgs)

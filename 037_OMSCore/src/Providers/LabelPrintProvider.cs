@@ -355,6 +355,15 @@ public class LabelPrintProvider
         // each label keeps its own page numbering.
         reportMerge.ModifyDocument(x => { x.AddPages(reports.SelectMany(r => r.Pages)); });
         await PrintHelperEx.PrintReportAsync(reportMerge, null, selectedPrinter);
+        // Without a printer the preview is still showing these pages when the call returns.
+        if (!string.IsNullOrEmpty(selectedPrinter))
+        {
+            reportMerge.Dispose();
+            foreach (var r in reports)
+            {
+                r.Dispose();
+            }
+        }
     }
 
     public async Task PrintItemReceiptCaseLabel(ItemReceiptCaseLabelSize? caseLabelSize, List<ItemReceiptCaseDataSource> dataSources, string selectedPrinter)

@@ -28,8 +28,8 @@ public static class ShipOrderSchedulingBucketPresentation
         {
             ShipOrderSchedulingBucket.Late => 0,
             ShipOrderSchedulingBucket.Today => 1,
-            ShipOrderSchedulingBucket.ThisWeek => 2,
-            ShipOrderSchedulingBucket.Tomorrow => 3,
+            ShipOrderSchedulingBucket.Tomorrow => 2,
+            ShipOrderSchedulingBucket.ThisWeek => 3,
             ShipOrderSchedulingBucket.NextWeek => 4,
             ShipOrderSchedulingBucket.Future => 5,
             _ => 99

@@ -160,7 +160,7 @@ namespace OMS.Domain.Mappers.Orders
             {
                 UniqueNumber = model.InternalUniqueId,
                 Id = model.Id,
-                ItemName = model.Item.Name,
+                ItemName = model.Item?.Name,
                 Description = model.Descriptions?.FirstOrDefault(c => c.ShowAsDefault)?.Text,
                 Qty = model.Qty,
                 Rate = model.ItemCost,

@@ -154,10 +154,9 @@ namespace OMS.Domain.Models.Bill
             // Open user task counts belong to the stored source line, so the copy starts at zero.
             copyBillItem.OpenUserTasksCount = 0;
 
-            // The serialized value was already restored, but this explicitly keeps the source's
-            // InternalUniqueId after the constructor generated a new one. Copy and source can
-            // therefore be matched up, and the value is not unique across them.
-            copyBillItem.InternalUniqueId = this.InternalUniqueId;
+            // Deserialization restored the source's InternalUniqueId, so the copy gets a fresh one
+            // and stays distinguishable from the source on the same bill.
+            copyBillItem.InternalUniqueId = Guid.NewGuid();
 
             // Clearing note, tag and description Ids makes them save as new child records instead
             // of pointing at the source's. Null entries are skipped.

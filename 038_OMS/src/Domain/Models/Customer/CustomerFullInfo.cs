@@ -151,7 +151,9 @@ namespace OMS.Domain.Models.Customer
             ExcludeFromReportsAndDashboard = ExcludeFromReportsAndDashboard,
             ViewParentInTheBillToBlock = ViewParentInTheBillToBlock,
             Notes = Notes,
-            RequiredCustomerNote = RequiredCustomerNote
+            RequiredCustomerNote = RequiredCustomerNote,
+            RequireCustomerPo = RequireCustomerPo,
+            RequireCustomerPoForOpenOrders = RequireCustomerPoForOpenOrders
         };
 
         #region ContactCards

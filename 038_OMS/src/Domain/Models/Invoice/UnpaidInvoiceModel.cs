@@ -28,18 +28,21 @@ namespace OMS.Domain.Models.Invoice
         {
             get
             {
-                // With no linked documents the last cached value is returned, so a document cached
-                // earlier stays visible after the list is cleared or set to null.
+                // With no linked documents the cached value is cleared and null is returned.
                 if (!HasLinkedDocuments)
                 {
+                    _singleLinkedDocument = null;
                     return _singleLinkedDocument;
                 }
 
-                // With two or more documents the cache is not reset, so a value from an earlier
-                // one-document state is still returned.
+                // With two or more documents the cache is reset to null.
                 if (LinkedDocumentsCount == 1)
                 {
                     _singleLinkedDocument = LinkedDocuments.FirstOrDefault();
+                }
+                else
+                {
+                    _singleLinkedDocument = null;
                 }
 
                 return _singleLinkedDocument;

@@ -37,8 +37,8 @@ public class ItemReceiptItemModel : IdModel, IOrderNoteSource, IOrderDescription
     /// </summary>
     public ItemReceiptItemModel()
     {
-        // This identifier tells apart lines that have no database Id yet. Copy keeps the source
-        // value because it copies through JSON.
+        // This identifier tells apart lines that have no database Id yet. Copy assigns a new
+        // value to the copy.
         UniqueIdentifier = Guid.NewGuid();
         LinkedScanLogIds = new List<long>();
     }
@@ -364,6 +364,7 @@ public class ItemReceiptItemModel : IdModel, IOrderNoteSource, IOrderDescription
         // Ids of nested notes, tags and descriptions are cleared too. Null entries in those lists
         // are skipped.
         newItem.Id = null;
+        newItem.UniqueIdentifier = Guid.NewGuid();
         if (newItem.Notes != null)
         {
             foreach (var note in newItem.Notes)
@@ -407,6 +408,7 @@ public class ItemReceiptItemModel : IdModel, IOrderNoteSource, IOrderDescription
                 // ids.
                 childItem.GroupId = null;
                 childItem.Id = null;
+                childItem.UniqueIdentifier = Guid.NewGuid();
             }
         }
         

@@ -36,6 +36,7 @@ namespace OMS.Domain.Models.Note
             CreateDate = copy.CreateDate;
             CreatedByName = copy.CreatedByName;
             NeedAddToVendor = copy.NeedAddToVendor;
+            InternalId = Guid.NewGuid();
         }
 
         /// <summary>

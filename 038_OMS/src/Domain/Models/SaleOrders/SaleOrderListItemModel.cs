@@ -437,9 +437,10 @@ namespace OMS.Domain.Models.SaleOrders
             }
             set
             {
-                // No change notification is raised here, unlike TagName and TagColor. A new
-                // highlight color shows only when the view reads the property again.
+                // A change notification is raised here, as for TagName and TagColor, so a new
+                // highlight color shows in the bound view.
                 _tagHighlightColor = value;
+                OnPropertyChanged(nameof(TagHighlightColor));
             }
         }
 

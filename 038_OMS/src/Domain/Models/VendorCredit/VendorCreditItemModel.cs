@@ -164,6 +164,7 @@ public class VendorCreditItemModel : IdModel, IOrderNoteSource, IOrderDescriptio
         // Clears ids so the copy is stored as a new record instead of overwriting the source.
         // Nested notes, descriptions and tags get the same treatment below.
         copy.Id = null;
+        copy.InternalUniqueId = Guid.NewGuid();
 
         if (copy.Notes != null)
         {

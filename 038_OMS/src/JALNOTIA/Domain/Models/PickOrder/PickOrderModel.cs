@@ -81,7 +81,7 @@ namespace OMS.Domain.Models.PickOrder
 
         public decimal TotalCBM { get; set; }
         
-        public ObservableCollection<UserListItemDto> PickUsers { get; set; }
+        public ObservableCollection<UserListItemDto> PickUsers { get; set; } = new ObservableCollection<UserListItemDto>();
         
         public OrderCustomDataInfoModel CustomDataInfoModel { get; set; }
 

@@ -187,6 +187,18 @@ public class RemoteServiceTests : IDisposable
     }
 
     [Fact]
+    public async Task Written_orders_ask_the_server_to_leave_out_in_review_and_proforma_invoices()
+    {
+        _http.RespondWith("{\"List\":[]}");
+
+        await new DashboardService(Client()).LoadWrittenOrders(5, null, true, false, excludeInReview: true, excludeProforma: true);
+
+        var query = Assert.Single(_http.CallLog).Request.Url.QueryParams;
+        Assert.Equal("true", query.FirstOrDefault("excludeInReview")?.ToString(), ignoreCase: true);
+        Assert.Equal("true", query.FirstOrDefault("excludeProforma")?.ToString(), ignoreCase: true);
+    }
+
+    [Fact]
     public async Task Bad_request_reaches_the_caller_as_BadRequest_with_the_server_message_and_errors()
     {
         _http.RespondWith("{\"Message\":\"Name is taken\",\"Errors\":{\"ContractLockBlocked\":\"locked\"}}", 400);

@@ -10,14 +10,22 @@ using OMS.Core.Base.Helpers;
 using OMS.Core.Base.Offline;
 using OMS.Core.Base.Security;
 using OMS.Domain.Enums;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.Payment;
 using OMS.Domain.Models.Storage;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Storage;
 using OMS.Models.Shared.WorkOrder;
+using OMS.Remote.Mappers;
+using OMS.Remote.Mappers.CustomerCredit;
+using OMS.Remote.Mappers.SaleOrder;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Invoice;
 using OMS.Remote.Services.Orders.Bill;
 using OMS.Remote.Services.Orders.ShipOrder;
 using OMS.Remote.Services.Orders.WorkOrder;
@@ -196,6 +204,34 @@ public class RemoteServiceTests : IDisposable
         var query = Assert.Single(_http.CallLog).Request.Url.QueryParams;
         Assert.Equal("true", query.FirstOrDefault("excludeInReview")?.ToString(), ignoreCase: true);
         Assert.Equal("true", query.FirstOrDefault("excludeProforma")?.ToString(), ignoreCase: true);
+    }
+
+    [Fact]
+    public async Task Saving_an_invoice_whose_payment_only_writes_off_sends_the_write_off()
+    {
+        _http.RespondWith("{\"Model\":15}");
+        var paymentMapper = new PaymentMapper(new CustomerCreditMapper(new OrderNoteMapper()));
+        var invoiceMapper = new InvoiceMapper(new OrderNoteMapper(), paymentMapper, new OrderTagMapper(), new SaleOrderItemMapper(new OrderNoteMapper(), new OrderTagMapper()));
+        var invoice = new InvoiceModel
+        {
+            Customer = new CustomerShortDto { Id = 3 },
+            InvoiceDate = new DateTime(2024, 3, 1),
+            OrderItems = new List<InvoiceItemModel>(),
+            Expenses = new List<InvoiceItemModel>(),
+            Payment = new ReceivePaymentModel
+            {
+                Transactions = new List<ReceivePaymentTransactionModel>(),
+                WriteOffAmount = 5m,
+                WriteOffChartOfAccount = new ChartOfAccountShortInfoDto { Id = 8 }
+            }
+        };
+
+        var id = await new InvoiceService(invoiceMapper, Client(), null!, paymentMapper, new OrderNoteMapper()).Save(invoice, "closing", false);
+
+        Assert.Equal(15, id);
+        var amount = Assert.Single(JObject.Parse(Assert.Single(_http.CallLog).RequestBody)["Payment"]["Amounts"]);
+        Assert.Equal(5m, (decimal)amount["WriteOffAmount"]);
+        Assert.Equal(8, (long)amount["WriteOffChartOfAccount"]["Id"]);
     }
 
     [Fact]

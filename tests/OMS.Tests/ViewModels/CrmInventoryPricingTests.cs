@@ -25,6 +25,14 @@ public class CrmInventoryPricingTests
     }
 
     [Fact]
+    public void NetPercent_OfAReturnedQuantityIsTheUnitPricesMargin()
+    {
+        var item = new CRMInventoryItemDto { SuggestedPrice = 10m, Cost = 8m, SuggestedQty = -2m };
+
+        Assert.Equal(20m, item.NetPercent);
+    }
+
+    [Fact]
     public void BulkPricing_CancelClearsTheEnteredPercent()
     {
         var panel = LaidViewModels.Lay<BulkPricingDetailedPanelViewModel>();

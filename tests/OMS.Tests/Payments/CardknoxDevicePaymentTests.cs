@@ -68,4 +68,38 @@ public class CardknoxDevicePaymentTests
         Assert.Equal(MerchantTransactionStatus.Aborted, log.TransactionStatus);
         Assert.Contains("Lane 1", log.ResponseJson);
     }
+
+    [Fact]
+    public async Task Pay_without_the_terminal_window_returns_the_terminals_outcome_when_the_device_log_is_not_saved()
+    {
+        XCoreLibsFolder.BesideTests();
+        FlurlHttp.Clients.UseNewtonsoft();
+        using var http = new HttpTest();
+        var merchant = new MerchantSettingModel
+        {
+            Name = "Cardknox",
+            ProviderType = PaymentProviderType.Cardknox,
+            SettingsModelJson = JsonConvert.SerializeObject(new[]
+            {
+                new CardknoxApiAccessSettings { Id = "lane", Key = "key", Version = "5.0.0", SoftwareName = "OMS", SoftwareVersion = "1.0" }
+            }),
+            AdditionalSettingModelJson = JsonConvert.SerializeObject(new CardknoxAdditionalSettings { DoNotUseTerminalWindow = true }),
+        };
+        http.ForCallsTo("*/MerchantSettings/LoadByProviderType*").RespondWith(JsonConvert.SerializeObject(new { Model = merchant }));
+        http.ForCallsTo("*/MerchantPayment/SaveDeviceLog").RespondWith(status: 500);
+
+        var settings = new MerchantSettingsService(RemoteServiceTests.Client("Payments"), new RemoteServiceTests.Online(), null);
+        var payments = new MerchantPaymentService(RemoteServiceTests.Client("Payments"), new RemoteServiceTests.Online(), null);
+        var manager = new DevicePaymentManager(settings, new CardknoxDevicePaymentService(new LoggerFactory("Payments"), payments, settings), null);
+
+        var result = await manager.Pay(
+            new MerchantPaymentSaveModel { ProviderType = PaymentProviderType.Cardknox, AccessSettingId = "lane", Amount = 25.40m, CustomerId = 7, WarehouseId = 2 },
+            new TerminalSetting { ConnectionType = TerminalConnectionType.IP, DeviceName = "Lane 1", IP = "127.0.0.1", Port = "10009" });
+
+        Assert.Single(http.CallLog, c => c.Request.Url.Path.EndsWith("/SaveDeviceLog"));
+        Assert.Null(result.OriginalException);
+        Assert.Contains("'Lane 1' at 127.0.0.1:10009", result.ExternalMessage);
+        Assert.Equal(MerchantTransactionStatus.Aborted, result.TransactionStatus);
+        Assert.Equal(25.40m, result.Amount);
+    }
 }

@@ -30,6 +30,23 @@ public class OrderImportTests
         Assert.Empty(store.Orders(store.AddAccount(Marketplace.Amazon, "Other").Id));
     }
 
+    [Fact]
+    public void AnExportWithItsOrderItemIdColumnFirstKeepsTheLinesOfOneOrderTogether()
+    {
+        using var workspace = new DesktopWorkspace();
+        Directory.CreateDirectory(workspace.Folder);
+        var report = workspace.File("orders.csv");
+        File.WriteAllText(report,
+            "Order Item ID,Order ID,SKU,Quantity\r\n" +
+            "L1,1001,TEE,1\r\n" +
+            "L2,1001,MUG,2\r\n");
+
+        var table = OrderImport.Read(report);
+        var lines = OrderImport.ConvertRows(table, OrderImport.Guess(table.Headers));
+
+        Assert.Equal(new[] { ("1001", "L1"), ("1001", "L2") }, lines.Select(l => (l.OrderId, l.LineId)));
+    }
+
     [Theory]
     [InlineData("Order ID,SKU,Quantity\n1001,TEE,two\n", "Row 2")]
     [InlineData("Order ID,SKU,Quantity\n1001,TEE,1\n1001,TEE,3\n", "duplicate")]

@@ -17,6 +17,8 @@ public class ValidationRuleTests
         public bool CheckQty { get; set; } = true;
 
         public double CreditLimit { get; set; } = 500;
+
+        public decimal? AvailableQty { get; set; }
     }
 
     [Theory]
@@ -62,5 +64,25 @@ public class ValidationRuleTests
 
         Assert.Equal(ValidationResult.Successful, rule.Validate(form, 499m));
         Assert.Equal(ValidationResult.Fail, rule.Validate(form, 501m));
+    }
+
+    [Fact]
+    public void NumericRange_LeavesTheMaximumOpenWhileTheOppositePropertyIsEmpty()
+    {
+        var rule = new NumericRangeRuleAttribute { MinValue = 0, MaxValueOppositeProperty = nameof(OrderForm.AvailableQty), ErrorMessagePattern = "{0}..{1}" };
+
+        Assert.Equal(ValidationResult.Successful, rule.Validate(new OrderForm(), 5m));
+        Assert.Equal(ValidationResult.Fail, rule.Validate(new OrderForm(), -1m));
+        Assert.Equal(ValidationResult.Fail, rule.Validate(new OrderForm { AvailableQty = 3 }, 5m));
+    }
+
+    [Fact]
+    public void NumericRange_MessageNamesTheBoundsOfTheLatestFailure()
+    {
+        var rule = new NumericRangeRuleAttribute { MinValue = 0, MaxValueOppositeProperty = nameof(OrderForm.CreditLimit), ErrorMessage = "From {0} to {1}" };
+
+        Assert.Equal(ValidationResult.Fail, rule.Validate(new OrderForm { CreditLimit = 500 }, 501m));
+        Assert.Equal(ValidationResult.Fail, rule.Validate(new OrderForm { CreditLimit = 300 }, 301m));
+        Assert.Equal("From 0 to 300", rule.ErrorMessage);
     }
 }

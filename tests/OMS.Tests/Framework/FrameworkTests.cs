@@ -27,6 +27,19 @@ namespace OMS.Tests.Framework
         }
 
         /// <summary>
+        /// A radio list item of part 035 picked before a list took it as its own is selected without reporting to a list.
+        /// </summary>
+        [Fact]
+        public void SingleSelectViewModel_selects_without_a_parent_list()
+        {
+            var item = new SingleSelectViewModel<DayOfWeek> { Value = DayOfWeek.Monday };
+
+            item.Selected = true;
+
+            Assert.True(item.Selected);
+        }
+
+        /// <summary>
         /// A command with a can-execute also follows CommandManager.RequerySuggested (WPF does not load here, so its IL is read),
         /// so a button follows inputs whose setters raise nothing; a button that lets go of it lets go of the requery too.
         /// </summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OMS.Domain.Mappers.Orders;
 using OMS.Domain.Models.Bill;
+using OMS.Domain.Models.CustomerCredit;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.PurchaseOrders.Comparer;
@@ -129,6 +130,21 @@ public class OrderCurrencyItemMapperTests
         Assert.Equal(330m, header.Rate);
         Assert.Equal(new[] { "Chair", "Table", "Broken" }, header.ChildItems.Select(c => c.ItemName));
         Assert.All(header.ChildItems, c => Assert.True(c.IsGroupChild));
+    }
+
+    [Fact]
+    public void Customer_credit_line_without_an_item_is_mapped_with_no_item_name()
+    {
+        var lines = new List<CustomerCreditItemModel>
+        {
+            new() { Item = new SellingItemModel { Name = "Chair" }, Qty = 1, ItemCost = 50, Amount = 50 },
+            new() { Qty = 1, ItemCost = 20, Amount = 20 }
+        };
+
+        var mapped = new OrderCurrencyItemMapper().Map(lines);
+
+        Assert.Equal(new[] { "Chair", null }, mapped.Select(x => x.ItemName));
+        Assert.Equal(20m, mapped[1].Amount);
     }
 }
 

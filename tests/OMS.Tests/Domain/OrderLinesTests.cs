@@ -151,7 +151,7 @@ public class OrderCurrencyItemMapperTests
 public class BillItemCopyTests
 {
     [Fact]
-    public void Copy_is_an_unsaved_line_that_keeps_the_source_identity()
+    public void Copy_is_an_unsaved_line_with_its_own_identity()
     {
         var source = new BillItemModel
         {
@@ -168,7 +168,7 @@ public class BillItemCopyTests
         Assert.Equal(3m, copy.Qty);
         Assert.Equal(0, copy.OpenUserTasksCount);
         Assert.Empty(copy.PurchaseOrders);
-        Assert.Equal(source.InternalUniqueId, copy.InternalUniqueId);
+        Assert.NotEqual(source.InternalUniqueId, copy.InternalUniqueId);
         var child = Assert.Single(copy.ChildItems);
         Assert.Null(child.Id);
         Assert.Null(child.GroupId);

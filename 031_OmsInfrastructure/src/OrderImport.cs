@@ -61,8 +61,8 @@ public static class OrderImport
     public static ColumnMapping Guess(string[] headers)
     {
         // Headers match after normalizing, so "Order ID" and "order-id" both become "orderid". The
-        // earliest listed alias that matches a header wins, and no match gives -1. "orderitemid" is listed for both OrderId and
-        // LineId.
+        // earliest listed alias that matches a header wins, and no match gives -1. "orderitemid"
+        // is listed for both OrderId and LineId.
         static int F(string[] headers,params string[] aliases)=>aliases.Select(a=>Array.FindIndex(headers,h=>Normalize(h)==a)).Where(i=>i>=0).DefaultIfEmpty(-1).First();
         return new(F(headers,"orderid","amazonorderid","suborderid","orderitemid","suborderno"),F(headers,"sku","sellersku","suppliersku","skuid","sellerSKU".ToLowerInvariant()),F(headers,"quantity","qty","quantitypurchased","itemquantity"),F(headers,"courier","courierpartner","logisticspartner","shippingprovider"),F(headers,"orderitemid","orderitemcode","lineid","amazonorderitemid"),F(headers,"status","orderstatus","itemstatus"),F(headers,"orderdate","purchasedate","createdat"));
     }

@@ -362,9 +362,9 @@ namespace OMS.Models.Shared.PickOrder
             }
 
             // Ids and names are paired by position, and a repeated id keeps only its first entry.
-            // For example, "1;2;1" with "A;B;A" pairs 1
-            // with A and 2 with B. An id that isn't a number throws FormatException. If there are
-            // fewer names than ids, names[i] throws ArgumentOutOfRangeException.
+            // For example, "1;2;1" with "A;B;A" pairs 1 with A and 2 with B. An id that isn't a
+            // number throws FormatException. If there are fewer names than ids, names[i] throws
+            // ArgumentOutOfRangeException.
             var ids = CustomerIdsString.Split(';').Select(long.Parse).ToList();
             var names = CustomerNamesString.Split(';').ToList();
             var customersDto = new List<NameDto>();

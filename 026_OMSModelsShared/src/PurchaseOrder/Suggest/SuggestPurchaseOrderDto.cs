@@ -120,8 +120,8 @@ namespace OMS.Models.Shared.PurchaseOrder.Suggest
                 .Where(x => !String.IsNullOrEmpty(x))
                 .Select(decimal.Parse).ToList() : new List<decimal>();
 
-            // Lengths are rejected when any required series differs from suggestQtyArray. After that, the other
-            // series are indexed by suggestQtyArray's position.
+            // Lengths are rejected when any required series differs from suggestQtyArray. After
+            // that, the other series are indexed by suggestQtyArray's position.
             if (suggestQtyArray.Count != breakDownDateArray.Count || suggestQtyArray.Count != incomeArray.Count ||
                 suggestQtyArray.Count != requestedArray.Count || suggestQtyArray.Count != inStockArray.Count ||
                 suggestQtyArray.Count != forecastArray.Count)

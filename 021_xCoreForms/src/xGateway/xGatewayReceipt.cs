@@ -396,7 +396,7 @@ public static partial class xGatewayReceipt
 
             // This is null when xTag84 is null. Some checks below use GetValueOrDefault and others
             // use "== true", and both treat null as not Interac.
-            var isInterac = IsInterac(r); // #DEV-9649
+            var isInterac = IsInterac(r);
 
             if (isReprintFromReporting)
             {
@@ -423,7 +423,6 @@ public static partial class xGatewayReceipt
                 response._ReceiptBody1.Localization(r.xLanguage, Localize);
             }
 
-            // #DEV-9001
             response._ReceiptBody1.AddLine(Enum.GetName(r.xCommandType.GetType(), r.xCommandType).ToUpper().Replace("_", " ").Replace(":", " "), "", true);
             response._ReceiptBody1.AddLine(" ", "", false);
             response._ReceiptBody1.AddLine(xMask.MaskString(r.xMID, 4), "MID: ".PadRight(14), false);
@@ -465,7 +464,7 @@ public static partial class xGatewayReceipt
             response._ReceiptBody1.AddLine(r.xRetrievalRefNum, "Retrieval #: ".PadRight(14), false);
             response._ReceiptBody1.AddLine(r.xTrace, "Trace: ".PadRight(14), false);
 
-            if (isInterac.GetValueOrDefault()) // #DEV-9649
+            if (isInterac.GetValueOrDefault())
             {
                 // For Interac, the card type shown is the application name from the card. No card
                 // number parsing is done.
@@ -701,7 +700,7 @@ public static partial class xGatewayReceipt
 
             // Interac sales and credits replace any configured footers 1 to 5 with fixed text.
             // Footers 6 and 7 are kept.
-            if (r.xCommandType.In(xCore.xGateway.EnumCommandType.cfSale, xCore.xGateway.EnumCommandType.cfCredit) && isInterac == true) // #DEV-9649
+            if (r.xCommandType.In(xCore.xGateway.EnumCommandType.cfSale, xCore.xGateway.EnumCommandType.cfCredit) && isInterac == true)
             {
                 r.xFooter1 = MSG_Thank_you_for_your_patronage;
                 r.xFooter2 = " ";
@@ -747,7 +746,7 @@ public static partial class xGatewayReceipt
 
         var isInterac = IsInterac(r);
 
-        if (isInterac.GetValueOrDefault()) // #DEV-9649
+        if (isInterac.GetValueOrDefault())
         {
             response._ReceiptBody3.AddLine((string)solvodexCore.Nz(r.xAIDName, ""), "Application Label: ", false);
         }

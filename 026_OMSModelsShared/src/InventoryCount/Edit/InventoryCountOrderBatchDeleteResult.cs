@@ -2,10 +2,10 @@ using System.Collections.Generic;
 
 namespace OMS.Models.Shared.InventoryCount.Edit
 {
-    // Result of deleting a single inventory count order or a whole batch of them by occurrence (PLAN.md
-    // step 3). A batch delete (AC-6/AC-9) is one call: excludes OncePatrol, blocks a user-future order,
+    // Result of deleting a single inventory count order or a whole batch of them by occurrence.
+    // A batch delete is one call: excludes OncePatrol, blocks a user-future order,
     // deletes each included eligible order, releases the occurrence so the next refresh recreates a
-    // same-day order, and leaves OMS settings untouched. A single-order delete (AC-14) rides the same
+    // same-day order, and leaves OMS settings untouched. A single-order delete rides the same
     // rule
     public class InventoryCountOrderBatchDeleteResult
     {
@@ -24,7 +24,7 @@ namespace OMS.Models.Shared.InventoryCount.Edit
         // the orders this call deleted - more than one for a batch
         public IList<long> DeletedOrderIds { get; set; }
 
-        // whether this call released an auto-run occurrence so the next refresh recreates it (AC-6)
+        // whether this call released an auto-run occurrence so the next refresh recreates it
         public bool OccurrenceReleased { get; set; }
 
         // human-readable reason when not deleted (OncePatrol excluded, user-generated, or in progress)

@@ -91,25 +91,25 @@ namespace OMS.Models.Shared.InventoryCount.Edit
         public IList<UserListItemDto> Users { get; set; }
         public IList<MoveFromLocationModel> InitLocations { get; set; }
 
-        // Staff scan of the count row's exact UPC (same PLAN.md step 2 flow as a finalize barcode
-        // confirmation) - for a count row triggered by an inventory count request (AC-5). Stamped verbatim
+        // Staff scan of the count row's exact UPC (same flow as a finalize barcode
+        // confirmation) - for a count row triggered by an inventory count request. Stamped verbatim
         // onto every request linked to this row as it's saved
         public string ConfirmedBarcode { get; set; }
 
         // Every request this row fulfilled, previous days included - loaded back so the grid's 'Click to
         // view Request Info' cell (which draws ALL of this row's requests, not just its own fulfillment
         // link - which is only stamped on the triggering request) and its notifications count have the
-        // full picture. Null/empty for ordinary generator-built rows (AC-5).
+        // full picture. Null/empty for ordinary generator-built rows.
         public IList<long> InventoryCountRequestIds { get; set; }
 
         // Read-only reconcile-assistance context for a request-triggered row, loaded back read-only from
         // 'why this item was added' - never edited, distinct from the Manage tab's 'Change due to transfer'
-        // (AC-5). Null/empty for ordinary generator-built rows.
+        // Null/empty for ordinary generator-built rows.
         public InventoryCountRowTriggerDto Trigger { get; set; }
 
         // The sale order the request that triggered this row was denied against - click the revealed
         // field to jump to that order, so it can be fixed and the request retried. Null when the trigger
-        // request had no sale order, or this row isn't request-triggered at all (AC-5).
+        // request had no sale order, or this row isn't request-triggered at all.
         public NameDto SaleOrder { get; set; }
     }
 }

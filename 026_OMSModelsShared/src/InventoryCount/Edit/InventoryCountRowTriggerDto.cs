@@ -3,7 +3,7 @@ using OMS.Shared.Common.Enums.Item;
 namespace OMS.Models.Shared.InventoryCount.Edit
 {
     // Why a count-schedule row was created - read-only reconcile assistance for
-    // 'why this item was added', distinct from the Manage tab's 'Change due to transfer' (AC-5). Stamped
+    // 'why this item was added', distinct from the Manage tab's 'Change due to transfer'. Stamped
     // from the item request that triggered the row
     public class InventoryCountRowTriggerDto
     {

@@ -116,14 +116,14 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     public bool SkipCreditCardOverpaymentValidation => false;
 
     /// <summary>
-    /// PCR-113390: Not used in Invoice
+    /// Not used in Invoice
     /// </summary>
     public void RecalculateWriteOffForItems()
     {
     }
 
     /// <summary>
-    /// PCR-113390: Not used in Invoice
+    /// Not used in Invoice
     /// </summary>
     public void WriteOffPaymentChanged()
     {

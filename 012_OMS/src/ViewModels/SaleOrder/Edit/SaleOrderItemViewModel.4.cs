@@ -318,7 +318,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                         allocationType = AllocationType.CreateNewPO;
                                     }
 
-                                    // Skip need check stock - TLPD-4470
+                                    // Skip need check stock
                                     if (allocationType == AllocationType.Skip &&
                                         Model.Item?.Type == ItemType.AssemblyItem && 
                                         !IsAssemblyItemChild)

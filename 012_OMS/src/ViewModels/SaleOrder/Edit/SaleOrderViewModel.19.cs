@@ -234,10 +234,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 : null;
         public bool ShowProcessingBlockers => ShowApprovalStatus && !string.IsNullOrEmpty(ProcessingBlockersText);
 
-        #region Deposit term rules (fixed-value-payment-terms spec, FDD-9 / FDD-14)
+        #region Deposit term rules (fixed-value payment terms)
 
         /// <summary>
-        /// VS-ML-700 — only the mapped sale-order department receives deposit terms.
+        /// Only the mapped sale-order department receives deposit terms.
         /// </summary>
         private bool ReceivesSaleOrderTerms =>
             _securityManager.CurrentUser?.Roles?.Contains(UserRoles.InternalEmployees_SaleUsers) ?? false;
@@ -392,7 +392,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         /// <summary>
         /// Saving decides whether the cashier is leaving the term's eligibility behind:
-        /// the pair still stands, so no trigger is coming to apply it (VS-ML-700).
+        /// the pair still stands, so no trigger is coming to apply it.
         /// </summary>
         public async Task SettleDepositTermAsync()
         {

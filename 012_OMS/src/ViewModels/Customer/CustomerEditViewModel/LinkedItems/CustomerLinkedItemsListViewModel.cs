@@ -406,7 +406,7 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
 
         if (vmParam.Model.ItemId > 0)
         {
-            //FB-11585 - item price level was applied to customer item price level settings dto
+            //item price level was applied to customer item price level settings dto
             //fetch item defined price levels
            var itemPriceLevels = await _itemPriceLevelService.LoadByItemId(vmParam.Model.ItemId, false);
            // Only item price levels not tied to a warehouse are passed to the dialog.

@@ -130,7 +130,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         public async Task<bool> SaveOnHoldInternal(List<SaleOrderItemModel> saleOrderItems, BaseChildControl window, CustomerHoldOnReason holdOnReason)
         {
             var saleOrderHoldOnReason = HoldOnReasonExtension.ParseToHoldOnReason(holdOnReason);
-            // [OMS-195] Bail on a soft-refused save rather than running the continuation below.
+            // Bail on a soft-refused save rather than running the continuation below.
             var saved = await SaveQuoteInternal(saleOrderItems, update: false, saleOrderHoldOnReason);
             // Any refused save stops here.
             if (!saved)
@@ -185,7 +185,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         /// Asks customer status for hold
         /// </summary>
         /// <param name="manualHold">if user wants to hold order , manual hold </param>
-        public Task<CustomerHoldOnInfoModel> GetCustomerHoldOn(bool manualHold = false) // OMS-36575
+        public Task<CustomerHoldOnInfoModel> GetCustomerHoldOn(bool manualHold = false)
         {
             var task = LoadCustomerHoldOn(manualHold);
             // Recorded before any await so a stale lookup that resolves later can await this
@@ -232,7 +232,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                         viewModel.Model.DepositPercent,
                         viewModel.Model.Id);
 
-                    // [OMS-37865] the lookup can resolve after the operator has picked a different
+                    // The lookup can resolve after the operator has picked a different
                     // customer; bail before any writes so the summary on screen is not clobbered.
                     var currentCustomer = viewModel is PointOfSaleViewModel currentPosViewModel
                         ? currentPosViewModel.CurrentCustomer
@@ -263,7 +263,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             }
 
             viewModel.CustomerHoldOnInfo = model;
-            // [OMS-37865] Edit children keep an independent CustomerHoldOnInfo on
+            // Edit children keep an independent CustomerHoldOnInfo on
             // TransactionPanel and their summary binds to that property — write it
             // directly and refresh its hold override.
             if (viewModel is SaleOrderViewModel editViewModel)
@@ -408,9 +408,9 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                     DepositPercent = saleOrderViewModel?.PaymentTermInfo?.DepositPercent ?? viewModel.Model.DepositPercent,
                     // Persist the order as an estimate before any sale-only flow.
                     QuickSaveAction = saleOrderViewModel == null ? null : () => saleOrderViewModel.QuickSaveQuoteAsync(false, false),
-                    // Sale-only processing checks. Skipped on an Estimate. OMS-36892.
+                    // Sale-only processing checks. Skipped on an Estimate.
                     IncludeProcessingRestrictions = saleOrderViewModel is { IsEstimate: false },
-                    // Payments the user already added this session. OMS-196/OMS-197.
+                    // Payments the user already added this session.
                     UnsavedPaymentAmount = saleOrderViewModel?.GetUnsavedPaymentAmount() ?? 0m,
                     // Credit applied to this order.
                     CreditAmount = saleOrderViewModel?.GetAppliedCreditAmount(),
@@ -483,7 +483,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
                     // The hold info is refreshed before the busy state ends, whatever the override
                     // returned, so the screen matches the server.
-                    await GetCustomerHoldOn(false); // OMS-36331
+                    await GetCustomerHoldOn(false);
                     viewModel.Wait(false);
 
                     // The override never saved — do not report the hold as overridden.
@@ -586,7 +586,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         public async Task<bool> SaveQuoteInternal(List<SaleOrderItemModel> saleOrderItems, bool update, OrderHoldOnReason holdOnReason = OrderHoldOnReason.None, SaleOrderRequestedSubStatus saleOrderRequestedSubStatus = SaleOrderRequestedSubStatus.None)
         {
             var viewModel = GetViewModel();
-            // [OMS-36722] keep the item indexes aligned with the current row order before saving.
+            // Keep the item indexes aligned with the current row order before saving.
             if (viewModel is SaleOrderViewModel saleOrderViewModel)
             {
                 saleOrderViewModel.UpdateItemIndexes();
@@ -631,7 +631,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 return false;
             }
 
-            // [OMS-195] Customer PO hard block. Soft-refuse rather than throwing: the save aborts
+            // Customer PO hard block. Soft-refuse rather than throwing: the save aborts
             // here, so the post-save flow below never runs and the operator stays on the order.
             if (result?.OrderNotSaved == true && result.ErrorKey == "CustomerPoRequired")
             {
@@ -698,7 +698,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                     {
                         _messenger.Send(EventMessageTypes.NEW_SALE_ORDER_SAVED, viewModel.Model.Id);
                     }
-                    // [OMS-186] Save each splitted component's own door measurements.
+                    // Save each splitted component's own door measurements.
                     else if (editViewModel.SplittedRequirements?.Count > 0)
                     {
                         // Needs the id just assigned, so it can only run after a successful save.

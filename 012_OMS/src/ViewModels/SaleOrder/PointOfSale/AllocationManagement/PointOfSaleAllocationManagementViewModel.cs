@@ -97,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
             }
         }
 
-        public bool IsOpenWarehouseListPopup // CAP-6737
+        public bool IsOpenWarehouseListPopup
         {
             get => _isOpenWarehouseListPopup;
             set
@@ -351,7 +351,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
         /// </summary>
         public void ShowWarehouseList()
         {
-            // CAP-6737
             if (SelectedItem.AvailableWarehouses?.Count > 0)
             {
                 IsOpenWarehouseListPopup = !IsOpenWarehouseListPopup;
@@ -460,7 +459,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
             // A line with its own warehouse, and an action that adds to the order or transfers
             // from another store, always maps to StoreFromOtherStore, whatever was stored.
             if (itemWarehouse != null &&
-                // CAP-6242 itemWarehouse  <> null - ЗАКАЗ
+                // itemWarehouse  <> null - ЗАКАЗ
                 (actionType == PointOfSaleProcessingActionType.AddToSaleOrder ||
                  actionType == PointOfSaleProcessingActionType.TransferFromOtherStore))
                 return SaleOrderAllocationManagementAllocationType.StoreFromOtherStore;

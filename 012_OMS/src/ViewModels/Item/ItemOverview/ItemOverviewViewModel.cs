@@ -1,4 +1,8 @@
-using MireDex.Client.Commands;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DevExpress.XtraReports.UI;
 using Microsoft.Win32;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Filter;
@@ -6,23 +10,26 @@ using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Navigation;
 using OMS.Remote.Services.Item;
+using OMS.Reports;
 using OMS.Reports.Client.Services;
 using OMS.Reports.DataSources;
-using OMS.Utils;
-using OMS.Utils.Helpers;
-using OMS.Utils.Helpers.Messenger;
-using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using System;
-using System.Linq;
-using System.Linq.Expressions;
-using System.Threading.Tasks;
+using OMS.Utils;
+using OMS.View.Core.UserControls.Base;
+using DevExpress.Xpf.Printing;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
 using MireDex.Client.Utils;
+using MireDex.Client.Commands;
 
 namespace OMS.ViewModels.Item.ItemOverview
 {
-    public partial class ItemOverviewViewModel : BaseViewModel
+    /// <summary>
+    /// Shows one selling item's invoices and costs, filtered by date range and optionally including
+    /// child items, and exports them as a report.
+    /// </summary>
+    public class ItemOverviewViewModel : BaseViewModel
     {
         private readonly NavigationExplorer _navigationExplorer;
         private readonly ItemService _itemService;
@@ -36,120 +43,201 @@ namespace OMS.ViewModels.Item.ItemOverview
         private bool _includeChild;
         private DateTime? _from;
         private DateTime? _to;
+        private int _loadVersion;
+
+        public ItemOverviewViewModel(
+            ItemService itemService,
+            ReportDataSourceService reportService,
+            NavigationManager navigationManager,
+            NavigationExplorer navigationExplorer,
+            ViewParams viewParams,
+            ItemInvoiceListViewModel itemInvoiceList,
+            ItemBillListViewModel itemBillList,
+            DialogHelper dialogHelper,
+            Messenger messenger)
+            : base(navigationManager, messenger, viewParams)
+        {
+            this._itemService = itemService;
+            this._reportService = reportService;
+            this._dialogHelper = dialogHelper;
+            InvoiceItems = itemInvoiceList;
+            ItemCosts = itemBillList;
+            this._navigationExplorer = navigationExplorer;
+        }
 
         public DelegateCommand OpenExpenseCommand => GetCommand<DelegateCommand, long?>(() => OpenExpenseCommand, OpenExpense);
+
         public DelegateCommand OpenInvoiceCommand => GetCommand<DelegateCommand, long?>(() => OpenInvoiceCommand, OpenInvoice);
 
-        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand =>
-            GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByName);
+        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByName);
+
         public DelegateCommand SaveReportCommand => GetCommand<DelegateCommand, BaseChildControl>(() => SaveReportCommand, SaveReport);
+
         public DelegateCommand PrintReportCommand => GetCommand<DelegateCommand, BaseChildControl>(() => PrintReportCommand, PrintReport);
 
-        public  ObservableRangeCollection<SellingItemModel> Items
+        public ObservableRangeCollection<SellingItemModel> Items 
         {
             get => _items;
-            private set => SetProperty(() => Items, () => _items, this, value);
+            set => SetProperty(() => Items, ref _items, value);
         }
+
         public SellingItemModel SelectedItem
         {
             get => _selectedItem;
-            private set => _selectedItem = value;
+
+            set
+            {
+                // Reloads only when the value actually changes and is not null; clearing the
+                // selection leaves the last overview on screen.
+                if (SetProperty(() => SelectedItem, ref _selectedItem, value) && _selectedItem != null)
+                    LoadItemOverView();
+            }
         }
+
         public ItemBillListViewModel ItemCosts
         {
             get => _itemCosts;
-            private set => _itemCosts = value;
+            set => SetProperty(() => ItemCosts, ref _itemCosts, value);
         }
+
         public ItemInvoiceListViewModel InvoiceItems
         {
             get => _invoiceItems;
-            private set => _invoiceItems = value;
+            set => SetProperty(() => InvoiceItems, ref _invoiceItems, value);
         }
-        public ItemOverviewDto ItemOverview => _itemOverview;
 
-        public bool IncludeChild => _includeChild;
+        public ItemOverviewDto ItemOverview
+        {
+            get => _itemOverview;
+            set => SetProperty(() => ItemOverview, ref _itemOverview, value);
+        }
+
+        public bool IncludeChild
+        {
+            get => _includeChild;
+            set
+            {
+                // Each filter change reloads the whole overview once an item is selected, so
+                // setting From and then To triggers two loads.
+                if (SetProperty(() => IncludeChild, ref _includeChild, value) && SelectedItem != null)
+                    LoadItemOverView();
+            }
+        }
 
         public bool IsParent
         {
             get => SelectedItem?.IsParent ?? false;
-            // The setter writes through to SelectedItem, so it must not run while no item is
+            // Writes through to the selected item; the getter reports false while nothing is
             // selected.
             set => SetProperty(() => IsParent, () => SelectedItem.IsParent, SelectedItem, value);
         }
 
-        public DateTime? From => _from;
-        public DateTime? To => _to;
-
-        
-
-        public ItemOverviewViewModel(ItemService itemService, ReportDataSourceService reportService,
-            NavigationManager navigationManager, NavigationExplorer navigationExplorer, ViewParams viewParams, ItemInvoiceListViewModel itemInvoiceList, 
-            ItemBillListViewModel itemBillList, DialogHelper dialogHelper, Messenger messenger) : base(navigationManager, messenger, viewParams)
+        public DateTime? From
         {
-            _itemService = itemService;
-            _reportService = reportService;
-            _dialogHelper = dialogHelper;
-            InvoiceItems = itemInvoiceList;
-            ItemCosts = itemBillList;
-            _navigationExplorer = navigationExplorer;
+            get => _from;
+            set
+            {
+                if (SetProperty(() => From, ref _from, value) && SelectedItem != null)
+                    LoadItemOverView();
+            }
         }
 
-        /// <summary>
-        /// The first item of the initial unfiltered search becomes the selection; with no results
-        /// SelectedItem stays null.
-        /// </summary>
+        public DateTime? To
+        {
+            get => _to;
+            set
+            {
+                if (SetProperty(() => To, ref _to, value) && SelectedItem != null)
+                    LoadItemOverView();
+            }
+        }
+
         protected override async Task<bool> InitializeInternal()
         {
-            // A default filter has Skip 0, so this replaces Items instead of appending.
-            await SearchItemsByName(new SearchFilterModel());
+            await base.InitializeInternal();
 
-            SelectedItem = Items.FirstOrDefault();
-            return await base.InitializeInternal();
+            // The "Id" parameter is optional; without it the screen opens empty and initialization
+            // still succeeds.
+            var id = ViewParams.Get<long?>("Id");
+
+            if (id == null)
+                return true;
+
+            // Assigning through the property makes its setter load the overview.
+            SelectedItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel { Ids = new List<long> { id.Value } })
+                .ShowLoading(Wait);
+            return true;
         }
-        /// <summary>
-        /// Only InvoiceItems is destroyed and cleared here; ItemCosts keeps its reference.
-        /// </summary>
+
         protected override void DestroyInternal()
         {
             base.DestroyInternal();
+
             if (InvoiceItems != null)
             {
                 InvoiceItems.Destroy();
                 InvoiceItems = null;
             }
         }
-        /// <summary>
-        /// async void: exceptions escape to the synchronisation context and callers cannot await
-        /// completion.
-        /// </summary>
+
         private async void LoadItemOverView()
         {
-            // Requires a non-null SelectedItem; the period, child inclusion and parent flag are
-            // all passed through to the overview query.
-            _itemOverview = await _itemService.GetItemOverview(SelectedItem.Id, SelectedItem.UnitOfMeasure, From, To, IncludeChild, IsParent);
-            // The list models are retargeted after the overview arrives, so their paging uses the
-            // new item's id and unit label.
-            InvoiceItems.Id = SelectedItem.Id; InvoiceItems.UnitOfMeasure = SelectedItem.UnitOfMeasure.Label;
-            ItemCosts.Id = SelectedItem.Id; ItemCosts.UnitOfMeasure = SelectedItem.UnitOfMeasure.Label;
+            // Callers only run this with an item selected; an item without an Id has nothing to
+            // load, so the lists and overview stay as they were.
+            if (SelectedItem != null && SelectedItem?.Id == null)
+                return;
+
+            Wait(true);
+
+            var id = SelectedItem.Id.Value;
+            var version = ++_loadVersion;
+
+            // Both child lists page by this id and restart at zero, so any further pages they
+            // fetch belong to the new item and filters.
+            InvoiceItems.Id = ItemCosts.Id = id;
+            InvoiceItems.Skip = 0;
+            ItemCosts.Skip = 0;
+
+            if (SelectedItem != null)
+            {
+                var invoice = await _itemService.GetItemOverviewById(id, IncludeChild, From, To)
+                    .ShowLoading(Wait);
+
+                if (version != _loadVersion)
+                    return;
+
+                // Both lists show quantities in the overview's unit of measure.
+                InvoiceItems.UnitOfMeasure = ItemCosts.UnitOfMeasure = invoice.UnitOfMeasureName;
+                ItemOverview = invoice;
+
+                // New collections replace the old rows rather than appending to them.
+                InvoiceItems.Items = new ObservableRangeCollection<ItemInvoiceDto>(invoice.InvoiceItems);
+                ItemCosts.Items = new ObservableRangeCollection<ItemBillDto>(invoice.BillItems);
+            }
+
+            Wait(false);
         }
+
         private void OpenExpense(long? id)
         {
-            // The dialog reads its target from the shared ViewParams "Id" key, so it must be set
-            // before the dialog opens.
+            // The id travels through ViewParams under the same "Id" key before the dialog is
+            // shown.
             ViewParams["Id"] = id;
+
             _navigationExplorer.ShowBillDialog();
         }
+
         private void OpenInvoice(long? id)
         {
             ViewParams["Id"] = id;
+
             _navigationExplorer.ShowInvoiceDialog();
         }
+
         private async Task<bool> SearchItemsByName(SearchFilterModel filter)
         {
             var items = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take));
-
-            // Skip 0 starts a new search and swaps in a fresh collection; any other Skip appends
-            // the next page, e.g. Skip 20 adds items after the first 20.
+            // Skip 0 marks a new search, which replaces the list; later pages are appended to it.
             if (filter.Skip == 0)
             {
                 Items = new ObservableRangeCollection<SellingItemModel>(items);
@@ -158,9 +246,51 @@ namespace OMS.ViewModels.Item.ItemOverview
             {
                 Items.AddRange(items);
             }
-
-            // Returns false when the page is empty, which signals no more results to load.
+            // An empty page returns false, telling the caller there is nothing more to fetch.
             return items.Any();
+        }
+
+        private async void SaveReport(BaseChildControl window)
+        {
+            if (SelectedItem?.Id == null)
+                return;
+
+            SaveFileDialog saveFileDialog = new SaveFileDialog
+            {
+                FileName = $"Item-Overview-{SelectedItem.Name}-{DateTime.Now:yyyy-MM-dd-hh_mm_ss}.pdf",
+                Filter = "PDF|*.pdf"
+            };
+            if (saveFileDialog.ShowDialog() == true)
+            {
+                // The report data is fetched again with the current filters instead of reusing the
+                // loaded overview.
+                var dataSource = await _reportService.BuildItemOverviewDataSource(SelectedItem.Id.Value, IncludeChild, From, To)
+                .ShowLoading(Wait);
+
+                XtraReport report = new ItemOverviewReport()
+                {
+                    DataSource = new[] { dataSource }
+                };
+                report.ExportToPdf(saveFileDialog.FileName);
+                // Opens the folder holding the exported file.
+                _dialogHelper.OpenFolder(saveFileDialog.FileName, true);
+            }
+        }
+
+        private async void PrintReport(BaseChildControl window)
+        {
+            if (SelectedItem?.Id == null)
+                return;
+
+            var dataSource = await _reportService.BuildItemOverviewDataSource(SelectedItem.Id.Value, IncludeChild, From, To)
+               .ShowLoading(Wait);
+
+            XtraReport report = new ItemOverviewReport()
+            {
+                DataSource = new[] { dataSource }
+            };
+            // The window is passed so the preview opens over this screen.
+            PrintHelper.ShowPrintPreview(window, report);
         }
     }
 }

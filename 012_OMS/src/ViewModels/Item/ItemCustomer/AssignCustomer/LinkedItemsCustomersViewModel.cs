@@ -1,113 +1,155 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base;
+using OMS.Navigation;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Enums.Item;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using System.Collections.Generic;
+using OMS.ViewModels.Item.List;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading.Tasks;
-using OMS.ViewModels.Item.List;
 
-namespace OMS.ViewModels.Item.ItemCustomer.AssignCustomer
+namespace OMS.ViewModels.Item.ItemCustomer.AssignCustomer;
+
+public class LinkedItemsCustomersViewModel : DetailedPanelViewModel
 {
-    /// <summary>
-    /// Dialog that links chosen customers to every item selected in the item list.
-    /// </summary>
-    public class LinkedItemsCustomersViewModel : DetailedPanelViewModel
+	#region Fields
+
+	private readonly ItemService _itemService;
+	/// <summary>
+	/// ParentViewModel reads through this field with ?., so it yields null until a parent has been
+	/// assigned.
+	/// </summary>
+	private WeakReferenceEx<ItemListViewModel> _parentViewModel;
+    private IList<NameDescriptionDto> _items;
+    private ObservableCollection<LinkedCustomerViewModel> _customers;
+
+    #endregion Fields
+
+    #region Constructor
+
+    public LinkedItemsCustomersViewModel(IValidationManager validationManager,
+        NavigationManager navigationManager, Messenger messenger, ViewParams viewParams, ItemService itemService)
+        : base(validationManager, viewParams, navigationManager, messenger)
     {
-        private readonly ItemService _itemService;
-
-        private WeakReferenceEx<ItemListViewModel> _parentViewModel;
-        private IList<NameDescriptionDto> _items;
-        private ObservableCollection<LinkedCustomerViewModel> _customers;
-
-        public SimpleAsyncDelegateCommand AddCustomerCommand =>
-            GetAsyncCommand(() => AddCustomerCommand, AddCustomer);
-
-        public LinkedItemsCustomersViewModel(IValidationManager validationManager, NavigationManager navigationManager,
-            Messenger messenger, ViewParams viewParams, ItemService itemService)
-            : base(validationManager, viewParams, navigationManager, messenger)
-        {
-            _itemService = itemService;
-        }
-
-        public ItemListViewModel ParentViewModel
-        {
-            get => _parentViewModel?.Target;
-            set => _parentViewModel = new WeakReferenceEx<ItemListViewModel>(value);
-        }
-
-        public IList<NameDescriptionDto> Items
-        {
-            get => _items;
-            set => _items = value;
-        }
-
-        public ObservableCollection<LinkedCustomerViewModel> Customers
-        {
-            get => _customers;
-            set => _customers = value;
-        }
-
-        public void RemoveCustomer(LinkedCustomerViewModel customer)
-        {
-            Customers.Remove(customer);
-
-            RaiseCanExecuteChanged();
-        }
-
-        /// <summary>
-        /// The new row gets its parent before Initialize runs, in case initialisation needs it.
-        /// </summary>
-        private async Task AddCustomer()
-        {
-            var vm = DependencyLocatorBase.Resolve<LinkedCustomerViewModel>();
-            vm.ParentViewModel = this;
-            await vm.Initialize();
-
-            Customers.Add(vm);
-            // Adding a row changes whether the dialog can save.
-            RaiseCanExecuteChanged();
-        }
-
-        protected override async Task InitData(object param)
-        {
-            // Only items that are ticked are taken; finished goods groups are left out.
-            var items = ParentViewModel.SelectedItems.Where(x =>
-                    x.Selected && x.Type != ItemType.FinishedGoodsGroup)
-                .Select(x => new NameDescriptionDto
-                {
-                    Id = x.Id,
-                    Name = x.Name,
-                    Description = x.Description
-                });
-
-            Items = new List<NameDescriptionDto>(items);
-            Customers = new ObservableCollection<LinkedCustomerViewModel>();
-            // The dialog opens with one empty customer row ready to fill.
-            await AddCustomer();
-        }
-
-        protected override void ClearDataInternal()
-        {
-            // Both lists are dropped on clear; InitData builds them again on the next open.
-            Customers = null;
-            Items = null;
-        }
-
-        protected override bool CanSave()
-        {
-            // Save needs at least one row and every row valid, which includes a customer being
-            // chosen in each.
-            return Customers?.Count > 0 &&
-                   Customers.All(x => x.Validate() == ValidationResult.Successful);
-        }
+		_itemService = itemService;
     }
+
+    #endregion Constructor
+
+    #region Commands
+
+    public SimpleAsyncDelegateCommand AddCustomerCommand =>
+        GetAsyncCommand(() => AddCustomerCommand, AddCustomer);
+	
+    #endregion Commands
+	
+    #region Properties
+
+    public ItemListViewModel ParentViewModel
+    {
+        get => _parentViewModel?.Target;
+        set => _parentViewModel = new WeakReferenceEx<ItemListViewModel>(value);
+    }
+    public IList<NameDescriptionDto> Items
+    {
+        get => _items;
+        set => SetProperty(() => Items, ref _items, value);
+    }
+
+    public ObservableCollection<LinkedCustomerViewModel> Customers
+    {
+        get => _customers;
+        set => SetProperty(() => Customers, ref _customers, value);
+    }
+
+    #endregion Properties
+
+    #region Methods
+
+    public void RemoveCustomer(LinkedCustomerViewModel customer)
+    {
+        Customers.Remove(customer);
+        // Adding or removing a row changes the outcome of CanSave, so command states are
+        // re-queried.
+        RaiseCanExecuteChanged();
+    }
+
+    private async Task AddCustomer()
+    {
+        var vm = DependencyLocatorBase.Resolve<LinkedCustomerViewModel>();
+        vm.ParentViewModel = this;
+        await vm.Initialize();
+        Customers.Add(vm);
+        RaiseCanExecuteChanged();
+    }
+
+    /// <summary>
+    /// ParentViewModel is dereferenced without a null check, so it must be set before the panel
+    /// initializes.
+    /// </summary>
+    protected override async Task InitData(object param)
+    {
+        // Only rows that are still ticked are offered, and NonInventory items are always left out.
+        var items = ParentViewModel.SelectedItems.Where(x => x.Selected && x.Type != Shared.Common.Enums.Item.ItemType.NonInventoryItem).Select(x => new NameDescriptionDto
+        {
+            Id = x.Id,
+            Name = x.Name,   
+            Description = x.Description,
+        });
+        Items = new List<NameDescriptionDto>(items);
+        Customers = new ObservableCollection<LinkedCustomerViewModel>();
+        // The panel opens with one blank customer row, so the user starts with something to fill
+        // in.
+        await AddCustomer();
+    }
+
+    protected override void ClearDataInternal()
+    {
+        // Both lists are dropped so the next open rebuilds them from the parent's selection at
+        // that time.
+        Customers = null;
+        Items = null;
+	}
+  
+    /// <summary>
+    /// Save stays disabled when there are no customer rows, and also until every row validates as
+    /// Success.
+    /// </summary>
+    protected override bool CanSave()
+    {
+        if (Customers?.Count > 0)
+            return Customers.All(x => x.Validate() == ValidationResult.Successful);
+
+        return false;
+	}
+	
+    protected override async Task Save()
+    {
+        // If the user declines, nothing is sent and the panel stays open.
+        bool result = await new OMS.ViewModels.Core.Helpers.MessageDialog().ShowYesNoQuestion("Are you sure?");
+
+        if (!result)
+            return;
+
+        // Every customer row must have a Customer with an Id, or Value throws here. Items without
+        // an Id are silently dropped.
+        var param = new OMS.Models.Shared.Item.BulkAssignCustomersToItemsModel()
+        {
+            CustomerIds = Customers.Select(x => x.Customer.Id.Value).ToList(),
+            ItemIds = Items.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
+        };
+
+        var response = await _itemService.BulkAssignCustomers(param);
+
+        InvokeSaved();
+
+        ClosePanel();
+    }
+
+	#endregion Methods
 }

@@ -1,7 +1,0 @@
-namespace OMS.ViewModels.ShipOrders.Dialogs.Models;
-
-public enum CloseShipOrderAction
-{
-    CloseOnly,
-    CloseAndCreateSo
-}

@@ -1,37 +1,25 @@
 using OMS.Shared.Common.Attributes;
 using System.ComponentModel;
 
-namespace OMS.ViewModels.ShipOrders.DetailedPanels.Enums
+namespace OMS.ViewModels.ShipOrders.DetailedPanels.Enums;
+public enum ShipOrderSplitMode
 {
     /// <summary>
-    /// Defines the split mode for the ship orders.
+    /// None is declared first, so an unset split mode is None, with empty labels.
     /// </summary>
-    public enum ShipOrderSplitMode
-    {
-        /// <summary>
-        /// None is zero with an empty caption, so an unset mode shows nothing.
-        /// </summary>
-        [Name("")]
-        [Description("")]
-        None = 0,
-
-        [Name("Split By Avail Items")]
-        [Description("Split By Avail Items")]
-        SplitByAvailItems = 1,
-
-        [Name("Split By Qty")]
-        [Description("Split By Qty")]
-        SplitByItemQty = 2,
-
-        /// <summary>
-        /// Member names do not always match captions. SplitByItemQty shows as Split By Qty.
-        /// </summary>
-        [Name("Split By SLT")]
-        [Description("Split By SLT")]
-        SplitBySlt = 3,
-
-        [Name("Split By Weight")]
-        [Description("Split by Weight")]
-        SplitByWeight = 4
-    }
+    [Name("")]
+    [Description("")]
+    None,
+    [Name("Split By Avail Items")]
+    [Description("Split By Avail Items")]
+    SplitByAvailItems,
+    [Name("Split By Qty")]
+    [Description("Split By Qty")]
+    SplitByItemQty,
+    [Name("Split By SLT")]
+    [Description("Split By SLT")]
+    SplitBySlt,
+    [Name("Split By Weight")]
+    [Description("Split by Weight")]
+    SplitByWeight
 }

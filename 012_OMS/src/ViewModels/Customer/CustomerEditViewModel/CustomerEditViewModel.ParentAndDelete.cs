@@ -1,4 +1,4 @@
-// Members CustomerEditViewModel.7.cs calls (parent customer info, delete flow).
+// Members CustomerEditViewModel.EmailTemplates.cs calls (parent customer info, delete flow).
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;

@@ -1,13 +1,7 @@
-namespace OMS.ViewModels.JournalEntry;
-
-/// <summary>
-/// Lets journal entry children check whether their parent has finished initializing.
-/// </summary>
-public interface IJournalEntryParentViewModel
+namespace OMS.ViewModels.JournalEntry
 {
-    #region Properties
-
-    bool IsInitialized { get; }
-
-    #endregion
+    public interface IJournalEntryParentViewModel
+    {
+        bool IsInitialized { get; }
+    }
 }

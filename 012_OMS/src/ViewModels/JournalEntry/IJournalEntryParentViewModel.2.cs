@@ -1,7 +1,0 @@
-namespace OMS.ViewModels.JournalEntry
-{
-    public interface IJournalEntryParentViewModel
-    {
-        bool IsInitialized { get; }
-    }
-}

@@ -1,29 +1,16 @@
 using OMS.Models.Shared.Payment.Merchant.Settings;
-using OMS.Shared.Common.Enums.Payment;
 using System.Threading.Tasks;
 
-namespace OMS.ViewModels.MerchantSettings.Base;
-
-/// <summary>
-/// Every merchant settings page loads its own data and tears itself down. ParentInfo holds the
-/// shared settings.
-/// </summary>
-public interface IMerchantSettingsViewModel
+namespace OMS.ViewModels.MerchantSettings.Base
 {
-    #region Propeties
+    public interface IMerchantSettingsViewModel
+    {
+        MerchantSettingModel ParentInfo { get; set; }
 
-    MerchantSettingModel ParentInfo { get; set; }
-
-    #endregion
-
-    #region Methods
-
-    Task LoadData();
-
-    /// <summary>
-    /// Called when a page is thrown away, separate from loading, so a page can be loaded again.
-    /// </summary>
-    void Destroy();
-
-    #endregion
+        /// <summary>
+        /// LoadData is asynchronous and should be awaited, while Destroy is synchronous.
+        /// </summary>
+        Task LoadData();
+        void Destroy();
+    }
 }

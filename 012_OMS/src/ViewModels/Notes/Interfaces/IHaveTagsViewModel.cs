@@ -1,17 +1,11 @@
 using System.Collections.ObjectModel;
 
-namespace OMS.ViewModels.Notes.Interfaces;
-
-/// <summary>
-/// Parent of note tag rows. IsNewTagFocused moves focus to the input for a new tag.
-/// </summary>
-public interface IHaveTagsViewModel
+namespace OMS.ViewModels.Notes.Interfaces
 {
-    #region Properties
+    public interface IHaveTagsViewModel
+    {
+        ObservableCollection<OrderTagsViewModel> Tags { get; set; }
 
-    ObservableCollection<OrderTagsViewModel> Tags { get; set; }
-
-    bool IsNewTagFocused { get; set; }
-
-    #endregion
+        bool IsNewTagFocused { get; set; }
+    }
 }

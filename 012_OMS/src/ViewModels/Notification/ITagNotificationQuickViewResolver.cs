@@ -3,14 +3,10 @@ using OMS.ViewModels.Core.Base;
 
 namespace OMS.ViewModels.Notification;
 
-/// <summary>
-/// Picks the quick view panel for a tag notification from the type of its document.
-/// </summary>
 public interface ITagNotificationQuickViewResolver
 {
-    #region AsyncMethods
-
+    /// <summary>
+    /// Maps a document type to its quick view panel.
+    /// </summary>
     DetailedPanelViewModel Resolve(BusinessObjectType documentType);
-
-    #endregion AsyncMethods
 }

@@ -3,10 +3,14 @@ using OMS.ViewModels.Core.Base;
 
 namespace OMS.ViewModels.Notification;
 
+/// <summary>
+/// Picks the quick view panel for a tag notification from the type of its document.
+/// </summary>
 public interface ITagNotificationQuickViewResolver
 {
-    /// <summary>
-    /// Maps a document type to its quick view panel.
-    /// </summary>
+    #region AsyncMethods
+
     DetailedPanelViewModel Resolve(BusinessObjectType documentType);
+
+    #endregion AsyncMethods
 }

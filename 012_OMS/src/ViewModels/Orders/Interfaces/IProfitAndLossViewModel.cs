@@ -1,17 +1,10 @@
 using OMS.Shared.Common.Enums;
 
-namespace OMS.ViewModels.Orders.Interfaces;
-
-/// <summary>
-/// P&amp;L panel settings. Actual cost is shown only when CanShowActualCost is true.
-/// </summary>
-public interface IProfitAndLossViewModel
+namespace OMS.ViewModels.Orders.Interfaces
 {
-    #region Properties
-
-    bool CanShowActualCost { get; }
-
-    BusinessObjectType BusinessObjectType { get; }
-
-    #endregion
+    public interface IProfitAndLossViewModel
+    {
+        bool CanShowActualCost { get; }
+        BusinessObjectType BusinessObjectType { get; }
+    }
 }

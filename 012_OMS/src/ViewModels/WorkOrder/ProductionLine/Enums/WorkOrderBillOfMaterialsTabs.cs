@@ -1,21 +1,24 @@
+using OMS.Utils;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Managers;
 using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums.Item;
 
-namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums;
-
-/// <summary>
-/// BOM tabs split by item kind, with Categories placed before the item lists.
-/// </summary>
-public enum WorkOrderBillOfMaterialsTabs
+namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
 {
-    BillOfMaterials = 0,
+    /// <summary>
+    /// Values follow declaration order, so inserting a tab renumbers every tab after it.
+    /// </summary>
+    public enum WorkOrderBillOfMaterialsTabs
+    {
+        BillOfMaterials,
+        Categories,
+        InventoryItems,
+        NonInventoryItems,
+        ServiceItems,
+        AssemblyItems,
 
-    Categories = 1,
-
-    InventoryItems = 2,
-
-    NonInventoryItems = 3,
-
-    ServiceItems = 4,
-
-    AssemblyItems = 5
+        All = 6,
+    }
 }

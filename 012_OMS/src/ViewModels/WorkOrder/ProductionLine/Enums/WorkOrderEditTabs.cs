@@ -1,16 +1,18 @@
-using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
 {
     /// <summary>
-    /// Tabs on the work order editor.
+    /// Values follow declaration order, so inserting a tab renumbers every tab after it.
     /// </summary>
     public enum WorkOrderEditTabs
     {
-        Info = 0,
-        Tickets = 1,
-        JournalEntry = 2,
-        BillOfMaterials = 3,
-        Notes = 4
+        Info,
+        Tickets,
+        JournalEntry,
+        BillOfMaterials,
+        Notes,
+
+        ProductionFlow = 5,
     }
 }

@@ -18,7 +18,7 @@ internal sealed class LocalDatabase : IConnectionSettingsProvider, IDisposable
         DbFolder = Path.Combine(Path.GetTempPath(), "oms-tests-" + Guid.NewGuid().ToString("N"));
         var initFolder = Path.Combine(DbFolder, "Database", "Initialization");
         Directory.CreateDirectory(initFolder);
-        foreach (var script in Directory.GetFiles(Path.Combine(RepoRoot(), "012_OMS", "src", "Database", "Initialization"), "*.sql"))
+        foreach (var script in Directory.GetFiles(Path.Combine(RepoRoot(), "OMS", "Database", "Initialization"), "*.sql"))
         {
             File.Copy(script, Path.Combine(initFolder, Path.GetFileName(script)));
         }

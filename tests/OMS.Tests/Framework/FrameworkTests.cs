@@ -9,7 +9,7 @@ namespace OMS.Tests.Framework
     public class FrameworkTests
     {
         /// <summary>
-        /// A view model of part 035: setting its value goes through NotificationObject.SetProperty,
+        /// A view model of OMS.ViewModels.Core: setting its value goes through NotificationObject.SetProperty,
         /// which raises the property and the text derived from it, and stays silent on an equal value.
         /// </summary>
         [Fact]
@@ -27,7 +27,7 @@ namespace OMS.Tests.Framework
         }
 
         /// <summary>
-        /// A radio list item of part 035 picked before a list took it as its own is selected without reporting to a list.
+        /// A radio list item of OMS.ViewModels.Core picked before a list took it as its own is selected without reporting to a list.
         /// </summary>
         [Fact]
         public void SingleSelectViewModel_selects_without_a_parent_list()

@@ -15,7 +15,7 @@ public class ConfigurationMasterTests
     [Fact]
     public void Each_step_list_of_the_item_selector_picks_its_values()
     {
-        var folder = Path.Combine(MainMenuTests.RepositoryRoot(), "032_OMSMeasurements", "src", "UserControls");
+        var folder = Path.Combine(MainMenuTests.RepositoryRoot(), "OMS.Measurements", "UserControls");
         var lists = Regex.Matches(File.ReadAllText(Path.Combine(folder, "ItemSelectorWindow.xaml")), @"<local:(\w+) ")
             .Select(control => File.ReadAllText(Path.Combine(folder, control.Groups[1].Value + ".xaml")))
             .Where(xaml => xaml.Contains("<ListBox ItemsSource=\"{Binding ItemSource, ElementName=root}\"")).ToList();

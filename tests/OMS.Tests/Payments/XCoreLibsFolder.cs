@@ -26,7 +26,7 @@ internal static class XCoreLibsFolder
         var testOut = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
         var configuration = testOut.Parent!.Name;
         var root = testOut.Parent.Parent!.Parent!.Parent!.Parent!.FullName;
-        return Path.Combine(root, "012_OMS", "bin", configuration, "net8.0-windows", "xCoreLibs");
+        return Path.Combine(root, "OMS", "bin", configuration, "net8.0-windows", "xCoreLibs");
     }
 
     public static string BesideTests() => BesideTestsFolder.Value;

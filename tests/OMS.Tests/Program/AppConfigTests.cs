@@ -35,7 +35,7 @@ public class AppConfigTests
             }
         }
 
-        var file = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src", "App.config")).Root!.Element("appSettings")!.Elements("add")
+        var file = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS", "App.config")).Root!.Element("appSettings")!.Elements("add")
             .ToDictionary(add => (string)add.Attribute("key")!, add => (string)add.Attribute("value")!);
         ReadOnly(false);
         try

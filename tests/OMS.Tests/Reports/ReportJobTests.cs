@@ -53,7 +53,7 @@ public class ReportJobTests
         using var calls = new MethodCalls();
         foreach (var (report, inputs) in new[] { ("InventoryValuationDetail", new[] { "SelectedChannels", "SelectedAltSalesReps", "SelectedUser" }), ("OpenDraftSaleOrders", ["SelectedUser"]) })
         {
-            var window = File.ReadAllText(Path.Combine(root, $"012_OMS/src/UserControls/Reports/{report}ReportWindow.xaml"));
+            var window = File.ReadAllText(Path.Combine(root, $"OMS/UserControls/Reports/{report}ReportWindow.xaml"));
             var read = calls.Reached(calls.Type($"OMS.ViewModels.Reports.{report}Report.{report}ReportViewModel"), "ApplySearchParams").Select(call => call.Name).ToHashSet();
             Assert.All(inputs, input => Assert.True(read.Contains("get_" + input) || !window.Contains($"{{Binding {input}"), $"{report}: {input}"));
         }

@@ -78,7 +78,7 @@ public class InvoiceBillJobTests : IDisposable
     [Fact]
     public async Task The_invoice_tasks_tab_lists_its_open_tasks_when_chosen_and_opens_none()
     {
-        var window = Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Invoice/InvoiceWindow.xaml");
+        var window = Path.Combine(MainMenuTests.RepositoryRoot(), "OMS/UserControls/Invoice/InvoiceWindow.xaml");
         var tab = Regex.Match(File.ReadAllText(window), @"<TabItem [^>]*Header=""Tasks""[^>]*>").Value;
 
         Assert.DoesNotContain("IsSelected", tab);
@@ -105,7 +105,7 @@ public class InvoiceBillJobTests : IDisposable
     [Fact]
     public void The_bill_profit_and_loss_tab_shows_by_its_flag()
     {
-        var window = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Bill/BillWindow.xaml"));
+        var window = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS/UserControls/Bill/BillWindow.xaml"));
 
         Assert.Matches(@"<TabItem Header=""Profit and loss"" [^>]*Visibility=""\{Binding ShowProfitAndLossTab, Converter=", window);
     }

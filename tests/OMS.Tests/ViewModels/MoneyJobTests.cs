@@ -116,7 +116,7 @@ public class MoneyJobTests : IDisposable
     [Fact]
     public async Task Dashboard_SearchOnTheSalesByRepTabLoadsTheReps()
     {
-        var window = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/Dashboard/DashboardWindow.xaml"));
+        var window = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS/UserControls/Dashboard/DashboardWindow.xaml"));
         var tab = Enum.Parse<DashboardTabMenu>(Regex.Match(window, @"Header=""Sales by rep"" Tag=""\{x:Static coreEnums:DashboardTabMenu\.(\w+)\}""").Groups[1].Value);
         var dashboard = LaidViewModels.Lay<DashboardViewModel>();
         typeof(DashboardViewModel).GetMethod("InitializeTabState", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dashboard, null);

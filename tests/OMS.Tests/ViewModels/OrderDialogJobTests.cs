@@ -124,7 +124,7 @@ public class OrderDialogJobTests : IDisposable
         using var calls = new MethodCalls();
         Assert.Contains(("OMS.Domain.Models.AcknowledgementEditResultModel", "set_IsReject"), calls.Reached(calls.Type("OMS.ViewModels.Orders.AcknowledgementEditViewModel"), "get_RejectCommand"));
 
-        var view = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "018_OMSControls", "src", "Acknowledgement", "AcknowledgementEditControl.xaml"));
+        var view = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS.Controls", "Acknowledgement", "AcknowledgementEditControl.xaml"));
         var button = Assert.Single(view.Descendants(), e => (string?)e.Attribute("Command") == "{Binding RejectCommand}");
         Assert.Equal(["{Binding RejectButtonText}", "{Binding ElementName=window}", "{Binding CanReject, Converter={StaticResource BoolToVisibility}}"],
             new[] { "Content", "CommandParameter", "Visibility" }.Select(name => (string?)button.Attribute(name)));
@@ -137,7 +137,7 @@ public class OrderDialogJobTests : IDisposable
     [Fact]
     public void Item_shipping_order_shows_its_ship_to_e_mail_and_customer_po_read_only()
     {
-        var view = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src", "UserControls", "ItemShippingOrder", "ItemShippingOrderControl.xaml"));
+        var view = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS", "UserControls", "ItemShippingOrder", "ItemShippingOrderControl.xaml"));
         var bound = view.Descendants().Where(e => (string?)e.Attribute("Text") is "{Binding ShippingAddress}" or "{Binding Email}" or "{Binding CustomerPO}"
             or "{Binding Model.ShippingAddress}" or "{Binding Model.Email}" or "{Binding Model.CustomerPO}").ToList();
 

@@ -73,7 +73,7 @@ public class SaleOrderDialogJobTests : IDisposable
     [Fact]
     public void ExpenseAllocation_EachRowsPickerListsItsOwnLine()
     {
-        var view = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "saleorderexpenseallocationcontrol.xaml", SearchOption.AllDirectories).Single();
+        var view = MainMenuTests.SourceFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS"), "saleorderexpenseallocationcontrol.xaml").Single();
         var path = Regex.Match(File.ReadAllText(view), @"<ComboBox ItemsSource=""\{Binding ([\w.]+)\}"" SelectedItem=""\{Binding SelectedItem\}""").Groups[1].Value;
         var lines = new List<SaleOrderItemViewModel> { LaidViewModels.Lay<SaleOrderItemViewModel>(), LaidViewModels.Lay<SaleOrderItemViewModel>() };
         var dialog = LaidViewModels.Lay<SaleOrderExpenseAllocationViewModel>();

@@ -148,7 +148,7 @@ public class SaleOrderJobTests
     [Fact]
     public void NewSaleOrder_OpensOnTheWindowsFirstTab()
     {
-        var window = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "SaleOrderDocumentWindow.xaml", SearchOption.AllDirectories).Single();
+        var window = MainMenuTests.SourceFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS"), "SaleOrderDocumentWindow.xaml").Single();
         var first = Regex.Match(File.ReadAllText(window), @"<TabItem [^>]*Tag=""\{x:Static coreEnums:OrderEditTabMenu\.(\w+)\}""").Groups[1].Value;
         using var calls = new MethodCalls();
         var stored = calls.Named(calls.Type("OMS.ViewModels.SaleOrder.SaleOrderDocumentViewModel"), ".ctor")
@@ -166,7 +166,7 @@ public class SaleOrderJobTests
     [Fact]
     public void ComparePrices_EachBadgeShowsAVendorItemsLinkedOrders()
     {
-        var badges = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src"), "*.xaml", SearchOption.AllDirectories)
+        var badges = MainMenuTests.SourceFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS"), "*.xaml")
             .SelectMany(view => Regex.Matches(File.ReadAllText(view), @"<\w+:RoundInfoControl [^>]*>").Select(badge => badge.Value)).ToList();
 
         Assert.NotEmpty(badges);

@@ -7,7 +7,7 @@ namespace OMS.Tests.Views;
 /// <summary>
 /// Each action that a caller hands an actions panel is run by that panel: where OMS sets the Action of an
 /// …ActionManagerInputModel to an ActionType (a constant, as the IL's stack shows it; each of a conditional's), the
-/// initializer of that area (037_OMSCore/src/Managers/ActionManagerInitializers/…ActionManagerInitializer.cs) names its
+/// initializer of that area (OMS.Core/Managers/ActionManagerInitializers/…ActionManagerInitializer.cs) names its
 /// value (ActionType.X in its code, comments aside; another name of the same value counts) in the method that the panel
 /// asks, InitializeOrderItems where the same input has its line's id (…ItemId) set and InitializeOrder otherwise, and in
 /// each arm of that method's conditions that test no action and whose arm names actions, so that the panel offers the
@@ -21,7 +21,7 @@ public class ActionPanelTests
     public void Each_action_a_caller_hands_an_actions_panel_has_a_branch_in_its_initializer()
     {
         var (values, handed) = Handed();
-        var folder = Path.Combine(MainMenuTests.RepositoryRoot(), "037_OMSCore", "src", "Managers", "ActionManagerInitializers");
+        var folder = Path.Combine(MainMenuTests.RepositoryRoot(), "OMS.Core", "Managers", "ActionManagerInitializers");
         var initializers = Directory.GetFiles(folder, "*ActionManagerInitializer.cs").ToDictionary(file => Path.GetFileName(file)[..^"ActionManagerInitializer.cs".Length], Code);
         Assert.Contains("PurchaseOrder", initializers.Keys);
 
@@ -45,7 +45,7 @@ public class ActionPanelTests
     public void Each_action_a_caller_hands_an_actions_panel_has_a_case_in_its_Save()
     {
         var (values, handed) = Handed();
-        var saves = Directory.GetFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS"), "*ActionsManager*ViewModel.cs", SearchOption.AllDirectories)
+        var saves = MainMenuTests.SourceFiles(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS"), "*ActionsManager*ViewModel.cs")
             .ToDictionary(file => Path.GetFileNameWithoutExtension(file), file => Named(Body(Code(file), "Save"), @"(?:\bcase|==|\bis|\bor)\s+", values));
         Assert.Contains("TransferOrderActionsManagerPanelViewModel", saves.Keys);
 

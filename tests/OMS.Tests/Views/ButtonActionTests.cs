@@ -56,11 +56,11 @@ public class ButtonActionTests
     /// <summary>The window's own dialog buttons that hand no dialog, with the reason they stay.</summary>
     private static readonly Dictionary<string, string> NoDialogYet = new()
     {
-        ["012_OMS/src/UserControls/SendEmailWindow.xaml: Button Send dialog hands no dialog"] = "the e-mail window is never inside a dialog (README's known limitations); its Send acts",
-        ["012_OMS/src/UserControls/SendEmailWindow.xaml: Button Send to outlook dialog hands no dialog"] = "as Send dialog; its Send to outlook acts",
-        ["012_OMS/src/UserControls/SendEmailWindow.xaml: Button Cancel dialog hands no dialog"] = "as Send dialog; its Cancel acts",
-        ["012_OMS/src/UserControls/DiscountPriceControl.xaml: Button Cancel dialog hands no dialog"] = "the price and discount dialog opens in a dialog container; its Cancel acts",
-        ["012_OMS/src/UserControls/DiscountPriceControl.xaml: Button Save dialog hands no dialog"] = "as Cancel dialog; its Apply acts",
-        ["012_OMS/src/UserControls/DiscountPriceControl.xaml: Button Delete save dialog hands no dialog"] = "as Cancel dialog; its Delete acts",
+        ["OMS/UserControls/SendEmailWindow.xaml: Button Send dialog hands no dialog"] = "the e-mail window is never inside a dialog (README's known limitations); its Send acts",
+        ["OMS/UserControls/SendEmailWindow.xaml: Button Send to outlook dialog hands no dialog"] = "as Send dialog; its Send to outlook acts",
+        ["OMS/UserControls/SendEmailWindow.xaml: Button Cancel dialog hands no dialog"] = "as Send dialog; its Cancel acts",
+        ["OMS/UserControls/DiscountPriceControl.xaml: Button Cancel dialog hands no dialog"] = "the price and discount dialog opens in a dialog container; its Cancel acts",
+        ["OMS/UserControls/DiscountPriceControl.xaml: Button Save dialog hands no dialog"] = "as Cancel dialog; its Apply acts",
+        ["OMS/UserControls/DiscountPriceControl.xaml: Button Delete save dialog hands no dialog"] = "as Cancel dialog; its Delete acts",
     };
 }

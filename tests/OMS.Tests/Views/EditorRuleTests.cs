@@ -47,7 +47,7 @@ public class EditorRuleTests
             ["FundTransferViewModel"] = "\"Id\" is the account it preselects; the transfer is new",
             ["ShippingLockOverrideViewModel"] = "\"Id\" is the ship order whose lock its start loads (AccountLockService)",
             ["PerformerEditViewModel"] = "its list hands the whole row (a PerformerDto) under \"Id\", which becomes its model",
-            ["CloseCashRegisterViewModel"] = "loads the closing through OMS.CashRegister's CashRegisterService (part 039)",
+            ["CloseCashRegisterViewModel"] = "loads the closing through OMS.CashRegister's CashRegisterService",
             ["QuoteRejectViewModel"] = "\"Id\" is the quote request or vendor quote it rejects (\"InputParameter\" says which); the rejection is new",
         };
         using var context = ViewJoinTests.MetadataContext();
@@ -358,7 +358,7 @@ public class EditorRuleTests
 
         // Each view of OMS.dll that takes its view model from the locator, by the view's class name.
         var viewModels = new Dictionary<string, Type>();
-        foreach (var file in Directory.GetFiles(Path.Combine(root, "012_OMS", "src"), "*.xaml", SearchOption.AllDirectories))
+        foreach (var file in MainMenuTests.SourceFiles(Path.Combine(root, "OMS"), "*.xaml"))
         {
             var text = File.ReadAllText(file);
             var (name, served) = (Regex.Match(text, "x:Class=\"([^\"]+)\""), Regex.Match(text, @"DataContext=""\{x:Static \w+:DependencyLocator\.(\w+)\}"""));
@@ -666,9 +666,9 @@ public class EditorRuleTests
         // Stored through another part of the program by design, with the reason.
         Dictionary<string, string> byDesign = new()
         {
-            ["FormBuilderSettingsViewModel"] = "stores through ISettingsService (OMS, part 024), which OMS.Remote's SettingsService implements",
-            ["DeviceSettingsViewModel"] = "the device's printer settings are kept on this computer, by PrinterSettingManager (part 024)",
-            ["PayOutsViewModel"] = "stores the pay-out through OMS.CashRegister's CashRegisterService (part 039)",
+            ["FormBuilderSettingsViewModel"] = "stores through ISettingsService (OMS.Utils), which OMS.Remote's SettingsService implements",
+            ["DeviceSettingsViewModel"] = "the device's printer settings are kept on this computer, by PrinterSettingManager (OMS.Utils)",
+            ["PayOutsViewModel"] = "stores the pay-out through OMS.CashRegister's CashRegisterService",
             ["EndOfRegisterDayViewModel"] = "stores nothing itself: it hands the register and the day to the register closing its opener shows",
         };
         using var calls = new MethodCalls();
@@ -722,7 +722,7 @@ public class EditorRuleTests
         ["ItemReceiptItemWarehouseInfoDetailedPanelViewModel"] = "writes the locations into the receipt line it is shown with (LocationInfo), which the item receipt's Save stores",
         ["ItemReceiptPackingViewModel"] = "its Save checks the selection; closing hands the packed lines to the ship order or item receipt that holds it (PushItemsToParent), whose Save stores them",
         ["ItemVariationsAdditionalChargeDetailedPanelViewModel"] = "writes the costs into the additional charges it is shown with, the item variations' own list, which the item editor's Save stores",
-        ["JournalBasedSyncSettingsEditViewModel"] = "stores through ISettingsService (OMS, part 024), which OMS.Remote's SettingsService implements",
+        ["JournalBasedSyncSettingsEditViewModel"] = "stores through ISettingsService (OMS.Utils), which OMS.Remote's SettingsService implements",
         ["LocationMovementAddItemsDetailedPanelViewModel"] = "loads the items its filter picks and hands them to the location movement that holds it (MergeItems), whose Save stores them",
         ["ManageVendorsPanelViewModel"] = "picks which vendors the approve quote screen shows (ApplySelected): nothing to store",
         ["PickOrderQuickViewDetailedPanelViewModel"] = "stores each field as it changes (AssignPickers, AssignCheckers, UpdateQcRequired, UpdatePickDate): Save has nothing left to send",

@@ -55,7 +55,7 @@ public class EnumAliasTests
         using var context = ViewJoinTests.MetadataContext();
         var values = Enums(context, Assemblies()).Where(type => type.CustomAttributes.All(a => a.AttributeType.Name != "FlagsAttribute"))
             .ToLookup(type => type.Name, type => type.GetFields().Where(f => f.IsLiteral).Select(f => Convert.ToInt64(f.GetRawConstantValue())).ToHashSet());
-        var failures = Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+        var failures = MainMenuTests.Parts(MainMenuTests.RepositoryRoot()).SelectMany(part => MainMenuTests.SourceFiles(part, "*.cs"))
             .SelectMany(file => Regex.Matches(Regex.Replace(File.ReadAllText(file), "//.*", ""), @"\((\w+)\)\s*(-?\d+)\b(?![.\w])").Select(cast => (file, cast)))
             .Where(c => values.Contains(c.cast.Groups[1].Value) && !values[c.cast.Groups[1].Value].Any(members => members.Contains(long.Parse(c.cast.Groups[2].Value))))
             .Select(c => $"{Path.GetFileName(c.file)}: {c.cast.Value} names no member").ToList();
@@ -131,7 +131,7 @@ public class EnumAliasTests
     [Fact]
     public void Each_message_type_is_one_the_message_dialog_shows()
     {
-        var dialog = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "035_OMSViewModelsCore", "src", "Helpers", "MessageDialog.cs"));
+        var dialog = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS.ViewModels.Core", "Helpers", "MessageDialog.cs"));
         using var context = ViewJoinTests.MetadataContext();
         var members = context.LoadFromAssemblyName("OMS.Shared.Common").GetType("OMS.Shared.Common.Enums.MessageType", true)!.GetFields().Where(field => field.IsLiteral).Select(field => field.Name);
 
@@ -281,7 +281,7 @@ public class EnumAliasTests
             }
         }
 
-        var files = Directory.GetDirectories(root, "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+        var files = MainMenuTests.Parts(root).SelectMany(part => MainMenuTests.SourceFiles(part, "*.cs"))
             .ToDictionary(file => file, file => Regex.Replace(File.ReadAllText(file), "//.*", ""));
         var enums = places.Keys.Select(place => place.Type[(place.Type.LastIndexOf('.') + 1)..]).Distinct();
         var use = new Regex($@"\b({string.Join("|", enums)})\.(\w+)\b(\s*=>)?");
@@ -381,7 +381,7 @@ public class EnumAliasTests
     public void Each_print_type_handed_is_read_and_each_read_is_handed()
     {
         var (read, handed) = (new HashSet<string>(), new HashSet<string>());
-        foreach (var file in Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories)))
+        foreach (var file in MainMenuTests.Parts(MainMenuTests.RepositoryRoot()).SelectMany(part => MainMenuTests.SourceFiles(part, "*.cs")))
         {
             var code = Regex.Replace(File.ReadAllText(file), "//.*", "");
             foreach (Match use in Regex.Matches(code, @"\bOrderPrintDialogTypes\.(\w+)\b"))

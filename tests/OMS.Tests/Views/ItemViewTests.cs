@@ -24,9 +24,9 @@ public class ItemViewTests
     public void Each_item_tab_the_program_selects_is_a_tab_the_item_window_shows()
     {
         var root = MainMenuTests.RepositoryRoot();
-        var selected = Directory.GetFiles(Path.Combine(root, "012_OMS", "src"), "*.cs", SearchOption.AllDirectories)
+        var selected = MainMenuTests.SourceFiles(Path.Combine(root, "OMS"), "*.cs")
             .SelectMany(file => Regex.Matches(File.ReadAllText(file), @"(?<![\w.])(?:OMS\.Domain\.Enums\.)?ItemTab\.(\w+)").Select(m => m.Groups[1].Value)).ToHashSet();
-        var items = Path.Combine(root, "012_OMS", "src", "UserControls", "Items");
+        var items = Path.Combine(root, "OMS", "UserControls", "Items");
         var tabs = XDocument.Load(Path.Combine(items, "ItemWindow.xaml")).Descendants().First(e => e.Name.LocalName == "TabControl");
         var inner = File.ReadAllText(Path.Combine(items, "ItemEditControl.xaml"));
         var parameter = new Regex(@"ConverterParameter=\{x:Static \w+:ItemTab\.(\w+)\}");
@@ -88,7 +88,7 @@ public class ItemViewTests
     [InlineData("Items/Dialogs/BulkDeleteItemsControl.xaml", "{Binding WarningMessage}", "{Binding SelectedItemsCount}", "{Binding Processing", "{Binding Completed")]
     public void A_small_item_dialog_shows_what_its_view_model_holds(string view, params string[] shown)
     {
-        var xaml = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS", "src", "UserControls", view));
+        var xaml = File.ReadAllText(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS", "UserControls", view));
 
         Assert.All(shown, text => Assert.Contains(text, xaml));
     }

@@ -541,7 +541,7 @@ public class ListRuleTests
     [Fact]
     public void A_start_tab_handed_to_the_item_editor_is_removed_once_it_closes()
     {
-        var failures = Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+        var failures = MainMenuTests.Parts(MainMenuTests.RepositoryRoot()).SelectMany(part => MainMenuTests.SourceFiles(part, "*.cs"))
             .SelectMany(file => System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"ViewParams\[""TabIndex""\]\s*=[^;]*;((?:(?!\n\s*(?:private|public|protected|internal)\b)[\s\S])*)")
                 .Where(write => write.Groups[1].Value.Contains("ShowItemEditDialog();") && !System.Text.RegularExpressions.Regex.IsMatch(write.Groups[1].Value, @"ShowItemEditDialog\(\);[\s\S]*Remove\(""TabIndex""\)"))
                 .Select(write => $"{Path.GetFileName(file)}: \"TabIndex\" is left behind after the item editor closes"))

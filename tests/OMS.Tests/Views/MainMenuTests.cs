@@ -19,7 +19,7 @@ public class MainMenuTests
     [Fact]
     public void Every_command_of_the_main_view_model_has_a_menu_entry_and_every_entry_binds_one()
     {
-        var source = Path.Combine(RepositoryRoot(), "012_OMS", "src");
+        var source = Path.Combine(RepositoryRoot(), "OMS");
         Assert.Contains("{x:Static locators:DependencyLocator.Main}", File.ReadAllText(Path.Combine(source, "MainWindow.xaml")));
 
         var entries = XDocument.Load(Path.Combine(source, "MenuControl.xaml")).Descendants()
@@ -241,4 +241,14 @@ public class MainMenuTests
 
         return directory.FullName;
     }
+
+    /// <summary>The folders of the program's parts: each folder that holds a project, apart from the client framework and Oms.Desktop's application layer.</summary>
+    internal static IEnumerable<string> Parts(string root) => Directory.GetDirectories(root)
+        .Where(folder => Directory.GetFiles(folder, "*.csproj").Length > 0 && !Framework.Contains(Path.GetFileName(folder)));
+
+    /// <summary>A folder's source files, its build output (bin, obj) left out.</summary>
+    internal static IEnumerable<string> SourceFiles(string folder, string pattern) => Directory.GetFiles(folder, pattern, SearchOption.AllDirectories)
+        .Where(file => Path.GetRelativePath(folder, file).Split('/', '\\')[0] is not ("bin" or "obj"));
+
+    private static readonly string[] Framework = ["MireDex.Client", "MireDex.Common", "MireDex.Core", "MireDex.Commands", "Oms.Application", "JALNOTIA.OutlookDraft"];
 }

@@ -16,7 +16,7 @@ public class PickerChoiceTests
     [Fact]
     public void A_picker_offers_each_member_its_view_model_checks_under_one_choice()
     {
-        var files = Directory.GetDirectories(MainMenuTests.RepositoryRoot(), "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.cs", SearchOption.AllDirectories))
+        var files = MainMenuTests.Parts(MainMenuTests.RepositoryRoot()).SelectMany(part => MainMenuTests.SourceFiles(part, "*.cs"))
             .Select(file => Regex.Replace(File.ReadAllText(file), "//.*", ""))
             .SelectMany(code => Regex.Matches(code, @"\b(?:class|record)\s+(\w+)").Select(declared => (Class: declared.Groups[1].Value, Code: code))).ToLookup(d => d.Class, d => d.Code);
         using var views = new ViewBindings(true);

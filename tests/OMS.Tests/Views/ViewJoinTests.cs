@@ -315,7 +315,7 @@ public class ViewJoinTests : IDisposable
     {
         using var context = MetadataContext();
         var row = ViewBindings.OmsTypes(context).Single(type => type.FullName == "OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderItemViewModel");
-        var grid = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "012_OMS/src/UserControls/PurchaseOrder/PurchaseOrderWindow.xaml")).Descendants()
+        var grid = XDocument.Load(Path.Combine(MainMenuTests.RepositoryRoot(), "OMS/UserControls/PurchaseOrder/PurchaseOrderWindow.xaml")).Descendants()
             .Single(element => element.Name.LocalName == "GridControl" && (string?)element.Attribute(Xaml + "Name") == "ItemsGrid");
         // A column names the line's property (FieldName) or its cell template binds it (RowData.Row.X).
         var shown = grid.Descendants().SelectMany(element => element.Attributes()).SelectMany(attribute => attribute.Name.LocalName == "FieldName" ? [attribute.Value.Split('.')[0]]
@@ -468,7 +468,7 @@ public class ViewJoinTests : IDisposable
 
     /// <summary>The XAML files of the parts.</summary>
     internal static IEnumerable<string> XamlFiles(string root) =>
-        Directory.GetDirectories(root, "0*").SelectMany(part => Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories));
+        MainMenuTests.Parts(root).SelectMany(part => MainMenuTests.SourceFiles(part, "*.xaml"));
 
     /// <summary>A part's project is named after its assembly; the WPF build's temporary project beside it is not the part's.</summary>
     internal static string PartAssembly(string part) =>

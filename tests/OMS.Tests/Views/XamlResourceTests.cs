@@ -75,7 +75,7 @@ public class XamlResourceTests
     public void Views_and_code_find_the_resources_they_look_up_and_every_resource_they_name_is_built()
     {
         var root = MainMenuTests.RepositoryRoot();
-        var assemblies = Directory.GetDirectories(root, "0*").ToDictionary(Path.GetFileName, ViewJoinTests.PartAssembly);
+        var assemblies = MainMenuTests.Parts(root).ToDictionary(Path.GetFileName, ViewJoinTests.PartAssembly);
         using var context = ViewJoinTests.MetadataContext();
         foreach (var assembly in assemblies.Values.Where(a => File.Exists(Path.Combine(AppContext.BaseDirectory, a + ".dll"))))
         {
@@ -86,12 +86,12 @@ public class XamlResourceTests
             }
         }
 
-        // A file's place in its assembly: its path in the part, or in the part's src folder; App.xaml is not a page.
+        // A file's place in its assembly: its path in the part; App.xaml is not a page.
         var programs = new Dictionary<string, string>();
         foreach (var file in ViewJoinTests.XamlFiles(root))
         {
             var path = Path.GetRelativePath(root, file).Replace('\\', '/').Split('/', 2);
-            var places = new[] { path[1], path[1][4..] }.Select(p => $"{assemblies[path[0]]};{p}".ToLowerInvariant());
+            var places = new[] { path[1] }.Select(p => $"{assemblies[path[0]]};{p}".ToLowerInvariant());
             var key = Path.GetFileName(file) == "App.xaml" ? places.Last() : places.FirstOrDefault(_built.Contains);
             if (key != null)
             {
@@ -113,7 +113,7 @@ public class XamlResourceTests
                 .Where(a => (a.Name == "Source" && a.Parent!.Name.LocalName == "ResourceDictionary") || a.Value.Contains(";component/") || a.Value.StartsWith("pack://"));
             failures.AddRange(named.Where(a => !_built.Contains(Resolve(a.Value, key))).Select(a => $"{file}: {a.Value} is not built"));
 
-            var defined = Keys(key, []).Concat(Keys(programs.GetValueOrDefault(part, programs["012_OMS"]), [])).ToHashSet();
+            var defined = Keys(key, []).Concat(Keys(programs.GetValueOrDefault(part, programs["OMS"]), [])).ToHashSet();
             var used = document.Descendants().SelectMany(e => e.Attributes()
                 .SelectMany(a => Regex.Matches(a.Value, @"\{StaticResource\s+(?:ResourceKey=)?([^{}\s,]+)\s*\}").Select(m => m.Groups[1].Value))
                 .Append(e.Name.LocalName == "StaticResource" ? (string?)e.Attribute("ResourceKey") ?? "" : ""));
@@ -123,8 +123,8 @@ public class XamlResourceTests
         var listed = new HashSet<string>();
         foreach (var (part, assembly) in assemblies)
         {
-            var program = Keys(programs.GetValueOrDefault(part, programs["012_OMS"]), []).ToHashSet();
-            foreach (var code in Directory.GetFiles(Path.Combine(root, part, "src"), "*.cs", SearchOption.AllDirectories))
+            var program = Keys(programs.GetValueOrDefault(part, programs["OMS"]), []).ToHashSet();
+            foreach (var code in MainMenuTests.SourceFiles(Path.Combine(root, part), "*.cs"))
             {
                 var view = _files.FirstOrDefault(f => f.Value == code[..^3]).Key;
                 var keys = Regex.Matches(File.ReadAllText(code), @"\b(?:FindResource|TryFindResource|SetResourceReference)\((?:[^,()]+,\s*)?""([^""]+)""\)")

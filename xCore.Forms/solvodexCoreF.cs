@@ -51,8 +51,8 @@ namespace xCore.Forms
                     throw new Exception("Unsupported Value: " + str);
                 }
 
-                string[] array = Strings.Split(str, delimiter, -1, CompareMethod.Text);
-                result = array[1] + "/" + array[0] + "/" + array[2];
+                string[] dateParts = Strings.Split(str, delimiter, -1, CompareMethod.Text);
+                result = dateParts[1] + "/" + dateParts[0] + "/" + dateParts[2];
             }
             return result;
         }
@@ -187,47 +187,47 @@ namespace xCore.Forms
             try
             {
                 Pen pen = new Pen(Color.Black, 2f);
-                int num = 100;
-                int num2 = 100;
-                string[] array = Points.Split(new char[]
+                int maxX = 100;
+                int maxY = 100;
+                string[] measuredPoints = Points.Split(new char[]
                 {
                     '^'
                 });
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < measuredPoints.Length; i++)
                 {
-                    string text = array[i];
-                    if (text.CompareTo("~") != 0)
+                    string point = measuredPoints[i];
+                    if (point.CompareTo("~") != 0)
                     {
-                        string[] array2 = text.Split(new char[]
+                        string[] coordinates = point.Split(new char[]
                         {
                             ','
                         });
-                        if (solvodexCore.NzInt(array2[0], 0) > num)
+                        if (solvodexCore.NzInt(coordinates[0], 0) > maxX)
                         {
-                            num = solvodexCore.NzInt(array2[0], 0);
+                            maxX = solvodexCore.NzInt(coordinates[0], 0);
                         }
-                        if (solvodexCore.NzInt(array2[1], 0) > num2 && solvodexCore.NzInt(array2[1], 0) < 65535)
+                        if (solvodexCore.NzInt(coordinates[1], 0) > maxY && solvodexCore.NzInt(coordinates[1], 0) < 65535)
                         {
-                            num2 = solvodexCore.NzInt(array2[1], 0);
+                            maxY = solvodexCore.NzInt(coordinates[1], 0);
                         }
                     }
                 }
-                Bitmap bitmap = new Bitmap(checked(num + 1), checked(num2 + 1));
+                Bitmap bitmap = new Bitmap(checked(maxX + 1), checked(maxY + 1));
                 Graphics graphics = Graphics.FromImage(bitmap);
                 graphics.Clear(Color.White);
                 List<Point> list = new List<Point>();
-                string[] array3 = Points.Split(new char[]
+                string[] drawnPoints = Points.Split(new char[]
                 {
                     '^'
                 });
-                for (int j = 0; j < array3.Length; j++)
+                for (int j = 0; j < drawnPoints.Length; j++)
                 {
-                    string text2 = array3[j];
-                    string[] array4 = text2.Split(new char[]
+                    string point = drawnPoints[j];
+                    string[] coordinates = point.Split(new char[]
                     {
                         ','
                     });
-                    if (text2.CompareTo("0,65535") == 0 || text2.CompareTo("~") == 0)
+                    if (point.CompareTo("0,65535") == 0 || point.CompareTo("~") == 0)
                     {
                         if (list.Count != 0)
                         {
@@ -241,7 +241,7 @@ namespace xCore.Forms
                     }
                     else
                     {
-                        list.Add(new Point(solvodexCore.NzInt(array4[0], 0), solvodexCore.NzInt(array4[1], 0)));
+                        list.Add(new Point(solvodexCore.NzInt(coordinates[0], 0), solvodexCore.NzInt(coordinates[1], 0)));
                     }
                 }
                 graphics.Dispose();
@@ -263,15 +263,15 @@ namespace xCore.Forms
             {
                 modLogger.Logger.Log("Enter", "ProgramUpdate");
                 string url = xCore.xGateway.modGateway.Url(eHost.xPatchHost, "dl/");
-                string text = "updater.exe";
-                string text2 = solvodexCore.ApplicationProductName().Replace(" ", "").ToLower().Replace("_test", "");
-                string text3 = Path.Combine(solvodexCore.ApplicationDirectoryPath(), "Updater");
-                if (!Directory.Exists(text3))
+                string updaterFileName = "updater.exe";
+                string productName = solvodexCore.ApplicationProductName().Replace(" ", "").ToLower().Replace("_test", "");
+                string updaterFolder = Path.Combine(solvodexCore.ApplicationDirectoryPath(), "Updater");
+                if (!Directory.Exists(updaterFolder))
                 {
-                    Directory.CreateDirectory(text3);
+                    Directory.CreateDirectory(updaterFolder);
                 }
-                xWeb.DownloadFile(url + text, Path.Combine(text3, text), 120000, "", false);
-                System.Diagnostics.Process.Start(Path.Combine(text3, text), text2);
+                xWeb.DownloadFile(url + updaterFileName, Path.Combine(updaterFolder, updaterFileName), 120000, "", false);
+                System.Diagnostics.Process.Start(Path.Combine(updaterFolder, updaterFileName), productName);
                 Environment.Exit(0);
             }
             catch (Exception ex)
@@ -355,14 +355,14 @@ namespace xCore.Forms
                 }
                 xWeb.xWebClient webClient = new xWeb.xWebClient(12000, null);
                 string version = webClient.UploadString(new Uri(xCore.xGateway.modGateway.Url(MyHost, string.Format("versions/{0}", ProgramName))), "POST", "");
-                string[] array = version.Split(new char[]
+                string[] versionTexts = version.Split(new char[]
                 {
                     ','
                 });
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < versionTexts.Length; i++)
                 {
-                    string text = array[i];
-                    ProgramVersion programVersion = new ProgramVersion(text);
+                    string versionText = versionTexts[i];
+                    ProgramVersion programVersion = new ProgramVersion(versionText);
                     if (string.Compare(programVersion.FriendlyReleaseType, "Stable", true) == 0 && string.Compare(programVersion.OsVersion, "x86", true) == 0 && string.Compare(programVersion.DotNetVersion, MyLatestDotNetVersion, true) == 0)
                     {
                         hashSet.Add(programVersion);
@@ -500,45 +500,45 @@ namespace xCore.Forms
             try
             {
                 modLogger.Logger.Log("Enter", "solvodexInputBoxDecimal");
-                string text = "";
+                string errorMessage = "";
                 while (true)
                 {
                     try
                     {
-                        string text2 = modInputBox.solvodexFormInputBox(new string[]
+                        string input = modInputBox.solvodexFormInputBox(new string[]
                         {
-                            text,
+                            errorMessage,
                             Prompt
                         }.ToJoin("\r\n"), Title, DefaultResponse, 360, true, false);
-                        if (text2.CompareTo("") == 0)
+                        if (input.CompareTo("") == 0)
                         {
                             result = default;
                             break;
                         }
-                        if (!decimal.TryParse(text2, out decimal num))
+                        if (!decimal.TryParse(input, out decimal amount))
                         {
                             throw new Exception("Invalid Decimal");
                         }
                         if (MinAmount == default && MaxAmount == default)
                         {
-                            result = num;
+                            result = amount;
                             break;
                         }
-                        if (num < MinAmount)
+                        if (amount < MinAmount)
                         {
                             throw new Exception(solvodexCore.F("Invalid Amount (Minimum: {0})", new object[]
                             {
                                 MinAmount
                             }));
                         }
-                        if (MaxAmount != default && num > MaxAmount)
+                        if (MaxAmount != default && amount > MaxAmount)
                         {
                             throw new Exception(solvodexCore.F("Invalid Amount (Maximum: {0})", new object[]
                             {
                                 MaxAmount
                             }));
                         }
-                        result = num;
+                        result = amount;
                         break;
                     }
                     catch (Exception ex)
@@ -546,7 +546,7 @@ namespace xCore.Forms
                         ProjectData.SetProjectError(ex);
                         Exception ex2 = ex;
                         modLogger.Logger.LogException_LogOnly(ex2, "solvodexInputBoxDecimal");
-                        text = ex2.Message;
+                        errorMessage = ex2.Message;
                         ProjectData.ClearProjectError();
                     }
                 }
@@ -887,11 +887,11 @@ namespace xCore.Forms
                 try
                 {
                     modLogger.Logger.Log("Enter", "Update");
-                    string[] array = File.ReadAllLines(Filepath);
-                    int num = array.Length - 1;
-                    for (int i = 1; i <= num; i++)
+                    string[] lines = File.ReadAllLines(Filepath);
+                    int lastIndex = lines.Length - 1;
+                    for (int i = 1; i <= lastIndex; i++)
                     {
-                        AvailableSettings.Add(array[i].Split(new char[]
+                        AvailableSettings.Add(lines[i].Split(new char[]
                         {
                             ','
                         })[0]);
@@ -944,12 +944,12 @@ namespace xCore.Forms
                 {
                     modLogger.Logger.Log("Enter", "FilterDefaultValues");
                     solvodexDictionary solvodexDictionary = new solvodexDictionary();
-                    object obj = RuntimeHelpers.GetObjectValue(Activator.CreateInstance(GetType()));
+                    object defaults = RuntimeHelpers.GetObjectValue(Activator.CreateInstance(GetType()));
                     FieldInfo[] fields = GetType().GetFields();
                     for (int i = 0; i < fields.Length; i++)
                     {
                         FieldInfo fieldInfo = fields[i];
-                        if (AvailableSettings.Contains(fieldInfo.Name) || string.Compare(solvodexCore.Nz(RuntimeHelpers.GetObjectValue(fieldInfo.GetValue(this)), ""), solvodexCore.Nz(RuntimeHelpers.GetObjectValue(fieldInfo.GetValue(RuntimeHelpers.GetObjectValue(obj))), ""), true) != 0)
+                        if (AvailableSettings.Contains(fieldInfo.Name) || string.Compare(solvodexCore.Nz(RuntimeHelpers.GetObjectValue(fieldInfo.GetValue(this)), ""), solvodexCore.Nz(RuntimeHelpers.GetObjectValue(fieldInfo.GetValue(RuntimeHelpers.GetObjectValue(defaults))), ""), true) != 0)
                         {
                             solvodexDictionary.Add(fieldInfo.Name, solvodexCore.Nz(RuntimeHelpers.GetObjectValue(fieldInfo.GetValue(this)), ""));
                         }

@@ -62,8 +62,8 @@ namespace xCore.IpUtility
                     // The largest power of two that fits in the remaining count caps the block
                     // size. Example: 6 addresses left gives floor(log2 6) = 2, so the prefix is at
                     // least 30.
-                    double num1 = Math.Log(ipLngEnd - ipLngStart + 1) / Math.Log(2);
-                    int maxPossibleIpStartFromCount = (int)Math.Round(32 - Math.Floor(num1));
+                    double remainingCountLog2 = Math.Log(ipLngEnd - ipLngStart + 1) / Math.Log(2);
+                    int maxPossibleIpStartFromCount = (int)Math.Round(32 - Math.Floor(remainingCountLog2));
                     // Keep the longer of the two prefixes, so the block is both aligned and inside
                     // the range.
                     if (maxPossibleIpStart < maxPossibleIpStartFromCount)
@@ -148,11 +148,11 @@ namespace xCore.IpUtility
                 Array.Reverse(BA2);
                 Array.Reverse(BA3);
 
-                long num1 = BitConverter.ToUInt32(BA1, 0);
-                long num2 = BitConverter.ToUInt32(BA2, 0);
-                long num3 = BitConverter.ToUInt32(BA3, 0);
+                long startValue = BitConverter.ToUInt32(BA1, 0);
+                long endValue = BitConverter.ToUInt32(BA2, 0);
+                long valueToCheck = BitConverter.ToUInt32(BA3, 0);
 
-                if (num3 >= num1 && num3 <= num2)
+                if (valueToCheck >= startValue && valueToCheck <= endValue)
                     returns = true;
                 return returns;
             }

@@ -70,11 +70,11 @@ namespace xCore
                     // SKColor.Empty is fully transparent, so only the strokes are opaque.
                     canvas.Clear(SKColor.Empty);
                     var list = new System.Collections.Generic.List<SKPoint>();
-                    string[] array = (points ?? string.Empty).Split('^');
-                    foreach (string text in array)
+                    string[] pointTexts = (points ?? string.Empty).Split('^');
+                    foreach (string point in pointTexts)
                     {
-                        string[] array2 = text.Split(',');
-                        if (string.Compare(text, "0,65535", ignoreCase: true) == 0 || string.Compare(text, "~", ignoreCase: true) == 0)
+                        string[] coordinates = point.Split(',');
+                        if (string.Compare(point, "0,65535", ignoreCase: true) == 0 || string.Compare(point, "~", ignoreCase: true) == 0)
                         {
                             // Repeated or leading end markers with no pending points draw nothing.
                             if (list.Count == 0)
@@ -91,10 +91,10 @@ namespace xCore
                             canvas.DrawPoints(SKPointMode.Polygon, list.ToArray(), paint);
                             list.Clear();
                         }
-                        else if (array2.Length == 2)
+                        else if (coordinates.Length == 2)
                         {
                             // Tokens with more or fewer than two parts are skipped.
-                            list.Add(new SKPoint(solvodexCore.NzInt(array2[0]), solvodexCore.NzInt(array2[1])));
+                            list.Add(new SKPoint(solvodexCore.NzInt(coordinates[0]), solvodexCore.NzInt(coordinates[1])));
                         }
                     }
                 }
@@ -124,19 +124,19 @@ namespace xCore
                 {
                     if (string.Compare(value, "~", ignoreCase: true) != 0)
                     {
-                        string[] array = value.Split(',');
-                        if (array.Length >= 2)
+                        string[] coordinates = value.Split(',');
+                        if (coordinates.Length >= 2)
                         {
-                            if (solvodexCore.NzInt(array[0]) > xMax)
+                            if (solvodexCore.NzInt(coordinates[0]) > xMax)
                             {
-                                xMax = solvodexCore.NzInt(array[0]);
+                                xMax = solvodexCore.NzInt(coordinates[0]);
                             }
 
                             // Y values of 65535 or above are end markers, such as "0,65535", not
                             // real points, so they must not enlarge the canvas.
-                            if (solvodexCore.NzInt(array[1]) > yMax && solvodexCore.NzInt(array[1]) < 65535)
+                            if (solvodexCore.NzInt(coordinates[1]) > yMax && solvodexCore.NzInt(coordinates[1]) < 65535)
                             {
-                                yMax = solvodexCore.NzInt(array[1]);
+                                yMax = solvodexCore.NzInt(coordinates[1]);
                             }
                         }
                     }

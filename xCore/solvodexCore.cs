@@ -426,8 +426,8 @@ public static class solvodexCore {
             return false;
         }
 
-        int num = Strings.Len(number);
-        for (int i = 1; i <= num; i++) {
+        int length = Strings.Len(number);
+        for (int i = 1; i <= length; i++) {
             string @string = Strings.Mid(number, i, 1);
             if (!@string.In("0", "1", "2", "3", "4", "5", "6", "7", "8", "9")) {
                 return false;
@@ -441,8 +441,8 @@ public static class solvodexCore {
             return false;
         }
 
-        int num = Strings.Len(number);
-        for (int i = 1; i <= num; i++) {
+        int length = Strings.Len(number);
+        for (int i = 1; i <= length; i++) {
             string @string = Strings.Mid(number, i, 1);
             if (@string.In("0", "1", "2", "3", "4", "5", "6", "7", "8", "9")) {
                 return true;
@@ -714,10 +714,10 @@ public static class solvodexCore {
     }
 
     public static List<string> ListEbtAndEwicBins() {
-        List<string> List1 = [];
-        List1.Add(Bin_EBT.Keys.ToList());
-        List1.Add(BinEwic.Keys.ToList());
-        return List1;
+        List<string> bins = [];
+        bins.Add(Bin_EBT.Keys.ToList());
+        bins.Add(BinEwic.Keys.ToList());
+        return bins;
     }
 
     private static bool IsWorldPayEbtTestBin(string bin) {
@@ -730,8 +730,8 @@ public static class solvodexCore {
     /// </summary>
     public static StackFrame GetCurrentStackFrame(Exception ex) {
         StackTrace stackTrace = new(ex, fNeedFileInfo: true);
-        int num = checked(stackTrace.FrameCount - 0);
-        for (int i = 0; i <= num; i++) {
+        int frameCount = checked(stackTrace.FrameCount - 0);
+        for (int i = 0; i <= frameCount; i++) {
             StackFrame frame = stackTrace.GetFrame(i);
             if (frame != null && frame.GetFileName() != null) {
                 return frame;
@@ -819,8 +819,8 @@ public static class solvodexCore {
         // The frame is count + 3 bytes long: STX, the payload, ETX and LRC.
         byte[]? dataxp = new byte[checked(count - 1 + 3 + 1)];
         dataxp[0] = 2;
-        int num = checked(count - 1);
-        for (int i = 0; i <= num; i++) {
+        int lastIndex = checked(count - 1);
+        for (int i = 0; i <= lastIndex; i++) {
             dataxp[checked(i + 1)] = data[i];
         }
 
@@ -843,8 +843,8 @@ public static class solvodexCore {
 
         byte[]? dataxp = new byte[checked(count - 1 + 3 + 1)];
         dataxp[0] = 2;
-        int num = checked(count - 1);
-        for (int i = 0; i <= num; i++) {
+        int lastIndex = checked(count - 1);
+        for (int i = 0; i <= lastIndex; i++) {
             dataxp[checked(i + 1)] = data[i];
         }
 
@@ -881,8 +881,8 @@ public static class solvodexCore {
         }
         int count = checked(data.GetUpperBound(0) + 1);
         byte[]? dataxp = new byte[checked(count - 4 + 1)];
-        int num = checked(count - 4);
-        for (int i = 0; i <= num; i++) {
+        int lastIndex = checked(count - 4);
+        for (int i = 0; i <= lastIndex; i++) {
             dataxp[i] = data[checked(i + 1)];
         }
 
@@ -895,8 +895,8 @@ public static class solvodexCore {
     /// </summary>
     public static byte LRC(byte[] data, int leftOffset = 1, int rightOffset = 1) {
         byte result = 0;
-        int num = checked(data.GetUpperBound(0) - rightOffset);
-        for (int i = leftOffset; i <= num; i++) {
+        int lastIndex = checked(data.GetUpperBound(0) - rightOffset);
+        for (int i = leftOffset; i <= lastIndex; i++) {
             result = (byte)(result ^ data[i]);
         }
         return result;
@@ -906,8 +906,8 @@ public static class solvodexCore {
     public static string MD5(byte[] data) {
         byte[] hash = System.Security.Cryptography.MD5.Create().ComputeHash(data);
         StringBuilder sb = new(hash.Length);
-        int num = checked(hash.Length - 1);
-        for (int i = 0; i <= num; i++) {
+        int lastIndex = checked(hash.Length - 1);
+        for (int i = 0; i <= lastIndex; i++) {
             sb.Append(hash[i].ToString("X2"));
         }
         return sb.ToString();
@@ -915,8 +915,8 @@ public static class solvodexCore {
 
     public static string SHA256(byte[] data) {
         using SHA256 hashMethod = System.Security.Cryptography.SHA256.Create();
-        byte[] temp = hashMethod.ComputeHash(data);
-        return temp.ToHex().RemoveHexWhitespace();
+        byte[] hash = hashMethod.ComputeHash(data);
+        return hash.ToHex().RemoveHexWhitespace();
     }
 
     public static byte[] SHA256Raw(byte[] data) {
@@ -942,10 +942,10 @@ public static class solvodexCore {
                 // Digit runs of 16 or more that appear within about 50 characters after a masked
                 // card are fully replaced with x.
                 MatchCollection matchCollection2 = Regex.Matches(text, item.Value + ".{1,50}[0-9 ]{16,99}");
-                foreach (Match item2 in matchCollection2) {
-                    MatchCollection matchCollection3 = Regex.Matches(item2.Value.Replace(value, ""), "[0-9]{16,99}");
-                    foreach (Match item3 in matchCollection3) {
-                        text = text.Replace(item3.Value, new string('x', item3.Value.Length));
+                foreach (Match trailingMatch in matchCollection2) {
+                    MatchCollection matchCollection3 = Regex.Matches(trailingMatch.Value.Replace(value, ""), "[0-9]{16,99}");
+                    foreach (Match digitRun in matchCollection3) {
+                        text = text.Replace(digitRun.Value, new string('x', digitRun.Value.Length));
                     }
                 }
 
@@ -1136,8 +1136,8 @@ public static class solvodexCore {
         StringBuilder str = new();
         // Next(length, length) always returns length, so exactly length characters are produced.
         // Each character comes from RandomNumberGenerator.
-        int num = rnd.Next(length, length);
-        for (var j = 1; j <= num; j++) {
+        int count = rnd.Next(length, length);
+        for (var j = 1; j <= count; j++) {
             int index = RandomNumberGenerator.GetInt32(valid.Length);
             str.Append(valid.Substring(index, 1));
         }
@@ -1153,8 +1153,8 @@ public static class solvodexCore {
         Thread.Sleep(20);
         Random rnd = new();
         StringBuilder str = new();
-        int num = rnd.Next(length, length);
-        for (var j = 1; j <= num; j++) {
+        int count = rnd.Next(length, length);
+        for (var j = 1; j <= count; j++) {
             int index = RandomNumberGenerator.GetInt32(valid.Length);
             str.Append(valid.Substring(index, 1));
         }
@@ -1269,7 +1269,7 @@ public static class solvodexCore {
     /// </summary>
     public static DataTable CSVToDataTable(string FullFilePath, bool RemoveFirstLine, bool AppendExtraFieldsToLast) {
         var fileTable = File.ReadAllText(FullFilePath);
-        string temp1;
+        string csvText;
         DataTable dataTable = new("DT1");
         if (fileTable.IsNullOrEmpty())
             return dataTable;
@@ -1277,25 +1277,25 @@ public static class solvodexCore {
         if (fileTable.Substring(0, 2) == CR)
             fileTable = fileTable.Substring(2);
         fileTable = NormalizeCrLf(fileTable);
-        temp1 = RemoveFirstLine ? (fileTable.IndexOf(CR, StringComparison.OrdinalIgnoreCase) < 0 ? "" : fileTable.Substring(fileTable.IndexOf(CR, StringComparison.OrdinalIgnoreCase) + 2)) : fileTable;
-        int num1 = 0;
+        csvText = RemoveFirstLine ? (fileTable.IndexOf(CR, StringComparison.OrdinalIgnoreCase) < 0 ? "" : fileTable.Substring(fileTable.IndexOf(CR, StringComparison.OrdinalIgnoreCase) + 2)) : fileTable;
+        int sliceStart = 0;
         // The text is cleaned in 70,000-character slices. A ", " that straddles a slice edge is
         // not collapsed.
-        int num2 = 70000;
-        string temp2 = "";
+        int sliceLength = 70000;
+        string slice = "";
         StringBuilder sb = new();
         do {
-            if (temp1.Length - num1 < num2)
-                num2 = temp1.Length - num1;
-            temp2 = temp1.Substring(num1, num2);
-            num1 += num2;
-            temp2 = temp2.Replace("'", "");
-            temp2 = temp2.Replace(", ", ",");
-            sb.Append(temp2);
+            if (csvText.Length - sliceStart < sliceLength)
+                sliceLength = csvText.Length - sliceStart;
+            slice = csvText.Substring(sliceStart, sliceLength);
+            sliceStart += sliceLength;
+            slice = slice.Replace("'", "");
+            slice = slice.Replace(", ", ",");
+            sb.Append(slice);
         }
-        while (num1 < temp1.Length);
-        temp1 = sb.ToString();
-        using (StreamReader reader = new(new MemoryStream(Encoding.UTF8.GetBytes(temp1)))) {
+        while (sliceStart < csvText.Length);
+        csvText = sb.ToString();
+        using (StreamReader reader = new(new MemoryStream(Encoding.UTF8.GetBytes(csvText)))) {
             int index = 0;
             while (!reader.EndOfStream) {
                 var columns = reader.ReadLine()?.Split(Conversions.ToCharArrayRankOne(","));
@@ -1305,26 +1305,25 @@ public static class solvodexCore {
                         dataTable.Columns.Add(column, TypeCache.String.Type);
                     }
                 } else {
-                    var temp = columns;
                     // Surplus fields are folded into the last column, joined with ", ". With 3
                     // columns, "a,b,c,d,e" gives a | b | "c, d, e".
                     if (AppendExtraFieldsToLast) {
-                        if (temp!.Length > dataTable.Columns.Count) {
-                            for (int i = temp.Length - 1; i >= dataTable.Columns.Count; i--) {
-                                temp[i - 1] = temp[i - 1] + ", " + temp[i];
-                                temp[i] = "";
+                        if (columns!.Length > dataTable.Columns.Count) {
+                            for (int i = columns.Length - 1; i >= dataTable.Columns.Count; i--) {
+                                columns[i - 1] = columns[i - 1] + ", " + columns[i];
+                                columns[i] = "";
                             }
-                            var temp3 = new string[dataTable.Columns.Count - 1 + 1];
+                            var rowValues = new string[dataTable.Columns.Count];
                             for (int ii = 0; ii <= dataTable.Columns.Count - 1; ii++) {
-                                temp3[ii] = temp![ii];
+                                rowValues[ii] = columns![ii];
                             }
 
-                            dataTable.Rows.Add(temp3);
+                            dataTable.Rows.Add(rowValues);
                         } else {
-                            dataTable.Rows.Add(temp);
+                            dataTable.Rows.Add(columns);
                         }
                     } else {
-                        dataTable.Rows.Add(temp);
+                        dataTable.Rows.Add(columns);
                     }
                 }
             }
@@ -1379,9 +1378,9 @@ public static class solvodexCore {
     /// in the same tenth on the same digit collide.
     /// </summary>
     public static string GetDailyUniqueID() {
-        string temp2 = ((NowLambda() - TodayLambda()).TotalSeconds * 10d).ToString("000000");
+        string tenthsSinceMidnight = ((NowLambda() - TodayLambda()).TotalSeconds * 10d).ToString("000000");
         string randomNumber = Thread.CurrentThread.ManagedThreadId.ToString().xRight(1);
-        return temp2 + randomNumber;
+        return tenthsSinceMidnight + randomNumber;
     }
 
     /// <summary>
@@ -1396,12 +1395,12 @@ public static class solvodexCore {
             while (true) {
                 var uniqueIDFull = await solvodexCore.GetServiceUniqueIDAsync(Service, URL).ConfigureAwait(false);
                 Logger.Log($"Result: {uniqueIDFull}", "GetServiceUniqueIDAsync");
-                if (!long.TryParse(uniqueIDFull.xRight(Length), out long temp)) {
+                if (!long.TryParse(uniqueIDFull.xRight(Length), out long uniqueID)) {
                     throw new Exception("Unable to obtain ID (1)");
                 }
-                Logger.Log("ID: " + Conversions.ToString(temp), "GetServiceUniqueIDAsync");
-                if (temp != 0L) {
-                    return temp.ToString().PadLeft(Length, '0');
+                Logger.Log("ID: " + Conversions.ToString(uniqueID), "GetServiceUniqueIDAsync");
+                if (uniqueID != 0L) {
+                    return uniqueID.ToString().PadLeft(Length, '0');
                 }
 
                 attempts++;
@@ -1441,12 +1440,12 @@ public static class solvodexCore {
     public static string GetEnvironmentVariable_Required(string variableName) {
         try {
             // Only whether the variable is set is logged, never its value.
-            string temp = Environment.GetEnvironmentVariable(variableName);
-            Logger.Log($"{variableName}: {(temp.IsNullOrEmpty() ? "(not set)" : "(set)")}", "GetEnvironmentVariable_Required");
-            if (temp.IsNullOrEmpty()) {
+            string value = Environment.GetEnvironmentVariable(variableName);
+            Logger.Log($"{variableName}: {(value.IsNullOrEmpty() ? "(not set)" : "(set)")}", "GetEnvironmentVariable_Required");
+            if (value.IsNullOrEmpty()) {
                 throw new MissingRequiredValueException($"Required: {variableName}");
             }
-            return temp;
+            return value;
         } catch (Exception ex) {
             ProjectData.SetProjectError(ex);
             Exception e = ex;

@@ -28,8 +28,8 @@ namespace xCore
                 {
                     // Header names are qualified and escaped the same way as the data text, so a
                     // comma in a column name keeps the header aligned with the data rows.
-                    IEnumerable<string?>? it = data.Columns.Cast<DataColumn>().Select((DataColumn column) => string.IsNullOrEmpty(textQualifier) ? column.ColumnName : textQualifier + column.ColumnName.Replace(textQualifier, textQualifier + textQualifier) + textQualifier);
-                    sb.AppendLine(string.Join(",", it));
+                    IEnumerable<string?>? headerCells = data.Columns.Cast<DataColumn>().Select((DataColumn column) => string.IsNullOrEmpty(textQualifier) ? column.ColumnName : textQualifier + column.ColumnName.Replace(textQualifier, textQualifier + textQualifier) + textQualifier);
+                    sb.AppendLine(string.Join(",", headerCells));
                 }
 
                 HashSet<int> numericOrdinals = new HashSet<int>();
@@ -50,8 +50,8 @@ namespace xCore
 
                 foreach (DataRow row in data.Rows)
                 {
-                    object[] ss = row.ItemArray;
-                    IEnumerable<string?>? itt = ss.Select(delegate (object v, int i)
+                    object[] itemValues = row.ItemArray;
+                    IEnumerable<string?>? cells = itemValues.Select(delegate (object v, int i)
                     {
                         // The index here is the ItemArray position, which equals the column
                         // ordinal that numericOrdinals holds.
@@ -63,7 +63,7 @@ namespace xCore
                         }
                         return qualify.Invoke(RuntimeHelpers.GetObjectValue(v).ToString());
                     });
-                    sb.AppendLine(string.Join(",", itt));
+                    sb.AppendLine(string.Join(",", cells));
                 }
 
                 return sb.ToString();

@@ -456,7 +456,7 @@ namespace xCore
                 if (i == count - 1 && data.Length % blockLength != 0)
                     offset = data.Length % blockLength;
 
-                var bytesToAdd = new byte[offset - 1 + 1];
+                var bytesToAdd = new byte[offset];
 
                 Array.Copy(data, i * blockLength, bytesToAdd, 0, offset);
                 blocks.Add(bytesToAdd);
@@ -543,7 +543,7 @@ namespace xCore
                 result = new byte[0];
 
             int numBytes = value.Length / 2;
-            result = new byte[numBytes - 1 + 1];
+            result = new byte[numBytes];
 
             for (int i = 0, loopTo = numBytes - 1; i <= loopTo; i++)
             {
@@ -562,7 +562,7 @@ namespace xCore
                 return new byte[0];
 
             int numBytes = text.Length / 2;
-            var bytes = new byte[numBytes - 1 + 1];
+            var bytes = new byte[numBytes];
 
             for (int i = 0, loopTo = numBytes - 1; i <= loopTo; i++)
             {
@@ -619,7 +619,7 @@ namespace xCore
             if (byteCount > totalBytes)
                 throw new InvalidValueException(string.Format("Text exceeds the max length. (Length: {0}, Max Length: {1}", byteCount, totalBytes));
 
-            return "<" + ToHex(text) + " " + ToHex(new byte[(totalBytes - byteCount - 1) + 1]) + ">";
+            return "<" + ToHex(text) + " " + ToHex(new byte[totalBytes - byteCount]) + ">";
         }
 
         public static string HexToAscii(this string text)

@@ -209,7 +209,7 @@ public static partial class solvodexExtensions
         }
 
         // Uses the set's own comparer, so case rules depend on how the HashSet was built.
-        return (bool)list.Contains(source);
+        return list.Contains(source);
     }
 
     [DebuggerStepThrough()]
@@ -293,10 +293,10 @@ public static partial class solvodexExtensions
         }
         else      // for non symetric 2d arrays
         {
-            var loopTo2 = (int)(y - 1);
+            var loopTo2 = y - 1;
             for (int i = 0; i <= loopTo2; i++)
             {
-                var loopTo3 = (int)(x - 1);
+                var loopTo3 = x - 1;
                 for (int j = 0; j <= loopTo3; j++)
                 {
                     trans[i, j] = arr[j, i];
@@ -398,14 +398,14 @@ public static partial class solvodexExtensions
     /// Measured against xNow rather than DateTime.Now, so the result follows whatever clock xNow
     /// provides.
     /// </summary>
-    public static bool Expired(DateTime val, TimeSpan interval) => (bool)(xNow.xNow.Now().Subtract(val).TotalSeconds > interval.TotalSeconds);
+    public static bool Expired(DateTime val, TimeSpan interval) => xNow.xNow.Now().Subtract(val).TotalSeconds > interval.TotalSeconds;
 
     public static bool IsEmpty(this object input) => IsEmpty(solvodexCore.NzDate(input, DateTime.MinValue));
 
     /// <summary>
     /// MinValue and MaxValue both count as empty dates.
     /// </summary>
-    public static bool IsEmpty(this DateTime input) => (bool)In(input, DateTime.MinValue, DateTime.MaxValue);
+    public static bool IsEmpty(this DateTime input) => In(input, DateTime.MinValue, DateTime.MaxValue);
 
 
     /// <summary>

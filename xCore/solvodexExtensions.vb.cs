@@ -274,7 +274,7 @@ public static partial class solvodexExtensions
         int y = arr.GetLength(1);
 
         // Allocates the result as y by x. Example: a 2x3 input produces a 3x2 output.
-        var trans = new T[y-1+1, x-1+1];
+        var trans = new T[y, x];
 
         if (x == y)  // if the 2d array is symetric
         {

@@ -9,13 +9,13 @@ namespace xCore.solvodexParse
         public static string GetCharW(byte[] data, int startPosition, int length)
         {
             string text = "";
-            int num = startPosition;
+            int index = startPosition;
             // Reads exactly length bytes from startPosition; a range past the end of data throws
             // IndexOutOfRangeException.
-            while (num != length + startPosition)
+            while (index != length + startPosition)
             {
-                text += new[] { data[num] }.ToChrW();
-                num++;
+                text += new[] { data[index] }.ToChrW();
+                index++;
             }
             return text;
         }
@@ -69,20 +69,19 @@ namespace xCore.solvodexParse
 
             public void ModifyNext(int length, byte[] dataToInsert)
             {
-                // New size is the old length minus the replaced bytes plus the inserted bytes; the
-                // "- 1 + 1" cancels out.
-                byte[] array = new byte[data.Length + dataToInsert.Length - length - 1 + 1];
-                Array.Copy(data, array, position);
-                Array.Copy(dataToInsert, 0, array, position, dataToInsert.Length);
-                Array.Copy(data, position + length, array, position + dataToInsert.Length, data.Length - position - length);
-                data = array;
+                // New size is the old length minus the replaced bytes plus the inserted bytes.
+                byte[] resized = new byte[data.Length + dataToInsert.Length - length];
+                Array.Copy(data, resized, position);
+                Array.Copy(dataToInsert, 0, resized, position, dataToInsert.Length);
+                Array.Copy(data, position + length, resized, position + dataToInsert.Length, data.Length - position - length);
+                data = resized;
             }
 
             public byte[] GetNext(int length)
             {
-                byte[] array = new byte[length - 1 + 1];
-                Array.Copy(data, position, array, 0, length);
-                return array;
+                byte[] bytes = new byte[length];
+                Array.Copy(data, position, bytes, 0, length);
+                return bytes;
             }
 
             public IEnumerable<KeyValuePair<string, string>> ParseTags(string tagPrefix = "xTag")

@@ -166,11 +166,11 @@ namespace xCore.solvodexParse
                 {
                     // "SMITH/JOHN" is split on '/', reversed and trimmed, then joined with spaces,
                     // which gives "JOHN SMITH".
-                    string[] array = parts[1].Split('/', StringSplitOptions.None).Reverse().ToArray();
+                    string[] nameParts = parts[1].Split('/', StringSplitOptions.None).Reverse().ToArray();
                     Converter<string, string> converter = new Converter<string, string>((string text) => {
                         return text.Trim();
                     });
-                    name = solvodexExtensions.ToJoin(Array.ConvertAll(array, converter), " ").Trim();
+                    name = solvodexExtensions.ToJoin(Array.ConvertAll(nameParts, converter), " ").Trim();
                 }
                 else
                 {
@@ -689,26 +689,26 @@ namespace xCore.solvodexParse
 
         private static bool Track1ContainsExpAfterName(string track1)
         {
-            bool flag;
+            bool hasExpiration;
             if (!track1.Contains("^"))
             {
-                flag = false;
+                hasExpiration = false;
             }
             else
             {
                 string[] parts = track1.Split('^', StringSplitOptions.None);
                 if (parts.Length < 3)
                 {
-                    flag = false;
+                    hasExpiration = false;
                 }
                 else
                 {
                     // Versioned.IsNumeric accepts wider numeric text than the digit-only check
                     // used elsewhere.
-                    flag = parts.Length > 2 && parts[2].Length >= 4 && Versioned.IsNumeric(parts[2].Substring(0, 4));
+                    hasExpiration = parts.Length > 2 && parts[2].Length >= 4 && Versioned.IsNumeric(parts[2].Substring(0, 4));
                 }
             }
-            return flag;
+            return hasExpiration;
         }
 
         public static bool ValidTrack2(string track2)
@@ -733,25 +733,25 @@ namespace xCore.solvodexParse
 
         public static bool PartialValidTrack2(string track2)
         {
-            bool flag;
+            bool isValid;
             if (!track2.Contains("="))
             {
-                flag = false;
+                isValid = false;
             }
             else if (track2.Length < 2)
             {
-                flag = false;
+                isValid = false;
             }
             else
             {
-                flag = true;
+                isValid = true;
             }
-            return flag;
+            return isValid;
         }
 
         public static bool IsEMVTLVData(this string data)
         {
-            bool flag;
+            bool isTlv;
             try
             {
                 // Inputs of 32 characters or fewer count as TLV only if they contain the DFEE25
@@ -767,13 +767,13 @@ namespace xCore.solvodexParse
                     return false;
                 }
                 EMV.ParseTags(bytes, 0, "xTag");
-                flag = true;
+                isTlv = true;
             }
             catch (Exception)
             {
-                flag = false;
+                isTlv = false;
             }
-            return flag;
+            return isTlv;
         }
 
         private static string GetHexTagName(string tagName)

@@ -48,42 +48,42 @@ public sealed class xDynamicParsing
         try
         {
             Stream stream = GenerateStreamFromString(source);
-            T obj = new T();
+            T result = new T();
             var orderedFields = GetOrderedFields(typeof(T));
             using (StreamReader streamReader = new StreamReader(stream))
             {
                 foreach (FieldInfo field in orderedFields)
                 {
                     ParseAttribute parseAttribute = (ParseAttribute)field.GetCustomAttributes(typeof(ParseAttribute), false).First();
-                    char[] array;
+                    char[] buffer;
                     if (parseAttribute.IsDynamicLength)
                     {
                         // The width comes from another member read earlier in this record, so the
                         // length member must have a lower Position. If it is later, it is still 0
                         // here and the field is read as empty.
-                        array = new char[GetFieldIntValue(obj, parseAttribute.LengthName) - 1 + 1];
+                        buffer = new char[GetFieldIntValue(result, parseAttribute.LengthName)];
                     }
                     else
                     {
-                        array = new char[parseAttribute.Length - 1 + 1];
+                        buffer = new char[parseAttribute.Length];
                     }
                     // A short record fills only part of the buffer; only the characters actually
                     // read are used for the value.
-                    int readCount = streamReader.Read(array, 0, array.Length);
-                    string text = new string(array, 0, readCount).Trim();
+                    int readCount = streamReader.Read(buffer, 0, buffer.Length);
+                    string text = new string(buffer, 0, readCount).Trim();
                     // Non-string members go through Convert.ChangeType, so a blank or non-numeric
                     // slot for an int throws and is logged below.
                     if (field.FieldType != TypeCache.String.Type)
                     {
-                        field.SetValue(obj, Convert.ChangeType(text, field.FieldType));
+                        field.SetValue(result, Convert.ChangeType(text, field.FieldType));
                     }
                     else
                     {
-                        field.SetValue(obj, text.Trim());
+                        field.SetValue(result, text.Trim());
                     }
                 }
             }
-            return obj;
+            return result;
         }
         catch (Exception ex)
         {
@@ -98,37 +98,37 @@ public sealed class xDynamicParsing
         try
         {
             Stream stream = GenerateStreamFromString(source);
-            T obj = new T();
+            T result = new T();
             var orderedProperties = GetOrderedProperties(typeof(T));
             using (StreamReader streamReader = new StreamReader(stream))
             {
                 foreach (PropertyInfo prop in orderedProperties)
                 {
                     ParseAttribute parseAttribute = (ParseAttribute)prop.GetCustomAttributes(typeof(ParseAttribute), false).First();
-                    char[] array;
+                    char[] buffer;
                     if (parseAttribute.IsDynamicLength)
                     {
                         // Same ordering rule as for fields: the named length property must already
                         // be set by an earlier Position.
-                        array = new char[GetPropIntValue(obj, parseAttribute.LengthName) - 1 + 1];
+                        buffer = new char[GetPropIntValue(result, parseAttribute.LengthName)];
                     }
                     else
                     {
-                        array = new char[parseAttribute.Length - 1 + 1];
+                        buffer = new char[parseAttribute.Length];
                     }
-                    int readCount = streamReader.Read(array, 0, array.Length);
-                    string text = new string(array, 0, readCount).Trim();
+                    int readCount = streamReader.Read(buffer, 0, buffer.Length);
+                    string text = new string(buffer, 0, readCount).Trim();
                     if (prop.PropertyType != TypeCache.String.Type)
                     {
-                        prop.SetValue(obj, Convert.ChangeType(text, prop.PropertyType), null);
+                        prop.SetValue(result, Convert.ChangeType(text, prop.PropertyType), null);
                     }
                     else
                     {
-                        prop.SetValue(obj, text.Trim(), null);
+                        prop.SetValue(result, text.Trim(), null);
                     }
                 }
             }
-            return obj;
+            return result;
         }
         catch (Exception ex)
         {

@@ -761,11 +761,11 @@ namespace xCore.xGateway
 
             int lineCount = 0;
 
-            int num = checked(dv.Count - 1);
+            int lastRowIndex = checked(dv.Count - 1);
             int x = 0;
             while (true)
             {
-                if (x <= num)
+                if (x <= lastRowIndex)
                 {
                     // For ebtw commands, a row whose UPC and unit price match an item already
                     // added is merged into that item's quantity and takes no new line number.
@@ -785,7 +785,7 @@ namespace xCore.xGateway
                         }
                     }
 
-                    if (x == num)
+                    if (x == lastRowIndex)
                         break;
 
                     x = checked(x + 1);

@@ -105,19 +105,19 @@ namespace xCore
             }
             else
             {
-                string text = solvodexParse.solvodexParse.ParseExpiration(trackData);
-                if (Operators.CompareString(text, "", true) != 0 && text.Length == 4)
+                string expiration = solvodexParse.solvodexParse.ParseExpiration(trackData);
+                if (Operators.CompareString(expiration, "", true) != 0 && expiration.Length == 4)
                 {
                     // ParseExpiration yields the date in the reverse digit order from the track
                     // text; the two-digit halves are swapped so the value can be found in the raw
                     // track. For example "2512" becomes "1225".
-                    text = text.Substring(2, 2) + text.Substring(0, 2);
+                    expiration = expiration.Substring(2, 2) + expiration.Substring(0, 2);
                 }
-                string text2 = solvodexParse.solvodexParse.ParseCardNumber(trackData);
-                string text3 = solvodexParse.solvodexParse.ParseServiceCode(trackData);
+                string cardNumber = solvodexParse.solvodexParse.ParseCardNumber(trackData);
+                string serviceCode = solvodexParse.solvodexParse.ParseServiceCode(trackData);
                 // When the parsers find none of card number, expiry or service code, the whole
                 // string goes through the general sensitive-data masking instead.
-                if ((text + text3).IsNullOrEmpty() && text2.IsNullOrEmpty())
+                if ((expiration + serviceCode).IsNullOrEmpty() && cardNumber.IsNullOrEmpty())
                 {
                     trackData = solvodexCore.MaskSensitiveData(trackData, false);
                 }
@@ -127,32 +127,32 @@ namespace xCore
                     // '`' before the blanket digit masking, so those digits survive and can be put
                     // back afterwards. If the order were reversed, every digit would already be
                     // 'x' and nothing could be restored.
-                    if (Operators.CompareString(text2, "", true) != 0)
+                    if (Operators.CompareString(cardNumber, "", true) != 0)
                     {
-                        trackData = trackData.Replace(text2, new string('~', text2.Length));
+                        trackData = trackData.Replace(cardNumber, new string('~', cardNumber.Length));
                     }
-                    if (Operators.CompareString(text + text3, "", true) != 0)
+                    if (Operators.CompareString(expiration + serviceCode, "", true) != 0)
                     {
-                        trackData = trackData.Replace(text + text3, new string('`', text.Length + text3.Length));
+                        trackData = trackData.Replace(expiration + serviceCode, new string('`', expiration.Length + serviceCode.Length));
                     }
                     // Every remaining digit, including discretionary data and any security code in
                     // the track, is replaced with 'x' here.
                     trackData = MaskNumeric(trackData, false);
                     // The card number is masked only when asked and only when it has at least 13
                     // characters. A shorter number goes back unmasked.
-                    if (maskCardNumber && text2.Length >= 13)
+                    if (maskCardNumber && cardNumber.Length >= 13)
                     {
-                        text2 = MaskCreditCard(text2);
+                        cardNumber = MaskCreditCard(cardNumber);
                     }
                     // The placeholder run is searched by its original length. MaskCreditCard keeps
                     // the length, so the same run is found either way.
-                    if (Operators.CompareString(text2, "", true) != 0)
+                    if (Operators.CompareString(cardNumber, "", true) != 0)
                     {
-                        trackData = trackData.Replace(new string('~', text2.Length), text2);
+                        trackData = trackData.Replace(new string('~', cardNumber.Length), cardNumber);
                     }
-                    if (Operators.CompareString(text + text3, "", true) != 0)
+                    if (Operators.CompareString(expiration + serviceCode, "", true) != 0)
                     {
-                        trackData = trackData.Replace(new string('`', text.Length + text3.Length), text + text3);
+                        trackData = trackData.Replace(new string('`', expiration.Length + serviceCode.Length), expiration + serviceCode);
                     }
                 }
                 result = trackData;
@@ -254,12 +254,12 @@ namespace xCore
             }
             else
             {
-                string text2 = text.xLeft(leftAllowChars);
+                string leftPart = text.xLeft(leftAllowChars);
                 // xMid is 1-based here, so the middle run starts right after the left part. It is
                 // leftAllowChars + rightAllowChars shorter than the text.
-                string text3 = MaskString(text.xMid(leftAllowChars + 1, text.Length - leftAllowChars - rightAllowChars), 0);
-                string text4 = text.xRight(rightAllowChars);
-                result = text2 + text3 + text4;
+                string maskedMiddle = MaskString(text.xMid(leftAllowChars + 1, text.Length - leftAllowChars - rightAllowChars), 0);
+                string rightPart = text.xRight(rightAllowChars);
+                result = leftPart + maskedMiddle + rightPart;
             }
             return result;
         }
@@ -346,14 +346,14 @@ namespace xCore
 
         public static solvodexDictionary MaskData(solvodexDictionary data, bool sensitiveDataOnly = false, bool responseData = false)
         {
-            foreach (string text in data.Keys.ToList())
+            foreach (string key in data.Keys.ToList())
             {
                 // Values are trimmed in place, and empty or null values are skipped. The
                 // dictionary passed in is modified and returned; it is not a copy.
-                data[text] = data[text]?.Trim();
-                if (solvodexCore.Nz(data[text], "").IsNullOrEmpty() == false)
+                data[key] = data[key]?.Trim();
+                if (solvodexCore.Nz(data[key], "").IsNullOrEmpty() == false)
                 {
-                    data[text] = MaskData(text, data[text], sensitiveDataOnly, responseData);
+                    data[key] = MaskData(key, data[key], sensitiveDataOnly, responseData);
                 }
             }
             return data;
@@ -367,7 +367,7 @@ namespace xCore
                 JObject jobject = data as JObject;
                 if (jobject != null)
                 {
-                    JObject jobject2 = new JObject();
+                    JObject maskedObject = new JObject();
                     using (IEnumerator<JProperty> enumerator = jobject.Properties().GetEnumerator())
                     {
                         while (enumerator.MoveNext())
@@ -380,15 +380,15 @@ namespace xCore
                             // objects and arrays.
                             if (value.HasValues)
                             {
-                                jobject2.Add(name, MaskData(value, sensitiveDataOnly, responseData));
+                                maskedObject.Add(name, MaskData(value, sensitiveDataOnly, responseData));
                             }
                             else if (solvodexCore.Nz(value, "").IsNullOrWhiteSpace() == false)
                             {
-                                jobject2.Add(name, MaskData(name, solvodexCore.Nz(value, ""), sensitiveDataOnly, responseData));
+                                maskedObject.Add(name, MaskData(name, solvodexCore.Nz(value, ""), sensitiveDataOnly, responseData));
                             }
                         }
                     }
-                    result = jobject2;
+                    result = maskedObject;
                 }
                 else
                 {
@@ -399,16 +399,16 @@ namespace xCore
                     }
                     else
                     {
-                        JArray jarray2 = new JArray();
+                        JArray maskedArray = new JArray();
                         using (IEnumerator<JToken> enumerator2 = jarray.GetEnumerator())
                         {
                             while (enumerator2.MoveNext())
                             {
                                 JToken content = enumerator2.Current;
-                                jarray2.Add(MaskData(content, sensitiveDataOnly, responseData));
+                                maskedArray.Add(MaskData(content, sensitiveDataOnly, responseData));
                             }
                         }
-                        result = jarray2;
+                        result = maskedArray;
                     }
                 }
             }
@@ -433,15 +433,15 @@ namespace xCore
             {
                 // Only the third segment of a three-part token is shortened to its first and last
                 // four characters. The header and payload stay readable.
-                string[] array = jwt.Split('.', StringSplitOptions.None);
-                if (array.Length != 3)
+                string[] segments = jwt.Split('.', StringSplitOptions.None);
+                if (segments.Length != 3)
                 {
                     result = MaskString(jwt, 4, 4);
                 }
                 else
                 {
-                    array[2] = MaskString(array[2], 4, 4);
-                    result = string.Join(".", array);
+                    segments[2] = MaskString(segments[2], 4, 4);
+                    result = string.Join(".", segments);
                 }
             }
             return result;
@@ -458,9 +458,8 @@ namespace xCore
                 numbersRegex = new Regex("\\d{7,}", RegexOptions.Compiled);
             }
             Regex regex = numbersRegex;
-            string text2 = text;
             MatchEvaluator matchEvaluator = (Match match) => MaskString(match.Value, 2, 4);
-            return regex.Replace(text2, matchEvaluator);
+            return regex.Replace(text, matchEvaluator);
         }
 
         public static void AddMaskingTypeMappingForApplication(string key, string mappedAsKey)
@@ -611,23 +610,23 @@ namespace xCore
         {
             return delegate(string value, bool sensitiveDataOnly, bool responseData)
             {
-                string result2;
+                string masked;
                 if (sensitiveDataOnly)
                 {
-                    result2 = value;
+                    masked = value;
                 }
                 else if (value.Contains("Length", StringComparison.OrdinalIgnoreCase))
                 {
-                    result2 = value;
+                    masked = value;
                 }
                 else
                 {
-                    result2 = solvodexCore.F("Length={0}", new object[]
+                    masked = solvodexCore.F("Length={0}", new object[]
                     {
                         value.Length
                     });
                 }
-                return result2;
+                return masked;
             };
         }
 
@@ -668,22 +667,22 @@ namespace xCore
         {
             return delegate(string value, bool sensitiveDataOnly, bool responseData)
             {
-                string result2;
+                string masked;
                 try
                 {
                     // The format is guessed from the first and last characters. Anything that is
                     // neither JSON nor XML is treated as key/value text.
                     if (value.StartsWith("{") && value.EndsWith("}"))
                     {
-                        result2 = solvodexCore.HTMLEncode(MaskData(value.DeserializeJsonToDictionary("_"), sensitiveDataOnly, responseData).ToJSON());
+                        masked = solvodexCore.HTMLEncode(MaskData(value.DeserializeJsonToDictionary("_"), sensitiveDataOnly, responseData).ToJSON());
                     }
                     else if (value.StartsWith("<") && value.EndsWith(">"))
                     {
-                        result2 = solvodexCore.HTMLEncode(MaskData(value.XMLToDictionary(), sensitiveDataOnly, responseData).DictionaryToXML());
+                        masked = solvodexCore.HTMLEncode(MaskData(value.XMLToDictionary(), sensitiveDataOnly, responseData).DictionaryToXML());
                     }
                     else
                     {
-                        result2 = MaskData(value.ToDictionary(), sensitiveDataOnly, responseData).ToString();
+                        masked = MaskData(value.ToDictionary(), sensitiveDataOnly, responseData).ToString();
                     }
                 }
                 catch (Exception ex)
@@ -692,10 +691,10 @@ namespace xCore
                     Exception e = ex;
                     modLogger.Logger.LogException(e, "MaskRequestIncoming");
                     // If parsing or masking fails, every digit is masked as a fallback.
-                    result2 = MaskNumeric(value, false);
+                    masked = MaskNumeric(value, false);
                     ProjectData.ClearProjectError();
                 }
-                return result2;
+                return masked;
             };
         }
 
@@ -703,37 +702,37 @@ namespace xCore
         {
             return delegate(string value, bool sensitiveDataOnly, bool responseData)
             {
-                string result2;
+                string masked;
                 // Magstripe input always goes through track masking, even when sensitiveDataOnly
                 // is set. Only the card number inside it is left clear in that case.
                 if (solvodexParse.solvodexParse.IsMagstripe(value))
                 {
                     try
                     {
-                        result2 = MaskTrackData(value, sensitiveDataOnly ? false : true);
+                        masked = MaskTrackData(value, sensitiveDataOnly ? false : true);
                     }
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
                         Exception e = ex;
                         modLogger.Logger.LogException_LogOnly(e, "MaskCard");
-                        result2 = solvodexCore.MaskSensitiveData(value, false);
+                        masked = solvodexCore.MaskSensitiveData(value, false);
                         ProjectData.ClearProjectError();
                     }
                 }
                 else if (sensitiveDataOnly)
                 {
-                    result2 = value;
+                    masked = value;
                 }
                 else if (value.Length >= 15)
                 {
-                    result2 = MaskCreditCard(value);
+                    masked = MaskCreditCard(value);
                 }
                 else
                 {
-                    result2 = MaskNumeric(value, true);
+                    masked = MaskNumeric(value, true);
                 }
-                return result2;
+                return masked;
             };
         }
 
@@ -741,33 +740,33 @@ namespace xCore
         {
             return delegate(string value, bool sensitiveDataOnly, bool responseData)
             {
-                string result2;
+                string masked;
                 // Unlike MaskCard, this ignores sensitiveDataOnly, so chip-card PAN tags are
                 // always masked.
                 if (solvodexParse.solvodexParse.IsMagstripe(value))
                 {
                     try
                     {
-                        result2 = MaskTrackData(value, true);
+                        masked = MaskTrackData(value, true);
                     }
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
                         Exception e = ex;
                         modLogger.Logger.LogException_LogOnly(e, "StrictMaskCard");
-                        result2 = solvodexCore.MaskSensitiveData(value, false);
+                        masked = solvodexCore.MaskSensitiveData(value, false);
                         ProjectData.ClearProjectError();
                     }
                 }
                 else if (value.Length < 15)
                 {
-                    result2 = MaskNumeric(value, true);
+                    masked = MaskNumeric(value, true);
                 }
                 else
                 {
-                    result2 = MaskCreditCard(value);
+                    masked = MaskCreditCard(value);
                 }
-                return result2;
+                return masked;
             };
         }
 
@@ -775,18 +774,18 @@ namespace xCore
         {
             return delegate(string value, bool sensitiveDataOnly, bool responseData)
             {
-                bool flag = false;
+                bool wasUrlEncoded = false;
                 // Encoded angle brackets mean the value arrived URL-encoded. It is decoded for
                 // parsing and encoded again afterwards so the output keeps the input's form.
                 if (value.Contains("%3C", StringComparison.OrdinalIgnoreCase) || value.Contains("%3E", StringComparison.OrdinalIgnoreCase))
                 {
                     value = HttpUtility.UrlDecode(value);
-                    flag = true;
+                    wasUrlEncoded = true;
                 }
                 // The value is wrapped in a root element so a bare list of sibling elements can be
                 // parsed.
                 value = DictToXML(MaskData(string.Format("<XML>{0}</XML>", value).XMLToDictionary(), sensitiveDataOnly, false));
-                if (flag)
+                if (wasUrlEncoded)
                 {
                     value = HttpUtility.UrlEncode(value);
                 }
@@ -798,18 +797,18 @@ namespace xCore
         {
             return delegate(string value, bool sensitiveDataOnly, bool responseData)
             {
-                string result2;
+                string masked;
                 // Error and name text is masked only for response data, where echoed card data may
                 // appear.
                 if (!responseData)
                 {
-                    result2 = value;
+                    masked = value;
                 }
                 else
                 {
-                    result2 = solvodexCore.MaskSensitiveData(value, false);
+                    masked = solvodexCore.MaskSensitiveData(value, false);
                 }
-                return result2;
+                return masked;
             };
         }
 
@@ -905,17 +904,17 @@ namespace xCore
                                             break;
                                         case MaskType.TrackData:
                                             {
-                                                bool flag = false;
+                                                bool addedTrackSentinel = false;
                                                 // Track text missing its leading '%' sentinel gets
                                                 // one added so the parser can recognise it. It is
                                                 // removed again after masking.
                                                 if (text.StartsWith("B", StringComparison.OrdinalIgnoreCase))
                                                 {
                                                     text = "%" + text;
-                                                    flag = true;
+                                                    addedTrackSentinel = true;
                                                 }
                                                 text = MaskTrackData(text, true);
-                                                if (flag)
+                                                if (addedTrackSentinel)
                                                 {
                                                     text = text.Replace("%B", "B");
                                                     break;

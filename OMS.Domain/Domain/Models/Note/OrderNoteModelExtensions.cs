@@ -106,11 +106,11 @@ namespace OMS.Domain.Models.Note
                 for (int i = 0; i < notes.Count; i++)
                 {
                     var orderNoteModel = notes[i];
-                    string str = ((Enum) orderNoteModel.NoteReferenceType).GetEnumDescription();
+                    string label = ((Enum) orderNoteModel.NoteReferenceType).GetEnumDescription();
 
                     stringBuilder.Append(orderNoteModel.Index.HasValue
-                        ? $"{str} {orderNoteModel.Index}: {orderNoteModel.Text}"
-                        : $"{str}: {orderNoteModel.Text}");
+                        ? $"{label} {orderNoteModel.Index}: {orderNoteModel.Text}"
+                        : $"{label}: {orderNoteModel.Text}");
 
                     if (i != notes.Count - 1)
                         stringBuilder.Append(Environment.NewLine);

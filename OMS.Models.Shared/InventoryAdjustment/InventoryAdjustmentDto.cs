@@ -150,14 +150,14 @@ public class InventoryAdjustmentDto : NumberDto, IUnitOfMeasured, IUomInventoryA
             return;
         }
 
-        var tmp = new List<NameDto>(ids.Count);
+        var uniqueChannels = new List<NameDto>(ids.Count);
         for (int i = 0; i < ids.Count; i++)
         {
             // A repeated id keeps the first name only; for ids 1,1 with names A,B the result is
             // just A.
-            if (tmp.Count(x => x.Id == ids[i]) <= 0)
+            if (uniqueChannels.Count(x => x.Id == ids[i]) <= 0)
             {
-                tmp.Add(new NameDto
+                uniqueChannels.Add(new NameDto
                 {
                     Id = ids[i],
                     Name = names[i]
@@ -166,6 +166,6 @@ public class InventoryAdjustmentDto : NumberDto, IUnitOfMeasured, IUomInventoryA
         }
 
         // Sorted by name for display.
-        Channels = tmp.OrderBy(x => x.Name).ToList();
+        Channels = uniqueChannels.OrderBy(x => x.Name).ToList();
     }
 }

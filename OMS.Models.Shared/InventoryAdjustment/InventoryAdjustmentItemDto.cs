@@ -94,12 +94,12 @@ public class InventoryAdjustmentItemDto : NameDto, IContainsDefaultLocation, IUo
             return;
         }
 
-        var tmp = new List<NameDto>(ids.Count);
+        var uniqueChannels = new List<NameDto>(ids.Count);
         for (int i = 0; i < ids.Count; i++)
         {
-            if (tmp.Count(x => x.Id == ids[i]) <= 0)
+            if (uniqueChannels.Count(x => x.Id == ids[i]) <= 0)
             {
-                tmp.Add(new NameDto
+                uniqueChannels.Add(new NameDto
                 {
                     Id = ids[i],
                     Name = names[i]
@@ -107,7 +107,7 @@ public class InventoryAdjustmentItemDto : NameDto, IContainsDefaultLocation, IUo
             }
         }
 
-        Channels = tmp.OrderBy(x => x.Name).ToList();
+        Channels = uniqueChannels.OrderBy(x => x.Name).ToList();
     }
 
     public override string ToString()

@@ -51,11 +51,11 @@ public class UnitOfMeasureService : ISearchService<UnitOfMeasureSetListItemDto, 
             // If the key type is a class, this changes the caller's dictionary keys in place; if
             // it is a struct, only the copy changes. Changing MeasureName on a key can also break
             // lookups if it takes part in hashing.
-            var temp = item;
+            var orderDefault = item;
             // Indexing by the key still works here because the key has not been changed yet when
             // it is read.
-            temp.MeasureName = orderDefaults[item];
-            odefaults.Add(temp);
+            orderDefault.MeasureName = orderDefaults[item];
+            odefaults.Add(orderDefault);
         }
         // The returned long is the id the server assigns to the saved set.
         return await _httpClient.Post<SaveUnitOfMeasureSetDto, long>("SaveSet", new SaveUnitOfMeasureSetDto

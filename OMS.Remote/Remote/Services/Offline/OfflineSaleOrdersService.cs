@@ -43,14 +43,14 @@ public class OfflineSaleOrdersService : ISearchService<NameDateDtoEx<Domain.Mode
                 // carries its own model object.
                 SaveSaleOrderModel model = entity.JsonObject();
 
-                var obj = entity.ModelJsonObject();
+                var saleOrderModel = entity.ModelJsonObject();
 
                 var item = new NameDateDtoEx<Domain.Models.SaleOrders.SaleOrderModel>
                 {
                     Id = entity.Id,
                     Name = entity.Name,
                     Date = model.SaleOrder.SalesOrderDate,
-                    Model = obj
+                    Model = saleOrderModel
                 };
 
                 items.Add(item);

@@ -36,7 +36,7 @@ public class FolderService {
 		// Each folder becomes an expandable node with an empty SubFolders collection. Children are
 		// loaded later by calling this method again with that folder's id.
 		foreach (FolderModel folder in list.List) {
-			var temp = new FolderExpandModel {
+			var folderNode = new FolderExpandModel {
 				Id = folder.Id,
 				Name = folder.Name,
 				ParentId = folder.ParentId,
@@ -44,7 +44,7 @@ public class FolderService {
 				SubFoldersCount = folder.SubFoldersCount,
 				SubFolders = new ObservableCollection<FolderExpandModel>()
 			};
-			result.Add(temp);
+			result.Add(folderNode);
 		}
 
 		return result;

@@ -28,21 +28,21 @@ namespace OMS.Shared.Common.Comparer
 
         public virtual IEnumerable<DifferenceExt> CalculateDifferences(T obj1, T obj2)
         {
-            var difference = _comparer.CalculateDifferences(obj1, obj2).ToList();
+            var differences = _comparer.CalculateDifferences(obj1, obj2).ToList();
             var listExt = new List<DifferenceExt>();
-            foreach (var difference2 in difference)
+            foreach (var difference in differences)
             {
                 // Removing ".Value" maps nullable member paths back to the property name; nested
                 // paths match no top-level property and are dropped.
-                var x = _properties.FirstOrDefault(x => x.Name == difference2.MemberPath.Replace(".Value", ""));
-                if (x != null)
+                var property = _properties.FirstOrDefault(x => x.Name == difference.MemberPath.Replace(".Value", ""));
+                if (property != null)
                 {
-                    var diff = new DifferenceExt(difference2)
+                    var diff = new DifferenceExt(difference)
                     {
-                        OldValue = x.GetValue(obj1),
-                        NewValue = x.GetValue(obj2),
+                        OldValue = property.GetValue(obj1),
+                        NewValue = property.GetValue(obj2),
                     };
-                    var c = x.GetCustomAttribute<ComparerFormatAttribute>();
+                    var c = property.GetCustomAttribute<ComparerFormatAttribute>();
                     if (c != null)
                     {
                         diff.GenerateMessage(c.Template, c.FormattingType);

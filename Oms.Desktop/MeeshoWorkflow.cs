@@ -158,7 +158,7 @@ internal sealed class MeeshoWorkflow
         // With no activeBatch, rows show the latest accepted batch and ActiveBatchIsNew stays
         // false.
         string? savedActiveBatch=activeBatch??_store.LatestAcceptedBatch(_account.Id);
-        var observedAt2=DateTimeOffset.UtcNow;
+        var observationTime=DateTimeOffset.UtcNow;
         for(int i=0;i<snapshot.Rows.Count;i++)
         {
             var row=snapshot.Rows[i];
@@ -167,7 +167,7 @@ internal sealed class MeeshoWorkflow
             row.ActiveBatchIsNew=activeBatch is not null;
             // Keeps the portal's row order. All rows share one observation timestamp.
             row.PortalPosition=i;
-            row.ObservedAt=observedAt2;
+            row.ObservedAt=observationTime;
         }
     }
     public async Task<MeeshoDownloadResult?> DownloadReadyToShipLabels(CancellationToken token)

@@ -71,9 +71,9 @@ internal static class UpdateService
         if (string.IsNullOrWhiteSpace(manifest.Sha256) || manifest.Sha256.Length != 64)
             throw new InvalidOperationException("The update checksum is missing.");
         // The folder is per version, so the download never mixes with another release's files.
-        var temp = Path.Combine(Path.GetTempPath(), "VeloraOmsUpdate", manifest.Version);
-        Directory.CreateDirectory(temp);
-        var zip = Path.Combine(temp, "Velora-OMS-update.zip");
+        var updateFolder = Path.Combine(Path.GetTempPath(), "VeloraOmsUpdate", manifest.Version);
+        Directory.CreateDirectory(updateFolder);
+        var zip = Path.Combine(updateFolder, "Velora-OMS-update.zip");
         await using (var input = await Http.GetStreamAsync(uri))
         await using (var output = File.Create(zip)) await input.CopyToAsync(output);
         // The file is hashed after it is fully written and closed, before any install script
@@ -83,7 +83,7 @@ internal static class UpdateService
                 throw new InvalidDataException("The update checksum did not match.");
         var executable = Environment.ProcessPath ?? throw new InvalidOperationException("OMS executable path could not be determined.");
         var target = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-        var script = Path.Combine(temp, "apply-update.ps1");
+        var script = Path.Combine(updateFolder, "apply-update.ps1");
         // The script waits for this process to exit because the files being replaced are in use
         // while it runs. Sq doubles single quotes for PowerShell literals, e.g. C:\O'Neil becomes
         // C:\O''Neil.

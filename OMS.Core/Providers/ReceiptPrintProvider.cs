@@ -43,13 +43,13 @@ namespace OMS.Core.Providers
             // subtype 0.
             long? id = ((BaseDto)(await this._customReportService.Load(new CustomReportFilter()
             {
-                Type = new ReportTypes?(ReportTypes.PaymentReceipt),
-                ReportSubType = new int?((int?)receiptSizeSize ?? 0)
+                Type = ReportTypes.PaymentReceipt,
+                ReportSubType = (int?)receiptSizeSize ?? 0
             })).FirstOrDefault<CustomReportDto>())?.Id;
             // The null-coalescing fallback covers both "no custom report found" (id is null) and a
             // cache miss, so the built-in receipt is used in either case.
-            XtraReport xtraReport = await this._reportSettingsCacheManager.GetById(id, true) ?? this._reportTypeInitializer.GetPaymentReceipt(receiptSizeSize.HasValue ? new int?((int)receiptSizeSize.GetValueOrDefault()) : new int?());
-            xtraReport.DataSource = (object)dataSources.ToArray<SaleOrderReceiptDataSourceRow>();
+            XtraReport xtraReport = await this._reportSettingsCacheManager.GetById(id, true) ?? this._reportTypeInitializer.GetPaymentReceipt(receiptSizeSize.HasValue ? new int?((int)receiptSizeSize.GetValueOrDefault()) : null);
+            xtraReport.DataSource = dataSources.ToArray<SaleOrderReceiptDataSourceRow>();
             // Flags are only applied when the layout implements the receipt interface; other
             // custom layouts ignore them.
             ISaleOrderReceiptReport orderReceiptReport = xtraReport as ISaleOrderReceiptReport;

@@ -93,8 +93,8 @@ public class ShipOrderPalletLabel : XtraReport
     {
         if (this.GetCurrentRow() is not ShipOrderPalletDataSource currentRow || currentRow.FormBuilderFields == null || sender is not XRTableCell control)
             return;
-        bool flag = currentRow.FormBuilderFields.ShowAddressFrom && !currentRow.BlindShipping;
-        control.Padding = flag ? new PaddingInfo(2, 2, 0, 0) : new PaddingInfo(2, 2, 0, 10);
+        bool isAddressFromShown = currentRow.FormBuilderFields.ShowAddressFrom && !currentRow.BlindShipping;
+        control.Padding = isAddressFromShown ? new PaddingInfo(2, 2, 0, 0) : new PaddingInfo(2, 2, 0, 10);
     }
 
     private void InitializeComponent()

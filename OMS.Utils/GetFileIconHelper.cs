@@ -68,12 +68,12 @@ public static class GetFileIconHelper
         }
 
         // The clone keeps its own copy, so the shell's handle can be destroyed on the next line.
-        var ret = (Icon)Icon.FromHandle(shfi.hIcon).Clone();
+        var iconCopy = (Icon)Icon.FromHandle(shfi.hIcon).Clone();
         // The caller owns the handle SHGetFileInfo returns, and each call would leak one if it
         // were not destroyed.
         _ = Win32.DestroyIcon(shfi.hIcon);
-        var source = ToImageSource(ret);
-        ret.Dispose();
+        var source = ToImageSource(iconCopy);
+        iconCopy.Dispose();
         return source;
     }
 

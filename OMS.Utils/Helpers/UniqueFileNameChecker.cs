@@ -34,14 +34,14 @@ namespace OMS.Utils.Helpers
                 }
                 catch (IOException)
                 {
-                    int num = 1;
+                    int copyNumber = 1;
                     string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(filePath);
                     string extension = Path.GetExtension(filePath);
                     // Used only when the old file is locked. Example: "report.pdf" becomes
                     // "report(1).pdf", then "report(2).pdf".
                     while (File.Exists(filePath))
                     {
-                        string newFileName = $"{fileNameWithoutExtension}({num++})";
+                        string newFileName = $"{fileNameWithoutExtension}({copyNumber++})";
                         filePath = Path.Combine(directory_new, newFileName + extension);
                     }
                 }

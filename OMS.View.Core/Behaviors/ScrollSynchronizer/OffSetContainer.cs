@@ -42,12 +42,12 @@ internal class OffSetContainer
     {
         // Walks backwards so that RemoveAt does not shift entries not yet visited. Dead entries
         // are dropped along the way.
-        for (int num = _scrollViewers.Count - 1; num >= 0; num--)
+        for (int index = _scrollViewers.Count - 1; index >= 0; index--)
         {
-            ScrollViewer target = _scrollViewers[num].Target;
+            ScrollViewer target = _scrollViewers[index].Target;
             if (target == scrollViewer || target == null)
             {
-                _scrollViewers.RemoveAt(num);
+                _scrollViewers.RemoveAt(index);
             }
         }
     }
@@ -61,11 +61,11 @@ internal class OffSetContainer
 
     public void ClearEmpty()
     {
-        for (int num = _scrollViewers.Count - 1; num >= 0; num--)
+        for (int index = _scrollViewers.Count - 1; index >= 0; index--)
         {
-            if (_scrollViewers[num].Target == null)
+            if (_scrollViewers[index].Target == null)
             {
-                _scrollViewers.RemoveAt(num);
+                _scrollViewers.RemoveAt(index);
             }
         }
     }

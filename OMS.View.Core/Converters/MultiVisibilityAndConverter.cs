@@ -18,7 +18,7 @@ namespace OMS.View.Core.Converters
                 var visible = value switch
                 {
                     Visibility visibility => visibility == Visibility.Visible,
-                    bool flag => flag,
+                    bool isVisible => isVisible,
                     _ => false
                 };
                 if (!visible)

@@ -23,16 +23,16 @@ namespace OMS.View.Core.Converters
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
         {
             // Convert joins symbol and amount with no separator, so the amount is the longest numeric tail.
-            var str = value as string ?? string.Empty;
-            for (var i = 0; i < str.Length; i++)
+            var text = value as string ?? string.Empty;
+            for (var i = 0; i < text.Length; i++)
             {
                 decimal amount;
-                if (decimal.TryParse(str.Substring(i), NumberStyles.Number, CultureInfo.CurrentCulture, out amount))
+                if (decimal.TryParse(text.Substring(i), NumberStyles.Number, CultureInfo.CurrentCulture, out amount))
                 {
-                    return new object[] { str.Substring(0, i), amount };
+                    return new object[] { text.Substring(0, i), amount };
                 }
             }
-            return new object[] { str, Binding.DoNothing };
+            return new object[] { text, Binding.DoNothing };
         }
     }
 }

@@ -36,11 +36,11 @@ namespace OMS.View.Core.Converters
             {
                 var sourceEnumerable = (IEnumerable)value;
                 var list = new List<string>();
-                foreach (var obj in sourceEnumerable)
+                foreach (var selectedValue in sourceEnumerable)
                 {
                     // Parsing the ToString text accepts both member names and numeric strings. An
                     // unknown name throws ArgumentException, and a null item throws too.
-                    var item = (Enum)Enum.Parse(enumType, obj.ToString()); 
+                    var item = (Enum)Enum.Parse(enumType, selectedValue.ToString()); 
                     list.Add(item.GetEnumDescription());
                 }
 
@@ -53,29 +53,29 @@ namespace OMS.View.Core.Converters
 
         object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var t = (Type)parameter;
+            var enumType = (Type)parameter;
 
-            if (t == null)
+            if (enumType == null)
             {
                 return value;
             }
 
-            var ret = Activator.CreateInstance(typeof(List<>).MakeGenericType(t)) as IList;
+            var ret = Activator.CreateInstance(typeof(List<>).MakeGenericType(enumType)) as IList;
             if (ret == null)
             {
                 return value;
             }
 
             // All members are read once, and each description lookup scans this list.
-            var listOfValues = Enum.GetValues(t).Cast<Enum>().ToList();
+            var listOfValues = Enum.GetValues(enumType).Cast<Enum>().ToList();
             var values = (IEnumerable)value;
             if (values != null)
             {
-                foreach (var obj in values)
+                foreach (var description in values)
                 {
                     // Matching ignores case. If two members share a description, the one
                     // Enum.GetValues returns first wins.
-                    var item = listOfValues.FirstOrDefault(x => x.GetEnumDescription().Equals(obj.ToString(), StringComparison.InvariantCultureIgnoreCase));
+                    var item = listOfValues.FirstOrDefault(x => x.GetEnumDescription().Equals(description.ToString(), StringComparison.InvariantCultureIgnoreCase));
                     ret.Add(item);
                 }
             }

@@ -252,8 +252,8 @@ namespace OMS.Extensions
 
                     // Reads back through GetText so the provider gets the cleaned value, then
                     // redraws from the provider with the caret at 0.
-                    string str = GetText(element) ?? string.Empty;
-                    maskedText.Set(str);
+                    string cleanText = GetText(element) ?? string.Empty;
+                    maskedText.Set(cleanText);
                     RefreshText(0, element, maskedText);
                 }
                 else
@@ -309,10 +309,10 @@ namespace OMS.Extensions
                 }
                 else
                 {
-                    string str = GetText(element) ?? string.Empty;
+                    string currentText = GetText(element) ?? string.Empty;
                     var pos = element.SelectionStart;
-                    string str2 = pos < str.Length ? str.Insert(pos, text) : str + text;
-                    SetText(str2, str2, element);
+                    string newText = pos < currentText.Length ? currentText.Insert(pos, text) : currentText + text;
+                    SetText(newText, newText, element);
                     // The caret advances by one even if the typed text was longer or cleaned down
                     // to nothing.
                     element.SelectionStart = pos + 1;

@@ -128,11 +128,11 @@ namespace OMS.Helpers.Report
 
             foreach (var ds in dataSources)
             {
-                var temp = await _reportSettingsCacheManager.GetById(customRepId, true);
+                var cachedReport = await _reportSettingsCacheManager.GetById(customRepId, true);
                 // Every data source gets its own clone, because one report instance can render
                 // only one document. Reusing the cached template would overwrite its pages.
-                var report = temp != null
-                    ? ReportCopyHelper.Clone(temp)
+                var report = cachedReport != null
+                    ? ReportCopyHelper.Clone(cachedReport)
                     : new CustomerCreditReport();
 
                 // Each report is bound to a one-element array so that it renders exactly one
@@ -180,9 +180,9 @@ namespace OMS.Helpers.Report
             
             foreach (var ds in dataSources)
             {
-                var temp = await _reportSettingsCacheManager.GetById(customRepId, true);
-                var report = temp != null
-                    ? ReportCopyHelper.Clone(temp)
+                var cachedReport = await _reportSettingsCacheManager.GetById(customRepId, true);
+                var report = cachedReport != null
+                    ? ReportCopyHelper.Clone(cachedReport)
                     : new CustomerCreditReport();
 
                 report.DataSource = new[] { ds };

@@ -227,10 +227,10 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         // returned request is passed to the landed cost panel, so with two requests carrying ids
         // [5, 6] and [9], the panel receives [5, 9].
         var ids = Items.Where(x => x.Selected).SelectMany(x => x.Ids).ToList();
-        var list = await _productionRequestService.GetListDto(ids);
+        var requests = await _productionRequestService.GetListDto(ids);
         var model = new LandedCostProductionInfoDetailedModel
         {
-            ProductionRequestIds = list.Select(x => x.Ids.First()).ToList()
+            ProductionRequestIds = requests.Select(x => x.Ids.First()).ToList()
         };
 
         LandedCostProductionInfoDetailedViewModel.Show(model);
@@ -358,13 +358,13 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         {
             foreach (var date in dates)
             {
-                var item = Items.FirstOrDefault(x => x.GroupDate == date);
-                if (item != null)
-                    item.FirstItemInGroup = true;
+                var firstItem = Items.FirstOrDefault(x => x.GroupDate == date);
+                if (firstItem != null)
+                    firstItem.FirstItemInGroup = true;
 
-                var item2 = Items.LastOrDefault(x => x.GroupDate == date);
-                if (item2 != null)
-                    item2.LastItemInGroup = true;
+                var lastItem = Items.LastOrDefault(x => x.GroupDate == date);
+                if (lastItem != null)
+                    lastItem.LastItemInGroup = true;
             }
 
             // Null group dates are left out of the day plan request, so rows without a production

@@ -810,8 +810,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     {
                         var isRetutn = ParentViewModel?.IsReturn ?? false;
                         var warehouseId = SelectedWarehouse?.Id ?? ParentViewModel?.Warehouse?.Id;
-                        var aaa = ShortModel;
-                        aaa.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
+                        ShortModel.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
                         {
                             Ids = new List<long> { ShortModel.Id ?? 0 },
                             UomType = UnitOfMeasureBusinessObjectType.SalesOrder,

@@ -373,7 +373,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
     /// </summary>
     protected async Task<bool> Save(BaseChildControl window, CloseCashRegisterStatus status)
     {
-        long num = 0;
+        long confirmedSequenceValue = 0;
         if (base.Id.HasValue)
         {
             // An existing closing whose batch number is no longer unique reloads the list first,
@@ -386,10 +386,10 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
         }
         else
         {
-            SequenceWithEnableDisableAndFilialPrefix num2 = await _cashRegisterService.GetSequenceInfoForCloseCashRegister();
+            SequenceWithEnableDisableAndFilialPrefix sequenceInfo = await _cashRegisterService.GetSequenceInfoForCloseCashRegister();
             // A non-zero sequence value tells Add that the batch number came from the confirmed
             // sequence.
-            num = await _cashRegisterService.ModifyAndConfirmBatchNumberSequence(num2!.Id, base.Model.BatchNumber);
+            confirmedSequenceValue = await _cashRegisterService.ModifyAndConfirmBatchNumberSequence(sequenceInfo!.Id, base.Model.BatchNumber);
         }
         if (this.EndOfRegisterDayModel != null && this.EndOfRegisterDayModel.Id != null)
         {
@@ -401,7 +401,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
         }
         else
         {
-            base.Id = await _cashRegisterService.Add(base.Model, num != 0);
+            base.Id = await _cashRegisterService.Add(base.Model, confirmedSequenceValue != 0);
             Model.Id = base.Id;
         }
         Messenger.Send(EventMessageTypes.ClosedCashRegisterListReload, this);
@@ -473,16 +473,16 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
 
     private void InitChildData()
     {
-        List<CloseCashRegisterCheckViewModel> list = new List<CloseCashRegisterCheckViewModel>();
-        List<CloseCashRegisterCoinDetailViewModel> list2 = new List<CloseCashRegisterCoinDetailViewModel>();
-        List<CloseCashRegisterCoinDetailViewModel> list3 = new List<CloseCashRegisterCoinDetailViewModel>();
+        List<CloseCashRegisterCheckViewModel> checkViewModels = new List<CloseCashRegisterCheckViewModel>();
+        List<CloseCashRegisterCoinDetailViewModel> billViewModels = new List<CloseCashRegisterCoinDetailViewModel>();
+        List<CloseCashRegisterCoinDetailViewModel> coinViewModels = new List<CloseCashRegisterCoinDetailViewModel>();
         foreach (CloseCashRegisterCheckDto check in Model.Checks)
         {
             CloseCashRegisterCheckViewModel closeCashRegisterCheckViewModel = DependencyLocatorBase.DependencyContainer.Resolve<CloseCashRegisterCheckViewModel>();
             closeCashRegisterCheckViewModel.ParentViewModel = this;
             closeCashRegisterCheckViewModel.Model = check;
             closeCashRegisterCheckViewModel.Initialize();
-            list.Add(closeCashRegisterCheckViewModel);
+            checkViewModels.Add(closeCashRegisterCheckViewModel);
         }
         foreach (CloseCashRegisterCoinDetailDto coinDetail in Model.CoinDetails)
         {
@@ -505,17 +505,17 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
                 case CoinType.Nickels:
                 case CoinType.Pennies:
                     closeCashRegisterCoinDetailViewModel.Type = CloseCashRegisterCoinDetailType.CoinDetails;
-                    list3.Add(closeCashRegisterCoinDetailViewModel);
+                    coinViewModels.Add(closeCashRegisterCoinDetailViewModel);
                     break;
                 default:
                     closeCashRegisterCoinDetailViewModel.Type = CloseCashRegisterCoinDetailType.BillDetails;
-                    list2.Add(closeCashRegisterCoinDetailViewModel);
+                    billViewModels.Add(closeCashRegisterCoinDetailViewModel);
                     break;
             }
         }
-        Checks = new ObservableRangeCollection<CloseCashRegisterCheckViewModel>(list);
-        CoinDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(list3);
-        BillDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(list2);
+        Checks = new ObservableRangeCollection<CloseCashRegisterCheckViewModel>(checkViewModels);
+        CoinDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(coinViewModels);
+        BillDetails = new ObservableRangeCollection<CloseCashRegisterCoinDetailViewModel>(billViewModels);
     }
 
     /// <summary>

@@ -511,74 +511,74 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
         List<CommissionSettingsRuleDto> combinations = new(){new CommissionSettingsRuleDto()};
         if (UserGroups.Count > 0)
         {
-            var temp = new List<CommissionSettingsRuleDto>();
+            var expanded = new List<CommissionSettingsRuleDto>();
             foreach (var userGroup in UserGroups)
             {
-                temp.Add(new CommissionSettingsRuleDto() { UserGroup = userGroup});
+                expanded.Add(new CommissionSettingsRuleDto() { UserGroup = userGroup});
             }
-            combinations = temp;
+            combinations = expanded;
         }
 
         if (Categories.Count > 0)
         {
-            var temp = new List<CommissionSettingsRuleDto>();
+            var expanded = new List<CommissionSettingsRuleDto>();
             foreach (var category in Categories)
             {
                 if (combinations.Count > 0)
                 {
                     foreach (var combination in combinations)
                     {
-                        temp.Add(new CommissionSettingsRuleDto() {UserGroup = combination.UserGroup, Category = category});
+                        expanded.Add(new CommissionSettingsRuleDto() {UserGroup = combination.UserGroup, Category = category});
                     }
                 }
                 else
                 {
-                    temp.Add(new CommissionSettingsRuleDto() {Category = category});
+                    expanded.Add(new CommissionSettingsRuleDto() {Category = category});
                 }
             }
-            combinations = temp;
+            combinations = expanded;
         }
 
         if (Users.Count > 0)
         {
-            var temp = new List<CommissionSettingsRuleDto>();
+            var expanded = new List<CommissionSettingsRuleDto>();
             foreach (var user in Users)
             {
                 if (combinations.Count > 0)
                 {
                     foreach (var combination in combinations)
                     {
-                        temp.Add(new CommissionSettingsRuleDto()
+                        expanded.Add(new CommissionSettingsRuleDto()
                             {UserGroup = combination.UserGroup, Category = combination.Category, User = user});
                     }
                 }
                 else
                 {
-                    temp.Add(new CommissionSettingsRuleDto() {User = user});
+                    expanded.Add(new CommissionSettingsRuleDto() {User = user});
                 }
             }
-            combinations = temp;
+            combinations = expanded;
         }
 
         if (InventoryItems.Count > 0)
         {
-            var temp = new List<CommissionSettingsRuleDto>();
+            var expanded = new List<CommissionSettingsRuleDto>();
             foreach (var item in InventoryItems)
             {
                 if (combinations.Count > 0)
                 {
                     foreach (var combination in combinations)
                     {
-                        temp.Add(new CommissionSettingsRuleDto()
+                        expanded.Add(new CommissionSettingsRuleDto()
                             {UserGroup = combination.UserGroup, Category = combination.Category, User = combination.User, Item = item});
                     }
                 }
                 else
                 {
-                    temp.Add(new CommissionSettingsRuleDto(){Item = item});
+                    expanded.Add(new CommissionSettingsRuleDto(){Item = item});
                 }
             }
-            combinations = temp;
+            combinations = expanded;
         }
 
         return combinations;

@@ -386,8 +386,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
             // Duplicates are matched by file name alone, so two different files with the same name
             // are also rejected.
-            var obj = AttachmentFiles.Count(x => x.FileName == fileName);
-            if (obj > 0)
+            var sameNameCount = AttachmentFiles.Count(x => x.FileName == fileName);
+            if (sameNameCount > 0)
             {
                 _messageDialog.Show("File already added", MessageType.Info);
                 return;

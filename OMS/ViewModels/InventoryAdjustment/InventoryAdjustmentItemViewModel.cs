@@ -483,19 +483,19 @@ public partial class InventoryAdjustmentItemViewModel :
   public async Task<bool> SetItemById(long id, bool isItemId)
   {
     InventoryAdjustmentItemViewModel model = this;
-    InventoryAdjustmentItemModel model1 = await model._adjustmentService.GetItemList(new long?(id), new CustomerFilterModel()
+    InventoryAdjustmentItemModel matchingItem = await model._adjustmentService.GetItemList(new long?(id), new CustomerFilterModel()
     {
       CustomerId = model.ParentViewModel.SelectedCustomerId,
       WarehouseId = model.ParentViewModel.Warehouse?.Id
     }).ContinueWith<InventoryAdjustmentItemModel>(t => !isItemId ? t.Result.FirstOrDefault<InventoryAdjustmentItemModel>((Func<InventoryAdjustmentItemModel, bool>) (x => x.SKUNumber == id.ToString())) : t.Result.FirstOrDefault<InventoryAdjustmentItemModel>((Func<InventoryAdjustmentItemModel, bool>) (x =>
     {
-      long? id1 = x.Id;
-      long num = id;
-      return id1.GetValueOrDefault() == num & id1.HasValue;
+      long? candidateId = x.Id;
+      long wantedId = id;
+      return candidateId.GetValueOrDefault() == wantedId & candidateId.HasValue;
     })));
-    if (model1 == null)
+    if (matchingItem == null)
       return false;
-    await model.SetItem(model1).ContinueWith((Action<Task>) (t =>
+    await model.SetItem(matchingItem).ContinueWith((Action<Task>) (t =>
     {
       ((BaseViewModel) model).RaisePropertiesChanged();
       model.ParentViewModel.CheckAddNewEmptyItem();
@@ -921,9 +921,9 @@ public partial class InventoryAdjustmentItemViewModel :
   /// </summary>
   private void QtyDifferenceFocusOut()
   {
-    decimal? nullable = this._qtyDifference;
+    decimal? qtyDifference = this._qtyDifference;
     if (this._selected)
-      this.ParentViewModel.BulkQtyDifferenceFocusOut(nullable);
+      this.ParentViewModel.BulkQtyDifferenceFocusOut(qtyDifference);
     if (!this.CanShowLots || !this.ShowLotsQtyError || !this.CheckLotsAfterChangeQty)
       return;
     this.CheckLotsAfterChangeQty = false;
@@ -951,13 +951,13 @@ public partial class InventoryAdjustmentItemViewModel :
     // Save keeps the quantity and takes the case size from the dialog. ResetToOriginal converts
     // the quantity into the new unit. Going back, or applying a carton rule, keeps the number the
     // user had.
-    UnitOfMeasureSelectorActionType? nullable = measureSelectorResult.ActionType;
-    if (nullable.GetValueOrDefault() == UnitOfMeasureSelectorActionType.Save)
+    UnitOfMeasureSelectorActionType? actionType = measureSelectorResult.ActionType;
+    if (actionType.GetValueOrDefault() == UnitOfMeasureSelectorActionType.Save)
     {
       await this.SetUnitOfMeasure(measureSelectorResult.UnitOfMeasureDto, true);
       this.UnitPerCase = measureSelectorResult.UnitPerCase;
     }
-    else if (nullable.GetValueOrDefault() == UnitOfMeasureSelectorActionType.ResetToOriginal)
+    else if (actionType.GetValueOrDefault() == UnitOfMeasureSelectorActionType.ResetToOriginal)
     {
       Decimal? numberOfCases = this.NumberOfCases;
       UomInventoryAdjustmentModel adjustmentModel = await this.SetUnitOfMeasure(measureSelectorResult.UnitOfMeasureDto);
@@ -974,7 +974,7 @@ public partial class InventoryAdjustmentItemViewModel :
         this.NewQty = new Decimal?(adjustmentModel.NewQty);
       }
     }
-    if (nullable.GetValueOrDefault() == UnitOfMeasureSelectorActionType.BackWithoutSave || nullable.GetValueOrDefault() == UnitOfMeasureSelectorActionType.ApplyCartonCBM)
+    if (actionType.GetValueOrDefault() == UnitOfMeasureSelectorActionType.BackWithoutSave || actionType.GetValueOrDefault() == UnitOfMeasureSelectorActionType.ApplyCartonCBM)
     {
       Decimal? newQty = this.NewQty;
       await this.SetUnitOfMeasure(measureSelectorResult.UnitOfMeasureDto);
@@ -1020,18 +1020,18 @@ public partial class InventoryAdjustmentItemViewModel :
       if (oldMeasure == null)
         oldMeasure = this._lastSelectedUnitOfMeasure;
       long? id;
-      int num;
+      int nothingToConvert;
       if (oldMeasure != null)
       {
         id = oldMeasure.Id;
-        long? nullable = newMeasure.Id;
-        num = id.GetValueOrDefault() == nullable.GetValueOrDefault() & id.HasValue == nullable.HasValue ? 1 : 0;
+        long? newMeasureId = newMeasure.Id;
+        nothingToConvert = id.GetValueOrDefault() == newMeasureId.GetValueOrDefault() & id.HasValue == newMeasureId.HasValue ? 1 : 0;
       }
       else
-        num = 1;
+        nothingToConvert = 1;
       // A matching id, or no previous unit at all, means there is nothing to convert. Callers read
       // null as "no conversion happened".
-      if (num != 0)
+      if (nothingToConvert != 0)
         return (UomInventoryAdjustmentModel) null;
       UomInventoryAdjustmentModel measures = await this._adjustmentService.ConvertMeasures(new UomInventoryAdjustmentModel()
       {

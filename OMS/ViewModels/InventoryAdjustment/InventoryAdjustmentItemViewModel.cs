@@ -276,7 +276,7 @@ public partial class InventoryAdjustmentItemViewModel :
     get
     {
       if (_selectedItem == null || !QtyDifference.HasValue || !ItemCost.HasValue)
-        return new decimal?();
+        return null;
       if (QtyDifference.Value == 0M)
         return PredictedItem?.OriginalValue ?? _selectedItem.OriginalValue;
       return QtyDifference.Value * ItemCost.Value;
@@ -483,7 +483,7 @@ public partial class InventoryAdjustmentItemViewModel :
   public async Task<bool> SetItemById(long id, bool isItemId)
   {
     InventoryAdjustmentItemViewModel model = this;
-    InventoryAdjustmentItemModel matchingItem = await model._adjustmentService.GetItemList(new long?(id), new CustomerFilterModel()
+    InventoryAdjustmentItemModel matchingItem = await model._adjustmentService.GetItemList(id, new CustomerFilterModel()
     {
       CustomerId = model.ParentViewModel.SelectedCustomerId,
       WarehouseId = model.ParentViewModel.Warehouse?.Id
@@ -646,9 +646,9 @@ public partial class InventoryAdjustmentItemViewModel :
   public void RecalculateQtyDifference()
   {
     if (this.NewQty.HasValue && this.AvailableInStock.HasValue)
-      this._qtyDifference = new decimal?(this.NewQty.Value - this.AvailableInStock.Value - this.Allocated.GetValueOrDefault());
+      this._qtyDifference = this.NewQty.Value - this.AvailableInStock.Value - this.Allocated.GetValueOrDefault();
     else
-      this._qtyDifference = new decimal?();
+      this._qtyDifference = null;
     this.RaisePropertyChanged("QtyDifference");
     this.Validate<decimal?>((Expression<Func<decimal?>>) (() => this.QtyDifference));
     // The unallocate warning shows only when the decrease is larger than what is available, so the
@@ -709,7 +709,7 @@ public partial class InventoryAdjustmentItemViewModel :
       this.ParentViewModel.CheckAddNewEmptyItem();
     }
     if (!this.SelectedSyncAdjustmentQBType.HasValue)
-      this.SelectedSyncAdjustmentQBType = new SyncAdjustmentQBType?(SyncAdjustmentQBType.OnRemainingQty);
+      this.SelectedSyncAdjustmentQBType = SyncAdjustmentQBType.OnRemainingQty;
     this.SelectedLocation = this.SelectedItem?.DefaultLocation;
     this.TotalQtyInStock = this.SelectedItem?.TotalQtyInStock;
     this.SetUnitOfMeasureWithoutCalculation(value?.UnitOfMeasure);
@@ -730,7 +730,7 @@ public partial class InventoryAdjustmentItemViewModel :
         {
           this.SelectedItem.Id.GetValueOrDefault()
         }),
-        UomType = new UnitOfMeasureBusinessObjectType?(UnitOfMeasureBusinessObjectType.SalesOrder),
+        UomType = UnitOfMeasureBusinessObjectType.SalesOrder,
         WarehouseId = this.ParentViewModel?.Warehouse?.Id
       });
       tempItem.AdditionalInfo = iteminfo;
@@ -864,7 +864,7 @@ public partial class InventoryAdjustmentItemViewModel :
     archiveItemOpenDialogParam.Search = value;
     archiveItemOpenDialogParam.CustomerId = this.ParentViewModel.SelectedCustomerId;
     BaseDto warehouse = this.ParentViewModel.Warehouse;
-    archiveItemOpenDialogParam.WarehouseId = warehouse != null ? warehouse.Id : new long?();
+    archiveItemOpenDialogParam.WarehouseId = warehouse != null ? warehouse.Id : null;
     archiveItemOpenDialogParam.UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.Item;
     ArchiveItemOpenDialogParam param = archiveItemOpenDialogParam;
     await this._archiveItemManager.AddNewItem(param);
@@ -941,7 +941,7 @@ public partial class InventoryAdjustmentItemViewModel :
     {
       ItemId = this.SelectedItem.Id.Value,
       CustomerId = this.ParentViewModel.SelectedCustomerId,
-      UnitOfMeasureBusinessObjectType = new UnitOfMeasureBusinessObjectType?(UnitOfMeasureBusinessObjectType.Item),
+      UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.Item,
       CurrentQty = this.NewQty,
       UnitOfMeasure = this.SelectedUnitOfMeasure
     };
@@ -965,13 +965,13 @@ public partial class InventoryAdjustmentItemViewModel :
       // setter sees a change and raises its notifications.
       if (adjustmentModel == null)
       {
-        this._numberOfCases = new Decimal?();
+        this._numberOfCases = null;
         this.NumberOfCases = numberOfCases;
       }
       else
       {
-        this._newQty = new Decimal?();
-        this.NewQty = new Decimal?(adjustmentModel.NewQty);
+        this._newQty = null;
+        this.NewQty = adjustmentModel.NewQty;
       }
     }
     if (actionType.GetValueOrDefault() == UnitOfMeasureSelectorActionType.BackWithoutSave || actionType.GetValueOrDefault() == UnitOfMeasureSelectorActionType.ApplyCartonCBM)
@@ -980,7 +980,7 @@ public partial class InventoryAdjustmentItemViewModel :
       await this.SetUnitOfMeasure(measureSelectorResult.UnitOfMeasureDto);
       // The field is cleared before reassigning so the setter treats the same quantity as a change
       // and recalculates after the unit switch.
-      this._newQty = new Decimal?();
+      this._newQty = null;
       this.NewQty = newQty;
     }
   }
@@ -1047,9 +1047,9 @@ public partial class InventoryAdjustmentItemViewModel :
       {
         UnitOfMeasureId = oldMeasure.Id
       });
-      this.AvailableInStock = new Decimal?(measures.QtyOnHand);
-      this.Allocated = new Decimal?(measures.Allocated);
-      this.TotalQtyInStock = new Decimal?(measures.TotalQtyInStock);
+      this.AvailableInStock = measures.QtyOnHand;
+      this.Allocated = measures.Allocated;
+      this.TotalQtyInStock = measures.TotalQtyInStock;
       // The location's stock figures depend on the unit, so the selected location is reloaded in
       // the new unit. This goes through the field so that the SelectedLocation setter logic does
       // not run again.
@@ -1064,7 +1064,7 @@ public partial class InventoryAdjustmentItemViewModel :
       // doNotUpdateQty keeps the quantity the user typed. This is used when the dialog already
       // chose the quantity in the new unit.
       if (this.NewQty.HasValue && !doNotUpdateQty)
-        this.NewQty = new Decimal?(measures.NewQty);
+        this.NewQty = measures.NewQty;
       if (this.ItemCost.HasValue)
         this.ItemCost = measures.ItemCost;
       if (this.SelectedItem != null)
@@ -1095,7 +1095,7 @@ public partial class InventoryAdjustmentItemViewModel :
     this.RaisePropertyChanged<decimal?>((Expression<Func<decimal?>>) (() => this.NewQty));
     // The field is cleared so that the setter raises a change even when the case size stays the
     // same.
-    this._unitPerCase = new Decimal?();
+    this._unitPerCase = null;
     this.UnitPerCase = result.QtyCasePack;
     this.RecalculateQtyDifference();
     this.UpdatePredictedItem(this._newQty ?? 0M);
@@ -1161,13 +1161,13 @@ public partial class InventoryAdjustmentItemViewModel :
           UomInventoryAdjustmentModel adjustmentModel = await this.SetCartonCBMRule(result.Rule);
           if (adjustmentModel == null)
           {
-            this._numberOfCases = new Decimal?();
+            this._numberOfCases = null;
             this.NumberOfCases = numberOfCases;
           }
           else
           {
-            this._newQty = new Decimal?();
-            this.NewQty = new Decimal?(adjustmentModel.NewQty);
+            this._newQty = null;
+            this.NewQty = adjustmentModel.NewQty;
           }
         }
         else
@@ -1178,7 +1178,7 @@ public partial class InventoryAdjustmentItemViewModel :
           {
             Decimal? newQty = this.NewQty;
             await this.SetCartonCBMRule(result.Rule);
-            this._newQty = new Decimal?();
+            this._newQty = null;
             this.NewQty = newQty;
           }
         }

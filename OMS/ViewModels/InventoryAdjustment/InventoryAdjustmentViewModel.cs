@@ -1063,9 +1063,9 @@ namespace OMS.ViewModels.InventoryAdjustment
                 index = InventoryAdjustments.IndexOf(emptyItem);
                 await Async(() =>
                 {
-                    foreach (var item1 in createNewObjectResult.Items)
+                    foreach (var createdItem in createNewObjectResult.Items)
                     {
-                        var vm = Map(item1);
+                        var vm = Map(createdItem);
                         vm.SetNotEmptyItem();
                         vm.RecalculateQtyDifference();
                         vms.Add(vm);
@@ -1406,9 +1406,9 @@ namespace OMS.ViewModels.InventoryAdjustment
             }
         }
 
-        private void OpenOrder(INameModel obj)
+        private void OpenOrder(INameModel order)
         {
-            _transactionNavigationHelper.OpenTransaction(obj.BusinessObjectType, obj.Id);
+            _transactionNavigationHelper.OpenTransaction(order.BusinessObjectType, order.Id);
         }
 
         private async Task AdjustmentItemChanged()

@@ -455,11 +455,11 @@ namespace OMS.ViewModels.Customer.QuickAdd
             if (ViewParams.HasValue<string>("AddNewSearch"))
             {
                 var search = ViewParams.Get<string>("AddNewSearch");
-                var obj = Steps.First(x => x.Type == AddCustomerFieldType.CustomerName);
+                var customerNameStep = Steps.First(x => x.Type == AddCustomerFieldType.CustomerName);
 
                 // Applies the caps setting loaded in InitializeInternal, which is expected to run
                 // before Loaded.
-                obj.DisplayName = CustomerInfoAsCaps ? search.ToUpper() : search;
+                customerNameStep.DisplayName = CustomerInfoAsCaps ? search.ToUpper() : search;
 
                 if (_copyCustomerAccountNumberToMainPhone)
                 {
@@ -467,7 +467,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
                     // or dash separators and an optional " xNNN" extension, into dashed form. For
                     // example, "555 123 4567 x12" becomes "555-123-4567 x12". Text that does not
                     // start with such a number is copied to MainPhone unchanged.
-                    obj.MainPhone = Regex.Replace(search, @"^(\d{3})[ -]?(\d{3})[ -]?(\d{4})( x\d+)?", "$1-$2-$3$4");
+                    customerNameStep.MainPhone = Regex.Replace(search, @"^(\d{3})[ -]?(\d{3})[ -]?(\d{4})( x\d+)?", "$1-$2-$3$4");
                 }
             }
 

@@ -228,12 +228,12 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
 
     private async Task CheckStateCore()
     {
-        var tmp = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
+        var statuses = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
         // A null result keeps the previous ActionProgressModel, so a failed poll shows the last
         // known progress instead of resetting it.
-        if (tmp != null)
+        if (statuses != null)
         {
-            ActionProgressModel = tmp.FirstOrDefault();
+            ActionProgressModel = statuses.FirstOrDefault();
         }
 
         if (ActionProgressModel == null)
@@ -248,10 +248,10 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
             if (ActionProgressModel.LinkedActionIdentifier != Guid.Empty)
             {
                 ActionIdentifier = ActionProgressModel.LinkedActionIdentifier;
-                tmp = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
-                if (tmp != null)
+                statuses = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
+                if (statuses != null)
                 {
-                    ActionProgressModel = tmp.FirstOrDefault();
+                    ActionProgressModel = statuses.FirstOrDefault();
                 }
             }
             else

@@ -109,7 +109,7 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
 
     private async Task InitItems()
     {
-        var temp = new List<BulkSendEmailOrSmsDialogItemViewModel>();
+        var customerViewModels = new List<BulkSendEmailOrSmsDialogItemViewModel>();
         // Templates are loaded one customer at a time, so opening the dialog costs one service
         // round trip per item plus its own initialization.
         foreach (var c in _inputModel.Items)
@@ -119,10 +119,10 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
             vm.ParentViewModel = this;
             vm.SelectedTemplate = await _emailTemplateService.LoadCustomerTemplate(c.CustomerId, _inputModel.Type, _inputModel.TemplateType, IsSms);
             await vm.Initialize();
-            temp.Add(vm);
+            customerViewModels.Add(vm);
         }
 
-        Customers = new ObservableRangeCollection<BulkSendEmailOrSmsDialogItemViewModel>(temp);
+        Customers = new ObservableRangeCollection<BulkSendEmailOrSmsDialogItemViewModel>(customerViewModels);
     }
     
     protected override async Task<bool> InitializeInternal()

@@ -248,7 +248,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
 		public void SetPayment(decimal? paymentAmount, decimal? creditAmount)
 		{
-			decimal num;
+			decimal remaining;
 			// A zero amount is stored as null, so it does not select the row and the Required rule
 			// treats it as missing.
 			if (paymentAmount.GetValueOrDefault() == 0m && paymentAmount.HasValue)
@@ -275,15 +275,15 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 				Validate(() => Payment);
 			}
 			decimal openBalance = OpenBalance;
-			decimal? num2 = Payment;
-			decimal num3 = openBalance - num2.GetValueOrDefault();
-			decimal? num4 = CreditAmount;
-			num = num3 - num4.GetValueOrDefault();
+			decimal? payment = Payment;
+			decimal leftAfterPayment = openBalance - payment.GetValueOrDefault();
+			decimal? credit = CreditAmount;
+			remaining = leftAfterPayment - credit.GetValueOrDefault();
 			// The write-off is recomputed when the payment panel has no saved payments, or when
 			// the current write-off exceeds what is left. For example, with an open balance of
 			// 100, a payment of 60 and a credit of 10, 30 is left, so a write-off of 40 is reset
 			// to 30.
-			if ((ParentViewModel.PaymentPanel.PaymentViewModel != null && !ParentViewModel.PaymentPanel.PaymentViewModel.HasSavedPayments) || WriteOffAmount > num)
+			if ((ParentViewModel.PaymentPanel.PaymentViewModel != null && !ParentViewModel.PaymentPanel.PaymentViewModel.HasSavedPayments) || WriteOffAmount > remaining)
 			{
 				SetWriteOffAmount(Payment, CreditAmount);
 			}
@@ -334,11 +334,11 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 			{
 				if (Selected)
 				{
-					decimal num = OpenBalance - paymentAmount.GetValueOrDefault() - creditAmount.GetValueOrDefault();
+					decimal remaining = OpenBalance - paymentAmount.GetValueOrDefault() - creditAmount.GetValueOrDefault();
 
                     // Only a positive remainder becomes a write-off. For example, 100 - 100 - 0 =
                     // 0 leaves the write-off null.
-                    WriteOffAmount = num > 0m ? num : null;
+                    WriteOffAmount = remaining > 0m ? remaining : null;
 				}
 				else
 				{

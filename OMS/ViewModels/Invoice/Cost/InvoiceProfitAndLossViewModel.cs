@@ -181,7 +181,7 @@ namespace OMS.ViewModels.Invoice.Cost
             // Only real, non-header rows are numbered, counting from 1 in collection order. Empty
             // items get a null number, and headers are skipped, so they keep whatever number they
             // had before.
-            var num = 0;
+            var rowNumber = 0;
 
             foreach (var model in Items)
             {
@@ -195,7 +195,7 @@ namespace OMS.ViewModels.Invoice.Cost
                     {
                         continue;
                     }
-                    model.RowOrderNumber = ++num;
+                    model.RowOrderNumber = ++rowNumber;
                 }
             }
 
@@ -206,8 +206,8 @@ namespace OMS.ViewModels.Invoice.Cost
             {
                 var rowOrderNumber = header.RowOrderNumber;
                 var count = header.GroupItems.Count;
-                int? nullable = rowOrderNumber.HasValue ? rowOrderNumber.GetValueOrDefault() + count : new int?();
-                header.RowOrderNumberGroupEndNumber = nullable;
+                int? groupEndNumber = rowOrderNumber.HasValue ? rowOrderNumber.GetValueOrDefault() + count : new int?();
+                header.RowOrderNumberGroupEndNumber = groupEndNumber;
             }
         }
 

@@ -198,8 +198,8 @@ namespace OMS.ViewModels.Invoice.Edit.ActionsManager
             // call base.Save.
             if (InputModel.ActionType == ActionType.ConvertToInReview)
             {
-                var model1 = new IdReasonModel() { Id = InputModel.InvoiceId, Reason = Reason };
-                var result = await _invoiceService.ConvertToInReview(model1);
+                var idReason = new IdReasonModel() { Id = InputModel.InvoiceId, Reason = Reason };
+                var result = await _invoiceService.ConvertToInReview(idReason);
                 if (result)
                 {
                     Messenger.Send(EventMessageTypes.InvoiceApproved, InputModel.InvoiceId);

@@ -82,8 +82,8 @@ namespace OMS.ViewModels.Invoice.Edit
 
 		public void UpdateFooterAndHeaderAmount(bool isInit = false)
 		{
-			int num = 1;
-			List<InvoiceGroupSubItemViewModel> list = base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
+			int fallbackDivisor = 1;
+			List<InvoiceGroupSubItemViewModel> subItems = base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
 			{
 				if (x is InvoiceGroupSubItemViewModel invoiceGroupSubItemViewModel)
 				{
@@ -103,21 +103,21 @@ namespace OMS.ViewModels.Invoice.Edit
 				.ToList();
 			// Divisor for the per-unit rate: Qty, else OrderedQty, else 1 when both are null or
 			// zero, so the division below never divides by zero.
-			decimal? num2 = Qty ?? OrderedQty;
-			if (!num2.HasValue || num2 == 0m)
+			decimal? divisor = Qty ?? OrderedQty;
+			if (!divisor.HasValue || divisor == 0m)
 			{
-				num2 = num;
+				divisor = fallbackDivisor;
 			}
 			// Rate is the gross sub-item sum per group unit, e.g. sub-item amounts 30 and 50 with
 			// Qty 4 give a rate of 20. Sum skips null amounts, so an empty group gives 0, not
 			// null.
-			decimal? num3 = list.Sum((InvoiceGroupSubItemViewModel vm) => vm.Amount) / num2;
+			decimal? rate = subItems.Sum((InvoiceGroupSubItemViewModel vm) => vm.Amount) / divisor;
 			// GroupAmount is net of sub-item discounts, unlike the rate above, which uses gross
 			// amounts.
-			GroupAmount = list.Sum((InvoiceGroupSubItemViewModel vm) => vm.Amount.GetValueOrDefault() - vm.DiscountAmount.GetValueOrDefault());
-			GroupRate = num3.Value;
+			GroupAmount = subItems.Sum((InvoiceGroupSubItemViewModel vm) => vm.Amount.GetValueOrDefault() - vm.DiscountAmount.GetValueOrDefault());
+			GroupRate = rate.Value;
 			UpdateTotalAmount();
-			InvoiceItemViewModel obj = base.ParentViewModel.OrderItems.FirstOrDefault(delegate(InvoiceItemViewModel x)
+			InvoiceItemViewModel footer = base.ParentViewModel.OrderItems.FirstOrDefault(delegate(InvoiceItemViewModel x)
 			{
 				if (x is InvoiceGroupFooterItemViewModel invoiceGroupFooterItemViewModel)
 				{
@@ -130,21 +130,21 @@ namespace OMS.ViewModels.Invoice.Edit
 				}
 				return false;
 			});
-			if (obj != null)
+			if (footer != null)
 			{
 				// Footer amount is the sum of sub-item TotalAmount, while the header shows
 				// GroupAmount; the two are computed from different fields.
-				obj.Model.Amount = list.Sum((InvoiceGroupSubItemViewModel vm) => vm.TotalAmount.GetValueOrDefault());
-				obj.Model.Rate = num3;
-				obj.RaisePropertiesChanged();
+				footer.Model.Amount = subItems.Sum((InvoiceGroupSubItemViewModel vm) => vm.TotalAmount.GetValueOrDefault());
+				footer.Model.Rate = rate;
+				footer.RaisePropertiesChanged();
 				// During initial load the footer keeps its stored discount; on any later change
 				// the discount is cleared and recalculated against the new amount.
 				if (!isInit)
 				{
-					obj.DiscountAmount = null;
-					obj.RecalculateDiscount(true);
+					footer.DiscountAmount = null;
+					footer.RecalculateDiscount(true);
 				}
-				obj.UpdateTotalAmount();
+				footer.UpdateTotalAmount();
 			}
 		}
 
@@ -154,7 +154,7 @@ namespace OMS.ViewModels.Invoice.Edit
 		/// </summary>
 		public void CheckSelected()
 		{
-			List<InvoiceItemViewModel> list = base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
+			List<InvoiceItemViewModel> subItems = base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
 			{
 				if (x is InvoiceGroupSubItemViewModel invoiceGroupSubItemViewModel)
 				{
@@ -167,15 +167,15 @@ namespace OMS.ViewModels.Invoice.Edit
 				}
 				return false;
 			}).ToList();
-			int num = list.Count((InvoiceItemViewModel x) => x.Selected);
-			int num2 = list.Count((InvoiceItemViewModel x) => !x.Selected);
-			if (list.Count == num)
+			int selectedCount = subItems.Count((InvoiceItemViewModel x) => x.Selected);
+			int unselectedCount = subItems.Count((InvoiceItemViewModel x) => !x.Selected);
+			if (subItems.Count == selectedCount)
 			{
 				// Sets the field directly rather than Selected so that SelectedInternal does not
 				// run and push the value back down to the children.
 				_selected = true;
 			}
-			else if (list.Count == num2)
+			else if (subItems.Count == unselectedCount)
 			{
 				_selected = false;
 			}
@@ -190,8 +190,8 @@ namespace OMS.ViewModels.Invoice.Edit
 		/// </summary>
 		public void UpdateGroupItemsQty()
 		{
-			decimal num = 0m;
-			IEnumerable<InvoiceItemViewModel> enumerable = base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
+			decimal footerAmount = 0m;
+			IEnumerable<InvoiceItemViewModel> subItems = base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
 			{
 				if (x is InvoiceGroupSubItemViewModel invoiceGroupSubItemViewModel)
 				{
@@ -204,19 +204,18 @@ namespace OMS.ViewModels.Invoice.Edit
 				}
 				return false;
 			});
-			foreach (InvoiceGroupSubItemViewModel item3 in enumerable)
+			foreach (InvoiceGroupSubItemViewModel subItem in subItems)
 			{
 				// With no group Qty, sub-item quantities are left as they are but still count
 				// toward the footer amount.
 				if (Qty.HasValue)
 				{
-					InvoiceGroupSubItemViewModel obj = item3;
-					decimal? num2 = Qty.HasValue && item3.OrderedInGroup.HasValue ? new decimal?(Qty.GetValueOrDefault() * item3.OrderedInGroup.GetValueOrDefault()) : null;
-					obj.Qty = num2;
+					decimal? scaledQty = Qty.HasValue && subItem.OrderedInGroup.HasValue ? new decimal?(Qty.GetValueOrDefault() * subItem.OrderedInGroup.GetValueOrDefault()) : null;
+					subItem.Qty = scaledQty;
 				}
-				num += (item3.Qty ?? 0m) * (item3.Rate ?? 0m);
+				footerAmount += (subItem.Qty ?? 0m) * (subItem.Rate ?? 0m);
 			}
-			InvoiceItemViewModel obj2 = base.ParentViewModel.OrderItems.FirstOrDefault(delegate(InvoiceItemViewModel x)
+			InvoiceItemViewModel footer = base.ParentViewModel.OrderItems.FirstOrDefault(delegate(InvoiceItemViewModel x)
 			{
 				if (x is InvoiceGroupFooterItemViewModel invoiceGroupFooterItemViewModel)
 				{
@@ -229,9 +228,9 @@ namespace OMS.ViewModels.Invoice.Edit
 				}
 				return false;
 			});
-			if (obj2 != null)
+			if (footer != null)
 			{
-				obj2.Amount = num;
+				footer.Amount = footerAmount;
 			}
 		}
 
@@ -257,7 +256,7 @@ namespace OMS.ViewModels.Invoice.Edit
 			{
 				((InvoiceGroupSubItemViewModel)item).IsHidden = !isVisible;
 			}
-			foreach (InvoiceItemViewModel item2 in base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
+			foreach (InvoiceItemViewModel footer in base.ParentViewModel.OrderItems.Where(delegate(InvoiceItemViewModel x)
 			{
 				if (x is InvoiceGroupFooterItemViewModel invoiceGroupFooterItemViewModel)
 				{
@@ -271,7 +270,7 @@ namespace OMS.ViewModels.Invoice.Edit
 				return false;
 			}))
 			{
-				((InvoiceGroupFooterItemViewModel)item2).IsHidden = !isVisible;
+				((InvoiceGroupFooterItemViewModel)footer).IsHidden = !isVisible;
 			}
 			IsItemsHidden = !isVisible;
 		}

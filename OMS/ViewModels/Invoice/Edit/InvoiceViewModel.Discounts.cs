@@ -120,14 +120,14 @@ namespace OMS.ViewModels.Invoice.Edit
             }
 
 
-            // temp carries the remaining fixed discount amount across items by ref, so each
+            // remainingDiscount carries the remaining fixed discount amount across items by ref, so each
             // ApplyDiscount call can take its share of a fixed amount and leave the rest for the
             // following lines.
-            var temp = outputResult.DiscountAmount;
+            var remainingDiscount = outputResult.DiscountAmount;
 
             foreach (var item in selectedItems)
             {
-                item.ApplyDiscount(outputResult.DiscountRate.Value, ref temp, outputResult.DiscountTaxable);
+                item.ApplyDiscount(outputResult.DiscountRate.Value, ref remainingDiscount, outputResult.DiscountTaxable);
             }
 
             // Sums the discount actually applied, counting a header through its children, to
@@ -147,13 +147,13 @@ namespace OMS.ViewModels.Invoice.Edit
             }
 
             // When a fixed amount was entered and the per-line discounts do not add up to it, the
-            // last selected line is discounted again with what is left in temp to absorb the
+            // last selected line is discounted again with what is left in remainingDiscount to absorb the
             // remainder. This needs at least one selected item, since Last throws on an empty
             // list.
             if (outputResult.DiscountAmount.HasValue && outputResult.DiscountAmount != difference)
             {
                 var lastItemSelected = selectedItems.Last();
-                lastItemSelected.ApplyDiscount(outputResult.DiscountRate.Value, ref temp, outputResult.DiscountTaxable);
+                lastItemSelected.ApplyDiscount(outputResult.DiscountRate.Value, ref remainingDiscount, outputResult.DiscountTaxable);
             }
         }
 
@@ -300,8 +300,8 @@ namespace OMS.ViewModels.Invoice.Edit
             DiscountAmount = null;
             DiscountRate = null;
 
-            var temp = outputResult.DiscountAmount;
-            itemsWithoutDiscount.ForEach(x => x.ApplyDiscount(outputResult.DiscountRate ?? 0, ref temp,
+            var remainingDiscount = outputResult.DiscountAmount;
+            itemsWithoutDiscount.ForEach(x => x.ApplyDiscount(outputResult.DiscountRate ?? 0, ref remainingDiscount,
                 outputResult.DiscountTaxable));
 
             if (itemsWithoutDiscount.Sum(x => x.DiscountAmount) == outputResult.DiscountAmount)

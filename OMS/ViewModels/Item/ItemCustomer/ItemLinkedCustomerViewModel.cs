@@ -339,8 +339,8 @@ namespace OMS.ViewModels.Item.ItemCustomer
         {
             // Only rows of this concrete type can be registered with the parent; other
             // implementations are ignored.
-            if (item is ItemLinkedCustomerViewModel item1)
-                ParentViewModel.AddOrRemoveEditedOrNewItem(item1);
+            if (item is ItemLinkedCustomerViewModel linkedCustomer)
+                ParentViewModel.AddOrRemoveEditedOrNewItem(linkedCustomer);
         }
 
         #endregion

@@ -1502,33 +1502,33 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
             var lots = new List<NameDto>();
             var cases = new List<NameDto>();
             var gradeOfDamageAr = new List<string>();
-            foreach (var item2 in item.ToList())
+            foreach (var row in item.ToList())
             {
                 orders.Add(new NameDto
                 {
-                    Id = item2.Id,
-                    Name = item2.Name,
-                    BusinessObjectType = item2.BusinessObjectType
+                    Id = row.Id,
+                    Name = row.Name,
+                    BusinessObjectType = row.BusinessObjectType
                 });
-                if (!string.IsNullOrEmpty(item2.Lot))
+                if (!string.IsNullOrEmpty(row.Lot))
                 {
                     lots.Add(new NameDto
                     {
-                        Name = item2.Lot
+                        Name = row.Lot
                     });
                 }
 
-                if (!string.IsNullOrEmpty(item2.Case))
+                if (!string.IsNullOrEmpty(row.Case))
                 {
                     cases.Add(new NameDto
                     {
-                        Name = item2.Case
+                        Name = row.Case
                     });
                 }
 
-                if (item2.GradeOfDamage is not null)
+                if (row.GradeOfDamage is not null)
                 {
-                    gradeOfDamageAr.AddRange(item2.GradeOfDamage);
+                    gradeOfDamageAr.AddRange(row.GradeOfDamage);
                 }
             }
 

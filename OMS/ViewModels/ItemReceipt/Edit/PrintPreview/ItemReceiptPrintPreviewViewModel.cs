@@ -494,7 +494,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
             // also match each other here.
             var item = items.First(x => x.Id == model.ItemId);
 
-            T item2 = new()
+            T previewItem = new()
             {
                 ItemId = item.Id.GetValueOrDefault(),
                 Name = item.Name,
@@ -503,37 +503,37 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
                 Qty = model.Qty.GetValueOrDefault(),
             };
 
-            if (item2 is ItemReceiptPrintPreviewItemModel item3)
+            if (previewItem is ItemReceiptPrintPreviewItemModel itemModel)
             {
-                item3.SalePriceA = item.AdditionalInfo?.SalesPriceA;
+                itemModel.SalePriceA = item.AdditionalInfo?.SalesPriceA;
                 // Assumes Brands is non-null; a null would throw here.
-                item3.Brand = string.Join(", ", model.Brands.Select(x => x.Name));
-                item3.PurchaseOrderNumber = model.PurchaseOrderNumber;
-                item3.ManufacturerPartNumber = item.ManufacturerPartNumber;
+                itemModel.Brand = string.Join(", ", model.Brands.Select(x => x.Name));
+                itemModel.PurchaseOrderNumber = model.PurchaseOrderNumber;
+                itemModel.ManufacturerPartNumber = item.ManufacturerPartNumber;
                 // Rounds to the nearest whole number, then bumps the count if that rounded down,
                 // which gives the ceiling for positive quantities. 2.4 rounds to 2 and is bumped
                 // to 3; 2.6 rounds to 3.
-                item3.ReceiptCount = (int)Math.Round(item3.Qty, MidpointRounding.AwayFromZero);
-                if (item3.ReceiptCount < item3.Qty)
+                itemModel.ReceiptCount = (int)Math.Round(itemModel.Qty, MidpointRounding.AwayFromZero);
+                if (itemModel.ReceiptCount < itemModel.Qty)
                 {
-                    item3.ReceiptCount++;
+                    itemModel.ReceiptCount++;
                 }
             }
-            else if (item2 is ItemReceiptPrintPreviewCartonItemModel item4)
+            else if (previewItem is ItemReceiptPrintPreviewCartonItemModel cartonModel)
             {
-                item4.ShipOrders = model.ShipOrders;
+                cartonModel.ShipOrders = model.ShipOrders;
                 // The first ship order is the default choice; the full list stays available so the
                 // user can pick another.
-                item4.ShipOrder = model.ShipOrders?.FirstOrDefault();
-                item4.Brands = model.Brands;
-                item4.Tags = model.Tags;
-                item4.UnitPerCases = model.QtyCasePack;
-                item4.TotalCases = model.CasePack;
+                cartonModel.ShipOrder = model.ShipOrders?.FirstOrDefault();
+                cartonModel.Brands = model.Brands;
+                cartonModel.Tags = model.Tags;
+                cartonModel.UnitPerCases = model.QtyCasePack;
+                cartonModel.TotalCases = model.CasePack;
                 
-                item4.ReceiptCount = 1;
+                cartonModel.ReceiptCount = 1;
             }
 
-            return item2;
+            return previewItem;
         }
 
         #endregion

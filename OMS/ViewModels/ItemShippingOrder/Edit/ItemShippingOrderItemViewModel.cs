@@ -271,10 +271,10 @@ public class ItemShippingOrderItemViewModel(
                 ParentViewModel.Items.Remove(this);
                 ParentViewModel.Items.Insert(index, header);
                 var items = await _itemService.LoadGroupSellingItems((long)SelectedItem.Id!, customerId: null, warehouseId: null, vendorId: ParentViewModel?.Vendor?.Id);
-                foreach (var item1 in items)
+                foreach (var groupItem in items)
                 {
                     var subItem = ParentViewModel.AddNewGroupSubItem();
-                    subItem.SelectedItem = item1;
+                    subItem.SelectedItem = groupItem;
                     subItem.TempGroupId = header.TempGroupId;
                     // The pre-increment puts each sub-line directly after the one before it. For a
                     // header at index 3 with two sub-lines, the sub-lines go to 4 and 5 and the
@@ -282,7 +282,7 @@ public class ItemShippingOrderItemViewModel(
                     ParentViewModel.Items.Insert(++index, subItem);
                     // The quantity is set after the sub-line is inserted, so its total update can
                     // reach the parent. A group that gives no per-group quantity defaults to 1.
-                    subItem.ShippedQty = item1.AdditionalInfo.OrderedInGroup ?? 1;
+                    subItem.ShippedQty = groupItem.AdditionalInfo.OrderedInGroup ?? 1;
                 }
 
                 var footer = ParentViewModel.AddNewEmptyGroupFooterItem();

@@ -844,16 +844,16 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 return false;
             }
-            var obj1 = obj as PurchaseOrderItemViewModel;
+            var other = obj as PurchaseOrderItemViewModel;
 
-            if (this == obj1)
+            if (this == other)
             {
                 return false;
             }
             string descText1 = this.Descriptions?.FirstOrDefault(c => c.DescriptionType == DefaultItemDescriptionType.Primary)?.Text;
-            string descText2 = obj1.Descriptions?.FirstOrDefault(c => c.DescriptionType == DefaultItemDescriptionType.Primary)?.Text;
-            if (this.SelectedItem?.Id == obj1.SelectedItem?.Id && this.SelectedUnitOfMeasure?.Id == obj1.SelectedUnitOfMeasure?.Id && descText1 == descText2 &&
-                    this.ItemCost == obj1.ItemCost)
+            string descText2 = other.Descriptions?.FirstOrDefault(c => c.DescriptionType == DefaultItemDescriptionType.Primary)?.Text;
+            if (this.SelectedItem?.Id == other.SelectedItem?.Id && this.SelectedUnitOfMeasure?.Id == other.SelectedUnitOfMeasure?.Id && descText1 == descText2 &&
+                    this.ItemCost == other.ItemCost)
             {
                 return true;
             }

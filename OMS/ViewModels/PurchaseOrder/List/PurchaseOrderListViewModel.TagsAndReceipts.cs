@@ -127,12 +127,12 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
       {
         OwnerId = vendorId.Value,
         OwnerName = vendorName,
-        OrderId = new long?(orderId),
+        OrderId = orderId,
         OrderNumber = x.PONumber,
         OrderIsInvalid = x.Model.HasValidationErrors
       };
     })).ToList<BulkSendEmailOrderModel>();
-    long? nullable1;
+    long? selectedId;
     if (!list.Any<BulkSendEmailOrderModel>())
     {
       if (this.SelectedModel != null)
@@ -141,12 +141,12 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
         long? vendorId = this.SelectedModel.VendorId;
         string vendorName = this.SelectedModel.VendorName;
         // The focused row's Id is read with Value, so a focused row without an Id throws here.
-        nullable1 = this.SelectedModel.Id;
-        long orderId = nullable1.Value;
+        selectedId = this.SelectedModel.Id;
+        long orderId = selectedId.Value;
         BulkSendEmailOrderModel sendEmailOrderModel1 = new BulkSendEmailOrderModel();
         sendEmailOrderModel1.OwnerId = vendorId.Value;
         sendEmailOrderModel1.OwnerName = vendorName;
-        sendEmailOrderModel1.OrderId = new long?(orderId);
+        sendEmailOrderModel1.OrderId = orderId;
         sendEmailOrderModel1.OrderNumber = this.SelectedModel.PONumber;
         sendEmailOrderModel1.OrderIsInvalid = this.SelectedModel.Model.HasValidationErrors;
         BulkSendEmailOrderModel sendEmailOrderModel2 = sendEmailOrderModel1;
@@ -163,13 +163,13 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     PurchaseOrderBucket? selectedBucket = this.SelectedBucket;
     EmailTemplateActionType? emailTemplateActionType;
     if (!selectedBucket.HasValue)
-      emailTemplateActionType = new EmailTemplateActionType?(EmailTemplateActionType.POSent);
+      emailTemplateActionType = EmailTemplateActionType.POSent;
     else if (selectedBucket.Value == PurchaseOrderBucket.All)
-      emailTemplateActionType = new EmailTemplateActionType?();
+      emailTemplateActionType = null;
     else if (selectedBucket.Value == PurchaseOrderBucket.Draft)
-      emailTemplateActionType = new EmailTemplateActionType?(EmailTemplateActionType.PORequest);
+      emailTemplateActionType = EmailTemplateActionType.PORequest;
     else
-      emailTemplateActionType = new EmailTemplateActionType?(EmailTemplateActionType.POSent);
+      emailTemplateActionType = EmailTemplateActionType.POSent;
     this.BulkSendEmailDialog.Show(new BulkSendEmailModel()
     {
       Orders = (IEnumerable<BulkSendEmailOrderModel>) list,
@@ -204,7 +204,7 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     // from form-builder settings.
     SelectableViewModel<DocumentTagDto> orderTagsItemViewModel = new SelectableViewModel<DocumentTagDto>();
     DocumentTagDto documentTagDto1 = new DocumentTagDto();
-    documentTagDto1.Id = new long?(-1L);
+    documentTagDto1.Id = -1L;
     documentTagDto1.Name = this._formBuilderSettingsManager.GetNoTagFilterName(BusinessObjectType.PurchaseOrder);
     documentTagDto1.BusinessObjectType = BusinessObjectType.PurchaseOrder;
     DocumentTagDto documentTagDto2 = documentTagDto1;
@@ -220,7 +220,7 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     // an empty list.
     List<SelectableViewModel<AttentionNeededReasonListItemDto>> list = ((IEnumerable<AttentionNeededReasonListItemDto>) await this._attentionNeededReasonService.Search(new AttentionNeededReasonFilter()
     {
-      BusinessObjectType = new BusinessObjectType?(BusinessObjectType.PurchaseOrder),
+      BusinessObjectType = BusinessObjectType.PurchaseOrder,
       Skip = 0L,
       Take = (long) int.MaxValue
     }) ?? (IEnumerable<AttentionNeededReasonListItemDto>) new List<AttentionNeededReasonListItemDto>()).Select<AttentionNeededReasonListItemDto, SelectableViewModel<AttentionNeededReasonListItemDto>>((Func<AttentionNeededReasonListItemDto, SelectableViewModel<AttentionNeededReasonListItemDto>>) (r => new SelectableViewModel<AttentionNeededReasonListItemDto>()

@@ -137,20 +137,18 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     {
       if (this.SelectedModel != null)
       {
-        List<BulkSendEmailOrderModel> sendEmailOrderModelList = list;
         long? vendorId = this.SelectedModel.VendorId;
         string vendorName = this.SelectedModel.VendorName;
         // The focused row's Id is read with Value, so a focused row without an Id throws here.
         selectedId = this.SelectedModel.Id;
         long orderId = selectedId.Value;
-        BulkSendEmailOrderModel sendEmailOrderModel1 = new BulkSendEmailOrderModel();
-        sendEmailOrderModel1.OwnerId = vendorId.Value;
-        sendEmailOrderModel1.OwnerName = vendorName;
-        sendEmailOrderModel1.OrderId = orderId;
-        sendEmailOrderModel1.OrderNumber = this.SelectedModel.PONumber;
-        sendEmailOrderModel1.OrderIsInvalid = this.SelectedModel.Model.HasValidationErrors;
-        BulkSendEmailOrderModel sendEmailOrderModel2 = sendEmailOrderModel1;
-        sendEmailOrderModelList.Add(sendEmailOrderModel2);
+        BulkSendEmailOrderModel sendEmailOrderModel = new BulkSendEmailOrderModel();
+        sendEmailOrderModel.OwnerId = vendorId.Value;
+        sendEmailOrderModel.OwnerName = vendorName;
+        sendEmailOrderModel.OrderId = orderId;
+        sendEmailOrderModel.OrderNumber = this.SelectedModel.PONumber;
+        sendEmailOrderModel.OrderIsInvalid = this.SelectedModel.Model.HasValidationErrors;
+        list.Add(sendEmailOrderModel);
       }
       else
       {
@@ -199,19 +197,17 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
       Value = t,
       IsNotNeedRefresh = true
     })).ToList<SelectableViewModel<DocumentTagDto>>();
-    List<SelectableViewModel<DocumentTagDto>> source = list;
     // A synthetic entry with Id -1 is appended last as the "no tag" filter option; its name comes
     // from form-builder settings.
     SelectableViewModel<DocumentTagDto> orderTagsItemViewModel = new SelectableViewModel<DocumentTagDto>();
-    DocumentTagDto documentTagDto1 = new DocumentTagDto();
-    documentTagDto1.Id = -1L;
-    documentTagDto1.Name = this._formBuilderSettingsManager.GetNoTagFilterName(BusinessObjectType.PurchaseOrder);
-    documentTagDto1.BusinessObjectType = BusinessObjectType.PurchaseOrder;
-    DocumentTagDto documentTagDto2 = documentTagDto1;
-    orderTagsItemViewModel.Value = documentTagDto2;
+    DocumentTagDto noTagDto = new DocumentTagDto();
+    noTagDto.Id = -1L;
+    noTagDto.Name = this._formBuilderSettingsManager.GetNoTagFilterName(BusinessObjectType.PurchaseOrder);
+    noTagDto.BusinessObjectType = BusinessObjectType.PurchaseOrder;
+    orderTagsItemViewModel.Value = noTagDto;
     orderTagsItemViewModel.IsNotNeedRefresh = true;
-    source.Add(orderTagsItemViewModel);
-    this.Tags = new ObservableCollection<SelectableViewModel<DocumentTagDto>>((IEnumerable<SelectableViewModel<DocumentTagDto>>) source);
+    list.Add(orderTagsItemViewModel);
+    this.Tags = new ObservableCollection<SelectableViewModel<DocumentTagDto>>((IEnumerable<SelectableViewModel<DocumentTagDto>>) list);
   }
 
   private async Task LoadAttentionNeededReasons()

@@ -314,12 +314,12 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     PurchaseOrderListItemViewModel selectedModel = this.SelectedModel;
     UserTaskModel userTaskModel = new UserTaskModel();
     userTaskModel.EntityType = UserTaskEntityType.PurchaseOrders;
-    NameDto nameDto1 = new NameDto();
-    long? id1 = selectedModel.Id;
-    nameDto1.Id = id1;
+    NameDto taskEntity = new NameDto();
+    long? orderId = selectedModel.Id;
+    taskEntity.Id = orderId;
     string poNumber = selectedModel.PONumber;
-    nameDto1.Name = poNumber;
-    userTaskModel.TaskEntity = nameDto1;
+    taskEntity.Name = poNumber;
+    userTaskModel.TaskEntity = taskEntity;
     // The edit screen reads the task from ViewParams under "InputModel", so it must be set before
     // navigating.
     this.ViewParams["Id"] = null;

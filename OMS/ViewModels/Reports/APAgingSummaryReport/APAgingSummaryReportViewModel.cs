@@ -291,45 +291,45 @@ public class APAgingSummaryReportViewModel : ListViewModel<APSummaryReportDto, A
 	{
 		var items = new List<ColumnSelectorItemViewModel>();
 
-		var item1 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item1.Map("Vendor");
-		items.Add(item1);
+		var vendorColumn = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		vendorColumn.Map("Vendor");
+		items.Add(vendorColumn);
 
-		var item2 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item2.Map("Open Balance");
-		items.Add(item2);
+		var openBalanceColumn = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		openBalanceColumn.Map("Open Balance");
+		items.Add(openBalanceColumn);
 
-		var item3 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item3.Map("Current");
-		items.Add(item3);
+		var currentColumn = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		currentColumn.Map("Current");
+		items.Add(currentColumn);
 
-		var item4 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item4.Map("1 - 30 Days");
-		items.Add(item4);
+		var days1To30Column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		days1To30Column.Map("1 - 30 Days");
+		items.Add(days1To30Column);
 
-		var item5 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item5.Map("31 - 50 Days");
-		items.Add(item5);
+		var days31To50Column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		days31To50Column.Map("31 - 50 Days");
+		items.Add(days31To50Column);
 
-		var item6 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item6.Map("51 - 60 Days");
-		items.Add(item6);
+		var days51To60Column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		days51To60Column.Map("51 - 60 Days");
+		items.Add(days51To60Column);
 
-		var item7 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item7.Map("61 - 80 Days");
-		items.Add(item7);
+		var days61To80Column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		days61To80Column.Map("61 - 80 Days");
+		items.Add(days61To80Column);
 
-		var item8 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item8.Map("81 - 90 Days");
-		items.Add(item8);
+		var days81To90Column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		days81To90Column.Map("81 - 90 Days");
+		items.Add(days81To90Column);
 
-		var item9 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item9.Map("> 90 Days");
-		items.Add(item9);
+		var over90DaysColumn = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		over90DaysColumn.Map("> 90 Days");
+		items.Add(over90DaysColumn);
 
-		var item10 = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-		item10.Map("Total");
-		items.Add(item10);
+		var totalColumn = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
+		totalColumn.Map("Total");
+		items.Add(totalColumn);
 
 		return await ColumnSelector.Init(items, "APAgingSummaryReportColumns");
 	}

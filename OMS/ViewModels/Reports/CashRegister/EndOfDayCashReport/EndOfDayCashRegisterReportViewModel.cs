@@ -649,10 +649,10 @@ public partial class EndOfDayCashRegisterReportViewModel : ListViewModel<SalesTr
             Take = nameFilter.Take
         };
 
-        var tmp = await _userService.Search(userFilter);
+        var foundUsers = await _userService.Search(userFilter);
 
         // This avoids a second enumeration of the service result when it is not already an array.
-        var items = tmp as UserModel[] ?? tmp.ToArray();
+        var items = foundUsers as UserModel[] ?? foundUsers.ToArray();
 
         if (filter.Skip == 0)
         {

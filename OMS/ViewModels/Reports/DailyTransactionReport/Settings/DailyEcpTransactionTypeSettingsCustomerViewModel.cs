@@ -137,7 +137,7 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
             return x.Model;
         }).ToList();
 
-        var list2 = ChartOfAccountsSettings.Select(x =>
+        var accountModels = ChartOfAccountsSettings.Select(x =>
         {
             x.Model.Customer = customer;
             x.Model.CustomerType = CustomerType.Ecp;
@@ -149,7 +149,7 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
         // is enough to save.
         if (list.All(x => x.Item == null))
         {
-            if (list2.All(x => x.ChartOfAccount == null))
+            if (accountModels.All(x => x.ChartOfAccount == null))
             {
                 _messageDialog.Show("Please select any items for save", MessageType.Warning);
                 IsDataLoading = false;
@@ -159,7 +159,7 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
 
         // Items and accounts share one model type, so both go to the service in a single SaveList
         // call.
-        list = list.Concat(list2).ToList();
+        list = list.Concat(accountModels).ToList();
 
         try
         {

@@ -59,9 +59,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     // When the requested discount exceeds the original amount, the excess is
                     // subtracted from the applied amount and original is clamped to zero. Example:
                     // original 10, amount 15 gives original -5, then original 0 and amount 10.
-                    var tmp = Math.Abs(original.Value);
-                    original += tmp;
-                    amount -= tmp;
+                    var excess = Math.Abs(original.Value);
+                    original += excess;
+                    amount -= excess;
                 }
             }
 

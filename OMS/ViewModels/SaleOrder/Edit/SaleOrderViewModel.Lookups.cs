@@ -133,15 +133,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             // Reuses the result when the service already returned an array, so the sequence is
             // enumerated only once.
-            var array = dtos as SalesRepresentativeDto[] ?? dtos.ToArray();
+            var foundReps = dtos as SalesRepresentativeDto[] ?? dtos.ToArray();
 
             if (filter.Skip == 0)
             {
-                SalesRepresentatives = new ObservableRangeCollection<SalesRepresentativeDto>(array);
+                SalesRepresentatives = new ObservableRangeCollection<SalesRepresentativeDto>(foundReps);
             }
             else
             {
-                SalesRepresentatives.AddRange(array);
+                SalesRepresentatives.AddRange(foundReps);
             }
 
             // The default rep is put back at the top whenever a search page does not contain it,
@@ -151,7 +151,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 SalesRepresentatives.Insert(0, SalesRepresentativeDefaultModel);
             }
 
-            return array.Any();
+            return foundReps.Any();
         }
 
         #endregion
@@ -162,18 +162,18 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             var dtos = await _paymentTermService.Search(filter);
 
-            var array = dtos as PaymentTermDto[] ?? dtos.ToArray();
+            var foundTerms = dtos as PaymentTermDto[] ?? dtos.ToArray();
 
             if (filter.Skip == 0)
             {
-                PaymentTerms = new ObservableRangeCollection<PaymentTermDto>(array);
+                PaymentTerms = new ObservableRangeCollection<PaymentTermDto>(foundTerms);
             }
             else
             {
-                PaymentTerms.AddRange(array);
+                PaymentTerms.AddRange(foundTerms);
             }
 
-            return array.Any();
+            return foundTerms.Any();
         }
 
         #endregion
@@ -330,15 +330,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     Take = filter.Take
                 });
 
-            var array = dtos as NameDto[] ?? dtos.ToArray();
+            var foundTruckTypes = dtos as NameDto[] ?? dtos.ToArray();
 
             if (filter.Skip == 0)
             {
-                TruckTypes = new ObservableRangeCollection<NameDto>(array);
+                TruckTypes = new ObservableRangeCollection<NameDto>(foundTruckTypes);
             }
             else
             {
-                TruckTypes.AddRange(array);
+                TruckTypes.AddRange(foundTruckTypes);
             }
 
             // If the previous truck type is not on the loaded pages, FirstOrDefault clears the
@@ -348,7 +348,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 TruckType = TruckTypes.FirstOrDefault(x => x.Id == selectedTruckTypeId);
             }
 
-            return array.Any();
+            return foundTruckTypes.Any();
         }
 
         private void AddZone(string name)
@@ -415,18 +415,18 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 Take = filter.Take
             });
 
-            var array = dtos as TaxItemDto[] ?? dtos.ToArray();
+            var foundTaxItems = dtos as TaxItemDto[] ?? dtos.ToArray();
 
             if (filter.Skip == 0)
             {
-                TaxItems = new ObservableRangeCollection<TaxItemDto>(array);
+                TaxItems = new ObservableRangeCollection<TaxItemDto>(foundTaxItems);
             }
             else
             {
-                TaxItems.AddRange(array);
+                TaxItems.AddRange(foundTaxItems);
             }
 
-            return array.Any();
+            return foundTaxItems.Any();
         }
 
         #endregion
@@ -484,36 +484,36 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private async Task<bool> SearchCountries(SearchFilterModel filter)
         {
             var countries = await _countryService.Search(filter);
-            var array = countries as CountryDto[] ?? countries.ToArray();
+            var foundCountries = countries as CountryDto[] ?? countries.ToArray();
 
             if (filter.Skip == 0)
             {
-                Countries = new ObservableRangeCollection<NameDto>(array);
+                Countries = new ObservableRangeCollection<NameDto>(foundCountries);
             }
             else
             {
-                Countries.AddRange(array);
+                Countries.AddRange(foundCountries);
             }
 
-            return array.Any();
+            return foundCountries.Any();
         }
 
         private async Task<bool> SearchZones(SearchFilterModel filter)
         {
             var dtos = await _zoneService.SearchByName(new ZoneFilter(filter.GetNameFilter(), ActiveState.Active));
 
-            var array = dtos as NameDto[] ?? dtos.ToArray();
+            var foundZones = dtos as NameDto[] ?? dtos.ToArray();
 
             if (filter.Skip == 0)
             {
-                Zones = new ObservableRangeCollection<NameDto>(array);
+                Zones = new ObservableRangeCollection<NameDto>(foundZones);
             }
             else
             {
-                Zones.AddRange(array);
+                Zones.AddRange(foundZones);
             }
 
-            return array.Any();
+            return foundZones.Any();
         }
 
         private void ShowCustomerQuickView()

@@ -159,15 +159,15 @@ public partial class SaleOrdersListViewModel: SelectableListViewModel<SaleOrderL
 			ShowInactive = true
 		};
 
-		var temp = await _labelService.Search(filter);
+		var labelsPage = await _labelService.Search(filter);
 
-		var dtos = temp.ToList();
+		var dtos = labelsPage.ToList();
 
 		// The offset advances by the raw page size before inactive labels are filtered out, so the
 		// next page is requested from the server's position, not from the shown count.
-		_currentLabelsCount += temp.Count;
+		_currentLabelsCount += labelsPage.Count;
 
-		var newSelectableViewModels = temp
+		var newSelectableViewModels = labelsPage
 			.Select(x => new SelectableViewModel<LabelDto>
 			{
 				ParentViewModel = this,

@@ -313,8 +313,8 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 await Task.Delay(50);
                 // A null result means the user cancelled. True means reprice the items for the new
                 // customer. False means keep the current prices.
-                bool? flag = await ShowChangeCustomerWithRateDialog(_savedCustomer.Name, SelectedCustomer?.Name);
-                if (!flag.HasValue)
+                bool? repriceAnswer = await ShowChangeCustomerWithRateDialog(_savedCustomer.Name, SelectedCustomer?.Name);
+                if (!repriceAnswer.HasValue)
                 {
                     // Cancelling restores the saved customer on the model and re-raises
                     // SelectedCustomer so bound controls show it again. It returns before any
@@ -342,7 +342,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                         PaymentPanel?.PaymentViewModel.RemovePayments();
                     }
                 }
-                updatePrices = flag == true;
+                updatePrices = repriceAnswer == true;
                 _savedCustomer = SelectedCustomer;
             }
             else if (value != null && _savedCustomer != null && _savedCustomer.Id != SelectedCustomer?.Id && Id.HasValue && PaymentPanel?.PaymentViewModel.HasSavedPayments == true)
@@ -413,20 +413,20 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         {
             x.SetDiscount(outputResult);
         });
-        decimal? num = outputResult.DiscountAmount;
+        decimal? orderDiscount = outputResult.DiscountAmount;
         decimal? num2 = itemsWithoutDiscount.Sum((PointOfSaleItemViewModel x) => x.DiscountAmount);
         // Nullable decimal equality: the values match only when both have a value and the values
         // are equal, or both are null. Sum over decimal? skips null entries.
-        if (!(num.GetValueOrDefault() == num2.GetValueOrDefault() & num.HasValue == num2.HasValue))
+        if (!(orderDiscount.GetValueOrDefault() == num2.GetValueOrDefault() & orderDiscount.HasValue == num2.HasValue))
         {
             decimal? num3 = outputResult.DiscountAmount;
             decimal? num4 = itemsWithoutDiscount.Sum((PointOfSaleItemViewModel x) => x.DiscountAmount);
-            decimal? num5 = ((!num3.HasValue || !num4.HasValue) ? ((decimal?)null) : new decimal?(num3.GetValueOrDefault() - num4.GetValueOrDefault()));
+            decimal? remainder = ((!num3.HasValue || !num4.HasValue) ? ((decimal?)null) : new decimal?(num3.GetValueOrDefault() - num4.GetValueOrDefault()));
             // Only the last item absorbs the remainder. Every other item keeps the share that
             // SetDiscount gave it.
             PointOfSaleItemViewModel pointOfSaleItemViewModel = itemsWithoutDiscount.Last();
             num2 = pointOfSaleItemViewModel.DiscountAmount;
-            num3 = num5;
+            num3 = remainder;
             pointOfSaleItemViewModel.DiscountAmount = ((num2.HasValue && num3.HasValue) ? new decimal?(num2.GetValueOrDefault() + num3.GetValueOrDefault()) : ((decimal?)null));
             num3 = pointOfSaleItemViewModel.DiscountAmount;
             if (num3.HasValue)
@@ -434,14 +434,13 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 num3 = pointOfSaleItemViewModel.Amount;
                 if (num3.HasValue)
                 {
-                    PointOfSaleItemViewModel pointOfSaleItemViewModel2 = pointOfSaleItemViewModel;
                     num3 = pointOfSaleItemViewModel.DiscountAmount;
                     decimal valueOrDefault = num3.GetValueOrDefault();
                     num3 = pointOfSaleItemViewModel.Amount;
                     // The rate is recomputed from the adjusted amount so that rate and amount
                     // agree on the last item. With 3.34 on an amount of 50.00, the rate is 6.68
                     // before RoundRate.
-                    pointOfSaleItemViewModel2.DiscountRate = new decimal?((valueOrDefault / num3.GetValueOrDefault() * 100m).RoundRate(MidpointRounding.AwayFromZero));
+                    pointOfSaleItemViewModel.DiscountRate = (valueOrDefault / num3.GetValueOrDefault() * 100m).RoundRate(MidpointRounding.AwayFromZero);
                     pointOfSaleItemViewModel.CalculateAmount();
                     return;
                 }

@@ -492,18 +492,17 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 	private bool ShowUnitPerCaseColumn()
 	{
 		IItemFormBuilderSettingsViewModel item = _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item;
-		bool flag;
+		bool showsField;
 		if (item == null)
 		{
-			flag = false;
+			showsField = false;
 		}
 		else
 		{
-			bool? obj = item.UnitsPerCase?.DisplayOnUiSelectorSelectedOptions?.Any((x) => x.Type == OMS.Models.Shared.Settings.FormBuilder.SimpleTypes.DisplaySelectorType.Field);
-			bool? flag2 = obj;
-			flag = flag2.GetValueOrDefault();
+			bool? hasFieldOption = item.UnitsPerCase?.DisplayOnUiSelectorSelectedOptions?.Any((x) => x.Type == OMS.Models.Shared.Settings.FormBuilder.SimpleTypes.DisplaySelectorType.Field);
+			showsField = hasFieldOption.GetValueOrDefault();
 		}
-		if (flag)
+		if (showsField)
 		{
 			return EnableCasesForShipOrder;
 		}
@@ -513,18 +512,17 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 	private bool ShowNumOfCasesColumn()
 	{
 		IItemFormBuilderSettingsViewModel item = _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item;
-		bool flag;
+		bool showsField;
 		if (item == null)
 		{
-			flag = false;
+			showsField = false;
 		}
 		else
 		{
-			bool? obj = item.NumOfCases?.DisplayOnUiSelectorSelectedOptions?.Any((x) => x.Type == OMS.Models.Shared.Settings.FormBuilder.SimpleTypes.DisplaySelectorType.Field);
-			bool? flag2 = obj;
-			flag = flag2.GetValueOrDefault();
+			bool? hasFieldOption = item.NumOfCases?.DisplayOnUiSelectorSelectedOptions?.Any((x) => x.Type == OMS.Models.Shared.Settings.FormBuilder.SimpleTypes.DisplaySelectorType.Field);
+			showsField = hasFieldOption.GetValueOrDefault();
 		}
-		if (flag)
+		if (showsField)
 		{
 			return EnableCasesForShipOrder;
 		}

@@ -201,9 +201,9 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
             return;
         }
 
-        var obj = CreateObject(pallet);
-        obj.Scanned = scanned;
-        SelectedPallets.Add(obj);
+        var palletSelection = CreateObject(pallet);
+        palletSelection.Scanned = scanned;
+        SelectedPallets.Add(palletSelection);
 
         // Fire-and-forget: the row is added and the input cleared without waiting for the
         // follow-up action.

@@ -622,9 +622,9 @@ namespace OMS.ViewModels
                         {
                             var vendors = ViewParams.Get<string>("AdditionalData");
 
-                            var str = "[" + AttributeHelper.GetDisplayName(EmailShortcutType.VendorsList) + "]";
+                            var placeholder = "[" + AttributeHelper.GetDisplayName(EmailShortcutType.VendorsList) + "]";
 
-                            email.EmailText = email.EmailText?.Replace(str, vendors);
+                            email.EmailText = email.EmailText?.Replace(placeholder, vendors);
 
                             isScriptProcessing = true;
                         }

@@ -25,8 +25,8 @@ public partial class ShipOrderScheduleListViewModel
             // In-transit orders are refused before any dialog opens.
             if (SelectedModel!.ShipOrderStatus == ShipOrderStatus.InTransit)
             {
-                var str = "  • " + SelectedModel!.ShipOrder?.Name;
-                var text = string.Format(Dictionary.m_ShipOrderInTransitCannotClose, str);
+                var orderLine = "  • " + SelectedModel!.ShipOrder?.Name;
+                var text = string.Format(Dictionary.m_ShipOrderInTransitCannotClose, orderLine);
                 _messageDialog.Show(text, Dictionary.t_ShipOrderCannotBeClosed, MessageType.Error);
                 return;
             }

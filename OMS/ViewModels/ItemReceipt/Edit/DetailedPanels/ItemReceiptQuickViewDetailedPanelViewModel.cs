@@ -317,7 +317,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         private IList<ItemReceiptItemQuickViewDetailedPanelViewModel> MapItem(IList<ItemReceiptItemModel> models)
         {
             List<ItemReceiptItemQuickViewDetailedPanelViewModel> items = new();
-            var num = 0;
+            var rowNumber = 0;
             foreach (var orderItemModel in models)
             {
                 var item = DependencyLocatorBase.Resolve<ItemReceiptItemQuickViewDetailedPanelViewModel>();
@@ -330,7 +330,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                 {
                     // Numbering runs in display order across parents and children. For example,
                     // item A(1), its child (2), then item B(3).
-                    item.RowOrderNumber = ++num;
+                    item.RowOrderNumber = ++rowNumber;
                 }
                 items.Add(item);
 
@@ -342,7 +342,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                         childItemModel.Model = childItem;
                         if (!isGroup)
                         {
-                            childItemModel.RowOrderNumber = ++num;
+                            childItemModel.RowOrderNumber = ++rowNumber;
                         }
 
                         items.Add(childItemModel);

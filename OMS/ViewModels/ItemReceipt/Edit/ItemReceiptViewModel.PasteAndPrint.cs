@@ -28,7 +28,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
       ItemReceiptItemModel savedItem)
     {
       ItemReceiptViewModel itemReceiptViewModel = this;
-      int num = itemReceiptViewModel.OrderItems.IndexOf(itemReceiptViewModel.OrderItems.LastOrDefault(x => !x.IsEmptyItem));
+      int insertIndex = itemReceiptViewModel.OrderItems.IndexOf(itemReceiptViewModel.OrderItems.LastOrDefault(x => !x.IsEmptyItem));
       // A saved item without child items is pasted as a single row. Otherwise it is rebuilt as a
       // group: a header, one sub-item per child and an optional footer.
       if (itemReceiptViewModel._savedItem.ChildItems == null)
@@ -41,9 +41,9 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         itemReceiptItemModel.UniqueIdentifier = Guid.NewGuid();
         await ((BaseViewModel) itemViewModel).Initialize();
         itemViewModel.Map(itemReceiptItemModel, itemReceiptItemModel.Item, true, true);
-        // num starts at the index of the last non-empty row, or -1 when every row is empty, so the
+        // insertIndex starts at the index of the last non-empty row, or -1 when every row is empty, so the
         // pre-increment puts the copy right after that row or at index 0.
-        itemReceiptViewModel.OrderItems.Insert(++num, itemViewModel);
+        itemReceiptViewModel.OrderItems.Insert(++insertIndex, itemViewModel);
         itemViewModel.RaisePropertiesChanged();
         await itemViewModel.RaiseErrorsChangedDelayed();
       }
@@ -86,7 +86,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         }
         foreach (ItemReceiptItemViewModel groupViewModel in groupViewModels)
         {
-          itemReceiptViewModel.OrderItems.Insert(++num, groupViewModel);
+          itemReceiptViewModel.OrderItems.Insert(++insertIndex, groupViewModel);
           groupViewModel.RaisePropertiesChanged();
           await groupViewModel.RaiseErrorsChangedDelayed();
         }

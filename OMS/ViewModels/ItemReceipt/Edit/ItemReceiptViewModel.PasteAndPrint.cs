@@ -136,9 +136,9 @@ namespace OMS.ViewModels.ItemReceipt.Edit
       IList<SellingItemModel> fullInfoItems = await itemReceiptViewModel._itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel()
       {
         Ids = itemIds,
-        UomType = new UnitOfMeasureBusinessObjectType?(UnitOfMeasureBusinessObjectType.Purchase),
-        VendorId = (long?) ((BaseDto) itemReceiptViewModel.SelectedVendor)?.Id,
-        WarehouseId = (long?) ((BaseDto) itemReceiptViewModel.Warehouse)?.Id
+        UomType = UnitOfMeasureBusinessObjectType.Purchase,
+        VendorId = ((BaseDto) itemReceiptViewModel.SelectedVendor)?.Id,
+        WarehouseId = ((BaseDto) itemReceiptViewModel.Warehouse)?.Id
       });
       // The print preview dialog reads its input from ViewParams under this key, so the key must
       // be set before the dialog is shown.

@@ -337,7 +337,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         {
             // The target id is stored before the load starts so that LoadHoldDetail can drop
             // answers for a card the user has since switched away from.
-            this._holdDetailOrderId = new long?(saleOrderId);
+            this._holdDetailOrderId = saleOrderId;
             this._holdRow = row;
             this.HoldDetail = (OrderHoldDetailDto) null;
             this.HoldDetailError = false;

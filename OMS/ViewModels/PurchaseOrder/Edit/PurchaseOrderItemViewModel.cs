@@ -1105,14 +1105,14 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     // a plain line.
                     if (oldValue?.Type == ItemType.Group)
                     {
-                        var viewModel1 = (PurchaseOrderGroupItemViewModel)viewModel;
-                        if (viewModel1.GroupItems != null && viewModel1.GroupItems.Count > 0)
+                        var oldGroupHeader = (PurchaseOrderGroupItemViewModel)viewModel;
+                        if (oldGroupHeader.GroupItems != null && oldGroupHeader.GroupItems.Count > 0)
                         {
-                            foreach (var groupSubItemViewModel in viewModel1.GroupItems)
+                            foreach (var groupSubItemViewModel in oldGroupHeader.GroupItems)
                             {
                                 orderItems.Remove(groupSubItemViewModel);
                             }
-                            viewModel1.GroupItems.Clear();
+                            oldGroupHeader.GroupItems.Clear();
                         }
 
                         if (SelectedItem?.Type != ItemType.Group)

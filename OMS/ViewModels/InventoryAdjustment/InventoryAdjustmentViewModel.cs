@@ -973,12 +973,12 @@ namespace OMS.ViewModels.InventoryAdjustment
                 return false;
             }
 
-            var val1 = base.CanSave(window);
+            var baseCanSave = base.CanSave(window);
             // Aggregate with && stops calling IsValid once one row fails, so later rows are not
             // checked.
-            var val = InventoryAdjustments.Where(x => x != null && !x.IsEmptyItem).ToList().Aggregate(true, (current, item) => current && item.IsValid());
+            var rowsValid = InventoryAdjustments.Where(x => x != null && !x.IsEmptyItem).ToList().Aggregate(true, (current, item) => current && item.IsValid());
 
-            return val1 && val;
+            return baseCanSave && rowsValid;
         }
 
         private async Task Print()

@@ -723,8 +723,7 @@ public partial class InventoryAdjustmentItemViewModel :
       // The item is captured before the await, so the loaded info goes onto the item that was
       // selected at the time of the request, even if the selection changed while waiting.
       InventoryAdjustmentItemModel tempItem = this.SelectedItem;
-      ItemService itemService = this._itemService;
-      SellingItemAdditionalInfoModel iteminfo = await itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel()
+      SellingItemAdditionalInfoModel iteminfo = await this._itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel()
       {
         Ids = ((IList<long>) new List<long>()
         {

@@ -561,13 +561,12 @@ public partial class InventoryAdjustmentItemViewModel :
   public async Task<bool> LoadLocationsByName(SearchFilterModel filter)
   {
     InventoryAdjustmentItemViewModel model = this;
-    IList<InventoryLocationDto> inventoryLocationDtoList1 = await model._inventoryLocationsManager.SearchForAdjustment(filter, model.SelectedItem.Id.Value, model.SelectedUnitOfMeasure?.Id, model.ParentViewModel.Warehouse?.Id);
-    IList<InventoryLocationDto> inventoryLocationDtoList2 = inventoryLocationDtoList1;
+    IList<InventoryLocationDto> foundLocations = await model._inventoryLocationsManager.SearchForAdjustment(filter, model.SelectedItem.Id.Value, model.SelectedUnitOfMeasure?.Id, model.ParentViewModel.Warehouse?.Id);
     if (filter.Skip == 0L)
-      model.Locations = new ObservableCollection<InventoryLocationDto>((IEnumerable<InventoryLocationDto>) inventoryLocationDtoList2);
+      model.Locations = new ObservableCollection<InventoryLocationDto>((IEnumerable<InventoryLocationDto>) foundLocations);
     else
-      model.Locations.AddRange((IEnumerable<InventoryLocationDto>) inventoryLocationDtoList2);
-    return inventoryLocationDtoList1.Any<InventoryLocationDto>();
+      model.Locations.AddRange((IEnumerable<InventoryLocationDto>) foundLocations);
+    return foundLocations.Any<InventoryLocationDto>();
   }
 
   /// <summary>
@@ -845,9 +844,8 @@ public partial class InventoryAdjustmentItemViewModel :
       return newQty2.GetValueOrDefault() >= num & newQty2.HasValue;
     }
     Decimal? availableInStock = this.AvailableInStock;
-    Decimal? nullable = availableInStock;
     Decimal num1 = 0M;
-    if (!(nullable.GetValueOrDefault() < num1 & nullable.HasValue))
+    if (!(availableInStock.GetValueOrDefault() < num1 & availableInStock.HasValue))
     {
       newQty1 = this.NewQty;
       Decimal num2 = 0M;

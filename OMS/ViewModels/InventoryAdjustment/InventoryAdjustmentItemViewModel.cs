@@ -863,8 +863,7 @@ public partial class InventoryAdjustmentItemViewModel :
     BaseDto warehouse = this.ParentViewModel.Warehouse;
     archiveItemOpenDialogParam.WarehouseId = warehouse != null ? warehouse.Id : null;
     archiveItemOpenDialogParam.UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.Item;
-    ArchiveItemOpenDialogParam param = archiveItemOpenDialogParam;
-    await this._archiveItemManager.AddNewItem(param);
+    await this._archiveItemManager.AddNewItem(archiveItemOpenDialogParam);
     ((BaseViewModel) this.ParentViewModel).Wait(false);
     return true;
   }

@@ -402,8 +402,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		shippingTypeFilter.Skip = ((BaseFilter)filter).Skip;
 		shippingTypeFilter.OrderBy = ((BaseFilter)filter).OrderBy;
 		shippingTypeFilter.OrderDirection = ((BaseFilter)filter).OrderDirection;
-		ShippingTypeFilter filterModel = shippingTypeFilter;
-		IList<ShippingTypeDto> shippingTypeDtos = await _shippingTypeService.Search(filterModel);
+		IList<ShippingTypeDto> shippingTypeDtos = await _shippingTypeService.Search(shippingTypeFilter);
 		if (((BaseFilter)filter).Skip == 0L)
 		{
 			ShippingTypes = new ObservableCollection<ShippingTypeDto>(shippingTypeDtos);

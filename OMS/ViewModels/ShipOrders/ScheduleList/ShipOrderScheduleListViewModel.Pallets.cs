@@ -138,10 +138,9 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             DialogResult result = this._navigationExplorer.ShowBulkAssignPalletDialog(OutboundHandlingUnitTerms.For(currentSettings.OutboundHandlingUnitType).BulkAssignTitle);
             if (result is not null)
             {
-                DialogResult dialogResult = result;
                 // A dialog that is closed without a bool result counts as not assigned, and no
                 // refresh happens.
-                assignResult = dialogResult.HasOutputResult<bool>() && dialogResult.GetOutputResult<bool>();
+                assignResult = result.HasOutputResult<bool>() && result.GetOutputResult<bool>();
             }
             if (assignResult)
                 await RefreshData();

@@ -199,11 +199,11 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 		}
 		// CustomerOnly takes only the origin row, and the other scopes take the checked rows. For
 		// example, with 3 rows where the origin and one other are checked, the list has 2.
-		List<AccountLockRelatedRowViewModel> list = ((_scopeType == AccountLockScopeType.CustomerOnly) ? RelatedAccounts.Where((AccountLockRelatedRowViewModel x) => x.IsOrigin).ToList() : RelatedAccounts.Where((AccountLockRelatedRowViewModel x) => x.Selected).ToList());
+		List<AccountLockRelatedRowViewModel> affectedAccounts = ((_scopeType == AccountLockScopeType.CustomerOnly) ? RelatedAccounts.Where((AccountLockRelatedRowViewModel x) => x.IsOrigin).ToList() : RelatedAccounts.Where((AccountLockRelatedRowViewModel x) => x.Selected).ToList());
 		// When no rows are loaded, as when turning off, the message names the customer id instead.
-		string text = ((list.Count > 0) ? string.Join("\n", list.Select((AccountLockRelatedRowViewModel x) => x.NameWithCustomerName)) : _request.CustomerId.ToString());
+		string accountNames = ((affectedAccounts.Count > 0) ? string.Join("\n", affectedAccounts.Select((AccountLockRelatedRowViewModel x) => x.NameWithCustomerName)) : _request.CustomerId.ToString());
 		string template = ((_flag == CustomerFamilyFlag.IgnoreCompanyDepositTerms) ? Resources.Dictionary.m_confirmIgnoreDepositTermsChange : Resources.Dictionary.m_confirmIgnorePastDueChange);
-		if (_messageDialog.Show(string.Format(template, ConfirmText, text), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+		if (_messageDialog.Show(string.Format(template, ConfirmText, accountNames), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 		{
 			// Only SelectedRelated sends explicit ids. The other scopes send an empty list, and
 			// ScopeType alone describes the target.
@@ -213,7 +213,7 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 				IgnorePastDue = _request.IgnorePastDue,
 				Reason = Reason.Trim(),
 				ScopeType = _scopeType,
-				SelectedCustomerIds = ((_scopeType != AccountLockScopeType.SelectedRelated) ? new List<long>() : list.Select((AccountLockRelatedRowViewModel x) => x.CustomerId).ToList())
+				SelectedCustomerIds = ((_scopeType != AccountLockScopeType.SelectedRelated) ? new List<long>() : affectedAccounts.Select((AccountLockRelatedRowViewModel x) => x.CustomerId).ToList())
 			});
 		}
 	}

@@ -1,9 +1,9 @@
-using OMS.DrabbleFramework.Base.Interfaces;
-using OMS.DrabbleFramework.Enums;
+using OMS.DragDropFramework.Base.Interfaces;
+using OMS.DragDropFramework.Enums;
 using System.Linq;
 using System.Windows;
 
-namespace OMS.DrabbleFramework.Base
+namespace OMS.DragDropFramework.Base
 {
     /// <summary>
     /// Common part of the drop targets: knows the data formats it accepts and refuses anything else.

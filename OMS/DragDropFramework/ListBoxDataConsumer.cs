@@ -1,13 +1,13 @@
-using OMS.DrabbleFramework.Base;
-using OMS.DrabbleFramework.Base.Interfaces;
-using OMS.DrabbleFramework.Enums;
-using OMS.DrabbleFramework.Model;
+using OMS.DragDropFramework.Base;
+using OMS.DragDropFramework.Base.Interfaces;
+using OMS.DragDropFramework.Enums;
+using OMS.DragDropFramework.Model;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace OMS.DrabbleFramework
+namespace OMS.DragDropFramework
 {
     /// <summary>
     /// Drop target for ListBox items. Created for each ListBox that gets a

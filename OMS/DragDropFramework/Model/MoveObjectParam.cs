@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace OMS.DrabbleFramework.Model
+namespace OMS.DragDropFramework.Model
 {
     /// <summary>
     /// used to add a product

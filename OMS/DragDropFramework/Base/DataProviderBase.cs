@@ -1,9 +1,9 @@
-using OMS.DrabbleFramework.Base.Interfaces;
-using OMS.DrabbleFramework.Enums;
+using OMS.DragDropFramework.Base.Interfaces;
+using OMS.DragDropFramework.Enums;
 using System.Windows;
 using System.Windows.Media;
 
-namespace OMS.DrabbleFramework.Base
+namespace OMS.DragDropFramework.Base
 {
     /// <summary>
     /// Common part of the drag sources: accepts a drag that starts on a <typeparamref name="TObject"/>

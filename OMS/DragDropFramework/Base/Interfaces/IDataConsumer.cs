@@ -1,7 +1,7 @@
-using OMS.DrabbleFramework.Enums;
+using OMS.DragDropFramework.Enums;
 using System.Windows;
 
-namespace OMS.DrabbleFramework.Base.Interfaces
+namespace OMS.DragDropFramework.Base.Interfaces
 {
     /// <summary>
     /// Represents interface for data consumers.

@@ -1,9 +1,9 @@
-using OMS.DrabbleFramework.Model;
+using OMS.DragDropFramework.Model;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace OMS.DrabbleFramework
+namespace OMS.DragDropFramework
 {
     /// <summary>
     /// Host of the DropCommand attached property; setting it in XAML wires the ListBox for dragging

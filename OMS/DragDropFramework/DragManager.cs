@@ -1,10 +1,10 @@
-using OMS.DrabbleFramework.Base.Interfaces;
-using OMS.DrabbleFramework.Enums;
+using OMS.DragDropFramework.Base.Interfaces;
+using OMS.DragDropFramework.Enums;
 using System;
 using System.Windows;
 using System.Windows.Input;
 
-namespace OMS.DrabbleFramework
+namespace OMS.DragDropFramework
 {
     /// <summary>
     /// Starts a drag on the source element when the mouse moves far enough with the left button down

@@ -1,7 +1,7 @@
-using OMS.DrabbleFramework.Enums;
+using OMS.DragDropFramework.Enums;
 using System.Windows;
 
-namespace OMS.DrabbleFramework.Base.Interfaces
+namespace OMS.DragDropFramework.Base.Interfaces
 {
     /// <summary>
     /// Represens interface for classes that start Drag and Drop.
@@ -26,7 +26,7 @@ namespace OMS.DrabbleFramework.Base.Interfaces
         DragDropEffects AllowedEffects { get; }
 
         /// <summary>
-        /// Which actions from the <see cref="OMS.DrabbleFramework.Base.Interfaces.IDataConsumer"/> should DropTarget decorator provocate. Default is DataProviderActions.All.
+        /// Which actions from the <see cref="OMS.DragDropFramework.Base.Interfaces.IDataConsumer"/> should DropTarget decorator provocate. Default is DataProviderActions.All.
         /// </summary>
         DataProviderActions DataProviderActions { get; }
 

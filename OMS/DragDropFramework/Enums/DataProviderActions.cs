@@ -1,5 +1,5 @@
 using System;
-namespace OMS.DrabbleFramework.Enums
+namespace OMS.DragDropFramework.Enums
 {
     /// <summary>
     /// Bits may be combined; None means the provider handles no drag source callbacks.

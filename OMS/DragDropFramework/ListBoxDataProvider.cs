@@ -1,10 +1,10 @@
-using OMS.DrabbleFramework.Base;
-using OMS.DrabbleFramework.Base.Interfaces;
-using OMS.DrabbleFramework.Enums;
+using OMS.DragDropFramework.Base;
+using OMS.DragDropFramework.Base.Interfaces;
+using OMS.DragDropFramework.Enums;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace OMS.DrabbleFramework
+namespace OMS.DragDropFramework
 {
     /// <summary>
     /// Drag source for ListBox items. Created for each ListBox that gets a

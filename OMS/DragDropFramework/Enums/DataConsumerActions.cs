@@ -1,8 +1,8 @@
 using System;
-namespace OMS.DrabbleFramework.Enums
+namespace OMS.DragDropFramework.Enums
 {
     /// <summary>
-    /// The available actions of the <see cref="OMS.DrabbleFramework.Base.Interfaces.IDataConsumer"/>.
+    /// The available actions of the <see cref="OMS.DragDropFramework.Base.Interfaces.IDataConsumer"/>.
     /// </summary>
     [Flags]
     public enum DataConsumerActions

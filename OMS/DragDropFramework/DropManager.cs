@@ -1,9 +1,9 @@
-using OMS.DrabbleFramework.Base.Interfaces;
-using OMS.DrabbleFramework.Enums;
+using OMS.DragDropFramework.Base.Interfaces;
+using OMS.DragDropFramework.Enums;
 using System.Collections.Generic;
 using System.Windows;
 
-namespace OMS.DrabbleFramework
+namespace OMS.DragDropFramework
 {
     /// <summary>
     /// Makes the element a drop target and routes its drop events to each consumer, for the events the

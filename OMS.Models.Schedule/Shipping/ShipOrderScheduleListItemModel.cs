@@ -182,7 +182,7 @@ public class ShipOrderScheduleListItemModel: IdModel, IBaseListItemModel, IRequi
     /// </summary>
     public string RouteBlockReasonText { get; set; }
 
-    // #2183 indicator props
+    // indicator props
     public DateTime? InventoryAvailable { get; set; }
     public IList<NameDto> LinkedDocuments { get; set; }
     public IList<NameDto> Pallets { get; set; }

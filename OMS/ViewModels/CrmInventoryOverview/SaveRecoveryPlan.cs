@@ -8,7 +8,7 @@ using OMS.ViewModels.CrmInventoryOverview.Models;
 
 namespace OMS.ViewModels.CrmInventoryOverview;
 
-// 010. Decides what a damaged catalog save needs and says it plainly, so the
+// Decides what a damaged catalog save needs and says it plainly, so the
 // rep knows exactly which pieces did not make it and how to get them back.
 public class SaveRecoveryPlan
 {

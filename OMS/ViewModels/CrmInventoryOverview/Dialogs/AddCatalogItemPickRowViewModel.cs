@@ -3,7 +3,7 @@ using OMS.Models.Shared.Crm.Inventory;
 
 namespace OMS.ViewModels.CrmInventoryOverview.Dialogs;
 
-// 002. One row in the multi-select item list for adding items to the catalog.
+// One row in the multi-select item list for adding items to the catalog.
 public class AddCatalogItemPickRowViewModel : NotificationObject
 {
     private bool _selected;

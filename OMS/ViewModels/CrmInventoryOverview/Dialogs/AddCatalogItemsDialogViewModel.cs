@@ -17,7 +17,7 @@ using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 
 namespace OMS.ViewModels.CrmInventoryOverview.Dialogs;
 
-// 002. Multi-select item picker for adding new items to a quotation catalog.
+// Multi-select item picker for adding new items to a quotation catalog.
 public class AddCatalogItemsDialogViewModel : BaseViewModel
 {
     /// <summary>

@@ -8,7 +8,7 @@ using OMS.ViewModels.CrmInventoryOverview.Models;
 
 namespace OMS.ViewModels.CrmInventoryOverview.Helpers;
 
-// 003. How add-from-master list fills a quotation offer rate without overwriting an explicit rate.
+// How add-from-master list fills a quotation offer rate without overwriting an explicit rate.
 public class CreateCatalogOfferRateRule
 {
     /// <summary>

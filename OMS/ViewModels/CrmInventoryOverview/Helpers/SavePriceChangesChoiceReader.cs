@@ -2,7 +2,7 @@ using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 
 namespace OMS.ViewModels.CrmInventoryOverview.Helpers;
 
-// 002. The save-price-changes prompt can come back as nothing at all (cancelled),
+// The save-price-changes prompt can come back as nothing at all (cancelled),
 // so the raw result needs mapping to a choice before save-time work relies on it.
 public class SavePriceChangesChoiceReader
 {

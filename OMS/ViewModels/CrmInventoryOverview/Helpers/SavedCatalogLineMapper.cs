@@ -6,13 +6,13 @@ using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 
 namespace OMS.ViewModels.CrmInventoryOverview.Helpers;
 
-// 003. Pure mapping turning freshly-saved catalog items and stored lines into
+// Pure mapping turning freshly-saved catalog items and stored lines into
 // comparisons and add-lines, so the refresh/add-back rules need no UI or server.
 public class SavedCatalogLineMapper
 {
     public CreateOfferCatalogLineModel BuildAddedLine(CRMInventoryItemDto item)
     {
-        // 003. Stamp the just-loaded master-list cost/MSRP and the suggested price
+        // Stamp the just-loaded master-list cost/MSRP and the suggested price
         // as rate onto the line.
         return new CreateOfferCatalogLineModel
         {
@@ -24,7 +24,7 @@ public class SavedCatalogLineMapper
         };
     }
 
-    // 002. A line's saved values set against the live row; the current values
+    // A line's saved values set against the live row; the current values
     // stay empty when there is no live row.
     public RefreshLineComparison BuildComparison(OfferCatalogLineDto snap, CRMInventoryItemDto live, decimal? limitInStockQty)
     {
@@ -48,7 +48,7 @@ public class SavedCatalogLineMapper
         };
     }
 
-    // 004. Available stock plus on-order, capped at the offer limit in stock
+    // Available stock plus on-order, capped at the offer limit in stock
     // (a negative limit counts as zero).
     private decimal? CalculateOfferedQuantity(CRMInventoryItemDto live, decimal? limitInStockQty)
     {

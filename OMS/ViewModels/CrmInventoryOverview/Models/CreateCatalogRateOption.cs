@@ -1,6 +1,6 @@
 namespace OMS.ViewModels.CrmInventoryOverview.Models;
 
-// 003. One selectable source price for a row being added to a quotation catalog without a rate.
+// One selectable source price for a row being added to a quotation catalog without a rate.
 public class CreateCatalogRateOption
 {
     public long ItemId { get; set; }

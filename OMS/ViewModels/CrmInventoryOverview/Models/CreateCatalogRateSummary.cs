@@ -1,6 +1,6 @@
 namespace OMS.ViewModels.CrmInventoryOverview.Models;
 
-// 003. Count rows while adding an item from the master list to a quotation catalog.
+// Count rows while adding an item from the master list to a quotation catalog.
 public class CreateCatalogRateSummary
 {
     public int FilledFromCurrentPrice { get; init; }

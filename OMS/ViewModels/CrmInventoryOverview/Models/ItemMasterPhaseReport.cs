@@ -2,7 +2,7 @@ using OMS.ViewModels.CrmInventoryOverview.Enums;
 
 namespace OMS.ViewModels.CrmInventoryOverview.Models;
 
-// 010. What happened with one phase of a catalog save — cost, MSRP or price — so the user sees each separately.
+// What happened with one phase of a catalog save — cost, MSRP or price — so the user sees each separately.
 public class ItemMasterPhaseReport
 {
     public string Name { get; init; }

@@ -1,6 +1,6 @@
 namespace OMS.ViewModels.CrmInventoryOverview.Models;
 
-// 002. What one catalog row would change, computed once so the preview and the save agree.
+// What one catalog row would change, computed once so the preview and the save agree.
 public readonly struct PricingComputation
 {
     public PricingComputation(decimal sourceValue, decimal? newRate, bool skipWhenSourceEmpty)

@@ -3,7 +3,7 @@ using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 
 namespace OMS.ViewModels.CrmInventoryOverview.Models;
 
-// 002. The rows one apply touches, split the way the rep reads them.
+// The rows one apply touches, split the way the rep reads them.
 public class PricingPreviewGroups
 {
     /// <summary>

@@ -1,6 +1,6 @@
 namespace OMS.ViewModels.CrmInventoryOverview.Models;
 
-// 010. The three numbers stored against a catalog item, in the shape the
+// The three numbers stored against a catalog item, in the shape the
 // reconciliation routine compares against — so the decision itself needs no server.
 public class StoredItemValues
 {

@@ -3,12 +3,12 @@ using OMS.Shared.Common.Enums.Item;
 namespace OMS.ViewModels.ContainerLoadTracking.DetailedPanels.Models;
 
 /// <summary>
-/// 10: Filter options for a container-load order items list.
+/// Filter options for a container-load order items list.
 /// </summary>
 public class ContainerLoadOrderItemsListDetailedPanelModel
 {
     /// <summary>
-    /// 12: Null leaves the item type filter unset.
+    /// Null leaves the item type filter unset.
     /// </summary>
     public IList<ItemType>? ItemTypes { get; set; }
 

@@ -398,7 +398,7 @@ public static partial class solvodexExtensions
     /// Measured against xNow rather than DateTime.Now, so the result follows whatever clock xNow
     /// provides.
     /// </summary>
-    public static bool Expired(DateTime val, TimeSpan interval) => xNow.xNow.Now().Subtract(val).TotalSeconds > interval.TotalSeconds;
+    public static bool Expired(DateTime val, TimeSpan interval) => (bool)(xNow.xNow.Now().Subtract(val).TotalSeconds > interval.TotalSeconds);
 
     public static bool IsEmpty(this object input) => IsEmpty(solvodexCore.NzDate(input, DateTime.MinValue));
 

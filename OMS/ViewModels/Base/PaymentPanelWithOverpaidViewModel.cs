@@ -360,7 +360,7 @@ namespace OMS.ViewModels.Base
                 else
                 {
                     // The refund type comes from the stored card type, falling back to the card
-                    // type the processor reports. refundType.Value throws if neither resolves.
+                    // type the processor reports, and to a plain credit card if neither resolves.
                     RefundType? refundType = creditCard.CardType.MapToRefundType();
                     if (refundType == null && !string.IsNullOrEmpty(refundResult.CardType))
                     {
@@ -371,7 +371,7 @@ namespace OMS.ViewModels.Base
                         }
                     }
                     
-                    var refund = await PaymentViewModel.CreateRefundModel(refundType.Value, refundResult.Amount, refundResult.AuthCode, null, refundResult.TransactionId);
+                    var refund = await PaymentViewModel.CreateRefundModel(refundType ?? RefundType.CreditCard, refundResult.Amount, refundResult.AuthCode, null, refundResult.TransactionId);
                     PaymentViewModel.CheckRefunds.Add(refund);
                     // Total is recalculated after adding the refund so the overpayment shown
                     // elsewhere reflects it.

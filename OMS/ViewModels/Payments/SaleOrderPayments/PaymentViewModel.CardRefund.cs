@@ -137,12 +137,11 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                     cardsAmount -= amount;
                     merchantPayment.Amount -= amount;
 
-                    // The null-forgiving access assumes every refundable card type maps to a
-                    // refund type; an unmapped one throws here.
+                    // A card type that maps to no refund type is refunded as a plain credit card.
                     var refundType = merchantPayment.CardType.MapToRefundType();
                     // The processor returns a positive amount, so it is negated to store the
                     // refund as money going out.
-                    CheckRefunds.Add(await CreateRefundModel(refundType!.Value, -merchantOperationResult.Amount,
+                    CheckRefunds.Add(await CreateRefundModel(refundType ?? RefundType.CreditCard, -merchantOperationResult.Amount,
                         number: merchantOperationResult.TransactionId));
 
 

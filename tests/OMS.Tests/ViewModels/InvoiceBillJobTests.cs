@@ -15,6 +15,7 @@ using OMS.Remote.Services.User;
 using OMS.Tests.Remote;
 using OMS.Tests.Views;
 using OMS.ViewModels.Bill.Edit;
+using OMS.ViewModels.Bill.QuickView;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.PriceLevels;
@@ -169,6 +170,26 @@ public class InvoiceBillJobTests : IDisposable
             .Select(i => i.Popped[6]).ToList();
 
         Assert.Equal(["get_HasUnlinkedLandedCost", "get_HasUnlinkedLandedCost"], handed);
+    }
+
+    /// <summary>
+    /// Bill quick view: a group row's collapse hides its rows, and the rows and the group row tell their views so.
+    /// </summary>
+    [Fact]
+    public void Collapsing_a_bill_quick_view_group_tells_its_rows_they_are_hidden()
+    {
+        var header = LaidViewModels.Lay<BillQuickViewDetailedPanelItemViewModel>();
+        var child = LaidViewModels.Lay<BillQuickViewDetailedPanelItemViewModel>();
+        header.ChildItems = new OMS.Utils.ObservableRangeCollection<BillQuickViewDetailedPanelItemViewModel>(new[] { child });
+        var changed = new List<string>();
+        child.PropertyChanged += (_, e) => changed.Add("child." + e.PropertyName);
+        header.PropertyChanged += (_, e) => changed.Add("header." + e.PropertyName);
+
+        header.CollapseItemsCommand.Execute(null);
+
+        Assert.True(child.IsHidden);
+        Assert.Contains("child.IsHidden", changed);
+        Assert.Contains("header.IsItemsHidden", changed);
     }
 
     /// <summary>

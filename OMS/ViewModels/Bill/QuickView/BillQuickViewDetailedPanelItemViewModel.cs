@@ -102,12 +102,12 @@ namespace OMS.ViewModels.Bill.QuickView
         public bool IsHidden
         {
             get => _isHidden;
-            set => _isHidden = value;
+            set { _isHidden = value; RaisePropertyChanged(() => IsHidden); }
         }
         public bool IsItemsHidden
         {
             get => _isItemsHidden;
-            set => _isItemsHidden = value;
+            set { _isItemsHidden = value; RaisePropertyChanged(() => IsItemsHidden); }
         }
         public ObservableRangeCollection<BillQuickViewDetailedPanelItemViewModel> ChildItems
         {

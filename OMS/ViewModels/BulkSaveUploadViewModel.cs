@@ -47,15 +47,15 @@ namespace OMS.ViewModels
 
         public SimpleAsyncDelegateCommand StopActionCommand => GetAsyncCommand(() => StopActionCommand, StopAction, CanStopAction);
 
-        public long CompletedItemsCount { get => _completedItemsCount; private set => _completedItemsCount = value; }
+        public long CompletedItemsCount { get => _completedItemsCount; private set => SetProperty(() => CompletedItemsCount, ref _completedItemsCount, value); }
 
-        public long AllItemsCount { get => _allItemsCount; private set => _allItemsCount = value; }
+        public long AllItemsCount { get => _allItemsCount; private set => SetProperty(() => AllItemsCount, ref _allItemsCount, value); }
 
-        public bool Processing { get => _processing; private set => _processing = value; }
+        public bool Processing { get => _processing; private set => SetProperty(() => Processing, ref _processing, value); }
 
-        public bool Completed { get => _completed; private set => _completed = value; }
+        public bool Completed { get => _completed; private set => SetProperty(() => Completed, ref _completed, value); }
 
-        public string ProgressMessage { get => _progressMessage; private set => _progressMessage = value; }
+        public string ProgressMessage { get => _progressMessage; private set => SetProperty(() => ProgressMessage, ref _progressMessage, value); }
 
         public BulkSaveUploadViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger, OrderBulkActionStatusService orderBulkActionStatusService, MessageDialog messageDialog) : base(validationManager, viewParams,
             navigationManager, messenger)

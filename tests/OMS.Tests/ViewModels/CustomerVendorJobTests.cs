@@ -8,6 +8,7 @@ using OMS.Domain.Models.Email;
 using OMS.Remote.Mappers.Vendor;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
+using OMS.Models.Shared.ExcelModels;
 using OMS.Tests.Remote;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.Vendor;
@@ -17,7 +18,9 @@ using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
+using OMS.ViewModels;
 using OMS.ViewModels.Customer;
+using OMS.ViewModels.Customer.ExcelUpload;
 using OMS.ViewModels.Customer.Models;
 using OMS.ViewModels.Dictionary.DocumentTag;
 using OMS.ViewModels.DocumentTags.Dialogs;
@@ -182,6 +185,23 @@ public class CustomerVendorJobTests
         return row;
     }
 
+
+    /// <summary>
+    /// Import customer contacts: what the bulk save's poll writes (counts, message, end) tells the dialog's view. The poll
+    /// itself reaches WPF's message box, which does not load here, so its writes are made as it makes them.
+    /// </summary>
+    [Fact]
+    public void BulkSaveCustomerContacts_ThePollsProgressReachesTheView()
+    {
+        var dialog = LaidViewModels.Lay<BulkSaveCustomerContactsUploadViewModel>();
+        var changed = new List<string>();
+        dialog.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        foreach (var (name, value) in new (string, object)[] { ("CompletedItemsCount", 4L), ("AllItemsCount", 4L), ("ProgressMessage", "Operation Completed"), ("Processing", true), ("Completed", true) })
+            typeof(BulkSaveUploadViewModel<CustomerContactsExcelInfo>).GetProperty(name)!.SetValue(dialog, value);
+
+        Assert.Equal(["CompletedItemsCount", "AllItemsCount", "ProgressMessage", "Processing", "Completed"], changed);
+    }
 
     private static void SetModel<TModel>(EditViewModel<TModel> viewModel, TModel model)
         => typeof(EditViewModel<TModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(viewModel, model);

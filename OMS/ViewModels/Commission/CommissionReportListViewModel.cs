@@ -815,8 +815,8 @@ namespace OMS.ViewModels.Commission
                 ApprovedDateRange = new DateRange();
                 SelectedApprovedByUsers = [];
                 // The sub-tab goes back to To Approve only in the unbilled view, because the
-                // billed view has no sub-tabs.
-                _selectedSubTab = CommissionSubTab.InReview;
+                // billed view has no sub-tabs; without the approval workflow it stays on All.
+                _selectedSubTab = EnableCommissionApprovalWorkflow ? CommissionSubTab.InReview : CommissionSubTab.All;
                 RaisePropertyChanged(() => SelectedSubTab);
             }
 

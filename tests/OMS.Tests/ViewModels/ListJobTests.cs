@@ -23,6 +23,10 @@ using OMS.Tests.Remote;
 using OMS.ViewModels.Core.Base;
 using OMS.CashRegister.Domain.Models;
 using OMS.ViewModels.CashRegister.CloseCashRegister;
+using OMS.Helpers.Security;
+using OMS.Models.Shared.CommissionSettingsRules;
+using OMS.Models.Shared.Filter.CommissionSettings;
+using OMS.ViewModels.Commission;
 using OMS.ViewModels.Customer;
 using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.ViewModels.Dialogs;
@@ -34,6 +38,7 @@ using OMS.ViewModels.Item.InventoryCountRequest;
 using OMS.ViewModels.Item.LotSerial;
 using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.PurchaseOrder.Edit;
+using OMS.ViewModels.Reports;
 using OMS.ViewModels.VendorCredit.Edit;
 using OMS.Tests.Views;
 using Xunit;
@@ -239,6 +244,27 @@ public class ListJobTests : IDisposable
 
         Assert.Equal(9L, row.Pallet?.Id);
         GC.KeepAlive(list);
+    }
+
+    [Fact]
+    public async Task Clear_filter_of_the_commission_report_without_the_approval_workflow_searches_every_status()
+    {
+        // The company runs no approval workflow, so the start shows the All tab and hides the sub-tabs.
+        var report = LaidViewModels.Lay<CommissionReportListViewModel>();
+        typeof(BaseSalesRepReportViewModel<CommissionReportItemDto, CommissionReportFilter, CommissionReportItemViewModel>)
+            .GetField("_salesRepFilterRestrictionHelper", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(report, new SalesRepFilterRestrictionHelper());
+        report.ColumnSelector = LaidViewModels.Lay<OMS.ViewModels.Core.ColumnPicker.ColumnSelectorViewModel>();
+        report.EnableCommissionApprovalWorkflow = false;
+        report.SelectedSubTab = CommissionSubTab.All;
+
+        // Clear filter resets the filters, then refreshes the column picker, which needs WPF, which does not load here.
+        var error = await Record.ExceptionAsync(() => report.ClearFilterCommand.ExecuteAsync());
+        Assert.True(error is null or FileNotFoundException, error?.ToString());
+        report.Filter = new CommissionReportFilter();
+        typeof(CommissionReportListViewModel).GetMethod("ApplySearchParams", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(report, null);
+
+        Assert.Equal(CommissionSubTab.All, report.SelectedSubTab);
+        Assert.Null(report.Filter.CommissionStatuses);
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

@@ -468,7 +468,7 @@ namespace OMS.ViewModels
 
 			if (!RemoteConnectLink.StartsWith("http"))
 			{
-				RemoteConnectLink = "http://" + RemoteConnectLink;
+				RemoteConnectLink = "https://" + RemoteConnectLink;
 			}
 
 			if (!RemoteConnectLink.EndsWith(".exe"))

@@ -257,14 +257,14 @@ namespace OMS.Reports.Client.Offline.SaleOrder
             // items only guards isDeliveryOrder.
             foreach (var item in items)
             {
-                if (item.Status == SaleOrderItemStatus.Void || item.Status == SaleOrderItemStatus.Canceled)
+                // A line with a GroupId is a child and is printed only under its group.
+                if (item.Status == SaleOrderItemStatus.Void || item.Status == SaleOrderItemStatus.Canceled || item.GroupId != null)
                 {
                     continue;
                 }
 
                 // If a parent has no ChildItems, its children are found by GroupId and cached back
-                // on the model item. A child is also still visited as a top-level item in this
-                // loop.
+                // on the model item.
                 var childItems = item.ChildItems != null && item.ChildItems.Count > 0
                     ? item.ChildItems.ToList()
                     : (item.ChildItems = items.Where(x => x.GroupId == item.Id).ToList());

@@ -1,5 +1,11 @@
 using System.Reflection;
 using DevExpress.XtraReports.UI;
+using OMS.Core.Helpers;
+using OMS.Core.Providers;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Settings.FormBuilder;
+using OMS.Reports.Client.Offline.SaleOrder;
 using OMS.Reports.Customer.OpenBalance;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.Customer.OpenBalance;
@@ -9,6 +15,7 @@ using OMS.Reports.Invoice;
 using OMS.Reports.ItemReceipt;
 using OMS.Reports.SaleOrder;
 using OMS.Reports.TransferOrder;
+using OMS.Shared.Common.Providers.Cache;
 using Xunit;
 
 namespace OMS.Tests.Reports;
@@ -122,5 +129,28 @@ public class DocumentReportTests
         var error = Record.Exception(() => report.CreateDocument());
 
         Assert.True(error == null, $"printing an order with no payment parts and no answers threw: {error}");
+    }
+
+    [Fact]
+    public async Task Sale_receipt_prints_a_group_child_once_under_its_group()
+    {
+        var service = new OfflineSaleOrderReportService(null!, null!, null!, null!, new OfflineCompanyDataSettingProvider(), FormBuilderSettings(), null!, null!);
+        var items = new List<SaleOrderItemModel>
+        {
+            new() { Id = 1, Notes = new() },
+            new() { Id = 2, GroupId = 1, Amount = 10, DiscountAmount = 2, Notes = new() },
+        };
+
+        var row = await service.CreateOrderReceiptDataSource(new SaleOrderModel { Number = "SO-1" }, items, new CompanySettingsDto(), false);
+
+        Assert.Equal(new long?[] { 1, 2 }, row.Items.Select(x => x.SaleOrderItemId));
+        Assert.Equal(2, row.SavedInfoSum);
+    }
+
+    private static FormBuilderSettingsProvider FormBuilderSettings()
+    {
+        var cache = new MemoryCacheProvider<FormBuilderSettingsModel>();
+        cache.Set("form_builder_settings", new FormBuilderSettingsModel());
+        return new FormBuilderSettingsProvider(null!, cache);
     }
 }

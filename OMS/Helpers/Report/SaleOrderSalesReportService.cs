@@ -230,8 +230,8 @@ public class SaleOrderSalesReportService
                     item.Qty,    //QUANTITY - заполняется QTY по каждой позиции заказа
                     "SLS",   //CUSTOMERNO
                     "FRE-L-T",  // SHIPPING_METHOD
-                    orderModel.OrderShippingAddress?.Address1,   //SHIP_TO_NAME
-                    orderModel.OrderShippingAddress?.Address2,   //SHIP_TO_ADDR1 Address
+                    orderModel.OrderShippingAddress?.Name,   //SHIP_TO_NAME
+                    orderModel.OrderShippingAddress?.Address1,   //SHIP_TO_ADDR1 Address
                     orderModel.OrderShippingAddress?.City,   //SHIP_TO_CITY City
                     orderModel.OrderShippingAddress?.State,   //SHIP_TO_STATE State
                     orderModel.OrderShippingAddress?.Zip,  //SHIP_TO_ZIP Zip

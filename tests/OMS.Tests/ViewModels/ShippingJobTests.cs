@@ -34,6 +34,9 @@ using OMS.Shared.Common.Managers.Weight;
 using OMS.Models.Shared.Filter;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.CompleteProduction;
 using OMS.Schedule.Production.Services;
+using OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory;
+using OMS.Models.Schedule.Common;
+using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Deposit;
 using OMS.ViewModels.Dictionary.AccountingTransaction;
@@ -208,6 +211,19 @@ public class ShippingJobTests
 
         var body = JObject.Parse(Assert.Single(http.CallLog).RequestBody);
         Assert.True((int?)body["Skip"] == 50 && (int?)body["Take"] == 50, $"the second page was asked as {body}");
+    }
+
+    [Fact]
+    public void Reserve_inventory_Use_in_stock_marks_the_rows_in_stock()
+    {
+        var reserve = LaidViewModels.Lay<ScheduleReserveInventoryViewModel>();
+        var row = LaidViewModels.Lay<ScheduleItemBillOfMaterialInfoViewModel>();
+        row.Model = new ScheduleItemBillOfMaterialInfoDto();
+        Set(reserve, "_items", new ObservableRangeCollection<ScheduleItemBillOfMaterialInfoViewModel>(new[] { row }));
+
+        reserve.UseInStockCommand.Execute(null);
+
+        Assert.Equal(InventoryAvailabilityType.InStock, row.InventoryAvailability);
     }
 
     private static void Set(object target, string field, object value)

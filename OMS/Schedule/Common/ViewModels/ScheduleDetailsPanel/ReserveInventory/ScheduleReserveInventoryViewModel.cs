@@ -308,8 +308,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
 
             foreach (var item in itemsToSetStock)
             {
-                // Marking a row as in stock is stored as the Backorder availability type.
-                item.InventoryAvailability = InventoryAvailabilityType.Backorder;
+                item.InventoryAvailability = InventoryAvailabilityType.InStock;
             }
         }
 

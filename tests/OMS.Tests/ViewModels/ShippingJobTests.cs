@@ -40,6 +40,7 @@ using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Deposit;
 using OMS.ViewModels.Dictionary.AccountingTransaction;
+using OMS.Tests.Views;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -224,6 +225,18 @@ public class ShippingJobTests
         reserve.UseInStockCommand.Execute(null);
 
         Assert.Equal(InventoryAvailabilityType.InStock, row.InventoryAvailability);
+    }
+
+    /// <summary>
+    /// The add store dialog's Apply waits for its required warehouse, which the result hands the markered request row.
+    /// </summary>
+    [Fact]
+    public void Markered_request_add_store_cannot_be_applied_without_a_warehouse()
+    {
+        // Apply's command takes the dialog (BaseDialogContent), which loads WPF here, so its check's IL is read.
+        using var calls = new MethodCalls();
+        Assert.Contains(("OMS.ViewModels.Core.Base.ValidationViewModel", "get_HasErrors"),
+            calls.Reached(calls.Type("OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionMarkeredRequestPanel.Dialogs.ProductionMarkeredRequestAddStoreDialogViewModel"), "CanApply"));
     }
 
     private static void Set(object target, string field, object value)

@@ -70,18 +70,19 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         }
 
         /// <summary>
-        /// Apply stays disabled while the row total exceeds Qty, or while any filled row fails
-        /// validation; rows still marked empty are skipped so the trailing blank row never blocks
-        /// it.
+        /// Apply stays disabled while the row total exceeds Qty, while no warehouse is chosen, or
+        /// while any filled row fails validation; rows still marked empty are skipped so the
+        /// trailing blank row never blocks it.
         /// </summary>
         private bool CanApply(BaseDialogContent arg)
         {
-            if (ShowSumError)
+            if (ShowSumError || HasErrors)
             {
                 return false;
             }
 
-            // With no rows at all, All returns true, so only the sum check can block Apply.
+            // With no rows at all, All returns true, so only the sum and warehouse checks can
+            // block Apply.
             return StoreItemsList.All(x => x.IsEmptyItem || x.Validate() == ValidationResult.Successful);
         }
 

@@ -2,6 +2,9 @@ using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using Newtonsoft.Json.Linq;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.InventoryLocation;
 using MireDex.Client.Utils;
 using MireDex.Common.IoC;
 using OMS.Domain.Models.ActionsManager.AssemblyOrder;
@@ -150,6 +153,25 @@ public class AssemblyOrderJobTests : IDisposable
         typeof(EditViewModel<AssemblyOrderModel>).GetMethod("InitModel", Hidden, Type.EmptyTypes)!.Invoke(order, null);
 
         Assert.Empty(order.Notes);
+    }
+
+    /// <summary>
+    /// Scrolling the allocation row's location picker asks the server for the page scrolled to, not the first page again.
+    /// </summary>
+    [Fact]
+    public async Task Allocation_row_location_lookup_asks_the_server_for_the_page_scrolled_to()
+    {
+        _http.RespondWith("{\"List\":[]}");
+        var row = LaidViewModels.Lay<AssemblyOrderAllocationManagmentItemViewModel>(new ViewParams());
+        Set(row, "_inventoryLocationService", new InventoryLocationService(RemoteServiceTests.Client("AssemblyOrderJobTests")));
+        row.ParentViewModel = LaidViewModels.Lay<AssemblyOrderAllocationManagmentViewModel>(new ViewParams());
+        Set(row.ParentViewModel, "_inputModel", new AssemblyOrderAllocationManagerInputModel { WarehouseId = 3 });
+        row.Locations = new ObservableRangeCollection<InventoryLocationDto>();
+
+        await row.SearchLocationsCommand.ExecuteAsync(new SearchFilterModel { Search = "A", Skip = 20, Take = 20 });
+
+        var body = JObject.Parse(Assert.Single(_http.CallLog).RequestBody);
+        Assert.True((int?)body["Skip"] == 20 && (int?)body["Take"] == 20, $"the second page was asked as {body}");
     }
 
     private static AssemblyOrderViewModel Order()

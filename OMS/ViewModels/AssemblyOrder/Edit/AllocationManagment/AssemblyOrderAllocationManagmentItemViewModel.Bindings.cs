@@ -541,7 +541,9 @@ public partial class AssemblyOrderAllocationManagmentItemViewModel : EditViewMod
             Name = filter.Search,
             UnitOfMeasureId = ItemViewModel?.SelectedUnitOfMeasure?.Id,
             ItemId = ItemViewModel?.SelectedItem?.Id,
-            WarehouseId = ParentViewModel.InputModel.WarehouseId
+            WarehouseId = ParentViewModel.InputModel.WarehouseId,
+            Skip = filter.Skip,
+            Take = filter.Take
         });
 
         if (filter.Skip == 0)

@@ -228,9 +228,9 @@ public class OfflineTransferOrderReportService
         }
         else if (settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.NameAndDescription)
         {
-            // This puts the name and SKU on two lines, e.g. "Bolt" and "B-100" give "Bolt
-            // \nB-100", with a space left before the break.
-            transferOrderItem.Name = item.Item?.Name + " " + Environment.NewLine + item.Item?.AdditionalInfo?.SKUNumber;
+            // This puts the name and description on two lines, e.g. "Bolt" and "Steel bolt" give
+            // "Bolt \nSteel bolt", with a space left before the break.
+            transferOrderItem.Name = item.Item?.Name + " " + Environment.NewLine + item.Item?.Description;
         }
 
         return transferOrderItem;

@@ -3,9 +3,12 @@ using DevExpress.XtraReports.UI;
 using OMS.Core.Helpers;
 using OMS.Core.Providers;
 using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.TransferOrder;
+using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Settings.FormBuilder;
 using OMS.Reports.Client.Offline.SaleOrder;
+using OMS.Reports.Client.Offline.TransferOrder;
 using OMS.Reports.Customer.OpenBalance;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.Customer.OpenBalance;
@@ -15,6 +18,7 @@ using OMS.Reports.Invoice;
 using OMS.Reports.ItemReceipt;
 using OMS.Reports.SaleOrder;
 using OMS.Reports.TransferOrder;
+using OMS.Shared.Common.Enums.Settings;
 using OMS.Shared.Common.Providers.Cache;
 using Xunit;
 
@@ -145,6 +149,18 @@ public class DocumentReportTests
 
         Assert.Equal(new long?[] { 1, 2 }, row.Items.Select(x => x.SaleOrderItemId));
         Assert.Equal(2, row.SavedInfoSum);
+    }
+
+    [Fact]
+    public async Task Transfer_receipt_in_name_and_description_mode_shows_the_item_description()
+    {
+        var service = new OfflineTransferOrderReportService(null!, null!, null!, null!, new OfflineCompanyDataSettingProvider(), FormBuilderSettings());
+        var item = new TransferOrderItemModel { Item = new SellingItemModel { Name = "Bolt", Description = "Steel bolt", AdditionalInfo = new() { SKUNumber = "B-100" } } };
+        var model = new TransferOrderModel { Number = "TO-1", Items = new List<TransferOrderItemModel> { item } };
+
+        var row = await service.CreateOrderReceiptDataSource(model, model.Items, new CompanySettingsDto { CustomerItemNameDisplayMode = ItemNameDisplayMode.NameAndDescription });
+
+        Assert.Equal("Bolt " + Environment.NewLine + "Steel bolt", row.Items.Single().Name);
     }
 
     private static FormBuilderSettingsProvider FormBuilderSettings()

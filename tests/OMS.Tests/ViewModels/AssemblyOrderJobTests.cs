@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.InventoryLocation;
 using MireDex.Client.Utils;
-using MireDex.Common.IoC;
 using OMS.Domain.Models.ActionsManager.AssemblyOrder;
 using OMS.Domain.Models.AssemblyOrder;
 using OMS.Helpers;
@@ -20,9 +19,7 @@ using OMS.Tests.Remote;
 using OMS.Utils;
 using OMS.ViewModels.AssemblyOrder.Edit;
 using OMS.ViewModels.AssemblyOrder.Edit.ActionsManager;
-using OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment;
 using OMS.ViewModels.Core.Base;
-using SimpleInjector;
 using Xunit;
 
 using OMS.Tests.Views;
@@ -42,14 +39,7 @@ public class AssemblyOrderJobTests : IDisposable
     {
         // The editor and the allocation dialog resolve their rows from the program's container, which the program builds
         // from its modules; here it lays them.
-        if (IocContainerProvider.Instance.CurrentContainer == null)
-        {
-            var container = new Container();
-            container.Options.EnableAutoVerification = false;
-            container.Register(() => LaidViewModels.Lay<AssemblyOrderItemViewModel>());
-            container.Register(() => LaidViewModels.Lay<AssemblyOrderAllocationManagmentItemViewModel>());
-            typeof(IocContainerProvider).GetProperty("CurrentContainer")!.SetValue(IocContainerProvider.Instance, container);
-        }
+        LaidViewModels.Contain();
     }
 
     public AssemblyOrderJobTests()

@@ -14,6 +14,7 @@ using OMS.Remote.Services.Orders.Bill;
 using OMS.Remote.Services.User;
 using OMS.Tests.Remote;
 using OMS.Tests.Views;
+using OMS.Utils;
 using OMS.ViewModels.Bill.Edit;
 using OMS.ViewModels.Bill.QuickView;
 using OMS.ViewModels.Core.Base;
@@ -21,6 +22,7 @@ using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.DocumentTags;
 using OMS.ViewModels.Invoice.Edit;
+using OMS.ViewModels.Item.DetailedPanels;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -221,6 +223,64 @@ public class InvoiceBillJobTests : IDisposable
         var error = Record.Exception(() => show.Invoke(invoice, null));
 
         Assert.True(error == null, $"Tracking info threw {error?.InnerException ?? error}");
+    }
+
+    /// <summary>
+    /// Bill "Paste line item" onto a selected row: the row it makes holds the copied line (its quantity) and is a line, not a
+    /// blank row. A filled row's validation reads properties that need WPF, so the run stops there.
+    /// </summary>
+    [Fact]
+    public async Task A_bill_line_pasted_onto_a_row_holds_the_copied_line()
+    {
+        var bill = Bill(new BillItemModel { Qty = 2 });
+
+        await Record.ExceptionAsync(() => (Task)typeof(BillViewModel).GetMethod("PasteLineItem", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bill, null)!);
+
+        var pasted = (BillItemViewModel)LaidViewModels.Made[typeof(BillItemViewModel)];
+        Assert.Equal((2m, false), (pasted.Model?.Qty, pasted.IsEmptyItem));
+    }
+
+    /// <summary>
+    /// Bill "Paste line item" of a copied group header pastes a group: it makes a group header, to which its children go. The
+    /// header's start validates properties that need WPF, so the run stops there.
+    /// </summary>
+    [Fact]
+    public async Task A_bill_group_pasted_is_a_group()
+    {
+        var bill = Bill(new BillItemModel { Qty = 1 }, new BillItemModel { Qty = 3 });
+
+        await Record.ExceptionAsync(() => (Task)typeof(BillViewModel).GetMethod("PasteLineItem", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bill, null)!);
+
+        Assert.Contains(typeof(BillGroupItemViewModel), LaidViewModels.Made.Keys);
+    }
+
+    /// <summary>
+    /// A bill whose one row (a group header where children are given) is selected and copied, as "Copy line item" copies it.
+    /// </summary>
+    private static BillViewModel Bill(BillItemModel line, params BillItemModel[] children)
+    {
+        LaidViewModels.Contain();
+        lock (LaidViewModels.Made)
+            LaidViewModels.Made.Clear();
+        var bill = LaidViewModels.Lay<BillViewModel>();
+        Model(bill, new BillModel());
+        bill.PriceHistoryDetailedPanelViewModel = LaidViewModels.Lay<ItemVendorPriceHistoryDetailedViewModel>();
+        var subRows = children.Select(Row<BillGroupSubItemViewModel>).ToList();
+        var row = subRows.Count == 0 ? Row<BillItemViewModel>(line) : Row<BillGroupItemViewModel>(line);
+        if (row is BillGroupItemViewModel header)
+            header.GroupItems = subRows;
+        bill.OrderItems = new ObservableRangeCollection<BillItemViewModel>(subRows.Prepend(row).ToList());
+        bill.SelectedOrderItem = row;
+        typeof(BillViewModel).GetMethod("CopyLineItem", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bill, [null]);
+        return bill;
+
+        T Row<T>(BillItemModel model) where T : BillItemViewModel
+        {
+            var laid = LaidViewModels.Lay<T>();
+            typeof(EditViewModel<BillItemModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(laid, model);
+            laid.ParentViewModel = bill;
+            return laid;
+        }
     }
 
     private static void Model(BillViewModel bill, BillModel model)

@@ -52,7 +52,9 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             var groupItem = DependencyLocatorBase.DependencyContainer.Resolve<BillGroupItemViewModel>();
             groupItem.ParentViewModel = this;
             await groupItem.Initialize();
-            groupItem.Map(_savedItem.Copy());
+            var groupModel = _savedItem.Copy();
+            ResetBillItemData(groupModel);
+            groupItem.Map(groupModel);
             // Kit groups are pasted with their sub-lines collapsed, and each sub-line copies this
             // flag below.
             groupItem.IsItemsHidden = groupItem.Model.Item?.Type == ItemType.AssemblyItem;
@@ -67,7 +69,9 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
                 subItem.HeaderItem = groupItem;
                 subItem.IsHidden = groupItem.IsItemsHidden;
                 await subItem.Initialize();
-                subItem.Map(childItem.Copy());
+                var childModel = childItem.Copy();
+                ResetBillItemData(childModel);
+                subItem.Map(childModel);
 
                 items.Add(subItem);
                 groupItem.GroupItems.Add(subItem);

@@ -401,8 +401,8 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
 
     private bool CanPasteLineItem()
     {
-        // Paste is blocked while the grid is sorted or before anything has been copied. The insert
-        // position comes from the row's index in OrderItems.
+        // Paste is blocked while the grid is sorted or before anything has been copied. A line's
+        // insert position comes from the row's index in OrderItems.
         return !IsSorted && CanUpdate && _savedItem != null;
     }
 
@@ -471,6 +471,13 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         // A pasted line is never flagged as a system line, whatever the source was.
         itemModel.IsSystem = null;
 
+        // A copied group header is pasted with its children and footer, after the last filled line.
+        if (itemModel.ChildItems != null)
+        {
+            await InsertSavedItem();
+            return;
+        }
+
         // insert inside group
         if (SelectedOrderItem is BillGroupSubItemViewModel groupSubItemViewModel)
         {
@@ -479,6 +486,8 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             var headerItem = groupSubItemViewModel.HeaderItem;
 
             var item = InitOrderGroupSubItem();
+            item.Map(itemModel);
+            item.IsEmptyItem = false;
             item.HeaderItem = headerItem;
             // The new row takes its GroupId from the selected sub-item rather than from the
             // header.
@@ -501,6 +510,8 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
             var headerItem = groupFooterItemViewModel.HeaderItem;
 
             var item = InitOrderGroupSubItem();
+            item.Map(itemModel);
+            item.IsEmptyItem = false;
             item.HeaderItem = headerItem;
             // From a footer, the group link comes from the header model's Id, because the footer
             // belongs to that group.
@@ -518,15 +529,19 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         {
             // Outside a group the new line is a plain root item, inserted above the selected row.
             var item = AddNewEmptyOrderItem(false);
+            item.Map(itemModel);
+            item.IsEmptyItem = false;
             var index = OrderItems.IndexOf(SelectedOrderItem);
             OrderItems.Insert(index, item);
 
             SelectedOrderItem = item;
         }
 
-        // Row numbers are recomputed after every insert because later rows shift down by one. This
-        // still runs when nothing was selected and nothing was inserted.
+        // Row numbers are recomputed after every insert because later rows shift down by one, and
+        // the total takes in the pasted line. This still runs when nothing was selected and nothing
+        // was inserted.
         UpdateRowNumbers();
+        UpdateTotal();
     }
 
     private void InsertEmptyItem()

@@ -16,6 +16,7 @@ using OMS.Tests.Remote;
 using OMS.Tests.Views;
 using OMS.Utils;
 using OMS.ViewModels.Bill.Edit;
+using OMS.ViewModels.Bill.List;
 using OMS.ViewModels.Bill.QuickView;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
@@ -252,6 +253,19 @@ public class InvoiceBillJobTests : IDisposable
         await Record.ExceptionAsync(() => (Task)typeof(BillViewModel).GetMethod("PasteLineItem", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bill, null)!);
 
         Assert.Contains(typeof(BillGroupItemViewModel), LaidViewModels.Made.Keys);
+    }
+
+    /// <summary>
+    /// Bulk create bills: a status poll (each timer tick runs one) that the server fails ends that poll only, and the next
+    /// tick polls again; an async void poll would throw its failure on the timer's thread and end the program. The poll
+    /// names WPF's message box types, so it is not run here: it hands its callers a task.
+    /// </summary>
+    [Fact]
+    public void A_failed_bulk_bill_status_poll_throws_into_no_thread()
+    {
+        var poll = typeof(BulkSaveBillsUploadViewModel).GetMethod("CheckState", BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+        Assert.Equal(typeof(Task), poll.ReturnType);
     }
 
     /// <summary>

@@ -143,7 +143,7 @@ namespace OMS.ViewModels.Bill.List
       _timer.Elapsed += OnTimerElapsed;
 
       // Checks once right away instead of waiting for the first 3 second tick.
-      CheckState();
+      CheckState().Forget();
     }
 
     private void StopTimer()
@@ -158,14 +158,14 @@ namespace OMS.ViewModels.Bill.List
 
     private void OnTimerElapsed(object sender, ElapsedEventArgs elapsedEventArgs)
     {
-      CheckState();
+      CheckState().Forget();
     }
 
     /// <summary>
-    /// Runs on the timer thread as well as on the caller's thread, and is async void, so exceptions
-    /// from the status service are not observed by any caller.
+    /// Runs on the timer thread as well as on the caller's thread. Its callers forget the task, so
+    /// an exception from the status service ends only that poll and the next tick polls again.
     /// </summary>
-    private async void CheckState()
+    private async Task CheckState()
     {
       var actions = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
 

@@ -342,8 +342,8 @@ namespace OMS.ViewModels.Bill.List
         {
             var result = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter()));
 
-            // The first page replaces the collection with a new instance; later pages append to
-            // it. No change notification is raised for Vendors when it is replaced.
+            // The first page replaces the collection with a new instance and raises its change;
+            // later pages append to it.
             if (filter.Skip == 0)
             {
                 _vendors = new ObservableRangeCollection<VendorListDto>(result);

@@ -19,6 +19,7 @@ using OMS.Tests.Remote;
 using OMS.Utils;
 using OMS.ViewModels.AssemblyOrder.Edit;
 using OMS.ViewModels.AssemblyOrder.Edit.ActionsManager;
+using OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment;
 using OMS.ViewModels.Core.Base;
 using Xunit;
 

@@ -5,18 +5,22 @@ using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
 using OMS.Core.Base.Security;
+using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.User;
 using OMS.Domain.Models.WorkOrder.ProductionLine;
 using OMS.Managers.Settings;
+using OMS.Models.Shared.InventoryLocation;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Tests.Remote;
+using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Settings.FormBuilder;
 using OMS.ViewModels.WorkOrder.ProductionLine;
+using OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement;
 using OMS.ViewModels.WorkOrder.ProductionLine.Enums;
 using Xunit;
 
@@ -90,6 +94,26 @@ public class WorkOrderJobTests : IDisposable
         Set(editor, "_workOrderService", new WorkOrderService(new WorkOrderMapper(new OrderNoteMapper()), RemoteServiceTests.Client("WorkOrderJobTests"), null!));
         Set(editor, "_formBuilderSettingsManager", new FormBuilderSettingsManager { FormBuilderSettingsViewModel = LaidViewModels.Lay<FormBuilderSettingsViewModel>() });
         return editor;
+    }
+
+    /// <summary>
+    /// Scrolling the allocation row's location picker asks the server for the page scrolled to, not the first page again.
+    /// </summary>
+    [Fact]
+    public async Task Allocation_row_location_lookup_asks_the_server_for_the_page_scrolled_to()
+    {
+        _http.RespondWith("{\"List\":[]}");
+        var row = LaidViewModels.Lay<WorkOrderAllocationManagementItemViewModel>(new ViewParams());
+        Set(row, "_inventoryLocationService", new InventoryLocationService(RemoteServiceTests.Client("WorkOrderJobTests")));
+        var parent = LaidViewModels.Lay<WorkOrderAllocationManagementViewModel>(new ViewParams());
+        Set(parent, "_inputModel", new WorkOrderAllocationManagerInputModel { WarehouseId = 3 });
+        row.ParentViewModel = parent;
+        row.Locations = new ObservableRangeCollection<InventoryLocationDto>();
+
+        await row.SearchLocationsCommand.ExecuteAsync(new SearchFilterModel { Search = "A", Skip = 20, Take = 20 });
+
+        var body = JObject.Parse(Assert.Single(_http.CallLog).RequestBody);
+        Assert.True((int?)body["Skip"] == 20 && (int?)body["Take"] == 20, $"the second page was asked as {body}");
     }
 
     private static Task<Exception> Start(WorkOrderEditViewModel editor) =>

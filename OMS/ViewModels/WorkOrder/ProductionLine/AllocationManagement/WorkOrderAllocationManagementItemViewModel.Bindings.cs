@@ -426,7 +426,9 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
                     Name = filter.Search,
                     UnitOfMeasureId = ItemViewModel?.UnitOfMeasure?.Id,
                     ItemId = ItemViewModel?.SelectedItem?.Id,
-                    WarehouseId = ParentViewModel.InputModel.WarehouseId
+                    WarehouseId = ParentViewModel.InputModel.WarehouseId,
+                    Skip = filter.Skip,
+                    Take = filter.Take
                 });
 
             // Skip 0 starts a new search and replaces the list. Any other Skip appends a further

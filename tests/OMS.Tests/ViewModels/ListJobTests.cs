@@ -8,6 +8,7 @@ using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.Dictionaries.Pallet;
 using OMS.Models.Shared.LocationMovement;
 using OMS.Models.Shared.Item.Item.InventoryCountRequest;
@@ -27,6 +28,7 @@ using OMS.Helpers.Security;
 using OMS.Models.Shared.CommissionSettingsRules;
 using OMS.Models.Shared.Filter.CommissionSettings;
 using OMS.ViewModels.Commission;
+using OMS.ViewModels.ContainerLoadTracking.List;
 using OMS.ViewModels.Customer;
 using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.ViewModels.Dialogs;
@@ -265,6 +267,22 @@ public class ListJobTests : IDisposable
 
         Assert.Equal(CommissionSubTab.All, report.SelectedSubTab);
         Assert.Null(report.Filter.CommissionStatuses);
+    }
+
+    [Fact]
+    public void Editing_from_the_load_order_item_list_opens_the_load_order_of_the_selected_row()
+    {
+        var list = LaidViewModels.Lay<ContainerLoadOrderOrderItemListViewModel>();
+        var row = LaidViewModels.Lay<ContainerLoadOrderItemListItemViewModel>();
+        row.Model = new ContainerLoadOrderItemListItemModel { Id = 5, ContainerLoadOrderId = 12 };
+        list.SelectedModel = row;
+        var opened = new List<object[]>();
+        typeof(ContainerLoadOrderOrderItemListViewModel).GetField("_transactionNavigationHelper", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(list, DimensionListJobTests.Recorder.Of<ITransactionNavigationHelper>(Task.CompletedTask, opened));
+
+        list.EditCommand.Execute();
+
+        Assert.Equal(new object[] { BusinessObjectType.ContainerLoadOrder, 12L, null, null }, Assert.Single(opened));
     }
 
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel

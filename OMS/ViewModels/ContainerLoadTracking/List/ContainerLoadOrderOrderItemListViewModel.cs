@@ -166,9 +166,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
         protected override void EditModel()
         {
             var transactionType = BusinessObjectType.ContainerLoadOrder;
-            // Edit uses the item chosen in SearchItemViewModel's own selection, not SelectedItem
-            // from this list.
-            _transactionNavigationHelper.OpenTransaction(transactionType, SelectedItem?.Id);
+            // Edit opens the load order that owns the selected row, not the row's own id.
+            _transactionNavigationHelper.OpenTransaction(transactionType, SelectedModel?.ContainerLoadOrderId);
         }
 
         protected override Task NewModel()

@@ -3,12 +3,14 @@ using System.Reflection;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
+using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Customer.ContactCards;
 using OMS.Domain.Models.Email;
 using OMS.Remote.Mappers.Vendor;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
 using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Item.Pricing;
 using OMS.Tests.Remote;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.Vendor;
@@ -20,6 +22,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs;
 using OMS.ViewModels;
 using OMS.ViewModels.Customer;
+using OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems;
 using OMS.ViewModels.Customer.ExcelUpload;
 using OMS.ViewModels.Customer.Models;
 using OMS.ViewModels.Dictionary.DocumentTag;
@@ -201,6 +204,23 @@ public class CustomerVendorJobTests
             typeof(BulkSaveUploadViewModel<CustomerContactsExcelInfo>).GetProperty(name)!.SetValue(dialog, value);
 
         Assert.Equal(["CompletedItemsCount", "AllItemsCount", "ProgressMessage", "Processing", "Completed"], changed);
+    }
+
+    /// <summary>
+    /// Customer item pricing: the custom price action saved for a selected item whose loaded price settings hold no Custom
+    /// entry skips that item, as the price level and discount actions do, instead of failing the whole save.
+    /// </summary>
+    [Fact]
+    public void AssignCustomPrice_AnItemWithoutACustomPriceSettingIsSkipped()
+    {
+        var panel = LaidViewModels.Lay<OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing.AssignPriceDetailedPanelViewModel<CustomerLinkedItemViewModel, CustomerLinkedItemModel>>();
+        var item = LaidViewModels.Lay<CustomerLinkedItemViewModel>();
+        SetModel(item, new CustomerLinkedItemModel { SelectedPriceLevelType = PriceLevelType.PriceLevelA, PriceSettings = [new ItemPriceLevelDto { PriceLevelType = PriceLevelType.PriceLevelA }] });
+
+        var error = Record.Exception(() => panel.GetType().GetMethod("AssignCustomPrice", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(panel, [item]));
+
+        Assert.True(error is null, $"Assigning the custom price threw: {error?.InnerException ?? error}");
+        Assert.Equal(PriceLevelType.PriceLevelA, item.SelectedPriceLevelType);
     }
 
     private static void SetModel<TModel>(EditViewModel<TModel> viewModel, TModel model)

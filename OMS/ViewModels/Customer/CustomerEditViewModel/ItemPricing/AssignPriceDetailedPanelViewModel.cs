@@ -498,11 +498,16 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing
 
         private void AssignCustomPrice(ICustomerLinkedItemViewModel<TModel> item)
         {
-            // Custom is selected before the lookup, so the item shows Custom even if the later
-            // steps throw. Unlike the other two actions, PriceSettings is neither null-checked nor
-            // checked for a Custom entry here.
+            // Like the other two actions, an item without PriceSettings or without a Custom entry
+            // is skipped and keeps its current level.
+            var priceLevel = item.Model.PriceSettings?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelCustom);
+
+            if (priceLevel == null)
+            {
+                return;
+            }
+
             item.SelectedPriceLevelType = PriceLevelType.PriceLevelCustom;
-            var priceLevel = item.Model.PriceSettings.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelCustom);
 
             // Save-as-fixed stores PriceBase.Fixed so the price is not tied to a cost, but the
             // percent and price below are still computed from AssignCustomerPriceBase.

@@ -27,4 +27,20 @@ public class CustomerCreditJobTests
 
         Assert.Equal(["Processing", "CompletedOrdersCount", "AllOrdersCount", "BrokenOrdersCount", "Completed", "ProgressMessage"], changed);
     }
+
+    [Fact]
+    public void BulkDelete_ThePollsProgressReachesTheView()
+    {
+        var dialog = LaidViewModels.Lay<BulkDeleteCustomerCreditsViewModel>();
+        var changed = new List<string>();
+        dialog.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        dialog.Processing = true;
+        dialog.CompletedOrdersCount = 4;
+        dialog.AllOrdersCount = 4;
+        dialog.Completed = true;
+        dialog.ProgressMessage = "Operation Completed";
+
+        Assert.Equal(["Processing", "CompletedOrdersCount", "AllOrdersCount", "Completed", "ProgressMessage"], changed);
+    }
 }

@@ -54,8 +54,8 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
 
         public long CompletedOrdersCount { get => _completedOrdersCount; set => SetProperty(() => CompletedOrdersCount, ref _completedOrdersCount, value); }
         public long AllOrdersCount { get => _allOrdersCount; set => SetProperty(() => AllOrdersCount, ref _allOrdersCount, value); }
-        public bool Processing { get => _processing; set => _processing = value; }
-        public bool Completed { get => _completed; set => _completed = value; }
+        public bool Processing { get => _processing; set => SetProperty(() => Processing, ref _processing, value); }
+        public bool Completed { get => _completed; set => SetProperty(() => Completed, ref _completed, value); }
         public string ProgressMessage { get => _progressMessage; set => SetProperty(() => ProgressMessage, ref _progressMessage, value); }
         public string ProgressMessageLine2 { get => _progressMessageLine2; set => SetProperty(() => ProgressMessageLine2, ref _progressMessageLine2, value); }
 

@@ -1,3 +1,4 @@
+using OMS.Tests.Views;
 using OMS.ViewModels.CustomerCredit.Dialogs;
 using Xunit;
 
@@ -42,5 +43,16 @@ public class CustomerCreditJobTests
         dialog.ProgressMessage = "Operation Completed";
 
         Assert.Equal(["Processing", "CompletedOrdersCount", "AllOrdersCount", "Completed", "ProgressMessage"], changed);
+    }
+
+    [Fact]
+    public void AddFromInvoice_LinkingAnInvoiceLineKeepsTheTargetRowOnTheCredit()
+    {
+        using var calls = new MethodCalls();
+
+        var reached = calls.Reached(calls.Type("OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.AddFromInvoiceDetailedPanelViewModel"), "Save");
+
+        Assert.DoesNotContain(("OMS.ViewModels.CustomerCredit.Edit.CustomerCreditViewModel", "RemoveOrderItem"), reached);
+        Assert.Contains(("OMS.ViewModels.CustomerCredit.Edit.CustomerCreditViewModel", "ClearSalesHistoryLinkTarget"), reached);
     }
 }

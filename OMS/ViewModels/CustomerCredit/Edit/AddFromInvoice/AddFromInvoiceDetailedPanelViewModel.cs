@@ -678,9 +678,9 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
 
             if (ParentViewModel is CustomerCreditViewModel customerCreditViewModel)
             {
-                // The linked target row is removed from the parent credit only after a successful
-                // link.
-                await customerCreditViewModel.RemoveOrderItem(_linkTarget);
+                // The linked target row stays on the credit with its link; only the link target is
+                // released after a successful link.
+                customerCreditViewModel.ClearSalesHistoryLinkTarget();
             }
 
             ClosePanel();

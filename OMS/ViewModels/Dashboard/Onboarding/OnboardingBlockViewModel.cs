@@ -242,7 +242,7 @@ namespace OMS.ViewModels.Dashboard.Onboarding
                 {
                     CountPanel = true,
                     IncorrectCountPanel = true,
-                    FilterFunction = (filter, valueType) => filter.HasCustomPrices = valueType == OnboardingValueType.Valid,
+                    FilterFunction = (filter, valueType) => filter.HasPackagingRules = valueType == OnboardingValueType.Valid,
                     VisibleColumns = new HashSet<string>() { "PackagingRules" }
                 },
                 [OnboardingPlanType.CheckCustomerBillingAddress] = new()

@@ -194,6 +194,16 @@ public class SettingsJobTests : IDisposable
         Assert.True(body.FindIndex(i => Calls(i, "Show")) > ups);
     }
 
+    /// <summary>Read from the IL, as the save's run takes the edit window, a WPF type.</summary>
+    [Fact]
+    public void Freight_packing_edit_saving_an_existing_entry_sends_its_changes()
+    {
+        using var calls = new OMS.Tests.Views.MethodCalls();
+
+        Assert.Contains(("OMS.Remote.Services.Dictionaries.FreightPackingService", "Save"),
+            calls.Reached(calls.Type("OMS.ViewModels.Dictionary.FreightPacking.FreightPackingEditViewModel"), "Save"));
+    }
+
     [Fact]
     public void A_morning_time_set_on_a_machine_with_a_German_culture_stays_a_morning_time()
     {

@@ -126,9 +126,9 @@ public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
      /// <inheritdoc />
      protected override async Task<bool> Save(BaseChildControl window)
      {
-          // A copy action always creates through CopyFreightPacking; otherwise an existing Id is
-          // returned as is and only a new entry calls CreateAsync.
-          var savedId = window.GetGuiParameters("IsMultipleCopyAction") ? await _service.CopyFreightPacking(Model) : (long?) (Id ?? await _service.CreateAsync(Model));
+          // A copy action always creates through CopyFreightPacking; otherwise Save stores a new
+          // entry or the changes of an existing one.
+          var savedId = window.GetGuiParameters("IsMultipleCopyAction") ? await _service.CopyFreightPacking(Model) : await _service.Save(Model);
 
           // Callers read the saved id back from the window under "saved-id".
           window.SetGuiParameters("saved-id", savedId);

@@ -13,7 +13,8 @@ using Xunit;
 namespace OMS.Tests.ViewModels;
 
 /// <summary>
-/// The pallet screens' jobs: bulk assignment's split of the lines, the pallet list's delete and bulk creation's numbers.
+/// The pallet screens' jobs: bulk assignment's split of the lines and its rows' note and name, the pallet list's delete and bulk
+/// creation's numbers.
 /// The view models' constructors need WPF, which does not load here, so they are laid without them.
 /// </summary>
 public class PalletJobTests
@@ -66,6 +67,17 @@ public class PalletJobTests
         await (Task)typeof(BulkCreatePalletViewModel).GetMethod("GenerateNumbersAsync", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bulk, null)!;
 
         Assert.Equal(["P-1", "P-2", null], rows.Select(x => x.Model.Name));
+    }
+
+    /// <summary>Read from the IL, as the note and name dialogs are WPF's.</summary>
+    [Fact]
+    public void Bulk_assign_a_pallet_row_shows_the_note_and_name_its_dialogs_confirm()
+    {
+        using var calls = new OMS.Tests.Views.MethodCalls();
+        var row = calls.Type("OMS.ViewModels.Dictionary.Pallet.BulkAssignPalletViewModel");
+
+        Assert.True(calls.Raises(row, "OpenNote", nameof(BulkAssignPalletViewModel.NoteText)));
+        Assert.True(calls.Raises(row, "EditPalletName", nameof(BulkAssignPalletViewModel.Name)));
     }
 
     private static void Set(object target, string field, object value) =>

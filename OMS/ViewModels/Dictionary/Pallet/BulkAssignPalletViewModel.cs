@@ -75,7 +75,11 @@ namespace OMS.ViewModels.Dictionary.Pallet
         public string Name
         {
             get => Model.Name;
-            private set => Model.Name = value;
+            private set
+            {
+                Model.Name = value;
+                RaisePropertyChanged(() => Name);
+            }
         }
 
         public int Index
@@ -101,7 +105,11 @@ namespace OMS.ViewModels.Dictionary.Pallet
         public string NoteText
         {
             get => _noteText;
-            private set => _noteText = value;
+            private set
+            {
+                _noteText = value;
+                RaisePropertyChanged(() => NoteText);
+            }
         }
 
         protected override async Task<bool> InitializeInternal()

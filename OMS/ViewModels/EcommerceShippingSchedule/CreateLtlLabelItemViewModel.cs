@@ -578,8 +578,8 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // Ship orders with no id are left out of the package request.
             parameters.ShipOrderIds = ShipOrders.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
             var packages = await _ecommerceShippingScheduleService.CreatePackagesByCbmCommand(parameters);
-            // Packages are replaced with no property change raised and no revalidation.
-            _packages = new ObservableCollection<ECommerceSendToPickPackageDto>(packages);
+            Packages = new ObservableCollection<ECommerceSendToPickPackageDto>(packages);
+            RevalidateErrors();
         }
 
         private async void AddressChanged()

@@ -118,6 +118,17 @@ public class ShippingJobTests
     }
 
     [Fact]
+    public void Send_to_pick_packages_allocated_by_weight_show_on_the_row_and_its_errors_are_worked_out_again()
+    {
+        // Allocate packages opens its dialog (WPF), so what it does with the packages the server made is read from its IL.
+        using var calls = new MethodCalls();
+        var row = calls.Type("OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel");
+
+        Assert.True(calls.Raises(row, "AllocatePackages", "Packages"));
+        Assert.Contains(("OMS.ViewModels.EcommerceShippingSchedule.CreateLtlLabelItemViewModel", "RevalidateErrors"), calls.Reached(row, "AllocatePackages"));
+    }
+
+    [Fact]
     public async Task Complete_production_takes_the_scheduling_ids_once_so_a_later_editor_does_not_read_them()
     {
         FlurlHttp.Clients.UseNewtonsoft();

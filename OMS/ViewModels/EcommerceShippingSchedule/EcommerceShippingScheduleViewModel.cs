@@ -2117,7 +2117,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                 IList<CanPickShipOrderModel> canPickShipOrderModel = await _shipOrderService.CanPick(selectedShipOrderIds);
                 // canPick is null when the service returns null or an empty list. In that case
                 // neither branch runs and the user sees no message.
-                bool? canPick = canPickShipOrderModel?.Count > 0 && canPickShipOrderModel.Any(x => x.CanPick);
+                bool? canPick = canPickShipOrderModel?.Count > 0 ? canPickShipOrderModel.Any(x => x.CanPick) : null;
 
                 if (canPick == true)
                 {

@@ -487,8 +487,7 @@ namespace OMS.ViewModels.InventoryAdjustment
         /// </summary>
         public void SelectionChanged()
         {
-            // Throws if InventoryAdjustmentItems has not been assigned yet.
-            _selectAll = InventoryAdjustmentItems.All(x => x.Selected);
+            _selectAll = Items.All(x => x.Selected);
             RaisePropertyChanged(() => SelectAll);
             RaiseCanExecuteChanged();
         }

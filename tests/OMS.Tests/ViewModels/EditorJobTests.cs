@@ -19,6 +19,7 @@ using OMS.Shared.Common.Enums.Notification;
 using OMS.Shared.Common.Enums.Notifications;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
+using OMS.Tests.Views;
 using OMS.Utils;
 using OMS.Models.Shared.PickOrder.Flip;
 using OMS.ViewModels.Core.Warehouse.Models;
@@ -192,6 +193,17 @@ public class EditorJobTests
 
         Assert.Equal(0m, rows[0].PickedQty);
         Assert.True(rows[1].PickedQty == null, $"the blank row got picked qty {rows[1].PickedQty}");
+    }
+
+    [Fact]
+    public void A_task_category_editor_offers_Delete_by_the_entity_type_its_drop_down_sets()
+    {
+        // The editor needs WPF to be built, so its IL is read: Delete's gate reads the field the drop-down writes.
+        using var calls = new MethodCalls();
+        var reached = calls.Reached(calls.Type("OMS.ViewModels.Dictionary.UserTaskType.UserTaskTypeEditViewModel"), "CanDelete");
+
+        Assert.Contains(reached, call => call.Name == "get_BusinessObjectTypeId");
+        Assert.DoesNotContain(reached, call => call.Name == "get_EntityType");
     }
 
     private static void Set(object target, string field, object value)

@@ -31,8 +31,8 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
             _userTaskTypeService = userTaskTypeService;
             _messageDialog = messageDialog;
             // Only these business record kinds can be picked as a category's entity type; anything
-            // else (including UserTask) never appears in the drop-down.
-            BusinessObjectType[] values = { BusinessObjectType.Customer, BusinessObjectType.Invoice, BusinessObjectType.Organization, BusinessObjectType.Quote, BusinessObjectType.Supplier, BusinessObjectType.SupplierOrder, BusinessObjectType.SupplierQuote, BusinessObjectType.Product, BusinessObjectType.HrEmployee, BusinessObjectType.Warehouse, BusinessObjectType.Assortment, BusinessObjectType.Cash };
+            // else never appears in the drop-down. A saved category given UserTask can be deleted here.
+            BusinessObjectType[] values = { BusinessObjectType.Customer, BusinessObjectType.Invoice, BusinessObjectType.Organization, BusinessObjectType.Quote, BusinessObjectType.Supplier, BusinessObjectType.SupplierOrder, BusinessObjectType.SupplierQuote, BusinessObjectType.Product, BusinessObjectType.HrEmployee, BusinessObjectType.Warehouse, BusinessObjectType.Assortment, BusinessObjectType.Cash, BusinessObjectType.UserTask };
 
             // Each option carries an empty argument array, so its display text is built from the
             // enum value alone.
@@ -116,12 +116,12 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
         }
 
         /// <summary>
-        /// Delete is offered only for a category that is already saved and whose entity type is
-        /// UserTask.
+        /// Delete is offered only for a category that is already saved and whose entity type, as
+        /// picked in the drop-down, is UserTask.
         /// </summary>
         private bool CanDelete(BaseChildControl window)
         {
-            return Model.Id != null && (BusinessObjectType?)Model.EntityType == BusinessObjectType.UserTask;
+            return Model.Id != null && SelectedBusinessObjectType == BusinessObjectType.UserTask;
         }
 
         protected override void InitViewParamsInternal()

@@ -473,6 +473,8 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                     ZipCodeTo = setting.ZipCodeTo
                 };
                 viewModel.IsEmpty = false;
+                // Initialized as the loaded rows are, so their rules are mapped and checked below.
+                viewModel.Initialize().Forget();
 
                 vms.Add(viewModel);
             }
@@ -508,11 +510,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                 }
                 else
                 {
-                    // Initialize is not called on these rows.
                     var storedViewModel = DependencyLocatorBase.DependencyContainer.Resolve<TaxSettingOrderLevelViewModel>();
                     storedViewModel.ParentViewModel = this;
                     storedViewModel.Model = taxCodeSetting;
                     storedViewModel.IsEmpty = false;
+                    storedViewModel.Initialize().Forget();
                     vms.Add(storedViewModel);
                 }
             }

@@ -22,6 +22,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.DocumentTags;
+using OMS.ViewModels.Invoice.Dialogs;
 using OMS.ViewModels.Invoice.Edit;
 using OMS.ViewModels.Item.DetailedPanels;
 using Xunit;
@@ -266,6 +267,26 @@ public class InvoiceBillJobTests : IDisposable
         var poll = typeof(BulkSaveBillsUploadViewModel).GetMethod("CheckState", BindingFlags.Instance | BindingFlags.NonPublic)!;
 
         Assert.Equal(typeof(Task), poll.ReturnType);
+    }
+
+    /// <summary>
+    /// Bulk approve invoices: what the status poll writes (state, counts, message) tells the dialog's view. The constructor's
+    /// parameter types and the poll reach WPF's message box, which does not load here, so the poll's writes are made as it makes them.
+    /// </summary>
+    [Fact]
+    public void Bulk_approve_invoices_progress_reaches_the_view()
+    {
+        var dialog = LaidViewModels.Lay<BulkApproveInvoicesViewModel>();
+        var changed = new List<string>();
+        dialog.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        dialog.Processing = true;
+        dialog.CompletedOrdersCount = 3;
+        dialog.AllOrdersCount = 3;
+        dialog.Completed = true;
+        dialog.ProgressMessage = "Operation Completed";
+
+        Assert.Equal(["Processing", "CompletedOrdersCount", "AllOrdersCount", "Completed", "ProgressMessage"], changed);
     }
 
     /// <summary>

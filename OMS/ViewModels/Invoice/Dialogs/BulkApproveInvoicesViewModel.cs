@@ -58,8 +58,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
         }
 
         /// <summary>
-        /// The counts and the message raise their change as the timer writes them; Processing and
-        /// Completed raise none, so a view only sees them when something else refreshes it.
+        /// The counts, the message and the state raise their change as the timer writes them.
         /// </summary>
         public long CompletedOrdersCount
         {
@@ -76,13 +75,13 @@ namespace OMS.ViewModels.Invoice.Dialogs
         public bool Processing
         {
             get { return _processing; }
-            set { _processing = value; }
+            set { SetProperty(() => Processing, ref _processing, value); }
         }
 
         public bool Completed
         {
             get { return _completed; }
-            set { _completed = value; }
+            set { SetProperty(() => Completed, ref _completed, value); }
         }
 
         public string ProgressMessage

@@ -7,7 +7,9 @@ using Flurl.Http.Testing;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.Invoice;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.Models.Shared.Enums.UserTask;
+using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Vendor;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Orders.Bill;
@@ -287,6 +289,26 @@ public class InvoiceBillJobTests : IDisposable
         dialog.ProgressMessage = "Operation Completed";
 
         Assert.Equal(["Processing", "CompletedOrdersCount", "AllOrdersCount", "Completed", "ProgressMessage"], changed);
+    }
+
+    /// <summary>
+    /// Invoice lines with "show only attention items" on and no search text: the lines that need attention show, the others hide.
+    /// </summary>
+    [Fact]
+    public void Invoice_attention_only_filter_shows_the_lines_needing_attention()
+    {
+        var invoice = LaidViewModels.Lay<InvoiceViewModel>();
+        Set(invoice, "_showOnlyAttentionItems", true);
+
+        Assert.Equal((true, false), (invoice.ItemsFilter(Line(new AttentionNeededReasonDto())), invoice.ItemsFilter(Line(null))));
+
+        static InvoiceItemViewModel Line(AttentionNeededReasonDto reason)
+        {
+            var line = LaidViewModels.Lay<InvoiceItemViewModel>();
+            typeof(EditViewModel<InvoiceItemModel>).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(line, new InvoiceItemModel { Item = new SellingItemModel { Name = "Widget" }, AttentionNeededReason = reason });
+            return line;
+        }
     }
 
     /// <summary>

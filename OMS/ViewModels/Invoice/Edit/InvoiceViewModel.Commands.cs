@@ -44,7 +44,8 @@ namespace OMS.ViewModels.Invoice.Edit
 
         /// <summary>
         /// Grid filter predicate. With no search text and the attention-only flag off, every row
-        /// passes; otherwise rows pass only on a case-insensitive name or description match.
+        /// passes; otherwise the attention-only flag hides rows that need no attention, and search
+        /// text passes rows only on a case-insensitive name or description match.
         /// </summary>
         public bool ItemsFilter(object obj)
         {
@@ -58,6 +59,12 @@ namespace OMS.ViewModels.Invoice.Edit
                 if (item.IsEmptyItem || item.SelectedItem == null)
                     return true;
 
+                if (ShowOnlyAttentionItems && !item.HasAttentionNeeded)
+                    return false;
+
+                if (string.IsNullOrEmpty(SearchQuery))
+                    return true;
+
                 if (!string.IsNullOrEmpty(SearchQuery) && item.SelectedItem.Name.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant()))
                     return true;
 
@@ -65,8 +72,8 @@ namespace OMS.ViewModels.Invoice.Edit
                     return true;
             }
 
-            // When ShowOnlyAttentionItems is on and there is no search text, a normal row reaches
-            // this point and is hidden, because no branch above matches it.
+            // A row reaches this point when the search text matches neither its name nor its
+            // descriptions.
             return false;
         }
 

@@ -228,10 +228,9 @@ namespace OMS.ViewModels.Item
 
                 foreach (var item in items)
                 {
-                    // Results are written back by position, so the warehouse's levels must keep
-                    // the order used when they were sent. Empty levels are not filtered here, so
-                    // an empty item placed ahead of a priced one would shift the indices.
-                    var warehouseItemPriceLevels = ItemPriceLevels.Where(x => x.WarehouseId == item.WarehouseId).ToList();
+                    // Results are written back by position, so the warehouse's non-empty levels
+                    // are taken in the order used when they were sent.
+                    var warehouseItemPriceLevels = ItemPriceLevels.Where(x => x.WarehouseId == item.WarehouseId && !x.IsEmptyItem).ToList();
                     if (item.SalesPriceA != null)
                     {
                         warehouseItemPriceLevels[0].SetSellingPrice(item.SalesPriceA.Value);

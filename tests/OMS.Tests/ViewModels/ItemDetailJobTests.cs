@@ -9,6 +9,7 @@ using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.ItemPriceHistory;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -65,5 +66,19 @@ public class ItemDetailJobTests : IDisposable
         Assert.Null(empty.SellingPrice);
         Assert.Equal(120m, a.SellingPrice);
         Assert.Equal(96m, b.SellingPrice);
+    }
+
+    [Fact]
+    public async Task A_customers_price_history_lists_that_customers_invoices_as_the_current_customers()
+    {
+        // A linked customer row's price history: customer 5's invoice in the current customer's list, customer 6's in the other.
+        _http.RespondWith("{\"List\":[{\"Id\":1,\"CustomerId\":5},{\"Id\":2,\"CustomerId\":6}]}");
+        var history = LaidViewModels.Lay<ItemPriceHistoryViewModel>();
+        typeof(ItemPriceHistoryViewModel).GetField("_itemService", Hidden)!.SetValue(history, Service());
+
+        await (Task)typeof(ItemPriceHistoryViewModel).GetMethod("InitData", Hidden)!.Invoke(history, [new CustomerItemInvoiceRequestModel { CustomerId = 5, ItemId = 7 }])!;
+
+        Assert.Equal([1L], history.CurrentCustomerInvoiceItems.Select(x => x.Id!.Value));
+        Assert.Equal([2L], history.InvoiceItems.Select(x => x.Id!.Value));
     }
 }

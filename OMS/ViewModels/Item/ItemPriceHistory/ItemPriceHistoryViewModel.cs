@@ -53,17 +53,16 @@ public class ItemPriceHistoryViewModel : DetailedPanelViewModel
             _inputModel = priceHistoryModel;
 
             _invoiceItems = (await _itemService.GetTransactionHistory(_inputModel)).ToObservableRangeCollection();
-            // Despite the property name, this list holds invoices of customers other than the one
-            // in the request.
+            // This list holds the invoices of the customer in the request.
             _currentCustomerInvoiceItems = _invoiceItems
-                .Where(x => x.CustomerId != _inputModel?.CustomerId)
+                .Where(x => x.CustomerId == _inputModel?.CustomerId)
                 .ToObservableRangeCollection();
             RaisePropertyChanged(()=>CurrentCustomerInvoiceItems);
 
             // The loaded list is filtered before it is replaced, so InvoiceItems ends up holding
-            // only the requested customer's invoices.
+            // only the invoices of other customers.
             _invoiceItems = _invoiceItems
-                .Where(x => x.CustomerId == _inputModel?.CustomerId)
+                .Where(x => x.CustomerId != _inputModel?.CustomerId)
                 .ToObservableRangeCollection();
             RaisePropertyChanged(() => InvoiceItems);
         }

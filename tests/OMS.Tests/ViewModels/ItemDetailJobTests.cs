@@ -4,12 +4,14 @@ using Flurl.Http.Newtonsoft;
 using Flurl.Http.Testing;
 using OMS.Models.Shared.Item.Item;
 using OMS.Remote.Services.Item;
+using OMS.Server.Core.DataContracts;
 using OMS.Tests.Remote;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Item;
 using OMS.ViewModels.Item.ItemPriceHistory;
+using OMS.ViewModels.Item.ItemVariation;
 using Xunit;
 
 namespace OMS.Tests.ViewModels;
@@ -80,5 +82,16 @@ public class ItemDetailJobTests : IDisposable
 
         Assert.Equal([1L], history.CurrentCustomerInvoiceItems.Select(x => x.Id!.Value));
         Assert.Equal([2L], history.InvoiceItems.Select(x => x.Id!.Value));
+    }
+
+    [Fact]
+    public void A_variation_option_with_unhandled_errors_is_not_valid()
+    {
+        // The variations editor's IsValid asks each option, so one with unhandled errors fails it.
+        var option = LaidViewModels.Lay<ItemVariationOptionEditViewModel>();
+        typeof(EditViewModel<ItemVariationOptionContract>).GetField("_model", Hidden)!.SetValue(option, new ItemVariationOptionContract { Text = "Red" });
+        option.HasUnhandledErrors = true;
+
+        Assert.False(option.IsValid());
     }
 }

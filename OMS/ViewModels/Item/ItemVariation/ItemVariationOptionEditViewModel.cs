@@ -41,11 +41,12 @@ namespace OMS.ViewModels.Item.ItemVariation
         }
 
         /// <summary>
-        /// Returns true when HasUnhandledErrors is set, or when validation of this option succeeds.
+        /// Returns false when HasUnhandledErrors is set; otherwise true when validation of this
+        /// option succeeds.
         /// </summary>
         public bool IsValid()
         {
-            return HasUnhandledErrors || this.Validate() == ValidationResult.Successful;
+            return !HasUnhandledErrors && this.Validate() == ValidationResult.Successful;
         }
     }
 }

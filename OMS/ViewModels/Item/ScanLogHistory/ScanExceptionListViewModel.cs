@@ -688,15 +688,19 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
             return;
         }
 
-        // Wait(false) is skipped if the reset or the search throws, which leaves the busy state
-        // on.
+        // The busy state is cleared even if the reset or the search throws.
         Wait(true);
 
-        await _scanLogService.ResetLogs(OrderId, OrderType);
+        try
+        {
+            await _scanLogService.ResetLogs(OrderId, OrderType);
 
-        await Search();
-
-        Wait(false);
+            await Search();
+        }
+        finally
+        {
+            Wait(false);
+        }
 
         ParentViewModel?.RefreshOrder();
     }

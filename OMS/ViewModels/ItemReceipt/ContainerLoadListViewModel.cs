@@ -280,12 +280,19 @@ namespace OMS.ViewModels.ItemReceipt
 			// Only selected rows with ids are sent, as HBLIds, asking for one sale order per
 			// dropship.
 			var containerLoadToSaleOrder = await _saleOrderService.GetSaleOrderModelFromContainerLoadOrder(new OMS.Models.Booking.BookingContainerLoadListRequestModel { ReportsType = ReportType.SaleOrder, HBLIds = containerLoadIds, CreateSaleOrderPerDropship = true });
-			// Both branches open a new blank sale order, so the number of returned models does not
-			// change what opens.
+			// Each returned model opens in its own new sale order as its input model; with none
+			// returned a blank sale order opens.
 			if (containerLoadToSaleOrder.Count > 1)
-				_transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, null);
+				foreach (var saleOrder in containerLoadToSaleOrder)
+				{
+					ViewParams["InputModel"] = saleOrder;
+					_transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, null);
+				}
 			else
+			{
+				ViewParams["InputModel"] = containerLoadToSaleOrder.FirstOrDefault();
 				_transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, null);
+			}
 		}
 
 		private bool CanCreateSaleOrder()

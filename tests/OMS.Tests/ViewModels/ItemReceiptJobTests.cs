@@ -8,24 +8,31 @@ using MireDex.Client.Utils;
 using Newtonsoft.Json.Linq;
 using OMS.Core.Providers;
 using OMS.Domain.Models.ItemReceipt;
+using OMS.Domain.Models.SaleOrders;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.ItemReceipt;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.Pallet;
 using OMS.Models.Shared.Packing;
 using OMS.Models.Shared.ScanLogHistory;
 using OMS.Remote.Mappers;
+using OMS.Remote.Mappers.SaleOrder;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.ItemReceipt;
+using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
 using OMS.Utils;
+using OMS.ViewModels.ContainerLoadTracking;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Dictionary.OrderChecklist.Managers;
+using OMS.ViewModels.ItemReceipt;
 using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.ItemReceipt.Edit.Managers;
@@ -228,6 +235,54 @@ public class ItemReceiptJobTests : IDisposable
 
         Assert.True(blank.ReceivedQty == null && blank.IsEmptyItem, $"blank row qty {blank.ReceivedQty}, still blank {blank.IsEmptyItem}");
         Assert.Equal(5m, line.ReceivedQty);
+    }
+
+    [Fact]
+    public async Task Create_sale_order_from_container_loads_opens_each_sale_order_the_loads_make()
+    {
+        // Two ticked loads of two drop ships: the server makes a sale order for each, and each opens as a new sale order
+        // that starts from its model, handed under "InputModel".
+        _http.RespondWith("{\"List\":[{\"Number\":\"SO-1\"},{\"Number\":\"SO-2\"}]}");
+        var shared = new ViewParams();
+        var list = LaidViewModels.Lay<ContainerLoadListViewModel>(shared);
+        var rows = new[] { 3L, 4L }.Select(id =>
+        {
+            var row = LaidViewModels.Lay<ContainerLoadTrackingListItemViewModel>();
+            row.Model = new ContainerLoadTrackingListItemModel { Id = id };
+            row.Selected = true;
+            return row;
+        });
+        Set(list, "<Items>k__BackingField", new ObservableRangeCollection<ContainerLoadTrackingListItemViewModel>(rows));
+        var itemMapper = new SaleOrderItemMapper(new OrderNoteMapper(), new OrderTagMapper());
+        Set(list, "_saleOrderService", new SaleOrderService(new SaleOrderMapper(new OrderNoteMapper(), new UserMapper(), null!, itemMapper, null!), itemMapper,
+            new PaymentMapper(null!), RemoteServiceTests.Client("ItemReceiptJobTests"), null!, null!, new OrderNoteMapper(), new RemoteServiceTests.Online(), null!, null!));
+        var opened = new List<string>();
+        Set(list, "_transactionNavigationHelper", OpenedSaleOrders.Of(shared, opened));
+
+        await list.CreateSaleOrderCommand.ExecuteAsync();
+
+        Assert.Equal(["SO-1", "SO-2"], opened);
+    }
+
+    /// <summary>Notes, at each opening, the number of the sale order found under "InputModel" (null for a blank one).</summary>
+    public class OpenedSaleOrders : DispatchProxy
+    {
+        private ViewParams _viewParams;
+        private List<string> _opened;
+
+        public static ITransactionNavigationHelper Of(ViewParams viewParams, List<string> opened)
+        {
+            var proxy = Create<ITransactionNavigationHelper, OpenedSaleOrders>();
+            ((OpenedSaleOrders)(object)proxy)._viewParams = viewParams;
+            ((OpenedSaleOrders)(object)proxy)._opened = opened;
+            return proxy;
+        }
+
+        protected override object Invoke(MethodInfo targetMethod, object[] args)
+        {
+            _opened.Add(_viewParams.Get<SaleOrderModel>("InputModel")?.Number);
+            return Task.CompletedTask;
+        }
     }
 
     private static void Set(object target, string field, object value)

@@ -27,6 +27,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.Shared.Common.Providers.Cache;
 using OMS.Tests.Remote;
+using OMS.Tests.Views;
 using OMS.Utils;
 using OMS.ViewModels.ContainerLoadTracking;
 using OMS.ViewModels.Core.Base;
@@ -262,6 +263,18 @@ public class ItemReceiptJobTests : IDisposable
         await list.CreateSaleOrderCommand.ExecuteAsync();
 
         Assert.Equal(["SO-1", "SO-2"], opened);
+    }
+
+    [Fact]
+    public void Open_barcodes_on_a_print_preview_row_reloads_them_after_the_item_window_closes()
+    {
+        // The item window and its reload need WPF, so the row's opening is read from its IL: the window opens modal (the
+        // reload that follows waits for it to close), not as a tab that leaves the reload to run at once.
+        using var calls = new MethodCalls();
+        var reached = calls.Reached(calls.Type("OMS.ViewModels.ItemReceipt.Edit.PrintPreview.ItemReceiptPrintPreviewItemViewModel`1"), "OpenBarcodes");
+
+        Assert.Contains(("OMS.Navigation.NavigationExplorer", "ShowQuickItemEdit"), reached);
+        Assert.DoesNotContain(("OMS.Navigation.NavigationExplorer", "ShowQuickItemEditMdi"), reached);
     }
 
     /// <summary>Notes, at each opening, the number of the sale order found under "InputModel" (null for a blank one).</summary>

@@ -80,8 +80,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 			// The item window reads the item id from ViewParams, so it is set before the window
 			// opens.
 			ViewParams[ViewKeys.Id] = Model.ItemId;
-			_navigationExplorer.ShowQuickItemEditMdi(null);
-			// Runs right after the show call returns, whether or not the window is still open.
+			_navigationExplorer.ShowQuickItemEdit();
+			// The window is modal, so this runs once it is closed, after any barcode edits.
 			await RefreshAfterCloseBarcodes();
 		}
 	}

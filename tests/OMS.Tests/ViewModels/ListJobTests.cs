@@ -285,6 +285,36 @@ public class ListJobTests : IDisposable
         Assert.Equal(new object[] { BusinessObjectType.ContainerLoadOrder, 12L, null, null }, Assert.Single(opened));
     }
 
+    [Fact]
+    public void Lowering_an_allocation_that_overran_the_stock_to_fit_clears_the_availability_warning()
+    {
+        // Order lines availability with negative inventory on: of 10 in stock the first row takes 6, so the second row's 5
+        // overruns; that row cannot go negative and warns until it is lowered to 4.
+        var panel = LaidViewModels.Lay<OMS.ViewModels.Orders.ViewItemsPanel.OrderListViewItemsPanelViewModel>();
+        OMS.ViewModels.Orders.ViewItemsPanel.OrderListViewItemsPanelItemViewModel Row(decimal allocate)
+        {
+            var row = LaidViewModels.Lay<OMS.ViewModels.Orders.ViewItemsPanel.OrderListViewItemsPanelItemViewModel>();
+            row.Model = new OMS.Models.Shared.OrderItemInfoForReserveDto { Name = "Chair", AvailableQty = 10m };
+            row.CanChange = true;
+            row.AllocateQty = allocate;
+            return row;
+        }
+        var rows = new[] { Row(6m), Row(5m) };
+        panel.SupportNegativeInventory = true;
+        panel.Items = new System.Collections.ObjectModel.ObservableCollection<OMS.ViewModels.Orders.ViewItemsPanel.OrderListViewItemsPanelItemViewModel>(rows);
+        typeof(OMS.ViewModels.Orders.ViewItemsPanel.OrderListViewItemsPanelViewModel).GetField("_groupHeaders", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(panel, new List<OMS.ViewModels.Orders.ViewItemsPanel.OrderListViewItemsPanelItemViewModel> { rows[0] });
+
+        panel.RecalculateHeader(rows[1]);
+        Assert.True(rows[0].AllocatedWarning, "the overrun does not warn");
+
+        rows[1].AllocateQty = 4m;
+        panel.RecalculateHeader(rows[1]);
+
+        Assert.False(rows[1].AllocatedWarning, "the row still warns after its allocation fits");
+        Assert.False(rows[0].AllocatedWarning, "the header still warns after the allocation fits");
+    }
+
     private static T Build<T>(ViewParams viewParams, string start = "InitViewParamsInternal") where T : BaseViewModel
     {
         var viewModel = LaidViewModels.Lay<T>(viewParams);

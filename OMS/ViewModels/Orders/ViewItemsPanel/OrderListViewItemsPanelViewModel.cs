@@ -230,6 +230,7 @@ private bool _showService;
                     {
                         availableQty -= item.AllocateQty.Value;
                         item.ShowNegativeInventoryWarning = false;
+                        item.AllocatedWarning = false;
                     }
                     else
                     {

@@ -208,10 +208,22 @@ public class BulkDeleteItemsViewModel : EditViewModel
         // The timer starts before the delete call is awaited, so progress is polled during the
         // long-running server action.
         StartTimer();
-        await _itemService.BulkDeleteOrSetInactiveItems(new BulkDeleteItemsModel
+        try
         {
-            Ids = _ids,
-            ActionIdentifier = _actionIdentifier
-        });
+            await _itemService.BulkDeleteOrSetInactiveItems(new BulkDeleteItemsModel
+            {
+                Ids = _ids,
+                ActionIdentifier = _actionIdentifier
+            });
+        }
+        catch (Exception ex)
+        {
+            // A failed request leaves the server no action to report on, so polling stops here; the
+            // error goes on to the application's handler, as in the other bulk dialogs.
+            StopTimer();
+            Processing = false;
+            ProgressMessage = ex.Message;
+            throw;
+        }
     }
 }

@@ -431,4 +431,16 @@ public class ItemJobTests : IDisposable
         Assert.Equal(new decimal?[] { 10, 10 }, children.Select(x => x.SelectedPriceLevelSellingPrice));
         Assert.Equal(10, parent.Model.SelectedPriceLevelSellingPrice);
     }
+
+    /// <summary>
+    /// Bulk delete items: a delete request that fails, before the server has the action to report on, stops the polling
+    /// and the processing state. Delete asks its question through a message box, which needs WPF, so its IL is read.
+    /// </summary>
+    [Fact]
+    public void A_failed_bulk_item_delete_request_stops_the_polling()
+    {
+        using var calls = new OMS.Tests.Views.MethodCalls();
+
+        Assert.Contains("Delete", calls.Callers(calls.Type("OMS.ViewModels.Item.BulkDeleteItemsViewModel"), "StopTimer"));
+    }
 }

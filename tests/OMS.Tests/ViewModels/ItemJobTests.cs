@@ -443,4 +443,23 @@ public class ItemJobTests : IDisposable
 
         Assert.Contains("Delete", calls.Callers(calls.Type("OMS.ViewModels.Item.BulkDeleteItemsViewModel"), "StopTimer"));
     }
+
+    /// <summary>Consignment report: the totals a list loads after its view has bound reach the view.</summary>
+    [Fact]
+    public async Task A_consignment_report_lists_loaded_totals_reach_the_view()
+    {
+        _http.RespondWith("{\"Model\":{\"Total\":12.5,\"TotalQty\":3}}");
+        var list = LaidViewModels.Lay<OMS.ViewModels.Item.ConsignmentReport.ConsignmentReportItemReceiptsViewModel>();
+        typeof(OMS.ViewModels.Item.ConsignmentReport.ConsignmentReportItemReceiptsViewModel).GetField("_consignmentReportService", Hidden)!
+            .SetValue(list, new ItemConsignmentReportService(RemoteServiceTests.Client("ItemJobTests")));
+        list.Filter = new OMS.Models.Shared.Filter.ConsignmentReport.ConsignmentReportItemReceiptsFilter();
+        var raised = new List<string>();
+        list.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        await (Task)typeof(OMS.ViewModels.Item.ConsignmentReport.ConsignmentReportItemReceiptsViewModel).GetMethod("UpdateTotal", Hidden)!.Invoke(list, null)!;
+
+        Assert.Equal((12.5m, 3m), (list.Total, list.TotalQty));
+        Assert.Contains(nameof(list.Total), raised);
+        Assert.Contains(nameof(list.TotalQty), raised);
+    }
 }

@@ -75,13 +75,13 @@ public abstract class ConsignmentReportListViewModel<TFilter> : ListViewModel<Co
     public decimal TotalQty
     {
         get => _totalQty;
-        protected set => _totalQty = value;
+        protected set => SetProperty(() => TotalQty, ref _totalQty, value);
     }
 
     public decimal Total
     {
         get => _total;
-        protected set => _total = value;
+        protected set => SetProperty(() => Total, ref _total, value);
     }
 
     protected override IEnumerable<ConsignmentReportDto> MapSearchResultToItems(IEnumerable<ConsignmentReportDto> items)

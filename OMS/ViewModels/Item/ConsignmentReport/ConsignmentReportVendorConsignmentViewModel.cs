@@ -66,8 +66,7 @@ public class ConsignmentReportVendorConsignmentViewModel
     }
 
     /// <summary>
-    /// Total and TotalQty use plain setters with no change notification in the shown code, so the
-    /// bound view may not refresh on its own.
+    /// Total and TotalQty raise their change, so the bound view shows the totals once they load.
     /// </summary>
     protected override async Task UpdateTotal()
     {

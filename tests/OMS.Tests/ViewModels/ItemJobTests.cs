@@ -462,4 +462,33 @@ public class ItemJobTests : IDisposable
         Assert.Contains(nameof(list.Total), raised);
         Assert.Contains(nameof(list.TotalQty), raised);
     }
+
+    /// <summary>
+    /// QuickBooks item upload: with two throughput dictionaries set up, a sheet's value for one of them is imported onto
+    /// its item. The upload itself keeps a WPF collection view, so the step that picks each row's dictionary values runs
+    /// on its own, with the values the upload hands it.
+    /// </summary>
+    [Fact]
+    public void A_qb_item_upload_imports_a_value_of_one_of_two_throughput_dictionaries()
+    {
+        var row = new OMS.Models.Shared.ExcelModels.ItemQbInfo
+        {
+            ItemName = "Lamp",
+            CustomDictionaries = [new OMS.Models.Shared.Dictionaries.CustomDictionary.CustomDictionaryItemDto { Name = "Season", Value = "Summer" }],
+        };
+        var upload = typeof(ItemsUploadQbPanelViewModel).GetNestedTypes(Hidden | BindingFlags.Public).Single(type => type.GetField("troughPutDictionaryDBNames") != null);
+        var scope = Activator.CreateInstance(upload)!;
+        upload.GetField("troughPutDictionaryDBNames")!.SetValue(scope, new List<string> { "Season", "Fabric" });
+        upload.GetField("customDictionariesDB")!.SetValue(scope, new List<OMS.Models.Shared.Dictionaries.CustomDictionary.CustomDictionaryValueDto>
+        {
+            new() { Id = 1, Name = "Season", AvailableValues = [new() { Value = "Summer" }] },
+            new() { Id = 2, Name = "Fabric", AvailableValues = [] },
+        });
+        var pick = upload.GetMethods(Hidden | BindingFlags.Public)
+            .Single(method => method.ReturnType == typeof(IEnumerable<OMS.Models.Shared.Dictionaries.CustomDictionary.CustomDictionaryValueDto>));
+
+        var imported = Assert.Single((IEnumerable<OMS.Models.Shared.Dictionaries.CustomDictionary.CustomDictionaryValueDto>)pick.Invoke(scope, [row])!);
+
+        Assert.Equal(("Season", "Summer"), (imported.Name, Assert.Single(imported.AvailableValues).Value));
+    }
 }

@@ -900,11 +900,10 @@ namespace OMS.ViewModels.Item.ExcelUpload
                             var results = new List<CustomDictionaryValueDto>();
                             foreach (var customDictionaryValueModel in x.CustomDictionaries!)
                             {
-                                // A value is skipped as soon as any named throughput dictionary
-                                // differs from its name. With two or more distinct names, every
-                                // value is therefore skipped. With none configured, every value
+                                // A value is skipped when throughput dictionaries are named and
+                                // none of them has its name. With none configured, every value
                                 // passes.
-                                if (troughPutDictionaryDBNames.Any(name => name?.Equals(customDictionaryValueModel.Name, StringComparison.InvariantCultureIgnoreCase) == false))
+                                if (troughPutDictionaryDBNames.Any(name => name is not null) && !troughPutDictionaryDBNames.Any(name => name?.Equals(customDictionaryValueModel.Name, StringComparison.InvariantCultureIgnoreCase) == true))
                                 {
                                     System.Diagnostics.Debug.WriteLine($"{nameof(ItemsUploadQbPanelViewModel)}\t{nameof(customDictionaryValueModel)} -\tName: {customDictionaryValueModel.Name}; Value: {customDictionaryValueModel.Value}");
                                     continue;

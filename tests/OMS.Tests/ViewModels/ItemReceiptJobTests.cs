@@ -263,6 +263,12 @@ public class ItemReceiptJobTests : IDisposable
         await list.CreateSaleOrderCommand.ExecuteAsync();
 
         Assert.Equal(["SO-1", "SO-2"], opened);
+
+        // The sale order takes its model out of the shared parameters, so the next sale order opened without one opens blank.
+        var order = LaidViewModels.Lay<OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel>(shared);
+        typeof(OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel).GetMethod("InitViewParamsInternal", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(order, null);
+        Assert.Equal("SO-2", order.InitOrderModel?.Number);
+        Assert.False(shared.HasValue("InputModel"));
     }
 
     [Fact]

@@ -323,6 +323,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             if (ViewParams.HasValue<SaleOrderModel>("InputModel"))
             {
                 InitOrderModel = ViewParams.Get<SaleOrderModel>("InputModel");
+                ViewParams.RemoveParams("InputModel");
             }
 
             if (ViewParams.HasValue<List<ShortAddSaleOrderItemModel>>("PopularItems"))
